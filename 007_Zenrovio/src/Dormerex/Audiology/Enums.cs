@@ -1,0 +1,484 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Xml.Serialization;
+using Zenrovio.Dormerex.Engineering;
+using Zenrovio.Dormerex.Engineering.FirmwareEnums;
+using Zenrovio.Translation;
+
+namespace Zenrovio.Dormerex.Audiology
+{
+	/// <summary>
+	/// Being Replaced by new Product FamilyGroup.
+	/// </summary>
+	[Obsolete("Use ProductFamilyGroup or Firmware instead")]
+	public enum FirmwareName // NOTE: must always be sequential, starting with zero
+	{
+		/// <summary>
+		/// Values are implicit, from 0 to 5, so inserting or reordering members changes the numbers
+		/// of every later member.
+		/// </summary>
+		Unknown,
+		Roxo,
+		Tatra1,
+		Tatra2,
+		Morse,
+		Tesla
+	};
+
+	/// <summary>
+	/// These numbers are not in declaration order and are not the same as the FirmwareName
+	/// ordinals, so never cast one enum to the other.
+	/// </summary>
+	public enum FirmwarePlatformID
+	{
+		Roxo = 12,
+		Tatra1 = 5,
+        Tatra2 = 6,
+		Morse = 7,
+		Tesla = 8
+	}
+
+    public enum FittingFormula
+    {
+        /// <summary>
+        /// Values are explicit and have gaps, for example 2, 5 and 6 are unused. Existing numbers
+        /// must never be reused or renumbered.
+        /// </summary>
+        Undefined = -1,
+        Berger = 0,
+        NAL_R = 1,
+        Pogo2 = 3,
+        Libby = 4,
+        Fig6 = 7,
+        DSLio = 10,
+        NALNonlinear = 12,
+        NALNonlinearZenrovio = 13,
+        WFA = 14,
+        Dslio5Rule = 15,
+        Greener = 16,
+        NalNonlinearNHS_NoLongerUsed = 17,
+        NAL_NL2 = 18,
+        NotApplicable = 19,
+        Elroto = 20,
+        IntelliFit = 21,
+        MaxAI = 22,
+        MusicZenrovio = 23,
+        Medtronic = 24,
+        SHA = 25
+    }
+
+    public enum FittingRangeRuleCategory
+    {
+        RIC_Earbud = 2,
+        RIC_AP = 3, // AP = AcousticPlumbing
+        BTE = 4,
+        Custom = 5,
+        IIC = 6
+    }
+
+    public enum CompatibilityFailureReason
+    {
+        None = 0,
+        ProductFamily = 1,
+        UserControl = 2,
+        CrosTwoTransmitters = 3,
+        CrosStyle = 4,
+        CrosDirectionality = 5
+    }
+
+    public enum ABR_nHL_eHL
+    {
+        nHL = 0,
+        eHL = 1
+    }
+
+    public enum AcousticPlumbingConnector
+    {
+        Unspecified = 0,
+        NoConnector = 1,
+        AdultEarhook = 2,
+        PediatricEarhook = 3,
+        ThinTube = 4
+    }
+
+    public enum AcousticPlumbingIconType
+    {
+        Unspecified = 0,
+        ClosedUnfiltered = 1,
+        ClosedGreenFilter = 2,
+        ClosedWhiteFilter = 3,
+        OpenEar = 4,
+        Occluded = 5
+    }
+
+    public enum Acoustic_Transform_Procedures
+    {
+        AVERAGE = 0,
+        HA1_TIP = 1,
+        HA2_TIP = 2,
+        HA1_MOLD = 3,
+        HA2_MOLD = 4,
+        SF0 = 5,
+        SF45 = 6,
+        SF90 = 7,
+        IRE = 8,
+        ARE = 9,
+        AutoREM = 10
+    }
+
+    public enum Acoustic_Transform_Type
+    {
+        RECD = 0,
+        REDD = 1,
+        REUG = 2,
+        Direct_RECD = 3
+    }
+
+    public enum AdjustmentAffectingTVSMode
+    {
+        AudioStreamingEnabled = 0,
+        AudioStreamingMode = 1
+    }
+
+    public enum AdjustmentType
+    {
+        Absolute = 0,
+        Relative = 1
+    }
+
+    public enum AidStateEnum
+    {
+        UninitializedHybrid = 0,
+        BrandedForManufacturing = 1,
+        FinalProgramShipSettings = 8
+    }
+
+    public enum AudioStreamingEnabled
+    {
+        Off = 0,
+        On = 1
+    }
+
+    public enum AudioStreamingMicrophoneEnabled
+    {
+        /// <summary>
+        /// The order here is reversed from AudioStreamingEnabled: 0 means On.
+        /// </summary>
+        On = 0,
+        Off = 1
+    }
+
+    public enum AudioStreamingMode
+    {
+        Automatic = 0,
+        Manual = 1
+    }
+
+    public enum AudiogramPointType
+    {
+        Normal = 0,
+        NoResponse = 1,
+        Estimated = 2
+    }
+
+    public enum AudiogramSource
+    {
+        Fitting = 0,
+        InSitu = 1,
+        Manufacturing = 2
+    }
+
+    public enum AudiologyIdentityMdaAccessMode
+    {
+        FullAccess = 1,
+        ReadOnly = 2
+    }
+
+    public enum AudiologyIdentityMdaType
+    {
+        AudiologyIdentityMda = 0,
+        FittingMda = 1
+    }
+
+    public enum AudiologyModelCalculationType
+    {
+        AcousticOutput = 0,
+        AcousticGain = 1
+    }
+
+    public enum AutoAcclimatizationDuration
+    {
+        TwoWeeks = 0,
+        OneMonth = 1,
+        TwoMonths = 2,
+        ThreeMonths = 3,
+        FourMonths = 4,
+        FiveMonths = 5,
+        SixeMonths = 6
+    }
+
+    public enum AutoAcclimatizationMode
+    {
+        AutoAccOff = 0,
+        AutoAccOnAndNotPaused = 1,
+        AutoAccOnAndPaused = 2
+    }
+
+    public enum AutoAcclimatizationProgressState
+    {
+        Off = 0,
+        Setup = 1,
+        InProgress = 2,
+        Paused = 3,
+        Completed = 4
+    }
+
+    public enum AutoAcclimatizationStartLevel
+    {
+        One = 0,
+        Two = 1
+    }
+
+    public enum BestFitExperienceLevel
+    {
+        /// <summary>
+        /// Each Disabled member is the negative of its matching enabled level, for example -3 is
+        /// DisabledExperienced and 3 is Experienced. Invalid, at 0, separates the two sets.
+        /// </summary>
+        DisabledTransition = -4,
+        DisabledExperienced = -3,
+        DisabledFamiliar = -2,
+        DisabledInexperienced = -1,
+        Invalid = 0,
+        Inexperienced = 1,
+        Familiar = 2,
+        Experienced = 3,
+        Transition = 4,
+        HighGain = 5
+    }
+
+    public enum BestFitFitting
+    {
+        Monaural = 0,
+        Binaural = 1
+    }
+
+    public enum BestFitType
+    {
+        Normal = 0,
+        FineTuneing = 1,
+        FineTuneingWithCompression = 2,
+        FineTuneingWithCompressionBothWays = 3
+    }
+
+    public enum BluetoothRemoteAccessory
+    {
+        None = 0,
+        Unknown = 1,
+        RemoteControl = 2
+    }
+
+    public enum CapSwitchMode
+    {
+        VCTap = 0,
+        VCSweep = 1,
+        MultiMemoryOnly = 2,
+        Dual = 3,
+        None = 4
+    }
+
+    public enum Client_Type
+    {
+        /// <summary>
+        /// None is -1, so Pediatric takes the value 0, which is also the default value of the type.
+        /// </summary>
+        None = -1,
+        Pediatric = 0,
+        Adult = 1
+    }
+
+    public enum Connector
+    {
+        None = 0,
+        Earhook = 1,
+        PediatricEarhook = 2,
+        ThinTube = 3
+    }
+
+    public enum Coupler
+    {
+        TwoCC = 0,
+        None = 1
+    }
+
+    public enum CrosBiCrosMode
+    {
+        HearingAidOnly = 0,
+        CROS = 1,
+        BiCROS = 2
+    }
+
+    public enum DAIAdvanced
+    {
+        DAIDisabled = 0,
+        DAIOnly = 1,
+        StaticHAPlus0DbDAI = 2,
+        StaticHAPlus6dBDAI = 3,
+        StaticHAPlus10dBDAI = 4,
+        DynamicHAPlus6dBDAI = 5,
+        DynamicHAPlus10dBDAI = 6
+    }
+
+    public enum DAIType
+    {
+        FM = 0,
+        ELI = 1,
+        CROS = 2,
+        BiCROS = 3
+    }
+
+    /// <summary>
+    /// The values are zero-based positions in frequency order, from 250 Hz at 0 to 6000 Hz at 8.
+    /// </summary>
+    internal enum DefaultDSLIOFrequencies
+    {
+        Frequency_250hz = 0,
+        Frequency_500hz = 1,
+        Frequency_750hz = 2,
+        Frequency_1000hz = 3,
+        Frequency_1500hz = 4,
+        Frequency_2000hz = 5,
+        Frequency_3000hz = 6,
+        Frequency_4000hz = 7,
+        Frequency_6000hz = 8
+    }
+
+    public enum DirectionalityMode
+    {
+        Omni = 0,
+        Directional = 1,
+        Dynamic = 2,
+        AutomaticAdaptive = 3
+    }
+
+    public enum E2EPhoneStreamingMicGain
+    {
+        PhoneStreamingMicGain0dB = 0,
+        PhoneStreamingMicGainMinus3dB = 1,
+        PhoneStreamingMicGainMinus6dB = 2,
+        PhoneStreamingMicGainMinus9dB = 3,
+        PhoneStreamingMicGainMicOff = 4
+    }
+
+    public enum E2EPhoneStreamingMode
+    {
+        None = 0,
+        Master = 1,
+        SlaveMicOn = 2,
+        SlaveMicOff = 3
+    }
+
+    public enum EarbudType
+    {
+        Unknown = 0,
+        Open = 1,
+        Sleeve = 2,
+        Power = 3,
+        Occluded = 4
+    }
+
+    public enum EarpieceType
+    {
+        Unknown = 0,
+        Earbud = 1,
+        Earmold = 2,
+        CustomAP = 3,
+        CustomHR = 4
+    }
+
+    public enum ExperienceLevelGeneration2
+    {
+        Unknown = 0,
+        Novice = 1,
+        Familiar = 2,
+        Experienced = 3,
+        HighGain = 4,
+        Migration_Option_Elroto = 5
+    }
+
+    public enum ExperienceManagerChangeType
+    {
+        Overwrite = 0,
+        MaintainExperienceLevel = 1,
+        MaintainAll = 2
+    }
+
+    public enum ExperienceManagerLevel
+    {
+        Inexperienced = 0,
+        Familiar = 1,
+        Experienced = 2,
+        Migration_Option_Elroto = 3
+    }
+
+    public enum FBCSensitivity
+    {
+        High = 0,
+        Low = 1
+    }
+
+    [Obfuscation(Exclude = true)]
+    public enum FFC_Mode
+    {
+        CE = 0,
+        LP = 1,
+        HS = 2,
+        CC = 3,
+        RIC = 4
+    }
+
+    public enum FallDetectionSensitivity
+    {
+        Less = 0,
+        Normal = 1,
+        More = 2
+    }
+
+    public enum FeatureID
+    {
+        Memory_Single = 0,
+        Memory_Multi = 1,
+        Directional_SingleMic = 2,
+        Directional_MultiMic = 3,
+        Directional_PDI = 4,
+        Telecoil_Auto = 5,
+        Telecoil_Programmable = 6,
+        Telecoil_NonProgrammable = 7,
+        Telecoil_ATR = 8,
+        VolumeControl_Digital = 9,
+        VolumeControl_Analog = 10
+    }
+
+    public enum FeatureType
+    {
+        Memory = 0,
+        Directional = 1,
+        Telecoil = 2,
+        VolumeControl = 3
+    }
+
+    public enum Feedback
+    {
+        Off = 0,
+        Adaptive = 1,
+        Static = 2
+    }
+
+    public enum FeedbackCancellationState
+    {
+        NeverInitialized = 0,
+        InitializationAttempted = 1,
+        InitializationSucceeded = 2
+    }
+}

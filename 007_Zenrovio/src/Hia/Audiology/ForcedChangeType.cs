@@ -1,0 +1,24 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Values are implicit from zero in declaration order, so inserting a member shifts every later
+   /// value; None is last, not zero.
+   /// </summary>
+   public enum ForcedChangeType
+   {
+      FromRemoteControlEnabled,
+      FromPushButtonMode,
+      FromAudioStreamingManualMode,
+      FromAudioStreamingAutomaticMode,
+      FromAudioStreamingEnabled,
+      FromMemoryChange,
+      FromRemoteControlSpecialFeature,
+      FromRemoteControlSpecialFeatureMediumPushAndHoldDisabled,
+      FromMemoryChangeOn,
+      FromMemoryChangeOff,
+      FromVolumeControl,
+      DisableMediumPushAndHold,
+      DisableMediumPushAndHoldAndUpdateStreamingStopStartMechanism,
+      None
+   }
+}

@@ -1,0 +1,13 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Unknown is zero, so a fresh value means no experience level chosen.
+   /// </summary>
+   public enum InitialFitExperienceLevel
+   {
+      Unknown,
+      Novice,
+      Experienced,
+      HighGain
+   }
+}

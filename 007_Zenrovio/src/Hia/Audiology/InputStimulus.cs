@@ -1,0 +1,12 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Undefined is -1, so the zero value is Sinusoid, not Undefined.
+   /// </summary>
+   public enum InputStimulus
+   {
+      Undefined = -1,
+      Sinusoid,
+      Speech,
+   }
+}

@@ -1,0 +1,15 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Unknown is zero; the remaining members run from closed to open.
+   /// </summary>
+   public enum ModelingVent
+   {
+      Unknown,
+      Occluded,
+      Small,
+      Medium,
+      Large,
+      Open,
+   }
+}

@@ -1,0 +1,11 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// UndisturbedField is the default value.
+   /// </summary>
+   public enum NalMic
+   {
+      UndisturbedField,
+      HeadSurface,
+   }
+}

@@ -1,0 +1,11 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// OldStyle is the default value.
+   /// </summary>
+   public enum PrintMode
+   {
+      OldStyle,
+      Speech_2ccGain,
+   }
+}

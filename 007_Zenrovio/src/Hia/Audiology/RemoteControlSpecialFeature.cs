@@ -1,0 +1,16 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Explicit values from 0; None means no special feature.
+   /// </summary>
+   public enum RemoteControlSpecialFeature
+   {
+      None = 0,
+      InitiateSelfCheck = 1,
+      StartStopAudioStream = 2,
+      VoiceIQ = 3,
+      JumpToMemory4 = 4,
+      TinnitusTherapyToggle = 5,
+      Home = 6
+   }
+}

@@ -1,0 +1,14 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Average is zero; the sound-field angles follow in order.
+   /// </summary>
+   public enum Reug_Type
+   {
+      Average,
+      Soundfield0, 
+      Soundfield45,
+      Soundfield90,
+      AutoREM
+   }
+}

@@ -1,0 +1,11 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// MicEnabled is the default value.
+   /// </summary>
+   public enum TinnitusMuteMicEnabled
+   {
+      MicEnabled,
+      MicMuted,
+   }
+}

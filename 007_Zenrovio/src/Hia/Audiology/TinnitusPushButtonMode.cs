@@ -1,0 +1,17 @@
+using System;
+
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Values follow declaration order starting at zero.
+   /// </summary>
+   public enum TinnitusPushButtonMode
+   {
+      Memory,
+      VolumeControl,
+      Disabled,
+      ShortPressTinnitus,
+      VCShortTinnitusLong,
+      MemoryShortTinnitusLong,
+   }
+}

@@ -1,0 +1,18 @@
+namespace Zenrovio.Hia.Audiology
+{
+   /// <summary>
+   /// Values follow declaration order starting at zero.
+   /// </summary>
+   public enum Transducer_Type
+   {
+      INSERT_TIP,
+      INSERT_EARMOLD,
+      ABR_TIP,
+      ABR_EARMOLD,
+      TDH,
+      LS0,
+      LS45,
+      LS90,
+      RE_SPL
+   }
+}

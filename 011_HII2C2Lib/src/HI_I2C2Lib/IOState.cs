@@ -1,0 +1,18 @@
+using System.Runtime.InteropServices;
+
+namespace HI_I2C2Lib
+{
+    /// <summary>
+    /// The values 0 to 5 follow declaration order and have to match the driver.
+    /// </summary>
+    [TypeIdentifier("a94b29dc-a722-4a7c-b37b-4ddb269b66a8", "HI_I2C2Lib.IOState")]
+    public enum IOState
+    {
+        Pin3LowLevel,
+        Pin3HighLevel,
+        Pin3DataInput,
+        Pin4LowLevel,
+        Pin4HighLevel,
+        Pin4DataInput
+    }
+}

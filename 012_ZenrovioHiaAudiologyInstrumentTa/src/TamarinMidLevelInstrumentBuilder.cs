@@ -1,0 +1,18 @@
+namespace Zenrovio.Hia.Audiology.Instrument.Tamarin
+{
+    using Zenrovio.Hia.Audiology.Instrument.Raccoon;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+    [System.Reflection.Obfuscation(ApplyToMembers = false, Exclude = true)]
+    public class TamarinMidLevelInstrumentBuilder : RaccoonMidLevelInstrumentBuilder
+    {
+        /// <summary>
+        /// Only the taper lookup differs from the Raccoon mid-level builder; all other instrument
+        /// behaviour is inherited unchanged.
+        /// </summary>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new TamarinMidLevelTaperLookup();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Zenrovio.Hia.Audiology.Communications
+{
+    /// <summary>
+    /// Wireless discovery modes
+    /// </summary>
+    public enum DiscoveryMode
+    {
+        /// <summary>
+        /// Off is 0, the default of an uninitialized field.
+        /// </summary>
+        Off = 0,
+        CallForAllAids = 1,
+        CallForAllAidsPeriodic = 2,
+        ListenForSelfAnnouncePeriodic = 3,
+    }
+}

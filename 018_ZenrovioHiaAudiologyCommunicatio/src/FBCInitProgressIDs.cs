@@ -1,0 +1,17 @@
+namespace Zenrovio.Hia.Audiology.Communications
+{
+    /// <summary>
+    /// Steps of the feedback canceller initialization
+    /// </summary>
+    public enum FBCInitProgressIDs
+    {
+        /// <summary>
+        /// Members are listed in the order the initialization steps run.
+        /// </summary>
+        InitializingAid = 0,
+        PerformingFBCInitialization = 1,
+        ReadingFBCInitResults = 2,
+        GeneratingFBCInitFilter = 3,
+        SavingFBCInitFilter = 4,
+    }
+}

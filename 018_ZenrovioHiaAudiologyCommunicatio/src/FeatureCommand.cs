@@ -1,0 +1,18 @@
+namespace Zenrovio.Hia.Audiology.Communications
+{
+    /// <summary>
+    /// Feature commands that can be sent to an instrument
+    /// </summary>
+    public enum FeatureCommand
+    {
+        /// <summary>
+        /// Mute is 0, the default value of an uninitialized field.
+        /// </summary>
+        Mute = 0,
+        GenerateTone = 1,
+        GenerateToneFW1_17 = 2,
+        FeedbackCanceller = 3,
+        RealTimeData = 4,
+        RTDInputAndGainMeasurement = 5,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Zenrovio.Hia.Audiology.Communications
+{
+    /// <summary>
+    /// Firmware configuration types
+    /// </summary>
+    public enum FirmwareConfigType
+    {
+        /// <summary>
+        /// Production is 0, the default value.
+        /// </summary>
+        Production = 0,
+        Development = 1,
+    }
+}

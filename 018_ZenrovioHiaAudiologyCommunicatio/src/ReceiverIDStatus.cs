@@ -1,0 +1,15 @@
+namespace Zenrovio.Hia.Audiology.Communications
+{
+    /// <summary>
+    /// DataNotReady is zero, so a fresh status starts as not ready.
+    /// </summary>
+    public enum ReceiverIDStatus
+    {
+        //Status
+        DataNotReady,//Data has not been read yet or instrument has changed.
+        InvalidData,
+        DeviceIsBusy,
+        UnableToDetermineReceiver,
+        Successful // used for when the data is currently being monitored.
+    }
+}

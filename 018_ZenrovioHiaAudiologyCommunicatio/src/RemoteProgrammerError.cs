@@ -1,0 +1,24 @@
+namespace Zenrovio.Hia.Audiology.Communications
+{
+    /// <summary>
+    /// Unknown is zero, so an error code left unset reads as Unknown.
+    /// </summary>
+    public enum RemoteProgrammerError
+    {
+        Unknown = 0,
+        ProgrammerNotResponding,
+        ServerTimeout,
+        HostTimeout,
+        HostNotAvailable,
+        ProgrammerInUse,
+        NoProgrammingServerAvailable,
+        InitiateProgrammingSessionDenied,
+        InitiateProgrammingSessionCancelled,
+        RpcError,
+        SessionNotEstablished,
+        IncompatibleHostVersion,
+        IncompatibleClientVersion,
+        BadPassword,
+        HostDisconnected
+    }
+}

@@ -1,0 +1,53 @@
+using System.Reflection;
+
+namespace Zenrovio.Hia.Audiology.Communications.Tasks {
+    /// <summary>
+    ///     TaskGetFrequencyBand
+    /// </summary>
+    [Obfuscation(Exclude = true)]
+    public class TaskGetFrequencyBand : CommunicationAgent.Task {
+        /// <summary>
+        /// Zero until the comm-thread body has run.
+        /// </summary>
+        private byte _frequencyBand;
+
+        /// <summary>
+        ///     constructor
+        /// </summary>
+        /// <param name="userCallback">user callback that gets called after this task has executed</param>
+        /// <param name="stateObject">user state object</param>
+        /// <param name="commAgent">current communication agent instance</param>
+        public TaskGetFrequencyBand(System.AsyncCallback userCallback, object stateObject, CommunicationAgent commAgent)
+            : base(userCallback, stateObject, commAgent) {
+        }
+
+        /// <summary>
+        ///     Set to true if this task requires the ability to make write commands to the instrument.
+        /// </summary>
+        /// <remarks>This is for communication diagnostic purpose only. A diag tracking system would need to know</remarks>
+        public override bool IsWriteTask {
+            get { return false; }
+        }
+
+        /// <summary>
+        ///     Returns true if this task should abort if detection of a write failure occurs. Write failure detection
+        ///     comes from a dynamically linked library linked at runtime, and it's not always available (depending on configuration).
+        /// </summary>
+        public override bool AbortOnWriteFailure {
+            get { return false; }
+        }
+
+        protected override void ExecuteBodyOnCommThread(IProgrammingService programmingService, 
+            IAudiologyInstrumentHandle rightInstrumentHandle, IAudiologyInstrumentHandle leftInstrumentHandle) {
+            // Unlike the other getters here, this value is not locked.
+            _frequencyBand = programmingService.GetFrequencyBand();
+        }
+
+        /// <summary>
+        /// Returns the last value read, or 0 before the task has run.
+        /// </summary>
+        public byte GetFrequencyBand() {
+            return _frequencyBand;
+        }
+    }
+}

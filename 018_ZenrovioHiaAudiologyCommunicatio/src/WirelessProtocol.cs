@@ -1,0 +1,12 @@
+namespace Zenrovio.Hia.Audiology.Communications
+{
+    /// <summary>
+    /// Values start at 1, so zero is no protocol.
+    /// </summary>
+    public enum WirelessProtocol
+    {
+        Procom = 1,
+        Starcom,
+        Bluetooth_Low_Energy
+    }
+}

@@ -1,0 +1,37 @@
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+
+namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
+{
+    public class GenevaTatra2FirmwareDefinitionSupport : FlorenceTatra2FirmwareDefinitionSupport
+    {
+        // This will be called for all Zenrovio.Hia.Engineering.Firmware.FirmwareDefinition(s)
+        protected override MemoryTypeID[][] CreateContentTypeMapping()
+        {
+            // Start from the Florence mapping. A null entry means that content type is not written
+            // at all. Entries are indexed by the ContentTypes value, so the array must reach each
+            // index used below.
+            MemoryTypeID[][] contentTypeMapping = base.CreateContentTypeMapping();
+           
+            // To make the RTData contentType not even written (done for Saigon)
+            contentTypeMapping[(int)ContentTypes.RealTimeDataComment2] = null;
+
+            // To make the FittingCommonAudiogram contentType not even written (done for Saigon)
+            contentTypeMapping[(int)ContentTypes.FittingCommonAudiogram] = null;
+
+            // To make the ApplicationDeviceHealthState contentType not even written (done for Sapporo)
+            contentTypeMapping[(int)ContentTypes.ApplicationDeviceHealthState] = null;
+
+            // To make the InstrumentReturnReason contentType not even written (done for Sapporo)
+            contentTypeMapping[(int)ContentTypes.InstrumentReturnReason] = null;
+
+            // To make the FailureObservation contentType not even written (done for Sapporo)
+            contentTypeMapping[(int)ContentTypes.FailureObservation] = null;
+
+            // To make the FailureDag contentType not even written (done for Sapporo)
+            contentTypeMapping[(int)ContentTypes.FailureDag] = null;
+
+            return contentTypeMapping;
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Instrument;
+
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
+{
+    /// <summary>
+    /// Sets the pitch of the tinnitus maximum tone in a fixed default block. Unlike the
+    /// volume-control maximum tone, this block is never looked up again.
+    /// </summary>
+    public class TinnitusMaxIndicatorFrequencyAdjustment : TinnitusMaxIndicatorTonesFrequencyAdjustment
+    {
+        public TinnitusMaxIndicatorFrequencyAdjustment()
+        {
+            m_asToneParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSoundSound;
+            m_speechIndexParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSpeechIndex;
+            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesToneSpecIndex;
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.BeepTonesAcousticLevel;
+            m_speechLevelParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.Inactive;
+            m_frequencyFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesFrequency;
+            m_chanIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesChanIndex;
+            m_indicatorAlertAdjustmentName = string.Empty;
+            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.DefaultTinnitusControlMaximumIndicator;
+        }
+
+        #region Overridden Methods
+
+        protected override void SetFrequencyParameters(int newPosition)
+        {
+            // The taper turns the position into the frequency value that gets written. The
+            // position must be a valid taper index.
+            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.TinnitusControlMaximum, m_memoryTypeID, Taper[newPosition]);
+        }
+
+        /// <summary>
+        /// The performance string is looked up straight from the list by position, so the list
+        /// needs an entry for every position.
+        /// </summary>
+        protected override void CalculateAndSetPerformanceString(int position)
+        {
+            SetPerformanceString(m_performanceStringList[position]);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
+{
+    /// <summary>
+    /// Volume step tone keyed by the pure tone level for this ID and the frequency string.
+    /// </summary>
+    public class TeslaVolumeControlStepIndicator : VolumeControlIntermediateIndicator
+    {
+        public TeslaVolumeControlStepIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert)
+            : base(enable, level, freq, alert)
+        {
+        }
+        
+        public override string WaveFileKey
+        {
+            get
+            {
+                return base.SanitizeWaveKeyString(IndicatorHelper.GetPureToneLevelStringKey(m_parentInstrument, this.ID, this.WaveFileString));
+            }
+        }        
+    }
+}

@@ -1,0 +1,34 @@
+using log4net;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Instrument.Public;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
+
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
+{
+   /// <summary>
+   /// Min tinnitus indicator. Its position gate is always open, unlike Max, which checks the level
+   /// reserve.
+   /// </summary>
+   public class TinnitusMinIndicator : TinnitusIndicatorBase
+   {
+      public TinnitusMinIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert) :
+         base (IndicatorID.Indicator_TinnitusMin, enable, level, freq, alert) {}
+
+      public override void CalculateAvailableStateAndEnabledPosition(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
+      {
+         CalculateIndicatorTinnitusMin(setEnabledPositionAlso, pediatricGroup);
+         SyncDependentIndicators(setEnabledPositionAlso);
+      }
+
+      #region private class methods
+      //
+      private void CalculateIndicatorTinnitusMin(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
+      {
+         bool enableTinnitusVCBasedOnPosition = true;
+         // Availability therefore rests only on the controls and tinnitus memories.
+         UpdateTinnitusIndicator(setEnabledPositionAlso, pediatricGroup, enableTinnitusVCBasedOnPosition);
+      }
+      //
+      #endregion
+   }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Windows;
+using Zenrovio.Framework;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Instrument.Binaural;
+using Zenrovio.Hia.Audiology.Instrument.Feature;
+using Zenrovio.Hia.Audiology.Instrument.Feature.Functionality;
+using Zenrovio.Hia.Audiology.Instrument.Feature.Functionality.Enumerations;
+using Zenrovio.Hia.Audiology.Instrument.Feature.Tinnitus.E2E;
+using Zenrovio.Hia.Audiology.Instrument.Feature.Tinnitus.ToneGenerator;
+using Zenrovio.Hia.Audiology.Instrument.Feature.Tinnitus.UserControlled;
+using Zenrovio.Hia.Audiology.Tatra100;
+using Zenrovio.Hia.Engineering.Instrument;
+using Zenrovio.Inspire.OfficeSystem.Noah4;
+using Zenrovio.Translation;
+using TpxDataStore;
+using Zenrovio.Inspire.InspireStringEnums;
+using Zenrovio.Inspire.OfficeSystem.DataModels;
+using Zenrovio.Hia.Fitting.ExpertAssistant;
+
+namespace Zenrovio.Inspire.Framework.FittingLogicCore
+{
+    /// <summary>
+    /// Holds the pending state of the change-targets and best-fit steps, plus whether the audiogram
+    /// changed since each step last used it.
+    /// </summary>
+    internal struct InSituActionState
+    {
+        public InSituChangeTargetState InSituChangeTargetState;
+        public InSituBestFitState InSituBestFitState;
+        public Boolean AudiogramIsDirtyForChangeTargets;
+        /// <summary>
+        /// The two dirty flags are kept separate so that finishing one step does not clear the
+        /// other's need to rerun.
+        /// </summary>
+        public Boolean AudiogramIsDirtyForBestFit;
+
+        public InSituActionState(InSituChangeTargetState inSituChangeTargetState, InSituBestFitState inSituBestFitState, Boolean audiogramIsDirtyForChangeTargets, Boolean audiogramIsDirtyForBestFit)
+        {
+            InSituChangeTargetState = inSituChangeTargetState;
+            InSituBestFitState = inSituBestFitState;
+            AudiogramIsDirtyForChangeTargets = audiogramIsDirtyForChangeTargets;
+            AudiogramIsDirtyForBestFit = audiogramIsDirtyForBestFit;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Zenrovio.nFusionUpdater.Common
+{
+    /// <summary>
+    /// Stores applications and their named properties.
+    /// </summary>
+    public interface IApplicationRegistry
+    {
+        void Add(string applicationName);
+        void Register(string applicationName);
+        void Register(string applicationName, params ApplicationProperty[] properties);
+        void Unregister(string applicationName);
+        bool IsRegistered(string applicationName);
+
+        string GetApplicationProperty(string applicationName, string propertyName);
+        void SetApplicationProperty(string applicationName, ApplicationProperty property);
+        void SetApplicationProperties(string applicationName, params ApplicationProperty[] properties);
+        void RemoveApplicationProperty(string applicationName, string propertyName);
+    }
+}

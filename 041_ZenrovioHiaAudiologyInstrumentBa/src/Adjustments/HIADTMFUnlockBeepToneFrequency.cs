@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Instrument;
+using Zenrovio.Hia.Translation;
+
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
+{
+    /// <summary>
+    /// Control the frequency settings used for the unlocking tone.
+    /// </summary>
+    public class HIADTMFUnlockBeepToneFrequency : HIABeepTonesFrequencyAdjustmentBase
+    {
+        #region Constructor
+        /// <summary>
+        /// Constructor for HIADTMFUnlockBeepToneFrequency.
+        /// </summary>
+        public HIADTMFUnlockBeepToneFrequency()
+        {
+            // DTMFUnlockBeepToneLevel finds this adjustment by this name.
+            m_name = "DTMFUnlockBeepToneFrequency";
+
+            m_frequencyFirmwareParameter = Engineering.Firmware.ParamIdentifier._PWMVCNFTELIV1FREQCH;
+            // These parameters are shared with DTMFUnlockBeepToneLevel, so the level and the
+            // frequency write to the same firmware entries.
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.__WMVCNFTELIV1LVLCH0;
+            m_asToneParameter = Engineering.Firmware.ParamIdentifier._PWMVCNFTELI2FREQCH;
+
+            m_speechIndexParameter = Engineering.Firmware.ParamIdentifier._PWMVCNFTELIV2MSGCH;
+            m_speechLevelParameter = ParamIdentifierAcoustic.__WMVCNFTELIV2LVLCH0;
+            m_indicatorLevelAdjustmentName = "DTMFUnlockBeepToneLevel";
+            // With frequencies unsupported, the taper offers no per-frequency choices.
+            m_adjustmentSupportsFrequencies = false;
+            m_positionsForVoice = new List<bool>();
+
+
+            m_memoryTypeID = Engineering.Firmware.Memory.MemoryTypeID.ALGORITHM;
+        }
+
+        /// <summary>
+        /// Sets the performance string for this adjustment object.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            // The taper must be loaded before the performance strings, because they are built from
+            // it.
+            m_taper = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
+
+            // The voice menu synonym is the first performance string, and it is used as the
+            // initial display text.
+            m_performanceStringList = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(Name,
+                                                                                                                                new string[] { ParentInstrument.GetTranslatedSynonym(Synonyms.VoiceMenu) },
+                                                                                                                                Taper);
+            m_performanceString = (string)m_performanceStringList.GetValue(0);
+            m_performanceListFilled = true;
+            // One position or fewer leaves nothing to choose, so the control is disabled.
+            SetEnabled(m_taper.Count > 1);
+
+            // Clearing first stops a repeated parent set from adding extra entries; the list ends
+            // with one false entry per taper position.
+            m_positionsForVoice.Clear();
+
+            for (int i = 0; i < m_taper.Count; i++)
+            {
+                m_positionsForVoice.Add(false);
+            }
+        }
+        #endregion Constructor
+
+        #region Protected Functions
+        /// <summary>
+        /// Always returns a new array, so callers may change it without side effects.
+        /// </summary>
+        public virtual int[] GetWarbleToneFrequencies()
+        {
+            int[] warbleToneFrequencies = { 500, 800, 1000 };
+            return warbleToneFrequencies;
+        }
+
+        #endregion Protected Functions
+
+    }
+}

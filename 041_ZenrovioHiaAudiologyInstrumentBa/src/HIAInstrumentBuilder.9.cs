@@ -1,0 +1,434 @@
+using System.Globalization;
+using log4net;
+using Zenrovio.Hia.Audiology.Data;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Instrument;
+
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
+{
+	public abstract partial class HIAInstrumentBuilder : ICachingInstrumentBuilder
+	{
+		/// <summary>
+		/// Builds one channel of a memory and attaches the per-channel adjustments the builder
+		/// returns; each factory may return null, and a null adjustment is simply not added.
+		/// </summary>
+		protected virtual IChannel CreateChannelAndFill(AudiologyInstrumentConfig audiologyInstrumentConfig, IMemory parentMemory, int channelIndex)
+		{
+			HIAChannel hiaChannel = CreateChannel(parentMemory.ParentInstrument);
+			hiaChannel.SetParentMemory(parentMemory);
+			// The channel's frequency bounds come from its index, so channelIndex must lie within
+			// the range GetChannelFrequencies accepts.
+			GetChannelFrequencies(channelIndex, out var lowerBoundFrequency, out var upperBoundFrequency);
+			hiaChannel.SetChannelIndex(channelIndex);
+			hiaChannel.SetFrequencies(lowerBoundFrequency, upperBoundFrequency);
+			hiaChannel.ChannelFrequencies = CrossoverFrequencies;
+			// DSP channels are refreshed only after the index, bounds and crossover set are in
+			// place, because all three feed that refresh.
+			hiaChannel.RefreshDSPChannels();
+			HIAMaxOutputAdjustment hIAMaxOutputAdjustment = CreateMaxOutputAdjustment();
+			if (hIAMaxOutputAdjustment != null)
+			{
+				hIAMaxOutputAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add((hIAMaxOutputAdjustment).Name, hIAMaxOutputAdjustment);
+			}
+			HIALowThresholdAdjustment hIALowThresholdAdjustment = CreateLowThreshholdAdjustment(parentMemory.ParentInstrument);
+			if (hIALowThresholdAdjustment != null)
+			{
+				hIALowThresholdAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(hIALowThresholdAdjustment.Name, hIALowThresholdAdjustment);
+			}
+			HIAGSoftAdjustment hIAGSoftAdjustment = CreateGSoftAdjustment(parentMemory.ParentInstrument.Definition);
+			if (hIAGSoftAdjustment != null)
+			{
+				hIAGSoftAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(hIAGSoftAdjustment.Name, hIAGSoftAdjustment);
+			}
+			HIAGAverageAdjustment hIAGAverageAdjustment = CreateGAverageAdjustment(parentMemory.ParentInstrument.Definition);
+			if (hIAGAverageAdjustment != null)
+			{
+				hIAGAverageAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(hIAGAverageAdjustment.Name, hIAGAverageAdjustment);
+			}
+			HIAGLoudAdjustment hIAGLoudAdjustment = CreateGLoudAdjustment(parentMemory.ParentInstrument.Definition);
+			if (hIAGLoudAdjustment != null)
+			{
+				hIAGLoudAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(hIAGLoudAdjustment.Name, hIAGLoudAdjustment);
+			}
+			// The combined loud/soft adjustment needs both GSoft and GLoud; the max-output variant
+			// additionally needs MaxOutput, so it exists only when all three were created.
+			if (hIAGSoftAdjustment != null && hIAGLoudAdjustment != null)
+			{
+				LoudSoftPushableCombinedAdjustment loudSoftPushableCombinedAdjustment = new LoudSoftPushableCombinedAdjustment(hIAGLoudAdjustment, hIAGSoftAdjustment, hiaChannel);
+				hiaChannel.MultiAdjustments.Add(loudSoftPushableCombinedAdjustment.Name, loudSoftPushableCombinedAdjustment);
+				if (hIAMaxOutputAdjustment != null)
+				{
+					MaxOutputLoudSoftPushableCombinedAdjustment maxOutputLoudSoftPushableCombinedAdjustment = new MaxOutputLoudSoftPushableCombinedAdjustment(hIAMaxOutputAdjustment, hIAGLoudAdjustment, hIAGSoftAdjustment, hiaChannel);
+					hiaChannel.MultiAdjustments.Add(((MultiAdjustmentBase)maxOutputLoudSoftPushableCombinedAdjustment).Name, maxOutputLoudSoftPushableCombinedAdjustment);
+				}
+			}
+			return hiaChannel;
+		}
+
+		private void CreateMemoryObjects(AudiologyInstrumentConfig audiologyInstrumentConfig, HIAInstrument hiaInstrument)
+		{
+			int num = hiaInstrument.NumberOfMemories(false);
+			for (int i = 0; i < num; i++)
+			{
+				IMemory item = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, i, isCustom: false, isAutoStreaming: false, visibility: true);
+				hiaInstrument.Memories.Add(item);
+			}
+			// Only a four-memory instrument gets extra memories appended after the normal ones;
+			// their indices start at num (4), so they never overlap the visible memories 0..3.
+			if (num == 4)
+			{
+				// Auto-streaming memory is added as a visible fifth memory only when there is no
+				// custom memory; with a custom memory the streaming memory shifts to index num +
+				// 1.
+				if (!hiaInstrument.Has(AudiologyFeature.SupportsCustomMemory) && hiaInstrument.Has(AudiologyFeature.SupportsAutoStreamingMemory))
+				{
+					IMemory item2 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num, isCustom: false, isAutoStreaming: true, visibility: true);
+					hiaInstrument.Memories.Add(item2);
+				}
+				else if (hiaInstrument.Has(AudiologyFeature.SupportsCustomMemory))
+				{
+					// The custom memory takes index num and is kept out of Memories, so it is
+					// built but not shown as a selectable memory.
+					IMemory item3 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num, isCustom: true, isAutoStreaming: false, visibility: false);
+					hiaInstrument.NonVisibleMemories.Add(item3);
+					if (hiaInstrument.Has(AudiologyFeature.SupportsAutoStreamingMemory) || hiaInstrument.Has(AudiologyFeature.SupportsMusicMemory))
+					{
+						item3 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num + 1, isCustom: false, isAutoStreaming: true, visibility: true);
+						// The memory at num + 1 is marked as a Music environment in the fitting
+						// MDA, also when it was created because of SupportsMusicMemory alone.
+						hiaInstrument.FittingMDA.SetMemoryEnvironment(num + 1, MemoryEnvironment.Music);
+						hiaInstrument.Memories.Add(item3);
+					}
+				}
+				else if (hiaInstrument.Has(AudiologyFeature.SupportsMusicMemory))
+				{
+					// For the Livio Lite family the hidden music memory sits one slot later (index
+					// 5 instead of 4); otherwise it uses index 4.
+					var offset = hiaInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsLivioLiteProductFamily() ? 1 : 0;
+					var item4 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num + offset, isCustom: false, isAutoStreaming: true, visibility: false);
+					hiaInstrument.NonVisibleMemories.Add(item4);
+				}
+				// Runs after all four-memory branches, so an instrument with SupportsStreaming but
+				// without SupportsAutoStreamingMemory fails here even though its memories are
+				// already added.
+				if (hiaInstrument.Has(AudiologyFeature.SupportsStreaming) && !hiaInstrument.Has(AudiologyFeature.SupportsAutoStreamingMemory))
+				{
+					throw new AudiologyException("We don't support products that have AutoStreaming but do not expose it.");
+				}
+			}
+			else if (num == 2 && hiaInstrument.Has(AudiologyFeature.SupportsMusicMemory))
+			{
+				// A two-memory instrument with music support places its hidden music memory at
+				// fixed index 4, not at num, leaving indices 2 and 3 unused.
+				IMemory item5 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, 4, isCustom: false, isAutoStreaming: true, visibility: false);
+				hiaInstrument.NonVisibleMemories.Add(item5);
+			}
+			// Manufacturing memories are created only when the identity MDA is the V1 type, at
+			// least version 1.3, and the aid is in the Assembled state; any other case returns
+			// with just the memories above.
+			if (!(hiaInstrument.IdentityMDA is IAudiologyIdentityMdaV1 audiologyIdentityMdaV) || !audiologyIdentityMdaV.IsMinimumVersion(1, 3) || audiologyIdentityMdaV.AidState != AidStateEnum.Assembled)
+			{
+				return;
+			}
+			CreateMemoriesForManufacturing(hiaInstrument);
+		}
+
+		/// <summary>
+		/// Creates one memory with its channels, memory adjustments, bands and quick-fit groups.
+		/// Channels are created first because the GSoft/GLoud grouping at the end reads them back.
+		/// </summary>
+		protected virtual IMemory CreateMemoryAndFill(AudiologyInstrumentConfig audiologyInstrumentConfig, IAudiologyInstrument parentInstrument, int memoryIndex, bool isCustom = false, bool isAutoStreaming = false, bool visibility = true)
+		{
+			// Stored in a field, so the last instrument passed here is what later builder calls
+			// see.
+			parentHiaInstrument = (HIAInstrument)parentInstrument;
+			HIAMemory memory = CreateMemory(parentHiaInstrument);
+			memory.SetParentInstrument(parentInstrument);
+			memory.SetMemoryIndex(memoryIndex);
+			memory.SetIsCustomMemory(isCustom);
+			memory.SetIsAutoStreamingMemory(isAutoStreaming);
+			memory.SetVisibility(visibility);
+			MemoryAdjustments adjustments = memory.Adjustments;
+			for (int j = 0; j < parentInstrument.Definition.ChannelCount; j++)
+			{
+				memory.Channels.Add(CreateChannelAndFill(audiologyInstrumentConfig, memory, j));
+			}
+			// The virtual volume control adjustment is added only when the circuit has neither Ric
+			// nor UsesVirtualVolumeControl.
+			if (!parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Ric) && !parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesVirtualVolumeControl))
+			{
+				AddMemoryAdjustment(CreateVirtualVolumeControlAdjustment((Style)(audiologyInstrumentConfig.StyleID)), memory);
+			}
+			AddMemoryAdjustment(CreateFeedBackAdjustment(parentInstrument), memory);
+			// Direct audio input is offered for RIC shells except style 14, and for non-RIC shells
+			// without directionality, but never for the ReICBTE or NickelLite groups.
+			if (((audiologyInstrumentConfig.ShellCode == ShellCode.Ric && audiologyInstrumentConfig.StyleID != 14) || (audiologyInstrumentConfig.ShellCode != ShellCode.Ric && !parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesDirectionality))) && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.ReICBTE && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.NickelLite)
+			{
+				HIADirectAudioInputAdjustment hIADirectAudioInputAdjustment = CreateDirectAudioInputAdjustment(parentInstrument);
+				if (hIADirectAudioInputAdjustment != null)
+				{
+					hIADirectAudioInputAdjustment.SetParentMemory(memory);
+					adjustments.Add(hIADirectAudioInputAdjustment.Name, hIADirectAudioInputAdjustment);
+					EngineeringInstrument engineeringInstrument = parentHiaInstrument.EngineeringInstrument;
+					// The DAI mode is read only if the firmware defines that parameter for this
+					// memory; otherwise the adjustment keeps its default enabled state.
+					if (engineeringInstrument.FirmwareData.ParamExists(memoryIndex.GetFirmwareMemory(), ParamIdentifier.DAIMode))
+					{
+						switch ((DAIType)engineeringInstrument.GetDAIModeParamValue(memoryIndex.GetFirmwareMemory(), ParamIdentifier.DAIMode))
+						{
+							// None and Auto leave the adjustment enabled; On and Off disable it.
+							// Unknown values change nothing.
+							case DAIType.None:
+								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: true);
+								break;
+							case DAIType.Auto:
+								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: true);
+								break;
+							case DAIType.On:
+								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: false);
+								break;
+							case DAIType.Off:
+								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: false);
+								break;
+							default:
+								break;
+						}
+					}
+				}
+			}
+			AddMemoryAdjustment(CreateDirectAudioInputAdvancedAdjustment(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateDynamicAdvantageForDAIAdvAdjustment(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateTelephoneEnabledAdjustment(parentInstrument), memory);
+			bool flag = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Telecoil);
+			bool flag2 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Autocoil);
+			bool flag3 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesATR);
+			bool flag4 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.OpenMi);
+			// OpenMi turns on every coil-related adjustment; Autocoil also turns on ATR, and any
+			// coil feature adds the MT and telecoil mic attenuation adjustments.
+			if (flag || flag4)
+			{
+				AddMemoryAdjustment(CreateTelecoilEnabledAdjustment(), memory);
+			}
+			if (flag2 || flag4)
+			{
+				AddMemoryAdjustment(CreateAutocoilEnabledAdjustment(), memory);
+			}
+			if (flag3 || flag4 || flag2)
+			{
+				AddMemoryAdjustment(CreateATREnabledAdjustment(), memory);
+			}
+			if (flag || flag2 || flag4)
+			{
+				AddMemoryAdjustment(CreateEnableMTAdjustment(), memory);
+				AddMemoryAdjustment(CreateTelecoilMicAttenuationAdjustment(), memory);
+			}
+			if (parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesDirectionality) || parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesDirectionalityPlus))
+			{
+				AddMemoryAdjustment(CreateDirectionalAdjustment(parentInstrument.Definition), memory);
+				// A fixed-directional instrument gets the directional adjustment but no
+				// low-frequency roll-off.
+				if (!parentHiaInstrument.IsFixedDirectional)
+				{
+					AddMemoryAdjustment(CreateDirLowFreqRollOffAdjustment(parentInstrument), memory);
+				}
+			}
+			AddMemoryAdjustment(CreateEarToEarOverrideAdjustment(parentInstrument), memory);
+			HIAExpansionAdjustment hIAExpansionAdjustment = CreateExpansionAdjustment();
+			if (hIAExpansionAdjustment != null)
+			{
+				hIAExpansionAdjustment.SetParentMemory(memory);
+				adjustments.Add(hIAExpansionAdjustment.Name, hIAExpansionAdjustment);
+			}
+			HIAExpansionAdjustment hIAQuietGainReduction = CreateQuietGainReduction();
+			if (hIAQuietGainReduction != null)
+			{
+				hIAQuietGainReduction.SetParentMemory(memory);
+				adjustments.Add(hIAQuietGainReduction.Name, hIAQuietGainReduction);
+			}
+			// Both are added before this check, so a product that creates both fails only after
+			// the memory already holds both adjustments.
+			if (hIAExpansionAdjustment != null && hIAQuietGainReduction != null)
+			{
+				throw new AudiologyException("This product is trying to create both the Expansion adjustment and the QuietGainReduction adjustment.  Only one is allowed.");
+			}
+			AddMemoryAdjustment(CreateNoiseMgmtAdjustment(), memory);
+			AddMemoryAdjustment(CreateOtherSpeechGainReduction(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateFrequencyTranslationEnabledAdjustment(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateFrequencyTranslationGainAdjustment(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateFrequencyTranslationRangeAdjustment(parentInstrument.Definition), memory);
+			memory.OnSetFrequencyTranslation(CreateFrequencyTranslation(parentInstrument,memory.MemoryIndex));
+			AddMemoryAdjustment(CreateSpatialHearingEnabledAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateNaturalEarEnabledAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateHIATieGSoftAndGAverageTogetherEnableAdjustment(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateMusicAdaptationAdjustment(), memory);
+			AddMemoryAdjustment(CreateNoiseOnlyGainReduction(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateThresholdSpectrumTypeAdjustment(), memory);
+			AddMemoryAdjustment(CreateThresholdLowFrequencyFlatAdjustment(), memory);
+			AddMemoryAdjustment(CreateThresholdHighFrequencyFlatAdjustment(), memory);
+			AddMemoryAdjustment(CreateHIAWindNoiseGainReductionAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateHIAMachineNoiseGainReductionAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateHIAOwnSpeechGainReductionAdjustment(), memory);
+			AddMemoryAdjustment(CreateLowThreshholdPresetAdjustment(parentHiaInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateLowThreshholdPresetsActiveAdjustment(parentHiaInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateHIASingleMicNoiseReductionAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateMonauralNoiseReductionAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateBinauralNoiseReductionEnabledAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateTransientNoiseReductionAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateAudioStreamingOverrideEnabled(parentInstrument), memory);
+			AddMemoryAdjustment(CreateAudioStreamingMicrophoneEnabledPerMemory(parentInstrument), memory);
+			AddMemoryAdjustment(CreateDirectionalityPlusAdjustment(parentInstrument.Definition), memory);
+			AddMemoryAdjustment(CreateE2EPhoneStreamingModeAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateE2EPhoneStreamingMicGainAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateHIAFBCSensitivityAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateHIAFBCMidFrequencyManagementAdjustment(parentInstrument), memory);
+			AddMemoryAdjustment(CreateMusicMECOEnableAdjustment(parentInstrument.Definition), memory);
+			// CROS/BiCROS is offered only when the firmware defines LoopBackMode for this memory.
+			if (parentHiaInstrument.GetParamDefinition(memoryIndex.GetFirmwareMemory(),ParamIdentifier.LoopBackMode) != null)
+			{
+				AddMemoryAdjustment(CreateCrosBiCrosAdjustment(parentInstrument), memory);
+			}
+			HIAOverallMaxOutputMultiAdjustment overallMaxOutputMultiAdjustment = CreateOverallMaxOutputMultiAdjustment(memory);
+			AddMultiMemoryAdjustment(overallMaxOutputMultiAdjustment, memory);
+			MultiAdjustmentBase multiAdjustment = AddMultiMemoryAdjustment(CreateOverallGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase multiAdjustment2 = AddMultiMemoryAdjustment(CreateLowFreqGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase multiAdjustment3 = AddMultiMemoryAdjustment(CreateHighFreqGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase multiAdjustment4 = AddMultiMemoryAdjustment(CreateUltraLowFreqGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase multiAdjustment5 = AddMultiMemoryAdjustment(CreateGainForLoudMusicMultiAdjustment(memory), memory);
+			MultiAdjustmentBase multiAdjustment6 = AddMultiMemoryAdjustment(CreateGainForSoftMusicMultiAdjustment(memory), memory);
+			MusicQuickFitAdjustmentBase multiAdjustment7 = CreateBassMusicEqMultiAdjustment(memory);
+			AddMultiMemoryAdjustment(multiAdjustment7, memory);
+			MusicQuickFitAdjustmentBase multiAdjustment8 = CreateMidMusicEqMultiAdjustment(memory);
+			AddMultiMemoryAdjustment(multiAdjustment8, memory);
+			MusicQuickFitAdjustmentBase multiAdjustment9 = CreateTrebleMusicEqMultiAdjustment(memory);
+			AddMultiMemoryAdjustment(multiAdjustment9, memory);
+			// The max-output hook runs only when that multi-adjustment was created.
+			if (overallMaxOutputMultiAdjustment != null)
+			{
+				OnAddOverallMaxOutputMultiAdjustments(overallMaxOutputMultiAdjustment, memory);
+			}
+			int bandCount = parentInstrument.Definition.BandCount;
+			for (int i = 0; i < bandCount; i++)
+			{
+				HIABandAdjustment hIABandAdjustment = CreateBandAdjustment(i, parentInstrument.Definition);
+				if (hIABandAdjustment != null)
+				{
+					Band band = CreateBand(i, hIABandAdjustment, memory);
+					memory.Bands.Add(band);
+					hIABandAdjustment.SetFrequency(band.DisplayFrequency);
+					// Grouping prefers the band's quick-fit adjustment and falls back to the raw
+					// band adjustment; the ultra-low group always uses the raw one.
+					IPositionAdjustment positionAdjustment = band.QuickFitAdjustment ?? band.Adjustment;
+					// Each band goes to exactly one of the low or high frequency groups, split by
+					// its lower edge; a band starting at the separation frequency counts as high.
+					if (band.LowFrequency < QuickFitLowHighSeparationFrequency)
+					{
+						multiAdjustment2?.Adjustments.Add(hIABandAdjustment.Name, positionAdjustment);
+					}
+					else
+					{
+						multiAdjustment3?.Adjustments.Add(hIABandAdjustment.Name, positionAdjustment);
+					}
+					// Bands up to and including UltraLowFeqLastBandIndex also join the ultra-low
+					// group, so they sit in two groups at once.
+					if (band.BandIndex <= UltraLowFeqLastBandIndex)
+					{
+						multiAdjustment4?.Adjustments.Add(hIABandAdjustment.Name, band.Adjustment);
+					}
+					// Every created band joins the overall gain group; a band whose factory
+					// returns null is skipped and leaves a gap in the band indices.
+					multiAdjustment?.Adjustments.Add(hIABandAdjustment.Name, positionAdjustment);
+					hIABandAdjustment.SetParentMemory(memory);
+					adjustments.Add(hIABandAdjustment.Name, hIABandAdjustment);
+				}
+			}
+			// Music EQ settings are loaded only after all bands exist, since the bass, mid and
+			// treble groups refer to the memory's bands.
+			var musicEqData = new MusicQuickFitData();
+			musicEqData.LoadQuickFitControlsSettings(memory, multiAdjustment7, "Bass");
+			musicEqData.LoadQuickFitControlsSettings(memory, multiAdjustment8, "Mid");
+			musicEqData.LoadQuickFitControlsSettings(memory, multiAdjustment9, "Treble");
+			var channelIndex = 0;
+			foreach (var hiaChannel in memory.Channels)
+			{
+				// Keys are suffixed with the channel index, for example "GSoft#0", "GSoft#1",
+				// because every channel uses the same adjustment name and a group needs unique
+				// keys.
+				var gsoftAdjustment = hiaChannel.Adjustments["GSoft"];
+				var gloudAdjustment = hiaChannel.Adjustments["GLoud"];
+				if (multiAdjustment6 != null && gsoftAdjustment != null)
+				{
+					multiAdjustment6.Adjustments.Add(gsoftAdjustment.Name + "#" + channelIndex.ToString(CultureInfo.InvariantCulture), gsoftAdjustment);
+				}
+				if (multiAdjustment5 != null && gloudAdjustment != null)
+				{
+					multiAdjustment5.Adjustments.Add(gloudAdjustment.Name + "#" + channelIndex.ToString(CultureInfo.InvariantCulture), gloudAdjustment);
+				}
+				channelIndex++;
+			}
+			memory.SetDirectionalityManager(CreateDirectionalityManager(parentInstrument, memory));
+			return memory;
+		}
+
+		/// <summary>
+		/// Builds the instrument model from configuration, identity and the engineering instrument;
+		/// innerInstrument is expected to be an EngineeringInstrument, as its firmware data is read
+		/// straight away.
+		/// </summary>
+		protected virtual IAudiologyInstrument CreateInstrumentAndFill(AudiologyInstrumentConfig audiologyInstrumentConfig, IAudiologyIdentityMda identity, object innerInstrument)
+		{
+			HIABuilderAdapter modelAdaptor = new HIABuilderAdapter();
+			EngineeringInstrument engineeringInstrument = innerInstrument as EngineeringInstrument;
+			var catalog = new AudiologyDataFactory().Create("IAudiologyGeneralData") as IAudiologyGeneralData;
+			// With no general-data catalog the edition falls back to 0.
+			var catalogEdition = (Catalog)(catalog?.GetCatalogEditionFromProductLineInclude(audiologyInstrumentConfig.ProductLineIncludeID) ?? 0);
+
+			AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, new HiaFirmwareConfiguration(engineeringInstrument.FirmwareData.FirmwareConfig), new CircuitDefinition(ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalogEdition);
+			HIAInstrument hIAInstrument = CreateInstrumentObject(definition);
+			hIAInstrument.TaperLookup = GetTaperLookup();
+			hIAInstrument.Model.FrequencySetProvider = CreateFrequencySetProvider();
+			hIAInstrument.InstrumentBuilder = this;
+			modelAdaptor.SetEngineeringInstrument(hIAInstrument, engineeringInstrument, GetModelAdaptor(hIAInstrument));
+			SetConfigAndMDA(hIAInstrument, identity, audiologyInstrumentConfig, engineeringInstrument);
+			IFittingMdaV1 fittingMda = hIAInstrument.FittingMDA;
+			// While a firmware upgrade is in any state other than NotApplicable, Renegade or
+			// Failed, only a single bare memory is built and no parameters are loaded.
+			if (fittingMda != null && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.NotApplicable && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.Renegade && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.Failed)
+			{
+				HIAMemory memory = CreateMemory(hIAInstrument);
+				memory.SetParentInstrument(hIAInstrument);
+				hIAInstrument.Memories.Add(memory);
+				return hIAInstrument;
+			}
+			// The vent and plumbing item is set before the parameters load and again after, so the
+			// model matches the MDA on both sides of the load.
+			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(fillVent: false);
+			// Memory block change events stay suspended during parameter loading so each written
+			// value does not raise its own event; the resume below must follow every load.
+			engineeringInstrument.SuspendMemoryBlockDataChangedEvent();
+			if (!m_skipLoadCreationParametersForUnitTests)
+			{
+				LoadCreationParameters(engineeringInstrument, audiologyInstrumentConfig);
+			}
+			else
+			{
+				// Unit tests skip the full creation parameters and load only the DFOG parameters.
+				LoadDFOGParameters(engineeringInstrument, audiologyInstrumentConfig);
+			}
+			engineeringInstrument.ResumeMemoryBlockDataChangedEvent();
+			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(fillVent: false);
+			ReflectInnerInstrument(audiologyInstrumentConfig, hIAInstrument, releaseDataCatalogs: false, releaseModelingData: false);
+			return hIAInstrument;
+		}
+	}
+}

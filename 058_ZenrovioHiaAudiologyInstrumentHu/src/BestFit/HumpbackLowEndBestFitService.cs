@@ -1,0 +1,13 @@
+using System.Reflection;
+using Zenrovio.Hia.Audiology.Instrument.RenoRIC.BestFit;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Humpback.BestFit
+{
+    /// <summary>
+    /// This class is responsible for creating best fit services for Humpback low end Simulator
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class HumpbackLowEndBestFitService : RenoRIC400BestFitService
+    {
+    }
+}

@@ -1,0 +1,74 @@
+using System.IO.Compression;
+using Microsoft.Win32;
+using OCL = OpenNETCF.Collections;
+
+using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
+
+using Zenrovio.ModuleInterfaces;
+
+using InspireHPBC = Zenrovio.Inspire.OfficeSystem.HearingProducts.BehindTheCanal;
+using InspireHPBTE = Zenrovio.Inspire.OfficeSystem.HearingProducts.BehindTheEar;
+using InspireHPCustomAcoustics = Zenrovio.Inspire.OfficeSystem.HearingProducts.CustomAcoustics;
+using InspireHPITC = Zenrovio.Inspire.OfficeSystem.HearingProducts.InTheCanal;
+using InspireHPITE = Zenrovio.Inspire.OfficeSystem.HearingProducts.InTheEar;
+using InspireHPMonitoredTDH = Zenrovio.Inspire.OfficeSystem.HearingProducts.MonitoredTDH;
+using InspireHPUnilateralCore = Zenrovio.Inspire.OfficeSystem.HearingProducts.UnilateralCore;
+using InspireHPMolds = Zenrovio.Inspire.OfficeSystem.HearingProducts.Molds;
+using Zenrovio.Inspire.OfficeSystem.Interfaces;
+using Zenrovio.Framework.Help;
+using Zenrovio.Inspire.OfficeSystem.Interfaces.HearingDevices;
+using Zenrovio.Models;
+
+namespace Zenrovio.Inspire.OfficeSystem.ProHearNet
+{
+	/// <summary>
+	/// Implements an ProHearNetAudiogram object.  This object is derived from the 
+	/// OfficeSystemAudiogram class, with members overridden as neccessary to retrieve 
+	/// and save the audiogram as required by ProHear.NET
+	/// </summary>
+	internal class ProHearNetAudiogram : OfficeSystemAudiogram
+	{
+		#region ** Class Data **
+
+		#endregion
+		#region ** Instance Data **
+
+		#endregion
+		#region ** Constructors **
+
+		//----------------------------------------------------------------------------
+		// Internal constructor, called from other classes in same DLL
+		
+		public ProHearNetAudiogram() : base()
+		{
+			// The constructor loads data right away, so creating one needs
+			// ProHearNetLibrary.Instance and a current client with a proxy.
+			Fetch();
+		}
+		#endregion
+		#region ** Properties **
+		#endregion
+		#region ** Class Methods **
+
+		#endregion
+		#region ** Instance Methods **
+		//----------------------------------------------------------------------------
+		// Initialize - member initialization
+
+		protected override void Initialize()
+		{
+			base.Initialize ();
+		}
+
+		//----------------------------------------------------------------------------
+		// Fetch  - Get the latest audiogram from the ProHear.NET database.
+		public override void Fetch()
+		{
+			// Clears the fields through the base version before loading, so a second Fetch does
+			// not keep values from the first.
+			base.Initialize ();
+			ProHearNetLibrary.Instance.GetLatestAudiogram(this);
+		}
+		#endregion
+	}
+}

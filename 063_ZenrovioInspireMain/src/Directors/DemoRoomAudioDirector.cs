@@ -1,0 +1,13 @@
+namespace Zenrovio.Inspire.Main.Directors
+{
+    /// <summary>
+    /// Empty class with no members beyond a default constructor.
+    /// </summary>
+    public class DemoRoomAudioDirector
+    {
+        public DemoRoomAudioDirector()
+        { 
+        
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Zenrovio.Inspire.Framework.GlobalResources;
+using Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf;
+
+namespace Zenrovio.Inspire.Main
+{
+    /// <summary>
+    /// Opens preferences on the General tab.
+    /// </summary>
+    public class MenuItem_Preferences_General : MenuItem_Preferences
+    {
+        public override string DisplayString()
+        {
+            return GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.General);
+        }
+
+        protected override UserPreferenceTab ActiveTab
+        {
+            get { return UserPreferenceTab.General; }
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System.Windows;
+
+using Zenrovio.Inspire.Framework.MVC;
+using Zenrovio.Inspire.Main.Directors;
+using Zenrovio.Inspire.GlobalViews.WPF.GetStarted;
+using Zenrovio.Inspire.GlobalViews.WPF.Toast;
+
+namespace Zenrovio.Inspire.Main
+{
+    /// <summary>
+    /// A view of welcome screen.
+    /// </summary>
+    public class WelcomeView : AbstractView<WelcomeModel, WelcomeController, WelcomeViewType>, IWelcomeView, IDirector
+    {
+        private GetStartedView _GetStartedView;
+        private GetStartedViewModel _GetStartedViewModel;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="WelcomeView"/> class.
+        /// </summary>
+        /// <param name="controller">The controller.</param>
+        public WelcomeView(WelcomeController controller)
+            : base(controller, WelcomeViewType.Welcome)
+        {
+        }
+
+        /// <summary>
+        /// Determines whether the view is the specified type of view.
+        /// </summary>
+        /// <param name="type">Type of view in question.</param>
+        /// <returns>True if the view is the specified type.</returns>
+        public override bool IsViewType(object type)
+        {
+            // Also answers true for the GetStarted fitting type, so checks for that screen match
+            // this view.
+            return type is WelcomeViewType && (WelcomeViewType) type == WelcomeViewType.Welcome || 
+                type is FittingViewType && (FittingViewType)type == FittingViewType.GetStarted;
+        }
+
+        /// <summary>
+        /// Gets the communications view model.
+        /// </summary>
+        /// <returns></returns>
+        public static CommunicationsViewModel GetCommunicationsViewModel()
+        {
+            CommunicationsViewModel result = null;
+            // Returns null when the current communications view is missing or is not a
+            // CommunicationsView.
+            CommunicationsView communicationsView = AppController.Instance.CommunicationsController.CurrentView as CommunicationsView;
+            if(communicationsView != null)
+            {
+                result = communicationsView.CommunicationsViewModel;               
+            }
+            return result;
+        }
+
+        public void Show(IView oldView)
+        {
+            CommunicationsViewModel communicationsVwMdl = GetCommunicationsViewModel();
+
+            // The WPF view and its model are created once and reused on later Show calls.
+            if (_GetStartedView == null)
+            {
+                _GetStartedView = new GetStartedView();
+                _GetStartedViewModel = new GetStartedViewModel(communicationsVwMdl);
+                _GetStartedView.DataContext = _GetStartedViewModel;               
+            }
+            // Throws when no communications view model is found, because the result is not checked
+            // for null.
+            ConnectionTaskViewModel ctVwModel = communicationsVwMdl.ConnectionTaskViewModel;    
+            ctVwModel.QuickConnectSelectCommand.Execute(null);
+            _GetStartedViewModel.IsActive = true;
+            InspireView.AddContent(_GetStartedView);
+          
+        }
+
+        public void Hide(IView newView)
+        {           
+            // Assumes Show already ran, since the view model is created only there.
+            InspireView.RemoveContent(_GetStartedView);
+            _GetStartedViewModel.IsActive = false;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace InspireUpdaterLogic
+{
+    public interface IUpdater
+    {
+        int StartUpdateProcess();
+    }
+}

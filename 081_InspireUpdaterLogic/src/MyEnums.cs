@@ -1,0 +1,12 @@
+namespace InspireUpdaterLogic
+{
+    public class MyEnums
+    {
+        public enum UpdateState
+        {
+            NeedsDownloading,
+            Downloaded,
+            Unpacked
+        }
+    }
+}

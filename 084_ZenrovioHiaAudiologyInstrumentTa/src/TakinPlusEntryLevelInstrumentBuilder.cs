@@ -1,0 +1,26 @@
+namespace Zenrovio.Hia.Audiology.Instrument.TakinPlus
+{
+    using System.Reflection;
+
+    using Zenrovio.Hia.Audiology.Instrument.RhinoPlus;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+    /// <summary>
+    /// Every setting comes from the RhinoPlus entry-level builder. Only the taper lookup is
+    /// replaced, so this tier is recognised under its own model name.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class TakinPlusEntryLevelInstrumentBuilder : RhinoPlusEntryLevelInstrumentBuilder
+    {
+        /// <summary>
+        /// Gets Taper lookup which obtains the HIA model in its internal structure
+        /// </summary>
+        /// <returns>Takin plus entry level taper lookup instance</returns>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            // Each call creates a new lookup. It adds nothing to its RhinoPlus parent, so fitting
+            // behaviour stays the same.
+            return new TakinPlusEntryLevelTaperLookup();
+        }
+    }
+}

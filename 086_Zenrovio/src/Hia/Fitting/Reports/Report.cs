@@ -1,0 +1,17 @@
+namespace Zenrovio.Hia.Fitting.Reports
+{
+    /// <summary>
+    /// Identifies the kinds of report that can be produced.
+    /// </summary>
+    public enum Report
+    {
+        OrderReport,
+        FittingReport,
+        DataLogReport,
+        VerificationReport,
+        HearingLossSimulatorReport,
+        LifestyleReport,
+        PatientAdjustmentReport,
+        AudiogramReport
+    }
+}

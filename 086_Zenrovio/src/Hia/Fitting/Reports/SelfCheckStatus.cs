@@ -1,0 +1,15 @@
+namespace Zenrovio.Hia.Fitting.Reports
+{
+    /// <summary>
+    /// Result states of the instrument self check.
+    /// </summary>
+    public enum SelfCheckStatus
+    {
+        Unavailable,
+        NoBaselineExists,
+        BaselineExistsButNoResults,
+        Pass,
+        Fail,
+        Active
+    }
+}

@@ -1,0 +1,18 @@
+namespace Zenrovio.Framework
+{
+	/// <summary>
+	/// This enum defines how a firmware definition is given.
+	/// </summary>
+	public enum FirmwareDefinitionType
+	{
+		/// <summary>
+		/// This value indicates that a single firmware definition is given.
+		/// </summary>
+		FirmwareDefinition = 0,
+
+		/// <summary>
+		/// This value indicates that a raw definition is given.
+		/// </summary>
+		FirmwareData = 1
+	}
+}

@@ -1,0 +1,16 @@
+namespace Zenrovio.Dormerex.Engineering.Instrument
+{	
+	/// <summary>
+	/// An empty part type that holds no data.
+	/// </summary>
+	public class Microphone
+    {
+
+
+        public Microphone()
+        {
+
+        }
+    } // Microphone
+
+} // Engineering.Instrument

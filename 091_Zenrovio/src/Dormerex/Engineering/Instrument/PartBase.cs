@@ -1,0 +1,15 @@
+namespace Zenrovio.Dormerex.Engineering.Instrument
+{
+    /// <summary>
+    /// Implements IPart but adds no members or state.
+    /// </summary>
+    public class PartBase: IPart
+    {
+
+        public PartBase()
+        {
+
+        }
+    }// Part
+
+} // Engineering.Instrument

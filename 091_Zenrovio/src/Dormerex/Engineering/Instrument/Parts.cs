@@ -1,0 +1,18 @@
+using System.Collections;
+
+namespace Zenrovio.Dormerex.Engineering.Instrument
+{
+    /// <summary>
+    /// This class represents a collection of Parts
+    /// </summary>
+    public class Parts : CollectionBase
+    {
+        
+        public Parts()
+        {
+        }
+
+
+    } // End Parts
+
+} // Engineering.Instrument

@@ -1,0 +1,17 @@
+namespace Zenrovio.Dormerex.Engineering.Instrument
+{
+    /// <summary>
+    /// An empty part type that holds no data.
+    /// </summary>
+    public class Receiver
+    {
+    
+		public Receiver()
+        {
+        }
+
+
+        
+    } // Receiver
+
+} // Engineering.Instrument

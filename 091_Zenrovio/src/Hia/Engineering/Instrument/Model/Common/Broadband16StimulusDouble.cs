@@ -1,0 +1,279 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+
+namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
+{
+    // Default constructor: all StimulusValues == 0.0
+    // Constructor with user-supplied StimulusValues
+    /// <summary>
+    /// A series of real number values indexed by <see cref="Broadband16"/> frequencies.
+    /// </summary>
+    public sealed class Broadband16StimulusDouble
+    {
+        /// <summary>
+        /// Ordinal set the instance was built for. The copy constructor passes it on, so a copy
+        /// keeps the same index set.
+        /// </summary>
+        private readonly IEnumerable<Broadband16> Indices;
+        /// <summary>
+        /// Values are stored by the integer value of each Broadband16. Operators and the indexer
+        /// address this array directly.
+        /// </summary>
+        internal readonly double[] Data;
+        /// <summary>
+        /// Returns a new instance with default data: 0
+        /// </summary>
+        public static Broadband16StimulusDouble Default => new Broadband16StimulusDouble();
+
+        /// <summary>
+        /// Default constructor: all frequencies == 0.
+        /// </summary>
+        public Broadband16StimulusDouble()
+        {
+            // Uses every defined band, so every slot starts at 0.0.
+            Indices = Enumerator<Broadband16>.Values;
+            Data = new double[Indices.Count()];
+        }
+
+        /// <summary>
+        /// Default constructor: all frequencies == 0.
+        /// </summary>
+        /// <param name="indices">The set of frequencies to include.</param>
+        public Broadband16StimulusDouble(IEnumerable<Broadband16> indices = null)
+        {
+            // A null set falls back to all defined bands. Each supplied index cast to int must be
+            // below the number of supplied indices.
+            Indices = indices ?? Enumerator<Broadband16>.Values;
+            Data = new double[Indices.Count()];
+        }
+
+        /// <summary>
+        /// Constructor with user-supplied data.
+        /// </summary>
+        /// <param name="data">An initializing function for each frequency.</param>
+        /// <param name="indices">The set of frequencies to initialize the 1/3rd octave values for. Default is all defined frequencies.</param>
+        public Broadband16StimulusDouble(Func<Broadband16, double> data, IEnumerable<Broadband16> indices = null) : this(indices ?? Enumerator<Broadband16>.Values)
+        {
+            // Force initializing function evaluation now
+            // Lazy evaluation would likely be unintended, but is a feature if desired
+            foreach (var index in indices ?? Enumerator<Broadband16>.Values) Data[(int)index] = data(index);
+        }
+
+        /// <summary>
+        /// Constructor with user-supplied data.
+        /// </summary>
+        /// <param name="data">An initializing list for each frequency.</param>
+        /// <param name="indices">The set of frequencies to initialize the 1/3rd octave values for. Default is all defined frequencies.</param>
+        public Broadband16StimulusDouble(IList<double> data, IEnumerable<Broadband16> indices = null) : this(i => data[(int)i], indices ?? Enumerator<Broadband16>.Values) { }
+
+        /// <summary>
+        /// Copy constructor.
+        /// </summary>
+        /// <param name="other">The copy target.</param>
+        public Broadband16StimulusDouble(Broadband16StimulusDouble other) : this(i => other.Data[(int)i], other.Indices) { }
+
+        /// <summary>
+        /// Constructor with user-supplied data.
+        /// </summary>
+        /// <param name="data">An initializing list for each frequency.</param>
+        /// <param name="indices">The set of frequencies to initialize the 1/3rd octave values for. Default is all defined frequencies.</param>
+        public Broadband16StimulusDouble(IEnumerable<double> data, IEnumerable<Broadband16> indices = null) : this(data.ToArray(), indices ?? Enumerator<Broadband16>.Values) { }
+
+        // A + B
+        public static Broadband16StimulusDouble operator +(Broadband16StimulusDouble a, Broadband16StimulusDouble b)
+        {
+            // The result always has the full default length. Both operands must therefore hold at
+            // least Enumerator<Broadband16>.Length values.
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] + bData[index];
+            }
+            return output;
+        }
+
+        // a + B
+        public static Broadband16StimulusDouble operator +(double a, Broadband16StimulusDouble b)
+        {
+            // Adds the scalar to every band. For example, 2 + {1, 3} gives {3, 5}.
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = a + bData[index];
+            }
+            return output;
+        }
+
+        // A + b
+        public static Broadband16StimulusDouble operator +(Broadband16StimulusDouble a, double b)
+        {
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] + b;
+            }
+            return output;
+        }
+
+        // A - B
+        public static Broadband16StimulusDouble operator -(Broadband16StimulusDouble a, Broadband16StimulusDouble b)
+        {
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] - bData[index];
+            }
+            return output;
+        }
+
+        // a - B
+        public static Broadband16StimulusDouble operator -(double a, Broadband16StimulusDouble b)
+        {
+            // Subtracts each value from the scalar. For example, 10 - {1, 3} gives {9, 7}.
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = a - bData[index];
+            }
+            return output;
+        }
+
+        // A - b
+        public static Broadband16StimulusDouble operator -(Broadband16StimulusDouble a, double b)
+        {
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] - b;
+            }
+            return output;
+        }
+
+        // A * B
+        public static Broadband16StimulusDouble operator *(Broadband16StimulusDouble a, Broadband16StimulusDouble b)
+        {
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] * bData[index];
+            }
+            return output;
+        }
+
+        // a * B
+        public static Broadband16StimulusDouble operator *(double a, Broadband16StimulusDouble b)
+        {
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = a * bData[index];
+            }
+            return output;
+        }
+
+        // A * b
+        public static Broadband16StimulusDouble operator *(Broadband16StimulusDouble a, double b)
+        {
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] * b;
+            }
+            return output;
+        }
+
+        // A / B
+        public static Broadband16StimulusDouble operator /(Broadband16StimulusDouble a, Broadband16StimulusDouble b)
+        {
+            // Double division follows IEEE rules, so a zero in b gives Infinity or NaN rather than
+            // an exception.
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] / bData[index];
+            }
+            return output;
+        }
+
+        // a / B
+        public static Broadband16StimulusDouble operator /(double a, Broadband16StimulusDouble b)
+        {
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var bData = b.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = a / bData[index];
+            }
+            return output;
+        }
+
+        // A / b
+        public static Broadband16StimulusDouble operator /(Broadband16StimulusDouble a, double b)
+        {
+            // Division by a zero scalar gives Infinity or NaN in every band.
+            var output = new Broadband16StimulusDouble();
+            var outputData = output.Data;
+            var aData = a.Data;
+            for (int index = 0; index < Enumerator<Broadband16>.Length; index++)
+            {
+                outputData[index] = aData[index] / b;
+            }
+            return output;
+        }
+        /// <summary>
+        /// Returns the value associated with the supplied frequency.
+        /// </summary>
+        /// <param name="index">The associated frequency for the desired value.</param>
+        /// <returns>The value associated with the supplied frequency.</returns>
+        public double this[int index]
+        {
+            // Reads and writes the shared array directly. An out-of-range index throws
+            // IndexOutOfRangeException.
+            get { return Data[index]; }
+            set { Data[index] = value; }
+        }
+
+        /// <summary>
+        /// String representation of the internal data.
+        /// </summary>
+        /// <returns>A string representation of the internal data.</returns>
+        public override string ToString()
+        {
+            // Reads Data[0] before the loop, so an instance with no values throws
+            // IndexOutOfRangeException. Invariant culture keeps output the same on every locale.
+            var stringBuilder = new StringBuilder(Data[0].ToString(CultureInfo.InvariantCulture));
+            for (var i = 1; i < Data.Length; i++)
+                stringBuilder.Append(", " + Data[i].ToString(CultureInfo.InvariantCulture));
+            return stringBuilder.ToString();
+        }
+    }
+}

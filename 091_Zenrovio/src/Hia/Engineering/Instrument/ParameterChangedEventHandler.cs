@@ -1,0 +1,11 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Zenrovio.Hia.Engineering.Instrument
+{
+    /// <summary>
+    ///     Represents the method that will handle the ParameterChanged event.<br /></summary>
+    /// <param name="sender">The source of the event.<br /></param>
+    /// <param name="e">A ParameterChangedEventArgs that contains the event data.</param>
+    [SuppressMessage("Microsoft.Interoperability", "CA1407:AvoidDllImportsWithTypesOtherThanStringAndInt32OrIntPtr")]
+    public delegate void ParameterChangedEventHandler(object sender, ParameterChangedEventArgs e);
+}

@@ -1,0 +1,9 @@
+namespace Zenrovio.Hia.Engineering.Instrument.Tatra
+{
+    public enum DirectionalCompensationType
+    {
+        NoCompensation,
+        Partial,
+        Full
+    }
+}

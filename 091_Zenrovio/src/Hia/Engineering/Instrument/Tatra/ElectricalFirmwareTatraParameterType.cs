@@ -1,0 +1,12 @@
+namespace Zenrovio.Hia.Engineering.Instrument.Tatra
+{
+    public enum ElectricalFirmwareTatraParameterType
+    {
+        NotAssigned,
+        List,
+        Double,
+        DoubleMatrix,
+        Integer,
+        HearingAidState
+    }
+}

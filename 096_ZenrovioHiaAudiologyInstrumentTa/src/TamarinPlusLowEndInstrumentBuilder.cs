@@ -1,0 +1,29 @@
+#pragma warning disable 1591
+
+namespace Zenrovio.Hia.Audiology.Instrument.TamarinPlus
+{
+    using System.Reflection;
+    using Zenrovio.Hia.Audiology.Instrument.DataService;
+    using Zenrovio.Hia.Audiology.Instrument.Raccoon.Hydra;
+    using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Split;
+    
+
+    /// <summary>
+    /// Everything but the taper lookup is inherited from the RaccoonPlus low-end builder, so
+    /// changes there also change this tier.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class TamarinPlusLowEndInstrumentBuilder : RaccoonPlusLowEndInstrumentBuilder
+    {
+        /// <summary>
+        /// Each call returns a new lookup instance, never a shared one.
+        /// </summary>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new TamarinPlusLowEndTaperLookup();
+        }
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,19 @@
+#pragma warning disable 1591
+
+namespace Zenrovio.Hia.Audiology.Instrument.TamarinPlus
+{
+    using Zenrovio.Hia.Audiology.Instrument.DataService;
+    using Zenrovio.Hia.Audiology.Instrument.Raccoon.Hydra;
+    using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Split;
+
+    /// <summary>
+    /// Adds nothing, so all taper data comes from the RaccoonPlus low-end lookup; overrides added
+    /// here affect only this tier.
+    /// </summary>
+    public class TamarinPlusLowEndTaperLookup : RaccoonPlusLowEndTaperLookup
+    {
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,24 @@
+using System;
+using System.Xml.Serialization;
+using Zenrovio.nFusionUpdater.Common;
+
+namespace Zenrovio.nFusionUpdater.WindowsService
+{
+	public interface IDownloadManager
+	{
+		bool QueueUpdate(Update update, string destination);
+
+		void StartDownload();
+
+		Guid[] CancelAll();
+
+		void SendDownloadProgress();
+
+		event EventHandler<DownloadStartedEventArgs> DownloadStarted;
+		event EventHandler<DownloadProgressEventArgs> DownloadProgress;
+		event EventHandler<DownloadCompletedEventArgs> DownloadCompleted;
+		event EventHandler<DownloadErrorEventArgs> DownloadError;
+		event EventHandler<DownloadCanceledEventArgs> DownloadCanceled;
+		event EventHandler<AllDownloadsCompleteEventArgs> AllDownloadsComplete;		
+	}
+}

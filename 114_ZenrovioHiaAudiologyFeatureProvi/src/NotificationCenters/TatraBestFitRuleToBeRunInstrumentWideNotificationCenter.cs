@@ -1,0 +1,28 @@
+using System.ComponentModel.Composition;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.FeatureNotification;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
+
+namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.NotificationCenters
+{
+    /// <summary>
+    /// Provides an <see cref="IBestFitRuleToBeRunInstrumentWideNotification"/> for a hearingAid instrument.
+    /// </summary>
+    [Export(typeof(IFeatureNotificationCenter<IBestFitRuleToBeRunInstrumentWideNotification>))]
+    internal class TatraBestFitRuleToBeRunInstrumentWideNotificationCenter : FeatureNotificationCenter<IBestFitRuleToBeRunInstrumentWideNotification>
+    {
+        #region Constructor
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="TatraBestFitRuleToBeRunInstrumentWideNotificationCenter"/> class.
+        /// </summary>
+        /// <param name="instrument">The instrument.</param>
+        [ImportingConstructor]
+        public TatraBestFitRuleToBeRunInstrumentWideNotificationCenter(TatraInstrument instrument)
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+namespace Zenrovio.Inspire.Cloud.Remoting
+{
+    /// <summary>
+    /// Undefined is first, so a default or unset value never reads as Success.
+    /// </summary>
+    public enum CloudServiceCallResult
+    {
+        Undefined,
+        HTTPCommunicationsError,
+        AuthorizationError,
+        NotLoggedIn,
+        ActionNoLongerValid,
+        Success
+    }
+}

@@ -1,0 +1,14 @@
+namespace Zenrovio.Inspire.Cloud.Remoting
+{
+    /// <summary>
+    /// Success is the default value, so an InspireLaunchResult left unset reads as success.
+    /// </summary>
+    public enum InspireLaunchResult
+    {
+        Success,
+        UnknownFailure,
+        LaunchDenied,
+        RequestAlreadyOpen,
+        NoInspireRunning
+    }
+}

@@ -1,0 +1,17 @@
+using System.Reflection; 
+using System.Runtime.CompilerServices;  
+[assembly: AssemblyConfiguration("Release")] 
+[assembly: AssemblyCompany("Zenrovio")] 
+[assembly: AssemblyCopyright("Copyright © Zenrovio 2016")] 
+[assembly: AssemblyCulture("")] 
+[assembly: AssemblyDescription("Zenrovio.Inspire.FittingViews.WPF Assembly")] 
+[assembly: AssemblyFileVersion("28.0.10104.0")] 
+[assembly: AssemblyInformationalVersion("28.0.10101.0")] 
+[assembly: AssemblyMetadata("BuildConfiguration", "Release")] 
+[assembly: AssemblyMetadata("BuildFlavor", "release")] 
+[assembly: AssemblyMetadata("TfsServer", "build-server.example:8080")] 
+[assembly: AssemblyMetadata("TfsTeamProjectCollection", "$/InspireRepo/InspireDevMain")] 
+[assembly: AssemblyProduct("Zenrovio Version 28")] 
+[assembly: AssemblyTitle("Zenrovio.Inspire.FittingViews.WPF CDM 28.0.10104.0 [db6ae21]")] 
+[assembly: AssemblyTrademark("Zenrovio")] 
+[assembly: AssemblyVersion("28.0.10104.0")]  

@@ -1,0 +1,10 @@
+using Zenrovio.Hia.Audiology;
+
+namespace Zenrovio.Inspire.Framework.Communications
+{
+    /// <summary>
+    /// Handler for a change of the initial read complete state of a side.
+    /// </summary>
+    /// <param name="side">The side that changed.</param>
+    public delegate void InitialReadCompleteChangedEventHandler(Side side);
+}

@@ -1,0 +1,8 @@
+namespace Zenrovio.Hia.Engineering.Firmware
+{
+   public enum DataReadWriteType
+   {
+      HAVolumeControl,
+      MemoryEnable
+   }
+}

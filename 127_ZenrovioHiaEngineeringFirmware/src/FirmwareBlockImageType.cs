@@ -1,0 +1,12 @@
+namespace Zenrovio.Hia.Engineering.Firmware
+{
+   /// <summary>
+   /// Numbering starts at 1, so 0 is not a valid image type.
+   /// </summary>
+   public enum FirmwareBlockImageType : int
+   {
+      Code     = 1,
+      Bootloader  ,
+      Params
+   }
+}

@@ -1,0 +1,36 @@
+using Zenrovio.Inspire.Framework.UserPreferences;
+
+namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
+{
+	/// <summary>
+	/// Read and staged write access to the automatic real-ear preferences. Reads go through the
+	/// preference manager's getters, while writes only stage a pending value through the SetPending
+	/// calls.
+	/// </summary>
+	public class AutoRealEarAccessUserPreferencesFacade : CommonDelegateUserPreferencesFacade
+	{
+        public bool ScanNetworkForVerifits
+        {
+            // The preference key is spelled "Veriits" while the property says "Verifits". Any
+            // lookup by key must use the enum member exactly as written here.
+            get { return UserPrefManager.GetBoolPreference(UserPreference.AutoRealEarScanNetworkForVeriits); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AutoRealEarScanNetworkForVeriits, value); }
+        }
+
+        /// <summary>
+        /// The start and end of the address range are plain strings. This class does not parse
+        /// them, check them or check their order.
+        /// </summary>
+        public string IPAddressFrom
+        {
+            get { return UserPrefManager.GetStringPreference(UserPreference.AutoRealEarIpAddressFrom); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.AutoRealEarIpAddressFrom, value); }
+        }
+
+        public string IPAddressTo
+        {
+            get { return UserPrefManager.GetStringPreference(UserPreference.AutoRealEarIpAddressTo); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.AutoRealEarIpAddressTo, value); }
+        }
+	}
+}

@@ -1,0 +1,564 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using InspireStringEnums;
+using Zenrovio.Inspire.Framework.GlobalResources;
+using Zenrovio.Inspire.Framework.UserPreferences;
+using Zenrovio.Inspire.OfficeSystem;
+
+namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
+{
+	/// <summary>
+	/// Typed access to general preferences; setters only stage pending values, which take effect
+	/// when the manager commits them.
+	/// </summary>
+	public class GeneralAccessUserPreferencesFacade : CommonDelegateUserPreferencesFacade, IDefaultViewHelper, ITargetAudienceLocaleProvider
+	{
+		/// <summary>
+		/// Static, so the order-incentive reset below runs once per process regardless of how many
+		/// facades are built.
+		/// </summary>
+		private static bool _OrderIncentiveCriteriaRun = false;
+
+		public bool DisplayThresholdsOnSplGraph
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)4);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)4, value);
+			}
+		}
+
+		public bool DisplayShadingOnSplGraph
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)5);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)5, value);
+			}
+		}
+
+		/// <summary>
+		/// Fixed at false; the setter discards the value.
+		/// </summary>
+		public bool DefaultEAToAdvancedView
+		{
+			get
+			{
+				return false;
+			}
+			set
+			{
+			}
+		}
+
+		public int DefaultGraphicalView
+		{
+			get
+			{
+				return base.UserPrefManager.GetIntPreference((UserPreference)9);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingIntPreference((UserPreference)9, value);
+			}
+		}
+
+		/// <summary>
+		/// Casts the stored int directly, so an int with no matching GraphicalViewType member
+		/// passes through unchecked.
+		/// </summary>
+		public GraphicalViewType DefaultGraphicalViewAsEnum
+		{
+			get
+			{
+				return (GraphicalViewType)DefaultGraphicalView;
+			}
+			set
+			{
+				DefaultGraphicalView = (int)value;
+			}
+		}
+
+		public DataTable DefaultGraphicalViewOptions
+		{
+			get
+			{
+				return GetFilteredGraphicalViewOptions();
+			}
+		}
+
+		/// <summary>
+		/// For the "Medtronic" audience, the rows with Value 2 and 3 are removed, so those views
+		/// are not offered.
+		/// </summary>
+		private DataTable GetFilteredGraphicalViewOptions()
+		{
+			// Rows are removed from the table returned by the manager, so the removal is visible
+			// to anyone else holding that same table.
+			DataTable table = base.UserPrefManager.GetDatasetPreference((UserPreference)9).Tables["GraphicalView"];
+			if (UITranslator.Context.targetAudience == "Medtronic")
+			{
+				// Invariant formatting keeps the filter text "Value = 2" the same under any
+				// culture.
+				DataRow dataRow = table.Select(FormattableString.Invariant(FormattableStringFactory.Create("Value = {0}", 2))).FirstOrDefault();
+				if (dataRow != null)
+				{
+					table.Rows.Remove(dataRow);
+				}
+				DataRow dataRow2 = table.Select(FormattableString.Invariant(FormattableStringFactory.Create("Value = {0}", 3))).FirstOrDefault();
+				if (dataRow2 != null)
+				{
+					table.Rows.Remove(dataRow2);
+				}
+			}
+			return table;
+		}
+
+		public DataTable InspireModeOptions
+		{
+			get
+			{
+				return base.UserPrefManager.GetDatasetPreference((UserPreference)197).Tables["InspireModeType"];
+			}
+		}
+
+		public int InspireMode
+		{
+			get
+			{
+				return base.UserPrefManager.GetIntPreference((UserPreference)197);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingIntPreference((UserPreference)197, value);
+			}
+		}
+
+		public bool InSituAudiometryTonePulsed
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)10);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)10, value);
+			}
+		}
+
+		public string Region
+		{
+			get
+			{
+				return base.UserPrefManager.GetStringPreference((UserPreference)226);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingStringPreference((UserPreference)226, value);
+			}
+		}
+
+		public string Country
+		{
+			get
+			{
+				return base.UserPrefManager.GetStringPreference((UserPreference)227);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingStringPreference((UserPreference)227, value);
+			}
+		}
+
+		public string TargetAudience
+		{
+			get
+			{
+				return base.UserPrefManager.GetStringPreference((UserPreference)54);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingStringPreference((UserPreference)54, value);
+			}
+		}
+
+		/// <summary>
+		/// True for either "VA" or "SyleDor VA"; the comparison is exact and case-sensitive.
+		/// </summary>
+		public bool IsTargetAudienceVA
+		{
+			get
+			{
+				if (!(TargetAudience == "VA"))
+				{
+					return TargetAudience == "SyleDor VA";
+				}
+				return true;
+			}
+		}
+
+		public string Locale
+		{
+			get
+			{
+				return base.UserPrefManager.GetStringPreference((UserPreference)55);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingStringPreference((UserPreference)55, value);
+			}
+		}
+
+		public string VoiceLanguage
+		{
+			get
+			{
+				return base.UserPrefManager.GetStringPreference((UserPreference)188);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingStringPreference((UserPreference)188, value);
+			}
+		}
+
+		public bool EnableRemoteCloudProgramming
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)232);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)232, value);
+			}
+		}
+
+		public int DefaultFittingScreenView
+		{
+			get
+			{
+				return base.UserPrefManager.GetIntPreference((UserPreference)56);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingIntPreference((UserPreference)56, value);
+			}
+		}
+
+		public bool DisplayLRRL
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)201);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)201, value);
+			}
+		}
+
+		public bool DisplayDownUp
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)200);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)200, value);
+			}
+		}
+
+		public bool DisplaySprinklerIncrease
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)202);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)202, value);
+			}
+		}
+
+		public bool ShowUserControlsPopup
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)206);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)206, value);
+			}
+		}
+
+		public bool ShowTinnitusWizardPopup
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)238);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)238, value);
+			}
+		}
+
+		public string DefaultFittingScreenViewName
+		{
+			get
+			{
+				return GetTranslatedScreenNameFromScreenId();
+			}
+		}
+
+		/// <summary>
+		/// Looks up the row whose "value" matches the stored view id and translates its "name"; if
+		/// there is no match or the name is empty, a fixed fallback string is returned.
+		/// </summary>
+		private string GetTranslatedScreenNameFromScreenId()
+		{
+			DataRow dataRow = (from row in DefaultFittingScreenViewOptions.AsEnumerable()
+			where Convert.ToInt32(row["value"], CultureInfo.InvariantCulture) == DefaultFittingScreenView
+			select row).FirstOrDefault();
+			if (dataRow != null && !string.IsNullOrEmpty(dataRow["name"].ToString()))
+			{
+				return UITranslator.GetString(dataRow["name"].ToString());
+			}
+			return UITranslator.GetString((InspireStringKeys)1640259);
+		}
+
+		public DataTable DefaultFittingScreenViewOptions
+		{
+			get
+			{
+				return base.UserPrefManager.GetDatasetPreference((UserPreference)56).Tables["FittingScreenView"];
+			}
+		}
+
+		/// <summary>
+		/// Fixed at true; the setter discards the value.
+		/// </summary>
+		public bool EnableSessionDescriptionPrompt
+		{
+			get
+			{
+				return true;
+			}
+			set
+			{
+			}
+		}
+
+		public bool DisplayMaxOutputCurve
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)58);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)58, value);
+			}
+		}
+
+		public bool LaunchMediaPlayerAutomatically
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)60);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)60, value);
+			}
+		}
+
+		public bool ShowMatricesInSelectProducts
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)65);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)65, value);
+			}
+		}
+
+		public bool AutomaticFirstFit
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)76);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)76, value);
+			}
+		}
+
+		/// <summary>
+		/// Fixed at false; the setter discards the value.
+		/// </summary>
+		public bool ShowModelingGrid
+		{
+			get
+			{
+				return false;
+			}
+			set
+			{
+			}
+		}
+
+		public bool ShowOrderIncentive
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)91);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)91, value);
+			}
+		}
+
+		public bool MuteDevicesAutomatically
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)134);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)134, value);
+			}
+		}
+
+		public bool ShowPatientNamesInToast
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)193);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)193, value);
+			}
+		}
+
+		public string HearingAidLockCode
+		{
+			get
+			{
+				return base.UserPrefManager.GetStringPreference((UserPreference)186);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingStringPreference((UserPreference)186, value);
+			}
+		}
+
+		public bool EnableOneWayMemoryLinking
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)229);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)229, value);
+			}
+		}
+
+		/// <summary>
+		/// Reads false whenever the current office root lacks fast-data support, whatever value is
+		/// stored; the setter still stores the value.
+		/// </summary>
+		public bool SaveFastData
+		{
+			get
+			{
+				if (OfficeSystemManager.CurrentRoot.SupportsFastData)
+				{
+					return base.UserPrefManager.GetBoolPreference((UserPreference)230);
+				}
+				return false;
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)230, value);
+			}
+		}
+
+		public bool ApplyAutoGainAdjust
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)233);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)233, value);
+			}
+		}
+
+		public bool EnableHardwareAcceleration
+		{
+			get
+			{
+				return base.UserPrefManager.GetBoolPreference((UserPreference)245);
+			}
+			set
+			{
+				base.UserPrefManager.SetPendingBoolPreference((UserPreference)245, value);
+			}
+		}
+
+		public GeneralAccessUserPreferencesFacade()
+		{
+			// On the first construction in the process, a true ShowOrderIncentive is turned off
+			// and committed right away, so the reset persists without waiting for the caller to
+			// commit.
+			if (!_OrderIncentiveCriteriaRun)
+			{
+				_OrderIncentiveCriteriaRun = true;
+				if (ShowOrderIncentive)
+				{
+					ShowOrderIncentive = false;
+					// This commits every pending update held by the manager, not only this one.
+					UserPreferencesManagerProxy.Manager.CommitPendingUpdates(false);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Writes version, audience, locale, remote programming and skin into the property store,
+		/// then saves it; each call overwrites the earlier values.
+		/// </summary>
+		public void UpdateInspirePropertyStore()
+		{
+			ApplicationPropertyStore inspirePropertiesInstance = ApplicationPropertyStore.InspirePropertiesInstance;
+			string inspireAssemblyVersion = new VersionNumberProvider(PFSVersionManager.Instance.Manufacturer, PFSVersionManager.Instance.VersionDisplayText).InspireAssemblyVersion;
+			inspirePropertiesInstance.AddOrUpdateProperty(new ApplicationProperty("InspireVersion", "System.String", inspireAssemblyVersion));
+			inspirePropertiesInstance.AddOrUpdateProperty(new ApplicationProperty("TargetAudience", "System.String", TargetAudience));
+			inspirePropertiesInstance.AddOrUpdateProperty(new ApplicationProperty("Locale", "System.String", Locale));
+			// The bool is stored as invariant text ("True"/"False") with the System.Boolean type
+			// tag.
+			inspirePropertiesInstance.AddOrUpdateProperty(new ApplicationProperty("RemoteCloudProgramming", "System.Boolean", EnableRemoteCloudProgramming.ToString(CultureInfo.InvariantCulture)));
+			inspirePropertiesInstance.AddOrUpdateProperty(new ApplicationProperty("Skin", "System.String", ThemeDataManager.Instance.ThemeBaseName));
+			inspirePropertiesInstance.Save();
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Zenrovio.Inspire.Framework.MVC
+{
+  /// <summary>
+  /// Not constructible from outside the class.
+  /// </summary>
+  public sealed class TeleHearModel
+  {
+    private TeleHearModel()
+    {
+    }
+  }
+}

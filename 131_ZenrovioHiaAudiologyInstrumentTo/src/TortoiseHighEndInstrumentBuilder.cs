@@ -1,0 +1,21 @@
+using System.Reflection;
+using Zenrovio.Hia.Audiology.Instrument.Rabbit;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Tortoise
+{
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class TortoiseHighEndInstrumentBuilder : RabbitHighEndInstrumentBuilder
+    {
+ 
+
+		/// <summary>
+		/// Only the taper lookup changes. A new instance is returned on each call, and everything
+		/// else comes from the Rabbit high-end builder.
+		/// </summary>
+		public override HIATaperLookup GetTaperLookup()
+        {
+            return new TortoiseHighEndTaperLookup();
+        }
+    }
+}

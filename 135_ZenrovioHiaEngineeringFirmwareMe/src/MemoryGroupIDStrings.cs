@@ -1,0 +1,23 @@
+using System;
+using Zenrovio.Hia;
+
+namespace Zenrovio.Hia.Engineering.Firmware.Memory
+{
+    /// <summary> 
+    /// Singleton which holds the MemoryGroupID string that match the MemoryGroupID enum.
+    /// </summary>
+    public sealed class MemoryGroupIDStrings
+    {
+        public static IntStringTranslater Instance
+        {
+            // Every call returns the one translator built when the class is first used, so all
+            // callers share the same MemoryGroupID name mapping.
+            get { return _instance; }
+        }
+
+        /// <summary>
+        /// Built once from the MemoryGroupID enum, so its names change only when that enum changes.
+        /// </summary>
+        private static IntStringTranslater _instance = new IntStringTranslater(typeof(MemoryGroupID));
+    }
+}

@@ -1,0 +1,12 @@
+namespace Zenrovio.Inspire.Framework.UnhandledExceptions
+{
+    /// <summary>
+    /// Each value shows one panel of the view; the toolbar buttons follow the State setter.
+    /// </summary>
+    public enum ReportAProblemState
+    {
+        ExperiencingAnIssue,
+        LogFilesSent,
+        PreviousSubmissions
+    }
+}

@@ -1,0 +1,16 @@
+namespace Zenrovio.Inspire.Framework.SoundEnvironments
+{
+    /// <summary>
+    /// Counting resumes after ResumeCalibration, so NotStarted is 2 and ReadyToSave is 5.
+    /// </summary>
+    public enum CalibrationStage
+    {
+        Undefined = -1,
+        PauseCalibration = 0,
+        ResumeCalibration = 1,
+        NotStarted,
+        SeventyDBCalibration,
+        ChannelCalibration,
+        ReadyToSave
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Zenrovio.Inspire.Framework.SoundEnvironments
+{
+    public class SoundCalibrationSoundTypes
+    {
+        public const String PinkNoiseCalibrationTone = "PinkNoiseCalibrationTone";
+    }
+}

@@ -1,0 +1,66 @@
+namespace Zenrovio.SpeedPortProgrammerSDK
+{
+
+  using System;
+
+  internal class ReadFirmwareCommand
+  {
+    private const string m_myClassName = "ReadFirmwareommand";
+    private byte[] m_DataRead;
+    private enum Constants { CommandID = 0x0013, OutputResponse_StartIndex = 9, OutputResponse_PayloadSize = 9 };
+
+    private static string ClassName
+    {
+      get
+      {
+        return m_myClassName;
+      }
+    }
+    private byte[] DataRead
+    {
+      get
+      {
+        return m_DataRead;
+      }
+      set
+      {
+        m_DataRead = value;
+      }
+    }
+
+    public ReadFirmwareCommand()
+    {
+
+    }
+
+    /// <summary>
+    /// Same request layout as the EEPROM read: login handle, block, a zero byte, then the count.
+    /// </summary>
+    public byte[] ReadFirmware(Zenrovio.SpeedPortProgrammerSDK.Interop.USBProgrammer programmer, ushort memoryBlock, ushort numberOfBytesToRead)
+    {
+      Logging.Logger.Instance.Log(ClassName, "ReadFirmware", "ENTER");
+      CommandResponseInfo response = CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, (byte)0x00, numberOfBytesToRead);
+      Logging.Logger.Instance.Log(ClassName, "ReadFirmware", "Performed a Read Firmware command");
+      ProcessResponse(response, numberOfBytesToRead);
+      Logging.Logger.Instance.Log(ClassName, "ReadFirmware", "EXIT");
+      return DataRead;
+    }
+    private void ProcessResponse(CommandResponseInfo response, ushort numberOfBytesToRead)
+    {
+      byte[] byteDataRead = new byte[numberOfBytesToRead];
+      // This only checks for the nine-byte header. The Payload array must hold 9 +
+      // numberOfBytesToRead bytes, or Array.Copy throws.
+      if (response.PayloadSize >= (byte)Constants.OutputResponse_PayloadSize)
+      {
+        Array.Copy(response.Payload, (int)Constants.OutputResponse_StartIndex, byteDataRead, 0, (int)numberOfBytesToRead);
+        Logging.Logger.Instance.Log(ClassName, "ProcessResponse", "Data read -> " + byteDataRead.ToString());
+      }
+      else
+      {
+        Logging.Logger.Instance.Log(ClassName, "ProcessResponse", "Invalid response data (payload size)-> " + response.PayloadSize.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        throw new InvalidDataException("Invalid data from the USB speed port programmer");
+      }
+      DataRead = byteDataRead;
+    }
+  }
+}

@@ -1,0 +1,84 @@
+namespace Zenrovio.Hia.Cloud.Data
+{
+    /// <summary>
+    /// Enumerated mappings for errors passed back by the User/Change Password RestAPI call
+    /// </summary>
+    public enum PasswordChangeError
+    {
+        /// <summary>
+        /// None means success, while CommunicationsError covers transport failures rather than a
+        /// rejected password.
+        /// </summary>
+        None,
+        InvalidCredentials,
+        NewPasswordNotSecure,
+        NewPasswordRecentlyUsed,
+        CommunicationsError
+    };
+
+    /// <summary>
+    /// Mappings for the three available patient satisfaction ratings
+    /// </summary>
+    public enum PatientSatisfactionRating
+    {
+        /// <summary>
+        /// NotRated is zero, so a default or unset value reads as not rated instead of a real
+        /// rating.
+        /// </summary>
+        NotRated = 0,
+        VeryUnsatisfied = 1,
+        Unsatisfied = 2,
+        Satisfied = 3
+    };
+
+    /// <summary>
+    /// Mappings for the three available patient satisfaction secondary ratings
+    /// </summary>
+    public enum PatientSatisfactionRatingSecondary
+    {
+        NotRated = 0,
+        Worse = 1,
+        Same = 2,
+        Better = 3
+    };
+
+
+
+
+    /// <summary>
+    /// Numbering starts at 1, so a default value of zero matches none of the named statuses.
+    /// </summary>
+    public enum RemoteProgrammingRequestStatus { New = 1, ChangesSent, PatientReviewing, Complete };
+
+    /// <summary>
+    /// Unlike the neighbouring enums, this one starts at zero, so a default value reads as NotSent.
+    /// </summary>
+    public enum RemoteProgrammingRequestGlobalUpdateStatus { NotSent, Sent, Accepted, Rejected };
+
+    public enum RemoteProgrammingRequestMemoryUpdateStatus { Sent = 1, Accepted, Rejected };
+
+    /// <summary>
+    /// The gap between Unknown at -1 and Pass at 1 leaves zero unnamed.
+    /// </summary>
+    public enum RemoteProgrammingRequestSelfCheckStatus { Unknown = -1, Pass = 1, Warning, Fail };
+
+    public enum RefreshAuthenticationResponse
+    {
+        OK,
+        InvalidRefreshToken,
+        PasswordExpired,
+        CommunicationsError
+    }
+
+    public enum PasswordResetResponse
+    {
+        OK,
+        EmailNotFound,
+        OtherError
+    }
+
+    public enum TeleHearFeature
+    {
+        OfficeSystemAssociationLink
+    }
+}

@@ -1,0 +1,23 @@
+namespace Zenrovio.Hia.Cloud.Data
+{
+    public enum DatabaseEnvironment
+    {
+        Development,
+        Integration,
+        QA,
+        Stage,
+        Production
+    }
+
+    public static class DatabaseEnvironmentExtensions
+    {
+        /// <summary>
+        /// Only Production returns true; Stage and the other environments are treated as
+        /// non-production.
+        /// </summary>
+        public static bool IsProduction(this DatabaseEnvironment environment)
+        {
+            return environment == DatabaseEnvironment.Production;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System.IO.Ports;
+using Zenrovio.Dormerex.Engineering.Firmware.Data;
+using Zenrovio.Dormerex.Engineering.Firmware.MemoryEnums;
+using Zenrovio.Dormerex.Engineering.FirmwareEnums;
+
+using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+
+namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
+{
+    /// <summary>
+    /// Values are fixed codes with gaps, so unlisted codes can come back; match them exactly and
+    /// never by their position.
+    /// </summary>
+    internal enum VMResultCodes
+    {
+        VMRC_OK = 0,
+        VMRC_BootloaderChecksumInvalid = 1,
+        VMRC_SDAChecksumInvalid = 3,
+        VMRC_FATChecksumInvalid = 4,
+        VMRC_FirmwareChecksumInvalid = 9,
+        VMRC_EndOfAppMarkerMissing = 13
+    }
+}

@@ -1,0 +1,3 @@
+namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
+{
+}

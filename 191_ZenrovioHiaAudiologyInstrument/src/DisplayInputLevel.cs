@@ -1,0 +1,12 @@
+using System.Reflection;
+
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    [Obfuscation(Exclude = true)]
+    public enum DisplayInputLevel
+    {
+        Soft,
+        Average,
+        Loud,
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Reflection;
+
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    [Obfuscation(Exclude = true, ApplyToMembers = true)]
+    public interface IAudiologyIdentityMdaV1 : IAudiologyIdentityMda
+    {
+        ZenrovioSoftware BrandingSoftwareCode { get; set; }
+        int CatalogId { get; set; }
+        int ProductFamilyId { get; set; }
+        int ProductLineId { get; set; }
+        int DesignGroupId { get; set; }
+        int MatrixPeakOutput { get; set; }
+        int MatrixGain { get; set; }
+        string MatrixSlope { get; set; }
+
+        int StyleId { get; set; }
+
+        int FitDepthId { get; set; }
+
+        int CircuitFeaturePackageId { get; set; }
+
+        string SerialNumber { get; set; }
+
+        /// <summary>
+        /// Time the instrument was branded.
+        /// </summary>
+        DateTime BrandTime { get; set; }
+
+        AidStateEnum AidState { get; set; }
+
+
+    }
+}

@@ -1,0 +1,22 @@
+using Zenrovio.Hia.Audiology.Data.Program.Model;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Engineering.Data.AcousticData.Adjustments;
+
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// Provides the modeled gain responses of the memories.
+    /// </summary>
+    public interface IModeledGainResponseProvider
+    {
+        /// <summary>
+        /// Gets the modeled 2cc response of a memory at the given input level.
+        /// </summary>
+        Curve GetModeled2ccResponse(int memoryIndex, int inputLevel);
+
+        /// <summary>
+        /// Resets the modeled data of a memory.
+        /// </summary>
+        void ResetModeledData(int memoryIndex);
+    }
+}

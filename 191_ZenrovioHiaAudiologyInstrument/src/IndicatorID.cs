@@ -1,0 +1,61 @@
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// AllIndicators is -1 and so lies outside the range of real indicators, 0 to 48. Memory1 to
+    /// Memory6 are 31 to 36 here, whereas MemoryType.Memory1 is 0, so convert between them with an
+    /// offset of 31.
+    /// </summary>
+    public enum IndicatorID
+    {
+        AllIndicators = -1,
+        LowBattery = 0,
+        PowerOn = 1,
+        MemChange = 2,
+        Telephone = 3,
+        VCMax = 4,
+        VCIncrease = 5,
+        VCProgrammed = 6,
+        VCDecrease = 7,
+        VCMin = 8,
+        Standby = 9,
+        SelfCheckPass = 10,
+        SelfCheckFail = 11,
+        Reminder = 12,
+        T2Wake = 13,
+        SpecialFeature = 14,
+        PhoneAlertIndicator = 15,
+        GenericFail = 16,
+        TruLinkStreamBoostMemoryChange = 17,
+        NoiseControl = 18,
+        VCIntermediate = 19,
+        TinnitusHome = 20,
+        TinnitusMax = 21,
+        TinnitusMin = 22,
+        TinnitusStep = 23,
+        CrosStreamStart = 24,
+        CrosStreamStop = 25,
+        BalanceHome = 26,
+        BalanceMin = 27,
+        BalanceMax = 28,
+        BalanceStep = 29,
+        ANCSAlert = 30,
+        Memory1 = 31,
+        Memory2 = 32,
+        Memory3 = 33,
+        Memory4 = 34,
+        Memory5 = 35,
+        Memory6 = 36,
+        PowerOff = 37,
+        AccessoryStream = 38,
+        AccessoryVolumeMax = 39,
+        AccessoryVolumeStep = 40,
+        AccessoryVolumeMin = 41,
+        AlertSent = 42,
+        AlertReceived = 43,
+        AlertCancelled = 44,
+        CommunicationFailure = 45,
+        PersonalAssistantReadyToAssist = 46,
+        PersonalAssistantCommunicationFailure = 47,
+        TuningAssistantReadyToAssist = 48,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// How an indicator is presented to the user.
+    /// </summary>
+    public enum IndicatorPresentationType
+    {
+        PureTone = 0,
+        WarbleTone = 1,
+        Voice = 2,
+        VoiceNumbers = 3,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// Alerts passed to IMemory.MemoryHasAlert.
+    /// </summary>
+    public enum MemoryAlert
+    {
+        MemoryIntent = 0,
+    }
+}

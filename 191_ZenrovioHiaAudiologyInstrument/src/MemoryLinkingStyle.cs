@@ -1,0 +1,11 @@
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// Whether two memories are linked in one direction or in both.
+    /// </summary>
+    public enum MemoryLinkingStyle
+    {
+        TwoWay = 0,
+        OneWay = 1,
+    }
+}

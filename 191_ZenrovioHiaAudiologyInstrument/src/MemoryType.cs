@@ -1,0 +1,19 @@
+using System.Reflection;
+
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    [Obfuscation(Exclude = true)]
+    public enum MemoryType
+    {
+        /// <summary>
+        /// AllMemories is -1. Memory1 is 0, so each value is the zero-based memory index.
+        /// </summary>
+        AllMemories = -1,
+        Memory1 = 0,
+        Memory2 = 1,
+        Memory3 = 2,
+        Memory4 = 3,
+        Memory5 = 4,
+        Memory6 = 5,
+    }
+}

@@ -1,0 +1,17 @@
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    public enum PhysicalVolumeControlType
+    {
+        /// <summary>
+        /// Type of physical volume control. None is 0.
+        /// </summary>
+        None = 0,
+        Analog = 1,
+        Digital = 2,
+        CapSwitch = 3,
+        PushButton = 4,
+        SingleCapSwitch = 5,
+        RockerSwitch = 6,
+        RemoteOnly = 7,
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    [Flags]
+    public enum RecalcFlags
+    {
+        /// <summary>
+        /// These are bit flags. SelfTandem is 3 and SelfTandemAdjacent is 7.
+        /// </summary>
+        Self = 1,
+        Tandem = 2,
+        Adjacent = 4,
+        SelfTandem = Self | Tandem,
+        SelfTandemAdjacent = Self | Tandem | Adjacent,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// Selects the wording template for an undo entry; NoActionText means no action verb is shown.
+    /// </summary>
+    public enum UndoTextType
+    {
+        IncreaseDecrease,
+        IncreaseDecreaseWithColon,
+        EnableDisable,
+        NoActionText
+    }
+}

@@ -1,0 +1,11 @@
+using Zenrovio.Hia.Audiology.Instrument.Rhino;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Takin
+{
+    /// <summary>
+    /// Declares no members, so its taper values are exactly the Rhino high-end ones.
+    /// </summary>
+    public class TakinHighEndTaperLookup : RhinoHighEndTaperLookup
+    {
+    }
+}

@@ -1,0 +1,65 @@
+using Zenrovio.Hia.Audiology;
+using System;
+using System.Runtime.Serialization;
+
+namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common
+{
+    public interface IActionData
+    {
+        [DataMember]
+        Guid Id { get; set; }
+
+        [DataMember]
+        Guid ClientId { get; set; }
+
+        [DataMember]
+        Guid OriginalId { get; set; }
+
+        [DataMember]
+        ILastModifiedBy LastModifiedBy { get; set; }
+
+        [DataMember]
+        DateTime LastModifiedDate { get; set; }
+
+        [DataMember]
+        DateTime ActionGroup { get; set; }
+
+        [DataMember]
+        string Description { get; set; }
+
+        [DataMember]
+        int ModuleId { get; set; }
+
+        [DataMember]
+        ActionType DataTypeCode { get; set; }
+
+        [DataMember]
+        int DataTypeFormat { get; set; }
+
+        [DataMember]
+        int DataTypeFormatExt { get; set; }
+
+        [DataMember]
+        string PublicData { get; set; }
+
+        [DataMember]
+        string PrivateData { get; set; }
+
+        [DataMember]
+        Side Side { get; set; }
+
+        [DataMember]
+        string SerialNumber { get; set; }
+    }
+
+    public enum ActionType
+    {
+        Audiogram = 1,
+        SelectionLeft = 129,
+        SelectionRight = 130,
+        FittingLeft = 131,
+        FittingRight = 132,
+        JournalEntry = 256,
+        Order = 258
+    }
+}

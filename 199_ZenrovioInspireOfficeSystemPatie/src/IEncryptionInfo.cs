@@ -1,0 +1,10 @@
+using System;
+
+namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common
+{
+    public interface IEncryptionInfo
+    {
+        Guid Id { get; set; }
+        string EncryptionKey { get; set; }
+    }
+}

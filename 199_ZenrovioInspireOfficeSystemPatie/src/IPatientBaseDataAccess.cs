@@ -1,0 +1,9 @@
+namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common
+{
+    public interface IPatientBaseDataAccess
+    {
+        string ConnectionString { get; }
+
+        object GetDatabaseSetting(string settingName);
+    }
+}

@@ -1,0 +1,11 @@
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo
+{
+	/// <summary>
+	/// Param Translator for Roxo converting Hz to Dsp Band Indexing.
+	/// </summary>
+	public class ParamTranslatorBandIndexToTopEdgeFreq : ParamTranslatorDirect
+	{
+	}
+}

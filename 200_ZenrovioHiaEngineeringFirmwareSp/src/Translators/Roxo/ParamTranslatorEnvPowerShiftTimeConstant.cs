@@ -1,0 +1,12 @@
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+
+namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo
+{
+	/// <summary>
+	/// Param Translator for Roxo, EnvPowerShiftTimeConstant.
+	/// </summary>
+	public class ParamTranslatorEnvPowerShiftTimeConstant : ParamTranslatorDirect
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace  Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo
+{
+    /// <summary>
+    /// Adds no behaviour of its own, so values pass through the inherited direct translation
+    /// unchanged.
+    /// </summary>
+    public class ParamTranslatorFBCLongTermAverageTimeConstant : ParamTranslatorDirect
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace Zenrovio.Hia.Audiology.Definition
+{
+    public enum CrosBiCrosDeviceType
+    {
+        /// <summary>
+        /// HearingAidOnly = 0 is the default value, so an unset role means a device with no
+        /// CROS/BiCROS role.
+        /// </summary>
+        HearingAidOnly = 0,
+        Transmitter,
+        Receiver
+    }
+}

@@ -1,0 +1,3 @@
+namespace Zenrovio.Hia.Audiology.Definition
+{
+}

@@ -1,0 +1,12 @@
+namespace Zenrovio.DataTracking.DataTrackingObjects
+{
+    /// <summary>
+    /// Holds no data yet.
+    /// </summary>
+    public class InstallerData
+    {
+        public InstallerData()
+        {
+        }
+    }
+}

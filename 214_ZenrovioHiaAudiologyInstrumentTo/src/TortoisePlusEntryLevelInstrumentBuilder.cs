@@ -1,0 +1,21 @@
+namespace Zenrovio.Hia.Audiology.Instrument.TortoisePlus
+{
+    using System.Reflection;
+    using Zenrovio.Hia.Audiology.Exceptions;
+    using Zenrovio.Hia.Audiology.Instrument.RabbitPlus;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Controls;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Exceptions;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+    using Zenrovio.Hia.Audiology.InstrumentBase.Model;
+    using Zenrovio.Hia.Audiology.Logging;
+
+    /// <summary>
+    /// Tortoise Plus Entry Level Instrument Builder.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class TortoisePlusEntryLevelInstrumentBuilder : RabbitPlusEntryLevelInstrumentBuilder
+    {
+        /// <inheritdoc />
+        public override HIATaperLookup GetTaperLookup() => new TortoisePlusEntryLevelTaperLookup();
+    }
+}

@@ -1,0 +1,87 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace Zenrovio.Inspire.Controls.General.WPF.Behaviors
+{
+    /// <summary>
+    /// Behavior for any Framework Element to allow MouseDown
+    /// events to execute an attached command delegate
+    /// </summary>
+    public static class MouseDownBehavior
+    {
+        /// <summary>
+        /// Command property to be attached to any Element in WPF
+        /// </summary>
+        public static DependencyProperty MouseDownCommandProperty =
+            DependencyProperty.RegisterAttached("MouseDownCommand", typeof(string), typeof(MouseDownBehavior),
+                new PropertyMetadata(MouseDownCommandChanged));
+
+        /// <summary>
+        /// Set Command Name
+        /// </summary>
+        /// <param name="sender">Object to attach the Behavior</param>
+        /// <param name="command">Attached Command Name</param>
+        public static void SetMouseDownCommand(DependencyObject sender, string command)
+        {
+            // A non-null name attaches the MouseDown handler and null detaches it. Switching from
+            // one non-null name to another keeps the existing subscription, and the handler reads
+            // the current name.
+            sender.SetValue(MouseDownCommandProperty, command);
+        }
+
+        /// <summary>
+        /// Get the Command name
+        /// </summary>
+        /// <param name="sender">Object with the attached Behavior</param>
+        /// <returns>The attached command name</returns>
+        public static string GetMouseDownCommand(DependencyObject sender)
+        {
+            return sender.GetValue(MouseDownCommandProperty) as string;
+        }
+
+        /// <summary>
+        /// Handles attaching and removing from the MouseDown event.
+        /// </summary>
+        /// <param name="sender">Object attached to</param>
+        /// <param name="e">Event Args</param>
+        public static void MouseDownCommandChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            // Only UIElements can take the handler. Other objects store the name with no effect.
+            if (sender is UIElement element)
+            {
+                // if new value is valid and old value is null
+                // we are attaching the behavior                
+                if (e.NewValue != null && e.OldValue == null)
+                {
+                    // Subscribing only on the null to non-null transition keeps the handler from
+                    // being added twice when the name changes.
+                    element.MouseDown += UIElement_MouseDown;
+                }
+
+                // if oldValue isn't null and the new value is...
+                // we are removing the behavior
+                else if (e.NewValue == null && e.OldValue != null)
+                {
+                    element.MouseDown -= UIElement_MouseDown;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Executes the command when Mouse doesn down event is fired.
+        /// </summary>
+        /// <param name="sender">Object that fires the event.</param>
+        /// <param name="e">Event Args</param>
+        private static void UIElement_MouseDown(object sender, MouseEventArgs e)
+        {
+            // get the current element
+            UIElement senderElement = sender as UIElement;
+            // The name is read when the event fires, so renaming takes effect without
+            // resubscribing. The command runs with the element as its parameter.
+            string commandName = (string)senderElement.GetValue(MouseDownCommandProperty);
+
+            // execute the command associated with the element via CommandDictionary Cross app referemce 
+            ((ICommandProvider)CommandDictionary.Instance).GetCommand(commandName).Execute(sender);
+        }
+    }
+}

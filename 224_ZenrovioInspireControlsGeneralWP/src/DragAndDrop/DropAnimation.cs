@@ -1,0 +1,13 @@
+namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
+{
+    /// <summary>
+    /// What the dragged visual does when a drag ends, as picked by the source.
+    /// </summary>
+    public enum DropAnimation
+    {
+        None,
+        SlideToStartPoint,
+        SlideToDestinationPoint,
+        Shrink
+    }
+}

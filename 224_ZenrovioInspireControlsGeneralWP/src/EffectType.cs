@@ -1,0 +1,12 @@
+namespace Zenrovio.Inspire.Controls.General.WPF
+{
+    /// <summary>
+    /// Visual effect choices.
+    /// </summary>
+    public enum EffectType
+    {
+        None,
+        Explosion,
+        Transporter
+    }
+}

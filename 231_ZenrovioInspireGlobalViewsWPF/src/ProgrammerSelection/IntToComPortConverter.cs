@@ -1,0 +1,48 @@
+using System;
+using System.Text;
+using System.Windows.Data;
+using Zenrovio.Inspire.Framework.GlobalResources;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
+{
+    public class IntToComPortConverter : IValueConverter
+    {
+        #region Constructors
+
+        public IntToComPortConverter()
+        {
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        #region IValueConverter
+
+        /// <summary>
+        /// Compares against the string "255", so an integer 255 passes through unchanged. Any other
+        /// value is returned as it is.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (Equals(value, "255"))
+            {
+                return UITranslator.GetString(InspireStringEnums.InspireStringKeys.DetectedProgrammersPanel_UnknownComPort);
+            }
+
+            return value;
+        }
+
+        /// <summary>
+        /// One-way only. A two-way binding that uses this converter throws.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+        #endregion
+
+        #endregion
+
+    }
+}

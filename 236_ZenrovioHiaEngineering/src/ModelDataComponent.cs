@@ -1,0 +1,107 @@
+using System.Reflection;
+namespace Zenrovio.Hia.Engineering
+{
+    /// <summary>
+    /// Enumerates the known model data zones.  Note that there is no
+    /// defined enumeration zero, as Hodor enumerates each zone
+    /// from one (0x100) to n (0x100 + N - 1).
+    /// </summary>
+    [Obfuscation(Exclude = true)]
+    public enum ModelDataComponent
+    {
+        /// <summary>
+        /// Values are not in declaration order, and 6 is shared by AntiAlias and
+        /// PlatformCircuitResponse, so converting 6 to a name gives only one of them.
+        /// </summary>
+        ReceiverSensivity = 1,
+        ReceiverSaturation = 2,
+        NoiseFloor = 3,
+        DirectionalCorrection = 7,
+        AntiAlias = 6,
+        PlatformCircuitResponse = 6,
+        BandCorrections = 8,
+        Filter = 9,
+        MicMeasurementLevel = 5,
+        MicrophoneSensivity = 4,
+        //
+        // The following entries represent component data that
+        // is used in real-time mapping.
+        // 
+        ADCInputSaturation = 10,
+        /// <summary>
+        /// These values continue in sequence from 10 up to 18.
+        /// </summary>
+        InputStageAdjustment = 11,
+        OuputStageAdjustment = 12,
+        AdultGreenFilter = 13,
+        AdultWhiteFilter = 14,
+        AdultNoFilter = 15,
+        PediatricGreenFilter = 16,
+        PediatricWhiteFilter = 17,
+        PediatricNoFilter = 18,
+        //
+        // Complex data
+        //
+        BandFilterReal = 21,
+        BandFilterImaginary = 22,
+        //
+        // Insertion gain smoothing.
+        //
+        InsertionGainSmoothing = 23,
+        DirectionalCompensationFull = 24,
+        /// <summary>
+        /// Jumps from 24 to 41; 25 to 40 are not defined.
+        /// </summary>
+        DirectionalCompensationPartial = 41,
+        //
+        // Analysis filterbank band gain table.
+        //
+        AnalysisFilterbankBandGainDb = 42,
+        //
+        // Augmented channel layout
+        //
+        AugmentedChannelBandBounds = 43,
+        ChannelMinMaxBandBoundsForBand = 44,
+        ChannelMinMaxBandBounds = 45,
+        //
+        // RIC components
+        //
+        AdultShortGreenFilter = 46,
+        AdultShortWhiteFilter = 47,
+        AdultShortNoFilter = 48,
+        PediatricShortGreenFilter = 49,
+        PediatricShortWhiteFilter = 50,
+        PediatricShortNoFilter = 51,
+        OpenEarNoFilter = 52,
+        //
+        // Broadband noise floor
+        //
+        ReceiverBroadbandNoiseFloor = 53,
+        //
+        // J675
+        //
+        J675AdultGreenFilter = 54,
+        J675AdultWhiteFilter = 55,
+        J675AdultNoFilter = 56,
+        J675PediatricGreenFilter = 57,
+        J675PediatricWhiteFilter = 58,
+        J675PediatricNoFilter = 59,
+        //
+        // Hybrid
+        //
+        HybridInputResponse = 0x48,
+        HybridOutputResponse = 0x49,
+        ThirdOctaveTo100HzBandwidthConversion = 0x4a,
+        //
+        // K13 dev
+        //
+        HearClear2 = 0x4b,
+        PreAmpGain = 0x4C,
+        DecimationFilterGain = 0x4D,
+
+        /// <summary>
+        /// 0x50 is 80; 0x4E and 0x4F are not defined.
+        /// </summary>
+        ReceiverSaturationOclPlus = 0x50
+    }
+}

@@ -1,0 +1,11 @@
+namespace Zenrovio.Hia.Engineering
+{
+    /// <summary>
+    /// Broadband is the zero value and the default.
+    /// </summary>
+    public enum StimulisMode
+    {
+        Broadband,
+        Puretone
+    }
+}

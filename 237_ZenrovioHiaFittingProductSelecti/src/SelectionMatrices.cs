@@ -1,0 +1,9 @@
+using System.Collections.ObjectModel;
+
+namespace Zenrovio.Hia.Fitting.ProductSelection
+{
+
+  public class SelectionMatrices : ObservableCollection<SelectionMatrix2>
+  {
+  }
+}

@@ -1,0 +1,14 @@
+using System.Xml;
+
+namespace Zenrovio.Inspire.OfficeSystem
+{
+  /// <summary>
+  /// Preferences are held as XML; Update writes changes back.
+  /// </summary>
+  public interface IOfficeSystemUser : IOfficeSystemBaseItem, IOfficeSystemCommon
+  {
+    XmlDocument PreferencesXml { get; set; }
+
+    void Update();
+  }
+}

@@ -1,0 +1,19 @@
+using Zenrovio.Framework;
+using Zenrovio.Framework.CLI;
+
+namespace Zenrovio.Inspire.OfficeSystem
+{
+    /// <summary>
+    /// Forces every office system type to supply Initialize, equality, hashing and text.
+    /// </summary>
+    public abstract class OfficeSystemCommon : IOfficeSystemCommon
+    {
+        protected abstract void Initialize();
+
+        public abstract override bool Equals(object obj);
+
+        public abstract override int GetHashCode();
+
+        public abstract override string ToString();
+    }
+}

@@ -1,0 +1,139 @@
+using System;
+using System.ComponentModel;
+using System.Xml;
+using Zenrovio.Framework;
+using Zenrovio.Framework.Xml;
+
+namespace Zenrovio.Inspire.OfficeSystem
+{
+    /// <summary>
+    /// Sided selection holding an earmold object and an electronic-impression flag.
+    /// </summary>
+    class OfficeSystemEarmold : OfficeSystemSidedSelection, IOfficeSystemEarmold
+    {
+
+        IXmlTextSerializable _earmold;
+
+        private bool _hasElectronicImpressions;
+        const string EARMOLD = "Earmold";
+
+        public OfficeSystemEarmold() : this(new OfficeSystemInfo(OfficeSystemType.Earmold))
+        { }
+
+
+        public OfficeSystemEarmold(OfficeSystemInfo info) : base(info)
+        {
+            // Registers with the root before Initialize runs.
+            OfficeSystemRoot.Instance.RegisterItem(this);
+
+            Initialize();
+        }
+
+        protected override void Initialize()
+        {
+            BeginEventTransaction();
+            try
+            {
+                base.Initialize();
+                _earmold = null;
+            }
+            finally
+            { EndEventTransaction(false); }
+        }
+
+        public static OfficeSystemEarmold Create()
+        {
+            return new OfficeSystemEarmold();
+        }
+
+        /// <summary>
+        /// Returns the already registered item for the token's TokenID when there is one.
+        /// </summary>
+        public static OfficeSystemEarmold Create(OfficeSystemInfo info)
+        {
+            var root = OfficeSystemRoot.Instance;
+            var earmold = (OfficeSystemEarmold)root.FindExistingItem(info.Token.TokenID);
+
+            if (earmold == null)
+            {
+                earmold = new OfficeSystemEarmold(info);
+            }
+
+            return earmold;
+        }
+
+        [ReadOnly(true),
+        Category("Data"),
+        Description("An audiology earmold object.")]
+        public IXmlTextSerializable Earmold
+        {
+            get => _earmold;
+
+            set
+            {
+                bool dirty = OfficeSystemItem.DirtyCheck(_earmold, value);
+
+                _earmold = value;
+
+                if (dirty)
+                    SetDirty(true);
+            }
+        }
+
+        [ReadOnly(true)]
+        public bool HasElectronicImpressions
+        {
+            get => _hasElectronicImpressions;
+            set
+            {
+                bool dirty = OfficeSystemItem.DirtyCheck(_hasElectronicImpressions, value);
+
+                _hasElectronicImpressions = value;
+
+                if (dirty)
+                    SetDirty(true);
+            }
+        }
+
+        protected override void SetSibling(IOfficeSystemSidedSelection value)
+        {
+            // Read but not used afterwards.
+            var temp = (OfficeSystemEarmold)Info.Sibling;
+
+            bool dirty = OfficeSystemItem.DirtyCheck(Info.Sibling, value);
+            if (!dirty)
+                return;
+
+            // Only this side is changed; unlike the fitting selection, the sibling is not linked
+            // back and the old sibling keeps its link, and the dirty flag is not set.
+            Info.Sibling = value as OfficeSystemItem;
+        }
+
+        public override void WriteXml(XmlWriter writer)
+        {
+            base.WriteXml(writer);
+
+            if (_earmold != null)
+            {
+                writer.WriteStartElement(EARMOLD);
+                XmlTextSerializer.Serialize(_earmold, writer);
+                writer.WriteEndElement();
+            }
+        }
+
+        /// <summary>
+        /// Elements with another name go to the base reader.
+        /// </summary>
+        public override Boolean ReadXmlElement(XmlReader reader)
+        {
+            if (reader.Name == EARMOLD)
+            {
+                reader.Read();
+                _earmold = XmlTextSerializer.Deserialize(reader);
+                return true;
+            }
+
+            return base.ReadXmlElement(reader);
+        }
+    }
+}
