@@ -112,7 +112,7 @@ namespace Zenrovio.Framework
             if (interpolationMethod == InterpolationMethod.AkimaSpline)
             {
                 // Here are the data,in order by orginal X values.
-                var interpolation = Interpolation.CreateAkimaCubicSpline(sourceFrequenciesFilteredDoubles, sourceValuesFiltered);
+                var interpolation = CubicSpline.InterpolateAkima(sourceFrequenciesFilteredDoubles, sourceValuesFiltered);
 
                 for (int i = 0; i < targetValues.Length; i++)
                 {

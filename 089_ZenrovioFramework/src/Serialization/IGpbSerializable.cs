@@ -1,3 +1,5 @@
+using Google.Protobuf;
+
 namespace Zenrovio.Framework.Serialization
 {
     /// <summary>
