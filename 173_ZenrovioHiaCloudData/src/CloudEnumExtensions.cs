@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Cloud.Data
             // empty as "no argument".
             switch (feature)
             {
-                case TeleHearFeature.osAssociationLink:
+                case TeleHearFeature.OfficeSystemAssociationLink:
                     return "osAssociationLink";
                 default:
                     return string.Empty;

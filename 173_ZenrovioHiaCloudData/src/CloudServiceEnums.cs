@@ -48,7 +48,9 @@ namespace Zenrovio.Hia.Cloud.Data
     /// <summary>
     /// Numbering starts at 1, so a default value of zero matches none of the named statuses.
     /// </summary>
-    public enum RemoteProgrammingRequestStatus { New = 1, ChangesSent, PatientReviewing, Complete };
+    public enum RemoteProgrammingRequestStatus { New = 1, ChangesSent, PatientReviewing, Complete,
+        Pending, ReceivedByHA, ProviderApproved, ProviderSkipped, ProgrammingComplete, Completed,
+        UpdatedPendingPatient, PatientReturnedToOffice, HearingAidModified, HearingAidReplaced };
 
     /// <summary>
     /// Unlike the neighbouring enums, this one starts at zero, so a default value reads as NotSent.
