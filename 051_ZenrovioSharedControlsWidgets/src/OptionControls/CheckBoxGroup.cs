@@ -1374,7 +1374,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
             this.label = new Label();
-            this.toolTip = new Zenrovio.Shared.Controls.Widgets.OptionControls.TopMostToolTip( this.components );
+            this.toolTip = new Zenrovio.Shared.Controls.Widgets.TopMostToolTip( this.components );
             this.SuspendLayout();
             // 
             // label
