@@ -434,7 +434,7 @@ namespace Telriria.Programmer
                 }
             }
         }
-        internal void FireOnPeripheralStateChangedEvent(ErrorMessage optionalError)
+        internal void FireOnPeripheralStateChangedEvent(ErrorMessage optionalError = null)
         {
             OnPeripheralStateChangedEvent?.Invoke(this, new BLEPeripheralErrorEventArgs(optionalError));
         }

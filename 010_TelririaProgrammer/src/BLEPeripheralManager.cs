@@ -1,5 +1,4 @@
 using Telriria.Programmer.Core;
-using Telriria.Programmer.Core.BLE;
 using Telriria.Programmer.Core.InternalEvents;
 using Telriria.Programmer.Core.Log;
 using Telriria.Programmer.Core.RPC;

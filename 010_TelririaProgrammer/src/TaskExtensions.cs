@@ -10,10 +10,10 @@ namespace Telriria.Programmer
     internal static class TaskExtensions
     {
         /// <summary>
-        /// Polls the condition every millisecondsDelay ms until it returns true. Throws
-        /// TimeoutException if maxTimeout ms pass first.
+        /// Polls the condition every milliseconds ms until it returns true. Throws
+        /// TimeoutException if timeoutMilliseconds ms pass first.
         /// </summary>
-        public static async Task WaitWhile(Func<bool> condition, int millisecondsDelay, int maxTimeout)
+        public static async Task WaitWhile(Func<bool> condition, int milliseconds, int timeoutMilliseconds)
         {
             if (condition())
             {
@@ -22,12 +22,12 @@ namespace Telriria.Programmer
 
             var waitTask = Task.Run(async () =>
             {
-                while (!condition()) await Task.Delay(millisecondsDelay).ConfigureAwait(false);
+                while (!condition()) await Task.Delay(milliseconds).ConfigureAwait(false);
             });
 
             // Task for returning after timeout is expired.
             // Gets out even if condition is not fulfilled.
-            var resultTask = await Task.WhenAny(waitTask, Task.Delay(maxTimeout)).ConfigureAwait(false);
+            var resultTask = await Task.WhenAny(waitTask, Task.Delay(timeoutMilliseconds)).ConfigureAwait(false);
 
             // Throw timeout exception if exited because of maximum timeout was reached!
             if (waitTask != resultTask) throw new TimeoutException();
@@ -37,7 +37,7 @@ namespace Telriria.Programmer
         /// Same as above. Cancelling ct also ends the wait, and that ends in TimeoutException, not
         /// OperationCanceledException.
         /// </summary>
-        public static async Task WaitWhile(Func<bool> condition, int millisecondsDelay, int maxTimeout, CancellationToken ct)
+        public static async Task WaitWhile(Func<bool> condition, int milliseconds, int timeoutMilliseconds, CancellationToken ct)
         {
             if (condition())
             {
@@ -46,22 +46,22 @@ namespace Telriria.Programmer
 
             var waitTask = Task.Run(async () =>
             {
-                while (!condition()) await Task.Delay(millisecondsDelay).ConfigureAwait(false);
+                while (!condition()) await Task.Delay(milliseconds).ConfigureAwait(false);
             });
 
             // Task for returning after timeout is expired.
             // Gets out even if condition is not fulfilled.
-            var resultTask = await Task.WhenAny(waitTask, Task.Delay(maxTimeout), ct.AsTask()).ConfigureAwait(false);
+            var resultTask = await Task.WhenAny(waitTask, Task.Delay(timeoutMilliseconds), ct.AsTask()).ConfigureAwait(false);
 
             // Throw timeout exception if exited because of maximum timeout was reached!
             if (waitTask != resultTask) throw new TimeoutException();
         }
 
         /// <summary>
-        /// additionalHandler runs after each delay and before the next condition check. It can run
+        /// preWaitAction runs after each delay and before the next condition check. It can run
         /// once after the condition has already turned true.
         /// </summary>
-        public static async Task WaitWhile(Func<bool> condition, Action additionalHandler, int millisecondsDelay, int maxTimeout)
+        public static async Task WaitWhile(Func<bool> condition, Action preWaitAction, int milliseconds, int timeoutMilliseconds)
         {
             if (condition())
             {
@@ -72,15 +72,15 @@ namespace Telriria.Programmer
             {
                 while (!condition())
                 {
-                    await Task.Delay(millisecondsDelay).ConfigureAwait(false);
-                    additionalHandler();
+                    await Task.Delay(milliseconds).ConfigureAwait(false);
+                    preWaitAction();
                 }
             });
 
 
             // Task for returning after timeout is expired.
             // Gets out even if condition is not fulfilled.
-            var resultTask = await Task.WhenAny(waitTask, Task.Delay(maxTimeout)).ConfigureAwait(false);
+            var resultTask = await Task.WhenAny(waitTask, Task.Delay(timeoutMilliseconds)).ConfigureAwait(false);
 
             // Throw timeout exception if exited because of maximum timeout was reached!
             if (waitTask != resultTask)

@@ -9,10 +9,11 @@ using Google.Protobuf.WellKnownTypes;
 using Telriria.Programmer.Core.RPC.Model;
 using Telriria.Programmer.Core.InternalEvents;
 using Telriria.Programmer.Core.Log;
-using Telriria.Programmer.Core.Connectivity;
 
 namespace Telriria.Programmer.Core.RPC
 {
+	using UUID = Telriria.Programmer.Core.RPC.Model.UUID;
+
 	/// <summary>
 	/// Client side of the RPC link to the patient app: sends BLE commands and turns incoming remote
 	/// calls into .NET events.

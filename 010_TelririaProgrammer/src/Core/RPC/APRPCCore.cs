@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Telriria.Programmer.Core.ErrorManager;
 using Telriria.Programmer.Core.InternalEvents;
 using Telriria.Programmer.Core.Log;
 using Telriria.Programmer.Core.RPC.Model;
@@ -39,7 +38,7 @@ namespace Telriria.Programmer.Core.RPC
 
             switch (transportLayerType)
             {
-                case TransportLayerType.NamedPipe:
+                case TransportLayerType.LocalMockupTransport:
                     TransportLayer = new NamedPipeTransportLayer(StatisticsCollector);
                     break;
                 // Every type other than NamedPipe goes to the WebRTC transport, which receives the

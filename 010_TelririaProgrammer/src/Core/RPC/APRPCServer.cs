@@ -8,6 +8,8 @@ using Telriria.Programmer.Core.TransportLayer.TransportLayers;
 
 namespace Telriria.Programmer.Core.RPC
 {
+	using UUID = Telriria.Programmer.Core.RPC.Model.UUID;
+
     /// <summary>
     /// RPC Server implementation
     /// </summary>
@@ -197,7 +199,7 @@ namespace Telriria.Programmer.Core.RPC
             {
                 updateCharacteristicValueRequest.Request.Error = new ErrorMessage
                 {
-                    ErrorCode = RPCModelsConversionUtilities.GetErrorCodeFromErrorType(error) ?? Model.BLEErrorCode.UnknownError,
+                    ErrorCode = RPCModelsConversionUtilities.GetErrorCodeFromErrorType(error) ?? Model.BLEErrorCode.ApplicationError,
                     InternalCode = error.ToString()
                 };
             }
@@ -238,7 +240,7 @@ namespace Telriria.Programmer.Core.RPC
             {
                 updateDescriptorRequest.Error = new ErrorMessage
                 {
-                    ErrorCode = RPCModelsConversionUtilities.GetErrorCodeFromErrorType(error) ?? Model.BLEErrorCode.UnknownError,
+                    ErrorCode = RPCModelsConversionUtilities.GetErrorCodeFromErrorType(error) ?? Model.BLEErrorCode.ApplicationError,
                     InternalCode = error.ToString()
                 };
             }

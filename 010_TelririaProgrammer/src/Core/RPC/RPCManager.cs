@@ -46,7 +46,7 @@ namespace Telriria.Programmer.Core.RPC
 
         public RPCManager(ITransportLayer transportLayer, StatsCollector statsCollector)
         {
-            _deadlineTimeout = transportLayer.Type.GetRPCDeadlineTimeout();
+            _deadlineTimeout = TransportLayerUtilities.GetRPCDeadlineTimeout(transportLayer.Type);
             // Created stopped; it only starts once a connection succeeds, and it stops again on
             // disconnection.
             _deadlineTimer = new Timer(OnCheckDeadline, null, Timeout.Infinite, Timeout.Infinite);

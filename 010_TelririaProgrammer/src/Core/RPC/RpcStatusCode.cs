@@ -44,6 +44,10 @@ namespace Telriria.Programmer.Core.RPC
         /// <summary>
         /// Transport Layer received an invalid Request Object and throwed exception
         /// </summary>
-        InvalidRequestObject
+        InvalidRequestObject,
+        /// <summary>
+        /// No response arrived before the RPC deadline; the pending request was completed locally
+        /// </summary>
+        ExpiredRPC
     }
 }

@@ -73,7 +73,6 @@ namespace Telriria.Programmer.Core.Signaling
                 {
                     Reconnection = false,
                     ConnectionTimeout = Constants.SocketTimeout,
-                    AllowedRetryFirstConnection = false,
                     EIO = 4
                 });
 

@@ -49,7 +49,7 @@ Proudly developed by Ralvitec Srl
                                  $"\tSession started at {_currentSession.StartTime}\n" +
                                  $"\tRegistered stats providers: {_statisticsSources.Count}\n" +
                                  $"\tPeer ID: {_currentSession.Info.PeerID}\n" +
-                                 $"\tRTC IDs: A1P {_currentSession.Info.RalvitecRTCID} - Web App {_currentSession.Info.DoctorRTCID} - Mobile App {_currentSession.Info.PatientRTCID}\n" +
+                                 $"\tRTC IDs: A1P {_currentSession.Info.OtohubRTCID} - Web App {_currentSession.Info.DoctorRTCID} - Mobile App {_currentSession.Info.PatientRTCID}\n" +
                                  $"\tLocal core version: {_currentSession.Info.ProgrammerVersion}" + 
                                  $"\tRemote: {_currentSession.Info.SDKVersion}\n" +
                                  $"\tProgrammer edition: {_currentSession.Info.Edition}\n" +
@@ -90,7 +90,7 @@ Proudly developed by Ralvitec Srl
 
             // Only the version and peer fields are taken from the new info, so identifiers set
             // earlier by PrepareSessionInfo are kept when RalvitecRTCID is already known.
-            if (_currentSession.Info.RalvitecRTCID != null)
+            if (_currentSession.Info.OtohubRTCID != null)
             {
                 _currentSession.Info.ProgrammerVersion = info.ProgrammerVersion;
                 _currentSession.Info.AreVersionsCompatible = info.AreVersionsCompatible;
@@ -124,7 +124,7 @@ Proudly developed by Ralvitec Srl
         {
             // A session whose RalvitecRTCID was never set is treated as not started, and nothing
             // is sent.
-            if (_currentSession.Info.RalvitecRTCID == null)
+            if (_currentSession.Info.OtohubRTCID == null)
             {
                 LogManager.InternalLogger.Debug($"Ending Statistics collector session failed because _currentSession is invalid.");
                 return;

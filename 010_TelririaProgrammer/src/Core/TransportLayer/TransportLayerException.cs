@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using TransportLayerExceptionCode = Telriria.Programmer.Core.TransportLayer.TransportLayerError;
 
 namespace Telriria.Programmer.Core.TransportLayer
 {

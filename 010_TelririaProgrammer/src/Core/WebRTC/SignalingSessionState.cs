@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Telriria.Programmer.Core.Signaling.Model.AuthResponse;
+using static Telriria.Programmer.Core.Signaling.Model.AuthResponse;
 using Telriria.Programmer.Core.Signaling.Model;
 
 namespace Telriria.Programmer.Core.WebRTC

@@ -1,15 +1,12 @@
 using Telriria.Programmer.Core.Log;
 using Telriria.Programmer.Core.Signaling;
 using Telriria.Programmer.Core.StatisticsCollector;
-using Telriria.Programmer.Core.Statistics;
-using Telriria.Programmer.Core.Tools;
 using Telriria.Programmer.Core.Signaling.Model;
 using Telriria.Programmer.Core.WebRTC;
 using TelririaProgrammerCoreNative;
 using System;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Telriria.Programmer.Core.Testability;
 using TaskScheduler = System.Threading.Tasks.TaskScheduler;
 using System.Threading;
 using System.Collections.Generic;

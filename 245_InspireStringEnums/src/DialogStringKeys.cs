@@ -1,0 +1,13 @@
+namespace InspireStringEnums
+{
+    /// <summary>
+    /// Keys of a group of Inspire strings; each member has the value of the InspireStringKeys member of the same name.
+    /// The member name is the key looked up in the translation data, so a renamed member
+    /// finds a different string.
+    /// </summary>
+    public enum DialogStringKeys
+    {
+        ADD_NEW_CASES = (int)InspireStringKeys.ADD_NEW_CASES,
+        CASES_EXIST_IN_ORDER = (int)InspireStringKeys.CASES_EXIST_IN_ORDER,
+    }
+}
