@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Reflection;
 using System.IO;
+using static DSL.DSLmio; // SetDataFilePath: a free function of the native library
 
 namespace DSLIOWrapper
 {
