@@ -1,0 +1,9 @@
+namespace Zenrovio.Hia.Audiology.Feature.SoundPoint.Interfaces
+{
+    /// <summary>
+    /// A firmware parameter whose value SoundPoint tracks while the user moves in the space.
+    /// </summary>
+    public interface ISoundPointParameterView
+    {
+    }
+}
