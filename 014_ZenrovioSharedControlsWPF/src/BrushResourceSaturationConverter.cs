@@ -32,7 +32,7 @@ namespace Zenrovio.Shared.Controls.WPF
             // opacity, for example 0.5 for half-transparent.
             if (fullSaturation)
             {
-                brush = ColorUtils.RemoveSaturation(brush);
+                brush = ColorUtils.RemoveSaturation((SolidColorBrush)brush);
                 if (parameter is double)
                 {
                     brush.Opacity = (double)parameter;

@@ -60,6 +60,11 @@ namespace Zenrovio.Sharc2SDK
         public byte SAW_ID { get { return m_SAW_ID; } }
         public ushort ChannelNumber { get { return m_ChannelNumber; } }
         public ushort ChannelIDValue { get { return m_ChannelID; } }
+
+        /// <summary>
+        /// Size in bytes of a channel ID in a message: the packed 16-bit value.
+        /// </summary>
+        public static int GetSizeOf { get { return sizeof(ushort); } }
         #endregion
 
         #region Public Methods

@@ -49,6 +49,20 @@ namespace Zenrovio.Sharc2SDK
         private const int MaximumFirmwareImageBlockSize = 2048;
         #endregion Image Constraints
 
+        #region Connection Status
+        /// <summary>
+        /// Connection status byte of the connection status response; the codes follow
+        /// CONNECTION_STATE.
+        /// </summary>
+        internal enum CONNECTION_STATUS : byte
+        {
+            CONN_STATUS_NO_CONNECTION = 0,
+            CONN_STATUS_ACTIVE = 1,
+            CONN_STATUS_RECOVERY = 2,
+            CONN_STATUS_RESYNCHRONIZE = 3
+        }
+        #endregion Connection Status
+
         #region Public Class Static helper methods
 
         /// <summary>

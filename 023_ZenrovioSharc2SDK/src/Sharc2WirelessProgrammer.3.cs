@@ -459,7 +459,7 @@ namespace Zenrovio.Sharc2SDK
                                                            //defaults
                                                            Period: 10,
                                                            PacketSize: 32,
-                                                           FECControl: FEC_CONTROL.FEC_ON
+                                                           FECControl: FEC_CONTROL.FECAll
                 );
         }
 
@@ -547,7 +547,7 @@ namespace Zenrovio.Sharc2SDK
                                                           PacketCount: PacketCount,
                                                           //defaults
                                                           PacketSize: 32,
-                                                          FECControl: FEC_CONTROL.FEC_ON
+                                                          FECControl: FEC_CONTROL.FECAll
                 );
         }
 
@@ -832,7 +832,7 @@ namespace Zenrovio.Sharc2SDK
                                                               Period: Period,
                                                               //defaults
                                                               PacketSize: 32,
-                                                              FECControl: FEC_CONTROL.FEC_ON
+                                                              FECControl: FEC_CONTROL.FECAll
                 );
         }
 
@@ -936,7 +936,7 @@ namespace Zenrovio.Sharc2SDK
                                                              PacketCount: PacketCount,
                                                              //defaults
                                                              PacketSize: 32,
-                                                             FECControl: FEC_CONTROL.FEC_ON
+                                                             FECControl: FEC_CONTROL.FECAll
                 );
         }
 

@@ -380,7 +380,7 @@ namespace Zenrovio.Sharc2SDK
             // Explicit interface members cannot be called through this directly, so the cast is
             // needed to reach the two-argument overload; this overload always reads the CURRENT
             // profile.
-            return ((ISharc2Starcom)this).GetFrequencyBand(LoginHandle, RF_PROFILE.CURRENT);
+            return ((ISharc2Starcom)this).GetFrequencyBand(LoginHandle, RF_PROFILE.Current);
         }
 
         /// <summary>

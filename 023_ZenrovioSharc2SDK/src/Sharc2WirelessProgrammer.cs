@@ -168,7 +168,7 @@ namespace Zenrovio.Sharc2SDK
 		uint ISharc2Programmer.Login(string DevicePath)
 		{
 			// The single-argument Login always uses OVERRIDE_WAIT_SLEEP.
-			return ((ISharc2Programmer)this).Login(DevicePath, LOGIN_OVERRIDE.OVERRIDE_WAIT_SLEEP);
+			return ((ISharc2Programmer)this).Login(DevicePath, LOGIN_OVERRIDE.Enable);
 		}
 		uint ISharc2Programmer.Login(string DevicePath, LOGIN_OVERRIDE OverrideFlag)
 		{

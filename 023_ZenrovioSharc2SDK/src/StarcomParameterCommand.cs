@@ -11,7 +11,7 @@ namespace Zenrovio.Sharc2SDK
 	/// <summary>
 	/// This class is a wrapper for the setstarcomparameter and getstarcomparameter commands
 	/// </summary>
-	class StarcomParameterCommand
+	partial class StarcomParameterCommand
 	{
 		#region Constants
 		/// <summary>

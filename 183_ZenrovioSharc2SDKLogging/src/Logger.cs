@@ -9,7 +9,7 @@ namespace Zenrovio.Sharc2SDK.Logging
     /// <summary>
     /// Class to log exceptions and events to a file.
     /// </summary>
-    public class Logger
+    public partial class Logger
     {
         /// <summary>
         /// Exception detail level; its switch name can also be set from application configuration,

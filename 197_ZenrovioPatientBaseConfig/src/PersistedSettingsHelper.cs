@@ -2,6 +2,7 @@ using Zenrovio.PatientBase.Config;
 using System;
 using System.IO;
 using System.Xml.Serialization;
+using Zenrovio.Framework;
 
 namespace Zenrovio.PatientBase.Config
 {

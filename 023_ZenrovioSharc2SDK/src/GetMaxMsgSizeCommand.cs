@@ -1,0 +1,19 @@
+using System;
+using Zenrovio.Sharc2SDK.Interop;
+
+namespace Zenrovio.Sharc2SDK
+{
+    /// <summary>
+    /// The get maximum message size command. Its command ID and message layout are in no file, so it sends
+    /// nothing to the programmer and fails instead of sending a guessed command.
+    /// </summary>
+    internal class GetMaxMsgSizeCommand
+    {
+        private const string CommandUnknown = "The get maximum message size command of the USB wireless programmer is not known to this build";
+
+        public UInt32 GetMaxMsgSize(USBProgrammer Programmer)
+        {
+            throw new NotSupportedException(CommandUnknown);
+        }
+    }
+}

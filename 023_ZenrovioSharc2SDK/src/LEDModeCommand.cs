@@ -1,0 +1,19 @@
+using System;
+using Zenrovio.Sharc2SDK.Interop;
+
+namespace Zenrovio.Sharc2SDK
+{
+    /// <summary>
+    /// The set LED operational mode command. Its command ID and message layout are in no file, so it sends
+    /// nothing to the programmer and fails instead of sending a guessed command.
+    /// </summary>
+    internal class LEDModeCommand
+    {
+        private const string CommandUnknown = "The set LED operational mode command of the USB wireless programmer is not known to this build";
+
+        public void SetLEDOperationalMode(USBProgrammer Programmer, LED_OPERATIONAL_MODE Mode)
+        {
+            throw new NotSupportedException(CommandUnknown);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+
+namespace Zenrovio.PatientBase.Config
+{
+    /// <summary>
+    /// Picks the patient base SQL Server instance and its data folder for the Windows version:
+    /// the 2019 instance from Windows 10, the 2014 instance from Windows 8, else the first
+    /// (2008) instance. Folder names and instance names are those LocalSqlServersMetadata looks
+    /// for ("Data", "Data_2014", "Data_2019"; "PATIENTBASE..." under "(local)\").
+    /// PBDataFolder is a format string whose {0} is the patient base config folder.
+    /// </summary>
+    internal static class WindowsOsVersion
+    {
+        private static readonly Version OsVersion = Environment.OSVersion.Version;
+
+        public static string PBDataFolder
+        {
+            get
+            {
+                if (OsVersion.Major >= 10)
+                    return @"{0}\Data_2019";
+                if (OsVersion >= new Version(6, 2))
+                    return @"{0}\Data_2014";
+                return @"{0}\Data";
+            }
+        }
+
+        public static string SqlServerInstanceName
+        {
+            get
+            {
+                if (OsVersion.Major >= 10)
+                    return @"(local)\PATIENTBASE2019";
+                if (OsVersion >= new Version(6, 2))
+                    return @"(local)\PATIENTBASE2014";
+                return @"(local)\PATIENTBASE";
+            }
+        }
+    }
+}
