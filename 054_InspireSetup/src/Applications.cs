@@ -3,6 +3,7 @@ using Inspire.Setup.Translation;
 using Inspire.Setup.ViewModel;
 using log4net;
 using Microsoft.Win32;
+using RegistryKey = Microsoft.Win32.RegistryKey;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

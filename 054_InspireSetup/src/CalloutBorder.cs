@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
+using Zenrovio.Shared.Controls.WPF;
 
 namespace Inspire.Setup
 {

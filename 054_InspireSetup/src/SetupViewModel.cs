@@ -16,6 +16,7 @@ using Inspire.Setup.Translation;
 using Inspire.Setup.ViewModel;
 using log4net;
 using Microsoft.Win32;
+using RegistryKey = Microsoft.Win32.RegistryKey;
 using Zenrovio.Translation;
 namespace Inspire.Setup
 {

@@ -6,9 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using log4net;
-using Zenrovio.InspireSupport.RegistryShell;
 using Inspire.Setup.Translation;
-using InstallProcess;
 
 
 namespace Inspire.InstallProcess

@@ -27,7 +27,8 @@ namespace Inspire.InstallProcess
 		public enum ExecLocation
 		{
 			Target,
-			Media
+			Media,
+			Local = Target
 		}
 		public enum SoftwareInstallType
 		{
@@ -35,7 +36,9 @@ namespace Inspire.InstallProcess
 			Exe,
 			Reg,
 			Zip,
-			Test
+			Test,
+			Quiet = Msi,
+			Copy = Zip
 		}
 
 		public enum State
@@ -45,7 +48,13 @@ namespace Inspire.InstallProcess
 			Complete,
 			Reboot,
 			Fail,
-			Exception
+			Exception,
+			Skip,
+			Skipped = Skip,
+			Success = Complete,
+			RestartRequired = Reboot,
+			RolledBack = Fail,
+			Error = Fail
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged;

@@ -75,7 +75,7 @@ namespace Inspire.InstallProcess
 
 			IntPtr parentWindow = IntPtr.Zero;
 			// A silent UI means no Installer dialogs; the old level is restored in finally.
-			var oldInternalLevel = MsiInterop.MsiSetInternalUI(MsiInstallUILevel.Silent | MsiInstallUILevel.SourceResOnly, ref parentWindow);
+			var oldInternalLevel = MsiInterop.MsiSetInternalUI(MsiInstallUILevel.None | MsiInstallUILevel.SourceResOnly, ref parentWindow);
 			_newHandler = new MsiInstallUIHandler(InstallHandler);
 
 			_log.Info("Starting Install of: " + _installData.Name);

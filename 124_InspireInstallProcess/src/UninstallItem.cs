@@ -39,7 +39,7 @@ namespace Inspire.InstallProcess
             string guid = string.Empty;
             try
             {
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey(path);
+                Microsoft.Win32.RegistryKey rk = Registry.LocalMachine.OpenSubKey(path);
                 if (rk != null)
                     guid = rk.GetValue(key) == null ? string.Empty : rk.GetValue(key).ToString();
             }
@@ -55,9 +55,9 @@ namespace Inspire.InstallProcess
         /// Uses the view that matches the OS bitness, so a 32-bit process on 64-bit Windows still
         /// reads the 64-bit view. Returns null when the subkey is missing.
         /// </summary>
-        public static RegistryKey GetRegistryKey(string keyPath)
+        public static Microsoft.Win32.RegistryKey GetRegistryKey(string keyPath)
         {
-            RegistryKey hkeyBase = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
+            Microsoft.Win32.RegistryKey hkeyBase = Microsoft.Win32.RegistryKey.OpenBaseKey(RegistryHive.LocalMachine,
                 ((System.Environment.Is64BitOperatingSystem) ?
                 RegistryView.Registry64 : RegistryView.Registry32));                    
 
