@@ -1,5 +1,4 @@
 using System;
-using Zenrovio.Hia.Engineering.Core;
 using System.Runtime.InteropServices;
 
 namespace BLEInterfaces

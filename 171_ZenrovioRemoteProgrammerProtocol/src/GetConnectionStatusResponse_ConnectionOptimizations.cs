@@ -36,6 +36,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages {
     public void SetProgrammerConnected(bool response)
     {
       programmerConnected_ = global::Zenrovio.RemoteProgrammer.Protocol.Messages.BoolErrorResponse.Create(response);
+      hasProgrammerConnected = true;
     }
 
     /// <summary>
@@ -44,6 +45,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages {
     public void SetProgrammerConnected(System.Exception error)
     {
       programmerConnected_ = global::Zenrovio.RemoteProgrammer.Protocol.Messages.BoolErrorResponse.Create(error);
+      hasProgrammerConnected = true;
     }
 
     /// <summary>

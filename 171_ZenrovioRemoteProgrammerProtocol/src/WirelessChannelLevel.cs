@@ -18,7 +18,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages
     {
       WirelessChannelLevel.Builder builder = CreateBuilder();
       builder.SetChannel(channel);
-      WirelessChannelLevel level = builder.Build();
+      WirelessChannelLevel level = builder.BuildPartial();
       level.SetLevels(ex);
       return level;
     }
@@ -29,6 +29,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages
     public void SetLevels(WirelessChannelLevelResponse levels)
     {
       this.levels_ = levels;
+      this.hasLevels = true;
     }
 
     /// <summary>
@@ -49,6 +50,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages
       builder.SetAntenna(0);
       builder.SetError(ProgrammerException.WrapException(ex));
       this.levels_ = builder.Build();
+      this.hasLevels = true;
     }
 
     #region Singleton
