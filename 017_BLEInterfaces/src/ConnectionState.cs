@@ -8,6 +8,7 @@ namespace BLEInterfaces
         Disconnected = 0,
         PartiallyConnected = 1,
         Connected = 2,
-        Reconnecting = 3
+        Reconnecting = 3,
+        Connecting = 4
     }
 }

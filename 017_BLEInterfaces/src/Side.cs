@@ -1,12 +1,13 @@
 namespace BLEInterfaces
 {
     /// <summary>
-    /// Unknown comes last, so the default value of this enum is Left.
+    /// Left comes first, so the default value of this enum is Left.
     /// </summary>
     public enum Side
     {
         Left,
         Right,
-        Unknown
+        Unknown,
+        Both
     }
 }

@@ -1,4 +1,3 @@
-using Zenrovio.BLE.Common;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -97,7 +96,7 @@ namespace BLEInterfaces
             BLEConnectionSettings connectionSettings, 
             bool autoRecoveryEnabled,
             int maxAllowedConnections)
-            : base(bleTransceiver, address, connectionSettings, autoRecoveryEnabled, Side.Master)
+            : base(bleTransceiver, address, connectionSettings, autoRecoveryEnabled, Side.Unknown)
         {
             // These statics are shared by all instances. Each new connection overwrites the
             // connection count and clears the cached intervals, so they are recalculated from this
@@ -187,7 +186,7 @@ namespace BLEInterfaces
 
             // While recovery is retrying, a second connect attempt would compete with the recovery
             // loop. Success is reported and no attempt is made.
-            if (_connectionState == ConnectionState.Retrying)
+            if (_connectionState == ConnectionState.Reconnecting)
             {
                 return BLEError.Success;
             }
@@ -378,7 +377,7 @@ namespace BLEInterfaces
 
                 // Partial means the link exists but security is not done yet. Only the non-secure
                 // path below sets the state to Connected directly.
-                SetConnectionState(ConnectionState.Partial);
+                SetConnectionState(ConnectionState.PartiallyConnected);
                 if (_waitForDisconnected.Complete)
                 {
                     BLELogging.LogString("\tDisconnected in ConnectInternal before connection fully established to {0}", base.Address);
@@ -446,7 +445,7 @@ namespace BLEInterfaces
                             return result;
                         }
                     }
-                    else if (ConnectionState == ConnectionState.Partial && !NeedsSecurity)
+                    else if (ConnectionState == ConnectionState.PartiallyConnected && !NeedsSecurity)
                     {
                         if (!NeedsSecurity)
                         {
@@ -1669,7 +1668,7 @@ namespace BLEInterfaces
                     }
                     // Retrying makes Connect return at once, so callers do not compete with the
                     // recovery loop.
-                    SetConnectionState(ConnectionState.Retrying);
+                    SetConnectionState(ConnectionState.Reconnecting);
                     _autoRecoveryActive = true;
                     ReconnectTask = Task.Run(async () =>
                     {
@@ -1714,7 +1713,7 @@ namespace BLEInterfaces
                         //true: delete the bond
                         //false: don't remove any connections from the connection map, we're still trying to recover so we still need that map.
                         DisconnectInternal(true, false);
-                        SetConnectionState(ConnectionState.Retrying);
+                        SetConnectionState(ConnectionState.Reconnecting);
                     }
                     catch (Exception e)
                     {
@@ -1727,7 +1726,7 @@ namespace BLEInterfaces
             }
 
             // Only the Retrying state is reset. If another path set a different state, it is kept.
-            if (this.ConnectionState == ConnectionState.Retrying)
+            if (this.ConnectionState == ConnectionState.Reconnecting)
             {
                 LogString("AutoRecovery failed to re-establish connection for device {0}.", base.Address);
                 SetConnectionState(ConnectionState.Disconnected);

@@ -8,8 +8,6 @@ namespace BLEInterfaces
     using System.Linq;
     using System.Runtime.InteropServices;
     using System.Threading;
-    using Common;
-    using IO;
 
     public class BluegigaBLETransceiver : BLETransceiver
     {
@@ -1408,7 +1406,7 @@ namespace BLEInterfaces
                 Execute(reset, null, 0, true);
                 foreach (var x in this.Connections)
                 {
-                    ((BluegigaBLEAidConnection) x).SetConnectionState(ConnectionState.NotConnected);
+                    ((BluegigaBLEAidConnection) x).SetConnectionState(ConnectionState.Disconnected);
                 }
 
                 this.Connections.Clear();
@@ -1485,7 +1483,7 @@ namespace BLEInterfaces
             var doAdvertismentsHaveNeuroUuid = discoveryInfo.Advertisements?.Any(ad => {
                 // Only complete 128-bit UUID entries of exactly 16 bytes are compared, in
                 // little-endian order as sent over the air.
-                if (ad.AdvertismentDataType == AdvertismentDataType.Uuid128Complete && ad.RawValue?.Count == 16) {
+                if (ad.AdvertismentDataType == AdvertismentDataType.CompleteUuid128 && ad.RawValue?.Count == 16) {
                     return ad.RawValue?.Take(16).SequenceEqual(ShipServiceClassUuidBytesInLittleEndian) ?? false;
                 }
                 else {

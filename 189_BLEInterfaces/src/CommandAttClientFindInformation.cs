@@ -10,7 +10,7 @@ namespace BLEInterfaces
         #region NET
 
         public CommandAttClientFindInformation(byte connectionHandle, ushort start, ushort end, BLEUUID group)
-            : base(ClassEnum.AttributeClient, 0x03, new Payload(connectionHandle, start, end), group.Data)
+            : base(ClassEnum.AttClient, 0x03, new Payload(connectionHandle, start, end), group.Data)
         {
         }
 

@@ -14,7 +14,7 @@ namespace BLEInterfaces
         #region NET
 
         public CommandAttClientReadByGroupType(byte connectionHandle, ushort start, ushort end, BLEUUID group)
-            : base(ClassEnum.AttributeClient, 0x01, new Payload(connectionHandle, start, end), group.Data)
+            : base(ClassEnum.AttClient, 0x01, new Payload(connectionHandle, start, end), group.Data)
         {
         }
 

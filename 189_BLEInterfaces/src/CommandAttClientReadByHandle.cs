@@ -19,7 +19,7 @@ namespace BLEInterfaces
         #region NET
 
         public CommandAttClientReadByHandle(byte connectionHandle, ushort attributeHandle)
-            : base(ClassEnum.AttributeClient, 0x04, new Payload(connectionHandle, attributeHandle))
+            : base(ClassEnum.AttClient, 0x04, new Payload(connectionHandle, attributeHandle))
         {
         }
 

@@ -11,7 +11,7 @@ namespace BLEInterfaces
         /// them.
         /// </summary>
         public CommandAttClientReadByType(byte connectionHandle, ushort start, ushort end, BLEUUID attributeTypeId)
-            : base(ClassEnum.AttributeClient, 0x02, new Payload(connectionHandle, start, end), attributeTypeId.Data)
+            : base(ClassEnum.AttClient, 0x02, new Payload(connectionHandle, start, end), attributeTypeId.Data)
         {
         }
 

@@ -31,7 +31,7 @@ namespace BLEInterfaces
         }
 
         public CommandAttDatabaseReadByHandle(ushort handle, ushort offset)
-            : base(ClassEnum.AttributeDatabase, 0x01, new Payload(handle, offset))
+            : base(ClassEnum.Attributes, 0x01, new Payload(handle, offset))
         {
         }
 

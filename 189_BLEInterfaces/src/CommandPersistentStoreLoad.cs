@@ -11,7 +11,7 @@ namespace BLEInterfaces
         public byte[] Value { get; private set; }
 
         public CommandPersistentStoreLoad(ushort key)
-            : base(ClassEnum.PersistentStore, 0x04, new Payload(key))
+            : base(ClassEnum.Flash, 0x04, new Payload(key))
         {
         }
 

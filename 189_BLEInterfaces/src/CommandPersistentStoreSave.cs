@@ -9,7 +9,7 @@ namespace BLEInterfaces
         /// eight bits of length are sent.
         /// </summary>
         public CommandPersistentStoreSave(ushort key, byte[] value)
-            : base(ClassEnum.PersistentStore, 0x03, new Payload(key), value)
+            : base(ClassEnum.Flash, 0x03, new Payload(key), value)
         {
         }
 

@@ -10,7 +10,7 @@ namespace BLEInterfaces
         #region NET
 
         public CommandSecurityDeleteBond(byte bondHandle)
-            : base(ClassEnum.Security, 0x02, new Payload(bondHandle))
+            : base(ClassEnum.SM, 0x02, new Payload(bondHandle))
         {
         }
 

@@ -10,7 +10,7 @@ namespace BLEInterfaces
         #region NET
 
         public CommandSecurityEncryptStart(byte connectionHandle, bool createBond)
-            : base(ClassEnum.Security, 0x00, new Payload(connectionHandle, createBond))
+            : base(ClassEnum.SM, 0x00, new Payload(connectionHandle, createBond))
         {
         }
 

@@ -10,7 +10,7 @@ namespace BLEInterfaces
         /// Carries no payload, so the message length is zero and only the four-byte header is sent.
         /// </summary>
         public CommandSecurityGetBonds()
-            : base(ClassEnum.Security, 0x05, null)
+            : base(ClassEnum.SM, 0x05, null)
         {
         }
 

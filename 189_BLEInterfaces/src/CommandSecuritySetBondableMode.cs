@@ -8,7 +8,7 @@ namespace BLEInterfaces
         /// Bondable mode is sent as a single byte payload of 0 or 1.
         /// </summary>
         public CommandSecuritySetBondableMode(bool bondable)
-            : base(ClassEnum.Security, 0x01, (byte)(bondable ? 0x1 : 0x0))
+            : base(ClassEnum.SM, 0x01, (byte)(bondable ? 0x1 : 0x0))
         {
         }
 

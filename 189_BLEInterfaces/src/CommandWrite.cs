@@ -11,7 +11,7 @@ namespace BLEInterfaces
         /// before it.
         /// </summary>
         public CommandWrite(byte connectionHandle, ushort attributeHandle, object data)
-            : base(ClassEnum.AttributeClient, 0x06, new Payload(connectionHandle, attributeHandle), data)
+            : base(ClassEnum.AttClient, 0x06, new Payload(connectionHandle, attributeHandle), data)
         {
         }
 
