@@ -1,6 +1,5 @@
 using System;
 
-using Zenrovio.Framework.Config;
 using Zenrovio.Framework.Data;
 
 namespace Zenrovio.Hia.Engineering.Data

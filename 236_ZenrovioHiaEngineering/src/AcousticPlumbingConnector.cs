@@ -9,6 +9,8 @@ namespace Zenrovio.Hia.Engineering
         NoConnector,
         AdultEarhook,
         PediatricEarhook,
-        ThinTube
+        ThinTube,
+        Hearing,
+        Adapter
     }
 }

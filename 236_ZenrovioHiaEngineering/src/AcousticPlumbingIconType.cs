@@ -10,6 +10,8 @@ namespace Zenrovio.Hia.Engineering
         ClosedGreenFilter,
         ClosedWhiteFilter,
         OpenEar,
-        Occluded
+        Occluded,
+        RIC,
+        RICWithOcclusionPlug
     }
 }

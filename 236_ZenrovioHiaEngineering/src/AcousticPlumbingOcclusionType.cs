@@ -7,6 +7,8 @@ namespace Zenrovio.Hia.Engineering
     {
         NotApplicable,
         EarBud,
-        CIC
+        CIC,
+        Open,
+        None
     }
 }

@@ -20,7 +20,7 @@ namespace BLE.ZenvaTec
             // reversed into BLE order.
             var bleUUID = new BLEUUID(uuid.ToString().Replace("-", String.Empty));
 
-            var bleReversed = new BLEInterfaces.BLEUUID(bleUUID.Data.Reverse().ToArray());
+            var bleReversed = new BLEInterfaces.BLEUUID(Enumerable.Reverse(bleUUID.Data).ToArray());
             return bleReversed;
         }
 

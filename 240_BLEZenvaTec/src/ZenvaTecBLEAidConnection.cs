@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using BLE.ZenvaTec.A1PExtensions;
-using BLEInterfaces.Exceptions;
 using Telriria.Programmer;
 using Telriria.Programmer.Events;
 using Zenrovio.Hia;
@@ -108,7 +107,7 @@ namespace BLE.ZenvaTec
         /// </summary>
         public ZenvaTecBLEAidConnection(BLETransceiver bleTransciver, BLEAddress address,
             BLEConnectionSettings connectionSettings, bool autoRecoveryEnabled = true,
-            Side side = Side.UNKNOWN, bool isBonded = false) : base(bleTransciver, address, connectionSettings,
+            Side side = Side.Unknown, bool isBonded = false) : base(bleTransciver, address, connectionSettings,
                 autoRecoveryEnabled, side)
         {
             _services = new ConcurrentDictionary<UUID, IBLEService>();
@@ -147,7 +146,7 @@ namespace BLE.ZenvaTec
             {
                 LogString("Connect attempt on {0} while programmer is not open", Address);
             }
-            if (_connectionState == BLEInterfaces.ConnectionState.RECOVERING)
+            if (_connectionState == BLEInterfaces.ConnectionState.Reconnecting)
             {
                 return;
             }
@@ -179,7 +178,7 @@ namespace BLE.ZenvaTec
             {
                 if (DisconnectPeripheralAsync().AwaitSynchronously() == false)
                 {
-                    _connectionState = BLEInterfaces.ConnectionState.NOT_CONNECTED;
+                    _connectionState = BLEInterfaces.ConnectionState.Disconnected;
                     _haInfoSubscribedToNotify = false;
                     LogString("{0}() Timeout for {1}.", nameof(ResetConnection), Address);
                     return;
@@ -200,7 +199,7 @@ namespace BLE.ZenvaTec
         {
             if (!connected)
             {
-                _connectionState = BLEInterfaces.ConnectionState.NOT_CONNECTED;
+                _connectionState = BLEInterfaces.ConnectionState.Disconnected;
                 _haInfoSubscribedToNotify = false;
                 if (AutoRecoveryEnabled)
                 {
@@ -347,7 +346,7 @@ namespace BLE.ZenvaTec
                             characteristicToWriteOn == ssiLastWriteCharacteristic ? "Last" : "Next", Address,
                             ByteArrayToHexString(data));
                         await characteristicToWriteOn
-                            .WriteValue(data, isResponseExpected: false, false)
+                            .WriteValue(data, withResponse: false, false)
                             .ConfigureAwait(false);
                     }
                     catch (Exception e)
@@ -464,7 +463,7 @@ namespace BLE.ZenvaTec
             characteristic.OnCharacteristicValueChangedEvent += onCharacteristicValueChanged;
             try
             {
-                await characteristic.WriteValue(bytes, isResponseExpected: false, isWithoutResponse: false).ConfigureAwait(false);
+                await characteristic.WriteValue(bytes, withResponse: false).ConfigureAwait(false);
 
                 // Timeouts and errors are logged, not thrown. The caller gets the partial payload,
                 // or null if nothing arrived.
@@ -557,7 +556,7 @@ namespace BLE.ZenvaTec
                     {
                         using (_zenvaTecTransceiver.AcquirePairingLock(false))
                         {
-                            zenvaTecCharacteristic.WriteValue(data, isResponseExpected: false, isWithoutResponse: false)
+                            zenvaTecCharacteristic.WriteValue(data, withResponse: false)
                                 .AwaitSynchronously();
                         }
 
@@ -635,7 +634,7 @@ namespace BLE.ZenvaTec
         }
 
         private bool BleDeviceConnected => _zenvaTecTransceiver != null && _blePeripheral != null && _blePeripheral.IsConnected;
-        private bool ConnectedForCommunications => BleDeviceConnected && _connectionState == BLEInterfaces.ConnectionState.CONNECTED;
+        private bool ConnectedForCommunications => BleDeviceConnected && _connectionState == BLEInterfaces.ConnectionState.Connected;
 
         /// <summary>
         /// Serialized by the connect lock, so a caller's connect and the recovery loop cannot
@@ -693,7 +692,7 @@ namespace BLE.ZenvaTec
                     // CONNECTING keeps ConnectedForCommunications false while caches and
                     // notifications are set up. The state becomes CONNECTED only after all of this
                     // succeeds.
-                    _connectionState = BLEInterfaces.ConnectionState.CONNECTING;
+                    _connectionState = BLEInterfaces.ConnectionState.Connecting;
                     LogString("Initial connection to {0} for {1} successful.", Address,
                         GetBLELogConnectionTypeString());
 
@@ -713,7 +712,7 @@ namespace BLE.ZenvaTec
                         return false;
                     }
 
-                    _connectionState = BLEInterfaces.ConnectionState.CONNECTED;
+                    _connectionState = BLEInterfaces.ConnectionState.Connected;
                     return true;
                 }
                 else
@@ -861,7 +860,7 @@ namespace BLE.ZenvaTec
                 }
                 finally
                 {
-                    _connectionState = BLEInterfaces.ConnectionState.NOT_CONNECTED;
+                    _connectionState = BLEInterfaces.ConnectionState.Disconnected;
                     _haInfoSubscribedToNotify = false;
                     if (wasConnected && prevRecoveryState != AutoRecoveryEnabled)
                     {
@@ -893,11 +892,11 @@ namespace BLE.ZenvaTec
                     }
                     // Disconnecting is an intermediate state, so it is ignored and the wait goes
                     // on.
-                    if (_blePeripheral.State == BLEPeripheralState.Disconnecting)
+                    if (_blePeripheral.State == BLEPeripheralState.PeripheralStateDisconnecting)
                     {
                         return;
                     }
-                    if (_blePeripheral.State == BLEPeripheralState.Disconnected)
+                    if (_blePeripheral.State == BLEPeripheralState.PeripheralStateDisconnected)
                     {
                         tcs.TrySetResult(true);
                         return;
@@ -1023,7 +1022,7 @@ namespace BLE.ZenvaTec
 
                 // Set before the task starts. Connect returns early and the loop keeps trying only
                 // while this state holds.
-                _connectionState = BLEInterfaces.ConnectionState.RECOVERING;
+                _connectionState = BLEInterfaces.ConnectionState.Reconnecting;
                 ReconnectTask = Task.Run(async () =>
                 {
                     try
@@ -1050,7 +1049,7 @@ namespace BLE.ZenvaTec
             {
                 token.ThrowIfCancellationRequested();
 
-                if (ConnectionState == BLEInterfaces.ConnectionState.RECOVERING && ConnectInternal())
+                if (ConnectionState == BLEInterfaces.ConnectionState.Reconnecting && ConnectInternal())
                 {
                     return;
                 }
@@ -1058,10 +1057,10 @@ namespace BLE.ZenvaTec
                 await Task.Delay(TimeSpan.FromMilliseconds(250), token).ConfigureAwait(false);
             }
 
-            if (ConnectionState == BLEInterfaces.ConnectionState.RECOVERING)
+            if (ConnectionState == BLEInterfaces.ConnectionState.Reconnecting)
             {
                 LogString("AutoRecovery failed to re-establish connection for device {0}.", Address);
-                _connectionState = BLEInterfaces.ConnectionState.NOT_CONNECTED;
+                _connectionState = BLEInterfaces.ConnectionState.Disconnected;
             }
         }
 
@@ -1145,7 +1144,7 @@ namespace BLE.ZenvaTec
                 var longCharacteristic = _shipServiceCharacteristics[ZenvaTecUUIDs.SsiLongNextCharacteristicUuid];
                 try
                 {
-                    ZenvaTecBLEUtilities.DiscoverCharacteristicDescriptorsAsync(longCharacteristic).AwaitSynchronously();
+                    ZenvaTecBLEUtilities.DiscoverCharacteristicDescriptorsAsync(longCharacteristic, default).AwaitSynchronously();
                     // The descriptor id is reversed before the comparison; its byte order differs
                     // from the constant's.
                     if (longCharacteristic.Descriptors.Any(d => d.ID.ReverseUUID() == ZenvaTecUUIDs.LongerPacketDescriptor))

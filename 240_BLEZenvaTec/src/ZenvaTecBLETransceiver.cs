@@ -72,10 +72,10 @@ namespace BLE.ZenvaTec
 
                     switch (targetHost)
                     {
-                        case "production": { s_transportLayerType = TransportLayerType.Production; } break;
-                        case "staging": { s_transportLayerType = TransportLayerType.Staging; } break;
+                        case "production": { s_transportLayerType = TransportLayerType.ProductionRemoteTransport; } break;
+                        case "staging": { s_transportLayerType = TransportLayerType.StagingRemoteTransport; } break;
                         // Any unrecognised value also maps to Production rather than failing.
-                        default: { s_transportLayerType = TransportLayerType.Production; } break;
+                        default: { s_transportLayerType = TransportLayerType.ProductionRemoteTransport; } break;
                     }
                 }
 
@@ -354,7 +354,7 @@ namespace BLE.ZenvaTec
                                 if (lclBleScanSettings.IncludeOnlyZenrovioDevices)
                                 {
                                     var zenrovioManufacturerData = device.Advertisements.Where(ad => ad.AdvertismentDataType.Equals(AdvertismentDataType.ManufacturerSpecificData))?.FirstOrDefault();
-                                    var serviceUuidData = device.Advertisements.Where(ad => ad.AdvertismentDataType.Equals(AdvertismentDataType.CompleteList16BitServiceUuids))?.FirstOrDefault()?.RawValue.ToArray();
+                                    var serviceUuidData = device.Advertisements.Where(ad => ad.AdvertismentDataType.Equals(AdvertismentDataType.CompleteUuid16))?.FirstOrDefault()?.RawValue.ToArray();
                                     IEnumerable<UUID> serviceUUIDs = null;
                                     if (serviceUuidData != null)
                                     {
@@ -597,7 +597,7 @@ namespace BLE.ZenvaTec
                     return; // no use continuing
                 }
 
-                if(blePeripheral.State == BLEPeripheralState.Connecting)
+                if(blePeripheral.State == BLEPeripheralState.PeripheralStateConnecting)
                 {
                     return; // no use continuing
                 }

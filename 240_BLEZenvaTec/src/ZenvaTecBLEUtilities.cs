@@ -241,7 +241,7 @@ namespace BLE.ZenvaTec
 
             try
             {
-                await characteristic.SetNotifyValue(notify, fTryAgain: false).ConfigureAwait(false);
+                await characteristic.SetNotifyValue(notify).ConfigureAwait(false);
 
                 // This wait takes no cancellation token; only the timeout ends it, which is the
                 // five-second default when none is given.
