@@ -221,7 +221,7 @@ namespace Zenrovio.PatientBase.Sync.Service
             {
                 CheckInitialization();
 
-                ISqlLocalSyncDataProvider localDataProvider = new SqlLocalSyncDataProvider(connectionString);
+                ILocalSyncDataProvider localDataProvider = new SqlLocalSyncDataProvider(connectionString);
                 List<UserData> localUsers = localDataProvider.GetUsersWithPasswords();
 
                 LocationService locationService = new LocationService();
@@ -267,7 +267,7 @@ namespace Zenrovio.PatientBase.Sync.Service
             {
                 CheckInitialization();
 
-                ISqlLocalSyncDataProvider localDataProvider = new SqlLocalSyncDataProvider(connectionString);
+                ILocalSyncDataProvider localDataProvider = new SqlLocalSyncDataProvider(connectionString);
                 List<SyncProgressItem> progress = localDataProvider.GetSyncProgress();
 
                 return progress;
@@ -288,7 +288,7 @@ namespace Zenrovio.PatientBase.Sync.Service
             {
                 CheckInitialization();
 
-                ISqlLocalSyncDataProvider localDataProvider = new SqlLocalSyncDataProvider(connectionString);
+                ILocalSyncDataProvider localDataProvider = new SqlLocalSyncDataProvider(connectionString);
                 // Client-reported progress carries no message or counts, so an empty string and
                 // zeros fill those fields.
                 localDataProvider.AddSyncProgress(progress, isComplete, string.Empty, 0, 0, 0, 0, 0, 0);
@@ -498,7 +498,7 @@ namespace Zenrovio.PatientBase.Sync.Service
 
                 if (_cloudUserList == null)
                 {
-                    conflictResolvedUser.ConflictType = ConflictType.Unknown;
+                    conflictResolvedUser.ConflictType = ConflictType.None;
                     conflictResolvedUser.UserSource = UserSource.Local;
                 }
                 else
@@ -511,7 +511,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                     if (!_cloudUserList.Exists(ud => ud.Username.ToLower() == localUser.Username.ToLower()))
                     {
                         conflictResolvedUser.UserSource = UserSource.Local;
-                        conflictResolvedUser.ConflictType = localUserIsAdmin ? ConflictType.AdminToRemote : ConflictType.None;
+                        conflictResolvedUser.ConflictType = localUserIsAdmin ? ConflictType.Admin : ConflictType.None;
                     }
                     else
                     {
@@ -523,7 +523,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                         // case-sensitive match.
                         if (remoteUser.Password == localUser.Password)
                         {
-                            conflictResolvedUser.UserSource = UserSource.Remote;
+                            conflictResolvedUser.UserSource = UserSource.Cloud;
                             // A local non-admin never raises an admin conflict. An admin raises
                             // one only when the remote role differs.
                             if (!localUserIsAdmin || localUser.Role == remoteUser.Role)
@@ -532,19 +532,19 @@ namespace Zenrovio.PatientBase.Sync.Service
                             }
                             else
                             {
-                                conflictResolvedUser.ConflictType = ConflictType.AdminToRemote;
+                                conflictResolvedUser.ConflictType = ConflictType.Admin;
                             }
                         }
                         else
                         {
-                            conflictResolvedUser.UserSource = UserSource.Remote;
+                            conflictResolvedUser.UserSource = UserSource.Cloud;
                             if (!localUserIsAdmin || localUser.Role == remoteUser.Role)
                             {
-                                conflictResolvedUser.ConflictType = ConflictType.UsernameConflict;
+                                conflictResolvedUser.ConflictType = ConflictType.Password;
                             }
                             else
                             {
-                                conflictResolvedUser.ConflictType = ConflictType.AdminToRemoteConflict;
+                                conflictResolvedUser.ConflictType = ConflictType.PasswordAdmin;
                             }
                         }
                     }

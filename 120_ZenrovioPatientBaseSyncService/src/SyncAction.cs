@@ -65,7 +65,7 @@ namespace Zenrovio.PatientBase.Sync.Service
             // Only a reachable server with a matching major version gets this far. A minor version
             // mismatch is allowed to sync. ConnectionError, Error and
             // MajorDBVersionNumberIncompatibility end the action without syncing.
-            if (connectionSyncStatus == SyncStatus.CloudServer || connectionSyncStatus == SyncStatus.MinorDBVersionNumberIncompatibility)
+            if (connectionSyncStatus == default(SyncStatus) || connectionSyncStatus == SyncStatus.VersionIncompatibilityMinor)
             {
                 // Prevent sync if the machine is not authorized, unless it is the initial sync
                 if (!IsInitialSync && !IsAuthorized())
@@ -75,7 +75,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                     // MinorDBVersionNumberIncompatibility | Error keeps the version warning and
                     // also marks the failure.
                     LogResults(connectionSyncStatus | SyncStatus.Error, null, "Machine not authorized.", DateTime.UtcNow, DateTime.UtcNow);
-                    AddProgressMessage(SyncProgress.SyncError, true);
+                    AddProgressMessage(SyncProgress.SyncFailed, true);
                     return;
 
                 }
@@ -88,7 +88,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                         // Instantiate the orchestrator for a sync pass
                         DateTime syncStartTime = DateTime.UtcNow;
 
-                        AddProgressMessage(SyncProgress.SyncStarted, false);
+                        AddProgressMessage(SyncProgress.Initializing, false);
 
                         _syncOrchestrator = new SyncOrchestrator
                         {
@@ -139,11 +139,11 @@ namespace Zenrovio.PatientBase.Sync.Service
                         }
                         else
                         {
-                            LogResults(connectionSyncStatus | SyncStatus.Completed, syncOperationStatistics, null,
+                            LogResults(connectionSyncStatus | SyncStatus.Success, syncOperationStatistics, null,
                                 syncStartTime, DateTime.UtcNow);
                         }
 
-                        AddProgressMessage(SyncProgress.SyncCompleted, true);
+                        AddProgressMessage(SyncProgress.Complete, true);
                     }
                     catch (Exception syncError)
                     {
@@ -154,7 +154,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                         // other exception is reported as a sync error and rethrown.
                         if (_syncOrchestrator == null || _syncOrchestrator.State != SyncOrchestratorState.Canceling)
                         {
-                            AddProgressMessage(SyncProgress.SyncError, true, syncError.ToString());
+                            AddProgressMessage(SyncProgress.SyncFailed, true, syncError.ToString());
                             throw;
                         }
                     }
@@ -224,13 +224,13 @@ namespace Zenrovio.PatientBase.Sync.Service
             if (e.OldState == SyncOrchestratorState.Ready &&
                 e.NewState == SyncOrchestratorState.Downloading)
             {
-                AddProgressMessage(SyncProgress.ActivelySyncing, false, "SyncOrchestratorOnStateChanged");
+                AddProgressMessage(SyncProgress.Downloading, false, "SyncOrchestratorOnStateChanged");
             }
 
             // Sync in process
             if (e.OldState == SyncOrchestratorState.Downloading && e.NewState == SyncOrchestratorState.Uploading)
             {
-                AddProgressMessage(SyncProgress.ApplyingChanges, false, "SyncOrchestratorOnStateChanged");
+                AddProgressMessage(SyncProgress.Uploading, false, "SyncOrchestratorOnStateChanged");
             }
 
             // Sync canceled
@@ -238,7 +238,7 @@ namespace Zenrovio.PatientBase.Sync.Service
             {
                 // The cancel is recorded as progress, not as complete. The exception that may
                 // follow is handled in Synchronize.
-                AddProgressMessage(SyncProgress.SyncCanceled, false, "Sync process canceled by user.");
+                AddProgressMessage(SyncProgress.Canceled, false, "Sync process canceled by user.");
 
                 if (_syncCanceledResetEvent != null)
                 {
@@ -256,7 +256,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                 e.TotalWork == 100 && e.CompletedWork == 50 &&
                 _syncOrchestrator.State == SyncOrchestratorState.Downloading)
             {
-                AddProgressMessage(SyncProgress.SchemaReady, false, "SyncOrchestratorOnSessionProgress");
+                AddProgressMessage(SyncProgress.CopyingCloudData, false, "SyncOrchestratorOnSessionProgress");
             }
 
             SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, (int)TraceEvents.SessionProgressRaised,
@@ -526,11 +526,11 @@ namespace Zenrovio.PatientBase.Sync.Service
             {
                 if (!IsConnected())
                 {
-                    LogResults(SyncStatus.ConnectionError, null, null, DateTime.UtcNow, DateTime.UtcNow);
+                    LogResults(SyncStatus.Disconnected, null, null, DateTime.UtcNow, DateTime.UtcNow);
 
-                    AddProgressMessage(SyncProgress.SyncError, true);
+                    AddProgressMessage(SyncProgress.SyncFailed, true);
 
-                    return SyncStatus.ConnectionError;
+                    return SyncStatus.Disconnected;
                 }
 
                 SqlCloudDataProvider cloudDataProvider = new SqlCloudDataProvider(CloudConnectionString);
@@ -541,21 +541,21 @@ namespace Zenrovio.PatientBase.Sync.Service
                 // against local 2.x returns MajorDBVersionNumberIncompatibility.
                 if (comparer.CompareMajorVersion() != 0) // cloudMajor != clientMajor
                 {
-                    LogResults(SyncStatus.MajorDBVersionNumberIncompatibility, null, "Major version number incompatibility. Sync will abort.",
+                    LogResults(SyncStatus.VersionIncompatibilityMajor, null, "Major version number incompatibility. Sync will abort.",
                         DateTime.UtcNow, DateTime.UtcNow);
 
-                    AddProgressMessage(SyncProgress.SyncError, true);
+                    AddProgressMessage(SyncProgress.SyncFailed, true);
 
-                    return SyncStatus.MajorDBVersionNumberIncompatibility;
+                    return SyncStatus.VersionIncompatibilityMajor;
                 }
                 // A minor mismatch is logged but sync continues. For example, cloud 2.4 against
                 // local 2.3 proceeds with MinorDBVersionNumberIncompatibility.
                 if (comparer.CompareMinorVersion() != 0) // cloudMinor != clientMinor
                 {
-                    LogResults(SyncStatus.MinorDBVersionNumberIncompatibility, null, "Minor version number incompatibility. Sync can proceed.",
+                    LogResults(SyncStatus.VersionIncompatibilityMinor, null, "Minor version number incompatibility. Sync can proceed.",
                         DateTime.UtcNow, DateTime.UtcNow);
 
-                    return SyncStatus.MinorDBVersionNumberIncompatibility;
+                    return SyncStatus.VersionIncompatibilityMinor;
                 }
             }
             catch (Exception ex)
@@ -565,12 +565,12 @@ namespace Zenrovio.PatientBase.Sync.Service
 
                 LogResults(SyncStatus.Error, null, message, DateTime.UtcNow, DateTime.UtcNow);
 
-                AddProgressMessage(SyncProgress.SyncError, true, message);
+                AddProgressMessage(SyncProgress.SyncFailed, true, message);
 
                 return SyncStatus.Error;
             }
 
-            return SyncStatus.CloudServer;
+            return default(SyncStatus);
         }
 
         private bool IsAuthorized()
@@ -598,7 +598,7 @@ namespace Zenrovio.PatientBase.Sync.Service
         private TraceEventType GetEventType(SyncStatus status)
         {
             // Completed
-            if ((status & SyncStatus.Completed) == SyncStatus.Completed) { return TraceEventType.Information; }
+            if ((status & SyncStatus.Success) == SyncStatus.Success) { return TraceEventType.Information; }
 
             // Error
             if ((status & SyncStatus.Error) == SyncStatus.Error) { return TraceEventType.Error; }

@@ -176,7 +176,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Host
 				{
 					DbLocation = dbInfo.DbLocation ?? string.Empty,
 					Name = dbInfo.Name ?? string.Empty,
-					Status = dbInfo.Status
+					Status = (Interface.DbStatus)dbInfo.Status
 				});
 			}
 
@@ -193,7 +193,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Host
 				{
 					DbLocation = dbInfo.DbLocation ?? string.Empty,
 					Name = dbInfo.Name ?? string.Empty,
-					Status = dbInfo.Status
+					Status = (Interface.DbStatus)dbInfo.Status
 				});
 			}
 

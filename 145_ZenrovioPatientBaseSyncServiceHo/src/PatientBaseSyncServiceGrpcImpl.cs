@@ -67,7 +67,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Host
 
         override public Task<NoReturn> AddSyncProgress(AddSyncProgressParams request, ServerCallContext context)
         {
-            Service.AddSyncProgress(request.ConnectionString, request.Progress, request.IsComplete);
+            Service.AddSyncProgress(request.ConnectionString, (SyncContract.SyncProgress)request.Progress, request.IsComplete);
             return Task.FromResult(EmptyReturnValue);
         }
 
@@ -95,7 +95,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Host
                         EncryptionKey = sKeyValidation.Data.EncryptionKey,
                         MachineIdGuid = sKeyValidation.Data.MachineId.ToString(),
                     },
-                    Result = sKeyValidation.Result
+                    Result = (ValidationResult)sKeyValidation.Result
                 };
                 return Task.FromResult(keyValidation);
             }
@@ -143,7 +143,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Host
                             LocalBatchAppliedCount = sitem.LocalBatchAppliedCount,
                             LocalBatchSpooledCount = sitem.LocalBatchSpooledCount,
                             Message = sitem.Message ?? "",
-                            Progress = sitem.Progress,
+                            Progress = (SyncProgress)sitem.Progress,
                             RemoteBatchAppliedCount = sitem.RemoteBatchAppliedCount,
                             RemoteBatchSpooledCount = sitem.RemoteBatchSpooledCount,
                             RemoteChangesAppliedCount = sitem.RemoteChangesAppliedCount
@@ -173,14 +173,14 @@ namespace Zenrovio.PatientBase.Sync.Service.Host
                         Active = scd.Active,
                         CompanyIdGuid = scd.CompanyId.ToString(),
                         FirstName = scd.FirstName ?? "",
-                        ConflictType = scd.ConflictType,
+                        ConflictType = (ConflictType)scd.ConflictType,
                         IdGuid = scd.Id.ToString(),
                         LastName = scd.LastName ?? "",
                         NewUsername = scd.NewUsername ?? "",
                         Password = scd.Password ?? "",
                         RemoteIdGuid = scd.RemoteId.ToString(),
                         Role = scd.Role,
-                        UserSource = scd.UserSource,
+                        UserSource = (UserSource)scd.UserSource,
                         Username = scd.Username ?? ""
                     });
                 }

@@ -41,11 +41,11 @@ namespace Zenrovio.PatientBase.Sync.Service.Host
 
             SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, "Constructed Sync Service (gRPC).");
 
-            var grpcConfigService = new Config.Service.Host.PatientBaseConfigServiceGrpcImpl();
+            var grpcConfigService = new PatientBaseConfigServiceGrpcImpl();
 
             SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, "Constructed Config Service (gRPC).");
 
-            var grpcSecurityService = new Security.Service.Host.PatientBaseSecurityServiceGrpcImpl();
+            var grpcSecurityService = new PatientBaseSecurityServiceGrpcImpl();
 
             SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, "Constructed Security Service (gRPC).");
 

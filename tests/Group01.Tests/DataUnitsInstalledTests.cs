@@ -14,7 +14,6 @@ namespace Group01.Tests
         static readonly string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Zenrovio Laboratories");
         static readonly string Units = Path.Combine(Root, "DataUnits");
         readonly string temp = Path.Combine(Path.GetTempPath(), "du" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        readonly bool rootExisted = Directory.Exists(Root);
 
         public DataUnitsInstalledTests()
         {
@@ -25,7 +24,6 @@ namespace Group01.Tests
         public void Dispose()
         {
             if (Directory.Exists(Units)) Directory.Delete(Units, true);
-            if (!rootExisted && Directory.Exists(Root)) Directory.Delete(Root, true);
             Directory.Delete(temp, true);
         }
 
