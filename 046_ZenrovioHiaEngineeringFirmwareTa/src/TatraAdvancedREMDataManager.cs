@@ -7,8 +7,6 @@ using Zenrovio.Framework;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.Firmware.Customization;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
 {
@@ -851,7 +849,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
         {
             // remove the interpolation scale factor before we convert
             double[] tmpData1 = SubtractInterpolationScaleFactor(displayFormattedData);
-            double[] tmpData = SpectralConverter.ConvertFrequencySet(Frequencies, tmpData1, AidFrequencies);
+            double[] tmpData = SpectralConverter.ConvertFrequencySet(Frequencies, tmpData1, AidFrequencies, ExtensionMethod.HorizontalExtension, ExtensionMethod.HorizontalExtension);
             double[] tmpData2 = new double[64];
             tmpData2[0] = ZeroValue;
             Array.Copy(tmpData, 0, tmpData2, 1, tmpData.Length);
@@ -867,7 +865,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
         {
             double[] tmpData1 = new double[m_AidFrequencyCount];
             Array.Copy(aidFormattedData, 1, tmpData1, 0, tmpData1.Length);
-            double[] tmpData = SpectralConverter.ConvertFrequencySet(AidFrequencies, tmpData1, Frequencies);
+            double[] tmpData = SpectralConverter.ConvertFrequencySet(AidFrequencies, tmpData1, Frequencies, ExtensionMethod.HorizontalExtension, ExtensionMethod.HorizontalExtension);
             double[] tmpData2 = AddInterpolationScaleFactor(tmpData);
 
             return tmpData2;

@@ -8,11 +8,10 @@ using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 
 using Tatra = Zenrovio.Hia.Engineering.Firmware.Tatra;
+using ParameterID = Zenrovio.Hia.Engineering.Firmware.ParamIdentifier;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
 {
@@ -21,7 +20,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
     /// There are a number of helper methods that the application can use to verify 
     /// Real Ear response propties.
     /// </summary>
-    public class TatraREMDataManager : IREMDataManager
+    public partial class TatraREMDataManager : IREMDataManager
     {  
         /// <summary>
         /// Log
@@ -216,7 +215,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
                 // The out parameters replace m_Measured_RECD with whatever array CalculateRECD
                 // returns. References callers took earlier from Measured_RECD keep pointing at the
                 // old array.
-                m_REM.CalculateRECD(m_REMResponse, m_Reference2cc, out m_Measured_RECD, out isValid);
+                m_REM.CalculateRECD(m_REMResponse, m_Reference2cc, ref m_Measured_RECD, ref isValid);
             }
             else
             {
@@ -227,13 +226,13 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
                 // When a correction is present, the 2cc reference is first combined with the
                 // correction, and the response is then combined with that result. If the first
                 // step is invalid, the second is skipped.
-                m_REM.CalculateRECD(m_Reference2cc, m_REMCorrection.Correction, out tmpData, out isValid);          
+                m_REM.CalculateRECD(m_Reference2cc, m_REMCorrection.Correction, ref tmpData, ref isValid);          
 
                 if (isValid)
                 {
                     LogDebugArray("CalcRECD - [2cc data - correction data] temporary data...", tmpData);
 
-                    m_REM.CalculateRECD(m_REMResponse, tmpData, out m_Measured_RECD, out isValid);
+                    m_REM.CalculateRECD(m_REMResponse, tmpData, ref m_Measured_RECD, ref isValid);
                 }
             }
             
@@ -268,7 +267,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
             }
 
             m_REM.CalculateRealEarResponse(m_ScaledOutputWave, m_FrequencyVector,
-                m_InputWave,  m_SampleFrequency, out responses, out isValid); 
+                m_InputWave,  m_SampleFrequency, ref responses, ref isValid); 
 
             if (isValid)
             {

@@ -20,5 +20,37 @@ namespace Zenrovio.Framework
         /// No equivalent value				
         /// </summary>
         ExtrapolateEndPointsWithLimits = 2,
+
+        /// <summary>
+        /// No extension of its own: points outside the source follow the end segment.
+        /// </summary>
+        NONE = 3,
+
+        /// <summary>
+        /// Points outside the source follow the end segment (linear extrapolation).
+        /// </summary>
+        LINEAR_EXTEND = 4,
+
+        /// <summary>
+        /// Points outside the source take the end value.
+        /// </summary>
+        Flat = 5,
+
+        /// <summary>
+        /// Missing source points are passed over; outside points are limited as with
+        /// ExtrapolateEndPointsWithLimits.
+        /// </summary>
+        LimitingIgnoreNulls = 6,
+
+        /// <summary>
+        /// A missing (-32767) source point fails the conversion instead of being interpolated across.
+        /// </summary>
+        FailIfNull = 7,
+
+        /// <summary>
+        /// Resampling of finished curves onto a finer frequency set; outside points follow the end
+        /// segment.
+        /// </summary>
+        ConvertToHighRes = 8,
     }
 }

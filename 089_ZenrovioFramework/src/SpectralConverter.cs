@@ -33,6 +33,32 @@ namespace Zenrovio.Framework
             return ConvertFrequencySet_CoreMethod(sourceFrequencies, sourceValues, destinationFrequencies, interpolationMethod, lowEndExtension, highEndExtension);
         }
 
+        /// <summary>
+        /// Piecewise-linear conversion; frequencies outside the valid source points take the end
+        /// value where the option is True and are left missing (NO_DATA) where it is False.
+        /// </summary>
+        public static double[] ConvertFrequencySet(int[] sourceFrequencies, double[] sourceValues, int[] destinationFrequencies, ExtendBelowOption extendBelow, ExtendAboveOption extendAbove)
+        {
+            double[] values = ConvertFrequencySet(sourceFrequencies, sourceValues, destinationFrequencies, ExtensionMethod.HorizontalExtension, ExtensionMethod.HorizontalExtension);
+            int[] valid = sourceFrequencies.Where((f, i) => sourceValues[i] != NO_DATA).ToArray();
+            if (valid.Length == 0)
+            {
+                return values;
+            }
+
+            int lowest = valid.Min();
+            int highest = valid.Max();
+            for (int i = 0; i < destinationFrequencies.Length; i++)
+            {
+                if ((extendBelow == ExtendBelowOption.False && destinationFrequencies[i] < lowest)
+                    || (extendAbove == ExtendAboveOption.False && destinationFrequencies[i] > highest))
+                {
+                    values[i] = NO_DATA;
+                }
+            }
+            return values;
+        }
+
         private static double[] ConvertFrequencySet_CoreMethod(int[] sourceFrequencies, double[] sourceValues, int[] destinationFrequencies, InterpolationMethod interpolationMethod, ExtensionMethod lowEndExtension, ExtensionMethod highEndExtension)
         {
             if (sourceFrequencies.Length != sourceValues.Length)
@@ -47,6 +73,12 @@ namespace Zenrovio.Framework
 
             for (int i = 0; i < sourceValues.Length; i++)
             {
+                if (sourceValues[i] == NO_DATA && (lowEndExtension == ExtensionMethod.FailIfNull || highEndExtension == ExtensionMethod.FailIfNull))
+                {
+                    throw new System.ArgumentException(
+                        string.Format(CultureInfo.InvariantCulture, "Source value at {0} Hz is missing (-32767)", sourceFrequencies[i]));
+                }
+
                 // Points whose value equals exactly -32767 are dropped before interpolating, so
                 // the remaining frequencies must still be ascending.
                 if (sourceValues[i] != NO_DATA)
@@ -163,9 +195,11 @@ namespace Zenrovio.Framework
                     switch (lowEndExtension)
                     {
                         case ExtensionMethod.HorizontalExtension:
+                        case ExtensionMethod.Flat:
                             interpolatedValue = extensionValue;
                             break;
                         case ExtensionMethod.ExtrapolateEndPointsWithLimits:
+                        case ExtensionMethod.LimitingIgnoreNulls:
                             // This keeps the smaller of the end value and the extrapolation. For
                             // example, with an end value of 10 and an extrapolated 14, the result
                             // is 10. It caps rises, but it does not lift falls.
@@ -181,9 +215,11 @@ namespace Zenrovio.Framework
                     switch (highEndExtension)
                     {
                         case ExtensionMethod.HorizontalExtension:
+                        case ExtensionMethod.Flat:
                             interpolatedValue = extensionValue;
                             break;
                         case ExtensionMethod.ExtrapolateEndPointsWithLimits:
+                        case ExtensionMethod.LimitingIgnoreNulls:
                             // The same Min rule applies at the high end, so a curve that falls
                             // past its last point keeps falling.
                             interpolatedValue = System.Math.Min(extensionValue, interpolatedValue);

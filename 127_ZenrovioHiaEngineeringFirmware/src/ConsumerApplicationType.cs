@@ -6,6 +6,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
     public enum ConsumerApplicationType
     {
         FittingApplication = 0,
-        InternalApplication
+        InternalApplication,
+        None
     }
 }

@@ -11,6 +11,8 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         Invalid = 0,
         Valid = 1,
+        Success = Valid,
+        Fail = Invalid,
     }
 
     /// <summary>

@@ -8,13 +8,10 @@ using System.Text;
 using log4net;
 using log4net.Config;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Common.Thread;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.Interfaces;
 using MemoryBlockMap = Zenrovio.Hia.Engineering.Firmware.Memory.MemoryBlockMap;
 using MemoryTypeID = Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID;
 using MemoryTypeIDStrings = Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeIDStrings;
@@ -79,7 +76,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
 
                 for (int i = 0; i < m_CriticalMemoryBlocks.Count; i++)
                 {
-                    string name = m_CriticalMemoryBlocks[i];
+                    string name = ((System.Collections.Generic.List<string>)m_CriticalMemoryBlocks)[i];
                     // Each stored name must be a key in MemoryTypeIDStrings. The lookup result is
                     // cast straight to int, so an unknown name fails here instead of being
                     // skipped.
@@ -2471,7 +2468,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </param>
         protected double AssignValue(ParamDefinition paramDef, MemoryBlockDefinition memDef, double value, bool needsReturnValue)
         {
-            ParamIdentifier paramId = paramDef.ParameterId;
+            ParamIdentifier paramId = (ParamIdentifier)paramDef.ParameterId;
 
             double parentReverseTranslatedValue = 0;
 

@@ -421,7 +421,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <summary>
         /// Complex number of the steering vector per frequency
         /// </summary>
-        public Complex[] SteeringVectorComplex { get; set; }
+        public System.Numerics.Complex[] SteeringVectorComplex { get; set; }
 
         /// <summary>
         /// Number of wola dB scaling for MSG

@@ -3,11 +3,6 @@ using System.Linq;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Engineering.Map.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Map;
-using Zenrovio.Hia.Engineering.Firmware.Maps;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Map.Specification;
 
 namespace Zenrovio.Hia.Engineering.Firmware
 {

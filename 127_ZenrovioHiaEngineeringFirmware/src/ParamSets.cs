@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.Maps;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Map;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Map.Specification;
 
 namespace Zenrovio.Hia.Engineering.Firmware
 {

@@ -1007,11 +1007,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1057,11 +1057,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1197,7 +1197,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
 
             // Each lookup runs only if the previous one was found and translated. A missing or
             // failed parameter leaves retVal false and stops the chain.
-            ParamDefinition tmpParam = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDGAIN, (int)param.Channel);
+            ParamDefinition tmpParam = pc.Find(ParamIdentifier.IDGAIN, (int)param.Channel);
             if (tmpParam != null)
             {
                 // Each sibling is read with the full DSPToParam of its own translator, against the
@@ -1207,7 +1207,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             }
             if (true == retVal)
             {
-                tmpParam = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDHARDLIMIT, (int)param.Channel);
+                tmpParam = pc.Find(ParamIdentifier.IDHARDLIMIT, (int)param.Channel);
                 retVal  = false;
             }
 
@@ -1218,7 +1218,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             }
             if (true == retVal)
             {
-                tmpParam = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDEXPANSION, (int)param.Channel);
+                tmpParam = pc.Find(ParamIdentifier.IDEXPANSION, (int)param.Channel);
                 retVal  = false;
             }
 
@@ -1229,11 +1229,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             }
 
             // Change Thr Point.
-            if (param.ParameterIdentifier == ParamIdentifier.PublicParamIdentifiers.IDTCPCTHRESHOLD)
+            if (param.ParameterIdentifier == ParamIdentifier.IDTCPCTHRESHOLD)
             {
                 if (true == retVal)
                 {
-                    tmpParam = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDCOMPRESSION, (int)param.Channel);
+                    tmpParam = pc.Find(ParamIdentifier.IDCOMPRESSION, (int)param.Channel);
                     retVal  = false;
                 }
             }
@@ -1241,7 +1241,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 if (true == retVal)
                 {
-                    tmpParam = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDEXPANSIONTHRESHOLD, (int)param.Channel);
+                    tmpParam = pc.Find(ParamIdentifier.IDEXPANSIONTHRESHOLD, (int)param.Channel);
                     retVal  = false;
                 }
             }
@@ -1289,13 +1289,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
                     // The divisor here is the Default of IDExpansionRatio, not IDDecimationFactor.
                     // Otherwise the formula is the same as in ExponentialTimeConstantDspToParam.
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDExpansionRatio, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDExpansionRatio, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1336,13 +1336,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
                     // This uses the same IDExpansionRatio divisor as the read side, so the value
                     // round-trips.
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDExpansionRatio, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDExpansionRatio, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1376,11 +1376,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1425,11 +1425,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1467,13 +1467,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
                     // The statistics variants take their divisor from
                     // IDStatisticsDecimationFactor.
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDStatisticsDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1514,11 +1514,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDStatisticsDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1554,11 +1554,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDStatisticsDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;
@@ -1609,11 +1609,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
             if (pc != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDSampleInRate, 0);
+                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
                 if (sir != null)
                 {
                     sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.PublicParamIdentifiers.IDStatisticsDecimationFactor, 0);
+                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
                     if (dcf != null)
                     {
                         decimationFactor = dcf.Default;

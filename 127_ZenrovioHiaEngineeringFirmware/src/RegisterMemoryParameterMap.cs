@@ -1,6 +1,3 @@
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.ParameterEnums;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
 namespace Zenrovio.Hia.Engineering.Firmware

@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Engineering.Init;
 using System;
 using System.Globalization;
 

@@ -1,6 +1,5 @@
 namespace Zenrovio.Hia.Audiology.Definition
 {
-    using Zenrovio.Hia.Engineering.Init;
     using System;
     using System.Collections.Generic;
     using System.Linq;

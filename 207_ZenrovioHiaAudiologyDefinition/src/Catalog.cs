@@ -150,5 +150,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         TaldaVanChina = 768,
         SyleVo = 772,
         BrarilioChina = 776,
+        Horex = 800,
+        AudioSyncProAkustik = 801,
+        Lisound = 802,
+        MiracleEar = 803,
     }
 }

@@ -40,6 +40,12 @@ namespace Zenrovio.Hia.Audiology.Definition
         RIC10 = 34,
         RIC312 = 35,
         RIC13 = 36,
+        Bte = 37,
+        ThinTubeBte = 38,
+        FullShell = 39,
+        Canal = 40,
+        MiniCanal = 41,
+        BTE_FillInDemoOnly = 42,
 
 	}
 
@@ -296,7 +302,14 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Destiny,
 		RenoRIC,
 		Topaz = 3,
-		Opal
+		Opal,
+		Tatra1,
+		Tatra2,
+		Roxo,
+		TeslaBased,
+		TopazBased,
+		Surelock,
+		CatenaAndC9
 	}
 
 	/// <summary>
@@ -330,7 +343,13 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Tatra,
 		Tesla,
 		Faraday,
-		Hopper
+		Hopper,
+		Unknown,
+		One,
+		Two,
+		Koala,
+		Atlantis,
+		DEFAULT
 	}
 
 	/// <summary>
@@ -384,7 +403,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		/// </summary>
 		Aperture,
 		FirstBend,
-		SecondBend
+		SecondBend,
+		Unknown,
+		ITC
 	}
 
 	public enum RICReceiverTypeEnum
@@ -395,7 +416,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Unknown,
 		StockReceiver,
 		CustomReceiver,
-		CustomHeartRateReceiver
+		CustomHeartRateReceiver,
+		Earmold,
+		Thirty35
 	}
 
 
@@ -824,6 +847,32 @@ namespace Zenrovio.Hia.Audiology.Definition
 		TortoisePlusMidLevel = 1207, 
 		TortoisePlusLowEnd = 1208, 
 		TortoisePlusEntryLevel = 1209,
-		Ghirardelli = 1701 
+		Ghirardelli = 1701,
+		Aquila = 1800,
+		ChromiumInstrument = 1801,
+		ChromiumPDIInstrument = 1802,
+		ElementOne4 = 1803,
+		ElementOne6 = 1804,
+		ElementTwo = 1805,
+		EnigmaE = 1806,
+		EnigmaTH = 1807,
+		FlorenceRIC200PDI = 1808,
+		FlorenceRIC200PDIIIC = 1809,
+		FlorenceRIC200PDIR = 1810,
+		HFlagshipProxy = 1811,
+		HHighEndProxy = 1812,
+		HLowEndProxy = 1813,
+		HMidLevelProxy = 1814,
+		SEconomyProxy = 1815,
+		SEntryLevelProxy = 1816,
+		SFlagshipProxy = 1817,
+		SHighEndProxy = 1818,
+		SLowEndProxy = 1819,
+		SMidLevelProxy = 1820,
+		SignatureTourWireless6_1 = 1821,
+		SignatureTourWireless6_2 = 1822,
+		SoundGear = 1823,
+		VanadiumInstrument = 1824,
+		VanadiumPDIInstrument = 1825
 	}
 }

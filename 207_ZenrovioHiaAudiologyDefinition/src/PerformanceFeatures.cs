@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenrovio.Hia.Engineering.Firmware.Common;
-using Zenrovio.Hia.Engineering.Firmware.Common.Attributes;
-using Zenrovio.Hia.Engineering.Firmware.Common.Extensions;
 
 namespace Zenrovio.Hia.Audiology.Definition
 {
@@ -195,6 +192,13 @@ namespace Zenrovio.Hia.Audiology.Definition
         TapSensitivity,
         Evolv2Features,
         FBCMidFrequencyManagement,
+        BTEBucketMicSensitivity,
+        DirectionalMicrophoneModes,
+        Memory5Ear5EasyFit,
+        NoOmniOrFull,
+        NotchInASL15db,
+        RICTinnitusViaMultiPurposePort,
+        SpeechInNoiseDataLogging,
     }
 
     /// <summary>

@@ -717,7 +717,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         }
         public static bool IsPelvitixMedBoneProductFamily(this ProductFamily family)
         {
-            return family == ProductFamily.PelvitixMedBone;
+            return family == ProductFamily.MedtronicMedBone;
         }
         /// <summary>
         /// The Velradex check matches MaxumFlagshipInstrument by value.
@@ -1285,7 +1285,7 @@ namespace Zenrovio.Hia.Audiology.Definition
                 case ProductFamily.UrchinFlagship:
                 case ProductFamily.UrialFlagship:
                 case ProductFamily.UmbrellabirdFlagship:
-                case ProductFamily.PelvitixMedBone:
+                case ProductFamily.MedtronicMedBone:
                 case ProductFamily.NightHawkFlagship:
                 case ProductFamily.NewtFlagship:
                 case ProductFamily.NarwhalFlagship:
@@ -1781,7 +1781,7 @@ namespace Zenrovio.Hia.Audiology.Definition
                 case ProductFamily.UrchinFlagship:
                 case ProductFamily.UrialFlagship:
                 case ProductFamily.UmbrellabirdFlagship:
-                case ProductFamily.PelvitixMedBone:
+                case ProductFamily.MedtronicMedBone:
                 case ProductFamily.NightHawkFlagship:
                 case ProductFamily.NewtFlagship:
                 case ProductFamily.NarwhalFlagship:

@@ -274,7 +274,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 				yield return OpalOneFeatures;
 				yield return OpalTwoFeatures;
 				// Velradex is the one Opal-line family here that skips ImpalaFeatures.
-				yield return VelradexFeatures;
+				yield return OtotronixFeatures;
 			}
 			// Inchworm Family
 			else if (ProductFamilyExtensions.IsInchwormProductFamily(productFamily))

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Zenrovio.Hia.Engineering.FittingFramework;
-using Zenrovio.Hia.Audiology.Definition.Defaults;
-using Zenrovio.Hia.Engineering.Shared;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Hia.Audiology.Definition
@@ -15,7 +12,7 @@ namespace Zenrovio.Hia.Audiology.Definition
     /// KeyNotFoundException, so code reading these tables has to handle absence for any feature
     /// that is not listed for every tier.
     /// </summary>
-    public static class ProductFeatures
+    public static partial class ProductFeatures
     {
         /// <summary>
         /// This algorithm is used to answer the question "Which product features are supported by the product?"

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Zenrovio.Hia.Anatomy;
-using Zenrovio.Hia.Audiology.Definition.Analog;
-using Zenrovio.Hia.Audiology.Definition.LimitedRanges;
 using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.Definition {
@@ -311,7 +308,7 @@ namespace Zenrovio.Hia.Audiology.Definition {
         /// these branches, and any family or tier without a case, throws InvalidOperationException
         /// naming the family instead of returning a default.
         /// </summary>
-        public static int BandCountFor(AudiologyInstrumentConfig config) {
+        public static int BandCountFor(this AudiologyInstrumentConfig config) {
             ProductFamily familyType = config.ProductFamily;
             Firmware firmware = familyType.ToFirmware();
             if (firmware == Firmware.Atlantis) {
@@ -417,7 +414,7 @@ namespace Zenrovio.Hia.Audiology.Definition {
         /// tier. On Atlantis it is usually lower; for example, Destiny200 has 8 bands but only 2
         /// channels, and Avante has 8 bands and 4 channels.
         /// </summary>
-        public static int ChannelCountFor(AudiologyInstrumentConfig config) {
+        public static int ChannelCountFor(this AudiologyInstrumentConfig config) {
             ProductFamily familyType = config.ProductFamily;
             Firmware firmware = familyType.ToFirmware();
             if (firmware == Firmware.Atlantis) {

@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using Zenrovio.Hia.Engineering.Firmware.Common;
-using Zenrovio.Hia.Engineering.Firmware.Common.Extensions;
 
 namespace Zenrovio.Hia.Audiology.Definition
 {
@@ -203,7 +201,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         /// Builds the calibration flag set for an instrument. Later steps can add, remove or fully
         /// replace flags, so the order of the steps decides the result.
         /// </summary>
-        public static CalibrationType CalibrationsFor(AudiologyInstrumentDefinition definition)
+        public static CalibrationType CalibrationsFor(this AudiologyInstrumentDefinition definition)
         {
             var calibrations = CalibrationType.InputStage | CalibrationType.OutputStage | CalibrationType.ArtifactCancelationCalibration
                                | CalibrationType.ManualCalibration;
@@ -420,9 +418,9 @@ namespace Zenrovio.Hia.Audiology.Definition
                 case Style.OTE10:
                 case Style.OTE312:
                     return ShellCode.OTE;
-                case Style.Davinci312:
-                case Style.BTE512:
-                case Style.BTE10:
+                case Style.RIC312:
+                case Style.RIC13:
+                case Style.RIC10:
                     return ShellCode.RIC;
                 default:
                     // Unlisted styles throw ArgumentException rather than picking a default shell

@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology.Definition
                 pfToConvert.IsKuduProductFamily() ||
                 pfToConvert.IsLionProductFamily() ||
                 pfToConvert.IsLynxProductFamily() ||
-                pfToConvert.IsMedtronicMedBoneProductFamily() ||
+                pfToConvert.IsPelvitixMedBoneProductFamily() ||
                 pfToConvert.IsNewtProductFamily() ||
                 pfToConvert.IsNightHawkProductFamily() ||
                 pfToConvert.IsPigProductFamily() ||
@@ -94,7 +94,7 @@ namespace Zenrovio.Hia.Audiology.Definition
                 pfToConvert.IsImpalaProductFamily() ||
                 pfToConvert.IsIndriProductFamily() ||
                 pfToConvert.IsInchwormOrLeechProductFamily() ||
-                pfToConvert.IsOtotronixProductFamily() ||
+                pfToConvert.IsVelradexProductFamily() ||
                 pfToConvert.IsKoalaProductFamily() ||
                 pfToConvert.IsLemurProductFamily() ||
                 pfToConvert.IsNarwhalProductFamily() ||

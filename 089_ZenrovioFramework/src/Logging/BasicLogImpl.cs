@@ -49,6 +49,12 @@ namespace Zenrovio.Framework.Logging
             get { return LogImplExtensions.IsTraceEnabled(this); }
         }
 
+        public void SwallowedExceptionDebug(int whichFrame)
+        {
+            // One frame more, for this overload itself.
+            SwallowedExceptionDebug((whichFrame < 1 ? 1 : whichFrame) + 1, string.Empty, null);
+        }
+
         public void SwallowedExceptionDebug(int whichFrame, object message)
         {
             // One frame more, for this overload itself.

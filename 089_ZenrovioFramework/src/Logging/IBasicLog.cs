@@ -121,6 +121,12 @@ namespace Zenrovio.Framework.Logging
         /// <param name="message">The debug message.</param>
         void SwallowedExceptionDebug(int whichFrame, object message);
 
+        /// <summary>
+        /// Logs a swallowed exception at debug level with no message of its own.
+        /// </summary>
+        /// <param name="whichFrame">The frame of the stack to report the exception from.</param>
+        void SwallowedExceptionDebug(int whichFrame);
+
         #endregion
 
         #region Info

@@ -1,5 +1,3 @@
-using Google.Protobuf;
-
 namespace Zenrovio.Framework.Serialization
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System;
 #region using directives
 
 using Zenrovio.Hia.Engineering;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 
 #endregion
 
@@ -932,7 +931,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
     /// because having many boolean written out as variables deteriorates readability 
     /// of the source code, while managing boolean with indices is very powerful.
     /// </summary>
-    public class OverallSuccess
+    public partial class OverallSuccess
     {
         #region Constants
 

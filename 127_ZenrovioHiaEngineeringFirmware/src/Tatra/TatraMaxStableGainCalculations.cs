@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenrovio.Hia.Engineering.Firmware.Distributed;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Tatra

@@ -1,5 +1,4 @@
 using System;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 {

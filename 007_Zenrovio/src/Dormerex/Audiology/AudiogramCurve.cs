@@ -4,7 +4,7 @@ using System.Linq;
 using System.Globalization;
 using System.Text;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Curve, but holding points for plotting

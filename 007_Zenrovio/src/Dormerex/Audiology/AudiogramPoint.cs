@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Single point in time for an Audiogram

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Configuration;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Used to provide functions for processing Audiograms

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Exception type for all exceptions thrown by the audiology server data access layer.

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// AudiologyEarmoldConfig struct.

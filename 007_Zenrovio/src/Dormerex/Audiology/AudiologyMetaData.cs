@@ -1,9 +1,9 @@
 using System;
 using System.Text;
 using DSLIOWrapper;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Data that the audiology code needs to do the transformations

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// http://en.wikipedia.org/wiki/Sound_pressure_level#Sound_pressure_levels_in_air

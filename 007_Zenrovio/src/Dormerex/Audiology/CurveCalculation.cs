@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// This class represents an ordered list of calculations used to 

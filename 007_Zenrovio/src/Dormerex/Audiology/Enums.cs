@@ -2,11 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using System.Xml.Serialization;
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.FirmwareEnums;
+using Zenrovio.Hia.Engineering;
 using Zenrovio.Translation;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
 	/// <summary>
 	/// Being Replaced by new Product FamilyGroup.
@@ -65,7 +64,9 @@ namespace Zenrovio.Dormerex.Audiology
         MaxAI = 22,
         MusicZenrovio = 23,
         Medtronic = 24,
-        SHA = 25
+        SHA = 25,
+        OtotronixSoloFit = 26,
+        OtotronixQuartetFit = 27
     }
 
     public enum FittingRangeRuleCategory
@@ -255,7 +256,8 @@ namespace Zenrovio.Dormerex.Audiology
         Familiar = 2,
         Experienced = 3,
         Transition = 4,
-        HighGain = 5
+        HighGain = 5,
+        Disabled = -5
     }
 
     public enum BestFitFitting

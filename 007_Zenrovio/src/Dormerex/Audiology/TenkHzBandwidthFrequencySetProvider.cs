@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     public class TenkHzBandwidthFrequencySetProvider : EightkHzBandwidthFrequencySetProvider
     {

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// A real time data band that is specific to roxo firmware

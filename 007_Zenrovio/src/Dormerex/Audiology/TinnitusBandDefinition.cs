@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Describes one tinnitus band as a frequency span plus the whole-number frequency shown for

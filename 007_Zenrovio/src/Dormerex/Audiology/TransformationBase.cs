@@ -1,7 +1,7 @@
 using DSLIOWrapper;
-using Zenrovio.Dormerex.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
      /// <summary>
      /// reflects the current Realization of the functions for the transformation and will initiallize the frequencySetProvider for every one of its children

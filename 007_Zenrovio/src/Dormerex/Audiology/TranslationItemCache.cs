@@ -2,7 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using Zenrovio.Translation;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Cache class to store the translation item. This will make sure that the TranslationItem is initialized again when the properties like locale is changed.

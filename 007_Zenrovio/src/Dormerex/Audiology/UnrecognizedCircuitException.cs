@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace Zenrovio.Dormerex.Audiology
+namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// AudiologyDataAccessException used when circuit is not recognized.

@@ -59,9 +59,9 @@ namespace Zenrovio.Hia.Audiology
 		// Only packages 214 and 201, combined with product family 721, receive the extra 10 dB.
 		// The added correction applies only up to OTEupperBounds: 750 Hz for the plain lookup and
 		// 1250 Hz for the augmented one.
-		if ((config.CircuitFeaturePackageID == (int)CircuitFeaturePackageID.Package214) || (config.CircuitFeaturePackageID == (int)CircuitFeaturePackageID.Package201)) //this is for a Matador or Pyramid 
+		if ((config.CircuitFeaturePackageID == (int)(CircuitFeaturePackageID)214) || (config.CircuitFeaturePackageID == (int)(CircuitFeaturePackageID)201)) //this is for a Matador or Pyramid 
 		{
-			if (config.ProductFamilyID == (int)ProductFamily.ProductFamilyProduct721 && upperFrequency <= OTEupperBounds) //this is specific to the Matador because Matador has an issue with the prescribed thresholds. It doesn't employ a Dynamic Gain OTE correctly.
+			if (config.ProductFamilyID == (int)(ProductFamily)721 && upperFrequency <= OTEupperBounds) //this is specific to the Matador because Matador has an issue with the prescribed thresholds. It doesn't employ a Dynamic Gain OTE correctly.
 			{
 				// The table row is the lower frequency and the column is the upper, which is the
 				// transpose of LookupPrescribedNoiseThreshold. Example: 500 to 1000 Hz reads
@@ -921,36 +921,36 @@ namespace Zenrovio.Hia.Audiology
 			// mapping for Charleston instruments is used. 
 			CircuitFeaturePackageID[][] CharlestonCFPs = new CircuitFeaturePackageID[][]
 				{
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package101, CircuitFeaturePackageID.Package123 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package109, CircuitFeaturePackageID.Package131 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package51, CircuitFeaturePackageID.Package67 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package149, CircuitFeaturePackageID.Package155 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package157, CircuitFeaturePackageID.Package163 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package81, CircuitFeaturePackageID.Package87 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package151, CircuitFeaturePackageID.Package177 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package159, CircuitFeaturePackageID.Package179 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package83, CircuitFeaturePackageID.Package89 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)101, (CircuitFeaturePackageID)123 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)109, (CircuitFeaturePackageID)131 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)51, (CircuitFeaturePackageID)67 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)149, (CircuitFeaturePackageID)155 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)157, (CircuitFeaturePackageID)163 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)81, (CircuitFeaturePackageID)87 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)151, (CircuitFeaturePackageID)177 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)159, (CircuitFeaturePackageID)179 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)83, (CircuitFeaturePackageID)89 },
 				};
 			// The first column holds the old package and the second the replacement. Lookup scans
 			// rows in order and takes the first match, so an old package must appear only once per
 			// table.
 			CircuitFeaturePackageID[][] KoalaCFPs = new CircuitFeaturePackageID[][]
 				{
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package102, CircuitFeaturePackageID.Package124 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package110, CircuitFeaturePackageID.Package132 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package52, CircuitFeaturePackageID.Package68 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package150, CircuitFeaturePackageID.Package156 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package158, CircuitFeaturePackageID.Package164 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package82, CircuitFeaturePackageID.Package88 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package152, CircuitFeaturePackageID.Package178 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package160, CircuitFeaturePackageID.Package180 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package84, CircuitFeaturePackageID.Package90 },
-					new CircuitFeaturePackageID[] { CircuitFeaturePackageID.Package284, CircuitFeaturePackageID.Package290 }
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)102, (CircuitFeaturePackageID)124 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)110, (CircuitFeaturePackageID)132 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)52, (CircuitFeaturePackageID)68 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)150, (CircuitFeaturePackageID)156 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)158, (CircuitFeaturePackageID)164 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)82, (CircuitFeaturePackageID)88 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)152, (CircuitFeaturePackageID)178 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)160, (CircuitFeaturePackageID)180 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)84, (CircuitFeaturePackageID)90 },
+					new CircuitFeaturePackageID[] { (CircuitFeaturePackageID)284, (CircuitFeaturePackageID)290 }
 				};
 
 			// Only product families 758 and 759 are remapped. Any package not in the first column
 			// of their table is returned unchanged, and so is every other family.
-			if (pf == ProductFamily.ProductFamilyProduct758)
+			if (pf == (ProductFamily)758)
 			{
 				for (int i = 0; i < CharlestonCFPs.Length; i++)
 				{
@@ -961,7 +961,7 @@ namespace Zenrovio.Hia.Audiology
 				}
 			}
 
-			if (pf == ProductFamily.ProductFamilyProduct759)
+			if (pf == (ProductFamily)759)
 			{
 				for (int i = 0; i < KoalaCFPs.Length; i++)
 				{
@@ -1028,12 +1028,12 @@ namespace Zenrovio.Hia.Audiology
 
 			// Check for Koala (PF:850-854)/Charleston(PF:750-754) equivalence
 			// Check for Mattacash(PF:855)/Altitude(PF:755) equivalence (Charleston -> Mattacash -> Denver)
-			if ((pf1 == ProductFamily.ProductFamilyProduct850 && pf2 == ProductFamily.ProductFamilyProduct750)
-				|| (pf1 == ProductFamily.ProductFamilyProduct851 && pf2 == ProductFamily.ProductFamilyProduct751)
-				|| (pf1 == ProductFamily.ProductFamilyProduct852 && pf2 == ProductFamily.ProductFamilyProduct752)
-				|| (pf1 == ProductFamily.ProductFamilyProduct853 && pf2 == ProductFamily.ProductFamilyProduct753)
-				|| (pf1 == ProductFamily.ProductFamilyProduct854 && pf2 == ProductFamily.ProductFamilyProduct754)
-				|| (pf1 == ProductFamily.ProductFamilyProduct855 && pf2 == ProductFamily.ProductFamilyProduct755)
+			if ((pf1 == (ProductFamily)850 && pf2 == (ProductFamily)750)
+				|| (pf1 == (ProductFamily)851 && pf2 == (ProductFamily)751)
+				|| (pf1 == (ProductFamily)852 && pf2 == (ProductFamily)752)
+				|| (pf1 == (ProductFamily)853 && pf2 == (ProductFamily)753)
+				|| (pf1 == (ProductFamily)854 && pf2 == (ProductFamily)754)
+				|| (pf1 == (ProductFamily)855 && pf2 == (ProductFamily)755)
 				)
 			{
 				productFamilyCheck = true;
@@ -1101,7 +1101,7 @@ namespace Zenrovio.Hia.Audiology
 			{
 				if (ProductFamilyExtensions.IsKoalaOrNewerProductFamily(family))
 				{
-					if (ricReceiverType == RICReceiverTypeEnum.Custom || ricReceiverType == RICReceiverTypeEnum.Earmold)
+					if (ricReceiverType == RICReceiverTypeEnum.CustomReceiver || ricReceiverType == RICReceiverTypeEnum.Earmold)
 					{
 						string ventSizeCode = GetDefaultVentSizeCode(audiogram, matrix.Output, matrix.Gain, styleID, side, maximumSidesWorkingWith, null);
 						return ConvertVentOptionToModelingVent(ventSizeCode);
@@ -1111,13 +1111,13 @@ namespace Zenrovio.Hia.Audiology
 
 				switch (ricReceiverType)
 				{
-					case RICReceiverTypeEnum.Stock:
+					case RICReceiverTypeEnum.StockReceiver:
 						if (AudiogramHasData(audiogram, side, maximumSidesWorkingWith))
 						{
 							return RICStockReceiverVentSelection(audiogram, side, maximumSidesWorkingWith, family);
 						}
 						return ModelingVent.Open;
-					case RICReceiverTypeEnum.Custom:
+					case RICReceiverTypeEnum.CustomReceiver:
 						string customVentSizeCode = GetDefaultVentSizeCode(audiogram, matrix.Output, matrix.Gain, styleID, side, maximumSidesWorkingWith, null);
 						return ConvertVentOptionToModelingVent(customVentSizeCode);
 					case RICReceiverTypeEnum.Unknown:
@@ -1125,7 +1125,7 @@ namespace Zenrovio.Hia.Audiology
 						// stock receiver gets the audiogram-based choice or Open. Every other type
 						// is treated as occluded.
 						RICReceiverTypeEnum matrixReceiverType = Corrections.GetReceiverTypeFromMatrix(matrix);
-						if (matrixReceiverType == RICReceiverTypeEnum.Stock)
+						if (matrixReceiverType == RICReceiverTypeEnum.StockReceiver)
 						{
 							if (AudiogramHasData(audiogram, side, maximumSidesWorkingWith))
 							{

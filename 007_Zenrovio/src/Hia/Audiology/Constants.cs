@@ -99,7 +99,7 @@ namespace Zenrovio.Hia.Audiology
     {
         public static bool IsFixed(this DirectionalityMode mode)
         {
-            if (mode == DirectionalityMode.OmniFixed || mode == DirectionalityMode.DirectionalFixed)
+            if (mode == DirectionalityMode.Omni || mode == DirectionalityMode.Directional)
             {
                 return true;
             }
@@ -123,9 +123,9 @@ namespace Zenrovio.Hia.Audiology
         /// </summary>
         public static bool IsOmniActive(this DirectionalityMode mode)
         {
-            if (mode == DirectionalityMode.OmniFixed ||
+            if (mode == DirectionalityMode.Omni ||
                 mode == DirectionalityMode.AutomaticAdaptive ||
-                mode == DirectionalityMode.AutomaticDirectional)
+                mode == DirectionalityMode.Dynamic)
             {
                 return true;
             }
@@ -135,9 +135,9 @@ namespace Zenrovio.Hia.Audiology
 
         public static bool IsDirectionalActive(this DirectionalityMode mode)
         {
-            if (mode == DirectionalityMode.DirectionalFixed ||
+            if (mode == DirectionalityMode.Directional ||
                 mode == DirectionalityMode.AutomaticAdaptive ||
-                mode == DirectionalityMode.AutomaticDirectional)
+                mode == DirectionalityMode.Dynamic)
             {
                 return true;
             }

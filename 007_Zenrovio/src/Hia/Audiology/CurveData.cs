@@ -14,8 +14,6 @@ using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Nl1Wrapper;
 using Zenrovio.Hia.Audiology.NL2Wrapper;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 
 namespace Zenrovio.Hia.Audiology
 {
@@ -1132,7 +1130,7 @@ namespace Zenrovio.Hia.Audiology
             // the Thirteen tubing fall through to the formula.
             if (tubing == NalTubing.Thirteen)
             {
-                if ((config.Style == Style.Cic) || (config.Style == Style.Bte && !isTopaz2OrTopaz3ProductFamily))
+                if ((config.Style == Style.CIC) || (config.Style == Style.Bte && !isTopaz2OrTopaz3ProductFamily))
                 {
                     return CreateCurveFromXMLFile(NALTubingDataElement, config, returnKeyValues, true);
                 }

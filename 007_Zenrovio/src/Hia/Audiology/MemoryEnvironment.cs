@@ -55,5 +55,6 @@ namespace Zenrovio.Hia.Audiology
       DtcResponseB = 62,
       DtcResponseC = 63,
       DtcResponseD = 64,
+      TelephoneOffsets = 65,
    }
 }

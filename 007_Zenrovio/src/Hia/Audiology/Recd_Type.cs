@@ -12,6 +12,7 @@ namespace Zenrovio.Hia.Audiology
       HA1_EarMold,
       HA2_EarMold,
       ARE,
-      AutoREM
+      AutoREM,
+      Computed
    }
 }

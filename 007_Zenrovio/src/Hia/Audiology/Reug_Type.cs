@@ -9,6 +9,9 @@ namespace Zenrovio.Hia.Audiology
       Soundfield0, 
       Soundfield45,
       Soundfield90,
-      AutoREM
+      AutoREM,
+      DSLv5BiaurlCustomMoldCurve,
+      DSLv5BinauralReferenceCurve,
+      DSLv5UniaurlCustomeMoldCurve
    }
 }
