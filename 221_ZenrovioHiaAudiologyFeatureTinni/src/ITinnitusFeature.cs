@@ -1,4 +1,4 @@
-using Zenrovio.Hia.Audiology.Feature.Common.Interfaces;
+using Zenrovio.Hia.Audiology.Feature;
 using System;
 using System.Collections.Generic;
 
@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces
     /// <summary>
     /// Interface to control access to tinnitus feature application logic
     /// </summary>
-    public interface ITinnitusFeature
+    public interface ITinnitusFeature : IFeature
     {
         /// <summary>
         /// Each controller is addressed per memory, and the band controller also per band, so

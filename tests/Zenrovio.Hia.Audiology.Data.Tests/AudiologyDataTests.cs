@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.IO;
+using System.Xml.Schema;
+using Xunit;
+using Zenrovio.Framework.Data;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Data;
+
+// The provider the test's HiaDataAccess.config names: this test assembly, found in the SDK folder.
+public class CatalogResolver : IClassNameResolver
+{
+    public string Resolve(string interfaceName) => interfaceName == "IProductSelectionData" ? nameof(CatalogData) : nameof(CatalogResolver);
+}
+
+public class CatalogData : IGenericData
+{
+    public string AdditionalData;
+    public void Initialize(string additionalData) => AdditionalData = additionalData;
+    public IDbConnection GetConnection() => null;
+    public IDbConnection GetConnection(string connectionString) => null;
+    public IDbCommand DbCommand => null;
+    public IDbDataAdapter GetDataAdapter(IDbCommand command) => null;
+}
+
+public class AudiologyDataTests
+{
+    static readonly string ConfigFile;
+
+    static AudiologyDataTests()
+    {
+        // The SDK strips "file:///" from the CodeBase (a Windows form), which leaves the path
+        // relative to the root on Linux.
+        Directory.SetCurrentDirectory("/");
+        ConfigFile = Path.Combine(SDKAppSettings.ConfigPath, "HiaDataAccess.config");
+    }
+
+    static void WriteConfig(string provider)
+    {
+        File.WriteAllText(ConfigFile,
+            "<configuration><appSettings><add key=\"databaseType\" value=\"Test\" />" +
+            "<add key=\"TestAudiologyProvider\" value=\"" + provider + "\" />" +
+            "<add key=\"TestAudiologyAdditionalData\" value=\"Data Source=catalog.db\" /></appSettings></configuration>");
+        ProductCatalogDatabaseAccess.RecreateSingletonInstance();
+    }
+
+    [Fact]
+    public void FactoryBuildsTheConfiguredProviderObjectAndInitializesIt()
+    {
+        try
+        {
+            WriteConfig("CatalogResolver,Zenrovio.Hia.Audiology.Data.Tests");
+            var data = Assert.IsType<CatalogData>(new AudiologyDataFactory().Create("IProductSelectionData"));
+            Assert.Equal("Data Source=catalog.db", data.AdditionalData);
+            Assert.NotSame(data, new AudiologyDataFactory().Create("IProductSelectionData"));
+        }
+        finally
+        {
+            File.Delete(ConfigFile);
+        }
+    }
+
+    [Fact]
+    public void ProviderErrorsComeBackAsFactoryExceptions()
+    {
+        try
+        {
+            WriteConfig("CatalogResolver,Zenrovio.Hia.Audiology.Data.Tests");
+            // A resolved class that is no IGenericData is refused.
+            var ex = Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("IAudiologyGeneralData"));
+            Assert.Contains("IGenericData", ex.Message);
+
+            WriteConfig("OnlyAClassName");
+            ex = Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("IProductSelectionData"));
+            Assert.IsType<ArgumentException>(ex.InnerException);
+        }
+        finally
+        {
+            File.Delete(ConfigFile);
+        }
+
+        // Without a config the default SQLite provider is looked for in the SDK folder, and the
+        // failed build is not cached.
+        ProductCatalogDatabaseAccess.RecreateSingletonInstance();
+        var missing = Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("IProductSelectionData"));
+        Assert.EndsWith("Zenrovio.Hia.Audiology.Data.SQLite.dll", Assert.IsType<FileNotFoundException>(missing.InnerException).FileName);
+    }
+
+    class TableReader : DataReaderBase
+    {
+        public TableReader(DataTable t) : base(t) { }
+    }
+
+    [Fact]
+    public void TableReaderCopiesOnlyWhatFitsAndGuardsItsState()
+    {
+        var t = new DataTable();
+        t.Columns.Add("ID", typeof(int));
+        t.Columns.Add("NAME", typeof(string));
+        t.Rows.Add(7, "BTE");
+        var r = new TableReader(t);
+
+        Assert.Throws<DataException>(() => r.GetString(1));
+        Assert.True(r.Read());
+        var one = new object[1];
+        Assert.Equal(1, r.GetValues(one));
+        Assert.Equal(7, one[0]);
+        Assert.Equal("BTE", r["NAME"]);
+        Assert.False(r.Read());
+
+        // Dispose empties the caller's table as well.
+        r.Dispose();
+        Assert.Equal(0, t.Rows.Count);
+        Assert.Throws<DataException>(() => r.Read());
+    }
+
+    [Fact]
+    public void ConfigLoaderKeepsTheAdditionalDataOfTheSelectedEntryOnly()
+    {
+        string file = Path.Combine(Path.GetTempPath(), "AudiologyData_" + Guid.NewGuid().ToString("N") + ".xml");
+        File.WriteAllText(file,
+            "<AudiologyInterfaces>" +
+            "<InterfaceRow Name=\"IProductSelectionData\" OSName=\"Linux\" Assembly=\"Catalog.dll\" Class=\"Catalog.Data\" AdditionalData=\"Data Source=a.db\" />" +
+            "<InterfaceRow Name=\"IRecommendData\" OSName=\"Linux\" Assembly=\"Recommend.dll\" Class=\"Recommend.Data\" />" +
+            "</AudiologyInterfaces>");
+        try
+        {
+            var loader = new AudiologyDataConfigLoader(file, new XmlSchema());
+            var keys = new NameValueCollection { { AudiologyDataConfigLoader.CONFIG_INTERFACENAME, "IProductSelectionData" } };
+            loader.SelectConfigEntry(AudiologyDataConfigLoader.CONFIG_ROOT_NAME, AudiologyDataConfigLoader.CONFIG_INTERFACE_ROW, keys);
+            Assert.Equal("Data Source=a.db", loader.SelectedAdditionalData);
+            Assert.Equal("Catalog.Data", loader.SelectedClassName);
+
+            keys[AudiologyDataConfigLoader.CONFIG_INTERFACENAME] = "IRecommendData";
+            loader.SelectConfigEntry(AudiologyDataConfigLoader.CONFIG_ROOT_NAME, AudiologyDataConfigLoader.CONFIG_INTERFACE_ROW, keys);
+            Assert.Equal(string.Empty, loader.SelectedAdditionalData);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+}
