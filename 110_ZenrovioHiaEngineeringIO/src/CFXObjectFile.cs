@@ -143,6 +143,7 @@ namespace Zenrovio.Hia.Engineering.IO
                         range.Data = new ulong[rangeLength];
                         dataList.CopyTo(range.Data);
                         dataList.Clear();
+                        range = null; // flushed; the flush below must not replace its data with zeros
                         break;
                     }
                     else
@@ -193,9 +194,7 @@ namespace Zenrovio.Hia.Engineering.IO
                         lineNumber = (int)address;
                     }
                 }
-                // Flushes the last range when the file ends without an "N" record. After a break
-                // on "N", dataList is already empty, so this repeats the assignment with length 0
-                // and leaves empty data.
+                // Flushes the last range when the file ends without an "N" record.
                 if ( range != null )
                 {
                     range.LengthInWords = (uint)rangeLength;

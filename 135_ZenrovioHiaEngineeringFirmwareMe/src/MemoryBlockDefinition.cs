@@ -183,9 +183,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
             }
         }
 
+        /// <summary>
+        /// When no word count is set, a block that has a byte length holds Length / bytes-per-word words.
+        /// </summary>
         public int BufferLengthInWords
         {
-            get { return m_BufferLengthInWords; }
+            get { return m_BufferLengthInWords == 0 && m_Length > 0 ? (int)m_Length / BytesPerWord : m_BufferLengthInWords; }
             set
             {
                 if (m_BufferLengthInWords != value)

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using log4net;
 using Newtonsoft.Json;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Cloud.Data.Utilities;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Hia.Cloud.Data.Firebase
@@ -88,14 +87,14 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             catch (Exception e)
             {
                 _log.Info($"{MethodInfo.GetCurrentMethod().Name.ToString(CultureInfo.InvariantCulture)} - Failed to parse response. {e}");
-                return RefreshAuthenticationResponse.UnknownError;
+                return RefreshAuthenticationResponse.CommunicationsError;
             }
 
             if (httpStatusCode != HttpStatusCode.OK)
             {
                 if (authenticationResponse == null)
                 {
-                    return RefreshAuthenticationResponse.UnknownError;
+                    return RefreshAuthenticationResponse.CommunicationsError;
                 }
 
                 if (authenticationResponse.error == "invalid_refresh_token")
@@ -108,7 +107,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                     return RefreshAuthenticationResponse.PasswordExpired;
                 }
 
-                return RefreshAuthenticationResponse.UnknownError;
+                return RefreshAuthenticationResponse.CommunicationsError;
             }
 
             _log?.Info($"Refreshing authentication for {CurrentUser.UserID}");
@@ -131,8 +130,8 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
             _log.Info($"{MethodInfo.GetCurrentMethod().Name.ToString(CultureInfo.InvariantCulture)} - Success");
 
-            _currentUser.AuthenticationStatus= CloudAuthenticationStatus.Authenticated;
-            return RefreshAuthenticationResponse.Success;
+            _currentUser.AuthenticationStatus= CloudAuthenticationStatus.Ok;
+            return RefreshAuthenticationResponse.OK;
         }
 
         /// <summary>
@@ -161,7 +160,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
                 if (authenticationResponse == null)
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
                 }
 
                 if (authenticationResponse.error == "password_expired")
@@ -169,13 +168,13 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                     return new AuthenticateUserResponse(null, AuthenticateUserError.PasswordExpired);
                 }
 
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             ZenrovioAuthExchangeAuthForGoogleAuthResponse cloudCoreAuthenticationResponse = ExchangeZenrovioAuthForCloudCoreAuth(authenticationResponse.accessToken).Result;
             if (string.IsNullOrEmpty(cloudCoreAuthenticationResponse?.accessToken))
             {
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             // AccountVerified is forced true here. A refresh token is only issued to an account
@@ -184,7 +183,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             {
                 AccountVerified = true,
                 AuthServiceToken = authenticationResponse.accessToken
-            }, AuthenticateUserError.Success);
+            }, AuthenticateUserError.None);
         }
 
         /// <summary>
@@ -218,7 +217,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
                 if (authenticationResponse == null)
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
                 }
 
                 if (authenticationResponse.error == "password_expired")
@@ -226,14 +225,14 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                     return new AuthenticateUserResponse(null, AuthenticateUserError.PasswordExpired);
                 }
 
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             ZenrovioAuthExchangeAuthForGoogleAuthResponse cloudCoreAuthenticationResponse =
                 ExchangeZenrovioAuthForCloudCoreAuth(authenticationResponse.accessToken).Result;
             if (string.IsNullOrEmpty(cloudCoreAuthenticationResponse?.accessToken))
             {
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             // The id field is used here, whereas the refresh response uses userId.
@@ -246,7 +245,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 AccountVerified = true,
                 AuthServiceToken = authenticationResponse.accessToken,
                 EmailAddress = authenticationResponse.email
-            }, AuthenticateUserError.Success);
+            }, AuthenticateUserError.None);
         }
 
         /// <summary>
@@ -287,7 +286,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             // parsed is therefore UnknownError, not success.
             if (authenticationResponse == null)
             {
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             if (httpstatusCode != HttpStatusCode.OK)
@@ -299,12 +298,12 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
                 if (authenticationResponse.error == "email_not_confirmed")
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.EmailNotConfirmed);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.UnverifiedAccount);
                 }
 
                 if (authenticationResponse.error == "account_lockout")
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.AccountLockout);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.TooManyLoginAttempts);
                 }
 
                 if (authenticationResponse.error == "password_expired")
@@ -314,7 +313,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
                 if (authenticationResponse.error == "reset_password_required")
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.ResetPasswordRequired);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.PasswordChangeRequired);
                 }
 
                 // Both of these errors count only on 403. With another status they drop to the
@@ -324,7 +323,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 {
                     if (httpstatusCode == HttpStatusCode.Forbidden)
                     {
-                        return new AuthenticateUserResponse(null, AuthenticateUserError.DisabledForNowMessage);
+                        return new AuthenticateUserResponse(null, AuthenticateUserError.NoahMigrationInProgress);
                     }
                 }
 
@@ -334,29 +333,29 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 if (authenticationResponse.error == "noah_migration_in_progress" &&
                     httpstatusCode == HttpStatusCode.MethodNotAllowed)
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahEsRedirect);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahMigrationInProgressAdmin);
                 }
 
                 if (authenticationResponse.error == "noah_migrated_user")
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahEsMigratedUser);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahMigrationCompleted);
                 }
 
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             ZenrovioAuthExchangeAuthForGoogleAuthResponse cloudCoreAuthenticationResponse = ExchangeZenrovioAuthForCloudCoreAuth(authenticationResponse.accessToken).Result;
             if (string.IsNullOrEmpty(cloudCoreAuthenticationResponse?.accessToken))
             {
                 _log.Info($"{MethodInfo.GetCurrentMethod().Name} - Failed to get Google access token");
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             return new AuthenticateUserResponse(new FirebaseUser(authenticationResponse.id, cloudCoreAuthenticationResponse?.accessToken, authenticationResponse.refreshToken, cloudCoreAuthenticationResponse.expiresIn)
             {
                 AccountVerified = authenticationResponse.accountValidated,
                 AuthServiceToken = authenticationResponse.accessToken
-            }, AuthenticateUserError.Success);
+            }, AuthenticateUserError.None);
         }
 
         /// <summary>
@@ -428,7 +427,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
             return response.HttpStatusCode != HttpStatusCode.OK || string.IsNullOrEmpty(responseModel?.token)
                 ? null
-                : new GeneratedRemoteProgrammingCode(responseModel.token);
+                : new GeneratedRemoteProgrammingCode(responseModel.token, null);
         }
 
         /// <summary>
@@ -477,7 +476,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
         {
             if (zenrovioAuthenticationResponse == null)
             {
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             if (responseStatusCode != HttpStatusCode.OK)
@@ -496,7 +495,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 
                 if (zenrovioAuthenticationResponse.error.Equals("reset_password_required"))
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.ResetPasswordRequired);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.PasswordChangeRequired);
                 }
 
                 // Unlike the email/password path, the 405 redirect check runs before the 403
@@ -504,7 +503,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 if (zenrovioAuthenticationResponse.error.Equals("noah_migration_in_progress") &&
                     responseStatusCode == HttpStatusCode.MethodNotAllowed)
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahEsRedirect);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahMigrationInProgressAdmin);
                 }
 
                 if (zenrovioAuthenticationResponse.error.Equals("noah_migration_in_progress") ||
@@ -512,13 +511,13 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 {
                     if (responseStatusCode == HttpStatusCode.Forbidden)
                     {
-                        return new AuthenticateUserResponse(null, AuthenticateUserError.DisabledForNowMessage);
+                        return new AuthenticateUserResponse(null, AuthenticateUserError.NoahMigrationInProgress);
                     }
                 }
 
                 if (zenrovioAuthenticationResponse.error.Equals("noah_migrated_user"))
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahEsMigratedUser);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.NoahMigrationCompleted);
                 }
 
                 // A 400 maps to EmailNotConfirmed whatever the error text, but only if none of the
@@ -526,24 +525,24 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 if (responseStatusCode == HttpStatusCode.BadRequest ||
                     zenrovioAuthenticationResponse.error.Equals("email_not_confirmed"))
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.EmailNotConfirmed);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.UnverifiedAccount);
                 }
 
                 // Likewise, any 401 that reaches here is reported as AccountLockout.
                 if (responseStatusCode == HttpStatusCode.Unauthorized ||
                     zenrovioAuthenticationResponse.error.Equals("account_lockout"))
                 {
-                    return new AuthenticateUserResponse(null, AuthenticateUserError.AccountLockout);
+                    return new AuthenticateUserResponse(null, AuthenticateUserError.TooManyLoginAttempts);
                 }
 
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             ZenrovioAuthExchangeAuthForGoogleAuthResponse cloudCoreAuthenticationResponse = await ExchangeZenrovioAuthForCloudCoreAuth(zenrovioAuthenticationResponse.accessToken).ConfigureAwait(false);
             if (string.IsNullOrEmpty(cloudCoreAuthenticationResponse?.accessToken))
             {
                 _log.Info("Failed to get Google access token with audiologist authentication token");
-                return new AuthenticateUserResponse(null, AuthenticateUserError.UnknownError);
+                return new AuthenticateUserResponse(null, AuthenticateUserError.Unknown);
             }
 
             // Expiry always comes from the cloud-core exchange, never from the auth-service
@@ -564,7 +563,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 NoahEsUserId = zenrovioAuthenticationResponse.noahUserId,
                 OrganizationId = zenrovioAuthenticationResponse.organizationId,
                 HimsaRegion = zenrovioAuthenticationResponse.himsaRegion
-            }, AuthenticateUserError.Success);
+            }, AuthenticateUserError.None);
         }
 
         public override void SignOut()
@@ -609,7 +608,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             catch (Exception e)
             {
                 _log.Info($"{MethodInfo.GetCurrentMethod().Name} - Unknown error {e}");
-                return new ChangePasswordForUserResponse(PasswordChangeError.UnknownError);
+                return new ChangePasswordForUserResponse(PasswordChangeError.CommunicationsError);
             }
 
             if (httpStatusCode == HttpStatusCode.OK)
@@ -619,12 +618,12 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
             if (changePasswordResponse == null)
             {
-                return new ChangePasswordForUserResponse(PasswordChangeError.UnknownError);
+                return new ChangePasswordForUserResponse(PasswordChangeError.CommunicationsError);
             }
 
             if (changePasswordResponse.error == "invalid_credentials")
             {
-                return new ChangePasswordForUserResponse(PasswordChangeError.InvalidData);
+                return new ChangePasswordForUserResponse(PasswordChangeError.InvalidCredentials);
             }
 
             if (changePasswordResponse.error == "password_requirements_not_met")
@@ -634,10 +633,10 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
             if (changePasswordResponse.error == "password_previously_used")
             {
-                return new ChangePasswordForUserResponse(PasswordChangeError.ReusedPassword);
+                return new ChangePasswordForUserResponse(PasswordChangeError.NewPasswordRecentlyUsed);
             }
 
-            return new ChangePasswordForUserResponse(PasswordChangeError.UnknownError);
+            return new ChangePasswordForUserResponse(PasswordChangeError.CommunicationsError);
         }
 
         /// <summary>
@@ -654,7 +653,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             // On OK the body is never parsed. Only failure bodies are read for the error string.
             if (httpStatusCode == HttpStatusCode.OK)
             {
-                return PasswordResetResponse.Success;
+                return PasswordResetResponse.OK;
             }
 
             ZenrovioAuthSendPasswordResetEmailResponse resetResponse = null;
@@ -665,20 +664,20 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             catch (Exception e)
             {
                 _log.Info($"{MethodInfo.GetCurrentMethod().Name} - Unknown error {e}");
-                return PasswordResetResponse.UnknownError;
+                return PasswordResetResponse.OtherError;
             }
 
             if (resetResponse == null)
             {
-                return PasswordResetResponse.UnknownError;
+                return PasswordResetResponse.OtherError;
             }
 
             if (resetResponse.error == "invalid_credentials")
             {
-                return PasswordResetResponse.InvalidCredentials;
+                return PasswordResetResponse.EmailNotFound;
             }
 
-            return PasswordResetResponse.UnknownError;
+            return PasswordResetResponse.OtherError;
         }
 
         /// <summary>

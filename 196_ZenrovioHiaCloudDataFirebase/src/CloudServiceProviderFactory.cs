@@ -1,6 +1,5 @@
 namespace Zenrovio.Hia.Cloud.Data.Firebase
 {
-    using Zenrovio.Hia.Cloud.Data.Firebase.Security;
     using System;
 
     /// <summary>

@@ -103,7 +103,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             AuthenticationRefreshToken = refreshToken;
             CloudCoreAuthenticationToken = authToken;
             // Status is set to Success here without any check of the token values.
-            AuthenticationStatus = CloudAuthenticationStatus.Success;
+            AuthenticationStatus = CloudAuthenticationStatus.Ok;
             SetExpirationTime(expirationAsInt);
             // Verification status stays unknown (null) until it is set separately.
             AccountVerified = null;
@@ -111,7 +111,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
         private void SetDefaultFields()
         {
-            AuthenticationStatus = CloudAuthenticationStatus.Unauthenticated;
+            AuthenticationStatus = CloudAuthenticationStatus.Invalid;
             // Expiry equals the current local time, so a default user counts as already expired.
             ExpirationDateTime = DateTime.Now;
             UserID = String.Empty;

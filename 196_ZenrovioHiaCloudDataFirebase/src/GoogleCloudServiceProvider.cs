@@ -189,10 +189,10 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
         {
             switch (database)
             {
-                case DatabaseEnvironment.Sandbox:
+                case DatabaseEnvironment.Development:
                     this._cloudProjectName = "sandbox-project-id";
                     this._cloudAuthServiceEnvPrefix = "develop.";
-                    this.DatabaseEnvironment = DatabaseEnvironment.Sandbox;
+                    this.DatabaseEnvironment = DatabaseEnvironment.Development;
                     this.BaseCloudCoreApiUrl = "https://core-develop.clinic-gateway.example/api/";
                     // Conversion hosts are named after the project ID, so changing
                     // _cloudProjectName also changes this address.
@@ -234,7 +234,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 // below are built from that.
                 default:
                     this._cloudProjectName = "sandbox-project-id";
-                    this.DatabaseEnvironment = DatabaseEnvironment.Sandbox;
+                    this.DatabaseEnvironment = DatabaseEnvironment.Development;
                     this.BaseWebApiURL = "https://conversion-test.example/api/";
                     break;
             }
@@ -338,7 +338,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 {
                     case DatabaseEnvironment.Production:
                         return "https://clinic-gateway.example";
-                    case DatabaseEnvironment.Sandbox:
+                    case DatabaseEnvironment.Development:
                         return "https://develop.clinic-gateway.example";
                     case DatabaseEnvironment.Integration:
                         return "https://integration.clinic-gateway.example";
@@ -1015,7 +1015,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             List<MemoryUpdateForRemoteProgrammingRequest> cloudCustomMemFootprint = new List<MemoryUpdateForRemoteProgrammingRequest>();
             List<GlobalUpdateForRemoteProgrammingRequest> cloudGlobalFootprint = new List<GlobalUpdateForRemoteProgrammingRequest>();
 
-            RemoteProgrammingRequestGlobalUpdateStatus globalUpdateStatus = RemoteProgrammingRequestGlobalUpdateStatus.Unmodified;
+            RemoteProgrammingRequestGlobalUpdateStatus globalUpdateStatus = RemoteProgrammingRequestGlobalUpdateStatus.NotSent;
 
             foreach (var professionalMemory in nextGenFootprints.ProfessionalMemories)
             {
@@ -1034,7 +1034,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                     // The report key is "~" followed by the index; memory 3 gives "~3".
                     string msg = "~" + professionalMemory.Key.MemoryIndex;
                     MemoryUpdatedDetails memoryUpdatedDetails = new MemoryUpdatedDetails();
-                    memoryUpdatedDetails.Status = RemoteProgrammingRequestMemoryUpdateStatus.UpdatedByAudiologist;
+                    memoryUpdatedDetails.Status = RemoteProgrammingRequestMemoryUpdateStatus.Sent;
                     memoryUpdatedDetails.Index = professionalMemory.Key.MemoryIndex;
                     memoryUpdatedDetails.Name = professionalMemory.Key.Name;
                     memoryIndexesUpdated.Add(professionalMemory.Key.MemoryIndex);
@@ -1055,7 +1055,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 {
                     string msg = "~" + customMemory.Key.MemoryIdentifier;
                     MemoryUpdatedDetails memoryUpdatedDetails = new MemoryUpdatedDetails();
-                    memoryUpdatedDetails.Status = RemoteProgrammingRequestMemoryUpdateStatus.UpdatedByAudiologist;
+                    memoryUpdatedDetails.Status = RemoteProgrammingRequestMemoryUpdateStatus.Sent;
                     memoryUpdatedDetails.Index = customMemory.Key.MemoryIdentifier;
                     memoryUpdatedDetails.Name = customMemory.Key.Name;
                     memoryIndexesUpdated.Add(customMemory.Key.MemoryIdentifier);
@@ -1069,7 +1069,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 // globals as updated by the audiologist.
                 if (!string.IsNullOrEmpty(globalParameter.Value))
                 {
-                    globalUpdateStatus = RemoteProgrammingRequestGlobalUpdateStatus.UpdatedByAudiologist;
+                    globalUpdateStatus = RemoteProgrammingRequestGlobalUpdateStatus.Sent;
                 }
 
                 cloudGlobalFootprint.Add(new GlobalUpdateForRemoteProgrammingRequest

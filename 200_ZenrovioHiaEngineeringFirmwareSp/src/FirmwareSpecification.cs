@@ -7,8 +7,6 @@ using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Specification.Translators;
 using Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo;
 using Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Tatra;
-using Zenrovio.Hia.Engineering.Firmware.Tatra1;
-using Zenrovio.Hia.Engineering.Firmware.Tatra2;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Specification
 {
@@ -247,7 +245,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification
             if (paramDef.TranslatorIdentifier == TranslatorTypeID.IntCalc) {
                 one = uint.MaxValue;
             }
-            return ParamTranslatorFactory.Get( paramDef, memType ).DspToParam( paramDef, memBlockSpec, one );
+            return ParamTranslatorFactory.Get( paramDef, memType, null ).DspToParam( paramDef, memBlockSpec, one );
         }
 
         /// <summary>

@@ -19,11 +19,11 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
 
         public override uint ParamToDsp(IParamDefinition param, double value)
         {
-            var sampleParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst);
+            var sampleParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst, 0);
             if (sampleParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorGainExpTimeConstant: Sample param not found");
 
-            var decimParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.FilterSamplesPerUpdateConst);
+            var decimParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.FilterSamplesPerUpdateConst, 0);
             if (decimParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorGainExpTimeConstant: Decimation param found");
 
@@ -50,12 +50,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
                                         IMemoryBlockSpecification memBlock,
                                         uint dspValue)
         {
-            var sampleParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst);
+            var sampleParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst, 0);
 
             if (sampleParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorGainExpTimeConstant: Sample param not found");
            
-            var decimParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.ExpFilterSamplesPerUpdateOneConst);
+            var decimParamDef = _fwspec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.ExpFilterSamplesPerUpdateOneConst, 0);
             
             if (decimParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorGainExpTimeConstant: Decimation param found");

@@ -20,12 +20,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
 
         public override uint ParamToDsp(IParamDefinition param, double value)
         {
-            var sampleParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst);
+            var sampleParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst, 0);
 
             if (sampleParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorShiftTimeConstant: Sample param not found");
 
-            var decimParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.FilterSamplesPerUpdateConst);
+            var decimParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.FilterSamplesPerUpdateConst, 0);
 
             if (decimParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorShiftTimeConstant: Decimation param found");
@@ -52,12 +52,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
                                           IMemoryBlockSpecification memBlock, 
                                           uint dspValue)
         {
-            var sampleParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst);
+            var sampleParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleFrequencyConst, 0);
 
             if (sampleParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorShiftTimeConstant: Sample param not found");
 
-            var decimParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.FilterSamplesPerUpdateConst);
+            var decimParamDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.FilterSamplesPerUpdateConst, 0);
 
             if (decimParamDef == null)
                 throw new TranslationErrorException("ParamTranslatorShiftTimeConstant: Decimation param found");

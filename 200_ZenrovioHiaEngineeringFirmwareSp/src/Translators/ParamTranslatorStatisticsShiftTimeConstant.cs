@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
         public override uint ParamToDsp(IParamDefinition param, double value)
         {
             var sampRateParam = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System,
-                ParamIdentifier.SampleRate);
+                ParamIdentifier.SampleRate, 0);
             if (sampRateParam == null)
             {
                 throw new TranslationErrorException(
@@ -34,7 +34,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
             // The decimation factor is required along with the sample rate; the update rate is
             // their quotient.
             var decFactorParam = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System,
-                ParamIdentifier.InputDecimationFactor);
+                ParamIdentifier.InputDecimationFactor, 0);
             if (decFactorParam == null)
             {
                 throw new TranslationErrorException(
@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
             uint dspValue)
         {
             var sampRateParam = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System,
-                ParamIdentifier.SampleRate);
+                ParamIdentifier.SampleRate, 0);
             if (sampRateParam == null)
             {
                 throw new TranslationErrorException(
@@ -76,7 +76,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
             }
 
             var decFactorParam = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System,
-                ParamIdentifier.InputDecimationFactor);
+                ParamIdentifier.InputDecimationFactor, 0);
             if (decFactorParam == null)
             {
                 throw new TranslationErrorException(

@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Tatra
 
         public override uint ParamToDsp(IParamDefinition param, double value)
         {
-            IParamDefinition paramDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleRate);
+            IParamDefinition paramDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleRate, 0);
             if (paramDef == null)
             {
                 throw new TranslationErrorException("ParamTranslatorBlockExponentialTimeConstant: Sample param not found");
@@ -53,7 +53,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Tatra
 
         public override double DspToParam(IParamDefinition param, IMemoryBlockSpecification memBlock, uint dspValue)
         {
-            IParamDefinition paramDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleRate);
+            IParamDefinition paramDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System, ParamIdentifier.SampleRate, 0);
             if (paramDef == null)
             {
                 throw new TranslationErrorException("ParamTranslatorBlockExponentialTimeConstant: Sample param not found");

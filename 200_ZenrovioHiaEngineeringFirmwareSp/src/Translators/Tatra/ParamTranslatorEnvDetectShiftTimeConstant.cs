@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Tatra
 		public override uint ParamToDsp(IParamDefinition param, double value)
 		{
             IParamDefinition paramDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System,
-                ParamIdentifier.SampleRate);
+                ParamIdentifier.SampleRate, 0);
             if (paramDef == null)
             {
                 throw new TranslationErrorException("ParamTranslatorEnvDetectShiftTimeConstant: Sample param not found");
@@ -50,7 +50,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Tatra
 		public override double DspToParam(IParamDefinition param, IMemoryBlockSpecification memBlock, uint dspValue)
 		{
             IParamDefinition paramDef = _fwSpec.GetParamDefinitionNOMASK(ParamSetType.System,
-                ParamIdentifier.SampleRate);
+                ParamIdentifier.SampleRate, 0);
             if (paramDef == null)
             {
                 throw new TranslationErrorException("ParamTranslatorEnvDetectShiftTimeConstant: Sample param not found");

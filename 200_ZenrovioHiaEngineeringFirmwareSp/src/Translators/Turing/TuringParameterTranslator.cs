@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Turing
             double what;
             // FloatToByte values hold raw IEEE single-precision bits, so mask, shift, sign and
             // scale are all skipped.
-            if (param.TranslatorIdentifier == TranslatorId.FloatToByte)
+            if (param.TranslatorIdentifier == TranslatorTypeID.Float)
             {
                 byte[] bytes = BitConverter.GetBytes(dspValue);
                 what = BitConverter.ToSingle(bytes, 0);
