@@ -21,7 +21,7 @@ namespace BLE.NoahLinkWireless
         /// holds the radio stack's order.
         /// </summary>
         public HimsaBLEUUID(byte[] byteArrayInHimsaOrder)
-            : base(byteArrayInHimsaOrder.Reverse().ToArray())
+            : base(Enumerable.Reverse(byteArrayInHimsaOrder).ToArray())
         {
         }
 

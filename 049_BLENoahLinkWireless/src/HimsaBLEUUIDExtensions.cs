@@ -10,18 +10,18 @@ namespace BLE.NoahLinkWireless
         {
             // Reverses the stack-order bytes back into Himsa order before building the 128-bit
             // Uuid.
-            return new Uuid128(himsaBleUuid.Data.Reverse());
+            return new Uuid128(Enumerable.Reverse(himsaBleUuid.Data));
         }
 
         public static BLEUUID ToBLEUUID(this Uuid uuid)
         {
             // The inverse of ToUuid: the Uuid's bytes are reversed into the radio stack's order.
-            return new BLEUUID(uuid.ToByteArray().Reverse().ToArray());
+            return new BLEUUID(Enumerable.Reverse(uuid.ToByteArray()).ToArray());
         }
 
         public static Uuid ToUuid(this BLEUUID bleUUID)
         {
-            return new Uuid128(bleUUID.Data.Reverse());
+            return new Uuid128(Enumerable.Reverse(bleUUID.Data));
         }
     }
 }

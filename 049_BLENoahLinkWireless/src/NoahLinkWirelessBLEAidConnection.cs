@@ -188,7 +188,7 @@ namespace BLE.NoahLinkWireless
         /// <param name="connectionSettings">Settings used on connection.</param>
         /// <param name="autoRecoveryEnabled">Option to disable retries for reestablishing a lost connection.</param>
         /// <param name="side">Nibelung Bluetooth side for this connection (left or right), None when no side is preferred</param>
-        public NoahLinkWirelessBLEAidConnection(BLETransceiver bleTransciver, BLEAddress address, BLEConnectionSettings connectionSettings, bool autoRecoveryEnabled = true, Side side = Side.None)
+        public NoahLinkWirelessBLEAidConnection(BLETransceiver bleTransciver, BLEAddress address, BLEConnectionSettings connectionSettings, bool autoRecoveryEnabled = true, Side side = Side.Unknown)
             : base(bleTransciver, address, connectionSettings, autoRecoveryEnabled, side)
         {
             _services = new ConcurrentDictionary<Uuid, IService>();
@@ -226,7 +226,7 @@ namespace BLE.NoahLinkWireless
             }
 
             // While recovery is running, it owns reconnection, so a manual connect does nothing.
-            if (_connectionState == ConnectionState.Recovering)
+            if (_connectionState == ConnectionState.Reconnecting)
             {
                 return;
             }
@@ -857,7 +857,7 @@ namespace BLE.NoahLinkWireless
                     // The state is Ready while services are cached and bonding runs, and becomes
                     // Connected only at the end. ConnectedForCommunications therefore stays false
                     // until setup is complete.
-                    _connectionState = ConnectionState.Ready;
+                    _connectionState = ConnectionState.Connecting;
 
                     if (ConnectedForFitting)
                     {
@@ -1123,7 +1123,7 @@ namespace BLE.NoahLinkWireless
                     _bleDevice.Dispose();
                     _bleDevice = null;
                 }
-                _connectionState = ConnectionState.Idle;
+                _connectionState = ConnectionState.Disconnected;
 
                 if (ConnectedForFitting)
                 {
@@ -1211,7 +1211,7 @@ namespace BLE.NoahLinkWireless
                 }
                 finally
                 {
-                    _connectionState = ConnectionState.Idle;
+                    _connectionState = ConnectionState.Disconnected;
                     if (ConnectedForFitting)
                     {
                         _nlwTransceiver.OnLeaveFitting(Side, false);
@@ -1249,7 +1249,7 @@ namespace BLE.NoahLinkWireless
             _deviceSupportsLongWrite = false;
             _services.Clear();
             _shipServiceCharacteristics.Clear();
-            _connectionState = ConnectionState.Idle;
+            _connectionState = ConnectionState.Disconnected;
 
             if (ConnectedForFitting)
             {
@@ -1450,7 +1450,7 @@ namespace BLE.NoahLinkWireless
                 }
                 // RecoveryImplementation keeps trying only while the state stays Recovering. Any
                 // other state set elsewhere, such as Idle from a disconnect, stops it.
-                _connectionState = ConnectionState.Recovering;
+                _connectionState = ConnectionState.Reconnecting;
                 ReconnectTask = Task.Run(async () =>
                 {
                     try
@@ -1474,16 +1474,16 @@ namespace BLE.NoahLinkWireless
             while ((DateTimeOffset.UtcNow - startTime) < duration && AutoRecoveryEnabled)
             {
                 token.ThrowIfCancellationRequested();
-                if (ConnectionState == ConnectionState.Recovering && ConnectInternal())
+                if (ConnectionState == ConnectionState.Reconnecting && ConnectInternal())
                 {
                     return;
                 }
                 await Task.Delay(TimeSpan.FromMilliseconds(250), token).ConfigureAwait(false);
             }
-            if (ConnectionState == ConnectionState.Recovering)
+            if (ConnectionState == ConnectionState.Reconnecting)
             {
                 LogString("AutoRecovery failed to re-establish connection for device {0}.", Address);
-                _connectionState = ConnectionState.Idle;
+                _connectionState = ConnectionState.Disconnected;
             }
         }
 

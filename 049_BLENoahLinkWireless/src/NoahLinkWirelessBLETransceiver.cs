@@ -3,8 +3,6 @@ using Nibelung.CPD;
 using Nibelung.CPD.Device;
 using Nibelung.Domain;
 using Nibelung.ReSound.NoahLink;
-using ReSound.Zenrovio.FittingFramework.Logging;
-using ReSound.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -558,7 +556,7 @@ namespace BLE.NoahLinkWireless
 				{
 					// A device counts as past the three-minute window when none of its
 					// advertisements is of the listed message type.
-					device.IsConnectionPastThreeMinWindow = !deviceInfo.Advertisements.Any(ad => ad.AdvertismentDataType == Home_Connectivity_Service.Advertising.MessageType.DearIndex);
+					device.IsConnectionPastThreeMinWindow = !deviceInfo.Advertisements.Any(ad => ad.AdvertismentDataType == AdvertismentDataType.ManufacturerSpecificData);
 				}
 			}
 		}

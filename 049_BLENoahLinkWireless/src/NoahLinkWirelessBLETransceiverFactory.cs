@@ -72,7 +72,7 @@ namespace BLE.NoahLinkWireless
                                 "USB",
                                 eachDevice.DeviceInfo.DeviceTypeName,
                                 eachDevice.DeviceInfo.SerialNumber, 
-                                BLETransceiverType.FPGA)
+                                BLETransceiverType.NoahLinkWireless)
                             {
                                 Valid = (eachDevice.DeviceInfo.FirmwareVersionNumber >=
                                         NoahLinkWirelessBLETransceiver.LowestSupportedVersion),

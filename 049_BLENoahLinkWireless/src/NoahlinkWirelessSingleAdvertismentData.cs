@@ -12,7 +12,7 @@ namespace BLE.NoahLinkWireless
         /// </summary>
         public NoahlinkWirelessSingleAdvertismentData(BaseDataType nibelungDataType)
         {
-            AdvertismentDataType = nibelungDataType.DataFieldType;
+            AdvertismentDataType = (AdvertismentDataType)nibelungDataType.DataFieldType;
             _rawData = new List<byte>(nibelungDataType.RawData);
         }
     }

@@ -16,7 +16,7 @@ namespace BLE.NoahLinkWireless2
         /// reversed before storage; the caller's array is left untouched.
         /// </summary>
         public HimsaBLEUUID(byte[] byteArrayInHimsaOrder)
-            : base(byteArrayInHimsaOrder.Reverse().ToArray())
+            : base(Enumerable.Reverse(byteArrayInHimsaOrder).ToArray())
         {
         }
 

@@ -10,19 +10,19 @@ namespace BLE.NoahLinkWireless2
         {
             // Data is reversed back into Himsa order, undoing the reversal done by the byte-array
             // constructor.
-            return new Uuid128(himsaBleUuid.Data.Reverse());
+            return new Uuid128(Enumerable.Reverse(himsaBleUuid.Data));
         }
 
         public static BLEUUID ToBLEUUID(this Uuid uuid)
         {
             // Uuid bytes are reversed to get BLEUUID order, matching HimsaBLEUUID's byte-array
             // constructor.
-            return new BLEUUID(uuid.ToByteArray().Reverse().ToArray());
+            return new BLEUUID(Enumerable.Reverse(uuid.ToByteArray()).ToArray());
         }
 
         public static Uuid ToUuid(this BLEUUID bleUUID)
         {
-            return new Uuid128(bleUUID.Data.Reverse());
+            return new Uuid128(Enumerable.Reverse(bleUUID.Data));
         }
     }
 }

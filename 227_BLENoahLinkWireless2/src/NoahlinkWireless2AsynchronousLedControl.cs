@@ -322,7 +322,7 @@ namespace BLE.NoahLinkWireless2
                         string.Format(
                             provider: CultureInfo.InvariantCulture,
                             format: "Caught {0} attempting to set Noahlink Wireless LED state.",
-                            arg0: exception.Message), printStackTrace: true);
+                            arg0: exception.Message), addTimestamp: true);
                 }
             }
         }

@@ -469,7 +469,7 @@ namespace BLE.NoahLinkWireless2
             return discoveredDevices.Values.ToList();
         }
 
-        public override BLEAidConnection StartConnection(BLEAddress address, BLEConnectionSettings connectionSettings, bool autoRecoveryEnabled, bool needsSecurity = true, bool connectForDiscovery = false, Side side = Side.Unborn)
+        public override BLEAidConnection StartConnection(BLEAddress address, BLEConnectionSettings connectionSettings, bool autoRecoveryEnabled, bool needsSecurity = true, bool connectForDiscovery = false, Side side = Side.Unknown)
         {
             // Connections are matched by the string form of the address, so one connection object
             // is reused per address.
@@ -899,7 +899,7 @@ namespace BLE.NoahLinkWireless2
                 return;
             }
 
-            if (device.ConnectionState != ConnectionState.CONNECTED)
+            if (device.ConnectionState != ConnectionState.Connected)
             {
                 return;
             }

@@ -77,7 +77,7 @@ namespace BLE.NoahLinkWireless2
                                 // Firmware 3.0 or newer is listed; Valid is true only from the
                                 // transceiver's lowest supported version upward, so older firmware
                                 // is reported but marked unusable.
-                                var transceiverInfo = new BLETransceiverInfo("USB", deviceInfo.DeviceTypeName, deviceInfo.SerialNumber, BLETransceiverType.NoahLink)
+                                var transceiverInfo = new BLETransceiverInfo("USB", deviceInfo.DeviceTypeName, deviceInfo.SerialNumber, BLETransceiverType.NoahLinkWireless2)
                                 {
                                     Valid = deviceInfo.FirmwareVersionNumber >= BLE.NoahLinkWireless2.NoahlinkWireless2BLETransceiver.LowestSupportedVersion,
                                     UsesComPort = false

@@ -12,7 +12,7 @@ namespace BLE.NoahLinkWireless2
     {
         public NoahlinkWireless2SingleAdvertismentData(BaseDataType nibelungDataType)
         {
-            AdvertismentDataType = nibelungDataType.DataFieldType;
+            AdvertismentDataType = (AdvertismentDataType)nibelungDataType.DataFieldType;
             _rawData = new List<byte>(nibelungDataType.RawData);
         }
     }
