@@ -1,6 +1,7 @@
 namespace Zenrovio.Hia.Audiology.Feature.AutoAcclimatization.Implementation
 {
     using Zenrovio.Hia.Audiology;
+    using InspireStringEnums;
     using Zenrovio.Hia.Audiology.Feature.AutoAcclimatization.Interfaces;
     using Zenrovio.Hia.Audiology.Feature.EventBus;
     using Zenrovio.Hia.Audiology.FeatureNotification;
@@ -112,8 +113,8 @@ namespace Zenrovio.Hia.Audiology.Feature.AutoAcclimatization.Implementation
 
             // The first flag is true for any restoration state other than None; the second is true
             // only for Restore. A state that is neither None nor Restore passes true then false.
-            AutoAcclimatizationFeatureProvider.RespondToPreBestFitRules( autoAccRestorationState != FeatureNotification.AutoAccRestorationState.None, 
-                                                                         autoAccRestorationState == FeatureNotification.AutoAccRestorationState.Restore);
+            AutoAcclimatizationFeatureProvider.RespondToPreBestFitRules( autoAccRestorationState != FeatureNotification.AutoAccRestorationState.DoNotRestoreState, 
+                                                                         autoAccRestorationState == FeatureNotification.AutoAccRestorationState.RestoreFullState);
 
             // Compared after the provider call, since the getter reads the provider's live state.
             if (oldState != CurrentAutoAcclimatizationState)
@@ -284,11 +285,11 @@ namespace Zenrovio.Hia.Audiology.Feature.AutoAcclimatization.Implementation
                 {
                     case AutoAcclimatizationProgressState.Off:
                         return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyAutoAcclimatizationStateOff);
-                    case AutoAcclimatizationProgressState.OnAndPaused:
+                    case AutoAcclimatizationProgressState.Paused:
                         return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyAutoAcclimatizationStateOnAndPaused);
-                    case AutoAcclimatizationProgressState.OnAndRunning:
+                    case AutoAcclimatizationProgressState.InProgress:
                         return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyAutoAcclimatizationStateOnAndRunning);
-                    case AutoAcclimatizationProgressState.OnAndComplete:
+                    case AutoAcclimatizationProgressState.Completed:
                         return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyAutoAcclimatizationStateOnAndComplete);
                     default:
                         return string.Empty;

@@ -1,15 +1,15 @@
-using Zenrovio.Dormerex.Audiology.Feature.Common;
-using Zenrovio.Dormerex.Audiology.Feature.EventBus;
-using Zenrovio.Dormerex.Audiology.Feature.Tinnitus.Interfaces;
-using Zenrovio.Dormerex.Audiology.FeatureNotification;
-using Zenrovio.Dormerex.Audiology.InternalProviders;
-using Zenrovio.Dormerex.Audiology.Tinnitus.ReserveOutput.Interfaces;
+using Zenrovio.Hia.Audiology.Feature.Common;
+using Zenrovio.Hia.Audiology.Feature.EventBus;
+using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
+using Zenrovio.Hia.Audiology.FeatureNotification;
+using Zenrovio.Hia.Audiology.InternalProviders;
+using Zenrovio.Hia.Audiology.Tinnitus.ReserveOutput.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 
-namespace Zenrovio.Dormerex.Audiology.Feature.Tinnitus.Implementation
+namespace Zenrovio.Hia.Audiology.Feature.Tinnitus.Implementation
 {
     [Export(typeof(ITinnitusFeature))]
     internal sealed class TinnitusFeature : ITinnitusFeature,
@@ -844,11 +844,11 @@ namespace Zenrovio.Dormerex.Audiology.Feature.Tinnitus.Implementation
             // The provider levels are set before the matching shape option is selected. If no
             // option has the MatchTinnitus position, the levels still change but the selected
             // shape does not.
-            TinnitusProvider.SetDefaultBandLevels(memoryIndex, TinnitusStimulusShape.MatchTinnitus, isFlatBand: true, applyCorrectionToAudiogramShaped);
+            TinnitusProvider.SetDefaultBandLevels(memoryIndex, TinnitusStimulusShape.AudiogramShaped, forceAdjustmentPositionRefresh: true, applyCorrectionToAudiogramShaped);
 
             foreach (var tinnitusStimulusShape in TinnitusProvider.GetStimulusShapeOptions(memoryIndex))
             {
-                if (tinnitusStimulusShape.Position == (int)TinnitusStimulusShape.MatchTinnitus)
+                if (tinnitusStimulusShape.Position == (int)TinnitusStimulusShape.AudiogramShaped)
                 {
                     TinnitusProvider.SetSelectedStimulusShapeOption(memoryIndex, tinnitusStimulusShape);
                     return;
@@ -860,11 +860,11 @@ namespace Zenrovio.Dormerex.Audiology.Feature.Tinnitus.Implementation
         {
             // The same order applies here as in the audiogram case: set the custom-shaped levels
             // first, then select the TBNarrow option if one is offered.
-            TinnitusProvider.SetDefaultBandLevels(memoryIndex, TinnitusStimulusShape.TBNarrow, isFlatBand: true, setCustomShapedLevels: true);
+            TinnitusProvider.SetDefaultBandLevels(memoryIndex, TinnitusStimulusShape.Custom, forceAdjustmentPositionRefresh: true);
 
             foreach (var tinnitusStimulusShape in TinnitusProvider.GetStimulusShapeOptions(memoryIndex))
             {
-                if (tinnitusStimulusShape.Position == (int)TinnitusStimulusShape.TBNarrow)
+                if (tinnitusStimulusShape.Position == (int)TinnitusStimulusShape.Custom)
                 {
                     TinnitusProvider.SetSelectedStimulusShapeOption(memoryIndex, tinnitusStimulusShape);
                     return;
