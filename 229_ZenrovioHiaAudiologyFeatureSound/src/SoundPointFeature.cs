@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.Feature.SoundPoint.Implementation
         #region private properties
 
         [Import]
-        private IAudiologyProviderFactory ProviderFactory { get; set; }
+        protected IAudiologyProviderFactory ProviderFactory { get; set; }
 
         /// <summary>
         /// Resolved from the factory on each access, never cached; every member below throws a
@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Feature.SoundPoint.Implementation
         /// <summary>
         /// Method to initialize the sound point interpolator.
         /// </summary>
-        public void InitializeInterpolator()
+        public virtual void InitializeInterpolator()
         {
             SoundPointProvider.Initialize();
         }

@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology.Feature.SoundPoint.Implementation
     /// Feature discovery for the SoundPoint feature employed by the Skylight Mobile Application.
     /// </summary>
     [Export(typeof(IFeatureDiscovery<IShortRunningFeature>))]
-    class SoundPointMobileFeatureDiscovery : IFeatureCreator<ISoundPointMobileFeature>
+    class SoundPointMobileFeatureDiscovery : IFeatureCreator<ISoundPointMobileFeature>, IShortRunningFeature
     {
         /// <summary>
         /// Gets or sets the lazy-loaded feature.

@@ -1,12 +1,12 @@
-using Zenrovio.Dormerex.Audiology.Feature.Common.Core;
-using Zenrovio.Dormerex.Audiology.Feature.TinnitusE2E.Interfaces;
-using Zenrovio.Dormerex.Audiology.Feature.TinnitusUserControl.Interfaces;
-using Zenrovio.Dormerex.Audiology.FeatureNotification;
-using Zenrovio.Dormerex.Audiology.InternalProviders;
-using Zenrovio.Dormerex.Audiology.Tinnitus.ReserveOutput.Interfaces;
+using Zenrovio.Hia.Audiology.Feature.Common;
+using Zenrovio.Hia.Audiology.Feature.TinnitusE2E.Interfaces;
+using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
+using Zenrovio.Hia.Audiology.FeatureNotification;
+using Zenrovio.Hia.Audiology.InternalProviders;
+using Zenrovio.Hia.Audiology.Tinnitus.ReserveOutput.Interfaces;
 using System.ComponentModel.Composition;
 
-namespace Zenrovio.Dormerex.Audiology.Feature.TinnitusUserControl.Implementation
+namespace Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Implementation
 {
     /// <summary>
     /// Tinnitus User Control Feature implementation

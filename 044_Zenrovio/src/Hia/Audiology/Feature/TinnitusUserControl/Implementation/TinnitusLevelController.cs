@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Implementation
         /// </summary>
         private void RefreshAll(string propertyNameFromUserControlFeature)
         {
-            if (propertyNameFromUserControlFeature == nameof(ITinnitusUserControlFeature.IsUserControlSetToAnyTinnitus))
+            if (propertyNameFromUserControlFeature == "IsUserControlSetToAnyTinnitus")
             {
                 Refresh();
             }
@@ -331,7 +331,7 @@ namespace Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Implementation
         /// user has not cancelled a change that would flatten curves. The cancel check runs last,
         /// so the user is only asked once the other checks have passed.
         /// </summary>
-        protected void SetReserveOutput(int newReserveLevel, int currentLevel, bool overrideIntentCheck = false)
+        protected void SetReserveOutput(int newReserveLevel, int currentLevel, bool overrideIntentCheck = false, bool allowBinauralSync = true)
         {
             if ((LevelControlIntentExists() || overrideIntentCheck) && TinnitusLevelControlProvider.IsReserveOutputNewValueValid(newReserveLevel) && !UserCancelledReserveOutput(newReserveLevel, currentLevel))
             {
@@ -348,7 +348,7 @@ namespace Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Implementation
                     // The other ear is only asked to sync when the level really changes. During
                     // default positioning, _allowBinauralEvent is false, which holds this event
                     // back.
-                    if (newReserveLevel != currentLevel && _allowBinauralEvent && ReserveOutputBinauralSyncRequired != null)
+                    if (newReserveLevel != currentLevel && _allowBinauralEvent && allowBinauralSync && ReserveOutputBinauralSyncRequired != null)
                         ReserveOutputBinauralSyncRequired(this, EventArgs.Empty);
                 }
             }

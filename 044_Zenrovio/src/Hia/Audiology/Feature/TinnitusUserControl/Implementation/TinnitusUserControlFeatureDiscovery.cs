@@ -7,7 +7,7 @@ using Zenrovio.Hia.Audiology.InternalProviders;
 namespace Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Implementation
 {
     [Export(typeof(IFeatureDiscovery<ILongRunningFeature>))]
-    internal class TinnitusUserControlFeatureDiscovery : IFeatureCreator<ITinnitusUserControlFeature>
+    internal class TinnitusUserControlFeatureDiscovery : IFeatureCreator<ITinnitusUserControlFeature>, ILongRunningFeature
     {
         private IUserControlTinnitusProvider _provider = null;
         /// <summary>
