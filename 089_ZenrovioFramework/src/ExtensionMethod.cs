@@ -52,5 +52,17 @@ namespace Zenrovio.Framework
         /// segment.
         /// </summary>
         ConvertToHighRes = 8,
+
+        /// <summary>
+        /// Names of another version of the target generation code; outside points follow the end
+        /// segment.
+        /// </summary>
+        LowEndFirst = 9,
+        HighEndFirst = 10,
+        LinearParametricLinear = 11,
+        ReInterpolateNarrow = 12,
+        Sinusoid = 13,
+        UnalteredOriginalExtended = 14,
+        Unknown = 15,
     }
 }

@@ -46,6 +46,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         Canal = 40,
         MiniCanal = 41,
         BTE_FillInDemoOnly = 42,
+        FullShellRieVented = 43,
+        _08HdO = 44,
+        _10CIC_UP = 45,
+        _16HCO = 46,
+        _16HdO = 47,
 
 	}
 
@@ -65,7 +70,21 @@ namespace Zenrovio.Hia.Audiology.Definition
 		BTE,
 		OTE = 103,
 		MLD,
-		RIC
+		RIC,
+		Lotus,
+		Shell_501,
+		OpenCanal,
+		TympanicMembrane,
+		PluggedCanal,
+		ROEXPM,
+		CIC_EXPM,
+		IIC_EXPM,
+		RiteCicInside,
+		RiteWTw,
+		RiteInTheEar,
+		H,
+		I,
+		C
 	}
 
 	/// <summary>
@@ -309,7 +328,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		TeslaBased,
 		TopazBased,
 		Surelock,
-		CatenaAndC9
+		CatenaAndC9,
+		CIC,
+		SerenityFam
 	}
 
 	/// <summary>
@@ -349,7 +370,14 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Two,
 		Koala,
 		Atlantis,
-		DEFAULT
+		DEFAULT,
+		App,
+		BigBen,
+		ClayII,
+		Genesis,
+		Theta,
+		Vivante,
+		Zeta
 	}
 
 	/// <summary>

@@ -66,7 +66,14 @@ namespace Zenrovio.Hia.Audiology
         Medtronic = 24,
         SHA = 25,
         OtotronixSoloFit = 26,
-        OtotronixQuartetFit = 27
+        OtotronixQuartetFit = 27,
+        ElrotoDigital_I = 28,
+        ElrotoDigital_PowerRIC = 29,
+        Ihafp = 30,
+        Room = 31,
+        Mask = 32,
+        DSLv5Adult = 33,
+        DSLv5Pediatrics = 34
     }
 
     public enum FittingRangeRuleCategory
@@ -125,7 +132,22 @@ namespace Zenrovio.Hia.Audiology
         SF90 = 7,
         IRE = 8,
         ARE = 9,
-        AutoREM = 10
+        AutoREM = 10,
+        ATP_RECD = 11,
+        ATP_RIC_receiver_placed_at_tympanic_membrane = 12,
+        ATP_Thevenin = 13,
+        ATP_free_field = 14,
+        CAM2A = 15,
+        CustomCurve = 16,
+        CustomRECDArtificialEar30dB = 17,
+        CustomRECDArtificialEar50dB = 18,
+        CustomRECDArtificialEar70dB = 19,
+        CustomRECDRealEar = 20,
+        CustomREUG = 21,
+        NotSpecified = 22,
+        REAG = 23,
+        RealEarToHa1 = 24,
+        SimulatedRealEarEar = 25
     }
 
     public enum Acoustic_Transform_Type
@@ -305,13 +327,20 @@ namespace Zenrovio.Hia.Audiology
         None = 0,
         Earhook = 1,
         PediatricEarhook = 2,
-        ThinTube = 3
+        ThinTube = 3,
+        FourMMConn = 4,
+        TwoMMConn = 5
     }
 
     public enum Coupler
     {
         TwoCC = 0,
-        None = 1
+        None = 1,
+        DTS = 2,
+        oaCoupler = 3,
+        Zwislocki = 4,
+        ZeroCC = 5,
+        CouplerOnly = 6
     }
 
     public enum CrosBiCrosMode

@@ -2,7 +2,7 @@ using Zenrovio.Framework;
 
 namespace Zenrovio.Hia.Audiology
 {
-    public static class Constants
+    public static partial class Constants
     {
         #region Constants
         public const int TATRA_DP_FACTOR = 10;

@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology
     /// Conversions between the program's audiology values and the terms of the prescription
     /// libraries (DSL v5, NAL-NL1/NL2), and level classifications used across the model.
     /// </summary>
-    public static class Corrections
+    public static partial class Corrections
     {
         /// <summary>
         /// Input levels at or above this are the 90 dB SPL sinusoid of the maximum-output

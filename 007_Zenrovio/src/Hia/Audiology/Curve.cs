@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology
     /// Enumerating a Curve yields keys, not pairs, so foreach over a Curve gives frequencies.
     /// </summary>
     [Serializable]
-    public class Curve : SortedList<int, double>, IEnumerable<int>, ICloneable
+    public partial class Curve : SortedList<int, double>, IEnumerable<int>, ICloneable
     {
         /// <summary>
         /// The default capacity only presizes storage. The curve starts empty.

@@ -8,5 +8,7 @@ namespace Zenrovio.Hia.Audiology
       Undefined = -1,
       Sinusoid,
       Speech,
+      Composite,
+      UserDefined,
    }
 }

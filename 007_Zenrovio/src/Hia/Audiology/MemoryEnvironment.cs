@@ -56,5 +56,6 @@ namespace Zenrovio.Hia.Audiology
       DtcResponseC = 63,
       DtcResponseD = 64,
       TelephoneOffsets = 65,
+      PassthroughExternalMicCommunication = 66,
    }
 }

@@ -11,5 +11,7 @@ namespace Zenrovio.Hia.Audiology
       Medium,
       Large,
       Open,
+      Coupler,
+      Vented,
    }
 }

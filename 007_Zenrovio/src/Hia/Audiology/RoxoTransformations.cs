@@ -4,7 +4,7 @@ namespace Zenrovio.Hia.Audiology
     /// Transformations for the Roxo product family group. The corrections are those of the Tatra
     /// transformations, computed on the frequency set of the Roxo product's provider.
     /// </summary>
-    public class RoxoTransformations : TatraTransformations
+    public partial class RoxoTransformations : TatraTransformations
     {
         public RoxoTransformations(IFrequencySetProvider frequencySetProvider) : base(frequencySetProvider)
         {

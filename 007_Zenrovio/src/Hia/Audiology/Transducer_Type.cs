@@ -13,6 +13,11 @@ namespace Zenrovio.Hia.Audiology
       LS0,
       LS45,
       LS90,
-      RE_SPL
+      RE_SPL,
+      CIC_v5,
+      ER11_v5,
+      IIC_v5,
+      IIC_v54,
+      UCL_Measurement
    }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-namespace Zenrovio.Dormerex.Audiology.TargetGeneration
+namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
     /// <summary>
     /// Turns the per-input-level sinusoid REIG targets into gain-versus-input curves per frequency,

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Zenrovio.Dormerex.Audiology.TargetGeneration
+namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
     public class ElrotoTargetGenerator : CompetitiveFirstFitTargetGeneratorBase
     {
@@ -57,7 +57,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
 
             foreach (KeyValuePair<int, AudiogramPoint> audiogramPoint in audiogramCurve)
             {
-                if ((audiogramPoint.Value.AudiogramPointType == AudiogramPointType.AC)
+                if ((audiogramPoint.Value.AudiogramPointType == AudiogramPointType.Normal)
                     && (audiogramPoint.Value.Value != -32767))
                 {
                     audiogram.Add(audiogramPoint.Key, audiogramPoint.Value.Value);

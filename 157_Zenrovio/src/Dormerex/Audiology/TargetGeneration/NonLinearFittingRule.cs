@@ -1,6 +1,6 @@
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 
-namespace Zenrovio.Dormerex.Audiology.TargetGeneration
+namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
     /// <summary>
     /// Base for rules whose targets vary with input level; adds a post-creation gain correction for

@@ -4,10 +4,10 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using DSLIOWrapper;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 using static System.FormattableString;
 
-namespace Zenrovio.Dormerex.Audiology.TargetGeneration
+namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
     public class Target
     {
@@ -16,7 +16,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         private FittingRuleFactory m_ruleFactory;
 
         private FittingRule m_currentFittingRule;
-        private FittingFormula m_currentFittingFormula = FittingFormula.Cisstandard;
+        private FittingFormula m_currentFittingFormula = FittingFormula.Undefined;
         private TargetInputs m_targetInputs;
         [System.Reflection.Obfuscation(Exclude = true)]
         private TargetData m_targetData;
@@ -44,7 +44,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         public Target(bool enableTargetGenerationLogging = false, bool isMedtronic = false)
         {
             _enableTargetGenerationLogging = enableTargetGenerationLogging;
-            ProductFamily productFamily = isMedtronic ? ProductFamily.MedtronicMedBone : ProductFamily.Oasis3;
+            ProductFamily productFamily = isMedtronic ? ProductFamily.MedtronicMedBone : ProductFamily.Opal16Instrument;
             ConstructTargetOnCreation(productFamily, new EightkHzBandwidthFrequencySetProvider());
         }
 
@@ -52,7 +52,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         {
             // Only the MedBone family makes the rule factory run in simulator mode; every other
             // family passes false.
-            bool isSimulator = productFamily.IsMedtronicMedBoneProductFamily();
+            bool isSimulator = productFamily.IsPelvitixMedBoneProductFamily();
             m_ruleFactory = new FittingRuleFactory(isSimulator);
             m_targetData = new TargetData();
             m_targetInputs = new TargetInputs
@@ -67,9 +67,9 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
 
             // The DSL v5 rule keeps its own clone of the inputs taken at this moment, so later
             // changes to m_targetInputs through this class do not reach that copy.
-            if (m_ruleFactory.FittingRuleFactoryList[FittingFormula.Dslv5.ToString()] != null)
+            if (m_ruleFactory.FittingRuleFactoryList[FittingFormula.Dslio5Rule.ToString()] != null)
             {
-                m_ruleFactory.FittingRuleFactoryList[FittingFormula.Dslv5.ToString()].TargetInputs = m_targetInputs.Clone() as TargetInputs;
+                m_ruleFactory.FittingRuleFactoryList[FittingFormula.Dslio5Rule.ToString()].TargetInputs = m_targetInputs.Clone() as TargetInputs;
             }
 
             m_targetOutputCurves = new Curve[3];
@@ -94,17 +94,17 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
 
         private void SetDSLIODefaultValues()
         {
-            m_targetInputs.AcousticTransformProcedureForRECD = OUProcedures.Acoustic_Transform_Procedures.ATP_RECD;
-            m_targetInputs.AcousticTransformProcedureForREUG = OUProcedures.Acoustic_Transform_Procedures.ATP_free_field;
-            m_targetInputs.TransducerTypeDSLIO_v5 = OUProcedures.Transducer_Type.TT_ER2;
-            m_targetInputs.ClientType = OUProcedures.Client_Type.Adult;
+            m_targetInputs.AcousticTransformProcedureForRECD = Acoustic_Transform_Procedures.ATP_RECD;
+            m_targetInputs.AcousticTransformProcedureForREUG = Acoustic_Transform_Procedures.ATP_free_field;
+            m_targetInputs.TransducerTypeDSLIO_v5 = Transducer_Type.INSERT_TIP;
+            m_targetInputs.ClientType = Client_Type.Adult;
             m_targetInputs.BinauralType = Binaural_Type.Monaural;
             m_targetInputs.CircuitType = Circuit_Type.WDRC;
             m_targetInputs.VerificationFormat = Verification_Format.REAR;
             m_targetInputs.ProgramType = Program_Type.QUIET;
-            m_targetInputs.VerificationSignal = Verification_Signal.Noise;
+            m_targetInputs.VerificationSignal = Verification_Signal.SPEECH_NOISE;
             m_targetInputs.VentingSize = Venting_Size.None;
-            m_targetInputs.Gender = OUProcedures.Gender.male;
+            m_targetInputs.Gender = Gender.Male;
         }
 
         #endregion ctors, and initialization
@@ -325,9 +325,9 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         {
             // The curve is returned only when the target curve array is at least MAX_LEVEL_INDEX
             // long; otherwise the result is null.
-            if (m_currentFittingRule.TargetData.TargetCurves.Length >= Zenrovio.Dormerex.Audiology.Constants.MAX_LEVEL_INDEX)
+            if (m_currentFittingRule.TargetData.TargetCurves.Length >= Zenrovio.Hia.Audiology.Constants.MAX_LEVEL_INDEX)
             {
-                return m_currentFittingRule.TargetData.GetTargetCurve(Zenrovio.Dormerex.Audiology.Constants.MAX_LEVEL_INDEX).CloneCurve();
+                return m_currentFittingRule.TargetData.GetTargetCurve(Zenrovio.Hia.Audiology.Constants.MAX_LEVEL_INDEX).CloneCurve();
             }
 
             return null;
@@ -351,7 +351,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
 
                 // The rule's curve is cloned before the generator adjusts it, so the stored target
                 // data is left unchanged.
-                var maxTargetCurve = m_currentFittingRule.TargetData.GetTargetCurve(Zenrovio.Dormerex.Audiology.Constants.MAX_LEVEL_INDEX).CloneCurve();
+                var maxTargetCurve = m_currentFittingRule.TargetData.GetTargetCurve(Zenrovio.Hia.Audiology.Constants.MAX_LEVEL_INDEX).CloneCurve();
                 return _fittingRuleGenerator.AdjustMaxTargetCurve(maxTargetCurve);
             }
         }
@@ -548,10 +548,10 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
                 // StopOverridingTargetCurves clears it along with the max override.
                 if (m_overriddenTargetCurves != null)
                 {
-                    return m_overriddenTargetCurves[Zenrovio.Dormerex.Audiology.Constants.SOFT_LEVEL_INDEX];
+                    return m_overriddenTargetCurves[Zenrovio.Hia.Audiology.Constants.SOFT_LEVEL_INDEX];
                 }
 
-                return m_targetOutputCurves[Zenrovio.Dormerex.Audiology.Constants.SOFT_LEVEL_INDEX];
+                return m_targetOutputCurves[Zenrovio.Hia.Audiology.Constants.SOFT_LEVEL_INDEX];
             }
         }
 
@@ -564,10 +564,10 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
             {
                 if (m_overriddenTargetCurves != null)
                 {
-                    return m_overriddenTargetCurves[Zenrovio.Dormerex.Audiology.Constants.AVERAGE_LEVEL_INDEX];
+                    return m_overriddenTargetCurves[Zenrovio.Hia.Audiology.Constants.AVERAGE_LEVEL_INDEX];
                 }
 
-                return m_targetOutputCurves[Zenrovio.Dormerex.Audiology.Constants.AVERAGE_LEVEL_INDEX];
+                return m_targetOutputCurves[Zenrovio.Hia.Audiology.Constants.AVERAGE_LEVEL_INDEX];
             }
         }
         /// <summary>
@@ -579,10 +579,10 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
             {
                 if (m_overriddenTargetCurves != null)
                 {
-                    return m_overriddenTargetCurves[Zenrovio.Dormerex.Audiology.Constants.LOUD_LEVEL_INDEX];
+                    return m_overriddenTargetCurves[Zenrovio.Hia.Audiology.Constants.LOUD_LEVEL_INDEX];
                 }
 
-                return m_targetOutputCurves[Zenrovio.Dormerex.Audiology.Constants.LOUD_LEVEL_INDEX];
+                return m_targetOutputCurves[Zenrovio.Hia.Audiology.Constants.LOUD_LEVEL_INDEX];
             }
         }
 
@@ -905,7 +905,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         {
             dslioWrapper.SetHearinAidStyle(Corrections.GetDSLHearingAidStyle(targetInputs.Style));
 
-            if (targetInputs.Style.StyleToShellCode() == ShellCode.Rite)
+            if (targetInputs.Style.StyleToShellCode() == ShellCode.RIC)
             {
                 dslioWrapper.SetAcousticTransformProceduresForRECD((int)Acoustic_Transform_Procedures.ATP_RIC_receiver_placed_at_tympanic_membrane);
             }
@@ -927,7 +927,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
                 // A RITE shell with a 4 mm or 2 mm connector has its RECD corrected from the
                 // transformation. Every other shell and connector uses the insert RECD curve on
                 // the 100 Hz third-octave audiometric frequencies.
-                if (audiologyMetadata.ShellCode == ShellCode.Rite && (audiologyMetadata.ConnectorType == Connector.FourMMConn || audiologyMetadata.ConnectorType == Connector.TwoMMConn))
+                if (audiologyMetadata.ShellCode == ShellCode.RIC && (audiologyMetadata.ConnectorType == Connector.FourMMConn || audiologyMetadata.ConnectorType == Connector.TwoMMConn))
                 {
                     targetInSituResponse = transformation.CorrectAudilogyCurveUsingRECD(audiologyMetadata);
                 }
@@ -941,15 +941,15 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
             // The custom REUG is always cleared with an empty curve, so any REUG the caller set
             // through the properties is not used here.
             dslioWrapper.SetCustomREUGCurve(nullCurves);
-            dslioWrapper.SetTransducer((int)Transducer_Type.TT_ER2);
-            dslioWrapper.SetVerificationSignal((int)Verification_Signal.Noise);
+            dslioWrapper.SetTransducer((int)Transducer_Type.INSERT_TIP);
+            dslioWrapper.SetVerificationSignal((int)Verification_Signal.SPEECH_NOISE);
             dslioWrapper.SetVentingSize((int)Venting_Size.None);
 
             // The age comes from the current clock, so the same birth date can give a different
             // client type and age as time passes.
             var age = Corrections.GetDSLIOAge(DateTime.Now, targetInputs.BirthDate);
 
-            dslioWrapper.SetClientType((int)Dslio5Rule.DSLClientType(age));
+            dslioWrapper.SetClientType((int)Dslio5Rule.DSLClientType((int)age));
 
             // The age in months is clamped to at least 1, so a newborn or a future birth date
             // still passes a positive age.
@@ -980,10 +980,10 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         {
             var splThresholds = GetSPLThresholds(coupler);
 
-            var splDisplayThresholds = new Curve(Zenrovio.Dormerex.Audiology.Constants.SPL_DISPAY_FREQUENCIES);
+            var splDisplayThresholds = new Curve(Zenrovio.Hia.Audiology.Constants.SPL_DISPAY_FREQUENCIES);
 
             // Only the SPL display frequencies are copied from the full interpolated curve.
-            foreach (int frequency in Zenrovio.Dormerex.Audiology.Constants.SPL_DISPAY_FREQUENCIES)
+            foreach (int frequency in Zenrovio.Hia.Audiology.Constants.SPL_DISPAY_FREQUENCIES)
             {
                 splDisplayThresholds[frequency] = splThresholds[frequency];
             }
@@ -1194,9 +1194,9 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
             // The curves passed in are stored without cloning, so later changes to them show
             // through the getters.
             m_overriddenTargetCurves = new Curve[3];
-            m_overriddenTargetCurves[Zenrovio.Dormerex.Audiology.Constants.SOFT_LEVEL_INDEX] = softTargetCurve;
-            m_overriddenTargetCurves[Zenrovio.Dormerex.Audiology.Constants.AVERAGE_LEVEL_INDEX] = averageTargetCurve;
-            m_overriddenTargetCurves[Zenrovio.Dormerex.Audiology.Constants.LOUD_LEVEL_INDEX] = loudTargetCurve;
+            m_overriddenTargetCurves[Zenrovio.Hia.Audiology.Constants.SOFT_LEVEL_INDEX] = softTargetCurve;
+            m_overriddenTargetCurves[Zenrovio.Hia.Audiology.Constants.AVERAGE_LEVEL_INDEX] = averageTargetCurve;
+            m_overriddenTargetCurves[Zenrovio.Hia.Audiology.Constants.LOUD_LEVEL_INDEX] = loudTargetCurve;
         }
 
         public void StopOverridingTargetCurves()
@@ -1221,15 +1221,15 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
             // Nothing is done when all three levels already match. Otherwise the levels are
             // written straight to the inputs, skipping the SoftLevel setter's clamp, and Refresh
             // always runs.
-            if (m_targetInputs.SoftLevel == inputLevels[Zenrovio.Dormerex.Audiology.Constants.SOFT_LEVEL_INDEX] &&
-                m_targetInputs.AverageLevel == inputLevels[Zenrovio.Dormerex.Audiology.Constants.AVERAGE_LEVEL_INDEX] &&
-                m_targetInputs.LoudLevel == inputLevels[Zenrovio.Dormerex.Audiology.Constants.LOUD_LEVEL_INDEX])
+            if (m_targetInputs.SoftLevel == inputLevels[Zenrovio.Hia.Audiology.Constants.SOFT_LEVEL_INDEX] &&
+                m_targetInputs.AverageLevel == inputLevels[Zenrovio.Hia.Audiology.Constants.AVERAGE_LEVEL_INDEX] &&
+                m_targetInputs.LoudLevel == inputLevels[Zenrovio.Hia.Audiology.Constants.LOUD_LEVEL_INDEX])
             {
                 return;
             }
-            m_targetInputs.SoftLevel = inputLevels[Zenrovio.Dormerex.Audiology.Constants.SOFT_LEVEL_INDEX];
-            m_targetInputs.AverageLevel = inputLevels[Zenrovio.Dormerex.Audiology.Constants.AVERAGE_LEVEL_INDEX];
-            m_targetInputs.LoudLevel = inputLevels[Zenrovio.Dormerex.Audiology.Constants.LOUD_LEVEL_INDEX];
+            m_targetInputs.SoftLevel = inputLevels[Zenrovio.Hia.Audiology.Constants.SOFT_LEVEL_INDEX];
+            m_targetInputs.AverageLevel = inputLevels[Zenrovio.Hia.Audiology.Constants.AVERAGE_LEVEL_INDEX];
+            m_targetInputs.LoudLevel = inputLevels[Zenrovio.Hia.Audiology.Constants.LOUD_LEVEL_INDEX];
 
             Refresh();
         }
@@ -1282,7 +1282,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
             // NAL-NL1 on the Roxo group bypasses the generator and asks the rule for display
             // targets directly; this branch relies on the rule created for Nalnl1 being a
             // NALNonLinearRule, since the cast throws otherwise.
-            if (m_currentFittingRule.FittingFormula == FittingFormula.Nalnl1
+            if (m_currentFittingRule.FittingFormula == FittingFormula.NALNonlinear
                 && m_targetInputs.ProductFamilyGroup == ProductFamilyGroup.Roxo)
             {
                 m_targetOutputCurves = ((NALNonLinearRule)m_currentFittingRule).GetDisplayTargets(Constants.DISPLAY_FREQUENCIES);

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 
-namespace Zenrovio.Dormerex.Audiology.TargetGeneration
+namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
     /// <summary>
     /// Owns one TargetSideWrapper and one TargetInputs per ear, keyed by Side.Right and Side.Left
@@ -939,7 +939,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         /// <param name="receiverPartName">Name of the receiver part.</param>
         /// <returns></returns>
         public Target GetTarget(Side targetSide, bool useBinauralCorrection, int channels, Style style, FitDepth fitDepth, ProductFamily productFamily, AcousticPlumbingItem earHook, Transducer_Type transducerType, IFrequencySetProvider frequencySetProvider, 
-            IAcousticOption acousticOptionWithVent = null, MemoryEnvironment memoryEnvironment = MemoryEnvironment.Phone, string receiverPartName = "")
+            IAcousticOption acousticOptionWithVent = null, MemoryEnvironment memoryEnvironment = MemoryEnvironment.Telephone, string receiverPartName = "")
         {
             // Max2CCGainAllowed, ApplySpatialHearingOffsets, IsWidebandOCL and
             // ApplySteepHighFrequencyRollOff are not set here, so this overload passes their
@@ -1102,7 +1102,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
             {
                 switch (memoryEnvironment)
                 {
-                    case MemoryEnvironment.Phone:
+                    case MemoryEnvironment.Telephone:
                     case MemoryEnvironment.PassthroughExternalMicCommunication:
                         return true;
                 }
@@ -1119,7 +1119,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
         /// </summary>
         private void OnTargetChanged()
         {
-            OnTargetChanged(Side.Both);
+            OnTargetChanged(Side.Binaural);
         }
 
         /// <summary>
@@ -1158,7 +1158,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
                         }
 
                         break;
-                    case Side.Both:
+                    case Side.Binaural:
                         // Both is stored as two entries, Right and Left. EndTransaction then
                         // raises each side on its own and never raises Both.
                         if (m_sidesChangedInTransaction.ContainsKey(Side.Right))
@@ -1201,7 +1201,7 @@ namespace Zenrovio.Dormerex.Audiology.TargetGeneration
                         RightTargetChanged(this, EventArgs.Empty);
                     }
                     break;
-                case Side.Both:
+                case Side.Binaural:
                     if (LeftTargetChanged != null)
                     {
                         LeftTargetChanged(this, EventArgs.Empty);

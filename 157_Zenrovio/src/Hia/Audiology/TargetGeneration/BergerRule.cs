@@ -30,23 +30,23 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         {
             // Only 500, 1k, 2k and 4k must be valid. 3k is listed in this check too, so the later
             // test on 3k never sees an invalid point, and 6k is never checked.
-            if (audiogram[500] == CurveBase.InvalidPoint || audiogram[1000] == CurveBase.InvalidPoint ||
-                audiogram[2000] == CurveBase.InvalidPoint || audiogram[3000] == CurveBase.InvalidPoint ||
-                audiogram[4000] == CurveBase.InvalidPoint)
+            if (audiogram[500] == Curve.InvalidPoint || audiogram[1000] == Curve.InvalidPoint ||
+                audiogram[2000] == Curve.InvalidPoint || audiogram[3000] == Curve.InvalidPoint ||
+                audiogram[4000] == Curve.InvalidPoint)
             {
                 throw new AudiologyException("Audiogram at 250,500,1k,2k,3k,4k,6k must have valid data points");
             }
 
             // Every frequency the Berger formula does not set stays invalid, so no values left
             // over from a previous calculation survive.
-            realEarInsertionGain.SetAllTo(CurveBase.InvalidPoint);
+            realEarInsertionGain.SetAllTo(Curve.InvalidPoint);
             // Gain is threshold divided by a per-frequency factor. For example, 60 dB HL gives 30
             // dB at 500 Hz, 37.5 dB at 1k, 40 dB at 2k and about 31.6 dB at 4k.
             realEarInsertionGain[500] = audiogram[500]/2;
             realEarInsertionGain[1000] = audiogram[1000]/(1.6);
             realEarInsertionGain[2000] = audiogram[2000]/(1.5F);
             realEarInsertionGain[4000] = audiogram[4000]/(1.9);
-            if (audiogram[3000] != CurveBase.InvalidPoint)
+            if (audiogram[3000] != Curve.InvalidPoint)
             {
                 realEarInsertionGain[3000] = audiogram[3000]/(1.7);
             }

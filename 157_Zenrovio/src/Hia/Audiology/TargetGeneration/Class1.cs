@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         #region Constructors
         public IntellifitRule()
         {
-            FittingFormula = FittingFormula.Intellifit;
+            FittingFormula = FittingFormula.IntelliFit;
         }
         #endregion
         #region Base Class Overrides
@@ -171,7 +171,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         #region Constructors
         public NALNonLinear2Rule()
         {
-            FittingFormula = FittingFormula.NALNonLinear2;
+            FittingFormula = FittingFormula.NAL_NL2;
         }
         #endregion
         #region Base Class Overrides
@@ -191,7 +191,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         #region Constructors
         public ElrotoNonLinearRule()
         {
-            FittingFormula = FittingFormula.ElrotoNonLinear;
+            FittingFormula = FittingFormula.Elroto;
         }
         #endregion
         #region Base Class Overrides
@@ -211,7 +211,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
     /// </summary>
     public class LinearInterpolatorExtrapolator
     {
-        private MathNet.Numerics.Interpolation.IInterpolationMethod _interpolationMethod;
+        private MathNet.Numerics.Interpolation.IInterpolation _interpolationMethod;
         /// <summary>
         /// Constructor that initializes the linear interpolatior and extrapolator
         /// </summary>
@@ -221,14 +221,14 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         {
             // Both sequences are copied to lists and must be the same length, with x values in the
             // order the spline expects.
-            _interpolationMethod = MathNet.Numerics.Interpolation.Interpolation.CreateLinearSpline(KnownXValues.ToList(), KnownYValues.ToList());
+            _interpolationMethod = MathNet.Numerics.Interpolation.LinearSpline.Interpolate(KnownXValues.ToList(), KnownYValues.ToList());
         }
 
         public LinearInterpolatorExtrapolator(IEnumerable<int> KnownXValues, IEnumerable<double> KnownYValues)
         {
             //Convert the x intergets to doubles for the interpolator (int not allowed)
             List<double> knownXDoubles = KnownXValues.Select(x => Convert.ToDouble(x)).ToList();
-            _interpolationMethod = MathNet.Numerics.Interpolation.Interpolation.CreateLinearSpline(knownXDoubles, KnownYValues.ToList());
+            _interpolationMethod = MathNet.Numerics.Interpolation.LinearSpline.Interpolate(knownXDoubles, KnownYValues.ToList());
         }
 
         public LinearInterpolatorExtrapolator(IEnumerable<int> KnownXValues, IEnumerable<int> KnownYValues)
@@ -236,7 +236,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             //Convert the x,y intergets to doubles for the interpolator (int not allowed)
             List<double> knownXDoubles = KnownXValues.Select(x => Convert.ToDouble(x)).ToList();
             List<double> knownYDoubles = KnownYValues.Select(y => Convert.ToDouble(y)).ToList();
-            _interpolationMethod = MathNet.Numerics.Interpolation.Interpolation.CreateLinearSpline(knownXDoubles, knownYDoubles);
+            _interpolationMethod = MathNet.Numerics.Interpolation.LinearSpline.Interpolate(knownXDoubles, knownYDoubles);
         }
 
         /// <summary>
@@ -390,12 +390,12 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             hearingLossAudiogram.InteroplateMissing();
             // The resampled values are threshold levels at the third-octave keys of attCurve.
             // Outside the audiogram range they are held constant.
-            double[] hearingLossInterpolated = Zenrovio.Framework.SpectralConverter.ConvertFrequencySet(hearingLossAudiogram.Keys.ToArray(), hearingLossAudiogram.Values.ToArray(), attCurve.Keys.ToArray(), Zenrovio.Framework.InterpolationMethod.CubicSplineInterpolation, Zenrovio.Framework.ExtensionMethod.Constant, Zenrovio.Framework.ExtensionMethod.Constant);
+            double[] hearingLossInterpolated = Zenrovio.Framework.SpectralConverter.ConvertFrequencySet(hearingLossAudiogram.Keys.ToArray(), hearingLossAudiogram.Values.ToArray(), attCurve.Keys.ToArray(), Zenrovio.Framework.InterpolationMethod.AkimaSpline, Zenrovio.Framework.ExtensionMethod.Flat, Zenrovio.Framework.ExtensionMethod.Flat);
 
             var hatCurve = new Curve(attCurve.Keys.ToArray(), hearingLossInterpolated);
             // Hearing thresholds in SPL
             Curve hearingAidThreshold = hatCurve.AddCurve(attCurve);   
-            Curve freq500HzTh = Curve.SpectralConvert(hearingAidThreshold, frequencySetProvider.CurveFrequencies, Zenrovio.Framework.ExtensionMethod.None);
+            Curve freq500HzTh = Curve.SpectralConvert(hearingAidThreshold, frequencySetProvider.CurveFrequencies, Zenrovio.Framework.ExtensionMethod.NONE);
             // This subtraction turns third-octave band levels into levels in 100 Hz bins, ready
             // for the 500 Hz power summation.
             freq500HzTh = freq500HzTh.SubtractCurve(TatraCorrections.Get100HzToThirdOctaveBandwidthConversionTransferFunction());

@@ -1,5 +1,5 @@
 using Zenrovio.Hia.Audiology.Definition;
-using Curve = Zenrovio.Hia.Audiology.TargetGeneration.Curve;
+using Curve = Zenrovio.Hia.Audiology.Curve;
 
 namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// </summary>
         public DSLIORule()
         {
-            FittingFormula = FittingFormula.DSLIO;
+            FittingFormula = FittingFormula.DSLio;
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             // Limit audiogram data points above 110 dB HL to 110 dB HL
             foreach (int frequency in audiogram)
             {
-                if ((audiogram[frequency] != Zenrovio.Hia.Audiology.TargetGeneration.Curve.InvalidPoint) &&
+                if ((audiogram[frequency] != Zenrovio.Hia.Audiology.Curve.InvalidPoint) &&
                     (audiogram[frequency] > 110))
                 {
                     audiogram[frequency] = 110;
@@ -48,7 +48,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             dslioRunner.CopyAudiologyThresholdsToDSLIORecordSet(audiogram);
 
             Curve inputLevels = new Curve(Zenrovio.Hia.Audiology.Constants.DEFAULT_FREQUENCIES);
-            inputLevels.SetAllTo(Zenrovio.Hia.Audiology.TargetGeneration.Curve.InvalidPoint);
+            inputLevels.SetAllTo(Zenrovio.Hia.Audiology.Curve.InvalidPoint);
 
             // A measured RECD switches the library to a REM-style RECD. It only forces REAG output
             // when no transform type was chosen.
@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                     AudiologyMetadata metadata = this.GetAudiologyMetadata();
                     metadata.OpenEar = false;
                     metadata.Style = Style.FullShellRieVented;
-                    Zenrovio.Hia.Audiology.TargetGeneration.Curve recdInsert = new CurveData().GetRECDCurve(metadata, Corrections.OneHundredHertzFrequencies.Value);
+                    Zenrovio.Hia.Audiology.Curve recdInsert = new CurveData().GetRECDCurve(metadata, Corrections.OneHundredHertzFrequencies.Value);
                     dslioRunner.HearingAidTransformType = 1; // REM Style RECD
                     if (TargetInputs.TransformType == 0)
                     {
@@ -106,7 +106,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                     // The desired type is set before the metadata is built, so the REUG lookup is
                     // for a real-ear aided response.
                     TargetInputs.DesiredTargetType = TargetType.RealEarAidedReponse;
-                    AudiologyMetadata metadata = TargetInputs.GetAudiologyMetadata(FittingFormula.DSLIO);
+                    AudiologyMetadata metadata = TargetInputs.GetAudiologyMetadata(FittingFormula.DSLio);
                     var reugCurve = new CurveData().GetREUGCurve(metadata, Corrections.OneHundredHertzFrequencies.Value);
                     // The library output is in real-ear SPL. Subtracting the REUG at the same
                     // input turns it into insertion gain.

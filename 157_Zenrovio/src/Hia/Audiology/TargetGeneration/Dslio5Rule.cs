@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// </summary>
         public Dslio5Rule()
         {
-            FittingFormula = FittingFormula.DSLV5;
+            FittingFormula = FittingFormula.Dslio5Rule;
             RECDCache = new Dictionary<Style, Curve>();
         }
 
@@ -42,7 +42,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             double min = dslCurve.GetMinValue();
             if (min < -999)
             {
-                dslCurve.Replace(min, Zenrovio.Hia.Audiology.TargetGeneration.Curve.InvalidPoint);
+                dslCurve.Replace(min, Zenrovio.Hia.Audiology.Curve.InvalidPoint);
             }
         }
 
@@ -91,7 +91,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             Curve uCl;
             // The 2cc coupler asks the library for UCLs in coupler terms. Every other coupler
             // takes the real-ear UCL.
-            if (coupler == Coupler.CC_2)
+            if (coupler == Coupler.TwoCC)
             {
                 uCl = Curve.ConvertFromSortedList(dslioWrapper.GetUCLInCoupler());
             }
@@ -307,8 +307,8 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             // The age is in months and is clamped to at least 1 before it is sent. An unspecified
             // client type is derived from that same age.
-            int age = Corrections.GetDSLIOAge(DateTime.Now, TargetInputs.BirthDate);
-            Client_Type clientType = TargetInputs.ClientType == Client_Type.Not_Specified ? DSLClientType(age) : TargetInputs.ClientType;
+            int age = (int)Corrections.GetDSLIOAge(DateTime.Now, TargetInputs.BirthDate);
+            Client_Type clientType = TargetInputs.ClientType == Client_Type.None ? DSLClientType(age) : TargetInputs.ClientType;
             dslioWrapper.SetClientType((int)clientType);
             dslioWrapper.SetAgeInMonths(Math.Max(age, 1));
 
@@ -440,10 +440,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                         }
                         break;
                     case Transducer_Type.UCL_Measurement:
-                    case Transducer_Type.TDH_v5:
-                    case Transducer_Type.Insert_Foam_v5:
-                    case Transducer_Type.Insert_Earmold_v5:
-                    case Transducer_Type.Sound_Field_v5:
+                    case Transducer_Type.TDH:
+                    case Transducer_Type.INSERT_TIP:
+                    case Transducer_Type.INSERT_EARMOLD:
+                    case Transducer_Type.LS0:
                         break;
                     // An unknown transducer throws rather than sending an uncorrected RECD.
                     default:
@@ -494,10 +494,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                         }
                         break;
                     case Transducer_Type.UCL_Measurement:
-                    case Transducer_Type.TDH_v5:
-                    case Transducer_Type.Insert_Foam_v5:
-                    case Transducer_Type.Insert_Earmold_v5:
-                    case Transducer_Type.Sound_Field_v5:
+                    case Transducer_Type.TDH:
+                    case Transducer_Type.INSERT_TIP:
+                    case Transducer_Type.INSERT_EARMOLD:
+                    case Transducer_Type.LS0:
                         break;
                     default:
                         throw new ArgumentException("Unhandled DSLv5 transducer type for custom RECD " + TargetInputs.TransducerTypeDSLIO_v5);
@@ -540,10 +540,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
                     break;
                 case Transducer_Type.UCL_Measurement:
-                case Transducer_Type.TDH_v5:
-                case Transducer_Type.Insert_Foam_v5:
-                case Transducer_Type.Insert_Earmold_v5:
-                case Transducer_Type.Sound_Field_v5:
+                case Transducer_Type.TDH:
+                case Transducer_Type.INSERT_TIP:
+                case Transducer_Type.INSERT_EARMOLD:
+                case Transducer_Type.LS0:
                     break;
                 default:
                     throw new ArgumentException("Unhandled DSLv5 Custom RECD type " + TargetInputs.TransducerTypeDSLIO_v5);

@@ -45,10 +45,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             // The check runs after interpolation, so interior gaps can be filled. A missing
             // endpoint such as 4k stays invalid and no targets are produced.
-            bool haveFig6Data = audiogram[500] != CurveBase.InvalidPoint &&
-                audiogram[1000] != CurveBase.InvalidPoint &&
-                audiogram[2000] != CurveBase.InvalidPoint &&
-                audiogram[4000] != CurveBase.InvalidPoint;
+            bool haveFig6Data = audiogram[500] != Curve.InvalidPoint &&
+                audiogram[1000] != Curve.InvalidPoint &&
+                audiogram[2000] != Curve.InvalidPoint &&
+                audiogram[4000] != Curve.InvalidPoint;
 
             // do the actual fig6 generation 
             if (haveFig6Data)
@@ -146,7 +146,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         {
             // The starting value is always overwritten. Rounding is half away from zero, for
             // example 2.5 gives 3 and -2.5 gives -3.
-            int nIntValue = (int)CurveBase.InvalidPoint;
+            int nIntValue = (int)Curve.InvalidPoint;
             if (nValue >= 0)
             {
                 float fTemp = nValue + (float).5;
@@ -227,7 +227,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
                     break;
                 default:
-                    ciSplPoint = CurveBase.InvalidPoint;
+                    ciSplPoint = Curve.InvalidPoint;
                     break;
             }
 

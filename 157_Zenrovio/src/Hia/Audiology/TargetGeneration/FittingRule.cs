@@ -263,16 +263,16 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             // Conductive-loss correction is skipped entirely for this product family and for the
             // formulas listed below.
-            if (TargetInputs.ProductFamily.IsOtotronixProductFamily())
+            if (TargetInputs.ProductFamily.IsVelradexProductFamily())
             {
                     return;
             }
 
             switch (fittingFormula)
             {
-                case FittingFormula.DSLIO5:
-                case FittingFormula.NAL_NL2_Rim_Provider:
-                case FittingFormula.SpeechHappinessAid:
+                case FittingFormula.Dslio5Rule:
+                case FittingFormula.NAL_NL2:
+                case FittingFormula.SHA:
                     return;
             }
 
@@ -453,7 +453,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                     {
                         sinTargetCurveToCompare = new Curve(maxTargetCurve.TransferKeysOut());
                     }
-                    sinTargetCurveToCompare.Copy(maxTargetCurve);
+                    sinTargetCurveToCompare.Copy(maxTargetCurve, InterpolationType.NoInterpolation);
                     curveToModifyWithLimit.LimitBy(sinTargetCurveToCompare);
                 }
                 else
@@ -521,7 +521,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// <returns></returns>
         internal virtual Curve GetREUGCurve()
         {
-            if (FittingFormula == FittingFormula.DSLIO5)
+            if (FittingFormula == FittingFormula.Dslio5Rule)
             {
                 // The REUG type is computed here but not used in the shown code.
                 var reugType = Corrections.GetReugType(TargetInputs.AcousticTransformProcedureForREUG);
@@ -574,7 +574,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                     maxTargetCurve = curve;
                 }
             }
-            else if (TargetInputs.ProductFamily.ToFirmware() == Firmware.App && m_fittingRule != FittingFormula.DSLIO5)
+            else if (TargetInputs.ProductFamily.ToFirmware() == Firmware.App && m_fittingRule != FittingFormula.Dslio5Rule)
             {
                 Curve audiogram = TargetInputs.Audiogram.CloneCurve();
                 _fittingRuleGenerator.Transformations.InterpolateMissing(audiogram);
@@ -629,9 +629,9 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             switch (fittingFormula )
             {
-                case  FittingFormula.NAL_NL1:
-                case  FittingFormula.DSLIO:
-                case   FittingFormula.DSLIO5:
+                case  FittingFormula.NAL_R:
+                case  FittingFormula.DSLio:
+                case   FittingFormula.Dslio5Rule:
                     return 0;
                 case FittingFormula.Greener:
                     return 12;
@@ -654,7 +654,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// <summary>
         /// Private declare of the fittingRule variable
         /// </summary>
-        private FittingFormula m_fittingRule = FittingFormula.NAL_NL1;
+        private FittingFormula m_fittingRule = FittingFormula.NAL_R;
         private TargetData m_targetData;
         private TargetInputs m_targetInputs;
         #endregion

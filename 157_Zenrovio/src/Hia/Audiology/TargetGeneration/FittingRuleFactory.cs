@@ -43,7 +43,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             if (!_isMedtronic)
             {
-                return _factoryList[FittingFormula.NAL_NL1.ToString()];
+                return _factoryList[FittingFormula.NAL_R.ToString()];
             }
 
             return _factoryList[FittingFormula.Medtronic.ToString()];
@@ -59,25 +59,25 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             }
             // The key is the enum name, which is why CreateRule looks up by ToString(). Adding the
             // same formula twice would throw from Dictionary.Add.
-            _factoryList.Add(FittingFormula.NAL_NL1.ToString(), new Nal2Rule());
+            _factoryList.Add(FittingFormula.NAL_R.ToString(), new Nal2Rule());
             _factoryList.Add(FittingFormula.Berger.ToString(), new BergerRule());
-            _factoryList.Add(FittingFormula.WidedynamicRange.ToString(), new WfaRule());
+            _factoryList.Add(FittingFormula.WFA.ToString(), new WfaRule());
             _factoryList.Add(FittingFormula.Pogo2.ToString(), new Pogo2Rule());
             // These key names differ from the rule class names, so check both when changing a
             // mapping.
-            _factoryList.Add(FittingFormula.UCL100.ToString(), new LibbyRule());
-            _factoryList.Add(FittingFormula.Figure6.ToString(), new Fig6Rule());
-            _factoryList.Add(FittingFormula.DSLIO.ToString(), new DSLIORule());
-            _factoryList.Add(FittingFormula.DSLIO5.ToString(), new Dslio5Rule());
-            _factoryList.Add(FittingFormula.NAL_NL1_Zenrovio.ToString(), new NalNonLinearZenrovioRule());
+            _factoryList.Add(FittingFormula.Libby.ToString(), new LibbyRule());
+            _factoryList.Add(FittingFormula.Fig6.ToString(), new Fig6Rule());
+            _factoryList.Add(FittingFormula.DSLio.ToString(), new DSLIORule());
+            _factoryList.Add(FittingFormula.Dslio5Rule.ToString(), new Dslio5Rule());
+            _factoryList.Add(FittingFormula.NALNonlinearZenrovio.ToString(), new NalNonLinearZenrovioRule());
             _factoryList.Add(FittingFormula.Greener.ToString(), new Greener());
-            _factoryList.Add(FittingFormula.NAL_NL2.ToString(), new NALNonLinearRule());
-            _factoryList.Add(FittingFormula.NAL_NL2_Rim_Provider.ToString(), new NALNonLinear2Rule());
-            _factoryList.Add(FittingFormula.ElrotoNonLinear.ToString(), new ElrotoNonLinearRule());
-            _factoryList.Add(FittingFormula.Intellifit.ToString(), new IntellifitRule());
+            _factoryList.Add(FittingFormula.NALNonlinear.ToString(), new NALNonLinearRule());
+            _factoryList.Add(FittingFormula.NAL_NL2.ToString(), new NALNonLinear2Rule());
+            _factoryList.Add(FittingFormula.Elroto.ToString(), new ElrotoNonLinearRule());
+            _factoryList.Add(FittingFormula.IntelliFit.ToString(), new IntellifitRule());
             _factoryList.Add(FittingFormula.MaxAI.ToString(), new MaxAIRule());
             _factoryList.Add(FittingFormula.MusicZenrovio.ToString(), new MusicZenrovioRule());
-            _factoryList.Add(FittingFormula.SpeechHappinessAid.ToString(), new SHARule());
+            _factoryList.Add(FittingFormula.SHA.ToString(), new SHARule());
         }
     }
 }

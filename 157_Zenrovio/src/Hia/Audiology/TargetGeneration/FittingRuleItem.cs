@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
     /// </summary>
     public class FittingRuleItem
     {
-        private FittingFormula m_fittingRuleID = FittingFormula.NAL_NL1_Zenrovio;
+        private FittingFormula m_fittingRuleID = FittingFormula.NALNonlinearZenrovio;
         private string m_ruleName = string.Empty;
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
        /// </summary>
         public Nal2Rule()
         {
-            FittingFormula = FittingFormula.NAL_NL1;
+            FittingFormula = FittingFormula.NAL_R;
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             CalculateNALRREIG(audiogram, realEarInsertionGain);
             AdditionalCorrections(realEarInsertionGain, audiogram);
      
-            if (FittingFormula == FittingFormula.NAL_NL1 )
+            if (FittingFormula == FittingFormula.NAL_R )
             {
                     // Only apply if we are using NAL...
                     ApplyStyleCorrections(realEarInsertionGain,TargetInputs.Style);

@@ -377,7 +377,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             NalStyle nalStyle = Corrections.ConvertAudiologyStyleToNalStyle(m_nalNonLinearRule.TargetInputs.Style);
             int tubing = Int32.MinValue;
-            if (nalStyle == NalStyle.RITE)
+            if (nalStyle == NalStyle.BTE)
             {
                 tubing = TUBING_BTE;
             }
@@ -396,18 +396,18 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 // Open fittings get 2cc coupler corrections
                 case ShellCode.OpenCanal:
                 case ShellCode.TympanicMembrane:
-                    RECD.Copy(m_nalNonLinearRule.GetRECDCurve(), InterpolationType.AllSampleValues);
+                    RECD.Copy(m_nalNonLinearRule.GetRECDCurve(), InterpolationType.UseLinearInterpolation);
                     break;
                 default:
                     if (m_nalNonLinearRule.TargetInputs.OpenEar)
                     {
-                        RECD.Copy(m_nalNonLinearRule.GetRECDCurve(), InterpolationType.AllSampleValues);
+                        RECD.Copy(m_nalNonLinearRule.GetRECDCurve(), InterpolationType.UseLinearInterpolation);
                     }
                     break;
             }
             if (m_nalNonLinearRule.TargetInputs.UsingMeasuredRECDData && m_nalNonLinearRule.TargetInputs.MeasuredRECDCurve != null)
             {
-                RECD.Copy(m_nalNonLinearRule.TargetInputs.MeasuredRECDCurve, InterpolationType.AllSampleValues);
+                RECD.Copy(m_nalNonLinearRule.TargetInputs.MeasuredRECDCurve, InterpolationType.UseLinearInterpolation);
             }
 
 
@@ -443,7 +443,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             m_nalAPI.SetREDDindiv(zerosREDDindiv, NAL_USE_DEFAULT_VALUES);
 
             int limiting = NAL_NO_LIMITING;
-            if (m_nalNonLinearRule.TargetInputs.Limiting == NalLimiting.MultiChanelLimiting)
+            if (m_nalNonLinearRule.TargetInputs.Limiting == NalLimiting.MultiChannelLimiting)
                 limiting = NAL_MULTI_CHANNEL_LIMITING;
 
             // Load values for 10 bands
@@ -583,23 +583,23 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 // Open fittings get 2cc coupler corrections
                 case ShellCode.OpenCanal:
                 case ShellCode.TympanicMembrane:
-                    nalData.RECD.Copy( m_nalNonLinearRule.GetRECDCurve(), InterpolationType.AllSampleValues);
+                    nalData.RECD.Copy( m_nalNonLinearRule.GetRECDCurve(), InterpolationType.UseLinearInterpolation);
                     break;
                 default:
                     if (m_nalNonLinearRule.TargetInputs.OpenEar)
                     {
-                        nalData.RECD.Copy( m_nalNonLinearRule.GetRECDCurve(), InterpolationType.AllSampleValues);
+                        nalData.RECD.Copy( m_nalNonLinearRule.GetRECDCurve(), InterpolationType.UseLinearInterpolation);
                     }
                     break;
             }
             if (m_nalNonLinearRule.TargetInputs.UsingMeasuredRECDData && m_nalNonLinearRule.TargetInputs.MeasuredRECDCurve != null)
             {
-                double[] tmp = m_nalNonLinearRule.TargetInputs.MeasuredRECDCurve.Keys.ToArray().ConvertFrequencySet(
+                double[] tmp = SpectralConverter.ConvertFrequencySet(m_nalNonLinearRule.TargetInputs.MeasuredRECDCurve.Keys.ToArray(), 
                     m_nalNonLinearRule.TargetInputs.MeasuredRECDCurve.Values.ToArray(), _frequencySetProvider.Audiometric100HzThirdOctaveCurveFrequencies,
-                    ExtensionMethod.Linear, ExtensionMethod.Linear);
+                    ExtensionMethod.LINEAR_EXTEND, ExtensionMethod.LINEAR_EXTEND);
                 Curve converted = new Curve(_frequencySetProvider.Audiometric100HzThirdOctaveCurveFrequencies);
                 converted.TransferValuesIn(_frequencySetProvider.Audiometric100HzThirdOctaveCurveFrequencies, tmp);
-                nalData.RECD.Copy(converted, InterpolationType.AllThirdOctaveValues);
+                nalData.RECD.Copy(converted, InterpolationType.UseLog10Interpolation);
             }
 
             if (m_nalNonLinearRule.TargetInputs.Earhook != null)
@@ -607,7 +607,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 if (m_nalNonLinearRule.TargetInputs.Earhook.IsThinTube &&
                     !m_nalNonLinearRule.TargetInputs.Earhook.IsOpen)
                 {
-                    nalData.RECD.Copy(m_nalNonLinearRule.GetRECDCurve(), InterpolationType.AllThirdOctaveValues);
+                    nalData.RECD.Copy(m_nalNonLinearRule.GetRECDCurve(), InterpolationType.UseLog10Interpolation);
                 }
             }
             // Check for RECD Type
@@ -669,7 +669,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 // if not cancled the input level curve goes from a horizontal line to a wave
                 // because of the third octave values.
                 returnTable.ConstantInput = inputLevel;
-                tmpCurve.TransferValuesIn(Zenrovio.Hia.Audiology.Constants.DEFAULT_FREQUENCIES, returnTable.Keys.ToArray().ConvertFrequencySet(
+                tmpCurve.TransferValuesIn(Zenrovio.Hia.Audiology.Constants.DEFAULT_FREQUENCIES, SpectralConverter.ConvertFrequencySet(returnTable.Keys.ToArray(), 
                     returnTable.Values.ToArray(),
                     Zenrovio.Hia.Audiology.Constants.DEFAULT_FREQUENCIES,
                     ExtensionMethod.LinearParametricLinear,
@@ -742,7 +742,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             {
                 realEarInsertionGain[freq] = (realEarInsertionGain[freq] + NALRREIG[freq]) / 2;
             }
-            greenerRule.ApplyAirBoneGap(realEarInsertionGain, FittingFormula.Nalnl1);
+            greenerRule.ApplyAirBoneGap(realEarInsertionGain, FittingFormula.NALNonlinear);
         }
 
         private static Curve CalculateNALRREIG(Greener greenerRule, TargetInputs TargetInputs)
@@ -921,7 +921,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             int[] inKeys = BuildInInterpolatedKeysFromThirdOctave(targetInputs, curve.TransferKeysOut());
                         
             Curve tmpCurve = new Curve(inKeys);
-            tmpCurve.Copy(curve, InterpolationType.AllSampleValues);
+            tmpCurve.Copy(curve, InterpolationType.UseLinearInterpolation);
             // Clean the keys that we didn't really need
             int[]  intKeys = curve.TransferKeysOut();
             foreach(int key in intKeys)
@@ -1142,7 +1142,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                     if (level >= 45 && level < 60)
                     {
                          Curve.ApplyCurveCorrections(realEarInsertionGain,
-                                                    new[]{0,0,-1,-4,-4,-4,-4,0,0,0,0},
+                                                    new double[]{0,0,-1,-4,-4,-4,-4,0,0,0,0},
                                                     new[]
                                                         {250, 500, 750, 1000, 1500, 2000, 3000, 4000, 5000, 6000, 8000});
                     }

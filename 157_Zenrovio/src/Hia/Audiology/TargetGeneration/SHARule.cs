@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         public SHARule()
         {
             // Tags this rule with its formula identifier.
-            this.FittingFormula = FittingFormula.NAL_NLAv6_SHA;
+            this.FittingFormula = FittingFormula.SHA;
         }
 
         internal override void CalculateFormula()

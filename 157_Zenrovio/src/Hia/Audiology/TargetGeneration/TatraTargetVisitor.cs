@@ -362,7 +362,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             // Ototronix families pass no bone thresholds, so the bone curve stays at its default
             // values.
-            if (!targetInputs.ProductFamily.IsOtotronixProductFamily())
+            if (!targetInputs.ProductFamily.IsVelradexProductFamily())
             {
                 boneNALthirdOctaveByIndex.CopyNalThirdOctaveByIndex(targetInputs.BoneThreshHolds.CloneCurve());
 
@@ -736,7 +736,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                                                                         ExtensionMethod.LowEndFirst));
 
             //This section is the Elroto specfic REIG roll off.
-            if (linearFittingRule.FittingFormula == FittingFormula.IhaWfa)
+            if (linearFittingRule.FittingFormula == FittingFormula.WFA)
             {
                 //apply hi frequency corrections
                 ApplyWFACorrections(curve, linearFittingRule.TargetInputs.Audiogram);
@@ -821,7 +821,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 realEarInsertionGain.Add(5000, Constants.BAD_RESPONSE);
                 realEarInsertionGain.InterpolateMissingUsingLog10();
             }
-            var metaData = targetInputs.GetAudiologyMetadata(FittingFormula.NalNonLinearZenrovio);
+            var metaData = targetInputs.GetAudiologyMetadata(FittingFormula.NALNonlinearZenrovio);
             var offset = new CurveData().GetOffset(metaData, null);
             realEarInsertionGain.AddCurve(offset);
         }
@@ -852,7 +852,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             //At this point in the code, the target curves are REIC except when vent interaction 
             //is being minimized and the coupler is set to 2cc.
             if (IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule) &&
-                targetInputs.Coupler == Coupler.Coupler2cc && targetInputs.Mode == TargetMode.Output)
+                targetInputs.Coupler == Coupler.TwoCC && targetInputs.Mode == TargetMode.Output)
             {
                 foreach (var inputLevel in targetInputs.InputLevels)
                 {
@@ -915,7 +915,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         {
             var targetInputs = rule.TargetInputs;
             // Output mode needs no conversion. The eSTAT 2cc case is already gain.
-            if ((IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule) && (targetInputs.Coupler == Coupler.Coupler2cc)) || targetInputs.Mode == TargetMode.Output)
+            if ((IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule) && (targetInputs.Coupler == Coupler.TwoCC)) || targetInputs.Mode == TargetMode.Output)
             {
                 return displayCurves;
             }
@@ -950,7 +950,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             OutputDebugData("ConvertToSinusoid");
             // In the eSTAT 2cc case the curves are gain, so LTASS and MLE are added to reach SPL
             // before the speech-to-sinusoid conversion. They are taken off again afterwards.
-            if (IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule) && targetInputs.Coupler == Coupler.Coupler2cc)
+            if (IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule) && targetInputs.Coupler == Coupler.TwoCC)
             {
                 foreach (var inputLevel in targetInputs.InputLevels)
                 {
@@ -991,7 +991,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 displayCurves[targetIndex] = outputCurve;
             }
 
-            if (IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule) && targetInputs.Coupler == Coupler.Coupler2cc)
+            if (IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule) && targetInputs.Coupler == Coupler.TwoCC)
             {
                 foreach (var inputLevel in targetInputs.InputLevels)
                 {
@@ -1022,7 +1022,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             // eSTAT curves were already converted to 2cc in
             // ModifyEstatTargetsToMinimizeVentInteraction, so converting them again would apply
             // the coupler correction twice.
-            if ((targetInputs.Coupler == Coupler.RealEar) || (IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule)))
+            if ((targetInputs.Coupler == Coupler.None) || (IsMinimizeVentInteractionTo_eSTAT_TargetsApplicable(rule)))
             {
                 return rearCurves;
             }
@@ -1207,7 +1207,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             var modeOriginal = rule.TargetInputs.Mode;
             // The nested conversions read Coupler and Mode from TargetInputs. They are switched to
             // 2cc gain here and set back below, once the modified targets are built.
-            rule.TargetInputs.Coupler = Coupler.Coupler2cc;
+            rule.TargetInputs.Coupler = Coupler.TwoCC;
             rule.TargetInputs.Mode = TargetMode.Gain;
             //Convert the WBCT, 65 dB, and 80 dB targets
             for (var i = 0; i < 3; ++i)
@@ -1229,7 +1229,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             // The modified targets are now 2cc gain. They are turned back into real-ear SPL only
             // when real-ear display was asked for. For a 2cc coupler they stay as gain, and
             // GetDisplayCurves adds inputs and MLE back for output mode.
-            if (couplerOriginal == Coupler.RealEar)
+            if (couplerOriginal == Coupler.None)
             {
                 ConvertTargetsFrom2ccGainToREARSPL(targetCurves, rule);
             }
@@ -1693,7 +1693,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             var originalVentCategory = metadata.VentCategory;
             try
             {
-                if (productFamily.IsOtotronixProductFamily())
+                if (productFamily.IsVelradexProductFamily())
                 {
                     metadata.VentCategory = ModelingVent.Occluded;
                 }
@@ -1730,7 +1730,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             // lose the MLE. Non-acoustic 2cc targets lose neither, because their input already
             // includes the environment input filter.
             targetCurve = targetCurve.SubtractCurve(input);
-            if (targetInputs.Coupler == Coupler.RealEar)
+            if (targetInputs.Coupler == Coupler.None)
             {
                 var reug = rule.GetREUGCurve();
                 var reugConverted = Curve.SpectralConvert(reug, frequencies, ExtensionMethod.Unknown);
@@ -2041,7 +2041,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// <param name="curve">The curve.</param>
         private void ApplyAdditionalOffsetCurve(FittingRule fittingRule, Curve curve)
         {
-            if (!fittingRule.TargetInputs.ProductFamily.IsOtotronixProductFamily())
+            if (!fittingRule.TargetInputs.ProductFamily.IsVelradexProductFamily())
             {
                 return;
             }

@@ -11,7 +11,7 @@ using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Nl1Wrapper;
 using Zenrovio.Hia.Audiology.NL2Wrapper;
-using Corrections = Zenrovio.Hia.Audiology.Nl1Wrapper.Corrections;
+using Corrections = Zenrovio.Hia.Audiology.Corrections;
 using Nl2Wrapper = Zenrovio.Hia.Audiology.NL2Wrapper;
 namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
@@ -103,7 +103,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         public void GenerateTarget(MusicZenrovioRule musicRule)
         {
             // Setup native target inputs
-            musicRule.TargetInputs.NativeInputStimulus = InputStimulus.Pure;
+            musicRule.TargetInputs.NativeInputStimulus = InputStimulus.Sinusoid;
             musicRule.TargetInputs.NativeTargetMode = TargetMode.Gain;
 
             // Spectrally convert the audiogram to the audiology frequencies
@@ -183,7 +183,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             #endregion
 
-            dsl5Rule.TargetInputs.NativeInputStimulus = InputStimulus.Pure;
+            dsl5Rule.TargetInputs.NativeInputStimulus = InputStimulus.Sinusoid;
             dsl5Rule.TargetInputs.NativeTargetMode = TargetMode.Output;
 
             DslioMain dsIoMain = dsl5Rule.TargetInputs.DSLv5Wrapper;
@@ -278,7 +278,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             #region Set the Target Inputs
 
-            nalNonLinear.TargetInputs.NativeInputStimulus = InputStimulus.Pure;
+            nalNonLinear.TargetInputs.NativeInputStimulus = InputStimulus.Sinusoid;
             nalNonLinear.TargetInputs.NativeTargetMode = TargetMode.Gain;
             if (nalNonLinear == null)
             {
@@ -405,7 +405,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             #region Set the Target Inputs
 
-            targetInputs.NativeInputStimulus = InputStimulus.Pure;
+            targetInputs.NativeInputStimulus = InputStimulus.Sinusoid;
             targetInputs.NativeTargetMode = TargetMode.Gain;
             #endregion
 
@@ -421,7 +421,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             Curve boneThreshHolds = new Curve(Constants.NALFrequencies);
             // Outside Ototronix families, missing bone thresholds fall back to air thresholds so
             // NL2 sees no gaps. For Ototronix, the bone values stay invalid.
-            if(!targetInputs.ProductFamily.IsOtotronixProductFamily())
+            if(!targetInputs.ProductFamily.IsVelradexProductFamily())
             {
                 boneThreshHolds.CopyNalThirdOctaveByIndex(targetInputs.BoneThreshHolds.CloneCurve());
 
@@ -671,7 +671,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             intellifitRule.TargetData.EnforceUpperLimits = false;
             #region Set the Target Inputs
 
-            targetInput.NativeInputStimulus = InputStimulus.Pure;
+            targetInput.NativeInputStimulus = InputStimulus.Sinusoid;
             targetInput.NativeTargetMode = TargetMode.Output;
             #endregion
 
@@ -792,7 +792,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             maxAIRule.TargetData.EnforceUpperLimits = false;
             #region Set the Target Inputs
 
-            targetInput.NativeInputStimulus = InputStimulus.Pure;
+            targetInput.NativeInputStimulus = InputStimulus.Sinusoid;
             targetInput.NativeTargetMode = TargetMode.Output;
             #endregion
 
@@ -895,7 +895,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             int[] frequencies = curve.Keys.ToArray();
             curve.TransferValuesIn(frequencies, Zenrovio.Framework.SpectralConverter.ConvertFrequencySet(frequencies, curve.Values.ToArray(), frequencies, ExtensionMethod.UnalteredOriginalExtended, ExtensionMethod.UnalteredOriginalExtended));
 
-            if (linearFittingRule.FittingFormula == FittingFormula.Wfa)
+            if (linearFittingRule.FittingFormula == FittingFormula.WFA)
             {
                 ApplyWFACorrections(curve, linearFittingRule.TargetInputs.Audiogram);
             }
@@ -917,7 +917,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         {
             Curve[] displayCurves;
 
-            if (rule.FittingFormula == FittingFormula.MedtronicFitting)
+            if (rule.FittingFormula == FittingFormula.Medtronic)
             {
                 // The Medtronic target conversion requires a different sequence of steps so it is separated.
                 Curve[] initCurves = DoCurveInitializationForMedtronic(targetData, rule);
@@ -938,7 +938,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             // For real-ear output with MVI, ConvertGainToOutput returned the curves unchanged. The
             // input spectrum (without the spatial offsets) and the MLE are added here instead.
-            if (IsMinimizeVentInteractionToTargetsApplicable(rule) && (targetInputs.Coupler == Coupler.RealEar && targetInputs.Mode == TargetMode.Output))
+            if (IsMinimizeVentInteractionToTargetsApplicable(rule) && (targetInputs.Coupler == Coupler.None && targetInputs.Mode == TargetMode.Output))
             {
                 foreach (int inputLevel in targetInputs.InputLevels)
                 {
@@ -1006,7 +1006,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         {
             TargetInputs targetInputs = rule.TargetInputs;
 
-            if ((IsMinimizeVentInteractionToTargetsApplicable(rule) && targetInputs.Coupler == Coupler.RealEar) || targetInputs.Mode == TargetMode.Gain)
+            if ((IsMinimizeVentInteractionToTargetsApplicable(rule) && targetInputs.Coupler == Coupler.None) || targetInputs.Mode == TargetMode.Gain)
             {
                 //The app will subtract the inputs, and they should have been added back to the actual values here.
                 //The REAR step should have created the inputs which we need to save and pass along with the REIGs
@@ -1034,7 +1034,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         private Curve[] ConvertSpeechToSinusoid(FittingRule rule, Curve[] displayCurves)
         {
             TargetInputs targetInputs = rule.TargetInputs;
-            if (targetInputs.InputStimulus == InputStimulus.Pure)
+            if (targetInputs.InputStimulus == InputStimulus.Sinusoid)
             {
                 //No conversion neeeded
                return displayCurves;
@@ -1043,7 +1043,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             OutputDebugData("ConvertToSinusoid");
             // With real-ear MVI, the curves are still 2cc gain. Input and MLE are added first so
             // the conversion works on output levels, and both are removed again at the end.
-            if (IsMinimizeVentInteractionToTargetsApplicable(rule) && targetInputs.Coupler == Coupler.RealEar)
+            if (IsMinimizeVentInteractionToTargetsApplicable(rule) && targetInputs.Coupler == Coupler.None)
             {
                 foreach (int inputLevel in targetInputs.InputLevels)
                 {
@@ -1082,7 +1082,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 displayCurves[displayCurveIndex] = displayCurve;
             }
 
-            if (IsMinimizeVentInteractionToTargetsApplicable(rule) && targetInputs.Coupler == Coupler.RealEar)
+            if (IsMinimizeVentInteractionToTargetsApplicable(rule) && targetInputs.Coupler == Coupler.None)
             {
                 foreach (int inputLevel in targetInputs.InputLevels)
                 {
@@ -1120,7 +1120,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 Curve displayCurve = targetData.GetTargetCurve(displayCurveIndex);
 
                 // compressed input curve in requested targeting mode of receiver device and 3rd octa
-                Curve broadBand3rdOctaveSpeechCurve = _TatraTransformations.GetBroadbandInput3rdOctave(inputLevel, FittingFormula.MedtronicFitting);
+                Curve broadBand3rdOctaveSpeechCurve = _TatraTransformations.GetBroadbandInput3rdOctave(inputLevel, FittingFormula.Medtronic);
                 broadBand3rdOctaveSpeechCurve = Curve.SpectralConvert(broadBand3rdOctaveSpeechCurve, Zenrovio.Hia.Audiology.Constants.DEFAULT_TARGET_FREQUENCIES_TESLA, ExtensionMethod.UnalteredOriginalExtended);
                 displayCurve.Inputs = broadBand3rdOctaveSpeechCurve;
                 displayCurve.ConstantInput = inputLevel;
@@ -1130,7 +1130,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 _targetGenerationLog.LogCurveForInputLevel(TargetGenerationStep.InterpolateToInspireChannelCenterFrequency, inputLevel, displayCurve);
 
                 //Converts inputs to pure tone input as medtronic SDK only support pure tone input to calculate target
-                if (rule.TargetInputs.InputStimulus == InputStimulus.Pure)
+                if (rule.TargetInputs.InputStimulus == InputStimulus.Sinusoid)
                 {
                     displayCurve.Inputs = broadBand3rdOctaveSpeechCurve;
                 }
@@ -1193,7 +1193,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
                 // Pure-tone stimulus keeps the speech spectrum as the input. Other stimuli use a
                 // flat input at the overall level.
-                if (rule.TargetInputs.InputStimulus == InputStimulus.Pure)
+                if (rule.TargetInputs.InputStimulus == InputStimulus.Sinusoid)
                 {
                     displayCurve.Inputs = broadBand3rdOctaveSpeechCurve;
                 }
@@ -1285,7 +1285,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// </summary>
         private void ApplyHighFreqRollOffInInsertionGain(Curve targetCurve, int targetCurveIndex, FittingRule rule, Curve limitingCurve)
         {
-            if (rule.FittingFormula == FittingFormula.Music)
+            if (rule.FittingFormula == FittingFormula.MusicZenrovio)
             {
                 if (targetCurveIndex == Zenrovio.Hia.Audiology.Constants.AVERAGE_LEVEL_INDEX || targetCurveIndex == Zenrovio.Hia.Audiology.Constants.SOFT_LEVEL_INDEX)
                 {
@@ -1435,7 +1435,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             Coupler coupler = rule.TargetInputs.Coupler;
             TargetMode mode = rule.TargetInputs.Mode;
 
-            rule.TargetInputs.Coupler = Coupler.RealEar;
+            rule.TargetInputs.Coupler = Coupler.None;
             rule.TargetInputs.Mode = TargetMode.Gain;
 
             Curve originalAverageInGain = targetCurves[AVERAGE].CloneCurve();
@@ -1525,7 +1525,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// </summary>
         private void Limit2ccGainTargetToMaxAllowed2ccGain(Curve[] targetCurves, FittingRule rule)
         {
-            if (rule.FittingFormula == FittingFormula.Music && rule.TargetInputs.Max2ccGainAllowed != null)
+            if (rule.FittingFormula == FittingFormula.MusicZenrovio && rule.TargetInputs.Max2ccGainAllowed != null)
             {
                 Curve softGainTo2ccSpl = targetCurves[SOFT];
                 Curve averageGainTo2ccSpl = targetCurves[AVERAGE];
@@ -1964,7 +1964,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 realEarInsertionGain.InterpolateMissingUsingLog10();
             }
 
-            AudiologyMetadata audiologyMetadata = targetInputs.GetAudiologyMetadata(FittingFormula.NALNL1SLT);
+            AudiologyMetadata audiologyMetadata = targetInputs.GetAudiologyMetadata(FittingFormula.NALNonlinearZenrovio);
             Curve corrections = new CurveData().GetOffset(audiologyMetadata, null);
             realEarInsertionGain.AddCurve(corrections);
         }
@@ -2081,7 +2081,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             try
             {
-                if (productFamily.IsOtotronixProductFamily())
+                if (productFamily.IsVelradexProductFamily())
                 {
                     metadata.VentCategory = ModelingVent.Coupler;
                 }
@@ -2400,7 +2400,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// </summary>
         private void ApplyAdditionalOffsetCurve(FittingRule fittingRule, Curve curve)
         {
-            if(!fittingRule.TargetInputs.ProductFamily.IsOtotronixProductFamily())
+            if(!fittingRule.TargetInputs.ProductFamily.IsVelradexProductFamily())
             {
                 return;
             }

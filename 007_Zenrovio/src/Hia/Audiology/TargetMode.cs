@@ -1,0 +1,13 @@
+namespace Zenrovio.Hia.Audiology
+{
+    /// <summary>
+    /// What a target shows: gain, output (SPL), or the prescription in the terms of the coupler.
+    /// Rules also record in it the terms they compute in (TargetInputs.NativeTargetMode).
+    /// </summary>
+    public enum TargetMode
+    {
+        Gain,
+        Output,
+        Prescription
+    }
+}
