@@ -24,5 +24,10 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// Listens periodically for aids announcing themselves.
         /// </summary>
         ListenForSelfAnnouncePeriodic = 3,
+
+        /// <summary>
+        /// Aids are found by connecting to them (BLE programmers).
+        /// </summary>
+        Connection = 4,
     }
 }

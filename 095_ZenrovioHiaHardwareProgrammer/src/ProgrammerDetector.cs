@@ -6,7 +6,6 @@ using Zenrovio.Hia.Engineering;
 using Zenrovio.Framework.Logging;
 
 using log4net;
-using Zenrovio.Hia.Engineering.Firmware.Filetypes;
 
 namespace Zenrovio.Hia.HardwareProgrammer
 {

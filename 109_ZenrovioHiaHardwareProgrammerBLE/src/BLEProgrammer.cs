@@ -7,9 +7,8 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using BLEInterfaces;
-using Zenrovio.BLE.Framework;
-using Zenrovio.BLE.NoahLinkWireless;
-using Zenrovio.BLE.NoahLinkWireless2;
+using BLE.NoahLinkWireless;
+using BLE.NoahLinkWireless2;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.HardwareProgrammer;
@@ -19,7 +18,7 @@ using System.Reflection;
 namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 {
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
-    public class BLEProgrammer : ProgrammerBase, IBLEWirelessProgrammer, IProgrammerWithBlackList
+    public class BLEProgrammer : ProgrammerBase, IBLEWirelessProgrammer, IWirelessProgrammer, IProgrammerWithBlackList
     {
         private BLETransceiver _transceiverSingle;
         private bool _isOpen;
@@ -124,7 +123,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
         /// <summary>
         /// Defaults to the BLE programmer type.
         /// </summary>
-        public BLEProgrammer () : this ( ProgrammerType.BLE )
+        public BLEProgrammer () : this ( ProgrammerType.BLEProgrammer )
         {
         }
 
@@ -206,7 +205,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 
         public override void InitializeProtocol ( ProtocolIdentifier protocol )
         {
-            if ( protocol != ProtocolIdentifier.SSI )
+            if ( protocol != ProtocolIdentifier.Protocol_SSI )
             {
                 throw new ProgrammerException ( "This protocol is not supported by the BLE programmer." );
             }
@@ -420,7 +419,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
                         // Every scanned device gets a short unsecured connection just long enough
                         // to read discovery data. It is closed in the finally block, so aids are
                         // never left connected.
-                        connection = _transceiverSingle.StartConnection ( result.Address, ProgrammerSettings.ToBLEConnectionSettings (), needsSecurity: false, isPairingRequest: false, performServicesDiscovery: true, mtuSide: Side.HearingAid );
+                        connection = _transceiverSingle.StartConnection ( result.Address, ProgrammerSettings.ToBLEConnectionSettings (), false, needsSecurity: false, connectForDiscovery: true, side: Side.Unknown );
 
                         LogDebugEntry ( getPreamble () + "Connection opened to address -> " + result.Address.ToString () );
                     }
@@ -586,7 +585,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
                     // This uses the connection timeout argument of 300, whereas DiscoverAids uses
                     // the default settings.
                     var settings = ProgrammerSettings.ToBLEConnectionSettings (300);
-                    connection = _transceiverSingle.StartConnection ( bleAddress, settings, needsSecurity: false, isPairingRequest: false, performServicesDiscovery: true, mtuSide: Side.HearingAid );
+                    connection = _transceiverSingle.StartConnection ( bleAddress, settings, false, needsSecurity: false, connectForDiscovery: true, side: Side.Unknown );
 
                     LogDebugEntry ( getPreamble () + "Connection opened to address -> " + bleAddress.ToString () );
                 }
@@ -793,7 +792,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
                     break;
 
                 default:
-                    mtuSide = Side.HearingAid;
+                    mtuSide = Side.Unknown;
                     break;
             }
 
@@ -919,7 +918,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
             }
 
             // clear active channel
-            SetActiveChannel ( ProgrammerChannel.All );
+            SetActiveChannel ( ProgrammerChannel.ChannelUndefined );
 
             // raise any happy path exceptions that may have occurred
             if ( exceptions.Any () )
@@ -969,7 +968,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
                 // reset the comms type if the channel we are removing is active
                 if(base.ActiveChannel == (ulong)assignedChannel.Key)
                 {
-                    SetActiveChannel(ProgrammerChannel.All);
+                    SetActiveChannel(ProgrammerChannel.ChannelUndefined);
                 }
 
                 assignedChannel.Value.Disconnect ();
@@ -1002,7 +1001,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
                 // reset the comms type if the channel we are removing is active
                 if(base.ActiveChannel == (ulong)assignedChannel.Key)
                 {
-                    SetActiveChannel(ProgrammerChannel.All);
+                    SetActiveChannel(ProgrammerChannel.ChannelUndefined);
                 }
 
                 // The entry is removed only when disconnection is confirmed. On timeout the

@@ -28,13 +28,13 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 		private BLETransceiverInfo _transceiverInfo;
 
 		public BLEProgrammerHandle()
-			:base(ProgrammerType.BLE)
+			:base(ProgrammerType.BLEProgrammer)
 		{
 			
 		}
 
 		public BLEProgrammerHandle(BLETransceiverInfo transceiverInfo)
-			:base(ProgrammerType.BLE)
+			:base(ProgrammerType.BLEProgrammer)
 		{
 			_transceiverInfo = transceiverInfo;
 
@@ -115,7 +115,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 		{
 			get
 			{
-				BLETransceiverSessionType sessionType = BLETransceiverSessionType.Standard;
+				BLETransceiverSessionType sessionType = BLETransceiverSessionType.Local;
 				string parsedString = GetPropertyString(SSessionType);
 				if (parsedString != null)
 				{
@@ -139,7 +139,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 			{
 				// NL2W is the fallback when no type has been stored or the stored number is not a
 				// defined member.
-				var transceiverType = BLETransceiverType.NL2W;
+				var transceiverType = BLETransceiverType.NoahLinkWireless2;
 				var parsedString = GetPropertyString(SBLETransceiverType);
 				if (parsedString != null)
 				{
@@ -216,7 +216,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 		{
 			// For BLESTICK the fixed fields come from the device, and writes to them are silently
 			// dropped. This check needs _transceiverInfo to be non-null.
-			if (_transceiverInfo.BLETransceiverType == BLETransceiverType.BLESTICK)
+			if (_transceiverInfo.BLETransceiverType.ToString() == "BLESTICK") // no BLESTICK member in this BLETransceiverType
 			{
 				if (S == SComPort ||
 					S == SValid ||
@@ -226,7 +226,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 				{ return; }
 			}
 
-			if (_transceiverInfo.BLETransceiverType == BLETransceiverType.OnboardChild)
+			if (_transceiverInfo.BLETransceiverType.ToString() == "OnboardChild") // no OnboardChild member in this BLETransceiverType
 			{
 				if (S == SSerialNumber)
 				{ return; }

@@ -463,7 +463,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 				// The length is sent as a 16-bit big-endian value. For example, 100 becomes {0x00,
 				// 0x64}, because BitConverter output is little-endian on this platform and is then
 				// reversed.
-				bufferLengthData = BitConverter.GetBytes(Convert.ToInt16(bufferSize))
+				bufferLengthData = BitConverter.GetBytes(Convert.ToInt16(bufferSize)).AsEnumerable()
 								.Reverse()
 								.ToArray();
 			}

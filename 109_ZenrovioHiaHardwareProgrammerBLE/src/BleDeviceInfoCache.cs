@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
             BleAddress = bleDiscoveryInfo.Address;
             // At construction any 0xFF advertisement sets this flag, without the two-byte prefix
             // check that HasManufacturerDataAdvertisement uses.
-            IsParisOrLaterDevice = bleDiscoveryInfo.Advertisements.Any(ad => ad.AdvertismentDataType == 0xFF);
+            IsParisOrLaterDevice = bleDiscoveryInfo.Advertisements.Any(ad => ad.AdvertismentDataType == (AdvertismentDataType)0xFF);
             HasManufacturerDataAdvertisement = AdvertisementsContainZenrovioManufacturerSpecificData(bleDiscoveryInfo);
             LastUpdated = DateTime.Now;
             SignalStrength = bleDiscoveryInfo.SignalStrength;
@@ -84,7 +84,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
         {
             // Checking Count first keeps a short payload from matching, because Take(2) on a
             // one-byte list would just return one byte.
-            return bleDiscoveryinfo.Advertisements.Any(ad => ad.AdvertismentDataType == 0xFF &&
+            return bleDiscoveryinfo.Advertisements.Any(ad => ad.AdvertismentDataType == (AdvertismentDataType)0xFF &&
                 ad.RawValue.Count >= 2 &&
                 ad.RawValue.Take(2).SequenceEqual(ZenrovioBleHelper.ZENROVIO_MANUFACTURER_DATA_VALUE));
         }

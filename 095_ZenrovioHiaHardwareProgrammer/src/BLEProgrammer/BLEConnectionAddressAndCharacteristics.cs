@@ -1,4 +1,4 @@
-using Zenrovio.Hia.HardwareProgrammer.BLEInterfaces;
+using BLEInterfaces;
 
 namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 {

@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
         private readonly BLETransceiverDiscovery _discovery = new BLETransceiverDiscovery();
 
         public BLEDualProgrammer()
-            : base(ProgrammerType.Dual_Fitting)
+            : base(ProgrammerType.BLEDualProgrammer)
         {
         }
 
@@ -248,7 +248,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
                                                                     this.ProgrammerSettings.ToBLEConnectionSettings(),
                                                                     false,
                                                                     false,
-                                                                    needsEncryption: false);
+                                                                    connectForDiscovery: true);
                     }
                     catch (Exception ex)
                     {
@@ -266,7 +266,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
                             try
                             {
                                 AidDiscoveryData aidDiscovery = null;
-                                if (TryReadAidDiscoveryData(aid, ref aidDiscovery))
+                                if (TryReadAidDiscoveryData(aid, out aidDiscovery))
                                 {
                                     // Add throws on a duplicate address; that exception is caught
                                     // and logged below.

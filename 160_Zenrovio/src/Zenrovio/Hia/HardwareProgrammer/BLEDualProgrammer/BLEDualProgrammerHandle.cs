@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
         private BLETransceiverInfo _transceiverInfoRight;
 
         public BLEDualProgrammerHandle()
-            : base(ProgrammerType.Dual_Fitting)
+            : base(ProgrammerType.BLEDualProgrammer)
         {
         }
 
@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
         /// parameterless constructor.
         /// </summary>
         public BLEDualProgrammerHandle(BLETransceiverInfo transceiverInfoLeft, BLETransceiverInfo transceiverInfoRight)
-            : base(ProgrammerType.Dual_Fitting)
+            : base(ProgrammerType.BLEDualProgrammer)
         {
             this._transceiverInfoLeft = transceiverInfoLeft;
             this.ComPortLeft = this._transceiverInfoLeft.Port;
