@@ -284,11 +284,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.CompactFlash2
             if (null != ProtocolDriver)
             {
                 ProtocolDriver = null;
-                m_ProtocolId = ProtocolIdentifier.None;
+                m_ProtocolId = ProtocolIdentifier.Protocol_None;
             }
 
            
-            if( ProtocolID == ProtocolIdentifier.SSI)
+            if( ProtocolID == ProtocolIdentifier.Protocol_SSI)
             {
                 ProtocolDriver = new CompactFlash2SSI(this);
                 if (null == ProtocolDriver)
@@ -302,7 +302,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.CompactFlash2
                     ProtocolDriver = null;
                     throw new ProgrammerException("CompactFlash2 SSI Protocol Initialization Failed", null);
                 }
-                m_ProtocolId = ProtocolIdentifier.SSI;
+                m_ProtocolId = ProtocolIdentifier.Protocol_SSI;
             }
             else
             {

@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
         /// constructor specifying a programmer type of HIPRO.
         /// </summary>
         public HiProProgrammerHandle()
-            : base(ProgrammerType.HiPro)
+            : base(ProgrammerType.HIPRO)
         {
             // Every new handle starts on the port read from HiPro.ini. That file is read once per
             // process, by the static constructor.

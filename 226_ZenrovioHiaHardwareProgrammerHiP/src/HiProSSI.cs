@@ -1,4 +1,3 @@
-extern alias C4;
 
 using System;
 using System.Collections.Generic;
@@ -14,7 +13,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
     /// Protocol driver that routes every SSI read, write and command through the attached
     /// programmer, which must be a HiProProgrammer for the casts in this class to succeed.
     /// </summary>
-    class HiProSSI : C4::Zenrovio.Hia.Engineering.IProtocolDriver
+    class HiProSSI : Zenrovio.Hia.HardwareProgrammer.IProtocolDriver
     {
         #region private members
         private ProgrammerBase m_Programmer;
@@ -162,7 +161,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
                     // Four bytes are allocated, but each ReadMore fills only the first two.
                     byte[] responses = new byte[4];
                     // query device platform id and firmware version
-                    SendCommand((int)SSI_CommandTypes.SSI_Send_ID);
+                    SendCommand((int)SSI_Command.SSI_Identify);
                     ReadMore(0x00000002, 0x00000000, responses);
                     platformId = responses[0];
 
@@ -191,14 +190,14 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
                     else
                         ((HiProProgrammer)Programmer).AllowHighSpeed = true; // allow high speed
                 }
-                catch (C4::Zenrovio.Hia.Engineering.ProtocolException)
+                catch (Zenrovio.Hia.HardwareProgrammer.ProtocolException)
                 {
                 }
                 
             }
             else
             {
-                C4::Zenrovio.Hia.Engineering.ProgrammerException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerException("Protocol is not initialized.");
+                Zenrovio.Hia.HardwareProgrammer.ProgrammerException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerException("Protocol is not initialized.");
                 HiProLogger.LogErrorEntry("HiProSSI::Identify Exception", Ex);
                 HiProLogger.LogDebugEntry("HiProSSI::Identify - EXIT VIA EXCEPTION");
                 throw Ex;
@@ -258,7 +257,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
                     // Refreshes the programmer's error state so that ErrorCode reported below
                     // belongs to this failure.
                     GetError("HiProSSI Initialize Error");
-                    C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException("HiProSSI Initialize Error");
+                    Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException("HiProSSI Initialize Error");
                     Ex.AdditionalInformation.Add("HiPro Error", ErrorCode.ToString(CultureInfo.InvariantCulture));
                     HiProLogger.LogErrorEntry("HiProSSI::Initialize Exception", Ex);
                     HiProLogger.LogDebugEntry("HiProSSI::Initialize - EXIT VIA EXCEPTION");
@@ -298,7 +297,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
             }
             else
             {
-                C4::Zenrovio.Hia.Engineering.ProgrammerException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerException("Protocol is not initialized.");
+                Zenrovio.Hia.HardwareProgrammer.ProgrammerException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerException("Protocol is not initialized.");
                 HiProLogger.LogErrorEntry("HiProSSI::IsAidConnected Exception", Ex);
                 HiProLogger.LogDebugEntry("HiProSSI::IsAidConnected - EXIT VIA EXCEPTION");
                 throw Ex;
@@ -322,7 +321,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 		        case SSI_Modes.SSI_Normal:
 			        returnCode = true;
 			        break;
-		        case SSI_Modes.SSI_Match:
+		        case SSI_Modes.SSI_AutoExecute:
                     HiProProgrammer hiProProgrammer = (HiProProgrammer)m_Programmer;
                     hiProProgrammer.GetVersionInfo();
 			        // Version is read only after GetVersionInfo has refreshed it.
@@ -398,28 +397,28 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 
                     if (this.ErrorCode == (int)HiProApiError.Err_HiProIICNoAck)
                     {
-                        C4::Zenrovio.Hia.Engineering.NoAcknowledgementException Ex = new C4::Zenrovio.Hia.Engineering.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException Ex = new Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Read Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::Read - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICTimeOut)
                     {
-                        C4::Zenrovio.Hia.Engineering.TimeoutException Ex = new C4::Zenrovio.Hia.Engineering.TimeoutException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.TimeoutException Ex = new Zenrovio.Hia.HardwareProgrammer.TimeoutException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Read Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::Read - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICCollision)
                     {
-                        C4::Zenrovio.Hia.Engineering.BusErrorException Ex = new C4::Zenrovio.Hia.Engineering.BusErrorException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.BusErrorException Ex = new Zenrovio.Hia.HardwareProgrammer.BusErrorException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Read Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::Read - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else
                     {
-                        C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Read Exception", Ex);
                         // The login state is logged only for unmapped errors, because losing the
                         // HiPro login is one possible cause of the box not responding.
@@ -473,28 +472,28 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 
                     if (this.ErrorCode == (int)HiProApiError.Err_HiProIICNoAck)
                     {
-                        C4::Zenrovio.Hia.Engineering.NoAcknowledgementException Ex = new C4::Zenrovio.Hia.Engineering.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException Ex = new Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::ReadMore Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::ReadMore - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICTimeOut)
                     {
-                        C4::Zenrovio.Hia.Engineering.TimeoutException Ex = new C4::Zenrovio.Hia.Engineering.TimeoutException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.TimeoutException Ex = new Zenrovio.Hia.HardwareProgrammer.TimeoutException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::ReadMore Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::ReadMore - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICCollision)
                     {
-                        C4::Zenrovio.Hia.Engineering.BusErrorException Ex = new C4::Zenrovio.Hia.Engineering.BusErrorException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.BusErrorException Ex = new Zenrovio.Hia.HardwareProgrammer.BusErrorException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::ReadMore Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::ReadMore - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else
                     {
-                        C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::ReadMore Exception", Ex);
                         HiProLogger.LogLoginStatus("HiProSSI::ReadMore", AreWeLoggedIn());
                         HiProLogger.LogDebugEntry("HiProSSI::ReadMore - EXIT VIA EXCEPTION");
@@ -525,41 +524,41 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 
                 switch (CommandType)
                 {
-                    case (int)SSI_CommandTypes.SSI_Send_ID:
+                    case (int)SSI_Command.SSI_Identify:
                         datOffset = this.SendIDCmd;
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - Command -> " + m_SsiCmdStream[datOffset].ToString(CultureInfo.InvariantCulture));
                         break;
 
-                    case (int)SSI_CommandTypes.SSI_Status:
+                    case (int)SSI_Command.SSI_Status:
                         datOffset = this.StatusCmd;
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - Command -> " + m_SsiCmdStream[datOffset].ToString(CultureInfo.InvariantCulture));
                         break;
 
-                    case (int)SSI_CommandTypes.SSI_Execute:
+                    case (int)SSI_Command.SSI_Execute:
                         datOffset = this.ExecuteCmd;
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - Command -> " + m_SsiCmdStream[datOffset].ToString(CultureInfo.InvariantCulture));
                         break;
 
-                    case (int)SSI_CommandTypes.SSI_Firmware_Version:
+                    case (int)SSI_Command.SSI_GetFirmware:
                         datOffset = this.FirmwareVersionCmd;
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - Command -> " + m_SsiCmdStream[datOffset].ToString(CultureInfo.InvariantCulture));
                         break;
 
-                    case (int)SSI_CommandTypes.SSI_Hi_Pro_Ux_Mode:
+                    case (int)SSI_Command.SSI_Capabilities_Tesla:
                         byte[] hiProMode = new byte[] { 0x11 };
                         datOffset = this.DataOffset;
                         m_Programmer.SetOutputData(this.DataOffset, 0x01, hiProMode);
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - Command -> " + hiProMode[0].ToString(CultureInfo.InvariantCulture));
                         break;
 
-                    case (int)SSI_CommandTypes.SSI_Stop_Sine_Rapid:
+                    case (int)SSI_Command.SSI_StopSineGen:
                         byte[] stopSineRapid = new byte[] { 0x10 };
                         datOffset = this.DataOffset;
                         m_Programmer.SetOutputData(this.DataOffset, 0x01, stopSineRapid);
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - Command -> " + stopSineRapid[0].ToString(CultureInfo.InvariantCulture));
                         break;
 
-                    case (int)SSI_CommandTypes.SSI_Hardware_EV_Reset:
+                    case (int)SSI_Command.SSI_SendFirmwareVersion:
                         byte[] hardReset = new byte[] { 0x0B };
                         datOffset = this.DataOffset;
                         m_Programmer.SetOutputData(this.DataOffset, 0x01, hardReset);
@@ -570,7 +569,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
                         // Only codes of 0x40 and above, and the extended read code, are sent as
                         // raw bytes. Any other unknown code leaves datOffset at 0, so the byte at
                         // offset 0 is sent instead.
-                        if ((CommandType >= 0x40) || (CommandType == (int)SSI_CommandTypes.SSI_Extended_Read)) // 0x40...0x7f or 0x08 
+                        if ((CommandType >= 0x40) || (CommandType == (int)SSI_Command.SSI_WirelessReadRtd_Tesla)) // 0x40...0x7f or 0x08 
                         {
                             byte[] byteData = new byte[1];
                             byteData[0] = (byte)CommandType;
@@ -596,28 +595,28 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 
                     if (this.ErrorCode == (int)HiProApiError.Err_HiProIICNoAck)
                     {
-                        C4::Zenrovio.Hia.Engineering.NoAcknowledgementException Ex = new C4::Zenrovio.Hia.Engineering.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException Ex = new Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::SendCommand Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICTimeOut)
                     {
-                        C4::Zenrovio.Hia.Engineering.TimeoutException Ex = new C4::Zenrovio.Hia.Engineering.TimeoutException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.TimeoutException Ex = new Zenrovio.Hia.HardwareProgrammer.TimeoutException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::SendCommand Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICCollision)
                     {
-                        C4::Zenrovio.Hia.Engineering.BusErrorException Ex = new C4::Zenrovio.Hia.Engineering.BusErrorException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.BusErrorException Ex = new Zenrovio.Hia.HardwareProgrammer.BusErrorException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::SendCommand Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else
                     {
-                        C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::SendCommand Exception", Ex);
                         HiProLogger.LogLoginStatus("HiProSSI::SendCommand", AreWeLoggedIn());
                         HiProLogger.LogDebugEntry("HiProSSI::SendCommand - EXIT VIA EXCEPTION");
@@ -692,28 +691,28 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 
                     if (this.ErrorCode == (int)HiProApiError.Err_HiProIICNoAck)
                     {
-                        C4::Zenrovio.Hia.Engineering.NoAcknowledgementException Ex = new C4::Zenrovio.Hia.Engineering.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException Ex = new Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Write Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::Write - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICTimeOut)
                     {
-                        C4::Zenrovio.Hia.Engineering.TimeoutException Ex = new C4::Zenrovio.Hia.Engineering.TimeoutException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.TimeoutException Ex = new Zenrovio.Hia.HardwareProgrammer.TimeoutException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Write Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::Write - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICCollision)
                     {
-                        C4::Zenrovio.Hia.Engineering.BusErrorException Ex = new C4::Zenrovio.Hia.Engineering.BusErrorException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.BusErrorException Ex = new Zenrovio.Hia.HardwareProgrammer.BusErrorException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Write Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::Write - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else
                     {
-                        C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::Write Exception", Ex);
                         HiProLogger.LogLoginStatus("HiProSSI::Write", AreWeLoggedIn());
                         HiProLogger.LogDebugEntry("HiProSSI::Write - EXIT VIA EXCEPTION");
@@ -757,28 +756,28 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
                     message.Append(" - " + m_Programmer.GetErrorString());
                     if (this.ErrorCode == (int)HiProApiError.Err_HiProIICNoAck)
                     {
-                        C4::Zenrovio.Hia.Engineering.NoAcknowledgementException Ex = new C4::Zenrovio.Hia.Engineering.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException Ex = new Zenrovio.Hia.HardwareProgrammer.NoAcknowledgementException(this.Programmer.ActiveChannel, message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::WriteData Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::WriteData - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICTimeOut)
                     {
-                        C4::Zenrovio.Hia.Engineering.TimeoutException Ex = new C4::Zenrovio.Hia.Engineering.TimeoutException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.TimeoutException Ex = new Zenrovio.Hia.HardwareProgrammer.TimeoutException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::WriteData Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::WriteData - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else if (this.ErrorCode == (int)HiProApiError.Err_HiProIICCollision)
                     {
-                        C4::Zenrovio.Hia.Engineering.BusErrorException Ex = new C4::Zenrovio.Hia.Engineering.BusErrorException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.BusErrorException Ex = new Zenrovio.Hia.HardwareProgrammer.BusErrorException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::WriteData Exception", Ex);
                         HiProLogger.LogDebugEntry("HiProSSI::WriteData - EXIT VIA EXCEPTION");
                         throw Ex;
                     }
                     else
                     {
-                        C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException Ex = new C4::Zenrovio.Hia.Engineering.ProgrammerNotRespondingException(message.ToString());
+                        Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException Ex = new Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException(message.ToString());
                         HiProLogger.LogErrorEntry("HiProSSI::WriteData Exception", Ex);
                         HiProLogger.LogLoginStatus("HiProSSI::WriteData", AreWeLoggedIn());
                         HiProLogger.LogDebugEntry("HiProSSI::WriteData - EXIT VIA EXCEPTION");

@@ -3,9 +3,9 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using System.Threading;
-using Zenrovio.Dormerex.HardwareProgrammer;
+using Zenrovio.Hia.HardwareProgrammer;
 
-namespace Zenrovio.Dormerex.HardwareProgrammer.HiPro4Transactional
+namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 {
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
     internal class HiProProgrammer : ProgrammerBase, IProgrammer, IProtocolDriver ,ILockingProgrammer
@@ -126,7 +126,7 @@ namespace Zenrovio.Dormerex.HardwareProgrammer.HiPro4Transactional
         private byte[] _outputBuffer = new byte[MAXSSIWRITELENGTH];
 
         public HiProProgrammer()
-            : base(ProgrammerType.HiPro)
+            : base(ProgrammerType.HIPRO)
         {
             CommonConstruction();
         }
@@ -640,7 +640,7 @@ namespace Zenrovio.Dormerex.HardwareProgrammer.HiPro4Transactional
                 base.SetActiveChannel(0xFFFFFFFF);
                 _errorCode = 0;
                 // The protocol id is reset, but the protocol driver object itself is kept.
-                m_ProtocolId = ProtocolIdentifier.P_NONE;
+                m_ProtocolId = ProtocolIdentifier.Protocol_None;
                 HiProLogger.LogDebugEntry("HiPro4Transactional::Close Success");
             }
             HiProLogger.LogDebugEntry("HiPro4Transactional::Close - EXIT");
@@ -1066,10 +1066,10 @@ namespace Zenrovio.Dormerex.HardwareProgrammer.HiPro4Transactional
             bool bRet = false;
             switch (mode)
             {
-                case SSI_Modes.Instrument:
+                case SSI_Modes.SSI_Normal:
                     bRet = true;
                     break;
-                case SSI_Modes.Update:
+                case SSI_Modes.SSI_AutoExecute:
                     this.GetVersionInfo();
                     // This compares the character code of the second character of the firmware
                     // version string with 230. It needs version info to have been read, because a
@@ -1334,9 +1334,9 @@ namespace Zenrovio.Dormerex.HardwareProgrammer.HiPro4Transactional
                 // The old driver is dropped before the new one is built, so a failed creation
                 // leaves no protocol driver at all.
                 ProtocolDriver = null;
-                m_ProtocolId = ProtocolIdentifier.P_NONE;
+                m_ProtocolId = ProtocolIdentifier.Protocol_None;
             }
-            if (ProtocolID == ProtocolIdentifier.P_SSI)
+            if (ProtocolID == ProtocolIdentifier.Protocol_SSI)
             {
                 ProtocolDriver = new HiProSSI( this );
                 if (ProtocolDriver == null)
@@ -1352,7 +1352,7 @@ namespace Zenrovio.Dormerex.HardwareProgrammer.HiPro4Transactional
                     HiProLogger.LogErrorEntry("HiPro4Transactional::CreateProtocol Exception", prex);
                     throw prex;
                 }
-                m_ProtocolId = ProtocolIdentifier.P_SSI;
+                m_ProtocolId = ProtocolIdentifier.Protocol_SSI;
             }
             else
             {
