@@ -101,7 +101,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
                 // Both Detect overloads work through the same WirelessProgrammer.Instance.
                 WirelessProgrammer hiselectProgrammer = WirelessProgrammer.Instance;
 
-                IProgrammer programmer = hiselectProgrammer;
+                Zenrovio.WirelessProgrammerSDK.IProgrammer programmer = hiselectProgrammer;
 
                 LogDebugEntry("USBWirelessProgrammerDetector::Detect - ENTER");
 
@@ -162,7 +162,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
                 LogDebugEntry("USBWirelessProgrammerDetector::Detect(Handle) - ENTER");
 
                 WirelessProgrammer hiselectProgrammer   = WirelessProgrammer.Instance;
-                IProgrammer programmer                  = hiselectProgrammer;
+                Zenrovio.WirelessProgrammerSDK.IProgrammer programmer                  = hiselectProgrammer;
 
                 //If no programmers are logged in that means programmer is available for use
                 available = programmer.AnyLoggedIn(programmerHandle.Properties["DevicePath"]);

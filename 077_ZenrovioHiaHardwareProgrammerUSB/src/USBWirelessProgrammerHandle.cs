@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
         /// Initializes a new instance of the USBWirelessProgrammerHandle class.
         /// </summary>
         public USBWirelessProgrammerHandle()
-            : base(ProgrammerType.USBWireless)
+            : base(ProgrammerType.USBWirelessProgrammer)
         {
         }
 

@@ -7,6 +7,7 @@ using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.SpeedPortProgrammerSDK;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Framework.Logging;
+using Version = System.Version;
 
 namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
 {
@@ -227,7 +228,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
       {
         try
         {
-          ProgrammerInterface.LedAction(LoginHandle, LED_SIDE.BOTH_LED, LED_ACTIONS.TURN_ON);
+          ProgrammerInterface.LedAction(LoginHandle, LED_SIDE.BOTH_LEDS, LED_ACTIONS.TURN_ON);
         }
         catch (EngineeringException)
         {
@@ -249,7 +250,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
       {
         try
         {
-          ProgrammerInterface.LedAction(LoginHandle, LED_SIDE.BOTH_LED, LED_ACTIONS.TURN_OFF);
+          ProgrammerInterface.LedAction(LoginHandle, LED_SIDE.BOTH_LEDS, LED_ACTIONS.TURN_OFF);
         }
         catch (EngineeringException)
         {
@@ -271,7 +272,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
       {
         try
         {
-          ProgrammerInterface.LedAction(LoginHandle, LED_SIDE.BOTH_LED, LED_ACTIONS.FLASH_ON);
+          ProgrammerInterface.LedAction(LoginHandle, LED_SIDE.BOTH_LEDS, LED_ACTIONS.FLICKER);
         }
         catch (EngineeringException)
         {
@@ -639,7 +640,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
         m_ProtocolId = 0;
       }
 
-      if (protocolId == ProtocolIdentifier.SSI)
+      if (protocolId == ProtocolIdentifier.Protocol_SSI)
       {
         ProtocolDriver = new SpeedPortProgrammerSSI(this);
 
@@ -657,7 +658,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
           throw new ProgrammerException("SpeedPortProgrammer SSI Protocol Initialization Failed", null);
         }
 
-        m_ProtocolId = ProtocolIdentifier.SSI;
+        m_ProtocolId = ProtocolIdentifier.Protocol_SSI;
       }
       else
       {
@@ -940,7 +941,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
           LogDebugEntry("SpeedPortProgrammer::SetCommunicationSpeed - Setting communciation speed -> " + commSpeed.ToString());
           // HighSpeed maps to bit rate 0 and any other speed maps to 1. This overrides the
           // configured BitRate until the next Open.
-          if (commSpeed == ProgrammerCommunicationsSpeed.HighSpeed)
+          if (commSpeed == ProgrammerCommunicationsSpeed.HIGH)
           {
             bitRate = 0;
           }

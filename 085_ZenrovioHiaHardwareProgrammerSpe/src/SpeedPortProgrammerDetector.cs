@@ -11,6 +11,9 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
     using Zenrovio.Hia.Engineering;
     using Zenrovio.SpeedPortProgrammerSDK;
     using Zenrovio.Hia.HardwareProgrammer;
+    using IProgrammer = Zenrovio.SpeedPortProgrammerSDK.IProgrammer;
+    using ProgrammerException = Zenrovio.Hia.HardwareProgrammer.ProgrammerException;
+    using ProgrammerCommunicationException = Zenrovio.Hia.HardwareProgrammer.ProgrammerCommunicationException;
 
     /// <summary>
     /// Detects the presence of Speed Port programmers.
@@ -44,7 +47,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
             }
             catch (Exception)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(LogCategory.Exception, "Exception {0}");
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1, "Exception {0}");
                 return false;
             }
         }
@@ -63,7 +66,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
                 ArrayList programmerList = new ArrayList();
                 // All detection goes through the single shared SDK instance, called via its
                 // IProgrammer interface.
-                SpeedPortProgrammer sdk = SpeedPortProgrammer.Instance;
+                Zenrovio.SpeedPortProgrammerSDK.SpeedPortProgrammer sdk = Zenrovio.SpeedPortProgrammerSDK.SpeedPortProgrammer.Instance;
                 IProgrammer programmerSDK = sdk;
 
                 LogDebugEntry("SpeedPortProgrammerDetector::Detect - ENTER");
@@ -136,7 +139,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
                 LogDebugEntry("SpeedPortProgrammerDetector::Detect(Handle) - ENTER");
 
                 // Check to get the programmerSDK
-                SpeedPortProgrammer sdk = SpeedPortProgrammer.Instance;
+                Zenrovio.SpeedPortProgrammerSDK.SpeedPortProgrammer sdk = Zenrovio.SpeedPortProgrammerSDK.SpeedPortProgrammer.Instance;
                 IProgrammer speedPortProgrammerSDK = sdk;
 
                 // Throws KeyNotFoundException if the handle has no "DevicePath" entry; only

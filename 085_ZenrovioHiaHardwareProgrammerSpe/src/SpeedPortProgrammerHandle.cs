@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
         /// <summary>
         /// Constructor
         /// </summary>
-        public SpeedPortProgrammerHandle() : base(ProgrammerType.SPEEDPORT32)
+        public SpeedPortProgrammerHandle() : base(ProgrammerType.SpeedPortProgrammer)
         {
         }
 

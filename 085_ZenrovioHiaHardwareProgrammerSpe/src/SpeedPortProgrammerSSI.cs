@@ -443,37 +443,37 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
                 // and 0 is still sent.
                 switch (CommandType)
                 {
-                    case (int)CommandTypes.CMD_SEND_EXTENDED_ID:
+                    case (int)SSI_Command.SSI_Identify:
                         {
                             cmd[0] = (byte)SendIDCmd;
                             break;
                         }
-                    case (int)CommandTypes.CMD_STATUS:
+                    case (int)SSI_Command.SSI_Status:
                         {
                             cmd[0] = (byte)StatusCmd;
                             break;
                         }
-                    case (int)CommandTypes.CMD_RUN_SM63:
+                    case (int)SSI_Command.SSI_Execute:
                         {
                             cmd[0] = (byte)ExecuteCmd;
                             break;
                         }
-                    case (int)CommandTypes.CMD_GET_FIRMWARE_VER:
+                    case (int)SSI_Command.SSI_GetFirmware:
                         {
                             cmd[0] = (byte)FirmwareVersionCmd;
                             break;
                         }
-						case (int)CommandTypes.CMD_ENTER_TEST_MODE:
+						case (int)SSI_Command.SSI_Capabilities_Tesla:
 						{
 							cmd[0] = (byte)0x11;
 							break;
 						}
-						case (int)CommandTypes.CMD_STOP_SINE:
+						case (int)SSI_Command.SSI_StopSineGen:
 						{
 							cmd[0] = (byte)StopSineCmd;
 							break;
 						}
-                    case (int)CommandTypes.CMD_WIRE_RADIO_MODULATION:
+                    case (int)SSI_Command.SSI_SendFirmwareVersion:
 					{
 						cmd[0] = (byte)(0x0B);
 						break;

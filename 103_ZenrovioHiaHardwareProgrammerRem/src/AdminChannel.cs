@@ -112,18 +112,18 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
         {
           // A cancelled session never calls state.Set; the caller has to see the cancellation
           // through its own state.
-          case ResponseType.CANCELLED: // Session was cancelled
+          case ResponseType.Canceled: // Session was cancelled
             break;
-          case ResponseType.DENIED: // Session was denied
-            state.Set( new RemoteProgrammerException( "The remote programming session was denied.", RemoteProgrammerServerType.Admin, RemoteProgrammerError.InUse ) );
+          case ResponseType.Denied: // Session was denied
+            state.Set( new RemoteProgrammerException( "The remote programming session was denied.", RemoteProgrammerServerType.ProgrammingServer, RemoteProgrammerError.ProgrammerInUse ) );
             break;
-          case ResponseType.INVALIDPASS: // Control failed
-            state.Set( new RemoteProgrammerException( "The password provided was incorrect.", RemoteProgrammerServerType.Admin, RemoteProgrammerError.AccessViolation ) );
+          case ResponseType.BadPassword: // Control failed
+            state.Set( new RemoteProgrammerException( "The password provided was incorrect.", RemoteProgrammerServerType.ProgrammingServer, RemoteProgrammerError.BadPassword ) );
             break;
-          case ResponseType.SUCCESS: // Session Opened returned the session name
+          case ResponseType.Approved: // Session Opened returned the session name
             state.Set( response.ProgrammingSessionChannelName );
             break;
-          case ResponseType.PENDING:
+          case ResponseType.Pending:
             // The request is resent with no delay until the host answers something other than
             // PENDING or the state completes.
             if ( !state.Completed )

@@ -39,52 +39,52 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
         if ( webException.Status == System.Net.WebExceptionStatus.ConnectFailure ||
              webException.Status == System.Net.WebExceptionStatus.Timeout )
         {
-          return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.Communication, ex );
+          return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.ServerTimeout, ex );
         }
         else
         {
-          return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.ChannelNotAuthorized, ex );
+          return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.RpcError, ex );
         }
       }
 
       if ( ex is HostNotConnectedException )
       {
-        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.HostNotconnected, ex );
+        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.HostNotAvailable, ex );
       }
 
       if ( ex is HostTimeoutException )
       {
-        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.Timeout, ex );
+        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.HostTimeout, ex );
       }
 
       if ( ex is HeaderException )
       {
-        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.ChannelNotAuthorized, ex );
+        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.RpcError, ex );
       }
 
       if ( ex is OperationNotSupportedException )
       {
-        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.ChannelNotAuthorized, ex );
+        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.RpcError, ex );
       }
 
       if ( ex is System.Runtime.Serialization.SerializationException )
       {
-        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.ChannelNotAuthorized, ex );
+        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.RpcError, ex );
       }
 
       if ( ex is Zenrovio.WirelessProgrammerSDK.ConfigurationErrorException )
       {
-        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.ChannelNotAuthorized, ex );
+        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.RpcError, ex );
       }
 
       // A malformed or incomplete protobuf reply is reported as an invalid message.
       if ( ex is InvalidProtocolBufferException || ex is UninitializedMessageException )
       {
-        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.InvalidMessage, ex );
+        return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.RpcError, ex );
       }
 
       // Anything not matched above is reported as a feature that is not available.
-      return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.FeatureNotAvailable, ex );
+      return new RemoteProgrammerException( ex.Message, serverType, RemoteProgrammerError.Unknown, ex );
     }
   }
 }

@@ -40,7 +40,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             // Fails fast with NotConnected so that it never dereferences a null Current.
             if (RemoteProgrammer.Current == null)
             {
-                throw new RemoteProgrammerException("A remote programmer session is not currently established.", RemoteProgrammerServerType.Hardware, RemoteProgrammerError.NotConnected);
+                throw new RemoteProgrammerException("A remote programmer session is not currently established.", RemoteProgrammerServerType.ProgrammingServer, RemoteProgrammerError.SessionNotEstablished);
             }
 
             ClientChannel rpcChannel = RemoteProgrammer.Current.Channel.ClientChannel;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Engineering.InstrumentAccessLibrary.Core;
 using Zenrovio.RemoteProgrammer.Protocol;
 
 namespace Zenrovio.Hia.HardwareProgrammer.Remote
@@ -98,7 +97,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                 }
                 catch (Exception e)
                 {
-                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
                 }
             }
         }
@@ -111,7 +110,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -133,7 +132,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -148,7 +147,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -166,7 +165,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -178,7 +177,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -230,7 +229,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                     _channel = null;
                 }
 
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -289,7 +288,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -301,7 +300,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -313,7 +312,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -325,7 +324,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -337,7 +336,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -349,7 +348,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -361,7 +360,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -373,7 +372,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -385,7 +384,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -399,7 +398,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -441,7 +440,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                 }
                 catch (Exception e)
                 {
-                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
                 }
             }
         }
@@ -454,7 +453,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -466,7 +465,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -478,7 +477,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -490,7 +489,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -502,7 +501,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -514,7 +513,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -526,7 +525,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
         
@@ -548,7 +547,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -560,7 +559,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -573,7 +572,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -587,7 +586,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
         
@@ -600,7 +599,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -612,7 +611,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Session, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 

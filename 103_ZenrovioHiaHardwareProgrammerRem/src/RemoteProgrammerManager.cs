@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Zenrovio.Framework.Extensions;
 using Zenrovio.Rpc;
 using Zenrovio.RemoteProgrammer.Protocol.Messages;
 
@@ -102,7 +101,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Registration, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.RegistrationServer, e);
             }
         }
 
@@ -141,7 +140,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Registration, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.RegistrationServer, e);
             }
             finally
             {
@@ -174,7 +173,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Registration, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.RegistrationServer, e);
             }
         }
 
@@ -196,7 +195,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Registration, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.RegistrationServer, e);
             }
             finally
             {
@@ -216,7 +215,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                 if (_state != null)
                 {
                     throw new RemoteProgrammerException("A remote programming session is already being initiated.",
-                                                        RemoteProgrammerServerType.Registration, RemoteProgrammerError.WaitingForHost);
+                                                        RemoteProgrammerServerType.RegistrationServer, RemoteProgrammerError.InitiateProgrammingSessionDenied);
                 }
 
                 _state = new InitiateProgrammingSessionState();
@@ -230,7 +229,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                 if (_state.Server == null)
                 {
                     throw new RemoteProgrammerException("No programming servers are available.",
-                                                        RemoteProgrammerServerType.Registration, RemoteProgrammerError.TooManySessions);
+                                                        RemoteProgrammerServerType.RegistrationServer, RemoteProgrammerError.NoProgrammingServerAvailable);
                 }
 
                 _state.SessionId = SessionId;
@@ -269,7 +268,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                         // It is the responsibility of the caller after the Cancel stop sending command to devices.
                         _state.Channel.InitiateProgrammingSession(_state);
                         throw new RemoteProgrammerException("The initiation of the remote programming session was canceled.",
-                                                            RemoteProgrammerServerType.Registration, RemoteProgrammerError.WaitingForHost);
+                                                            RemoteProgrammerServerType.RegistrationServer, RemoteProgrammerError.InitiateProgrammingSessionCancelled);
                     }
 
                     info = new ProgrammingSessionInfo(_state.HostName, _state.Server);
@@ -281,7 +280,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Registration, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.RegistrationServer, e);
             }
             finally
             {
@@ -315,7 +314,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                 _state.Cancel = true;
 
                 // Setting the state to the Exception will cause the InitiateProgrammingSession method to be be Canceled and removes the request from the channel queue.
-                _state.Set(new RemoteProgrammerException("The remote programming session was Canceled.",RemoteProgrammerServerType.Registration, RemoteProgrammerError.WaitingForHost));
+                _state.Set(new RemoteProgrammerException("The remote programming session was Canceled.",RemoteProgrammerServerType.RegistrationServer, RemoteProgrammerError.InitiateProgrammingSessionCancelled));
                 _state.Channel.InitiateProgrammingSession(_state);
             }
         }
@@ -365,7 +364,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Registration, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.RegistrationServer, e);
             }
         }
 
@@ -380,7 +379,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Registration, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.RegistrationServer, e);
             }
         }
 

@@ -70,7 +70,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             {
                 // Catching Exception wraps every failure, including argument errors raised
                 // locally, as a Hardware-type error.
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -86,7 +86,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -110,7 +110,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -122,7 +122,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -146,7 +146,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -158,7 +158,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -170,7 +170,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -182,7 +182,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -194,7 +194,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -229,7 +229,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -248,7 +248,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -267,7 +267,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -288,7 +288,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -300,7 +300,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -312,7 +312,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -324,7 +324,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -336,7 +336,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -348,7 +348,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -360,8 +360,19 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
+        }
+
+        // The remote session protocol carries no temporary frequency band operation.
+        void IWirelessProgrammer.SetTemporaryFrequencyBand(byte FrequencyBandID)
+        {
+            throw new NotImplementedException();
+        }
+
+        byte IWirelessProgrammer.GetTemporaryFrequencyBand()
+        {
+            throw new NotImplementedException();
         }
 
         void IWirelessProgrammer.SetHearingAidResponseWaitTime(uint HARespWaitTime)
@@ -372,7 +383,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -388,7 +399,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -400,7 +411,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -415,7 +426,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -427,7 +438,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -439,7 +450,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
         #endregion
@@ -460,7 +471,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                 }
                 catch (Exception e)
                 {
-                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
                 }
             }
         }
@@ -476,7 +487,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
                 }
                 catch (Exception e)
                 {
-                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                    throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
                 }
             }
         }
@@ -494,7 +505,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -507,7 +518,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -520,7 +531,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
 
@@ -537,7 +548,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
             catch (Exception e)
             {
-                throw ExceptionMapper.MapException(RemoteProgrammerServerType.Hardware, e);
+                throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
         #endregion

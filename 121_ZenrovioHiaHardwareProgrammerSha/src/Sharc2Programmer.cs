@@ -287,7 +287,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                     {
                         ProtocolInfo protocolInfo = new ProtocolInfo();
                         protocolInfo.ACKFlag = true;
-                        protocolInfo.ProtocolID = STARCOM_PROTOCOL_IDS.STARCOM_PROTOCOL_ID_2;
+                        protocolInfo.ProtocolID = STARCOM_PROTOCOL_IDS.HEARING_AID_CONTROL;
                         protocolInfo.FECFlag = GetProgrammersCurrentFECSetting();
                         protocolInfo.CRC = GetProgrammersCurrentCRCSetting();
 
@@ -399,7 +399,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                     {
                         ProtocolInfo protocolInfo = new ProtocolInfo();
                         protocolInfo.ACKFlag = true;
-                        protocolInfo.ProtocolID = STARCOM_PROTOCOL_IDS.STARCOM_PROTOCOL_ID_2;
+                        protocolInfo.ProtocolID = STARCOM_PROTOCOL_IDS.HEARING_AID_CONTROL;
                         protocolInfo.FECFlag = GetProgrammersCurrentFECSetting();
                         protocolInfo.CRC = GetProgrammersCurrentCRCSetting();
 
@@ -504,8 +504,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                         bool programmerInBoot = false;
                         bool exitRetryLoop = false;
                         bool sharc2FirmwareDownloadAttempted = false;
-                        PROGRAMMER_MODES originalProgrammerMode = PROGRAMMER_MODES.PROG_MODE_BUSY;
-                        IMAGE_SLOT_IDENTIFIER sharc2AvailableFirmwareSlot = IMAGE_SLOT_IDENTIFIER.IMAGE_SLOT_UNKNOWN;
+                        PROGRAMMER_MODES originalProgrammerMode = PROGRAMMER_MODES.Invalid;
+                        IMAGE_SLOT_IDENTIFIER sharc2AvailableFirmwareSlot = IMAGE_SLOT_IDENTIFIER.INVALID;
 
                         // Login will timeout if the programmer is in the boot mode (upgrading its firmware or something).
                         // So, let it through, detect the boot condition, reboot the programmer and then attempt to login 
@@ -518,7 +518,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                             if (programmerInBoot)
                             {
                                 exitRetryLoop = true;
-                                originalProgrammerMode = PROGRAMMER_MODES.PROG_MODE_RUN;
+                                originalProgrammerMode = PROGRAMMER_MODES.CommunicationsMode;
                             }
 
                             // Make sure MicroSoft's driver has been told that this device actually exists.
@@ -540,7 +540,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                             {
                                 LogDebugEntry("Sharc2Programmer::Open - Login to the wireless programmer");
                                 LoginHandle = ProgrammerInterface.Login(((Sharc2ProgrammerHandle)Handle).DevicePath);
-                                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.PROG_MODE_RUN);
+                                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.CommunicationsMode);
 
                                 // Set the date and time on the programmer so that it corresponds to Zenrovio time. 
                                 SetDateAndTimeOnTheProgrammer();
@@ -554,7 +554,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                                 // Update mode must be set before the firmware slot is queried and
                                 // DownloadEmbeddedSoftware is called below. The mode read just
                                 // before is restored once the download decision is made.
-                                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.PROG_MODE_UPDATE);
+                                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.AlterationMode);
                                 sharc2FirmwareDownloadAttempted = true;
 
                                 sharc2AvailableFirmwareSlot = ProgrammerInterface.GetAvailableFirmwareImageSlot(LoginHandle);
@@ -763,10 +763,10 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             if (null != ProtocolDriver)
             {
                 ProtocolDriver = null;
-                m_ProtocolId = ProtocolIdentifier.ePI_NONE;
+                m_ProtocolId = ProtocolIdentifier.Protocol_None;
             }
 
-            if (ProtocolID == ProtocolIdentifier.ePI_SSI)
+            if (ProtocolID == ProtocolIdentifier.Protocol_SSI)
             {
                 ProtocolDriver = new Sharc2ProgrammerSSI((ProgrammerBase)this);
                 if (null == ProtocolDriver)
@@ -782,7 +782,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                     throw anError;
                 }
 
-                m_ProtocolId = ProtocolIdentifier.ePI_SSI;
+                m_ProtocolId = ProtocolIdentifier.Protocol_SSI;
             }
             else
             {
@@ -1166,7 +1166,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 // Discover all the aids in range
                 try
                 {
-                    flushFlag = Flush ? NODE_DISCOVERY_FLUSH.FLUSH_TABLE_BEFORE_NODE_DISCOVERY : NODE_DISCOVERY_FLUSH.NO_FLUSH_TABLE_BEFORE_NODE_DISCOVERY;
+                    flushFlag = Flush ? NODE_DISCOVERY_FLUSH.Yes : NODE_DISCOVERY_FLUSH.No;
                     aidList = StarcomInterface.NodeDiscovery(LoginHandle, flushFlag);
                 }
                 catch (Sharc2WirelessProgrammerSDKException ex)
@@ -1271,7 +1271,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             {
                 try
                 {
-                    ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.PROG_MODE_UPDATE);
+                    ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.AlterationMode);
 
                     // A requested 18 or 19 is swapped for the super profile that matches this
                     // programmer's hardware version. Any other band is passed through unchanged.
@@ -1340,7 +1340,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             {
                 try
                 {
-                    ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.PROG_MODE_UPDATE);
+                    ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.AlterationMode);
                     // Unlike SetFrequency, there is no reset or re-login here. The programmer is
                     // only waited on and then returned to run mode.
                     StarcomInterface.SetTemporaryFrequencyBand(LoginHandle, FrequencyBandID);
@@ -1350,7 +1350,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                     // Wait for the programmer to get to REST state.
                     WaitForProgrammerToBeReady();
 
-                    ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.PROG_MODE_RUN);
+                    ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.CommunicationsMode);
                 }
                 catch (Sharc2WirelessProgrammerSDKException ex)
                 {
@@ -1503,7 +1503,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
                 try
                 {
-                    StarcomInterface.MapNodeToASide(LoginHandle, tempAddress, SIDE.SIDE_NONE);
+                    StarcomInterface.MapNodeToASide(LoginHandle, tempAddress, SIDE.NONE);
                     ProgrammerInterface.StopAConnection(LoginHandle, tempAddress);
 
                     LogDebugEntry("Sharc2Programmer::StopOneConnection - Stopping current connections on the USB Wireless Programmer");
@@ -1549,7 +1549,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
                     // Address 0 with SIDE_NONE is sent to clear every side mapping, and then the
                     // host map is emptied to match.
-                    StarcomInterface.MapNodeToASide(LoginHandle, 0, SIDE.SIDE_NONE);
+                    StarcomInterface.MapNodeToASide(LoginHandle, 0, SIDE.NONE);
                     LogicalChannelMap.ClearMap();
                 }
                 catch (Sharc2WirelessProgrammerSDKException ex)
@@ -2103,7 +2103,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         /// <returns>The type of discovery being used</returns>
         public DiscoveryMode GetDiscoveryMode()
         {
-            DiscoveryMode discoveryMode = DiscoveryMode.AUTO_NODE_DISCOVERY_NONE;
+            DiscoveryMode discoveryMode = DiscoveryMode.Off;
 
             if (null != ProtocolDriver && ProgrammerOpen)
             {
@@ -2150,7 +2150,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                         ageOutTime = (uint)DISCOVERED_NODE_AGE_OUT_TIME.NoAgeOut;
                     }
 
-                    ProgrammerInterface.SetNodeDiscoveryParameter(LoginHandle, NODE_DISCOVERY_PARAM_IDS.ND_AGE_OUT_TIME, ageOutTime);
+                    ProgrammerInterface.SetNodeDiscoveryParameter(LoginHandle, NODE_DISCOVERY_PARAM_IDS.DiscoveredNodeAgeOutTime, ageOutTime);
                 }
                 catch (Sharc2WirelessProgrammerSDKException ex)
                 {
@@ -2178,7 +2178,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             {
                 try
                 {
-                    uint discAgeOutTime = ProgrammerInterface.GetNodeDiscoveryParameter(LoginHandle, NODE_DISCOVERY_PARAM_IDS.ND_AGE_OUT_TIME);
+                    uint discAgeOutTime = ProgrammerInterface.GetNodeDiscoveryParameter(LoginHandle, NODE_DISCOVERY_PARAM_IDS.DiscoveredNodeAgeOutTime);
 
                     // Any nonzero age-out time counts as enabled.
                     if (discAgeOutTime != 0)
@@ -2363,7 +2363,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                     {
                         ProtocolInfo protocolInfo = new ProtocolInfo();
                         protocolInfo.ACKFlag = true;
-                        protocolInfo.ProtocolID = STARCOM_PROTOCOL_IDS.STARCOM_PROTOCOL_ID_2;
+                        protocolInfo.ProtocolID = STARCOM_PROTOCOL_IDS.HEARING_AID_CONTROL;
                         protocolInfo.FECFlag = GetProgrammersCurrentFECSetting();
                         protocolInfo.CRC = GetProgrammersCurrentCRCSetting();
 
@@ -2531,7 +2531,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 StarcomInterface.SetStarcomParameter
                 (
                     LoginHandle,
-                    STARCOM_PARAMETER_IDS.CONNECTION_IDLE_TIMEOUT,
+                    STARCOM_PARAMETER_IDS.Connection_Idle_Teardown_Timeout,
                     PlusPlusIdleTimeoutMS
                 );
             }
@@ -2556,7 +2556,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             if (EvaluationBoardConnectedToSharcWithCable)
             {
                 LogDebugEntry("PROGRAMMER SETTING DEFAULT ANTENNA TO VERTICAL FOR EVAL BOARD USE");
-                ProgrammerInterface.SetAntenna(LoginHandle, ANTENNA_TYPE.ANTENNA_VERTICAL, true);
+                ProgrammerInterface.SetAntenna(LoginHandle, ANTENNA_TYPE.VERTICAL, true);
                 LogDebugEntry("STARCOM ALGORITHM TYPE=0 ALGORITHM=0 FOR EVAL BOARD USE");
                 // unchecked((uint)-1) passes 0xFFFFFFFF.
                 StarcomInterface.SelectStarcomAlgorithm(LoginHandle, 0, 0, unchecked((uint)-1));
@@ -2616,11 +2616,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
                 // The address is written only in update mode, and the programmer is then put back
                 // into run mode.
-                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.PROG_MODE_UPDATE);
+                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.AlterationMode);
 
                 m_log.Info(string.Format(CultureInfo.InvariantCulture, "Setting Programmer Starcom address to {0}", starcomAddress));
                 StarcomInterface.SetAddress(LoginHandle, starcomAddress);
-                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.PROG_MODE_RUN);
+                ProgrammerInterface.SetProgrammerMode(LoginHandle, PROGRAMMER_MODES.CommunicationsMode);
             }
         }
 
@@ -2723,11 +2723,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 {
                     if (sharcKeyFound)
                     {
-                        ProgrammerInterface.SetLogging(LOGGING_STATE.ENABLE_LOGGING, sharcDebugLevel);
+                        ProgrammerInterface.SetLogging(LOGGING_STATE.ENABLE, sharcDebugLevel);
                     }
                     else
                     {
-                        ProgrammerInterface.SetLogging(LOGGING_STATE.ENABLE_LOGGING);
+                        ProgrammerInterface.SetLogging(LOGGING_STATE.ENABLE);
                     }
 
                     // This short pause follows the logging switch. Failures here are logged and
@@ -2746,7 +2746,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         {
             try
             {
-                ProgrammerInterface.SetLogging(LOGGING_STATE.DISABLE_LOGGING);
+                ProgrammerInterface.SetLogging(LOGGING_STATE.DISABLE);
             }
             catch (Sharc2WirelessProgrammerSDKException ex)
             {
@@ -2817,11 +2817,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
             switch (progChannel)
             {
-                case ProgrammerChannel.evStarcomProgrammerChannelLeft:
-                    retVal = SIDE.SIDE_LEFT;
+                case ProgrammerChannel.Left:
+                    retVal = SIDE.LEFT;
                     break;
-                case ProgrammerChannel.evStarcomProgrammerChannelRight:
-                    retVal = SIDE.SIDE_RIGHT;
+                case ProgrammerChannel.Right:
+                    retVal = SIDE.RIGHT;
                     break;
                 default:
                     throw new ProgrammerException((ulong)progChannel, "Invalid programmer channel");
@@ -2843,7 +2843,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 // In normal mode a link counts as seen only if its state is valid and it was heard
                 // from within the threshold (default 2000 ms). Recovery mode ignores the time and
                 // accepts connected, confirmed link loss or recovered.
-                if (connectionData.ConnectionStatus != CONNECTION_STATE.CONNECTION_STATE_INVALID &&
+                if (connectionData.ConnectionStatus != CONNECTION_STATE.NO_CONNECTION &&
                     connectionData.LastTimeHeardFrom <= LastTimeHeardFromThreshold)
                     connectionSeen = true;
                 else
@@ -2852,9 +2852,9 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             else
             {
                 if (
-                    connectionData.ConnectionStatus == CONNECTION_STATE.CONNECTION_STATE_CONNECTED ||
-                    connectionData.ConnectionStatus == CONNECTION_STATE.CONNECTION_STATE_CONFIRMED_LINK_LOSS ||
-                    connectionData.ConnectionStatus == CONNECTION_STATE.CONNECTION_STATE_RECOVERED
+                    connectionData.ConnectionStatus == CONNECTION_STATE.ACTIVE ||
+                    connectionData.ConnectionStatus == CONNECTION_STATE.RECOVERY ||
+                    connectionData.ConnectionStatus == CONNECTION_STATE.RESYNCHRONIZE
                 )
                 {
                     connectionSeen = true;
@@ -3225,7 +3225,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
         private STARCOM_PAYLOAD_CRCs GetProgrammersCurrentCRCSetting()
         {
-            STARCOM_PAYLOAD_CRCs CRCSetting = STARCOM_PAYLOAD_CRCs.CRC_1020;
+            STARCOM_PAYLOAD_CRCs CRCSetting = STARCOM_PAYLOAD_CRCs.Size_32_bit;
 
             // The two CRC bits map as 0 to NO_CRC, 1 to CRC_STANDARD and 2 to CRC_1020. The value
             // 3 cannot come through SetProtocolErrorControlMask, so it would leave the CRC_1020
@@ -3234,13 +3234,13 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             switch (crcFlag >> 3)
             {
                 case 0:
-                    CRCSetting = STARCOM_PAYLOAD_CRCs.NO_CRC;
+                    CRCSetting = STARCOM_PAYLOAD_CRCs.None;
                     break;
                 case 1:
-                    CRCSetting = STARCOM_PAYLOAD_CRCs.CRC_STANDARD;
+                    CRCSetting = STARCOM_PAYLOAD_CRCs.Size_16_bit;
                     break;
                 case 2:
-                    CRCSetting = STARCOM_PAYLOAD_CRCs.CRC_1020;
+                    CRCSetting = STARCOM_PAYLOAD_CRCs.Size_32_bit;
                     break;
             }
 
@@ -3250,7 +3250,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         private void WaitForProgrammerToBeReady()
         {
             bool moreThanSignalsFailedWorkSoAddedThis = true;
-            PROGRAMMER_OPERATIONAL_STATUS progStatus = PROGRAMMER_OPERATIONAL_STATUS.PROGRAMMER_BUSY;
+            PROGRAMMER_OPERATIONAL_STATUS progStatus = PROGRAMMER_OPERATIONAL_STATUS.InitInProgress_NoChannelsAvailableForUse;
             // The status is polled without any sleep until the programmer reports ready. The
             // 30-second limit is checked only on a busy answer, and any SDK failure ends the wait
             // at once.
@@ -3264,7 +3264,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 try
                 {
                     progStatus = ProgrammerInterface.GetProgrammerStatus(((Sharc2ProgrammerHandle)Handle).DevicePath);
-                    if (PROGRAMMER_OPERATIONAL_STATUS.PROGRAMMER_READY == progStatus)
+                    if (PROGRAMMER_OPERATIONAL_STATUS.Ready == progStatus)
                     {
                         moreThanSignalsFailedWorkSoAddedThis = false;
                     }
@@ -3295,17 +3295,17 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
             switch (nodeDiscoveryMode)
             {
-                case DiscoveryMode.AUTO_NODE_DISCOVERY_NONE:
-                    retVal = AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_NONE;
+                case DiscoveryMode.Off:
+                    retVal = AUTO_NODE_DISCOVERY_STATE.Off;
                     break;
-                case DiscoveryMode.AUTO_NODE_DISCOVERY_ACTIVE:
-                    retVal = AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_ACTIVE;
+                case DiscoveryMode.CallForAllAids:
+                    retVal = AUTO_NODE_DISCOVERY_STATE.On_Request;
                     break;
-                case DiscoveryMode.AUTO_NODE_DISCOVERY_ACTIVE_BACKOFF:
-                    retVal = AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_ACTIVE_BACKOFF;
+                case DiscoveryMode.CallForAllAidsPeriodic:
+                    retVal = AUTO_NODE_DISCOVERY_STATE.Periodic;
                     break;
-                case DiscoveryMode.AUTO_NODE_DISCOVERY_SUSPENDED:
-                    retVal = AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_SUSPENDED;
+                case DiscoveryMode.ListenForSelfAnnouncePeriodic:
+                    retVal = AUTO_NODE_DISCOVERY_STATE.Passive;
                     break;
                 default:
                     throw new ProgrammerException("Invalid node disocvery mode -> " + nodeDiscoveryMode.ToString());
@@ -3316,21 +3316,21 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
         private DiscoveryMode ConvertNodeDiscoveryMode(AUTO_NODE_DISCOVERY_STATE nodeDiscoveryMode)
         {
-            DiscoveryMode retVal = DiscoveryMode.AUTO_NODE_DISCOVERY_NONE;
+            DiscoveryMode retVal = DiscoveryMode.Off;
 
             switch (nodeDiscoveryMode)
             {
-                case AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_NONE:
-                    retVal = DiscoveryMode.AUTO_NODE_DISCOVERY_NONE;
+                case AUTO_NODE_DISCOVERY_STATE.Off:
+                    retVal = DiscoveryMode.Off;
                     break;
-                case AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_ACTIVE:
-                    retVal = DiscoveryMode.AUTO_NODE_DISCOVERY_ACTIVE;
+                case AUTO_NODE_DISCOVERY_STATE.On_Request:
+                    retVal = DiscoveryMode.CallForAllAids;
                     break;
-                case AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_ACTIVE_BACKOFF:
-                    retVal = DiscoveryMode.AUTO_NODE_DISCOVERY_ACTIVE_BACKOFF;
+                case AUTO_NODE_DISCOVERY_STATE.Periodic:
+                    retVal = DiscoveryMode.CallForAllAidsPeriodic;
                     break;
-                case AUTO_NODE_DISCOVERY_STATE.AUTO_NODE_DISCOVERY_SUSPENDED:
-                    retVal = DiscoveryMode.AUTO_NODE_DISCOVERY_SUSPENDED;
+                case AUTO_NODE_DISCOVERY_STATE.Passive:
+                    retVal = DiscoveryMode.ListenForSelfAnnouncePeriodic;
                     break;
                 default:
                     throw new ProgrammerException("Invalid node disocvery mode -> " + nodeDiscoveryMode.ToString());

@@ -28,6 +28,11 @@ namespace Zenrovio.WirelessProgrammerSDK.Interop
             return new List<USBProgrammer>();
         }
 
+        public string GetDevicePath()
+        {
+            return m_DevicePath;
+        }
+
         public UInt32 GetLoginHandle()
         {
             return m_LoginHandle;

@@ -692,12 +692,12 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
           NOAHlink lib = new NOAHlink();
           // A COM failure here is only logged, so Login continues with the driver's existing
           // timeout.
-          lib.NOAHlinkTimeout[ LoginHandle ] = Timeout;
+          lib[ LoginHandle ] = Timeout;
         }
       }
       catch( System.Runtime.InteropServices.COMException e )
       {
-        BasicLogManager.GetLogger( GetType() ).SwallowedExceptionDebug( e, "" ); 
+        BasicLogManager.GetLogger( GetType() ).SwallowedExceptionDebug( 1, "", e ); 
         WriteToLog( "  ZENROVIO: SetNOAHlinkTimeout Failure - Error -> " + I2C2Handle.GetErrorString( e.ErrorCode ) );
         HIMSAResult = e.ErrorCode;
       }
@@ -994,11 +994,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
       // reported as unknown rather than dropped.
       switch (p)
       {
-        case PowerOffSource.ByIdleTimeElapsed : reasonString = "Idle time elapsed"; reason = PowerOffReason.PowerDownIdleTimeElapsed; break;
-        case PowerOffSource.ByInsertedInCharger : reasonString = "NOAHlink inserted into changer"; reason = PowerOffReason.PowerDownCharging; break;
-        case PowerOffSource.ByPowerKeyPressed : reasonString ="NOAHlink powered down."; reason = PowerOffReason.PowerDownUserActivated; break;
-        case PowerOffSource.BySystemPowerOffCalled : reasonString = "System Power off called."; reason = PowerOffReason.PowerDownSystemPowerDown; break;
-        default: reasonString = "NOAHlink powered off -- reason unknown!"; reason = PowerOffReason.PowerDownUnknown; break;
+        case PowerOffSource.ByIdleTimeElapsed : reasonString = "Idle time elapsed"; reason = PowerOffReason.IdleTimeElapsed; break;
+        case PowerOffSource.ByInsertedInCharger : reasonString = "NOAHlink inserted into changer"; reason = PowerOffReason.InsertedInCharger; break;
+        case PowerOffSource.ByPowerKeyPressed : reasonString ="NOAHlink powered down."; reason = PowerOffReason.PowerKeyPressed; break;
+        case PowerOffSource.BySystemPowerOffCalled : reasonString = "System Power off called."; reason = PowerOffReason.SystemPowerOffCalled; break;
+        default: reasonString = "NOAHlink powered off -- reason unknown!"; reason = PowerOffReason.Unknown; break;
       }
 
       PowerOffEventArgs e = new PowerOffEventArgs( reasonString, reason );

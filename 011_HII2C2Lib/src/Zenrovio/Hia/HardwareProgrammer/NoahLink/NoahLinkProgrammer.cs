@@ -1,7 +1,7 @@
 using log4net;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.HardwareProgrammer;
-using Zenrovio.Hia.HardwareProgrammer.NoahLink.HI_I2C2Lib;
+using HI_I2C2Lib;
 using Zenrovio.Framework.Logging;
 using System;
 using System.Collections.Generic;
@@ -207,7 +207,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
         /// <summary>
         /// Default constructor.
         /// </summary>
-        public NoahLinkProgrammer() : base(ProgrammerType.NOAHlink)
+        public NoahLinkProgrammer() : base(ProgrammerType.Noahlink)
         {
             // A new instance starts closed with no channels. Open must run before any data, error
             // or version call uses the controllers.
@@ -232,7 +232,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             bool m_retValue = false;
             if ((ProtocolDriver != null) && ProgrammerOpen)
             {
-                if (base.ActiveChannel == (ulong)NL_CHANNELS.LEFT)
+                if (base.ActiveChannel == (ulong)ProgrammerChannel.Left)
                 {
                     m_retValue = LeftNLchannel.Read(bufferOffset, length, data);
                     // Logging happens whatever Read returned, so on failure the logged bytes may
@@ -240,7 +240,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
                     // not from bufferOffset.
                     LogDebugArray("NoahLinkProgrammer::GetInputData - Left Channel", length, data);
                 }
-                else if (base.ActiveChannel == (ulong)NL_CHANNELS.RIGHT)
+                else if (base.ActiveChannel == (ulong)ProgrammerChannel.Right)
                 {
                     m_retValue = RightNLchannel.Read(bufferOffset, length, data);
                     LogDebugArray("NoahLinkProgrammer::GetInputData - Right Channel", length, data);
@@ -283,12 +283,12 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             bool m_retValue = false;
             if ((ProtocolDriver != null) && ProgrammerOpen)
             {
-                if (base.ActiveChannel == (ulong)NL_CHANNELS.LEFT)
+                if (base.ActiveChannel == (ulong)ProgrammerChannel.Left)
                 {
                     m_retValue = LeftNLchannel.Write(bufferOffset, length, data);
                     LogDebugArray("NoahLinkProgrammer::SetOutputData - Left Channel", length, data);
                 }
-                else if (base.ActiveChannel == (ulong)NL_CHANNELS.RIGHT)
+                else if (base.ActiveChannel == (ulong)ProgrammerChannel.Right)
                 {
                     m_retValue = RightNLchannel.Write(bufferOffset, length, data);
                     LogDebugArray("NoahLinkProgrammer::SetOutputData - Right Channel", length, data);
@@ -320,11 +320,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
                 // m_ErrorCode. The result is a live query, not a stored last error.
                 if (ProgrammerOpen)
                 {
-                    if (base.ActiveChannel == (ulong)NL_CHANNELS.LEFT)
+                    if (base.ActiveChannel == (ulong)ProgrammerChannel.Left)
                     {
                         m_ErrorCode = LeftNLchannel.GetHIMSAResult();
                     }
-                    else if (base.ActiveChannel == (ulong)NL_CHANNELS.RIGHT)
+                    else if (base.ActiveChannel == (ulong)ProgrammerChannel.Right)
                     {
                         m_ErrorCode = RightNLchannel.GetHIMSAResult();
                     }
@@ -356,7 +356,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             }
             catch (Exception)
             {
-                BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug(1);
                 return false;
             }
         }
@@ -370,11 +370,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             string m_errorMessage;
             if (ProgrammerOpen)
             {
-                if (base.ActiveChannel == (ulong)NL_CHANNELS.LEFT)
+                if (base.ActiveChannel == (ulong)ProgrammerChannel.Left)
                 {
                     m_errorMessage = LeftNLchannel.GetHIMSAResultString();
                 }
-                else if (base.ActiveChannel == (ulong)NL_CHANNELS.RIGHT)
+                else if (base.ActiveChannel == (ulong)ProgrammerChannel.Right)
                 {
                     m_errorMessage = RightNLchannel.GetHIMSAResultString();
                 }
@@ -534,12 +534,12 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             if (null != ProtocolDriver)
             {
                 ProtocolDriver = null;
-                m_ProtocolId = ProtocolIdentifier.Invalid;
+                m_ProtocolId = ProtocolIdentifier.Protocol_None;
             }
 
             switch (ProtocolID)
             {
-                case ProtocolIdentifier.SSI:
+                case ProtocolIdentifier.Protocol_SSI:
                     ProtocolDriver = new NoahLinkSSI(this);
                     if (null == ProtocolDriver)
                     {
@@ -552,7 +552,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
                         ProtocolDriver = null;
                         throw new ProgrammerException("NOAHlink SSI Protocol Initialization Failed", null);
                     }
-                    m_ProtocolId = ProtocolIdentifier.SSI;
+                    m_ProtocolId = ProtocolIdentifier.Protocol_SSI;
                     break;
                 default:
                     throw new ProgrammerException("Unsupported Protocol ID: " + ProtocolID.ToString(), null);
@@ -586,7 +586,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
         {
             // Only LEFT and RIGHT are accepted. The uint.MaxValue reset value used by Close can be
             // set only through the base class.
-            if (((ulong)NL_CHANNELS.RIGHT == channel) || ((ulong)NL_CHANNELS.LEFT == channel))
+            if (((ulong)ProgrammerChannel.Right == channel) || ((ulong)ProgrammerChannel.Left == channel))
             {
                 // Setting the current channel again makes no call to the base, so repeated calls
                 // cost nothing and produce no log entry.
@@ -621,11 +621,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
                 {
                     // Set the channel first
                     SetActiveChannel(channel);
-                    if (channel == (ulong)NL_CHANNELS.LEFT)
+                    if (channel == (ulong)ProgrammerChannel.Left)
                     {
                         m_bIsConnected = LeftNLchannel.IsDeviceConnected();
                     }
-                    else if (channel == (ulong)NL_CHANNELS.RIGHT)
+                    else if (channel == (ulong)ProgrammerChannel.Right)
                     {                        
                         m_bIsConnected = RightNLchannel.IsDeviceConnected();
                     }

@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             }
             catch (Exception)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
                 return false;
             }
         }

@@ -6,7 +6,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
     public class NoahLinkProgrammerHandle : ProgrammerHandle
     {
         public NoahLinkProgrammerHandle()
-            : base(ProgrammerType.NoahLink) { }
+            : base(ProgrammerType.Noahlink) { }
 
         /// <summary>
         /// Holds the Bluetooth device address taken from the driver, even though the property is

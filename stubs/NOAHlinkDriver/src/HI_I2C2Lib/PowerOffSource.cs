@@ -1,0 +1,17 @@
+// Stand-in declaration of the NOAHlink driver type library HI_I2C2Lib, which no registry serves: as part 011 embedded it.
+using System.Runtime.InteropServices;
+
+namespace HI_I2C2Lib
+{
+    /// <summary>
+    /// The values 0 to 3 follow declaration order; reordering the members would change which value
+    /// the driver reports.
+    /// </summary>
+    public enum PowerOffSource
+    {
+        ByPowerKeyPressed,
+        ByIdleTimeElapsed,
+        BySystemPowerOffCalled,
+        ByInsertedInCharger
+    }
+}
