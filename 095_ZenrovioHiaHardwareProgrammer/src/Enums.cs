@@ -276,6 +276,11 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// Error in command sent
         /// </summary>
         CommandError,
+
+        /// <summary>
+        /// The instrument answers with the Piccolo protocol.
+        /// </summary>
+        PiccoloProtocol,
     }
 
     /// <summary>
@@ -937,6 +942,31 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// NFMI channel is enabled (for wireless programming)
         /// </summary>
         NFMI_Enabled = 17,
+
+        /// <summary>
+        /// The last command was not accepted.
+        /// </summary>
+        CmdError = 18,
+
+        /// <summary>
+        /// The last transfer failed its CRC check.
+        /// </summary>
+        CrcError = 19,
+
+        /// <summary>
+        /// The SSI status reports the public data area (SDA) as verified.
+        /// </summary>
+        SSISDAVerify = 20,
+
+        /// <summary>
+        /// Vote is enabled, which takes part of the SSI buffer.
+        /// </summary>
+        VoteEnabled = 21,
+
+        /// <summary>
+        /// A status request sent only to keep the link to a busy instrument alive.
+        /// </summary>
+        IsBusyKeepAliveRequest = 22,
     }
 
     /// <summary>

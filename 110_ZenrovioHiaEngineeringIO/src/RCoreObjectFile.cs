@@ -18,6 +18,11 @@ namespace Zenrovio.Hia.Engineering.IO
             m_ObjectFile = new CFXObjectFile(filepath);
         }
 
+        public String FilePath
+        {
+            get { return m_ObjectFile.FilePath; }
+        }
+
         /// <summary>
         /// Null until Load has run.
         /// </summary>

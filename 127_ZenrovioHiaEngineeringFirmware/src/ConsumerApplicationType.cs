@@ -7,6 +7,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
     {
         FittingApplication = 0,
         InternalApplication,
-        None
+        None,
+        Professional = 3,
     }
 }

@@ -28,6 +28,12 @@ namespace Zenrovio.Hia.Engineering.Firmware
         Invalid = 2,
         Failed = 3,
         ReadOnly = 4,
+        NotWritten = Pending,
+        WriteSuccess = Committed,
+        WriteError = Failed,
+        OutOfBounds = Invalid,
+        WriteValid = 5,
+        MemoryNoExist = 6,
     }
 
     /// <summary>

@@ -768,7 +768,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
 
     // this class encapsulates a single complex-valued vector and all operators that we need to process it in a frequency adaptive filter
-    public class WolaFunComplex
+    public partial class WolaFunComplex
     {
         /// <summary>
         /// In WOLA_EVEN, element 0 carries two real values, DC and Nyquist. Every operator

@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
     /// <summary>
     ///   Contains a real valued vector of specified length.
     /// </summary>
-    public class Vecfun
+    public partial class Vecfun
     {
         #region Fields
 

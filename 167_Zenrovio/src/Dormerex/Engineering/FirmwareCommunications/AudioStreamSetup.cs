@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 {
     /// <summary>
     /// One byte per field; the field order may match a firmware layout.

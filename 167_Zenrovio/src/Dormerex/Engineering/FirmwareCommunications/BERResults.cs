@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 {
     /// <summary>
     /// Mixed-width fields; treat the order and types as fixed when mapping to firmware data.

@@ -1,8 +1,7 @@
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Enumerations;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Data;
 
 /// <summary>
 /// Declared outside any namespace, so it is in the global namespace. The values are explicit
@@ -15,7 +14,7 @@ public enum FBCi_Version_enum
     FBCi_VERSION_WOLA_DIR_2_20 = 2
 }
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 {
     /// <summary>
     /// Stages in the order they happen, carried in progress events.

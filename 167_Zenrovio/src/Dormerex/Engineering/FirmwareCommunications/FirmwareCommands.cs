@@ -1,11 +1,11 @@
 using System;
 using System.Timers;
-using Zenrovio.Dormerex.HardwareProgrammer;
-using Zenrovio.Dormerex.Engineering.Firmware;
+using Zenrovio.Hia.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.Firmware;
 using System.Security.Cryptography;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
  
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 {
     /// <summary>
     /// Values 13 and 15 are not used; the values are fixed numbers and must not be renumbered.

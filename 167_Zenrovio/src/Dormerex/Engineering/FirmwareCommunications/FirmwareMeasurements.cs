@@ -1,9 +1,9 @@
 using System;
-using Zenrovio.Dormerex.HardwareProgrammer;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 {
     /// <summary>
     /// Values 0 to 14 are explicit. RealEarMeasurement must be supported before a REM run is

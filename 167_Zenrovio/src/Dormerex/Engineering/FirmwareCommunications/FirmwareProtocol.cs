@@ -6,15 +6,14 @@ using System.Security.Cryptography;
 using System.Timers;
 
 
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Enumerations;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Dormerex.HardwareProgrammer;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+using Zenrovio.Hia.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 {
     public delegate void FBCInitProgressEventHandler(object source, FBCInitProgressEventArgs e);
 

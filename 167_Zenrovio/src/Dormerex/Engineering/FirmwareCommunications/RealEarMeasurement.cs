@@ -1,9 +1,9 @@
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 {
     /// <summary>
     /// Validate is called on the control data before a REM run uses it.

@@ -8,7 +8,6 @@ using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.Definitions;
 
 
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications

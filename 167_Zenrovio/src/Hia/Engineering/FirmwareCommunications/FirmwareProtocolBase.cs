@@ -8,8 +8,6 @@ using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.IO;
 using Zenrovio.Framework.IO;
 using Zenrovio.Hia.HardwareProgrammer;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 {
     /// <summary>
     /// One contiguous run of object-file words for one memory type. StartAddress, LengthInWords and

@@ -1,16 +1,17 @@
 using System;
 using System.Threading;
 
-using Zenrovio.Dormerex.HardwareProgrammer;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
+using Zenrovio.Hia.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.IO;
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using System.Reflection;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 {
     [System.Reflection.Obfuscation(Exclude = true, ApplyToMembers = false)]
     public abstract class RealEarMeasurementImpl

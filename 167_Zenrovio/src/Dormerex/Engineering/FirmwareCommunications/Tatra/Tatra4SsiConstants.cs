@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 {
     /// <summary>
     /// Byte offsets of the fields in the SSI control area for the Tatra 1-3 layout. A subclass

@@ -11,6 +11,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
     using Zenrovio.Hia.Engineering.Firmware.Memory;
     using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
     using Zenrovio.Hia.HardwareProgrammer;
+    using Zenrovio.Hia.Engineering.IO;
 
     [System.Reflection.ObfuscationAttribute(ApplyToMembers = false, Exclude = true)]
     public class FBCInitializationImpl
@@ -67,7 +68,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         {
             // The DSP is started only when it is not already running, so calling this twice is
             // harmless.
-            bool dspRunning = FirmwareProtocol.GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.DSPRunning);
+            bool dspRunning = FirmwareProtocol.GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.DSPEnabled);
             if (dspRunning == false)
             {
                 FirmwareProtocol.StartDSP();
@@ -195,7 +196,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 
             double paramValue = 1.0;
 
-            paramValue = m_FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.AcousticParametersRAM, ParamIdentifier.ADPUseDirectionality);
+            paramValue = m_FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.AcousticParametersRAM, ParamIdentifier.ADPUseDirectionality, 0);
 
             if (paramValue == c_AidTypeDirectional)
             {
@@ -211,7 +212,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 
             double paramValue = 2.0;
 
-            paramValue = m_FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.AcousticParametersRAM, ParamIdentifier.ADPUseDirectionality);
+            paramValue = m_FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.AcousticParametersRAM, ParamIdentifier.ADPUseDirectionality, 0);
 
             if (paramValue == c_AidTypeOmni)
             {
@@ -227,7 +228,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 
             double paramValue = 1.0;
 
-            paramValue = m_FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.AcousticParametersRAM, ParamIdentifier.ADPUseDirectionality);
+            paramValue = m_FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.AcousticParametersRAM, ParamIdentifier.ADPUseDirectionality, 0);
 
             if (paramValue == c_AidTypeDirectionalOnly)
             {
@@ -611,7 +612,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         {
             // Only MaxStableGainValidity.None counts as a failure, and every other validity state
             // is accepted. MSGResults must already be set, or this throws.
-            if (MSGResults.Validity == MaxStableGainValidity.None)
+            if (MSGResults.Validity == MaxStableGainValidity.Invalid)
                 return false;
 
             return true;

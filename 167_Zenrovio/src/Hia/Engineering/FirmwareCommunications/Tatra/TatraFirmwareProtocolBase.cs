@@ -1106,7 +1106,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         public override void EnableAutoExecute()
         {
             IProtocolDriver protocolDriver = m_Programmer.GetActiveProtocolDriver();
-            if (protocolDriver.IsModeSupported(SSI_Modes.AutoExecute))
+            if (protocolDriver.IsModeSupported(SSI_Modes.SSI_AutoExecute))
             {
                 SendSSICommand(SSIEnableAutoExecuteCommand);
                 TestStatus(InstrumentStatus.CmdError);
@@ -1861,7 +1861,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
                         bitEnabled = (LatestStatus & 0x0100) != 0x0000;
                         break;
                     }
-                case InstrumentStatus.SSIAutoExecute:
+                case InstrumentStatus.AutoExecuteEnabled:
                     {
                         bitEnabled = (LatestStatus & 0x8000) != 0x0000;
                         break;
@@ -1907,7 +1907,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
                 throw new EngineeringException( "Instrument is not connected." );
             }
 
-            if ( !IsValidCommand( enable ? InstrumentCommand.Start_DSP : InstrumentCommand.Stop_DSP ) )
+            if ( !IsValidCommand( enable ? InstrumentCommand.StartDSP : InstrumentCommand.StopDSP ) )
             {
                 throw new EngineeringException( "DSPEnable is not supported." );
             }
@@ -3147,7 +3147,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         /// </summary>
         protected override bool WaitForNotBusy()
         {
-            int sleepTimeMS = Programmer.Type == ProgrammerType.SpeedPort ?
+            int sleepTimeMS = Programmer.Type == ProgrammerType.SpeedPortProgrammer ?
                               SpeedPortProgrammerWaitForNotBusySleepTime : 45;
             bool isBusy = true;
             Stopwatch timer = new Stopwatch();
