@@ -64,5 +64,6 @@ namespace Zenrovio.Framework
         Sinusoid = 13,
         UnalteredOriginalExtended = 14,
         Unknown = 15,
+        Linear = LINEAR_EXTEND,
     }
 }

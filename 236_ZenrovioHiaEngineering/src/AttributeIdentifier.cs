@@ -20,5 +20,18 @@ namespace Zenrovio.Hia.Engineering
         System_Maximum_Frequency,
         Channel_Bandwidth,
         DSPBand_Bandwidth,
+        ChannelMinimumFrequency = Channel_Minimum_Frequency,
+        ChannelMaximumFrequency = Channel_Maximum_Frequency,
+        ChannelAugmentedMinimumFrequency = Channel_Augmented_Minimum_Frequency,
+        ChannelAugmentedMaximumFrequency = Channel_Augmented_Maximum_Frequency,
+        ChannelGeometricCenterFrequency = Channel_Geometric_Center_Frequency,
+        ChannelCount = Channel_Count,
+        CrossoverCount = Crossover_Count,
+        CrossOverCount = Crossover_Count,
+        SystemMinimumFrequency = System_Minimum_Frequency,
+        SystemMaximumFrequency = System_Maximum_Frequency,
+        ChannelBandwidth = Channel_Bandwidth,
+        SubBandWidth = DSPBand_Bandwidth,
+        ChannelAugmentedFrequencyRange = 14,
     }
 }

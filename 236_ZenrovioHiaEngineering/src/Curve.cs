@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Engineering
 	/// 
 	/// Engineering SDK
 	/// </summary>
-	public class Curve : Points
+	public partial class Curve : Points
 	{
 		public Curve()
 			: this(false)

@@ -25,5 +25,11 @@ namespace Zenrovio.Hia.Engineering
         TwoMemory                      = 45,
         ThreeMemory                    = 49,
         FourMemory                     = 46,
+        OmniDirectionalMicrophone = Omni,
+        DirectionalSingleMicrophone = SingleMicrophoneDirectionality,
+        DirectionalDualMicrophone = DualMicrophoneDirectionality,
+        MultiMemory = MultipleMemories,
+        MemoryCountSingleAndDual = 50,
+        MultiplememoryAndDual = 51,
     }
 }

@@ -102,6 +102,34 @@ namespace Zenrovio.Hia.Engineering
         /// <summary>
         /// 0x50 is 80; 0x4E and 0x4F are not defined.
         /// </summary>
-        ReceiverSaturationOclPlus = 0x50
+        ReceiverSaturationOclPlus = 0x50,
+        ReceiverSensitivity = ReceiverSensivity,
+        MicrophoneSensitivity = MicrophoneSensivity,
+        MicSensitivity = MicrophoneSensivity,
+        ItemHearClear2 = HearClear2,
+        HybridInputTransfer = HybridInputResponse,
+        HybridInputTransferFunction = HybridInputResponse,
+        HybridOutputTransfer = HybridOutputResponse,
+        HybridOutputTransferFunction = HybridOutputResponse,
+        AcousticPlumbing = 0x51,
+        AcousticPlumbingItem = 0x52,
+        AcousticPlumbingItemGain = 0x53,
+        CouplerCorrection = 0x54,
+        DigitalDamperFilterData = 0x55,
+        EarhookCoupler = 0x56,
+        Hardware_Mic1PreAmpGain = 0x57,
+        HybridFrequencyResponse = 0x58,
+        HybridFrequencyResponseOut = 0x59,
+        InputToBits = 0x5A,
+        MaximumSpl = 0x5B,
+        MicrophoneGain = 0x5C,
+        RECEdB_SPL = 0x5D,
+        RECVEdb = 0x5E,
+        ReceiverGain = 0x5F,
+        ReceiverSaturationPlus = 0x60,
+        SaturationLevelDbSpl = 0x61,
+        SystemSaturation = 0x62,
+        SystemSaturationOCLPlus = 0x63,
+        Transducer_Receiver1_FlatPlateHighFreqOctaveThirdConversionLoss = 0x64,
     }
 }

@@ -9,6 +9,9 @@ namespace Zenrovio.Hia.Engineering
         CIC = 0x64,
         BTE = 0x65,
         OTE = 0x67,
-        RIC = 0x69
+        RIC = 0x69,
+        Speech_Genie = 0x6A,
+        Astro_1001 = 0x6B,
+        Pulse = 0x6C,
     };
 }

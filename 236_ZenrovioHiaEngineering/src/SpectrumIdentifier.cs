@@ -9,6 +9,8 @@ namespace Zenrovio.Hia.Engineering
         SpectrumB,
         SpectrumC,
         SpectrumD,
-        SpectrumDefault
+        SpectrumDefault,
+        Electrical = SpectrumDefault,
+        BroadBand = SpectrumDefault,
     }
 }

@@ -6,6 +6,11 @@ namespace Zenrovio.Hia.Engineering
     public enum StimulisMode
     {
         Broadband,
-        Puretone
+        Puretone,
+        Static,
+        Speech,
+        InternalOSPL90,
+        ToneTrain,
+        DTF,
     }
 }

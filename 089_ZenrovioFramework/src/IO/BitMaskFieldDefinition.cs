@@ -4,7 +4,7 @@ namespace Zenrovio.Framework.IO
     /// This structure is provided as a convenience for defining fields in a BitMaskField so that they cannot be
     /// modified. This would be statically defined in a class, and only be modifiable by copy.
     /// </summary>
-    public struct BitMaskFieldDefinition
+    public partial struct BitMaskFieldDefinition
     {
         /// <summary>
         /// Immutable field description meant to be declared statically and copied into

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace Zenrovio.Dormerex.Engineering
+namespace Zenrovio.Hia.Engineering
 {
 	/// <summary>
 	/// Holds 83 fixed test frequencies, from 100 up to 8000. Enumeration and the indexer both

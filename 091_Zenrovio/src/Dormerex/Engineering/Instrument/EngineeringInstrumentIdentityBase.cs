@@ -3,7 +3,7 @@ using System.Collections;
 using System.Reflection;
 
 
-namespace Zenrovio.Dormerex.Engineering.Instrument
+namespace Zenrovio.Hia.Engineering.Instrument
 {
     /// <summary>
     /// Assumes a MDA has four bytes for checksum
@@ -52,7 +52,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument
 			
 			// The type name is built from the version number. A version with no matching class
 			// throws below instead of falling back to another version.
-			String strClassName = "Zenrovio.Dormerex.Engineering.Instrument.EngineeringInstrumentIdentityV" 
+			String strClassName = "Zenrovio.Hia.Engineering.Instrument.EngineeringInstrumentIdentityV" 
 													+ version.ToString();
 			Assembly executingAssembly = Assembly.GetExecutingAssembly();
 			if (null == executingAssembly)

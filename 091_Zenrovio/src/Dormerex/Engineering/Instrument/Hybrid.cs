@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.Instrument
+namespace Zenrovio.Hia.Engineering.Instrument
 {
 	/// <summary>
 	/// An empty part type that holds no data.

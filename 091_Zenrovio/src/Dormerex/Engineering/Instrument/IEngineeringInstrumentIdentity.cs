@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument
+namespace Zenrovio.Hia.Engineering.Instrument
 {
 	/// <summary>
 	/// The MDA, or Model Description Area, specifies instrument specific
@@ -21,7 +21,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument
 	/// The version field of the MDA has been part of Castle1.2 and is not
 	/// part of Castle1.0 or Castle1.1.  So, it is potential to have two 
 	/// instruments with the same HybridIDs and different version numbers 
-	/// and the <see cref="Zenrovio.Dormerex.Engineering.Instrument.IEngineeringInstrumentIdentity"/>interface allows
+	/// and the <see cref="Zenrovio.Hia.Engineering.Instrument.IEngineeringInstrumentIdentity"/>interface allows
 	/// you to access the identity meta data in a manner that is not highly 
 	/// sensitive to the versions of the MDA that are supported 
 	/// by a particular product line.  It also allows you to access the 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument
+namespace Zenrovio.Hia.Engineering.Instrument
 {
 
 	/// <summary>

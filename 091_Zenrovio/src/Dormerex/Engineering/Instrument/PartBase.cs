@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.Instrument
+namespace Zenrovio.Hia.Engineering.Instrument
 {
     /// <summary>
     /// Implements IPart but adds no members or state.

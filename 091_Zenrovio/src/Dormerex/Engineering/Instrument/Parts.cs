@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument
+namespace Zenrovio.Hia.Engineering.Instrument
 {
     /// <summary>
     /// This class represents a collection of Parts

@@ -1,6 +1,6 @@
-using Zenrovio.Dormerex.Engineering;
+using Zenrovio.Hia.Engineering;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument
+namespace Zenrovio.Hia.Engineering.Instrument
 {
     /// <summary>
     /// An empty part type that holds no data.

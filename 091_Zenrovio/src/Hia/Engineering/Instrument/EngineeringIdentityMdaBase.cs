@@ -204,6 +204,15 @@ namespace Zenrovio.Hia.Engineering.Instrument
         {
             get { return _isManufacturable; }
         }
+        /// <summary>
+        /// Parameters of another identity apply to this instrument when both identities name the
+        /// same hybrid.
+        /// </summary>
+        public bool IsInstrumentParameterCompatible(IEngineeringIdentityMda otherInstrumentMda)
+        {
+            return otherInstrumentMda != null && HybridId.Equals(otherInstrumentMda.HybridId);
+        }
+
         #region Language Extensions...
 
         /// <summary>

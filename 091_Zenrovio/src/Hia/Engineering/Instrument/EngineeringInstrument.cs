@@ -17,7 +17,6 @@ using OpenCL.Net;
 using Zenrovio.Framework;
 using Zenrovio.Framework.IO;
 using Zenrovio.Hia.Engineering;
-using Zenrovio.Hia.Audiology.Standards;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Framework.Serialization;
 using Zenrovio.Hia.Engineering.Firmware;

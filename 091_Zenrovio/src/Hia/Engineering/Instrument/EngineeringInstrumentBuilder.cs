@@ -2,16 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using Zenrovio.Hia.Audiology.Parameters;
 using Zenrovio.Hia.Engineering.Data;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Framework;
 using Zenrovio.Framework.IO;
-using Zenrovio.Hia.Engineering.Instrument.MemoryMap;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
-using Zenrovio.Hia.Engineering.Firmware.Extensions;
 
 namespace Zenrovio.Hia.Engineering.Instrument
 {
@@ -69,7 +67,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
             else
             {
                 iConfig = new EngineeringInstrumentConfigAcousticModel();
-                IFirmwareConfig fwConfig = firmwareData.FirmwareConfig;
+                FirmwareConfig fwConfig = firmwareData.FirmwareConfig;
                 ((EngineeringInstrumentConfigAcousticModel)iConfig).FirmwareConfig = fwConfig;
                 ((EngineeringInstrumentConfigAcousticModel)iConfig).ModelRevisionId = ((INonManufacturableEngineeringIdentityMdaV1)identity).ModelRevision;
                 ((EngineeringInstrumentConfigAcousticModel)iConfig).ShellCode = ((INonManufacturableEngineeringIdentityMdaV1)identity).ShellCode;
@@ -143,7 +141,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
         public static EngineeringInstrument Construct(
             ConsumerApplicationType applicationType, 
             IEngineeringInstrumentConfig instrumentConfig, 
-            FirmwareDefinitionType firmwareObjectToBuild = FirmwareDefinitionType.FirmwareDefintion,
+            FirmwareDefinitionType firmwareObjectToBuild = FirmwareDefinitionType.FirmwareDefinition,
             int fittingBreakingVersionToUseForLoadingFirmwareConfig = -1)
         {
             return Construct(applicationType, instrumentConfig, null, firmwareObjectToBuild, fittingBreakingVersionToUseForLoadingFirmwareConfig);
@@ -171,7 +169,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
             ConsumerApplicationType applicationType, 
             IEngineeringInstrumentConfig instrumentConfig, 
             FirmwareConfig firmwareConfigArg,
-            FirmwareDefinitionType firmwareObjectToBuild = FirmwareDefinitionType.FirmwareDefintion, 
+            FirmwareDefinitionType firmwareObjectToBuild = FirmwareDefinitionType.FirmwareDefinition, 
             int fittingBreakingVersionToUseForLoadingFirmwareConfig = -1)
         {
             FirmwareConfig fwConfig = null;
@@ -344,7 +342,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// The type of object used to build and maintain engineering instrument
         /// </param>
         /// <returns>An Engineering instrument built from the given serialized string</returns>
-        public static EngineeringInstrument Construct(string serializedInstrument, FirmwareDefinitionType firmwareObjectToBuild = FirmwareDefinitionType.FirmwareDefintion)
+        public static EngineeringInstrument Construct(string serializedInstrument, FirmwareDefinitionType firmwareObjectToBuild = FirmwareDefinitionType.FirmwareDefinition)
         {
             var engInst = default(EngineeringInstrument);
             IEngineeringInstrumentConfig iConfig = null;

@@ -315,7 +315,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
 			}
 		}
 
-		public override Audiology.HybridID HybridId
+		public override HybridID HybridId
 		{
 			get
 			{

@@ -1,5 +1,4 @@
 using System;
-using Zenrovio.Hia.Audiology.Parameters;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
@@ -31,6 +30,16 @@ namespace Zenrovio.Hia.Engineering.Instrument
 			this.m_memType = memType;
 			this.m_paramId = paramId;
 			this.m_channelIndex = channelIndex;
+		}
+
+		/// <summary>
+		/// Initializes a new instance for changes to the parameters of a whole memory: no single
+		/// parameter (ParamIdentifier.None) and no single channel (-1).
+		/// </summary>
+		/// <param name="memType">The <see cref="MemoryTypeID">MemoryTypeID</see> whose parameters have changed</param>
+		public ParameterChangedEventArgs(MemoryTypeID memType)
+			: this(memType, ParamIdentifier.None, -1)
+		{
 		}
 
 		/// <summary>

@@ -1,10 +1,10 @@
 using System;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
-using Zenrovio.Dormerex.Engineering.FirmwareEnums;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
+namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {
 //////////////////////////////////////////////////////////////////////////////////////////////////////////////////
 // value/index is in dB and key is in Hz 
@@ -12,7 +12,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 	public class ElectricalFirmwareTatra 
 	{
 		const float LC_CALIBRATION_FREQUENCY_HZ = 1000f;
-		const StimulisMode LC_CALIBRATION_STIMULUS_MODE = StimulisMode.KeyStat;
+		const StimulisMode LC_CALIBRATION_STIMULUS_MODE = StimulisMode.Puretone;
 		ElectricalFirmwareTatraInput _electricalFirmwareTatraInput;
 		ElectricalFirmwareTatraFirmware _electricalFirmwareTatraFirmware;
 		ElectricalFirmwareTatraOutput _electricalFirmwareTatraOutput;
@@ -217,7 +217,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
         //////////////////////////////////////////////////////////////////////////////////////////////////////////////////
 		public void SetMicrophoneOutputLevel( ModelElement[] microphoneOutputLeveldBV, SpectrumIdentifier spectrumIdentifier )
 		{
-			LF_SetMicrophoneOutputLevel( microphoneOutputLeveldBV, StimulisMode.AssumedReal, spectrumIdentifier );
+			LF_SetMicrophoneOutputLevel( microphoneOutputLeveldBV, StimulisMode.Broadband, spectrumIdentifier );
 		}
         //////////////////////////////////////////////////////////////////////////////////////////////////////////////////
         /// <summary>  
@@ -294,7 +294,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 			VecfunMatrix fastLogMeanVecfun = fastLogMean[0].DoubleValueVecfunMatrix;
 
 			//If mode is window mode, return the broad band fast log mean
-			if ( _stimulus[( int )spectrumIdentifier] == StimulisMode.AssumedReal )
+			if ( _stimulus[( int )spectrumIdentifier] == StimulisMode.Broadband )
 			{
 				uint returnArrayID = 0;
 				returnValue = new double[fastLogMeanVecfun.vecfunArray[( int )spectrumIdentifier].GetLength];
@@ -494,7 +494,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 		public ModelElement[] GetMicrophoneOutputLevelFromDetectorLevel( StimulisMode stimulusMode, double[] detectorLeveldBFS )
 		{
 			ModelElement[] microphoneOutputLevedBv = null;
-			if ( stimulusMode == StimulisMode.AssumedReal )
+			if ( stimulusMode == StimulisMode.Broadband )
 			{
 				microphoneOutputLevedBv = LF_EstimateBroadBandMicrophoneLevel( detectorLeveldBFS );
 			}
@@ -574,7 +574,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 			for ( uint i = 0; i < spectrumCount; i++ )
 			{
 				_status[i] = ElectricalFirmwareTatraStatus.Constructed;
-				_stimulus[i] = StimulisMode.AssumedReal;
+				_stimulus[i] = StimulisMode.Broadband;
 				_toneIndex[i] = null;
 			}
 		}
@@ -617,7 +617,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 	                    // KeyStat mode it is smoothed over one point per tone set by the last
 	                    // microphone level.
 	                    uint sizeSGSmooth = 1;
-	                    if (_stimulus[(int) spectrumIdentifier] == StimulisMode.KeyStat)
+	                    if (_stimulus[(int) spectrumIdentifier] == StimulisMode.Puretone)
 	                    {
 	                        sizeSGSmooth = (uint) _toneIndex[(int) spectrumIdentifier].Length;
 	                    }
@@ -728,7 +728,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 		{
 			// In KeyStat mode the tone index must be allocated first because LF_FindFrequencyIndex
 			// fills it but does not create it. Broadband mode keeps no tone index.
-			if (stimulisMode == StimulisMode.KeyStat)
+			if (stimulisMode == StimulisMode.Puretone)
             {
                 _toneIndex[(uint) spectrumIdentifier] = new uint[microphoneOutputLeveldBV.Length];
             }
@@ -749,7 +749,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 				}
 				else
 				{
-					if ( stimulisMode == StimulisMode.KeyStat )
+					if ( stimulisMode == StimulisMode.Puretone )
 					{
 						_status[( int )spectrumIdentifier] = ElectricalFirmwareTatraStatus.ElectricalInputCalibrating;
 					}
@@ -773,7 +773,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 			bool retValue = true;
 			Vecfun inputFrequencyHz = LF_ConvertModelElementKeyToVecfun(microphoneOutputLeveldBV);
 			// check Frequency
-			if ( StimulisMode == StimulisMode.AssumedReal )
+			if ( StimulisMode == StimulisMode.Broadband )
 			{
 				retValue = _electricalFirmwareTatraInput.CheckFrequencyHz(inputFrequencyHz, StimulisMode);
 				// so need to sort output accordingly
@@ -942,7 +942,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 			var detectorOffsetCenter = new Vecfun( detectorCFF.GetLength ); // 1: Determining the deviation from expected
 			ModelElement[] toneAdaptation = LF_ConvertVecfunToModelElement( detectorCFF, ( uint[] )null, detectorOffsetCenter );
 			// 2: Adding the deviation, might not create precisely the desired detector level but this required iterative processing
-			SetMicrophoneOutputLevel( toneAdaptation, StimulisMode.KeyStat );
+			SetMicrophoneOutputLevel( toneAdaptation, StimulisMode.Puretone );
 			double[] detectorLevelActualKeyStat = GetDetectorLevel( SpectrumIdentifier.Electrical );
 			for ( uint i = 0; i < detectorOffsetCenter.GetLength; i++ )
 			{
@@ -959,7 +959,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 			ModelElement[] toneAdaptationSubset = LF_ConvertVecfunToModelElement( toneFrequency, ( uint[] )null, detectorOffsetTone );
 
 			// II. Adjust the model given the subset band pure tone microphone output level, given which frequencies should be used in keystat mode.
-			SetMicrophoneOutputLevel( toneAdaptationSubset, StimulisMode.KeyStat );
+			SetMicrophoneOutputLevel( toneAdaptationSubset, StimulisMode.Puretone );
 			// This call is made only so the stored model reflects the final level; its result is
 			// not used.
 			detectorLevelActualKeyStat = GetDetectorLevel( SpectrumIdentifier.Electrical );
@@ -1015,7 +1015,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra
 			while ( modelIt++ < 10 && closeFitDiff > 0.01f )
 			{
 				adaptation = LF_ConvertVecfunToModelElement(toneFrequency, ( uint[] )null, detectorOffsetTone);
-				SetMicrophoneOutputLevel(adaptation, StimulisMode.AssumedReal);
+				SetMicrophoneOutputLevel(adaptation, StimulisMode.Broadband);
 				// Calculated
 				detectorCalculatedLeveldBFS = GetDetectorLevel(SpectrumIdentifier.Electrical);
 				detectorAproxLeveldBFS.DoubleSet(detectorCalculatedLeveldBFS, ( uint )detectorCalculatedLeveldBFS.Length, 0, ref retVec5Id);

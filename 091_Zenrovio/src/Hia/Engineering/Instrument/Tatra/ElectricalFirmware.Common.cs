@@ -1,9 +1,7 @@
 using System;
-using Zenrovio.Hia.Engineering.Backend.Data;
-using Zenrovio.Hia.Engineering.Instrument.FrameEng;
-using Zenrovio.Hia.Engineering.Instrument.Memory;
 using Zenrovio.Hia;
 
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {
     public class ElectricalFirmwareTatraCommon
@@ -31,7 +29,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
         public bool CheckFrequencyHz(Vecfun frequencyHz)
         {
             // Without a stimulus mode, the check is done as for FS_TONE.
-            Boolean checkBool = LF_CheckFrequencyHz(frequencyHz, StimulisMode.FS_TONE);
+            Boolean checkBool = LF_CheckFrequencyHz(frequencyHz, StimulisMode.Puretone);
 
             return checkBool;
         }
@@ -74,7 +72,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
         {
             Boolean checkBool = true;
 
-            if (stimulisMode == StimulisMode.FS_TONE)
+            if (stimulisMode == StimulisMode.Puretone)
             {
                 checkBool = _frequencyHz.FloatCompare(frequencyHz);
             }

@@ -6,6 +6,7 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
 
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {
     /// <summary>

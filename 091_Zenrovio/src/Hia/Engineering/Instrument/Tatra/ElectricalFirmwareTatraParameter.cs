@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.Parameters;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Data;
 
 
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {
     /// <summary>

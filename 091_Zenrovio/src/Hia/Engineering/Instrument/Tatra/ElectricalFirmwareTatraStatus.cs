@@ -16,6 +16,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
         SteadyStateGainCalculated,
         FirmwareOutputLevelCalculated,
         ReceiverInputCalculated,
-        TransformerOutputCalculated
+        TransformerOutputCalculated,
+        MicrophoneCalibrated = ElectricalInputCalibrated,
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {
     /// <summary>

@@ -1,10 +1,6 @@
 using log4net;
-using Zenrovio.Hia.Engineering.Firmware.Data.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.Firmware;
-using Zenrovio.Hia.Engineering.Instrument.Tatra.Data;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {

@@ -3,8 +3,6 @@ using System.Reflection;
 
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.Instrument.Audio;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {

@@ -1372,8 +1372,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 				try
 				{
 					// Save orig firmware values
-					MasterClipOffset_HL = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.FittingRam, ParamIdentifier.INT_AID_ELEC_POST_WDRC_PEAK_CLIP_DBFS_ANY_CHANNEL_OFFSET);
-					OCLBypassEnableL   = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.FittingRam, ParamIdentifier.OCL_BYPASS_ENABLE);
+					MasterClipOffset_HL = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.FittingRam, ParamIdentifier.INT_AID_ELEC_POST_WDRC_PEAK_CLIP_DBFS_ANY_CHANNEL_OFFSET, 0);
+					OCLBypassEnableL   = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.FittingRam, ParamIdentifier.OCL_BYPASS_ENABLE, 0);
 
 					for (int i = 0; i < NUMBER_OF_CHANNELS; i++)
 					{
@@ -1384,10 +1384,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 						ChanGainOrgL[i] = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.FittingRam, ParamIdentifier.HIGH_LEVEL_NOISE_LIMITER_LEVEL_DBFS, i);
 					}
 
-					MaxOutputAdjustOrg = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.FittingRam, ParamIdentifier.HIGH_LEVEL_NOISE_LIMITER_OFFSET_DB);
-					if(m_FirmwareDefinition.ParamExists(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP))
+					MaxOutputAdjustOrg = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.FittingRam, ParamIdentifier.HIGH_LEVEL_NOISE_LIMITER_OFFSET_DB, 0);
+					if(m_FirmwareDefinition.ParamExists(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP, 0))
 					{
-						MaxOutputAdjustOrg = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP);
+						MaxOutputAdjustOrg = FirmwareData.ParameterValues.GetParamValue(Firmware.Memory.MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP, 0);
 					}
 
 					// Setup firmware values to enable this calculation
@@ -1407,7 +1407,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 					}
 					
 					FirmwareData.ParameterValues.SetParamValue(MemoryTypeID.FittingRam, ParamIdentifier.HIGH_LEVEL_NOISE_LIMITER_OFFSET_DB, 0, 21.0);
-					if (m_FirmwareDefinition.ParamExists(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP))
+					if (m_FirmwareDefinition.ParamExists(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP, 0))
 					{
 						FirmwareData.ParameterValues.SetParamValue(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP, 0, 10.0);
 					}
@@ -1465,7 +1465,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 					}
 
 					FirmwareData.ParameterValues.SetParamValue(MemoryTypeID.FittingRam, ParamIdentifier.HIGH_LEVEL_NOISE_LIMITER_OFFSET_DB, 0, MaxOutputAdjustOrg);
-					if (m_FirmwareDefinition.ParamExists(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP))
+					if (m_FirmwareDefinition.ParamExists(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP, 0))
 					{
 						FirmwareData.ParameterValues.SetParamValue(MemoryTypeID.INSTRUMENTCONTROL, ParamIdentifier.INT_AID_ELEC_PHONE_SENSOR_GAIN_DSP, 0, MaxOutputAdjustOrg);
 					}

@@ -2,13 +2,7 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System;
 using System.Globalization;
-using Zenrovio.Hia.Engineering.Core.Initialization;
-using Zenrovio.Hia.Engineering.Data.Equipment;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Collections;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Memories.Infusion.PartA;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Memories.Infusion.PartB;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Memories.Infusion.PartC;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra

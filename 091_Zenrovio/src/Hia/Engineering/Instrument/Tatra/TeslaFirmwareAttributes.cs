@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.Parameters;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
 using System;

@@ -1,4 +1,5 @@
 using Zenrovio.Hia.Engineering.Data;
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 {
   public class WolaToolbox

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Model.Common
+namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
 {
   public static class Broadband16To10KHzExtensions
   {

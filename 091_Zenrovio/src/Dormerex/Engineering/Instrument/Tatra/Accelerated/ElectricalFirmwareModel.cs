@@ -1,12 +1,12 @@
 using log4net;
 using OpenCL.Net;
-using Zenrovio.Dormerex.Engineering.Firmware.Specification.New;
-using Zenrovio.Dormerex.Engineering.Instrument.Model.Common;
+using Zenrovio.Hia.Engineering.Instrument.Model.Common;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra.Accelerated
+using Zenrovio.Hia.Engineering.Firmware.Tatra;
+namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {
     /// <summary>
     /// This class is an implementation of the electrical 80 point GCSC (General 
@@ -36,13 +36,13 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra.Accelerated
         private readonly Vecfun _frequencyHz = new Vecfun(N_MAX_FREQ);
         #endregion
 
-        [DllImport(@"Zenrovio.Dormerex.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(@"Zenrovio.Hia.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
         static extern bool IsSSESupported();
 
-        [DllImport(@"Zenrovio.Dormerex.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(@"Zenrovio.Hia.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
         static extern void PrepareGiantMatrix(IntPtr BroadbandOutputMatrix);
 
-        [DllImport(@"Zenrovio.Dormerex.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport(@"Zenrovio.Hia.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
         static extern void CalculateFirmwareOutputBroadband(IntPtr ssgPower,
             IntPtr firmwareInputFFRS, IntPtr firmwareOutput,
             int outputFrequencyOffset, int numOutputFrequencies);
@@ -294,7 +294,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra.Accelerated
                 })
                 .Add<Broadband80Stimulus>("CalcFirmwareOutputBroadband", (input, parameters) =>
                 {
-                    var firmwareOutput = new Broadband80Stimulus(null);
+                    var firmwareOutput = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null);
 
                     int startFrequencyOffset = 0;
                     //run through all frequencies
@@ -890,9 +890,9 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra.Accelerated
             {
                 var clonedOperand = new ModelOperand()
                 {
-                    FirmwareInput = new Broadband80Stimulus(null),
-                    FirmwareInputPower = new Broadband80Stimulus(null),
-                    FirmwareInputPowerFiner = new Broadband80Stimulus(null),
+                    FirmwareInput = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null),
+                    FirmwareInputPower = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null),
+                    FirmwareInputPowerFiner = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null),
 
                     FastLogMean = new Broadband16Stimulus(),
                     FastLogMeanFiner = new Broadband16Stimulus()

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra.Accelerated
+namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {
     using Model.Common;
     using System;
@@ -25,13 +25,13 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tatra.Accelerated
         private static bool _UseSSE;
 
         
-        [DllImport("Zenrovio.Dormerex.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Zenrovio.Hia.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern bool IsSSESupported();
   
-        [DllImport("Zenrovio.Dormerex.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Zenrovio.Hia.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern void PrepareGiantMatrix(System.IntPtr BroadbandOutputMatrix);
 
-        [DllImport("Zenrovio.Dormerex.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Zenrovio.Hia.Engineering.Instrument.Native.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern void CalculateFirmwareOutputBroadband(System.IntPtr ssgPower, 
             System.IntPtr firmwareInputFFRS, System.IntPtr firmwareOutput, int outputFrequencyOffset, int numOutputFrequencies);
 

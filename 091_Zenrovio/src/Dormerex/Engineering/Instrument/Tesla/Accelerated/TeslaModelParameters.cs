@@ -1,14 +1,14 @@
 using System.Linq;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Instrument.Analysis.Signal;
-using Zenrovio.Dormerex.Engineering.Instrument.Model.Common;
-using Zenrovio.Dormerex.Engineering.Instrument.Tatra;
-using Zenrovio.Dormerex.Engineering.Instrument.Tatra.Accelerated;
+using Zenrovio.Hia.Engineering.Firmware;
+using ParameterEnum = Zenrovio.Hia.Engineering.Firmware.ParamIdentifier;
+using Zenrovio.Hia.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Instrument.Model.Common;
+using Zenrovio.Hia.Engineering.Instrument.Tatra;
+using Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Tesla.Accelerated
+namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
 {
   /// <summary>
   /// Tracks firmware parameters per memory and channel plus model-data curves for one device;
@@ -418,8 +418,8 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Tesla.Accelerated
       // When this is true then the digital ganged volume control mechanism needs 
       //  to be used. 
       StreamingVolumeControlPositionParameterExists =
-        paramValues.FirmwareData.ParamExists(MemoryTypeID.BASE, ParameterEnum.AC_VC_Streaming_Min_Position_Val_All) ||
-        paramValues.FirmwareData.ParamExists(MemoryTypeID.BASE, ParameterEnum.AC_VC_Streaming_Max_Position_Val_All);
+        paramValues.FirmwareData.ParamExists(MemoryTypeID.BASE, ParameterEnum.AC_VC_Streaming_Min_Position_Val_All, 0) ||
+        paramValues.FirmwareData.ParamExists(MemoryTypeID.BASE, ParameterEnum.AC_VC_Streaming_Max_Position_Val_All, 0);
 
       //
       // Register parameters that use firmware data

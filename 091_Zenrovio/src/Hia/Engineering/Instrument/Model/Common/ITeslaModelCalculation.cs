@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Engineering.Model;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
 {

@@ -302,7 +302,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// </summary>
         public static Broadband80Stimulus Min(Broadband80Stimulus a, Broadband80Stimulus b)
         {
-            var result = new Broadband80Stimulus(null);
+            var result = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null);
             var dataa = a.Data;
             var datab = b.Data;
             for (var index = 0; index < broadband80EnumCount; index++)
@@ -321,7 +321,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband80Stimulus Min(float a, Broadband80Stimulus b)
         {
-            var result = new Broadband80Stimulus(null);
+            var result = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null);
             var datab = b.Data;
             for (var index = 0; index < broadband80EnumCount; index++)
             {
@@ -339,7 +339,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband80Stimulus Min(Broadband80Stimulus a, float b)
         {
-            var result = new Broadband80Stimulus(null);
+            var result = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null);
             var dataa = a.Data;
             for (var index = 0; index < broadband80EnumCount; index++)
             {
@@ -357,7 +357,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband80Stimulus Pow(float value, Broadband80Stimulus exponents)
         {
-            var result = new Broadband80Stimulus(null);
+            var result = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null);
             var values = result.Data;
             var exps = exponents.Data;
             for (var index = 0; index < broadband80EnumCount; index++)
@@ -375,7 +375,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband80Stimulus Log10(Broadband80Stimulus value)
         {
-            var result = new Broadband80Stimulus(null);
+            var result = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null);
             var resultValues = result.Data;
             var values = value.Data;
             for (var index = 0; index < broadband80EnumCount; index++)
@@ -449,7 +449,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband80Stimulus Abs(Broadband80Stimulus values)
         {
-            var result = new Broadband80Stimulus(null);
+            var result = new Broadband80Stimulus((System.Collections.Generic.IEnumerable<Broadband80>)null);
             var resultValues = result.Data;
             var valvesValues = values.Data;
             for (var index = 0; index < broadband80EnumCount; index++)
@@ -469,7 +469,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband100Stimulus Min(Broadband100Stimulus a, Broadband100Stimulus b)
         {
-            var result = new Broadband100Stimulus(null);
+            var result = new Broadband100Stimulus((System.Collections.Generic.IEnumerable<Broadband100>)null);
             var dataa = a.Data;
             var datab = b.Data;
             for (var index = 0; index < broadband100EnumCount; index++)
@@ -488,7 +488,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband100Stimulus Min(float a, Broadband100Stimulus b)
         {
-            var result = new Broadband100Stimulus(null);
+            var result = new Broadband100Stimulus((System.Collections.Generic.IEnumerable<Broadband100>)null);
             var datab = b.Data;
             for (var index = 0; index < broadband100EnumCount; index++)
             {
@@ -506,7 +506,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband100Stimulus Min(Broadband100Stimulus a, float b)
         {
-            var result = new Broadband100Stimulus(null);
+            var result = new Broadband100Stimulus((System.Collections.Generic.IEnumerable<Broadband100>)null);
             var dataa = a.Data;
             for (var index = 0; index < broadband100EnumCount; index++)
             {
@@ -524,7 +524,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband100Stimulus Pow(float value, Broadband100Stimulus exponents)
         {
-            var result = new Broadband100Stimulus(null);
+            var result = new Broadband100Stimulus((System.Collections.Generic.IEnumerable<Broadband100>)null);
             var values = result.Data;
             var exps = exponents.Data;
             for (var index = 0; index < broadband100EnumCount; index++)
@@ -542,7 +542,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband100Stimulus Log10(Broadband100Stimulus value)
         {
-            var result = new Broadband100Stimulus(null);
+            var result = new Broadband100Stimulus((System.Collections.Generic.IEnumerable<Broadband100>)null);
             var resultValues = result.Data;
             var values = value.Data;
             for (var index = 0; index < broadband100EnumCount; index++)
@@ -614,7 +614,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <returns></returns>
         public static Broadband100Stimulus Abs(Broadband100Stimulus values)
         {
-            var result = new Broadband100Stimulus(null);
+            var result = new Broadband100Stimulus((System.Collections.Generic.IEnumerable<Broadband100>)null);
             var resultValues = result.Data;
             var valvesValues = values.Data;
             for (var index = 0; index < broadband100EnumCount; index++)

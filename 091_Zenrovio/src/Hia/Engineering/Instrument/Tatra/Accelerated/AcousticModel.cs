@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
-using Zenrovio.Hia.Engineering.Instrument.Exceptions;
 using Zenrovio.Hia.Engineering.Instrument.Model.Common;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using PuretoneStimulus = Zenrovio.Hia.Engineering.Instrument.Model.Common.PuretoneStimulus;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Constants = Zenrovio.Hia.Engineering.Instrument.Model.Acoustic.ReceiverConstants;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {
+    using IModelCalculation = Zenrovio.Hia.Engineering.Instrument.Model.Common.IModelCalculation;
+
     public class AcousticModel : IModelCalculation, IModelCalculationInternal<TatraModelParameters>, IModelCalculationInternal
     {
         /// <summary>

@@ -9,6 +9,8 @@ using Math = System.Math;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {
+    using IModelCalculation = Zenrovio.Hia.Engineering.Instrument.Model.Common.IModelCalculation;
+
     /// <summary>
     /// Accelerated Tatra Acoustic Model Version 2.
     /// </summary>

@@ -8,6 +8,8 @@ using System.Linq;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {
+    using IModelCalculation = Zenrovio.Hia.Engineering.Instrument.Model.Common.IModelCalculation;
+
     /// <summary>
     /// A direct corelation to the TatraAcoustic model within HIA teams.
     /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zenrovio.Hia.Engineering.Instrument.Model.Common;
-using Zenrovio.Hia.Engineering.Instrument.Services.Common;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {

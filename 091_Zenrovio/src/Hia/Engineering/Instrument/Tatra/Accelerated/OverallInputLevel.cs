@@ -8,6 +8,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
     {
         Soft = 50,
         Medium = 65,
-        Loud = 80
+        Loud = 80,
+        _50dB_SPL = Soft,
+        _65dB_SPL = Medium,
+        _80dB_SPL = Loud,
     }
 }

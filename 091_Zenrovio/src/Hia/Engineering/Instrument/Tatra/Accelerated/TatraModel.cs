@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Instrument.Model.Common;
 using Zenrovio.Hia.Engineering.Firmware;
 using System.Text.RegularExpressions;
@@ -15,6 +14,8 @@ using log4net;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {
+   using IModelCalculation = Zenrovio.Hia.Engineering.Instrument.Model.Common.IModelCalculation;
+
    public class TatraModel : ModelBase, IDisposable
    {
       #region ModelCalculation interface
@@ -568,6 +569,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
             case StimulisMode.Puretone:
                throw new NotSupportedException("MicrophoneOutputAndReceiverInput does not support puretone");
          }
+      }
+
+      public override SortedList<int, double>[] CalculateResponses(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, SortedList<int, double>[] inputCurves)
+      {
+         // Each curve is converted to points and goes through the point overload below.
+         return CalculateResponses(calculationType, stimulusMode, memoryIndex, inputCurves.Select(curve => curve.ToModelElementArray()).ToArray()).Select(curve => curve.ToSortedList()).ToArray();
       }
 
       public override ModelElement[][] CalculateResponses(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, ModelElement[][] points)

@@ -4,8 +4,6 @@ using Zenrovio.Hia.Engineering.Data;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.Specification.Parameters;
-using Zenrovio.Hia.Engineering.Instrument.Fitting.Prescriptive.Tatra;
 using Zenrovio.Hia.Engineering.Instrument.Model.Common;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
@@ -84,7 +82,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 
             if (paramValues.FirmwareData.ParamExists(MemoryTypeID.ProCoreEQ, ParamIdentifier.MicInputResponseCalibration, 0))
             {
-                RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.MicInputResponseCalibration, MemoryTypeID.ProCoreEQ, updateConfiguration: true);
+                RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.MicInputResponseCalibration, MemoryTypeID.ProCoreEQ, shouldExist: true);
                 _microphoneResponseCalibrationActual = Get<Broadband16Stimulus>(ParamIdentifier.MicInputResponseCalibration, MemoryTypeID.ProCoreEQ);
             }
             else
@@ -96,7 +94,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 
             if (paramValues.FirmwareData.ParamExists(MemoryTypeID.Telecoil, ParamIdentifier.OutputCalibration, 0))
             {
-                RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OutputCalibration, MemoryTypeID.Telecoil, updateConfiguration: true);
+                RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OutputCalibration, MemoryTypeID.Telecoil, shouldExist: true);
                 _outputCalibrationActual = Get<Broadband16Stimulus>(ParamIdentifier.OutputCalibration, MemoryTypeID.Telecoil);
             }
             else
@@ -105,12 +103,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
             }
 
             //Fetch these values
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.ShapingGainFilterDriven, MemoryTypeID.ModelData, updateConfiguration: false);
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.SliderGainRespShapGain, allMemories, updateConfiguration: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.ShapingGainFilterDriven, MemoryTypeID.ModelData, shouldExist: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.SliderGainRespShapGain, allMemories, shouldExist: false);
 
             if (paramValues.FirmwareData.ParamExists(MemoryTypeID.Telecoil, ParamIdentifier.ManualGainRespShapGain, 0))
             {
-                CreateParameterSetting<Broadband16Stimulus>(paramValues, ParamIdentifier.ManualGainRespShapGain, MemoryTypeID.Telecoil, updateConfiguration: true);
+                CreateParameterSetting<Broadband16Stimulus>(paramValues, ParamIdentifier.ManualGainRespShapGain, MemoryTypeID.Telecoil, shouldExist: true);
                 _manualShaping = Get<Broadband16Stimulus>(ParamIdentifier.ManualGainRespShapGain, MemoryTypeID.Telecoil);
             }
             else
@@ -118,10 +116,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 _manualShaping = Broadband16Stimulus.Default;
             }
 
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.ThresholdOfExpansion, allMemories, updateConfiguration: false);
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.ThresholdOfCompression, allMemories, updateConfiguration: false);
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.MPOShapingGain, allMemories, updateConfiguration: false);
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OPSShapingGain, allMemories, updateConfiguration: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.ThresholdOfExpansion, allMemories, shouldExist: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.ThresholdOfCompression, allMemories, shouldExist: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.MPOShapingGain, allMemories, shouldExist: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OPSShapingGain, allMemories, shouldExist: false);
 
             // Slope settings are stored after the transform 1/clamp(x) - 1, not as raw ratios. For
             // expansion, x = 0.5 gives 1/0.5 - 1 = 1. A ratio below 0.00775 is treated as 0.00775,
@@ -131,27 +129,27 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
             // gives 0, 2 gives -0.5 and 10 gives -0.9, so compression slopes lie in [-0.9, 0].
             RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.SlopeOfCompression, allMemories, Constants.SlopeOfCompressionDefault, x => 1.0f / x.Clamp(1f, 10f) - 1, false);
 
-            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.EnableDualVolumeControlTable, MemoryTypeID.ModelData, updateConfiguration: false);
-            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.SelectedParameterSet, allMemories, updateConfiguration: false);
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OPSControlThreshold, allMemories, updateConfiguration: false);
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OPSControlThresholdOffset, MemoryTypeID.ModelData, updateConfiguration: false);
-            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.DynamicRespShapingGain, MemoryTypeID.ModelData, updateConfiguration: false);
+            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.EnableDualVolumeControlTable, MemoryTypeID.ModelData, shouldExist: false);
+            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.SelectedParameterSet, allMemories, shouldExist: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OPSControlThreshold, allMemories, shouldExist: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.OPSControlThresholdOffset, MemoryTypeID.ModelData, shouldExist: false);
+            RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.DynamicRespShapingGain, MemoryTypeID.ModelData, shouldExist: false);
 
             //Some instrument don't have these settings
             if (paramValues.FirmwareData.ParamExists(MemoryTypeID.Sounds, ParamIdentifier.StaticDirectionality_AlgSelect_Case, 0))
             {
-                RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.StaticDirectionality_AlgSelect_Case, allMemories, updateConfiguration: true);
+                RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.StaticDirectionality_AlgSelect_Case, allMemories, shouldExist: true);
             }
             else if (paramValues.FirmwareData.ParamExists(MemoryTypeID.Sounds, ParamIdentifier.StaticDirectionalityEnable, 0))
             {
-                RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.StaticDirectionalityEnable, allMemories, updateConfiguration: true);
+                RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.StaticDirectionalityEnable, allMemories, shouldExist: true);
             }
 
             if (paramValues.FirmwareData.ParamExists(MemoryTypeID.ProCoreEQ, ParamIdentifier.FixedGainDynamicShapingGain, 0))
             {
                 // These 16 values, one per band, are the default passed to the registration of
                 // this setting.
-                RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.FixedGainDynamicShapingGain, MemoryTypeID.ProCoreEQ, new[] {46, 44.96f, 43.72f, 43.36f, 42.08f, 35.78f, 42.59f, 41.14f, 36.28f, 35.86f, 37.37f, 40.04f, 34.75f, 30.98f, 32.54f, 31.65f}, updateConfiguration: true);
+                RegisterForSettingChanges<Broadband16Stimulus>(paramValues, ParamIdentifier.FixedGainDynamicShapingGain, MemoryTypeID.ProCoreEQ, new[] {46, 44.96f, 43.72f, 43.36f, 42.08f, 35.78f, 42.59f, 41.14f, 36.28f, 35.86f, 37.37f, 40.04f, 34.75f, 30.98f, 32.54f, 31.65f}, shouldExist: true);
                 _directionalFullOnGain = Get<Broadband16Stimulus>(ParamIdentifier.FixedGainDynamicShapingGain, MemoryTypeID.ProCoreEQ);
             }
             else
@@ -159,8 +157,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 _directionalFullOnGain = Broadband16Stimulus.Default;
             }
 
-            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.LowFrequencyReductionEnable, allMemories, updateConfiguration: false);
-            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.FreqDependentLowFreqReduction, allMemories, updateConfiguration: false);
+            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.LowFrequencyReductionEnable, allMemories, shouldExist: false);
+            RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.FreqDependentLowFreqReduction, allMemories, shouldExist: false);
 
             // These are defaults for the four roll-off channels. When the firmware has
             // Amount_LFR_Full, the handlers below overwrite entries 0 to 3 as values change.
@@ -290,7 +288,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
             {
                 // The enable flag is both registered as a setting and subscribed directly. The
                 // direct subscription is what marks the finer response dirty when it changes.
-                RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.Enable_FinerRespShapingFilters, MemoryTypeID.ModelData, updateConfiguration: true);
+                RegisterForSettingChanges<PuretoneStimulus>(paramValues, ParamIdentifier.Enable_FinerRespShapingFilters, MemoryTypeID.ModelData, shouldExist: true);
 
                 paramValues.SubscribeToValueChanged(
                     MemoryTypeID.ModelData,

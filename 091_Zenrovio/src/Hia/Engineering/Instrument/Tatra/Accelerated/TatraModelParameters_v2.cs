@@ -4,13 +4,11 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
     using System.Linq;
 
     using Audiology;
-    using Common;
     using Firmware;
     using Firmware.Memory;
     using Firmware.Specification;
 
     using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-    using Zenrovio.Hia.Engineering.Instrument.Lambert2L;
     using Zenrovio.Hia.Engineering.Instrument.Model.Common;
 
     /// <summary>

@@ -2,6 +2,8 @@ using Zenrovio.Hia.Engineering.Instrument.Model.Common;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 {
+    using IModelCalculation = Zenrovio.Hia.Engineering.Instrument.Model.Common.IModelCalculation;
+
     /// <summary>
     /// Tatra Model v3. 
     /// </summary>

@@ -7,6 +7,7 @@ using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
 {
+    using Complex = System.Numerics.Complex;
     /// <summary>
     /// Two fixed pipelines, broadband and puretone, built once in the constructor; stages also
     /// write intermediate results to LastTeslaResults for inspection.

@@ -2,17 +2,17 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Numerics;
-using Zenrovio.Hia.Engineering.Instrument.Model;
 using Zenrovio.Hia.Engineering.Instrument.Model.Common;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
 {
+    using Complex = System.Numerics.Complex;
     /// <summary>
     /// The arrays here are readonly references but their elements can still be written, and the two
     /// correction factors are plain writable statics, so a change made anywhere affects every
     /// caller in the process.
     /// </summary>
-    public static class TeslaConstants
+    public static partial class TeslaConstants
     {
         #region Constants
 
@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
         /// is the output level at 1100 Hz that model predictions are scaled against.
         /// </summary>
         public static readonly float CalibrationOutputAt1100Hz = (float)ElectroAcousticTransformations.DecibelsMagnitudeFromAmplitude(4424.9f); // dBSPLo
-        public static readonly PuretoneTo10KHzStimulus CalibrationInput = new PuretoneTo10KHzStimulus(20);
+        public static readonly PuretoneTo10KHzStimulus CalibrationInput = new PuretoneTo10KHzStimulus((PuretoneTo10KHz)20);
         /// <summary>
         /// The mic level in dB at which the dBV measurement was taken; it must match the stimulus
         /// level used during the measurement.

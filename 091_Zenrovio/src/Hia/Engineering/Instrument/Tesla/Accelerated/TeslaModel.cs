@@ -438,6 +438,13 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
             }
         }
         /// <summary>
+        /// Each curve is converted to points and goes through the point overload above.
+        /// </summary>
+        public override SortedList<int, double>[] CalculateResponses(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, SortedList<int, double>[] inputCurves)
+        {
+            return CalculateResponses(calculationType, stimulusMode, memoryIndex, inputCurves.Select(curve => curve.ToModelElementArray()).ToArray()).Select(curve => curve.ToSortedList()).ToArray();
+        }
+        /// <summary>
         /// Each curve goes through CalculateResponse, which logs the static curves again for every
         /// curve.
         /// </summary>
@@ -647,7 +654,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
                             // The operand is cloned when it supports ICloneable so that later runs
                             // against the cached entry start from the stage state captured here,
                             // not one altered by a subsequent computation.
-                            preCalc = (preCalc is ICloneable) ? (preCalc as ICloneable).Clone() : preCalc;
+                            preCalc = (preCalc is ICloneable) ? (ITeslaModelOperand)(preCalc as ICloneable).Clone() : preCalc;
                             cacheValue = new InputCurveCacheValue()
                                 {
                                     Input = broadbandInput,
