@@ -66,7 +66,32 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         EnterBLEPairingMode,
         ReInitializeDSP,
         ReceiverCommand,
-        GetReceiverTypeID
+        GetReceiverTypeID,
+        // Commands of the Roxo protocols (185) with no member of the same meaning above.
+        AbortBurnInVerify = 18500,
+        AllDLPLActive = 18501,
+        BlockCopy = 18502,
+        BurstToneSequence = 18503,
+        BuzzerControl = 18504,
+        CautiousWrite = 18505,
+        DO_FBC = 18506,
+        GetFBCStatus = 18507,
+        GetFLMInputs = 18508,
+        READ_ENABLE_OUTPUT = 18509,
+        REMClearSignal = 18510,
+        REMGetTargetLevels = 18511,
+        REMMeasureResponse = 18512,
+        REMSaveEarCanal = 18513,
+        REMSaveVolumeControl = 18514,
+        REMSetInputSignal = 18515,
+        REMUpdateMeasurements = 18516,
+        ReadBurnedPrograms = 18517,
+        ResetDataLogCount = 18518,
+        RestorePrograms = 18519,
+        RestoreToneVolume = 18520,
+        SAVE_BTS_BOOT_IMAGE = 18521,
+        SaveToneVolume = 18522,
+        ToggleSinePulsed = 18523
     }
 
 

@@ -1,16 +1,15 @@
 using System;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications;
-using Zenrovio.Dormerex.Engineering.FirmwareEnums;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Specification;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.IO;
-using Zenrovio.Dormerex.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.FirmwareCommunications;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Specification;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.IO;
+using Zenrovio.Hia.HardwareProgrammer;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
     #region FirstBoot
 
@@ -318,7 +317,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         {
             // The protocol writes the reply straight into the base-class buffer m_data, with no
             // decoding here.
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_BROADBAND_POWER, ref m_data); 
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetBroadbandInputLevel, ref m_data); 
         }
     }
     #endregion Broadband Power
@@ -343,7 +342,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
             Byte[] receiveData = new Byte[32];
             // The out parameter replaces the 32-byte buffer made above, so the length actually
             // read comes from the protocol reply, not from that buffer.
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_CHANNEL_INPUT_LEVELS, out receiveData); 
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetChannelLevels, out receiveData); 
             try
             {
                 // Channel i comes from bytes 2i and 2i+1 of the reply. A reply shorter than
@@ -405,7 +404,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         {
             // This uses the receiver level command, not a gain-specific one. The reply fills
             // m_data unchanged.
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_RECEVR_LEVEL, ref m_data);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetEnvironmentalAdaptGains, ref m_data);
         }
     }
 
@@ -427,7 +426,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         }
         public override void Refresh()
         {
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_DIRECTIONAL_MODE, ref m_data);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetDynamicDirectionalMode, ref m_data);
         }
     }
 
@@ -449,7 +448,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         }
         public override void Refresh()
         {
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_EXPANSION_FLAGS, ref m_data);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetExpansionFlags, ref m_data);
         }
     }
 
@@ -471,7 +470,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         }
         public override void Refresh()
         {
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_ENV_FLAGS, ref m_data);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetEnvironmentalDetectFlags, ref m_data);
         }
     }
 
@@ -493,7 +492,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         }
         public override void Refresh()
         {
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_ENV_FLAGS, ref m_data);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetEnvironmentalDetectFlags, ref m_data);
         }
     }
 
@@ -515,7 +514,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         }
         public override void Refresh()
         {
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_CHANNEL_OUTPUT_LEVELS, ref m_data);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetOutputLevels, ref m_data);
         }
     }
 
@@ -538,7 +537,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         public override void Refresh()
         {
             Byte[] receiveData = new Byte[32];
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_DSP_BAND_LEVELS, out receiveData);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetInputSpectrum, out receiveData);
             try
             {
                 for (int index = 0; index < MaxNumberOfDSPBands; index++)
@@ -586,7 +585,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         }
         public override void Refresh()
         {
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.FB_CMD_STATIC_GAINS, ref m_data);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetGainVector, ref m_data);
         }
     }
 

@@ -1,10 +1,10 @@
 using System;
 using System.Globalization;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.HardwareProgrammer;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
     /// <summary>
     /// Holds one bank/address/data write and packs it into the four-byte form the device takes.
@@ -312,7 +312,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
         {
             // Sized to 53, so the result holds slots 0 to 52.
             var result = new double[53];
-            SendCommand(PecsFirmwareCommand.SSI_MEAS_REALTIME_DATA, ref result);
+            SendCommand(PecsFirmwareCommand.GetRealTimeData, ref result);
             return result;
         }
 

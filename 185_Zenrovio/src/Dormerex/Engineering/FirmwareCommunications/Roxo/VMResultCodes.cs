@@ -1,11 +1,9 @@
 using System.IO.Ports;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
-using Zenrovio.Dormerex.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Dormerex.Engineering.FirmwareEnums;
+using Zenrovio.Hia.Engineering.Firmware.Data;
 
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
     /// <summary>
     /// Values are fixed codes with gaps, so unlisted codes can come back; match them exactly and

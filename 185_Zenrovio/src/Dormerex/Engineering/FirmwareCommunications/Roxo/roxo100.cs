@@ -1,3 +1,3 @@
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
 }

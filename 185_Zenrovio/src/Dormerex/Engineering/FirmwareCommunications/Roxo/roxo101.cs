@@ -1,10 +1,8 @@
 using System;
 using System.IO.Ports;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Exceptions;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Roxo
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
     /// <summary>
     /// These are the expected responses when a command to decrypt an EEPROM has been sent.

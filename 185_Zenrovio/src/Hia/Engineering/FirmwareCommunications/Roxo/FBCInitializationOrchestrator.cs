@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     {
         #region Local variables
         private static readonly log4net.ILog m_log = log4net.LogManager.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
-        private const FWDefVersion MinimumFittingBreakingVersion = FWDefVersion.FWDEFVERSION_12010600;
+        private const FWDefVersion MinimumFittingBreakingVersion = FWDefVersion.FWDefVersionOrela_1_6_0;
         /// <summary>
         /// Number of times to retry the FBC Initialization if the calculations are not valid
         /// </summary>

@@ -4,7 +4,6 @@ using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.VerifyModules;
 using Zenrovio.Hia.HardwareProgrammer;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,7 @@ using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
-    public class Roxo100FirmwareProtocol : FirmwareProtocolBase, IFirmwareProtocol, IRemoteableFirmwareProtocol, IPecsFirmwareProtocol, IFirmwareCommands, IFirmwareMeasurements
+    public partial class Roxo100FirmwareProtocol : FirmwareProtocolBase, IFirmwareProtocol, IRemoteableFirmwareProtocol, IPecsFirmwareProtocol, IFirmwareCommands, IFirmwareMeasurements
     {
         #region Fields
 
@@ -1065,48 +1064,48 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (InstrumentHandle != null)
             {
-                if (CommandType == PecsFirmwareCommand.ReadRealTimeMeasurement)
+                if (CommandType == PecsFirmwareCommand.GetRealTimeData)
                 {
                     ReadRealTimeData(ref result);
                     return;
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadChannelLevels)
+                else if (CommandType == PecsFirmwareCommand.GetChannelLevels)
                 {
                     ReadRealTimeChannelLevels(ref result);
                     return;
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadChannelGain)
+                else if (CommandType == PecsFirmwareCommand.GetGainVector)
                 {
                     ReadRealTimeChannelGain(ref result);
                     return;
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadOutputLevels)
+                else if (CommandType == PecsFirmwareCommand.GetOutputLevels)
                 {
                     ReadRealTimeOutputLevels(ref result);
                     return;
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadExpansionActive)
+                else if (CommandType == PecsFirmwareCommand.GetExpansionFlags)
                 {
                     ReadRealTimeExpansionActive(ref result);
                     return;
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadEnvironmentDetectFlags)
+                else if (CommandType == PecsFirmwareCommand.GetEnvironmentalDetectFlags)
                 {
                     ReadRealTimeEnvironmentalDetectFlags(ref result);
                     return;
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadEnvironmentAdaptGains)
+                else if (CommandType == PecsFirmwareCommand.GetEnvironmentalAdaptGains)
                 {
                     ReadRealTimeEnvironmentalAdaptGains(ref result);
                     return;
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadDynamicDirectionalMode)
+                else if (CommandType == PecsFirmwareCommand.GetDynamicDirectionalMode)
                 {
                     // Unlike the other branches this one has no return, but no code follows, so
                     // the effect is the same.
                     ReadRealTimeDynamicDirectionalMode(ref result);
                 }
-                else if (CommandType == PecsFirmwareCommand.ReadBroadbandInputPower)
+                else if (CommandType == PecsFirmwareCommand.GetBroadbandInputLevel)
                 {
                     ReadRealTimeBroadbandInputPower(ref result);
                     return;
@@ -1444,37 +1443,37 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (CommandType)
             {
-                case PecsFirmwareCommand.Reboot: returnValue = 3; break;
+                case PecsFirmwareCommand.ResetDSP: returnValue = 3; break;
                 case PecsFirmwareCommand.VerifyEEPROM: returnValue = 4; break;
                 case PecsFirmwareCommand.CallSubProgram: returnValue = 8; break;
-                case PecsFirmwareCommand.RefreshMemory: returnValue = 15; break;
+                case PecsFirmwareCommand.RefreshActive: returnValue = 15; break;
                 // All presets and refresh share command 15; the DSP vector selects which one.
-                case PecsFirmwareCommand.Preset1: returnValue = 15; break;
-                case PecsFirmwareCommand.Preset2: returnValue = 15; break;
-                case PecsFirmwareCommand.Preset3: returnValue = 15; break;
-                case PecsFirmwareCommand.Preset4: returnValue = 15; break;
-                case PecsFirmwareCommand.ReadChannelLevels: returnValue = 11; break;
-                case PecsFirmwareCommand.CaptureSpectrum: returnValue = 19; break;
-                case PecsFirmwareCommand.ReadChannelGain: returnValue = 0; break;
-                case PecsFirmwareCommand.ToggleUserInterface: returnValue = 14; break;
-                case PecsFirmwareCommand.ToggleSine: returnValue = 16; break;
-                case PecsFirmwareCommand.PulseTones: returnValue = 18; break;
-                case PecsFirmwareCommand.ToggleNoise: returnValue = 17; break;
-                case PecsFirmwareCommand.GetVolume: returnValue = 12; break;
-                case PecsFirmwareCommand.SetVolume: returnValue = 13; break;
+                case PecsFirmwareCommand.ActivatePreset1: returnValue = 15; break;
+                case PecsFirmwareCommand.ActivatePreset2: returnValue = 15; break;
+                case PecsFirmwareCommand.ActivatePreset3: returnValue = 15; break;
+                case PecsFirmwareCommand.ActivatePreset4: returnValue = 15; break;
+                case PecsFirmwareCommand.GetChannelLevels: returnValue = 11; break;
+                case PecsFirmwareCommand.GetInputSpectrum: returnValue = 19; break;
+                case PecsFirmwareCommand.GetGainVector: returnValue = 0; break;
+                case PecsFirmwareCommand.ToggleUIEnable: returnValue = 14; break;
+                case PecsFirmwareCommand.ToggleSineGen: returnValue = 16; break;
+                case PecsFirmwareCommand.PulsedSineGen: returnValue = 18; break;
+                case PecsFirmwareCommand.ToggleNoiseGen: returnValue = 17; break;
+                case PecsFirmwareCommand.GetVCGain: returnValue = 12; break;
+                case PecsFirmwareCommand.SetVCGain: returnValue = 13; break;
                 case PecsFirmwareCommand.AllDLPLActive: returnValue = 0; break;
-                case PecsFirmwareCommand.ToggleRealTimeData: returnValue = 22; break;
-                case PecsFirmwareCommand.ToggleRealTimeDataInverse: returnValue = 23; break;
+                case PecsFirmwareCommand.StartRealTimeDataStreaming: returnValue = 22; break;
+                case PecsFirmwareCommand.StopRealTimeDataStreaming: returnValue = 23; break;
                 case PecsFirmwareCommand.ToggleOutput: returnValue = 9; break;
-                case PecsFirmwareCommand.ToggleOutputInverse: returnValue = 9; break;
-                case PecsFirmwareCommand.DSPDisable: returnValue = 7; break;
-                case PecsFirmwareCommand.DSPEnable: returnValue = 7; break;
+                case PecsFirmwareCommand.EnableOutput: returnValue = 9; break;
+                case PecsFirmwareCommand.StopDSP: returnValue = 7; break;
+                case PecsFirmwareCommand.StartDSP: returnValue = 7; break;
                 case PecsFirmwareCommand.ToggleSinePulsed: returnValue = 33; break;
                 case PecsFirmwareCommand.CautiousWrite: returnValue = 21; break;
-                case PecsFirmwareCommand.DataLogStart: returnValue = 25; break;
+                case PecsFirmwareCommand.EnableDataLog: returnValue = 25; break;
                 // Start and stop share command 25. Stop has no vector entry, so it sends 0.
-                case PecsFirmwareCommand.DataLogStop: returnValue = 25; break;
-                case PecsFirmwareCommand.DataLogReset: returnValue = 26; break;
+                case PecsFirmwareCommand.DisableDataLog: returnValue = 25; break;
+                case PecsFirmwareCommand.ResetDataLog: returnValue = 26; break;
                 case PecsFirmwareCommand.AbortBurnInVerify: returnValue = 34; break;
                 case PecsFirmwareCommand.GetFBCStatus: returnValue = 28; break;
                 case PecsFirmwareCommand.ResetDataLogCount: returnValue = 29; break;
@@ -1494,10 +1493,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (CommandType)
             {
-                case PecsFirmwareCommand.CaptureSpectrum: returnValue = 32; break;
-                case PecsFirmwareCommand.ReadChannelGain: returnValue = 32; break;
-                case PecsFirmwareCommand.GetVolume: returnValue = 2; break;
-                case PecsFirmwareCommand.ReadChannelLevels: returnValue = 16; break;
+                case PecsFirmwareCommand.GetInputSpectrum: returnValue = 32; break;
+                case PecsFirmwareCommand.GetGainVector: returnValue = 32; break;
+                case PecsFirmwareCommand.GetVCGain: returnValue = 2; break;
+                case PecsFirmwareCommand.GetChannelLevels: returnValue = 16; break;
             }
 
             return returnValue;
@@ -1515,16 +1514,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             switch (CommandType)
             {
                 // Refresh uses vector 0xFF, and the four presets use vectors 0-3.
-                case PecsFirmwareCommand.RefreshMemory: returnValue = 0XFF; break;
-                case PecsFirmwareCommand.Preset1: returnValue = 0; break;
-                case PecsFirmwareCommand.Preset2: returnValue = 1; break;
-                case PecsFirmwareCommand.Preset3: returnValue = 2; break;
-                case PecsFirmwareCommand.Preset4: returnValue = 3; break;
+                case PecsFirmwareCommand.RefreshActive: returnValue = 0XFF; break;
+                case PecsFirmwareCommand.ActivatePreset1: returnValue = 0; break;
+                case PecsFirmwareCommand.ActivatePreset2: returnValue = 1; break;
+                case PecsFirmwareCommand.ActivatePreset3: returnValue = 2; break;
+                case PecsFirmwareCommand.ActivatePreset4: returnValue = 3; break;
                 case PecsFirmwareCommand.ToggleOutput: returnValue = 0; break;
-                case PecsFirmwareCommand.ToggleOutputInverse: returnValue = 1; break;
-                case PecsFirmwareCommand.DSPDisable: returnValue = 0; break;
-                case PecsFirmwareCommand.DSPEnable: returnValue = 1; break;
-                case PecsFirmwareCommand.DataLogStart: returnValue = 1; break;
+                case PecsFirmwareCommand.EnableOutput: returnValue = 1; break;
+                case PecsFirmwareCommand.StopDSP: returnValue = 0; break;
+                case PecsFirmwareCommand.StartDSP: returnValue = 1; break;
+                case PecsFirmwareCommand.EnableDataLog: returnValue = 1; break;
                 case PecsFirmwareCommand.AbortBurnInVerify: returnValue = 0; break;
             }
 
@@ -1985,7 +1984,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                 ValidCommands.Add(FirmwareCommand.RebootInstrument);
                 ValidCommands.Add(FirmwareCommand.InitializeFeedbackCanceller);
-                ValidPECSCommands.Add(PecsFirmwareCommand.Reboot);
+                ValidPECSCommands.Add(PecsFirmwareCommand.ResetDSP);
                 ValidStatusFlags.Add(FirmwareStatusFlag.ReadyState);
 
                 if ((m_CapabilityFlags & 0x00000200) != 0)
@@ -1994,10 +1993,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     ValidCommands.Add(FirmwareCommand.RefreshActive);
                     ValidCommands.Add(FirmwareCommand.ActivatePreset);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.RefreshMemory);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.Preset1);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.Preset2);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.Preset3);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.RefreshActive);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.ActivatePreset1);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.ActivatePreset2);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.ActivatePreset3);
                 }
 
                 if ((m_CapabilityFlags & 0x00000400) != 0)
@@ -2007,7 +2006,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     ValidCommands.Add(FirmwareCommand.StartSine);
                     ValidCommands.Add(FirmwareCommand.StopSine);
                     ValidStatusFlags.Add(FirmwareStatusFlag.IsSineActive);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleSine);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleSineGen);
                 }
 
                 if ((m_CapabilityFlags & 0x00000800) != 0)
@@ -2016,7 +2015,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     ValidCommands.Add(FirmwareCommand.ToggleNoise);
                     ValidStatusFlags.Add(FirmwareStatusFlag.IsNoiseActive);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleNoise);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleNoiseGen);
                 }
 
                 if ((m_CapabilityFlags & 0x00000080) != 0)
@@ -2024,14 +2023,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.SetVolume.ToString() + " detected.");
 
                     ValidCommands.Add(FirmwareCommand.SetVolumeGain);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.SetVolume);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.SetVCGain);
                 }
 
                 if ((m_CapabilityFlags & 0x00000040) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.GetVolume.ToString() + " detected.");
 
-                    ValidPECSCommands.Add(PecsFirmwareCommand.GetVolume);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.GetVCGain);
                 }
 
                 if ((m_CapabilityFlags & 0x00000008) != 0)
@@ -2041,7 +2040,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     ValidCommands.Add(FirmwareCommand.Mute);
                     ValidStatusFlags.Add(FirmwareStatusFlag.IsOutputMuted);
                     ValidPECSCommands.Add(PecsFirmwareCommand.ToggleOutput);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleOutputInverse);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.EnableOutput);
                 }
 
                 if ((m_CapabilityFlags & 0x00010000) != 0)
@@ -2050,9 +2049,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     ValidMeasurements.Add(FirmwareMeasurement.RealTime);
                     ValidStatusFlags.Add(FirmwareStatusFlag.IsRealtimeStreaming);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleRealTimeData);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleRealTimeDataInverse);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ReadRealTimeMeasurement);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.GetRealTimeData);
                 }
 
                 if ((m_CapabilityFlags & 0x00001000) != 0)
@@ -2061,7 +2060,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     ValidCommands.Add(FirmwareCommand.StartPulsedSine);
                     ValidCommands.Add(FirmwareCommand.StartToneSequence);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.PulseTones);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.PulsedSineGen);
                 }
 
                 // 0x30 is a two-bit mask, so either bit being set enables channel-level reads.
@@ -2071,7 +2070,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     ValidMeasurements.Add(FirmwareMeasurement.ChannelLevels);
                     ValidCommands.Add(FirmwareCommand.StartPulsedSine);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ReadChannelLevels);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.GetChannelLevels);
                 }
 
                 // Block checksum support selects checksum verification over packet echo. Nothing
@@ -2088,8 +2087,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.DSPEnable.ToString() + " detected.");
 
-                    ValidPECSCommands.Add(PecsFirmwareCommand.DSPDisable);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.DSPEnable);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.StopDSP);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.StartDSP);
                     ValidStatusFlags.Add(FirmwareStatusFlag.IsDSPEnabled);
                 }
 
@@ -2114,7 +2113,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.ToggleUI.ToString() + " detected.");
 
                     ValidCommands.Add(FirmwareCommand.ToggleUserInterface);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleUserInterface);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
                 }
 
                 if ((m_CapabilityFlags & 0x00008000) != 0)
@@ -2130,16 +2129,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.CaptureSpectrum.ToString() + " detected.");
 
-                    ValidPECSCommands.Add(PecsFirmwareCommand.CaptureSpectrum);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.GetInputSpectrum);
                 }
 
                 if ((m_CapabilityFlags & 0x00080000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.DataLogSupport.ToString() + " detected.");
 
-                    ValidPECSCommands.Add(PecsFirmwareCommand.DataLogStart);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.DataLogStop);
-                    ValidPECSCommands.Add(PecsFirmwareCommand.DataLogReset);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.EnableDataLog);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.DisableDataLog);
+                    ValidPECSCommands.Add(PecsFirmwareCommand.ResetDataLog);
                     ValidCommands.Add(FirmwareCommand.EnableRecordingFeature);
                     ValidCommands.Add(FirmwareCommand.ResetRecordingData);
                 }
@@ -2179,30 +2178,30 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             // Commands Available
             List<PecsFirmwareCommand> ValidPECSCommands = new List<PecsFirmwareCommand>();
-            ValidPECSCommands.Add(PecsFirmwareCommand.Reboot);
-            ValidPECSCommands.Add(PecsFirmwareCommand.RefreshMemory);
-            ValidPECSCommands.Add(PecsFirmwareCommand.Preset1);
-            ValidPECSCommands.Add(PecsFirmwareCommand.Preset2);
-            ValidPECSCommands.Add(PecsFirmwareCommand.Preset3);
-            ValidPECSCommands.Add(PecsFirmwareCommand.ToggleSine);
-            ValidPECSCommands.Add(PecsFirmwareCommand.SetVolume);
-            ValidPECSCommands.Add(PecsFirmwareCommand.GetVolume);
+            ValidPECSCommands.Add(PecsFirmwareCommand.ResetDSP);
+            ValidPECSCommands.Add(PecsFirmwareCommand.RefreshActive);
+            ValidPECSCommands.Add(PecsFirmwareCommand.ActivatePreset1);
+            ValidPECSCommands.Add(PecsFirmwareCommand.ActivatePreset2);
+            ValidPECSCommands.Add(PecsFirmwareCommand.ActivatePreset3);
+            ValidPECSCommands.Add(PecsFirmwareCommand.ToggleSineGen);
+            ValidPECSCommands.Add(PecsFirmwareCommand.SetVCGain);
+            ValidPECSCommands.Add(PecsFirmwareCommand.GetVCGain);
             ValidPECSCommands.Add(PecsFirmwareCommand.ToggleOutput);
-            ValidPECSCommands.Add(PecsFirmwareCommand.ToggleOutputInverse);
-            ValidPECSCommands.Add(PecsFirmwareCommand.ToggleRealTimeData);
-            ValidPECSCommands.Add(PecsFirmwareCommand.ToggleRealTimeDataInverse);
-            ValidPECSCommands.Add(PecsFirmwareCommand.ReadRealTimeMeasurement);
-            ValidPECSCommands.Add(PecsFirmwareCommand.PulseTones);
-            ValidPECSCommands.Add(PecsFirmwareCommand.ReadChannelLevels);
-            ValidPECSCommands.Add(PecsFirmwareCommand.DSPDisable);
-            ValidPECSCommands.Add(PecsFirmwareCommand.DSPEnable);
+            ValidPECSCommands.Add(PecsFirmwareCommand.EnableOutput);
+            ValidPECSCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+            ValidPECSCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+            ValidPECSCommands.Add(PecsFirmwareCommand.GetRealTimeData);
+            ValidPECSCommands.Add(PecsFirmwareCommand.PulsedSineGen);
+            ValidPECSCommands.Add(PecsFirmwareCommand.GetChannelLevels);
+            ValidPECSCommands.Add(PecsFirmwareCommand.StopDSP);
+            ValidPECSCommands.Add(PecsFirmwareCommand.StartDSP);
             ValidPECSCommands.Add(PecsFirmwareCommand.CallSubProgram);
             ValidPECSCommands.Add(PecsFirmwareCommand.VerifyEEPROM);
-            ValidPECSCommands.Add(PecsFirmwareCommand.ToggleUserInterface);
+            ValidPECSCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
             ValidPECSCommands.Add(PecsFirmwareCommand.CautiousWrite);
-            ValidPECSCommands.Add(PecsFirmwareCommand.DataLogStart);
-            ValidPECSCommands.Add(PecsFirmwareCommand.DataLogStop);
-            ValidPECSCommands.Add(PecsFirmwareCommand.DataLogReset);
+            ValidPECSCommands.Add(PecsFirmwareCommand.EnableDataLog);
+            ValidPECSCommands.Add(PecsFirmwareCommand.DisableDataLog);
+            ValidPECSCommands.Add(PecsFirmwareCommand.ResetDataLog);
 
             List<FirmwareCommand> validCommands = new List<FirmwareCommand>();
             validCommands.Add(FirmwareCommand.RebootInstrument);
@@ -2560,7 +2559,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void RefreshActive()
         {
-            SendCommand(PecsFirmwareCommand.RefreshMemory);
+            SendCommand(PecsFirmwareCommand.RefreshActive);
         }
 
         public override void ActivatePreset(int memory)
@@ -2572,7 +2571,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
 
             // Activate PRESET1 command
-            PecsFirmwareCommand command = PecsFirmwareCommand.Preset1 + memory;
+            PecsFirmwareCommand command = PecsFirmwareCommand.ActivatePreset1 + memory;
 
             // send it
             SendCommand(command);
@@ -2607,14 +2606,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // one requested.
             if ((currentStatus && !turnOn) || (!currentStatus && turnOn))
             {
-                SendCommand(PecsFirmwareCommand.ToggleSine);
+                SendCommand(PecsFirmwareCommand.ToggleSineGen);
             }
         }
 
         public override void TriggerPulsedSineGenerator()
         {
             // send pulsed sine command with DSP vector = 1
-            int commandCode = GetCommandCode(PecsFirmwareCommand.PulseTones);
+            int commandCode = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
             int DSPVector = 1;
             SendSlaveCommand(commandCode, DSPVector);
         }
@@ -2622,7 +2621,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         public override void TriggerBurstToneSequence(ToneSequenceType type, int? sequenceArgument = null)
         {
             // controll code for play tone is the same code
-            int commandCode = GetCommandCode(PecsFirmwareCommand.PulseTones);
+            int commandCode = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
             // The tone type value is sent as the DSP vector. sequenceArgument is not used.
             int DSPVector = (int)type;
             SendSlaveCommand(commandCode, DSPVector);
@@ -2635,7 +2634,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // the requested state.
             if (muteOn == false && currentStatus == true)
             {
-                SendCommand(PecsFirmwareCommand.ToggleOutputInverse);
+                SendCommand(PecsFirmwareCommand.EnableOutput);
             }
 
             if (muteOn == true && currentStatus == false)
@@ -2721,7 +2720,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void RebootInstrument()
         {
-            SendCommand(PecsFirmwareCommand.Reboot);
+            SendCommand(PecsFirmwareCommand.ResetDSP);
             // After reboot, auto-execute is assumed off until the next status read.
             m_AutoExecuteEnabled = false;
         }
@@ -2858,11 +2857,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 if (bTurnOn)
                 {
-                    SendCommand(PecsFirmwareCommand.DataLogStart);
+                    SendCommand(PecsFirmwareCommand.EnableDataLog);
                 }
                 else
                 {
-                    SendCommand(PecsFirmwareCommand.DataLogStop);
+                    SendCommand(PecsFirmwareCommand.DisableDataLog);
                 }
             }
             else
@@ -2875,7 +2874,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.ResetRecordingData))
             {
-                SendCommand(PecsFirmwareCommand.DataLogReset);
+                SendCommand(PecsFirmwareCommand.ResetDataLog);
             }
             else
             {
@@ -2955,7 +2954,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 bool currentStatus = GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.UserInterfaceActive);
                 if ((currentStatus && !bEnable) || (!currentStatus && bEnable))
                 {
-                    SendCommand(PecsFirmwareCommand.ToggleUserInterface);
+                    SendCommand(PecsFirmwareCommand.ToggleUIEnable);
                 }
             }
             else
@@ -3109,11 +3108,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (turnOn)
             {
-                SendCommand(PecsFirmwareCommand.ToggleRealTimeData);
+                SendCommand(PecsFirmwareCommand.StartRealTimeDataStreaming);
             }
             else
             {
-                SendCommand(PecsFirmwareCommand.ToggleRealTimeDataInverse);
+                SendCommand(PecsFirmwareCommand.StopRealTimeDataStreaming);
             }
         }
 
@@ -3124,7 +3123,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             try
             {
-                SendCommand(PecsFirmwareCommand.ReadRealTimeMeasurement, ref result);
+                SendCommand(PecsFirmwareCommand.GetRealTimeData, ref result);
             }
             catch (Exception ex)
             {

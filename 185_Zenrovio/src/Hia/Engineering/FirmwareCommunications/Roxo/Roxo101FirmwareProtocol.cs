@@ -9,7 +9,6 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     using Zenrovio.Hia.Engineering.Firmware.Memory;
     using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
     using Zenrovio.Hia.Engineering.Firmware.Specification;
-    using Zenrovio.Hia.Engineering.FirmwareEnums;
     using Zenrovio.Hia.HardwareProgrammer;
 
     /// <summary>
@@ -327,7 +326,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             if (blockTypeCode != (int)PecsMemoryTypeCode.Invalid && this.InstrumentHandle != null)
             {
-                int control = (int)PecsFirmwareCommand.EEPROM_Write;
+                int control = (int)PecsFirmwareCommand.ReadWriteEEPROMBlock;
                 int dspVector = blockTypeCode;
 
                 this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
@@ -542,8 +541,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 this.ValidCommands.Add(FirmwareCommand.GetAdptDynRnge);
                 this.ValidCommands.Add(FirmwareCommand.SetAdptDynRnge);
-                this.ValidPECSCommands.Add(PecsFirmwareCommand.InitializeSelfDiagnostics);
-                this.ValidPECSCommands.Add(PecsFirmwareCommand.TestSelfDiagnostics);
+                this.ValidPECSCommands.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
+                this.ValidPECSCommands.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
             }
 
             if ((this.m_CapabilityFlags & (uint)FirmwareCapabilityFlags.BUZZER_CONTROL_SUPPORTED) != 0)
@@ -1405,7 +1404,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void InitializeSelfDiagnostics()
         {
-            SendCommand(PecsFirmwareCommand.InitializeSelfDiagnostics);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsInit);
         }
 
         /// <summary>
@@ -1413,7 +1412,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void TestSelfDiagnostics()
         {
-            SendCommand(PecsFirmwareCommand.TestSelfDiagnostics);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsTest);
         }
 
         #endregion

@@ -4,7 +4,6 @@ using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.HardwareProgrammer;
 using System;
@@ -15,7 +14,7 @@ using System.Threading;
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
-    public class Roxo300FirmwareProtocol : FirmwareProtocolBase, IFirmwareProtocol, IRemoteableFirmwareProtocol, IPecsFirmwareProtocol, IFirmwareCommands, IFirmwareMeasurements, IRadioCommands
+    public partial class Roxo300FirmwareProtocol : FirmwareProtocolBase, IFirmwareProtocol, IRemoteableFirmwareProtocol, IPecsFirmwareProtocol, IFirmwareCommands, IFirmwareMeasurements, IRadioCommands
     {
         protected static readonly log4net.ILog m_log = log4net.LogManager.GetLogger(typeof(Roxo300FirmwareProtocol));
 
@@ -985,93 +984,93 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (CommandType)
             {
-                case PecsFirmwareCommand.REBOOT_INSTRUMENT:
+                case PecsFirmwareCommand.ResetDSP:
                     commandCode = 0x03;
                     break;
-                case PecsFirmwareCommand.VERIFY_EEPROM:
+                case PecsFirmwareCommand.VerifyEEPROM:
                     commandCode = 0x04;
                     break;
-                case PecsFirmwareCommand.EXECUTE_SUB_PROGRAM:
+                case PecsFirmwareCommand.CallSubProgram:
                     commandCode = 0x08;
                     break;
-                case PecsFirmwareCommand.REFRESH_ACTIVE:
+                case PecsFirmwareCommand.RefreshActive:
                     commandCode = 0x0F;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_1:
+                case PecsFirmwareCommand.ActivatePreset1:
                     commandCode = 0x0F;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_2:
+                case PecsFirmwareCommand.ActivatePreset2:
                     commandCode = 0x0F;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_3:
+                case PecsFirmwareCommand.ActivatePreset3:
                     commandCode = 0x0F;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_4:
+                case PecsFirmwareCommand.ActivatePreset4:
                     commandCode = 0x0F;
                     break;
-                case PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_LEVELS:
+                case PecsFirmwareCommand.GetChannelLevels:
                     commandCode = 0x0B;
                     break;
-                case PecsFirmwareCommand.CAPTURE_SPECTRUM:
+                case PecsFirmwareCommand.GetInputSpectrum:
                     commandCode = 0x13;
                     break;
-                case PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_GAIN:
+                case PecsFirmwareCommand.GetGainVector:
                     commandCode = 0x00;
                     break;
-                case PecsFirmwareCommand.SET_USER_INTERFACE:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     commandCode = 0x0E;
                     break;
-                case PecsFirmwareCommand.SET_ENABLE_SINEGEN:
+                case PecsFirmwareCommand.ToggleSineGen:
                     commandCode = 0x10;
                     break;
-                case PecsFirmwareCommand.TRIGGER_PULSE_SINEGEN:
+                case PecsFirmwareCommand.PulsedSineGen:
                     commandCode = 0x12;
                     break;
-                case PecsFirmwareCommand.SET_ENABLE_NOISEGEN:
+                case PecsFirmwareCommand.ToggleNoiseGen:
                     commandCode = 0x11;
                     break;
-                case PecsFirmwareCommand.READ_VOLUME_CONTROL:
+                case PecsFirmwareCommand.GetVCGain:
                     commandCode = 0x0C;
                     break;
-                case PecsFirmwareCommand.SET_VOLUME_CONTROL:
+                case PecsFirmwareCommand.SetVCGain:
                     commandCode = 0x0D;
                     break;
                 case PecsFirmwareCommand.READ_ENABLE_OUTPUT:
                     commandCode = 0x00;
                     break;
-                case PecsFirmwareCommand.SET_STATUS_STREAM_ON:
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
                     commandCode = 0x16;
                     break;
-                case PecsFirmwareCommand.SET_STATUS_STREAM_OFF:
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
                     commandCode = 0x17;
                     break;
-                case PecsFirmwareCommand.SET_ENABLE_OUTPUT:
+                case PecsFirmwareCommand.EnableOutput:
                     commandCode = 0x09;
                     break;
-                case PecsFirmwareCommand.SET_DISABLE_OUTPUT:
+                case PecsFirmwareCommand.MuteOutput:
                     commandCode = 0x09;
                     break;
-                case PecsFirmwareCommand.ENABLE_DSP:
+                case PecsFirmwareCommand.StartDSP:
                     commandCode = 0x07;
                     break;
-                case PecsFirmwareCommand.DISABLE_DSP:
+                case PecsFirmwareCommand.StopDSP:
                     commandCode = 0x07;
                     break;
-                case PecsFirmwareCommand.INIT_FEEDBACK_CANCELLER:
+                case PecsFirmwareCommand.InitializeFeedbackFilter:
                     commandCode = 0x21;
                     break;
-                case PecsFirmwareCommand.RESTORE_FITTING:
+                case PecsFirmwareCommand.RestorePrograms:
                     commandCode = 0x15;
                     break;
 
                 // IO functions
-                case PecsFirmwareCommand.ENABLE_DATALOG:
+                case PecsFirmwareCommand.EnableDataLog:
                     commandCode = 0x19;
                     break;
-                case PecsFirmwareCommand.DISABLE_DATALOG:
+                case PecsFirmwareCommand.DisableDataLog:
                     commandCode = 0x19;
                     break;
-                case PecsFirmwareCommand.RESET_DATALOG:
+                case PecsFirmwareCommand.ResetDataLog:
                     commandCode = 0x1A;
                     break;
 
@@ -1079,10 +1078,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     commandCode = 0x22;
                     break;
 
-                case PecsFirmwareCommand.INIT_SELF_DIAGNOSTIC:
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
                     commandCode = 0x1C;
                     break;
-                case PecsFirmwareCommand.TEST_SELF_DIAGNOSTIC:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     commandCode = 0x1D;
                     break;
             }
@@ -1095,16 +1094,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             int resultLength = 0;
             switch (CommandType)
             {
-                case PecsFirmwareCommand.CAPTURE_SPECTRUM:
+                case PecsFirmwareCommand.GetInputSpectrum:
                     resultLength = 32;
                     break;
-                case PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_GAIN:
+                case PecsFirmwareCommand.GetGainVector:
                     resultLength = 32;
                     break;
-                case PecsFirmwareCommand.READ_VOLUME_CONTROL:
+                case PecsFirmwareCommand.GetVCGain:
                     resultLength = 2;
                     break;
-                case PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_LEVELS:
+                case PecsFirmwareCommand.GetChannelLevels:
                     resultLength = 16;
                     break;
             }
@@ -1116,36 +1115,36 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             int dspVector = 0;
             switch (CommandType)
             {
-                case PecsFirmwareCommand.REFRESH_ACTIVE:
+                case PecsFirmwareCommand.RefreshActive:
                     // 0xFF is sent for refresh, and presets 0 to 3 are sent as 0x00 to 0x03. All
                     // of these share command code 0x0F.
                     dspVector = 0xFF;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_1:
+                case PecsFirmwareCommand.ActivatePreset1:
                     dspVector = 0x00;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_2:
+                case PecsFirmwareCommand.ActivatePreset2:
                     dspVector = 0x01;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_3:
+                case PecsFirmwareCommand.ActivatePreset3:
                     dspVector = 0x02;
                     break;
-                case PecsFirmwareCommand.ACTIVATE_MEMORY_4:
+                case PecsFirmwareCommand.ActivatePreset4:
                     dspVector = 0x03;
                     break;
-                case PecsFirmwareCommand.SET_ENABLE_OUTPUT:
+                case PecsFirmwareCommand.EnableOutput:
                     dspVector = 0x00;
                     break;
-                case PecsFirmwareCommand.SET_DISABLE_OUTPUT:
+                case PecsFirmwareCommand.MuteOutput:
                     dspVector = 0x01;
                     break;
-                case PecsFirmwareCommand.ENABLE_DSP:
+                case PecsFirmwareCommand.StartDSP:
                     dspVector = 0x00;
                     break;
-                case PecsFirmwareCommand.DISABLE_DSP:
+                case PecsFirmwareCommand.StopDSP:
                     dspVector = 0x01;
                     break;
-                case PecsFirmwareCommand.ENABLE_DATALOG:
+                case PecsFirmwareCommand.EnableDataLog:
                     dspVector = 0x01;
                     break;
                 case PecsFirmwareCommand.DO_FBC:
@@ -2049,7 +2048,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                 commandList.Add(FirmwareCommand.ClearDataLog);
                 commandList.Add(FirmwareCommand.InitializeFeedBackCanceller);
-                pecsList.Add(PecsFirmwareCommand.REBOOT_INSTRUMENT);
+                pecsList.Add(PecsFirmwareCommand.ResetDSP);
                 flagList.Add(FirmwareStatusFlag.AutoCommit);
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.RefreshMemory) != 0)
@@ -2058,10 +2057,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     commandList.Add(FirmwareCommand.ActivateMemoryA);
                     commandList.Add(FirmwareCommand.ActivateMemoryB);
-                    pecsList.Add(PecsFirmwareCommand.REFRESH_ACTIVE);
-                    pecsList.Add(PecsFirmwareCommand.ACTIVATE_MEMORY_1);
-                    pecsList.Add(PecsFirmwareCommand.ACTIVATE_MEMORY_2);
-                    pecsList.Add(PecsFirmwareCommand.ACTIVATE_MEMORY_3);
+                    pecsList.Add(PecsFirmwareCommand.RefreshActive);
+                    pecsList.Add(PecsFirmwareCommand.ActivatePreset1);
+                    pecsList.Add(PecsFirmwareCommand.ActivatePreset2);
+                    pecsList.Add(PecsFirmwareCommand.ActivatePreset3);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.ToggleSine) != 0)
@@ -2071,7 +2070,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     commandList.Add(FirmwareCommand.EnableSineGenerator);
                     commandList.Add(FirmwareCommand.TriggerPulsedSineGenerator);
                     flagList.Add(FirmwareStatusFlag.SineGeneratorEnable);
-                    pecsList.Add(PecsFirmwareCommand.SET_ENABLE_SINEGEN);
+                    pecsList.Add(PecsFirmwareCommand.ToggleSineGen);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.ToggleNoise) != 0)
@@ -2080,7 +2079,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     commandList.Add(FirmwareCommand.EnableNoise);
                     flagList.Add(FirmwareStatusFlag.NoiseGeneratorEnable);
-                    pecsList.Add(PecsFirmwareCommand.SET_ENABLE_NOISEGEN);
+                    pecsList.Add(PecsFirmwareCommand.ToggleNoiseGen);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.SetVolume) != 0)
@@ -2088,14 +2087,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.SetVolume.ToString() + " detected.");
 
                     commandList.Add(FirmwareCommand.SetVolume);
-                    pecsList.Add(PecsFirmwareCommand.SET_VOLUME_CONTROL);
+                    pecsList.Add(PecsFirmwareCommand.SetVCGain);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.GetVolume) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.GetVolume.ToString() + " detected.");
 
-                    pecsList.Add(PecsFirmwareCommand.READ_VOLUME_CONTROL);
+                    pecsList.Add(PecsFirmwareCommand.GetVCGain);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.EnableOutput) != 0)
@@ -2104,8 +2103,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     commandList.Add(FirmwareCommand.EnableOutput);
                     flagList.Add(FirmwareStatusFlag.EnableOutput);
-                    pecsList.Add(PecsFirmwareCommand.SET_ENABLE_OUTPUT);
-                    pecsList.Add(PecsFirmwareCommand.SET_DISABLE_OUTPUT);
+                    pecsList.Add(PecsFirmwareCommand.EnableOutput);
+                    pecsList.Add(PecsFirmwareCommand.MuteOutput);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.RealTimeStreaming) != 0)
@@ -2114,9 +2113,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     measurementList.Add(FirmwareMeasurement.RealTimeData);
                     flagList.Add(FirmwareStatusFlag.DSPStreaming);
-                    pecsList.Add(PecsFirmwareCommand.SET_STATUS_STREAM_ON);
-                    pecsList.Add(PecsFirmwareCommand.SET_STATUS_STREAM_OFF);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_DATA);
+                    pecsList.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                    pecsList.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                    pecsList.Add(PecsFirmwareCommand.GetRealTimeData);
 
                     measurementList.Add(FirmwareMeasurement.InputLevels);
                     measurementList.Add(FirmwareMeasurement.HiChannelNoiseManagementGains);
@@ -2127,13 +2126,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     measurementList.Add(FirmwareMeasurement.EnvironmentDetectFlags);
                     measurementList.Add(FirmwareMeasurement.MaskerLevels);
 
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_LEVELS);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_BROADBAND_INPUT);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_OUTPUT_LEVELS);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_ENVIRONMENTS_ADAPT_GAINS);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_EXPANSION_ACTIVE);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_ENVIRONMENT_DETECT_FLAGS);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_DYNAMIC_DIRECT_MODE);
+                    pecsList.Add(PecsFirmwareCommand.GetChannelLevels);
+                    pecsList.Add(PecsFirmwareCommand.GetBroadbandInputLevel);
+                    pecsList.Add(PecsFirmwareCommand.GetOutputLevels);
+                    pecsList.Add(PecsFirmwareCommand.GetEnvironmentalAdaptGains);
+                    pecsList.Add(PecsFirmwareCommand.GetExpansionFlags);
+                    pecsList.Add(PecsFirmwareCommand.GetEnvironmentalDetectFlags);
+                    pecsList.Add(PecsFirmwareCommand.GetDynamicDirectionalMode);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.PulseTones) != 0)
@@ -2142,7 +2141,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     commandList.Add(FirmwareCommand.PlayTone);
                     commandList.Add(FirmwareCommand.StopTone);
-                    pecsList.Add(PecsFirmwareCommand.TRIGGER_PULSE_SINEGEN);
+                    pecsList.Add(PecsFirmwareCommand.PulsedSineGen);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.ReadAllFLM) != 0)
@@ -2150,7 +2149,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.ReadAllFLM.ToString() + " detected.");
                     measurementList.Add(FirmwareMeasurement.InputLevels);
                     commandList.Add(FirmwareCommand.PlayTone);
-                    pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_LEVELS);
+                    pecsList.Add(PecsFirmwareCommand.GetChannelLevels);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.BlockChecksum) != 0)
@@ -2165,8 +2164,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.DSPEnable) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.DSPEnable.ToString() + " detected.");
-                    pecsList.Add(PecsFirmwareCommand.ENABLE_DSP);
-                    pecsList.Add(PecsFirmwareCommand.DISABLE_DSP);
+                    pecsList.Add(PecsFirmwareCommand.StartDSP);
+                    pecsList.Add(PecsFirmwareCommand.StopDSP);
                     flagList.Add(FirmwareStatusFlag.DSPStatus);
                 }
 
@@ -2174,13 +2173,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.CallSubProgram.ToString() + " detected.");
                     commandList.Add(FirmwareCommand.CallSubProgram);
-                    pecsList.Add(PecsFirmwareCommand.EXECUTE_SUB_PROGRAM);
+                    pecsList.Add(PecsFirmwareCommand.CallSubProgram);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.VerifyEEPROM) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.VerifyEEPROM.ToString() + " detected.");
-                    pecsList.Add(PecsFirmwareCommand.VERIFY_EEPROM);
+                    pecsList.Add(PecsFirmwareCommand.VerifyEEPROM);
                     flagList.Add(FirmwareStatusFlag.EEPROMBootable);
                 }
 
@@ -2188,13 +2187,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ToggleUI.ToString() + " detected.");
                     commandList.Add(FirmwareCommand.EnableUI);
-                    pecsList.Add(PecsFirmwareCommand.SET_USER_INTERFACE);
+                    pecsList.Add(PecsFirmwareCommand.ToggleUIEnable);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.ReadWriteMemory) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ReadWriteMemory.ToString() + " detected.");
-                    pecsList.Add(PecsFirmwareCommand.RESTORE_FITTING);
+                    pecsList.Add(PecsFirmwareCommand.RestorePrograms);
                     commandList.Add(FirmwareCommand.RestoreFittingSettings);
                     commandList.Add(FirmwareCommand.SaveFittingSettings);
                 }
@@ -2202,16 +2201,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.CaptureSpectrum) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.CaptureSpectrum.ToString() + " detected.");
-                    pecsList.Add(PecsFirmwareCommand.CAPTURE_SPECTRUM);
+                    pecsList.Add(PecsFirmwareCommand.GetInputSpectrum);
                 }
 
                 // Support the Datalog on an Instrument.
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.DataLogSupport) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.DataLogSupport.ToString() + " detected.");
-                    pecsList.Add(PecsFirmwareCommand.ENABLE_DATALOG);
-                    pecsList.Add(PecsFirmwareCommand.DISABLE_DATALOG);
-                    pecsList.Add(PecsFirmwareCommand.RESET_DATALOG);
+                    pecsList.Add(PecsFirmwareCommand.EnableDataLog);
+                    pecsList.Add(PecsFirmwareCommand.DisableDataLog);
+                    pecsList.Add(PecsFirmwareCommand.ResetDataLog);
                     commandList.Add(FirmwareCommand.EnableDataLog);
                     commandList.Add(FirmwareCommand.ResetDataLog);
                 }
@@ -2253,8 +2252,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     commandList.Add(FirmwareCommand.InitializeSelfDiagnostics);
                     commandList.Add(FirmwareCommand.TestSelfDiagnostics);
-                    pecsList.Add(PecsFirmwareCommand.INIT_SELF_DIAGNOSTIC);
-                    pecsList.Add(PecsFirmwareCommand.TEST_SELF_DIAGNOSTIC);
+                    pecsList.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
+                    pecsList.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
                 }
 
                 // Support SpectraModule Bts Boot
@@ -2398,30 +2397,30 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             m_CapabilityFlags = 0xFF7FF; // Preset all the known things.
 
             List<PecsFirmwareCommand> pecsList = new List<PecsFirmwareCommand>();
-            pecsList.Add(PecsFirmwareCommand.REBOOT_INSTRUMENT);
-            pecsList.Add(PecsFirmwareCommand.REFRESH_ACTIVE);
-            pecsList.Add(PecsFirmwareCommand.ACTIVATE_MEMORY_1);
-            pecsList.Add(PecsFirmwareCommand.ACTIVATE_MEMORY_2);
-            pecsList.Add(PecsFirmwareCommand.ACTIVATE_MEMORY_3);
-            pecsList.Add(PecsFirmwareCommand.SET_ENABLE_SINEGEN);
-            pecsList.Add(PecsFirmwareCommand.SET_VOLUME_CONTROL);
-            pecsList.Add(PecsFirmwareCommand.READ_VOLUME_CONTROL);
-            pecsList.Add(PecsFirmwareCommand.SET_ENABLE_OUTPUT);
-            pecsList.Add(PecsFirmwareCommand.SET_DISABLE_OUTPUT);
-            pecsList.Add(PecsFirmwareCommand.SET_STATUS_STREAM_ON);
-            pecsList.Add(PecsFirmwareCommand.SET_STATUS_STREAM_OFF);
-            pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_DATA);
-            pecsList.Add(PecsFirmwareCommand.TRIGGER_PULSE_SINEGEN);
-            pecsList.Add(PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_LEVELS);
-            pecsList.Add(PecsFirmwareCommand.ENABLE_DSP);
-            pecsList.Add(PecsFirmwareCommand.DISABLE_DSP);
-            pecsList.Add(PecsFirmwareCommand.EXECUTE_SUB_PROGRAM);
-            pecsList.Add(PecsFirmwareCommand.VERIFY_EEPROM);
-            pecsList.Add(PecsFirmwareCommand.SET_USER_INTERFACE);
-            pecsList.Add(PecsFirmwareCommand.RESTORE_FITTING);
-            pecsList.Add(PecsFirmwareCommand.ENABLE_DATALOG);
-            pecsList.Add(PecsFirmwareCommand.DISABLE_DATALOG);
-            pecsList.Add(PecsFirmwareCommand.RESET_DATALOG);
+            pecsList.Add(PecsFirmwareCommand.ResetDSP);
+            pecsList.Add(PecsFirmwareCommand.RefreshActive);
+            pecsList.Add(PecsFirmwareCommand.ActivatePreset1);
+            pecsList.Add(PecsFirmwareCommand.ActivatePreset2);
+            pecsList.Add(PecsFirmwareCommand.ActivatePreset3);
+            pecsList.Add(PecsFirmwareCommand.ToggleSineGen);
+            pecsList.Add(PecsFirmwareCommand.SetVCGain);
+            pecsList.Add(PecsFirmwareCommand.GetVCGain);
+            pecsList.Add(PecsFirmwareCommand.EnableOutput);
+            pecsList.Add(PecsFirmwareCommand.MuteOutput);
+            pecsList.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+            pecsList.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+            pecsList.Add(PecsFirmwareCommand.GetRealTimeData);
+            pecsList.Add(PecsFirmwareCommand.PulsedSineGen);
+            pecsList.Add(PecsFirmwareCommand.GetChannelLevels);
+            pecsList.Add(PecsFirmwareCommand.StartDSP);
+            pecsList.Add(PecsFirmwareCommand.StopDSP);
+            pecsList.Add(PecsFirmwareCommand.CallSubProgram);
+            pecsList.Add(PecsFirmwareCommand.VerifyEEPROM);
+            pecsList.Add(PecsFirmwareCommand.ToggleUIEnable);
+            pecsList.Add(PecsFirmwareCommand.RestorePrograms);
+            pecsList.Add(PecsFirmwareCommand.EnableDataLog);
+            pecsList.Add(PecsFirmwareCommand.DisableDataLog);
+            pecsList.Add(PecsFirmwareCommand.ResetDataLog);
 
             List<FirmwareCommand> commandList = new List<FirmwareCommand>();
             commandList.Add(FirmwareCommand.ClearDataLog);
@@ -3027,7 +3026,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void RefreshActive()
         {
-            SendCommand(PecsFirmwareCommand.REFRESH_ACTIVE);
+            SendCommand(PecsFirmwareCommand.RefreshActive);
         }
 
         public override void ActivatePreset(int memory)
@@ -3039,7 +3038,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             // This relies on ACTIVATE_MEMORY_1 to 4 being consecutive enum values. Preset 2, for
             // example, selects ACTIVATE_MEMORY_3.
-            PecsFirmwareCommand cmd = (PecsFirmwareCommand)(PecsFirmwareCommand.ACTIVATE_MEMORY_1 + memory);
+            PecsFirmwareCommand cmd = (PecsFirmwareCommand)(PecsFirmwareCommand.ActivatePreset1 + memory);
 
             SendCommand(cmd);
         }
@@ -3070,13 +3069,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // the wanted one.
             if ((current && !turnOn) || (!current && turnOn))
             {
-                SendCommand(PecsFirmwareCommand.SET_ENABLE_SINEGEN);
+                SendCommand(PecsFirmwareCommand.ToggleSineGen);
             }
         }
 
         public override void TriggerPulsedSineGenerator()
         {
-            int command = GetCommandCode(PecsFirmwareCommand.TRIGGER_PULSE_SINEGEN);
+            int command = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
             int data = 0x01;
 
             SendSlaveCommand(command, data);
@@ -3092,7 +3091,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 return;
             }
 
-            int command = GetCommandCode(PecsFirmwareCommand.TRIGGER_PULSE_SINEGEN);
+            int command = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
             int data = (int)type;
 
             if (burstSupported)
@@ -3115,12 +3114,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // state already matches.
             if (currentState && !muteOn)
             {
-                SendCommand(PecsFirmwareCommand.SET_DISABLE_OUTPUT);
+                SendCommand(PecsFirmwareCommand.MuteOutput);
             }
 
             if (!currentState && muteOn)
             {
-                SendCommand(PecsFirmwareCommand.SET_ENABLE_OUTPUT);
+                SendCommand(PecsFirmwareCommand.EnableOutput);
             }
         }
 
@@ -3200,7 +3199,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void RebootInstrument()
         {
-            SendCommand(PecsFirmwareCommand.REBOOT_INSTRUMENT);
+            SendCommand(PecsFirmwareCommand.ResetDSP);
             // After a reboot, auto-execute is assumed off until the next status read shows
             // otherwise.
             m_AutoExecuteEnabled = false;
@@ -3210,7 +3209,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (this.IsCommandSupported(FirmwareCommand.RestoreFittingSettings))
             {
-                int command = GetCommandCode(PecsFirmwareCommand.RESTORE_FITTING);
+                int command = GetCommandCode(PecsFirmwareCommand.RestorePrograms);
                 // Restore sends 0x82 then 0x80, and save sends 0x02 then 0x00 with the same
                 // command code. Bit 0x80 picks the restore direction.
                 int data = 0x82;
@@ -3268,7 +3267,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.SaveFittingSettings))
             {
-                int command = GetCommandCode(PecsFirmwareCommand.RESTORE_FITTING);
+                int command = GetCommandCode(PecsFirmwareCommand.RestorePrograms);
                 int data = 0x02;
                 SendSlaveCommand(command, data);
                 data = 0x00;
@@ -3290,7 +3289,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 RAMAddress[1] = Convert.ToByte(programAddress & 0xFF);
 
                 WaitForNotBusy();
-                SendCommand(PecsFirmwareCommand.EXECUTE_SUB_PROGRAM, RAMAddress);
+                SendCommand(PecsFirmwareCommand.CallSubProgram, RAMAddress);
             }
             else
             {
@@ -3304,11 +3303,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 if (bTurnOn == true)
                 {
-                    this.SendCommand(PecsFirmwareCommand.ENABLE_DATALOG);
+                    this.SendCommand(PecsFirmwareCommand.EnableDataLog);
                 }
                 else
                 {
-                    this.SendCommand(PecsFirmwareCommand.DISABLE_DATALOG);
+                    this.SendCommand(PecsFirmwareCommand.DisableDataLog);
                 }
             }
             else
@@ -3321,7 +3320,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.ResetDataLog))
             {
-                this.SendCommand(PecsFirmwareCommand.RESET_DATALOG);
+                this.SendCommand(PecsFirmwareCommand.ResetDataLog);
             }
             else
             {
@@ -3346,7 +3345,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (IsCommandSupported(FirmwareCommand.BurnRAMBlock))
             {
                 string id = (string)MemoryTypeIDStrings.Instance.EnumToStringMap[memoryType];
-                int command = GetCommandCode(PecsFirmwareCommand.RESTORE_FITTING);
+                int command = GetCommandCode(PecsFirmwareCommand.RestorePrograms);
                 int data = (int)GetTypeCodeForMemoryType(id);
                 if (data != -1)
                 {
@@ -3364,7 +3363,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (IsCommandSupported(FirmwareCommand.ReadEEPROMBlock))
             {
                 string id = (string)MemoryTypeIDStrings.Instance.EnumToStringMap[memoryType];
-                int command = GetCommandCode(PecsFirmwareCommand.RESTORE_FITTING);
+                int command = GetCommandCode(PecsFirmwareCommand.RestorePrograms);
                 // 128 is added to select a read, as with restore. The value can therefore never
                 // equal −1.
                 int data = 128 + (int)GetTypeCodeForMemoryType(id);
@@ -3383,7 +3382,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.InitializeFeedBackCanceller))
             {
-                SendCommand(PecsFirmwareCommand.INIT_FEEDBACK_CANCELLER);
+                SendCommand(PecsFirmwareCommand.InitializeFeedbackFilter);
             }
             else
             {
@@ -3400,7 +3399,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 // The user interface command toggles, so it is only sent on a change.
                 if ((ischecked == true && bEnable == false) || (ischecked == false && bEnable == true))
                 {
-                    SendCommand(PecsFirmwareCommand.SET_USER_INTERFACE);
+                    SendCommand(PecsFirmwareCommand.ToggleUIEnable);
                 }
             }
             else
@@ -3523,12 +3522,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void InitializeSelfDiagnostics()
         {
-            SendCommand(PecsFirmwareCommand.INIT_SELF_DIAGNOSTIC);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsInit);
         }
 
         public override void TestSelfDiagnostics()
         {
-            SendCommand(PecsFirmwareCommand.TEST_SELF_DIAGNOSTIC);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsTest);
         }
 
         public override bool IsMeasurementSupported(FirmwareMeasurement measurement)
@@ -3633,11 +3632,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (turnOn)
             {
-                SendCommand(PecsFirmwareCommand.SET_STATUS_STREAM_ON);
+                SendCommand(PecsFirmwareCommand.StartRealTimeDataStreaming);
             }
             else
             {
-                SendCommand(PecsFirmwareCommand.SET_STATUS_STREAM_OFF);
+                SendCommand(PecsFirmwareCommand.StopRealTimeDataStreaming);
             }
         }
 
@@ -3660,7 +3659,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             try
             {
-                SendCommand(PecsFirmwareCommand.READ_REAL_TIME_DATA, ref result);
+                SendCommand(PecsFirmwareCommand.GetRealTimeData, ref result);
             }
             catch (Exception e)
             {
@@ -4165,31 +4164,31 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 switch (CommandType)
                 {
-                    case PecsFirmwareCommand.READ_REAL_TIME_DATA:
+                    case PecsFirmwareCommand.GetRealTimeData:
                         ReadRealTimeData(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_LEVELS:
+                    case PecsFirmwareCommand.GetChannelLevels:
                         ReadRealTimeChannelLevels(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_CHANNEL_GAIN:
+                    case PecsFirmwareCommand.GetGainVector:
                         ReadRealTimeChannelGain(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_OUTPUT_LEVELS:
+                    case PecsFirmwareCommand.GetOutputLevels:
                         ReadRealTimeOutputLevels(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_EXPANSION_ACTIVE:
+                    case PecsFirmwareCommand.GetExpansionFlags:
                         ReadRealTimeExpansionActive(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_ENVIRONMENT_DETECT_FLAGS:
+                    case PecsFirmwareCommand.GetEnvironmentalDetectFlags:
                         ReadRealTimeEnvironmentalDetectFlags(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_ENVIRONMENTS_ADAPT_GAINS:
+                    case PecsFirmwareCommand.GetEnvironmentalAdaptGains:
                         ReadRealTimeEnvironmentalAdaptGains(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_DYNAMIC_DIRECT_MODE:
+                    case PecsFirmwareCommand.GetDynamicDirectionalMode:
                         ReadRealTimeDynamicDirectionalMode(ref result);
                         break;
-                    case PecsFirmwareCommand.READ_REAL_TIME_BROADBAND_INPUT:
+                    case PecsFirmwareCommand.GetBroadbandInputLevel:
                         ReadRealTimeBroadbandInputPower(ref result);
                         break;
                     default:

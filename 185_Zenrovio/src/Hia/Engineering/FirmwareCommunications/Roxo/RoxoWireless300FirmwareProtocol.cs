@@ -2,12 +2,10 @@ using log4net;
 using Zenrovio.Framework.IO;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.Exceptions;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
-using Zenrovio.Hia.Engineering.Firmware.Specification.ParsedData;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using Zenrovio.Hia.Engineering.IO;
 using System;
@@ -19,7 +17,7 @@ using Zenrovio.Hia.HardwareProgrammer;
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 {
     [Obfuscation(Exclude=true, ApplyToMembers=false)]
-    public class RoxoWireless300FirmwareProtocol : FirmwareProtocolBase, IFirmwareProtocol, IRemoteableFirmwareProtocol, IPecsFirmwareProtocol, IFirmwareCommands, IFirmwareMeasurements, IRadioCommands
+    public partial class RoxoWireless300FirmwareProtocol : FirmwareProtocolBase, IFirmwareProtocol, IRemoteableFirmwareProtocol, IPecsFirmwareProtocol, IFirmwareCommands, IFirmwareMeasurements, IRadioCommands
     {
         protected List<PecsFirmwareCommand> ValidPECSCommands;
         protected List<FirmwareCommand> ValidCommands;
@@ -990,9 +988,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 switch (CommandType)
                 {
-                    case PecsFirmwareCommand.DSPDisable:
-                    case PecsFirmwareCommand.DSPEnable:
-                    case PecsFirmwareCommand.InitializeFeedbackCanceller:
+                    case PecsFirmwareCommand.StopDSP:
+                    case PecsFirmwareCommand.StartDSP:
+                    case PecsFirmwareCommand.InitializeFeedbackFilter:
                         break;
 
                     case PecsFirmwareCommand.GetRealTimeData:
@@ -1003,31 +1001,31 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         ReadRealTimeChannelLevels(ref result);
                         return;
 
-                    case PecsFirmwareCommand.GetChannelGain:
+                    case PecsFirmwareCommand.GetGainVector:
                         ReadRealTimeChannelGain(ref result);
                         return;
 
-                    case PecsFirmwareCommand.GetRealTimeOutputLevels:
+                    case PecsFirmwareCommand.GetOutputLevels:
                         ReadRealTimeOutputLevels(ref result);
                         return;
 
-                    case PecsFirmwareCommand.GetRealTimeExpansionActive:
+                    case PecsFirmwareCommand.GetExpansionFlags:
                         ReadRealTimeExpansionActive(ref result);
                         return;
 
-                    case PecsFirmwareCommand.GetRealTimeEnvironmentalDetectFlags:
+                    case PecsFirmwareCommand.GetEnvironmentalDetectFlags:
                         ReadRealTimeEnvironmentalDetectFlags(ref result);
                         return;
 
-                    case PecsFirmwareCommand.GetRealTimeEnvironmentalAdaptGains:
+                    case PecsFirmwareCommand.GetEnvironmentalAdaptGains:
                         ReadRealTimeEnvironmentalAdaptGains(ref result);
                         return;
 
-                    case PecsFirmwareCommand.GetRealTimeDynamicDirectionalModeLevel:
+                    case PecsFirmwareCommand.GetDynamicDirectionalMode:
                         ReadRealTimeDynamicDirectionalMode(ref result);
                         return;
 
-                    case PecsFirmwareCommand.GetRealTimeBroadbandInputPower:
+                    case PecsFirmwareCommand.GetBroadbandInputLevel:
                         ReadRealTimeBroadbandInputPower(ref result);
                         return;
 
@@ -1472,7 +1470,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             int num = 0;
             switch (CommandType)
             {
-                case PecsFirmwareCommand.Reboot:
+                case PecsFirmwareCommand.ResetDSP:
                     num = 3;
                     break;
 
@@ -1480,15 +1478,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 4;
                     break;
 
-                case PecsFirmwareCommand.ExecSubProgram:
+                case PecsFirmwareCommand.CallSubProgram:
                     num = 8;
                     break;
 
                 case PecsFirmwareCommand.RestorePrograms:
-                case PecsFirmwareCommand.UserProgram1:
-                case PecsFirmwareCommand.UserProgram2:
-                case PecsFirmwareCommand.UserProgram3:
-                case PecsFirmwareCommand.UserProgram4:
+                case PecsFirmwareCommand.ActivatePreset1:
+                case PecsFirmwareCommand.ActivatePreset2:
+                case PecsFirmwareCommand.ActivatePreset3:
+                case PecsFirmwareCommand.ActivatePreset4:
                     num = 15;
                     break;
 
@@ -1496,27 +1494,27 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 11;
                     break;
 
-                case PecsFirmwareCommand.CaptureSpectrum:
+                case PecsFirmwareCommand.GetInputSpectrum:
                     num = 19;
                     break;
 
-                case PecsFirmwareCommand.GetChannelGain:
+                case PecsFirmwareCommand.GetGainVector:
                     num = 0;
                     break;
 
-                case PecsFirmwareCommand.ToggleUI:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     num = 14;
                     break;
 
-                case PecsFirmwareCommand.ToggleSine:
+                case PecsFirmwareCommand.ToggleSineGen:
                     num = 0x10;
                     break;
 
-                case PecsFirmwareCommand.TriggerPulsedSine:
+                case PecsFirmwareCommand.PulsedSineGen:
                     num = 0x12;
                     break;
 
-                case PecsFirmwareCommand.ToggleNoise:
+                case PecsFirmwareCommand.ToggleNoiseGen:
                     num = 0x11;
                     break;
 
@@ -1532,15 +1530,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 0;
                     break;
 
-                case PecsFirmwareCommand.ToggleRealTimeDataOn:
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
                     num = 0x16;
                     break;
 
-                case PecsFirmwareCommand.ToggleRealTimeDataOff:
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
                     num = 0x17;
                     break;
 
-                case PecsFirmwareCommand.DisableOutput:
+                case PecsFirmwareCommand.MuteOutput:
                     num = 9;
                     break;
 
@@ -1548,19 +1546,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 9;
                     break;
 
-                case PecsFirmwareCommand.DSPDisable:
+                case PecsFirmwareCommand.StopDSP:
                     num = 7;
                     break;
 
-                case PecsFirmwareCommand.DSPEnable:
+                case PecsFirmwareCommand.StartDSP:
                     num = 7;
                     break;
 
-                case PecsFirmwareCommand.InitializeFeedbackCanceller:
+                case PecsFirmwareCommand.InitializeFeedbackFilter:
                     num = 0x21;
                     break;
 
-                case PecsFirmwareCommand.WriteEEPROMBlock:
+                case PecsFirmwareCommand.ReadWriteEEPROMBlock:
                     num = 0x15;
                     break;
 
@@ -1576,15 +1574,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 0x1a;
                     break;
 
-                case PecsFirmwareCommand.FBCReset:
+                case PecsFirmwareCommand.ResetFBCInitialization:
                     num = 0x22;
                     break;
 
-                case PecsFirmwareCommand.DiagnosticsInit:
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
                     num = 0x1c;
                     break;
 
-                case PecsFirmwareCommand.DiagnosticsTest:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     num = 0x1d;
                     break;
             }
@@ -1599,11 +1597,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             int num = 0;
             switch (CommandType)
             {
-                case PecsFirmwareCommand.CaptureSpectrum:
+                case PecsFirmwareCommand.GetInputSpectrum:
                     num = 0x20;
                     break;
 
-                case PecsFirmwareCommand.GetChannelGain:
+                case PecsFirmwareCommand.GetGainVector:
                     num = 0x20;
                     break;
 
@@ -1631,23 +1629,23 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 0xff;
                     break;
 
-                case PecsFirmwareCommand.UserProgram1:
+                case PecsFirmwareCommand.ActivatePreset1:
                     num = 0;
                     break;
 
-                case PecsFirmwareCommand.UserProgram2:
+                case PecsFirmwareCommand.ActivatePreset2:
                     num = 1;
                     break;
 
-                case PecsFirmwareCommand.UserProgram3:
+                case PecsFirmwareCommand.ActivatePreset3:
                     num = 2;
                     break;
 
-                case PecsFirmwareCommand.UserProgram4:
+                case PecsFirmwareCommand.ActivatePreset4:
                     num = 3;
                     break;
 
-                case PecsFirmwareCommand.DisableOutput:
+                case PecsFirmwareCommand.MuteOutput:
                     num = 0;
                     break;
 
@@ -1655,11 +1653,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 1;
                     break;
 
-                case PecsFirmwareCommand.DSPDisable:
+                case PecsFirmwareCommand.StopDSP:
                     num = 0;
                     break;
 
-                case PecsFirmwareCommand.DSPEnable:
+                case PecsFirmwareCommand.StartDSP:
                     num = 1;
                     break;
 
@@ -1667,7 +1665,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     num = 1;
                     break;
 
-                case PecsFirmwareCommand.FBCReset:
+                case PecsFirmwareCommand.ResetFBCInitialization:
                     num = 0;
                     break;
             }
@@ -2462,7 +2460,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 List<FirmwareMeasurement> list4 = new List<FirmwareMeasurement>();
                 list2.Add(FirmwareCommand.IdentifyInstrument);
                 list2.Add(FirmwareCommand.InitializeFeedbackCanceller);
-                list.Add(PecsFirmwareCommand.Reboot);
+                list.Add(PecsFirmwareCommand.ResetDSP);
                 list3.Add(FirmwareStatusFlag.Busy);
                 if ((m_CapabilityFlags & 0x200) != 0)
                 {
@@ -2470,9 +2468,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     list2.Add(FirmwareCommand.WriteRam);
                     list2.Add(FirmwareCommand.BurnEEPROM);
                     list.Add(PecsFirmwareCommand.RestorePrograms);
-                    list.Add(PecsFirmwareCommand.UserProgram1);
-                    list.Add(PecsFirmwareCommand.UserProgram2);
-                    list.Add(PecsFirmwareCommand.UserProgram3);
+                    list.Add(PecsFirmwareCommand.ActivatePreset1);
+                    list.Add(PecsFirmwareCommand.ActivatePreset2);
+                    list.Add(PecsFirmwareCommand.ActivatePreset3);
                 }
                 if ((m_CapabilityFlags & 0x400) != 0)
                 {
@@ -2480,14 +2478,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     list2.Add(FirmwareCommand.EnableSineGenerator);
                     list2.Add(FirmwareCommand.TriggerBurstMode);
                     list3.Add(FirmwareStatusFlag.SineEnabled);
-                    list.Add(PecsFirmwareCommand.ToggleSine);
+                    list.Add(PecsFirmwareCommand.ToggleSineGen);
                 }
                 if ((m_CapabilityFlags & 0x800) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleNoise + " detected.");
                     list2.Add(FirmwareCommand.EnableNoiseGenerator);
                     list3.Add(FirmwareStatusFlag.NoisyEnabled);
-                    list.Add(PecsFirmwareCommand.ToggleNoise);
+                    list.Add(PecsFirmwareCommand.ToggleNoiseGen);
                 }
                 if ((m_CapabilityFlags & 0x80) != 0)
                 {
@@ -2505,7 +2503,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.EnableOutput + " detected.");
                     list2.Add(FirmwareCommand.MuteSpeakerOutput);
                     list3.Add(FirmwareStatusFlag.MuteOutput);
-                    list.Add(PecsFirmwareCommand.DisableOutput);
+                    list.Add(PecsFirmwareCommand.MuteOutput);
                     list.Add(PecsFirmwareCommand.EnableOutput);
                 }
                 if ((m_CapabilityFlags & 0x10000) != 0)
@@ -2514,8 +2512,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     list4.Add(FirmwareMeasurement.RealTimeData);
                     list3.Add(FirmwareStatusFlag.RealTimeDataEnabled);
-                    list.Add(PecsFirmwareCommand.ToggleRealTimeDataOn);
-                    list.Add(PecsFirmwareCommand.ToggleRealTimeDataOff);
+                    list.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                    list.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
                     list.Add(PecsFirmwareCommand.GetRealTimeData);
                     list4.Add(FirmwareMeasurement.InputLevels);
                     list4.Add(FirmwareMeasurement.ChannelGain);
@@ -2526,19 +2524,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     list4.Add(FirmwareMeasurement.BroadbandInputPower);
                     list4.Add(FirmwareMeasurement.VCGain);
                     list.Add(PecsFirmwareCommand.GetFLMInputs);
-                    list.Add(PecsFirmwareCommand.GetRealTimeBroadbandInputPower);
-                    list.Add(PecsFirmwareCommand.GetRealTimeOutputLevels);
-                    list.Add(PecsFirmwareCommand.GetRealTimeEnvironmentalAdaptGains);
-                    list.Add(PecsFirmwareCommand.GetRealTimeExpansionActive);
-                    list.Add(PecsFirmwareCommand.GetRealTimeEnvironmentalDetectFlags);
-                    list.Add(PecsFirmwareCommand.GetRealTimeDynamicDirectionalModeLevel);
+                    list.Add(PecsFirmwareCommand.GetBroadbandInputLevel);
+                    list.Add(PecsFirmwareCommand.GetOutputLevels);
+                    list.Add(PecsFirmwareCommand.GetEnvironmentalAdaptGains);
+                    list.Add(PecsFirmwareCommand.GetExpansionFlags);
+                    list.Add(PecsFirmwareCommand.GetEnvironmentalDetectFlags);
+                    list.Add(PecsFirmwareCommand.GetDynamicDirectionalMode);
                 }
                 if ((m_CapabilityFlags & 0x1000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.PulseTones + " detected.");
                     list2.Add(FirmwareCommand.EnableTonePulse);
                     list2.Add(FirmwareCommand.EnableToneBurstMode);
-                    list.Add(PecsFirmwareCommand.TriggerPulsedSine);
+                    list.Add(PecsFirmwareCommand.PulsedSineGen);
                 }
                 if ((m_CapabilityFlags & 0x30) != 0)
                 {
@@ -2557,15 +2555,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & 0x40000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.DSPEnable + " detected.");
-                    list.Add(PecsFirmwareCommand.DSPDisable);
-                    list.Add(PecsFirmwareCommand.DSPEnable);
+                    list.Add(PecsFirmwareCommand.StopDSP);
+                    list.Add(PecsFirmwareCommand.StartDSP);
                     list3.Add(FirmwareStatusFlag.DSPEnabled);
                 }
                 if ((m_CapabilityFlags & 4) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.CallSubProgram + " detected.");
                     list2.Add(FirmwareCommand.CallSubProgram);
-                    list.Add(PecsFirmwareCommand.ExecSubProgram);
+                    list.Add(PecsFirmwareCommand.CallSubProgram);
                 }
                 if ((m_CapabilityFlags & 1) != 0)
                 {
@@ -2577,19 +2575,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ToggleUI + " detected.");
                     list2.Add(FirmwareCommand.EnableUI);
-                    list.Add(PecsFirmwareCommand.ToggleUI);
+                    list.Add(PecsFirmwareCommand.ToggleUIEnable);
                 }
                 if ((m_CapabilityFlags & 0x8000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ReadWriteMemory + " detected.");
-                    list.Add(PecsFirmwareCommand.WriteEEPROMBlock);
+                    list.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
                     list2.Add(FirmwareCommand.RestoreFittingSettings);
                     list2.Add(FirmwareCommand.SaveFittingSettings);
                 }
                 if ((m_CapabilityFlags & 0x2000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.CaptureSpectrum + " detected.");
-                    list.Add(PecsFirmwareCommand.CaptureSpectrum);
+                    list.Add(PecsFirmwareCommand.GetInputSpectrum);
                 }
                 if ((m_CapabilityFlags & 0x80000) != 0)
                 {
@@ -2627,13 +2625,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     list2.Add(FirmwareCommand.StartSelfDiagnostics);
                     list2.Add(FirmwareCommand.StopSelfDiagnostics);
-                    list.Add(PecsFirmwareCommand.DiagnosticsInit);
-                    list.Add(PecsFirmwareCommand.DiagnosticsTest);
+                    list.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
+                    list.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
                 }
                 if ((m_CapabilityFlags & 0x10000000) != 0)
                 {
                     list2.Add(FirmwareCommand.EnableWirelessBroadcast);
-                    list.Add(PecsFirmwareCommand.EnableWireless);
+                    list.Add(PecsFirmwareCommand.RFEnable);
                 }
                 ValidPECSCommands = list;
                 ValidCommands = list2;
@@ -2748,27 +2746,27 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             m_PacketVerify = false;
             m_CapabilityFlags = 0xFF7FF;
             List<PecsFirmwareCommand> list = new List<PecsFirmwareCommand>();
-            list.Add(PecsFirmwareCommand.Reboot);
+            list.Add(PecsFirmwareCommand.ResetDSP);
             list.Add(PecsFirmwareCommand.RestorePrograms);
-            list.Add(PecsFirmwareCommand.UserProgram1);
-            list.Add(PecsFirmwareCommand.UserProgram2);
-            list.Add(PecsFirmwareCommand.UserProgram3);
-            list.Add(PecsFirmwareCommand.ToggleSine);
+            list.Add(PecsFirmwareCommand.ActivatePreset1);
+            list.Add(PecsFirmwareCommand.ActivatePreset2);
+            list.Add(PecsFirmwareCommand.ActivatePreset3);
+            list.Add(PecsFirmwareCommand.ToggleSineGen);
             list.Add(PecsFirmwareCommand.SaveToneVolume);
             list.Add(PecsFirmwareCommand.RestoreToneVolume);
-            list.Add(PecsFirmwareCommand.DisableOutput);
+            list.Add(PecsFirmwareCommand.MuteOutput);
             list.Add(PecsFirmwareCommand.EnableOutput);
-            list.Add(PecsFirmwareCommand.ToggleRealTimeDataOn);
-            list.Add(PecsFirmwareCommand.ToggleRealTimeDataOff);
+            list.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+            list.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
             list.Add(PecsFirmwareCommand.GetRealTimeData);
-            list.Add(PecsFirmwareCommand.TriggerPulsedSine);
+            list.Add(PecsFirmwareCommand.PulsedSineGen);
             list.Add(PecsFirmwareCommand.GetFLMInputs);
-            list.Add(PecsFirmwareCommand.DSPDisable);
-            list.Add(PecsFirmwareCommand.DSPEnable);
-            list.Add(PecsFirmwareCommand.ExecSubProgram);
+            list.Add(PecsFirmwareCommand.StopDSP);
+            list.Add(PecsFirmwareCommand.StartDSP);
+            list.Add(PecsFirmwareCommand.CallSubProgram);
             list.Add(PecsFirmwareCommand.VerifyEEPROM);
-            list.Add(PecsFirmwareCommand.ToggleUI);
-            list.Add(PecsFirmwareCommand.WriteEEPROMBlock);
+            list.Add(PecsFirmwareCommand.ToggleUIEnable);
+            list.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
             list.Add(PecsFirmwareCommand.EnableDataLog);
             list.Add(PecsFirmwareCommand.DisableDataLog);
             list.Add(PecsFirmwareCommand.ResetDataLog);
@@ -3300,13 +3298,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SineEnabled);
             if (((status && !turnOn) || (!status && turnOn)))
             {
-                SendCommand(PecsFirmwareCommand.ToggleSine);
+                SendCommand(PecsFirmwareCommand.ToggleSineGen);
             }
         }
 
         public override void TriggerPulsedSineGenerator()
         {
-            int commandCode = GetCommandCode(PecsFirmwareCommand.TriggerPulsedSine);
+            int commandCode = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
             int dspVector = 1;
             SendSlaveCommand(commandCode, dspVector);
         }
@@ -3322,7 +3320,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 return;
             }
-            int commandCode = GetCommandCode(PecsFirmwareCommand.TriggerPulsedSine);
+            int commandCode = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
             int num2 = (int) type;
             if (flag)
             {
@@ -3345,7 +3343,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             if (!status && muteOn)
             {
-                SendCommand(PecsFirmwareCommand.DisableOutput);
+                SendCommand(PecsFirmwareCommand.MuteOutput);
             }
         }
 
@@ -3441,7 +3439,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void RebootInstrument()
         {
-            SendCommand(PecsFirmwareCommand.Reboot);
+            SendCommand(PecsFirmwareCommand.ResetDSP);
             m_AutoExecuteEnabled = false;
         }
 
@@ -3455,7 +3453,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.RestoreFittingSettings))
             {
-                int commandCode = GetCommandCode(PecsFirmwareCommand.WriteEEPROMBlock);
+                int commandCode = GetCommandCode(PecsFirmwareCommand.ReadWriteEEPROMBlock);
                 int dspVector = 130;
                 SendSlaveCommand(commandCode, dspVector);
                 dspVector = 0x80;
@@ -3505,7 +3503,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.SaveFittingSettings))
             {
-                int commandCode = GetCommandCode(PecsFirmwareCommand.WriteEEPROMBlock);
+                int commandCode = GetCommandCode(PecsFirmwareCommand.ReadWriteEEPROMBlock);
                 int dspVector = 2;
                 SendSlaveCommand(commandCode, dspVector);
                 dspVector = 0;
@@ -3528,7 +3526,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 dataStream[0] = Convert.ToByte((int) ((programAddress >> 8) & 0xff));
                 dataStream[1] = Convert.ToByte((int) (programAddress & 0xff));
                 WaitForNotBusy();
-                SendCommand(PecsFirmwareCommand.ExecSubProgram, dataStream);
+                SendCommand(PecsFirmwareCommand.CallSubProgram, dataStream);
             }
             else
             {
@@ -3571,7 +3569,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.ResetFBCInitialization))
             {
-                SendCommand(PecsFirmwareCommand.FBCReset);
+                SendCommand(PecsFirmwareCommand.ResetFBCInitialization);
             }
             else
             {
@@ -3584,7 +3582,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (IsCommandSupported(FirmwareCommand.WriteRamBlockToEEPROM))
             {
                 string memoryName = (string) MemoryTypeIDStrings.Instance.EnumToStringMap[memoryType];
-                int commandCode = GetCommandCode(PecsFirmwareCommand.WriteEEPROMBlock);
+                int commandCode = GetCommandCode(PecsFirmwareCommand.ReadWriteEEPROMBlock);
                 int dspVector = (int) GetTypeCodeForMemoryType(memoryName);
                 if (dspVector != -1)
                 {
@@ -3602,7 +3600,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (IsCommandSupported(FirmwareCommand.ReadEEPROMBlock))
             {
                 string memoryName = (string) MemoryTypeIDStrings.Instance.EnumToStringMap[memoryType];
-                int commandCode = GetCommandCode(PecsFirmwareCommand.WriteEEPROMBlock);
+                int commandCode = GetCommandCode(PecsFirmwareCommand.ReadWriteEEPROMBlock);
                 int dspVector = 0x80 + ((int) GetTypeCodeForMemoryType(memoryName));
                 if (dspVector != -1)
                 {
@@ -3619,7 +3617,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (IsCommandSupported(FirmwareCommand.InitializeFeedbackCanceller))
             {
-                SendCommand(PecsFirmwareCommand.InitializeFeedbackCanceller);
+                SendCommand(PecsFirmwareCommand.InitializeFeedbackFilter);
             }
             else
             {
@@ -3634,7 +3632,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.UserInterfaceEnabled);
                 if ((status && !bEnable) || (!status && bEnable))
                 {
-                    SendCommand(PecsFirmwareCommand.ToggleUI);
+                    SendCommand(PecsFirmwareCommand.ToggleUIEnable);
                 }
             }
             else
@@ -3772,12 +3770,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void InitializeSelfDiagnostics()
         {
-            SendCommand(PecsFirmwareCommand.DiagnosticsInit);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsInit);
         }
 
         public override void TestSelfDiagnostics()
         {
-            SendCommand(PecsFirmwareCommand.DiagnosticsTest);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsTest);
         }
 
         public override bool IsMeasurementSupported(FirmwareMeasurement measurement)
@@ -3880,11 +3878,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (turnOn)
             {
-                SendCommand(PecsFirmwareCommand.ToggleRealTimeDataOn);
+                SendCommand(PecsFirmwareCommand.StartRealTimeDataStreaming);
             }
             else
             {
-                SendCommand(PecsFirmwareCommand.ToggleRealTimeDataOff);
+                SendCommand(PecsFirmwareCommand.StopRealTimeDataStreaming);
             }
         }
 
