@@ -1,6 +1,7 @@
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 {
     using Zenrovio.Hia.Engineering.Firmware;
+    using Zenrovio.Hia.Engineering.IO;
     using Zenrovio.Hia.Engineering.Firmware.Data;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
     using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
@@ -202,7 +203,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 
         public virtual void ValidateInput()
         {
-            if (!this.m_FirmwareProtocol.GetMeasurementsFirmware(this.m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.REM))
+            if (!this.m_FirmwareProtocol.GetMeasurementsFirmware(this.m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
             {
                 throw new REMInputInvalidException("Invalid instrument specified for IREMOrchestrator.Run", this.m_InstrumentHandle.ProgrammerChannel);
             }

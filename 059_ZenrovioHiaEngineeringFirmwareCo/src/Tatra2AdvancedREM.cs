@@ -4,9 +4,7 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.IO;
 using System;
 using System.Collections.Generic;
@@ -165,7 +163,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 
             // The soft, medium, loud and real-ear readers differ only in the parameter identifier
             // they read from the RAM_RemResultsData region.
-            double[] retVal = RetrieveResponse((MemoryTypeID)(eMemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamSoftTestOutputData));
+            double[] retVal = RetrieveResponse((MemoryTypeID)(MemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamSoftTestOutputData));
 
             LogDebugEntry("Tatra2AdvancedREM::RetreiveSoftResponseFromRAM - EXIT");
 
@@ -179,7 +177,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
         {
             LogDebugEntry("Tatra2AdvancedREM::RetreiveMediumResponseFromRAM - ENTER");
 
-            double[] retVal = RetrieveResponse((MemoryTypeID)(eMemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamMediumTestOutputData));
+            double[] retVal = RetrieveResponse((MemoryTypeID)(MemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamMediumTestOutputData));
 
             LogDebugEntry("Tatra2AdvancedREM::RetreiveMediumResponseFromRAM - EXIT");
 
@@ -193,7 +191,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
         {
             LogDebugEntry("Tatra2AdvancedREM::RetreiveLoudResponseFromRAM - ENTER");
 
-            double[] retVal = RetrieveResponse((MemoryTypeID)(eMemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamLoudTestOutputData));
+            double[] retVal = RetrieveResponse((MemoryTypeID)(MemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamLoudTestOutputData));
 
             LogDebugEntry("Tatra2AdvancedREM::RetreiveLoudResponseFromRAM - EXIT");
 
@@ -207,7 +205,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
         {
             LogDebugEntry("Tatra2AdvancedREM::RetreiveRealEarResponseFromRAM - ENTER");
 
-            double[] retVal = RetrieveResponse((MemoryTypeID)(eMemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamRemTestOutputData));
+            double[] retVal = RetrieveResponse((MemoryTypeID)(MemoryTypeID.RAM_RemResultsData), (ParamIdentifier)(ParamIdentifier.PIDAREM_RamRemTestOutputData));
 
             LogDebugEntry("Tatra2AdvancedREM::RetreiveRealEarResponseFromRAM - EXIT");
 
@@ -405,7 +403,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 
             // First the device must report REM support, and then both advanced REM configuration
             // entries must be set. Either failure throws before anything is downloaded or written.
-            if (!m_FirmwareProtocol.GetMeasurementsFirmware( m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.REM))
+            if (!m_FirmwareProtocol.GetMeasurementsFirmware( m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
             {
                 throw new REMInputInvalidException("Invalid instrument specified for IREMOrchestrator.Run", m_InstrumentHandle.ProgrammerChannel);
             }
@@ -432,7 +430,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             // including 0 or a partly finished run, throws REMFailedException as a timeout. A
             // caller that needs to wait must do so before calling this method.
             m_FirmwareProtocol.Read(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.RAM_RemVariables, true);
-            if (m_FirmwareDefinition.ParameterValues.GetParamValue((MemoryTypeID)(eMemoryTypeID.RAM_RemVariables), (ParamIdentifier)ParamIdentifier.PIDAREM_RemMeasCompleteStatus, 0)
+            if (m_FirmwareDefinition.ParameterValues.GetParamValue((MemoryTypeID)(MemoryTypeID.RAM_RemVariables), (ParamIdentifier)ParamIdentifier.PIDAREM_RemMeasCompleteStatus, 0)
                 != 1.0)
             {
                 throw new REMFailedException("Tatra2AdvancedREM::WaitForMeasureComplete - Timeout waiting for real ear measurement to complete.");
@@ -554,7 +552,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 // IndexOutOfRangeException is thrown before anything is written. For example,
                 // channels 0 to 31 need at least 32 samples.
                 LogDebugEntry("Tatra2AdvancedREM::SetStimulus - Channel -> " + param.Channel.ToString(CultureInfo.InvariantCulture) + " Value -> " + stimulus[param.Channel].ToString(CultureInfo.InvariantCulture));
-                m_FirmwareDefinition.ParameterValues.SetParamValue((MemoryTypeID)(eMemoryTypeID.RAM_RemInputSignalData), param.ParameterIdentifier, (int)param.Channel, stimulus[param.Channel]);
+                m_FirmwareDefinition.ParameterValues.SetParamValue((MemoryTypeID)(MemoryTypeID.RAM_RemInputSignalData), param.ParameterIdentifier, (int)param.Channel, stimulus[param.Channel]);
             }
             // Values are first set in the local parameter store and then sent to the instrument in
             // one write of the whole RAM_RemInputSignalData region. A failure partway through the

@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             // byteOffset 9 and base 0x100 give 0x100 + 3 = 0x103.
             TargetAddress = System.Convert.ToInt32(targetBlock.MemoryBlockSpecification.BaseInstrumentAddress) + (byteOffset / bytesPerWord);
             SSIBufferAddress = 0;
-            if (command == SlaveCommands.Write)
+            if (command == SlaveCommands.SSI_ExecWriteBufferToTarget)
             {
                 targetBlock.GetDataRange(byteOffset, ref SSIControlImage, 12, byteLength);
             }

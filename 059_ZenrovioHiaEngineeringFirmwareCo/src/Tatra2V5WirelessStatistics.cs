@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using log4net;
-using Zenrovio.Utility.Diagnostics;
 using System.Runtime;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -150,7 +149,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             // ReadWirelessStatistics
             // updates the object with information from the device
             byte[] status = new byte[m_numStatsCounter + 2];
-            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GET_WIRELESS_STATISTICS, ref status);
+            m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetWirelessStatistics, out status);
 
             try
             {

@@ -21,8 +21,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             {
                 Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
                 WaitForNotBusy();
-                SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.InitializeSelfDiagnostics);
-                SSIControlImage.TargetMemorySpec = GetDSPVector(PecsFirmwareCommand.InitializeSelfDiagnostics);
+                SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.SelfDiagnosticsInit);
+                SSIControlImage.TargetMemorySpec = GetDSPVector(PecsFirmwareCommand.SelfDiagnosticsInit);
                 // Only the command and specifier bytes (2) are written, starting from the image's
                 // index 2.
                 base.WriteControlStructure(SSIControlImage.Image, 2);
@@ -38,9 +38,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
         {
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             WaitForNotBusy();
-            SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.RebootInstrument);
+            SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.ResetDSP);
 #pragma warning disable CS0618 // Type or member is obsolete
-            SSIControlImage.TargetMemorySpec = GetDSPVector(PecsFirmwareCommand.RebootInstrument);
+            SSIControlImage.TargetMemorySpec = GetDSPVector(PecsFirmwareCommand.ResetDSP);
 #pragma warning restore CS0618 // Type or member is obsolete
             // Reboot is written straight to the driver, without the status handling in
             // WriteControlStructure, because the device stops responding.
@@ -49,7 +49,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             
             // After a reboot, state is reset so the next access does not assume the previous
             // memory target or auto-execute.
-            LastActiveMemory = PecsFirmwareCommand.FirmwareExecute;
+            LastActiveMemory = PecsFirmwareCommand.ActivatePreset1;
             AutoExecuteEnabled = false;
         }
 
@@ -63,7 +63,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                                                                int numRetries, string newDeviceAddressAfterReboot = null, bool needsSecurity = true)
         {
             // Devices without programmer reboot support return without rebooting or waiting.
-            if (IsValidCommand(InstrumentCommand.GoToRebootbyProgrammer))
+            if (IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 RebootInstrument();
                 // The device is not polled during this initial sleep, so it has time to drop off
@@ -74,7 +74,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 var timeMarker = DateTime.Now;
                 while (stillWaiting)
                 {
-                    var waitTime = CommandExecutionDuration(FirmwareCommand.Reboot);
+                    var waitTime = CommandExecutionDuration(FirmwareCommand.RebootInstrument);
                     while (!(Programmer.IsInstrumentConnected(Programmer.ActiveChannel)))
                     {
                         Console.WriteLine("RebootInstrumentAndWaitForNotBusy: waiting isinstr - " + System.DateTime.Now);
@@ -114,7 +114,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
         {
             switch (command)
             {
-                case FirmwareCommand.Reboot:
+                case FirmwareCommand.RebootInstrument:
                     // Wireless reboot takes 8 seconds, which sets both poll spacing and the
                     // timeout above.
                     return new TimeSpan(0, 0, 8);
@@ -196,8 +196,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             {
                 Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
                 WaitForNotBusy();
-                SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.TestSelfDiagnostics);
-                SSIControlImage.TargetMemorySpec = GetDSPVector(PecsFirmwareCommand.TestSelfDiagnostics);
+                SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.SelfDiagnosticsTest);
+                SSIControlImage.TargetMemorySpec = GetDSPVector(PecsFirmwareCommand.SelfDiagnosticsTest);
                 base.WriteControlStructure(SSIControlImage.Image, 2);
                 SendExecuteCommand();
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using log4net;
-using Zenrovio.Utility.Diagnostics;
 using System.Runtime;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -86,7 +85,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 			byte[] status = new byte[m_numStatsCounter * 2];
 			// The buffer is passed by ref so the protocol fills it. Counter i is read from bytes
 			// 2i and 2i+1.
-			m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GET_WIRELESS_STATISTICS, ref status);
+			m_PECSFirmwareProtocol.SendCommand(PecsFirmwareCommand.GetWirelessStatistics, out status);
 
 			// Any failure while decoding, such as a reply too short for the counter count, is
 			// rethrown as DataCalculationException with the original error as the inner exception.

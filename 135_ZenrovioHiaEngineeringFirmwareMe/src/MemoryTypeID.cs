@@ -2010,6 +2010,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         ZeroSGSelfLearningStatusBlockA,
         ZeroSGTargetsWorkspaceCurvesBlock,
         Zwave_DataLog,
-        WorkableAreaParamStartRangeMemoryTypeID
+        WorkableAreaParamStartRangeMemoryTypeID,
+        RAM_RemResultsData = 13000,
+        RAM_RemImages = 13100
     }
 }

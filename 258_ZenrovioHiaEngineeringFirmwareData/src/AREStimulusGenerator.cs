@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
     /// points and held at its end points. An empty table adds nothing, so with no input data the
     /// stimulus is zero.
     /// </summary>
-    public class AREStimulusGenerator
+    public partial class AREStimulusGenerator
     {
         private const int BinCount = 64;
         private const int BinWidthHz = 125;

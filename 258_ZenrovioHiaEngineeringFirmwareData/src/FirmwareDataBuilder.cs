@@ -2,13 +2,14 @@ using System;
 using System.IO;
 using Zenrovio.Framework;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Specification;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Data
 {
     /// <summary>
     /// Builds and extends the firmware data of an instrument. The firmware data of this program are
-    /// firmware definitions, so the work is handed to <see cref="FirmwareDefinitionBuilder"/>; firmware
-    /// data of another kind cannot be built or extended here.
+    /// firmware definitions, so the work is handed to <see cref="FirmwareDefinitionBuilder"/>, or raw
+    /// <see cref="FirmwareData"/>; only firmware definitions can be extended here.
     /// </summary>
     public static class FirmwareDataBuilder
     {
@@ -18,11 +19,16 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
         }
 
         /// <summary>
-        /// Only FirmwareDefinitionType.FirmwareDefinition can be built; a raw firmware data
-        /// definition is not supported.
+        /// FirmwareDefinitionType.FirmwareDefinition builds a firmware definition; FirmwareDefinitionType.FirmwareData
+        /// builds a <see cref="FirmwareData"/> over the specification of the best config entry for the config.
         /// </summary>
         public static IFirmwareData CreateFirmwareData(ConsumerApplicationType applicationType, FirmwareConfig firmwareConfig, FirmwareDefinitionType firmwareDefinitionType)
         {
+            if (firmwareDefinitionType == FirmwareDefinitionType.FirmwareData)
+            {
+                FirmwareConfigFileEntry entry = FirmwareSpecificationCollection.LoadConfigFileEntry(firmwareConfig);
+                return new FirmwareData(FirmwareSpecificationCollection.GetFirmwareSpecification(entry), entry);
+            }
             if (firmwareDefinitionType != FirmwareDefinitionType.FirmwareDefinition)
             {
                 throw new NotSupportedException("FirmwareDataBuilder: firmware data of type " + firmwareDefinitionType + " cannot be built.");

@@ -1,16 +1,14 @@
 using log4net;
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Enum;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra;
-using Zenrovio.Dormerex.Engineering.FirmwareEnums;
-using Zenrovio.Dormerex.Engineering.IO;
-using Zenrovio.Dormerex.HardwareProgrammer;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+using Zenrovio.Hia.Engineering.FirmwareCommunications;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
+using Zenrovio.Hia.Engineering.IO;
+using Zenrovio.Hia.HardwareProgrammer;
 using System;
 using System.Configuration;
 using System.Globalization;
@@ -18,7 +16,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 {
 	/// <summary>
 	/// Implements the FBT Tatra2 firmware protocol.
@@ -67,7 +65,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 
 		protected override System.Collections.Generic.IEnumerable<FirmwareMeasurement> ValidMeasurements
 		{
-			get { return base.ValidMeasurements.Concat(new FirmwareMeasurement[] { FirmwareMeasurement.FM_STATISTICAL_COUNTERS }).ToArray(); }
+			get { return base.ValidMeasurements.Concat(new FirmwareMeasurement[] { FirmwareMeasurement.WirelessStatistics }).ToArray(); }
 		}
 
 		protected ulong VMR_PAGECODE_ERROR
@@ -257,8 +255,8 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		{
 			Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
 			WaitForNotBusy();
-			SSIControlImage.SlaveCommand = (int)SlaveCommand.SLAVECMD_RADIO;
-			SSIControlImage.TargetMemorySpec = (int)RemoteTestCommand.RTC_TRIM_TUNE;
+			SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+			SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_TrimAndTune;
 			// For trim-and-tune, the channel number travels in the transfer-length field of the
 			// control structure.
 			SSIControlImage.TransferLength = channel;
@@ -271,7 +269,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 
 			if (!AutoExecuteEnabled)
 			{
-				ProtocolDriver.SendCommand(SpeedPortCommand.SLAVE_EXECUTE_SSI);
+				SendSSICommand(2);
 			}
 
 			// Trim and tune can take up to 10 s, polled every 125 ms.
@@ -282,14 +280,14 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 			byte[] input = new byte[3];
 			input[0] = (byte)1;
 			input[1] = (byte)0;
-			input[2] = (byte)((int)SSIRegister.REG_SSI_TRANSFER_LENGTH);
+			input[2] = (byte)12;
 
-			if (((ProgrammerBase)Programmer).SetOutputData((int)(CommunicatorSpace.TargetEEPROM), (int)(CFXSpeedPortCommands.SetTargetInstrumentData), input))
+			if (((ProgrammerBase)Programmer).SetOutputData(0, 3, input))
 			{
 				transferLength = 0x01;
 				byte[] tuneResult = new byte[transferLength];
 
-				ProtocolDriver.Read((int)CommunicatorSpace.ImageRAM, transferLength, (int)FirmwareBlock.FW_REMOTE_TEST_RESULT, tuneResult);
+				ProtocolDriver.Read((int)SSIOffset.SSIGeneralPurposeBuffer, transferLength, 0, tuneResult);
 				int result = Convert.ToInt32(tuneResult[0]);
 				timer.Stop();
 
@@ -308,7 +306,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 
 		public override void EnableWireless(bool enable)
 		{
-			SendSlaveCommandWithData((int)SlaveCommand.SLAVECMD_RADIO, (int)RemoteTestCommand.RTC_ENABLE_DISABLE_WIRELESS,
+			SendSlaveCommandWithData((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_EnableWireless,
 										  enable ? 1 : 0);
 		}
 
@@ -362,7 +360,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 						isCommandSupported = true;
 					}
 					break;
-				case RadioCommand.Channel_Trim_And_Tune:
+				case RadioCommand.RF_TrimAndTune:
 					isCommandSupported = true;
 					break;
 				case RadioCommand.RF_RSSI_Test:
@@ -385,7 +383,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		{
 			ReadRFCapabilities();
 
-			return (RFCapabilitiesFlags & (int)RFCapabilities.WIRELESS_STATE_ACTIVE) != 0;
+			return (RFCapabilitiesFlags & (int)RFCapabilities.ProtocolProcessingActive) != 0;
 		}
 
 
@@ -395,14 +393,14 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		{
 			Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
 			WaitForNotBusy();
-			SSIControlImage.SlaveCommand = (int)SlaveCommand.SLAVECMD_RADIO;
-			SSIControlImage.TargetMemorySpec = (int)RemoteTestCommand.RTC_RSSI_TEST;
+			SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+			SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_RSSI_Test;
 			int transferLength = 0x02;
 			WriteControlStructure(SSIControlImage.Image, transferLength);
 
 			if (!AutoExecuteEnabled)
 			{
-				ProtocolDriver.SendCommand(SpeedPortCommand.SLAVE_EXECUTE_SSI);
+				SendSSICommand(2);
 			}
 
 			// The RSSI test can take up to 30 s, polled once a second.
@@ -410,7 +408,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 
 			byte[] tuneResult = new byte[0x04];
 
-			ProtocolDriver.Read((int)CommunicatorSpace.ImageRAM, transferLength, (int)FirmwareBlock.FW_REMOTE_TEST_RESULT, tuneResult);
+			ProtocolDriver.Read((int)SSIOffset.SSIGeneralPurposeBuffer, transferLength, 0, tuneResult);
 
 			// The two result bytes are little-endian. For example, {0x34, 0x12} gives 0x1234.
 			return (uint)tuneResult[0] + (((uint)tuneResult[1]) << 0x08);
@@ -420,8 +418,8 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		{
 			Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
 			WaitForNotBusy();
-			SSIControlImage.SlaveCommand = (int)SlaveCommand.SLAVECMD_RADIO;
-			SSIControlImage.TargetMemorySpec = (int)RemoteTestCommand.RTC_TONE_TEST_START;
+			SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+			SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_TimedConstantWave;
 			// Only 16 bits of duration are sent, so values above 65535 ms wrap. For example, 70000
 			// becomes 4464.
 			SSIControlImage.TransferLength = timeInMs & 0xFFFF;
@@ -430,28 +428,28 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 
 			if (!AutoExecuteEnabled)
 			{
-				ProtocolDriver.SendCommand(SpeedPortCommand.SLAVE_EXECUTE_SSI);
+				SendSSICommand(2);
 			}
 		}
 
 		public void StartEchoBitErrorRate()
 		{
-			SendSlaveCommand((int)SlaveCommand.SLAVECMD_RADIO, (int)RemoteTestCommand.RTC_START_ECHO_BIT_ERROR);
+			SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Echo);
 		}
 
 		public void StartReceiveBitErrorRate(int packetCount, int dataType)
 		{
 			Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
 			WaitForNotBusy();
-			SSIControlImage.SlaveCommand = (int)SlaveCommand.SLAVECMD_RADIO;
-			SSIControlImage.TargetMemorySpec = (int)RemoteTestCommand.RTC_START_RECEIVE_BIT_ERROR;
+			SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+			SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_ADV_BER_Receive;
 			SSIControlImage.TransferLength = packetCount;
 			int transferLength = 4;
 			WriteControlStructure(SSIControlImage.Image, transferLength);
 
 			if (!AutoExecuteEnabled)
 			{
-				ProtocolDriver.SendCommand(SpeedPortCommand.SLAVE_EXECUTE_SSI);
+				SendSSICommand(2);
 			}
 		}
 
@@ -459,26 +457,26 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		{
 			Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
 			WaitForNotBusy();
-			SSIControlImage.SlaveCommand = (int)SlaveCommand.SLAVECMD_RADIO;
-			SSIControlImage.TargetMemorySpec = (int)RemoteTestCommand.RTC_START_TRANSMIT_BIT_ERROR;
+			SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+			SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_ADV_BER_Transmit;
 			SSIControlImage.TransferLength = packetCount;
 			int transferLength = 4;
 			WriteControlStructure(SSIControlImage.Image, transferLength);
 
 			if (!AutoExecuteEnabled)
 			{
-				ProtocolDriver.SendCommand(SpeedPortCommand.SLAVE_EXECUTE_SSI);
+				SendSSICommand(2);
 			}
 		}
 
 		public void StopBitErrorRate()
 		{
-			SendSlaveCommand((int)SlaveCommand.SLAVECMD_RADIO, (int)RemoteTestCommand.RTC_STOP_BIT_ERROR);
+			SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Stop);
 		}
 
 		public void StopConstantWave()
 		{
-			SendSlaveCommand((int)SlaveCommand.SLAVECMD_RADIO, (int)RemoteTestCommand.RTC_TONE_TEST_STOP);
+			SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ConstantWaveStop);
 		}
 		#endregion
 
@@ -487,7 +485,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		protected override void ExecutePostSineGeneratorCommandActions(bool turnOn)
 		{
 			WaitForNotBusy();
-			WaitForStatusBit(InstrumentStatus.VXISTATUS_BUSY, turnOn);
+			WaitForStatusBit(InstrumentStatus.BusyStatus, turnOn);
 		}
 
 		public override IMeasurementData GetWirelessStats()
@@ -585,7 +583,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 
 		protected override int GetCommandCode(PecsFirmwareCommand commandType)
 		{
-			if (commandType == PecsFirmwareCommand.COMMAND_GET_STATISTICAL_COUNTERS)
+			if (commandType == PecsFirmwareCommand.GetWirelessStatistics)
 			{
 				return 0x1a;
 			}
@@ -595,7 +593,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		protected override int GetCommandResultLength(PecsFirmwareCommand commandType)
 		{
 			int result = 0;
-			if (commandType == PecsFirmwareCommand.COMMAND_GET_STATISTICAL_COUNTERS)
+			if (commandType == PecsFirmwareCommand.GetWirelessStatistics)
 			{
 				if ((ProtocolIdentifier == 208) || (ProtocolIdentifier == 209))
 				{
@@ -619,10 +617,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		{
 			byte[] realtimeData = new byte[realTimeDataLength];
 			WaitForNotBusy();
-			ProtocolDriver.Read((int)FirmwareBlock.FW_MEASUREMENT_REALTIME, realTimeDataLength, (int)FirmwareBlock.FW_MEASUREMENT_REALTIME, SSIVerifyImage.Image);
+			ProtocolDriver.Read((int)SSIOffset.SSIRealTimeDataBuffer, realTimeDataLength, (int)SSIOffset.SSIRealTimeDataBuffer, SSIVerifyImage.Image);
 			// The copy starts at the same offset the read used inside the verify image, so both
 			// offsets must stay equal.
-			Array.Copy(SSIVerifyImage.Image, (int)FirmwareBlock.FW_MEASUREMENT_REALTIME, realtimeData, 0x00, realTimeDataLength);
+			Array.Copy(SSIVerifyImage.Image, (int)SSIOffset.SSIRealTimeDataBuffer, realtimeData, 0x00, realTimeDataLength);
 			return realtimeData;
 		}
 
@@ -699,19 +697,19 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 		{
 			Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
 			WaitForNotBusy();
-			SSIControlImage.SlaveCommand = (int)SlaveCommand.SLAVECMD_RADIO;
-			SSIControlImage.TargetMemorySpec = (int)RemoteTestCommand.RTC_RF_CAPABILITIES;
+			SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+			SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_GetCapabilities;
 			int transferLength = 0x2;
 			WriteControlStructure(SSIControlImage.Image, transferLength);
 
 			if (!AutoExecuteEnabled)
 			{
-				ProtocolDriver.SendCommand(SpeedPortCommand.SLAVE_EXECUTE_SSI);
+				SendSSICommand(2);
 			}
 			WaitForNotBusy();
 			transferLength = 0x2;
 			byte[] result = new byte[transferLength];
-			ProtocolDriver.Read((int)CommunicatorSpace.ImageRAM, transferLength, (int)TatraSSIRegister.SSIRegister_TransferData, SSIVerifyImage.Image);
+			ProtocolDriver.Read((int)SSIOffset.SSIGeneralPurposeBuffer, transferLength, (int)SSIOffset.SSIGeneralPurposeBuffer, SSIVerifyImage.Image);
 			Array.Copy(SSIVerifyImage.Image, 12, result, 0x00, transferLength);
 			// The capability word is big-endian, taken from offset 12 of the verify image. For
 			// example, {0x01, 0x02} gives 0x0102.
@@ -955,7 +953,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 				// base.MaxMeasurements are not seen.
 				if (this._maxMeasurements == null)
 				{
-					this._maxMeasurements = base.MaxMeasurements.Concat(new FirmwareMeasurement[] { FirmwareMeasurement.FM_STATISTICAL_COUNTERS }).ToArray();
+					this._maxMeasurements = base.MaxMeasurements.Concat(new FirmwareMeasurement[] { FirmwareMeasurement.WirelessStatistics }).ToArray();
 				}
 				return this._maxMeasurements;
 			}
@@ -970,10 +968,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 			}
 
 			// All versions now support this.
-			if (!ValidMeasurements.Contains(FirmwareMeasurement.FM_STATISTICAL_COUNTERS))
+			if (!ValidMeasurements.Contains(FirmwareMeasurement.WirelessStatistics))
 			{
 				ValidMeasurements = ValidMeasurements.Concat(
-					new FirmwareMeasurement[] { FirmwareMeasurement.FM_STATISTICAL_COUNTERS }).ToArray();
+					new FirmwareMeasurement[] { FirmwareMeasurement.WirelessStatistics }).ToArray();
 			}
 
 		}
@@ -1027,7 +1025,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 				Length = 1,
 				MemoryTypeID = MemoryTypeID.RAMData
 			};
-			Read(InstrumentHandle, fwDef, range);
+			Read(InstrumentHandle, fwDef, range, true);
 
 			IMemoryBlockData ramBlock = fwDef.MemoryBlockCollection.CreateOrFind(range.MemoryTypeID);
 			if (ramBlock == null)
@@ -1101,7 +1099,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 				Length = 1,
 				MemoryTypeID = MemoryTypeID.RAMData
 			};
-			Read(InstrumentHandle, fwDef, range);
+			Read(InstrumentHandle, fwDef, range, true);
 
 			IMemoryBlockData ramBlock = fwDef.MemoryBlockCollection.CreateOrFind(range.MemoryTypeID);
 			if (ramBlock == null)
@@ -1124,7 +1122,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra2
 			int rebootWaitTimeMs;
 			// The configured reboot wait applies only to CT_REBOOT, when the setting parses as an
 			// integer and firmware ID is 5 or higher. Otherwise the base duration is used.
-			if ((command == FirmwareCommand.CT_REBOOT) &&
+			if ((command == FirmwareCommand.RebootInstrument) &&
 				 ConfigurationManager.AppSettings.AllKeys.Contains("Tatra2RebootInitialWaitTimeMS") &&
 				 Int32.TryParse(ConfigurationManager.AppSettings["Tatra2RebootInitialWaitTimeMS"], NumberStyles.Any, CultureInfo.InvariantCulture, out rebootWaitTimeMs) &&
 				 (InstrumentHandle != null) && (InstrumentHandle.FirmwareConfig != null) && (InstrumentHandle.FirmwareConfig.FirmwareID >= 5))
