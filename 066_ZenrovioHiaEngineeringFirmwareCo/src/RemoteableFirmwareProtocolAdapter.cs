@@ -47,7 +47,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
         {
             _firmwareProtocol.SetProgrammer(programmer);
             _programmer = programmer;
-            ClientChannel = (_programmer as RemoteProgrammer).Channel.ClientChannel;
+            ClientChannel = (_programmer as Zenrovio.Hia.HardwareProgrammer.Remote.RemoteProgrammer).Channel.ClientChannel;
         }
 
         private IProgrammer _programmer;
@@ -245,7 +245,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
 
                 // Block data must be read first because the reply fields are ordered; reading the
                 // window first would decode the wrong bytes.
-                GpbSerializer.Deserialize(result.ReadBytes(), memoryBlockData);
+                GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memoryBlockData);
                 liveMemoryBlocks.DeserializePhysicalMemoryWindow(result.ReadBytes());
                 return;
             }
@@ -267,7 +267,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 const int MaxPacketSize = 5000;
                 CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Read_Protocol", buffer, MaxPacketSize));
 
-                GpbSerializer.Deserialize(result.ReadBytes(), memoryBlockData);
+                GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memoryBlockData);
                 liveMemoryBlocks.DeserializePhysicalMemoryWindow(result.ReadBytes());
                 return;
             }
@@ -290,7 +290,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 const int MaxPacketSize = 5000;
                 CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Read_Protocol", buffer, MaxPacketSize));
 
-                GpbSerializer.Deserialize(result.ReadBytes(), memBlockData);
+                GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memBlockData);
                 var memoryWindow = result.ReadBytes();
                 liveMemoryBlocks.DeserializePhysicalMemoryWindow(memoryWindow);
                 return;
@@ -312,7 +312,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 const int MaxPacketSize = 5000;
                 CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Read_Protocol", buffer, MaxPacketSize));
 
-                GpbSerializer.Deserialize(result.ReadBytes(), memoryBlockData);
+                GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memoryBlockData);
                 var memoryWindow = result.ReadBytes();
                 liveMemoryBlocks.DeserializePhysicalMemoryWindow(memoryWindow);
                 return;
@@ -369,7 +369,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 const int MaxPacketSize = 5000;
                 CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Write_Protocol", buffer, MaxPacketSize));
 
-                GpbSerializer.Deserialize(result.ReadBytes(), memoryBlockData);
+                GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memoryBlockData);
                 var memoryWindow = result.ReadBytes();
                 liveMemoryBlocks.DeserializePhysicalMemoryWindow(memoryWindow);
                 return;
@@ -391,7 +391,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 const int MaxPacketSize = 5000;
                 CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Write_Protocol", buffer, MaxPacketSize));
 
-                GpbSerializer.Deserialize(result.ReadBytes(), memoryBlockData);
+                GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memoryBlockData);
                 var memoryWindow = result.ReadBytes();
                 liveMemoryBlocks.DeserializePhysicalMemoryWindow(memoryWindow);
                 return;
@@ -415,7 +415,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 const int MaxPacketSize = 5000;
                 CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Write_Protocol", buffer, MaxPacketSize));
 
-                GpbSerializer.Deserialize(result.ReadBytes(), memoryBlockData);
+                GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memoryBlockData);
                 var memoryWindow = result.ReadBytes();
                 liveRemoteMemBlocks.DeserializePhysicalMemoryWindow(memoryWindow);
                 return;
@@ -441,7 +441,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                     const int MaxPacketSize = 5000;
                     CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Write_Protocol", buffer, MaxPacketSize));
 
-                    GpbSerializer.Deserialize(result.ReadBytes(), memoryBlockData);
+                    GpbSerializer.Deserialize(result.ReadBytes(), (IGpbSerializable)memoryBlockData);
                     var memoryWindow = result.ReadBytes();
                     liveMemoryBlocks.DeserializePhysicalMemoryWindow(memoryWindow);
                 }

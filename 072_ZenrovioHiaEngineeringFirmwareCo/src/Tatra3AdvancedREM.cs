@@ -4,6 +4,7 @@ using Zenrovio.Hia.Engineering.Firmware;
 using System.Xml;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
 using Zenrovio.Hia.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering.IO;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
@@ -286,7 +287,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
             LogDebugEntry("Tatra3AdvancedREM::ValidateInput - ENTER");
             // Checked against the firmware's own capability list before any file or memory access,
             // so an unsupported instrument fails early.
-            if (!m_FirmwareProtocol.GetMeasurementsFirmware(m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.AdvancedRealEarMeasure))
+            if (!m_FirmwareProtocol.GetMeasurementsFirmware(m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
             {
                 throw new REMInputInvalidException("Invalid instrument specified for IREMOrchestrator.Run", m_InstrumentHandle.ProgrammerChannel);
             }

@@ -298,7 +298,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
                 {
                     remProcess = null;
 
-                    FireProgressEvent(REMProgressID.STEP_VALIDATING_INSTRUMENT, def.InstrumentHandle.ProgrammerChannel);
+                    FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
                     try
                     {
                         // An exception thrown here, including one from IsInstrumentValid, marks
@@ -370,7 +370,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
 
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_READING_INPUT_WAVE_FROM_DEVICE, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.ReadingData, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     ReadResult(def);
@@ -419,7 +419,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_W8_MEAS, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.PerformingREM, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     StartMeasurement(def);
@@ -468,7 +468,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
                 // Reuses the wait-measurement progress ID while stopping.
-                FireProgressEvent(REMProgressID.STEP_W8_MEAS, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.PerformingREM, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     StopREMProcess(def);
@@ -516,7 +516,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
 
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_MAKING_FINAL_INSTRUMENT_UPDATES, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.UpdatingInstrument, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     UpdateInstrument(def);
@@ -563,7 +563,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_HND_MEAS_DATA, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.CalculatingSpectrum, def.InstrumentHandle.ProgrammerChannel);
 
                 try
                 {
@@ -676,7 +676,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_VALIDATING_INSTRUMENT, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     DownloadModule(def);
@@ -732,7 +732,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_VALIDATING_INSTRUMENT, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     LoadFirmwareDefinitionExtension(def);
@@ -791,7 +791,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_VALIDATING_INSTRUMENT, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     ReadObjectFile(def);
@@ -830,7 +830,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_VALIDATING_INSTRUMENT, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     SetStimulus(def);
@@ -876,7 +876,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_W8_MEAS, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.PerformingREM, def.InstrumentHandle.ProgrammerChannel);
 
                 try
                 {
@@ -983,7 +983,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.STEP_VALIDATING_INSTRUMENT, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
                 try
                 {
                     SetControlParameters(def);

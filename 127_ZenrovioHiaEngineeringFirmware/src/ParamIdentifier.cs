@@ -2169,5 +2169,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
         REM_SOFT_EN = 2159,
         REM_SOFT_LEVEL = 2160,
         REM_WAIT_TIME = 2161,
+        VBMir_RemSoftResponse_Data = 9100,
+        VBMir_RemAverageResponse_Data = 9101,
+        VBMir_RemLoudResponse_Data = 9102,
+        VBMir_RemForwardRealEarResponse_Data = 9103,
+        RemResponse_Ready = 9104
     }
 }

@@ -20,7 +20,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
     /// Word addresses count words of this block from its start; byte offsets count bytes from its
     /// start.
     /// </remarks>
-    public class MemoryBlockDefinition : IMemoryBlockSpecification, IMemoryBlockData
+    public partial class MemoryBlockDefinition : IMemoryBlockSpecification, IMemoryBlockData
     {
         #region Data Members
 

@@ -10,7 +10,6 @@ using Zenrovio.Hia.Engineering.IO;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.Measurements;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 
@@ -136,7 +135,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             LogDebugEntry("Tatra1AdvancedREM::CopySoftMeasurementData - ENTER");
             // These copies only move what is already in instrument RAM into EEPROM, so run them
             // after the measurement has completed.
-            base.CopyRamToEeprom(Tatra1FirmwareParamIdentifier.VBMir_RemSoftResponse_Data);
+            base.CopyRamToEeprom(ParamIdentifier.VBMir_RemSoftResponse_Data);
             LogDebugEntry("Tatra1AdvancedREM::CopySoftMeasurementData - EXIT");
         }
 
@@ -147,7 +146,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
         {
             LogDebugEntry("Tatra1AdvancedREM::CopyMediumMeasurementData - ENTER");
             // The medium level is stored under the "Average" response identifier.
-            base.CopyRamToEeprom(Tatra1FirmwareParamIdentifier.VBMir_RemAverageResponse_Data);
+            base.CopyRamToEeprom(ParamIdentifier.VBMir_RemAverageResponse_Data);
             LogDebugEntry("Tatra1AdvancedREM::CopyMediumMeasurementData - EXIT");
         }
 
@@ -157,7 +156,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
         public void CopyLoudMeasurementData()
         {
             LogDebugEntry("Tatra1AdvancedREM::CopyLoudMeasurementData - ENTER");
-            base.CopyRamToEeprom(Tatra1FirmwareParamIdentifier.VBMir_RemLoudResponse_Data);
+            base.CopyRamToEeprom(ParamIdentifier.VBMir_RemLoudResponse_Data);
             LogDebugEntry("Tatra1AdvancedREM::CopyLoudMeasurementData - EXIT");
         }
 
@@ -169,7 +168,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             LogDebugEntry("Tatra1AdvancedREM::RetreiveSoftResponseFromRAM - ENTER");
             // All four response reads come from the RAM_RemImages region, so they only reflect a
             // finished measurement.
-            double[] result = base.RetrieveResponse(Tatra1FirmwareMemoryTypeID.RAM_RemImages, Tatra1FirmwareParamIdentifier.VBMir_RemSoftResponse_Data);
+            double[] result = base.RetrieveResponse(MemoryTypeID.RAM_RemImages, ParamIdentifier.VBMir_RemSoftResponse_Data);
             LogDebugEntry("Tatra1AdvancedREM::RetreiveSoftResponseFromRAM - EXIT");
             return result;
 
@@ -181,7 +180,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
         public double[] RetreiveMediumResponseFromRAM()
         {
             LogDebugEntry("Tatra1AdvancedREM::RetreiveMediumResponseFromRAM - ENTER");
-            double[] result = base.RetrieveResponse(Tatra1FirmwareMemoryTypeID.RAM_RemImages, Tatra1FirmwareParamIdentifier.VBMir_RemAverageResponse_Data);
+            double[] result = base.RetrieveResponse(MemoryTypeID.RAM_RemImages, ParamIdentifier.VBMir_RemAverageResponse_Data);
             LogDebugEntry("Tatra1AdvancedREM::RetreiveMediumResponseFromRAM - EXIT");
             return result;
         }
@@ -192,7 +191,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
         public double[] RetreiveLoudResponseFromRAM()
         {
             LogDebugEntry("Tatra1AdvancedREM::RetreiveLoudResponseFromRAM - ENTER");
-            double[] result = base.RetrieveResponse(Tatra1FirmwareMemoryTypeID.RAM_RemImages, Tatra1FirmwareParamIdentifier.VBMir_RemLoudResponse_Data);
+            double[] result = base.RetrieveResponse(MemoryTypeID.RAM_RemImages, ParamIdentifier.VBMir_RemLoudResponse_Data);
             LogDebugEntry("Tatra1AdvancedREM::RetreiveLoudResponseFromRAM - EXIT");
             return result;
         }
@@ -203,7 +202,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
         public double[] RetreiveRealEarResponseFromRAM()
         {
             LogDebugEntry("Tatra1AdvancedREM::RetreiveRealEarResponseFromRAM - ENTER");
-            double[] result = base.RetrieveResponse(Tatra1FirmwareMemoryTypeID.RAM_RemImages, Tatra1FirmwareParamIdentifier.VBMir_RemForwardRealEarResponse_Data);
+            double[] result = base.RetrieveResponse(MemoryTypeID.RAM_RemImages, ParamIdentifier.VBMir_RemForwardRealEarResponse_Data);
             LogDebugEntry("Tatra1AdvancedREM::RetreiveRealEarResponseFromRAM - EXIT");
             return result;
         }
@@ -229,7 +228,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             // implementation always gets the extension appended.
             if (m_FirmwareDefinition is FirmwareDefinition)
             {
-                IMemoryBlockData memoryData = m_FirmwareDefinition.MemoryBlockCollection.CreateOrFind(Tatra1FirmwareMemoryTypeID.RAM_RemInputSignalData);
+                IMemoryBlockData memoryData = m_FirmwareDefinition.MemoryBlockCollection.CreateOrFind(MemoryTypeID.RAM_RemInputSignalData);
                 // If the input-signal block is already present, the extension is not appended
                 // again, which avoids duplicate memory blocks. This path returns without the EXIT
                 // debug entry.
@@ -268,22 +267,22 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
 
             //
             // Read in the input RAM section parameter data.
-            if (m_FirmwareDefinition.MemoryBlockCollection.CreateOrFind(Tatra1FirmwareMemoryTypeID.RAM_RemInputSignalData) != null)
-                ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Read(m_InstrumentHandle, m_FirmwareDefinition, Tatra1FirmwareMemoryTypeID.RAM_RemInputSignalData, true);
+            if (m_FirmwareDefinition.MemoryBlockCollection.CreateOrFind(MemoryTypeID.RAM_RemInputSignalData) != null)
+                ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Read(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.RAM_RemInputSignalData, true);
             else
             {
                 LogErrorEntry("Tatra1AdvancedREM::ReadExtensionParameters - RAM_RemInputSignalData memory region is invalid");
-                throw new EngineeringException("Invalid memory region - " + Tatra1FirmwareMemoryTypeID.RAM_RemInputSignalData.ToString());
+                throw new EngineeringException("Invalid memory region - " + MemoryTypeID.RAM_RemInputSignalData.ToString());
             }
 
             //
             // Read in the variable RAM section parameter data.
-            if (m_FirmwareDefinition.MemoryBlockCollection.CreateOrFind(Tatra1FirmwareMemoryTypeID.RAM_RemVariables) != null)
-                ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Read(m_InstrumentHandle, m_FirmwareDefinition, Tatra1FirmwareMemoryTypeID.RAM_RemVariables, true);
+            if (m_FirmwareDefinition.MemoryBlockCollection.CreateOrFind(MemoryTypeID.RAM_RemVariables) != null)
+                ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Read(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.RAM_RemVariables, true);
             else
             {
                 LogErrorEntry("Tatra1AdvancedREM::ReadExtensionParameters - RAM_RemVariables memory region is invalid");
-                throw new EngineeringException("Invalid memory region - " + Tatra1FirmwareMemoryTypeID.RAM_RemVariables.ToString());
+                throw new EngineeringException("Invalid memory region - " + MemoryTypeID.RAM_RemVariables.ToString());
             }
 
             LogDebugEntry("Tatra1AdvancedREM::ReadExtensionParameters - EXIT");
@@ -393,7 +392,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             // config entries must be set. Otherwise the run is rejected before anything is
             // written.
             IFirmwareMeasurements measurements = m_FirmwareProtocol.GetMeasurementsFirmware(m_InstrumentHandle);
-            if (!measurements.IsMeasurementSupported(FirmwareMeasurement.AdvancedRealEarMeasurement))
+            if (!measurements.IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
                 throw new REMInputInvalidException("Invalid instrument specified for IREMOrchestrator.Run", m_InstrumentHandle.ProgrammerChannel);
 
             if (m_FirmwareDefinition.FirmwareSpecification.FirmwareConfigFileEntry.AdvancedREMFirmware == null || m_FirmwareDefinition.FirmwareSpecification.FirmwareConfigFileEntry.AdvancedREMStimulus == null)
@@ -410,10 +409,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             LogDebugEntry("Tatra1AdvancedREM::WaitForMeasureComplete - ENTER");
 
             LogInfoEntry("Tatra1AdvancedREM::WaitForMeasureComplete - Read the RAM_RemVariables memory region");
-            ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Read(m_InstrumentHandle, m_FirmwareDefinition, Tatra1FirmwareMemoryTypeID.RAM_RemVariables, true);
+            ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Read(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.RAM_RemVariables, true);
             // Only a ready flag of exactly 1.0 on channel 0 counts as complete. Any other value
             // throws REMFailedException.
-            if (this.m_FirmwareDefinition.ParameterValues.GetParamValue(Tatra1FirmwareMemoryTypeID.RAM_RemVariables, Tatra1FirmwareParamIdentifier.RemResponse_Ready, 0) != 1.0)
+            if (this.m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.RAM_RemVariables, ParamIdentifier.RemResponse_Ready, 0) != 1.0)
                 throw new REMFailedException("Tatra1AdvancedREM::WaitForMeasureComplete - Timeout waiting for real ear measurement to complete.");
 
             LogInfoEntry("Tatra1AdvancedREM::WaitForMeasureComplete - REM process complete");
@@ -495,16 +494,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             // Every parameter in the input-signal collection takes its value from the stimulus
             // array at its channel index. A stimulus shorter than the highest channel plus one
             // throws IndexOutOfRangeException.
-            IParameterCollection collection = m_FirmwareDefinition.GetParameterCollection(Tatra1FirmwareMemoryTypeID.RAM_RemInputSignalData);
+            IParameterCollection collection = m_FirmwareDefinition.GetParameterCollection(MemoryTypeID.RAM_RemInputSignalData);
 
             LogDebugEntry("Tatra1AdvancedREM::SetStimulus - Stimulus Input Data...");
             foreach (IParamDefinition definition in collection.ParameterDefinitionList)
             {
                 LogDebugEntry("Tatra1AdvancedREM::SetStimulus - Channel -> " + definition.Channel.ToString(CultureInfo.InvariantCulture) + " Value -> " + stimulus[(int)definition.Channel].ToString(CultureInfo.InvariantCulture));
-                m_FirmwareDefinition.ParameterValues.SetParamValue(Tatra1FirmwareMemoryTypeID.RAM_RemInputSignalData, definition.ParameterIdentifier, (int)definition.Channel, stimulus[(int)definition.Channel]);
+                m_FirmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.RAM_RemInputSignalData, definition.ParameterIdentifier, (int)definition.Channel, stimulus[(int)definition.Channel]);
             }
 
-            ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Write(m_InstrumentHandle, m_FirmwareDefinition, Tatra1FirmwareMemoryTypeID.RAM_RemInputSignalData, true, true, false);
+            ((IRemoteableFirmwareProtocol)m_FirmwareProtocol).Write(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.RAM_RemInputSignalData, true, true, false);
         }
     }
 }

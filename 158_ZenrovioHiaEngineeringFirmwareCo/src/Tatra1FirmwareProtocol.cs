@@ -6,8 +6,7 @@ using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Enums;
-using Zenrovio.Hia.Engineering.IO.ProgrammerProtocol;
+using Zenrovio.Hia.Engineering.IO;
 using Zenrovio.Hia.HardwareProgrammer;
 using System;
 using System.Globalization;
@@ -16,7 +15,7 @@ using System.Reflection;
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
 {
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
-    public class Tatra1FirmwareProtocol : TatraFirmwareProtocolBase<Tatra1SSIControl, Tatra1AdvancedREMOrchestrator, Tatra1ToneGenCommandData>
+    public class Tatra1FirmwareProtocol : TatraFirmwareProtocolBase<Tatra1SSIControl, Tatra1REMOrchestrator, Tatra1ToneGenCommandData>
     {
         /// <summary>
         /// Defines the command that completes initialization of the FBC after commit.
@@ -184,7 +183,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             {
                 // With auto execute and CRC writes both active, the wait happens only while the
                 // last status still shows auto execute in progress.
-                if (CheckLastStatus(InstrumentStatus.AutoExecuteInProgress))
+                if (CheckLastStatus(InstrumentStatus.AutoExecuteEnabled))
                 {
                     WaitForNotBusy();
                 }
@@ -222,9 +221,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
 
             // A FirmwareData instance selects the operational definition; any other type selects
             // the bootloader definition.
-            results = this.DownloadAndExecuteVerifyModule(bootloaderAddr, pagedCodeAddr, (fwdef is FirmwareData)
-                                                              ? FirmwareDefinitionType.Operational
-                                                              : FirmwareDefinitionType.Bootloader);
+            results = this.DownloadAndExecuteVerifyModule(bootloaderAddr, pagedCodeAddr, (fwdef is FirmwareDefinition)
+                                                              ? FirmwareDefinitionType.FirmwareDefinition
+                                                              : FirmwareDefinitionType.FirmwareData);
 
             // A failure is logged and then thrown, so this method never returns false.
             if (results != VMR_NO_ERROR)

@@ -185,11 +185,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
          {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-               FireProgressEvent(REMProgressID.REM_BEGIN, def.InstrumentHandle.ProgrammerChannel);
+               FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
 
                // Check if valid
                if (!def.IsInstrumentValid() ||
-                  !def.FirmwareMeasurements.IsMeasurementSupported(FirmwareMeasurement.PhysicalAcoustics))
+                  !def.FirmwareMeasurements.IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
                {
                   LogErrorEntry("IREMOrchestrator::ValidateInputParms - Invalid instrument specification. Channel (" +
                      def.InstrumentHandle.ProgrammerChannel.ToString(CultureInfo.InvariantCulture) + ")");
@@ -275,9 +275,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                IREMDataManager remDataManager = inst.FirmwareData.REMDataManager;
 
                // Only attempt to calculate REM is the probe is properly seated and the DSP is functional
-               if (remDataManager.REMResponseQuality == REMResponseQuality.Normal)
+               if (remDataManager.REMResponseQuality == (int)REMResponseQuality.Valid)
                {
-                  FireProgressEvent(REMProgressID.REM_CALC, inst.InstrumentHandle.ProgrammerChannel);
+                  FireProgressEvent(REMProgressID.CalculatingRECD, inst.InstrumentHandle.ProgrammerChannel);
                   remDataManager.CalcRECD();
                }
             }
@@ -293,7 +293,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
          {
             if (inst.IsInstrumentValid())
             {
-               FireProgressEvent(REMProgressID.REM_READING_RESULTS, inst.InstrumentHandle.ProgrammerChannel);
+               FireProgressEvent(REMProgressID.ReadingData, inst.InstrumentHandle.ProgrammerChannel);
                LogInfoEntry("IREMOrchestrator::ReadResults - Channel (" + inst.InstrumentHandle.ProgrammerChannel.ToString(CultureInfo.InvariantCulture) + ")");
                try
                {
@@ -324,7 +324,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             {
                if (inst.IsInstrumentValid())
                {
-                  FireProgressEvent(REMProgressID.REM_START_DSP, inst.InstrumentHandle.ProgrammerChannel);
+                  FireProgressEvent(REMProgressID.PerformingREM, inst.InstrumentHandle.ProgrammerChannel);
                   LogInfoEntry("IREMOrchestrator::Start - Starting channel (" +
                      inst.InstrumentHandle.ProgrammerChannel.ToString(CultureInfo.InvariantCulture) + ")");
                   // The object file was loaded per channel by ReadRCoreObjectFile. A channel with
@@ -357,7 +357,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             if (inst.IsInstrumentValid())
             {
                // Reports REM_START_DSP as progress, because StartDSP runs here after the abort.
-               FireProgressEvent(REMProgressID.REM_START_DSP, inst.InstrumentHandle.ProgrammerChannel);
+               FireProgressEvent(REMProgressID.PerformingREM, inst.InstrumentHandle.ProgrammerChannel);
                LogInfoEntry("IREMOrchestrator::Stop - Stopping channel (" +
                   inst.InstrumentHandle.ProgrammerChannel.ToString(CultureInfo.InvariantCulture) + ")");
                try
@@ -389,7 +389,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                {
                   try
                   {
-                     FireProgressEvent(REMProgressID.REM_UPDATE, inst.InstrumentHandle.ProgrammerChannel);
+                     FireProgressEvent(REMProgressID.UpdatingInstrument, inst.InstrumentHandle.ProgrammerChannel);
 
                      IParameterCollection paramCollection = inst.FirmwareData.GetParameterCollection(MemoryTypeID.EEPROM_CalibrationParam);
 
@@ -443,7 +443,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             // Only good probes get calculated
             if (inst.IsInstrumentValid())
             {
-               FireProgressEvent(REMProgressID.REM_CALC_INPUT, inst.InstrumentHandle.ProgrammerChannel);
+               FireProgressEvent(REMProgressID.CalculatingSpectrum, inst.InstrumentHandle.ProgrammerChannel);
 
                IREMDataManager remDataManager = inst.FirmwareData.REMDataManager;
 
@@ -471,12 +471,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                   // Calculate the spectrum
                   remDataManager.CalcSpectrum();
 
-                  FireProgressEvent(REMProgressID.REM_TEST_INPUT, inst.InstrumentHandle.ProgrammerChannel);
+                  FireProgressEvent(REMProgressID.TestingSpectrum, inst.InstrumentHandle.ProgrammerChannel);
 
                   // Look to see if we passed
                   remDataManager.TestSpectrum();
 
-                  if (remDataManager.REMResponseQuality == REMResponseQuality.Normal)
+                  if (remDataManager.REMResponseQuality == (int)REMResponseQuality.Valid)
                   {
                      remDataManager.PassedTestCount = remDataManager.PassedTestCount + 1;
                   }
@@ -496,7 +496,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             LogInfoEntry("IREMOrchestrator::Initialization - Downloading Firmware");
             foreach (InstrumentCommDef inst in m_InstrumentList)
             {
-               FireProgressEvent(REMProgressID.REM_DOWNLOADING_FW, inst.InstrumentHandle.ProgrammerChannel);
+               FireProgressEvent(REMProgressID.InitializingMeasurement, inst.InstrumentHandle.ProgrammerChannel);
                if (inst.IsInstrumentValid())
                {
                   try
@@ -559,7 +559,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
       {
          foreach (InstrumentCommDef def in m_InstrumentList)
          {
-            FireProgressEvent(REMProgressID.REM_DOWNLOADING_FW, def.InstrumentHandle.ProgrammerChannel);
+            FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
             if (!m_CancelFlag)
             {
                try
@@ -752,7 +752,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                   }
 
                   // Adaptive REM has to use the parameters since there are different level and duration for different tasks
-                  if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDef_Version12020200) <= 0)
+                  if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_2_2_0) <= 0)
                   {
 
                      try
@@ -787,7 +787,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                if (stimulusNode != null)
                {
                   // Adaptive REM has to use the parameters since there are different level and duration for different tasks
-                  if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDef_Version12020200) <= 0)
+                  if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_2_2_0) <= 0)
                   {
                      try
                      {
@@ -864,7 +864,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             {
                if (def.IsInstrumentValid())
                {
-                  FireProgressEvent(REMProgressID.REM_DOWNLOADING_FW, def.InstrumentHandle.ProgrammerChannel);
+                  FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
                   try
                   {
                      LoadOutputWaveform(def);
@@ -889,7 +889,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             LogInfoEntry("Loading channel (" + def.InstrumentHandle.ProgrammerChannel.ToString(CultureInfo.InvariantCulture) + ")");
             if (def.IsInstrumentValid())
             {
-               FireProgressEvent(REMProgressID.REM_DOWNLOADING_FW, def.InstrumentHandle.ProgrammerChannel);
+               FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
                ReadRCoreObjectFile(def);
                if (CheckForCancel())
                {
@@ -919,7 +919,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             {
                if (def.IsInstrumentValid())
                {
-                  FireProgressEvent(REMProgressID.REM_DOWNLOADING_FW, def.InstrumentHandle.ProgrammerChannel);
+                  FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
                   try
                   {
                      SetOutputWaveform(def);
@@ -1058,7 +1058,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                {
                   // A device that reports its timeout status gets a failure recorded, which makes
                   // it invalid for the read, verify and RECD steps that follow.
-                  if (def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.TimeoutStatus) == true)
+                  if (def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.BusyStatus) == true)
                   {
                      def.Exception = new REMFailedException("Instrument Timeout waiting for ready.");
                      LogDebugEntry("IREMOrchestrator::VerifyAidsAreIdle - Aid Timeout on channel (" +
@@ -1126,7 +1126,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
             {
                if (def.IsInstrumentValid())
                {
-                  FireProgressEvent(REMProgressID.REM_DOWNLOADING_FW, def.InstrumentHandle.ProgrammerChannel);
+                  FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
                   try
                   {
                      WriteOutputWaveform(def);
@@ -1143,7 +1143,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                   if (def.Exception != null)
                   {
                      // Wasn't able to properly initialize
-                     def.FirmwareData.REMDataManager.REMResponseQuality = REMResponseQuality.DSPNotFunctional;
+                     def.FirmwareData.REMDataManager.REMResponseQuality = (int)REMResponseQuality.ExceptionOccurred;
                   }
                }
             }

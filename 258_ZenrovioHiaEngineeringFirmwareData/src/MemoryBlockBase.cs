@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
     /// own: it is a view of the parent's bytes from the word (BaseInstrumentAddress - parent's
     /// BaseInstrumentAddress) of the parent on.
     /// </summary>
-    public class MemoryBlockBase : IMemoryBlockData
+    public partial class MemoryBlockBase : IMemoryBlockData
     {
         private readonly IMemoryBlockSpecification m_Specification;
         private readonly IMemoryBlockData m_Parent;

@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
     /// TatraFirmwareProtocolBase provide common functions and definitions 
     /// for use within all Tatra family FirmwareProtocol derived types.
     /// </summary>
-    public abstract class TatraFirmwareProtocolBase< TSSIControl,
+    public abstract partial class TatraFirmwareProtocolBase< TSSIControl,
                                                      TREMOrchestrator,
                                                      TToneGenCommandData > :
                                                         FirmwareProtocolBase,
