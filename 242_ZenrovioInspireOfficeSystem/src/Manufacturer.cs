@@ -24,6 +24,7 @@ namespace Zenrovio.Inspire.OfficeSystem
     SyleVo,
     Torrefen,
     Dravenia,
+    Elroto = 18,
     #endregion FIELDS
   }
 }

@@ -232,54 +232,54 @@ namespace Zenrovio.Inspire.OfficeSystem
             // and data format codes, which the single-match lookups require.
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.AudioSyncGeneralFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.LanraVelGeneralFitting,
                 ModuleID = 10747905,
                 ManufacturerCode = 164,
                 DataFormatCodePrivate = 6741,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "AudioSync General Fitting",
                 ManufacturerName = "AudioSync General",
-                Manufacturer = Manufacturer.AudioSyncGeneral,
+                Manufacturer = Manufacturer.LanraVelGeneral,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.AudioSyncGeneralOrder,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.LanraVelGeneralOrder,
                 ModuleID = 10747906,
                 ManufacturerCode = 164,
                 DataFormatCodePrivate = 6742,
                 ModuleType = ModuleType.Order,
                 VersionDisplayText = "AudioSync General Order",
                 ManufacturerName = "AudioSync General",
-                Manufacturer = Manufacturer.AudioSyncGeneral,
+                Manufacturer = Manufacturer.LanraVelGeneral,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.AudigyGroupFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.PrinovanGroupFitting,
                 ModuleID = 10747908,
                 ManufacturerCode = 164,
                 DataFormatCodePrivate = 6743,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Audigy Group Fitting",
                 ManufacturerName = "Audigy Group",
-                Manufacturer = Manufacturer.AudigyGroup,
+                Manufacturer = Manufacturer.PrinovanGroup,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.AudigyGroupOrder,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.PrinovanGroupOrder,
                 ModuleID = 10747909,
                 ManufacturerCode = 164,
                 DataFormatCodePrivate = 6744,
                 ModuleType = ModuleType.Order,
                 VersionDisplayText = "Audigy Group Order",
                 ManufacturerName = "Audigy Group",
-                Manufacturer = Manufacturer.AudigyGroup,
+                Manufacturer = Manufacturer.PrinovanGroup,
             });
 
             this.Add(new ManufacturerInfo
@@ -310,94 +310,94 @@ namespace Zenrovio.Inspire.OfficeSystem
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.AudikaFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.BritevoFitting,
                 ModuleID = 589988,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6754,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Audika Fitting",
                 ManufacturerName = "Audika",
-                Manufacturer = Manufacturer.Audika,
+                Manufacturer = Manufacturer.Britevo,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.AudikaOrder,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.BritevoOrder,
                 ModuleID = 589989,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6755,
                 ModuleType = ModuleType.Order,
                 VersionDisplayText = "Audika Order",
                 ManufacturerName = "Audika",
-                Manufacturer = Manufacturer.Audika,
+                Manufacturer = Manufacturer.Britevo,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.VisaudioFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.MivenixFitting,
                 ModuleID = 589992,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6758,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Visaudio Fitting",
                 ManufacturerName = "Visaudio",
-                Manufacturer = Manufacturer.Visaudio,
+                Manufacturer = Manufacturer.Mivenix,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.VisaudioOrder,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.MivenixOrder,
                 ModuleID = 589993,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6759,
                 ModuleType = ModuleType.Order,
                 VersionDisplayText = "Visaudio Order",
                 ManufacturerName = "Visaudio",
-                Manufacturer = Manufacturer.Visaudio,
+                Manufacturer = Manufacturer.Mivenix,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.LisoundFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.MelbetoFitting,
                 ModuleID = 589994,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6760,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Lisound Fitting",
                 ManufacturerName = "Lisound",
-                Manufacturer = Manufacturer.Lisound,
+                Manufacturer = Manufacturer.Melbeto,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.MedtronicFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.PelvitixFitting,
                 ModuleID = 589995,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6761,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Medtronic Fitting",
                 ManufacturerName = "Medtronic",
-                Manufacturer = Manufacturer.Medtronic,
+                Manufacturer = Manufacturer.Pelvitix,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.HorexFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.TorlaviaFitting,
                 ModuleID = 589997,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6763,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Horex Fitting",
                 ManufacturerName = "Horex",
-                Manufacturer = Manufacturer.Horex,
+                Manufacturer = Manufacturer.Torlavia,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
@@ -418,42 +418,42 @@ namespace Zenrovio.Inspire.OfficeSystem
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.MiracleEarFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.SyleVoFitting,
                 ModuleID = 589999,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6765,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Miracle Ear Fitting",
                 ManufacturerName = "Miracle Ear",
-                Manufacturer = Manufacturer.MiracleEar,
+                Manufacturer = Manufacturer.SyleVo,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.AfflelouFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.TorrefenFitting,
                 ModuleID = 590000,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6766,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Afflelou Fitting",
                 ManufacturerName = "Afflelou",
-                Manufacturer = Manufacturer.Afflelou,
+                Manufacturer = Manufacturer.Torrefen,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });
 
             this.Add(new ManufacturerInfo
             {
-                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.OuiezenFitting,
+                DocumentType_HIMSA_GUID = ManufacturerHIMSAGUIDs.DraveniaFitting,
                 ModuleID = 590003,
                 ManufacturerCode = 9,
                 DataFormatCodePrivate = 6767,
                 ModuleType = ModuleType.Fitting,
                 VersionDisplayText = "Ouiezen Fitting",
                 ManufacturerName = "Ouiezen",
-                Manufacturer = Manufacturer.Ouiezen,
+                Manufacturer = Manufacturer.Dravenia,
                 Noah4ModuleCategory = Noah4ModuleCategory.Fitting,
                 Noah4ShowModuleFlag = true,
             });

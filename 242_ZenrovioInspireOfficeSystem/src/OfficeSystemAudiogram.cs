@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using Zenrovio.Framework;
-using Zenrovio.Framework.CLI;
-using Inspire.OfficeSystemRawDataProvider;
 
 namespace Zenrovio.Inspire.OfficeSystem
 {

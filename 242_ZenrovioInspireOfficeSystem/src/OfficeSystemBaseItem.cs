@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using Zenrovio.Framework;
-using Zenrovio.Framework.CLI;
 
 namespace Zenrovio.Inspire.OfficeSystem
 {

@@ -1,5 +1,4 @@
 using Zenrovio.Framework;
-using Zenrovio.Framework.CLI;
 
 namespace Zenrovio.Inspire.OfficeSystem
 {

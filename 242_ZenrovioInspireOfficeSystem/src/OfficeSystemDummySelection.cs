@@ -1,7 +1,6 @@
 using Zenrovio.Framework;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Framework.Xml;
-using Zenrovio.Inspire.Framework.Notification;
 
 namespace Zenrovio.Inspire.OfficeSystem
 {

@@ -302,7 +302,7 @@ namespace Zenrovio.Inspire.OfficeSystem
 			get
 			{
 				// Editable only while New or Undefined, and only if the base also allows it.
-				return (this.OrderState == ElectronicOrderState.New ||
+				return (this.OrderState == ElectronicOrderState.Draft ||
 					this.OrderState == ElectronicOrderState.Undefined) &&
 					base.IsUpdatable;
 			}

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.OfficeSystem
 	/// This class is used by all of the domain classes to store information about the current record.
 	/// </summary>
 	[ReadOnly( true )]
-	public sealed class OfficeSystemInfo : Framework.Xml.IXmlTextSerializable, ISerializationCacheable
+	public sealed class OfficeSystemInfo : Zenrovio.Framework.Xml.IXmlTextSerializable, ISerializationCacheable
 	{
 
 		#region xml definitions
@@ -458,7 +458,7 @@ namespace Zenrovio.Inspire.OfficeSystem
 			string assembly = reader.Value;
 			// The type is resolved from the Assembly attribute and the element name. If the XML
 			// was written for a different class, it is rejected rather than read into this one.
-			Type t = Framework.Xml.XmlTextSerializer.ResolveType( assembly, name );
+			Type t = Zenrovio.Framework.Xml.XmlTextSerializer.ResolveType( assembly, name );
 			if( this.GetType() != t )
 			{
 				throw new System.Runtime.Serialization.SerializationException( XML_ERROR );
@@ -555,7 +555,7 @@ namespace Zenrovio.Inspire.OfficeSystem
 					OfficeSystemToken token = item.Token as OfficeSystemToken;
 
 					writer.WriteStartElement( PARENT );
-					Framework.Xml.XmlTextSerializer.Serialize( token, writer );
+					Zenrovio.Framework.Xml.XmlTextSerializer.Serialize( token, writer );
 					writer.WriteEndElement();
 				}
 			}
@@ -564,7 +564,7 @@ namespace Zenrovio.Inspire.OfficeSystem
 				OfficeSystemToken token = this.Sibling.Token as OfficeSystemToken;
 
 				writer.WriteStartElement( SIBLING );
-				Framework.Xml.XmlTextSerializer.Serialize( token, writer );
+				Zenrovio.Framework.Xml.XmlTextSerializer.Serialize( token, writer );
 				writer.WriteEndElement();
 			}
 		}
@@ -643,7 +643,7 @@ namespace Zenrovio.Inspire.OfficeSystem
 				// Reading steps into the child element, so the nested token is deserialized from
 				// its own start tag.
 				reader.Read();
-				object obj = Framework.Xml.XmlTextSerializer.Deserialize( reader );
+				object obj = Zenrovio.Framework.Xml.XmlTextSerializer.Deserialize( reader );
 				this.ParentToken = (OfficeSystemToken)obj;
 				return true;
 			}
@@ -651,7 +651,7 @@ namespace Zenrovio.Inspire.OfficeSystem
 			if( reader.Name == SIBLING )
 			{
 				reader.Read();
-				object obj = Framework.Xml.XmlTextSerializer.Deserialize( reader );
+				object obj = Zenrovio.Framework.Xml.XmlTextSerializer.Deserialize( reader );
 				this.SiblingToken = (OfficeSystemToken)obj;
 				return true;
 			}

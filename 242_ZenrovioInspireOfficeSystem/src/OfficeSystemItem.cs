@@ -638,7 +638,7 @@ namespace Zenrovio.Inspire.OfficeSystem
                 if (this.NeedsFetch && this.IsDeleted == false)
                     this.Fetch();
 
-                ILog log = BasicLogManager.GetLogger(GetType());
+                IBasicLog log = BasicLogManager.GetLogger(GetType());
                 log.Info(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Saving item - {0}, TokenID = {1}", this.FullDescription, Token.TokenID.ToString()));
 
                 // NOTE: The library has to save the item's data so it has to be called

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using Inspire.OfficeSystem.RawDataProvider;
 using Ionic.Zip;
 using Zenrovio.Framework;
 using Zenrovio.Inspire.Framework.GlobalResources;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Xml;
 using Zenrovio.Framework;
-using Zenrovio.Framework.CLI;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Framework.Xml;
 
