@@ -1,10 +1,7 @@
 using System;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.IO;
-using Zenrovio.Hia.Engineering.Firmware.Commands;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
-using Zenrovio.Hia.Engineering.Plugins;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4

@@ -4,6 +4,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
     using Zenrovio.Hia.Engineering.Firmware.Data;
     using Zenrovio.Hia.Engineering.Firmware.Interfaces;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
+    using Zenrovio.Hia.Engineering.IO;
     using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
     using System;
     using System.Globalization;
@@ -391,7 +392,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             // Instrument support is checked before the config entries, so an unsupported
             // instrument is reported as invalid input even when the config is also incomplete.
-            if (!m_FirmwareProtocol.GetMeasurementsFirmware(m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.AdvancedREM))
+            if (!m_FirmwareProtocol.GetMeasurementsFirmware(m_InstrumentHandle).IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
             {
                 throw new REMInputInvalidException("Invalid instrument specified for IREMOrchestrator.Run", m_InstrumentHandle.ProgrammerChannel);
             }
@@ -529,7 +530,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             // The region is written as parameter values, not as a raw byte array, and is read back
             // to verify it.
-            m_FirmwareProtocol.Write(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.RAM_RemInputSignalData, inSendToBoard: true, inVerify: true, inSendToBoardAsBytes: false);
+            m_FirmwareProtocol.Write(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.RAM_RemInputSignalData, true, true, false);
         }
     }
 }

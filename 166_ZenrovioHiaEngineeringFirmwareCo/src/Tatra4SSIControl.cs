@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
 using System;
@@ -38,14 +37,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
       this.TargetMemorySpec = GetMemorySpecCode ( targetBlock.MemoryBlockSpecification.MemoryGroup );
       // Integer division, so a block whose BitsPerWord is below 8 gives zero here and the address
       // division below throws.
-      var bytesPerWord = targetBlock.MemoryBlockSpecification.BitsPerWord / OVERALLCONSTANTS.BITSPERBYTE;
+      var bytesPerWord = targetBlock.MemoryBlockSpecification.BitsPerWord / 8;
       this.TransferLength = byteLength;
       // The address counts words, not bytes: with 24-bit words a byteOffset of 9 moves the address
       // by 3 past the base.
       this.TargetAddress = (int)targetBlock.MemoryBlockSpecification.BaseInstrumentAddress + byteOffset / bytesPerWord;
       // Starts at zero; transfers here always use the start of the chip's SSI buffer.
       this.SSIBufferAddress = 0;
-      if ( command == SlaveCommands.WriteSsiImage )
+      if ( command == SlaveCommands.SSI_ExecWriteBufferToTarget )
       {
         // Move entire memory image up to the end of the 94-byte buffer. This makes all data to write contiguous with the SSI control data.
         if ( targetBlock.GetDataRange ( byteOffset, ref this.SSIControlImage, this._ssiConstants.SSIGeneralPurposeBuffer, byteLength ) == 0 )

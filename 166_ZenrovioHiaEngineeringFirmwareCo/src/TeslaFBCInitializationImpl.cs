@@ -10,16 +10,12 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Measurements;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra.Calculations;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra.Measurements;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra.Model.Commands;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.Plugins;
 
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 {
+    using Complex = System.Numerics.Complex;
+
     /// <summary>
     /// Feedback-canceller setup for this device: reads stimulus and steering vector after program
     /// download, then derives impulse responses and bulk delay, appending one pass/fail entry per
@@ -75,12 +71,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         protected override void ReadCalFBCBulkRegion()
         {
-            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_CAL_FBCBulkDelay);
+            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_CAL_FBCBulkDelay, true);
         }
 
         protected override void WriteCalFBCBulkRegion()
         {
-            FirmwareProtocol.Write(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_CAL_FBCBulkDelay);
+            FirmwareProtocol.Write(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_CAL_FBCBulkDelay, true, false);
         }
 
         public override void DownloadFBCInitProgram()
@@ -104,7 +100,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
                 {
                     m_FirmwareData.ParameterValues.SetParamValue(
                         MemoryTypeID.MEMTYPE_RAM_Active, ParamIdentifier.UseRspBulkCompEnable, 0, 0);
-                    FirmwareProtocol.Write(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_Active);
+                    FirmwareProtocol.Write(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_Active, true, false);
                     FirmwareCommands.ActivatePreset(255);
                 }
             }
@@ -112,12 +108,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         public override void ReadCalculationResult(bool bReadRcvMicCalData)
         {
-            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_FBCIMSGFrequencyResponse1);
-            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_FeedbackCancellerInitialization2);
+            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_FBCIMSGFrequencyResponse1, true);
+            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_FeedbackCancellerInitialization2, true);
             // Private parameters must be enabled before reading this region so its private values
             // are included.
             FirmwareDataBuilder.EnablePrivateParameters(FirmwareData);
-            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_FeedbackCancellerInitialization);
+            FirmwareProtocol.Read(InstrumentHandle, FirmwareData, MemoryTypeID.MEMTYPE_RAM_FeedbackCancellerInitialization, true);
 
             var numberOfChannels = MSGFrequencies.Count;
             MSGInputs.NumberOfChannels = numberOfChannels;

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Measurements;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
 
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4

@@ -43,6 +43,23 @@ namespace FWE.FbciMath.FbciVersion2
             throw new NotSupportedException(NotAvailable);
         }
 
+        public static void GetImpulseResponse(double[] stimulus, double[] measuredFrontResponse, double[] measuredRearResponse,
+            out double[] frontImpulseResponse, out double[] rearImpulseResponse)
+        {
+            throw new NotSupportedException(NotAvailable);
+        }
+
+        public static void EvaluateImpulseResponse(double[] stimulus, double[] measuredResponse, double[] impulseResponse,
+            ref double erledB, ref double cp)
+        {
+            throw new NotSupportedException(NotAvailable);
+        }
+
+        public static uint EstimateBulkDelayCentroid(double[] impulseResponse)
+        {
+            throw new NotSupportedException(NotAvailable);
+        }
+
         public static double CalculateOverallMsgImprovement(DoubleVector msgCorrection, DoubleVector gainCompensationCorrection)
         {
             throw new NotSupportedException(NotAvailable);

@@ -76,6 +76,18 @@ namespace FWE.FbciMath
         {
         }
 
+        /// <summary>
+        /// A vector of the given length, every value zero.
+        /// </summary>
+        public ComplexVector(int length) : base(new Complex[length])
+        {
+        }
+
+        public static implicit operator Complex[](ComplexVector vector)
+        {
+            return (Complex[])(Vector<Complex>)vector;
+        }
+
         public static explicit operator ComplexVector(Complex[] values)
         {
             return new ComplexVector(values);
