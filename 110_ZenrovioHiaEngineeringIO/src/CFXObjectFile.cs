@@ -143,7 +143,7 @@ namespace Zenrovio.Hia.Engineering.IO
                         range.Data = new ulong[rangeLength];
                         dataList.CopyTo(range.Data);
                         dataList.Clear();
-                        range = null; // flushed; the flush below must not replace its data with zeros
+                        range = null; // this range is complete
                         break;
                     }
                     else
