@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.EnumsConstants;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Specification;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Specification;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 {
 
     /// <summary>
@@ -60,7 +59,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             // gives address 0x1000 + 10. Integer division drops any remainder, so byteOffset
             // should be a multiple of podSize.
             TargetAddress = (int)targetBlock.MemoryBlockSpecification.BaseInstrumentAddress + byteOffset / podSize;
-            if(command == SlaveCommands.ProgramMemory)
+            if(command == SlaveCommands.SSI_ExecWriteBufferToTarget)
             {
                 // Attempting to transfer data that is not in the block, in other words, less than or equal to byteOffset
                 if(byteOffset >= targetBlock.Size)
@@ -252,6 +251,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         }
     }
 
+#if TATRA5_PROTOCOL
+    // Out of the build with Tatra5FirmwareProtocol.cs, their base: it needs device command/capability/status
+    // codes that no file gives (see the project file).
     /// <summary>
     /// PECS Firmware Interface Class For Scoutmaster.  
     /// </summary>
@@ -996,4 +998,5 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         } 
 
     }
+#endif
 }

@@ -41,7 +41,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             TransferLength = byteLength;
             TargetAddress = (int)targetBlock.MemoryBlockSpecification.BaseInstrumentAddress + byteOffset / bytesPerWord;
 
-            if (command == SlaveCommands.WriteDevMemory)  // write command uses the SSI Buffer
+            if (command == SlaveCommands.SSI_ExecWriteBufferToTarget)  // write command uses the SSI Buffer
             {
                 // Only writes copy data into the block; reads leave the buffer area untouched.
                 targetBlock.GetDataRange(byteOffset, ref SSIControlImage, _ssiConstants.SSIGeneralPurposeBuffer, byteLength);
