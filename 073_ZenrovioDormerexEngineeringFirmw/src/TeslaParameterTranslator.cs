@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using Zenrovio.FWE.Translators;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using FWE.Translators;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
 namespace Zenrovio.Dormerex.Engineering.Firmware.Tesla
 {
