@@ -795,6 +795,25 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
         }
 
+        /// <summary>
+        /// The OCL+ boost in dB that the instrument adds to its output limits. No file gives its amount, so the base
+        /// instrument has none (0 dB), as output-referred devices report.
+        /// </summary>
+        public virtual double GetOCLPlusOffset()
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// The OCL+ offset in force: GetOCLPlusOffset while the wideband OCL+ flag is set, else 0.
+        /// </summary>
+        public double GetAppliedOCLPlusOffset()
+        {
+            bool enabled = this.FirmwareData.GetParamDefinition(MemoryTypeID.FileAdj, ParamIdentifier.FwWidebandOclPlusEnabled, 0) != null
+                && GetParamValue(MemoryTypeID.FileAdj, ParamIdentifier.FwWidebandOclPlusEnabled) == 1;
+            return enabled ? GetOCLPlusOffset() : 0;
+        }
+
         public double GetAttributeValue(MemoryTypeID memType, AttributeIdentifier attributeID, int channelIndex)
         {
             var attributeValue = m_FirmwareAttributes.GetAttributeValue(memType, attributeID, channelIndex);
