@@ -835,8 +835,8 @@ namespace Zenrovio.Hia.Engineering.Data.Services
         }
 
         /// <summary>
-        /// The ref arguments are passed on as out, so whatever the caller stored in them is
-        /// overwritten.
+        /// The ref arguments are passed on to the lookup, which overwrites whatever the caller
+        /// stored in them.
         /// </summary>
         private void GetIdentityFieldsFromEngineeringInstrumentID(int EngineeringInstrumentID,
             ref int FirmwareID,
@@ -848,11 +848,11 @@ namespace Zenrovio.Hia.Engineering.Data.Services
             IEngineeringBuilderData oSelector = (IEngineeringBuilderData)new EngineeringDataFactory().Create("IEngineeringBuilderData");
             // The success flag is not checked; the caller gets whatever values the lookup wrote.
             bool bIsSuccess = oSelector.EngineeringIDToIdentityFields(EngineeringInstrumentID,
-                out FirmwareID,
-                out FirmwareRevision,
-                out PlatformID,
-                out ModelRevisionID,
-                out HardwareConfigurationID);
+                ref FirmwareID,
+                ref FirmwareRevision,
+                ref PlatformID,
+                ref ModelRevisionID,
+                ref HardwareConfigurationID);
             oSelector = null;
         }
 

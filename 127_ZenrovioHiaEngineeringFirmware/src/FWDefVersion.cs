@@ -111,5 +111,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
 
       FWDefVersionMarconiGenevaFamily       = 6120000,  // Family firmware def version, does not match any firmware number.
       FWDefVersionMarconiGenevaFamilyMax    = 6129999,  // Family firmware def version, does not match any firmware number.
+
+      v12_10_0_5                    = 12100005,  // Roxo FW 12.10.0.5: first to carry the receiver calibration (linearity) parameters.
    }
 }

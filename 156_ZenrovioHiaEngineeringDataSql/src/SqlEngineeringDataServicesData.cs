@@ -133,7 +133,7 @@ WHERE MPPMSM.MODELPARTPACKAGE = @p0
 ORDER BY MMS.ID";
 
         private const string LOCATE_MEASUREMENTS_FOR_MEASUREMENTSET =
-            @"SELECT MODELMEASUREMENT.ID, MODELMEASUREMENT.KEY, MODELMEASUREMENT.VALUE
+            @"SELECT MODELMEASUREMENT.KEY, MODELMEASUREMENT.ID, MODELMEASUREMENT.VALUE
 FROM MODELMEASUREMENT
 WHERE MODELMEASUREMENT.MODELMEASUREMENTSET = @p0
 ORDER BY MODELMEASUREMENT.KEY";
@@ -259,7 +259,7 @@ WHERE DBVERSION.ID IN (SELECT MAX(DBVERSION.ID) FROM DBVERSION)";
         }
 
         /// <summary>
-        /// Columns: measurement ID, key, value, ordered by key.
+        /// Columns: key, measurement ID, value, ordered by key (PartPackage reads the key first and the value third).
         /// </summary>
         public IDataReader GetMeasurementsForMeasurementSet(int MeasurementSet)
         {

@@ -57,7 +57,7 @@ namespace Zenrovio.Hia.Engineering.InstrumentCommunications
             {
                 // When the firmware doesn't support tone sequences, the call silently does
                 // nothing: no sensitivity is assigned and no exception is raised.
-                if (_IFirmwareCommands.IsCommandSupported(FirmwareCommand.StartToneSequence))
+                if (_IFirmwareCommands.IsCommandSupported(FirmwareCommand.StartCustomToneSequence))
                 {
                     //Assign Acoustic Sensitivity of the Instrument
                     foreach (IToneGeneratorFreqLevelData toneGenFreqLevelData in sequence.ToneGeneratorFreqLevelData)
@@ -85,7 +85,7 @@ namespace Zenrovio.Hia.Engineering.InstrumentCommunications
         public void StopAcousticToneSequence()
         {
             // Like the start call, this is a silent no-op when the firmware lacks the command.
-            if (_IFirmwareCommands.IsCommandSupported(FirmwareCommand.StopToneSequence))
+            if (_IFirmwareCommands.IsCommandSupported(FirmwareCommand.StopCustomToneSequence))
             {
                 _IFirmwareCommands.StopToneSequence();
             }

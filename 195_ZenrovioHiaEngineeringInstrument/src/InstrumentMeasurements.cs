@@ -1,5 +1,6 @@
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using Zenrovio.Hia.Engineering.Instrument;
+using System.Linq;
 
 namespace Zenrovio.Hia.Engineering.InstrumentCommunications
 {
@@ -28,9 +29,8 @@ namespace Zenrovio.Hia.Engineering.InstrumentCommunications
         public double[] GetAcousticRealTimeData()
         {
             IMeasurementData measurementData = _IFirmwareMeasurements.GetOutputLevels();
-            // The cast assumes the firmware returns the concrete MeasurementData type; any other
-            // implementation throws InvalidCastException here.
-            double[] d = ((MeasurementData)measurementData).Data;
+            // The measurement's values in channel order, copied into a new array.
+            double[] d = measurementData.Cast<double>().ToArray();
 
 
             // The offset table has 12 entries, so more than 12 output levels throws

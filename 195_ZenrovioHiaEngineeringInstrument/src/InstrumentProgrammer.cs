@@ -186,7 +186,7 @@ namespace Zenrovio.Hia.Engineering.InstrumentCommunications
             {
                 instrumentHandle = handle;
                 FirmwareDefinition fwDef = FirmwareDefinitionBuilder.CreateFirmwareDefinition(
-                    ConsumerApplicationType.Engineering, instrumentHandle.FirmwareConfig);
+                    ConsumerApplicationType.InternalApplication, instrumentHandle.FirmwareConfig);
                 // The identity is read before building the instrument, because Construct needs it;
                 // the remaining firmware data is read afterwards.
                 IEngineeringIdentityMda iEIIdentity = this.ReadIdentity(instrumentHandle, fwDef);

@@ -134,5 +134,8 @@ namespace Zenrovio.Hia.Engineering
         TransientAttackRelease,
         WidramicDspAndGain,
         n_paths,
+        // Output level of the output curve in a closed coupler (with an external receiver 00 for digital dampers).
+        OutputCurveClosedCouplerLevel = 1000,
+        OutputCurveClosedCouplerLevelExternal00 = 1001,
     }
 }
