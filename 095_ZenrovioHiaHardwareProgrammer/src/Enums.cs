@@ -967,6 +967,10 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// A status request sent only to keep the link to a busy instrument alive.
         /// </summary>
         IsBusyKeepAliveRequest = 22,
+        /// <summary>
+        /// The EEPROM holds a bootable image (bit 15 of the Roxo status word).
+        /// </summary>
+        EEPROMBootable = 23,
     }
 
     /// <summary>

@@ -27,6 +27,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         RF_Enabled          = 14,
         ReceiverIDResultsReady = 16,
         NFMI_Enabled        = 17,
+        EEPROMBootable      = 18,
     }
 
     /// <summary>
@@ -74,6 +75,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         StopTone                = 36,
         PowerOff                = 37,
         ReceiverCommand         = 38,
+        LoadSpectraModule       = 39,
+        BuzzerControl           = 40,
     }
 
     public interface IFirmwareCommands

@@ -26,6 +26,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         RealEarMeasurement          = 12,
         SpeechAndNoiseClassification = 13,
         WirelessStatistics          = 14,
+        BroadbandOutputPower        = 15,
+        REMTargetLevels             = 16,
+        REMOutputLevel              = 17,
+        REMFrequencyResponse        = 18,
+        REMFeedbackPathGain         = 19,
+        REMEarCanalCorrection       = 20,
+        REMVolumeControl            = 21,
+        REMCorrectionState          = 22,
+        REMGainsImpliedREAR         = 23,
+        REMRealEarFrequencyResponse = 24,
     }
 
     /// <summary>

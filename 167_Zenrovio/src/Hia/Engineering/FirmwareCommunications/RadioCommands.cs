@@ -23,6 +23,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         RF_GetCapabilities = 0x07,
         RF_EnableWireless = 0x08,
         RF_RSSI_Test = 0x09,
+        RF_IsWirelessActive = 0x0A,
 
     };
 

@@ -58,7 +58,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             // This goes through the ParameterValues property, which reads from
                             // m_FirmwareDefinition, so the field must be set first.
-                            ReceiverLinearity[indexParam] = ParameterValues.GetParamValue(MemoryTypeID.RAM, ParamIdentifier.ReceiverLinearity, indexParam);
+                            ReceiverLinearity[indexParam] = ParameterValues.GetParamValue(MemoryTypeID.RAM, ParamIdentifier.ReceiverCalibration, indexParam);
                         }
                         catch (Exception)
                         {

@@ -100,7 +100,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             m_log.Info("Roxo100FirmwareProtocol.Identify - FW Minor Version  : " + config.FittingCompatibleVersion.ToString(CultureInfo.InvariantCulture));
 
             IProtocolDriver driver = m_Programmer.GetActiveProtocolDriver();
-            bool ssiSupported = driver.IsModeSupported(SSI_Modes.SSI_Mode_One_Wire);
+            bool ssiSupported = driver.IsModeSupported(SSI_Modes.SSI_AutoExecute);
 
             // On a one-wire driver, the device is put into the hasspel test mode and its status is
             // checked before the capabilities are read. Capabilities are read on both paths.
@@ -108,7 +108,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 ProtocolDriver.SendCommand( (UInt16)TestModeBasicBackwardsCommand.StartHasspel);
 
-                TestStatus(InstrumentStatus.INS_STATUS_TEST_HASPEL_ENABLED);
+                TestStatus(InstrumentStatus.AutoExecuteEnabled);
 
                 // read SSI capabilities
                 ReadSSICapabilites(programmerChannel);
@@ -301,9 +301,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             base.ReadSSICapabilites(programmerChannel);
             if ((m_CapabilityFlags & (uint)SSICapabilityFlags.SSI_IsRem) != 0)
             {
-                if (ValidMeasurements.Contains(FirmwareMeasurement.REMDynamicData) == false)
+                if (ValidMeasurements.Contains(FirmwareMeasurement.RealEarMeasurement) == false)
                 {
-                    ValidMeasurements.Add(FirmwareMeasurement.REMDynamicData);
+                    ValidMeasurements.Add(FirmwareMeasurement.RealEarMeasurement);
                 }
             }
         }
@@ -323,7 +323,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override IREMOrchestrator GetREMOrchestrator()
         {
-	        if (IsMeasurementSupported(FirmwareMeasurement.REMCalibration))
+	        if (IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
 	        {
 		        if (m_REMOrchestrator == null)
 		        {

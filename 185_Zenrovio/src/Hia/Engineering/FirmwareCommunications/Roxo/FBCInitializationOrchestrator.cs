@@ -322,7 +322,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                             {
                                 // After the last attempt, only sides that report VALID are saved.
                                 // Any other validity value resets that side to defaults instead.
-                                if (FBCInstHandle.MSGResults.Validity == MaxStableGainValidity.MSG_ALGORITHM_VALIDITY_VALID)
+                                if (FBCInstHandle.MSGResults.Validity == MaxStableGainValidity.Valid)
                                 {
                                     SaveResults(FBCInstHandle);
                                 }
@@ -606,7 +606,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 // assumes the image already holds current values.
                 FBCInstHandle.NoiseLevel = FBCInstHandle.FirmwareData.ParameterValues.GetParamValue( 
                     MemoryTypeID.RAM_GlobalParameters, ParamIdentifier.G_PARAM_FBC_INIT_INSITU_NOISE_FLOOR, ChannelZero);
-                PublishProgressEvent(FBCInitProgressIDs.FBC_INIT_PROGRESS_ID_DATA_INITIAL_VALUES, 
+                PublishProgressEvent(FBCInitProgressIDs.InitializingAid, 
                     FBCInstHandle.InstrumentHandle.ProgrammerChannel);
             }
           }
@@ -838,12 +838,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // Post progress event
             if (m_InstrumentHandles.Count == 2)
             {
-                PublishProgressEvent(FBCInitProgressIDs.FBC_INIT_PROGRESS_ID_PROGRAM_FBC_INIT, LeftRightChannels);
+                PublishProgressEvent(FBCInitProgressIDs.PerformingFBCInitialization, LeftRightChannels);
             }
             else
             {
                 FBCInitializationInstrumentData FBCInstHandle = m_InstrumentHandles.Get(0);
-                PublishProgressEvent(FBCInitProgressIDs.FBC_INIT_PROGRESS_ID_PROGRAM_FBC_INIT, FBCInstHandle.InstrumentHandle.ProgrammerChannel);
+                PublishProgressEvent(FBCInitProgressIDs.PerformingFBCInitialization, FBCInstHandle.InstrumentHandle.ProgrammerChannel);
             }
         }
 
@@ -1012,7 +1012,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             foreach (FBCInitializationInstrumentData FBCInstHandle in m_InstrumentHandles)
             {
                 LogDebugEntry("FBCInit::ReadCalculationResults - Read data calculations");
-                PublishProgressEvent(FBCInitProgressIDs.FBC_INIT_PROGRESS_ID_DATA_READ_CALC_RESULTS, FBCInstHandle.InstrumentHandle.ProgrammerChannel);
+                PublishProgressEvent(FBCInitProgressIDs.ReadingFBCInitResults, FBCInstHandle.InstrumentHandle.ProgrammerChannel);
                 ReadCalculationResults(FBCInstHandle);
                 CheckForCancel();
             }
@@ -1084,7 +1084,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             foreach (FBCInitializationInstrumentData FBCInstHandle in m_InstrumentHandles)
             {
                 LogDebugEntry("FBCInit::PerformFBCDataValidation - Performing PC calculations");
-                PublishProgressEvent(FBCInitProgressIDs.FBC_INIT_PROGRESS_ID_DATA_PERFORM_PC_CALCS, FBCInstHandle.InstrumentHandle.ProgrammerChannel);
+                PublishProgressEvent(FBCInitProgressIDs.GeneratingFBCInitFilter, FBCInstHandle.InstrumentHandle.ProgrammerChannel);
                 PerformFBCDataValidation(FBCInstHandle);
 			}
 		}
@@ -1130,7 +1130,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 // Only an explicit INVALID fails the check. The exhausted-retry branch in Run
                 // saves only explicit VALID, so any other validity passes here but gets reset
                 // there.
-                if (FBCInstHandle.MSGResults.Validity == MaxStableGainValidity.MSG_ALGORITHM_VALIDITY_INVALID)
+                if (FBCInstHandle.MSGResults.Validity == MaxStableGainValidity.Invalid)
                 {
                     LogInfoEntry("FBCInit::FBCCalculationsValid - PC calculations NOT valid");
 				    FBCInitialized = false;
@@ -1148,7 +1148,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             LogDebugEntry("FBCInit::SaveFBCInitResults - ENTER");
             // Post progress event
-            PublishProgressEvent(FBCInitProgressIDs.FBC_INIT_PROGRESS_ID_DATA_WRITE_RESULTS, 
+            PublishProgressEvent(FBCInitProgressIDs.SavingFBCInitFilter, 
                 side.InstrumentHandle.ProgrammerChannel);
 
             // There is a chance that the FBCInit aborted prior to the aid resetting the FBCInitialCalculationsComplete flag

@@ -148,12 +148,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             // When extended SSI mode is supported, command 64 switches to it before capabilities
             // are read. TestStatus only refreshes the status; its result is not checked.
-            bool bHasCapability = driver.IsModeSupported(SSI_Modes.ExtendedSSIFlag);
+            bool bHasCapability = driver.IsModeSupported(SSI_Modes.SSI_AutoExecute);
 
             if (bHasCapability)
             {
                 ProtocolDriver.SendCommand(64);
-                TestStatus(InstrumentStatus.ExtendedSSIMode);
+                TestStatus(InstrumentStatus.AutoExecuteEnabled);
                 ReadSSICapabilites(programmerChannel);
             }
             else
@@ -555,7 +555,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (writeStrategy)
             {
-                case WriteStrategy.EntireBlock:
+                case WriteStrategy.SmallestRange:
                     IMemoryBlockData writeBlock = null;
 
                     // 16-bit blocks can be written directly from their smallest modified range.
@@ -616,7 +616,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         WriteRange(writeBlock, range);
                     }
                     break;
-                case WriteStrategy.DiscontinuousRanges:
+                case WriteStrategy.AllModifiedRanges:
                     // In this case we have a row of modified registers and you
                     // cannot read registers in Roxo 1.0. So we have to search this
                     // block to find all the discontinuous ranges
@@ -645,7 +645,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     }
 
                     break;
-                case WriteStrategy.PacketSupport:
+                case WriteStrategy.SpecificLocations:
                     // Capability 0x00020000 allows address/value packets. Without it, the smallest
                     // modified range is written as one block.
                     if ((CapabilityFlags & 0x00020000) != 0)
@@ -863,7 +863,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             // The DSP state is compared with the live PECSActive bit, so a request for the current
             // state sends nothing.
-            if (enable == GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.PECSActive))
+            if (enable == GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.DSPEnabled))
             {
                 return;
             }
@@ -874,7 +874,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     throw new Hia.Engineering.EngineeringException("Instrument is not connected.");
                 }
 
-                if (IsValidCommand(enable ? InstrumentCommand.DSPEnable : InstrumentCommand.DSPDisable))
+                if (IsValidCommand(enable ? InstrumentCommand.StartDSP : InstrumentCommand.StopDSP))
                 {
                     Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
                     WaitForNotBusy();
@@ -918,14 +918,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 // Wait for the EEPROM Bootable flag to be cleared and the Memory Download Flag to be set.
                 System.Threading.Thread.Sleep(2500);
 
-                return GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.EEPROMisBootable);
+                return GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.EEPROMBootable);
             }
             else
             {
                 // Download and execute a verify module to check EEPROM is bootable 
                 VMResultCodes verifyResult = (VMResultCodes)DownloadAndExecuteVerifyModule(m_log, InstrumentHandle, fwDef);
 
-                if (verifyResult != VMResultCodes.NoError)
+                if (verifyResult != VMResultCodes.VMRC_OK)
                 {
                     throw new Hia.Engineering.EngineeringException("Verify module execution failed = " + verifyResult.ToString());
                 }
@@ -1165,7 +1165,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 // Real-time streaming halves the usable transfer buffer, so the limit depends on
                 // the last read status and not a fresh one.
-                if (CheckLastStatus(InstrumentStatus.RT_Data_Streaming))
+                if (CheckLastStatus(InstrumentStatus.RealTimeDataActive))
                 {
                     return 128;
                 }
@@ -1180,7 +1180,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             get
             {
-                if (CheckLastStatus(InstrumentStatus.RT_Data_Streaming))
+                if (CheckLastStatus(InstrumentStatus.RealTimeDataActive))
                 {
                     return 64;
                 }
@@ -1300,7 +1300,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             // Ungrouped memory is always written as discontinuous ranges; other groups use the
             // base policy.
-            WriteStrategy retVal = WriteStrategy.DiscontinuousRanges;
+            WriteStrategy retVal = WriteStrategy.AllModifiedRanges;
 
             if (memDef.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.NoMemoryGroup)
             {
@@ -1637,7 +1637,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool busy = true;
             // busy is reassigned on every poll. Up to 200 polls 20 ms apart is about 4 s before
             // the timeout exception.
-            while (busy = TestStatus(InstrumentStatus.SSIBusy))
+            while (busy = TestStatus(InstrumentStatus.BusyStatus))
             {
                 if (--retryCount <= 0)
                 {
@@ -1695,17 +1695,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (statusType)
             {
-                case InstrumentStatus.PECSActive: returnValue = (LatestStatus & 0x0001) != 0; break;
-                case InstrumentStatus.SSIBusy: returnValue = (LatestStatus & 0x0002) != 0; break;
-                case InstrumentStatus.ExtendedSSIMode: returnValue = (LatestStatus & 0x0004) != 0; break;
-                case InstrumentStatus.OutputMuted: returnValue = (LatestStatus & 0x0008) != 0; break;
-                case InstrumentStatus.UserInterfaceActive: returnValue = (LatestStatus & 0x0010) != 0; break;
-                case InstrumentStatus.AnalogFeedbackDetect: returnValue = (LatestStatus & 0x0020) != 0; break;
-                case InstrumentStatus.NoiseGeneratorEnabled: returnValue = (LatestStatus & 0x0040) != 0; break;
-                case InstrumentStatus.TelecoilActive: returnValue = (LatestStatus & 0x0080) != 0; break;
-                case InstrumentStatus.RT_Data_Streaming: returnValue = (LatestStatus & 0x0100) != 0; break;
+                case InstrumentStatus.DSPEnabled: returnValue = (LatestStatus & 0x0001) != 0; break;
+                case InstrumentStatus.BusyStatus: returnValue = (LatestStatus & 0x0002) != 0; break;
+                case InstrumentStatus.AutoExecuteEnabled: returnValue = (LatestStatus & 0x0004) != 0; break;
+                case InstrumentStatus.MuteStatus: returnValue = (LatestStatus & 0x0008) != 0; break;
+                case InstrumentStatus.UIEnableStatus: returnValue = (LatestStatus & 0x0010) != 0; break;
+                case InstrumentStatus.SineGeneratorStatus: returnValue = (LatestStatus & 0x0020) != 0; break;
+                case InstrumentStatus.NoiseGeneratorStatus: returnValue = (LatestStatus & 0x0040) != 0; break;
+                case InstrumentStatus.TestModeStatus: returnValue = (LatestStatus & 0x0080) != 0; break;
+                case InstrumentStatus.RealTimeDataActive: returnValue = (LatestStatus & 0x0100) != 0; break;
                 // Bit 15 (0x8000) is the EEPROM bootable flag.
-                case InstrumentStatus.EEPROMisBootable: returnValue = (LatestStatus & 0x8000) != 0; break;
+                case InstrumentStatus.EEPROMBootable: returnValue = (LatestStatus & 0x8000) != 0; break;
                 default:
                     // Status types not listed throw rather than return false.
                     throw new StatusBitInvalidException("Roxo100FirmwareProtocol.GetStatus(), Status Type is undefined - " + statusType.ToString());
@@ -1985,7 +1985,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 ValidCommands.Add(FirmwareCommand.RebootInstrument);
                 ValidCommands.Add(FirmwareCommand.InitializeFeedbackCanceller);
                 ValidPECSCommands.Add(PecsFirmwareCommand.ResetDSP);
-                ValidStatusFlags.Add(FirmwareStatusFlag.ReadyState);
+                ValidStatusFlags.Add(FirmwareStatusFlag.BusyStatus);
 
                 if ((m_CapabilityFlags & 0x00000200) != 0)
                 {
@@ -2003,9 +2003,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ToggleSine.ToString() + " detected.");
 
-                    ValidCommands.Add(FirmwareCommand.StartSine);
-                    ValidCommands.Add(FirmwareCommand.StopSine);
-                    ValidStatusFlags.Add(FirmwareStatusFlag.IsSineActive);
+                    ValidCommands.Add(FirmwareCommand.IsSineGeneratorEnabled);
+                    ValidCommands.Add(FirmwareCommand.EnableSineGenerator);
+                    ValidStatusFlags.Add(FirmwareStatusFlag.SineGeneratorStatus);
                     ValidPECSCommands.Add(PecsFirmwareCommand.ToggleSineGen);
                 }
 
@@ -2013,8 +2013,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ToggleNoise.ToString() + " detected.");
 
-                    ValidCommands.Add(FirmwareCommand.ToggleNoise);
-                    ValidStatusFlags.Add(FirmwareStatusFlag.IsNoiseActive);
+                    ValidCommands.Add(FirmwareCommand.EnableNoiseGen);
+                    ValidStatusFlags.Add(FirmwareStatusFlag.NoiseGeneratorStatus);
                     ValidPECSCommands.Add(PecsFirmwareCommand.ToggleNoiseGen);
                 }
 
@@ -2022,7 +2022,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.SetVolume.ToString() + " detected.");
 
-                    ValidCommands.Add(FirmwareCommand.SetVolumeGain);
+                    ValidCommands.Add(FirmwareCommand.SetVolumeControlGain);
                     ValidPECSCommands.Add(PecsFirmwareCommand.SetVCGain);
                 }
 
@@ -2037,8 +2037,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.EnableOutput.ToString() + " detected.");
 
-                    ValidCommands.Add(FirmwareCommand.Mute);
-                    ValidStatusFlags.Add(FirmwareStatusFlag.IsOutputMuted);
+                    ValidCommands.Add(FirmwareCommand.MuteOutput);
+                    ValidStatusFlags.Add(FirmwareStatusFlag.MuteStatus);
                     ValidPECSCommands.Add(PecsFirmwareCommand.ToggleOutput);
                     ValidPECSCommands.Add(PecsFirmwareCommand.EnableOutput);
                 }
@@ -2047,8 +2047,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.RealTimeStreaming.ToString() + " detected.");
 
-                    ValidMeasurements.Add(FirmwareMeasurement.RealTime);
-                    ValidStatusFlags.Add(FirmwareStatusFlag.IsRealtimeStreaming);
+                    ValidMeasurements.Add(FirmwareMeasurement.RealTimeData);
+                    ValidStatusFlags.Add(FirmwareStatusFlag.RealTimeDataActive);
                     ValidPECSCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
                     ValidPECSCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
                     ValidPECSCommands.Add(PecsFirmwareCommand.GetRealTimeData);
@@ -2058,8 +2058,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.PulseTones.ToString() + " detected.");
 
-                    ValidCommands.Add(FirmwareCommand.StartPulsedSine);
-                    ValidCommands.Add(FirmwareCommand.StartToneSequence);
+                    ValidCommands.Add(FirmwareCommand.PulsedSineGen);
+                    ValidCommands.Add(FirmwareCommand.ToneBurstSequence);
                     ValidPECSCommands.Add(PecsFirmwareCommand.PulsedSineGen);
                 }
 
@@ -2068,8 +2068,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ReadAllFLM.ToString() + " detected.");
 
-                    ValidMeasurements.Add(FirmwareMeasurement.ChannelLevels);
-                    ValidCommands.Add(FirmwareCommand.StartPulsedSine);
+                    ValidMeasurements.Add(FirmwareMeasurement.GetChannelLevels);
+                    ValidCommands.Add(FirmwareCommand.PulsedSineGen);
                     ValidPECSCommands.Add(PecsFirmwareCommand.GetChannelLevels);
                 }
 
@@ -2089,14 +2089,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                     ValidPECSCommands.Add(PecsFirmwareCommand.StopDSP);
                     ValidPECSCommands.Add(PecsFirmwareCommand.StartDSP);
-                    ValidStatusFlags.Add(FirmwareStatusFlag.IsDSPEnabled);
+                    ValidStatusFlags.Add(FirmwareStatusFlag.DSPEnabled);
                 }
 
                 if ((m_CapabilityFlags & 0x00000004) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.CallSubProgram.ToString() + " detected.");
 
-                    ValidCommands.Add(FirmwareCommand.CallProgram);
+                    ValidCommands.Add(FirmwareCommand.CallSubProgram);
                     ValidPECSCommands.Add(PecsFirmwareCommand.CallSubProgram);
                 }
 
@@ -2105,14 +2105,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.VerifyEEPROM.ToString() + " detected.");
 
                     ValidPECSCommands.Add(PecsFirmwareCommand.VerifyEEPROM);
-                    ValidStatusFlags.Add(FirmwareStatusFlag.IsEEPROMBootable);
+                    ValidStatusFlags.Add(FirmwareStatusFlag.EEPROMBootable);
                 }
 
                 if ((m_CapabilityFlags & 0x00000100) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleUI.ToString() + " detected.");
 
-                    ValidCommands.Add(FirmwareCommand.ToggleUserInterface);
+                    ValidCommands.Add(FirmwareCommand.EnableUserInterface);
                     ValidPECSCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
                 }
 
@@ -2121,8 +2121,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.ReadWriteMemory.ToString() + " detected.");
 
                     ValidPECSCommands.Add(PecsFirmwareCommand.CautiousWrite);
-                    ValidCommands.Add(FirmwareCommand.RestoreFittingSettings);
-                    ValidCommands.Add(FirmwareCommand.SaveFittingSettings);
+                    ValidCommands.Add(FirmwareCommand.RestoreSettings);
+                    ValidCommands.Add(FirmwareCommand.SaveSettings);
                 }
 
                 if ((m_CapabilityFlags & 0x00002000) != 0)
@@ -2139,8 +2139,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     ValidPECSCommands.Add(PecsFirmwareCommand.EnableDataLog);
                     ValidPECSCommands.Add(PecsFirmwareCommand.DisableDataLog);
                     ValidPECSCommands.Add(PecsFirmwareCommand.ResetDataLog);
-                    ValidCommands.Add(FirmwareCommand.EnableRecordingFeature);
-                    ValidCommands.Add(FirmwareCommand.ResetRecordingData);
+                    ValidCommands.Add(FirmwareCommand.EnableDataLog);
+                    ValidCommands.Add(FirmwareCommand.ResetDataLog);
                 }
 
                 if ((m_CapabilityFlags & 0x00100000) != 0)
@@ -2209,33 +2209,33 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             validCommands.Add(FirmwareCommand.AbortFBCInitialization);
             validCommands.Add(FirmwareCommand.RefreshActive);
             validCommands.Add(FirmwareCommand.ActivatePreset);
-            validCommands.Add(FirmwareCommand.StartSine);
-            validCommands.Add(FirmwareCommand.StopSine);
-            validCommands.Add(FirmwareCommand.SetVolumeGain);
-            validCommands.Add(FirmwareCommand.Mute);
-            validCommands.Add(FirmwareCommand.StartPulsedSine);
-            validCommands.Add(FirmwareCommand.StartToneSequence);
-            validCommands.Add(FirmwareCommand.StartPulsedSine);
-            validCommands.Add(FirmwareCommand.CallProgram);
-            validCommands.Add(FirmwareCommand.ToggleUserInterface);
-            validCommands.Add(FirmwareCommand.RestoreFittingSettings);
-            validCommands.Add(FirmwareCommand.SaveFittingSettings);
-            validCommands.Add(FirmwareCommand.EnableRecordingFeature);
-            validCommands.Add(FirmwareCommand.ResetRecordingData);
+            validCommands.Add(FirmwareCommand.IsSineGeneratorEnabled);
+            validCommands.Add(FirmwareCommand.EnableSineGenerator);
+            validCommands.Add(FirmwareCommand.SetVolumeControlGain);
+            validCommands.Add(FirmwareCommand.MuteOutput);
+            validCommands.Add(FirmwareCommand.PulsedSineGen);
+            validCommands.Add(FirmwareCommand.ToneBurstSequence);
+            validCommands.Add(FirmwareCommand.PulsedSineGen);
+            validCommands.Add(FirmwareCommand.CallSubProgram);
+            validCommands.Add(FirmwareCommand.EnableUserInterface);
+            validCommands.Add(FirmwareCommand.RestoreSettings);
+            validCommands.Add(FirmwareCommand.SaveSettings);
+            validCommands.Add(FirmwareCommand.EnableDataLog);
+            validCommands.Add(FirmwareCommand.ResetDataLog);
 
             // Status Flags
             List<FirmwareStatusFlag> ValidStatusFlags = new List<FirmwareStatusFlag>();
-            ValidStatusFlags.Add(FirmwareStatusFlag.ReadyState);
-            ValidStatusFlags.Add(FirmwareStatusFlag.IsSineActive);
-            ValidStatusFlags.Add(FirmwareStatusFlag.IsOutputMuted);
-            ValidStatusFlags.Add(FirmwareStatusFlag.IsRealtimeStreaming);
-            ValidStatusFlags.Add(FirmwareStatusFlag.IsDSPEnabled);
-            ValidStatusFlags.Add(FirmwareStatusFlag.IsEEPROMBootable);
+            ValidStatusFlags.Add(FirmwareStatusFlag.BusyStatus);
+            ValidStatusFlags.Add(FirmwareStatusFlag.SineGeneratorStatus);
+            ValidStatusFlags.Add(FirmwareStatusFlag.MuteStatus);
+            ValidStatusFlags.Add(FirmwareStatusFlag.RealTimeDataActive);
+            ValidStatusFlags.Add(FirmwareStatusFlag.DSPEnabled);
+            ValidStatusFlags.Add(FirmwareStatusFlag.EEPROMBootable);
 
             // Measurements
             List<FirmwareMeasurement> ValidMeasurements = new List<FirmwareMeasurement>();
-            ValidMeasurements.Add(FirmwareMeasurement.RealTime);
-            ValidMeasurements.Add(FirmwareMeasurement.ChannelLevels);
+            ValidMeasurements.Add(FirmwareMeasurement.RealTimeData);
+            ValidMeasurements.Add(FirmwareMeasurement.GetChannelLevels);
 
             this.ValidPECSCommands = ValidPECSCommands;
             this.ValidCommands = validCommands;
@@ -2596,12 +2596,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         public override bool IsSineGeneratorEnabled()
         {
             // The sine state is read from the AnalogFeedbackDetect status bit.
-            return GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.AnalogFeedbackDetect);
+            return GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.SineGeneratorStatus);
         }
 
         public override void EnableSineGenerator(bool turnOn)
         {
-            bool currentStatus = GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.AnalogFeedbackDetect);
+            bool currentStatus = GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.SineGeneratorStatus);
             // The firmware only toggles, so a command is sent only when the state differs from the
             // one requested.
             if ((currentStatus && !turnOn) || (!currentStatus && turnOn))
@@ -2629,7 +2629,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void MuteOutput(bool muteOn)
         {
-            bool currentStatus = GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.OutputMuted);
+            bool currentStatus = GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.MuteStatus);
             // Unmute uses the inverse toggle and mute the plain one. Nothing is sent if already in
             // the requested state.
             if (muteOn == false && currentStatus == true)
@@ -2649,30 +2649,30 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (status)
             {
-                case FirmwareStatusFlag.IsDSPEnabled:
-                    newStatus = InstrumentStatus.PECSActive;
+                case FirmwareStatusFlag.DSPEnabled:
+                    newStatus = InstrumentStatus.DSPEnabled;
                     break;
-                case FirmwareStatusFlag.ReadyState:
+                case FirmwareStatusFlag.BusyStatus:
                     // ReadyState maps to the SSI busy bit, so true means busy.
-                    newStatus = InstrumentStatus.SSIBusy;
+                    newStatus = InstrumentStatus.BusyStatus;
                     break;
-                case FirmwareStatusFlag.IsOutputMuted:
-                    newStatus = InstrumentStatus.OutputMuted;
+                case FirmwareStatusFlag.MuteStatus:
+                    newStatus = InstrumentStatus.MuteStatus;
                     break;
-                case FirmwareStatusFlag.IsUserInterfaceActive:
-                    newStatus = InstrumentStatus.UserInterfaceActive;
+                case FirmwareStatusFlag.UIEnableStatus:
+                    newStatus = InstrumentStatus.UIEnableStatus;
                     break;
-                case FirmwareStatusFlag.IsSineActive:
-                    newStatus = InstrumentStatus.AnalogFeedbackDetect;
+                case FirmwareStatusFlag.SineGeneratorStatus:
+                    newStatus = InstrumentStatus.SineGeneratorStatus;
                     break;
-                case FirmwareStatusFlag.IsRealtimeStreaming:
-                    newStatus = InstrumentStatus.RT_Data_Streaming;
+                case FirmwareStatusFlag.RealTimeDataActive:
+                    newStatus = InstrumentStatus.RealTimeDataActive;
                     break;
-                case FirmwareStatusFlag.IsTelecoilActive:
-                    newStatus = InstrumentStatus.TelecoilActive;
+                case FirmwareStatusFlag.TestModeStatus:
+                    newStatus = InstrumentStatus.TestModeStatus;
                     break;
-                case FirmwareStatusFlag.IsEEPROMBootable:
-                    newStatus = InstrumentStatus.EEPROMisBootable;
+                case FirmwareStatusFlag.EEPROMBootable:
+                    newStatus = InstrumentStatus.EEPROMBootable;
                     break;
                 default:
                     return false;
@@ -2687,29 +2687,29 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (status)
             {
-                case FirmwareStatusFlag.IsDSPEnabled:
-                    newStatus = InstrumentStatus.PECSActive;
+                case FirmwareStatusFlag.DSPEnabled:
+                    newStatus = InstrumentStatus.DSPEnabled;
                     break;
-                case FirmwareStatusFlag.ReadyState:
-                    newStatus = InstrumentStatus.SSIBusy;
+                case FirmwareStatusFlag.BusyStatus:
+                    newStatus = InstrumentStatus.BusyStatus;
                     break;
-                case FirmwareStatusFlag.IsOutputMuted:
-                    newStatus = InstrumentStatus.OutputMuted;
+                case FirmwareStatusFlag.MuteStatus:
+                    newStatus = InstrumentStatus.MuteStatus;
                     break;
-                case FirmwareStatusFlag.IsUserInterfaceActive:
-                    newStatus = InstrumentStatus.UserInterfaceActive;
+                case FirmwareStatusFlag.UIEnableStatus:
+                    newStatus = InstrumentStatus.UIEnableStatus;
                     break;
-                case FirmwareStatusFlag.IsSineActive:
-                    newStatus = InstrumentStatus.AnalogFeedbackDetect;
+                case FirmwareStatusFlag.SineGeneratorStatus:
+                    newStatus = InstrumentStatus.SineGeneratorStatus;
                     break;
-                case FirmwareStatusFlag.IsRealtimeStreaming:
-                    newStatus = InstrumentStatus.RT_Data_Streaming;
+                case FirmwareStatusFlag.RealTimeDataActive:
+                    newStatus = InstrumentStatus.RealTimeDataActive;
                     break;
-                case FirmwareStatusFlag.IsTelecoilActive:
-                    newStatus = InstrumentStatus.TelecoilActive;
+                case FirmwareStatusFlag.TestModeStatus:
+                    newStatus = InstrumentStatus.TestModeStatus;
                     break;
-                case FirmwareStatusFlag.IsEEPROMBootable:
-                    newStatus = InstrumentStatus.EEPROMisBootable;
+                case FirmwareStatusFlag.EEPROMBootable:
+                    newStatus = InstrumentStatus.EEPROMBootable;
                     break;
                 default:
                     return false;
@@ -2727,7 +2727,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void RestoreFittingSettings()
         {
-            if (IsCommandSupported(FirmwareCommand.RestoreFittingSettings))
+            if (IsCommandSupported(FirmwareCommand.RestoreSettings))
             {
                 int commandCode = GetCommandCode(PecsFirmwareCommand.CautiousWrite);
                 // Vector 130 and then 128 are sent as a pair under the cautious-write command.
@@ -2737,7 +2737,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 DSPVector = 128;
                 SendSlaveCommand(commandCode, DSPVector);
             }
-            else if (IsValidCommand(InstrumentCommand.Reboot))
+            else if (IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 RebootInstrument();
                 // This counter only drops on disconnected polls with no sleep, so it limits
@@ -2767,20 +2767,20 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     }
                     else if (Delay_ms-- <= 0)
                     {
-                        throw new InstrumentNotRespondingException("Time out occurred durring " + FirmwareCommand.RestoreFittingSettings.ToString(), null);
+                        throw new InstrumentNotRespondingException("Time out occurred durring " + FirmwareCommand.RestoreSettings.ToString(), null);
                     }
                 }//while
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.RestoreFittingSettings);
+                throw new CommandNotSupportedException(FirmwareCommand.RestoreSettings);
             }
 
         }
 
         public override void RebootInstrumentAndWaitForNotBusy(string newDeviceAddressAfterReboot = null, bool needsSecurity = true)
         {
-            if (IsValidCommand(InstrumentCommand.Reboot))
+            if (IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 RebootInstrument();
                 int Delay_ms = 10000;
@@ -2820,7 +2820,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void SaveFittingSettings()
         {
-            if (IsCommandSupported(FirmwareCommand.SaveFittingSettings))
+            if (IsCommandSupported(FirmwareCommand.SaveSettings))
             {
                 int commandCode = GetCommandCode(PecsFirmwareCommand.CautiousWrite);
                 int DSPVector = 2;
@@ -2830,13 +2830,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.SaveFittingSettings);
+                throw new CommandNotSupportedException(FirmwareCommand.SaveSettings);
             }
         }
 
         public override void CallSubProgram(UInt32 programAddress)
         {
-            if (IsCommandSupported(FirmwareCommand.CallProgram))
+            if (IsCommandSupported(FirmwareCommand.CallSubProgram))
             {
                 byte[] data = new byte[2];
                 data[0] = (byte)(Convert.ToByte((programAddress >> 8) & 0xFF));
@@ -2847,13 +2847,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.CallProgram);
+                throw new CommandNotSupportedException(FirmwareCommand.CallSubProgram);
             }
         }
 
         public override void EnableDataLog(bool bTurnOn)
         {
-            if (IsCommandSupported(FirmwareCommand.EnableRecordingFeature))
+            if (IsCommandSupported(FirmwareCommand.EnableDataLog))
             {
                 if (bTurnOn)
                 {
@@ -2866,19 +2866,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.EnableRecordingFeature);
+                throw new CommandNotSupportedException(FirmwareCommand.EnableDataLog);
             }
         }
 
         public override void ResetDataLog()
         {
-            if (IsCommandSupported(FirmwareCommand.ResetRecordingData))
+            if (IsCommandSupported(FirmwareCommand.ResetDataLog))
             {
                 SendCommand(PecsFirmwareCommand.ResetDataLog);
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.ResetRecordingData);
+                throw new CommandNotSupportedException(FirmwareCommand.ResetDataLog);
             }
         }
 
@@ -2896,7 +2896,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void BurnRAMBlock(MemoryTypeID memoryType)
         {
-            if (IsCommandSupported(FirmwareCommand.WriteAllMemory))
+            if (IsCommandSupported(FirmwareCommand.BurnRAMBlock))
             {
                 string memTypeStr = (string)MemoryTypeIDStrings.Instance.EnumToStringMap[memoryType];
                 int commandCode = GetCommandCode(PecsFirmwareCommand.CautiousWrite);
@@ -2909,13 +2909,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.WriteAllMemory);
+                throw new CommandNotSupportedException(FirmwareCommand.BurnRAMBlock);
             }
         }
 
         public override void ReadEEPROMBlock(MemoryTypeID memoryType)
         {
-            if (IsCommandSupported(FirmwareCommand.ReadAllMemory))
+            if (IsCommandSupported(FirmwareCommand.ReadEEPROMBlock))
             {
                 string memTypeStr = (string)MemoryTypeIDStrings.Instance.EnumToStringMap[memoryType];
                 int commandCode = GetCommandCode(PecsFirmwareCommand.CautiousWrite);
@@ -2929,7 +2929,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.ReadAllMemory);
+                throw new CommandNotSupportedException(FirmwareCommand.ReadEEPROMBlock);
             }
         }
 
@@ -2949,9 +2949,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void EnableUserInterface(bool bEnable)
         {
-            if (IsCommandSupported(FirmwareCommand.ToggleUserInterface))
+            if (IsCommandSupported(FirmwareCommand.EnableUserInterface))
             {
-                bool currentStatus = GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.UserInterfaceActive);
+                bool currentStatus = GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.UIEnableStatus);
                 if ((currentStatus && !bEnable) || (!currentStatus && bEnable))
                 {
                     SendCommand(PecsFirmwareCommand.ToggleUIEnable);
@@ -2959,7 +2959,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.ToggleUserInterface);
+                throw new CommandNotSupportedException(FirmwareCommand.EnableUserInterface);
             }
         }
 
@@ -2968,7 +2968,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool busy = true;
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
 
-            while (busy = TestStatus(InstrumentStatus.SSIBusy))
+            while (busy = TestStatus(InstrumentStatus.BusyStatus))
             {
                 if (waitTime.TotalMilliseconds <= 0)
                 {
@@ -3005,10 +3005,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 case FirmwareCommand.InitializeFeedbackCanceller:
                     commandDuration = new TimeSpan(0, 0, 0, 17, 0);
                     break;
-                case FirmwareCommand.CautiousRead:
+                case FirmwareCommand.SelfDiagnosticsInit:
                     commandDuration = new TimeSpan(0, 0, 0, 4, 0);
                     break;
-                case FirmwareCommand.CautiousWrite:
+                case FirmwareCommand.SelfDiagnosticsTest:
                     commandDuration = new TimeSpan(0, 0, 0, 4, 0);
                     break;
                 default:

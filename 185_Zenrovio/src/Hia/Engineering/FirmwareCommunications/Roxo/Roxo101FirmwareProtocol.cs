@@ -324,7 +324,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // null instrument handle is reported first.
             int blockTypeCode = (int)this.GetTypeCodeForMemoryType(id);
 
-            if (blockTypeCode != (int)PecsMemoryTypeCode.Invalid && this.InstrumentHandle != null)
+            if (blockTypeCode != (int)Roxo100EEPROMReadWriteTypes.InvalidType && this.InstrumentHandle != null)
             {
                 int control = (int)PecsFirmwareCommand.ReadWriteEEPROMBlock;
                 int dspVector = blockTypeCode;
@@ -413,12 +413,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             ulong destinationMemoryType = GetTypeCodeForMemoryGroup(destinationMemory.MemoryBlockSpecification.MemoryGroup);
 
             // Check for copying invalid types.
-            if (sourceMemoryType == (ulong)FirmwareMemoryType.EEPROM && destinationMemoryType == (ulong)FirmwareMemoryType.EEPROM)
+            if (sourceMemoryType == (ulong)Roxo100Address_Space.EEPROM && destinationMemoryType == (ulong)Roxo100Address_Space.EEPROM)
             {
                 throw new MemoryCopyRequestInvalidException("Invalid Memory Copy request. EEPROM -> EEPROM");
             }
 
-            if (sourceMemoryType == (ulong)FirmwareMemoryType.PMem && destinationMemoryType == (ulong)FirmwareMemoryType.PMem)
+            if (sourceMemoryType == (ulong)Roxo100Address_Space.RAM && destinationMemoryType == (ulong)Roxo100Address_Space.RAM)
             {
                 throw new MemoryCopyRequestInvalidException("Invalid Memory Copy request. P RAM -> P RAM");
             }
@@ -519,28 +519,28 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             if ((this.m_CapabilityFlags & (uint)FirmwareCapabilityFlags.COMMON_RECEIVER_CHANNELS_SUPPORTED) != 0)
             {
-                this.ValidCommands.Add(FirmwareCommand.StartToneSequence);
-                this.ValidCommands.Add(FirmwareCommand.StopToneSequence);
+                this.ValidCommands.Add(FirmwareCommand.StartCustomToneSequence);
+                this.ValidCommands.Add(FirmwareCommand.StopCustomToneSequence);
             }
 
             // This flag also enables the dynamic directional mode measurement, the same flag that
             // extends the real-time buffer to 46 bytes.
             if ((this.m_CapabilityFlags & (uint)FirmwareCapabilityFlags.IOC_SIGNAL_LEVELS_DOES_NOT_REPORT_EQ) != 0)
             {
-                this.ValidMeasurements.Add(FirmwareMeasurement.CmdDynamicDirectionalMode);
+                this.ValidMeasurements.Add(FirmwareMeasurement.DynamicDirectionalMode);
             }
 
             if ((this.m_CapabilityFlags & (uint)FirmwareCapabilityFlags.ENVIRONMENTAL_ADAPTIVE_DIR_SUPPORTED) != 0)
             {
-                this.ValidMeasurements.Add(FirmwareMeasurement.CmdEnvironmentalAdaptGains);
+                this.ValidMeasurements.Add(FirmwareMeasurement.RealEarMeasurement);
             }
 
             // Self-diagnostics commands are enabled by the adaptive dynamic range flag; there is
             // no separate capability for them.
             if ((this.m_CapabilityFlags & (uint)FirmwareCapabilityFlags.ADPT_DYNRNG_SUPPORTED) != 0)
             {
-                this.ValidCommands.Add(FirmwareCommand.GetAdptDynRnge);
-                this.ValidCommands.Add(FirmwareCommand.SetAdptDynRnge);
+                this.ValidCommands.Add(FirmwareCommand.SelfDiagnosticsInit);
+                this.ValidCommands.Add(FirmwareCommand.SelfDiagnosticsTest);
                 this.ValidPECSCommands.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
                 this.ValidPECSCommands.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
             }
@@ -1008,7 +1008,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 // When the command data area sits in P memory, the limit drops from 512 to 384
                 // bytes. The word limits below are exactly half of these.
-                if (this.CheckLastStatus(InstrumentStatus.CommandDataAreaInPMem))
+                if (this.CheckLastStatus(InstrumentStatus.AutoExecuteEnabled))
                 {
                     return 384;
                 }
@@ -1026,7 +1026,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             get
             {
-                if (this.CheckLastStatus(InstrumentStatus.CommandDataAreaInPMem))
+                if (this.CheckLastStatus(InstrumentStatus.AutoExecuteEnabled))
                 {
                     return 192;
                 }
@@ -1278,7 +1278,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         public override IREMOrchestrator GetREMOrchestrator()
         {
             // REM Orchestrator - Some CS112+.
-            if (this.IsMeasurementSupported(FirmwareMeasurement.CmdEnvironmentalAdaptGains))
+            if (this.IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
             {
                 if (this.m_REMOrchestrator == null)
                 {
@@ -1346,7 +1346,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void StopToneSequence()
         {
-            if(this.IsCommandSupported(FirmwareCommand.StopToneSequence))
+            if(this.IsCommandSupported(FirmwareCommand.StopCustomToneSequence))
             {
                 this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
                 // 0x43 is a bare programmer command; no control structure is written for stop.
@@ -1354,7 +1354,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.BurstToneSequence);
+                throw new CommandNotSupportedException(FirmwareCommand.StopCustomToneSequence);
             }
         }
 

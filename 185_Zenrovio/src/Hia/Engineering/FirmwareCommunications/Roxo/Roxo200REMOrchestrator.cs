@@ -267,12 +267,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     // InstrumentHandle is read before validity is checked, so every listed
                     // instrument must carry a handle.
-                    FireProgressEvent(REMProgressID.REM_INITIALIZATION_BEGIN, def.InstrumentHandle.ProgrammerChannel);
+                    FireProgressEvent(REMProgressID.CapturingState, def.InstrumentHandle.ProgrammerChannel);
 
                     // The checks run in order, and only the first failing condition is recorded
                     // for an instrument.
                     if (!def.IsInstrumentValid() ||
-                        !def.FirmwareMeasurements.IsMeasurementSupported(FirmwareMeasurement.REM))
+                        !def.FirmwareMeasurements.IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
                     {
                         LogErrorEntry("IREMOrchestrator::ValidateInputParms - Invalid instrument specification. Channel (" + def.InstrumentHandle.ProgrammerChannel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
 
@@ -372,7 +372,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     // place.
                     if (remData.REMResponseQuality == 3)
                     {
-                        FireProgressEvent(REMProgressID.REM_START_REMCALCULATION, def.InstrumentHandle.ProgrammerChannel);
+                        FireProgressEvent(REMProgressID.CalculatingRECD, def.InstrumentHandle.ProgrammerChannel);
                         remData.CalcRECD();
                     }
                 }
@@ -387,7 +387,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 if (def.IsInstrumentValid())
                 {
-                    FireProgressEvent(REMProgressID.REM_START_READRESULTS, def.InstrumentHandle.ProgrammerChannel);
+                    FireProgressEvent(REMProgressID.ReadingData, def.InstrumentHandle.ProgrammerChannel);
 
                     LogInfoEntry("IREMOrchestrator::ReadResults - Channel (" + def.InstrumentHandle.ProgrammerChannel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
 
@@ -417,7 +417,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     if (def.IsInstrumentValid())
                     {
-                        FireProgressEvent(REMProgressID.REM_START_ORCHESTRATION, def.InstrumentHandle.ProgrammerChannel);
+                        FireProgressEvent(REMProgressID.PerformingREM, def.InstrumentHandle.ProgrammerChannel);
 
                         LogInfoEntry("IREMOrchestrator::Start - Starting channel (" + def.InstrumentHandle.ProgrammerChannel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
 
@@ -452,7 +452,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 if (def.IsInstrumentValid())
                 {
-                    FireProgressEvent(REMProgressID.REM_START_ORCHESTRATION, def.InstrumentHandle.ProgrammerChannel);
+                    FireProgressEvent(REMProgressID.PerformingREM, def.InstrumentHandle.ProgrammerChannel);
 
                     LogInfoEntry("IREMOrchestrator::Stop - Stopping channel (" + def.InstrumentHandle.ProgrammerChannel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
                     try
@@ -482,7 +482,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         try
                         {
-                            FireProgressEvent(REMProgressID.REM_START_UPDATECALDATA, def.InstrumentHandle.ProgrammerChannel);
+                            FireProgressEvent(REMProgressID.UpdatingInstrument, def.InstrumentHandle.ProgrammerChannel);
 
                             IParameterCollection paramCol = def.FirmwareData.GetParameterCollection(MemoryTypeID.NonVolatileMemory);
 
@@ -540,7 +540,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 if (def.IsInstrumentValid())
                 {
-                    FireProgressEvent(REMProgressID.REM_START_MEASUREMENTANALYSIS, def.InstrumentHandle.ProgrammerChannel);
+                    FireProgressEvent(REMProgressID.CalculatingSpectrum, def.InstrumentHandle.ProgrammerChannel);
 
                     // Get the device instance.
                     IREMDataManager remData = def.FirmwareData.REMDataManager;
@@ -571,7 +571,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         remData.CalcSpectrum();
 
                         // call to try to get a pop up. 
-                        FireProgressEvent(REMProgressID.REM_START_MEASUREMENTTEST, def.InstrumentHandle.ProgrammerChannel);
+                        FireProgressEvent(REMProgressID.TestingSpectrum, def.InstrumentHandle.ProgrammerChannel);
 
                         remData.TestSpectrum();
 
@@ -597,7 +597,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 LogInfoEntry("IREMOrchestrator::Initialization - Downloading Firmware");
                 foreach (InstrumentCommDef def in m_InstrumentList)
                 {
-                    FireProgressEvent(REMProgressID.REM_START_INITIALIZATION, def.InstrumentHandle.ProgrammerChannel);
+                    FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
                     if (def.IsInstrumentValid())
                     {
                         try
@@ -674,7 +674,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             foreach (InstrumentCommDef def in m_InstrumentList)
             {
-                FireProgressEvent(REMProgressID.REM_START_INITIALIZATION, def.InstrumentHandle.ProgrammerChannel);
+                FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
 
                 if (!m_CancelFlag)
                 {
@@ -895,7 +895,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         }
 
                         // get the level. try to get an older
-                        if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.V12_02_02_00) <= 0)
+                        if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_2_2_0) <= 0)
                         {
                             try
                             {
@@ -943,7 +943,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     XmlNode stimulusNode = docSource.SelectSingleNode(stimulusPath);
                     if (stimulusNode != null)
                     {
-                        if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.V12_02_02_00) <= 0)
+                        if (def.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_2_2_0) <= 0)
                         {
                             try
                             {
@@ -1032,7 +1032,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     if (def.IsInstrumentValid())
                     {
-                        FireProgressEvent(REMProgressID.REM_START_INITIALIZATION, def.InstrumentHandle.ProgrammerChannel);
+                        FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
 
                         try
                         {
@@ -1056,7 +1056,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 LogInfoEntry("Loading channel (" + def.InstrumentHandle.ProgrammerChannel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
                 if (def.IsInstrumentValid())
                 {
-                    FireProgressEvent(REMProgressID.REM_START_INITIALIZATION, def.InstrumentHandle.ProgrammerChannel);
+                    FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
 
                     ReadRCoreObjectFile(def);
 
@@ -1094,7 +1094,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     if (def.IsInstrumentValid())
                     {
-                        FireProgressEvent(REMProgressID.REM_START_INITIALIZATION, def.InstrumentHandle.ProgrammerChannel);
+                        FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
 
                         try
                         {
@@ -1254,7 +1254,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         // An aid still in init mode after the wait is treated as a timed-out
                         // measurement. It is marked with an exception so the later steps skip it.
-                        if (def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.IsInInitMode))
+                        if (def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.BusyStatus))
                         {
                             def.Exception = new REMFailedException("Instrument Timeout waiting for ready.");
                             LogDebugEntry("IREMOrchestrator::VerifyAidsAreIdle - Aid Timeout on channel (" + def.InstrumentHandle.ProgrammerChannel.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")");
@@ -1336,7 +1336,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     if (def.IsInstrumentValid())
                     {
-                        FireProgressEvent(REMProgressID.REM_START_INITIALIZATION, def.InstrumentHandle.ProgrammerChannel);
+                        FireProgressEvent(REMProgressID.InitializingMeasurement, def.InstrumentHandle.ProgrammerChannel);
 
                         try
                         {

@@ -101,7 +101,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 // With the data log on, the SSI buffer offered for transfers shrinks from 512 to
                 // 384 bytes (256 to 192 words). Transfer chunk sizes follow this through
                 // ReadMemoryRange.
-                if (CheckLastStatus(InstrumentStatus.Bit_DataLogEnabled))
+                if (CheckLastStatus(InstrumentStatus.RealTimeDataActive))
                 {
                     return 384;
                 }
@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             get
             {
-                if (CheckLastStatus(InstrumentStatus.Bit_DataLogEnabled))
+                if (CheckLastStatus(InstrumentStatus.RealTimeDataActive))
                 {
                     return 192;
                 }
@@ -194,13 +194,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // The device address is set before the mode query and the command that follows,
             // because both go to the EEPROM slave.
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-            bool autoExecuteSupported = driver.IsModeSupported(SSI_Modes.AutoExecute);
+            bool autoExecuteSupported = driver.IsModeSupported(SSI_Modes.SSI_AutoExecute);
             if (autoExecuteSupported)
             {
                 ProtocolDriver.SendCommand(64);
                 // Reading the status here refreshes m_AutoExecuteEnabled. ReadSSICapabilites uses
                 // that flag to decide whether it must send the explicit execute command.
-                TestStatus(InstrumentStatus.Bit_AutoExecute);
+                TestStatus(InstrumentStatus.AutoExecuteEnabled);
                 ReadSSICapabilites(programmerChannel);
             }
             else
@@ -523,7 +523,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         SendEEPROMWriteCommand(eepromType);
                     }
-                    else if ((CapabilityFlags & (int)Roxo100Capabilities.BlockCopy) != 0)
+                    else if ((CapabilityFlags & (int)Roxo100Capabilities.CopyMemory) != 0)
                     {
                         try
                         {
@@ -586,7 +586,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         SendEEPROMWriteCommand(eepromType);
                     }
-                    else if ((CapabilityFlags & (int)Roxo100Capabilities.BlockCopy) != 0)
+                    else if ((CapabilityFlags & (int)Roxo100Capabilities.CopyMemory) != 0)
                     {
                         try
                         {
@@ -759,34 +759,34 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool result = false;
             switch (statusType)
             {
-                case InstrumentStatus.Bit_DSP_Processing:
+                case InstrumentStatus.DSPEnabled:
                     result = (LatestStatus & 0x0001) != 0;
                     break;
-                case InstrumentStatus.Bit_Busy:
+                case InstrumentStatus.BusyStatus:
                     result = (LatestStatus & 0x0002) != 0;
                     break;
-                case InstrumentStatus.Bit_AutoExecute:
+                case InstrumentStatus.AutoExecuteEnabled:
                     result = (LatestStatus & 0x0004) != 0;
                     break;
-                case InstrumentStatus.Bit_EnableOut:
+                case InstrumentStatus.MuteStatus:
                     result = (LatestStatus & 0x0008) != 0;
                     break;
-                case InstrumentStatus.Bit_UI_Enabled:
+                case InstrumentStatus.UIEnableStatus:
                     result = (LatestStatus & 0x0010) != 0;
                     break;
-                case InstrumentStatus.Bit_GlobalGainNotZero:
+                case InstrumentStatus.SineGeneratorStatus:
                     result = (LatestStatus & 0x0020) != 0;
                     break;
-                case InstrumentStatus.Bit_Generator_Running:
+                case InstrumentStatus.NoiseGeneratorStatus:
                     result = (LatestStatus & 0x0040) != 0;
                     break;
-                case InstrumentStatus.Bit_UnusedValues:
+                case InstrumentStatus.TestModeStatus:
                     result = (LatestStatus & 0x0080) != 0;
                     break;
-                case InstrumentStatus.Bit_DataLogEnabled:
+                case InstrumentStatus.RealTimeDataActive:
                     result = (LatestStatus & 0x0100) != 0;
                     break;
-                case InstrumentStatus.Bit_EEPROM_Bootable:
+                case InstrumentStatus.EEPROMBootable:
                     result = (LatestStatus & 0x8000) != 0;
                     break;
                 default:
@@ -797,7 +797,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         protected override WriteStrategy EvaluateWriteStrategy(Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces.IMemoryBlockData memDef, IPhysicalMemoryBlockCollection liveMemoryBanks)
         {
-            WriteStrategy strategy = WriteStrategy.AllRanges;
+            WriteStrategy strategy = WriteStrategy.AllModifiedRanges;
             // OTPROM and SystemError always rewrite all modified ranges. The base strategy choice
             // never applies to them.
             if (memDef.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.OTPROM
@@ -1172,7 +1172,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             int toneType = (int)type;
             // Without ToneControl the enum value is sent as-is. With it, the named tones map to
             // firmware codes, and burst frequencies map to 128 and up.
-            if ((m_CapabilityFlags & (int)Roxo100Capabilities.ToneControl) != 0)
+            if ((m_CapabilityFlags & (int)Roxo100Capabilities.VoiceIndicators) != 0)
             {
                 switch (type)
                 {
@@ -1198,67 +1198,67 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     case ToneSequenceType.Click:
                         // Fixed codes are used only when BurstOffsetAvailable is absent. Otherwise
                         // the enum value passes through unchanged.
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 0;
                         }
                         break;
                     case ToneSequenceType.Beep:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 1;
                         }
                         break;
                     case ToneSequenceType.Low:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 2;
                         }
                         break;
                     case ToneSequenceType.High:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 3;
                         }
                         break;
                     case ToneSequenceType.Alarm:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 4;
                         }
                         break;
                     case ToneSequenceType.Chirp:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 6;
                         }
                         break;
                     case ToneSequenceType.Ding:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 7;
                         }
                         break;
                     case ToneSequenceType.Notify:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 8;
                         }
                         break;
                     case ToneSequenceType.TrainingToneA:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 9;
                         }
                         break;
                     case ToneSequenceType.TrainingToneB:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 10;
                         }
                         break;
                     case ToneSequenceType.TrainingToneC:
-                        if ((CapabilityFlags & (int)Roxo100Capabilities.BurstOffsetAvailable) == 0)
+                        if ((CapabilityFlags & (int)Roxo100Capabilities.EventDemo) == 0)
                         {
                             toneType = 11;
                         }
@@ -1409,7 +1409,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             WriteRange(controlblock, range);
 
             // Execute the command.
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecBlockCopy;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecMemoryCopyBlock;
             SSIControlImage.DSPVector = 0x00;
             int length = 2;
             WriteControlStructure(SSIControlImage.Image, length);
@@ -1472,7 +1472,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             // OTPROM blocks are only checksum-verified when the firmware reports OTPROMverify.
             // SystemError blocks are never verified here.
-            if (targetBlock.MemoryBlockSpecification.MemoryGroup == MemoryGroupID.OTPROM && (CapabilityFlags & (int)Roxo100Capabilities.OTPROMverify) == 0)
+            if (targetBlock.MemoryBlockSpecification.MemoryGroup == MemoryGroupID.OTPROM && (CapabilityFlags & (int)Roxo100Capabilities.EEPROMChecksums) == 0)
             {
                 WithVerify = false;
             }
@@ -1655,7 +1655,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             int messageLength = 34;
             // With AddedHCG the read grows from 34 to 46 bytes, to cover the extra detector
             // levels.
-            if ((CapabilityFlags & (int)Roxo100Capabilities.AddedHCG) != 0)
+            if ((CapabilityFlags & (int)Roxo100Capabilities.RealTimeVersion2) != 0)
             {
                 messageLength += 12;
             }
@@ -2012,7 +2012,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             Programmer.SetActiveChannel(programmerChannel);
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
 
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecReadSSICapabilities;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecGetCapabilites;
             SSIControlImage.DSPVector = 0x00;
             // The argument area is cleared, since the image is shared and may still hold data from
             // an earlier command.
@@ -2046,17 +2046,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 List<FirmwareStatusFlag> flagList = new List<FirmwareStatusFlag>();
                 List<FirmwareMeasurement> measurementList = new List<FirmwareMeasurement>();
 
-                commandList.Add(FirmwareCommand.ClearDataLog);
-                commandList.Add(FirmwareCommand.InitializeFeedBackCanceller);
+                commandList.Add(FirmwareCommand.RebootInstrument);
+                commandList.Add(FirmwareCommand.InitializeFeedbackCanceller);
                 pecsList.Add(PecsFirmwareCommand.ResetDSP);
-                flagList.Add(FirmwareStatusFlag.AutoCommit);
+                flagList.Add(FirmwareStatusFlag.BusyStatus);
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.RefreshMemory) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.RefreshMemory.ToString() + " detected.");
 
-                    commandList.Add(FirmwareCommand.ActivateMemoryA);
-                    commandList.Add(FirmwareCommand.ActivateMemoryB);
+                    commandList.Add(FirmwareCommand.RefreshActive);
+                    commandList.Add(FirmwareCommand.ActivatePreset);
                     pecsList.Add(PecsFirmwareCommand.RefreshActive);
                     pecsList.Add(PecsFirmwareCommand.ActivatePreset1);
                     pecsList.Add(PecsFirmwareCommand.ActivatePreset2);
@@ -2068,8 +2068,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.ToggleSine.ToString() + " detected.");
 
                     commandList.Add(FirmwareCommand.EnableSineGenerator);
-                    commandList.Add(FirmwareCommand.TriggerPulsedSineGenerator);
-                    flagList.Add(FirmwareStatusFlag.SineGeneratorEnable);
+                    commandList.Add(FirmwareCommand.IsSineGeneratorEnabled);
+                    flagList.Add(FirmwareStatusFlag.SineGeneratorStatus);
                     pecsList.Add(PecsFirmwareCommand.ToggleSineGen);
                 }
 
@@ -2077,8 +2077,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ToggleNoise.ToString() + " detected.");
 
-                    commandList.Add(FirmwareCommand.EnableNoise);
-                    flagList.Add(FirmwareStatusFlag.NoiseGeneratorEnable);
+                    commandList.Add(FirmwareCommand.EnableNoiseGen);
+                    flagList.Add(FirmwareStatusFlag.NoiseGeneratorStatus);
                     pecsList.Add(PecsFirmwareCommand.ToggleNoiseGen);
                 }
 
@@ -2086,7 +2086,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.SetVolume.ToString() + " detected.");
 
-                    commandList.Add(FirmwareCommand.SetVolume);
+                    commandList.Add(FirmwareCommand.SetVolumeControlGain);
                     pecsList.Add(PecsFirmwareCommand.SetVCGain);
                 }
 
@@ -2101,8 +2101,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.EnableOutput.ToString() + " detected.");
 
-                    commandList.Add(FirmwareCommand.EnableOutput);
-                    flagList.Add(FirmwareStatusFlag.EnableOutput);
+                    commandList.Add(FirmwareCommand.MuteOutput);
+                    flagList.Add(FirmwareStatusFlag.MuteStatus);
                     pecsList.Add(PecsFirmwareCommand.EnableOutput);
                     pecsList.Add(PecsFirmwareCommand.MuteOutput);
                 }
@@ -2112,19 +2112,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.RealTimeStreaming.ToString() + " detected.");
 
                     measurementList.Add(FirmwareMeasurement.RealTimeData);
-                    flagList.Add(FirmwareStatusFlag.DSPStreaming);
+                    flagList.Add(FirmwareStatusFlag.RealTimeDataActive);
                     pecsList.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
                     pecsList.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
                     pecsList.Add(PecsFirmwareCommand.GetRealTimeData);
 
-                    measurementList.Add(FirmwareMeasurement.InputLevels);
-                    measurementList.Add(FirmwareMeasurement.HiChannelNoiseManagementGains);
-                    measurementList.Add(FirmwareMeasurement.LoChannelNoiseManagementGains);
-                    measurementList.Add(FirmwareMeasurement.OutputLevels);
-                    measurementList.Add(FirmwareMeasurement.VolumeControlGains);
+                    measurementList.Add(FirmwareMeasurement.GetChannelLevels);
+                    measurementList.Add(FirmwareMeasurement.ChannelNoiseManagementGains);
+                    measurementList.Add(FirmwareMeasurement.GetGainVector);
+                    measurementList.Add(FirmwareMeasurement.ChannelOutputLevels);
+                    measurementList.Add(FirmwareMeasurement.GetVCGain);
                     measurementList.Add(FirmwareMeasurement.ExpansionActiveFlags);
                     measurementList.Add(FirmwareMeasurement.EnvironmentDetectFlags);
-                    measurementList.Add(FirmwareMeasurement.MaskerLevels);
+                    measurementList.Add(FirmwareMeasurement.BroadbandPower);
 
                     pecsList.Add(PecsFirmwareCommand.GetChannelLevels);
                     pecsList.Add(PecsFirmwareCommand.GetBroadbandInputLevel);
@@ -2139,7 +2139,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.PulseTones.ToString() + " detected.");
 
-                    commandList.Add(FirmwareCommand.PlayTone);
+                    commandList.Add(FirmwareCommand.PulsedSineGen);
                     commandList.Add(FirmwareCommand.StopTone);
                     pecsList.Add(PecsFirmwareCommand.PulsedSineGen);
                 }
@@ -2147,8 +2147,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.ReadAllFLM) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ReadAllFLM.ToString() + " detected.");
-                    measurementList.Add(FirmwareMeasurement.InputLevels);
-                    commandList.Add(FirmwareCommand.PlayTone);
+                    measurementList.Add(FirmwareMeasurement.GetChannelLevels);
+                    commandList.Add(FirmwareCommand.PulsedSineGen);
                     pecsList.Add(PecsFirmwareCommand.GetChannelLevels);
                 }
 
@@ -2166,7 +2166,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.DSPEnable.ToString() + " detected.");
                     pecsList.Add(PecsFirmwareCommand.StartDSP);
                     pecsList.Add(PecsFirmwareCommand.StopDSP);
-                    flagList.Add(FirmwareStatusFlag.DSPStatus);
+                    flagList.Add(FirmwareStatusFlag.DSPEnabled);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.CallSubProgram) != 0)
@@ -2186,7 +2186,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.ToggleUI) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleUI.ToString() + " detected.");
-                    commandList.Add(FirmwareCommand.EnableUI);
+                    commandList.Add(FirmwareCommand.EnableUserInterface);
                     pecsList.Add(PecsFirmwareCommand.ToggleUIEnable);
                 }
 
@@ -2194,8 +2194,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ReadWriteMemory.ToString() + " detected.");
                     pecsList.Add(PecsFirmwareCommand.RestorePrograms);
-                    commandList.Add(FirmwareCommand.RestoreFittingSettings);
-                    commandList.Add(FirmwareCommand.SaveFittingSettings);
+                    commandList.Add(FirmwareCommand.RestoreSettings);
+                    commandList.Add(FirmwareCommand.SaveSettings);
                 }
 
                 if ((m_CapabilityFlags & (int)Roxo100Capabilities.CaptureSpectrum) != 0)
@@ -2229,35 +2229,35 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     commandList.Add(FirmwareCommand.ResetFBCInitialization);
                 }
 
-                if ((m_CapabilityFlags & (int)Roxo100Capabilities.FBCFittingVersions) != 0)
+                if ((m_CapabilityFlags & (int)Roxo100Capabilities.CustomToneSeq) != 0)
                 {
-                    commandList.Add(FirmwareCommand.SendToneSequence);
-                    commandList.Add(FirmwareCommand.CancelToneSequence);
+                    commandList.Add(FirmwareCommand.StartCustomToneSequence);
+                    commandList.Add(FirmwareCommand.StopCustomToneSequence);
                 }
 
                 // Suppport HCGPeakLevel
-                if ((m_CapabilityFlags & (int)Roxo100Capabilities.HCGPeakLevel) != 0)
+                if ((m_CapabilityFlags & (int)Roxo100Capabilities.RealTimeVersion2) != 0)
                 {
-                    measurementList.Add(FirmwareMeasurement.HCGPeakLevel);
+                    measurementList.Add(FirmwareMeasurement.BroadbandOutputPower);
                 }
 
                 // Suppport LCGPeakLevel
-                if ((m_CapabilityFlags & (int)Roxo100Capabilities.LCGPeakLevel) != 0)
+                if ((m_CapabilityFlags & (int)Roxo100Capabilities.RealEarMeasurement) != 0)
                 {
-                    measurementList.Add(FirmwareMeasurement.LCGPeakLevel);
+                    measurementList.Add(FirmwareMeasurement.RealEarMeasurement);
                 }
 
                 // Support SelfDiagnostics
-                if ((m_CapabilityFlags & (int)Roxo100Capabilities.SelfTest) != 0)
+                if ((m_CapabilityFlags & (int)Roxo100Capabilities.SelfDiagnostics) != 0)
                 {
-                    commandList.Add(FirmwareCommand.InitializeSelfDiagnostics);
-                    commandList.Add(FirmwareCommand.TestSelfDiagnostics);
+                    commandList.Add(FirmwareCommand.SelfDiagnosticsInit);
+                    commandList.Add(FirmwareCommand.SelfDiagnosticsTest);
                     pecsList.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
                     pecsList.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
                 }
 
                 // Support SpectraModule Bts Boot
-                if ((m_CapabilityFlags & (int)Roxo100Capabilities.BtsSupport) != 0)
+                if ((m_CapabilityFlags & (int)Roxo100Capabilities.EventDemo) != 0)
                 {
                     commandList.Add(FirmwareCommand.LoadSpectraModule);
                     pecsList.Add(PecsFirmwareCommand.SAVE_BTS_BOOT_IMAGE);
@@ -2285,8 +2285,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             WaitForNotBusy();
 
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRFControl;
-            SSIControlImage.DSPVector = (int)Roxo100SlaveRFCommands.SSI_RF_CHECK_COMMANDS;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.DSPVector = (int)RadioCommand.RF_GetCapabilities;
             int length = 2;
             WriteControlStructure(SSIControlImage.Image, length);
             if (!m_AutoExecuteEnabled)
@@ -2323,7 +2323,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             if (type != -1 && InstrumentHandle != null)
             {
-                int command = (int)Roxo100SlaveCommands.SSI_ExecFirmwareEEPROM;
+                int command = (int)Roxo100SlaveCommands.SSI_ExecReadWriteEEPROMBlock;
                 int data = (int)type;
 
                 Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
@@ -2360,7 +2360,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             if (type != -1 && InstrumentHandle != null)
             {
-                int command = (int)Roxo100SlaveCommands.SSI_ExecFirmwareEEPROM;
+                int command = (int)Roxo100SlaveCommands.SSI_ExecReadWriteEEPROMBlock;
                 int data = (int)type;
 
                 Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
@@ -2423,36 +2423,36 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             pecsList.Add(PecsFirmwareCommand.ResetDataLog);
 
             List<FirmwareCommand> commandList = new List<FirmwareCommand>();
-            commandList.Add(FirmwareCommand.ClearDataLog);
-            commandList.Add(FirmwareCommand.InitializeFeedBackCanceller);
+            commandList.Add(FirmwareCommand.RebootInstrument);
+            commandList.Add(FirmwareCommand.InitializeFeedbackCanceller);
             commandList.Add(FirmwareCommand.AbortFBCInitialization);
-            commandList.Add(FirmwareCommand.ActivateMemoryA);
-            commandList.Add(FirmwareCommand.ActivateMemoryB);
+            commandList.Add(FirmwareCommand.RefreshActive);
+            commandList.Add(FirmwareCommand.ActivatePreset);
             commandList.Add(FirmwareCommand.EnableSineGenerator);
-            commandList.Add(FirmwareCommand.TriggerPulsedSineGenerator);
-            commandList.Add(FirmwareCommand.SetVolume);
-            commandList.Add(FirmwareCommand.EnableOutput);
-            commandList.Add(FirmwareCommand.PlayTone);
+            commandList.Add(FirmwareCommand.IsSineGeneratorEnabled);
+            commandList.Add(FirmwareCommand.SetVolumeControlGain);
+            commandList.Add(FirmwareCommand.MuteOutput);
+            commandList.Add(FirmwareCommand.PulsedSineGen);
             commandList.Add(FirmwareCommand.StopTone);
-            commandList.Add(FirmwareCommand.PlayTone);
+            commandList.Add(FirmwareCommand.PulsedSineGen);
             commandList.Add(FirmwareCommand.CallSubProgram);
-            commandList.Add(FirmwareCommand.EnableUI);
-            commandList.Add(FirmwareCommand.RestoreFittingSettings);
-            commandList.Add(FirmwareCommand.SaveFittingSettings);
+            commandList.Add(FirmwareCommand.EnableUserInterface);
+            commandList.Add(FirmwareCommand.RestoreSettings);
+            commandList.Add(FirmwareCommand.SaveSettings);
             commandList.Add(FirmwareCommand.EnableDataLog);
             commandList.Add(FirmwareCommand.ResetDataLog);
 
             List<FirmwareStatusFlag> statusList = new List<FirmwareStatusFlag>();
-            statusList.Add(FirmwareStatusFlag.AutoCommit);
-            statusList.Add(FirmwareStatusFlag.SineGeneratorEnable);
-            statusList.Add(FirmwareStatusFlag.EnableOutput);
-            statusList.Add(FirmwareStatusFlag.DSPStreaming);
-            statusList.Add(FirmwareStatusFlag.DSPStatus);
+            statusList.Add(FirmwareStatusFlag.BusyStatus);
+            statusList.Add(FirmwareStatusFlag.SineGeneratorStatus);
+            statusList.Add(FirmwareStatusFlag.MuteStatus);
+            statusList.Add(FirmwareStatusFlag.RealTimeDataActive);
+            statusList.Add(FirmwareStatusFlag.DSPEnabled);
             statusList.Add(FirmwareStatusFlag.EEPROMBootable);
 
             List<FirmwareMeasurement> measurementList = new List<FirmwareMeasurement>();
             measurementList.Add(FirmwareMeasurement.RealTimeData);
-            measurementList.Add(FirmwareMeasurement.InputLevels);
+            measurementList.Add(FirmwareMeasurement.GetChannelLevels);
 
             ValidPECSCommands = pecsList;
             ValidCommands = commandList;
@@ -2510,7 +2510,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
 
             // Request the PECS2 command be executed.
-            ProtocolDriver.SendCommand((int)Roxo100SlaveCommands.SSI_ExecReadStatus);
+            ProtocolDriver.SendCommand(4);
 
             // Create a receive buffer for the 2 byte payload
             byte[] dataBuffer = new byte[2];
@@ -2568,7 +2568,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool busy = true;
             // Each poll sends a status command and refreshes LatestStatus and m_AutoExecuteEnabled
             // as a side effect.
-            while ((busy = TestStatus(InstrumentStatus.Bit_Busy)) == true)
+            while ((busy = TestStatus(InstrumentStatus.BusyStatus)) == true)
             {
                 timeout--;
 
@@ -2660,13 +2660,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 case WriteStrategy.SmallestRange:
                     range = WriteSmallestRange(targetBlock, liveMemoryBanks);
                     break;
-                case WriteStrategy.AllRanges:
+                case WriteStrategy.AllModifiedRanges:
                     WriteAllModifiedRanges(verify, targetBlock, liveMemoryBanks);
                     break;
                 // Without SpecificAddress support, the firmware falls back to writing one smallest
                 // covering range.
-                case WriteStrategy.SpecificAddresses:
-                    if ((CapabilityFlags & (int)Roxo100Capabilities.SpecificAddress) != 0)
+                case WriteStrategy.SpecificLocations:
+                    if ((CapabilityFlags & (int)Roxo100Capabilities.SetParameters) != 0)
                     {
                         WriteSpecificAddresses(verify, targetBlock, liveMemoryBanks);
                     }
@@ -2684,7 +2684,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             if (verify && !m_PacketVerify
                 && (targetBlock.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.OTPROM
-                    || (CapabilityFlags & (int)Roxo100Capabilities.OTPROMverify) != 0))
+                    || (CapabilityFlags & (int)Roxo100Capabilities.EEPROMChecksums) != 0))
             {
                 // Only the SmallestRange path yields a range to verify here.
                 // WriteAllModifiedRanges and WriteSpecificAddresses do their own verification.
@@ -2710,7 +2710,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             bool doVerify = verify && !m_PacketVerify
                 && (targetBlock.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.OTPROM
-                    || (CapabilityFlags & (int)Roxo100Capabilities.OTPROMverify) != 0);
+                    || (CapabilityFlags & (int)Roxo100Capabilities.EEPROMChecksums) != 0);
 
             foreach (MemoryRange range in ranges)
             {
@@ -2743,7 +2743,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             if (verify && !m_PacketVerify
                 && (targetBlock.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.OTPROM
-                    || (CapabilityFlags & (int)Roxo100Capabilities.OTPROMverify) != 0))
+                    || (CapabilityFlags & (int)Roxo100Capabilities.EEPROMChecksums) != 0))
             {
                 VerifyMemoryRangeChecksum(targetBlock, range, true);
             }
@@ -2948,7 +2948,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             // Custom command
             // Place 5 useful bytes after the control structure (0x0A = 10)
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecGlobalSpecificWrite;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecSetParameters;
             // Five bytes per entry follow the control structure at offset 10.
             SSIControlImage.SSIBufferAddress = 5;
 
@@ -3049,7 +3049,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-                ProtocolDriver.SendCommand((int)Roxo100SlaveCommands.SSI_ExecFirmwareAbort);
+                ProtocolDriver.SendCommand((int)Roxo100CustomSSICommands.SSI_AbortFBCInitialization);
             }
             else
             {
@@ -3059,12 +3059,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override bool IsSineGeneratorEnabled()
         {
-            return GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.Bit_GlobalGainNotZero);
+            return GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SineGeneratorStatus);
         }
 
         public override void EnableSineGenerator(bool turnOn)
         {
-            bool current = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.Bit_GlobalGainNotZero);
+            bool current = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SineGeneratorStatus);
             // SET_ENABLE_SINEGEN toggles, so it is sent only when the current state differs from
             // the wanted one.
             if ((current && !turnOn) || (!current && turnOn))
@@ -3083,7 +3083,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void TriggerBurstToneSequence(ToneSequenceType type, int? sequenceArgument = null)
         {
-            bool burstSupported = ((m_CapabilityFlags & (int)Roxo100Capabilities.ToneControl) != 0);
+            bool burstSupported = ((m_CapabilityFlags & (int)Roxo100Capabilities.VoiceIndicators) != 0);
 
             // Without ToneControl, tone types from Warning upward are dropped without an error.
             if (!burstSupported && ((int)type >= (int)ToneSequenceType.Warning))
@@ -3108,7 +3108,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void MuteOutput(bool muteOn)
         {
-            bool currentState = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.Bit_EnableOut);
+            bool currentState = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.MuteStatus);
 
             // The output command pair is chosen from the live status bit. Nothing is sent when the
             // state already matches.
@@ -3129,29 +3129,29 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (status)
             {
-                case FirmwareStatusFlag.DSPStatus:
-                    instrumentStatus = InstrumentStatus.Bit_DSP_Processing;
+                case FirmwareStatusFlag.DSPEnabled:
+                    instrumentStatus = InstrumentStatus.DSPEnabled;
                     break;
-                case FirmwareStatusFlag.AutoCommit:
-                    instrumentStatus = InstrumentStatus.Bit_Busy;
+                case FirmwareStatusFlag.BusyStatus:
+                    instrumentStatus = InstrumentStatus.BusyStatus;
                     break;
-                case FirmwareStatusFlag.EnableOutput:
-                    instrumentStatus = InstrumentStatus.Bit_EnableOut;
+                case FirmwareStatusFlag.MuteStatus:
+                    instrumentStatus = InstrumentStatus.MuteStatus;
                     break;
-                case FirmwareStatusFlag.UserInterface:
-                    instrumentStatus = InstrumentStatus.Bit_UI_Enabled;
+                case FirmwareStatusFlag.UIEnableStatus:
+                    instrumentStatus = InstrumentStatus.UIEnableStatus;
                     break;
-                case FirmwareStatusFlag.SineGeneratorEnable:
-                    instrumentStatus = InstrumentStatus.Bit_GlobalGainNotZero;
+                case FirmwareStatusFlag.SineGeneratorStatus:
+                    instrumentStatus = InstrumentStatus.SineGeneratorStatus;
                     break;
-                case FirmwareStatusFlag.DSPStreaming:
-                    instrumentStatus = InstrumentStatus.Bit_DataLogEnabled;
+                case FirmwareStatusFlag.RealTimeDataActive:
+                    instrumentStatus = InstrumentStatus.RealTimeDataActive;
                     break;
-                case FirmwareStatusFlag.UnusedStatusValuesValid:
-                    instrumentStatus = InstrumentStatus.Bit_UnusedValues;
+                case FirmwareStatusFlag.TestModeStatus:
+                    instrumentStatus = InstrumentStatus.TestModeStatus;
                     break;
                 case FirmwareStatusFlag.EEPROMBootable:
-                    instrumentStatus = InstrumentStatus.Bit_EEPROM_Bootable;
+                    instrumentStatus = InstrumentStatus.EEPROMBootable;
                     break;
                 default:
                     return false;
@@ -3166,29 +3166,29 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (status)
             {
-                case FirmwareStatusFlag.DSPStatus:
-                    instrumentStatus = InstrumentStatus.Bit_DSP_Processing;
+                case FirmwareStatusFlag.DSPEnabled:
+                    instrumentStatus = InstrumentStatus.DSPEnabled;
                     break;
-                case FirmwareStatusFlag.AutoCommit:
-                    instrumentStatus = InstrumentStatus.Bit_Busy;
+                case FirmwareStatusFlag.BusyStatus:
+                    instrumentStatus = InstrumentStatus.BusyStatus;
                     break;
-                case FirmwareStatusFlag.EnableOutput:
-                    instrumentStatus = InstrumentStatus.Bit_EnableOut;
+                case FirmwareStatusFlag.MuteStatus:
+                    instrumentStatus = InstrumentStatus.MuteStatus;
                     break;
-                case FirmwareStatusFlag.UserInterface:
-                    instrumentStatus = InstrumentStatus.Bit_UI_Enabled;
+                case FirmwareStatusFlag.UIEnableStatus:
+                    instrumentStatus = InstrumentStatus.UIEnableStatus;
                     break;
-                case FirmwareStatusFlag.SineGeneratorEnable:
-                    instrumentStatus = InstrumentStatus.Bit_GlobalGainNotZero;
+                case FirmwareStatusFlag.SineGeneratorStatus:
+                    instrumentStatus = InstrumentStatus.SineGeneratorStatus;
                     break;
-                case FirmwareStatusFlag.DSPStreaming:
-                    instrumentStatus = InstrumentStatus.Bit_DataLogEnabled;
+                case FirmwareStatusFlag.RealTimeDataActive:
+                    instrumentStatus = InstrumentStatus.RealTimeDataActive;
                     break;
-                case FirmwareStatusFlag.UnusedStatusValuesValid:
-                    instrumentStatus = InstrumentStatus.Bit_UnusedValues;
+                case FirmwareStatusFlag.TestModeStatus:
+                    instrumentStatus = InstrumentStatus.TestModeStatus;
                     break;
                 case FirmwareStatusFlag.EEPROMBootable:
-                    instrumentStatus = InstrumentStatus.Bit_EEPROM_Bootable;
+                    instrumentStatus = InstrumentStatus.EEPROMBootable;
                     break;
                 default:
                     return false;
@@ -3207,7 +3207,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void RestoreFittingSettings()
         {
-            if (this.IsCommandSupported(FirmwareCommand.RestoreFittingSettings))
+            if (this.IsCommandSupported(FirmwareCommand.RestoreSettings))
             {
                 int command = GetCommandCode(PecsFirmwareCommand.RestorePrograms);
                 // Restore sends 0x82 then 0x80, and save sends 0x02 then 0x00 with the same
@@ -3217,7 +3217,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 data = 0x80;
                 SendSlaveCommand(command, data);
             }
-            else if (IsValidCommand(InstrumentCommand.RebootInstrument))
+            else if (IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 RebootInstrument();
                 // The timer counts loop passes while the instrument is not connected, not
@@ -3234,7 +3234,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         if ((timer--) <= 0)
                         {
-                            throw new InstrumentNotRespondingException("Time out occurred durring " + FirmwareCommand.RestoreFittingSettings.ToString());
+                            throw new InstrumentNotRespondingException("Time out occurred durring " + FirmwareCommand.RestoreSettings.ToString());
                         }
                         continue;
                     }
@@ -3259,13 +3259,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.RestoreFittingSettings);
+                throw new CommandNotSupportedException(FirmwareCommand.RestoreSettings);
             }
         }
 
         public override void SaveFittingSettings()
         {
-            if (IsCommandSupported(FirmwareCommand.SaveFittingSettings))
+            if (IsCommandSupported(FirmwareCommand.SaveSettings))
             {
                 int command = GetCommandCode(PecsFirmwareCommand.RestorePrograms);
                 int data = 0x02;
@@ -3275,7 +3275,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.SaveFittingSettings);
+                throw new CommandNotSupportedException(FirmwareCommand.SaveSettings);
             }
         }
 
@@ -3380,21 +3380,21 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void InitializeFeedbackCanceller()
         {
-            if (IsCommandSupported(FirmwareCommand.InitializeFeedBackCanceller))
+            if (IsCommandSupported(FirmwareCommand.InitializeFeedbackCanceller))
             {
                 SendCommand(PecsFirmwareCommand.InitializeFeedbackFilter);
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.InitializeFeedBackCanceller);
+                throw new CommandNotSupportedException(FirmwareCommand.InitializeFeedbackCanceller);
             }
         }
 
         public override void EnableUserInterface(bool bEnable)
         {
-            if (IsCommandSupported(FirmwareCommand.EnableUI))
+            if (IsCommandSupported(FirmwareCommand.EnableUserInterface))
             {
-                bool ischecked = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.Bit_UI_Enabled);
+                bool ischecked = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.UIEnableStatus);
 
                 // The user interface command toggles, so it is only sent on a change.
                 if ((ischecked == true && bEnable == false) || (ischecked == false && bEnable == true))
@@ -3404,7 +3404,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.EnableUI);
+                throw new CommandNotSupportedException(FirmwareCommand.EnableUserInterface);
             }
         }
 
@@ -3412,7 +3412,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             bool busy = true;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
-            while ((busy = TestStatus(InstrumentStatus.Bit_Busy)) == true)
+            while ((busy = TestStatus(InstrumentStatus.BusyStatus)) == true)
             {
                 // The remaining wait time is reduced by each sleep. The last sleep is cut down to
                 // what is left, so the total never goes past waitTime. It throws only after a busy
@@ -3441,13 +3441,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (command)
             {
-                case FirmwareCommand.InitializeFeedBackCanceller:
+                case FirmwareCommand.InitializeFeedbackCanceller:
                     ts = new TimeSpan(0, 0, 0, 17, 0);  //17s
                     break;
-                case FirmwareCommand.InitializeSelfDiagnostics:
+                case FirmwareCommand.SelfDiagnosticsInit:
                     ts = new TimeSpan(0, 0, 0, 4, 0);  //4s
                     break;
-                case FirmwareCommand.TestSelfDiagnostics:
+                case FirmwareCommand.SelfDiagnosticsTest:
                     ts = new TimeSpan(0, 0, 0, 4, 0); //4s
                     break;
                 default:
@@ -3468,7 +3468,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             Programmer.SetActiveChannel(base.InstrumentHandle.ProgrammerChannel);
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
 
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecReadTransfuserTone;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_StartCustomToneSequence;
             SSIControlImage.DSPVector = 0x00;
             IToneGenDigitalData digital = commandData as IToneGenDigitalData;
 
@@ -3488,15 +3488,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         }
         public override void StopToneSequence()
         {
-            if (IsCommandSupported(FirmwareCommand.CancelToneSequence))
+            if (IsCommandSupported(FirmwareCommand.StopCustomToneSequence))
             {
                 Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-                ProtocolDriver.SendCommand((int)Roxo100SlaveCommands.SSI_ExecFreeRunTransducerAbort);
+                ProtocolDriver.SendCommand((int)Roxo100CustomSSICommands.SSI_StopCustomToneSequence);
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.CancelToneSequence);
+                throw new CommandNotSupportedException(FirmwareCommand.StopCustomToneSequence);
             }
 
         }
@@ -3646,11 +3646,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // takes precedence over AddedHCG.
             int dataBlockLength = 41;
 
-            if ((CapabilityFlags & (int)Roxo100Capabilities.AddedCompBG) != 0)
+            if ((CapabilityFlags & (int)Roxo100Capabilities.RealTimeVersion3) != 0)
             {
                 dataBlockLength = 55;
             }
-            else if ((CapabilityFlags & (int)Roxo100Capabilities.AddedHCG) != 0)
+            else if ((CapabilityFlags & (int)Roxo100Capabilities.RealTimeVersion2) != 0)
             {
                 dataBlockLength = 53;
             }
@@ -3697,8 +3697,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             WaitForNotBusy();
 
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRFControl;
-            SSIControlImage.DSPVector = (int)Roxo100SlaveRFCommands.SSI_RF_CHANNEL_TRIM_AND_TUNE;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.DSPVector = (int)RadioCommand.RF_TrimAndTune;
             // Only the low byte of each divider is sent. Values above 255 are cut down.
             SSIControlImage.TransferLength = (A_Divider & 0xFF);
             SSIControlImage.TargetAddress = (M_Divider & 0xFF);
@@ -3738,55 +3738,55 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             switch (command)
             {
-                case RadioCommand.ENB_CONSTANT_WAVE:
+                case RadioCommand.RF_TimedConstantWave:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_CW_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.ENB_ECHO_BER:
+                case RadioCommand.RF_ADV_BER_Echo:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_ECHO_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.ENB_RX_BER:
+                case RadioCommand.RF_ADV_BER_Receive:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_RX_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.ENB_TX_BER:
+                case RadioCommand.RF_ADV_BER_Transmit:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_TX_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.DISABLE_CW:
+                case RadioCommand.RF_ADV_BER_Stop:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_CW_DISABLE_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.DISABLE_ECHO:
+                case RadioCommand.RF_ConstantWaveStop:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_ECHO_DISABLE_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.DISABLE_RX:
+                case RadioCommand.RF_EnableWireless:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_RX_DISABLE_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.DISABLE_TX:
+                case RadioCommand.RF_IsWirelessActive:
                     if ((_RadioCommandCapabilities & (int)FirmwareCapabilityFlag.RF_TX_DISABLE_SUPPORTED) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case RadioCommand.SET_CHANNEL_TRIM:
+                case RadioCommand.RF_TrimAndTune:
                     supported = true;
                     break;
                 default:
@@ -3802,8 +3802,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             WaitForNotBusy();
 
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRFControl;
-            SSIControlImage.DSPVector = (int)Roxo100SlaveRFCommands.SSI_RF_TX_CW;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.DSPVector = (int)RadioCommand.RF_TimedConstantWave;
             // A 16-bit duration is split into low byte then high byte. For example, 1000 ms =
             // 0x03E8 is sent as E8, 03. Bits above 16 are dropped.
             SSIControlImage.TransferLength = (TimeInMs & 0xFF);
@@ -3819,7 +3819,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         void IRadioCommands.StartEchoBitErrorRate()
         {
 
-            SendSlaveCommand((int)Roxo100SlaveCommands.SSI_ExecRFControl, (int)Roxo100SlaveRFCommands.SSI_RF_ECHO_BIT_ERROR_RATE);
+            SendSlaveCommand((int)Roxo100SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Echo);
         }
 
         void IRadioCommands.StartReceiveBitErrorRate(int PacketCount, int DataType)
@@ -3828,8 +3828,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             WaitForNotBusy();
 
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRFControl;
-            SSIControlImage.DSPVector = (int)Roxo100SlaveRFCommands.SSI_RF_RECEIVE_BIT_ERROR_RATE;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.DSPVector = (int)RadioCommand.RF_ADV_BER_Receive;
             SSIControlImage.TargetMemorySpec = DataType;
             SSIControlImage.TransferLength = PacketCount;
             int length = 4;
@@ -3846,8 +3846,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             WaitForNotBusy();
 
-            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRFControl;
-            SSIControlImage.DSPVector = (int)Roxo100SlaveRFCommands.SSI_RF_TRANSMIT_BIT_ERROR_RATE;
+            SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.DSPVector = (int)RadioCommand.RF_ADV_BER_Transmit;
             SSIControlImage.TargetMemorySpec = DataType;
             SSIControlImage.TransferLength = PacketCount;
             int length = 4;
@@ -3860,17 +3860,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         void IRadioCommands.StopBitErrorRate()
         {
-            SendSlaveCommand((int)Roxo100SlaveCommands.SSI_ExecRFControl, (int)Roxo100SlaveRFCommands.SSI_RF_ABORT_BIT_ERROR_RATE);
+            SendSlaveCommand((int)Roxo100SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Stop);
         }
 
         void IRadioCommands.StopConstantWave()
         {
-            SendSlaveCommand((int)Roxo100SlaveCommands.SSI_ExecRFControl, (int)Roxo100SlaveRFCommands.SSI_RF_ABORT_TX_CW);
+            SendSlaveCommand((int)Roxo100SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ConstantWaveStop);
         }
 
         void IRadioCommands.EnableWireless(bool Enable)
         {
-            SendSlaveCommandWithData((int)Roxo100SlaveCommands.SSI_ExecRFControl, (int)Roxo100SlaveRFCommands.SSI_ENABLE_RF_PER, (Enable ? 0x01 : 0x00));
+            SendSlaveCommandWithData((int)Roxo100SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_EnableWireless, (Enable ? 0x01 : 0x00));
         }
 
         bool IRadioCommands.IsWirelessActive()
@@ -3952,7 +3952,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         private void EnableDSPProcessing(bool enable)
         {
             // Nothing is sent when the DSP already has the wanted state.
-            if (enable == this.GetStatus(m_instrumentHandle.ProgrammerChannel, Zenrovio.Hia.HardwareProgrammer.InstrumentStatus.Bit_DSP_Processing))
+            if (enable == this.GetStatus(m_instrumentHandle.ProgrammerChannel, Zenrovio.Hia.HardwareProgrammer.InstrumentStatus.DSPEnabled))
             {
                 return;
             }
@@ -3968,7 +3968,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
                     WaitForNotBusy();
 
-                    SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecDSPControl;
+                    SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecDSPEnable;
                     SSIControlImage.DSPVector = enable ? 0x01 : 0x00;
                     WriteControlStructure(SSIControlImage.Image, 2);
                     if (!m_AutoExecuteEnabled)
@@ -3991,13 +3991,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                if (this.IsValidCommand(Zenrovio.Hia.HardwareProgrammer.InstrumentCommand.TestFlash))
+                if (this.IsValidCommand(Zenrovio.Hia.HardwareProgrammer.InstrumentCommand.VerifyEEPROM))
                 {
                     base.Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                     ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
                     WaitForNotBusy();
 
-                    SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecVerifyPublicArea;
+                    SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecVerifyEeprom;
                     SSIControlImage.DSPVector = 0x00;
                     WriteControlStructure(SSIControlImage.Image, 2);
                     if (!m_AutoExecuteEnabled)
@@ -4006,7 +4006,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     }
                     // The EEPROM bootable bit is read only after a fixed 2.5 s.
                     Thread.Sleep(2500); // Give time for the EEPROM write
-                    return GetStatus(m_instrumentHandle.ProgrammerChannel, Zenrovio.Hia.HardwareProgrammer.InstrumentStatus.Bit_EEPROM_Bootable);
+                    return GetStatus(m_instrumentHandle.ProgrammerChannel, Zenrovio.Hia.HardwareProgrammer.InstrumentStatus.EEPROMBootable);
                 }
                 else
                 {
@@ -4027,13 +4027,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 throw new EngineeringException("Instrument is not connected.");
             }
-            else if (this.IsValidCommand(InstrumentCommand.LaunchNVMProc))
+            else if (this.IsValidCommand(InstrumentCommand.CallSubProgram))
             {
                 base.Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
                 WaitForNotBusy();
 
-                SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecCustomSpecificSubroutineCall;
+                SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecCallSubProgram;
                 SSIControlImage.DSPVector = 0x00;
                 byte[] RAMAddress = new byte[2];
                 RAMAddress[0] = Convert.ToByte((subProgramEntryPoint >> 8) & 0xFF);
@@ -4066,7 +4066,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             // The orchestrator is kept only while LCGPeakLevel is supported, and is dropped as
             // soon as it is not.
-            if (IsMeasurementSupported(FirmwareMeasurement.LCGPeakLevel))
+            if (IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
             {
                 if (m_REMOrchestrator == null)
                 {

@@ -13,6 +13,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     public partial class RoxoWireless300FirmwareProtocol
     {
         /// <summary>
+        /// The constructor this protocol's version lacked: it allocates the SSI control and verify
+        /// images, which every command uses and which nothing else creates (a derived protocol
+        /// sizes them through its AllocateSSIBuffers override).
+        /// </summary>
+        public RoxoWireless300FirmwareProtocol()
+        {
+            AllocateSSIBuffers();
+        }
+
+        /// <summary>
         /// Reads every block the transaction names: by name into its MemoryBlocks (older data
         /// model), else by ID into its MemoryBlockCollection.
         /// </summary>

@@ -161,11 +161,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // reports support for it. The status poll after it refreshes the cached status word
             // before capabilities are read. Both branches end by reading capabilities, which
             // replaces the command, status and measurement lists.
-            bool flag = activeDriver.IsModeSupported(SSI_Modes.SSI_MODE_HICOMM_13);
+            bool flag = activeDriver.IsModeSupported(SSI_Modes.SSI_AutoExecute);
             if (flag)
             {
                 m_ProtocolDriver.SendCommand(0x40);
-                TestStatus(InstrumentStatus.SSI_Slave_HiCOMM_13Bit);
+                TestStatus(InstrumentStatus.AutoExecuteEnabled);
                 ReadSSICapabilites(programmerChannel);
                 return handle;
             }
@@ -700,7 +700,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     throw new EngineeringException("Instrument is not connected.");
                 }
-                if (IsValidCommand(enable ? InstrumentCommand.EngageDsp : InstrumentCommand.DisengageDsp))
+                if (IsValidCommand(enable ? InstrumentCommand.StartDSP : InstrumentCommand.StopDSP))
                 {
                     Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                     m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
@@ -748,7 +748,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 // The 2500 ms sleep is the only wait before the status read. No busy poll follows
                 // the command.
                 System.Threading.Thread.Sleep(0x9c4);
-                return GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SSI_EEPROM_Control);
+                return GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.EEPROMBootable);
             }
             if (DownloadAndExecuteVerifyModule(m_log, m_instrumentHandle, fwDef) != 0)
             {
@@ -771,7 +771,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 m_log.Debug("DownloadVerifyModule - ENTER");
             }
             // Download the verify code
-            ConsumerApplicationType theConsumerAppType = ConsumerApplicationType.TinyCIC;
+            ConsumerApplicationType theConsumerAppType = ConsumerApplicationType.FittingApplication;
             if (ConfigurationManager.AppSettings["ConsumerAppType"] != null)
             {
                 // An unknown ConsumerAppType value makes Enum.Parse throw ArgumentException before
@@ -849,7 +849,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 throw new EngineeringException("Instrument is not connected.");
             }
-            if (IsValidCommand(InstrumentCommand.ExecuteSubProgram))
+            if (IsValidCommand(InstrumentCommand.CallSubProgram))
             {
                 Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
@@ -884,7 +884,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override IREMOrchestrator GetREMOrchestrator()
         {
-            if (IsMeasurementSupported(FirmwareMeasurement.REM))
+            if (IsMeasurementSupported(FirmwareMeasurement.RealEarMeasurement))
             {
                 if (m_REMOrchestrator == null)
                 {
@@ -1104,7 +1104,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             get
             {
-                if (CheckLastStatus(InstrumentStatus.RealTimeDataEnabled))
+                if (CheckLastStatus(InstrumentStatus.RealTimeDataActive))
                 {
                     return 0x180;
                 }
@@ -1120,7 +1120,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             get
             {
-                if (CheckLastStatus(InstrumentStatus.RealTimeDataEnabled))
+                if (CheckLastStatus(InstrumentStatus.RealTimeDataActive))
                 {
                     return 0xc0;
                 }
@@ -1216,31 +1216,31 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 case InstrumentStatus.DSPEnabled:
                     flag = (LatestStatus & 1) != 0;
                     break;
-                case InstrumentStatus.CommnandLength:
+                case InstrumentStatus.BusyStatus:
                     flag = (LatestStatus & 2) != 0;
                     break;
-                case InstrumentStatus.SSI_Slave_HiCOMM_13Bit:
+                case InstrumentStatus.AutoExecuteEnabled:
                     flag = (LatestStatus & 4) != 0;
                     break;
-                case InstrumentStatus.OutputMuted:
+                case InstrumentStatus.MuteStatus:
                     flag = (LatestStatus & 8) != 0;
                     break;
-                case InstrumentStatus.UserInterfaceEnabled:
+                case InstrumentStatus.UIEnableStatus:
                     flag = (LatestStatus & 0x10) != 0;
                     break;
-                case InstrumentStatus.SineEnabled:
+                case InstrumentStatus.SineGeneratorStatus:
                     flag = (LatestStatus & 0x20) != 0;
                     break;
-                case InstrumentStatus.SubProgramARPShifted:
+                case InstrumentStatus.NoiseGeneratorStatus:
                     flag = (LatestStatus & 0x40) != 0;
                     break;
-                case InstrumentStatus.AdaptiveResponseProcessorShifted:
+                case InstrumentStatus.TestModeStatus:
                     flag = (LatestStatus & 0x80) != 0;
                     break;
-                case InstrumentStatus.RealTimeDataEnabled:
+                case InstrumentStatus.RealTimeDataActive:
                     flag = (LatestStatus & 0x100) != 0;
                     break;
-                case InstrumentStatus.SSI_EEPROM_Control:
+                case InstrumentStatus.EEPROMBootable:
                     flag = (LatestStatus & 0x8000) != 0;
                     break;
                 default:
@@ -1255,7 +1255,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected override WriteStrategy EvaluateWriteStrategy(IMemoryBlockData memDef, IPhysicalMemoryBlockCollection liveMemoryBanks)
         {
-            WriteStrategy dataRange = WriteStrategy.DataRange;
+            WriteStrategy dataRange = WriteStrategy.AllModifiedRanges;
             if ((memDef.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.NVMData) && (memDef.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.SRAM_Temp))
             {
                 dataRange = base.EvaluateWriteStrategy(memDef, liveMemoryBanks);
@@ -1946,7 +1946,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             m_ProtocolDriver.WriteWithStatus(2, messageLengthInbytes, 2, SSIControlImage.Image, 0, statusBits);
             SetStatus(statusBits);
             // After a copy, a set busy bit in the returned status is treated as a timeout.
-            if (CheckLastStatus(InstrumentStatus.CommnandLength))
+            if (CheckLastStatus(InstrumentStatus.BusyStatus))
             {
                 throw new InstrumentBusyException("Timeout occured during InstrumentMemoryBlockCopy of " + (string)MemoryTypeIDStrings.Instance.EnumToStringMap[sourceBlock.MemoryBlockSpecification.MemoryType] + " to " + (string)MemoryTypeIDStrings.Instance.EnumToStringMap[destBlock.MemoryBlockSpecification.MemoryType]);
             }
@@ -2458,15 +2458,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 List<FirmwareCommand> list2 = new List<FirmwareCommand>();
                 List<FirmwareStatusFlag> list3 = new List<FirmwareStatusFlag>();
                 List<FirmwareMeasurement> list4 = new List<FirmwareMeasurement>();
-                list2.Add(FirmwareCommand.IdentifyInstrument);
+                list2.Add(FirmwareCommand.RebootInstrument);
                 list2.Add(FirmwareCommand.InitializeFeedbackCanceller);
                 list.Add(PecsFirmwareCommand.ResetDSP);
-                list3.Add(FirmwareStatusFlag.Busy);
+                list3.Add(FirmwareStatusFlag.BusyStatus);
                 if ((m_CapabilityFlags & 0x200) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.RefreshMemory + " detected.");
-                    list2.Add(FirmwareCommand.WriteRam);
-                    list2.Add(FirmwareCommand.BurnEEPROM);
+                    list2.Add(FirmwareCommand.RefreshActive);
+                    list2.Add(FirmwareCommand.ActivatePreset);
                     list.Add(PecsFirmwareCommand.RestorePrograms);
                     list.Add(PecsFirmwareCommand.ActivatePreset1);
                     list.Add(PecsFirmwareCommand.ActivatePreset2);
@@ -2476,21 +2476,21 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.ToggleSine + " detected.");
                     list2.Add(FirmwareCommand.EnableSineGenerator);
-                    list2.Add(FirmwareCommand.TriggerBurstMode);
-                    list3.Add(FirmwareStatusFlag.SineEnabled);
+                    list2.Add(FirmwareCommand.IsSineGeneratorEnabled);
+                    list3.Add(FirmwareStatusFlag.SineGeneratorStatus);
                     list.Add(PecsFirmwareCommand.ToggleSineGen);
                 }
                 if ((m_CapabilityFlags & 0x800) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleNoise + " detected.");
-                    list2.Add(FirmwareCommand.EnableNoiseGenerator);
-                    list3.Add(FirmwareStatusFlag.NoisyEnabled);
+                    list2.Add(FirmwareCommand.EnableNoiseGen);
+                    list3.Add(FirmwareStatusFlag.NoiseGeneratorStatus);
                     list.Add(PecsFirmwareCommand.ToggleNoiseGen);
                 }
                 if ((m_CapabilityFlags & 0x80) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.SetVolume + " detected.");
-                    list2.Add(FirmwareCommand.WriteGain);
+                    list2.Add(FirmwareCommand.SetVolumeControlGain);
                     list.Add(PecsFirmwareCommand.SaveToneVolume);
                 }
                 if ((m_CapabilityFlags & 0x40) != 0)
@@ -2501,8 +2501,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & 8) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.EnableOutput + " detected.");
-                    list2.Add(FirmwareCommand.MuteSpeakerOutput);
-                    list3.Add(FirmwareStatusFlag.MuteOutput);
+                    list2.Add(FirmwareCommand.MuteOutput);
+                    list3.Add(FirmwareStatusFlag.MuteStatus);
                     list.Add(PecsFirmwareCommand.MuteOutput);
                     list.Add(PecsFirmwareCommand.EnableOutput);
                 }
@@ -2511,18 +2511,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     m_log.Info(Roxo100Capabilities.RealTimeStreaming + " detected.");
 
                     list4.Add(FirmwareMeasurement.RealTimeData);
-                    list3.Add(FirmwareStatusFlag.RealTimeDataEnabled);
+                    list3.Add(FirmwareStatusFlag.RealTimeDataActive);
                     list.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
                     list.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
                     list.Add(PecsFirmwareCommand.GetRealTimeData);
-                    list4.Add(FirmwareMeasurement.InputLevels);
-                    list4.Add(FirmwareMeasurement.ChannelGain);
-                    list4.Add(FirmwareMeasurement.OutputLevels);
+                    list4.Add(FirmwareMeasurement.GetChannelLevels);
+                    list4.Add(FirmwareMeasurement.ChannelNoiseManagementGains);
+                    list4.Add(FirmwareMeasurement.ChannelOutputLevels);
                     list4.Add(FirmwareMeasurement.ExpansionActiveFlags);
                     list4.Add(FirmwareMeasurement.EnvironmentDetectFlags);
-                    list4.Add(FirmwareMeasurement.GainVector);
-                    list4.Add(FirmwareMeasurement.BroadbandInputPower);
-                    list4.Add(FirmwareMeasurement.VCGain);
+                    list4.Add(FirmwareMeasurement.GetGainVector);
+                    list4.Add(FirmwareMeasurement.BroadbandPower);
+                    list4.Add(FirmwareMeasurement.GetVCGain);
                     list.Add(PecsFirmwareCommand.GetFLMInputs);
                     list.Add(PecsFirmwareCommand.GetBroadbandInputLevel);
                     list.Add(PecsFirmwareCommand.GetOutputLevels);
@@ -2534,15 +2534,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & 0x1000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.PulseTones + " detected.");
-                    list2.Add(FirmwareCommand.EnableTonePulse);
-                    list2.Add(FirmwareCommand.EnableToneBurstMode);
+                    list2.Add(FirmwareCommand.PulsedSineGen);
+                    list2.Add(FirmwareCommand.ToneBurstSequence);
                     list.Add(PecsFirmwareCommand.PulsedSineGen);
                 }
                 if ((m_CapabilityFlags & 0x30) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ReadAllFLM + " detected.");
-                    list4.Add(FirmwareMeasurement.InputLevels);
-                    list2.Add(FirmwareCommand.EnableTonePulse);
+                    list4.Add(FirmwareMeasurement.GetChannelLevels);
+                    list2.Add(FirmwareCommand.PulsedSineGen);
                     list.Add(PecsFirmwareCommand.GetFLMInputs);
                 }
                 // Capability bit 2 means the instrument can compute block checksums, so per-packet
@@ -2569,20 +2569,20 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     m_log.Info(Roxo100Capabilities.VerifyEEPROM + " detected.");
                     list.Add(PecsFirmwareCommand.VerifyEEPROM);
-                    list3.Add(FirmwareStatusFlag.CheckEEPROM);
+                    list3.Add(FirmwareStatusFlag.EEPROMBootable);
                 }
                 if ((m_CapabilityFlags & 0x100) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleUI + " detected.");
-                    list2.Add(FirmwareCommand.EnableUI);
+                    list2.Add(FirmwareCommand.EnableUserInterface);
                     list.Add(PecsFirmwareCommand.ToggleUIEnable);
                 }
                 if ((m_CapabilityFlags & 0x8000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ReadWriteMemory + " detected.");
                     list.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
-                    list2.Add(FirmwareCommand.RestoreFittingSettings);
-                    list2.Add(FirmwareCommand.SaveFittingSettings);
+                    list2.Add(FirmwareCommand.RestoreSettings);
+                    list2.Add(FirmwareCommand.SaveSettings);
                 }
                 if ((m_CapabilityFlags & 0x2000) != 0)
                 {
@@ -2610,8 +2610,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 }
                 if ((m_CapabilityFlags & 0x400000) != 0)
                 {
-                    list2.Add(FirmwareCommand.StartToneSequence);
-                    list2.Add(FirmwareCommand.StopToneSequence);
+                    list2.Add(FirmwareCommand.StartCustomToneSequence);
+                    list2.Add(FirmwareCommand.StopCustomToneSequence);
                 }
                 if ((m_CapabilityFlags & 0x800000) != 0)
                 {
@@ -2619,18 +2619,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 }
                 if ((m_CapabilityFlags & 0x1000000) != 0)
                 {
-                    list4.Add(FirmwareMeasurement.REM);
+                    list4.Add(FirmwareMeasurement.RealEarMeasurement);
                 }
                 if ((m_CapabilityFlags & 0x2000000) != 0)
                 {
-                    list2.Add(FirmwareCommand.StartSelfDiagnostics);
-                    list2.Add(FirmwareCommand.StopSelfDiagnostics);
+                    list2.Add(FirmwareCommand.SelfDiagnosticsInit);
+                    list2.Add(FirmwareCommand.SelfDiagnosticsTest);
                     list.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
                     list.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
                 }
                 if ((m_CapabilityFlags & 0x10000000) != 0)
                 {
-                    list2.Add(FirmwareCommand.EnableWirelessBroadcast);
+                    list2.Add(FirmwareCommand.RFEnable);
                     list.Add(PecsFirmwareCommand.RFEnable);
                 }
                 ValidPECSCommands = list;
@@ -2684,7 +2684,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if ((command != -1) && (InstrumentHandle != null))
             {
                 SendEEPROMWriteCommand(command);
-                if (CheckLastStatus(InstrumentStatus.CommnandLength))
+                if (CheckLastStatus(InstrumentStatus.BusyStatus))
                 {
                     throw new InstrumentBusyException("Timeout occured during SendEEPROMWriteCommand for " + id);
                 }
@@ -2705,7 +2705,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if ((command != -1) && (InstrumentHandle != null))
             {
                 SendEEPROMWriteCommand(command);
-                if (CheckLastStatus(InstrumentStatus.CommnandLength))
+                if (CheckLastStatus(InstrumentStatus.BusyStatus))
                 {
                     throw new InstrumentBusyException("Timeout occured during SendEEPROMWriteCommand for " + (string) MemoryTypeIDStrings.Instance.EnumToStringMap[id]);
                 }
@@ -2771,34 +2771,34 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             list.Add(PecsFirmwareCommand.DisableDataLog);
             list.Add(PecsFirmwareCommand.ResetDataLog);
             List<FirmwareCommand> list2 = new List<FirmwareCommand>();
-            list2.Add(FirmwareCommand.IdentifyInstrument);
+            list2.Add(FirmwareCommand.RebootInstrument);
             list2.Add(FirmwareCommand.InitializeFeedbackCanceller);
             list2.Add(FirmwareCommand.AbortFBCInitialization);
-            list2.Add(FirmwareCommand.WriteRam);
-            list2.Add(FirmwareCommand.BurnEEPROM);
+            list2.Add(FirmwareCommand.RefreshActive);
+            list2.Add(FirmwareCommand.ActivatePreset);
             list2.Add(FirmwareCommand.EnableSineGenerator);
-            list2.Add(FirmwareCommand.TriggerBurstMode);
-            list2.Add(FirmwareCommand.WriteGain);
-            list2.Add(FirmwareCommand.MuteSpeakerOutput);
-            list2.Add(FirmwareCommand.EnableTonePulse);
-            list2.Add(FirmwareCommand.EnableToneBurstMode);
-            list2.Add(FirmwareCommand.EnableTonePulse);
+            list2.Add(FirmwareCommand.IsSineGeneratorEnabled);
+            list2.Add(FirmwareCommand.SetVolumeControlGain);
+            list2.Add(FirmwareCommand.MuteOutput);
+            list2.Add(FirmwareCommand.PulsedSineGen);
+            list2.Add(FirmwareCommand.ToneBurstSequence);
+            list2.Add(FirmwareCommand.PulsedSineGen);
             list2.Add(FirmwareCommand.CallSubProgram);
-            list2.Add(FirmwareCommand.EnableUI);
-            list2.Add(FirmwareCommand.RestoreFittingSettings);
-            list2.Add(FirmwareCommand.SaveFittingSettings);
+            list2.Add(FirmwareCommand.EnableUserInterface);
+            list2.Add(FirmwareCommand.RestoreSettings);
+            list2.Add(FirmwareCommand.SaveSettings);
             list2.Add(FirmwareCommand.EnableDataLog);
             list2.Add(FirmwareCommand.ResetDataLog);
             List<FirmwareStatusFlag> list3 = new List<FirmwareStatusFlag>();
-            list3.Add(FirmwareStatusFlag.Busy);
-            list3.Add(FirmwareStatusFlag.SineEnabled);
-            list3.Add(FirmwareStatusFlag.MuteOutput);
-            list3.Add(FirmwareStatusFlag.RealTimeDataEnabled);
+            list3.Add(FirmwareStatusFlag.BusyStatus);
+            list3.Add(FirmwareStatusFlag.SineGeneratorStatus);
+            list3.Add(FirmwareStatusFlag.MuteStatus);
+            list3.Add(FirmwareStatusFlag.RealTimeDataActive);
             list3.Add(FirmwareStatusFlag.DSPEnabled);
-            list3.Add(FirmwareStatusFlag.CheckEEPROM);
+            list3.Add(FirmwareStatusFlag.EEPROMBootable);
             List<FirmwareMeasurement> list4 = new List<FirmwareMeasurement>();
             list4.Add(FirmwareMeasurement.RealTimeData);
-            list4.Add(FirmwareMeasurement.InputLevels);
+            list4.Add(FirmwareMeasurement.GetChannelLevels);
             ValidPECSCommands = list;
             ValidCommands = list2;
             ValidStatusFlags = list3;
@@ -2905,7 +2905,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             int num = 200;
             bool flag = true;
-            while ((flag = TestStatus(InstrumentStatus.CommnandLength)) != false)
+            while ((flag = TestStatus(InstrumentStatus.BusyStatus)) != false)
             {
                 num--;
                 if (num <= 0)
@@ -2994,11 +2994,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     range = WriteSmallestRange(targetBlock, liveMemoryBanks);
                     break;
 
-                case WriteStrategy.DataRange:
+                case WriteStrategy.AllModifiedRanges:
                     WriteAllModifiedRanges(verify, targetBlock, liveMemoryBanks);
                     break;
 
-                case WriteStrategy.SubRange:
+                case WriteStrategy.SpecificLocations:
                     if ((CapabilityFlags & 0x20000) != 0)
                     {
                         WriteSpecificAddresses(verify, targetBlock, liveMemoryBanks);
@@ -3286,7 +3286,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override bool IsSineGeneratorEnabled()
         {
-            return GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SineEnabled);
+            return GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SineGeneratorStatus);
         }
 
         /// <summary>
@@ -3295,7 +3295,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void EnableSineGenerator(bool turnOn)
         {
-            bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SineEnabled);
+            bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.SineGeneratorStatus);
             if (((status && !turnOn) || (!status && turnOn)))
             {
                 SendCommand(PecsFirmwareCommand.ToggleSineGen);
@@ -3336,7 +3336,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void MuteOutput(bool muteOn)
         {
-            bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.OutputMuted);
+            bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.MuteStatus);
             if (status && !muteOn)
             {
                 SendCommand(PecsFirmwareCommand.EnableOutput);
@@ -3356,32 +3356,32 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     statusType = InstrumentStatus.DSPEnabled;
                     break;
 
-                case FirmwareStatusFlag.Busy:
-                    statusType = InstrumentStatus.CommnandLength;
+                case FirmwareStatusFlag.BusyStatus:
+                    statusType = InstrumentStatus.BusyStatus;
                     break;
 
-                case FirmwareStatusFlag.MuteOutput:
-                    statusType = InstrumentStatus.OutputMuted;
+                case FirmwareStatusFlag.MuteStatus:
+                    statusType = InstrumentStatus.MuteStatus;
                     break;
 
-                case FirmwareStatusFlag.UserInterfaceEnabled:
-                    statusType = InstrumentStatus.UserInterfaceEnabled;
+                case FirmwareStatusFlag.UIEnableStatus:
+                    statusType = InstrumentStatus.UIEnableStatus;
                     break;
 
-                case FirmwareStatusFlag.SineEnabled:
-                    statusType = InstrumentStatus.SineEnabled;
+                case FirmwareStatusFlag.SineGeneratorStatus:
+                    statusType = InstrumentStatus.SineGeneratorStatus;
                     break;
 
-                case FirmwareStatusFlag.RealTimeDataEnabled:
-                    statusType = InstrumentStatus.RealTimeDataEnabled;
+                case FirmwareStatusFlag.RealTimeDataActive:
+                    statusType = InstrumentStatus.RealTimeDataActive;
                     break;
 
-                case FirmwareStatusFlag.ARPShifted:
-                    statusType = InstrumentStatus.AdaptiveResponseProcessorShifted;
+                case FirmwareStatusFlag.TestModeStatus:
+                    statusType = InstrumentStatus.TestModeStatus;
                     break;
 
-                case FirmwareStatusFlag.CheckEEPROM:
-                    statusType = InstrumentStatus.SSI_EEPROM_Control;
+                case FirmwareStatusFlag.EEPROMBootable:
+                    statusType = InstrumentStatus.EEPROMBootable;
                     break;
 
                 default:
@@ -3399,32 +3399,32 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     statusType = InstrumentStatus.DSPEnabled;
                     break;
 
-                case FirmwareStatusFlag.Busy:
-                    statusType = InstrumentStatus.CommnandLength;
+                case FirmwareStatusFlag.BusyStatus:
+                    statusType = InstrumentStatus.BusyStatus;
                     break;
 
-                case FirmwareStatusFlag.MuteOutput:
-                    statusType = InstrumentStatus.OutputMuted;
+                case FirmwareStatusFlag.MuteStatus:
+                    statusType = InstrumentStatus.MuteStatus;
                     break;
 
-                case FirmwareStatusFlag.UserInterfaceEnabled:
-                    statusType = InstrumentStatus.UserInterfaceEnabled;
+                case FirmwareStatusFlag.UIEnableStatus:
+                    statusType = InstrumentStatus.UIEnableStatus;
                     break;
 
-                case FirmwareStatusFlag.SineEnabled:
-                    statusType = InstrumentStatus.SineEnabled;
+                case FirmwareStatusFlag.SineGeneratorStatus:
+                    statusType = InstrumentStatus.SineGeneratorStatus;
                     break;
 
-                case FirmwareStatusFlag.RealTimeDataEnabled:
-                    statusType = InstrumentStatus.RealTimeDataEnabled;
+                case FirmwareStatusFlag.RealTimeDataActive:
+                    statusType = InstrumentStatus.RealTimeDataActive;
                     break;
 
-                case FirmwareStatusFlag.ARPShifted:
-                    statusType = InstrumentStatus.AdaptiveResponseProcessorShifted;
+                case FirmwareStatusFlag.TestModeStatus:
+                    statusType = InstrumentStatus.TestModeStatus;
                     break;
 
-                case FirmwareStatusFlag.CheckEEPROM:
-                    statusType = InstrumentStatus.SSI_EEPROM_Control;
+                case FirmwareStatusFlag.EEPROMBootable:
+                    statusType = InstrumentStatus.EEPROMBootable;
                     break;
 
                 default:
@@ -3451,7 +3451,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void RestoreFittingSettings()
         {
-            if (IsCommandSupported(FirmwareCommand.RestoreFittingSettings))
+            if (IsCommandSupported(FirmwareCommand.RestoreSettings))
             {
                 int commandCode = GetCommandCode(PecsFirmwareCommand.ReadWriteEEPROMBlock);
                 int dspVector = 130;
@@ -3459,7 +3459,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 dspVector = 0x80;
                 SendSlaveCommand(commandCode, dspVector);
             }
-            else if (IsValidCommand(InstrumentCommand.Reboot))
+            else if (IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 RebootInstrument();
                 int num3 = 0x4e20;
@@ -3472,7 +3472,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         if (num3-- <= 0)
                         {
-                            throw new InstrumentNotRespondingException("Time out occurred durring " + FirmwareCommand.RestoreFittingSettings, null);
+                            throw new InstrumentNotRespondingException("Time out occurred durring " + FirmwareCommand.RestoreSettings, null);
                         }
                     }
                     try
@@ -3492,7 +3492,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.RestoreFittingSettings);
+                throw new CommandNotSupportedException(FirmwareCommand.RestoreSettings);
             }
         }
 
@@ -3501,7 +3501,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void SaveFittingSettings()
         {
-            if (IsCommandSupported(FirmwareCommand.SaveFittingSettings))
+            if (IsCommandSupported(FirmwareCommand.SaveSettings))
             {
                 int commandCode = GetCommandCode(PecsFirmwareCommand.ReadWriteEEPROMBlock);
                 int dspVector = 2;
@@ -3511,7 +3511,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.SaveFittingSettings);
+                throw new CommandNotSupportedException(FirmwareCommand.SaveSettings);
             }
         }
 
@@ -3579,7 +3579,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void BurnRAMBlock(MemoryTypeID memoryType)
         {
-            if (IsCommandSupported(FirmwareCommand.WriteRamBlockToEEPROM))
+            if (IsCommandSupported(FirmwareCommand.BurnRAMBlock))
             {
                 string memoryName = (string) MemoryTypeIDStrings.Instance.EnumToStringMap[memoryType];
                 int commandCode = GetCommandCode(PecsFirmwareCommand.ReadWriteEEPROMBlock);
@@ -3591,7 +3591,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.WriteRamBlockToEEPROM);
+                throw new CommandNotSupportedException(FirmwareCommand.BurnRAMBlock);
             }
         }
 
@@ -3627,9 +3627,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void EnableUserInterface(bool bEnable)
         {
-            if (IsCommandSupported(FirmwareCommand.EnableUI))
+            if (IsCommandSupported(FirmwareCommand.EnableUserInterface))
             {
-                bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.UserInterfaceEnabled);
+                bool status = GetStatus(m_instrumentHandle.ProgrammerChannel, InstrumentStatus.UIEnableStatus);
                 if ((status && !bEnable) || (!status && bEnable))
                 {
                     SendCommand(PecsFirmwareCommand.ToggleUIEnable);
@@ -3637,7 +3637,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.EnableUI);
+                throw new CommandNotSupportedException(FirmwareCommand.EnableUserInterface);
             }
         }
 
@@ -3659,7 +3659,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 try
                 {
-                    flag = TestStatus(InstrumentStatus.CommnandLength);
+                    flag = TestStatus(InstrumentStatus.BusyStatus);
                 }
                 catch (System.Exception)
                 {
@@ -3696,11 +3696,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     span = new TimeSpan(0, 0, 0, 0x11, 0);
                     break;
 
-                case FirmwareCommand.StartSelfDiagnostics:
+                case FirmwareCommand.SelfDiagnosticsInit:
                     span = new TimeSpan(0, 0, 0, 4, 0);
                     break;
 
-                case FirmwareCommand.StopSelfDiagnostics:
+                case FirmwareCommand.SelfDiagnosticsTest:
                     span = new TimeSpan(0, 0, 0, 4, 0);
                     break;
 
@@ -3741,7 +3741,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void StopToneSequence()
         {
-            if (IsCommandSupported(FirmwareCommand.StopToneSequence))
+            if (IsCommandSupported(FirmwareCommand.StopCustomToneSequence))
             {
                 Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
@@ -3749,7 +3749,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                throw new CommandNotSupportedException(FirmwareCommand.StopToneSequence);
+                throw new CommandNotSupportedException(FirmwareCommand.StopCustomToneSequence);
             }
         }
 
@@ -3981,63 +3981,63 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool flag = false;
             switch (command)
             {
-                case RadioCommand.StartConstantWaveMode:
+                case RadioCommand.RF_TimedConstantWave:
                     if ((_RadioCommandCapabilities & 4) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.StartEchoBitErrorRateMode:
+                case RadioCommand.RF_ADV_BER_Echo:
                     if ((_RadioCommandCapabilities & 8) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.StartReceiveBitErrorRateMode:
+                case RadioCommand.RF_ADV_BER_Receive:
                     if ((_RadioCommandCapabilities & 0x10) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.StartTransmitBitErrorRateMode:
+                case RadioCommand.RF_ADV_BER_Transmit:
                     if ((_RadioCommandCapabilities & 0x20) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.StopBitErrorRate:
+                case RadioCommand.RF_ADV_BER_Stop:
                     if ((_RadioCommandCapabilities & 0x40) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.StopConstantWaveMode:
+                case RadioCommand.RF_ConstantWaveStop:
                     if ((_RadioCommandCapabilities & 0x80) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.EnableWireless:
+                case RadioCommand.RF_EnableWireless:
                     if ((_RadioCommandCapabilities & 0x100) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.IsWirelessActive:
+                case RadioCommand.RF_IsWirelessActive:
                     if ((_RadioCommandCapabilities & 0x200) != 0)
                     {
                         flag = true;
                     }
                     break;
 
-                case RadioCommand.ChannelTrimAndTune:
+                case RadioCommand.RF_TrimAndTune:
                     flag = true;
                     break;
             }
