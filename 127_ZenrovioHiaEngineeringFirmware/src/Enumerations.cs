@@ -59,6 +59,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
         None = 0,
         EarHook = 1,
         RIC50dBReceiver = 2,
+        // Roxo REM: the 2cc reference less or plus the correction (146)
+        DirectUsing_2cc_minus_Correction = 3,
+        DirectUsing_2cc_plus_Correction = 4,
     }
 
     /// <summary>

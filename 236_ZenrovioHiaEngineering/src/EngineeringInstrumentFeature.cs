@@ -31,5 +31,7 @@ namespace Zenrovio.Hia.Engineering
         MultiMemory = MultipleMemories,
         MemoryCountSingleAndDual = 50,
         MultiplememoryAndDual = 51,
+        // Roxo 100 microphone manager (146)
+        MicManager = 52,
     }
 }

@@ -131,5 +131,18 @@ namespace Zenrovio.Hia.Engineering
         SystemSaturation = 0x62,
         SystemSaturationOCLPlus = 0x63,
         Transducer_Receiver1_FlatPlateHighFreqOctaveThirdConversionLoss = 0x64,
+        // Roxo 100 model data (146)
+        CircuitChannelGain = 101,
+        CompCFilterCharacteristics = 102,
+        DigitalOutputOffset = 103,
+        EarhookReceiverGain = 104,
+        FactoryEarhookOffset = 105,
+        FilterbankMatchedFilterDSP = 106,
+        OutputEqualizerLerp = 107,
+        OutputStageAnalogGain = 108,
+        PreAmpGainPerFrequency = 109,
+        PreAmpSwitchInsertionLossPerFrequency = 110,
+        WindCompensationHigh = 111,
+        WindCompensationLow = 112,
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Engineering.Firmware.Roxo
+namespace Zenrovio.Hia.Engineering.Firmware.Roxo
 {
    /// <summary>
    /// Calculates the MSG for both the omni and the directional feedback path impulse response.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Engineering.Firmware.Roxo
+namespace Zenrovio.Hia.Engineering.Firmware.Roxo
 {
     /// <summary>
     /// This class represents a double vector within the WOLA-filterbank (like {0.0, 0.0})

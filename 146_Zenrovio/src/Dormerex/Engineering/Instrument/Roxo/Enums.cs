@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
+namespace Zenrovio.Hia.Engineering.Instrument.Roxo
 {
     /// <summary>
     /// Enum specifying various types of directional compensation

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenrovio.Dormerex.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
+namespace Zenrovio.Hia.Engineering.Instrument.Roxo
 {
     /// <summary>
     /// Roxo 100 Channel Model

@@ -1,9 +1,9 @@
 using System;
 using System.Reflection;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
+namespace Zenrovio.Hia.Engineering.Instrument.Roxo
 {
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
     public class Roxo100FirmwareAttributes : FirmwareAttributesBase
@@ -60,7 +60,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
                 case AttributeIdentifier.ChannelBandwidth:
                     attributeValue = GetChannelBandwidth(memoryType, channelIndex);
                     break;
-                case AttributeIdentifier.Bandwidth:
+                case AttributeIdentifier.DSPBand_Bandwidth:
                     // This matches the 500 Hz DSP band width used by Roxo100ChannelModel.
                     attributeValue = 500;
                     break;
@@ -236,7 +236,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
             }
             else
             {
-                double bandwidth = GetAttributeValue(memoryType, AttributeIdentifier.Bandwidth, channelIndex);
+                double bandwidth = GetAttributeValue(memoryType, AttributeIdentifier.DSPBand_Bandwidth, channelIndex);
                 // The lower edge moves down by one bandwidth less 50 Hz. For example, with a 1250
                 // Hz minimum: 1250 + 50 - 500 = 800 Hz. Channel 0 keeps its 100 Hz edge.
                 chAugMinFreq = chMinFreq + 50 - bandwidth;
@@ -256,7 +256,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
             }
             else
             {
-                double bandwidth = GetAttributeValue(memoryType, AttributeIdentifier.Bandwidth, channelIndex);
+                double bandwidth = GetAttributeValue(memoryType, AttributeIdentifier.DSPBand_Bandwidth, channelIndex);
                 // The upper edge moves up by one bandwidth less 50 Hz. For example, with a 1750 Hz
                 // maximum: 1750 - 50 + 500 = 2200 Hz. The last channel keeps 8000 Hz.
                 chAugMaxFreq = chMaxFreq - 50 + bandwidth;

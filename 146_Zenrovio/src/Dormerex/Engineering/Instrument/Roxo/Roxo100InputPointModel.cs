@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using System.Globalization;
 
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Data;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Data;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
+namespace Zenrovio.Hia.Engineering.Instrument.Roxo
 {
     /// <summary>
     /// Represents a specific input point (level, freq) and the associated signal path attributes.
@@ -329,7 +329,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
                 // In electrical-input mode the configured electrical input level takes the place
                 // of microphone sensitivity and calibration, so the two modes cache different
                 // stage gains.
-                if (MemoryModel.RootModel._modelCalculationType == ModelCalculationType.ElectricalInputToDigitalLevel)
+                if (MemoryModel.RootModel._modelCalculationType == ModelCalculationType.ElectricalInputLevel)
                 {
                     _getInputStageGainValue = MemoryModel.RootModel._electricalInputLevel + fittingPreampGain + preampGain + preampSwitchGain;
                 }
@@ -750,7 +750,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
             if (_level > 160.0)
                 return 0.0;
 
-            return _memoryModel.ParamValues.GetParamValue(_memoryModel.MemoryType, ParamIdentifier.EqualizationGain, 
+            return _memoryModel.ParamValues.GetParamValue(_memoryModel.MemoryType, ParamIdentifier.EqualizationBandGain, 
                 dspBandIndex);
         }
 
@@ -779,7 +779,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
         {
             // Response shaping exists only from this firmware definition version on; below it, or
             // with no memory ID, the IGS is 0 dB.
-            if (_memoryModel.RootModel.Instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.Ver12010500) >= 0) //ROXO-249
+            if (_memoryModel.RootModel.Instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_1_5_0) >= 0) //ROXO-249
             {
                 if (_memoryModel.ParamResponseShapingMemoryID != null)
                 {
@@ -800,12 +800,12 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
         public double GetMaxDirectionalFullOnGain(int dspBandIndex)
         {
 
-            if (_memoryModel.RootModel.Instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.Ver12010500) >= 0) //ROXO-249
+            if (_memoryModel.RootModel.Instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_1_5_0) >= 0) //ROXO-249
             {
                 if (_memoryModel.ParamDirFullOnGainSettingsMemoryID != null)
                 {
                     return (double)_memoryModel.ParamValues.GetParamValue((MemoryTypeID)_memoryModel.ParamDirFullOnGainSettingsMemoryID.Value,
-                        ParamIdentifier.MaxFullONFrenquencyGains, dspBandIndex);
+                        ParamIdentifier.DirectionalFullOnGain, dspBandIndex);
                 }
             }
 

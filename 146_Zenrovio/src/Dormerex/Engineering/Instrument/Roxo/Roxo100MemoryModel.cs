@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
+namespace Zenrovio.Hia.Engineering.Instrument.Roxo
 {
     /// <summary>
     /// Describes the model within a model as it pertains to memory.
@@ -63,7 +63,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
 
             _paramValues = _rootModel.Instrument.FirmwareData.ParameterValues;
             //FP 110068: Response Shaping (formerly IGS Tilt) Introduced
-            if (model.Instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.Ver12010500) >= 0) //ROXO-249
+            if (model.Instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_1_5_0) >= 0) //ROXO-249
             {
                 _paramResponseShapingMemoryID = MemoryTypeID.ParamIGSTilt;
                 _paramDirFullOnGainSettingsMemoryID = MemoryTypeID.ParamDirFullOnGainSettings;
@@ -314,7 +314,7 @@ namespace Zenrovio.Dormerex.Engineering.Instrument.Roxo
         public virtual double CalcGetVolumeControlValue()
         {
             int volumeControlFromVolumeControl = System.Convert.ToInt32(_paramValues.GetParamValue(_memoryTypeID,
-                ParamIdentifier.ROXO_VolumeControl, 0));
+                ParamIdentifier.VolumeControl, 0));
 
             // The parameter value is used directly as the lookup index.
             return (nVolumeLookup[volumeControlFromVolumeControl]);

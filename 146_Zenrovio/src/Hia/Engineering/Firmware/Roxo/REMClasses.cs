@@ -1,6 +1,5 @@
 using System;
 using Zenrovio.Hia.Engineering;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Roxo

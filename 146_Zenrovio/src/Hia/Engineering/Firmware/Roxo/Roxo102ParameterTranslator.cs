@@ -5,9 +5,7 @@ using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.Roxo104.CommonRegSetPE;
 using Zenrovio.Hia.Engineering.Firmware.Roxo;
-using Zenrovio.Hia.Engineering.Firmware.Roxo.Memory;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Roxo
 {

@@ -1,6 +1,4 @@
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.Roxo.Memory;
-using Zenrovio.Hia.Engineering.Firmware.Roxo103.UtilityPE;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Roxo
 {

@@ -4,6 +4,7 @@ using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
+using ParameterIdentifier = Zenrovio.Hia.Engineering.Firmware.ParamIdentifier;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Roxo
 {

@@ -3,7 +3,6 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System.Reflection;
 using System.Collections.Generic;
-using Zenrovio.Hia.Engineering.Instrument.Roxo.FunctionalCalculationHelpers;
 
 namespace Zenrovio.Hia.Engineering.Instrument.Roxo
 {
@@ -189,6 +188,49 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo
         public override void GetResultSet(ModelCalculationType calculationType, MemoryTypeID memoryIndex, ref ModelElements[] elements, double fakeVCOffset)
         {
             GetModelCalculation().GetResultSet(calculationType, memoryIndex, ref elements, fakeVCOffset);
+        }
+
+        public override ModelElement CalculateResponsePoint(ModelCalculationType calculationType, int memoryIndex, ModelElement point)
+        {
+            return GetModelCalculation().CalculateResponsePoint(calculationType, memoryIndex, point);
+        }
+
+        public override ModelElement CalculateResponsePoint(ModelCalculationType calculationType, int memoryIndex, int channelIndex)
+        {
+            return GetModelCalculation().CalculateResponsePoint(calculationType, memoryIndex, channelIndex);
+        }
+
+        public override SortedList<int, double> CalculateResponse(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, SortedList<int, double> inputCurve)
+        {
+            return GetModelCalculation().CalculateResponse(calculationType, stimulusMode, memoryIndex, inputCurve);
+        }
+
+        public override SortedList<int, double> CalculateResponse(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, SortedList<int, double> inputCurve, int overallInputLevel, bool cacheResult = true)
+        {
+            return GetModelCalculation().CalculateResponse(calculationType, stimulusMode, memoryIndex, inputCurve, overallInputLevel, cacheResult);
+        }
+
+        public override SortedList<int, double>[] CalculateResponses(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, SortedList<int, double>[] inputCurves)
+        {
+            return GetModelCalculation().CalculateResponses(calculationType, stimulusMode, memoryIndex, inputCurves);
+        }
+
+        public override void CalculateResponses(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, double[] inputCurves1, double[] inputCurves2, out ModelElement[] outputCurves1, out ModelElement[] outputCurves2)
+        {
+            GetModelCalculation().CalculateResponses(calculationType, stimulusMode, memoryIndex, inputCurves1, inputCurves2, out outputCurves1, out outputCurves2);
+        }
+
+        /// <summary>
+        /// The Roxo 100 model answers through GetResultValue and GetResultSet only.
+        /// </summary>
+        public override ModelElement[] CalculateResponse(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, ModelElement[] points)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override ModelElement[][] CalculateResponses(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, ModelElement[][] points)
+        {
+            throw new NotImplementedException();
         }
         #endregion
     }

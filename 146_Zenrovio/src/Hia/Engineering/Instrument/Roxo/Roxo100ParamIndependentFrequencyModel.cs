@@ -46,7 +46,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo {
 
         public virtual double GetMicrophoneSensitivity() {
             if (!_getMicrophoneSensitivityKnown) {
-                double gainInDecibels = _rootModel.ModelData.GetValue(ModelDataComponent.Microphone, this.Frequency);
+                double gainInDecibels = _rootModel.ModelData.GetValue(ModelDataComponent.MicrophoneSensitivity, this.Frequency);
 
                 _getMicrophoneSensitivityValue = AudiologicalNumber.ConvertLogarithmicToLinear(gainInDecibels);
 
@@ -58,7 +58,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo {
 
         public virtual double GetReceiverSensitivity() {
             if (!_getReceiverSensitivityKnown) {
-                double gainInDecibels = _rootModel.ModelData.GetValue(ModelDataComponent.Receiver, this.Frequency);
+                double gainInDecibels = _rootModel.ModelData.GetValue(ModelDataComponent.ReceiverSensitivity, this.Frequency);
 
                 _getReceiverSensitivityValue = AudiologicalNumber.ConvertLogarithmicToLinear(gainInDecibels);
 
@@ -143,7 +143,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo {
         /// every call; the stored field is not used as a cache.
         /// </summary>
         public double GetCalculatedReceiverSensitivity(bool includeEarhookOffsets) {
-            double receiverSensitivity = _rootModel.ModelData.GetValue(ModelDataComponent.Receiver, this.Frequency);
+            double receiverSensitivity = _rootModel.ModelData.GetValue(ModelDataComponent.ReceiverSensitivity, this.Frequency);
 
             double earhookReceiverGain = 0;
             if (_rootModel.IsBte && includeEarhookOffsets) {
@@ -163,7 +163,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo {
         /// </summary>
         public double GetCalculatedMicrophoneSensitivity() {
             if (!_getCalculatedMicrophoneSensitivityKnown) {
-                double microphoneSensitivity = _rootModel.ModelData.GetValue(ModelDataComponent.Microphone, this.Frequency);
+                double microphoneSensitivity = _rootModel.ModelData.GetValue(ModelDataComponent.MicrophoneSensitivity, this.Frequency);
                 double factoryMicOffset = _rootModel.ModelData.GetValue(ModelDataComponent.FactoryEarhookOffset);
 
                 _getCalculatedMicrophoneSensitivityValue = microphoneSensitivity - factoryMicOffset;
