@@ -132,7 +132,7 @@ CREATE TABLE DBVERSION (ID INTEGER, MAJORVERSION INTEGER, MINORVERSION INTEGER);
         Assert.Equal(new[] { "200|RIC|4|Shell", "201|Receiver M|1|Receiver" }, Rows(data.GetAssociatedPartsForPartPackage(300), 0, 1, 2, 3));
         Assert.Equal(new[] { "400|RIC M response|2|3" }, Rows(data.GetMeasurementSetsForPartPackage(300, 9), 0, 1, 2, 3));
         Assert.Empty(Rows(data.GetMeasurementSetsForPartPackage(300, 8), 0));
-        Assert.Equal(new[] { "2|500|3", "1|2000|12.5" }, Rows(data.GetMeasurementsForMeasurementSet(400), 0, 1, 2));
+        Assert.Equal(new[] { "500|2|3", "2000|1|12.5" }, Rows(data.GetMeasurementsForMeasurementSet(400), 0, 1, 2));
         // Only parts of the shell type are shell codes.
         Assert.Equal(new[] { "200|RIC" }, Rows(data.GetAllShellCodes(), 0, 1));
     }
