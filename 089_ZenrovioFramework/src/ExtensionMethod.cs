@@ -64,6 +64,13 @@ namespace Zenrovio.Framework
         Sinusoid = 13,
         UnalteredOriginalExtended = 14,
         Unknown = 15,
+
+        /// <summary>
+        /// Names of another version of the instrument code; outside points follow the end segment.
+        /// </summary>
+        Mean = 16,
+        Model = 17,
+        BoundaryExtendFromClosestPointOfSourceCurve = 18,
         Linear = LINEAR_EXTEND,
     }
 }

@@ -13,6 +13,7 @@ namespace Zenrovio.Framework
 		/// <summary>
 		/// This value indicates that a raw definition is given.
 		/// </summary>
-		FirmwareData = 1
+		FirmwareData = 1,
+		Streaming = 2
 	}
 }

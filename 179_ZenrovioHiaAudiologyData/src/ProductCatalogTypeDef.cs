@@ -50,7 +50,9 @@ namespace Zenrovio.Hia.Audiology.Data
         Digital = 2,
         Standard = 21,
         Power = 22,
-        Ultra = 23
+        Ultra = 23,
+        US = 24,
+        Canada = 25
     }
     #endregion
 }

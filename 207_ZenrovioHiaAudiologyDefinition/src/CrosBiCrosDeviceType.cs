@@ -8,6 +8,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         /// </summary>
         HearingAidOnly = 0,
         Transmitter,
-        Receiver
+        Receiver,
+        Cros = 3,
+        Slave = 4,
+        LinkedMasterStandAlone = 5,
+        LinkedSlaveMemoryIndex0 = 6
     }
 }

@@ -51,6 +51,17 @@ namespace Zenrovio.Hia.Audiology.Definition
         _10CIC_UP = 45,
         _16HCO = 46,
         _16HdO = 47,
+        BTEModule = 48,
+        Bone = 49,
+        Display = 50,
+        ITCMicroFit = 51,
+        ItcIte = 52,
+        Micro = 53,
+        MicroRIC = 54,
+        Mini = 55,
+        MiniBTE1 = 56,
+        RIC = 57,
+        RigelMicO = 58
 
 	}
 
@@ -84,7 +95,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		RiteInTheEar,
 		H,
 		I,
-		C
+		C,
+		USBMini = 120,
+		C1p11_Z15P1_Terra = 121
 	}
 
 	/// <summary>
@@ -306,7 +319,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         Four_Memory_TouchVCandAnalogVC_ATR_AV,
         Four_Memory_TouchVCandAnalogVC_IndCoil,
         Four_Memory_TouchVCandAnalogVC_IndCoil_AV,
-        Four_Memory_RockerSwitch_AV = 358
+        Four_Memory_RockerSwitch_AV = 358,
+        Audier1P0_1P3mAMin = 359,
+        Audier1P0_4mAMin = 360,
+        Audier1P0_Corvid1P0_1P3mAMin = 361,
+        Audier1P0_Corvid1P0_4mAMin = 362
 	}
 
 	/// <summary>
@@ -330,7 +347,19 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Surelock,
 		CatenaAndC9,
 		CIC,
-		SerenityFam
+		SerenityFam,
+		DistributedSpeech = 14,
+		FormosaOtis = 15,
+		LivioAIFamilyGroup = 16,
+		LivioFamilyGroup = 17,
+		LowChannel = 18,
+		MondrianCis = 19,
+		OpalV1 = 20,
+		Pre_thirteen = 21,
+		Swan = 22,
+		Unknown = 23,
+		V2_BiLevel_Autodetect = 24,
+		V2_TriLevel_Autodetect = 25
 	}
 
 	/// <summary>
@@ -348,6 +377,16 @@ namespace Zenrovio.Hia.Audiology.Definition
 		High,
 		Flagship,
         Economy,
+        Advanced = 7,
+        Budget = 8,
+        Dependable = 9,
+        Level1 = 10,
+        Level3 = 11,
+        Level4 = 12,
+        Premiere = 13,
+        Premium = 14,
+        Select = 15,
+        Standard = 16
 	}
 
 	/// <summary>
@@ -377,7 +416,13 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Genesis,
 		Theta,
 		Vivante,
-		Zeta
+		Zeta,
+		Argus = 18,
+		DslV5 = 19,
+		Firmware_2 = 20,
+		MauiMoana = 21,
+		MelbaTerecelRT = 22,
+		V8C0 = 23
 	}
 
 	/// <summary>
@@ -411,7 +456,33 @@ namespace Zenrovio.Hia.Audiology.Definition
         TouchVolumeControl,
         TouchVCviaSingleCap,
         TouchVCviaDualCap = 94,
-        RockerSwitch
+        RockerSwitch,
+        CapSwitchNearFarVolumeSupported = 96,
+        CapSwitchSingleSensor = 97,
+        ConstantVC = 98,
+        DigitalRotaryTinnitusControl = 99,
+        DigitalRotaryUserControl = 100,
+        EnableVolumeControl = 101,
+        ExpansionMemoryExInstrumentOnlySupport = 102,
+        ExtendedMemory = 103,
+        GestureBasedVolumeControlSupported = 104,
+        HighResOnboardBroadEnvSounds = 105,
+        LowResOnboardBroadEnvSounds = 106,
+        MusicMemoryAutocoil = 107,
+        OneTouch = 108,
+        PushButton = 109,
+        RadicalMemories = 110,
+        SixSoundSlotPackage = 111,
+        SpatialHearing = 112,
+        SpeechNeedsCircuitFeature = 113,
+        StarMemory = 114,
+        Teenager = 115,
+        ThreeRadicalMemories = 116,
+        TriStateSwitch = 117,
+        TwoRadicalMemories = 118,
+        UserControl_CapSwitch_Volume = 119,
+        UserControl_Rotary_Volume_Analog = 120,
+        UserControl_Rotary_Volume_AnyDigital = 121
 	}
 
 	public enum ProductType
@@ -421,7 +492,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		/// </summary>
 		Custom,
 		Standard,
-		EarMold
+		EarMold,
+		ContextCommunicator = 3,
+		Occluded = 4,
+		Prism = 5,
+		Unknown = 6
 	}
 
 	public enum FitDepth
@@ -433,7 +508,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		FirstBend,
 		SecondBend,
 		Unknown,
-		ITC
+		ITC,
+		Deep = 5,
+		Shallow = 6
 	}
 
 	public enum RICReceiverTypeEnum
@@ -446,7 +523,16 @@ namespace Zenrovio.Hia.Audiology.Definition
 		CustomReceiver,
 		CustomHeartRateReceiver,
 		Earmold,
-		Thirty35
+		Thirty35,
+		HighPower = 6,
+		Long = 7,
+		MasterReceiver = 8,
+		NoReceiverType = 9,
+		None = 10,
+		Primary = 11,
+		Standard = 12,
+		Traditional = 13,
+		Wired = 14
 	}
 
 
@@ -901,6 +987,92 @@ namespace Zenrovio.Hia.Audiology.Definition
 		SignatureTourWireless6_2 = 1822,
 		SoundGear = 1823,
 		VanadiumInstrument = 1824,
-		VanadiumPDIInstrument = 1825
+		VanadiumPDIInstrument = 1825,
+		Alfred = 1826,
+		Alfred_R600RTE = 1827,
+		AlumaTriIII = 1828,
+		AlumaTriIIIx = 1829,
+		AlumaTriII_INS = 1830,
+		AlumaTriIIx_INS = 1831,
+		Anni = 1832,
+		Anni_R900RTE = 1833,
+		AztecIII = 1834,
+		AztecIIIx = 1835,
+		AztecII_INS = 1836,
+		AztecIIx_INS = 1837,
+		BTE2ChannelD2 = 1838,
+		BTE2ChannelRic = 1839,
+		BTE3ChannelD2 = 1840,
+		BTE3ChannelRic = 1841,
+		CIC_D = 1842,
+		CIC_LIN = 1843,
+		CX3_01D = 1844,
+		CX3_01S = 1845,
+		CX3_07 = 1846,
+		CX3_11 = 1847,
+		CX3_30 = 1848,
+		CX3_61 = 1849,
+		CX3_70 = 1850,
+		CX3_71 = 1851,
+		CXD63 = 1852,
+		CXD70 = 1853,
+		CXD70S = 1854,
+		CXD90 = 1855,
+		CXD90S = 1856,
+		CorvidCL = 1857,
+		DSL50Airio = 1858,
+		DSL50Airio_R = 1859,
+		DaytonaV620 = 1860,
+		DaytonaV651 = 1861,
+		DaytonaV660 = 1862,
+		EL2160R_Essential = 1863,
+		EL2160R_Tremor = 1864,
+		EL2160S_Essential = 1865,
+		EL2160S_Tremor = 1866,
+		Eq1 = 1867,
+		Eq1_R = 1868,
+		Equest2LIN = 1869,
+		Equest2_D = 1870,
+		Equest2_SD = 1871,
+		Equest2rLIN = 1872,
+		Equinox_LIN = 1873,
+		Evos_14 = 1874,
+		Evos_16 = 1875,
+		Evos_18 = 1876,
+		Featherweight = 1877,
+		HalfShell_LIN = 1878,
+		Huron44III = 1879,
+		Huron44II_INS = 1880,
+		ITE_LIN = 1881,
+		Lilium = 1882,
+		MiniBTE_LIN = 1883,
+		MondrianBTERIC = 1884,
+		MustangV630 = 1885,
+		MustangV670 = 1886,
+		MustangV680 = 1887,
+		NATURA_VI = 1888,
+		NATURA_VIR = 1889,
+		Natura = 1890,
+		Natura_D = 1891,
+		Natura_R = 1892,
+		Natura_RIE = 1893,
+		Natura_SD = 1894,
+		PhoenixBTE = 1895,
+		PhoenixRite = 1896,
+		Polaris = 1897,
+		Polaris_R = 1898,
+		SanJoseV635 = 1899,
+		SanJoseV675 = 1900,
+		SanJoseV685 = 1901,
+		Sirius = 1902,
+		Sirius_R = 1903,
+		WeighsLessThanNowhere = 1904,
+		WoodyIII850 = 1905,
+		WoodyIII860 = 1906,
+		WoodyIII870 = 1907,
+		/// <summary>
+		/// Zero is no family: an identity whose ProductFamilyID field was never filled in.
+		/// </summary>
+		Unknown = 0
 	}
 }

@@ -73,7 +73,13 @@ namespace Zenrovio.Hia.Audiology
         Room = 31,
         Mask = 32,
         DSLv5Adult = 33,
-        DSLv5Pediatrics = 34
+        DSLv5Pediatrics = 34,
+        Correlate2_140 = 35,
+        DSL = 36,
+        DSL5i = 37,
+        MedToneSoft = 38,
+        Proprietary = 39,
+        RIE_2cc = 40
     }
 
     public enum FittingRangeRuleCategory
@@ -92,7 +98,12 @@ namespace Zenrovio.Hia.Audiology
         UserControl = 2,
         CrosTwoTransmitters = 3,
         CrosStyle = 4,
-        CrosDirectionality = 5
+        CrosDirectionality = 5,
+        CROSSCPMismatch = 6,
+        FamilyGroup = 7,
+        FirmwareFeaturePackage = 8,
+        Generic = 9,
+        IsSameCROSside = 10
     }
 
     public enum ABR_nHL_eHL
@@ -107,7 +118,11 @@ namespace Zenrovio.Hia.Audiology
         NoConnector = 1,
         AdultEarhook = 2,
         PediatricEarhook = 3,
-        ThinTube = 4
+        ThinTube = 4,
+        OneMms = 5,
+        OneAndAHalfMms = 6,
+        typeCTwoAndAHalfMms = 7,
+        ThreeMms = 8
     }
 
     public enum AcousticPlumbingIconType
@@ -174,7 +189,8 @@ namespace Zenrovio.Hia.Audiology
     {
         UninitializedHybrid = 0,
         BrandedForManufacturing = 1,
-        FinalProgramShipSettings = 8
+        FinalProgramShipSettings = 8,
+        Programming = 9
     }
 
     public enum AudioStreamingEnabled
@@ -202,7 +218,9 @@ namespace Zenrovio.Hia.Audiology
     {
         Normal = 0,
         NoResponse = 1,
-        Estimated = 2
+        Estimated = 2,
+        OutOfRangeHigher = 3,
+        Value = 4
     }
 
     public enum AudiogramSource
@@ -215,7 +233,14 @@ namespace Zenrovio.Hia.Audiology
     public enum AudiologyIdentityMdaAccessMode
     {
         FullAccess = 1,
-        ReadOnly = 2
+        ReadOnly = 2,
+        FirmwareWrite = 3,
+        Instrument = 4,
+        Internal = 5,
+        Meta = 6,
+        Normal = 7,
+        Overwrite = 8,
+        ReadWrite = 9
     }
 
     public enum AudiologyIdentityMdaType
@@ -227,7 +252,8 @@ namespace Zenrovio.Hia.Audiology
     public enum AudiologyModelCalculationType
     {
         AcousticOutput = 0,
-        AcousticGain = 1
+        AcousticGain = 1,
+        Back_Coupler_Gain = 2
     }
 
     public enum AutoAcclimatizationDuration
@@ -329,7 +355,11 @@ namespace Zenrovio.Hia.Audiology
         PediatricEarhook = 2,
         ThinTube = 3,
         FourMMConn = 4,
-        TwoMMConn = 5
+        TwoMMConn = 5,
+        OneMms = 6,
+        OneAndAHalfMms = 7,
+        TwoAndAHalfMms = 8,
+        ThreeMms = 9
     }
 
     public enum Coupler
@@ -340,7 +370,12 @@ namespace Zenrovio.Hia.Audiology
         oaCoupler = 3,
         Zwislocki = 4,
         ZeroCC = 5,
-        CouplerOnly = 6
+        CouplerOnly = 6,
+        Occluded = 7,
+        Unoccluded = 8,
+        BWC = 9,
+        HA2 = 10,
+        IEC = 11
     }
 
     public enum CrosBiCrosMode
@@ -390,7 +425,9 @@ namespace Zenrovio.Hia.Audiology
         Omni = 0,
         Directional = 1,
         Dynamic = 2,
-        AutomaticAdaptive = 3
+        AutomaticAdaptive = 3,
+        Disabled = 4,
+        HFDirectional = 5
     }
 
     public enum E2EPhoneStreamingMicGain
@@ -416,7 +453,10 @@ namespace Zenrovio.Hia.Audiology
         Open = 1,
         Sleeve = 2,
         Power = 3,
-        Occluded = 4
+        Occluded = 4,
+        None = 5,
+        OneMm = 6,
+        ThreeMm = 7
     }
 
     public enum EarpieceType
@@ -425,7 +465,11 @@ namespace Zenrovio.Hia.Audiology
         Earbud = 1,
         Earmold = 2,
         CustomAP = 3,
-        CustomHR = 4
+        CustomHR = 4,
+        None = 5,
+        Open = 6,
+        Closed = 7,
+        Custom = 8
     }
 
     public enum ExperienceLevelGeneration2
@@ -435,7 +479,10 @@ namespace Zenrovio.Hia.Audiology
         Familiar = 2,
         Experienced = 3,
         HighGain = 4,
-        Migration_Option_Elroto = 5
+        Migration_Option_Elroto = 5,
+        MildExperience = 6,
+        ModerateExperience = 7,
+        HighExperience = 8
     }
 
     public enum ExperienceManagerChangeType
@@ -488,7 +535,18 @@ namespace Zenrovio.Hia.Audiology
         Telecoil_NonProgrammable = 7,
         Telecoil_ATR = 8,
         VolumeControl_Digital = 9,
-        VolumeControl_Analog = 10
+        VolumeControl_Analog = 10,
+        AdaptiveDirectionality = 11,
+        AdaptiveDirectionality1 = 12,
+        AdaptiveDirectionality2 = 13,
+        AdaptiveNoiseReuduction = 14,
+        ChronicSound = 15,
+        DigitalNoiseReduction = 16,
+        FullDirectionality = 17,
+        Nonlinear1NoiseReduction = 18,
+        Nonlinear2NoiseReduction = 19,
+        NonlinearNoiseReduction = 20,
+        RelaxedLoudness = 21
     }
 
     public enum FeatureType
@@ -496,7 +554,10 @@ namespace Zenrovio.Hia.Audiology
         Memory = 0,
         Directional = 1,
         Telecoil = 2,
-        VolumeControl = 3
+        VolumeControl = 3,
+        Expander = 4,
+        MaximumPowerOutput = 5,
+        NoiseReduction = 6
     }
 
     public enum Feedback
@@ -510,6 +571,7 @@ namespace Zenrovio.Hia.Audiology
     {
         NeverInitialized = 0,
         InitializationAttempted = 1,
-        InitializationSucceeded = 2
+        InitializationSucceeded = 2,
+        Feedback = 3
     }
 }

@@ -8,6 +8,7 @@ namespace Zenrovio.Hia.Audiology
       Unknown,
       Novice,
       Experienced,
-      HighGain
+      HighGain,
+      Off = 4
    }
 }

@@ -10,5 +10,7 @@ namespace Zenrovio.Hia.Audiology
       Speech,
       Composite,
       UserDefined,
+      Noise = 4,
+      Steady = 5
    }
 }

@@ -12,5 +12,11 @@ namespace Zenrovio.Hia.Audiology
       Disabled,
       ReceiveStreamingOffsets,
       DirectToConsumer,
+      Auto = 7,
+      Coil = 8,
+      Loop = 9,
+      Stream = 10,
+      StreamingEnv = 11,
+      Telecoil = 12
    }
 }

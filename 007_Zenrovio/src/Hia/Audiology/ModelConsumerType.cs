@@ -11,5 +11,8 @@ namespace Zenrovio.Hia.Audiology
       Normal = 0x0,
       DisplaySmoothing = 0x1,
       ModelModification = 0x2,
+      Display = 0x4,
+      FullOnGain = 0x8,
+      Other = 0x10,
    }
 }

@@ -13,5 +13,10 @@ namespace Zenrovio.Hia.Audiology
       Open,
       Coupler,
       Vented,
+      None = 8,
+      FullyOccluded = 9,
+      SuperTight = 10,
+      Tight = 11,
+      Leaky = 12
    }
 }

@@ -9,5 +9,10 @@ namespace Zenrovio.Hia.Audiology
       Group1,
       Group2,
       Group3,
+      None = 4,
+      NoPediatric = 5,
+      Infant = 6,
+      ThreeToFive = 7,
+      SchoolAged = 8
    }
 }

@@ -12,6 +12,7 @@ namespace Zenrovio.Hia.Audiology
       AutoREM,
       DSLv5BiaurlCustomMoldCurve,
       DSLv5BinauralReferenceCurve,
-      DSLv5UniaurlCustomeMoldCurve
+      DSLv5UniaurlCustomeMoldCurve,
+      Nal_Nl2 = 8
    }
 }

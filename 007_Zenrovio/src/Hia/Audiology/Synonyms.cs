@@ -32,5 +32,9 @@ namespace Zenrovio.Hia.Audiology
       MonauralNoiseReductionLabel,
       BinauralNoiseReductionLabel,
       WarbleTone,
+      Adaptation = 29,
+      LongTerm = 30,
+      ShortTerm = 31,
+      SingleMicrophoneNoiseReduction = 32
    }
 }

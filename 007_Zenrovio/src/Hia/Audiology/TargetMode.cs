@@ -8,6 +8,7 @@ namespace Zenrovio.Hia.Audiology
     {
         Gain,
         Output,
-        Prescription
+        Prescription,
+        Moderate = 3
     }
 }

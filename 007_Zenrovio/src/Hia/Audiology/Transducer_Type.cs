@@ -18,6 +18,7 @@ namespace Zenrovio.Hia.Audiology
       ER11_v5,
       IIC_v5,
       IIC_v54,
-      UCL_Measurement
+      UCL_Measurement,
+      NORMAL = 14
    }
 }
