@@ -4,14 +4,11 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.AudiogramAdjustment;
-using Zenrovio.Hia.Audiology.Definition.SignalProcessingCapabilities;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Data;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {
@@ -51,27 +48,27 @@ namespace Zenrovio.Hia.Audiology.Instrument
                     // Neither device is in the budget tier, so its all good
                     if ((!(a == ProductTier.Budget)) &&
                         (!(b == ProductTier.Budget)))
-                        return CompatibilityFailureReason.Compatible;
+                        return CompatibilityFailureReason.None;
 
                     // At least one device is in the Budget tier, only allowed when both devices are part of the cros system
                     if (!isSimulate && crosType1.IsPartOfCrosSystem() && crosType2.IsPartOfCrosSystem())
-                        return CompatibilityFailureReason.Compatible;
+                        return CompatibilityFailureReason.None;
 
                     return CompatibilityFailureReason.Generic; // A device in the Budget Tier without both devices in the cros system is not allowed
                 }
                 // Outside the US or Canada a CROS pairing is accepted without any tier check,
                 // including Budget devices.
-                return CompatibilityFailureReason.Compatible; // We are not in the Us or Canada, just let it be
+                return CompatibilityFailureReason.None; // We are not in the Us or Canada, just let it be
             }
 
             //if both devices are in the same product tier, accept the fit/match
             if (a == b)
-                return CompatibilityFailureReason.Compatible;
+                return CompatibilityFailureReason.None;
 
             else if ((a == ProductTier.Dependable) || (a == ProductTier.Standard) || (a == ProductTier.Premium))
             {
                 if ((b == ProductTier.Dependable) || (b == ProductTier.Standard) || (b == ProductTier.Premium))
-                    return CompatibilityFailureReason.Compatible;
+                    return CompatibilityFailureReason.None;
             }
 
             // Reached when the tiers differ and at least one of them is outside Dependable,
@@ -88,7 +85,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             //Check whether neither of the devices are a cros device...accept
             if (crosDeviceType1 != CrosBiCrosDeviceType.Cros && crosDeviceType2 != CrosBiCrosDeviceType.Cros)
-                return CompatibilityFailureReason.Compatible;
+                return CompatibilityFailureReason.None;
 
             //Check whether both devices are either cros or bicros...do not accept
             if (crosDeviceType1 == crosDeviceType2)
@@ -171,7 +168,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 case ProductFamily.CXD63:
                     //Check whether styles are the same...do not accept
                     if (a1.Style != a2.Style)
-                        return CompatibilityFailureReason.IsDifferentStyle; //4;
+                        return CompatibilityFailureReason.CrosStyle; //4;
 
                     // The styles already match at this point, so in simulation both devices share
                     // a style; an Unknown product type for that style is still rejected.
@@ -180,7 +177,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                         if (a1.Style.ConvertToProductType() == ProductType.Unknown ||
                             a2.Style.ConvertToProductType() == ProductType.Unknown)
                         {
-                            return CompatibilityFailureReason.IsDifferentStyle; //4;
+                            return CompatibilityFailureReason.CrosStyle; //4;
                         }
                     }
 
@@ -197,7 +194,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                         return CompatibilityFailureReason.Generic;
 
                     // if we are here, the fit is good - allow the fit
-                    return CompatibilityFailureReason.Compatible; //0;
+                    return CompatibilityFailureReason.None; //0;
             }
             // Any first-device family not in the list above cannot take part in a pairing that
             // includes a Cros device.

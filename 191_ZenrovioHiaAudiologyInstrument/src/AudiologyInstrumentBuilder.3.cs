@@ -18,9 +18,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Instrument;
 using Zenrovio.Translation;
 using Zenrovio.Hia.Engineering.Data;
 
@@ -34,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 	/// and use it to rebuild instruments. The class also converts between identity and config,
 	/// builds display summaries, and checks whether memories may be copied between two instruments.
 	/// </summary>
-	public class AudiologyInstrumentBuilder
+	public partial class AudiologyInstrumentBuilder
     {
         /// <summary>
         /// Determines if a device is an ES3 or ES4 device.
@@ -100,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// Calling Deserialize() on this object will return an IAudiologyInstrument.  This is the PREFERRED method of navigating the serialized data, as it allows you to
         /// decide when to incur the performance penalty of deserialization.
         /// </summary>
-        static public LazyAudiologyInstrumentBuilder DeserializeLazily(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.DefaultFirmwareDefinition)
+        static public LazyAudiologyInstrumentBuilder DeserializeLazily(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             // Only the instrument is deferred. The constructor already parses the string to find
             // the product family and fetches the builder, so malformed XML or an unknown family
@@ -119,7 +117,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             private readonly IInstrumentBuilder m_instrumentBuilder;
             private readonly FirmwareDefinitionType _firmwareDefinitionType;
 
-            internal LazyAudiologyInstrumentBuilder(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.DefaultFirmwareDefinition)
+            internal LazyAudiologyInstrumentBuilder(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
             {
                 int productFamilyID;
 
@@ -599,8 +597,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
 
             // A feature supported on only one side blocks the copy.
-            if (leftInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Telecoil) !=
-                rightInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Telecoil))
+            if (leftInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.InductionCoil) !=
+                rightInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.InductionCoil))
             {
                 return false;
             }

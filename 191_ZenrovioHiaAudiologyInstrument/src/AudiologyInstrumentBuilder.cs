@@ -493,19 +493,19 @@ namespace Zenrovio.Hia.Audiology.Instrument
                     // Checks run from four memories down to one, so the largest capability wins
                     // when a package lists more than one. Example: a package that lists both Three
                     // and Two gives 3. A package with none of the four gives 0.
-                    if (featureEnumList.Contains(CircuitFeatures.MemoryCapability_Four))
+                    if (featureEnumList.Contains(CircuitFeatures.FourMemory))
                     {
                         numMems = 4;
                     }
-                    else if (featureEnumList.Contains(CircuitFeatures.MemoryCapacity_Three))
+                    else if (featureEnumList.Contains(CircuitFeatures.ThreeMemory))
                     {
                         numMems = 3;
                     }
-                    else if (featureEnumList.Contains(CircuitFeatures.MemoryCapacity_Two))
+                    else if (featureEnumList.Contains(CircuitFeatures.TwoMemory))
                     {
                         numMems = 2;
                     }
-                    else if (featureEnumList.Contains(CircuitFeatures.MemoryCapability_One))
+                    else if (featureEnumList.Contains(CircuitFeatures.OneMemory))
                     {
                         numMems = 1;
                     }
@@ -555,7 +555,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             // set, and the device with the lower CompareTo result is the one marked for upgrade.
             // When the versions compare equal but the devices are still not compatible, neither
             // flag is set. A null config1 throws.
-            if (!config1.IsCompatibleForFittingTogether(config2, ref familySet))
+            if (!config1.IsCompatibleForFittingTogether(config2, out familySet))
             {
                 if (familySet)
                 {

@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Schema;
-using Zenrovio.Hia.Instrument;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using Zenrovio.Hia.Audiology.Definition;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {
@@ -102,7 +103,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 // The wrapper is created only when the instrument supports fine tuning. Until then
                 // this returns null, and support is checked again on every read. Once created, it
                 // is kept. The parent memory and its ParentInstrument must be non-null.
-                if (m_fineTuningAdjustment == null && m_parentMemory.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportFineTuning))
+                if (m_fineTuningAdjustment == null && m_parentMemory.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FineTuningAdjustments))
                 {
                     m_fineTuningAdjustment = new FineTuningAdjustmentBand(m_parentMemory, this.Adjustment);
                 }
@@ -120,7 +121,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 // Same rule as FineTuningAdjustment, with a separate QuickFit wrapper kept for
                 // this band.
-                if (m_quickFitAdjustment == null && m_parentMemory.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportFineTuning))
+                if (m_quickFitAdjustment == null && m_parentMemory.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FineTuningAdjustments))
                 {
                     m_quickFitAdjustment = new FineTuningAdjustmentQuickFit(m_parentMemory, this.Adjustment);
                 }

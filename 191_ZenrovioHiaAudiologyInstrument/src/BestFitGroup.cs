@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenrovio.Hia.Instrument;
+using Zenrovio.Hia.Audiology.Definition;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {
@@ -144,7 +144,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 return Memory.Adjustments["FrequencyTranslationEnabled"]?.Position ?? 0;
 
             //check to see if the session is eligible for Frequency Translation
-            bool isFrequencyTranslationSupported = Memory.ParentInstrument?.Has(AudiologyFeature.FrequencyTranslationEnabled) ?? false;
+            bool isFrequencyTranslationSupported = Memory.ParentInstrument?.Has(AudiologyFeature.FrequencyTranslation) ?? false;
             // A target match has already returned, so from here isTargetMatch is false. The result
             // is 1 only when the instrument has the feature and is a candidate, the best-fit
             // spatial hearing position is not 1, the memory is not a music memory and the audience

@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
            // Everything captured from here to the copy belongs to the destination's identity,
            // calibration or pairing and is restored after CopyFitting overwrites the fitting.
            bool isNfmiDevice = destinationInstrument.IsNFMICrosDevice();
-           var fitting = (Fittings.IFittingMdaV1)destinationInstrument.FittingMDA;
+           var fitting = (IFittingMdaV1)destinationInstrument.FittingMDA;
 
            DateTime inUtc = fitting.DataLogClearedTimeInUTC;
            Audiogram audiogram = fitting.GetAudiogramCopy(true);
@@ -42,9 +42,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
            // Picks the audiogram side that holds valid data for the current formula: both ears
            // first, then left, else right.
            Side sideToUse = Side.Right;
-           if (audiogram.Valid(Side.Bothears, fitting.FittingFormula))
+           if (audiogram.Valid(Side.Binaural, fitting.FittingFormula))
            {
-               sideToUse = Side.Bothears;
+               sideToUse = Side.Binaural;
            }
            else if (audiogram.Valid(Side.Left, fitting.FittingFormula))
            {
@@ -88,7 +88,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
            }
 
             //Receiver identity (create AID?) cannot be changed
-            var identity = (Identities.IAudiologyIdentityMdaV1)destinationInstrument.IdentityMDA;
+            var identity = (IAudiologyIdentityMdaV1)destinationInstrument.IdentityMDA;
             string serialNumber = identity.SerialNumber;
 
             //Restore NFMI address after copy so NFMI devices will maintain the correct indentity.  Only valid for NFMI equipped devices
@@ -99,7 +99,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
            // Task: DE2707 Unable to shut hearing aid off after smart copy
            // Validate ATL Curve in Master Audiogram to avoid no shut-off issue.
-            Audiogram sourceAudiogram = ((Fittings.IFittingMdaV1)sourceInstrument.FittingMDA).GetAudiogramCopy(true);
+            Audiogram sourceAudiogram = ((IFittingMdaV1)sourceInstrument.FittingMDA).GetAudiogramCopy(true);
            // The ATL curve is written into the destination fitting before the copy, and only when
            // the source has valid ATL points and the destination has none.
            if (sourceAudiogram != null)
@@ -152,7 +152,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
            destinationInstrument.RestoreDisabledIndicatorVoicePhrasePointers(disabledVoicePhrases);
 
            // Read again because the copy may replace the fitting object read at the start.
-           fitting = (Fittings.IFittingMdaV1)destinationInstrument.FittingMDA;
+           fitting = (IFittingMdaV1)destinationInstrument.FittingMDA;
            fitting.DataLogClearedTimeInUTC = inUtc;
            // Audiogram-changed events are held back while the saved audiogram is written.
            fitting.SuspendAudiogramChangedEvent();
@@ -208,8 +208,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
            fitting.ShouldShowExperienceManagerDialog = false;
 
            // Test-mode flags come from the source, not the destination.
-           fitting.AidInTestMode = ((Fittings.IFittingMdaV1)sourceInstrument.FittingMDA).AidInTestMode;
-           fitting.UserTestMode = ((Fittings.IFittingMdaV1)sourceInstrument.FittingMDA).UserTestMode;
+           fitting.AidInTestMode = ((IFittingMdaV1)sourceInstrument.FittingMDA).AidInTestMode;
+           fitting.UserTestMode = ((IFittingMdaV1)sourceInstrument.FittingMDA).UserTestMode;
 
            // Task 24911: Copying fittings and backing up a Sync RIC aid which had SC fittings - shows an SC Default Board in Analyze Fitting screen
            destinationInstrument.LoadSelfCheckBaselineBrandingParameters();

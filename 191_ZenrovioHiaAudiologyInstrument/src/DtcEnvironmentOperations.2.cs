@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.Data;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {

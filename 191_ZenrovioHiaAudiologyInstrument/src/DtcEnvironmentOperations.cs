@@ -2,10 +2,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.TargetGeneration;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.Data;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {

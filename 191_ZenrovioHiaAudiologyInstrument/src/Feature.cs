@@ -47,7 +47,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                     case FeatureID.AdaptiveDirectionality1:
                     case FeatureID.AdaptiveDirectionality2:
                     case FeatureID.FullDirectionality:
-                        return FeatureType.Directionality;
+                        return FeatureType.Directional;
                     case FeatureID.RelaxedLoudness:
                     case FeatureID.ChronicSound:
                         return FeatureType.MaximumPowerOutput;

@@ -628,7 +628,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 				mdaElement.ConvertChildText(MdaDefinitionsFittingV6.AllowedToBeReadByAnyZenrovioInspire.Name,
 				                                              XmlConvert.ToBoolean, false);
 			FittingFormula =
-				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.Definition.FittingFormula>(
+				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.FittingFormula>(
 					MdaDefinitionsFittingV6.FittingFormula.Name);
 			PatientName =
 				mdaElement.ConvertChildText(MdaDefinitionsFittingV6.PatientName.Name, Convert.ToString);
@@ -660,16 +660,16 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			if (!m_deserializeWithUndo)
 			{
 				AudiogramThresholdSource =
-				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.Definition.AudiogramSource>(
+				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.AudiogramSource>(
 					MdaDefinitionsFittingV6.AudiogramThresholdSource.Name);
 				AudiogramUCLSource =
-				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.Definition.AudiogramSource>(
+				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.AudiogramSource>(
 					MdaDefinitionsFittingV6.AudiogramUCLSource.Name);
 				AudiogramBCLSource =
 				mdaElement.ConvertChildTextToEnum(
 					MdaDefinitionsFittingV6.AudiogramBCLSource.Name, AudiogramSource.Smoked);
 				Side =
-				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.Definition.Side>(
+				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.Side>(
 					MdaDefinitionsFittingV6.Side.Name);
 
 				// Point types are restored before the thresholds, and OnAudiogramChanged is raised
@@ -705,7 +705,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 				}
 
 				HAFirmwareUpgradeStatus =
-					mdaElement.ConvertChildTextToEnum(MdaDefinitionsFittingV6.HAFirmwareUpgradeStatus.Name, HAFirmwareUpgradeState.Idle);
+					mdaElement.ConvertChildTextToEnum(MdaDefinitionsFittingV6.HAFirmwareUpgradeStatus.Name, HAFirmwareUpgradeState.FirmwareAndParametersValid);
 				UserTestMode =
 				mdaElement.ConvertChildText(MdaDefinitionsFittingV6.UserTestMode.Name, Convert.ToBoolean);
 				AidInTestMode =
@@ -748,7 +748,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 				mdaElement.ConvertChildText(MdaDefinitionsFittingV6.FirstTargetMatchAppliedToMem6.Name,
 				                            XmlConvert.ToBoolean, false);
 			AutoAcclimatizationStartLevel =
-				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.Definition.AutoAcclimatizationStartLevel>(
+				mdaElement.ConvertChildTextToEnum<global::Zenrovio.Hia.Audiology.AutoAcclimatizationStartLevel>(
 					MdaDefinitionsFittingV6.AutoAcclimatizationStartLevel.Name);
 			AdaptiveExpansionApplied =
 				mdaElement.ConvertChildText(MdaDefinitionsFittingV6.AdaptiveExpansionApplied.Name,
@@ -845,7 +845,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 				                                              65);
 			PediatricGroup =
 				mdaElement.ConvertChildTextToEnum<PediatricGroup>(MdaDefinitionsFittingV6.PediatricGroup.Name,
-																  global::Zenrovio.Hia.Audiology.Definition.PediatricGroup.Neither);
+																  global::Zenrovio.Hia.Audiology.PediatricGroup.Neither);
 			// Without the element, the experience manager level defaults to 2.
 			ExperienceManagerLevel =
 				mdaElement.ConvertChildText(MdaDefinitionsFittingV6.ExperienceManagerLevel.Name, XmlConvert.ToUInt32,

@@ -40,9 +40,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			m_indicatorMgr = im;
 			// Any type other than Voice is treated as Tone, so the class only ever works with
 			// these two groups.
-			m_type = type == IndicatorPresentationType.Voice ? IndicatorPresentationType.Voice : IndicatorPresentationType.Tone;
+			m_type = type == IndicatorPresentationType.Voice ? IndicatorPresentationType.Voice : IndicatorPresentationType.PureTone;
 
-			if (m_type == IndicatorPresentationType.Tone)
+			if (m_type == IndicatorPresentationType.PureTone)
 			{
 				m_defaultLevel = TONE_DEFAULT_LEVEL;
 			}
@@ -63,7 +63,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 				m_parentInstrument = value; 
 				// Setting a null instrument throws here. A CIC shell gets 95 for both voice and
 				// tone, overriding the per-type default chosen in the constructor.
-				if (m_parentInstrument.Definition.AudiologyInstrumentConfig.ShellCode == Definition.ShellCode.eCIC)
+				if (m_parentInstrument.Definition.AudiologyInstrumentConfig.ShellCode == Definition.ShellCode.CIC)
 				{
 					m_defaultLevel = 95;
 				}
@@ -267,7 +267,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			}
 
 			Curve curve = new Curve(Audiogram.FREQUENCIES);
-			curve.Copy(Audiogram.TranslateATLCurve(audiogramCurve), InterpolationType.Linear);
+			curve.Copy(Audiogram.TranslateATLCurve(audiogramCurve), InterpolationType.UseLinearInterpolation);
 			//convert from HL to SPL and average
 			double avg = (Corrections.FromHLToSPL(500, (long)curve[500]) +
 				Corrections.FromHLToSPL(1000, (long)curve[1000]) +
@@ -275,7 +275,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
             // Example for tone: an average of 47 rounds to 45, plus 30 gives 75, which is also the
             // floor. For speech the offset is 35 and the floor is 80.
-            return (m_type == IndicatorPresentationType.Tone
+            return (m_type == IndicatorPresentationType.PureTone
                 ? Math.Max(Math.Round(avg / 5.0, 0, MidpointRounding.AwayFromZero) * 5 + LEVEL_OFFSET_THRESHOLD_TONE, TONE_MIN_LEVEL)
                 : Math.Max(Math.Round(avg / 5.0, 0, MidpointRounding.AwayFromZero) * 5 + LEVEL_OFFSET_THRESHOLD_SPEECH, SPEECH_MIN_LEVEL));
 		}

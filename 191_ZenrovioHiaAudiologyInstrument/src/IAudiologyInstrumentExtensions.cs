@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using Zenrovio.Hia.Audiology.Definition;
+using ShellCode = Zenrovio.Hia.Audiology.Definition.ShellCode;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Hia.Audiology.Instrument
@@ -282,7 +282,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             if (thisInstrument.Adjustments["VoiceLanguage"] != null)
             {
-                foreach (var adj in thisInstrument.Adjustments.Where(a => a.Name.Contains("Frequency")))
+                foreach (var adj in thisInstrument.Adjustments.Values.Where(a => a.Name.Contains("Frequency")))
                 {
                     var pres = (IPresentationAdjustment)adj;
 
@@ -350,7 +350,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             // as CustomHeartRate.
             if (fittingMdaV6 != null && fittingMdaV6.RICReceiverType == RICReceiverTypeEnum.MasterReceiver && fittingMdaV6.IsCustomHeartRateReceiver)
             {
-                receiverType = RICReceiverTypeEnum.CustomHeartRate;
+                receiverType = RICReceiverTypeEnum.CustomHeartRateReceiver;
             }
 
             var shellCode = ai.Definition.AudiologyInstrumentConfig.ShellCode;
@@ -549,12 +549,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             // The order matters: the Ototronix and MedBone families are checked before the generic
             // bone rule. Bone instruments without NAL-NL2 fall back to DSL.
-            if (thisInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsOtotronixProductFamily())
+            if (thisInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsVelradexProductFamily())
             {
                 return FittingFormula.DSL;
             }
 
-            if (thisInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsMedtronicMedBoneProductFamily())
+            if (thisInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsPelvitixMedBoneProductFamily())
             {
                 return FittingFormula.MedToneSoft;
             }
@@ -691,7 +691,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             return false;
         }
 
-        private static RICReceiverTypeEnum ValidateReceiverType(RICReceiverTypeEnum receiverType, ShellCode shellCode, Matrix matrix)
+        private static RICReceiverTypeEnum ValidateReceiverType(RICReceiverTypeEnum receiverType, Zenrovio.Hia.Audiology.Definition.ShellCode shellCode, Matrix matrix)
         {
             // A RIC with no receiver type takes the type from the matrix, and falls back to
             // Primary when the matrix gives none. Other shells keep the type unchanged.

@@ -4,7 +4,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
    /// Noise reduction adjustment whose best fit depends on both the pediatric group and the memory
    /// environment.
    /// </summary>
-   public interface IBinauralNoiseReductionAdjustment : INoiseReductionAdjustment, IMemorySyncronizeAdjustment, IMemoryEnvironmentDependentAdjustment, IBestFitHandlingAdjustment
+   public interface IBinauralNoiseReductionAdjustment : INoiseReductionAdjustment, IMemorySyncronizeAdjustment, IMemoryEnvironmentDependentAdjustment, IBestFitHandlingAdjustment, IRefreshEnabledState
    {
        /// <summary>
        /// Gives the best-fit position without applying it.

@@ -3,7 +3,7 @@ namespace Zenrovio.Hia.Audiology.Instrument {
     /// Both bounds below mark the range in which moving this adjustment leaves the volume control
     /// untouched.
     /// </summary>
-    public interface IFineTuningAdjustment : IMinMaxMeasurableAdjustment {
+    public interface IFineTuningAdjustment : IMinMaxMeasurableAdjustment, IPositionAdjustment {
         int MaxPositionWithoutAffectingVolumeControl {
             get;
         }

@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// <param name="serializedData">Serialized instrument string.</param>
         /// <param name="firmwareDefinitionType">Type of the firmware definition.</param>
         /// <returns></returns>
-        IAudiologyInstrument DeserializeInstrument(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.None);
+        IAudiologyInstrument DeserializeInstrument(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
 
 		/// <summary>
 		/// Deserializes the instrument.
@@ -114,7 +114,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		/// <param name="fwConfig">The firmware config.</param>
 		/// <param name="firmwareDefinitionType">Type of the firmware definition.</param>
 		/// <returns></returns>
-		IAudiologyInstrument DeserializeInstrument(string serializedData, IFirmwareConfiguration fwConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.None);
+		IAudiologyInstrument DeserializeInstrument(string serializedData, IFirmwareConfiguration fwConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
 
         /// <summary>
         /// Re-assigns the identity in the target instrument, modifies some properties that necessarily differ between

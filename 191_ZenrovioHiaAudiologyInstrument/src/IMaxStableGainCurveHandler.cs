@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.AudioSoft.Features;
 
 namespace Zenrovio.Hia.Audiology.Instrument {
 	/// <summary>
@@ -55,7 +54,7 @@ namespace Zenrovio.Hia.Audiology.Instrument {
 		/// <summary>
 		/// When no coupler is passed, the 2cc coupler is used.
 		/// </summary>
-		Curve GetMSGCurveForMode(MaxStableGainDirectionalityMode mode, Coupler coupler = Coupler.Coupler_2cc);
+		Curve GetMSGCurveForMode(MaxStableGainDirectionalityMode mode, Coupler coupler = Coupler.TwoCC);
 
 		/// <summary>
 		/// This gets initialized to a curve set to to 120db SPL and sets values to the TK Curve.  If the limiting curve is greater

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.AudioSoft.Framework.Features;
 
 namespace Zenrovio.Hia.Audiology.Instrument {
 	/// <summary>

@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-using Zenrovio.Hia.Audiology.Data.Program.BestFit;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Instrument.Wireless;
-using Zenrovio.Hia.Engineering.Data.Parameters;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using Zenrovio.Hia.Audiology.Data.Program.Model;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Engineering.Data.AcousticData.Adjustments;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {

@@ -1,6 +1,4 @@
-using Zenrovio.Hia.Audiology.Data.Program.Model;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Engineering.Data.AcousticData.Adjustments;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {

@@ -57,5 +57,13 @@ namespace Zenrovio.Hia.Audiology.Instrument
         PersonalAssistantReadyToAssist = 46,
         PersonalAssistantCommunicationFailure = 47,
         TuningAssistantReadyToAssist = 48,
+        None = 49,
+        FallManagementCallEmergencyContact = 50,
+        FallManagementFallDetected = 51,
+        FallManagementReassurance = 52,
+        FallManagementUserIsOk = 53,
+        VoiceAssistantError = 54,
+        VoiceAssistantReady = 55,
+        VoiceAssistantRecieptAcknowledgement = 56
     }
 }

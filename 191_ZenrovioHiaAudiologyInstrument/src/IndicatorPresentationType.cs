@@ -9,5 +9,6 @@ namespace Zenrovio.Hia.Audiology.Instrument
         WarbleTone = 1,
         Voice = 2,
         VoiceNumbers = 3,
+        PhraseVoice = 4
     }
 }

@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             // Tone and WarbleTone both count as tone; IsVoice and IsTone never both return true
             // for one value.
-            return (type == Audiology.Instrument.IndicatorPresentationType.Tone) ||
+            return (type == Audiology.Instrument.IndicatorPresentationType.PureTone) ||
                    (type == Audiology.Instrument.IndicatorPresentationType.WarbleTone);
         }
     }

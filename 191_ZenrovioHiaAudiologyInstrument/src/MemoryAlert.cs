@@ -6,5 +6,6 @@ namespace Zenrovio.Hia.Audiology.Instrument
     public enum MemoryAlert
     {
         MemoryIntent = 0,
+        Ineffective = 1
     }
 }

@@ -10,8 +10,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument.InstrumentCommands;
 using Zenrovio.Hia.Audiology.Instrument.Services;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.Instrument.Data;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Translation;
 
@@ -992,7 +990,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                         new EnvironmentItem(MemoryEnvironment.Telecoil, GetLocalStringForEnvironment(MemoryEnvironment.Telecoil))
                     };
                     var config = ParentInstrument.Definition.AudiologyInstrumentConfig;
-                    if (config.Firmware != Firmware.Default && !(config.ProductFamily.IsJaguarProductFamily()))
+                    if (config.Firmware != Firmware.DEFAULT && !(config.ProductFamily.IsJaguarProductFamily()))
                     {
                         environmentItems.Add(new EnvironmentItem(MemoryEnvironment.TelecoilPlusMic, GetLocalStringForEnvironment(MemoryEnvironment.TelecoilPlusMic)));
                     }
@@ -1084,8 +1082,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
             if (!productFamily.IsTapirProductFamily())
             {
-                list.Add(new EnvironmentItem(MemoryEnvironment.Restaurant, GetLocalStringForEnvironment(MemoryEnvironment.Restaurant, string.Empty)));
-                list.Add(new EnvironmentItem(MemoryEnvironment.Outdoor, GetLocalStringForEnvironment(MemoryEnvironment.Outdoor)));
+                list.Add(new EnvironmentItem(MemoryEnvironment.RestaurantParty, GetLocalStringForEnvironment(MemoryEnvironment.RestaurantParty, string.Empty)));
+                list.Add(new EnvironmentItem(MemoryEnvironment.Outdoors, GetLocalStringForEnvironment(MemoryEnvironment.Outdoors)));
             }
             list.Add(new EnvironmentItem(MemoryEnvironment.Crowd, GetLocalStringForEnvironment(MemoryEnvironment.Crowd, string.Empty)));
             list.Add(new EnvironmentItem(MemoryEnvironment.MachineNoise, GetLocalStringForEnvironment(MemoryEnvironment.MachineNoise, string.Empty)));
@@ -1134,7 +1132,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 list.Add(new EnvironmentItem(MemoryEnvironment.ActiveLearning, GetLocalStringForEnvironment(MemoryEnvironment.ActiveLearning)));
             }
 
-            if (firmware != Firmware.Default)
+            if (firmware != Firmware.DEFAULT)
             {
                 if (!productFamily.IsHydraProductFamily() && !productFamily.IsJaguarProductFamily() && !firmware.IsGreaterThanOrEqualTo(Firmware.V8C0))
                 {
@@ -1147,7 +1145,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
 
             // NFMI
-            if (firmware != Firmware.Default)
+            if (firmware != Firmware.DEFAULT)
             {
                 var family = ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily;
                 if (!family.IsTopazOneProductFamily()
@@ -1179,7 +1177,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 {
                     list.Add(new EnvironmentItem(MemoryEnvironment.Telecoil, GetLocalStringForEnvironment(MemoryEnvironment.Telecoil)));
 
-                    if (firmware != Firmware.Default)
+                    if (firmware != Firmware.DEFAULT)
                     {
                         if (!ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsJaguarProductFamily())
                         {
@@ -1234,10 +1232,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
             if (ParentInstrument.Has(AudiologyFeature.MultiplePrimaryTxModes))
             {
-                list.Add(new EnvironmentItem(MemoryEnvironment.DTCResponseA, GetLocalStringForEnvironment(MemoryEnvironment.DTCResponseA)));
-                list.Add(new EnvironmentItem(MemoryEnvironment.DTCResponseB, GetLocalStringForEnvironment(MemoryEnvironment.DTCResponseB)));
-                list.Add(new EnvironmentItem(MemoryEnvironment.DTCResponseC, GetLocalStringForEnvironment(MemoryEnvironment.DTCResponseC)));
-                list.Add(new EnvironmentItem(MemoryEnvironment.DTCResponseD, GetLocalStringForEnvironment(MemoryEnvironment.DTCResponseD)));
+                list.Add(new EnvironmentItem(MemoryEnvironment.DtcResponseA, GetLocalStringForEnvironment(MemoryEnvironment.DtcResponseA)));
+                list.Add(new EnvironmentItem(MemoryEnvironment.DtcResponseB, GetLocalStringForEnvironment(MemoryEnvironment.DtcResponseB)));
+                list.Add(new EnvironmentItem(MemoryEnvironment.DtcResponseC, GetLocalStringForEnvironment(MemoryEnvironment.DtcResponseC)));
+                list.Add(new EnvironmentItem(MemoryEnvironment.DtcResponseD, GetLocalStringForEnvironment(MemoryEnvironment.DtcResponseD)));
             }
             
             if (MemoryIndex != 0)
@@ -2538,19 +2536,19 @@ namespace Zenrovio.Hia.Audiology.Instrument
                                     // DTC response environments take their own settings and skip
                                     // the source-memory copy, offsets and final actions done in
                                     // the default branch.
-                                    case MemoryEnvironment.DTCResponseA:
+                                    case MemoryEnvironment.DtcResponseA:
                                         DtcEnvironmentOperations.SetResponseA(memoryBase);
                                         SetStreamingMemoryIfFirstMemory(instrument, memoryBase, DtcEnvironmentOperations.SetResponseA_StreamBoost);
                                         break;
-                                    case MemoryEnvironment.DTCResponseB:
+                                    case MemoryEnvironment.DtcResponseB:
                                         DtcEnvironmentOperations.SetResponseB(memoryBase);
                                         SetStreamingMemoryIfFirstMemory(instrument, memoryBase, DtcEnvironmentOperations.SetResponseB_StreamBoost);
                                         break;
-                                    case MemoryEnvironment.DTCResponseC:
+                                    case MemoryEnvironment.DtcResponseC:
                                         DtcEnvironmentOperations.SetResponseC(memoryBase);
                                         SetStreamingMemoryIfFirstMemory(instrument, memoryBase, DtcEnvironmentOperations.SetResponseC_StreamBoost);
                                         break;
-                                    case MemoryEnvironment.DTCResponseD:
+                                    case MemoryEnvironment.DtcResponseD:
                                         DtcEnvironmentOperations.SetResponseD(memoryBase);
                                         SetStreamingMemoryIfFirstMemory(instrument, memoryBase, DtcEnvironmentOperations.SetResponseD_StreamBoost);
                                         break;

@@ -7,5 +7,6 @@ namespace Zenrovio.Hia.Audiology.Instrument
     {
         TwoWay = 0,
         OneWay = 1,
+        LinkAny = 2
     }
 }

@@ -11,13 +11,12 @@ using Zenrovio.Hia.Engineering.Data;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Audiology.Data.Gpb;
 using InspireStringEnums;
 using Zenrovio.Framework.Xml;
 using Zenrovio.Translation;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
+using ShellCode = Zenrovio.Hia.Audiology.Definition.ShellCode;
+using ModelChangedEventArgs = Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs;
 
 // ReSharper disable once CheckNamespace
 namespace Zenrovio.Hia.Audiology.Instrument
@@ -98,9 +97,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
             CustomRECD = new CustomCurve(this);
             CustomREUG = new CustomCurve(this);
             CustomREUGCurveForAutoREM = new CustomCurve(this);
-            CurrentClientType = Client_Type.NEITHER;
+            CurrentClientType = Client_Type.None;
             CurrentTransducerType = Transducer_Type.NORMAL;
-            nHLtoeHL = ABR_nHL_eHL.EHL;
+            nHLtoeHL = ABR_nHL_eHL.eHL;
             nHLToeHLConversionCurve = Corrections.NHLToEHLConversionData.Value;
         }
 
@@ -468,7 +467,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 // Replace copies the results into the caller's curve object, so references the
                 // caller already holds see the new values.
-                kvp.Value.Replace(curveCalculationsSimpleSimple[kvp.Key].GetResult());
+                kvp.Value.Replace(curveCalculationsSimpleSimple[kvp.Key].GetResult(), InterpolationType.NoInterpolation);
             }
         }
         #endregion IL and GAIN calculation
@@ -480,7 +479,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public Curve GetAcousticOutput(int memoryIndex, Curve inputStimulus3rdOctaveCurve, int inputStimulusLevel, ModelConsumerType modelConsumerType, double level)
         {
             Curve outputLevelResolution = GetInputResolutionCurve();
-            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.Acoustic_Output, modelConsumerType, inputStimulus3rdOctaveCurve,
+            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.AcousticOutput, modelConsumerType, inputStimulus3rdOctaveCurve,
              inputStimulusLevel, new Dictionary<int, Curve> { { (int)level, outputLevelResolution } });
             return outputLevelResolution;
         }
@@ -510,7 +509,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// <param name="loudCurve">The loud curve.</param>
         public void GetAcousticOutput(int memoryIndex, ModelConsumerType modelConsumerType, Curve softCurve, Curve averageCurve, Curve loudCurve)
         {
-            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.Acoustic_Output, modelConsumerType, null, 0, new Dictionary<int, Curve>
+            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.AcousticOutput, modelConsumerType, null, 0, new Dictionary<int, Curve>
                                                                                             {
                                                                                                 {SoftInputLevel, softCurve},
                                                                                                 {AverageInputLevel, averageCurve},
@@ -520,7 +519,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         public void GetAcousticOutput(int memoryIndex, ModelConsumerType modelConsumerType, Curve softCurve, Curve averageCurve, Curve loudCurve, Curve headRoomCurve)
         {
-            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.Acoustic_Output, modelConsumerType, null, 0, new Dictionary<int, Curve>
+            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.AcousticOutput, modelConsumerType, null, 0, new Dictionary<int, Curve>
                                                                                             {
                                                                                                 {GetInputLevelFromEnum(InputLevel.Soft, memoryIndex), softCurve},
                                                                                                 {GetInputLevelFromEnum(InputLevel.Average, memoryIndex), averageCurve},
@@ -537,7 +536,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         public void GetAcousticOutput(int memoryIndex, ModelConsumerType modelConsumerType, double level, Curve curve)
         {
-            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.Acoustic_Output, modelConsumerType, null, 0, new Dictionary<int, Curve>
+            GetAcoustic_Common(memoryIndex, AudiologyModelCalculationType.AcousticOutput, modelConsumerType, null, 0, new Dictionary<int, Curve>
                                                                                             {
                                                                                                 {(int)level, curve},
                                                                                             });
@@ -798,7 +797,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
         }
 
-        private void m_modelAdapter_ModelChanged(object sender, ModelChangedEventArgs e)
+        private void m_modelAdapter_ModelChanged(object sender, Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs e)
         {
             ModelChanged?.Invoke(this, e);
         }
@@ -2221,7 +2220,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             // CustomHeartRate earpiece, since the MDA stores both as Custom.
             EarpieceType earpiece = fittingMdaV6.EarpieceType == EarpieceType.Custom &&
                                     fittingMdaV6.IsCustomHeartRateReceiver
-                                        ? EarpieceType.CustomHeartRate
+                                        ? EarpieceType.CustomHR
                                         : fittingMdaV6.EarpieceType;
             EarbudType earbud = fittingMdaV6.EarbudType;
             ModelingVent vent = ConvertIDToModelingVent(((IFittingMdaV1)fittingMdaV6).VentID);
@@ -2684,10 +2683,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
 
             // Skip if we are already on CustomHeartRate, because we don't want to remove CustomHeartRate in that case (since it can have the same LTL).
-            if (!candidates.All(o => o.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRate))
+            if (!candidates.All(o => o.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRateReceiver))
             {
                 // Remove all CustomHeartRate options.  It cannot be the default unless we really need it.
-                candidates.RemoveAll(o => o.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRate);
+                candidates.RemoveAll(o => o.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRateReceiver);
             }
 
             #region RIC Receiver Type
@@ -2848,9 +2847,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 return EarpieceType.Custom;
             }
 
-            if (receiverType == RICReceiverTypeEnum.CustomHeartRate)
+            if (receiverType == RICReceiverTypeEnum.CustomHeartRateReceiver)
             {
-                return EarpieceType.CustomHeartRate;
+                return EarpieceType.CustomHR;
             }
 
             int tL250 = (int)thresholdCurve[250].Value;
@@ -3047,7 +3046,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             AudiogramCurve thresholdCurve = GetATLCurveForDefaultAcousticOptionLogic(m_parentInstrument);
             AudiologyInstrumentConfig config = m_parentInstrument.Definition.AudiologyInstrumentConfig;
             // Matrix selection treats CustomHeartRate as Wired
-            RICReceiverTypeEnum recieverTypeEnumToUseForMatrixSelection = selectedAcousticOption.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRate ? RICReceiverTypeEnum.Wired : selectedAcousticOption.RICReceiverTypeEnum;
+            RICReceiverTypeEnum recieverTypeEnumToUseForMatrixSelection = selectedAcousticOption.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRateReceiver ? RICReceiverTypeEnum.Wired : selectedAcousticOption.RICReceiverTypeEnum;
             var matrices = AudiologyInstrumentBuilder.GetAvailableRICMatrices(config.ProductFamily, config.Style, (CircuitFeaturePackageID)config.CircuitFeaturePackageID, 1, config.Matrix, selectedAcousticOption.RICReceiverTypeEnum);
             var available = matrices.Keys.ToList();
 
@@ -3458,7 +3457,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         private void ResetPositionQuietExpansion()
         {
-            IList<IMemory> memories = m_parentInstrument.GetAllMemories();
+            IList<IMemory> memories = m_parentInstrument.GetAllMemories().ToList();
 
             foreach (IMemory mem in memories)
             {
@@ -3490,7 +3489,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         private void ResetPositionDirectionality()
         {
-            IList<IMemory> memories = m_parentInstrument.GetAllMemories();
+            IList<IMemory> memories = m_parentInstrument.GetAllMemories().ToList();
             foreach (IMemory mem in memories)
             {
                 if (mem.Enabled)
@@ -4539,7 +4538,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             // serializes the model, gets the original serialization (because the sequencer
             // has not been updated with the new value) and then deserializes that
             // serialization.
-            if (nHLtoeHL != ABR_nHL_eHL.NHL)
+            if (nHLtoeHL != ABR_nHL_eHL.nHL)
             {
                 return;//only will serialize in this corner case...
             }
@@ -5083,7 +5082,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             if (priorValue == null || priorValue.RICReceiverTypeEnum != _acousticOption.RICReceiverTypeEnum)
             {
                 AudiologyInstrumentConfig config = m_parentInstrument.Definition.AudiologyInstrumentConfig;
-                bool isCustomReceiver = _acousticOption.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRate;
+                bool isCustomReceiver = _acousticOption.RICReceiverTypeEnum == RICReceiverTypeEnum.CustomHeartRateReceiver;
                 mda.RICReceiverType = isCustomReceiver
                                         ? RICReceiverTypeEnum.Wired
                                         : _acousticOption.RICReceiverTypeEnum;
@@ -5103,7 +5102,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             if (mdaV6 != null)
             {
                 // The MDA has no CustomHeartRate earpiece, so it is stored as Custom.
-                mdaV6.EarpieceType = _acousticOption.EarpieceType == EarpieceType.CustomHeartRate?EarpieceType.Custom : _acousticOption.EarpieceType;
+                mdaV6.EarpieceType = _acousticOption.EarpieceType == EarpieceType.CustomHR?EarpieceType.Custom : _acousticOption.EarpieceType;
                 mdaV6.EarbudType = _acousticOption.EarbudType;
             }
 

@@ -3,5 +3,5 @@ namespace Zenrovio.Hia.Audiology.Instrument
     /// <summary>
     /// Handles a change of the model.
     /// </summary>
-    public delegate void ModelChangedEventHandler(object sender, ModelChangedEventArgs e);
+    public delegate void ModelChangedEventHandler(object sender, Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs e);
 }

@@ -216,7 +216,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 	            case ModifiedNaming.SoundLens2Firmware:
 
 	                // fix for bug :PB-9883
-	                if (!catalogID.UseIICinProductSelectionName())
+	                if (!AudiologyInstrumentConfigExtensions.UseIICinProductSelectionName(catalogID))
 	                {
 
 	                    string translationKey;
@@ -643,7 +643,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                     styleName = PCTranslator.GetString("PC_STYLE_" + styleID.ToString(CultureInfo.InvariantCulture) + "_R");
                 }
             }
-            else if ((Style)styleID == Style.BTE)
+            else if ((Style)styleID == Style.Bte)
             {
                 if (SupportsBTERechargeable(productLineIncludeID, circuitFeaturePackageID))
                 {
@@ -808,7 +808,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         public static bool SupportsBTERechargeable(int productLineIncludeID, int circuitFeaturePackage)
         {
-            int masterProductLineIncludeID = MasterProductLineIdFromProductLineIncludeId(productLineIncludeID, (int)Style.BTE);
+            int masterProductLineIncludeID = MasterProductLineIdFromProductLineIncludeId(productLineIncludeID, (int)Style.Bte);
 
             return SupportsBTERechargeableFromMPL(masterProductLineIncludeID, circuitFeaturePackage);
         }

@@ -510,7 +510,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 //Per BA 1.4.1 Spec, we also need to skip Total Mute Memories
                 if (_memoryIndex == mem.MemoryIndex
-                    || mem.MemoryEnvironment == MemoryEnvironment.MuteMemory)
+                    || mem.MemoryEnvironment == MemoryEnvironment.Mute)
                 {
                     continue;
                 }

@@ -45,6 +45,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         AccessoryVolumeDownUp,
         ManualAlert,
         PersonalVoiceAssistant,
-        TuningAssistant
+        TuningAssistant,
+        // Named by the best fit (148); no file gives its place, so it follows the others.
+        E2EPhoneStreamingState
     }
 }

@@ -277,8 +277,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
       }
 
       // If either aid has a CROS/BiCROS device type other than None, the pair is left unchanged.
-      if(aidOne.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None
-        || aidTwo.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None)
+      if(aidOne.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly
+        || aidTwo.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly)
       {
         return;
       }

@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Globalization;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Engineering;
 using InspireStringEnums;

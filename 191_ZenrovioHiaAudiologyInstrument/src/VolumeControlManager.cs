@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 {
                     return PhysicalVolumeControlType.SingleCapSwitch;
                 }
-                if (_Instrument.Definition.SupportsCircuitFeature(Definition.CircuitFeatures.VolumeControl_RockerSwitch))
+                if (_Instrument.Definition.SupportsCircuitFeature(Definition.CircuitFeatures.RockerSwitch))
                 {
                     return PhysicalVolumeControlType.RockerSwitch;
                 }

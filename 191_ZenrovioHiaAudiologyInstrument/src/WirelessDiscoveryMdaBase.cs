@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         private BitMaskField _versionField;
 
         private static readonly string _classBaseName = "WirelessDiscoveryMdaV";
-        private static readonly log4net.ILog m_log = log4net.LogManager.GetLogger(typeof(WirelessDiscoveryMdaV2));
+        private static readonly log4net.ILog m_log = log4net.LogManager.GetLogger(typeof(WirelessDiscoveryMdaBase));
 
         protected WirelessDiscoveryMdaBase()
         {

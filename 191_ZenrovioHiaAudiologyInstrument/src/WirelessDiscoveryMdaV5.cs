@@ -6,7 +6,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using System.Reflection;
 using log4net;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 
 namespace Zenrovio.Hia.Audiology.Instrument
 {

@@ -3,7 +3,6 @@ using log4net;
 using Zenrovio.Framework.IO;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using System;
 
 namespace Zenrovio.Hia.Audiology.Instrument

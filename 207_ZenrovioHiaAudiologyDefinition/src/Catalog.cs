@@ -154,5 +154,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         AudioSyncProAkustik = 801,
         Lisound = 802,
         MiracleEar = 803,
+        // A fallback value that 191's fitting data area names; no file gives its number.
+        LooseTweaksV1 = 804
     }
 }

@@ -61,8 +61,18 @@ namespace Zenrovio.Hia.Audiology.Definition
         Mini = 55,
         MiniBTE1 = 56,
         RIC = 57,
-        RigelMicO = 58
-
+        RigelMicO = 58,
+        // Members of another version of the program that product selection (237) names.
+        ACIC = 59,
+        ED = 60,
+        BE = 61,
+        FR = 62,
+        DBTE = 63,
+        RICMicroFit = 64,
+        RICMicroDome = 65,
+        RIS = 66,
+        RITE = 67,
+        RICPower = 68
 	}
 
 	/// <summary>
@@ -359,7 +369,10 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Swan = 22,
 		Unknown = 23,
 		V2_BiLevel_Autodetect = 24,
-		V2_TriLevel_Autodetect = 25
+		V2_TriLevel_Autodetect = 25,
+		// Members of another version of the program that product selection (237) names.
+		ThreeLynx = 26,
+		Roger = 27
 	}
 
 	/// <summary>
@@ -422,7 +435,12 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Firmware_2 = 20,
 		MauiMoana = 21,
 		MelbaTerecelRT = 22,
-		V8C0 = 23
+		V8C0 = 23,
+		// Members of another version of the program that the best fit (148) names.
+		Version3_0 = 24,
+		// Members of another version of the program that product selection (237) names.
+		Aurora = 25,
+		Dopple1 = 26
 	}
 
 	/// <summary>
@@ -482,7 +500,18 @@ namespace Zenrovio.Hia.Audiology.Definition
         TwoRadicalMemories = 118,
         UserControl_CapSwitch_Volume = 119,
         UserControl_Rotary_Volume_Analog = 120,
-        UserControl_Rotary_Volume_AnyDigital = 121
+        UserControl_Rotary_Volume_AnyDigital = 121,
+        // Members of another version of the program that the best fit (148) names.
+        CapacitiveGestureControl = 122,
+        HighPower = 123,
+        MCHearMemoryConfiguration = 124,
+        MPowerMemoryConfiguration = 125,
+        NoiseAndPSAP = 126,
+        PharAndPSAP = 127,
+        PharAndTelecoils = 128,
+        PharOnly = 129,
+        PilotMemoryConfiguration = 130,
+        RadiantMemoryConfiguration = 131
 	}
 
 	public enum ProductType
@@ -496,7 +525,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		ContextCommunicator = 3,
 		Occluded = 4,
 		Prism = 5,
-		Unknown = 6
+		Unknown = 6,
+		// Members of another version of the program that the best fit (148) names.
+		Swift = 7
 	}
 
 	public enum FitDepth
@@ -532,7 +563,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Primary = 11,
 		Standard = 12,
 		Traditional = 13,
-		Wired = 14
+		Wired = 14,
+		// A fallback value that 191's fitting data area names; no file gives its number.
+		Primax = 15,
+		// Members of another version of the program that product selection (237) names.
+		MicroDome = 16
 	}
 
 

@@ -277,7 +277,16 @@ namespace Zenrovio.Hia.Audiology.Definition
         TwelveMemoryStreamMode = 264,
         UnitronHotswap = 265,
         VolumeControlStepSize = 266,
-        WindowsCEIndicators = 267
+        WindowsCEIndicators = 267,
+        // Members of another version of the program that the best fit (148) names.
+        AdvancedNoiseEnvironment = 268,
+        DtcAdditionalAdjustments = 269,
+        MpowerCenteredMusic = 270,
+        OmniDirectionalDefault = 271,
+        PartnerIndicators = 272,
+        ShouldNotSetDigitalVolumeControlRangeDefault = 273,
+        StreamBoost = 274,
+        VolumeControlIndicators = 275
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument.Services;
 using Zenrovio.Hia.Engineering.Data;
-using Zenrovio.Hia.Common.Services;
 
 namespace Zenrovio.Hia.Audiology.Instrument.Indicators
 {

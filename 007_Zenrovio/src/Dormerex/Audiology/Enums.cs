@@ -190,7 +190,9 @@ namespace Zenrovio.Hia.Audiology
         UninitializedHybrid = 0,
         BrandedForManufacturing = 1,
         FinalProgramShipSettings = 8,
-        Programming = 9
+        Programming = 9,
+        // Members of another version of the program that the best fit (148) names.
+        FittedInitial = 10
     }
 
     public enum AudioStreamingEnabled
@@ -227,7 +229,9 @@ namespace Zenrovio.Hia.Audiology
     {
         Fitting = 0,
         InSitu = 1,
-        Manufacturing = 2
+        Manufacturing = 2,
+        // A fallback value that 191's fitting data area names; no file gives its number.
+        Smoked = 3
     }
 
     public enum AudiologyIdentityMdaAccessMode
@@ -305,7 +309,9 @@ namespace Zenrovio.Hia.Audiology
         Experienced = 3,
         Transition = 4,
         HighGain = 5,
-        Disabled = -5
+        Disabled = -5,
+        // Members of another version of the program that the best fit (148) names.
+        Standard = 6
     }
 
     public enum BestFitFitting
@@ -456,7 +462,11 @@ namespace Zenrovio.Hia.Audiology
         Occluded = 4,
         None = 5,
         OneMm = 6,
-        ThreeMm = 7
+        ThreeMm = 7,
+        // Members of another version of the program that the best fit (148) names.
+        Ni = 8,
+        // A fallback value that 191's fitting data area names; no file gives its number.
+        TFC = 9
     }
 
     public enum EarpieceType
@@ -469,7 +479,11 @@ namespace Zenrovio.Hia.Audiology
         None = 5,
         Open = 6,
         Closed = 7,
-        Custom = 8
+        Custom = 8,
+        // Members of another version of the program that the best fit (148) names.
+        Vented = 9,
+        // A fallback value that 191's fitting data area names; no file gives its number.
+        TFC = 10
     }
 
     public enum ExperienceLevelGeneration2

@@ -9,6 +9,8 @@ namespace Zenrovio.Hia.Audiology
       Novice,
       Experienced,
       HighGain,
-      Off = 4
+      Off = 4,
+      // A fallback value that 191's fitting data area names; no file gives its number.
+      Default = 5
    }
 }

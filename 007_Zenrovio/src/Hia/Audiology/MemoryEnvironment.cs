@@ -107,6 +107,18 @@ namespace Zenrovio.Hia.Audiology
       StreamingOverrideGenComfort = 114,
       StreamingOverrideGeneral = 115,
       TelecoilPlusMic = 116,
-      UserInteraction = 117
+      UserInteraction = 117,
+      // Members of another version of the program that the best fit (148) names.
+      AdvancedNoise = 118,
+      MicMuteActive = 119,
+      MicMuteActiveAndBoosted = 120,
+      MicMuteActiveAndNoiseManagement = 121,
+      MicMuteActiveAndNoiseReduction = 122,
+      MpowerCenteredMusic = 123,
+      Noisy = 124,
+      NoisyWithTelecoils = 125,
+      PharWithTelecoils1 = 126,
+      WithFMShort = 127,
+      WithTelecoilsAndPhar = 128
    }
 }

@@ -17,6 +17,8 @@ namespace Zenrovio.Hia.Audiology
       Loop = 9,
       Stream = 10,
       StreamingEnv = 11,
-      Telecoil = 12
+      Telecoil = 12,
+      // Members of another version of the program that the best fit (148) names.
+      TopBottom = 13
    }
 }

@@ -13,6 +13,8 @@ namespace Zenrovio.Hia.Audiology
       NoPediatric = 5,
       Infant = 6,
       ThreeToFive = 7,
-      SchoolAged = 8
+      SchoolAged = 8,
+      // A fallback value that 191's fitting data area names; no file gives its number.
+      Neither = 9
    }
 }

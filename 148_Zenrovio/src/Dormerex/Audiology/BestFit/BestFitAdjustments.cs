@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Audiology.Definition;
-using Zenrovio.Dormerex.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument;
 using System.Collections;
 
-namespace Zenrovio.Dormerex.Audiology.BestFit
+namespace Zenrovio.Hia.Audiology.BestFit
 {
     /// <summary>
     /// A collecion for BestFitAdjustment

@@ -1,12 +1,12 @@
 using System;
-using Zenrovio.Dormerex.Audiology.Instrument;
-using Zenrovio.Dormerex.Audiology.TargetGeneration;
-using Zenrovio.Dormerex.Audiology.TargetMatch;
-using Zenrovio.Dormerex.Audiology;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.TargetGeneration;
+using Zenrovio.Hia.Audiology.TargetMatch;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Definition;
 using System.Linq;
 
-namespace Zenrovio.Dormerex.Audiology.BestFit
+namespace Zenrovio.Hia.Audiology.BestFit
 {
     /// <summary>
     /// The base class for best fit
@@ -143,7 +143,7 @@ namespace Zenrovio.Dormerex.Audiology.BestFit
         public abstract void ExecuteInstrumentAdjustmentBestFitRules(IAudiologyInstrument instrument, PediatricGroup pediatricGroup, BestFitFitting bestFitFitting);
         public virtual void ExecuteWirelessInstrumentAdjustmentBestFitRules(IAudiologyInstrument instrument, BestFitFitting bestFitFitting)
         { }
-        public virtual Curve[] CustomizeTargetCurves(Zenrovio.Dormerex.Audiology.TargetGeneration.Target target, bool useOptimizedTargetCurves)
+        public virtual Curve[] CustomizeTargetCurves(Zenrovio.Hia.Audiology.TargetGeneration.Target target, bool useOptimizedTargetCurves)
         { return null; }
         public virtual Curve GetZeroGain70dBInputResponse(IAudiologyInstrument audiologyInstrument, int Memory)
         { return null; }
@@ -197,7 +197,7 @@ namespace Zenrovio.Dormerex.Audiology.BestFit
                     // considered.
                     if (directionality != null && directionality.Enabled)
                     {
-                        if (instrument.Definition.AudiologyInstrumentConfig.ProductFamily.ToFirmware() == Firmware.None)
+                        if (instrument.Definition.AudiologyInstrumentConfig.ProductFamily.ToFirmware() == Firmware.Unknown)
                             ((IPositionAdjustment)directionality).Position = 2;
                         else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.OmniDirectionalDefault))
                             ((IPositionAdjustment)directionality).Position = 0;
@@ -210,9 +210,9 @@ namespace Zenrovio.Dormerex.Audiology.BestFit
                         ((IPositionAdjustment)feedbackCancellation).Position = 1;
                     // Roll-off and quiet gain reduction are only set for firmware-based
                     // instruments, so adults on other hardware keep their current values.
-                    if (instrument.Definition.AudiologyInstrumentConfig.Firmware != Firmware.None)
+                    if (instrument.Definition.AudiologyInstrumentConfig.Firmware != Firmware.Unknown)
                         SetAdjustmentToPosition(lowFrequencyRollOff, 0);
-                    if (instrument.Definition.AudiologyInstrumentConfig.Firmware != Firmware.None)
+                    if (instrument.Definition.AudiologyInstrumentConfig.Firmware != Firmware.Unknown)
                     {
                         // Newer families get position 3 on tapers with more than two entries;
                         // others get 2, and small tapers fall back to 1.
@@ -239,7 +239,7 @@ namespace Zenrovio.Dormerex.Audiology.BestFit
                     SetAdjustmentToPosition(singleMicNoiseReduction, 0);
                     SetAdjustmentToPosition(lowFrequencyRollOff, 0);
                     break;
-                case PediatricGroup.Toddler:
+                case PediatricGroup.ThreeToFive:
                     if (directionality != null && directionality.Enabled)
                         ((IPositionAdjustment)directionality).Position = 0;
                     if (feedbackCancellation != null && feedbackCancellation.Enabled)
@@ -252,7 +252,7 @@ namespace Zenrovio.Dormerex.Audiology.BestFit
                     SetAdjustmentToPosition(singleMicNoiseReduction, 1);
                     SetAdjustmentToPosition(lowFrequencyRollOff, 0);
                     break;
-                case PediatricGroup.Child:
+                case PediatricGroup.SchoolAged:
                     if (directionality != null && directionality.Enabled)
                         ((IPositionAdjustment)directionality).Position = 0;
                     if (feedbackCancellation != null && feedbackCancellation.Enabled)
@@ -315,7 +315,7 @@ namespace Zenrovio.Dormerex.Audiology.BestFit
                     instrument.UserControlManager.EnableDigitalRotaryVolumeControl(false);
                     SetAdjustmentToPosition(selfDiagEnable, 0);
                     break;
-                case PediatricGroup.Toddler:
+                case PediatricGroup.ThreeToFive:
                     SetAdjustmentToPosition(includeLastMemoryInRotation, 0);
                     // Beep tone enabling is applied only when the caller asks for it, so beep tone
                     // rules run elsewhere can keep control of it.
@@ -329,7 +329,7 @@ namespace Zenrovio.Dormerex.Audiology.BestFit
                     SetAdjustmentToPosition(dtmfVolumeControlEnabled, 0);
                     instrument.UserControlManager.EnableDigitalRotaryVolumeControl(false);
                     break;
-                case PediatricGroup.Child:
+                case PediatricGroup.SchoolAged:
                     SetAdjustmentToPosition(includeLastMemoryInRotation, 1);
                     instrument.UserControlManager.EnableDigitalRotaryVolumeControl(false);
                     if (includeBeepToneEnableLogic)

@@ -2,9 +2,9 @@ using System.IO;
 using System.Xml;
 using System.Reflection;
 
-using Zenrovio.Dormerex;
+using Zenrovio.Hia;
 
-namespace Zenrovio.Dormerex.Audiology.BestFit
+namespace Zenrovio.Hia.Audiology.BestFit
 {
     /// <summary>
     /// this class provides a mechanism to load BestFit implentaion classname and assembly

@@ -1,10 +1,10 @@
 using System;
 
-using Zenrovio.Dormerex;
-using Zenrovio.Dormerex.Audiology;
-using Zenrovio.Dormerex.Audiology.Instrument;
-using Zenrovio.Dormerex.Audiology.Definition;
-namespace Zenrovio.Dormerex.Audiology.BestFit
+using Zenrovio.Hia;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Definition;
+namespace Zenrovio.Hia.Audiology.BestFit
 {
     /// <summary>
     /// The BestFit preferences class

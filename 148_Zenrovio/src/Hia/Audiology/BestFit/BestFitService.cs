@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.BestFit
 				{
 					if (!allowLinkedMemories && IsMemoryIndexInLinkChain(memoryIndex, instrument.Memories.LinkedMemories))
 					{
-						if (instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.OneToMany)
+						if (instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.OneWay)
 						{
 							return instrument.Memories.LinkedMemories.Count == 1;
 						}
@@ -112,7 +112,7 @@ namespace Zenrovio.Hia.Audiology.BestFit
 				// FittedInitial, then locked again.
 				identityMda.AccessMode = AudiologyIdentityMdaAccessMode.ReadWrite;
 				identityMda.AidState = AidStateEnum.FittedInitial;
-				identityMda.AccessMode = AudiologyIdentityMdaAccessMode.Locked;
+				identityMda.AccessMode = AudiologyIdentityMdaAccessMode.ReadOnly;
 			}
 			// All adjustment changes below share one transaction, so the whole initialization is
 			// applied as one change.
@@ -142,10 +142,10 @@ namespace Zenrovio.Hia.Audiology.BestFit
 				PediatricGroup pediatricGroup = bestFitPref.PediatricGroup;
 				// For infant, toddler and child groups, memory 0 is set to Quiet before anything
 				// else, so FindStarNormalMemory then returns it as the *Normal memory.
-				if (pediatricGroup == PediatricGroup.Infant || pediatricGroup == PediatricGroup.Toddler || pediatricGroup == PediatricGroup.Child)
+				if (pediatricGroup == PediatricGroup.Infant || pediatricGroup == PediatricGroup.ThreeToFive || pediatricGroup == PediatricGroup.SchoolAged)
 				{
 					IMemory firstMemory = instrument.Memories[0];
-					firstMemory.MemoryEnvironment = MemoryEnvironment.Quiet;
+					firstMemory.MemoryEnvironment = MemoryEnvironment.Normal;
 				}
 				if (!hasTarget)
 				{
@@ -247,9 +247,9 @@ namespace Zenrovio.Hia.Audiology.BestFit
 						}
 						else
 						{
-							instrument.Memories[1].SetEnvironment(MemoryEnvironment.Quiet, 0);
-							instrument.Memories[2].SetEnvironment(MemoryEnvironment.Quiet, 0);
-							instrument.Memories[3].SetEnvironment(MemoryEnvironment.Quiet, 0);
+							instrument.Memories[1].SetEnvironment(MemoryEnvironment.Normal, 0);
+							instrument.Memories[2].SetEnvironment(MemoryEnvironment.Normal, 0);
+							instrument.Memories[3].SetEnvironment(MemoryEnvironment.Normal, 0);
 						}
 						// Pediatric groups change memories 1 and 2 after the Quiet or Music
 						// defaults, so these assignments win. An unknown group throws.
@@ -261,11 +261,11 @@ namespace Zenrovio.Hia.Audiology.BestFit
 							instrument.Memories[1].MemoryEnvironment = MemoryEnvironment.Music;
 							instrument.Memories[2].MemoryEnvironment = MemoryEnvironment.Music;
 							break;
-						case PediatricGroup.Toddler:
+						case PediatricGroup.ThreeToFive:
 							instrument.Memories[1].MemoryEnvironment = MemoryEnvironment.Music;
 							instrument.Memories[2].MemoryEnvironment = MemoryEnvironment.Music;
 							break;
-						case PediatricGroup.Child:
+						case PediatricGroup.SchoolAged:
 							if (!hasSpecialMemoryConfiguration)
 							{
 								ProductFamily productFamily = instrument.Definition.AudiologyInstrumentConfig.ProductFamily;
@@ -350,12 +350,12 @@ namespace Zenrovio.Hia.Audiology.BestFit
 							instrument.Memories[2].MemoryEnvironment = MemoryEnvironment.Music;
 							SetMemory4EnvironmentForPediatrics(instrument);
 							break;
-						case PediatricGroup.Toddler:
+						case PediatricGroup.ThreeToFive:
 							instrument.Memories[1].MemoryEnvironment = MemoryEnvironment.Music;
 							instrument.Memories[2].MemoryEnvironment = MemoryEnvironment.Music;
 							SetMemory4EnvironmentForPediatrics(instrument);
 							break;
-						case PediatricGroup.Child:
+						case PediatricGroup.SchoolAged:
 							if (instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsHydraProductFamily() || instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsJaguarProductFamily() || instrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Version3_0))
 							{
 								instrument.Memories[1].MemoryEnvironment = MemoryEnvironment.Music;
@@ -379,7 +379,7 @@ namespace Zenrovio.Hia.Audiology.BestFit
 								break;
 							}
 							instrument.Memories[1].MemoryEnvironment = MemoryEnvironment.Noisy;
-							instrument.Memories[2].MemoryEnvironment = instrument.Has(AudiologyFeature.AdvancedNoiseEnvironment) ? MemoryEnvironment.AdvancedNoise : MemoryEnvironment.Restaurant;
+							instrument.Memories[2].MemoryEnvironment = instrument.Has(AudiologyFeature.AdvancedNoiseEnvironment) ? MemoryEnvironment.AdvancedNoise : MemoryEnvironment.RestaurantParty;
 							SetMemory4EnvironmentForPediatrics(instrument);
 							break;
 						default:
@@ -464,10 +464,10 @@ namespace Zenrovio.Hia.Audiology.BestFit
 		{
 			if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DtcAdditionalAdjustments))
 			{
-				IGestureAdjustment holdGesture = instrument.UserControlManager.GestureAdjustments.FirstOrDefault((IGestureAdjustment g) => g.GestureType == UserControlGesture.Hold);
+				IGestureAdjustment holdGesture = instrument.UserControlManager.GestureAdjustments.FirstOrDefault((IGestureAdjustment g) => g.GestureType == UserControlGesture.PushButtonLongPress);
 				// The function is set to None first and then to phone streaming, so the change
 				// registers even when the gesture already had that function.
-				holdGesture.PositionAsUserControlFunction = UserControlFunction.None;
+				holdGesture.PositionAsUserControlFunction = UserControlFunction.Disabled;
 				holdGesture.PositionAsUserControlFunction = UserControlFunction.E2EPhoneStreamingState;
 				((IPositionAdjustment)holdGesture.E2EAdjustment).Position = 1;
 				IAdjustment autoSleepEnabled = instrument.Adjustments["AutoSleepEnabled"];
@@ -503,7 +503,7 @@ namespace Zenrovio.Hia.Audiology.BestFit
 		{
 			if (instrument.Has(AudiologyFeature.MpowerCenteredMusic))
 			{
-				instrument.NonVisibleMemories[0].MemoryEnvironment = MemoryEnvironment.Quiet;
+				instrument.NonVisibleMemories[0].MemoryEnvironment = MemoryEnvironment.Normal;
 			}
 		}
 
@@ -536,7 +536,7 @@ namespace Zenrovio.Hia.Audiology.BestFit
 			{
 				return MemoryEnvironment.PharWithTelecoils1;
 			}
-			return MemoryEnvironment.Telecoils;
+			return MemoryEnvironment.Telecoil;
 		}
 
 		private static void SetDigitalVCRangeIfApplicable(IAudiologyInstrument instrument, BestFitPreferences bestFitPref)
@@ -903,14 +903,14 @@ namespace Zenrovio.Hia.Audiology.BestFit
 		private static Target GetValidStarNormalCompetitiveFitElrotoTarget(IAudiologyInstrument instrument, Target target)
 		{
 			IBestFit bestFit = BestFitServiceFactory.Create(instrument.Definition.AudiologyInstrumentConfig.ProductFamilyID);
-			Target formulaSpecificTarget = bestFit.GetFormulaSpecificTarget(instrument, FittingFormula.None);
+			Target formulaSpecificTarget = bestFit.GetFormulaSpecificTarget(instrument, FittingFormula.Undefined);
 			return formulaSpecificTarget ?? target;
 		}
 
 		private static Target GetValidStarNormalCompetitiveFitOticonTarget(IAudiologyInstrument instrument, Target target)
 		{
 			IBestFit bestFit = BestFitServiceFactory.Create(instrument.Definition.AudiologyInstrumentConfig.ProductFamilyID);
-			Target formulaSpecificTarget = bestFit.GetFormulaSpecificTarget(instrument, FittingFormula.None);
+			Target formulaSpecificTarget = bestFit.GetFormulaSpecificTarget(instrument, FittingFormula.Undefined);
 			return formulaSpecificTarget ?? target;
 		}
 
@@ -926,15 +926,16 @@ namespace Zenrovio.Hia.Audiology.BestFit
 			BestFitPreferences bestFitPref = new BestFitPreferences
 			{
 				AverageTargetWeight = 1.0,
-				BestFitType = BestFitType.Classic,
+				BestFitType = BestFitType.Normal,
 				DesiredReserveGain = 0,
 				LoudTargetWeight = 0.0,
 				SoftTargetWeight = 0.0,
 				UseOptimizedTargetCurves = false,
 				IncludeMaxOutput = true
 			};
-			// The cast requires a V1 fitting MDA; another type throws InvalidCastException.
-			bestFitPref.DesiredReserveGain = ReserveGainGridManager.Instance.GetReserveGain(ai.Definition.AudiologyInstrumentConfig.ShellCode, ai.Definition.SupportsCircuitFeature(CircuitFeatures.HighPower), ((IFittingMdaV1)ai.FittingMDA).FittingFormula);
+			// The cast requires a V1 fitting MDA; another type throws InvalidCastException. The grid is
+			// kept per display style, volume control and formula.
+			bestFitPref.DesiredReserveGain = ReserveGainGridManager.Instance.GetReserveGainByDisplayStyle(ai.Definition.AudiologyInstrumentConfig.Style, ai.Definition.SupportsCircuitFeature(CircuitFeatures.VolumeControl), ((IFittingMdaV1)ai.FittingMDA).FittingFormula);
 			BestFitAndInitializeEnvironmentsAfterCreation(ai, bestFitPref);
 		}
 
@@ -952,7 +953,7 @@ namespace Zenrovio.Hia.Audiology.BestFit
 		{
 			// Quiet memories take precedence over top-bottom ones; within each kind the earliest
 			// listed memory wins.
-			List<int> memoryIndices = instrument.Memories.Where((IMemory m) => m.MemoryEnvironment == MemoryEnvironment.Quiet).Select((IMemory m) => m.MemoryIndex).ToList();
+			List<int> memoryIndices = instrument.Memories.Where((IMemory m) => m.MemoryEnvironment == MemoryEnvironment.Normal).Select((IMemory m) => m.MemoryIndex).ToList();
 			if (memoryIndices.Any())
 			{
 				return memoryIndices.First();

@@ -1,13 +1,8 @@
-namespace Zenrovio.Dormerex.Audiology.Instrument {
-    using Zenrovio.Dormerex.Audiology.Data.Collections;
-    using Zenrovio.Dormerex.Audiology.Definition;
-    using Zenrovio.Dormerex.Audiology.TargetGeneration;
-    using Zenrovio.Dormerex.Audiology.TargetGeneration.DynamicFittingControl;
-    using Zenrovio.Dormerex.Audiology.TargetGeneration.Prescription;
-    using Zenrovio.Dormerex.Engineering.Data;
-    using Zenrovio.Dormerex.Engineering.FirmwareEnums;
-    using Zenrovio.Dormerex.Engineering.ConfigurationDataIdEnums;
-    using Zenrovio.Dormerex.Engineering.Instrument;
+namespace Zenrovio.Hia.Audiology.Instrument {
+    using Zenrovio.Hia.Audiology.Definition;
+    using Zenrovio.Hia.Audiology.TargetGeneration;
+    using Zenrovio.Hia.Engineering.Data;
+    using Zenrovio.Hia.Engineering.Instrument;
     using System;
 
     public partial class AudiologyInstrumentBuilder {
@@ -18,7 +13,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument {
         /// <param name="config2">Other configuration.</param>
         /// <param name="failureReason">The failure reasons.</param>
         /// <returns>True when the two configurations are compatible; otherwise false.</returns>
-        public static bool BinauralFittingCompatibility(AudiologyInstrumentConfig config1, AudiologyInstrumentConfig config2, out CompatibilityFailureReason failureReason, CrosBiCrosDeviceType crosDeviceType1 = CrosBiCrosDeviceType.None, CrosBiCrosDeviceType crosDeviceType2 = CrosBiCrosDeviceType.None, bool isSimulate = false, bool deviceOneIsDemoUnit = false, bool deviceTwoIsDemoUnit = false) {
+        public static bool BinauralFittingCompatibility(AudiologyInstrumentConfig config1, AudiologyInstrumentConfig config2, out CompatibilityFailureReason failureReason, CrosBiCrosDeviceType crosDeviceType1 = CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType crosDeviceType2 = CrosBiCrosDeviceType.HearingAidOnly, bool isSimulate = false, bool deviceOneIsDemoUnit = false, bool deviceTwoIsDemoUnit = false) {
             // The checks run in a fixed order, and the first mismatch returns at once.
             // failureReason is assigned on every path, as the out parameter requires. Here CIC
             // must be on both sides or on neither; two different non-CIC groups still pass this
@@ -876,7 +871,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument {
                 // Rome-specific cause rather than FamilyGroup.
                 failureReason = CheckCompatibilityForRomeProducts(config1, config2, crosDeviceType1, crosDeviceType2, isSimulate);
 
-                if (failureReason != CompatibilityFailureReason.Compatible) {
+                if (failureReason != CompatibilityFailureReason.None) {
                     return false;
                 }
             }
@@ -914,7 +909,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument {
             // The method returns true only when the final CROS check reports Compatible. On every
             // earlier early return, failureReason is already set to something other than
             // Compatible.
-            return failureReason == CompatibilityFailureReason.Compatible;
+            return failureReason == CompatibilityFailureReason.None;
         }
     }
 }

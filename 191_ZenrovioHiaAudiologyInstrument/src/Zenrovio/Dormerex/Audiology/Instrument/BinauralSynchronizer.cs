@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OptipointInstrument = Zenrovio.Dormerex.Engineering.Instrument.Instrument;
 using log4net;
 
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// This class handles the resolving of pre-defined binaural conflicts between the master and slave

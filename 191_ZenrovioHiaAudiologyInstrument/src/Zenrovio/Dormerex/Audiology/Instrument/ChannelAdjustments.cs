@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// Missing keys return null through the indexer instead of throwing, and enumeration yields the

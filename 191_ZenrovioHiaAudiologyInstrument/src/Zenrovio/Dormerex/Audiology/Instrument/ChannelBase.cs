@@ -1,10 +1,9 @@
 using System;
 
-using OptipointInstrument = Zenrovio.Dormerex.Engineering.Instrument.Instrument;
 
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// All fitting channel base type.
@@ -239,7 +238,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// </summary>
         public virtual  FrequencyRangeGroupType FrequencyRangeGroupType
         {
-            get { return Zenrovio.Dormerex.Audiology.Instrument.FrequencyRangeGroupType.None;  }
+            get { return Zenrovio.Hia.Audiology.Instrument.FrequencyRangeGroupType.None;  }
         }
 
         #region IDisposable Members

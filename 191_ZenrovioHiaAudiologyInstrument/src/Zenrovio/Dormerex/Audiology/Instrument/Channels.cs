@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// Represents a collection of channels in a <see cref="IMemory"/> object.

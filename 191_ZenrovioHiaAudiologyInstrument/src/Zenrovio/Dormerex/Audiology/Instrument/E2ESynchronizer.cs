@@ -1,17 +1,16 @@
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     using System;
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
     using InspireStringEnums;
-    using Zenrovio.Frameworks.Interface;
-    using Zenrovio.Dormerex.Audiology.Data;
-    using Zenrovio.Dormerex.Audiology.Definition;
-    using Zenrovio.Dormerex.Audiology.Instrument;
-    using Zenrovio.Dormerex.Audiology.Instrument.E2EAdjustments;
-    using Zenrovio.Dormerex.Audiology.Instrument.InstrumentServices;
-    using Zenrovio.Dormerex.Audiology.Instrument.Services;
+    using Zenrovio.Hia.Audiology.Data;
+    using Zenrovio.Hia.Audiology.Definition;
+    using Zenrovio.Hia.Audiology.Instrument;
+    using Zenrovio.Hia.Audiology.Instrument.E2EAdjustments;
+    using Zenrovio.Hia.Audiology.Instrument.InstrumentServices;
+    using Zenrovio.Hia.Audiology.Instrument.Services;
 
     /// <summary>
     /// Class to control e2e synchronization
@@ -399,7 +398,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <param name="slave"></param>
         public static void CopyVCIndicatorsEnableAndFrequencyToDevice(IAudiologyInstrument master, IAudiologyInstrument slave)
         {
-            List<IndicatorID> relatedIndicators = IndicatorGroupType.Volume.GetRelatedIndicators();
+            List<IndicatorID> relatedIndicators = IndicatorGroupType.Volume.GetRelatedIndicators().ToList();
 
             foreach (IndicatorID indicatorID in relatedIndicators)
             {
@@ -636,7 +635,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <param name="telephoneSupport">Flag used to determine if telephone s are supported (are possible for this instrument</param>
         public static void ResolveMemoryEnvironments(IMemory masterMemory, IMemory slaveMemory, bool synch, bool telephoneSupport)
         {
-            Zenrovio.Dormerex.Audiology.Instrument.InstrumentServices.IE2EMemoryEnvironmentSyncService e2eMemoryEnvironmentSyncService = masterMemory.ParentInstrument.GetInstrumentService<Zenrovio.Dormerex.Audiology.Instrument.InstrumentServices.IE2EMemoryEnvironmentSyncService>();
+            Zenrovio.Hia.Audiology.Instrument.InstrumentServices.IE2EMemoryEnvironmentSyncService e2eMemoryEnvironmentSyncService = masterMemory.ParentInstrument.GetInstrumentService<Zenrovio.Hia.Audiology.Instrument.InstrumentServices.IE2EMemoryEnvironmentSyncService>();
             // The sync service is optional, and when it is absent no environment is copied. The
             // rotation and binaural steps below still run.
             if (e2eMemoryEnvironmentSyncService != null)
@@ -676,7 +675,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         {
             // Both is the default answer. A single side is returned only when the other aid's
             // on-device control was moved off its gesture.
-            Side newTinnitusSidePosition = Side.Both;
+            Side newTinnitusSidePosition = Side.Binaural;
             //// If supports DRUC, no changes are required --> it is expected to support DRUC on both instruments:
             if (aidOne.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalRotaryUserControl)
                 && aidTwo.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalRotaryUserControl))
@@ -976,7 +975,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
 
         private static bool IsEitherInstrumentACrosDevice(IAudiologyInstrument ai1, IAudiologyInstrument ai2)
         {
-            return ai1.CrosBiCrosDeviceType != CrosBiCrosDeviceType.BiCrosNone || ai2.CrosBiCrosDeviceType != CrosBiCrosDeviceType.BiCrosNone;
+            return ai1.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly || ai2.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly;
         }
 
         /// <summary>

@@ -4,12 +4,11 @@ using System.Globalization;
 using System.Linq;
 using System.IO;
 using System.Text;
-using Zenrovio.Dormerex.Audiology.Definition;
-using Zenrovio.Dormerex.Engineering.FirmwareEnums;
-using Zenrovio.Dormerex.Engineering.Instrument;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Framework;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     public class FrequencyTranslation : IFrequencyTranslation
     {
@@ -360,7 +359,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
             if (AudiogramProcessor.AreAudiogramsSimilar(thisSideGenFittingACAudiogram, otherSideACAudiogramCurve, thisSideFittingFormula, otherSideFittingFormula))
             {
                 var audiogram1 = AudiogramProcessor.CombinedAudiogram(thisSideGenFittingACAudiogram, otherSideACAudiogramCurve, thisSideFittingFormula);
-                otherSideACAudiogramCurve = audiogram1.GetATLCurve(Side.Both);
+                otherSideACAudiogramCurve = audiogram1.GetATLCurve(Side.Binaural);
                 audiogram = Audiogram.TranslateATLCurve(otherSideACAudiogramCurve);
             }
 

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Audiology.Definition;   
-namespace Zenrovio.Dormerex.Audiology.Instrument
+using Zenrovio.Hia.Audiology.Definition;   
+namespace Zenrovio.Hia.Audiology.Instrument
 {
 	/// <summary>
 	/// Contains state/info to assist with the ranking of matrices.

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Framework.Logging;
 using InspireStringEnums;
 using System.Globalization;
-using static Zenrovio.Dormerex.Audiology.Instrument.IMemoryExtensions;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// Shared logic for calculation of Max Stable Gain or Target Knee Curves.
@@ -540,12 +539,12 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <summary>
         /// Method to return the filtered Omni MSG On curve associated with the currently loaded memory
         /// </summary>
-        public Curve GetOmniOnCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.OmniOn, true, coupler, IsMidFrequencyManagementEnabled);
+        public Curve GetOmniOnCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveOmniOn, true, coupler, IsMidFrequencyManagementEnabled);
 
         /// <summary>
         /// Method to return the filtered Omni MSG Off curve associated with the currently loaded memory
         /// </summary>
-        public Curve GetOmniOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.OmniOff, true, coupler, null);
+        public Curve GetOmniOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveOmniOff, true, coupler, null);
 
         /// <summary>
         /// Generic method to return the filtered MSG curve not limited to the FOG associated with the currently loaded memory
@@ -563,12 +562,12 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <summary>
         /// Method to return the filtered Omni MSG On curve not limited to the FOG associated with the currently loaded memory
         /// </summary>
-        public Curve GetOmniOnFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.OmniOn, false, coupler, IsMidFrequencyManagementEnabled);
+        public Curve GetOmniOnFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveOmniOn, false, coupler, IsMidFrequencyManagementEnabled);
 
         /// <summary>
         /// Method to return the filtered Omni MSG Off curve not limited to the FOG associated with the currently loaded memory
         /// </summary>
-        public Curve GetOmniOffFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.OmniOff, false, coupler, null);
+        public Curve GetOmniOffFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveOmniOff, false, coupler, null);
 
 
         /// <summary>
@@ -587,12 +586,12 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <summary>
         /// Method to return the filtered Directional MSG On curve associated with the currently loaded memory
         /// </summary>
-        public Curve GetDirectionalOnCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.DirectionalOn, true, coupler, IsMidFrequencyManagementEnabled);
+        public Curve GetDirectionalOnCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveDirectionalOn, true, coupler, IsMidFrequencyManagementEnabled);
 
         /// <summary>
         /// Method to return the filtered Directional MSG Off curve associated with the currently loaded memory
         /// </summary>
-        public Curve GetDirectionalOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.DirectionalOff, true, coupler, null);
+        public Curve GetDirectionalOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveDirectionalOff, true, coupler, null);
 
         /// <summary>
         /// Generic method to return the filtered MSG curve not limited to the FOG associated with the currently loaded memory
@@ -610,12 +609,12 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <summary>
         /// Method to return the filtered Directional MSG On curve not limited to the FOG associated with the currently loaded memory
         /// </summary>
-        public Curve GetDirectionalOnFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.DirectionalOn, false, coupler, IsMidFrequencyManagementEnabled);
+        public Curve GetDirectionalOnFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveDirectionalOn, false, coupler, IsMidFrequencyManagementEnabled);
 
         /// <summary>
         /// Method to return the filtered Directional MSG Off curve not limited to the FOG associated with the currently loaded memory
         /// </summary>
-        public Curve GetDirectionalOffFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.DirectionalOff, false, coupler, null);
+        public Curve GetDirectionalOffFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveDirectionalOff, false, coupler, null);
 
 
         /// <summary>
@@ -634,12 +633,12 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <summary>
         /// Method to return the filtered Directional MSG On curve associated with the currently loaded memory
         /// </summary>
-        public Curve GetHFDirectionalOnCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.HFDirectionalOn, true, coupler, IsMidFrequencyManagementEnabled);
+        public Curve GetHFDirectionalOnCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveHFDirectionalOn, true, coupler, IsMidFrequencyManagementEnabled);
 
         /// <summary>
         /// Method to return the filtered Directional MSG Off curve associated with the currently loaded memory
         /// </summary>
-        public Curve GetHFDirectionalOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.HFDirectionalOff, true, coupler, null);
+        public Curve GetHFDirectionalOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveHFDirectionalOff, true, coupler, null);
 
         /// <summary>
         /// Generic method to return the filtered MSG curve not limited to the FOG associated with the currently loaded memory
@@ -657,12 +656,12 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         /// <summary>
         /// Method to return the filtered Directional MSG On curve not limited to the FOG associated with the currently loaded memory
         /// </summary>
-        public Curve GetHFDirectionalOnFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.HFDirectionalOn, false, coupler, IsMidFrequencyManagementEnabled);
+        public Curve GetHFDirectionalOnFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveHFDirectionalOn, false, coupler, IsMidFrequencyManagementEnabled);
 
         /// <summary>
         /// Method to return the filtered Directional MSG Off curve not limited to the FOG associated with the currently loaded memory
         /// </summary>
-        public Curve GetHFDirectionalOffFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.HFDirectionalOff, false, coupler, null);
+        public Curve GetHFDirectionalOffFOGLimitOffCurve(Coupler coupler) => GetMSGCurve(MSGCurveIdentifer.MSGCurveHFDirectionalOff, false, coupler, null);
 
         /// <summary>
         /// Returns the feedback filtered MSG curve with the most feedback potential
@@ -1002,34 +1001,34 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         {
             // Only On identifiers are accepted, because the merge below takes both the On curve
             // and its matching Off curve.
-            if (msgCurveID == MSGCurveIdentifer.OmniOff || 
-                msgCurveID == MSGCurveIdentifer.DirectionalOff || 
-                msgCurveID == MSGCurveIdentifer.HFDirectionalOff)
+            if (msgCurveID == MSGCurveIdentifer.MSGCurveOmniOff || 
+                msgCurveID == MSGCurveIdentifer.MSGCurveDirectionalOff || 
+                msgCurveID == MSGCurveIdentifer.MSGCurveHFDirectionalOff)
             {
                 // This method is only for On curves
                 throw new InvalidOperationException($"MSG identifier {msgCurveID} not valid for this method");
             }
 
-            bool isOmni = msgCurveID == MSGCurveIdentifer.OmniOn;
-            bool isDirectional = msgCurveID == MSGCurveIdentifer.DirectionalOn;
-            bool isHFDirectional = msgCurveID == MSGCurveIdentifer.HFDirectionalOn;
+            bool isOmni = msgCurveID == MSGCurveIdentifer.MSGCurveOmniOn;
+            bool isDirectional = msgCurveID == MSGCurveIdentifer.MSGCurveDirectionalOn;
+            bool isHFDirectional = msgCurveID == MSGCurveIdentifer.MSGCurveHFDirectionalOn;
 
             MSGCurveIdentifer onCurveID;
             MSGCurveIdentifer offCurveID;
             if (isOmni)
             {
-                onCurveID = MSGCurveIdentifer.OmniOn;
-                offCurveID = MSGCurveIdentifer.OmniOff;
+                onCurveID = MSGCurveIdentifer.MSGCurveOmniOn;
+                offCurveID = MSGCurveIdentifer.MSGCurveOmniOff;
             }
             else if (isDirectional)
             {
-                onCurveID = MSGCurveIdentifer.DirectionalOn;
-                offCurveID = MSGCurveIdentifer.DirectionalOff;
+                onCurveID = MSGCurveIdentifer.MSGCurveDirectionalOn;
+                offCurveID = MSGCurveIdentifer.MSGCurveDirectionalOff;
             }
             else if (isHFDirectional)
             {
-                onCurveID = MSGCurveIdentifer.HFDirectionalOn;
-                offCurveID = MSGCurveIdentifer.HFDirectionalOff;
+                onCurveID = MSGCurveIdentifer.MSGCurveHFDirectionalOn;
+                offCurveID = MSGCurveIdentifer.MSGCurveHFDirectionalOff;
             }
             else
             {
@@ -1083,7 +1082,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
                 return null;
             }
 
-            bool isOnCurve = msgCurveID == MSGCurveIdentifer.OmniOn || msgCurveID == MSGCurveIdentifer.DirectionalOn || msgCurveID == MSGCurveIdentifer.HFDirectionalOn;
+            bool isOnCurve = msgCurveID == MSGCurveIdentifer.MSGCurveOmniOn || msgCurveID == MSGCurveIdentifer.MSGCurveDirectionalOn || msgCurveID == MSGCurveIdentifer.MSGCurveHFDirectionalOn;
             // On curves with a known management state on supporting instruments go to the merged
             // curve. Only a FOG-limited result is cached, under the state-specific key.
             if (_boundInstrument.Has(AudiologyFeature.AudiologyFeedbackCancellationMidFrequencyManagement) &&
@@ -1180,17 +1179,17 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
         private Curve GetUpperLimitCurve(MSGCurveIdentifer curveToLimitID)
         {
             // DO NOT use the model providers GetMSG curves for this -> overwrites the MSG curves data requiring a reset instead of just this method
-            if (curveToLimitID == MSGCurveIdentifer.DirectionalOn)
+            if (curveToLimitID == MSGCurveIdentifer.MSGCurveDirectionalOn)
             {
-                return _boundInstrument.Model.MSGCurves[(int)MSGCurveIdentifer.DirectionalOff];
+                return _boundInstrument.Model.MSGCurves[(int)MSGCurveIdentifer.MSGCurveDirectionalOff];
             }
-            if (curveToLimitID == MSGCurveIdentifer.OmniOn)
+            if (curveToLimitID == MSGCurveIdentifer.MSGCurveOmniOn)
             {
-                return _boundInstrument.Model.MSGCurves[(int)MSGCurveIdentifer.OmniOff];
+                return _boundInstrument.Model.MSGCurves[(int)MSGCurveIdentifer.MSGCurveOmniOff];
             }
-            if (curveToLimitID == MSGCurveIdentifer.HFDirectionalOn)
+            if (curveToLimitID == MSGCurveIdentifer.MSGCurveHFDirectionalOn)
             {
-                return _boundInstrument.Model.MSGCurves[(int)MSGCurveIdentifer.HFDirectionalOff];
+                return _boundInstrument.Model.MSGCurves[(int)MSGCurveIdentifer.MSGCurveHFDirectionalOff];
             }
 
             // No need to calculate the alt HF gain limit if there's no HF UL
@@ -1244,17 +1243,17 @@ namespace Zenrovio.Dormerex.Audiology.Instrument
             List<MSGCurveIdentifer> applicableCurveIdentifiers = new List<MSGCurveIdentifer>();
             if (IsOmniActive(CurrentDirectionalityMode) && !IsHFDirectionalActive)
             {
-                applicableCurveIdentifiers.Add(MSGCurveIdentifer.OmniOn);
+                applicableCurveIdentifiers.Add(MSGCurveIdentifer.MSGCurveOmniOn);
             }
 
             if (IsDirectionalActive(CurrentDirectionalityMode))
             {
-                applicableCurveIdentifiers.Add(MSGCurveIdentifer.DirectionalOn);
+                applicableCurveIdentifiers.Add(MSGCurveIdentifer.MSGCurveDirectionalOn);
             }
 
             if (IsHFDirectionalActive)
             {
-                applicableCurveIdentifiers.Add(MSGCurveIdentifer.HFDirectionalOn);
+                applicableCurveIdentifiers.Add(MSGCurveIdentifer.MSGCurveHFDirectionalOn);
             }
 
             return applicableCurveIdentifiers;

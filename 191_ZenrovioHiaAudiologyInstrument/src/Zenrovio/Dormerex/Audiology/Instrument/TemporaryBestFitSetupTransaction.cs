@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// Encapsulates the act of putting adjustment positions from the Star::Normal memory for a set of

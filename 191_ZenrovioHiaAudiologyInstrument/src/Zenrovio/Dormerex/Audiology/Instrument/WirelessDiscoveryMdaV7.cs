@@ -3,10 +3,10 @@ using System.Globalization;
 using System.Text;
 using log4net;
 using Zenrovio.Framework.IO;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 using System.Reflection;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// Version 7 layout of the wireless discovery record. It is a 102-byte body followed by eight

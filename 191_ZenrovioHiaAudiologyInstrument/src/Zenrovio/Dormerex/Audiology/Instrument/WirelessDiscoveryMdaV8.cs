@@ -2,10 +2,10 @@ using System;
 using System.Globalization;
 using log4net;
 using Zenrovio.Framework.IO;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 using System.Reflection;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// Version 8 layout of the wireless discovery record. It adds NFMI instrument addresses and the

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology.Instrument
+namespace Zenrovio.Hia.Audiology.Instrument
 {
     using System;
     using System.Globalization;

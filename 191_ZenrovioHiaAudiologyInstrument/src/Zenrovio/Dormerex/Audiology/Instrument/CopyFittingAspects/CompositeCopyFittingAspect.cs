@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Zenrovio.Dormerex.Audiology.Instrument.Instruments;
-using Zenrovio.Dormerex.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.CopyFittingAspects
+namespace Zenrovio.Hia.Audiology.Instrument.CopyFittingAspects
 {
     /// <summary>
     /// Runs several aspects as one. Snapshot and restore follow constructor order, so an aspect

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Audiology.Instrument.Instruments;
-using Zenrovio.Dormerex.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.CopyFittingAspects
+namespace Zenrovio.Hia.Audiology.Instrument.CopyFittingAspects
 {
     /// <summary>
     /// Runs the wrapped aspect only if the condition holds for the source instrument at snapshot

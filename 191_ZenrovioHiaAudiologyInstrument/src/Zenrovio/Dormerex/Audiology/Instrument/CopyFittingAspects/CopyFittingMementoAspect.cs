@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Audiology.Instrument.Instruments;
-using Zenrovio.Dormerex.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.CopyFittingAspects
+namespace Zenrovio.Hia.Audiology.Instrument.CopyFittingAspects
 {
     /// <summary>
     /// Fitting state kept across copying a fitting. TakePreCopySnapshot captures it from the source

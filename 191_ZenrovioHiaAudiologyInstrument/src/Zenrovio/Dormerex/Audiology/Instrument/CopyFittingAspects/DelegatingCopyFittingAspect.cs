@@ -1,7 +1,6 @@
 using System;
-using Zenrovio.Dormerex.Audiology.Instrument.Instruments;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.CopyFittingAspects
+namespace Zenrovio.Hia.Audiology.Instrument.CopyFittingAspects
 {
     /// <summary>
     /// An aspect built from two delegates, neither null-checked, so a null one throws
@@ -18,7 +17,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument.CopyFittingAspects
             this.restore = restore;
         }
 
-        public override void TakePreCopySnapshot(Instruments.IAudiologyInstrument sourceInstrument)
+        public override void TakePreCopySnapshot(IAudiologyInstrument sourceInstrument)
         {
             snapshot(sourceInstrument);
         }

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology.Instrument.E2EAdjustments
+namespace Zenrovio.Hia.Audiology.Instrument.E2EAdjustments
 {
     /// <summary>
     /// Aad Synching can be enabled or disabled during E2E configuration

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology.Instrument.E2EAdjustments
+namespace Zenrovio.Hia.Audiology.Instrument.E2EAdjustments
 {
     /// <summary>
     /// Links an adjustment to its counterpart on the other side. By default the slave takes the

@@ -1,7 +1,6 @@
 using System;
-using Zenrovio.Dormerex.Audiology.Instrument.Adjustment;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.E2EAdjustments
+namespace Zenrovio.Hia.Audiology.Instrument.E2EAdjustments
 {
     /// <summary>
     /// More of an adapter really.

@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using Zenrovio.Dormerex.Audiology.Data;
-using Zenrovio.Dormerex.Engineering.Data;
+using Zenrovio.Hia.Audiology.Data;
+using Zenrovio.Hia.Engineering.Data;
 using InspireStringEnums;
-using Zenrovio.Dormerex.Audiology.Instrument;
-using Zenrovio.Dormerex.Audiology.Instrument.Instruments;
+using Zenrovio.Hia.Audiology.Instrument;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.Indicators
+namespace Zenrovio.Hia.Audiology.Instrument.Indicators
 {
     #region Indicator Class
 

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Audiology.Data;
+using Zenrovio.Hia.Audiology.Data;
 using InspireStringEnums;
-using Zenrovio.Dormerex.Audiology.Instrument.Instruments;
 
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.Indicators
+namespace Zenrovio.Hia.Audiology.Instrument.Indicators
 {
     /// <summary>
     /// Takes its tones from the instrument's frequency adjustment taper. Voice sounds are offered

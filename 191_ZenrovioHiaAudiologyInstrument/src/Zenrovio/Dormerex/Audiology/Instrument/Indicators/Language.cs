@@ -1,8 +1,8 @@
 using System.Data;
-using Zenrovio.Dormerex.Engineering.Data;
+using Zenrovio.Hia.Engineering.Data;
 
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.Indicators
+namespace Zenrovio.Hia.Audiology.Instrument.Indicators
 {
     /// <summary>
     /// A voice language from GetVoiceSetList for a product family. Text is translated through

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Data;
-using Zenrovio.Dormerex.Engineering.Data;
+using Zenrovio.Hia.Engineering.Data;
 
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.Indicators
+namespace Zenrovio.Hia.Audiology.Instrument.Indicators
 {
     /// <summary>
     /// Distinct languages for a product family, in the order their rows first appear.

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology.Instrument.Indicators
+namespace Zenrovio.Hia.Audiology.Instrument.Indicators
 {
     /// <summary>
     /// One stored phrase of a combined MemoryChange sound. Its Size adds into the owning Sound's

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.Indicators
+namespace Zenrovio.Hia.Audiology.Instrument.Indicators
 {
     /// <summary>
     /// A selectable alert sound. Lookups go through SoundKey (SoundType, Id), and equality is by

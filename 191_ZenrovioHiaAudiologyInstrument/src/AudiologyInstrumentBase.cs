@@ -1,0 +1,578 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Zenrovio.Framework.IO;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument.InstrumentServices;
+using Zenrovio.Hia.Audiology.Instrument.Services;
+using Zenrovio.Hia.Engineering.Firmware;
+
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// Base of every audiology instrument. It holds the definition, the identity and fitting data
+    /// areas, the memories and the external services of the instrument, and runs the nested
+    /// transactions (adjustment change, memory environment change, stream-boost memory updates,
+    /// excluded parameters) and the undo notifications that memories, indicators and adjustments
+    /// open around their changes. What only a product family knows is left to the derived
+    /// instrument.
+    /// </summary>
+    public abstract partial class AudiologyInstrumentBase : IAudiologyInstrument
+    {
+        #region Fields
+
+        private readonly AudiologyInstrumentDefinition m_definition;
+        private readonly ServiceBroker m_externalServices;
+        private readonly InstrumentSuppressor m_synchronizeIndicatorsForMemoryChangedSuppressor = new InstrumentSuppressor();
+        private IAudiologyIdentityMda m_identityMDA;
+        private IFittingMda m_fittingMDA;
+        private int m_adjustmentChangeTransactionDepth;
+        private int m_memoryEnvironmentChangeDepth;
+        private int m_suppressUpdatesToStreamBoostMemoryDepth;
+        private int m_ignoreUpdatesToStreamBoostMemoryDepth;
+
+        /// <summary>
+        /// The memories of the instrument; the derived instrument builds them.
+        /// </summary>
+        protected Memories m_memories;
+
+        /// <summary>
+        /// The instrument whose parameters are copied while an exclude-parameters transaction is
+        /// open, and the parameters that deserialization then leaves as they are.
+        /// </summary>
+        protected IAudiologyInstrument m_excludeParametersSourceInstrument;
+        protected IList<ParamIdentifier> m_paramsExcludedFromDeserialization;
+
+        #endregion
+
+        #region Construction
+
+        protected AudiologyInstrumentBase(AudiologyInstrumentDefinition definition)
+        {
+            m_definition = definition;
+            m_externalServices = new ServiceBroker(this);
+        }
+
+        #endregion
+
+        #region Definition, data areas, memories, services
+
+        public AudiologyInstrumentDefinition Definition
+        {
+            get { return m_definition; }
+        }
+
+        public ServiceBroker ExternalServices
+        {
+            get { return m_externalServices; }
+        }
+
+        public virtual Memories Memories
+        {
+            get { return m_memories; }
+        }
+
+        public IAudiologyIdentityMda IdentityMDA
+        {
+            get { return m_identityMDA; }
+        }
+
+        public IFittingMda FittingMDA
+        {
+            get { return m_fittingMDA; }
+        }
+
+        protected internal void SetIdentityMDA(IAudiologyIdentityMda identityMDA)
+        {
+            m_identityMDA = identityMDA;
+        }
+
+        protected void SetFittingMDA(IFittingMda fittingMDA)
+        {
+            m_fittingMDA = fittingMDA;
+        }
+
+        /// <summary>
+        /// The part name of the receiver (e.g. "DP-19"); empty when the instrument has no part list.
+        /// </summary>
+        public virtual string GetReceiverPartName()
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// An instrument holds every memory block it serializes; an instrument read from a device
+        /// narrows this to the blocks that were read.
+        /// </summary>
+        public virtual bool IsMemoryBlockValidToSerialize(SerializationMemoryBlock memoryBlock)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// True when the voice language adjustment exists and is off its first (no voice) position.
+        /// </summary>
+        public bool IsVoiceLanguageSelected
+        {
+            get
+            {
+                IAdjustment voiceLanguage = Adjustments == null ? null : Adjustments[AdjustmentNames.VoiceLanguage];
+                return voiceLanguage != null && voiceLanguage.Position != 0;
+            }
+        }
+
+        #endregion
+
+        #region Undo notifications
+
+        public event UndoTransationEventHandler UndoTransationBegin;
+        public event UndoTransationEventHandler UndoTransactionEnd;
+        public event EventHandler UndoTransactionRollBack;
+        public event EventHandler UndoTransactionAbort;
+
+        public Guid UniqueObjectInstanceID { get; } = Guid.NewGuid();
+
+        protected internal virtual void FireUndoTransactionBegin(string undoRedoText)
+        {
+            UndoTransationBegin?.Invoke(this, new UndoTransactionEventArgs(undoRedoText, Side));
+        }
+
+        protected internal virtual void FireUndoTransactionEnd()
+        {
+            UndoTransactionEnd?.Invoke(this, new UndoTransactionEventArgs(string.Empty, Side));
+        }
+
+        protected internal virtual void FireUndoTransactionAbort()
+        {
+            UndoTransactionAbort?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected internal virtual void FireUndoTransactionRollBack()
+        {
+            UndoTransactionRollBack?.Invoke(this, EventArgs.Empty);
+        }
+
+        #endregion
+
+        #region Adjustment change transactions and position change sequences
+
+        public event EventHandler AdjustmentPositionChangeSequenceStarted;
+        public event EventHandler<AdjustmentPositionChangeSequenceFinishedEventArgs> AdjustmentPositionChangeSequenceFinished;
+
+        public bool SuppressBinauralSyncOnAdjustmentPositionChangeSequenceFinished { get; set; }
+
+        /// <summary>
+        /// True while at least one adjustment change transaction is open.
+        /// </summary>
+        public bool CurrentlyInAdjustmentChangeTransaction
+        {
+            get { return m_adjustmentChangeTransactionDepth > 0; }
+        }
+
+        /// <summary>
+        /// Opens a transaction; the outermost one starts a position change sequence, which ends
+        /// when that transaction is disposed.
+        /// </summary>
+        public AdjustmentChangeTransaction BeginAdjustmentChangeTransaction()
+        {
+            if (m_adjustmentChangeTransactionDepth++ == 0)
+            {
+                OnAdjustmentPositionChangeSequenceStarted();
+            }
+
+            return new AdjustmentChangeTransaction(this);
+        }
+
+        internal void EndAdjustmentChangeTransaction()
+        {
+            if (m_adjustmentChangeTransactionDepth == 0)
+            {
+                return;
+            }
+
+            if (--m_adjustmentChangeTransactionDepth == 0)
+            {
+                OnAdjustmentPositionChangeSequenceFinished();
+            }
+        }
+
+        protected internal void OnAdjustmentPositionChangeSequenceStarted()
+        {
+            AdjustmentPositionChangeSequenceStarted?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected internal void OnAdjustmentPositionChangeSequenceFinished()
+        {
+            AdjustmentPositionChangeSequenceFinished?.Invoke(this, new AdjustmentPositionChangeSequenceFinishedEventArgs(true, SuppressBinauralSyncOnAdjustmentPositionChangeSequenceFinished));
+        }
+
+        #endregion
+
+        #region Memory environment change
+
+        /// <summary>
+        /// Marks the fitting data area while a memory environment change runs, so an interrupted
+        /// change can be seen when the instrument is read again.
+        /// </summary>
+        internal void BeginMemoryEnvironmentChange()
+        {
+            if (m_memoryEnvironmentChangeDepth++ == 0)
+            {
+                SetEnvironmentChangeInProgress(true);
+            }
+        }
+
+        internal void EndMemoryEnvironmentChange(int memoryIndex)
+        {
+            if (m_memoryEnvironmentChangeDepth == 0)
+            {
+                return;
+            }
+
+            if (--m_memoryEnvironmentChangeDepth == 0)
+            {
+                SetEnvironmentChangeInProgress(false);
+            }
+        }
+
+        private void SetEnvironmentChangeInProgress(bool inProgress)
+        {
+            var fittingMdaV6 = m_fittingMDA as IFittingMdaV6;
+            if (fittingMdaV6 != null)
+            {
+                fittingMdaV6.IsEnvironmentChangeInProgress = inProgress;
+            }
+        }
+
+        #endregion
+
+        #region Stream boost memory and deserialization transactions
+
+        public SuppressUpdatesToStreamBoostMemoryTransaction BeginSuppressUpdatesToStreamBoostMemoryTransaction()
+        {
+            m_suppressUpdatesToStreamBoostMemoryDepth++;
+            return new SuppressUpdatesToStreamBoostMemoryTransaction(this);
+        }
+
+        internal void EndSuppressUpdatesToStreamBoostMemoryTransaction()
+        {
+            if (m_suppressUpdatesToStreamBoostMemoryDepth > 0)
+            {
+                m_suppressUpdatesToStreamBoostMemoryDepth--;
+            }
+        }
+
+        /// <summary>
+        /// True while updates to the stream-boost memory are held back.
+        /// </summary>
+        protected bool UpdatesToStreamBoostMemorySuppressed
+        {
+            get { return m_suppressUpdatesToStreamBoostMemoryDepth > 0; }
+        }
+
+        public IgnoreUpdatesToStreamBoostMemoryTransaction BeginIgnoreUpdatesToStreamBoostMemoryTransaction()
+        {
+            m_ignoreUpdatesToStreamBoostMemoryDepth++;
+            return new IgnoreUpdatesToStreamBoostMemoryTransaction(this);
+        }
+
+        internal void EndIgnoreUpdatesToStreamBoostMemoryTransaction()
+        {
+            if (m_ignoreUpdatesToStreamBoostMemoryDepth > 0)
+            {
+                m_ignoreUpdatesToStreamBoostMemoryDepth--;
+            }
+        }
+
+        /// <summary>
+        /// True while updates to the stream-boost memory are ignored.
+        /// </summary>
+        protected bool UpdatesToStreamBoostMemoryIgnored
+        {
+            get { return m_ignoreUpdatesToStreamBoostMemoryDepth > 0; }
+        }
+
+        public ExcludeParametersFromDeserializationTransaction BeginExcludeParametersFromDeserializationTransaction(IAudiologyInstrument sourceInstrument)
+        {
+            return BeginExcludeParametersFromDeserializationTransaction(sourceInstrument, null);
+        }
+
+        public ExcludeParametersFromDeserializationTransaction BeginExcludeParametersFromDeserializationTransaction(IAudiologyInstrument sourceInstrument, IList<ParamIdentifier> paramsToExclude)
+        {
+            m_excludeParametersSourceInstrument = sourceInstrument;
+            m_paramsExcludedFromDeserialization = paramsToExclude;
+            return new ExcludeParametersFromDeserializationTransaction(this, sourceInstrument, paramsToExclude);
+        }
+
+        internal void EndExcludeParametersFromDeserializationTransaction()
+        {
+            m_excludeParametersSourceInstrument = null;
+            m_paramsExcludedFromDeserialization = null;
+        }
+
+        #endregion
+
+        #region Indicator synchronization suppression
+
+        public ISuppressor SynchronizeIndicatorsForMemoryChangedSuppressor
+        {
+            get { return m_synchronizeIndicatorsForMemoryChangedSuppressor; }
+        }
+
+        public bool SynchronizeIndicatorsForMemoryChangedSuppressed
+        {
+            get { return m_synchronizeIndicatorsForMemoryChangedSuppressor.IsSuppressed; }
+        }
+
+        /// <summary>
+        /// Runs an action with suppression on; nested calls stay suppressed until the outermost ends.
+        /// </summary>
+        private sealed class InstrumentSuppressor : ISuppressor
+        {
+            private int m_depth;
+
+            public bool IsSuppressed
+            {
+                get { return m_depth > 0; }
+            }
+
+            public void Suppress(Action action)
+            {
+                m_depth++;
+                try
+                {
+                    action();
+                }
+                finally
+                {
+                    m_depth--;
+                }
+            }
+        }
+
+        #endregion
+
+        #region Left to the derived instrument
+
+        public abstract event EventHandler RequestReserializeForUndo;
+        public abstract byte[] ReserializeForUndo(byte[] serializedData);
+        public abstract byte[] SerializeForUndo();
+        public abstract void DeserializeIntoForUndo(byte[] serializedData);
+        public abstract void DeserializeIntoForUndo(byte[] serializedData, bool skipAidIsKingData);
+        public abstract object Clone();
+        public abstract void Dispose();
+
+        public void RegisterExternalService<T>(T service)
+        {
+            ExternalServices.RegisterService(service);
+        }
+        public void UnregisterExternalService<T>()
+        {
+            ExternalServices.UnregisterService<T>();
+        }
+        public abstract T GetInstrumentService<T>() where T : class, IInstrumentService;
+        public abstract DateTime ReminderDateInterval { get; }
+        public abstract bool RechargeableBatteryInserted { get; }
+        public abstract bool HighVoltageDetect(out double BatteryVoltage);
+        public abstract bool RechargeableBatteryHasBeenUsed { get; set; }
+        public abstract Model Model { get; }
+        public abstract Memories NonVisibleMemories { get; }
+        public IEnumerable<IMemory> BaseMemories
+        {
+            get { return Memories; }
+        }
+        public int CountOfAllMemories
+        {
+            get { return GetAllMemories().Count(); }
+        }
+        /// <summary>
+        /// The visible memories followed by the memories the user does not see.
+        /// </summary>
+        public virtual IEnumerable<IMemory> GetAllMemories()
+        {
+            IEnumerable<IMemory> visible = Memories ?? Enumerable.Empty<IMemory>();
+            IEnumerable<IMemory> nonVisible = NonVisibleMemories ?? Enumerable.Empty<IMemory>();
+            return visible.Concat(nonVisible);
+        }
+        public abstract IEnumerable<IMemory> GetAllMemoriesWithStarNormalFirst();
+        public virtual IMemory GetMemory(int memoryIndex)
+        {
+            return GetAllMemories().FirstOrDefault(m => m.MemoryIndex == memoryIndex);
+        }
+        public abstract IMemory GetCustomMemory();
+        public abstract InstrumentAdjustments Adjustments { get; }
+        public abstract InstrumentAdjustments IncreasePlusDecreaseVCIndicatorAdjustments { get; }
+        public abstract Dictionary<IndicatorID, IIndicator> VcIncreaseAndDecreaseIndicators { get; }
+        public abstract InstrumentAdjustments IndicatorToneAdjustments { get; }
+        public abstract float InstrumentReserveGain { get; }
+        public abstract float InstrumentStaticReserveGain { get; }
+        public abstract float InstrumentDynamicReserveGain { get; }
+        public AudiologyInstrumentConfig AudiologyInstrumentConfig
+        {
+            get { return Definition.AudiologyInstrumentConfig; }
+        }
+        public abstract void SetFitDepth(FitDepth fitDepth);
+        public abstract string InstrumentAddress { get; }
+        public abstract string NFMIInstrumentAddress { get; }
+        public abstract string PairedNFMIInstrumentAddress { get; set; }
+        public abstract bool IsPairedWith(IAudiologyInstrument otherInstrument);
+        public abstract bool IsPairAddressValid();
+        public abstract bool IsE2EPairAddressValid();
+        public abstract bool IsAddressValid(string address);
+        public abstract void SaveFullAutoAccState();
+        public abstract void RestoreFullAutoAccState();
+        public abstract IFirmwareConfiguration FirmwareConfig { get; }
+        public bool SupportsInSitu
+        {
+            get { return Definition.SupportsAudiologyFeature(AudiologyFeature.InSitu); }
+        }
+        public bool SupportsVerifyLoudness
+        {
+            get { return Definition.SupportsAudiologyFeature(AudiologyFeature.VerifyLoudness); }
+        }
+        public bool SupportsSoundView
+        {
+            get { return Definition.SupportsAudiologyFeature(AudiologyFeature.SoundView); }
+        }
+        public bool SupportsAutoPath
+        {
+            get { return Definition.SupportsAudiologyFeature(AudiologyFeature.AutoPath); }
+        }
+        public abstract bool SupportedAutoPathBeforeInspire30 { get; }
+        public abstract int FindStarNormalMemoryIndex();
+        public abstract IAdjustment VolumeControlEnabledAdjustment { get; }
+        public abstract IndicatorManager IndicatorMgr { get; }
+        public abstract void SetDigitalVC2GToneIndex(bool vcIncreaseAndDecreaseEnable);
+        public abstract void GetAdjustmentMinMaxRangeOutput(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, InputLevel inputLevel, Curve maxCurve, Curve minCurve);
+        public abstract void GetAdjustmentMinMaxRangeOutput(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, double level, Curve maxCurve, Curve minCurve);
+        public abstract void GetAdjustmentMinMaxRangeOutput(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, bool[] allowPositionUpPerAdjustment, bool[] allowPositionDownPerAdjustment, double level, Curve maxCurve, Curve minCurve);
+        public abstract void GetPushableAdjustmentMinMaxRangeOutput(int memoryIndex, int[] channelIndexesUsedToMeasureSoft, int[] channelIndexesUsedToMeasureLoud, Curve maxCurveSoft, Curve minCurveSoft, Curve maxCurveLoud, Curve minCurveLoud);
+        public abstract void GetPushableAdjustmentMinMaxRangeOutput(int memoryIndex, int[] channelIndexesUsedToMeasureSoft, int[] channelIndexesUsedToMeasureLoud, Curve maxCurveSoft, Curve minCurveSoft, Curve maxCurveLoud, Curve minCurveLoud, bool useMaxOutputAdjustment);
+        public abstract void GetAdjustmentMinMaxRangeGain(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, InputLevel inputLevel, Curve maxCurve, Curve minCurve);
+        public abstract void GetAdjustmentMinMaxRangeGain(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, double level, Curve maxCurve, Curve minCurve);
+        public abstract void GetAdjustmentMinMaxRangeGain(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, bool[] allowPositionUpPerAdjustment, bool[] allowPositionDownPerAdjustment, double level, Curve maxCurve, Curve minCurve);
+        public abstract void GetPushableAdjustmentMinMaxRangeGain(int memoryIndex, int[] channelIndexesUsedToMeasureSoft, int[] channelIndexesUsedToMeasureLoud, Curve maxCurveSoft, Curve minCurveSoft, Curve maxCurveLoud, Curve minCurveLoud);
+        public abstract void ChangeMultipleAdjustments(IAdjustment[] adjustmentsToChange, int[] newPositions);
+        public abstract string Serialize();
+        public abstract string Serialize(SerializationType serializationType);
+        public abstract object SerializeAsObject();
+        public abstract void DeserializeObject(object serializedObject);
+        public bool IsFeatureSupported(CircuitFeatures circuitFeature)
+        {
+            return Definition.SupportsCircuitFeature(circuitFeature);
+        }
+        public abstract string GetTranslatedSynonym(Synonyms synonym);
+        public bool SupportsSpeechInNoise()
+        {
+            return Definition.SupportsAudiologyFeature(AudiologyFeature.SpeechInNoise);
+        }
+        public abstract bool HasSameHybridId(IAudiologyInstrument otherInstrument);
+        public abstract void SetToFullOnGain();
+        public abstract bool EnterTestMode(TestMode testMode);
+        public abstract void ExitTestMode();
+        public abstract void ExitTestModeDuringRead();
+        public abstract void SetToMaxGain();
+        public abstract void SetToMaxGain(int memoryIndex);
+        public abstract bool IsCompatible(IAudiologyInstrument instrument);
+        public abstract void CopyFitting(IAudiologyInstrument instrument);
+        public abstract void CopyRealEarMeasurementDataInto(IAudiologyInstrument sourceInstrument);
+        public abstract IByteBuffer GetByteBufferForMda(AudiologyIdentityMdaType mdaType);
+        public abstract IDataLog ConstructDataLog(bool useSampleLogData);
+        public abstract IDataLog AttachDataLogToInstrument(IDataLog dataLog);
+        public bool DataLoggingOffered
+        {
+            get { return Definition.SupportsAudiologyFeature(AudiologyFeature.DataLogging); }
+        }
+        public bool SelfDiagnosticsOffered
+        {
+            get { return Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics); }
+        }
+        public bool DigitalDampingOffered
+        {
+            get { return Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalDamping); }
+        }
+        public abstract bool BaselineSucceededAndSelfDiagnosticFailed { get; }
+        public abstract ISelfDiagnostics SelfDiagnostics { get; }
+        public abstract IRecommendationsManager ConstructRecommendationsManager(IDataLog dataLog);
+        public abstract IRecommendationsManager ConstructRecommendationsManager(IDataLog dataLog, MemoryType memoryType);
+        public CalibrationType SupportedCalibration()
+        {
+            return Definition.CalibrationsSupported;
+        }
+        public abstract YesNoUnknown IsInstrumentCalibrated(CalibrationType calibrationType);
+        public bool CompensationSupported()
+        {
+            return Definition.SupportsAudiologyFeature(AudiologyFeature.Compensation);
+        }
+        public abstract YesNoUnknown IsCompensated();
+        public abstract void SetToMfgSettings();
+        public abstract void SetToShipSettings();
+        public abstract bool PrivateFirmwareAccessEnabled { get; set; }
+        public abstract FirmwareInfo[] GetAvailableFirmwarePrograms();
+        public abstract Version GetFirmwareVersion();
+        public abstract bool IsFixedDirectional { get; }
+        public abstract bool IsFrequencyTranslationCandidate { get; }
+        public abstract bool IsFrequencyTranslationBestFitCandidate(bool borderline);
+        public abstract bool FixAid();
+        public abstract ForcedChangeType FixAidWhenBroughtIntoFitting();
+        public abstract SortedList<int, int[]> VerifyComfortFrequencyChannelIndexMap { get; }
+        public abstract float DesiredReserveGain { get; set; }
+        public abstract int DefaultVoiceLanguagePosition { get; }
+        public abstract VolumeControlManager VolumeControlManager { get; }
+        public abstract IUserControlManager UserControlManager { get; }
+        public abstract IAccessoryPairingManager AccessoryPairingManager { get; }
+        public abstract IMaxStableGainCurveHandler MaxStableGainCurveHandler { get; }
+        public abstract string GetRFRegionUsingDiscoveryChannels();
+        public abstract Side Side { get; set; }
+        public abstract bool IsCloudFitting { get; set; }
+        public abstract event EventHandler<RemoteFittingVoiceIndicatorDownloadEventArgs> RemoteFittingVoiceIndicatorDownloadRequested;
+        public abstract void OnRemoteFittingVoiceIndicatorDownloadRequested(string side, int indexInMemoryBlock, byte[] voiceBytes);
+        public abstract string PatientName { get; set; }
+        public abstract string PairAddress { get; set; }
+        public abstract string PairedBluetoothAddress { get; }
+        public abstract void SetBluetoothPairingInfo(string pairedBluetoothAddress, string pairedSerialNumber);
+        public abstract CrosBiCrosDeviceType CrosBiCrosDeviceType { get; set; }
+        public abstract EarpieceType EarpieceType { get; set; }
+        public abstract EarbudType EarbudType { get; set; }
+        public abstract double BulkDelay { get; }
+        public abstract InstrumentRemoteControlBehavior InstrumentRemoteControlFeature { get; }
+        public abstract int RemoteControlAddress { get; }
+        public abstract void PairWithRemoteControl(int multicastRemoteControlAddress);
+        public abstract void UnpairFromRemoteControl();
+        public abstract bool IsPairedWithRemoteControl { get; }
+        public abstract void EnableRemoteControl(bool enable);
+        public abstract void InvalidatePairAddress();
+        public abstract void InvalidateE2EPairAddress();
+        public abstract void InvalidateNFMIPairAddress();
+        public abstract void ClearRechargeableBattHasBeenUsedFlag();
+        public abstract IAdjacentChannelConstraintEnforcer GetAdjacentChannelConstraintEnforcer();
+        public abstract void ServiceRegistered(object service);
+        public abstract void AddUnsupportedAdjustmentKey(string adjustmentKey);
+        public abstract bool HasUnsupportedAdjustmentKey(string adjustmentKey);
+        public abstract IDictionary<string, double[]> GetMax2ccGainWithoutEnteringOCL(int memoryIndex);
+        public abstract void ClearMax2ccGainWithoutEnteringOCLCache();
+        public abstract bool NotProcessedDueToFactoryReset { get; set; }
+        public abstract void PairSimulatedInstrument(IAudiologyInstrument other);
+        public abstract void OnFittingFormulaChanged(FittingFormula previousFittingFormula, FittingFormula newFittingFormula);
+        public abstract void ClearDataCache();
+        public abstract Zenrovio.Hia.Audiology.TargetGeneration.Target GetMusicTarget(int memoryIndex);
+        public abstract uint VoiceIndicatorVersion { get; }
+        public abstract IEnumerable<BestFitGroup> GetBestFitGroups(bool isTargetMatch);
+        public abstract void ConfigureForIndicatorPlaybackIfNecessary();
+        public abstract bool FunctionsLikeDRVC { get; }
+        public abstract bool DoesCurrentFFUStateInclude(HAFirmwareUpgradeState checkState);
+        public abstract void RefreshMicrophoneFrequencyShapingCurve();
+        public abstract void RestoreNFMIInstrumentAddress(string cachedNFMIInstrumentAddress);
+        public abstract Dictionary<IndicatorID, int> GetIndicatorVoicePhrasePointers();
+        public abstract void RestoreDisabledIndicatorVoicePhrasePointers(Dictionary<IndicatorID, int> savedVoicePhrasePointers);
+        public abstract void SetiOSAutoStreamMemoryName();
+        public abstract void ResolveASHAAndLEAStreamingMismatch(IAudiologyInstrument otherSideAudiologyInstrument);
+        public abstract event EventHandler<TinnitusEnableParameterChangedEventArgs> TinnitusEnableParameterChanged;
+        public abstract void LoadSelfCheckBaselineBrandingParameters();
+        public abstract void SetDtcSpecificParameters_Streaming();
+        public abstract void SetDtcSpecificParameters_BestFit();
+        public abstract void SetSoundGearSpecificParameters_BestFit(Matrix matrix);
+
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using Zenrovio.Hia.Audiology.Definition;
+
+namespace Zenrovio.Hia.Audiology.Instrument
+{
+    /// <summary>
+    /// A RIC matrix together with the receiver type it is offered for. It compares as a Matrix.
+    /// </summary>
+    public class RICReceiverMatrix : Matrix
+    {
+        public RICReceiverMatrix(Matrix matrix)
+            : this(matrix, RICReceiverTypeEnum.Standard)
+        {
+        }
+
+        public RICReceiverMatrix(Matrix matrix, RICReceiverTypeEnum ricRcvrType)
+            : base(matrix.Output, matrix.Gain, matrix.Slope)
+        {
+            RICRcvrType = ricRcvrType;
+        }
+
+        /// <summary>
+        /// The receiver type this matrix is offered for.
+        /// </summary>
+        public RICReceiverTypeEnum RICRcvrType { get; set; }
+    }
+}
