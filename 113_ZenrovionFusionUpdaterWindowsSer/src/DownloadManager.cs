@@ -51,7 +51,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 			catch (UnauthorizedAccessException unEx)
 			{
 				ErrorLog.LogException(unEx, "DownloadManager.QueueUpdate");
-				OnDownloadError(update.Id, DownloadError.UnauthorizedAccess, unEx.Data["Target"]);
+				OnDownloadError(update.Id, DownloadError.UnauthorizedAccessError, unEx.Data["Target"]);
 				return false;
 			}
 			catch (ArgumentNullException argEx)
@@ -69,7 +69,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 			catch (PathTooLongException pathEx)
 			{
 				ErrorLog.LogException(pathEx, "DownloadManager.QueueUpdate");
-				OnDownloadError(update.Id, DownloadError.PathTooLong, pathEx.Data["Target"]);
+				OnDownloadError(update.Id, DownloadError.PathTooLongError, pathEx.Data["Target"]);
 				return false;
 			}
 			catch (DirectoryNotFoundException dirEx)
@@ -81,13 +81,13 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 			catch (FileLoadException fileEx)
 			{
 				ErrorLog.LogException(fileEx, "DownloadManager.QueueUpdate");
-				OnDownloadError(update.Id, DownloadError.FileLoadException, fileEx.Data["Target"]);
+				OnDownloadError(update.Id, DownloadError.FileInUse, fileEx.Data["Target"]);
 				return false;
 			}
 			catch (IOException ioEx)
 			{
 				ErrorLog.LogException(ioEx, "DownloadManager.QueueUpdate");
-				OnDownloadError(update.Id, DownloadError.IOException, ioEx.Data["Target"]);
+				OnDownloadError(update.Id, DownloadError.FileInUse, ioEx.Data["Target"]);
 				return false;
 			}
 			catch (NotSupportedException notSuppEx)
@@ -252,11 +252,11 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 				}
 				else if (e.Error is WebException)
 				{
-					OnDownloadError(CurrentUpdateID, DownloadError.WebDownloadError, e.Error);
+					OnDownloadError(CurrentUpdateID, DownloadError.WebException, e.Error);
 				}
 				else if (e.Error is InvalidOperationException)
 				{
-					OnDownloadError(CurrentUpdateID, DownloadError.FileAccessError, e.Error);
+					OnDownloadError(CurrentUpdateID, DownloadError.InvalidOperationException, e.Error);
 				}
 				else
 				{

@@ -32,7 +32,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             set { lastCheckForUpdatesTime = value; }
         }
 
-        private SchedulerFrequency schedulerFrequency = SchedulerFrequency.Everyday;
+        private SchedulerFrequency schedulerFrequency = SchedulerFrequency.EveryDay;
 
         /// <summary>
         /// Gets the scheduler frequency.
@@ -44,7 +44,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             set { schedulerFrequency = value; }
         }
 
-        private SchedulerTime schedulerTime = SchedulerTime.Every24Hours;
+        private SchedulerTime schedulerTime = SchedulerTime.AtStartup;
 
         /// <summary>
         /// Gets the scheduler time.

@@ -56,7 +56,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 		{
 			DateTime now = DateTime.Now + TimeSpan.FromSeconds(1);
 
-			if (frequency == SchedulerFrequency.Once)
+			if (frequency == SchedulerFrequency.EveryDay)
 			{
 				// Determine next task date (today), is treated like a daily or once at start.
 				var result = DateTime.Today + SchedulerTimeToTimeSpan(time);
@@ -69,7 +69,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
 				return result;
 			}
-			else if (frequency >= SchedulerFrequency.Sunday && frequency <= SchedulerFrequency.Saturday)
+			else if (frequency >= SchedulerFrequency.EverySunday && frequency <= SchedulerFrequency.EverySaturday)
 			{
 				DayOfWeek taskDayOfWeek = ConvertFrequencyToDayOfWeek();
 
@@ -105,19 +105,19 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 		{
 			switch (frequency)
 			{
-				case SchedulerFrequency.Sunday:
+				case SchedulerFrequency.EverySunday:
 					return DayOfWeek.Sunday;
-				case SchedulerFrequency.Monday:
+				case SchedulerFrequency.EveryMonday:
 					return DayOfWeek.Monday;
-				case SchedulerFrequency.Tuesday:
+				case SchedulerFrequency.EveryTuesday:
 					return DayOfWeek.Tuesday;
-				case SchedulerFrequency.Wednesday:
+				case SchedulerFrequency.EveryWednesday:
 					return DayOfWeek.Wednesday;
-				case SchedulerFrequency.Thursday:
+				case SchedulerFrequency.EveryThursday:
 					return DayOfWeek.Thursday;
-				case SchedulerFrequency.Friday:
+				case SchedulerFrequency.EveryFriday:
 					return DayOfWeek.Friday;
-				case SchedulerFrequency.Saturday:
+				case SchedulerFrequency.EverySaturday:
 					return DayOfWeek.Saturday;
 				default:
 					throw new InvalidOperationException("Cannot convert " + frequency.ToString() + " to DayOfWeek");

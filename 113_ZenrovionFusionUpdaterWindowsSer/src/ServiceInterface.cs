@@ -110,7 +110,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         private void CheckforDownloadingUpdatesAtStartup()
         {
-            var updateIsDownloading = (Session.State == UpdaterState.UpdatesDownloading);
+            var updateIsDownloading = (Session.State == UpdaterState.DownloadingUpdates);
             if (updateIsDownloading && Session.Updates.Count > 0)
             {
                 downloadManager.QueueUpdate(Session.Updates[0], Session.Updates[0].DownloadDirectory);
@@ -122,7 +122,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
         {
             var reminderDateAndAction = GetReminderDateAndEventType(choice);
             Configuration.PostponedDate = reminderDateAndAction.Item1;
-            if (choice != UpdateInstallChoice.ReDownload && choice != UpdateInstallChoice.Cancel)
+            if (choice != UpdateInstallChoice.ReDownloadUpdate && choice != UpdateInstallChoice.DeleteUpdate)
             {
                 LogUserChoice(reminderDateAndAction.Item2);
             }
@@ -150,15 +150,15 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             switch (choice)
             {
                 case UpdateInstallChoice.Now:
-                    return new Tuple<DateTime, UpdateEvent>(DateTime.Now, UpdateEvent.UpdateInstalledNow);
-                case UpdateInstallChoice.ReDownload:
-                    return new Tuple<DateTime, UpdateEvent>(DateTime.Now, UpdateEvent.UpdateReDownloaded);
-                case UpdateInstallChoice.Cancel:
-                    return new Tuple<DateTime, UpdateEvent>(DateTime.Now, UpdateEvent.UpdateDownloadedCanceled);
+                    return new Tuple<DateTime, UpdateEvent>(DateTime.Now, UpdateEvent.UpdateDownloadedUserChoiceInstallNow);
+                case UpdateInstallChoice.ReDownloadUpdate:
+                    return new Tuple<DateTime, UpdateEvent>(DateTime.Now, UpdateEvent.UpdateDownloadedUserChoiceReDownloadUpdate);
+                case UpdateInstallChoice.DeleteUpdate:
+                    return new Tuple<DateTime, UpdateEvent>(DateTime.Now, UpdateEvent.UpdateDownloadedUserChoiceDeleteUpdate);
                 case UpdateInstallChoice.Tomorrow:
-                    return new Tuple<DateTime, UpdateEvent>(DateTime.Today + TimeSpan.FromDays(1), UpdateEvent.UpdateInstallScheduled);
+                    return new Tuple<DateTime, UpdateEvent>(DateTime.Today + TimeSpan.FromDays(1), UpdateEvent.UpdateDownloadedUserChoiceRemindTomorrow);
                 case UpdateInstallChoice.NextWeek:
-                    return new Tuple<DateTime, UpdateEvent>(DateTime.Today + TimeSpan.FromDays(7), UpdateEvent.UpdateInstallScheduledNextWeek);
+                    return new Tuple<DateTime, UpdateEvent>(DateTime.Today + TimeSpan.FromDays(7), UpdateEvent.UpdateDownloadedUserChoiceRemindNextWeek);
                 default:
                     throw new ArgumentOutOfRangeException("choice", choice, null);
             }
@@ -333,7 +333,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
         {
             var commitedUpdateId = Session.InstallQueue.Peek();
             var updates = session.Updates;
-            LogUpdateDownloadedUserChoice(commitedUpdateId, UpdateEvent.UpdateReDownloaded);
+            LogUpdateDownloadedUserChoice(commitedUpdateId, UpdateEvent.UpdateDownloadedUserChoiceReDownloadUpdate);
             DeleteUpdates();
             DownloadUpdates(updates);
         }
@@ -370,7 +370,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
         void IUpdaterServiceUIController.DeleteUpdates()
         {
             var commitedUpdateId = Session.InstallQueue.Peek();
-            LogUpdateDownloadedUserChoice(commitedUpdateId, UpdateEvent.UpdateDownloadedCanceled);
+            LogUpdateDownloadedUserChoice(commitedUpdateId, UpdateEvent.UpdateDownloadedUserChoiceDeleteUpdate);
             DeleteUpdates();
             Session.Reset();
             ShowState(false);
@@ -690,7 +690,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
                 else if (e.Error is ProxyCredentialsCanceledException)
                 {
-                    HandleCheckForUpdatesError(e.Error, false, CheckForUpdatesError.AuthenticationCanceled, null);
+                    HandleCheckForUpdatesError(e.Error, false, CheckForUpdatesError.ProxyCredentialsCanceled, null);
                 }
 
                 else if (e.Error is NoInternetConnectionException)
@@ -700,37 +700,37 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
                 else if (e.Error is System.Net.WebException)
                 {
-                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.UpdatesServerUnavailable, null);
+                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.NoServerResponse, null);
                 }
 
                 else if (e.Error is SoapException)
                 {
-                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.UpdatesServerUnavailable, null);
+                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.NoServerResponse, null);
                 }
 
                 else if (e.Error is InvalidOperationException)
                 {
-                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.UpdatesServerUnavailable, null);
+                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.NoServerResponse, null);
                 }
 
                 else if (e.Error is DirectoryNotFoundException)
                 {
-                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.PendingUpdateFolderError, e.Error.Data["Directory"]);
+                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.DirectoryNotFound, e.Error.Data["Directory"]);
                 }
 
                 else if (e.Error is IOException)
                 {
-                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.PendingUpdateFolderError, e.Error.Data["Directory"]);
+                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.DirectoryNotFound, e.Error.Data["Directory"]);
                 }
 
                 else if (e.Error is UnauthorizedAccessException)
                 {
-                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.PendingUpdateFolderPermissionError, e.Error.Data["Directory"]);
+                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.UnauthorizedAccess, e.Error.Data["Directory"]);
                 }
 
                 else
                 {
-                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.Other, null);
+                    HandleCheckForUpdatesError(e.Error, CheckForUpdatesError.Unknown, null);
                 }
             }
             else if (!e.Cancelled)
@@ -864,8 +864,8 @@ namespace Zenrovio.nFusionUpdater.WindowsService
                 var update = availableUpdates.First();
                 if (InstallerExistsInCompressedFormat(update) || InstallerExistsInDeCompressedFormat(update))
                 {
-                    Session.State = UpdaterState.PreparingForUpdates;
-                    update.State = UpdateState.DownloadedAndValidatedAndDecompressed;
+                    Session.State = UpdaterState.Extracted;
+                    update.State = UpdateState.Extracted;
                     Session.InstallQueue.Enqueue(update.Id);
                     Session.DownloadFolder = Configuration.DefaultDownloadDirectory;
                     ShowState(false);
@@ -879,7 +879,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             else
             {
                 Session.State = UpdaterState.CheckForUpdatesError;
-                Session.CheckForUpdatesError = new CheckForUpdatesErrorEventArgs(CheckForUpdatesError.NoNewUpdatesAvailable, null, Session.AutomaticCheckForUpdates);
+                Session.CheckForUpdatesError = new CheckForUpdatesErrorEventArgs(CheckForUpdatesError.NoUpdatesAvailable, null, Session.AutomaticCheckForUpdates);
                 ShowState(false);
             }
         }
@@ -1008,7 +1008,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
                 downloadManager.QueueUpdate(update, this.GetUpdateDirectory(update));
             }
             downloadManager.StartDownload();
-            Session.State = UpdaterState.UpdatesDownloading;
+            Session.State = UpdaterState.DownloadingUpdates;
             ShowState(false);
             Configuration.RemoveUncheckedUpdates(updates);
         }
@@ -1056,13 +1056,13 @@ namespace Zenrovio.nFusionUpdater.WindowsService
                         ErrorLog.LogMessage("Unable to compare hash codes. This is likely an issue with the incoming expected hash.");
                     }
 
-                    ProcessDownloadError(update, DownloadError.UpdateInconsistent, null);
+                    ProcessDownloadError(update, DownloadError.ValidationError, null);
                     Session.State = UpdaterState.UpdatesDownloadedValidationError;
                     NotifyUpdatesDownloadedValidationErrorState(forceDisplay:false);
                     return;
                 }
 
-                update.State = UpdateState.DownloadedAndValidated;
+                update.State = UpdateState.Downloaded;
 
                 SetFilePermissions(fileName);
 
@@ -1128,7 +1128,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             // between the time that the update's validation process begins and ends.
             if (sessionUpdate != null)
             {
-                sessionUpdate.State = UpdateState.DownloadError;
+                sessionUpdate.State = UpdateState.Error;
                 sessionUpdate.DownloadError = downloadError;
                 sessionUpdate.DownloadErrorData = downloadErrorData;
             }
@@ -1255,7 +1255,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
         {
             Session.CurrentInstallingUpdate = Guid.Empty;
             LogUpdateInstalled(update);
-            if (update.UpdateType == UpdateType.OS)
+            if (update.UpdateType == UpdateType.FullInstall)
             {
                 SetApplicationProperty(update.Application, new ApplicationProperty("Version", typeof(Version).FullName, update.VersionAsString));
             }
@@ -1265,7 +1265,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             // between the time that it is downloaded and when we're ready to process its install.
             if (sessionUpdate != null)
             {
-                sessionUpdate.State = update.InstallationError == InstallationError.None ? UpdateState.InstalledSuccessfully : UpdateState.InstallationError;
+                sessionUpdate.State = update.InstallationError == InstallationError.None ? UpdateState.Installed : UpdateState.Error;
                 sessionUpdate.InstallationError = update.InstallationError;
                 sessionUpdate.InstallationErrorData = update.InstallationErrorData;
             }
@@ -1283,13 +1283,13 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             switch (update.InstallationError)
             {
                 case InstallationError.None:
-                    updateEvent = UpdateEvent.UpdateInstallSuccessful.ToString();
+                    updateEvent = UpdateEvent.ActivationCompleted.ToString();
                     break;
-                case InstallationError.InstallerFailed:
-                    updateEvent = UpdateEvent.UpdateInstallFailed.ToString();
+                case InstallationError.ExitCodeError:
+                    updateEvent = UpdateEvent.ActivationError.ToString();
                     break;
                 default:
-                    updateEvent = UpdateEvent.UpdateInstallError.ToString();
+                    updateEvent = UpdateEvent.ActivationError.ToString();
                     break;
             }
             LoggingServer.LogEvent2(Configuration.ClientId2, update.Id, ClientData.MachineName, GetCountry(), updateEvent, inspireApplicationName, GetInspireVersion(), GetManufacturer(), GetTargetAudience(), GetLocale(), GetBillToAccountNumber(), GetShipToAccountNumber(), ClientData.OSVersionString, (byte)ClientData.OSBitWidth);
@@ -1297,7 +1297,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         private void LogUpdateInstalling(Update update)
         {
-            LoggingServer.LogEvent2(Configuration.ClientId2, update.Id, ClientData.MachineName, GetCountry(), UpdateEvent.UpdateInstallStarted.ToString(), inspireApplicationName, GetInspireVersion(), GetManufacturer(), GetTargetAudience(), GetLocale(), GetBillToAccountNumber(), GetShipToAccountNumber(), ClientData.OSVersionString, (byte)ClientData.OSBitWidth);
+            LoggingServer.LogEvent2(Configuration.ClientId2, update.Id, ClientData.MachineName, GetCountry(), UpdateEvent.ActivationStarted.ToString(), inspireApplicationName, GetInspireVersion(), GetManufacturer(), GetTargetAudience(), GetLocale(), GetBillToAccountNumber(), GetShipToAccountNumber(), ClientData.OSVersionString, (byte)ClientData.OSBitWidth);
         }
 
         /// <summary>
@@ -1316,7 +1316,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             {
                 var updateId = Session.InstallQueue.Dequeue();
 
-                LogUpdateDownloadedUserChoice(updateId, UpdateEvent.UpdateInstallApproved);
+                LogUpdateDownloadedUserChoice(updateId, UpdateEvent.UpdateDownloadedUserChoiceInstallNow);
                 InstallUpdate(GetSessionUpdate(updateId), false);
             }
             else
@@ -1343,7 +1343,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
                 LogUpdateInstalling(update);
             }
 
-            var fileName = update.State == UpdateState.DownloadedAndValidatedAndDecompressed
+            var fileName = update.State == UpdateState.Extracted
                 ? GetInspireDecompressedSetupPath(update)
                 : GetUpdateFileName(update);
 
@@ -1429,7 +1429,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
                 case UpdaterState.UpdatesAvailable:
                     NotifyUpdatesAvailableState(Session.Updates, forceDisplay, enableAutoHide: true);
                     break;
-                case UpdaterState.UpdatesDownloading:
+                case UpdaterState.DownloadingUpdates:
                     NotifyDownloadingUpdatesState(forceDisplay);
                     if (validatingDownloadedUpdate)
                     {
@@ -1440,7 +1440,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
                         downloadManager.SendDownloadProgress();
                     }
                     break;
-                case UpdaterState.PreparingForUpdates:
+                case UpdaterState.Extracted:
                 case UpdaterState.UpdatesDownloaded:
                     NotifyUpdatesDownloadedState(forceDisplay);
                     break;
@@ -1592,7 +1592,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         private void downloadManager_DownloadStarted(object sender, DownloadStartedEventArgs e)
         {
-            LogDownloadEvent(e.UpdateId, UpdateEvent.UpdateDownloadStarted);
+            LogDownloadEvent(e.UpdateId, UpdateEvent.DownloadStarted);
         }
 
         private void downloadManager_DownloadProgress(object sender, DownloadProgressEventArgs e)
@@ -1634,7 +1634,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             try
             {
                 ProcessDownloadedUpdate(GetSessionUpdate(e.UpdateId));
-                LogDownloadEvent(e.UpdateId, UpdateEvent.UpdateDownloadCompleted);
+                LogDownloadEvent(e.UpdateId, UpdateEvent.DownloadCompleted);
             }
             catch (Exception ex)
             {
@@ -1648,9 +1648,9 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             try
             {
                 ProcessDownloadError(GetSessionUpdate(e.UpdateId), e.DownloadError, e.DownloadErrorData);
-                LogDownloadEvent(e.UpdateId, UpdateEvent.UpdateDownloadError);
+                LogDownloadEvent(e.UpdateId, UpdateEvent.DownloadError);
                 Session.State = UpdaterState.CheckForUpdatesError;
-                Session.CheckForUpdatesError = new CheckForUpdatesErrorEventArgs(CheckForUpdatesError.UpdatesServerUnavailable, null, Session.AutomaticCheckForUpdates);
+                Session.CheckForUpdatesError = new CheckForUpdatesErrorEventArgs(CheckForUpdatesError.NoServerResponse, null, Session.AutomaticCheckForUpdates);
                 ShowState(false);
             }
             catch (Exception ex)
@@ -1662,7 +1662,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         private void downloadManager_DownloadCanceled(object sender, DownloadCanceledEventArgs e)
         {
-            LogDownloadEvent(e.UpdateId, UpdateEvent.UpdateDownloadCanceled);
+            LogDownloadEvent(e.UpdateId, UpdateEvent.DownloadCanceled);
         }
 
         private void downloadManager_AllDownloadsComplete(object sender, AllDownloadsCompleteEventArgs e)
@@ -1726,7 +1726,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
         private void CheckForUpdatesAtStartupIfAppropriate()
         {
             if (Configuration.LastCheckForUpdatesTime < DateTime.Today &&
-                Configuration.SchedulerTime == SchedulerTime.Startup)
+                Configuration.SchedulerTime == SchedulerTime.AtStartup)
             {
                 if (InstallerIsRunning())
                 {
@@ -1744,46 +1744,46 @@ namespace Zenrovio.nFusionUpdater.WindowsService
                 {
                     switch (Configuration.SchedulerFrequency)
                     {
-                        case SchedulerFrequency.Daily:
+                        case SchedulerFrequency.EveryDay:
                             AutomaticCheckForUpdates(waitForInternetConnection: true);
                             break;
-                        case SchedulerFrequency.Sundays:
+                        case SchedulerFrequency.EverySunday:
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Sunday)
                             {
                                 AutomaticCheckForUpdates(waitForInternetConnection: true);
                             }
                             break;
-                        case SchedulerFrequency.Mondays:
+                        case SchedulerFrequency.EveryMonday:
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Monday)
                             {
                                 AutomaticCheckForUpdates(waitForInternetConnection: true);
                             }
                             break;
-                        case SchedulerFrequency.Tuesdays:
+                        case SchedulerFrequency.EveryTuesday:
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Tuesday)
                             {
                                 AutomaticCheckForUpdates(waitForInternetConnection: true);
                             }
                             break;
-                        case SchedulerFrequency.Wednesdays:
+                        case SchedulerFrequency.EveryWednesday:
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Wednesday)
                             {
                                 AutomaticCheckForUpdates(waitForInternetConnection: true);
                             }
                             break;
-                        case SchedulerFrequency.Thursdays:
+                        case SchedulerFrequency.EveryThursday:
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Thursday)
                             {
                                 AutomaticCheckForUpdates(waitForInternetConnection: true);
                             }
                             break;
-                        case SchedulerFrequency.Fridays:
+                        case SchedulerFrequency.EveryFriday:
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Friday)
                             {
                                 AutomaticCheckForUpdates(waitForInternetConnection: true);
                             }
                             break;
-                        case SchedulerFrequency.Saturdays:
+                        case SchedulerFrequency.EverySaturday:
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Saturday)
                             {
                                 AutomaticCheckForUpdates(waitForInternetConnection: true);
@@ -2033,8 +2033,8 @@ namespace Zenrovio.nFusionUpdater.WindowsService
         {
             OnExited();
             DisposeDownloadManager();
-            if (scheduler != null) scheduler.Dispose();
-            if (Session != null) Session.Dispose();
+            if (scheduler != null) ((IDisposable)scheduler).Dispose();
+            if (Session != null) ((IDisposable)Session).Dispose();
         }
 
         private void DisposeDownloadManager()
@@ -2272,7 +2272,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         private void NotifyDownloadingUpdatesState(bool forceDisplay)
         {
-            OnStateChanged(UpdaterState.UpdatesDownloading, (!Session.AutomaticCheckForUpdates || !Configuration.AutomaticallyDownload) || forceDisplay, null);
+            OnStateChanged(UpdaterState.DownloadingUpdates, (!Session.AutomaticCheckForUpdates || !Configuration.AutomaticallyDownload) || forceDisplay, null);
         }
 
         private void NotifyUpdatesDownloadedState(bool forceDisplay)

@@ -44,7 +44,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         public bool DownloadErrors
         {
-            get { return updates.Exists(update => update.DownloadError != DownloadErrorType.None); }
+            get { return updates.Exists(update => update.DownloadError != DownloadError.None); }
         }
 
         public bool Errors
@@ -107,7 +107,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
         // reset the session
         internal void Reset()
         {
-            State = UpdaterState.Initializing;
+            State = UpdaterState.Ready;
             Updates.Clear();
             AutomaticCheckForUpdates = false;
             SaveToDisk = false;

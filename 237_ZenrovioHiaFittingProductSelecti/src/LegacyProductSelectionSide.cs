@@ -442,7 +442,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                         foreach (DataRow dr in m_instrumentListForCurrentProductItem.Rows)
                         {
                             int style = Convert.ToInt32(dr["STYLE"], CultureInfo.InvariantCulture);
-                            if (style == (int) Style.BTE675_Canada || style == (int) Style.BTE13_Canada)
+                            if (style == (int) Style.Davinci675 || style == (int) Style.Davinci13)
                                 rowsToRemove.Add(dr);
                         }
                         foreach (DataRow removeRow in rowsToRemove)
@@ -892,9 +892,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 if (possibleInstrumentsPicked1.Count > 0)
                 {
                     bool enableReceiverTypeChoice = false;
-                    if ((int) possibleInstrumentsPicked1[0][possibleInstrumentsPicked1[0].Table.Columns[@"STYLE"].Ordinal] == (int) Style.FullShellReceiverInCanal
-                        || (int) possibleInstrumentsPicked1[0][possibleInstrumentsPicked1[0].Table.Columns[@"STYLE"].Ordinal] == (int) Style.MiniComReceiverInCanal
-                        || (int) possibleInstrumentsPicked1[0][possibleInstrumentsPicked1[0].Table.Columns[@"STYLE"].Ordinal] == (int) Style.MicroReceiverInCanal)
+                    if ((int) possibleInstrumentsPicked1[0][possibleInstrumentsPicked1[0].Table.Columns[@"STYLE"].Ordinal] == (int) Style.RIC10
+                        || (int) possibleInstrumentsPicked1[0][possibleInstrumentsPicked1[0].Table.Columns[@"STYLE"].Ordinal] == (int) Style.RIC312
+                        || (int) possibleInstrumentsPicked1[0][possibleInstrumentsPicked1[0].Table.Columns[@"STYLE"].Ordinal] == (int) Style.RIC13)
                     {
                         enableReceiverTypeChoice = true;
                         m_ricRcvrType.Add(m_ricRcvrTypeStock);
@@ -939,12 +939,12 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 }
                 if (!isNewMatrixListDifferent)
                 {
-                    if (SelectedInstrumentConfig.Style == Style.FullShellReceiverInCanal
-                        || SelectedInstrumentConfig.Style == Style.MicroReceiverInCanal
-                        || SelectedInstrumentConfig.Style == Style.MiniComReceiverInCanal
+                    if (SelectedInstrumentConfig.Style == Style.RIC10
+                        || SelectedInstrumentConfig.Style == Style.RIC13
+                        || SelectedInstrumentConfig.Style == Style.RIC312
                         )
                     {
-                        RICReceiverTypeEnum selectedRICReceiverType = m_ricRcvrTypeStock.Checked ? RICReceiverTypeEnum.Stock : RICReceiverTypeEnum.Custom;
+                        RICReceiverTypeEnum selectedRICReceiverType = m_ricRcvrTypeStock.Checked ? RICReceiverTypeEnum.StockReceiver : RICReceiverTypeEnum.CustomReceiver;
                         if (m_selectedInstrumentConfig.RICReceiverType != selectedRICReceiverType)
                             isNewMatrixListDifferent = true;
                     }
@@ -1029,7 +1029,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             switch (styleGroupKey)
             {
                 case @"Custom":
-                    if (m_parent.CatalogID != OTOTRONIX_CATALOG_ID)
+                    if (m_parent.CatalogID != VELRADEX_CATALOG_ID)
                         defaultKey = @"CIC";
                     else
                         defaultKey = @"ITC";
@@ -1149,37 +1149,37 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             switch (styleKey)
             {
                 case @"IIC":
-                    return new int[] {(int) Style.InVisibleInCanal};
+                    return new int[] {(int) Style.IIC};
                 case @"CIC":
-                    return new int[] {(int) Style.CompletelyInCanal};
+                    return new int[] {(int) Style.CIC};
                 case @"Mini ITC":
-                    return new int[] {(int) Style.MicroInTheEar};
+                    return new int[] {(int) Style.MiniITC};
                 case @"ITC":
-                    return new int[] {(int) Style.InTheCanal};
+                    return new int[] {(int) Style.ITC};
                 case @"Half Shell":
                     return new int[] {(int) Style.HalfShell};
                 case @"Low Profile":
                     return new int[] {(int) Style.LowProfile};
                 case @"ITE":
-                    return new int[] {(int) Style.InTheEar};
+                    return new int[] {(int) Style.ITE};
                 case @"BTE 13":
-                    return new int[] {(int) Style.BTE13, (int)Style.BTE13_Canada};
+                    return new int[] {(int) Style.BTE13, (int)Style.Davinci13};
                 case @"BTE 312":
-                    return new int[] {(int) Style.BehindTheEar};
+                    return new int[] {(int) Style.BTE312};
                 case @"BTE 675":
-                    return new int[] {(int) Style.BTE675, (int) Style.BTE675_Canada};
+                    return new int[] {(int) Style.BTE675, (int) Style.Davinci675};
                 case @"OTE 10":
-                    return new int[] {(int) Style.OnTheEar};
+                    return new int[] {(int) Style.OTE10};
                 case @"OTE 312":
                     return new int[] {(int) Style.OTE312};
                 case @"RIC 10":
-                    return new int[] {(int) Style.FullShellReceiverInCanal};
+                    return new int[] {(int) Style.RIC10};
                 case @"RIC 312":
-                    return new int[] {(int) Style.MiniComReceiverInCanal};
+                    return new int[] {(int) Style.RIC312};
                 case @"microRIC 312":
-                    return new int[] {(int) Style.MiniComReceiverInCanal};
+                    return new int[] {(int) Style.RIC312};
                 case @"RIC 13":
-                    return new int[] {(int) Style.MicroReceiverInCanal};
+                    return new int[] {(int) Style.RIC13};
                 default:
                     throw new AudiologyException(@"Do not know how to filter Styles based on the key of '" + styleKey + @"'.");
             }
@@ -1284,7 +1284,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                         // and disabled, or when the family is Topaz/Hawk, and the catalog is not
                         // the OTOTRONIX one. The single | evaluates both sides and has no side
                         // effects here.
-                        if (((si.Key == @"VC" && !isTopazOrHawkProductFamily)) || ((si.Key == @"DigVC" || si.Key == @"RockerVC") && (((m_volumeControls[@"VC"] != null && !m_volumeControls[@"VC"].Checked && !m_volumeControls[@"VC"].Enabled) | isTopazOrHawkProductFamily) && m_parent.CatalogID != OTOTRONIX_CATALOG_ID)))
+                        if (((si.Key == @"VC" && !isTopazOrHawkProductFamily)) || ((si.Key == @"DigVC" || si.Key == @"RockerVC") && (((m_volumeControls[@"VC"] != null && !m_volumeControls[@"VC"].Checked && !m_volumeControls[@"VC"].Enabled) | isTopazOrHawkProductFamily) && m_parent.CatalogID != VELRADEX_CATALOG_ID)))
                         {
                             si.Checked = VCShouldBeDefaultedOnForCurrentSituation(productFamily);
                             // Do not let two volume controls be on simultaneously (VC + DigVC)
@@ -1356,7 +1356,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             }
 
             SelectionInput sc = FigureOutSelectedStyle();
-            if (pf.GetProductFamilyGroup() == ProductFamilyGroup.Solana)
+            if (pf.GetProductFamilyGroup() == ProductFamilyGroup.ThreeLynx)
             {
                 if (sc != null && (sc.Key == @"ITC" || sc.Key == @"Half Shell" || sc.Key == @"ITE"))
                     return false;
@@ -2202,13 +2202,13 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 }
 
                 // Calculate the RICReceiverType (off the UI)
-                RICReceiverTypeEnum rt = RICReceiverTypeEnum.NotApplicable;
-                if (styleToUse == (int) Style.FullShellReceiverInCanal
-                    || styleToUse == (int) Style.MiniComReceiverInCanal
-                    || styleToUse == (int) Style.MicroReceiverInCanal
+                RICReceiverTypeEnum rt = RICReceiverTypeEnum.None;
+                if (styleToUse == (int) Style.RIC10
+                    || styleToUse == (int) Style.RIC312
+                    || styleToUse == (int) Style.RIC13
                     )
                 {
-                    rt = m_ricRcvrTypeStock.Checked ? RICReceiverTypeEnum.Stock : RICReceiverTypeEnum.Custom;
+                    rt = m_ricRcvrTypeStock.Checked ? RICReceiverTypeEnum.StockReceiver : RICReceiverTypeEnum.CustomReceiver;
                 }
 
                 AudiologyInstrumentConfig publicInstrumentConfig = new AudiologyInstrumentConfig
@@ -2502,12 +2502,12 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             if (m_styleGroups["RIC"] != null && m_styleGroups["RIC"].Checked)
             {
                 if (m_ricRcvrTypeCustom.Checked)
-                    writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int) RICReceiverTypeEnum.Custom));
+                    writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int) RICReceiverTypeEnum.CustomReceiver));
                 else
-                    writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int) RICReceiverTypeEnum.Stock));
+                    writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int) RICReceiverTypeEnum.StockReceiver));
             }
             else
-                writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int) RICReceiverTypeEnum.NotApplicable));
+                writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int) RICReceiverTypeEnum.None));
             writer.WriteEndElement();
             writer.WriteStartElement(TAG_MATRIX);
             if (m_selectedInstrumentConfig.Matrix == null)
@@ -2783,11 +2783,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     m_ricRcvrType.Clear();
                     m_ricRcvrType.Add(m_ricRcvrTypeCustom);
                     m_ricRcvrType.Add(m_ricRcvrTypeStock);
-                    if (config.RICReceiverType == RICReceiverTypeEnum.Custom)
+                    if (config.RICReceiverType == RICReceiverTypeEnum.CustomReceiver)
                         m_ricRcvrTypeCustom.Checked = true;
-                    else if (config.RICReceiverType == RICReceiverTypeEnum.Stock)
+                    else if (config.RICReceiverType == RICReceiverTypeEnum.StockReceiver)
                         m_ricRcvrTypeStock.Checked = true;
-                    else if (Corrections.GetReceiverTypeFromMatrix(config.Matrix) == RICReceiverTypeEnum.Stock)
+                    else if (Corrections.GetReceiverTypeFromMatrix(config.Matrix) == RICReceiverTypeEnum.StockReceiver)
                         m_ricRcvrTypeStock.Checked = true;
                     else
                         m_ricRcvrTypeCustom.Checked = true;

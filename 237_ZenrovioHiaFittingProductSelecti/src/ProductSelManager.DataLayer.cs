@@ -274,9 +274,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     Convert.ToInt32(MainTable.Rows[i]["PFSPRODUCTSELECTIONGROUP"], CultureInfo.InvariantCulture),
                     Convert.ToInt32(MainTable.Rows[i]["PFSPRODUCTSELECTIONGROUPITEM"], CultureInfo.InvariantCulture),
                     Convert.ToInt32(MainTable.Rows[i]["STYLE"], CultureInfo.InvariantCulture),
-                    showWireKits: false,
-                    styleKey: Convert.ToString(MainTable.Rows[i]["STYLEKEY"], CultureInfo.InvariantCulture),
-                    coilID: 0
+                    styleKey: Convert.ToString(MainTable.Rows[i]["STYLEKEY"], CultureInfo.InvariantCulture)
                     )
                     )
                 {

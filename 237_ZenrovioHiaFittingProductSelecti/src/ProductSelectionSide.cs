@@ -710,7 +710,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                         {
                             var receiverType = Convert.ToInt32(instrumentDataRow["RECEIVERTYPE"], CultureInfo.InvariantCulture);
                             var peakOutput = Convert.ToInt32(instrumentDataRow["PEAKOUTPUT"], CultureInfo.InvariantCulture);
-                            bool isChargeable = receiverType == (int)Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.Chargeable;
+                            bool isChargeable = receiverType == (int)Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.CustomReceiver;
                             //Goal: not show OrbitHiRIC with rechargeable ReceiverType
                             if (isChargeable && peakOutput < 123)
                             {
@@ -1163,13 +1163,13 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             // check and the per-index comparison below decide instead. Skipping the re-rank keeps
             // the user's matrix choice when nothing has changed.
             bool refreshMatrices = m_matricesToUseForRanking.Count != newList.Count;
-            if (!refreshMatrices && (SelectedInstrumentConfig.Style == Zenrovio.Hia.Audiology.Definition.Style.RIC_10 ||
-                SelectedInstrumentConfig.Style == Zenrovio.Hia.Audiology.Definition.Style.RIC_312 ||
-                SelectedInstrumentConfig.Style == Zenrovio.Hia.Audiology.Definition.Style.RIC_13))
+            if (!refreshMatrices && (SelectedInstrumentConfig.Style == Zenrovio.Hia.Audiology.Definition.Style.RIC10 ||
+                SelectedInstrumentConfig.Style == Zenrovio.Hia.Audiology.Definition.Style.RIC312 ||
+                SelectedInstrumentConfig.Style == Zenrovio.Hia.Audiology.Definition.Style.RIC13))
             {
                 // Metric receivers updating
                 var selectedStock = m_ricRcvrTypeStock.Checked ?
-                    Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.Stock : Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.Chargeable;
+                    Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.StockReceiver : Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.CustomReceiver;
                 var healthSensorCapable = m_ricRcvrTypeCustomHR.Checked;
                 // For RIC styles, a change of receiver or heart-rate flag also forces a refresh,
                 // even when the row list is the same.
@@ -1499,45 +1499,45 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 case "CIC":
                     return new int[] { (int)Style.CIC };
                 case "Mini ITC":
-                    return new int[] { (int)Style.Mini_ITC };
+                    return new int[] { (int)Style.MiniITC };
                 case "ITC":
                     return new int[] { (int)Style.ITC };
                 case "Half Shell":
-                    return new int[] { (int)Style.Half_Shell };
+                    return new int[] { (int)Style.HalfShell };
                 case "Low Profile":
-                    return new int[] { (int)Style.Low_Profile };
+                    return new int[] { (int)Style.LowProfile };
                 case "ITE":
                     return new int[] { (int)Style.ITE };
                 case "BTE 13":
                     // 15 is traditional BTE. 18 is Earmold BTE.
-                    return new int[] { (int)Style.BTE_13, (int)Style.BTE_12 };
+                    return new int[] { (int)Style.BTE13, (int)Style.Davinci13 };
                 case "BTE 312":
                 case "BTE R":
                     // BTE R is also BTE 312
-                    return new int[] { (int)Style.BTE_312 };
+                    return new int[] { (int)Style.BTE312 };
                 case "BTE 675":
                     // 13 is BTE675. 17 is Earmold BTE675.
-                    return new int[] { (int)Style.BTE_675, (int)Style.BTE_14 };
+                    return new int[] { (int)Style.BTE675, (int)Style.Davinci675 };
                 case "OTE 10":
-                    return new int[] { (int)Style.OTE_10 };
+                    return new int[] { (int)Style.OTE10 };
                 case "OTE 312":
-                    return new int[] { (int)Style.OTE_312 };
+                    return new int[] { (int)Style.OTE312 };
                 case "RIC 10":
-                    return new int[] { (int)Style.RIC_10 };
+                    return new int[] { (int)Style.RIC10 };
                 case "RIC 312":
                 case "RIC 312t":
                 case "microRIC 312":
                 case "micro RIC 312t":
                 case "RIC R":
-                    return new int[] { (int)Style.RIC_312 };
+                    return new int[] { (int)Style.RIC312 };
                 case "ITC R":
                     return new int[] { (int)Style.ITC };
                 case "ITE R":
                     return new int[] { (int)Style.ITE };
                 case "HalfShell R":
-                    return new int[] { (int)Style.Half_Shell };
+                    return new int[] { (int)Style.HalfShell };
                 case "RIC 13":
-                    return new int[] { (int)Style.RIC_13 };
+                    return new int[] { (int)Style.RIC13 };
                 default:
                     throw new AudiologyException("Do not know how to filter Styles based on the key of '" + styleKey + "'.");
             }
@@ -1553,7 +1553,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 return true;
             }
 
-            DataRow[] microRIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC_312);
+            DataRow[] microRIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC312);
             foreach (DataRow item in microRIC)
             {
                 if (Naming.SupportsMicroRic312(
@@ -1562,18 +1562,18 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
 
             // For product items in the list below, one RIC 312 row with package 318 is enough. For
             // all other items, rows with both package 318 and package 341 are needed.
-            DataRow[] microCIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC_312 + " and CIRCUITFEATUREPACKAGE = 318");
+            DataRow[] microCIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC312 + " and CIRCUITFEATUREPACKAGE = 318");
             var productLineGroupIDswithSupportForMicroCIC = new List<int> { 138, 139, 140, 141, 142 };
             if (productLineGroupIDswithSupportForMicroCIC.Contains(m_chosenProductItemID))
                 return microCIC.Length >= 1;
 
             // microReceiver circuit feature package 341
-            DataRow[] microReceiver = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC_312 + " and CIRCUITFEATUREPACKAGE = 341");
+            DataRow[] microReceiver = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC312 + " and CIRCUITFEATUREPACKAGE = 341");
             return microCIC.Length >= 1 && microReceiver.Length >= 1;
         }
         private bool NeedToShowMicroRICt()
         {
-            DataRow[] microRIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC_312);
+            DataRow[] microRIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC312);
             foreach (DataRow item in microRIC)
             {
                 if (Naming.SupportsMicroRic312t(
@@ -1584,7 +1584,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
         }
         private bool NeedToShowRICt()
         {
-            DataRow[] microRIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC_312);
+            DataRow[] microRIC = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC312);
             foreach (DataRow item in microRIC)
             {
                 if (Naming.SupportsRic312t(
@@ -1595,7 +1595,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
         }
         private bool NeedToShowRicRechargeable()
         {
-            DataRow[] ricTypes = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC_312);
+            DataRow[] ricTypes = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.RIC312);
             foreach (DataRow item in ricTypes)
             {
                 if (Naming.SupportsRicRechargeable(
@@ -1606,7 +1606,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
         }
         private bool NeedToShowBTERechargeable()
         {
-            DataRow[] styles = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.BTE_312);
+            DataRow[] styles = m_instrumentListForCurrentProductItem.Select("STYLE = " + (int)Style.BTE312);
             foreach (DataRow item in styles)
             {
                 if (Naming.SupportsBTERechargeable(
@@ -2632,11 +2632,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     // false heart-rate flag.
                     switch (newStyleID)
                     {
-                        case (int)Zenrovio.Hia.Audiology.Definition.Style.RIC_10:
-                        case (int)Zenrovio.Hia.Audiology.Definition.Style.RIC_13:
-                        case (int)Zenrovio.Hia.Audiology.Definition.Style.RIC_312:
+                        case (int)Zenrovio.Hia.Audiology.Definition.Style.RIC10:
+                        case (int)Zenrovio.Hia.Audiology.Definition.Style.RIC13:
+                        case (int)Zenrovio.Hia.Audiology.Definition.Style.RIC312:
                             ricReceiverType = m_ricRcvrTypeStock.Checked ?
-                                Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.Stock : Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.Chargeable;
+                                Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.StockReceiver : Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.CustomReceiver;
                             if (m_ricRcvrTypeCustomHR.Checked)
                                 customReceiver = true;
                             break;
@@ -2926,10 +2926,10 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
 			if (m_styleGroups["RIC"] != null && m_styleGroups["RIC"].Checked)
 			{
 				if (m_ricRcvrTypeStock.Checked)
-					writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int)Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.Stock));
+					writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int)Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.StockReceiver));
 				else
 				{
-					Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum rrt = m_ricRcvrTypeCustom.Checked ? Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.Chargeable : Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.CustomHR;
+					Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum rrt = m_ricRcvrTypeCustom.Checked ? Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.CustomReceiver : Zenrovio.Hia.Audiology.Definition.RICReceiverTypeEnum.CustomHeartRateReceiver;
 					writer.WriteAttributeString(TAG_RECEIVERTYPE, XmlConvert.ToString((int)rrt));
 				}
 			}
@@ -3197,21 +3197,21 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     m_ricRcvrType.Clear();
                     m_ricRcvrType.Add(m_ricRcvrTypeCustom);
                     m_ricRcvrType.Add(m_ricRcvrTypeStock);
-                    if (config.RICReceiverType == RICReceiverTypeEnum.Chargeable)
+                    if (config.RICReceiverType == RICReceiverTypeEnum.CustomReceiver)
                     {
                         m_ricRcvrTypeCustom.Checked = true;
                     }
-                    else if (config.RICReceiverType == RICReceiverTypeEnum.Stock)
+                    else if (config.RICReceiverType == RICReceiverTypeEnum.StockReceiver)
                     {
                         m_ricRcvrTypeStock.Checked = true;
                     }
-                    else if (config.RICReceiverType == RICReceiverTypeEnum.CustomHR)
+                    else if (config.RICReceiverType == RICReceiverTypeEnum.CustomHeartRateReceiver)
                     {
                         m_ricRcvrTypeCustomHR.Checked = true;
                     }
                     else
                     {
-                        if (Corrections.GetReceiverTypeFromMatrix(config.Matrix) == RICReceiverTypeEnum.Stock)
+                        if (Corrections.GetReceiverTypeFromMatrix(config.Matrix) == RICReceiverTypeEnum.StockReceiver)
                         {
                             m_ricRcvrTypeStock.Checked = true;
                         }
@@ -3306,7 +3306,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     styleGroup.Checked = true;
 
                     // Special support for RIC "hack"
-                    if (config.StyleID == (int)Style.RIC_312)
+                    if (config.StyleID == (int)Style.RIC312)
                     {
                         if (Naming.SupportsRicRechargeable(config.ProductLineIncludeID, config.CircuitFeaturePackageID)
                             && m_styles.Any(x => x.Key == "RIC R"))

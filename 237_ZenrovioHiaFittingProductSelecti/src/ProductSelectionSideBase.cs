@@ -386,7 +386,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
       FittingRangeRuleCategory fittingRangeCategory)
     {
       var retVal = 0;
-      if (fittingRangeCategory == FittingRangeRuleCategory.Cat2)
+      if (fittingRangeCategory == FittingRangeRuleCategory.RIC_Earbud)
       {
         if (gain < 40)
         {
@@ -405,7 +405,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
           retVal = 60;
         }
       }
-      else if (fittingRangeCategory == FittingRangeRuleCategory.Cat3)
+      else if (fittingRangeCategory == FittingRangeRuleCategory.RIC_AP)
       {
         if (gain < 40)
         {
@@ -428,7 +428,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
           retVal = 70;
         }
       }
-      else if (fittingRangeCategory == FittingRangeRuleCategory.Cat4)
+      else if (fittingRangeCategory == FittingRangeRuleCategory.BTE)
       {
         // Cat4 steps are uneven: 49, 55, 57, 59, 65, 70, 80. The returned value must match a taper
         // stored in the data.
@@ -465,7 +465,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
           retVal = 80;
         }
       }
-      else if (fittingRangeCategory == FittingRangeRuleCategory.Cat5)
+      else if (fittingRangeCategory == FittingRangeRuleCategory.Custom)
       {
         if (gain < 30)
         {
@@ -504,7 +504,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
           retVal = 70;
         }
       }
-      else if (fittingRangeCategory == FittingRangeRuleCategory.Cat6)
+      else if (fittingRangeCategory == FittingRangeRuleCategory.IIC)
       {
         if (gain < 35)
         {
@@ -534,32 +534,32 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
     {
       switch (style)
       {
-        case Style.HS:
-        case Style.MC:
+        case Style.HalfShell:
+        case Style.MiniCanal:
         case Style.ACIC:
         case Style.CIC:
         case Style.ITC:
-          return FittingRangeRuleCategory.Cat4;
+          return FittingRangeRuleCategory.BTE;
         case Style.ED:
-          return FittingRangeRuleCategory.Cat6;
+          return FittingRangeRuleCategory.IIC;
         case Style.BE:
         case Style.FR:
-        case Style.BTE:
+        case Style.Bte:
         case Style.DBTE:
         case Style.RIC:
         case Style.ITE:
         case Style.RICMicroFit:
         case Style.RICMicroDome:
-          return FittingRangeRuleCategory.Cat5;
+          return FittingRangeRuleCategory.Custom;
         case Style.RIS:
         case Style.RITE:
         case Style.RICPower:
           switch (ricReceiverType)
           {
             case RICReceiverTypeEnum.MicroDome:
-              return FittingRangeRuleCategory.Cat3;
+              return FittingRangeRuleCategory.RIC_AP;
             default:
-              return FittingRangeRuleCategory.Cat2;
+              return FittingRangeRuleCategory.RIC_Earbud;
           }
       }
       throw new ArgumentException("Unable to determine FittingRangeRuleCategory, unknown Style.");

@@ -1,6 +1,7 @@
 using System;
 
 
+using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Data;
 using System.Xml;
 using Zenrovio.Framework.Xml;

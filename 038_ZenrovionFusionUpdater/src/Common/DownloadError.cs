@@ -14,6 +14,8 @@ namespace Zenrovio.nFusionUpdater.Common
         WebException,
         InvalidOperationException,
         ValidationError,
-        FileInUse
+        FileInUse,
+        BadUpdateFile,
+        Generic
     }
 }

@@ -39,7 +39,8 @@ namespace Zenrovio.nFusionUpdater.Common
         [LocalizableDescription("Zenrovio_nFusionUpdater_Common_ScheduleChoice_DeleteUpdate")]
         DeleteUpdate,
         [LocalizableDescription("Zenrovio_nFusionUpdater_Common_ScheduleChoice_ReDownloadUpdate")]
-        ReDownloadUpdate
+        ReDownloadUpdate,
+        Now
     }
 
     /// <summary>

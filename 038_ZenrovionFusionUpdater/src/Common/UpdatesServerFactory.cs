@@ -1,5 +1,4 @@
 using System;
-using Zenrovio.Services;
 
 namespace Zenrovio.nFusionUpdater.Common
 {

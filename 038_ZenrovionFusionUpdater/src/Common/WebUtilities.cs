@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Runtime.InteropServices;
-using Zenrovio.Services;
 
 namespace Zenrovio.nFusionUpdater.Common
 {

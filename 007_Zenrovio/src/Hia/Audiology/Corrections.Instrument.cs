@@ -1,5 +1,4 @@
 using System;
-using Zenrovio.Hia.Audiology.Definition;
 
 namespace Zenrovio.Hia.Audiology
 {

@@ -35,6 +35,8 @@ namespace Zenrovio.Hia.Audiology
       Adaptation = 29,
       LongTerm = 30,
       ShortTerm = 31,
-      SingleMicrophoneNoiseReduction = 32
+      SingleMicrophoneNoiseReduction = 32,
+      ModelDimensionTFVTVSynonymClear = 33,
+      ModelDimensionTFVTVSynonymNatural = 34
    }
 }
