@@ -971,6 +971,13 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// The EEPROM holds a bootable image (bit 15 of the Roxo status word).
         /// </summary>
         EEPROMBootable = 23,
+        // Status types that the Tatra5 wireless protocol (232) decodes itself and no member above has.
+        AutoDetect = 24,
+        CheckPowerSettingWithDataRead = 25,
+        DeviceResponding = 26,
+        RecieverOutput = 27,
+        // Status type of the Faraday1 protocol (170), which reports it as never set.
+        TwoWayStatePresent = 28,
     }
 
     /// <summary>

@@ -5,15 +5,13 @@ using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using Zenrovio.Framework;
-using Zenrovio.Hia.Engineering.Exceptions;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
+using Zenrovio.Hia.Engineering.IO;
 using Zenrovio.Hia.HardwareProgrammer;
 using IFirmwareData = Zenrovio.Hia.Engineering.Firmware.Interfaces.IFirmwareData;
 using IMemoryBlockData = Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces.IMemoryBlockData;
@@ -33,23 +31,23 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         {
             ValidPECSCommands = new List<PecsFirmwareCommand>
             {
-                PecsFirmwareCommand.CmdBlankInstrument,
-                PecsFirmwareCommand.CmdNormal,
-                PecsFirmwareCommand.CmdGetMemory,
-                PecsFirmwareCommand.CmdSetMemory,
-                PecsFirmwareCommand.CmdSetMemoryAll,
-                PecsFirmwareCommand.CmdPresetMemory,
-                PecsFirmwareCommand.CmdReadInstrumentInfo,
-                PecsFirmwareCommand.CmdSetHardwareShutdownOff,
-                PecsFirmwareCommand.CmdSetHardwareShutdownOn,
-                PecsFirmwareCommand.CmdSpeechAudiometryOff,
-                PecsFirmwareCommand.CmdSpeechAudiometryOn,
+                PecsFirmwareCommand.RefreshActive,
+                PecsFirmwareCommand.ActivatePreset1,
+                PecsFirmwareCommand.ActivatePreset2,
+                PecsFirmwareCommand.ActivatePreset3,
+                PecsFirmwareCommand.ActivatePreset4,
+                PecsFirmwareCommand.ActivatePreset5,
+                PecsFirmwareCommand.ResetDSP,
+                PecsFirmwareCommand.MuteOutput,
+                PecsFirmwareCommand.EnableOutput,
+                PecsFirmwareCommand.StartDSP,
+                PecsFirmwareCommand.StopDSP,
                 PecsFirmwareCommand.CmdUserButtonPress,
-                PecsFirmwareCommand.CmdRCSetup,
+                PecsFirmwareCommand.CallSubProgram,
                 PecsFirmwareCommand.CmdDisableUserButtonInterface,
-                PecsFirmwareCommand.CmdEnableUserButtonInterface,
-                PecsFirmwareCommand.CmdOTCSineGeneration,
-                PecsFirmwareCommand.CmdIntSineGeneration
+                PecsFirmwareCommand.ToggleUIEnable,
+                PecsFirmwareCommand.SineGenOn,
+                PecsFirmwareCommand.ToggleSineGen
             };
         }
         #endregion
@@ -86,7 +84,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             // Device address 64 is set before the version query; ReadSSICapabilites uses whatever
             // address was set last.
             ProtocolDriver.SetDeviceAddress(64);
-            SendSSICommand((int)SlaveCommands.SSI_GET_VERSION);
+            SendSSICommand(3);
 
             var dspInfo = new byte[5];
             ReadSSIBufferWithoutReadSetup(dspInfo);
@@ -111,7 +109,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             Log.Info(GetType().Name + ".ReadSSICapabilites " + programmerChannel);
             Programmer.SetActiveChannel(programmerChannel);
             // retrieve 5 jump table address bytes from instrument
-            SendSSICommand((int)SlaveCommands.SSI_GET_JUMP_TABLE_ADDRESS);
+            SendSSICommand((int)SlaveCommands.SSI_ExecGetCapabilites);
 
             byte[] buffer = new byte[5];
             ReadSSIBufferWithoutReadSetup(buffer);
@@ -151,10 +149,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         public override void EnableUserInterface(bool bEnable)
         {
-            if (!IsCommandSupported(FirmwareCommand.CmdEnableUserButtonInterface))
-                throw new CommandNotSupportedException(FirmwareCommand.CmdEnableUserButtonInterface);
+            if (!IsCommandSupported(FirmwareCommand.EnableUserInterface))
+                throw new CommandNotSupportedException(FirmwareCommand.EnableUserInterface);
 
-            SendCommand(bEnable ? PecsFirmwareCommand.CmdEnableUserButtonInterface : PecsFirmwareCommand.CmdDisableUserButtonInterface);
+            SendCommand(bEnable ? PecsFirmwareCommand.ToggleUIEnable : PecsFirmwareCommand.CmdDisableUserButtonInterface);
         }
 
         public override void ReinitializeFirmware(byte newMemoryIndex = 255)
@@ -176,22 +174,22 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             AutoExecuteEnabled = true;
             // Index 255, or any index past the preset list, means the normal memory is now active.
             if (newMemoryIndex >= PresetCommands.Count())
-                LastActiveMemory = PecsFirmwareCommand.CmdNormal;
+                LastActiveMemory = PecsFirmwareCommand.ActivatePreset1;
             else
                 LastActiveMemory = PresetCommands.ElementAt(newMemoryIndex);
         }
         protected virtual void ReinitializeFirmwareProtected(byte newMemoryIndex = 255)
         {
-            SendSlaveCommand((int)SlaveCommands.SSI_EXEC_REINIT, newMemoryIndex);
+            SendSlaveCommand((int)SlaveCommands.SSI_ExecReinitialize, newMemoryIndex);
         }
 
         public override void EnableSineGenerator(bool turnOn)
         {
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             if (turnOn)
-                SendCommand(PecsFirmwareCommand.CmdOTCSineGeneration);
+                SendCommand(PecsFirmwareCommand.SineGenOn);
             else
-                SendSSICommand((int)SlaveCommands.SSI_OTC_TO_WC_TIMEOUT);
+                SendSSICommand((int)SlaveCommands.SSI_ExecEnableOutput);
         }
 
         public override IFBCInitializationOrchestrator GetFBCInitializationFirmware()
@@ -205,22 +203,22 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         protected override int AbortFBCInitializationCommand
         {
-            get { return (int)SlaveCommands.SSI_FBC_INIT_EXEC_ABORT; }
+            get { return (int)Tatra.CustomSSICommands.SSI_AbortFBCInitialization; }
         }
 
         protected override int SSIEnableAutoExecuteCommand
         {
-            get { return (int)SlaveCommands.SSI_GLOBAL_AUTO_EXECUTE; }
+            get { return (int)Tatra.CustomSSICommands.SSI_EnableAutoExecute; }
         }
 
         protected override int ReadSetupWithCRCCommand
         {
-            get { return (int)SlaveCommands.SSI_READ_SETUP_WITH_CRC; }
+            get { return (int)Tatra.CustomSSICommands.SSI_ReadSetupWithCRC; }
         }
 
         protected override int WriteWithCRCCommand
         {
-            get { return (int)SlaveCommands.SSI_PC_WRITE_WITH_CRC; }
+            get { return (int)Tatra.CustomSSICommands.SSI_WriteWithCRC; }
         }
 
         protected override void AllocateSSIBuffers()
@@ -232,7 +230,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         protected override void PreUpdateStatus()
         {
             ProtocolDriver.SetDeviceAddress(64);
-            SendSSICommand((int)SlaveCommands.SSI_GET_STATUS);
+            SendSSICommand(4);
         }
 
         protected override void ReadRealTimeData(ref double[] result)
@@ -288,7 +286,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         protected override int StopCustomToneSequenceSSICommand
         {
-            get { return (int)SlaveCommands.SSI_TONE_STOP; }
+            get { return (int)Tatra.CustomSSICommands.SSI_StopCustomToneSequence; }
         }
 
         protected override void WaitForInstrumentChecksumCompletion()
@@ -303,7 +301,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             {
                 // With auto-execute and CRC writes on, the wait happens only if the last status
                 // still shows busy.
-                if(CheckLastStatus(InstrumentStatus.ISTAT_BUSY))
+                if(CheckLastStatus(InstrumentStatus.BusyStatus))
                     WaitForNotBusy();
             }
             else
@@ -333,15 +331,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         public override void PowerOff()
         {
-            if (IsCommandSupported(FirmwareCommand.CmdPowerDown))
+            if (IsCommandSupported(FirmwareCommand.PowerOff))
             {
                 // This mirrors ReinitializeFirmware but has no finally, so an exception leaves
                 // MessageCRCWrite off.
                 var originalValue = this.MessageCRCWrite; //Temporarily turn off MessageCRCWrite since SSI_REINIT does not support the CRC version.
                 MessageCRCWrite = false;
-                SendSlaveCommand(GetCommandCode(PecsFirmwareCommand.CmdPowerDown), GetDSPVector(PecsFirmwareCommand.CmdPowerDown));
+                SendSlaveCommand(GetCommandCode(PecsFirmwareCommand.PowerOff), GetDSPVector(PecsFirmwareCommand.PowerOff));
                 this.MessageCRCWrite = originalValue; //Set MessageCRCWrite back to original value
-                LastActiveMemory = PecsFirmwareCommand.CmdNormal;
+                LastActiveMemory = PecsFirmwareCommand.ActivatePreset1;
             }
         }
 
@@ -350,7 +348,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             if (Programmer == null || !Programmer.IsInstrumentConnected(InstrumentHandle.ProgrammerChannel))
                 throw new EngineeringException("Instrument is not connected.");
 
-            uint verifyResults = DownloadAndExecuteVerifyModule(bootloaderAddr, pagedCodeAddr, fwdef is FirmwareData ? FirmwareDefinitionType.Production : FirmwareDefinitionType.Development);
+            uint verifyResults = DownloadAndExecuteVerifyModule(bootloaderAddr, pagedCodeAddr, fwdef is FirmwareData ? FirmwareDefinitionType.FirmwareData : FirmwareDefinitionType.FirmwareDefinition);
             // Any result other than VMR_NO_ERROR throws after the code is stored in results, so a
             // false return never happens.
             if (verifyResults != VMR_NO_ERROR)
@@ -379,7 +377,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         {
             // Wireless is turned off only when the radio is active and the firmware can take the
             // enable command; older firmware skips this silently.
-            if (IsWirelessActive() && IsRadioCommandSupported(RadioCommand.WirelessEnableCommand))
+            if (IsWirelessActive() && IsRadioCommandSupported(RadioCommand.RF_EnableWireless))
             {
                 EnableWireless(false);
             }
@@ -397,106 +395,106 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             var availableMeasurements = new List<FirmwareMeasurement>();
 
             // Busy is always listed because every SSI slave command is polled on it.
-            availableStatusFlags.Add(FirmwareStatusFlag.StatusBusy); //because SSI slave commands
+            availableStatusFlags.Add(FirmwareStatusFlag.BusyStatus); //because SSI slave commands
 
-            if (CheckCapabilty(Capabilities.SupportsIdentify))
+            if (CheckCapabilty(Capabilities.ResetCommand))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdGetMemory);
-                commands.Add(PecsFirmwareCommand.CmdReadInstrumentInfo);
+                firmwareCommands.Add(FirmwareCommand.RebootInstrument);
+                commands.Add(PecsFirmwareCommand.ResetDSP);
             }
-            if (CheckCapabilty(Capabilities.SupportsSSITestCommands))
+            if (CheckCapabilty(Capabilities.RefreshMemory))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdSetMemoryAll);
-                firmwareCommands.Add(FirmwareCommand.CmdSetMemory);
+                firmwareCommands.Add(FirmwareCommand.RefreshActive);
+                firmwareCommands.Add(FirmwareCommand.ActivatePreset);
 
-                commands.Add(PecsFirmwareCommand.CmdBlankInstrument);
-                commands.Add(PecsFirmwareCommand.CmdNormal);
-                commands.Add(PecsFirmwareCommand.CmdGetMemory);
-                commands.Add(PecsFirmwareCommand.CmdSetMemory);
-                commands.Add(PecsFirmwareCommand.CmdSetMemoryAll);
-                commands.Add(PecsFirmwareCommand.CmdPresetMemory);
+                commands.Add(PecsFirmwareCommand.RefreshActive);
+                commands.Add(PecsFirmwareCommand.ActivatePreset1);
+                commands.Add(PecsFirmwareCommand.ActivatePreset2);
+                commands.Add(PecsFirmwareCommand.ActivatePreset3);
+                commands.Add(PecsFirmwareCommand.ActivatePreset4);
+                commands.Add(PecsFirmwareCommand.ActivatePreset5);
             }
-            if (CheckCapabilty(Capabilities.SupportsOTCSine))
+            if (CheckCapabilty(Capabilities.ToggleSine))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdOTCSineGeneration);
-                firmwareCommands.Add(FirmwareCommand.CmdIntSineGeneration);
+                firmwareCommands.Add(FirmwareCommand.IsSineGeneratorEnabled);
+                firmwareCommands.Add(FirmwareCommand.EnableSineGenerator);
 
-                availableStatusFlags.Add(FirmwareStatusFlag.StatusOTCSineAvailable);
+                availableStatusFlags.Add(FirmwareStatusFlag.SineGeneratorStatus);
 
-                commands.Add(PecsFirmwareCommand.CmdOTCSineGeneration);
-                commands.Add(PecsFirmwareCommand.CmdIntSineGeneration);
+                commands.Add(PecsFirmwareCommand.SineGenOn);
+                commands.Add(PecsFirmwareCommand.ToggleSineGen);
             }
-            if (CheckCapabilty(Capabilities.SupportsHardwareShutdown))
+            if (CheckCapabilty(Capabilities.EnableOutput))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdSetHardwareShutdown);
+                firmwareCommands.Add(FirmwareCommand.MuteOutput);
 
-                availableStatusFlags.Add(FirmwareStatusFlag.StatusOffAvailable);
+                availableStatusFlags.Add(FirmwareStatusFlag.MuteStatus);
 
-                commands.Add(PecsFirmwareCommand.CmdSetHardwareShutdownOff);
-                commands.Add(PecsFirmwareCommand.CmdSetHardwareShutdownOn);
+                commands.Add(PecsFirmwareCommand.MuteOutput);
+                commands.Add(PecsFirmwareCommand.EnableOutput);
             }
-            if (CheckCapabilty(Capabilities.SupportsCalibrationRemoteControl))
+            if (CheckCapabilty(Capabilities.RealTimeStreaming))
             {
-                availableMeasurements.Add(FirmwareMeasurement.RemoteControlValues);
-                availableMeasurements.Add(FirmwareMeasurement.CalibrationRemoteControlValues);
+                availableMeasurements.Add(FirmwareMeasurement.RealTimeData);
+                availableMeasurements.Add(FirmwareMeasurement.CorrectedInputLevels);
 
-                availableStatusFlags.Add(FirmwareStatusFlag.StatusCalibrationSupportAvailable);
+                availableStatusFlags.Add(FirmwareStatusFlag.RealTimeDataActive);
 
-                commands.Add(PecsFirmwareCommand.CmdSetInternalASICGain);
-                commands.Add(PecsFirmwareCommand.CmdSetOTCASICGain);
-                commands.Add(PecsFirmwareCommand.CmdGetRemoteControlMeasurements);
+                commands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                commands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                commands.Add(PecsFirmwareCommand.GetRealTimeData);
             }
-            if (CheckCapabilty(Capabilities.SupportsFBCEstimatedPathGain))
+            if (CheckCapabilty(Capabilities.PlayIndicator))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdGetFBCEstimatedPGMeasurements);
-                commands.Add(PecsFirmwareCommand.CmdGetFBCEstimatedPathGain);
+                firmwareCommands.Add(FirmwareCommand.ToneBurstSequence);
+                commands.Add(PecsFirmwareCommand.EventIndicatorDemo);
             }
-            if (CheckCapabilty(Capabilities.SupportsBlockVerify))
+            if (CheckCapabilty(Capabilities.BlockChecksum))
             {
                 BlockVerifyAvailable = true;
             }
-            if (CheckCapabilty(Capabilities.SupportsSpeechAudiometry))
+            if (CheckCapabilty(Capabilities.DSPEnable))
             {
-                commands.Add(PecsFirmwareCommand.CmdSpeechAudiometryOn);
-                commands.Add(PecsFirmwareCommand.CmdSpeechAudiometryOff);
+                commands.Add(PecsFirmwareCommand.StopDSP);
+                commands.Add(PecsFirmwareCommand.StartDSP);
 
-                availableStatusFlags.Add(FirmwareStatusFlag.StatusSpeechAudiometry);
+                availableStatusFlags.Add(FirmwareStatusFlag.DSPEnabled);
             }
-            if (CheckCapabilty(Capabilities.SupportsToneGeneration))
+            if (CheckCapabilty(Capabilities.CallSubProgram))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdUpdateProgrammableTone);
-                commands.Add(PecsFirmwareCommand.CmdRCSetup);
+                firmwareCommands.Add(FirmwareCommand.CallSubProgram);
+                commands.Add(PecsFirmwareCommand.CallSubProgram);
             }
-            if (CheckCapabilty(Capabilities.SupportsRemoteControl))
+            if (CheckCapabilty(Capabilities.EnableFittingSession))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdEnableUserButtonInterface);
-                commands.Add(PecsFirmwareCommand.CmdEnableUserButtonInterface);
+                firmwareCommands.Add(FirmwareCommand.EnableUserInterface);
+                commands.Add(PecsFirmwareCommand.ToggleUIEnable);
                 commands.Add(PecsFirmwareCommand.CmdDisableUserButtonInterface);
 
-                availableStatusFlags.Add(FirmwareStatusFlag.StatusRemoteControlEnabled);
+                availableStatusFlags.Add(FirmwareStatusFlag.UIEnableStatus);
             }
-            if (CheckCapabilty(Capabilities.SupportsVolumeControl))
+            if (CheckCapabilty(Capabilities.FBCResetSupport))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdUpdateVolume);
+                firmwareCommands.Add(FirmwareCommand.ResetFBCInitialization);
             }
-            if (CheckCapabilty(Capabilities.SupportsSSIDisable))
+            if (CheckCapabilty(Capabilities.ReadWriteMemory))
             {
-                commands.Add(PecsFirmwareCommand.CmdUpdateControlEnables);
-                firmwareCommands.Add(FirmwareCommand.CmdUpdateControlEnables);
+                commands.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                firmwareCommands.Add(FirmwareCommand.RestoreSettings);
             }
-            if (CheckCapabilty(Capabilities.SupportsSoftClip))
+            if (CheckCapabilty(Capabilities.CustomToneSeq))
             {
-                firmwareCommands.Add(FirmwareCommand.CmdUpdateSoftClipThresholds);
-                firmwareCommands.Add(FirmwareCommand.CmdUpdateSoftClipThresholdsEnabled);
+                firmwareCommands.Add(FirmwareCommand.StartCustomToneSequence);
+                firmwareCommands.Add(FirmwareCommand.StopCustomToneSequence);
             }
-            if (CheckCapabilty(Capabilities.SupportsMute))
+            if (CheckCapabilty(Capabilities.DataLogSupport))
             {
-                commands.Add(PecsFirmwareCommand.CmdMuteOn);
-                commands.Add(PecsFirmwareCommand.CmdMuteOff);
+                commands.Add(PecsFirmwareCommand.ResetDataLog);
+                commands.Add(PecsFirmwareCommand.DisableDataLog);
 
                 availableStatusFlags.Add(FirmwareStatusFlag.StatusMuted);
             }
-            if (CheckCapabilty(Capabilities.SupportsCRC))
+            if (CheckCapabilty(Capabilities.ReadWriteChecksum2))
             {
                 MessageCRCWriteAvailable = true;
                 MessageCRCReadAvailable = true;
@@ -511,33 +509,33 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
                     MessageCRCMaxAttempts = maxAttempts;
                 }
             }
-            if (CheckCapabilty(Capabilities.SupportsPT2RT))
+            if (CheckCapabilty(Capabilities.RWBlock2))
             {
                 UpdateBlockReadWriteVersion();
                 // Several capabilities need block read/write, so it is added only once.
-                if (!firmwareCommands.Contains(FirmwareCommand.CmdBlockReadWrite))
-                    firmwareCommands.Add(FirmwareCommand.CmdBlockReadWrite);
-                firmwareCommands.Add(FirmwareCommand.CmdPT2RT);
+                if (!firmwareCommands.Contains(FirmwareCommand.BurnRAMBlock))
+                    firmwareCommands.Add(FirmwareCommand.BurnRAMBlock);
+                firmwareCommands.Add(FirmwareCommand.ReadWriteBlockVersion2);
             }
-            if (CheckCapabilty(Capabilities.SupportsMultipleMemory))
+            if (CheckCapabilty(Capabilities.RWBlock3))
             {
-                if (!firmwareCommands.Contains(FirmwareCommand.CmdBlockReadWrite))
-                    firmwareCommands.Add(FirmwareCommand.CmdBlockReadWrite);
-                firmwareCommands.Add(FirmwareCommand.CmdMultipleMemory);
+                if (!firmwareCommands.Contains(FirmwareCommand.BurnRAMBlock))
+                    firmwareCommands.Add(FirmwareCommand.BurnRAMBlock);
+                firmwareCommands.Add(FirmwareCommand.ReadWriteBlockVersion3);
             }
-            if (CheckCapabilty(Capabilities.SupportsSparseWrite))
+            if (CheckCapabilty(Capabilities.RWBlock4))
             {
-                if (!firmwareCommands.Contains(FirmwareCommand.CmdBlockReadWrite))
-                    firmwareCommands.Add(FirmwareCommand.CmdBlockReadWrite);
-                firmwareCommands.Add(FirmwareCommand.CmdSparseWrite);
+                if (!firmwareCommands.Contains(FirmwareCommand.BurnRAMBlock))
+                    firmwareCommands.Add(FirmwareCommand.BurnRAMBlock);
+                firmwareCommands.Add(FirmwareCommand.ReadWriteBlockVersion4);
             }
-            if (CheckCapabilty(Capabilities.SupportsWireless))
+            if (CheckCapabilty(Capabilities.RFEnable))
             {
-                availableStatusFlags.Add(FirmwareStatusFlag.StatusRadioCommIdle);
+                availableStatusFlags.Add(FirmwareStatusFlag.RF_Enabled);
             }
 
             // Ensure populated
-            availableMeasurements.Add(FirmwareMeasurement.PathSweepGains);
+            availableMeasurements.Add(FirmwareMeasurement.RealEarMeasurement);
 
             ValidPECSCommands = commands;
             ValidCommands = firmwareCommands;
@@ -551,76 +549,76 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             var result = 0;
             switch (commandType)
             {
-                case PecsFirmwareCommand.CmdReadInstrumentInfo:
-                    result = (int)SlaveCommands.SSI_GET_VERSION;
+                case PecsFirmwareCommand.ResetDSP:
+                    result = 3;
                     break;
-                case PecsFirmwareCommand.CmdRCSetup:
-                    result = (int)SlaveCommands.SSI_EXEC_TONE_UPDATE;
+                case PecsFirmwareCommand.CallSubProgram:
+                    result = (int)SlaveCommands.SSI_ExecCallSubProgram;
                     break;
-                case PecsFirmwareCommand.CmdBlankInstrument:
-                case PecsFirmwareCommand.CmdNormal:
-                case PecsFirmwareCommand.CmdGetMemory:
-                case PecsFirmwareCommand.CmdSetMemory:
-                case PecsFirmwareCommand.CmdSetMemoryAll:
-                case PecsFirmwareCommand.CmdPresetMemory:
-                case PecsFirmwareCommand.CmdPrepareForSTG:
-                    result = (int)SlaveCommands.SSI_EXEC_POWER_UP;
+                case PecsFirmwareCommand.RefreshActive:
+                case PecsFirmwareCommand.ActivatePreset1:
+                case PecsFirmwareCommand.ActivatePreset2:
+                case PecsFirmwareCommand.ActivatePreset3:
+                case PecsFirmwareCommand.ActivatePreset4:
+                case PecsFirmwareCommand.ActivatePreset5:
+                case PecsFirmwareCommand.ActivatePreset6:
+                    result = (int)SlaveCommands.SSI_ExecRefreshMemory;
                     break;
                 case PecsFirmwareCommand.CmdUserButtonPress:
-                    result = (int)SlaveCommands.SSI_EXEC_UI_CMD;
+                    result = (int)SlaveCommands.SSI_ExecEnableFittingSession;
                     break;
-                case PecsFirmwareCommand.CmdOTCSineGenerationStop:
-                    result = (int)SlaveCommands.SSI_EXEC_SINE_GEN;
+                case PecsFirmwareCommand.SineGenOff:
+                    result = (int)SlaveCommands.SSI_ExecToggleSineGenerator;
                     break;
-                case PecsFirmwareCommand.CmdSetProgrammableTone:
-                    result = (int)SlaveCommands.SSI_EXEC_TONE;
+                case PecsFirmwareCommand.PulsedSineGen:
+                    result = (int)SlaveCommands.SSI_ExecPlayIndicator;
                     break;
-                case PecsFirmwareCommand.CmdSetInternalASICGain:
-                    result = (int)SlaveCommands.SSI_EXEC_ASIC_GC;
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
+                    result = (int)SlaveCommands.SSI_ExecBeginRealTimeStreaming;
                     break;
-                case PecsFirmwareCommand.CmdSetOTCASICGain:
-                    result = (int)SlaveCommands.SSI_EXEC_OTC_ASIC_GC;
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
+                    result = (int)SlaveCommands.SSI_ExecEndRealTimeStreaming;
                     break;
-                case PecsFirmwareCommand.CmdSetHardwareShutdownOff:
-                case PecsFirmwareCommand.CmdSetHardwareShutdownOn:
-                    result = (int)SlaveCommands.SSI_OTC_TO_WC_TIMEOUT;
+                case PecsFirmwareCommand.MuteOutput:
+                case PecsFirmwareCommand.EnableOutput:
+                    result = (int)SlaveCommands.SSI_ExecEnableOutput;
                     break;
-                case PecsFirmwareCommand.CmdSpeechAudiometryOn:
-                case PecsFirmwareCommand.CmdSpeechAudiometryOff:
-                    result = (int)SlaveCommands.SSI_EXEC_SPEECH_AUDIO;
+                case PecsFirmwareCommand.StopDSP:
+                case PecsFirmwareCommand.StartDSP:
+                    result = (int)SlaveCommands.SSI_ExecDSPEnable;
                     break;
-                case PecsFirmwareCommand.CmdUpdateControlEnables:
-                    result = (int)SlaveCommands.SSI_EXEC_UPDATE_CONTROL_ENABLES;
+                case PecsFirmwareCommand.ReadWriteEEPROMBlock:
+                    result = (int)SlaveCommands.SSI_ExecReadWriteEEPROMBlock;
                     break;
-                case PecsFirmwareCommand.CmdSetVolume:
-                    result = (int)SlaveCommands.SSI_EXEC_VOLUME;
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
+                    result = (int)SlaveCommands.SSI_ExecSelfDiagnosticsInit;
                     break;
-                case PecsFirmwareCommand.CmdSetModel:
-                    result = (int)SlaveCommands.SSI_EXEC_SET_MODEL;
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
+                    result = (int)SlaveCommands.SSI_ExecSelfDiagnosticsTest;
                     break;
-                case PecsFirmwareCommand.CmdReadUserInputs:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     result = (int)SlaveCommands.SSI_EXEC_READ_USER_INPUTS;
                     break;
                 case PecsFirmwareCommand.CmdUseCloud:
                 case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
-                    result = (int)SlaveCommands.SSI_EXEC_USE_CLOUD;
+                    result = (int)SlaveCommands.SSI_ExecRFEnable;
                     break;
                 case PecsFirmwareCommand.CmdWriteUserInputs:
-                    result = (int)SlaveCommands.SSI_EXEC_WRITE_USER_INPUTS;
+                    result = (int)SlaveCommands.SSI_ExecWirelessRefresh;
                     break;
                 case PecsFirmwareCommand.CmdDisableUserButtonInterface:
-                case PecsFirmwareCommand.CmdEnableUserButtonInterface:
-                    result = (int)SlaveCommands.SSI_EXEC_UI_CMD;
+                case PecsFirmwareCommand.ToggleUIEnable:
+                    result = (int)SlaveCommands.SSI_ExecEnableFittingSession;
                     break;
-                case PecsFirmwareCommand.CmdOTCSineGeneration:
-                case PecsFirmwareCommand.CmdIntSineGeneration:
-                    result = (int)SlaveCommands.SSI_EXEC_SINE_GEN;
+                case PecsFirmwareCommand.SineGenOn:
+                case PecsFirmwareCommand.ToggleSineGen:
+                    result = (int)SlaveCommands.SSI_ExecToggleSineGenerator;
                     break;
-                case PecsFirmwareCommand.CmdMuteOff:
-                    result = (int)SlaveCommands.SSI_EXEC_MUTE_OFF;
+                case PecsFirmwareCommand.DisableDataLog:
+                    result = (int)SlaveCommands.SSI_ExecDataLogEnable;
                     break;
-                case PecsFirmwareCommand.CmdMuteOn:
-                    result = (int)SlaveCommands.SSI_EXEC_MUTE_ON;
+                case PecsFirmwareCommand.ResetDataLog:
+                    result = (int)SlaveCommands.SSI_ExecDataLogReset;
                     break;
                 default:
                     // Commands with no mapping give 0, which callers must not send as a real slave
@@ -638,37 +636,37 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             {
                 // All of these share SSI_EXEC_POWER_UP; the vector picks the mode, with 0xFF for
                 // blank.
-                case PecsFirmwareCommand.CmdBlankInstrument: //SSI_EXEC_POWER_UP
+                case PecsFirmwareCommand.RefreshActive: //SSI_EXEC_POWER_UP
                     result = 0xFF;
                     break;
-                case PecsFirmwareCommand.CmdNormal://SSI_EXEC_POWER_UP
+                case PecsFirmwareCommand.ActivatePreset1://SSI_EXEC_POWER_UP
                     result = 0;
                     break;
-                case PecsFirmwareCommand.CmdGetMemory://SSI_EXEC_POWER_UP
+                case PecsFirmwareCommand.ActivatePreset2://SSI_EXEC_POWER_UP
                     result = 1;
                     break;
-                case PecsFirmwareCommand.CmdSetMemory://SSI_EXEC_POWER_UP
+                case PecsFirmwareCommand.ActivatePreset3://SSI_EXEC_POWER_UP
                     result = 2;
                     break;
-                case PecsFirmwareCommand.CmdSetMemoryAll://SSI_EXEC_POWER_UP
+                case PecsFirmwareCommand.ActivatePreset4://SSI_EXEC_POWER_UP
                     result = 3;
                     break;
-                case PecsFirmwareCommand.CmdPresetMemory://SSI_EXEC_POWER_UP
+                case PecsFirmwareCommand.ActivatePreset5://SSI_EXEC_POWER_UP
                     result = 4;
                     break;
-                case PecsFirmwareCommand.CmdPrepareForSTG://SSI_EXEC_POWER_UP
+                case PecsFirmwareCommand.ActivatePreset6://SSI_EXEC_POWER_UP
                     result = 5;
                     break;
-                case PecsFirmwareCommand.CmdSetHardwareShutdownOff:
+                case PecsFirmwareCommand.MuteOutput:
                     result = 0;
                     break;
-                case PecsFirmwareCommand.CmdSetHardwareShutdownOn:
+                case PecsFirmwareCommand.EnableOutput:
                     result = 1;
                     break;
-                case PecsFirmwareCommand.CmdSpeechAudiometryOn:
+                case PecsFirmwareCommand.StopDSP:
                     result = 0;
                     break;
-                case PecsFirmwareCommand.CmdSpeechAudiometryOff:
+                case PecsFirmwareCommand.StartDSP:
                     result = 1;
                     break;
                 case PecsFirmwareCommand.CmdSetModelType:
@@ -683,13 +681,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
                 case PecsFirmwareCommand.CmdDisableUserButtonInterface: //SSI_EXEC_UI_CMD 
                     result = 1;
                     break;
-                case PecsFirmwareCommand.CmdEnableUserButtonInterface:  //SSI_EXEC_UI_CMD 
+                case PecsFirmwareCommand.ToggleUIEnable:  //SSI_EXEC_UI_CMD 
                     result = 0;
                     break;
-                case PecsFirmwareCommand.CmdOTCSineGeneration:
+                case PecsFirmwareCommand.SineGenOn:
                     result = 1;
                     break;
-                case PecsFirmwareCommand.CmdIntSineGeneration:
+                case PecsFirmwareCommand.ToggleSineGen:
                     result = 0;
                     break;
             }
@@ -703,7 +701,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             switch (commandType)
             {
-                case PecsFirmwareCommand.CmdReadUserInputs:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     result = 38;
                     break;
                 default:
@@ -736,7 +734,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         protected override bool CheckLastStatus(InstrumentStatus statusType)
         {
             bool isTypeIn = false;
-            if (statusType == InstrumentStatus.ISTAT_VALIDCRC)
+            if (statusType == InstrumentStatus.SSISDAVerify)
             {
                 // Bit 0x0080 of the latest status word signals a valid CRC; all other statuses use
                 // the base rules.
@@ -921,7 +919,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
                 Log.Info("SparseWrite" + channel + " - DataRange: " + numberOfBytesInModifiedRange.ToString("X4", CultureInfo.InvariantCulture));
                
-                SSIControlImage.InitBlockTransfer(block, SlaveCommands.SSI_BYTE_WRITE, startByteAddress, packetLength);
+                SSIControlImage.InitBlockTransfer(block, SlaveCommands.SSI_ExecSparseWrite, startByteAddress, packetLength);
                
                 Array.Copy(compressedBuffer.buffer, 0, SSIControlImage.Image, SsiConstants.SSIGeneralPurposeBuffer, packetLength);
 
@@ -1054,7 +1052,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         {
             // Radio commands are only considered when the wireless status flag was reported; the
             // RF capability word is then reread on every call.
-            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.StatusRadioCommIdle))
+            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.RF_Enabled))
                 return false;
 
             ReadRFCapabilities();
@@ -1062,37 +1060,37 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             bool isSupported = false;
             switch (command)
             {
-                case RadioCommand.TrimAndTuneCommand:
+                case RadioCommand.RF_TrimAndTune:
                     if ((this.RFCapabilitiesFlags & 0x0004) != 0) isSupported = true;
                     break;
                 // The bit error rate commands are never reported as supported, so their public
                 // start and stop methods always throw.
-                case RadioCommand.BerTestTransmitCommand:
+                case RadioCommand.RF_ADV_BER_Transmit:
                     isSupported = false;
                     break;
-                case RadioCommand.BerTestReceiveCommand:
+                case RadioCommand.RF_ADV_BER_Receive:
                     isSupported = false;
                     break;
-                case RadioCommand.BerTestEchoCommand:
+                case RadioCommand.RF_ADV_BER_Echo:
                     isSupported = false;
                     break;
-                case RadioCommand.BerStopCommand:
+                case RadioCommand.RF_ADV_BER_Stop:
                     isSupported = false;
                     break;
-                case RadioCommand.ConstantWaveStartCommand:
+                case RadioCommand.RF_TimedConstantWave:
                     if ((this.RFCapabilitiesFlags & 0x0080) != 0) isSupported = true;
                     break;
-                case RadioCommand.ConstantWaveStopCommand:
+                case RadioCommand.RF_ConstantWaveStop:
                     if ((this.RFCapabilitiesFlags & 0x0100) != 0) isSupported = true;
                     break;
-                case RadioCommand.SyncCommand:
+                case RadioCommand.RF_GetCapabilities:
                     isSupported = true;
                     break;
-                case RadioCommand.WirelessEnableCommand:
+                case RadioCommand.RF_EnableWireless:
                     if ((this.RFCapabilitiesFlags & 0x0020) != 0) isSupported = true;
                     else Log.Error("This aid supports the SSI_EXEC_RF_CMD SSI command, but not the RF_ENABLE_WIRELESS command. This should only happen on test devices with unsupported radios.");
                     break;
-                case RadioCommand.RSSiCommand:
+                case RadioCommand.RF_RSSI_Test:
                     if ((this.RFCapabilitiesFlags & 0x0400) != 0) isSupported = true;
                     break;
             }
@@ -1104,13 +1102,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         {
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             WaitForNotBusy();
-            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_EXEC_RF_CMD;
-            SSIControlImage.TargetMemorySpec = (int)RadioCommand.SyncCommand;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_GetCapabilities;
             int cmdLength = 2;
             WriteControlStructure(SSIControlImage.Image, cmdLength, false);
 			// Without auto-execute the written command only runs after an explicit SSI_START_CMD.
 			if(!AutoExecuteEnabled)
-			  ProtocolDriver.SendCommand((int)SlaveCommands.SSI_START_CMD);
+			  ProtocolDriver.SendCommand(2);
             WaitForNotBusy();
 
             cmdLength = 2;
@@ -1127,8 +1125,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         public override void EnableWireless(bool enable)
         {
-            ValidateWirelessCommandSupported(RadioCommand.WirelessEnableCommand);
-            SendSlaveCommandWithData((int)SlaveCommands.SSI_EXEC_RF_CMD, (int)RadioCommand.WirelessEnableCommand, enable ? 1 : 0);
+            ValidateWirelessCommandSupported(RadioCommand.RF_EnableWireless);
+            SendSlaveCommandWithData((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_EnableWireless, enable ? 1 : 0);
         }
 
         protected virtual void SendSlaveCommandWithData(int commandCode, int dspVector, int data)
@@ -1145,10 +1143,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
         public override bool IsWirelessActive()
         {
-            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.StatusRadioCommIdle))
+            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.RF_Enabled))
                 return false;
 
-            return TestStatus(InstrumentStatus.ISTAT_RADIO_ACTIVE);
+            return TestStatus(InstrumentStatus.RF_Enabled);
         }
 
         public int RFCapabilitiesFlags { get; protected set; }
@@ -1159,18 +1157,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         /// <returns>RSSI result code</returns>
         public uint RF_RSSI_Test()
         {
-            ValidateWirelessCommandSupported(RadioCommand.RSSiCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_RSSI_Test);
 
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             WaitForNotBusy();
-            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_EXEC_RF_CMD;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
             SSIControlImage.TargetMemorySpec = 1;
             int cmdLength = 2;
             WriteControlStructure(SSIControlImage.Image, cmdLength, false);
 
             // If the message didn't invoke an automatic execute, invoke the execute now:
             if (!AutoExecuteEnabled)
-                ProtocolDriver.SendCommand((int)SlaveCommands.SSI_START_CMD);
+                ProtocolDriver.SendCommand(2);
 
             // Wait for 30 seconds
             WaitForNotBusy(new TimeSpan(0, 0, 30), new TimeSpan(0, 0, 1));
@@ -1188,17 +1186,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         /// <param name="timeInMs">Time in ms to send the tone</param>
         public void StartConstantWave(int timeInMs)
         {
-            ValidateWirelessCommandSupported(RadioCommand.ConstantWaveStartCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_TimedConstantWave);
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel); 
             WaitForNotBusy();
-            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_EXEC_RF_CMD;
-            SSIControlImage.TargetMemorySpec = (int)RadioCommand.ConstantWaveStartCommand;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_TimedConstantWave;
             // The duration is cut to 16 bits, so longer times wrap; e.g. 70000 ms is sent as 4464.
             SSIControlImage.TransferLength = (timeInMs & 0xFFFF);
             WriteControlStructure(SSIControlImage.Image, 2 + sizeof(UInt16), false);
 
             if (!AutoExecuteEnabled)
-                ProtocolDriver.SendCommand((int) SlaveCommands.SSI_START_CMD);
+                ProtocolDriver.SendCommand(2);
         }
 
         /// <summary>
@@ -1206,8 +1204,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         /// </summary>
         public void StartEchoBitErrorRate()
         {
-            ValidateWirelessCommandSupported(RadioCommand.BerTestEchoCommand);
-            SendSlaveCommand((int)SlaveCommands.SSI_EXEC_RF_CMD, (int)RadioCommand.BerTestEchoCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Echo);
+            SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Echo);
         }
 
         /// <summary>
@@ -1217,17 +1215,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         /// <param name="dataType"></param>
         public void StartReceiveBitErrorRate(int packetCount, int dataType)
         {
-            ValidateWirelessCommandSupported(RadioCommand.BerTestReceiveCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Receive);
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             WaitForNotBusy();
-            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_EXEC_RF_CMD;
-            SSIControlImage.TargetMemorySpec = (int)RadioCommand.BerTestReceiveCommand;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_ADV_BER_Receive;
             SSIControlImage.TransferLength = packetCount;
             WriteControlStructure(SSIControlImage.Image, 2 + sizeof(UInt16), false);
 
             // If the message didn't invoke an automatic execute, invoke the execute now:
            if (!AutoExecuteEnabled)
-                ProtocolDriver.SendCommand((int)SlaveCommands.SSI_START_CMD);
+                ProtocolDriver.SendCommand(2);
         }
 
         /// <summary>
@@ -1237,17 +1235,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         /// <param name="dataType"></param>
         public void StartTransmitBitErrorRate(int packetCount, int dataType)
         {
-            ValidateWirelessCommandSupported(RadioCommand.BerTestTransmitCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Transmit);
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             WaitForNotBusy();
-            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_EXEC_RF_CMD;
-            SSIControlImage.TargetMemorySpec = (int)RadioCommand.BerTestTransmitCommand;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_ADV_BER_Transmit;
             SSIControlImage.TransferLength = packetCount;
             WriteControlStructure(SSIControlImage.Image, 2 + sizeof(UInt16), false);
 
             // If the message didn't invoke an automatic execute, invoke the execute now:
             if (!AutoExecuteEnabled)
-               ProtocolDriver.SendCommand((int)SlaveCommands.SSI_START_CMD);
+               ProtocolDriver.SendCommand(2);
         }
 
         /// <summary>
@@ -1255,8 +1253,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         /// </summary>
         public void StopBitErrorRate()
         {
-            ValidateWirelessCommandSupported(RadioCommand.BerStopCommand);
-            SendSlaveCommand((int)SlaveCommands.SSI_EXEC_RF_CMD, (int)RadioCommand.BerStopCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Stop);
+            SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Stop);
         }
 
         /// <summary>
@@ -1264,18 +1262,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         /// </summary>
         public void StopConstantWave()
         {
-            ValidateWirelessCommandSupported(RadioCommand.ConstantWaveStopCommand);
-            SendSlaveCommand((int)SlaveCommands.SSI_EXEC_RF_CMD, (int)RadioCommand.ConstantWaveStopCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ConstantWaveStop);
+            SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ConstantWaveStop);
         }
 
         public int ChannelTrimAndTune(int channel)
         {
-            ValidateWirelessCommandSupported(RadioCommand.TrimAndTuneCommand);
+            ValidateWirelessCommandSupported(RadioCommand.RF_TrimAndTune);
 
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             WaitForNotBusy();
-            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_EXEC_RF_CMD;
-            SSIControlImage.TargetMemorySpec = (int)RadioCommand.TrimAndTuneCommand;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_TrimAndTune;
             SSIControlImage.TransferLength = channel;
             int cmdLength = 4;
 
@@ -1286,7 +1284,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             // If the message didn't invoke an automatic execute, invoke the execute now:
             if (!AutoExecuteEnabled)
-                ProtocolDriver.SendCommand((int)SlaveCommands.SSI_START_CMD);
+                ProtocolDriver.SendCommand(2);
 
             // Wait for 10 seconds max, allow for 125ms intervals
             WaitForNotBusy(new TimeSpan(0, 0, 10), new TimeSpan(0, 0, 0, 0, 125));
@@ -1331,7 +1329,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         private uint DownloadAndExecuteVerifyModule(uint bootloaderAddr, uint pagedCodeAddr, FirmwareDefinitionType firmwareDefType)
         {
             Log.Debug("DownloadVerifyModule - ENTER");
-            ConsumerApplicationType consumerAppType = ConsumerApplicationType.Default;
+            ConsumerApplicationType consumerAppType = ConsumerApplicationType.FittingApplication;
             if (ConfigurationManager.AppSettings["ConsumerAppType"] != null)
             {
                 consumerAppType = (ConsumerApplicationType)Enum.Parse(typeof(ConsumerApplicationType), ConfigurationManager.AppSettings["ConsumerAppType"]);
@@ -1344,7 +1342,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             if (fwdef.FirmwareSpecification.FirmwareConfigFileEntry.VerifyFirmware == null)
             {
                 Log.Debug("Verification firmware is unavailable; 'success' result faked");
-                return VMR_NO_ERROR;
+                return (uint)VMR_NO_ERROR;
             }
 
             // Firmware IDs 5, 6 and 7 put one more word before the verify parameters and the
@@ -1389,16 +1387,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
                     memStartAddr++;
                 }
 
-                Write(InstrumentHandle, fwdef, memRange);
+                Write(InstrumentHandle, fwdef, memRange, true);
             }
 
             Log.Info("DownloadVerifyModule - Succeeded.");
 
             #region Log things if necessary.
             Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - EEPROM Address -> {0}", ofv.SubProgramEntryPoint));
-            Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - fwdef.FirmwareConfig.JumpTableAddress -> {0}", fwdef.FirmwareConfig.JumpTableAddress));
+            // This version's FirmwareConfig has no JumpTableAddress and its CFXObjectFile no StackMemoryWordSize:
+            // Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - fwdef.FirmwareConfig.JumpTableAddress -> {0}", fwdef.FirmwareConfig.JumpTableAddress));
             Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - ofv.SubProgramEntryPoint -> {0}", ofv.SubProgramEntryPoint));
-            Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - (2 * ofv.StackMemoryWordSize) -> {0}", 2 * ofv.StackMemoryWordSize));
+            // Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - (2 * ofv.StackMemoryWordSize) -> {0}", 2 * ofv.StackMemoryWordSize));
             #endregion
 
             // Func Call In Verify Module

@@ -30,125 +30,125 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             // putting since wireless interface does not contain the required status register and without the online property
             // does not return value since it is read from UpperSSIMemoryStatusReg in the outer most if in older firmware blocks
-            statusList.Add(FirmwareStatusFlag.LevelLimitDetected);
+            statusList.Add(FirmwareStatusFlag.BusyStatus);
 
             // Each capability block adds its commands, flags and measurements on its own. A block
             // never removes what an earlier block added, so the order of the blocks only matters
             // for the shared GetVersion entry.
-            if (CheckCapabilty(Capabilities.CapMicrophoneControl))
+            if (CheckCapabilty(Capabilities.ResetCommand))
             {
-                commandList.Add(FirmwareCommand.LoadAA);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMicrophoneState);
+                commandList.Add(FirmwareCommand.RebootInstrument);
+                pecsCommandList.Add(PecsFirmwareCommand.ResetDSP);
             }
 
             // Only banks 1 to 6 are offered here. GetCommandCode and GetDSPVector also map
             // ChangeMemoryBank7, but it never appears in this list.
-            if (CheckCapabilty(Capabilities.Cap2DSPControl))
+            if (CheckCapabilty(Capabilities.RefreshMemory))
             {
-                commandList.Add(FirmwareCommand.SelectActiveSet);
-                commandList.Add(FirmwareCommand.DisableQuietMemory);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank1);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank2);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank3);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank4);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank5);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank6);
+                commandList.Add(FirmwareCommand.RefreshActive);
+                commandList.Add(FirmwareCommand.ActivatePreset);
+                pecsCommandList.Add(PecsFirmwareCommand.RefreshActive);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset1);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset2);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset3);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset4);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset5);
             }
 
             // StartTone, StartToneSequence and StopToneSequence are exposed only with this bit.
             // ToneBusy is the status flag that reports a running tone.
-            if (CheckCapabilty(Capabilities.CapPECSTone))
+            if (CheckCapabilty(Capabilities.ToggleSine))
             {
                 commandList.Add(FirmwareCommand.StartTone);
-                commandList.Add(FirmwareCommand.StartToneSequence);
-                commandList.Add(FirmwareCommand.StopToneSequence);
-                statusList.Add(FirmwareStatusFlag.ToneBusy);
-                pecsCommandList.Add(PecsFirmwareCommand.StartFrequencyTone);
+                commandList.Add(FirmwareCommand.StartCustomToneSequence);
+                commandList.Add(FirmwareCommand.StopCustomToneSequence);
+                statusList.Add(FirmwareStatusFlag.SineGeneratorStatus);
+                pecsCommandList.Add(PecsFirmwareCommand.ToggleSineGen);
             }
 
-            if (CheckCapabilty(Capabilities.CapFeedbackCancellation))
+            if (CheckCapabilty(Capabilities.EnableOutput))
             {
-                commandList.Add(FirmwareCommand.SetSubband);
-                statusList.Add(FirmwareStatusFlag.Slow);
-                pecsCommandList.Add(PecsFirmwareCommand.FeedbackCancellationOff);
-                pecsCommandList.Add(PecsFirmwareCommand.FeedbackCancellationOn);
+                commandList.Add(FirmwareCommand.MuteOutput);
+                statusList.Add(FirmwareStatusFlag.MuteStatus);
+                pecsCommandList.Add(PecsFirmwareCommand.MuteOutput);
+                pecsCommandList.Add(PecsFirmwareCommand.EnableOutput);
             }
 
             // Level and peak level are the only measurements that depend on a capability bit.
             // Temperature is added unconditionally at the end.
-            if (CheckCapabilty(Capabilities.CapLevelMeasurement))
+            if (CheckCapabilty(Capabilities.RealTimeStreaming))
             {
-                measurementList.Add(FirmwareMeasurement.Level);
-                measurementList.Add(FirmwareMeasurement.PeakLevel);
-                statusList.Add(FirmwareStatusFlag.LevelSample);
-                pecsCommandList.Add(PecsFirmwareCommand.StartLevelMeasurement);
-                pecsCommandList.Add(PecsFirmwareCommand.GetLevelMeasurement);
-                pecsCommandList.Add(PecsFirmwareCommand.ResetPeakLevelMeasurement);
+                measurementList.Add(FirmwareMeasurement.RealTimeData);
+                measurementList.Add(FirmwareMeasurement.CorrectedInputLevels);
+                statusList.Add(FirmwareStatusFlag.RealTimeDataActive);
+                pecsCommandList.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                pecsCommandList.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                pecsCommandList.Add(PecsFirmwareCommand.GetRealTimeData);
             }
 
-            if (CheckCapabilty(Capabilities.CapSetNLPSpeed))
+            if (CheckCapabilty(Capabilities.PlayIndicator))
             {
-                commandList.Add(FirmwareCommand.SetNlpSpeed);
+                commandList.Add(FirmwareCommand.ToneBurstSequence);
                 commandList.Add(FirmwareCommand.GetNlpSpeed);
                 commandList.Add(FirmwareCommand.SetNlpLxLevel);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeNlpSpeed);
+                pecsCommandList.Add(PecsFirmwareCommand.EventIndicatorDemo);
             }
 
             // This bit adds no command. It only enables block verification on this protocol.
-            if (CheckCapabilty(Capabilities.CapPhysicalWrite))
+            if (CheckCapabilty(Capabilities.BlockChecksum))
             {
                 this.BlockVerifyAvailable = true;
             }
 
-            if (CheckCapabilty(Capabilities.CapCleanUpFlags))
+            if (CheckCapabilty(Capabilities.DSPEnable))
             {
-                pecsCommandList.Add(PecsFirmwareCommand.CleanPhysicalMemoryFlags);
-                pecsCommandList.Add(PecsFirmwareCommand.CleanFirmwareMemoryFlags);
-                statusList.Add(FirmwareStatusFlag.VirtualFlagsCleaned);
+                pecsCommandList.Add(PecsFirmwareCommand.StopDSP);
+                pecsCommandList.Add(PecsFirmwareCommand.StartDSP);
+                statusList.Add(FirmwareStatusFlag.DSPEnabled);
             }
 
-            if (CheckCapabilty(Capabilities.CapSMIO))
+            if (CheckCapabilty(Capabilities.CallSubProgram))
             {
-                commandList.Add(FirmwareCommand.GLoadSMIO);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemorySMIO);
+                commandList.Add(FirmwareCommand.CallSubProgram);
+                pecsCommandList.Add(PecsFirmwareCommand.CallSubProgram);
             }
 
-            if (CheckCapabilty(Capabilities.CapAudioTransducerSwitch))
+            if (CheckCapabilty(Capabilities.EnableFittingSession))
             {
-                commandList.Add(FirmwareCommand.ToggleAudioTransducer);
-                pecsCommandList.Add(PecsFirmwareCommand.AudioTransducerSwitchOff);
-                pecsCommandList.Add(PecsFirmwareCommand.AudioTransducerSwitchOn);
-                statusList.Add(FirmwareStatusFlag.AudioTransducerSwitched);
+                commandList.Add(FirmwareCommand.EnableUserInterface);
+                pecsCommandList.Add(PecsFirmwareCommand.ToggleUIEnable);
+                pecsCommandList.Add(PecsFirmwareCommand.CmdDisableUserButtonInterface);
+                statusList.Add(FirmwareStatusFlag.UIEnableStatus);
             }
 
-            if (CheckCapabilty(Capabilities.CapFileEditor))
+            if (CheckCapabilty(Capabilities.FBCResetSupport))
             {
-                commandList.Add(FirmwareCommand.SetMicState);
+                commandList.Add(FirmwareCommand.ResetFBCInitialization);
             }
 
-            if (CheckCapabilty(Capabilities.CapRitoneGateControl))
+            if (CheckCapabilty(Capabilities.ReadWriteMemory))
             {
-                pecsCommandList.Add(PecsFirmwareCommand.MemoryWriteRITWindow);
-                commandList.Add(FirmwareCommand.ReadWindow);
+                pecsCommandList.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                commandList.Add(FirmwareCommand.RestoreSettings);
             }
 
-            if (CheckCapabilty(Capabilities.CapWenvOffOn))
+            if (CheckCapabilty(Capabilities.DataLogSupport))
             {
-                pecsCommandList.Add(PecsFirmwareCommand.WriteEnvelopeDisable);
-                pecsCommandList.Add(PecsFirmwareCommand.WriteEnvelopeEnable);
-                statusList.Add(FirmwareStatusFlag.WenvMode);
+                pecsCommandList.Add(PecsFirmwareCommand.ResetDataLog);
+                pecsCommandList.Add(PecsFirmwareCommand.DisableDataLog);
+                statusList.Add(FirmwareStatusFlag.StatusMuted);
             }
 
-            if (CheckCapabilty(Capabilities.CapClockTrimControl))
+            if (CheckCapabilty(Capabilities.SelfDiagnostics))
             {
-                commandList.Add(FirmwareCommand.EnableClockTrim);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeClockState);
+                commandList.Add(FirmwareCommand.SelfDiagnosticsInit);
+                pecsCommandList.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
             }
 
             // When the CRCMaxAttempts setting is missing or not an integer, TryParse fails and
             // MessageCRCMaxAttempts keeps its inherited value. A parsed value is used as is,
             // including zero or a negative number, because no range check is made.
-            if (CheckCapabilty(Capabilities.CapMessageCRCWrite))
+            if (CheckCapabilty(Capabilities.ReadWriteChecksum2))
             {
                 this.MessageCRCWriteAvailable = true;
                 this.MessageCRCReadAvailable = true;
@@ -168,48 +168,48 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             // The block read/write version is updated before the commands that depend on it are
             // exposed.
-            if (CheckCapabilty(Capabilities.CapBlockReadWrite))
+            if (CheckCapabilty(Capabilities.RWBlock2))
             {
                 this.UpdateBlockReadWriteVersion();
 
                 // GetVersion can be added by three capability blocks: this one, AEC and EDC. The
                 // Contains check keeps it in the list only once when more than one of these bits
                 // is set.
-                if (!commandList.Contains(FirmwareCommand.GetVersion))
+                if (!commandList.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commandList.Add(FirmwareCommand.GetVersion);
+                    commandList.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commandList.Add(FirmwareCommand.ReadBlock);
+                commandList.Add(FirmwareCommand.ReadWriteBlockVersion2);
             }
 
-            if (CheckCapabilty(Capabilities.CapAEC))
+            if (CheckCapabilty(Capabilities.RWBlock3))
             {
-                if (!commandList.Contains(FirmwareCommand.GetVersion))
+                if (!commandList.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commandList.Add(FirmwareCommand.GetVersion);
+                    commandList.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commandList.Add(FirmwareCommand.ConfigureAEC);
+                commandList.Add(FirmwareCommand.ReadWriteBlockVersion3);
             }
 
-            if (CheckCapabilty(Capabilities.CapEDC))
+            if (CheckCapabilty(Capabilities.RWBlock4))
             {
-                if (!commandList.Contains(FirmwareCommand.GetVersion))
+                if (!commandList.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commandList.Add(FirmwareCommand.GetVersion);
+                    commandList.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commandList.Add(FirmwareCommand.ConfigureEDC);
+                commandList.Add(FirmwareCommand.ReadWriteBlockVersion4);
             }
 
-            if (CheckCapabilty(Capabilities.CapPowerSave))
+            if (CheckCapabilty(Capabilities.RFEnable))
             {
-                statusList.Add(FirmwareStatusFlag.LowPowerState);
+                statusList.Add(FirmwareStatusFlag.RF_Enabled);
             }
 
             // Temperature is offered whatever the capability bits are.
-            measurementList.Add(FirmwareMeasurement.Temperature);
+            measurementList.Add(FirmwareMeasurement.RealEarMeasurement);
 
             // The lists replace the previous ones as a whole, not merged with them.
             this.ValidPECSCommands = pecsCommandList;
@@ -231,43 +231,43 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             switch (commandType)
             {
-                case PecsFirmwareCommand.ChangeMicrophoneState:
+                case PecsFirmwareCommand.ResetDSP:
                     CommandCode = 3;
                     break;
-                case PecsFirmwareCommand.ChangeMemorySMIO:
+                case PecsFirmwareCommand.CallSubProgram:
                     CommandCode = 7;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank1:
-                case PecsFirmwareCommand.ChangeMemoryBank2:
-                case PecsFirmwareCommand.ChangeMemoryBank3:
-                case PecsFirmwareCommand.ChangeMemoryBank4:
-                case PecsFirmwareCommand.ChangeMemoryBank5:
+                case PecsFirmwareCommand.RefreshActive:
+                case PecsFirmwareCommand.ActivatePreset1:
+                case PecsFirmwareCommand.ActivatePreset2:
+                case PecsFirmwareCommand.ActivatePreset3:
+                case PecsFirmwareCommand.ActivatePreset4:
                 // All memory banks send code 10. The bank is selected only through the DSP vector.
-                case PecsFirmwareCommand.ChangeMemoryBank6:
-                case PecsFirmwareCommand.ChangeMemoryBank7:
+                case PecsFirmwareCommand.ActivatePreset5:
+                case PecsFirmwareCommand.ActivatePreset6:
                     CommandCode = 10;
                     break;
-                case PecsFirmwareCommand.ChangeAudioTransducerSwitch:
+                case PecsFirmwareCommand.CmdUserButtonPress:
                     CommandCode = 9;
                     break;
-                case PecsFirmwareCommand.Go2:
+                case PecsFirmwareCommand.PulsedSineGen:
                     CommandCode = 12;
                     break;
-                case PecsFirmwareCommand.StartLevelMeasurement:
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
                     CommandCode = 15;
                     break;
-                case PecsFirmwareCommand.GetLevelMeasurement:
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
                     CommandCode = 16;
                     break;
-                case PecsFirmwareCommand.FeedbackCancellationOff:
-                case PecsFirmwareCommand.FeedbackCancellationOn:
+                case PecsFirmwareCommand.MuteOutput:
+                case PecsFirmwareCommand.EnableOutput:
                     CommandCode = 8;
                     break;
-                case PecsFirmwareCommand.CleanPhysicalMemoryFlags:
-                case PecsFirmwareCommand.CleanFirmwareMemoryFlags:
+                case PecsFirmwareCommand.StopDSP:
+                case PecsFirmwareCommand.StartDSP:
                     CommandCode = 6;
                     break;
-                case PecsFirmwareCommand.MemoryWriteRITWindow:
+                case PecsFirmwareCommand.ReadWriteEEPROMBlock:
                     CommandCode = 14;
                     break;
                 // ExitECC and ChangeClockState both map to 20. The firmware can only tell them
@@ -275,35 +275,35 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
                 case PecsFirmwareCommand.ExitECC:
                     CommandCode = 20;
                     break;
-                case PecsFirmwareCommand.BulkEraseEEPROM:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     CommandCode = 21;
                     break;
-                case PecsFirmwareCommand.WriteECCLockSignature:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     CommandCode = 26;
                     break;
-                case PecsFirmwareCommand.ReadLockSignature:
-                case PecsFirmwareCommand.ReadECCLockBits:
+                case PecsFirmwareCommand.CmdUseCloud:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     CommandCode = 28;
                     break;
-                case PecsFirmwareCommand.GetSoftwareVersion:
+                case PecsFirmwareCommand.CmdWriteUserInputs:
                     CommandCode = 29;
                     break;
                 // These share code 9 with ChangeAudioTransducerSwitch. The DSP vector gives the on
                 // or off state.
-                case PecsFirmwareCommand.AudioTransducerSwitchOn:
-                case PecsFirmwareCommand.AudioTransducerSwitchOff:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     CommandCode = 9;
                     break;
-                case PecsFirmwareCommand.StartFrequencyTone:
+                case PecsFirmwareCommand.ToggleSineGen:
                     CommandCode = 11;
                     break;
-                case PecsFirmwareCommand.WriteEnvelopeEnable:
+                case PecsFirmwareCommand.DisableDataLog:
                     CommandCode = 18;
                     break;
-                case PecsFirmwareCommand.WriteEnvelopeDisable:
+                case PecsFirmwareCommand.ResetDataLog:
                     CommandCode = 19;
                     break;
-                case PecsFirmwareCommand.ChangeClockState:
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
                     CommandCode = 20;
                     break;
                 // Any command not listed maps to 0. Callers get no exception for an unmapped
@@ -330,60 +330,60 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             {
                 // Bank 1 uses 255, while banks 2 to 7 use 0 to 5. This means bank n is sent as n -
                 // 2, and bank 1 is the special value.
-                case PecsFirmwareCommand.ChangeMemoryBank1:
+                case PecsFirmwareCommand.RefreshActive:
                     dspVector = 255;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank2:
+                case PecsFirmwareCommand.ActivatePreset1:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank3:
+                case PecsFirmwareCommand.ActivatePreset2:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank4:
+                case PecsFirmwareCommand.ActivatePreset3:
                     dspVector = 2;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank5:
+                case PecsFirmwareCommand.ActivatePreset4:
                     dspVector = 3;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank6:
+                case PecsFirmwareCommand.ActivatePreset5:
                     dspVector = 4;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank7:
+                case PecsFirmwareCommand.ActivatePreset6:
                     dspVector = 5;
                     break;
-                case PecsFirmwareCommand.FeedbackCancellationOff:
+                case PecsFirmwareCommand.MuteOutput:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.FeedbackCancellationOn:
+                case PecsFirmwareCommand.EnableOutput:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.CleanPhysicalMemoryFlags:
+                case PecsFirmwareCommand.StopDSP:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.CleanFirmwareMemoryFlags:
+                case PecsFirmwareCommand.StartDSP:
                     dspVector = 1;
                     break;
                 case PecsFirmwareCommand.ChangeEEPROMMemoryBank1:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.ReadECCLockBits:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.ReadLockSignature:
+                case PecsFirmwareCommand.CmdUseCloud:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.AudioTransducerSwitchOn:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.AudioTransducerSwitchOff:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     dspVector = 0;
                     break;
                 // Go2 defaults to 1. TriggerBurstToneSequence replaces this default whenever a
                 // sequence argument is given.
-                case PecsFirmwareCommand.Go2:
+                case PecsFirmwareCommand.PulsedSineGen:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.StartFrequencyTone:
+                case PecsFirmwareCommand.ToggleSineGen:
                 case PecsFirmwareCommand.WriteType2Memory:
                     dspVector = 0;
                     break;
@@ -414,7 +414,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             // 0xE8, and level 300 is sent as 44.
             byte[] toneControl = new byte[]
             {
-                (byte)this.GetCommandCode(PecsFirmwareCommand.StartFrequencyTone),
+                (byte)this.GetCommandCode(PecsFirmwareCommand.ToggleSineGen),
                 (byte)((frequency >> 8) & 0xFF),
                 (byte)(frequency & 0xFF),
                 (byte)(level & 0xFF)
@@ -439,8 +439,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         {
             // The type argument is not used. Only the Go2 code and vector, or the given argument,
             // are sent.
-            int commandCode = this.GetCommandCode(PecsFirmwareCommand.Go2);
-            int dspVector = this.GetDSPVector(PecsFirmwareCommand.Go2);
+            int commandCode = this.GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
+            int dspVector = this.GetDSPVector(PecsFirmwareCommand.PulsedSineGen);
 
             // A supplied argument replaces the default Go2 vector of 1, whatever its value.
             if (sequenceArgument != null)
@@ -506,12 +506,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             // List of possible commands for support.
             this.ValidPECSCommands = new List<PecsFirmwareCommand>()
             {
-                PecsFirmwareCommand.ChangeMemoryBank1, PecsFirmwareCommand.ChangeMemoryBank2, PecsFirmwareCommand.ChangeMemoryBank3,
-                PecsFirmwareCommand.ChangeMemoryBank4, PecsFirmwareCommand.ChangeMemoryBank5, PecsFirmwareCommand.ChangeMemoryBank6,
-                PecsFirmwareCommand.ChangeMicrophoneState, PecsFirmwareCommand.FeedbackCancellationOff, PecsFirmwareCommand.FeedbackCancellationOn,
-                PecsFirmwareCommand.CleanFirmwareMemoryFlags, PecsFirmwareCommand.CleanPhysicalMemoryFlags, PecsFirmwareCommand.ChangeAudioTransducerSwitch,
-                PecsFirmwareCommand.ChangeMemorySMIO, PecsFirmwareCommand.AudioTransducerSwitchOn, PecsFirmwareCommand.AudioTransducerSwitchOff,
-                PecsFirmwareCommand.StartFrequencyTone, PecsFirmwareCommand.WriteType2Memory
+                PecsFirmwareCommand.RefreshActive, PecsFirmwareCommand.ActivatePreset1, PecsFirmwareCommand.ActivatePreset2,
+                PecsFirmwareCommand.ActivatePreset3, PecsFirmwareCommand.ActivatePreset4, PecsFirmwareCommand.ActivatePreset5,
+                PecsFirmwareCommand.ResetDSP, PecsFirmwareCommand.MuteOutput, PecsFirmwareCommand.EnableOutput,
+                PecsFirmwareCommand.StartDSP, PecsFirmwareCommand.StopDSP, PecsFirmwareCommand.CmdUserButtonPress,
+                PecsFirmwareCommand.CallSubProgram, PecsFirmwareCommand.CmdDisableUserButtonInterface, PecsFirmwareCommand.ToggleUIEnable,
+                PecsFirmwareCommand.ToggleSineGen, PecsFirmwareCommand.WriteType2Memory
             };
         }
 
@@ -533,7 +533,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             // shared control image at its named offsets instead of in a separate array. The
             // frequency high byte goes in the TargetMemorySpec slot, the low byte in
             // TransferLengthHigh and the level in TransferLengthMid.
-            SSIControlImage.SlaveCommand = this.GetCommandCode(PecsFirmwareCommand.StartFrequencyTone);
+            SSIControlImage.SlaveCommand = this.GetCommandCode(PecsFirmwareCommand.ToggleSineGen);
             SSIControlImage.Image[SsiConstants.TargetMemorySpec] = (byte)((frequency >> 8) & 0xFF);
             SSIControlImage.Image[SsiConstants.TransferLengthHigh] = (byte)((frequency & 0xFF));
             SSIControlImage.Image[SsiConstants.TransferLengthMid] = (byte)(level & 0xFF);
@@ -558,8 +558,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         {
             // The type argument is not used. Only the Go2 code and vector, or the given argument,
             // are sent.
-            int commandCode = this.GetCommandCode(PecsFirmwareCommand.Go2);
-            int dspVector = this.GetDSPVector(PecsFirmwareCommand.Go2);
+            int commandCode = this.GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
+            int dspVector = this.GetDSPVector(PecsFirmwareCommand.PulsedSineGen);
 
             if (sequenceArgument != null)
                 dspVector = sequenceArgument.Value;
@@ -583,112 +583,112 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             // putting since wireless interface does not contain the required status register and without the online property
             // does not return value since it is read from UpperSSIMemoryStatusReg in the outer most if in older firmware blocks
-            statusList.Add(FirmwareStatusFlag.LevelLimitDetected);
+            statusList.Add(FirmwareStatusFlag.BusyStatus);
 
-            if (CheckCapabilty(Capabilities.CapMicrophoneControl))
+            if (CheckCapabilty(Capabilities.ResetCommand))
             {
-                commandList.Add(FirmwareCommand.LoadAA);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMicrophoneState);
+                commandList.Add(FirmwareCommand.RebootInstrument);
+                pecsCommandList.Add(PecsFirmwareCommand.ResetDSP);
             }
 
-            if (CheckCapabilty(Capabilities.Cap2DSPControl))
+            if (CheckCapabilty(Capabilities.RefreshMemory))
             {
-                commandList.Add(FirmwareCommand.SelectActiveSet);
-                commandList.Add(FirmwareCommand.DisableQuietMemory);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank1);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank2);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank3);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank4);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank5);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemoryBank6);
+                commandList.Add(FirmwareCommand.RefreshActive);
+                commandList.Add(FirmwareCommand.ActivatePreset);
+                pecsCommandList.Add(PecsFirmwareCommand.RefreshActive);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset1);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset2);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset3);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset4);
+                pecsCommandList.Add(PecsFirmwareCommand.ActivatePreset5);
             }
 
-            if (CheckCapabilty(Capabilities.CapPECSTone))
+            if (CheckCapabilty(Capabilities.ToggleSine))
             {
                 commandList.Add(FirmwareCommand.StartTone);
-                commandList.Add(FirmwareCommand.StartToneSequence);
-                commandList.Add(FirmwareCommand.StopToneSequence);
-                statusList.Add(FirmwareStatusFlag.ToneBusy);
-                pecsCommandList.Add(PecsFirmwareCommand.StartFrequencyTone);
+                commandList.Add(FirmwareCommand.StartCustomToneSequence);
+                commandList.Add(FirmwareCommand.StopCustomToneSequence);
+                statusList.Add(FirmwareStatusFlag.SineGeneratorStatus);
+                pecsCommandList.Add(PecsFirmwareCommand.ToggleSineGen);
             }
 
-            if (CheckCapabilty(Capabilities.CapFeedbackCancellation))
+            if (CheckCapabilty(Capabilities.EnableOutput))
             {
-                commandList.Add(FirmwareCommand.SetSubband);
-                statusList.Add(FirmwareStatusFlag.Slow);
-                pecsCommandList.Add(PecsFirmwareCommand.FeedbackCancellationOff);
-                pecsCommandList.Add(PecsFirmwareCommand.FeedbackCancellationOn);
+                commandList.Add(FirmwareCommand.MuteOutput);
+                statusList.Add(FirmwareStatusFlag.MuteStatus);
+                pecsCommandList.Add(PecsFirmwareCommand.MuteOutput);
+                pecsCommandList.Add(PecsFirmwareCommand.EnableOutput);
             }
 
-            if (CheckCapabilty(Capabilities.CapLevelMeasurement))
+            if (CheckCapabilty(Capabilities.RealTimeStreaming))
             {
-                measurementList.Add(FirmwareMeasurement.Level);
-                measurementList.Add(FirmwareMeasurement.PeakLevel);
-                statusList.Add(FirmwareStatusFlag.LevelSample);
-                pecsCommandList.Add(PecsFirmwareCommand.StartLevelMeasurement);
-                pecsCommandList.Add(PecsFirmwareCommand.GetLevelMeasurement);
-                pecsCommandList.Add(PecsFirmwareCommand.ResetPeakLevelMeasurement);
+                measurementList.Add(FirmwareMeasurement.RealTimeData);
+                measurementList.Add(FirmwareMeasurement.CorrectedInputLevels);
+                statusList.Add(FirmwareStatusFlag.RealTimeDataActive);
+                pecsCommandList.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                pecsCommandList.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                pecsCommandList.Add(PecsFirmwareCommand.GetRealTimeData);
             }
 
-            if (CheckCapabilty(Capabilities.CapSetNLPSpeed))
+            if (CheckCapabilty(Capabilities.PlayIndicator))
             {
-                commandList.Add(FirmwareCommand.SetNlpSpeed);
+                commandList.Add(FirmwareCommand.ToneBurstSequence);
                 commandList.Add(FirmwareCommand.GetNlpSpeed);
                 commandList.Add(FirmwareCommand.SetNlpLxLevel);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeNlpSpeed);
+                pecsCommandList.Add(PecsFirmwareCommand.EventIndicatorDemo);
             }
 
-            if (CheckCapabilty(Capabilities.CapPhysicalWrite))
+            if (CheckCapabilty(Capabilities.BlockChecksum))
             {
                 this.BlockVerifyAvailable = true;
             }
 
-            if (CheckCapabilty(Capabilities.CapCleanUpFlags))
+            if (CheckCapabilty(Capabilities.DSPEnable))
             {
-                pecsCommandList.Add(PecsFirmwareCommand.CleanPhysicalMemoryFlags);
-                pecsCommandList.Add(PecsFirmwareCommand.CleanFirmwareMemoryFlags);
-                statusList.Add(FirmwareStatusFlag.VirtualFlagsCleaned);
+                pecsCommandList.Add(PecsFirmwareCommand.StopDSP);
+                pecsCommandList.Add(PecsFirmwareCommand.StartDSP);
+                statusList.Add(FirmwareStatusFlag.DSPEnabled);
             }
 
-            if (CheckCapabilty(Capabilities.CapSMIO))
+            if (CheckCapabilty(Capabilities.CallSubProgram))
             {
-                commandList.Add(FirmwareCommand.GLoadSMIO);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeMemorySMIO);
+                commandList.Add(FirmwareCommand.CallSubProgram);
+                pecsCommandList.Add(PecsFirmwareCommand.CallSubProgram);
             }
 
-            if (CheckCapabilty(Capabilities.CapAudioTransducerSwitch))
+            if (CheckCapabilty(Capabilities.EnableFittingSession))
             {
-                commandList.Add(FirmwareCommand.ToggleAudioTransducer);
-                pecsCommandList.Add(PecsFirmwareCommand.AudioTransducerSwitchOff);
-                pecsCommandList.Add(PecsFirmwareCommand.AudioTransducerSwitchOn);
-                statusList.Add(FirmwareStatusFlag.AudioTransducerSwitched);
+                commandList.Add(FirmwareCommand.EnableUserInterface);
+                pecsCommandList.Add(PecsFirmwareCommand.ToggleUIEnable);
+                pecsCommandList.Add(PecsFirmwareCommand.CmdDisableUserButtonInterface);
+                statusList.Add(FirmwareStatusFlag.UIEnableStatus);
             }
 
-            if (CheckCapabilty(Capabilities.CapFileEditor))
+            if (CheckCapabilty(Capabilities.FBCResetSupport))
             {
-                commandList.Add(FirmwareCommand.SetMicState);
+                commandList.Add(FirmwareCommand.ResetFBCInitialization);
             }
 
-            if (CheckCapabilty(Capabilities.CapRitoneGateControl))
+            if (CheckCapabilty(Capabilities.ReadWriteMemory))
             {
-                pecsCommandList.Add(PecsFirmwareCommand.MemoryWriteRITWindow);
-                commandList.Add(FirmwareCommand.ReadWindow);
+                pecsCommandList.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                commandList.Add(FirmwareCommand.RestoreSettings);
             }
 
-            if (CheckCapabilty(Capabilities.CapWenvOffOn))
+            if (CheckCapabilty(Capabilities.DataLogSupport))
             {
-                pecsCommandList.Add(PecsFirmwareCommand.WriteEnvelopeDisable);
-                pecsCommandList.Add(PecsFirmwareCommand.WriteEnvelopeEnable);
-                statusList.Add(FirmwareStatusFlag.WenvMode);
+                pecsCommandList.Add(PecsFirmwareCommand.ResetDataLog);
+                pecsCommandList.Add(PecsFirmwareCommand.DisableDataLog);
+                statusList.Add(FirmwareStatusFlag.StatusMuted);
             }
 
-            if (CheckCapabilty(Capabilities.CapClockTrimControl))
+            if (CheckCapabilty(Capabilities.SelfDiagnostics))
             {
-                commandList.Add(FirmwareCommand.EnableClockTrim);
-                pecsCommandList.Add(PecsFirmwareCommand.ChangeClockState);
+                commandList.Add(FirmwareCommand.SelfDiagnosticsInit);
+                pecsCommandList.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
             }
 
-            if (CheckCapabilty(Capabilities.CapMessageCRCWrite))
+            if (CheckCapabilty(Capabilities.ReadWriteChecksum2))
             {
                 this.MessageCRCWriteAvailable = true;
                 this.MessageCRCReadAvailable = true;
@@ -705,46 +705,46 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             }
 
             // The block read/write version is updated before ReadBlock is exposed.
-            if (CheckCapabilty(Capabilities.CapBlockReadWrite))
+            if (CheckCapabilty(Capabilities.RWBlock2))
             {
                 this.UpdateBlockReadWriteVersion();
 
                 // GetVersion is shared with the AEC and EDC blocks. The Contains check keeps it in
                 // the list only once.
-                if (!commandList.Contains(FirmwareCommand.GetVersion))
+                if (!commandList.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commandList.Add(FirmwareCommand.GetVersion);
+                    commandList.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commandList.Add(FirmwareCommand.ReadBlock);
+                commandList.Add(FirmwareCommand.ReadWriteBlockVersion2);
             }
 
-            if (CheckCapabilty(Capabilities.CapAEC))
+            if (CheckCapabilty(Capabilities.RWBlock3))
             {
-                if (!commandList.Contains(FirmwareCommand.GetVersion))
+                if (!commandList.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commandList.Add(FirmwareCommand.GetVersion);
+                    commandList.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commandList.Add(FirmwareCommand.ConfigureAEC);
+                commandList.Add(FirmwareCommand.ReadWriteBlockVersion3);
             }
 
-            if (CheckCapabilty(Capabilities.CapEDC))
+            if (CheckCapabilty(Capabilities.RWBlock4))
             {
-                if (!commandList.Contains(FirmwareCommand.GetVersion))
+                if (!commandList.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commandList.Add(FirmwareCommand.GetVersion);
+                    commandList.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commandList.Add(FirmwareCommand.ConfigureEDC);
+                commandList.Add(FirmwareCommand.ReadWriteBlockVersion4);
             }
 
-            if (CheckCapabilty(Capabilities.CapPowerSave))
+            if (CheckCapabilty(Capabilities.RFEnable))
             {
-                statusList.Add(FirmwareStatusFlag.LowPowerState);
+                statusList.Add(FirmwareStatusFlag.RF_Enabled);
             }
 
-            measurementList.Add(FirmwareMeasurement.Temperature);
+            measurementList.Add(FirmwareMeasurement.RealEarMeasurement);
 
             this.ValidPECSCommands = pecsCommandList;
             this.ValidCommands = commandList;
@@ -765,75 +765,75 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             switch (commandType)
             {
-                case PecsFirmwareCommand.ChangeMicrophoneState:
+                case PecsFirmwareCommand.ResetDSP:
                     CommandCode = 3;
                     break;
-                case PecsFirmwareCommand.ChangeMemorySMIO:
+                case PecsFirmwareCommand.CallSubProgram:
                     CommandCode = 7;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank1:
-                case PecsFirmwareCommand.ChangeMemoryBank2:
-                case PecsFirmwareCommand.ChangeMemoryBank3:
-                case PecsFirmwareCommand.ChangeMemoryBank4:
-                case PecsFirmwareCommand.ChangeMemoryBank5:
-                case PecsFirmwareCommand.ChangeMemoryBank6:
-                case PecsFirmwareCommand.ChangeMemoryBank7:
+                case PecsFirmwareCommand.RefreshActive:
+                case PecsFirmwareCommand.ActivatePreset1:
+                case PecsFirmwareCommand.ActivatePreset2:
+                case PecsFirmwareCommand.ActivatePreset3:
+                case PecsFirmwareCommand.ActivatePreset4:
+                case PecsFirmwareCommand.ActivatePreset5:
+                case PecsFirmwareCommand.ActivatePreset6:
                     CommandCode = 10;
                     break;
-                case PecsFirmwareCommand.ChangeAudioTransducerSwitch:
+                case PecsFirmwareCommand.CmdUserButtonPress:
                     CommandCode = 9;
                     break;
-                case PecsFirmwareCommand.Go2:
+                case PecsFirmwareCommand.PulsedSineGen:
                     CommandCode = 12;
                     break;
-                case PecsFirmwareCommand.StartLevelMeasurement:
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
                     CommandCode = 15;
                     break;
-                case PecsFirmwareCommand.GetLevelMeasurement:
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
                     CommandCode = 16;
                     break;
-                case PecsFirmwareCommand.FeedbackCancellationOff:
-                case PecsFirmwareCommand.FeedbackCancellationOn:
+                case PecsFirmwareCommand.MuteOutput:
+                case PecsFirmwareCommand.EnableOutput:
                     CommandCode = 8;
                     break;
-                case PecsFirmwareCommand.CleanPhysicalMemoryFlags:
-                case PecsFirmwareCommand.CleanFirmwareMemoryFlags:
+                case PecsFirmwareCommand.StopDSP:
+                case PecsFirmwareCommand.StartDSP:
                     CommandCode = 6;
                     break;
-                case PecsFirmwareCommand.MemoryWriteRITWindow:
+                case PecsFirmwareCommand.ReadWriteEEPROMBlock:
                     CommandCode = 14;
                     break;
                 // ExitECC and ChangeClockState both map to 20.
                 case PecsFirmwareCommand.ExitECC:
                     CommandCode = 20;
                     break;
-                case PecsFirmwareCommand.BulkEraseEEPROM:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     CommandCode = 21;
                     break;
-                case PecsFirmwareCommand.WriteECCLockSignature:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     CommandCode = 26;
                     break;
-                case PecsFirmwareCommand.ReadLockSignature:
-                case PecsFirmwareCommand.ReadECCLockBits:
+                case PecsFirmwareCommand.CmdUseCloud:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     CommandCode = 28;
                     break;
-                case PecsFirmwareCommand.GetSoftwareVersion:
+                case PecsFirmwareCommand.CmdWriteUserInputs:
                     CommandCode = 29;
                     break;
-                case PecsFirmwareCommand.AudioTransducerSwitchOn:
-                case PecsFirmwareCommand.AudioTransducerSwitchOff:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     CommandCode = 9;
                     break;
-                case PecsFirmwareCommand.StartFrequencyTone:
+                case PecsFirmwareCommand.ToggleSineGen:
                     CommandCode = 11;
                     break;
-                case PecsFirmwareCommand.WriteEnvelopeEnable:
+                case PecsFirmwareCommand.DisableDataLog:
                     CommandCode = 18;
                     break;
-                case PecsFirmwareCommand.WriteEnvelopeDisable:
+                case PecsFirmwareCommand.ResetDataLog:
                     CommandCode = 19;
                     break;
-                case PecsFirmwareCommand.ChangeClockState:
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
                     CommandCode = 20;
                     break;
                 default:
@@ -857,55 +857,55 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
             {
                 // Bank 1 uses 255, while banks 2 to 7 use 0 to 5. StartFrequencyTone,
                 // WriteType2Memory and any command not listed fall through to 0.
-                case PecsFirmwareCommand.ChangeMemoryBank1:
+                case PecsFirmwareCommand.RefreshActive:
                     dspVector = 255;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank2:
+                case PecsFirmwareCommand.ActivatePreset1:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank3:
+                case PecsFirmwareCommand.ActivatePreset2:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank4:
+                case PecsFirmwareCommand.ActivatePreset3:
                     dspVector = 2;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank5:
+                case PecsFirmwareCommand.ActivatePreset4:
                     dspVector = 3;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank6:
+                case PecsFirmwareCommand.ActivatePreset5:
                     dspVector = 4;
                     break;
-                case PecsFirmwareCommand.ChangeMemoryBank7:
+                case PecsFirmwareCommand.ActivatePreset6:
                     dspVector = 5;
                     break;
-                case PecsFirmwareCommand.FeedbackCancellationOff:
+                case PecsFirmwareCommand.MuteOutput:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.FeedbackCancellationOn:
+                case PecsFirmwareCommand.EnableOutput:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.CleanPhysicalMemoryFlags:
+                case PecsFirmwareCommand.StopDSP:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.CleanFirmwareMemoryFlags:
+                case PecsFirmwareCommand.StartDSP:
                     dspVector = 1;
                     break;
                 case PecsFirmwareCommand.ChangeEEPROMMemoryBank1:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.ReadECCLockBits:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.ReadLockSignature:
+                case PecsFirmwareCommand.CmdUseCloud:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.AudioTransducerSwitchOn:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     dspVector = 1;
                     break;
-                case PecsFirmwareCommand.AudioTransducerSwitchOff:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     dspVector = 0;
                     break;
-                case PecsFirmwareCommand.Go2:
+                case PecsFirmwareCommand.PulsedSineGen:
                     dspVector = 1;
                     break;
             }

@@ -6,16 +6,15 @@ using System.Reflection;
 using System.Threading;
 using log4net;
 using Zenrovio.Framework.IO;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.BLE;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5;
-using Zenrovio.Dormerex.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5;
+using Zenrovio.Hia.HardwareProgrammer;
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
 {
     #region Faraday1FirmareProtocol Class
 
@@ -32,28 +31,28 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         {
             ValidPECSCommands = new List<PecsFirmwareCommand>()
                                     {
-                                        PecsFirmwareCommand.LoadRunPresetBase + 0,
-                                        PecsFirmwareCommand.LoadRunPresetBase + 1,
-                                        PecsFirmwareCommand.LoadRunPresetBase + 2,
-                                        PecsFirmwareCommand.LoadRunPresetBase + 3,
-                                        PecsFirmwareCommand.LoadRunPresetBase + 4,
-                                        PecsFirmwareCommand.LoadRunPresetBase + 5,
-                                        PecsFirmwareCommand.RebootInstrument,
-                                        PecsFirmwareCommand.EnableAmbientDetection,
-                                        PecsFirmwareCommand.DisableAmbientDetection,
-                                        PecsFirmwareCommand.ResumeInstrument,
-                                        PecsFirmwareCommand.SuspendInstrument,
-                                        PecsFirmwareCommand.ExportVersionedSemanticBlock,
-                                        PecsFirmwareCommand.SpeechProbe,
-                                        PecsFirmwareCommand.DisableInstrument,
-                                        PecsFirmwareCommand.EnableInstrument,
-                                        PecsFirmwareCommand.StopToneSequence,
-                                        PecsFirmwareCommand.PlayToneSequence,
-                                        PecsFirmwareCommand.DeviceManagementTimer,
-                                        PecsFirmwareCommand.ReinitializeFirmware,
+                                        PecsFirmwareCommand.RefreshActive + 0,
+                                        PecsFirmwareCommand.RefreshActive + 1,
+                                        PecsFirmwareCommand.RefreshActive + 2,
+                                        PecsFirmwareCommand.RefreshActive + 3,
+                                        PecsFirmwareCommand.RefreshActive + 4,
+                                        PecsFirmwareCommand.RefreshActive + 5,
+                                        PecsFirmwareCommand.ResetDSP,
+                                        PecsFirmwareCommand.MuteOutput,
+                                        PecsFirmwareCommand.EnableOutput,
+                                        PecsFirmwareCommand.StartDSP,
+                                        PecsFirmwareCommand.StopDSP,
+                                        PecsFirmwareCommand.FittingSessionEnable,
+                                        PecsFirmwareCommand.CallSubProgram,
+                                        PecsFirmwareCommand.CmdDisableUserButtonInterface,
+                                        PecsFirmwareCommand.ToggleUIEnable,
+                                        PecsFirmwareCommand.SineGenOn,
+                                        PecsFirmwareCommand.ToggleSineGen,
+                                        PecsFirmwareCommand.EnterBLEPairingMode,
+                                        PecsFirmwareCommand.ReInitializeDSP,
                                         PecsFirmwareCommand.PowerOff,
-                                        PecsFirmwareCommand.STMStart,
-                                        PecsFirmwareCommand.STMStatus,
+                                        PecsFirmwareCommand.SelfDiagnosticsInit,
+                                        PecsFirmwareCommand.SelfDiagnosticsTest,
                                     };
         }
 
@@ -63,7 +62,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void RefreshBluetoothCharacteristics()
         {
-            if (IsCommandSupported(FirmwareCommand.RefreshBluetoothCharacteristics))
+            if (IsCommandSupported(FirmwareCommand.WirelessRefresh))
             {
                 // Command byte 0x1D is sent with a 2-byte response expected. It is skipped when
                 // the firmware did not report the refresh command.
@@ -138,7 +137,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         Log.Debug("Range Length:0x" + range.Length.ToString("X6", CultureInfo.InvariantCulture));
                     }
                     break;
-                case WriteStrategy.WriteSmallestRange:
+                case WriteStrategy.SmallestRange:
                     Log.Debug("WriteSmallestRange");
                     range = WriteSmallestRange(targetBlock, liveMemoryBanks, range);
 
@@ -148,7 +147,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
                     break;
 
-                case WriteStrategy.WriteModifiedRanges:
+                case WriteStrategy.AllModifiedRanges:
                     Log.Debug("WriteModifiedRanges");
 
                     // A refresh is needed only when at least one modified range exists. A null
@@ -159,10 +158,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
                     break;
 
-                case WriteStrategy.WriteSpecificLocations:
+                case WriteStrategy.SpecificLocations:
                     // Specific-location writes need the Faraday1SetParameterCommand capability
                     // bit. Without it, the code falls back to writing the smallest range.
-                    if ((CapabilityFlags & (long)Faraday.Capabilities.Faraday1SetParameterCommand) != 0)
+                    if ((CapabilityFlags & (long)Faraday.Capabilities.SetParameters) != 0)
                     {
                         Log.Debug("WriteSpecificLocations");
 
@@ -228,7 +227,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // expert presets, so preset switching keeps working on it.
             if (CapabilityFlags == 0)
             {   // No capabilities reported, so assume expert preset support
-                CapabilityFlags = (long)Faraday.Capabilities.Faraday1ExpertPresets;
+                CapabilityFlags = (long)Faraday.Capabilities.RefreshMemory;
             }
 
             // This must run after CapabilityFlags is final, because the command and status lists
@@ -269,7 +268,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         {
             // When the reinitialize command is not valid, the method does nothing and throws
             // nothing.
-            if (IsValidCommand(InstrumentCommand.ReinitializeFirmware))
+            if (IsValidCommand(InstrumentCommand.ReInitializeDSP))
             {
                 ulong currentChannel = Programmer.ActiveChannel;
 
@@ -278,7 +277,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
                 // The delay lets the firmware finish reinitialising before connection polling
                 // starts. For this firmware the wait is 1.003 s.
-                Thread.Sleep(CommandExecutionDuration(FirmwareCommand.ReinitialzeFirmware));
+                Thread.Sleep(CommandExecutionDuration(FirmwareCommand.Reinitialize));
 
                 int connectionRetries = numConnectionRetries;
                 bool isInstrumentConnected = true;
@@ -327,9 +326,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="enable">true to enable; false to disable</param>
         public override void EnableWireless(bool enable)
         {
-            ValidateWirelessCommandSupported(RadioCommand.EnableBLE);
+            ValidateWirelessCommandSupported(RadioCommand.RF_EnableWireless);
 
-            SendSlaveCommandWithData(25, (int)RadioCommand.EnableBLE, enable ? 1 : 0);
+            SendSlaveCommandWithData(25, (int)RadioCommand.RF_EnableWireless, enable ? 1 : 0);
         }
 
         /// <summary>
@@ -343,7 +342,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             var temp = (duration & 0xFF00) >> 8;
             var temp1 = (duration & 0xFF);
 
-            SendSlaveCommandWithData(GetCommandCode(PecsFirmwareCommand.DeviceManagementTimer), temp, temp1);
+            SendSlaveCommandWithData(GetCommandCode(PecsFirmwareCommand.EnterBLEPairingMode), temp, temp1);
         }
 
         /// <summary>
@@ -370,7 +369,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // code. LastActiveMemory is not updated for them.
             if(memory > 6)
             {
-                SendSlaveCommandWithData(GetCommandCode(PecsFirmwareCommand.LoadRunPresetBase + 0), memory, 1);
+                SendSlaveCommandWithData(GetCommandCode(PecsFirmwareCommand.RefreshActive + 0), memory, 1);
                 return;
             }
 
@@ -389,7 +388,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns></returns>
         public override bool IsWirelessActive()
         {
-            return IsStatusSupported(FirmwareStatusFlag.BluetoothCommandActive) && TestStatus(InstrumentStatus.BluetoothCommandActive);
+            return IsStatusSupported(FirmwareStatusFlag.RF_Enabled) && TestStatus(InstrumentStatus.RF_Enabled);
         }
         
         /// <summary>
@@ -409,13 +408,13 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                 validCommand = ValidPECSCommands.Contains(command);
             }
 
-            if (!validCommand && (commandType == InstrumentCommand.EnableBluetooth || commandType == InstrumentCommand.BluetoothCommand))
+            if (!validCommand && (commandType == InstrumentCommand.RFEnable || commandType == InstrumentCommand.RFDisable))
             {
                 // Any exception from the wireless check is read as "not supported" rather than
                 // passed on.
                 try
                 {
-                    ValidateWirelessCommandSupported(RadioCommand.EnableBLE);
+                    ValidateWirelessCommandSupported(RadioCommand.RF_EnableWireless);
 
                     validCommand = true;
                 }
@@ -437,7 +436,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns></returns>
         public override Version GetFirmwareVersion()
         {
-            if (CheckCapabilty(Faraday.Capabilities.Faraday1GetFirmwareVersion))
+            if (CheckCapabilty(Faraday.Capabilities.SendFirmwareVersion))
             {
                 // Send command to obtain firmware version.
                 SendSSICommand(10);
@@ -476,7 +475,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void RebootInstrumentAndWaitForNotBusy(int additonalWaitTimeMSAfterRebootForNotBusy, int numConnectionRetries, string newDeviceAddressAfterReboot = null, bool needsSecurity = true)
         {
-            if (IsValidCommand(InstrumentCommand.RebootInstrument))
+            if (IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 DateTime startReboot = DateTime.Now;
 
@@ -540,14 +539,14 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                     commandDuration = new TimeSpan(0, 0, 0, 5, 5);
                     break;
 
-                case FirmwareCommand.InitializeSelfDiagnostics:
-                case FirmwareCommand.TestSelfDiagnostics:
+                case FirmwareCommand.SelfDiagnosticsInit:
+                case FirmwareCommand.SelfDiagnosticsTest:
                     // The self-diagnostic commands get no fixed delay, because their callers wait
                     // for not-busy instead.
                     commandDuration = new TimeSpan(0, 0, 0, 0, 0);
                     break;
 
-                case FirmwareCommand.ReinitialzeFirmware:
+                case FirmwareCommand.Reinitialize:
                     commandDuration = new TimeSpan(0, 0, 0, 1, 3);
                     break;
 
@@ -614,192 +613,192 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // Build data structures.
 
             // Determine Device IDs - always supported
-            status.Add(FirmwareStatusFlag.IdentityPresent);
+            status.Add(FirmwareStatusFlag.BusyStatus);
 
             // Determine Reboot Support
-            if (CheckCapabilty(Faraday.Capabilities.Reboot))
+            if (CheckCapabilty(Faraday.Capabilities.ResetCommand))
             {
                 commands.Add(FirmwareCommand.RebootInstrument);
-                pecsCommands.Add(PecsFirmwareCommand.RebootInstrument);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDSP);
             }
 
             //Determine Support for expert fitting style presets
-            if (CheckCapabilty(Faraday.Capabilities.Faraday1ExpertPresets))
+            if (CheckCapabilty(Faraday.Capabilities.RefreshMemory))
             {
-                commands.Add(FirmwareCommand.ActivateMemory0);
-                commands.Add(FirmwareCommand.ActivateMemory1);
-                pecsCommands.Add(PecsFirmwareCommand.LoadRunPresetBase + 0);
-                pecsCommands.Add(PecsFirmwareCommand.LoadRunPresetBase + 1);
-                pecsCommands.Add(PecsFirmwareCommand.LoadRunPresetBase + 2);
-                pecsCommands.Add(PecsFirmwareCommand.LoadRunPresetBase + 3);
-                pecsCommands.Add(PecsFirmwareCommand.LoadRunPresetBase + 4);
-                pecsCommands.Add(PecsFirmwareCommand.LoadRunPresetBase + 5);
+                commands.Add(FirmwareCommand.RefreshActive);
+                commands.Add(FirmwareCommand.ActivatePreset);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive + 0);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive + 1);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive + 2);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive + 3);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive + 4);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive + 5);
             }
 
             //Determine Beeper Support
-            if (CheckCapabilty(Faraday.Capabilities.Beeper))
+            if (CheckCapabilty(Faraday.Capabilities.StartTone))
             {
-                commands.Add(FirmwareCommand.PlayToneSequence);
-                commands.Add(FirmwareCommand.StopToneSequence);
-                status.Add(FirmwareStatusFlag.PlayingTone);
-                pecsCommands.Add(PecsFirmwareCommand.StopToneSequence);
-                pecsCommands.Add(PecsFirmwareCommand.PlayToneSequence);
+                commands.Add(FirmwareCommand.StartCustomToneSequence);
+                commands.Add(FirmwareCommand.StopCustomToneSequence);
+                status.Add(FirmwareStatusFlag.SineGeneratorStatus);
+                pecsCommands.Add(PecsFirmwareCommand.SineGenOn);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleSineGen);
             }
 
             //Command - Ambient Detection
-            if (CheckCapabilty(Faraday.Capabilities.Faraday1AmbientDetection))
+            if (CheckCapabilty(Faraday.Capabilities.EnableOutput))
             {
-                commands.Add(FirmwareCommand.AmbientDetection);
-                status.Add(FirmwareStatusFlag.AmbientDetection);
-                pecsCommands.Add(PecsFirmwareCommand.EnableAmbientDetection);
-                pecsCommands.Add(PecsFirmwareCommand.DisableAmbientDetection);
+                commands.Add(FirmwareCommand.MuteOutput);
+                status.Add(FirmwareStatusFlag.MuteStatus);
+                pecsCommands.Add(PecsFirmwareCommand.MuteOutput);
+                pecsCommands.Add(PecsFirmwareCommand.EnableOutput);
             }
 
             //Determine RF Support
-            if (CheckCapabilty(Faraday.Capabilities.RF1))
+            if (CheckCapabilty(Faraday.Capabilities.RealTimeStreaming))
             {
-                measurements.Add(FirmwareMeasurement.RSSI);
-                measurements.Add(FirmwareMeasurement.IdleRadioRSSI);
-                status.Add(FirmwareStatusFlag.IdleRadioRSSIReady);
-                pecsCommands.Add(PecsFirmwareCommand.X2WStartRssi);
-                pecsCommands.Add(PecsFirmwareCommand.X2WGetRssiResults);
-                pecsCommands.Add(PecsFirmwareCommand.X2WGetIdleRssiResults);
+                measurements.Add(FirmwareMeasurement.RealTimeData);
+                measurements.Add(FirmwareMeasurement.CorrectedInputLevels);
+                status.Add(FirmwareStatusFlag.RealTimeDataActive);
+                pecsCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.GetRealTimeData);
             }
 
             //Determine RF Integrated Self-Test Support
-            if (CheckCapabilty(Faraday.Capabilities.Faraday1RF2))
+            if (CheckCapabilty(Faraday.Capabilities.PlayIndicator))
             {
-                commands.Add(FirmwareCommand.RFSelfTest);
+                commands.Add(FirmwareCommand.ToneBurstSequence);
                 // STMStart and STMStatus are also enabled by RF self-test support, not only by
                 // SelfDiagnostics.
-                commands.Add(FirmwareCommand.STMStart);
-                commands.Add(FirmwareCommand.STMStatus);
-                pecsCommands.Add(PecsFirmwareCommand.RFSelfTest);
+                commands.Add(FirmwareCommand.GetNlpSpeed);
+                commands.Add(FirmwareCommand.SetNlpLxLevel);
+                pecsCommands.Add(PecsFirmwareCommand.EventIndicatorDemo);
             }
 
             //Determine Block Verify Support
-            if (CheckCapabilty(Faraday.Capabilities.BlockVerify))
+            if (CheckCapabilty(Faraday.Capabilities.BlockChecksum))
             {
                 BlockVerifyAvailable = true;
             }
 
             //Command - Suspend Instrument Modes
-            if (CheckCapabilty(Faraday.Capabilities.Faraday1Suspend))
+            if (CheckCapabilty(Faraday.Capabilities.DSPEnable))
             {
-                pecsCommands.Add(PecsFirmwareCommand.SuspendInstrument);
-                pecsCommands.Add(PecsFirmwareCommand.ResumeInstrument);
-                status.Add(FirmwareStatusFlag.InstrumentSuspended);
+                pecsCommands.Add(PecsFirmwareCommand.StopDSP);
+                pecsCommands.Add(PecsFirmwareCommand.StartDSP);
+                status.Add(FirmwareStatusFlag.DSPEnabled);
             }
 
             //Command - Speech Probe
-            if (CheckCapabilty(Faraday.Capabilities.Speech1))
+            if (CheckCapabilty(Faraday.Capabilities.CallSubProgram))
             {
-                commands.Add(FirmwareCommand.SpeechProbe);
-                pecsCommands.Add(PecsFirmwareCommand.SpeechProbe);
+                commands.Add(FirmwareCommand.CallSubProgram);
+                pecsCommands.Add(PecsFirmwareCommand.CallSubProgram);
             }
 
             //Command - Enable / Disable the Instrument
-            if (CheckCapabilty(Faraday.Capabilities.UserInterface))
+            if (CheckCapabilty(Faraday.Capabilities.EnableFittingSession))
             {
                 commands.Add(FirmwareCommand.EnableUserInterface);
-                pecsCommands.Add(PecsFirmwareCommand.EnableInstrument);
-                pecsCommands.Add(PecsFirmwareCommand.DisableInstrument);
-                status.Add(FirmwareStatusFlag.UserInterfaceEnabled);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
+                pecsCommands.Add(PecsFirmwareCommand.CmdDisableUserButtonInterface);
+                status.Add(FirmwareStatusFlag.UIEnableStatus);
             }
 
             //Command - Reinitialize Firmware
-            if (CheckCapabilty(Faraday.Capabilities.Faraday1Reinitialize))
+            if (CheckCapabilty(Faraday.Capabilities.Reinitialize))
             {
-                commands.Add(FirmwareCommand.ReinitialzeFirmware);
-                pecsCommands.Add(PecsFirmwareCommand.ReinitializeFirmware);
+                commands.Add(FirmwareCommand.Reinitialize);
+                pecsCommands.Add(PecsFirmwareCommand.ReInitializeDSP);
             }
 
             //Command - Set FBC Init
-            if (CheckCapabilty(Faraday.Capabilities.Faraday1SetFBCInit))
+            if (CheckCapabilty(Faraday.Capabilities.ReadWriteMemory))
             {
-                pecsCommands.Add(PecsFirmwareCommand.WriteFBCInit);
-                commands.Add(FirmwareCommand.WriteFBCInit);
+                pecsCommands.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                commands.Add(FirmwareCommand.RestoreSettings);
             }
 
             //Command - Receiver Test
-            if (CheckCapabilty(Faraday.Capabilities.ReceiverTest))
+            if (CheckCapabilty(Faraday.Capabilities.ResistiveID))
             {
-                pecsCommands.Add(PecsFirmwareCommand.ReceiverDetect);
-                pecsCommands.Add(PecsFirmwareCommand.ReceiverTuning);
-                status.Add(FirmwareStatusFlag.TestReady);
+                pecsCommands.Add(PecsFirmwareCommand.StartResistiveID);
+                pecsCommands.Add(PecsFirmwareCommand.GetResistiveID);
+                status.Add(FirmwareStatusFlag.ReceiverIDResultsReady);
             }
 
             //Command - Manage Read Only Semantic Blocks
-            if (CheckCapabilty(Faraday.Capabilities.ReadOnlySemanticBlock))
+            if (CheckCapabilty(Faraday.Capabilities.RWBlock2))
             {
                 UpdateBlockReadWriteVersion();
 
                 // FittingRange can be enabled by any of three semantic-block capabilities. The
                 // Contains guard keeps it from being added more than once.
-                if (!commands.Contains(FirmwareCommand.FittingRange))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.FittingRange);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commands.Add(FirmwareCommand.ExportSemanticBlockAndError);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion2);
             }
 
             //Command - Manage Versioned Semantic Blocks
-            if (CheckCapabilty(Faraday.Capabilities.NonReadOnlySemanticBlock))
+            if (CheckCapabilty(Faraday.Capabilities.RWBlock3))
             {
-                if (!commands.Contains(FirmwareCommand.FittingRange))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.FittingRange);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commands.Add(FirmwareCommand.ExportVersionedSemanticBlock);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion3);
             }
 
             //Command - Manage Voice Recogintion Semantic Block
-            if (CheckCapabilty(Faraday.Capabilities.VoiceRecognitionSemanticBlock))
+            if (CheckCapabilty(Faraday.Capabilities.RWBlock4))
             {
-                if (!commands.Contains(FirmwareCommand.FittingRange))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.FittingRange);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commands.Add(FirmwareCommand.ExportVoiceRecognitionSemanticBlock);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion4);
             }
 
             // Bluetooth Wireless Commands
-            if (CheckCapabilty(Faraday.Capabilities.BluetoothModules))
+            if (CheckCapabilty(Faraday.Capabilities.RFCommands))
             {
-                status.Add(FirmwareStatusFlag.BluetoothCommandActive);
+                status.Add(FirmwareStatusFlag.RF_Enabled);
             }
 
             //Command - NFMI Device Detection
-            if (CheckCapabilty(Faraday.Capabilities.NFMIDeviceDetection))
+            if (CheckCapabilty(Faraday.Capabilities.NFMICmd))
             {
-                status.Add(FirmwareStatusFlag.E2WSPMPresent);
+                status.Add(FirmwareStatusFlag.NFMI_Enabled);
             }
 
             //Command - Hearing Aid Powerdown
-            if (CheckCapabilty(Faraday.Capabilities.PowerDown))
+            if (CheckCapabilty(Faraday.Capabilities.PowerOff))
             {
                 commands.Add(FirmwareCommand.PowerOff);
                 pecsCommands.Add(PecsFirmwareCommand.PowerOff);
             }
 
             //Command - External Receiver ID's
-            if (CheckCapabilty(Faraday.Capabilities.ReceiverID))
+            if (CheckCapabilty(Faraday.Capabilities.ReceiverCmd))
             {
-                commands.Add(FirmwareCommand.ReceiverID);
-                pecsCommands.Add(PecsFirmwareCommand.ReceiverID);
+                commands.Add(FirmwareCommand.ReceiverCommand);
+                pecsCommands.Add(PecsFirmwareCommand.ReceiverCommand);
             }
 
             //Command - Self Diagnostics
             if (CheckCapabilty(Faraday.Capabilities.SelfDiagnostics))
             {
-                commands.Add(FirmwareCommand.InitializeSelfDiagnostics);
-                pecsCommands.Add(PecsFirmwareCommand.STMStart);
+                commands.Add(FirmwareCommand.SelfDiagnosticsInit);
+                pecsCommands.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
 
-                commands.Add(FirmwareCommand.TestSelfDiagnostics);
-                pecsCommands.Add(PecsFirmwareCommand.STMStatus);
+                commands.Add(FirmwareCommand.SelfDiagnosticsTest);
+                pecsCommands.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
             }
         }
 
@@ -814,106 +813,106 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
             switch (commandType)
             {
-                case PecsFirmwareCommand.RebootInstrument:
+                case PecsFirmwareCommand.ResetDSP:
                     commandCode = 0x0003;
                     break;
-                case PecsFirmwareCommand.SpeechProbe:
+                case PecsFirmwareCommand.CallSubProgram:
                     commandCode = 0x0007;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 0:
+                case PecsFirmwareCommand.RefreshActive + 0:
                     commandCode = 0x000A;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 1:
+                case PecsFirmwareCommand.RefreshActive + 1:
                     commandCode = 0x000A;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 2:
+                case PecsFirmwareCommand.RefreshActive + 2:
                     commandCode = 0x000A;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 3:
+                case PecsFirmwareCommand.RefreshActive + 3:
                     commandCode = 0x000A;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 4:
+                case PecsFirmwareCommand.RefreshActive + 4:
                     commandCode = 0x000A;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 5:
+                case PecsFirmwareCommand.RefreshActive + 5:
                     commandCode = 0x000A;
                     break;
-                case PecsFirmwareCommand.DirectActivePreset:
+                case PecsFirmwareCommand.ActivatePreset6:
                     commandCode = 0x000A;
                     break;
-                case PecsFirmwareCommand.ExportVersionedSemanticBlock:
+                case PecsFirmwareCommand.FittingSessionEnable:
                     commandCode = 0x0009;
                     break;
-                case PecsFirmwareCommand.FittingRange:
+                case PecsFirmwareCommand.SineGenOff:
                     commandCode = 0x000B;
                     break;
-                case PecsFirmwareCommand.X2WStartFastTraining:
+                case PecsFirmwareCommand.PulsedSineGen:
                     commandCode = 0x000C;
                     break;
-                case PecsFirmwareCommand.X2WStartRssi:
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
                     commandCode = 0x000F;
                     break;
-                case PecsFirmwareCommand.X2WGetRssiResults:
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
                     commandCode = 0x0010;
                     break;
-                case PecsFirmwareCommand.EnableAmbientDetection:
+                case PecsFirmwareCommand.MuteOutput:
                     commandCode = 0x0008;
                     break;
-                case PecsFirmwareCommand.DisableAmbientDetection:
+                case PecsFirmwareCommand.EnableOutput:
                     commandCode = 0x0008;
                     break;
-                case PecsFirmwareCommand.SuspendInstrument:
+                case PecsFirmwareCommand.StopDSP:
                     commandCode = 0x0006;
                     break;
-                case PecsFirmwareCommand.ResumeInstrument:
+                case PecsFirmwareCommand.StartDSP:
                     commandCode = 0x0006;
                     break;
-                case PecsFirmwareCommand.WriteFBCInit:
+                case PecsFirmwareCommand.ReadWriteEEPROMBlock:
                     commandCode = 0x000E;
                     break;
-                case PecsFirmwareCommand.STMStart:
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
                     commandCode = 0x0015;
                     break;
-                case PecsFirmwareCommand.STMStatus:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     commandCode = 0x0016;
                     break;
-                case PecsFirmwareCommand.STMReport:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     commandCode = 0x001A;
                     break;
-                case PecsFirmwareCommand.EnableBluetooth:
+                case PecsFirmwareCommand.RFEnable:
                     commandCode = 0x001C;
                     break;
-                case PecsFirmwareCommand.BluetoothCommand:
+                case PecsFirmwareCommand.RFDisable:
                     commandCode = 0x001C;
                     break;
-                case PecsFirmwareCommand.ExtendedSlaveCommand:
+                case PecsFirmwareCommand.WirelessRefresh:
                     commandCode = 0x001D;
                     break;
-                case PecsFirmwareCommand.DisableInstrument:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     commandCode = 0x0009;
                     break;
-                case PecsFirmwareCommand.EnableInstrument:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     commandCode = 0x0009;
                     break;
-                case PecsFirmwareCommand.StopToneSequence:
+                case PecsFirmwareCommand.SineGenOn:
                     commandCode = 0x000B;
                     break;
-                case PecsFirmwareCommand.PlayToneSequence:
+                case PecsFirmwareCommand.ToggleSineGen:
                     commandCode = 0x000B;
                     break;
-                case PecsFirmwareCommand.ReceiverTuning:
+                case PecsFirmwareCommand.GetResistiveID:
                     commandCode = 0x0012;
                     break;
-                case PecsFirmwareCommand.ReceiverDetect:
+                case PecsFirmwareCommand.StartResistiveID:
                     commandCode = 0x0013;
                     break;
-                case PecsFirmwareCommand.DeviceManagementTimer:
+                case PecsFirmwareCommand.EnterBLEPairingMode:
                     commandCode = 0x0029;
                     break;
-                case PecsFirmwareCommand.ReceiverID:
+                case PecsFirmwareCommand.ReceiverCommand:
                     commandCode = 0x002A;
                     break;
-                case PecsFirmwareCommand.ReceiverTypeID:
+                case PecsFirmwareCommand.GetReceiverTypeID:
                     commandCode = 0x002A;
                     break;
                 default:
@@ -934,64 +933,64 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
             switch (commandType)
             {
-                case PecsFirmwareCommand.LoadRunPresetBase + 0:
+                case PecsFirmwareCommand.RefreshActive + 0:
                     dspVectorCode = 0xFF;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 1:
+                case PecsFirmwareCommand.RefreshActive + 1:
                     dspVectorCode = 0x00;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 2:
+                case PecsFirmwareCommand.RefreshActive + 2:
                     dspVectorCode = 0x01;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 3:
+                case PecsFirmwareCommand.RefreshActive + 3:
                     dspVectorCode = 0x02;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 4:
+                case PecsFirmwareCommand.RefreshActive + 4:
                     dspVectorCode = 0x03;
                     break;
-                case PecsFirmwareCommand.LoadRunPresetBase + 5:
+                case PecsFirmwareCommand.RefreshActive + 5:
                     dspVectorCode = 0x04;
                     break;
-                case PecsFirmwareCommand.DirectActivePreset:
+                case PecsFirmwareCommand.ActivatePreset6:
                     dspVectorCode = 0x05;
                     break;
-                case PecsFirmwareCommand.EnableAmbientDetection:
+                case PecsFirmwareCommand.MuteOutput:
                     dspVectorCode = 0x00;
                     break;
-                case PecsFirmwareCommand.DisableAmbientDetection:
+                case PecsFirmwareCommand.EnableOutput:
                     dspVectorCode = 0x01;
                     break;
-                case PecsFirmwareCommand.SuspendInstrument:
+                case PecsFirmwareCommand.StopDSP:
                     dspVectorCode = 0x00;
                     break;
-                case PecsFirmwareCommand.ResumeInstrument:
+                case PecsFirmwareCommand.StartDSP:
                     dspVectorCode = 0x01;
                     break;
                 case PecsFirmwareCommand.RFTrimsLoopback:
                     dspVectorCode = 0x01;
                     break;
-                case PecsFirmwareCommand.BluetoothCommand:
+                case PecsFirmwareCommand.RFDisable:
                     dspVectorCode = 0x00;
                     break;
-                case PecsFirmwareCommand.EnableBluetooth:
+                case PecsFirmwareCommand.RFEnable:
                     dspVectorCode = 0x01;
                     break;
-                case PecsFirmwareCommand.DisableInstrument:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     dspVectorCode = 0x01;
                     break;
-                case PecsFirmwareCommand.EnableInstrument:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     dspVectorCode = 0x00;
                     break;
-                case PecsFirmwareCommand.StopToneSequence:
+                case PecsFirmwareCommand.SineGenOn:
                     dspVectorCode = 0x01;
                     break;
-                case PecsFirmwareCommand.PlayToneSequence:
+                case PecsFirmwareCommand.ToggleSineGen:
                     dspVectorCode = 0x00;
                     break;
-                case PecsFirmwareCommand.X2WStartFastTraining:
+                case PecsFirmwareCommand.PulsedSineGen:
                     dspVectorCode = 0x01;
                     break;
-                case PecsFirmwareCommand.ReceiverTypeID:
+                case PecsFirmwareCommand.GetReceiverTypeID:
                     dspVectorCode = 0x04;
                     break;
             }
@@ -1004,7 +1003,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             int resultLength = 0;
             switch (commandType)
             {
-                case PecsFirmwareCommand.STMReport:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     // STMReport reply lengths depend on the protocol identifier. Any other
                     // identifier gets length 0.
                     if (ProtocolIdentifier == 208 || ProtocolIdentifier == 209)
@@ -1016,7 +1015,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         resultLength = 38;
                     }
                     break;
-                case PecsFirmwareCommand.ReceiverTypeID:
+                case PecsFirmwareCommand.GetReceiverTypeID:
                     resultLength = 1;
                     break;
                 default:
@@ -1070,39 +1069,39 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
             switch (statusType)
             {
-                case InstrumentStatus.IDPresent:
+                case InstrumentStatus.DSPEnabled:
                     // Each status is a single bit of LatestStatus. TwoWayStatePresent is always
                     // false here. Unknown statuses throw rather than read as false.
                     checkStatus = (LatestStatus & 0x0001) != 0;
                     break;
-                case InstrumentStatus.PlayingTone:
+                case InstrumentStatus.BusyStatus:
                     checkStatus = (LatestStatus & 0x0002) != 0;
                     break;
-                case InstrumentStatus.X2WAvailable:
+                case InstrumentStatus.AutoExecuteEnabled:
                     checkStatus = (LatestStatus & 0x0004) != 0;
                     break;
-                case InstrumentStatus.E2WTwoStatePresent:
+                case InstrumentStatus.MuteStatus:
                     checkStatus = (LatestStatus & 0x0008) != 0;
                     break;
-                case InstrumentStatus.SpeechPresent:
+                case InstrumentStatus.UIEnableStatus:
                     checkStatus = (LatestStatus & 0x0040) != 0;
                     break;
                 case InstrumentStatus.TwoWayStatePresent:
                     checkStatus = false;
                     break;
-                case InstrumentStatus.IdleRadioRSSIReady:
+                case InstrumentStatus.RealTimeDataActive:
                     checkStatus = (LatestStatus & 0x0100) != 0;
                     break;
-                case InstrumentStatus.PlayingCustomToneSequence:
+                case InstrumentStatus.EEPROMBootable:
                     checkStatus = (LatestStatus & 0x8000) != 0;
                     break;
-                case InstrumentStatus.BluetoothCommandActive:
+                case InstrumentStatus.RF_Enabled:
                     checkStatus = (LatestStatus & 0x0800) != 0;
                     break;
-                case InstrumentStatus.TestReady:
+                case InstrumentStatus.ReceiverIDResultsReady:
                     checkStatus = (LatestStatus & 0x0080) != 0;
                     break;
-                case InstrumentStatus.NFMIControlInUse:
+                case InstrumentStatus.NFMI_Enabled:
                     checkStatus = (LatestStatus & 0x0400) != 0;
                     break;
                 default:
@@ -1153,7 +1152,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>Array of bytes that contains data read from receiver data area.</returns>
         public byte[] ReadFromReceiverDataArea(int numberOfBytesToRead, uint startingAddress)
         {
-            ValidateReceiverCommandSupported(ReceiverSubcommands.ReadAddress);
+            ValidateReceiverCommandSupported(ReceiverSubcommands.ReadRDA);
 
             byte[] numberOfBytesArray = BitConverter.GetBytes(numberOfBytesToRead);
             byte[] startingAddressArray = BitConverter.GetBytes(startingAddress);
@@ -1188,7 +1187,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns></returns>
         public override byte[] GetReceiverData(bool ignoreReadyCheck)
         {
-            if (!IsValidCommand(InstrumentCommand.ReceiverID))
+            if (!IsValidCommand(InstrumentCommand.ReceiverCommand))
             {
                 return base.GetReceiverData(ignoreReadyCheck);
             }
@@ -1198,7 +1197,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // not ready returns null rather than throwing.
             if (!ignoreReadyCheck)
             {
-                isReady = IsStatusSupported(FirmwareStatusFlag.TestReady) && TestStatus(InstrumentStatus.TestReady);
+                isReady = IsStatusSupported(FirmwareStatusFlag.ReceiverIDResultsReady) && TestStatus(InstrumentStatus.ReceiverIDResultsReady);
             }
 
             if (!isReady)
@@ -1221,7 +1220,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                 case 1:  // Classic Receiver
                     byte[] data;
 
-                    SendCommand(PecsFirmwareCommand.ReceiverTuning, out data);
+                    SendCommand(PecsFirmwareCommand.GetResistiveID, out data);
                     return data;
 
                 case 2:  // HIAA Receiver
@@ -1248,7 +1247,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         public override int GetReceiverIDType()
         {
             // If the receiver command is not supported default to the behavor prior to faraday 1 else continue.
-            if (!IsValidCommand(InstrumentCommand.ReceiverID))
+            if (!IsValidCommand(InstrumentCommand.ReceiverCommand))
             {
                 return base.GetReceiverIDType();
             }
@@ -1268,7 +1267,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             TSsiControl ssiControlSource = SSIControlImage;
             ssiControlSource.TransferLength = 0;
 
-            SendCommand(PecsFirmwareCommand.ReceiverTypeID, throwAway, out data);
+            SendCommand(PecsFirmwareCommand.GetReceiverTypeID, throwAway, out data);
             return data;
         }
 
@@ -1281,7 +1280,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         {
             // The receiver capability query is sent only when the firmware reported the TestReady
             // status. Otherwise every receiver subcommand is treated as unsupported.
-            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.TestReady))
+            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.ReceiverIDResultsReady))
             {
                 return false;
             }
@@ -1291,19 +1290,19 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             bool supported = false;
             switch (command)
             {
-                case ReceiverSubcommands.ReadAddress:
+                case ReceiverSubcommands.ReadRDA:
                     if ((ReceiverCapabilitiesFlags & 0x0001u) != 0)
                         supported = true;
                     break;
-                case ReceiverSubcommands.WriteAddress:
+                case ReceiverSubcommands.WriteRDA:
                     if ((ReceiverCapabilitiesFlags & 0x0002u) != 0)
                         supported = true;
                     break;
-                case ReceiverSubcommands.Redetect:
+                case ReceiverSubcommands.RDAChecksum:
                     if ((ReceiverCapabilitiesFlags & 0x0004u) != 0)
                         supported = true;
                     break;
-                case ReceiverSubcommands.PlayAndDetect:
+                case ReceiverSubcommands.GetReceiverType:
                     if ((ReceiverCapabilitiesFlags & 0x0008u) != 0)
                         supported = true;
                     break;
@@ -1341,7 +1340,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void InitializeSelfDiagnostics()
         {
-            if (!IsValidCommand(InstrumentCommand.STMStart))
+            if (!IsValidCommand(InstrumentCommand.SelfDiagnosticsInit))
             {
                 return;
             }
@@ -1351,7 +1350,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // so the operation has finished before this method returns.
             WaitForNotBusy();
 
-            SendCommand(PecsFirmwareCommand.STMStart);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsInit);
 
             WaitForNotBusy();
         }
@@ -1361,7 +1360,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void TestSelfDiagnostics()
         {
-            if (!IsValidCommand(InstrumentCommand.STMStatus))
+            if (!IsValidCommand(InstrumentCommand.SelfDiagnosticsTest))
             {
                 return;
             }
@@ -1369,7 +1368,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             WaitForNotBusy();
 
-            SendCommand(PecsFirmwareCommand.STMStatus);
+            SendCommand(PecsFirmwareCommand.SelfDiagnosticsTest);
 
             WaitForNotBusy();
         }
@@ -1389,11 +1388,11 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             {
                 if (bEnable)
                 {
-                    SendCommand(PecsFirmwareCommand.EnableInstrument);
+                    SendCommand(PecsFirmwareCommand.ToggleUIEnable);
                 }
                 else
                 {
-                    SendCommand(PecsFirmwareCommand.DisableInstrument);
+                    SendCommand(PecsFirmwareCommand.CmdDisableUserButtonInterface);
                 }
             }
             else
@@ -1421,7 +1420,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // NFMI capabilities are queried only when E2WSPMPresent was enabled by the
             // NFMIDeviceDetection capability. Otherwise every NFMI command is reported
             // unsupported.
-            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.E2WSPMPresent))
+            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.NFMI_Enabled))
             {
                 return false;
             }
@@ -1431,91 +1430,91 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             bool supported = false;
             switch (command)
             {
-                case NFMICommand.FastTraining:
+                case NFMICommand.NFMI_StartCDTest:
                     if ((NFMICapabilitiesFlags & 0x0002u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.GetCarrierDetectInformation:
+                case NFMICommand.NFMI_GetCDResults:
                     if ((NFMICapabilitiesFlags & 0x0004u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.SetTestParameters:
+                case NFMICommand.NFMI_SetTestParams:
                     if ((NFMICapabilitiesFlags & 0x0008u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.StartBit:
+                case NFMICommand.NFMI_StartBERTest:
                     if ((NFMICapabilitiesFlags & 0x0010u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.StopBit:
+                case NFMICommand.NFMI_StopBERTest:
                     if ((NFMICapabilitiesFlags & 0x0020u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.GetBitResults:
+                case NFMICommand.NFMI_GetBERResults:
                     if ((NFMICapabilitiesFlags & 0x0040u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.GetTestInformation:
+                case NFMICommand.NFMI_GetRadioInfo:
                     if ((NFMICapabilitiesFlags & 0x0080u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.StartRSSI:
+                case NFMICommand.NFMI_StartRSSI:
                     if ((NFMICapabilitiesFlags & 0x0100u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.GetRSSIResults:
+                case NFMICommand.NFMI_GetRSSIResults:
                     if ((NFMICapabilitiesFlags & 0x0200u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.NFMIControl:
+                case NFMICommand.NFMI_EnableWireless:
                     if ((NFMICapabilitiesFlags & 0x0400u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.AudioQualityTesting:
+                case NFMICommand.NFMI_StartAudioQualTest:
                     if ((NFMICapabilitiesFlags & 0x0800u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.GetAudioQualityResults:
+                case NFMICommand.NFMI_GetAudioQualResults:
                     if ((NFMICapabilitiesFlags & 0x1000u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.GetNFMIStatus:
+                case NFMICommand.NFMI_GetStatus:
                     if ((NFMICapabilitiesFlags & 0x2000u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.StartAudioStream:
+                case NFMICommand.NFMI_StartAudioStreamTest:
                     if ((NFMICapabilitiesFlags & 0x4000u) != 0)
                     {
                         supported = true;
                     }
                     break;
-                case NFMICommand.StopAudioStream:
+                case NFMICommand.NFMI_StopAudioStreamTest:
                     if ((NFMICapabilitiesFlags & 0x8000u) != 0)
                     {
                         supported = true;
@@ -1533,12 +1532,12 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="startupDelayInMs">Length of time in milliseconds to run detection pulses before beginning the timing of the test. Minimum = 0ms, maximum = 65535ms or 65.535 seconds.</param>
         public virtual void StartCarrierDetectTest(uint testDurationInMs, byte sniffIntervalInMs, short startupDelayInMs)
         {
-            ValidateNFMICommandSupported(NFMICommand.FastTraining);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_StartCDTest);
 
             // The duration is sent as its low 24 bits, most significant first, then the sniff
             // interval byte, then the startup delay as two bytes, most significant first. For
             // example, 256000 ms is sent as 03 E8 00.
-            SendSlaveCommandWithData(38, (int)NFMICommand.FastTraining, new byte[] { (byte)((testDurationInMs & 0x00FF0000) >> 16),
+            SendSlaveCommandWithData(38, (int)NFMICommand.NFMI_StartCDTest, new byte[] { (byte)((testDurationInMs & 0x00FF0000) >> 16),
                                                         (byte)((testDurationInMs & 0x0000FF00) >> 8),
                                                         (byte)(testDurationInMs & 0x000000FF),
                                                         sniffIntervalInMs,
@@ -1553,9 +1552,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="wakeupPinToggleEventCount">The number of wakeup pin toggle events during the test.</param>
         public virtual void GetCarrierDetectResults(out short carrierDetectEventCount, out short wakeupPinToggleEventCount)
         {
-            ValidateNFMICommandSupported(NFMICommand.GetCarrierDetectInformation);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_GetCDResults);
 
-            SendSlaveCommand(38, (int)NFMICommand.GetCarrierDetectInformation);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_GetCDResults);
             byte[] readBack = ReadData(4);
             carrierDetectEventCount = (short)GetData(readBack, 0, 2);
             wakeupPinToggleEventCount = (short)GetData(readBack, 2, 2);
@@ -1570,7 +1569,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="automaticAudioMuting">(0,1) - Disable or Enable the automatic audio mute. See WFM for additional details. Null to not change.</param>
         public virtual void SetTestParameters(byte? transmitPower = null, byte? carrierFrequencyMultiplier = null, byte? role = null, byte? automaticAudioMuting = null)
         {
-            ValidateNFMICommandSupported(NFMICommand.SetTestParameters);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_SetTestParams);
 
             List<byte> byteBuffer = new List<byte>();
             AddData(byteBuffer, 0, transmitPower);
@@ -1587,7 +1586,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                 throw new ArgumentException("At least one parameter must be set.");
             }
 
-            SendSlaveCommandWithData(38, (int)NFMICommand.SetTestParameters, byteBuffer.ToArray());
+            SendSlaveCommandWithData(38, (int)NFMICommand.NFMI_SetTestParams, byteBuffer.ToArray());
         }
 
         /// <summary>
@@ -1595,9 +1594,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StartBERTest()
         {
-            ValidateNFMICommandSupported(NFMICommand.StartBit);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_StartBERTest);
 
-            SendSlaveCommand(38, (int)NFMICommand.StartBit);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_StartBERTest);
         }
 
         /// <summary>
@@ -1605,9 +1604,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StopBERTest()
         {
-            ValidateNFMICommandSupported(NFMICommand.StopBit);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_StopBERTest);
 
-            SendSlaveCommand(38, (int)NFMICommand.StopBit);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_StopBERTest);
         }
 
         /// <summary>
@@ -1616,9 +1615,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>A BERResults structure that contains the results of a previous BER test.</returns>
         public virtual BERResults GetBERResults()
         {
-            ValidateNFMICommandSupported(NFMICommand.GetBitResults);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_GetBERResults);
 
-            SendSlaveCommand(38, (int)NFMICommand.GetBitResults);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_GetBERResults);
             byte[] readBack = ReadData(35);
 
             BERResults results = new BERResults();
@@ -1648,9 +1647,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>An NFMIRadioInformation structure that contains the radio information.</returns>
         public virtual NFMIRadioInformation GetNFMIRadioInformation()
         {
-            ValidateNFMICommandSupported(NFMICommand.GetTestInformation);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_GetRadioInfo);
 
-            SendSlaveCommand(38, (int)NFMICommand.GetTestInformation);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_GetRadioInfo);
             byte[] readBack = ReadData(10);
 
             NFMIRadioInformation results = new NFMIRadioInformation();
@@ -1668,9 +1667,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StartRSSITest()
         {
-            ValidateNFMICommandSupported(NFMICommand.StartRSSI);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_StartRSSI);
 
-            SendSlaveCommand(38, (int)NFMICommand.StartRSSI);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_StartRSSI);
         }
 
         /// <summary>
@@ -1680,9 +1679,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="idleRSSI">return RSSI of NFMI tank with no gain and no filtering; SoC units.</param>
         public virtual void GetRSSIResults(out uint chainRSSI, out uint idleRSSI)
         {
-            ValidateNFMICommandSupported(NFMICommand.GetRSSIResults);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_GetRSSIResults);
 
-            SendSlaveCommand(38, (int)NFMICommand.GetRSSIResults);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_GetRSSIResults);
             byte[] readBack = ReadData(8);
 
             chainRSSI = GetData(readBack, 0, 4);
@@ -1696,7 +1695,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="enable">True to enable the radio false to disable it.</param>
         public virtual void EnableNFMI(bool enable)
         {
-            ValidateNFMICommandSupported(NFMICommand.NFMIControl);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_EnableWireless);
 
             byte enableByte = enable ? (byte)1 : (byte)0;
 
@@ -1714,7 +1713,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>A flag to indicate if NFMI is active.</returns>
         public virtual bool IsNFMIActive()
         {
-            return GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.NFMIControlInUse);
+            return GetStatus(InstrumentHandle.ProgrammerChannel, InstrumentStatus.NFMI_Enabled);
         }
 
         /// <summary>
@@ -1724,11 +1723,11 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="numberBlocksToProcess">Number of audio blocks to process.</param>
         public virtual void StartAudioQualityTest(int numberBlocksToProcess)
         {
-            ValidateNFMICommandSupported(NFMICommand.AudioQualityTesting);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_StartAudioQualTest);
 
             // Only the low 24 bits of the block count are sent, most significant first. Counts of
             // 2^24 or more wrap around.
-            SendSlaveCommandWithData(38, (int)NFMICommand.AudioQualityTesting, new byte[] { (byte)((numberBlocksToProcess & 0x00FF0000) >> 16),
+            SendSlaveCommandWithData(38, (int)NFMICommand.NFMI_StartAudioQualTest, new byte[] { (byte)((numberBlocksToProcess & 0x00FF0000) >> 16),
                                                         (byte)((numberBlocksToProcess & 0x0000FF00) >> 8),
                                                         (byte)(numberBlocksToProcess & 0x000000FF)});
 
@@ -1741,9 +1740,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="numberUnexpectedEvents">Number of unexpected error code or interrupt events. Nominally 0.</param>
         public virtual void GetAudioQualityResults(out int numberAudioBlocksProcessed, out int numberUnexpectedEvents)
         {
-            ValidateNFMICommandSupported(NFMICommand.GetAudioQualityResults);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_GetAudioQualResults);
 
-            SendSlaveCommand(38, (int)NFMICommand.GetAudioQualityResults);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_GetAudioQualResults);
             byte[] readBack = ReadData(6);
 
             // Each count is a 3-byte big-endian field in the 6-byte reply.
@@ -1757,9 +1756,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns> The NFMI Status code.</returns>
         public virtual byte GetNFMIStatus()
         {
-            ValidateNFMICommandSupported(NFMICommand.GetNFMIStatus);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_GetStatus);
 
-            SendSlaveCommand(38, (int)NFMICommand.GetNFMIStatus);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_GetStatus);
             byte[] readBack = ReadData(1);
 
             return readBack[0];
@@ -1770,9 +1769,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StartAudioStreamTest(AudioStreamSetup setupParameters)
         {
-            ValidateNFMICommandSupported(NFMICommand.StartAudioStream);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_StartAudioStreamTest);
 
-            SendSlaveCommandWithData(38, (int)NFMICommand.StartAudioStream, new byte[] { setupParameters.CoilVoltage,
+            SendSlaveCommandWithData(38, (int)NFMICommand.NFMI_StartAudioStreamTest, new byte[] { setupParameters.CoilVoltage,
                                                                                          setupParameters.CarrierFrequencyMultiplier,
                                                                                          setupParameters.ID,
                                                                                          setupParameters.NetworkRole,
@@ -1784,9 +1783,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StopAudioStreamTest()
         {
-            ValidateNFMICommandSupported(NFMICommand.StopAudioStream);
+            ValidateNFMICommandSupported(NFMICommand.NFMI_StopAudioStreamTest);
 
-            SendSlaveCommand(38, (int)NFMICommand.StopAudioStream);
+            SendSlaveCommand(38, (int)NFMICommand.NFMI_StopAudioStreamTest);
         }
 
         /// <summary>
@@ -1916,7 +1915,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
                 // After power-off, the active memory is recorded as preset slot 1, which uses DSP
                 // vector 0x00. RefreshActive will target that slot.
-                LastActiveMemory = PecsFirmwareCommand.LoadRunPresetBase + 1;
+                LastActiveMemory = PecsFirmwareCommand.RefreshActive + 1;
             }
         }
         #endregion

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
 {
     #region Namespaces
 
@@ -9,14 +9,14 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
     using System.Reflection;
     using System.Threading;
     using System.Threading.Tasks;
-    using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday;
-    using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra4;
-    using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5;
-    using Zenrovio.Dormerex.Engineering.Firmware;
-    using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-    using Zenrovio.Dormerex.Engineering.Firmware.Memory.Interfaces;
-    using Zenrovio.Dormerex.HardwareProgrammer;
-    using Zenrovio.Dormerex.HardwareProgrammer.BLEProgrammer;
+    using Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday;
+    using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4;
+    using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5;
+    using Zenrovio.Hia.Engineering.Firmware;
+    using Zenrovio.Hia.Engineering.Firmware.Memory;
+    using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+    using Zenrovio.Hia.HardwareProgrammer;
+    using Zenrovio.Hia.HardwareProgrammer.BLEProgrammer;
 
     #endregion
 
@@ -44,13 +44,13 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         {
             this.ValidPECSCommands = new List<PecsFirmwareCommand>()
             {
-                PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_1,
-                PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_2,
-                PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_3,
-                PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_4,
-                PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_5,
-                PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_6,
-                PecsFirmwareCommand.SSI_CMD_REFRESH_ACTIVE,
+                PecsFirmwareCommand.ActivatePreset1,
+                PecsFirmwareCommand.ActivatePreset2,
+                PecsFirmwareCommand.ActivatePreset3,
+                PecsFirmwareCommand.ActivatePreset4,
+                PecsFirmwareCommand.ActivatePreset5,
+                PecsFirmwareCommand.ActivatePreset6,
+                PecsFirmwareCommand.RefreshActive,
                 PecsFirmwareCommand.SSI_CMD_ACTIVATE_ANALOG_ADAPTIVE_BENCHMARKING_MODE,
                 PecsFirmwareCommand.SSI_CMD_ACTIVATE_AIR_CONDUCTION_RECEIVER_BENCHMARKING_MODE,
                 PecsFirmwareCommand.SSI_CMD_ACTIVATE_FLEX_BENCHMARKING_MODE,
@@ -61,10 +61,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                 PecsFirmwareCommand.SSI_CMD_START_TONE_GEN_STEPPED_TONES,
                 PecsFirmwareCommand.SSI_CMD_START_TONE_GEN_NARROWBAND_NOISE,
                 PecsFirmwareCommand.SSI_CMD_START_CUSTOM_TONE_SEQUENCE,
-                PecsFirmwareCommand.SSI_CMD_TX_PAIRING_MODE,
-                PecsFirmwareCommand.SSI_CMD_POWER_DOWN,
-                PecsFirmwareCommand.SSI_CMD_INITIALIZE_SELF_DIAGNOSTICS,
-                PecsFirmwareCommand.SSI_CMD_TEST_SELF_DIAGNOSTICS
+                PecsFirmwareCommand.EnterBLEPairingMode,
+                PecsFirmwareCommand.PowerOff,
+                PecsFirmwareCommand.SelfDiagnosticsInit,
+                PecsFirmwareCommand.SelfDiagnosticsTest
             };
         }
         #endregion
@@ -73,7 +73,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
         public override void RefreshBluetoothCharacteristics()
         {
-            if (!this.IsCommandSupported(FirmwareCommand.SSI_CMD_REFRESH_BLUETOOTH_CHARACTERISTICS))
+            if (!this.IsCommandSupported(FirmwareCommand.WirelessRefresh))
             {
                 return;
             }
@@ -105,7 +105,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void RebootInstrumentAndWaitForNotBusy(int additonalWaitTimeMSAfterRebootForNotBusy, int numConnectionRetries, string newDeviceAddressAfterReboot = null, bool needsSecurity = true)
         {
-            if (!IsValidCommand(InstrumentCommand.SSI_CMD_REBOOT))
+            if (!IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 return;
             }
@@ -122,7 +122,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // The post-reboot wait is at least 8 s, and the time already spent disconnecting is
             // deducted from it. For example, if the disconnect took 1.5 s, the remaining wait is
             // 6.5 s.
-            var programmerConnectionTimeout = CommandExecutionDuration(FirmwareCommand.SSI_CMD_REBOOT).TotalMilliseconds;
+            var programmerConnectionTimeout = CommandExecutionDuration(FirmwareCommand.RebootInstrument).TotalMilliseconds;
             programmerConnectionTimeout = Math.Max(programmerConnectionTimeout, TimeSpan.FromSeconds(8).TotalMilliseconds);
             // The supervisor-timeout update is skipped here because
             // UpdateConnectionIntervalAndRebootDevice has already applied it before rebooting.
@@ -215,7 +215,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
         public void RebootInstrumentAndWaitForNotBusyWithReconnectionDuration(TimeSpan pollBusyStatusAndRetryConnectionIfDroppedDuration, string newDeviceAddressAfterReboot = null, bool needsSecurity = true)
         {
-            if (!IsValidCommand(InstrumentCommand.SSI_CMD_REBOOT))
+            if (!IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 return;
             }
@@ -241,7 +241,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                 UpdateConnectionIntervalAndRebootDevice(programmerChannel);
 
                 DateTime startDisconnection = DateTime.Now;
-                var programmerConnectionTimeout = CommandExecutionDuration(FirmwareCommand.SSI_CMD_REBOOT).TotalMilliseconds;
+                var programmerConnectionTimeout = CommandExecutionDuration(FirmwareCommand.RebootInstrument).TotalMilliseconds;
                 programmerConnectionTimeout = Math.Max(programmerConnectionTimeout, TimeSpan.FromSeconds(8).TotalMilliseconds);
                 DisconnectFromInstrumentIfConnected(programmerChannel, existingDeviceAddress, false);
 
@@ -415,7 +415,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             TimeSpan result;
             switch (command)
             {
-                case FirmwareCommand.SSI_CMD_REBOOT:
+                case FirmwareCommand.RebootInstrument:
                     {
                         // The reboot time is 8 s, and the reboot methods use it as the minimum
                         // post-reboot wait.
@@ -430,7 +430,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case FirmwareCommand.SSI_CMD_EXIT_OTA_MODE:
+                case FirmwareCommand.Reinitialize:
                     {
                         // The reinitialize path reuses this value of 1.003 s as its wait before
                         // reconnecting.
@@ -498,7 +498,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         public void ReInitializeInstrumentAndWaitForNotBusy(int additonalWaitTimeMSAfterRebootForNotBusy,
             int numConnectionRetries, string newDeviceAddressAfterReboot = null, bool needsSecurity = true)
         {
-            if (!this.IsValidCommand(InstrumentCommand.SSI_CMD_RE_INITIALIZE))
+            if (!this.IsValidCommand(InstrumentCommand.ReInitializeDSP))
             {
                 return;
             }
@@ -524,7 +524,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             ((IWirelessProgrammer)this.Programmer).StopOneConnection(existingDeviceAddress);
 
             // We're done with the link, now wait to give the target time to process the Reinitializing command before reconnecting with it
-            Thread.Sleep(this.CommandExecutionDuration(FirmwareCommand.SSI_CMD_EXIT_OTA_MODE));
+            Thread.Sleep(this.CommandExecutionDuration(FirmwareCommand.Reinitialize));
 
             var counter = numConnectionRetries;
             bool checkingConnectionStatus = true;
@@ -595,19 +595,19 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             int result = 0;
             switch (commandType)
             {
-                case PecsFirmwareCommand.SSI_CMD_POWER_DOWN:
+                case PecsFirmwareCommand.PowerOff:
                     result = 20;
                     break;
-                case PecsFirmwareCommand.SSI_CMD_TX_PAIRING_MODE:
+                case PecsFirmwareCommand.EnterBLEPairingMode:
                     result = 41;
                     break;
-                case PecsFirmwareCommand.SSI_CMD_REFRESH_BLUETOOTH_CHARACTERISTICS:
+                case PecsFirmwareCommand.ReceiverCommand:
                     result = 42;
                     break;
-                case PecsFirmwareCommand.SSI_CMD_INITIALIZE_SELF_DIAGNOSTICS:
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
                     result = 21;
                     break;
-                case PecsFirmwareCommand.SSI_CMD_TEST_SELF_DIAGNOSTICS:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     result = 22;
                     break;
                 default:
@@ -813,7 +813,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>The array of bytes read or null if the read failed.</returns>
         public byte[] ReadFromReceiverDataArea(int numberOfBytesToRead, uint startingAddress)
         {
-            ValidateReceiverCommandSupported(ReceiverSubcommands.ReadDataFromReceiver);
+            ValidateReceiverCommandSupported(ReceiverSubcommands.ReadRDA);
 
             byte[] length = BitConverter.GetBytes(numberOfBytesToRead);
             byte[] address = BitConverter.GetBytes(startingAddress);
@@ -836,7 +836,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>The full array of data read from the Receiver..</returns>
         protected byte[] WriteToReceiverDataArea(byte[] bytesToWrite, uint startingAddress)
         {
-            ValidateReceiverCommandSupported(ReceiverSubcommands.WriteDataToReceiver);
+            ValidateReceiverCommandSupported(ReceiverSubcommands.WriteRDA);
 
             byte[] length = BitConverter.GetBytes(bytesToWrite.Length);
             byte[] address = BitConverter.GetBytes(startingAddress);
@@ -855,7 +855,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>The calculated checksum.</returns>
         protected byte[] ReceiverChecksum(uint numberOfBytesToIncludeInCRC, uint startingAddress)
         {
-            ValidateReceiverCommandSupported(ReceiverSubcommands.GenerateChecksum);
+            ValidateReceiverCommandSupported(ReceiverSubcommands.RDAChecksum);
 
             byte[] length = BitConverter.GetBytes(numberOfBytesToIncludeInCRC);
             byte[] address = BitConverter.GetBytes(startingAddress);
@@ -873,14 +873,14 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         public override byte[] GetReceiverData(bool ignoreReadyCheck)
         {
             // Might be using a Monet receiver ID get, verify it is valid for this HW
-            if (!IsValidCommand(InstrumentCommand.SSI_CMD_READ_RCVR_ID))
+            if (!IsValidCommand(InstrumentCommand.ReceiverCommand))
             {
                 return base.GetReceiverData(ignoreReadyCheck);
             }
 
             if (!ignoreReadyCheck)
             {
-                if (!(this.IsStatusSupported(FirmwareStatusFlag.ReceiverIDReady) && this.TestStatus(InstrumentStatus.RC_ID_READY)))
+                if (!(this.IsStatusSupported(FirmwareStatusFlag.ReceiverIDResultsReady) && this.TestStatus(InstrumentStatus.ReceiverIDResultsReady)))
                 {
                     return null;
                 }
@@ -939,7 +939,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         public override int GetReceiverIDType()
         {
             // Might be using a Monet receiver ID get, verify it is valid for this HW
-            if (!IsValidCommand(InstrumentCommand.SSI_CMD_READ_RCVR_ID))
+            if (!IsValidCommand(InstrumentCommand.ReceiverCommand))
             {
                 return base.GetReceiverIDType();
             }
@@ -958,7 +958,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>True if the command is supported, otherwise false.</returns>
         public virtual bool IsReceiverCommandSupported(ReceiverSubcommands command)
         {
-            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.ReceiverIDReady))
+            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.ReceiverIDResultsReady))
             {
                 return false;
             }
@@ -970,7 +970,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             
             switch(command)
             {
-                case ReceiverSubcommands.ReadDataFromReceiver:
+                case ReceiverSubcommands.ReadRDA:
                     {
                         // Each receiver subcommand maps to one bit of the capability byte: read is
                         // 0x01, write 0x02, checksum 0x04 and type 0x08. Any subcommand not listed
@@ -982,7 +982,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case ReceiverSubcommands.WriteDataToReceiver:
+                case ReceiverSubcommands.WriteRDA:
                     {
                         if ((ReceiverCapabilitiesFlags & 0x02) != 0)
                         {
@@ -991,7 +991,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case ReceiverSubcommands.GenerateChecksum:
+                case ReceiverSubcommands.RDAChecksum:
                     {
                         if ((ReceiverCapabilitiesFlags & 0x04) != 0)
                         {
@@ -1000,7 +1000,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case ReceiverSubcommands.ReaderReceiverType:
+                case ReceiverSubcommands.GetReceiverType:
                     {
                         if ((ReceiverCapabilitiesFlags & 0x08) != 0)
                         {
@@ -1042,14 +1042,14 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void InitializeSelfDiagnostics()
         {
-            if (!this.IsValidCommand(InstrumentCommand.SSI_CMD_START_SELF_DIAGNOSTICS_INIT))
+            if (!this.IsValidCommand(InstrumentCommand.SelfDiagnosticsInit))
             {
                 return;
             }
 
             this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
             this.WaitForNotBusy();
-            this.SendCommand(PecsFirmwareCommand.SSI_CMD_INITIALIZE_SELF_DIAGNOSTICS);
+            this.SendCommand(PecsFirmwareCommand.SelfDiagnosticsInit);
             this.WaitForNotBusy();
         }
 
@@ -1059,14 +1059,14 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void TestSelfDiagnostics()
         {
-            if (!this.IsValidCommand(InstrumentCommand.SSI_CMD_START_SELF_DIAGNOSTICS))
+            if (!this.IsValidCommand(InstrumentCommand.SelfDiagnosticsTest))
             {
                 return;
             }
 
             this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
             this.WaitForNotBusy();
-            this.SendCommand(PecsFirmwareCommand.SSI_CMD_TEST_SELF_DIAGNOSTICS);
+            this.SendCommand(PecsFirmwareCommand.SelfDiagnosticsTest);
             this.WaitForNotBusy();
         }
 
@@ -1084,7 +1084,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>True if the command is supported, otherwise false.</returns>
         public virtual bool IsNFMICommandSupported(NFMICommand command)
         {
-            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.NFMIPECSReady))
+            if (!ValidStatusFlags.Contains(FirmwareStatusFlag.NFMI_Enabled))
             {
                 return false;
             }
@@ -1096,7 +1096,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
             switch (command)
             {
-                case NFMICommand.START_CARRIER_DETECT_TEST:
+                case NFMICommand.NFMI_StartCDTest:
                     {
                         if ((NFMICapabilitiesFlags & 0x02) != 0)
                         {
@@ -1105,7 +1105,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.GET_CARRIER_DETECT_RESULT:
+                case NFMICommand.NFMI_GetCDResults:
                     {
                         if ((NFMICapabilitiesFlags & 0x04) != 0)
                         {
@@ -1114,7 +1114,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.SET_TEST_PARAMETERS:
+                case NFMICommand.NFMI_SetTestParams:
                     {
                         if ((NFMICapabilitiesFlags & 0x08) != 0)
                         {
@@ -1123,7 +1123,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.START_BER_TEST:
+                case NFMICommand.NFMI_StartBERTest:
                     {
                         if ((NFMICapabilitiesFlags & 0x10) != 0)
                         {
@@ -1132,7 +1132,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.STOP_BER_TEST:
+                case NFMICommand.NFMI_StopBERTest:
                     {
                         if ((NFMICapabilitiesFlags & 0x20) != 0)
                         {
@@ -1141,7 +1141,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.GET_BER_RESULTS:
+                case NFMICommand.NFMI_GetBERResults:
                     {
                         if ((NFMICapabilitiesFlags & 0x40) != 0)
                         {
@@ -1150,7 +1150,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.GET_RADIO_INFORMATION:
+                case NFMICommand.NFMI_GetRadioInfo:
                     {
                         if ((NFMICapabilitiesFlags & 0x80) != 0)
                         {
@@ -1159,7 +1159,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.START_RSSI_TEST:
+                case NFMICommand.NFMI_StartRSSI:
                     {
                         if ((NFMICapabilitiesFlags & 0x100) != 0)
                         {
@@ -1168,7 +1168,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.GET_RSSI_RESULTS:
+                case NFMICommand.NFMI_GetRSSIResults:
                     {
                         if ((NFMICapabilitiesFlags & 0x200) != 0)
                         {
@@ -1177,7 +1177,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.ENABLE_NFMI:
+                case NFMICommand.NFMI_EnableWireless:
                     {
                         if ((NFMICapabilitiesFlags & 0x400) != 0)
                         {
@@ -1186,7 +1186,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.START_AUDIO_QUALITY_TEST:
+                case NFMICommand.NFMI_StartAudioQualTest:
                     {
                         if ((NFMICapabilitiesFlags & 0x800) != 0)
                         {
@@ -1195,7 +1195,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.GET_AUDIO_QUALITY_RESULTS:
+                case NFMICommand.NFMI_GetAudioQualResults:
                     {
                         if ((NFMICapabilitiesFlags & 0x1000) != 0)
                         {
@@ -1204,7 +1204,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.GET_STATUS:
+                case NFMICommand.NFMI_GetStatus:
                     {
                         if ((NFMICapabilitiesFlags & 0x2000) != 0)
                         {
@@ -1213,7 +1213,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.START_AUDIO_STREAM:
+                case NFMICommand.NFMI_StartAudioStreamTest:
                     {
                         if ((NFMICapabilitiesFlags & 0x4000) != 0)
                         {
@@ -1222,7 +1222,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
                         break;
                     }
 
-                case NFMICommand.STOP_AUDIO_STREAM:
+                case NFMICommand.NFMI_StopAudioStreamTest:
                     {
                         if ((NFMICapabilitiesFlags & 0x8000) != 0)
                         {
@@ -1244,7 +1244,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="startupDelayInMs">The startup delay in milliseconds.</param>
         public virtual void StartCarrierDetectTest(uint testDurationInMs, byte sniffIntervalInMs, short startupDelayInMs)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.START_CARRIER_DETECT_TEST);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_StartCDTest);
             // NFMI subcommand 0x01. The duration is sent as 3 big-endian bytes, so values above
             // 0xFFFFFF are truncated. The startup delay is sent as 2 big-endian bytes.
             this.SendSlaveCommandWithData(0x26, 0x01, new byte[] {
@@ -1263,7 +1263,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="wakeupPinToggleEventCount">The number carrier detect low transitions.</param>
         public virtual void GetCarrierDetectResults(out short carrierDetectEventCount, out short wakeupPinToggleEventCount)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.GET_CARRIER_DETECT_RESULT);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_GetCDResults);
             this.SendSlaveCommand(0x26, 0x02);
             byte[] result = this.ReadData(4);
             carrierDetectEventCount = (short)this.GetData(result, 0, 2);
@@ -1275,7 +1275,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void SetTestParameters(byte? transmitPower = null, byte? carrierFrequencyMultiplier = null, byte? role = null, byte? automaticAudioMuting = null)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.SET_TEST_PARAMETERS);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_SetTestParams);
 
             List<byte> buffer = new List<byte>();
 
@@ -1301,7 +1301,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StartBERTest()
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.START_BER_TEST);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_StartBERTest);
             this.SendSlaveCommand(0x26, 0x04);
         }
 
@@ -1310,7 +1310,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StopBERTest()
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.STOP_BER_TEST);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_StopBERTest);
             this.SendSlaveCommand(0x26, 0x05);
         }
 
@@ -1319,7 +1319,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual BERResults GetBERResults()
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.GET_BER_RESULTS);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_GetBERResults);
             this.SendSlaveCommand(0x26, 0x06);
             // The 35-byte layout ends with the one-byte GainRefNB at offset 34. PacketErrorRate
             // reads 4 bytes (32 to 35) and so overlaps that byte, and its value is narrowed to
@@ -1349,7 +1349,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual NFMIRadioInformation GetNFMIRadioInformation()
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.GET_RADIO_INFORMATION);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_GetRadioInfo);
             this.SendSlaveCommand(0x26, 0x07);
             byte[] data = this.ReadData(10);
 
@@ -1368,7 +1368,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StartRSSITest()
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.START_RSSI_TEST);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_StartRSSI);
             this.SendSlaveCommand(0x26, 0x08);
         }
 
@@ -1379,7 +1379,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="idleRSSI">The idle RSSI to stored in eemem.</param>
         public virtual void GetRSSIResults(out uint chainRSSI, out uint idleRSSI)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.GET_RSSI_RESULTS);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_GetRSSIResults);
             this.SendSlaveCommand(0x26, 0x09);
             byte[] result = this.ReadData(8);
 
@@ -1393,7 +1393,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="enable">True to enable, false to disable.</param>
         public virtual void EnableNFMI(bool enable)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.ENABLE_NFMI);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_EnableWireless);
             this.SendSlaveCommandWithData(0x26, 0x0A, enable ? (byte)0x01 : (byte)0x00);
         }
 
@@ -1403,7 +1403,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>True if NFMI active flag is set, otherwise false.</returns>
         public virtual bool IsNFMIActive()
         {
-            return this.GetStatus(this.InstrumentHandle.ProgrammerChannel, InstrumentStatus.NFMI_PECS_READY);
+            return this.GetStatus(this.InstrumentHandle.ProgrammerChannel, InstrumentStatus.NFMI_Enabled);
         }
 
         /// <summary>
@@ -1413,7 +1413,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>True if the status is set, otherwise false.</returns>
         protected override bool CheckLastStatus(InstrumentStatus statusType)
         {
-            if (statusType == InstrumentStatus.NFMI_PECS_READY)
+            if (statusType == InstrumentStatus.NFMI_Enabled)
             {
                 // This status is taken from bit 0x02 of the last status byte downloaded, rather
                 // than from a fresh query.
@@ -1432,7 +1432,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             // used.
             byte byte1 = (byte)((duration & 0xFF00) >> 8);
             byte byte2 = (byte)(duration & 0xFF);
-            this.SendSlaveCommandWithData(this.GetCommandCode(PecsFirmwareCommand.SSI_CMD_TX_PAIRING_MODE), byte1, byte2);
+            this.SendSlaveCommandWithData(this.GetCommandCode(PecsFirmwareCommand.EnterBLEPairingMode), byte1, byte2);
         }
 
         /// <summary>
@@ -1441,10 +1441,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>The version information.</returns>
         public override Version GetFirmwareVersion()
         {
-            if (CheckCapabilty(Faraday.Capabilities.SSI_GET_VERSION_CMD_SUPPORTED))
+            if (CheckCapabilty(Faraday.Capabilities.SendFirmwareVersion))
             {
                 // Only the first four of the six bytes returned are used to build the version.
-                var versionInformation = ProtocolDriver.SendCommandWithRead((byte)FirmwareCommand.SSI_CMD_SEND_VERSION, 6);
+                var versionInformation = ProtocolDriver.SendCommandWithRead(3, 6);
                 int byteZero = versionInformation[0];
                 int byteOne = versionInformation[1];
                 int byteTwo = versionInformation[2];
@@ -1463,7 +1463,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="numberBlocksToProcess">The number of audio blocks to send..</param>
         public virtual void StartAudioQualityTest(int numberBlocksToProcess)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.START_AUDIO_QUALITY_TEST);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_StartAudioQualTest);
             // The block count is sent as 3 big-endian bytes, so counts above 0xFFFFFF lose their
             // high bits.
             this.SendSlaveCommandWithData(0x26, 0x0B, new byte[] {
@@ -1479,7 +1479,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="numberUnexpectedEvents">The number of unexpected events detected.</param>
         public virtual void GetAudioQualityResults(out int numberAudioBlocksProcessed, out int numberUnexpectedEvents)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.GET_AUDIO_QUALITY_RESULTS);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_GetAudioQualResults);
             this.SendSlaveCommand(0x26, 0x0C);
             byte[] result = this.ReadData(6);
             // Both counts are 3-byte big-endian fields that sit back to back in the 6-byte reply.
@@ -1493,7 +1493,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <returns>The status value.  Use the NFMIStatus enumeration to interpret.</returns>
         public virtual byte GetNFMIStatus()
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.GET_STATUS);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_GetStatus);
             this.SendSlaveCommand(0x26, 0x0D);
             byte[] result = this.ReadData(1);
             return result[0];
@@ -1505,7 +1505,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// <param name="setupParameters">The set of setup parameter for the test.</param>
         public virtual void StartAudioStreamTest(AudioStreamSetup setupParameters)
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.START_AUDIO_STREAM);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_StartAudioStreamTest);
             this.SendSlaveCommandWithData(0x26, 0x0E, new byte[] {
                 setupParameters.CoilVoltage,
                 setupParameters.CarrierFrequencyMultiplier,
@@ -1519,7 +1519,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public virtual void StopAudioStreamTest()
         {
-            this.ValidateWirelessCommandSupported(NFMICommand.STOP_AUDIO_STREAM);
+            this.ValidateWirelessCommandSupported(NFMICommand.NFMI_StopAudioStreamTest);
             this.SendSlaveCommand(0x26, 0x0F);
         }
 
@@ -1539,7 +1539,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             var capabilityFlags = this.ProtocolDriver.SendSlaveCommandWithResponse(new byte[] { 0x26, 0x00 }, 4);
             // The 4-byte response is big-endian. Reversing it lets the little-endian BitConverter
             // produce the right value. For example, bytes 00 00 0C 02 give 0x0C02.
-            this.NFMICapabilitiesFlags = BitConverter.ToUInt32(capabilityFlags.Reverse().ToArray(), 0);
+            this.NFMICapabilitiesFlags = BitConverter.ToUInt32(Enumerable.Reverse(capabilityFlags).ToArray(), 0);
         }
 
         /// <summary>
@@ -1638,7 +1638,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             if (memory > 6) // Preset 7 was added so Smoothie to Faraday Presets are the same
             {
                 this.SendSlaveCommandWithData(
-                    this.GetCommandCode(PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_1),
+                    this.GetCommandCode(PecsFirmwareCommand.ActivatePreset1),
                     memory,
                     0x01);
                 return;
@@ -1725,7 +1725,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
         /// </summary>
         public override void PowerOff()
         {
-            if (this.IsCommandSupported(FirmwareCommand.SSI_CMD_POWER_DOWN))
+            if (this.IsCommandSupported(FirmwareCommand.PowerOff))
             {
                 // CRC on writes is turned off only for this write and restored afterwards. If
                 // WriteControlStructure throws, the restore is skipped.
@@ -1734,8 +1734,8 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
                 // This command uses custom execution because we are sending it out of the normal
                 // order for the execution methods.
-                this.SSIControlImage.SlaveCommand = this.GetCommandCode(PecsFirmwareCommand.SSI_CMD_POWER_DOWN);
-                this.SSIControlImage.TargetMemorySpec = this.GetDSPVector(PecsFirmwareCommand.SSI_CMD_POWER_DOWN);
+                this.SSIControlImage.SlaveCommand = this.GetCommandCode(PecsFirmwareCommand.PowerOff);
+                this.SSIControlImage.TargetMemorySpec = this.GetDSPVector(PecsFirmwareCommand.PowerOff);
 
                 this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
                 this.WaitForNotBusy();
@@ -1746,7 +1746,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
 
                 // After power-down the device's active memory is taken to be preset 1, so a later
                 // RefreshActive targets that preset.
-                this.LastActiveMemory = PecsFirmwareCommand.SSI_CMD_ACTIVATE_PRESET_1;
+                this.LastActiveMemory = PecsFirmwareCommand.ActivatePreset1;
             }
         }
 
@@ -1762,30 +1762,30 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday1
             base.CommonUpdateCommandCapability(status, commands, pecsCommands, measurements);
 
             // Add in some extra features
-            if (this.CheckCapabilty(Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday.Capabilities.VERSION_INFO_SUPPORTED))
+            if (this.CheckCapabilty(Faraday.Capabilities.VERSION_INFO_SUPPORTED))
             {
-                commands.Add(FirmwareCommand.SSI_CMD_POWER_DOWN);
-                pecsCommands.Add(PecsFirmwareCommand.SSI_CMD_POWER_DOWN);
+                commands.Add(FirmwareCommand.PowerOff);
+                pecsCommands.Add(PecsFirmwareCommand.PowerOff);
             }
 
-            if (this.CheckCapabilty(Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday.Capabilities.WIRELESS_REMOTE_CONTROL_CMD_SUPPORTED))
+            if (this.CheckCapabilty(Faraday.Capabilities.WIRELESS_REMOTE_CONTROL_CMD_SUPPORTED))
             {
                 commands.Add(FirmwareCommand.SSI_CMD_NFMI);
-                pecsCommands.Add(PecsFirmwareCommand.SSI_CMD_REFRESH_BLUETOOTH_CHARACTERISTICS);
+                pecsCommands.Add(PecsFirmwareCommand.ReceiverCommand);
             }
 
-            if (this.CheckCapabilty(Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday.Capabilities.SELF_DIAGNOSTICS_SUPPORTED))
+            if (this.CheckCapabilty(Faraday.Capabilities.SelfDiagnostics))
             {
-                commands.Add(FirmwareCommand.SSI_CMD_START_SELF_DIAGNOSTICS_INIT);
-                pecsCommands.Add(PecsFirmwareCommand.SSI_CMD_INITIALIZE_SELF_DIAGNOSTICS);
+                commands.Add(FirmwareCommand.SelfDiagnosticsInit);
+                pecsCommands.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
 
-                commands.Add(FirmwareCommand.SSI_CMD_START_SELF_DIAGNOSTICS);
-                pecsCommands.Add(PecsFirmwareCommand.SSI_CMD_TEST_SELF_DIAGNOSTICS);
+                commands.Add(FirmwareCommand.SelfDiagnosticsTest);
+                pecsCommands.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
             }
 
-            if (this.CheckCapabilty(Zenrovio.Dormerex.Engineering.FirmwareCommunications.Faraday.Capabilities.NFMI_COMMANDS_SUPPORTED))
+            if (this.CheckCapabilty(Faraday.Capabilities.NFMICmd))
             {
-                status.Add(FirmwareStatusFlag.NFMIPECSReady);
+                status.Add(FirmwareStatusFlag.NFMI_Enabled);
             }
         }
 

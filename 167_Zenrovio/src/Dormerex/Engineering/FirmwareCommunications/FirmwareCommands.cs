@@ -28,6 +28,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         ReceiverIDResultsReady = 16,
         NFMI_Enabled        = 17,
         EEPROMBootable      = 18,
+        // Status flag of the Tatra4 protocols (166) with no member of the same meaning above.
+        StatusMuted = 19,
     }
 
     /// <summary>
@@ -77,6 +79,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         ReceiverCommand         = 38,
         LoadSpectraModule       = 39,
         BuzzerControl           = 40,
+        // Commands of the Tatra4 protocols (166) with no member of the same meaning above.
+        GetNlpSpeed = 41,
+        SetNlpLxLevel = 42,
+        // Commands of the Tatra5 wireless protocols (232) with no member of the same meaning above.
+        AutoDetect = 43,
+        StreamingMusic = 44,
+        HearingAid = 45,
+        SetFirmwareAuth = 46,
+        SetPresenceIndicator = 47,
+        // Commands of the Faraday1 wireless protocol (170) with no member of the same meaning above.
+        SSI_CMD_NFMI = 48,
+        SSI_CMD_REFRESH_BLE_CONFIGURATION = 49,
+        SSI_CMD_START_NFMI = 50,
     }
 
     public interface IFirmwareCommands

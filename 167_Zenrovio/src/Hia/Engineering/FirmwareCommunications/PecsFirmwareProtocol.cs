@@ -91,7 +91,37 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         RestoreToneVolume = 18520,
         SAVE_BTS_BOOT_IMAGE = 18521,
         SaveToneVolume = 18522,
-        ToggleSinePulsed = 18523
+        ToggleSinePulsed = 18523,
+        // Commands of the Tatra4 protocols (166) whose code and DSP vector no member above has.
+        CmdUserButtonPress = 18524,
+        CmdDisableUserButtonInterface = 18525,
+        CmdUseCloud = 18526,
+        CmdSetCloudClientOperatingMode = 18527,
+        CmdWriteUserInputs = 18528,
+        CmdSetModelType = 18529,
+        ChangeEEPROMMemoryBank1 = 18530,
+        ExitECC = 18531,
+        WriteType2Memory = 18532,
+        // Commands of the Tatra5 protocols (232) with no member of the same code or meaning above.
+        AutoDetectCalculation = 18533,
+        ToggleBalance = 18534,
+        FirmwareAuthentication = 18535,
+        SetMessageDelay = 18536,
+        MeasureNoise1 = 18537,
+        SetRemoteShadowRegister = 18538,
+        StopTone = 18539,
+        // Commands of the Faraday1 protocols (170) with no member of the same code or meaning above.
+        RFTrimsLoopback = 18540,
+        SSI_CMD_ACTIVATE_ANALOG_ADAPTIVE_BENCHMARKING_MODE = 18541,
+        SSI_CMD_ACTIVATE_AIR_CONDUCTION_RECEIVER_BENCHMARKING_MODE = 18542,
+        SSI_CMD_ACTIVATE_FLEX_BENCHMARKING_MODE = 18543,
+        SSI_CMD_ACTIVATE_BTE_AC_BENCHMARKING_MODE_WITH_TONE_GEN_ON = 18544,
+        SSI_CMD_ACTIVATE_ANALOG_BENCHMARKING_MODE = 18545,
+        SSI_CMD_ACTIVATE_CUSTOM_BENCHMARKING_MODE = 18546,
+        SSI_CMD_START_TONE_GEN_SWEEP = 18547,
+        SSI_CMD_START_TONE_GEN_STEPPED_TONES = 18548,
+        SSI_CMD_START_TONE_GEN_NARROWBAND_NOISE = 18549,
+        SSI_CMD_START_CUSTOM_TONE_SEQUENCE = 18550,
     }
 
 

@@ -11,7 +11,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         AllModifiedRanges,
         SpecificLocations,
         OverWrite,
-        SparseWrite
+        SparseWrite,
+        // The Tatra5 wireless protocol (232) returns this when no range is modified: nothing is written.
+        NoChanges = 5,
     }
 
     public interface IWriteDataCommands

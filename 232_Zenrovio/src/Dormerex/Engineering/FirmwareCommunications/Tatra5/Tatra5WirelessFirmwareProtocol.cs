@@ -5,18 +5,17 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Interfaces;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra.Interfaces;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra4;
-using Zenrovio.Dormerex.HardwareProgrammer;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4;
+using Zenrovio.Hia.HardwareProgrammer;
 
 #endregion
 
-namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
+namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 {
     /// <summary>
     /// Tatra5 wireless firmware protocol.
@@ -228,11 +227,11 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             byte[] writeBuffer;
             switch (transaction.DataReadWriteType)
             {
-                case DataReadWriteType.WriteDevicePowerSettings:
+                case DataReadWriteType.HAVolumeControl:
                     characteristic = "43a7fe35b05848afe111ead448976c89";
                     // This is a read-modify-write: the current characteristic value is read first
                     // so the bytes not changed here go back unchanged.
-                    var readPowerTransaction = new DataReadWriteTransaction(DataReadWriteType.WriteDevicePowerSettings, -1, -1);
+                    var readPowerTransaction = new DataReadWriteTransaction(DataReadWriteType.HAVolumeControl, -1, -1);
                     var powerBuffer = this.ReadData(readPowerTransaction, programmerChannel);
                     // The power value sits at bit 3 and up of byte 1; a value of 2 becomes 0x10.
                     // The cast keeps only the low 8 bits, and the other bits of that byte are
@@ -241,9 +240,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                     powerBuffer[1] = (byte)powerSetting;
                     writeBuffer = powerBuffer;
                     break;
-                case DataReadWriteType.WriteDeviceControlBalance:
+                case DataReadWriteType.MemoryEnable:
                     characteristic = "43a7fe35b05857afe111ead478996c89";
-                    var readControlTransaction = new DataReadWriteTransaction(DataReadWriteType.WriteDeviceControlBalance, -1, -1);
+                    var readControlTransaction = new DataReadWriteTransaction(DataReadWriteType.MemoryEnable, -1, -1);
                     var controlBuffer = this.ReadData(readControlTransaction, programmerChannel);
                     var bitIndex = transaction.SecondaryData;
                     var controlSetting = transaction.PrimaryData;
@@ -282,10 +281,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             string characteristic;
             switch (transaction.DataReadWriteType)
             {
-                case DataReadWriteType.WriteDevicePowerSettings:
+                case DataReadWriteType.HAVolumeControl:
                     characteristic = "43a7fe35b05848afe111ead448976c89";
                     break;
-                case DataReadWriteType.WriteDeviceControlBalance:
+                case DataReadWriteType.MemoryEnable:
                     characteristic = "43a7fe35b05857afe111ead478996c89";
                     break;
                 default:
@@ -305,9 +304,9 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         /// </summary>
         public void EnableBLEWirelessLinkSpeed()
         {
-            if (IsCommandSupported(FirmwareCommand.HSM))
+            if (IsCommandSupported(FirmwareCommand.EnableBLEWirelessLinkSpeed))
             {
-                SendCommand(PecsFirmwareCommand.HSM);
+                SendCommand(PecsFirmwareCommand.EnableBLEWirelessLinkSpeed);
             }
         }
         #endregion IBLELinkProperties
@@ -318,7 +317,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         protected override void DoAdditionalIdentifySteps()
         {
             // Every identify step ends with the link switched to high speed.
-            this.UpdateBLELinkSpeed(BLELinkSpeed.HighSpeed);
+            this.UpdateBLELinkSpeed(BLELinkSpeed.High);
         }
 
         /// <summary>
@@ -405,10 +404,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                 pecsCommands.Add(PecsFirmwareCommand.ToggleBalance);
             }
 
-            if (this.CheckCapabilty(Capabilities.FLAG_BLE_SUPPORTED))
+            if (this.CheckCapabilty(Capabilities.EnableBLEWirelessLinkSpeed))
             {
-                commands.Add(FirmwareCommand.HSM);
-                pecsCommands.Add(PecsFirmwareCommand.HSM);
+                commands.Add(FirmwareCommand.EnableBLEWirelessLinkSpeed);
+                pecsCommands.Add(PecsFirmwareCommand.EnableBLEWirelessLinkSpeed);
             }
 
             this.ValidPECSCommands = pecsCommands;
@@ -439,7 +438,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                     // the same bits that mark a CRC failure during a write.
                     result = (this.LatestStatus & 0x1000) != 0 || (this.LatestStatus & 0x2000) != 0;
                     break;
-                case InstrumentStatus.Busy:
+                case InstrumentStatus.BusyStatus:
                     // Busy is always reported false and AutoDetect always true, matching
                     // WaitForNotBusy, which never waits.
                     result = false;
@@ -447,7 +446,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                 case InstrumentStatus.AutoDetect:
                     result = true;
                     break;
-                case InstrumentStatus.WirelessLinkSpeedIsHighSpeed:
+                case InstrumentStatus.BLEWirelessLinkSpeed:
                     result = (this.LatestStatus & 0x200) != 0;
                     break;
                 case InstrumentStatus.RecieverOutput:
@@ -477,13 +476,13 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             int transferStartAddress = (int)targetBlock.GetRangeEffectiveStart(range) * bytesPerWord;
             int transferLengthInWords = (int)targetBlock.GetRangeLengthInWords(range);
 
-            this.SSIControlImage.InitBlockTransfer(targetBlock, SlaveCommands.ChecksumTransfer, transferStartAddress, transferLengthInWords);
+            this.SSIControlImage.InitBlockTransfer(targetBlock, SlaveCommands.SSI_ExecBlockChecksum, transferStartAddress, transferLengthInWords);
             
             // The checksum request is the command byte, the memory spec, then a 3-byte length and
             // a 3-byte address taken from the prepared control image, each high byte first.
             List<byte> buf = new List<byte>()
                 {
-                    (byte)SlaveCommands.ChecksumTransfer,
+                    (byte)SlaveCommands.SSI_ExecBlockChecksum,
                     (byte)SSIControlImage.TargetMemorySpec,
                     SSIControlImage.Image[SsiConstants.TransferLengthHigh],
                     SSIControlImage.Image[SsiConstants.TransferLengthMid],
@@ -582,7 +581,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                 throw new EngineeringException("Instrument is not connected.");
             }
 
-            bool supportsCommand = this.IsValidCommand(HardwareProgrammer.InstrumentCommand.ExecuteMemoryModification);
+            bool supportsCommand = this.IsValidCommand(HardwareProgrammer.InstrumentCommand.CallSubProgram);
 
             if (supportsCommand)
             {
@@ -618,12 +617,12 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         {
             this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
 
-            this.SSIControlImage.SlaveCommand = (int)SlaveCommands.ToneGeneratorStartCommand;
+            this.SSIControlImage.SlaveCommand = 22;
             this.SSIControlImage.TargetMemorySpec = 0x0;
 
             IToneGenDigitalData toneGenData = commandData as IToneGenDigitalData;
             bool requiresAsyncSemantics = false;
-            var digitalData = toneGenData.GetSSIDataStream(ref requiresAsyncSemantics);
+            var digitalData = toneGenData.GetSSIDataStream(out requiresAsyncSemantics);
 
             int digitalLength = digitalData.Length;
             // The message length counts 2 bytes more than the tone data, for the command and
@@ -641,7 +640,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         public override void StopToneSequence()
         {
             this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
-            this.ProtocolDriver.SendCommand((int)SlaveCommands.ToneGeneratorStopCommand);
+            this.ProtocolDriver.SendCommand(9);
         }
         #endregion ToneGeneration Commands
 
@@ -718,7 +717,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             writesNeeded += modifiedRanges.Count;
 
 
-            WriteStrategy strategy = WriteStrategy.Block;
+            WriteStrategy strategy = WriteStrategy.SmallestRange;
 
             // Estimate the number of writes needed for a full block write
             int bodyByteLength = (maxModifiedAddress - maxAddress + 1) * bytesPerElement;
@@ -733,7 +732,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
 
                 var memGroup = memDef.MemoryBlockSpecification.MemoryGroup;
                 if ((memGroup == MemoryGroupID.CONFIG_MEMORY || memGroup == MemoryGroupID.FITTING_MEMORY_1 || memGroup == MemoryGroupID.FITTING_MEMORY_2 || memGroup == MemoryGroupID.ADVANCED_FITTING_MEMORY)
-                    && this.IsValidCommand(HardwareProgrammer.InstrumentCommand.SetBodyBytes))
+                    && this.IsValidCommand(HardwareProgrammer.InstrumentCommand.SparseWrite))
                 {
                     int addressMapSize = this.AddressMapSize(bodyByteLength);
                     int size = this.NumberOfModifiedBytes(desiredDataCpy, instrumentData, bodyByteLength) + addressMapSize + 1;
@@ -742,7 +741,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                     // span.
                     if (addressMapSize <= byte.MaxValue && size < bodyByteLength)
                     {
-                        strategy = WriteStrategy.SetBodyBytes;
+                        strategy = WriteStrategy.SparseWrite;
                         bodyByteLength = size;
                     }
                 }
@@ -750,10 +749,10 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
 
             // Each modified word costs its own bytes plus an address/value overhead; this strategy
             // wins only when that total is smaller than the current body size.
-            int sswwNumBytes = totalModifiedBytes * (bytesPerElement + Tatra5BLEProgrammerConstants.SSI_AddressValuePairSize);
+            int sswwNumBytes = totalModifiedBytes * (bytesPerElement + 4 /* the type and address bytes before each value in AddressValuePair.DataStream */);
             if (this.SpecificLocationsWriteStrategySupported(memDef.MemoryBlockSpecification.MemoryGroup) && (sswwNumBytes < bodyByteLength))
             {
-                strategy = WriteStrategy.SetSpecificWordLocations;
+                strategy = WriteStrategy.SpecificLocations;
                 bodyByteLength = sswwNumBytes;
             }
 
@@ -770,7 +769,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             // block-style write.
             if (writesNeeded < blockWriteNumWrites)
             {
-                strategy = WriteStrategy.Range;
+                strategy = WriteStrategy.AllModifiedRanges;
             }
 
             return strategy;
@@ -797,7 +796,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
 
             // setup SSI capi. block command header
             this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
-            this.SSIControlImage.SlaveCommand = (int)SlaveCommands.BlockCommand;
+            this.SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecSetParameters;
             this.SSIControlImage.TargetMemorySpec = 0x0;
 
             while (moreToWrite > 0)
@@ -853,8 +852,8 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             this.MessageCRCWrite = false;
             if (this.InstrumentHandle != null)
             {
-                this.SSIControlImage.SlaveCommand = this.GetCommandCode(PecsFirmwareCommand.RebootInstrument);
-                this.SSIControlImage.TargetMemorySpec = this.GetDSPVector(PecsFirmwareCommand.RebootInstrument);
+                this.SSIControlImage.SlaveCommand = this.GetCommandCode(PecsFirmwareCommand.ResetDSP);
+                this.SSIControlImage.TargetMemorySpec = this.GetDSPVector(PecsFirmwareCommand.ResetDSP);
                 this.Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
                 this.WaitForNotBusy();
                 WriteControlStructure(this.SSIControlImage.Image, 2, true);
@@ -868,7 +867,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             this.MessageCRCWrite = writeCRC;
             // After a reboot the active memory is treated as the factory body, and auto-execute is
             // treated as off.
-            this.LastActiveMemory = PecsFirmwareCommand.FactoryBody;
+            this.LastActiveMemory = PecsFirmwareCommand.ActivatePreset1;
         }
 
         /// <summary>
@@ -915,7 +914,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         /// <param name="needsSecurity">Set to false if the instrument does not need to attempt to authenticate</param>
         public override void RebootInstrumentAndWaitForNotBusy(int additonalWaitTimeMSAfterRebootForNotBusy, int numConnectionRetries, string newDeviceAddressAfterReboot = null, bool needsSecurity = true)
         {
-            if (this.IsValidCommand(HardwareProgrammer.InstrumentCommand.IssueSystemReset))
+            if (this.IsValidCommand(HardwareProgrammer.InstrumentCommand.ResetDSP))
             {
                 // The channel and device address are read before the reboot, since the connection
                 // is stopped right after it.
@@ -938,7 +937,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                 ((IWirelessProgrammer)Programmer).StopOneConnection(deviceAddress);
                 // The method waits the full reboot time, 5100 ms, before setting up the channel
                 // again, possibly at a new device address.
-                Thread.Sleep(this.CommandExecutionDuration(FirmwareCommand.Reboot));
+                Thread.Sleep(this.CommandExecutionDuration(FirmwareCommand.RebootInstrument));
                 int endtime = numConnectionRetries;
                 var isTimedOut = true;
                 ((IWirelessProgrammer)Programmer).SetProgrammerChannel(
@@ -998,7 +997,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             TimeSpan executionDelay;
             switch (command)
             {
-                case FirmwareCommand.Reboot:
+                case FirmwareCommand.RebootInstrument:
                     // A reboot is given 5100 ms; all other commands use the base class durations.
                     executionDelay = TimeSpan.FromMilliseconds(5100);
                     break;
@@ -1029,7 +1028,7 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
             int result;
             switch (commandType)
             {
-                case PecsFirmwareCommand.HSM:
+                case PecsFirmwareCommand.EnableBLEWirelessLinkSpeed:
                     // The high-speed-mode command uses code 0x20 on this firmware.
                     result = 0x20;
                     break;
@@ -1049,13 +1048,13 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         {
             // Receiver data is returned only when the firmware supports both the block command and
             // the streaming-music status; otherwise null is returned.
-            if (!this.IsValidCommand(HardwareProgrammer.InstrumentCommand.GetIMUWithBlock) || !this.IsStatusSupported(FirmwareStatusFlag.StreamingMusicAvailable))
+            if (!this.IsValidCommand(HardwareProgrammer.InstrumentCommand.GetResistiveID) || !this.IsStatusSupported(FirmwareStatusFlag.ReceiverIDResultsReady))
             {
                 return null;
             }
 
             Programmer.SetActiveChannel(this.InstrumentHandle.ProgrammerChannel);
-            if (!ignoreReadyCheck && !this.TestStatus(InstrumentStatus.DataAvailable))
+            if (!ignoreReadyCheck && !this.TestStatus(InstrumentStatus.ReceiverIDResultsReady))
             {
                 return null;
             }
@@ -1072,12 +1071,12 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
         public virtual void UpdateBLELinkSpeed(BLELinkSpeed linkSpeed)
         {
             this.Log.Debug("Updating BLE Link speed on programmer channel " + this.InstrumentHandle.ProgrammerChannel);
-            if (linkSpeed == BLELinkSpeed.LowSpeed)
+            if (linkSpeed == BLELinkSpeed.Low)
             {
                 this.Log.Debug("UpdateBLELinkSpeed - Getting HSM mode from aid...");
                 // Moving to low speed resets the link only when the aid reports high speed, then
                 // sets the connection interval to 24 units, about 30 ms at 1.25 ms per unit.
-                if (this.TestStatus(HardwareProgrammer.InstrumentStatus.WirelessLinkSpeedIsHighSpeed))
+                if (this.TestStatus(HardwareProgrammer.InstrumentStatus.BLEWirelessLinkSpeed))
                 {
                     this.Log.Debug("UpdateBLELinkSpeed - Aid is in high speed mode, resetting link layer connection");
                     ((ProgrammerBase)Programmer).ResetConnection(this.InstrumentHandle.ProgrammerChannel);
@@ -1097,17 +1096,17 @@ namespace Zenrovio.Dormerex.Engineering.FirmwareCommunications.Tatra5
                     0,
                     2000);
             }
-            else if (linkSpeed == BLELinkSpeed.HighSpeed)
+            else if (linkSpeed == BLELinkSpeed.High)
             {
                 this.Log.Debug("UpdateBLELinkSpeed - Getting HSM mode from aid...");
-                if (!this.TestStatus(HardwareProgrammer.InstrumentStatus.WirelessLinkSpeedIsHighSpeed))
+                if (!this.TestStatus(HardwareProgrammer.InstrumentStatus.BLEWirelessLinkSpeed))
                 {
                     this.Log.Debug("UpdateBLELinkSpeed - Aid is in low speed mode, commanding firmware to High speed mode");
                     // If the HSM command is not supported, the link is still reset and set to high
                     // speed.
-                    if (this.IsCommandSupported(FirmwareCommand.HSM))
+                    if (this.IsCommandSupported(FirmwareCommand.EnableBLEWirelessLinkSpeed))
                     {
-                        this.SendCommand(PecsFirmwareCommand.HSM);
+                        this.SendCommand(PecsFirmwareCommand.EnableBLEWirelessLinkSpeed);
                     }
                     this.Log.Debug("UpdateBLELinkSpeed - Resetting connection on channel " + this.InstrumentHandle.ProgrammerChannel);
                     ((ProgrammerBase)Programmer).ResetConnection(this.InstrumentHandle.ProgrammerChannel);

@@ -251,9 +251,6 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         }
     }
 
-#if TATRA5_PROTOCOL
-    // Out of the build with Tatra5FirmwareProtocol.cs, their base: it needs device command/capability/status
-    // codes that no file gives (see the project file).
     /// <summary>
     /// PECS Firmware Interface Class For Scoutmaster.  
     /// </summary>
@@ -271,23 +268,23 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             ValidPECSCommands = new List<PecsFirmwareCommand>()
                                     {
-                                        PecsFirmwareCommand.PlayTone500Hz,
-                                        PecsFirmwareCommand.PlayTone1600Hz,
-                                        PecsFirmwareCommand.PlayToneDriverTest,
-                                        PecsFirmwareCommand.PlayToneWhiteNoise,
-                                        PecsFirmwareCommand.PlayToneAllTones,
-                                        PecsFirmwareCommand.PlayMwaBeep,
-                                        PecsFirmwareCommand.ResetDspDamage,
-                                        PecsFirmwareCommand.ReadDspCalibration,
-                                        PecsFirmwareCommand.MeasureBattery,
+                                        PecsFirmwareCommand.RefreshActive,
+                                        PecsFirmwareCommand.ActivatePreset1,
+                                        PecsFirmwareCommand.ActivatePreset2,
+                                        PecsFirmwareCommand.ActivatePreset3,
+                                        PecsFirmwareCommand.ActivatePreset4,
+                                        PecsFirmwareCommand.ActivatePreset5,
+                                        PecsFirmwareCommand.MuteOutput,
+                                        PecsFirmwareCommand.StartRealTimeDataStreaming,
+                                        PecsFirmwareCommand.StopRealTimeDataStreaming,
                                         PecsFirmwareCommand.MeasureNoise1,
-                                        PecsFirmwareCommand.MeasureTemp1,
-                                        PecsFirmwareCommand.SetFaultCounter,
-                                        PecsFirmwareCommand.ToneBurst,
-                                        PecsFirmwareCommand.ReadDspSSIAttrib,
-                                        PecsFirmwareCommand.WriteDspSSIAttrib,
-                                        PecsFirmwareCommand.StartTone,
-                                        PecsFirmwareCommand.ReadRollingId
+                                        PecsFirmwareCommand.GetRealTimeData,
+                                        PecsFirmwareCommand.EnableOutput,
+                                        PecsFirmwareCommand.PulsedSineGen,
+                                        PecsFirmwareCommand.StopDSP,
+                                        PecsFirmwareCommand.StartDSP,
+                                        PecsFirmwareCommand.ToggleSineGen,
+                                        PecsFirmwareCommand.ToggleUIEnable
                                       };
         }
 
@@ -309,7 +306,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             // The local copy is used only to set the command code; the image bytes below are then
             // written straight through SSIControlImage.Image.
             TSsiControl ssiControl = SSIControlImage;
-            ssiControl.SlaveCommand = GetCommandCode(PecsFirmwareCommand.StartTone);
+            ssiControl.SlaveCommand = GetCommandCode(PecsFirmwareCommand.ToggleSineGen);
             // StartTone reuses the memory-spec and transfer-length slots as its arguments:
             // frequency high byte, frequency low byte, then level. Example: frequency 1000
             // (0x03E8) with level 20 writes 0x03, 0xE8 and 0x14. Only the low 16 bits of frequency
@@ -333,8 +330,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         public override void TriggerBurstToneSequence(ToneSequenceType type, int ? sequenceArgument = null)
         {
 
-            int commandId = GetCommandCode(PecsFirmwareCommand.ToneBurst);
-            int vector = GetDSPVector(PecsFirmwareCommand.ToneBurst);
+            int commandId = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
+            int vector = GetDSPVector(PecsFirmwareCommand.PulsedSineGen);
 
             // A caller-supplied argument replaces the default burst vector as it is, with no range
             // check, so any value goes straight to the slave.
@@ -380,92 +377,92 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <remarks></remarks>
         protected override void CommonUpdateCommandCapability(List<FirmwareStatusFlag> status, List<FirmwareCommand> commands, List<PecsFirmwareCommand> pecsCommands, List<FirmwareMeasurement> measurements)
         {
-            status.Add(FirmwareStatusFlag.ReportStatus);
-            if (CheckCapabilty(Capabilities.DataRange))
+            status.Add(FirmwareStatusFlag.BusyStatus);
+            if (CheckCapabilty(Capabilities.ResetCommand))
             {
-                commands.Add(FirmwareCommand.SetProgrammingRange);
-                pecsCommands.Add(PecsFirmwareCommand.SetDataRange);
+                commands.Add(FirmwareCommand.RebootInstrument);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDSP);
             }
-            if (CheckCapabilty(Capabilities.AToD))
+            if (CheckCapabilty(Capabilities.RefreshMemory))
             {
-                commands.Add(FirmwareCommand.PlayTone500Hz);
-                commands.Add(FirmwareCommand.PlayTone1600Hz);
-                pecsCommands.Add(PecsFirmwareCommand.PlayTone500Hz);
-                pecsCommands.Add(PecsFirmwareCommand.PlayTone1600Hz);
-                pecsCommands.Add(PecsFirmwareCommand.PlayToneDriverTest);
-                pecsCommands.Add(PecsFirmwareCommand.PlayToneWhiteNoise);
-                pecsCommands.Add(PecsFirmwareCommand.PlayToneAllTones);
-                pecsCommands.Add(PecsFirmwareCommand.PlayMwaBeep);
+                commands.Add(FirmwareCommand.RefreshActive);
+                commands.Add(FirmwareCommand.ActivatePreset);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset1);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset2);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset3);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset4);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset5);
             }
-            if (CheckCapabilty(Capabilities.SsiMode))
+            if (CheckCapabilty(Capabilities.ToggleSine))
             {
-                commands.Add(FirmwareCommand.SineWaveOn);
-                commands.Add(FirmwareCommand.PlayTone);
-                commands.Add(FirmwareCommand.StopTone);
-                status.Add(FirmwareStatusFlag.SineWaveGenOn);
-                pecsCommands.Add(PecsFirmwareCommand.StartTone);
+                commands.Add(FirmwareCommand.StartTone);
+                commands.Add(FirmwareCommand.StartCustomToneSequence);
+                commands.Add(FirmwareCommand.StopCustomToneSequence);
+                status.Add(FirmwareStatusFlag.SineGeneratorStatus);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleSineGen);
             }
-            if (CheckCapabilty(Capabilities.WriteFaultCounter))
+            if (CheckCapabilty(Capabilities.EnableOutput))
             {
-                commands.Add(FirmwareCommand.ResetDspDamage);
-                status.Add(FirmwareStatusFlag.FaultTime);
-                pecsCommands.Add(PecsFirmwareCommand.ResetDspDamage);
-                pecsCommands.Add(PecsFirmwareCommand.SetFaultCounter);
+                commands.Add(FirmwareCommand.MuteOutput);
+                status.Add(FirmwareStatusFlag.MuteStatus);
+                pecsCommands.Add(PecsFirmwareCommand.MuteOutput);
+                pecsCommands.Add(PecsFirmwareCommand.EnableOutput);
             }
-            if (CheckCapabilty(Capabilities.Measurements))
+            if (CheckCapabilty(Capabilities.RealTimeStreaming))
             {
-                measurements.Add(FirmwareMeasurement.HeadroomMeasurement);
-                measurements.Add(FirmwareMeasurement.Vref2MVReading);
-                status.Add(FirmwareStatusFlag.CalibrationLevelGet);
-                pecsCommands.Add(PecsFirmwareCommand.ReadDspCalibration);
-                pecsCommands.Add(PecsFirmwareCommand.MeasureBattery);
-                pecsCommands.Add(PecsFirmwareCommand.MeasureTemp1);
+                measurements.Add(FirmwareMeasurement.RealTimeData);
+                measurements.Add(FirmwareMeasurement.CorrectedInputLevels);
+                status.Add(FirmwareStatusFlag.RealTimeDataActive);
+                pecsCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.GetRealTimeData);
             }
-            if (CheckCapabilty(Capabilities.Tof))
+            if (CheckCapabilty(Capabilities.PlayIndicator))
             {
-                commands.Add(FirmwareCommand.SetRwdSetupAddress);
-                commands.Add(FirmwareCommand.SetRwdDsp);
-                commands.Add(FirmwareCommand.SetRwdDelay);
-                pecsCommands.Add(PecsFirmwareCommand.AssertAudioSwitch);
+                commands.Add(FirmwareCommand.ToneBurstSequence);
+                commands.Add(FirmwareCommand.GetNlpSpeed);
+                commands.Add(FirmwareCommand.SetNlpLxLevel);
+                pecsCommands.Add(PecsFirmwareCommand.EventIndicatorDemo);
             }
-            if (CheckCapabilty(Capabilities.CrcCheck))
+            if (CheckCapabilty(Capabilities.BlockChecksum))
             {
                 BlockVerifyAvailable = true;
             }
-            if (CheckCapabilty(Capabilities.SsiAttributes))
+            if (CheckCapabilty(Capabilities.DSPEnable))
             {
-                pecsCommands.Add(PecsFirmwareCommand.ReadDspSSIAttrib);
-                pecsCommands.Add(PecsFirmwareCommand.WriteDspSSIAttrib);
-                status.Add(FirmwareStatusFlag.SSIAttribStatus);
+                pecsCommands.Add(PecsFirmwareCommand.StopDSP);
+                pecsCommands.Add(PecsFirmwareCommand.StartDSP);
+                status.Add(FirmwareStatusFlag.DSPEnabled);
             }
-            if (CheckCapabilty(Capabilities.ToneBurst))
+            if (CheckCapabilty(Capabilities.CallSubProgram))
             {
-                commands.Add(FirmwareCommand.TriggerBurstMode);
-                pecsCommands.Add(PecsFirmwareCommand.PlayTone);
+                commands.Add(FirmwareCommand.CallSubProgram);
+                pecsCommands.Add(PecsFirmwareCommand.CallSubProgram);
             }
-            if (CheckCapabilty(Capabilities.Eeprom))
+            if (CheckCapabilty(Capabilities.EnableFittingSession))
             {
-                commands.Add(FirmwareCommand.SetTransId);
-                pecsCommands.Add(PecsFirmwareCommand.ReadRollingId);
-                pecsCommands.Add(PecsFirmwareCommand.ReadEEPROMStatus);
-                status.Add(FirmwareStatusFlag.EepromStatus);
+                commands.Add(FirmwareCommand.EnableUserInterface);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
+                pecsCommands.Add(PecsFirmwareCommand.CmdDisableUserButtonInterface);
+                status.Add(FirmwareStatusFlag.UIEnableStatus);
             }
-            if (CheckCapabilty(Capabilities.RemoteShadowProg))
+            if (CheckCapabilty(Capabilities.FBCResetSupport))
             {
-                commands.Add(FirmwareCommand.SetShadowRegAddress);
+                commands.Add(FirmwareCommand.ResetFBCInitialization);
             }
-            if (CheckCapabilty(Capabilities.ExtendedBuild))
+            if (CheckCapabilty(Capabilities.ReadWriteMemory))
             {
-                pecsCommands.Add(PecsFirmwareCommand.CalibrationDevIdentify);
-                commands.Add(FirmwareCommand.CalibrationDevIdentify);
+                pecsCommands.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                commands.Add(FirmwareCommand.RestoreSettings);
             }
-            if (CheckCapabilty(Capabilities.MalcCommunicationsAdiBattChec))
+            if (CheckCapabilty(Capabilities.DataLogSupport))
             {
-                pecsCommands.Add(PecsFirmwareCommand.EnableConnectDetect);
-                pecsCommands.Add(PecsFirmwareCommand.ConnectDetectStatus);
-                status.Add(FirmwareStatusFlag.MalcStatus);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDataLog);
+                pecsCommands.Add(PecsFirmwareCommand.DisableDataLog);
+                status.Add(FirmwareStatusFlag.StatusMuted);
             }
-            if (CheckCapabilty(Capabilities.MessageCrc))
+            if (CheckCapabilty(Capabilities.ReadWriteChecksum2))
             {
                 MessageCRCWriteAvailable = true;
                 MessageCRCReadAvailable = true;
@@ -478,38 +475,38 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                     MessageCRCMaxAttempts = retryCount;
                 }
             }
-            if (CheckCapabilty(Capabilities.FixedPatternMeas))
+            if (CheckCapabilty(Capabilities.RWBlock2))
             {
                 // UpdateBlockReadWriteVersion runs only when FixedPatternMeas is reported, before
                 // BlockTransfer is added.
                 UpdateBlockReadWriteVersion();
                 // Three separate capabilities can each enable BlockTransfer, so every one of them
                 // checks first to keep it from being listed twice.
-                if (!commands.Contains(FirmwareCommand.BlockTransfer))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.BlockTransfer);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
-                commands.Add(FirmwareCommand.AdcBistMeasVref);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion2);
             }
-            if (CheckCapabilty(Capabilities.NewSsiBistComm))
+            if (CheckCapabilty(Capabilities.RWBlock3))
             {
-                if (!commands.Contains(FirmwareCommand.BlockTransfer))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.BlockTransfer);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
-                commands.Add(FirmwareCommand.AdcTofMeasVref);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion3);
             }
-            if (CheckCapabilty(Capabilities.BankBlockTransfer))
+            if (CheckCapabilty(Capabilities.RWBlock4))
             {
-                if (!commands.Contains(FirmwareCommand.BlockTransfer))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.BlockTransfer);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
-                commands.Add(FirmwareCommand.BankBlockTransfer);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion4);
             }
-            if (CheckCapabilty(Capabilities.ResetStatus))
+            if (CheckCapabilty(Capabilities.RFEnable))
             {
-                status.Add(FirmwareStatusFlag.ResetStatus);
+                status.Add(FirmwareStatusFlag.RF_Enabled);
             }
         }
 
@@ -522,81 +519,81 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             //this is a mapping of PECS COMMAND values to DSP FLASH COMMAND values (same as CMD_NO present in CMDREC of FlashDataStructure.asm file)
             switch (commandType)
             {
-                case PecsFirmwareCommand.SetDataRange:
+                case PecsFirmwareCommand.ResetDSP:
                     commandId = 3;
                     break;
-                case PecsFirmwareCommand.PlayTone:
+                case PecsFirmwareCommand.CallSubProgram:
                     commandId = 7;
                     break;
-                case PecsFirmwareCommand.PlayTone500Hz:
-                case PecsFirmwareCommand.PlayTone1600Hz:
-                case PecsFirmwareCommand.PlayToneDriverTest:
-                case PecsFirmwareCommand.PlayToneWhiteNoise:
-                case PecsFirmwareCommand.PlayToneAllTones:
-                case PecsFirmwareCommand.PlayMwaBeep:
-                case PecsFirmwareCommand.PlayToneCustom:
+                case PecsFirmwareCommand.RefreshActive:
+                case PecsFirmwareCommand.ActivatePreset1:
+                case PecsFirmwareCommand.ActivatePreset2:
+                case PecsFirmwareCommand.ActivatePreset3:
+                case PecsFirmwareCommand.ActivatePreset4:
+                case PecsFirmwareCommand.ActivatePreset5:
+                case PecsFirmwareCommand.ActivatePreset6:
                     // All fixed tones share code 10. GetDSPVector picks which one plays: 255 for
                     // 500 Hz, 0 for 1600 Hz, and 1 to 5 for the rest.
                     commandId = 10;
                     break;
-                case PecsFirmwareCommand.SineWaveOn:
+                case PecsFirmwareCommand.CmdUserButtonPress:
                     commandId = 9;
                     break;
-                case PecsFirmwareCommand.ToneBurst:
+                case PecsFirmwareCommand.PulsedSineGen:
                     commandId = 12;
                     break;
-                case PecsFirmwareCommand.ReadDspCalibration:
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
                     commandId = 15;
                     break;
-                case PecsFirmwareCommand.MeasureBattery:
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
                     commandId = 16;
                     break;
-                case PecsFirmwareCommand.ResetDspDamage:
+                case PecsFirmwareCommand.MuteOutput:
                     commandId = 8;
                     break;
-                case PecsFirmwareCommand.SetFaultCounter:
+                case PecsFirmwareCommand.EnableOutput:
                     commandId = 8;
                     break;
-                case PecsFirmwareCommand.ReadDspSSIAttrib:
+                case PecsFirmwareCommand.StopDSP:
                     commandId = 6;
                     break;
-                case PecsFirmwareCommand.WriteDspSSIAttrib:
+                case PecsFirmwareCommand.StartDSP:
                     commandId = 6;
                     break;
-                case PecsFirmwareCommand.CalibrationDevIdentify:
+                case PecsFirmwareCommand.ReadWriteEEPROMBlock:
                     commandId = 14;
                     break;
-                case PecsFirmwareCommand.SetRwdSetupAddress:
+                case PecsFirmwareCommand.SelfDiagnosticsInit:
                     commandId = 20;
                     break;
-                case PecsFirmwareCommand.SetRwdDsp:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     commandId = 21;
                     break;
-                case PecsFirmwareCommand.WriteMessageCrc:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     commandId = 26;
                     break;
-                case PecsFirmwareCommand.AdcBistStart:
+                case PecsFirmwareCommand.CmdUseCloud:
                     commandId = 28;
                     break;
-                case PecsFirmwareCommand.AdcBistHeadroom:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     commandId = 28;
                     break;
-                case PecsFirmwareCommand.SetProductCode:
+                case PecsFirmwareCommand.CmdWriteUserInputs:
                     commandId = 29;
                     break;
-                case PecsFirmwareCommand.ReadEEPROMStatus:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     commandId = 9;
                     break;
-                case PecsFirmwareCommand.ReadRollingId:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     commandId = 9;
                     break;
-                case PecsFirmwareCommand.StartTone:
+                case PecsFirmwareCommand.ToggleSineGen:
                     commandId = 11;
                     break;
-                case PecsFirmwareCommand.ConnectDetectStatus:
+                case PecsFirmwareCommand.DisableDataLog:
                     commandId = 18;
                     break;
-                case PecsFirmwareCommand.EnableConnectDetect:
+                case PecsFirmwareCommand.ResetDataLog:
                     commandId = 19;
                     break;
                 default:
@@ -625,55 +622,55 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             // PlayTone1600Hz.
             switch (commandType)
             {
-                case PecsFirmwareCommand.PlayTone500Hz:
+                case PecsFirmwareCommand.RefreshActive:
                     vector = 255;
                     break;
-                case PecsFirmwareCommand.PlayTone1600Hz:
+                case PecsFirmwareCommand.ActivatePreset1:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.PlayToneDriverTest:
+                case PecsFirmwareCommand.ActivatePreset2:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.PlayToneWhiteNoise:
+                case PecsFirmwareCommand.ActivatePreset3:
                     vector = 2;
                     break;
-                case PecsFirmwareCommand.PlayToneAllTones:
+                case PecsFirmwareCommand.ActivatePreset4:
                     vector = 3;
                     break;
-                case PecsFirmwareCommand.PlayMwaBeep:
+                case PecsFirmwareCommand.ActivatePreset5:
                     vector = 4;
                     break;
-                case PecsFirmwareCommand.PlayToneCustom:
+                case PecsFirmwareCommand.ActivatePreset6:
                     vector = 5;
                     break;
-                case PecsFirmwareCommand.ResetDspDamage:
+                case PecsFirmwareCommand.MuteOutput:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.SetFaultCounter:
+                case PecsFirmwareCommand.EnableOutput:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.ReadDspSSIAttrib:
+                case PecsFirmwareCommand.StopDSP:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.WriteDspSSIAttrib:
+                case PecsFirmwareCommand.StartDSP:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.ReadMessageCrc:
+                case PecsFirmwareCommand.ChangeEEPROMMemoryBank1:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.AdcBistHeadroom:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.AdcBistStart:
+                case PecsFirmwareCommand.CmdUseCloud:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.ReadEEPROMStatus:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.ReadRollingId:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.ToneBurst:
+                case PecsFirmwareCommand.PulsedSineGen:
                     vector = 1;
                     break;
                 default:
@@ -715,7 +712,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             if (CheckCapabilty(Capabilities.Hd312Ota))
             {
                 commands.Add(FirmwareCommand.HearingAid);
-                pecsCommands.Add(PecsFirmwareCommand.SetProductCode);
+                pecsCommands.Add(PecsFirmwareCommand.CmdWriteUserInputs);
             }
 
             if (CheckCapabilty(Capabilities.MallardPresenceDevDetect))
@@ -742,108 +739,108 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 
         protected override void CommonUpdateCommandCapability(List<FirmwareStatusFlag> status, List<FirmwareCommand> commands, List<PecsFirmwareCommand> pecsCommands, List<FirmwareMeasurement> measurements)
         {
-            status.Add(FirmwareStatusFlag.ReportStatus);
-            if (CheckCapabilty(Capabilities.DataRange))
+            status.Add(FirmwareStatusFlag.BusyStatus);
+            if (CheckCapabilty(Capabilities.ResetCommand))
             {
-                commands.Add(FirmwareCommand.SetProgrammingRange);
-                pecsCommands.Add(PecsFirmwareCommand.SetDataRange);
+                commands.Add(FirmwareCommand.RebootInstrument);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDSP);
             }
 
-            if (CheckCapabilty(Capabilities.AToD))
+            if (CheckCapabilty(Capabilities.RefreshMemory))
             {
-                commands.Add(FirmwareCommand.PlayTone500Hz);
-                commands.Add(FirmwareCommand.PlayTone1600Hz);
-                pecsCommands.Add(PecsFirmwareCommand.PlayTone500Hz);
-                pecsCommands.Add(PecsFirmwareCommand.PlayTone1600Hz);
-                pecsCommands.Add(PecsFirmwareCommand.PlayToneDriverTest);
-                pecsCommands.Add(PecsFirmwareCommand.PlayToneWhiteNoise);
-                pecsCommands.Add(PecsFirmwareCommand.PlayToneAllTones);
-                pecsCommands.Add(PecsFirmwareCommand.PlayMwaBeep);
+                commands.Add(FirmwareCommand.RefreshActive);
+                commands.Add(FirmwareCommand.ActivatePreset);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset1);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset2);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset3);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset4);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset5);
             }
 
-            if (CheckCapabilty(Capabilities.SsiMode))
+            if (CheckCapabilty(Capabilities.ToggleSine))
             {
-                commands.Add(FirmwareCommand.SineWaveOn);
-                commands.Add(FirmwareCommand.PlayTone);
-                commands.Add(FirmwareCommand.StopTone);
-                status.Add(FirmwareStatusFlag.SineWaveGenOn);
-                pecsCommands.Add(PecsFirmwareCommand.StartTone);
+                commands.Add(FirmwareCommand.StartTone);
+                commands.Add(FirmwareCommand.StartCustomToneSequence);
+                commands.Add(FirmwareCommand.StopCustomToneSequence);
+                status.Add(FirmwareStatusFlag.SineGeneratorStatus);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleSineGen);
             }
 
-            if (CheckCapabilty(Capabilities.WriteFaultCounter))
+            if (CheckCapabilty(Capabilities.EnableOutput))
             {
-                commands.Add(FirmwareCommand.ResetDspDamage);
-                status.Add(FirmwareStatusFlag.FaultTime);
-                pecsCommands.Add(PecsFirmwareCommand.ResetDspDamage);
-                pecsCommands.Add(PecsFirmwareCommand.SetFaultCounter);
+                commands.Add(FirmwareCommand.MuteOutput);
+                status.Add(FirmwareStatusFlag.MuteStatus);
+                pecsCommands.Add(PecsFirmwareCommand.MuteOutput);
+                pecsCommands.Add(PecsFirmwareCommand.EnableOutput);
             }
 
-            if (CheckCapabilty(Capabilities.Measurements))
+            if (CheckCapabilty(Capabilities.RealTimeStreaming))
             {
-                measurements.Add(FirmwareMeasurement.HeadroomMeasurement);
-                measurements.Add(FirmwareMeasurement.Vref2MVReading);
-                status.Add(FirmwareStatusFlag.CalibrationLevelGet);
-                pecsCommands.Add(PecsFirmwareCommand.ReadDspCalibration);
-                pecsCommands.Add(PecsFirmwareCommand.MeasureBattery);
-                pecsCommands.Add(PecsFirmwareCommand.MeasureTemp1);
+                measurements.Add(FirmwareMeasurement.RealTimeData);
+                measurements.Add(FirmwareMeasurement.CorrectedInputLevels);
+                status.Add(FirmwareStatusFlag.RealTimeDataActive);
+                pecsCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.GetRealTimeData);
             }
 
-            if (CheckCapabilty(Capabilities.Tof))
+            if (CheckCapabilty(Capabilities.PlayIndicator))
             {
-                commands.Add(FirmwareCommand.SetRwdSetupAddress);
-                commands.Add(FirmwareCommand.SetRwdDsp);
-                commands.Add(FirmwareCommand.SetRwdDelay);
-                pecsCommands.Add(PecsFirmwareCommand.AssertAudioSwitch);
+                commands.Add(FirmwareCommand.ToneBurstSequence);
+                commands.Add(FirmwareCommand.GetNlpSpeed);
+                commands.Add(FirmwareCommand.SetNlpLxLevel);
+                pecsCommands.Add(PecsFirmwareCommand.EventIndicatorDemo);
             }
 
-            if (CheckCapabilty(Capabilities.CrcCheck))
+            if (CheckCapabilty(Capabilities.BlockChecksum))
             {
                 BlockVerifyAvailable = true;
             }
 
-            if (CheckCapabilty(Capabilities.SsiAttributes))
+            if (CheckCapabilty(Capabilities.DSPEnable))
             {
-                pecsCommands.Add(PecsFirmwareCommand.ReadDspSSIAttrib);
-                pecsCommands.Add(PecsFirmwareCommand.WriteDspSSIAttrib);
-                status.Add(FirmwareStatusFlag.SSIAttribStatus);
+                pecsCommands.Add(PecsFirmwareCommand.StopDSP);
+                pecsCommands.Add(PecsFirmwareCommand.StartDSP);
+                status.Add(FirmwareStatusFlag.DSPEnabled);
             }
 
-            if (CheckCapabilty(Capabilities.ToneBurst))
+            if (CheckCapabilty(Capabilities.CallSubProgram))
             {
-                commands.Add(FirmwareCommand.TriggerBurstMode);
-                pecsCommands.Add(PecsFirmwareCommand.PlayTone);
+                commands.Add(FirmwareCommand.CallSubProgram);
+                pecsCommands.Add(PecsFirmwareCommand.CallSubProgram);
             }
 
-            if (CheckCapabilty(Capabilities.Eeprom))
+            if (CheckCapabilty(Capabilities.EnableFittingSession))
             {
-                commands.Add(FirmwareCommand.SetTransId);
-                pecsCommands.Add(PecsFirmwareCommand.ReadRollingId);
-                pecsCommands.Add(PecsFirmwareCommand.ReadEEPROMStatus);
-                status.Add(FirmwareStatusFlag.EepromStatus);
+                commands.Add(FirmwareCommand.EnableUserInterface);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
+                pecsCommands.Add(PecsFirmwareCommand.CmdDisableUserButtonInterface);
+                status.Add(FirmwareStatusFlag.UIEnableStatus);
             }
 
-            if (CheckCapabilty(Capabilities.RemoteShadowProg))
+            if (CheckCapabilty(Capabilities.FBCResetSupport))
             {
-                commands.Add(FirmwareCommand.SetShadowRegAddress);
+                commands.Add(FirmwareCommand.ResetFBCInitialization);
                 // This wireless variant also adds SetRemoteShadowRegister when RemoteShadowProg is
                 // set, which the wired scan does not do.
                 pecsCommands.Add(PecsFirmwareCommand.SetRemoteShadowRegister);
             }
 
-            if (CheckCapabilty(Capabilities.ExtendedBuild))
+            if (CheckCapabilty(Capabilities.ReadWriteMemory))
             {
-                pecsCommands.Add(PecsFirmwareCommand.CalibrationDevIdentify);
-                commands.Add(FirmwareCommand.CalibrationDevIdentify);
+                pecsCommands.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                commands.Add(FirmwareCommand.RestoreSettings);
             }
 
-            if (CheckCapabilty(Capabilities.MalcCommunicationsAdiBattChec))
+            if (CheckCapabilty(Capabilities.DataLogSupport))
             {
-                pecsCommands.Add(PecsFirmwareCommand.EnableConnectDetect);
-                pecsCommands.Add(PecsFirmwareCommand.ConnectDetectStatus);
-                status.Add(FirmwareStatusFlag.MalcStatus);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDataLog);
+                pecsCommands.Add(PecsFirmwareCommand.DisableDataLog);
+                status.Add(FirmwareStatusFlag.StatusMuted);
             }
 
-            if (CheckCapabilty(Capabilities.MessageCrc))
+            if (CheckCapabilty(Capabilities.ReadWriteChecksum2))
             {
                 MessageCRCWriteAvailable = true;
                 MessageCRCReadAvailable = true;
@@ -854,44 +851,44 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                 }
             }
 
-            if (CheckCapabilty(Capabilities.FixedPatternMeas))
+            if (CheckCapabilty(Capabilities.RWBlock2))
             {
                 UpdateBlockReadWriteVersion();
-                if (!commands.Contains(FirmwareCommand.BlockTransfer))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.BlockTransfer);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
-                commands.Add(FirmwareCommand.AdcBistMeasVref);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion2);
             }
 
-            if (CheckCapabilty(Capabilities.NewSsiBistComm))
+            if (CheckCapabilty(Capabilities.RWBlock3))
             {
-                if (!commands.Contains(FirmwareCommand.BlockTransfer))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.BlockTransfer);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
-                commands.Add(FirmwareCommand.AdcTofMeasVref);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion3);
             }
 
-            if (CheckCapabilty(Capabilities.BankBlockTransfer))
+            if (CheckCapabilty(Capabilities.RWBlock4))
             {
-                if (!commands.Contains(FirmwareCommand.BlockTransfer))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.BlockTransfer);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
-                commands.Add(FirmwareCommand.BankBlockTransfer);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion4);
             }
 
-            if (CheckCapabilty(Capabilities.ResetStatus))
+            if (CheckCapabilty(Capabilities.RFEnable))
             {
-                status.Add(FirmwareStatusFlag.ResetStatus);
+                status.Add(FirmwareStatusFlag.RF_Enabled);
             }
         }
 
         public override void StartTone(int frequency, int level)
         {
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
-            SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.StartTone);
+            SSIControlImage.SlaveCommand = GetCommandCode(PecsFirmwareCommand.ToggleSineGen);
             // The same argument order as the wired protocol: frequency high byte, frequency low
             // byte, level, copied in as a block starting at the memory-spec offset.
             byte[] data = { (byte)((frequency >> 8) & 0xFF), (byte)(frequency & 0xFF), (byte)(level & 0xFF) };
@@ -920,8 +917,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         public override void TriggerBurstToneSequence(ToneSequenceType type, int? sequenceArgument = null)
         {
 
-            int commandId = GetCommandCode(PecsFirmwareCommand.ToneBurst);
-            int vector = GetDSPVector(PecsFirmwareCommand.ToneBurst);
+            int commandId = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
+            int vector = GetDSPVector(PecsFirmwareCommand.PulsedSineGen);
 
             // A caller-supplied sequence argument takes the place of the default burst vector of
             // 1.
@@ -938,11 +935,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 
             switch (commandType)
             {
-                case PecsFirmwareCommand.StartTone:
+                case PecsFirmwareCommand.ToggleSineGen:
                 case PecsFirmwareCommand.StopTone:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.ToneBurst:
+                case PecsFirmwareCommand.PulsedSineGen:
                     vector = 1;
                     break;
                 default:
@@ -960,7 +957,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 
             // The enum value itself goes into the command slot, not a code taken from
             // GetCommandCode, and SlaveCommand keeps only its low 8 bits.
-            SSIControlImage.SlaveCommand = (int)PecsFirmwareCommand.PlayToneSequence;
+            SSIControlImage.SlaveCommand = 22;
             SSIControlImage.TargetMemorySpec = 0;
 
             // The cast throws InvalidCastException when the caller passes command data that is not
@@ -970,7 +967,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             bool useTempToneSequence = false;
             // The stream call can set useTempToneSequence, and that flag is passed through
             // unchanged to the structure write below.
-            var commandBuffer = commandDataStream.GetSSIDataStream(ref useTempToneSequence);
+            var commandBuffer = commandDataStream.GetSSIDataStream(out useTempToneSequence);
 
             var length = commandBuffer.Length;
             // The length covers the whole fixed control structure, the tone data after it, and one
@@ -998,5 +995,4 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         } 
 
     }
-#endif
 }

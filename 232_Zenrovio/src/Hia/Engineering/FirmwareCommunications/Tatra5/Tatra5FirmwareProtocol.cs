@@ -16,6 +16,7 @@ using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4;
+using Zenrovio.Hia.Engineering.IO;
 
 namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 {
@@ -44,23 +45,23 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             //Setup the capability flags
             this.ValidPECSCommands = new List<PecsFirmwareCommand>()
             {
-                PecsFirmwareCommand.ActivateProgram0, //Active Program 0
-                PecsFirmwareCommand.ActivateProgram1, //Active Program 1
-                PecsFirmwareCommand.ActivateProgram2, //Active Program 2
-                PecsFirmwareCommand.ActivateProgram3, //Active Program 3
-                PecsFirmwareCommand.ActivateProgram4, //Active Program 4
-                PecsFirmwareCommand.ActivateProgram5, //Active Program 5
-                PecsFirmwareCommand.ExecuteVolumeControl,
-                PecsFirmwareCommand.Microphone,
-                PecsFirmwareCommand.AnalogLine,
-                PecsFirmwareCommand.ActivateOff,
-                PecsFirmwareCommand.ActivateNoise,
-                PecsFirmwareCommand.MTS,
-                PecsFirmwareCommand.SetFeedbackRateCommand,
-                PecsFirmwareCommand.UserInterfaceOff,
-                PecsFirmwareCommand.UserInterfaceOn,
-                PecsFirmwareCommand.SineOn,
-                PecsFirmwareCommand.SineOff
+                PecsFirmwareCommand.RefreshActive, //Active Program 0
+                PecsFirmwareCommand.ActivatePreset1, //Active Program 1
+                PecsFirmwareCommand.ActivatePreset2, //Active Program 2
+                PecsFirmwareCommand.ActivatePreset3, //Active Program 3
+                PecsFirmwareCommand.ActivatePreset4, //Active Program 4
+                PecsFirmwareCommand.ActivatePreset5, //Active Program 5
+                PecsFirmwareCommand.ResetDSP,
+                PecsFirmwareCommand.MuteOutput,
+                PecsFirmwareCommand.EnableOutput,
+                PecsFirmwareCommand.StartDSP,
+                PecsFirmwareCommand.StopDSP,
+                PecsFirmwareCommand.CmdUserButtonPress,
+                PecsFirmwareCommand.CallSubProgram,
+                PecsFirmwareCommand.CmdDisableUserButtonInterface,
+                PecsFirmwareCommand.ToggleUIEnable,
+                PecsFirmwareCommand.SineGenOn,
+                PecsFirmwareCommand.ToggleSineGen
             };
         }
 
@@ -71,11 +72,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             // Does nothing on devices that don't report the command. The call never throws for
             // that reason.
-            if (!IsCommandSupported(FirmwareCommand.RefreshBluetoothCharacteristics))
+            if (!IsCommandSupported(FirmwareCommand.WirelessRefresh))
                 return;
 
             // Sends the refresh and waits for a two-byte response.
-            ProtocolDriver.SendSlaveCommandWithResponse(new byte[] { (byte)SlaveCommands.RefreshBluetoothCharacteristics }, 2);
+            ProtocolDriver.SendSlaveCommandWithResponse(new byte[] { (byte)SlaveCommands.SSI_ExecWirelessRefresh }, 2);
         }
 
         /// <summary>
@@ -121,7 +122,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 
             switch (writeStrategy)
             {
-                case WriteStrategy.FullBlock:
+                case WriteStrategy.SparseWrite:
                     {
                         if (this.IsValidCommand(InstrumentCommand.SparseWrite))
                         {
@@ -151,7 +152,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                         }
                     }
                     break;
-                case WriteStrategy.RandomBlock:
+                case WriteStrategy.SmallestRange:
                     {
                         Log.Debug("WriteSmallestRange");
 
@@ -163,7 +164,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                         Log.Debug("Range Length:0x" + targetMemoryRange.Length.ToString("X6", CultureInfo.InvariantCulture));
                     }
                     break;
-                case WriteStrategy.ModifiedRanges:
+                case WriteStrategy.AllModifiedRanges:
                     {
                         Log.Debug("WriteModifiedRanges");
                         base.WriteModifiedRanges(targetBlock, liveMemoryBanks, verify);
@@ -171,7 +172,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                     break;
                 case WriteStrategy.SpecificLocations:
                     {
-                        if ((CapabilityFlags & (long)Capabilities.SpecificLocations) != 0)
+                        if ((CapabilityFlags & (long)Capabilities.SetParameters) != 0)
                         {
                             Log.Debug("WriteSpecificLocations");
                             WriteSpecificLocations(targetBlock, liveMemoryBanks, verify);
@@ -283,7 +284,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             //Naida V4.1 and we need to set this to Tatra 
             if (CapabilityFlags == 0)
             {
-                CapabilityFlags = (int)Capabilities.SSITatraProtocol;
+                CapabilityFlags = (int)Capabilities.RefreshMemory;
             }
 
             // Rebuilds the valid command lists from the new flags. Lists set earlier, including
@@ -319,16 +320,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <param name="bEnable">value to indicate whether to enable or disable the user interface.</param>
         public override void EnableUserInterface(bool bEnable)
         {
-            if (IsCommandSupported(FirmwareCommand.UserInterfaceOnly))
+            if (IsCommandSupported(FirmwareCommand.EnableUserInterface))
             {
                 // UserInterfaceOn and UserInterfaceOff map to the same command, and the vector
                 // selects the state.
-                SendCommand(bEnable ? PecsFirmwareCommand.UserInterfaceOn : PecsFirmwareCommand.UserInterfaceOff);
+                SendCommand(bEnable ? PecsFirmwareCommand.ToggleUIEnable : PecsFirmwareCommand.CmdDisableUserButtonInterface);
                 return;
             }
 
             // Reached only when the device does not report user interface support.
-            throw new CommandNotSupportedException(FirmwareCommand.UserInterfaceOnly);
+            throw new CommandNotSupportedException(FirmwareCommand.EnableUserInterface);
         }
 
         /// <summary>
@@ -363,7 +364,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             // last active memory. Otherwise the index selects the preset.
             if (newMemoryIndex >=  PresetCommands.Count())
             {
-                LastActiveMemory = PecsFirmwareCommand.ActivateProgram1;
+                LastActiveMemory = PecsFirmwareCommand.ActivatePreset1;
             }
             else
             {
@@ -381,7 +382,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <param name="newMemoryIndex">New memory index. High = 255 (keep current mem), Low = 0</param>
         protected virtual void ReinitializeFirmwareProtected(byte newMemoryIndex = 0xFF)
         {
-            SendSlaveCommand((byte)SlaveCommands.ReinitializeFirmware, newMemoryIndex);
+            SendSlaveCommand((byte)SlaveCommands.SSI_ExecReinitialize, newMemoryIndex);
         }
 
         /// <summary>
@@ -395,7 +396,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 
             if (turnOn)
             {
-                SendCommand(PecsFirmwareCommand.SineOn);
+                SendCommand(PecsFirmwareCommand.SineGenOn);
             }
             else
             {
@@ -423,7 +424,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             get
             {
-                return (int)SSISlaveCommands.AbortFBCInit;
+                return (int)CustomSSICommands.SSI_AbortFBCInitialization;
             }
         }
 
@@ -437,7 +438,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             get
             {
-                return (int)SSISlaveCommands.EnableAutomaticExecution;
+                return (int)CustomSSICommands.SSI_EnableAutoExecute;
             }
         }
 
@@ -585,7 +586,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             get
             {
-                return (int)SSISlaveCommands.StopCustomToneSequence;
+                return (int)CustomSSICommands.SSI_StopCustomToneSequence;
             }
         }
 
@@ -608,7 +609,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             {
                 //Make sure that CRC processing is idle before kicking off a read request if Auto Execution is on otherwise the read response will be ignored.
 
-                if (this.CheckLastStatus(InstrumentStatus.Idle))
+                if (this.CheckLastStatus(InstrumentStatus.BusyStatus))
                 {
                     this.WaitForNotBusy();
                 }
@@ -652,7 +653,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             results = this.DownloadAndExecuteVerifyModule(
                 bootloaderAddr,
                 pagedCodeAddr,
-                fwdef is FirmwareData ? FirmwareDefinitionType.BSP : FirmwareDefinitionType.SVD);
+                fwdef is FirmwareData ? FirmwareDefinitionType.FirmwareData : FirmwareDefinitionType.FirmwareDefinition);
             // Any non-zero result throws, so this method only ever returns true.
             if (results != VMR_NO_ERROR)
             {
@@ -680,7 +681,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             // IsWirelessActive is checked first, so the RF capability query only runs when
             // wireless is on.
-            if (IsWirelessActive() && IsRadioCommandSupported(RadioCommand.StatisticalExtraction))
+            if (IsWirelessActive() && IsRadioCommandSupported(RadioCommand.RF_EnableWireless))
             {
                 EnableWireless(false);
             }
@@ -716,118 +717,118 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <param name="measurements">supported measurements</param>
         protected virtual void CommonUpdateCommandCapability(List<FirmwareStatusFlag> status, List<FirmwareCommand> commands, List<PecsFirmwareCommand> pecsCommands, List<FirmwareMeasurement> measurements)
         {
-            status.Add(FirmwareStatusFlag.UsingProgramX);
+            status.Add(FirmwareStatusFlag.BusyStatus);
 
-            if (this.CheckCapabilty(Capabilities.AutoVolumeControl_A_USRG))
+            if (this.CheckCapabilty(Capabilities.ResetCommand))
             {
-                commands.Add(FirmwareCommand.VolumeControlPhase);
-                pecsCommands.Add(PecsFirmwareCommand.ExecuteVolumeControl);
+                commands.Add(FirmwareCommand.RebootInstrument);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDSP);
             }
 
-            if (this.CheckCapabilty(Capabilities.SSITatraProtocol))
+            if (this.CheckCapabilty(Capabilities.RefreshMemory))
             {
-                commands.Add(FirmwareCommand.ProgramOn);
-                commands.Add(FirmwareCommand.ProgramOff);
+                commands.Add(FirmwareCommand.RefreshActive);
+                commands.Add(FirmwareCommand.ActivatePreset);
 
-                pecsCommands.Add(PecsFirmwareCommand.ActivateProgram0);
-                pecsCommands.Add(PecsFirmwareCommand.ActivateProgram1);
-                pecsCommands.Add(PecsFirmwareCommand.ActivateProgram2);
-                pecsCommands.Add(PecsFirmwareCommand.ActivateProgram3);
-                pecsCommands.Add(PecsFirmwareCommand.ActivateProgram4);
-                pecsCommands.Add(PecsFirmwareCommand.ActivateProgram5);
+                pecsCommands.Add(PecsFirmwareCommand.RefreshActive);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset1);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset2);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset3);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset4);
+                pecsCommands.Add(PecsFirmwareCommand.ActivatePreset5);
             }
 
-            if (this.CheckCapabilty(Capabilities.SupportSineWaveGenerator))
+            if (this.CheckCapabilty(Capabilities.ToggleSine))
             {
-                commands.Add(FirmwareCommand.SineOn);
-                commands.Add(FirmwareCommand.SineOff);
+                commands.Add(FirmwareCommand.IsSineGeneratorEnabled);
+                commands.Add(FirmwareCommand.EnableSineGenerator);
 
-                status.Add(FirmwareStatusFlag.EnforceBVCLimits );
-                pecsCommands.Add(PecsFirmwareCommand.SineOn);
-                pecsCommands.Add(PecsFirmwareCommand.SineOff);
+                status.Add(FirmwareStatusFlag.SineGeneratorStatus );
+                pecsCommands.Add(PecsFirmwareCommand.SineGenOn);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleSineGen);
             }
 
-            if (this.CheckCapabilty(Capabilities.BoardMicAndAnalogLine))
+            if (this.CheckCapabilty(Capabilities.EnableOutput))
             {
-                commands.Add(FirmwareCommand.MicrophoneIdle);
+                commands.Add(FirmwareCommand.MuteOutput);
 
-                status.Add(FirmwareStatusFlag.InTestMode);
-                pecsCommands.Add(PecsFirmwareCommand.Microphone);
-                pecsCommands.Add(PecsFirmwareCommand.AnalogLine);
+                status.Add(FirmwareStatusFlag.MuteStatus);
+                pecsCommands.Add(PecsFirmwareCommand.MuteOutput);
+                pecsCommands.Add(PecsFirmwareCommand.EnableOutput);
             }
 
-            if (this.CheckCapabilty(Capabilities.DigitalSweep))
+            if (this.CheckCapabilty(Capabilities.RealTimeStreaming))
             {
-                measurements.Add(FirmwareMeasurement.BIAS);
-                measurements.Add(FirmwareMeasurement.MA_Current);
+                measurements.Add(FirmwareMeasurement.RealTimeData);
+                measurements.Add(FirmwareMeasurement.CorrectedInputLevels);
 
-                status.Add(FirmwareStatusFlag.AltBalance_WFIFA2);
+                status.Add(FirmwareStatusFlag.RealTimeDataActive);
 
-                pecsCommands.Add(PecsFirmwareCommand.DoHISweep);
-                pecsCommands.Add(PecsFirmwareCommand.AbortHISweep);
-                pecsCommands.Add(PecsFirmwareCommand.DoHIReceiverBiasBalanceMeasurement);
+                pecsCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                pecsCommands.Add(PecsFirmwareCommand.GetRealTimeData);
             }
 
-            if (this.CheckCapabilty(Capabilities.QuickCal))
+            if (this.CheckCapabilty(Capabilities.PlayIndicator))
             {
-                commands.Add(FirmwareCommand.QuickCal);
+                commands.Add(FirmwareCommand.ToneBurstSequence);
 
-                pecsCommands.Add(PecsFirmwareCommand.QuickCal);
+                pecsCommands.Add(PecsFirmwareCommand.EventIndicatorDemo);
             }
 
-            if (this.CheckCapabilty(Capabilities.BlockVerify))
+            if (this.CheckCapabilty(Capabilities.BlockChecksum))
             {
                 this.BlockVerifyAvailable = true;
             }
 
-            if (this.CheckCapabilty(Capabilities.ActivateNoise))
+            if (this.CheckCapabilty(Capabilities.DSPEnable))
             {
-                pecsCommands.Add(PecsFirmwareCommand.ActivateNoise);
-                pecsCommands.Add(PecsFirmwareCommand.ActivateOff);
+                pecsCommands.Add(PecsFirmwareCommand.StopDSP);
+                pecsCommands.Add(PecsFirmwareCommand.StartDSP);
 
-                status.Add(FirmwareStatusFlag.UsingNoiseGen);
+                status.Add(FirmwareStatusFlag.DSPEnabled);
             }
 
-            if (this.CheckCapabilty(Capabilities.Feedback_Cancels))
+            if (this.CheckCapabilty(Capabilities.CallSubProgram))
             {
-                commands.Add(FirmwareCommand.ReinitSW);
-                pecsCommands.Add(PecsFirmwareCommand.SetFeedbackRateCommand);
+                commands.Add(FirmwareCommand.CallSubProgram);
+                pecsCommands.Add(PecsFirmwareCommand.CallSubProgram);
             }
 
-            if (this.CheckCapabilty(Capabilities.UserInterface))
+            if (this.CheckCapabilty(Capabilities.EnableFittingSession))
             {
-                commands.Add(FirmwareCommand.UserInterfaceOnly);
-                pecsCommands.Add(PecsFirmwareCommand.UserInterfaceOn);
-                pecsCommands.Add(PecsFirmwareCommand.UserInterfaceOff);
-                status.Add(FirmwareStatusFlag.REM_En);
+                commands.Add(FirmwareCommand.EnableUserInterface);
+                pecsCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
+                pecsCommands.Add(PecsFirmwareCommand.CmdDisableUserButtonInterface);
+                status.Add(FirmwareStatusFlag.UIEnableStatus);
             }
 
-            if (this.CheckCapabilty(Capabilities.ReinitSWAndFW))
+            if (this.CheckCapabilty(Capabilities.FBCResetSupport))
             {
-                commands.Add(FirmwareCommand.RecallDspImage);
+                commands.Add(FirmwareCommand.ResetFBCInitialization);
             }
 
-            if (this.CheckCapabilty(Capabilities.ExecuteBVCLimit))
+            if (this.CheckCapabilty(Capabilities.ReadWriteMemory))
             {
-                pecsCommands.Add(PecsFirmwareCommand.SetBVCLimit);
-                commands.Add(FirmwareCommand.ExecuteBVCControl);
+                pecsCommands.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                commands.Add(FirmwareCommand.RestoreSettings);
             }
 
-            if (this.CheckCapabilty(Capabilities.RuntimeMemoryRelocation))
+            if (this.CheckCapabilty(Capabilities.CustomToneSeq))
             {
                 //So far, these are only for testing
-                commands.Add(FirmwareCommand.AllocateMemory);
-                commands.Add(FirmwareCommand.SetActiveMemory);
+                commands.Add(FirmwareCommand.StartCustomToneSequence);
+                commands.Add(FirmwareCommand.StopCustomToneSequence);
             }
 
-            if (this.CheckCapabilty(Capabilities.SineWave))
+            if (this.CheckCapabilty(Capabilities.DataLogSupport))
             {
-                pecsCommands.Add(PecsFirmwareCommand.AbortGenWave);
-                pecsCommands.Add(PecsFirmwareCommand.GenWave);
-                status.Add(FirmwareStatusFlag.AlternateMode_DigitalSweepOrDiagnostics);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDataLog);
+                pecsCommands.Add(PecsFirmwareCommand.DisableDataLog);
+                status.Add(FirmwareStatusFlag.StatusMuted);
             }
 
-            if (this.CheckCapabilty(Capabilities.SupportMessageIntegrityCheckWrite))
+            if (this.CheckCapabilty(Capabilities.ReadWriteChecksum2))
             {
                 //Enable Message CRC write support
                 this.MessageCRCWriteAvailable = true;
@@ -842,47 +843,47 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                 }
             }
 
-            if (this.CheckCapabilty(Capabilities.StatWirelessConfig))
+            if (this.CheckCapabilty(Capabilities.RWBlock2))
             {
                 //Upgrade the system to utilize the v1.1 SR starting memory block methodology.
                 this.UpdateBlockReadWriteVersion();
 
                 //This wrapping statement is to allow for a firmware implementation where 
                 //the block implementation is *not* supported but Bluetooth is.
-                if (!commands.Contains(FirmwareCommand.SetActiveMemoryBlock))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.SetActiveMemoryBlock);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commands.Add(FirmwareCommand.BluetoothStatisticalExtraction);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion2);
             }
 
-            if (this.CheckCapabilty(Capabilities.BlockCfgWireless))
+            if (this.CheckCapabilty(Capabilities.RWBlock3))
             {
                 //This wrapping statement is to allow for a firmware implementation where 
                 //the block implementation is *not* supported but Bluetooth is.
-                if (!commands.Contains(FirmwareCommand.SetActiveMemoryBlock))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.SetActiveMemoryBlock);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commands.Add(FirmwareCommand.BluetoothBlockConfiguration);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion3);
             }
 
-            if (this.CheckCapabilty(Capabilities.PeripheralRF_Support))
+            if (this.CheckCapabilty(Capabilities.RWBlock4))
             {
                 //This wrapping statement is to allow for a firmware implementation where 
                 //the block implementation is *not* supported but Bluetooth is.
-                if (!commands.Contains(FirmwareCommand.SetActiveMemoryBlock))
+                if (!commands.Contains(FirmwareCommand.BurnRAMBlock))
                 {
-                    commands.Add(FirmwareCommand.SetActiveMemoryBlock);
+                    commands.Add(FirmwareCommand.BurnRAMBlock);
                 }
 
-                commands.Add(FirmwareCommand.BluetoothConnectionSettings);
+                commands.Add(FirmwareCommand.ReadWriteBlockVersion4);
             }
-            if (this.CheckCapabilty(Capabilities.ConfigWireless))
+            if (this.CheckCapabilty(Capabilities.RFEnable))
             {
-                status.Add(FirmwareStatusFlag.PeripheralRF_Support_Avail);
+                status.Add(FirmwareStatusFlag.RF_Enabled);
             }
         }
         #endregion
@@ -900,95 +901,95 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 
             switch (commandType)
             {
-                case PecsFirmwareCommand.ExecuteVolumeControl:
+                case PecsFirmwareCommand.ResetDSP:
                     command = 3;
                     break;
-                case PecsFirmwareCommand.SetFeedbackRateCommand:
+                case PecsFirmwareCommand.CallSubProgram:
                     command = 7;
                     break;
-                case PecsFirmwareCommand.ActivateProgram0:
-                case PecsFirmwareCommand.ActivateProgram1:
-                case PecsFirmwareCommand.ActivateProgram2:
-                case PecsFirmwareCommand.ActivateProgram3:
-                case PecsFirmwareCommand.ActivateProgram4:
-                case PecsFirmwareCommand.ActivateProgram5:
+                case PecsFirmwareCommand.RefreshActive:
+                case PecsFirmwareCommand.ActivatePreset1:
+                case PecsFirmwareCommand.ActivatePreset2:
+                case PecsFirmwareCommand.ActivatePreset3:
+                case PecsFirmwareCommand.ActivatePreset4:
+                case PecsFirmwareCommand.ActivatePreset5:
                     // Programs 0 to 6 share command 10. GetDSPVector picks the program.
                     command = 10;
                     break;
 
-                case PecsFirmwareCommand.ActivateProgram6:
+                case PecsFirmwareCommand.ActivatePreset6:
                     command = 10;
                     break;
 
-                case PecsFirmwareCommand.MTS:
+                case PecsFirmwareCommand.CmdUserButtonPress:
                     command = 9;
                     break;
-                case PecsFirmwareCommand.GenerateCustomToneSequence:
+                case PecsFirmwareCommand.SineGenOff:
                     command = 11;
                     break;
-                case PecsFirmwareCommand.SetLowSPL:
+                case PecsFirmwareCommand.PulsedSineGen:
                     command = 12;
                     break;
 
-                case PecsFirmwareCommand.DoHISweep:
+                case PecsFirmwareCommand.StartRealTimeDataStreaming:
                     command = 15;
                     break;
-                case PecsFirmwareCommand.AbortHISweep:
+                case PecsFirmwareCommand.StopRealTimeDataStreaming:
                     command = 16;
                     break;
                 
-                case PecsFirmwareCommand.Microphone:
-                case PecsFirmwareCommand.AnalogLine:
+                case PecsFirmwareCommand.MuteOutput:
+                case PecsFirmwareCommand.EnableOutput:
                     // Microphone and AnalogLine share command 8 and differ only in vector, 0 and
                     // 1.
                     command = 8;
                     break;
 
-                case PecsFirmwareCommand.ActivateNoise:
-                case PecsFirmwareCommand.ActivateOff:
+                case PecsFirmwareCommand.StopDSP:
+                case PecsFirmwareCommand.StartDSP:
                     // ActivateNoise and ActivateOff share command 6, with vectors 0 and 1.
                     command = 6;  //This PEC command still hijacks one of the endpoints so we must use a different lead command
                     break;
 
-                case PecsFirmwareCommand.SetBVCLimit:
+                case PecsFirmwareCommand.ReadWriteEEPROMBlock:
                     command = 14;
                     break;
 
-                case PecsFirmwareCommand.Modulate:  
+                case PecsFirmwareCommand.SelfDiagnosticsInit:  
                     command = 20;
                     break;
-                case PecsFirmwareCommand.DigitalNoiseSpectrumProperties:
+                case PecsFirmwareCommand.SelfDiagnosticsTest:
                     command = 21;
                     break;
-                case PecsFirmwareCommand.SetFBCVariableOrCfg:
+                case PecsFirmwareCommand.GetWirelessStatistics:
                     command = 26;
                     break;
-                case PecsFirmwareCommand.DoMeasurement_DbMap:
+                case PecsFirmwareCommand.CmdUseCloud:
                     command = 28;
                     break;
-                case PecsFirmwareCommand.AbortMeasurement_DbMap:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     // Do and abort share command 28. The vector is 1 for do and 0 for abort.
                     command = 28;
                     break;
-                case PecsFirmwareCommand.SetParameter:
+                case PecsFirmwareCommand.CmdWriteUserInputs:
                     command = 29;
                     break;
-                case PecsFirmwareCommand.UserInterfaceOn:
-                case PecsFirmwareCommand.UserInterfaceOff:
+                case PecsFirmwareCommand.ToggleUIEnable:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     // MTS and the user interface commands both map to 9. UserInterfaceOn sends
                     // vector 0 and UserInterfaceOff sends vector 1.
                     command = 9; // REMAccess
                     break;
-                case PecsFirmwareCommand.SineOn:
-                case PecsFirmwareCommand.SineOff:
+                case PecsFirmwareCommand.SineGenOn:
+                case PecsFirmwareCommand.ToggleSineGen:
                     // Sine on and off share 11 with the custom tone sequence. For sine, the vector
                     // is 1 for on and 0 for off.
                     command = 11;
                     break;
-                case PecsFirmwareCommand.GenWave:
+                case PecsFirmwareCommand.DisableDataLog:
                     command = 18;
                     break;
-                case PecsFirmwareCommand.AbortGenWave:
+                case PecsFirmwareCommand.ResetDataLog:
                     command = 19;
                     break;
                 default:
@@ -1014,65 +1015,65 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             switch (commandType)
             {
                 // These are just special cases of command 10
-                case PecsFirmwareCommand.ActivateProgram0:
+                case PecsFirmwareCommand.RefreshActive:
                     // ActivateProgram0 is sent with vector 255. Programs 1 to 6 use vectors 0 to
                     // 5.
                     vector = 255;  // strage, 255 isn't used so this becomes program Q and should error
                     break;
-                case PecsFirmwareCommand.ActivateProgram1:
+                case PecsFirmwareCommand.ActivatePreset1:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.ActivateProgram2:
+                case PecsFirmwareCommand.ActivatePreset2:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.ActivateProgram3:
+                case PecsFirmwareCommand.ActivatePreset3:
                     vector = 2;
                     break;
-                case PecsFirmwareCommand.ActivateProgram4:
+                case PecsFirmwareCommand.ActivatePreset4:
                     vector = 3;
                     break;
-                case PecsFirmwareCommand.ActivateProgram5:
+                case PecsFirmwareCommand.ActivatePreset5:
                     vector = 4;
                     break;
-                case PecsFirmwareCommand.ActivateProgram6:
+                case PecsFirmwareCommand.ActivatePreset6:
                     vector = 5;
                     break;
 
                 // These are special cases of command 8.
-                case PecsFirmwareCommand.Microphone:
+                case PecsFirmwareCommand.MuteOutput:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.AnalogLine:
+                case PecsFirmwareCommand.EnableOutput:
                     vector = 1;
                     break;
 
-                case PecsFirmwareCommand.ActivateNoise:
+                case PecsFirmwareCommand.StopDSP:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.ActivateOff:
+                case PecsFirmwareCommand.StartDSP:
                     vector = 1;
                     break;
 
-                case PecsFirmwareCommand.ActivateMPOSlopeTrim:
+                case PecsFirmwareCommand.CmdSetModelType:
                     vector = 1;
                     break;
 
-                case PecsFirmwareCommand.AbortMeasurement_DbMap:
+                case PecsFirmwareCommand.CmdSetCloudClientOperatingMode:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.DoMeasurement_DbMap:
+                case PecsFirmwareCommand.CmdUseCloud:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.UserInterfaceOff:
+                case PecsFirmwareCommand.CmdDisableUserButtonInterface:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.UserInterfaceOn:
+                case PecsFirmwareCommand.ToggleUIEnable:
                     vector = 0;
                     break;
-                case PecsFirmwareCommand.SineOn:
+                case PecsFirmwareCommand.SineGenOn:
                     vector = 1;
                     break;
-                case PecsFirmwareCommand.SineOff:
+                case PecsFirmwareCommand.ToggleSineGen:
                     vector = 0;
                     break;
             }
@@ -1088,7 +1089,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             var commandResultLength = 0;
 
-            if (commandType == PecsFirmwareCommand.SetFBCVariableOrCfg)
+            if (commandType == PecsFirmwareCommand.GetWirelessStatistics)
             {
                 // Protocols 208 and 209 return 72 bytes and 210 and 211 return 38. Any other
                 // protocol gets 0 for this command.
@@ -1152,7 +1153,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             //Because of this not all statuses can be reliably grabbed The Rem_En status is an example, while this is
             //instruments that support the HiJi REM setting do indicate if they are in a idle state they treat it as a bit
             // depth instead of a direct value.
-            if (statusType == InstrumentStatus.Rem_En)
+            if (statusType == InstrumentStatus.SSISDAVerify)
             {
                 // Rem_En is read straight from bit 7 (0x80) of the latest status. The base mapping
                 // is bypassed because it is one bit off for this device.
@@ -1381,7 +1382,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                 Log.Info("SparseWrite" + channelText + " - DataRange: " + dataRange.ToString("X4", CultureInfo.InvariantCulture));
 
                 // write the Phase A header for the operation:
-                SSIControlImage.InitBlockTransfer(parentTargetBlock, SlaveCommands.SparseWriteWithNoBlockClear, parentAddress, targetBufferLength);
+                SSIControlImage.InitBlockTransfer(parentTargetBlock, SlaveCommands.SSI_ExecSparseWrite, parentAddress, targetBufferLength);
                 // copy memory data to control structure
                 Array.Copy(compressionRange.buffer, 0, SSIControlImage.Image, SsiConstants.SSIGeneralPurposeBuffer, targetBufferLength);
 
@@ -1548,7 +1549,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         {
             // Without this status flag, no radio command is supported, and the RF capability query
             // is never sent.
-            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.PeripheralRF_Support_Avail))
+            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.RF_Enabled))
             {
                 // this instrument didn't match the required status flags
                 return false;
@@ -1560,43 +1561,43 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             bool isSupported = false;
             switch (command)
             {
-                case RadioCommand.ChannelTrimAndTune:
-                    if ((RFCapabilitiesFlags & (int)rfCapabilitiesFlags.rfTrim) != 0x00)
+                case RadioCommand.RF_TrimAndTune:
+                    if ((RFCapabilitiesFlags & 0x0004) != 0x00)
                     {
                         isSupported = true;
                     }
                     break;
-                case RadioCommand.ReceiveBitErrorRate:
+                case RadioCommand.RF_ADV_BER_Receive:
                     // These bit error rate commands are always reported as unsupported here, so
                     // their Start and Stop methods always throw.
                     isSupported = false;                
                     break;
-                case RadioCommand.TransmitBitErrorRate:
+                case RadioCommand.RF_ADV_BER_Transmit:
                     isSupported = false;                    
                     break;
-                case RadioCommand.EchoBitErrorRate:
+                case RadioCommand.RF_ADV_BER_Echo:
                     isSupported = false;                     
                     break;
-                case RadioCommand.StopBitErrorRate:
+                case RadioCommand.RF_ADV_BER_Stop:
                     isSupported = false;            
                     break;
-                case RadioCommand.Start_ConstantWave:
-                    if ((RFCapabilitiesFlags & (int)rfCapabilitiesFlags.rfSpectrumTestTx) != 0x00)
+                case RadioCommand.RF_TimedConstantWave:
+                    if ((RFCapabilitiesFlags & 0x0080) != 0x00)
                     {
                         isSupported = true;
                     }
                     break;
-                case RadioCommand.Stop_ConstantWave:
-                    if ((RFCapabilitiesFlags & (int)rfCapabilitiesFlags.rfSpectrumTestStop) != 0x00)
+                case RadioCommand.RF_ConstantWaveStop:
+                    if ((RFCapabilitiesFlags & 0x0100) != 0x00)
                     {
                         isSupported = true;
                     }
                     break;
-                case RadioCommand.Rf_test_set:
+                case RadioCommand.RF_GetCapabilities:
                     isSupported = true;   //This may actually be true. Hard coding to get things working.
                     break;
-                case RadioCommand.StatisticalExtraction:
-                    if ((RFCapabilitiesFlags & (int)rfCapabilitiesFlags.rfEnableWireless) != 0x00)
+                case RadioCommand.RF_EnableWireless:
+                    if ((RFCapabilitiesFlags & 0x0020) != 0x00)
                     {
                          isSupported = true;
                     }
@@ -1605,8 +1606,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
                         Log.Error("This aid supports the SSI_EXEC_RF_CMD SSI command, but not the RF_ENABLE_WIRELESS command. This should only happen on test devices with unsupported radios.");
                     }
                     break;
-                case RadioCommand.RfCriticalParameterVerification:
-                    if ((RFCapabilitiesFlags & (int)rfCapabilitiesFlags.rfCriticalParamChk) != 0x00)
+                case RadioCommand.RF_RSSI_Test:
+                    if ((RFCapabilitiesFlags & 0x0400) != 0x00)
                     {
                         isSupported = true;
                     }
@@ -1630,8 +1631,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             WaitForNotBusy();
 
             //Step 2: Sends the command to run our LE App and do our config read in
-            SSIControlImage.SlaveCommand = (int)SSISlaveCommands.Rf_test_cmd;
-            SSIControlImage.TargetMemorySpec = (int)RFCommands.rfCapabilities;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_GetCapabilities;
             int messageLength = 2;
             WriteControlStructure(SSIControlImage.Image, messageLength, false);
 
@@ -1665,9 +1666,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <param name="enable">determines if wireless is set to enabled or disabled</param>
         public override void EnableWireless(bool enable)
         {
-            ValidateWirelessCommandSupported(RadioCommand.StatisticalExtraction);
+            ValidateWirelessCommandSupported(RadioCommand.RF_EnableWireless);
             // The data is 1 to enable and 0 to disable.
-            SendSlaveCommandWithData((int)SSISlaveCommands.Rf_test_cmd, (int)RFCommands.rfEnableWireless, enable ? 1 : 0);
+            SendSlaveCommandWithData((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_EnableWireless, enable ? 1 : 0);
 
         }
 
@@ -1688,10 +1689,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
 
             byte[] controlImage = SSIControlImage.Image;
             //Sends the command to run our LE App.
-            controlImage[(int)Tatra5ControlStructureOffsets.SlaveCommandOffset] = (byte)commandCode;
-            controlImage[(int)Tatra5ControlStructureOffsets.TargetSegmentPacketAOffset] = (byte)dspVector;
+            controlImage[2] = (byte)commandCode;
+            controlImage[3] = (byte)dspVector;
             // Only the low byte of data is sent: 0x1FF is sent as 0xFF.
-            controlImage[(int)Tatra5ControlStructureOffsets.CommandTransferLengthOffset] = (byte)(data & 0xFF);
+            controlImage[4] = (byte)(data & 0xFF);
             // Three bytes of the control image are sent: the command, the vector and the data
             // byte.
             WriteControlWithExecute(controlImage, 3);
@@ -1704,14 +1705,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <returns>true if wireless is enabled, otherwise return false</returns>
         public override bool IsWirelessActive()
         {
-            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.PeripheralRF_Support_Avail))
+            if (!this.ValidStatusFlags.Contains(FirmwareStatusFlag.RF_Enabled))
             {
                 return false;
             }
 
             // Without the RF support status flag this returns false without reading the device
             // status.
-            return this.TestStatus(InstrumentStatus.WirelessEnabled);
+            return this.TestStatus(InstrumentStatus.RF_Enabled);
         }
 
         /// <summary>
@@ -1728,7 +1729,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// </returns>
         public uint RF_RSSI_Test()
         {
-            ValidateWirelessCommandSupported(RadioCommand.RfCriticalParameterVerification);
+            ValidateWirelessCommandSupported(RadioCommand.RF_RSSI_Test);
             // Set the Syncup/Pure comm channel (Programmer channel)
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel); //Calling it here, Because the CRC calls are on one channel and the device interaction call is on another channel
 
@@ -1739,8 +1740,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             WaitForNotBusy();
 
             //Step 2: Sends the command to do our RF Capabilities RX/TX RSSI Test
-            SSIControlImage.SlaveCommand = (int)SSISlaveCommands.Rf_test_cmd;
-            SSIControlImage.TargetMemorySpec = (int)RFCommands.rfCriticalParamChk;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = 1;
             int messageLength = 2;
             WriteControlStructure(SSIControlImage.Image, messageLength, false);
 
@@ -1768,7 +1769,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         ///<param name="timeInMs">Time to Hold To on channel</param>
         public void StartConstantWave(int timeInMs)
         {
-            ValidateWirelessCommandSupported(RadioCommand.Start_ConstantWave);
+            ValidateWirelessCommandSupported(RadioCommand.RF_TimedConstantWave);
             // Set the Syncup/Pure comm channel (Programmer channel)
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel); //Calling it here, Because the CRC calls are on one channel and the device interaction call is on another channel
 
@@ -1779,8 +1780,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             WaitForNotBusy();
 
             //Step 2: Sends the command to run our LE App and do our config read in
-            SSIControlImage.SlaveCommand = (int)SSISlaveCommands.Rf_test_cmd;
-            SSIControlImage.TargetMemorySpec = (int)RFCommands.rfSpectrumTestStart;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_TimedConstantWave;
             // Only 16 bits of the time are sent: 70000 ms goes out as 4464.
             SSIControlImage.TransferLength = timeInMs & 0xFFFF;
             // Sends the command and target bytes plus the two-byte parameter.
@@ -1799,8 +1800,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// </summary>
         public void StartEchoBitErrorRate()
         {
-            ValidateWirelessCommandSupported(RadioCommand.EchoBitErrorRate);
-            SendSlaveCommand((int)SSISlaveCommands.Rf_test_cmd, (int)RFCommands.rfEchoTest);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Echo);
+            SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Echo);
         }
 
 
@@ -1811,7 +1812,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <param name="dataType">The data type.</param>
         public void StartReceiveBitErrorRate(int packetCount, int dataType)
         {
-            ValidateWirelessCommandSupported(RadioCommand.ReceiveBitErrorRate);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Receive);
             // Set the Syncup/Pure comm channel (Programmer channel)
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel); //Calling it here, Because the CRC calls are on one channel and the device interaction call is on another channel
 
@@ -1819,8 +1820,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             WaitForNotBusy();
 
             //Step 2: Sends the command to run our LE App and do our config read in
-            SSIControlImage.SlaveCommand = (int)SSISlaveCommands.Rf_test_cmd;
-            SSIControlImage.TargetMemorySpec = (int)RFCommands.rfReceiveTest;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_ADV_BER_Receive;
 
             // Note dataType is not used.
             SSIControlImage.TransferLength = packetCount;
@@ -1841,7 +1842,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <param name="dataType">the data type</param>
         public void StartTransmitBitErrorRate(int packetCount, int dataType)
         {
-            ValidateWirelessCommandSupported(RadioCommand.TransmitBitErrorRate);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Transmit);
             // Set the Syncup/Pure comm channel (Programmer channel)
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel); //Calling it here, Because the CRC calls are on one channel and the device interaction call is on another channel
            
@@ -1849,8 +1850,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             WaitForNotBusy();
 
             //Sends the command to run our LE App and do our config read in
-            SSIControlImage.SlaveCommand = (int)SSISlaveCommands.Rf_test_cmd;
-            SSIControlImage.TargetMemorySpec = (int)RFCommands.rfTransmitTest;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_ADV_BER_Transmit;
 
             // Note dataType is not used.
             SSIControlImage.TransferLength = packetCount;
@@ -1869,16 +1870,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// </summary>
         public void StopBitErrorRate()
         {
-            ValidateWirelessCommandSupported(RadioCommand.StopBitErrorRate);
-            SendSlaveCommand((int)SSISlaveCommands.Rf_test_cmd, (int)RFCommands.rfSpectrumTestStop);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ADV_BER_Stop);
+            SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ADV_BER_Stop);
         }
         /// <summary>
         /// Stops Constant wave test.
         /// </summary>
         public void StopConstantWave()
         {
-            ValidateWirelessCommandSupported(RadioCommand.Stop_ConstantWave);
-            SendSlaveCommand((int)SSISlaveCommands.Rf_test_cmd, (int)RFCommands.rfStopConstantWave);
+            ValidateWirelessCommandSupported(RadioCommand.RF_ConstantWaveStop);
+            SendSlaveCommand((int)SlaveCommands.SSI_ExecRadioCommand, (int)RadioCommand.RF_ConstantWaveStop);
         }
 
         /// <summary>
@@ -1890,7 +1891,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
         /// <returns>returns trim value from the instrument</returns>
         public int ChannelTrimAndTune(int channel)
         {
-            ValidateWirelessCommandSupported(RadioCommand.ChannelTrimAndTune);
+            ValidateWirelessCommandSupported(RadioCommand.RF_TrimAndTune);
 
             // Set the Syncup/Pure comm channel (Programmer channel)
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel); //Calling it here, Because the CRC calls are on one channel and the device interaction call is on another channel
@@ -1902,8 +1903,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             WaitForNotBusy();
 
             //Step 2: Sends the command to run our LE App and do our config read in
-            SSIControlImage.SlaveCommand = (int)SSISlaveCommands.Rf_test_cmd;
-            SSIControlImage.TargetMemorySpec = (int)RFCommands.rfTrimAndTune;
+            SSIControlImage.SlaveCommand = (int)SlaveCommands.SSI_ExecRadioCommand;
+            SSIControlImage.TargetMemorySpec = (int)RadioCommand.RF_TrimAndTune;
             SSIControlImage.TransferLength = channel;
 
             //Changed the length in firmware to reflect the old command length since the new read doesnt have an ID stamp in the same spot.
@@ -2021,7 +2022,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             Log.Debug("DownloadVerifyModule - ENTER");
 
             //Get the application type from the config file
-            ConsumerApplicationType consumerAppType = ConsumerApplicationType.HiJi_8000_SLIM;
+            ConsumerApplicationType consumerAppType = ConsumerApplicationType.FittingApplication;
             if (ConfigurationManager.AppSettings["ConsumerAppType"] != null)
             {
                 // Enum.Parse throws if the configured name is not a ConsumerApplicationType
@@ -2041,9 +2042,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             }
 
             //Get the Processor offset for the verification code
-            int processorOffset = fwDataVerifyCode.FirmwareConfig.FirmwareID == (int)HardwarePlatform.Nanosilicon
-                                    || fwDataVerifyCode.FirmwareConfig.FirmwareID == (int)HardwarePlatform.Nanosilicon_2_5This 
-                                    || fwDataVerifyCode.FirmwareConfig.FirmwareID == (int)HardwarePlatform.Nanosilicon_2_5That
+            int processorOffset = fwDataVerifyCode.FirmwareConfig.FirmwareID == 5
+                                    || fwDataVerifyCode.FirmwareConfig.FirmwareID == 6 
+                                    || fwDataVerifyCode.FirmwareConfig.FirmwareID == 7
                                     ? 1 : 0;
 
             //Open and Setup the parameters within the CFX
@@ -2051,8 +2052,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             objectFile.Load();
 
             //Update the parameters in the cfx file and move on.
-            objectFile.RangeCollection[0].Data[(int)VerifyModuleParameters.BootloaderAddress + processorOffset] = bootloaderAddr;
-            objectFile.RangeCollection[0].Data[(int)VerifyModuleParameters.PagedCodeAddress + processorOffset] = pagedCodeAddr;
+            objectFile.RangeCollection[0].Data[3 + processorOffset] = bootloaderAddr;
+            objectFile.RangeCollection[0].Data[4 + processorOffset] = pagedCodeAddr;
 
             Log.Info("DownloadVerifyModule - Stop the DSP");
 
@@ -2109,7 +2110,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5
             Read(InstrumentHandle, fwDataVerifyCode, rangILP, false);
 
             // Grab the modified data from the instrument
-            return (uint)fwDataVerifyCode.MemoryBlockCollection.CreateOrFind((MemoryTypeID)ZenrovioMemoryTypeIDs.ProcessorRegister).Data(rangILP.StartAddress);
+            return (uint)fwDataVerifyCode.MemoryBlockCollection.CreateOrFind(MemoryTypeID.DEBUG_VARIABLES).Data(rangILP.StartAddress);
         }
 
         /// <summary>

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+using Zenrovio.Hia.Engineering.FirmwareCommunications;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5;
+using Zenrovio.Hia.HardwareProgrammer;
+
+public class Tatra5ProtocolTests
+{
+    // A programmer whose protocol driver records every call; a read after bus command 5 (get
+    // capabilities) returns Capabilities, any other read returns Status.
+    private class RecordingProgrammer : ProgrammerBase, IProtocolDriver
+    {
+        public readonly List<string> Sent = new List<string>();
+        public byte[] Status = { 0, 0 };
+        public byte[] Capabilities = { 0, 0, 0, 0, 0 };
+        private int m_LastCommand;
+
+        public RecordingProgrammer() : base(ProgrammerType.HIPRO) { m_ProtocolDriver = this; }
+
+        public override void Close() { }
+        public override void Open(System.Threading.CancellationToken cancellationToken = default) { }
+        public override ProgrammerHandle Handle => new ProgrammerHandle(ProgrammerType.HIPRO);
+        public override void Configure(ProgrammerHandle handle) { }
+        public override ulong[] GetActiveChannels() => new ulong[] { 0 };
+        public override int ErrorCode => 0;
+        public override bool IsInstrumentConnected(ulong channel) => true;
+        public override bool IsProgrammerConnected() => true;
+        public override int GetError() => 0;
+        public override void SetActiveChannel(ulong channel) { }
+
+        public bool Initialize() => true;
+        public int Identify(ulong programmerChannel) => 0;
+        public bool IsModeSupported(SSI_Modes mode) => false;
+        public uint MaximumMessageLength => 512;
+        public bool Read(int address, int length, int destOffset, byte[] data) { Sent.Add("read " + address); return true; }
+        public bool ReadMore(int length, int destOffset, byte[] data)
+        {
+            Array.Copy(m_LastCommand == 5 ? Capabilities : Status, 0, data, destOffset, length);
+            return true;
+        }
+        public bool SendCommand(int commandType) { m_LastCommand = commandType; Sent.Add("command " + commandType); return true; }
+        public bool Write(int address, int length, int sourceOffset, byte[] data)
+        {
+            Sent.Add("write " + address + ": " + BitConverter.ToString(data, sourceOffset, length));
+            return true;
+        }
+        public bool WriteData(byte[] data) => throw new NotSupportedException();
+        void IProtocolDriver.SetDeviceAddress(int address) { }
+        public bool IsWirelessSSIExtSupported() => false;
+        public bool WriteWithRead(int a, int b, int c, byte[] d, int e, int f, int g, byte[] h) => throw new NotSupportedException();
+        public bool WriteWithRead(int a, int b, int c, byte[] d, int e, int f, byte[] g) => throw new NotSupportedException();
+        public bool WriteWithStatus(int a, int b, int c, byte[] d, int e, byte[] f) => throw new NotSupportedException();
+        public byte[] SendCommandWithRead(int commandType, int expectedBytes) => throw new NotSupportedException();
+        public byte[] SendSlaveCommandWithResponse(byte[] slaveCommand, int expectedBytes) => throw new NotSupportedException();
+        public byte[] SendStatusCommandWithRead() => throw new NotSupportedException();
+    }
+
+    private class Tatra5OnChannel : Tatra5FirmwareProtocol<Tatra5WiredSsiControl>
+    {
+        public Tatra5OnChannel(RecordingProgrammer programmer)
+        {
+            SetProgrammer(programmer);
+            GetFirmwareCommands(new InstrumentHandle { Programmer = programmer.Handle, ProgrammerChannel = 0 });
+        }
+        public void ReadCapabilities() { ReadSSICapabilites(0); }
+    }
+
+    [Fact]
+    public void UserInterfaceCapabilityOffersTheUserInterfaceCommandSentAsSlaveCommand9()
+    {
+        var programmer = new RecordingProgrammer { Capabilities = new byte[] { 0x00, 0x01, 0, 0, 0 } };
+        var protocol = new Tatra5OnChannel(programmer);
+        protocol.ReadCapabilities();
+        Assert.True(protocol.IsCommandSupported(FirmwareCommand.EnableUserInterface));
+        Assert.False(protocol.IsCommandSupported(FirmwareCommand.MuteOutput));
+
+        programmer.Sent.Clear();
+        protocol.EnableUserInterface(false);
+        protocol.EnableUserInterface(true);
+        protocol.EnableSineGenerator(false);
+
+        Assert.Equal(new[] { "command 4", "write 2: 09-01", "command 2", "command 4", "write 2: 09-00", "command 2", "command 8" }, programmer.Sent);
+    }
+}
