@@ -212,7 +212,7 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
             int instrumentImageMapSide;
             // Any side other than RightAndLeft maps to the single-side picture, so left and right
             // get the same image.
-            if (sideOfImage == Side.RightAndLeft)
+            if (sideOfImage == Side.Binaural)
             {
                 instrumentImageMapSide = 2;  // 2 in the sql table means "both sides"
             }
@@ -247,7 +247,7 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
                                                  )
         {
             int instrumentImageMapSide; //the LHS or RHS of a pair of earmolds
-            if (sideOfImage == Side.RightAndLeft)
+            if (sideOfImage == Side.Binaural)
             {
                 instrumentImageMapSide = 2;  // 2 in the sql table means "both sides"
             }

@@ -1216,7 +1216,7 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
         /// </summary>
         private string CommonWhereClauseForSoundlens(int catalogID)
         {
-            if(catalogID.UseIICinProductSelectionName()) // Let IIC products show up since SoundLens doesn't exist
+            if(AudiologyInstrumentConfigExtensions.UseIICinProductSelectionName(catalogID)) // Let IIC products show up since SoundLens doesn't exist
             {
                 return string.Empty;
             }
