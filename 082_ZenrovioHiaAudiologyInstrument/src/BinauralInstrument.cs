@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 // The event arguments always use Side.BOTH, because a paired change affects both
                 // instruments.
-                UndoTransationBegin(this, new UndoTransactionEventArgs(undoRedoText, Side.BOTH));
+                UndoTransationBegin(this, new UndoTransactionEventArgs(undoRedoText, Side.Binaural));
             }
         }
 

@@ -606,7 +606,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
 
             // NotSet matches none of Right, Left or SideNone, so the first Reset never takes a
             // restore shortcut.
-            this.m_activeSide = Side.NotSet;
+            this.m_activeSide = Side.Undefined;
             this.m_arrayIndexForActiveSide = RIGHT_SIDE_INDEX;
 
             this.ClearAllEventFiredFlags();
@@ -619,7 +619,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             this.m_sideInstrumentBLOBBeforeLastAction = new byte[2][];
             this.m_sideInstrumentBLOBBeforeLastAction[RIGHT_SIDE_INDEX] = null;
             this.m_sideInstrumentBLOBBeforeLastAction[LEFT_SIDE_INDEX] = null;
-            this.m_sideActionAppliedToWhileInBinaural = Side.SideNone;
+            this.m_sideActionAppliedToWhileInBinaural = Side.Binaural;
         }
 
         #region IUndoItem Interface
@@ -819,7 +819,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     if (this.m_activeSide == Side.Right)
                     {
                         // must perform a full reset in case the product family or style has changed
-                        this.m_activeSide = state.ActiveSide == Side.SideNone ? Side.SideNone : Side.Left;
+                        this.m_activeSide = state.ActiveSide == Side.Binaural ? Side.Binaural : Side.Left;
                         IAudiologyInstrument tempAid = this.m_sideInstrument[RIGHT_SIDE_INDEX];
                         // With this slot null, DetermineExpertAssistState cannot report the four
                         // parameters as the same, so the full reset path is always taken.
@@ -1297,7 +1297,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                 int count = list.Count - 1;
                 list[count].StrikeThrough = true;
                 // if the action fit to both sides
-                if (Side.Right == this.m_activeSide || Side.SideNone == this.m_activeSide)
+                if (Side.Right == this.m_activeSide || Side.Binaural == this.m_activeSide)
                 {
                     // Commiting transaction will retain entry on undo stack -> no transaction needed
                     // Remember to undo connects and disconnects on instrument, upon undo/redo. 
@@ -1309,7 +1309,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     m_sideInstrument[RIGHT_SIDE_INDEX].DeserializeIntoForUndo(m_sideInstrumentBLOBBeforeLastAction[RIGHT_SIDE_INDEX]);
                 }
                 // if the action fit to both sides
-                if (Side.Left == this.m_activeSide || Side.SideNone == this.m_activeSide)
+                if (Side.Left == this.m_activeSide || Side.Binaural == this.m_activeSide)
                 {
                     // Commiting transaction will retain entry on undo stack -> no transaction needed
                     // Remember to undo connects and disconnects on instrument, upon undo/redo. 
@@ -1445,7 +1445,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                 // Binaural state counts as restorable only if it was already binaural and both
                 // instrument references and both memory indexes match. Object identity is
                 // compared, not equality.
-                if (Side.SideNone == m_activeSide &&
+                if (Side.Binaural == m_activeSide &&
                     rightAid == m_sideInstrument[RIGHT_SIDE_INDEX] &&
                     leftAid == m_sideInstrument[LEFT_SIDE_INDEX] &&
                     rightMemoryIndex == m_sideMemoryIndex[RIGHT_SIDE_INDEX] &&
@@ -1647,7 +1647,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                         // hidden from the list.
                         hidden = actionReferences.ContainsKey(expertAction);
                         hidden |= expertAction == ACTION_ID_CHANGE_FEEDBACK_CANCELLER_TO_STATIC;
-                        hidden |= (ProductFamilyExtensions.IsMedtronicMedBoneProductFamily((ProductFamily)productFamilyID) &&
+                        hidden |= (ProductFamilyExtensions.IsPelvitixMedBoneProductFamily((ProductFamily)productFamilyID) &&
                                 (action.Text.Contains("vent") || action.Text.Contains("Vent")));
 
                         if (!hidden)
@@ -1704,7 +1704,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                                 hidden = false;
                                 hidden = actionReferences.ContainsKey(expertAction);
                                 hidden |= expertAction == ACTION_ID_CHANGE_FEEDBACK_CANCELLER_TO_STATIC;
-                                hidden |= (ProductFamilyExtensions.IsMedtronicMedBoneProductFamily((ProductFamily)productFamilyID) &&
+                                hidden |= (ProductFamilyExtensions.IsPelvitixMedBoneProductFamily((ProductFamily)productFamilyID) &&
                                         (action.Text.Contains("vent") || action.Text.Contains("Vent")));
 
                                 if (!hidden)
@@ -1742,7 +1742,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                             hidden = false;
                             hidden = actionReferences.ContainsKey(expertAction);
                             hidden |= expertAction == ACTION_ID_CHANGE_FEEDBACK_CANCELLER_TO_STATIC;
-                            hidden |= (ProductFamilyExtensions.IsMedtronicMedBoneProductFamily((ProductFamily)productFamilyID) && (action.Text.Contains("vent") || action.Text.Contains("Vent")));
+                            hidden |= (ProductFamilyExtensions.IsPelvitixMedBoneProductFamily((ProductFamily)productFamilyID) && (action.Text.Contains("vent") || action.Text.Contains("Vent")));
 
                             if (!hidden)
                             {
@@ -1868,7 +1868,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
         /// </returns>
         private bool MeetsFrequencyTranslationBestFitCriteria()
         {
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 IFittingMdaV1 rightFittingMda = (IFittingMdaV1)m_sideInstrument[RIGHT_SIDE_INDEX].FittingMDA;
                 IFittingMdaV1 leftFittingMda = (IFittingMdaV1)m_sideInstrument[LEFT_SIDE_INDEX].FittingMDA;
@@ -1898,12 +1898,12 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
 
             // Only the sides in use count. In monaural state the other side stays false, so "both
             // ears" can be true only when both sides are active.
-            if (Side.Right == m_activeSide || Side.SideNone == m_activeSide)
+            if (Side.Right == m_activeSide || Side.Binaural == m_activeSide)
             {
                 rightEarEnabled = m_sideFrequencyTranslationEnabled[RIGHT_SIDE_INDEX];
             }
 
-            if (Side.Left == m_activeSide || Side.SideNone == m_activeSide)
+            if (Side.Left == m_activeSide || Side.Binaural == m_activeSide)
             {
                 leftEarEnabled = m_sideFrequencyTranslationEnabled[LEFT_SIDE_INDEX];
             }
@@ -1926,12 +1926,12 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             bool rightEarDisabled = false;
             bool leftEarDisabled = false;
 
-            if (Side.Right == m_activeSide || Side.SideNone == m_activeSide)
+            if (Side.Right == m_activeSide || Side.Binaural == m_activeSide)
             {
                 rightEarDisabled = m_sideFrequencyTranslationEnabled[RIGHT_SIDE_INDEX];
             }
 
-            if (Side.Left == m_activeSide || Side.SideNone == m_activeSide)
+            if (Side.Left == m_activeSide || Side.Binaural == m_activeSide)
             {
                 leftEarDisabled = m_sideFrequencyTranslationEnabled[LEFT_SIDE_INDEX];
             }
@@ -2045,11 +2045,11 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
 
             // The pre-action image of each side about to change is saved. An "undo last action"
             // response restores from this image.
-            if (Side.Right == this.m_activeSide || Side.SideNone == this.m_activeSide)
+            if (Side.Right == this.m_activeSide || Side.Binaural == this.m_activeSide)
             {
                 m_sideInstrumentBLOBBeforeLastAction[RIGHT_SIDE_INDEX] = m_sideInstrument[RIGHT_SIDE_INDEX].SerializeForUndo();
             }
-            if (Side.Left == this.m_activeSide || Side.SideNone == this.m_activeSide)
+            if (Side.Left == this.m_activeSide || Side.Binaural == this.m_activeSide)
             {
                 m_sideInstrumentBLOBBeforeLastAction[LEFT_SIDE_INDEX] = m_sideInstrument[LEFT_SIDE_INDEX].SerializeForUndo();
             }
@@ -2135,7 +2135,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                         string historyText = GetActionComplaintString(functionIDAppliedTo, true);
 
                         // update the EA Action History
-                        sideActionApplied = Side.SideNone;
+                        sideActionApplied = Side.Binaural;
 
                         // Result mapping: only right changed gives Right, only left changed gives
                         // Left, neither changed gives the active side, and both changed stays
@@ -2156,7 +2156,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
 
                         HistoryListItem item = new HistoryListItem(historyText, functionIDAppliedTo, false, sideActionApplied);
                         // only Bold an action applied to 1 side in binaural state where is was applied to 1 side instead of both sides.
-                        if (Side.SideNone == this.m_activeSide && sideActionApplied != m_activeSide)
+                        if (Side.Binaural == this.m_activeSide && sideActionApplied != m_activeSide)
                         {
                             item.Bold = true;
                         }
@@ -2233,11 +2233,11 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             // stops, no history entry is added, and the responses are left cleared.
             bool treeIsAbandoned = false;
 
-            if (Side.Right == this.m_activeSide || Side.SideNone == this.m_activeSide)
+            if (Side.Right == this.m_activeSide || Side.Binaural == this.m_activeSide)
             {
                 m_sideInstrumentBLOBBeforeLastAction[RIGHT_SIDE_INDEX] = m_sideInstrument[RIGHT_SIDE_INDEX].SerializeForUndo();
             }
-            if (Side.Left == this.m_activeSide || Side.SideNone == this.m_activeSide)
+            if (Side.Left == this.m_activeSide || Side.Binaural == this.m_activeSide)
             {
                 m_sideInstrumentBLOBBeforeLastAction[LEFT_SIDE_INDEX] = m_sideInstrument[LEFT_SIDE_INDEX].SerializeForUndo();
             }
@@ -2412,7 +2412,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     string historyText = GetActionComplaintString(functionIDAppliedTo, true);
 
                     // update the EA Action History
-                    sideActionApplied = Side.SideNone;
+                    sideActionApplied = Side.Binaural;
 
                     if (functionSucceededRight && !functionSucceededLeft)
                     {
@@ -2430,7 +2430,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
 
                     HistoryListItem item = new HistoryListItem(historyText, functionIDAppliedTo, false, sideActionApplied);
                     // only Bold an action applied to 1 side in binaural state where is was applied to 1 side instead of both sides.
-                    if (Side.SideNone == this.m_activeSide && sideActionApplied != m_activeSide)
+                    if (Side.Binaural == this.m_activeSide && sideActionApplied != m_activeSide)
                     {
                         item.Bold = true;
                     }
@@ -2457,7 +2457,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
 
                     // track what actions were performed for when going to standard from advanced
-                    if (Side.SideNone == m_activeSide)
+                    if (Side.Binaural == m_activeSide)
                     {
                         m_sideActionAppliedToWhileInBinaural = sideActionApplied;
                     }
@@ -2794,7 +2794,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                 IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
                 IFittingMdaV1 fittingMda = (IFittingMdaV1)aid.FittingMDA;
 
-                return fittingMda.PediatricGroup != PediatricGroup.NotPediatric;
+                return fittingMda.PediatricGroup != PediatricGroup.NoPediatric;
             }
         }
 
@@ -2809,18 +2809,18 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
 
             // A missing instrument is not treated as uninitialized. Only a present memory whose
             // state is not Confirmation returns false.
-            if (aid != null && aid.GetMemory(memoryIndex).FeedbackCancellationState != FeedbackCancellationState.Confirmation)
+            if (aid != null && aid.GetMemory(memoryIndex).FeedbackCancellationState != FeedbackCancellationState.InitializationSucceeded)
             {
                 return false;
             }
 
             // In binaural state, the left side must also be in Confirmation.
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 aid = m_sideInstrument[LEFT_SIDE_INDEX];
                 memoryIndex = this.m_sideMemoryIndex[LEFT_SIDE_INDEX];
 
-                if (aid != null && aid.GetMemory(memoryIndex).FeedbackCancellationState != FeedbackCancellationState.Confirmation)
+                if (aid != null && aid.GetMemory(memoryIndex).FeedbackCancellationState != FeedbackCancellationState.InitializationSucceeded)
                 {
                     return false;
                 }
@@ -2888,7 +2888,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             // In binaural state the loop runs twice: the first pass handles the right slot, then
             // the left instrument and memory are loaded for the second pass.
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -2962,7 +2962,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     if (0 == counter)
                     {
@@ -3047,7 +3047,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
 
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -3105,7 +3105,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     if (0 == counter)
                     {
@@ -3156,7 +3156,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
 
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -3195,7 +3195,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     if (0 == counter)
                     {
@@ -3246,7 +3246,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
 
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -3285,7 +3285,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     if (0 == counter)
                     {
@@ -3342,7 +3342,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
 
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -3378,7 +3378,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     if (0 == counter)
                     {
@@ -3432,7 +3432,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
 
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -3468,7 +3468,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     if (0 == counter)
                     {
@@ -3519,7 +3519,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
 
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -3545,7 +3545,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     if (0 == counter)
                     {
@@ -3652,7 +3652,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             IAudiologyInstrument aid = m_sideInstrument[this.m_arrayIndexForActiveSide];
 
             int numberOfSidesToStudy = 1;
-            if (Side.SideNone == m_activeSide)
+            if (Side.Binaural == m_activeSide)
             {
                 numberOfSidesToStudy = 2;
             }
@@ -3676,7 +3676,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                         functionSucceeded = ExpertAssistantManager.ThresholdSpectrumTypeAndTKOffset(aid, adjustTKLow, adjustTKHigh, mIndex, deltaPosition);
                     }
                     
-                    if (Side.SideNone == m_activeSide)
+                    if (Side.Binaural == m_activeSide)
                     {
                         if (0 == counter)
                         {
@@ -3872,7 +3872,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     if (null != adjustment && 0 == ((IPositionAdjustment)adjustment).Position)
                     {
                         ((IPositionAdjustment)adjustment).Position = 1;
-                        if (Side.SideNone == m_activeSide || Side.Right == m_activeSide)
+                        if (Side.Binaural == m_activeSide || Side.Right == m_activeSide)
                         {
                             functionSucceededRight = true;
                         }
@@ -3883,7 +3883,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     }
                 }
 
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     // The left memory is taken using the active slot's memory index.
                     memory = m_sideInstrument[LEFT_SIDE_INDEX].GetMemory(mIndex);
@@ -4262,7 +4262,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     fireAllEvents = true;
                 }
 
-                this.m_activeSide = Side.SideNone;
+                this.m_activeSide = Side.Binaural;
                 this.m_sideInstrument[RIGHT_SIDE_INDEX] = rightAid;
                 this.m_sideInstrument[LEFT_SIDE_INDEX] = leftAid;
                 this.m_sideMemoryIndex[RIGHT_SIDE_INDEX] = rightMemoryIndex;
@@ -4295,7 +4295,7 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                 }
 
                 //  test use case for Binaural to Monaural transition by examining whether the current state is binaural
-                if (Side.SideNone == m_activeSide)
+                if (Side.Binaural == m_activeSide)
                 {
                     // make both operational slots exactly the same
                     this.CopyOneSideToAnother(RIGHT_SIDE_INDEX, LEFT_SIDE_INDEX);

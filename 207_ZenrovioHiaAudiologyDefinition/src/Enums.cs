@@ -72,7 +72,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         RICMicroDome = 65,
         RIS = 66,
         RITE = 67,
-        RICPower = 68
+        RICPower = 68,
+        // Members of another version of the program that the fitting's option manager (067) names.
+        Rice_Overation = 69,
+        AdaptationHigherPower = 70
 	}
 
 	/// <summary>
@@ -333,7 +336,25 @@ namespace Zenrovio.Hia.Audiology.Definition
         Audier1P0_1P3mAMin = 359,
         Audier1P0_4mAMin = 360,
         Audier1P0_Corvid1P0_1P3mAMin = 361,
-        Audier1P0_Corvid1P0_4mAMin = 362
+        Audier1P0_Corvid1P0_4mAMin = 362,
+        // Members of another version of the program that the fitting's option manager (067) names.
+        UniqueCircumstance = 363,
+        OneMemOmnidirectional = 364,
+        OneMemDirMic1 = 365,
+        OneMemSwitchless = 366,
+        OneMemSwitchless_DirMic1 = 367,
+        TwoMemOmnidirectional = 368,
+        TwoMemDirMic1 = 369,
+        TwoMemSwitchless = 370,
+        TwoMemSwitchless_DirMic1 = 371,
+        ThreeMemOmnidirectional = 372,
+        ThreeMemDirMic1 = 373,
+        ThreeMemSwitchless = 374,
+        ThreeMemSwitchless_DirMic1 = 375,
+        FourMemOmnidirectional = 376,
+        FourMemDirMic1 = 377,
+        FourMemSwitchless = 378,
+        FourMemSwitchless_DirMic1 = 379
 	}
 
 	/// <summary>
@@ -372,7 +393,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		V2_TriLevel_Autodetect = 25,
 		// Members of another version of the program that product selection (237) names.
 		ThreeLynx = 26,
-		Roger = 27
+		Roger = 27,
+		// A member of another version of the program that the fitting's option manager (067) names.
+		ItePlus = 28
 	}
 
 	/// <summary>
@@ -1108,6 +1131,98 @@ namespace Zenrovio.Hia.Audiology.Definition
 		/// <summary>
 		/// Zero is no family: an identity whose ProductFamilyID field was never filled in.
 		/// </summary>
-		Unknown = 0
+		Unknown = 0,
+		// Members of another version of the program that the paired-instrument builder (082) names;
+		// no file gives their IDs.
+		PX_LINEAR = 1908,
+		PDI_PX_LINEAR = 1909,
+		PX_TWO = 1910,
+		PDI_PX_TWO = 1911,
+		PX_THREE = 1912,
+		PDI_PX_THREE = 1913,
+		PX_FOUR = 1914,
+		PDI_PX_FOUR = 1915,
+		PX_SIX = 1916,
+		PDI_PX_SIX = 1917,
+		AUTOMATION_MINI = 1918,
+		AUTOMATION_LITE = 1919,
+		AUTOMATION_ENERGY = 1920,
+		AUTOMATION_TECH = 1921,
+		ELEMENT_MINI = 1922,
+		PDI_ELEMENT_MINI = 1923,
+		ELEMENT_LITE = 1924,
+		PDI_ELEMENT_LITE = 1925,
+		NEUROTECH_19G_HEARING_IX = 1926,
+		NEUROTECH_19G_HEARING_LX = 1927,
+		NEUROTECH_19G_HEARING_SX = 1928,
+		NEUROTECH_19G_HEARING_VX = 1929,
+		NEUROTECH_19G_HEARING_RIC_VX = 1930,
+		RIC_VX = 1931,
+		PDI_RIC_VX = 1932,
+		VX = 1933,
+		PDI_VX = 1934,
+		IX = 1935,
+		PDI_IX = 1936,
+		LX = 1937,
+		PDI_LX = 1938,
+		SX = 1939,
+		PDI_SX = 1940,
+		IX_NX = 1941,
+		PDI_IX_NX = 1942,
+		LX_NX = 1943,
+		PDI_LX_NX = 1944,
+		SX_NX = 1945,
+		PDI_SX_NX = 1946,
+		ELEMENT_ENERGY = 1947,
+		MX_LINEAR = 1948,
+		PDI_MX_LINEAR = 1949,
+		MX_TWO = 1950,
+		PDI_MX_TWO = 1951,
+		MX_THREE = 1952,
+		PDI_MX_THREE = 1953,
+		MX_FOUR = 1954,
+		PDI_MX_FOUR = 1955,
+		MX_SIX = 1956,
+		PDI_MX_SIX = 1957,
+		RIC_VX_G4 = 1958,
+		PDI_RIC_VX_G4 = 1959,
+		VX_G4 = 1960,
+		PDI_VX_G4 = 1961,
+		IX_G4 = 1962,
+		PDI_IX_G4 = 1963,
+		LX_G4 = 1964,
+		PDI_LX_G4 = 1965,
+		SX_G4 = 1966,
+		PDI_SX_G4 = 1967,
+		RIC_VX_G2 = 1968,
+		PDI_RIC_VX_G2 = 1969,
+		VX_G2 = 1970,
+		PDI_VX_G2 = 1971,
+		IX_G2 = 1972,
+		PDI_IX_G2 = 1973,
+		LX_G2 = 1974,
+		PDI_LX_G2 = 1975,
+		SX_G2 = 1976,
+		PDI_SX_G2 = 1977,
+		RIC_VX_G3 = 1978,
+		PDI_RIC_VX_G3 = 1979,
+		VX_G3 = 1980,
+		PDI_VX_G3 = 1981,
+		IX_G3 = 1982,
+		PDI_IX_G3 = 1983,
+		LX_G3 = 1984,
+		PDI_LX_G3 = 1985,
+		SX_G3 = 1986,
+		PDI_SX_G3 = 1987,
+		QX_LINEAR = 1988,
+		PDI_QX_LINEAR = 1989,
+		QX_TWO = 1990,
+		PDI_QX_TWO = 1991,
+		QX_THREE = 1992,
+		PDI_QX_THREE = 1993,
+		QX_FOUR = 1994,
+		PDI_QX_FOUR = 1995,
+		QX_SIX = 1996,
+		PDI_QX_SIX = 1997
 	}
 }

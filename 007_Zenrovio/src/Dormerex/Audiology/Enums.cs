@@ -79,7 +79,9 @@ namespace Zenrovio.Hia.Audiology
         DSL5i = 37,
         MedToneSoft = 38,
         Proprietary = 39,
-        RIE_2cc = 40
+        RIE_2cc = 40,
+        // A member of another version of the program that the fitting's option manager (067) names.
+        BinetonsTablesHatPlus = 41
     }
 
     public enum FittingRangeRuleCategory
