@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// </summary>
         /// <param name="writer"></param>
         /// <param name="state"></param>
-        protected override void Convert(TextWriter writer, object state)
+        public override void Convert(TextWriter writer, object state)
         {
             // The pattern option must name an Environment.SpecialFolder member, compared without
             // regard to case, such as "LocalApplicationData". An unknown or missing name makes

@@ -88,8 +88,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
             // hand cursor, but the button keeps whatever colours and font it already had.
             switch (buttonTheme)
             {
-                case RoundButtonTheme.Primary:
-                case RoundButtonTheme.Secondary:
+                case RoundButtonTheme.PrimaryButton:
+                case RoundButtonTheme.SecondaryButton:
                     roundButton.NormalStyle.OuterBorderColor = Color.FromArgb(133, 135, 138);
                     roundButton.NormalStyle.OuterGradientStartColor = Color.FromArgb(239, 239, 239);
                     roundButton.NormalStyle.OuterGradientEndColor = Color.FromArgb(239, 239, 239);
@@ -138,7 +138,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
                     roundButton.DisabledStyle.TextColor= Color.FromArgb(169, 169, 169);
 
                     // Primary and Secondary share every colour and differ only in font.
-                    roundButton.Font = buttonTheme == RoundButtonTheme.Primary ? FontTheme.GetFont(ThemeFont.ButtonPrimary) : FontTheme.GetFont(ThemeFont.ButtonSecondary);
+                    roundButton.Font = buttonTheme == RoundButtonTheme.PrimaryButton ? FontTheme.GetFont(ThemeFont.ButtonPrimary) : FontTheme.GetFont(ThemeFont.ButtonSecondary);
                     break;
             }
 

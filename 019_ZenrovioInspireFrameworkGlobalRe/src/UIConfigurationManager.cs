@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Net;
 using Zenrovio.Hia.Engineering;
-using Zenrovio.Framework.Application;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Inspire.Framework.GlobalResources

@@ -198,7 +198,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import {
             if (_userConflicts.ContainsKey(user.SourceId)) {
                 var userConflict = _userConflicts[user.SourceId];
 
-                if (userConflict.UserSource == UserSource.RemoteUser) {
+                if (userConflict.UserSource == UserSource.Cloud) {
                     // This user was skipped for the local user, so skip this insert
                     return;
                 }
@@ -255,7 +255,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import {
 
                 // Only a Role conflict keeps the cloud role. Every other conflict type downgrades
                 // the user to PatientView.
-                if (userConflict.ConflictType == ConflictType.Role) {
+                if (userConflict.ConflictType == ConflictType.NonePreserveRole) {
                     sqlParams.Add(new SqlParameter {
                         ParameterName = "role",
                         SqlDbType = System.Data.SqlDbType.SmallInt,
@@ -271,8 +271,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import {
 
                 // A Username or Both conflict inserts NewUsername in place of the cloud username,
                 // so the two accounts no longer share a name.
-                if (userConflict.ConflictType == ConflictType.Username ||
-                    userConflict.ConflictType == ConflictType.Both) {
+                if (userConflict.ConflictType == ConflictType.Password ||
+                    userConflict.ConflictType == ConflictType.PasswordAdmin) {
                     // Set the username field to the new username
                     sqlParams.Add(new SqlParameter {
                         ParameterName = "username",
@@ -481,7 +481,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import {
             if (_userConflicts.ContainsKey(userId.ToString())) {
                 var userConflict = _userConflicts[userId.ToString()];
 
-                if (userConflict.UserSource == UserSource.RemoteUser) {
+                if (userConflict.UserSource == UserSource.Cloud) {
                     return userConflict.RemoteId;
                 }
             }

@@ -79,7 +79,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
          // Initialize runs only after Provider and ConnectionString are set, because it reads
          // encryption info from the target database through ConnectionString.
          IImportEngine engine = null;
-         if (provider.DatabaseType == DatabaseType.CloudDatabase)
+         if (provider.DatabaseType == DatabaseType.Cloud)
          {
             engine = new CloudImport();
          }

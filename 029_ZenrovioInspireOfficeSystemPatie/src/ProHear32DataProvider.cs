@@ -164,7 +164,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
                     action.DataTypeCode = (ActionType)Convert.ToInt32(actionRow["datatypecode"],
                                                                       CultureInfo.InvariantCulture);
                     int moduleId = Convert.ToInt32(actionRow["moduleid"], CultureInfo.InvariantCulture);
-                    if (action.DataTypeCode == ActionType.Fitting)
+                    if (action.DataTypeCode == ActionType.FittingLeft || action.DataTypeCode == ActionType.FittingRight)
                     {
                         // A fitting action with module 0 is given module 611670; other actions
                         // keep module 0 unchanged.
@@ -203,7 +203,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
                         {
                             // Fitting public data drops its first two bytes before encoding; a
                             // 1-byte array would give a negative array length and throw.
-                            if (action.DataTypeCode == ActionType.Fitting)
+                            if (action.DataTypeCode == ActionType.FittingLeft || action.DataTypeCode == ActionType.FittingRight)
                             {
                                 var tempData = new byte[publicData.Length - 2];
                                 for (int i = 0; i < tempData.Length; i++)
@@ -220,7 +220,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
                     }
 
                     // Private data is kept only for non-fitting actions.
-                    if (actionRow["privatedata"] != DBNull.Value && action.DataTypeCode != ActionType.Fitting)
+                    if (actionRow["privatedata"] != DBNull.Value && action.DataTypeCode != ActionType.FittingLeft && action.DataTypeCode != ActionType.FittingRight)
                     {
                         action.PrivateData = Convert.ToBase64String((byte[])actionRow["privatedata"]);
                     }
@@ -287,7 +287,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
                     }
                 default:
                     {
-                        return Gender.NA;
+                        return Gender.Unknown;
                     }
             }
         }

@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
         {
             // Side defaults to NA so a record built without side information never carries an
             // uninitialized side.
-            this.Side = Side.NA;
+            this.Side = Side.None;
         }
 
         [DataMember]

@@ -578,8 +578,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                                            LastName = conflict.LastName,
                                            Active = conflict.Active,
                                            Role = (PatientBaseRole)conflict.Role,
-                                           ConflictType = conflict.ConflictType,
-                                           UserSource = conflict.UserSource
+                                           ConflictType = (Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common.ConflictType)conflict.ConflictType,
+                                           UserSource = (Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common.UserSource)conflict.UserSource
                                        };
 
                         userConflicts.Add(user);
@@ -708,11 +708,11 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                 // only when that second check also passes.
                 var request = client.ValidateMachineKey(string.Empty, machineKey, localDatabaseVersion);
 
-                if (request.Result == ValidationResult.Valid)
+                if (request.Result == ValidationResult.Success)
                 {
                     result.KeyValidation = client.ValidateMachineKey(request.Data.CompanyId.ToString(), machineKey, localDatabaseVersion);
 
-                    if (result.KeyValidation.Result == ValidationResult.Valid)
+                    if (result.KeyValidation.Result == ValidationResult.Success)
                     {
                         result.DatabaseVersionMismatch = !CheckDatabaseVersion(result.KeyValidation.Data.DatabaseVersion, localDatabaseVersion);
                     }
@@ -798,7 +798,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
             var client = new SyncServiceClient();
             // The import step is recorded as started, and later as finished, so progress listeners
             // see it in the same list as the sync steps.
-            client.AddSyncProgress(connectionString, SyncProgress.InitialSyncCloudDataImport, false);
+            client.AddSyncProgress(connectionString, SyncProgress.MergingLocalData, false);
             var progressItems = client.GetSyncProgress(connectionString);
             
             OnInitialProgress(new SyncProgressEventArgs { ProgressItems = progressItems });
@@ -815,7 +815,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
             // Guid.Empty is passed as the import id.
             _importEngine.RunImport(Guid.Empty);
 
-            client.AddSyncProgress(connectionString, SyncProgress.InitialSyncCloudDataImport, true);
+            client.AddSyncProgress(connectionString, SyncProgress.MergingLocalData, true);
             progressItems = client.GetSyncProgress(connectionString);
             OnInitialProgress(new SyncProgressEventArgs { ProgressItems = progressItems });
         }

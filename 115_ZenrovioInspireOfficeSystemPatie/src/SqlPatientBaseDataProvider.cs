@@ -14,6 +14,7 @@ using Zenrovio.PatientBase.Sync.Contract;
 using Zenrovio.PatientBase.Sync.Service.Proxy;
 
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
+using Gender = Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common.Gender;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
 {
@@ -2591,11 +2592,11 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                         if (action.DataTypeCode == ActionType.Audiogram22 ||
                             action.DataTypeCode == ActionType.Audiogram)
                         {
-                            action.Side = Side.Bilateral;
+                            action.Side = Side.Binaural;
                         }
                         else
                         {
-                            action.Side = Side.Unknown;
+                            action.Side = Side.Undefined;
                         }
                     }
 

@@ -53,8 +53,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
             {
                 // True only for the two duplicate-admin conflict types; every other conflict type
                 // leaves the admin role alone.
-                return ConflictType == ConflictType.DuplicateRemoteAdmin ||
-                       ConflictType == ConflictType.DuplicateLocalAdmin;
+                return ConflictType == ConflictType.Admin ||
+                       ConflictType == ConflictType.PasswordAdmin;
             }
         }
 
