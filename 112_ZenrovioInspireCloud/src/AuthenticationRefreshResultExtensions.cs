@@ -12,8 +12,8 @@ namespace Zenrovio.Inspire.Cloud
             // ones added later, falls to false.
             switch (result)
             {
-                case AuthenticationRefreshResult.Success:
-                case AuthenticationRefreshResult.SuccessTokenRefreshed:
+                case AuthenticationRefreshResult.NoRefreshNeeded:
+                case AuthenticationRefreshResult.RefreshSuccessful:
                     return true;
                 default:
                     return false;

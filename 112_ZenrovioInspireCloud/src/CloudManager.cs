@@ -46,7 +46,7 @@ namespace Zenrovio.Inspire.Cloud
             switch (databaseEnvironmentString)
             {
                 case "Dev":
-                    databaseEnvironment = DatabaseEnvironment.Dev;
+                    databaseEnvironment = DatabaseEnvironment.Development;
                     break;
                 case "Integration":
                     databaseEnvironment = DatabaseEnvironment.Integration;

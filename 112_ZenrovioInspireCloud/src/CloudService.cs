@@ -164,7 +164,7 @@ namespace Zenrovio.Inspire.Cloud
             {
                 // The serializations carry the local application version. That version is empty
                 // when the properties file is missing or cannot be read.
-                this._serviceProvider.AddCurrentGenAndNextGenSerializations(aidDatas, this.GetInspireVersion(), isCloudFitting, ref httpStatusCode);
+                this._serviceProvider.AddCurrentGenAndNextGenSerializations(aidDatas, this.GetInspireVersion(), isCloudFitting, out httpStatusCode);
                 callResult = this.MapHttpStatusCodeToCloudServiceCallResult(httpStatusCode);
                 if (callResult != CloudServiceCallResult.Success)
                 {
@@ -437,7 +437,7 @@ namespace Zenrovio.Inspire.Cloud
             {
                 // With no subscribers nothing was attempted. NotInvoked tells the caller this
                 // apart from a handler that ran and reported Success.
-                return InspireLaunchResult.NotInvoked;
+                return InspireLaunchResult.NoInspireRunning;
             }
 
             LaunchRemoteProgrammingRequestEvent evnt = null;
@@ -484,7 +484,7 @@ namespace Zenrovio.Inspire.Cloud
         {
             if (this.LaunchLiveRemoteFittingRequested == null)
             {
-                return InspireLaunchResult.NotInvoked;
+                return InspireLaunchResult.NoInspireRunning;
             }
 
             LaunchLiveRemoteFittingEvent evnt = null;
@@ -542,7 +542,7 @@ namespace Zenrovio.Inspire.Cloud
             //Getting Request from Cloud for comparison
             if (string.IsNullOrEmpty(request.PatientID) || string.IsNullOrEmpty(request.RequestID) || string.IsNullOrEmpty(request.AudiologistID))
             {
-                return CloudServiceCallResult.Conflict;
+                return CloudServiceCallResult.ActionNoLongerValid;
             }
 
             HttpStatusCode httpStatus;
@@ -572,7 +572,7 @@ namespace Zenrovio.Inspire.Cloud
             // update is rejected as Conflict and nothing is sent.
             if (!ValidateUpdateForRemoteProgrammingRequest(nextGenFootprints, requestInCloud, aidDataInCloud))
             {
-                return CloudServiceCallResult.Conflict;
+                return CloudServiceCallResult.ActionNoLongerValid;
             }
 
             bool succeeded = _serviceProvider.ProcessUpdateForRemoteProgrammingRequest(nextGenFootprints, notificationText, request, out httpStatus);
@@ -586,7 +586,7 @@ namespace Zenrovio.Inspire.Cloud
             // local cache is left untouched.
             if (!succeeded)
             {
-                return CloudServiceCallResult.Error;
+                return CloudServiceCallResult.HTTPCommunicationsError;
             }
 
             // The local cached request is updated only after the cloud accepted the change, so the
@@ -605,7 +605,7 @@ namespace Zenrovio.Inspire.Cloud
                     // Global parameters count as updated when at least one aid has a non-empty
                     // global footprint. An empty dictionary, or only empty values, gives
                     // NotUpdated.
-                    localRequest.GlobalParametersUpdatedStatus = nextGenFootprints.GlobalParameters.Any(x => !string.IsNullOrEmpty(x.Value)) ? RemoteProgrammingRequestGlobalUpdateStatus.Updated : RemoteProgrammingRequestGlobalUpdateStatus.NotUpdated;
+                    localRequest.GlobalParametersUpdatedStatus = nextGenFootprints.GlobalParameters.Any(x => !string.IsNullOrEmpty(x.Value)) ? RemoteProgrammingRequestGlobalUpdateStatus.Sent : RemoteProgrammingRequestGlobalUpdateStatus.NotSent;
                 }
             }
 
@@ -682,7 +682,7 @@ namespace Zenrovio.Inspire.Cloud
 
             if (!ValidateCustomMemoryUpdatesForLiveFitting(aidDataInCloud, customMemoriesFootprints))
             {
-                return CloudServiceCallResult.Conflict;
+                return CloudServiceCallResult.ActionNoLongerValid;
             }
 
             // The returned result reflects only the HTTP status of the write; any other return
@@ -767,7 +767,7 @@ namespace Zenrovio.Inspire.Cloud
 
         private bool IsAuthenticationRefreshResultValid(AuthenticationRefreshResult result)
         {
-            return result == AuthenticationRefreshResult.Unecessary || result == AuthenticationRefreshResult.RefreshSuccessful;
+            return result == AuthenticationRefreshResult.NoRefreshNeeded || result == AuthenticationRefreshResult.RefreshSuccessful;
         }
 
         public CloudServiceCallResult ApplySynchronousRemoteProgrammingChangeset(IEnumerable<ISynchronousRemoteProgrammingChange> changesets)
@@ -791,12 +791,12 @@ namespace Zenrovio.Inspire.Cloud
         {
             if (httpStatus == HttpStatusCode.Unauthorized || httpStatus == HttpStatusCode.Forbidden)
             {
-                return CloudServiceCallResult.Unauthorized;
+                return CloudServiceCallResult.AuthorizationError;
             }
 
             if (httpStatus != HttpStatusCode.OK)
             {
-                return CloudServiceCallResult.Error;
+                return CloudServiceCallResult.HTTPCommunicationsError;
             }
 
             return CloudServiceCallResult.Success;
@@ -815,12 +815,12 @@ namespace Zenrovio.Inspire.Cloud
 
             if (authenticationRefreshResult == AuthenticationRefreshResult.CredentialsInvalid)
             {
-                return CloudServiceCallResult.AuthenticationRequired;
+                return CloudServiceCallResult.NotLoggedIn;
             }
 
             if (authenticationRefreshResult == AuthenticationRefreshResult.CredentialsExpiring)
             {
-                return CloudServiceCallResult.Error;
+                return CloudServiceCallResult.HTTPCommunicationsError;
             }
 
             return CloudServiceCallResult.Success;

@@ -77,13 +77,13 @@ namespace Zenrovio.Inspire.Cloud
                 // enum values, becomes UnexpectedError.
                 switch(attemptResult.Error)
                 {
-                    case AuthenticateUserError.TooManyLoginAttemps:
+                    case AuthenticateUserError.TooManyLoginAttempts:
                         return CloudUserLogInAttemptResult.TooManyLoginAttempts;
-                    case AuthenticateUserError.InvalidUsernameOrPassword:
+                    case AuthenticateUserError.InvalidCredentials:
                         return CloudUserLogInAttemptResult.CloudUserNotAuthenticated;
                     case AuthenticateUserError.PasswordExpired:
                         return CloudUserLogInAttemptResult.PasswordExpired;
-                    case AuthenticateUserError.EmailValidationRequired:
+                    case AuthenticateUserError.UnverifiedAccount:
                         return CloudUserLogInAttemptResult.EmailNotVerified;
                     case AuthenticateUserError.PasswordChangeRequired:
                         return CloudUserLogInAttemptResult.PasswordChangeRequired;
@@ -199,18 +199,17 @@ namespace Zenrovio.Inspire.Cloud
                 switch(appConnectionStatus.HimsaAppConnectionStatus)
                 {
                     // These are all valid to continue
-                    case HimsaAppConnectionStatusMessage.ReadyForUse:
-                    case HimsaAppConnectionStatusMessage.AudiologistsAdded:
-                    case HimsaAppConnectionStatusMessage.PatientsAdded:
+                    case HimsaAppConnectionStatusMessage.Connected:
+                    case HimsaAppConnectionStatusMessage.PendingMigration:
                         break;
 
                     // Invalid but unexpected
-                    case HimsaAppConnectionStatusMessage.HimsaConfigurationError:
+                    case HimsaAppConnectionStatusMessage.InvalidStatus:
                         return CloudUserLogInAttemptResult.UnexpectedError;
 
                     // Only valid for himsa admin users at this point
-                    case HimsaAppConnectionStatusMessage.RequiredAppMappingsMissing:
-                    case HimsaAppConnectionStatusMessage.NoConnectionsToNoahIndicator:
+                    case HimsaAppConnectionStatusMessage.PendingAppConnection:
+                    case HimsaAppConnectionStatusMessage.NotConnected:
                         // Missing mappings or Noah connections block non-admins only; an org admin
                         // continues so the setup can be completed.
                         if(!isOrgAdmin)
@@ -380,7 +379,7 @@ namespace Zenrovio.Inspire.Cloud
             (serviceProvider != null) &&
             (serviceProvider.CurrentUser != null) &&
             !string.IsNullOrEmpty(serviceProvider.CurrentUser.UserID) &&
-            (serviceProvider.CurrentUser.AuthenticationStatus == CloudAuthenticationStatus.OK);
+            (serviceProvider.CurrentUser.AuthenticationStatus == CloudAuthenticationStatus.Ok);
 
         /// <summary>
         /// Generates a custom access token to send to the cloud when creating a new office system install bundle.
@@ -603,11 +602,11 @@ namespace Zenrovio.Inspire.Cloud
                 switch(statusCode)
                 {
                     // Success!
-                    case RefreshAuthenticationResponse.Success:
+                    case RefreshAuthenticationResponse.OK:
                         break;
 
                     // Expired
-                    case RefreshAuthenticationResponse.RefreshTokenExpired:
+                    case RefreshAuthenticationResponse.InvalidRefreshToken:
                         // An expired refresh token cannot be recovered, so a logout is requested.
                         CloudManager.Instance.OnUserLogOutRequested(LogoutRequestedReason.RefreshCredentialsExpired);
                         return AuthenticationRefreshResult.CredentialsInvalid;
@@ -617,7 +616,7 @@ namespace Zenrovio.Inspire.Cloud
                         return AuthenticationRefreshResult.CredentialsInvalid;
 
                     // Any failure
-                    case RefreshAuthenticationResponse.Failure:
+                    case RefreshAuthenticationResponse.CommunicationsError:
                         // Emit a message indicating that we need to refresh but we failed. Hopefully the credentials are not yet expired.
                         if(timeLeftUntilRefresh.TotalSeconds < 120)
                         {

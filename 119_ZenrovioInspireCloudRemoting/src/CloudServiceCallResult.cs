@@ -10,6 +10,7 @@ namespace Zenrovio.Inspire.Cloud.Remoting
         AuthorizationError,
         NotLoggedIn,
         ActionNoLongerValid,
-        Success
+        Success,
+        ResourceNotFound = 6
     }
 }

@@ -120,7 +120,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
                 writer.WriteStartElement(TOKEN);
                 
                 // Store the token off.
-                XmlTextSerializer.Serialize( item.Token, writer );
+                XmlTextSerializer.Serialize( (OfficeSystemToken)item.Token, writer );
                 writer.WriteEndElement();
                 writer.WriteStartElement(INFO);
 

@@ -78,7 +78,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
                 infoWriter.WriteStartElement(ACTION_INFO);
 
                 infoWriter.WriteStartElement(TOKEN);
-                XmlTextSerializer.Serialize(item.Token, infoWriter);
+                XmlTextSerializer.Serialize((OfficeSystemToken)item.Token, infoWriter);
                 infoWriter.WriteEndElement();
 
                 infoWriter.WriteStartElement(INFO);
@@ -220,7 +220,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
             IOfficeSystemToken dummyToken = null;
             // A cached null token marks an action that was looked at before. It returns -1 at once
             // without touching the payload.
-            if (_serializationCacheContext?.TryGetTokenByActionId(action.OriginalActionId, ref dummyToken) ?? false)
+            if (_serializationCacheContext?.TryGetTokenByActionId(action.OriginalActionId, out dummyToken) ?? false)
             {
                 if (dummyToken == null)
                 {
@@ -237,7 +237,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
             {
                 // This writes straight into _info. A cached info is then kept by ReadXml, which
                 // only reads the Info element while _info is null.
-                if (_serializationCacheContext?.TryGetInfoByActionId(action.OriginalActionId, ref _info) ?? false)
+                if (_serializationCacheContext?.TryGetInfoByActionId(action.OriginalActionId, out _info) ?? false)
                 {
                     if (_info == null)
                     {

@@ -86,13 +86,13 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
 
             // Can't use the data type to determine the serializer for tonas when they are
             // serialized, since they might not have a token
-            if (item.SpecificType == OfficeSystemType.Transaction ||
-                item.SpecificType == OfficeSystemType.Product)
+            if (item.SpecificType == OfficeSystemType.ElectronicOrder ||
+                item.SpecificType == OfficeSystemType.ElectronicOrderItem)
             {
                 return new EtonaSerializer(item);
             }
 
-            if (item.SpecificType == OfficeSystemType.StatusUpdate)
+            if (item.SpecificType == OfficeSystemType.ElectronicUpdate)
             {
                 return new EtonaStatusUpdateSerializer(item);
             }

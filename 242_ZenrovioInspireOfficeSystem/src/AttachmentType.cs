@@ -7,6 +7,7 @@ namespace Zenrovio.Inspire.OfficeSystem
   {
     Unknown,
     File,
-    ThreeShape
+    ThreeShape,
+    AudiometerSnapshot = 3
   }
 }
