@@ -192,6 +192,32 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         GetStartedHome,
         GetStartedPrint,
         GetStartedStop,
-        GetStartedUndo
+        GetStartedUndo,
+
+        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        ArrowUp = 143,
+        ArrowDown = 144,
+        ArrowLeft = 145,
+        ArrowRight = 146,
+        PlayMedium = 147,
+        StopMedium = 148,
+        KnobBindingInkHighlight = 149,
+        KnobBindingInkThin = 150,
+        KnobBindingLeftHighlight = 151,
+        KnobBindingLeftThin = 152,
+        KnobBindingRightHighlight = 153,
+        KnobBindingRightThin = 154,
+        KnobBindingUpHighlight = 155,
+        KnobBindingUpThin = 156,
+        KnobBindingRightThinHighlight = 157,
+        KnobBindingRightThinThin = 158,
+        KnobBindingUpThinHighlight = 159,
+        KnobBindingUpThinThin = 160,
+        VolumeControlBinauralIncrement = 161,
+        VolumeControlBinauralDecrement = 162,
+        VolumeControlLeftIncrement = 163,
+        VolumeControlLeftDecrement = 164,
+        VolumeControlRightIncrement = 165,
+        VolumeControlRightDecrement = 166
     }
 }

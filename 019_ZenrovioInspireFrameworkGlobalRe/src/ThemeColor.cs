@@ -451,6 +451,22 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// <summary>
         /// Auto Path Pediatric Color.
         /// </summary>
-        AutoPathTextPediatric
+        AutoPathTextPediatric,
+
+        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        BannerLink = 96,
+        ControlGradientPanelBackColor = 97,
+        ControlGradientPanelGradientColor = 98,
+        ControlText = 99,
+        ControlTextInactive = 100,
+        DataSelected = 101,
+        FormControlControlHighlightText = 102,
+        FormControlDisabled = 103,
+        Highlight = 104,
+        IndicatorSelectionControlBackColor = 105,
+        IndicatorSelectionControlGradientColor = 106,
+        PrimaryBlue = 107,
+        TrackBar_Colored_Gradient_Start = 108,
+        TrackBar_Colored_Gradient_End = 109
     }
 }

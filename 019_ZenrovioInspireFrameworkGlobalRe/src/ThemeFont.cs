@@ -111,6 +111,14 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// <summary>
         /// Font used on the ToolTip Balloon Normal.
         /// </summary>
-        ToolTipBalloonNormal
+        ToolTipBalloonNormal,
+
+        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        AlertCheckBox = 22,
+        ComboBoxText = 23,
+        ControlText = 24,
+        ControlTextSmall = 25,
+        FormComboBox = 26,
+        FormControl = 27
     }
 }

@@ -705,6 +705,34 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// <summary>
         /// Checkmark overlay
         /// </summary>
-        Checkmark
+        Checkmark,
+
+        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        GeneralBinauralIcon = 238,
+        GeneralLeftIcon = 239,
+        GeneralRightIcon = 240,
+        VolumeControlFilledCenterBarTopThumbRight = 241,
+        VolumeControlFilledCenterBarTopThumbRightOver = 242,
+        VolumeControlFilledCenterBarTopThumbRightSelected = 243,
+        VolumeControlFilledCenterBarTopThumbRightFocused = 244,
+        VolumeControlFilledCenterBarTopThumbRightDisabled = 245,
+        VolumeControlFilledCenterBarTopThumbLeft = 246,
+        VolumeControlFilledCenterBarTopThumbLeftOver = 247,
+        VolumeControlFilledCenterBarTopThumbLeftSelected = 248,
+        VolumeControlFilledCenterBarTopThumbLeftFocused = 249,
+        VolumeControlFilledCenterBarTopThumbLeftDisabled = 250,
+        VolumeControlFilledCenterBarBottomThumbRight = 251,
+        VolumeControlFilledCenterBarBottomThumbRightOver = 252,
+        VolumeControlFilledCenterBarBottomThumbRightSelected = 253,
+        VolumeControlFilledCenterBarBottomThumbRightFocused = 254,
+        VolumeControlFilledCenterBarBottomThumbRightDisabled = 255,
+        VolumeControlFilledCenterBarBottomThumbLeft = 256,
+        VolumeControlFilledCenterBarBottomThumbLeftOver = 257,
+        VolumeControlFilledCenterBarBottomThumbLeftSelected = 258,
+        VolumeControlFilledCenterBarBottomThumbLeftFocused = 259,
+        VolumeControlFilledCenterBarBottomThumbLeftDisabled = 260,
+        WirelessComnIndicationBinaural = 261,
+        WirelessComnIndicationL = 262,
+        WirelessComnIndicationR = 263
     }
 }

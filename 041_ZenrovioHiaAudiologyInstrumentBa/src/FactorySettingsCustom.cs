@@ -13,6 +13,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     /// </summary>
     public class FactorySettingsCustom : IFactorySettings
     {
+        /// <summary>
+        /// As for the standard settings, the restore step itself changes nothing; the gains are
+        /// fitted afterwards.
+        /// </summary>
+        public void RestoreFactorySettings(IAudiologyInstrument ai)
+        {
+        }
+
         public void SetGainsAfterRestoringFactorySettings(IAudiologyInstrument ai)
         {
             var fittingFormula = ai.DefaultFittingFormulaForFactoryReset();

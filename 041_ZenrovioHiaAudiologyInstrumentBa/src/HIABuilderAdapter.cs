@@ -8,6 +8,7 @@ using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Framework;
+using ShellCode = Zenrovio.Hia.Engineering.ShellCode;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
@@ -252,9 +253,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 case (int)Style.BTE_RIC5:
                 case (int)Style.BTE_RIC675:
 				case (int)Style.BTCell_RIC:
-                    return ShellCode.BTERIC;
+                    return ShellCode.RIC;
 
-                case (int)Style.BTE:
+                case (int)Style.Bte:
                 case (int)Style.BTE312:
                     return ShellCode.BTE;
 
@@ -269,7 +270,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
                 case (int)Style.SlimLine_RIC13:
                 case (int)Style.SlimLine_RIC312:
-                    return ShellCode.SlimLnRIC;
+                    return ShellCode.RIC;
 
                 case (int)Style.CUI:
                 case (int)Style.SmartBass_BTE:

@@ -4,14 +4,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     using System.Linq;
     using Zenrovio.Hia.Audiology;
     using Zenrovio.Hia.Audiology.Definition;
-    using Zenrovio.Hia.CorLib.SafeInteger;
-    using Zenrovio.Hia.DSP.FittingObjects;
     using Zenrovio.Hia.Engineering;
     using Zenrovio.Hia.Engineering.Firmware;
-    using Zenrovio.Hia.Engineering.Firmware.FirmwareData;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
     using Zenrovio.Hia.Engineering.Instrument;
-    using Zenrovio.Hia.Engineering.Memory.Converters;
 
     /// <summary>
     /// Reads calibration flags that the instrument stores in its user input memory and its real ear
@@ -49,7 +45,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     return false;
                 }
 
-                if (calibrations.HasFlag(CalibrationType.ArtifactCancellation) && IsArtifactCancellationCalibrated == false)
+                if (calibrations.HasFlag(CalibrationType.ArtifactCancelationCalibration) && IsArtifactCancellationCalibrated == false)
                 {
                     return false;
                 }
@@ -59,17 +55,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     return false;
                 }
 
-                if (calibrations.HasFlag(CalibrationType.Manual) && IsManuallyCalibrated == false)
+                if (calibrations.HasFlag(CalibrationType.ManualCalibration) && IsManuallyCalibrated == false)
                 {
                     return false;
                 }
 
-                if (calibrations.HasFlag(CalibrationType.DualOmni) && IsDualOmniCalibrated == false)
+                if (calibrations.HasFlag(CalibrationType.DualOmniMismatch) && IsDualOmniCalibrated == false)
                 {
                     return false;
                 }
 
-                if (calibrations.HasFlag(CalibrationType.RealEarMeasurement) && IsRealEarMeasurementCalibrated == false)
+                if (calibrations.HasFlag(CalibrationType.RealEarMeasurmentCalibrated) && IsRealEarMeasurementCalibrated == false)
                 {
                     return false;
                 }
@@ -85,12 +81,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// </summary>
         private void ValidateCalibrations(CalibrationType calibrations)
         {
-            if (calibrations.HasFlag(CalibrationType.RealEarMeasurement) && instrument.FirmwareData.GetMemoryTypes().Contains(MemoryTypeID.MEM_REAR_DAP_LOG) == false)
+            if (calibrations.HasFlag(CalibrationType.RealEarMeasurmentCalibrated) && instrument.FirmwareData.GetMemoryTypes().Contains(MemoryTypeID.MEM_REAR_DAP_LOG) == false)
             {
                 throw new AudiologyException("Aid does not support Real Ear Measurement.");
             }
 
-            if (calibrations.HasFlag(CalibrationType.DualOmni) && instrument.FirmwareData.ParamExists(MemoryTypeID.MEM_USER_INPUT, ParamIdentifier.PI_TEST_BOX_CAL, 0) == false)
+            if (calibrations.HasFlag(CalibrationType.DualOmniMismatch) && instrument.FirmwareData.ParamExists(MemoryTypeID.MEM_USER_INPUT, ParamIdentifier.PI_TEST_BOX_CAL, 0) == false)
             {
                 throw new AudiologyException("Aid does not support Dual Omni Mic Calibration.");
             }

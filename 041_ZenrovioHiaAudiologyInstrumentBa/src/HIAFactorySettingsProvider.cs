@@ -145,7 +145,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // The below code will simulate behavior in the show room where the Fitter will swap
             // out tubes until he finds one that works.  We'll use the default properties during
             // this simulated tube selection.  The acoustic option will almost always have all those properties.
-            if (newAI.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticOptionsWithVent))
+            if (newAI.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent))
             {
                 IList<IAcousticOption> aoWithVent = newAI.Model.AvailableAcousticOptionsWithVent;
                 // With a single option there is nothing to choose, so it is taken even when it
@@ -183,7 +183,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         ModelingVent defaultVent = CommonFunctions.GetDefaultModelingVent(newAI_audiogram, newAI_matrix, newAI_style, newAI_ricReceiverType, newAI.Side, newAI.Side, newAI_productFamily);
 
                         // These should have been set by an earlier call to HIAModelFactoryProvider::ConvertSavedInstrumentToCompleteInstrument
-                        Zenrovio.Hia.Audiology.Definition.Connector connector = newAI.Model.AcousticOptionWithVent.ConnectorType;
+                        Zenrovio.Hia.Audiology.Connector connector = newAI.Model.AcousticOptionWithVent.ConnectorType;
                         // The connector and tube size come from the acoustic option already on the
                         // model, so an earlier step must have set it or this dereference fails.
                         string tubeSize = newAI.Model.AcousticOptionWithVent.TubeSizeString;
@@ -250,7 +250,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <param name="connector">The preferred connector, or null if it's not a criteria.</param>
         /// <param name="tubeSize">The preferred tube size, or null if it's not a criteria.</param>
         /// <returns>The best matching selection from the master options.</returns>
-        private static IAcousticOption SelectAcousticOption(IEnumerable<IAcousticOption> masterOptions, ModelingVent vent, Zenrovio.Hia.Audiology.Definition.Connector connector, string tubeSize)
+        private static IAcousticOption SelectAcousticOption(IEnumerable<IAcousticOption> masterOptions, ModelingVent vent, Zenrovio.Hia.Audiology.Connector connector, string tubeSize)
         {
             // Find a valid option in the master options
             // In order of criteria: vent, connector, tube size
@@ -308,7 +308,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 // The binaural request overrides the Mono setting that RefreshBestFitPreferences
                 // always applies.
-                bestFitPreferences.BestFitFitting = BestFitFitting.Bin;
+                bestFitPreferences.BestFitFitting = BestFitFitting.Binaural;
             }
 
             // This target may be null when the audiogram lacks the points PrefPrescription needs,
@@ -482,7 +482,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             bestFitPreferences.DefaultDigitalVCRange = 20;
             bestFitPreferences.ExperienceManagerLevelChangeType = ExperienceManagerChangeType.NoChange;
             bestFitPreferences.PediatricGroup = ((IFittingMdaV1)ai.FittingMDA).PediatricGroup;
-            bestFitPreferences.BestFitFitting = BestFitFitting.Mono;
+            bestFitPreferences.BestFitFitting = BestFitFitting.Monaural;
 
             return bestFitPreferences;
         }

@@ -14,7 +14,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServices;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.SwapFitFixServices;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
@@ -215,7 +214,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         case Side.Right:
                             bfSide = 2.0d;
                             break;
-                        case Side.Both:
+                        case Side.Binaural:
                             bfSide = 3.0d;
                             break;
                         default:

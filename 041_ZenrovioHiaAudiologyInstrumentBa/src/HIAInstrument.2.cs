@@ -7,16 +7,11 @@ using Zenrovio.Framework.IO;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.Exceptions;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Firmware.Accessories;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.Instrument.Interfaces;
-using Zenrovio.Hia.Engineering.InstrumentBase;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {

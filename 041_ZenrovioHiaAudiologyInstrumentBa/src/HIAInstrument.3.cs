@@ -14,8 +14,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.SynonymResolution;
-using Zenrovio.Hia.Audiology.Model;
-using Zenrovio.Hia.Audiology.Tft;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
@@ -79,7 +77,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
         #region methods
 
-        protected abstract string Serialize( bool serializingFromUndo );
 
 		/// <summary>
 		/// Applies the gain offset to a memory using that same memory as its source.
@@ -358,7 +355,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 		/// </summary>
 		public override byte[] SerializeForUndo()
 		{
-			string serializedString = this.Serialize( SerializationType.SerializeForUndo );
+			string serializedString = this.Serialize( SerializationType.Undo );
 			return Encoding.ASCII.GetBytes( serializedString );
 		}
 
@@ -482,7 +479,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                                       Definition.AudiologyInstrumentConfig.StyleID == (int)Style.MinBTE_p90 );
             var nonSupportedInstrument = ((HiaFirmwareConfiguration)FirmwareConfig).FirmwareConfig.FirmwareID == 1 &&
                                         ((HiaFirmwareConfiguration)FirmwareConfig).FirmwareConfig.PlatformID == (int)Platform.Hi2;
-            return ( Definition.SupportsAudiologyFeature( AudiologyFeature.FullSpeedRT ) && !( nonSupportedStyle && nonSupportedInstrument ));
+            return ( Definition.SupportsAudiologyFeature( AudiologyFeature.FullSpeedRealTime ) && !( nonSupportedStyle && nonSupportedInstrument ));
         }
 
         protected override bool SupportsWidebandOCLPLus()
@@ -550,7 +547,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 ret = 2;
             }
-            else if (Definition.SupportsCircuitFeature(CircuitFeatures.MultimemoriesSingle))
+            else if (Definition.SupportsCircuitFeature(CircuitFeatures.SingleMemory))
             {
                 ret = 1;
             }

@@ -258,16 +258,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <summary>
         /// Fixes the AID when it is brought into fitting 
         /// </summary>
-        /// <returns>The forced change, or ForcedChangeType.NONE</returns>
+        /// <returns>The forced change, or ForcedChangeType.None</returns>
         public override ForcedChangeType FixAidWhenBroughtIntoFitting()
         {
 
             // Only this family group has a fitting-time fix. All others report no forced change.
-            if (Definition.AudiologyInstrumentConfig.ProductFamilyGroup == Zenrovio.Hia.Audiology.Definition.ProductFamilyGroup.OPAL)
+            if (Definition.AudiologyInstrumentConfig.ProductFamilyGroup == Zenrovio.Hia.Audiology.Definition.ProductFamilyGroup.Opal)
             {
                 return CommonAdjustmentFunctions.OpalDenverFixAidWhenBroughtIntoFitting(this); 
             }
-            return ForcedChangeType.NONE;
+            return ForcedChangeType.None;
         }
 
         private bool FixFitWithDisplaySettingsCorruption()
@@ -305,7 +305,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <exception cref="IO.Instrument.AudiologyException">Compensation Not Supported</exception>
         public override YesNoUnknown IsCompensated()
         {
-            if (!Definition.SupportsAudiologyFeature(AudiologyFeature.SUPPORTS_COMPENSATION))
+            if (!Definition.SupportsAudiologyFeature(AudiologyFeature.Compensation))
             {
                 throw new AudiologyException("Compensation Not Supported.");
             }
@@ -313,13 +313,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // This family always reports UNKNOWN, without reading parameters.
             if (Definition.AudiologyInstrumentConfig.ProductFamily == ProductFamily.NOVA3)
             {
-                return YesNoUnknown.UNKNOWN;
+                return YesNoUnknown.Unknown;
             }
 
             //if we don't have a memory with weighting table, report not compensated.
             if (!m_engineeringInstrument.FirmwareData.GetMemoryTypes().Contains(MemoryTypeID.GTARGET_MEMORY))
             {
-                return YesNoUnknown.NO;
+                return YesNoUnknown.No;
             }
 
             double paramValue = 0;
@@ -335,15 +335,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             if (paramValue != 1)
             {
-                return YesNoUnknown.UNKNOWN;
+                return YesNoUnknown.Unknown;
             }
 
-            return YesNoUnknown.YES;
+            return YesNoUnknown.Yes;
         }
 
         private void SetCapSwitchToSweepVolumeTouchMemory()
         {
-            if (Definition.SupportsCircuitFeature(CircuitFeatures.VOLUME_CONTROL_CAPACITIVE_SWITCH))
+            if (Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitchVolumeControl))
             {
                 //set cap switch to sweep function
                 ((IPositionAdjustment)Adjustments["GestureShortPress"]).Position = 1;
@@ -382,7 +382,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // The identity MDA is set to read-only while its version is read and AidState is set,
             // and switched back to read-write afterwards.
-            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.READ_ONLY;
+            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.ReadOnly;
 
             var aidIdentity = (IAudiologyIdentityMdaV1)IdentityMDA;
 
@@ -392,7 +392,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 aidIdentity.AidState = AidStateEnum.STATE_IN;
             }
 
-            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.READ_WRITE;
+            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.ReadWrite;
 
             // The SyncAdjustmentsWithUntrustedParameters() method
             // makes changes to the parameters that may have a

@@ -540,7 +540,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 switch (memory.MemoryEnvironment)
                 {
-                    case MemoryEnvironment.AutoTelephone:
+                    case MemoryEnvironment.AutomaticTelephone:
                     case MemoryEnvironment.ATREnabled:
                         ((HIAMemory)memory).TurnTelephoneSwitchParametersOnOrOff(true);
                         // This returns after the first auto-telephone or ATR memory at index 1 or
@@ -589,12 +589,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 switch (memory.MemoryEnvironment)
                 {
-                    case MemoryEnvironment.AutoTelephone:
+                    case MemoryEnvironment.AutomaticTelephone:
                         ((IPositionAdjustment)memory.Adjustments["AutocoilEnabled"]).Position = 0;
                         ((IPositionAdjustment)memory.Adjustments["AutocoilEnabled"]).Position = 1;
                         break;
                     case MemoryEnvironment.Telephone:
-                    case MemoryEnvironment.TelecoilAndMicrophone:
+                    case MemoryEnvironment.TelecoilPlusMic:
                         ((IPositionAdjustment)memory.Adjustments["TelecoilEnabled"]).Position = 0;
                         ((IPositionAdjustment)memory.Adjustments["TelecoilEnabled"]).Position = 1;
                         break;

@@ -406,7 +406,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <param name="memoryIndex"></param>
         public virtual void SyncSelfLearningWithInstrument(int memoryIndex)
 		{
-			if (!Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningAdjustment))
+			if (!Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning))
 			{
 				return;
 			}
@@ -717,7 +717,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// </summary>
         public void ClearSelfLearning()
         {
-            if(Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningAdjustment))
+            if(Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning))
             {
                 ClearSelfLearningParams();
             }

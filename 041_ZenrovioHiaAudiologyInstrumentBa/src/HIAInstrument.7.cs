@@ -220,7 +220,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         public override void LoadSelfCheckBaselineBrandingParameters()
         {
             // Devices without SelfCheck skip loading entirely.
-            if (!Definition.SupportsAudiologyFeature(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.SelfCheck))
+            if (!Definition.SupportsAudiologyFeature(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.SelfDiagnostics))
             {
                 return;
             }

@@ -4,9 +4,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.CustomTargets;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Firmware.Specification.ModelingArchitecture;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Framework;
@@ -21,7 +19,6 @@ using log4net;
 using InspireStringEnums;
 using Zenrovio.Translation;
 using Zenrovio.Hia.Audiology.Instrument.Services;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Specification;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia {

@@ -7,15 +7,12 @@ using System.Linq;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.Instrument.MemoryControllers;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.SynonymResolution;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Audiology.Data;
-using Zenrovio.Hia.Engineering.Instrument.EngineeringHelpers;
-using Zenrovio.Hia.Audiology.Instrument.GenericTriggers;
 #endregion
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
@@ -624,7 +621,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 }
 
                 //We need to make sure the sefl diagnostics adjustments are in the correct positions based on the hardware state.
-                if (this.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis))
+                if (this.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 {
                     // Self diagnostic adjustments are resynced from the hardware baseline before
                     // the saved SelfDiagEnable position is reapplied below. That saved position is

@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <summary>
         /// Creates the instrument object, sets the builder, adapter, and engineering instrument
         /// </summary>
-        private HIAInstrument InitialInstrumentCreate(AudiologyInstrumentConfig audiologyInstrumentConfig, IFirmwareConfiguration firmwareConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Default)
+        private HIAInstrument InitialInstrumentCreate(AudiologyInstrumentConfig audiologyInstrumentConfig, IFirmwareConfiguration firmwareConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             HIABuilderAdapter hiaBuilderAdapter = new HIABuilderAdapter();
 
@@ -268,7 +268,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// This method deserializes a IAudiologyInstrument serialized with the strongly typed class approach that was
         /// brought about back when ci3 upgrade was done. 
         /// </summary>
-        protected IAudiologyInstrument DeserializeInstrumentOnBehalfOfSubclasses(AudiologyInstrumentConfig audiologyInstrumentConfig, IAudiologyIdentityMda identity, IFittingMda fittingMDA, IFirmwareConfiguration firmwareConfig, string serializedDataToPassAlongToOtherDeserializeMethods, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Default)
+        protected IAudiologyInstrument DeserializeInstrumentOnBehalfOfSubclasses(AudiologyInstrumentConfig audiologyInstrumentConfig, IAudiologyIdentityMda identity, IFittingMda fittingMDA, IFirmwareConfiguration firmwareConfig, string serializedDataToPassAlongToOtherDeserializeMethods, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             // The firmware definition type is passed through unchanged, and only
             // FromInstrumentFirmwareData makes InitialInstrumentCreate build the engineering

@@ -3,16 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.BestFit.Calculation;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Instrument.Adjustment;
-using Zenrovio.Hia.Audiology.Instrument.Adjustments;
-using Zenrovio.Hia.Audiology.Instrument.Indicator;
-using Zenrovio.Hia.Audiology.Instrument.Indicator.Enums;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Indicator;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Metrics;
-using Zenrovio.Hia.Audiology.TargetGeneration.Output.SharedData;
 using Zenrovio.Hia.Engineering.Data;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
@@ -20,18 +12,11 @@ using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Audiology.Instrument.MdaAdaptor;
 using Zenrovio.Framework;
-using Zenrovio.Hia.Audiology.Data.Hia;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Nested;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Indicator.Alerts;
 using Zenrovio.Hia.Audiology.TargetGeneration;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Engineering.Firmware.SupportClasses;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
-    using Zenrovio.Framework.Extensions;
     using Zenrovio.Translation;
 
     /// <summary>
@@ -42,21 +27,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     {
         #region IInstrumentBuilder Members
 
-        /// <summary>
-        /// Deserialize an Instrument
-        /// </summary>
-        /// <param name="serializedData">Stream with xml/binary serialized Object of type HiaInstrument</param>
-        /// <param name="firmwareDefinitionType"></param>
-        /// <returns>HiaInstrument</returns>
-        public abstract IAudiologyInstrument DeserializeInstrument(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.HeaderFile);
-
-        /// <summary>
-        /// Deserializes the instrument.
-        /// </summary>
-        /// <param name="serializedData">The serialized data.</param>
-        /// <param name="fwConfig">The fw config.</param>
-        /// <returns></returns>
-        public abstract IAudiologyInstrument DeserializeInstrument(string serializedData, IFirmwareConfiguration fwConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.HeaderFile);
 
         /// <summary>
         /// Nine adjustments are added in the order max, min, step, each as enabled, frequency,
@@ -385,7 +355,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 // Even when enabled by setting, instruments without the AdaptiveExpansionThreshold
                 // feature get no translator. Callers must accept a null result.
-                if (instrument.Has(AudiologyFeature.AdaptiveExpansionThreshold))
+                if (instrument.Has(AudiologyFeature.AdaptiveExpansionThresholds))
                 {
                     // The two bounds are the DSP channels that the instrument maps 3000 and 5500
                     // to. On an instrument with a different channel layout, the same frequencies

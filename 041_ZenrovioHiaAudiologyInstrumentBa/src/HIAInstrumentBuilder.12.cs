@@ -3,15 +3,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     using log4net;
     using Zenrovio.Hia.Audiology.BestFit;
     using Zenrovio.Hia.Audiology.Data;
-    using Zenrovio.Hia.Audiology.Data.XmlData;
     using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Hia.Audiology.Instrument;
     using Zenrovio.Hia.Audiology.TargetGeneration;
-    using Zenrovio.Hia.Audiology.TargetGeneration.TargetPrescription;
-    using Zenrovio.Hia.Audiology.Utilities.CirTypeParams;
-    using Zenrovio.Hia.Audiology.Utilities.MemTypeParams;
-    using Zenrovio.Hia.DSP.FittingObjects;
-    using Zenrovio.Hia.DSP.FittingObjects.CircuitParameters;
     using Zenrovio.Hia.Engineering.Data;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
 
@@ -30,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// </summary>
         private static bool ShouldLoadPublicBrandingWithCreationParameters(AudiologyInstrumentConfig config)
         {
-            return config.ProductFamily.ToFirmware() != Firmware.UNKNOWN
+            return config.ProductFamily.ToFirmware() != Firmware.Unknown
                 && !config.ProductFamily.IsTopazOneProductFamily()
                 && !config.ProductFamily.IsTopazTwoProductFamily()
                 && (!config.ProductFamily.IsTopazThreeProductFamily() || config.Style == Style.ITC)
@@ -51,7 +45,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             return hiaInst.Definition.SupportsCircuitFeature(CircuitFeatures.DualOmni)
                 && (hiaInst.Definition.AudiologyInstrumentConfig.StyleID == (uint)Style.ITC
-                        || hiaInst.Definition.AudiologyInstrumentConfig.StyleID == (uint)Style.BTE);
+                        || hiaInst.Definition.AudiologyInstrumentConfig.StyleID == (uint)Style.Bte);
         }
 
         #endregion

@@ -7,13 +7,8 @@ using Zenrovio.Hia.Audiology.Instrument.Services;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Audiology.Instrument.Licensing;
 using Zenrovio.Hia.Engineering.Firmware;
-using Log = Zenrovio.Framework.Logging.Log;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.Communication;
-using Zenrovio.Hia.Audiology.Helpers;
-using Zenrovio.Hia.Common.Extensions;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {

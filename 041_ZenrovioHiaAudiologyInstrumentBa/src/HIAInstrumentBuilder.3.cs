@@ -208,7 +208,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // Non-CROS aids, and NFMI CROS auto-streaming memories, fall back to the first
                 // listed environment. Every other CROS or BiCROS memory is forced to Mem11, even
                 // if Mem11 is not in the list.
-                if (memory.ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None
+                if (memory.ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly
                     || IsAutoStreamingMemoryIndexForNFMICrosDevice(memory))
                 {
                     // Takes the first entry of the environment list. An empty list throws here, so
@@ -376,7 +376,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         }
         private void AddDigitalVCAdjustments(AudiologyInstrumentConfig audiologyInstrumentConfig, HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVC))
+            if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVolumeControl))
             {
                 this.AddInstrumentAdjustmentToInstrument(CreateDigitalRotateAdjustment(hiaInstrument), hiaInstrument);
                 this.AddInstrumentAdjustmentToInstrument(CreateRotateE2EAdjustment(hiaInstrument), hiaInstrument);
@@ -408,7 +408,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // The cap-switch set adds increase and decrease variants next to each beep-tone
             // frequency, level and enabled adjustment. Frequency and enabled use the shared
             // helpers, while level uses its own variant.
-            if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitchVC))
+            if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitchVolumeControl))
             {
                 this.AddInstrumentAdjustmentToInstrument(CreateCapSwitchVolumeControlAdjustment((Style)audiologyInstrumentConfig.StyleID), hiaInstrument);
                 this.AddInstrumentAdjustmentToInstrument(CreateCapSwitchSleepModeEnableAdjustment(), hiaInstrument);

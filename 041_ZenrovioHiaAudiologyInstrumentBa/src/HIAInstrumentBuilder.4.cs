@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Instrument;
 using Zenrovio.Hia.Engineering.Instrument;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia

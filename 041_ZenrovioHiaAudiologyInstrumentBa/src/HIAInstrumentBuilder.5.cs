@@ -13,11 +13,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
     public abstract partial class HIAInstrumentBuilder : ICachingInstrumentBuilder
     {
-        /// <summary>
-        /// Every concrete builder must supply the transition step, since it is added whenever
-        /// directional switching applies.
-        /// </summary>
-        protected abstract HIADynDirTransitionStep CreateHIADynDirTransitionStep(IAudiologyInstrument ai);
 
 
 

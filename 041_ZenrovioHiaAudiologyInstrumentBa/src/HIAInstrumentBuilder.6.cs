@@ -4,7 +4,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     using Zenrovio.Hia.Audiology.Data;
     using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Hia.Audiology.Instrument;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Features;
     using Zenrovio.Hia.Audiology.TargetGeneration;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Firmware.Memory;

@@ -4,7 +4,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Services;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
-using Zenrovio.Hia.Core;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
@@ -571,7 +570,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         protected virtual HIAMiniMobileEnabledAdjustment CreateMiniMobileEnabledAdjustment(IAudiologyInstrument ai)
         {
             // Offered only when the device has the mini mobile feature.
-            if (ai.Has(AudiologyFeature.HasMiniMobile))
+            if (ai.Has(AudiologyFeature.MiniMobileCapable))
             {
                 return new HIAMiniMobileEnabledAdjustment();
             }
@@ -610,7 +609,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             IAudiologyInstrument ai)
         {
             // Auto sleep is offered only when the device supports it.
-            if (ai.Has(AudiologyFeature.SupportsAutoSleep))
+            if (ai.Has(AudiologyFeature.AutoSleep))
             {
                 return new HIAAutoSleepEnabledAdjustment();
             }

@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			AddMemoryAdjustment(CreateFeedBackAdjustment(parentInstrument), memory);
 			// Direct audio input is offered for RIC shells except style 14, and for non-RIC shells
 			// without directionality, but never for the ReICBTE or NickelLite groups.
-			if (((audiologyInstrumentConfig.ShellCode == ShellCode.Ric && audiologyInstrumentConfig.StyleID != 14) || (audiologyInstrumentConfig.ShellCode != ShellCode.Ric && !parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesDirectionality))) && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.ReICBTE && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.NickelLite)
+			if (((audiologyInstrumentConfig.ShellCode == Zenrovio.Hia.Audiology.Definition.ShellCode.RIC && audiologyInstrumentConfig.StyleID != 14) || (audiologyInstrumentConfig.ShellCode != Zenrovio.Hia.Audiology.Definition.ShellCode.RIC && !parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))) && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.ReICBTE && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.NickelLite)
 			{
 				HIADirectAudioInputAdjustment hIADirectAudioInputAdjustment = CreateDirectAudioInputAdjustment(parentInstrument);
 				if (hIADirectAudioInputAdjustment != null)
@@ -211,7 +211,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			AddMemoryAdjustment(CreateDynamicAdvantageForDAIAdvAdjustment(parentInstrument.Definition), memory);
 			AddMemoryAdjustment(CreateTelephoneEnabledAdjustment(parentInstrument), memory);
 			bool flag = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Telecoil);
-			bool flag2 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Autocoil);
+			bool flag2 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.AutomaticTelecoil);
 			bool flag3 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesATR);
 			bool flag4 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.OpenMi);
 			// OpenMi turns on every coil-related adjustment; Autocoil also turns on ATR, and any
@@ -233,7 +233,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 				AddMemoryAdjustment(CreateEnableMTAdjustment(), memory);
 				AddMemoryAdjustment(CreateTelecoilMicAttenuationAdjustment(), memory);
 			}
-			if (parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesDirectionality) || parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesDirectionalityPlus))
+			if (parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional) || parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesDirectionalityPlus))
 			{
 				AddMemoryAdjustment(CreateDirectionalAdjustment(parentInstrument.Definition), memory);
 				// A fixed-directional instrument gets the directional adjustment but no

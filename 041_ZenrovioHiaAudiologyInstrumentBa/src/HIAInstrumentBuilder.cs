@@ -5,7 +5,6 @@ using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Bands;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -268,7 +267,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// Instance of IAudiologyInstrument
         /// </returns>
         /// <exception cref="System.InvalidOperationException">If there is invalid xml data</exception>
-        public abstract IAudiologyInstrument DeserializeInstrument(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.None);
+        public abstract IAudiologyInstrument DeserializeInstrument(string serializedData, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
 
         /// <summary>
         /// Deserializes the instrument with given firmware config.
@@ -277,7 +276,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <param name="fwConfig">Firmware configuration.</param>
         /// <param name="firmwareDefinitionType">Definition type of the firmware.</param>
         /// <returns>Instance of IAudiologyInstrument</returns>
-        public abstract IAudiologyInstrument DeserializeInstrument(string serializedData, IFirmwareConfiguration fwConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.None);
+        public abstract IAudiologyInstrument DeserializeInstrument(string serializedData, IFirmwareConfiguration fwConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
+
+        /// <summary>
+        /// Deserializes the instrument from its binary (GPB) form.
+        /// </summary>
+        /// <param name="serializedData">Serialized data.</param>
+        /// <returns>Instance of IAudiologyInstrument</returns>
+        public abstract IAudiologyInstrument DeserializeInstrument(byte[] serializedData);
 
         #endregion Abstract Methods
 

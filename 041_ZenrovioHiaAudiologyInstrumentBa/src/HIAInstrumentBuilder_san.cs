@@ -571,19 +571,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             // int.MaxValue means no memory count feature matched, so no memories are removed.
             int numMemToKeep = int.MaxValue;
-            if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.NumberOfMemoriesOne))
+            if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.OneMemory))
             {
                 numMemToKeep = 1;
             }
-            else if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.NumberOfMemoriesTwo))
+            else if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.TwoMemory))
             {
                 numMemToKeep = 2;
             }
-            else if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.NumberOfMemoriesThree))
+            else if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.ThreeMemory))
             {
                 numMemToKeep = 3;
             }
-            else if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.NumberOfMemoriesFour))
+            else if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.FourMemory))
             {
                 numMemToKeep = 4;
 

@@ -235,7 +235,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // This check runs after the pre-change capture and LFRO/REM updates but before the
             // engineering item changes, so throwing leaves those earlier updates applied.
-            if (m_hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.VentModeling) && AcousticPlumbingItemWithIdIsOpen(acousticPlumbingItemId))
+            if (m_hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.VentModel) && AcousticPlumbingItemWithIdIsOpen(acousticPlumbingItemId))
             {
                 throw new AudiologyException("Setting the AcousticPlumbingItem in Engineering to Open is not allowed if Vent Modeling is supported");
             }

@@ -6,7 +6,6 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Framework.Serialization;
 using System.Reflection;
 

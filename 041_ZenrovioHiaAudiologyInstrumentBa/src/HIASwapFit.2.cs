@@ -455,7 +455,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // A destination memory whose environment is normal is never swapped from the
                 // source, even when a matching index exists. It takes the else branch and is set
                 // from the star normal memory.
-                if (sourceMemoryIndex != -1 && destMem.MemoryEnvironment != MemoryEnvironment.MEMORY_ENVIRONMENT_NORMAL)
+                if (sourceMemoryIndex != -1 && destMem.MemoryEnvironment != MemoryEnvironment.Normal)
                 {
                     IMemory sourceMemory = aiSource.GetMemory(sourceMemoryIndex);
                     // Music handling runs when the source memory is a music environment and either
@@ -482,7 +482,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     // is turned into a normal environment.
                     if (aiDestination.Memories.Count != 2)
                     {
-                        destMem.SetEnvironment(MemoryEnvironment.MEMORY_ENVIRONMENT_NORMAL, normalMemoryIndex);
+                        destMem.SetEnvironment(MemoryEnvironment.Normal, normalMemoryIndex);
                     }
                     else
                     {
@@ -496,7 +496,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // the auto-streaming memory.
             if (aiDestination.Definition.SupportsAudiologyFeature(AudiologyFeature.NATIVE_STREAM_BOOST_ON))
             {
-                if (aiDestination.Definition.SupportsAudiologyFeature(AudiologyFeature.STREAM_BOOST_PLUS_ENABLED))
+                if (aiDestination.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoostPlus))
                 {
                     RunStreamBoostPlusRules(aiSource, aiDestination, aiBestFit, bestFitService);
                 }

@@ -1,24 +1,11 @@
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
     using Zenrovio.Hia.Audiology.BestFit;
-    using Zenrovio.Hia.Audiology.BestFit.BestFitAdjustmentRuleSets;
     using Zenrovio.Hia.Audiology.Data;
-    using Zenrovio.Hia.Audiology.Data.RoutingRole;
     using Zenrovio.Hia.Audiology.Definition;
-    using Zenrovio.Hia.Audiology.Definition.Helpers;
     using Zenrovio.Hia.Audiology.Instrument;
-    using Zenrovio.Hia.Audiology.Instrument.Cmp;
-    using Zenrovio.Hia.Audiology.Instrument.Helpers;
-    using Zenrovio.Hia.Audiology.Instrument.Resource;
-    using Zenrovio.Hia.Audiology.Instrument.RoutingRole;
-    using Zenrovio.Hia.Audiology.Instrument.Validation;
     using Zenrovio.Hia.Audiology.TargetGeneration;
-    using Zenrovio.Hia.Audiology.TargetGeneration.Interfaces;
-    using Zenrovio.Hia.Audiology.TargetGeneration.TargetGenerators.Direct;
-    using Zenrovio.Hia.Audiology.TargetGeneration.TargetGenerators.Nittany;
-    using Zenrovio.Hia.Audiology.TargetGeneration.TargetGenerators.Prescribing;
     using Zenrovio.Hia.Engineering.Firmware.Data;
-    using Zenrovio.Hia.Engineering.Firmware.Specification.FeatureSpecifications;
     using System;
     using System.Collections.Generic;
     using System.Globalization;
@@ -356,7 +343,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         }
                         else if (aiSource.GetMemory(sourceMemIndex).MemoryEnvironment == MemoryEnvironment.DynamicAmbient ||
                                 aiSource.GetMemory(sourceMemIndex).MemoryEnvironmentType == MemoryEnvironmentType.DynamicAmbient ||
-                                aiSource.GetMemory(sourceMemIndex).MemoryEnvironmentType == MemoryEnvironmentType.Automatic)
+                                aiSource.GetMemory(sourceMemIndex).MemoryEnvironmentType == MemoryEnvironmentType.Auto)
                         {
                             // Automatic and Dynamic Ambient sources map to Normal only in memory
                             // 0. Other memories are disabled, so exactly one automatic-style

@@ -1,6 +1,5 @@
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Hearing;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -63,8 +62,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             var sourceInstrument = (IFittingMdaV1)aiSource.FittingMDA;
 
             //reset directionality to omnidirectional when the destination does not support directionality
-            if(!aiDestination.Definition.SupportsCircuitFeature(CircuitFeatures.Directionality) &&
-                aiSource.Definition.SupportsCircuitFeature(CircuitFeatures.Directionality))
+            if(!aiDestination.Definition.SupportsCircuitFeature(CircuitFeatures.Directional) &&
+                aiSource.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 foreach(IMemory memory in aiSource.Memories)
                 {

@@ -4,8 +4,6 @@ using System.Linq;
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Default;
-using Zenrovio.Hia.Audiology.Instrument.Shared;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering.Firmware.Data;
@@ -308,7 +306,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <param name="aiDestination">The ai destination.</param>
         private void ProcessSpecialRulesForInvisibleTransientNoiseReduction(IAudiologyInstrument aiDestination)
         {
-            if (aiDestination.Has(AudiologyFeature.SupportsTransientNoiseReduction))
+            if (aiDestination.Has(AudiologyFeature.TransientNoiseReduction))
             {
                 // Iterates every memory, including disabled ones, but only sets TNR where the
                 // adjustment itself is enabled.
@@ -425,7 +423,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 {
                     item.E2EAdjustment.IsSet = false;
                 }
-                else if (aiDestination.Has(AudiologyFeature.RemoteVolumeControl) && item.PositionAsUserControlFunction.IsVolumeControl() && item.E2EAdjustment.IsSet == true)
+                else if (aiDestination.Has(AudiologyFeature.RemoteVolumeControlEnabled) && item.PositionAsUserControlFunction.IsVolumeControl() && item.E2EAdjustment.IsSet == true)
                 {
                     item.E2EAdjustment.IsSet = false;
                 }

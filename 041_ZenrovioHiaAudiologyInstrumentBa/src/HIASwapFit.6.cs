@@ -487,7 +487,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // set to 0, and the displayed pair is cleared. This keeps the new device from holding
             // button bindings for a feature it lacks.
             if (IAudiologyInstrumentExtensions.CheckInstruments(AudiologyFeature.TinnitusPlayerControl, aiSource, aiDestination) ==
-                IAudiologyInstrumentExtensions.CheckInstrumentsResult.DestinationNotSupported)
+                IAudiologyInstrumentExtensions.CheckInstrumentsResult.FirstOnly)
             {
                 if (destinationFirmware.FirmwareData.ParamExists(
                     MemoryTypeID.MemoryControlsParamStartRangeMemoryTypeID,
@@ -623,7 +623,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 }
             }
             else if (IAudiologyInstrumentExtensions.CheckInstruments(AudiologyFeature.TinnitusAutomaticAccGainOffset, aiSource, aiDestination) ==
-                     IAudiologyInstrumentExtensions.CheckInstrumentsResult.SourceNotSupported)
+                     IAudiologyInstrumentExtensions.CheckInstrumentsResult.SecondOnly)
             {
                 //Source is not supported, so need to reset some of the fields stored in NOAH
                 ((HIAInstrument)aiDestination).ResetAutoAcclimatization();

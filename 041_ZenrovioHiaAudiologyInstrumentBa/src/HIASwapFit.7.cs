@@ -1,15 +1,10 @@
-using Zenrovio.Hia.Audiology.BestFit.FittingTypes.Wrappers;
-using Zenrovio.Hia.Audiology.Common;
-using Zenrovio.Hia.Audiology.Data.HiddenDefinitions;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
-using Zenrovio.Hia.Engineering.Firmware.Specification.Iadar;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Translation;
 using System;

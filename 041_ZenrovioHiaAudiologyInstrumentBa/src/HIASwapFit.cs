@@ -201,7 +201,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // The picked option goes only on the simulated clone; the destination keeps the option
             // set just above.
-            if (simulatedDestinationInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticOptionsWithVent))
+            if (simulatedDestinationInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent))
             {
                 IAcousticOption currentOption = aiDestination.Model.AcousticOptionWithVent;
 

@@ -3,8 +3,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
 
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia

@@ -1,15 +1,8 @@
 using System.Xml.XPath;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.ControlLimits;
-using Zenrovio.Hia.Audiology.Definition.UiIntent;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Sounds;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Options;
-using SIE = Zenrovio.Hia.Engineering.FirmwareEnums.Indicators;
 
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia

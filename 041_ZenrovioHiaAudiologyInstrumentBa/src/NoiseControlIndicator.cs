@@ -3,10 +3,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Sounds;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Options;
-using SIE = Zenrovio.Hia.Engineering.FirmwareEnums.Indicators;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
@@ -19,7 +15,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// Initializes a new instance of the NoiseControlIndicator class.
         /// </summary>
         public NoiseControlIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert)
-            : base(IndicatorID.NoiseControlCue, enable, level, freq, alert)
+            : base(IndicatorID.NoiseControl, enable, level, freq, alert)
         {
         }
 

@@ -3,11 +3,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Sounds;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Options;
-using SIE = Zenrovio.Hia.Engineering.FirmwareEnums.Indicators;
 
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
@@ -22,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// Initializes a new instance of the PhoneAlertIndicator class.
         /// </summary>
         public PhoneAlertIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert)
-            : base(IndicatorID.PhoneAlert, enable, level, freq, alert)
+            : base(IndicatorID.PhoneAlertIndicator, enable, level, freq, alert)
         {
         }
 

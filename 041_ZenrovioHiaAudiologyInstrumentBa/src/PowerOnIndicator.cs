@@ -1,14 +1,8 @@
 using System.Xml.XPath;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.ControlLimits;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Sounds;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Options;
-using SIE = Zenrovio.Hia.Engineering.FirmwareEnums.Indicators;
 
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
@@ -22,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// Initializes a new instance of the PowerOnIndicator class.
         /// </summary>
         public PowerOnIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert)
-            : base(IndicatorID.PowerOnCue, enable, level, freq, alert)
+            : base(IndicatorID.PowerOn, enable, level, freq, alert)
         {
         }
 

@@ -3,10 +3,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Sounds;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
-using SIE = Zenrovio.Hia.Engineering.FirmwareEnums.Indicators;
 
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
@@ -20,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// Initializes a new instance of the T2WakeIndicator class.
         /// </summary>
         public T2WakeIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert)
-            : base(IndicatorID.T2WakingTone, enable, level, freq, alert)
+            : base(IndicatorID.T2Wake, enable, level, freq, alert)
         {
             // This marks the cue as not user-editable. Its position comes only from the
             // calculation below.

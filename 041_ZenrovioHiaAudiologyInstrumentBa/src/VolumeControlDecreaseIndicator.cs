@@ -1,14 +1,8 @@
 using System.Xml.XPath;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.ControlLimits;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Sounds;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Options;
-using SIE = Zenrovio.Hia.Engineering.FirmwareEnums.Indicators;
 
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
@@ -23,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// Initializes a new instance of the VolumeControlDecreaseIndicator class.
         /// </summary>
         public VolumeControlDecreaseIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert)
-            : base(IndicatorID.VolumeControlDecreaseCue, enable, level, freq, alert)
+            : base(IndicatorID.VCDecrease, enable, level, freq, alert)
         {
         }
 
@@ -47,7 +41,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             bool enableVCBasedOnPosition = true;
 
-            m_tonesWithExtraToneAtEnd[IndicatorID.VolumeControlDecreaseCue] = false;
+            m_tonesWithExtraToneAtEnd[IndicatorID.VCDecrease] = false;
 
             // The position checks apply only to cap switch or 2 dB step devices that do not act
             // like DRVC.
@@ -65,13 +59,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                             // With step 2, the extra tone is flagged exactly two steps above the
                             // bottom.
                             if (m_parentInstrument.VolumeControlManager.DistanceFromBottom == 2)
-                                m_tonesWithExtraToneAtEnd[IndicatorID.VolumeControlDecreaseCue] = true;
+                                m_tonesWithExtraToneAtEnd[IndicatorID.VCDecrease] = true;
                             break;
                         case 4:
                             // With step 4, the extra tone is flagged for distances 2 through 5
                             // from the bottom.
                             if (m_parentInstrument.VolumeControlManager.DistanceFromBottom >= 2 && m_parentInstrument.VolumeControlManager.DistanceFromBottom < 6)
-                                m_tonesWithExtraToneAtEnd[IndicatorID.VolumeControlDecreaseCue] = true;
+                                m_tonesWithExtraToneAtEnd[IndicatorID.VCDecrease] = true;
                             break;
                     }
 

@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			m_tonesWithExtraToneAtEnd[IndicatorID.VCMaxIndicatorAvailable] = false;
 			if (IsVCCapSwitchOrAllow7PositionIn2dBSteps()) {
 				flag = this.EnableBasedOnCapSwitchT2OrRemoteControl();
-			} else if (m_parentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVolumeControlSupported) ||
+			} else if (m_parentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVolumeControl) ||
 				m_parentInstrument.FunctionsLikeDRVC) {
                 flag = this.EnableBasedOnDigitalVCorDRVC();
 			} else if (m_parentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.VolumeControlOnOffRelay)) {

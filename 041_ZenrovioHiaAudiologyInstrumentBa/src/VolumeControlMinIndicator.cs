@@ -1,13 +1,8 @@
 using System.Xml.XPath;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.ControlLimits;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Sounds;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Audio;
-using Zenrovio.Hia.Engineering.FirmwareEnums.Options;
-using SIE = Zenrovio.Hia.Engineering.FirmwareEnums.Indicators;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
@@ -20,7 +15,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// Initializes a new instance of the VolumeControlMinIndicator class.
         /// </summary>
         public VolumeControlMinIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert)
-            : base(IndicatorID.VolumeControlMinimumCue, enable, level, freq, alert)
+            : base(IndicatorID.VCMin, enable, level, freq, alert)
         {
         }
 
@@ -41,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             bool enableVCBasedOnPosition = true;
 
             // The extra-tone flag is reset each time, and nothing here sets it to true.
-            m_tonesWithExtraToneAtEnd[IndicatorID.VolumeControlMinimumCue] = false;
+            m_tonesWithExtraToneAtEnd[IndicatorID.VCMin] = false;
 
             if (IsVCCapSwitchOrAllow7PositionIn2dBSteps())
             {

@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 				this.SetIsIndicatorAvailableProperty(isAvailable: true);
 				// With setEnabledPositionAlso, GROUP1 enables the tone (position 1) and every
 				// other group disables it (position 0).
-				if ((pediatricGroup == PediatricGroup.GROUP1) && (setEnabledPositionAlso))
+				if ((pediatricGroup == PediatricGroup.Group1) && (setEnabledPositionAlso))
 					((IPositionAdjustment)base.Enable).Position = 1;
 				else if (setEnabledPositionAlso)
 					((IPositionAdjustment)base.Enable).Position = 0;

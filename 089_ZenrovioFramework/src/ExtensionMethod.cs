@@ -72,5 +72,7 @@ namespace Zenrovio.Framework
         Model = 17,
         BoundaryExtendFromClosestPointOfSourceCurve = 18,
         Linear = LINEAR_EXTEND,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Default = 19
     }
 }

@@ -14,6 +14,12 @@ namespace Zenrovio.Framework
 		/// This value indicates that a raw definition is given.
 		/// </summary>
 		FirmwareData = 1,
-		Streaming = 2
+		Streaming = 2,
+		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		Default = 3,
+		FromInstrumentFirmwareData = 4,
+		Reduced = 5,
+		Released = 6,
+		Test = 7
 	}
 }

@@ -58,7 +58,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                     UpdaterTranslator.GetString(UpdaterStringKeys.Inspire),
                     MessageBoxButtons.OK,
                     CustomMessageBoxIcon.Error,
-					site:null);
+					topMostDialogOwner:null);
 
                 this.serviceManagerIcon.Visible = false;
                 // Kill ends the process at once, without the Dispose path, so the tray icon is
@@ -458,7 +458,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                     MessageBoxButtons.YesNo,
                     CustomMessageBoxIcon.Question,
 					"",
-                    site:this._updaterWindow) == "Yes")
+                    topMostDialogOwner:this._updaterWindow) == "Yes")
             {
                 this._updaterWindow.Hide();
 
@@ -476,7 +476,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                     MessageBoxButtons.YesNo,
                     CustomMessageBoxIcon.Question,
 					"",
-                    site:this._updaterWindow) == "Yes")
+                    topMostDialogOwner:this._updaterWindow) == "Yes")
             {
                 // Don't hide the form here, because __downloadRestartPrompt_.Show() will continue this Threads 
                 // execution but the MethodInvoker Delegate will not be complete, which will throw a 
@@ -493,14 +493,14 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
         /// </summary>
         private void SaveUserChoice(UpdateInstallChoice choice)
         {
-            if (choice == UpdateInstallChoice.Forked)
+            if (choice == UpdateInstallChoice.DeleteUpdate)
             {
                 // this call needs to perform a download restart
                 // first prompt the user to make sure they don't lose what they've 
                 // already done 
                 this.DeleteUpdate();
             }
-            else if (choice == UpdateInstallChoice.ReDownload)
+            else if (choice == UpdateInstallChoice.ReDownloadUpdate)
             {
                 this.ReDownloadUpdate();
             }
@@ -962,7 +962,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                     UpdaterTranslator.GetString(UpdaterStringKeys.InterruptDownloadTitle),
                     MessageBoxButtons.YesNo,
                     CustomMessageBoxIcon.Question,
-					site:this._updaterWindow) == "Yes")
+					topMostDialogOwner:this._updaterWindow) == "Yes")
             {
                 this.CancelAllUpdates();
 
@@ -1224,7 +1224,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                 UpdaterTranslator.GetString(UpdaterStringKeys.DownloadMustRestartTitle),
                 MessageBoxButtons.OK,
                 CustomMessageBoxIcon.Error,
-				site:this._updaterWindow);
+				topMostDialogOwner:this._updaterWindow);
 
             this.CancelAllUpdates();
             this._updaterWindow.Hide();
@@ -1270,7 +1270,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
         {
             switch (updaterState)
             {
-                case UpdaterState.Checked:
+                case UpdaterState.Ready:
                     this.SetStatus(string.Format(CultureInfo.CurrentCulture, UpdaterTranslator.GetString(UpdaterStringKeys.SystemIconReadyHover), UpdaterTranslator.GetString(UpdaterStringKeys.Inspire)));
 
                     if (displayNotification)
@@ -1298,12 +1298,12 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                     break;
 
                 // Available updates are always displayed, whatever displayNotification says.
-                case UpdaterState.UpdatesDetermined:
+                case UpdaterState.UpdatesAvailable:
                     this.SetStatus(UpdaterTranslator.GetString(UpdaterStringKeys.FormatUpdatesFoundHover));
                     this.DisplayAvailableUpdates(((UpdatesAvailableEventArgs)stateData).AvailableUpdates);
                     break;
 
-                case UpdaterState.Downloading:
+                case UpdaterState.DownloadingUpdates:
                     // just display 0 and let it be updated as progress is made
                     this.SetStatus(string.Format(CultureInfo.CurrentCulture, UpdaterTranslator.GetString(UpdaterStringKeys.FormatDownalodProgressHover), 0));
 
@@ -1314,7 +1314,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                     break;
                 // Installing at exit shows the same status and notification as a finished
                 // download.
-                case UpdaterState.Downloaded:
+                case UpdaterState.UpdatesDownloaded:
                 case UpdaterState.InstallingAtExit:
                     this.SetStatus(UpdaterTranslator.GetString(UpdaterStringKeys.SystemIconReadyToInstallHover));
 
@@ -1323,7 +1323,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                         this.ShowUpdatesDownloadedNotification(((DownloadedStateEventArgs)stateData).Updates, ((DownloadedStateEventArgs)stateData).AllowOpenFolder, ((DownloadedStateEventArgs)stateData).DownloadFolder, ((DownloadedStateEventArgs)stateData).AllowViewDetails);
                     }
                     break;
-                case UpdaterState.ValidationError:
+                case UpdaterState.UpdatesDownloadedValidationError:
                     // validation error handling is done in the following method call.
                     if (displayNotification)
                     {
@@ -1364,7 +1364,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                     return string.Format(CultureInfo.CurrentCulture, UpdaterTranslator.GetString(UpdaterStringKeys.FormatNotTestedSystemErrorMessage), UpdaterTranslator.GetString(UpdaterStringKeys.Inspire));
                 case CheckForUpdatesError.NotPreapprovedTestMode:
                     return string.Format(CultureInfo.CurrentCulture, UpdaterTranslator.GetString(UpdaterStringKeys.FormatNotTestedSystemForTestsErrorMessage), UpdaterTranslator.GetString(UpdaterStringKeys.Inspire));
-                case CheckForUpdatesError.FormatFailed:
+                case CheckForUpdatesError.NoServerResponse:
                     return string.Format(CultureInfo.CurrentCulture, UpdaterTranslator.GetString(UpdaterStringKeys.FormatServerCommunicationError), errorData);
                 case CheckForUpdatesError.EnterpriseFailed:
                     return string.Format(CultureInfo.CurrentCulture, UpdaterTranslator.GetString(UpdaterStringKeys.FormatEnterpriseCommunicationError), errorData);

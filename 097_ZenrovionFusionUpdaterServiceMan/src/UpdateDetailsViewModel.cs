@@ -108,7 +108,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
         {
             switch (selectedUpdate.DownloadError)
             {
-                case DownloadError.IllegalCharactersInPath:
+                case DownloadError.InvalidDirectoryNameError:
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadError)
                         + ": "
                         + string.Format(
@@ -125,7 +125,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                         UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadErrorIllegalCharactersInPath),
                         selectedUpdate.DownloadErrorData);
 
-                case DownloadError.InaccessibleTargetDirectory:
+                case DownloadError.UnauthorizedAccessError:
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadError)
                         + ": "
                         + string.Format(
@@ -141,7 +141,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                         UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadErrorInvalidDownloadUriString),
                         selectedUpdate.DownloadErrorData);
 
-                case DownloadError.Retry:
+                case DownloadError.WebException:
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadError)
                         + ": "
                         + string.Format(
@@ -150,7 +150,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                         selectedUpdate.DownloadErrorData);
 
                 // No error data is formatted into this message.
-                case DownloadError.FileSizeMismatch:
+                case DownloadError.ValidationError:
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadError)
                         + ": "
                         + UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadErrorFileSizeMismatch);
@@ -206,7 +206,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                         UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.InstallationErrorMissingManifest),
                         selectedUpdate.InstallationErrorData);
 
-                case InstallationError.ResourceAccess:
+                case InstallationError.FileOpeningError:
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.InstallationError)
                         + ": "
                         + string.Format(

@@ -89,7 +89,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                 {
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.InstallationError);
                 }
-                else if (_update.State == UpdateState.UpdateComplete)
+                else if (_update.State == UpdateState.Installed)
                 {
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.UpdateComplete);
                 }

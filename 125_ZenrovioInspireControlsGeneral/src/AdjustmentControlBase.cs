@@ -6,7 +6,6 @@ using hwr = Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using inspireStringsEnum = InspireStringEnums.InspireStringKeys;
-using inspireGlobalStrings = Zenrovio.Inspire.Framework.GlobalResources.GlobalStrings;
 
 
 namespace Zenrovio.Inspire.Controls.General

@@ -13,7 +13,7 @@ namespace Zenrovio.Inspire.Controls.General
         /// Defaults to Both so that the single-argument constructor yields a change applying to
         /// both ears; the two-argument constructor overwrites it after chaining.
         /// </summary>
-        public readonly Hia.Audiology.Side Side = Hia.Audiology.Side.Both;
+        public readonly Hia.Audiology.Side Side = Hia.Audiology.Side.Binaural;
 
         /// <summary>
         /// Composite undo event constructor.

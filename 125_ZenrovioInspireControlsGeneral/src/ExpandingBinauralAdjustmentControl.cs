@@ -18,8 +18,8 @@ namespace Zenrovio.Inspire.Controls.General
 		private Color _DisabledGaugeFillColor = Color.LightGray;
 		private Color _GaugeBlinkColor = Color.Yellow;
 		
-		private Color _CurrentNormalLeftGaugeColor = ColorTheme.GetColor(ThemeColor.Left_On);
-		private Color _CurrentNormalRightGaugeColor = ColorTheme.GetColor(ThemeColor.Right_On);
+		private Color _CurrentNormalLeftGaugeColor = ColorTheme.GetColor(ThemeColor.LeftSideColor);
+		private Color _CurrentNormalRightGaugeColor = ColorTheme.GetColor(ThemeColor.RightSideColor);
 		private Color _DisabledLeftGaugeColor = Color.Gray;
 		private Color _DisabledRightGaugeColor = Color.Gray;
 		private Hashtable _MemoryAdjustments;

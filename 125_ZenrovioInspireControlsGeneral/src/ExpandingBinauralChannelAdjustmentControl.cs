@@ -1935,7 +1935,7 @@ namespace Zenrovio.Inspire.Controls.General
 			this.rightDualThumbTrackBar.CenterBarWidth = 8; // Initial width smaller
 			this.rightDualThumbTrackBar.CenterBarAlignment = Zenrovio.Shared.Controls.Widgets.CenterBarAlignment.Right;
 			this.rightDualThumbTrackBar.UnfilledCenterBarColor = Color.White;
-			this.rightDualThumbTrackBar.FilledCenterBarFillStyle = Zenrovio.Shared.Controls.Widgets.FilledCenterBarFillStyle.LeftRightHatch;
+			this.rightDualThumbTrackBar.FilledCenterBarFillStyle = Zenrovio.Shared.Controls.Widgets.FilledCenterBarFillStyle.Hatch;
 			this.rightDualThumbTrackBar.FilledCenterBarHatchBackColor = Color.FromArgb(244, 121, 32);
 			this.rightDualThumbTrackBar.FilledCenterBarHatchForeColor = Color.White;
 			this.rightDualThumbTrackBar.FilledCenterBarFocusedBorderWidth = 2;
@@ -2037,7 +2037,7 @@ namespace Zenrovio.Inspire.Controls.General
 			this.leftDualThumbTrackBar.CenterBarWidth = 8; // Initial width smaller
 			this.leftDualThumbTrackBar.CenterBarAlignment = Zenrovio.Shared.Controls.Widgets.CenterBarAlignment.Left;
 			this.leftDualThumbTrackBar.UnfilledCenterBarColor = Color.White;
-			this.leftDualThumbTrackBar.FilledCenterBarFillStyle = Zenrovio.Shared.Controls.Widgets.FilledCenterBarFillStyle.LeftRightHatch;
+			this.leftDualThumbTrackBar.FilledCenterBarFillStyle = Zenrovio.Shared.Controls.Widgets.FilledCenterBarFillStyle.Hatch;
 			this.leftDualThumbTrackBar.FilledCenterBarHatchBackColor = Color.FromArgb(244, 121, 32);
 			this.leftDualThumbTrackBar.FilledCenterBarHatchForeColor = Color.White;
 			this.leftDualThumbTrackBar.FilledCenterBarFocusedBorderWidth = 2;

@@ -9,7 +9,6 @@ using System.Globalization;
 using System.Xml.Serialization;
 using hwr = Zenrovio.Shared.Controls.Widgets;
 using inspireStringsEnum = InspireStringEnums.InspireStringKeys;
-using inspireGlobalStrings = Zenrovio.Inspire.Framework.GlobalResources.GlobalStrings;
 using Zenrovio.Inspire.Framework.GlobalResources;
 
 

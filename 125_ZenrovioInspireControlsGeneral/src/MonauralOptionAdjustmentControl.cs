@@ -416,7 +416,7 @@ namespace Zenrovio.Inspire.Controls.General
             catch (System.Exception)
             {
                 // If the performance strings cannot be read, fall back to the number of taper positions.
-                BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug(1);
                 // If the strings fail, the option count falls back to the taper count with no
                 // labels. RefreshAdjustmentControl then indexes an empty label panel, so this path
                 // depends on that refresh tolerating no labels.

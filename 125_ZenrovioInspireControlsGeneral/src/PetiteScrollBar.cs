@@ -25,10 +25,10 @@ namespace Zenrovio.Inspire.Controls.General
             trackBar.GuageUnfilledColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue);
 
             //apply the scroll bars (there is no theme for these, they are shared with scrollbar vertical small
-            trackBar.ThumbDisabledImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollbarVerticalSmallThumb, ButtonImageType.Normal);
-            trackBar.ThumbFocusedImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollbarVerticalSmallThumb, ButtonImageType.Over);
-            trackBar.ThumbNormalImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollbarVerticalSmallThumb, ButtonImageType.Normal);
-            trackBar.ThumbOverImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollbarVerticalSmallThumb, ButtonImageType.Over);
+            trackBar.ThumbDisabledImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollBarSmallIndicator, ButtonImageType.Normal);
+            trackBar.ThumbFocusedImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollBarSmallIndicator, ButtonImageType.Over);
+            trackBar.ThumbNormalImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollBarSmallIndicator, ButtonImageType.Normal);
+            trackBar.ThumbOverImage = ButtonThemeLoader.LoadButtonImage(ButtonTheme.ScrollBarSmallIndicator, ButtonImageType.Over);
             // Replaces the fixed positions from InitializeComponent with a layout worked out from
             // the current size and padding.
             RepositionChildren();
@@ -265,7 +265,7 @@ namespace Zenrovio.Inspire.Controls.General
             this.buttonIncrease.Selectable = false;
             this.buttonIncrease.Size = new System.Drawing.Size(11, 8);
             this.buttonIncrease.TabIndex = 0;
-            ControlThemeInstance.ButtonTheme = Zenrovio.Inspire.Framework.GlobalResources.ButtonTheme.ScrollbarVerticalSmallDown;
+            ControlThemeInstance.ButtonTheme = Zenrovio.Inspire.Framework.GlobalResources.ButtonTheme.ScrollBarSmallDown;
             this.controlThemeProvider.SetTheme(this.buttonIncrease, ControlThemeInstance);
             this.buttonIncrease.UseVisualStyleBackColor = true;
             this.buttonIncrease.Click += new System.EventHandler(this.buttonIncrease_Click);
@@ -280,7 +280,7 @@ namespace Zenrovio.Inspire.Controls.General
             this.buttonDecrease.Selectable = false;
             this.buttonDecrease.Size = new System.Drawing.Size(11, 7);
             this.buttonDecrease.TabIndex = 1;
-            ControlThemeInstance1.ButtonTheme = Zenrovio.Inspire.Framework.GlobalResources.ButtonTheme.ScrollbarVerticalSmallUp;
+            ControlThemeInstance1.ButtonTheme = Zenrovio.Inspire.Framework.GlobalResources.ButtonTheme.ScrollBarSmallUp;
             this.controlThemeProvider.SetTheme(this.buttonDecrease, ControlThemeInstance1);
             this.buttonDecrease.UseVisualStyleBackColor = true;
             this.buttonDecrease.Click += new System.EventHandler(this.buttonDecrease_Click);

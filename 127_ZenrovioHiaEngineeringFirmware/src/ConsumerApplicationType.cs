@@ -9,5 +9,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         InternalApplication,
         None,
         Professional = 3,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        HI = 4
     }
 }

@@ -112,6 +112,12 @@ namespace Zenrovio.Hia.Engineering.Firmware
       FWDefVersionMarconiGenevaFamily       = 6120000,  // Family firmware def version, does not match any firmware number.
       FWDefVersionMarconiGenevaFamilyMax    = 6129999,  // Family firmware def version, does not match any firmware number.
 
-      v12_10_0_5                    = 12100005,  // Roxo FW 12.10.0.5: first to carry the receiver calibration (linearity) parameters.
+      v12_10_0_5                    = 12100005,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      BUILD_12_01_05_00 = 12100006,
+      Orela_1_02_05 = 12100007,
+      V_5_3 = 12100008,
+      Version12010600 = 12100009,
+      v12_01_06_00 = 12100010  // Roxo FW 12.10.0.5: first to carry the receiver calibration (linearity) parameters.
    }
 }

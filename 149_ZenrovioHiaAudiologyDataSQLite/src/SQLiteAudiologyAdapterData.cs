@@ -1,6 +1,5 @@
 using Zenrovio.Framework.Data.Sql;
 using Zenrovio.Hia.Audiology.Data.Sql;
-using Zenrovio.Hia.Audiology.Definition.Constants;
 using System;
 using System.Reflection;
 

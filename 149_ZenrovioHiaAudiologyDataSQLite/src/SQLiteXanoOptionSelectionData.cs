@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.Data.SQLite
 	/// </summary>
 	[Serializable]
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
-	public class SQLiteXanoOptionSelectionData : SqlXanoOptionSelectionData
+	public partial class SQLiteXanoOptionSelectionData : SqlXanoOptionSelectionData
 	{
 		/// <summary>
 		/// Shared column list for the option queries. Side, monaural, upgrade, colour and image are

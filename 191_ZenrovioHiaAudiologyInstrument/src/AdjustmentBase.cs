@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
     /// taper and the last position the minimum, so Increment moves the position down by one and
     /// Decrement moves it up. Only enabled taper positions count for IsMax and IsMin.
     /// </summary>
-    public abstract partial class AdjustmentBase : IAdjustment
+    public abstract partial class AdjustmentBase : IAdjustment, IDisposable
     {
         #region Fields
 
@@ -316,9 +316,21 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         #region Protected
 
+        /// <summary>
+        /// Keeps the parent instrument and then lets the adjustment set itself up for it.
+        /// </summary>
         protected virtual void SetParentInstrument(IAudiologyInstrument instrument)
         {
             m_parentInstrument = instrument;
+            OnParentSet();
+        }
+
+        /// <summary>
+        /// Called once the parent instrument is known; a derived adjustment loads its taper,
+        /// performance strings and tool tips here.
+        /// </summary>
+        protected virtual void OnParentSet()
+        {
         }
 
         protected virtual void UnSetParentInstrument()
@@ -393,7 +405,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             if (isMax != m_isMax)
             {
                 m_isMax = isMax;
-                OnIsMaxChanged(this, EventArgs.Empty);
+                OnIsMaxChanged(EventArgs.Empty);
             }
         }
 
@@ -403,7 +415,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             if (isMin != m_isMin)
             {
                 m_isMin = isMin;
-                OnIsMinChanged(this, EventArgs.Empty);
+                OnIsMinChanged(EventArgs.Empty);
             }
         }
 
@@ -413,13 +425,13 @@ namespace Zenrovio.Hia.Audiology.Instrument
         protected virtual void OnForceRecalculateIsMax()
         {
             m_isMax = IsAdjustmentAtMax();
-            OnIsMaxChanged(this, EventArgs.Empty);
+            OnIsMaxChanged(EventArgs.Empty);
         }
 
         protected virtual void OnForceRecalculateIsMin()
         {
             m_isMin = IsAdjustmentAtMin();
-            OnIsMinChanged(this, EventArgs.Empty);
+            OnIsMinChanged(EventArgs.Empty);
         }
 
         protected void OnIsMaxChanged(object sender, EventArgs e)
@@ -431,6 +443,55 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             IsMinChanged?.Invoke(sender, e);
         }
+
+        protected virtual void OnIsMaxChanged(EventArgs e)
+        {
+            OnIsMaxChanged(this, e);
+        }
+
+        protected virtual void OnIsMinChanged(EventArgs e)
+        {
+            OnIsMinChanged(this, e);
+        }
+
+        protected virtual void OnTaperChanged(EventArgs e)
+        {
+            TaperChanged?.Invoke(this, e);
+        }
+
+        /// <summary>
+        /// Sets the text shown for the current position and reports it.
+        /// </summary>
+        protected void SetPerformanceString(string performanceString)
+        {
+            m_performanceString = performanceString;
+            OnPerformanceStringChanged();
+        }
+
+        #region Dispose
+
+        protected bool Disposed { get; private set; }
+
+        /// <summary>
+        /// Runs the teardown once; later calls do nothing.
+        /// </summary>
+        public void Dispose()
+        {
+            if (!Disposed)
+            {
+                Disposed = true;
+                PerformDispose();
+            }
+        }
+
+        /// <summary>
+        /// A derived adjustment unhooks what it hooked in OnParentSet.
+        /// </summary>
+        protected virtual void PerformDispose()
+        {
+        }
+
+        #endregion
 
         protected virtual void SetEnabled(bool enabled)
         {
@@ -453,7 +514,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             m_taper = taper;
             m_position = EnsureValidNewPosition(m_position);
-            TaperChanged?.Invoke(this, EventArgs.Empty);
+            OnTaperChanged(EventArgs.Empty);
             OnForceRecalculateIsMax();
             OnForceRecalculateIsMin();
         }

@@ -51,6 +51,54 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             m_definition = definition;
             m_externalServices = new ServiceBroker(this);
+            if (definition != null)
+            {
+                // The instrument answers for the features that depend on its own state; every
+                // other feature is answered by the definition.
+                definition.ExceptionalAudiologyFeatureHook = SupportsExceptionalAudiologyFeature;
+            }
+        }
+
+        /// <summary>
+        /// The features the instrument decides itself: null leaves the answer to the definition.
+        /// </summary>
+        private bool? SupportsExceptionalAudiologyFeature(AudiologyFeature feature)
+        {
+            switch (feature)
+            {
+                case AudiologyFeature.FullSpeedRealTime:
+                    return SupportsFullSpeedRealTime();
+                case AudiologyFeature.WidebandOCLPlus:
+                    return SupportsWidebandOCLPLus();
+                case AudiologyFeature.SpatialHearing:
+                    return SupportsSpatialHearing();
+                case AudiologyFeature.WidebandOCL:
+                    return SupportsWidebandOCL();
+                case AudiologyFeature.DynamicVolumeControl:
+                    return SupportsDynamicReserveGain();
+                default:
+                    return null;
+            }
+        }
+
+        protected abstract bool SupportsFullSpeedRealTime();
+        protected abstract bool SupportsWidebandOCLPLus();
+        protected abstract bool SupportsSpatialHearing();
+
+        /// <summary>
+        /// Null when the definition decides.
+        /// </summary>
+        protected virtual bool? SupportsWidebandOCL()
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Null when the definition decides.
+        /// </summary>
+        protected virtual bool? SupportsDynamicReserveGain()
+        {
+            return null;
         }
 
         #endregion
@@ -82,14 +130,89 @@ namespace Zenrovio.Hia.Audiology.Instrument
             get { return m_fittingMDA; }
         }
 
+        /// <summary>
+        /// Takes a new identity data area; its changes are written into the inner instrument.
+        /// </summary>
         protected internal void SetIdentityMDA(IAudiologyIdentityMda identityMDA)
         {
+            if (m_identityMDA != null)
+            {
+                m_identityMDA.Changed -= IdentityMDA_Changed;
+            }
             m_identityMDA = identityMDA;
+            if (m_identityMDA != null)
+            {
+                m_identityMDA.Changed += IdentityMDA_Changed;
+            }
         }
 
+        /// <summary>
+        /// Takes a new fitting data area; its changes are written into the inner instrument, and
+        /// an audiogram change or a two-state output mode request reaches the instrument.
+        /// </summary>
         protected void SetFittingMDA(IFittingMda fittingMDA)
         {
+            if (m_fittingMDA != null)
+            {
+                m_fittingMDA.Changed -= FittingMDA_Changed;
+                var oldFittingMdaV1 = m_fittingMDA as IFittingMdaV1;
+                if (oldFittingMdaV1 != null)
+                {
+                    oldFittingMdaV1.AudiogramChanged -= FittingMDAAudiogramChanged;
+                    oldFittingMdaV1.TwoStateOutputModeUpdateNeeded -= FittingMDA_TwoStateOutputModeUpdateNeeded;
+                }
+            }
             m_fittingMDA = fittingMDA;
+            if (m_fittingMDA != null)
+            {
+                m_fittingMDA.Changed += FittingMDA_Changed;
+                var fittingMdaV1 = m_fittingMDA as IFittingMdaV1;
+                if (fittingMdaV1 != null)
+                {
+                    fittingMdaV1.AudiogramChanged += FittingMDAAudiogramChanged;
+                    fittingMdaV1.TwoStateOutputModeUpdateNeeded += FittingMDA_TwoStateOutputModeUpdateNeeded;
+                }
+            }
+        }
+
+        private void IdentityMDA_Changed(object sender, EventArgs e)
+        {
+            WriteIdentityMDAIntoInnerInstrument();
+        }
+
+        private void FittingMDA_Changed(object sender, EventArgs e)
+        {
+            WriteFittingMDAIntoInnerInstrument();
+        }
+
+        private void FittingMDA_TwoStateOutputModeUpdateNeeded(object sender, EventArgs e)
+        {
+            UpdateTwoStateOutputMode();
+        }
+
+        /// <summary>
+        /// Writes the identity data area into the memory of the inner (engineering) instrument.
+        /// </summary>
+        protected abstract void WriteIdentityMDAIntoInnerInstrument();
+
+        /// <summary>
+        /// Writes the fitting data area into the memory of the inner (engineering) instrument.
+        /// </summary>
+        protected abstract void WriteFittingMDAIntoInnerInstrument();
+
+        /// <summary>
+        /// Derived classes override this when instrument state follows the audiogram.
+        /// </summary>
+        protected virtual void FittingMDAAudiogramChanged(object sender, ACAudiogramChangedEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Writes the two-state output mode that the audiogram calls for; an instrument without
+        /// such a mode has nothing to write.
+        /// </summary>
+        public virtual void UpdateTwoStateOutputMode()
+        {
         }
 
         /// <summary>
@@ -177,6 +300,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             if (m_adjustmentChangeTransactionDepth++ == 0)
             {
+                OnBeginAdjustmentChangeTransaction();
                 OnAdjustmentPositionChangeSequenceStarted();
             }
 
@@ -192,8 +316,24 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
             if (--m_adjustmentChangeTransactionDepth == 0)
             {
+                OnEndAdjustmentChangeTransaction(true);
                 OnAdjustmentPositionChangeSequenceFinished();
             }
+        }
+
+        /// <summary>
+        /// Called when the outermost adjustment change transaction opens.
+        /// </summary>
+        protected virtual void OnBeginAdjustmentChangeTransaction()
+        {
+        }
+
+        /// <summary>
+        /// Called when the outermost adjustment change transaction closes, before the sequence
+        /// finished event.
+        /// </summary>
+        protected virtual void OnEndAdjustmentChangeTransaction(bool anyAdjustmentActuallyChangedThisSequence)
+        {
         }
 
         protected internal void OnAdjustmentPositionChangeSequenceStarted()
@@ -357,8 +497,24 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract event EventHandler RequestReserializeForUndo;
         public abstract byte[] ReserializeForUndo(byte[] serializedData);
         public abstract byte[] SerializeForUndo();
-        public abstract void DeserializeIntoForUndo(byte[] serializedData);
-        public abstract void DeserializeIntoForUndo(byte[] serializedData, bool skipAidIsKingData);
+        public virtual void DeserializeIntoForUndo(byte[] serializedData)
+        {
+            DeserializeIntoForUndo(serializedData, false);
+        }
+
+        /// <summary>
+        /// Reads serialized instrument data back into this instrument as one adjustment change
+        /// sequence; with skipAidIsKingData the data that the aid owns (its identity) is kept.
+        /// </summary>
+        public virtual void DeserializeIntoForUndo(byte[] serializedData, bool skipAidIsKingData)
+        {
+            using (BeginAdjustmentChangeTransaction())
+            {
+                OnDeserializeInto(serializedData, skipAidIsKingData);
+            }
+        }
+
+        protected abstract void OnDeserializeInto(byte[] serializedData, bool skipAidIsKingData);
         public abstract object Clone();
         public abstract void Dispose();
 
@@ -400,10 +556,36 @@ namespace Zenrovio.Hia.Audiology.Instrument
             return GetAllMemories().FirstOrDefault(m => m.MemoryIndex == memoryIndex);
         }
         public abstract IMemory GetCustomMemory();
-        public abstract InstrumentAdjustments Adjustments { get; }
-        public abstract InstrumentAdjustments IncreasePlusDecreaseVCIndicatorAdjustments { get; }
-        public abstract Dictionary<IndicatorID, IIndicator> VcIncreaseAndDecreaseIndicators { get; }
-        public abstract InstrumentAdjustments IndicatorToneAdjustments { get; }
+        private readonly InstrumentAdjustments m_adjustments = new InstrumentAdjustments();
+        private readonly InstrumentAdjustments m_increasePlusDecreaseVCIndicatorAdjustments = new InstrumentAdjustments();
+        private readonly Dictionary<IndicatorID, IIndicator> m_vcIncreaseAndDecreaseIndicators = new Dictionary<IndicatorID, IIndicator>();
+        private readonly InstrumentAdjustments m_indicatorToneAdjustments = new InstrumentAdjustments();
+
+        /// <summary>
+        /// The instrument-level adjustments by name; the builder fills them.
+        /// </summary>
+        public virtual InstrumentAdjustments Adjustments
+        {
+            get { return m_adjustments; }
+        }
+
+        public virtual InstrumentAdjustments IncreasePlusDecreaseVCIndicatorAdjustments
+        {
+            get { return m_increasePlusDecreaseVCIndicatorAdjustments; }
+        }
+
+        public virtual Dictionary<IndicatorID, IIndicator> VcIncreaseAndDecreaseIndicators
+        {
+            get { return m_vcIncreaseAndDecreaseIndicators; }
+        }
+
+        /// <summary>
+        /// The indicator tone level adjustments, which also stand in Adjustments.
+        /// </summary>
+        public virtual InstrumentAdjustments IndicatorToneAdjustments
+        {
+            get { return m_indicatorToneAdjustments; }
+        }
         public abstract float InstrumentReserveGain { get; }
         public abstract float InstrumentStaticReserveGain { get; }
         public abstract float InstrumentDynamicReserveGain { get; }
@@ -415,7 +597,25 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract string InstrumentAddress { get; }
         public abstract string NFMIInstrumentAddress { get; }
         public abstract string PairedNFMIInstrumentAddress { get; set; }
-        public abstract bool IsPairedWith(IAudiologyInstrument otherInstrument);
+        /// <summary>
+        /// True when the address this instrument keeps for its partner (simple or ear-to-ear
+        /// pairing) is the other instrument's address.
+        /// </summary>
+        public virtual bool IsPairedWith(IAudiologyInstrument otherInstrument)
+        {
+            if (otherInstrument == null)
+            {
+                return false;
+            }
+            string[] otherAddresses = { otherInstrument.InstrumentAddress, otherInstrument.NFMIInstrumentAddress };
+            return otherAddresses.Any(address => !string.IsNullOrEmpty(address)
+                                                 && (address == GetAddressToCompareForPairing(false) || address == GetAddressToCompareForPairing(true)));
+        }
+
+        /// <summary>
+        /// The partner address kept for simple pairing, or for ear-to-ear pairing with useE2E.
+        /// </summary>
+        protected abstract string GetAddressToCompareForPairing(bool useE2E);
         public abstract bool IsPairAddressValid();
         public abstract bool IsE2EPairAddressValid();
         public abstract bool IsAddressValid(string address);
@@ -474,7 +674,31 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract void SetToMaxGain();
         public abstract void SetToMaxGain(int memoryIndex);
         public abstract bool IsCompatible(IAudiologyInstrument instrument);
-        public abstract void CopyFitting(IAudiologyInstrument instrument);
+        /// <summary>
+        /// Takes the fitting of the source instrument: its serialized fitting is read into this
+        /// instrument, keeping this instrument's identity, between the pre- and post-copy steps
+        /// of the derived instrument.
+        /// </summary>
+        public virtual void CopyFitting(IAudiologyInstrument instrument)
+        {
+            DoPreCopyFitting(instrument);
+            DeserializeIntoForUndo(instrument.SerializeForUndo(), true);
+            DoPostCopyFitting(instrument);
+        }
+
+        /// <summary>
+        /// Keeps what the copy must not change.
+        /// </summary>
+        protected virtual void DoPreCopyFitting(IAudiologyInstrument sourceInstrument)
+        {
+        }
+
+        /// <summary>
+        /// Puts back what DoPreCopyFitting kept.
+        /// </summary>
+        protected virtual void DoPostCopyFitting(IAudiologyInstrument sourceInstrument)
+        {
+        }
         public abstract void CopyRealEarMeasurementDataInto(IAudiologyInstrument sourceInstrument);
         public abstract IByteBuffer GetByteBufferForMda(AudiologyIdentityMdaType mdaType);
         public abstract IDataLog ConstructDataLog(bool useSampleLogData);
@@ -492,7 +716,17 @@ namespace Zenrovio.Hia.Audiology.Instrument
             get { return Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalDamping); }
         }
         public abstract bool BaselineSucceededAndSelfDiagnosticFailed { get; }
-        public abstract ISelfDiagnostics SelfDiagnostics { get; }
+        private ISelfDiagnostics m_selfDiagnostics;
+
+        /// <summary>
+        /// Made on first use.
+        /// </summary>
+        public virtual ISelfDiagnostics SelfDiagnostics
+        {
+            get { return m_selfDiagnostics ?? (m_selfDiagnostics = CreateSelfDiagnostics()); }
+        }
+
+        public abstract ISelfDiagnostics CreateSelfDiagnostics();
         public abstract IRecommendationsManager ConstructRecommendationsManager(IDataLog dataLog);
         public abstract IRecommendationsManager ConstructRecommendationsManager(IDataLog dataLog, MemoryType memoryType);
         public CalibrationType SupportedCalibration()
@@ -547,8 +781,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract void ClearRechargeableBattHasBeenUsedFlag();
         public abstract IAdjacentChannelConstraintEnforcer GetAdjacentChannelConstraintEnforcer();
         public abstract void ServiceRegistered(object service);
-        public abstract void AddUnsupportedAdjustmentKey(string adjustmentKey);
-        public abstract bool HasUnsupportedAdjustmentKey(string adjustmentKey);
+        public virtual void AddUnsupportedAdjustmentKey(string adjustmentKey)
+        {
+            Adjustments.AddUnsupportedAdjustmentKey(adjustmentKey);
+        }
+        public virtual bool HasUnsupportedAdjustmentKey(string adjustmentKey)
+        {
+            return Adjustments.HasUnsupportedAdjustmentKey(adjustmentKey);
+        }
         public abstract IDictionary<string, double[]> GetMax2ccGainWithoutEnteringOCL(int memoryIndex);
         public abstract void ClearMax2ccGainWithoutEnteringOCLCache();
         public abstract bool NotProcessedDueToFactoryReset { get; set; }
@@ -572,6 +812,20 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract void SetDtcSpecificParameters_Streaming();
         public abstract void SetDtcSpecificParameters_BestFit();
         public abstract void SetSoundGearSpecificParameters_BestFit(Matrix matrix);
+
+        /// <summary>
+        /// The DSP channel that processes the frequency.
+        /// </summary>
+        public abstract int GetDSPChannelFromFrequency(int freq);
+
+        public abstract IModeledGainResponseProvider GetModeledGainResponseProvider();
+
+        /// <summary>
+        /// Takes out of the compound adjustments the parts that best fit must leave alone.
+        /// </summary>
+        public virtual void UnQualifyAdjustments(BestFitQualificationProviders qualificationFittingProviders)
+        {
+        }
 
         #endregion
     }

@@ -46,6 +46,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// In BNR MFM, NR is deployed through the introduction of a static curve, NR compression ratios, fine tunings, and a digital reserve that is lowered 20dB in all channels. This lowered reserve sets the point where the spectral optimizer algorithm begins suppressing energy. Broadband output from the aid is not necessarily suppressed, but is sculpted to make it easier for the user to understand speech in noise.
         /// In environments such as restaurant and office where the SNR is approximately 11 dB, the use of compression ratios alone to reduce loudness discomfort is found to keep the broadband energy within a functional range. Due to the depth of the suppression needed, some algorithm will also have to operate to achieve the appropriate level of noise reduction. With all of the compression ratios in all input environments being used, all WDRC can have their loudness discomfort customized, and all SNRs can have their noise reduction needs met independent of the individual manufacturer's algorithm decisions.
         /// </summary>
-        BinauralNoiseReduction
+        BinauralNoiseReduction,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Noise = 10
     }
 }

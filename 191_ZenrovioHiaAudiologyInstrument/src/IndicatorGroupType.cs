@@ -11,5 +11,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Balance = 3,
         Memory = 4,
         Accessory = 5,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Default = 6
     }
 }

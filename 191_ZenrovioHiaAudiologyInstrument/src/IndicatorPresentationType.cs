@@ -9,6 +9,13 @@ namespace Zenrovio.Hia.Audiology.Instrument
         WarbleTone = 1,
         Voice = 2,
         VoiceNumbers = 3,
-        PhraseVoice = 4
+        PhraseVoice = 4,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Beep = 5,
+        DigitalCodedTone = 6,
+        Fixed = 7,
+        OnOff = 8,
+        Tone = 9,
+        VoiceGlide = 10,
     }
 }

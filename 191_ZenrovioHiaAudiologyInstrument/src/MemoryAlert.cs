@@ -6,6 +6,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
     public enum MemoryAlert
     {
         MemoryIntent = 0,
-        Ineffective = 1
+        Ineffective = 1,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        TelephoneMemory = 2
     }
 }

@@ -8,5 +8,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         MemoryChange = 0,
         Telephone = 1,
         All = 2,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Voice = 3
     }
 }

@@ -15,5 +15,11 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory4 = 3,
         Memory5 = 4,
         Memory6 = 5,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        BaseMemoryCombinedIndex = 6,
+        BaseMemoryIndex0 = 7,
+        BaseMemoryIndex1 = 8,
+        BaseMemoryIndex2 = 9,
+        BaseMemoryIndex3 = 10
     }
 }

@@ -13,5 +13,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         SingleCapSwitch = 5,
         RockerSwitch = 6,
         RemoteOnly = 7,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        LeftRocker = 8,
+        Remote = 9,
+        RightRocker = 10,
+        UpDown = 11
     }
 }

@@ -5,7 +5,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
 {
     [Obfuscation(Exclude = true)]
     [Flags]
-    public enum RecommendationCategory
+    // long: the categories that 041 names take the bits above UserVolume's, past 32 bits.
+    public enum RecommendationCategory : long
     {
         /// <summary>
         /// AllMemories is 31, which is 1+2+4+8+16, that is MemoryAllTab plus Memory1 to Memory4.
@@ -31,5 +32,21 @@ namespace Zenrovio.Hia.Audiology.Instrument
         UserVolume = 131072,
         AllMemories = 31,
         AllScreens = 262112,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Auto = 262144,
+        Baseline = 524288,
+        Clinical = 1048576,
+        Counseling = 2097152,
+        DataLog = 4194304,
+        Hardware = 8388608,
+        MachineNoiseExtended = 16777216,
+        Noise = 33554432,
+        NonAuto = 67108864,
+        NonAutoIndividual = 134217728,
+        Patient = 268435456,
+        ProgrammingAdjustment = 536870912,
+        RemoteAudiologist = 1073741824,
+        Review = 2147483648,
+        Visit = 4294967296
     }
 }

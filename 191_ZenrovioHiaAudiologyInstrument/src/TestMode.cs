@@ -8,5 +8,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         FullOnGain = 0,
         UserGain = 1,
         ReferenceTestGain = 2,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        ClinicianForInsituGain = 3,
+        ClinicianForSeatedReferenceGain = 4,
+        UserForSelfFitting = 5
     }
 }

@@ -8,6 +8,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         IncreaseDecrease,
         IncreaseDecreaseWithColon,
         EnableDisable,
-        NoActionText
+        NoActionText,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        NoArticle = 4
     }
 }

@@ -155,6 +155,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         Lisound = 802,
         MiracleEar = 803,
         // A fallback value that 191's fitting data area names; no file gives its number.
-        LooseTweaksV1 = 804
+        LooseTweaksV1 = 804,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        WT8_NoWireless = 805,
+        MT8_NoWireless = 806
     }
 }

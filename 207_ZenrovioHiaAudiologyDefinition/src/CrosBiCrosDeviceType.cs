@@ -12,6 +12,23 @@ namespace Zenrovio.Hia.Audiology.Definition
         Cros = 3,
         Slave = 4,
         LinkedMasterStandAlone = 5,
-        LinkedSlaveMemoryIndex0 = 6
+        LinkedSlaveMemoryIndex0 = 6,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Ad = 7,
+        AdjSupportCompSupport = 8,
+        BiCros = 9,
+        Bicros = 10,
+        BtCros = 11,
+        CricketBiCros = 12,
+        CricketCros = 13,
+        HaloBiCROS = 14,
+        HearingInstrument = 15,
+        IsBiCros = 16,
+        Master = 17,
+        NoCrosOrBiCros = 18,
+        RemoteMic = 19,
+        Standard = 20,
+        StandardPlus = 21,
+        Stream = 22
     }
 }

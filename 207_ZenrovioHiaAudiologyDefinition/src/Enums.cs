@@ -75,7 +75,41 @@ namespace Zenrovio.Hia.Audiology.Definition
         RICPower = 68,
         // Members of another version of the program that the fitting's option manager (067) names.
         Rice_Overation = 69,
-        AdaptationHigherPower = 70
+        AdaptationHigherPower = 70,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        BTCell_RIC = 71,
+        BTEPP = 72,
+        BTERITE = 73,
+        BTE_90 = 74,
+        BTE_RIC13 = 75,
+        BTE_RIC312 = 76,
+        BTE_RIC5 = 77,
+        BTE_RIC675 = 78,
+        CUI = 79,
+        Chip = 80,
+        DomeRITE = 81,
+        Flex20D = 82,
+        HalfShellITC = 83,
+        HalfShellRITE = 84,
+        Helix = 85,
+        ITC_Half_Shell = 86,
+        ITE_Full_Shell = 87,
+        ITE_Half_Shell = 88,
+        InCanal = 89,
+        MicroBTE = 90,
+        MicroRITE = 91,
+        MinBTE_p90 = 92,
+        MiniBTEPP = 93,
+        MiniRITE_R = 94,
+        Mini_CIC = 95,
+        PowerTechBTE = 96,
+        PowerTechITE = 97,
+        SlimLine_RIC13 = 98,
+        SlimLine_RIC312 = 99,
+        SmartBass_BTE = 100,
+        SmartBass_SlimLine_BTE = 101,
+        THINRITE = 102,
+        Typical = 103
 	}
 
 	/// <summary>
@@ -110,7 +144,20 @@ namespace Zenrovio.Hia.Audiology.Definition
 		I,
 		C,
 		USBMini = 120,
-		C1p11_Z15P1_Terra = 121
+		C1p11_Z15P1_Terra = 121,
+		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		Custom_DME = 122,
+		Elroto_K = 123,
+		Elroto_L = 124,
+		Elroto_M = 125,
+		Elroto_O = 126,
+		ITC_Ultra = 127,
+		IntegratedReceivers13 = 128,
+		Lucky = 129,
+		OtcLitecom = 130,
+		ZERIC13RW = 131,
+		ZRIC13RW = 132,
+		eNSO = 133
 	}
 
 	/// <summary>
@@ -395,7 +442,18 @@ namespace Zenrovio.Hia.Audiology.Definition
 		ThreeLynx = 26,
 		Roger = 27,
 		// A member of another version of the program that the fitting's option manager (067) names.
-		ItePlus = 28
+		ItePlus = 28,
+		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		CicManaged = 29,
+		Cricket = 30,
+		ITripleESeries = 31,
+		NickelLite = 32,
+		None = 33,
+		NotationalFormat22 = 34,
+		ReICBTE = 35,
+		SevenSeries = 36,
+		TopazThree = 37,
+		TopazTwo = 38
 	}
 
 	/// <summary>
@@ -422,7 +480,18 @@ namespace Zenrovio.Hia.Audiology.Definition
         Premiere = 13,
         Premium = 14,
         Select = 15,
-        Standard = 16
+        Standard = 16,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        BTE = 17,
+        Ota1 = 18,
+        Ota2 = 19,
+        Ota3 = 20,
+        Riser2 = 21,
+        Riser3 = 22,
+        Riser4 = 23,
+        Topaz1 = 24,
+        Topaz2 = 25,
+        Topaz3 = 26
 	}
 
 	/// <summary>
@@ -463,7 +532,33 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Version3_0 = 24,
 		// Members of another version of the program that product selection (237) names.
 		Aurora = 25,
-		Dopple1 = 26
+		Dopple1 = 26,
+		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		Cube2 = 27,
+		December2018 = 28,
+		Evanston = 29,
+		F3_0 = 30,
+		FW12 = 31,
+		Firmware_4x = 32,
+		Helix = 33,
+		HelixIOS = 34,
+		NP5 = 35,
+		Nickel = 36,
+		None = 37,
+		Pic32 = 38,
+		Spectra = 39,
+		Tatra2SS = 40,
+		Tertiary = 41,
+		ThreeOneZero = 42,
+		Tos = 43,
+		Triax = 44,
+		Tsunami = 45,
+		Undefined = 46,
+		V2 = 47,
+		Version36Point0 = 48,
+		Zero = 49,
+		v3_11 = 50,
+		v5_0 = 51
 	}
 
 	/// <summary>
@@ -534,7 +629,67 @@ namespace Zenrovio.Hia.Audiology.Definition
         PharAndTelecoils = 128,
         PharOnly = 129,
         PilotMemoryConfiguration = 130,
-        RadiantMemoryConfiguration = 131
+        RadiantMemoryConfiguration = 131,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        AnalogVC = 132,
+        AutoMemories4 = 133,
+        AutomaticTracking = 134,
+        AutomaticTrackingWithPhoneMap = 135,
+        B1Driven2 = 136,
+        BicrosEnabled = 137,
+        CapSwitch = 138,
+        CoReMasterGainPot = 139,
+        CoReOneClickQuickAdjust = 140,
+        CoReTrueCurrentReverseControl = 141,
+        CoReTrueCurrentVolumeLessVC = 142,
+        ContextClassifierBackgroundAndVoiceSpeech = 143,
+        ContextClassifierBackgroundSpeech = 144,
+        CrosBiCrosAd = 145,
+        CrosEnabled = 146,
+        DigitalVolumeControlPositions2_4_6_8 = 147,
+        DirectionalMach1 = 148,
+        DirectionalMach2OrLater = 149,
+        DualCap2SLongStandby = 150,
+        DualMic = 151,
+        DualOmni = 152,
+        DynamicAmbientCircuit = 153,
+        ENHDFVC = 154,
+        GeneralizedAutoTelecoil = 155,
+        Host = 156,
+        InductionAutomatic = 157,
+        InductionTransducer = 158,
+        JoystickRateControl = 159,
+        LessThanInductionAutomaticTelephone = 160,
+        LessThanInductionProgrammableTelecoil = 161,
+        LongPressAndStandbyE2E = 162,
+        M1 = 163,
+        M1M2 = 164,
+        MiniRiteR = 165,
+        MultimemoriesMultimemories2 = 166,
+        MultimemoriesMultimemories3 = 167,
+        MultimemoriesMultimemories4 = 168,
+        NoiseLogicDetector = 169,
+        OpenMi = 170,
+        P_USER_DTMF_ENALBLE = 171,
+        ProductFeatureProgrammableRampVCTimeConstant = 172,
+        ProductFeatureProgrammableVolumeControl = 173,
+        RibaEtrdd = 174,
+        Ric = 175,
+        RightRocker = 176,
+        RockerTelephone = 177,
+        Simple = 178,
+        StaticShifts_DigitalVolumeControlPositions = 179,
+        StaticShifts_P1stEdition = 180,
+        StreamingUserPresetRocker = 181,
+        Telecoil = 182,
+        UsesATR = 183,
+        UsesDirectionalityPlus = 184,
+        UsesVirtualVolumeControl = 185,
+        VolumeControlOnOffRelay = 186,
+        VuePushDriven2VCPlusStandby = 187,
+        VuePushDrivenVCPlusStandby = 188,
+        WiredDualCap2SLongStandby = 189,
+        firmware_support_for_push_and_hold_memory_and_on_off_cmd = 190
 	}
 
 	public enum ProductType
@@ -550,7 +705,21 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Prism = 5,
 		Unknown = 6,
 		// Members of another version of the program that the best fit (148) names.
-		Swift = 7
+		Swift = 7,
+		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		Android = 8,
+		Bte = 9,
+		CIC = 10,
+		HearingAid = 11,
+		ITE = 12,
+		LILY = 13,
+		LYNX = 14,
+		MAESTRO_MEDIUM = 15,
+		MAESTRO_SMALL = 16,
+		MicCros = 17,
+		RIC = 18,
+		RIC_98 = 19,
+		UNITY_BTE = 20
 	}
 
 	public enum FitDepth
@@ -590,7 +759,10 @@ namespace Zenrovio.Hia.Audiology.Definition
 		// A fallback value that 191's fitting data area names; no file gives its number.
 		Primax = 15,
 		// Members of another version of the program that product selection (237) names.
-		MicroDome = 16
+		MicroDome = 16,
+		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		RL4 = 17,
+		ZenrovioSt = 18
 	}
 
 
@@ -1223,6 +1395,54 @@ namespace Zenrovio.Hia.Audiology.Definition
 		QX_FOUR = 1994,
 		PDI_QX_FOUR = 1995,
 		QX_SIX = 1996,
-		PDI_QX_SIX = 1997
+		PDI_QX_SIX = 1997,
+		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		Axiom = 1998,
+		AxiomC = 1999,
+		AxiomP = 2000,
+		AxiomW = 2001,
+		BonaireOrSalemCb = 2002,
+		BonaireOrSalemHs = 2003,
+		BonaireOrSalemUs = 2004,
+		ESignia = 2005,
+		HawkElaraHearingAid = 2006,
+		Hulk = 2007,
+		NOVA3 = 2008,
+		Pulsar = 2009,
+		SIHI = 2010,
+		SIRIC = 2011,
+		TopazC = 2012,
+		TopazFourCoronaHearingAid = 2013,
+		TopazThreeHighlandMedEnergyDec2017 = 2014,
+		TopazThreeHighlandMedEnergyJapan = 2015,
+		TopazThreeHighlandMedEnergyRIC = 2016,
+		TopazThreeHighlandMedInvigorDec2017 = 2017,
+		TopazThreeHighlandMedIonicDec2017 = 2018,
+		TopazThreeHighlandMedIonicJapan = 2019,
+		TopazThreeHighlandMedIonicRIC = 2020,
+		TopazThreeHighlandMedLatitudeDec2017 = 2021,
+		TopazThreeHighlandMedLatitudeHounsfieldJapan = 2022,
+		TopazThreeHighlandMedLatitudeRIC = 2023,
+		TopazThreeHighlandMedMagnaDec2017 = 2024,
+		TopazThreeHighlandMedMagnaJapan = 2025,
+		TopazThreeHighlandMedMagnaRIC = 2026,
+		TopazThreeHighlandMedMomentumDec2017 = 2027,
+		TopazThreeHighlandMedMomentumJapan = 2028,
+		TopazThreeHighlandMedMomentumRIC = 2029,
+		TopazThreeHighlandMedZest = 2030,
+		TopazTwoCannesMedDynamoTAP = 2031,
+		TopazTwoCannesMedEnergyTAP = 2032,
+		TopazTwoCannesMedHearingAids = 2033,
+		TopazTwoCannesMedInvolveTAP = 2034,
+		TopazTwoCannesMedIonicTAP = 2035,
+		TopazTwoCannesMedLatitudeHounsfieldTAP = 2036,
+		TopazTwoCannesMedLatitudeTAP = 2037,
+		TopazTwoCannesMedMagna = 2038,
+		TopazTwoCannesMedMagnaTAP = 2039,
+		TopazTwoCannesMedRIC = 2040,
+		TopazTwoCannesMedZest = 2041,
+		Walnut = 2042,
+		Z_Lion = 2043,
+		Z_Tesla_MME = 2044
 	}
 }

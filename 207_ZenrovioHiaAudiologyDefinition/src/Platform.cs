@@ -7,6 +7,8 @@ namespace Zenrovio.Hia.Audiology.Definition
     {
         FLearCBass = 5,
         FSphere = 6,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Hi2 = 7
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Zenrovio.Shared.Controls.WPF;
 using UserControl = System.Windows.Controls.UserControl;
 using Button = System.Windows.Controls.Button;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.Framework.CustomMessageCore
 {

@@ -137,5 +137,8 @@ namespace Zenrovio.Hia.Engineering
         // Output level of the output curve in a closed coupler (with an external receiver 00 for digital dampers).
         OutputCurveClosedCouplerLevel = 1000,
         OutputCurveClosedCouplerLevelExternal00 = 1001,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Acoustic = 1002,
+        MaximalElectricCouplerOutput = 1003
     }
 }

@@ -144,5 +144,9 @@ namespace Zenrovio.Hia.Engineering
         PreAmpSwitchInsertionLossPerFrequency = 110,
         WindCompensationHigh = 111,
         WindCompensationLow = 112,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        HEARCLEARCOMPENSATION = 113,
+        HearingFreqThresholds = 114,
+        InterpretedFreqThresholds = 115
     }
 }

@@ -12,5 +12,8 @@ namespace Zenrovio.Hia.Engineering
         InternalOSPL90,
         ToneTrain,
         DTF,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        AllToneInputForCalculatingMecoSpop = 7,
+        Floating = 8
     }
 }

@@ -12,6 +12,12 @@ namespace Zenrovio.nFusionUpdater.Common
         ProxyCredentialsCanceled,
         NoServerResponse,
         DirectoryNotFound,
-        UnauthorizedAccess
+        UnauthorizedAccess,
+        // Named by the service manager of another version (097); reported by no service here.
+        CancelledAtLoginScreen = 8,
+        MissingTime = 9,
+        NotPreapproved = 10,
+        NotPreapprovedTestMode = 11,
+        EnterpriseFailed = 12
     }
 }

@@ -16,6 +16,11 @@ namespace Zenrovio.nFusionUpdater.Common
         ValidationError,
         FileInUse,
         BadUpdateFile,
-        Generic
+        Generic,
+        // Named by the service manager of another version (097); reported by no service here.
+        InaccessibleBackupDirectory = 12,
+        InvalidDownloadUriString = 13,
+        RetryWithSpaceCheck = 14,
+        InvalidForWebsiteFileName = 15
     }
 }

@@ -8,6 +8,9 @@ namespace Zenrovio.nFusionUpdater.Common
         None,
         Canceled,
         ExitCodeError,
-        FileOpeningError
+        FileOpeningError,
+        // Named by the service manager of another version (097); reported by no service here.
+        InvalidManifest = 4,
+        MissingManifest = 5
     }
 }

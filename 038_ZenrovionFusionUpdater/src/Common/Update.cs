@@ -8,7 +8,7 @@ namespace Zenrovio.nFusionUpdater.Common
     /// download and installation state. Same shape as Update of Zenrovio.Updater2.Common.
     /// </summary>
     [System.Serializable]
-    public class Update : IUpdateBase
+    public partial class Update : IUpdateBase
     {
         private const string defaultDownloadDirectory = "";
 

@@ -9,7 +9,9 @@ namespace Zenrovio.nFusionUpdater.Common
         CheckingForUpdates, CheckForUpdatesError, UpdatesAvailable,
         DownloadingUpdates, UpdatesDownloaded, UpdatesDownloadedValidationError,
         InstallingUpdates, UpdatesInstalled,
-        Extracted
+        Extracted,
+        // Named by the service manager of another version (097); set by no service here.
+        InstallingAtExit = 10
     }
     /// <summary>
     /// Events the updater raises. The UpdateDownloadedUserChoice members follow the

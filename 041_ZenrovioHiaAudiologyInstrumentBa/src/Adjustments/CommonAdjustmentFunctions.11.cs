@@ -3,10 +3,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.TargetGeneration.Data;
-using Zenrovio.Hia.Engineering.Firmware.Data.Specification;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -242,7 +239,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 						MemoryEnvironment.SPEECH_LOW_SNR,
 						MemoryEnvironment.NOISE,
 						MemoryEnvironment.LOUD,
-						MemoryEnvironment.MUSIC,
+						MemoryEnvironment.Music,
 						MemoryEnvironment.QUIET
 					};
 				}

@@ -4,8 +4,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     using System.Collections.Generic;
     using System.Linq;
     using Memory;
-    using BaseAdjustments;
     using Zenrovio.Hia.Audiology.Instrument;
+    using Zenrovio.Hia.Audiology.Definition;
 
     public partial class CommonAdjustmentFunctions
     {
@@ -613,13 +613,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     // implement IMemoryEnvironmentDependentAdjustment, the "as" cast gives null
                     // and the call throws.
                     monauralNoiseReductionAdjustment.SetPositionInternally(0);
-                    (monauralNoiseReductionAdjustment as IMemoryEnvironmentDependentAdjustment).SetEnabledStateForMemoryEnvironment(MemoryEnvironment.TCoil);
+                    (monauralNoiseReductionAdjustment as IMemoryEnvironmentDependentAdjustment).SetEnabledStateForMemoryEnvironment(MemoryEnvironment.Telecoil);
                 }
 
                 if (binauralNoiseReductionAdjustment != null)
                 {
                     binauralNoiseReductionAdjustment.SetPositionInternally(0);
-                    (binauralNoiseReductionAdjustment as IMemoryEnvironmentDependentAdjustment).SetEnabledStateForMemoryEnvironment(MemoryEnvironment.TCoil);
+                    (binauralNoiseReductionAdjustment as IMemoryEnvironmentDependentAdjustment).SetEnabledStateForMemoryEnvironment(MemoryEnvironment.Telecoil);
                 }
 
                 if (musicAdaptation != null)
@@ -908,7 +908,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         // environment streams from a non-acoustic source. If TelephoneEnabled is
                         // missing, directionality is left unchanged.
                         if (telephoneEnabled.Position == 1
-                            || (EnumExtensions.GetMemoryEnvironmentType(memory.MemoryEnvironment) == MemoryEnvironmentType.TCoil
+                            || (EnumExtensions.GetMemoryEnvironmentType(memory.MemoryEnvironment) == MemoryEnvironmentType.Telecoil
                                 && !EnumExtensions.IsReceiveStreamFromNonAcousticEnvironment(memory.MemoryEnvironment)))
                         {
                             if (directionality != null)

@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 if (PhysicalVCEnabled(ai))
                     vcPosition = VCPositionByReserveGain.SixDB;
                 else if (T2Enabled(ai) && ai.VolumeControlManager.DistanceFromBottom >= ZERO_DB_POSITION_FOR_VOLUME_CONTROL_TABLE)
-                    vcPosition = VCPositionByReserveGain.ZeroDB;
+                    vcPosition = VCPositionByReserveGain.ZeroReserveGain;
                 else if (T2Enabled(ai) && ai.VolumeControlManager.DistanceFromBottom == 0)
                     vcPosition = VCPositionByReserveGain.ThreeDB;
                 else if (T2Enabled(ai) && ai.VolumeControlManager.DistanceFromBottom != 0)
@@ -51,7 +51,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     // ZeroDB, even if it also falls inside one of the windows below.
                     if (ai.VolumeControlManager.DistanceFromBottom >= ZERO_DB_POSITION_FOR_VOLUME_CONTROL_TABLE)
                     {
-                        vcPosition = VCPositionByReserveGain.ZeroDB;
+                        vcPosition = VCPositionByReserveGain.ZeroReserveGain;
                     }
                     // TwoDB position
                     else if ((ai.VolumeControlManager.DistanceFromBottom <= 38) &&
@@ -100,7 +100,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     // threshold, ThreeDB at distance 0, and SixDB in between.
                     if (ai.VolumeControlManager.DistanceFromBottom >= ZERO_DB_POSITION_FOR_VOLUME_CONTROL_TABLE)
                     {
-                        vcPosition = VCPositionByReserveGain.ZeroDB;
+                        vcPosition = VCPositionByReserveGain.ZeroReserveGain;
                     }
                     else if (ai.VolumeControlManager.DistanceFromBottom == 0)
                     {
@@ -118,7 +118,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // supported. Otherwise the branch above handles it.
                 if (ai.VolumeControlManager.DistanceFromBottom >= ZERO_DB_POSITION_FOR_VOLUME_CONTROL_TABLE)
                 {
-                    vcPosition = VCPositionByReserveGain.ZeroDB;
+                    vcPosition = VCPositionByReserveGain.ZeroReserveGain;
                 }
                 else if (ai.VolumeControlManager.DistanceFromBottom == 0)
                 {
@@ -135,7 +135,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // whenever this feature is supported, because its Position is read directly.
                 if (ai.VolumeControlManager.DistanceFromBottom >= ZERO_DB_POSITION_FOR_VOLUME_CONTROL_TABLE)
                 {
-                    vcPosition = VCPositionByReserveGain.ZeroDB;
+                    vcPosition = VCPositionByReserveGain.ZeroReserveGain;
                 }
                 else if (ai.VolumeControlManager.DistanceFromBottom == 0)
                 {
@@ -217,32 +217,32 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     ((ai.IndicatorMgr.Indicators[IndicatorID.TinnitusTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
 
                 //Store off TSB adjustments
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TruLinkStreamBoostMemoryChangeBeepTone))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TruLinkStreamBoostMemoryChange))
                 {
                     ((ai.Adjustments["TruLinkStreamBoostMemoryChangeBeepToneEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                     ((ai.Adjustments["TruLinkStreamBoostMemoryChangeBeepToneLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                     if (!oldSuppressState)
-                        ((ai.IndicatorMgr.Indicators[IndicatorID.TruLinkStreamBoostMemoryChangeBeepTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
+                        ((ai.IndicatorMgr.Indicators[IndicatorID.TruLinkStreamBoostMemoryChange]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
                 }
 
                 CalculateAvailableStateAndEnabledPositionForT2WakeIndicator(ai, true);
 
                 //Store off the threshold adjustments
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.AncsTone))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.ANCSAlert))
                 {
                     ((ai.Adjustments["ANCSBeepToneEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                     ((ai.Adjustments["ANCSBeepToneLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                     if (!oldSuppressState)
-                        ((ai.IndicatorMgr.Indicators[IndicatorID.AncsTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
+                        ((ai.IndicatorMgr.Indicators[IndicatorID.ANCSAlert]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
                 }
 
                 //Store off the threshold adjustments
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.SpecialFeatureTone))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.SpecialFeature))
                 {
                     ((ai.Adjustments["SpecialFeatureBeepToneEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                     ((ai.Adjustments["SpecialFeatureBeepToneLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                     if (!oldSuppressState)
-                        ((ai.IndicatorMgr.Indicators[IndicatorID.SpecialFeatureTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
+                        ((ai.IndicatorMgr.Indicators[IndicatorID.SpecialFeature]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
                 }
 
                 //Store off the threshold adjustments
@@ -264,12 +264,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 }
 
                 //Store off the threshold adjustments
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.GenericFailTone))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.GenericFail))
                 {
                     ((ai.Adjustments["GenericFailBeepToneEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                     ((ai.Adjustments["GenericFailBeepToneLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                     if (!oldSuppressState)
-                        ((ai.IndicatorMgr.Indicators[IndicatorID.GenericFailTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
+                        ((ai.IndicatorMgr.Indicators[IndicatorID.GenericFail]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(((ai.FittingMDA) as IFittingMdaV1).PediatricGroup);
                 }
 
                 // Speech Cues and SpecialFeatureTone indicator pulsetypes should be dependent on SpeechCueSpeechLevel adjustment
@@ -323,7 +323,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     }
 
                     //Store off VCDecrease thresholds
-                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCDecreaseTone))
+                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCDecrease))
                     {
                         ((hiaInstrument.Adjustments["VCDecreaseBeepTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                         ((hiaInstrument.Adjustments["VCDecreaseBeepTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
@@ -332,44 +332,44 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         // null-conditional call. The Enabled and Level adjustments must exist
                         // whenever the indicator does.
                         if (!oldSuppressState)
-                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCDecreaseTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
+                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCDecrease]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
 
                     //Store off VCIncrease thresholds
-                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCIncreaseTone))
+                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCIncrease))
                     {
                         ((hiaInstrument.Adjustments["VCIncreaseBeepTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                         ((hiaInstrument.Adjustments["VCIncreaseBeepTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                         ((hiaInstrument.Adjustments["VCIncreaseBeepTonesFrequency"]) as HIABeepTonesFrequencyAdjustmentBase)?.RefreshFirmwareParameterBasedOnVCIndex();
                         if (!oldSuppressState)
-                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCIncreaseTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
+                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCIncrease]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
 
                     //Store off VCIntermediate thresholds
-                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCIntermediateTone))
+                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCIntermediate))
                     {
                         ((hiaInstrument.Adjustments["VCIntermediateBeepTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                         ((hiaInstrument.Adjustments["VCIntermediateBeepTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                         if (!oldSuppressState)
-                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCIntermediateTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
+                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCIntermediate]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
 
                     //Store off VCMax thresholds
-                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCMaxTone))
+                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCMax))
                     {
                         ((hiaInstrument.Adjustments["VCMaxBeepTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                         ((hiaInstrument.Adjustments["VCMaxBeepTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                         if (!oldSuppressState)
-                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCMaxTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
+                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCMax]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
 
                     //Store off the VCMin thresholds
-                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCMinTone))
+                    if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.VCMin))
                     {
                         ((hiaInstrument.Adjustments["VCMinBeepTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                         ((hiaInstrument.Adjustments["VCMinBeepTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                         if (!oldSuppressState)
-                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCMinTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
+                            ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.VCMin]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (hiaInstrument.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
 
                     // Now update Balance adjustments
@@ -420,37 +420,37 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         // fitting. On other devices this method only forwards to the volume
                         // refresh below. Here the pediatric group comes from ai, not from the
                         // other side.
-                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceHomeTone))
+                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceHome))
                         {
                             ((hiaInstrument.Adjustments["BalanceHomeIndicatorTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                             ((hiaInstrument.Adjustments["BalanceHomeIndicatorTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                             if (!oldSuppressState)
-                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceHomeTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceHome]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                         }
 
                         //Store off the balance thresholds
-                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceStepTone))
+                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceStep))
                         {
                             ((hiaInstrument.Adjustments["BalanceStepIndicatorTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                             ((hiaInstrument.Adjustments["BalanceStepIndicatorTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                             if (!oldSuppressState)
-                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceStepTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceStep]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                         }
 
-                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceMaxTone))
+                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceMax))
                         {
                             ((hiaInstrument.Adjustments["BalanceMaxIndicatorTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                             ((hiaInstrument.Adjustments["BalanceMaxIndicatorTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                             if (!oldSuppressState)
-                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceMaxTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceMax]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                         }
 
-                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceMinTone))
+                        if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.BalanceMin))
                         {
                             ((hiaInstrument.Adjustments["BalanceMinIndicatorTonesEnabled"]) as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
                             ((hiaInstrument.Adjustments["BalanceMinIndicatorTonesLevel"]) as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
                             if (!oldSuppressState)
-                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceMinTone]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                                ((hiaInstrument.IndicatorMgr.Indicators[IndicatorID.BalanceMin]) as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                         }
                     }
 
@@ -483,10 +483,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // below runs regardless of the Indicators feature checks.
             if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Indicators) ||
                 ai.Definition.SupportsAudiologyFeature(AudiologyFeature.LifeChartPediatricIndicators))
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.MemoryChangeIndicatorTones)
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.MemChange)
                     && !ai.IndicatorMgr.SuppressIndicatorChanges)
                 {
-                    ((ai.IndicatorMgr.Indicators[IndicatorID.MemoryChangeIndicatorTones]) as IndicatorBase)
+                    ((ai.IndicatorMgr.Indicators[IndicatorID.MemChange]) as IndicatorBase)
                                 .CalculateAvailableStateAndEnabledPosition(setEnabledPosition,
                                                 (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                 }
@@ -516,7 +516,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // entry that is not an IndicatorBase.
             if (ai.Has(AudiologyFeature.PowerOffIndicatorEnabled) && !ai.IndicatorMgr.SuppressIndicatorChanges)
             {
-                (ai.IndicatorMgr.Indicators[IndicatorID.PowerOffIndicator] as IndicatorBase)?.CalculateAvailableStateAndEnabledPosition(setEnabledPosition,
+                (ai.IndicatorMgr.Indicators[IndicatorID.PowerOff] as IndicatorBase)?.CalculateAvailableStateAndEnabledPosition(setEnabledPosition,
                                      (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
             }
         }

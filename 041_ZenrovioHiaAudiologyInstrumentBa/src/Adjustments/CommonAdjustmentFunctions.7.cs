@@ -1,26 +1,12 @@
-using Zenrovio.Hia.Audiology.Benchmark.Common;
-using Zenrovio.Hia.Audiology.BestFit.DataTypes;
-using Zenrovio.Hia.Audiology.BtlxFile;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Http;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.AcousticScene;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Data;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Fitting.ProgramData;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Fitting.ProgramData.ParameterBasedStrategy;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Indicators;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.UserControl;
-using Zenrovio.Hia.Audiology.TargetGeneration.Interfaces;
-using Zenrovio.Hia.Engineering.Data.InstrumentBase.Parameter;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.Data.ArgumentData;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Framework.Ccb;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // Each indicator is handled only if present, so instruments with a subset of
                 // tinnitus indicators are supported. The paired adjustments are cast with "as", so
                 // a missing or mismatched adjustment throws NullReferenceException.
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusHomeIndicator))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusHome))
                 {
                     //recalculate the associated BeepTone adjustments
                     (ai.Adjustments[AdjustmentID.TinnitusHomeIndicatorTonesEnabled.ToString()] as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
@@ -63,10 +49,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     // calculation is skipped.
                     if (!previousSuppressIndicatorChanges)
                     {
-                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusHomeIndicator] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusHome] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
                 }
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusStepIndicator))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusStep))
                 {
                     //recalculate the associated BeepTone adjustments
                     (ai.Adjustments[AdjustmentID.TinnitusStepIndicatorTonesEnabled.ToString()] as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
@@ -74,10 +60,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
                     if (!previousSuppressIndicatorChanges)
                     {
-                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusStepIndicator] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusStep] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
                 }
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusMaxIndicator))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusMax))
                 {
                     //recalculate the associated BeepTone adjustments
                     (ai.Adjustments[AdjustmentID.TinnitusMaxIndicatorTonesEnabled.ToString()] as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
@@ -85,10 +71,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     
                     if (!previousSuppressIndicatorChanges)
                     {
-                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusMaxIndicator] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusMax] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
                 }
-                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusMinIndicator))
+                if (ai.IndicatorMgr.Indicators.ContainsKey(IndicatorID.TinnitusMin))
                 {
                     //recalculate the associated BeepTone adjustments
                     (ai.Adjustments[AdjustmentID.TinnitusMinIndicatorTonesEnabled.ToString()] as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
@@ -96,7 +82,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
                     if (!previousSuppressIndicatorChanges)
                     {
-                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusMinIndicator] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
+                        (ai.IndicatorMgr.Indicators[IndicatorID.TinnitusMin] as IndicatorBase).CalculateAvailableStateAndEnabledPosition(setEnabledPosition, (ai.FittingMDA as IFittingMdaV1).PediatricGroup);
                     }
                 }
             }

@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using log4net;
-using Zenrovio.Hia.Audiology.BestFit.Definition;
-using Zenrovio.Hia.Audiology.BestFit.Serializers;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;

@@ -1,14 +1,8 @@
-using InspireStrings;
-using Zenrovio.Framework.IO.Base;
 using Zenrovio.Hia.Audiology.BestFit;
-using Zenrovio.Hia.Audiology.BestFit.Interfaces;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Engineering.Data.Providers;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.Generation2;
-using Zenrovio.Hia.Engineering.Firmware.Generation3;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
@@ -324,7 +318,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double toneUnilevel = hiaInstrument.GetParamValue(memoryTypeID, ParamIdentifierAcoustic.TONE_2CC_UNILEVEL, 0);
             double speechUnilevel = toneUnilevel - instrument.IndicatorMgr.GlobalSpeech.DefaultLevel;
             double speechLevel = toneLevel + speechUnilevel;
-            hiaInstrument.SetParamValue(memoryTypeID, ParamIdentifierAcoustic.SPEECH_LEVEL, 0, speechLevel);
+            hiaInstrument.SetParamValue(memoryTypeID, ParamIdentifierAcoustic.SpeechLevel, 0, speechLevel);
         }
 
         /// <summary>
@@ -345,7 +339,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // Follows params defined in MemoryTypeID.InputMap
                 switch (indicatorType)
                 {
-                    case IndicatorID.BatteryLowTone:
+                    case IndicatorID.LowBattery:
                         ttstIndex = 132;
                         break;
                     case IndicatorID.UserButtonTone1:
@@ -368,7 +362,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // Follows TST layout defined in SignalGeneratorContextualUI: (TONE_SPEC_PURE_TONES, TONE_SPEC_WARBLE_TONES, TONE_SPEC_RT_TONES)
                 switch (indicatorType)
                 {
-                    case IndicatorID.BatteryLowTone:
+                    case IndicatorID.LowBattery:
                         ttstIndex = 94;
                         break;
                     case IndicatorID.UserButtonTone1:
@@ -382,7 +376,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     case IndicatorID.VolControlTone:
                         ttstIndex = 136;
                         break;
-                    case IndicatorID.PowerOnTone:
+                    case IndicatorID.PowerOn:
                         ttstIndex = 53;
                         break;
                     case IndicatorID.BatteryShutdownTone:
@@ -457,7 +451,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // Re tone count need the same denominators used in FREQUENCY_REFERENCE_TABLE
                 switch (indicatorType)
                 {
-                    case IndicatorID.BatteryLowTone:
+                    case IndicatorID.LowBattery:
                         toneCount = 9;
                         break;
                     case IndicatorID.UserButtonTone1:
@@ -469,7 +463,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     case IndicatorID.VolControlTone:
                         toneCount = 4;
                         break;
-                    case IndicatorID.PowerOnTone:
+                    case IndicatorID.PowerOn:
                         toneCount = 4;
                         break;
                     case IndicatorID.BatteryShutdownTone:
@@ -535,7 +529,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 case IndicatorPresentationType.DigitalCodedTone:
                     switch (indicatorType)
                     {
-                        case IndicatorID.BatteryLowTone:
+                        case IndicatorID.LowBattery:
                             repeatCount = 2;
                             break;
                         case IndicatorID.UserButtonTone1:
@@ -559,7 +553,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 case IndicatorPresentationType.PureTone:
                     switch (indicatorType)
                     {
-                        case IndicatorID.BatteryLowTone:
+                        case IndicatorID.LowBattery:
                         case IndicatorID.UserButtonTone1:
                         case IndicatorID.UserButtonTone2:
                         case IndicatorID.UserButtonTone3:

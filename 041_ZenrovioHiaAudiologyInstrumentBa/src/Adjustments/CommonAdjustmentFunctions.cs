@@ -7,9 +7,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.Common;
 using Firmware = Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Audiology.Adjustments;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -55,8 +53,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         private const ushort P_CCITT = 0x1021;
         #endregion
 
-        private static Zenrovio.Hia.Audiology.Instrument.Taper firmwareDigitalVolumeControlTaper;
-        private static Zenrovio.Hia.Audiology.Instrument.Taper expandedFirmwareDigitalVolumeControlTaper;
 
         /// <summary>
         /// Gets the GetDigitalVolumeControlTaper for an instrument, based on whether or not the instrument supports

@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Engineering.Firmware.Data.Specification;
 using Zenrovio.Hia.Engineering.Firmware.Specification;
 using Zenrovio.Hia.Engineering.Instrument;
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Memories;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {

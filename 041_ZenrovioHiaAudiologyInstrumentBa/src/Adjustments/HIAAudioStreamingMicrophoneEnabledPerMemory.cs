@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Hearing;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using InspireStringEnums;

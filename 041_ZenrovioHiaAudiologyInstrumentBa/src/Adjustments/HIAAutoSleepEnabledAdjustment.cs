@@ -2,7 +2,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Audiology.Diagnostics.Impl;
 using InspireStringEnums;
 using System.Collections.Generic;
 using Zenrovio.Hia.Engineering.Firmware;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using InspireStringEnums;
 using Zenrovio.Hia.Engineering.Firmware;

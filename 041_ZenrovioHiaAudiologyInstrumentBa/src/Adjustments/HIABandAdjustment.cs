@@ -11,6 +11,7 @@ using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
+using InspireStringEnums;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {

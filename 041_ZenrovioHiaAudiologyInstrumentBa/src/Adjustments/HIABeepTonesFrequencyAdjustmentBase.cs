@@ -4,8 +4,8 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Instrument;
 
-using Zenrovio.Hia.Audiology.Instrument.Data;
 using Zenrovio.Hia.Audiology.Definition;
+using InspireStringEnums;
 
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments

@@ -366,7 +366,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 switch (presentationAdjustment.CurrentPresentationType)
                 {
                     case IndicatorPresentationType.Beep:
-                    case IndicatorPresentationType.Warble:
+                    case IndicatorPresentationType.WarbleTone:
                         // Beep and warble compare against the recorded minimum position. Voice
                         // compares the taper dB against the speech floor.
                         isMin = m_position == m_minEnabledTaperPosition;
@@ -417,7 +417,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     switch (presentationAdjustment.CurrentPresentationType)
                     {
                         case IndicatorPresentationType.Beep:
-                        case IndicatorPresentationType.Warble:
+                        case IndicatorPresentationType.WarbleTone:
                             isMax = m_position == m_maxEnabledTaperPosition;
                             break;
                         case IndicatorPresentationType.Voice:
@@ -609,7 +609,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                                 UpdateTaperEnabledStates(curve[indFreq]);
                                 break;
                             }
-                        case IndicatorPresentationType.Warble://Try to use the warble frequency (which can be two differnt frequencies), then determine the max of the paired mod_speech              
+                        case IndicatorPresentationType.WarbleTone://Try to use the warble frequency (which can be two differnt frequencies), then determine the max of the paired mod_speech              
                             {
                                 int[] warbleFreqs = ParentInstrument.IndicatorMgr.GetWarbleFrequenciesForIndicator(indicatorId);
 

@@ -1,6 +1,5 @@
 using System;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Basic;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {

@@ -4,7 +4,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     using InspireStringEnums;
     using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Hia.Audiology.Instrument;
-    using Zenrovio.Hia.Audiology.Logger;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
 

@@ -3,7 +3,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     using System.Collections.Generic;
     using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Hia.Audiology.Instrument;
-    using Zenrovio.Hia.Audiology.Logger;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
     using Zenrovio.Hia.Engineering.Instrument;

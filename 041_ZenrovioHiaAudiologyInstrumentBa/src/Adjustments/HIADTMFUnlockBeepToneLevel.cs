@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// <param name="e"></param>
         protected override void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            Instrument.HIAInstrument hiaInstrument = (Instrument.HIAInstrument)ParentInstrument;
+            HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument;
 
             // A position marked disabled in the taper is rejected, except while syncing from the
             // device, where the stored value must be accepted even if it is disabled.
@@ -69,7 +69,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         /// <param name="hiaInstrument">hiaInstrument object</param>
         /// <param name="newPosition">newPosition</param>
-        protected virtual void SetDTMFLockParameters(Instrument.HIAInstrument hiaInstrument, int newPosition)
+        protected virtual void SetDTMFLockParameters(HIAInstrument hiaInstrument, int newPosition)
         {
             hiaInstrument.SetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.__WMVCNFTELILVLCH0, 0, m_taper[newPosition]); //0 is the right index because pw commands.
             ProductType productType = ParentInstrument.Definition.AudiologyInstrumentConfig.ShellCode.ConvertToProductType();
@@ -84,7 +84,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
         protected override void AdditionalPositionChangeLogic()
         {
-            Instrument.HIAInstrument hiaInstrument = (Instrument.HIAInstrument)ParentInstrument;
+            HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument;
 
             // Default logic
             if (this.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BeepTones) && 

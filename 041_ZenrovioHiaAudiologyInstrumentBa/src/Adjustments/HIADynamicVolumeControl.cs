@@ -171,7 +171,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 		{
 			// Disabled memories are skipped. Their tables are left as they were until they are
 			// next processed.
-			IMemoryCollection memories = m_parentInstrument.GetAllMemories();
+			System.Collections.Generic.IList<IMemory> memories = System.Linq.Enumerable.ToList(m_parentInstrument.GetAllMemories());
 			for (int i = 0; i < memories.Count; ++i)
 			{
 				if (memories[i].Enabled)
@@ -207,7 +207,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 		/// </summary>
 		protected virtual void CalculateAndSetMaxVCDBTable()
 		{
-			IMemoryCollection memories = this.m_parentInstrument.GetAllMemories();
+			System.Collections.Generic.IList<IMemory> memories = System.Linq.Enumerable.ToList(this.m_parentInstrument.GetAllMemories());
 			for (int i = 0; i < memories.Count; ++i)
 			{
 				if (memories[i].Enabled)
@@ -283,7 +283,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 			if (!_memoryChangeEventHandlerInitialized)
 			{
 				// hook to memory change environments
-				IMemoryCollection memories = m_parentInstrument.GetAllMemories();
+				System.Collections.Generic.IList<IMemory> memories = System.Linq.Enumerable.ToList(m_parentInstrument.GetAllMemories());
 				for (int i = 0; i < memories.Count; ++i)
 				{
 					memories[i].MemoryEnvironmentChanged += MemoryEnvironmentChangedEventHandler;
@@ -299,7 +299,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 			if (_memoryChangeEventHandlerInitialized)
 			{
 				// unhook from memory change environments
-				IMemoryCollection memories = m_parentInstrument.GetAllMemories();
+				System.Collections.Generic.IList<IMemory> memories = System.Linq.Enumerable.ToList(m_parentInstrument.GetAllMemories());
 				for (int i = 0; i < memories.Count; ++i)
 				{
 					memories[i].MemoryEnvironmentChanged -= MemoryEnvironmentChangedEventHandler;

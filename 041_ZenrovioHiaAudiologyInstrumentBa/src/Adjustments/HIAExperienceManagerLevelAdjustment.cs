@@ -12,7 +12,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-using Zenrovio.Hia.Configuration;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {

@@ -455,7 +455,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 return new CrosBiCrosDeviceType[]
                 {
-                        CrosBiCrosDeviceType.None,
+                        CrosBiCrosDeviceType.HearingAidOnly,
                         CrosBiCrosDeviceType.AdjSupportCompSupport
                 };
             }

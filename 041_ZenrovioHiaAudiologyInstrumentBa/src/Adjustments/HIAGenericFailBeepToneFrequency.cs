@@ -8,6 +8,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
+using InspireStringEnums;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {

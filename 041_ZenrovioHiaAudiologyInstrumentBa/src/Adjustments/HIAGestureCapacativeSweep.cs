@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 	{
 		public override UserControlGesture GestureType
 		{
-			get { return UserControlGesture.CapacitiveSweep; }
+			get { return UserControlGesture.CapacativeSweep; }
 		}
 
 		public HIAGestureCapacativeSweep()

@@ -41,13 +41,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 					case UserControlFunction.AccessoryAdvancedVolumeUp:
 					case UserControlFunction.BinauralAccessoryAdvancedVolumeUp:
 						return true;
-					case UserControlFunction.VolumeUpLeftDownRight:
-					case UserControlFunction.TinnitusVolumeUpLeftDownRight:
-					case UserControlFunction.AccessoryAdvancedVolumeUpLeftDownRight:
+					case UserControlFunction.VolumeLeftRaiseRightLower:
+					case UserControlFunction.TinnitusLeftRaiseRightLower:
+					case UserControlFunction.AccessoryVolumeLeftRaiseRightLower:
 						return this.ParentInstrument.Side == Side.Left;
-					case UserControlFunction.VolumeUpRightDownLeft:
-					case UserControlFunction.TinnitusVolumeUpRightDownLeft:
-					case UserControlFunction.AccessoryAdvancedVolumeUpRightDownLeft:
+					case UserControlFunction.VolumeRightRaiseLeftLower:
+					case UserControlFunction.TinnitusRightRaiseLeftLower:
+					case UserControlFunction.AccessoryVolumeRightRaiseLeftLower:
 						return this.ParentInstrument.Side == Side.Right;
 					// For the CROS/BiCROS accessory control, the direction is fixed by the device
 					// role rather than by the ear.
@@ -79,13 +79,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 					case UserControlFunction.AccessoryAdvancedVolumeDecrease:
 					case UserControlFunction.BinauralAccessoryAdvancedVolumeDown:
 						return true;
-					case UserControlFunction.VolumeUpLeftDownRight:
-					case UserControlFunction.TinnitusVolumeUpLeftDownRight:
-					case UserControlFunction.AccessoryAdvancedVolumeUpLeftDownRight:
+					case UserControlFunction.VolumeLeftRaiseRightLower:
+					case UserControlFunction.TinnitusLeftRaiseRightLower:
+					case UserControlFunction.AccessoryVolumeLeftRaiseRightLower:
 						return this.ParentInstrument.Side == Side.Right;						
-					case UserControlFunction.VolumeUpRightDownLeft:
-					case UserControlFunction.TinnitusVolumeUpRightDownLeft:
-					case UserControlFunction.AccessoryAdvancedVolumeUpRightDownLeft:
+					case UserControlFunction.VolumeRightRaiseLeftLower:
+					case UserControlFunction.TinnitusRightRaiseLeftLower:
+					case UserControlFunction.AccessoryVolumeRightRaiseLeftLower:
 						return this.ParentInstrument.Side == Side.Left;
 					case UserControlFunction.CrosBiCrosE2EAccessoryVolumeControlDn:
 						return this.ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Master; 

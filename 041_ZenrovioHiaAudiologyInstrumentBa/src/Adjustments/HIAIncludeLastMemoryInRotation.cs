@@ -61,7 +61,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 dtValue = 1;
                 // If the last memory is disabled, the rotation is shrunk on the device even during
                 // a sync, so the device never rotates into a disabled memory.
-                if (FittingMda.GetMemoryEnvironment(MemoryCount - 1) == MemoryEnvironment.MEMORY_DISABLED)
+                if (FittingMda.GetMemoryEnvironment(MemoryCount - 1) == MemoryEnvironment.Disabled)
                 {
                     dtValue = 0;
                     memoryToggleVal = MemoryCount - 1;
@@ -139,7 +139,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         case MemoryEnvironment.MEMORY_MT3_AL_NS_LL:
                             SetEnabled(true);
                             break;
-                        case MemoryEnvironment.MEMORY_DISABLED:
+                        case MemoryEnvironment.Disabled:
                             SetEnabled(false);
                             break;
                         default:
@@ -177,7 +177,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // With no other-side instrument, or no fourth memory there, it is treated as a normal
             // memory, so the synced-manual case cannot apply.
             Zenrovio.Hia.Audiology.Instrument.IMemory iMemory = otherSideInstrument?.GetMemory(3);
-            var memEnv = iMemory?.MemoryEnvironment ?? MemoryEnvironment.MEMORY_NORMAL;
+            var memEnv = iMemory?.MemoryEnvironment ?? MemoryEnvironment.Normal;
 
             MemoryEnvironment otherMemEnv = memEnv;
             bool otherMemorySynced = newEnvironment.GetMemoryEnvironmentType() == MemoryEnvironmentType.MemoryManualSynced
@@ -186,9 +186,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // other side, or a disabled memory excludes the slot from the rotation.
             if (newEnvironment.IsAutomaticMemoryEnvironment()
                 || otherMemorySynced
-                || newEnvironment == MemoryEnvironment.MEMORY_DISABLED)
+                || newEnvironment == MemoryEnvironment.Disabled)
             {
-                if (newEnvironment == MemoryEnvironment.MEMORY_DISABLED)
+                if (newEnvironment == MemoryEnvironment.Disabled)
                 {
                     SetPositionInternally(0);
                     SetEnabled(false);
@@ -237,7 +237,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 // A request to include a disabled last memory is downgraded to position 0, and the
                 // display follows the changed e.NewPosition.
-                if (hia.Memories[MemoryCount - 1].MemoryEnvironment == MemoryEnvironment.MEMORY_DISABLED)
+                if (hia.Memories[MemoryCount - 1].MemoryEnvironment == MemoryEnvironment.Disabled)
                 {
                     // right now, the hia doesn't know whether last memory is enabled... it just toggles between 1 and 
                     // 2... so we need to sync this up with the 4th memory first, before we utilize it

@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Translation;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -29,7 +28,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         protected override void OnParentSet()
         {
-            m_taper = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
         }
         #endregion Constructor
 
@@ -40,7 +39,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // base write, so the copy holds the new value.
             if (this.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BeepTones))
             {
-                ((Instrument.HIAInstrument)(this.ParentInstrument)).SetParamValue(m_memoryTypeID, Engineering.Firmware.ParamIdentifier._PWMVCNFLOWBATADVALCNT, ((Instrument.HIAInstrument)(this.ParentInstrument)).GetParamValue(m_memoryTypeID, Engineering.Firmware.ParamIdentifier._PWMVCNFLOWBATADVALCH));
+                ((HIAInstrument)(this.ParentInstrument)).SetParamValue(m_memoryTypeID, Engineering.Firmware.ParamIdentifier._PWMVCNFLOWBATADVALCNT, ((HIAInstrument)(this.ParentInstrument)).GetParamValue(m_memoryTypeID, Engineering.Firmware.ParamIdentifier._PWMVCNFLOWBATADVALCH));
             }
         }
 

@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Translation;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -42,7 +41,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         protected override void OnParentSet()
         {
-            m_taper = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
         }
 
         /// <summary>
@@ -50,7 +49,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         protected override void OnSyncPositionWithParameters(bool trusted)
         {
-            Instrument.HIAInstrument hiaInstrument = (Instrument.HIAInstrument)ParentInstrument as Instrument.HIAInstrument;
+            HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument as HIAInstrument;
 
             double value = Value;
             // The hardware value is mapped to the nearest taper position, so a value between
@@ -125,7 +124,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// <param name="e"></param>
         private void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            Instrument.HIAInstrument hiaInstrument = (Instrument.HIAInstrument)ParentInstrument as Instrument.HIAInstrument;
+            HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument as HIAInstrument;
 
             // The taper value at the new position is written straight to the firmware parameter.
             hiaInstrument.SetParamValue(MemoryTypeID.ALGORITHM, Engineering.Firmware.ParamIdentifier._PWSYSCONFREQ, m_taper[e.NewPosition]);
@@ -136,10 +135,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // The medium level switch indicator may be missing. Checking the key first avoids a
             // lookup failure when it is absent.
-            if (((Instrument.HIAInstrument)ParentInstrument).Definition.SupportsAudiologyFeature(AudiologyFeature.BeepTones) &&
-                ((Instrument.HIAInstrument)ParentInstrument).IndicatorMgr.Indicators.ContainsKey(IndicatorID.MediumLevelSwitch))
+            if (((HIAInstrument)ParentInstrument).Definition.SupportsAudiologyFeature(AudiologyFeature.BeepTones) &&
+                ((HIAInstrument)ParentInstrument).IndicatorMgr.Indicators.ContainsKey(IndicatorID.MediumLevelSwitch))
             {
-                ((Instrument.HIAInstrument)ParentInstrument).IndicatorMgr.Indicators[IndicatorID.MediumLevelSwitch].CalculateAvailableStateAndEnabledPosition(((Instrument.HIAInstrument)ParentInstrument).FittingMDA.PediatricGroup);
+                ((HIAInstrument)ParentInstrument).IndicatorMgr.Indicators[IndicatorID.MediumLevelSwitch].CalculateAvailableStateAndEnabledPosition(((HIAInstrument)ParentInstrument).FittingMDA.PediatricGroup);
             }
         }
 
@@ -149,7 +148,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // within the taper range.
             if (m_performanceListFilled == false)
             {
-                m_performanceStringList = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(Name, Taper);
+                m_performanceStringList = ((HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(Name, Taper);
                 m_performanceListFilled = true;
             }
             SetPerformanceString(m_performanceStringList[position]);

@@ -1,6 +1,5 @@
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Translation;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -41,7 +40,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         protected override void OnParentSet()
         {
-            m_taper = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
 
             // Memories 0 to 3 are handled; events for any other index are ignored.
             m_maxChannelIndexToUse = 3;
@@ -71,7 +70,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// <param name="position">position</param>
         protected override void SetAlertParameterPosition(int index, int position)
         {
-            Instrument.HIAInstrument hiaInstrument = (Instrument.HIAInstrument)ParentInstrument as Instrument.HIAInstrument;
+            HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument as HIAInstrument;
 
             // Telephone memories always get taper position 0, whatever position is selected. Other
             // memories get the selected position.

@@ -180,7 +180,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // mode except Locked.
             if (ParentMemory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier() == ProductTier.BTE)
             {
-                return dirMode == DirectionalityMode.OmniDirectional;
+                return dirMode == DirectionalityMode.Omni;
             }
             else
             {

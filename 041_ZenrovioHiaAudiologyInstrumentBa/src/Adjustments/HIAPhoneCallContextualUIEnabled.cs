@@ -1,5 +1,4 @@
 using InspireStringEnums;
-using Zenrovio.Hia.Audiology.Diagnostics.Impl;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;

@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// <summary>
         /// Remains BTE when the parameterless constructor is used.
         /// </summary>
-        private readonly Style initialStyle = Style.BTE;
+        private readonly Style initialStyle = Style.Bte;
 
         /// <summary>
         /// Constructor.  For internal use only.

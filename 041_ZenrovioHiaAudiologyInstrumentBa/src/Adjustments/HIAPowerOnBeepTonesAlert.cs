@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Translation;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -29,8 +28,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Only the taper is loaded here; no performance string list is built for this
             // adjustment.
-            m_taper = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
-            Instrument.HIAInstrument hiaISM = (Instrument.HIAInstrument)m_parentInstrument;
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
+            HIAInstrument hiaISM = (HIAInstrument)m_parentInstrument;
         }
         #endregion Constructor
         #region ICrosBiCrosAdjustment Members
@@ -38,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             get
             {
-                return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BtCros };
+                return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BtCros };
             }
         }
         #endregion

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Translation;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -34,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         protected override void OnParentSet()
         {
-            m_taper = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
         }
         #endregion Constructor
         #region ICrosBiCrosAdjustment Members
@@ -43,7 +42,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             get
             {
                 // Only plain fittings and BtCros devices offer this adjustment.
-                return new CrosBiCrosDeviceType[] {   CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BtCros  };
+                return new CrosBiCrosDeviceType[] {   CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BtCros  };
             }
         }
         #endregion

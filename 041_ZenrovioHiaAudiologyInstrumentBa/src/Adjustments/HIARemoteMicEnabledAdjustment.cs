@@ -225,7 +225,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
         {
-            get { return new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.Bicros }; }
+            get { return new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.Bicros }; }
         }
 
         protected IFittingMdaV2 GetFittingMDA()

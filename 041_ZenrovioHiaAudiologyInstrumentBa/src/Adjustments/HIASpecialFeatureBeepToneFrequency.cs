@@ -3,7 +3,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Translation;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -45,11 +44,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // The taper must be loaded before the performance strings, because they are built from
             // it.
-            m_taper = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(Name);
 
             // The translated voice label is the first performance string, and it is used as the
             // initial display text.
-            m_performanceStringList = ((Instrument.HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(Name, new string[] { AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.SFBTF_Voice) }, Taper);
+            m_performanceStringList = ((HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(Name, new string[] { AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.SFBTF_Voice) }, Taper);
             m_performanceString = (string)m_performanceStringList.GetValue(0);
             m_performanceListFilled = true;
             // One position or fewer leaves nothing to choose, so the control is disabled.
@@ -71,7 +70,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             get
             {
-                return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BtCros };
+                return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BtCros };
             }
         }
         #endregion

@@ -44,7 +44,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// <param name="e"></param>
         protected override void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            Instrument.HIAInstrument hiaInstrument = (Instrument.HIAInstrument)ParentInstrument;
+            HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument;
 
             // A position marked disabled in the taper is rejected, except while syncing from the
             // device, where the stored value must be accepted even if it is disabled.
@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         /// <param name="hiaInstrument">hiaInstrument object</param>
         /// <param name="newPosition">newPosition</param>
-        protected virtual void SetDTMFLockParameters(Instrument.HIAInstrument hiaInstrument, int newPosition)
+        protected virtual void SetDTMFLockParameters(HIAInstrument hiaInstrument, int newPosition)
         {
             hiaInstrument.SetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.__WMVCNFTELILVLCH0, 0, m_taper[newPosition]); //0 is the right index because pw commands.
             ProductType productType = ParentInstrument.Definition.AudiologyInstrumentConfig.ShellCode.ConvertToProductType();
@@ -89,10 +89,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         protected override void AdditionalPositionChangeLogic()
         {
             if (this.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BeepTones) && 
-                (((Instrument.HIAInstrument)(this.ParentInstrument)).Adjustments["StandbyBeepTonesLevel"] == null) )
+                (((HIAInstrument)(this.ParentInstrument)).Adjustments["StandbyBeepTonesLevel"] == null) )
             {
-                ((Instrument.HIAInstrument)(this.ParentInstrument)).SetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.__WMVCNFTONELVLCH0, 0, ((Instrument.HIAInstrument)(this.ParentInstrument)).IndicatorMgr.GlobalTones.CurrentAverageLevel());
-                ((Instrument.HIAInstrument)(this.ParentInstrument)).SetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.__WMVCNFTELIVOCLCH0, 0, ((Instrument.HIAInstrument)(this.ParentInstrument)).IndicatorMgr.GlobalSpeech.CurrentAverageLevel());
+                ((HIAInstrument)(this.ParentInstrument)).SetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.__WMVCNFTONELVLCH0, 0, ((HIAInstrument)(this.ParentInstrument)).IndicatorMgr.GlobalTones.CurrentAverageLevel());
+                ((HIAInstrument)(this.ParentInstrument)).SetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.__WMVCNFTELIVOCLCH0, 0, ((HIAInstrument)(this.ParentInstrument)).IndicatorMgr.GlobalSpeech.CurrentAverageLevel());
             }
         }
 
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             get
             {
                 // Only plain fittings and BtCros devices offer this adjustment.
-                return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BtCros };
+                return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BtCros };
             }
         }
 

@@ -1,6 +1,5 @@
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Basic;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 

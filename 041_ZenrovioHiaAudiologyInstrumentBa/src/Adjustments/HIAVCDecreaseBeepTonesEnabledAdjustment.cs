@@ -1,6 +1,5 @@
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.FittingMda.FittingMdaModules;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Audiology.Definition;

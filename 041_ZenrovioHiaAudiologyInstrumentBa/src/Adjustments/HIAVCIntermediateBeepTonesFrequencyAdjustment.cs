@@ -66,7 +66,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
         {
-            get { return new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.Bicros }; }
+            get { return new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.Bicros }; }
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.FittingMda.FittingMdaModules;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering.Firmware;

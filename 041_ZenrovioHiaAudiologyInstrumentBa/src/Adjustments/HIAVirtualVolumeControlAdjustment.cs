@@ -3,6 +3,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
+using InspireStringEnums;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -31,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 		#endregion
 
 		private const int VC_MAX = 30;
-		private readonly Style initialStyle = Style.BTE;
+		private readonly Style initialStyle = Style.Bte;
 
 		public override AdjustmentType AdjustmentType
 		{

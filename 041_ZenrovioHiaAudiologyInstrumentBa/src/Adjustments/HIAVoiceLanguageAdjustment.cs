@@ -462,7 +462,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                                .UpdateTaper(item.VoiceSetPhrases);
                         }
                         break;
-                    case PresentationBeepToneAdjustment.Shutdown:
+                    case PresentationBeepToneAdjustment.ShutDown:
                         if (ParentInstrument.Adjustments["ShutdownToneFrequency"] != null)
                         {
                             (ParentInstrument.Adjustments["ShutdownToneFrequency"] as HIAShutdownToneFrequency)
@@ -517,7 +517,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                             }
                         }
                         break;
-                    case PresentationBeepToneAdjustment.Standby:
+                    case PresentationBeepToneAdjustment.StandBy:
                         if (ParentInstrument.Adjustments["StandbyBeepTonesFrequency"] != null)
                         {
                             (ParentInstrument.Adjustments["StandbyBeepTonesFrequency"] as HIAStandbyBeepTonesFrequencyAdjustment)
@@ -532,7 +532,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                            .UpdateTaper(item.VoiceSetPhrases);
                         }
                         break;
-                    case PresentationBeepToneAdjustment.SelfDiagnosticsPassed:
+                    case PresentationBeepToneAdjustment.SelfDiagSuccess:
                         if (ParentInstrument.Adjustments["SelfDiagPassBeepToneFrequency"] != null)
                         {
                             (ParentInstrument
@@ -540,7 +540,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                                 .UpdateTaper(item.VoiceSetPhrases);
                         }
                         break;
-                    case PresentationBeepToneAdjustment.FailAndReminder:
+                    case PresentationBeepToneAdjustment.SelfDiagFailAndReminder:
                         if (ParentInstrument.Adjustments["SelfDiagFailAndReminderBeepToneFrequency"] != null)
                         {
                             (ParentInstrument

@@ -1,7 +1,6 @@
 using System;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.InstrumentBase.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology;
 
@@ -68,7 +67,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     && ((IFittingMdaV2) m_parentInstrument.FittingMDA).FunctionsLikeDigitalRotaryVC;
                 
                 bool drvcCircuit = m_parentInstrument.Has(AudiologyFeature.DigitalVC)
-                    && m_parentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVC);
+                    && m_parentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVolumeControl);
 
                 if (m_parentInstrument.Adjustments.ContainsKey("DigitalVolumeControl")
                     || drvcFittingMda 

@@ -3,6 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
+using InspireStringEnums;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
@@ -35,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 			
 			// Only the taper key takes "_Evolv2". The performance string list keys below add only
 			// "_SolleNia".
-			if (m_parentInstrument.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.Evolv2))
+			if (m_parentInstrument.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.Evolv2Features))
 			{
 				keyName += "_Evolv2";
 			}

@@ -197,7 +197,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
 		#region model changed event,
 
-		private void Model_ModelChanged(object sender, ModelChangedEventArgs e)
+		private void Model_ModelChanged(object sender, Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs e)
 		{
 			OnModelChanged(e.MemoryIndexAffected);
 		}

@@ -15,8 +15,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// Looked up once per instance, before the parent is set, because they depend only on the
         /// indicator and presentation type.
         /// </summary>
-        private readonly int _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.PowerOff, IndicatorPresentationType.Warble);
-        private readonly int _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.PowerOff, IndicatorPresentationType.Warble);
+        private readonly int _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.PowerOff, IndicatorPresentationType.WarbleTone);
+        private readonly int _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.PowerOff, IndicatorPresentationType.WarbleTone);
 
         public PowerOffIndicatorFrequencyAdjustment()
             : base()

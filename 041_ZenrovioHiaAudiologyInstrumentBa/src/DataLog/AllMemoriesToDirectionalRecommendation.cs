@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         public AllMemoriesToDirectionalRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog)
             : base(audiologyInstrument, dataLog)
         {
-            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfDiagnostics | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
+            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfCheck | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
             _displayText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.String_162120_44F618DC_466A_44E7_A494_C71372A37227);
         }
 

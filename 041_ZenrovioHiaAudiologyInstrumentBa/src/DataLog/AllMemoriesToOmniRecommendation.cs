@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         public AllMemoriesToOmniRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog)
             : base(audiologyInstrument, dataLog)
         {
-            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfDiagnostics | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
+            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfCheck | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
             _displayText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.String_162121_15A7B68C_4DA9_4C5E_A8EB_EC30F0730B27);
         }
 

@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         {
             _Counseling = true;
             _Category = RecommendationCategory.DataLog
-                | RecommendationCategory.SelfDiagnostics
+                | RecommendationCategory.SelfCheck
                 | RecommendationCategory.Visit
                 | RecommendationCategory.Baseline
                 | RecommendationCategory.ProgrammingAdjustment;

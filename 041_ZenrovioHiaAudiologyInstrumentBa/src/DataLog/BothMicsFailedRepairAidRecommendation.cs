@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         public BothMicsFailedRepairAidRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog)
             : base(audiologyInstrument, dataLog)
         {
-            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfDiagnostics | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
+            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfCheck | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
             _Counseling = true;
             _displayText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.String_162122_53ED5549_C68C_4344_9DDE_028A3983D201);
         }

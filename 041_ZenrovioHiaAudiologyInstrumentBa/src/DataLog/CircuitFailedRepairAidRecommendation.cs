@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         public CircuitFailedRepairAidRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog)
             : base(audiologyInstrument, dataLog)
         {
-            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfDiagnostics | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
+            _Category = RecommendationCategory.Baseline | RecommendationCategory.SelfCheck | RecommendationCategory.DataLog | RecommendationCategory.ProgrammingAdjustment | RecommendationCategory.Visit | RecommendationCategory.Hardware;
             _Counseling = true;
             _displayText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.String_162123_D1589E9C_3FA5_40BC_8DB0_95569C70F962);
         }

@@ -1,6 +1,5 @@
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Admin;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Instrument;
 
@@ -15,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         public CompleteBaselineRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog) : base(audiologyInstrument, dataLog)
         {
             _Category = RecommendationCategory.Patient | RecommendationCategory.Clinical | RecommendationCategory.NonAuto | RecommendationCategory.NonAutoIndividual |
-                RecommendationCategory.Review | RecommendationCategory.RemoteAudiologist | RecommendationCategory.SelfDiagnostics;
+                RecommendationCategory.Review | RecommendationCategory.RemoteAudiologist | RecommendationCategory.SelfCheck;
             _Counseling = true;
             _displayText = AudiologyTranslator.GetString(AudiologyStringKeys.RecommendationFitSelfDiagnosticsPic32Message);
         }

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Admin;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Engineering.Instrument;

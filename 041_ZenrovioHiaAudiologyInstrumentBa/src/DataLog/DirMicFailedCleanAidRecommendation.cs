@@ -1,5 +1,4 @@
 using InspireStringEnums;
-using Zenrovio.Hia.Audiology.Admin;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Instrument;
@@ -22,7 +21,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         public DirMicFailedCleanAidRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog) : base(audiologyInstrument, dataLog)
         {
             _Category = RecommendationCategory.Patient | RecommendationCategory.Clinical | RecommendationCategory.NonAuto | RecommendationCategory.NonAutoIndividual |
-                RecommendationCategory.Review | RecommendationCategory.RemoteAudiologist | RecommendationCategory.SelfDiagnostics;
+                RecommendationCategory.Review | RecommendationCategory.RemoteAudiologist | RecommendationCategory.SelfCheck;
             _Counseling = true;
             _displayText = AudiologyTranslator.GetString(AudiologyStringKeys.RecommendationCleanAidAndRetryPic32Message);
         }

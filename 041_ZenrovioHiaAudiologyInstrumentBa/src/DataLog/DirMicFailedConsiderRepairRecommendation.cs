@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Admin;
 using System.Text;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Instrument;
@@ -23,7 +22,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         public DirMicFailedConsiderRepairRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog) : base(audiologyInstrument, dataLog)
         {
             _Category = RecommendationCategory.Patient | RecommendationCategory.Clinical | RecommendationCategory.NonAuto | RecommendationCategory.NonAutoIndividual |
-                RecommendationCategory.Review | RecommendationCategory.RemoteAudiologist | RecommendationCategory.SelfDiagnostics;
+                RecommendationCategory.Review | RecommendationCategory.RemoteAudiologist | RecommendationCategory.SelfCheck;
             _Counseling = true;
             _displayText = AudiologyTranslator.GetString(AudiologyStringKeys.RecommendationUseOmniAndConsiderRepairPic32Message);
         }

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Admin;
 using System.Linq;
 using System.Text;
 using InspireStringEnums;
@@ -45,7 +44,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
             ConditionMet = DataLog.GetMemoryPercentageValue(MemoryType) > 0 && 
                 _directionalityAdj != null && _directionalityAdj.Enabled && 
                 AudiologyInstrument.GetMemory(MemoryIndex).Enabled && 
-                AudiologyInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directionality) && 
+                AudiologyInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional) && 
                 !AudiologyInstrument.IsFixedDirectional && 
                 _dataLogMemory.DirectionalPercentage < .98 &&
                 AudiologyInstrument.GetMemory(MemoryIndex).MemoryEnvironment != MemoryEnvironment.Noisy &&

@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Audiology.Admin;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using System.Globalization;
 using System.Linq;

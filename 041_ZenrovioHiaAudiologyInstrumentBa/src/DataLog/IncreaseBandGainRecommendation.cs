@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Audiology.Admin;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Instrument;
 

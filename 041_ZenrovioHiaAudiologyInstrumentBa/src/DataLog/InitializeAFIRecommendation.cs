@@ -1,5 +1,4 @@
 using InspireStringEnums;
-using Zenrovio.Hia.Audiology.Admin;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Instrument;

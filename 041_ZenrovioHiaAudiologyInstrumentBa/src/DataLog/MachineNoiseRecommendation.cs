@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
 		protected override bool EnvPercentageConditionMet()
 		{
 			// Any machine-noise share above zero meets the condition.
-			return _dataLogMemory.EnvironmentPercentage[EnvironmentType.Machine] > 0;
+			return _dataLogMemory.EnvironmentPercentage[EnvironmentType.MachineNoise] > 0;
 		}
 	}
 

@@ -36,10 +36,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
             // restaurant, coil or outdoor program, and machine noise exceeds 5% of its time.
             ConditionMet = _machineNoiseAdj == null
                 && mem.MemoryEnvironment != MemoryEnvironment.Gymnasium
-                && mem.MemoryEnvironment != MemoryEnvironment.Restaurant
+                && mem.MemoryEnvironment != MemoryEnvironment.RestaurantParty
                 && !CommonAdjustmentFunctions.IsCoilMemoryEnvironment(mem.MemoryEnvironment)
-                && mem.MemoryEnvironment != MemoryEnvironment.Outdoor
-                && _dataLogMemory.EnvironmentPercentage[EnvironmentType.Machine] > 0.05;
+                && mem.MemoryEnvironment != MemoryEnvironment.Outdoors
+                && _dataLogMemory.EnvironmentPercentage[EnvironmentType.MachineNoise] > 0.05;
 		}
 
 		public override void ApplyRecommendation()

@@ -36,10 +36,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
         {
             switch (memoryIndex)
             {
-                case 0: return RecommendationCategory.MemoryOne;
-                case 1: return RecommendationCategory.MemoryTwo;
-                case 2: return RecommendationCategory.MemoryThree;
-                case 3: return RecommendationCategory.MemoryFour;
+                case 0: return RecommendationCategory.Memory1;
+                case 1: return RecommendationCategory.Memory2;
+                case 2: return RecommendationCategory.Memory3;
+                case 3: return RecommendationCategory.Memory4;
             }
             throw new Exception("Unknown memory index: " + memoryIndex);
         }

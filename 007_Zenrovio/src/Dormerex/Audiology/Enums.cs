@@ -81,7 +81,20 @@ namespace Zenrovio.Hia.Audiology
         Proprietary = 39,
         RIE_2cc = 40,
         // A member of another version of the program that the fitting's option manager (067) names.
-        BinetonsTablesHatPlus = 41
+        BinetonsTablesHatPlus = 41,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        BiLogic3 = 42,
+        DAL_30X = 43,
+        DFSHO = 44,
+        DSL5 = 45,
+        Flat65 = 46,
+        MPO = 47,
+        MUSIC_IMPROVEMENT_KNEE_POINT = 48,
+        MUSIC_IMPROVEMENT_KNEE_POINT_MEDBONE = 49,
+        MusicFlat80 = 50,
+        MusicMECOModeTarget = 51,
+        MusicMECOTarget = 52,
+        PrefPrescriptionFormulas = 53
     }
 
     public enum FittingRangeRuleCategory
@@ -178,7 +191,11 @@ namespace Zenrovio.Hia.Audiology
     public enum AdjustmentAffectingTVSMode
     {
         AudioStreamingEnabled = 0,
-        AudioStreamingMode = 1
+        AudioStreamingMode = 1,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Auto = 2,
+        ChangeDoesntAffectATVS = 3,
+        UserSettable = 4
     }
 
     public enum AdjustmentType
@@ -194,7 +211,19 @@ namespace Zenrovio.Hia.Audiology
         FinalProgramShipSettings = 8,
         Programming = 9,
         // Members of another version of the program that the best fit (148) names.
-        FittedInitial = 10
+        FittedInitial = 10,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        AidStateBlank = 11,
+        Assembled = 12,
+        Charging = 13,
+        FittingState = 14,
+        HearingAidAdjusting = 15,
+        Identification = 16,
+        Operational = 17,
+        ProgrammingInstructions = 18,
+        Ready = 19,
+        STATE_IN = 20,
+        production = 21
     }
 
     public enum AudioStreamingEnabled
@@ -252,14 +281,20 @@ namespace Zenrovio.Hia.Audiology
     public enum AudiologyIdentityMdaType
     {
         AudiologyIdentityMda = 0,
-        FittingMda = 1
+        FittingMda = 1,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        MFG_SETTINGS = 2,
+        SHIP_SETTINGS = 3
     }
 
     public enum AudiologyModelCalculationType
     {
         AcousticOutput = 0,
         AcousticGain = 1,
-        Back_Coupler_Gain = 2
+        Back_Coupler_Gain = 2,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Difference = 3,
+        Full = 4
     }
 
     public enum AutoAcclimatizationDuration
@@ -319,7 +354,9 @@ namespace Zenrovio.Hia.Audiology
     public enum BestFitFitting
     {
         Monaural = 0,
-        Binaural = 1
+        Binaural = 1,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        None = 2
     }
 
     public enum BestFitType
@@ -383,14 +420,19 @@ namespace Zenrovio.Hia.Audiology
         Unoccluded = 8,
         BWC = 9,
         HA2 = 10,
-        IEC = 11
+        IEC = 11,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        CouplerGain = 12,
+        RECD = 13
     }
 
     public enum CrosBiCrosMode
     {
         HearingAidOnly = 0,
         CROS = 1,
-        BiCROS = 2
+        BiCROS = 2,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Off = 3
     }
 
     public enum DAIAdvanced
@@ -409,7 +451,12 @@ namespace Zenrovio.Hia.Audiology
         FM = 0,
         ELI = 1,
         CROS = 2,
-        BiCROS = 3
+        BiCROS = 3,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Auto = 4,
+        None = 5,
+        Off = 6,
+        On = 7
     }
 
     /// <summary>
@@ -435,7 +482,9 @@ namespace Zenrovio.Hia.Audiology
         Dynamic = 2,
         AutomaticAdaptive = 3,
         Disabled = 4,
-        HFDirectional = 5
+        HFDirectional = 5,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Locked = 6,
     }
 
     public enum E2EPhoneStreamingMicGain
@@ -452,7 +501,16 @@ namespace Zenrovio.Hia.Audiology
         None = 0,
         Master = 1,
         SlaveMicOn = 2,
-        SlaveMicOff = 3
+        SlaveMicOff = 3,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        AlwaysMicMode = 4,
+        Bilateral = 5,
+        BinauralLeft = 6,
+        BinauralRight = 7,
+        NarrowFM = 8,
+        NarrowInductive = 9,
+        Off = 10,
+        WideInductive = 11
     }
 
     public enum EarbudType
@@ -505,7 +563,11 @@ namespace Zenrovio.Hia.Audiology
     {
         Overwrite = 0,
         MaintainExperienceLevel = 1,
-        MaintainAll = 2
+        MaintainAll = 2,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        BestFitChanges = 3,
+        NoChange = 4,
+        Off = 5
     }
 
     public enum ExperienceManagerLevel
@@ -513,7 +575,11 @@ namespace Zenrovio.Hia.Audiology
         Inexperienced = 0,
         Familiar = 1,
         Experienced = 2,
-        Migration_Option_Elroto = 3
+        Migration_Option_Elroto = 3,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        High = 4,
+        Low = 5,
+        Medium = 6
     }
 
     public enum FBCSensitivity
@@ -580,7 +646,10 @@ namespace Zenrovio.Hia.Audiology
     {
         Off = 0,
         Adaptive = 1,
-        Static = 2
+        Static = 2,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Auto = 3,
+        On = 4
     }
 
     public enum FeedbackCancellationState
@@ -588,6 +657,10 @@ namespace Zenrovio.Hia.Audiology
         NeverInitialized = 0,
         InitializationAttempted = 1,
         InitializationSucceeded = 2,
-        Feedback = 3
+        Feedback = 3,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Detect = 4,
+        Off = 5,
+        Whoop = 6
     }
 }

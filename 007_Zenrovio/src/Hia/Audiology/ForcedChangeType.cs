@@ -19,6 +19,10 @@ namespace Zenrovio.Hia.Audiology
       FromVolumeControl,
       DisableMediumPushAndHold,
       DisableMediumPushAndHoldAndUpdateStreamingStopStartMechanism,
-      None
+      None,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      FLEXNotChanged = 14,
+      FLEXWhenInstrumentDowngraded = 15,
+      FLEXWhenInstrumentUpgraded = 16
    }
 }

@@ -11,6 +11,15 @@ namespace Zenrovio.Hia.Audiology
       FWUpgradeInProgress_CM3UpdateCompleted,
       CFXComplete,
       NFMIComplete,
-      RadioPart2Complete
+      RadioPart2Complete,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      Failed = 7,
+      HaFirmwareUploadComplete = 8,
+      HaFirmwareVerifyComplete = 9,
+      NotApplicable = 10,
+      PostHAFWUploadRefreshNeeded = 11,
+      Renegade = 12,
+      UploadFirmware = 13,
+      UploadStarting = 14
    }
 }

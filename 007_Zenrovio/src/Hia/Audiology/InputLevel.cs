@@ -7,5 +7,10 @@ namespace Zenrovio.Hia.Audiology
       Average = 2,
       Loud = 3,
       HeadRoom = 4,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      I65 = 5,
+      Level55 = 6,
+      MPLFull = 7,
+      MaximumOutput = 8
    }
 }

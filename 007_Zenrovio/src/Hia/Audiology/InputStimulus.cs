@@ -11,6 +11,12 @@ namespace Zenrovio.Hia.Audiology
       Composite,
       UserDefined,
       Noise = 4,
-      Steady = 5
+      Steady = 5,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      DAL = 6,
+      QuietRoom = 7,
+      RealSpeech = 8,
+      SPL_BTE_Equiv = 9,
+      Soft = 10
    }
 }

@@ -19,6 +19,19 @@ namespace Zenrovio.Hia.Audiology
       StreamingEnv = 11,
       Telecoil = 12,
       // Members of another version of the program that the best fit (148) names.
-      TopBottom = 13
+      TopBottom = 13,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      Broken = 14,
+      CommunicationList = 15,
+      DynamicAmbient = 16,
+      MemoryManualSynced = 17,
+      Normal = 18,
+      PhoneReceiveCenterStreamingMic = 19,
+      Standard = 20,
+      Streaming = 21,
+      T2N = 22,
+      T2S = 23,
+      TelephoneList = 24,
+      TelephonePosition = 25
    }
 }

@@ -10,5 +10,13 @@ namespace Zenrovio.Hia.Audiology
       TelecoilMicMuted,
       TinnitusMicMuted,
       ReceiveStreamSlaveMicOff,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      AmbOnly = 5,
+      Loopback = 6,
+      Omni = 7,
+      PhoneMic = 8,
+      SoundMic = 9,
+      Tucoh = 10,
+      VentCancellation = 11
    }
 }

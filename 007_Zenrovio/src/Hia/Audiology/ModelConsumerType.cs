@@ -14,5 +14,14 @@ namespace Zenrovio.Hia.Audiology
       Display = 0x4,
       FullOnGain = 0x8,
       Other = 0x10,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      ADAPTIVE_FIT = 32,
+      Adjustments = 64,
+      BestFit = 128,
+      Default = 256,
+      GeneratedTargets = 512,
+      MainInputPath = 1024,
+      None = 2048,
+      SufficiencyOutputMap = 4096
    }
 }

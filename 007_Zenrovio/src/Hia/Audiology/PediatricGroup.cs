@@ -15,6 +15,18 @@ namespace Zenrovio.Hia.Audiology
       ThreeToFive = 7,
       SchoolAged = 8,
       // A fallback value that 191's fitting data area names; no file gives its number.
-      Neither = 9
+      Neither = 9,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      Age_0_to_6 = 10,
+      Age_12_to_18 = 11,
+      Age_7_to_11 = 12,
+      ExpandedAdult = 13,
+      FiveToTwelve = 14,
+      Geriatric = 15,
+      LessThanFive = 16,
+      NewBorn = 17,
+      Pediatric = 18,
+      Teen = 19,
+      TwelvePlus = 20
    }
 }

@@ -15,6 +15,12 @@ namespace Zenrovio.Hia.Audiology
       VC = 8,
       LowBattery = 9,
       PowerOn = 10,
-      FallManagement = 11
+      FallManagement = 11,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      FallAlert = 12,
+      HeadsetConnected = 13,
+      Performed = 14,
+      ProgramToneMemory4 = 15,
+      UniLevel = 16
    }
 }

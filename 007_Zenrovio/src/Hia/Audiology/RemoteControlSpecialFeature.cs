@@ -11,6 +11,8 @@ namespace Zenrovio.Hia.Audiology
       VoiceIQ = 3,
       JumpToMemory4 = 4,
       TinnitusTherapyToggle = 5,
-      Home = 6
+      Home = 6,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      Favorite = 7
    }
 }

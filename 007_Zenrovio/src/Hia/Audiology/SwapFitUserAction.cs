@@ -8,5 +8,8 @@ namespace Zenrovio.Hia.Audiology
       Unknown,
       ReceiverChange,
       SwapFit,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      Invalid = 3,
+      Pairing = 4
    };
 }

@@ -9,6 +9,8 @@ namespace Zenrovio.Hia.Audiology
         Gain,
         Output,
         Prescription,
-        Moderate = 3
+        Moderate = 3,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Canal = 4
     }
 }

@@ -7,5 +7,8 @@ namespace Zenrovio.Hia.Audiology
    {
       Gain = 0,
       OutPut,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      Lab = 2,
+      RealEar = 3
    }
 }

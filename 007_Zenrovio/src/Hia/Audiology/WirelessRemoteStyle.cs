@@ -9,5 +9,7 @@ namespace Zenrovio.Hia.Audiology
       RemoteControl,
       CPED,
       LightningAdapter,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      CellPhone = 4,
    }
 }

@@ -1,8 +1,6 @@
 using System.Linq;
-using Zenrovio.Hia.Audiology.BestFit.Extensions;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Impl;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServices
 {

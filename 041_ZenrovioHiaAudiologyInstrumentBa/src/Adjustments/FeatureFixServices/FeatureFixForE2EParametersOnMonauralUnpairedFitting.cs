@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Audiology.InstrumentBase.Legacy;
 using Zenrovio.Hia.Audiology.Instrument;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServices
@@ -15,6 +14,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
         {
             _instrument = instrument;
         }
+        /// <summary>
+        /// Always true: the synchronizer decides per gesture what a monaural fitting needs.
+        /// </summary>
+        public bool ErrorExists
+        {
+            get { return true; }
+        }
+
         /// <inheritdoc/>
         public void FixProblem()
         {

@@ -1,8 +1,6 @@
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Impl;
 using System.Linq;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.InstrumentBase.Legacy;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServices
 {

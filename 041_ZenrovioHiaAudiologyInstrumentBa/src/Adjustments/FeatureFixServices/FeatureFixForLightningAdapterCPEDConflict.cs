@@ -1,11 +1,7 @@
 using System.Globalization;
-using Zenrovio.Hia.Audiology.BestFit.Extensions;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Impl;
-using Zenrovio.Hia.Audiology.InstrumentBase.Legacy;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.IO;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServices
 {
@@ -33,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
             {
                 // Only instruments with the Lightning adapter accessory can carry this conflict;
                 // others never report an error.
-                if (_ai.Has(AudiologyFeature.Lightning_Adapter_Accessory) == false)
+                if (_ai.Has(AudiologyFeature.LightningAdapter) == false)
                     return false;
 
                 var instrumentRemoteControl = _ai.InstrumentRemoteControlFeature;
@@ -53,10 +49,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
                                     IsValidLightningAdapterAddressPrefix(pairingAddressPrefix);
                 bool isLaWithCped2 = wirelessRemoteStyle == WirelessRemoteStyle.None && 
                                      IsValidCPEDAddressPrefix(pairingAddressPrefix);
-                bool isRcWithCped2OrLa = wirelessRemoteStyle == WirelessRemoteStyle.Remote &&
+                bool isRcWithCped2OrLa = wirelessRemoteStyle == WirelessRemoteStyle.RemoteControl &&
                                                                     !IsValidRemoteControlAddressPrefix(pairingAddressPrefix);
                 bool isCped2WithRc =
-                    wirelessRemoteStyle == WirelessRemoteStyle.CellPhoneEntertainmentDevice &&
+                    wirelessRemoteStyle == WirelessRemoteStyle.CPED &&
                     IsValidCPEDAddressPrefix(pairingAddressPrefix);
 
                 // The order of the terms does not matter; all flags are computed before this line.
@@ -84,7 +80,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
             if (isCped2)
                 ((IFittingMdaV2)_ai.FittingMDA).WirelessRemoteStyle = WirelessRemoteStyle.CellPhone;
             else
-                ((IFittingMdaV2)_ai.FittingMDA).WirelessRemoteStyle = WirelessRemoteStyle.CellPhoneEntertainmentDevice;
+                ((IFittingMdaV2)_ai.FittingMDA).WirelessRemoteStyle = WirelessRemoteStyle.CPED;
 
             ((HIAAdjustmentBase)laEnabledAdjustment).SyncPositionWithParameters(false);
             ((HIAAdjustmentBase)cpedEnabledAdjustment).SyncPositionWithParameters(false);

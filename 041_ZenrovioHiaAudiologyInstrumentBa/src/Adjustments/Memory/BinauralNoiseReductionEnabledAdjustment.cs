@@ -251,7 +251,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
 
         private static bool DoesEnvironmentTurnOnBNRForBestFit(MemoryEnvironment memoryEnvironment)
         {
-            return memoryEnvironment == MemoryEnvironment.NormalMode || memoryEnvironment == MemoryEnvironment.LoudNoiseMode;
+            return memoryEnvironment == MemoryEnvironment.Normal || memoryEnvironment == MemoryEnvironment.LoudNoiseMode;
         }
 
         private bool OtherSideIsCompatible()

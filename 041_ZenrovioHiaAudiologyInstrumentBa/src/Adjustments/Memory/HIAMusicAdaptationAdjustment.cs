@@ -7,9 +7,9 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.Exceptions;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
+using InspireStringEnums;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
 {

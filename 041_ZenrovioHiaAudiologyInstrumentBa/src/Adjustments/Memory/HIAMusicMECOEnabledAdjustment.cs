@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument.Services;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -247,13 +248,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
                 IMinMaxRecalculable ilLoud = channel.Adjustments[AudiologyAdjustmentNames.GLoud] as IMinMaxRecalculable;
                 if (ilLoud != null)
                 {
-                    ilLoud.RecalculateMinMax(RecalcFlags.All);
+                    ilLoud.RecalculateMinMax(RecalcFlags.SelfTandemAdjacent);
                 }
 
                 ilLoud = channel.Adjustments[AudiologyAdjustmentNames.GSoft] as IMinMaxRecalculable;
                 if (ilLoud != null)
                 {
-                    ilLoud.RecalculateMinMax(RecalcFlags.All);
+                    ilLoud.RecalculateMinMax(RecalcFlags.SelfTandemAdjacent);
                 }
             }
         }

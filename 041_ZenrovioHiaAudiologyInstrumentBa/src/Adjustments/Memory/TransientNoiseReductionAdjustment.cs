@@ -3,7 +3,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -56,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             // TNR is disallowed in restaurant, MPO and music environments, in universal streaming
             // on Rome-or-newer 2.4 GHz families, and whenever the memory is set up for E2E phone
             // streaming.
-            return !(memoryEnvironment == MemoryEnvironment.Restaurant ||
+            return !(memoryEnvironment == MemoryEnvironment.RestaurantParty ||
                      memoryEnvironment == MemoryEnvironment.Mpo ||
                      memoryEnvironment.IsMusicMECOEnvironment() ||
                     (m_parentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsRomeOrNewer2_4GHZ() && memoryEnvironment == MemoryEnvironment.UniversalStream)

@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.SwapFitFixServic
             var result = 0.0;
 
             // Expected value is 1 when the definition supports a digital rotary VC, otherwise 0.
-            if (_instrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalRotaryVolumeControl))
+            if (_instrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalRotaryUserControl))
                 result = 1;
 
             _paramValues.Add(new ExpectedParam()

@@ -13,6 +13,8 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// <summary>
         /// EngineeringIdentityMda can not change any values.
         /// </summary>
-        ReadOnly
+        ReadOnly,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        ReadWrite = 2
     }
 }

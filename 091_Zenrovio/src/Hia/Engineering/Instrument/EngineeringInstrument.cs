@@ -42,7 +42,9 @@ namespace Zenrovio.Hia.Engineering.Instrument
         public enum SerializationParameterFormat
         {
             Acoustic,
-            Digital
+            Digital,
+            // A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
+            Enum = 2
         }
 
         private IModel m_Model;

@@ -1,8 +1,8 @@
-using Zenrovio.Dormerex.Audiology.Instrument;
-using Zenrovio.Dormerex.Engineering.Firmware;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Engineering.Firmware;
 using System.Collections.Generic;
 
-namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Dormerex.Adjustments
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
     public partial class CommonAdjustmentFunctions
     {

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using InspireStringEnums;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Instrument;
+
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
+{
+    /// <summary>
+    /// Frequency (or voice phrase) of the shutdown tone.
+    /// </summary>
+    public class HIAShutdownToneFrequency : HIABeepTonesFrequencyAdjustmentBase, IIndicatorFrequency
+    {
+        public HIAShutdownToneFrequency()
+        {
+            m_name = "ShutdownToneFrequency";
+            m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.NameOfIndicatorType_Shutdown);
+            m_frequencyFirmwareParameter = ParamIdentifier.ShutdownToneFrequency;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.PowerDownBeepLevel;
+            m_speechIndexParameter = ParamIdentifier.Power_Off_Indx;
+            m_speechLevelParameter = ParamIdentifierAcoustic.PowerDownIndicatorSpeechLevel;
+            m_indicatorLevelAdjustmentName = "ShutdownToneLevel";
+            m_positionsForVoice = new List<bool>();
+        }
+
+        protected override void OnParentSet()
+        {
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(m_name);
+            m_performanceStringList = ((HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(Name, new string[] { AudiologyTranslator.GetString(AudiologyStringKeys.InstBeepToneFrequencyStringList) }, Taper);
+            m_performanceString = (string)m_performanceStringList.GetValue(0);
+            m_performanceListFilled = true;
+            // A taper with one position leaves nothing to choose.
+            SetEnabled(Taper.Count > 1);
+            m_positionsForVoice.Clear();
+            for (int i = 0; i < Taper.Count; i++)
+            {
+                m_positionsForVoice.Add(false);
+            }
+        }
+
+        public virtual int[] GetWarbleToneFrequencies()
+        {
+            return new int[] { 1000, 2000 };
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Xunit;
+using Zenrovio.nFusionUpdater.Common;
+using Zenrovio.nFusionUpdater.ServiceManager;
+
+namespace Zenrovio.nFusionUpdater.ServiceManager.Tests
+{
+    // WPF cannot run under Mono: the view models beneath the updater's views are tested.
+    // DownloadProgressViewModel keeps its owner Window in a field, so its type cannot even be loaded
+    // here (no PresentationFramework under Mono) and its progress rules stay untested.
+    public class ViewModelTests
+    {
+        public ViewModelTests()
+        {
+            Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            // ConfigurationBasePath (App.config) is UpdaterData, relative to the test's folder.
+            System.IO.Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        private static Update NewUpdate(string title)
+        {
+            return new Update { Title = title, Description = title + " notes", VersionAsString = "2.1.0.0" };
+        }
+
+        [Fact]
+        public void DetailsShowBothErrorsOfTheOneSelectedUpdate()
+        {
+            Update failed = NewUpdate("Firmware");
+            failed.DownloadError = DownloadError.ValidationError;
+            failed.InstallationError = InstallationError.MissingManifest;
+            failed.InstallationErrorData = "setup.zip";
+            var details = new UpdateDetailsViewModel(o => { }, new List<Update> { failed, NewUpdate("Software") });
+
+            Assert.Equal("", details.SelectedUpdateDescription);
+
+            details.Updates[0].Selected = true;
+            Assert.Equal("Download error: size mismatch" + Environment.NewLine + Environment.NewLine
+                + "Installation error: no manifest in setup.zip", details.SelectedUpdateDescription);
+
+            details.Updates[1].Selected = true;
+            Assert.Equal("", details.SelectedUpdateDescription);
+
+            details.Updates[0].Selected = false;
+            Assert.Equal("Software notes", details.SelectedUpdateDescription);
+        }
+
+        [Fact]
+        public void PreferencesAreDirtyWhileATabIsAndCancelOnlyCloses()
+        {
+            var service = new UpdaterService();
+            bool closed = false;
+            var preferences = new PreferencesViewModel(service, null, () => closed = true, null);
+            var raised = new List<string>();
+            preferences.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
+            Assert.False(preferences.IsDirty);
+
+            preferences.BasicTabViewModel.IsDirty = true;
+            Assert.True(preferences.IsDirty);
+            Assert.Contains("IsDirty", raised);
+
+            // Apply and OK commit through a method that names a WPF message box, which Mono cannot load.
+            preferences.ClearDirtyFlag();
+            Assert.False(preferences.IsDirty);
+
+            preferences.CancelCommand.Execute(null);
+            Assert.True(closed);
+        }
+
+        [Fact]
+        public void StatusPutsTheDownloadErrorFirst()
+        {
+            Update update = NewUpdate("Firmware");
+            update.State = UpdateState.Installed;
+            update.InstallationError = InstallationError.ExitCodeError;
+            Assert.Equal("Installation error", new UpdateViewModel(update).StatusText);
+
+            update.DownloadError = DownloadError.WebException;
+            Assert.Equal("Download error", new UpdateViewModel(update).StatusText);
+        }
+    
+        private sealed class UpdaterService : IUpdaterServiceUIController
+        {
+            public Preferences GetPreferences() => new Preferences();
+            public void SetPreferences(Preferences preferences) => throw new NotSupportedException();
+
+            public event ProxyCredentialsRequiredHandler ProxyCredentialsRequired { add { } remove { } }
+            public event Common.EventHandler<CheckForUpdatesEventArgs, UpdateWrapper> CheckForUpdatesRequested { add { } remove { } }
+            public event Common.EventHandler<CalculateFileHashEventArgs, FileHash> CalculateFileHashRequested { add { } remove { } }
+            public event EventHandler<DownloadProgressEventArgs> DownloadProgress { add { } remove { } }
+            public event EventHandler<InstallUpdateEventArgs> InstallUpdateRequired { add { } remove { } }
+            public event EventHandler<InstallProgressEventArgs> InstallProgress { add { } remove { } }
+            public event EventHandler<StateChangedEventArgs> StateChanged { add { } remove { } }
+            public event EventHandler<EventArgs> Exited { add { } remove { } }
+            public event EventHandler<EventArgs> IsServiceManagerAttached { add { } remove { } }
+            public event EventHandler<EventArgs> ClientsTimeNotInSyncWithServer { add { } remove { } }
+            public void ShowState() => throw new NotSupportedException();
+            public void SendMissedEvents() => throw new NotSupportedException();
+            public string GetInspireVersion() => throw new NotSupportedException();
+            public void CheckForUpdates() => throw new NotSupportedException();
+            public void DownloadUpdates(List<Update> updates) => throw new NotSupportedException();
+            public void SaveUpdates(List<Update> updates, string destination) => throw new NotSupportedException();
+            public void ProcessUncheckedUpdates(List<Guid> uncheckedUpdates) => throw new NotSupportedException();
+            public void InstallUpdates() => throw new NotSupportedException();
+            public void ReDownloadUpdates() => throw new NotSupportedException();
+            public void ProcessInstalledUpdate(Update update) => throw new NotSupportedException();
+            public void CancelUpdates(bool deleteFiles) => throw new NotSupportedException();
+            public void DeleteUpdates() => throw new NotSupportedException();
+            public void SetUpdateActivationProcessId(Guid updateId, int activationProcessId) => throw new NotSupportedException();
+            public uint GetMinimumBitRate() => throw new NotSupportedException();
+            public uint GetMaximumBitRate() => throw new NotSupportedException();
+            public void HideUpdates(List<Guid> updateIds) => throw new NotSupportedException();
+            public void RestoreHiddenUpdates() => throw new NotSupportedException();
+            public void Exit() => throw new NotSupportedException();
+            public void SaveUserChoice(UpdateInstallChoice choice) => throw new NotSupportedException();
+        }
+    }
+}
