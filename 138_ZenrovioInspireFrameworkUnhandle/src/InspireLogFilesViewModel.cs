@@ -342,12 +342,12 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
         {
             if (fn.Contains("-par"))
             {
-                var encryptionType = EncryptionType.Censyz;
+                var encryptionType = EncryptionType.DES;
                 var c = Encoding.UTF8.GetString(buffer);
                 // A leading {{CDES}} marker selects the Caraway scheme for re-encryption; anything
                 // else is re-encrypted as Censyz.
                 if (string.Compare(c, 0, "{{CDES}}", 0, 8) == 0)
-                    encryptionType = EncryptionType.Caraway;
+                    encryptionType = EncryptionType.CompressedDES;
                 var decryptedBuffer = new DataEncryptor().Decrypt(buffer, "ENCRYPTION_PASSWORD_PLACEHOLDER");
                 var s = Encoding.UTF8.GetString(decryptedBuffer);
                 var fromIndex = s.IndexOf("<PatientName>");
@@ -368,10 +368,10 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
 
             if (fn.Contains("-cm3"))
             {
-                var encryptionType = EncryptionType.Censyz;
+                var encryptionType = EncryptionType.DES;
                 var c = Encoding.UTF8.GetString(buffer);
                 if (string.Compare(c, 0, "{{CDES}}", 0, 8) == 0)
-                    encryptionType = EncryptionType.Caraway;
+                    encryptionType = EncryptionType.CompressedDES;
                 var decryptedBuffer = new DataEncryptor().Decrypt(buffer, "ENCRYPTION_PASSWORD_PLACEHOLDER");
                 var s = Encoding.UTF8.GetString(decryptedBuffer);
                 var fromIndex = s.IndexOf("<Parameter ID=\"Device_Name\"");

@@ -1,10 +1,10 @@
 using Ionic.Zip;
 using Newtonsoft.Json;
-using Zenrovio.Framework.FileIO;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -320,7 +320,7 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
                 {
                     SimpleCustomWpfMessageBox.ShowWithCustomButtons(
                         string.Format(CultureInfo.CurrentCulture, DataProvider.SendLogFilesErrorMessageFormat, UIConfigurationManager.SupportEmail),
-                        DataProvider.SaveToDesktopConfirmationHeader, DataProvider.OK);
+                        DataProvider.SaveToDesktopConfirmationHeader, DataProvider.OK, false, CustomMessageBoxIcon.None);
                 }
             }
             finally
@@ -340,7 +340,7 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
             var success = TrySaveLogFilesToDesktop();
             SimpleCustomWpfMessageBox.ShowWithCustomButtons(success
                 ? string.Format(CultureInfo.InvariantCulture, DataProvider.SaveToDesktopConfirmationMessageFormat, DataProvider.ZipFileName)
-                : DataProvider.SaveToDesktopFailedMessage, DataProvider.SaveToDesktopConfirmationHeader, DataProvider.OK);
+                : DataProvider.SaveToDesktopFailedMessage, DataProvider.SaveToDesktopConfirmationHeader, DataProvider.OK, false, CustomMessageBoxIcon.None);
         }
 
         private void ExecuteSaveToDesktopAndClear(object _)
@@ -349,7 +349,7 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
             var success = TrySaveLogFilesToDesktop() && InspireLogFilesHelper.ClearLogFiles(DataProvider.LogFilename);
             SimpleCustomWpfMessageBox.ShowWithCustomButtons(success
                 ? string.Format(CultureInfo.InvariantCulture, DataProvider.SaveToDesktopAndClearConfirmationMessageFormat, DataProvider.ZipFileName)
-                : DataProvider.SaveToDesktopAndClearFailedMessage, DataProvider.SaveToDesktopConfirmationHeader, DataProvider.OK);
+                : DataProvider.SaveToDesktopAndClearFailedMessage, DataProvider.SaveToDesktopConfirmationHeader, DataProvider.OK, false, CustomMessageBoxIcon.None);
         }
 
         private bool TrySaveLogFilesToDesktop()
@@ -388,7 +388,7 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
             // Holding either Ctrl key switches the plain-text part of the link from the URL to the
             // application name.
             ClipboardUtils.CopyRichLink("https://logfiles.example/code/" + RetrievalCode, RetrievalCode, Description, ": ", true,
-                Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl) ? PlainTextLink.ApplicationName : PlainTextLink.Url);
+                Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl) ? PlainTextLink.LinkTextThenUrlThenDescription : PlainTextLink.RawUrlOnly);
             CopyToClipboardSucceeded = true;
             // The timer is created once and reused; Stop then Start restarts the one-second window
             // on each copy, so the tick shows one second after the last copy.

@@ -119,8 +119,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
                         // Failing that, it will indicate the the cached user preferences file is invalid,
                         // and we'll attempt to create the user preferences defaults file.
                         // This situation will also arise if a target audience is removed or changed.
-                        List<TargetAudienceOrLocale> regions = TALPrefs.RegionOptions;
-                        List<TargetAudienceOrLocale> countries = TALPrefs.GetCountryOptions(officePrefData.GetStringPreference(UserPreference.Region));
+                        var regions = TALPrefs.RegionOptions;
+                        var countries = TALPrefs.GetCountryOptions(officePrefData.GetStringPreference(UserPreference.Region));
 
                         // Only the membership test decides the outcome. A stored target audience
                         // that is not offered for the stored country marks the office file as
