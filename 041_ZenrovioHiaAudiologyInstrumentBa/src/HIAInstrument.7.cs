@@ -951,7 +951,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // cast to IAdjustmentCompound, and the name test for DFSoundPeak is case-sensitive.
             var dfSoundPeakAdjustments = from memory in this.GetAllMemories().OfType<IMemory>()
                                          from name in qualificationFittingProviders.FilteredQualificationProviders[BestFitAdjustmentType.DFSoundPeakLevel]
-                                         where memory.Adjustments.Contains(name) &&
+                                         where memory.Adjustments.ContainsKey(name) &&
                                                memory.Adjustments.ContainsKey(name) &&
                                                memory.Adjustments[name].Name.Contains(dfSoundPeak)
                                          select memory.Adjustments[name];

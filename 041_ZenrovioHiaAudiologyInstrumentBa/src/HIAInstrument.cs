@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
 
             if (this.Adjustments["RemoteControlEnabled"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["RemoteControlEnabled"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["RemoteControlEnabled"]).SyncPositionWithParameters(false);
 
             //Refresh indicator valid based on RC on off
             CommonAdjustmentFunctions.CalculateAvailableIndicatorAndAlertState(this, true, new List<IndicatorID>() { IndicatorID.RemoteControlLEDIndicator, IndicatorID.VolumeControlMinLEDIndicator, IndicatorID.VolumeControlMaxLEDIndicator });
@@ -123,21 +123,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             string volumeControlDirectionAdj = "VolumeControlDirection";
             if (this.Adjustments[volumeControlDirectionAdj] != null)
-                (((HIAAdjustmentBase)this.Adjustments[volumeControlDirectionAdj]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments[volumeControlDirectionAdj]).SyncPositionWithParameters(false);
 
         }
         public void RefreshVoiceNotificationAdjustments()
         {
             if (this.Adjustments["LowBatteryBeepTonesFrequency"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["LowBatteryBeepTonesFrequency"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["LowBatteryBeepTonesFrequency"]).SyncPositionWithParameters(false);
             if (this.Adjustments["MemoryChangeBeepTonesFrequency"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["MemoryChangeBeepTonesFrequency"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["MemoryChangeBeepTonesFrequency"]).SyncPositionWithParameters(false);
             if (this.Adjustments["SelfDiagPassBeepToneFrequency"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["SelfDiagPassBeepToneFrequency"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["SelfDiagPassBeepToneFrequency"]).SyncPositionWithParameters(false);
             if (this.Adjustments["SelfDiagFailAndReminderBeepToneFrequency"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["SelfDiagFailAndReminderBeepToneFrequency"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["SelfDiagFailAndReminderBeepToneFrequency"]).SyncPositionWithParameters(false);
             if (this.Adjustments["SelfDiagFailBeepToneFrequency"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["SelfDiagFailBeepToneFrequency"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["SelfDiagFailBeepToneFrequency"]).SyncPositionWithParameters(false);
         }
 
         /// <summary>
@@ -146,12 +146,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         public void RefreshMemoryBasedE2E()
         {
             if (this.Adjustments["E2EDynamicDirectionalityEnabled"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["E2EDynamicDirectionalityEnabled"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["E2EDynamicDirectionalityEnabled"]).SyncPositionWithParameters(false);
 
             if (this.Adjustments["E2EMachineNoiseEnabled"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["E2EMachineNoiseEnabled"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["E2EMachineNoiseEnabled"]).SyncPositionWithParameters(false);
             if (this.Adjustments["E2EWindNoiseManagementEnabled"] != null)
-                (((HIAAdjustmentBase)this.Adjustments["E2EWindNoiseManagementEnabled"]).SyncPositionWithParameters(false));
+                ((HIAAdjustmentBase)this.Adjustments["E2EWindNoiseManagementEnabled"]).SyncPositionWithParameters(false);
         }
         /// <summary>
         /// Returns the name of the receiver.

@@ -358,7 +358,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // PVC ----------------------------------------------------------------------------
                 if (hiaInstrument.Adjustments["PhysicalVolumeControlEnabled"] != null)
                 {
-                    ((HIAAdjustmentBase)hiaInstrument.Adjustments["PhysicalVolumeControlEnabled"]).SyncPositionWithParameters(trusted);
+                    ((Adjustments.HIAAdjustmentBase)hiaInstrument.Adjustments["PhysicalVolumeControlEnabled"]).SyncPositionWithParameters(trusted);
                     // The enabled flag is synced first, then the control itself, so the control is
                     // read with its enabled state already current. The same enabled-then-control
                     // order is used for the digital volume and balance blocks below.
@@ -368,14 +368,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // DVC ----------------------------------------------------------------------------
                 if (hiaInstrument.Adjustments["DigitalVolumeControlEnabled"] != null)
                 {
-                    ((HIAAdjustmentBase)hiaInstrument.Adjustments["DigitalVolumeControlEnabled"]).SyncPositionWithParameters(trusted);
+                    ((Adjustments.HIAAdjustmentBase)hiaInstrument.Adjustments["DigitalVolumeControlEnabled"]).SyncPositionWithParameters(trusted);
                     SyncAdjustmentPositionWithParameters("DigitalVolumeControl", hiaInstrument, trusted);
                 }
 
                 // Balance ------------------------------------------------------------------------
                 if (hiaInstrument.Adjustments["DigitalBalanceControlEnabled"] != null)
                 {
-                    ((HIAAdjustmentBase)hiaInstrument.Adjustments["DigitalBalanceControlEnabled"]).SyncPositionWithParameters(trusted);
+                    ((Adjustments.HIAAdjustmentBase)hiaInstrument.Adjustments["DigitalBalanceControlEnabled"]).SyncPositionWithParameters(trusted);
                     // The balance block syncs DigitalVolumeControl again rather than a balance
                     // adjustment; volume control may be synced more than once in this method, so
                     // each sync has to be repeatable.
@@ -387,7 +387,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // it.
                 if (hiaInstrument.Adjustments["GestureRotate"] != null)
                 {
-                    ((HIAAdjustmentBase)hiaInstrument.Adjustments["GestureRotate"]).SyncPositionWithParameters(trusted);
+                    ((Adjustments.HIAAdjustmentBase)hiaInstrument.Adjustments["GestureRotate"]).SyncPositionWithParameters(trusted);
                     SyncAdjustmentPositionWithParameters("DigitalVolumeControl", hiaInstrument, trusted);
                     SyncAdjustmentPositionWithParameters("PhysicalVolumeControl", hiaInstrument, trusted);
                 }

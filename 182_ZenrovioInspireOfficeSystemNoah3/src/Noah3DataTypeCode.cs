@@ -35,6 +35,37 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
 
         ThreeShapeScanRight =  0x0106,
 
-        Unknown = 0x0201
+        Unknown = 0x0201,
+
+        /// <summary>
+        /// The manufacturer's own generic data type: an action of this type belongs to every search
+        /// by data type, and searching for it matches every action.
+        /// </summary>
+        ZENROVIO_GENERIC = 0x0300,
+
+        /// <summary>
+        /// A print request the module leaves in the session; searches for data skip it.
+        /// </summary>
+        ZENROVIO_PRINT_REQUEST = 0x0301,
+
+        /// <summary>
+        /// A remake record: its first referenced action is the fitting action it remakes.
+        /// </summary>
+        RemakeInfo = 0x0310,
+
+        /// <summary>
+        /// A NOAH 3 referenced-action entry (the link of an action to the action it refers to); searches for data skip it.
+        /// </summary>
+        ReferencedAction = 0x0311,
+
+        /// <summary>
+        /// The module's fitting action, which is never added to the current session.
+        /// </summary>
+        Fitting = 0x0312,
+
+        /// <summary>
+        /// The module's volume action, which is never added to the current session.
+        /// </summary>
+        Volume = 0x0313
     }
 }

@@ -31,6 +31,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
         protected bool m_minMaxMeasurementInProgress;
 
         /// <summary>
+        /// Set by adjustments whose higher positions mean less (e.g. reserve gain), so that the
+        /// undo text of a move reads the other way round.
+        /// </summary>
+        protected bool m_reverseUndoSuffix;
+
+        /// <summary>
         /// While set, position changes raise no PositionChangeAttempted event (min/max measurement).
         /// </summary>
         protected internal bool m_suppressPositionChangeAttemptedEvent;
@@ -124,6 +130,15 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public virtual UndoTextType UndoTextType
         {
             get { return m_undoTextType; }
+        }
+
+        /// <summary>
+        /// True when a move to a higher position is an increase for the undo text read the other
+        /// way round.
+        /// </summary>
+        public bool ReverseUndoSuffix
+        {
+            get { return m_reverseUndoSuffix; }
         }
 
         public virtual string UndoText

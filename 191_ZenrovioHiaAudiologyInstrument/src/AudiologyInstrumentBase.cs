@@ -43,6 +43,22 @@ namespace Zenrovio.Hia.Audiology.Instrument
         protected IAudiologyInstrument m_excludeParametersSourceInstrument;
         protected IList<ParamIdentifier> m_paramsExcludedFromDeserialization;
 
+        /// <summary>
+        /// The indicators of the instrument; made with the instrument so a derived constructor
+        /// can set it up.
+        /// </summary>
+        protected IndicatorManager m_indicatorMgr = new IndicatorManager();
+
+        /// <summary>
+        /// True when the instrument's microphones work only in directional mode.
+        /// </summary>
+        protected bool m_isFixedDirectional;
+
+        /// <summary>
+        /// The date the patient is reminded of a visit.
+        /// </summary>
+        protected DateTime m_reminderDateInterval;
+
         #endregion
 
         #region Construction
@@ -298,8 +314,21 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// </summary>
         public AdjustmentChangeTransaction BeginAdjustmentChangeTransaction()
         {
+            return BeginAdjustmentChangeTransaction(false);
+        }
+
+        private bool m_suppressBinauralSyncForCurrentSequence;
+
+        /// <summary>
+        /// As BeginAdjustmentChangeTransaction; with suppressBinauralSync an outermost transaction
+        /// ends its sequence without a binaural sync (e.g. for changes that are rolled back or
+        /// only prepare playback).
+        /// </summary>
+        public AdjustmentChangeTransaction BeginAdjustmentChangeTransaction(bool suppressBinauralSync)
+        {
             if (m_adjustmentChangeTransactionDepth++ == 0)
             {
+                m_suppressBinauralSyncForCurrentSequence = suppressBinauralSync;
                 OnBeginAdjustmentChangeTransaction();
                 OnAdjustmentPositionChangeSequenceStarted();
             }
@@ -318,6 +347,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 OnEndAdjustmentChangeTransaction(true);
                 OnAdjustmentPositionChangeSequenceFinished();
+                m_suppressBinauralSyncForCurrentSequence = false;
             }
         }
 
@@ -343,7 +373,27 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         protected internal void OnAdjustmentPositionChangeSequenceFinished()
         {
-            AdjustmentPositionChangeSequenceFinished?.Invoke(this, new AdjustmentPositionChangeSequenceFinishedEventArgs(true, SuppressBinauralSyncOnAdjustmentPositionChangeSequenceFinished));
+            if (m_suppressFiringAdjustmentPositionChangeSequenceFinished)
+            {
+                return;
+            }
+            AdjustmentPositionChangeSequenceFinished?.Invoke(this, new AdjustmentPositionChangeSequenceFinishedEventArgs(true, SuppressBinauralSyncOnAdjustmentPositionChangeSequenceFinished || m_suppressBinauralSyncForCurrentSequence));
+        }
+
+        private bool m_suppressFiringAdjustmentPositionChangeSequenceFinished;
+
+        /// <summary>
+        /// Holds back (or lets through again) the sequence finished event, e.g. while changes made
+        /// on the other side are copied in. False when the state was already the requested one.
+        /// </summary>
+        protected bool TrySetSuppressFiringAdjustmentPositionChangeSequenceFinished(bool suppress)
+        {
+            if (m_suppressFiringAdjustmentPositionChangeSequenceFinished == suppress)
+            {
+                return false;
+            }
+            m_suppressFiringAdjustmentPositionChangeSequenceFinished = suppress;
+            return true;
         }
 
         #endregion
@@ -527,7 +577,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
             ExternalServices.UnregisterService<T>();
         }
         public abstract T GetInstrumentService<T>() where T : class, IInstrumentService;
-        public abstract DateTime ReminderDateInterval { get; }
+        public virtual DateTime ReminderDateInterval
+        {
+            get { return m_reminderDateInterval; }
+        }
         public abstract bool RechargeableBatteryInserted { get; }
         public abstract bool HighVoltageDetect(out double BatteryVoltage);
         public abstract bool RechargeableBatteryHasBeenUsed { get; set; }
@@ -616,6 +669,15 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// The partner address kept for simple pairing, or for ear-to-ear pairing with useE2E.
         /// </summary>
         protected abstract string GetAddressToCompareForPairing(bool useE2E);
+
+        /// <summary>
+        /// The address that stands for "no partner": a zero address, written as the address
+        /// getters write it ("0").
+        /// </summary>
+        protected virtual string GetInvalidAddress(bool useE2E)
+        {
+            return "0";
+        }
         public abstract bool IsPairAddressValid();
         public abstract bool IsE2EPairAddressValid();
         public abstract bool IsAddressValid(string address);
@@ -641,7 +703,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract bool SupportedAutoPathBeforeInspire30 { get; }
         public abstract int FindStarNormalMemoryIndex();
         public abstract IAdjustment VolumeControlEnabledAdjustment { get; }
-        public abstract IndicatorManager IndicatorMgr { get; }
+        public virtual IndicatorManager IndicatorMgr
+        {
+            get { return m_indicatorMgr; }
+        }
         public abstract void SetDigitalVC2GToneIndex(bool vcIncreaseAndDecreaseEnable);
         public abstract void GetAdjustmentMinMaxRangeOutput(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, InputLevel inputLevel, Curve maxCurve, Curve minCurve);
         public abstract void GetAdjustmentMinMaxRangeOutput(int memoryIndex, IMinMaxMeasurableAdjustment[] adjustmentsUsedToMeasure, double level, Curve maxCurve, Curve minCurve);
@@ -702,6 +767,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract void CopyRealEarMeasurementDataInto(IAudiologyInstrument sourceInstrument);
         public abstract IByteBuffer GetByteBufferForMda(AudiologyIdentityMdaType mdaType);
         public abstract IDataLog ConstructDataLog(bool useSampleLogData);
+
+        /// <summary>
+        /// The data log attached to the instrument; none unless the derived instrument keeps one.
+        /// </summary>
+        public virtual IDataLog GetDataLog()
+        {
+            return null;
+        }
         public abstract IDataLog AttachDataLogToInstrument(IDataLog dataLog);
         public bool DataLoggingOffered
         {
@@ -744,7 +817,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract bool PrivateFirmwareAccessEnabled { get; set; }
         public abstract FirmwareInfo[] GetAvailableFirmwarePrograms();
         public abstract Version GetFirmwareVersion();
-        public abstract bool IsFixedDirectional { get; }
+        public virtual bool IsFixedDirectional
+        {
+            get { return m_isFixedDirectional; }
+        }
         public abstract bool IsFrequencyTranslationCandidate { get; }
         public abstract bool IsFrequencyTranslationBestFitCandidate(bool borderline);
         public abstract bool FixAid();
@@ -769,7 +845,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract EarpieceType EarpieceType { get; set; }
         public abstract EarbudType EarbudType { get; set; }
         public abstract double BulkDelay { get; }
-        public abstract InstrumentRemoteControlBehavior InstrumentRemoteControlFeature { get; }
+        /// <summary>
+        /// How the instrument works with a remote control; the derived instrument chooses it.
+        /// </summary>
+        public virtual InstrumentRemoteControlBehavior InstrumentRemoteControlFeature { get; protected set; }
         public abstract int RemoteControlAddress { get; }
         public abstract void PairWithRemoteControl(int multicastRemoteControlAddress);
         public abstract void UnpairFromRemoteControl();
@@ -807,11 +886,32 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract void RestoreDisabledIndicatorVoicePhrasePointers(Dictionary<IndicatorID, int> savedVoicePhrasePointers);
         public abstract void SetiOSAutoStreamMemoryName();
         public abstract void ResolveASHAAndLEAStreamingMismatch(IAudiologyInstrument otherSideAudiologyInstrument);
-        public abstract event EventHandler<TinnitusEnableParameterChangedEventArgs> TinnitusEnableParameterChanged;
+        public event EventHandler<TinnitusEnableParameterChangedEventArgs> TinnitusEnableParameterChanged;
+
+        protected void OnTinnitusEnableParameterChanged(object sender, TinnitusEnableParameterChangedEventArgs e)
+        {
+            TinnitusEnableParameterChanged?.Invoke(sender, e);
+        }
         public abstract void LoadSelfCheckBaselineBrandingParameters();
         public abstract void SetDtcSpecificParameters_Streaming();
         public abstract void SetDtcSpecificParameters_BestFit();
         public abstract void SetSoundGearSpecificParameters_BestFit(Matrix matrix);
+
+        /// <summary>
+        /// After a matrix change the instrument adjustments and every memory (its adjustments,
+        /// channels and bands) work out their limits again.
+        /// </summary>
+        public virtual void MatrixChangeRefresh()
+        {
+            foreach (IInstrumentAdjustment adjustment in Adjustments.Values.ToList())
+            {
+                adjustment.MatrixChangeRefresh();
+            }
+            foreach (IMemory memory in GetAllMemories().ToList())
+            {
+                memory.MatrixChangeRefresh();
+            }
+        }
 
         /// <summary>
         /// The DSP channel that processes the frequency.

@@ -215,6 +215,15 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
         }
 
+        /// <summary>
+        /// While set, the limits are not worked out on every change of a part (the caller works
+        /// them out once at the end).
+        /// </summary>
+        protected void SuppressCalculatingMinMaxDuringAdjustmentPositionChange(bool suppress)
+        {
+            m_suppressMinMaxCalculations = suppress;
+        }
+
         protected void OnIsMaxChanged(object sender, EventArgs e)
         {
             IsMaxChanged?.Invoke(sender, e);

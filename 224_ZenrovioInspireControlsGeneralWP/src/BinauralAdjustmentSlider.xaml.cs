@@ -180,13 +180,13 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                         if (e.MouseDevice.DirectlyOver is UIElement == true)
                         {
                             UIElement directlyOver = (UIElement)e.MouseDevice.DirectlyOver;
-                            global::System.Windows.Controls.Primitives.Track track = directlyOver.FindVisualAncestorByType<global::System.Windows.Controls.Primitives.Track>();
-                            global::System.Windows.Controls.Primitives.Thumb thumb = directlyOver.FindVisualAncestorByType<global::System.Windows.Controls.Primitives.Thumb>();
+                            global::System.Windows.Controls.Primitives.Track track = WPFUtilities.FindVisualAncestorByType<global::System.Windows.Controls.Primitives.Track>(directlyOver);
+                            global::System.Windows.Controls.Primitives.Thumb thumb = WPFUtilities.FindVisualAncestorByType<global::System.Windows.Controls.Primitives.Thumb>(directlyOver);
                             // A press on the thumb starts a drag, which the mouse-capture handlers
                             // cover. Only a bare track press is treated as a click jump here.
                             if (track != null && thumb == null)
                             {
-                                if (track.FindVisualAncestorByType<global::System.Windows.Controls.Slider>() == this.LeftSideSlider)
+                                if (WPFUtilities.FindVisualAncestorByType<global::System.Windows.Controls.Slider>(track) == this.LeftSideSlider)
                                 {
                                     _justClickedOnTrack_Left = true;
                                     // The sequence opens before the slider applies the jump, so
@@ -197,7 +197,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                                     Dispatcher.BeginInvoke(new Action(this.CleanupUnfinishedCrosTransactionsUsingTrack),
                                         System.Windows.Threading.DispatcherPriority.Input);                                    
                                 }
-                                else if (track.FindVisualAncestorByType<global::System.Windows.Controls.Slider>() == this.RightSideSlider)
+                                else if (WPFUtilities.FindVisualAncestorByType<global::System.Windows.Controls.Slider>(track) == this.RightSideSlider)
                                 {
                                     _justClickedOnTrack_Right = true;
                                     this.BeginAdjustmentSequence();

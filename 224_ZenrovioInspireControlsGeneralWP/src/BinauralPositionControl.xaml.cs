@@ -46,9 +46,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // Left takes precedence. The slider starts at the first side that has a value and
                 // is either current or the only side bound. If neither applies, it starts at
                 // Minimum.
-                if (!double.IsNaN(LeftValue) && (CurrentSide.IsSideIncluded(Side.BilateralLeftOnly) || SideSupported == Side.BilateralLeftOnly))
+                if (!double.IsNaN(LeftValue) && (CurrentSide.IsSideIncluded(Side.Left) || SideSupported == Side.Left))
                     _slider.Value = this.LeftValue;
-                else if (!double.IsNaN(RightValue) && (CurrentSide.IsSideIncluded(Side.BilateralRightOnly) || SideSupported == Side.BilateralRightOnly))
+                else if (!double.IsNaN(RightValue) && (CurrentSide.IsSideIncluded(Side.Right) || SideSupported == Side.Right))
                     _slider.Value = this.RightValue;
                 else
                     _slider.Value = this.Minimum;
@@ -64,7 +64,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
         internal bool IsSingleSidedUsage()
         {
-            return SideSupported == Side.BilateralLeftOnly || SideSupported == Side.BilateralRightOnly;
+            return SideSupported == Side.Left || SideSupported == Side.Right;
         }
         #region PropertyChanged support
 
@@ -110,12 +110,12 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 if (DependencyPropertyHelper.GetValueSource(this, BinauralPositionControl.LeftValueProperty).BaseValueSource != BaseValueSource.Default ||
                     DependencyPropertyHelper.GetValueSource(this, BinauralPositionControl.LeftValueProperty).IsExpression)
                 {
-                    helper.Add(Side.BilateralLeftOnly);
+                    helper.Add(Side.Left);
                 }
                 if (DependencyPropertyHelper.GetValueSource(this, BinauralPositionControl.RightValueProperty).BaseValueSource != BaseValueSource.Default ||
                     DependencyPropertyHelper.GetValueSource(this, BinauralPositionControl.RightValueProperty).IsExpression)
                 {
-                    helper.Add(Side.BilateralRightOnly);
+                    helper.Add(Side.Right);
                 }
                 return helper.Side;
             }
@@ -1110,16 +1110,16 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             var closesVal = this.GetClosestTick(_slider.Value);
             if (!double.IsNaN(closesVal))
             {
-                this.SetValueIfSideIsCurrentAndEnabled(Side.BilateralLeftOnly, closesVal);
-                this.SetValueIfSideIsCurrentAndEnabled(Side.BilateralRightOnly, closesVal);
+                this.SetValueIfSideIsCurrentAndEnabled(Side.Left, closesVal);
+                this.SetValueIfSideIsCurrentAndEnabled(Side.Right, closesVal);
             }
         }
         private void ProcessNewThumbPosition()
         {
             OnPropertyChanged("TickDataUnderThumb");
             // A side takes part only if it is enabled, bound and included in CurrentSide.
-            bool leftSupported = LeftIsEnabled && SideSupported.IsSideIncluded(Side.BilateralLeftOnly) && CurrentSide.IsSideIncluded(Side.BilateralLeftOnly);
-            bool rightSupported = RightIsEnabled && SideSupported.IsSideIncluded(Side.BilateralRightOnly) && CurrentSide.IsSideIncluded(Side.BilateralRightOnly);
+            bool leftSupported = LeftIsEnabled && SideSupported.IsSideIncluded(Side.Left) && CurrentSide.IsSideIncluded(Side.Left);
+            bool rightSupported = RightIsEnabled && SideSupported.IsSideIncluded(Side.Right) && CurrentSide.IsSideIncluded(Side.Right);
 
             int count = 0;
             if (leftSupported) count++;
@@ -1132,8 +1132,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 double closest = GetClosestTick(_slider.Value);
                 if (!double.IsNaN(closest))
                 {
-                    SetValueIfSideIsCurrentAndEnabled(Side.BilateralLeftOnly, closest);
-                    SetValueIfSideIsCurrentAndEnabled(Side.BilateralRightOnly, closest);
+                    SetValueIfSideIsCurrentAndEnabled(Side.Left, closest);
+                    SetValueIfSideIsCurrentAndEnabled(Side.Right, closest);
                 }
                 return;
             }
@@ -1151,17 +1151,17 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 if (this.LeftValue != above && this.LeftValue != below)
                 {
                     if (this.LeftValue < below)
-                        SetValueIfSideIsCurrentAndEnabled(Side.BilateralLeftOnly, below);
+                        SetValueIfSideIsCurrentAndEnabled(Side.Left, below);
                     else if (this.LeftValue > above)
-                        SetValueIfSideIsCurrentAndEnabled(Side.BilateralLeftOnly, above);
+                        SetValueIfSideIsCurrentAndEnabled(Side.Left, above);
                 }
 
                 if (this.RightValue != above && this.RightValue != below)
                 {
                     if (this.RightValue < below)
-                        SetValueIfSideIsCurrentAndEnabled(Side.BilateralRightOnly, below);
+                        SetValueIfSideIsCurrentAndEnabled(Side.Right, below);
                     else if (this.RightValue > above)
-                        SetValueIfSideIsCurrentAndEnabled(Side.BilateralRightOnly, above);
+                        SetValueIfSideIsCurrentAndEnabled(Side.Right, above);
                 }
             }
             else
@@ -1170,8 +1170,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // leaves them unchanged.
                 if (idxDirectHit >= 0)
                 {
-                    SetValueIfSideIsCurrentAndEnabled(Side.BilateralLeftOnly, _slider.Value);
-                    SetValueIfSideIsCurrentAndEnabled(Side.BilateralRightOnly, _slider.Value);
+                    SetValueIfSideIsCurrentAndEnabled(Side.Left, _slider.Value);
+                    SetValueIfSideIsCurrentAndEnabled(Side.Right, _slider.Value);
                 }
             }
         }
@@ -1189,18 +1189,18 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
             switch (side)
             {
-                case Side.BilateralLeftOnly:
+                case Side.Left:
                     // Nothing is sent when the side is not current, not bound or disabled, when it
                     // has no command, or when the value is unchanged. This prevents duplicate
                     // commands for a repeated position.
-                    if (CurrentSide.IsSideIncluded(Side.BilateralLeftOnly) && SideSupported.IsSideIncluded(Side.BilateralLeftOnly) && this.LeftIsEnabled && this.LeftValueChanged != null && this.LeftValue != newValue)
+                    if (CurrentSide.IsSideIncluded(Side.Left) && SideSupported.IsSideIncluded(Side.Left) && this.LeftIsEnabled && this.LeftValueChanged != null && this.LeftValue != newValue)
                     {
                         newLeft = newValue;
                     }
                     break;
 
-                case Side.BilateralRightOnly:
-                    if (CurrentSide.IsSideIncluded(Side.BilateralRightOnly) && SideSupported.IsSideIncluded(Side.BilateralRightOnly) && this.RightIsEnabled && this.RightValueChanged != null && this.RightValue != newValue)
+                case Side.Right:
+                    if (CurrentSide.IsSideIncluded(Side.Right) && SideSupported.IsSideIncluded(Side.Right) && this.RightIsEnabled && this.RightValueChanged != null && this.RightValue != newValue)
                     {
                         newRight = newValue;
                     }

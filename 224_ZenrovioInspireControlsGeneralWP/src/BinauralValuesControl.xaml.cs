@@ -30,7 +30,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             typeof(Side),
             typeof(BinauralValuesControl),
             new FrameworkPropertyMetadata(
-                Side.NONE,
+                Side.None,
                 FrameworkPropertyMetadataOptions.Inherits));
 
         #endregion

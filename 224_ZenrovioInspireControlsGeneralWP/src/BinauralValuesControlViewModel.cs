@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Audiology.Instrument.Definition.WPF;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Zenrovio.Hia.Audiology.Instrument.Definition.WPF;
 
 namespace Zenrovio.Inspire.Controls.General.WPF
 {

@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 typeof(Side),// property type
                 typeof(CrosProperties),  // owner type
                 new FrameworkPropertyMetadata(
-                                    Side.Pair, // default value of property
+                                    Side.None, // default value of property
                                     FrameworkPropertyMetadataOptions.Inherits,
                                     new PropertyChangedCallback(propertyChangedCallback)));
         /// <summary>
@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 typeof(Side),// property type
                 typeof(CrosProperties),  // owner type
                 new FrameworkPropertyMetadata(
-                                    Side.Pair, // default value of property
+                                    Side.None, // default value of property
                                     FrameworkPropertyMetadataOptions.Inherits,
                                     new PropertyChangedCallback(propertyChangedCallback)));
         /// <summary>
@@ -68,7 +68,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         public static Side GetCrosVisibilityRulesThisSide(DependencyObject obj)
         {
             // The property inherits, so this returns the value set on the nearest ancestor, or
-            // Side.Pair when neither the object nor any ancestor sets it.
+            // Side.None when neither the object nor any ancestor sets it.
             return (Side)obj.GetValue(CrosVisibilityRulesThisSideProperty);
         }
         /// <summary>
@@ -89,7 +89,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// <returns>value of the attached property.</returns>
         public static Side GetCrosVisibilityRulesTransmitterSide(DependencyObject obj)
         {
-            // Side.Pair, the default, means no transmitter side is set, and none of the rules
+            // Side.None, the default, means no transmitter side is set, and none of the rules
             // below apply.
             return (Side)obj.GetValue(CrosVisibilityRulesTransmitterSideProperty);
         }
@@ -132,7 +132,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 var control = d as BinauralAdjustmentSlider;
                 // CrosTransmitterSide is only assigned a side other than Pair. When the value goes
                 // back to Pair, the control keeps the side it was given last.
-                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.Pair && !showCrosTransmitterData)
+                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.None && !showCrosTransmitterData)
                 {
                     control.CrosTransmitterSide = CrosProperties.GetCrosVisibilityRulesTransmitterSide(d);
                 }
@@ -140,7 +140,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             else if (d is BinauralPositionControl)
             {
                 var control = d as BinauralPositionControl;
-                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.Pair && !showCrosTransmitterData)
+                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.None && !showCrosTransmitterData)
                 {
                     control.CrosTransmitterSide = CrosProperties.GetCrosVisibilityRulesTransmitterSide(d);
                 }
@@ -148,7 +148,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             else if (d is OptionRadioButtonUserControl)
             {
                 var control = d as OptionRadioButtonUserControl;
-                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.Pair && !showCrosTransmitterData)
+                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.None && !showCrosTransmitterData)
                 {
                     control.CrosTransmitterSide = CrosProperties.GetCrosVisibilityRulesTransmitterSide(d);
                 }
@@ -156,7 +156,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             else if (d is BinauralValuesControl)
             {
                 var control = d as BinauralValuesControl;
-                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.Pair && !showCrosTransmitterData)
+                if (CrosProperties.GetCrosVisibilityRulesTransmitterSide(d) != Side.None && !showCrosTransmitterData)
                 {
                     control.CrosTransmitterSide = CrosProperties.GetCrosVisibilityRulesTransmitterSide(d);
                 }
@@ -168,7 +168,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // another side leaves it alone. An object that is not a FrameworkElement is never
                 // touched.
                 Side thisSideAttachedPropValue = CrosProperties.GetCrosVisibilityRulesThisSide(d);
-                if (thisSideAttachedPropValue != Side.Pair)
+                if (thisSideAttachedPropValue != Side.None)
                 {
                     if (thisSideAttachedPropValue == CrosProperties.GetCrosVisibilityRulesTransmitterSide(d))
                     {

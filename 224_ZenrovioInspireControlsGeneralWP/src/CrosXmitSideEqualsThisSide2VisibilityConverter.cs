@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
           return Visibility.Collapsed;
 
         var side1 = (Zenrovio.Hia.Audiology.Side)values[0];
-        var side2 = Zenrovio.Hia.Audiology.Side.NotSelected;
+        var side2 = Zenrovio.Hia.Audiology.Side.Undefined;
         // With one value the parameter must hold a Side; a missing or wrong one throws and is
         // caught below.
         if (values.GetLength(0) > 1)

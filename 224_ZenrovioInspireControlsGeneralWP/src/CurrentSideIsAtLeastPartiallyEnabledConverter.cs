@@ -28,14 +28,14 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                 SideHelper ThisSide = new SideHelper(currentSide);
 
-                if (ThisSide.IsSideIncluded(Side.RIGHT) && right)
+                if (ThisSide.IsSideIncluded(Side.Right) && right)
                 {
                     // The cast to object lets one conditional hold either a Visibility or a boxed
                     // bool.
                     return ReturnsVisibility ? Visibility.Visible : (object)true;
                 }
 
-                if (ThisSide.IsSideIncluded(Side.LEFT) && left)
+                if (ThisSide.IsSideIncluded(Side.Left) && left)
                 {
                     return ReturnsVisibility ? Visibility.Visible : (object)true;
                 }

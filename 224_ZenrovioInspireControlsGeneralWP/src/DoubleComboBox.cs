@@ -636,7 +636,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             var selectedSide = CurrentEnabledSides;
 
             // Binaural
-            if (selectedSide == Side.Surround)
+            if (selectedSide == Side.Binaural)
             {
                 // Only BinauralSelectionWrapper items carry a side selection
                 if (SelectedItem is BinauralSelectionWrapper)
@@ -664,7 +664,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                             case Side.Left:
                                 LeftSelectedItem = binauralWrapper.Value;
                                 break;
-                            case Side.Surround:
+                            case Side.Binaural:
                                 RightSelectedItem = binauralWrapper.Value;
                                 // When the client handles binaural selection, only the right value
                                 // is written. The client then has to set the left side, as the
@@ -769,7 +769,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 var currentSide = CurrentSide;
 
                 // remove sides if side selected item is null or side selected item is not enabled
-                if (CurrentSide == Side.Surround)
+                if (CurrentSide == Side.Binaural)
                 {
                     // A null or disabled choice removes that ear. Example: Surround with left null
                     // becomes Right, and with both ears removed the result is None.
@@ -804,7 +804,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 case Side.Right:
                     return RightSelectedItem;
                 case Side.None:
-                case Side.Surround:
+                case Side.Binaural:
                     // None here can mean CurrentSide was None, which shows nothing, or that both
                     // ears were removed from Surround, which still shows the merged list.
                     if (CurrentSide == Side.None)
@@ -906,7 +906,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                     return new object[] { };
                 case Side.None:
-                case Side.Surround:
+                case Side.Binaural:
                     return CreateBinauralItemsSource();
             }
 
@@ -941,7 +941,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                 if (isLeftItem && isRightItem)
                 {
-                    currentWrapperSide = Side.Surround;
+                    currentWrapperSide = Side.Binaural;
                 }
                 else if (isRightItem)
                 {
@@ -958,7 +958,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // and the left list once, the second right copy becomes right-only.
                 if (currentLeftList.Remove(i))
                 {
-                    supportedWrapperSide = Side.Surround;
+                    supportedWrapperSide = Side.Binaural;
                 }
 
                 // swap out the '-' with a separator control

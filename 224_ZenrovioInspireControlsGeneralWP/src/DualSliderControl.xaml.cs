@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Commands;
 using Size = System.Windows.Size;
 
 namespace Zenrovio.Inspire.Controls.General.WPF {

@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// Surround by default, so both ears are allowed unless a narrower side is set.
         /// </summary>
         public static readonly DependencyProperty LimitSidesToProperty =
-            DependencyProperty.Register("LimitSidesTo", typeof(Side), typeof(EarIcons), new UIPropertyMetadata(Side.Surround));
+            DependencyProperty.Register("LimitSidesTo", typeof(Side), typeof(EarIcons), new UIPropertyMetadata(Side.Binaural));
         public Side LimitSidesTo
         {
             get { return (Side)GetValue(LimitSidesToProperty); }

@@ -30,7 +30,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                 if (orientation == Orientation.Vertical)
                 {
-                    return ThisSide == Side.RIGHT ? HorizontalAlignment.Right : HorizontalAlignment.Left;
+                    return ThisSide == Side.Right ? HorizontalAlignment.Right : HorizontalAlignment.Left;
                 }
                 else
                 {

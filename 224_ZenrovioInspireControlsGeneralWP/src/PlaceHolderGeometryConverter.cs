@@ -43,14 +43,14 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 Side alignOnSide = (Side)values[5];
 
                 // If an alignment side is set.
-                if (alignOnSide != Side.NONE)
+                if (alignOnSide != Side.None)
                 {
                     // Show default geometry.
                     return parentControl.Resources["_fullCircleGeometry"];
                 }
 
                 // If at least one side is being used.
-                if (sideSupported == Side.AT_LEAST_ONE_SIDE)
+                if (sideSupported == Side.Binaural)
                 {
                     // Return vertical or horisontal half circle.
                     if (rightValue == leftValue && !isChangeSide)
@@ -59,10 +59,10 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                         // for right and right for left.
                         if (parentControl.Orientation == Orientation.Horizontal)
                         {
-                            return Side == Side.RIGHT ? parentControl.Resources["_bottomHalfCircleGeometry"] : parentControl.Resources["_topHalfCircleGeometry"];
+                            return Side == Side.Right ? parentControl.Resources["_bottomHalfCircleGeometry"] : parentControl.Resources["_topHalfCircleGeometry"];
                         }
 
-                        return Side == Side.RIGHT ? parentControl.Resources["_leftHalfCircleGeometry"] : parentControl.Resources["_rightHalfCircleGeometry"];
+                        return Side == Side.Right ? parentControl.Resources["_leftHalfCircleGeometry"] : parentControl.Resources["_rightHalfCircleGeometry"];
                     }
                 }
             }

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-using Zenrovio.Hia.Audiology.Instrument.Definition.WPF;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Controls.General.WPF
@@ -53,7 +52,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
       // The result is a separate brush, so setting its opacity does not touch the brush set on the
       // converter; this relies on RemoveSaturation returning a new brush rather than the one
       // passed in.
-      brush = brush.RemoveSaturation();
+      brush = ColorUtils.RemoveSaturation(brush);
       // Opacity 0.30 keeps the grey background faint behind the element that carries the real
       // colour.
       brush.Opacity = 0.30;

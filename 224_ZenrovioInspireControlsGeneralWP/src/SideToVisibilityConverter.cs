@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Audiology.Instrument.Definition.WPF;
 using System;
 using System.Windows;
 using System.Windows.Data;
@@ -30,7 +29,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             return OnMonaural;
 
           case Zenrovio.Hia.Audiology.Side.None:
-          case Zenrovio.Hia.Audiology.Side.NotSelected:
+          case Zenrovio.Hia.Audiology.Side.Undefined:
             return OnNone;
         }
       }

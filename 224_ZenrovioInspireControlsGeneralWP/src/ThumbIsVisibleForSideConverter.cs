@@ -28,26 +28,26 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                 // This builds the set of sides that are both supported and flagged. With both
                 // sides present it compares as AT_LEAST_ONE_SIDE.
-                SideHelper sh = new SideHelper(Side.NONE);
+                SideHelper sh = new SideHelper(Side.None);
 
-                if (sideSupported.IsSideIncluded(Side.RIGHT) && right)
+                if (sideSupported.IsSideIncluded(Side.Right) && right)
                 {
-                    sh.Add(Side.RIGHT);
+                    sh.Add(Side.Right);
                 }
 
-                if (sideSupported.IsSideIncluded(Side.LEFT) && left)
+                if (sideSupported.IsSideIncluded(Side.Left) && left)
                 {
-                    sh.Add(Side.LEFT);
+                    sh.Add(Side.Left);
                 }
 
                 // With no current side, a thumb shows only when the combined set equals this
                 // converter's side exactly. That is how a binaural converter shows and the
                 // per-side ones hide when both sides coincide.
-                if (currentSide == Side.NONE)
+                if (currentSide == Side.None)
                 {
                     return sh.Side == Side ? Visibility.Visible : Visibility.Collapsed;
                 }
-                else if (sh.IsSideIncluded(Side) && Side != Side.AT_LEAST_ONE_SIDE && ((currentSide == Side.RIGHT && Side == Side.LEFT) || (currentSide == Side.LEFT && Side == Side.RIGHT)))
+                else if (sh.IsSideIncluded(Side) && Side != Side.Binaural && ((currentSide == Side.Right && Side == Side.Left) || (currentSide == Side.Left && Side == Side.Right)))
                 {
                     // Show the thumb of the side opposite the current side.
                     return Visibility.Visible;

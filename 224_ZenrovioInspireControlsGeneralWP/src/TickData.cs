@@ -225,7 +225,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         {
             get
             {
-                if (ParentControl.CrosTransmitterSide != Side.NONE)
+                if (ParentControl.CrosTransmitterSide != Side.None)
                 {
                     return false;
                 }
@@ -244,7 +244,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         {
             get
             {
-                if (ParentControl.CrosTransmitterSide == Side.LEFT)
+                if (ParentControl.CrosTransmitterSide == Side.Left)
                 {
                     return false;
                 }
@@ -262,7 +262,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         {
             get
             {
-                if (ParentControl.CrosTransmitterSide == Side.RIGHT)
+                if (ParentControl.CrosTransmitterSide == Side.Right)
                 {
                     return false;
                 }

@@ -17,7 +17,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             , typeof(Side)
             , typeof(UpDownAdjustmentControlDynamicGrid)
             , new FrameworkPropertyMetadata(
-                Side.Both,
+                Side.Binaural,
                 new PropertyChangedCallback(OnCurrentSideChanged)));
 
         /// <summary>
@@ -130,15 +130,15 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                         case Side.Right:
                             FindSidePart(Side.Right).Visibility = Visibility.Visible;
                             FindSidePart(Side.Left).Visibility = Visibility.Collapsed;
-                            FindSidePart(Side.Both).Visibility = Visibility.Collapsed;
+                            FindSidePart(Side.Binaural).Visibility = Visibility.Collapsed;
                             break;
                         case Side.Left:
                         // The current side is not right, so every part is hidden while column 0
                         // keeps its width.
-                        case Side.Both:
+                        case Side.Binaural:
                             FindSidePart(Side.Right).Visibility = Visibility.Collapsed;
                             FindSidePart(Side.Left).Visibility = Visibility.Collapsed;
-                            FindSidePart(Side.Both).Visibility = Visibility.Collapsed;
+                            FindSidePart(Side.Binaural).Visibility = Visibility.Collapsed;
                             break;
                     }
                     break;
@@ -152,19 +152,19 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                         case Side.Left:
                             FindSidePart(Side.Right).Visibility = Visibility.Collapsed;
                             FindSidePart(Side.Left).Visibility = Visibility.Visible;
-                            FindSidePart(Side.Both).Visibility = Visibility.Collapsed;
+                            FindSidePart(Side.Binaural).Visibility = Visibility.Collapsed;
                             break;
                         case Side.Right:
-                        case Side.Both:
+                        case Side.Binaural:
                             FindSidePart(Side.Right).Visibility = Visibility.Collapsed;
                             FindSidePart(Side.Left).Visibility = Visibility.Collapsed;
-                            FindSidePart(Side.Both).Visibility = Visibility.Collapsed;
+                            FindSidePart(Side.Binaural).Visibility = Visibility.Collapsed;
                             break;
                     }
                     break;
                 // Only here do the widths depend on CurrentSide; with both sides current the
                 // layout returns to the initial quarter, half, quarter split.
-                case Side.Both:
+                case Side.Binaural:
                     switch (CurrentSide)
                     {
                         case Side.Right:
@@ -174,7 +174,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                             FindSidePart(Side.Right).Visibility = Visibility.Visible;
                             FindSidePart(Side.Left).Visibility = Visibility.Collapsed;
-                            FindSidePart(Side.Both).Visibility = Visibility.Collapsed;
+                            FindSidePart(Side.Binaural).Visibility = Visibility.Collapsed;
                             break;
                         case Side.Left:
                             ColumnDefinitions[0].Width = new GridLength(0);
@@ -183,16 +183,16 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                             FindSidePart(Side.Right).Visibility = Visibility.Collapsed;
                             FindSidePart(Side.Left).Visibility = Visibility.Visible;
-                            FindSidePart(Side.Both).Visibility = Visibility.Collapsed;
+                            FindSidePart(Side.Binaural).Visibility = Visibility.Collapsed;
                             break;
-                        case Side.Both:
+                        case Side.Binaural:
                             ColumnDefinitions[0].Width = new GridLength(.25, GridUnitType.Star);
                             ColumnDefinitions[1].Width = new GridLength(.5, GridUnitType.Star);
                             ColumnDefinitions[2].Width = new GridLength(.25, GridUnitType.Star);
 
                             FindSidePart(Side.Right).Visibility = Visibility.Visible;
                             FindSidePart(Side.Left).Visibility = Visibility.Visible;
-                            FindSidePart(Side.Both).Visibility = Visibility.Visible;
+                            FindSidePart(Side.Binaural).Visibility = Visibility.Visible;
                             break;
                     }
                     break;
@@ -213,7 +213,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     return (FrameworkElement)FindName("PART_Right");
                 case Side.Left:
                     return (FrameworkElement)FindName("PART_Left");
-                case Side.Both:
+                case Side.Binaural:
                     return (FrameworkElement)FindName("PART_Binaural");
                 default:
                     // Only Right, Left and Both map to parts; any other side value throws.

@@ -149,7 +149,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             "CurrentSide",
             typeof(Zenrovio.Hia.Audiology.Side),
             typeof(UpDownBinauralControl),
-            new FrameworkPropertyMetadata(Zenrovio.Hia.Audiology.Side.Both, new PropertyChangedCallback(OnCurrentSideChanged)));
+            new FrameworkPropertyMetadata(Zenrovio.Hia.Audiology.Side.Binaural, new PropertyChangedCallback(OnCurrentSideChanged)));
 
         /// <summary>
         /// Sets and retrieves the current side which is being managed and under modification

@@ -837,7 +837,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// <returns>If adjustments should occur on a particular side (left or right). <see cref="AdjustmentChange.NoChange"/> is returned for sides that should not change.</returns>
         private AdjustmentChange DetermineAdjustmentChange( Side side, AdjustmentChange adjustmentChange )
         {
-            // Passes the change through only for an ear covered by AdjustmentSide. With Side.Both
+            // Passes the change through only for an ear covered by AdjustmentSide. With Side.Binaural
             // both ears get it; with Side.None, the default, both get NoChange.
             switch ( side )
             {
@@ -845,7 +845,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     switch ( AdjustmentSide )
                     {
                         case Side.Left:
-                        case Side.Both:
+                        case Side.Binaural:
                             return adjustmentChange;
                     }
                     break;
@@ -853,7 +853,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     switch ( AdjustmentSide )
                     {
                         case Side.Right:
-                        case Side.Both:
+                        case Side.Binaural:
                             return adjustmentChange;
                     }
                     break;

@@ -21,7 +21,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             "EnabledSide",
             typeof(Side),
             typeof(BinauralCheckBoxControl),
-            new UIPropertyMetadata(Side.Both));
+            new UIPropertyMetadata(Side.Binaural));
 
         public static readonly DependencyProperty IsLabelDisplayedProperty = DependencyProperty.Register(
             "IsLabelDisplayed",

@@ -45,6 +45,8 @@ namespace Zenrovio.Inspire.OfficeSystem
     RequestCancel = 17,
     TransmissionIssue = 18,
     ModificationRequest = 19,
+    /// <summary>The order item was submitted and no status update has been read for it yet.</summary>
+    Submitted = 20,
     #endregion FIELDS
   }
 }

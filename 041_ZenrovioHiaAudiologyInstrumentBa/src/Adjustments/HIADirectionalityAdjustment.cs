@@ -42,8 +42,28 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
         protected override void OnParentSet()
         {
-            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(TaperName);
+            GetAdjustmentsTaper();
             RefreshTaperEnabledStates();
+        }
+
+        /// <summary>
+        /// Loads the taper named by TaperName.
+        /// </summary>
+        protected virtual void GetAdjustmentsTaper()
+        {
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(TaperName);
+        }
+
+        /// <summary>
+        /// Moves off a position that is no longer offered, to omni.
+        /// </summary>
+        protected virtual void EnsurePosition()
+        {
+            bool[] states = Taper == null ? null : Taper.EnabledStates;
+            if (states != null && Position < states.Length && !states[Position])
+            {
+                Position = (int)DirectionalityMode.Omni;
+            }
         }
 
         #region IDirectionalityAdjustment
@@ -99,11 +119,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         }
 
         /// <summary>
-        /// Recomputes which positions are offered.
+        /// Recomputes which positions are offered and leaves a position that is no longer offered.
         /// </summary>
-        public void RefreshEnabledStates()
+        public virtual void RefreshEnabledStates()
         {
             RefreshTaperEnabledStates();
+            EnsurePosition();
         }
 
         protected override void OnSyncPositionWithParameters(bool trusted)

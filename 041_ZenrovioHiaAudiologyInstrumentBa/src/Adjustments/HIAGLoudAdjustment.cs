@@ -83,7 +83,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// position is then lowered until the compression is within the allowed slope. When the
         /// parameters are not trusted the line of the chosen positions is written back.
         /// </summary>
-        public virtual void OnSyncPositionWithParametersForBothGSoftAndGLoud(bool trusted)
+        protected internal virtual void OnSyncPositionWithParametersForBothGSoftAndGLoud(bool trusted)
         {
             HIAGSoftAdjustment gSoft = Channel.Adjustments["GSoft"] as HIAGSoftAdjustment;
             HIAInstrument instrument = (HIAInstrument)Channel.ParentMemory.ParentInstrument;

@@ -97,6 +97,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             ((HIAModelAdapter)Channel.ParentMemory.ParentInstrument.Model.ModelAdapter).ManuallyFireModelChangedEvent(Channel.ParentMemory.MemoryIndex);
         }
 
+        /// <summary>
+        /// Moves the threshold and writes the channel's compression line again, so that the soft
+        /// and loud gains (GSoft, GLoud) stay as they are.
+        /// </summary>
+        public void SetPositionInternallyPlusGainAdjustments(int newPosition)
+        {
+            IAdjustment gSoft = Channel.Adjustments["GSoft"];
+            IAdjustment gLoud = Channel.Adjustments["GLoud"];
+            SetPositionInternally(newPosition);
+            if (gSoft != null && gLoud != null)
+            {
+                HIAGLoudAdjustment.WriteSpeechGains(Channel, gSoft.Value + Channel.MaxChannelGain, gLoud.Value + Channel.MaxChannelGain);
+            }
+        }
+
         private void WriteThreshold(int position)
         {
             HIAInstrument instrument = (HIAInstrument)Channel.ParentMemory.ParentInstrument;

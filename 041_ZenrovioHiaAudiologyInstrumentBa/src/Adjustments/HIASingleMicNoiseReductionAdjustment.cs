@@ -39,5 +39,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             SetEnabled(isEnabled);
         }
+
+        /// <summary>
+        /// Enables or disables the noise reduction as the telecoil state of the memory requires.
+        /// </summary>
+        public virtual void SetEnabledBasedOnCoil(bool isEnabled)
+        {
+            SetEnabled(isEnabled);
+        }
     }
 }

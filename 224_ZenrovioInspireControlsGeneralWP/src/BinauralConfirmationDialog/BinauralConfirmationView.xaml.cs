@@ -3,6 +3,7 @@ using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Windows.Controls;
 using System.Windows.Input;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.Controls.General.WPF.BinauralConfirmationDialog
 {

@@ -333,7 +333,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
 
             // A source reporting DragEffects.None for this item vetoes the drag before any state
             // is changed.
-            if(dragSource.GetDragEffects(frameworkElement.DataContext) == DragEffects.None) {
+            if(dragSource.GetDragEffects(frameworkElement.DataContext) == DragDropEffects.None) {
                 return;
             }
 

@@ -4,9 +4,6 @@ namespace Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations
     using Zenrovio.Hia.Audiology;
     using Zenrovio.Inspire.Controls.General.WPF;
     using Zenrovio.Shared.Controls.WPF;
-    using Zenrovio.Shared.Controls.WPF.ValueConverters;
-    using Zenrovio.Inspire.Framework.GlobalResources.EnumTransforms;
-    using Zenrovio.Inspire.Framework.GlobalResources.StringManipulation;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
@@ -38,7 +35,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations
         /// The starting value is Bilateral, so setting Bilateral first does nothing, and the XAML
         /// must already show both sides.
         /// </summary>
-        Zenrovio.Hia.Audiology.Side _currentSide = Zenrovio.Hia.Audiology.Side.Bilateral;
+        Zenrovio.Hia.Audiology.Side _currentSide = Zenrovio.Hia.Audiology.Side.Binaural;
 
         #endregion
 
@@ -323,7 +320,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations
                     {
                         case Zenrovio.Hia.Audiology.Side.Left:
                         case Zenrovio.Hia.Audiology.Side.Right:
-                        case Zenrovio.Hia.Audiology.Side.Bilateral:
+                        case Zenrovio.Hia.Audiology.Side.Binaural:
                             rightGrayPath.Visibility = Visibility.Visible;
                             rightGreenPieSlice.Visibility = Visibility.Visible;
                             leftGrayPath.Visibility = Visibility.Visible;

@@ -4,9 +4,6 @@ namespace Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations
     using Zenrovio.Hia.Audiology;
     using Zenrovio.Inspire.Controls.General.WPF;
     using Zenrovio.Shared.Controls.WPF;
-    using Zenrovio.Shared.Controls.WPF.ValueConverters;
-    using Zenrovio.Inspire.Framework.GlobalResources.EnumTransforms;
-    using Zenrovio.Inspire.Framework.GlobalResources.StringManipulation;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;

@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.ViewModels
                 FirmwareVersionLabeled = fwVersion?.FormattedForDisplay(digitsToShowInFWVersion) ?? string.Empty,
                 InstrumentImage = Pictures.GetInstrumentImageSmall(config, side),
                 Side = side,
-                IsCros = ai.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None,
+                IsCros = ai.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly,
                 IsSuiteBranded = isSuiteBranded,
                 SupportsPowerOffUserControlFunction = ai.UserControlManager.GestureAdjustments.Any(gesture => gesture.SupportsBeingSetToPowerOff)
             };

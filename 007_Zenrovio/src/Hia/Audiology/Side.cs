@@ -8,5 +8,8 @@ namespace Zenrovio.Hia.Audiology
       Right,
       Left,
       Binaural,
+      // One ear only, as the directional feature animation (224) shows it; set by no part yet.
+      LeftOnly = 5,
+      RightOnly = 6,
    }
 }
