@@ -6,12 +6,8 @@ using Microsoft.Win32;
 using System.Collections.Generic;
 using System.IO.Compression;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Framework.Help;
 using Zenrovio.Framework;
-using Zenrovio.Inspire.System.Common;
-using Zenrovio.ModuleInterfaces.Data;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Inspire.OfficeSystem.Interfaces.HearingDevices;
 
 namespace Zenrovio.Inspire.OfficeSystem.ProHearNet
 {

@@ -1,23 +1,11 @@
 using System.IO.Compression;
 using Microsoft.Win32;
-using OCL = OpenNETCF.Collections;
 
 using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
 
 using Zenrovio.ModuleInterfaces;
 
-using InspireHPBC = Zenrovio.Inspire.OfficeSystem.HearingProducts.BehindTheCanal;
-using InspireHPBTE = Zenrovio.Inspire.OfficeSystem.HearingProducts.BehindTheEar;
-using InspireHPCustomAcoustics = Zenrovio.Inspire.OfficeSystem.HearingProducts.CustomAcoustics;
-using InspireHPITC = Zenrovio.Inspire.OfficeSystem.HearingProducts.InTheCanal;
-using InspireHPITE = Zenrovio.Inspire.OfficeSystem.HearingProducts.InTheEar;
-using InspireHPMonitoredTDH = Zenrovio.Inspire.OfficeSystem.HearingProducts.MonitoredTDH;
-using InspireHPUnilateralCore = Zenrovio.Inspire.OfficeSystem.HearingProducts.UnilateralCore;
-using InspireHPMolds = Zenrovio.Inspire.OfficeSystem.HearingProducts.Molds;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Framework.Help;
-using Zenrovio.Inspire.OfficeSystem.Interfaces.HearingDevices;
-using Zenrovio.Models;
 
 namespace Zenrovio.Inspire.OfficeSystem.ProHearNet
 {

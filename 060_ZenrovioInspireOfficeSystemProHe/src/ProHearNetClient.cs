@@ -5,17 +5,8 @@ using Zenrovio.ModuleInterfaces;
 
 // I don't really like this, linking in these non-common components for
 // the *Items properties.
-using InspireHPBC = Zenrovio.Inspire.OfficeSystem.HearingProducts.BehindTheCanal;
-using InspireHPBTE = Zenrovio.Inspire.OfficeSystem.HearingProducts.BehindTheEar;
-using InspireHPCustomAcoustics = Zenrovio.Inspire.OfficeSystem.HearingProducts.CustomAcoustics;
-using InspireHPITC = Zenrovio.Inspire.OfficeSystem.HearingProducts.InTheCanal;
-using InspireHPITE = Zenrovio.Inspire.OfficeSystem.HearingProducts.InTheEar;
-using InspireHPMonitoredTDH = Zenrovio.Inspire.OfficeSystem.HearingProducts.MonitoredTDH;
-using InspireHPUnilateralCore = Zenrovio.Inspire.OfficeSystem.HearingProducts.UnilateralCore;
-using InspireHPMolds = Zenrovio.Inspire.OfficeSystem.HearingProducts.Molds;
 
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Models;
 
 namespace Zenrovio.Inspire.OfficeSystem.ProHearNet
 {

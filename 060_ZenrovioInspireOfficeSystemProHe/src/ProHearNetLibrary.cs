@@ -7,20 +7,9 @@ using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
 using Zenrovio.ModuleInterfaces;
 using System.Collections.Generic;
 using System.IO.Compression;
-using Zenrovio.Inspire.OfficeSystem.Supervisor;
-using OCL = OpenNETCF.Collections;
-using Zenrovio.Inspire.OfficeSystem.Interfaces.HearingDevices;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Framework.Help;
-using Zenrovio.Inspire.OfficeSystem.Motion;
 using System.Runtime.Remoting.Metadata;
-using Zenrovio.Common;
-using Zenrovio.Inspire.System.Common;
-using Zenrovio.ModuleInterfaces.Data;
-using Zenrovio.Models;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Inspire.StardriveProgrammer.Hardwareview;
-using Zenrovio.Inspire.StardriveProgrammer.HardwareData;
 using Zenrovio.Framework;
 
 namespace Zenrovio.Inspire.OfficeSystem.ProHearNet

@@ -8,22 +8,14 @@ using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
 
 using Zenrovio.ModuleInterfaces;
 using Zenrovio.Inspire.OfficeSystem;
-using Zenrovio.Inspire.OfficeSystem.Supervisor;
-using Zenrovio.Inspire.OfficeSystem.Interfaces.HearingDevices;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Framework.Help;
-using Zenrovio.Inspire.System.Common;
 using System.Text;
 using System.Runtime.Remoting.Metadata;
 using System.Diagnostics;
-using Zenrovio.Financial;
-using Zenrovio.Inspire.StardriveProgrammer.Hardwareview;
-using Zenrovio.Inspire.StardriveProgrammer.HardwareData;
 using System.Runtime.ConstrainedExecution;
 using Zenrovio.Framework.Logging;
 using SI = Zenrovio.Inspire.Framework.GlobalResources;
 
-using StringKeys = Zenrovio.Framework.Globalization.StringKeys;
 
 namespace Zenrovio.Inspire.OfficeSystem.ProHearNet
 {

@@ -2,8 +2,6 @@ using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
 
 using Zenrovio.ModuleInterfaces;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Inspire.OfficeSystem.Interfaces.HearingDevices;
-using Zenrovio.Models;
 
 
 namespace Zenrovio.Inspire.OfficeSystem.ProHearNet

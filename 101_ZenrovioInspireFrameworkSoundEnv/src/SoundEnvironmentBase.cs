@@ -115,19 +115,19 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
                 }
                 switch (m_soundEnvironment)
                 {
-                    case SoundEnvironment.HomeDataLogging:
+                    case SoundEnvironment.Home:
                         Set3DListenerPosition("HomeChair");
                         break;
-                    case SoundEnvironment.OutdoorDataLogging:
+                    case SoundEnvironment.Outdoors:
                         Set3DListenerPosition("OutdoorPlayground");
                         break;
                     case SoundEnvironment.SpeechMapping:
                         Set3DListenerPosition("TheaterFrontMiddleCrowd");
                         break;
-                    case SoundEnvironment.RestaurantDataLogging:
+                    case SoundEnvironment.Restaurant:
                         Set3DListenerPosition("RestaurantBackLeftTable");
                         break;
-                    case SoundEnvironment.AutoDataLogging:
+                    case SoundEnvironment.Automobile:
                         Set3DListenerPosition("AutoDriver");
                         break;
                     default:

@@ -48,7 +48,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
         private IMediaPlayerSoundEnvironment _mediaPlayerSoundEnvironment;
         private IIndicatorsSoundEnvironment _indicatorsSoundEvironment;
         private ISoundEnvironmentBase _ActiveEnvironment = null;
-        private SoundEnvironment _LastSoundEnvironment = SoundEnvironment.Unknown;
+        private SoundEnvironment _LastSoundEnvironment = SoundEnvironment.Undefined;
         private IAudioLocale _defaultAudioLocale = null;
         private const string DEFAULT_LOCALE = "en";
         private string _defaultHLSLocale = "en";
@@ -180,7 +180,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
             {
                 if (_ActiveEnvironment == null)
                 {
-                    return SoundEnvironment.Unknown;
+                    return SoundEnvironment.Undefined;
                 }
                 else
                 {

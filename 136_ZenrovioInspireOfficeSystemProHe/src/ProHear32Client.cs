@@ -75,7 +75,7 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHear32
 			}
 			catch(Exception)
 			{
-				((OfficeSystemCommon)this).Initialize();
+				this.Initialize();
 				throw;
 			}
 		}

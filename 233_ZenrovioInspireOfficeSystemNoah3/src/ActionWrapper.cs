@@ -533,11 +533,11 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			var noah3BoundAction = action as Action;
 			if (noah3BoundAction != null)
 			{
-				if (noah3BoundAction.DataType.Code == (short) Noah3DataTypeCode.StatusUpdate)
+				if (noah3BoundAction.DataType.Code == (short) Noah3DataTypeCode.eTONAStatusUpdate)
 				{
 					wrappedAction = StatusUpdateWrapper.Wrap(noah3BoundAction);
 				}
-				else if (noah3BoundAction.DataType.Code == (short) Noah3DataTypeCode.TransactionItem)
+				else if (noah3BoundAction.DataType.Code == (short) Noah3DataTypeCode.eTONAProductOrder)
 				{
 					wrappedAction = TransactionItemWrapper.Wrap(noah3BoundAction);
 				}
@@ -563,11 +563,11 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			var noah3UnBoundAction = action as UnBoundAction;
 			if (noah3UnBoundAction != null)
 			{
-				if (noah3UnBoundAction.DataType.Code == (short) Noah3DataTypeCode.StatusUpdate)
+				if (noah3UnBoundAction.DataType.Code == (short) Noah3DataTypeCode.eTONAStatusUpdate)
 				{
 					wrappedAction = StatusUpdateWrapper.Wrap(noah3UnBoundAction);
 				}
-				else if (noah3UnBoundAction.DataType.Code == (short)Noah3DataTypeCode.TransactionItem)
+				else if (noah3UnBoundAction.DataType.Code == (short)Noah3DataTypeCode.eTONAProductOrder)
 				{
 					wrappedAction = TransactionItemWrapper.Wrap(noah3UnBoundAction);
 				}
@@ -594,7 +594,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 
 				// Electronic orders get the transaction wrapper only when ordering is enabled;
 				// otherwise they are returned as plain actions.
-				if (wrappedAction.DataTypeCode == Noah3DataTypeCode.ElectronicOrder && OfficeSystemRoot.Instance.ElectronicOrderingEnabled)
+				if (wrappedAction.DataTypeCode == Noah3DataTypeCode.eTONATransaction && OfficeSystemRoot.Instance.ElectronicOrderingEnabled)
 				{
 					return TransactionWrapper.Wrap(wrappedAction, noah3SmartLink);
 				}

@@ -80,7 +80,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			                              args.ActionIndex);
 			BasicLogManager.GetLogger(GetType()).Info(logMsg);
 
-			if (args.Type == ActionChangedType.Added || args.Type == ActionChangedType.Modified)
+			if (args.Type == ActionChangedType.Added || args.Type == ActionChangedType.Updated)
 			{
 				IActionWrapper action = null;
 				try
@@ -89,7 +89,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 					Thread.Sleep(250);
 					// This lookup can return null, for example for an action owned by another
 					// module. That case ends the handler without an event.
-					action = Noah3Library.Instance.FindAction(args.SessionIndex, args.ActionIndex, Manufacturer.NoahInspire);
+					action = Noah3Library.Instance.FindAction(args.SessionIndex, args.ActionIndex, Manufacturer.Zenrovio);
 
 					if (action == null)
 					{
@@ -119,7 +119,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 				}
 			}
 
-			else if (args.Type == ActionChangedType.Deleted)
+			else if (args.Type == ActionChangedType.Removed)
 			{
 				// A MinValue CreateDate means no audiogram was loaded, so a deletion cannot affect
 				// anything shown.

@@ -7,19 +7,14 @@ using System.Xml.Xsl;
 using System.Runtime.InteropServices;
 
 using ModuleServer;
-using Zenrovio.Framework.Versioning;
 using eTONAModuleInterfaceLib;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Inspire.OfficeSystem.Targets;
 using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
 
 
 
 using System.Reflection;
-using Zenrovio.Inspire.Framework.Serializer;
 
-using InspireExtensions;
-using Zenrovio.Framework.Configuration.ExtendedAttributes;
 using Zenrovio.Framework.Logging;
 using System.Globalization;
 using InspireStringEnums;
@@ -337,13 +332,13 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
         /// </summary>
         private Boolean FindThreeShape(IActionWrapper action, SerializationCacheContext cacheContext)
         {
-            if (action.DataTypeCode == Noah3DataTypeCode.Plugin_3ShapeLeft && action.PublicData != null)
+            if (action.DataTypeCode == Noah3DataTypeCode.ThreeShapeScanLeft && action.PublicData != null)
             {
                 OfficeSystemThreeShape item = new OfficeSystemThreeShape(action.CreateDate, action.Description, action.PublicData, OfficeSystemSide.Left, action.UserInitials);
 
                 _threeShapeItems.Add(item);
             }
-            else if (action.DataTypeCode == Noah3DataTypeCode.Plugin_3ShapeRight && action.PublicData != null)
+            else if (action.DataTypeCode == Noah3DataTypeCode.ThreeShapeScanRight && action.PublicData != null)
             {
                 OfficeSystemThreeShape item = new OfficeSystemThreeShape(action.CreateDate, action.Description, action.PublicData, OfficeSystemSide.Right, action.UserInitials);
 
@@ -506,10 +501,10 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 
                         action = actions[actionIdx];
 
-                        // Manufacturer.None means no filter. Otherwise an action matches when it
+                        // Manufacturer.Unknown means no filter. Otherwise an action matches when it
                         // belongs to the requested manufacturer, to one of the additional
                         // manufacturers, or to no known manufacturer.
-                        if (manufacturer == Manufacturer.None)
+                        if (manufacturer == Manufacturer.Unknown)
                         {
                             foundOurs = true;
                         }
@@ -528,7 +523,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
                             {
                                 foundOurs = true;
                             }
-                            else if (actionManufacturer == Manufacturer.None)
+                            else if (actionManufacturer == Manufacturer.Unknown)
                             {
                                 foundOurs = true;
                             }
@@ -672,7 +667,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 
                         action = actions[actionIdx];
 
-                        if (noah3DataTypeCode == Noah3DataTypeCode.Plugin_Inspire)
+                        if (noah3DataTypeCode == Noah3DataTypeCode.ZENROVIO_GENERIC)
                         {
                             foundOurs = true;
                         }
@@ -684,7 +679,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
                             {
                                 foundOurs = true;
                             }
-                            else if (actionDataTypeCode == (Int16)Noah3DataTypeCode.Plugin_Inspire)
+                            else if (actionDataTypeCode == (Int16)Noah3DataTypeCode.ZENROVIO_GENERIC)
                             {
                                 foundOurs = true;
                             }
@@ -954,7 +949,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 
             transaction.SetConnectionInfo(this.GetConnectionInfo());
 
-            transaction.ChangeState(ElectronicOrderState.Approved);
+            transaction.ChangeState(ElectronicOrderState.Queued);
 
 
             // A send/receive run starts at once only when eTONA allows it. Otherwise the approved
@@ -1069,7 +1064,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
                     return null;
                 }
 
-                if (manufacturer == Manufacturer.None)
+                if (manufacturer == Manufacturer.Unknown)
                 {
                     return ActionWrapper.Wrap(action);
                 }
@@ -1343,7 +1338,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
         {
             object publicAudiogramData = FetchRawAudiogramData(ref action);
 
-            base.GetLatestAudiogram(Convert.ToInt32(action.DataTypeFormat), publicAudiogramData, this._audiogram);
+            base.GetLatestAudiogram(Convert.ToInt32(action.DataTypeFormat), (byte[])publicAudiogramData, this._audiogram);
             this._audiogram.Description = action.Description;
 
             this._audiogram.SetCreateDate(action.CreateDate);

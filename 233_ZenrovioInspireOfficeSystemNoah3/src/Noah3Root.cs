@@ -5,7 +5,6 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 	using System.Collections.Generic;
 	using System.Runtime.InteropServices;
     using System.Text;
-    using ModuleServer;
 	using eTONAModuleInterfaceLib;
 	using Zenrovio.Framework;
     using Zenrovio.Framework.Logging;
@@ -17,7 +16,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 	/// Implementation of the OfficeSystemRoot the Interface for Noah 3 Office System
 	/// </summary>
     [Obfuscation(Exclude=true, ApplyToMembers=false)]
-    public class Noah3Root : OfficeSystemRoot
+    public partial class Noah3Root : OfficeSystemRoot
 	{
         #region Member Variables
 
@@ -402,7 +401,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			}
 			catch(Exception x)
 			{
-				BasicLogManager.GetLogger(typeof(ManufacturerInfo)).SwallowedExceptionDebug(x);
+				BasicLogManager.GetLogger(typeof(ManufacturerInfo)).SwallowedExceptionDebug(1, string.Empty, x);
                 return new ManufacturerInfo();
             }
 			finally
@@ -441,7 +440,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			}
 			catch(Exception x)
 			{
-				BasicLogManager.GetLogger(typeof(ManufacturerInfo)).SwallowedExceptionDebug(x);
+				BasicLogManager.GetLogger(typeof(ManufacturerInfo)).SwallowedExceptionDebug(1, string.Empty, x);
                 return new ManufacturerInfo();
 			}
 
@@ -502,7 +501,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
             }
             catch (System.Exception ex)
             {
-				BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ex);
+				BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1, string.Empty, ex);
 				
 				// if we crash in handling the event consider it safe to close
                 // and do not let Noah know we crashed (which could cause it
@@ -525,7 +524,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		/// <param name="actionIndex">The index of the item that was added</param>
 		private void ActionAddedHandler(int sessionIndex, int actionIndex)
 		{
-			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, actionIndex, ActionChangedType.ActionAdded);
+			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, actionIndex, ActionChangedType.Added);
 
 			// IsDuplicateEvent always returns false, so every notice is forwarded.
 			if (this.IsDuplicateEvent(args) == false)
@@ -543,7 +542,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		/// <param name="actionIndex">The index of the item that was deleted</param>
 		private void ActionRemovedHandler(int sessionIndex, int actionIndex)
 		{
-			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, actionIndex, ActionChangedType.ActionDeleted);
+			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, actionIndex, ActionChangedType.Removed);
 		              
 			if (this.IsDuplicateEvent(args) == false)
 			{
@@ -560,7 +559,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		/// <param name="actionIndex">The index of the item that was modified</param>
 		private void ActionUpdatedHandler(int sessionIndex, int actionIndex)
 		{
-			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, actionIndex, ActionChangedType.ActionModified);
+			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, actionIndex, ActionChangedType.Updated);
 		            
 			if (this.IsDuplicateEvent(args) == false)
 			{
@@ -587,7 +586,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			catch (Exception ex)
 			{
 				// Swallow -- this call is always from code we don't entrol as it comes from noah
-				BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ex);
+				BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1, string.Empty, ex);
 			}
 		}                          
 
@@ -604,7 +603,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		{
 			// A removed session has no action index, so the Undefined marker is used with the
 			// delete type.
-			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, ActionChangedType.ActionDeleted);
+			ActionChangedEventArgs args = new ActionChangedEventArgs(sessionIndex, ActionChangedType.Removed);
 
 			if (this.IsDuplicateEvent(args) == false)
 			{

@@ -39,7 +39,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			}
 			catch(COMException comEx)
 			{
-				BasicLogManager.GetLogger(typeof(PartialeTONATransactionObject)).SwallowedExceptionDebug(comEx);
+				BasicLogManager.GetLogger(typeof(PartialeTONATransactionObject)).SwallowedExceptionDebug(1, string.Empty, comEx);
 
 				return new NulleTONATransactionObject();
 			}
@@ -112,7 +112,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 			{
 				get
 				{
-					return ElectronicOrderState.Deleted;
+					return ElectronicOrderState.Undefined;
 				}
 			}
 			public void ChangeState(int newState){}

@@ -229,7 +229,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 
                     case "Canceled":
                     {
-                        _status = UpdateStatus.Canceled;
+                        _status = UpdateStatus.Cancelled;
                         break;
                     }
 
@@ -314,7 +314,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		{
 			// Returns null for any action whose data type is not a status update.
 			if((boundAction != null)
-				&& (boundAction.DataType.Code == (int)Noah3DataTypeCode.StatusUpdate))
+				&& (boundAction.DataType.Code == (int)Noah3DataTypeCode.eTONAStatusUpdate))
 			{
 				return new StatusUpdateWrapper(boundAction);
 			}
@@ -332,7 +332,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		public static IStatusUpdateWrapper Wrap(UnBoundAction unboundAction)
 		{
 			if((unboundAction != null) 
-				&& (unboundAction.DataType.Code == (int)Noah3DataTypeCode.StatusUpdate))
+				&& (unboundAction.DataType.Code == (int)Noah3DataTypeCode.eTONAStatusUpdate))
 			{
 				return new StatusUpdateWrapper(unboundAction);
 			}

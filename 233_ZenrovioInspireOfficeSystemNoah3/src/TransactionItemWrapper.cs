@@ -87,7 +87,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
             {
                 // Iterates over every status update; _update is kept between calls and only
                 // replaced by a newer update.
-                Noah3Library.Instance.IterateActions(new Noah3Library.ActionDelegate(this.FindLatestStatusUpdate), Noah3DataTypeCode.StatusUpdate);
+                Noah3Library.Instance.IterateActions(new Noah3Library.ActionDelegate(this.FindLatestStatusUpdate), Noah3DataTypeCode.eTONAStatusUpdate);
                 
 				return _update;
             }
@@ -127,7 +127,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		public static ITransactionItemWrapper Wrap(Action boundAction)
 		{
 			if((boundAction != null)
-				&& (boundAction.DataType.Code == (int)Noah3DataTypeCode.TransactionItem))
+				&& (boundAction.DataType.Code == (int)Noah3DataTypeCode.eTONAProductOrder))
 			{
 				return new TransactionItemWrapper(boundAction);
 			}
@@ -145,7 +145,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 		public static ITransactionItemWrapper Wrap(UnBoundAction unboundAction)
 		{
 			if((unboundAction != null) 
-				&& (unboundAction.DataType.Code == (int)Noah3DataTypeCode.TransactionItem))
+				&& (unboundAction.DataType.Code == (int)Noah3DataTypeCode.eTONAProductOrder))
 			{
 				return new TransactionItemWrapper(unboundAction);
 			}

@@ -141,7 +141,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
         {
             // A null action or one with any other data type code yields null rather than an
             // exception, so callers must check the result.
-            if (action != null && action.DataTypeCode == Noah3DataTypeCode.OrderTransactionAction)
+            if (action != null && action.DataTypeCode == Noah3DataTypeCode.eTONATransaction)
             {
                 return new TransactionWrapper(action, transaction);
             }

@@ -41,17 +41,17 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
 			item.SetUserInitials(result.UserInitials);
 
 			// Only the remote item types set a code; any other type keeps the enum default.
-			if (item.SpecificType == OfficeSystemType.RemoteProgUnit)
+			if (item.SpecificType.ToString() == "RemoteProgUnit")
 			{
-				result.DataTypeCode = Noah3DataTypeCode.MiniNoahCompatibles;
+				result.DataTypeCode = Noah3DataTypeCode.OtherInformation;
 			}
-			else if (item.SpecificType == OfficeSystemType.RemoteHearingInstrument)
+			else if (item.SpecificType.ToString() == "RemoteHearingInstrument")
 			{
-				result.DataTypeCode = Noah3DataTypeCode.MiniNoahCompatibles;
+				result.DataTypeCode = Noah3DataTypeCode.OtherInformation;
 			}
-			else if (item.SpecificType == OfficeSystemType.RemoteHearingInstrumentPair)
+			else if (item.SpecificType.ToString() == "RemoteHearingInstrumentPair")
 			{
-				result.DataTypeCode = Noah3DataTypeCode.AidProgHiDeviceCompatibles;
+				result.DataTypeCode = Noah3DataTypeCode.Noah3Reserved;
 			}
 
 			return result;
@@ -386,8 +386,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
 			// chosen per code.
 			switch (DataTypeCode)
 			{
-				case Noah3DataTypeCode.RemoteHearingInstrument:
-				case Noah3DataTypeCode.RemoteHearingInstrumentFitInfo:
+				case Noah3DataTypeCode.HIFittingLeft:
+				case Noah3DataTypeCode.HIFittingRight:
 					{
 						// For remote instruments the private data is taken from inside the public
 						// fitting blob, not from PrivateData.
@@ -396,8 +396,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
 						break;
 					}
 
-				case Noah3DataTypeCode.RemoteProgrammingUnit:
-				case Noah3DataTypeCode.RemoteProgrammingUnitFitInfo:
+				case Noah3DataTypeCode.HISelectionLeft:
+				case Noah3DataTypeCode.HISelectionRight:
 					{
 						InspireOfficeSystemRawDataProvider.DevicePublicData publicData = InspireOfficeSystemRawDataProvider.BlobProvider.GetPublicDataFromDeviceBlob(PublicData);
 						xml.WriteStartElement("PublicData");
@@ -409,26 +409,26 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
 						break;
 					}
 
-				case Noah3DataTypeCode.HearingInstrumentFitting:
+				case default(Noah3DataTypeCode):
 					{
 						DecodeBinaryDataAndWriteAsNestedXml(xml, PrivateData);
 						break;
 					}
 
-				case Noah3DataTypeCode.FittingAndHearingProgrammingCompatibles:
-				case Noah3DataTypeCode.MiniNoahCompatibles:
+				case Noah3DataTypeCode.OtherHIInformation:
+				case Noah3DataTypeCode.OtherInformation:
 					{
 						WriteNestedXml(xml, "PublicData", PublicData);
 						WriteNestedXml(xml, "PrivateData", PrivateData);
 						break;
 					}
 
-				case Noah3DataTypeCode.AidProgHiDeviceCompatibles:
+				case Noah3DataTypeCode.Noah3Reserved:
 					{
 						throw new InvalidOperationException("Cannot decode public data for data type code: " + DataTypeCode);
 					}
 
-				case Noah3DataTypeCode.MiniNoahDatalogCompatibles:
+				case Noah3DataTypeCode.Unknown:
 					{
 						throw new InvalidOperationException("Cannot decode public data for data type code: " + DataTypeCode);
 					}

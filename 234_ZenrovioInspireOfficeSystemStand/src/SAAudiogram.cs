@@ -68,15 +68,15 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
 			// some to none is a delete, anything else an update.
 			if (AudiogramXml == null && audiogram != null)
 			{
-				changeType = ActionChangedType.AddedAction;
+				changeType = ActionChangedType.Added;
 			}
 			else if (AudiogramXml != null && audiogram == null)
 			{
-				changeType = ActionChangedType.DeletedAction;
+				changeType = ActionChangedType.Removed;
 			}
 			else
 			{
-				changeType = ActionChangedType.UpdatedAction;
+				changeType = ActionChangedType.Updated;
 			}
 
 			SetAudiogramXml(SALibrary.GetAudiogramXml(audiogram));

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.OfficeSystem.Library;
+using Zenrovio.Inspire.OfficeSystem;
 
 using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
 
@@ -146,7 +146,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
             }
             catch (FileNotFoundException ex)
             {
-                Framework.Logging.BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug(ex);
+                Zenrovio.Framework.Logging.BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug(1, string.Empty, ex);
             }
             finally
             {

@@ -178,7 +178,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
                 }
                 catch (Exception ex)
                 {
-                    Framework.Logging.BasicLogManager.GetLogger(this.GetType()).Error("Standalone: Error setting startup item", ex);
+                    Zenrovio.Framework.Logging.BasicLogManager.GetLogger(this.GetType()).Error("Standalone: Error setting startup item", ex);
                 }
             }
             else

@@ -61,7 +61,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
                 xtw.WriteStartElement(ACTION_INFO);
 
                 xtw.WriteStartElement( TOKEN);
-                XmlTextSerializer.Serialize( item.Token, xtw);
+                XmlTextSerializer.Serialize( (OfficeSystemToken)item.Token, xtw);
                 xtw.WriteEndElement();
 
                 xtw.WriteStartElement(INFO);

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
     /// <summary>
     /// Wrapper class for Himsa IAction, which is not visible to HI. An HI client knows only IAction.
     /// </summary>
-    public class HimsaActionWrapper : IMC.Desktop.Interfaces.IAction
+    public class HimsaActionWrapper : IAction
     {
         /// <summary>
         /// Null only when the wrapping constructor is given null; IsSet reports that case.
@@ -36,7 +36,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             get { return _action.CreateDate; }
         }
 
-        public IMC.Desktop.Interfaces.IDataType DataType
+        public IDataType DataType
         {
             // A new wrapper is built on each read, so two reads never return the same instance.
             get { return new HimsaDataTypeWrapper(_action.DataType); }
@@ -77,7 +77,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             get { return _action.LastModifiedDate; }
         }
 
-        public IMC.Desktop.Interfaces.IModule Module
+        public IModule Module
         {
             get { return new HimsaModuleWrapper(_action.Module); }
         }
@@ -87,7 +87,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             get { return _action.ModuleId; }
         }
 
-        public IMC.Desktop.Interfaces.IActions Parent
+        public IActions Parent
         {
             // Each read wraps the parent anew, so two reads never return the same instance.
             get { return new HimsaActionsWrapper(_action.Parent); }
@@ -98,7 +98,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             get { return _action.UserInitials; }
         }
 
-        public IMC.Desktop.Interfaces.IAction ConvertData(short convertToFormat)
+        public IAction ConvertData(short convertToFormat)
         {
             return new HimsaActionWrapper(_action.ConvertData(convertToFormat));
         }

@@ -59,7 +59,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             _actions.Add(himsaAction);
         }
 
-        private void SetFastViewOnAction(Himsa.Noah.Modules.Action item, Zenrovio.Inspire.OfficeSystem.Interfaces.IFastView noahFastView)
+        private void SetFastViewOnAction(Himsa.Noah.Modules.Action item, IFastView noahFastView)
         {
             Himsa.Noah.Modules.FastView fastView = new Himsa.Noah.Modules.FastView();
             fastView.Data = noahFastView.Data;
@@ -68,19 +68,19 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             switch (noahFastView.Format)
             {
                 case Noah4FastViewDataFormat.Unknown:
-                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.FastViewDataFormatUnknown;
+                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.Unknown;
                     break;
                 case Noah4FastViewDataFormat.Pdf:
-                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.FastViewDataFormatAdobePDF;
+                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.Pdf;
                     break;
                 case Noah4FastViewDataFormat.Rtf:
-                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.FastViewDataFormatRTF;
+                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.Rtf;
                     break;
                 case Noah4FastViewDataFormat.Jpg:
-                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.FastViewDataFormatJPEG;
+                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.Jpg;
                     break;
                 default:
-                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.FastViewDataFormatUnknown;
+                    fastView.Format = Himsa.Noah.Modules.FastViewDataFormat.Unknown;
                     break;
             }
 

@@ -6,7 +6,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
     /// <summary>
     /// Wrapper class for Himsa DataType, which is not visible to HI. An HI client knows only IDataType.
     /// </summary>
-    public class HimsaDataTypeWrapper : IMC.Desktop.Interfaces.IDataType
+    public class HimsaDataTypeWrapper : IDataType
     {
         private DataType _dataType;
 

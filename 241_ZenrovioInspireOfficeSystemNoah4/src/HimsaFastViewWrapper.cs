@@ -6,7 +6,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
     /// <summary>
     /// Wrapper for the Noah 4 API fastview type
     /// </summary>
-    public class HimsaFastViewWrapper : IMC.Desktop.Interfaces.IFastView
+    public class HimsaFastViewWrapper : IFastView
     {
         /// <summary>
         /// Null only when the wrapping constructor is given null; Data, Format and IsSet allow for

@@ -7,7 +7,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
     /// <summary>
     /// Wrapper class for Himsa Module, which is not visible to HI. An HI client knows only IModule.
     /// </summary>
-    public class HimsaModuleWrapper : IMC.Desktop.Interfaces.IModule
+    public class HimsaModuleWrapper : IModule
     {
         /// <summary>
         /// May be null; the getters then return 0, an empty string or an empty list, but the
@@ -88,18 +88,18 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
         /// <summary>
         /// Builds a new list on every read; changes to it do not reach the module.
         /// </summary>
-        public List<IMC.Desktop.Interfaces.IProtocol> Protocols
+        public List<IProtocol> Protocols
         {
             get
             {
-                List<IMC.Desktop.Interfaces.IProtocol> returnValue = new List<IMC.Desktop.Interfaces.IProtocol>();
+                List<IProtocol> returnValue = new List<IProtocol>();
                 if (null == _module)
                 {
                     return returnValue;
                 }
                 foreach (Protocol protocol in _module.Protocols)
                 {
-                    IMC.Desktop.Interfaces.IProtocol noah4Protocol = new HimsaProtocolWrapper(protocol);
+                    IProtocol noah4Protocol = new HimsaProtocolWrapper(protocol);
                     returnValue.Add(noah4Protocol);
                 }
                 return returnValue;
@@ -109,7 +109,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
         /// <summary>
         /// Does nothing when no module is wrapped. Each call replaces the previous proxy.
         /// </summary>
-        public void LaunchIMCModule(IMC.Desktop.Library.IIMCClient imcClient)
+        public void LaunchIMCModule(IIMCClient imcClient)
         {
             if (null == _module)
             {

@@ -6,7 +6,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
     /// <summary>
     /// Wrapper class for Himsa IProtocol, which is not visible to HI. An HI calling method knows only IProtocol.
     /// </summary>
-    public class HimsaProtocolWrapper : IMC.Desktop.Interfaces.IProtocol
+    public class HimsaProtocolWrapper : IProtocol
     {
         private Protocol _protocol;
 

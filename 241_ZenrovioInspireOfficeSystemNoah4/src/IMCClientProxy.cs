@@ -12,10 +12,10 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
         /// <summary>
         /// Set only by ServerReady; null until the server calls back.
         /// </summary>
-        private IMC.Desktop.Library.IIMCServerEx _imcServerExProxy;
-        private readonly IMC.Desktop.Library.IIMCClient _imcClient;
+        private IIMCServerEx _imcServerExProxy;
+        private readonly IIMCClient _imcClient;
 
-        public IMCClientProxy(IMC.Desktop.Library.IIMCClient imcClient)
+        public IMCClientProxy(IIMCClient imcClient)
         {
             _imcClient = imcClient;
         }
@@ -48,7 +48,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
     /// Calls to pass objects back and forth from Noah4 can't pass the MarshalByRef objects passed by Noah4,
     /// so the HI clients need to use their own interface types.
     /// </summary>
-    public class IMCServerExProxy : IMC.Desktop.Library.IIMCServerEx
+    public class IMCServerExProxy : IIMCServerEx
     {
         /// <summary>
         /// Noah4's IMC server used to communicate with the module

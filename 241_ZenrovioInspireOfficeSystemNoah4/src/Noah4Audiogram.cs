@@ -133,19 +133,19 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             // if the update was because of a removal, just pass it along quick
             if (args == Noah4NotificationType.ActionPurged || args == Noah4NotificationType.ActionRemoved)
             {
-                base.OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.ActionDeleted));
+                base.OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Removed));
                 return;
             }
 
             if (args == Noah4NotificationType.ActionAdded)
             {
-                base.OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.ActionAdded));
+                base.OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Added));
                 return;
             }
 
             // if we got here, then updateDate was modified and might be a modify or an add
             // default to assume a modify
-            base.OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.ActionModified));
+            base.OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Updated));
         }
         #endregion Protected/Private Methods
 

@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
          _audiogram = audiogram;
 
          // we will take only the first audiogram that we find
-         bool success = IterateActions(FetchAudiogram, Noah3DataTypeCode.ELROTO_AUDC1);
+         bool success = IterateActions(FetchAudiogram, Noah3DataTypeCode.Audiogram);
 
          // False covers three cases: no patient or session, no matching action, or every candidate
          // failing to load.
@@ -116,7 +116,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
          // The field is cleared before and after the walk. This keeps a result from an earlier
          // call from being returned when nothing matches this time.
          _rawAudiogram = null;
-         IterateActions(FetchRawAudiogram, Noah3DataTypeCode.ELROTO_AUDC1);
+         IterateActions(FetchRawAudiogram, Noah3DataTypeCode.Audiogram);
          var result = _rawAudiogram;
          _rawAudiogram = null;
 
@@ -194,7 +194,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
          // action".
          if (action == null) return null;
 
-         if (action.DataTypeCode != Noah3DataTypeCode.ELROTO_AUDC1) return null;
+         if (action.DataTypeCode != Noah3DataTypeCode.Audiogram) return null;
 
          audiogramData = action.PublicData;
 
@@ -756,7 +756,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             Manufacturer actionManufacturer;
 
             // Need to match both manufacturer and Code
-            if (manufacturer == Manufacturer.ZENROVIO_GENERIC)
+            if (manufacturer == Manufacturer.Unknown)
             {
                isMatch = true;
             }
@@ -772,7 +772,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                {
                   isMatch = true;
                }
-               else if (actionManufacturer == Manufacturer.ZENROVIO_GENERIC)
+               else if (actionManufacturer == Manufacturer.Unknown)
                {
                   isMatch = true;
                }

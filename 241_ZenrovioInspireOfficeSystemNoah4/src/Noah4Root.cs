@@ -414,7 +414,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 				}
 				if (anyNeedUpdating)
 				{
-					UIObserver.ShowUIMessageBox(UITranslator.GetString(UITranslator.LegacyModulesUpgradedMessageInspire), UITranslator.GetString(UITranslator.LegacyModulesUpgradedHeaderInspire), ButtonTypes.Ok, IconTypes.Error);
+					UIObserver.ShowUIMessageBox(UITranslator.GetString("LegacyModulesUpgradedMessageInspire"), UITranslator.GetString("LegacyModulesUpgradedHeaderInspire"), ButtonTypes.Ok, IconTypes.Error);
 				}
 			}
 			catch
@@ -498,7 +498,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 				// declining it keeps the current patient.
 				if (UIObserver.IsSessionActive() && UIObserver.IsDirty())
 				{
-					showPatient = UIObserver.ShowSaveDialog(UITranslator.GetString(UITranslator.InspireIsAboutToCloseInspireQuestion));
+					showPatient = UIObserver.ShowSaveDialog(UITranslator.GetString("InspireIsAboutToCloseInspireQuestion"));
 				}
 
 
@@ -525,7 +525,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             switch (showPatientResult)
             {
                 case ShowPatientBrowserReturn.Pass:
-                    if (returnScreen == InvokeClientReturnScreen.Client)
+                    if (returnScreen == InvokeClientReturnScreen.Welcome)
 					{
 						UIObserver.NavigateToWelcome(true);
 					}
@@ -538,8 +538,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 
                 case ShowPatientBrowserReturn.Fail:
 					UIObserver.ShowUIMessageBox(
-						UITranslator.GetString(UITranslator.IssuesConnectingToOfficeSystem1_Inspire) + Environment.NewLine + Environment.NewLine + UITranslator.GetString(UITranslator.IssuesConnectingToOfficeSystem2_Inspire)
-						, UITranslator.GetString(UITranslator.NoPatientSelected_Inspire)
+						UITranslator.GetString("IssuesConnectingToOfficeSystem1_Inspire") + Environment.NewLine + Environment.NewLine + UITranslator.GetString("IssuesConnectingToOfficeSystem2_Inspire")
+						, UITranslator.GetString("NoPatientSelected_Inspire")
 						, ButtonTypes.Ok
 						, IconTypes.Warning);
 					break;
@@ -606,7 +606,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
             _noah4Installed = IsNoah4Installed();
             if (!_noah4Installed)
             {
-                if (!UIObserver.ShowUIMessageBox(UITranslator.GetString(UITranslator.Noah4NotInstalled), UITranslator.GetString(UITranslator.Noah4NotInstalledHeader), ButtonTypes.OkCancel, IconTypes.Warning))
+                if (!UIObserver.ShowUIMessageBox(UITranslator.GetString("Noah4NotInstalled"), UITranslator.GetString("Noah4NotInstalledHeader"), ButtonTypes.OkCancel, IconTypes.Warning))
                 {
                     return false;
                 }
@@ -631,7 +631,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                     {
                         if (version[1] == "0" || version[1] == "1")
                         {
-                            UIObserver.ShowUIMessageBox(UITranslator.GetString(UITranslator.UninstallingAndInstallingModuleMessage), UITranslator.GetString(UITranslator.UninstallingAndInstallingModuleHeader), ButtonTypes.Ok, IconTypes.Error);
+                            UIObserver.ShowUIMessageBox(UITranslator.GetString("UninstallingAndInstallingModuleMessage"), UITranslator.GetString("UninstallingAndInstallingModuleHeader"), ButtonTypes.Ok, IconTypes.Error);
                             _noah4Installed = false;
                         }
                     }
@@ -735,7 +735,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                             || action.DataTypeCode == ModuleDataType.BadMCFittingDetails
                             || action.DataTypeCode == ModuleDataType.BadMCReport)
                         {
-                            UIObserver.ShowUIMessageBox(UITranslator.GetString(UITranslator.Noah4BadLaunchActionMessage), UITranslator.GetString(UITranslator.Noah4BadLaunchActionHeader), ButtonTypes.Ok, IconTypes.Error);
+                            UIObserver.ShowUIMessageBox(UITranslator.GetString("Noah4BadLaunchActionMessage"), UITranslator.GetString("Noah4BadLaunchActionHeader"), ButtonTypes.Ok, IconTypes.Error);
                         }
                         else
                         {
@@ -1019,7 +1019,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 			string title = string.Empty;
 			if (Instance.CurrentClient != null && !string.IsNullOrEmpty(Instance.CurrentClient.LastName))
 			{
-				title = LARGE_WHITESPACE + UITranslator.GetString(UITranslator.PatientTitleLabel) + SMALL_WHITESPACE + Instance.CurrentClient.LastName + ", " + Instance.CurrentClient.FirstName;
+				title = LARGE_WHITESPACE + UITranslator.GetString("PatientTitleLabel") + SMALL_WHITESPACE + Instance.CurrentClient.LastName + ", " + Instance.CurrentClient.FirstName;
 			}
 
 			UIObserver.SetTitle(title);
@@ -1158,7 +1158,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 				// Show a prompt of 'View/Save Spl files'.
 				if (showPreferencesWarningOnConnect)
 				{
-					UIObserver.ShowUIMessageBox(UITranslator.GetString(UITranslator.UserPreferenceMessage), UITranslator.GetString(UITranslator.UserPreferenceHeader), ButtonTypes.Ok, IconTypes.Warning);
+					UIObserver.ShowUIMessageBox(UITranslator.GetString("UserPreferenceMessage"), UITranslator.GetString("UserPreferenceHeader"), ButtonTypes.Ok, IconTypes.Warning);
 				}
 
 				// Runs only after a successful connect, since it needs the module list.
@@ -1180,17 +1180,17 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 					// ModuleIDEnum's values.
 					if (Enum.IsDefined(typeof(ModuleIDEnum), _moduleID))
 					{
-						message = string.Format(CultureInfo.InvariantCulture, UITranslator.GetString(UITranslator.NoahModuleNotFound), ManufacturerInfos.Instance.GetByModuleID(_moduleID).ManufacturerName);
+						message = string.Format(CultureInfo.InvariantCulture, UITranslator.GetString("NoahModuleNotFound"), ManufacturerInfos.Instance.GetByModuleID(_moduleID).ManufacturerName);
 					}
 					else
 					{
-						message = UITranslator.GetString(UITranslator.NoahApplicationNotFound);
+						message = UITranslator.GetString("NoahApplicationNotFound");
 					}
-					UIObserver.ShowUIMessageBox(message, UITranslator.GetString(UITranslator.NoahModuleNotFoundHeader), ButtonTypes.Ok, IconTypes.Error);
+					UIObserver.ShowUIMessageBox(message, UITranslator.GetString("NoahModuleNotFoundHeader"), ButtonTypes.Ok, IconTypes.Error);
 				}
                 else if (!IgnoreApplicationAlreadyConnectedError)
 				{
-					UIObserver.ShowUIMessageBox(UITranslator.GetString(UITranslator.NoahAlreadyLaunchedMessage), UITranslator.GetString(UITranslator.NoahAlreadyLaunchedHeader), ButtonTypes.Ok, IconTypes.Error);
+					UIObserver.ShowUIMessageBox(UITranslator.GetString("NoahAlreadyLaunchedMessage"), UITranslator.GetString("NoahAlreadyLaunchedHeader"), ButtonTypes.Ok, IconTypes.Error);
 				}
 				return false;
 			}
@@ -1200,7 +1200,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                 IsConnectedToNoah4 = false;
 				// Any other error returns true unless the user cancels the prompt, so the app can
 				// go on without a connection; when no prompt is requested it also returns true.
-				if (showErrorPromptOnCancel && !UIObserver.ShowUIMessageBox(UITranslator.GetString(UITranslator.NoahConnectionErrorMSG), UITranslator.GetString(UITranslator.NoahNotInstalledHeader), ButtonTypes.OkCancel, IconTypes.Warning))
+				if (showErrorPromptOnCancel && !UIObserver.ShowUIMessageBox(UITranslator.GetString("NoahConnectionErrorMSG"), UITranslator.GetString("NoahNotInstalledHeader"), ButtonTypes.OkCancel, IconTypes.Warning))
 				{
 					return false;
 				}
@@ -1314,8 +1314,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 					// Display an error message to let the user know NOAH UNINSTALLED OR REINSTALLED our module. 
 					// Inspire must shut down because the manuFacturerInfo structure no longer exists.
 					BasicLogManager.GetLogger(GetType()).Error($"Noah4 MustDisconnect event");
-					string header = UITranslator.GetString(UITranslator.InspireNoLongerRegisteredWithNoahHeader);
-					string message = UITranslator.GetString(UITranslator.NoahAlreadyLaunchedHeader);
+					string header = UITranslator.GetString("InspireNoLongerRegisteredWithNoahHeader");
+					string message = UITranslator.GetString("NoahAlreadyLaunchedHeader");
 					// The header and message strings are passed in swapped order.
 					UIObserver.ShowUIMessageBox(header, message, ButtonTypes.Ok, IconTypes.Error);
 					// The app shuts down because its module registration no longer exists.
@@ -1328,7 +1328,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 					bool showPatient = true;
 					if (UIObserver.IsSessionActive())
 					{
-						showPatient = UIObserver.ShowSaveDialog(UITranslator.GetString(UITranslator.InspireIsAboutToCloseInspireQuestion));
+						showPatient = UIObserver.ShowSaveDialog(UITranslator.GetString("InspireIsAboutToCloseInspireQuestion"));
 					}
 
 					if (showPatient)

@@ -6,7 +6,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
     /// <summary>
     /// Wraps a patient setup record; every getter allows for a null record.
     /// </summary>
-    public class PatientSetupWrapper: IMC.Desktop.Interfaces.IPatientSetup
+    public class PatientSetupWrapper: IPatientSetup
     {
         private PatientSetup _patientSetup;
 

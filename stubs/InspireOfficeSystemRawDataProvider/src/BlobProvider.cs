@@ -22,5 +22,20 @@ namespace InspireOfficeSystemRawDataProvider
 
             throw new NotSupportedException("The NOAH audiological SDK that reads fitting records is not available.");
         }
+
+        /// <summary>
+        /// The public part (serial number and type name) of a NOAH device record. Without the NOAH
+        /// SDK the record cannot be parsed: a missing record is an ArgumentNullException, any other
+        /// a NotSupportedException.
+        /// </summary>
+        public static DevicePublicData GetPublicDataFromDeviceBlob(byte[] deviceBlob)
+        {
+            if (deviceBlob == null)
+            {
+                throw new ArgumentNullException(nameof(deviceBlob));
+            }
+
+            throw new NotSupportedException("The NOAH audiological SDK that reads device records is not available.");
+        }
     }
 }

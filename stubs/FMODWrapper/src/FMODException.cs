@@ -1,0 +1,10 @@
+// Stand-in for FMODWrapper's FMODException (the wrapper over the FMOD sound engine), which no registry serves: raised for an unknown group or event and for a sound file that cannot be read.
+using System;
+
+namespace FMODWrapper
+{
+    public class FMODException : Exception
+    {
+        public FMODException(string message) : base(message) { }
+    }
+}
