@@ -1,0 +1,35 @@
+using System;
+using System.Reflection;
+using Xunit;
+using Zenrovio.Inspire.Host.ProHearNET;
+
+namespace Zenrovio.Inspire.Host.ProHearNET.Tests
+{
+    public class InspireConnectorTests
+    {
+        [Fact]
+        public void IdleConnectorShutsDownAtOnceAndIgnoresShowHide()
+        {
+            var connector = new InspireConnector();
+
+            Assert.False(connector.Executing);
+            connector.Show();
+            connector.Hide();
+            Assert.True(connector.Shutdown(false));
+            Assert.Null(connector.InitializeLifetimeService());
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("/other port")]
+        [InlineData("/portname")]
+        public void MainRefusesToRunOutsideTheHost(string commandLine)
+        {
+            string[] args = commandLine.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            MethodInfo main = typeof(InspireConnector).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+
+            var ex = Assert.Throws<TargetInvocationException>(() => main.Invoke(null, new object[] { args }));
+            Assert.IsType<ApplicationException>(ex.InnerException);
+        }
+    }
+}
