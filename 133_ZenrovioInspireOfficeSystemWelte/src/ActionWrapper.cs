@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
+using IGaesService = Gaes.GaesHub.IGaesService;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Inspire.OfficeSystem.Shared;
 using System.Globalization;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using AudioDataStandard;

@@ -1,5 +1,6 @@
 using System;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
+using IGaesService = Gaes.GaesHub.IGaesService;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
+using IGaesService = Gaes.GaesHub.IGaesService;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {

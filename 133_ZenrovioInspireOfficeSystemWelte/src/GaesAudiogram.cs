@@ -1,10 +1,9 @@
 using System;
 using System.Windows;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
+using IGaesService = Gaes.GaesHub.IGaesService;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Inspire.OfficeSystem.Shared;
-using Zenrovio.Inspire.OfficeSystem.Utilities;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {
@@ -94,7 +93,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             try
             {
                 BasicLogManager.GetLogger(GetType()).Info("Finding latest Gaes audiogram");
-                GaesLibrary.Instance.GetLatestAudiogram(this);    
+                WeltelixLibrary.Instance.GetLatestAudiogram(this);    
                 BasicLogManager.GetLogger(GetType()).Info("Done Finding latest Gaes audiogram");
             }
             catch 
@@ -136,7 +135,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 AudioDataStandard.HIMSAAudiometricStandard audio = AudioDataStandard.AudiogramUtils.DeSerializeStringToAudiometricData(GAES.CALNet.NGC.Audiograma.TransformAudio.DBDescifra(action.PublicData));
                 if (audio == null) return;
                 BasicLogManager.GetLogger(GetType()).Info("Finding latest Gaes audiogram");
-                GaesLibrary.Instance.GetLatestAudiogram(audio, this);
+                WeltelixLibrary.Instance.GetLatestAudiogram(audio, this);
                 BasicLogManager.GetLogger(GetType()).Info("Done Finding latest Gaes audiogram");
             }
             catch

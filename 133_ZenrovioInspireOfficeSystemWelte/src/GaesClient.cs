@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
-using Zenrovio.Inspire.OfficeSystem.Shared;
-using Zenrovio.Inspire.OfficeSystem.Utilities;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {
@@ -150,7 +148,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             if (OfficeSystemRoot.Instance.HasCurrentClient == false)
                 return settings;
 
-            GaesLibrary.Instance.BuildItemsCollection(settings);
+            WeltelixLibrary.Instance.BuildItemsCollection(settings);
             // Reversed before locking so the newest items come first.
             settings.Reverse();
             settings.SetReadOnly(true);

@@ -1,4 +1,4 @@
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {

@@ -1,5 +1,6 @@
 using System;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
+using IGaesService = Gaes.GaesHub.IGaesService;
 using Microsoft.Win32;
 using System.IO;
 using Zenrovio.Inspire.Framework.GlobalResources;
@@ -220,10 +221,10 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             regData.Application.Version = provider.PFSVersionDisplayShort;
             Object OofficeSystemInstallDir;
             // The 32-bit registry view is tried first, then the 64-bit view.
-            OofficeSystemInstallDir = GaesLibrary.Get32BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\Zenrovio Laboratories\\PFS.NET", "InstallDir");
+            OofficeSystemInstallDir = WeltelixLibrary.Get32BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\Zenrovio Laboratories\\PFS.NET", "InstallDir");
             if (OofficeSystemInstallDir == null)
             {
-                OofficeSystemInstallDir = GaesLibrary.Get64BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\Zenrovio Laboratories\\PFS.NET", "InstallDir");                
+                OofficeSystemInstallDir = WeltelixLibrary.Get64BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\Zenrovio Laboratories\\PFS.NET", "InstallDir");                
             }
 
             if (OofficeSystemInstallDir == null)

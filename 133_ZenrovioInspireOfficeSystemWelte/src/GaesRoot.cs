@@ -8,7 +8,6 @@ using InspireStringEnums;
 using Microsoft.Win32;
 using Zenrovio.Framework;
 using Zenrovio.Framework.Collections;
-using Zenrovio.Framework.Helpers;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferences;
@@ -150,7 +149,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             // Base setup must come before GaesLibrary exists, because later calls go through
             // GaesLibrary.Instance.
             base.Initialize();
-            GaesLibrary.CreateInstance();
+            WeltelixLibrary.CreateInstance();
         }
 
         /// <summary>
@@ -259,7 +258,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             {
                 // The result is discarded, so this method always returns null whether or not the
                 // call ran.
-                GaesLibrary.Instance.GetRawAudiogram();
+                WeltelixLibrary.Instance.GetRawAudiogram();
             }
 
             return null;
@@ -375,7 +374,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 {
                     // Version, launch item and order are needed only when registered. Standalone
                     // runs skip all of them.
-                    SetVersion(GaesLibrary.Instance.GetGAESHUBVersion());
+                    SetVersion(WeltelixLibrary.Instance.GetGAESHUBVersion());
 
                     // Get startup Action
                     action = _gaes.GetLaunchAction();
@@ -384,7 +383,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                         try
                         {
                             // Get a Gaes item
-                            officeSystemItem = GaesLibrary.DeserializeItem(ActionWrapper.Wrap(action));
+                            officeSystemItem = WeltelixLibrary.DeserializeItem(ActionWrapper.Wrap(action));
                             // Set before the order search, so the starting item stays assigned
                             // even if the search throws.
                             SetStartingItem(officeSystemItem);
@@ -396,7 +395,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                             // root.
                             while (parent != null)
                             {
-                                if (parent.SpecificType == OfficeSystemType.InterventionOrder)
+                                if (parent.SpecificType == OfficeSystemType.Order)
                                 {
                                     if (parent.NeedsFetch)
                                     {
@@ -507,10 +506,10 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             // The 'Installed' DWORD value of the 'HKEY_LOCAL_MACHINE\SOFTWARE\Gaes\GaesHub' registry entry is tested
             // before attempting to register with GaesHub.
 
-            object gremlinValueX86 = GaesLibrary.Get32BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\GAES\\GAESHUB", "Installed");
+            object gremlinValueX86 = WeltelixLibrary.Get32BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\GAES\\GAESHUB", "Installed");
             // Both registry views are read, so the hub is found regardless of which registry view
             // it was installed under.
-            object gremlinValueX64 = GaesLibrary.Get64BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\GAES\\GAESHUB", "Installed");
+            object gremlinValueX64 = WeltelixLibrary.Get64BitRegistryValue(RegistryHive.LocalMachine, "SOFTWARE\\GAES\\GAESHUB", "Installed");
 
             // The cast to int throws if the value exists but is not a DWORD. Only exactly 1 counts
             // as installed.
@@ -897,7 +896,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             }
             catch (Exception)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
             }
         }
         /// <summary>
@@ -923,7 +922,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             }
             catch (Exception)
             {
-                BasicLogManager.GetLogger(typeof(ManufacturerInfo)).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(typeof(ManufacturerInfo)).SwallowedExceptionDebug(1);
             }
 
             return new ManufacturerInfo();
@@ -962,7 +961,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             }
             catch (Exception)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
                 // A failed fetch leaves no current client instead of a partly loaded one.
                 client = null;
             }

@@ -1,5 +1,5 @@
 using System;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {

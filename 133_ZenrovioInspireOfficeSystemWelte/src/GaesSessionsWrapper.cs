@@ -1,5 +1,5 @@
 using System.Linq;
-using IGaesService;
+using Gaes.GaesHub.IGaesService;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {

@@ -100,12 +100,12 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 return null;
             }
 
-            if (item.SpecificType == OfficeSystemType.LanguageResource || item.SpecificType == OfficeSystemType.Settings)
+            if (item.SpecificType.ToString() == "LanguageResource" || item.SpecificType.ToString() == "Settings")
             {
                 return null; // Language resources and settings should not be saved
             }
 
-            if (item.SpecificType == OfficeSystemType.GaesPreferences)
+            if (item.SpecificType.ToString() == "GaesPreferences")
             {
                 // Preferences are excluded from action storage, like language resources and
                 // settings above.
@@ -114,7 +114,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
             // A new serializer is built for each call; no serializer state is shared between
             // calls.
-            return new GaesSerializer(item);
+            return new WeltelixSerializer(item);
         }
 
         private ISerializer GetSerializer(IActionWrapper action)
@@ -132,7 +132,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             {
                 // Deserialization always uses the item passed to the constructor, not one taken
                 // from the action.
-                return new GaesSerializer(_item);
+                return new WeltelixSerializer(_item);
             }
 
             return null;

@@ -6,9 +6,9 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using AudioDataStandard;
-using WELTELIX.CALNet.NGC.Audiograma;
-using Weltelix.WeltelixHub;
-using Weltelix.WeltelixHub.IWeltelixService;
+using GAES.CALNet.NGC.Audiograma;
+using Gaes.GaesHub.IGaesService;
+using IGaesService = Gaes.GaesHub.IGaesService;
 using Microsoft.Win32;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
@@ -110,7 +110,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         {
             // With no connection this returns quietly and leaves the audiogram untouched, unlike
             // the not-found case below, which throws.
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return;
             }
@@ -120,7 +120,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
             // Iterate the actions with a delegate that will look for the audiogram.  If we
             // succeed in populating the audiogram, the iteration will stop and we will exit.
-            if (!IterateActions(FetchAudiogram, IWeltelixService.ActionCode.Audiogram))
+            if (!IterateActions(FetchAudiogram, IGaesService.ActionCode.NG_Audiogram))
             {
                 // This is also thrown when no patient and no session are selected, because
                 // IterateActions returns false in that case too.
@@ -194,7 +194,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
         internal OfficeSystemRawAudiogramData GetRawAudiogram()
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return null;
             }
@@ -205,7 +205,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
             // Iterate the actions with a delegate that will look for the audiogram.  If we
             // succeed in populating the audiogram, the iteration will stop and we will exit.
-            if (!IterateActions(FetchRawAudiogram, IWeltelixService.ActionCode.Audiogram) ||
+            if (!IterateActions(FetchRawAudiogram, IGaesService.ActionCode.NG_Audiogram) ||
                 _rawAudiogram == null)
             {
                 throw new OfficeSystemException("Null audiogram");
@@ -234,7 +234,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 // format is taken from the action's data type, not from the decoded content.
                 raw.PublicAudiogramData = audiometricData.PrivateAudiogramData;
                 raw.LastModifiedDate = action.LastModifiedDate;
-                raw.AudiogramFormat = action.WeltelixDataType.PublicFormat;
+                raw.AudiogramFormat = action.GaesDataType.PublicFormat;
 
                 _rawAudiogram = raw;
 
@@ -302,7 +302,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             }
 
             // Check to see if the action is an audiogram action.
-            if(action.WeltelixDataType.Code != IWeltelixService.ActionCode.Audiogram)
+            if(action.GaesDataType.Code != IGaesService.ActionCode.NG_Audiogram)
             {
                 return false;
             }
@@ -342,7 +342,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             }
 
             // Check to see if the action is an audiogram action.
-            if (action.WeltelixDataType.Code != IWeltelixService.ActionCode.Audiogram)
+            if (action.GaesDataType.Code != IGaesService.ActionCode.NG_Audiogram)
             {
                 return null;
             }
@@ -487,7 +487,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             IPatient patient = null;
 
             // Check to see if a client is selected.
-            patient = WeltelixRoot.Instance.Weltelix.CurrentPatient;
+            patient = GaesRoot.Instance.Gaes.CurrentPatient;
             // With a patient selected, all of that patient's sessions are searched. Without one,
             // only the current session is searched, and that path throws NO_CLIENT if there is no
             // session either.
@@ -570,7 +570,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         {
             ISession currSession = null;
             // Without a patient, the current session is the only place searched.
-            currSession = WeltelixRoot.Instance.Weltelix.CurrentSession;
+            currSession = GaesRoot.Instance.Gaes.CurrentSession;
             if (currSession == null || currSession.IsSet() == false)
             {
                 throw new OfficeSystemException(NO_CLIENT);
@@ -639,7 +639,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 string.Format(
                     CultureInfo.InvariantCulture,
                     "Found Weltelix action: {0}, {1}, {2}",
-                    action.WeltelixDataType.Code,
+                    action.GaesDataType.Code,
                     action.CreationDate.ToShortDateString(),
                     actionToken));
 
@@ -681,7 +681,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             {
                 // This is used only for its exception. An item whose action can no longer be found
                 // is never updatable, whatever the base class says.
-                FindAction(item.Token);
+                FindAction((OfficeSystemToken)item.Token);
                 return base.IsUpdatable(item);
             }
             catch (OfficeSystemItemNotFoundException)
@@ -701,22 +701,22 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         public void AddToCurrentSession(IAction action)
         {
             // If both the patient is selected, and the session is selected.
-            if (WeltelixRoot.Instance.Weltelix.CurrentPatient is WeltelixPatientWrapper &&
-                WeltelixRoot.Instance.Weltelix.CurrentSession != null &&
-                WeltelixRoot.Instance.Weltelix.CurrentSession.IsSet())
+            if (GaesRoot.Instance.Gaes.CurrentPatient is GaesPatientWrapper &&
+                GaesRoot.Instance.Gaes.CurrentSession != null &&
+                GaesRoot.Instance.Gaes.CurrentSession.IsSet())
             {
 
                 // Create a new action and copy in the original.
                 // Add the action to the functions session.
-                IWeltelixService.Action fn_action = WeltelixRoot.Instance.Weltelix.CreateEmptyNativeWeltelixAction();
+                IGaesService.Action fn_action = GaesRoot.Instance.Gaes.CreateEmptyNativeGaesAction();
                 fn_action.Description = action.Description;
-                fn_action.WeltelixDataType = action.WeltelixDataType;
+                fn_action.GaesDataType = action.GaesDataType;
                 fn_action.GroupAction = action.GroupAction;
                 fn_action.PrivateDataBytes = action.PrivateDataBytes;
                 fn_action.PublicDataBytes = action.PublicDataBytes;
                 fn_action.ReferencedActions = action.ReferencedActions;
 
-                WeltelixRoot.Instance.Weltelix.CurrentFunctionsSession.Add(fn_action);
+                GaesRoot.Instance.Gaes.CurrentFunctionsSession.Add(fn_action);
                 
             }
         }
@@ -728,27 +728,27 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         public void SaveAction(IAction action)
         {
             // If both the patient is selected, and the session is selected.
-            if (WeltelixRoot.Instance.Weltelix.CurrentPatient is WeltelixPatientWrapper &&
-                WeltelixRoot.Instance.Weltelix.CurrentSession != null &&
-                WeltelixRoot.Instance.Weltelix.CurrentSession.IsSet())
+            if (GaesRoot.Instance.Gaes.CurrentPatient is GaesPatientWrapper &&
+                GaesRoot.Instance.Gaes.CurrentSession != null &&
+                GaesRoot.Instance.Gaes.CurrentSession.IsSet())
             {
                
                 // The action is looked up by id in the current session only. An action from an
                 // older session is not found, and nothing is updated.
                 IAction new_action =
-                    WeltelixRoot.Instance.Weltelix.CurrentSession.Actions.GetActionById(action.ActionId);
+                    GaesRoot.Instance.Gaes.CurrentSession.Actions.GetActionById(action.ActionId);
 
                 if (new_action != null)
                 {
                     new_action.Description = action.Description;
-                    new_action.WeltelixDataType = action.WeltelixDataType;
+                    new_action.GaesDataType = action.GaesDataType;
                     new_action.GroupAction = action.GroupAction;
                     new_action.PrivateDataBytes = action.PrivateDataBytes;
                     new_action.PublicDataBytes = action.PublicDataBytes;
 
                     // ReferencedActions is not copied on update, unlike on add. The underlying
                     // original action is sent, not the wrapper.
-                    WeltelixRoot.Instance.Weltelix.CurrentFunctionsSession.UpdateActionSimple(new_action.OriginalAction);
+                    GaesRoot.Instance.Gaes.CurrentFunctionsSession.UpdateActionSimple(new_action.OriginalAction);
                 }
 
             }
@@ -764,9 +764,9 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// <param name="callback">The callback.</param>
         /// <param name="weltelixDataType">The WELTELIX data type to search for</param>
         /// <returns>True if the action was found; otherwise false.</returns>
-        public bool IterateActions(ActionDelegate callback, IWeltelixService.ActionCode weltelixDataType)
+        public bool IterateActions(ActionDelegate callback, IGaesService.ActionCode weltelixDataType)
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return false;
             }
@@ -774,7 +774,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             IPatient patient = null;
             ISession currSession = null;
 
-            patient = WeltelixRoot.Instance.Weltelix.CurrentPatient;
+            patient = GaesRoot.Instance.Gaes.CurrentPatient;
             // A selected patient takes precedence. All of the patient's sessions are walked, not
             // only the current one.
             if (patient != null && patient.IsSet())
@@ -782,7 +782,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 return IterateActions(patient, callback, weltelixDataType);
             }
 
-            currSession = WeltelixRoot.Instance.Weltelix.CurrentSession;
+            currSession = GaesRoot.Instance.Gaes.CurrentSession;
             // With neither a patient nor a session selected, this returns false, and callers treat
             // that the same as not found.
             return currSession != null && currSession.IsSet() &&
@@ -799,9 +799,9 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// <param name="weltelixDataTypeCode"></param>
         /// <returns>True if the action was found; otherwise false.</returns>
         private bool IterateActions(IPatient patient,
-            ActionDelegate callback, IWeltelixService.ActionCode weltelixDataTypeCode)
+            ActionDelegate callback, IGaesService.ActionCode weltelixDataTypeCode)
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return false;
             }
@@ -812,7 +812,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             // patient, so it never reaches this branch through there.
             if (patient == null || patient.IsSet() == false)
             {
-                session = WeltelixRoot.Instance.Weltelix.CurrentSession;
+                session = GaesRoot.Instance.Gaes.CurrentSession;
                 if (session != null && session.IsSet())
                 {
                     return IterateActions(session, callback, weltelixDataTypeCode);
@@ -851,9 +851,9 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// <param name="weltelixDataTypeCode"></param>
         /// <returns></returns>
         private bool IterateActions(ISession session,
-            ActionDelegate callback, IWeltelixService.ActionCode weltelixDataTypeCode)
+            ActionDelegate callback, IGaesService.ActionCode weltelixDataTypeCode)
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return false;
             }
@@ -881,7 +881,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                  byte[] bytes = action.PublicDataBytes;             
 
                 //Undivided attention.  A search in Noah says to pull Undivided attention, and all data types.
-                if(weltelixDataTypeCode == IWeltelixService.ActionCode.Settings)
+                if(weltelixDataTypeCode == IGaesService.ActionCode.Settings)
                 {
                     TypeMatches = true;
                 }
@@ -890,13 +890,13 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                     // The codes are compared as short values. For example, a requested Audiogram
                     // matches only actions whose code converts to the same short, plus Settings
                     // actions.
-                    short code = (short)action.WeltelixDataType.Code;
+                    short code = (short)action.GaesDataType.Code;
 
                     if(code == (short)weltelixDataTypeCode)
                     {
                         TypeMatches = true;
                     }
-                    else if(code == (short)IWeltelixService.ActionCode.Settings)
+                    else if(code == (short)IGaesService.ActionCode.Settings)
                     {
                         TypeMatches = true;
                     }
@@ -904,7 +904,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
                 // UserPreferences actions are never handed to a callback, whatever type was asked
                 // for.
-                if (TypeMatches && action.WeltelixDataType.Code != IWeltelixService.ActionCode.UserPreferences)
+                if (TypeMatches && action.GaesDataType.Code != IGaesService.ActionCode.UserPreferences)
                 {
                     if (callback.Invoke(action))
                     {
@@ -917,7 +917,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
         public bool IterateActions(ActionDelegate callback, Manufacturer manufacturer)
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return false;
             }
@@ -925,20 +925,20 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             IPatient patient = null;
             ISession currSession = null;
 
-            patient = WeltelixRoot.Instance.Weltelix.CurrentPatient;
+            patient = GaesRoot.Instance.Gaes.CurrentPatient;
             if (patient != null && patient.IsSet())
             {
                 return IterateActions(patient, callback, manufacturer);
             }
 
-            currSession = WeltelixRoot.Instance.Weltelix.CurrentSession;
+            currSession = GaesRoot.Instance.Gaes.CurrentSession;
             return currSession != null && currSession.IsSet() &&
                    IterateActions(currSession, callback, manufacturer);
         }
 
         private bool IterateActions(IPatient patient, ActionDelegate callback, Manufacturer manufacturer)
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return false;
             }
@@ -947,10 +947,10 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             ISession session = null;
             if (patient == null || patient.IsSet() == false)
             {
-                session = WeltelixRoot.Instance.Weltelix.CurrentSession;
+                session = GaesRoot.Instance.Gaes.CurrentSession;
                 if (session != null && session.IsSet())
                 {
-                    return IterateActions(WeltelixRoot.Instance.Weltelix.CurrentSession, callback, manufacturer);
+                    return IterateActions(GaesRoot.Instance.Gaes.CurrentSession, callback, manufacturer);
                 }
                 throw new ArgumentNullException(CLIENT);
             }
@@ -975,7 +975,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
         private bool IterateActions(ISession session, ActionDelegate callback, Manufacturer manufacturer)
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return false;
             }
@@ -1001,7 +1001,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 {
                     // An action whose application id maps to no module is counted as Inspire.
                     IManufacturerInfo systemIDMan = ManufacturerInfos.Instance.GetByModuleID(action.ApplicationId);
-                    Manufacturer actionManufacturer = systemIDMan != null ? systemIDMan.Manufacturer : Manufacturer.Inspire;
+                    Manufacturer actionManufacturer = systemIDMan != null ? systemIDMan.Manufacturer : Manufacturer.Zenrovio;
                     
                     //This needs to be changed to adapt to 
                     //all possible manufacturers if multiple manufacturers 
@@ -1015,13 +1015,13 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                     }
                     //this is a work around for missing manufacturer info when saved to 10.3
                     //This work around will be removed when 10.3 is dead and gone.	
-                    else if (actionManufacturer == Manufacturer.NotSet)
+                    else if (actionManufacturer == Manufacturer.Unknown)
                     {
                         manufacturerMatches = true;
                     }
                 }
                 // UserPreferences actions are skipped here as well.
-                if (manufacturerMatches && action.WeltelixDataType.Code != IWeltelixService.ActionCode.UserPreferences)
+                if (manufacturerMatches && action.GaesDataType.Code != IGaesService.ActionCode.UserPreferences)
                 {
                     if (callback.Invoke(action))
                     {
@@ -1034,7 +1034,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
         public bool IterateActions(ActionDelegate callback)
         {
-            if (WeltelixRoot.Instance.IsConnectedToWeltelix == false)
+            if (GaesRoot.Instance.IsConnectedToGaes == false)
             {
                 return false;
             }
@@ -1271,7 +1271,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 if (item.IsNew)
                     return;
 
-                action = ActionWrapper.Wrap(FindAction(item.Token));
+                action = ActionWrapper.Wrap(FindAction((OfficeSystemToken)item.Token));
                 // The result is discarded, so the item passed in is not filled by this call. What
                 // matters is that the action can be found and deserialized.
                 OfficeSystemItem temp = DeserializeItem(action);
@@ -1341,7 +1341,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             Manufacturer actionManufacturer = action.GetManufacturerInfo().Manufacturer;
 
             // Actions saved without manufacturer info are accepted.
-            if (actionManufacturer == Manufacturer.NotSet)
+            if (actionManufacturer == Manufacturer.Unknown)
             {
                 return true;
             }
@@ -1385,7 +1385,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 
         public override void Save(OfficeSystemItem item)
         {
-            OfficeSystemToken token = item.Token;
+            OfficeSystemToken token = (OfficeSystemToken)item.Token;
             IActionWrapper action = null;
 
             try
@@ -1493,7 +1493,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             }
 
             // Is this an audiogram!?
-            if (action.WeltelixDataType.Code == IWeltelixService.ActionCode.Audiogram)
+            if (action.GaesDataType.Code == IGaesService.ActionCode.NG_Audiogram)
             {
                 // Audiograms are not office items, so they are never added to the collection.
                 return false;

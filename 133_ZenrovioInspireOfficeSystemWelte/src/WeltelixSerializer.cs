@@ -5,11 +5,12 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Xml;
-using Weltelix.WeltelixHub.IWeltelixService;
+using Gaes.GaesHub.IGaesService;
+using IGaesService = Gaes.GaesHub.IGaesService;
 
 using Zenrovio.Framework.Logging;
 using Zenrovio.Framework.Xml;
-using Inspire.OfficeSystem.RawDataProvider;
+using InspireOfficeSystemRawDataProvider;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {
@@ -89,7 +90,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                 infoXml.WriteStartElement(ACTION_INFO);
 
                 infoXml.WriteStartElement(TOKEN);
-                XmlTextSerializer.Serialize(item.Token, infoXml);
+                XmlTextSerializer.Serialize((OfficeSystemToken)item.Token, infoXml);
                 infoXml.WriteEndElement();
 
                 infoXml.WriteStartElement(INFO);

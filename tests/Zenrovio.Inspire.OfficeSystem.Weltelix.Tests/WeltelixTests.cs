@@ -1,0 +1,184 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
+using System.Xml;
+using AudioDataStandard;
+using Gaes.GaesHub.IGaesService;
+using Xunit;
+using Zenrovio.Framework.Xml;
+using Zenrovio.Inspire.OfficeSystem.Interfaces;
+
+namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
+{
+    public class WeltelixTests
+    {
+        private static HIMSAAudiometricStandardToneThresholdAudiogram Curve(SignalOutput_Type output, params TonePoints_Type[] points)
+        {
+            return new HIMSAAudiometricStandardToneThresholdAudiogram
+            {
+                AudMeasurementConditions = new AudioMetricMeasurementConditions_Type { StimulusSignalOutput = output },
+                TonePoints = points
+            };
+        }
+
+        private static TonePoints_Type Tone(int frequency, double level, PointStatus_Type status = PointStatus_Type.Normal)
+        {
+            return new TonePoints_Type { StimulusFrequency = frequency, StimulusLevel = level, TonePointStatus = status };
+        }
+
+        private static string[] Rows(OfficeSystemAudiogram audiogram)
+        {
+            return audiogram.AudiogramXml.DocumentElement.SelectNodes("Audiogram").Cast<XmlElement>()
+                .Select(r => string.Join("|", r["Side"].InnerText, r["Curve"].InnerText, r["Key"].InnerText,
+                    r["Value"].InnerText, r["AudiogramPointType"].InnerText))
+                .ToArray();
+        }
+
+        private static WeltelixLibrary Library()
+        {
+            WeltelixLibrary.CreateInstance();
+            return WeltelixLibrary.Instance;
+        }
+
+        // The job: the host's audiogram (HIMSA audiometric standard) becomes the program's audiogram XML.
+        [Fact]
+        public void HostAudiogramBecomesTheAudiogramXml()
+        {
+            var host = new HIMSAAudiometricStandard
+            {
+                ToneThresholdAudiogram = new[] { Curve(SignalOutput_Type.LeftEar, Tone(1000, 40), Tone(2000, 55)) }
+            };
+            var audiogram = NullOfficeSystemClientlessAudiogram.Instance;
+
+            Library().GetLatestAudiogram(host, audiogram);
+
+            Assert.Equal(new[] { "Left|ATLCurve|1000|40|Normal", "Left|ATLCurve|2000|55|Normal" }, Rows(audiogram));
+        }
+
+        [Fact]
+        public void BoneAndUncomfortableCurvesKeepTheirSideAndOnlyNoResponseIsKept()
+        {
+            var host = new HIMSAAudiometricStandard
+            {
+                ToneThresholdAudiogram = new[] { Curve(SignalOutput_Type.RightBone, Tone(500, 20, PointStatus_Type.NoResponse)) },
+                UncomfortableLevel = new[]
+                {
+                    new HIMSAAudiometricStandardUncomfortableLevel
+                    {
+                        AudMeasurementConditions = new AudioMetricMeasurementConditions_Type { StimulusSignalOutput = SignalOutput_Type.LeftBone },
+                        TonePoints = new[] { Tone(4000, 95) }
+                    }
+                }
+            };
+            var audiogram = NullOfficeSystemClientlessAudiogram.Instance;
+
+            Library().GetLatestAudiogram(host, audiogram);
+
+            Assert.Equal(new[] { "Right|BoneThresholdCurve|500|20|NoResponse", "Left|UCLCurve|4000|95|Normal" }, Rows(audiogram));
+        }
+
+        [Fact]
+        public void ActionsAddedToASessionAreCopiesAndUnknownIdsAreNotFound()
+        {
+            var actions = new Actions();
+            var wrapper = new GaesActionsWrapper(actions);
+            var source = new GaesActionWrapper(new Service().CreateEmptyAction());
+            source.OriginalAction.Description = "Audiogram";
+            source.OriginalAction.GaesDataType.Code = ActionCode.NG_Audiogram;
+            source.OriginalAction.GaesDataType.PublicFormat = 100;
+            source.PublicData = "public";
+            source.OriginalAction.ActionId = 7;
+
+            wrapper.Add(source);
+
+            IAction added = wrapper.GetAction(0);
+            Assert.NotSame(source.OriginalAction, added.OriginalAction);
+            Assert.Equal("Audiogram", added.Description);
+            Assert.Equal(ActionCode.NG_Audiogram, added.GaesDataType.Code);
+            Assert.Equal(100, added.GaesDataType.PublicFormat);
+            Assert.Equal("public", added.PublicData);
+            Assert.Equal(0, added.ActionId);
+            Assert.Null(wrapper.GetActionById(7));
+        }
+
+        private sealed class StoredAction : IActionWrapper
+        {
+            public object OriginalAction => this;
+            public DateTime ActionGroup { get; set; }
+            public byte[] PrivateData { get; set; }
+            public byte[] PublicData { get; set; }
+            public DateTime CreationDate { get; set; }
+            public DateTime LastModifiedDate { get; set; }
+            public IAction ConvertData(short toFormat) => null;
+            public string Description { get; set; }
+            public ActionCode DataTypeCode { get; set; } = ActionCode.Settings;
+            public short DataTypeFormat { get; set; }
+            public IManufacturerInfo GetManufacturerInfo() => null;
+            public void AddReferencedAction(IActionWrapper action) { }
+            public void Dispose() { }
+        }
+
+        private static byte[] Formatted(object graph)
+        {
+            using (var stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, graph);
+                return stream.ToArray();
+            }
+        }
+
+        private static byte[] ActionInfo(OfficeSystemInfo info)
+        {
+            using (var mem = new MemoryStream())
+            {
+                var writer = new XmlTextWriter(mem, Encoding.UTF8);
+                writer.WriteStartDocument();
+                writer.WriteStartElement("ActionInfo");
+                writer.WriteStartElement("Token");
+                XmlTextSerializer.Serialize((OfficeSystemToken)info.Token, writer);
+                writer.WriteEndElement();
+                writer.WriteStartElement("Info");
+                XmlTextSerializer.Serialize(info, writer);
+                writer.WriteEndElement();
+                writer.WriteEndElement();
+                writer.WriteEndDocument();
+                writer.Flush();
+                return mem.ToArray();
+            }
+        }
+
+        [Fact]
+        public void StoredRecordGivesBackItsTokenAndOtherStoredTypesAreRefused()
+        {
+            var info = new OfficeSystemInfo(OfficeSystemType.Earmold) { Description = "Left earmold" };
+            var stored = new StoredAction
+            {
+                PrivateData = Formatted(new BinaryData { Info = ActionInfo(info), Item = new byte[0] })
+            };
+
+            Assert.Equal(info.Token.TokenID, new WeltelixSerializer().DeserializeToken(stored).TokenID);
+            Assert.Equal("Left earmold", new WeltelixSerializer().DeserializeInfo(stored).Description);
+
+            var foreign = new StoredAction { PrivateData = Formatted(new ArrayList { "not a record" }) };
+            Assert.Null(new WeltelixSerializer().DeserializeToken(foreign));
+        }
+
+        [Fact]
+        public void WithoutTheHubTheModuleGivesEmptyAnswersAndLeavesTheAudiogram()
+        {
+            var api = new GaesModuleAPIWrapper();
+            Assert.False(GaesRoot.Instance.IsConnectedToGaes);
+            Assert.False(api.CurrentPatient.IsSet());
+            Assert.False(api.CurrentSession.IsSet());
+            Assert.Equal(-1, api.GetLanguageLCID());
+
+            var audiogram = NullOfficeSystemClientlessAudiogram.Instance;
+            audiogram.SetAudiogramXml(null);
+            Library().GetLatestAudiogram(audiogram);
+            Assert.Null(audiogram.AudiogramXml);
+        }
+    }
+}
