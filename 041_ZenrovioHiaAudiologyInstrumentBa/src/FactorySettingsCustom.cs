@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         private Audiogram GetAudiogramCurveOrFlat50DefaultIfInvalid(IAudiologyInstrument ai, 
                                                                     FittingFormula fittingFormula)
         {
-            IFittingMdaV1 fitmda = ai.FittingMDA;
+            IFittingMdaV1 fitmda = (IFittingMdaV1)ai.FittingMDA;
             var audiogram = fitmda.GetAudiogramCopy();
 
             // Validity is judged for this instrument's side and the factory-reset formula, so an

@@ -326,9 +326,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // empty, but it is null when logging is not supported.
             foreach (IParamDefinition p in GetDataLogParamsToSkipDuringResetToFactory())
             {
-                if (engInstrument.FirmwareData.ParamExists(dataLogDataLoc, p.ParameterIdentifier, p.Channel))
+                if (engInstrument.FirmwareData.ParamExists(dataLogDataLoc, p.ParameterIdentifier, (int)p.Channel))
                 {
-                    double value = GetParamValue(dataLogDataLoc, p.ParameterIdentifier, p.Channel);
+                    double value = GetParamValue(dataLogDataLoc, p.ParameterIdentifier, (int)p.Channel);
                     dataLogData.Add(p, value);
                 }
             }
@@ -520,7 +520,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 int idx = 0;
                 foreach (IParamDefinition param in parameters.ParameterDefinitionList)
                 {
-                    retVal[idx] = GetParamValue(id, param.ParameterIdentifier, param.Channel);
+                    retVal[idx] = GetParamValue(id, param.ParameterIdentifier, (int)param.Channel);
                     ++idx;
                 }
                 return retVal;
@@ -542,7 +542,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 int idx = 0;
                 foreach (IParamDefinition param in parameters.ParameterDefinitionList)
                 {
-                    retVal[idx] = speInstrument.GetParamValue(MemoryTypeID.WirelessPrivateConfiguration, param.ParameterIdentifier, param.Channel);
+                    retVal[idx] = speInstrument.GetParamValue(MemoryTypeID.WirelessPrivateConfiguration, param.ParameterIdentifier, (int)param.Channel);
                     ++idx;
                 }
                 return retVal;
@@ -653,12 +653,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // null.
             foreach (KeyValuePair<IParamDefinition, double> entry in dataLogData.AsEnumerable())
             {
-                IParamDefinition param = engInstrument.FirmwareData.GetParamDefinition(dataLogDataLoc, entry.Key.ParameterIdentifier, entry.Key.Channel);
+                IParamDefinition param = engInstrument.FirmwareData.GetParamDefinition(dataLogDataLoc, entry.Key.ParameterIdentifier, (int)entry.Key.Channel);
                 // The definition is looked up again on this instrument, so parameters that are
                 // missing or read-only after the reset are skipped silently.
                 if (param != null && !param.ReadOnly)
                 {
-                    SetParamValue(dataLogDataLoc, entry.Key.ParameterIdentifier, entry.Key.Channel, entry.Value, false);
+                    SetParamValue(dataLogDataLoc, entry.Key.ParameterIdentifier, (int)entry.Key.Channel, entry.Value, false);
                 }
             }
         }
@@ -683,7 +683,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     // writable parameter is not skipped.
                     if (!param.ReadOnly && parametersToSkipRestore?.Contains(param.ParameterIdentifier) != true)
                     {
-                        SetParamValue(id, param.ParameterIdentifier, param.Channel, data[idx], false);
+                        SetParamValue(id, param.ParameterIdentifier, (int)param.Channel, data[idx], false);
                     }
                     ++idx;
                 }

@@ -102,7 +102,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         }
                         // Memory 0 is forced to the quiet, no-RME environment before full-on gain
                         // is loaded, so the loaded parameters match that environment.
-                        Memories[0].SetEnvironment(MemoryEnvironment.NoRmeQuiet);
+                        Memories[0].SetEnvironment(MemoryEnvironment.NoRmeQuiet, 0);
                     }
                     ((IFittingMdaV1)FittingMDA).AidInTestMode = true;
 
@@ -377,7 +377,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 memoryForDirectionalityAndAdaptation = directionalMemory;
                 if (Memories[memoryForDirectionalityAndAdaptation].Adjustments.ContainsKey("Directionality"))
                 {
-                    Memories[memoryForDirectionalityAndAdaptation].SetEnvironment(MemoryEnvironment.NoRmeQuiet);
+                    Memories[memoryForDirectionalityAndAdaptation].SetEnvironment(MemoryEnvironment.NoRmeQuiet, memoryForDirectionalityAndAdaptation);
                     ((IPositionAdjustment)Memories[memoryForDirectionalityAndAdaptation].Adjustments["Directionality"]).Position = 1;
                     ((HIAModelAdapter)Model.ModelAdapter).ManuallyFireModelChangedEvent(memoryForDirectionalityAndAdaptation);
                 }
@@ -391,7 +391,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // adjustment, but they index EnableMT directly.
                 if (Memories[memoryForDirectionalityAndAdaptation].Adjustments.ContainsKey("TelecoilEnabled"))
                 {
-                    Memories[memoryForDirectionalityAndAdaptation].SetEnvironment(MemoryEnvironment.Telephone);
+                    Memories[memoryForDirectionalityAndAdaptation].SetEnvironment(MemoryEnvironment.Telephone, memoryForDirectionalityAndAdaptation);
                     SetToMaxGain(telephoneMemory);
                     ((IPositionAdjustment)Memories[memoryForDirectionalityAndAdaptation].Adjustments["EnableMT"]).Position = 0;
                     ((HIAModelAdapter)Model.ModelAdapter).ManuallyFireModelChangedEvent(memoryForDirectionalityAndAdaptation);
@@ -403,7 +403,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 memoryForDirectionalityAndAdaptation = autoTelephoneMemory;
                 if (Memories[memoryForDirectionalityAndAdaptation].Adjustments.ContainsKey("TelecoilEnabled"))
                 {
-                    Memories[memoryForDirectionalityAndAdaptation].SetEnvironment(MemoryEnvironment.Telephone);
+                    Memories[memoryForDirectionalityAndAdaptation].SetEnvironment(MemoryEnvironment.Telephone, memoryForDirectionalityAndAdaptation);
                     SetToMaxGain(autoTelephoneMemory);
                     ((IPositionAdjustment)Memories[memoryForDirectionalityAndAdaptation].Adjustments["EnableMT"]).Position = 1;
                     ((HIAModelAdapter)Model.ModelAdapter).ManuallyFireModelChangedEvent(memoryForDirectionalityAndAdaptation);
@@ -565,7 +565,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 {
                     MemoryTypeID memoryType = CommonAdjustmentFunctions.GetFirmwareMemory(memoryIndex);
 
-                    ParamDefinition paramDef = GetParamDefinition(memoryType, ParamIdentifier.TEL_MIC_GAIN_ADJ);
+                    Zenrovio.Hia.Engineering.Firmware.Interfaces.IParamDefinition paramDef = GetParamDefinition(memoryType, ParamIdentifier.TEL_MIC_GAIN_ADJ);
 
                     // Without a per-memory definition, the indexed value in the patient
                     // configuration is written instead.
@@ -611,7 +611,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                             MemoryTypeID memoryType = CommonAdjustmentFunctions.GetFirmwareMemory(memory.MemoryIndex);
 
                             //we need to yank out the long telecoil threshold because we set the time constant to 0 in test mode.
-                            ParamDefinition paramDef = GetParamDefinition(memoryType, ParamIdentifier.TC_MODE_THRSH_P);
+                            Zenrovio.Hia.Engineering.Firmware.Interfaces.IParamDefinition paramDef = GetParamDefinition(memoryType, ParamIdentifier.TC_MODE_THRSH_P);
 
                             // When the memory has no telecoil threshold parameter, the
                             // interference memory entry in the patient configuration is written

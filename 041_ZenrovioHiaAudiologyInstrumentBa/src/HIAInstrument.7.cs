@@ -487,6 +487,23 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         }
 
         /// <summary>
+        /// Returns the definition of a param that is not per channel (channel 0, as the engineering
+        /// instrument reads such params).
+        /// </summary>
+        public virtual IParamDefinition GetParamDefinition(MemoryTypeID memoryTypeID, ParamIdentifier paramID)
+        {
+            return this.GetParamDefinition(memoryTypeID, paramID, 0);
+        }
+
+        /// <summary>
+        /// Returns the definition of the digital param behind an acoustic param.
+        /// </summary>
+        public virtual IParamDefinition GetParamDefinition(MemoryTypeID memoryTypeID, ParamIdentifierAcoustic acousticParamID, int channelIndex)
+        {
+            return this.GetParamDefinition(memoryTypeID, this.EngineeringInstrument.GetDigitalParameterIdentifier(acousticParamID), channelIndex);
+        }
+
+        /// <summary>
         /// Returns the definition of param from the old firmware definition.
         /// </summary>
         /// <param name="memoryTypeID">Block that this param is contained in.</param>

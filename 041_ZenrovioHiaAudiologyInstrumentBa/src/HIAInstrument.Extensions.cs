@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             for (int i = 0; i < paramIndexValues.Count; i++)
             {
-                instrument.SetParamValue(memoryTypeID, paramIdentifier, i, paramIndexValues[i], forced: false);
+                instrument.SetParamValue(memoryTypeID, paramIdentifier, i, paramIndexValues[i], false);
             }
         }
 

@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // 0.
             Catalog catalog = (Catalog)(generalData?.GetCatalogEditionFromProductLineInclude(audiologyInstrumentConfig.ProductLineIncludeID) ?? 0);
 
-            AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, firmwareConfig, new CircuitDefinition(this.ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalog);
+            AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, firmwareConfig, new CircuitDefinition(ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalog);
             // The instrument object is built from the definition before the engineering instrument
             // exists; taper lookup and frequency set provider are set before the adapter receives
             // the model adaptor.
@@ -66,11 +66,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // A null fitting MDA selects the SetConfigAndMDA overload without a fitting MDA.
             if (fittingMda == null)
             {
-                this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig);
+                SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig);
             }
             else
             {
-                this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMda);
+                SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMda);
             }
 
             EngineeringInstrument engineeringInstrument = hiaInstrument.EngineeringInstrument;
@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             EngineeringInstrument engineeringInstrument = hiaFactory.CreateEngineeringInstrument(audiologyInstrumentConfig);
             // The definition takes its firmware config from the engineering instrument, so the
             // engineering instrument must be created first here.
-            AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, new HiaFirmwareConfiguration(engineeringInstrument.Firmware.FirmwareConfig), new CircuitDefinition(this.ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalog);
+            AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, new HiaFirmwareConfiguration(engineeringInstrument.Firmware.FirmwareConfig), new CircuitDefinition(ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalog);
             HIAInstrument hiaInstrument = CreateInstrumentObject(definition);
             hiaInstrument.TaperLookup = GetTaperLookup();
             hiaInstrument.Model.FrequencySetProvider = this.CreateFrequencySetProvider();
@@ -144,7 +144,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // The firmware config is read from FirmwareData here, not from Firmware as in the
             // config-only path.
             EngineeringInstrument engineeringInstrument = hiaFactory.CreateEngineeringInstrumentWithFirmwareData(audiologyInstrumentConfig);
-            AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, new HiaFirmwareConfiguration(engineeringInstrument.FirmwareData.FirmwareConfig), new CircuitDefinition(this.ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalog);
+            AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, new HiaFirmwareConfiguration(engineeringInstrument.FirmwareData.FirmwareConfig), new CircuitDefinition(ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalog);
             HIAInstrument hiaInstrument = CreateInstrumentObject(definition);
             hiaInstrument.TaperLookup = GetTaperLookup();
             hiaInstrument.Model.FrequencySetProvider = this.CreateFrequencySetProvider();
@@ -161,7 +161,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // The identity MDA is derived from the config alone.
             IAudiologyIdentityMda identity = AudiologyInstrumentBuilder.ConvertAudiologyInstrumentConfigToAudiologyInstrumentIdentity(audiologyInstrumentConfig);
 
-            this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig);
+            SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig);
 
             EngineeringInstrument engineeringInstrument = hiaInstrument.EngineeringInstrument;
 
@@ -189,7 +189,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // Create an indentity block and then attach it to the instrument
             var identity = AudiologyInstrumentBuilder.ConvertAudiologyInstrumentConfigToAudiologyInstrumentIdentity(audiologyInstrumentConfig);
-            this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig);
+            SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig);
 
             EngineeringInstrument engineeringInstrument = hiaInstrument.EngineeringInstrument;
 
@@ -226,18 +226,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // Creation parameters go into the engineering instrument before the fitting MDA is
             // validated and set on the instrument.
-            this.LoadCreationParameters(engineeringInstrument, audiologyInstrumentConfig);
+            LoadCreationParameters(engineeringInstrument, audiologyInstrumentConfig);
 
             // ValidateFittingMda runs before OnSetFittingMDA, so the instrument only sees an MDA
             // that has passed validation for this config.
-            this.ValidateFittingMda(audiologyInstrumentConfig, fittingMDA);
+            ValidateFittingMda(audiologyInstrumentConfig, fittingMDA);
             hiaInstrument.OnSetFittingMDA(fittingMDA);
 
             // Calibration data is read before SetConfigAndMDA so the config and MDA are applied
             // with it present.
             hiaInstrument.DeserializeCalReceiverLinearityData(serializedData);
 
-            this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
+            SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
             hiaInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
 
             // this deserializes all the parameters
@@ -245,7 +245,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // Runs again after parameter deserialization so the config and MDA are applied over
             // the loaded parameters.
-            this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
+            SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
 
             // The third argument is false here and true on the create paths.
             this.ReflectInnerInstrument(audiologyInstrumentConfig, hiaInstrument, false, true);
@@ -283,12 +283,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // Creation parameters are loaded while memory block data-changed events are suspended,
             // before the fitting MDA is validated and applied.
-            this.LoadCreationParameters(engineeringInstrument, audiologyInstrumentConfig);
+            LoadCreationParameters(engineeringInstrument, audiologyInstrumentConfig);
             // i have testing to validate that parameters set in this method are actually close enough to have valid data in
             // the engineering instrument
             engineeringInstrument.SuspendMemoryBlockDataChangedEvent();
 
-            this.ValidateFittingMda(audiologyInstrumentConfig, fittingMDA);
+            ValidateFittingMda(audiologyInstrumentConfig, fittingMDA);
             hiaInstrument.OnSetFittingMDA(fittingMDA);
 
             // Receiver linearity calibration is read before the first SetConfigAndMDA, so that
@@ -299,7 +299,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             engineeringInstrument.ResumeMemoryBlockDataChangedEvent();
 
             // setting these values seems a little over boardish...
-            this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
+            SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
             hiaInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
 
             // this deserializes all the parameters
@@ -309,7 +309,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             engineeringInstrument.ResumeMemoryBlockDataChangedEvent();
 
             // setting these values seems a little over boardish...
-            this.SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
+            SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, fittingMDA);
 
             this.ReflectInnerInstrument(audiologyInstrumentConfig, hiaInstrument, false, true);
 

@@ -121,7 +121,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         // Gain adaptation is recalculated per channel only after channels and
                         // bands hold their read values, and the music gain limits are refreshed
                         // after that so they see the adapted gains.
-                        HIAMusicAdaptationAdjustment musicAdaptation = (HIAMusicAdaptationAdjustment)memoryAdjustments[InstrumentDefinitionAdjustmentsConstants.MusicAdaptation];
+                        HIAMusicAdaptationAdjustment musicAdaptation = (HIAMusicAdaptationAdjustment)memoryAdjustments[AdjustmentNames.MusicAdaptation];
                         if (musicAdaptation != null)
                         {
                             foreach (IChannel channel in memory.Channels)
@@ -192,21 +192,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     // Move logic from pushandholdswitchmemories invoke method here because this method gets called when memories are read
                     if (memory.MemoryIndex == 3)
                     {
-                        HIAPushAndHoldSwitchMemoriesEnabled pushAndHold = (HIAPushAndHoldSwitchMemoriesEnabled)memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.PushAndHoldSwitchMemoriesEnabled];
+                        HIAPushAndHoldSwitchMemoriesEnabled pushAndHold = (HIAPushAndHoldSwitchMemoriesEnabled)memory.ParentInstrument.Adjustments[AdjustmentID.PushAndHoldSwitchMemoriesEnabled];
                         if (pushAndHold != null)
                         {
                             pushAndHold.ProcessMemoriesSynchronized();
                         }
 
-                        HIAIncludeLastMemoryInRotation includeInRotation = (HIAIncludeLastMemoryInRotation)memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.IncludeLastMemoryInRotation];
+                        HIAIncludeLastMemoryInRotation includeInRotation = (HIAIncludeLastMemoryInRotation)memory.ParentInstrument.Adjustments[AdjustmentNames.IncludeLastMemoryInRotation];
                         if (includeInRotation != null)
                         {
                             includeInRotation.ProcessMemoriesSynchronized();
                         }
 
-                        if (memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.RemoteControlSpecialFeature] != null)
+                        if (memory.ParentInstrument.Adjustments[AdjustmentNames.RemoteControlSpecialFeature] != null)
                         {
-                            ((IMemorySyncronizeAdjustment)memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.RemoteControlSpecialFeature]).ProcessMemoriesSynchronized();
+                            ((IMemorySyncronizeAdjustment)memory.ParentInstrument.Adjustments[AdjustmentNames.RemoteControlSpecialFeature]).ProcessMemoriesSynchronized();
                         }
 
                         IMemorySyncronizeAdjustment dynamicVolumeControl = memory.ParentInstrument.Adjustments["DynamicVolumeControl"] as IMemorySyncronizeAdjustment;
@@ -266,7 +266,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
                 // Controls that depend on the CROS/BiCROS mode are synced after the mode itself so
                 // they evaluate against the new mode.
-                foreach (var adjustment in memoryAdjustments.Where(adj => adj is ICrosBiCrosModeDependentAdjustment))
+                foreach (var adjustment in memoryAdjustments.Where<IMemoryAdjustment>(adj => adj is ICrosBiCrosModeDependentAdjustment))
                 {
                     AdjustmentSyncWithParameters(adjustment.Name, trusted, memoryAdjustments);
                 }
@@ -290,13 +290,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     engInstrument.DisableLoggingOfParamsChangedDuringRead(side);
                 }
 
-                if (memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.AudioStreamingEnabled] != null)
+                if (memory.ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingEnabled] != null)
                 {
-                    ((HIAAdjustmentBase)memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.AudioStreamingEnabled]).SyncPositionWithParameters(trusted);
+                    ((HIAAdjustmentBase)memory.ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingEnabled]).SyncPositionWithParameters(trusted);
                 }
-                if (memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.AudioStreamingMode] != null)
+                if (memory.ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingMode] != null)
                 {
-                    ((HIAAdjustmentBase)memory.ParentInstrument.Adjustments[InstrumentDefinitionAdjustmentsConstants.AudioStreamingMode]).SyncPositionWithParameters(trusted);
+                    ((HIAAdjustmentBase)memory.ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingMode]).SyncPositionWithParameters(trusted);
                 }
 
                 // Make a call to UpdateEnabledState on E2E after everything is done, which covers cases where envelope phasic and other related adjustments are influenced from the read
@@ -417,8 +417,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
                 foreach (IChannel channel in memory.Channels)
                 {
-                    IMusicChannelAdjustment gSoftAdjustment = channel.Adjustments[InstrumentDefinitionAdjustmentsConstants.GSoft] as IMusicChannelAdjustment;
-                    IMusicChannelAdjustment gLoudAdjustment = channel.Adjustments[InstrumentDefinitionAdjustmentsConstants.GLoud] as IMusicChannelAdjustment;
+                    IMusicChannelAdjustment gSoftAdjustment = channel.Adjustments[AdjustmentID.GSoft] as IMusicChannelAdjustment;
+                    IMusicChannelAdjustment gLoudAdjustment = channel.Adjustments[AdjustmentID.GLoud] as IMusicChannelAdjustment;
 
                     if (gSoftAdjustment != null)
                     {
@@ -461,8 +461,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         public static void ReflectChannelGainAdjustments(IChannel channel, bool trusted)
         {
             ChannelAdjustments chanAdjustments = channel.Adjustments;
-            IAdjustment gLoud = chanAdjustments[InstrumentDefinitionAdjustmentsConstants.GLoud];
-            IAdjustment gSoft = chanAdjustments[InstrumentDefinitionAdjustmentsConstants.GSoft];
+            IAdjustment gLoud = chanAdjustments[AdjustmentID.GLoud];
+            IAdjustment gSoft = chanAdjustments[AdjustmentID.GSoft];
             // GSoft and GLoud are synced together through the GLoud control, and only when both
             // exist, so neither is updated against a stale partner.
             if (gLoud != null && gSoft != null)
@@ -478,9 +478,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // through Band3 when there are 4 bands; a missing one is skipped.
             for (int index = 0; index < numBands; index++)
             {
-                if (memory.Adjustments[InstrumentDefinitionAdjustmentsConstants.Band + index] != null)
+                if (memory.Adjustments[AdjustmentID.Band + index] != null)
                 {
-                    ((HIAAdjustmentBase)memory.Adjustments[InstrumentDefinitionAdjustmentsConstants.Band + index]).SyncPositionWithParameters(trusted);
+                    ((HIAAdjustmentBase)memory.Adjustments[AdjustmentID.Band + index]).SyncPositionWithParameters(trusted);
                 }
             }
         }
@@ -494,14 +494,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             EngineeringInstrument engInstrument = hiaInstrument.EngineeringInstrument;
             MemoryTypeID memDefType = hiaInstrument.GetMemoryType(MemoryTypeID.MemDef);
-            if ((engInstrument.GetParamValue(memDefType, ParamIdentifier.NoiseGenLevel) < hiaInstrument.GetMinValue(memDefType, ParamIdentifier.NoiseGenLevel))
-                || (engInstrument.GetParamValue(memDefType, ParamIdentifier.NoiseGenLevel) > hiaInstrument.GetMaxValue(memDefType, ParamIdentifier.NoiseGenLevel)))
+            if ((engInstrument.GetParamValue(memDefType, ParamIdentifier.NoiseGenLevel) < hiaInstrument.GetMinValue(memDefType, ParamIdentifier.NoiseGenLevel, GroupIndex.None))
+                || (engInstrument.GetParamValue(memDefType, ParamIdentifier.NoiseGenLevel) > hiaInstrument.GetMaxValue(memDefType, ParamIdentifier.NoiseGenLevel, GroupIndex.None)))
             {
                 throw new AudiologyException("This instrument is starting in an invalid state.  Noise Generator Level = " + engInstrument.GetParamValue(memDefType, ParamIdentifier.NoiseGenLevel));
             }
 
-            if ((engInstrument.GetParamValue(memDefType, ParamIdentifier.TotalMemories) < hiaInstrument.GetMinValue(memDefType, ParamIdentifier.TotalMemories))
-                || (engInstrument.GetParamValue(memDefType, ParamIdentifier.TotalMemories) > hiaInstrument.GetMaxValue(memDefType, ParamIdentifier.TotalMemories)))
+            if ((engInstrument.GetParamValue(memDefType, ParamIdentifier.TotalMemories) < hiaInstrument.GetMinValue(memDefType, ParamIdentifier.TotalMemories, GroupIndex.None))
+                || (engInstrument.GetParamValue(memDefType, ParamIdentifier.TotalMemories) > hiaInstrument.GetMaxValue(memDefType, ParamIdentifier.TotalMemories, GroupIndex.None)))
             {
                 throw new AudiologyException("This instrument is starting in an invalid state.  Number of Memories = " + engInstrument.GetParamValue(memDefType, ParamIdentifier.TotalMemories));
             }

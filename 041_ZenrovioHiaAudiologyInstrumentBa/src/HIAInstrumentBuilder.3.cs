@@ -378,14 +378,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVolumeControl))
             {
-                this.AddInstrumentAdjustmentToInstrument(CreateDigitalRotateAdjustment(hiaInstrument), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateRotateE2EAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateDigitalRotateAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateRotateE2EAdjustment(hiaInstrument), hiaInstrument);
                 // The enable and control adjustments are left out when the feature asks for them
                 // to be removed. The rotate adjustments and beep tones are still added.
                 if (!hiaInstrument.Has(AudiologyFeature.RemoveCIDigitalVolumeControl))
                 {
-                    this.AddInstrumentAdjustmentToInstrument(CreateDigitalVolumeControlAdjustmentEnable(hiaInstrument), hiaInstrument);
-                    this.AddInstrumentAdjustmentToInstrument(CreateDigitalVolumeControlAdjustment((Style)audiologyInstrumentConfig.StyleID), hiaInstrument);
+                    AddInstrumentAdjustmentToInstrument(CreateDigitalVolumeControlAdjustmentEnable(hiaInstrument), hiaInstrument);
+                    AddInstrumentAdjustmentToInstrument(CreateDigitalVolumeControlAdjustment((Style)audiologyInstrumentConfig.StyleID), hiaInstrument);
                 }
 
                 AddVCBeepToneAdjustments(hiaInstrument);
@@ -410,20 +410,20 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // helpers, while level uses its own variant.
             if (hiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitchVolumeControl))
             {
-                this.AddInstrumentAdjustmentToInstrument(CreateCapSwitchVolumeControlAdjustment((Style)audiologyInstrumentConfig.StyleID), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateCapSwitchSleepModeEnableAdjustment(), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateGestureCapacativeSweep(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateCapSwitchVolumeControlAdjustment((Style)audiologyInstrumentConfig.StyleID), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateCapSwitchSleepModeEnableAdjustment(), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateGestureCapacativeSweep(hiaInstrument), hiaInstrument);
 
                 // Beep Tone Adjustments:
                 AddVCBeepToneFrequency(hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateVCIncreaseBeepToneFrequencyAdjustment(hiaInstrument), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateVCDecreaseBeepToneFrequencyAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateVCIncreaseBeepToneFrequencyAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateVCDecreaseBeepToneFrequencyAdjustment(hiaInstrument), hiaInstrument);
                 AddCapSwitchVCBeepToneLevel(hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateVCIncreaseBeepToneLevelAdjustment(hiaInstrument), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateVCDecreaseBeepToneLevelAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateVCIncreaseBeepToneLevelAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateVCDecreaseBeepToneLevelAdjustment(hiaInstrument), hiaInstrument);
                 AddVCBeepToneEnabled(hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateVCIncreaseBeepToneEnabledAdjustment(hiaInstrument), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(CreateVCDecreaseBeepToneEnabledAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateVCIncreaseBeepToneEnabledAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateVCDecreaseBeepToneEnabledAdjustment(hiaInstrument), hiaInstrument);
             }
         }
 
@@ -433,7 +433,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // feature.
             if (hiaInstrument.Has(AudiologyFeature.RemoteOnlyVoumeControl))
             {
-                this.AddInstrumentAdjustmentToInstrument(CreateRemoteOnlyVolumeControlAdjustment(), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateRemoteOnlyVolumeControlAdjustment(), hiaInstrument);
             }
         }
 

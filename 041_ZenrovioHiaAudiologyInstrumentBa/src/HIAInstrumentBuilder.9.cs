@@ -107,7 +107,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 						item3 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num + 1, isCustom: false, isAutoStreaming: true, visibility: true);
 						// The memory at num + 1 is marked as a Music environment in the fitting
 						// MDA, also when it was created because of SupportsMusicMemory alone.
-						hiaInstrument.FittingMDA.SetMemoryEnvironment(num + 1, MemoryEnvironment.Music);
+						((IFittingMdaV1)hiaInstrument.FittingMDA).SetMemoryEnvironment(num + 1, MemoryEnvironment.Music);
 						hiaInstrument.Memories.Add(item3);
 					}
 				}
@@ -183,9 +183,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 					EngineeringInstrument engineeringInstrument = parentHiaInstrument.EngineeringInstrument;
 					// The DAI mode is read only if the firmware defines that parameter for this
 					// memory; otherwise the adjustment keeps its default enabled state.
-					if (engineeringInstrument.FirmwareData.ParamExists(memoryIndex.GetFirmwareMemory(), ParamIdentifier.DAIMode))
+					if (engineeringInstrument.FirmwareData.ParamExists(CommonAdjustmentFunctions.GetFirmwareMemory(memoryIndex), ParamIdentifier.DAIMode, GroupIndex.None))
 					{
-						switch ((DAIType)engineeringInstrument.GetDAIModeParamValue(memoryIndex.GetFirmwareMemory(), ParamIdentifier.DAIMode))
+						switch ((DAIType)engineeringInstrument.GetDAIModeParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(memoryIndex), ParamIdentifier.DAIMode))
 						{
 							// None and Auto leave the adjustment enabled; On and Off disable it.
 							// Unknown values change nothing.
@@ -294,7 +294,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			AddMemoryAdjustment(CreateHIAFBCMidFrequencyManagementAdjustment(parentInstrument), memory);
 			AddMemoryAdjustment(CreateMusicMECOEnableAdjustment(parentInstrument.Definition), memory);
 			// CROS/BiCROS is offered only when the firmware defines LoopBackMode for this memory.
-			if (parentHiaInstrument.GetParamDefinition(memoryIndex.GetFirmwareMemory(),ParamIdentifier.LoopBackMode) != null)
+			if (parentHiaInstrument.GetParamDefinition(CommonAdjustmentFunctions.GetFirmwareMemory(memoryIndex),ParamIdentifier.LoopBackMode) != null)
 			{
 				AddMemoryAdjustment(CreateCrosBiCrosAdjustment(parentInstrument), memory);
 			}
@@ -328,7 +328,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 					hIABandAdjustment.SetFrequency(band.DisplayFrequency);
 					// Grouping prefers the band's quick-fit adjustment and falls back to the raw
 					// band adjustment; the ultra-low group always uses the raw one.
-					IPositionAdjustment positionAdjustment = band.QuickFitAdjustment ?? band.Adjustment;
+					IPositionAdjustment positionAdjustment = band.QuickFitAdjustment ?? (IPositionAdjustment)band.Adjustment;
 					// Each band goes to exactly one of the low or high frequency groups, split by
 					// its lower edge; a band starting at the separation frequency counts as high.
 					if (band.LowFrequency < QuickFitLowHighSeparationFrequency)
@@ -400,7 +400,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			hIAInstrument.InstrumentBuilder = this;
 			modelAdaptor.SetEngineeringInstrument(hIAInstrument, engineeringInstrument, GetModelAdaptor(hIAInstrument));
 			SetConfigAndMDA(hIAInstrument, identity, audiologyInstrumentConfig, engineeringInstrument);
-			IFittingMdaV1 fittingMda = hIAInstrument.FittingMDA;
+			IFittingMdaV1 fittingMda = (IFittingMdaV1)hIAInstrument.FittingMDA;
 			// While a firmware upgrade is in any state other than NotApplicable, Renegade or
 			// Failed, only a single bare memory is built and no parameters are loaded.
 			if (fittingMda != null && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.NotApplicable && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.Renegade && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.Failed)

@@ -154,17 +154,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// <param name="hiaInstrument">the HIAInstrument to be configured</param>
         private void AddRoxo2ReminderBeepToneAdjustments(HIAInstrument hiaInstrument)
         {
-            this.AddInstrumentAdjustmentToInstrument(this.CreateReminderBeepToneEnabledAdjustment(), hiaInstrument);
+            AddInstrumentAdjustmentToInstrument(this.CreateReminderBeepToneEnabledAdjustment(), hiaInstrument);
 
             // Create frequency
             HIAInstrumentAdjustmentBase frequencyAdjustment = this.CreateReminderBeepToneFrequencyAdjustment();
-            this.AddInstrumentAdjustmentToInstrument(frequencyAdjustment, hiaInstrument);
+            AddInstrumentAdjustmentToInstrument(frequencyAdjustment, hiaInstrument);
 
             // Create level
             HIABeepTonesLevelAdjustmentBase levelAdjustment = this.CreateReminderBeepToneLevelAdjustment();
 
             // bind frequency/level
-            this.AddInstrumentAdjustmentToInstrument(levelAdjustment, hiaInstrument, paired: true);
+            AddInstrumentAdjustmentToInstrument(levelAdjustment, hiaInstrument, true);
 
             // must come after AddInstrumentAdjusment(levelAdjustment, hiaInstrument, paired : true);
             // is called such that the level adjustment and frequency adjustment paired name are properly set
@@ -175,7 +175,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 levelAdjustment.SetFrequencyAdjustmentPairedName(frequencyAdjustment.Name);
             }
 
-            this.AddInstrumentAdjustmentToInstrument(this.CreateReminderBeepToneAlert(), hiaInstrument);
+            AddInstrumentAdjustmentToInstrument(this.CreateReminderBeepToneAlert(), hiaInstrument);
         }
 
         private void AddRoxo2SelfDiagnosisFailBeepToneAdjustments(HIAInstrument hiaInstrument)
@@ -184,7 +184,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // SelfDiagEnable adjustment.
             if (hiaInstrument.Adjustments["SelfDiagEnable"] != null)
             {
-                this.AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagFailBeepToneEnabled(), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagFailBeepToneEnabled(), hiaInstrument);
 
                 // Create frequency
                 HIAInstrumentAdjustmentBase frequencyAdjustment = this.CreateSelfDiagFailAndReminderBeepToneFrequency();
@@ -194,7 +194,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 {
                     frequencyAdjustment = this.CreateSelfDiagFailBeepToneFrequencyAdjustment();
                 }
-                this.AddInstrumentAdjustmentToInstrument(frequencyAdjustment, hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(frequencyAdjustment, hiaInstrument);
 
                 // Create level
                 HIABeepTonesLevelAdjustmentBase levelAdjustment = this.CreateSelfDiagFailBeepToneLevel();
@@ -202,9 +202,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 levelAdjustment.SetFrequencyAdjustmentPairedName(frequencyAdjustment.Name);
 
                 // bind frequency/level
-                this.AddInstrumentAdjustmentToInstrument(levelAdjustment, hiaInstrument, paired: true);
+                AddInstrumentAdjustmentToInstrument(levelAdjustment, hiaInstrument, true);
 
-                this.AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagFailBeepToneAlert(), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagFailBeepToneAlert(), hiaInstrument);
 
             }
         }
@@ -215,10 +215,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // frequency pairing name.
             if (hiaInstrument.Adjustments["SelfDiagEnable"] != null)
             {
-                this.AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneEnabled(), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneLevel(), hiaInstrument, paired: true);
-                this.AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneFrequency(), hiaInstrument);
-                this.AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneAlert(), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneEnabled(), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneLevel(), hiaInstrument, true);
+                AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneFrequency(), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(this.CreateSelfDiagPassBeepToneAlert(), hiaInstrument);
             }
 
 
@@ -226,11 +226,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
         private void AddRoxo2LowBatteryShutdownBeepToneAdjustment(HIAInstrument hiaInstrument)
         {
-            this.AddInstrumentAdjustmentToInstrument(this.CreateShutdownToneFrequency(hiaInstrument), hiaInstrument);
+            AddInstrumentAdjustmentToInstrument(this.CreateShutdownToneFrequency(hiaInstrument), hiaInstrument);
             // The shutdown level is added as paired directly after its frequency, and its enable
             // adjustment is added last.
-            this.AddInstrumentAdjustmentToInstrument(this.CreateShutdownToneLevel(), hiaInstrument, paired: true);
-            this.AddInstrumentAdjustmentToInstrument(this.CreateShutdownToneEnabled(), hiaInstrument);
+            AddInstrumentAdjustmentToInstrument(this.CreateShutdownToneLevel(), hiaInstrument, true);
+            AddInstrumentAdjustmentToInstrument(this.CreateShutdownToneEnabled(), hiaInstrument);
         }
 
         private void AddRoxo2BeepToneAdjustments(HIAInstrument hiaInstrument)
@@ -778,7 +778,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // one.
             if (instrument.Model.AcousticOptionWithVent?.AcousticPlumbingItem != null)
             {
-                engineeringInstrument.Model.ModelData.SetAcousticPlumbingItem(instrument.Model.AcousticOptionWithVent?.AcousticPlumbingItem.Id);
+                engineeringInstrument.Model.ModelData.SetAcousticPlumbingItem((int)instrument.Model.AcousticOptionWithVent?.AcousticPlumbingItem.Id);
             }
             // The DTMF and environment detection updates run only on a full load. DTMF is skipped
             // for Rome-or-newer 2.4 GHz families.

@@ -26,7 +26,7 @@ public abstract class HIALightningAdapterEnabledAdjustment : HIAInstrumentAdjust
     {
         // Volume control counts as enabled only while the position equals the On value; every
         // other position disables it.
-        get { return (m_position == (int)VolumeControlPositions.On); }
+        get { return (m_position == (int)OnOff.On); }
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ public abstract class HIALightningAdapterEnabledAdjustment : HIAInstrumentAdjust
     /// </summary>
     public bool IsMuteToggleEnabled
     {
-        get { return Position == (int)VolumeControlPositions.On; }
+        get { return Position == (int)OnOff.On; }
     }
 
     public bool CouldTinnitusLevelControlBeEnabled

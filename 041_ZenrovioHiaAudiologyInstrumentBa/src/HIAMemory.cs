@@ -243,12 +243,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.OuchWarning))
             {
-                ((IndicatorBase)hiaInstrument.IndicatorMgr.Indicators[IndicatorID.OuchWarning]).CalculateAvailableStateAndEnabledPosition(base.ParentInstrument.FittingMDA.PediatricGroup);
+                ((IndicatorBase)hiaInstrument.IndicatorMgr.Indicators[IndicatorID.OuchWarning]).CalculateAvailableStateAndEnabledPosition(((IFittingMdaV1)base.ParentInstrument.FittingMDA).PediatricGroup);
             }
 
             if (hiaInstrument.IndicatorMgr.Indicators.ContainsKey(IndicatorID.LowBattery))
             {
-                ((IndicatorBase)hiaInstrument.IndicatorMgr.Indicators[IndicatorID.LowBattery]).CalculateAvailableStateAndEnabledPosition(base.ParentInstrument.FittingMDA.PediatricGroup);
+                ((IndicatorBase)hiaInstrument.IndicatorMgr.Indicators[IndicatorID.LowBattery]).CalculateAvailableStateAndEnabledPosition(((IFittingMdaV1)base.ParentInstrument.FittingMDA).PediatricGroup);
             }
         }
 
@@ -407,7 +407,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // steps read only this snapshot, not the live values that the shifting changes.
             foreach (IMemory memory in base.ParentInstrument.BaseMemories)
             {
-                staticMemoryEnvironments[memory.MemoryIndex] = base.ParentInstrument.FittingMDA.GetMemoryEnvironment(memory.MemoryIndex);
+                staticMemoryEnvironments[memory.MemoryIndex] = ((IFittingMdaV1)base.ParentInstrument.FittingMDA).GetMemoryEnvironment(memory.MemoryIndex);
             }
             // our destination memory should have the current source memory's environment
             updatedMemoryEnvironments[destMemoryIndex] = staticMemoryEnvironments[base.MemoryIndex];
@@ -530,7 +530,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // The moving memory's indicator settings are saved before the swaps below, which
                 // ripple through the indicators and overwrite this one. They are then placed on
                 // the destination's indicator.
-                IIndicator indicator = base.ParentInstrument.IndicatorMgr.Indicators[base.MemoryIndex.FromMemoryIndex()];
+                IIndicator indicator = base.ParentInstrument.IndicatorMgr.Indicators[IndicatorIDExtensions.FromMemoryIndex(base.MemoryIndex)];
 
                 int frequencyPosition = indicator.Frequency.Position;
                 int levelPosition = indicator.Level.Position;
@@ -542,7 +542,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     SwapMemoryIndicator(memoryIndex, GetNextMemoryIndexForMoveMemoryOperation(memoryIndex, incrementMemories));
                 }
 
-                IIndicator destinationIndicator = base.ParentInstrument.IndicatorMgr.Indicators[destMemoryIndex.FromMemoryIndex()];
+                IIndicator destinationIndicator = base.ParentInstrument.IndicatorMgr.Indicators[IndicatorIDExtensions.FromMemoryIndex(destMemoryIndex)];
                 ((HIABeepTonesFrequencyAdjustmentBase)destinationIndicator.Frequency).SetPositionInternally(frequencyPosition);
                 ((HIABeepTonesLevelAdjustmentBase)destinationIndicator.Level).CalculateToneLevels(indicator.ID);
                 ((HIABeepTonesLevelAdjustmentBase)destinationIndicator.Level).SetPositionInternally(levelPosition);
@@ -600,8 +600,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 Dictionary<IndicatorID, IIndicator> indicators = base.ParentInstrument.IndicatorMgr.Indicators;
 
-                IndicatorID sourceIndicatorID = sourceIndex.FromMemoryIndex();
-                IndicatorID destinationIndicatorID = destinationIndex.FromMemoryIndex();
+                IndicatorID sourceIndicatorID = IndicatorIDExtensions.FromMemoryIndex(sourceIndex);
+                IndicatorID destinationIndicatorID = IndicatorIDExtensions.FromMemoryIndex(destinationIndex);
 
                 bool makeDestinationIndicatorEnabledOnExit = false;
                 bool makeSourceIndicatorEnabledOnExit = false;
@@ -622,8 +622,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     makeSourceIndicatorEnabledOnExit = true;
                 }
 
-                ((IndicatorBase)indicators[sourceIndicatorID]).CalculateAvailableStateAndEnabledPosition(base.ParentInstrument.FittingMDA.PediatricGroup);
-                ((IndicatorBase)indicators[destinationIndicatorID]).CalculateAvailableStateAndEnabledPosition(base.ParentInstrument.FittingMDA.PediatricGroup);
+                ((IndicatorBase)indicators[sourceIndicatorID]).CalculateAvailableStateAndEnabledPosition(((IFittingMdaV1)base.ParentInstrument.FittingMDA).PediatricGroup);
+                ((IndicatorBase)indicators[destinationIndicatorID]).CalculateAvailableStateAndEnabledPosition(((IFittingMdaV1)base.ParentInstrument.FittingMDA).PediatricGroup);
 
 
                 // These values are read from the destination before it is overwritten, so the
@@ -693,11 +693,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // The same curve object is reused, so the gain values must be read before
                 // GetAcousticOutput overwrites it.
                 gainAt500Hz = inputResolutionCurve[500];
-                maxInputResp = inputResolutionCurve.GetMaxValue().SmartRound();
+                maxInputResp = Corrections.SmartRound(inputResolutionCurve.GetMaxValue());
 
                 m_parentInstrument.Model.GetAcousticOutput(m_memoryIndex, ModelConsumerType.MainInputPath, 200, inputResolutionCurve);
-                double maxOutputHz = inputResolutionCurve.GetMaxValue().SmartRound();
-                double maxGainHz = (maxInputResp - gainAt500Hz).SmartRound();
+                double maxOutputHz = Corrections.SmartRound(inputResolutionCurve.GetMaxValue());
+                double maxGainHz = Corrections.SmartRound(maxInputResp - gainAt500Hz);
 
                 return ((int)maxOutputHz) + "/" +
                        ((int)maxInputResp) + "/" +

@@ -345,7 +345,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 audiologyItem.AdrsModelMeasurementSet = engineeringItems[i].AdrsModelMeasurementSet;
                 audiologyItem.MdaIndex = engineeringItems[i].MdaIndex;
                 audiologyItem.EarhookAndFilterValue = engineeringItems[i].EarhookAndFilterValue;
-                audiologyItem.Icon = engineeringItems[i].Icon;
+                audiologyItem.Icon = (Zenrovio.Hia.Audiology.AcousticPlumbingIconType)engineeringItems[i].Icon;
                 audiologyItem.IsFittingDefault = engineeringItems[i].IsFittingDefault;
                 audiologyItem.IsMfgDefault = engineeringItems[i].IsMfgDefault;
                 audiologyItem.IsCategoryDefault = engineeringItems[i].IsCategoryDefault;
@@ -359,13 +359,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 audiologyItem.Name = PCTranslator.GetString(string.Format(CultureInfo.InvariantCulture, "{0}", audiologyItem.StringKey));
                 audiologyItem.CategoryName = PCTranslator.GetString(string.Format(CultureInfo.InvariantCulture, "{0}", audiologyItem.CategoryStringKey));
                 audiologyItem.SupportsIntegratedRealEarMeasurements = engineeringItems[i].SupportsIntegratedRealEarMeasurements;
-                audiologyItem.OccludedType = engineeringItems[i].OcclusionType;
+                audiologyItem.OccludedType = (OccludedType)engineeringItems[i].OcclusionType;
                 audiologyItem.ParameterSetXml = engineeringItems[i].ParameterSetXml;
                 audiologyItem.IsPediatricFittingDefaultGroup1 = engineeringItems[i].IsPediatricFittingDefaultGroup1;
                 audiologyItem.IsPediatricFittingDefaultGroup2 = engineeringItems[i].IsPediatricFittingDefaultGroup2;
                 audiologyItem.IsPediatricFittingDefaultGroup3 = engineeringItems[i].IsPediatricFittingDefaultGroup3;
-                audiologyItem.AcousticPlumbingConnector = engineeringItems[i].Connector;
-                audiologyItem.OccludedType = engineeringItems[i].OcclusionType;
+                audiologyItem.AcousticPlumbingConnector = (Zenrovio.Hia.Audiology.AcousticPlumbingConnector)engineeringItems[i].Connector;
+                audiologyItem.OccludedType = (OccludedType)engineeringItems[i].OcclusionType;
 
                 audiologyItems.Add(audiologyItem);
             }

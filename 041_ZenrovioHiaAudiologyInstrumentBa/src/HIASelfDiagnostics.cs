@@ -605,7 +605,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // The device only ever yields NotCompleted or Completed here. Unknown comes only from
             // the constructor, the checksum branch or deserialized data, and
             // CompletedButBaselineRunning only from RunningBaselineTaskFlag.
-            m_DiagnosticsCompletedState = (m_ParentEngineeringInstrument.GetParamValue(selfDiagMemoryBlock, selfDiagRunDoneStatus) == 0) ? DiagnosticsCompletedState.NotCompleted : DiagnosticsCompletedState.Completed;
+            m_DiagnosticsCompletedState = (m_ParentEngineeringInstrument.GetParamValue(selfDiagMemoryBlock, selfDiagRunDoneStatus) == 0) ? DiagnosticsCompletedState.None : DiagnosticsCompletedState.Completed;
 			
 			// Read this ChC data if available
             if (m_instr.Has(AudiologyFeature.Amber))

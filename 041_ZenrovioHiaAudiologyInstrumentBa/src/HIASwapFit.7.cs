@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // Copy ATR to the destination if both instruments have E2EDynamicDirectionalityEnabled and it is turned on in the destination
             if (aiSource.Adjustments["E2EDynamicDirectionalityEnabled"] != null
                 && aiDestination.Adjustments["E2EDynamicDirectionalityEnabled"] != null
-                && aiDestination.Adjustments["E2EDynamicDirectionalityEnabled"].Position == (int)YesNo.Yes)
+                && aiDestination.Adjustments["E2EDynamicDirectionalityEnabled"].Position == (int)OnOff.On)
             {
                 // Brainstrain uses different memory address as well as V5 labs.
                 var paramMemoryAddressSource = aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.E2EControlWithDynamicDirectionality) ||
@@ -82,7 +82,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     var matchingSourceMemoryIndex = GetMatchingMemoryIndexInSourceInstrument(memory.MemoryIndex, aiSource, aiDestination);
                     var sourceMemory = matchingSourceMemoryIndex == -1 ? null : aiSource.GetMemory(matchingSourceMemoryIndex);
                     if (sourceMemory?.Adjustments["ATREnabled"] != null
-                        && sourceMemory.Adjustments["ATREnabled"].Position == (int)YesNo.Yes) // enable ATR in destination seperately for sub memory in const memory type
+                        && sourceMemory.Adjustments["ATREnabled"].Position == (int)OnOff.On) // enable ATR in destination seperately for sub memory in const memory type
                     {
                         if (aiDestination.Has(AudiologyFeature.ATRandSideTone))
                         {
@@ -90,7 +90,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                             // memory index 0 becomes "Memory1". Enum.Parse throws if IndicatorID
                             // has no member with that name.
                             var memoryIndicator = (IndicatorID)Enum.Parse(typeof(IndicatorID), "Memory" + (memory.MemoryIndex + 1));
-                            aiDestination.IndicatorMgr.Indicators[memoryIndicator].Enable.Position = (int)YesNo.Yes;
+                            aiDestination.IndicatorMgr.Indicators[memoryIndicator].Enable.Position = (int)OnOff.On;
                         }
                         else
                         {
@@ -383,7 +383,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             if (isDestinationRealTime && isDestinationNullVC)
             {
-                aiDestination.Adjustments[AdjustmentID.ReserveGain].Position = (int)YesNo.No;
+                aiDestination.Adjustments[AdjustmentID.ReserveGain].Position = (int)OnOff.Off;
             }
             CopyAdjustmentPosition(sourceGesture, destinationGesture);
 

@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             RICReceiverTypeEnum ricReceiverType = destinationFittingMda.RICReceiverType;
 
             // This value is not used after being read.
-            string shellCode = aiDestination.Definition.AudiologyInstrumentConfig.ShellCode;
+            string shellCode = aiDestination.Definition.AudiologyInstrumentConfig.ShellCode.ToString();
 
             return SwapDevice(aiSource, aiDestination, connector, modelingVent,
                 apiId, earpiece, earbud, tubeSize, ricReceiverType, progressObserver, progressIDToUse, userPreferenceVoiceLanguagePosition);
@@ -563,7 +563,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             adjustments.AddRange(audInst.IndicatorMgr.Indicators.Values.Where(indicator => indicator.Alert != null).Select(indicator => indicator.Alert));
 
             // and finally add the rest of the adjustments in to the list.
-            adjustments.AddRange(audInst.Adjustments.Where(adj => !adjustments.Contains(adj)));
+            adjustments.AddRange(audInst.Adjustments.Where<IInstrumentAdjustment>(adj => !adjustments.Contains(adj)));
 
             return adjustments;
         }
@@ -665,7 +665,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // get a type-cast list of Beep tone adjustments, as they are handled a little bit differently
             // NOTE: We need to get the destination instrument and not the source as the source may not be up-to-date with the calculated indicator settings.
-            IEnumerable<HIABeepTonesEnabledAdjustmentBase> beepToneAdjustments = destinationInstrument.Adjustments.Where(adjustment => adjustment is HIABeepTonesEnabledAdjustmentBase).Cast<HIABeepTonesEnabledAdjustmentBase>();
+            IEnumerable<HIABeepTonesEnabledAdjustmentBase> beepToneAdjustments = destinationInstrument.Adjustments.Where<IInstrumentAdjustment>(adjustment => adjustment is HIABeepTonesEnabledAdjustmentBase).Cast<HIABeepTonesEnabledAdjustmentBase>();
 
             bool allVCNeedFix = AllVCIndicatorAdjustmentsNeedsToBeDefault(sourceInstrument, destinationInstrument);
 

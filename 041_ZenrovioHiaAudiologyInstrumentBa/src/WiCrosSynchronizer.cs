@@ -241,7 +241,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // Next lets add all the rest of the Adjustments
             HashSet<IAdjustment> usedAdjustments = new HashSet<IAdjustment>(adjList);
-            adjList.AddRange(audInst.Adjustments.Where(adj => !usedAdjustments.Contains(adj)));
+            adjList.AddRange(audInst.Adjustments.Where<IInstrumentAdjustment>(adj => !usedAdjustments.Contains(adj)));
             
             return adjList;
         }

@@ -13,8 +13,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             // The preference key is spelled "Veriits" while the property says "Verifits". Any
             // lookup by key must use the enum member exactly as written here.
-            get { return UserPrefManager.GetBoolPreference(UserPreference.AutoRealEarScanNetworkForVeriits); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AutoRealEarScanNetworkForVeriits, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.AutoREMScanForVerifits); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AutoREMScanForVerifits, value); }
         }
 
         /// <summary>
@@ -23,14 +23,14 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public string IPAddressFrom
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.AutoRealEarIpAddressFrom); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.AutoRealEarIpAddressFrom, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.AutoREMIPAddressFrom); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.AutoREMIPAddressFrom, value); }
         }
 
         public string IPAddressTo
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.AutoRealEarIpAddressTo); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.AutoRealEarIpAddressTo, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.AutoREMIPAddressTo); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.AutoREMIPAddressTo, value); }
         }
 	}
 }

@@ -13,22 +13,22 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler ScanNetworkForVerifitsChanged
         {
-            add { getMyDelegate(UserPreference.AutoRealEarScanNetworkForVeriits).m_handler += value; }
+            add { getMyDelegate(UserPreference.AutoREMScanForVerifits).m_handler += value; }
             // To unsubscribe, pass the same handler instance that was added. Removing a handler
             // that was never added changes nothing, as with any delegate.
-            remove { getMyDelegate(UserPreference.AutoRealEarScanNetworkForVeriits).m_handler -= value; }
+            remove { getMyDelegate(UserPreference.AutoREMScanForVerifits).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler IPAddressFromChanged
         {
-            add { getMyDelegate(UserPreference.AutoRealEarIpAddressFrom).m_handler += value; }
-            remove { getMyDelegate(UserPreference.AutoRealEarIpAddressFrom).m_handler -= value; }
+            add { getMyDelegate(UserPreference.AutoREMIPAddressFrom).m_handler += value; }
+            remove { getMyDelegate(UserPreference.AutoREMIPAddressFrom).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler IPAddressToChanged
         {
-            add { getMyDelegate(UserPreference.AutoRealEarIpAddressTo).m_handler += value; }
-            remove { getMyDelegate(UserPreference.AutoRealEarIpAddressTo).m_handler -= value; }
+            add { getMyDelegate(UserPreference.AutoREMIPAddressTo).m_handler += value; }
+            remove { getMyDelegate(UserPreference.AutoREMIPAddressTo).m_handler -= value; }
         }
     }
 }

@@ -15,84 +15,84 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public bool ProductValue7Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingProdValue7Select); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingProdValue7Select, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.ProductValue7Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.ProductValue7Selected, value); }
         }
 
         public string ProductValue7Notes
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue7Notes); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.CounselingProdValue7Notes, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.ProductValue7Notes); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.ProductValue7Notes, value); }
         }
 
         public bool ProductValue6Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingProdValue6Select); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingProdValue6Select, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.ProductValue6Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.ProductValue6Selected, value); }
         }
 
         public string ProductValue6Notes
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue6Notes); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.CounselingProdValue6Notes, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.ProductValue6Notes); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.ProductValue6Notes, value); }
         }
 
         public bool ProductValue5Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingProdValue5Select); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingProdValue5Select, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.ProductValue5Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.ProductValue5Selected, value); }
         }
         public string ProductValue5Notes
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue5Notes); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.CounselingProdValue5Notes, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.ProductValue5Notes); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.ProductValue5Notes, value); }
         }
         
         public bool ProductValue4Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingProdValue4Select); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingProdValue4Select, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.ProductValue4Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.ProductValue4Selected, value); }
         }
 
         public string ProductValue4Notes
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue4Notes); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.CounselingProdValue4Notes, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.ProductValue4Notes); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.ProductValue4Notes, value); }
         }
 
         public bool ProductValue3Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingProdValue3Select); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingProdValue3Select, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.ProductValue3Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.ProductValue3Selected, value); }
         }
 
         public string ProductValue3Notes
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue3Notes); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.CounselingProdValue3Notes, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.ProductValue3Notes); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.ProductValue3Notes, value); }
         }
 
         public bool ProductValue2Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingProdValue2Select); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingProdValue2Select, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.ProductValue2Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.ProductValue2Selected, value); }
         }
         public string ProductValue2Notes
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue2Notes); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.CounselingProdValue2Notes, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.ProductValue2Notes); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.ProductValue2Notes, value); }
         }
 
         public bool ProductValue1Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingProdValue1Select); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingProdValue1Select, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.ProductValue1Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.ProductValue1Selected, value); }
         }
 
         public string ProductValue1Notes
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue1Notes); }
-            set { UserPrefManager.SetPendingStringPreference(UserPreference.CounselingProdValue1Notes, value); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.ProductValue1Notes); }
+            set { UserPrefManager.SetPendingStringPreference(UserPreference.ProductValue1Notes, value); }
         }
 
         /// <summary>
@@ -101,146 +101,146 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public bool StyleIICSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleIIC); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleIIC, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleIICSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleIICSelected, value); }
         }
 
         public bool StyleOpalRICSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalRIC); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalRIC, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalRICSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalRICSelected, value); }
         }
 
         public bool StyleOpalRIC13Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalRIC13); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalRIC13, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalRIC13Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalRIC13Selected, value); }
         }
 
         public bool StyleOpalCICSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalCIC); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalCIC, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalCICSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalCICSelected, value); }
         }
 
         public bool StyleOpalITCSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalITC); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalITC, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalITCSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalITCSelected, value); }
         }
 
         public bool StyleOpalHSSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalHS); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalHS, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalHSSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalHSSelected, value); }
         }
 
         public bool StyleOpalITESelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalITE); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalITE, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalITESelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalITESelected, value); }
         }
 
         public bool StyleOpalMiniBTESelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalMiniBTE); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalMiniBTE, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalMiniBTESelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalMiniBTESelected, value); }
         }
 
         public bool StyleOpalBTESelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleOpalBTE); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleOpalBTE, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleOpalBTESelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleOpalBTESelected, value); }
         }
 
         public bool StyleCICSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleCIC); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleCIC, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleCICSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleCICSelected, value); }
         }
 
         public bool StyleITCSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleITC); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleITC, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleITCSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleITCSelected, value); }
         }
 
         public bool StyleHSSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleHS); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleHS, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleHSSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleHSSelected, value); }
         }
 
         public bool StyleITESelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleITE); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleITE, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleITESelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleITESelected, value); }
         }
 
         public bool StyleRICSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleRIC); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleRIC, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleRICSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleRICSelected, value); }
         }
 
         public bool StyleRIC10Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleRIC10); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleRIC10, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleRIC10Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleRIC10Selected, value); }
         }
 
         public bool StyleRIC13Selected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleRIC13); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleRIC13, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleRIC13Selected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleRIC13Selected, value); }
         }
 
         public bool StyleBTESelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleBTE); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleBTE, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleBTESelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleBTESelected, value); }
         }
 
         public bool StyleMiniBTESelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStyleMiniBTE); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStyleMiniBTE, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StyleMiniBTESelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StyleMiniBTESelected, value); }
         }
 
         public bool StylePowerBTESelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingStylePowerBTE); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingStylePowerBTE, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.StylePowerBTESelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.StylePowerBTESelected, value); }
         }
 
         public bool AccessoryAdvancedRemoteSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingAccessoryAdvRemote); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingAccessoryAdvRemote, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.AccessoryAdvancedRemoteSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AccessoryAdvancedRemoteSelected, value); }
         }
 
         public bool AccessoryIntermediateRemoteSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingAccessoryIntermedRemote); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingAccessoryIntermedRemote, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.AccessoryIntermediateRemoteSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AccessoryIntermediateRemoteSelected, value); }
         }
 
         public bool AccessoryBasicRemoteSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingAccessoryBasicRemote); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingAccessoryBasicRemote, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.AccessoryBasicRemoteSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AccessoryBasicRemoteSelected, value); }
         }
 
         public bool AccessoryTVStreamerSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingAccessoryTVStreamer); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingAccessoryTVStreamer, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.AccessoryTVStreamerSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AccessoryTVStreamerSelected, value); }
         }
 
         public bool AccessoryCPEDSelected
         {
-            get { return UserPrefManager.GetBoolPreference(UserPreference.CounselingAccessoryCPED); }
-            set { UserPrefManager.SetPendingBoolPreference(UserPreference.CounselingAccessoryCPED, value); }
+            get { return UserPrefManager.GetBoolPreference(UserPreference.AccessoryCPEDSelected); }
+            set { UserPrefManager.SetPendingBoolPreference(UserPreference.AccessoryCPEDSelected, value); }
         }
 
         /// <summary>
@@ -257,13 +257,13 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // for the key. For a staged notes value, that may not be the pending text.
             switch(id)
             {
-                case 1: return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue4Notes);
-                case 2: return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue3Notes);
-                case 3: return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue2Notes);
-                case 4: return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue1Notes);
-                case 5: return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue7Notes);
-                case 6: return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue6Notes);
-                case 7: return UserPrefManager.GetStringPreference(UserPreference.CounselingProdValue5Notes);
+                case 1: return UserPrefManager.GetStringPreference(UserPreference.ProductValue4Notes);
+                case 2: return UserPrefManager.GetStringPreference(UserPreference.ProductValue3Notes);
+                case 3: return UserPrefManager.GetStringPreference(UserPreference.ProductValue2Notes);
+                case 4: return UserPrefManager.GetStringPreference(UserPreference.ProductValue1Notes);
+                case 5: return UserPrefManager.GetStringPreference(UserPreference.ProductValue7Notes);
+                case 6: return UserPrefManager.GetStringPreference(UserPreference.ProductValue6Notes);
+                case 7: return UserPrefManager.GetStringPreference(UserPreference.ProductValue5Notes);
                 // Returning an empty string means callers cannot tell an unknown ID from a tier
                 // whose notes are blank.
                 default: return string.Empty;

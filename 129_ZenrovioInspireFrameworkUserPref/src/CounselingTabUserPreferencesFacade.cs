@@ -15,8 +15,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler ProductValue7SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue7Select).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue7Select).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue7Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue7Selected).m_handler -= value; }
         }
 
         /// <summary>
@@ -25,80 +25,80 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler ProductValue7NotesChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue7Notes).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue7Notes).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue7Notes).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue7Notes).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue6SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue6Select).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue6Select).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue6Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue6Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue6NotesChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue6Notes).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue6Notes).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue6Notes).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue6Notes).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue5SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue5Select).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue5Select).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue5Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue5Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue5NotesChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue5Notes).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue5Notes).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue5Notes).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue5Notes).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue4SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue4Select).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue4Select).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue4Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue4Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue4NotesChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue4Notes).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue4Notes).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue4Notes).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue4Notes).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue3SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue3Select).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue3Select).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue3Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue3Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue3NotesChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue3Notes).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue3Notes).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue3Notes).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue3Notes).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue2SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue2Select).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue2Select).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue2Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue2Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue2NotesChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue2Notes).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue2Notes).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue2Notes).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue2Notes).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue1SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue1Select).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue1Select).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue1Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue1Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ProductValue1NotesChanged
         {
-            add { getMyDelegate(UserPreference.CounselingProdValue1Notes).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingProdValue1Notes).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ProductValue1Notes).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ProductValue1Notes).m_handler -= value; }
         }
 
         /// <summary>
@@ -108,116 +108,116 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler StyleIICSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleIIC).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleIIC).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleIICSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleIICSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalRICSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalRIC).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalRIC).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalRICSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalRICSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalRIC13SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalRIC13).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalRIC13).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalRIC13Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalRIC13Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalCICSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalCIC).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalCIC).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalCICSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalCICSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalITCSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalITC).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalITC).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalITCSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalITCSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalHSSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalHS).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalHS).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalHSSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalHSSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalITESelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalITE).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalITE).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalITESelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalITESelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalMiniBTESelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalMiniBTE).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalMiniBTE).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalMiniBTESelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalMiniBTESelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleOpalBTESelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleOpalBTE).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleOpalBTE).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleOpalBTESelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleOpalBTESelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleCICSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleCIC).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleCIC).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleCICSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleCICSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleITCSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleITC).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleITC).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleITCSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleITCSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleHSSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleHS).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleHS).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleHSSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleHSSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleITESelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleITE).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleITE).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleITESelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleITESelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleRICSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleRIC).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleRIC).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleRICSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleRICSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleRIC10SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleRIC10).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleRIC10).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleRIC10Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleRIC10Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleRIC13SelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleRIC13).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleRIC13).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleRIC13Selected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleRIC13Selected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleBTESelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleBTE).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleBTE).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleBTESelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleBTESelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StyleMiniBTESelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStyleMiniBTE).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStyleMiniBTE).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StyleMiniBTESelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StyleMiniBTESelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler StylePowerBTESelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingStylePowerBTE).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingStylePowerBTE).m_handler -= value; }
+            add { getMyDelegate(UserPreference.StylePowerBTESelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.StylePowerBTESelected).m_handler -= value; }
         }
 
         /// <summary>
@@ -226,26 +226,26 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler AccessoryAdvancedRemoteSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingAccessoryAdvRemote).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingAccessoryAdvRemote).m_handler -= value; }
+            add { getMyDelegate(UserPreference.AccessoryAdvancedRemoteSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.AccessoryAdvancedRemoteSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler AccessoryIntermediateRemoteSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingAccessoryIntermedRemote).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingAccessoryIntermedRemote).m_handler -= value; }
+            add { getMyDelegate(UserPreference.AccessoryIntermediateRemoteSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.AccessoryIntermediateRemoteSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler AccessoryBasicRemoteSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingAccessoryBasicRemote).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingAccessoryBasicRemote).m_handler -= value; }
+            add { getMyDelegate(UserPreference.AccessoryBasicRemoteSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.AccessoryBasicRemoteSelected).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler AccessoryTVStreamerSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingAccessoryTVStreamer).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingAccessoryTVStreamer).m_handler -= value; }
+            add { getMyDelegate(UserPreference.AccessoryTVStreamerSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.AccessoryTVStreamerSelected).m_handler -= value; }
         }
 
         /// <summary>
@@ -254,8 +254,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler AccessoryCPEDSelectedChanged
         {
-            add { getMyDelegate(UserPreference.CounselingAccessoryCPED).m_handler += value; }
-            remove { getMyDelegate(UserPreference.CounselingAccessoryCPED).m_handler -= value; }
+            add { getMyDelegate(UserPreference.AccessoryCPEDSelected).m_handler += value; }
+            remove { getMyDelegate(UserPreference.AccessoryCPEDSelected).m_handler -= value; }
         }
     }
 }

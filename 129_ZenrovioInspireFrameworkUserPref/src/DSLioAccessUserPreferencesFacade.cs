@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
                 // The date is stored as a string preference, written by the setter in the
                 // invariant short-date form.
-                string bd = UserPrefManager.GetStringPreference(UserPreference.DSLio_BirthDate);
+                string bd = UserPrefManager.GetStringPreference(UserPreference.BirthDate);
 
                 // An empty stored value means no birthdate was set, and today is reported. Text
                 // that does not parse makes DateTime.Parse throw FormatException.
@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
                 // Invariant "d" gives month/day/year, e.g. 15 March 2012 becomes "03/15/2012",
                 // which the getter parses back. The value is stored as pending, not applied at
                 // once.
-                UserPrefManager.SetPendingStringPreference(UserPreference.DSLio_BirthDate,
+                UserPrefManager.SetPendingStringPreference(UserPreference.BirthDate,
 					value.ToString("d", CultureInfo.InvariantCulture));
             }
         }
@@ -61,12 +61,12 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 // The stored int is cast with no range check, so a value outside the enum comes
                 // back as an undefined member. The same holds for the other enum properties below.
-                return (DSLTransducerEnum)UserPrefManager.GetIntPreference(UserPreference.DSLio_TransducerType);
+                return (DSLTransducerEnum)UserPrefManager.GetIntPreference(UserPreference.TransducerType);
             }
             set
             {
                 // Written as a pending int preference, like the other settings in this class.
-                UserPrefManager.SetPendingIntPreference(UserPreference.DSLio_TransducerType, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.TransducerType, (int)value);
             }
         }
         
@@ -77,11 +77,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return (DSLHLToSPLTransformEnum)UserPrefManager.GetIntPreference(UserPreference.DSLio_HLtoSPLConversion);
+                return (DSLHLToSPLTransformEnum)UserPrefManager.GetIntPreference(UserPreference.HLtoSPLConversion);
             }
             set
             {
-                UserPrefManager.SetPendingIntPreference(UserPreference.DSLio_HLtoSPLConversion, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.HLtoSPLConversion, (int)value);
             }
         }
 
@@ -92,11 +92,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return (DSLHearingAidTransformEnum)UserPrefManager.GetIntPreference(UserPreference.DSLio_RearEarTo2ccConversion);
+                return (DSLHearingAidTransformEnum)UserPrefManager.GetIntPreference(UserPreference.RearEarTo2ccCouplerConversion);
             }
             set
             {
-                UserPrefManager.SetPendingIntPreference(UserPreference.DSLio_RearEarTo2ccConversion, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.RearEarTo2ccCouplerConversion, (int)value);
             }
         }
 
@@ -107,11 +107,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return (DSLMaxOutEnum)UserPrefManager 	.GetIntPreference(UserPreference.DSLio_MaxOut);
+                return (DSLMaxOutEnum)UserPrefManager 	.GetIntPreference(UserPreference.MaximumOutput);
             }
             set
             {
-                UserPrefManager.SetPendingIntPreference(UserPreference.DSLio_MaxOut, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.MaximumOutput, (int)value);
             }
         }
 
@@ -122,11 +122,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return (DSLSpeechSpectrumEnum)UserPrefManager.GetIntPreference(UserPreference.DSLio_SpeechSpectrum);
+                return (DSLSpeechSpectrumEnum)UserPrefManager.GetIntPreference(UserPreference.SpeechSpectrum);
             }
             set
             {
-                UserPrefManager.SetPendingIntPreference(UserPreference.DSLio_SpeechSpectrum, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.SpeechSpectrum, (int)value);
             }
         }
 
@@ -137,11 +137,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return (DSLPrescriptionType)UserPrefManager.GetIntPreference(UserPreference.DSLio_CircuitType);
+                return (DSLPrescriptionType)UserPrefManager.GetIntPreference(UserPreference.HearingAidCircuit);
             }
             set
             {
-                UserPrefManager.SetPendingIntPreference(UserPreference.DSLio_CircuitType, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.HearingAidCircuit, (int)value);
             }
         }
         #endregion

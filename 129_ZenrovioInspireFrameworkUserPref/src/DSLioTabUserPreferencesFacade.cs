@@ -26,11 +26,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // same for its own preference, and handlers are held weakly.
             add
             {
-                getMyDelegate(UserPreference.DSLio_BirthDate).m_handler += value;
+                getMyDelegate(UserPreference.BirthDate).m_handler += value;
             }
             remove
             {
-                getMyDelegate(UserPreference.DSLio_BirthDate).m_handler -= value;
+                getMyDelegate(UserPreference.BirthDate).m_handler -= value;
             }
         }
 
@@ -42,11 +42,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // Subscribing registers DSLio_TransducerType for monitoring on first use.
             add
             {
-                getMyDelegate(UserPreference.DSLio_TransducerType).m_handler += value;
+                getMyDelegate(UserPreference.TransducerType).m_handler += value;
             }
             remove
             {
-                getMyDelegate(UserPreference.DSLio_TransducerType).m_handler -= value;
+                getMyDelegate(UserPreference.TransducerType).m_handler -= value;
             }
         }
 
@@ -58,11 +58,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // Subscribing registers DSLio_HLtoSPLConversion for monitoring on first use.
             add
             {
-                getMyDelegate(UserPreference.DSLio_HLtoSPLConversion).m_handler += value;
+                getMyDelegate(UserPreference.HLtoSPLConversion).m_handler += value;
             }
             remove
             {
-                getMyDelegate(UserPreference.DSLio_HLtoSPLConversion).m_handler -= value;
+                getMyDelegate(UserPreference.HLtoSPLConversion).m_handler -= value;
             }
         }
         
@@ -74,11 +74,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // Subscribing registers DSLio_RearEarTo2ccConversion for monitoring on first use.
             add
             {
-                getMyDelegate(UserPreference.DSLio_RearEarTo2ccConversion).m_handler += value;
+                getMyDelegate(UserPreference.RearEarTo2ccCouplerConversion).m_handler += value;
             }
             remove
             {
-                getMyDelegate(UserPreference.DSLio_RearEarTo2ccConversion).m_handler -= value;
+                getMyDelegate(UserPreference.RearEarTo2ccCouplerConversion).m_handler -= value;
             }
         }
 
@@ -90,11 +90,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // Subscribing registers DSLio_MaxOut for monitoring on first use.
             add
             {
-                getMyDelegate(UserPreference.DSLio_MaxOut).m_handler += value;
+                getMyDelegate(UserPreference.MaximumOutput).m_handler += value;
             }
             remove
             {
-                getMyDelegate(UserPreference.DSLio_MaxOut).m_handler -= value;
+                getMyDelegate(UserPreference.MaximumOutput).m_handler -= value;
             }
         }
 
@@ -106,11 +106,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // Subscribing registers DSLio_SpeechSpectrum for monitoring on first use.
             add
             {
-                getMyDelegate(UserPreference.DSLio_SpeechSpectrum).m_handler += value;
+                getMyDelegate(UserPreference.SpeechSpectrum).m_handler += value;
             }
             remove
             {
-                getMyDelegate(UserPreference.DSLio_SpeechSpectrum).m_handler -= value;
+                getMyDelegate(UserPreference.SpeechSpectrum).m_handler -= value;
             }
         }
                 
@@ -122,11 +122,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // Subscribing registers DSLio_CircuitType for monitoring on first use.
             add
             {
-                getMyDelegate(UserPreference.DSLio_CircuitType).m_handler += value;
+                getMyDelegate(UserPreference.HearingAidCircuit).m_handler += value;
             }
             remove
             {
-                getMyDelegate(UserPreference.DSLio_CircuitType).m_handler -= value;
+                getMyDelegate(UserPreference.HearingAidCircuit).m_handler -= value;
             }
         }
         #endregion

@@ -188,8 +188,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             // Reads come from the system source, while the setter only stages a pending value, so
             // a set is not visible through this getter until the pending value is applied.
-            get { return this.UserPrefManager.GetBoolPreference(UserPreferencesManager.PreferenceSource.SYSTEM, UserPreference.DSLv5_ABR_Use_nHL); }
-            set { this.UserPrefManager.SetPendingBoolPreference(UserPreference.DSLv5_ABR_Use_nHL, value); }
+            get { return this.UserPrefManager.GetBoolPreference(UserPreferencesManager.PreferenceSource.Active, UserPreference.DSLv5UsenHL); }
+            set { this.UserPrefManager.SetPendingBoolPreference(UserPreference.DSLv5UsenHL, value); }
         }
 
         public Transducer_Type TransducerTypeEnum
@@ -208,8 +208,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         public int TransducerType
         {
-            get { return this.UserPrefManager.GetIntPreference(UserPreferencesManager.PreferenceSource.SYSTEM, UserPreference.DSLv5_TransducerType); }
-            set { this.UserPrefManager.SetPendingIntPreference(UserPreference.DSLv5_TransducerType, value); }
+            get { return this.UserPrefManager.GetIntPreference(UserPreferencesManager.PreferenceSource.Active, UserPreference.DSLv5Audiometry); }
+            set { this.UserPrefManager.SetPendingIntPreference(UserPreference.DSLv5Audiometry, value); }
         }
 
         public DataTable TransducerTypeOptions
@@ -218,7 +218,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 // Returns the "Audiometry" table of the preference dataset; this is null if no
                 // table has that name.
-                return this.UserPrefManager.GetDatasetPreference(UserPreference.DSLv5_TransducerType).Tables["Audiometry"];
+                return this.UserPrefManager.GetDatasetPreference(UserPreference.DSLv5Audiometry).Tables["Audiometry"];
             }
         }
 
@@ -326,7 +326,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             set
             {
                 this.m_nHLeHLConversion = value;
-                this.UserPrefManager.SetPendingXmlPreference(UserPreference.DSLv5_nHLeHLConversion, this.m_nHLeHLConversion.GetXml());
+                this.UserPrefManager.SetPendingXmlPreference(UserPreference.DSLv5nHLeHLConversion, this.m_nHLeHLConversion.GetXml());
             }
         }
 
@@ -338,7 +338,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             //Purpose here is to avoid reading in another schema. Since non was embedded, creates fresh DataSet with no schema.
             XmlParserContext context = new XmlParserContext(null, null, "", XmlSpace.None);
-            string xml = this.UserPrefManager.GetXmlPreference(UserPreferencesManager.PreferenceSource.SYSTEM, UserPreference.DSLv5_nHLeHLConversion);
+            string xml = this.UserPrefManager.GetXmlPreference(UserPreferencesManager.PreferenceSource.Active, UserPreference.DSLv5nHLeHLConversion);
 
             XmlReaderSettings settings = new XmlReaderSettings();
             // The empty parser context and default settings mean the dataset infers its shape from

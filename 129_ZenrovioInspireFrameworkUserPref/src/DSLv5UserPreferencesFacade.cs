@@ -19,8 +19,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler TransducerTypeChanged
         {
-            add { this.getMyDelegate(UserPreference.DSLv5_TransducerType).m_handler += value; }
-            remove { this.getMyDelegate(UserPreference.DSLv5_TransducerType).m_handler -= value; }
+            add { this.getMyDelegate(UserPreference.DSLv5Audiometry).m_handler += value; }
+            remove { this.getMyDelegate(UserPreference.DSLv5Audiometry).m_handler -= value; }
         }
 
         /// <summary>
@@ -29,8 +29,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler ABR_nHL_eHLChanged
         {
-            add { this.getMyDelegate(UserPreference.DSLv5_ABR_Use_nHL).m_handler += value; }
-            remove { this.getMyDelegate(UserPreference.DSLv5_ABR_Use_nHL).m_handler -= value; }
+            add { this.getMyDelegate(UserPreference.DSLv5UsenHL).m_handler += value; }
+            remove { this.getMyDelegate(UserPreference.DSLv5UsenHL).m_handler -= value; }
         }
 
         /// <summary>
@@ -38,8 +38,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler nHLeHLConversionChanged
         {
-            add { this.getMyDelegate(UserPreference.DSLv5_nHLeHLConversion).m_handler += value; }
-            remove { this.getMyDelegate(UserPreference.DSLv5_nHLeHLConversion).m_handler -= value; }
+            add { this.getMyDelegate(UserPreference.DSLv5nHLeHLConversion).m_handler += value; }
+            remove { this.getMyDelegate(UserPreference.DSLv5nHLeHLConversion).m_handler -= value; }
         }
     };
 }

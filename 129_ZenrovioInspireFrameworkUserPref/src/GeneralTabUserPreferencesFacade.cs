@@ -45,8 +45,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         public event UserPreferenceChangedEventHandler InSituAudiometryTonePulsedChanged
         {
-            add { getMyDelegate(UserPreference.InSituAudiometryTonePulsed).m_handler += value; }
-            remove { getMyDelegate(UserPreference.InSituAudiometryTonePulsed).m_handler -= value; }
+            add { getMyDelegate(UserPreference.InSituAudiometryTone).m_handler += value; }
+            remove { getMyDelegate(UserPreference.InSituAudiometryTone).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler TargetAudienceChanged
@@ -117,8 +117,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         public event UserPreferenceChangedEventHandler MuteDevicesAutomaticallyChanged
         {
-            add { getMyDelegate(UserPreference.MuteDevicesAutomatically).m_handler += value; }
-            remove { getMyDelegate(UserPreference.MuteDevicesAutomatically).m_handler -= value; }
+            add { getMyDelegate(UserPreference.MuteDeviceAutomatically).m_handler += value; }
+            remove { getMyDelegate(UserPreference.MuteDeviceAutomatically).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ShowPatientNamesInToastChanged
@@ -135,20 +135,20 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         public event UserPreferenceChangedEventHandler DisplayLRRLChanged
         {
-            add { getMyDelegate(UserPreference.DisplayLRRL).m_handler += value; }
-            remove { getMyDelegate(UserPreference.DisplayLRRL).m_handler -= value; }
+            add { getMyDelegate(UserPreference.SupportLeftRaiseRightLowerUserControl).m_handler += value; }
+            remove { getMyDelegate(UserPreference.SupportLeftRaiseRightLowerUserControl).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler DisplayDownUpChanged
         {
-            add { getMyDelegate(UserPreference.DisplayDownUp).m_handler += value; }
-            remove { getMyDelegate(UserPreference.DisplayDownUp).m_handler -= value; }
+            add { getMyDelegate(UserPreference.SupportDownUpUserControl).m_handler += value; }
+            remove { getMyDelegate(UserPreference.SupportDownUpUserControl).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler DisplaySprinklerIncreaseChanged
         {
-            add { getMyDelegate(UserPreference.DisplaySprinklerIncrease).m_handler += value; }
-            remove { getMyDelegate(UserPreference.DisplaySprinklerIncrease).m_handler -= value; }
+            add { getMyDelegate(UserPreference.SupportSprinklerIncreaseUserControl).m_handler += value; }
+            remove { getMyDelegate(UserPreference.SupportSprinklerIncreaseUserControl).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ShowUserControlsPopupChanged
@@ -159,8 +159,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         public event UserPreferenceChangedEventHandler EnableOneWayMemoryLinkingChanged
         {
-            add { getMyDelegate(UserPreference.EnableOneWayMemoryLinking).m_handler += value; }
-            remove { getMyDelegate(UserPreference.EnableOneWayMemoryLinking).m_handler -= value; }
+            add { getMyDelegate(UserPreference.OneWayMemoryLinking).m_handler += value; }
+            remove { getMyDelegate(UserPreference.OneWayMemoryLinking).m_handler -= value; }
         }
 
         public event UserPreferenceChangedEventHandler ApplyAutoGainAdjustChanged
@@ -199,7 +199,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 // The built-in link is used whenever the target audience is not "VA", even if a
                 // custom URL is stored. It is also used when the stored URL is empty.
-                if (!IsOnDemandUrlUserPrefAvailable || UserPrefManager.GetStringPreference(UserPreference.OnDemandUrl).Length == 0)
+                if (!IsOnDemandUrlUserPrefAvailable || UserPrefManager.GetStringPreference(UserPreference.OnDemandURL).Length == 0)
                 {
                     string url = "http://ondemand-redirect.example/AudiologyOnDemand.aspx";
                     // Each query value is URL-encoded, so a locale, audience or version containing
@@ -209,7 +209,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
                         System.Web.HttpUtility.UrlEncode(new VersionNumberProvider().PFSVersionDisplay);
                 }
 
-                return UserPrefManager.GetStringPreference(UserPreference.OnDemandUrl);
+                return UserPrefManager.GetStringPreference(UserPreference.OnDemandURL);
             }
 
             set
@@ -220,7 +220,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
                 {
                     throw new System.NotSupportedException("OnDemandUrl set property not supported by current target audience: " + UITranslator.Context.targetAudience);
                 }
-                UserPrefManager.SetPendingStringPreference(UserPreference.OnDemandUrl, value);
+                UserPrefManager.SetPendingStringPreference(UserPreference.OnDemandURL, value);
             }
         }
 
@@ -229,8 +229,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         public event UserPreferenceChangedEventHandler OnDemandUrlChanged
         {
             // Handlers attach to the delegate kept for the OnDemandUrl preference.
-            add { getMyDelegate(UserPreference.OnDemandUrl).m_handler += value; }
-            remove { getMyDelegate(UserPreference.OnDemandUrl).m_handler -= value; }
+            add { getMyDelegate(UserPreference.OnDemandURL).m_handler += value; }
+            remove { getMyDelegate(UserPreference.OnDemandURL).m_handler -= value; }
         }
 
     }
@@ -297,11 +297,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.InSituAudiometryTonePulsed);
+                return UserPrefManager.GetBoolPreference(UserPreference.InSituAudiometryTone);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.InSituAudiometryTonePulsed, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.InSituAudiometryTone, value);
             }
         }
     }
@@ -340,8 +340,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         public event UserPreferenceChangedEventHandler InSituAudiometryTonePulsedChanged
         {
-            add { getMyDelegate(UserPreference.InSituAudiometryTonePulsed).m_handler += value; }
-            remove { getMyDelegate(UserPreference.InSituAudiometryTonePulsed).m_handler -= value; }
+            add { getMyDelegate(UserPreference.InSituAudiometryTone).m_handler += value; }
+            remove { getMyDelegate(UserPreference.InSituAudiometryTone).m_handler -= value; }
         }
     }
 
@@ -564,14 +564,14 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 // The stored int is cast straight to the enum, so a value outside
                 // ReportHeaderOptions is returned as is.
-                return (ReportHeaderOptions)UserPrefManager.GetIntPreference(UserPreference.ReportHeaderReceiverOption);
+                return (ReportHeaderOptions)UserPrefManager.GetIntPreference(UserPreference.ReportHeaderSelectedOption);
             }
             set
             {
                 // Compares against the stored value first, so LogoDataChanged is raised only on a
                 // real change.
                 if (ReportHeaderSelectedOption == value) return;
-                UserPrefManager.SetPendingIntPreference(UserPreference.ReportHeaderReceiverOption, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.ReportHeaderSelectedOption, (int)value);
                 OnLogoDataChanged();
             }
         }
@@ -580,14 +580,14 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetStringPreference(UserPreference.ReportHeaderPersonalImageFilePath);
+                return UserPrefManager.GetStringPreference(UserPreference.ReportHeaderImageFile);
             }
             set
             {
                 // The path is compared with the invariant culture, while the header text lines
                 // below use the current culture.
                 if (string.Equals(ReportHeaderPersonalImageFilePath, value, System.StringComparison.InvariantCulture)) return;
-                UserPrefManager.SetPendingStringPreference(UserPreference.ReportHeaderPersonalImageFilePath, value);
+                UserPrefManager.SetPendingStringPreference(UserPreference.ReportHeaderImageFile, value);
                 OnLogoDataChanged();
             }
         }
@@ -707,50 +707,50 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 new ReportTabTipForSuccess(
                     UserPrefManager, 
-                    UserPreference.TipForSuccess1_Text, 
-                    UserPreference.TipForSuccess1_Include, 
+                    UserPreference.DeviceGuideTipsForSuccessText1, 
+                    UserPreference.DeviceGuideTipsForSuccessInclude1, 
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.REPFMT_Default_TipForSuccess1)),
 
                 new ReportTabTipForSuccess(
                     UserPrefManager,
-                    UserPreference.TipForSuccess2_Text,
-                    UserPreference.TipForSuccess2_Include,
+                    UserPreference.DeviceGuideTipsForSuccessText2,
+                    UserPreference.DeviceGuideTipsForSuccessInclude2,
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.REPFMT_Default_TipForSuccess2)),
 
                 new ReportTabTipForSuccess(
                     UserPrefManager,
-                    UserPreference.TipForSuccess3_Text,
-                    UserPreference.TipForSuccess3_Include,
+                    UserPreference.DeviceGuideTipsForSuccessText3,
+                    UserPreference.DeviceGuideTipsForSuccessInclude3,
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.REPFMT_Default_TipForSuccess3)),
 
                 new ReportTabTipForSuccess(
                     UserPrefManager,
-                    UserPreference.TipForSuccess4_Text,
-                    UserPreference.TipForSuccess4_Include,
+                    UserPreference.DeviceGuideTipsForSuccessText4,
+                    UserPreference.DeviceGuideTipsForSuccessInclude4,
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.REPFMT_Default_TipForSuccess4)),
 
                 new ReportTabTipForSuccess(
                     UserPrefManager,
-                    UserPreference.TipForSuccess5_Text,
-                    UserPreference.TipForSuccess5_Include,
+                    UserPreference.DeviceGuideTipsForSuccessText5,
+                    UserPreference.DeviceGuideTipsForSuccessInclude5,
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.REPFMT_Default_TipForSuccess5)),
 
                 new ReportTabTipForSuccess(
                     UserPrefManager,
-                    UserPreference.TipForSuccess6_Text,
-                    UserPreference.TipForSuccess6_Include,
+                    UserPreference.DeviceGuideTipsForSuccessText6,
+                    UserPreference.DeviceGuideTipsForSuccessInclude6,
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.REPFMT_Default_TipForSuccess6)),
 
                 new ReportTabTipForSuccess(
                     UserPrefManager,
-                    UserPreference.TipForSuccess7_Text,
-                    UserPreference.TipForSuccess7_Include,
+                    UserPreference.DeviceGuideTipsForSuccessText7,
+                    UserPreference.DeviceGuideTipsForSuccessInclude7,
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.REPFMT_Default_TipForSuccess7)),
 
                 new ReportTabTipForSuccess(
                     UserPrefManager,
-                    UserPreference.TipForSuccess8_Text,
-                    UserPreference.TipForSuccess8_Include,
+                    UserPreference.DeviceGuideTipsForSuccessText8,
+                    UserPreference.DeviceGuideTipsForSuccessInclude8,
                     string.Empty),
             };
         }
@@ -769,7 +769,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         public ReserveGainUserPreferencesFacade()
         {
             // Without an argument, reads use the Combined preference source.
-            m_preferenceSource = UserPreferencesManager.PreferenceSource.Combined;
+            m_preferenceSource = UserPreferencesManager.PreferenceSource.Pending;
         }
         public ReserveGainUserPreferencesFacade(UserPreferencesManager.PreferenceSource preferenceSource)
         {
@@ -780,8 +780,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler ReserveGainChanged
         {
-            add { getMyDelegate(UserPreference.ReserveGain).m_handler += value; }
-            remove { getMyDelegate(UserPreference.ReserveGain).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ReserveGainPreferences).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ReserveGainPreferences).m_handler -= value; }
         }
 
         /// <summary>
@@ -797,7 +797,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
                 var xmlParserConext = new XmlParserContext(null, null, "", XmlSpace.None);
                 // Reads from the source chosen at construction, but the setter always writes
                 // through SetPendingXmlPreference without a source.
-                var xmlString = UserPrefManager.GetXmlPreference(m_preferenceSource, UserPreference.ReserveGain);
+                var xmlString = UserPrefManager.GetXmlPreference(m_preferenceSource, UserPreference.ReserveGainPreferences);
                 var xrs = new XmlReaderSettings();
 
                 XmlReader xr = XmlReader.Create(new StringReader(xmlString), xrs, xmlParserConext);
@@ -810,7 +810,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 // Stores the DataSet as the XML text returned by GetXml. That is the form the
                 // getter parses back.
-                UserPrefManager.SetPendingXmlPreference(UserPreference.ReserveGain, value.GetXml());
+                UserPrefManager.SetPendingXmlPreference(UserPreference.ReserveGainPreferences, value.GetXml());
             }
         }
     }

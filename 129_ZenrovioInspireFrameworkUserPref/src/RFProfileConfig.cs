@@ -128,7 +128,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
                 // In Auto mode the locale comes from the Locale table keyed by region and country;
                 // otherwise the chosen option's name is used as the locale directly.
-                if (_WirelessPreferencesFacade.CurrentRFLocale == AutoLocaleOptions.Auto)
+                if (_WirelessPreferencesFacade.CurrentRFLocale == RFProfileLocales.Automatic)
                 {
                     string localeSearch = string.Format(CultureInfo.InvariantCulture, "Region = '{0}' AND Country = '{1}'",
                         _GeneralPreferencesFacade.Region, _GeneralPreferencesFacade.Country);

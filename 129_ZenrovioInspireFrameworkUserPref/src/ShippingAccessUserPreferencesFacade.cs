@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             set
             {
                 Hashtable optionsList = new Hashtable();
-                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.All, UserPreference.BillToAccountNumber).Tables[
+                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.BillToAccountNumber).Tables[
                     DatasetTables.AccountNumber] ?? new DataTable();
 
                 // The indexer result is already coalesced to an empty table above, so this branch
@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             set
             {
                 Hashtable optionsList = new Hashtable();
-                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.All, UserPreference.ShipToAccountNumber).Tables[
+                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.ShipToAccountNumber).Tables[
                     DatasetTables.AccountNumber] ?? new DataTable();
 
                 if (dataTable == null)
@@ -145,7 +145,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             get
             {
                 // Stored as a tick count in invariant text.
-                string timeString = UserPrefManager.GetStringPreference(UserPreference.ShippingRemindMeDateTime);
+                string timeString = UserPrefManager.GetStringPreference(UserPreference.AccountNumberRemindMe);
                 long time = Int64.MinValue;
                 // On a missing or unparsable value TryParse leaves time at 0, so the getter
                 // returns DateTime.MinValue rather than throwing.
@@ -154,7 +154,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             }
             set
             {
-                UserPrefManager.SetPendingStringPreference(UserPreference.ShippingRemindMeDateTime,
+                UserPrefManager.SetPendingStringPreference(UserPreference.AccountNumberRemindMe,
                     value.Ticks.ToString(CultureInfo.InvariantCulture));
             }
         }
@@ -283,11 +283,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         public string Contact
         {
-            get { return UserPrefManager.GetStringPreference(UserPreference.ContactName); }
+            get { return UserPrefManager.GetStringPreference(UserPreference.Contact); }
             set
             {
                 Hashtable optionsList = new Hashtable();
-                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.All, UserPreference.ContactName).Tables[DatasetTables.Contact] ?? new DataTable();
+                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.Contact).Tables[DatasetTables.Contact] ?? new DataTable();
 
                 if (dataTable == null)
                 {
@@ -306,17 +306,17 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
                 if (!optionsList.ContainsKey(value) & value != string.Empty)
                 {
                     optionsList.Add(value, value);
-                    UserPrefManager.SetPendingOptionsPreference(UserPreference.ContactName, optionsList);
+                    UserPrefManager.SetPendingOptionsPreference(UserPreference.Contact, optionsList);
                 }
 
-                UserPrefManager.SetPendingStringPreference(UserPreference.ContactName, value);
+                UserPrefManager.SetPendingStringPreference(UserPreference.Contact, value);
 
             }
         }
 
         public DataTable ContactOptions
         {
-            get { return UserPrefManager.GetDatasetPreference(UserPreference.ContactName).Tables[DatasetTables.Contact]; }
+            get { return UserPrefManager.GetDatasetPreference(UserPreference.Contact).Tables[DatasetTables.Contact]; }
         }
 
         #endregion

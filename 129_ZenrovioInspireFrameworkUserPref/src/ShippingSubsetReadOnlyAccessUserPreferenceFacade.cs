@@ -23,7 +23,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             _PreferenceToOptionTableMap.Add(UserPreference.BillToAccountNumber, ShippingAccessUserPreferencesFacade.DatasetTables.AccountNumber);
             _PreferenceToOptionTableMap.Add(UserPreference.ShipToAccountNumber, ShippingAccessUserPreferencesFacade.DatasetTables.AccountNumber);
             _PreferenceToOptionTableMap.Add(UserPreference.PurchaseOrderNumber, ShippingAccessUserPreferencesFacade.DatasetTables.OrderNumber);
-            _PreferenceToOptionTableMap.Add(UserPreference.ContactName, ShippingAccessUserPreferencesFacade.DatasetTables.Contact);
+            _PreferenceToOptionTableMap.Add(UserPreference.Contact, ShippingAccessUserPreferencesFacade.DatasetTables.Contact);
         }
 
         public string GetValue(UserPreferencesManager.PreferenceSource preferenceSource, UserPreference preference)

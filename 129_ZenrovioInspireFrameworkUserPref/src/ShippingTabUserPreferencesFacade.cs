@@ -116,8 +116,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public new event UserPreferenceChangedEventHandler ContactChanged
         {
-            add { getMyDelegate(UserPreference.ContactName).m_handler += value; }
-            remove { getMyDelegate(UserPreference.ContactName).m_handler -= value; }
+            add { getMyDelegate(UserPreference.Contact).m_handler += value; }
+            remove { getMyDelegate(UserPreference.Contact).m_handler -= value; }
         }
         
         #endregion

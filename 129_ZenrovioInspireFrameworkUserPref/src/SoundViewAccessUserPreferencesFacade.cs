@@ -17,11 +17,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.SR_UseSpeechInput);
+                return UserPrefManager.GetBoolPreference(UserPreference.UseSpeechForSoundView);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.SR_UseSpeechInput, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.UseSpeechForSoundView, value);
             }
         }
 
@@ -33,11 +33,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.SR_DisplayAudiometricThresholds);
+                return UserPrefManager.GetBoolPreference(UserPreference.DisplayAudiometricThresholdsForSoundView);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.SR_DisplayAudiometricThresholds, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.DisplayAudiometricThresholdsForSoundView, value);
             }
         }
 
@@ -45,44 +45,44 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.SR_DisplaySoftTargetResponse);
+                return UserPrefManager.GetBoolPreference(UserPreference.DisplaySoftTargetResponseForSoundView);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.SR_DisplaySoftTargetResponse, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.DisplaySoftTargetResponseForSoundView, value);
             }
         }
         public bool DisplayAverageTargetResponse
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.SR_DisplayAverageTargetResponse);
+                return UserPrefManager.GetBoolPreference(UserPreference.DisplayAverageTargetResponseForSoundView);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.SR_DisplayAverageTargetResponse, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.DisplayAverageTargetResponseForSoundView, value);
             }
         }
         public bool DisplayLoudTargetResponse
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.SR_DisplayLoudTargetResponse);
+                return UserPrefManager.GetBoolPreference(UserPreference.DisplayLoudTargetResponseForSoundView);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.SR_DisplayLoudTargetResponse, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.DisplayLoudTargetResponseForSoundView, value);
             }
         }
         public bool DisplayMaxOutput
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.SR_DisplayMaxOutput);
+                return UserPrefManager.GetBoolPreference(UserPreference.DisplayMaxOutputForSoundView);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.SR_DisplayMaxOutput, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.DisplayMaxOutputForSoundView, value);
             }
         }
         #endregion

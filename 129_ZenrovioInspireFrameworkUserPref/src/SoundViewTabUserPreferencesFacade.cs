@@ -16,14 +16,14 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public new event UserPreferenceChangedEventHandler UseSpeechInputChanged
         {
-            add { getMyDelegate(UserPreference.SR_UseSpeechInput).m_handler += value; }
-            remove { getMyDelegate(UserPreference.SR_UseSpeechInput).m_handler -= value; }
+            add { getMyDelegate(UserPreference.UseSpeechForSoundView).m_handler += value; }
+            remove { getMyDelegate(UserPreference.UseSpeechForSoundView).m_handler -= value; }
         }
 
         public new event UserPreferenceChangedEventHandler DisplayAudiometricThresholdsChanged
         {
-            add { getMyDelegate(UserPreference.SR_DisplayAudiometricThresholds).m_handler += value; }
-            remove { getMyDelegate(UserPreference.SR_DisplayAudiometricThresholds).m_handler -= value; }
+            add { getMyDelegate(UserPreference.DisplayAudiometricThresholdsForSoundView).m_handler += value; }
+            remove { getMyDelegate(UserPreference.DisplayAudiometricThresholdsForSoundView).m_handler -= value; }
         }
 
         /// <summary>
@@ -32,23 +32,23 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public new event UserPreferenceChangedEventHandler DisplaySoftTargetResponseChanged
         {
-            add { getMyDelegate(UserPreference.SR_DisplaySoftTargetResponse).m_handler += value; }
-            remove { getMyDelegate(UserPreference.SR_DisplaySoftTargetResponse).m_handler -= value; }
+            add { getMyDelegate(UserPreference.DisplaySoftTargetResponseForSoundView).m_handler += value; }
+            remove { getMyDelegate(UserPreference.DisplaySoftTargetResponseForSoundView).m_handler -= value; }
         }
         public new event UserPreferenceChangedEventHandler DisplayAverageTargetResponseChanged
         {
-            add { getMyDelegate(UserPreference.SR_DisplayAverageTargetResponse).m_handler += value; }
-            remove { getMyDelegate(UserPreference.SR_DisplayAverageTargetResponse).m_handler -= value; }
+            add { getMyDelegate(UserPreference.DisplayAverageTargetResponseForSoundView).m_handler += value; }
+            remove { getMyDelegate(UserPreference.DisplayAverageTargetResponseForSoundView).m_handler -= value; }
         }
         public new event UserPreferenceChangedEventHandler DisplayLoudTargetResponseChanged
         {
-            add { getMyDelegate(UserPreference.SR_DisplayLoudTargetResponse).m_handler += value; }
-            remove { getMyDelegate(UserPreference.SR_DisplayLoudTargetResponse).m_handler -= value; }
+            add { getMyDelegate(UserPreference.DisplayLoudTargetResponseForSoundView).m_handler += value; }
+            remove { getMyDelegate(UserPreference.DisplayLoudTargetResponseForSoundView).m_handler -= value; }
         }
         public new event UserPreferenceChangedEventHandler DisplayMaxOutputChanged
         {
-            add { getMyDelegate(UserPreference.SR_DisplayMaxOutput).m_handler += value; }
-            remove { getMyDelegate(UserPreference.SR_DisplayMaxOutput).m_handler -= value; }
+            add { getMyDelegate(UserPreference.DisplayMaxOutputForSoundView).m_handler += value; }
+            remove { getMyDelegate(UserPreference.DisplayMaxOutputForSoundView).m_handler -= value; }
         }
         #endregion
 

@@ -114,7 +114,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // The table comes straight from the dataset preference, so removing a row below edits
             // that table rather than a copy made here. A second call finds no such row and does
             // nothing.
-            var result = UserPrefManager.GetDatasetPreference(UserPreference.DefaultExperienceManagerLevel).Tables["ExperienceLevel"];
+            var result = UserPrefManager.GetDatasetPreference(UserPreference.ExperienceManagerDefaultLevel).Tables["ExperienceLevel"];
 
             if (UITranslator.Context.targetAudience == "Pelvitix")
             {
@@ -140,11 +140,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return (BestFitExperienceLevel)UserPrefManager.GetIntPreference(UserPreference.DefaultExperienceManagerLevel);
+                return (BestFitExperienceLevel)UserPrefManager.GetIntPreference(UserPreference.ExperienceManagerDefaultLevel);
             }
             set
             {
-                UserPrefManager.SetPendingIntPreference(UserPreference.DefaultExperienceManagerLevel, (int)value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.ExperienceManagerDefaultLevel, (int)value);
             }
         }
 
@@ -200,11 +200,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaIWFA);
+                return UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaWFA);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.FittingFormulaIWFA, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.FittingFormulaWFA, value);
             }
         }
         public bool FittingFormulaDSLIO5
@@ -234,11 +234,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaPelvitix);
+                return UserPrefManager.GetBoolPreference(UserPreference.FittingFormula_Pelvitix);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.FittingFormulaPelvitix, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.FittingFormula_Pelvitix, value);
             }
         }
 
@@ -296,11 +296,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetIntPreference(UserPreference.DefaultAdultFittingFormula);
+                return UserPrefManager.GetIntPreference(UserPreference.DefaultFittingFormula);
             }
             set
             {
-                UserPrefManager.SetPendingIntPreference(UserPreference.DefaultAdultFittingFormula, value);
+                UserPrefManager.SetPendingIntPreference(UserPreference.DefaultFittingFormula, value);
             }
         }
 
@@ -324,7 +324,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                DataTable formulas = UserPrefManager.GetDatasetPreference(UserPreference.DefaultAdultFittingFormula).Tables["FittingFormula"];
+                DataTable formulas = UserPrefManager.GetDatasetPreference(UserPreference.DefaultFittingFormula).Tables["FittingFormula"];
                 return formulas;
             }
         }
@@ -435,11 +435,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         {
             get
             {
-                return UserPrefManager.GetBoolPreference(UserPreference.BestFitFormulaChange);
+                return UserPrefManager.GetBoolPreference(UserPreference.BestFitPerformedOnFittingFormulaChange);
             }
             set
             {
-                UserPrefManager.SetPendingBoolPreference(UserPreference.BestFitFormulaChange, value);
+                UserPrefManager.SetPendingBoolPreference(UserPreference.BestFitPerformedOnFittingFormulaChange, value);
             }
         }
 

@@ -46,8 +46,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler ExperienceLevelDefaultChanged
         {
-            add { getMyDelegate(UserPreference.DefaultExperienceManagerLevel).m_handler += value; }
-            remove { getMyDelegate(UserPreference.DefaultExperienceManagerLevel).m_handler -= value; }
+            add { getMyDelegate(UserPreference.ExperienceManagerDefaultLevel).m_handler += value; }
+            remove { getMyDelegate(UserPreference.ExperienceManagerDefaultLevel).m_handler -= value; }
         }
 
         /// <summary>
@@ -60,8 +60,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         }
         public event UserPreferenceChangedEventHandler FittingFormulaIWFAChanged
         {
-            add { getMyDelegate(UserPreference.FittingFormulaIWFA).m_handler += value; }
-            remove { getMyDelegate(UserPreference.FittingFormulaIWFA).m_handler -= value; }
+            add { getMyDelegate(UserPreference.FittingFormulaWFA).m_handler += value; }
+            remove { getMyDelegate(UserPreference.FittingFormulaWFA).m_handler -= value; }
         }
         public event UserPreferenceChangedEventHandler FittingFormulaDSLIO5Changed
         {
@@ -99,8 +99,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler DefaultFittingFormulaChanged
         {
-            add { getMyDelegate(UserPreference.DefaultAdultFittingFormula).m_handler += value; }
-            remove { getMyDelegate(UserPreference.DefaultAdultFittingFormula).m_handler -= value; }
+            add { getMyDelegate(UserPreference.DefaultFittingFormula).m_handler += value; }
+            remove { getMyDelegate(UserPreference.DefaultFittingFormula).m_handler -= value; }
         }
         /// <summary>
         /// Keyed on the MulticurveLevel preference, which the MulticurveLevel property above never
@@ -108,8 +108,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         /// </summary>
         public event UserPreferenceChangedEventHandler MulticurveLevelChanged
         {
-            add { getMyDelegate(UserPreference.MulticurveLevel).m_handler += value; }
-            remove { getMyDelegate(UserPreference.MulticurveLevel).m_handler -= value; }
+            add { getMyDelegate(UserPreference.MulticurveLevelOption).m_handler += value; }
+            remove { getMyDelegate(UserPreference.MulticurveLevelOption).m_handler -= value; }
         }
         public event UserPreferenceChangedEventHandler TargetInputStimulusChanged
         {
@@ -128,8 +128,8 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         }
         public event UserPreferenceChangedEventHandler BestFitFormulaChangeChanged
         {
-            add { getMyDelegate(UserPreference.BestFitFormulaChange).m_handler += value; }
-            remove { getMyDelegate(UserPreference.BestFitFormulaChange).m_handler -= value; }
+            add { getMyDelegate(UserPreference.BestFitPerformedOnFittingFormulaChange).m_handler += value; }
+            remove { getMyDelegate(UserPreference.BestFitPerformedOnFittingFormulaChange).m_handler -= value; }
         }
         public event UserPreferenceChangedEventHandler IncludeMaxOutputInBestFitChanged
         {

@@ -86,13 +86,13 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 // Enum.Parse throws if the stored string is not an exact RFProfileLocales name
                 // (case-sensitive), or is empty or null.
-                return (RFProfileLocales)Enum.Parse(typeof(RFProfileLocales), this.UserPrefManager.GetStringPreference(UserPreference.CurrentRFLocale));
+                return (RFProfileLocales)Enum.Parse(typeof(RFProfileLocales), this.UserPrefManager.GetStringPreference(UserPreference.RFProfileCountry));
             }
             set
             {
                 // Stored as the enum name rather than its number, so reordering RFProfileLocales
                 // does not change saved choices, but renaming a member does.
-                this.UserPrefManager.SetPendingStringPreference(UserPreference.CurrentRFLocale, value.ToString());
+                this.UserPrefManager.SetPendingStringPreference(UserPreference.RFProfileCountry, value.ToString());
             }
         }
 

@@ -62,11 +62,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             {
                 // Bound to the CurrentRFLocale preference key, so it fires for any change to the
                 // country of sale value.
-                this.getMyDelegate(UserPreference.CurrentRFLocale).m_handler += value;
+                this.getMyDelegate(UserPreference.RFProfileCountry).m_handler += value;
             }
             remove
             {
-                this.getMyDelegate(UserPreference.CurrentRFLocale).m_handler -= value;
+                this.getMyDelegate(UserPreference.RFProfileCountry).m_handler -= value;
             }
         }
     }

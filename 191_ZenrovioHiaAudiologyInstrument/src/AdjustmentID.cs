@@ -8,6 +8,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
     {
         public const string AutoAccDuration = "AutoAccDuration";
         public const string AutoAcclimatization = "AutoAcclimatization";
+        public const string Band = "Band";
         public const string BinauralNoiseReductionEnabled = "BinauralNoiseReductionEnabled";
         public const string CellPhoneEntertainmentDeviceEnabled = "CellPhoneEntertainmentDeviceEnabled";
         public const string CrosBiCrosMode = "CrosBiCrosMode";
@@ -21,6 +22,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public const string FeedbackCancellationMidFrequencyManagement = "FeedbackCancellationMidFrequencyManagement";
         public const string FeedbackCancellationSensitivity = "FeedbackCancellationSensitivity";
         public const string FrequencyTranslationEnabled = "FrequencyTranslationEnabled";
+        public const string GLoud = "GLoud";
+        public const string GSoft = "GSoft";
         public const string GestureTxExtendedPress = "GestureTxExtendedPress";
         public const string GestureTxExtendedPressE2E = "GestureTxExtendedPressE2E";
         public const string GestureTxShortPress = "GestureTxShortPress";
@@ -29,11 +32,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public const string GestureTxTapE2E = "GestureTxTapE2E";
         public const string IncludeLastMemoryInRotation = "IncludeLastMemoryInRotation";
         public const string MediumPushAndHoldEnabled = "MediumPushAndHoldEnabled";
+        public const string MusicMECOEnabled = "MusicMECOEnabled";
+        public const string PowerOnBeepTonesLevel = "PowerOnBeepTonesLevel";
         public const string PushAndHoldSwitchMemoriesEnabled = "PushAndHoldSwitchMemoriesEnabled";
         public const string RemoteControlEnabled = "RemoteControlEnabled";
         public const string RemoteControlSpecialFeature = "RemoteControlSpecialFeature";
         public const string ReserveGain = "ReserveGain";
         public const string SelfDiagEnable = "SelfDiagEnable";
+        public const string ShutdownToneLevel = "ShutdownToneLevel";
         public const string TinnitusBand0 = "TinnitusBand0";
         public const string TinnitusBand1 = "TinnitusBand1";
         public const string TinnitusBand10 = "TinnitusBand10";

@@ -9,5 +9,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
     Default,
     Cached,
     Actual,
+    // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+    Unknown = 4,
+    NeverRan = 5,
+    Completed = 6,
+    CompletedButBaselineRunning = 7,
+    CompletedNotPassed = 8,
+    CompletedPassed = 9,
   }
 }

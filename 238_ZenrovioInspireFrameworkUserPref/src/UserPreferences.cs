@@ -578,6 +578,23 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         /// </summary>
         EnableHardwareAcceleration = 245,
 
+        // Members of another version of the program that the user preference facades (129) name; no file gives their numbers.
+        FittingFormula_Pelvitix = 246,
+        FittingFormula_Mild = 247,
+        FittingFormula_ModBTE = 248,
+        FittingFormula_Subclass80 = 249,
+        FittingFormula_MildINV = 250,
+        FittingFormula_Milano = 251,
+        FittingFormula_Occlusion = 252,
+        FittingFormula_Custom = 253,
+        FittingFormula_Pediatric = 254,
+        FittingFormula_Moderate = 255,
+        FittingFormula_Subclass50 = 256,
+        FittingFormula_Subclass60 = 257,
+        FittingFormula_Adult = 258,
+        HiddenFittingFormulas = 259,
+        IsExperienceManagerEnabled = 260,
+
     }
     #endregion UserPreference Enumerations
 }

@@ -538,7 +538,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         // position is left as it is in that case. Otherwise it is reset and
                         // disabled.
                         if (adjMemory != null
-                            && (((IPositionAdjustment)adjMemory).Position != (int)E2EPhoneStreamingMicGainType.Off)
+                            && (((IPositionAdjustment)adjMemory).Position != (int)OnOff.Off)
                             && adjMemory1 != null
                             && (((IPositionAdjustment)adjMemory1).Position != (int)E2EPhoneStreamingMode.AlwaysMicMode))
                         {
@@ -932,7 +932,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         var adjP9 = memory.Adjustments["E2EPhoneStreamingMicGain"];
                         var adjP10 = memory.Adjustments["E2EPhoneStreamingMode"];
                         if (!isRegenEnabled && adjP9 != null
-                                   && (((IPositionAdjustment)adjP9).Position != (int)E2EPhoneStreamingMicGainType.Off)
+                                   && (((IPositionAdjustment)adjP9).Position != (int)OnOff.Off)
                                    && adjP10 != null
                                    && (((IPositionAdjustment)adjP10).Position != (int)E2EPhoneStreamingMode.AlwaysMicMode))
                         {

@@ -360,7 +360,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // maximum UP tone goes here
             ParamIdentifier fwParam = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCMaxBeepTonesIndex");
-            ParamIdentifierAcoustic fwParamLevel = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCMaxBeepTonesLevel");
+            ParamIdentifierAcoustic fwParamLevel = (ParamIdentifierAcoustic)GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCMaxBeepTonesLevel");
             // A result of -1 from the lookup means this instrument has no such parameter. The tone
             // is written only when both the index and the level parameters exist.
             if (fwParam != (ParamIdentifier)(-1) && fwParamLevel != (ParamIdentifierAcoustic)(-1))
@@ -396,7 +396,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // increase tone goes here
             fwParam = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCIncreaseBeepTonesIndex");
-            fwParamLevel = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCIncreaseBeepTonesLevel");
+            fwParamLevel = (ParamIdentifierAcoustic)GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCIncreaseBeepTonesLevel");
             if (fwParam != (ParamIdentifier)(-1) && fwParamLevel != (ParamIdentifierAcoustic)(-1))
             {
                 if (e.NewPosition == 0)
@@ -426,7 +426,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // volume control tone goes here
             fwParam = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VolumeControlBeepTonesIndex");
-            fwParamLevel = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VolumeControlBeepTonesLevel");
+            fwParamLevel = (ParamIdentifierAcoustic)GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VolumeControlBeepTonesLevel");
             if (fwParam != (ParamIdentifier)(-1) && fwParamLevel != (ParamIdentifierAcoustic)(-1))
             {
                 // Both ends of the control share one tone value; every inner position gets the
@@ -453,7 +453,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // decrease tone goes here
             fwParam = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCDecreaseBeepTonesIndex");
-            fwParamLevel = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCDecreaseBeepTonesLevel");
+            fwParamLevel = (ParamIdentifierAcoustic)GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCDecreaseBeepTonesLevel");
             // Decrease and min tones also require both parameter definitions, so instruments that
             // do not define them are skipped.
             if (fwParam != (ParamIdentifier)(-1) && fwParamLevel != (ParamIdentifierAcoustic)(-1)
@@ -489,7 +489,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // min tone goes here
             fwParam = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCMinBeepTonesIndex");
-            fwParamLevel = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCMinBeepTonesLevel");
+            fwParamLevel = (ParamIdentifierAcoustic)GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCMinBeepTonesLevel");
             if (fwParam != (ParamIdentifier)(-1) && fwParamLevel != (ParamIdentifierAcoustic)(-1)
                 && hia.GetParamDefinition(MemoryTypeID.SLN, fwParam, 0) != null
                 && hia.GetParamDefinition(MemoryTypeID.SLN, fwParamLevel, 0) != null)
@@ -524,7 +524,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             if (switchSymbolsChanged)
             {
                 fwParam = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCIntermediateBeepTonesIndex");
-                fwParamLevel = GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCIntermediateBeepTonesLevel");
+                fwParamLevel = (ParamIdentifierAcoustic)GetFirmwareParameterBasedOnVCIndexAndAdj(hia, "VCIntermediateBeepTonesLevel");
                 if (fwParam != (ParamIdentifier)(-1) && fwParamLevel != (ParamIdentifierAcoustic)(-1)
                     && hia.GetParamDefinition(MemoryTypeID.SLN, fwParam, 0) != null
                     && hia.GetParamDefinition(MemoryTypeID.SLN, fwParamLevel, 0) != null)

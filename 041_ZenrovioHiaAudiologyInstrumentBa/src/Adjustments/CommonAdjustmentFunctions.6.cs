@@ -169,7 +169,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             if (ai.Adjustments["DTMFVolumeControlEnabled"] != null)
             {
-                t2Enabled |= ((IPositionAdjustment)ai.Adjustments["DTMFVolumeControlEnabled"]).Position == (int)Enums_EnDisable.Enable;
+                t2Enabled |= ((IPositionAdjustment)ai.Adjustments["DTMFVolumeControlEnabled"]).Position == (int)OnOff.On;
             }
 
             return t2Enabled;

@@ -30,10 +30,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Add code in here that enables or disables adjustments when exclusive audio streamers are enabled.
             // Typicaly adjustments are disabled when remote control or MiniMobile is enabled.
-            var lightningAdapterEnabledAdjustment = instrument.Adjustments[HIAAdjustmentCommon.LightningAdapterEnabledName];
-            var cpedOrlightningAdapterEnabledAdjustment = instrument.Adjustments[HIAAdjustmentCommon.CellPhoneEntertainmentDeviceEnabledName];
-            var remoteControlAdjustment = instrument.Adjustments[HIAAdjustmentCommon.RemoteControlEnabledName];
-            var remoteControlSpecialFeatureEnabledAdjustment = instrument.Adjustments[HIAAdjustmentCommon.RemoteControlSpecialFeatureName] as HIAInstrumentAdjustmentBase;
+            var lightningAdapterEnabledAdjustment = instrument.Adjustments[AdjustmentNames.LightningAdapterEnabled];
+            var cpedOrlightningAdapterEnabledAdjustment = instrument.Adjustments[AdjustmentNames.CellPhoneEntertainmentDeviceEnabled];
+            var remoteControlAdjustment = instrument.Adjustments[AdjustmentNames.RemoteControlEnabled];
+            var remoteControlSpecialFeatureEnabledAdjustment = instrument.Adjustments[AdjustmentNames.RemoteControlSpecialFeature] as HIAInstrumentAdjustmentBase;
             
             if (isCpedOrLightningAdapterEnabled)
             {
@@ -69,7 +69,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     // refreshed.
                     if (memory.MemoryEnvironment != MemoryEnvironment.BuildYourOwn)
                     {
-                        if (memory.Adjustments[AudioStreamingMicrophoneEnabledPerMemory.AdjustmentCommonName] is HIAAudioStreamingMicrophoneEnabledPerMemory microphoneAudioStreamer)
+                        if (memory.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory] is HIAAudioStreamingMicrophoneEnabledPerMemory microphoneAudioStreamer)
                         {
                             //When CPED/Lightning adapter is enabled then these memory environments are enabled for streaming from any audio streamer
                             if (!microphoneAudioStreamer.Enabled)
@@ -98,11 +98,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     remoteControlSpecialFeatureEnabledAdjustment.Enable(false);
                 }
                 
-                var audioStreamingEnabledAdjustment = instrument.Adjustments[HIAAdjustmentCommon.AudioStreamingEnabledName];
+                var audioStreamingEnabledAdjustment = instrument.Adjustments[AdjustmentNames.AudioStreamingEnabled];
                 //When CPED/Lightning adapter is disabled, do below, if no Remote Mic and Mini Mobile and no CPED/Lightning adapter
                 foreach (var mem in instrument.GetAllMemories().Where(mem => mem.Enabled))
                 {
-                    if (mem.Adjustments[AudioStreamingMicrophoneEnabledPerMemory.AdjustmentCommonName] is HIAAudioStreamingMicrophoneEnabledPerMemory microphoneAudioStreamingEnabled)
+                    if (mem.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory] is HIAAudioStreamingMicrophoneEnabledPerMemory microphoneAudioStreamingEnabled)
                     {
                         // Defaults are restored only when no microphone streamer of any kind
                         // remains enabled. Otherwise the memory keeps its streaming setting and
@@ -128,7 +128,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                                         SetAudioStreamingMicEnabledToDefault(mem, false);
                                     }
                                 }
-                                else if (mem.Adjustments[AudioStreamingOverrideEnabledPerMemory.AdjustmentCommonName].Position == 1 &&
+                                else if (mem.Adjustments[AdjustmentNames.AudioStreamingOverrideEnabled].Position == 1 &&
                                          (microphoneAudioStreamingEnabled.Enabled))
                                 {
                                     SetAudioStreamingMicEnabledToDefault(mem, false);
@@ -166,7 +166,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// <param name="streamer">The streamer.</param>
         private static void SyncAutoStreamerEnabled(HIAInstrument hiaInstrument, bool turnOn, HIAAutoStreamingEnabledAdjustment.AudioStreamers streamer)
         {
-            if (hiaInstrument.Adjustments[HIAAdjustmentCommon.AutoStreamingEnabledName] is HIAAutoStreamingEnabledAdjustment autoAudioStreaming)
+            if (hiaInstrument.Adjustments[AdjustmentNames.AutoStreamingEnabled] is HIAAutoStreamingEnabledAdjustment autoAudioStreaming)
             {
                 autoAudioStreaming.SyncAutoStreamerEnabled(hiaInstrument, streamer, turnOn);
             }
@@ -187,7 +187,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // is skipped when the feature is already at start/stop streaming.
             if (ai.DoesAnyAccessorySupportTheFavoriteButton())
             {
-                var remoteControlSpecialFeaturesAdjustment = ai.Adjustments[HIAAdjustmentCommon.RemoteControlSpecialFeatureName] as HIAAdjustmentBase;
+                var remoteControlSpecialFeaturesAdjustment = ai.Adjustments[AdjustmentNames.RemoteControlSpecialFeature] as HIAAdjustmentBase;
                 var startStopStreaming = (int)RemoteControlSpecialFunctionality.AudioStreamerStartStopStreaming;
                 // This assumes the adjustment exists whenever a favorite-button accessory is
                 // supported.
@@ -207,7 +207,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             bool enabled = false;
             // A null instrument or a missing adjustment counts as not enabled.
-            if (ai != null && ai.Adjustments[HIAAdjustmentCommon.CellPhoneEntertainmentDeviceEnabledName] != null && ai.Adjustments[HIAAdjustmentCommon.CellPhoneEntertainmentDeviceEnabledName].Position == 1)
+            if (ai != null && ai.Adjustments[AdjustmentNames.CellPhoneEntertainmentDeviceEnabled] != null && ai.Adjustments[AdjustmentNames.CellPhoneEntertainmentDeviceEnabled].Position == 1)
             {
                 enabled = true;
             }
@@ -226,7 +226,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 return false;
             }
 
-            return ai.Adjustments[HIAAdjustmentCommon.LightningAdapterEnabledName]?.Position == 1;
+            return ai.Adjustments[AdjustmentNames.LightningAdapterEnabled]?.Position == 1;
         }
 
         /// <summary>
@@ -246,8 +246,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// <returns></returns>
         public static bool IsRemoteMicOrMiniMobileEnabled(IAudiologyInstrument ai)
         {
-            IInstrumentAdjustment remoteMicEnabledAdjustment = ai?.Adjustments[HIAAdjustmentCommon.RemoteMicEnabledName];
-            IInstrumentAdjustment miniMobileEnabledAdjustment = ai?.Adjustments[HIAAdjustmentCommon.MiniMobileEnabledName];
+            IInstrumentAdjustment remoteMicEnabledAdjustment = ai?.Adjustments[AdjustmentNames.RemoteMicEnabled];
+            IInstrumentAdjustment miniMobileEnabledAdjustment = ai?.Adjustments[AdjustmentNames.MiniMobileEnabled];
 
             // A null instrument or missing adjustments give false. RemoteMic is checked first, so
             // miniMOBILE is only read when RemoteMic is not enabled.

@@ -176,7 +176,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // present. Every other memory type returns null.
                 if (memoryType == MemoryTypeID.OutputIndicators && firmwareData.MemoryBlockExists(MemoryTypeID.OutputIndicators))
                 {
-                    int speechSpecVersion = (int)firmwareData.GetParamValue(MemoryTypeID.SignalGeneratorContextual, ParamIdentifier.TONE_SPEC_VERSION);
+                    int speechSpecVersion = (int)firmwareData.GetParamValue(MemoryTypeID.SignalGeneratorContextual, ParamIdentifier.TONE_SPEC_VERSION, GroupIndex.None);
                     List<PresentationBeepToneAdjustment> toneSpecList = Enum.GetValues(typeof(PresentationBeepToneAdjustment)).Cast<PresentationBeepToneAdjustment>().ToList();
                     var outputIndicators = firmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.OutputIndicators);
                     // Symmetric tone adjustments 0 to 4 are always read. Entries 5 to 7 are added

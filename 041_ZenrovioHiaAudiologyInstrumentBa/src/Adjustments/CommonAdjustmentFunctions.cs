@@ -81,7 +81,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         public static int GetDigitalVolumeControlMaxIndex(Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrument ai)
         {
             // Offset the max value from the taper by the dynamic volume control value, if present.
-            int maxIndexOffsetValue = (int)(((IAdjustment)ai.Adjustments[nameof(DynamicVolumeControl)])?.Value ?? 0);
+            int maxIndexOffsetValue = (int)(((IAdjustment)ai.Adjustments[nameof(AdjustmentNames.DynamicVolumeControl)])?.Value ?? 0);
             // Example: a taper of 81 entries with a DynamicVolumeControl value of 4 gives 81 - 1 +
             // 4 = 84. Without that adjustment the offset is 0 and the result is the taper's last
             // index. The result can point past the end of the taper, so callers must not index the
@@ -407,19 +407,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 }
             }
 
-            if (instrument.Adjustments[nameof(MemoryChangeBeepTonesEnabled)] != null)
+            if (instrument.Adjustments[nameof(AdjustmentNames.MemoryChangeBeepTonesEnabled)] != null)
             {
-                ((IPositionAdjustment)instrument.Adjustments[nameof(MemoryChangeBeepTonesEnabled)]).Position = 0;
+                ((IPositionAdjustment)instrument.Adjustments[nameof(AdjustmentNames.MemoryChangeBeepTonesEnabled)]).Position = 0;
             }
 
-            if (instrument.Adjustments[nameof(TelephoneBeepTonesEnabled)] != null)
+            if (instrument.Adjustments[nameof(AdjustmentNames.TelephoneBeepTonesEnabled)] != null)
             {
-                ((IPositionAdjustment)instrument.Adjustments[nameof(TelephoneBeepTonesEnabled)]).Position = 0;
+                ((IPositionAdjustment)instrument.Adjustments[nameof(AdjustmentNames.TelephoneBeepTonesEnabled)]).Position = 0;
             }
 
-            if (instrument.Adjustments[nameof(SelfDiagEnable)] != null)
+            if (instrument.Adjustments[nameof(AdjustmentNames.SelfDiagEnable)] != null)
             {
-                ((IPositionAdjustment)instrument.Adjustments[nameof(SelfDiagEnable)]).Position = 0;
+                ((IPositionAdjustment)instrument.Adjustments[nameof(AdjustmentNames.SelfDiagEnable)]).Position = 0;
             }
         }
 
@@ -518,15 +518,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // one at a time, and missing ones return false without stopping the rest.
             if (adjustmentName == String.Empty)
             {
-                ExecuteBeepTonesLevelRules(instrument, nameof(ReminderBeepTonesLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(SelfDiagFailBeepToneLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(SelfDiagPassBeepToneLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(StandbyBeepTonesLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(TelephoneBeepTonesLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(VolumeControlBeepTonesLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(MemoryChangeBeepTonesLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(ShutdownToneLevel), side, pediatricGroup);
-                ExecuteBeepTonesLevelRules(instrument, nameof(LowBatteryBeepTonesLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.ReminderBeepTonesLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.SelfDiagFailBeepToneLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.SelfDiagPassBeepToneLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.StandbyBeepTonesLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.TelephoneBeepTonesLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.VolumeControlBeepTonesLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.MemoryChangeBeepTonesLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentID.ShutdownToneLevel), side, pediatricGroup);
+                ExecuteBeepTonesLevelRules(instrument, nameof(AdjustmentNames.LowBatteryBeepTonesLevel), side, pediatricGroup);
             }
             else
             {
@@ -605,7 +605,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // special cases
                 switch (adjustmentName)
                 {
-                    case nameof(VolumeControlBeepTonesLevel):
+                    case nameof(AdjustmentNames.VolumeControlBeepTonesLevel):
                         // A volume control tone that is not voice uses only the 500 Hz threshold.
                         // Example: 35 dB SPL gives max(65, 75) = 75.
                         if (alertToneIsVoiceOrTone && (instrument.Adjustments[alertTonePairedName] as IPresentationAdjustment).CurrentPresentationType != IndicatorPresentationType.Voice)
@@ -614,8 +614,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                             levelInDB = Math.Max(avgSpl1 + LEVEL_OFFSET_THRESHOLD_TONE, TONE_MIN_LEVEL);
                         }
                         break;
-                    case nameof(MemoryChangeBeepTonesLevel):
-                    case nameof(ShutdownToneLevel):
+                    case nameof(AdjustmentNames.MemoryChangeBeepTonesLevel):
+                    case nameof(AdjustmentID.ShutdownToneLevel):
                         // Memory change and shutdown tones in voice or tone mode use only the 1000
                         // Hz threshold, with the same +30 and floor-of-75 rule.
                         if (alertToneIsVoiceOrTone)
@@ -631,8 +631,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 switch (pediatricGroup)
                 {
                     case PediatricGroup.Age_0_to_6:
-                        if (adjustmentName == nameof(PowerOnBeepTonesLevel)
-                           || adjustmentName == nameof(DTMFUnlockBeepToneLevel))
+                        if (adjustmentName == nameof(AdjustmentID.PowerOnBeepTonesLevel)
+                           || adjustmentName == nameof(AdjustmentNames.DTMFUnlockBeepToneLevel))
                         {
                             // This sets 10, not 0, as the mute value. The taper picks its nearest
                             // position to 10.
@@ -640,21 +640,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         }
                         break;
                     case PediatricGroup.Age_7_to_11:
-                        if (adjustmentName == nameof(LowBatteryBeepTonesLevel)
-                            || adjustmentName == nameof(ShutdownToneLevel)
-                            || adjustmentName == nameof(PowerOnBeepTonesLevel)
-                            || adjustmentName == nameof(DTMFUnlockBeepToneLevel))
+                        if (adjustmentName == nameof(AdjustmentNames.LowBatteryBeepTonesLevel)
+                            || adjustmentName == nameof(AdjustmentID.ShutdownToneLevel)
+                            || adjustmentName == nameof(AdjustmentID.PowerOnBeepTonesLevel)
+                            || adjustmentName == nameof(AdjustmentNames.DTMFUnlockBeepToneLevel))
                         {
                             levelInDB = 10;  // Volume is muted.
                         }
                         break;
                     case PediatricGroup.Age_12_to_18:
-                        if (adjustmentName == nameof(MemoryChangeBeepTonesLevel)
-                            || adjustmentName == nameof(TelephoneBeepTonesLevel)
-                            || adjustmentName == nameof(LowBatteryBeepTonesLevel)
-                            || adjustmentName == nameof(ShutdownToneLevel)
-                            || adjustmentName == nameof(PowerOnBeepTonesLevel)
-                            || adjustmentName == nameof(DTMFUnlockBeepToneLevel))
+                        if (adjustmentName == nameof(AdjustmentNames.MemoryChangeBeepTonesLevel)
+                            || adjustmentName == nameof(AdjustmentNames.TelephoneBeepTonesLevel)
+                            || adjustmentName == nameof(AdjustmentNames.LowBatteryBeepTonesLevel)
+                            || adjustmentName == nameof(AdjustmentID.ShutdownToneLevel)
+                            || adjustmentName == nameof(AdjustmentID.PowerOnBeepTonesLevel)
+                            || adjustmentName == nameof(AdjustmentNames.DTMFUnlockBeepToneLevel))
                         {
                             levelInDB = 10;  // Volume is muted.
                         }
@@ -695,91 +695,91 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // Config Environment:
             // Bit 0 = 1=Environment adjustments exist
-            if (memory.Adjustments[nameof(WindNoiseGainReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.WindNoiseGainReduction)] != null)
             {
-                environmentGroup.Add(memory.Adjustments[nameof(WindNoiseGainReduction)]);
-                noiseGroup1.Add(memory.Adjustments[nameof(WindNoiseGainReduction)]);
-                noiseGroup3.Add(memory.Adjustments[nameof(WindNoiseGainReduction)]);
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.WindNoiseGainReduction)]);
+                noiseGroup1.Add(memory.Adjustments[nameof(AdjustmentNames.WindNoiseGainReduction)]);
+                noiseGroup3.Add(memory.Adjustments[nameof(AdjustmentNames.WindNoiseGainReduction)]);
             }
 
-            if (memory.Adjustments[nameof(MachineNoiseGainReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.MachineNoiseGainReduction)] != null)
             {
-                environmentGroup.Add(memory.Adjustments[nameof(MachineNoiseGainReduction)]);
-                noiseGroup1.Add(memory.Adjustments[nameof(MachineNoiseGainReduction)]);
-                noiseGroup3.Add(memory.Adjustments[nameof(MachineNoiseGainReduction)]);
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.MachineNoiseGainReduction)]);
+                noiseGroup1.Add(memory.Adjustments[nameof(AdjustmentNames.MachineNoiseGainReduction)]);
+                noiseGroup3.Add(memory.Adjustments[nameof(AdjustmentNames.MachineNoiseGainReduction)]);
             }
 
             // On Cube2 these adjustments are left out of the environment flag. Noise-only gain
             // reduction, quiet gain reduction, expansion and noise management also feed no noise
             // group.
-            if (memory.Adjustments[nameof(NoiseOnlyGainReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.NoiseOnlyGainReduction)] != null)
             {
                 if (hiaInstrument.Definition.AudiologyInstrumentConfig.Firmware != Definition.Firmware.Cube2)
                 {
-                    environmentGroup.Add(memory.Adjustments[nameof(NoiseOnlyGainReduction)]);
+                    environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.NoiseOnlyGainReduction)]);
                 }
             }
-            if (memory.Adjustments[nameof(OtherSpeechGainReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.OtherSpeechGainReduction)] != null)
             {
                 if (hiaInstrument.Definition.AudiologyInstrumentConfig.Firmware != Definition.Firmware.Cube2)
                 {
-                    environmentGroup.Add(memory.Adjustments[nameof(OtherSpeechGainReduction)]);
-                    noiseGroup2.Add(memory.Adjustments[nameof(OtherSpeechGainReduction)]);
-                    noiseGroup3.Add(memory.Adjustments[nameof(OtherSpeechGainReduction)]);
+                    environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.OtherSpeechGainReduction)]);
+                    noiseGroup2.Add(memory.Adjustments[nameof(AdjustmentNames.OtherSpeechGainReduction)]);
+                    noiseGroup3.Add(memory.Adjustments[nameof(AdjustmentNames.OtherSpeechGainReduction)]);
                 }
             }
 
-            if (memory.Adjustments[nameof(QuietGainReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.QuietGainReduction)] != null)
             {
                 if (hiaInstrument.Definition.AudiologyInstrumentConfig.Firmware != Definition.Firmware.Cube2)
                 {
-                    environmentGroup.Add(memory.Adjustments[nameof(QuietGainReduction)]);
+                    environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.QuietGainReduction)]);
                 }
             }
 
-            if (memory.Adjustments[nameof(Expansion)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.Expansion)] != null)
             {
                 if (hiaInstrument.Definition.AudiologyInstrumentConfig.Firmware != Definition.Firmware.Cube2)
                 {
-                    environmentGroup.Add(memory.Adjustments[nameof(Expansion)]);
+                    environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.Expansion)]);
                 }
             }
-            if (memory.Adjustments[nameof(NoiseManagement)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.NoiseManagement)] != null)
             {
                 if (hiaInstrument.Definition.AudiologyInstrumentConfig.Firmware != Definition.Firmware.Cube2)
                 {
-                    environmentGroup.Add(memory.Adjustments[nameof(NoiseManagement)]);
+                    environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.NoiseManagement)]);
                 }
             }
 
-            if (memory.Adjustments[nameof(OwnSpeechGainReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.OwnSpeechGainReduction)] != null)
             {
-                environmentGroup.Add(memory.Adjustments[nameof(OwnSpeechGainReduction)]);
-                noiseGroup3.Add(memory.Adjustments[nameof(OwnSpeechGainReduction)]);
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.OwnSpeechGainReduction)]);
+                noiseGroup3.Add(memory.Adjustments[nameof(AdjustmentNames.OwnSpeechGainReduction)]);
             }
-            if (memory.Adjustments[nameof(SingleMicNoiseReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.SingleMicNoiseReduction)] != null)
             {
-                environmentGroup.Add(memory.Adjustments[nameof(SingleMicNoiseReduction)]);
-            }
-
-            if (memory.Adjustments[nameof(MonauralNoiseReduction)] != null)
-            {
-                environmentGroup.Add(memory.Adjustments[nameof(MonauralNoiseReduction)]);
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.SingleMicNoiseReduction)]);
             }
 
-            if (memory.Adjustments[nameof(BinauralNoiseReductionEnabled)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.MonauralNoiseReduction)] != null)
             {
-                environmentGroup.Add(memory.Adjustments[nameof(BinauralNoiseReductionEnabled)]);
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.MonauralNoiseReduction)]);
             }
 
-            if (memory.Adjustments[nameof(TransientNoiseReduction)] != null)
+            if (memory.Adjustments[nameof(AdjustmentID.BinauralNoiseReductionEnabled)] != null)
             {
-                environmentGroup.Add(memory.Adjustments[nameof(TransientNoiseReduction)]);
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentID.BinauralNoiseReductionEnabled)]);
             }
 
-            if (memory.Adjustments[nameof(MusicAdaptation)] != null)
+            if (memory.Adjustments[nameof(AdjustmentNames.TransientNoiseReduction)] != null)
             {
-                environmentGroup.Add(memory.Adjustments[nameof(MusicAdaptation)]);
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.TransientNoiseReduction)]);
+            }
+
+            if (memory.Adjustments[nameof(AdjustmentNames.MusicAdaptation)] != null)
+            {
+                environmentGroup.Add(memory.Adjustments[nameof(AdjustmentNames.MusicAdaptation)]);
             }
 
             // Bit 0 of Config_Environment is 1 when any collected adjustment is at a non-zero

@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double param = 0.0;
             double oldValue = Value;
 
-            int newPosition = (int)Positions.Off;
+            int newPosition = (int)OnOff.Off;
             int oldPosition = Position;
             HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument;
             // The interval is read only when this instrument defines the parameter; otherwise it
@@ -41,7 +41,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 param = hiaInstrument.GetParamValue(MemoryTypeID.Inst_Header, ParamIdentifier.RZViewBeaconInterval);
             }
 
-            newPosition = (int)Positions.Off;
+            newPosition = (int)OnOff.Off;
             // A sync always runs the Off path, so every sync rewrites the interval to zero and
             // disables the control.
             OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(oldPosition, newPosition, newPosition));
@@ -76,7 +76,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         private void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
             //According to PAD code, the AAD Available feature send right after the AAD AVAILABLE GUI is clicked.
-            e.NewPosition = (int)Positions.Off;
+            e.NewPosition = (int)OnOff.Off;
             HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument;
             hiaInstrument.SetParamValue(MemoryTypeID.Inst_Header, ParamIdentifier.RZViewBeaconInterval, 0d);
             // Disabled after each use, so the control must be re-enabled externally through
@@ -89,7 +89,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // e.NewPosition has already been forced to Off by ChangeThingsThatAffectMyself, so
             // when called from OnSetPositionExternally this branch does not run.
-            if(e.NewPosition == (int)Positions.On)
+            if(e.NewPosition == (int)OnOff.On)
             {
                 foreach (IMemory memory in ParentInstrument.GetAllMemories())
                 {

@@ -1,3 +1,4 @@
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System;
 using System.Globalization;
 

@@ -142,7 +142,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     {
                         // A memory without the per-memory microphone adjustment keeps its previous
                         // streaming mode value.
-                        HIAAudioStreamingMicrophoneEnabledPerMemory micPerMem = mem.Adjustments[AdjustmentKey.AudioStreamingMicrophoneEnabledPerMemory] as HIAAudioStreamingMicrophoneEnabledPerMemory;
+                        HIAAudioStreamingMicrophoneEnabledPerMemory micPerMem = mem.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory] as HIAAudioStreamingMicrophoneEnabledPerMemory;
                         if (micPerMem != null)
                         {
                             // While the microphone adjustment is disabled its own position is
@@ -164,9 +164,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             CalculateAndSetPerformanceString(e.NewPosition);
 
             // the audio streaming mode adjustment is based-off of the audio streaming enable and AMEBO adjustments.
-            if (hiaInstrument.Adjustments[AdjustmentKey.AudioStreamingMode] != null)
+            if (hiaInstrument.Adjustments[AdjustmentNames.AudioStreamingMode] != null)
             {
-                ((HIAAdjustmentBase)hiaInstrument.Adjustments[AdjustmentKey.AudioStreamingMode]).SyncPositionWithParameters(true);
+                ((HIAAdjustmentBase)hiaInstrument.Adjustments[AdjustmentNames.AudioStreamingMode]).SyncPositionWithParameters(true);
             }
 
             // to turn off (set to 0) AMEBO adjust for each memory
@@ -174,9 +174,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 // Each per-memory override re-reads the mode just written. After a global off they
                 // all show position 1, because every mode is 0.
-                if (memory.Adjustments[AdjustmentKey.AudioStreamingOverrideEnabled] != null)
+                if (memory.Adjustments[AdjustmentNames.AudioStreamingOverrideEnabled] != null)
                 {
-                    ((HIAAdjustmentBase)memory.Adjustments[AdjustmentKey.AudioStreamingOverrideEnabled]).SyncPositionWithParameters(true);
+                    ((HIAAdjustmentBase)memory.Adjustments[AdjustmentNames.AudioStreamingOverrideEnabled]).SyncPositionWithParameters(true);
                 }
             }
         }
@@ -197,9 +197,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 CommonAdjustmentFunctions.SetRemoteControlSpecialFeatureToStartStopStreaming(ParentInstrument);
 
-                if (ParentInstrument.Adjustments[AdjustmentKey.AudioStreamingMode] != null)
+                if (ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingMode] != null)
                 {
-                    ((HIAAdjustmentBase)ParentInstrument.Adjustments[AdjustmentKey.AudioStreamingMode]).SetEnabledInternal(true);
+                    ((HIAAdjustmentBase)ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingMode]).SetEnabledInternal(true);
                 }
 
                 //turn on auto streamer
@@ -208,9 +208,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             else //streaming disabled
             {
                 //disable whereever its enabled
-                if (ParentInstrument.Adjustments[AdjustmentKey.AudioStreamingMode] != null)
+                if (ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingMode] != null)
                 {
-                    ((HIAAdjustmentBase)ParentInstrument.Adjustments[AdjustmentKey.AudioStreamingMode]).SetEnabledInternal(false);
+                    ((HIAAdjustmentBase)ParentInstrument.Adjustments[AdjustmentNames.AudioStreamingMode]).SetEnabledInternal(false);
                 }
 
                 //turn off auto streamer
@@ -229,7 +229,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Null when the instrument has no streaming mode adjustment. Every use below is
             // guarded for that.
-            HIAAdjustmentBase hiaAudioStreamingAdjustment = ((HIAInstrument)ParentInstrument).Adjustments[AdjustmentKey.AudioStreamingMode] as HIAAdjustmentBase;
+            HIAAdjustmentBase hiaAudioStreamingAdjustment = ((HIAInstrument)ParentInstrument).Adjustments[AdjustmentNames.AudioStreamingMode] as HIAAdjustmentBase;
 
             if (e.NewPosition == 0) //streaming disabled
             {
@@ -244,7 +244,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 foreach (IMemory mem in ParentInstrument.GetAllMemories())
                 {
                     //set to not applicable
-                    HIAAdjustmentBase amebo = (HIAAdjustmentBase)mem.Adjustments[AdjustmentKey.AudioStreamingOverrideEnabled];
+                    HIAAdjustmentBase amebo = (HIAAdjustmentBase)mem.Adjustments[AdjustmentNames.AudioStreamingOverrideEnabled];
                     if (amebo != null)
                     {
                         amebo.SetEnabledInternal(false);
@@ -253,7 +253,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     //set not applicable for telephone amigos
                     if (!CommonAdjustmentFunctions.IsAMicrophoneStreamerEnabled(ParentInstrument))
                     {
-                        HIAAdjustmentBase amicrophones = (HIAAdjustmentBase)mem.Adjustments[AdjustmentKey.AudioStreamingMicrophoneEnabledPerMemory];
+                        HIAAdjustmentBase amicrophones = (HIAAdjustmentBase)mem.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory];
                         if (amicrophones != null)
                         {
                             amicrophones.SetEnabledInternal(false);
@@ -306,7 +306,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     }
 
                     //if enabled
-                    HIAAdjustmentBase amebo = (HIAAdjustmentBase)mem.Adjustments[AdjustmentKey.AudioStreamingOverrideEnabled];
+                    HIAAdjustmentBase amebo = (HIAAdjustmentBase)mem.Adjustments[AdjustmentNames.AudioStreamingOverrideEnabled];
                     // Auto streaming memories always keep the override disabled, whatever their
                     // environment.
                     if (amebo != null)
@@ -344,7 +344,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         private static void SyncAutoStreamerEnabled(HIAInstrument hiaInstrument, bool turnOn)
         {
-            HIAAutoStreamingEnabledAdjustment hiaAutoStreamingEnabledAdjustment = hiaInstrument.Adjustments[AdjustmentKey.AutoStreamingEnabled] as HIAAutoStreamingEnabledAdjustment;
+            HIAAutoStreamingEnabledAdjustment hiaAutoStreamingEnabledAdjustment = hiaInstrument.Adjustments[AdjustmentNames.AutoStreamingEnabled] as HIAAutoStreamingEnabledAdjustment;
             if (hiaAutoStreamingEnabledAdjustment != null)
             {
                 hiaAutoStreamingEnabledAdjustment.SyncAutoStreamerEnabled(hiaInstrument, HIAAutoStreamingEnabledAdjustment.AudioStreamers.TVStreamer, turnOn);

@@ -157,7 +157,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         position = GetDefaultPosition();
                         Enable(false);
                     }
-                    else if (microphoneAccessoryTransmitterEnabled == RemoteMicEnabledImplicit.Enable)
+                    else if (microphoneAccessoryTransmitterEnabled == (int)OnOff.On)
                     {
                         position = MIC_OFF;
                     }
@@ -425,7 +425,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                                          ((IPositionAdjustment)usbStreamingEnabledAdjustment).Position == 1);
             erModeActiveState = erModeActiveState || microAccessory;
             int microphoneAccessoryTransmitterEnabled =
-                ((erModeActiveState) && Position == MIC_OFF) ? RemoteMicEnabledImplicit.Enable : RemoteMicEnabledImplicit.Disable;
+                ((erModeActiveState) && Position == MIC_OFF) ? (int)OnOff.On : (int)OnOff.Off;
             
             MemoryTypeID memoryTypeFirmware = CommonAdjustmentFunctions.GetFirmwareMemory(MemoryIndex);
             instrument.SetParamValue(memoryTypeFirmware, ParamIdentifier.HIA_MICROPChoiceImplicit,

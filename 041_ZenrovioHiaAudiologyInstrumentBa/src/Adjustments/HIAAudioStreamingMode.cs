@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             HIAInstrument engineeringInstrument = (HIAInstrument)this.ParentInstrument;
             // The global adapt flag wins: when set the mode reads Off even if a memory enables
             // streaming.
-            double calculatedPosition = (double)Enabled.On;
+            double calculatedPosition = (double)OnOff.On;
             double envFlag = engineeringInstrument.GetParamValue(MemoryTypeID.EnvGlobal, ParamIdentifier.StreamingAdaptEnableFlag, 0);
 
             double enabledState = 0.0;
@@ -93,15 +93,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             int currentPosition = Position;
             if( envFlag == 1.0 )
             {
-                calculatedPosition = (double)Enabled.Off;
+                calculatedPosition = (double)OnOff.Off;
             }
             else if(  otherEnablingFlagInEffect )
             {
-                calculatedPosition = (double)Enabled.On;
+                calculatedPosition = (double)OnOff.On;
             }
             else
             {
-                calculatedPosition = (double)Enabled.Off;
+                calculatedPosition = (double)OnOff.Off;
             }
 
             int newPosition = Taper.FindNearestPositionForValue(calculatedPosition);
@@ -140,11 +140,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // (631) (8430) Set Streaming Adapt Enable Flag
             if (e.NewPosition == (int)OnOff.Off)
             {
-                engineeringInstrument.SetParamValue(MemoryTypeID.EnvGlobal, ParamIdentifier.StreamingAdaptEnableFlag, (double)Enabled.On);
+                engineeringInstrument.SetParamValue(MemoryTypeID.EnvGlobal, ParamIdentifier.StreamingAdaptEnableFlag, (double)OnOff.On);
             }
             else
             {
-                engineeringInstrument.SetParamValue(MemoryTypeID.EnvGlobal, ParamIdentifier.StreamingAdaptEnableFlag, (double)Enabled.Off);
+                engineeringInstrument.SetParamValue(MemoryTypeID.EnvGlobal, ParamIdentifier.StreamingAdaptEnableFlag, (double)OnOff.Off);
             }
 
             CalculateAndSetPerformanceString(e.NewPosition);

@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double newValue = -1.0;
 
             // if AudioStreamingEnabled is OFF, and then user tries to turn on AMEBO adjust - do not allow the position change (no adjust event, or param change)
-            if (hiaInstrument.Adjustments[AdjustmentKey.AudioStreamingEnabled].Position == 0)
+            if (hiaInstrument.Adjustments[AdjustmentNames.AudioStreamingEnabled].Position == 0)
             {
                 e.NewPosition = e.OldPosition;
                 return;
@@ -60,7 +60,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 }
                 else //enable streaming
                 {
-                    HIAAdjustmentBase micPerMem = (HIAAdjustmentBase)ParentMemory.Adjustments[AdjustmentKey.AudioStreamingMicrophoneEnabledPerMemory];
+                    HIAAdjustmentBase micPerMem = (HIAAdjustmentBase)ParentMemory.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory];
                     // Throws if the memory has no microphone adjustment. A position outside 0-4
                     // leaves newValue at -1, and -1 is then written to the parameter.
                     switch (micPerMem.Position)
@@ -80,7 +80,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
                     // In mode 0 (Auto) the override stays editable. In mode 1 (User) it is
                     // disabled. The parameter is still written in both cases.
-                    switch (hiaInstrument.Adjustments[AdjustmentKey.AudioStreamingMode].Position)
+                    switch (hiaInstrument.Adjustments[AdjustmentNames.AudioStreamingMode].Position)
                     {
                         case 0: //Auto
                             SetEnabled(true);
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 if (!CommonAdjustmentFunctions.IsAMicrophoneStreamerEnabled(m_parentInstrument))
                 {
-                    HIAAudioStreamingMicrophoneEnabledPerMemory hiaAudioStreamingMicrophoneEnabledPerMemory = ParentMemory.Adjustments[AdjustmentKey.AudioStreamingMicrophoneEnabledPerMemory] as HIAAudioStreamingMicrophoneEnabledPerMemory;
+                    HIAAudioStreamingMicrophoneEnabledPerMemory hiaAudioStreamingMicrophoneEnabledPerMemory = ParentMemory.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory] as HIAAudioStreamingMicrophoneEnabledPerMemory;
                     if (hiaAudioStreamingMicrophoneEnabledPerMemory != null)
                     {
                         hiaAudioStreamingMicrophoneEnabledPerMemory.SetEnabledInternal(false);
@@ -121,7 +121,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 if (ParentMemory.MemoryEnvironment != MemoryEnvironment.NeckLoop
                     && !CommonAdjustmentFunctions.IsAMicrophoneStreamerEnabled(m_parentInstrument))
                 {
-                    HIAAudioStreamingMicrophoneEnabledPerMemory hiaAudioStreamingMicrophoneEnabledPerMemory = ParentMemory.Adjustments[AdjustmentKey.AudioStreamingMicrophoneEnabledPerMemory] as HIAAudioStreamingMicrophoneEnabledPerMemory;
+                    HIAAudioStreamingMicrophoneEnabledPerMemory hiaAudioStreamingMicrophoneEnabledPerMemory = ParentMemory.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory] as HIAAudioStreamingMicrophoneEnabledPerMemory;
                     if (hiaAudioStreamingMicrophoneEnabledPerMemory != null)
                     {
                         hiaAudioStreamingMicrophoneEnabledPerMemory.SetEnabledInternal(true);
@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             if (!ParentMemory.IsAutoStreamingMemory)
             {
                 HIAInstrument hiaInstrument = (HIAInstrument)ParentMemory.ParentInstrument;
-                HIAAutoStreamingEnabledAdjustment hiaAutoStreamingEnabledAdjustment = hiaInstrument.Adjustments[AdjustmentKey.AutoStreamingEnabled] as HIAAutoStreamingEnabledAdjustment;
+                HIAAutoStreamingEnabledAdjustment hiaAutoStreamingEnabledAdjustment = hiaInstrument.Adjustments[AdjustmentNames.AutoStreamingEnabled] as HIAAutoStreamingEnabledAdjustment;
                 if (hiaAutoStreamingEnabledAdjustment != null)
                 {
                     if (e.NewPosition == 0)
@@ -148,7 +148,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                             {
                                 //this will disable the amebo but don't bother tracking it anymore, because alg doesn't need to care about it
                                 //just track whether user has streaming on in any standard memory adjustments
-                                IMemoryAdjustment amebo = mem.Adjustments[AdjustmentKey.AudioStreamingOverrideEnabled];
+                                IMemoryAdjustment amebo = mem.Adjustments[AdjustmentNames.AudioStreamingOverrideEnabled];
                                 if (amebo == null || amebo.Position == 0)
                                     reallyOnCount++;
                             }
@@ -235,7 +235,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             if (e.NewPosition == 1)
             {
                 if (!CommonAdjustmentFunctions.IsAMicrophoneStreamerEnabled(m_parentInstrument))
-                    ((HIAAdjustmentBase)ParentMemory.Adjustments[AdjustmentKey.AudioStreamingMicrophoneEnabledPerMemory]).SetEnabledInternal(false);
+                    ((HIAAdjustmentBase)ParentMemory.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory]).SetEnabledInternal(false);
             }
             else
             {
@@ -244,11 +244,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 MemoryEnvironment memEnv = ((IFittingMdaV1)m_parentInstrument.FittingMDA).GetMemoryEnvironment(ParentMemory.MemoryIndex);
 
                 if (memEnv != MemoryEnvironment.NeckLoop && !CommonAdjustmentFunctions.IsAMicrophoneStreamerEnabled(m_parentInstrument))
-                    ((HIAAdjustmentBase)ParentMemory.Adjustments[AdjustmentKey.AudioStreamingMicrophoneEnabledPerMemory]).SetEnabledInternal(true);
+                    ((HIAAdjustmentBase)ParentMemory.Adjustments[AdjustmentNames.AudioStreamingMicrophoneEnabledPerMemory]).SetEnabledInternal(true);
             }
 
             //recalc the auto streaming state in case user has amebo off on all mems but not and all off triggered
-            HIAAutoStreamingEnabledAdjustment hiaAutoStreamingEnabledAdjustment = m_parentInstrument.Adjustments[AdjustmentKey.AutoStreamingEnabled] as HIAAutoStreamingEnabledAdjustment;
+            HIAAutoStreamingEnabledAdjustment hiaAutoStreamingEnabledAdjustment = m_parentInstrument.Adjustments[AdjustmentNames.AutoStreamingEnabled] as HIAAutoStreamingEnabledAdjustment;
             if (hiaAutoStreamingEnabledAdjustment != null)
             {
                 // Passing false here appears to distinguish a sync recheck from the user-change

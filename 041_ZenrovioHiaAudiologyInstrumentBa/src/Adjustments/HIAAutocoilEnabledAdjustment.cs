@@ -127,7 +127,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     {
       var hiaInstrument = (HIAInstrument)ParentMemory.ParentInstrument;
       MemoryTypeID eCurrentMemory = CommonAdjustmentFunctions.GetFirmwareMemory(ParentMemory.MemoryIndex);
-      if (e.NewPosition == (int)HIAAutocoilEnabled.Value.Enabled)
+      if (e.NewPosition == (int)OnOff.On)
       {
         // Check that this memory is not 4am - return old position and throw exception
         int currentparentmemoryIndex = ParentMemory.MemoryIndex;
@@ -162,7 +162,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         // On disable, the telephone switch stays on while ATR is still enabled. It is turned off
         // only when ATR is disabled or no ATREnabled adjustment exists.
         HIAATREnabledAdjustment adj = (HIAATREnabledAdjustment)ParentMemory.Adjustments["ATREnabled"];
-        if (adj == null || adj.Position == (int)HIAATREnabled.Value.Disabled)        
+        if (adj == null || adj.Position == (int)OnOff.Off)        
         { 
           // Turn Off telecoil switch
           (this.ParentMemory as HIAMemory).TurnTelephoneSwitchParametersOnOrOff(false);
@@ -180,7 +180,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
       {
         // EnableMT can be used only while Autocoil is on. Turning Autocoil off also resets
         // EnableMT to 0 without writing its parameters.
-        adjMT.SetEnabledInternal(e.NewPosition == (int)HIAAutocoilEnabled.Value.Enabled);
+        adjMT.SetEnabledInternal(e.NewPosition == (int)OnOff.On);
         // Turn off EnableMT when Autocoil is off.
         if (e.NewPosition == 0)
         {
@@ -199,14 +199,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     {
       // Dependents are driven by the combined state. Autocoil, Telecoil or a non-acoustic stream
       // environment each counts as telecoil-like.
-      bool isTelecoilOrAutocoilEnabled = e.NewPosition == (int)HIAAutocoilEnabled.Value.Enabled;
+      bool isTelecoilOrAutocoilEnabled = e.NewPosition == (int)OnOff.On;
 
       // if this is being called before TelecoilEnabledAdjustment gets set up, then just use the Autocoil for now
       IAdjustment adjTelecoil = this.ParentMemory.Adjustments["TelecoilEnabled"];
       if (adjTelecoil != null)
       {
         isTelecoilOrAutocoilEnabled = isTelecoilOrAutocoilEnabled ||
-          ((IPositionAdjustment)adjTelecoil).Position == (int)HIATelecoilEnabled.Value.Enabled;
+          ((IPositionAdjustment)adjTelecoil).Position == (int)OnOff.On;
       }
 
       isTelecoilOrAutocoilEnabled |=

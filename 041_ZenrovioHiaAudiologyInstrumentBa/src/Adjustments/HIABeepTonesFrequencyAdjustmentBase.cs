@@ -502,13 +502,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         protected virtual void SetLevelAndFrequencyForTone(AdjustmentPositionChangeAttemptedEventArgs e, HIAInstrument hiaInstrument)
         {
             // Get the current level before setting the frequency
-            double totalAcousticLevel = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter);
+            double totalAcousticLevel = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, GroupIndex.None);
             double totalAcousticLevel2 = double.MinValue;
 
             // Get the current second level, if there is one
             if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.None)
             {
-                totalAcousticLevel2 = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter2);
+                totalAcousticLevel2 = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter2, GroupIndex.None);
             }
 
             // The shutdown frequency is saved first because writing the tone frequency resets it.
@@ -516,7 +516,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             if (Roxo1SupportsShutDownFrequency)
             {
                 //Shutdown freq will be reset every time we set tone output freq
-                double shutdownFreq = hiaInstrument.GetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.Tone_ShutDown_Freq_0);
+                double shutdownFreq = hiaInstrument.GetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.Tone_ShutDown_Freq_0, GroupIndex.None);
                 hiaInstrument.SetParamValue(m_memoryTypeID, this.m_frequencyFirmwareParameter, 1, this.Taper[e.NewPosition]);
                 hiaInstrument.SetParamValue(m_memoryTypeID, ParamIdentifierAcoustic.Tone_ShutDown_Freq_0, 0, shutdownFreq);
             }
@@ -526,11 +526,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             }
 
             // Read the levels again after the frequency change
-            double newAcousticLevel = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter);
+            double newAcousticLevel = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, GroupIndex.None);
             double newAcousticLevel2 = totalAcousticLevel2;
             if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.None)
             {
-                newAcousticLevel2 = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter2);
+                newAcousticLevel2 = hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter2, GroupIndex.None);
             }
 
             foreach (var memoryBlock in MemoryBlocksToWrite)
@@ -736,7 +736,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 ++index;
             }
 
-            m_performanceStringList = (((HIAInstrument)m_parentInstrument).TaperLookup).FillPerformanceStringList(m_name, voicePhrases, m_taper) as List<string>;
+            m_performanceStringList = (((HIAInstrument)m_parentInstrument).TaperLookup).FillPerformanceStringList(m_name, voicePhrases, m_taper);
             m_ToolTipList = m_performanceStringList;
             m_performanceListFilled = true;
 

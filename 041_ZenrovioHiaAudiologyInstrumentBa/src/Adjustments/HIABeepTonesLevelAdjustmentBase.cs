@@ -246,12 +246,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             }
             else
             {
-                if (definition.StyleID == Style.MicroBTE)
+                if ((Style)definition.StyleID == Style.MicroBTE)
                 {
                     tapername = Style.MicroBTE.ToString();
                 }
                 //Typical discriminating between mBTE R and L.
-                if (definition.StyleID == Style.Flex20D || definition.StyleID == Style.Typical)
+                if ((Style)definition.StyleID == Style.Flex20D || (Style)definition.StyleID == Style.Typical)
                 {
                     tapername = ProductType.RIC_98.ToString();
                 }

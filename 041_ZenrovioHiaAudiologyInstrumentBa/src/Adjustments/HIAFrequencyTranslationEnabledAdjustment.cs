@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             m_name = "FrequencyTranslationEnabled";
             m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.FrequencyTranslationEnabled);
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.FrequencyTranslation);
-            m_undoTextType = UndoTextType.Enable;
+            m_undoTextType = UndoTextType.EnableDisable;
             ParamIdentifier = ParamIdentifier.eltTransDataValid;
         }
 

@@ -60,12 +60,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
                 // A firmware value of On is shown as Off when no automatic memory exists, so the
                 // display never claims a sync that has nothing to act on.
-                if (newPosition == (int)Positions.On)
+                if (newPosition == (int)OnOff.On)
                 {
                     var isThereAnAutomaticMemory = ParentInstrument.Memories.Any(memory => memory.MemoryEnvironment.IsAutomaticMemoryEnvironment());
                     if (!isThereAnAutomaticMemory)
                     {
-                        newPosition = (int)Positions.Off;
+                        newPosition = (int)OnOff.Off;
                     }
                 }
 
@@ -107,7 +107,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Turning On without a valid E2E pair address is rejected: the position reverts and
             // the control is disabled.
-            if ((OnSync == false) && !ParentInstrument.IsE2EPairAddressValid() && (e.NewPosition == (int)Positions.On))
+            if ((OnSync == false) && !ParentInstrument.IsE2EPairAddressValid() && (e.NewPosition == (int)OnOff.On))
             {
                 e.NewPosition = e.OldPosition;
                 SetEnabled(false);
@@ -119,7 +119,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
         protected override void OnSetPositionExternally(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            if ((OnSync == false) && !ParentInstrument.IsE2EPairAddressValid() && (e.NewPosition == (int)Positions.On))
+            if ((OnSync == false) && !ParentInstrument.IsE2EPairAddressValid() && (e.NewPosition == (int)OnOff.On))
             {
                 e.NewPosition = e.OldPosition;
                 SetEnabled(false);
@@ -136,12 +136,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 // Only an Off-to-On change made by the user is checked; during sync the firmware
                 // value is taken as it is.
-                if ((e.NewPosition == (int)Positions.On) && (e.OldPosition == (int)Positions.Off))
+                if ((e.NewPosition == (int)OnOff.On) && (e.OldPosition == (int)OnOff.Off))
                 {
                     var isThereAnAutomaticMemory = ParentInstrument.Memories.Any(memory => memory.MemoryEnvironment.IsAutomaticMemoryEnvironment());
                     if (!isThereAnAutomaticMemory)
                     {
-                        e.NewPosition = (int)Positions.Off;
+                        e.NewPosition = (int)OnOff.Off;
                         return;
                     }
                 }
@@ -166,7 +166,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Switching On pushes On to every E2E adjustment of a memory-change gesture; switching
             // Off leaves them unchanged.
-            if (e.NewPosition == (int)Positions.On)
+            if (e.NewPosition == (int)OnOff.On)
             {
                 var padEMemoryGestureAdjustments =
                     from gesture in ParentInstrument.UserControlManager.GestureAdjustments
@@ -209,7 +209,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             var isThereAnAutomaticMemory = ParentInstrument.Memories.Any(memory => memory.MemoryEnvironment.IsAutomaticMemoryEnvironment());
             // Stays enabled while On even without automatic memories, so the user can still switch
             // it Off.
-            bool shouldEnable = (Position == (int)Positions.On) ||
+            bool shouldEnable = (Position == (int)OnOff.On) ||
                 isThereAnAutomaticMemory;
 
             SetEnabled(shouldEnable);

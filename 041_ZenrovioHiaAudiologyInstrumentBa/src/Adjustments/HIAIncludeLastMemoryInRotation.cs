@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         ///</summary>
         private void Memory4_MemoryEnvironmentPartiallyChanged(Zenrovio.Hia.Audiology.Instrument.IMemory memory, MemoryEnvironment newEnvironment, MemoryEnvironment oldEnvironment)
         {
-            Zenrovio.Hia.Audiology.Instrument.IInstrument otherSideInstrument = this.ParentInstrument.GetOtherSideInstrument();
+            IAudiologyInstrument otherSideInstrument = this.ParentInstrument.GetOtherSideInstrument();
             // With no other-side instrument, or no fourth memory there, it is treated as a normal
             // memory, so the synced-manual case cannot apply.
             Zenrovio.Hia.Audiology.Instrument.IMemory iMemory = otherSideInstrument?.GetMemory(3);

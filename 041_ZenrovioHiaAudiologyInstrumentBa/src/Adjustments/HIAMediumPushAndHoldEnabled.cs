@@ -138,7 +138,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             if (((HIAInstrument)ParentInstrument).Definition.SupportsAudiologyFeature(AudiologyFeature.BeepTones) &&
                 ((HIAInstrument)ParentInstrument).IndicatorMgr.Indicators.ContainsKey(IndicatorID.MediumLevelSwitch))
             {
-                ((HIAInstrument)ParentInstrument).IndicatorMgr.Indicators[IndicatorID.MediumLevelSwitch].CalculateAvailableStateAndEnabledPosition(((HIAInstrument)ParentInstrument).FittingMDA.PediatricGroup);
+                ((IndicatorBase)((HIAInstrument)ParentInstrument).IndicatorMgr.Indicators[IndicatorID.MediumLevelSwitch]).CalculateAvailableStateAndEnabledPosition(((IFittingMdaV1)((HIAInstrument)ParentInstrument).FittingMDA).PediatricGroup);
             }
         }
 

@@ -74,7 +74,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // Telephone memories always get taper position 0, whatever position is selected. Other
             // memories get the selected position.
-            if (hiaInstrument.FittingMDA.GetMemoryEnvironment(index).IsAnyTypeOfTelephone())
+            if (((IFittingMdaV1)hiaInstrument.FittingMDA).GetMemoryEnvironment(index).IsAnyTypeOfTelephone())
             {
                 hiaInstrument.SetParamValue(MemoryTypeID.ALGORITHM, m_alertFirmwareParameter, index, m_taper[0], false);// Sets event to mute beep tone alert for memory change if a telephone
             }

@@ -49,9 +49,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             IInstrumentAdjustment RemoteMicEnabled = ParentInstrument.Adjustments["RemoteMicEnabled"];
             IInstrumentAdjustment LightningAdapterEnabled = ParentInstrument.Adjustments["LightningAdapterEnabled"];
 
-            if ((cellPhoneEnabled != null && cellPhoneEnabled.Position == (int)Positions.On)
-               || (RemoteMicEnabled != null && RemoteMicEnabled.Position == (int)Positions.On)
-               || (LightningAdapterEnabled != null && LightningAdapterEnabled.Position == (int)Positions.On))
+            if ((cellPhoneEnabled != null && cellPhoneEnabled.Position == (int)OnOff.On)
+               || (RemoteMicEnabled != null && RemoteMicEnabled.Position == (int)OnOff.On)
+               || (LightningAdapterEnabled != null && LightningAdapterEnabled.Position == (int)OnOff.On))
             { return true; }
 
             return false;

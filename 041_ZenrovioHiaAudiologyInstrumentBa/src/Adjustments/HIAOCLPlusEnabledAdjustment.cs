@@ -138,7 +138,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             if ((instrument.GetParamDefinition(MemoryTypeID.Orca, ParamIdentifier.FwOrca_4vAccumulatedOclOffsets, 0)) != null
                 && (_voiceOCLBaselineValues != null))
             {
-                double appliedOCLOffset = instrument.GetAppliedOCLPlusOffset();
+                double appliedOCLOffset = instrument.EngineeringInstrument.GetAppliedOCLPlusOffset();
                 for (int i = 0; i < instrument.Model.FrequencySetProvider.MaxProductDSPBands; i++)
                 {
                     instrument.SetParamValue(MemoryTypeID.Orca, ParamIdentifier.FwOrca_4vAccumulatedOclOffsets, i, _voiceOCLBaselineValues[i] - appliedOCLOffset, false);

@@ -1,3 +1,4 @@
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;

@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             int physicalPosition = Position;
             // The expected position is always Disabled rather than read from the instrument, so
             // any other stored position is pulled back on sync.
-            const int positionFromParameters = (int)TieGSoftAndGAvgTogetherEnabled.Disabled;
+            const int positionFromParameters = (int)OnOff.Off;
 
             if (physicalPosition == positionFromParameters)
             {
@@ -77,7 +77,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Overrides any requested position; callers reading the event args afterwards see
             // Disabled.
-            e.NewPosition = (int) TieGSoftAndGAvgTogetherEnabled.Disabled;
+            e.NewPosition = (int) OnOff.Off;
             CalculateAndSetPerformanceString(e.NewPosition);
         }
 

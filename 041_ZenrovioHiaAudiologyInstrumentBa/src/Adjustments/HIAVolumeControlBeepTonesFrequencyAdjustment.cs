@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // A result of zero or more means the firmware is 5.3 or later; those instruments use
             // the plain taper name with a localized performance text.
-            if (((HIAInstrument)ParentInstrument).FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.V_5_3) >= 0)
+            if (((HIAInstrument)ParentInstrument).EngineeringInstrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.V_5_3) >= 0)
             {
                 m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(m_name);
                 m_performanceStringList = ((HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(this.Name, new string[] { AudiologyTranslator.GetString(AudiologyStringKeys.HIA_VC_PERC_1_0_FREQMZ_2_0_FREQ_KHZ) }, Taper);

@@ -71,7 +71,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.CopyFittingAspects
                 MemoryTypeID.MemPcPNR3
             };
 
-            EngineeringInstrument ei = instrument;
+            EngineeringInstrument ei = (EngineeringInstrument)instrument;
             // The Nofm1 framework and RMD adaptivity blocks are kept only when the firmware has
             // them.
             if (ei.FirmwareData.MemoryBlockExists(MemoryTypeID.MemNofm1))

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore.ReportHeaderImageP
         public Image GetCheckmarkImage()
         {
             // The image comes from the active theme and can differ between themes.
-            return ThemeManager.Instance.GetThemeImage(ThemeImage.ReportPrintConfirmation);
+            return ThemeManager.Instance.GetThemeImage(ThemeImage.Checkmark);
         }
     }
 }

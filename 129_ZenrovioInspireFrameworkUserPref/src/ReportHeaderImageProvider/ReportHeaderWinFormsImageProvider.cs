@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore.ReportHeaderImageP
         public override Image GetReportHeaderImage(IReportHeaderLogoDataProvider dataProvider)
         {
             // Always returns the theme's demo header, whatever the data provider holds.
-            return ThemeManager.Instance.GetThemeImage(ThemeImage.DemoHeader);
+            return ThemeManager.Instance.GetThemeImage(ThemeImage.ManufacturerReportHeaderLogo);
         }
     }
 }

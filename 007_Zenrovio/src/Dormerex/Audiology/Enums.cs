@@ -94,7 +94,21 @@ namespace Zenrovio.Hia.Audiology
         MusicFlat80 = 50,
         MusicMECOModeTarget = 51,
         MusicMECOTarget = 52,
-        PrefPrescriptionFormulas = 53
+        PrefPrescriptionFormulas = 53,
+        // Members of another version of the program that the fitting formula list of the user preferences (129) names; no file gives their numbers.
+        Pelvitix = 54,
+        Mild = 55,
+        ModBTE = 56,
+        ModIte = 57,
+        MildInv = 58,
+        Milano = 59,
+        ModBTEBETA1 = 60,
+        Custom = 61,
+        Kids = 62,
+        Moderate = 63,
+        NALV1 = 64,
+        NALV2 = 65,
+        Adult = 66
     }
 
     public enum FittingRangeRuleCategory
@@ -201,7 +215,37 @@ namespace Zenrovio.Hia.Audiology
     public enum AdjustmentType
     {
         Absolute = 0,
-        Relative = 1
+        Relative = 1,
+        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        Adjustment = 2,
+        Advanced = 3,
+        Assistance = 4,
+        AudiologyAdjustment = 5,
+        AudiologyCare = 6,
+        Binary = 7,
+        Continuous = 8,
+        Custom = 9,
+        Discrete = 10,
+        DiscretePosition = 11,
+        GainReduction = 12,
+        HardwareAdjustment = 13,
+        IncludeInExportUpdateHysteresis = 14,
+        IncreaseDecrease = 15,
+        Input = 16,
+        NonBinaural = 17,
+        Normal = 18,
+        Pfs = 19,
+        PreviousValueIsPreserved = 20,
+        Processing = 21,
+        Setting = 22,
+        SingleAttributeAdjustment = 23,
+        SwitchSelector = 24,
+        Taper = 25,
+        Toneing = 26,
+        Value = 27,
+        VirtualVolumeControl = 28,
+        WholeNumber = 29,
+        WideDynamicRangeCompression = 30
     }
 
     public enum AidStateEnum

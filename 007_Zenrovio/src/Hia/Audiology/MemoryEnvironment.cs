@@ -270,6 +270,11 @@ namespace Zenrovio.Hia.Audiology
       WNS = 275,
       WiFi = 276,
       WirelessOnly = 277,
-      b1Mod = 278
+      b1Mod = 278,
+      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      TelephoneProgram = 279,
+      TelephonePlus = 280,
+      TelephoneSpeech = 281,
+      TelephoneNoise = 282
    }
 }

@@ -17,6 +17,7 @@ namespace Zenrovio.Hia.Audiology
       PhoneMic = 8,
       SoundMic = 9,
       Tucoh = 10,
-      VentCancellation = 11
+      VentCancellation = 11,
+      Directional = 12
    }
 }

@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
                     {
                         _paramValues.Add(new ExpectedParam
                                            {
-                                               Mem = mem.MemoryIndex.GetFirmwareMemory(),
+                                               Mem = CommonAdjustmentFunctions.GetFirmwareMemory(mem.MemoryIndex),
                                                ID = Engineering.Firmware.ParamIdentifier.ENHANCED_DIR_DWO,
                                                Value = 0
                                            });

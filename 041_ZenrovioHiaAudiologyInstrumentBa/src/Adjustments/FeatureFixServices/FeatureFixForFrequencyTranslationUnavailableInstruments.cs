@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
                 {
                     _paramValues.Add(new ExpectedParam
                     {
-                        Mem = mem.MemoryIndex.GetFirmwareMemory(),
+                        Mem = CommonAdjustmentFunctions.GetFirmwareMemory(mem.MemoryIndex),
                         ID = Engineering.Firmware.ParamIdentifier.HEARING_AID_ENHANCE_ENABLE,
                         Value = 0
                     });

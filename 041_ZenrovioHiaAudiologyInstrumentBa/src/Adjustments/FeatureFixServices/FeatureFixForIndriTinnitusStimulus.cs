@@ -27,11 +27,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
                     // Any positive stimulus type is treated as set. Only the first auto-streaming
                     // memory is checked.
                     if (as_mem != null &&
-                        _instrument.GetParamValue(as_mem.MemoryIndex.GetFirmwareMemory(), Engineering.Firmware.ParamIdentifier.TINNITUS_STIMULUS_TYPE_DWO) > 0)
+                        _instrument.GetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(as_mem.MemoryIndex), Engineering.Firmware.ParamIdentifier.TINNITUS_STIMULUS_TYPE_DWO) > 0)
                     {
                         _paramValues.Add(new ExpectedParam
                         {
-                            Mem = as_mem.MemoryIndex.GetFirmwareMemory(),
+                            Mem = CommonAdjustmentFunctions.GetFirmwareMemory(as_mem.MemoryIndex),
                             ID = Engineering.Firmware.ParamIdentifier.TINNITUS_STIMULUS_TYPE_DWO,
                             Value = 0
                         });

@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.FeatureFixServic
 
                         // The multi-memory mic parameter is cleared in every touched memory,
                         // whichever branch ran.
-                        hiaInstrument.SetParamValue(mem.MemoryIndex.GetFirmwareMemory(), Engineering.Firmware.ParamIdentifier.PAIR_AS_ENT_MIC_MULTI_MEM_DWO, 0);
+                        hiaInstrument.SetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(mem.MemoryIndex), Engineering.Firmware.ParamIdentifier.PAIR_AS_ENT_MIC_MULTI_MEM_DWO, 0);
                     }
                 }
 

@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
 
         public BinauralNoiseReductionEnabledAdjustment(IAudiologyInstrument ai)
         {
-            this.m_name = AudiologyAdjustmentNames.BinauralNoiseReductionEnabled;
+            this.m_name = AdjustmentID.BinauralNoiseReductionEnabled;
 
             string perBundleName = AudiologyTranslator.GetString(AudiologyStringKeys.BNREnabledZZZ);
             this.m_undoText = perBundleName;
@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
         {
             if (pediatricGroup == PediatricGroup.Adult)
             {
-                var isBandSharpeningEnabled = ((IPositionAdjustment)m_parentMemory.Adjustments[AudiologyAdjustmentNames.FrequencyTranslationEnabled])?.Position > 0;
+                var isBandSharpeningEnabled = ((IPositionAdjustment)m_parentMemory.Adjustments[AdjustmentNames.FrequencyTranslationEnabled])?.Position > 0;
                 var bnrForBestFitEnvironment = DoesEnvironmentTurnOnBNRForBestFit(memoryEnvironment);
 
                 if (!isBandSharpeningEnabled && bnrForBestFitEnvironment)
@@ -272,12 +272,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
         {
             // A missing memory or MNR adjustment gives null, and null > 0 is false, so BNR stays
             // disabled.
-            return m_parentMemory?.Adjustments[AudiologyAdjustmentNames.MonauralNoiseReduction]?.Position > 0;
+            return m_parentMemory?.Adjustments[AdjustmentNames.MonauralNoiseReduction]?.Position > 0;
         }
 
         private void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            if (m_parentMemory.Adjustments[AudiologyAdjustmentNames.MonauralNoiseReduction] is IMonauralNoiseReductionAdjustment mnra)
+            if (m_parentMemory.Adjustments[AdjustmentNames.MonauralNoiseReduction] is IMonauralNoiseReductionAdjustment mnra)
             {
                 mnra.SyncNoiseReductionModeWithExternalChanges();
             }
@@ -289,7 +289,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
 
         private void ChangeThingsThatAffectOtherAdjustments(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            var monauralNoiseReductionAdjustmentBaseBits = m_parentMemory.Adjustments[AudiologyAdjustmentNames.FrequencyTranslationEnabled];
+            var monauralNoiseReductionAdjustmentBaseBits = m_parentMemory.Adjustments[AdjustmentNames.FrequencyTranslationEnabled];
             // Turning BNR on forces frequency translation off, because best fit only enables BNR
             // when translation is off.
             if (e.NewPosition == 1 && monauralNoiseReductionAdjustmentBaseBits != null && ((IPositionAdjustment)monauralNoiseReductionAdjustmentBaseBits).Position > 0)
@@ -300,8 +300,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             // Both this ear's and the other ear's E2E dynamic directionality are turned on with
             // BNR, and their enabled state is refreshed; a missing other ear is skipped.
             var noiseReductionAdjustments = new IInstrumentAdjustment[2];
-            noiseReductionAdjustments[0] = m_parentInstrument.Adjustments[AudiologyAdjustmentNames.E2EDynamicDirectionalityEnabled];
-            noiseReductionAdjustments[1] = m_parentInstrument.GetOtherSideInstrument()?.Adjustments[AudiologyAdjustmentNames.E2EDynamicDirectionalityEnabled];
+            noiseReductionAdjustments[0] = m_parentInstrument.Adjustments[AdjustmentNames.E2EDynamicDirectionalityEnabled];
+            noiseReductionAdjustments[1] = m_parentInstrument.GetOtherSideInstrument()?.Adjustments[AdjustmentNames.E2EDynamicDirectionalityEnabled];
 
             foreach (var noiseReductionAdjustment in noiseReductionAdjustments)
             {

@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             m_name = TaperName.CrosBiCrosMode;
             m_ToolTipTextBase = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.CrosBiCrosModeTooltipMessageId);
             m_undoText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.CrosBiCrosModeTooltipMessageId);
-            m_undoTextType = UndoTextType.None;
+            m_undoTextType = UndoTextType.NoActionText;
         }
         
 	    protected override void OnParentSet()

@@ -472,7 +472,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
         private static double AdjustGainByOneStep(HIAInstrument hiaInstrument, ParamIdentifier paramIdentifier, int memoryIndex, int channelIndex, double amgaet, double maxChannelGain, bool adjustUp)
         {
             MemoryTypeID memoryTypeID = hiaInstrument.GetMemoryType(CommonAdjustmentFunctions.GetFirmwareMemory(memoryIndex));
-            IFirmwareSpecification fwSpec = hiaInstrument.FirmwareSpecification;
+            IFirmwareSpecification fwSpec = hiaInstrument.EngineeringInstrument.FirmwareSpecification;
             // The step size is always read for channel 0, whatever channelIndex is being changed.
             double stepSize = fwSpec.GetParameterStepSize(memoryTypeID, paramIdentifier, 0);
 

@@ -150,7 +150,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
                 return;
             }
             var memory = instrument.GetMemory(memoryIndex);
-            var meco = memory.Adjustments[AudiologyAdjustmentNames.MusicMECOEnabled];
+            var meco = memory.Adjustments[AdjustmentID.MusicMECOEnabled];
             if (meco == null)
             {
                 return;
@@ -211,13 +211,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
                     var averageGain = averages.Where((x, i) => i >= activeDspChannels.First().ChannelIndex).Take(activeDspChannels.Count()).Average();
                     var loudGain = louds.Where((x, i) => i >= activeDspChannels.First().ChannelIndex).Take(activeDspChannels.Count()).Average();
 
-                    var loudAdjustment = channel.Adjustments[AudiologyAdjustmentNames.GLoud] as IMusicChannelAdjustment;
+                    var loudAdjustment = channel.Adjustments[AdjustmentID.GLoud] as IMusicChannelAdjustment;
                     if (loudAdjustment != null)
                     {
                         loudAdjustment.GainTarget = loudGain;
                     }
 
-                    var softAdjustment = channel.Adjustments[AudiologyAdjustmentNames.GSoft] as IMusicChannelAdjustment;
+                    var softAdjustment = channel.Adjustments[AdjustmentID.GSoft] as IMusicChannelAdjustment;
                     if (softAdjustment != null)
                     {
                         softAdjustment.GainTarget = averageGain;
@@ -245,13 +245,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             // ranges follow the new targets.
             foreach (HIAChannel channel in memory.Channels)
             {
-                IMinMaxRecalculable ilLoud = channel.Adjustments[AudiologyAdjustmentNames.GLoud] as IMinMaxRecalculable;
+                IMinMaxRecalculable ilLoud = channel.Adjustments[AdjustmentID.GLoud] as IMinMaxRecalculable;
                 if (ilLoud != null)
                 {
                     ilLoud.RecalculateMinMax(RecalcFlags.SelfTandemAdjacent);
                 }
 
-                ilLoud = channel.Adjustments[AudiologyAdjustmentNames.GSoft] as IMinMaxRecalculable;
+                ilLoud = channel.Adjustments[AdjustmentID.GSoft] as IMinMaxRecalculable;
                 if (ilLoud != null)
                 {
                     ilLoud.RecalculateMinMax(RecalcFlags.SelfTandemAdjacent);

@@ -34,7 +34,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             string declickerToolTipText =  AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.DeclickerTooltipMessageId);
             m_undoText = declickerToolTipText;
             m_ToolTipTextBase = declickerToolTipText;
-            m_undoTextType = UndoTextType.None;
+            m_undoTextType = UndoTextType.NoActionText;
         }
 
         /// <summary>
