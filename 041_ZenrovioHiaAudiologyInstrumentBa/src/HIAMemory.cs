@@ -209,7 +209,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             if (destMemoryIndex != 0 && tinnitusMemoryIndex == (double)destMemoryIndex)
             {
                 hiaInstrument.SetParamValue(MemoryTypeID.ACO_Tinnitus, ParamIdentifier.ACO_TinnitusMemory, 0);
-                IInstrumentAdjustment tinnitusAdjustment = hiaInstrument.Adjustments[FittingAdjustment.GMRActiveInactive.ToString()];
+                IInstrumentAdjustment tinnitusAdjustment = hiaInstrument.Adjustments["GMRActiveInactive"];
                 if (tinnitusAdjustment != null)
                 {
                     ((IPositionAdjustment)tinnitusAdjustment).Position = 0;

@@ -93,7 +93,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
             try {
                 //temporarily disable instrment reconfigured on position change, to be rectified at set position end
                 ParentInstrument.SuppressBinauralSyncOnAdjustmentPositionChangeSequenceFinished = true;
-                using (ReserveGainBandSynchronizer rgBS = new ReserveGainBandSynchronizer(ParentInstrument, Memory.HearingAid)) {
+                using (ReserveGainBandSynchronizer rgBS = new ReserveGainBandSynchronizer(ParentInstrument, 0)) {
 
                     if (Instrument.AllowReserveGainForVolumeControlChangeHandling()) {
                         try {
@@ -159,7 +159,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
                 e.NewPosition = 0;
             }
 
-            using (ReserveGainBandSynchronizer rgBS = new ReserveGainBandSynchronizer(ParentInstrument, Memory.HearingAid)) {
+            using (ReserveGainBandSynchronizer rgBS = new ReserveGainBandSynchronizer(ParentInstrument, 0)) {
                 // No reduction loop here: if the requested gain would distort the curve, the
                 // position reverts to the old one and nothing else is updated.
                 bool rcIsClean = rgBS.SetReserveGain((int) m_taper[e.NewPosition]);
