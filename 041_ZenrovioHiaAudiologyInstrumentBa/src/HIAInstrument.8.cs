@@ -190,7 +190,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia {
 				if(Definition.AudiologyInstrumentConfig.Firmware == Zenrovio.Hia.Audiology.Definition.Firmware.Spectra) {
 					return "60";
 				}
-				if(Definition.AudiologyInstrumentConfig.ProductFamily.IsOtotronixProductFamily())
+				if(Definition.AudiologyInstrumentConfig.ProductFamily.IsVelradexProductFamily())
 				{
 					return "80";
 				}

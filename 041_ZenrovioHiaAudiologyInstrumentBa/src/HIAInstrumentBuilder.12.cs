@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 && !config.ProductFamily.IsOpalOneProductFamily()
                 && !config.ProductFamily.IsHumpbackProductFamily()
                 && !config.ProductFamily.IsHydraProductFamily()
-                && !config.ProductFamily.IsOtotronixProductFamily()
+                && !config.ProductFamily.IsVelradexProductFamily()
                 ;
         }
 

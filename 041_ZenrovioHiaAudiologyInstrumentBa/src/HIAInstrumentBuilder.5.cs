@@ -144,6 +144,22 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             }
         }
 
+        private void AddMultiMemoryBeepToneAdjustments(HIAInstrument hiaInstrument)
+        {
+            // The memory change tones exist only on instruments with more than one memory; the
+            // factories that return null add nothing.
+            if (hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MultiMemory))
+            {
+                AddInstrumentAdjustmentToInstrument(CreateMultiMemBeepToneEnabledAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateMemoryChangeBeepTonesFrequency(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateMemoryChangeBeepTonesLevel(hiaInstrument), hiaInstrument, true);
+                AddInstrumentAdjustmentToInstrument(CreateMemoryChangeBeepToneAlert(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateTruLinkStreamBoostMemoryChangeBeepToneEnabledAdjustment(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateTruLinkStreamBoostMemoryChangeBeepTonesFrequency(hiaInstrument), hiaInstrument);
+                AddInstrumentAdjustmentToInstrument(CreateTruLinkStreamBoostMemoryChangeBeepTonesLevel(hiaInstrument), hiaInstrument, true);
+            }
+        }
+
 
     /// <summary>
     /// Only used for toggling between memory 4 and memory 5. Create an adjustment specific to toggling between memory 4 and 5 for BTCIC/BTRIC/BTITC

@@ -188,7 +188,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // have it set to 1.
                 if (m_hiaInstrument.Definition.AudiologyInstrumentConfig.ProductFamilyID != (int)ProductFamily.Hulk)//Math.Round does not need to be applied for Hulk 
                 {
-                    foreach (MemoryTypeID memory in DynamicCollectionsUSPublic.GetGen3IndicatorBlocks().Where(m => m_hiaInstrument.EngineeringInstrument.FirmwareData.MemoryBlockExists(m)
+                    foreach (MemoryTypeID memory in CommonAdjustmentFunctions.Tesla.GetGen3IndicatorBlocks().Where(m => m_hiaInstrument.EngineeringInstrument.FirmwareData.MemoryBlockExists(m)
                         && m_hiaInstrument.EngineeringInstrument.FirmwareData.ParamExists(m, ParamIdentifierAcoustic.HearingInstrumentHealthDiagnosticsActive, GroupIndex.None)
                         && m_hiaInstrument.GetParamValue(m, ParamIdentifierAcoustic.HearingInstrumentHealthDiagnosticsActive) == 1))
                     {
@@ -796,7 +796,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // The following ModelChanging is the fix for 29211, as this was never fired.
                 if (ModelChanging != null)
                 {
-                    ModelChanging(this, new Audiology.Instrument.ModelChangedEventArgs(e.MemoryIndexAffected));
+                    ModelChanging(this, new Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs(e.MemoryIndexAffected));
                 }
                 //Model changes will not be queued.  The accumulated change will
                 //  result in this event being fired at the appropriate time.
@@ -807,12 +807,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // memory index.
                 if (ModelChanging != null)
                 {
-                    ModelChanging(this, new Audiology.Instrument.ModelChangedEventArgs(e.MemoryIndexAffected));
+                    ModelChanging(this, new Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs(e.MemoryIndexAffected));
                 }
 
                 if (ModelChanged != null)
                 {
-                    ModelChanged(this, new Audiology.Instrument.ModelChangedEventArgs(e.MemoryIndexAffected));
+                    ModelChanged(this, new Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs(e.MemoryIndexAffected));
                 }
             }
         }

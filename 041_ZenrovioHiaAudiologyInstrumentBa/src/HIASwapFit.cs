@@ -330,7 +330,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // We have to maintain the ricReceiverType value in configureHearingInstrumentWrapper because aiDestination FittingMDA has to be in sync with the actual device
             if (aiDestination.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.IntegratedReceivers13)
             {
-                if (aiDestination.Definition.AudiologyInstrumentConfig.ProductFamily.IsOtotronixProductFamily() || aiDestination.Definition.AudiologyInstrumentConfig.ProductFamily.IsMedtronicMedBoneProductFamily())
+                if (aiDestination.Definition.AudiologyInstrumentConfig.ProductFamily.IsVelradexProductFamily() || aiDestination.Definition.AudiologyInstrumentConfig.ProductFamily.IsPelvitixMedBoneProductFamily())
                 {
                     ricReceiverType = RICReceiverTypeEnum.RL4;
                 }

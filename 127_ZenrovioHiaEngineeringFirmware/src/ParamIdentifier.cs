@@ -2243,6 +2243,15 @@ namespace Zenrovio.Hia.Engineering.Firmware
         VC_MACHINE_NOISE_RELEASE_TIME_CONSTANT_MIN_PEAK = 9169,
         VC_TRANS_TO_COMPRESSION_TIME_CONSTANT = 9170,
         VolumeResetOnMemoryChangeEnabled = 9171,
-        _PWMVCNFTELIV1ENACH = 9172
+        _PWMVCNFTELIV1ENACH = 9172,
+        // FBC sensitivity and phone-streaming mic gain parameters named by 041; no file gives their numbers
+        ADA_AdaptiveFBCLimit = 9173,
+        ALL_LSD2 = 9174,
+        ALL_MSD2 = 9175,
+        BhaCellPhoneMicGain = 9176,
+        FBC2AND3_DetectThreadhold = 9177,
+        FBC2AND3_SufficiencyCheckDec = 9178,
+        FBC2AND3_SufficiencyCheckInc = 9179,
+        FBC2_IIRAdaptRateCtrl = 9180
     }
 }

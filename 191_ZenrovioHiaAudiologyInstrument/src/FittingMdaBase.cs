@@ -151,6 +151,37 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			return (IFittingMda)ManufacturerDataAreaBase.CreateFromXml(Assembly.GetExecutingAssembly(), GetFullyQualifiedBaseTypeName(), rootXMLElement, byteBuffer);
 		}
 
+		/// <summary>
+		/// Binds the record the buffer holds to the class of its release version ("FittingMdaV" +
+		/// release version), as CreateFromXml does.
+		/// </summary>
+		public static IFittingMda CreateFromBuffer(IByteBuffer byteBuffer)
+		{
+			if (byteBuffer == null)
+			{
+				throw new ArgumentNullException("byteBuffer");
+			}
+
+			// The release version field sits at byte 0, bits 7..2, as in every bound layout.
+			uint releaseVersion = new BitMaskField(MdaDefinitionsFittingV6.ReleaseVersion, byteBuffer).ValueAsUInt;
+			return (IFittingMda)ManufacturerDataAreaBase.CreateFromBuffer(Assembly.GetExecutingAssembly(), GetFullyQualifiedBaseTypeName(), byteBuffer, releaseVersion);
+		}
+
+		/// <summary>
+		/// A fresh, cleared version 6 record on its own buffer.
+		/// </summary>
+		public static IFittingMda CreateNewV6()
+		{
+			FittingMdaBase mda = new FittingMdaV6();
+			// No file gives a current development version; every non-zero one binds the same layout.
+			const uint developmentVersion = 1;
+			mda.AttachToInternalBuffer(developmentVersion);
+			mda.BindFields(developmentVersion);
+			mda.SetReleaseVersion(mda.CurrentBreakingVersion);
+			mda.SetDevelopmentVersion(developmentVersion);
+			return mda;
+		}
+
 		protected static string GetFullyQualifiedBaseTypeName()
 		{
 			return typeof(FittingMdaBase).Namespace + "." + _classBaseName;

@@ -120,5 +120,18 @@ namespace Zenrovio.Hia.Audiology.Instrument.Tests
             Assert.Equal(2, v6.GetMusicAdaptationLevel(6));
             Assert.Throws<AudiologyException>(() => mda.GetFittingMDAMemorySpecificFields(8));
         }
+
+        [Fact]
+        public void NewV6RecordReadBackFromItsBufferKeepsVersionAndValues()
+        {
+            IFittingMdaV6 mda = (IFittingMdaV6)FittingMdaBase.CreateNewV6();
+            mda.Side = Side.Right;
+
+            IFittingMda read = FittingMdaBase.CreateFromBuffer(new Zenrovio.Framework.IO.ByteBuffer(mda.GetBuffer()));
+
+            Assert.IsAssignableFrom<IFittingMdaV6>(read);
+            Assert.Equal(6u, read.ReleaseVersion);
+            Assert.Equal(Side.Right, ((IFittingMdaV6)read).Side);
+        }
     }
 }

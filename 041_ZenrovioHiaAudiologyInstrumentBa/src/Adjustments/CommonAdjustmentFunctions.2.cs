@@ -9,6 +9,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
     public partial class CommonAdjustmentFunctions
     {
+        private static readonly log4net.ILog DebugLogger = log4net.LogManager.GetLogger(typeof(CommonAdjustmentFunctions));
 
         /// <summary>
         /// Writes the branding parameters for SelfCheck instruments to the branding memory.

@@ -40,8 +40,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // When this accessory is enabled, the remote control special feature becomes normally and only enabled.
                 if(remoteControlSpecialFeatureEnabledAdjustment != null)
                 {
-                    remoteControlSpecialFeatureEnabledAdjustment.Enable(true);
-                    remoteControlSpecialFeatureEnabledAdjustment.SetPositionInternally((int)RemoteControlSpecialFunctionality.AudioStreamerStartStopStreaming);
+                    remoteControlSpecialFeatureEnabledAdjustment.SetEnabledInternal(true);
+                    remoteControlSpecialFeatureEnabledAdjustment.SetPositionInternally((int)RemoteControlSpecialFeature.StartStopAudioStream);
                 }
 
                 //When CPED/Lightning adapter is enabled, Remote Control is disabled, if enabled
@@ -95,7 +95,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 {
                     //When CPED/Lightning adapter is disabled(Remote Control also disabled), the remote control special feature becomes normally and only disabled.
                     remoteControlSpecialFeatureEnabledAdjustment.SetPositionInternally(0);
-                    remoteControlSpecialFeatureEnabledAdjustment.Enable(false);
+                    remoteControlSpecialFeatureEnabledAdjustment.SetEnabledInternal(false);
                 }
                 
                 var audioStreamingEnabledAdjustment = instrument.Adjustments[AdjustmentNames.AudioStreamingEnabled];
@@ -188,7 +188,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             if (ai.DoesAnyAccessorySupportTheFavoriteButton())
             {
                 var remoteControlSpecialFeaturesAdjustment = ai.Adjustments[AdjustmentNames.RemoteControlSpecialFeature] as HIAAdjustmentBase;
-                var startStopStreaming = (int)RemoteControlSpecialFunctionality.AudioStreamerStartStopStreaming;
+                var startStopStreaming = (int)RemoteControlSpecialFeature.StartStopAudioStream;
                 // This assumes the adjustment exists whenever a favorite-button accessory is
                 // supported.
                 if (remoteControlSpecialFeaturesAdjustment.Position != startStopStreaming)

@@ -3,6 +3,7 @@ using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
+using Parameters = Zenrovio.Hia.Engineering.Firmware.ParamIdentifier;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments

@@ -185,7 +185,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // Transient noise reduction is reset to best fit on every external change, whatever
             // mode is chosen.
             if (transientNoiseReduction != null)
-                transientNoiseReduction.SetToBestFitSetting(pediatricGroup);
+                ((IBestFitHandlingAdjustment)transientNoiseReduction).SetToBestFitSetting(pediatricGroup);
         }
 
         private void SetDependentAdjustmentsForAcousticReceiveStream()

@@ -125,15 +125,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 			// we want the offset translIation for the result (so we return zero for "soft" instead of the actual taper value).
 			switch (position)
 			{
-				case (int)Prescribed.Loud:
+				case (int)ThresholdSpectrumPosition.SpeechLoud:
 				{
 					return augmentedCompressionThreshold + LOUD_PRESCRIBED;
 				}
-				case (int)Prescribed.Average:
+				case (int)ThresholdSpectrumPosition.SpeechAverage:
 				{
 					return augmentedCompressionThreshold + AVERAGE_PRESCRIBED;
 				}
-				case (int)Prescribed.Soft:
+				case (int)ThresholdSpectrumPosition.SpeechSoft:
 				{
 					return augmentedCompressionThreshold + SOFT_PRESCRIBED; // the same a zero, but it makes it more intelligible when one thinks about what these values actually mean fitting-wise.
 				}

@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 		{
 			var keyName = m_name;
 
-			if (CommonAdjustmentFunctions.IsSolleNiaDefeaturedZSeriesDevice(m_parentInstrument.Definition))
+			if (CommonAdjustmentFunctions.IsProAkustikDefeaturedZSeriesDevice(m_parentInstrument.Definition))
 			{
 				// The suffixes accumulate, so a device that matches both checks uses the key with
 				// "_SolleNia" followed by "_Evolv2".
@@ -60,7 +60,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 					{
 						string keyName = "";
 
-						if (CommonAdjustmentFunctions.IsSolleNiaDefeaturedZSeriesDevice(m_parentInstrument.Definition))
+						if (CommonAdjustmentFunctions.IsProAkustikDefeaturedZSeriesDevice(m_parentInstrument.Definition))
 						{
 							keyName = "_SolleNia";
 						}
@@ -116,7 +116,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 			{
 				var keyName = Name;
 
-				if (CommonAdjustmentFunctions.IsSolleNiaDefeaturedZSeriesDevice(m_parentInstrument.Definition))
+				if (CommonAdjustmentFunctions.IsProAkustikDefeaturedZSeriesDevice(m_parentInstrument.Definition))
 				{
 					keyName += "_SolleNia";
 				}

@@ -45,7 +45,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.SynonymResolution
                     }
                     else if (definition.AudiologyInstrumentConfig.ProductFamily.IsGorillaProductFamily()
                         || definition.AudiologyInstrumentConfig.ProductFamily.IsImpalaProductFamily()
-                        || definition.AudiologyInstrumentConfig.ProductFamily.IsOtotronixProductFamily()
+                        || definition.AudiologyInstrumentConfig.ProductFamily.IsVelradexProductFamily()
                         || definition.AudiologyInstrumentConfig.ProductFamily.IsIndriProductFamily()
                         || definition.AudiologyInstrumentConfig.ProductFamily.IsInchwormOrLeechProductFamily()
                         || definition.AudiologyInstrumentConfig.ProductFamily.IsOpalTwoProductFamily())

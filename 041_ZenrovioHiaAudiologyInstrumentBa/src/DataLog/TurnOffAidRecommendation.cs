@@ -1,0 +1,29 @@
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
+{
+    using Zenrovio.Hia.Audiology.Instrument;
+
+    /// <summary>
+    /// Counseling-only recommendation. It has no Hardware category and nothing is applied.
+    /// </summary>
+    public class TurnOffAidRecommendation : RecommendationBase
+    {
+        public TurnOffAidRecommendation(IAudiologyInstrument audiologyInstrument, IDataLogV1 dataLog)
+            : base(audiologyInstrument, dataLog)
+        {
+            _Counseling = true;
+            _Category = RecommendationCategory.DataLog
+                | RecommendationCategory.Visit
+                | RecommendationCategory.ProgrammingAdjustment;
+        }
+
+        public override void ReevaluateRecommendation()
+        {
+            // No file gives the usage limits, so, like BatteryLifeRecommendation, it never triggers.
+            ConditionMet = false;
+        }
+
+        public override void ApplyRecommendation()
+        {
+        }
+    }
+}
