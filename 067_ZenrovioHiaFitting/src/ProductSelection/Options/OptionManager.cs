@@ -385,9 +385,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 			{
 				SelectedOptions s = new SelectedOptions();
 
-				if (m_optionProperties[(int)Side.Accessories] != null)
+				if (m_optionProperties[(int)Side.None] != null)
 				{
-					foreach (OptionProperty p in m_optionProperties[(int)Side.Accessories].Values)
+					foreach (OptionProperty p in m_optionProperties[(int)Side.None].Values)
 					{
 						foreach (OptionValue v in p.PropertyValues.Values)
 						{
@@ -419,13 +419,13 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 		/// </summary>
 		public void RefreshAccessoryArrays()
 		{
-			m_optionProperties[(int)Side.Accessories] = new OptionProperties();
-			m_optionRelationships[(int)Side.Accessories] = new OptionRelationships(null, null, Side.Accessories);
-			m_allOptionValues[(int)Side.Accessories] = new OptionValues();
-			m_prefersText[(int)Side.Accessories] = new StringCollection();
-			m_dataErrors[(int)Side.Accessories] = new Hashtable();
-			m_allOptionAlerts[(int)Side.Accessories] = new Hashtable();
-			m_activeAlertsText[(int)Side.Accessories] = new StringCollection();
+			m_optionProperties[(int)Side.None] = new OptionProperties();
+			m_optionRelationships[(int)Side.None] = new OptionRelationships((DataTable)null, null, Side.None);
+			m_allOptionValues[(int)Side.None] = new OptionValues();
+			m_prefersText[(int)Side.None] = new StringCollection();
+			m_dataErrors[(int)Side.None] = new Hashtable();
+			m_allOptionAlerts[(int)Side.None] = new Hashtable();
+			m_activeAlertsText[(int)Side.None] = new StringCollection();
 		}
 
 		/// <summary>
@@ -734,7 +734,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 
 
 			// Pre-populate Option Values with accessory options (accessories loaded prior to the side/catalogID). 
-			foreach (OptionValue optVal in m_allOptionValues[(int)Side.Accessories].Values)
+			foreach (OptionValue optVal in m_allOptionValues[(int)Side.None].Values)
 			{
 				allOptionValues.Add(optVal.ID.ToString(System.Globalization.CultureInfo.InvariantCulture), optVal);
 			}
@@ -998,7 +998,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             }
 
             // Pre-populate Option Values with accessory options (accessories loaded prior to the side/catalogID). 
-            foreach (OptionValue optVal in m_allOptionValues[(int)Side.Accessories].Values)
+            foreach (OptionValue optVal in m_allOptionValues[(int)Side.None].Values)
             {
                 allOptionValues.Add(optVal.ID.ToString(System.Globalization.CultureInfo.InvariantCulture), optVal);
             }
@@ -1307,8 +1307,8 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 
                 if (productFamilyGroup == ProductFamilyGroup.ItePlus)
                 {
-                    if ((producttype == ProductType.Ite)
-                        || (firmwareVersion.CompareTo(new Version(1, 2)) < 0 && producttype == ProductType.Bte))
+                    if ((producttype == ProductType.Custom)
+                        || (firmwareVersion.CompareTo(new Version(1, 2)) < 0 && producttype == ProductType.Standard))
                         return RemapSwitchLessToSwitchedPackage(mappedCircuitFeaturePackageID);
                 }
 
@@ -1764,7 +1764,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                         }
                         else if (bDigitalVolumeControl == true)
                         {
-                            if (m_style[(int)side] == (int)Style.BTE)
+                            if (m_style[(int)side] == (int)Style.Bte)
                             {
                                 OptionValue digitalMicVCOption = (OptionValue)m_allOptionValues[(int)side][((int)3062).ToString(System.Globalization.CultureInfo.InvariantCulture)];
                                 if (digitalMicVCOption != null)
@@ -2103,7 +2103,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 				// monaural only options are skipped when working with both sides
 				bool monauralOnly = ((row["OptionMonauralOnly"] != DBNull.Value) && (row["OptionMonauralOnly"].ToString() == "Y"));
 				bool allow;
-				if (monauralOnly && (maximumSidesWorkingWith == Side.Both))
+				if (monauralOnly && (maximumSidesWorkingWith == Side.Binaural))
 				{
 					allow = false;
 				}
@@ -2144,7 +2144,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 					// side does not create a duplicate.
 					if (tsi.CategoryID == 206)  // accessories category
 					{
-						currentProperty = (OptionProperty)m_optionProperties[(int)Side.Accessories][tsi.GroupName];
+						currentProperty = (OptionProperty)m_optionProperties[(int)Side.None][tsi.GroupName];
 					}
 					else
 					{
@@ -2228,14 +2228,14 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 						currentProperty.ParentOptionManager = this;
 						if (tsi.CategoryID == 206)  // accessories category
 						{
-							if (m_optionProperties[(int)Side.Accessories][tsi.GroupName] == null)
+							if (m_optionProperties[(int)Side.None][tsi.GroupName] == null)
 							{
-								currentProperty.Side = Side.Accessories;
-								m_optionProperties[(int)Side.Accessories].Add(tsi.GroupName, currentProperty);
+								currentProperty.Side = Side.None;
+								m_optionProperties[(int)Side.None].Add(tsi.GroupName, currentProperty);
 							}
 							else
 							{
-								currentProperty = (OptionProperty)m_optionProperties[(int)Side.Accessories][tsi.GroupName];
+								currentProperty = (OptionProperty)m_optionProperties[(int)Side.None][tsi.GroupName];
 							}
 						}
 						else
@@ -2311,7 +2311,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 						//also add it to the private structure for holding accessories
 						if (tsi.CategoryID == 206)  // accessories category
 						{
-							m_allOptionValues[(int)Side.Accessories].Add(tsi.OptionID.ToString(System.Globalization.CultureInfo.InvariantCulture), ov);
+							m_allOptionValues[(int)Side.None].Add(tsi.OptionID.ToString(System.Globalization.CultureInfo.InvariantCulture), ov);
 						}
 					}
 				}
@@ -4394,7 +4394,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 				return CanalLength.CL2;
 			}
 
-			if (styleID == (int)Style.BTE
+			if (styleID == (int)Style.Bte
 				|| styleID == (int)Style.AdaptationHigherPower)
 			{
 				// BTE ranges: gain of 45 or less gives CL1, 46 to 59 gives CL2, and 60 or more
@@ -4413,7 +4413,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 				}
 			}
 			else if (styleID == (int)Style.ITE
-				|| styleID == (int)Style.ITC_PCT
+				|| styleID == (int)Style.ITC
 				|| styleID == (int)Style.CIC)
 			{
 				// ITE, ITC and CIC use 40 as the first boundary. For example, a gain of 41 gives
@@ -4630,14 +4630,14 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 
 			switch (style)
 			{
-				case Style.BTE:
+				case Style.Bte:
 				case Style.AdaptationHigherPower:
 					maxCL = 3;
 
 					break;
 
 				case Style.ITE:
-				case Style.ITC_PCT:
+				case Style.ITC:
 				case Style.CIC:
 					maxCL = 3;
 
@@ -5366,7 +5366,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 				a.SetATLCurve(side, ac);
 			}
 
-			if (maximumSidesWorkingWith == Side.Both)
+			if (maximumSidesWorkingWith == Side.Binaural)
 			{
 				Side otherSide = (side == Side.Right ? Side.Left : Side.Right);
 
