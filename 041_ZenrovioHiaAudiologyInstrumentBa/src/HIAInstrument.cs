@@ -283,6 +283,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             DeserializeCalReceiverLinearityData(stateData, false);
         }
 
+        // The fast container holds no receiver linearity section of its own; instruments whose
+        // container carries the calibration blocks override this, as with DeserializeDataWithNoMDAsInto.
+        protected virtual void DeserializeCalReceiverLinearityData(IContainerForFastSerialization serializedData, bool skipAidIsKingData)
+        {
+
+        }
+
         protected virtual void DeserializeDataWithNoMDAsInto(string dataWithNoAudMDAs, bool skipAidIsKingData)
         {
 

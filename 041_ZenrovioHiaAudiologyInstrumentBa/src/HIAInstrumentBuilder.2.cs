@@ -252,8 +252,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     int outputIndex = 0;
                     // Adaptive1 and Adaptive2 use directivity output index 1; every other position
                     // uses 0.
-                    if (memoryAdjustments["Directionality"].Position == (int)DirectionalityEnum.Adaptive1
-                        || memoryAdjustments["Directionality"].Position == (int)DirectionalityEnum.Adaptive2)
+                    if (memoryAdjustments["Directionality"].Position == (int)Directionality.Adaptive
+                        || memoryAdjustments["Directionality"].Position == (int)Directionality.Decity)
                         outputIndex = 1;
 
                     hiaMemory.RecalculateDirectivityIndexes(outputIndex);

@@ -412,7 +412,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			}
 			// The vent and plumbing item is set before the parameters load and again after, so the
 			// model matches the MDA on both sides of the load.
-			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(fillVent: false);
+			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
 			// Memory block change events stay suspended during parameter loading so each written
 			// value does not raise its own event; the resume below must follow every load.
 			engineeringInstrument.SuspendMemoryBlockDataChangedEvent();
@@ -426,8 +426,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 				LoadDFOGParameters(engineeringInstrument, audiologyInstrumentConfig);
 			}
 			engineeringInstrument.ResumeMemoryBlockDataChangedEvent();
-			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(fillVent: false);
-			ReflectInnerInstrument(audiologyInstrumentConfig, hIAInstrument, releaseDataCatalogs: false, releaseModelingData: false);
+			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
+			ReflectInnerInstrument(audiologyInstrumentConfig, hIAInstrument, false, true);
 			return hIAInstrument;
 		}
 	}

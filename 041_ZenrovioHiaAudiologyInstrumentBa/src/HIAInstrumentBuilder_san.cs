@@ -339,7 +339,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     bool? disableMDAv16Support = SDKAppSettings.GetAppSettingBool("DisableMDAv16Support");
                     if (disableMDAv16Support ?? false)
                     {
-                        fittingMda = isMDALatest ? FittingMdaBase.CreateFromBuffer(mdaBuf) : FittingMdaBase.CreateNewV5();
+                        fittingMda = isMDALatest ? FittingMdaBase.CreateFromBuffer(mdaBuf) : FittingMdaBase.CreateNewV6();
                     }
                     else
                     {
@@ -351,12 +351,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     // Older CIC managed and V1 FPID products get a V2 MDA built over the existing
                     // buffer. Other families get V1. A non-blank buffer is always parsed as
                     // stored, whatever the family.
-                    fittingMda = isMDALatest ? FittingMdaBase.CreateFromBuffer(mdaBuf) : FittingMdaBase.CreateNewV2(mdaBuf);
+                    fittingMda = isMDALatest ? FittingMdaBase.CreateFromBuffer(mdaBuf) : FittingMdaBase.CreateNewV6();
                 }
             }
             else
             {
-                fittingMda = isMDALatest ? FittingMdaBase.CreateFromBuffer(mdaBuf) : FittingMdaBase.CreateNewV1(mdaBuf);
+                fittingMda = isMDALatest ? FittingMdaBase.CreateFromBuffer(mdaBuf) : FittingMdaBase.CreateNewV6();
             }
 
             SetConfigAndMDA(audInst, identity, config, fittingMda);
@@ -384,16 +384,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 bool? disableMDAv16Support = SDKAppSettings.GetAppSettingBool("DisableMDAv16Support");
                 if (disableMDAv16Support ?? false)
                 {
-                    fittingMda = FittingMdaBase.CreateNewV5();
+                    fittingMda = FittingMdaBase.CreateNewV6();
                 }
             }
             else if (config.ProductFamilyGroup == ProductFamilyGroup.CicManaged || isV1FPIDProduct)
             {
-                fittingMda = FittingMdaBase.CreateNewV2();
+                fittingMda = FittingMdaBase.CreateNewV6();
             }
             else
             {
-                fittingMda = FittingMdaBase.CreateNewV1();
+                fittingMda = FittingMdaBase.CreateNewV6();
             }
 
             SetConfigAndMDA(audInst, identity, config, fittingMda);

@@ -189,8 +189,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 if (m_hiaInstrument.Definition.AudiologyInstrumentConfig.ProductFamilyID != (int)ProductFamily.Hulk)//Math.Round does not need to be applied for Hulk 
                 {
                     foreach (MemoryTypeID memory in CommonAdjustmentFunctions.Tesla.GetGen3IndicatorBlocks().Where(m => m_hiaInstrument.EngineeringInstrument.FirmwareData.MemoryBlockExists(m)
-                        && m_hiaInstrument.EngineeringInstrument.FirmwareData.ParamExists(m, ParamIdentifierAcoustic.HearingInstrumentHealthDiagnosticsActive, GroupIndex.None)
-                        && m_hiaInstrument.GetParamValue(m, ParamIdentifierAcoustic.HearingInstrumentHealthDiagnosticsActive) == 1))
+                        && m_hiaInstrument.EngineeringInstrument.FirmwareData.ParamExists(m, m_hiaInstrument.EngineeringInstrument.GetDigitalParameterIdentifier(ParamIdentifierAcoustic.HearingInstrumentHealthDiagnosticsActive), GroupIndex.None)
+                        && m_hiaInstrument.GetParamValue(m, ParamIdentifierAcoustic.HearingInstrumentHealthDiagnosticsActive, GroupIndex.None) == 1))
                     {
                         // Uses Add, not a guarded add, so a duplicate key would throw; each
                         // indicator block gives a distinct key.
@@ -479,7 +479,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 // Without a stored maximum-output result, a full calculation at maximum output is
                 // run with this calculation's parameters to supply the limit.
-                ModelCalculation maxOutputModelCalculation = new ModelCalculation(m_hiaInstrument.Model, AudiologyModelCalculationType.Full, ModelConsumerType.None, modelCalculation.MemoryIndex, InputLevel.MaximumOutput);
+                ModelCalculation maxOutputModelCalculation = new ModelCalculation(m_hiaInstrument.Model, AudiologyModelCalculationType.Full, ModelConsumerType.None, modelCalculation.MemoryIndex, new[] { m_hiaInstrument.Model.HeadRoomInputLevel });
                 maxOutputModelCalculation.CopyParametersFrom(modelCalculation);
                 maxOutputCalculation = maxOutputModelCalculation.CalculateSingleResult();
             }

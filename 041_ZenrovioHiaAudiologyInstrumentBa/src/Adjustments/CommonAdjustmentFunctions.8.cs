@@ -527,7 +527,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // The target spectrum is run through the model as the MECO calculation, so the
             // parameter written to the device is the modelled output for that input, not the raw
             // input.
-            var mecoResponse = hiaInstrument.Model.CalculateResponse(ModelCalculationType.MaximalElectricCouplerOutput, StimulisMode.AllToneInputForCalculatingMecoSpop, 0, inputSpectrum);
+            var mecoResponse = ((IModelCalculation)hiaInstrument.EngineeringInstrument.Model).CalculateResponse(ModelCalculationType.MaximalElectricCouplerOutput, StimulisMode.AllToneInputForCalculatingMecoSpop, 0, inputSpectrum);
 
             var mecoChannelLevel = ConvertTeslaMECOToWOLAChannelLevels(mecoResponse.Values.ToArray());
 
@@ -642,13 +642,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "Memory")
                 {
-                    var formatString = xmlReader.GetAttribute(EngineeringInstrument.SerializationParameterFormatElementName);
+                    var formatString = xmlReader.GetAttribute("SerializationParameterFormat");
 
                     // Enum.Parse throws if the format attribute is missing or names no known
                     // format. Parsing is case-insensitive.
                     var paramFormat = (EngineeringInstrument.SerializationParameterFormat)Enum.Parse(typeof(EngineeringInstrument.SerializationParameterFormat), formatString, true);
 
-                    var memString = xmlReader.GetAttribute(FittingMemory.MemoryTypeElementName);
+                    var memString = xmlReader.GetAttribute("Type");
                     var memoryId = (MemoryTypeID)MemoryBlockDefinition.GetIdOfMemoryString(memString);
                     // This inner loop reads only up to the matching Memory end tag, so each
                     // Parameter is attributed to the Memory that encloses it.

@@ -151,7 +151,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 {
                     // Muting the phone mic forces feedback cancellation off and disables the
                     // control so it cannot be turned back on while muted.
-                    feedbackCancellation.SetPositionInternally((int)FBCEnableWithDefaultArguments.Disabled);
+                    feedbackCancellation.SetPositionInternally((int)Feedback.Off);
                     feedbackCancellation.SetEnabledInternal(false);
                 }
             }

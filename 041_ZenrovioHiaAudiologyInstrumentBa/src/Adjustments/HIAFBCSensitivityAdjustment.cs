@@ -67,7 +67,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 // Enabling feedback cancellation re-enables both sensitivity choices; when it is
                 // off, music memories keep their current enabled states instead of being disabled.
-                if (feedbackCancellation.Position == (int)FBCEnableWithDefaultArguments.Enabled)
+                if (feedbackCancellation.Position == (int)Feedback.On)
                 {
                     Taper.EnabledStates[(int)FBCSensitivity.Low] = true;
                     Taper.EnabledStates[(int)FBCSensitivity.High] = true;

@@ -11,6 +11,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     public abstract class HIAMemoryAdjustmentBase : HIAAdjustmentBase, IMemoryAdjustment    
     {
         protected IMemory m_parentMemory = null;
+        // Set by adjustments that stay valid while memories are linked one way.
+        protected bool m_validForOneWayMemoryLinking;
 
         protected HIAMemoryAdjustmentBase() : base() { }
 
