@@ -351,8 +351,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             foreach (IMemory memory in instrument.GetAllMemories())
             {
                 fittingMdaV1.SetMemoryEnvironment(memory.MemoryIndex, MemoryEnvironment.Quiet);
-                fittingMdaV1.SetMemoryExpansionMode(memory.MemoryIndex, ExpansionMode.Off);
-                fittingMdaV1.SetMemoryThresholdSpectrumType(memory.MemoryIndex, ThresholdSpectrumType.NotFound);
+                fittingMdaV1.SetMemoryExpansionMode(memory.MemoryIndex, (int)ExpansionMode.Off);
+                fittingMdaV1.SetMemoryThresholdSpectrumType(memory.MemoryIndex, (int)ThresholdSpectrumType.NotFound);
             }
         }
 

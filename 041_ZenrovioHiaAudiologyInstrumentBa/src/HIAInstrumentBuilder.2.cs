@@ -112,7 +112,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 }
 
                 // Channel and band reflection is skipped for the Axceleratd product family.
-                if (memory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily != EnumProductFamily.Axceleratd)
+                if (memory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily != ProductFamily.Axceleratd)
                 {
                     try
                     {

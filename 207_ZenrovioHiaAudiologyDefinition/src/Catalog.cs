@@ -158,6 +158,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         LooseTweaksV1 = 804,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         WT8_NoWireless = 805,
-        MT8_NoWireless = 806
+        MT8_NoWireless = 806,
+        // A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
+        ProAkustikDefeatured = 807
     }
 }

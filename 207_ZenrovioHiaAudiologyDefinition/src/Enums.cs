@@ -1443,6 +1443,8 @@ namespace Zenrovio.Hia.Audiology.Definition
 		TopazTwoCannesMedZest = 2041,
 		Walnut = 2042,
 		Z_Lion = 2043,
-		Z_Tesla_MME = 2044
+		Z_Tesla_MME = 2044,
+		// A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
+		Axceleratd = 2045
 	}
 }

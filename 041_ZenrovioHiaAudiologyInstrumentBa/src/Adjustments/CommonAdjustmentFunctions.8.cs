@@ -343,7 +343,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Z_Lion qualifies in any style. Z_Tesla_MME qualifies only as ITE, and only in the
             // ProAkustikDefeatured catalog.
-            if (definition.Catalog == CatalogName.ProAkustikDefeatured)
+            if (definition.Catalog == Catalog.ProAkustikDefeatured)
             {
                 if (definition.AudiologyInstrumentConfig.ProductFamily == ProductFamily.Z_Lion)
                 {

@@ -47,8 +47,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             : base()
         {
             m_name = "AudioStreamingMode";
-            m_ToolTipTextBase = AudiologyTranslator.GetString(Instrument.HiaAudiologyInstrumentAvmShared.StringKey.AudioStreamingModeToolTip2);
-            m_undoText = AudiologyTranslator.GetString(Hia.Instrument.HiaInstrumentAvmShared.StringKey.AudioStreamingUpdate);
+            m_ToolTipTextBase = AudiologyTranslator.GetString(Instrument.HiaAudiologyInstrumentAvmShared.StringKey.AudioStreamingModeToolTip2.ToString());
+            m_undoText = AudiologyTranslator.GetString(Hia.HiaInstrumentAvmShared.StringKey.AudioStreamingUpdate.ToString());
             m_undoTextType = UndoTextType.CompleteText;
         }
 

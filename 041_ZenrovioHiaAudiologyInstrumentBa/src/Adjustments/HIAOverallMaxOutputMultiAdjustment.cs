@@ -19,9 +19,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             m_name = "OverallMaxOutput";
 
-            this.m_undoText = AudiologyTranslator.GetString(Zenrovio.Hia.Audiology.Instrument.HiaAudiologyInstrumentAvmShared.StringKey.MaximumOutputAdjustmentChanged);
+            this.m_undoText = AudiologyTranslator.GetString(Zenrovio.Hia.Audiology.Instrument.HiaAudiologyInstrumentAvmShared.StringKey.MaximumOutputAdjustmentChanged.ToString());
 
-            this.m_baseToolTipText = AudiologyTranslator.GetString(Zenrovio.Hia.Audiology.Instrument.HiaAudiologyInstrumentAvmShared.StringKey.MaximumOutputAdjustmentToolTip);
+            this.m_baseToolTipText = AudiologyTranslator.GetString(Zenrovio.Hia.Audiology.Instrument.HiaAudiologyInstrumentAvmShared.StringKey.MaximumOutputAdjustmentToolTip.ToString());
         }
 
         /// <summary>

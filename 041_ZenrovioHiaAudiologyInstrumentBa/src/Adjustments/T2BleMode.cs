@@ -1,0 +1,12 @@
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
+{
+    /// <summary>
+    /// Values of the DRT1 T2BleMode parameter that the DTMF volume control writes and compares.
+    /// </summary>
+    public enum T2BleMode
+    {
+        // No file gives the parameter values; they run in sequence in the order the callers name them.
+        RemoteExceptVolLocal,
+        Remote
+    }
+}

@@ -1,0 +1,12 @@
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
+{
+    /// <summary>
+    /// Positions of the RemoteControlSpecialFeature adjustment named by the memory indicators.
+    /// </summary>
+    public enum SpecialFeatureRemote
+    {
+        // No file gives its number; it follows in sequence after RemoteControlSpecialFeature's
+        // members (None 0 .. Favorite 7), the positions the same adjustment takes.
+        ProgramSwitch = 8
+    }
+}
