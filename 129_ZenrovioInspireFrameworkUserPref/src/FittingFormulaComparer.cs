@@ -9,8 +9,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 	/// </summary>
 	public class FittingFormulaComparer : IComparer
 	{
-		// The array's initializer was lost from this file (the field was never assigned, so every
-		// comparison threw); the order is the one in which FittingFormulaListManager adds the formulas.
+		// The order in which FittingFormulaListManager adds the formulas.
 		private static readonly FittingFormula[] fittingFormulaSortOrder = new FittingFormula[] { FittingFormula.Pelvitix, FittingFormula.Mild, FittingFormula.ModBTE, FittingFormula.ModIte, FittingFormula.MildInv, FittingFormula.Milano, FittingFormula.ModBTEBETA1, FittingFormula.Custom, FittingFormula.Kids, FittingFormula.Moderate, FittingFormula.NALV1, FittingFormula.NALV2, FittingFormula.Adult };
 
 		public FittingFormulaComparer()

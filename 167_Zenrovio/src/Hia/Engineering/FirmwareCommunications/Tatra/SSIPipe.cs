@@ -54,6 +54,59 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         SSIMemoryLength = 522//  with out checksum
     }
 
+#if SSIPIPE_SLAVECOMMANDS // another version of the SlaveCommands in TatraConstants.cs, which is the one built (README)
+    public enum SlaveCommands
+    {
+        SSI_ExecNoOperation = 0x00,
+        SSI_ExecReadTargetToBuffer = 0x01,
+        SSI_ExecWriteBufferToTarget = 0x02,
+        SSI_ExecReset = 0x03,
+        SSI_ExecBlockChecksum = 0x04,
+        SSI_ExecGetCapabilites = 0x05,
+        SSI_ExecDSPEnable = 0X06,
+        SSI_ExecCallSubProgram = 0x07,
+        SSI_ExecEnableOutput = 0x08,
+        SSI_ExecEnableFittingSession = 0x09,
+        SSI_ExecRefreshMemory = 0x0a,
+        SSI_ExecToggleSineGenerator = 0x0b,
+        SSI_ExecPlayIndicator = 0x0c,
+        SSI_ExecMemoryCopyBlock = 0x0d,
+        SSI_ExecReadWriteEEPROMBlock = 0x0e,
+        SSI_ExecBeginRealTimeStreaming = 0x0f,
+        SSI_ExecEndRealTimeStreaming = 0x10,
+        SSI_ExecSetParameters = 0x11,
+        /// <summary>
+        /// 0x12, 0x13 and 0x14 each carry two commands. Mapping the byte back to a name cannot tell
+        /// which one was meant.
+        /// </summary>
+        SSI_ExecDataLogEnable = 0x12,
+        SSI_ExecGetResistiveID = 0x12,
+        SSI_ExecStartResistiveID = 0x13,
+        SSI_ExecDataLogReset = 0x13,
+        SSI_ExecSelfDiagnosticsInit = 0x14, //  Initialize Diagnostic Mode
+        SSI_ExecPowerOff = 0x14,            //  Shutdown the device
+        SSI_ExecSelfDiagnosticsTest = 0x15, //  Execute the defined Test.
+        SSI_StartCustomToneSequence = 0x16, //  CmdId - 22
+        SSI_ExecClearFeedbackCancellerFilters = 0x17,
+        SSI_ExecInitializeFeedbackCanceller = 0x18,
+        //  Radio Commands
+        SSI_ExecRadioCommand = 0x19,
+        //  Wireless Queries
+        SSI_ExecGetWirelessStats = 0x1A,
+
+        SSI_ExecRFEnable = 0x1c,
+
+        SSI_ExecWirelessRefresh = 0x1d,
+
+        SSI_ExecSparseWrite = 0x1f, // Instructs device to prepare a chunk of data for writing to memory when a future write command is issued.
+
+        //Stops audio processing during a bluetooth transfer
+        //Starts processing once done
+        SSI_ExecBLEWirelessLinkSpeed = 0x20,
+
+        SSI_ExecReinitialize = 0x22
+    }
+#endif
      
 
     [Flags]
