@@ -1,4 +1,4 @@
-using Zenrovio.Dormerex.Audiology.Instrument.Opal;
+using Zenrovio.Hia.Audiology.Instrument.Opal;
 using System.Reflection;
 
 namespace Zenrovio.Dormerex.Audiology.Instrument.Maxum
@@ -6,7 +6,7 @@ namespace Zenrovio.Dormerex.Audiology.Instrument.Maxum
     /// <summary>
     /// Maxum Instrument Builder
     /// </summary>
-    /// <seealso cref="Zenrovio.Dormerex.Audiology.Instrument.Opal.OpalTwo16InstrumentBuilder" />
+    /// <seealso cref="Zenrovio.Hia.Audiology.Instrument.Opal.OpalTwo16InstrumentBuilder" />
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
     public class MaxumInstrumentBuilder : OpalTwo16InstrumentBuilder
     {

@@ -44,8 +44,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         {
             // Opal (and Opal Two basic) does not create audio streaming version of this adjustment.
             // Stream Audio Override is available on Opal Two standard, which is a separate connection.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpal) &&
-                !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpalPersonalizedProgrammingAccess))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen) &&
+                !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStreamingAccessories))
             {
                 return new HIAAudioStreamingOverrideEnabled();
             }
@@ -60,8 +60,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         {
             // Opal (and Opal Two basic) does not create audio streaming version of this adjustment.
             // Stream Audio Microphone Per Memory is available on Opal Two standard, which is a separate connection.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpal) &&
-                !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpalPersonalizedProgrammingAccess))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen) &&
+                !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStreamingAccessories))
             {
                 return new HIAAudioStreamingMicrophoneEnabledPerMemory();
             }
@@ -109,7 +109,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         /// </summary>
         protected override HIACellPhoneEntertainmentDeviceEnabledAdjustment CreateCpedEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.CPEDsupport))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile))
             {
                 return new OpalCellPhoneEntertainmentDeviceEnabledAdjustment();
             }
@@ -122,7 +122,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         protected override HIAPhoneAlertIndicatorToneEnabled CreatePhoneAlertIndicatorToneEnabledAdjustment(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.CPEDsupport))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile))
             {
                 return new HIAPhoneAlertIndicatorToneEnabled();
             }
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
 
         protected override HIAPhoneAlertIndicatorToneFrequency CreatePhoneAlertIndicatorToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.CPEDsupport))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile))
             {
                 return new HIAPhoneAlertIndicatorToneFrequency();
             }
@@ -146,7 +146,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
 
         protected override HIAPhoneAlertIndicatorToneLevel CreatePhoneAlertIndicatorToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.CPEDsupport))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile))
             {
                 return new HIAPhoneAlertIndicatorToneLevel();
             }
@@ -188,7 +188,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
             // Everything in this block depends on E2ESelfDiag; an instrument without it gets only
             // what the base fill added.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.E2ESelfDiag))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration))
             {
                 // The Opal 8 is not like Tatra 100's way of being.  
                 // It does not get SelfDiag timeout, SelfDiagCheck or SelfCheckStatus.
@@ -201,7 +201,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
                 }
 
                 // Add Opal8 Unique Features
-                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpalOneRCOPSbyFirmware))
+                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 {
                     // The self-check initialization adjustment is added only when the firmware
                     // does RCOPS itself, on top of the common wireless set.
@@ -214,7 +214,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
                 if (HIAInstrumentBuilder.IsEvanstonFirmwareVersionOrHigher(audInst))
                 {
                     // PPASS is changed if it's NOT OPAL STANDARD or better:
-                    if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpal))
+                    if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen))
                     {                                      
                         // These calls go through the virtual factories, so a subclass that changes
                         // the beep-tone factories changes what is added here too.
@@ -230,7 +230,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
                         // Phone Alert Indicator tone only shipped for Basic and NX Standard. NX Advanced with its own
                         // firmware supersedes the adjustment.
                         if (HIAInstrumentBuilder.IsEvanstonFirmwareVersionOrHigherAndSupportsCPED(audInst) &&
-                            !audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpalPersonalizedProgrammingAccess))
+                            !audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStreamingAccessories))
                         {                            
                             // The phone alert adjustments are added only when the firmware check
                             // passes and the instrument lacks personalized programming access; the
@@ -271,7 +271,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         protected override HIADirectionalityPlusAdjustment CreateDirectionalityPlusAdjustment(
             AudiologyInstrumentDefinition definition)
         {
-            if (definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalityPlus))
+            if (definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus))
             {
                 return new HIADirectionalityPlusAdjustment();
             }
@@ -285,7 +285,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         protected override HIAAADAvailable CreateHIAAADAvailableAdjustment(IAudiologyInstrument ai)
         {
             // We dropped the OpalTwo restriction.  Let's go a different route.
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalityPlus))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus))
             {
                 return new HIAAADAvailable();
             }

@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         protected override HIAEarToEarPhoneStreamingMode CreateE2EPhoneStreamingModeAdjustment(IAudiologyInstrument ai)
         {
             // Opal two standard only:
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpalTwoStandard))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarPhoneStreaming))
             {
                 return new HIAEarToEarPhoneStreamingMode();
             }
@@ -83,7 +83,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         protected override HIAEarToEarPhoneStreamingMicGain CreateE2EPhoneStreamingMicGainAdjustment(IAudiologyInstrument ai)
         {
             // Opal two standard only:
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessOpalTwoStandard))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarPhoneStreaming))
             {
                 return new HIAEarToEarPhoneStreamingMicGain();
             }

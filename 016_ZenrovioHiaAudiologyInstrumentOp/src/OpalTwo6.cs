@@ -15,7 +15,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         protected override HIAAADAvailable CreateHIAAADAvailableAdjustment(IAudiologyInstrument ai)
         {
             // We dropped the OpalTwo restriction.  Let's go a different route.
-            if (((HIAInstrument)ai).Definition.SupportsCircuitFeature(CircuitFeatures.AAD))
+            if (((HIAInstrument)ai).Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {                
                 return new HIAAADAvailable();               
             }

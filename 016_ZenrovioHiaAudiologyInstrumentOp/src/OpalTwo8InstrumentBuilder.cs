@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
 		{
 			// Base adjustments go in first so the ones added here join a fully built instrument.
 			base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
-			if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.MultipleMicrophones)
+			if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.DualMic)
 				&& audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.OpalCustomerE2EDynamicDirectionalityToggle))
 			{
 				// Product family 0x345 with the ReceiverInTheEarB14 catalog is left out; any other
@@ -108,14 +108,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         /// </summary>
         protected override HIAEarToEarPhoneStreamingMode CreateE2EPhoneStreamingModeAdjustment(IAudiologyInstrument ai)
         {
-            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonoauralSourceSyncingOverE2Has)
+            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarPhoneStreaming)
                 ? new HIAEarToEarPhoneStreamingMode()
                 : null);
         }
 
         protected override HIAEarToEarPhoneStreamingMicGain CreateE2EPhoneStreamingMicGainAdjustment(IAudiologyInstrument ai)
         {
-            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonoauralSourceSyncingOverE2Has)
+            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarPhoneStreaming)
                 ? new HIAEarToEarPhoneStreamingMicGain()
                 : null);
         }

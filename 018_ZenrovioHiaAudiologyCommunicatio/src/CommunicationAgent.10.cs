@@ -42,7 +42,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                         // settings. It is the source of every default copied in this branch.
                         var aiTemplate = HIAFactorySettingsProvider.CreateSimulatedInstrument(aiDest, true, false, false, false);
 
-                        if (aiDestProductTier == ProductTier.Spirit)
+                        if (aiDestProductTier == ProductTier.EntryLevel)
                         {
                             #region Common to all memories
 
@@ -74,8 +74,8 @@ namespace Zenrovio.Hia.Audiology.Communications
                             CopyParametersFromSourceToDestinationForMemoryTypesParametersAndChannels(aiTemplate, aiDest, new[] { (MemoryTypeID)13 }, paramsToCopy, new[] { 0 });
                         }
 
-                        if ((aiDestProductTier == ProductTier.Spirit) ||
-                            (aiDestProductTier == ProductTier.Boost))
+                        if ((aiDestProductTier == ProductTier.EntryLevel) ||
+                            (aiDestProductTier == ProductTier.Low))
                         {
                             #region Established Environments
 
@@ -95,7 +95,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                         // Every tier except Ascent gets the noise and environment reset. The
                         // Spirit and Boost copies above run first, and the reset then writes its
                         // own parameters over any that overlap.
-                        if (aiDestProductTier != ProductTier.Ascent)
+                        if (aiDestProductTier != ProductTier.Flagship)
                         {
                             ResetNonFlagshipEnvironmentSettingsUsingSimulatedInstrument(aiDest, aiTemplate);
                         }
@@ -107,7 +107,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     {
                         var aiTemplate = HIAFactorySettingsProvider.CreateSimulatedInstrument(aiDest, true, false, false, false);
 
-                        if (aiDestProductTier != ProductTier.Ascent)
+                        if (aiDestProductTier != ProductTier.Flagship)
                         {
                             ResetNonFlagshipEnvironmentSettingsUsingSimulatedInstrument(aiDest, aiTemplate);
                         }
@@ -117,8 +117,8 @@ namespace Zenrovio.Hia.Audiology.Communications
                     {
                         var aiTemplate = HIAFactorySettingsProvider.CreateSimulatedInstrument(aiDest, true, false, false, false);
 
-                        if ((aiDestProductTier == ProductTier.Spirit) ||
-                            (aiDestProductTier == ProductTier.Boost))
+                        if ((aiDestProductTier == ProductTier.EntryLevel) ||
+                            (aiDestProductTier == ProductTier.Low))
                         {
                             #region Established Environments
 
@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                         }
                         // Spirit devices with uncoupled tinnitus tones also get the tone
                         // parameters reset in five memory types.
-                        if (aiDestProductTier == ProductTier.Spirit && aiDest.Has(AudiologyFeature.UncoupledTinniTones))
+                        if (aiDestProductTier == ProductTier.EntryLevel && aiDest.Has(AudiologyFeature.UncoupledTinniTones))
                         {
                             paramsToCopy = new ParamIdentifier[] { (ParamIdentifier)10825, ParamIdentifier.DirNoiseGateHoldReleaseED, (ParamIdentifier)10828, (ParamIdentifier)10827, (ParamIdentifier)10701, (ParamIdentifier)10702, (ParamIdentifier)10703, ParamIdentifier.DirNoiseGateThreshED, (ParamIdentifier)10705, (ParamIdentifier)10829, (ParamIdentifier)10706, ParamIdentifier.DirNoiseGateThreshObsED };
                             var memoriesToCopy = new MemoryTypeID[] { (MemoryTypeID)10108, (MemoryTypeID)10109, (MemoryTypeID)10219, (MemoryTypeID)10110, (MemoryTypeID)10111 };
@@ -145,7 +145,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                         // private blocks are first read back from the device and marked as read,
                         // so the later parameter copy and the zeroing below work on current device
                         // contents and are included in the write.
-                        if (aiOriginal.Has(AudiologyFeature.FallAlertPerformance) && !aiDest.Has(AudiologyFeature.FallAlertPerformance))
+                        if (aiOriginal.Has(AudiologyFeature.FallManagement) && !aiDest.Has(AudiologyFeature.FallManagement))
                         {
                             // These flags go into the returned set, so the caller writes these
                             // blocks along with the rest.
@@ -153,7 +153,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                             contentTypesToWrite |= InstrumentContentTypes.EmergencyManagement;
                             var destInstrument = (HIAInstrument)aiDest;
                             var p = this.CommunicationAgent.GetInitializedProgrammingService();
-                            ((EngineeringInstrument)destInstrument).FirmwareData.EnablePrivateParameters();
+                            FirmwareDataBuilder.EnablePrivateParameters(((EngineeringInstrument)destInstrument).FirmwareData);
                             ReadTransactionInstructions readTransactionInstructions = new ReadTransactionInstructions(Side, InstrumentContentTypes.SystemPrivateParameters | InstrumentContentTypes.EmergencyManagement, true);
                             IInstrumentReadTransaction readTransaction = p.ReadAndCreateTransaction(instrument.HiaAudiologyInstrumentHandle, readTransactionInstructions);
                             instrument.FirmwareDefinitionSupport.ApplyReadTransaction(instrument.HiaAudiologyInstrumentHandle, instrument.AudiologyInstrument, readTransaction, false);
@@ -169,13 +169,13 @@ namespace Zenrovio.Hia.Audiology.Communications
                             destInstrument.SetParamValue((MemoryTypeID)550, (ParamIdentifier)11213, 0d);
                             destInstrument.SetParamValue((MemoryTypeID)550, (ParamIdentifier)11214, 0d);
                         }
-                        if (aiDestProductTier != ProductTier.Ascent)
+                        if (aiDestProductTier != ProductTier.Flagship)
                         {
                             ResetNonFlagshipEnvironmentSettingsUsingSimulatedInstrument(aiDest, aiTemplate);
                         }
                     }
                 }
-                else if (aiDest.Has(AudiologyFeature.FallAlertPerformance))
+                else if (aiDest.Has(AudiologyFeature.FallManagement))
                 {
                     var p = this.CommunicationAgent.GetInitializedProgrammingService();
                     ReadTransactionInstructions readTransactionInstructions = new ReadTransactionInstructions(Side, InstrumentContentTypes.EmergencyManagement, true);
@@ -193,7 +193,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             {
                 // The voice language goes back to position 0 whenever fall alert support differs
                 // between the two instruments, in either direction.
-                if (aiOriginal.Has(AudiologyFeature.FallAlertPerformance) != aiDest.Has(AudiologyFeature.FallAlertPerformance))
+                if (aiOriginal.Has(AudiologyFeature.FallManagement) != aiDest.Has(AudiologyFeature.FallManagement))
                 {
                     var tc = (IPositionAdjustment)aiDest.Adjustments["VoiceLanguage"];
                     tc.Position = 0;
@@ -347,7 +347,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                 // This runs whether or not the voice language was changed above, and only for
                 // devices with fall alert support.
-                if (aiDest.Has(AudiologyFeature.FallAlertPerformance))
+                if (aiDest.Has(AudiologyFeature.FallManagement))
                 {
                     var vLionExtendedPress = aiDest.Adjustments["GestureExtendedPress"];
                     // A device may not have the extended press adjustment, so a null result means

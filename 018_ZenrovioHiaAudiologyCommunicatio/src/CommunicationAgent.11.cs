@@ -4,8 +4,6 @@ using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Classic;
-using Zenrovio.Hia.Audiology.Instrument.Extensions;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -34,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                 // Only instruments with the VoiceDownloador feature carry voice state; without it
                 // the token stays null and both write steps are skipped.
-                if (instrument2.Has(AudiologyFeature.VoiceDownloador))
+                if (instrument2.Has(AudiologyFeature.VoicePhrases))
                 {
                     var voiceLanguage = instrument2.Adjustments[ "VoiceLanguage" ];
 
@@ -50,7 +48,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                         // Only global parameters and indicator blocks are written, so the cleared
                         // voice state reaches the aid without rewriting other content.
-                        const InstrumentContentTypes instructionsForOPOnly =
+                        InstrumentContentTypes instructionsForOPOnly =
                             InstrumentContentTypes.GlobalParameters |
                             InstrumentContentTypes.IndicatorBlocks;
                         var virtualInstructions = new WriteTransactionInstructions(
@@ -70,13 +68,13 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                 // The same two conditions as before the download, so a restore only happens when a
                 // state was actually cleared.
-                if ((instrument2.Has(AudiologyFeature.VoiceDownloador)) && (voiceStateToken as VoiceStateToken) != null)
+                if ((instrument2.Has(AudiologyFeature.VoicePhrases)) && (voiceStateToken as VoiceStateToken) != null)
                 {
                     // The cast throws if the instrument is not an HIAInstrument, so
                     // VoiceDownloador instruments are expected to be HIAInstrument.
                     RestoreStateFromToken( (HIAInstrument)(instrument2 as HIAInstrument), voiceStateToken );
 
-                    const InstrumentContentTypes instructionsForOPOnly =
+                    InstrumentContentTypes instructionsForOPOnly =
                         InstrumentContentTypes.GlobalParameters |
                         InstrumentContentTypes.IndicatorBlocks;
                     var virtualInstructions = new WriteTransactionInstructions(
@@ -126,7 +124,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                 // Instruments without the voice feature are rolled back from the serialized copy
                 // held in _audInstrument rather than restored from a token.
-                if (!instrument.Has(AudiologyFeature.VoiceDownloador))
+                if (!instrument.Has(AudiologyFeature.VoicePhrases))
                 {
                     (instrument as IUndoItem).DeserializeIntoForUndo(_audInstrument);
                     // In multi-threaded mode no write is issued here; in single-threaded mode the
@@ -155,7 +153,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     }
                 }
 
-                if (instrument.Has(AudiologyFeature.ManualAlertFallDetection))
+                if (instrument.Has(AudiologyFeature.FallManagement))
                 {
                     var gestureExtendedPress = instrument.Adjustments["GestureExtendedPress"];
                     if (gestureExtendedPress != null)
@@ -267,7 +265,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 // Fails at once when both sides are in use, before any programmer calls are made.
                 var connectSide = _commAgent.GetUnconnectedSide();
 
-                if (connectSide == Side.NoConnection)
+                if (connectSide == Side.Undefined)
                 {
                     throw new AudiologyException("There are no open connections available to reset the side of the desired aid");
                 }
@@ -286,7 +284,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                         {
                             connectSide = _commAgent.GetUnconnectedSide();
 
-                            if (connectSide == Side.NoConnection)
+                            if (connectSide == Side.Undefined)
                             {
                                 throw new AudiologyException(
                                         "There are no open connections available to reset the aid side to the desired aid");
@@ -297,7 +295,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                             {
                                 // The Software preset leaves the frequency band unchanged; any
                                 // other preset applies a temporary band before assigning.
-                                if (_aidDiscoveryInfo.RequiredFrequencyBand != FrequencyBandPresets.Software)
+                                if (_aidDiscoveryInfo.RequiredFrequencyBand != FrequencyBand.DoNotCare)
                                 {
                                     programmingService.SetTemporaryFrequencyBand(
                                             (byte)_aidDiscoveryInfo.RequiredFrequencyBand );

@@ -2,15 +2,9 @@
 
 using System;
 using System.Xml;
-using Zenrovio.Framework.LanguageExtensions;
 using Zenrovio.Framework.Logging;
-using EnumDataWord = Zenrovio.Hia.Engineering.Firmware.Memory.EnumDataWord;
 using Zenrovio.Hia.Audiology.Communications.Tasks;
-using Zenrovio.Hia.Audiology.Faults;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Models.DataStore;
-using Instrument=Zenrovio.Hia.Audiology.Instrument.Instrument;
-using TaskExecutive=Zenrovio.Hia.Audiology.Communications.Tasks.TaskExecutive;
 
 
 #endregion
@@ -806,7 +800,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// <li>Side.Left</li>
         /// <li>Side.Right</li>
         /// <li>Side.Any</li>
-        /// <li>Side.Both</li>
+        /// <li>Side.Binaural</li>
         /// </ul>
         /// </param>
         /// <returns>The wireless aid internal state.</returns>

@@ -2,34 +2,17 @@
 
 using System;
 using System.Collections;
+using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Communications.Consumers;
-using Zenrovio.Hia.Audiology.Communications.Consumers.Hia;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Hia.Audiology.Communications.Tasks;
 using System.Xml;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Zenrovio.Framework.Utils.Xml;
-using Zenrovio.Hia.Audiology.Communications.Progger.DataModel;
-using Zenrovio.Hia.Audiology.Communications.Firmware;
-using Zenrovio.Hia.Audiology.Communications.Commands.Hia;
-using Zenrovio.Hia.Audiology.Communications.Commands;
-using Zenrovio.Hia.Audiology.Communications.Diagnostics.EncapErrorStats;
-using Zenrovio.Hia.Audiology.Communications.Consumers.Hia.FullWriteProfile;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Audiology.Communications.Interrogation;
-using Zenrovio.Hia.Audiology.Communications.Consumers.Hia.Data.WirelessData;
-using Zenrovio.Hia.Audiology.Communications.Wireless;
-using Zenrovio.Hia.Audiology.Communications.FirmwareAssemblyManager;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.Communications.Tasks.Progger;
-using Zenrovio.Hia.Audiology.Communications.Programming;
 using Zenrovio.Hia.Engineering;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Audiology.Communications.Consumers.Hia.Data;
-using Zenrovio.Hia.Audiology.Communications.ResultInformation;
 #endregion
 
 namespace Zenrovio.Hia.Audiology.Communications
@@ -952,7 +935,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // instrument ping is started.
                     if (progService.IsProgrammerWireless())
                     {
-                        SideHelper connectedSides = new SideHelper(Side.Programmer);
+                        SideHelper connectedSides = new SideHelper(Side.None);
                         if (GetLastInstrumentConnectionStatus(Side.Left) == InstrumentConnectionStatus.Connected)
                         {
                             connectedSides.Add(Side.Left);
@@ -962,7 +945,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                             connectedSides.Add(Side.Right);
                         }
                         sideToCheck = connectedSides.Side;
-                        masterDeviceIsWireless = (sideToCheck == Side.Programmer);
+                        masterDeviceIsWireless = (sideToCheck == Side.None);
                     }
 
                     if (!masterDeviceIsWireless)

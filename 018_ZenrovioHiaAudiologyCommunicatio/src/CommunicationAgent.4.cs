@@ -4,15 +4,11 @@ using Zenrovio.Hia.Audiology.Communications.Tasks;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Statistics.Interfaces;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.Data.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Hia.Engineering.Instrument.Statistics.Interfaces;
-using Zenrovio.Hia.Engineering.Statistics;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -238,7 +234,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode", Justification = "PAT EXPLAIN.For now keep this code.")]
         private void NoOperationCompletionMarker()
         {
-            this.TestServicePreconditions();
+            TestServicePreconditions();
             IAsyncResult asyncResult = this.BeginNoOperationCompletionMarker(null, null);   // Begin the marker
             this.EndNoOperationCompletionMarker(asyncResult);                               // End the marker
         }
@@ -511,7 +507,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 // to build the model from.
                 if (instrument.AudiologyIdentity == null)
                 {
-                    InstrumentException exception = new CommunicationsException(side, "CommAgent Sequence Error:  Must do Detect and Identify before Read");
+                    CommunicationsException exception = new CommunicationsException(side, "CommAgent Sequence Error:  Must do Detect and Identify before Read");
                     throw exception;
                 }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using log4net;
-using Zenrovio.Hia.Audiology.Communications.Status;
-using Zenrovio.Hia.Audiology.Communications.Status.Statuses;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Communications.Tasks;

@@ -1,6 +1,5 @@
 using log4net;
 
-using Zenrovio.Framework.Information;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using Zenrovio.Hia.Audiology.Communications.Tasks;
@@ -10,8 +9,6 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.HiaInstrument;
-using Zenrovio.Hia.Engineering.Instrument.HiaInstrumentMda;
 using Zenrovio.Hia.HardwareProgrammer;
 using System;
 using System.Collections.Generic;
@@ -21,10 +18,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Xml;
-using TaskExecutive;
-using Zenrovio.Hia.Audiology.Communications.Datalogs;
 using Zenrovio.Hia.Audiology.Communications.Statistics;
-using Zenrovio.Hia.Audiology.Striatum;
 
 namespace Zenrovio.Hia.Audiology.Communications
 {
@@ -48,11 +42,11 @@ namespace Zenrovio.Hia.Audiology.Communications
                 Instrument right = null;
                 Instrument left = null;
 
-                if (Side == Side.Both || Side == Side.Right)
+                if (Side == Side.Binaural || Side == Side.Right)
                 {
                     right = _commAgent._instruments[Side.Right];
                 }
-                if (Side == Side.Both || Side == Side.Left)
+                if (Side == Side.Binaural || Side == Side.Left)
                 {
                     left = _commAgent._instruments[Side.Left];
                 }
@@ -80,7 +74,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             {
                 lock (_CancelledLock)
                 {
-                    _repeatDuration = TimeDiff.Zero;
+                    _repeatDuration = TaskExecutive.TimeDiff.Zero;
                     _cancelled = true;
                 }
             }
@@ -582,7 +576,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 ) :
                 this(userCallback, stateObject, commAgent, side, new TimeSpan())
             {
-                this._repeatDuration = TimeDiff.FromMilliseconds(pollFrequency.TotalMilliseconds);
+                this._repeatDuration = TaskExecutive.TimeDiff.FromMilliseconds(pollFrequency.TotalMilliseconds);
                 _pollingInterval = pollingInterval;
             }
 
@@ -599,7 +593,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 this(userCallback, stateObject, commAgent, side, new TimeSpan())
             {
                 this._appId = appId;
-                this._repeatDuration = TimeDiff.FromMilliseconds(pollFrequency.TotalMilliseconds);
+                this._repeatDuration = TaskExecutive.TimeDiff.FromMilliseconds(pollFrequency.TotalMilliseconds);
                 _pollingInterval = pollingInterval;
             }
 

@@ -1,3 +1,4 @@
+using REMCancelException = Zenrovio.Hia.Engineering.FirmwareCommunications.REMCancelException;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,24 +11,10 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Domains;
-using Zenrovio.Hia.Audiology.Instrument.Shared;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.HardwareProgrammer;
-using IInstrumentWriteTransactionStruct = Zenrovio.Hia.Audiology.Instrument.Domains.IInstrumentWriteTransactionStruct;
-using IInstrumentWriteTransaction = Zenrovio.Hia.Audiology.Instrument.Domains.IInstrumentWriteTransaction;
-using InstrumentWriteOptions = Zenrovio.Hia.Audiology.Instrument.Domains.InstrumentWriteOptions;
-using WirelessAidDiscoveryInfo = Zenrovio.Hia.Audiology.Shared.WirelessAidDiscoveryInfo;
-using IFirmwareDefinitionHandle = Zenrovio.Hia.Audiology.Instrument.IFirmwareDefinitionHandle;
-using InstrumentContentTypes = Zenrovio.Hia.Audiology.Instrument.InstrumentContentTypes;
 using Zenrovio.Hia.Audiology.InstrumentBase;
-using Zenrovio.Hia.Engineering.Firmware.Manager.HA;
-using Zenrovio.Hia.Engineering.Firmware.Manager.Fitting;
-using Zenrovio.Hia.Audiology.Instrument.Models;
-using Zenrovio.Hia.Audiology.Instrument.Instruments;
 using System.Threading.Tasks;
-using Zenrovio.Hia.Engineering.Instrument.HA.Records;
-using Zenrovio.Hia.Audiology.Data.Audiograms.Tone;
 
 namespace Zenrovio.Hia.Audiology.Communications
 {
@@ -90,11 +77,11 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // _sideUsed is NONE only when StartAidConnection found no free side. In that
                     // case nothing was assigned, so there is no connection to stop and no
                     // instrument to remove.
-                    if (this._sideUsed != Side.NONE)
+                    if (this._sideUsed != Side.None)
                     {
                         try
                         {
-                            _ips.EnableAidControls(this._audInstHandle);
+                            _ips.EnableAidControls(this._audInstHandle, true);
                         }
                         // ReSharper disable EmptyGeneralCatchClause
                         catch (Exception)
@@ -209,7 +196,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // that follow always run.
                     try
                     {
-                        _ips.EnableAidControls(this._audInstHandle);
+                        _ips.EnableAidControls(this._audInstHandle, true);
                     }
                     // ReSharper disable EmptyGeneralCatchClause
                     catch(Exception)
@@ -279,9 +266,9 @@ namespace Zenrovio.Hia.Audiology.Communications
                 // be removed from that side afterwards, otherwise the side stays occupied.
                 this._sideUsed = CommunicationAgent.GetUnconnectedSide();
 
-                if (this._sideUsed != Side.NONE)
+                if (this._sideUsed != Side.None)
                 {
-                    _ips.AssignAidToASide(this._sideUsed, this._aidDiscoveryInfo.ConnectionAddress,isLegacyRequested:true,isCommunicationAgentInstrument:true);
+                    _ips.AssignAidToASide(this._sideUsed, this._aidDiscoveryInfo.ConnectionAddress, true, true);
                     this._dateTimeConnectionInitiated = DateTime.Now;
                 }
                 else
@@ -347,7 +334,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 this._audInstHandle = _ips.Detect(this._sideUsed, nullableAppId);
                 this.CheckForCancel();
 
-                this._identityMda = _ips.Identify(this._audInstHandle, out this._fittingMda, out firmwareVersion, FirmwareDefinitionType.Window);
+                this._identityMda = _ips.Identify(this._audInstHandle, out this._fittingMda, out firmwareVersion, FirmwareDefinitionType.Reduced);
                 this.CheckForCancel();
 
                 this.VerifyProductIsSupported(this._identityMda);                        
@@ -581,8 +568,8 @@ namespace Zenrovio.Hia.Audiology.Communications
                     {
                         throw new FBCInitCancelException(this.Side, "FBC Initialization process cancelled before starting execution.");
                     }
-                    leftHandle = GetFBCAudiologyInstrumentHandle(Side.LEFT);
-                    rightHandle = GetFBCAudiologyInstrumentHandle(Side.RIGHT);
+                    leftHandle = GetFBCAudiologyInstrumentHandle(Side.Left);
+                    rightHandle = GetFBCAudiologyInstrumentHandle(Side.Right);
                     // The orchestrator is created from the left handle when there is one,
                     // otherwise from the right. Both handles are still passed to the run, so one
                     // orchestrator serves both sides.
@@ -605,7 +592,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             {
                 // Returns null for a side this task does not cover and for a CROS device. A task
                 // whose only side is a CROS device therefore throws ArgumentException.
-                if (this.Side != Side.BOTH && this.Side != side)
+                if (this.Side != Side.Binaural && this.Side != side)
                     return null;
 
                 Instrument instr = CommunicationAgent._instruments[side];
@@ -620,13 +607,13 @@ namespace Zenrovio.Hia.Audiology.Communications
 
             public override void PostProcessOnMainThread()
             {
-                PostProcessSideOnMainThread(Side.LEFT);
-                PostProcessSideOnMainThread(Side.RIGHT);
+                PostProcessSideOnMainThread(Side.Left);
+                PostProcessSideOnMainThread(Side.Right);
             }
 
             private void PostProcessSideOnMainThread(Side sideToPostProcess)
             {
-                if (this.Side == Side.BOTH || this.Side == sideToPostProcess)
+                if (this.Side == Side.Binaural || this.Side == sideToPostProcess)
                 {
                     IProgrammingService provider = CommunicationAgent.GetInitializedProgrammingService();
                     IAudiologyInstrument ai = CommunicationAgent._instruments[sideToPostProcess].AudiologyInstrument;
@@ -646,7 +633,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     {
                         // fittingMda is dereferenced here before the null check below. That check
                         // therefore does not guard this line.
-                        if ((fittingMda.PediatricGroup == PediatricGroup.Child) || (fittingMda.PediatricGroup == PediatricGroup.RTBC))
+                        if ((fittingMda.PediatricGroup == PediatricGroup.Pediatric) || (fittingMda.PediatricGroup == PediatricGroup.RTBC))
                         {
                             _commAgent.BeginSetCalFBCFilterDelay(null, null, sideToPostProcess);
                         }
@@ -663,7 +650,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                         if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MemoryGestures))
                         {
                             InstrumentContentTypes memoryParms = InstrumentContentTypes.FittingMda;
-                            IMemories memories = ai.GetAllMemories();
+                            IEnumerable<IMemory> memories = ai.GetAllMemories();
                             foreach(IMemory mem in memories)
                             {
                                 // Memory index 0 is covered by the FittingMda flag. Indexes 1 to 5
@@ -799,15 +786,15 @@ namespace Zenrovio.Hia.Audiology.Communications
                     }
                     // Unlike feedback-canceller initialisation, CROS devices are not excluded
                     // here. Every side this task covers is measured.
-                    if (this.Side == Side.BOTH || this.Side == Side.LEFT)
+                    if (this.Side == Side.Binaural || this.Side == Side.Left)
                     {
-                        leftInstrument = CommunicationAgent._instruments[Side.LEFT];
+                        leftInstrument = CommunicationAgent._instruments[Side.Left];
                         leftIAudiologyInstrument = leftInstrument.AudiologyInstrument;
                         leftHandle = leftInstrument.HiaAudiologyInstrumentHandle;
                     }
-                    if (this.Side == Side.BOTH || this.Side == Side.RIGHT)
+                    if (this.Side == Side.Binaural || this.Side == Side.Right)
                     {
-                        rightInstrument = CommunicationAgent._instruments[Side.RIGHT];
+                        rightInstrument = CommunicationAgent._instruments[Side.Right];
                         rightIAudiologyInstrument = rightInstrument.AudiologyInstrument;
                         rightHandle = rightInstrument.HiaAudiologyInstrumentHandle;
                     }

@@ -1,3 +1,5 @@
+using EngineeringInstrument = Zenrovio.Hia.Engineering.Instrument.EngineeringInstrument;
+using REMCancelException = Zenrovio.Hia.Engineering.FirmwareCommunications.REMCancelException;
 using System;
 using System.Linq;
 using System.Deployment.Internal;
@@ -5,19 +7,13 @@ using log4net;
 using System.Runtime.Remoting;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
-using Zenrovio.Hia.Audiology.Communications.Utilities;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using RintMemory = Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Audiology.InstrumentBase;
-using Zenrovio.Hia.Audiology.Instrument.Event;
-using Zenrovio.Hia.Engineering.Firmware.Utilities.Math;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Framework.Application;
-using Zenrovio.Framework.Utility;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using System.Reflection.Emit;
-using Zenrovio.Hia.Engineering.Firmware.Memory.Event;
 
 
 namespace Zenrovio.Hia.Audiology.Communications
@@ -179,13 +175,13 @@ namespace Zenrovio.Hia.Audiology.Communications
                         InstrumentContentTypes contentType = InstrumentContentTypes.FittingParameters | InstrumentContentTypes.FittingMda;
                         // Optional content is added only for features the current definition
                         // supports, so the write never asks for blocks the device lacks.
-                        if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdvWireless))
+                        if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration))
                             contentType = contentType | InstrumentContentTypes.Wireless_Configuration;
                         if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Mil2016VnRow))
                         {
                             contentType = contentType | InstrumentContentTypes.VoiceNotificationSet;
                         }
-                        if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.IMUSupport))
+                        if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HealthableStepCounter))
                         {
                             contentType = contentType | InstrumentContentTypes.IMUFeatures;
                             contentType = contentType | InstrumentContentTypes.IMUBlocks;
@@ -211,7 +207,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                             // When the fitting MDA holds no receiver type, it is taken from the
                             // original config's matrix.
                             RICReceiverTypeEnum type = (original.FittingMDA as IFittingMdaV1).RICReceiverType;
-                            if (type == RICReceiverTypeEnum.Undefined)
+                            if (type == RICReceiverTypeEnum.Unknown)
                             {
                                 type = Corrections.GetReceiverTypeFromMatrix(original.Definition.AudiologyInstrumentConfig.Matrix);
                             }
@@ -255,8 +251,8 @@ namespace Zenrovio.Hia.Audiology.Communications
             /// </summary>
             private void HandleMemoryEnvironmentFixesForTierChange(IAudiologyInstrument aiOriginal, IAudiologyInstrument aiDestination)
             {
-                if (aiDestination.Definition.SupportsAudiologyFeature(AudiologyFeature.Streaming) &&
-                    !aiOriginal.Definition.SupportsAudiologyFeature(AudiologyFeature.Streaming))
+                if (aiDestination.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoStreaming) &&
+                    !aiOriginal.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoStreaming))
                 {
                     // find the streaming memory in the destination instrument and determine the default env
                     IMemory streamingMemory = aiDestination.Memories.FirstOrDefault(x => x.IsAutoStreamingMemory);
@@ -267,13 +263,13 @@ namespace Zenrovio.Hia.Audiology.Communications
                         // GPE2 is tried before GPE3; when neither is in the list the method
                         // throws, so the whole tier change fails instead of writing an invalid
                         // environment.
-                        if (streamingMemory.GetEnvironmentList().Any(item => item.MemoryEnvironment == MemoryEnvironment.GPE2_Stream_AS_1))
+                        if (streamingMemory.GetEnvironmentList().Any(item => item.MemoryEnvironment == MemoryEnvironment.StreamMemOverrideGeneral))
                         {
-                            streamingMemory.MemoryEnvironment = MemoryEnvironment.GPE2_Stream_AS_1;
+                            streamingMemory.MemoryEnvironment = MemoryEnvironment.StreamMemOverrideGeneral;
                         }
-                        else if (streamingMemory.GetEnvironmentList().Any(item => item.MemoryEnvironment == MemoryEnvironment.GPE3_Stream_AS_1))
+                        else if (streamingMemory.GetEnvironmentList().Any(item => item.MemoryEnvironment == MemoryEnvironment.StreamingOverrideGeneral))
                         {
-                            streamingMemory.MemoryEnvironment = MemoryEnvironment.GPE3_Stream_AS_1;
+                            streamingMemory.MemoryEnvironment = MemoryEnvironment.StreamingOverrideGeneral;
                         }
                         else
                             throw new AudiologyException("Don't know how to fix the streaming memory environment. Probably a new product with new features.");

@@ -17,7 +17,6 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Hia.HardwareProgrammer.BLEProgrammer;
-using Task = Zenrovio.Hia.Audiology.Communications.Tasks.Task;
 
 namespace Zenrovio.Hia.Audiology.Communications
 {
@@ -104,8 +103,8 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             { Side.Left, new object() },
             { Side.Right, new object() },
-            { Side.Unknown, new object() },
-            { Side.Both, new object() },
+            { Side.Undefined, new object() },
+            { Side.Binaural, new object() },
             { Side.None, new object() }
         };
 
@@ -263,7 +262,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             ShouldTreatRecoveryAsConnected = shouldTreatRecoveryAsConnected;
 
             // This is required to prevent odd behavior when applications are closed and re-opened
-            Zenrovio.Hia.Audiology.Communications.Tasks.TaskExecutive.Instance.ResetCommunicationTimeStamps();
+            Zenrovio.Hia.Audiology.Communications.TaskExecutive.Instance.ResetCommunicationTimeStamps();
         }
 
         ///<summary>
@@ -325,7 +324,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             ShouldTreatRecoveryAsConnected = shouldTreatRecoveryAsConnected;
 
             // This is required to prevent odd behavior when applications are closed and re-opened
-            Zenrovio.Hia.Audiology.Communications.Tasks.TaskExecutive.Instance.ResetCommunicationTimeStamps();
+            Zenrovio.Hia.Audiology.Communications.TaskExecutive.Instance.ResetCommunicationTimeStamps();
         }
 
         /// <summary>
@@ -524,7 +523,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
           switch (side)
           {
-            case Side.Both:
+            case Side.Binaural:
               return _instruments[Side.Left].InSharcSession && _instruments[Side.Right].InSharcSession;
 
             case Side.Left:
@@ -723,7 +722,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 			var key = side;
 			// Both sides share the Right-side agent, so a request for Both and a request for Right
 			// return the same FeatureCommandAgent instance.
-			if (side == Side.Both) {
+			if (side == Side.Binaural) {
 				key = Side.Right;
 			}
 			// Created lazily and cached per side key for the life of this agent; the Hashtable
@@ -977,7 +976,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public Side GetUnconnectedSide()
         {
-           Side unConnectedSide = Side.Unknown;
+           Side unConnectedSide = Side.Undefined;
 
           if (_instruments[Side.Right].ConnectionStatus == InstrumentConnectionStatus.NotConnected)
           {
@@ -1061,7 +1060,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// <summary>
         /// Get an Instrument which is used in the communication agent
         /// </summary>
-        public Zenrovio.Hia.Engineering.Instrument.Instrument GetInstrument(Side side)
+        public Instrument GetInstrument(Side side)
         {
             return _instruments[side];
         }

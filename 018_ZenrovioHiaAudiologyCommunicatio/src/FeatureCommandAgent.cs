@@ -4,12 +4,10 @@ using System.Globalization;
 
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using Zenrovio.Hia.Audiology.Communications.Tasks;
-using Zenrovio.Hia.Audiology.Communications.TaskTimers;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Framework;
-using Zenrovio.Hia.Audiology.Communications.Enumerators;
 using Zenrovio.Hia.Audiology.Definition;
 namespace Zenrovio.Hia.Audiology.Communications
 {
@@ -2109,9 +2107,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             _commAgent.TestPreconditions(calledExternally);
 
-            // Side.Both requires both ears to be connected. The left check runs first, so with
+            // Side.Binaural requires both ears to be connected. The left check runs first, so with
             // both disconnected the exception names the left side.
-            if (side == Side.Left || side == Side.Both)
+            if (side == Side.Left || side == Side.Binaural)
             {
                 // Ensure we're still connected:
                 if (_commAgent._instruments[Side.Left].ConnectionStatus != InstrumentConnectionStatus.Connected)
@@ -2120,7 +2118,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 }
             }
 
-            if (side == Side.Right || side == Side.Both)
+            if (side == Side.Right || side == Side.Binaural)
             {
                 // Ensure we're still connected:
                 if (_commAgent._instruments[Side.Right].ConnectionStatus != InstrumentConnectionStatus.Connected)
@@ -3054,7 +3052,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                                            int apiId,
                                            EarpieceType earpiece,
                                            EarbudType earbud,
-                                           Common.Connector connector,
+                                           Connector connector,
                                            string tubeSize,
                                            IProgressObserver progressObserver,
                                            int userPreferenceVoiceLanguagePosition,
@@ -3067,7 +3065,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             // The receiver type currently in the fitting is passed on as the target receiver type.
             // This overload keeps the receiver and does not force a receiver change.
             RICReceiverTypeEnum currentReceiverType = fittingMda.RICReceiverType;
-            string currentShellCode = instrument.Definition.AudiologyInstrumentConfig.ShellCode;
+            var currentShellCode = instrument.Definition.AudiologyInstrumentConfig.ShellCode;
             
             // Fixed to false. Only the longer overload lets a caller force a receiver change
             // regardless of the current matrix.
@@ -3101,7 +3099,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                                            int apiId,
                                            EarpieceType earpiece,
                                            EarbudType earbud,
-                                           Common.Connector connector,
+                                           Connector connector,
                                            string tubeSize,
                                            RICReceiverTypeEnum ricReceiverType,
                                            IProgressObserver progressObserver,
@@ -3182,7 +3180,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                                            int apiId,
                                            EarpieceType earpiece,
                                            EarbudType earbud,
-                                           Common.Connector connector,
+                                           Connector connector,
                                            string tubeSize,
                                            RICReceiverTypeEnum ricReceiverType,
                                            IProgressObserver progressObserver,

@@ -2,17 +2,8 @@ using System;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Fitting;
-using Zenrovio.Hia.Audiology.Instrument.RemoteControl;
-using Zenrovio.Hia.Audiology.Instrument.ReceiverIDTask;
-using Zenrovio.Hia.Audiology.Instrument.VoiceModuleMda;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.ResistiveReceiverID;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.Transaction;
-using Zenrovio.Hia.Engineering.Firmware.Version;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Audiology.Communications.Data;
-using Zenrovio.Hia.Audiology.Communications.GATT;
 
 namespace Zenrovio.Hia.Audiology.Communications
 {

@@ -5,11 +5,13 @@ namespace Zenrovio.Hia.Audiology.Communications
     using System.Xml;
     using Zenrovio.Hia.Audiology.Instrument;
     using Zenrovio.Hia.Audiology.Definition;
+    using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
     using Zenrovio.Framework;
     using Zenrovio.Hia.HardwareProgrammer.BLEProgrammer;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.HardwareProgrammer;
     using System.Threading;
+    using ModelChangedEventArgs = Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs;
 
     /// <summary>
     /// Contract for talking to hearing instruments through one programmer. It extends IDisposable,
@@ -81,11 +83,11 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// Returns the identity MDA and hands back the fitting MDA and version through out
         /// parameters; the firmware definition type defaults to Audiology.
         /// </summary>
-        IAudiologyIdentityMda Identify(IAudiologyInstrumentHandle instrumentHandle, out IFittingMda fittingMda, out Version versionInfo, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Audiology);
+        IAudiologyIdentityMda Identify(IAudiologyInstrumentHandle instrumentHandle, out IFittingMda fittingMda, out Version versionInfo, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
         /// <summary>
         /// The handle is passed by ref, so the implementation may replace the caller's handle.
         /// </summary>
-        Version IdentifyEngineering(ref IAudiologyInstrumentHandle audiologyHandle, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Audiology);
+        Version IdentifyEngineering(ref IAudiologyInstrumentHandle audiologyHandle, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
 
         /// <summary>
         /// Reads per the instructions and returns a new transaction; ReadTransaction instead fills

@@ -1,10 +1,9 @@
 using System;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Definition;
+using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Classic;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.Instrument.Extensions;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.HardwareProgrammer;

@@ -109,7 +109,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             // Like every single-type property below, this builds a new instance with exactly one
             // bit set.
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.FittingMdaID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.FittingMda); }
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes AudiologyIdentityMda
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.AudiologyIdentityMdaID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.AudiologyIdentityMda); }
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes EngineeringIdentityMda
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.EngineeringIdentityMdaID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.EngineeringIdentityMda); }
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes GlobalParameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.GlobalParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.GlobalParameters); }
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes Memory1Parameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory1ParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory1Parameters); }
         }
         
         /// <summary>
@@ -149,7 +149,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes Memory2Parameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory2ParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory2Parameters); }
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes Memory3Parameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory3ParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory3Parameters); }
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes Memory4Parameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory4ParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory4Parameters); }
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes DataLogParameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.DataLogParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.DataLogParameters); }
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes CalibrationParameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.CalibrationParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.CalibrationParameters); }
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes DataLogControlParameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.DataLogControlParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.DataLogControlParameters); }
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes UserCalibration2Parameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.UserCalibration2ParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.UserCalibration2Parameters); }
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes FittingSoftwareData
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.FittingSoftwareDataID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.FittingSoftwareData); }
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </remarks>
         public static InstrumentContentTypes SystemPrivateParameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.SystemPrivateParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.SystemPrivateParameters); }
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes Memory5Parameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory5ParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory5Parameters); }
         }
 
         /// <summary>
@@ -713,7 +713,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public static InstrumentContentTypes Memory6Parameters
         {
-            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory6ParametersID); }
+            get { return new InstrumentContentTypes(InstrumentContentIdentifiers.Memory6Parameters); }
         }
 
         /// <summary>

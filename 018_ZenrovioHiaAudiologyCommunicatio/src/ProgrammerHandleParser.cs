@@ -39,11 +39,11 @@ namespace Zenrovio.Hia.Audiology.Communications
             // any type not listed becomes Undefined.
             switch (handleInfo.ProgrammerType)
             {
-                case HardwareProgrammer.ProgrammerType.CF2:
+                case HardwareProgrammer.ProgrammerType.CompactFlash2:
                     programmerType = ProgrammerType.CompactFlash2;
                     break;
 
-                case HardwareProgrammer.ProgrammerType.Hipro:
+                case HardwareProgrammer.ProgrammerType.HIPRO:
                     programmerType = ProgrammerType.HIPRO;
                     break;
 
@@ -51,11 +51,11 @@ namespace Zenrovio.Hia.Audiology.Communications
                     programmerType = ProgrammerType.Noahlink;
                     break;
 
-                case HardwareProgrammer.ProgrammerType.SpeedPort:
+                case HardwareProgrammer.ProgrammerType.SpeedPortProgrammer:
                     programmerType = ProgrammerType.SpeedPortProgrammer;
                     break;
 
-                case HardwareProgrammer.ProgrammerType.WirelessUSB:
+                case HardwareProgrammer.ProgrammerType.USBWirelessProgrammer:
                     programmerType = ProgrammerType.USBWirelessProgrammer;
                     break;
 
@@ -68,16 +68,16 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // unknown subtype falls back to Undefined.
                     switch (handleInfo.BLEProgrammerType)
                     {
-                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NOAHLink:
+                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NoahlinkWireless:
                             programmerType = ProgrammerType.NoahlinkWireless;
                             break;
-                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NOAHLink2:
+                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NoahlinkWireless2:
                             programmerType = ProgrammerType.NoahlinkWireless2;
                             break;
-                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.Zalmeno:
+                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.TruLink:
                             programmerType = ProgrammerType.BLEProgrammer;
                             break;
-                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NordicBleUSB:
+                        case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NordicBLEDongle:
                             programmerType = ProgrammerType.NordicBLEDongle;
                             break;
                         case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.ZenvaTec:
@@ -179,11 +179,11 @@ namespace Zenrovio.Hia.Audiology.Communications
 
             switch (info.ProgrammerType)
             {
-                case HardwareProgrammer.ProgrammerType.CF2:
+                case HardwareProgrammer.ProgrammerType.CompactFlash2:
                     displayName = AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_CF2);
                     break;
 
-                case HardwareProgrammer.ProgrammerType.Hipro:
+                case HardwareProgrammer.ProgrammerType.HIPRO:
                     displayName = AudiologyTranslator.GetString(info.IsHiPro2 ? AudiologyStringKeys.ProgrammerType_HiPro2 : AudiologyStringKeys.ProgrammerType_HiPro);
                     // When a HiPro 2 has no translated name, the fallback is the type name plus "
                     // 2", for example "Hipro 2".
@@ -195,11 +195,11 @@ namespace Zenrovio.Hia.Audiology.Communications
                     displayName = AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_Noahlink);
                     break;
 
-                case HardwareProgrammer.ProgrammerType.SpeedPort:
+                case HardwareProgrammer.ProgrammerType.SpeedPortProgrammer:
                     displayName = AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_SpeedPort);
                     break;
 
-                case HardwareProgrammer.ProgrammerType.WirelessUSB:
+                case HardwareProgrammer.ProgrammerType.USBWirelessProgrammer:
                 // Sharc2 programmers share the WirelessUSB display string.
                 case HardwareProgrammer.ProgrammerType.Sharc2Programmer:
                     displayName = AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_WirelessUSB);
@@ -223,11 +223,11 @@ namespace Zenrovio.Hia.Audiology.Communications
 
             switch (info.ProgrammerType)
             {
-                case HardwareProgrammer.ProgrammerType.CF2:
+                case HardwareProgrammer.ProgrammerType.CompactFlash2:
                     toolTip = useInvariantName ? info.InvariantName : AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_CF2_WithPath);
                     break;
 
-                case HardwareProgrammer.ProgrammerType.Hipro:
+                case HardwareProgrammer.ProgrammerType.HIPRO:
                     if (useInvariantName)
                     {
                         // The invariant format keeps the "{0}" placeholder so the serial number
@@ -248,12 +248,12 @@ namespace Zenrovio.Hia.Audiology.Communications
                     toolTip = string.Format(CultureInfo.CurrentCulture, format, info.CustomName, info.SerialNumber);
                     break;
 
-                case HardwareProgrammer.ProgrammerType.SpeedPort:
+                case HardwareProgrammer.ProgrammerType.SpeedPortProgrammer:
                     format = useInvariantName ? info.InvariantName + " {0}" : AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_SpeedPort_WithSerial);
                     toolTip = string.Format(CultureInfo.CurrentCulture, format, info.SerialNumber);
                     break;
 
-                case HardwareProgrammer.ProgrammerType.WirelessUSB:
+                case HardwareProgrammer.ProgrammerType.USBWirelessProgrammer:
                 case HardwareProgrammer.ProgrammerType.Sharc2Programmer:
                     format = useInvariantName ? info.InvariantName + " {0}" : AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_WirelessUSB_WithSerial);
                     toolTip = string.Format(CultureInfo.CurrentCulture, format, info.SerialNumber);
@@ -280,13 +280,13 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             switch (info.BLEProgrammerType)
             {                
-                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NOAHLink:
+                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NoahlinkWireless:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_NoahlinkWireless);
                 
-                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NOAHLink2:
+                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NoahlinkWireless2:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_NoahlinkWireless2);
 
-                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.Zalmeno:
+                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.TruLink:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_BleName);
 
                 case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.ZenvaTec:
@@ -301,13 +301,13 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             switch (info.BLEProgrammerType)
             {
-                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NOAHLink:
+                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NoahlinkWireless:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_NoahlinkWireless_WithSerial);
 
-                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NOAHLink2:
+                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.NoahlinkWireless2:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_NoahlinkWireless2_WithSerial);
 
-                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.Zalmeno:
+                case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.TruLink:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.ProgrammerType_BleName_Id);
 
                 case HardwareProgrammer.ProgramHandleInfoBLEProgrammerType.ZenvaTec:

@@ -6,6 +6,8 @@ namespace Zenrovio.Hia.Audiology.Communications
     public enum RestoreFactorySettingsProcessType
     {
         ReceiverGainChange,
-        SetToShipSettings
+        SetToShipSettings,
+        // A swap fit that keeps the matrix but changes the acoustic option (TaskSwapFit); no file gives its number.
+        AcousticOptionChange
     }
 }

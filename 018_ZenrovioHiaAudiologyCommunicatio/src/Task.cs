@@ -1,3 +1,4 @@
+using HiPerfTimer = Zenrovio.Hia.Engineering.HiPerfTimer;
 using System;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Definition;
@@ -8,14 +9,8 @@ using System.Runtime.InteropServices;
 using System.Globalization;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using System.Threading;
-using Zenrovio.Hia.Audiology.Communications.Data;
-using Zenrovio.Hia.Audiology.Communications.Utilities;
-using Zenrovio.Hia.Audiology.Communications.SchedulerTask;
 using Zenrovio.Framework.Logging;
 using log4net;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Enums;
-using Zenrovio.Hia.Engineering.Firmware.Transaction;
-using Zenrovio.Hia.Audiology.Communications.Utilities.ProgrammerAndInstrumentInfo;
 
 namespace Zenrovio.Hia.Audiology.Communications
 {
@@ -393,7 +388,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // Type.GetType of ToString works only while ToString returns the type name,
                     // and it can fail for nested types without the assembly name.
                     Type type = Type.GetType(this.ToString());
-                    ILog log = BasicLogManager.GetLogger(type);
+                    IBasicLog log = BasicLogManager.GetLogger(type);
                     log.Info("Non-Threaded Start task: " + type.Name + " Side(s): " + Side.ToString());
                     timer.Start();
                     Execute(false, out abortWriteTasksWhenDone);
@@ -472,40 +467,40 @@ namespace Zenrovio.Hia.Audiology.Communications
                                 aidIdentityMda.DesignGroupId,
                                 aidIdentityMda.CircuitFeaturePackageId);
 
-                            ProgrammerType programmerType;
+                            Statistics.Interfaces.ProgrammerType programmerType;
                             // Order matters: the first matching substring wins. Only the "noah"
                             // test ignores case.
                             if (CommunicationAgent.ProgrammerHandle.Contains("HIPRO"))
                             {
-                                programmerType = ProgrammerType.HipPro;
+                                programmerType = Statistics.Interfaces.ProgrammerType.HiPro;
                             }
                             else if (CommunicationAgent.ProgrammerHandle.ToLower(CultureInfo.InvariantCulture).Contains("noah"))
                             {
-                                programmerType = ProgrammerType.NOAH;
+                                programmerType = Statistics.Interfaces.ProgrammerType.NOAHlink;
                             }
                             else if (CommunicationAgent.ProgrammerHandle.Contains("CompactFlash2"))
                             {
-                                programmerType = ProgrammerType.CompaqFlashWirelessModule;
+                                programmerType = Statistics.Interfaces.ProgrammerType.CompactFlash;
                             }
                             else if (CommunicationAgent.ProgrammerHandle.Contains("SpeedPortProgrammer"))
                             {
-                                programmerType = ProgrammerType.SpeedPort;
+                                programmerType = Statistics.Interfaces.ProgrammerType.SpeedPort;
                             }
                             else if(CommunicationAgent.ProgrammerHandle.Contains("USBWirelessProgrammer"))
                             {
-                                programmerType = ProgrammerType.UsbWirelessModule;
+                                programmerType = Statistics.Interfaces.ProgrammerType.SHARC;
                             } 
                             else if (CommunicationAgent.ProgrammerHandle.Contains("Sharc2Programmer"))
                             {
-                                programmerType = ProgrammerType.Sharc2;
+                                programmerType = Statistics.Interfaces.ProgrammerType.Sharc2Programmer;
                             }
                             else if (CommunicationAgent.ProgrammerHandle.Contains("BLEProgrammer"))
                             {
-                                programmerType = ProgrammerType.BLE;
+                                programmerType = Statistics.Interfaces.ProgrammerType.BLEProgrammer;
                             }
                             else
                             {
-                                programmerType = ProgrammerType.Unknown;
+                                programmerType = Statistics.Interfaces.ProgrammerType.Unknown;
                             }
 
                             // Both information IDs were just set, so the event should be complete

@@ -1,3 +1,4 @@
+using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
 using System;
 using System.Collections;
 using System.Configuration;
@@ -1108,7 +1109,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 										break;
 									}
 
-								case Side.Both:
+								case Side.Binaural:
 									{
 										LogInfoEntry("Update Left Communication Time. Task: " + taskType.Name);
 										UpdateTimeStamp(Side.Left, finishTime);
@@ -1572,7 +1573,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 			{
 				switch (side)
 				{
-					case Side.Both:
+					case Side.Binaural:
 						yield return GetValueOrDefault(Side.Left);
 						yield return GetValueOrDefault(Side.Right);
 						break;

@@ -137,7 +137,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 // Need to check if this restore is to recover from a corrupted instrument. We don't
                 // want to add a new parameter to the fitting criteria, so we use the discovery info
                 // to check if the instrument is corrupted.
-                WirelessAidDiscoveryInfo info = CommunicationAgent.WirelessAidDiscoveryInfos[this.Side];
+                WirelessAidDiscoveryInfo info = CommunicationAgent.WirelessAidDiscoveryInfos.GetValue(this.Side);
                 // The null-conditional call together with == true treats a missing discovery info
                 // as not corrupted.
                 if (info?.IsBleNonvolatileMemoryCorrupted == true)
@@ -150,7 +150,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // After the BLE NVM reset, the aid is detected and identified again, and the
                     // instrument object is rebuilt. The old definition handle and model no longer
                     // match the device.
-                    instrument.FirmwareDefinitionHandle = progService.Detect(Side, null);
+                    instrument.FirmwareDefinitionHandle = (IFirmwareDefinitionHandle)progService.Detect(Side, null);
 
                     IAudiologyIdentityMda audiologyIdentityMda = progService.Identify(instrument.FirmwareDefinitionHandle, out IFittingMda identifiedFittingMda, out Version firmwareVersion, CommunicationAgent.FirmwareDefinitionTypeToUse);
 
@@ -222,17 +222,17 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // Every capture in this block, including the model rebuild, applies to
                     // non-Zenrovio (Custom) products only. The Zenrovio path saves its own values
                     // inside ExecuteBodyOnCommThread.
-                    if (ProductType.Zenrovio != audInstrument.Definition.AudiologyInstrumentConfig.ProductType)
+                    if (ProductType.Standard != audInstrument.Definition.AudiologyInstrumentConfig.ProductType)
                     {
                         //get the parameters that need to be preserved - voicePhraseIndicator, wirelessConfigData, nfmiPairingData(not needed)
                         //mental note (we only want to read the voice phrase index if the instrument has voice language, and if the instrument has
                         // no voice language then we do nothing for the phrase index)
-                        if (audInstrument.Has(AudiologyFeature.DynamicVoiceLanguage))
+                        if (audInstrument.Has(AudiologyFeature.WirelessConfiguration))
                         {
                             _restoreFactorySettingsState.wirelessConfigData = hia.GetWirelessConfigData();
                         }
 
-                        if (audInstrument.Has(AudiologyFeature.RouteLevelIndication))
+                        if (audInstrument.Has(AudiologyFeature.BluetoothWirelessConnectivity))
                         {
                             _restoreFactorySettingsState.wirelessInformationData = hia.GetWirelessInformationData();
                         }
@@ -269,7 +269,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                             // been picked.
                             fittingMda.SuspendFittingMDAChangedEvent();
                             //turn on the changing of the matrix identity
-                            audiologyIdentityMda2.AccessMode = AudiologyIdentityMdaAccessMode.ReadWriteAllowed;
+                            audiologyIdentityMda2.AccessMode = AudiologyIdentityMdaAccessMode.ReadWrite;
 
                             //set the identity mda with the new matrix, This is all we can do to prepare for
                             //Receiver Gain Change, we cannot program a new memory layout because
@@ -288,7 +288,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                             RICReceiverMatrix ricMatrix = _restoreFactorySettingsState.newMatrix as RICReceiverMatrix;
                             // A matrix that is not a RICReceiverMatrix gives NONE.
-                            fittingMda.RICReceiverType = ricMatrix?.RICRcvrType ?? RICReceiverTypeEnum.NONE;
+                            fittingMda.RICReceiverType = ricMatrix?.RICRcvrType ?? RICReceiverTypeEnum.None;
 
                             // This temporary instrument, built from the edited identity, supplies
                             // the acoustic options that are valid for the new matrix. It also
@@ -298,7 +298,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                             //we might not have to find acoustic options for RIC, but we have to set a acoustic plumbing item because that sets the universal level offset that must
                             //be accurate for the RIC and instrument
-                            if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FreqTransResp))
+                            if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.VentModel))
                             {
                                 ReceiverGainChangeSetAcousticOption(audiologyInstrumentTemp, fittingMda, fittingMdaTemp);
                             }
@@ -334,7 +334,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                                 // nameof gives only the string "RemoteControlEnabled". The indexer
                                 // can return null when the model has no such adjustment, and that
                                 // case is checked.
-                                IPositionAdjustment remoteControlEnabledAdjustment = (IPositionAdjustment)audInstrument.Adjustments[nameof(audInstrument.Adjustments.RemoteControlEnabled)];
+                                IPositionAdjustment remoteControlEnabledAdjustment = (IPositionAdjustment)audInstrument.Adjustments["RemoteControlEnabled"];
                                 if (remoteControlEnabledAdjustment != null)
                                 {
                                     remoteControlEnabledAdjustment.Position = 0;
@@ -363,7 +363,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                                     audInstrument.Model.AcousticPlumbingItem = api.First();
 
                                     //there may be more than one vent to select in RIC, so select that also to override the value that is set in the mda
-                                    if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FreqTransResp))
+                                    if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.VentModel))
                                     {
                                         var productFamily = (Definition.ProductFamily)audInstrument.Definition.AudiologyInstrumentConfig.ProductFamilyID;
                                         var vent = CommonFunctions.GetDefaultModelingVent(null,
@@ -390,20 +390,20 @@ namespace Zenrovio.Hia.Audiology.Communications
                             }
                         }
                         //we can only change the instrument if we understand what firmware the instrument is capable of
-                        if (RestoreFactorySettingsProcessType.ReceiverGainChange == _restoreFactorySettingsState.processType && audInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.FSE && Definition.Firmware.Unknown != audInstrument.Definition.AudiologyInstrumentConfig.Firmware)
+                        if (RestoreFactorySettingsProcessType.ReceiverGainChange == _restoreFactorySettingsState.processType && audInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.RIC && Definition.Firmware.Unknown != audInstrument.Definition.AudiologyInstrumentConfig.Firmware)
                         {
                             //this takes the breaks a part of ther instrument, keeps the Identity and rebuilds the entrie model of aparts
                             AudiologyInstrumentBuilder.ChangeInstrument(audInstrument, audiologyIdentityMda2, engineeringInstrumentIdentity);
                             // Vent and plumbing are taken from the MDA without level updates,
                             // because updating levels here would change the gains that were just
                             // restored.
-                            audInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates();
+                            audInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
                         }
                         else
                         {
                             if (_restoreFactorySettingsState.processType == RestoreFactorySettingsProcessType.SetToShipSettings && audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.PC))
                             {
-                                if (audInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.FSE)
+                                if (audInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.RIC)
                                 {
                                     IFittingMdaV1 fittingMda = (IFittingMdaV1)audInstrument.FittingMDA;
                                     fittingMda.SuspendFittingMDAChangedEvent();
@@ -412,7 +412,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                                     // is reset to the factory default RIC receiver before the
                                     // rebuild.
                                     RICReceiverMatrix defaultMatrix2 = CommonAdjustmentFunctions.GetFactoryDefaultRICReceiver(audInstrument);
-                                    audiologyIdentityMda2.AccessMode = AudiologyIdentityMdaAccessMode.ReadWriteAllowed;
+                                    audiologyIdentityMda2.AccessMode = AudiologyIdentityMdaAccessMode.ReadWrite;
                                     audiologyIdentityMda2.MatrixPeakOutput = defaultMatrix2.Output;
                                     audiologyIdentityMda2.MatrixGain = defaultMatrix2.Gain;
                                     audiologyIdentityMda2.MatrixSlope = defaultMatrix2.Slope;
@@ -461,7 +461,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                         }
 
                         //retrieve original indicator phrases if required
-                        if (audInstrument.Has(AudiologyFeature.IndicatorToneAndMemoryChange))
+                        if (audInstrument.Has(AudiologyFeature.IndicatorsGeneration3))
                         {
                             // The pointers are read from the old audInstrument, which still holds
                             // the settings as they were before the reset.
@@ -490,10 +490,10 @@ namespace Zenrovio.Hia.Audiology.Communications
             bool allowMonauralTransmitterFitting = false;
             if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
             {
-                allowMonauralTransmitterFitting = SDKAppSettings.GetAppSettingBool(key: "EnableMonauralTransmitterFitting") ?? false;
+                allowMonauralTransmitterFitting = SDKAppSettings.GetAppSettingBool("EnableMonauralTransmitterFitting") ?? false;
             }
 
-            _restoreFactorySettingsState.CrosBiCrosDeviceType = allowMonauralTransmitterFitting ? CrosBiCrosDeviceType.None : ai.CrosBiCrosDeviceType;
+            _restoreFactorySettingsState.CrosBiCrosDeviceType = allowMonauralTransmitterFitting ? CrosBiCrosDeviceType.NoCrosOrBiCros : ai.CrosBiCrosDeviceType;
         }
 
         /// <summary>
@@ -581,7 +581,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             AudiologyInstrumentDefinition definition = ai.Definition;
             bool supportsClearSettingsAndResetDevice = ((definition.AudiologyInstrumentConfig.ProductType == ProductType.Custom) ||
-                                                  ((definition.AudiologyInstrumentConfig.ProductType == ProductType.Zenrovio) &&
+                                                  ((definition.AudiologyInstrumentConfig.ProductType == ProductType.Standard) &&
                                                    (definition.SupportsAudiologyFeature(AudiologyFeature.ClearSettingsAndResetDevice))));
             return supportsClearSettingsAndResetDevice;
         }
@@ -611,12 +611,12 @@ namespace Zenrovio.Hia.Audiology.Communications
 
             IProgrammingService progService = CommunicationAgent.GetInitializedProgrammingService();
 
-            bool SoundX = hia.Definition.AudiologyInstrumentConfig.ProductType == ProductType.Zenrovio;
-            IFactorySettings factorySettings = HIAFactorySettingsProvider.Create(SoundX ? ProductType.Zenrovio : ProductType.Custom);
+            bool SoundX = hia.Definition.AudiologyInstrumentConfig.ProductType == ProductType.Standard;
+            IFactorySettings factorySettings = HIAFactorySettingsProvider.Create(SoundX ? ProductType.Standard : ProductType.Custom);
 
             // The event log is read first so that its data is present in the model when
             // OnDemandAdaptiveTuning_EventLog is written back at the end.
-            if (audInstrument.Has(AudiologyFeature.AdaptiveTuning))
+            if (audInstrument.Has(AudiologyFeature.OnDemandAdaptiveTuning))
             {
                 ReadTransactionInstructions readAutoStreamEventLogInstructions = new ReadTransactionInstructions(
                     Side, InstrumentContentTypes.OnDemandAdaptiveTuning_EventLog, true);
@@ -659,7 +659,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     isMandarinEnabled = true;
                     // Private parameters must be enabled before SystemPrivateParameters can be
                     // read and reset.
-                    hia.EngineeringInstrument.FirmwareData.EnablePrivateParameters();
+                    FirmwareDataBuilder.EnablePrivateParameters(hia.EngineeringInstrument.FirmwareData);
                     ReadTransactionInstructions privateSystemParametersInstructions = new ReadTransactionInstructions(
                         Side, InstrumentContentTypes.SystemPrivateParameters, true);
 
@@ -713,23 +713,23 @@ namespace Zenrovio.Hia.Audiology.Communications
                     finalWriteContent |= InstrumentContentTypes.FBCMSGData | InstrumentContentTypes.FBCStaticFilters | InstrumentContentTypes.UserCalibrationParameters | InstrumentContentTypes.UserCalibration2ParametersRAM;
                 }
 
-                if (audInstrument.Has(AudiologyFeature.SelfDiagnosis))
+                if (audInstrument.Has(AudiologyFeature.SelfDiagnostics))
                 {
                     finalWriteContent |= InstrumentContentTypes.SelfDiagnosisData;
                 }
 
-                if (audInstrument.Has(AudiologyFeature.SelfDiagnosisLog))
+                if (audInstrument.Has(AudiologyFeature.SelfDiagnostics2))
                 {
                     finalWriteContent |= InstrumentContentTypes.SelfDiagnosis2Data;
                 }
 
-                if (audInstrument.Has(AudiologyFeature.TestToolSelfDiagnosisSoundX))
+                if (audInstrument.Has(AudiologyFeature.SelfDiagnostics3))
                 {
                     finalWriteContent |= InstrumentContentTypes.SelfDiagnosis2Data;
                     finalWriteContent |= InstrumentContentTypes.SelfDiagnosis3Data;
                 }
 
-                if (audInstrument.Has(AudiologyFeature.IndicatorToneAndMemoryChange))
+                if (audInstrument.Has(AudiologyFeature.IndicatorsGeneration3))
                 {
                     finalWriteContent |= InstrumentContentTypes.VoiceNotificationWaveData;
                 }
@@ -819,7 +819,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     ConfigureNonVisibleMemories(newAudInstrument, ref finalContentTypeMask);
                     ConfigureAutoStreamMemories(newAudInstrument, ref finalContentTypeMask);
 
-                    if (hia.Has(AudiologyFeature.AutoAcclimatizationLog))
+                    if (hia.Has(AudiologyFeature.AutoAcclimatization))
                     {
                         finalContentTypeMask |= InstrumentContentTypes.AutoAcclimatizationLog;
                     }
@@ -832,7 +832,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 progService.ClearDataLog(Side, instrument.HiaAudiologyInstrumentHandle, instrument.AudiologyInstrument);
             }
 
-            if (hia.Has(AudiologyFeature.IndicatorToneAndMemoryChange))
+            if (hia.Has(AudiologyFeature.IndicatorsGeneration3))
             {
                 finalContentTypeMask |= InstrumentContentTypes.IndicatorBlocks;
                 finalContentTypeMask |= InstrumentContentTypes.ToneSpecifications;
@@ -862,7 +862,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             ((IFittingMdaV1)audInstrument.FittingMDA).CheckForFittingFormulaConflict = false; //switch off check for conflict between fitting formula and custom fitting formula
 
             //Restore first target flag
-            if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FirstTargetMatchFlag) && audInstrument.FittingMDA is IFittingMdaV2)
+            if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ApplyTargetMatchToMem6DuringFirstFit) && audInstrument.FittingMDA is IFittingMdaV2)
             {
                 ((IFittingMdaV2)audInstrument.FittingMDA).FirstTargetMatchAppliedToMem6 = false;
             }
@@ -871,9 +871,9 @@ namespace Zenrovio.Hia.Audiology.Communications
             if (_restoreFactorySettingsState.processType == RestoreFactorySettingsProcessType.SetToShipSettings)
             {
                 //reset AutoSleep even at ship settings.
-                if (audInstrument.Adjustments[nameof(audInstrument.Adjustments.AutoSleepEnabled)] != null)
+                if (audInstrument.Adjustments["AutoSleepEnabled"] != null)
                 {
-                    IPositionAdjustment autoSleepEnabledAdjustment = (IPositionAdjustment)audInstrument.Adjustments[nameof(audInstrument.Adjustments.AutoSleepEnabled)];
+                    IPositionAdjustment autoSleepEnabledAdjustment = (IPositionAdjustment)audInstrument.Adjustments["AutoSleepEnabled"];
                     //Disable (Position 0)
                     autoSleepEnabledAdjustment.Position = 0;
                 }
@@ -901,7 +901,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     ((IFittingMdaV6)audInstrument.FittingMDA).ShouldShowExperienceManagerDialog = _restoreFactorySettingsState.shouldShowExperienceManagerDialog;
                 }
 
-                if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.IndicatorToneAndMemoryChange))
+                if (audInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.IndicatorsGeneration3))
                 {
                     foreach (var memoryIndicatorSettings in audInstrument.IndicatorMgr.Indicators
                                  .Where(x => x.Key.IsMemoryIndicator()))
@@ -925,14 +925,14 @@ namespace Zenrovio.Hia.Audiology.Communications
                 ifmv6.IsResetSettingsInProgress = false;
             }
             // Q.13.0 - IMU
-            if (audInstrument.Has(AudiologyFeature.MotionSensing))
+            if (audInstrument.Has(AudiologyFeature.HealthableStepCounter))
             {
                 finalContentTypeMask |= InstrumentContentTypes.IMUFeatures;
                 finalContentTypeMask |= InstrumentContentTypes.IMUBlocks;
             }
 
             // Bluetooth Streaming for Accessories
-            if (audInstrument.Has(AudiologyFeature.AccessoryStreaming))
+            if (audInstrument.Has(AudiologyFeature.BluetoothAccessories))
             {
                 finalContentTypeMask |= InstrumentContentTypes.BluetoothStreamingAccessoryVCIndices;
                 finalContentTypeMask |= InstrumentContentTypes.BluetoothStreamingAccessoryParameters;
@@ -941,12 +941,12 @@ namespace Zenrovio.Hia.Audiology.Communications
             }
 
             // Emergency Management
-            if (audInstrument.Has(AudiologyFeature.EmergencyManagementAvailable))
+            if (audInstrument.Has(AudiologyFeature.FallManagement))
             {
                 // Fall detection is switched off when the VoiceLanguage position is 0.
-                if (((IPositionAdjustment)audInstrument.Adjustments[nameof(audInstrument.Adjustments.VoiceLanguage)]).Position == 0)
+                if (((IPositionAdjustment)audInstrument.Adjustments["VoiceLanguage"]).Position == 0)
                 {
-                    ((IPositionAdjustment)hia.Adjustments[nameof(hia.Adjustments.FallDetectionEnabled)]).Position =
+                    ((IPositionAdjustment)hia.Adjustments["FallDetectionEnabled"]).Position =
                         0;
                 }
                 finalContentTypeMask |= InstrumentContentTypes.EmergencyManagement;
@@ -976,13 +976,13 @@ namespace Zenrovio.Hia.Audiology.Communications
                 hia.SetParamValue(MemoryTypeID.GlobalParameters, ParamIdentifier.SwStandbyEnable, 0);
             }
 
-            if (audInstrument.Has(AudiologyFeature.AdaptiveTuning))
+            if (audInstrument.Has(AudiologyFeature.OnDemandAdaptiveTuning))
             {
                 finalContentTypeMask |= InstrumentContentTypes.AdaptiveTuningMemoryBlocks;
                 finalContentTypeMask |= InstrumentContentTypes.OnDemandAdaptiveTuning_EventLog;
             }
 
-            if (audInstrument.Has(AudiologyFeature.TinnitusCustomData))
+            if (audInstrument.Has(AudiologyFeature.CustomTinnitusDataBlocks))
             {
                 finalContentTypeMask |= InstrumentContentTypes.Tinnitus_CustomData;
             }
@@ -997,7 +997,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         private void ConfigureNonVisibleMemories(IAudiologyInstrument audiologyInstrument, ref InstrumentContentTypes finalContentTypes)
         {
             var hia = audiologyInstrument as HIAInstrument;
-            if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TwoPhoneStreaming) && hia != null)
+            if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BluetoothStreaming) && hia != null)
             {
                 // The order matters, because the temporary memory is copied, renamed and then
                 // disabled.
@@ -1014,7 +1014,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         private void ConfigureAutoStreamMemories(IAudiologyInstrument audiologyInstrument, ref InstrumentContentTypes finalContentTypes)
         {
             var hia = audiologyInstrument as HIAInstrument;
-            if (hia != null && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TwoPhoneStreaming) && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TwoPhoneStreamingWithAutoMemoryAccessSettings))
+            if (hia != null && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BluetoothStreaming) && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ExposeAutoStreamingMemory))
             {
                 hia.SetiOSAutoStreamMemoryName();
                 finalContentTypes |= InstrumentContentTypes.WirelessInformation1;
@@ -1048,7 +1048,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 ifmv2.MandarinParameters = false;
                 foreach (IMemory memory in ai.GetAllMemories())
                 {
-                    HIASingleMicNoiseReductionAdjustment? smNRAdj = memory.Adjustments[nameof(memory.Adjustments.SingleMicNoiseReduction)] as HIASingleMicNoiseReductionAdjustment;
+                    HIASingleMicNoiseReductionAdjustment? smNRAdj = memory.Adjustments["SingleMicNoiseReduction"] as HIASingleMicNoiseReductionAdjustment;
 
                     if (smNRAdj != null)
                     {
@@ -1091,7 +1091,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             EngineeringInstrument engInstrument = (EngineeringInstrument)((HIAInstrument)instrument.AudiologyInstrument);
 
-            engInstrument.FirmwareData.EnablePrivateParameters();
+            FirmwareDataBuilder.EnablePrivateParameters(engInstrument.FirmwareData);
             foreach (var memId in new MemoryTypeID[] { MemoryTypeID.BLE_NVMBondKeys_Control_RO, MemoryTypeID.BLE_NVMBondKeys_Gateway_RO }) 
             {
                 IMemoryBlockData memBlock = engInstrument.FirmwareData.MemoryBlockCollection.CreateOrFind(memId);

@@ -1,4 +1,3 @@
-  using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using System.Globalization;
@@ -20,36 +19,36 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
          bool instrumentIsScheme2 = styleAdjustment != null && styleAdjustment.Value == (int)IndicatorStyle.HybridShame;
          switch (id)
          {
-            case IndicatorID.Indicator_Home:
-            case IndicatorID.Indicator_TinnitusHome:
-            case IndicatorID.Indicator_BalanceHome:
+            case IndicatorID.VCProgrammed:
+            case IndicatorID.TinnitusHome:
+            case IndicatorID.BalanceHome:
                levelString = "Default";
                break;
-            case IndicatorID.Indicator_Max:
-            case IndicatorID.Indicator_TinnitusMax:
-            case IndicatorID.Indicator_BalanceMax:
+            case IndicatorID.VCMax:
+            case IndicatorID.TinnitusMax:
+            case IndicatorID.BalanceMax:
             case IndicatorID.Indicator_TNRMax:
                levelString = "Max";
                break;
-            case IndicatorID.Indicator_Min:
-            case IndicatorID.Indicator_TinnitusMin:
-            case IndicatorID.Indicator_BalanceMin:
+            case IndicatorID.VCMin:
+            case IndicatorID.TinnitusMin:
+            case IndicatorID.BalanceMin:
             case IndicatorID.Indicator_TNRMin:
                levelString = "Min";
                break;
-            case IndicatorID.Indicator_Step:
-            case IndicatorID.Indicator_TinnitusStep:
-            case IndicatorID.Indicator_BalanceStep:
+            case IndicatorID.VCIntermediate:
+            case IndicatorID.TinnitusStep:
+            case IndicatorID.BalanceStep:
             case IndicatorID.Indicator_TNRStep:
                // With T2, step indicators share the Intermediate tone.
                levelString = hasT2 ? "Intermediate" : "Step";
                break;
-            case IndicatorID.Indicator_Increase:
+            case IndicatorID.VCIncrease:
                // Increase and Decrease get their own tones only under scheme 2. Otherwise they
                // reuse Intermediate.
                levelString = instrumentIsScheme2 ? "Increase" : "Intermediate";
                break;
-            case IndicatorID.Indicator_Decrease:
+            case IndicatorID.VCDecrease:
                levelString = instrumentIsScheme2 ? "Decrease" : "Intermediate";
                break;
             default:

@@ -58,7 +58,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             {
                 // Rebuilds MemoryIndicators on every access and keeps only the memory-change type.
                 // The result can be empty.
-                return (from i in MemoryIndicators where i.MemoryIndicatorType == MemoryIndicatorType.MemoryChangeIndicator select i).ToList();
+                return (from i in MemoryIndicators where i.MemoryIndicatorType == MemoryIndicatorType.MemoryChange select i).ToList();
             }
         }
 
@@ -121,7 +121,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             {
                 indicators = TelephoneIndicators;
             }
-            else if (memoryIndicatorType == MemoryIndicatorType.MemoryChangeIndicator)
+            else if (memoryIndicatorType == MemoryIndicatorType.MemoryChange)
             {
                 indicators = MemoryChangeIndicators;
             }

@@ -242,23 +242,23 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // memory edge or at the first neighbour that needs no change.
             while (adjacentChannelIndex >= 0 && adjacentChannelIndex < channel.ParentMemory.Channels.Count)
             {
-                var musicCompGoal = instrument.GetParamValue(memoryID, FEParamID.MusicAllowedMPOUnaidedGain, channel.ChannelIndex);
-                var aecGoal = instrument.GetParamValue(memoryID, FEParamID.MusicAllowedMPOAidedGain, channel.ChannelIndex);
-                var mpoGoal = instrument.GetParamValue(memoryID, FEParamID.MusicMPOControl, channel.ChannelIndex);
+                var musicCompGoal = instrument.GetParamValue(memoryID, ParamIdentifier.MusicAllowedMPOUnaidedGain, channel.ChannelIndex);
+                var aecGoal = instrument.GetParamValue(memoryID, ParamIdentifier.MusicAllowedMPOAidedGain, channel.ChannelIndex);
+                var mpoGoal = instrument.GetParamValue(memoryID, ParamIdentifier.MusicMPOControl, channel.ChannelIndex);
 
-                var currentAdjacentMusicCompValue = instrument.GetParamValue(memoryID, FEParamID.MusicAllowedMPOUnaidedGain, adjacentChannelIndex);
-                var currentAdjacentAecValue = instrument.GetParamValue(memoryID, FEParamID.MusicAllowedMPOAidedGain, adjacentChannelIndex);
-                var currentAdjacentMpoValue = instrument.GetParamValue(memoryID, FEParamID.MusicMPOControl, adjacentChannelIndex);
+                var currentAdjacentMusicCompValue = instrument.GetParamValue(memoryID, ParamIdentifier.MusicAllowedMPOUnaidedGain, adjacentChannelIndex);
+                var currentAdjacentAecValue = instrument.GetParamValue(memoryID, ParamIdentifier.MusicAllowedMPOAidedGain, adjacentChannelIndex);
+                var currentAdjacentMpoValue = instrument.GetParamValue(memoryID, ParamIdentifier.MusicMPOControl, adjacentChannelIndex);
 
                 if (_undoableEnforcementScopes.Any())
                 {
                     var undoableEnforcementScope = _undoableEnforcementScopes.Peek();
-                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, FEParamID.MusicAllowedMPOUnaidedGain, adjacentChannelIndex, currentAdjacentMusicCompValue);
-                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, FEParamID.MusicAllowedMPOAidedGain, adjacentChannelIndex, currentAdjacentAecValue);
-                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, FEParamID.MusicMPOControl, adjacentChannelIndex, currentAdjacentMpoValue);
+                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, ParamIdentifier.MusicAllowedMPOUnaidedGain, adjacentChannelIndex, currentAdjacentMusicCompValue);
+                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, ParamIdentifier.MusicAllowedMPOAidedGain, adjacentChannelIndex, currentAdjacentAecValue);
+                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, ParamIdentifier.MusicMPOControl, adjacentChannelIndex, currentAdjacentMpoValue);
                     // The adaptation gain is recorded without a value, so its current value is
                     // read from the instrument when the change is recorded.
-                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, FEParamID.MusicAdaptationGain, adjacentChannelIndex);
+                    undoableEnforcementScope.OnValueChanging(instrument, memoryID, ParamIdentifier.MusicAdaptationGain, adjacentChannelIndex);
                 }
 
                 // The neighbour's music values are kept within 12 of this channel's values.

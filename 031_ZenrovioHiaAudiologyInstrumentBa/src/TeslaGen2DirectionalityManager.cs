@@ -46,7 +46,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 4 },
             }));
 
-         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.Mono, false, true,
+         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.Directional, false, true,
             new List<DirectionalState>() {
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 1 },
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 1 },
@@ -54,14 +54,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             }));
 
          // Smart modes are non-static, and the last channel uses a single omni channel.
-         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.SmartMultiChannelA, false, false,
+         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.Dynamic, false, false,
             new List<DirectionalState>() {
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 16 },
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 16 },
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 1 },
             }));
 
-         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.SmartMultiChannelA, true, false,
+         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.Dynamic, true, false,
              new List<DirectionalState>() {
                 new DirectionalState() { NullSteering = false, NumberOmniChannels = 4 },
                 new DirectionalState() { NullSteering = false, NumberOmniChannels = 4 },
@@ -70,14 +70,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
          // Mode B differs from A only by null steering on the last channel, which is the only way
          // the two are told apart when read back.
-         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.SmartMultiChannelB, false, false,
+         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.AutomaticAdaptive, false, false,
             new List<DirectionalState>() {
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 16 },
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 16 },
                new DirectionalState() { NullSteering = true, NumberOmniChannels = 1 },
             }));
 
-         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.SmartMultiChannelB, true, false,
+         allDirectionalityConfigurations.Add(new DirectionalMode(DirectionalityMode.AutomaticAdaptive, true, false,
             new List<DirectionalState>() {
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 4 },
                new DirectionalState() { NullSteering = false, NumberOmniChannels = 4 },

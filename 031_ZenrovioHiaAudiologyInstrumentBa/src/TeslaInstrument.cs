@@ -11,11 +11,10 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Services;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Datalog;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Datalog;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Services;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -658,7 +657,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                         // same role again keeps the user's edits.
                         switch (value)
                         {
-                            case CrosBiCrosDeviceType.Binaural:
+                            case CrosBiCrosDeviceType.HearingAidOnly:
                                 CommonAdjustmentFunctions.Tesla.SetDefaultParamForHearingAid(this);
                                 break;
                             case CrosBiCrosDeviceType.Receiver:
@@ -858,7 +857,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // MedBone families use the MedBone variant of NAL-NL2.
             var fittingFormula = Definition.AudiologyInstrumentConfig.ProductFamily.IsPelvitixMedBoneProductFamily()
                 ? FittingFormula.NAL_NL_2_MEDBONE
-                : FittingFormula.NAL_NL_2;
+                : FittingFormula.NAL_NL2;
 
             return TargetVariableProviderService.GetTarget(
                 this,
@@ -1175,7 +1174,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
         {
             // Created lazily in coupler view. ChildDispose releases it, and a later call creates a
             // new one.
-            return _modeledGainResponseProvider ?? (_modeledGainResponseProvider = new TeslaModeledGainResponseProvider(Model, ViewMode.Coupler));
+            return _modeledGainResponseProvider ?? (_modeledGainResponseProvider = new TeslaModeledGainResponseProvider(Model, ViewMode.Gain));
         }
 
         protected override void MarkCachedModelAsDirty(int memoryIndex)
@@ -1220,10 +1219,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
         {
             switch (indicator.ID)
             {
-                case IndicatorID.VolumeControlUp:
-                case IndicatorID.VolumeControlDown:
-                case IndicatorID.VolumeControlMax:
-                case IndicatorID.VolumeControlMin:
+                case IndicatorID.VCIncrease:
+                case IndicatorID.VCDecrease:
+                case IndicatorID.VCMax:
+                case IndicatorID.VCMin:
                     ((IPositionAdjustment)indicator.Frequency).Position = 2;
                     return true;
                 case IndicatorID.Memory1:
@@ -1234,21 +1233,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                 case IndicatorID.Memory6:
                     ((IPositionAdjustment)indicator.Frequency).Position = 3;
                     return true;
-                case IndicatorID.TinnitusVolumeUp:
+                case IndicatorID.TinnitusStep:
                 case IndicatorID.TinnitusVolumeDown:
-                case IndicatorID.TinnitusVolumeMax:
-                case IndicatorID.TinnitusVolumeMin:
+                case IndicatorID.TinnitusMax:
+                case IndicatorID.TinnitusMin:
                     ((IPositionAdjustment)indicator.Frequency).Position = 3;
                     return true;
-                case IndicatorID.StreamVolumeUp:
+                case IndicatorID.AccessoryVolumeStep:
                 case IndicatorID.StreamVolumeDown:
-                case IndicatorID.StreamVolumeMax:
+                case IndicatorID.AccessoryVolumeMax:
                     ((IPositionAdjustment)indicator.Frequency).Position = 2;
                     return true;
-                case IndicatorID.UserDefined1:
-                case IndicatorID.UserDefined2:
-                case IndicatorID.UserDefined3:
-                case IndicatorID.UserDefined4:
+                case IndicatorID.UserButtonTone1:
+                case IndicatorID.UserButtonTone2:
+                case IndicatorID.UserButtonTone3:
+                case IndicatorID.UserButtonTone4:
                     return true;
                 default:
                     return false;

@@ -10,7 +10,6 @@ using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments;
@@ -57,12 +56,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 					var indicatorIncrease = new TeslaGen2VolumeControlIncreaseIndicator(increaseAdjustments["VCIncreaseBeepTonesEnabled"], increaseAdjustments["VCIncreaseBeepTonesLevel"], increaseAdjustments["VCIncreaseBeepTonesFrequency"], null);
 					// Saving happens for both sources. Only the registration into IndicatorMgr
 					// below depends on the adjustment being on the instrument itself.
-					SaveVcIncreaseAndDecreaseIndicators(audInst, IndicatorID.VolumeControlIncrease, indicatorIncrease);
+					SaveVcIncreaseAndDecreaseIndicators(audInst, IndicatorID.VCIncrease, indicatorIncrease);
 					// Only adjustments owned by the instrument produce a registered indicator. An
 					// indicator backed by the secondary collection stays out of IndicatorMgr and
 					// is kept only through SaveVcIncreaseAndDecreaseIndicators.
 					if (audInst.Adjustments["VCIncreaseBeepTonesEnabled"] != null)
-						audInst.IndicatorMgr.Indicators.Add(IndicatorID.VolumeControlIncrease, indicatorIncrease);
+						audInst.IndicatorMgr.Indicators.Add(IndicatorID.VCIncrease, indicatorIncrease);
 				}
 
 				// Same source selection as for the increase indicator, evaluated independently, so
@@ -72,11 +71,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 				if (decreaseAdjustments["VCDecreaseBeepTonesEnabled"] != null)
 				{
 					var indicatorDecrease = new TeslaGen2VolumeControlDecreaseIndicator(decreaseAdjustments["VCDecreaseBeepTonesEnabled"], decreaseAdjustments["VCDecreaseBeepTonesLevel"], decreaseAdjustments["VCDecreaseBeepTonesFrequency"], null);
-					SaveVcIncreaseAndDecreaseIndicators(audInst, IndicatorID.VolumeControlDecrease, indicatorDecrease);
+					SaveVcIncreaseAndDecreaseIndicators(audInst, IndicatorID.VCDecrease, indicatorDecrease);
 					// As with the increase indicator, registration requires the instrument's own
 					// adjustment.
 					if (audInst.Adjustments["VCDecreaseBeepTonesEnabled"] != null)
-						audInst.IndicatorMgr.Indicators.Add(IndicatorID.VolumeControlDecrease, indicatorDecrease);
+						audInst.IndicatorMgr.Indicators.Add(IndicatorID.VCDecrease, indicatorDecrease);
 				}
 			}
 			// Each tinnitus and balance indicator is added only when its Enabled adjustment
@@ -85,35 +84,35 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			// without a presence check.
 			if (audInst.Adjustments["TinnitusHomeIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Tinnitus_Home, new TinnitusHomeIndicator(audInst.Adjustments["TinnitusHomeIndicatorTonesEnabled"], audInst.Adjustments["TinnitusHomeIndicatorTonesLevel"], audInst.Adjustments["TinnitusHomeIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.TinnitusHome, new TinnitusHomeIndicator(audInst.Adjustments["TinnitusHomeIndicatorTonesEnabled"], audInst.Adjustments["TinnitusHomeIndicatorTonesLevel"], audInst.Adjustments["TinnitusHomeIndicatorTonesFrequency"], null));
 			}
 			if (audInst.Adjustments["TinnitusMinIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Tinnitus_Min, new TinnitusMinIndicator(audInst.Adjustments["TinnitusMinIndicatorTonesEnabled"], audInst.Adjustments["TinnitusMinIndicatorTonesLevel"], audInst.Adjustments["TinnitusMinIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.TinnitusMin, new TinnitusMinIndicator(audInst.Adjustments["TinnitusMinIndicatorTonesEnabled"], audInst.Adjustments["TinnitusMinIndicatorTonesLevel"], audInst.Adjustments["TinnitusMinIndicatorTonesFrequency"], null));
 			}
 			if (audInst.Adjustments["TinnitusMaxIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Tinnitus_Max, new TinnitusMaxIndicator(audInst.Adjustments["TinnitusMaxIndicatorTonesEnabled"], audInst.Adjustments["TinnitusMaxIndicatorTonesLevel"], audInst.Adjustments["TinnitusMaxIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.TinnitusMax, new TinnitusMaxIndicator(audInst.Adjustments["TinnitusMaxIndicatorTonesEnabled"], audInst.Adjustments["TinnitusMaxIndicatorTonesLevel"], audInst.Adjustments["TinnitusMaxIndicatorTonesFrequency"], null));
 			}
 			if (audInst.Adjustments["TinnitusStepIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Tinnitus_Step, new TinnitusStepIndicator(audInst.Adjustments["TinnitusStepIndicatorTonesEnabled"], audInst.Adjustments["TinnitusStepIndicatorTonesLevel"], audInst.Adjustments["TinnitusStepIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.TinnitusStep, new TinnitusStepIndicator(audInst.Adjustments["TinnitusStepIndicatorTonesEnabled"], audInst.Adjustments["TinnitusStepIndicatorTonesLevel"], audInst.Adjustments["TinnitusStepIndicatorTonesFrequency"], null));
 			}
 			if (audInst.Adjustments["BalanceHomeIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Balance_Home, new BalanceHomeIndicator(audInst.Adjustments["BalanceHomeIndicatorTonesEnabled"], audInst.Adjustments["BalanceHomeIndicatorTonesLevel"], audInst.Adjustments["BalanceHomeIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.BalanceHome, new BalanceHomeIndicator(audInst.Adjustments["BalanceHomeIndicatorTonesEnabled"], audInst.Adjustments["BalanceHomeIndicatorTonesLevel"], audInst.Adjustments["BalanceHomeIndicatorTonesFrequency"], null));
 			}
 			if (audInst.Adjustments["BalanceMinIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Balance_Min, new BalanceMinIndicator(audInst.Adjustments["BalanceMinIndicatorTonesEnabled"], audInst.Adjustments["BalanceMinIndicatorTonesLevel"], audInst.Adjustments["BalanceMinIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.BalanceMin, new BalanceMinIndicator(audInst.Adjustments["BalanceMinIndicatorTonesEnabled"], audInst.Adjustments["BalanceMinIndicatorTonesLevel"], audInst.Adjustments["BalanceMinIndicatorTonesFrequency"], null));
 			}
 			if (audInst.Adjustments["BalanceMaxIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Balance_Max, new BalanceMaxIndicator(audInst.Adjustments["BalanceMaxIndicatorTonesEnabled"], audInst.Adjustments["BalanceMaxIndicatorTonesLevel"], audInst.Adjustments["BalanceMaxIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.BalanceMax, new BalanceMaxIndicator(audInst.Adjustments["BalanceMaxIndicatorTonesEnabled"], audInst.Adjustments["BalanceMaxIndicatorTonesLevel"], audInst.Adjustments["BalanceMaxIndicatorTonesFrequency"], null));
 			}
 			if (audInst.Adjustments["BalanceStepIndicatorTonesEnabled"] != null)
 			{
-				audInst.IndicatorMgr.Indicators.Add(IndicatorID.Balance_Step, new BalanceStepIndicator(audInst.Adjustments["BalanceStepIndicatorTonesEnabled"], audInst.Adjustments["BalanceStepIndicatorTonesLevel"], audInst.Adjustments["BalanceStepIndicatorTonesFrequency"], null));
+				audInst.IndicatorMgr.Indicators.Add(IndicatorID.BalanceStep, new BalanceStepIndicator(audInst.Adjustments["BalanceStepIndicatorTonesEnabled"], audInst.Adjustments["BalanceStepIndicatorTonesLevel"], audInst.Adjustments["BalanceStepIndicatorTonesFrequency"], null));
 			}
 			// Memory indicators exist only under InformativeMemoryChimes, matching
 			// AddInformativeMemoryIndicators, which creates their adjustments only under the same
@@ -221,11 +220,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 				{
-					ai.IndicatorMgr.Indicators.Add(IndicatorID.VCHome, new TeslaGen2VolumeControlHomeIndicator(ai.Adjustments["VolumeControlBeepTonesEnabled"], ai.Adjustments["VolumeControlBeepTonesLevel"], ai.Adjustments["VolumeControlBeepTonesFrequency"], null));
+					ai.IndicatorMgr.Indicators.Add(IndicatorID.VCProgrammed, new TeslaGen2VolumeControlHomeIndicator(ai.Adjustments["VolumeControlBeepTonesEnabled"], ai.Adjustments["VolumeControlBeepTonesLevel"], ai.Adjustments["VolumeControlBeepTonesFrequency"], null));
 				}
 				else
 				{
-					ai.IndicatorMgr.Indicators.Add(IndicatorID.VCHome, new TeslaVolumeControlHomeIndicator(ai.Adjustments["VolumeControlBeepTonesEnabled"], ai.Adjustments["VolumeControlBeepTonesLevel"], ai.Adjustments["VolumeControlBeepTonesFrequency"], null));
+					ai.IndicatorMgr.Indicators.Add(IndicatorID.VCProgrammed, new TeslaVolumeControlHomeIndicator(ai.Adjustments["VolumeControlBeepTonesEnabled"], ai.Adjustments["VolumeControlBeepTonesLevel"], ai.Adjustments["VolumeControlBeepTonesFrequency"], null));
 				}
 			}
 		}
@@ -299,9 +298,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 				if (adjustments["VCIntermediateBeepTonesEnabled"] != null)
 				{
 					var indicator = new TeslaVolumeControlStepIndicator(adjustments["VCIntermediateBeepTonesEnabled"], adjustments["VCIntermediateBeepTonesLevel"], adjustments["VCIntermediateBeepTonesFrequency"], null);
-					SaveVcIncreaseAndDecreaseIndicators(ai, IndicatorID.VCStep, indicator);
+					SaveVcIncreaseAndDecreaseIndicators(ai, IndicatorID.VCIntermediate, indicator);
 					if (ai.Adjustments["VCIntermediateBeepTonesEnabled"] != null)
-						ai.IndicatorMgr.Indicators.Add(IndicatorID.VCStep, indicator);
+						ai.IndicatorMgr.Indicators.Add(IndicatorID.VCIntermediate, indicator);
 				}
 			}
 		}
@@ -851,18 +850,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		/// </summary>
 		protected override PowerOffIndicatorEnabledAdjustment CreatePowerOffBeepTonesEnabled(IAudiologyInstrument ai)
 		{
-			return ai.Has(AudiologyFeature.PowerOffIndicator) ? new PowerOffIndicatorEnabledAdjustment() : null;
+			return ai.Has(AudiologyFeature.PowerOffIndicatorEnabled) ? new PowerOffIndicatorEnabledAdjustment() : null;
 		}
 
 
 		protected override PowerOffIndicatorFrequencyAdjustment CreatePowerOffBeepTonesFrequency(IAudiologyInstrument ai)
 		{
-			return ai.Has(AudiologyFeature.PowerOffIndicator) ? new PowerOffIndicatorFrequencyAdjustment() : null;
+			return ai.Has(AudiologyFeature.PowerOffIndicatorEnabled) ? new PowerOffIndicatorFrequencyAdjustment() : null;
 		}
 
 		protected override PowerOffIndicatorLevelAdjustment CreatePowerOffBeepTonesLevel(IAudiologyInstrument ai)
 		{
-			return ai.Has(AudiologyFeature.PowerOffIndicator) ? new PowerOffIndicatorLevelAdjustment() : null;
+			return ai.Has(AudiologyFeature.PowerOffIndicatorEnabled) ? new PowerOffIndicatorLevelAdjustment() : null;
 		}
 
 		/// <summary>
@@ -881,7 +880,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 				// The information provider receives the gesture and whether
 				// UserControlAudibleFeedback is present, so audible feedback is decided per
 				// instrument rather than per circuit.
-				adjustment = new TeslaGestureRockerShortPress(new GestureRockerShortPressInformationProvider(UserControlGesture.TwisterPressBriefReleaseBelow, ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
+				adjustment = new TeslaGestureRockerShortPress(new GestureRockerShortPressInformationProvider(UserControlGesture.RockerShortPress, ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
 			}
 			else if (toneControlAudibleFeedbackSupported)
 			{
@@ -903,7 +902,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
 			if (rockerAudibleFeedbackSupported)
 			{
-				adjustment = new TeslaGestureRockerExtendedPress(new GestureRockerExtendedPressInformationProvider(UserControlGesture.PausedTwisterPressReleaseBelow, ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
+				adjustment = new TeslaGestureRockerExtendedPress(new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerExtendedPress, ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
 			}
 			else if (toneControlAudibleFeedbackSupported)
 			{
@@ -977,18 +976,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		private FrequencyRangeGroupType DetermineLowMidHighFrequencyRangeGroup(TatraChannel channel)
 		{
 			// relationship here is:
-			// (channel.ModelCenterFrequency >= 1875 AND channel.ModelCenterFrequency < 3125) => FrequencyRangeGroupType.MidRange
-			// (channel.ModelCenterFrequency < 1875) => FrequencyRangeGroupType.LowRange 
-			// (channel.ModelCenterFrequency >= 3125) => FrequencyRangeGroupType.HighRange 
+			// (channel.ModelCenterFrequency >= 1875 AND channel.ModelCenterFrequency < 3125) => FrequencyRangeGroupType.MidFrequency
+			// (channel.ModelCenterFrequency < 1875) => FrequencyRangeGroupType.LowFrequency 
+			// (channel.ModelCenterFrequency >= 3125) => FrequencyRangeGroupType.HighFrequency 
 			if (channel.ModelCenterFrequency < 1875)
 			{
-				return FrequencyRangeGroupType.LowRange;
+				return FrequencyRangeGroupType.LowFrequency;
 			}
 			if (channel.ModelCenterFrequency < 3125)
 			{
-				return FrequencyRangeGroupType.MidRange;
+				return FrequencyRangeGroupType.MidFrequency;
 			}
-			return FrequencyRangeGroupType.HighRange;
+			return FrequencyRangeGroupType.HighFrequency;
 		}
 
 		/// <summary>
@@ -1000,17 +999,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (channel.ModelCenterFrequency < 1250)
 			{
-				return FrequencyRangeGroupType.LowRange;
+				return FrequencyRangeGroupType.LowFrequency;
 			}
 			if (channel.ModelCenterFrequency < 3125)
 			{
-				return FrequencyRangeGroupType.MidRange;
+				return FrequencyRangeGroupType.MidFrequency;
 			}
 			if (channel.ModelCenterFrequency < 5313)
 			{
-				return FrequencyRangeGroupType.HighRange;
+				return FrequencyRangeGroupType.HighFrequency;
 			}
-			return FrequencyRangeGroupType.UltraRange;
+			return FrequencyRangeGroupType.UltraHighFrequency;
 		}
 
 		/// <summary>
@@ -1198,7 +1197,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
 		protected override HIADTMFVolumeControlEnabledAdjustment CreateDTMFVolumeControlAdjustmentEnable(IAudiologyInstrument ai)
 		{
-			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DtmfVolumeControl))
+			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DTMFVolumeControl))
 			{
 				return new TeslaHIADTMFVolumeControlEnabledAdjustment();
 			}
@@ -1743,7 +1742,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			// DTMF unlock tones exist only when CrosBiCrosDeviceType is None. These are built
 			// directly, without the CROS filter helper, so no unsupported key is recorded for
 			// other types.
-			if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 				{
@@ -1761,7 +1760,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.Catalog == Catalog.OurentaRic) return null;
 
-			if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 				{
@@ -1779,7 +1778,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.Catalog == Catalog.OurentaRic) return null;
 
-			if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 				{
@@ -1863,7 +1862,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
 		protected override HIAMiniMobileEnabledAdjustment CreateMiniMobileEnabledAdjustment(IAudiologyInstrument ai)
 		{
-			if (ai.Has(AudiologyFeature.MiniMobileStreaming))
+			if (ai.Has(AudiologyFeature.MiniMobileCapable))
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAMiniMobileEnabledAdjustment>(ai);
 			}
@@ -1897,7 +1896,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		protected override double[] GetDefaultCompressionThresholdFromPC(HIAInstrument hiaInstrument, bool loadParameters, AudiologyInstrumentConfig audiologyInstrumentConfig, EngineeringInstrument engineeringInstrument)
 		{
 			return CommonAdjustmentFunctions.GetThresholdValues(hiaInstrument, loadParameters, audiologyInstrumentConfig, engineeringInstrument,
-																ParamIdentifierAcoustic.BiometricSoundSceaperCompressionThreshold, "TK2", MemoryEnvironment.Unknown, MemoryTypeID.BaseMemoryModelled, 0);
+																ParamIdentifierAcoustic.BiometricSoundSceaperCompressionThreshold, "TK2", MemoryEnvironment.None, MemoryTypeID.BaseMemoryModelled, 0);
 		}
 
 		/// <summary>
@@ -1945,7 +1944,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			AddBalanceIndicatorToneAdjustments(audInst);
 			AddInformativeMemoryIndicators(audInst);
 
-			if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.LightningAdapterStreaming))
+			if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.LightningAdapter))
 			{
 				HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(CreateLightningAdapterEnabledAdjustment(audInst), audInst);
 			}
@@ -1959,11 +1958,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		/// </summary>
 		protected override void SetParametersForWhichNoAdjustmentWasCreated(HIAInstrument hiaInstrument)
 		{
-			if (hiaInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None)
+			if (hiaInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				// Eleven steps from -5 to 5, with 0 in the middle at index 5.
 				var expectedTable = new[] { -5, -4, -3, -2, -1, 0, 1, 2, 3, 4, 5 };
-				if (hiaInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Left)
+				if (hiaInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Receiver)
 				{
 					// Left-side instruments get the mirrored table, 5 down to -5, so the same user
 					// step moves balance in the opposite direction.

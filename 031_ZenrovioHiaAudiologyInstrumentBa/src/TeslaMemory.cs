@@ -14,7 +14,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.NonAcoustic;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Memory;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
@@ -276,7 +275,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // Streaming with the mic gain set to Off overrides every mic and telecoil setting. A
             // null mic-gain adjustment never matches Off.
             if ((memoryEnvironment == MemoryEnvironment.E2EPhoneStreaming || memoryEnvironment == MemoryEnvironment.E2ETvStreaming) &&
-                this.Adjustments["E2EPhoneStreamingMicGain"]?.Position == (int)E2EPhoneStreamingMicGainPosition.Off)
+                this.Adjustments["E2EPhoneStreamingMicGain"]?.Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off)
             {
                 return InputSignalMode.ReceiveStreamMicOff;
             }
@@ -284,13 +283,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             InputSignalMode inputSignalMode = InputSignalMode.Omni;
             HIAInstrument hiaInstrument = Instrument;
             Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID firmwareMemory = CommonAdjustmentFunctions.GetFirmwareMemory(MemoryIndex);
-            bool anyDirectionalAdjustmentsArePresent = Adjustments[DirectionalAdjustmentNames.Directionality] != null;
+            bool anyDirectionalAdjustmentsArePresent = Adjustments[AdjustmentNames.Directionality] != null;
             int micType = (int)hiaInstrument.GetParamValue(
-                firmwareMemory, ParamIdentifierAcoustic.MicType);
+                firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.MicType);
             int leftMicEnableParamValue = (int)hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0);
             int rightMicEnableParamValue = (int)hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1);
             // When both mic inputs are off, the result is AnalogInputMute regardless of mic type.
-            if (leftMicEnableParamValue == InputBitGainEnable.Off && rightMicEnableParamValue == InputBitGainEnable.Off)
+            if (leftMicEnableParamValue == (int)OnOff.Off && rightMicEnableParamValue == (int)OnOff.Off)
             {
                 inputSignalMode = InputSignalMode.AnalogInputMute;
             }
@@ -303,14 +302,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                         bool telecoilIsPresent = Adjustments["TelecoilEnabled"] != null || Adjustments["AutocoilEnabled"] != null;
                         //telephone coil only enabled when coil is active (memory environment or via telecoil enable)
                         bool telephoneInputSelected = this.MemoryEnvironment == MemoryEnvironment.Telecoil ||
-                                                       (int)hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifierAcoustic.TCEnbl) == 1;
+                                                       (int)hiaInstrument.GetParamValue(firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.TCEnbl) == 1;
 
                         // Telecoil mode also requires a telecoil or autocoil adjustment to exist;
                         // without one, an active coil bit still gives Omni.
                         if (telecoilIsPresent && telephoneInputSelected)
                         {
                             // Input 0 still being on means one omni mic runs alongside the coil.
-                            inputSignalMode = leftMicEnableParamValue == InputBitGainEnable.On ? InputSignalMode.TelecoilPlusOmni : InputSignalMode.Telecoil;
+                            inputSignalMode = leftMicEnableParamValue == (int)OnOff.On ? InputSignalMode.TelecoilPlusOmni : InputSignalMode.Telecoil;
                         }
 
                         break;
@@ -325,7 +324,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                         break;
                     case 2: // dynamic or adaptive directional
                         bool adaptiveDirectionalSupported = ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveDirectional);
-                        bool micDetectionEnabled = hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifierFirmwareSTNR.MicDetEnbl, 0) == 1;
+                        bool micDetectionEnabled = hiaInstrument.GetParamValue(firmwareMemory, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.MicDetEnbl, 0) == 1;
                         // Adaptive mode needs both the feature on the instrument and mic detection
                         // enabled in this memory. Otherwise mic type 2 counts as dynamic.
                         inputSignalMode = adaptiveDirectionalSupported && micDetectionEnabled ? InputSignalMode.AdaptiveDirectional : InputSignalMode.DynamicDirectional;
@@ -401,7 +400,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
         private bool TelecoilMemoryIndexNeedsToBeReset()
         {
             // Get the MemoryIndex parameter, stored in the TeleCoil memory.
-            var value = Instrument.GetParamValue(Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID.TelCoil, ParamIdentifierFirmwareSTNR.CoilMmryNmbr);
+            var value = Instrument.GetParamValue(Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID.TelCoil, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.CoilMmryNmbr);
             // An index equal to or greater than the number of base memories points past the last
             // memory, so it must be reset. Example: with 4 memories, a stored value of 4 needs a
             // reset.
@@ -464,9 +463,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument;
             Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID firmwareMemory = CommonAdjustmentFunctions.GetFirmwareMemory(MemoryIndex);
 
-            hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.MicType, innerDynamic);
-            hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierFirmwareSTNR.MicDetEnbl, adaptive);
-            hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.TCEnbl, pcaFBCAmount);
+            hiaInstrument.SetParamValue(firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.MicType, innerDynamic);
+            hiaInstrument.SetParamValue(firmwareMemory, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.MicDetEnbl, adaptive);
+            hiaInstrument.SetParamValue(firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.TCEnbl, pcaFBCAmount);
             hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, leftEnableState);
             hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, rightEnableState);
             hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 2, leftTCEnableState);
@@ -482,7 +481,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             {
                 hiaInstrument.SetParamValue(
                     Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID.TelCoil,
-                    ParamIdentifierFirmwareSTNR.CoilMmryNmbr, 0);
+                    Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.CoilMmryNmbr, 0);
             }
             #endregion
         }
@@ -498,11 +497,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // The coil memory index is read here, after any reset in the untrusted path, so the
             // adjustments follow the value now stored.
             int memoryIndexValue = (int)this.Instrument.GetParamValue(
-                Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID.TelCoil, ParamIdentifierFirmwareSTNR.CoilMmryNmbr);
+                Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID.TelCoil, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.CoilMmryNmbr);
 
             #region Directional and directional low frequency roll off
-            HIAAdjustmentBase directionalityAdjustment = this.Adjustments[DirectionalAdjustmentNames.Directionality] as HIAAdjustmentBase;
-            HIAAdjustmentBase directionalLowFreqAdjustment = this.Adjustments[DirectionalAdjustmentNames.DirectionalLowFrequencyRollOff] as HIAAdjustmentBase;
+            HIAAdjustmentBase directionalityAdjustment = this.Adjustments[AdjustmentNames.Directionality] as HIAAdjustmentBase;
+            HIAAdjustmentBase directionalLowFreqAdjustment = this.Adjustments[AdjustmentNames.LowFrequencyRollOff] as HIAAdjustmentBase;
             if (directionalityAdjustment != null)
             {
                 if (inputSignalMode == InputSignalMode.StaticDirectional)
@@ -569,7 +568,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
                 // The mute-mic adjustment is enabled only while the tonal masking parameter is on,
                 // but its position still follows the current mode.
-                var tonalMuteActive = Instrument.GetParamValue(firmwareMemory, ParamIdentifierFirmwareSTNR.MaskngMcInsrtnSlwcEnblRt) == (double)KindaBoolEnum.On;
+                var tonalMuteActive = Instrument.GetParamValue(firmwareMemory, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.MaskngMcInsrtnSlwcEnblRt) == (double)OnOff.On;
                 SetAdjustmentEnabledStateOnBehalfOfSubclasses(tinnitusMuteTonalMic, tonalMuteActive);
             }
             #endregion
@@ -695,7 +694,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             {
                 switch (memoryEnvironment)
                 {
-                    case MemoryEnvironment.Loop:
+                    case MemoryEnvironment.TelecoilLoop:
                     case MemoryEnvironment.Telephone:
                         isCoilOrLoopEnvironment = true;
                         break;
@@ -745,7 +744,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                         }
                         if ((TK3 - TK1Value) < Tesla_Defiance_Correct_FOR_BIG_MPO)
                         {
-                            TK3 = ModifyValueByStep(hiaInstrument, firmwareMemory, ParamIdentifierAcoustic.TKThr, channelFrequency.ChannelIndex, TK3, 0.4);
+                            TK3 = ModifyValueByStep(hiaInstrument, firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.TKThr, channelFrequency.ChannelIndex, TK3, 0.4);
                             // TK3 started below the target gap, so it keeps rising until it is
                             // inside the tolerance or has just crossed the target.
                             if (diffWasLessThan30DB)
@@ -766,7 +765,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                                 break;
                             }
                             // TK3 started above the target gap, so it is lowered step by step.
-                            TK3 = ModifyValueByStep(hiaInstrument, firmwareMemory, ParamIdentifierAcoustic.TKThr, channelFrequency.ChannelIndex, TK3, -0.4);
+                            TK3 = ModifyValueByStep(hiaInstrument, firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.TKThr, channelFrequency.ChannelIndex, TK3, -0.4);
                         }
                     }
 
@@ -874,7 +873,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                 return;
             }
 
-            if (!this.Enabled || this.TargetMemoryEnvironment == MemoryEnvironment.Unknown)
+            if (!this.Enabled || this.TargetMemoryEnvironment == MemoryEnvironment.None)
             {
                 return;
             }
@@ -916,7 +915,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // neighbour. For every channel, the max-output adjustment comes before the band
             // adjustment, and channels with neither are skipped.
             foreach (IAdjacentChannelConstraintEnforcingAdjustment adj in Channels.OrderBy(ch => ch.ChannelIndex).SelectMany(ch => new[] {
-                                                                                                                                                 ch.Adjustments[GainAdjustmentNames.MaxOutput] as IAdjacentChannelConstraintEnforcingAdjustment,     // enforce gain control constraints, if present
+                                                                                                                                                 ch.Adjustments[AdjustmentNames.ChannelMaxOutput] as IAdjacentChannelConstraintEnforcingAdjustment,     // enforce gain control constraints, if present
                                                                                                                                                  Bands[ch.ChannelIndex].Adjustment as IAdjacentChannelConstraintEnforcingAdjustment                  // or neck save (nofcv) as appropriate to create baseline stair step constraint
                                                                                                                                              })
                 .Where(adj => adj != null))
@@ -947,11 +946,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     switch (memoryEnvironment)
                     {
                         case MemoryEnvironment.MusicNotPatient:
-                        case MemoryEnvironment.Loop:
+                        case MemoryEnvironment.TelecoilLoop:
                         case MemoryEnvironment.Telephone:
                             // Loop and Telephone only turn adaptation off and leave it enabled.
                             // Only the music environment also disables it.
-                            adaptationAdjustment.Position = (int)MusicAdaptationPosition.Off;
+                            adaptationAdjustment.Position = (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off;
                             if (memoryEnvironment == MemoryEnvironment.MusicNotPatient)
                             {
                                 adaptationAdjustment.SetEnabledToCallInternalMethod(false, memoryEnvironment);
@@ -960,7 +959,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                         default:
                             if (EnumExtensions.IsReceiveStreamFromNonAcousticEnvironment(memoryEnvironment))
                             {
-                                adaptationAdjustment.Position = (int)MusicAdaptationPosition.Off;
+                                adaptationAdjustment.Position = (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off;
                             }
                             else
                             {
@@ -1009,7 +1008,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             if (e2eMicPhoneStreamingGainMicAdjustment != null)
             {
                 is2EPhoneStreamingMode &=
-                    e2eMicPhoneStreamingGainMicAdjustment.Position == (int)E2EPhoneStreamingMicGainPosition.Off;
+                    e2eMicPhoneStreamingGainMicAdjustment.Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off;
             }
 
             // Mic mode is a memory-related, not parameter-based setting on Tesla
@@ -1017,22 +1016,22 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID firmwareMemory = CommonAdjustmentFunctions.GetFirmwareMemory(base.MemoryIndex);
             bool tinnitusMuteMicEnabled = false;
 
-            IMemoryAdjustment tinnitusEnabledAdj = this.Adjustments[TinnitusAdjustmentName.TinnitusEnabled];
-            IMemoryAdjustment tinnitusMuteTonalMic = this.Adjustments[TinnitusAdjustmentName.TinnitusMuteMicEnabled];
+            IMemoryAdjustment tinnitusEnabledAdj = this.Adjustments[AdjustmentNames.TinnitusEnabled];
+            IMemoryAdjustment tinnitusMuteTonalMic = this.Adjustments[AdjustmentNames.TinnitusMuteMicEnabled];
             if (tinnitusEnabledAdj != null && tinnitusMuteTonalMic != null)
             {
-                tinnitusMuteMicEnabled = tinnitusEnabledAdj.Position == (int)TinnitusEnabledPosition.Enabled && tinnitusMuteTonalMic.Position == (int)TinnitusMuteMicPosition.Enabled;
+                tinnitusMuteMicEnabled = tinnitusEnabledAdj.Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On && tinnitusMuteTonalMic.Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On;
             }
 
             // In coil and loop environments input 0 is left as the coil setup configured it. Input
             // 1 is always rewritten.
             if (!memoryEnvironment.IsCoilOrLoopEnvironment())
             {
-                int leftValue = (is2EPhoneStreamingMode || tinnitusMuteMicEnabled) ? InputBitGainEnable.Off : InputBitGainEnable.On;
+                int leftValue = (is2EPhoneStreamingMode || tinnitusMuteMicEnabled) ? (int)OnOff.Off : (int)OnOff.On;
                 hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, leftValue);
             }
 
-            int rightValue = (is2EPhoneStreamingMode || tinnitusMuteMicEnabled) ? InputBitGainEnable.Off : InputBitGainEnable.On;
+            int rightValue = (is2EPhoneStreamingMode || tinnitusMuteMicEnabled) ? (int)OnOff.Off : (int)OnOff.On;
 
             bool isSydneyOrNewer2_4Ghz = ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsSydneyOrNewer2_4GHZ() &&
                                 ParentInstrument.Definition.AudiologyInstrumentConfig.Style.ConvertToProductType() == ProductType.ITC;
@@ -1044,11 +1043,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
             if (hasXCouplerTelecoilMode && !memoryEnvironment.IsCoilOrLoopEnvironment())
             {
-                rightValue = InputBitGainEnable.Off;
+                rightValue = (int)OnOff.Off;
             }
 
             hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, rightValue);
-            HIAFeedbackCancellationAdjustment feedbackCancellationAdjustment = this.Adjustments[FeedbackAdjustmentNames.FeedbackCancellation] as HIAFeedbackCancellationAdjustment;
+            HIAFeedbackCancellationAdjustment feedbackCancellationAdjustment = this.Adjustments[AdjustmentNames.FeedbackCancellation] as HIAFeedbackCancellationAdjustment;
             if (feedbackCancellationAdjustment != null)
             {
                 feedbackCancellationAdjustment.SetEnabledInternal(true);
@@ -1057,12 +1056,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // Wind & machine NR only supported for certain memory environments
             // Note: Indicator processing should be done last (GFIT-22237)
             if (memoryEnvironment.GetMemoryEnvironmentType() == MemoryEnvironmentType.Program ||
-                memoryEnvironment == MemoryEnvironment.Loop ||
+                memoryEnvironment == MemoryEnvironment.TelecoilLoop ||
                 memoryEnvironment == MemoryEnvironment.Telephone)
             {
                 // Loop and Telephone are treated like non-acoustic streaming, so wind, machine and
                 // single-mic noise reduction are disabled for them.
-                bool receiveStreamFromNonAcousticInput = EnumExtensions.IsReceiveStreamFromNonAcousticEnvironment(memoryEnvironment) || memoryEnvironment == MemoryEnvironment.Loop || memoryEnvironment == MemoryEnvironment.Telephone;
+                bool receiveStreamFromNonAcousticInput = EnumExtensions.IsReceiveStreamFromNonAcousticEnvironment(memoryEnvironment) || memoryEnvironment == MemoryEnvironment.TelecoilLoop || memoryEnvironment == MemoryEnvironment.Telephone;
                 HIAMachineNoiseGainReductionAdjustment machineNoiseGainReductionAdjustment = this.Adjustments["MachineNoiseGainReduction"] as HIAMachineNoiseGainReductionAdjustment;
                 if (machineNoiseGainReductionAdjustment != null)
                 {
@@ -1084,7 +1083,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                 {
                     if (receiveStreamFromNonAcousticInput)
                     {
-                        musicAdaptationAdjustment.SetPositionInternally((int)MusicAdaptationPosition.Off);
+                        musicAdaptationAdjustment.SetPositionInternally((int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off);
                         musicAdaptationAdjustment.SetEnabledToCallInternalMethod(!receiveStreamFromNonAcousticInput, memoryEnvironment);
                     }
                 }
@@ -1119,12 +1118,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                 IMemoryAdjustment autoStreamingEnable = Adjustments["E2EPhoneStreamingMode"];
                 if (e2eMicPhoneStreamingGainMicAdjustment != null)
                 {
-                    e2eMicPhoneStreamingGainMicAdjustment.Position = (int)E2EPhoneStreamingMicGainPosition.Off;
+                    e2eMicPhoneStreamingGainMicAdjustment.Position = (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off;
                 }
 
                 if (autoStreamingEnable != null)
                 {
-                    autoStreamingEnable.Position = (int)E2EPhoneStreamingModePosition.Off;
+                    autoStreamingEnable.Position = (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off;
                 }
             }
 
@@ -1177,7 +1176,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.ModMECOTargetGainDecayTime, 0, 3);
                 }
 
-                hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.TCEnbl, 1);
+                hiaInstrument.SetParamValue(firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.TCEnbl, 1);
 
                 // Turning the coil on keeps input 1 on. Input 0 is on only when the MT adjustment
                 // is on, which gives coil plus omni.
@@ -1210,7 +1209,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     rightEnabled = 0;
                 }
 
-                hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.TCEnbl, tcon);
+                hiaInstrument.SetParamValue(firmwareMemory, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.TCEnbl, tcon);
                 hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, leftEnabled, false);
                 hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, rightEnabled, false);
                 hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.HDRMDrivEvl, 1, hdrmDriveEval, false);
@@ -1255,15 +1254,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             MicMode micMode = MicMode.Unknown;
             // Input combinations not matched below, including left on with right off, give
             // MicMode.Unknown.
-            if (leftInputBits == InputBitGainEnable.On && rightInputBits == InputBitGainEnable.On)
+            if (leftInputBits == (int)OnOff.On && rightInputBits == (int)OnOff.On)
             {
                 micMode = MicMode.HiriseHD;
             }
-            else if (leftInputBits == InputBitGainEnable.Off && rightInputBits == InputBitGainEnable.On)
+            else if (leftInputBits == (int)OnOff.Off && rightInputBits == (int)OnOff.On)
             {
                 micMode = MicMode.ExtendedHiriseHD;
             }
-            else if (leftInputBits == InputBitGainEnable.Off && rightInputBits == InputBitGainEnable.Off)
+            else if (leftInputBits == (int)OnOff.Off && rightInputBits == (int)OnOff.Off)
             {
                 // When both mics are off, the result depends on the receive-stream mic parameter.
                 // It is OtherMicsDisabled only when that parameter exists and is Off.
@@ -1282,8 +1281,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             {
                 HIAInstrument hiaInstrument = this.Instrument;
                 Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID firmwareMemory = CommonAdjustmentFunctions.GetFirmwareMemory(this.MemoryIndex);
-                if (hiaInstrument.GetParamDefinition(firmwareMemory, ParamIdentifierFirmwareSTNR.ReceiveStreamMicsStnr, 0) != null &&
-                   hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifierFirmwareSTNR.ReceiveStreamMicsStnr, 0) == (double)ReceiveStreamMicsStnr.Off)
+                if (hiaInstrument.GetParamDefinition(firmwareMemory, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.ReceiveStreamMicsStnr, 0) != null &&
+                   hiaInstrument.GetParamValue(firmwareMemory, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.ReceiveStreamMicsStnr, 0) == (double)OnOff.Off)
                 {
                     return true;
                 }
@@ -1302,25 +1301,25 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             switch (micMode)
             {
                 case MicMode.HiriseHD:
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, InputBitGainEnable.On, trusted: false);
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, InputBitGainEnable.On, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.On, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.On, trusted: false);
                     break;
 
                 case MicMode.ExtendedHiriseHD:
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, InputBitGainEnable.Off, trusted: false);
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, InputBitGainEnable.On, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.Off, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.On, trusted: false);
                     break;
 
                 case MicMode.MirageMode:
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, InputBitGainEnable.Off, trusted: false);
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, InputBitGainEnable.Off, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.Off, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.Off, trusted: false);
                     break;
 
                 case MicMode.OtherMicsDisabled:
                     // This case writes with the default trusted flag, unlike the other modes,
                     // which pass trusted: false.
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, InputBitGainEnable.Off);
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, InputBitGainEnable.Off);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.Off);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.Off);
                     break;
 
                 // Unknown is listed after default but has its own case, so it does nothing instead
@@ -1429,14 +1428,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                 // The environment always returns to Unknown afterwards, even when processing
                 // throws. That also keeps NeedsToBeConfiguredForIndicatorPlayback true for the
                 // next playback.
-                this.SetMemoryEnvironmentMinimally(MemoryEnvironment.Unknown);
+                this.SetMemoryEnvironmentMinimally(MemoryEnvironment.None);
                 if(containsMemory)
                     ParentInstrument.Memories.LinkedMemories.Add(this);
             }
         }
 
         public override bool NeedsToBeConfiguredForIndicatorPlayback => IsAutoStreamingMemory && 
-                                                                        MemoryEnvironment == MemoryEnvironment.Unknown &&
+                                                                        MemoryEnvironment == MemoryEnvironment.None &&
                                                                         ParentInstrument.Has(AudiologyFeature.ADMemories); 
     }
 }

@@ -60,7 +60,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
             // Real-ear corrections apply only to an open-ear coupler; other couplers keep the raw
             // calculated curve.
-            if (m_hiaInstrument.Model.Coupler == Coupler.OPEN_EAR)
+            if (m_hiaInstrument.Model.Coupler == Coupler.RECD)
             {
                 // Max output calculation is in terms of RECD (i.e. max at eardrum relative to 60 dB HL input)
                 TatraModelAdaptor.ApplyRealEarOutputCorrections(rawMaxOutputCurveCalc, recdCurveCalc, 
@@ -110,13 +110,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             int[] inputStimuli = { 0 };
 
             ModelCalculation maxGainMCalcCurve = new ModelCalculation(m_hiaInstrument.Model,
-                AudiologyModelCalculationType.OutputCurve, ModelConsumerType.Display, memoryIndex, inputStimuli)
+                AudiologyModelCalculationType.AcousticOutput, ModelConsumerType.Display, memoryIndex, inputStimuli)
             {
                 Frequencies = fittingFormulaStimulusLevels,
                 OutputFrequencies = curve.Keys.ToArray(),
-                InputStimulus = InputStimulus.NONE,
-                Coupler = Coupler.ANSI,
-                ViewMode = ViewMode.AidFitting
+                InputStimulus = InputStimulus.Undefined,
+                Coupler = Coupler.TwoCC,
+                ViewMode = ViewMode.Gain
             };
             CurveCalculation gMaxCurveCalculation = maxGainMCalcCurve.CalculateSingleResult();
             // The result is copied onto the caller's curve at that curve's own frequencies.
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
         {
             // Reads channel 0 of the system-test memory, where the self-test signal gain is
             // stored.
-            return m_hiaInstrument.GetParamValue((MemoryTypeID)MemoryCollectionTypeID.SystemTest,
+            return m_hiaInstrument.GetParamValue(MemoryTypeID.SystemTest,
                 ParamIdentifierAcoustic.SELFDIAG_SIGNAL_GAIN, 0);
         }
 
@@ -143,7 +143,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // The new level is the starting level plus the adjustment, e.g. 70 dB plus -3 dB
             // writes 67 dB.
             double acousticReferenceLevel = acousticStartingLevel + adjustment;
-            m_hiaInstrument.SetParamValue((MemoryTypeID)MemoryCollectionTypeID.SystemTest,
+            m_hiaInstrument.SetParamValue(MemoryTypeID.SystemTest,
                 ParamIdentifierAcoustic.SELFDIAG_SIGNAL_GAIN, 0, acousticReferenceLevel, true);
         }
 

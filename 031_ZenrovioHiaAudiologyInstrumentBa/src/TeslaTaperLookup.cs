@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100

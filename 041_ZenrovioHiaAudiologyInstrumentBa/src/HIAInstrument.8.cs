@@ -47,6 +47,27 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia {
 			PDIMultiMemory2WithATR = 0x32,
 			MultiMemory2WithAUC = MultiMemory2 | AutomaticTelecoil,
 			PDIMultiMemory2WithAUC = 0x92,
+			// Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+			TriMic1 = 512,
+			TriMic2 = 1024,
+			Omni = 2048,
+			SimMic = 4096,
+			Telecoil = 8192,
+			SoundOmni = 16384,
+			SoundOmniFm = 32768,
+			HearingAid = 65536,
+			HearingAidFm = 131072,
+			HearingAidOmni = 262144,
+			HearingAidOmniFm = 524288,
+			// Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+			Front = 1048576,
+			FrontAD = 2097152,
+			Back = 4194304,
+			SpeechBooster = 8388608,
+			AdvancedIntelligence = 16777216,
+			DAI = 33554432,
+			FrontAD_Back = 67108864,
+			FrontAD_FrontAD = 134217728
 		}
 
 		#region Remote Control functionality

@@ -73,6 +73,9 @@ namespace Zenrovio.Framework
         BoundaryExtendFromClosestPointOfSourceCurve = 18,
         Linear = LINEAR_EXTEND,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        Default = 19
+        Default = 19,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        MirrorScale = 20,
+        PreseverEnergySum = 21
     }
 }

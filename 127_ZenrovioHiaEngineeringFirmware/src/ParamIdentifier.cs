@@ -2252,6 +2252,34 @@ namespace Zenrovio.Hia.Engineering.Firmware
         FBC2AND3_DetectThreadhold = 9177,
         FBC2AND3_SufficiencyCheckDec = 9178,
         FBC2AND3_SufficiencyCheckInc = 9179,
-        FBC2_IIRAdaptRateCtrl = 9180
+        FBC2_IIRAdaptRateCtrl = 9180,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        NRMode = 9181,
+        OtherSpeechGainReduction = 9182,
+        OtherSpeechGainReductionEnable = 9183,
+        BBEXPratio = 9184,
+        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        DSP_ParameterBlockInSync = 9185,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        ADRSpeechThresholdInHarshNoise = 9186,
+        DevADRSpeechThresholdInHarshNoise = 9187,
+        InternalSpeechFreq = 9188,
+        DevInternalSpeechFreq = 9189,
+        InternalNoiseFreq = 9190,
+        DevInternalNoiseFreq = 9191,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        MusicAdaptationGain = 9192,
+        MusicAllowedMPOAidedGain = 9193,
+        MusicAllowedMPOUnaidedGain = 9194,
+        MusicMPOControl = 9195,
+        GestureExtendedPressDetectionMethodParameter = 9196,
+        GestureExtendedPressHoldParameter = 9197,
+        GestureExtendedPressParameter = 9198,
+        GestureExtendedPressReleaseParameter = 9199,
+        GestureShortPressParameter = 9200,
+        CoilMmryNmbr = 9201,
+        MaskngMcInsrtnSlwcEnblRt = 9202,
+        MicDetEnbl = 9203,
+        ReceiveStreamMicsStnr = 9204
     }
 }

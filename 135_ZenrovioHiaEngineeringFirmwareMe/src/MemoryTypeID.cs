@@ -2012,6 +2012,15 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         Zwave_DataLog,
         WorkableAreaParamStartRangeMemoryTypeID,
         RAM_RemResultsData = 13000,
-        RAM_RemImages = 13100
+        RAM_RemImages = 13100,
+        // Memory blocks that the Tesla 100 indicator adjustments (031) name; no file gives their numbers.
+        Bilateral = 13200,
+        NFMIMonaural = 13201,
+        NFMILowBatteryIndicator = 13202,
+        DefaultTinnitusControlMaximumIndicator = 13203,
+        DefaultVolumeControlMaximumIndicator = 13204,
+        TinnitusControlIndicator = 13205,
+        // Memory block that the communications part (018) names for the battery log; no file gives its number.
+        BATTERYLOG = 13206
     }
 }

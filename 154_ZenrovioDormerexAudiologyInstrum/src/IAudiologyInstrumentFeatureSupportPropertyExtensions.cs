@@ -1,12 +1,12 @@
-using Zenrovio.Dormerex.Audiology.Feature;
-using Zenrovio.Dormerex.Audiology.Feature.AutoAcclimatization.Interfaces;
-using Zenrovio.Dormerex.Audiology.Feature.SoundPoint.Interfaces;
-using Zenrovio.Dormerex.Audiology.Feature.SoundPoint.Tinnitus.Interfaces;
-using Zenrovio.Dormerex.Audiology.Feature.Tinnitus.Interfaces;
-using Zenrovio.Dormerex.Audiology.Feature.TinnitusUserControl.Interfaces;
-using Zenrovio.Dormerex.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Feature;
+using Zenrovio.Hia.Audiology.Feature.AutoAcclimatization.Interfaces;
+using Zenrovio.Hia.Audiology.Feature.SoundPoint.Interfaces;
+using Zenrovio.Hia.Audiology.Feature.SoundPoint.Tinnitus.Interfaces;
+using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
+using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
+using Zenrovio.Hia.Audiology.Instrument;
 
-namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tatra100.FeatureSupport
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport
 {
     /// <summary>
     ///     Extension methods to grab feature support.

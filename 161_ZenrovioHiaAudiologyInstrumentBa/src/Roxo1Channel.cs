@@ -291,19 +291,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
                 // below it use the low-frequency flat adjustment.
                 int lowFreqFlatThresholdStartChannel =
                     (this.ParentMemory.Adjustments["ThresholdHighFrequencyFlat"] as
-                        Adjustments.HIAThresholdFrequencyAdjustmentBase).ChannelRange[0];
-                Adjustments.HIAThresholdFrequencyFlatAdjustmentBase thresholdFlatAdjustment;
+                        Hia.Adjustments.HIAThresholdFrequencyAdjustmentBase).ChannelRange[0];
+                Hia.Adjustments.HIAThresholdFrequencyFlatAdjustmentBase thresholdFlatAdjustment;
                 if (m_channelIndex < lowFreqFlatThresholdStartChannel)
                 {
                     thresholdFlatAdjustment =
                         this.ParentMemory.Adjustments["ThresholdLowFrequencyFlat"] as
-                            Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
+                            Hia.Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
                 }
                 else
                 {
                     thresholdFlatAdjustment =
                         this.ParentMemory.Adjustments["ThresholdHighFrequencyFlat"] as
-                            Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
+                            Hia.Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
                 }
 
                 if (thresholdFlatAdjustment == null)
@@ -368,15 +368,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
 
             // Assumes the high-frequency flat adjustment exists for every mid-tier memory; a
             // missing one fails here before the null check below is reached.
-            int lowFreqFlatThresholdStartChannel = (this.ParentMemory.Adjustments["ThresholdHighFrequencyFlat"] as Adjustments.HIAThresholdFrequencyAdjustmentBase).ChannelRange[0];
-            Adjustments.HIAThresholdFrequencyFlatAdjustmentBase thresholdFlatAdjustment;
+            int lowFreqFlatThresholdStartChannel = (this.ParentMemory.Adjustments["ThresholdHighFrequencyFlat"] as Hia.Adjustments.HIAThresholdFrequencyAdjustmentBase).ChannelRange[0];
+            Hia.Adjustments.HIAThresholdFrequencyFlatAdjustmentBase thresholdFlatAdjustment;
             if (m_channelIndex < lowFreqFlatThresholdStartChannel)
             {
-                thresholdFlatAdjustment = this.ParentMemory.Adjustments["ThresholdLowFrequencyFlat"] as Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
+                thresholdFlatAdjustment = this.ParentMemory.Adjustments["ThresholdLowFrequencyFlat"] as Hia.Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
             }
             else
             {
-                thresholdFlatAdjustment = this.ParentMemory.Adjustments["ThresholdHighFrequencyFlat"] as Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
+                thresholdFlatAdjustment = this.ParentMemory.Adjustments["ThresholdHighFrequencyFlat"] as Hia.Adjustments.HIAThresholdFrequencyFlatAdjustmentBase;
             }
 
             if (thresholdFlatAdjustment == null)

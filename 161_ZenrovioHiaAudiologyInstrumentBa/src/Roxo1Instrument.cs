@@ -3,15 +3,11 @@ using Zenrovio.Hia.Audiology.Instrument.CopyFittingAspects;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.CopyFittingAspects;
-using Zenrovio.Hia.Audiology.InstrumentBase.Roxo.CopyFittingMemento;
 using Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.FittingBlock.Algorithm;
-using Zenrovio.Hia.Engineering.Instrument.Serialization;
-using Zenrovio.Hia.Engineering.Instrument.TemporaryMemory;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -148,7 +144,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             // The value is read as a decimal whose digits encode the version: integer part is the
             // build, the first two fraction digits the major, the next three the minor. Example:
             // 1.02003 gives Version(1, 2, 3).
-            double firmwareVersion = instrument.GetParamValue((MemoryTypeID)560, FWParamEnum.DSP_ParameterBlockInSync, 0); // HIA_CAL_VER
+            double firmwareVersion = instrument.GetParamValue((MemoryTypeID)560, ParamIdentifier.DSP_ParameterBlockInSync, 0); // HIA_CAL_VER
 
             // Formatting with exactly five fraction digits and the invariant culture makes the
             // substrings below land at fixed offsets; any other culture could use a comma and
@@ -417,7 +413,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             }
 
             // Self-diagnostic data is only written when the definition supports that feature.
-            if (Definition.SupportsAudiologyFeature(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.SelfDiagnostic))
+            if (Definition.SupportsAudiologyFeature(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.SelfDiagnostics))
             {
                 serializedData.Append("[SerializeSelfDiagnostic]");
                 serializedData.Append(SelfDiagnostics.Serialize());
@@ -521,7 +517,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             {
                 // The upper limit is the coupler SPL at each frequency for memory 1 with an input
                 // of 200.0, converted to HL at that frequency.
-                double outputELP = ((IModelCalculation)instrument.Model).GetResultValue(ModelCalculationType.CouplerSPL, MemoryTypeID.m_dspMemoryBlock1, playableFrequencies[i], 200.0);
+                double outputELP = ((IModelCalculation)instrument.Model).GetResultValue(ModelCalculationType.AcousticOutput, MemoryTypeID.m_dspMemoryBlock1, playableFrequencies[i], 200.0);
                 rawUpperLimit.Add(playableFrequencies[i], Corrections.FromSPLToHL(playableFrequencies[i], outputELP));
                 // The lower limit is flat: the same 1000 Hz value converted at 1000 Hz is used for
                 // every frequency.
@@ -602,11 +598,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
                 Definition.AudiologyInstrumentConfig.Matrix.Gain == 55 &&
                 featureOfAI.HasFlag(FeatureOfAI.Back))
             {
-                if (Definition.AudiologyInstrumentConfig.ProductFamily.Equals(AudiologyProductFamily.BTE50BE) ||
-                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(AudiologyProductFamily.BTE50EX) ||
-                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(AudiologyProductFamily.BTE50FX) ||
-                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(AudiologyProductFamily.BTE50HP) ||
-                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(AudiologyProductFamily.BTE50L))
+                if (Definition.AudiologyInstrumentConfig.ProductFamily.Equals(Audiology.Definition.ProductFamily.BTE50BE) ||
+                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(Audiology.Definition.ProductFamily.BTE50EX) ||
+                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(Audiology.Definition.ProductFamily.BTE50FX) ||
+                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(Audiology.Definition.ProductFamily.BTE50HP) ||
+                    Definition.AudiologyInstrumentConfig.ProductFamily.Equals(Audiology.Definition.ProductFamily.BTE50L))
                     { SetdBGainInMemory(1, -5); }
             }
             // Memory indexes here are zero-based from memory 1 of the switch sets; each listed
@@ -688,7 +684,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             {
                 case FeatureOfAI.FrontAD | FeatureOfAI.SpeechBooster:
                     {
-                        SetHIAMemoryEnvironment(1, MemoryEnvironment.ZeroDB);
+                        SetHIAMemoryEnvironment(1, MemoryEnvironment.NormalOffset0db);
                         SetHIAMemoryEnvironment(3, MemoryEnvironment.Speech);
                         break;
                     }
@@ -700,7 +696,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
                     }
                 case FeatureOfAI.FrontAD | FeatureOfAI.Back | FeatureOfAI.SpeechBooster:
                     {
-                        SetHIAMemoryEnvironment(2, MemoryEnvironment.ZeroDB);
+                        SetHIAMemoryEnvironment(2, MemoryEnvironment.NormalOffset0db);
                         SetHIAMemoryEnvironment(3, MemoryEnvironment.Speech);
                         break;
                     }
@@ -716,17 +712,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
                     }
                 case FeatureOfAI.Front | FeatureOfAI.Back | FeatureOfAI.FrontAD_Back:
                     {
-                        SetHIAMemoryEnvironment(2, MemoryEnvironment.ZeroDB);
+                        SetHIAMemoryEnvironment(2, MemoryEnvironment.NormalOffset0db);
                         break;
                     }
                 case FeatureOfAI.FrontAD | FeatureOfAI.FrontAD_FrontAD:
                     {
-                        SetHIAMemoryEnvironment(1, MemoryEnvironment.ZeroDB);
+                        SetHIAMemoryEnvironment(1, MemoryEnvironment.NormalOffset0db);
                         break;
                     }
                 case FeatureOfAI.FrontAD | FeatureOfAI.Back | FeatureOfAI.FrontAD_FrontAD:
                     {
-                        SetHIAMemoryEnvironment(2, MemoryEnvironment.ZeroDB);
+                        SetHIAMemoryEnvironment(2, MemoryEnvironment.NormalOffset0db);
                         break;
                     }
                 // Combinations without an environment change also return here and skip the

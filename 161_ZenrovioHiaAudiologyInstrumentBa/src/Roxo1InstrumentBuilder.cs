@@ -259,7 +259,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
         }
 
         public override IAudiologyInstrument DeserializeInstrument(string serializedData,
-            FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Generic)
+            FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             // Fitting and identity data are read first because the instrument config is built from
             // both. The firmware config is read last.
@@ -271,7 +271,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
         }
 
         /// <see cref="AudiologyInstrumentBuilder.DeserializeInstrument(string,IFirmwareConfiguration,FirmwareDefinitionType)"/>
-        public override IAudiologyInstrument DeserializeInstrument(string serializedData, IFirmwareConfiguration fwConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Generic)
+        public override IAudiologyInstrument DeserializeInstrument(string serializedData, IFirmwareConfiguration fwConfig, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             var fittingMDA = this.DeserializeFittingMDA(serializedData);
             var iMdaV1 = this.DeserializeIdentityMDA(serializedData);

@@ -7,6 +7,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
     using Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments;
+    using CommonAdjustmentFunctions = Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments.CommonAdjustmentFunctions;
     using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Firmware.Memory;

@@ -281,7 +281,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             }
 
             // The model works on elements by ref and fills in the Outputs of each element.
-            m_engineeringModels.GetResultSet(ModelCalculationType.miXOutputATK, firmwareMemory, ref elements, vcOffset);
+            m_engineeringModels.GetResultSet(ModelCalculationType.AcousticOutput, firmwareMemory, ref elements, vcOffset);
 
             // The same skip-null order as the build phase has to be kept, so that each curve reads
             // back its own element.
@@ -373,7 +373,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
         public override void PushRECDMeasuredCurveIntoEngineering(Curve RECDCurve)
         {
             // This needs the instrument to also be an EngineeringInstrument. Otherwise it throws.
-            EngineeringInstrument engineeringInstrument = m_hiaInstrument as EngineeringInstrument;
+            EngineeringInstrument engineeringInstrument = (EngineeringInstrument)m_hiaInstrument;
 
             if (engineeringInstrument == null)
             {
@@ -405,7 +405,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
         /// </summary>
         public override void ClearRECDAvailableFlag()
         {
-            EngineeringInstrument engineeringInstrument = m_hiaInstrument as EngineeringInstrument;
+            EngineeringInstrument engineeringInstrument = (EngineeringInstrument)m_hiaInstrument;
 
             if (engineeringInstrument == null)
             {
@@ -432,7 +432,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
         public override Curve GetRECDMeasuredCurve()
         {
             Curve measuredRECDCurve = null;
-            EngineeringInstrument engineeringInstrument = m_hiaInstrument as EngineeringInstrument;
+            EngineeringInstrument engineeringInstrument = (EngineeringInstrument)m_hiaInstrument;
 
             if (engineeringInstrument == null)
             {
@@ -513,7 +513,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
                 // augmented-channel speech offsets subtracted. Loud speech and other stimuli use a
                 // scalar input level with zero outputs.
                 if (modelCalculation.InputStimulus == InputStimulus.Speech
-                    && Corrections.DetermineInputLevel(inputLevel) != InputLevel.LOUD)
+                    && Corrections.DetermineInputLevel(inputLevel) != InputLevel.Loud)
                 {
                     var inputToDeviceInSpl = xForm.GetSpeechOffsetsForAugmentedChannels();
                     calculation.Subtract(new CurveCalculation(inputToDeviceInSpl, "Augmented channel speech offsets", string.Empty));
@@ -545,7 +545,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             var elements = modelElements.ToArray();
 
             //Call the model.
-            m_engineeringModels.GetResultSet(ModelCalculationType.miXOutputATK
+            m_engineeringModels.GetResultSet(ModelCalculationType.AcousticOutput
                 , Hia.Adjustments.CommonAdjustmentFunctions.GetFirmwareMemory(modelCalculation.MemoryIndex), ref elements, vcOffset);
 
             // The elements come back in the same order as InputLevels, so the index walks them in
@@ -565,7 +565,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
 
                 // The volume-control offset is taken off every level except loud. Loud is treated
                 // as maximum output, so the volume-control setting is not applied to it.
-                if (Corrections.DetermineInputLevel(inputLevel) != InputLevel.LOUD)
+                if (Corrections.DetermineInputLevel(inputLevel) != InputLevel.Loud)
                 {
                     var curve = new Curve(modelResult.Keys);
                     curve.SetAllTo(vcOffset);
@@ -643,11 +643,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
 
             // Loud inputs are treated as a pure-tone maximum-output measurement, whatever the
             // stimulus.
-            var isMaxOutput = Corrections.DetermineInputLevel(inputLevel) == InputLevel.LOUD;
+            var isMaxOutput = Corrections.DetermineInputLevel(inputLevel) == InputLevel.Loud;
             var stimulusRequires_AC_HL = modelCalculation.InputStimulus;
             if (isMaxOutput)
             {
-                stimulusRequires_AC_HL = InputStimulus.Pure;
+                stimulusRequires_AC_HL = InputStimulus.Sinusoid;
             }
 
             if (stimulusRequires_AC_HL == InputStimulus.Speech)
@@ -739,7 +739,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             // The non-short-circuit & has the same result here, since both sides are plain
             // booleans. For 2cc, the directional correction is subtracted only when the memory is
             // directional and the instrument is not fixed directional.
-            if ((coupler == Coupler.TWO_CC) 
+            if ((coupler == Coupler.TwoCC) 
                 & isMemoryDirectional
                 && !m_hiaInstrument.IsFixedDirectional
                 && !isMaxOutput)

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.EDF;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
@@ -41,7 +41,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             // Both destination fields point to the same object, so writes through either one
             // change the same instrument.
             m_tatraInstrument = tatraInstrument;
-            m_engineeringInstrument = tatraInstrument;
+            m_engineeringInstrument = (EngineeringInstrument)tatraInstrument;
             m_serializedData = serializedData;
 
             m_xmlDocument = new XmlDocument();
@@ -51,8 +51,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             // changed.
             m_xmlDocument.LoadXml(serializedData);
 
-            m_AIFromSerializedData = AudiologyInstrumentBuilder.Deserialize(serializedData,
-                mAcceptStrings: true);
+            m_AIFromSerializedData = AudiologyInstrumentBuilder.Deserialize(serializedData);
             // The cast throws InvalidCastException if the rebuilt instrument is not an
             // EngineeringInstrument. Every parameter copy below depends on this source object.
             m_EIFromSerializedData = (EngineeringInstrument) m_AIFromSerializedData;
@@ -66,12 +65,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             // setting it before the load would use the previous fitting's values.
             m_tatraInstrument.FittingMDA.DeserializeIntoForUndo(nodeReader);
             // The name says level updates are skipped, so any level refresh is left to the caller.
-            m_tatraInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates();
+            m_tatraInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
         }
 
         public IAudiologyIdentityMdaV1 DeserializeIdentityMDA()
         {
-            return ((TatraInstrumentBuilder)m_tatraInstrument.InstrumentBuilder).DeserializeIdentityMDA(m_serializedData);
+            return (IAudiologyIdentityMdaV1)((TatraInstrumentBuilder)m_tatraInstrument.InstrumentBuilder).DeserializeIdentityMDA(m_serializedData);
         }
 
         public void DeserializeFirmwareVersion()

@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
     /// or more memory blocks through RestoreDigitalParameters; optional blocks are restored only
     /// when the instrument's feature set, firmware or product family allows them.
     /// </summary>
-    internal class ObjectTatraInstrumentDeserializer : ITatraInstrumentDeserializer
+    internal partial class ObjectTatraInstrumentDeserializer : ITatraInstrumentDeserializer
     {
         private readonly TatraInstrument m_tatraInstrument;
         private readonly EngineeringInstrument m_engineeringInstrument;
@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             _serializationHelper = serializationHelper;
             // The same instrument is also kept as an EngineeringInstrument, so parameter writes
             // and firmware-data queries go to the object that receives the fitting data.
-            m_engineeringInstrument = tatraInstrument;
+            m_engineeringInstrument = (EngineeringInstrument)tatraInstrument;
             m_serializedState = serializedState;
         }
 
@@ -381,7 +381,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
         /// </summary>
         public void DeserializeAutoSleepWakeBlocks()
         {
-            if (m_tatraInstrument.Has(AudiologyFeature.AutoSleepWake))
+            if (m_tatraInstrument.Has(AudiologyFeature.AutoSleep))
             {
                 this.RestoreDigitalParameters(MemoryTypeID.InstrumentWearDetectionSettings);
             }
@@ -418,7 +418,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
         public void DeserializeODATScenarioBlocks()
         {
-            if (m_tatraInstrument.Has(AudiologyFeature.DirectionalMicrophone))
+            if (m_tatraInstrument.Has(AudiologyFeature.Directional))
             {
                 // The adaptive tuning scenario blocks depend on the product family, so the set
                 // restored differs between families.

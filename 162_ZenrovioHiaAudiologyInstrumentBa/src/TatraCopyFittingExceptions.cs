@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 	{
 		public static CopyFittingMementoAspect GetAspectToMaintainWirelessConfiguration( TatraInstrument instrument )
 		{
-			if (!instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControlEnabledAdv))
+			if (!instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl))
 			{
 				return CopyFittingMementoAspect.Empty;
 			}
@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 			// The OnlyIf repeats the early feature check so the condition is evaluated again when
 			// the aspect runs. Cleanup refreshes the remote-control adjustment after the kept
 			// values are written back.
-			return new CompositeCopyFittingAspect(mementos).OnlyIf(() => instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControlEnabledAdv)).WithCleanup(instrument.RefreshRemoteControlAdjustment);
+			return new CompositeCopyFittingAspect(mementos).OnlyIf(() => instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl)).WithCleanup(instrument.RefreshRemoteControlAdjustment);
 		}
 
 		public static CopyFittingMementoAspect GetAspectToMaintainBlueToothWirelessConfiguration( TatraInstrument instrument )
@@ -84,8 +84,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
 			// The addresses are captured now, before the copy overwrites the destination, so the
 			// restore delegate can still see the pre-copy destination values.
-			int destRCAddress = aiDest.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControlEnabledAdv) ? aiDest.InstrumentRemoteControlFeature.RemoteControlAddress : -1;
-			int sourceRCAddress = aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControlEnabledAdv) ? aiSource.InstrumentRemoteControlFeature.RemoteControlAddress : -1;
+			int destRCAddress = aiDest.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl) ? aiDest.InstrumentRemoteControlFeature.RemoteControlAddress : -1;
+			int sourceRCAddress = aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl) ? aiSource.InstrumentRemoteControlFeature.RemoteControlAddress : -1;
 
 			// Capture does nothing here because all state was taken when the aspect was built.
 			// Only the restore delegate acts.
@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 					{
 						TatraCopyFittingExceptions.ExecuteLogicInUC73_299(aiDest, destCPEDAdjPos, sourceCPEDAdjPos, destRCAdjPos, sourceRCAdjPos, destLAAdjPos, sourceLAAdjPos, destRCAddress, sourceRCAddress);
 					});
-			}).OnlyIf(() => aiDest.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControlEnabledAdv));
+			}).OnlyIf(() => aiDest.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl));
 		}
 
 		/// <summary>
@@ -212,7 +212,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 				{
 					(instrument.Adjustments["AADAvailable"] as HIAAdjustmentBase).SyncPositionWithParameters(false);
 				}
-			}).OnlyIf(() => instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionality) && instrument.GetParamDefinition(memoryType: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channel: 0) != null);
+			}).OnlyIf(() => instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionality) && instrument.GetParamDefinition(memoryTypeID: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channelIndex: 0) != null);
 		}
 
 		/// <summary>
@@ -223,12 +223,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 		{
 			// The cast to HIAInstrument assumes the source is an HIAInstrument. Any other type
 			// throws InvalidCastException.
-			if(destinationInstrument.GetParamValue(memoryType: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channel: 0) != ((HIAInstrument)sourceInstrument).GetParamValue(memoryType: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channel: 0))
+			if(destinationInstrument.GetParamValue(memoryTypeID: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channelIndex: 0) != ((HIAInstrument)sourceInstrument).GetParamValue(memoryTypeID: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channelIndex: 0))
 			{
 				return 1;
 			}
 
-			return destinationInstrument.GetParamValue(memoryType: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channel: 0);
+			return destinationInstrument.GetParamValue(memoryTypeID: MemoryTypeID.Env, paramID: ParamIdentifier.AutomaticAdaptiveDirectionalityAvailable, channelIndex: 0);
 		}
 
 		public static CopyFittingMementoAspect GetAspectToMaintainDataLogEnableSetting(TatraInstrument instrument)
@@ -248,6 +248,28 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
 			// The aspect is skipped when the instrument has Agc2DynamicAdjustments.
 			return memento.OnlyIf(() => !instrument.Has(AudiologyFeature.Agc2DynamicAdjustments));
+		}
+
+		/// <summary>
+		/// Keeps this aid's DTMF remote programming switch and session start keys (the global
+		/// parameters behind the DTMFRemoteProgramming adjustments); parameters the firmware does not
+		/// define are left out. The cleanup re-syncs the adjustments with the restored values.
+		/// </summary>
+		public static CopyFittingMementoAspect GetAspectToMaintainDTMFRemoteProgrammingData(TatraInstrument instrument)
+		{
+			var parameters = new List<ParamIdentifier>()
+			{
+				ParamIdentifier.P_DTMF_FUNC_EN,
+				ParamIdentifier.DTMFRemoteProgrammingStartSessionFirstKey,
+				ParamIdentifier.DTMFRemoteProgrammingStartSessionSecondKey
+			};
+
+			CopyFittingMementoAspect[] mementos = parameters
+				.Where(param => instrument.GetParamDefinition(MemoryTypeID.Global, param, 0) != null)
+				.Select(param => new CommonMemoryAccessMemento(instrument, MemoryTypeID.Global, param, 0))
+				.ToArray();
+
+			return new CompositeCopyFittingAspect(mementos).WithCleanup(instrument.SyncInstrumentAdjustmentsWithUntrustedParameters);
 		}
 
 		public static CopyFittingMementoAspect GetAspectToMaintainAidM2IntGPIOIndexSetting(TatraInstrument instrument)

@@ -26,7 +26,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.CopyFittingAspects;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Serialization;
-using Zenrovio.Hia.Audiology.Instrument.ChannelConstraints;
+using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
@@ -39,7 +39,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 	/// <summary>
 	/// Represents an non-specific instrument of the Tatra family.
 	/// </summary>
-	public class TatraInstrument : HIAInstrument
+	public partial class TatraInstrument : HIAInstrument
 	{
 		/// <summary>
 		/// Bit flags used to track the parameters to update when things change.
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 				if (m_engineeringInstrument.FirmwareData.ParamExists(MemoryTypeID.RAM_Feature, ParamIdentifier.RechargeableBatteryInserted, 0))
 				{
 					rechargeableBattInserted = GetParamValue(MemoryTypeID.RAM_Feature, ParamIdentifier.RechargeableBatteryInserted, 0) == (int)YesNoUnknown.Yes;
-					if ((Definition.AudiologyInstrumentConfig.Style == Style.ITE_Full) &&
+					if ((Definition.AudiologyInstrumentConfig.Style == Style.FullShell) &&
 						(!Definition.CircuitDefinition.SupportsCircuitFeature(CircuitFeatures.ChargeableInputs)) &&
 						(!Definition.CircuitDefinition.SupportsCircuitFeature(CircuitFeatures.ChargeableInputsMasterSlave)) &&
 						(!Definition.CircuitDefinition.SupportsCircuitFeature(CircuitFeatures.ChargeableInputs_Trinity)))
@@ -137,7 +137,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 			if (m_engineeringInstrument.FirmwareData.ParamExists(MemoryTypeID.RAM_Feature, ParamIdentifier.RechargeableBatteryInserted, 0))
 			{
 				highVoltageDetected = GetParamValue(MemoryTypeID.RAM_Feature, ParamIdentifier.RechargeableBatteryInserted, 0) == (int)YesNoUnknown.Yes;
-				if ((Definition.AudiologyInstrumentConfig.Style == Style.ITE_Full) &&
+				if ((Definition.AudiologyInstrumentConfig.Style == Style.FullShell) &&
 					(!Definition.CircuitDefinition.SupportsCircuitFeature(CircuitFeatures.ChargeableInputs)) &&
 					(!Definition.CircuitDefinition.SupportsCircuitFeature(CircuitFeatures.ChargeableInputsMasterSlave)) &&
 					(!Definition.CircuitDefinition.SupportsCircuitFeature(CircuitFeatures.ChargeableInputs_Trinity)))
@@ -370,10 +370,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
            document.InnerXml = serializedData;
             XmlNode elementSerializationData = document.SelectSingleNode("InstrumentSerialization").SelectSingleNode("SerializationData");
 
-            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory1", SerializationMemoryBlock.MemoryRegion1, MemoryTypeID.RAM_Memory1);
-            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory2", SerializationMemoryBlock.MemoryRegion2, MemoryTypeID.RAM_Memory2);
-            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory3", SerializationMemoryBlock.MemoryRegion3, MemoryTypeID.RAM_Memory3);
-            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory4", SerializationMemoryBlock.MemoryRegion4, MemoryTypeID.RAM_Memory4);
+            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory1", SerializationMemoryBlock.Memory1, MemoryTypeID.RAM_Memory1);
+            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory2", SerializationMemoryBlock.Memory2, MemoryTypeID.RAM_Memory2);
+            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory3", SerializationMemoryBlock.Memory3, MemoryTypeID.RAM_Memory3);
+            ReserializeMemoryIfNecessary(document, elementSerializationData, "SectionMemory4", SerializationMemoryBlock.Memory4, MemoryTypeID.RAM_Memory4);
 
             XmlNode elementModel = elementSerializationData.SelectSingleNode("SectionModel");
 
@@ -747,14 +747,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 			{
 				// Only left and right are accepted. The wireless address type stores left as 0 and
 				// anything else (right) as 1.
-				if (value != Side.LeftAid && value != Side.RightAid)
+				if (value != Side.Left && value != Side.Right)
 				{
 					throw new ArgumentException(String.Format(CultureInfo.InvariantCulture, "Invalid Side value: {0}", value), "value");
 				}
 
 				if (Definition.SupportsAudiologyFeature(AudiologyFeature.PairingInMaintenance))
 				{
-					SetParamValue(MemoryTypeID.EEPROM_WirelessInformation1, ParamIdentifier.BTAccessoryAddressType, 0, value == Side.LeftAid ? 0 : 1, false);
+					SetParamValue(MemoryTypeID.EEPROM_WirelessInformation1, ParamIdentifier.BTAccessoryAddressType, 0, value == Side.Left ? 0 : 1, false);
 					FireParameterDataChanged();
 				}
 				base.Side = value;
@@ -828,7 +828,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 			{
 				// Speech-contact pairing is on only for a Bi device with a non-empty pair address,
 				// which is read back from the parameters just written.
-				bool pairAddressPresent = this.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Bi && !string.IsNullOrEmpty(this.PairAddress);
+				bool pairAddressPresent = this.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCros && !string.IsNullOrEmpty(this.PairAddress);
 				SetParamValue(MemoryTypeID.RAM_Feature, ParamIdentifier.BiSpeechInteractionSWPairing, (pairAddressPresent ? 1 : 0));
 			}
 		}
@@ -1308,7 +1308,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
 			Curve standardHearingLevelsCurve = Curve.ConvertFromSortedList(standardHearingLevels);
 
-			if (Definition.AudiologyInstrumentConfig.ProductFamily.IsMedtronicMedBoneProductFamily())
+			if (Definition.AudiologyInstrumentConfig.ProductFamily.IsPelvitixMedBoneProductFamily())
 			{
 				// This product family lowers the whole curve by 40.
 				standardHearingLevelsCurve.SubtractCurve(40);
@@ -1334,7 +1334,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 				frequencyPlot.Add(frequency, -32767d);
 			}
 
-			frequencyPlot.Copy(standardHearingLevelsCurve, InterpolationType.Linear);
+			frequencyPlot.Copy(standardHearingLevelsCurve, InterpolationType.UseLinearInterpolation);
 
 			Curve splAudiometerCurve;
 
@@ -1443,7 +1443,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 			SetParamValue(
 							MemoryTypeID.RAM_Feature,
 							ParamIdentifier.MECOSelectorToAugmentedChannelEnabled,
-							(this.Has(AudiologyFeature.TransientsRemoval)
+							(this.Has(AudiologyFeature.TransientNoiseReduction)
 							||
 							this.Has(AudiologyFeature.PowerLSM))
 								? 
@@ -1496,7 +1496,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 			get
 			{
 				// The advanced AFI is disabled for pediatric memory groups.
-				return ((FittingMDA as IFittingMdaV1).PediatricGroup != PediatricGroup.Yes);
+				return ((FittingMDA as IFittingMdaV1).PediatricGroup != PediatricGroup.Pediatric);
 			}
 		}
 
@@ -2178,7 +2178,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 				{
 					var sType = Definition.AudiologyInstrumentConfig.ProductType;
 					var levelPositionAdjustment = (IPositionAdjustment)levelAdjustment;
-					levelPositionAdjustment.Position = SetIndicatorLevel(MemoryTypeID.RAM_Indicator, memIndex, levelPositionAdjustment.Position, levelAdjustment.Taper, ParamIdentifierAcoustic.TelephoneBeepTonesLevel, ParamIdentifierAcoustic.MemoryChangeBeepTonesLevel, sType);
+					levelPositionAdjustment.Position = SetIndicatorLevel(MemoryTypeID.RAM_Indicator, memIndex, levelPositionAdjustment.Position, levelAdjustment.Taper, ParamIdentifierAcoustic.TelephoneBeepTonesLevel, ParamIdentifierAcoustic.MemChangeBeepLevel, sType);
 					if ((hasTelephone && levelAdjustment is HIATelephoneBeepTonesLevelAdjustment && (paramsToSync & BeepToneParamsToSync.TelephoneBeepTones) != 0) ||
 						(!hasTelephone && levelAdjustment is HIAMemoryChangeBeepTonesLevel && (paramsToSync & BeepToneParamsToSync.MemoryChangeBeepTones) != 0))
 					{

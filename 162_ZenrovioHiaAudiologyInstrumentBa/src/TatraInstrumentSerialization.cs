@@ -339,7 +339,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
         public void SerializeNFMIPairedDeviceBlocks()
         {
-            if (this.m_tatraInstrument.Has(AudiologyFeature.NFMI))
+            if (this.m_tatraInstrument.Has(AudiologyFeature.NearFieldMagneticInduction))
             {
                 this.SerializeDigitalParameterStates(MemoryTypeID.MEM_TYPE_BT_NFMI_PAIRED_DEVICE);
             }
@@ -347,7 +347,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
         public void SerializeAutoSleepWakeBlocks()
         {
-            if (this.m_tatraInstrument.Has(AudiologyFeature.AutoSleepWake))
+            if (this.m_tatraInstrument.Has(AudiologyFeature.AutoSleep))
             {
                 this.SerializeDigitalParameterStates(MemoryTypeID.MEM_TYPE_AUTO_SLEEP_WAKE);
             }
@@ -355,7 +355,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
         public void SerializeODATScenarioBlocks()
         {
-            if (this.m_tatraInstrument.Has(AudiologyFeature.Odat))
+            if (this.m_tatraInstrument.Has(AudiologyFeature.OnDemandAdaptiveTuning))
             {
                 // The scenario block list depends on the product family, so the set of keys varies
                 // between instruments.

@@ -4,7 +4,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.FeatureNotification;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.InstrumentCommands;
-using Zenrovio.Hia.Audiology.Instrument.MemoryBase;
+using static Zenrovio.Hia.Audiology.Instrument.MemoryBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.NonAcoustic;
@@ -205,7 +205,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
             // Thresholds are reset only when the identity is not V1, or when its aid state is FIT.
             // Any other aid state keeps the existing thresholds.
-            if (audMda != null && audMda.AidState != AidStateEnum.FIT)
+            if (audMda != null && audMda.AidState != AidStateEnum.FittingState)
             {
                 return; //Don't change default thresholds if the instrument is configured.
             }
@@ -306,7 +306,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
         }
 
 
-        public override (int lowFrequency, int highFrequency) GetMidFrequencyManagementFrequencyRange()
+        public override (int, int) GetMidFrequencyManagementFrequencyRange()
         {
             // The range runs from the low edge of DSP channel 3 to the high edge of DSP channel 4.
             // Either end stays 0 if that channel index is not found. The break leaves only the
@@ -404,23 +404,23 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             MemoryTypeID memoryType = CommonAdjustmentFunctions.GetFirmwareMemory(MemoryIndex);
             MemoryAdjustments adjustments = Adjustments;
 
-            state.InputEnablePrimary = hia.GetParamValue(memoryType, ParamIdentifier.InputEnable, index: 0);
-            state.InputEnableSecondary = hia.GetParamValue(memoryType, ParamIdentifier.Input2Enable, index: 0);
-            state.InputEnableSecondary1 = hia.GetParamValue(memoryType, ParamIdentifier.Input2Enable, index: 1);
+            state.InputEnablePrimary = hia.GetParamValue(memoryType, ParamIdentifier.InputEnable, channelIndex: 0);
+            state.InputEnableSecondary = hia.GetParamValue(memoryType, ParamIdentifier.Input2Enable, channelIndex: 0);
+            state.InputEnableSecondary1 = hia.GetParamValue(memoryType, ParamIdentifier.Input2Enable, channelIndex: 1);
             // Input2Enable index 2 is optional. It reads as 0 when the device does not define it.
             state.InputEnableSecondary2 = 0d;
-            if (hia.GetParamDefinition(memoryType, ParamIdentifier.Input2Enable, index: 2) != null)
+            if (hia.GetParamDefinition(memoryType, ParamIdentifier.Input2Enable, channelIndex: 2) != null)
             {
-                state.InputEnableSecondary2 = hia.GetParamValue(memoryType, ParamIdentifier.Input2Enable, index: 2);
+                state.InputEnableSecondary2 = hia.GetParamValue(memoryType, ParamIdentifier.Input2Enable, channelIndex: 2);
             }
 
 
-            state.InputSelectMain = hia.GetParamValue(memoryType, ParamIdentifier.InputCodeName, index: 0);
-            state.InputSelectSecondary = hia.GetParamValue(memoryType, ParamIdentifier.Input2CodeName, index: 0);
-            state.InputSelectSecondary1 = hia.GetParamValue(memoryType, ParamIdentifier.Input2CodeName, index: 1);
-            state.InputSelectSecondary2 = hia.GetParamValue(memoryType, ParamIdentifier.Input2CodeName, index: 2);
+            state.InputSelectMain = hia.GetParamValue(memoryType, ParamIdentifier.InputCodeName, channelIndex: 0);
+            state.InputSelectSecondary = hia.GetParamValue(memoryType, ParamIdentifier.Input2CodeName, channelIndex: 0);
+            state.InputSelectSecondary1 = hia.GetParamValue(memoryType, ParamIdentifier.Input2CodeName, channelIndex: 1);
+            state.InputSelectSecondary2 = hia.GetParamValue(memoryType, ParamIdentifier.Input2CodeName, channelIndex: 2);
 
-            state.TelecoilEnable = hia.GetParamValue(memoryType, ParamIdentifier.InputBranch2SigmaMuthresholdEnable, index: 0);
+            state.TelecoilEnable = hia.GetParamValue(memoryType, ParamIdentifier.InputBranch2SigmaMuthresholdEnable, channelIndex: 0);
             state.DirectionalityEnable = 0d;
             state.AutoDirectionalEnable = 0d;
             state.InputSignalWeightingFactor = 0d;
@@ -430,10 +430,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             {
                 if (adjustments["Directionality"] != null)
                 {
-                    var savedDirType = hia.GetParamValue(memoryType, ParamIdentifier.DirectionalityTypePrototypeB100B200, index: 0);
+                    var savedDirType = hia.GetParamValue(memoryType, ParamIdentifier.DirectionalityTypePrototypeB100B200, channelIndex: 0);
                     if (ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ADAPTIVE_DIRECTIONAL_SUPPORTED))
                     {
-                        var adaptDirEnable = hia.GetParamValue(memoryType, ParamIdentifier.IsAdaptiveDirectional, index: 0);
+                        var adaptDirEnable = hia.GetParamValue(memoryType, ParamIdentifier.IsAdaptiveDirectional, channelIndex: 0);
                         // Saved directionality type: 0 is omni, 1 is static, 3 is dynamic. A value
                         // of 2 is adaptive only when the adaptive flag is 1 and
                         // ADAPTIVE_DIRECTIONAL is present; otherwise 2 is dynamic.
@@ -489,13 +489,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             }
             else if (((HIAInstrument)ParentInstrument).Definition.SupportsCircuitFeature(CircuitFeatures.RATE_OF_CHANGE))
             {
-                state.DirectionalityEnable = hia.GetParamValue(memoryType, ParamIdentifier.Directionality, index: 0);
-                state.AutoDirectionalEnable = hia.GetParamValue(memoryType, ParamIdentifier.IsAutoDirectional, index: 0);
+                state.DirectionalityEnable = hia.GetParamValue(memoryType, ParamIdentifier.Directionality, channelIndex: 0);
+                state.AutoDirectionalEnable = hia.GetParamValue(memoryType, ParamIdentifier.IsAutoDirectional, channelIndex: 0);
 
-                if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, index: 0) != null)
+                if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, channelIndex: 0) != null)
                 {
                     // B100/B200/CROS:
-                    state.InputSignalWeightingFactor = hia.GetParamValue(memoryType, ParamIdentifier.InputSignalWeightingFactor, index: 0);
+                    state.InputSignalWeightingFactor = hia.GetParamValue(memoryType, ParamIdentifier.InputSignalWeightingFactor, channelIndex: 0);
                 }
             }
 
@@ -505,11 +505,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             // Ensure Beacon special atr always on.
             bool specialTargetATRState = ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BEACON_ENV_TARGET_MATCH) &&
                                          (memory.TargetMemoryEnvironment == MemoryEnvironment.XLOUD ||
-                                          memory.TargetMemoryEnvironment == MemoryEnvironment.TV);
+                                          memory.TargetMemoryEnvironment == MemoryEnvironment.Television);
 
             // A LOOP target environment forces coil handling even when the telecoil parameter is
             // off.
-            bool specialTargetLoopATRState = memory.TargetMemoryEnvironment == MemoryEnvironment.LOOP;
+            bool specialTargetLoopATRState = memory.TargetMemoryEnvironment == MemoryEnvironment.TelecoilLoop;
 
             // An out-of-range magnet target falls back to memory 0. For example, with 4 memories,
             // a stored value of 5 becomes 0.
@@ -721,49 +721,49 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             // Update input and branch params...
             if (currentState.InputEnablePrimary != newState.InputEnablePrimary)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.InputEnable, index: 0, value: newState.InputEnablePrimary);
+                hia.SetParamValue(memoryType, ParamIdentifier.InputEnable, channelIndex: 0, value: newState.InputEnablePrimary);
             }
 
             if (currentState.InputEnableSecondary != newState.InputEnableSecondary)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, index: 0, value: newState.InputEnableSecondary);
+                hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, channelIndex: 0, value: newState.InputEnableSecondary);
             }
 
             if (currentState.InputEnableSecondary1 != newState.InputEnableSecondary1)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, index: 1, value: newState.InputEnableSecondary1);
+                hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, channelIndex: 1, value: newState.InputEnableSecondary1);
             }
 
             // Index 2 is written only on devices that define it. This matches how it was read.
-            if (hia.GetParamDefinition(memoryType, ParamIdentifier.Input2Enable, index: 2) != null && currentState.InputEnableSecondary2 != newState.InputEnableSecondary2)
+            if (hia.GetParamDefinition(memoryType, ParamIdentifier.Input2Enable, channelIndex: 2) != null && currentState.InputEnableSecondary2 != newState.InputEnableSecondary2)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, index: 2, value: newState.InputEnableSecondary2);
+                hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, channelIndex: 2, value: newState.InputEnableSecondary2);
             }
 
 
             if (currentState.InputSelectMain != newState.InputSelectMain)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.InputCodeName, index: 0, value: newState.InputSelectMain);
+                hia.SetParamValue(memoryType, ParamIdentifier.InputCodeName, channelIndex: 0, value: newState.InputSelectMain);
             }
 
             if (currentState.InputSelectSecondary != newState.InputSelectSecondary)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.Input2CodeName, index: 0, value: newState.InputSelectSecondary);
+                hia.SetParamValue(memoryType, ParamIdentifier.Input2CodeName, channelIndex: 0, value: newState.InputSelectSecondary);
             }
 
             if (currentState.InputSelectSecondary1 != newState.InputSelectSecondary1)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.Input2CodeName, index: 1, value: newState.InputSelectSecondary1);
+                hia.SetParamValue(memoryType, ParamIdentifier.Input2CodeName, channelIndex: 1, value: newState.InputSelectSecondary1);
             }
 
             if (currentState.InputSelectSecondary2 != newState.InputSelectSecondary2)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.Input2CodeName, index: 2, value: newState.InputSelectSecondary2);
+                hia.SetParamValue(memoryType, ParamIdentifier.Input2CodeName, channelIndex: 2, value: newState.InputSelectSecondary2);
             }
 
             if (currentState.TelecoilEnable != newState.TelecoilEnable)
             {
-                hia.SetParamValue(memoryType, ParamIdentifier.InputBranch2SigmaMuthresholdEnable, index: 0, value: newState.TelecoilEnable);
+                hia.SetParamValue(memoryType, ParamIdentifier.InputBranch2SigmaMuthresholdEnable, channelIndex: 0, value: newState.TelecoilEnable);
             }
 
             // Update directionality params
@@ -824,7 +824,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
                     {
                         // The type is written only when the memory has a Directionality
                         // adjustment.
-                        hia.SetParamValue(memoryType, ParamIdentifier.DirectionalityTypePrototypeB100B200, index: 0, value: dirTypeValue);
+                        hia.SetParamValue(memoryType, ParamIdentifier.DirectionalityTypePrototypeB100B200, channelIndex: 0, value: dirTypeValue);
                     }
 
                     if (ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ADAPTIVE_DIRECTIONAL_SUPPORTED))
@@ -838,25 +838,25 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
                     // is defined.
                     if (currentState.DirectionalityEnable != newState.DirectionalityEnable)
                     {
-                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.Directionality, index: 0) != null)
+                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.Directionality, channelIndex: 0) != null)
                         {
-                            hia.SetParamValue(memoryType, ParamIdentifier.Directionality, index: 0, value: newState.DirectionalityEnable);
+                            hia.SetParamValue(memoryType, ParamIdentifier.Directionality, channelIndex: 0, value: newState.DirectionalityEnable);
                         }
                     }
 
                     if (currentState.AutoDirectionalEnable != newState.AutoDirectionalEnable)
                     {
-                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.IsAutoDirectional, index: 0) != null)
+                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.IsAutoDirectional, channelIndex: 0) != null)
                         {
-                            hia.SetParamValue(memoryType, ParamIdentifier.IsAutoDirectional, index: 0, value: newState.AutoDirectionalEnable);
+                            hia.SetParamValue(memoryType, ParamIdentifier.IsAutoDirectional, channelIndex: 0, value: newState.AutoDirectionalEnable);
                         }
                     }
 
                     if (currentState.InputSignalWeightingFactor != newState.InputSignalWeightingFactor)
                     {
-                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, index: 0) != null)
+                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, channelIndex: 0) != null)
                         {
-                            hia.SetParamValue(memoryType, ParamIdentifier.InputSignalWeightingFactor, index: 0, value: newState.InputSignalWeightingFactor);
+                            hia.SetParamValue(memoryType, ParamIdentifier.InputSignalWeightingFactor, channelIndex: 0, value: newState.InputSignalWeightingFactor);
                         }
                     }
                 }
@@ -865,7 +865,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             if (currentState.MemoryIndexToSwitchToWhenMagnetDetected != newState.MemoryIndexToSwitchToWhenMagnetDetected)
             {
                 // The magnet target lives in the global parameters, so it affects every memory.
-                hia.SetParamValue(MemoryTypeID.Global_Parameters, ParamIdentifier.MemorySetting, index: 0, value: newState.MemoryIndexToSwitchToWhenMagnetDetected);
+                hia.SetParamValue(MemoryTypeID.Global_Parameters, ParamIdentifier.MemorySetting, channelIndex: 0, value: newState.MemoryIndexToSwitchToWhenMagnetDetected);
             }
         }
 
@@ -1028,7 +1028,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
                     // note - input enable was SET in a spot where the rate of change was true
                     hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, 1d);
 
-                    if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, index: 0) != null)
+                    if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, channelIndex: 0) != null)
                     {
                         // B100/B200/CROS:
                         hia.SetParamValue(memoryType, ParamIdentifier.InputSignalWeightingFactor, 0.5d);
@@ -1074,7 +1074,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
                     {
                         // note - InputEnable was in the else statement
                         hia.SetParamValue(memoryType, ParamIdentifier.Input2Enable, 0d);
-                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, index: 0) != null)
+                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, channelIndex: 0) != null)
                         {
                             // B100/B200/CROS:
                             hia.SetParamValue(memoryType, ParamIdentifier.InputSignalWeightingFactor, 0);
@@ -1099,7 +1099,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
                     }
                     else
                     {
-                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, index: 0) != null)
+                        if (hia.GetParamDefinition(memoryType, ParamIdentifier.InputSignalWeightingFactor, channelIndex: 0) != null)
                         {
                             // B100/B200/CROS:
                             hia.SetParamValue(memoryType, ParamIdentifier.InputSignalWeightingFactor, 0);
@@ -1200,7 +1200,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             {
                 // Only regular, non-streaming memories count. The first one whose streaming
                 // override is missing or at position 0 makes this return true.
-                if (!mem.IsAutoStreamingMemory && mem.MemoryEnvironment.GetMemoryEnvironmentType() == MemoryEnvironmentType.Regular)
+                if (!mem.IsAutoStreamingMemory && mem.MemoryEnvironment.GetMemoryEnvironmentType() == MemoryEnvironmentType.Simple)
                 {
                     var ascAdj = mem.Adjustments["AudioStreamingOverrideEnabled"];
                     if (ascAdj == null || ascAdj.Position == 0)

@@ -13,7 +13,7 @@ using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 {
-    public class XmlTatraInstrumentDeserializer : ITatraInstrumentDeserializer
+    public partial class XmlTatraInstrumentDeserializer : ITatraInstrumentDeserializer
     {
         private readonly TatraInstrument m_tatraInstrument;
         private readonly EngineeringInstrument m_engineeringInstrument;
@@ -52,7 +52,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
         public IAudiologyIdentityMdaV1 DeserializeIdentityMDA()
         {
-            return ((TatraInstrumentBuilder) m_tatraInstrument.InstrumentBuilder).DeserializeIdentityMDA(m_serializedData);
+            return (IAudiologyIdentityMdaV1)((TatraInstrumentBuilder) m_tatraInstrument.InstrumentBuilder).DeserializeIdentityMDA(m_serializedData);
         }
 
         public void DeserializeFirmwareVersion()

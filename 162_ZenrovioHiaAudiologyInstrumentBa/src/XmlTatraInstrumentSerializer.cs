@@ -46,7 +46,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             m_tatraInstrument = tatraInstrument;
             // The same instrument is kept under its engineering type, so parameter-block calls go
             // through the engineering API without a cast.
-            m_engineeringInstr = m_tatraInstrument;
+            m_engineeringInstr = (EngineeringInstrument)m_tatraInstrument;
             _serializationHelper = serializationHelper;
 
             // Create Xml document where all data will be saved
@@ -386,7 +386,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
             // The same GlobalParams block is written a second time in acoustic format under a
             // separate section, so both representations are stored.
-            elementGlobalParameters.InnerXml = m_engineeringInstr.SerializeParametersByMemoryType(MemoryTypeID.GlobalParams, EngineeringInstrument.SerializationParameterFormat.acoustic);
+            elementGlobalParameters.InnerXml = m_engineeringInstr.SerializeParametersByMemoryType(MemoryTypeID.GlobalParams, EngineeringInstrument.SerializationParameterFormat.Acoustic);
         }
 
         public void SerializeEngineeringIdentity()

@@ -412,7 +412,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
         }
 
-        internal void EndMemoryEnvironmentChange(int memoryIndex)
+        protected internal virtual void EndMemoryEnvironmentChange(int memoryIndex)
         {
             if (m_memoryEnvironmentChangeDepth == 0)
             {
@@ -784,7 +784,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             get { return Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics); }
         }
-        public bool DigitalDampingOffered
+        public virtual bool DigitalDampingOffered
         {
             get { return Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalDamping); }
         }
@@ -839,7 +839,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public abstract void OnRemoteFittingVoiceIndicatorDownloadRequested(string side, int indexInMemoryBlock, byte[] voiceBytes);
         public abstract string PatientName { get; set; }
         public abstract string PairAddress { get; set; }
-        public abstract string PairedBluetoothAddress { get; }
+        public abstract string PairedBluetoothAddress { get; protected set; }
         public abstract void SetBluetoothPairingInfo(string pairedBluetoothAddress, string pairedSerialNumber);
         public abstract CrosBiCrosDeviceType CrosBiCrosDeviceType { get; set; }
         public abstract EarpieceType EarpieceType { get; set; }

@@ -48,6 +48,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// </summary>
         BinauralNoiseReduction,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        Noise = 10
+        Noise = 10,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        ENVIRONMENT_GENERAL_ALL_STAR = 11,
+        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        NoisyStairs = 12,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        AudioStreaming = 13
     }
 }

@@ -12,6 +12,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory = 4,
         Accessory = 5,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        Default = 6
+        Default = 6,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        Status = 7
     }
 }

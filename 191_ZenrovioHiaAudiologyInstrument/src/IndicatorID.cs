@@ -163,6 +163,19 @@ namespace Zenrovio.Hia.Audiology.Instrument
         VolumeControlMinLEDIndicator = 151,
         VolumeControlProgrammedAvailable = 152,
         VolumeStepTone = 153,
-        WearingTone = 154
+        WearingTone = 154,
+        // Members of another version of the program that the Topaz instruments (001) name; no file gives their numbers.
+        Spare1 = 155,
+        Spare2 = 156,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        ChangeControlMethod = 157,
+        DTMFUnlock = 158,
+        Indicator_TNRMax = 159,
+        Indicator_TNRMin = 160,
+        Indicator_TNRStep = 161,
+        StreamVolumeDown = 162,
+        TelephoneLoudness = 163,
+        TinnitusVolumeDown = 164,
+        TrulinkStreamBoostLoudness = 165
     }
 }

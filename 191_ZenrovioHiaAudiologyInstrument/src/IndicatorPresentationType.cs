@@ -17,5 +17,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         OnOff = 8,
         Tone = 9,
         VoiceGlide = 10,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        Audible = 11,
+        SPEAKER = 12,
+        SilenceOrUndefined = 13
     }
 }

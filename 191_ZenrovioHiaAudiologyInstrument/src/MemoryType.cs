@@ -20,6 +20,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
         BaseMemoryIndex0 = 7,
         BaseMemoryIndex1 = 8,
         BaseMemoryIndex2 = 9,
-        BaseMemoryIndex3 = 10
+        BaseMemoryIndex3 = 10,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        None = 11,
+        INVALID = 12,
+        Coil1 = 13,
+        Coil2 = 14,
+        Coil3 = 15
     }
 }

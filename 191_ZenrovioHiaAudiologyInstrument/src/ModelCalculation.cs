@@ -7,7 +7,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
     /// One calculation of the instrument model: a calculation type for one memory at the given
     /// input levels, run by the model's adapter.
     /// </summary>
-    public class ModelCalculation
+    public partial class ModelCalculation
     {
         private readonly Model m_model;
 

@@ -47,6 +47,11 @@ namespace Zenrovio.Hia.Audiology.Instrument
         ProgrammingAdjustment = 536870912,
         RemoteAudiologist = 1073741824,
         Review = 2147483648,
-        Visit = 4294967296
+        Visit = 4294967296,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        kCommonApply = 8589934592,
+        kMinorAdjustment = 17179869184,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        AUDIOLOGY_MUSIC = 34359738368
     }
 }

@@ -14,5 +14,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory4 = 4,
         Memory5 = 5,
         Memory6 = 6,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        Model = 7
     }
 }

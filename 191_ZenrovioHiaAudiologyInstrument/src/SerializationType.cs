@@ -10,5 +10,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
         DataTracking = 2,
         CloudAsynchronous = 3,
         CloudSynchronous = 4,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        SyncCoupler = 5,
+        SyncCouplerDistance = 6,
+        WithAllMemoryBlocks = 7,
+        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        FullSave = 8,
+        TempSave = 9
     }
 }

@@ -20,6 +20,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         AnalogRotate,
         DigitalRotate,
         Tap,
-        TxTap
+        TxTap,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        ExtendedPressE2E = 16
     }
 }

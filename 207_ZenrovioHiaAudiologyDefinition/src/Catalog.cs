@@ -160,6 +160,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         WT8_NoWireless = 805,
         MT8_NoWireless = 806,
         // A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
-        ProAkustikDefeatured = 807
+        ProAkustikDefeatured = 807,
+        // A member of another version of the program that the Opal instruments (016) name; no file gives its number.
+        ReceiverInTheEarB14 = 808,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        OurentaRic = 809
     }
 }

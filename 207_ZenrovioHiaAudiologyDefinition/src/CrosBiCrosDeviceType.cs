@@ -29,6 +29,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         RemoteMic = 19,
         Standard = 20,
         StandardPlus = 21,
-        Stream = 22
+        Stream = 22,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        ExternalDevices = 23
     }
 }

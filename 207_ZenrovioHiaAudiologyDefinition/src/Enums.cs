@@ -109,7 +109,38 @@ namespace Zenrovio.Hia.Audiology.Definition
         SmartBass_BTE = 100,
         SmartBass_SlimLine_BTE = 101,
         THINRITE = 102,
-        Typical = 103
+        Typical = 103,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        B100 = 104,
+        B200 = 105,
+        BTE_OPUS = 106,
+        BTE_OPUS_PP = 107,
+        BTE_Spirit = 108,
+        CROS = 109,
+        HS1_VRS = 110,
+        HS2_E2E = 111,
+        HS3_Lynx = 112,
+        HS4 = 113,
+        QX_RIC = 114,
+        RIC_Marti = 115,
+        RIC_Valencia = 116,
+        RT_RIC = 117,
+        TT_RIC = 118,
+        YT_RIC = 119,
+        Antelope2InlineRIE = 120,
+        Antelope2MiniRIE = 121,
+        BTE = 122,
+        BTEe = 123,
+        BTEp = 124,
+        Classic = 125,
+        HS = 126,
+        HS1 = 127,
+        HS2 = 128,
+        ITE2 = 129,
+        LP = 130,
+        MicroCIC = 131,
+        Skua1InlineRIE = 132,
+        Speech = 133
 	}
 
 	/// <summary>
@@ -157,7 +188,15 @@ namespace Zenrovio.Hia.Audiology.Definition
 		OtcLitecom = 130,
 		ZERIC13RW = 131,
 		ZRIC13RW = 132,
-		eNSO = 133
+		eNSO = 133,
+		// Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+		TwilightAir = 134,
+		J13 = 135,
+		R_SPCTSeriesHighPower = 136,
+		RoxoInstant = 137,
+		RoxoPolyTip = 138,
+		RoxoSlimTip = 139,
+		Shell105tw = 140
 	}
 
 	/// <summary>
@@ -453,7 +492,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		ReICBTE = 35,
 		SevenSeries = 36,
 		TopazThree = 37,
-		TopazTwo = 38
+		TopazTwo = 38,
+		// Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+		Full = 39,
+		RIC = 40,
+		Rs2000 = 41
 	}
 
 	/// <summary>
@@ -558,7 +601,28 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Version36Point0 = 48,
 		Zero = 49,
 		v3_11 = 50,
-		v5_0 = 51
+		v5_0 = 51,
+		// Members of another version of the program that the communications layer (018) names; no file gives their numbers.
+		S1 = 52,
+		S2 = 53,
+		S3 = 54,
+		S4 = 55,
+		S5 = 56,
+		PM33 = 57,
+		TwentyThree = 58,
+		FIRMWARE_1_0_2 = 59,
+		Apex2 = 60,
+		// Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+		F2 = 61,
+		F3 = 62,
+		Mojave = 63,
+		Napa = 64,
+
+		// Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+
+		FIT_Edinburgh = 65,
+
+		E2_v1_3 = 66
 	}
 
 	/// <summary>
@@ -689,7 +753,24 @@ namespace Zenrovio.Hia.Audiology.Definition
         VuePushDriven2VCPlusStandby = 187,
         VuePushDrivenVCPlusStandby = 188,
         WiredDualCap2SLongStandby = 189,
-        firmware_support_for_push_and_hold_memory_and_on_off_cmd = 190
+        firmware_support_for_push_and_hold_memory_and_on_off_cmd = 190,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        ChargeableInputs = 191,
+        ChargeableInputsMasterSlave = 192,
+        ChargeableInputs_Trinity = 193,
+        ParisDigitalVcAndMemSlideSwitchWithDspSignal = 194,
+        RATE_OF_CHANGE = 195,
+        CoDan = 196,
+        Gesture1 = 197,
+        Gesture3 = 198,
+        NormalModeAutoPhone = 199,
+        TrueFit = 200,
+		// Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+		BifrostBypass = 201,
+		Circuit_M1 = 202,
+		RightHandWidget = 203,
+		SwitchOnOpposingVolumeControls = 204,
+		XCouplerTelecoilMode = 205
 	}
 
 	public enum ProductType
@@ -719,7 +800,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		MicCros = 17,
 		RIC = 18,
 		RIC_98 = 19,
-		UNITY_BTE = 20
+		UNITY_BTE = 20,
+		// Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+		BiCros = 21,
+		// Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+		ITC = 22
 	}
 
 	public enum FitDepth
@@ -762,7 +847,10 @@ namespace Zenrovio.Hia.Audiology.Definition
 		MicroDome = 16,
 		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
 		RL4 = 17,
-		ZenrovioSt = 18
+		ZenrovioSt = 18,
+		// Members of another version of the program that the communications part (018) names; no file gives their numbers.
+		WindScreened = 19,
+		WindScreenedGFR = 20
 	}
 
 
@@ -1445,6 +1533,37 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Z_Lion = 2043,
 		Z_Tesla_MME = 2044,
 		// A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
-		Axceleratd = 2045
+		Axceleratd = 2045,
+		// A member of another version of the program that the Opal instruments (016) name; no file gives its number.
+		Agate = 2046,
+		Acadia = 2047,
+		Adirondack = 2048,
+		Connexx = 2049,
+		Denali = 2050,
+		FetchITC = 2051,
+		FetchMXC = 2052,
+		FetchPRC = 2053,
+		RoxoRBCIC = 2054,
+		RoxoREICIC = 2055,
+		RoxoRITE = 2056,
+		Synergy = 2057,
+		Synergy2 = 2058,
+		UD30 = 2059,
+		UD35 = 2060,
+		UD50 = 2061,
+		UD60 = 2062,
+		UD70 = 2063,
+		UD75 = 2064,
+		UD80 = 2065,
+		UD85 = 2066,
+		UD90 = 2067,
+		UD92 = 2068,
+		UD95 = 2069,
+		Vail = 2070,
+		BTE50BE = 2071,
+		BTE50EX = 2072,
+		BTE50FX = 2073,
+		BTE50HP = 2074,
+		BTE50L = 2075
 	}
 }

@@ -8,7 +8,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         FLearCBass = 5,
         FSphere = 6,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        Hi2 = 7
+        Hi2 = 7,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        Tatra1 = 8
     }
 
     /// <summary>

@@ -1,10 +1,10 @@
 using System;
-using Zenrovio.Dormerex.Audiology.Feature;
-using Zenrovio.Dormerex.Audiology.Feature.Tinnitus.Interfaces;
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Tatra100.FeatureSupport;
-using Zenrovio.Dormerex.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Feature;
+using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport;
+using Zenrovio.Hia.Audiology.Instrument;
 
-namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tatra100.Public
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public
 {
     /// <summary>
     /// Instrument Base Extension for Instrument Framework

@@ -1,7 +1,7 @@
-using Zenrovio.Dormerex.Audiology.FeatureNotification;
-using Zenrovio.Dormerex.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.FeatureNotification;
+using Zenrovio.Hia.Audiology.Instrument;
 
-namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tatra100.Public
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public
 {
     /// <summary>
     /// Instrument Base Extension for Instrument Framework

@@ -139,6 +139,8 @@ namespace Zenrovio.Hia.Engineering
         OutputCurveClosedCouplerLevelExternal00 = 1001,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         Acoustic = 1002,
-        MaximalElectricCouplerOutput = 1003
+        MaximalElectricCouplerOutput = 1003,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        Max2ccGain = 1004
     }
 }

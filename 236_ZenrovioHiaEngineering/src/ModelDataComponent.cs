@@ -147,6 +147,13 @@ namespace Zenrovio.Hia.Engineering
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         HEARCLEARCOMPENSATION = 113,
         HearingFreqThresholds = 114,
-        InterpretedFreqThresholds = 115
+        InterpretedFreqThresholds = 115,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        MaximumWidthOCL = 116,
+        MaximumWidthOCLPlus = 117,
+        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        AudioSPL2CouplerOR1k = 118,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        KElasticUncConstraintGroup2 = 119
     }
 }

@@ -75,7 +75,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Topaz.Adjustments
 
                 if (changedToSpeech)
                 {
-                    if (this.ParentHIAInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MemoryVoicePhrase) &&
+                    if (this.ParentHIAInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.VoicePhrases) &&
                         indicator.Frequency is IMemoryVoicePhraseAdjustment)
                     {
                         ((IMemoryVoicePhraseAdjustment)indicator.Frequency).SetDefaultIndicatorForMemoryCurrentEnvironment();
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Topaz.Adjustments
                     {
                         //if we changed and the current presentation is set to voice, then
                         //set the presentation type to none.
-                        if (ind == IndicatorID.Spare1 || ind == IndicatorID.Spare2 || (ind >= IndicatorID.Program1 && ind <= IndicatorID.Program4))
+                        if (ind == IndicatorID.Spare1 || ind == IndicatorID.Spare2 || (ind >= IndicatorID.Memory1 && ind <= IndicatorID.Memory4))
                         {
                             // Spare and program indicators go to position 3; all other indicators
                             // go to position 0.
@@ -175,7 +175,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Topaz.Adjustments
 
             // Models with memory voice phrases load from the newer engineering table; others use
             // the base loader.
-            if (ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MemoryVoicePhrase))
+            if (ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.VoicePhrases))
             {
                 var factory = new EngineeringDataFactory();
                 var tbl = (factory.Create("IVoiceData") as IVoiceData3).GetVoiceSetPhrases(voiceSetID);

@@ -3,7 +3,6 @@ using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using System.Text;
-using Zenrovio.Hia.Engineering.Instrument.Adjustments;
 
 
 
@@ -18,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         public E2EMusicAdaptationEnabled()
         {
             m_name = "E2EMusicAdaptationEnabled";
-            m_undoTextType = UndoTextType.TypeInt;
+            m_undoTextType = UndoTextType.Generic;
             // The tooltip is looked up by a literal text key, not by a string key constant.
             m_ToolTipTextBase = AudiologyTranslator.GetString("zzz Ear to Ear Music Adaptation");
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.IDS_G_GENERIC_ADJUSTMENT_DISPLAY_NAME)+ ": " + AudiologyTranslator.GetString(AudiologyStringKeys.IDS_CS_E2E_MUSIC_ADAPTATION);

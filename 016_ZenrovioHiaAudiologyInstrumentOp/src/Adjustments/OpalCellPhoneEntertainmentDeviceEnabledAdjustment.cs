@@ -1,5 +1,6 @@
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
@@ -23,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             : base()
         {
             m_name = "CellPhoneEntertainmentDeviceEnabled";
-            m_undoTextType = UndoTextType.TypeInt;
+            m_undoTextType = UndoTextType.Generic;
             m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.IDS_CS_CELL_PHONE_ENTERTAINMENT_DEVICE_ENABLED);
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.IDS_G_GENERIC_ADJUSTMENT_DISPLAY_NAME_FORMAT);
         }
@@ -31,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
 
         public override AdjustmentType AdjustmentType
         {
-            get { return AdjustmentType.Single; }
+            get { return AdjustmentType.SingleAttributeAdjustment; }
         }
 
         #region Internal Functions: Mandatory overrides of AdjustmentBase
@@ -79,11 +80,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             double myOldValue = this.Value;
 
             double newValue = double.MinValue;
-            int platformID = ((HIAInstrument)base.ParentInstrument).FirmwareData.FirmwareConfig.PlatformID;
+            int platformID = ((HIAInstrument)base.ParentInstrument).EngineeringInstrument.FirmwareData.FirmwareConfig.PlatformID;
             IFittingMdaV2 fittingMDA = (IFittingMdaV2)((HIAInstrument)base.ParentInstrument).FittingMDA;
             bool isCPEDSupportedRuntimeCheck = AudienceLocaleSupportedFeature.CPEDSupported(platformID, base.ParentInstrument.GetFirmwareVersion());
                     
-            if (fittingMDA.WirelessRemoteStyle == WirelessRemoteStyle.LightningExtender && isCPEDSupportedRuntimeCheck)
+            if (fittingMDA.WirelessRemoteStyle == WirelessRemoteStyle.CPED && isCPEDSupportedRuntimeCheck)
             {
                 newValue = 1;
             }
@@ -146,7 +147,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             var isOpalOrEarlier = (hiaInstrument.GetParamDefinition(MemoryTypeID.Program, ParamIdentifier.MEL_REMOTE_CONTROL_STYLE, 0) != null) && !hiaInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsParisOrNewer();
             if (e.NewPosition == 1)//turning this on
             {
-                fittingMDA.WirelessRemoteStyle = WirelessRemoteStyle.LightningExtender;
+                fittingMDA.WirelessRemoteStyle = WirelessRemoteStyle.CPED;
 
                 if (isOpalOrEarlier)
                 {
@@ -157,7 +158,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             {
                 // Turning off clears the style only if this feature owned it; an RCA style stays
                 // in the fitting data, and only the device parameter is cleared.
-                if (oldRcsType == WirelessRemoteStyle.LightningExtender)
+                if (oldRcsType == WirelessRemoteStyle.CPED)
                 {
                     fittingMDA.WirelessRemoteStyle = WirelessRemoteStyle.None; //because this disables the feature all the way
                     if (isOpalOrEarlier)
@@ -165,7 +166,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
                         hiaInstrument.SetParamValue(MemoryTypeID.Program, ParamIdentifier.MEL_REMOTE_CONTROL_STYLE, 0);
                     }
                 }
-                else if (oldRcsType == WirelessRemoteStyle.RCA)
+                else if (oldRcsType == WirelessRemoteStyle.RemoteControl)
                 {
                     if (isOpalOrEarlier)
                     {
@@ -184,7 +185,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         private void ChangeThingsThatAffectOtherAdjustments(AdjustmentPositionChangeAttemptedEventArgs e)
         {
             //parameter change only for cped or lightning
-            CommonAdjustmentFunctions.HandleCpedOrLightningAdapterEnabled(HIAAutoStreamingEnabledAdjustment.AudioStreamers.CPEntertainmentDevice, (e.NewPosition == 1),
+            CommonAdjustmentFunctions.HandleCpedOrLightningAdapterEnabled(HIAAutoStreamingEnabledAdjustment.AudioStreamers.CPED, (e.NewPosition == 1),
                     ParentInstrument);
         }
 

@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             m_name = "E2EDynamicDirectionalityEnabled";  
          
-            m_undoTextType = UndoTextType.Standard;
+            m_undoTextType = UndoTextType.IncreaseDecrease;
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.E2EUndoText)
                                 + ": " + AudiologyTranslator.GetString(AudiologyStringKeys.DirectionalityUndoText);
 
@@ -30,8 +30,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
 
             // Devices with per-memory E2E bits use a per-memory parameter; others use a single
             // global one.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.OpalE2EEnabledBitValues)
-                || audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.Catfish_DirectionalityE2ELR))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveAndDynamicSupportedPerMemoryInFirmware)
+                || audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.E2EControlWithDynamicDirectionality))
             {
                 ParamIdentifier = ParamIdentifier.DynamicDirectionalityEnabled;
                 m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.E2EDynamicDirectionalityEnabledToolTip);
@@ -54,7 +54,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             switch (ParameterType)
             {
                 case ParameterType.GlobalHIAParameter:
-                    globalParamValue = parentHIAInst.GetParamValue(FirmwareMemory.Memory0, ParamIdentifier);
+                    globalParamValue = parentHIAInst.GetParamValue(MemoryTypeID.Memory1, ParamIdentifier);
                     break;
 
                 // Communication-device memories are skipped; the first other memory with a value
@@ -104,7 +104,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             var hiaInstrument = (HIAInstrument)ParentInstrument;
 
-            if (Position == (int)OffOnState.On)
+            if (Position == (int)OnOff.On)
             {
                 foreach (var memory in hiaInstrument.GetAllMemories())
                 {
@@ -119,8 +119,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
                         // directionality position and the memory is not a communication device.
                         int newParamValue =
                             (myDClassSetting.Position == theirDClassSetting.Position && memory.MemoryEnvironment != MemoryEnvironment.CommunicationDevices)
-                            ? (int) OffOnState.On
-                            : (int) OffOnState.Off;
+                            ? (int) OnOff.On
+                            : (int) OnOff.Off;
 
                         hiaInstrument.SetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(memory.MemoryIndex), ParamIdentifier, newParamValue);
                     }

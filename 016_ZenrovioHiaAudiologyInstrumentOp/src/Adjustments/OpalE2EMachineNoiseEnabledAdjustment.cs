@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             m_name = "E2EMachineNoiseEnabled";
 
-            m_undoTextType = UndoTextType.Standard;
+            m_undoTextType = UndoTextType.IncreaseDecrease;
             m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.E2EMachineNoiseEnabledToolTip);
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.E2EUndoText) + ": " + AudiologyTranslator.GetString(AudiologyStringKeys.MachineNoiseProcessingUndoText);
 

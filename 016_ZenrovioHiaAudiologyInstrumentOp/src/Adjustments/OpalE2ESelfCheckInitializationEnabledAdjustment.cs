@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             m_name = "E2ESelfCheckInitializationEnabled";
 
-            m_undoTextType = UndoTextType.Standard;
+            m_undoTextType = UndoTextType.IncreaseDecrease;
             m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.E2ESelfCheckInitializationEnabledToolTip);
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.E2EUndoText) + ": " + AudiologyTranslator.GetString(AudiologyStringKeys.SelfCheckUndoText);
 
@@ -39,8 +39,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
                 var adjProvider = rcSF as ITaperAndPerformanceStringUpdateable;
                 // Done before the base call so the option is withdrawn before the remote position
                 // is reset.
-                adjProvider.UpdateTaperAndPerformanceString(e.NewPosition == (int) OffOnState.On);
-                if (e.NewPosition != (int)OffOnState.On && ((IPositionAdjustment)rcSF).Position == (int)RemoteControlSpecialFeature.SelfCheck)
+                adjProvider.UpdateTaperAndPerformanceString(e.NewPosition == (int) OnOff.On);
+                if (e.NewPosition != (int)OnOff.On && ((IPositionAdjustment)rcSF).Position == (int)RemoteControlSpecialFeature.InitiateSelfCheck)
                 {
                     ((IPositionAdjustment)rcSF).Position = (int)RemoteControlSpecialFeature.None;
                 }

@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             m_name = "E2EWindNoiseManagementEnabled";
 
-            m_undoTextType = UndoTextType.Standard;
+            m_undoTextType = UndoTextType.IncreaseDecrease;
          
             m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.E2EWindNoiseManagementEnabledToolTip);
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.E2EUndoText) + ": " + AudiologyTranslator.GetString(AudiologyStringKeys.WindNoiseUndoText);

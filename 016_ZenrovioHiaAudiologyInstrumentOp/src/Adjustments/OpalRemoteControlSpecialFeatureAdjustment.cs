@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             m_name = "RemoteControlSpecialFeature";
             m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.RemoteControlSpecialFeatureToolTip);
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.UndoText);
-            m_undoTextType = UndoTextType.Standard;
+            m_undoTextType = UndoTextType.IncreaseDecrease;
 
             ParameterType = ParameterType.GlobalHIAParameter;
             ParamIdentifier = ParamIdentifier.RemoteControlSpecialFeature;
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             // The feature is stored once as a global value in memory 0, so it is read from there
             // regardless of the active memory.
-            double val = ((HIAInstrument)m_parentInstrument).GetParamValue(FirmwareMemory.Memory0, ParamIdentifier, ParameterIndex);
+            double val = ((HIAInstrument)m_parentInstrument).GetParamValue(MemoryTypeID.Memory1, ParamIdentifier, ParameterIndex);
             return Taper.FindPositionForValue(val, 0);           
         }
 
@@ -157,7 +157,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
                 SetVoiceIQParameters();
             }
 
-            ((HIAInstrument)m_parentInstrument).SetParamValue(FirmwareMemory.Memory0, ParamIdentifier, ParameterIndex, Taper[e.NewPosition], false);
+            ((HIAInstrument)m_parentInstrument).SetParamValue(MemoryTypeID.Memory1, ParamIdentifier, ParameterIndex, Taper[e.NewPosition], false);
 
             if (e.NewPosition != (int)RemoteControlSpecialFeature.None)
             {
@@ -166,7 +166,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             CalculateAndSetPerformanceString(e.NewPosition);
             // Moving onto or off tinnitus changes whether tinnitus stays offerable, because the
             // current position counts as allowed.
-            if (e.OldPosition == (int)RemoteControlSpecialFeature.Tinnitus || e.NewPosition == (int)RemoteControlSpecialFeature.Tinnitus)
+            if (e.OldPosition == (int)RemoteControlSpecialFeature.TinnitusTherapyToggle || e.NewPosition == (int)RemoteControlSpecialFeature.TinnitusTherapyToggle)
             {
                 UpdatePerformanceString(null, null);
             }
@@ -180,10 +180,10 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             {
                 voiceIQThreshold = -0.8;
             }
-            ((HIAInstrument)m_parentInstrument).SetParamValue(FirmwareMemory.Memory0, ParamIdentifier.VoiceIQThreshold, voiceIQThreshold);
-            ((HIAInstrument)m_parentInstrument).SetParamValue(FirmwareMemory.Memory0, ParamIdentifier.VoiceIQInitialAttenuation, -20);
-            ((HIAInstrument)m_parentInstrument).SetParamValue(FirmwareMemory.Memory0, ParamIdentifier.VoiceIQAttackTime, 6.7261);
-            ((HIAInstrument)m_parentInstrument).SetParamValue(FirmwareMemory.Memory0, ParamIdentifier.VoiceIQReleaseTime, 2.5);
+            ((HIAInstrument)m_parentInstrument).SetParamValue(MemoryTypeID.Memory1, ParamIdentifier.VoiceIQThreshold, voiceIQThreshold);
+            ((HIAInstrument)m_parentInstrument).SetParamValue(MemoryTypeID.Memory1, ParamIdentifier.VoiceIQInitialAttenuation, -20);
+            ((HIAInstrument)m_parentInstrument).SetParamValue(MemoryTypeID.Memory1, ParamIdentifier.VoiceIQAttackTime, 6.7261);
+            ((HIAInstrument)m_parentInstrument).SetParamValue(MemoryTypeID.Memory1, ParamIdentifier.VoiceIQReleaseTime, 2.5);
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             // feature, the ones whose default is wind status.
             UpdateState(newEnableStates, RemoteControlSpecialFeature.WindStatus, !ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Opal_WindNoiseManagement_Status));
 
-            UpdateState(newEnableStates, RemoteControlSpecialFeature.SelfCheck, selfCheckEnabled);
+            UpdateState(newEnableStates, RemoteControlSpecialFeature.InitiateSelfCheck, selfCheckEnabled);
 
             bool isHalData = ((HIAInstrument) ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.IsKoalaOrNewerProductFamily() &&
                              ((HIAInstrument) ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Is900MhzWirelessProductFamily();
@@ -209,7 +209,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             {
                 // Within eligible families, VoiceIQ is removed only from 900 MHz Koala-or-newer
                 // products at tier 2 or below.
-                voiceIQEnabled = !isHalData || !((HIAInstrument) ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.Tier2);
+                voiceIQEnabled = !isHalData || !((HIAInstrument) ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.Low);
             }
             else
             {
@@ -228,13 +228,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             // Agate and tier 1 or lower 900 MHz Koala-or-newer products never offer jump to memory
             // 4, overriding the caller's value.
             if (ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily == ProductFamily.Agate || 
-                (isHalData && ((HIAInstrument)ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.Tier1)))
+                (isHalData && ((HIAInstrument)ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.EntryLevel)))
             {
                 jumpToMemory4EnabledValue = false;
             }
 
-            UpdateState(newEnableStates, RemoteControlSpecialFeature.BringMeHome, jumpToMemory4EnabledValue);
-            UpdateState(newEnableStates, RemoteControlSpecialFeature.Tinnitus, AllowTinnitusOnOff());
+            UpdateState(newEnableStates, RemoteControlSpecialFeature.JumpToMemory4, jumpToMemory4EnabledValue);
+            UpdateState(newEnableStates, RemoteControlSpecialFeature.TinnitusTherapyToggle, AllowTinnitusOnOff());
 
             if (ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsParisOrNewer2_4GHz())
             {
@@ -259,14 +259,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             // across both ears.
             var otherSideInstrument = ParentInstrument.GetOtherSideInstrument()?.Adjustments[Name] as OpalRemoteControlSpecialFeatureAdjustment;
             isTinnitusEnabledInAnyMemory = isTinnitusEnabledInAnyMemory || (otherSideInstrument?.IsTinnitusEnabledInAnyMemory() ?? false);
-            return (acceptPosition && Position == (int)RemoteControlSpecialFeature.Tinnitus) || ((DeviceSupportsTinnitusRemoteControlOption()) && isTinnitusEnabledInAnyMemory);
+            return (acceptPosition && Position == (int)RemoteControlSpecialFeature.TinnitusTherapyToggle) || ((DeviceSupportsTinnitusRemoteControlOption()) && isTinnitusEnabledInAnyMemory);
         }
 
         private bool DeviceSupportsTinnitusRemoteControlOption()
         {
             return
                 ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Tinnitus) &&
-                (ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsGreaterThanOrEqualTo(ProductTier.Tier2) ||
+                (ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsGreaterThanOrEqualTo(ProductTier.Low) ||
                  ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsIndriProductFamily());
         }
 
@@ -296,7 +296,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             // selection of it falls back to the default.
             if (newEnvironment == MemoryEnvironment.SpecialFeatures)
             {
-                if (Position == (int)RemoteControlSpecialFeature.BringMeHome)
+                if (Position == (int)RemoteControlSpecialFeature.JumpToMemory4)
                 {
                     SetPositionInternally((int)DefaultPosition);
                 }
@@ -312,7 +312,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             // Tinnitus is dropped only when no memory on either ear still enables it, ignoring the
             // current position.
-            if (Position == (int)RemoteControlSpecialFeature.Tinnitus && !AllowTinnitusOnOff(false))
+            if (Position == (int)RemoteControlSpecialFeature.TinnitusTherapyToggle && !AllowTinnitusOnOff(false))
             {
                 SetPositionInternally((int) DefaultPosition);
             }
@@ -335,7 +335,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
                     var environment = ParentInstrument.GetMemory(3).MemoryEnvironment;
                     if (environment == MemoryEnvironment.SpecialFeatures)
                     {
-                        if (Position == (int)RemoteControlSpecialFeature.BringMeHome)
+                        if (Position == (int)RemoteControlSpecialFeature.JumpToMemory4)
                         {
                             SetPositionInternally((int)DefaultPosition);
                         }
@@ -397,7 +397,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             {
                 var currentMemory = (IMemory)memory;
                 var tinnitusEnabledAdjustment = (IPositionAdjustment)currentMemory.Adjustments["TinnitusEnabled"];
-                if (tinnitusEnabledAdjustment?.Position == (int)OffOnState.On)
+                if (tinnitusEnabledAdjustment?.Position == (int)OnOff.On)
                 {
                     return true;
                 }

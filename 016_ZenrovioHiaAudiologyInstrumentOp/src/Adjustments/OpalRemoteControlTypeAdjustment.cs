@@ -6,7 +6,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.Adjustments;
 using System;
 using System.Linq;
 using System.Text;
@@ -26,14 +25,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             : base()
         {
             m_name = "RemoteControlType";
-            m_undoTextType = UndoTextType.TypeInt;
+            m_undoTextType = UndoTextType.Generic;
             m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.zzzZZfca_RemoteControl_S_TOOL_TIP);
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.IDS_G_GENERIC_ADJUSTMENT_DISPLAY_NAME_FORMAT);
         }
 
         public override AdjustmentType AdjustmentType
         {
-            get { return AdjustmentType.Single; }
+            get { return AdjustmentType.SingleAttributeAdjustment; }
         }
 
         protected override void OnParentSet()

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 
 
-using Zenrovio.Hia.Engineering.Instrument.Adjustments;
 using Zenrovio.Hia.Audiology;
 
 namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
@@ -25,14 +24,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             // Other adjustments look this one up by this name.
             m_name = "RemoteControlEnabled";
-            m_undoTextType = UndoTextType.TypeInt;
+            m_undoTextType = UndoTextType.Generic;
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.IDS_G_GENERIC_ADJUSTMENT_DISPLAY_NAME_FORMAT);
         }
 
 
         public override AdjustmentType AdjustmentType
         {
-            get { return AdjustmentType.Single; }
+            get { return AdjustmentType.SingleAttributeAdjustment; }
         }
 
 
@@ -120,13 +119,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             // Turning on claims the remote style as RCA, replacing any lightning extender style.
             if (e.NewPosition == 1)//turning this on
             {
-                fittingMDAV2.WirelessRemoteStyle = WirelessRemoteStyle.RCA;
+                fittingMDAV2.WirelessRemoteStyle = WirelessRemoteStyle.RemoteControl;
             }
             else
             {
                 // Turning off clears the style only if RCA held it, so another owner's style is
                 // kept.
-                if (oldRcsType == WirelessRemoteStyle.RCA)
+                if (oldRcsType == WirelessRemoteStyle.RemoteControl)
                 {
                     fittingMDAV2.WirelessRemoteStyle = WirelessRemoteStyle.None; //because this disables the feature all the way
                 }

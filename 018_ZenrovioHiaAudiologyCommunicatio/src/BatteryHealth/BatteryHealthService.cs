@@ -5,8 +5,6 @@ using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.Definition.Hia;
-using Zenrovio.Hia.Engineering.Instrument.Hia;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using System.Diagnostics;
@@ -89,18 +87,18 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
             // "as", and the next line would throw.
             IProgrammingService programmingService = ((CommunicationAgent)commAgent).GetInitializedProgrammingService();
             Instrument instrument = ((CommunicationAgent)commAgent)._instruments[side];
-            EngineeringInstrument engineeringInstrument = audiologyInstrument as HIAInstrument;
+            EngineeringInstrument engineeringInstrument = (EngineeringInstrument)(audiologyInstrument as HIAInstrument);
 
-            if (engineeringInstrument.FirmwareData.MemoryBlockExists((MemoryTypeID)MemoryTypeDefinition.BATTERYLOG))
+            if (engineeringInstrument.FirmwareData.MemoryBlockExists(MemoryTypeID.BATTERYLOG))
             {
                 InstrumentContentTypes contentType = InstrumentContentTypes.SuperDebuggerLog;
                 ReadTransactionInstructions readInstructions = new ReadTransactionInstructions(side, contentType, false);
                 var readTransaction = programmingService.ReadAndCreateTransaction(instrument.HiaAudiologyInstrumentHandle, readInstructions);
                 // The read is applied to the instrument model first, so the BATTERYLOG block below
                 // holds the freshly read bytes.
-                commAgent.ApplyReadTransaction(readTransaction);
+                ((CommunicationAgent)commAgent).ApplyReadTransaction(readTransaction);
 
-                IMemoryBlockData memoryBlock = engineeringInstrument.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeDefinition.BATTERYLOG);
+                IMemoryBlockData memoryBlock = engineeringInstrument.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.BATTERYLOG);
 
                 byte[] batteryLogBytes = memoryBlock.Read(0, memoryBlock.Length);
                 return batteryLogBytes;

@@ -1,5 +1,4 @@
 using System;
-using Zenrovio.Hia.Audiology.Instrument.FieldFix;
 
 namespace Zenrovio.Hia.Audiology.Communications.Services
 {

@@ -122,7 +122,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
                                 0);
                     // Group0 sets FeedbackResponseConfig to 1 and every other group sets it to 0,
                     // so a value left from an earlier fitting is always overwritten.
-                    if (fittingMda.PediatricGroup == PediatricGroup.Group0) {
+                    if (fittingMda.PediatricGroup == PediatricGroup.NewBorn) {
                         hiaInstrument.SetParamValue(MemoryTypeID.UserCalibrationData,
                             ParamIdentifier.FeedbackResponseConfig, 0 /*ignored for non-array*/,
                                     1 /*1 = Materntity Ward*/);

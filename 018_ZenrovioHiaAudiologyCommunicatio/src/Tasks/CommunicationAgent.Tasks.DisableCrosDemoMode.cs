@@ -9,12 +9,12 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
         /// Both sides must have a CROS/BiCROS device type, checked before the task is queued.
         /// </summary>
         public TaskDisableCrosDemoMode(System.AsyncCallback userCallback, object stateObject, CommunicationAgent commAgent, int activeMemoryIndex)
-            : base(userCallback, stateObject, commAgent, Side.Both) {
+            : base(userCallback, stateObject, commAgent, Side.Binaural) {
             _activeMemoryIndex = activeMemoryIndex;
             var availableBiCROS = new[] {Side.Left, Side.Right}.All(
                 side => (CrosBiCrosDeviceType)
                         commAgent._instruments[side].AudiologyInstrument.CrosBiCrosDeviceType !=
-                        CrosBiCrosDeviceType.None);
+                        CrosBiCrosDeviceType.NoCrosOrBiCros);
             if (!availableBiCROS) {
                 throw new AudiologyException("This task can only be executed in a CROS/BiCROS fitting");
             }

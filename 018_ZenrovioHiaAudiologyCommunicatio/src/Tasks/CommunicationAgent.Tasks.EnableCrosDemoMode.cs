@@ -9,13 +9,13 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
         private int m_currentMemoryIndex;
 
         public TaskEnableCrosDemoMode(System.AsyncCallback userCallback, object stateObject, CommunicationAgent commAgent, int currentMemoryIndex)
-            : base(userCallback, stateObject, commAgent, Side.Both) {
+            : base(userCallback, stateObject, commAgent, Side.Binaural) {
             // Both sides must have a CROS/BiCROS device type other than None, or construction
             // fails before the task is queued.
             var availableBiCROS = new[] { Side.Left, Side.Right }.All(
                 side => (CrosBiCrosDeviceType)
                         commAgent._instruments[side].AudiologyInstrument.CrosBiCrosDeviceType !=
-                        CrosBiCrosDeviceType.None);
+                        CrosBiCrosDeviceType.NoCrosOrBiCros);
             if (!availableBiCROS) {
                 throw new AudiologyException("This task can only be executed in a CROS/BiCROS fitting");
             }
@@ -50,7 +50,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
             foreach (var side in SideHelper.GenericBinauralSingleSideIterator) {
                 var instrumentHandle = this.CommunicationAgent._instruments[side].HiaAudiologyInstrumentHandle;
                 var instrument = this.CommunicationAgent._instruments[side].AudiologyInstrument;
-                if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.LIDEsCROS) {
+                if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros) {
                     //we need to get the ToneSequence for this specific instrument.  Whilst maintaining
                     //all of the existing functionality.  The order is important
                     ToneSequence? toneSequence = null;
@@ -59,14 +59,14 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
                     var currentMemoryEnvironment = instrument.GetMemory(m_currentMemoryIndex).MemoryEnvironment;
                     // A telecoil memory on an instrument without the telecoil feature always plays
                     // the telecoil sequence, taking precedence over memory indicators.
-                    if (currentMemoryEnvironment.GetMemoryEnvironmentType() == MemoryEnvironmentType.Telecoil && !instrument.Has(AudiologyFeature.Telecoil)) {
+                    if (currentMemoryEnvironment.GetMemoryEnvironmentType() == MemoryEnvironmentType.Telecoil && !instrument.Has(AudiologyFeature.ProgrammableOrAutoTelecoil)) {
                         // if we're in a telecoil memory without the telecoil feature, play the telecoil sound
                         toneSequence = ToneSequence.Telecoil;
                     } else if (m_currentMemoryIndex <= 3) {
                         //get adjustments
-                        var indicatorFrequency = instrument.Adjustments["Memory" + (m_currentMemoryIndex + 1) + "IndicatorFrequency"] as IndicatorFrequency;
-                        var memoryChangeBeepTones = instrument.Adjustments["MemoryChangeBeepTonesFrequency"] as IndicatorFrequency;
-                        if (indicatorFrequency != null || (memoryChangeBeepTones != null && memoryChangeBeepTones.CurrentPresentationType == IndicatorPresentationType.VoiceIndicator)) {
+                        var indicatorFrequency = instrument.Adjustments["Memory" + (m_currentMemoryIndex + 1) + "IndicatorFrequency"] as IPresentationAdjustment;
+                        var memoryChangeBeepTones = instrument.Adjustments["MemoryChangeBeepTonesFrequency"] as IPresentationAdjustment;
+                        if (indicatorFrequency != null || (memoryChangeBeepTones != null && memoryChangeBeepTones.CurrentPresentationType == IndicatorPresentationType.Voice)) {
                             //the type will depend on what instrument type it is.
                             //if we have an adjustment used for the temporary change, use it
                             var indicator = indicatorFrequency ?? memoryChangeBeepTones;
@@ -74,7 +74,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
                             // For example, index 1 with a voice indicator gives the key
                             // "Memory2VoiceIndicator", which must exist in ToneSequence or an
                             // exception is thrown.
-                            var type = indicator.CurrentPresentationType == IndicatorPresentationType.VoiceIndicator ? "VoiceIndicator" : "Event";
+                            var type = indicator.CurrentPresentationType == IndicatorPresentationType.Voice ? "VoiceIndicator" : "Event";
 
                             var indicatorKey = "Memory" + (m_currentMemoryIndex + 1) + type;
                             ToneSequence parsedToneSequence;

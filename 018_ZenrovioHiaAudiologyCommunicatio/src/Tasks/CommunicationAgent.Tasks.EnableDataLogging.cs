@@ -131,7 +131,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
             var instrument = leftInstrument ?? rightInstrument;
 
             // do not change dataLog status in RAM for Firmware S1
-            if (instrument.AudiologyInstrument.Definition.AudiologyInstrumentConfig.Firmware != Firmware.S1) {
+            if (instrument.AudiologyInstrument.Definition.AudiologyInstrumentConfig.Firmware != Definition.Firmware.S1) {
                 // 1 for on and 0 for off, the double the firmware call expects.
                 double enableDataLog = _dataLogOn ? 1 : 0;
                 instrument.FirmwareDefinitionSupport.EnableDataLogInRAM(enableDataLog);

@@ -58,7 +58,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 			IAudiologyInstrument audiologyInstrument = _commAgent._instruments[side].AudiologyInstrument;
 			// Instruments that support the Devsys protocol never get the configured sleep, even on
 			// a speed port.
-			if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.CommunicationProtocolDevsys))
+			if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FullSpeedRealTime))
 			{
 				_RTDSleepTime = 0;
 				return;

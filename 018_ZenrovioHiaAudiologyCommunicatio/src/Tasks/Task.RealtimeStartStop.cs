@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 		/// <param name="realTimeDataFlags">The real time data flags</param>
 		/// <param name="initiator">Specifies that the Task was initiated by the framework or the user.</param>
 		public TaskRealtimeStartStop(AsyncCallback userCallback, object stateObject, CommunicationAgent commAgent, Side side, bool turnOn, RealTimeDataFlags realTimeDataFlags, InstrumentOperationInitiator initiator)
-			: base(userCallback, stateObject, commAgent, initiator, side, turnOn ? InstrumentOperation.RealtimeMeasurementStart : InstrumentOperation.RealtimeMeasurementStop)
+			: base(userCallback, stateObject, commAgent, initiator, side, turnOn ? InstrumentOperation.RealTimeDataStart : InstrumentOperation.RealTimeDataStop)
 		{
 			// The direction is also fixed in the base operation type (start or stop), so it must
 			// not change after construction.

@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 		/// <param name="taskRepeatInterval">Task repeat interval.</param>
 		/// <param name="collectionDuration">Collection duration.</param>
 		public TaskRemoteControlAddressCollection(AsyncCallback userCallback, object stateObject, CommunicationAgent commAgent, TimeSpan taskRepeatInterval, TimeSpan collectionDuration)
-		: base(userCallback, stateObject, commAgent, Side.Both)
+		: base(userCallback, stateObject, commAgent, Side.Binaural)
 		{
 			// The repeat interval and auto-reset event are set only when an interval is given.
 			// With TimeSpan.Zero the base class defaults apply.

@@ -1,3 +1,4 @@
+using REMCancelException = Zenrovio.Hia.Engineering.FirmwareCommunications.REMCancelException;
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {
     using System;
@@ -137,12 +138,12 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 }
 
                 // get HiaAudiologyInstrumentHandles.
-                if (Side == Side.Both || Side == Side.Left)
+                if (Side == Side.Binaural || Side == Side.Left)
                 {
                     leftInstrumentHandle = CommunicationAgent._instruments[Side.Left].HiaAudiologyInstrumentHandle;
                 }
 
-                if (Side == Side.Both || Side == Side.Right)
+                if (Side == Side.Binaural || Side == Side.Right)
                 {
                     rightInstrumentHandle = CommunicationAgent._instruments[Side.Right].HiaAudiologyInstrumentHandle;
                 }

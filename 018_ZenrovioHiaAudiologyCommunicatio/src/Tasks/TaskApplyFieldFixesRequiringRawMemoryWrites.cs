@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             {
                 // Works on exactly one instrument, so Both is rejected; any other value must be a
                 // key in _instruments.
-                if (Side == Side.Both)
+                if (Side == Side.Binaural)
                 {
                     throw new ArgumentException("Invalid side argument for TaskApplyFieldFixesRequiringRawMemoryWrites.");
                 }

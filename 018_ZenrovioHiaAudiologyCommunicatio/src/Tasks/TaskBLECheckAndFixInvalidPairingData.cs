@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             {
                 // Pairing data is checked and repaired for one instrument at a time, so Both is
                 // rejected.
-                if (Side == Side.Both)
+                if (Side == Side.Binaural)
                 {
                     throw new ArgumentException("Invalid side argument for TaskBLECheckAndFixInvalidPairingData.");
                 }

@@ -1,6 +1,4 @@
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Hardware;
-using Zenrovio.Hia.Hardware.Services.IO;
 using System;
 using System.Reflection;
 
@@ -36,7 +34,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
         {
             lock (_lock)
             {
-                if (Side == Side.Both)
+                if (Side == Side.Binaural)
                 {
                     throw new ArgumentException("Invalid side argument for TaskBLEGetPairCount.");
                 }

@@ -35,12 +35,12 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             // The identity is switched to Read while ProductLineId is set and then to Write, so
             // the captured transaction carries the change; setting the field after the switch to
             // Write would not be part of the capture.
-            identityV0.AccessMode = AudiologyIdentityMdaAccessMode.Read;
+            identityV0.AccessMode = AudiologyIdentityMdaAccessMode.ReadOnly;
 
             IAudiologyIdentityMdaV1 identity = (IAudiologyIdentityMdaV1)identityV0;
             identity.ProductLineId = ProductLineID;
 
-            identityV0.AccessMode = AudiologyIdentityMdaAccessMode.Write;
+            identityV0.AccessMode = AudiologyIdentityMdaAccessMode.ReadWrite;
 
             WriteTransactionInstructions writeTransactionInstructions = new WriteTransactionInstructions(Side, InstrumentContentTypes.AudiologyIdentityMda, InstrumentWriteOptions.VolatileAndNonVolatile);
             // The transaction is captured on the main thread so that the comm thread only replays

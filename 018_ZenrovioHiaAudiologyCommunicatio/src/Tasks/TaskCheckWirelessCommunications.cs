@@ -1,3 +1,4 @@
+using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {
     using System;

@@ -1,9 +1,8 @@
+using Zenrovio.Hia.Audiology.Instrument;
 using System;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Hia;
 using Zenrovio.Hia.Engineering.Instrument;
-using Zenrovio.Hia.Engineering.Instrument.Hia;
 using Zenrovio.Hia.HardwareProgrammer;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Hardware;
 using System;
 using System.Reflection;
 
@@ -36,12 +35,12 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
         {
             lock (_lock)
             {
-                if (Side == Side.Both)
+                if (Side == Side.Binaural)
                 {
                     throw new ArgumentException("Invalid side argument for TaskEnterBLEPairingMode.");
                 }
 
-                ProgrammerHandle programmerHandle = ProgrammerHandleParser.ParseHandle(CommunicationAgent.ProgrammerHandle, false);
+                ProgrammerHandleInfo programmerHandle = ProgrammerHandleParser.ParseHandle(CommunicationAgent.ProgrammerHandle, false);
                 // Check that we are using A1P
                 if (programmerHandle?.ProgrammerType == ProgrammerType.ZenvaTec)
                 {

@@ -1,7 +1,7 @@
+using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
 using System;
 
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Audiology.Communications.Properties;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {
@@ -88,7 +88,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                         // or by throwing; both paths store it on the instrument and still count as
                         // connected.
                         HybridIdNotFoundException hybridIdNotFoundException;
-                        instrument.FirmwareDefinitionHandle = programmingService.Detect(Side, optionalAppIdToOverride: null, exception: out hybridIdNotFoundException);
+                        instrument.FirmwareDefinitionHandle = programmingService.Detect(Side, null, out hybridIdNotFoundException);
                         BasicLogManager.GetLogger(GetType()).Info("Detect succeeded. FirwareDefinitionHandle is " + instrument.FirmwareDefinitionHandle);
                         instrument.ExceptionDuringDetect = hybridIdNotFoundException;
                     }

@@ -1,8 +1,6 @@
 using System;
 
-using Zenrovio.Hia.Audiology.Communications.Properties;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.HardwareProgrammer.HALWrapper;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {

@@ -1,9 +1,7 @@
 using System.Reflection;
 
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Audiology.Communications.Properties;
 using System;
-using Zenrovio.Hia.HardwareProgrammer.HALWrapper;
 using Zenrovio.Hia.Audiology.Instrument;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks

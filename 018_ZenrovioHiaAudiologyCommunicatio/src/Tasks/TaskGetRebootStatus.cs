@@ -1,6 +1,5 @@
 using System;
 
-using Zenrovio.Hia.Audiology.Communications.Properties;
 using Zenrovio.Framework.Logging;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks

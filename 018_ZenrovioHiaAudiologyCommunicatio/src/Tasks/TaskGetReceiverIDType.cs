@@ -48,7 +48,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             lock (_lock)
             {
                 // Both is rejected because a receiver type is read from exactly one instrument.
-                if (this.Side == Side.Both)
+                if (this.Side == Side.Binaural)
                     throw new ArgumentException("Invalid side argument for TaskGetReceiverIDType.");
 
                 Instrument instrument = this.CommunicationAgent._instruments[this.Side];

@@ -1,7 +1,6 @@
 using System.Reflection;
 
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Audiology.Communications.Properties;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {

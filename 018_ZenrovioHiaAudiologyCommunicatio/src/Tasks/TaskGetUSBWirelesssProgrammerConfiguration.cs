@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Xml;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Hardware;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {

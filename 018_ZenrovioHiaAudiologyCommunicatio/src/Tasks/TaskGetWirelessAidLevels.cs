@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Hardware;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Xml;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Hardware;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Xml;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Hardware;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {

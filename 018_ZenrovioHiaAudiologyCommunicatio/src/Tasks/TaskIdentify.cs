@@ -118,16 +118,16 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             {
                 // Only programmer failures mark the side as not connected; other exceptions leave
                 // the connection status unchanged. A task for both sides changes neither status.
-                if (ex is ProgrammerException)
+                if (ex is Zenrovio.Hia.Audiology.Communications.ProgrammerException)
                 {
-                    Instrument leftInstrument = CommunicationAgent._instruments[Side.left];
-                    Instrument rightInstrument = CommunicationAgent._instruments[Side.right];
+                    Instrument leftInstrument = CommunicationAgent._instruments[Side.Left];
+                    Instrument rightInstrument = CommunicationAgent._instruments[Side.Right];
 
-                    if (Side.right == Side)
+                    if (Side.Right == Side)
                     {
                         rightInstrument.ConnectionStatus = InstrumentConnectionStatus.NotConnected;
                     }
-                    else if (Side.left == Side)
+                    else if (Side.Left == Side)
                     {
                         leftInstrument.ConnectionStatus = InstrumentConnectionStatus.NotConnected;
                     }

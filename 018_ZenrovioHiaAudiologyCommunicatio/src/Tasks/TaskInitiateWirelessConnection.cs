@@ -114,7 +114,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
         /// Validates the WirelessAddress of the hearingAid to see if it's something we can handle.
         /// </summary>
         /// <param name="programmerType">the type of programmer we're working with.</param>
-        private void ValidateWirelessAddress(ProgrammerType programmerType)
+        private void ValidateWirelessAddress(Zenrovio.Hia.HardwareProgrammer.ProgrammerType programmerType)
         {
             // The address must be hexadecimal text; anything else, or null, makes ulong.Parse
             // throw before any programmer type is checked.
@@ -123,8 +123,8 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
             switch (programmerType)
             {
-                case ProgrammerType.CTDLink:
-                case ProgrammerType.APEX:
+                case Zenrovio.Hia.HardwareProgrammer.ProgrammerType.USBWirelessProgrammer:
+                case Zenrovio.Hia.HardwareProgrammer.ProgrammerType.Sharc2Programmer:
                     // The comparison is against the constant read as a plain integer, while the
                     // address text was parsed as hexadecimal.
                     if (addressAsULong == TaskInitiateWirelessConnection.DefaultStarcomAddress)
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
                     break;
                 // Addresses for this programmer type are accepted without further checks.
-                case ProgrammerType.NoahLinkWireless:
+                case Zenrovio.Hia.HardwareProgrammer.ProgrammerType.BLEProgrammer:
                     break;
                 default:
                     // An unlisted programmer type fails with a general Exception, so adding a new

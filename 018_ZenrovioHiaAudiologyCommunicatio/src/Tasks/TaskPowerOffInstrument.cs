@@ -1,6 +1,5 @@
 using System;
 
-using Zenrovio.Hia.Audiology.Communications.Properties;
 using Zenrovio.Framework.Logging;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
@@ -52,7 +51,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 {
                     // Home as the unconnected side means no free side is left to assign the aid
                     // to.
-                    if (CommunicationAgent.GetUnconnectedSide() == Side.Home)
+                    if (CommunicationAgent.GetUnconnectedSide() == Side.Undefined)
                     {
                         string strMessage = String.Format( "There are no open connections available to power off {0} aid (Ship Mode)" , _aidDiscoveryInfo.Side.ToString() );
                         throw new AudiologyException( strMessage );

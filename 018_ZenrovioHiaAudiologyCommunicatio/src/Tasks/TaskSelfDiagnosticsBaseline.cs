@@ -1,7 +1,7 @@
+using Zenrovio.Hia.Audiology.Instrument;
 using System;
 using System.Threading;
 
-using Zenrovio.Hia.Audiology.Communications.Properties;
 using Zenrovio.Framework.Logging;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
@@ -83,7 +83,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             programmingService.WaitForInstrumentNotBusy( handle );
 
             // Apex3 aids return the newer data layout.
-            InstrumentContentTypes returnTypes = audiologyInstrument.Has(Audiology.Definition.AudiologyFeature.Apex3SelfDiagnosisData )
+            InstrumentContentTypes returnTypes = audiologyInstrument.Has(Audiology.Definition.AudiologyFeature.SelfDiagnostics2 )
                                                      ? InstrumentContentTypes.SelfDiagnosis2Data
                                                      : InstrumentContentTypes.SelfDiagnosisData;
 
@@ -118,7 +118,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 instrument.FirmwareDefinitionSupport.SyncAdjustmentsSeparateFromApplyReadTransaction( audiologyInstrument, m_readTransaction.Instructions.ContentTypes );
 
                 // Once a baseline is captured, the SelfDiagEnable position is reset to zero.
-                if (audiologyInstrument.SelfDiagnostics.BaselineCaptured && audiologyInstrument.Has(Audiology.Definition.AudiologyFeature.SelfDiagnosticsEnable))
+                if (audiologyInstrument.SelfDiagnostics.BaselineCaptured && audiologyInstrument.Has(Audiology.Definition.AudiologyFeature.SelfDiagnostics))
                     ((Hia.Audiology.Instrument.IPositionAdjustment)audiologyInstrument.Adjustments["SelfDiagEnable"]).Position = 0;
             }
             finally

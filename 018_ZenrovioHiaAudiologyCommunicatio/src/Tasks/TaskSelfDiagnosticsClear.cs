@@ -1,6 +1,6 @@
+using Zenrovio.Hia.Audiology.Instrument;
 using System;
 
-using Zenrovio.Hia.Audiology.Communications.Properties;
 using Zenrovio.Framework.Logging;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
@@ -50,11 +50,11 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
             // Either Apex3 feature selects the newer layout; the Apex3SelfDiagnosis2Data feature
             // adds the third data set as well.
-            InstrumentContentTypes returnTypes = audiologyInstrument.HasAny(new[] { Audiology.Definition.AudiologyFeature.Apex3SelfDiagnosisData, Audiology.Definition.AudiologyFeature.Apex3SelfDiagnosis2Data })
+            InstrumentContentTypes returnTypes = audiologyInstrument.HasAny(new[] { Audiology.Definition.AudiologyFeature.SelfDiagnostics2, Audiology.Definition.AudiologyFeature.SelfDiagnostics3 })
                                                      ? InstrumentContentTypes.SelfDiagnosis2Data
                                                      : InstrumentContentTypes.SelfDiagnosisData;
 
-            if (audiologyInstrument.Has(Audiology.Definition.AudiologyFeature.Apex3SelfDiagnosis2Data))
+            if (audiologyInstrument.Has(Audiology.Definition.AudiologyFeature.SelfDiagnostics3))
                 returnTypes = returnTypes | InstrumentContentTypes.SelfDiagnosis3Data;
             
             // Writes to both volatile and non-volatile memory so that the clear survives a power

@@ -1,7 +1,7 @@
+using Zenrovio.Hia.Audiology.Instrument;
 using System;
 using System.Threading;
 
-using Zenrovio.Hia.Audiology.Communications.Properties;
 using Zenrovio.Framework.Logging;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
@@ -83,7 +83,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             programmingService.WaitForInstrumentNotBusy(handle);
             // Either Apex3 feature selects the newer layout; unlike Clear, no third data set is
             // read.
-            InstrumentContentTypes returnTypes = audiologyInstrument.HasAny(new[] { Audiology.Definition.AudiologyFeature.Apex3SelfDiagnosisData, Audiology.Definition.AudiologyFeature.Apex3SelfDiagnosis2Data })
+            InstrumentContentTypes returnTypes = audiologyInstrument.HasAny(new[] { Audiology.Definition.AudiologyFeature.SelfDiagnostics2, Audiology.Definition.AudiologyFeature.SelfDiagnostics3 })
                                                      ? InstrumentContentTypes.SelfDiagnosis2Data
                                                      : InstrumentContentTypes.SelfDiagnosisData;
 

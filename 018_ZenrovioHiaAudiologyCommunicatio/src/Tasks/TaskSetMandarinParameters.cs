@@ -5,9 +5,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware.Data;
-using Zenrovio.Hia.Engineering.Firmware.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Hardware;
 using InspireStringEnums;
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {
@@ -203,7 +201,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     adjustment.SetPositionInternally(adjustment.Position);
                 }
 
-                MemoryTypeID memoryType = mem.MemoryIndex.GetFirmwareMemory();
+                MemoryTypeID memoryType = CommonAdjustmentFunctions.GetFirmwareMemory(mem.MemoryIndex);
 
                 // 1616 Detect Time Constant
                 if (hia.GetParamDefinition(
@@ -242,7 +240,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                    )
                 {
                     double mecoGain = 0.3;
-                    if (hia.ShouldUseUniqueMECOGainParametersForTelecoilMemory() &&
+                    if (CommonAdjustmentFunctions.ShouldUseUniqueMECOGainParametersForTelecoilMemory(hia) &&
                         mem.MemoryEnvironment.IsCoilOrLoopEnvironment())
                     {
                         mecoGain = 3;

@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
         {
             lock (_lock)
             {
-                if (Side == Side.Both)
+                if (Side == Side.Binaural)
                 {
                     throw new ArgumentException("Invalid side argument for TaskStartReceirverID.");
                 }

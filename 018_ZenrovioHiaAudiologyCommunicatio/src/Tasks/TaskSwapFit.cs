@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
             _restoreFactorySettingsState.CrosBiCrosDeviceType = destinationInstrument.CrosBiCrosDeviceType;
 
-            var isBte = destinationInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.BTE;
+            var isBte = destinationInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.Bte;
             // An acoustic option change is detected only on BTE devices. The plumbing item Id is
             // compared only when the destination has a plumbing item, so a null item by itself
             // never counts as a change.
@@ -116,26 +116,26 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 _restoreFactorySettingsState.FirstTargetMatchAppliedToMem6 = fittingMdaV2.FirstTargetMatchAppliedToMem6;
             }
 
-            if (destinationInstrument.Has(AudiologyFeature.WIRELESS_CONFIG))
+            if (destinationInstrument.Has(AudiologyFeature.WirelessConfiguration))
             {
                 _restoreFactorySettingsState.wirelessConfigData = ((HIAInstrument)destinationInstrument).GetWirelessConfigData();
             }
-            if (destinationInstrument.Has(AudiologyFeature.WIRELESS_INFORMATION))
+            if (destinationInstrument.Has(AudiologyFeature.BluetoothWirelessConnectivity))
             {
                 _restoreFactorySettingsState.wirelessInformationData = ((HIAInstrument)destinationInstrument).GetWirelessInformationData();
             }
 
-            if (destinationInstrument.Has(AudiologyFeature.SLOT_BASED_ACCESSORIES))
+            if (destinationInstrument.Has(AudiologyFeature.SlotBasedBluetoothStreamingAccessories))
             {
                 _restoreFactorySettingsState.slotBasedAccessoryData = ((HIAInstrument)destinationInstrument).GetSlotBasedBluetoothAccessoryData();
             }
 
-            if (destinationInstrument.Has(AudiologyFeature.CROS_BICROS_CONFIGURATION_2))
+            if (destinationInstrument.Has(AudiologyFeature.NearFieldMagneticInduction))
             {
                 _restoreFactorySettingsState.nfmiPairingData = ((HIAInstrument)destinationInstrument).GetNFMIPairingData();
             }
 
-            if (destinationInstrument.Has(AudiologyFeature.TINNITUS_CUSTOM_DATA))
+            if (destinationInstrument.Has(AudiologyFeature.CustomTinnitusDataBlocks))
             {
                 // Tinnitus data is read from the source, but only when the destination supports
                 // it. In ExecuteBodyOnCommThread it is restored only for SwapFit.
@@ -156,7 +156,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 // A matrix change is considered only for BTE devices or CROS/BiCROS hearing-aid
                 // devices. Any other device type never gets a matrix change, even when a new
                 // matrix is passed in.
-                if (isBte || destinationInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAid)
+                if (isBte || destinationInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
                 {
                     if (_ignoreCurrentMatrixAndForceReceiverChange ||
                         _newMatrix.Gain != destinationInstrument.Definition.AudiologyInstrumentConfig.Matrix.Gain ||
@@ -257,8 +257,8 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
             }
 
-            if (((HIAInstrument)destinationInstrument).Definition.SupportsAudiologyFeature(AudiologyFeature.WIRELESS_CONFIG) &&
-                ((HIAInstrument)_aiSource).Definition.SupportsAudiologyFeature(AudiologyFeature.WIRELESS_CONFIG))
+            if (((HIAInstrument)destinationInstrument).Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration) &&
+                ((HIAInstrument)_aiSource).Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration))
             {
                 _remoteControlAddress = ((HIAInstrument)_aiSource).RetrieveRemoteControlAddressFromCurrentView(_aiSource);
             }
@@ -287,11 +287,11 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 // Matrix fields are written only while AccessMode is General, and the mode goes
                 // back to MarketingLimits right after. Keep all matrix writes between these two
                 // lines.
-                newAiMda.AccessMode = AudiologyIdentityMdaAccessMode.General;
+                newAiMda.AccessMode = AudiologyIdentityMdaAccessMode.Meta;
                 newAiMda.MatrixPeakOutput = _restoreFactorySettingsState.newMatrix.Output;
                 newAiMda.MatrixGain = _restoreFactorySettingsState.newMatrix.Gain;
                 newAiMda.MatrixSlope = _restoreFactorySettingsState.newMatrix.Slope;
-                newAiMda.AccessMode = AudiologyIdentityMdaAccessMode.MarketingLimits;
+                newAiMda.AccessMode = AudiologyIdentityMdaAccessMode.Instrument;
 
                 // Ric matrix ID is stored in the IFittingMdaV1, so we need to change that too.
                 if (_newMatrix is RICReceiverMatrix)
@@ -302,7 +302,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 {
                     // Any matrix that is not a RIC receiver matrix sets the receiver type to
                     // EightOhm.
-                    fittingMDA.RICReceiverType = RICReceiverTypeEnum.EightOhm;
+                    fittingMDA.RICReceiverType = RICReceiverTypeEnum.NoReceiverType;
                 }
 
                 // The temporary instrument built from the new identity supplies default plumbing
@@ -318,7 +318,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 // generally (always?) uses a plumbing item with +1 MDA index compared to the old hardware.
                 // Because we're doing this as part of an inline receiver change, better to match the acoustic
                 // option with the vent.
-                if (destinationInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ACOUSTIC_OPTION_WITH_VENT_SUPPORT))
+                if (destinationInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent))
                 {
                     if (isBte)
                     {
@@ -447,7 +447,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
             _restoreFactorySettingsState.rechargeableBatteryHasBeenUsed = destinationInstrument.RechargeableBatteryHasBeenUsed;
 
-            if (destinationInstrument.Has(AudiologyFeature.EMERGENCY_MANAGEMENT))
+            if (destinationInstrument.Has(AudiologyFeature.FallManagement))
             {
                 var hia = ((HIAInstrument)destinationInstrument);
                 var programmingService = CommunicationAgent.GetInitializedProgrammingService();
@@ -541,7 +541,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     _progressObserver.UpdateProgress(30, 2);
                 }
 
-                if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WIRELESS_CONFIG))
+                if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration))
                 {
                     _progressObserver.UpdateProgress(35, 3);
                     if (CommunicationAgent.AidSupportsFWDefinitionFeature(Side, FirmwareDefinitionSupportedFeatures.WirelessE2EPeerAddressPublic))
@@ -557,14 +557,14 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     }
                 }
 
-                if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.REM_VERIFICATION))
+                if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdvancedRealEarMeasurement))
                 {
                     instrumentContentForCreateSwapFitMda |= InstrumentContentTypes.RealEarMeasurementData;
                 }
 
                 // Self-diagnosis data is read on firmware below FIRMWARE_1_0_2, or on any firmware
                 // with ADVANCED_DIAGNOSE, and only when the acoustic option or matrix changes.
-                var readSelfDiagnosisData = !destInstrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.FIRMWARE_1_0_2) || destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ADVANCED_DIAGNOSE);
+                var readSelfDiagnosisData = !destInstrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.FIRMWARE_1_0_2) || destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics);
                 if ((_restoreFactorySettingsState.bAcousticOptionChange ||
                     _restoreFactorySettingsState.bMatrixChange) &&
                     readSelfDiagnosisData)
@@ -574,7 +574,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
                 // The data log is kept when settings are retained, and cleared for a swap fit.
                 var clearFbc = true;
-                if (userAction == SwapFitUserAction.ReceiverGainChangeRetainSettings)
+                if (userAction == SwapFitUserAction.ReceiverChange)
                 {
                     clearFbc = false;
                 }
@@ -589,12 +589,12 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     instrumentContent |= instrumentContentForCreateSwapFitMda;
                 }
 
-                if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.REM_VERIFICATION))
+                if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdvancedRealEarMeasurement))
                 {
                     destInstrument.Model.UseAdvancedRealEarModelError = false;
                     destInstrument.Model.UseMeasuredRECD = false;
                 }
-                if (destInstrument.Has(AudiologyFeature.QUIETSPOT) && destInstrument.Model.UseAutoREMModelError)
+                if (destInstrument.Has(AudiologyFeature.AutoRealEarMeasurement) && destInstrument.Model.UseAutoREMModelError)
                 {
                     destInstrument.Model.UseAutoREMModelError = false;
                     destInstrument.Model.ClearAutoRealEarMeasurementData();
@@ -607,7 +607,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 if (_restoreFactorySettingsState.bAcousticOptionChange ||
                     _restoreFactorySettingsState.bMatrixChange)
                 {
-                    if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.REM_VERIFICATION))
+                    if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdvancedRealEarMeasurement))
                     {
                         destInstrument.Model.ClearAdvancedRealEarData();
                     }
@@ -622,7 +622,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     instrumentContent |= task.FirmwareDefinitionSupport.ClearFBC(destInstrument);
                 }
 
-                if (clearFbc && destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DATALOGGING))
+                if (clearFbc && destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DataLogging))
                 {
                     programmingService.ClearDataLog(Side, destInstrumentHandle, task.AudiologyInstrument);
                 }
@@ -639,9 +639,9 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     defaultVoiceLanguagePos = ((IPositionAdjustment)destInstrument.Adjustments["VoiceLanguage"]).Position;
                 }
 
-                var otherInstrument = destInstrument.Side == Side.LEFT
-                    ? CommunicationAgent._instruments[Side.RIGHT].AudiologyInstrument
-                    : CommunicationAgent._instruments[Side.LEFT].AudiologyInstrument;
+                var otherInstrument = destInstrument.Side == Side.Left
+                    ? CommunicationAgent._instruments[Side.Right].AudiologyInstrument
+                    : CommunicationAgent._instruments[Side.Left].AudiologyInstrument;
 
                 var hasCrossInstrumentVolumeControl = false;
                 var didRegisterOtherInstrument = false;
@@ -664,7 +664,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 {
                     var isReceiverGainChangeNoWrite = _restoreFactorySettingsState.processType == RestoreFactorySettingsProcessType.ReceiverGainChange;
 
-                    if (userAction == SwapFitUserAction.ReceiverGainChangeRetainSettings)
+                    if (userAction == SwapFitUserAction.ReceiverChange)
                     {
                         destInstrument.CrosBiCrosDeviceType = _aiSource.CrosBiCrosDeviceType;
 
@@ -674,7 +674,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                         }
                     }
 
-                    if (userAction == SwapFitUserAction.SwapFit && destInstrument.Has(AudiologyFeature.TINNITUS_CUSTOM_DATA))
+                    if (userAction == SwapFitUserAction.SwapFit && destInstrument.Has(AudiologyFeature.CustomTinnitusDataBlocks))
                     {
                         ((HIAInstrument)destInstrument).RestoreTinnitusCustomData(_restoreFactorySettingsState.tinnitusCustomData);
                         instrumentContent |= InstrumentContentTypes.Tinnitus_CustomData;
@@ -691,17 +691,17 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     {
                         task.FirmwareDefinitionSupport.ClearSelfCheck(destInstrument);
 
-                        if (destInstrument.Has(AudiologyFeature.ADVANCED_DIAGNOSE))
+                        if (destInstrument.Has(AudiologyFeature.SelfDiagnostics))
                         {
                             instrumentContent |= InstrumentContentTypes.SelfDiagnosisData;
                         }
 
-                        if (destInstrument.Has(AudiologyFeature.STATUS_CHECK_MOBILE))
+                        if (destInstrument.Has(AudiologyFeature.SelfDiagnostics2))
                         {
                             instrumentContent |= InstrumentContentTypes.SelfDiagnosis2Data;
                         }
 
-                        if (destInstrument.Has(AudiologyFeature.STATUS_CHECK_TINNITUS))
+                        if (destInstrument.Has(AudiologyFeature.SelfDiagnostics3))
                         {
                             instrumentContent |= InstrumentContentTypes.SelfDiagnosis2Data;
                             instrumentContent |= InstrumentContentTypes.SelfDiagnosis3Data;
@@ -719,7 +719,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                             if (quietGainReduction != null && _restoreFactorySettingsState.QuietGainReductionPositions[memory.MemoryIndex] != -1)
                             {
                                 // The custom memory memories are not available yet.
-                                if (fmda.GetMemoryEnvironment(memory.MemoryIndex) != MemoryEnvironment.HearingAidCustom)
+                                if (fmda.GetMemoryEnvironment(memory.MemoryIndex) != MemoryEnvironment.Custom)
                                 {
                                     ((IPositionAdjustment)quietGainReduction).Position = _restoreFactorySettingsState.QuietGainReductionPositions[memory.MemoryIndex];
                                 }
@@ -738,8 +738,8 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                         }
                     }
 
-                    if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WIRELESS_CONFIG) &&
-                        _aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.WIRELESS_CONFIG))
+                    if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration) &&
+                        _aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration))
                     {
                         ((HIAInstrument)destInstrument).RestoreRemoteControlAddressFromCurrentView(_remoteControlAddress);
                     }
@@ -783,7 +783,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             // API - 60792
             if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SPEECH_ENHANCER))
             {
-                if (userAction == SwapFitUserAction.ReceiverGainChangeRetainSettings)
+                if (userAction == SwapFitUserAction.ReceiverChange)
                 {
                     if (!_inlineReceiverChange)
                     {
@@ -796,9 +796,9 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 }
             }
 
-            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.EXPERIENCE_MANAGER))
+            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceLevelGeneration2))
             {
-                var experienceManagerDialogDestination = userAction == SwapFitUserAction.ReceiverGainChangeRetainSettings ? ((IFittingMdaV6)_aiSource.FittingMDA).ShouldShowExperienceManagerDialog : false;
+                var experienceManagerDialogDestination = userAction == SwapFitUserAction.ReceiverChange ? ((IFittingMdaV6)_aiSource.FittingMDA).ShouldShowExperienceManagerDialog : false;
                 ((IFittingMdaV1)fmdaWr).FitTime = DateTime.Now;
                 ((IFittingMdaV6)fmdaWr).ShouldShowExperienceManagerDialog = experienceManagerDialogDestination;
                 if (!experienceManagerDialogDestination)
@@ -807,7 +807,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     {
                         var experienceManagerLevelInSource = ((IFittingMdaV1)_aiSource.FittingMDA).ExperienceManagerLevel;
                         ((IFittingMdaV6)fmdaWr).ExperienceManagerLevel = experienceManagerLevelInSource;
-                        ((IFittingMdaV6)fmdaWr).ExperienceLevelGeneration2 = experienceManagerLevelInSource == 3 ? ExperienceLevelGeneration2.Advanced5 : ExperienceLevelGeneration2.Typical3;
+                        ((IFittingMdaV6)fmdaWr).ExperienceLevelGeneration2 = experienceManagerLevelInSource == 3 ? ExperienceLevelGeneration2.Experienced : ExperienceLevelGeneration2.Familiar;
                     }
                     else
                     {
@@ -816,19 +816,19 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 }
             }
 
-            if (destInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.BTE)
+            if (destInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.Bte)
             {
                 ((IFittingMdaV1)fmdaWr).ReceiverChangePromptOccurred = true;
                 ((IFittingMdaV1)fmdaWr).ReceiverChangeInProgress = false;
             }
-            else if (destInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAid)
+            else if (destInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 ((IFittingMdaV1)fmdaWr).ReceiverChangeInProgress = false;
             }
 
             // TFT 10418155 - Make sure to show the Touch Memory and Volume Control prompt only when performing Auto SysDiag tasks.
-            if (userAction != SwapFitUserAction.ReceiverGainChangeRetainSettings &&
-                destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TOUCH_MEMORY_VOLUME_CONTROL))
+            if (userAction != SwapFitUserAction.ReceiverChange &&
+                destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TapUserControl))
             {
                 ((IFittingMdaV1)fmdaWr).TouchMemoryAndVolumeControlConfigurationPromptOccurred = true;
             }
@@ -839,47 +839,47 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 // If the source supports FirstTargetMatchAppliedToMem6, then we adopt that value into the one being
                 // written, We make no changes to FirstTargetMatchAppliedToMem6 if the source does not, because that indicates
                 // FirstTargetMatchAppliedToMem6 is not supported on firmware platforms newer than Dot if Flex is programming.
-                if (_aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.TARGET_MATCH_ON_INITIAL_FIT) &&
-                    destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TARGET_MATCH_ON_INITIAL_FIT))
+                if (_aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.ApplyTargetMatchToMem6DuringFirstFit) &&
+                    destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ApplyTargetMatchToMem6DuringFirstFit))
                 {
                     ((IFittingMdaV2)fmdaWr).FirstTargetMatchAppliedToMem6 = (_aiSource.FittingMDA as IFittingMdaV2).FirstTargetMatchAppliedToMem6;
                 }
-                else if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TARGET_MATCH_ON_INITIAL_FIT))
+                else if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ApplyTargetMatchToMem6DuringFirstFit))
                 {
                     ((IFittingMdaV2)fmdaWr).FirstTargetMatchAppliedToMem6 = _restoreFactorySettingsState.FirstTargetMatchAppliedToMem6;
                 }
             }
 
             // For a swap fit, the sides keep their own rechargeable battery status
-            if (userAction == SwapFitUserAction.ReceiverGainChangeRetainSettings)
+            if (userAction == SwapFitUserAction.ReceiverChange)
             {
                 // With a swap fit the destination keeps its own battery status. Only a
                 // retained-settings change restores the value saved earlier.
                 destInstrument.RechargeableBatteryHasBeenUsed = _restoreFactorySettingsState.rechargeableBatteryHasBeenUsed;
             }
 
-            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WIRELESS_INFORMATION_2))
+            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BluetoothWirelessConfiguration))
             {
                 instrumentContent |= InstrumentContentTypes.WirelessInformation1;
                 instrumentContent |= InstrumentContentTypes.WirelessInformation2;
             }
 
-            if (destInstrument.Has(AudiologyFeature.ASSISTIVE_INSTRUMENT_DETECTION))
+            if (destInstrument.Has(AudiologyFeature.HealthableStepCounter))
             {
                 instrumentContent |= InstrumentContentTypes.IMUFeatures;
                 instrumentContent |= InstrumentContentTypes.IMUBlocks;
             }
 
-            if (destInstrument.Has(AudiologyFeature.IMU_ENHANCEMENTS))
+            if (destInstrument.Has(AudiologyFeature.AutoSleep))
             {
                 instrumentContent |= InstrumentContentTypes.IMUAutoSleepWake;
             }
 
-            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.EMERGENCY_MANAGEMENT))
+            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FallManagement))
             {
                 instrumentContent |= InstrumentContentTypes.EmergencyManagement;
 
-                if (userAction == SwapFitUserAction.ReceiverGainChangeRetainSettings)
+                if (userAction == SwapFitUserAction.ReceiverChange)
                 {
                     var hia = (HIAInstrument)destInstrument;
                     hia.SetParamValue(MemoryTypeID.System, ParamIdentifier.PrivateFallDetectionEnabled, _restoreFactorySettingsState.privateFallDetectionEnabledValue);
@@ -894,9 +894,9 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
             instrumentContent |= InstrumentContentTypes.FittingMda;
 
-            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AUTO_ACCLIMATIZATION))
+            if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
             {
-                if (_aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.AUTO_ACCLIMATIZATION))
+                if (_aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
                 {
                     ((IFittingMdaV2)destInstrument.FittingMDA).AutoAcclimatizationStartLevel = ((IFittingMdaV2)_aiSource.FittingMDA).AutoAcclimatizationStartLevel;
                 }
@@ -904,7 +904,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 instrumentContent |= InstrumentContentTypes.AutoAcclimatizationLog;
             }
 
-            if (destInstrument.IsNFMICrosDevice() && userAction == SwapFitUserAction.ReceiverGainChangeRetainSettings)
+            if (destInstrument.IsNFMICrosDevice() && userAction == SwapFitUserAction.ReceiverChange)
             {
                 ((IPositionAdjustment)destInstrument.GetCustomMemory().Adjustments["CrosBiCrosMode"]).Position = (int)_restoreFactorySettingsState.customMemoryCrosBiCrosMode;
             }
@@ -915,13 +915,13 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             }
 
             // for swap fit, we need to write ANSDX 3 from the source to the destination.
-            if (destInstrument.Has(AudiologyFeature.STATUS_CHECK_TINNITUS) &&
+            if (destInstrument.Has(AudiologyFeature.SelfDiagnostics3) &&
                 userAction == SwapFitUserAction.SwapFit)
             {
                 instrumentContent |= InstrumentContentTypes.SelfDiagnosis3Data;
             }
 
-            if (destInstrument.Has(AudiologyFeature.INSTRUMENT_CONTEXTUAL_UI))
+            if (destInstrument.Has(AudiologyFeature.ContextualUI))
             {
                 instrumentContent |= InstrumentContentTypes.ContextualUI;
             }
@@ -955,7 +955,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 {
                     if (userActionResponse.Contains("ReceiverGainChangeRetainSettings"))
                     {
-                        userAction = SwapFitUserAction.ReceiverGainChangeRetainSettings;
+                        userAction = SwapFitUserAction.ReceiverChange;
                     }
                     else if (userActionResponse.Contains("SwapFit"))
                     {
@@ -974,8 +974,8 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
         private bool AreSourceAndDestinationWiCrosSwapFitCompatible(IAudiologyInstrument aiSource, IAudiologyInstrument aiDestination)
         {
             // Only do compatible Remote to Remote or Hearing aid to hearing aid
-            if ((_aiSource.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAid && aiDestination.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAid) ||
-                (_aiSource.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAid && aiDestination.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAid))
+            if ((_aiSource.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly && aiDestination.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly) ||
+                (_aiSource.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly && aiDestination.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly))
             {
                 return false;
             }

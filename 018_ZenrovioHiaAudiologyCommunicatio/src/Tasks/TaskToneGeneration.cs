@@ -2,13 +2,11 @@ using System;
 using System.Reflection;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Hia;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Instrument.Hia;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Hia;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
 using Zenrovio.Hia.HardwareProgrammer;
 
@@ -89,7 +88,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     commAgent,
                     initiator,
                     writeTransaction.Instructions.Side,
-                    writeTransaction.Instructions.WriteOption == InstrumentWriteOptions.Volatile ? InstrumentOperation.WriteVolatileMemory : InstrumentOperation.WritePersistMemory)
+                    writeTransaction.Instructions.WriteOption == InstrumentWriteOptions.Volatile ? InstrumentOperation.WriteToVolatileOnly : InstrumentOperation.WriteToVolatileAndNonVolatile)
         {
             // The base call reads Side and the operation kind from the transaction's instructions,
             // so writeTransaction must not be null. A Volatile option maps to WriteVolatileMemory,

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Hia;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Hia.Audiology.Communications.Statistics.Interfaces;
@@ -92,7 +91,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     commAgent,
                     initiator,
                     writeTransaction.Instructions.Side,
-                    writeTransaction.Instructions.WriteOption == InstrumentWriteOptions.Volatile ? InstrumentOperation.WriteVolatileMemory : InstrumentOperation.WritePersistMemory)
+                    writeTransaction.Instructions.WriteOption == InstrumentWriteOptions.Volatile ? InstrumentOperation.WriteToVolatileOnly : InstrumentOperation.WriteToVolatileAndNonVolatile)
         {
             _writeTransaction = writeTransaction;
             // Defaults to no mute, so a run without pre-processing writes plainly.

@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             get
             {
                 return new List<CrosBiCrosDeviceType>() {
-                        CrosBiCrosDeviceType.Left
+                        CrosBiCrosDeviceType.Receiver
                     };
             }
         }

@@ -35,9 +35,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return "GestureExtendedPress";
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return "GestureTxExtendedPress";
                     default:
                         // There is no space before the gesture value, so the message runs the
@@ -57,9 +57,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressLongUp;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressLongUp;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect UpButtonParam for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -72,9 +72,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressLongDown;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressLongDown;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect DownButtonParam for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -91,9 +91,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressLongUpRelease;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressLongUpRelease;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect UpButtonReleaseParam for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -107,9 +107,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressLongDownRelease;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressLongDownRelease;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect DownButtonReleaseParam for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -122,9 +122,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressLongUpHold;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressLongUpHold;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect UpButtonHoldParam for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -138,9 +138,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressLongDownHold;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressLongDownHold;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect DownButtonHoldParam for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -158,9 +158,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressShortUp;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressShortUp;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect ShortPressParamUp for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -173,9 +173,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return ParamIdentifier.GesturePressShortDown;
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return ParamIdentifier.TxGesturePressShortDown;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect ShortPressParamDown for GestureRockerExtendedPressInformationProvider " + GestureType);
@@ -197,10 +197,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 {
                     switch (GestureType)
                     {
-                        case UserControlGesture.GesturePressLong:
+                        case UserControlGesture.RockerExtendedPress:
                             yield return MemoryTypeID.ExtendedControlConfig;
                             yield break;
-                        case UserControlGesture.TxGesturePressLong:
+                        case UserControlGesture.RockerTxExtendedPress:
                             yield return MemoryTypeID.ExtendedTxControlConfig;
                             yield break;
                         default:
@@ -225,9 +225,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 {
                     switch (GestureType)
                     {
-                        case UserControlGesture.GesturePressLong:
+                        case UserControlGesture.RockerExtendedPress:
                             return MemoryTypeID.ExtendedControlConfig;
-                        case UserControlGesture.TxGesturePressLong:
+                        case UserControlGesture.RockerTxExtendedPress:
                             return MemoryTypeID.ExtendedTxControlConfig;
                         default:
                             // Unlike the other properties, an unsupported gesture falls back to
@@ -250,9 +250,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePressLong:
+                    case UserControlGesture.RockerExtendedPress:
                         return "GestureExtendedPressE2E";
-                    case UserControlGesture.TxGesturePressLong:
+                    case UserControlGesture.RockerTxExtendedPress:
                         return "GestureTxExtendedPressE2E";
                     default:
                         throw new InvalidEnumArgumentException("Incorrect E2EAdjustmentName for GestureRockerExtendedPressInformationProvider " + GestureType);

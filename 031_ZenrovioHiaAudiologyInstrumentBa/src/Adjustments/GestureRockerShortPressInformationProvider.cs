@@ -35,9 +35,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePress:
+                    case UserControlGesture.RockerShortPress:
                         return "GestureShortPress";
-                    case UserControlGesture.TxGesturePress:
+                    case UserControlGesture.RockerTxShortPress:
                         return "GestureTxShortPress";
                     default:
                         throw new InvalidEnumArgumentException("Incorrect GestureName for GestureRockerShortPressInformationProvider " + GestureType);
@@ -54,9 +54,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePress:
+                    case UserControlGesture.RockerShortPress:
                         return ParamIdentifier.GesturePressShortUp;
-                    case UserControlGesture.TxGesturePress:
+                    case UserControlGesture.RockerTxShortPress:
                         return ParamIdentifier.TxGesturePressShortUp;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect UpButtonParam for GestureRockerShortPressInformationProvider " + GestureType);
@@ -69,9 +69,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePress:
+                    case UserControlGesture.RockerShortPress:
                         return ParamIdentifier.GesturePressShortDown;
-                    case UserControlGesture.TxGesturePress:
+                    case UserControlGesture.RockerTxShortPress:
                         return ParamIdentifier.TxGesturePressShortDown;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect DownButtonParam for GestureRockerShortPressInformationProvider " + GestureType);
@@ -84,9 +84,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePress:
+                    case UserControlGesture.RockerShortPress:
                         return ParamIdentifier.GesturePressLongUpRelease;
-                    case UserControlGesture.TxGesturePress:
+                    case UserControlGesture.RockerTxShortPress:
                         return ParamIdentifier.TxGesturePressLongUpRelease;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect UpButtonReleaseParam for GestureRockerShortPressInformationProvider " + GestureType);
@@ -100,9 +100,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePress:
+                    case UserControlGesture.RockerShortPress:
                         return ParamIdentifier.GesturePressLongDownRelease;
-                    case UserControlGesture.TxGesturePress:
+                    case UserControlGesture.RockerTxShortPress:
                         return ParamIdentifier.TxGesturePressLongDownRelease;
                     default:
                         throw new InvalidEnumArgumentException("Incorrect DownButtonReleaseParam for GestureRockerShortPressInformationProvider " + GestureType);
@@ -123,11 +123,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     {
                         // The order matters if a caller treats the first block as the position
                         // block. It matches PositionMemoryBlock.
-                        case UserControlGesture.GesturePress:
+                        case UserControlGesture.RockerShortPress:
                             yield return MemoryTypeID.ExtendedControlConfig;
                             yield return MemoryTypeID.ControlConfig2;
                             yield break;
-                        case UserControlGesture.TxGesturePress:
+                        case UserControlGesture.RockerTxShortPress:
                             yield return MemoryTypeID.ExtendedTxControlConfig;
                             yield return MemoryTypeID.TxControlConfig2;
                             yield break;
@@ -151,9 +151,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 {
                     switch (GestureType)
                     {
-                        case UserControlGesture.GesturePress:
+                        case UserControlGesture.RockerShortPress:
                             return MemoryTypeID.ExtendedControlConfig;
-                        case UserControlGesture.TxGesturePress:
+                        case UserControlGesture.RockerTxShortPress:
                             return MemoryTypeID.ExtendedTxControlConfig;
                     }
                 }
@@ -173,9 +173,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePress:
+                    case UserControlGesture.RockerShortPress:
                         return "GestureShortPressE2E";
-                    case UserControlGesture.TxGesturePress:
+                    case UserControlGesture.RockerTxShortPress:
                         return "GestureTxShortPressE2E";
                     default:
                         throw new InvalidEnumArgumentException("Incorrect E2EAdjustmentName for GestureRockerShortPressInformationProvider " + GestureType);
@@ -193,9 +193,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 switch (GestureType)
                 {
-                    case UserControlGesture.GesturePress:
+                    case UserControlGesture.RockerShortPress:
                         return "GestureExtendedPress";
-                    case UserControlGesture.TxGesturePress:
+                    case UserControlGesture.RockerTxShortPress:
                         return "GestureTxExtendedPress";
                     default:
                         throw new InvalidEnumArgumentException("Incorrect ExtendedPressAdjustment for GestureRockerShortPressInformationProvider " + GestureType);

@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes {
             // Only non-CROS and BiCros device types are supported.
-            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros }; }
+            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros }; }
         }
     }
 }

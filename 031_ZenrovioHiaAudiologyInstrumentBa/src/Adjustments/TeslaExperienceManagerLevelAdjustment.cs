@@ -98,10 +98,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             if (experienceManagerLevel == 3)
             {
-                experienceLevelGeneration2 = ExperienceLevelGeneration2.Expert;
+                experienceLevelGeneration2 = ExperienceLevelGeneration2.Experienced;
             }
 
-            if (experienceLevelGeneration2 == ExperienceLevelGeneration2.None)
+            if (experienceLevelGeneration2 == ExperienceLevelGeneration2.Unknown)
             {
                 experienceLevelGeneration2 = ExperienceLevelGeneration2.Experienced;
             }
@@ -133,13 +133,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             ExperienceLevelGeneration2 exp = (ExperienceLevelGeneration2)e.NewPosition;
 
             // None writes only the generation 2 field and leaves ExperienceManagerLevel as it was.
-            if (exp == ExperienceLevelGeneration2.None)
+            if (exp == ExperienceLevelGeneration2.Unknown)
             {
                 FittingMda.ExperienceLevelGeneration2 = exp;
             }
-            else if (exp == ExperienceLevelGeneration2.Expert)
+            else if (exp == ExperienceLevelGeneration2.Experienced)
             {
-                FittingMda.ExperienceLevelGeneration2 = ExperienceLevelGeneration2.Expert;
+                FittingMda.ExperienceLevelGeneration2 = ExperienceLevelGeneration2.Experienced;
                 FittingMda.ExperienceManagerLevel = (uint)ExperienceLevelGeneration.Expert;
             }
             else//Modified, New, Experienced, Off
@@ -273,7 +273,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         private static bool IsNumericExperienceLevel(ExperienceLevelGeneration2 level)
         {
             return level == ExperienceLevelGeneration2.Modified || 
-                   level == ExperienceLevelGeneration2.New ||
+                   level == ExperienceLevelGeneration2.Novice ||
                    level == ExperienceLevelGeneration2.Experienced ||
                    level == ExperienceLevelGeneration2.Off;
         }
@@ -281,7 +281,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         private static bool IsMigrationOption(int value)
         {
             return (value != (int)ExperienceLevelGeneration2.Modified) &&
-                   (value != (int)ExperienceLevelGeneration2.New) &&
+                   (value != (int)ExperienceLevelGeneration2.Novice) &&
                    (value != (int)ExperienceLevelGeneration2.Experienced) &&
                    (value != (int)ExperienceLevelGeneration2.Off);
         }
@@ -320,7 +320,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             //and this adjustment is TeslaExperienceManagerLevelAdjustment
             if(sourceAdjustment.Position == (int)ExperienceLevelGeneration.Expert)
             {
-                Position = (int)ExperienceLevelGeneration2.Expert;
+                Position = (int)ExperienceLevelGeneration2.Experienced;
             }
             else
             {
@@ -345,7 +345,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             //destination adjustment is HIAExperienceManagerLevelAdjustment
             //and this adjustment is TeslaExperienceManagerLevelAdjustment
-            if(Position == (int)ExperienceLevelGeneration2.Expert)
+            if(Position == (int)ExperienceLevelGeneration2.Experienced)
             {
                 destinationAdjustment.Position = (int)ExperienceLevelGeneration.Expert;
             }

@@ -3,7 +3,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 {

@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 // A music MECO memory copies the GSoft position and skips all the limits below.
                 // Nothing else is written for it.
-                var adjustment = ParentChannel.Adjustments[AdjustmentNames.GSoft];
+                var adjustment = ParentChannel.Adjustments["GSoft"];
                 m_position = adjustment.Position;
                 e.NewPosition = m_position;
                 return;
@@ -106,7 +106,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             var instrument = (HIAInstrument)ourChannel.ParentMemory.ParentInstrument;
             // Offsets are stored relative to the normal memory, not the memory being adjusted.
             var defaultMemoryTypeId = CommonAdjustmentFunctions.GetFirmwareMemory(instrument.FindStarNormalMemoryIndex());
-            var gSoftAdjustment = ourChannel.Adjustments[AdjustmentNames.GSoft];
+            var gSoftAdjustment = ourChannel.Adjustments["GSoft"];
             var gAvgAdjustment = (IChannelAdjustment)this;
 
             //Get the gain limit for the processing and tuning channels.  This is different from GAverage!
@@ -205,8 +205,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 if (ParentChannel.ParentMemory.ShouldGainChangeForceAdaptiveTuningOffsetUpdate())
                 {
                     //GSoft, GLoud, and GAvg cooperate to make the approrpiate TK
-                    (ParentChannel.Adjustments[AdjustmentNames.GSoft] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
-                    (ParentChannel.Adjustments[AdjustmentNames.GLoud] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
+                    (ParentChannel.Adjustments["GSoft"] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
+                    (ParentChannel.Adjustments["GLoud"] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
                 }
             }
         }
@@ -217,9 +217,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         /// </summary>
         private static IList<IChannelAdjustment> GetConstrainingAdjustments(IChannel teslaChannel, int offset)
         {
-            var gAverage = teslaChannel.Adjustments[AdjustmentNames.GAverage];
-            var gSoft = teslaChannel.Adjustments[AdjustmentNames.GSoft];
-            var gLoud = teslaChannel.Adjustments[AdjustmentNames.GLoud];
+            var gAverage = teslaChannel.Adjustments["GAverage"];
+            var gSoft = teslaChannel.Adjustments["GSoft"];
+            var gLoud = teslaChannel.Adjustments["GLoud"];
             var constraints = new List<IChannelAdjustment>();
             // if raising GAC we need to check GSoft and GLoud for constraint violation
             if (offset > 0)
@@ -283,9 +283,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         protected override int LowestGainPositionAvailable(int attemptPosition, HIAInstrument currentInstrument,
             HIAChannel channel)
         {
-            var gSoftAdjustment = channel.Adjustments[AdjustmentNames.GSoft];
+            var gSoftAdjustment = channel.Adjustments["GSoft"];
             var myAdjustment = (IChannelAdjustment)this;
-            var gLoudAdjustment = channel.Adjustments[AdjustmentNames.GLoud];
+            var gLoudAdjustment = channel.Adjustments["GLoud"];
             return LowestGainPositionAvailable(attemptPosition, currentInstrument, channel,
               gSoftAdjustment.Position, gLoudAdjustment.Position, myAdjustment.Position);
         }
@@ -306,11 +306,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // loop replaces before any read.
             var memory = CommonAdjustmentFunctions.GetFirmwareMemory(channel.ParentMemory.MemoryIndex);
 
-            var gSoftAdjustment = channel.Adjustments[AdjustmentNames.GSoft];
+            var gSoftAdjustment = channel.Adjustments["GSoft"];
             var gSoftTaperVal = channel.MaxChannelGain + gSoftAdjustment.Taper[softAdjustmentPosition];
             var gAverAdjustment = (IChannelAdjustment)this;
             var gAverTaperVal = channel.MaxChannelGain + gAverAdjustment.Taper[averageAdjustmentPosition];
-            var gLoudAdjustment = channel.Adjustments[AdjustmentNames.GLoud];
+            var gLoudAdjustment = channel.Adjustments["GLoud"];
             var channelCount = channel.DSPChannels.Length;
             for (var chanCounter = 0; chanCounter < channelCount; ++chanCounter)
             {
@@ -377,9 +377,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         protected override int HighestGainPositionAvailable(int attemptPosition, HIAInstrument currentInstrument,
             HIAChannel channel)
         {
-            var gSoftAdjustment = channel.Adjustments[AdjustmentNames.GSoft];
+            var gSoftAdjustment = channel.Adjustments["GSoft"];
             var myAdjustment = (IChannelAdjustment)this;
-            var gLoudAdjustment = channel.Adjustments[AdjustmentNames.GLoud];
+            var gLoudAdjustment = channel.Adjustments["GLoud"];
             return HighestGainPositionAvailable(attemptPosition, currentInstrument, channel,
                 gSoftAdjustment.Position, gLoudAdjustment.Position, myAdjustment.Position);
         }
@@ -397,9 +397,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             var minAllowedPosition = Int32.MaxValue;
             var memory = CommonAdjustmentFunctions.GetFirmwareMemory(channel.ParentMemory.MemoryIndex);
 
-            var gSoftAdjustment = channel.Adjustments[AdjustmentNames.GSoft];
+            var gSoftAdjustment = channel.Adjustments["GSoft"];
             var gAverAdjustment = (IChannelAdjustment)this;
-            var gLoudAdjustment = channel.Adjustments[AdjustmentNames.GLoud];
+            var gLoudAdjustment = channel.Adjustments["GLoud"];
             var gSoftTaperVal = channel.MaxChannelGain + gSoftAdjustment.Taper[softAdjustmentPosition];
             var gAverTaperVal = channel.MaxChannelGain + gAverAdjustment.Taper[averageAdjustmentPosition];
             var gLoudTaperVal = channel.MaxChannelGain + gLoudAdjustment.Taper[loudAdjustmentPosition];

@@ -58,7 +58,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             for (var ch = 0; ch < numberOfHwChannels; ch++)
             {
-                var p = instrument.GetParamValue(memoryID, ParamIdentifierAudiology.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex);
+                var p = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex);
                 var normp = p - channel.MaxChannelGain;
                 var index = adjGLoud.Taper.FindNearestPositionForValue(normp);
                 bins[index]++;
@@ -92,14 +92,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 for (var ch = 0; ch < numberOfHwChannels; ch++)
                 {
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex, sg, false);
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[ch].ChannelIndex, 1.0, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex, sg, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[ch].ChannelIndex, 1.0, false);
                 }
             }
             bins = new int[Taper.Count];
             for (var ch = 0; ch < numberOfHwChannels; ch++)
             {
-                var p = instrument.GetParamValue(memoryID, ParamIdentifierAudiology.PCm, channel.DSPChannels[ch].ChannelIndex);
+                var p = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.PCm, channel.DSPChannels[ch].ChannelIndex);
                 // Soft gain is never allowed below the loud gain sg. The clip is applied before
                 // the offset so that the comparison is made in absolute gain.
                 p = Math.Max(p, sg); //clip at sg
@@ -155,8 +155,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 {
                     // The value written to PCm is used again as the PcVm value, so both parameters
                     // receive the same result from SetParamValue.
-                    gsg = instrument.SetParamValue(memoryID, ParamIdentifierAudiology.PCm, channel.DSPChannels[ch].ChannelIndex, gsg, false);
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.PcVm, channel.DSPChannels[ch].ChannelIndex, gsg, false);
+                    gsg = instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.PCm, channel.DSPChannels[ch].ChannelIndex, gsg, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.PcVm, channel.DSPChannels[ch].ChannelIndex, gsg, false);
                 }
             }
         }
@@ -268,7 +268,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             for (var ch = 0; ch < numberOfHwChannels; ch++)
             {
-                var p = instrument.GetParamValue(memoryID, ParamIdentifierAudiology.PCm, channel.DSPChannels[ch].ChannelIndex);
+                var p = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.PCm, channel.DSPChannels[ch].ChannelIndex);
                 var normp = p - channel.MaxChannelGain;
                 var index = adjGAvg.Taper.FindNearestPositionForValue(normp);
                 bins[index]++;
@@ -286,14 +286,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 for (var ch = 0; ch < numberOfHwChannels; ch++)
                 {
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.PCm, channel.DSPChannels[ch].ChannelIndex, sg, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.PCm, channel.DSPChannels[ch].ChannelIndex, sg, false);
                 }
             }
 
             bins = new int[Taper.Count];
             for (var ch = 0; ch < numberOfHwChannels; ch++)
             {
-                var th = instrument.GetParamValue(memoryID, ParamIdentifierAudiology.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex);
+                var th = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex);
 
                 // Loud gain is capped at the average gain sg before voting, so GLoud never votes
                 // above GAverage.
@@ -339,19 +339,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 for (var ch = 0; ch < numberOfHwChannels; ch++)
                 {
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex, slg, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.GAverageLCCgMluss, channel.DSPChannels[ch].ChannelIndex, slg, false);
                     // Turns the slope into the value written to Dsp_USER_KPEAK_GAIN, clamped to
                     // 1..3. For example, a slope of -0.5 gives 1/(0.5) = 2, and the limit slope of
                     // -2/3 gives 3.
                     var cslope = 1.0 / (cslopes[ch] + 1.0);
                     cslope = Math.Max(Math.Min(cslope, 3), 1);
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[ch].ChannelIndex, cslope, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[ch].ChannelIndex, cslope, false);
                 }
             }
 
             for (var ch = 0; ch < numberOfHwChannels; ch++)
             {
-                var pcvm = instrument.GetParamValue(memoryID, ParamIdentifierAudiology.PcVm, channel.DSPChannels[ch].ChannelIndex);
+                var pcvm = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.PcVm, channel.DSPChannels[ch].ChannelIndex);
                 pcvm = Math.Max(pcvm, sg); //clip at sg
                 var normp = pcvm - channel.MaxChannelGain;
                 // bins still holds the GLoud votes from the loop above because it is not reset
@@ -384,7 +384,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 for (var ch = 0; ch < numberOfHwChannels; ch++)
                 {
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.PcVm, channel.DSPChannels[ch].ChannelIndex, gsg, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.PcVm, channel.DSPChannels[ch].ChannelIndex, gsg, false);
                 }
             }
         }
@@ -509,12 +509,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 foreach (HIAChannelFrequency hwChannel in channel.DSPChannels)
                 {
                     int hwChannelIndex = hwChannel.ChannelIndex;
-                    var pcm = instrument.GetParamValue(normalMemoryID, ParamIdentifierAudiology.GAverageLCCgMluss, hwChannelIndex);
-                    var atgOffset = instrument.GetParamValue(adaptiveTuningMemoryID, ParamIdentifierAudiology.Dsp_DYNTH_GTK_OFFSET, hwChannelIndex);
+                    var pcm = instrument.GetParamValue(normalMemoryID, ParamIdentifierAcoustic.GAverageLCCgMluss, hwChannelIndex);
+                    var atgOffset = instrument.GetParamValue(adaptiveTuningMemoryID, ParamIdentifierAcoustic.Dsp_DYNTH_GTK_OFFSET, hwChannelIndex);
                     double currentAtgLoudGta = pcm + atgOffset;
 
                     //ensure that we don't exceed the limit
-                    double limitTKValue = TeslaGSoftAdjustment.GetDesiredAdaptiveTuningGTKOffset(_desiredAdaptiveTuningGTKOffsetPerMemoryBlock, instrument, adaptiveTuningMemoryID, ParamIdentifierAudiology.Dsp_DYNTH_GTK_OFFSET, hwChannelIndex);
+                    double limitTKValue = TeslaGSoftAdjustment.GetDesiredAdaptiveTuningGTKOffset(_desiredAdaptiveTuningGTKOffsetPerMemoryBlock, instrument, adaptiveTuningMemoryID, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.Dsp_DYNTH_GTK_OFFSET, hwChannelIndex);
                     double desiredLoudGta = pcm + limitTKValue;
 
                     if (desiredLoudGta > maxChannelGain) // we need to pump things down
@@ -525,9 +525,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
                     int loudAdjustmentPosition = adjGSoft.Taper.FindNearestPositionForValue(desiredLoudGta - channel.MaxChannelGain);
 
-                    var pcvm = instrument.GetParamValue(normalMemoryID, ParamIdentifierAudiology.PCm, hwChannelIndex);
+                    var pcvm = instrument.GetParamValue(normalMemoryID, ParamIdentifierAcoustic.PCm, hwChannelIndex);
                     var tkOffset =
-                        instrument.GetParamValue(adaptiveTuningMemoryID, ParamIdentifierAudiology.Dsp_DYNTH_TK_OFFSET,
+                        instrument.GetParamValue(adaptiveTuningMemoryID, ParamIdentifierAcoustic.Dsp_DYNTH_TK_OFFSET,
                                                  hwChannelIndex);
                     var currentAtkGta = pcvm + tkOffset;
                     var attackAdjustmentPosition = adjGAverage.Taper.FindNearestPositionForValue(currentAtkGta - channel.MaxChannelGain);
@@ -564,7 +564,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     // a negative result is floored at 0.
                     if (currentAtgLoudGta != newLoudGta)
                     {
-                        instrument.SetParamValue(adaptiveTuningMemoryID, ParamIdentifierAudiology.Dsp_DYNTH_GTK_OFFSET,
+                        instrument.SetParamValue(adaptiveTuningMemoryID, ParamIdentifierAcoustic.Dsp_DYNTH_GTK_OFFSET,
                                                  hwChannelIndex, newDesiredAtgLoudGta, false);
                         atgOffset = newDesiredAtgLoudGta;
                         currentAtgLoudGta = pcm + atgOffset;
@@ -574,7 +574,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     {
                         var limitValue = maxChannelGain - pcm;
                         var withinLimitValue = Math.Max(0.0, limitValue);
-                        instrument.SetParamValue(adaptiveTuningMemoryID, ParamIdentifierAudiology.Dsp_DYNTH_GTK_OFFSET, hwChannelIndex, withinLimitValue, false);
+                        instrument.SetParamValue(adaptiveTuningMemoryID, ParamIdentifierAcoustic.Dsp_DYNTH_GTK_OFFSET, hwChannelIndex, withinLimitValue, false);
                     }
                 }
             }
@@ -597,8 +597,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 if (isMusicMECO) //Tesla extension (GLoud does not set GAverage)
                 {
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.GAverageLCCgMluss, channel.DSPChannels[chan].ChannelIndex, loudGain, false);
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[chan].ChannelIndex, 1.0, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.GAverageLCCgMluss, channel.DSPChannels[chan].ChannelIndex, loudGain, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[chan].ChannelIndex, 1.0, false);
                 }
                 else
                 {
@@ -622,8 +622,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                         cslope = 1.0;
                     }
 
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.GAverageLCCgMluss, channel.DSPChannels[chan].ChannelIndex, loudGain, false);
-                    instrument.SetParamValue(memoryID, ParamIdentifierAudiology.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[chan].ChannelIndex, cslope, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.GAverageLCCgMluss, channel.DSPChannels[chan].ChannelIndex, loudGain, false);
+                    instrument.SetParamValue(memoryID, ParamIdentifierAcoustic.Dsp_USER_KPEAK_GAIN, channel.DSPChannels[chan].ChannelIndex, cslope, false);
                 }
             }
         }
@@ -637,8 +637,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             var otherAdjustmentCollection = isMusicMECO ? "GSoft" : "GAverage";
             
             var otherGainAdjustment = channel.Adjustments[otherAdjustmentCollection];
-            const ParamIdentifier otherThreshold = ParamIdentifierAcoustic.RANGED_CARRY_REGION_LIMIT;
-            const ParamIdentifier loudThreshold = ParamIdentifierAcoustic.RANGED_RAMP_REGION_LIMIT;
+            const ParamIdentifier otherThreshold = (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.RANGED_CARRY_REGION_LIMIT;
+            const ParamIdentifier loudThreshold = (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)ParamIdentifierAcoustic.RANGED_RAMP_REGION_LIMIT;
 
             var constrainingPosition = CanLoudCompressFurther(position, currentInstrument, channel, otherGainAdjustment,
                                                               loudThreshold, otherThreshold);
@@ -683,7 +683,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
                 if (result && IsMusicMECOMemory())
                 {
-                    RecalculateMinMax(RecalcFlags.SelfOnly | RecalcFlags.OtherAdjacentChannel);
+                    RecalculateMinMax(RecalcFlags.Self | RecalcFlags.Tandem);
                 }
             }            
 
@@ -869,7 +869,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             for (var index = 0; index < numberOfChannels; index++)
             {
                 var outputLimitLevel = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.RANGED_RAMP_REGION_LIMIT, channel.DSPChannels[index].ChannelIndex);
-                var oclLimit = instrument.GetParamValue(memoryID, ParamIdentifierAudiology.OCL, channel.DSPChannels[index].ChannelIndex) + instrument.GetAppliedOCLPlusOffset() ;
+                var oclLimit = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.OCLThreshold, channel.DSPChannels[index].ChannelIndex) + instrument.GetAppliedOCLPlusOffset() ;
                 if (gain > oclLimit - outputLimitLevel)
                 {
                     return true;
@@ -972,7 +972,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 .EnforceAdjacentChannelConstraint(ParentChannel, Name, constrainingPosition, GetConstrainingAdjustments);
         }
 
-        public void RecalculateMinMax(RecalcFlags recalcFlags = RecalcFlags.SelfOnly)
+        public void RecalculateMinMax(RecalcFlags recalcFlags = RecalcFlags.Self)
         {
             // Outside Music MECO, only a normal recalculation of this adjustment is done and the
             // flags are ignored.
@@ -983,18 +983,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 return;
             }
 
-            if ((recalcFlags & RecalcFlags.SelfOnly) == RecalcFlags.SelfOnly)
+            if ((recalcFlags & RecalcFlags.Self) == RecalcFlags.Self)
             {
                 OnForceRecalculateIsMax();
                 OnForceRecalculateIsMin();
             }
 
-            if ((recalcFlags & RecalcFlags.OtherAdjacentChannel) == RecalcFlags.OtherAdjacentChannel)
+            if ((recalcFlags & RecalcFlags.Tandem) == RecalcFlags.Tandem)
             {
                 RecalculateOther(ParentChannel.Adjustments["GSoft"] as IMinMaxRecalculable);
             }
 
-            if ((recalcFlags & RecalcFlags.OtherChannel) == RecalcFlags.OtherChannel)
+            if ((recalcFlags & RecalcFlags.Adjacent) == RecalcFlags.Adjacent)
             {
                 var channels = ParentChannel.ParentMemory.Channels;
                 int channelIndex = ParentChannel.ChannelIndex;
@@ -1019,7 +1019,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         {
             if (minMaxRecalculable != null)
             {
-                minMaxRecalculable.RecalculateMinMax(RecalcFlags.SelfOnly);
+                minMaxRecalculable.RecalculateMinMax(RecalcFlags.Self);
             }
         }
 

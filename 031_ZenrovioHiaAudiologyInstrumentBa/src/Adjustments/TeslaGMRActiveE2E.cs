@@ -15,7 +15,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
     public class TeslaGMRActiveE2E : HIAGMRActiveE2E, ICrosBiCrosAdjustment
     {
         private Taper _e2eTaper;
-        public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes => new[] {CrosBiCrosDeviceType.NotApplicable, CrosBiCrosDeviceType.Bi};
+        public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes => new[] {CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros};
 
         /// <summary>
         /// Sets the position of the adjustment internal state based on the position of other adjustments.
@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 IInstrumentAdjustment gmrActiveInactive = ParentInstrument.Adjustments["GMRActiveInactive"];
 
                 bool gmrActiveInactiveActive = (gmrActiveInactive != null) &&
-                                               (((IPositionAdjustment) gmrActiveInactive).Position == ((int) Instrument.OnOff.On));
+                                               (((IPositionAdjustment) gmrActiveInactive).Position == ((int) Zenrovio.Hia.Audiology.Instrument.OnOff.On));
 
                 bool isAnyGestureSetToMemoryChange = ucMgr.GestureAdjustments.Any(
                     gesture =>
@@ -92,7 +92,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // Enabled only when GMRActiveInactive exists and is On, the instrument is outside any
             // CROS/BiCROS system, and memory change is not enabled.
             bool enabled = (gmrActiveInactive != null) &&
-                           (((IPositionAdjustment) gmrActiveInactive).Position == ((int) Instrument.OnOff.On)) &&
+                           (((IPositionAdjustment) gmrActiveInactive).Position == ((int) Zenrovio.Hia.Audiology.Instrument.OnOff.On)) &&
                            ParentInstrument.CrosBiCrosDeviceType.IsNotPartOfCrosBiCrosSystem() &&
                            !ParentInstrument.UserControlManager.IsMemoryChangeEnabled;
             base.SetEnabled(enabled);

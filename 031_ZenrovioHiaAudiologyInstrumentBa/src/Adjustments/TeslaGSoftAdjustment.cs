@@ -2,7 +2,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 {
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
-    using Zenrovio.Hia.Engineering.FirmwareEnums;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -11,7 +10,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
     using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Services;
 
     /// <summary>
     /// Soft-gain control for one channel. Its position is capped so the soft gain never passes the
@@ -21,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
     /// </summary>
     public class TeslaGSoftAdjustment : TatraDualCompRatioGSoftAdjustment, IMusicChannelAdjustment, IAdjacentChannelConstraintEnforcingAdjustment, IMinMaxRecalculable, ISetAdaptiveTuningOffsets
     {
-        private const ModelConsumerType _modelConsumerType = ModelConsumerType.RightModeFitting;
+        private const ModelConsumerType _modelConsumerType = ModelConsumerType.Adjustments;
 
         /// <summary>
         /// Update the EDFS based on the new position value
@@ -46,11 +44,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             if (ParentChannel.ParentMemory.ShouldGainChangeForceAdaptiveTuningOffsetUpdate())
             {
-                (ParentChannel.Adjustments[AdjustmentNames.GAverageAdjName] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
-                (ParentChannel.Adjustments[AdjustmentNames.GLoudAdjName] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
+                (ParentChannel.Adjustments["GAverage"] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
+                (ParentChannel.Adjustments["GLoud"] as ISetAdaptiveTuningOffsets)?.UpdateAdaptiveTuningOffset();
             }
 
-            HIAMusicAdaptationAdjustment musicAdaptationAdj = ParentChannel.ParentMemory.Adjustments[AdjustmentNames.MusicAdaptationAdjName] as HIAMusicAdaptationAdjustment;
+            HIAMusicAdaptationAdjustment musicAdaptationAdj = ParentChannel.ParentMemory.Adjustments[AdjustmentNames.MusicAdaptation] as HIAMusicAdaptationAdjustment;
             
             if (musicAdaptationAdj != null)
             {
@@ -68,7 +66,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 return;
             }
 
-            HIAChannelAdjustmentBase gAverageAdjustment = ParentChannel.Adjustments[AdjustmentNames.GAverageAdjName] as HIAChannelAdjustmentBase;
+            HIAChannelAdjustmentBase gAverageAdjustment = ParentChannel.Adjustments["GAverage"] as HIAChannelAdjustmentBase;
             if (gAverageAdjustment != null)
             {
                 gAverageAdjustment.SetPositionInternally(e.NewPosition);
@@ -80,8 +78,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         {
             return new List<IChannelAdjustment>()
             {
-                teslaChannel.Adjustments[AdjustmentNames.GAverageAdjName],
-                teslaChannel.Adjustments[AdjustmentNames.GLoudAdjName]
+                teslaChannel.Adjustments["GAverage"],
+                teslaChannel.Adjustments["GLoud"]
             };
         }
 
@@ -154,7 +152,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         /// </summary>
         internal int HighestPositionAllChannelsAgreeOn(int position, bool isMusicMECO, HIAChannel channel, HIAInstrument currentInstrument)
         {
-            string whichGainAdjustmentToLimitWith = isMusicMECO ? AdjustmentNames.GLoudAdjName : AdjustmentNames.GAverageAdjName;
+            string whichGainAdjustmentToLimitWith = isMusicMECO ? "GLoud" : "GAverage";
             IAdjustment whichGainAdjustment = channel.Adjustments[whichGainAdjustmentToLimitWith];
             ParamIdentifier soft = isMusicMECO ? ParamIdentifier.CompressionThreshold : ParamIdentifier.SoftThreshold;
             ParamIdentifier other = isMusicMECO ? ParamIdentifier.MusicMECOCompressionThreshold : ParamIdentifier.CompressionThreshold;
@@ -209,7 +207,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 // loud control, so the UI limits match the blocked state.
                 if (res && IsMusicMECOMemory())
                 {
-                    RecalculateMinMax(RecalcFlags.RecalcMinMax | RecalcFlags.ExcludeSplStopOutLimitAddlCalc);
+                    RecalculateMinMax(RecalcFlags.Self | RecalcFlags.Tandem);
                 }
             }
 
@@ -334,7 +332,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // AudiologyInstrumentBase.
             MemoryTypeID starNormalMemory = CommonAdjustmentFunctions.GetFirmwareMemory((instrument as AudiologyInstrumentBase).FindStarNormalMemoryIndex());
             IChannelAdjustment adjGSoft = this as IChannelAdjustment;
-            IAdjustment adjGAverage = channel.Adjustments[AdjustmentNames.GAverageAdjName];
+            IAdjustment adjGAverage = channel.Adjustments["GAverage"];
             double gainLimit = CommonAdjustmentFunctions.GetGainLimitForChannel(channel, instrument, channel.ChannelIndex);
             // For each memory that is updated based on gain changes, we need to update the offset.
             IEnumerable<MemoryTypeID> scenarioBlocks =
@@ -695,7 +693,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             }
             else
             {
-                IChannelAdjustment loudnessAdjustment = ParentChannel.Adjustments[AdjustmentNames.GLoudAdjName];
+                IChannelAdjustment loudnessAdjustment = ParentChannel.Adjustments["GLoud"];
                 // A constrained cancel alone is not enough: the loud control must also be at its
                 // own limit in the same direction. Otherwise the loud control could still move and
                 // free up room.
@@ -728,7 +726,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         /// Recalculates the min and max
         /// </summary>
         /// <param name="recalcFlags">Flags used to signal which target combinations to call.</param>
-        public void RecalculateMinMax(RecalcFlags recalcFlags = RecalcFlags.RecalcMinMax)
+        public void RecalculateMinMax(RecalcFlags recalcFlags = RecalcFlags.Self)
         {
             // Always do this as it doesn't depend on other channels.
             if (!IsMusicMECOMemory())
@@ -739,23 +737,23 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             }
 
             // Always do this as it doesn't depend on other channels.
-            if ((recalcFlags & RecalcFlags.RecalcMinMax) == RecalcFlags.RecalcMinMax)
+            if ((recalcFlags & RecalcFlags.Self) == RecalcFlags.Self)
             {
                 OnForceRecalculateIsMax();
                 OnForceRecalculateIsMin();
             }
 
             //  Loudness limit value choice depends on gain value.
-            if ((recalcFlags & RecalcFlags.ExcludeSplStopOutLimitAddlCalc) == RecalcFlags.ExcludeSplStopOutLimitAddlCalc)
+            if ((recalcFlags & RecalcFlags.Tandem) == RecalcFlags.Tandem)
             {
                 // Only the loud control of this channel is recomputed here, and that is triggered
                 // by ExcludeSplStopOutLimitAddlCalc.
-                RecalculateOther(ParentChannel.Adjustments[AdjustmentNames.GLoudAdjName] as IMinMaxRecalculable);
+                RecalculateOther(ParentChannel.Adjustments["GLoud"] as IMinMaxRecalculable);
             }
 
             // Soft gain value chooses from one of the channel's gain and splstopout.
             // Therefore in the adjacent channels, we need to re-run the calc at the same time as this adjustment's.
-            if ((recalcFlags & RecalcFlags.RecalcConstrainingAdjs) == RecalcFlags.RecalcConstrainingAdjs)
+            if ((recalcFlags & RecalcFlags.Adjacent) == RecalcFlags.Adjacent)
             {
                 Channels channels = ParentChannel.ParentMemory.Channels;
                 int idx = ParentChannel.ChannelIndex;
@@ -764,14 +762,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 // recompute only one side.
                 if (idx > 0)
                 {
-                    RecalculateOther(channels[idx - 1].Adjustments[AdjustmentNames.GSoftAdjName] as IMinMaxRecalculable);
-                    RecalculateOther(channels[idx - 1].Adjustments[AdjustmentNames.GLoudAdjName] as IMinMaxRecalculable);
+                    RecalculateOther(channels[idx - 1].Adjustments["GSoft"] as IMinMaxRecalculable);
+                    RecalculateOther(channels[idx - 1].Adjustments["GLoud"] as IMinMaxRecalculable);
                 }
 
                 if (idx + 1 < channels.Count)
                 {
-                    RecalculateOther(channels[idx + 1].Adjustments[AdjustmentNames.GSoftAdjName] as IMinMaxRecalculable);
-                    RecalculateOther(channels[idx + 1].Adjustments[AdjustmentNames.GLoudAdjName] as IMinMaxRecalculable);
+                    RecalculateOther(channels[idx + 1].Adjustments["GSoft"] as IMinMaxRecalculable);
+                    RecalculateOther(channels[idx + 1].Adjustments["GLoud"] as IMinMaxRecalculable);
                 }
             }
         }
@@ -782,7 +780,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 // Neighbours are called with RecalcMinMax only, so their recomputation does not
                 // spread further to their own neighbours.
-                minMaxRecalculable.RecalculateMinMax(RecalcFlags.RecalcMinMax);
+                minMaxRecalculable.RecalculateMinMax(RecalcFlags.Self);
             }
         }
 

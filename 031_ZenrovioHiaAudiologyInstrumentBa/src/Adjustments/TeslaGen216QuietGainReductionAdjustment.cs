@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Public;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 

@@ -47,7 +47,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         /// instrument, so read it only after the parent is set.
         /// </summary>
         protected bool IsStandardDevice 
-            => ParentMemory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.StandardRIC;
+            => ParentMemory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.RIC;
         protected abstract double[] LLNREnableByPosition { get; }
         protected abstract double[] LLNRMaxAttenuationByPositionCh0 { get; }
         protected abstract double[] LLNRMaxAttenuationByPositionCh1 { get; }

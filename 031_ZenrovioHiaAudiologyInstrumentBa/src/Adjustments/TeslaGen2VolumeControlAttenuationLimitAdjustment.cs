@@ -19,6 +19,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         #region Public and Protected Methods
 
+        // The HIA base of this version has no DRUC switch: the limit takes the position and its enabled state is worked out again.
+        public void StartFunctioningLikeDRUC(int newPosition)
+        {
+            SetPositionInternally(newPosition);
+            RefreshEnabledState();
+        }
+
+        public void StopFunctioningLikeDRUC(int newPosition)
+        {
+            SetPositionInternally(newPosition);
+            RefreshEnabledState();
+        }
+
         /// <summary>
         /// The indicator state must be recalculated before the indicator style is refreshed, since
         /// the refresh works on the new trimmer range.

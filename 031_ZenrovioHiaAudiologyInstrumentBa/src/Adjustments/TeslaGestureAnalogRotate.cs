@@ -1,6 +1,5 @@
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Instrument;
 using System.Linq;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -17,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         public override UserControlGesture GestureType
         {
-            get { return UserControlGesture.Rotate; }
+            get { return UserControlGesture.AnalogRotate; }
         }
 
         protected override string E2EAdjustmentName
@@ -97,7 +96,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             if (softKeypadAudioControlIndicator != null && PositionAsUserControlFunction.IsVolumeControl())
             {
                 var isOtherVolumeControlActive = ParentInstrument.UserControlManager.GestureAdjustments.Any(g =>
-                                                             g.GestureType != UserControlGesture.Rotate &&
+                                                             g.GestureType != UserControlGesture.AnalogRotate &&
                                                              g.PositionAsUserControlFunction.IsVolumeControl());
                 if (softKeypadAudioControlIndicator.Position == 0 &&
                     reserveGainForDRVCAdjustment != null &&
@@ -123,7 +122,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             if (PositionAsUserControlFunction.IsVolumeControl())
             {
                 ParentInstrument.UserControlManager.GestureAdjustments
-                                .Where(a => a.GestureType != UserControlGesture.Rotate && a.PositionAsUserControlFunction.IsVolumeControl())
+                                .Where(a => a.GestureType != UserControlGesture.AnalogRotate && a.PositionAsUserControlFunction.IsVolumeControl())
                                 .ForEach(a =>
                                 {
                                     a.PositionAsUserControlFunction = UserControlFunction.Disabled;
@@ -167,7 +166,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             enabledStateArray[(int)UserControlFunction.Disabled] = true;
 
             // The rotary offers only Disabled and VolumeControl.
-            enabledStateArray[(int)UserControlFunction.VolumeControl] = true;
+            enabledStateArray[(int)UserControlFunction.Volume] = true;
 
             // set the array on the audiogram
             Taper.EnabledStates = enabledStateArray;

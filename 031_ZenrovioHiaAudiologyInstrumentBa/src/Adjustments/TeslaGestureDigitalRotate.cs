@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         public override Zenrovio.Hia.Audiology.Instrument.UserControlGesture GestureType
         {
-            get { return UserControlGesture.Click3Rotate; }
+            get { return UserControlGesture.DigitalRotate; }
         }
 
         /// <summary>
@@ -161,17 +161,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             // Indicator availability is recomputed only when the function enters or leaves volume,
             // tinnitus or balance control.
-            if (e.OldPosition.IsVolumeControl() != PositionAsUserControlFunction.IsVolumeControl())
+            if (((UserControlFunction)e.OldPosition).IsVolumeControl() != PositionAsUserControlFunction.IsVolumeControl())
             {
                 CommonAdjustmentFunctions.CalculateAvailableStateAndEnabledPositionForVolumeIndicators(ParentInstrument, true, false);
             }
 
-            if (e.OldPosition.IsTinnitusLevelControl() != PositionAsUserControlFunction.IsTinnitusLevelControl())
+            if (((UserControlFunction)e.OldPosition).IsTinnitusLevelControl() != PositionAsUserControlFunction.IsTinnitusLevelControl())
             {
                 CommonAdjustmentFunctions.CalculateAvailableStateAndEnabledPositionForTinnitusIndicators(ParentInstrument, true);
             }
 
-            if (e.OldPosition.IsBalanceControl() != PositionAsUserControlFunction.IsBalanceControl())
+            if (((UserControlFunction)e.OldPosition).IsBalanceControl() != PositionAsUserControlFunction.IsBalanceControl())
             {
                 CommonAdjustmentFunctions.CalculateAvailableStateAndEnabledPositionForBalanceIndicators(ParentInstrument, true, false);
             }
@@ -198,7 +198,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             if (ParentHIAInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.Custom)
             {
-                if (ParentHIAInstrument.Side == Side.Left || ParentHIAInstrument.Side == Side.ComboLR)
+                if (ParentHIAInstrument.Side == Side.Left || ParentHIAInstrument.Side == Side.Binaural)
                 {
                     side = ParentHIAInstrument.Side.ToString();
                 }
@@ -218,9 +218,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // Only the listed functions can be enabled; all others stay false.
             var enabledStates = new bool[Enum.GetValues(typeof(UserControlFunction)).Length];
 
-            enabledStates[(int)UserControlFunction.FunctionDisabled] = true;
-            enabledStates[(int)UserControlFunction.VolumeToggle] = true;
-            enabledStates[(int)UserControlFunction.MemoryControlSequential] = ParentHIAInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaUserControlTogglesMemory);
+            enabledStates[(int)UserControlFunction.Disabled] = true;
+            enabledStates[(int)UserControlFunction.Volume] = true;
+            enabledStates[(int)UserControlFunction.MemoryIncrease] = ParentHIAInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaUserControlTogglesMemory);
             enabledStates[(int)UserControlFunction.BinauralVolume] = ParentHIAInstrument.CrosBiCrosDeviceType.IsPartOfCrosSystem();
 
             Taper.EnabledStates = enabledStates;

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.DAL;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
@@ -24,7 +23,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         public override UserControlGesture GestureType
         {
-            get { return UserControlGesture.ExtendedPress; }
+            get { return UserControlGesture.PushButtonExtendedPress; }
         }
 
         public virtual IEnumerable<MemoryTypeID> UserControlMemoryBlocks
@@ -81,7 +80,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         public int GetExtendedPressPositionFromParameters()
         {
-            double param = ParentHIAInstrument.GetParamValue(PositionMemoryBlock , ProductFirmware.GestureExtendedPressParameter);
+            double param = ParentHIAInstrument.GetParamValue(PositionMemoryBlock , ParamIdentifier.GestureExtendedPressParameter);
             int positionForPressParam = _extendedPressTaper.FindPositionForValue(param);
             int positionForPressParamE2EOn = _extendedPressE2EOnTaper.FindPositionForValue(param);
 
@@ -94,8 +93,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // still tell whether the stored value drifted from the taper value.
             int oldPosition = Position;
             double oldValue = Value;
-            double extendedPressParam = ParentHIAInstrument.GetParamValue(PositionMemoryBlock, ProductFirmware.GestureExtendedPressParameter);
-            double extendedPressReleaseParam = ParentHIAInstrument.GetParamValue(PositionMemoryBlock, ProductFirmware.GestureExtendedPressReleaseParameter);
+            double extendedPressParam = ParentHIAInstrument.GetParamValue(PositionMemoryBlock, ParamIdentifier.GestureExtendedPressParameter);
+            double extendedPressReleaseParam = ParentHIAInstrument.GetParamValue(PositionMemoryBlock, ParamIdentifier.GestureExtendedPressReleaseParameter);
             int positionForPressParam = _extendedPressTaper.FindPositionForValue(extendedPressParam);
             int positionForPressParamE2EOn = _extendedPressE2EOnTaper.FindPositionForValue(extendedPressParam);
             // The same press parameter value is looked up in both the plain and the E2E-on taper;
@@ -113,7 +112,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
               
                 // The short-press function is read from its own parameters rather than its
                 // adjustment position, so the comparison matches what is stored in the device.
-                UserControlFunction shortPressFunction = (UserControlFunction)(((TeslaGestureShortPress)ParentInstrument.Adjustments[FittingParameters.GestureShortPress]).GetShortPressPositionFromParameters());
+                UserControlFunction shortPressFunction = (UserControlFunction)(((TeslaGestureShortPress)ParentInstrument.Adjustments[AdjustmentNames.GestureShortPress]).GetShortPressPositionFromParameters());
 
                 if (newFunction != shortPressFunction)
                 {
@@ -129,23 +128,23 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                             // Up on the left maps to the binaural composite Up, but on the right
                             // to composite Down; the Down cases mirror this. The mapping depends
                             // on _instrumentSide, so that field must be current before syncing.
-                            case UserControlFunction.Volume_Up:
-                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.Volume_BinauralComposite_Up : (int)UserControlFunction.Volume_BinauralComposite_Down);
+                            case UserControlFunction.VolumeLeftRaiseRightLower:
+                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.VolumeSprinklerIncrease : (int)UserControlFunction.VolumeSprinklerDecrease);
                                     break;
-                            case UserControlFunction.Volume_Down:
-                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.Volume_BinauralComposite_Down : (int)UserControlFunction.Volume_BinauralComposite_Up);
+                            case UserControlFunction.VolumeRightRaiseLeftLower:
+                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.VolumeSprinklerDecrease : (int)UserControlFunction.VolumeSprinklerIncrease);
                                     break;
-                            case UserControlFunction.TinnitusLevel_Up:
-                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.TinnitusLevel_BinauralComposite_Up : (int)UserControlFunction.TinnitusLevel_BinauralComposite_Down);
+                            case UserControlFunction.TinnitusLeftRaiseRightLower:
+                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.TinnitusLevelSprinklerIncrease : (int)UserControlFunction.TinnitusLevelSprinklerDecrease);
                                     break;
-                            case UserControlFunction.TinnitusLevel_Down:
-                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.TinnitusLevel_BinauralComposite_Down : (int)UserControlFunction.TinnitusLevel_BinauralComposite_Up);
+                            case UserControlFunction.TinnitusRightRaiseLeftLower:
+                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.TinnitusLevelSprinklerDecrease : (int)UserControlFunction.TinnitusLevelSprinklerIncrease);
                                     break;
-                            case UserControlFunction.AccessoryVolume_Up:
-                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.AccessoryVolume_BinauralComposite_Up : (int)UserControlFunction.AccessoryVolume_BinauralComposite_Down);
+                            case UserControlFunction.AccessoryVolumeLeftRaiseRightLower:
+                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.AccessoryVolumeSprinklerIncrease : (int)UserControlFunction.AccessoryVolumeSprinklerDecrease);
                                     break;
-                            case UserControlFunction.AccessoryVolume_Down:
-                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.AccessoryVolume_BinauralComposite_Down : (int)UserControlFunction.AccessoryVolume_BinauralComposite_Up);
+                            case UserControlFunction.AccessoryVolumeRightRaiseLeftLower:
+                                    newPosition = (_instrumentSide == Side.Left ? (int)UserControlFunction.AccessoryVolumeSprinklerDecrease : (int)UserControlFunction.AccessoryVolumeSprinklerIncrease);
                                     break;
                        }
                     }
@@ -221,22 +220,22 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // Written to every user-control block; which one depends on whether the device has
             // ActiveE2E.
             UserControlMemoryBlocks.ForEach(memoryType =>
-                ParentHIAInstrument.SetParamValue(memoryType, ProductFirmware.GestureExtendedPressParameter, newParamValue));
+                ParentHIAInstrument.SetParamValue(memoryType, ParamIdentifier.GestureExtendedPressParameter, newParamValue));
 
             // Hold parameter exists only on some firmware; skipped when it has no definition.
-            if (ParentHIAInstrument.GetParamDefinition(PositionMemoryBlock, ProductFirmware.GestureExtendedPressHoldParameter) != null)
+            if (ParentHIAInstrument.GetParamDefinition(PositionMemoryBlock, ParamIdentifier.GestureExtendedPressHoldParameter) != null)
             {
                 double newParamHoldValue = (IsE2EAdjustmentSet ? _extendedPressHoldE2EOnTaper : _extendedPressHoldTaper)[e.NewPosition];
 
                 UserControlMemoryBlocks.ForEach(memoryType =>
-                    ParentHIAInstrument.SetParamValue(memoryType, ProductFirmware.GestureExtendedPressHoldParameter, newParamHoldValue));
+                    ParentHIAInstrument.SetParamValue(memoryType, ParamIdentifier.GestureExtendedPressHoldParameter, newParamHoldValue));
             }
 
-            if (this.ParentHIAInstrument.GetParamDefinition(MemoryTypeID.BinauralSettings, ProductFirmware.GestureExtendedPressDetectionMethodParameter) != null)
+            if (this.ParentHIAInstrument.GetParamDefinition(MemoryTypeID.BinauralSettings, ParamIdentifier.GestureExtendedPressDetectionMethodParameter) != null)
             {
                 //User Control values.
                 double newParamGestureValue = (this.PositionAsUserControlFunction == UserControlFunction.Gesture) ? 1 : 0;
-                this.ParentHIAInstrument.SetParamValue(MemoryTypeID.BinauralSettings, ProductFirmware.GestureExtendedPressDetectionMethodParameter, newParamGestureValue);
+                this.ParentHIAInstrument.SetParamValue(MemoryTypeID.BinauralSettings, ParamIdentifier.GestureExtendedPressDetectionMethodParameter, newParamGestureValue);
             }
 
             // When disabled, release mirrors the short-press parameter (default 0 if missing);
@@ -244,9 +243,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // off.
             if (this.PositionAsUserControlFunction.IsDisabled())
             {
-                double shortPressParam = this.ParentHIAInstrument.GetParamValue(PositionMemoryBlock, ProductFirmware.GestureShortPressParameter, 0); 
+                double shortPressParam = this.ParentHIAInstrument.GetParamValue(PositionMemoryBlock, ParamIdentifier.GestureShortPressParameter, 0); 
                 UserControlMemoryBlocks.ForEach(memoryType =>
-                    this.ParentHIAInstrument.SetParamValue(memoryType, ProductFirmware.GestureExtendedPressReleaseParameter, shortPressParam));
+                    this.ParentHIAInstrument.SetParamValue(memoryType, ParamIdentifier.GestureExtendedPressReleaseParameter, shortPressParam));
             }
             else
             {
@@ -254,7 +253,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                                               _extendedPressReleaseE2EOnTaper[e.NewPosition] : 0;
 
                 UserControlMemoryBlocks.ForEach(memoryType =>
-                    ParentHIAInstrument.SetParamValue(memoryType, ProductFirmware.GestureExtendedPressReleaseParameter, newParamReleaseValue));
+                    ParentHIAInstrument.SetParamValue(memoryType, ParamIdentifier.GestureExtendedPressReleaseParameter, newParamReleaseValue));
             }
 
             CalculateAndSetPerformanceString(Position);
@@ -283,17 +282,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     // Power off
                     e2eValue = 0;
                 }
-                else if (this.PositionAsUserControlFunction.IsVolumeControl() && ParentInstrument.Has(AudiologyFeature.ActiveE2EDisableE2EEnabledVolumeControl))
+                else if (this.PositionAsUserControlFunction.IsVolumeControl() && ParentInstrument.Has(AudiologyFeature.LimitedE2EUserControlsVolume))
                 {
                     // Volume control
                     e2eValue = 0;
                 }
-                else if (this.PositionAsUserControlFunction.IsMuteToggle() && ParentInstrument.Has(AudiologyFeature.ActiveE2EDisableE2EEnabledMute))
+                else if (this.PositionAsUserControlFunction.IsMuteToggle() && ParentInstrument.Has(AudiologyFeature.LimitedE2EUserControlsMute))
                 {
                     // Mute toggle
                     e2eValue = 0;
                 }
-                else if (this.PositionAsUserControlFunction.IsTinnitusLevelControl() && ParentInstrument.Has(AudiologyFeature.ActiveE2EDisableE2EEnabledTinnitus))
+                else if (this.PositionAsUserControlFunction.IsTinnitusLevelControl() && ParentInstrument.Has(AudiologyFeature.LimitedE2EUserControlsTinnitusVolume))
                 {
                     e2eValue = 0;
                 }
@@ -314,11 +313,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 // Volume control may sit on only one of extended and long press: if long press
                 // also has it, long press is cleared and reserve gain is recalculated.
-                IGestureAdjustment longPressVolumeAdjustment = ParentInstrument.UserControlManager.GestureAdjustments.FirstOrDefault(a => a.GestureType.Equals(UserControlGesture.LongPress) );
+                IGestureAdjustment longPressVolumeAdjustment = ParentInstrument.UserControlManager.GestureAdjustments.FirstOrDefault(a => a.GestureType.Equals(UserControlGesture.PushButtonLongPress) );
 
                 if(longPressVolumeAdjustment != null && longPressVolumeAdjustment.PositionAsUserControlFunction.IsVolumeControl())
                 {
-                    longPressVolumeAdjustment.PositionAsUserControlFunction = UserControlFunction.None;
+                    longPressVolumeAdjustment.PositionAsUserControlFunction = UserControlFunction.Disabled;
                     CommonAdjustmentFunctions.AdjustReserveGainForVolumeControlChange(ParentHIAInstrument);
                 }
             }
@@ -371,8 +370,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         private void SetOtherGesturesIfCompositeDirectionChanged(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            HIAAdjustmentBase shortPressAdjustment = ParentInstrument.Adjustments[FittingParameters.GestureShortPress] as HIAAdjustmentBase;
-            HIAAdjustmentBase shortPressE2EAdjustment = ParentInstrument.Adjustments[FittingParameters.GestureShortPressE2E] as HIAAdjustmentBase;
+            HIAAdjustmentBase shortPressAdjustment = ParentInstrument.Adjustments[AdjustmentNames.GestureShortPress] as HIAAdjustmentBase;
+            HIAAdjustmentBase shortPressE2EAdjustment = ParentInstrument.Adjustments["GestureShortPressE2E"] as HIAAdjustmentBase;
             bool foundChange = false;
 
             // A same-side composite needs both gestures: short press copies this position and its
@@ -396,12 +395,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 if (shortPressAdjustment != null)
                 {
-                    shortPressAdjustment.SetPositionInternally((int)UserControlFunction.None);
+                    shortPressAdjustment.SetPositionInternally((int)UserControlFunction.Disabled);
                 }
 
                 if (shortPressE2EAdjustment != null)
                 {
-                    shortPressE2EAdjustment.SetPositionInternally((int)UserControlFunction.None);
+                    shortPressE2EAdjustment.SetPositionInternally((int)UserControlFunction.Disabled);
                 }
 
                 foundChange = true;
@@ -425,49 +424,49 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             bool binauralCompositeFunctionsAvailable = _binauralCompositeFunctionAvailable;
             int positionOrdinal = Position;
 
-            enabledPositions[(int)UserControlFunction.None] = true;
-            enabledPositions[(int)UserControlFunction.Power_Off] = true;
-            enabledPositions[(int)UserControlFunction.MemoryChange] = true;
+            enabledPositions[(int)UserControlFunction.Disabled] = true;
+            enabledPositions[(int)UserControlFunction.PowerOff] = true;
+            enabledPositions[(int)UserControlFunction.MemoryIncrease] = true;
 
-            enabledPositions[(int)UserControlFunction.Volume_CompositeUp] = true;
-            enabledPositions[(int)UserControlFunction.Volume_CompositeDown] = true;
+            enabledPositions[(int)UserControlFunction.VolumeUpDown] = true;
+            enabledPositions[(int)UserControlFunction.VolumeDownUp] = true;
 
             // Plain up/down stay selectable without binaural composites only when they are already
             // the current position, so a stored setting is not shown as invalid.
-            enabledPositions[(int)UserControlFunction.Volume_Up] = (binauralCompositeFunctionsAvailable || positionOrdinal == (int)UserControlFunction.Volume_Up);
-            enabledPositions[(int)UserControlFunction.Volume_Down] = (binauralCompositeFunctionsAvailable || positionOrdinal == (int)UserControlFunction.Volume_Down);
+            enabledPositions[(int)UserControlFunction.VolumeLeftRaiseRightLower] = (binauralCompositeFunctionsAvailable || positionOrdinal == (int)UserControlFunction.VolumeLeftRaiseRightLower);
+            enabledPositions[(int)UserControlFunction.VolumeRightRaiseLeftLower] = (binauralCompositeFunctionsAvailable || positionOrdinal == (int)UserControlFunction.VolumeRightRaiseLeftLower);
 
-            enabledPositions[(int)UserControlFunction.Volume_BinauralComposite_Up] = true;
-            enabledPositions[(int)UserControlFunction.Volume_BinauralComposite_Down] = true;
+            enabledPositions[(int)UserControlFunction.VolumeSprinklerIncrease] = true;
+            enabledPositions[(int)UserControlFunction.VolumeSprinklerDecrease] = true;
 
             bool isTinnitusSupported = ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Tinnitus);
-            enabledPositions[(int)UserControlFunction.TinnitusLevel_CompositeUp] = isTinnitusSupported;
-            enabledPositions[(int)UserControlFunction.TinnitusLevel_CompositeDown] = isTinnitusSupported;
+            enabledPositions[(int)UserControlFunction.TinnitusUpDown] = isTinnitusSupported;
+            enabledPositions[(int)UserControlFunction.TinnitusDownUp] = isTinnitusSupported;
 
             // Uses non-short-circuit &, which gives the same result here as && because both
             // operands are bools.
-            enabledPositions[(int)UserControlFunction.TinnitusLevel_Up]   = (binauralCompositeFunctionsAvailable & isTinnitusSupported) || positionOrdinal == (int)UserControlFunction.TinnitusLevel_Up;
-            enabledPositions[(int)UserControlFunction.TinnitusLevel_Down] = (binauralCompositeFunctionsAvailable & isTinnitusSupported) || positionOrdinal == (int)UserControlFunction.TinnitusLevel_Down;
+            enabledPositions[(int)UserControlFunction.TinnitusLeftRaiseRightLower]   = (binauralCompositeFunctionsAvailable & isTinnitusSupported) || positionOrdinal == (int)UserControlFunction.TinnitusLeftRaiseRightLower;
+            enabledPositions[(int)UserControlFunction.TinnitusRightRaiseLeftLower] = (binauralCompositeFunctionsAvailable & isTinnitusSupported) || positionOrdinal == (int)UserControlFunction.TinnitusRightRaiseLeftLower;
 
-            enabledPositions[(int)UserControlFunction.TinnitusLevel_BinauralComposite_Up] = isTinnitusSupported;
-            enabledPositions[(int)UserControlFunction.TinnitusLevel_BinauralComposite_Down] = isTinnitusSupported;
+            enabledPositions[(int)UserControlFunction.TinnitusLevelSprinklerIncrease] = isTinnitusSupported;
+            enabledPositions[(int)UserControlFunction.TinnitusLevelSprinklerDecrease] = isTinnitusSupported;
 
-            enabledPositions[(int)UserControlFunction.Accessory_Switch] = isPartOfCrosSystem;
+            enabledPositions[(int)UserControlFunction.AccessoryStream] = isPartOfCrosSystem;
 
             // Balance requires both a CROS system and binaural composites.
-            enabledPositions[(int)UserControlFunction.Balance_BinauralComposite_Left] = isPartOfCrosSystem & binauralCompositeFunctionsAvailable;
-            enabledPositions[(int)UserControlFunction.Balance_BinauralComposite_Right] = isPartOfCrosSystem & binauralCompositeFunctionsAvailable;
+            enabledPositions[(int)UserControlFunction.BalanceTransmitterRaiseReceiverLower] = isPartOfCrosSystem & binauralCompositeFunctionsAvailable;
+            enabledPositions[(int)UserControlFunction.BalanceReceiverRaiseTransmitterLower] = isPartOfCrosSystem & binauralCompositeFunctionsAvailable;
 
-            bool isDirectionalitySupported = ParentInstrument.Has(AudiologyFeature.Directionality);
+            bool isDirectionalitySupported = ParentInstrument.Has(AudiologyFeature.Directional);
             enabledPositions[(int)UserControlFunction.DirectionalMicrophone_Omnidirectional_Toggle] = isDirectionalitySupported;
 
             bool isAccessoryStreamingSupported = ParentInstrument.Has(AudiologyFeature.AccessoryStreaming);
-            enabledPositions[(int)UserControlFunction.AccessoryVolume_CompositeUp] = isAccessoryStreamingSupported;
-            enabledPositions[(int)UserControlFunction.AccessoryVolume_CompositeDown] = isAccessoryStreamingSupported;
-            enabledPositions[(int)UserControlFunction.AccessoryVolume_Up] = isAccessoryStreamingSupported;
-            enabledPositions[(int)UserControlFunction.AccessoryVolume_Down] = isAccessoryStreamingSupported;
-            enabledPositions[(int)UserControlFunction.AccessoryVolume_BinauralComposite_Up] = isAccessoryStreamingSupported;
-            enabledPositions[(int)UserControlFunction.AccessoryVolume_BinauralComposite_Down] = isAccessoryStreamingSupported;
+            enabledPositions[(int)UserControlFunction.AccessoryVolumeUpDown] = isAccessoryStreamingSupported;
+            enabledPositions[(int)UserControlFunction.AccessoryVolumeDownUp] = isAccessoryStreamingSupported;
+            enabledPositions[(int)UserControlFunction.AccessoryVolumeLeftRaiseRightLower] = isAccessoryStreamingSupported;
+            enabledPositions[(int)UserControlFunction.AccessoryVolumeRightRaiseLeftLower] = isAccessoryStreamingSupported;
+            enabledPositions[(int)UserControlFunction.AccessoryVolumeSprinklerIncrease] = isAccessoryStreamingSupported;
+            enabledPositions[(int)UserControlFunction.AccessoryVolumeSprinklerDecrease] = isAccessoryStreamingSupported;
 
             enabledPositions[(int)UserControlFunction.Telecoil_Toggle] = ParentHIAInstrument.Has(AudiologyFeature.Telecoil);
 

@@ -39,7 +39,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     return false;
                 }
                 // Crossover does not support these functions
-                if ((this.ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.NoCross &&
+                if ((this.ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly &&
                      !this.GestureAdjustment.PositionAsUserControlFunction.IsBinauralCompositeDirection()) ||
                     (this.GestureAdjustment.PositionAsUserControlFunction == UserControlFunction.RogueMediaPosition && !this.ParentInstrument.IsNFMIReceiver()))
                 {

@@ -3,12 +3,8 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Instrument;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.InspireStringformatter;
-using Zenrovio.Hia.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -294,8 +290,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             bool[] enabledStateArray = new bool[System.Enum.GetValues(typeof(UserControlFunction)).Length];
             // set array to default values
             enabledStateArray[(int)UserControlFunction.Disabled] = true;
-            enabledStateArray[(int)UserControlFunction.MemoryUp] = true;
-            enabledStateArray[(int)UserControlFunction.VolumeControl] = true;
+            enabledStateArray[(int)UserControlFunction.MemoryIncrease] = true;
+            enabledStateArray[(int)UserControlFunction.Volume] = true;
 
             // VoiceLanguage (Not supported for certain crossovers)
             enabledStateArray[(int)UserControlFunction.VoiceLanguage] =
@@ -315,7 +311,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             // NFMI
             enabledStateArray[(int)UserControlFunction.NFMI] =
-                ParentHIAInstrument.Has(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.NFMI);
+                ParentHIAInstrument.Has(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.NFMISupported);
 
             // BodyMaster
             enabledStateArray[(int)UserControlFunction.BodyMaster] =

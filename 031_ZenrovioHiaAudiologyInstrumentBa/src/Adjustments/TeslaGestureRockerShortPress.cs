@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         {
             // Sized to every UserControlFunction value; functions not set here stay disabled.
             bool[] enabledStates = new bool[System.Enum.GetValues(typeof(UserControlFunction)).Length];
-            enabledStates[(int)UserControlFunction.None] = true;
+            enabledStates[(int)UserControlFunction.Disabled] = true;
             enabledStates[(int)UserControlFunction.Custom] = true;
             enabledStates[(int)UserControlFunction.TelecoilOnly] = true;
             enabledStates[(int)UserControlFunction.BinauralMeco] = ParentHIAInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.KASEL);

@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         protected override bool CanBeEnabled
         {
             //E2E Rotate should always be disabled with Cros aids
-            get { return ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None; }
+            get { return ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly; }
         }
 
         /// <summary>

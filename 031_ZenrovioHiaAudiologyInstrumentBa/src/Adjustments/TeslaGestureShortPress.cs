@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         private Taper _shortPressTaperE2E;
         private bool _binauralCompositeFunctionAvailable;
 
-        public override UserControlGesture GestureType => UserControlGesture.ShortPress;
+        public override UserControlGesture GestureType => UserControlGesture.PushButtonShortPress;
 
         /// <summary>
         /// Two-handed instruments write the short-press parameter to both the fitting and hive
@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         {
             get
             {
-                if (ParentInstrument.Has(InstrumentBase.Hia.AudiologyFeature.TwoHanded))
+                if (ParentInstrument.Has(Definition.AudiologyFeature.TwoHanded))
                 {
                     yield return MemoryTypeID.Fitting_Mda;
                     yield return MemoryTypeID.Hive;
@@ -49,7 +49,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         /// UserControlMemoryBlocks writes to.
         /// </summary>
         protected virtual MemoryTypeID PositionMemoryBlock =>
-            ParentInstrument.Has(InstrumentBase.Hia.AudiologyFeature.TwoHanded)
+            ParentInstrument.Has(Definition.AudiologyFeature.TwoHanded)
                 ? MemoryTypeID.Fitting_Mda
                 : MemoryTypeID.AudiologyMda;
 
@@ -141,23 +141,23 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                             // On the right instrument the direction flips. For example,
                             // LeftIncrease becomes RightDecrease, while on the left it becomes
                             // RightIncrease.
-                            case UserControlFunction.VolumeControlLeftIncrease:
-                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.VolumeControlRightDecrease : UserControlFunction.VolumeControlRightIncrease);
+                            case UserControlFunction.VolumeLeftRaiseRightLower:
+                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.VolumeSprinklerDecrease : UserControlFunction.VolumeSprinklerIncrease);
                                 break;
-                            case UserControlFunction.VolumeControlLeftDecrease:
-                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.VolumeControlRightIncrease : UserControlFunction.VolumeControlRightDecrease);
+                            case UserControlFunction.VolumeRightRaiseLeftLower:
+                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.VolumeSprinklerIncrease : UserControlFunction.VolumeSprinklerDecrease);
                                 break;
-                            case UserControlFunction.TinnitusGeneratorLevelControlLeftIncrease:
-                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.TinnitusGeneratorLevelControlRightDecrease : UserControlFunction.TinnitusGeneratorLevelControlRightIncrease);
+                            case UserControlFunction.TinnitusLeftRaiseRightLower:
+                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.TinnitusLevelSprinklerDecrease : UserControlFunction.TinnitusLevelSprinklerIncrease);
                                 break;
-                            case UserControlFunction.TinnitusGeneratorLevelControlLeftDecrease:
-                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.TinnitusGeneratorLevelControlRightIncrease : UserControlFunction.TinnitusGeneratorLevelControlRightDecrease);
+                            case UserControlFunction.TinnitusRightRaiseLeftLower:
+                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.TinnitusLevelSprinklerIncrease : UserControlFunction.TinnitusLevelSprinklerDecrease);
                                 break;
-                            case UserControlFunction.AccessoryVolumeControlLeftIncrease:
-                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.AccessoryVolumeControlRightDecrease : UserControlFunction.AccessoryVolumeControlRightIncrease);
+                            case UserControlFunction.AccessoryVolumeLeftRaiseRightLower:
+                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.AccessoryVolumeSprinklerDecrease : UserControlFunction.AccessoryVolumeSprinklerIncrease);
                                 break;
-                            case UserControlFunction.AccessoryVolumeControlLeftDecrease:
-                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.AccessoryVolumeControlRightIncrease : UserControlFunction.AccessoryVolumeControlRightDecrease);
+                            case UserControlFunction.AccessoryVolumeRightRaiseLeftLower:
+                                positionToSetTo = (int) (_instrumentSide == Side.Right ? UserControlFunction.AccessoryVolumeSprinklerIncrease : UserControlFunction.AccessoryVolumeSprinklerDecrease);
                                 break;
                         }
                     }
@@ -263,12 +263,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     newPosition = 0;
                 }
                 else if (PositionAsUserControlFunction.IsVolumeControl() &&
-                         ParentInstrument.Has(InstrumentBase.Hia.AudiologyFeature.ExcludeVolumeFromE2E))
+                         ParentInstrument.Has(Definition.AudiologyFeature.LimitedE2EUserControlsVolume))
                 {
                     newPosition = 0;
                 }
                 else if (PositionAsUserControlFunction.IsTinnitusLevelControl() &&
-                         ParentInstrument.Has(InstrumentBase.Hia.AudiologyFeature.ExcludeTinnitusLevelControlFromE2E))
+                         ParentInstrument.Has(Definition.AudiologyFeature.LimitedE2EUserControlsTinnitusVolume))
                 {
                     newPosition = 0;
                 }
@@ -388,41 +388,41 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             stateArray[(uint) UserControlFunction.Disabled] = true;
             stateArray[(uint) UserControlFunction.PowerOff] = true;
-            stateArray[(uint) UserControlFunction.MuteToggle] = true;
-            stateArray[(uint) UserControlFunction.MemoryChange] = true;
+            stateArray[(uint) UserControlFunction.Mute] = true;
+            stateArray[(uint) UserControlFunction.MemoryIncrease] = true;
             // Left-side volume and tinnitus directions stay enabled while they are the current
             // position, even if the composite function is unavailable. This keeps an existing
             // selection valid.
-            stateArray[(uint) UserControlFunction.VolumeControlLeftIncrease] =
-                isEnabled || position == (int) UserControlFunction.VolumeControlLeftIncrease;
-            stateArray[(uint) UserControlFunction.VolumeControlLeftDecrease] =
-                isEnabled || position == (int) UserControlFunction.VolumeControlLeftDecrease;
-            stateArray[(uint) UserControlFunction.VolumeControlRightIncrease] = true;
-            stateArray[(uint) UserControlFunction.VolumeControlRightDecrease] = true;
+            stateArray[(uint) UserControlFunction.VolumeLeftRaiseRightLower] =
+                isEnabled || position == (int) UserControlFunction.VolumeLeftRaiseRightLower;
+            stateArray[(uint) UserControlFunction.VolumeRightRaiseLeftLower] =
+                isEnabled || position == (int) UserControlFunction.VolumeRightRaiseLeftLower;
+            stateArray[(uint) UserControlFunction.VolumeSprinklerIncrease] = true;
+            stateArray[(uint) UserControlFunction.VolumeSprinklerDecrease] = true;
             bool balanceControlAvailable = ParentInstrument.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.DualChannel);
-            stateArray[(uint) UserControlFunction.BalanceControlLeft] = balanceControlAvailable;
-            stateArray[(uint) UserControlFunction.BalanceControlRight] = balanceControlAvailable;
-            stateArray[(uint) UserControlFunction.TinnitusGeneratorLevelControlLeftIncrease] = 
-                (isEnabled && balanceControlAvailable) || position == (int)UserControlFunction.TinnitusGeneratorLevelControlLeftIncrease;
-            stateArray[(uint) UserControlFunction.TinnitusGeneratorLevelControlLeftDecrease] =
-                (isEnabled && balanceControlAvailable) || position == (int)UserControlFunction.TinnitusGeneratorLevelControlLeftDecrease;
-            stateArray[(uint) UserControlFunction.TinnitusGeneratorLevelControlRightIncrease] = balanceControlAvailable;
-            stateArray[(uint) UserControlFunction.TinnitusGeneratorLevelControlRightDecrease] = balanceControlAvailable;
-            stateArray[(uint) UserControlFunction.AccessoryVolumeControlLeft] = isCrosBiCros;
+            stateArray[(uint) UserControlFunction.BalanceTransmitterRaiseReceiverLower] = balanceControlAvailable;
+            stateArray[(uint) UserControlFunction.BalanceReceiverRaiseTransmitterLower] = balanceControlAvailable;
+            stateArray[(uint) UserControlFunction.TinnitusLeftRaiseRightLower] = 
+                (isEnabled && balanceControlAvailable) || position == (int)UserControlFunction.TinnitusLeftRaiseRightLower;
+            stateArray[(uint) UserControlFunction.TinnitusRightRaiseLeftLower] =
+                (isEnabled && balanceControlAvailable) || position == (int)UserControlFunction.TinnitusRightRaiseLeftLower;
+            stateArray[(uint) UserControlFunction.TinnitusLevelSprinklerIncrease] = balanceControlAvailable;
+            stateArray[(uint) UserControlFunction.TinnitusLevelSprinklerDecrease] = balanceControlAvailable;
+            stateArray[(uint) UserControlFunction.AccessoryStream] = isCrosBiCros;
             // Accessory left-plus-right composites require both a CROS system and the binaural
             // composite function.
-            stateArray[(uint) UserControlFunction.AccessoryVolumeControlLeftPlusRightIncrease] = isCrosBiCros && isEnabled;
-            stateArray[(uint) UserControlFunction.AccessoryVolumeControlLeftPlusRightDecrease] = isCrosBiCros && isEnabled;
+            stateArray[(uint) UserControlFunction.AccessoryVolumeUpDown] = isCrosBiCros && isEnabled;
+            stateArray[(uint) UserControlFunction.AccessoryVolumeDownUp] = isCrosBiCros && isEnabled;
 
             // Remote XLS Mute UI is linked and depends on this Adjustment, so they must be enabled/disabled together. This is not enforced by xlsx, so we must enforce it here.
-            bool remoteMuteAndXls = ParentInstrument.Has(InstrumentBase.Hia.AudiologyFeature.UCRemoteMuteXLS);
-            stateArray[(uint) UserControlFunction.VolumeControlLeftPlusRightIncrease] = remoteMuteAndXls;
-            stateArray[(uint) UserControlFunction.VolumeControlLeftPlusRightDecrease] = remoteMuteAndXls;
-            stateArray[(uint) UserControlFunction.AccessoryVolumeControlLeftIncrease] = remoteMuteAndXls;
-            stateArray[(uint) UserControlFunction.AccessoryVolumeControlLeftDecrease] = remoteMuteAndXls;
-            stateArray[(uint) UserControlFunction.AccessoryVolumeControlRightIncrease] = remoteMuteAndXls;
-            stateArray[(uint) UserControlFunction.AccessoryVolumeControlRightDecrease] = remoteMuteAndXls;
-            stateArray[(uint) UserControlFunction.EnableAdvancedComposites] = ParentInstrument.Has(Instrument.Opal.AudiologyFeature.BinauralComposite);
+            bool remoteMuteAndXls = ParentInstrument.Has(Definition.AudiologyFeature.UCRemoteMuteXLS);
+            stateArray[(uint) UserControlFunction.VolumeUpDown] = remoteMuteAndXls;
+            stateArray[(uint) UserControlFunction.VolumeDownUp] = remoteMuteAndXls;
+            stateArray[(uint) UserControlFunction.AccessoryVolumeLeftRaiseRightLower] = remoteMuteAndXls;
+            stateArray[(uint) UserControlFunction.AccessoryVolumeRightRaiseLeftLower] = remoteMuteAndXls;
+            stateArray[(uint) UserControlFunction.AccessoryVolumeSprinklerIncrease] = remoteMuteAndXls;
+            stateArray[(uint) UserControlFunction.AccessoryVolumeSprinklerDecrease] = remoteMuteAndXls;
+            stateArray[(uint) UserControlFunction.EnableAdvancedComposites] = ParentInstrument.Has(Definition.AudiologyFeature.BinauralComposite);
             this.Taper.EnabledStates = stateArray;
         }
 

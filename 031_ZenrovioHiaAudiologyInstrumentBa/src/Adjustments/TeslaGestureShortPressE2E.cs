@@ -15,21 +15,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         {
             get
             {
-                if(GestureAdjustment.PositionAsUserControlFunction.IsVolumeControl() && ParentInstrument.Has(AudiologyFeature.CardinoidTeslaShortPressVolumeControl)) { 
+                if(GestureAdjustment.PositionAsUserControlFunction.IsVolumeControl() && ParentInstrument.Has(AudiologyFeature.LimitedE2EUserControlsVolume)) { 
                     return false;
                 }
 
-                if (GestureAdjustment.PositionAsUserControlFunction.IsMuteToggle() && ParentInstrument.Has(AudiologyFeature.CardinoidTeslaShortPressMuteControl))
+                if (GestureAdjustment.PositionAsUserControlFunction.IsMuteToggle() && ParentInstrument.Has(AudiologyFeature.LimitedE2EUserControlsMute))
                 {
                     return false;
                 }
 
-                if (GestureAdjustment.PositionAsUserControlFunction.IsTinnitusLevelControl() && ParentInstrument.Has(AudiologyFeature.CardinoidTeslaShortPressTinnitusAdjustControl)) { 
+                if (GestureAdjustment.PositionAsUserControlFunction.IsTinnitusLevelControl() && ParentInstrument.Has(AudiologyFeature.LimitedE2EUserControlsTinnitusVolume)) { 
                     return false;
                 }
 
                 //if its a cros aid always disable shortpress+E2E
-                if (ParentInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None)
+                if (ParentInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly)
                 {
                     return false;
                 }

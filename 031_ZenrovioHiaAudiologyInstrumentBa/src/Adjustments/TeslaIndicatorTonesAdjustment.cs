@@ -93,7 +93,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         /// tones list only BiCros.
         /// </summary>
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
-        => new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+        => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
     }
 
     public class BalanceMaxIndicatorTonesLevelAdjustment : HIABeepTonesLevelAdjustmentBase, ICrosBiCrosAdjustment
@@ -138,7 +138,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         }
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
-        => new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+        => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
     }
 
     /// <summary>
@@ -208,7 +208,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         }
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
-        => new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+        => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
 
         public virtual int[] GetWarbleToneFrequencies()
         {
@@ -277,7 +277,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         }
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
-        => new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+        => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
     }
 
     /// <summary>
@@ -318,7 +318,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         }
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
-        => new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+        => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
     }
 
     /// <summary>
@@ -385,7 +385,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         }
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
-        => new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+        => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
 
         /// <summary>
         /// Step indicators offer two warble frequencies, 1500 and 2000, where Min and Max
@@ -461,7 +461,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         }
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
-        => new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+        => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
     }
 
     /// <summary>

@@ -121,7 +121,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             }
             else if (formerPosition == WirelessRemoteStyle.HighPerformingRemote)
             {
-                myMda.WirelessRemoteStyle = WirelessRemoteStyle.NoRemote;
+                myMda.WirelessRemoteStyle = WirelessRemoteStyle.None;
             }
 
             // Give priority to LightningAdapter over CPEDs

@@ -5,13 +5,10 @@ using System.Linq;
 using System.Xml.Schema;
 
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Decision;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Module;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Module;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering;
@@ -73,7 +70,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
                 // Instruments without the OCLPlus feature, or with the WidebandOCLPlus feature,
                 // keep the standard base taper. Only OCLPlus-without-wideband builds the boosted
                 // taper below.
-                if ((!instrument.Has(AudiologyFeature.OCLPlus)) ||
+                if ((!instrument.Has(AudiologyFeature.WidebandOCLPlus)) ||
                     (instrument.Has(AudiologyFeature.WidebandOCLPlus))) {
                     //If there is not opt plus we just go for it 
                     //If we have the option of either non plus or plus tapers set the default to non opt plus then run with it
@@ -110,10 +107,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
                     this._taperCreatedInMusicMemory = this.IsInMusicMemory();
 
                     var engInstrument = (EngineeringInstrument)instrument;
-                    var baselineCurve = new Curve(engInstrument.Model.ModelData.GetValueSet(ModelDataComponent.OutputCurve));
+                    var baselineCurve = new Curve(engInstrument.Model.ModelData.GetValueSet(ModelDataComponent.ReceiverSaturation));
                     var unconstrainedCurve = engInstrument.Model.ModelData.Contains(ModelDataComponent.KElasticUncConstraintGroup2)
                          ? new Curve(engInstrument.Model.ModelData.GetValueSet(ModelDataComponent.KElasticUncConstraintGroup2))
-                         : new Curve(engInstrument.Model.ModelData.GetValueSet(ModelDataComponent.OutputCurve));
+                         : new Curve(engInstrument.Model.ModelData.GetValueSet(ModelDataComponent.ReceiverSaturation));
 
                     //Get the maximum current limits by ear level.
                     double[] max_current_limits_by_ear_level = new CurveData().GetOCLPlusCurrentLimits(instrument.Model.GetAudiologyMetadata());
@@ -188,7 +185,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
 
         private Boolean IsInMusicMemory() {
             var instrument = this.ParentChannel.ParentMemory.ParentInstrument;
-            if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicMemory)) {
+            if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsMusicMemory)) {
                 MemoryEnvironment memEnv = ((IFittingMdaV1)instrument.FittingMDA).GetMemoryEnvironment(this.ParentChannel.ParentMemory.MemoryIndex);
                 return CommonFunctions.IsMusicMECO(memEnv, instrument.Definition.AudiologyInstrumentConfig.ProductFamily);
             }
@@ -271,7 +268,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
         protected override int DetermineNewPositionFromDifferenceOffset(double maxDifference) {
             //Normally the internal taper is 0.5 per unit but this instrument allows up to a 2 per unit taper
             //this means the modeled values returned are double the actual and need to be halved.
-            if (this.ParentChannel.ParentMemory.ParentInstrument.Has(AudiologyFeature.OCLPlus)) {
+            if (this.ParentChannel.ParentMemory.ParentInstrument.Has(AudiologyFeature.WidebandOCLPlus)) {
                 // Positions step by 2 dB here, so the difference is halved and rounded away from
                 // zero. For example, 5 becomes 2.5, then 3, giving MaxOCLPosition + 3.
                 maxDifference /= 2.0;

@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             {
                 string taper = base.AdjustmentNameForTaper;
                 bool supportsCrosFunctionality = ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.CrosFunctionality);
-                bool isCrosDevice = ((AudiologyInstrumentBase)ParentInstrument).CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidCROS;
+                bool isCrosDevice = ((AudiologyInstrumentBase)ParentInstrument).CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros;
                 // The CROS-transmitter taper is used only for a HearingAidCROS device on a
                 // definition that does not list CrosFunctionality support.
                 if (!supportsCrosFunctionality && isCrosDevice)

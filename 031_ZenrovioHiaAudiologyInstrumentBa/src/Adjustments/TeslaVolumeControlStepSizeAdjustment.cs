@@ -2,7 +2,6 @@ using System;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.Taper;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;

@@ -8,7 +8,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Engineering.Instrument;
 
@@ -459,7 +458,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.BestFit
             // count as coil reception. Older firmware uses the broader coil-or-loop test.
             if (memory.ParentInstrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.FIT_Edinburgh))
             {
-                isCoilReceptionMemory = memory.MemoryEnvironment == MemoryEnvironment.Coil || memory.MemoryEnvironment == MemoryEnvironment.HAC ||
+                isCoilReceptionMemory = memory.MemoryEnvironment == MemoryEnvironment.Telecoil || memory.MemoryEnvironment == MemoryEnvironment.HAC ||
                                         memory.MemoryEnvironment.IsReceiveStreamFromNonAcousticEnvironment();
             }
             else

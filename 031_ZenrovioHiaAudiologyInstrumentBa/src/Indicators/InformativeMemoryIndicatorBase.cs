@@ -51,7 +51,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
                 }
                 else
                 {
-                    return MemoryIndicatorType.Memory;
+                    return MemoryIndicatorType.MemoryChange;
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
                     string memoryChangeFile = string.Format(CultureInfo.InvariantCulture, "MemoryChangeTo{0}", this.CurrentMemIndex + 1);
                     // Memories with index 0 to 3 get a pure tone with the frequency string, e.g.
                     // "MemoryChangeTo2_PureTone_<freq>_v2"; from index 4 on a warble is used.
-                    if (this.MemoryIndicatorType.Equals(MemoryIndicatorType.Memory) && this.CurrentMemIndex < 4)
+                    if (this.MemoryIndicatorType.Equals(MemoryIndicatorType.MemoryChange) && this.CurrentMemIndex < 4)
                     {
                         result = string.Format(CultureInfo.InvariantCulture, "{0}_PureTone_{1}_v2", memoryChangeFile, WaveFileString);
                     }

@@ -49,7 +49,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
             get
             {
                 // A follow-up alert is played only when this device is a BiCROS master.
-                return m_parentInstrument.CrosBiCrosDeviceType.Equals(CrosBiCrosDeviceType.BiCrosMaster);
+                return m_parentInstrument.CrosBiCrosDeviceType.Equals(CrosBiCrosDeviceType.Master);
             }
         }
     }

@@ -50,7 +50,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
             }
             else
             {
-                return ((IPresentationAdjustment)this.Frequency).CurrentPresentationType == IndicatorPresentationType.Warble;
+                return ((IPresentationAdjustment)this.Frequency).CurrentPresentationType == IndicatorPresentationType.WarbleTone;
             }
         }
 

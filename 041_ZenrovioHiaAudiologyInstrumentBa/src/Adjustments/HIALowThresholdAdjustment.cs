@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     /// the default of every channel; the value is written as the compression threshold of every
     /// DSP channel of the channel.
     /// </summary>
-    public abstract class HIALowThresholdAdjustment : HIAChannelAdjustmentBase
+    public abstract partial class HIALowThresholdAdjustment : HIAChannelAdjustmentBase
     {
         protected HIALowThresholdAdjustment()
         {

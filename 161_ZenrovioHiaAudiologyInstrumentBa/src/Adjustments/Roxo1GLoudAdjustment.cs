@@ -50,7 +50,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments
             double maxCompressorOffset = double.MinValue;
             foreach (HIABandAdjustment adjustment in containedBands)
             {
-                int[] firmwareBands = adjustment.FirmwareBands;
+                int[] firmwareBands = adjustment.FirmwareBands.ToArray();
                 int index = 0;
                 while (index < firmwareBands.Length)
                 {
@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments
                 gSoftPosition = hiaGSoft.Taper.FindNearestPositionForValue(newputativeLoutLinear);
                 foreach (HIABandAdjustment adjustment2 in containedBands)
                 {
-                    int[] bandsToShift = adjustment2.FirmwareBands;
+                    int[] bandsToShift = adjustment2.FirmwareBands.ToArray();
                     int j = 0;
                     while (j < bandsToShift.Length)
                     {

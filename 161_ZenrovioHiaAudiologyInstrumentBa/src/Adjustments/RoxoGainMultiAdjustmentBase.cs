@@ -19,6 +19,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments
         }
 
         /// <summary>
+        /// The instrument of the parent memory.
+        /// </summary>
+        protected AudiologyInstrumentBase ParentInstrumentCasted
+        {
+            get { return (AudiologyInstrumentBase)m_parentMemory.ParentInstrument; }
+        }
+
+        /// <summary>
         /// Decrement adds to positions and increment subtracts. Returns true if any band actually
         /// moved.
         /// </summary>

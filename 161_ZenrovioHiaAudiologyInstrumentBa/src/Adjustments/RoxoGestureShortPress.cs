@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments
         {
             get
             {
-                return UserControlGesture.ShortPress;
+                return UserControlGesture.PushButtonShortPress;
             }
         }
 

@@ -16,8 +16,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
     using Zenrovio.Hia.Engineering;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
-    using Zenrovio.Hia.Engineering.Firmware.Memory.ApplicationConfiguration;
     using Zenrovio.Hia.Engineering.Instrument;
+    using Curve = Zenrovio.Hia.Audiology.Curve;
+    using ShellCode = Zenrovio.Hia.Audiology.Definition.ShellCode;
 
     public class RoxoBestFitService : BestFitBase
     {
@@ -58,7 +59,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             do
             {
                 //Respond with the complete curve since it is going to be edited.
-                instrument.Model.GetAcousticOutput(memory, ModelConsumerType.InSituTargetFitting, inputLevel, outputCurveWithNoLimits);
+                instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit, inputLevel, outputCurveWithNoLimits);
                 applyingLimits = false;
                 foreach (Band band in instrument.Memories[memory].Bands)
                 {
@@ -102,7 +103,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 m_maxOutputOCLValues[iCount] = hInst.GetParamValue(eCurrentMemory, ParamIdentifier.OCLVALUESTRAD, iCount);
             }
 
-            foreach (Channel channel in instrument.Memories[memory].Channels)
+            foreach (ChannelBase channel in instrument.Memories[memory].Channels)
             {
                 if (channel.Adjustments["MaxOutput"] != null)
                 {
@@ -137,7 +138,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             // Each channel takes two slots: GSoft at 2×ChannelIndex and GLoud at 2×ChannelIndex+1.
             // For example, channel 3 uses slots 6 and 7.
             int[] channelPosition = new int[currentMemory.Channels.Count * 2];
-            foreach (Channel channel in currentMemory.Channels)
+            foreach (ChannelBase channel in currentMemory.Channels)
             {
                 IAdjustment gSoft = channel.Adjustments[CommonAdjustmentFunctions.ADJ_GSoft];
                 IAdjustment gLoud = channel.Adjustments[CommonAdjustmentFunctions.ADJ_GLoud];
@@ -231,7 +232,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
         // Checks the adjustments new value with the initial value and fires the position change event again if the values are different to notify other areas of the UI 
         private static void CompareChannelPositionAndFirePositionChangedEvent(int[] channelPosition, IMemory currentMemory)
         {
-            foreach (Channel channel in currentMemory.Channels)
+            foreach (ChannelBase channel in currentMemory.Channels)
             {
                 IAdjustment gSoft = channel.Adjustments[CommonAdjustmentFunctions.ADJ_GSoft];
                 IAdjustment gLoud = channel.Adjustments[CommonAdjustmentFunctions.ADJ_GLoud];
@@ -349,7 +350,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                         instrument.Model.SetCouplerWithOutEvents(Coupler.RealEarCanal);
                     }
                     Curve curve = new Curve(new int[] { 1000 });
-                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.InSituTargetFitting, 50, curve);
+                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.BestFit, 50, curve);
                     //move band down to get to the 10 dB or below
                     while (curve[1000] > 10)
                     {
@@ -368,7 +369,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                         IAdjustment adjustment = instrument.Memories[memoryIndex].Bands[2].Adjustment;
                         adjustment.Position = adjustment.Position + 1;
 
-                        instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.InSituTargetFitting, 50, curve);
+                        instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.BestFit, 50, curve);
 
                         if (startCurveTest == curve[1000])
                         {
@@ -413,7 +414,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                     //first point that will be effected on the acoustics
                     Curve targetOne = new Curve(new int[] { STARTING_ROLL_OFF_FREQ });
                     //get the total response
-                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.InSituTargetFitting, 50, targetOne);
+                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.BestFit, 50, targetOne);
                     if (openEarWith70RIC && !instrument.Model.OpenEar)
                     {
                         // Closed RICs at or above the gain threshold allow 23 dB at 5 kHz. All
@@ -454,7 +455,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 if (bandForTargetThree != null)
                 {
                     Curve targetThree = new Curve(new int[] { LAST_BAND_CENTER_FREQUENCY });
-                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.InSituTargetFitting, 50, targetThree);
+                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.BestFit, 50, targetThree);
                     if (openEarWith70RIC && !instrument.Model.OpenEar)
                     {
                         // The limits at 6 kHz are 17 dB and 7 dB, split the same way as at 5 kHz.
@@ -508,7 +509,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                     //first point that will be effected on the acoustics
                     Curve targetOne = new Curve(new int[] { STARTING_ROLL_OFF_FREQ });
                     //get the total response
-                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.InSituTargetFitting, 50, targetOne);
+                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.BestFit, 50, targetOne);
                     FineTuneGainLimitsPreventDistortionLowerOnePoint(instrument, memoryIndex, bandForTargetTwo, targetOne, STARTING_ROLL_OFF_FREQ, limitNumberToTryToReachPreventDistortion);
                 }
                 //Start of the 6K Point
@@ -534,7 +535,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 if (bandForTargetThree != null)
                 {
                     Curve targetThree = new Curve(new int[] { LAST_BAND_CENTER_FREQUENCY });
-                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.InSituTargetFitting, 50, targetThree);
+                    instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.BestFit, 50, targetThree);
                     FineTuneGainLimitsPreventDistortionLowerOnePoint(instrument, memoryIndex, bandForTargetThree, targetThree, LAST_BAND_CENTER_FREQUENCY, 10);
                 }
 
@@ -558,7 +559,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 // Take a referance before changing the position
                 IAdjustment gainAdjustmentForBand = bandToMove.Adjustment;
                 gainAdjustmentForBand.Position++;
-                instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.InSituTargetFitting, 50, gainCurve);
+                instrument.Model.GetAcousticGain(memoryIndex, ModelConsumerType.BestFit, 50, gainCurve);
                 if (startCurveTest == gainCurve[frequency])
                 {
                     //break because we are maxed out no more gain to remove
@@ -595,12 +596,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             // RECD fittings are compared as output.
             if (!openEar && !m_usingMeasuredRecd)
             {
-                model.GetAcousticGain(memory, ModelConsumerType.InSituTargetFitting,
+                model.GetAcousticGain(memory, ModelConsumerType.BestFit,
                                       model.AverageInputLevel, curve);
             }
             else
             {
-                model.GetAcousticOutput(memory, ModelConsumerType.InSituTargetFitting,
+                model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                         model.AverageInputLevel, curve);
             }
 
@@ -616,12 +617,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             // when the stimulus is also flat speech in a 2cc coupler.
             if (!openEar && !m_usingMeasuredRecd && model.InputStimulus == InputStimulus.FlatSpeechTwoCC)
             {
-                model.GetAcousticGain(memory, ModelConsumerType.InSituTargetFitting,
+                model.GetAcousticGain(memory, ModelConsumerType.BestFit,
                                       model.AverageInputLevel, curve);
             }
             else
             {
-                model.GetAcousticOutput(memory, ModelConsumerType.InSituTargetFitting,
+                model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                         model.AverageInputLevel, curve);
             }
             double[] returnValues = new double[curve.Count];
@@ -846,12 +847,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             double rmsReturnValue = Double.NaN;
             if (!openEar && !m_usingMeasuredRecd)
             {
-                inst.Model.GetAcousticGain(memory, ModelConsumerType.InSituTargetFitting,
+                inst.Model.GetAcousticGain(memory, ModelConsumerType.BestFit,
                                         inputLevel, responseCurve);
             }
             else
             {
-                inst.Model.GetAcousticOutput(memory, ModelConsumerType.InSituTargetFitting,
+                inst.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                         inputLevel, responseCurve);
             }
             TargetMatchService.CalculateRMSError(responseCurve, targetCurve, ref rmsReturnValue);
@@ -1413,12 +1414,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
         {
             if (!openEar && !m_usingMeasuredRecd && instrument.Model.InputStimulus == InputStimulus.FlatSpeechTwoCC)
             {
-                instrument.Model.GetAcousticGain(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticGain(memory, ModelConsumerType.BestFit,
                                     intputLevel, curve);
             }
             else
             {
-                instrument.Model.GetAcousticOutput(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                     intputLevel, curve);
             }
         }
@@ -1429,20 +1430,20 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             // sets the model to these same levels.
             if (!openEar && !m_usingMeasuredRecd && instrument.Model.InputStimulus == InputStimulus.FlatSpeechTwoCC)
             {
-                instrument.Model.GetAcousticGain(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticGain(memory, ModelConsumerType.BestFit,
                                     50d, softCurve);
-                instrument.Model.GetAcousticGain(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticGain(memory, ModelConsumerType.BestFit,
                                     70d, averageCurve);
-                instrument.Model.GetAcousticGain(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticGain(memory, ModelConsumerType.BestFit,
                                     90d, loudCurve);
             }
             else
             {
-                instrument.Model.GetAcousticOutput(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                     50d, softCurve);
-                instrument.Model.GetAcousticOutput(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                     70d, averageCurve);
-                instrument.Model.GetAcousticOutput(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+                instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                     90d, loudCurve);
             }
         }
@@ -2177,7 +2178,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 engInstrument.SetParamValue(eCurrentMemory, ParamIdentifier.OCLVALUESTRAD, offSetPosition, defaultOCLValues[offSetPosition]);
             }
 
-            instrument.Model.GetAcousticOutput(memoryIndex, ModelConsumerType.InSituTargetFitting, (Zenrovio.Hia.Audiology.Instrument.InputLevel)InputLevel.Level200HG, actualOutputCurve);
+            instrument.Model.GetAcousticOutput(memoryIndex, ModelConsumerType.BestFit, (InputLevel)InputLevel.Level200HG, actualOutputCurve);
 
             // Then lower the OCLs by how far the output exceeds the max output target.
             for (int offSetPosition = 0; offSetPosition < numOfMaxChannels; offSetPosition++)
@@ -2210,7 +2211,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
         private static double GetRMSforResponseCurve(int level, int memory, Zenrovio.Hia.Audiology.Instrument.Model model, Curve maxOutputCurve, Curve bigLimitCurve)
         {
             double rmsBest = Double.NaN;
-            model.GetAcousticOutput(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+            model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                              (double)level, maxOutputCurve);
             TargetMatchService.CalculateRMSError(maxOutputCurve, bigLimitCurve, ref rmsBest);
             return rmsBest;
@@ -2225,7 +2226,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
 
             SetOCLValueCheckMinAndMax(oclValue, eTestMemory, channelIndex, currentInstrument);
 
-            instrument.Model.GetAcousticOutput(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+            instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                                 (double)level, maxOutputCurve);
             TargetMatchService.CalculateRMSError(maxOutputCurve, bigLimitCurve, ref rmsTest);
 
@@ -2673,7 +2674,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                         SetOCLValueCheckMinAndMax(m_maxOutputOCLValues[iIndex], eCurrentMemory, iIndex, hInst);
                     }
 
-                    foreach (Channel channel in instrument.Memories[memory].Channels)
+                    foreach (ChannelBase channel in instrument.Memories[memory].Channels)
                     {
                         // Update the adjustment without raising an event
                         if (channel.Adjustments[CommonAdjustmentFunctions.ADJ_MaxOutput] != null)
@@ -2686,7 +2687,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 //Always turn OptiMPO off if target is Pediatric-AAA
                 if (target.FittingRule == FittingFormula.PedsAAA)
                 {
-                    foreach (Channel channel in instrument.Memories[memory].Channels)
+                    foreach (ChannelBase channel in instrument.Memories[memory].Channels)
                     {
                         if (channel.Adjustments[CommonAdjustmentFunctions.ADJ_MaxOutput] != null)
                         {
@@ -2780,7 +2781,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
 
             IAdjustment adjustForTargetThree = instrument.Memories[memory].Bands[instrument.Memories[memory].Bands.Count - 1].Adjustment;
 
-            instrument.Model.GetAcousticOutput(memory, Instrument.ModelConsumerType.InSituTargetFitting,
+            instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                                50d, curve);
 
             Curve comparisonCurve = curve.CloneCurve();
@@ -2793,7 +2794,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 while (curve[LAST_BAND_CENTER_FREQUENCY] > curve[STARTING_ROLL_OFF_FREQ] && !adjustForTargetThree.IsMin)
                 {
                     adjustForTargetThree.Position += 1;
-                    instrument.Model.GetAcousticOutput(memory, ModelConsumerType.InSituTargetFitting, 50d,
+                    instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit, 50d,
                                                        curve);
                     if (counter > 40)
                     {
@@ -2809,7 +2810,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                        && adjustForTargetThree.Position != 0)
                 {
                     adjustForTargetThree.Position -= 1;
-                    instrument.Model.GetAcousticOutput(memory, ModelConsumerType.InSituTargetFitting,
+                    instrument.Model.GetAcousticOutput(memory, ModelConsumerType.BestFit,
                                                        50d, curve);
                     // If a step leaves the response equal to the starting response, the band
                     // cannot go lower, so that step is undone.
@@ -2838,7 +2839,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
 
         private static void CheckForCompressionInChannels(IMemory memory)
         {
-            foreach (Channel channel in memory.Channels)
+            foreach (ChannelBase channel in memory.Channels)
             {
                 if (channel.CompressionRatio > 1)
                 {
@@ -2941,13 +2942,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 // Products other than RICs get the finer tuning of channels and bands.
                 if (instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.RIC)
                 {
-                    foreach (Channel channel in memoryToUse.Channels)
+                    foreach (ChannelBase channel in memoryToUse.Channels)
                     {
                         HIAChannel ric = (HIAChannel)channel;
                         FineTuneChannelForTargetMatchingBothWays(instrument, ric, memory, m_softTargetCurvedUsedInTargetMatching, m_averageTargetCurvedUsedInTargetMatching, m_loudTargetCurvedUsedInTargetMatching, openEar);
                     }
 
-                    foreach (Channel channel in memoryToUse.Channels)
+                    foreach (ChannelBase channel in memoryToUse.Channels)
                     {
                         HIAChannel ric = (HIAChannel)channel;
                         FineTuneSoftChannelsForTargetMatching(instrument, ric, memory, m_softTargetCurvedUsedInTargetMatching, m_averageTargetCurvedUsedInTargetMatching, m_loudTargetCurvedUsedInTargetMatching, openEar);
@@ -2982,7 +2983,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                 {
                     Curve curve = new Curve(new int[] { 1000 });
                     instrument.Model.SetCouplerWithOutEvents(Coupler.RealEarCanal);
-                    instrument.Model.GetAcousticGain(memory, ModelConsumerType.InSituTargetFitting, 50, curve);
+                    instrument.Model.GetAcousticGain(memory, ModelConsumerType.BestFit, 50, curve);
 					//move band down to get to the 10 dB or below
 					while (curve[1000] > 10)
 					{
@@ -2999,7 +3000,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                         //keep moving up until there is a difference or we are at the top position, then move on.
                         adjustment.Position= topPosition + 1;
 
-						instrument.Model.GetAcousticGain(memory, ModelConsumerType.InSituTargetFitting, 50, curve);
+						instrument.Model.GetAcousticGain(memory, ModelConsumerType.BestFit, 50, curve);
 
 						if (startCurveTest == curve[1000])
 						{
@@ -3167,7 +3168,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
 
         public override void ExecuteInstrumentAdjustmentBestFitRules(IAudiologyInstrument instrument, PediatricGroup pediatricGroup, BestFitFitting bestFitFitting)
         {
-            if (pediatricGroup != PediatricGroup.AdultGeneral)
+            if (pediatricGroup != PediatricGroup.Adult)
             {
                 CommonAdjustmentFunctions.SetAllBeepToneEnabledAdjustmentsToFalse(instrument);
             }
@@ -3277,7 +3278,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
 
             for (int index = 0; index <= valueArray.GetUpperBound(0); index++)
             {
-                valueArray[index].Value = ((IModelCalculation)eng.Model).GetResultValue(ModelCalculationType.GainAtLevel, memoryType, valueArray[index].Key,
+                valueArray[index].Value = ((IModelCalculation)eng.Model).GetResultValue(ModelCalculationType.AcousticGain, memoryType, valueArray[index].Key,
                                                                    (double)audiologyInstrument.Model.AverageInputLevel);
             }
 
@@ -3548,7 +3549,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             int[] bandToGuiBandMapping = HIABandAdjustment.GetBandToGuiBandMappingArray(((AudiologyInstrumentBase)hiaInstrument).Definition.BandCount);
             int mappingLength = bandToGuiBandMapping.GetLength(0);
 
-            foreach (Channel channel in hiaMemory.Channels)
+            foreach (ChannelBase channel in hiaMemory.Channels)
             {
                 HIAChannel hiaChannel = (HIAChannel)channel;
                 HIABandAdjustment[] containedBands = hiaChannel.GetContainedBands();
@@ -3684,7 +3685,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
             private static readonly GMRDescriptor[] m_descriptors = new GMRDescriptor[]
             {
                 new GMRDescriptor(MemoryEnvironment.Autocoil, "AutocoilEnabled"),
-                new GMRDescriptor(MemoryEnvironment.AutoTelephone, "ATREnabled")
+                new GMRDescriptor(MemoryEnvironment.AutomaticTelephone, "ATREnabled")
             };
 
             private readonly MemoryEnvironment m_environment;

@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 	/// memory type is Undefined. Values come from the instrument's log block or from fixed sample
 	/// tables, and the class can write them to XML and read them back.
 	/// </summary>
-	public class RoxoDataLogMemoryV1 : InstrumentDataLogMemoryV1
+	public partial class RoxoDataLogMemoryV1 : InstrumentDataLogMemoryV1
     {
         #region Constructor
 
@@ -273,19 +273,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             switch (m_memoryType)
             {
                 //Composite Memory
-                case MemoryType.Undefined:
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel1] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel2] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel3] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel4] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel5] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel6] = 10;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel7] = 10;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel8] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel9] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel10] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel11] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel12] = 0;
+                case MemoryType.AllMemories:
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Below40] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between40and45] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between45and50] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between50and55] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between55and60] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between60and65] = 10;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between65and70] = 10;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between70and75] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between75and80] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between80and85] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between85and90] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Above90] = 0;
                     m_directionalPercentage = .55;
                     m_omniDirectionalPercentage = .45;
                     m_noiseManagementPercentage = .5;
@@ -293,26 +293,26 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                     m_isVolumeControlPositionValid = true;
                     break;
                 //Broadband Memory = Background Noise Memory
-                case MemoryType.Broadband:
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel1] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel2] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel3] = 30;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel4] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel5] = 48;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel6] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel7] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel8] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel9] = 17;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel10] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel11] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel12] = 5;
+                case MemoryType.Memory1:
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Below40] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between40and45] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between45and50] = 30;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between50and55] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between55and60] = 48;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between60and65] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between65and70] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between70and75] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between75and80] = 17;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between80and85] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between85and90] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Above90] = 5;
                     m_directionalPercentage = .3;
                     m_omniDirectionalPercentage = .7;
                     m_noiseManagementPercentage = .055; 
                     m_expansionPercentage = .16;
                     m_volumeControlPosition = (taperForNoRemoteOrphan * 5 / 8);
                     m_isVolumeControlPositionValid = true;
-                    m_environmentPercentage[EnvironmentType.BackgroundNoise] = .05;
+                    m_environmentPercentage[EnvironmentType.Noise] = .05;
                     m_environmentPercentage[EnvironmentType.NoisyStairs] = .04;
                     m_environmentPercentage[EnvironmentType.Quiet] = .16;
                     if (_instrument != null)
@@ -320,9 +320,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         if (_instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Env1GenHearingDataUI) ||
                             _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ListeningCharacteristics))
                         {
-                            m_environmentPercentage[EnvironmentType.Speech] = .05;
+                            m_environmentPercentage[EnvironmentType.NoiseManagement] = .05;
                             m_environmentPercentage[EnvironmentType.Music] = .1;
-                            m_environmentPercentage[EnvironmentType.Windy] = .6;
+                            m_environmentPercentage[EnvironmentType.SpeechOnly] = .6;
                             // This break leaves the whole memory-type switch, not just the if, so
                             // the universal and default environment values below are skipped. The
                             // gain-reduction tables after the switch still run.
@@ -332,29 +332,29 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 
                     if (_instrument != null && _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UniversalEnvironment1Gen))
                     {
-                        m_environmentPercentage[EnvironmentType.Speech] = .15;
-                        m_environmentPercentage[EnvironmentType.WindNoise] = .6;
+                        m_environmentPercentage[EnvironmentType.NoiseManagement] = .15;
+                        m_environmentPercentage[EnvironmentType.TotalWindNoise] = .6;
                     }
                     else
                     {
-                        m_environmentPercentage[EnvironmentType.Speech] = .05;
-                        m_environmentPercentage[EnvironmentType.WindNoise] = .7;
+                        m_environmentPercentage[EnvironmentType.NoiseManagement] = .05;
+                        m_environmentPercentage[EnvironmentType.TotalWindNoise] = .7;
                     }
                     break;
                 //Normal/Clear Memory
-                case MemoryType.NormalClear:
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel1] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel2] = 15;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel3] = 10;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel4] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel5] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel6] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel7] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel8] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel9] = 70;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel10] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel11] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel12] = 5;
+                case MemoryType.Memory2:
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Below40] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between40and45] = 15;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between45and50] = 10;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between50and55] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between55and60] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between60and65] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between65and70] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between70and75] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between75and80] = 70;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between80and85] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between85and90] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Above90] = 5;
                     m_directionalPercentage = .7;
                     m_omniDirectionalPercentage = .3;
                     m_noiseManagementPercentage = .4;
@@ -363,16 +363,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                     m_isVolumeControlPositionValid = true;
                     if (isCoilMemoryActive)
                     {
-                        m_environmentPercentage[EnvironmentType.BackgroundNoise] = 0.0D;
+                        m_environmentPercentage[EnvironmentType.Noise] = 0.0D;
                         m_environmentPercentage[EnvironmentType.NoisyStairs] = 0.0D;
-                        m_environmentPercentage[EnvironmentType.Speech] = 0.0D;
+                        m_environmentPercentage[EnvironmentType.NoiseManagement] = 0.0D;
                         if (_instrument != null)
                         {
                             if (_instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Env1GenHearingDataUI) ||
                                 _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ListeningCharacteristics))
                             {
                                 m_environmentPercentage[EnvironmentType.Music] = 0.0D;
-                                m_environmentPercentage[EnvironmentType.Windy] = .6D;
+                                m_environmentPercentage[EnvironmentType.SpeechOnly] = .6D;
                                 m_environmentPercentage[EnvironmentType.Quiet] = .4D;
                                 break;
                             }
@@ -380,18 +380,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 
                         if (_instrument != null && _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UniversalEnvironment1Gen))
                         {
-                            m_environmentPercentage[EnvironmentType.WindNoise] = .6D;
+                            m_environmentPercentage[EnvironmentType.TotalWindNoise] = .6D;
                             m_environmentPercentage[EnvironmentType.Quiet] = .4D;
                         }
                         else
                         {
-                            m_environmentPercentage[EnvironmentType.WindNoise] = .65D;
+                            m_environmentPercentage[EnvironmentType.TotalWindNoise] = .65D;
                             m_environmentPercentage[EnvironmentType.Quiet] = .35D;
                         }
                     }
                     else
                     {
-                        m_environmentPercentage[EnvironmentType.BackgroundNoise] = .05;
+                        m_environmentPercentage[EnvironmentType.Noise] = .05;
                         m_environmentPercentage[EnvironmentType.NoisyStairs] = 0.0;
                         m_environmentPercentage[EnvironmentType.Quiet] = .05;
                         if (_instrument != null)
@@ -399,46 +399,46 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                             if (_instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Env1GenHearingDataUI) ||
                                 _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ListeningCharacteristics))
                             {
-                                m_environmentPercentage[EnvironmentType.Speech] = .25;
+                                m_environmentPercentage[EnvironmentType.NoiseManagement] = .25;
                                 m_environmentPercentage[EnvironmentType.Music] = .05;
-                                m_environmentPercentage[EnvironmentType.Windy] = .6;
+                                m_environmentPercentage[EnvironmentType.SpeechOnly] = .6;
                                 break;
                             }
                         }
 
                         if (_instrument != null && _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UniversalEnvironment1Gen))
                         {
-                            m_environmentPercentage[EnvironmentType.Speech] = .3;
-                            m_environmentPercentage[EnvironmentType.WindNoise] = .6;
+                            m_environmentPercentage[EnvironmentType.NoiseManagement] = .3;
+                            m_environmentPercentage[EnvironmentType.TotalWindNoise] = .6;
                         }
                         else
                         {
-                            m_environmentPercentage[EnvironmentType.Speech] = .25;
-                            m_environmentPercentage[EnvironmentType.WindNoise] = .65;
+                            m_environmentPercentage[EnvironmentType.NoiseManagement] = .25;
+                            m_environmentPercentage[EnvironmentType.TotalWindNoise] = .65;
                         }
                     }
                     break;
                 //Full-On Memory
-                case MemoryType.FullOn:
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel1] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel2] = 5;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel3] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel4] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel5] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel6] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel7] = 20;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel8] = 20;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel9] = 30;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel10] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel11] = 25;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel12] = 0;
+                case MemoryType.Memory3:
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Below40] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between40and45] = 5;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between45and50] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between50and55] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between55and60] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between60and65] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between65and70] = 20;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between70and75] = 20;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between75and80] = 30;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between80and85] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between85and90] = 25;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Above90] = 0;
                     m_directionalPercentage = .4;
                     m_omniDirectionalPercentage = .6;
                     m_noiseManagementPercentage = .6;
                     m_expansionPercentage = .2;
                     m_volumeControlPosition = (taperForNoRemoteOrphan * 3 / 8);
                     m_isVolumeControlPositionValid = true;
-                    m_environmentPercentage[EnvironmentType.BackgroundNoise] = .25;
+                    m_environmentPercentage[EnvironmentType.Noise] = .25;
                     m_environmentPercentage[EnvironmentType.NoisyStairs] = .1;
                     m_environmentPercentage[EnvironmentType.Quiet] = .05;
                     if (_instrument != null)
@@ -446,46 +446,46 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         if (_instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Env1GenHearingDataUI) ||
                             _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ListeningCharacteristics))
                         {
-                            m_environmentPercentage[EnvironmentType.Speech] = .05;
+                            m_environmentPercentage[EnvironmentType.NoiseManagement] = .05;
                             m_environmentPercentage[EnvironmentType.Music] = .15;
-                            m_environmentPercentage[EnvironmentType.Windy] = .4;
+                            m_environmentPercentage[EnvironmentType.SpeechOnly] = .4;
                             break;
                         }
                     }
                     if (_instrument != null && _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UniversalEnvironment1Gen))
                     {
-                        m_environmentPercentage[EnvironmentType.Speech] = .2;
-                        m_environmentPercentage[EnvironmentType.WindNoise] = .4;
+                        m_environmentPercentage[EnvironmentType.NoiseManagement] = .2;
+                        m_environmentPercentage[EnvironmentType.TotalWindNoise] = .4;
                     }
                     else
                     {
-                        m_environmentPercentage[EnvironmentType.Speech] = .05;
-                        m_environmentPercentage[EnvironmentType.WindNoise] = .55;
+                        m_environmentPercentage[EnvironmentType.NoiseManagement] = .05;
+                        m_environmentPercentage[EnvironmentType.TotalWindNoise] = .55;
                     }
                     break;
                 //Not Designed Memory
-                case MemoryType.NotDesigned:
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel1] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel2] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel3] = 25;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel4] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel5] = 25;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel6] = 20;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel7] = 25;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel8] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel9] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel10] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel11] = 0;
-                    m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel12] = 5;
+                case MemoryType.Memory4:
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Below40] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between40and45] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between45and50] = 25;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between50and55] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between55and60] = 25;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between60and65] = 20;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between65and70] = 25;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between70and75] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between75and80] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between80and85] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Between85and90] = 0;
+                    m_firmwareInputLevelTicks[FirmwareInputLevel.Above90] = 5;
                     m_directionalPercentage = .1;
                     m_omniDirectionalPercentage = .9;
                     m_noiseManagementPercentage = .8;
                     m_expansionPercentage = .34;
                     m_volumeControlPosition = (taperForNoRemoteOrphan / 4);
                     m_isVolumeControlPositionValid = true;
-                    m_environmentPercentage[EnvironmentType.BackgroundNoise] = 0;
+                    m_environmentPercentage[EnvironmentType.Noise] = 0;
                     m_environmentPercentage[EnvironmentType.NoisyStairs] = 0;
-                    m_environmentPercentage[EnvironmentType.Speech] = 0;
+                    m_environmentPercentage[EnvironmentType.NoiseManagement] = 0;
                     if (_instrument != null)
                     {
                         if (_instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Env1GenHearingDataUI) ||
@@ -493,7 +493,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         {
                             m_environmentPercentage[EnvironmentType.Quiet] = .45;
                             m_environmentPercentage[EnvironmentType.Music] = 0;
-                            m_environmentPercentage[EnvironmentType.Windy] = .55;
+                            m_environmentPercentage[EnvironmentType.SpeechOnly] = .55;
                             break;
                         }
                     }
@@ -501,12 +501,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                     if (_instrument != null && _instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UniversalEnvironment1Gen))
                     {
                         m_environmentPercentage[EnvironmentType.Quiet] = .45;
-                        m_environmentPercentage[EnvironmentType.WindNoise] = .55;
+                        m_environmentPercentage[EnvironmentType.TotalWindNoise] = .55;
                     }
                     else
                     {
                         m_environmentPercentage[EnvironmentType.Quiet] = .3;
-                        m_environmentPercentage[EnvironmentType.WindNoise] = .7;
+                        m_environmentPercentage[EnvironmentType.TotalWindNoise] = .7;
                     }
                     break;
             }
@@ -522,11 +522,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             // "Scale" 1-channel data to 4-channel RIE data if necessary.
             switch (m_memoryType)
             {
-                case MemoryType.Broadband:
-                case MemoryType.NormalClear:
+                case MemoryType.Memory1:
+                case MemoryType.Memory2:
                     // Broadband always gets these values. NormalClear gets them only when no coil
                     // memory is active, and otherwise stays at zero.
-                    if (m_memoryType == MemoryType.Broadband || !isCoilMemoryActive)
+                    if (m_memoryType == MemoryType.Memory1 || !isCoilMemoryActive)
                     {
                         m_machineNoiseGainReduction[0] = -6.7;
                         m_machineNoiseGainReduction[1] = -6.7;
@@ -547,7 +547,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         }
                     }
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     m_machineNoiseGainReduction[0] = -15;
                     m_machineNoiseGainReduction[1] = -15;
                     if (m_machineNoiseGainReduction.Length >= 4)
@@ -574,7 +574,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 
             switch (m_memoryType)
             {
-                case MemoryType.Broadband: m_windNoiseGainReduction[0] = -6.7;
+                case MemoryType.Memory1: m_windNoiseGainReduction[0] = -6.7;
                     m_windNoiseGainReduction[1] = -6.7;
                     // With exactly four channels only index 2 gets a value and index 3 stays zero.
                     // With more than four, indexes 2 and 3 are both set and any higher channel
@@ -590,7 +590,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                     }
 
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     m_windNoiseGainReduction[0] = -15;
                     m_windNoiseGainReduction[1] = -15;
                     if (m_windNoiseGainReduction.Length == 4)
@@ -612,8 +612,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             // "Scale" 1-channel data to 4-channel RIE data if necessary.
             switch (m_memoryType)
             {
-                case MemoryType.Broadband:
-                case MemoryType.NormalClear:
+                case MemoryType.Memory1:
+                case MemoryType.Memory2:
                     m_noiseManagementGainReduction[0] = -6.7;
                     m_noiseManagementGainReduction[1] = -6.7;
                     if (m_noiseManagementGainReduction.Length >= 4)
@@ -629,7 +629,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         m_noiseManagementGainReduction[7] = -5;
                     }
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     m_noiseManagementGainReduction[0] = -15;
                     m_noiseManagementGainReduction[1] = -15;
                     if (m_noiseManagementGainReduction.Length >= 4)
@@ -645,7 +645,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         m_noiseManagementGainReduction[7] = -12.5;
                     }
                     break;
-                case MemoryType.NotDesigned:
+                case MemoryType.Memory4:
                     m_noiseManagementGainReduction[0] = 0;
                     m_noiseManagementGainReduction[1] = 0;
                     if (m_noiseManagementGainReduction.Length >= 4)
@@ -669,9 +669,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             // "Scale" 1-channel data to 4-channel RIE data if necessary.
             switch (m_memoryType)
             {
-                case MemoryType.Broadband:
-                case MemoryType.NormalClear:
-                case MemoryType.NotDesigned:
+                case MemoryType.Memory1:
+                case MemoryType.Memory2:
+                case MemoryType.Memory4:
                     m_quietGainReduction[0] = -6.7;
                     m_quietGainReduction[1] = -6.7;
                     if (m_quietGainReduction.Length >= 4)
@@ -687,7 +687,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         m_quietGainReduction[7] = -5;
                     }                    
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     m_quietGainReduction[0] = -15;
                     m_quietGainReduction[1] = -15;
                     if (m_quietGainReduction.Length >= 4)
@@ -709,30 +709,30 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             // for Broadband.
             switch (m_memoryType)
             {
-                case MemoryType.Undefined:
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel1] = 0.25;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel2] = 0.7;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel3] = 0.05;
+                case MemoryType.AllMemories:
+                    m_inputLevelPercentageArray[DisplayInputLevel.Soft] = 0.25;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Average] = 0.7;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Loud] = 0.05;
                     break;
-                case MemoryType.Broadband:
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel1] = 0.3;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel2] = 0.65;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel3] = 0.05;
+                case MemoryType.Memory1:
+                    m_inputLevelPercentageArray[DisplayInputLevel.Soft] = 0.3;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Average] = 0.65;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Loud] = 0.05;
                     break;
-                case MemoryType.NormalClear:
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel1] = 0.25;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel2] = 0.7;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel3] = 0.05;
+                case MemoryType.Memory2:
+                    m_inputLevelPercentageArray[DisplayInputLevel.Soft] = 0.25;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Average] = 0.7;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Loud] = 0.05;
                     break;
-                case MemoryType.FullOn:
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel1] = 0.05;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel2] = 0.7;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel3] = 0.25;
+                case MemoryType.Memory3:
+                    m_inputLevelPercentageArray[DisplayInputLevel.Soft] = 0.05;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Average] = 0.7;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Loud] = 0.25;
                     break;
-                case MemoryType.NotDesigned:
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel1] = 0.25;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel2] = 0.7;
-                    m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel3] = 0.05;
+                case MemoryType.Memory4:
+                    m_inputLevelPercentageArray[DisplayInputLevel.Soft] = 0.25;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Average] = 0.7;
+                    m_inputLevelPercentageArray[DisplayInputLevel.Loud] = 0.05;
                     break;
             }
 
@@ -753,7 +753,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             EngineeringInstrument ei = (EngineeringInstrument)(HIAInstrument)ai;
             ParamIdentifier paramIdentifier;
 
-            if (m_memoryType == MemoryType.Undefined) // Composite Memory
+            if (m_memoryType == MemoryType.AllMemories) // Composite Memory
             {
                 foreach (DisplayInputLevel displayInputLevel in Enum.GetValues(typeof(DisplayInputLevel)))
                 {
@@ -762,7 +762,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 // The composite sums each memory's share weighted by its usage share. This assumes
                 // the Broadband-and-up memories are already loaded in the parent, and that
                 // MemoryType values from Broadband upward are consecutive memory indexes.
-                for (MemoryType mt = MemoryType.Broadband; (int)mt < m_parentDataLog.NumberOfMemories; mt++)
+                for (MemoryType mt = MemoryType.Memory1; (int)mt < m_parentDataLog.NumberOfMemories; mt++)
                 {
                     RoxoDataLogMemoryV1 dataLogMemory = (RoxoDataLogMemoryV1)m_parentDataLog.GetDataLogMemory(mt);
 
@@ -789,7 +789,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 // Only memories with a valid volume position count. Their weights are summed
                 // apart, so memories with invalid positions neither add weight nor pull the
                 // average toward zero.
-                for (MemoryType mt = MemoryType.Broadband; (int)mt < m_parentDataLog.NumberOfMemories; mt++)
+                for (MemoryType mt = MemoryType.Memory1; (int)mt < m_parentDataLog.NumberOfMemories; mt++)
                 {
                     RoxoDataLogMemoryV1 dataLogMemory = (RoxoDataLogMemoryV1)m_parentDataLog.GetDataLogMemory(mt);
                     if (dataLogMemory.IsVolumeControlPositionValid)
@@ -909,18 +909,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 }
             }
 
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel1] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER1_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel2] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER2_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel3] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER3_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel4] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER4_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel5] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER5_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel6] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER6_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel7] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER7_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel8] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER8_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel9] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER9_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel10] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER10_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel11] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER11_PERCENT, memFlags);
-            m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel12] = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER12_PERCENT, memFlags);
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Below40] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER1_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between40and45] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER2_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between45and50] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER3_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between50and55] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER4_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between55and60] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER5_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between60and65] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER6_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between65and70] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER7_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between70and75] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER8_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between75and80] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER9_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between80and85] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER10_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Between85and90] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER11_PERCENT, memFlags));
+            m_firmwareInputLevelTicks[FirmwareInputLevel.Above90] = (int)Math.Round(ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.CP_INPUTLEVELTIMER12_PERCENT, memFlags));
 
             // The tick total is reused below as the denominator for both the firmware shares and
             // the display shares. When it is zero, every share is zero.
@@ -943,9 +943,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 
             if (totalNumTicksForInputLevel == 0)
             {
-                m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel1] = 0;
-                m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel2] = 0;
-                m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel3] = 0;
+                m_inputLevelPercentageArray[DisplayInputLevel.Soft] = 0;
+                m_inputLevelPercentageArray[DisplayInputLevel.Average] = 0;
+                m_inputLevelPercentageArray[DisplayInputLevel.Loud] = 0;
             }
             else
             {
@@ -953,25 +953,25 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 // Display buckets: firmware levels 1 to 3 are low, 4 to 9 are medium and 10 to 12
                 // are high. These loops rely on FirmwareInputLevel values being consecutive
                 // integers.
-                for (FirmwareInputLevel firmwareInputLevel = FirmwareInputLevel.FirmwareInputLevel1; (int)firmwareInputLevel <= (int)FirmwareInputLevel.FirmwareInputLevel3; firmwareInputLevel++)
+                for (FirmwareInputLevel firmwareInputLevel = FirmwareInputLevel.Below40; (int)firmwareInputLevel <= (int)FirmwareInputLevel.Between45and50; firmwareInputLevel++)
                 {
                     lowInputLevelTicks += m_firmwareInputLevelTicks[firmwareInputLevel];
                 }
-                m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel1] = lowInputLevelTicks / totalNumTicksForInputLevel;
+                m_inputLevelPercentageArray[DisplayInputLevel.Soft] = lowInputLevelTicks / totalNumTicksForInputLevel;
 
                 double mediumInputLevelTicks = 0;
-                for (FirmwareInputLevel firmwareInputLevel = FirmwareInputLevel.FirmwareInputLevel4; (int)firmwareInputLevel <= (int)FirmwareInputLevel.FirmwareInputLevel9; firmwareInputLevel++)
+                for (FirmwareInputLevel firmwareInputLevel = FirmwareInputLevel.Between50and55; (int)firmwareInputLevel <= (int)FirmwareInputLevel.Between75and80; firmwareInputLevel++)
                 {
                     mediumInputLevelTicks += m_firmwareInputLevelTicks[firmwareInputLevel];
                 }
-                m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel2] = mediumInputLevelTicks / totalNumTicksForInputLevel;
+                m_inputLevelPercentageArray[DisplayInputLevel.Average] = mediumInputLevelTicks / totalNumTicksForInputLevel;
 
                 double highInputLevelTicks = 0;
-                for (FirmwareInputLevel firmwareInputLevel = FirmwareInputLevel.FirmwareInputLevel10; (int)firmwareInputLevel <= (int)FirmwareInputLevel.FirmwareInputLevel12; firmwareInputLevel++)
+                for (FirmwareInputLevel firmwareInputLevel = FirmwareInputLevel.Between80and85; (int)firmwareInputLevel <= (int)FirmwareInputLevel.Above90; firmwareInputLevel++)
                 {
                     highInputLevelTicks += m_firmwareInputLevelTicks[firmwareInputLevel];
                 }
-                m_inputLevelPercentageArray[DisplayInputLevel.DisplayInputLevel3] = highInputLevelTicks / totalNumTicksForInputLevel;
+                m_inputLevelPercentageArray[DisplayInputLevel.Loud] = highInputLevelTicks / totalNumTicksForInputLevel;
             }
 
             double settlingTicks = 0;
@@ -988,19 +988,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 
             // For the environment split, levels 1 to 5 count as quiet and 6 to 12 as classified
             // noise. This cut is not the same as the low, medium and high display buckets above.
-            double quietTicks = m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel1] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel2] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel3] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel4] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel5];
+            double quietTicks = m_firmwareInputLevelTicks[FirmwareInputLevel.Below40] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between40and45] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between45and50] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between50and55] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between55and60];
 
-            double classNoiseTicks = m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel6] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel7] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel8] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel9] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel10] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel11] +
-                                              m_firmwareInputLevelTicks[FirmwareInputLevel.FirmwareInputLevel12];
+            double classNoiseTicks = m_firmwareInputLevelTicks[FirmwareInputLevel.Between60and65] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between65and70] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between70and75] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between75and80] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between80and85] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Between85and90] +
+                                              m_firmwareInputLevelTicks[FirmwareInputLevel.Above90];
 
             // Make sure numerator is not 0 (for quiet), so it will at least take on the descriptive interpretation:
             // "quiet".
@@ -1042,7 +1042,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             }
 
             m_environmentPercentage[EnvironmentType.NoisyStairs] = windTicks / settlingClassNoiseTotalTicks;
-            m_environmentPercentage[EnvironmentType.BackgroundNoise] = backgroundTicks / settlingClassNoiseTotalTicks;
+            m_environmentPercentage[EnvironmentType.Noise] = backgroundTicks / settlingClassNoiseTotalTicks;
 
             if (supportsNoiseManager2)
             {
@@ -1070,14 +1070,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 //if expansion is greater than sum of snr and speech, then use 100% expansion
                 if (m_expansionPercentage >= noiseManagementAndSpeechOnlyPercentages)
                 {
-                    m_environmentPercentage[EnvironmentType.Speech] = 0;
-                    m_environmentPercentage[EnvironmentType.Windy] = 0;
+                    m_environmentPercentage[EnvironmentType.NoiseManagement] = 0;
+                    m_environmentPercentage[EnvironmentType.SpeechOnly] = 0;
                 }
                 else
                 {
                     double remainingSNRAndSpeechPercentage = noiseManagementAndSpeechOnlyPercentages - m_expansionPercentage;
-                    m_environmentPercentage[EnvironmentType.Speech] = (noiseManagementPercentage / noiseManagementAndSpeechOnlyPercentages) * remainingSNRAndSpeechPercentage;
-                    m_environmentPercentage[EnvironmentType.Windy] = (speechOnlyPercentage / noiseManagementAndSpeechOnlyPercentages) * remainingSNRAndSpeechPercentage;
+                    m_environmentPercentage[EnvironmentType.NoiseManagement] = (noiseManagementPercentage / noiseManagementAndSpeechOnlyPercentages) * remainingSNRAndSpeechPercentage;
+                    m_environmentPercentage[EnvironmentType.SpeechOnly] = (speechOnlyPercentage / noiseManagementAndSpeechOnlyPercentages) * remainingSNRAndSpeechPercentage;
                 }
                 m_environmentPercentage[EnvironmentType.Quiet] = adjustedSNRPercentage;
                 m_environmentPercentage[EnvironmentType.Music] = noiseOnlyPercentage;
@@ -1086,10 +1086,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 // windy into wind noise, leaving Music and Windy at zero.
                 if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.UniversalEnvironment1Gen))
                 {
-                    m_environmentPercentage[EnvironmentType.Speech] = m_environmentPercentage[EnvironmentType.Speech] + m_environmentPercentage[EnvironmentType.Music];
-                    m_environmentPercentage[EnvironmentType.WindNoise] = m_environmentPercentage[EnvironmentType.Windy];
+                    m_environmentPercentage[EnvironmentType.NoiseManagement] = m_environmentPercentage[EnvironmentType.NoiseManagement] + m_environmentPercentage[EnvironmentType.Music];
+                    m_environmentPercentage[EnvironmentType.TotalWindNoise] = m_environmentPercentage[EnvironmentType.SpeechOnly];
                     m_environmentPercentage[EnvironmentType.Music] = 0;
-                    m_environmentPercentage[EnvironmentType.Windy] = 0;
+                    m_environmentPercentage[EnvironmentType.SpeechOnly] = 0;
                 }
             } 
             else
@@ -1099,19 +1099,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 // to Quiet, up to the expansion share, and then to WindNoise, so expansion 0.1
                 // gives Quiet 0.1 and WindNoise 0.2.
                 double generalPercentage = (settlingTicks + musicTicks + settlingAdjusted) / settlingClassNoiseTotalTicks;
-                m_environmentPercentage[EnvironmentType.Speech] = generalPercentage * m_noiseManagementPercentage;
+                m_environmentPercentage[EnvironmentType.NoiseManagement] = generalPercentage * m_noiseManagementPercentage;
 
                 //Speech Noise
                 double noiseOnlyAndSpeechNoiseTicksPercentage = generalPercentage * (1 - m_noiseManagementPercentage);
                 if (m_expansionPercentage >= noiseOnlyAndSpeechNoiseTicksPercentage)
                 {
                     m_environmentPercentage[EnvironmentType.Quiet] = noiseOnlyAndSpeechNoiseTicksPercentage;
-                    m_environmentPercentage[EnvironmentType.WindNoise] = 0.0;
+                    m_environmentPercentage[EnvironmentType.TotalWindNoise] = 0.0;
                 }
                 else
                 {
                     m_environmentPercentage[EnvironmentType.Quiet] = m_expansionPercentage;
-                    m_environmentPercentage[EnvironmentType.WindNoise] = noiseOnlyAndSpeechNoiseTicksPercentage - m_expansionPercentage;
+                    m_environmentPercentage[EnvironmentType.TotalWindNoise] = noiseOnlyAndSpeechNoiseTicksPercentage - m_expansionPercentage;
                 }
             }
 
@@ -1119,16 +1119,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             //Roxo 1 Noise Management Parameters Mapping
             switch (m_memoryType)
             {
-                case MemoryType.Broadband:
+                case MemoryType.Memory1:
                     paramIdentifier = ParamIdentifier.SC_ENV_BROADBAND_GAINADJ_DB10MNM;
                     break;
-                case MemoryType.NormalClear:
+                case MemoryType.Memory2:
                     paramIdentifier = ParamIdentifier.SC_ENV_NORMALCLEAR_GAINADJ_DB10MNM;
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     paramIdentifier = ParamIdentifier.SC_ENV_FULLON_GAINADJ_DB10MNM;
                     break;
-                case MemoryType.NotDesigned:
+                case MemoryType.Memory4:
                     paramIdentifier = ParamIdentifier.SC_ENV_NOTDESIGNED_GAINADJ_DB10MNM;
                     break;
                 // Undefined never reaches here, because the composite returned earlier. Any other
@@ -1177,16 +1177,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             m_machineNoiseGainReduction = new double[m_numberOfChannels];
             switch (m_memoryType)
             {
-                case MemoryType.Broadband:
+                case MemoryType.Memory1:
                     paramIdentifier = ParamIdentifier.SC_ENV_BROADBAND_GAINADJ_DB10MACNS;
                     break;
-                case MemoryType.NormalClear:
+                case MemoryType.Memory2:
                     paramIdentifier = ParamIdentifier.SC_ENV_NORMALCLEAR_GAINADJ_DB10MACNS;
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     paramIdentifier = ParamIdentifier.SC_ENV_FULLON_GAINADJ_DB10MACNS;
                     break;
-                case MemoryType.NotDesigned:
+                case MemoryType.Memory4:
                     paramIdentifier = ParamIdentifier.SC_ENV_NOTDESIGNED_GAINADJ_DB10MACNS;
                     break;
                 default:
@@ -1205,16 +1205,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             m_windNoiseGainReduction = new double[m_numberOfChannels];
             switch (m_memoryType)
             {
-                case MemoryType.Broadband:
+                case MemoryType.Memory1:
                     paramIdentifier = ParamIdentifier.SC_ENV_BROADBAND_GAINADJ_DB10MWNS;
                     break;
-                case MemoryType.NormalClear:
+                case MemoryType.Memory2:
                     paramIdentifier = ParamIdentifier.SC_ENV_NORMALCLEAR_GAINADJ_DB10MWNS;
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     paramIdentifier = ParamIdentifier.SC_ENV_FULLON_GAINADJ_DB10MWNS;
                     break;
-                case MemoryType.NotDesigned:
+                case MemoryType.Memory4:
                     paramIdentifier = ParamIdentifier.SC_ENV_NOTDESIGNED_GAINADJ_DB10MWNS;
                     break;
                 default:
@@ -1263,16 +1263,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             //Quiet Memory gain reduction.
             switch (m_memoryType)
             {
-                case MemoryType.Broadband:
+                case MemoryType.Memory1:
                     paramIdentifier = ParamIdentifier.SC_ENV_BROADBAND_GAINADJ_DB10MQUIET;
                     break;
-                case MemoryType.NormalClear:
+                case MemoryType.Memory2:
                     paramIdentifier = ParamIdentifier.SC_ENV_NORMALCLEAR_GAINADJ_DB10MQUIET;
                     break;
-                case MemoryType.FullOn:
+                case MemoryType.Memory3:
                     paramIdentifier = ParamIdentifier.SC_ENV_FULLON_GAINADJ_DB10MQUIET;
                     break;
-                case MemoryType.NotDesigned:
+                case MemoryType.Memory4:
                     paramIdentifier = ParamIdentifier.SC_ENV_NOTDESIGNED_GAINADJ_DB10MQUIET;
                     break;
                 default:

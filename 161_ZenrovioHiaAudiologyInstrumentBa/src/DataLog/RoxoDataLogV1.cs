@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
     /// <summary>
     /// This class represents datalog object.
     /// </summary>
-    public class RoxoDataLogV1 : InstrumentDataLogV1
+    public partial class RoxoDataLogV1 : InstrumentDataLogV1
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="InstrumentDataLogV1" /> class.
@@ -112,7 +112,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 writer.WriteStartElement("m_dataLogMemoryArray");
 
                 // write underlying packaged settings
-                ((RoxoDataLogMemoryV1)GetDataLogMemory(MemoryType.PackagedSettings)).WriteToXml(writer);
+                ((RoxoDataLogMemoryV1)GetDataLogMemory(MemoryType.AllMemories)).WriteToXml(writer);
 
                 // User memories
                 foreach (int i in _baseMemoryIndexes)
@@ -214,7 +214,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 
                         // package settings
                         dataLogMemory.ReadFromXml(reader, this);
-                        collection[MemoryType.PackagedSettings] = dataLogMemory;
+                        collection[MemoryType.AllMemories] = dataLogMemory;
                   
                         foreach (int i in _baseMemoryIndexes)
                         {
@@ -246,13 +246,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             IDataLogMemoryV1 dataLogMemory;
             // Packaged settings are only looked up when they are actually present in the array;
             // any other unknown memory falls back to Base1.
-            if (_baseMemoryIndexes.Contains((int)memoryType) || (memoryType == MemoryType.PackagedSettings && m_dataLogMemoryArray.Contains(memoryType)))
+            if (_baseMemoryIndexes.Contains((int)memoryType) || (memoryType == MemoryType.AllMemories && m_dataLogMemoryArray.Contains(memoryType)))
             {
                 dataLogMemory = m_dataLogMemoryArray[memoryType];
             }
             else
             {
-                dataLogMemory = m_dataLogMemoryArray[MemoryType.Base1];
+                dataLogMemory = m_dataLogMemoryArray[MemoryType.Memory1];
             }
 
       
@@ -275,7 +275,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             }
 
             // Packaged settings are always built, even when there are no user memories.
-            m_dataLogMemoryArray[MemoryType.PackagedSettings] = new RoxoDataLogMemoryV1(ai, m_isDataSimulated, MemoryType.PackagedSettings, this);
+            m_dataLogMemoryArray[MemoryType.AllMemories] = new RoxoDataLogMemoryV1(ai, m_isDataSimulated, MemoryType.AllMemories, this);
         }
     }
 }

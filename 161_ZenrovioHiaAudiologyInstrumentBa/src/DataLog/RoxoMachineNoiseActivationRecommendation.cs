@@ -42,7 +42,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
         {
             // The fraction is a 0 to 1 value; more than 5% of time logged in loud machine noise
             // triggers this.
-            return _dataLogMemory.EnvironmentPercentage[EnvironmentType.MachineLoud] > 0.05;
+            return _dataLogMemory.EnvironmentPercentage[EnvironmentType.MachineNoise] > 0.05;
         }
 
         /// <summary>

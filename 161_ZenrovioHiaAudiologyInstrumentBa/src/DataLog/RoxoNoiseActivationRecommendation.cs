@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             double wetSum = 0;
             // Sums the loud (above 79 dBA) input level entries, which depends on the enum
             // declaring them contiguously between these two members.
-            for (FirmwareInputLevel i = FirmwareInputLevel.GreaterWideSpeech_GreaterThan79dBA_AdaptPri; i <= FirmwareInputLevel.GreaterWideNonSpeech_GreaterThan79dBA_ConsPri; ++i)
+            for (FirmwareInputLevel i = FirmwareInputLevel.Between80and85; i <= FirmwareInputLevel.Above90; ++i)
           {
                 wetSum += _dataLogMemory.FirmwareInputLevelPercentage[i];
             }

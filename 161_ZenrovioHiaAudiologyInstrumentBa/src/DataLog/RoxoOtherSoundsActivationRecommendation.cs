@@ -35,13 +35,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             double moderateOrGreaterPercentage = 0.0;
             // Sums every input level from Moderate through Max, so this relies on those enum
             // values being contiguous and ascending.
-            for (FirmwareInputLevel inputLevel = FirmwareInputLevel.Moderate; inputLevel <= FirmwareInputLevel.Max; ++inputLevel)
+            for (FirmwareInputLevel inputLevel = FirmwareInputLevel.Between65and70; inputLevel <= FirmwareInputLevel.Above90; ++inputLevel)
             {
                 moderateOrGreaterPercentage += this._dataLogMemory.FirmwareInputLevelPercentage[inputLevel];
             }
             // Fractions, not percents: for example 0.2 moderate plus 0.15 loud gives 0.35, which
             // passes the 0.3 bar. Either the level test or more than 5% in T2 is enough.
-            return moderateOrGreaterPercentage > 0.3 || this._dataLogMemory.EnvironmentPercentage[EnvironmentType.T2] > 0.05;
+            return moderateOrGreaterPercentage > 0.3 || this._dataLogMemory.EnvironmentPercentage[EnvironmentType.NoiseManagement] > 0.05;
         }
 
         protected override bool AdjPositionConditionMet()

@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
 
         protected override bool EnvPercentageConditionMet()
         {
-            return (this._dataLogMemory.EnvironmentPercentage[EnvironmentType.T6] > 0.01);
+            return (this._dataLogMemory.EnvironmentPercentage[EnvironmentType.TotalWindNoise] > 0.01);
         }
 
         protected override bool AdjPositionConditionMet()

@@ -9,7 +9,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Data;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
             taperName += ParentMemory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductType == ProductType.Custom ? "CUSTOM" : "RIC";
 
             //Build the new style name of the ZSeries defeatured for SolleNia
-            if (CommonAdjustmentFunctions.IsSolleNiaDefeaturedZSeriesDevice(m_parentInstrument.Definition))
+            if (CommonAdjustmentFunctions.IsProAkustikDefeaturedZSeriesDevice(m_parentInstrument.Definition))
             {
                 taperName += "_SolleNia";
             }
@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
         /// <returns>acoustic parameter identifier</returns>
         protected virtual ParamIdentifierAcoustic ExpansionThresholdParameter
         {
-            get { return ParamIdentifierAcoustic.ExpThresh; }
+            get { return ParamIdentifierAcoustic.ExpansionThreshold; }
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
+using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
@@ -43,7 +43,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
         protected const int DEFAULT_AVERAGE_INPUT_LEVEL = 65;
         protected const int DEFAULT_LOUD_INPUT_LEVEL = 80;
 
-        protected ModelConsumerType m_targetMatchingConsumerType = ModelConsumerType.BEST_FIT;
+        protected ModelConsumerType m_targetMatchingConsumerType = ModelConsumerType.BestFit;
         #endregion Protected Variables
 
         /// <summary>
@@ -973,7 +973,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
 
         private static int NumberOfChannelAdjustments(IMemory currentMemory)
         {
-            if (currentMemory.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompression))
+            if (currentMemory.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompressionRatios))
             {
                 return 4;
             }
@@ -1077,7 +1077,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                 if (((IPositionAdjustment)gAdjustment).Position != vcPosition)
                 {
                     ((HIAAdjustmentBase)gAdjustment).SetPositionAndRaiseEventOnly_ForAlternatePositionSettingOnly(new AdjustmentPositionChangeAttemptedEventArgs(vcPosition, ((IPositionAdjustment)gAdjustment).Position, ((IPositionAdjustment)gAdjustment).Position));
-                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalRotaryVolumeControl))
+                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalRotaryVC))
                     {
                         // calculate new position for Reserve Gain
                         IAdjustment reserveGainAdj = instrument.Adjustments["ReserveGain"];
@@ -1208,7 +1208,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
             }
 
             var preAcIndicatorLogicSupported = !instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.IndicatorProfiles);
-            if (preAcIndicatorLogicSupported && pediatricGroup != PediatricGroup.NotPediatric)
+            if (preAcIndicatorLogicSupported && pediatricGroup != PediatricGroup.NoPediatric)
             {
                 CommonAdjustmentFunctions.SetAllBeepToneEnabledAdjustmentsToFalse(instrument);
             }
@@ -1404,7 +1404,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                                   new[] { DEFAULT_SOFT_INPUT_LEVEL,
                                           DEFAULT_AVERAGE_INPUT_LEVEL,
                                           DEFAULT_LOUD_INPUT_LEVEL });
-                sourceModel.SetViewModeWithNoEvents(ViewMode.GAIN);
+                sourceModel.SetViewModeWithNoEvents(ViewMode.Gain);
 
                 destinationModel.SetCouplerWithOutEvents(sourceModel.Coupler);
                 destinationModel.SetInputStimulusWithOutEvents(sourceModel.InputStimulus);
@@ -1421,16 +1421,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                 var sets = new List<Curve> { new Curve(originalCurveFrequenciesSource), new Curve(originalCurveFrequenciesSource), new Curve(originalCurveFrequenciesSource), new Curve(originalCurveFrequenciesSource) };
 
                 // Initialize Model Curves based on source instrument characteristics
-                sourceModel.GetAcousticGain(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.SOFT, sets[0]);
-                sourceModel.GetAcousticGain(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.AVERAGE, sets[1]);
-                sourceModel.GetAcousticGain(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.LOUD, sets[2]);
+                sourceModel.GetAcousticGain(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.Soft, sets[0]);
+                sourceModel.GetAcousticGain(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.Average, sets[1]);
+                sourceModel.GetAcousticGain(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.Loud, sets[2]);
                 // Max output is read on HA2 in the output view. The model is then set back to DMC
                 // and gain, because the destination copied DMC settings above.
                 sourceModel.SetCouplerWithOutEvents(Coupler.HA2);
-                sourceModel.SetViewModeWithNoEvents(ViewMode.OUTPUT);
-                sourceModel.GetAcousticOutput(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.HEADROOM, sets[3]);
+                sourceModel.SetViewModeWithNoEvents(ViewMode.OutPut);
+                sourceModel.GetAcousticOutput(sourceMemoryIndex, m_targetMatchingConsumerType, InputLevel.HeadRoom, sets[3]);
                 sourceModel.SetCouplerWithOutEvents(Coupler.DMC);
-                sourceModel.SetViewModeWithNoEvents(ViewMode.GAIN);
+                sourceModel.SetViewModeWithNoEvents(ViewMode.Gain);
 
                 var hasMusicProgramAndSha = sourceInstrument.Has(AudiologyFeature.MultipleMusicPrograms);
                 var destinationHasMusicProgramAndSha = destinationInstrument.Has(AudiologyFeature.MultipleMusicPrograms);
@@ -1799,7 +1799,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
 
                         // Determine the VC boundary positions
                         HIADTMFVolumeControlEnabledAdjustment dtmfVC = (HIADTMFVolumeControlEnabledAdjustment)instrument.Adjustments["DTMFVolumeControlEnabled"];
-                        if (!instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalRotaryVolumeControl))
+                        if (!instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalRotaryVC))
                         {
                             HIADigitalVCRange digitalVcAdj = (HIADigitalVCRange)instrument.Adjustments["DigitalVCRange"];
                             if (digitalVcAdj != null)
@@ -1822,7 +1822,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                                         // CapSwitch VC has been set to take the slider further to the right end - there is no left habit
                                         digitalVcAdj.Position = digitalVcAdj.Taper.FindNearestPositionForValue(16.0);
                                     }
-                                    else if (!instrument.Definition.SupportsCircuitFeature(CircuitFeatures.NapaDigitalVolumeControl) || functionsAsDrvc)
+                                    else if (!instrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVolumeControl) || functionsAsDrvc)
                                     {
                                         digitalVcAdj.Position = digitalVcAdj.Taper.FindNearestPositionForValue(bestFitPref.DefaultDigitalVCRange);
                                     }
@@ -1830,7 +1830,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                             }
                         }
 
-                        if (bestFitPref.PediatricGroup == PediatricGroup.NotPediatric &&
+                        if (bestFitPref.PediatricGroup == PediatricGroup.NoPediatric &&
                             instrument.VolumeControlManager.GainAdjustment != null &&
                             instrument.Adjustments["VolumeControlBeepTonesEnabled"] != null)
                         {
@@ -1880,7 +1880,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                     }
 
                     // Only run the following if the instrument supports Digital Rotary volume control
-                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalRotaryVolumeControl))
+                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalRotaryVC))
                     {
                         // Do not show Battery GK state indicator... Set it as Battery OK
                         HIAReserveGainForDRVCAdjustment reserveGainAdj = (HIAReserveGainForDRVCAdjustment)instrument.Adjustments["ReserveGain"];
@@ -1980,7 +1980,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
             if (instrument.Definition.AudiologyInstrumentConfig.ProductFamily.ToFirmware().IsGreaterThanOrEqualTo(Firmware.Napa))
             {
                 bool functionsAsDrvc = instrument.FittingMDA is IFittingMdaV2 && ((IFittingMdaV2)instrument.FittingMDA).FunctionsLikeDigitalRotaryVC;
-                if (instrument.Definition.SupportsCircuitFeature(CircuitFeatures.NapaDigitalRotaryVolumeControl) || functionsAsDrvc)
+                if (instrument.Definition.SupportsCircuitFeature(CircuitFeatures.UserControl_Rotary_Volume_AnyDigital) || functionsAsDrvc)
                 {
                     ((IPositionAdjustment)instrument.Adjustments["VolumeControlStepSize"]).Position = 0; // default to 4dB
                 }
@@ -2013,7 +2013,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
 
         public override void ExecuteInvalidAudiogramInitialization(IAudiologyInstrument instrument, int memoryIndex)
         {
-            ExecuteSpatialHearingAndFrequencyTranslationBestFitRules(instrument, memoryIndex, null, PediatricGroup.NotPediatric, null);
+            ExecuteSpatialHearingAndFrequencyTranslationBestFitRules(instrument, memoryIndex, null, PediatricGroup.NoPediatric, null);
         }
 
         private void LogInputsToTargetMatch(Curve[] targetCurves, IAudiologyInstrument ai)
@@ -2283,6 +2283,27 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
             ((IPositionAdjustment)experienceMgr).Position = DesiredExperienceManagerPosition(ai, previousExperienceManagerPosition, bfPrefs);                
         }
 
+        private static int DesiredExperienceManagerPosition(IAudiologyInstrument ai, int previousExperienceManagerPosition, BestFitPreferences bfPrefs)
+        {
+            // No file maps the other change types (Class1, Class2, NoChange...) to a level: only an Overwrite takes the preferences' level, the rest keep the previous position.
+            if (bfPrefs.ExperienceManagerLevelChangeType != ExperienceManagerChangeType.Overwrite)
+            {
+                return previousExperienceManagerPosition;
+            }
+
+            // Standard, Invalid and the disabled levels name no position.
+            BestFitExperienceLevel level = bfPrefs.ExperienceManagerLevel;
+            if (level < BestFitExperienceLevel.Inexperienced || level > BestFitExperienceLevel.HighGain)
+            {
+                return previousExperienceManagerPosition;
+            }
+
+            // Positions are the generation 2 levels (migration option 5) with migration support, else the generation 1 levels (migration option 3), as IsMigrationOption reads them.
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceManagerMigration)
+                ? (int)level.ConvertToExperienceLevelGeneration2()
+                : (int)level.ConvertToExperienceManagerLevel();
+        }
+
         private static void ExecuteAudioStreamingAdjustmentRules(IAudiologyInstrument instrument, int memoryIndex, bool isTargetMatch)
         {
             bool setAudioStreamingMicEnabledToTrue = false;
@@ -2317,7 +2338,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
             {
                 if (instrument.GetMemory(memoryIndex).Adjustments["AudioStreamingMicrophoneEnabledPerMemory"] != null)
                 {
-                    CommonAdjustmentFunctions.SetAudioStreamingMicEnabledToDefault(instrument.GetMemory(memoryIndex));
+                    CommonAdjustmentFunctions.SetAudioStreamingMicEnabledToDefault(instrument.GetMemory(memoryIndex), null);
                 }
             }
 
@@ -2504,7 +2525,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
         /// <param name="memoryIndex"></param>
         public override void ExecuteCrosBiCrosAdjustmentBestFitRules(IAudiologyInstrument instrument, int memoryIndex)
         {
-            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
                 return;
 
             IMemory memory = instrument.GetMemory(memoryIndex);
@@ -2531,7 +2552,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
 
         private void ExecuteWirelessMemoryAdjustmentBestFitRules(IAudiologyInstrument instrument, int memoryIndex)
         {
-            if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessStreaming))
+            if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsStreaming))
             {
                 var audioStreamingOverrideEnabled =
                     instrument.GetMemory(memoryIndex).Adjustments["AudioStreamingOverrideEnabled"];
@@ -2553,7 +2574,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                 if (notificationCenter != null)
                 {
                     notificationCenter.BroadcastBestFitRuleToBeRunNotification(memoryIndex,
-                        pediatricGroup == PediatricGroup.NotPediatric, tinnitusTargetMatch);
+                        pediatricGroup == PediatricGroup.NoPediatric, tinnitusTargetMatch);
                 }
             }
         }
@@ -2572,7 +2593,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                     tatraInstrument.FeatureBuilder.GetFeatureNotificationCenter<IBestFitRuleToBeRunInstrumentWideNotification>();
                 if (notificationCenter != null)
                 {
-                    notificationCenter.BroadcastBestFitInstrumentWideRuleToBeRunNotification(pediatricGroup == PediatricGroup.NotPediatric, ConvertToRestorationState(changeType));
+                    notificationCenter.BroadcastBestFitInstrumentWideRuleToBeRunNotification(pediatricGroup == PediatricGroup.NoPediatric, ConvertToRestorationState(changeType));
                 }
             }
         }
@@ -2582,11 +2603,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
             switch (changeType)
             {
                 case ExperienceManagerChangeType.NoChange:
-                    return AutoAccRestorationState.NotRestored;
+                    return AutoAccRestorationState.DoNotRestoreState;
                 case ExperienceManagerChangeType.Class1:
-                    return AutoAccRestorationState.RestoredClass1;
+                    return AutoAccRestorationState.RestorePartialState;
                 case ExperienceManagerChangeType.Class2:
-                    return AutoAccRestorationState.RestoredClass2;
+                    return AutoAccRestorationState.RestoreFullState;
                 default:
                     throw new AudiologyException("The ExperienceManagerChangeType enum value " + changeType + " is currently unsupported.");
             }
@@ -2606,7 +2627,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                     tatraInstrument.FeatureBuilder.GetFeatureNotificationCenter<IBestFitRuleHasBeenRunInstrumentWideNotification>();
                 if (notificationCenter != null)
                 {
-                    notificationCenter.BroadcastBestFitInstrumentWideRuleHasBeenRunNotification(pediatricGroup == PediatricGroup.NotPediatric);
+                    notificationCenter.BroadcastBestFitInstrumentWideRuleHasBeenRunNotification(pediatricGroup == PediatricGroup.NoPediatric);
                 }
             }
         }
@@ -2767,7 +2788,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                     paramToWrite = ei.RemoveNodesFromParameterString(paramToWrite, nodes);
                 }
 
-                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompression))
+                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompressionRatios))
                 {
                     var fineTuning = CommonFunctions.GetThresholdRemovalList();
                     paramToWrite = ei.RemoveNodesFromParameterString(paramToWrite, fineTuning);

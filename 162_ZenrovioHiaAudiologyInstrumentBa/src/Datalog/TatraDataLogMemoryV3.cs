@@ -155,7 +155,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
 
             // The ALL memory holds no reading of its own; its level is a weighted mean over the
             // real memories.
-            if (m_memoryType == MemoryType.ALL)
+            if (m_memoryType == MemoryType.AllMemories)
             {
                 // Average of other memories data
                 double avgTinnitusStimulusLevel = 0;
@@ -163,7 +163,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
 
                 // Relies on MEMORY_A being the first enum value and the real memories following it
                 // in order up to NumberOfMemories.
-                for (MemoryType memoryType = MemoryType.MEMORY_A; (int)memoryType < m_parentDataLog.NumberOfMemories; memoryType++)
+                for (MemoryType memoryType = MemoryType.Memory1; (int)memoryType < m_parentDataLog.NumberOfMemories; memoryType++)
                 {
 
                     // The per-memory objects must already be loaded, so ALL has to be loaded after
@@ -211,13 +211,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 // then the device does not support average tinnitus stimulus level
                 if (eng.FirmwareData.ParamExists(
                         DataLogMemoryBlock,
-                        (int)Engineering.Firmware.ParamIdentifier.AVERAGE_TINNITUS_COUNTER,
+                        Engineering.Firmware.ParamIdentifier.AVERAGE_TINNITUS_COUNTER,
                         0))
                 {
                     // Extract Tinnitus Counter # points - this is not translated... just extracted.
                     _averageTinnitusStimulusLevelCount = hia.GetParamValue(
                         DataLogMemoryBlock,
-                        (int)Engineering.Firmware.ParamIdentifier.AVERAGE_TINNITUS_COUNTER);
+                        Engineering.Firmware.ParamIdentifier.AVERAGE_TINNITUS_COUNTER);
 
                     // Was bit as not valid ?
                     _isAverageTinnitusStimulusLevelValid =
@@ -228,7 +228,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 // keeps its earlier value.
                 double paramValue = hia.GetParamValue(
                     DataLogMemoryBlock,
-                    (int)Engineering.Firmware.ParamIdentifier.TONFCURRENTSETTINGS
+                    Engineering.Firmware.ParamIdentifier.TONFCURRENTSETTINGS
                     );
 
                 // The raw setting is reduced to a step index, which is then either looked up in
@@ -241,12 +241,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 // from common memory.
                 if (eng.FirmwareData.ParamExists(
                         Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID.ASIC_COMMON_MEMORY,
-                        (int)Engineering.Firmware.ParamIdentifier.AI_THDL,
+                        Engineering.Firmware.ParamIdentifier.AI_THDL,
                         0))
                 {
                     double aiThdl = hia.GetParamValue(
                         Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID.ASIC_COMMON_MEMORY,
-                        (int)Engineering.Firmware.ParamIdentifier.AI_THDL,
+                        Engineering.Firmware.ParamIdentifier.AI_THDL,
                         iTinnitusStimulusLevel);
 
                     _averageTinnitusStimulusLevel = aiThdl;
@@ -297,7 +297,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
             {
                 // ALL returns its stored weighted mean, or -1, without the per-memory checks
                 // below.
-                if (m_memoryType == MemoryType.ALL)
+                if (m_memoryType == MemoryType.AllMemories)
                     return _averageTinnitusStimulusLevel;
                 // Uses the IPositionAdjustment (which is declared as an IAttribute)
                 else if (IsAverageTinnitusStimulusLevelValid
@@ -319,9 +319,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
             {
                 // For ALL, the level is valid when any real memory is valid and has tinnitus
                 // enabled, or with no instrument when any is valid.
-                if (m_memoryType == MemoryType.ALL)
+                if (m_memoryType == MemoryType.AllMemories)
                 {
-                    for (var memory = MemoryType.MEMORY_A; (int)memory <
+                    for (var memory = MemoryType.Memory1; (int)memory <
                          m_parentDataLog.NumberOfMemories; memory++)
                     {
                         var dataLogMemoryTatra = (TatraDataLogMemoryV3)m_parentDataLog.GetDataLogMemory(memory);

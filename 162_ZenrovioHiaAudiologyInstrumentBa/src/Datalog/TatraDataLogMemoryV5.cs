@@ -249,7 +249,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 case MemoryType.Coil3:
                     // In the sample data, coil memories log an average music volume control
                     // position of 4. Other memories keep the base values.
-                    this._averageVCPositionPerSoundClass[EnvironmentType.ENVIRONMENT_GENERAL_MUSIC] = 4;
+                    this._averageVCPositionPerSoundClass[EnvironmentType.Music] = 4;
                     break;
                 default:
                     break;
@@ -327,19 +327,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
             // Example: noise 20, speech 30 and wind 50, with the others 0, give total 100, so
             // NOISE is 0.2 and SPEECH is 0.3.
             this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_ALL_STAR] = (noisePercent + quietPercent) / total;
-            this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NOISE] = noisePercent / total;
-            this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_SPEECH] = speechPercent / total;
-            this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE] = speechInNoisePercent / total;
-            this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT] = machineNoisePercent / total;
-            this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_QUIET] = quietPercentCalled / total;
-            this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_WIND] = windPercent / total;
-            this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_MUSIC] = musicPercent / total;
+            this.m_environmentPercentage[EnvironmentType.Noise] = noisePercent / total;
+            this.m_environmentPercentage[EnvironmentType.SpeechOnly] = speechPercent / total;
+            this.m_environmentPercentage[EnvironmentType.NoiseManagement] = speechInNoisePercent / total;
+            this.m_environmentPercentage[EnvironmentType.MachineNoise] = machineNoisePercent / total;
+            this.m_environmentPercentage[EnvironmentType.Quiet] = quietPercentCalled / total;
+            this.m_environmentPercentage[EnvironmentType.TotalWindNoise] = windPercent / total;
+            this.m_environmentPercentage[EnvironmentType.Music] = musicPercent / total;
 
             // The binaural share is added only when the feature is supported. It shares the same
             // divisor, so it is not part of the 1.0 sum.
             if (this.SupportsBinauralNoiseReduction)
             {
-                this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_BINAURAL] = engineeringInstrument.GetParamValue(this.DataLogMemoryBlock, ParamIdentifier.HARDWARE_MEMORY_BINAURAL_NOISE_REDUCTION_PERCENTAGE, singleDatalogChannelToRead) / total;
+                this.m_environmentPercentage[EnvironmentType.BinauralNoiseReduction] = engineeringInstrument.GetParamValue(this.DataLogMemoryBlock, ParamIdentifier.HARDWARE_MEMORY_BINAURAL_NOISE_REDUCTION_PERCENTAGE, singleDatalogChannelToRead) / total;
             }
         }
 
@@ -376,7 +376,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 // The dynamic modulation offset is removed before conversion. Example: firmware
                 // value 30 with dM 4 converts taper position 26. The cast truncates any fraction.
                 averageVCTaperPosition = engineeringInstrument.GetParamValue(this.DataLogMemoryBlock, ParamIdentifier.HARDWARE_MEMORY_PE_VALUE_DATALOG) - dM;
-                this._averageVCPositionPerSoundClass[EnvironmentType.ENVIRONMENT_GENERAL_MUSIC] = vc.ConvertFirmwareTaperPositionToVolumeControlPosition((int)averageVCTaperPosition);
+                this._averageVCPositionPerSoundClass[EnvironmentType.Music] = vc.ConvertFirmwareTaperPositionToVolumeControlPosition((int)averageVCTaperPosition);
                 this._volumeControlMusicCount = engineeringInstrument.GetParamValue(this.DataLogMemoryBlock, ParamIdentifier.HARDWARE_MEMORY_MUSIC_DATA_COUNT);
             }
 
@@ -398,16 +398,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NOISE_INTERRUPT_TRIGGER_ONLY))
                 {
                     // Move all of the noise management time into the normal bucket
-                    this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NORMAL] = this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT];
-                    this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT] = 0.00;
+                    this.m_environmentPercentage[EnvironmentType.Normal] = this.m_environmentPercentage[EnvironmentType.MachineNoise];
+                    this.m_environmentPercentage[EnvironmentType.MachineNoise] = 0.00;
                 }
                 else if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NOISE_INTERRUPT_TRIGGER_NOISIFIER_AND_NOISEPHONE))
                 {
                     // NORMAL is the remainder after wind, quiet, speech, music, speech in noise
                     // and noise. Noise management, ALL_STAR and binaural are not subtracted.
                     // Example: those six summing to 0.8 leaves 0.2.
-                    this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NORMAL] = 1 - this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_WIND] - this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_QUIET] - this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_SPEECH] - this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_MUSIC] - this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE] - this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NOISE];
-                    this.m_environmentPercentage[EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT] = 0.00;
+                    this.m_environmentPercentage[EnvironmentType.Normal] = 1 - this.m_environmentPercentage[EnvironmentType.TotalWindNoise] - this.m_environmentPercentage[EnvironmentType.Quiet] - this.m_environmentPercentage[EnvironmentType.SpeechOnly] - this.m_environmentPercentage[EnvironmentType.Music] - this.m_environmentPercentage[EnvironmentType.NoiseManagement] - this.m_environmentPercentage[EnvironmentType.Noise];
+                    this.m_environmentPercentage[EnvironmentType.MachineNoise] = 0.00;
                 }
             }
         }
@@ -507,28 +507,28 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
 
             var mem1dict = new Dictionary<EnvironmentType, double>()
             {
-                { EnvironmentType.ENVIRONMENT_GENERAL_QUIET, 0.02 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE, 0.52 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_WIND, 0.15 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NORMAL, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT, 0.29 },
+                { EnvironmentType.Quiet, 0.02 },
+                { EnvironmentType.SpeechOnly, 0.01 },
+                { EnvironmentType.NoiseManagement, 0.52 },
+                { EnvironmentType.TotalWindNoise, 0.15 },
+                { EnvironmentType.Normal, 0 },
+                { EnvironmentType.MachineNoise, 0.29 },
                 { EnvironmentType.ENVIRONMENT_GENERAL_ALL_STAR, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_MUSIC, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_BINAURAL, 0.05 }
+                { EnvironmentType.Music, 0.01 },
+                { EnvironmentType.BinauralNoiseReduction, 0.05 }
             };
 
             var mem2dict = new Dictionary<EnvironmentType, double>()
             {
-                { EnvironmentType.ENVIRONMENT_GENERAL_QUIET, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE, 0.41 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_WIND, 0.39 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NORMAL, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT, 0.17 },
+                { EnvironmentType.Quiet, 0.01 },
+                { EnvironmentType.SpeechOnly, 0.01 },
+                { EnvironmentType.NoiseManagement, 0.41 },
+                { EnvironmentType.TotalWindNoise, 0.39 },
+                { EnvironmentType.Normal, 0 },
+                { EnvironmentType.MachineNoise, 0.17 },
                 { EnvironmentType.ENVIRONMENT_GENERAL_ALL_STAR, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_MUSIC, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_BINAURAL, 0.1 }
+                { EnvironmentType.Music, 0.01 },
+                { EnvironmentType.BinauralNoiseReduction, 0.1 }
             };
 
             // When the coil is on the second memory of a two-memory aid, that memory reports no
@@ -537,42 +537,42 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
             {
                 mem2dict = new Dictionary<EnvironmentType, double>()
                 {
-                    { EnvironmentType.ENVIRONMENT_GENERAL_QUIET, 0 },
-                    { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH, 0 },
-                    { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE, 0 },
-                    { EnvironmentType.ENVIRONMENT_GENERAL_WIND, 0 },
-                    { EnvironmentType.ENVIRONMENT_GENERAL_NORMAL, 0 },
-                    { EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT, 0 },
+                    { EnvironmentType.Quiet, 0 },
+                    { EnvironmentType.SpeechOnly, 0 },
+                    { EnvironmentType.NoiseManagement, 0 },
+                    { EnvironmentType.TotalWindNoise, 0 },
+                    { EnvironmentType.Normal, 0 },
+                    { EnvironmentType.MachineNoise, 0 },
                     { EnvironmentType.ENVIRONMENT_GENERAL_ALL_STAR, 0 },
-                    { EnvironmentType.ENVIRONMENT_GENERAL_MUSIC, 0 },
-                    { EnvironmentType.ENVIRONMENT_GENERAL_BINAURAL, 0 }
+                    { EnvironmentType.Music, 0 },
+                    { EnvironmentType.BinauralNoiseReduction, 0 }
                 };
             }
 
             var mem3dict = new Dictionary<EnvironmentType, double>()
             {
-                { EnvironmentType.ENVIRONMENT_GENERAL_QUIET, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH, 0.02 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE, 0.59 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_WIND, 0.21 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NORMAL, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT, 0.16 },
+                { EnvironmentType.Quiet, 0.01 },
+                { EnvironmentType.SpeechOnly, 0.02 },
+                { EnvironmentType.NoiseManagement, 0.59 },
+                { EnvironmentType.TotalWindNoise, 0.21 },
+                { EnvironmentType.Normal, 0 },
+                { EnvironmentType.MachineNoise, 0.16 },
                 { EnvironmentType.ENVIRONMENT_GENERAL_ALL_STAR, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_MUSIC, 0.01 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_BINAURAL, 0.15 }
+                { EnvironmentType.Music, 0.01 },
+                { EnvironmentType.BinauralNoiseReduction, 0.15 }
             };
 
             var mem4dict = new Dictionary<EnvironmentType, double>()
             {
-                { EnvironmentType.ENVIRONMENT_GENERAL_QUIET, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_WIND, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NORMAL, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT, 0 },
+                { EnvironmentType.Quiet, 0 },
+                { EnvironmentType.SpeechOnly, 0 },
+                { EnvironmentType.NoiseManagement, 0 },
+                { EnvironmentType.TotalWindNoise, 0 },
+                { EnvironmentType.Normal, 0 },
+                { EnvironmentType.MachineNoise, 0 },
                 { EnvironmentType.ENVIRONMENT_GENERAL_ALL_STAR, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_MUSIC, 0 },
-                { EnvironmentType.ENVIRONMENT_GENERAL_BINAURAL, 0 }
+                { EnvironmentType.Music, 0 },
+                { EnvironmentType.BinauralNoiseReduction, 0 }
             };
 
             // The list order is the memory order. Entry 0 is memory 1 through entry 3 for memory
@@ -858,7 +858,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
         public override bool IsEnvironmentVCValid(EnvironmentType envType)
         {
             bool vcValid = false;
-            if (envType == EnvironmentType.ENVIRONMENT_GENERAL_MUSIC)
+            if (envType == EnvironmentType.Music)
             {
                 // Music volume control counts only if at least one music sample was logged.
                 vcValid = this._volumeControlMusicCount > 0;
@@ -882,21 +882,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
         {
             var environmentTypes = new List<EnvironmentType>()
                 {
-                    EnvironmentType.ENVIRONMENT_GENERAL_QUIET,
-                    EnvironmentType.ENVIRONMENT_GENERAL_SPEECH,
-                    EnvironmentType.ENVIRONMENT_GENERAL_SPEECH_IN_NOISE,
-                    EnvironmentType.ENVIRONMENT_GENERAL_WIND,
-                    EnvironmentType.ENVIRONMENT_GENERAL_NORMAL,
-                    EnvironmentType.ENVIRONMENT_GENERAL_NOISEMGMT,
+                    EnvironmentType.Quiet,
+                    EnvironmentType.SpeechOnly,
+                    EnvironmentType.NoiseManagement,
+                    EnvironmentType.TotalWindNoise,
+                    EnvironmentType.Normal,
+                    EnvironmentType.MachineNoise,
                     EnvironmentType.ENVIRONMENT_GENERAL_ALL_STAR,
-                    EnvironmentType.ENVIRONMENT_GENERAL_MUSIC
+                    EnvironmentType.Music
                 };
 
             // Binaural is listed only when MULTIPLE_SOUNDS is supported. This matches the
             // condition in LoadData_EnvironmentPercentages.
             if (this.SupportsBinauralNoiseReduction)
             {
-                environmentTypes.Add(EnvironmentType.ENVIRONMENT_GENERAL_BINAURAL);
+                environmentTypes.Add(EnvironmentType.BinauralNoiseReduction);
             }
 
             return environmentTypes;

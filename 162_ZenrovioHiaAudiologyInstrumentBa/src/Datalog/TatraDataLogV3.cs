@@ -58,8 +58,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
             }
 
             // Copy this to the global memory as well
-            m_dataLogMemoryArray[MemoryType.ALL] =
-                new Tatra100.Datalog.TatraDataLogMemoryV3(ai, m_isDataSimulated, MemoryType.ALL, this);
+            m_dataLogMemoryArray[MemoryType.AllMemories] =
+                new Tatra100.Datalog.TatraDataLogMemoryV3(ai, m_isDataSimulated, MemoryType.AllMemories, this);
 
             // Hidden memory set
             Zenrovio.Hia.Audiology.InstrumentBase.Hia.HIAInstrument hiaInstrument = (Zenrovio.Hia.Audiology.InstrumentBase.Hia.HIAInstrument)ai;
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 writer.WriteStartElement("m_dataLogMemoryArray");
 
                 // Tinnitus
-                ((TatraDataLogMemoryV3)GetDataLogMemory(MemoryType.ALL)).SerializeMemoryDataV3(writer);
+                ((TatraDataLogMemoryV3)GetDataLogMemory(MemoryType.AllMemories)).SerializeMemoryDataV3(writer);
                 // Order is ALL first, then the base memories in index order; deserialization reads
                 // them positionally in this same order.
                 foreach (int index in _baseMemoryIndexes)
@@ -177,13 +177,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                             // Earlier-version fields are copied from the existing object before
                             // the V3 fields are read on top of them.
                             dataLogMemoryArrayMemoryV3.CopyTatraDataLogMemoryV2(
-                                (TatraDataLogMemoryV2)this.m_dataLogMemoryArray[MemoryType.ALL]);
+                                (TatraDataLogMemoryV2)this.m_dataLogMemoryArray[MemoryType.AllMemories]);
 
                             // Entries have no index in the XML; they are matched by position, ALL
                             // first, then base memories in order.
                             dataLogMemoryArrayMemoryV3.DeserializeMemoryDataV3(reader, this);
 
-                            memoryCollection[MemoryType.ALL] = dataLogMemoryArrayMemoryV3;
+                            memoryCollection[MemoryType.AllMemories] = dataLogMemoryArrayMemoryV3;
 
                             foreach (int index in _baseMemoryIndexes)
                             {

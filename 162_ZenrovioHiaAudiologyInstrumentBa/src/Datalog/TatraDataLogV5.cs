@@ -85,8 +85,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
             }
 
             // Copy this to the global memory as well
-            m_dataLogMemoryArray[MemoryType.ALL] =
-                new TatraDataLogMemoryV5(ai, m_isDataSimulated, MemoryType.ALL, this);
+            m_dataLogMemoryArray[MemoryType.AllMemories] =
+                new TatraDataLogMemoryV5(ai, m_isDataSimulated, MemoryType.AllMemories, this);
 
             // Hidden memory set
             Zenrovio.Hia.Audiology.InstrumentBase.Hia.HIAInstrument hiaInstrument = (Zenrovio.Hia.Audiology.InstrumentBase.Hia.HIAInstrument)ai;
@@ -128,12 +128,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
             // convert to hours and remove decimal places
             m_aidStreamTimeHours = (int)Math.Round(hia.GetParamValue(
                 this.DataLogMemoryBlock,
-                (int)Engineering.Firmware.ParamIdentifier.STREAM_TIME_HOURS, 0) / 3600.0, MidpointRounding.AwayFromZero);
+                Engineering.Firmware.ParamIdentifier.STREAM_TIME_HOURS, 0) / 3600.0, MidpointRounding.AwayFromZero);
 
             // translated this based off of HIT v3.3.0.401 in proauth_dataimporty.c
             m_aidStreamTimeSeconds = (int)Math.Round(hia.GetParamValue(
                 this.DataLogMemoryBlock,
-                (int)Engineering.Firmware.ParamIdentifier.STREAM_TIME_SECONDS, 0), MidpointRounding.AwayFromZero);
+                Engineering.Firmware.ParamIdentifier.STREAM_TIME_SECONDS, 0), MidpointRounding.AwayFromZero);
 
             // Runs after both stream fields are set, since the daily average depends on them.
             ComputeStatistics();
@@ -141,14 +141,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
 	    // Added property RemoteProgrammingSessionCount
 	    if (eng.FirmwareData.ParamExists(
                     DataLogMemoryBlock,
-                    (int)Engineering.Firmware.ParamIdentifier.LIFETIME_REMOTE_PROGRAMMING_SESSION_COUNTER,
+                    Engineering.Firmware.ParamIdentifier.LIFETIME_REMOTE_PROGRAMMING_SESSION_COUNTER,
                     0))
 		{
 		    // If the counter parameter is absent, the count keeps its earlier value, which starts
 		    // at zero.
 		    m_remoteProgrammingSessionCount =
 			(int)hia.GetParamValue(DataLogMemoryBlock,
-					       (int)Engineering.Firmware.ParamIdentifier
+					       Engineering.Firmware.ParamIdentifier
 					       .LIFETIME_REMOTE_PROGRAMMING_SESSION_COUNTER, 0);
 		}
             
@@ -361,7 +361,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 writer.WriteStartElement("m_dataLogMemoryArray");
 
                 // Tinnitus
-                ((TatraDataLogMemoryV5)GetDataLogMemory(MemoryType.ALL)).SerializeMemoryDataV5(writer);
+                ((TatraDataLogMemoryV5)GetDataLogMemory(MemoryType.AllMemories)).SerializeMemoryDataV5(writer);
                 // Order is ALL, then base memories in index order; the reader matches entries by
                 // position.
                 foreach (int index in _baseMemoryIndexes)
@@ -454,11 +454,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                             // V3 fields are copied first, then the V5 fields are read on top of
                             // them.
                             dataLogMemoryArrayMemoryV5.CopyTatraDataLogMemoryV3(
-                                (TatraDataLogMemoryV3)this.m_dataLogMemoryArray[MemoryType.ALL]);
+                                (TatraDataLogMemoryV3)this.m_dataLogMemoryArray[MemoryType.AllMemories]);
 
                             dataLogMemoryArrayMemoryV5.DeserializeMemoryDataV5(reader, this);
 
-                            memoryCollection[MemoryType.ALL] = dataLogMemoryArrayMemoryV5;
+                            memoryCollection[MemoryType.AllMemories] = dataLogMemoryArrayMemoryV5;
 
                             foreach (int index in _baseMemoryIndexes)
                             {

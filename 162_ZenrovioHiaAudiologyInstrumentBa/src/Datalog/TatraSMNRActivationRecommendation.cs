@@ -40,7 +40,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
         public override void ApplyRecommendation()
         {
             if ((AudiologyInstrument != null) &&
-                (AudiologyInstrument.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.kSingleMicNoiseReduction)))
+                (AudiologyInstrument.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.SingleMicNoiseReduction)))
             {
                 ((HIASingleMicNoiseReductionAdjustment)_adjustment).SetToBestFitSetting();
             }
@@ -59,13 +59,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 // SM = OFF (0)
                 // SM = ON (1)
                 // Different taper [0;1], using only "kCalmEnv":
-                vcConditionMet = !WasAverageVcIncreasedInThisSoundClass(EnvironmentType.kCalmEnv);
-                envConditionMet = _dataLogMemory.EnvironmentPercentage[EnvironmentType.kCalmEnv] > 0.05;
+                vcConditionMet = !WasAverageVcIncreasedInThisSoundClass(EnvironmentType.Quiet);
+                envConditionMet = _dataLogMemory.EnvironmentPercentage[EnvironmentType.Quiet] > 0.05;
             }
             else
             {
-                vcConditionMet = !WasAverageVcIncreasedInThisSoundClass(EnvironmentType.kCalmEnv) && !WasAverageVcIncreasedInThisSoundClass(EnvironmentType.kLoudEnv);
-                envConditionMet = _dataLogMemory.EnvironmentPercentage[EnvironmentType.kLoudEnv] > 0.05 || _dataLogMemory.EnvironmentPercentage[EnvironmentType.kCalmEnv] > 0.05;
+                vcConditionMet = !WasAverageVcIncreasedInThisSoundClass(EnvironmentType.Quiet) && !WasAverageVcIncreasedInThisSoundClass(EnvironmentType.Noise);
+                envConditionMet = _dataLogMemory.EnvironmentPercentage[EnvironmentType.Noise] > 0.05 || _dataLogMemory.EnvironmentPercentage[EnvironmentType.Quiet] > 0.05;
             }
 
             // All three must hold: the volume control is enabled, there was no average volume

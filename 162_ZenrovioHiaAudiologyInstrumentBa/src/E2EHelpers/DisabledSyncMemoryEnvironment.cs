@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.E2EHelpers
         {
             // MemoryEnvironmentType is read from the base after it is built from the memory; any
             // other environment type is rejected at construction.
-            if (MemoryEnvironmentType != MemoryEnvironmentType.DisabledSync)
+            if (MemoryEnvironmentType != MemoryEnvironmentType.Disabled)
             {
                 throw new Exception("This class can only be initialized with a disabled environment type");
             }

@@ -147,7 +147,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature
                 {
                     _container.ComposeExportedValue(new SoundPointFeatureSupportToken());
                 }
-                if (Instrument.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.AutomaticAcclimatization))
+                if (Instrument.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.AutoAcclimatization))
                 {
                     _container.ComposeExportedValue(new AutoAcclimatizationFeatureSupportToken());
                 }

@@ -101,7 +101,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature
                 }
                 else if (specificProviderTypeName.Contains("autoacc") || specificProviderTypeName.Contains("AutoAcc"))
                 {
-                    if (_instrumentDefinition != null && _instrumentDefinition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAcclimatization))
+                    if (_instrumentDefinition != null && _instrumentDefinition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
                     {
                         return (T)instrumentSpecificProviders.First();
                     }
@@ -132,7 +132,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature
                 }
                 else if (tatraSpecificProviderTypeName.Contains("autoacc") || tatraSpecificProviderTypeName.Contains("AutoAcc"))
                 {
-                    if (_instrumentDefinition != null && _instrumentDefinition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAcclimatization))
+                    if (_instrumentDefinition != null && _instrumentDefinition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
                     {
                         return (T)tatraProviderList.First();
                     }

@@ -5,7 +5,7 @@ using System.Linq;
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Firmware.Data;
+using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering;
@@ -129,7 +129,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
                     // The 5 dB raise applies only when the caller allows it and this level is
                     // classified as Moderate. Otherwise the curve below stays at 0 dB and adds
                     // nothing.
-                    if (canSoftLevelBeRaisedBy5AndStayBelowModerateLevel && Corrections.DetermineInputLevel(inputLevel) == InputLevel.Moderate)
+                    if (canSoftLevelBeRaisedBy5AndStayBelowModerateLevel && Corrections.DetermineInputLevel(inputLevel) == InputLevel.Average)
                     {
                         softLevelIncrease = 5;
                     }
@@ -164,7 +164,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
             }
 
             // Calculate Direct Path Input
-            m_inputDirectPath = m_inputSpectrum3rdOctave.CloneCurve();
+            m_inputDirectPath = new FixedFrequencySetCurve(m_inputSpectrum3rdOctave);
             // The direct path is the third-octave input with the microphone location correction
             // removed again. For acoustic inputs this undoes the correction added above.
             m_inputDirectPath.SubtractCurve(hatsCorrection);
@@ -191,7 +191,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
 
             // The 100 Hz input spectrum is stored as the current result because the model reads
             // its input from outputCalculation.GetResult().
-            outputCalculation.SetResult(new FixedFrequencySetCurveCalculation(m_inputSpectrum100Hz, inputStaticDescription, String.Format(CultureInfo.InvariantCulture, "{0} dB SPL {1}, {2}", m_inputLevel, modelCalculation.InputStimulus, AnalysisBandwidth.OneHundredHz)));
+            outputCalculation.SetResult(new FixedFrequencySetCurveCalculation(m_inputSpectrum100Hz, inputStaticDescription, String.Format(CultureInfo.InvariantCulture, "{0} dB SPL {1}, {2}", m_inputLevel, modelCalculation.InputStimulus, AnalysisBandwidth.f100Hz)));
 
             if (CurveCalculation.TrackCalculations)
             {
@@ -203,8 +203,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
 
             // The model response is restricted to the calculation's frequency set, so no
             // interpolation step is needed afterwards.
-            CurveCalculation outputResult = new FixedFrequencySetCurveCalculation(new FixedFrequencySetCurve(model.CalculateResponse(ModelCalculationType.ModelCalculationMax, GetStimulusMode(modelCalculation.InputStimulus),
-                modelCalculation.MemoryIndex, outputCalculation.GetResult(), m_inputLevel, modelCalculation.CacheEngineeringResult), modelCalculation.Frequencies), "Calculate Engineering Model", string.Empty);
+            CurveCalculation outputResult = new FixedFrequencySetCurveCalculation(new FixedFrequencySetCurve(new Curve(model.CalculateResponse(ModelCalculationType.AcousticOutput, GetStimulusMode(modelCalculation.InputStimulus),
+                modelCalculation.MemoryIndex, outputCalculation.GetResult(), m_inputLevel, modelCalculation.CacheEngineeringResult)), modelCalculation.Frequencies), "Calculate Engineering Model", string.Empty);
 
             if (CurveCalculation.TrackCalculations)
             {
@@ -213,7 +213,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
                     Curve curve = Curve.ConvertFromSortedList(curveInformation.Curve);
                     string units = curveInformation.Units;
 
-                    if (curveInformation.AnalysisBandwidth != AnalysisBandwidth.Unknown)
+                    if (curveInformation.AnalysisBandwidth != AnalysisBandwidth.NotApplicable)
                     {
                         // The bandwidth is appended to the units only when it is known.
                         units = units + ", " + curveInformation.AnalysisBandwidth.ToString();
@@ -232,7 +232,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
                 // For speech, the output is at 100 Hz resolution. This transfer function is added
                 // to express it at third-octave bandwidth.
                 var conversionFilter =new FixedFrequencySetCurve(new TatraTransformations(_frequencySetProvider).Get100HzToThirdOctaveBandwidthConversionTransferFunction(),modelCalculation.Frequencies);
-                outputCalculation.Add(new FixedFrequencySetCurveCalculation(conversionFilter, String.Format(CultureInfo.InvariantCulture, "{0} -> {1} Conversion", AnalysisBandwidth.OneHundredHz, AnalysisBandwidth.ThirdOctave), String.Empty));
+                outputCalculation.Add(new FixedFrequencySetCurveCalculation(conversionFilter, String.Format(CultureInfo.InvariantCulture, "{0} -> {1} Conversion", AnalysisBandwidth.f100Hz, AnalysisBandwidth.ThirdOctave), String.Empty));
             }
         }
 
@@ -272,10 +272,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
             if (modelCalculation.InputStimulus == InputStimulus.Speech)
             {
                 smoothingMethods.Clear();
-                smoothingMethods.Add(SmoothingMethod.CrossBand);
+                smoothingMethods.Add(SmoothingMethod.ReplaceBandCenters);
                 if (TatraModelAdaptor.Use3rdOctaveSmoothing)
                 {
-                    smoothingMethods.Add(SmoothingMethod.ThirdOctave);
+                    smoothingMethods.Add(SmoothingMethod.ThirdOctaveMovingAverage);
                 }
                 // Smooth Curve
                 CurveSmoother.SmoothCurve(curve, smoothingMethods);
@@ -283,11 +283,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
             else if (modelCalculation.InputStimulus == InputStimulus.Noise)
             {
                 smoothingMethods.Clear();
-                smoothingMethods.Add(SmoothingMethod.CrossBand);
+                smoothingMethods.Add(SmoothingMethod.ReplaceBandCenters);
                 smoothingMethods.Add(SmoothingMethod.Time);
                 if (TatraModelAdaptor.Use3rdOctaveSmoothing)
                 {
-                    smoothingMethods.Add(SmoothingMethod.ThirdOctave);
+                    smoothingMethods.Add(SmoothingMethod.ThirdOctaveMovingAverage);
                 }
                 // Smooth curve
                 CurveSmoother.SmoothCurve(curve, smoothingMethods);    
@@ -320,7 +320,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
             // Only for the 2cc coupler is the input moved to the coupler reference. REUG is added,
             // and the microphone location correction is removed only for acoustic inputs, because
             // non-acoustic inputs never had it added.
-            if (modelCalculation.Coupler == Coupler.Coupler2CC)
+            if (modelCalculation.Coupler == Coupler.TwoCC)
             {
                 result.TrackCalculation(new FixedFrequencySetCurveCalculation(result.GetResult(), inputStaticDescription, String.Format(CultureInfo.InvariantCulture, "{0} dB SPL {1}, {2})", m_inputLevel, modelCalculation.InputStimulus, AnalysisBandwidth.ThirdOctave)));
 
@@ -340,7 +340,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
         {
             // The environment counts as non-acoustic only when the instrument definition supports
             // the NonAcoustics feature.
-            return m_hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.NonAcoustics) && m_hiaInstrument.GetMemory(memoryIndex).MemoryEnvironment.IsNonAcousticEnvironment();
+            return m_hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.NonAcousticEnvironments) && m_hiaInstrument.GetMemory(memoryIndex).MemoryEnvironment.IsNonAcousticEnvironment();
         }
 
         private bool IsFromAcousticReceiveStreamEnvironment(int memoryIndex)
@@ -362,7 +362,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.ModelCalculations
             switch (inputStimulus)
             {
                 case InputStimulus.Noise:
-                    return StimulisMode.SteadyState;
+                    return StimulisMode.Broadband;
                     
                 case InputStimulus.Speech:
                     return StimulisMode.Speech;

@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.NonAcoustic
             // A fit happens only when support and the standard memory's setting disagree, both
             // adjustments exist, the environment is known, and the provider is ready for this
             // side.
-            if (memoryAdjustment != null && standardMemoryAdjustment != null && unapplied != ((IPositionAdjustment) standardMemoryAdjustment).Position && newEnvironment != MemoryEnvironment.UnKnown && targetVariableProvider != null && targetVariableProvider.GetIsInstrumentReady(instrument.Side))
+            if (memoryAdjustment != null && standardMemoryAdjustment != null && unapplied != ((IPositionAdjustment) standardMemoryAdjustment).Position && newEnvironment != MemoryEnvironment.None && targetVariableProvider != null && targetVariableProvider.GetIsInstrumentReady(instrument.Side))
             {
                 DoTargetMatch(instrument, memory, newEnvironment, targetVariableProvider, instrument.Side);
             }
@@ -401,7 +401,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.NonAcoustic
                     IMemory otherSideMemory = otherSideInstrument.GetMemory(memoryIndexToCheck);
                     EnvironmentItem memoryEnvironment = new EnvironmentItem(otherSideMemory.MemoryEnvironment, otherSideMemory.MemoryEnvironment.ToString());
 
-                    return memoryEnvironment.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStream;
+                    return memoryEnvironment.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets;
                 },
                 memoryIndex,
                 instrument);
@@ -409,7 +409,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.NonAcoustic
 
         private static bool IsNonAcousticEnvironment(MemoryEnvironment targetMemoryEnvironment, IAudiologyInstrument instrument)
         {
-            return instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.NonAcousticEnvironment) && targetMemoryEnvironment.IsNonAcousticEnvironment();
+            return instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.NonAcousticEnvironments) && targetMemoryEnvironment.IsNonAcousticEnvironment();
         }
 
         private static bool IsMusicMecoEnvironment(MemoryEnvironment targetMemoryEnvironment, IAudiologyInstrument instrument)

@@ -61,6 +61,10 @@ namespace FWE.FbciMath
         {
         }
 
+        public DoubleVector(int length) : base(new double[length])
+        {
+        }
+
         public static explicit operator DoubleVector(double[] values)
         {
             return new DoubleVector(values);

@@ -108,7 +108,15 @@ namespace Zenrovio.Hia.Audiology
         Moderate = 63,
         NALV1 = 64,
         NALV2 = 65,
-        Adult = 66
+        Adult = 66,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        Gentle = 67,
+        Linear = 68,
+        MECO2 = 69,
+        SpecialRationales = 70,
+        PedsAAA = 71,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        NAL_NL_2_MEDBONE = 72
     }
 
     public enum FittingRangeRuleCategory
@@ -245,7 +253,13 @@ namespace Zenrovio.Hia.Audiology
         Value = 27,
         VirtualVolumeControl = 28,
         WholeNumber = 29,
-        WideDynamicRangeCompression = 30
+        WideDynamicRangeCompression = 30,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        Semi = 31,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        Level = 32,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        Fitting = 33
     }
 
     public enum AidStateEnum
@@ -267,7 +281,11 @@ namespace Zenrovio.Hia.Audiology
         ProgrammingInstructions = 18,
         Ready = 19,
         STATE_IN = 20,
-        production = 21
+        production = 21,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        ChargerOn = 22,
+        NotConnectedOrInProductID = 23,
+        PRE = 24
     }
 
     public enum AudioStreamingEnabled
@@ -338,7 +356,10 @@ namespace Zenrovio.Hia.Audiology
         Back_Coupler_Gain = 2,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         Difference = 3,
-        Full = 4
+        Full = 4,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        DEFAULT = 5,
+        INPUT_RESPONSE = 6
     }
 
     public enum AutoAcclimatizationDuration
@@ -408,7 +429,12 @@ namespace Zenrovio.Hia.Audiology
         Normal = 0,
         FineTuneing = 1,
         FineTuneingWithCompression = 2,
-        FineTuneingWithCompressionBothWays = 3
+        FineTuneingWithCompressionBothWays = 3,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        SimpleOptimization = 4,
+        Full = 5,
+        Linear = 6,
+        TwoState = 7
     }
 
     public enum BluetoothRemoteAccessory
@@ -467,7 +493,12 @@ namespace Zenrovio.Hia.Audiology
         IEC = 11,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         CouplerGain = 12,
-        RECD = 13
+        RECD = 13,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        DMC = 14,
+        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        REAR = 15,
+        RealEarCanal = 16
     }
 
     public enum CrosBiCrosMode
@@ -600,7 +631,11 @@ namespace Zenrovio.Hia.Audiology
         Migration_Option_Elroto = 5,
         MildExperience = 6,
         ModerateExperience = 7,
-        HighExperience = 8
+        HighExperience = 8,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        Modified = 9,
+        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        Off = 10
     }
 
     public enum ExperienceManagerChangeType
@@ -611,7 +646,11 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         BestFitChanges = 3,
         NoChange = 4,
-        Off = 5
+        Off = 5,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        Class1 = 6,
+        Class2 = 7,
+        TargetFormulaUpdateWithDirectionalityChange = 8
     }
 
     public enum ExperienceManagerLevel

@@ -23,6 +23,8 @@ namespace Zenrovio.Hia.Audiology
       // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
       FLEXNotChanged = 14,
       FLEXWhenInstrumentDowngraded = 15,
-      FLEXWhenInstrumentUpgraded = 16
+      FLEXWhenInstrumentUpgraded = 16,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      ForcedTinnitusChangeOnBringInFit = 17
    }
 }

@@ -11,6 +11,8 @@ namespace Zenrovio.Hia.Audiology
       I65 = 5,
       Level55 = 6,
       MPLFull = 7,
-      MaximumOutput = 8
+      MaximumOutput = 8,
+      // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+      Level200HG = 9
    }
 }

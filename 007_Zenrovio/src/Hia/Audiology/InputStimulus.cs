@@ -17,6 +17,9 @@ namespace Zenrovio.Hia.Audiology
       QuietRoom = 7,
       RealSpeech = 8,
       SPL_BTE_Equiv = 9,
-      Soft = 10
+      Soft = 10,
+      // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+      FlatSpeechTwoCC = 11,
+      OpenEarFlatSpeech = 12
    }
 }

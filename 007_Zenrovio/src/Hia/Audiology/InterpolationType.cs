@@ -7,6 +7,8 @@ namespace Zenrovio.Hia.Audiology
    {
       UseLinearInterpolation,
       UseLog10Interpolation,
-      NoInterpolation
+      NoInterpolation,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      CompleteHearingLoss = 3
    }
 }

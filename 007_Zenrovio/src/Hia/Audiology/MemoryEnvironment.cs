@@ -275,6 +275,43 @@ namespace Zenrovio.Hia.Audiology
       TelephoneProgram = 279,
       TelephonePlus = 280,
       TelephoneSpeech = 281,
-      TelephoneNoise = 282
+      TelephoneNoise = 282,
+      // Members of another version of the program that the Opal instruments (016) name; no file gives their numbers.
+      CommunicationDevices = 283,
+      SpecialFeatures = 284,
+      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      AdvancedTelecoil = 285,
+      EXTENDED = 286,
+      HdxNRStreamInput = 287,
+      LocalEar = 288,
+      Mashona11Input = 289,
+      Mashona418Input = 290,
+      MashonaS11Input = 291,
+      MusicAndSpeech = 292,
+      RemoteMic = 293,
+      RemoteMicBinaural = 294,
+      UniversalhdxNRStreamInput = 295,
+      XLOUD = 296,
+      // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+      Speech = 297,
+      SpeechInNoise = 298,
+      Blank = 299,
+      Custom = 300,
+      Invalid = 301,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      AutoStreamingProcess = 302,
+      DTC = 303,
+      E2EPhoneStreaming = 304,
+      E2EReteleholdStreaming = 305,
+      E2ETvStreaming = 306,
+      External1 = 307,
+      HAC = 308,
+      Home = 309,
+      MusicMECO = 310,
+      MusicNotPatient = 311,
+      MusicVentCancellation = 312,
+      PhoneStreaming = 313,
+      StreamMusic = 314,
+      StreamingE2E = 315
    }
 }

@@ -32,6 +32,13 @@ namespace Zenrovio.Hia.Audiology
       T2N = 22,
       T2S = 23,
       TelephoneList = 24,
-      TelephonePosition = 25
+      TelephonePosition = 25,
+      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      DIR = 26,
+      FIR = 27,
+      TinnitusMasking = 28,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      DTCUser = 29,
+      Program = 30
    }
 }

@@ -42,6 +42,8 @@ namespace Zenrovio.Hia.Audiology
       Master = 56,
       Mobile = 58,
       Automatic = 59,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      Phone_loud = 60
 
    }
 }

@@ -18,6 +18,11 @@ namespace Zenrovio.Hia.Audiology
       SoundMic = 9,
       Tucoh = 10,
       VentCancellation = 11,
-      Directional = 12
+      Directional = 12,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      ExtendedHiriseHD = 13,
+      HiriseHD = 14,
+      MirageMode = 15,
+      OtherMicsDisabled = 16
    }
 }

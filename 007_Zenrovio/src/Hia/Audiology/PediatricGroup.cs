@@ -27,6 +27,10 @@ namespace Zenrovio.Hia.Audiology
       NewBorn = 17,
       Pediatric = 18,
       Teen = 19,
-      TwelvePlus = 20
+      TwelvePlus = 20,
+      // A pediatric group of another version of the program that the communications layer (018) names; no file gives its number.
+      RTBC = 21,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      Both = 22
    }
 }

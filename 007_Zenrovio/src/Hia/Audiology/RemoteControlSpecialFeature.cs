@@ -13,6 +13,9 @@ namespace Zenrovio.Hia.Audiology
       TinnitusTherapyToggle = 5,
       Home = 6,
       // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-      Favorite = 7
+      Favorite = 7,
+      // Members of another version of the program that the Opal instruments (016) name; no file gives their numbers.
+      WindStatus = 8,
+      DirectClassic = 9
    }
 }

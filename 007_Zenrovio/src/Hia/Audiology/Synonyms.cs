@@ -74,6 +74,10 @@ namespace Zenrovio.Hia.Audiology
       WhistleControl = 67,
       WindDetect = 68,
       WindNoiseReduction = 69,
-      WindReduction = 70
+      WindReduction = 70,
+      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      kHfa = 71,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      VoiceOff = 72
    }
 }

@@ -11,6 +11,14 @@ namespace Zenrovio.Hia.Audiology
         Prescription,
         Moderate = 3,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        Canal = 4
+        Canal = 4,
+        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        DMC = 5,
+        Peak = 6,
+        Rms = 7,
+        TwoCC = 8,
+        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        Normal = 9,
+        NALv2A = 10
     }
 }

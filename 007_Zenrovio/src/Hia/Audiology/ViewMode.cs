@@ -9,6 +9,9 @@ namespace Zenrovio.Hia.Audiology
       OutPut,
       // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
       Lab = 2,
-      RealEar = 3
+      RealEar = 3,
+      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      Peak = 4,
+      RMS = 5
    }
 }

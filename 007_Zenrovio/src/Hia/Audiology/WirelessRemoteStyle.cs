@@ -11,5 +11,7 @@ namespace Zenrovio.Hia.Audiology
       LightningAdapter,
       // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
       CellPhone = 4,
+      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      HighPerformingRemote = 5
    }
 }

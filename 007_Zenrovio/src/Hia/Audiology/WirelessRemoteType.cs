@@ -8,5 +8,7 @@ namespace Zenrovio.Hia.Audiology
       Advanced,
       Intermediate,
       Basic,
+      // A member of another version of the program that the Opal instruments (016) name; no file gives its number.
+      Custom = 3,
    }
 }

@@ -22,8 +22,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_asToneParameter = ParamIdentifier.AS_TONE;
             m_speechIndexParameter = ParamIdentifier.UNKNOWN;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_TONESPEC;
-            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
-            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.UNKNOWN;
+            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.InvalidType;
             m_frequencyFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_FREQUENCY;
             m_chanIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_CHANIND;
             m_indicatorAlertAdjustmentName = string.Empty;
@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The taper is cast to a list of frequencies and indexed by position, so the position
             // must lie inside the taper; an out-of-range position throws.
-            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.BALANCED_REMINDER, m_memoryTypeID, ((List<double>)Taper)[newPosition]);
+            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.BalanceHome, m_memoryTypeID, ((List<double>)Taper)[newPosition]);
         }
         /// <summary>
         /// The performance string is looked up by the same position, so the list must be at least

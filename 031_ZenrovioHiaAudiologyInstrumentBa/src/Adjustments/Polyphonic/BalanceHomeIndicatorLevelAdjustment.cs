@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The level goes to the global output level of the home tone block, the same block the
             // matching frequency adjustment writes.
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
             m_memoryTypeID = MemoryTypeID.BALANCEND_HOME_TONE;
         }
     }

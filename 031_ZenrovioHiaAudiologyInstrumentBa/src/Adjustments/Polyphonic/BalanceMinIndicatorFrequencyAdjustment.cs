@@ -20,8 +20,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_asToneParameter = ParamIdentifier.AS_TONE;
             m_speechIndexParameter = ParamIdentifier.UNKNOWN;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_TONESPEC;
-            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
-            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.UNKNOWN;
+            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.InvalidType;
             m_frequencyFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_FREQUENCY;
             m_chanIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_CHANIND;
             m_indicatorAlertAdjustmentName = string.Empty;
@@ -34,7 +34,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         protected override void SetFrequencyParameters(int newPosition)
         {
             // Position must be a valid index into the taper's frequency list.
-            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.BALANCED_MIN_LIMIT, m_memoryTypeID, ((List<double>)Taper)[newPosition]);
+            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.BalanceMin, m_memoryTypeID, ((List<double>)Taper)[newPosition]);
         }
         /// <summary>
         /// Position indexes the performance string list, which must be as long as the taper.

@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             : base()
         {
             // The level goes to the min limit tone block, shared with the other min adjustments.
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
             m_memoryTypeID = MemoryTypeID.BALANCE_MINLIM_TONE;
         }
     }

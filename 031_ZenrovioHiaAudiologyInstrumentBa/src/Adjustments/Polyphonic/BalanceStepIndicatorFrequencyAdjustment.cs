@@ -21,8 +21,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_asToneParameter = ParamIdentifier.AS_TONE;
             m_speechIndexParameter = ParamIdentifier.UNKNOWN;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_TONESPEC;
-            m_acousticLevelFirmwareParameter = Engineering.Instrument.ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
-            m_speechLevelParameter = Engineering.Instrument.ParamIdentifierAcoustic.UNKNOWN;
+            m_acousticLevelFirmwareParameter = Engineering.Instrument.ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_speechLevelParameter = Engineering.Instrument.ParamIdentifierAcoustic.InvalidType;
             m_frequencyFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_FREQUENCY;
             m_chanIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_CHANIND;
             m_indicatorAlertAdjustmentName = string.Empty;
@@ -47,7 +47,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // gets the value as well.
             foreach (MemoryTypeID iMemory in MemoryBlocksToWrite)
             {
-                CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.BALANCED_MID_LEVEL, iMemory, ((List<double>)Taper)[newPosition]);
+                CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.BalanceStep, iMemory, ((List<double>)Taper)[newPosition]);
             }
         }
         /// <summary>

@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             : base()
         {
             // The memory blocks depend on the instrument and are set in OnParentSet.
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
         }
         ///<summary> Called from abstract method of base class, unless base class is passed parameter while base class
         /// constructor is getting invoked.

@@ -25,16 +25,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // Both values come from the tone specification table for the mobile phone indicator on
             // the speaker, and feed the warble frequency lookup.
-            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.MOBILE_PHONE, IndicatorPresentationType.SPEAKER);
-            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.MOBILE_PHONE, IndicatorPresentationType.SPEAKER);
+            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.PhoneAlertIndicator, IndicatorPresentationType.SPEAKER);
+            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.PhoneAlertIndicator, IndicatorPresentationType.SPEAKER);
 
             m_asToneParameter = ParamIdentifier.AS_TONE;
             // Unlike the balance tones, this alert has a speech part, so it sets the speech index
             // and the speech output level.
             m_speechIndexParameter = ParamIdentifier.SPEECH_INDEX;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_TONESPEC;
-            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
-            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcousticGlobal.SPEECH_OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.SPEECH_OUTPUT_LEVEL;
             m_frequencyFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_FREQUENCY;
             m_chanIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_CHANIND;
             m_indicatorAlertAdjustmentName = string.Empty;

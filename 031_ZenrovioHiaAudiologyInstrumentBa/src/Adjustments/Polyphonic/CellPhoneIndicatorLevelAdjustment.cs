@@ -18,8 +18,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The speech levels are set here, but the override below makes no speech level change
             // on a position change.
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
-            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcousticGlobal.SPEECH_OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.SPEECH_OUTPUT_LEVEL;
             m_speechLevelFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_BROADBAND_SPEECH_LEVEL;
             m_memoryTypeID = MemoryTypeID.CELL_PHONE_ALERT_TONE;
         }

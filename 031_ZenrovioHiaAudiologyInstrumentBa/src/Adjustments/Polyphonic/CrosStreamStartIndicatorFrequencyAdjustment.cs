@@ -25,10 +25,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             : base()
         {
             _tstWarbleToneSpecificationIndex = 
-                CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.CROSS_STREAMING_ID_START, 
+                CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.CrosStreamStart, 
                     IndicatorPresentationType.SPEAKER);
             _tstWarbleToneCount =
-                CommonAdjustmentFunctions.GetToneCountInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.CROSS_STREAMING_ID_START, 
+                CommonAdjustmentFunctions.GetToneCountInTST(Zenrovio.Hia.Audiology.Instrument.IndicatorID.CrosStreamStart, 
                      IndicatorPresentationType.SPEAKER);
 
             // This tone has a speech part, so speech index and speech output level are set, as for
@@ -36,8 +36,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_asToneParameter = ParamIdentifier.AS_TONE;
             m_speechIndexParameter = ParamIdentifier.SPEECH_INDEX;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_TONESPEC;
-            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
-            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcousticGlobal.SPEECH_OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_speechLevelParameter = Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.SPEECH_OUTPUT_LEVEL;
             m_frequencyFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_FREQUENCY;
             m_chanIndexFirmwareParameter = ParamIdentifier.PURE_TONE_INDICATOR_RESERVED_SPEECH_PURETONE_CHANIND;
             m_indicatorAlertAdjustmentName = string.Empty;

@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The level is written to the cross streaming start tone block, shared with the
             // enabled and frequency adjustments.
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
             m_memoryTypeID = MemoryTypeID.CROS_STREAM_UP_TONE;
         }
     }

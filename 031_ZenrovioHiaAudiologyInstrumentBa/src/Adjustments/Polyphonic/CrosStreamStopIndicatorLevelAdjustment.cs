@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The level is written to the cross streaming stop tone block, shared with its enabled
             // and frequency adjustments.
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcousticGlobal.OUTPUT_LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
             m_memoryTypeID = MemoryTypeID.CROS_STREAM_DOWN_TONE;
         }
     }

@@ -25,8 +25,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // Only the warble entry is looked up; this adjustment never reads a pure-tone
             // specification index.
-            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.DTMFUnlock, IndicatorPresentationType.Warble);
-            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.DTMFUnlock, IndicatorPresentationType.Warble);
+            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.DTMFUnlock, IndicatorPresentationType.WarbleTone);
+            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.DTMFUnlock, IndicatorPresentationType.WarbleTone);
 
             // These parameter identifiers are consumed by the base class, so every one must be
             // assigned before the base logic touches the instrument.
@@ -34,7 +34,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_speechIndexParameter = ParamIdentifier.ENUM_NRControlBipToneToToneBeepSel;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipSel;
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_NRControlDivertLoudnesstarget;
-            m_speechLevelParameter = ParamIdentifierAcoustic.ENUM_UNDEFINED;
+            m_speechLevelParameter = ParamIdentifierAcoustic.InvalidType;
             m_frequencyFirmwareParameter = ParamIdentifier.ENUM_NRControlAttackTime;
             m_chanIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipChanNum;
             m_indicatorAlertAdjustmentName = string.Empty;

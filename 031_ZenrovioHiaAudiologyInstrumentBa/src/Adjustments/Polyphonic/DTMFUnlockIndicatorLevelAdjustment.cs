@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // Only the acoustic level is mapped; the speech-level identifiers stay undefined so
             // the base class has no speech parameter to write.
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_NRControlDivertLoudnesstarget;
-            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_UNDEFINED;
+            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.InvalidType;
             m_speechLevelFirmwareParameter = ParamIdentifier.ENUM_UNDEFINED;
             m_memoryTypeID = MemoryTypeID.ENUM_MEMORYTYPE_HC;
         }

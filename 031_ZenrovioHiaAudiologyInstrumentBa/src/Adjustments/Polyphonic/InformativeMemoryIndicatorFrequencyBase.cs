@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Zenrovio.Framework.Enumerables;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Services;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.TeslaExtensions;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
@@ -326,8 +324,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
             // Both speech types read the phrase ID straight from the taper value at the new
             // position. Every other type is treated as a tone position.
-            if ((GetPresentationType(eventArgs.NewPosition) == IndicatorPresentationType.DigitalSpeech ||
-                GetPresentationType(eventArgs.NewPosition) == IndicatorPresentationType.PredefinedDigitalSpeech))
+            if ((GetPresentationType(eventArgs.NewPosition) == IndicatorPresentationType.Voice ||
+                GetPresentationType(eventArgs.NewPosition) == IndicatorPresentationType.PhraseVoice))
             {
                 var voicePhraseId = (int)m_taper[eventArgs.NewPosition];
                 SetSpeechWaveDataAndParameters(voicePhraseId);
@@ -352,7 +350,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // The memory is switched to tone before the tone specification is written. The
             // acoustic level is captured first because the writes below may change it.
             ParentHIAInstrument.SetParamValue(m_memoryTypeID, m_asToneParameter, 1);
-            var oldAcousticLevel = ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter);
+            var oldAcousticLevel = ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0);
 
 
             // Trulink and StreamBoost memories (indices 4 and 5) keep their fixed warble tones.
@@ -381,7 +379,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             } // if we're not for a TrulinkStreamBoostMemory
             // If any of the writes above changed the acoustic level, it is written back to the
             // value captured earlier. A tone change therefore never changes loudness.
-            if (ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter) != oldAcousticLevel)
+            if (ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0) != oldAcousticLevel)
             {
                 ParentHIAInstrument.SetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0, oldAcousticLevel);
             } // if actual and old values differ
@@ -495,7 +493,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         private void SetTranslatedTextField(int position)
         {
 
-            if (_taperPresentationType[position] == IndicatorPresentationType.DigitalSpeech || _taperPresentationType[position] == IndicatorPresentationType.PredefinedDigitalSpeech)
+            if (_taperPresentationType[position] == IndicatorPresentationType.Voice || _taperPresentationType[position] == IndicatorPresentationType.PhraseVoice)
             {
                 var id = m_taper[position];
                 // First throws if the taper value has no phrase text in the current data. Double
@@ -538,20 +536,20 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
                 // An alert counts as On if any other status indicator of the same kind has its
                 // alert On. Telephone and standard indicators are pooled separately.
-                int standardAlertPos = (standardIndicatorAlerts.Any(a => ((IPositionAdjustment)a).Position == (int)AudioToneAlertPosition.On) ? (int)AudioToneAlertPosition.On : (int)AudioToneAlertPosition.Off);
-                int telephoneAlertPos = (telephoneIndicatorAlerts.Any(a => ((IPositionAdjustment)a).Position == (int)AudioToneAlertPosition.On) ? (int)AudioToneAlertPosition.On : (int)AudioToneAlertPosition.Off);
+                int standardAlertPos = (standardIndicatorAlerts.Any(a => ((IPositionAdjustment)a).Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On) ? (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On : (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off);
+                int telephoneAlertPos = (telephoneIndicatorAlerts.Any(a => ((IPositionAdjustment)a).Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On) ? (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On : (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off);
 
                 int posToUseForAlerts;
                 bool useTelephonePosition;
 
                 if (IsTelephone)
                 {
-                    useTelephonePosition = telephoneIndicators.Any(i => i.IsVoice && ((IPositionAdjustment)i.Enable).Position == (int)AudioToneAlertPosition.On);
+                    useTelephonePosition = telephoneIndicators.Any(i => i.IsVoice && ((IPositionAdjustment)i.Enable).Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On);
                     posToUseForAlerts = telephoneAlertPos;
                 }
                 else
                 {
-                    useTelephonePosition = standardIndicators.Any(i => i.IsVoice && ((IPositionAdjustment)i.Enable).Position == (int)AudioToneAlertPosition.On);
+                    useTelephonePosition = standardIndicators.Any(i => i.IsVoice && ((IPositionAdjustment)i.Enable).Position == (int)Zenrovio.Hia.Audiology.Instrument.OnOff.On);
                     posToUseForAlerts = standardAlertPos;
                 }
 
@@ -560,7 +558,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 if (oldPositionWasVoice && !newPositionIsVoice)
                 {
                     m_savedSpeechCue = alert.Position;
-                    alert.Position = (int)AudioToneAlertPosition.Off;
+                    alert.Position = (int)Zenrovio.Hia.Audiology.Instrument.OnOff.Off;
                 }
                 else if (!oldPositionWasVoice & newPositionIsVoice)
                 {
@@ -576,7 +574,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
         public MemoryIndicatorType IndicatorType => CurrentMemoryEnvironment.IsEnvironmentWithTelephoneIndicator()
             ? MemoryIndicatorType.Telephone
-            : MemoryIndicatorType.StandardIndicator;
+            : MemoryIndicatorType.MemoryChange;
 
         public bool IsTelephone => IndicatorType.Equals(MemoryIndicatorType.Telephone);
 
@@ -669,7 +667,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // The phrase master at the current position is remembered before the voice set data is
             // replaced. This lets the rebuilt taper go back to the same phrase in the new
             // language. A value of -1 means nothing needs to be restored.
-            if (m_voiceSetPhraseData != null && m_voiceSetPhraseData.Count > 0 && _taperPresentationType[m_position] == IndicatorPresentationType.DigitalSpeech)
+            if (m_voiceSetPhraseData != null && m_voiceSetPhraseData.Count > 0 && _taperPresentationType[m_position] == IndicatorPresentationType.Voice)
             {
                 // First throws if the taper value at the current position is not a phrase ID in
                 // the outgoing data.
@@ -804,7 +802,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
             VoiceSetPhrase defaultPhrase = default(VoiceSetPhrase);
             // DTC and Standard environments get no speech entries, only the base tone entries.
-            if (nonDefaultUnFilteredData.Any() && newEnvironment != MemoryEnvironment.DTC && newEnvironment != MemoryEnvironment.Standard)
+            if (nonDefaultUnFilteredData.Any() && newEnvironment != MemoryEnvironment.DTC && newEnvironment != MemoryEnvironment.Normal)
             {
                 //Numbers should always be first in taper
                 if (addNumbers)
@@ -815,7 +813,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                     var numberdata = nonDefaultUnFilteredData.First(p => p.VoicePhraseMaster == (int)GetNumberPhrase(MemoryIndex));
                     m_taper.Add(numberdata.VoicePhraseID);
                     names.Add(Translate(numberdata.VoicePhraseMaster, numberdata.VoicePhraseID));
-                    _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.PredefinedDigitalSpeech;
+                    _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.PhraseVoice;
                     nonDefaultUnFilteredData.Remove(numberdata);
                     defaultPhrase = numberdata;
                 }
@@ -831,7 +829,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                         defaultPhrase = GetVoicePhraseDefault(newEnvironment, nonDefaultUnFilteredData, runSpecialVARules);
                         m_taper.Add(defaultPhrase.VoicePhraseID);
                         names.Add(Translate(defaultPhrase.VoicePhraseMaster, defaultPhrase.VoicePhraseID));
-                        _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.DigitalSpeech;
+                        _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.Voice;
                     }
 
                     // Phrases with an environment default are left out of the alphabetical list.
@@ -858,7 +856,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                         }
                         m_taper.Add(vsp.VoicePhraseID);
                         names.Add(Translate(vsp.VoicePhraseMaster, vsp.VoicePhraseID));
-                        _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.DigitalSpeech;
+                        _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.Voice;
                     }
                     // Excluded masters stay in the taper but are disabled. Positions therefore
                     // stay stable across voice sets, while the phrases cannot be chosen.
@@ -1005,7 +1003,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 VoiceSetPhrase defaultPhrase = defaultPhrases.First();
                 m_taper.Add(defaultPhrase.VoicePhraseID);
                 names.Add(Translate(defaultPhrase.VoicePhraseMaster, defaultPhrase.VoicePhraseID));
-                _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.DigitalSpeech;
+                _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.Voice;
 
                 foreach (VoiceSetPhrase vsp in nonDefaultPhrases.OrderBy(p => p.Text).Except(defaultPhrases))
                 {
@@ -1020,7 +1018,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                     {
                         m_taper.Add(vsp.VoicePhraseID);
                         names.Add(Translate(vsp.VoicePhraseMaster, vsp.VoicePhraseID));
-                        _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.DigitalSpeech;
+                        _taperPresentationType[taperPresentPosition++] = IndicatorPresentationType.Voice;
                     }
                 }
                 if (updatePosition)

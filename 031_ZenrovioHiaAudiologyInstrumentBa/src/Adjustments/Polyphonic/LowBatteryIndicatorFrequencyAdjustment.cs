@@ -26,8 +26,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The TST tone index and count are read once, here at construction, and used later for
             // warble frequencies. If the tone table changes after this, they are not refreshed.
-            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.INDICATORID_BATTERY, IndicatorPresentationType.Audible);
-            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.INDICATORID_BATTERY, IndicatorPresentationType.Audible);
+            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.LowBattery, IndicatorPresentationType.Audible);
+            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.LowBattery, IndicatorPresentationType.Audible);
             m_asToneParameter = ParamIdentifier.P_LOW_BATTERY_BEEP_WARBLE_TONE_USER_SELECT;
             m_speechIndexParameter = ParamIdentifier.P_LOW_BATTERY_BEEP_WARBLE_TONE_SPEECH_SET_INDEX;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.P_LOW_BATTERY_BEEP_TONE_SPECIFICATION_INDEX;

@@ -22,12 +22,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // The acoustic and speech parameters share one identifier, cast once to the acoustic
             // type and once to the plain type, because the instrument reads and writes them
             // through different overloads.
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)(HIAParamIdentifier.BeepTonesAcousticLevel);
-            m_acousticSpeechLevelFirmwareParameter = (ParamIdentifierAcoustic)(HIAParamIdentifier.BeepTonesSpeechLevel);
-            m_speechLevelFirmwareParameter = (ParamIdentifier)(HIAParamIdentifier.BeepTonesSpeechLevel);
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)(ParamIdentifier.BeepTonesAcousticLevel);
+            m_acousticSpeechLevelFirmwareParameter = (ParamIdentifierAcoustic)(ParamIdentifier.BeepTonesSpeechLevel);
+            m_speechLevelFirmwareParameter = (ParamIdentifier)(ParamIdentifier.BeepTonesSpeechLevel);
             // This is the block whose values are treated as the source. Every mirror write below
             // reads from it, so it must hold the current level before any mirroring runs.
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.LowBatteryIndicator;
+            m_memoryTypeID = MemoryTypeID.CM_Indicator_LowBattery;
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         protected override void OnParentSet()
         {
             // NOTE: Since OOTH NFMI are created at the sipObject level, the mirror memory type needs to be calculated here, rather than in OnInitialize().
-            m_mirrorMemoryTypeID = (MemoryTypeID)(m_parentInstrument.IsNFMIReceiver() ? (int)HIAMemoryTypeID.NFMILowBatteryIndicator : -1);
+            m_mirrorMemoryTypeID = (MemoryTypeID)(m_parentInstrument.IsNFMIReceiver() ? (int)MemoryTypeID.NFMILowBatteryIndicator : -1);
 
             // Base class takes care of processing the adjustment with the provided event args.
             base.OnParentSet();
@@ -51,17 +51,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             var hiaInstrument = (HIAInstrument)ParentInstrument;
             // Copy the acoustic level from this adjustment's block into the bilateral block. If
             // this copy is skipped, the bilateral block keeps its old level.
-            hiaInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.Bilateral, m_acousticLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter));
+            hiaInstrument.SetParamValue(MemoryTypeID.Bilateral, m_acousticLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0));
             // The speech level is copied the same way, but with the trailing false argument that
             // the acoustic write above does not pass.
-            hiaInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.Bilateral, m_speechLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_speechLevelFirmwareParameter), false);
+            hiaInstrument.SetParamValue(MemoryTypeID.Bilateral, m_speechLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_speechLevelFirmwareParameter), false);
 
             // Only NFMI receivers have the monaural NFMI block, so non-receivers skip these
             // writes.
             if (ParentInstrument.IsNFMIReceiver())
             {
-                hiaInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMIMonaural, m_acousticLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter));
-                hiaInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMIMonaural, m_speechLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_speechLevelFirmwareParameter), false);
+                hiaInstrument.SetParamValue(MemoryTypeID.NFMIMonaural, m_acousticLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0));
+                hiaInstrument.SetParamValue(MemoryTypeID.NFMIMonaural, m_speechLevelFirmwareParameter, 0, hiaInstrument.GetParamValue(m_memoryTypeID, m_speechLevelFirmwareParameter), false);
             }
         }
 
@@ -89,22 +89,22 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                     m_memoryTypeID);
 
                 // for Tesla, The cue indicator volume should match the LBI volume.  Only if not suppressed. 
-                hiaInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.Bilateral,
-                    (ParamIdentifier)HIAParamIdentifier.CueLevel,
-                    hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)HIAParamIdentifier.CueLevel));
+                hiaInstrument.SetParamValue(MemoryTypeID.Bilateral,
+                    (ParamIdentifier)ParamIdentifier.CueLevel,
+                    hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)ParamIdentifier.CueLevel));
 
                 // NFMIs
                 if (ParentInstrument.IsNFMIReceiver())
                 {
                     // The cue level is written to the monaural and low-battery NFMI blocks one at
                     // a time, because the two cannot be assumed to always match.
-                    hiaInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMIMonaural,
-                        (ParamIdentifier)HIAParamIdentifier.CueLevel,
-                        hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)HIAParamIdentifier.CueLevel));
+                    hiaInstrument.SetParamValue(MemoryTypeID.NFMIMonaural,
+                        (ParamIdentifier)ParamIdentifier.CueLevel,
+                        hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)ParamIdentifier.CueLevel));
 
-                    hiaInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMILowBatteryIndicator,
-                        (ParamIdentifier)HIAParamIdentifier.CueLevel,
-                        hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)HIAParamIdentifier.CueLevel));
+                    hiaInstrument.SetParamValue(MemoryTypeID.NFMILowBatteryIndicator,
+                        (ParamIdentifier)ParamIdentifier.CueLevel,
+                        hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)ParamIdentifier.CueLevel));
                 }
             }
         }
@@ -122,8 +122,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             var programmingTokens = new VoiceStateToken(Name,
                 new System.Collections.Generic.List<ParameterToken>() 
                 {
-                    new ParameterToken(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter)),
-                    new ParameterToken((MemoryTypeID)HIAMemoryTypeID.Bilateral, m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue((MemoryTypeID)HIAMemoryTypeID.Bilateral, m_acousticLevelFirmwareParameter)),
+                    new ParameterToken(m_memoryTypeID, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0)),
+                    new ParameterToken(MemoryTypeID.Bilateral, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue(MemoryTypeID.Bilateral, m_acousticLevelFirmwareParameter, 0)),
                 });
             
             // NFMI receivers add a child token holding the monaural and low-battery NFMI copies.
@@ -133,8 +133,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 programmingTokens.AddChildToken(new VoiceStateToken(Name,
                     new System.Collections.Generic.List<ParameterToken>() 
                     {
-                        new ParameterToken((MemoryTypeID)HIAMemoryTypeID.NFMIMonaural, m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMIMonaural, m_acousticLevelFirmwareParameter)),
-                        new ParameterToken((MemoryTypeID)HIAMemoryTypeID.NFMILowBatteryIndicator, m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMILowBatteryIndicator, m_acousticLevelFirmwareParameter))
+                        new ParameterToken(MemoryTypeID.NFMIMonaural, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue(MemoryTypeID.NFMIMonaural, m_acousticLevelFirmwareParameter, 0)),
+                        new ParameterToken(MemoryTypeID.NFMILowBatteryIndicator, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue(MemoryTypeID.NFMILowBatteryIndicator, m_acousticLevelFirmwareParameter, 0))
                     }));
             }
 
@@ -153,7 +153,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // Resetting writes the global default tone level to every block the snapshot covers,
             // which keeps the reset state in line with what GetCurrentStateToken records.
             ParentHIAInstrument.SetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0, defaultLevel);
-            ParentHIAInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.Bilateral, m_acousticLevelFirmwareParameter, 0, defaultLevel);
+            ParentHIAInstrument.SetParamValue(MemoryTypeID.Bilateral, m_acousticLevelFirmwareParameter, 0, defaultLevel);
 
             /*
              * PROGRAMMER NOTE: NFMI INSTRUMENTS
@@ -162,10 +162,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
              */
             if (ParentInstrument.IsNFMIReceiver())
             {
-                ParentHIAInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMIMonaural, m_acousticLevelFirmwareParameter, 0, defaultLevel);
+                ParentHIAInstrument.SetParamValue(MemoryTypeID.NFMIMonaural, m_acousticLevelFirmwareParameter, 0, defaultLevel);
                 // The NFMI blocks are reset only on NFMI receivers, matching the child token built
                 // in GetCurrentStateToken.
-                ParentHIAInstrument.SetParamValue((MemoryTypeID)HIAMemoryTypeID.NFMILowBatteryIndicator, m_acousticLevelFirmwareParameter, 0, defaultLevel);
+                ParentHIAInstrument.SetParamValue(MemoryTypeID.NFMILowBatteryIndicator, m_acousticLevelFirmwareParameter, 0, defaultLevel);
             }
         }
 

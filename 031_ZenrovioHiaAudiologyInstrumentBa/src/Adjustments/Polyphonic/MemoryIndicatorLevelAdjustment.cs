@@ -187,8 +187,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             return new VoiceStateToken(Name, new List<ParameterToken>
             {
-                new ParameterToken(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0,
-                    ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter))
+                new ParameterToken(m_memoryTypeID, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)m_acousticLevelFirmwareParameter, 0,
+                    ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0))
             });
         }
 

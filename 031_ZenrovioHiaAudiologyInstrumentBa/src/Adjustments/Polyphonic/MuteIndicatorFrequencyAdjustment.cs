@@ -23,14 +23,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public MuteIndicatorFrequencyAdjustment()
         {
-            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.Mute, IndicatorPresentationType.Warble);
-            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.Mute, IndicatorPresentationType.Warble);
+            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.MuteIndicator, IndicatorPresentationType.WarbleTone);
+            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.MuteIndicator, IndicatorPresentationType.WarbleTone);
 
             m_asToneParameter = ParamIdentifier.ENUM_NRControlStandbyBipTime;
             m_speechIndexParameter = ParamIdentifier.ENUM_NRControlBipToneToToneBeepSel;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipSel;
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_NRControlDivertLoudnesstarget;
-            m_speechLevelParameter = ParamIdentifierAcoustic.ENUM_UNDEFINED;
+            m_speechLevelParameter = ParamIdentifierAcoustic.InvalidType;
             m_frequencyFirmwareParameter = ParamIdentifier.ENUM_NRControlAttackTime;
             m_chanIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipChanNum;
             m_indicatorAlertAdjustmentName = string.Empty;

@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         public MuteIndicatorLevelAdjustment()
         {
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_NRControlDivertLoudnesstarget;
-            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_UNDEFINED;
+            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.InvalidType;
             m_speechLevelFirmwareParameter = ParamIdentifier.ENUM_UNDEFINED;
             // Mute level settings are stored in the advanced area; the mirror area is chosen when
             // the parent instrument is set.

@@ -2,7 +2,6 @@ using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
@@ -24,11 +23,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// SetFrequencyParameters writes one matching trio.
         /// </summary>
         private readonly int _tstPureToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.PowerOn, IndicatorPresentationType.PureTone);
-        private readonly int _tstChimesSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.PowerOn, IndicatorPresentationType.Warble);
+        private readonly int _tstChimesSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.PowerOn, IndicatorPresentationType.WarbleTone);
         private readonly int _tstPureToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.PowerOn, IndicatorPresentationType.PureTone);
-        private readonly int _tstChimesCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.PowerOn, IndicatorPresentationType.Warble);
+        private readonly int _tstChimesCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.PowerOn, IndicatorPresentationType.WarbleTone);
         private readonly int _tstPureToneRepeatCount = CommonAdjustmentFunctions.GetToneRepeatCountInTST(IndicatorID.PowerOn, IndicatorPresentationType.PureTone);
-        private readonly int _tstChimesRepeatCount = CommonAdjustmentFunctions.GetToneRepeatCountInTST(IndicatorID.PowerOn, IndicatorPresentationType.Warble);
+        private readonly int _tstChimesRepeatCount = CommonAdjustmentFunctions.GetToneRepeatCountInTST(IndicatorID.PowerOn, IndicatorPresentationType.WarbleTone);
 
         /// <summary>
         /// Constructor
@@ -39,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_speechIndexParameter = ParamIdentifier.ENUM_UNDEFINED;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipSel;
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_NRControlDivertLoudnesstarget;
-            m_speechLevelParameter = ParamIdentifierAcoustic.ENUM_UNDEFINED;
+            m_speechLevelParameter = ParamIdentifierAcoustic.InvalidType;
             m_frequencyFirmwareParameter = ParamIdentifier.ENUM_NRControlAttackTime;
             m_chanIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipChanNum;
             m_indicatorAlertAdjustmentName = string.Empty;
@@ -69,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_performanceStringList = ParentHIAInstrument.TaperLookup.FillPerformanceStringList(Name, new[] { AudiologyTranslator.GetString(AudiologyStringKeys.Chimes) }, Taper);
             // After the loop, position equals the former taper count, which is the slot of the
             // appended chimes entry.
-            _taperPresentationType[position] = IndicatorPresentationType.Warble;
+            _taperPresentationType[position] = IndicatorPresentationType.WarbleTone;
             m_performanceListFilled = true;
             // A single position leaves nothing to choose, so the adjustment is disabled.
             SetEnabled(Taper.Count > 1);

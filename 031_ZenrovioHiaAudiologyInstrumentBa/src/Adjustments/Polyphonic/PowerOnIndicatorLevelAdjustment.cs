@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         public PowerOnIndicatorLevelAdjustment()
         {
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_NRControlDivertLoudnesstarget;
-            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_UNDEFINED;
+            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.InvalidType;
             m_speechLevelFirmwareParameter = ParamIdentifier.ENUM_UNDEFINED;
             // Power-on level is stored in the control area, which is the same area used by the
             // power-on enable and frequency adjustments.

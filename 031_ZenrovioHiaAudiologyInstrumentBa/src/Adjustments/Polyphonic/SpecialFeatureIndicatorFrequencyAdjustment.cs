@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             m_speechIndexParameter = ParamIdentifier.ENUM_NRControlBipToneToToneBeepSel;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipSel;
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.ENUM_NRControlDivertLoudnesstarget;
-            m_speechLevelParameter = ParamIdentifierAcoustic.ENUM_UNDEFINED;
+            m_speechLevelParameter = ParamIdentifierAcoustic.InvalidType;
             m_frequencyFirmwareParameter = ParamIdentifier.ENUM_NRControlAttackTime;
             m_chanIndexFirmwareParameter = ParamIdentifier.ENUM_NRControlBipChanNum;
             m_indicatorAlertAdjustmentName = string.Empty;

@@ -76,8 +76,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // call so HiFi mirrors the level just set in Programs.
             if (hiaInstrument.FirmwareData.MemoryBlockExists(MemoryTypeID.HiFi))
                 hiaInstrument.SetParamValue(MemoryTypeID.HiFi,
-                    this.m_acousticLevelFirmwareParameter,
-                    hiaInstrument.GetParamValue(this.m_memoryTypeID, this.m_acousticLevelFirmwareParameter));
+                    (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)this.m_acousticLevelFirmwareParameter,
+                    hiaInstrument.GetParamValue(this.m_memoryTypeID, this.m_acousticLevelFirmwareParameter, 0));
         }
     }
 }

@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     /// </summary>
     public class TeslaGen2VCDecreaseBeepTonesEnabledAdjustment : HIAVCDecreaseBeepTonesEnabledAdjustment, ICrosBiCrosAdjustment
     {
-        private const IndicatorID PARENT_INDICATOR = IndicatorID.VolumeDecrease;
+        private const IndicatorID PARENT_INDICATOR = IndicatorID.VCDecrease;
         private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.VolumeDecrease;
 
         public TeslaGen2VCDecreaseBeepTonesEnabledAdjustment()
@@ -30,8 +30,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             get
             {
                 return new List<CrosBiCrosDeviceType>() { 
-                    CrosBiCrosDeviceType.None,
-                    CrosBiCrosDeviceType.Left
+                    CrosBiCrosDeviceType.HearingAidOnly,
+                    CrosBiCrosDeviceType.Receiver
                 };
             }
         }

@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     /// </summary>
     public class TeslaGen2VCIncreaseBeepTonesFrequencyAdjustment : HIAVCIncreaseBeepTonesFrequencyAdjustment, ICrosBiCrosAdjustment
     {
-        private const IndicatorID PARENT_INDICATOR = IndicatorID.VolumeIncrease;
+        private const IndicatorID PARENT_INDICATOR = IndicatorID.VCIncrease;
         private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.VolumeIncrease;
         private const int DEFAULT_1000HZ_POSITION = 3;
 
@@ -76,8 +76,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             get
             {
                 return new List<CrosBiCrosDeviceType>() { 
-                    CrosBiCrosDeviceType.None,
-                    CrosBiCrosDeviceType.Left
+                    CrosBiCrosDeviceType.HearingAidOnly,
+                    CrosBiCrosDeviceType.Receiver
                 };
             }
         }

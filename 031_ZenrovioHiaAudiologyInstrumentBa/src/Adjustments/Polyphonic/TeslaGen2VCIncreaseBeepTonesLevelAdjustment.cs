@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     /// </summary>
     public class TeslaGen2VCIncreaseBeepTonesLevelAdjustment : HIAVCIncreaseBeepTonesLevelAdjustment, ICrosBiCrosAdjustment
     {
-        private const IndicatorID PARENT_INDICATOR = IndicatorID.VolumeIncrease;
+        private const IndicatorID PARENT_INDICATOR = IndicatorID.VCIncrease;
         private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.VolumeIncrease;
 
         public TeslaGen2VCIncreaseBeepTonesLevelAdjustment()
@@ -30,8 +30,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             get
             {
                 return new List<CrosBiCrosDeviceType>() { 
-                    CrosBiCrosDeviceType.None,
-                    CrosBiCrosDeviceType.Left
+                    CrosBiCrosDeviceType.HearingAidOnly,
+                    CrosBiCrosDeviceType.Receiver
                 };
             }
         }

@@ -15,8 +15,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public TinnitusHomeIndicatorEnabledAdjustment()
         {
-            m_enabledFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.VCChimeMasterEnable;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.TinnitusControlIndicator;
+            m_enabledFirmwareParameter = (ParamIdentifier)ParamIdentifier.VCChimeMasterEnable;
+            m_memoryTypeID = MemoryTypeID.TinnitusControlIndicator;
         }
     }
 }

@@ -15,8 +15,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public TinnitusMaxIndicatorEnabledAdjustment()
         {
-            m_enabledFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.VCChimeMasterEnable;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.DefaultTinnitusControlMaximumIndicator;
+            m_enabledFirmwareParameter = (ParamIdentifier)ParamIdentifier.VCChimeMasterEnable;
+            m_memoryTypeID = MemoryTypeID.DefaultTinnitusControlMaximumIndicator;
         }
     }
 }

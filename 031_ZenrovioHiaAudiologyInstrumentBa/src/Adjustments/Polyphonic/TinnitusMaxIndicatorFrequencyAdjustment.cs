@@ -15,15 +15,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     {
         public TinnitusMaxIndicatorFrequencyAdjustment()
         {
-            m_asToneParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSoundSound;
-            m_speechIndexParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSpeechIndex;
-            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesToneSpecIndex;
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.BeepTonesAcousticLevel;
-            m_speechLevelParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.Inactive;
-            m_frequencyFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesFrequency;
-            m_chanIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesChanIndex;
+            m_asToneParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSoundSound;
+            m_speechIndexParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSpeechIndex;
+            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesToneSpecIndex;
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)ParamIdentifier.BeepTonesAcousticLevel;
+            m_speechLevelParameter = (ParamIdentifierAcoustic)ParamIdentifierAcoustic.InvalidType;
+            m_frequencyFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesFrequency;
+            m_chanIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesChanIndex;
             m_indicatorAlertAdjustmentName = string.Empty;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.DefaultTinnitusControlMaximumIndicator;
+            m_memoryTypeID = MemoryTypeID.DefaultTinnitusControlMaximumIndicator;
         }
 
         #region Overridden Methods
@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The taper turns the position into the frequency value that gets written. The
             // position must be a valid taper index.
-            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.TinnitusControlMaximum, m_memoryTypeID, Taper[newPosition]);
+            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.TinnitusMax, m_memoryTypeID, Taper[newPosition]);
         }
 
         /// <summary>

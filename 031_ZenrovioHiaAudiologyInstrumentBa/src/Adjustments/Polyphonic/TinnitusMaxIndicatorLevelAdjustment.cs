@@ -11,8 +11,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     {
         public TinnitusMaxIndicatorLevelAdjustment()
         {
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)HIAParamIdentifier.BeepTonesAcousticLevel;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.DefaultTinnitusControlMaximumIndicator;
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.BeepTonesAcousticLevel;
+            m_memoryTypeID = MemoryTypeID.DefaultTinnitusControlMaximumIndicator;
         }
     }
 }

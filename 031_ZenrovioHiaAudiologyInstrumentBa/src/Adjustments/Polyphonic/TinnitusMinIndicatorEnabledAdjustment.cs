@@ -1,6 +1,5 @@
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments.Polyphonic;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 {

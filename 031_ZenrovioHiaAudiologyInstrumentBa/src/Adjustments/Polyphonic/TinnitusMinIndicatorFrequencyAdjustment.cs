@@ -1,5 +1,4 @@
     using System;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments.Polyphonic;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Instrument;
@@ -33,7 +32,7 @@
             {
                 // The tinnitus minimum indicator ID selects which indicator's frequency data is
                 // written into the block.
-                CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.IndicatorMinimumCornerTonesTinnitus, m_memoryTypeID, Taper[newPosition]);
+                CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.TinnitusMin, m_memoryTypeID, Taper[newPosition]);
             }
 
             protected override void CalculateAndSetPerformanceString(Int32 position)

@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments.Polyphonic;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Instrument;

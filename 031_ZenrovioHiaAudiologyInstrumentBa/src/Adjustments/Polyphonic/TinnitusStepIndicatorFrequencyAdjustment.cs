@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments.Polyphonic;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -37,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 // The tinnitus maximum corner tone ID is used for every block, including the
                 // mirror.
                 CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument,
-                                                                                                IndicatorID.IndicatorMaximumCornerToneTinnitus,
+                                                                                                IndicatorID.TinnitusStep,
                                                                                                 memoryBlock,
                                                                                                 Taper[newPosition]);
             }

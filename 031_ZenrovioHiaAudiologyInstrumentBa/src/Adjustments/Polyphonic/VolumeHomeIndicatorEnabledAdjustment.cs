@@ -20,8 +20,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public VolumeHomeIndicatorEnabledAdjustment()
         {
-            m_enabledFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.VCChimeMasterEnable;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.VolumeControlIndicator;
+            m_enabledFirmwareParameter = (ParamIdentifier)ParamIdentifier.VCChimeMasterEnable;
+            m_memoryTypeID = MemoryTypeID.VCGlobalGen3;
         }
 
         #region ICrosBiCrosAdjustment Members
@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // Left and right are the CROS/BiCROS device types listed as supported. A new array is
             // built on every read.
-            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Left, CrosBiCrosDeviceType.Right }; }
+            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Receiver, CrosBiCrosDeviceType.Transmitter }; }
         }
 
         #endregion

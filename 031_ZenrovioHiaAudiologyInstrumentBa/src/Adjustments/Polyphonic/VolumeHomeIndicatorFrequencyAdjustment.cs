@@ -15,18 +15,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     {
         public VolumeHomeIndicatorFrequencyAdjustment()
         {
-            m_asToneParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSoundSound;
-            m_speechIndexParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSpeechIndex;
-            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesToneSpecIndex;
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.BeepTonesAcousticLevel;
+            m_asToneParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSoundSound;
+            m_speechIndexParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSpeechIndex;
+            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesToneSpecIndex;
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)ParamIdentifier.BeepTonesAcousticLevel;
             // The speech level is set to Inactive, so this tone has no speech-level parameter.
-            m_speechLevelParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.Inactive;
-            m_frequencyFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesFrequency;
-            m_chanIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesChanIndex;
+            m_speechLevelParameter = (ParamIdentifierAcoustic)ParamIdentifierAcoustic.InvalidType;
+            m_frequencyFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesFrequency;
+            m_chanIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesChanIndex;
             // The alert-adjustment name is empty, so this tone is not linked to any alert
             // adjustment.
             m_indicatorAlertAdjustmentName = string.Empty;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.VolumeControlIndicator;
+            m_memoryTypeID = MemoryTypeID.VCGlobalGen3;
         }
 
         #region Overridden Methods
@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The taper turns the position into the frequency value that gets written. The
             // position must be a valid taper index.
-            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, (IndicatorID)VCMaxIndicatorID.VolumeControlIndicator, m_memoryTypeID, Taper[newPosition]);
+            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.VCProgrammed, m_memoryTypeID, Taper[newPosition]);
         }
 
         /// <summary>

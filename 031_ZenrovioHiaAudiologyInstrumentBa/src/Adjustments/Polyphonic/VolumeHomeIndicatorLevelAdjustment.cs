@@ -16,8 +16,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     {
         public VolumeHomeIndicatorLevelAdjustment()
         {
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)HIAParamIdentifier.BeepTonesAcousticLevel;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.VolumeControlIndicator;
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)ParamIdentifier.BeepTonesAcousticLevel;
+            m_memoryTypeID = MemoryTypeID.VCGlobalGen3;
         }
 
         #region ICrosBiCrosAdjustment Members
@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public System.Collections.Generic.IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
         {
-            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Left, CrosBiCrosDeviceType.Right }; }
+            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Receiver, CrosBiCrosDeviceType.Transmitter }; }
         }
 
         #endregion

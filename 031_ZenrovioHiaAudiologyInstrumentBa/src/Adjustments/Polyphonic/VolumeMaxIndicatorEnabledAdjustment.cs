@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// <summary>
         /// Parent Indicator
         /// </summary>
-        private const IndicatorID PARENT_INDICATOR = IndicatorID.VolumeControlMaximum;
+        private const IndicatorID PARENT_INDICATOR = IndicatorID.VCMax;
 
         /// <summary>
         /// DEFAULT MEMORY BLOCK
@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// <remarks>
         /// This is the value used as the base for memory interpreting initially.
         /// </remarks>
-        private const MemoryTypeID DEFAULT_MEMORY_BLOCK = (MemoryTypeID)HIAMemoryTypeID.DefaultVolumeControlMaximumIndicator;
+        private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.DefaultVolumeControlMaximumIndicator;
 
         #endregion
 
@@ -40,8 +40,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // Sets the on/off state of the volume-control maximum tone. The memory block set here
             // is only a starting value, because every sync or change looks up the block again.
-            m_enabledFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.VCChimeMasterEnable;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.DefaultVolumeControlMaximumIndicator;
+            m_enabledFirmwareParameter = (ParamIdentifier)ParamIdentifier.VCChimeMasterEnable;
+            m_memoryTypeID = MemoryTypeID.DefaultVolumeControlMaximumIndicator;
         }
 
         #endregion
@@ -57,7 +57,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         public System.Collections.Generic.IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
         {
             // Left and right are the CROS/BiCROS device types listed as supported.
-            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Left, CrosBiCrosDeviceType.Right }; }
+            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Receiver, CrosBiCrosDeviceType.Transmitter }; }
         }
 
         #endregion

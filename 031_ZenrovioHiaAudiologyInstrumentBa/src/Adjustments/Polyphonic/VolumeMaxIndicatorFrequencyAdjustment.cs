@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// <summary>
         /// Parent Indicator
         /// </summary>
-        private const IndicatorID PARENT_INDICATOR = IndicatorID.VolumeControlMaximum;
+        private const IndicatorID PARENT_INDICATOR = IndicatorID.VCMax;
 
         /// <summary>
         /// DEFAULT MEMORY BLOCK
@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// <remarks>
         /// This is the value used as the base for memory interpreting initially.
         /// </remarks>
-        private const MemoryTypeID DEFAULT_MEMORY_BLOCK = (MemoryTypeID)HIAMemoryTypeID.DefaultVolumeControlMaximumIndicator;
+        private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.DefaultVolumeControlMaximumIndicator;
 
         /// <summary>
         /// This position is shown whenever the indicator has no block. The name marks it as the 1
@@ -38,15 +38,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
         public VolumeMaxIndicatorFrequencyAdjustment()
         {
-            m_asToneParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSoundSound;
-            m_speechIndexParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesSpeechIndex;
-            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesToneSpecIndex;
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.BeepTonesAcousticLevel;
-            m_speechLevelParameter = (ParamIdentifierAcoustic)HIAParamIdentifierAcoustic.Inactive;
-            m_frequencyFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesFrequency;
-            m_chanIndexFirmwareParameter = (ParamIdentifier)HIAParamIdentifier.BeepTonesChanIndex;
+            m_asToneParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSoundSound;
+            m_speechIndexParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSpeechIndex;
+            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesToneSpecIndex;
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)ParamIdentifier.BeepTonesAcousticLevel;
+            m_speechLevelParameter = (ParamIdentifierAcoustic)ParamIdentifierAcoustic.InvalidType;
+            m_frequencyFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesFrequency;
+            m_chanIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesChanIndex;
             m_indicatorAlertAdjustmentName = string.Empty;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.DefaultVolumeControlMaximumIndicator;
+            m_memoryTypeID = MemoryTypeID.DefaultVolumeControlMaximumIndicator;
         }
 
         #region Overridden Methods
@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The taper turns the position into the frequency value that gets written to the block
             // in use right now.
-            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, (IndicatorID)VCMaxIndicatorID.VolumeControlMaximum, m_memoryTypeID, Taper[newPosition]);
+            CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.VCMax, m_memoryTypeID, Taper[newPosition]);
         }
 
         /// <summary>

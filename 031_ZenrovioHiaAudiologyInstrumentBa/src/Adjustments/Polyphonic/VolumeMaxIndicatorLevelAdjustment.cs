@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// <summary>
         /// Parent Indicator
         /// </summary>
-        private const IndicatorID PARENT_INDICATOR = IndicatorID.VolumeControlMaximum;
+        private const IndicatorID PARENT_INDICATOR = IndicatorID.VCMax;
 
         /// <summary>
         /// DEFAULT MEMORY BLOCK
@@ -27,14 +27,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// <remarks>
         /// This is the value used as the base for memory interpreting initially.
         /// </remarks>
-        private const MemoryTypeID DEFAULT_MEMORY_BLOCK = (MemoryTypeID)HIAMemoryTypeID.DefaultVolumeControlMaximumIndicator;
+        private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.DefaultVolumeControlMaximumIndicator;
 
         #endregion
 
         public VolumeMaxIndicatorLevelAdjustment()
         {
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)HIAParamIdentifier.BeepTonesAcousticLevel;
-            m_memoryTypeID = (MemoryTypeID)HIAMemoryTypeID.DefaultVolumeControlMaximumIndicator;
+            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)ParamIdentifier.BeepTonesAcousticLevel;
+            m_memoryTypeID = MemoryTypeID.DefaultVolumeControlMaximumIndicator;
         }
 
         #region ICrosBiCrosAdjustment Members
@@ -44,7 +44,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public System.Collections.Generic.IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
         {
-            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Left, CrosBiCrosDeviceType.Right }; }
+            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.Receiver, CrosBiCrosDeviceType.Transmitter }; }
         }
 
         #endregion

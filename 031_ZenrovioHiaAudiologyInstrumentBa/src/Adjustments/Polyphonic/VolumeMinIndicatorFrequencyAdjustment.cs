@@ -13,7 +13,7 @@
         /// </summary>
         public class VolumeMinIndicatorFrequencyAdjustment : TeslaVCMinBeepTonesFrequencyAdjustment
         {
-            private const IndicatorID PARENT_INDICATOR = IndicatorID.IndicatorVolumeControl;
+            private const IndicatorID PARENT_INDICATOR = IndicatorID.VCMin;
             private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.VCGlobalGen3;
 
             /// <summary>
@@ -42,7 +42,7 @@
             {
                 // Writes the frequency picked by the taper value at this position into the current
                 // block only. The position must be a valid taper index.
-                CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.IndicatorVolumeControl, m_memoryTypeID, Taper[newPosition]);
+                CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.VCMin, m_memoryTypeID, Taper[newPosition]);
             }
 
             protected override void CalculateAndSetPerformanceString(Int32 position)

@@ -5,7 +5,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Engineering.Instrument;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
@@ -16,7 +15,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     /// </summary>
     public class VolumeMinIndicatorLevelAdjustment : HIAVCMinBeepTonesLevelAdjustment, ICrosBiCrosAdjustment
     {
-        private const IndicatorID PARENT_INDICATOR = IndicatorID.IndicatorVolumeControl;
+        private const IndicatorID PARENT_INDICATOR = IndicatorID.VCMin;
         private const MemoryTypeID DEFAULT_MEMORY_BLOCK = MemoryTypeID.VCGlobalGen3;
 
         public VolumeMinIndicatorLevelAdjustment()
@@ -33,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             {
                 return new[]
                 {
-                    CrosBiCrosDeviceType.NotApplicable,
+                    CrosBiCrosDeviceType.HearingAidOnly,
                     CrosBiCrosDeviceType.Bicros,
                 };
             }

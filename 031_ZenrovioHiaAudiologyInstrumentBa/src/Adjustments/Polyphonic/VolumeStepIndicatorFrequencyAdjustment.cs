@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 // Uses the maximum corner tone indicator ID, not the volume control ID that the
                 // minimum tone uses.
                 CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument,
-                                                                                                IndicatorID.IndicatorMaximumCornerTone,
+                                                                                                IndicatorID.VCIntermediate,
                                                                                                 memoryBlock,
                                                                                                 Taper[newPosition]);
             }

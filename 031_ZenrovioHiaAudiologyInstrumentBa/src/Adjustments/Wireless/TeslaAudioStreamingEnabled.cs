@@ -37,8 +37,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Wireless
             get
             {
                 return new List<CrosBiCrosDeviceType>() {
-                        CrosBiCrosDeviceType.None,
-                        CrosBiCrosDeviceType.Left        
+                        CrosBiCrosDeviceType.HearingAidOnly,
+                        CrosBiCrosDeviceType.Receiver        
                     };
             }
         }

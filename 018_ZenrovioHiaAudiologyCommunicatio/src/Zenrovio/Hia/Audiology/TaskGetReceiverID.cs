@@ -5,8 +5,6 @@ using System.Reflection;
 using System.Text;
 using log4net;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Hardware;
-using Zenrovio.Hia.Hardware.Services.IO;
 
 namespace Zenrovio.Hia.Audiology
 {
@@ -48,7 +46,7 @@ namespace Zenrovio.Hia.Audiology
             {
                 lock (_lock)
                 {
-                    if (Side == Side.Both)
+                    if (Side == Side.Binaural)
                     {
                         throw new ArgumentException("Invalid side argument for TaskGetReceiverID.");
                     }
@@ -98,7 +96,7 @@ namespace Zenrovio.Hia.Audiology
                     else
                     {
                         _loggingStringBuilder.Append(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}/{3} | ",
-                                                            resistiveIdResults.Side != Side.Unknown ? resistiveIdResults.Side.ToString() : string.Empty,
+                                                            resistiveIdResults.Side != Side.Undefined ? resistiveIdResults.Side.ToString() : string.Empty,
                                                             resistiveIdResults.ReceiverType,
                                                             resistiveIdResults.Output,
                                                             resistiveIdResults.Gain));

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
 
 namespace Audiology.InstrumentBase.Tesla100
 {

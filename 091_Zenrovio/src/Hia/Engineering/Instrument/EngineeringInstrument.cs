@@ -44,7 +44,12 @@ namespace Zenrovio.Hia.Engineering.Instrument
             Acoustic,
             Digital,
             // A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
-            Enum = 2
+            Enum = 2,
+            // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+            Text = 3,
+            CommaSeparatedValues = 4,
+            // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+            Wad = 5
         }
 
         private IModel m_Model;

@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
 	/// <summary>
 	/// Reports one feedback setup step for one side.

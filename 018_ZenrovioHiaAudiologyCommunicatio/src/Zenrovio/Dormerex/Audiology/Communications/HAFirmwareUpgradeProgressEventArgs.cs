@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
 	/// <summary>
 	/// Reports a firmware upgrade step together with how far it has got for one side.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
 	/// <summary>
 	/// Reports progress of the initial read for one side and carries the read transaction that

@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
     /// <summary>
     /// General progress notice where the step is a plain integer rather than a named enum.

@@ -1,12 +1,12 @@
 using System;
-using Zenrovio.Dormerex.Audiology.Definition;
-using Zenrovio.Dormerex.Audiology.Instrument;
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Dormerex;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using System.Linq;
 
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
     /// <summary>
     /// Contains data about a wireless aid discovered by a WirelessCoordinator's
@@ -343,7 +343,7 @@ namespace Zenrovio.Dormerex.Audiology.Communications
                 fwCfg.FirmwareID = FirmwareID;
                 fwCfg.FittingBreakingVersion = FittingBreakingVersion;
                 fwCfg.FittingCompatibleVersion = FittingCompatibleVersion;
-                return new DormerexFirmwareConfiguration(fwCfg);
+                return new HiaFirmwareConfiguration(fwCfg);
             }
         }
 

@@ -1,8 +1,8 @@
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Audiology.Definition;
 
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
     public static class WirelessAidDiscoveryInfoExtensions
     {

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
     /// <summary>
     /// levels returned from an aid

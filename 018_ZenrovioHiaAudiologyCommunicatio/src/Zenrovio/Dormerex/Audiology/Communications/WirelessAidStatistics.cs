@@ -1,9 +1,9 @@
 using System;
 using System.Xml;
 using System.Globalization;
-using Zenrovio.Dormerex.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Definition;
 
-namespace Zenrovio.Dormerex.Audiology.Communications
+namespace Zenrovio.Hia.Audiology.Communications
 {
     /// <summary>
     /// Wireless Aid Statistics 

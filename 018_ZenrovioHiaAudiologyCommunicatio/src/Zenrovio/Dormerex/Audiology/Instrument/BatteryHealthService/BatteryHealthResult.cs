@@ -1,6 +1,6 @@
 using System;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.BatteryHealthService
+namespace Zenrovio.Hia.Audiology.Instrument.BatteryHealthService
 {
     /// <summary>
     /// Immutable result of a battery health check; only the platform and diagnosis are required,

@@ -1,7 +1,7 @@
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Dormerex;
-using TeslaParamIdentifier = Zenrovio.Dormerex.Engineering.Firmware.ParamIdentifier;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+using TeslaParamIdentifier = Zenrovio.Hia.Engineering.Firmware.ParamIdentifier;
 
-namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 {
     /// <summary>
     /// Adds three development mappings for this variant on top of the shared Tesla table.

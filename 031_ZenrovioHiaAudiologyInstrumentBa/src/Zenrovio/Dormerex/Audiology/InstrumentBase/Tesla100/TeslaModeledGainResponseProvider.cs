@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Instrument = Zenrovio.Dormerex.Audiology.Instrument;
+using Instrument = Zenrovio.Hia.Audiology.Instrument;
 
-namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
+namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 {
     /// <summary>
     /// Caches one curve per memory and input level. A model change only flags its memory, and the
@@ -13,12 +13,12 @@ namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
     {
         private readonly Audiology.Instrument.Model _model;
         private readonly ViewMode _mode;
-        private const ModelConsumerType _modelConsumerType = ModelConsumerType.FineTuningPane;
+        private const ModelConsumerType _modelConsumerType = ModelConsumerType.Display;
         /// <summary>
         /// A memory with no entry here is treated as changed, the same as one flagged true.
         /// </summary>
         private Dictionary<int, bool> _modelChanged = new Dictionary<int, bool>();
-        private readonly Dictionary<int,Dictionary<int, Audiology.Instrument.Curve>> _modeledResponseMemoryInputLevelCurves = new Dictionary<int, Dictionary<int, Audiology.Instrument.Curve>>();
+        private readonly Dictionary<int,Dictionary<int, Audiology.Curve>> _modeledResponseMemoryInputLevelCurves = new Dictionary<int, Dictionary<int, Audiology.Curve>>();
 
         public TeslaModeledGainResponseProvider(Instrument.Model model, ViewMode mode)
         {
@@ -32,7 +32,7 @@ namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
             _model.AcousticOptionWithVentItemChanged += _model_AcousticOptionWithVentItemChanged;
         }
 
-        public Instrument.Curve GetModeled2ccResponse(int memoryIndex, int inputLevel)
+        public Audiology.Curve GetModeled2ccResponse(int memoryIndex, int inputLevel)
         {
             // The flag is reset only when the memory already has a curve table. A memory that was
             // never cached keeps no flag after this block.
@@ -49,7 +49,7 @@ namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
             // memoryIndex.
             if (!_modeledResponseMemoryInputLevelCurves.ContainsKey(memoryIndex))
             {
-                _modeledResponseMemoryInputLevelCurves.Add(memoryIndex, new Dictionary<int, Audiology.Instrument.Curve>());
+                _modeledResponseMemoryInputLevelCurves.Add(memoryIndex, new Dictionary<int, Audiology.Curve>());
             }
 
             var memoryResponseCurves = _modeledResponseMemoryInputLevelCurves[memoryIndex];
@@ -78,7 +78,7 @@ namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
         /// Switches the model to a 2cc coupler and analytical stimulus only for this calculation.
         /// The finally block puts back the caller's settings even if the model throws.
         /// </summary>
-        private Instrument.Curve Get2ccResponseCurve(int memoryIndex, int inputLevel)
+        private Audiology.Curve Get2ccResponseCurve(int memoryIndex, int inputLevel)
         {
             var coupler = _model.Coupler;
             var inputStimulus = _model.InputStimulus;
@@ -87,12 +87,12 @@ namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
             {
                 // The WithOutEvents setters are used so this temporary switch does not notify
                 // listeners, including this provider's own change handlers.
-                _model.SetCouplerWithOutEvents(Audiology.Instrument.Coupler.Coupler2cc);
-                _model.SetInputStimulusWithOutEvents(Audiology.Instrument.InputStimulus.Analytical);
+                _model.SetCouplerWithOutEvents(Coupler.TwoCC);
+                _model.SetInputStimulusWithOutEvents(InputStimulus.Sinusoid);
 
                 // The view mode picks between acoustic output and acoustic gain for the same
                 // memory and level.
-                return _mode == ViewMode.OutputDisplay
+                return _mode == ViewMode.OutPut
                            ? _model.GetAcousticOutput(memoryIndex, _modelConsumerType, inputLevel)
                            : _model.GetAcousticGain(memoryIndex, _modelConsumerType, inputLevel);
             }
@@ -107,7 +107,7 @@ namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Tesla100
         /// Only flags the affected memory. Clearing waits for the next GetModeled2ccResponse call
         /// for that memory.
         /// </summary>
-        private void _model_ModelChanged(object sender, Audiology.Instrument.ModelChangedEventArgs e)
+        private void _model_ModelChanged(object sender, Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs e)
         {
             if (_modelChanged.ContainsKey(e.MemoryIndexAffected))
             {

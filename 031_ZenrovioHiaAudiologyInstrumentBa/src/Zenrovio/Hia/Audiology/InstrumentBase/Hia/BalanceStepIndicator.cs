@@ -1,7 +1,5 @@
 using log4net;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Public;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
@@ -11,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
    public class BalanceStepIndicator : BalanceIndicatorBase
    {
       public BalanceStepIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert) :
-         base (IndicatorID.Indicator_BalanceStep, enable, level, freq, alert) {}
+         base (IndicatorID.BalanceStep, enable, level, freq, alert) {}
 
       public override void CalculateAvailableStateAndEnabledPosition(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
       {

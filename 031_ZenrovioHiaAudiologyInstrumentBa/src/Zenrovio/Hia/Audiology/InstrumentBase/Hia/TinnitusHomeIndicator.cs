@@ -1,7 +1,5 @@
 using log4net;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Public;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
@@ -13,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
    public class TinnitusHomeIndicator : TinnitusIndicatorBase
    {
       public TinnitusHomeIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert) :
-         base (IndicatorID.Indicator_TinnitusHome, enable, level, freq, alert) {}
+         base (IndicatorID.TinnitusHome, enable, level, freq, alert) {}
 
       public override void CalculateAvailableStateAndEnabledPosition(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
       {

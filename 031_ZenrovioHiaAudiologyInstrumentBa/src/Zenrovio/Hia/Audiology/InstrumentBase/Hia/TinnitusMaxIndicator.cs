@@ -1,7 +1,5 @@
 using log4net;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Public;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
@@ -15,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
    public class TinnitusMaxIndicator : TinnitusIndicatorBase
    {
       public TinnitusMaxIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert) :
-         base (IndicatorID.Indicator_TinnitusMax, enable, level, freq, alert) {}
+         base (IndicatorID.TinnitusMax, enable, level, freq, alert) {}
 
       public override void CalculateAvailableStateAndEnabledPosition(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
       {

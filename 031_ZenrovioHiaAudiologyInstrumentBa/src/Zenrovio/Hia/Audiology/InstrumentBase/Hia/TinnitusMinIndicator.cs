@@ -1,7 +1,5 @@
 using log4net;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Public;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 {
@@ -12,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
    public class TinnitusMinIndicator : TinnitusIndicatorBase
    {
       public TinnitusMinIndicator(IAdjustment enable, IAdjustment level, IAdjustment freq, IAdjustment alert) :
-         base (IndicatorID.Indicator_TinnitusMin, enable, level, freq, alert) {}
+         base (IndicatorID.TinnitusMin, enable, level, freq, alert) {}
 
       public override void CalculateAvailableStateAndEnabledPosition(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
       {

@@ -1,0 +1,25 @@
+namespace Zenrovio.Hia.Audiology
+{
+    /// <summary>
+    /// The sources that can turn on a feature released after the program (PostReleaseFeature), and
+    /// the parameters such a feature loads into an instrument.
+    /// </summary>
+    public class FeatureAvailableService
+    {
+        /// <summary>
+        /// The one source of this installation: the dates in DateDrivenFeatures.xml.
+        /// </summary>
+        public IFeatureAvailablePostRelease[] GetFeaturesAvailable()
+        {
+            return new IFeatureAvailablePostRelease[] { new FeatureAvailablePostDate() };
+        }
+
+        /// <summary>
+        /// No file lists parameters for a post-release feature, so none are loaded.
+        /// </summary>
+        public HIAParameterStateExtended[] GetParameters(PostReleaseFeature feature)
+        {
+            return new HIAParameterStateExtended[0];
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
+using Zenrovio.Hia.Audiology.Instrument.Topaz;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Opal
+{
+    /// <summary>
+    /// Builds the Opal 6 adjustment set on the Topaz 6 builder. No file holds this family's own
+    /// settings beyond the wireless common set, which it adds as the Opal 8 builder does; the rest
+    /// comes from the Topaz 6 and HIA base.
+    /// </summary>
+    [System.Reflection.Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class Opal6InstrumentBuilder : Topaz6InstrumentBuilder
+    {
+        protected override void FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(
+            AudiologyInstrumentConfig audiologyInstrumentConfig, HIAInstrument audInst)
+        {
+            base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
+            // As on Opal 8 and 16, the wireless common set comes only with the wireless configuration.
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration))
+            {
+                foreach (var adjustment in GetWirelessCommonAdjustments(audInst))
+                {
+                    HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(adjustment, audInst);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The Opal wireless common set; derived builders swap in their own.
+        /// </summary>
+        protected virtual IEnumerable<HIAInstrumentAdjustmentBase> GetWirelessCommonAdjustments(IAudiologyInstrument ai)
+        {
+            return OpalCommonAdjustments.GetOpalCommonAdjustments(ai);
+        }
+
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new Opal6TaperLookup();
+        }
+    }
+
+    /// <summary>
+    /// Taper lookup of the Opal 6 family. No file holds this family's own tapers; it takes the
+    /// Tatra and HIA base's.
+    /// </summary>
+    public class Opal6TaperLookup : Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.TatraTaperLookup
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using System.Reflection;
+using Zenrovio.Hia.Audiology.Instrument.Quail;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Robin
+{
+    /// <summary>
+    /// No file holds the Robin family's own settings: it takes those of the Quail mid-level builder,
+    /// the family whose features the product definition lists beneath Robin's.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class RobinMidLevelInstrumentBuilder : QuailMidLevelInstrumentBuilder
+    {
+        /// <summary>
+        /// Returns a new Robin mid-level lookup on each call.
+        /// </summary>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new RobinMidLevelTaperLookup();
+        }
+    }
+}

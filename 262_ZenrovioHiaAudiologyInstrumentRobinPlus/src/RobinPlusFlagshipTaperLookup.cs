@@ -1,0 +1,11 @@
+using Zenrovio.Hia.Audiology.Instrument.QuailPlus;
+
+namespace Zenrovio.Hia.Audiology.Instrument.RobinPlus
+{
+    /// <summary>
+    /// No file holds the RobinPlus family's own tapers: its values are the QuailPlus flagship ones.
+    /// </summary>
+    public class RobinPlusFlagshipTaperLookup : QuailPlusFlagshipTaperLookup
+    {
+    }
+}
