@@ -628,7 +628,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
             DeserializeDataWithNoMDAsInto(deserializer, skipAidIsKingData);
 			// Environments are applied before linked memories are read, and the adaptive
 			// translator is marked pending afterwards. Programs are not applied.
-			HIAInstrumentBuilder.ReflectInstrumentAndMemoryAdjustments(this, applyEnvironments: true, applyProgram: false);
+			HIAInstrumentBuilder.ReflectInstrumentAndMemoryAdjustments(this, true, false);
 			deserializer.DeserializeLinkedMemories();
 			this.EngineeringInstrument.ParamValues.AdaptiveParameterTranslator.MarkAsAdaptationPending();
 
