@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using Zenrovio.Framework.Core.Utility.Arguments;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Support;
 using Zenrovio.Hia.Audiology.Definition;
 using selfLearning = Zenrovio.Hia.Audiology.Instrument.SelfLearningBase;
 

@@ -2,16 +2,13 @@ using System.Reflection;
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Tasks;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.Instrument.Hia;
 using Zenrovio.Hia.Engineering.Data;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1;
-using Zenrovio.Hia.Audiology.BestFit.Tasks;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

@@ -3,7 +3,6 @@ using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
-using Zenrovio.Hia.Engineering.InstrumentEnums.SclEnums;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

@@ -3,13 +3,10 @@ using System.Linq;
 using Zenrovio.Framework.IO;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Communications;
-using Zenrovio.Hia.Audiology.CommunicationsBase.Hia.Tatra2;
-using Zenrovio.Hia.Audiology.CommunicationsBase.Hia.Tatra5;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Data;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

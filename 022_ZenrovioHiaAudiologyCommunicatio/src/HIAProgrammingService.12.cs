@@ -10,24 +10,17 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5;
-using Zenrovio.Hia.Audiology.Instrument.Farraday2;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.HardwareProgrammer;
-using HardwareProgrammerEnums;
 using Zenrovio.Framework.IO;
-using Zenrovio.Framework.Linq;
-using Zenrovio.Hia.Audiology.Communications.Security;
 using log4net;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Fik;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra6;
 using Zenrovio.Framework;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia

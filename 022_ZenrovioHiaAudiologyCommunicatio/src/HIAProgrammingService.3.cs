@@ -21,7 +21,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Communications;
 using System.Globalization;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia

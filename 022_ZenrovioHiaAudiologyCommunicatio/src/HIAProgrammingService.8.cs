@@ -17,13 +17,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     using Zenrovio.Hia.Engineering.Data;
     using Zenrovio.Hia.Engineering.Firmware;
     using Zenrovio.Hia.Engineering.Firmware.Data;
-    using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-    using Zenrovio.Hia.Engineering.Firmware.Enums;
     using Zenrovio.Hia.Engineering.Firmware.Interfaces;
     using Zenrovio.Hia.Engineering.Firmware.Memory;
-    using Zenrovio.Hia.Engineering.Firmware.Types;
     using Zenrovio.Hia.Engineering.FirmwareCommunications;
-    using Zenrovio.Hia.Engineering.FirmwareEnums;
     using Zenrovio.Hia.Engineering.InstrumentCommunications;
     using Zenrovio.Hia.Audiology;
     using Zenrovio.Hia.Audiology.BestFit;
@@ -32,12 +28,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Hia.Audiology.Instrument;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-    using Zenrovio.Hia.Audiology.Definition.Enums;
 
     using Zenrovio.Hia.Engineering.Instrument;
-    using Zenrovio.Hia.Engineering.Instrument.Definition;
-    using Zenrovio.Hia.Engineering.Instrument.Types;
-    using Zenrovio.Hia.Engineering.Programmer;
     using Zenrovio.Translation;
     using System.Diagnostics.CodeAnalysis;
 

@@ -1,6 +1,5 @@
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Communications;
-using Zenrovio.Hia.Audiology.CommunicationsBase.Hia.FirmwareComms;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;

@@ -23,8 +23,6 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
 

@@ -9,7 +9,6 @@ using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
 using Zenrovio.Hia.Engineering.Instrument;

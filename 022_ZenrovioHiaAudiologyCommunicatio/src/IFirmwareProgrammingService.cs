@@ -9,7 +9,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using Zenrovio.Hia.Engineering.Instrument;
 

@@ -1,10 +1,7 @@
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Plugability;
-using Zenrovio.Hia.Audiology.InstrumentBase.Common;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.Model.Hia;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
@@ -19,16 +16,7 @@ using Zenrovio.Hia.Audiology.Communications.Services;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.InstrumentBase;
-using Zenrovio.Hia.Audiology.Model.Common;
-using Zenrovio.Hia.Audiology.Model.Common.Framework;
-using Zenrovio.Hia.Audiology.WirelessBase.Framework;
-using Zenrovio.Hia.Engineering.Firmware.Jobs;
-using PDTInspire.Base;
 using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2;
-using Zenrovio.Hia.Audiology.Instrument.Common;
-using Zenrovio.Hia.Audiology.Communications.Utilities;
-using Zenrovio.Hia.Audiology.Instrument.Framework;
-using Zenrovio.Hia.Audiology.InstrumentBase.Framework;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

@@ -2,11 +2,9 @@ using System;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Audiology.Communications;
-using Zenrovio.Hia.Audiology.Model.Common;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Audiology.Communications.Services;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Communications.Utilities;
 using Zenrovio.Hia.Audiology.Instrument;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia

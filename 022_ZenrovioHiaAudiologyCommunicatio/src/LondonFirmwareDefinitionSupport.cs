@@ -2,7 +2,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Communications.Plugability;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using log4net;
 using Zenrovio.Hia.Audiology.Communications;
-using Zenrovio.Hia.Audiology.CommunicationsBase.Hia.CommonFirmware;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
@@ -17,7 +16,6 @@ using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using Zenrovio.Hia.Audiology.Communications.Services;
 using Zenrovio.Hia.Audiology.Data;
-using Zenrovio.Hia.CommunicationsBase;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

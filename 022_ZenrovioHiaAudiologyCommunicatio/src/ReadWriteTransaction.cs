@@ -2,26 +2,18 @@ using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Communications.Services;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.BestFit;
-using Zenrovio.Hia.Audiology.InstrumentBase.Common;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.Model.Hia;
-using Zenrovio.Hia.Audiology.Model.Hia.Framework;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Data;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
 using Zenrovio.Translation;
-using Zenrovio.Hia.Engineering.Firmware.Jobs;
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Model.Common;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Hia.Audiology.BestFit.Common;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

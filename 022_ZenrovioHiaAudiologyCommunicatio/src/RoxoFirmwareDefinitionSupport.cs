@@ -6,7 +6,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 

@@ -16,8 +16,6 @@ using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Factories;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
 using System;

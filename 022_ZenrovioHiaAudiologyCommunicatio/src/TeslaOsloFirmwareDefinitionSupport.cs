@@ -1,8 +1,6 @@
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Communications.Plugability;
-using Zenrovio.Hia.Engineering.Communications.Plugability.Common;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
 

@@ -2,15 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Zenrovio.Framework;
-using Zenrovio.Framework.Extensions;
-using Zenrovio.Framework.Interfaces;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
          bool hasT2 = ai.Has(AudiologyFeature.T2Single_9);
          var styleAdjustment = ai.Adjustments["VolumeControlIndicatorStyle"];
          // A missing style adjustment counts as not scheme 2.
-         bool instrumentIsScheme2 = styleAdjustment != null && styleAdjustment.Value == (int)IndicatorStyle.HybridShame;
+         bool instrumentIsScheme2 = styleAdjustment != null && styleAdjustment.Value == 2; // style 2: volume level (hybrid)
          switch (id)
          {
             case IndicatorID.VCProgrammed:

@@ -104,7 +104,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Avante
             {
                 return new HIAShutdownToneFrequency();
             }
-            else if ((val >= 1.29 || (val == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.FWDef_12_01_06_00) >= 0)))
+            else if ((val >= 1.29 || (val == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.v12_01_06_00) >= 0)))
             {
                 return new HIAShutdownToneFrequency();
             }

@@ -1,3 +1,4 @@
+using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Roxo;

@@ -383,7 +383,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                     // ToneStarting is raised in every case, including simulation.
                     switch (communicationStatus)
                     {
-                        case InstrumentConnectionStatus.Incompatible:
+                        case InstrumentConnectionStatus.Error:
                             break;
                         case InstrumentConnectionStatus.NotConnected:
                         case InstrumentConnectionStatus.Connected:
@@ -424,7 +424,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                     InstrumentConnectionStatus communicationStatus = this.GetConnectedStatusOfCommunicationAgent();
                     switch (communicationStatus)
                     {
-                        case InstrumentConnectionStatus.Incompatible:
+                        case InstrumentConnectionStatus.Error:
                             break;
                         case InstrumentConnectionStatus.NotConnected:
                         case InstrumentConnectionStatus.Connected:
@@ -464,7 +464,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                     InstrumentConnectionStatus communicationStatus = this.GetConnectedStatusOfCommunicationAgent();
                     switch (communicationStatus)
                     {
-                        case InstrumentConnectionStatus.Incompatible:
+                        case InstrumentConnectionStatus.Error:
                             break;
                         case InstrumentConnectionStatus.NotConnected:
                         case InstrumentConnectionStatus.Connected:
@@ -502,7 +502,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                     InstrumentConnectionStatus communicationStatus = this.GetConnectedStatusOfCommunicationAgent();
                     switch (communicationStatus)
                     {
-                        case InstrumentConnectionStatus.Incompatible:
+                        case InstrumentConnectionStatus.Error:
                             break;
                         case InstrumentConnectionStatus.NotConnected:
                         case InstrumentConnectionStatus.Connected:
@@ -537,7 +537,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                     InstrumentConnectionStatus communicationStatus = this.GetConnectedStatusOfCommunicationAgent();
                     switch (communicationStatus)
                     {
-                        case InstrumentConnectionStatus.Incompatible:
+                        case InstrumentConnectionStatus.Error:
                             break;
                         case InstrumentConnectionStatus.NotConnected:
                         case InstrumentConnectionStatus.Connected:
@@ -582,7 +582,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                         {
                             PlayPolyphonicToneSequence();
                         }
-                        else if (this.IsFeatureCommandSupported(this._side, FeatureCommand.GenerateCustomToneSequence))
+                        else if (this.IsFeatureCommandSupported(this._side, FeatureCommand.GenerateToneFW1_17))
                         {
                             this.PlaySequenceFW1_17();
                         }

@@ -34,7 +34,7 @@ namespace Zenrovio.Hia.Fitting.Communications
         public FittingCommunicationAgent(CommunicationsLibrary commLibrary, string[] blackListedAssemblies,
             string programmerHandle, Boolean ChecksumOnRead, IProgrammingService programmingService,
             FirmwareDefinitionType firmwareDefinitionType = default(FirmwareDefinitionType))
-            : base(commLibrary, blackListedAssemblies, programmerHandle, CommunicationAgentThreadedState.Foreground, ChecksumOnRead, programmingService, firmwareDefinitionType)
+            : base(commLibrary, blackListedAssemblies, programmerHandle, CommunicationAgentThreadedState.MultiThreaded, ChecksumOnRead, programmingService, firmwareDefinitionType)
         {
         }
 

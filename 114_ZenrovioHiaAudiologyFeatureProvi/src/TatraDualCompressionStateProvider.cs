@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra
         {
             // The memoryIndex argument is ignored; availability depends only on the instrument
             // definition, so every memory gives the same answer.
-            return TatraInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompression);
+            return TatraInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompressionRatios);
         }
 
         #endregion

@@ -49,7 +49,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra
         {
             // True only when the instrument definition lists the SwitchedInstrument circuit
             // feature.
-            get { return _instrument.Definition.SupportsCircuitFeature(CircuitFeatures.SwitchedInstrument); }
+            get { return _instrument.Definition.SupportsCircuitFeature(CircuitFeatures.Switched); }
         }
 
         #endregion

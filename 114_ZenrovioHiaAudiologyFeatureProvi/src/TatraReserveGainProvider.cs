@@ -65,7 +65,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra
         {
             // The synchronizer is disposed immediately after setting, before the adjustment below
             // is touched.
-            using (var reserveGainSynchronizer = new ReserveGainBandSynchronizer(TatraInstrument))
+            using (var reserveGainSynchronizer = new ReserveGainBandSynchronizer(TatraInstrument, 0))
             {
                 // Truncates toward zero, so 2.7 dB is applied to the bands as 2 and -2.7 as -2,
                 // while the taper lookup below still uses the unrounded 2.7.
@@ -74,7 +74,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra
 
             // The adjustment is only updated when the definition maps headroom onto reserve gain;
             // otherwise only the band setting changes.
-            if (TatraInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HeadroomAsReserveGain))
+            if (TatraInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalRotaryVC))
             {
                 var reserveGainAdjustment = (HIAInstrumentAdjustmentBase)TatraInstrument.Adjustments["ReserveGain"];
 
@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra
         /// </returns>
         public double GetAvailableReserveGain()
         {
-            using (var reserveGainSynchronizer = new ReserveGainBandSynchronizer(TatraInstrument))
+            using (var reserveGainSynchronizer = new ReserveGainBandSynchronizer(TatraInstrument, 0))
             {
                 // The value is read inside the using block, before the synchronizer is disposed.
                 return reserveGainSynchronizer.AvailableBandReserveGain;

@@ -8,7 +8,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments;
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
 {
     /// <see cref="HIAInstrumentBuilder"/>
-    public abstract class Roxo1InstrumentBuilder : HIAInstrumentBuilder
+    public abstract partial class Roxo1InstrumentBuilder : HIAInstrumentBuilder
     {
         protected Roxo1InstrumentBuilder()
         {

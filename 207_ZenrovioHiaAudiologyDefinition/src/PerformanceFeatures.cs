@@ -647,7 +647,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         WirelessHearingAid = 627,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
         LocationBasedClassifier = 628,
-        VoiceLanguageRelease = 629
+        VoiceLanguageRelease = 629,
+        // Named by the fitting audiometer (108) for instruments that play polyphonic custom tone sequences; no file gives its number.
+        PolyphonicToneGeneration = 630
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Roxo;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using InspireStrings.Enum;
+using InspireStringEnums;
 
 namespace Zenrovio.Hia.Audiology.Instrument.RenoRIC
 {

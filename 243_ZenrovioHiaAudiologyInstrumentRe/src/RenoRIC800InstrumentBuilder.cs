@@ -4,7 +4,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Roxo;
 using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using InspireStrings.Enum;
+using InspireStringEnums;
 using System.Globalization;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
@@ -157,7 +157,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RenoRIC
                 // A version of 0 means no version number was read, so the firmware definition
                 // revision is checked instead; 1.29 or higher, or 0 with Rev_2_1_06_0_0 or later,
                 // qualifies.
-                if (fwVersion >= 1.29 || (fwVersion == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(Zenrovio.Hia.Engineering.Firmware.FWDefVersion.Rev_2_1_06_0_0) >= 0))
+                if (fwVersion >= 1.29 || (fwVersion == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(Zenrovio.Hia.Engineering.Firmware.FWDefVersion.v12_01_06_00) >= 0))
                 {
                     return new HIAShutdownToneFrequency();
                 }

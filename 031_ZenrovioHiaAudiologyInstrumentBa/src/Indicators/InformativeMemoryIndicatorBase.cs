@@ -44,7 +44,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
         {
             get
             {
-                MemoryEnvironmentID environment = m_parentInstrument.GetMemory(CurrentMemIndex).MemoryEnvironment;
+                MemoryEnvironment environment = m_parentInstrument.GetMemory(CurrentMemIndex).MemoryEnvironment;
                 if (environment.IsEnvironmentWithTelephoneIndicator())
                 {
                     return MemoryIndicatorType.Telephone;

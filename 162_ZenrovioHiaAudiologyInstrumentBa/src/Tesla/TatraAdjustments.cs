@@ -3,6 +3,8 @@ using System.Linq;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+using Zenrovio.Hia.Audiology.Instrument.Services;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.CompetitiveFit;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 {
@@ -94,6 +96,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 	/// <summary>Tatra experience manager level. No file holds this family's own settings; it takes the HIA base's.</summary>
 	public class TatraExperienceManagerLevelAdjustment : HIAExperienceManagerLevelAdjustment
 	{
+		/// <summary>
+		/// Re-targets the instrument for the competitive fit of the current position, through the
+		/// target variable provider registered on the instrument (none registered: nothing is done).
+		/// </summary>
+		/// <returns>True if the targeting occurred.</returns>
+		protected bool CompetitiveFitProcessing()
+		{
+			var targetVariableProvider = ParentInstrument.ExternalServices.GetService<INonAcousticTargetMatchVariableProvider>();
+			return CompetitiveFitProcessor.DoCompetitiveFitProcessing(ParentInstrument, targetVariableProvider);
+		}
 	}
 
 	/// <summary>

@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // Instruments with NFMI WiCros use the single PUML tone block; others use the multi
             // block plus its right-side mirror.
             m_memoryTypeID = IAudiologyInstrumentExtensions.SupportsNFMIWiCros(m_parentInstrument) ? MemoryTypeID.PUML_TONE : MemoryTypeID.MULTI_PUML_TONE;
-            m_mirrorMemoryTypeID = IAudiologyInstrumentExtensions.SupportsNFMIWiCros(m_parentInstrument) ? unknownMemoryType : MemoryTypeID.MULTI_PUMR_TONE;
+            m_mirrorMemoryTypeID = IAudiologyInstrumentExtensions.SupportsNFMIWiCros(m_parentInstrument) ? MemoryTypeID.NULL_MEMORY_ID : MemoryTypeID.MULTI_PUMR_TONE;
 
             // Both block IDs are set before the base runs, so the base sees the right blocks.
             base.OnParentSet();

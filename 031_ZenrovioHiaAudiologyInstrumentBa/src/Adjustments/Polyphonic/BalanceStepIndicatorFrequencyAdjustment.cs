@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // With NFMI WiCros only one block is used and the mirror is the unknown type;
             // otherwise the multi left block is mirrored to the multi right block.
             m_memoryTypeID = IAudiologyInstrumentExtensions.SupportsNFMIWiCros(m_parentInstrument) ? MemoryTypeID.PUML_TONE : MemoryTypeID.MULTI_PUML_TONE;
-            m_mirrorMemoryTypeID = IAudiologyInstrumentExtensions.SupportsNFMIWiCros(m_parentInstrument) ? unknownMemoryType : MemoryTypeID.MULTI_PUMR_TONE;
+            m_mirrorMemoryTypeID = IAudiologyInstrumentExtensions.SupportsNFMIWiCros(m_parentInstrument) ? MemoryTypeID.NULL_MEMORY_ID : MemoryTypeID.MULTI_PUMR_TONE;
 
             // Must run after both block IDs are set, because the base uses them.
             base.OnParentSet();

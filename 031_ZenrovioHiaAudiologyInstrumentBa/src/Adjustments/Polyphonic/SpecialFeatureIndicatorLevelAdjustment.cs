@@ -43,7 +43,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             hiaInstrument.SetParamValue(MemoryTypeID.DelayLock,
                 ParamIdentifierAcoustic.OperationalPressureSensor30_LeqFullWithoutGain,
-                LogicalProgramIndex.LP1, m_taper[newPosition]);
+                0, m_taper[newPosition]);
 
             // The product type comes from the parent instrument's shell code, so the cap follows
             // the fitted product rather than the HIA instrument passed in.
@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             double newLevel = Math.Min(Taper[newPosition], productMax);
             hiaInstrument.SetParamValue(MemoryTypeID.DelayLock,
                ParamIdentifierAcoustic.AcousticSwitchControlledBeepPowerLimit_The7350Hz3150HzAcousticSwitchControlledBeepPowerLimit_dBSpl,
-               LogicalProgramIndex.LP1, newLevel);
+               0, newLevel);
         }
 
         protected override void AdditionalPositionChangeLogic()

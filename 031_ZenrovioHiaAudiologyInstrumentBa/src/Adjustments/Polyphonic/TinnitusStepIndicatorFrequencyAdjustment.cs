@@ -1,4 +1,5 @@
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Instrument;

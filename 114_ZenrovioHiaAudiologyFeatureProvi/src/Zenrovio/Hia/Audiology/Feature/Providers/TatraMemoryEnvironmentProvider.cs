@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using System.Globalization;
 using Zenrovio.Hia.Audiology.InternalProviders;
 using Zenrovio.Hia.Audiology.Instrument.ProviderInterfaces;
+using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers
@@ -43,7 +44,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers
         {
             // Reads the environment stored in the fitting MDA for this memory, so the answer
             // follows the fitting data rather than the live memory object.
-            return TatraInstrument.FittingMDA.GetMemoryEnvironment(memoryIndex).IsTelephoneRelatedEnvironment();
+            return ((IFittingMdaV1)TatraInstrument.FittingMDA).GetMemoryEnvironment(memoryIndex).IsTelephoneRelatedEnvironment();
         }
 
         /// <summary>
@@ -57,7 +58,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers
         {
             // Only the TelephoneOffset type matches; other telephone-related environments return
             // false here but true from IsMemoryEnvironmentTelephone.
-            return TatraInstrument.FittingMDA.GetMemoryEnvironment(memoryIndex).GetMemoryEnvironmentType() == MemoryEnvironmentType.TelephoneOffset;
+            return ((IFittingMdaV1)TatraInstrument.FittingMDA).GetMemoryEnvironment(memoryIndex).GetMemoryEnvironmentType() == MemoryEnvironmentType.TelephoneOffsets;
         }
 
         /// <summary>
@@ -69,7 +70,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers
         /// </returns>
         public bool IsMemoryEnvironmentReceiveStreamingOffset(int memoryIndex)
         {
-            return TatraInstrument.FittingMDA.GetMemoryEnvironment(memoryIndex).GetMemoryEnvironmentType() == MemoryEnvironmentType.ReceiveStreamingOffset;
+            return ((IFittingMdaV1)TatraInstrument.FittingMDA).GetMemoryEnvironment(memoryIndex).GetMemoryEnvironmentType() == MemoryEnvironmentType.ReceiveStreamingOffsets;
         }
 
 
@@ -84,7 +85,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers
         {
             // Compares the whole environment value, not its type, so only the exact Disabled entry
             // counts as disabled.
-            return TatraInstrument.FittingMDA.GetMemoryEnvironment(memoryIndex) == MemoryEnvironment.Disabled;
+            return ((IFittingMdaV1)TatraInstrument.FittingMDA).GetMemoryEnvironment(memoryIndex) == MemoryEnvironment.Disabled;
         }
 
         /// <summary>
@@ -161,12 +162,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers
         /// </returns>
         public bool DoesMemoryEnvironmentRequireTinnitusToBeEnabled(int memoryIndex, bool isTargetMatch)
         {
-            var fittingMda = TatraInstrument.FittingMDA;
+            var fittingMda = (IFittingMdaV1)TatraInstrument.FittingMDA;
             // All three must hold: not a target match, no paediatric group, and the fitting MDA
             // environment for the memory is EnvLawson. A target match always returns false.
             return !isTargetMatch &&
                    fittingMda.PediatricGroup == PediatricGroup.None &&
-                   fittingMda.GetMemoryEnvironment(memoryIndex) == MemoryEnvironment.EnvLawson;
+                   fittingMda.GetMemoryEnvironment(memoryIndex) == MemoryEnvironment.Tinnitus;
         }
 
         #endregion

@@ -1,31 +1,27 @@
 using System;
 using System.Collections;
 using System.Xml;
-using Zenrovio.Dormerex.Audiology.Instrument;
-using Zenrovio.Dormerex.Audiology.Communications;
-using Zenrovio.Dormerex.Audiology.Definition;
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Dormerex;
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Dormerex.Adjustments.Memory;
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Dormerex.Definition;
-using Zenrovio.Dormerex.Engineering.FirmwareCommunications;
-using Zenrovio.BLE.Framework;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Communications;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
+using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using System.Collections.Generic;
-using Zenrovio.Dormerex.Engineering;
-using Zenrovio.Dormerex.Engineering.Firmware;
-using Zenrovio.Dormerex.Engineering.Firmware.Memory;
-using Zenrovio.Dormerex.Engineering.InstrumentCommunications;
-using Zenrovio.Dormerex.HardwareProgrammer;
+using Zenrovio.Hia.Engineering;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Firmware.Memory;
+using Zenrovio.Hia.Engineering.InstrumentCommunications;
+using Zenrovio.Hia.HardwareProgrammer;
 using log4net;
-using Zenrovio.Dormerex.Engineering.Firmware.MemoryEnums;
-using Zenrovio.Dormerex.Engineering.Instrument;
-using Zenrovio.Dormerex.Engineering.FirmwareEnums;
+using Zenrovio.Hia.Engineering.Instrument;
 
-namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
+namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {
     /// <summary>
     /// Programming service for hearing instruments.
     /// </summary>
-    public partial class DORMEREXProgrammingService : Zenrovio.Dormerex.Audiology.Communications.IProgrammingService, System.IDisposable, IHearingAidFirmwareUpgradeProgress
+    public partial class HIAProgrammingService : Zenrovio.Hia.Audiology.Communications.IProgrammingService, System.IDisposable, IHearingAidFirmwareUpgradeProgress
     {
         /// <summary>
         /// Retrieves wireless programmer statistics.
@@ -43,7 +39,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     xml = wp.GetProgrammerWirelessStats();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -55,28 +51,28 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         /// <summary>
         /// Retrieves wireless aid statistics.
         /// </summary>
-        public XmlDocument GetWirelessAidStatistics(Zenrovio.Dormerex.Audiology.Communications.IAudiologyInstrumentHandle audiologyInstrumentHandle, 
-                                                    Zenrovio.Dormerex.Audiology.Instrument.IAudiologyInstrument audiologyInstrument,
+        public XmlDocument GetWirelessAidStatistics(Zenrovio.Hia.Audiology.Communications.IAudiologyInstrumentHandle audiologyInstrumentHandle, 
+                                                    Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrument audiologyInstrument,
                                                     string aidAddress)
         {
             XmlDocument xml = null;
 
             try
             {
-                DormerexAudiologyInstrumentHandle audiologyInstrumentHandle2 = (DormerexAudiologyInstrumentHandle)audiologyInstrumentHandle;
+                HiaAudiologyInstrumentHandle audiologyInstrumentHandle2 = (HiaAudiologyInstrumentHandle)audiologyInstrumentHandle;
 
                 // The cast throws on a handle of another type, so this check only catches a null
                 // handle.
                 if(audiologyInstrumentHandle2 == null)
                 {
-                    throw new Zenrovio.Dormerex.Audiology.Communications.InstrumentHandleNullException("Invalid Audiology handle for DORMEREXProgrammingService.GetWirelessAidStatistics");
+                    throw new Zenrovio.Hia.Audiology.Communications.InstrumentHandleNullException("Invalid Audiology handle for HIAProgrammingService.GetWirelessAidStatistics");
                 }
                 
-                Zenrovio.Dormerex.Engineering.FirmwareCommunications.InstrumentHandle engineeringInstrumentHandle = audiologyInstrumentHandle2.EngineeringHandle;
+                Zenrovio.Hia.Engineering.FirmwareCommunications.InstrumentHandle engineeringInstrumentHandle = audiologyInstrumentHandle2.EngineeringHandle;
                 
                 if(engineeringInstrumentHandle == null)
                 {
-                    throw new Zenrovio.Dormerex.Audiology.Communications.InstrumentHandleNullException("Invalid Instrument handle for DORMEREXProgrammingService.GetWirelessAidStatistics");
+                    throw new Zenrovio.Hia.Audiology.Communications.InstrumentHandleNullException("Invalid Instrument handle for HIAProgrammingService.GetWirelessAidStatistics");
                 }
                 
                 // The firmware service is chosen by the instrument's platform and firmware IDs.
@@ -85,7 +81,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 
                 xml = fws.GetWirelessAidStatistics(audiologyInstrumentHandle, audiologyInstrument, aidAddress);	
             }
-            catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+            catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(ex);
             }
@@ -107,7 +103,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     xml = wp.GetProgrammerChannelData();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -130,7 +126,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     xml = wp.GetProgrammerChannelDataByChannel(WirelessChannel);
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -155,7 +151,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     discoveryChannels = wp.GetAvailableDiscoveryChannels();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -179,7 +175,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     programmingChannels = wp.GetAvailableProgrammingChannels();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -201,7 +197,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     wp.ResetProgrammerWirelessStats();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -224,7 +220,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     return wp.GetWirelessProtocolAddressFromChannel(channel);
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }            
@@ -266,28 +262,28 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         /// <summary>
         /// Set how the system behaves for discovery responses after the first one.
         /// </summary>
-        public void SetDiscoveryMode(Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode discoveryMode)
+        public void SetDiscoveryMode(Zenrovio.Hia.Audiology.Communications.DiscoveryMode discoveryMode)
         {
             FirmwareProgrammer firProg = (FirmwareProgrammer)this._instrumentProgrammer;
             IWirelessProgrammer wp =firProg.GetWirelessCommands();
             if(wp != null)
             {
                 // Any value not listed below, including Never, is sent as Never.
-                var discMode = global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.Never;
+                var discMode = global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.Never;
                 switch(discoveryMode)
                 {
-                    case Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.First:
-                        discMode = global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.First;
+                    case Zenrovio.Hia.Audiology.Communications.DiscoveryMode.First:
+                        discMode = global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.First;
                         break;
-                    case Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.Last:
-                        discMode = global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.Last;
+                    case Zenrovio.Hia.Audiology.Communications.DiscoveryMode.Last:
+                        discMode = global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.Last;
                         break;
-                    case Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.Loudest:
-                        discMode = global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.Loudest;
+                    case Zenrovio.Hia.Audiology.Communications.DiscoveryMode.Loudest:
+                        discMode = global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.Loudest;
                         break;
-                    case Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.Never:
+                    case Zenrovio.Hia.Audiology.Communications.DiscoveryMode.Never:
                     default:
-                        discMode = global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.Never;
+                        discMode = global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.Never;
                         break;
                 }
 
@@ -295,7 +291,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     wp.SetDiscoveryMode(discMode);
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -305,7 +301,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         /// <summary>
         /// Get the discovery response mode.
         /// </summary>
-        public Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode GetDiscoveryMode()
+        public Zenrovio.Hia.Audiology.Communications.DiscoveryMode GetDiscoveryMode()
         {
             FirmwareProgrammer firProg = (FirmwareProgrammer)this._instrumentProgrammer;
             IWirelessProgrammer wp =firProg.GetWirelessCommands();
@@ -317,23 +313,23 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                     // wireless commands.
                     switch(wp.GetDiscoveryMode())
                     {
-                        case global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.First:
-                            return Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.First;
-                        case global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.Last:
-                            return Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.Last;
-                        case global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.Loudest:
-                            return Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.Loudest;
-                        case global::Zenrovio.Dormerex.HardwareProgrammer.DiscoveryMode.Never:
+                        case global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.First:
+                            return Zenrovio.Hia.Audiology.Communications.DiscoveryMode.First;
+                        case global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.Last:
+                            return Zenrovio.Hia.Audiology.Communications.DiscoveryMode.Last;
+                        case global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.Loudest:
+                            return Zenrovio.Hia.Audiology.Communications.DiscoveryMode.Loudest;
+                        case global::Zenrovio.Hia.HardwareProgrammer.DiscoveryMode.Never:
                         default:
-                            return Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.Never;
+                            return Zenrovio.Hia.Audiology.Communications.DiscoveryMode.Never;
                     }
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
             }
-            return Zenrovio.Dormerex.Audiology.Communications.DiscoveryMode.Never;
+            return Zenrovio.Hia.Audiology.Communications.DiscoveryMode.Never;
         }
 
         /// <summary>
@@ -350,7 +346,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     wp.EnableDiscoveryAgeOut(enableAgeOut);
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -372,7 +368,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     return wp.IsDiscoveryAgeOutEnabled();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -393,7 +389,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     return wp.AreOtherSharcsDetected();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -414,7 +410,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     wp.StartRemoteControlAddressCollection();
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -439,7 +435,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 {
                     address = wp.StopAndRetrieveRemoteControlAddresses(out IsWellKnownAddress);
                 }
-                catch(global::Zenrovio.Dormerex.Engineering.EngineeringException ex)
+                catch(global::Zenrovio.Hia.Engineering.EngineeringException ex)
                 {
                     ExceptionMapper.MapAndThrowEngineeringException(ex);
                 }
@@ -567,7 +563,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
 
                 _programmer.PowerCycleInstrument(channel);
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
             }
@@ -589,7 +585,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
             {
                 foreach(IMemory memory in audiologyInstrument.GetAllMemories())
                 {
-                    DORMEREXMusicAdaptationAdjustment adjustment = memory.Adjustments["MusicAdaptation"] as DORMEREXMusicAdaptationAdjustment;
+                    HIAMusicAdaptationAdjustment adjustment = memory.Adjustments["MusicAdaptation"] as HIAMusicAdaptationAdjustment;
 
                     foreach(Band band in memory.Bands)
                     {
@@ -603,11 +599,11 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         {
             try
             {
-                DormerexAudiologyInstrumentHandle dormerexHandle = (DormerexAudiologyInstrumentHandle) audiologyHandle;
-                Zenrovio.Dormerex.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
+                HiaAudiologyInstrumentHandle dormerexHandle = (HiaAudiologyInstrumentHandle) audiologyHandle;
+                Zenrovio.Hia.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
                 firCommands.EnterBLEPairingMode(duration);
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
                 throw x;
@@ -618,11 +614,11 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         {
             try
             {
-                DormerexAudiologyInstrumentHandle dormerexHandle = (DormerexAudiologyInstrumentHandle) audiologyHandle;
-                Zenrovio.Dormerex.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
+                HiaAudiologyInstrumentHandle dormerexHandle = (HiaAudiologyInstrumentHandle) audiologyHandle;
+                Zenrovio.Hia.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
                 firCommands.StartResistiveID();
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
                 throw x;
@@ -633,11 +629,11 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         {
             try
             {
-                DormerexAudiologyInstrumentHandle dormerexHandle = (DormerexAudiologyInstrumentHandle) audiologyHandle;
-                Zenrovio.Dormerex.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
+                HiaAudiologyInstrumentHandle dormerexHandle = (HiaAudiologyInstrumentHandle) audiologyHandle;
+                Zenrovio.Hia.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
                 return firCommands.GetReceiverData(ignoreReadyCheck);
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
                 throw x;
@@ -648,11 +644,11 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         {
             try
             {
-                DormerexAudiologyInstrumentHandle dormerexHandle = (DormerexAudiologyInstrumentHandle) audiologyHandle;
-                Zenrovio.Dormerex.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
+                HiaAudiologyInstrumentHandle dormerexHandle = (HiaAudiologyInstrumentHandle) audiologyHandle;
+                Zenrovio.Hia.Engineering.FirmwareCommunications.IFirmwareCommands firCommands = ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareCommands(dormerexHandle.EngineeringHandle);
                 return firCommands.GetReceiverIDType();
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
                 throw x;
@@ -664,7 +660,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         /// </summary>
         public bool IsRTDInputAndGainMeasurementSupported(IAudiologyInstrumentHandle iAudiologyInstrumentHandle)
         {
-            DormerexAudiologyInstrumentHandle dormerexHandle = (DormerexAudiologyInstrumentHandle)iAudiologyInstrumentHandle;
+            HiaAudiologyInstrumentHandle dormerexHandle = (HiaAudiologyInstrumentHandle)iAudiologyInstrumentHandle;
             return ((FirmwareProgrammer)this._instrumentProgrammer).GetFirmwareMeasurements(dormerexHandle.EngineeringHandle).IsMeasurementSupported(FirmwareMeasurement.RTDInputAndGain);
         }
 
@@ -678,7 +674,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
 
             if (iAudiologyInstrumentHandle != null)
             {
-                DormerexAudiologyInstrumentHandle dormerexHandle = (DormerexAudiologyInstrumentHandle)iAudiologyInstrumentHandle;
+                HiaAudiologyInstrumentHandle dormerexHandle = (HiaAudiologyInstrumentHandle)iAudiologyInstrumentHandle;
 
                 if ((dormerexHandle != null)
                     && (dormerexHandle.EngineeringHandle != null)
@@ -688,7 +684,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
 
                     if (firmwareMeasurement != null)
                     {
-                        supportsMeasurement = firmwareMeasurement.IsMeasurementSupported(Zenrovio.Dormerex.Engineering.FirmwareCommunications.FirmwareMeasurement.DigitalRealTime);
+                        supportsMeasurement = firmwareMeasurement.IsMeasurementSupported(Zenrovio.Hia.Engineering.FirmwareCommunications.FirmwareMeasurement.DigitalRealTime);
                     }
                 }
             }
@@ -707,10 +703,10 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
             return _realTimeDataManagers[iFirmwareMeasurements] as RealTimeDataManager;
         }
 
-        internal global::Zenrovio.Dormerex.Engineering.FirmwareCommunications.ToneSequenceType ConvertToneSequenceTypes(Zenrovio.Dormerex.Audiology.Communications.ToneSequence toneSequence)
+        internal global::Zenrovio.Hia.Engineering.FirmwareCommunications.ToneSequenceType ConvertToneSequenceTypes(Zenrovio.Hia.Audiology.Communications.ToneSequence toneSequence)
         {
             // Direct cast between enums, so the two enums must keep matching underlying values.
-            return (global::Zenrovio.Dormerex.Engineering.FirmwareCommunications.ToneSequenceType)toneSequence;
+            return (global::Zenrovio.Hia.Engineering.FirmwareCommunications.ToneSequenceType)toneSequence;
         }
 
         /// <summary>
@@ -728,13 +724,13 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
 
             try
             {
-                DormerexAudiologyInstrumentHandle iInstr = (DormerexAudiologyInstrumentHandle)audiologyHandle;
-                global::Zenrovio.Dormerex.Engineering.FirmwareCommunications.InstrumentHandle handle = iInstr.EngineeringHandle;
+                HiaAudiologyInstrumentHandle iInstr = (HiaAudiologyInstrumentHandle)audiologyHandle;
+                global::Zenrovio.Hia.Engineering.FirmwareCommunications.InstrumentHandle handle = iInstr.EngineeringHandle;
 
                 IFirmwareProgrammingService fws = this.GetFirmwareProgrammingService(handle.FirmwareConfig.PlatformID, handle.FirmwareConfig.FirmwareID);
                 fws.ToggleRealTimeData(handle, true);
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
             }
@@ -774,13 +770,13 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
             // Unlike starting, stopping does not clear the per-side cached flags.
             try
             {
-                DormerexAudiologyInstrumentHandle iInstr = (DormerexAudiologyInstrumentHandle)audiologyHandle;
-                global::Zenrovio.Dormerex.Engineering.FirmwareCommunications.InstrumentHandle handle = iInstr.EngineeringHandle;
+                HiaAudiologyInstrumentHandle iInstr = (HiaAudiologyInstrumentHandle)audiologyHandle;
+                global::Zenrovio.Hia.Engineering.FirmwareCommunications.InstrumentHandle handle = iInstr.EngineeringHandle;
 
                 IFirmwareProgrammingService fws = this.GetFirmwareProgrammingService(handle.FirmwareConfig.PlatformID, handle.FirmwareConfig.FirmwareID);
                 fws.ToggleRealTimeData(handle, false);
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
             }
@@ -797,11 +793,11 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
         {
             // The handle is cast outside the try, so a handle of another type throws an
             // InvalidCastException that is not translated.
-            DormerexAudiologyInstrumentHandle iInstr = (DormerexAudiologyInstrumentHandle)audiologyHandle;
+            HiaAudiologyInstrumentHandle iInstr = (HiaAudiologyInstrumentHandle)audiologyHandle;
 
             try
             {
-                global::Zenrovio.Dormerex.Engineering.FirmwareCommunications.InstrumentHandle handle = null;
+                global::Zenrovio.Hia.Engineering.FirmwareCommunications.InstrumentHandle handle = null;
                 handle = iInstr.EngineeringHandle;
 
                 IFirmwareProgrammingService fws = this.GetFirmwareProgrammingService(handle.FirmwareConfig.PlatformID, handle.FirmwareConfig.FirmwareID);
@@ -810,7 +806,7 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
 
    				return realTimeData;
             }
-            catch (global::Zenrovio.Dormerex.Engineering.EngineeringException x)
+            catch (global::Zenrovio.Hia.Engineering.EngineeringException x)
             {
                 ExceptionMapper.MapAndThrowEngineeringException(x);
                 throw x;
@@ -858,8 +854,8 @@ namespace Zenrovio.Dormerex.Audiology.CommunicationsBase.Dormerex
                 // Band-to-channel mapping uses the channel layout of the first channel in the
                 // first memory; the table is built once and reused for every later call, whatever
                 // instrument is passed.
-                DORMEREXChannel maxAudiologyChannel = (DORMEREXChannel)audiologyInstrument.Memories[0].Channels[0];
-                DORMEREXChannelFrequency[] maxChannels = maxAudiologyChannel.ChannelFrequencies;
+                HIAChannel maxAudiologyChannel = (HIAChannel)audiologyInstrument.Memories[0].Channels[0];
+                HIAChannelFrequency[] maxChannels = maxAudiologyChannel.ChannelFrequencies;
 
                 // map each hardware band to the internal channel index containing it...
                 for (int dspBandIndex = 0; dspBandIndex < _bandToChannel.Length; dspBandIndex++)
