@@ -1,4 +1,3 @@
-using REMCancelException = Zenrovio.Hia.Engineering.FirmwareCommunications.REMCancelException;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using EngineeringInstrument = Zenrovio.Hia.Engineering.Instrument.EngineeringInstrument;
-using REMCancelException = Zenrovio.Hia.Engineering.FirmwareCommunications.REMCancelException;
 using System;
 using System.Linq;
 using System.Deployment.Internal;

@@ -5,7 +5,6 @@ namespace Zenrovio.Hia.Audiology.Communications
     using System.Xml;
     using Zenrovio.Hia.Audiology.Instrument;
     using Zenrovio.Hia.Audiology.Definition;
-    using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
     using Zenrovio.Framework;
     using Zenrovio.Hia.HardwareProgrammer.BLEProgrammer;
     using Zenrovio.Hia.Engineering.Firmware;

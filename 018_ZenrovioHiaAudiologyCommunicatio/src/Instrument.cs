@@ -1,7 +1,6 @@
 using System;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Definition;
-using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware;

@@ -1,4 +1,3 @@
-using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
 using System;
 using System.Collections;
 using System.Configuration;

@@ -197,7 +197,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 				Side side = Side.None;
 				if (num == 0UL)
 				{
-					side = Side.Both;
+					side = Side.Binaural;
 				}
 				else if (1UL == num)
 				{
@@ -212,7 +212,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 				Side side2 = Side.None;
 				if (num2 == 0UL)
 				{
-					side2 = Side.Both;
+					side2 = Side.Binaural;
 				}
 				else if (1UL == num2)
 				{

@@ -18,13 +18,14 @@ using System.Xml;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Instrument;
+using ShellCode = Zenrovio.Hia.Audiology.Definition.ShellCode;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {
     /// <summary>
     /// Responsible for customer feature mapping.
     /// </summary>
-    public abstract class HIAFirmwareDefinitionSupport : IFirmwareDefinitionSupport
+    public abstract partial class HIAFirmwareDefinitionSupport : IFirmwareDefinitionSupport
     {
         private static readonly log4net.ILog m_log = log4net.LogManager.GetLogger(typeof(HIAFirmwareDefinitionSupport));
         private HIAInstrument _parentInstrument;

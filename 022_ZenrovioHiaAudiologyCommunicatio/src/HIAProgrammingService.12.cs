@@ -22,6 +22,7 @@ using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Framework.IO;
 using log4net;
 using Zenrovio.Framework;
+using InstrumentHandleNullException = Zenrovio.Hia.Audiology.Communications.InstrumentHandleNullException;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         /// <param name="fittingMda"> </param>
         /// <param name="firmwareDefinitionType"></param>
         /// <returns> An Audiology Instrument Identity Definition. </returns>
-        public IAudiologyIdentityMda Identify(IAudiologyInstrumentHandle audiologyHandle, out IFittingMda fittingMda, out Version versionInfo, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.RET)
+        public IAudiologyIdentityMda Identify(IAudiologyInstrumentHandle audiologyHandle, out IFittingMda fittingMda, out Version versionInfo, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             // IdentifyEngineering takes the handle by ref and may replace it, so the cast to
             // HiaAudiologyInstrumentHandle must come after this call and not before.

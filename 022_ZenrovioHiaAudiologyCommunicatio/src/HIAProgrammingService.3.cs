@@ -22,6 +22,8 @@ using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Communications;
 using System.Globalization;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
+using DBVersion = Zenrovio.Hia.Audiology.Data.DBVersion;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

@@ -12,6 +12,7 @@ using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Hia.Engineering.InstrumentCommunications;
 using Zenrovio.Translation;
 using log4net;
+using InstrumentHandleNullException = Zenrovio.Hia.Audiology.Communications.InstrumentHandleNullException;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {
@@ -320,7 +321,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // carry no side label. Both and Right each get a translated label followed by a
                 // space.
                 string sideString = "";
-                if (side == Side.Both) //Both
+                if (side == Side.Binaural) //Both
                 {
                     sideString = AudiologyTranslator.GetString(
                         InspireStringEnums.AudiologyStringKeys.Audiology_LeftandRightSidesReference2ccData) + " ";

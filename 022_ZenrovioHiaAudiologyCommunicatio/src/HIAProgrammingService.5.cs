@@ -362,27 +362,27 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         /// Fires FBC initialization progress event again with audiology specific progress object
         /// </summary>
         /// <param name="e"></param>
-        public void OnFBCInitProgressEvent(object sender, FBCInitProgressEventArgs e)
+        public void OnFBCInitProgressEvent(object sender, Engineering.FirmwareCommunications.FBCInitProgressEventArgs e)
         {
-            FBCInitProgressIDs progressID;
-            Zenrovio.Hia.Audiology.Communications.Side side;
+            Zenrovio.Hia.Audiology.Communications.FBCInitProgressIDs progressID;
+            Zenrovio.Hia.Audiology.Side side;
 
             // Any channel other than Left or Right, including a combined channel, is reported as
             // Both.
             if (e.ProgrammerChannel == (ulong)ProgrammerChannelID.Left)
             {
-                side = Zenrovio.Hia.Audiology.Communications.Side.Left;
+                side = Zenrovio.Hia.Audiology.Side.Left;
             }
             else if (e.ProgrammerChannel == (ulong)ProgrammerChannelID.Right)
             {
-                side = Zenrovio.Hia.Audiology.Communications.Side.Right;
+                side = Zenrovio.Hia.Audiology.Side.Right;
             }
             else
             {
-                side = Zenrovio.Hia.Audiology.Communications.Side.Both;
+                side = Zenrovio.Hia.Audiology.Side.Binaural;
             }
 
-            progressID = e.ProgressID;
+            progressID = (Zenrovio.Hia.Audiology.Communications.FBCInitProgressIDs)e.ProgressID;
 
             Zenrovio.Hia.Audiology.Communications.FBCInitProgressEventArgs eventArgs = new Zenrovio.Hia.Audiology.Communications.FBCInitProgressEventArgs(progressID, side);
             // The engineering event is re-raised as the audiology event type, so listeners above
@@ -446,7 +446,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                     // Add event handler for FBC Initialization progress that will handle event first then through it on
                     // to audiology Hia Service event handler to be passed through FBCSynchronousWrapper to task orchestrator
-                    _FBCInitOrch.ProgressEvent += new FBCInitProgressEventHandler(OnFBCInitProgressEvent);
+                    _FBCInitOrch.ProgressEvent += new Engineering.FirmwareCommunications.FBCInitProgressEventHandler(OnFBCInitProgressEvent);
                     _FBCInitOrch.Run(EngLeftInstrumentHandle, EngLeftFirmwareData, EngRightInstrumentHandle, EngRightFirmwareData, 
                         firmwareProtocol, frontMicResponseOverride, rearMicResponseOverride);
                 }
@@ -466,7 +466,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     // A new delegate over the same instance method compares equal to the one added
                     // before Run, so this removes that subscription and leaves no handler on the
                     // orchestrator.
-                    _FBCInitOrch.ProgressEvent -= new FBCInitProgressEventHandler(OnFBCInitProgressEvent);
+                    _FBCInitOrch.ProgressEvent -= new Engineering.FirmwareCommunications.FBCInitProgressEventHandler(OnFBCInitProgressEvent);
                     // Clearing the field here means every successful, failed or cancelled run
                     // consumes the orchestrator, so CreateFBCInitializationOrch must be called
                     // again before the next RunFBCInitializationOrch.
@@ -502,7 +502,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         /// <param name="audiologyHandle">Specific Audiology instrument handle</param>
         /// <param name="audiologyInstrument">Specific Audiology instrument object</param>
         public void ResetFBCInitialization(
-            Zenrovio.Hia.Audiology.Communications.Side side,
+            Zenrovio.Hia.Audiology.Side side,
             Zenrovio.Hia.Audiology.Communications.IAudiologyInstrumentHandle audiologyHandle,
             IAudiologyInstrument audiologyInstrument)
         {
@@ -541,7 +541,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         }
 
         public void ManuallyResetFBCStaticFilters(
-            Zenrovio.Hia.Audiology.Communications.Side side,
+            Zenrovio.Hia.Audiology.Side side,
             Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrument AudiologyInstrument,
             Zenrovio.Hia.Audiology.Communications.IAudiologyInstrumentHandle audiologyHandle)
         {
@@ -580,7 +580,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         /// <param name="audiologyHandle"></param>
         /// <param name="audiologyInstrument"></param>
         public void ClearFeedbackCancellerData(
-            Zenrovio.Hia.Audiology.Communications.Side side,
+            Zenrovio.Hia.Audiology.Side side,
             Zenrovio.Hia.Audiology.Communications.IAudiologyInstrumentHandle audiologyHandle,
             IAudiologyInstrument audiologyInstrument)
         {
@@ -641,7 +641,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         /// <param name="AudiologyInstrument"></param>
         /// <param name="audiologyHandle"></param>
         public void ClearFBCMSGData(
-            Zenrovio.Hia.Audiology.Communications.Side side,
+            Zenrovio.Hia.Audiology.Side side,
             Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrument AudiologyInstrument,
             Zenrovio.Hia.Audiology.Communications.IAudiologyInstrumentHandle audiologyHandle)
         {

@@ -182,7 +182,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                             }
                         }
                     }
-                    else if ((Side.Both == side) || (Side.Left == side))
+                    else if ((Side.Binaural == side) || (Side.Left == side))
                     {
                         leftException = new ProgrammerException(Side.Left, "No left instrument found to run REM");
                     }
@@ -225,7 +225,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                             }
                         }
                     }
-                    else if ((Side.Both == side) || (Side.Right == side))
+                    else if ((Side.Binaural == side) || (Side.Right == side))
                     {
                         rightException = new ProgrammerException(Side.Right, "No right instrument found to run REM");
                     }
@@ -316,7 +316,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                             }
                         }
                     }
-                    else if ((Side.Both == side) || (Side.Left == side))
+                    else if ((Side.Binaural == side) || (Side.Left == side))
                     {
                         exception.SetValue(Side.Left, new ProgrammerException(Side.Left, "No left instrument found to run Advanced REM"));
                     }
@@ -339,7 +339,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                             }
                         }
                     }
-                    else if ((Side.Both == side) || (Side.Right == side))
+                    else if ((Side.Binaural == side) || (Side.Right == side))
                     {
                         exception.SetValue(Side.Right, new ProgrammerException(Side.Right, "No right instrument found to run Advanced REM"));
                     }
@@ -415,7 +415,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             }
             else
             {
-                currentSide = Side.Both;
+                currentSide = Side.Binaural;
             }
 
             // The engineering progress ID is cast numerically, so the two REMProgressID enums must

@@ -32,6 +32,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     using Zenrovio.Hia.Engineering.Instrument;
     using Zenrovio.Translation;
     using System.Diagnostics.CodeAnalysis;
+    using InstrumentException = Zenrovio.Hia.Audiology.Communications.InstrumentException;
 
     /// <summary>
     /// HIAP interface for programming an audiology aid

@@ -21,13 +21,14 @@ using System.Globalization;
 using System.Linq;
 using log4net;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
+using ProgrammerHandleParser = Zenrovio.Hia.HardwareProgrammer.ProgrammerHandleParser;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {
   /// <summary>
   /// Provides general access to HIA Programming service strongly typed to HIA types.
   /// </summary>
-  public partial class HIAProgrammingService : IProgrammingService, IDisposable, FirmwareComms.IHearingAidFirmwareUpgradeProgress
+  public partial class HIAProgrammingService : IProgrammingService, IDisposable, IHearingAidFirmwareUpgradeProgress
   {
     /// <summary>
     /// Ensure that ram and eeprom blocks are identical -- throws SelfDiagnosticsException

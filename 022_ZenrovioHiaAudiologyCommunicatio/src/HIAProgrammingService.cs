@@ -29,6 +29,7 @@ using Zenrovio.Hia.Engineering.InstrumentCommunications;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 
 using Zenrovio.Framework;
+using InstrumentHandleNullException = Zenrovio.Hia.Audiology.Communications.InstrumentHandleNullException;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {
@@ -124,15 +125,15 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         private Hashtable _realTimeDataManagers = new Hashtable();
 
         public event HAFirmwareUpgradeProgressEventHandler HAFirmwareUpgradeProgressEvent;
-        public event FBCInitProgressEventHandler FBCInitProgressEvent;
-        public event REMProgressEventHandler REMProgressEvent;
+        public event Zenrovio.Hia.Audiology.Communications.FBCInitProgressEventHandler FBCInitProgressEvent;
+        public event Zenrovio.Hia.Audiology.Communications.REMProgressEventHandler REMProgressEvent;
 
-        private void FireFBCInitProgressEvent(FBCInitProgressEventArgs eventArgs)
+        private void FireFBCInitProgressEvent(Zenrovio.Hia.Audiology.Communications.FBCInitProgressEventArgs eventArgs)
         {
             FBCInitProgressEvent?.Invoke(this, eventArgs);
         }
 
-        private void FireREMProgressEvent(REMProgressEventArgs eventArgs)
+        private void FireREMProgressEvent(Zenrovio.Hia.Audiology.Communications.REMProgressEventArgs eventArgs)
         {
             REMProgressEvent?.Invoke(this, eventArgs);
         }

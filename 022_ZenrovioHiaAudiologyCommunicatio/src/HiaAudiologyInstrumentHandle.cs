@@ -6,6 +6,7 @@ using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
 using Zenrovio.Hia.Engineering.Instrument;
+using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {

@@ -25,6 +25,7 @@ using System.Reflection;
 using System.Xml;
 using EngineeringInstrument = Zenrovio.Hia.Engineering.Instrument.EngineeringInstrument;
 using Version = System.Version;
+using InstrumentHandleNullException = Zenrovio.Hia.Audiology.Communications.InstrumentHandleNullException;
 
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {
@@ -384,7 +385,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         /// <param name="audiologyHandle"></param>
         /// <param name="firmwareDefinitionType"></param>
         /// <returns>Returns the Full Firmware Version string from the IE.</returns>
-        public Version IdentifyEngineering(ref IAudiologyInstrumentHandle audiologyHandle, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Audiology)
+        public Version IdentifyEngineering(ref IAudiologyInstrumentHandle audiologyHandle, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             HiaAudiologyInstrumentHandle audiologyHandleHia = (HiaAudiologyInstrumentHandle)audiologyHandle;
             InstrumentHandle engineeringHandle = audiologyHandleHia.EngineeringHandle;

@@ -600,7 +600,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         /// Builds firmware data for the connected aid from scratch, then reads its identity and
         /// version. Without Shared or Framework memory the returned Version is the default 0.0.
         /// </summary>
-        public Version IdentifyEngineering( ref IAudiologyInstrumentHandle audiologyHandle, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Stride )
+        public Version IdentifyEngineering( ref IAudiologyInstrumentHandle audiologyHandle, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition )
         {
             HiaAudiologyInstrumentHandle hiaHandle = ( HiaAudiologyInstrumentHandle ) audiologyHandle;
             InstrumentHandle engineeringHandle = hiaHandle.EngineeringHandle;

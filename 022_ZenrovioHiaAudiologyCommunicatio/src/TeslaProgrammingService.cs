@@ -22,6 +22,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     using Zenrovio.Hia.Engineering.Instrument;
 
     using log4net;
+    using InstrumentHandleNullException = Zenrovio.Hia.Audiology.Communications.InstrumentHandleNullException;
 
     /// <summary>
     /// Represents a methods and values specific to Tesla type Instruments and Firmware that are used in communications between programming software

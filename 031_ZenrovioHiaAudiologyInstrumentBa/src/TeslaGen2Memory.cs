@@ -257,17 +257,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                 // chosen as the telecoil memory.
                 if (inputSignalMode.Item1 == MicrophoneState.TelecoilMicOn || inputSignalMode.Item1 == MicrophoneState.TelecoilMicOff)
                 {
-                    atrAdjustment.SetPositionInternallyWithoutParameterChanges((int)InstrumentBase.Hia.Adjustments.ListeningEnvironmentAdjustment.ATROption.OFF);
+                    atrAdjustment.SetPositionInternallyWithoutParameterChanges((int)OnOff.Off);
                 }
                 else
                 {
                     if (m_memoryIndex != 0 && currentTelecoilMemory == m_memoryIndex)
                     {
-                        atrAdjustment.SetPositionInternallyWithoutParameterChanges((int)InstrumentBase.Hia.Adjustments.ListeningEnvironmentAdjustment.ATROption.ON);
+                        atrAdjustment.SetPositionInternallyWithoutParameterChanges((int)OnOff.On);
                     }
                     else
                     {
-                        atrAdjustment.SetPositionInternallyWithoutParameterChanges((int)InstrumentBase.Hia.Adjustments.ListeningEnvironmentAdjustment.ATROption.OFF);
+                        atrAdjustment.SetPositionInternallyWithoutParameterChanges((int)OnOff.Off);
                     }
                 }
                 SyncAdjustmentOnBehalfOfSubclasses(atrAdjustment, trusted);

@@ -232,7 +232,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     {
                         var value = m_engineeringInstrument.FirmwareData.GetParamValue(
                             MemoryTypeID.RAM_CM3EEPROMInformation,
-                            ParamIdentifier.EEPROM_ActiveWirelessInformationAndConfigurationIndex);
+                            ParamIdentifier.EEPROM_ActiveWirelessInformationAndConfigurationIndex, 0);
 
                         // Index 1 selects the "1" blocks and 2 selects the "0" blocks. Both a main
                         // block and its copy resolve to the same non-copy block, and any other
@@ -278,7 +278,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     {
                         var value = m_engineeringInstrument.FirmwareData.GetParamValue(
                             MemoryTypeID.RAM_CM3EEPROMInformation,
-                            ParamIdentifier.EEPROM_ActiveWirelessInformationAndConfigurationIndex);
+                            ParamIdentifier.EEPROM_ActiveWirelessInformationAndConfigurationIndex, 0);
 
                         switch ((int)value)
                         {
@@ -603,9 +603,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
                 // The debug InstrumentType is read and compared, but a mismatch has no effect, so
                 // the MDA value is always returned.
-                if (this.HasSetParamValue(
+                if (this.EngineeringInstrument.FirmwareData.ParamExists(
                     MemoryTypeID.DebugApplicationSettings,
-                    ParamIdentifier.InstrumentType))
+                    ParamIdentifier.InstrumentType, 0))
                 {
                     var debugType = (CrosBiCrosDeviceType)(int)this.GetParamValue(
                         MemoryTypeID.DebugApplicationSettings,
@@ -631,9 +631,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     var valueChanged = !(mdaV6.CrosBiCrosDeviceType == value);
 
                     if (!valueChanged &&
-                        this.HasSetParamValue(
+                        this.EngineeringInstrument.FirmwareData.ParamExists(
                             MemoryTypeID.DebugApplicationSettings,
-                            ParamIdentifier.InstrumentType))
+                            ParamIdentifier.InstrumentType, 0))
                     {
                         valueChanged = !(this.GetParamValue(
                             MemoryTypeID.DebugApplicationSettings,
@@ -643,9 +643,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     if (valueChanged)
                     {
                         mdaV6.CrosBiCrosDeviceType = value;
-                        if (this.HasSetParamValue(
+                        if (this.EngineeringInstrument.FirmwareData.ParamExists(
                             MemoryTypeID.DebugApplicationSettings,
-                            ParamIdentifier.InstrumentType))
+                            ParamIdentifier.InstrumentType, 0))
                         {
                             this.SetParamValue(
                                 MemoryTypeID.DebugApplicationSettings,
@@ -1407,11 +1407,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
         #endregion
 
         #region ± Indicators Manager overrides
+        /// <summary>Set when an indicator playback set-up was asked for while stream boost memory updates were suppressed.</summary>
+        private bool m_updateToStreamBoostMemorySuppressed;
+
         public override void ConfigureForIndicatorPlaybackIfNecessary()
         {
             // This returns early while the stream boost memory updates are already being ignored,
             // which stops it from re-entering itself from inside the using scope below.
-            if (m_ignoreUpdatesToStreamBoostMemory || !this.Has(AudiologyFeature.AutoStreamingIndicators))
+            if (UpdatesToStreamBoostMemoryIgnored || !this.Has(AudiologyFeature.AutoStreamingIndicators))
             {
                 return;
             }
@@ -1433,7 +1436,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             }
 
             // While updates are suppressed, the request is only flagged so that it can run later.
-            if (m_suppressUpdatesToStreamBoostMemory)
+            if (UpdatesToStreamBoostMemorySuppressed)
             {
                 m_updateToStreamBoostMemorySuppressed = true;
                 return;

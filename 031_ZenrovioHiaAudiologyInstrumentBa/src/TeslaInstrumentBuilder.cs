@@ -1431,11 +1431,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 				{
-					return CreateAdjustmentIfSupportedByCrosDeviceType<CellPhoneIndicatorEnabledAdjustment>(ai);
+					return new CellPhoneIndicatorEnabledAdjustment();
 				}
 				else
 				{
-					return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPhoneAlertIndicatorToneEnabled>(ai);
+					return new HIAPhoneAlertIndicatorToneEnabled();
 				}
 			}
 
@@ -1459,11 +1459,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<CellPhoneIndicatorFrequencyAdjustment>(ai);
+				return new CellPhoneIndicatorFrequencyAdjustment();
 			}
 			else
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPhoneAlertIndicatorToneFrequency>(ai);
+				return new HIAPhoneAlertIndicatorToneFrequency();
 			}
 		}
 
@@ -1471,11 +1471,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<CellPhoneIndicatorLevelAdjustment>(ai);
+				return new CellPhoneIndicatorLevelAdjustment();
 			}
 			else
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPhoneAlertIndicatorToneLevel>(ai);
+				return new HIAPhoneAlertIndicatorToneLevel();
 			}
 		}
 
@@ -1485,7 +1485,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return null;
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TatraMemoryChangeBeepTonesFrequency>(ai);
+			return new TatraMemoryChangeBeepTonesFrequency();
 		}
 
 		/// <summary>
@@ -1549,7 +1549,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return null;
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TatraMemoryChangeBeepTonesEnabled>(ai);
+			return new TatraMemoryChangeBeepTonesEnabled();
 		}
 
 		protected override HIAMemoryChangeBeepTonesLevel CreateMemoryChangeBeepTonesLevel(IAudiologyInstrument ai)
@@ -1558,7 +1558,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return null;
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TatraMemoryChangeBeepTonesLevel>(ai);
+			return new TatraMemoryChangeBeepTonesLevel();
 		}
 
 		/// <summary>
@@ -1590,11 +1590,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<PowerOnIndicatorFrequencyAdjustment>(ai);
+				return new PowerOnIndicatorFrequencyAdjustment();
 			}
 			else
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPowerOnBeepTonesFrequencyAdjustment>(ai);
+				return new HIAPowerOnBeepTonesFrequencyAdjustment();
 			}
 		}
 
@@ -1602,11 +1602,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<PowerOnIndicatorLevelAdjustment>(ai);
+				return new PowerOnIndicatorLevelAdjustment();
 			}
 			else
 			{
-				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPowerOnBeepTonesLevelAdjustment>(ai);
+				return new HIAPowerOnBeepTonesLevelAdjustment();
 			}
 		}
 
@@ -1656,7 +1656,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMaxIndicatorEnabledAdjustment>(ai);
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMaxBeepTonesEnabledAdjustment>(ai);
+			return new TopazTwoVCMaxBeepTonesEnabledAdjustment();
 		}
 
 		protected override HIAVCMaxBeepTonesLevelAdjustment CreateVCMaxBeepToneLevelAdjustment(IAudiologyInstrument ai)
@@ -1665,7 +1665,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMaxIndicatorLevelAdjustment>(ai);
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMaxBeepTonesLevelAdjustment>(ai);
+			return new TopazTwoVCMaxBeepTonesLevelAdjustment();
 		}
 
 		protected override HIAVCMinBeepTonesEnabledAdjustment CreateVCMinBeepToneEnabledAdjustment(IAudiologyInstrument ai)
@@ -1674,7 +1674,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMinIndicatorEnabledAdjustment>(ai);
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMinBeepTonesEnabledAdjustment>(ai);
+			return new TopazTwoVCMinBeepTonesEnabledAdjustment();
 		}
 
 		protected override HIAVCMinBeepTonesLevelAdjustment CreateVCMinBeepToneLevelAdjustment(IAudiologyInstrument ai)
@@ -1683,7 +1683,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMinIndicatorLevelAdjustment>(ai);
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMinBeepTonesLevelAdjustment>(ai);
+			return new TopazTwoVCMinBeepTonesLevelAdjustment();
 		}
 
 		protected override HIAVolumeControlBeepTonesEnabledAdjustment CreateVCBeepToneEnabledAdjustment(IAudiologyInstrument ai)
@@ -1692,7 +1692,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeHomeIndicatorEnabledAdjustment>(ai);
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVolumeControlBeepTonesEnabledAdjustment>(ai);
+			return new TopazTwoVolumeControlBeepTonesEnabledAdjustment();
 		}
 
 		protected override HIAVolumeControlBeepTonesLevelAdjustment CreateVCBeepToneLevelAdjustment(IAudiologyInstrument ai)
@@ -1701,7 +1701,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeHomeIndicatorLevelAdjustment>(ai);
 			}
-			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVolumeControlBeepTonesLevelAdjustment>(ai);
+			return new TopazTwoVolumeControlBeepTonesLevelAdjustment();
 		}
 
 		protected override HIAVCMaxBeepTonesFrequencyAdjustment CreateVCMaxBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
@@ -1966,7 +1966,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 				{
 					// Left-side instruments get the mirrored table, 5 down to -5, so the same user
 					// step moves balance in the opposite direction.
-					expectedTable = expectedTable.Reverse().ToArray();
+					expectedTable = Enumerable.Reverse(expectedTable).ToArray();
 				}
 
 				// GetParamDefinition on the last dimension makes sure FW release actually has this parameter, actually balanceTableLength

@@ -114,10 +114,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             this.UpdateMusicThresholdAdaptation();
 
             // 661 family (Tatra) does not have a partial head effect to manage
-            AudiologyInstrumentConfiguration config = ParentInstrument.Definition.AudiologyInstrumentConfig;
+            AudiologyInstrumentConfig config = ParentInstrument.Definition.AudiologyInstrumentConfig;
             // Tatra-family instruments skip the gain resync; every other family needs it after the
             // thresholds change.
-            if (config.ProductFamily != ProductFamily.Tatra)
+            if (config.ProductFamily != ProductFamily.UnauSoundGearFlagship)
             {
                 // work around partial head effect cut point, leading to 0.5 dB "holes" in gain usage
                 this.SyncGainAdjustments();
@@ -206,8 +206,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // the parameter is defined for this firmware memory, and it is set to 1. The
             // definition check comes before reading the value.
             if (CommonAdjustmentFunctions.Tesla.DoesCurrentInstrumentStateSupportSpatialHearing(ParentInstrument, MemoryIndex) &&
-                hiaInstrument.GetParamDefinition(firmwareMemory, ParamIdentifierFittingRationale.SpatialHrgEnbl, 0) != null &&
-                hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifierFittingRationale.SpatialHrgEnbl) == 1)
+                hiaInstrument.GetParamDefinition(firmwareMemory, ParamIdentifier.SpatialHearingEnable, 0) != null &&
+                hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifier.SpatialHearingEnable) == 1)
             {
                 Curve localOffsets = new CurveData().GetSpatialHearingOffsets(ParentInstrument.Model.GetAudiologyMetadata(), Constants.DEFAULT_TARGET_FREQUENCIES_TESLA);
 
@@ -271,7 +271,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
         /// <returns></returns>
         private InputSignalMode GetInputSignalMode()
         {
-            MemoryEnvironment memoryEnvironment = ParentInstrument.FittingMDA.GetMemoryEnvironment(MemoryIndex);
+            MemoryEnvironment memoryEnvironment = ((IFittingMdaV1)ParentInstrument.FittingMDA).GetMemoryEnvironment(MemoryIndex);
             // Streaming with the mic gain set to Off overrides every mic and telecoil setting. A
             // null mic-gain adjustment never matches Off.
             if ((memoryEnvironment == MemoryEnvironment.E2EPhoneStreaming || memoryEnvironment == MemoryEnvironment.E2ETvStreaming) &&
@@ -383,7 +383,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                 return;
             }
 
-            if (ParentInstrument.FittingMDA.AidInTestMode || ParentInstrument.FittingMDA.UserTestMode)
+            if (((IFittingMdaV1)ParentInstrument.FittingMDA).AidInTestMode || ((IFittingMdaV1)ParentInstrument.FittingMDA).UserTestMode)
             {
                 return;
             }
@@ -975,11 +975,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     if (memoryEnvironment == MemoryEnvironment.MusicNotPatient)
                     {
                         singleMicNoiseReductionAdjustment.Position = 0;
-                        singleMicNoiseReductionAdjustment.SetEnabledBasedOnMusicFeature(false);
+                        singleMicNoiseReductionAdjustment.SetEnabledToCallInternalMethod(false);
                     }
                     else
                     {
-                        singleMicNoiseReductionAdjustment.SetEnabledBasedOnMusicFeature(true);
+                        singleMicNoiseReductionAdjustment.SetEnabledToCallInternalMethod(true);
                     }
                 }
                 if (memoryEnvironment == MemoryEnvironment.MusicNotPatient)
@@ -988,12 +988,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     HIAFeedbackCancellationAdjustment feedbackAdjustment = this.Adjustments["FeedbackCancellation"] as HIAFeedbackCancellationAdjustment;
                     if (feedbackAdjustment != null)
                     {
-                        feedbackAdjustment.Position = (int)FeedbackCancellationBase.FeedbackCancellationPosition.FeedbackCancellationOn;
+                        feedbackAdjustment.Position = (int)Feedback.On;
                         //// In Fidji and Somali, the .Position value in FBC Sensitivity Adjustment is updated to AIES 150 based on the position index of Feedback cancellation.
                         HIAFBCSensitivityAdjustment fbcSensitivityAdjustment = this.Adjustments["FeedbackCancellationSensitivity"] as HIAFBCSensitivityAdjustment;
                         if (fbcSensitivityAdjustment != null)
                         {
-                            fbcSensitivityAdjustment.Position = (int)FBCSensitivityPosition.AIES150;
+                            fbcSensitivityAdjustment.Position = (int)FBCSensitivity.High;
                         }
                     }
                 }
@@ -1149,7 +1149,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
                     && EnumExtensions.IsSpatialHearingSupported(MemoryEnvironment) == EnumExtensions.IsSpatialHearingSupported(memoryEnvironment)
                     && !isTargetMatchInProgress)
                 {
-                    spatialHearingEnabledAdjustment.UpdateGainSettingsInSHATargetRegion(spatialHearingEnabledAdjustment.Position == (int)HIASpatialHearingEnabledAdjustment.SpatialHearingEnabledAdjustmentPosition.Enabled);
+                    spatialHearingEnabledAdjustment.UpdateGainSettingsInSHATargetRegion(spatialHearingEnabledAdjustment.Position == (int)OnOff.On);
                 }
             }
         }
@@ -1301,18 +1301,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             switch (micMode)
             {
                 case MicMode.HiriseHD:
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.On, trusted: false);
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.On, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.On, false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.On, false);
                     break;
 
                 case MicMode.ExtendedHiriseHD:
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.Off, trusted: false);
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.On, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.Off, false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.On, false);
                     break;
 
                 case MicMode.MirageMode:
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.Off, trusted: false);
-                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.Off, trusted: false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 0, (int)OnOff.Off, false);
+                    hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.InputEnbl, 1, (int)OnOff.Off, false);
                     break;
 
                 case MicMode.OtherMicsDisabled:
@@ -1366,8 +1366,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 
             IIndicator sourceIndicator = indicators[sourceIndicatorId];
             IIndicator destIndicator = indicators[destIndicatorId];
-            ((IndicatorBase)sourceIndicator).CalculateAvailableStateAndEnabledPosition(hiaInstrument.FittingMDA.PediatricGroup);
-            ((IndicatorBase)destIndicator).CalculateAvailableStateAndEnabledPosition(hiaInstrument.FittingMDA.PediatricGroup);
+            ((IndicatorBase)sourceIndicator).CalculateAvailableStateAndEnabledPosition(((IFittingMdaV1)hiaInstrument.FittingMDA).PediatricGroup);
+            ((IndicatorBase)destIndicator).CalculateAvailableStateAndEnabledPosition(((IFittingMdaV1)hiaInstrument.FittingMDA).PediatricGroup);
             ((IMemoryVoicePhraseAdjustment)destIndicator.Frequency).RefreshAvailableIndicators();
 
             HIABeepTonesFrequencyAdjustmentBase frequencyAdjustment = (HIABeepTonesFrequencyAdjustmentBase)destIndicator.Frequency;

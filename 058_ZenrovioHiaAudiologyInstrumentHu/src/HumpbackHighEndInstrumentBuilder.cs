@@ -1,9 +1,7 @@
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Instrument.Destiny1600.Adjustments;
 using Zenrovio.Hia.Audiology.Instrument.RenoRIC;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Memories;
 using System;
 using System.Globalization;
 
@@ -82,7 +80,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Humpback
         {
             // This model uses the Destiny1600 threshold spectrum type rather than the one its Reno
             // RIC 800 base would create.
-            return new Destiny1600ThresholdSpectrumType();
+            return new RenoRIC.Adjustments.RenoRIC1600ThresholdSpectrumType();
         }
         #endregion
 

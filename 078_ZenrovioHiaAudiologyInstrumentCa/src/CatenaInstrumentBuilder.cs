@@ -7,7 +7,6 @@ using Zenrovio.Hia.Audiology.Instrument.Catena.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Roxo.Adjustments;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware;
 
 
@@ -32,14 +31,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Catena
             
             // ShutdownToneFrequency is visible within the magic number range since it is a condition of
             // Shutdown tone enablement that frequency be greater than 0
-            if (instrument.FirmwareData.FirmwareConfig.FirmwareID == (int)FWID.Voda70)
+            if (instrument.FirmwareData.FirmwareConfig.FirmwareID == 2 /* Voda70 */)
             {
                 // On Voda70 firmware the adjustment is always offered, whatever the stored value
                 // is.
                 return new HIAShutdownToneFrequency();
             }
             else if(magicNumberforZero >= 1.29 || 
-                (magicNumberforZero == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.v12_1_6_0)>=0))
+                (magicNumberforZero == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.v12_01_06_00)>=0))
             {
                 return new HIAShutdownToneFrequency();
             }

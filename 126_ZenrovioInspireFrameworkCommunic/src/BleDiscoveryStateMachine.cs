@@ -194,7 +194,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 // A pair with no valid address on either side counts as untargeted, so IsTargeted
                 // becomes false.
                 if (targetedInstrumentAddresses.GetTrueSide((str, side) => BleAddressHelper.IsBleAddressValid(str))
-                    == Side.Neither)
+                    == Side.None)
                 {
                     targetedInstrumentAddresses = null;
                 }

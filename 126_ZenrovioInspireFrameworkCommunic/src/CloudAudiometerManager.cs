@@ -11,6 +11,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.Communications;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.Remoting;
+using Zenrovio.Framework;
 
 namespace Zenrovio.Inspire.Framework.Communications
 {
@@ -246,7 +247,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         [SuppressMessage("Microsoft.Design", "CA1026:DefaultParametersShouldNotBeUsed")]
         public bool StartPlayingTone(IAudiologyInstrument ai, bool simulated, Side side, int frequency, double level, bool pulse, LevelUnit levelUnit)
         {
-            if (side == Side.Both)
+            if (side == Side.Binaural)
             {
                 throw new ArgumentException("Binaural is not a valid context when working with the Audiometer.");
             }
@@ -328,7 +329,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// <returns></returns>
         public bool StartPlayingTones(IAudiologyInstrument ai, bool simulated, Side side, int[] frequencies, double[] levels, SweepSpeed sweepSpeed, LevelUnit levelUnit)
         {
-            if (side == Side.Both)
+            if (side == Side.Binaural)
             {
                 throw new ArgumentException("Binaural is not a valid context when working with the Audiometer.");
             }
@@ -565,7 +566,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 return;
             }
 
-            if (side == Side.Both)
+            if (side == Side.Binaural)
             {
                 throw new ArgumentException("Binaural is not a valid context when working with the Audiometer.");
             }

@@ -1,6 +1,11 @@
 namespace Zenrovio.Inspire.Framework.Communications
 {
     using System;
+    using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
+    using MemoryIndexInvalidException = Zenrovio.Hia.Engineering.FirmwareCommunications.MemoryIndexInvalidException;
+    using IOIntegrityException = Zenrovio.Hia.Engineering.FirmwareCommunications.IOIntegrityException;
+    using REM2ccReferenceDataInvalidException = Zenrovio.Hia.Engineering.FirmwareCommunications.REM2ccReferenceDataInvalidException;
+    using FirmwareDefinitionException = Zenrovio.Hia.Engineering.Firmware.FirmwareDefinitionException;
     using System.Collections;
     using System.Collections.Generic;
     using System.Globalization;
@@ -289,7 +294,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                                                                                 InstrumentContentTypes.Memory4Parameters,
                                                                                 InstrumentContentTypes.AutoStreamingMemoryBank };
 
-        private FirmwareDefinitionType _firmwareDefinitionType = FirmwareDefinitionType.CurrentGenerationMDA;
+        private FirmwareDefinitionType _firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition;
 
         private readonly IBasicLog _log = BasicLogManager.GetLogger(typeof(CommunicationsMgr));
         #endregion
@@ -851,7 +856,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         {
             // The list is created on first use and is never null, so the null branch never runs.
             var badAssemblies = BlackListedProgrammerAssemblies is object ? BlackListedProgrammerAssemblies.ToArray() : null;
-            return CommunicationAgent.DetectAllProgrammers(CommunicationsLibrary.Tcp, badAssemblies);
+            return CommunicationAgent.DetectAllProgrammers(CommunicationsLibrary.Hia, badAssemblies);
         }
 
         public IProgrammingService GetProgrammingService()
@@ -1200,7 +1205,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// <returns>IAsyncResult management object. </returns>
         public IAsyncResult StartBeginGetInstrumentConnectionStatus()
         {
-            IAsyncResult returnValue = StartBeginGetInstrumentConnectionStatus(Side.Both);
+            IAsyncResult returnValue = StartBeginGetInstrumentConnectionStatus(Side.Binaural);
             return returnValue;
         }
 
@@ -1475,7 +1480,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             if (_commWorkflowModel is object && _agent is object && !this.IsProgrammerTransitionInProgress)
             {
                 _agent.WirelessAidDiscoveryInfos = new GenericPair<WirelessAidDiscoveryInfo>(startFittingAids.GetValue(Side.Left)?.WirelessAidDiscoveryInfo, startFittingAids.GetValue(Side.Right)?.WirelessAidDiscoveryInfo);
-                FrequencyBand requiredFrequencyBand = FrequencyBand.Any;
+                FrequencyBand requiredFrequencyBand = FrequencyBand.DoNotCare;
                 IgnoreRestartingDiscoveryAfterStopDetectAidTone = true;
                 // For the TwoGHz programmer, the first aid whose required band is not Any decides
                 // the band for the whole fitting. Later aids are not checked.
@@ -1483,7 +1488,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 {
                     foreach (var item in _agent.WirelessAidDiscoveryInfos.Enumerate())
                     {
-                        if (item.RequiredFrequencyBand != FrequencyBand.Any)
+                        if (item.RequiredFrequencyBand != FrequencyBand.DoNotCare)
                         {
                             requiredFrequencyBand = item.RequiredFrequencyBand;
                             break;
@@ -1510,7 +1515,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                         StartFittingAids = startFittingAids,
                     };
 
-                    if (requiredFrequencyBand != FrequencyBand.Any)
+                    if (requiredFrequencyBand != FrequencyBand.DoNotCare)
                     {
                         var currentFreqBand = this.CommWorkflowModelData.AgentAdapter.GetTemporaryFrequencyBand();
                         // Discovery is stopped before the temporary band changes, but only when
@@ -1542,12 +1547,12 @@ namespace Zenrovio.Inspire.Framework.Communications
             // Only None and Unknown are rejected. Both is split into Left and Right, each without
             // tearing down communications.
             if (side == Side.None
-                || (side == Side.Unknown))
+                || (side == Side.Undefined))
             {
                 throw new ArgumentException("Invalid side: " + side, "side");
             }
 
-            if (side == Side.Both)
+            if (side == Side.Binaural)
             {
                 this.TerminateFitting(Side.Left, false);
                 this.TerminateFitting(Side.Right, false);
@@ -1732,7 +1737,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
         public bool IgnoreDiscoveryAfterReset { get; set; }
 
-        public void Startup(IBeginInvoke beginInvoke, ICommunicationsUI commUI, int inspireCatalogId, bool checksumOnRead, bool allowSharc, byte currentWirelessRFProfile, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.CurrentGenerationMDA)
+        public void Startup(IBeginInvoke beginInvoke, ICommunicationsUI commUI, int inspireCatalogId, bool checksumOnRead, bool allowSharc, byte currentWirelessRFProfile, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             ChainExceptionHandlers();
 
@@ -1829,7 +1834,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 var badAssemblies = BlackListedProgrammerAssemblies is object ? BlackListedProgrammerAssemblies.ToArray() : null;
                 // The current block list is copied into the agent at creation time, so later
                 // additions do not reach this agent.
-                _agent = new FittingCommunicationAgent(CommunicationsLibrary.Tcp,
+                _agent = new FittingCommunicationAgent(CommunicationsLibrary.Hia,
                                             badAssemblies, this._programmerHandle,
                                             this._checksumOnRead, programmingService,
                                             this._firmwareDefinitionType);
@@ -2358,7 +2363,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 errorText = UITranslator.GetString(InspireStrings.Err_CommunicationsFailure_Left);
             }
-            else if (Side.Unknown == side || Side.None == side)
+            else if (Side.Undefined == side || Side.None == side)
             {
                 errorText = UITranslator.GetString(InspireStrings.Err_CommunicationFailure);
             }
@@ -2378,7 +2383,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// <returns></returns>
         public IAsyncResult PresentTone(WirelessAidDiscoveryInfo aidDiscInfo, TimeSpan interval, TimeSpan duration, byte count, int additionalLevel, int frequency, Audiogram audiogram, Object stateObject)
         {
-            if (aidDiscInfo.RequiredFrequencyBand != FrequencyBand.Any)
+            if (aidDiscInfo.RequiredFrequencyBand != FrequencyBand.DoNotCare)
             {
                 _agent.SetTemporaryFrequencyBand((byte)aidDiscInfo.RequiredFrequencyBand);
             }
@@ -2391,7 +2396,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
         public void CancelPresentTone(IAsyncResult result, WirelessAidDiscoveryInfo discovery)
         {
-            if (discovery.RequiredFrequencyBand != FrequencyBand.Any)
+            if (discovery.RequiredFrequencyBand != FrequencyBand.DoNotCare)
             {
                 _agent.SetTemporaryFrequencyBand((byte)discovery.RequiredFrequencyBand);
             }
@@ -2647,7 +2652,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         {
             // Both recurses with notifyUser true for each side. A side already disconnected is
             // left untouched, so the warning fires at most once per drop.
-            if (side == Side.Both)
+            if (side == Side.Binaural)
             {
                 ForceLiveDisconnectedMode(Side.Right);
                 ForceLiveDisconnectedMode(Side.Left);
@@ -2775,7 +2780,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 // The sides are combined, so a second report from the same side keeps waiting and
                 // only Left plus Right gives Both.
                 _reconnectedSideAfterDemoMode = sideHelper.Side;
-                if (_reconnectedSideAfterDemoMode == Side.Both)
+                if (_reconnectedSideAfterDemoMode == Side.Binaural)
                 {
                     FinishCleanupAfterCrosDemoMode();
                 }

@@ -3,13 +3,11 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Fitting.Communications;
 using Zenrovio.Hia.Fitting.ProductSelection;
@@ -23,8 +21,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
-using Zenrovio.Inspire.Framework.Communications.Settings;
 
 namespace Zenrovio.Inspire.Framework.Communications
 {
@@ -189,7 +185,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 }
                 catch (UnrecognizedCircuitException e)
                 {
-                    HandleIdentifyError(new AidNeedsNewVersionOfInspireException(Side,Communications.ProgrammerHandleParser.ParseHandle( _commMgr.ProgrammerHandle, false), e));
+                    HandleIdentifyError(new AidNeedsNewVersionOfInspireException(Side,Zenrovio.Hia.Audiology.Communications.ProgrammerHandleParser.ParseHandle( _commMgr.ProgrammerHandle, false), e));
                     return;
                 }
             }
@@ -280,7 +276,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 catch (ToneSequenceMapDataNotFoundException ex)
                 {
                     this._commMgr.HandleExceptionIfNeeded(Side, ex.Message, ex);
-                    this._commMgr.TerminateFitting(Side.Both, false);
+                    this._commMgr.TerminateFitting(Side.Binaural, false);
                     this._commMgr.Reset();
                 }
                 finally
@@ -370,7 +366,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 blockMission |= updatedBlocks;
             }
 
-            this.CaptureAndWriteTransaction(InstrumentWriteOptions.PermanentAid, blockMission);
+            this.CaptureAndWriteTransaction(InstrumentWriteOptions.VolatileAndNonVolatile, blockMission);
 
             // Fix up Lister Voices if Pair Index is incorrect.
             if(this.Instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsLionProductFamily())
@@ -443,7 +439,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
 
                     var writeInstructions = new WriteTransactionInstructions(Side,
-                        InstrumentContentTypes.IMUAutoSleepWake, InstrumentWriteOptions.PermanentAid);
+                        InstrumentContentTypes.IMUAutoSleepWake, InstrumentWriteOptions.VolatileAndNonVolatile);
                     var writeTransaction =
                         instrument.FirmwareDefinitionSupport.CaptureInstrumentWriteTransaction(instrumentProgrammerHandle,
                             writeInstructions);
@@ -557,7 +553,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 hiaInstrument.SetParamValue(MemoryTypeID.PrivateMemoryRange09, ParamIdentifier.BLE_LEA_LEA2_Enabled, 1.0);
                 hiaInstrument.SetParamValue(MemoryTypeID.PrivateMemoryRange09, ParamIdentifier.BLE_VoIP_HAMicInPhoneCall_Enable, 1.0);
 
-                InstrumentWriteOptions writeOptions = InstrumentWriteOptions.PermanentAid;
+                InstrumentWriteOptions writeOptions = InstrumentWriteOptions.VolatileAndNonVolatile;
                 WriteTransactionInstructions writeInstructions =
                     new WriteTransactionInstructions(this.Side, InstrumentContentTypes.BLEFeatureControl, writeOptions);
                 IInstrumentWriteTransaction writeTransaction = instrument.FirmwareDefinitionSupport.CaptureInstrumentWriteTransaction(
@@ -596,7 +592,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 engineeringInstrument.SetParamValue(MemoryTypeID.PrivateMemoryRange09,
                     ParamIdentifier.BLE_LEA_Audio_Gain_dB, 0);
 
-                InstrumentWriteOptions writeOptions = InstrumentWriteOptions.PermanentAid;
+                InstrumentWriteOptions writeOptions = InstrumentWriteOptions.VolatileAndNonVolatile;
                 WriteTransactionInstructions writeInstructions =
                     new WriteTransactionInstructions(this.Side, contentTypes, writeOptions);
                 IAudiologyInstrumentHandle instrumentProgrammerHandle = instrument.HiaAudiologyInstrumentHandle;
@@ -634,7 +630,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 engineeringInstrument.SetParamValue(MemoryTypeID.DigitalProgram_Private, ParamIdentifier.Wireless_Aid_VC_Stream_Interaction, 12, 41);
                 engineeringInstrument.SetParamValue(MemoryTypeID.DigitalProgram_Private, ParamIdentifier.Wireless_Aid_VC_Stream_Interaction, 13, 41);
 
-                InstrumentWriteOptions writeOptions = InstrumentWriteOptions.PermanentAid;
+                InstrumentWriteOptions writeOptions = InstrumentWriteOptions.VolatileAndNonVolatile;
                 WriteTransactionInstructions writeInstructions =
                     new WriteTransactionInstructions(Side, blockRequest, writeOptions);
                 IAudiologyInstrumentHandle instrumentProgrammerHandle = instrument.HiaAudiologyInstrumentHandle;
@@ -1204,7 +1200,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 switch (e.Event)
                 {
-                    case InstrumentOperationEvent.Starting:
+                    case InstrumentOperationEvent.Started:
                         if (IsTrackedInstrumentOperation(e.InstrumentOperation))
                         {
                             SetWriteInProgress(true, false);
@@ -1215,8 +1211,8 @@ namespace Zenrovio.Inspire.Framework.Communications
                             _log.Info(string.Format(CultureInfo.InvariantCulture, "Did not process InstrumentOperation.{0} into an icon status", e.InstrumentOperation));
                         }
                         break;
-                    case InstrumentOperationEvent.End:
-                    case InstrumentOperationEvent.Failed:
+                    case InstrumentOperationEvent.Completed:
+                    case InstrumentOperationEvent.Error:
                         if (IsTrackedInstrumentOperation(e.InstrumentOperation))
                         {
                             SetWriteInProgress(false, false);
@@ -1233,7 +1229,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         {
             switch (instrumentOperation)
             {
-                case InstrumentOperation.InstrumentRead:
+                case InstrumentOperation.Read:
                 case InstrumentOperation.InstrumentWrite:
                     return true;
             }
@@ -1791,7 +1787,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
         public IAsyncResult CaptureAndWriteTransaction()
         {
-            IAsyncResult asyncResult = this.CaptureAndWriteTransactionWithConditional(InstrumentWriteOptions.PermanentAid, false);
+            IAsyncResult asyncResult = this.CaptureAndWriteTransactionWithConditional(InstrumentWriteOptions.VolatileAndNonVolatile, false);
             return asyncResult;
         }
 
@@ -2126,7 +2122,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
                 this._agent.SetSoundCalibrationInputLevelTimeConstants(this._side, timeConstants);
 
-                this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.TemporaryAid, InstrumentContentTypes.CalibrationModeControl);
+                this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.Volatile, InstrumentContentTypes.CalibrationModeControl);
             }
         }
 
@@ -2137,7 +2133,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             if (agentFirmwareFeaturesSupportCalibrationModeControl && InstrumentConnectionStatus.Connected == this._agent.GetCurrentInstrumentConnectionStatus(this._side))
             {
                 this._agent.SetSoundCalibrationInputLevelTimeConstants(this._side, SoundCalibrationInputLevelTimeConstants.InputLevelInstrumentPowerSlow);
-                this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.PermanentAid, InstrumentContentTypes.CalibrationModeControl);
+                this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.VolatileAndNonVolatile, InstrumentContentTypes.CalibrationModeControl);
             }
         }
 
@@ -2186,7 +2182,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         {
             HIAInstrument hiaInstrument = (HIAInstrument)this.Instrument;
             hiaInstrument.SetTinnitusStimulusForMemory(memoryIndex, enable);
-            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.PermanentAid, InstrumentContentTypes.FittingParameters);
+            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.VolatileAndNonVolatile, InstrumentContentTypes.FittingParameters);
         }
 
         public void MuteTinnitusBandsForMemory(int memoryIndex, IEnumerable<int> selectedBandIndexes)
@@ -2200,7 +2196,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifier.Tinnitus_Band_Gain, bandIndex, bandDefinition.MinValue, false);
             }
 
-            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.PermanentAid, InstrumentContentTypes.FittingParameters);
+            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.VolatileAndNonVolatile, InstrumentContentTypes.FittingParameters);
         }
 
         public void SetTinnitusBandsToWizardLevels(int memoryIndex, IEnumerable<int> selectedBandIndexes, bool useMinimumDetectionLevels)
@@ -2225,7 +2221,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifier.Tinnitus_Band_Gain, bandIndex, level, false);
             }
 
-            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.PermanentAid, InstrumentContentTypes.FittingParameters);
+            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.VolatileAndNonVolatile, InstrumentContentTypes.FittingParameters);
         }
 
         public void SetTinnitusBandsToDigitalLevels(int memoryIndex, Dictionary<int, double> digitalLevelsPerBand)
@@ -2249,7 +2245,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 hiaInstrument.SetParamValue(firmwareMemory, ParamIdentifier.Tinnitus_Band_Gain, bandIndex, level, false);
             }
 
-            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.PermanentAid, InstrumentContentTypes.FittingParameters);
+            this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.VolatileAndNonVolatile, InstrumentContentTypes.FittingParameters);
         }
 
         private object _reconnectState;
@@ -2369,7 +2365,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 RunOnce = false,
                 ConnectedAidWFAdapter = this, // the callback to this from the thread
                 InterruptibleDelay = new InterruptibleDelay(),
-                InitialConnectionStatus = InstrumentConnectionStatus.Disconnected,
+                InitialConnectionStatus = InstrumentConnectionStatus.NotConnected,
                 MustConnectUnsecured = mustConnectUnsecured,
                 IsPublicAddress = isPublicAddress
             });

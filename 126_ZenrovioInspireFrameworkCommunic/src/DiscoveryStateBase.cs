@@ -1,4 +1,3 @@
-using Zenrovio.BLE.Framework;
 
 namespace Zenrovio.Inspire.Framework.Communications
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zenrovio.Inspire.Framework.Communications.CatalogOverride;
 
 namespace Zenrovio.Inspire.Framework.Communications
 {

@@ -83,7 +83,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     bool checksumOnRead,
                     bool allowSharc,
                     byte currentWirelessRFProfile,
-                    FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Zenrovio);
+                    FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
 
         /// <summary>
         /// Pairs with Startup.

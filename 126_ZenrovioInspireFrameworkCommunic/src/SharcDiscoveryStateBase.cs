@@ -108,7 +108,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     {
                         // Only devices whose address was asked for are kept; "0" or an empty
                         // string means no target on that side.
-                        foreach (Side side in EnumExtensions.GetSingleSideIterator(Side.Both))
+                        foreach (Side side in EnumExtensions.GetSingleSideIterator(Side.Binaural))
                         {
                             string targetAddr = StateContext.TargetedAddrs.GetValue(side);
                             if (targetAddr != "0" && !String.IsNullOrEmpty(targetAddr))
@@ -124,7 +124,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
                         // if we have both emitters from the targeted addresses, we're done.
                         // otherwise, keep going and try to find them.
-                        foreach (Side side in EnumExtensions.GetSingleSideIterator(Side.Both))
+                        foreach (Side side in EnumExtensions.GetSingleSideIterator(Side.Binaural))
                         {
                             string targetAddr = StateContext.TargetedAddrs.GetValue(side);
 

@@ -251,7 +251,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             var autoAccDurationAdjTaper = AutoAccDurationHelperFunctions<AutoAccDurationAdjustment>.CreateAutoAccDurationTaper(instrument);
 
             this.autoAcclimatizationModeAdj = this.AddInstrumentAdjustment(instrument, new AutoAcclimatizationModeAdjustment(autoAcclimatizationModeTaper), (s, e) => false);
-            this.autoAcclimatizationDurationAdj = this.AddInstrumentAdjustment(instrument, new AutoAccDurationAdjustment(autoAccDurationAdjTaper, includeAutoAccOptionButton: false), (s, e) => false);
+            this.autoAcclimatizationDurationAdj = this.AddInstrumentAdjustment(instrument, new AutoAccDurationAdjustment(autoAccDurationAdjTaper, enabled: false), (s, e) => false);
 
             syncInstrumentAdjustmentNotificationCenter.SubscribeToNotification(this);
 
@@ -267,7 +267,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
 
         private I Instrument { get; }
 
-        private bool IsGeneration2 => this.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UsesExperienceLevel);
+        private bool IsGeneration2 => this.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceLevelGeneration2);
 
         private double[] GetAutoAccGainOffsets(int level)
         {
@@ -278,7 +278,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             else
             {
                 //  For Generation 1
-                return this.AutoAccGainOffsetsGeneration1.SpecificGainOffsets(numberOfDSPBands: this.Instrument.Memories[0].Channels.Count, instrumentTypeValue: level, PTAValue: this.PureToneAverage);
+                return this.AutoAccGainOffsetsGeneration1.SpecificGainOffsets(channelCount: this.Instrument.Memories[0].Channels.Count, startLevel: level, PTA: this.PureToneAverage);
             }
         }
 
@@ -287,9 +287,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             //  For now, since Auto-Acc Level in Generation 2 ranges in [0-1], then Value 0 corresponds to AccLevel1,
             //  and Value 1 corresponds to AccLevel2 (no mapping needed so far)
 
-            var position = (levelValue == (int)AutoAcclimatizationStartLevel.LevelOne) ? ExperienceLevelGeneration2.Comfort : ExperienceLevelGeneration2.Mild;
+            var position = (levelValue == (int)AutoAcclimatizationStartLevel.One) ? ExperienceLevelGeneration2.MildExperience : ExperienceLevelGeneration2.ModerateExperience;
 
-            var positionChangeCurve = ExperienceLevelGeneration2Calculator.GetPositionChangeCurve(instrument: this.Instrument, currentPosition: ExperienceLevelGeneration2.Loud, newPosition: position, targetingFrequencies: AutoAccFeatureProviderBase<I>.TargetFrequencies);
+            var positionChangeCurve = ExperienceLevelGeneration2Calculator.GetPositionChangeCurve(ai: this.Instrument, oldLevel: ExperienceLevelGeneration2.HighExperience, newLevel: position, frequencies: AutoAccFeatureProviderBase<I>.TargetFrequencies);
             var indexSTAR = this.Instrument.FindStarNormalMemoryIndex();
             var memory = this.Instrument.GetMemory(indexSTAR);
 
@@ -392,7 +392,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
                 this.ResetAutoAccFirmwareParameters();
                 this.SetTotalDurationOptionToDefault();
                 this.SetStartLevelToDefault();
-                this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.Off);
+                this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.AutoAccOff);
             }
         }
 
@@ -472,7 +472,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             // A finished run has no offsets left to remove, so it is only switched Off. An
             // unfinished run has its remaining offsets subtracted from the final settings before
             // the firmware values are cleared.
-            if (this.CurrentAutoAcclimatizationState != AutoAcclimatizationProgressState.Finished)
+            if (this.CurrentAutoAcclimatizationState != AutoAcclimatizationProgressState.Completed)
             {
                 this.Instrument.SubtractGainOffsetsFromFinalSettingsOnStopAutoAcc(this.DSPChannelCount);
 
@@ -502,7 +502,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
                 this.SetStartLevelToDefault();
             }
 
-            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.Off);
+            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.AutoAccOff);
             this.RefreshMusicMemories();
         }
 
@@ -510,36 +510,36 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
         {
             if (this.IsGeneration2)
             {
-                return ExperienceManagerLevel.NormalSTAR;
+                return ExperienceManagerLevel.Experienced;
             }
 
             //  For Generation 1
             if (this.GetCurrentModelingOffsetsIfAutoAccIsOn() == null)
             {
-                return ExperienceManagerLevel.NormalSTAR;
+                return ExperienceManagerLevel.Experienced;
             }
 
             var dictionary = new Dictionary<int, ExperienceManagerLevel>();
 
-            if (this.SelectedStartLevel == AutoAcclimatizationStartLevel.LevelOne)
+            if (this.SelectedStartLevel == AutoAcclimatizationStartLevel.One)
             {
-                dictionary.Add(0, ExperienceManagerLevel.StarQuiet);
-                dictionary.Add(1, ExperienceManagerLevel.StarQuiet);
-                dictionary.Add(2, ExperienceManagerLevel.StarMild);
-                dictionary.Add(3, ExperienceManagerLevel.StarMild);
-                dictionary.Add(4, ExperienceManagerLevel.StarMild);
-                dictionary.Add(5, ExperienceManagerLevel.NormalSTAR);
-                dictionary.Add(6, ExperienceManagerLevel.NormalSTAR);
+                dictionary.Add(0, ExperienceManagerLevel.Inexperienced);
+                dictionary.Add(1, ExperienceManagerLevel.Inexperienced);
+                dictionary.Add(2, ExperienceManagerLevel.Familiar);
+                dictionary.Add(3, ExperienceManagerLevel.Familiar);
+                dictionary.Add(4, ExperienceManagerLevel.Familiar);
+                dictionary.Add(5, ExperienceManagerLevel.Experienced);
+                dictionary.Add(6, ExperienceManagerLevel.Experienced);
             }
             else
             {
-                dictionary.Add(0, ExperienceManagerLevel.StarMild);
-                dictionary.Add(1, ExperienceManagerLevel.StarMild);
-                dictionary.Add(2, ExperienceManagerLevel.StarMild);
-                dictionary.Add(3, ExperienceManagerLevel.StarMild);
-                dictionary.Add(4, ExperienceManagerLevel.NormalSTAR);
-                dictionary.Add(5, ExperienceManagerLevel.NormalSTAR);
-                dictionary.Add(6, ExperienceManagerLevel.NormalSTAR);
+                dictionary.Add(0, ExperienceManagerLevel.Familiar);
+                dictionary.Add(1, ExperienceManagerLevel.Familiar);
+                dictionary.Add(2, ExperienceManagerLevel.Familiar);
+                dictionary.Add(3, ExperienceManagerLevel.Familiar);
+                dictionary.Add(4, ExperienceManagerLevel.Experienced);
+                dictionary.Add(5, ExperienceManagerLevel.Experienced);
+                dictionary.Add(6, ExperienceManagerLevel.Experienced);
             }
 
             // The key is the firmware step counter, which covers 0 through 6. Any other counter
@@ -553,37 +553,37 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
         {
             if (!this.IsGeneration2)
             {
-                return ExperienceLevelGeneration2.None;
+                return ExperienceLevelGeneration2.Unknown;
             }
 
             // With auto-acclimatization off there are no offsets to step from, so the full Loud
             // level is used.
             if (this.GetCurrentModelingOffsetsIfAutoAccIsOn() == null)
             {
-                return ExperienceLevelGeneration2.Loud;
+                return ExperienceLevelGeneration2.HighExperience;
             }
 
             var dictionary = new Dictionary<int, ExperienceLevelGeneration2>();
 
-            if (this.SelectedStartLevel == AutoAcclimatizationStartLevel.LevelOne)
+            if (this.SelectedStartLevel == AutoAcclimatizationStartLevel.One)
             {
-                dictionary.Add(0, ExperienceLevelGeneration2.Comfort);
-                dictionary.Add(1, ExperienceLevelGeneration2.Comfort);
-                dictionary.Add(2, ExperienceLevelGeneration2.Mild);
-                dictionary.Add(3, ExperienceLevelGeneration2.Mild);
-                dictionary.Add(4, ExperienceLevelGeneration2.Mild);
-                dictionary.Add(5, ExperienceLevelGeneration2.Loud);
-                dictionary.Add(6, ExperienceLevelGeneration2.Loud);
+                dictionary.Add(0, ExperienceLevelGeneration2.MildExperience);
+                dictionary.Add(1, ExperienceLevelGeneration2.MildExperience);
+                dictionary.Add(2, ExperienceLevelGeneration2.ModerateExperience);
+                dictionary.Add(3, ExperienceLevelGeneration2.ModerateExperience);
+                dictionary.Add(4, ExperienceLevelGeneration2.ModerateExperience);
+                dictionary.Add(5, ExperienceLevelGeneration2.HighExperience);
+                dictionary.Add(6, ExperienceLevelGeneration2.HighExperience);
             }
             else
             {
-                dictionary.Add(0, ExperienceLevelGeneration2.Mild);
-                dictionary.Add(1, ExperienceLevelGeneration2.Mild);
-                dictionary.Add(2, ExperienceLevelGeneration2.Mild);
-                dictionary.Add(3, ExperienceLevelGeneration2.Mild);
-                dictionary.Add(4, ExperienceLevelGeneration2.Loud);
-                dictionary.Add(5, ExperienceLevelGeneration2.Loud);
-                dictionary.Add(6, ExperienceLevelGeneration2.Loud);
+                dictionary.Add(0, ExperienceLevelGeneration2.ModerateExperience);
+                dictionary.Add(1, ExperienceLevelGeneration2.ModerateExperience);
+                dictionary.Add(2, ExperienceLevelGeneration2.ModerateExperience);
+                dictionary.Add(3, ExperienceLevelGeneration2.ModerateExperience);
+                dictionary.Add(4, ExperienceLevelGeneration2.HighExperience);
+                dictionary.Add(5, ExperienceLevelGeneration2.HighExperience);
+                dictionary.Add(6, ExperienceLevelGeneration2.HighExperience);
             }
 
             // The step counter indexes a 0–6 table in the same way as the Generation 1 version.
@@ -597,14 +597,14 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             {
                 var fittingMDA = (IFittingMdaV6)this.Instrument.FittingMDA;
 
-                fittingMDA.ExperienceManagerLevel = (uint)ExperienceManagerLevel.NormalSTAR;
+                fittingMDA.ExperienceManagerLevel = (uint)ExperienceManagerLevel.Experienced;
                 fittingMDA.ExperienceLevelGeneration2 = this.GetClosestExperienceLevelGeneration2();
                 ((HIAAdjustmentBase)this.Instrument.Adjustments["ExperienceManagerLevel"]).SyncPositionWithParameters(true);
             }
             else
             {
                 //  For Generation 1
-                this.Instrument.FittingMDA.ExperienceManagerLevel = (uint)this.GetClosestExperienceManagerLevel();
+                ((IFittingMdaV1)this.Instrument.FittingMDA).ExperienceManagerLevel = (uint)this.GetClosestExperienceManagerLevel();
                 ((HIAAdjustmentBase)this.Instrument.Adjustments["ExperienceManagerLevel"]).SyncPositionWithParameters(true);
             }
 
@@ -616,17 +616,17 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             // the mode is On.
             this.ResetAutoAccLogParameters();
             this.SetOffsetAndIncrementParametersForSpecifiedLevel(this.SelectedStartLevel);
-            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.On);
+            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.AutoAccOnAndNotPaused);
         }
 
         public void PauseAutoAcclimatization()
         {
-            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.Pause);
+            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.AutoAccOnAndPaused);
         }
 
         public void ResumeAutoAcclimatization()
         {
-            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.On);
+            this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.AutoAccOnAndNotPaused);
         }
 
         public void ResetAutoAcclimatization()
@@ -635,7 +635,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             // one stays Off.
             if (this.CurrentAutoAcclimatizationState != AutoAcclimatizationProgressState.Off)
             {
-                this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.On);
+                this.autoAcclimatizationModeAdj.SetPositionWithLock((int)AutoAcclimatizationMode.AutoAccOnAndNotPaused);
             }
 
             this.ResetAutoAccLogParameters();
@@ -645,7 +645,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
 
         private void SetStartLevelToDefault()
         {
-            this.SelectedStartLevel = AutoAcclimatizationStartLevel.LevelOne;
+            this.SelectedStartLevel = AutoAcclimatizationStartLevel.One;
         }
 
         public AutoAcclimatizationProgressState CurrentAutoAcclimatizationState
@@ -656,28 +656,28 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
 
                 switch ((AutoAcclimatizationMode)this.autoAcclimatizationModeAdj.Position)
                 {
-                    case AutoAcclimatizationMode.On:
+                    case AutoAcclimatizationMode.AutoAccOnAndNotPaused:
 
                         if (this.TotalTimeRemainingInHours == this.TotalDurationInHours)
                         {
-                            state = AutoAcclimatizationProgressState.Start;
+                            state = AutoAcclimatizationProgressState.Setup;
                         }
                         else if (this.TotalTimeRemainingInHours == 0)
                         {
-                            state = AutoAcclimatizationProgressState.Finished;
+                            state = AutoAcclimatizationProgressState.Completed;
                         }
                         else if (this.TotalTimeRemainingInHours > 0)
                         {
-                            state = AutoAcclimatizationProgressState.Started;
+                            state = AutoAcclimatizationProgressState.InProgress;
                         }
 
                         break;
 
-                    case AutoAcclimatizationMode.Pause:
+                    case AutoAcclimatizationMode.AutoAccOnAndPaused:
                         state = AutoAcclimatizationProgressState.Paused;
                         break;
 
-                    case AutoAcclimatizationMode.Off:
+                    case AutoAcclimatizationMode.AutoAccOff:
                         state = AutoAcclimatizationProgressState.Off;
                         break;
                 }
@@ -696,12 +696,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
         {
             get
             {
-                return (AutoAcclimatizationStartLevel)this.Instrument.FittingMDA.AutoAcclimatizationStartLevel;
+                return (AutoAcclimatizationStartLevel)((IFittingMdaV2)this.Instrument.FittingMDA).AutoAcclimatizationStartLevel;
             }
 
             set
             {
-                this.Instrument.FittingMDA.AutoAcclimatizationStartLevel = value;
+                ((IFittingMdaV2)this.Instrument.FittingMDA).AutoAcclimatizationStartLevel = value;
                 // Setting the level always rewrites the firmware offsets and vector steps.
                 // RestoreToken relies on overwriting them afterwards.
                 this.SetOffsetAndIncrementParametersForSpecifiedLevel(value);
@@ -760,7 +760,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
         {
             get
             {
-                var audiogram = this.Instrument.FittingMDA.GetAudiogramCopy(true);
+                var audiogram = ((IFittingMdaV1)this.Instrument.FittingMDA).GetAudiogramCopy(true);
                 var atlCurve = audiogram.GetATLCurve(this.Instrument.Side);
 
                 var ptaValue = atlCurve.CalculatePureToneAverage(4);
@@ -815,9 +815,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
             // The mode is only rewritten while a run is active and unfinished. This check reads
             // the state after the new step counter and time stamp are written, so a synced run
             // that is already complete is left in its current mode.
-            if ((this.CurrentAutoAcclimatizationState != AutoAcclimatizationProgressState.Finished) && (this.CurrentAutoAcclimatizationState != AutoAcclimatizationProgressState.Off))
+            if ((this.CurrentAutoAcclimatizationState != AutoAcclimatizationProgressState.Completed) && (this.CurrentAutoAcclimatizationState != AutoAcclimatizationProgressState.Off))
             {
-                this.autoAcclimatizationModeAdj.SetPositionWithLock(isPaused ? (int)AutoAcclimatizationMode.Pause : (int)AutoAcclimatizationMode.On);
+                this.autoAcclimatizationModeAdj.SetPositionWithLock(isPaused ? (int)AutoAcclimatizationMode.AutoAccOnAndPaused : (int)AutoAcclimatizationMode.AutoAccOnAndNotPaused);
             }
 
             this.Instrument.FireParameterDataChanged();

@@ -440,7 +440,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         FourMemOmnidirectional = 376,
         FourMemDirMic1 = 377,
         FourMemSwitchless = 378,
-        FourMemSwitchless_DirMic1 = 379
+        FourMemSwitchless_DirMic1 = 379,
+        // Named by the RenoRIC family (243) as HIACircuitFeaturePackageID.NC_FCC_STANDARD_2Ch, the two-channel standard package; no file gives its number.
+        NC_FCC_STANDARD_2Ch = 380
 	}
 
 	/// <summary>

@@ -649,7 +649,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         LocationBasedClassifier = 628,
         VoiceLanguageRelease = 629,
         // Named by the fitting audiometer (108) for instruments that play polyphonic custom tone sequences; no file gives its number.
-        PolyphonicToneGeneration = 630
+        PolyphonicToneGeneration = 630,
+        // Named by the RenoRIC family (243), which offers the noise-only gain reduction when the definition lists it; no file gives its number.
+        NoiseOnlyGainReduction = 631
     }
 
     /// <summary>

@@ -112,7 +112,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RenoRIC
 
 			// Example: a reported 1.30 enables the tone and 1.28 does not. With a reported 0, the
 			// tone is enabled only when the definition version is at least 1.2.1.6.
-			if (fwVersion >= 1.29 || (fwVersion == 0d && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.Version1_2_1_6) >= 0))
+			if (fwVersion >= 1.29 || (fwVersion == 0d && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.v12_01_06_00) >= 0))
 			{
 				return new HIAShutdownToneFrequency();
 			}

@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RenoRIC
 			// Example: a reported 1.29 or higher enables the tone. With a reported 0, the tone is
 			// enabled only when the definition version is at least 1.2.1.6. Otherwise null leaves
 			// it off.
-			if (fwVersion >= 1.29 || (fwVersion == 0d && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.Version1_2_1_6) >= 0))
+			if (fwVersion >= 1.29 || (fwVersion == 0d && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.v12_01_06_00) >= 0))
 			{
 				return new HIAShutdownToneFrequency();
 			}

@@ -148,7 +148,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RenoRIC
             double fwVersion = instrument.GetParamValue(MemoryTypeID.MEM_STND_MISC_F, ParamIdentifier.PARAM_ALL, 0);
 
             // FDCAPD firmware always gets the adjustment, whatever version number it reports.
-            if (instrument.FirmwareData.FirmwareConfig.FirmwareID == (int)Zenrovio.Hia.Engineering.Firmware.Base.FIRMWARE.FDCAPD)
+            if (instrument.FirmwareData.FirmwareConfig.FirmwareID == 2 /* FDCAPD */)
             {
                 return new HIAShutdownToneFrequency();
             }

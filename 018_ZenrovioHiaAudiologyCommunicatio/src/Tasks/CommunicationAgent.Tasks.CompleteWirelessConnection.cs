@@ -1,4 +1,3 @@
-using HybridIdNotFoundException = Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException;
 using System;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.HardwareProgrammer.BLEProgrammer;

@@ -1,4 +1,3 @@
-using REMCancelException = Zenrovio.Hia.Engineering.FirmwareCommunications.REMCancelException;
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {
     using System;

@@ -1,4 +1,3 @@
-using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
 namespace Zenrovio.Hia.Audiology.Communications.Tasks
 {
     using System;

@@ -435,6 +435,42 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             return newPosition;
         }
 
+        /// <summary>
+        /// Moves down from the start position (more gain) until the compression slope from the
+        /// first knee point (x1, y1) to (x2, taper gain) is no steeper than the maximum
+        /// compression slope. No file gives this method; it is the downward twin of
+        /// IncreaseAdjPositionUntilItHasAValidCompressionSlope, whose message it shares.
+        /// </summary>
+        /// <exception cref="AudiologyException">Thrown if no position down to 0 has a valid slope.</exception>
+        protected static int DecreaseGAdjPositionUntilItHasAValidCompressionSlope(HIAChannelAdjustmentBase gainAdj, double maxCompressionSlope, double maxChannelGain, int positionToStartWith, double x2, double y1, double x1, ref double compressionSlope)
+        {
+            int newPosition = positionToStartWith;
+            bool theSlopeWasWithinTheExternalCompressionLimit = false;
+
+            do
+            {
+                var targetSystemGain = gainAdj.Taper[newPosition] + maxChannelGain;
+
+                compressionSlope = CommonAdjustmentFunctions.CalculateSlope(x1, y1, x2, targetSystemGain);
+
+                if (compressionSlope > maxCompressionSlope || Math.Abs(compressionSlope - maxCompressionSlope) < 1e-6)
+                {
+                    theSlopeWasWithinTheExternalCompressionLimit = true;
+                }
+                else
+                {
+                    newPosition -= 1;
+                }
+            } while (!theSlopeWasWithinTheExternalCompressionLimit && newPosition >= 0);
+
+            if (!theSlopeWasWithinTheExternalCompressionLimit)
+            {
+                throw new AudiologyException(String.Format(CultureInfo.CurrentCulture, "{0} could not find a valid compression slope between positions {1} and 0. Compression slope is {2}.", gainAdj.Name, positionToStartWith, compressionSlope));
+            }
+
+            return newPosition;
+        }
+
 
         protected override void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
@@ -869,7 +905,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             for (var index = 0; index < numberOfChannels; index++)
             {
                 var outputLimitLevel = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.RANGED_RAMP_REGION_LIMIT, channel.DSPChannels[index].ChannelIndex);
-                var oclLimit = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.OCLThreshold, channel.DSPChannels[index].ChannelIndex) + instrument.GetAppliedOCLPlusOffset() ;
+                var oclLimit = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.OCLThreshold, channel.DSPChannels[index].ChannelIndex) + instrument.EngineeringInstrument.GetAppliedOCLPlusOffset() ;
                 if (gain > oclLimit - outputLimitLevel)
                 {
                     return true;

@@ -5,6 +5,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Hia.Audiology.Instrument;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;

@@ -168,6 +168,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         private IMemory _subscribedMemory = null;
 
+        /// <summary>
+        /// The memory's environment changed, which may move it into or out of music: the enabled
+        /// positions are worked out again and the position checked against them. No file gives
+        /// this handler.
+        /// </summary>
+        private void ParentMemory_MemoryEnvironmentPartiallyChanged(IMemory memory, MemoryEnvironment newEnvironment, MemoryEnvironment oldEnvironment)
+        {
+            RefreshEnabledStates();
+            EnsurePosition();
+        }
+
         protected override void PerformDispose()
         {
             if (_subscribedMemory != null)

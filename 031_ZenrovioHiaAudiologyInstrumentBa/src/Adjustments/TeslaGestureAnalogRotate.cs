@@ -140,11 +140,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             // role changes, not on every position change.
             if (((UserControlFunction)e.OldPosition).IsVolumeControl() != PositionAsUserControlFunction.IsVolumeControl())
             {
-                CommonAdjustmentFunctions.CalculateAvailableStateAndEnabledPositionForVolumeIndicators(ParentInstrument, sendNoiseManagerStatus: true, controlsChangedOtherMemory: false);
+                CommonAdjustmentFunctions.CalculateAvailableStateAndEnabledPositionForVolumeIndicators(ParentInstrument, true, false);
             }
             if (((UserControlFunction)e.OldPosition).IsTinnitusLevelControl() != PositionAsUserControlFunction.IsTinnitusLevelControl())
             {
-                CommonAdjustmentFunctions.CalculateAvailableStateAndEnabledPositionForTinnitusIndicators(ParentInstrument, sendNoiseManagerStatus: true);
+                CommonAdjustmentFunctions.CalculateAvailableStateAndEnabledPositionForTinnitusIndicators(ParentInstrument, true);
             }
         }
 

@@ -178,7 +178,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     {
                         // Set without parameter writes so that reading the device does not write
                         // parameters back while syncing.
-                        E2EAdjustment.SetPositionInternallyWithoutParameterChanges(e2eAdjustmentNewPosition);
+                        ((HIAGestureE2EAdjustment)E2EAdjustment).SetPositionInternallyWithoutParameterChanges(e2eAdjustmentNewPosition);
                     }
                 }
 

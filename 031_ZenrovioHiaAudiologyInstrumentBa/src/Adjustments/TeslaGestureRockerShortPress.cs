@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 // the E2E position.
                 if (this.E2EAdjustment != null && this.E2EAdjustment.Position != e2ePosition)
                 {
-                    this.E2EAdjustment.SetPositionInternallyWithoutParameterChanges(e2ePosition);
+                    ((HIAGestureE2EAdjustment)this.E2EAdjustment).SetPositionInternallyWithoutParameterChanges(e2ePosition);
                 }
 
                 if (oldPosition == setPosition)

@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             // Any position other than PositionOn or PositionOff writes no parameters here, and
             // only the performance string is refreshed.
-            if (e.NewPosition == HIADTMFVolumeControlEnabledAdjustment.PositionOn)
+            if (e.NewPosition == (int)OnOff.On)
             {
                 parentHIA.SetParamValue(MemoryTypeID.AdvancedIRAS, ParamIdentifier.DigitalVcSync, Taper[e.NewPosition]);
                 // With the feature on, MTTK7_20161 is given the same taper value as DigitalVcSync.
@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
                 CommonAdjustmentFunctions.SetT2KeyMappings(parentHIA, true);
             }
-            else if (e.NewPosition == HIADTMFVolumeControlEnabledAdjustment.PositionOff)
+            else if (e.NewPosition == (int)OnOff.Off)
             {
                 parentHIA.SetParamValue(MemoryTypeID.AdvancedIRAS, ParamIdentifier.DigitalVcSync, Taper[e.NewPosition]);
 
@@ -123,7 +123,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
                 if (dtmfRemoteProgrammingEnableAdjustment != null)
                 {
-                    if (((IPositionAdjustment)dtmfRemoteProgrammingEnableAdjustment).Position == HIADTMFRemoteProgrammingEnableAdjustment.PositionOn)
+                    if (((IPositionAdjustment)dtmfRemoteProgrammingEnableAdjustment).Position == HIADTMFRemoteProgrammingEnable.PositionOn)
                     {
                         parentHIA.SetParamValue(MemoryTypeID.AdvancedIRAS, ParamIdentifier.MTTK7_20161, 1);
 
@@ -152,7 +152,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         {
             HIAInstrument parentHIA = ParentInstrument as HIAInstrument;
 
-            if (e.NewPosition == HIADTMFVolumeControlEnabledAdjustment.PositionOn)
+            if (e.NewPosition == (int)OnOff.On)
             {
                 // Turning on remote-tone volume forces the rotary gesture to position 0 and
                 // recalculates reserve gain, so only one volume source stays active.
@@ -217,7 +217,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                     enabledInAnyMemory = mda.IsTinnitusEnabledInAnyMemory;
                 }
 
-                return Position == HIADTMFVolumeControlEnabledAdjustment.PositionOn 
+                return Position == (int)OnOff.On 
                     && ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TinnitusLevelDtmfSupportEnabled)
                     && enabledInAnyMemory;
             }

@@ -78,7 +78,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             WirelessRemoteStyle style = ((IFittingMdaV2)ParentInstrument.FittingMDA).WirelessRemoteStyle;
             // The expected state is on only when the device supports streaming and the fitting
             // data already chose the high-performing remote; otherwise it is off.
-            hiaMinValue = (supportsStreaming && style == WirelessRemoteStyle.HighPerformingRemote) ? (double)PositionOn : (double)PositionOff;
+            hiaMinValue = (supportsStreaming && style == WirelessRemoteStyle.HighPerformingRemote) ? (double)OnOff.On : (double)OnOff.Off;
 
             int currentPosition = Position;
             int newPosition = Taper.FindNearestPositionForValue(hiaMinValue);
@@ -115,7 +115,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
             WirelessRemoteStyle formerPosition = myMda.WirelessRemoteStyle;
 
             // set my mda parameter
-            if (e.NewPosition == HIALightningAdapterEnabledAdjustment.PositionOn)
+            if (e.NewPosition == (int)OnOff.On)
             {
                 myMda.WirelessRemoteStyle = WirelessRemoteStyle.HighPerformingRemote;
             }
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         private void ChangeThingsThatAffectOtherAdjustments(AdjustmentPositionChangeAttemptedEventArgs e)
         {
             // GOT-25629 - Non-Power used where the AutoStreaming On/Off is not Manual
-            CommonAdjustmentFunctions.HandleCpedOrLightningAdapterEnabled(HIAAutoStreamingEnabledAdjustment.AudioStreamers.LightningAdapter, (e.NewPosition == PositionOn), base.ParentInstrument);
+            CommonAdjustmentFunctions.HandleCpedOrLightningAdapterEnabled(HIAAutoStreamingEnabledAdjustment.AudioStreamers.LightningAdapter, (e.NewPosition == (int)OnOff.On), base.ParentInstrument);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
             // setting has flipped since they were last set. The base sync runs last, so the
             // position is matched against the current taper.
             if (this._taperCreatedInMusicMemory != IsInMusicMemory()) {
-                this.CreateTaper(this.ParentChannel, this.Taper.Count);
+                this.CreateTaper((HIAChannel)this.ParentChannel, this.Taper.Count);
             } else if (this._enabledStatesSetupWithWidebandOclPlusEnabled != IsWidebandOCLPlusEnabled()) {
                 this.SetEnabledStates();
             }
@@ -172,7 +172,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
 
                     // Take trims the combined boost and normal sections back to the requested
                     // length.
-                    this.m_taper = new Taper(baseTaper: oclPlustemp.Concat(temp).Take(baseTaperLength));
+                    this.m_taper = new Taper(oclPlustemp.Concat(temp).Take(baseTaperLength));
                     // Enabled states depend on MaxOCLPosition, so they must be set after it and
                     // the new taper exist.
                     this.SetEnabledStates();
@@ -207,7 +207,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
 
             double oclPlusOffset = ((EngineeringInstrument)(instrument)).GetOCLPlusOffset();
 
-            IModelParamDefinition oclDefinition = instrument.GetParamDefinition(MemoryTypeID.MemoryA, ParamIdentifier.ClipDetectOclPlusOn, 0);
+            Zenrovio.Hia.Engineering.Firmware.Interfaces.IParamDefinition oclDefinition = instrument.GetParamDefinition(MemoryTypeID.MemoryA, ParamIdentifier.ClipDetectOclPlusOn, 0);
   
             if (oclDefinition != null) {
                 for (int i = 0; i < this._widebandOCLPlusBaselineValues.Length; i++) {
@@ -348,7 +348,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
             // The taper is rebuilt only when the memory moves into or out of music mode.
             if (CommonFunctions.IsMusicMECO(newEnvironment, memory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily) !=
                 CommonFunctions.IsMusicMECO(oldEnvironment, memory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily)) {
-                this.CreateTaper(this.ParentChannel, this.Taper.Count);
+                this.CreateTaper((HIAChannel)this.ParentChannel, this.Taper.Count);
                 this.OnSyncPositionWithParameters(trusted: false);
             }
         }

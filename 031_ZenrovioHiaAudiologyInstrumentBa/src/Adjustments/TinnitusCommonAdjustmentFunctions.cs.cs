@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments

@@ -39,7 +39,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
             // Else code is for the scheme 2
             else if (vcIndicatorStyle.Value == 2)
             {
-                Tuple<bool, bool, MemoryTypeID> indicatorAdjustmentConfigurationForScheme2 = vcIndicatorStyle.GetIndicatorAdjustmentConfigurationForScheme2(this.ID);
+                Tuple<bool, bool, MemoryTypeID> indicatorAdjustmentConfigurationForScheme2 = vcIndicatorStyle.GetIndicatorAdjustmentConfigurationForScheme2(this.ID).ToTeslaScheme2Configuration();
 
                 bool available = indicatorAdjustmentConfigurationForScheme2.Item1;
                 // Item1 is availability, Item2 whether an extra tone follows; the flag must be

@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators
             }
             else if(vcIndicatorStyle.Value == 2)
             {
-                Tuple<bool, bool, MemoryTypeID> indicatorAdjustmentConfigurationForScheme2 = vcIndicatorStyle.GetIndicatorAdjustmentConfigurationForScheme2(this.ID);
+                Tuple<bool, bool, MemoryTypeID> indicatorAdjustmentConfigurationForScheme2 = vcIndicatorStyle.GetIndicatorAdjustmentConfigurationForScheme2(this.ID).ToTeslaScheme2Configuration();
 
                 bool available = indicatorAdjustmentConfigurationForScheme2.Item1;
                 // Item1 is availability, Item2 whether an extra tone follows.

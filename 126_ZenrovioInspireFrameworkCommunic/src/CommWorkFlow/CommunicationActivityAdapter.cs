@@ -10,7 +10,6 @@ using Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.OfficeSystem;
-using Zenrovio.InspireSupport;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Translation;
 using System;
@@ -108,7 +107,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             _CommUI.DisplayWirelessRecoverySucceeded(bookmarkName, side);
         }
 
-        public void DisplayWirelessRecoveryPopup(string bookmarkName, Side side, bool isInitialRecovery, Action<Side, System.Windows.Forms.DialogResult> resume)
+        public void DisplayWirelessRecoveryPopup(string bookmarkName, Side side, bool isInitialRecovery, Action<Side, DialogResult> resume)
         {
             _CommUI.DisplayWirelessRecoveryPopup(bookmarkName, side, isInitialRecovery, resume);
         }
@@ -118,7 +117,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             _CommUI.UpdateWirelessAidLevels(side, wirelessAidLevels);
         }
 
-        public System.Windows.Forms.DialogResult DisplayInitiateWirelessConnectionAddressException(string bookmarkName, Side side)
+        public DialogResult DisplayInitiateWirelessConnectionAddressException(string bookmarkName, Side side)
         {
             return _CommUI.DisplayInitiateWirelessConnectionAddressException(bookmarkName, side);
         }
@@ -153,7 +152,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 case InstrumentConnectionStatus.Connected:
                     ConnectedSide = ConnectedSide.AddSide(side);
                     break;
-                case InstrumentConnectionStatus.Disconnected:
+                case InstrumentConnectionStatus.NotConnected:
                     ConnectedSide = ConnectedSide.RemoveSide(side);
                     break;
                 default:
@@ -179,12 +178,12 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
         #region IProgrammerActivityAdapter Members
 
-        public System.Windows.Forms.DialogResult DisplayProgrammerFailure(string bookmarkName, string programmerHandle, ProgrammerFailureType failureType, RemoteProgrammerError remoteError)
+        public DialogResult DisplayProgrammerFailure(string bookmarkName, string programmerHandle, ProgrammerFailureType failureType, RemoteProgrammerError remoteError)
         {
             return _CommUI.DisplayProgrammerFailure(bookmarkName, programmerHandle, failureType, remoteError);
         }
 
-        public System.Windows.Forms.DialogResult DisplayProgrammerRecoveryFailed(string bookmarkName)
+        public DialogResult DisplayProgrammerRecoveryFailed(string bookmarkName)
         {
             return _CommUI.DisplayProgrammerRecoveryFailed(bookmarkName);
         }
@@ -237,7 +236,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             _CommUI.HideRFProfileWaitDialog();
         }
 
-        public System.Windows.Forms.DialogResult DisplaySetRFProfileException(string bookmarkName)
+        public DialogResult DisplaySetRFProfileException(string bookmarkName)
         {
             return _CommUI.DisplaySetRFProfileException(bookmarkName);
         }
@@ -274,9 +273,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     string message;
                     switch (sideThatRead)
                     {
-                        // Side.Default means no side was read for the sync, so there is nothing to
+                        // Side.Undefined means no side was read for the sync, so there is nothing to
                         // report.
-                        case Side.Default:
+                        case Side.Undefined:
                             return;
                         case Side.Right:
                             message = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Dlg_AutoResolveConflict_RightAidRead);
@@ -292,7 +291,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
         /// <summary>
         /// Collects the sides that currently have an instrument in the session. Example: only a
-        /// right instrument gives Right, and none gives Side.Default.
+        /// right instrument gives Right, and none gives Side.Undefined.
         /// </summary>
         private Side GetFittingSideFromInstrumentInSession()
         {
@@ -303,7 +302,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                                         // Select only those sides for which an instrument was obtained
                                         .Where(c => c.sessionInstrument != null)
                                         // Aggregate them into fittingSide
-                                        .Select(c => c.side).Aggregate(Side.Default, (current, side) => current.AddSide(side));
+                                        .Select(c => c.side).Aggregate(Side.Undefined, (current, side) => current.AddSide(side));
 
             return fittingSide;
         }
@@ -350,7 +349,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
             // Sides that cannot be upgraded are taken out of the fitting, and the remaining side
             // is returned.
-            if (_CannotPerformUpgradeSide != Side.Default)
+            if (_CannotPerformUpgradeSide != Side.Undefined)
             {
                 _CommUI.ShowCannotPerformUpgrade(bookmarkName, _CannotPerformUpgradeSide);
                 sideRemoved = true;
@@ -369,14 +368,14 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                                 fittingSide.GetSingleSideIterator().
                                             Where(side => startFittingAids.GetValue(side).IsFirmwareUpdateRequired &&
                                             !startFittingAids.GetValue(side).IsFirmwareUpdateAvailable).
-                                            Aggregate(Side.Default, (current, side) => current.AddSide(side));
+                                            Aggregate(Side.Undefined, (current, side) => current.AddSide(side));
         }
 
         public void UpdateCannotPerformUpgrade(string bookmarkName, Side fittingSide, GenericPair<IStartFittingAid> startFittingAids)
         {
             GetCannotPerformUpgradeSide(fittingSide, startFittingAids);
 
-            if (_CannotPerformUpgradeSide != Side.Default)
+            if (_CannotPerformUpgradeSide != Side.Undefined)
             {
                 _CommUI.UpdateCannotPerformUpgrade(bookmarkName, fittingSide);               
             }                           
@@ -387,16 +386,16 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         /// available, then a critical update, then binaural firmware compatibility. Only when none
         /// applies is the result No with the side unchanged.
         /// </summary>
-        public System.Windows.Forms.DialogResult DisplayFirmwareUpgradeRequired(string bookmarkName, Side fittingSide, GenericPair<IStartFittingAid> startFittingAids, bool addingNewInstrument, out Side returnSide, out bool sideRemoved)
+        public DialogResult DisplayFirmwareUpgradeRequired(string bookmarkName, Side fittingSide, GenericPair<IStartFittingAid> startFittingAids, bool addingNewInstrument, out Side returnSide, out bool sideRemoved)
         {
             GetFirmwareRequiredSide(fittingSide, startFittingAids);
 
-            if (_FirmwareRequiredSide != Side.Default)
+            if (_FirmwareRequiredSide != Side.Undefined)
             {
                 var dialogResult = _CommUI.ShowFirmwareUpgradeRequired(bookmarkName, _FirmwareRequiredSide);
                 // Declining a required upgrade removes those sides from the fitting. Any other
                 // answer returns the sides to upgrade.
-                if (dialogResult == System.Windows.Forms.DialogResult.No)
+                if (dialogResult == DialogResult.No)
                 {
                     returnSide = fittingSide.RemoveSide(_FirmwareRequiredSide);
                     sideRemoved = true;
@@ -414,7 +413,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             GetCriticalFirmwareUpdateSide(fittingSide, startFittingAids);
 
 
-            if (_CriticalFirmwareUpdateSide != Side.Default)
+            if (_CriticalFirmwareUpdateSide != Side.Undefined)
             {
                 // The message is taken from the first side that needs the critical update; for a
                 // binaural result that means one side's message stands for both.
@@ -426,7 +425,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                 // Ignore keeps the whole fitting side. Any other answer returns only the sides
                 // that need the critical update.
-                returnSide = dialogResult == System.Windows.Forms.DialogResult.Ignore ? fittingSide : _CriticalFirmwareUpdateSide;
+                returnSide = dialogResult == DialogResult.Ignore ? fittingSide : _CriticalFirmwareUpdateSide;
                 sideRemoved = false;
                 return dialogResult;
             }
@@ -448,9 +447,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     // the one missing data.
                     var upgradeSide = leftFWConfig == null || leftMdaCompatibilityInfo == null ? Side.Left : Side.Right;
                     TerminateFittingDueToIncompleteRead(upgradeSide, true);
-                    returnSide = Side.Default;
+                    returnSide = Side.Undefined;
                     sideRemoved = false;
-                    return System.Windows.Forms.DialogResult.No;
+                    return DialogResult.No;
                 }
 
                 // A missing start-fitting aid is replaced with the empty config, so the
@@ -472,7 +471,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                 var upgradeRequiredSide = upgradeRequiredInfo.UpgradeRequiredSide;
 
-                if (upgradeRequiredSide != Side.Default)
+                if (upgradeRequiredSide != Side.Undefined)
                 {
                     if (upgradeRequiredInfo.IsUpgradeAvailable)
                     {
@@ -480,22 +479,22 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                             upgradeRequiredSide);
 
                         // Only Yes returns the side to upgrade; any other answer returns
-                        // Side.Default.
-                        returnSide = dialogResult == System.Windows.Forms.DialogResult.Yes ? upgradeRequiredSide : Side.Default;
+                        // Side.Undefined.
+                        returnSide = dialogResult == DialogResult.Yes ? upgradeRequiredSide : Side.Undefined;
                         sideRemoved = false;
                         return dialogResult;
 
                     }
 
                     _CommUI.ShowFirmwareUpgradeRequiredIncompatibleButNotAvailable(bookmarkName, upgradeRequiredSide);
-                    returnSide = Side.Default;
+                    returnSide = Side.Undefined;
                     sideRemoved = false;
-                    return System.Windows.Forms.DialogResult.No;
+                    return DialogResult.No;
                 }
             }
 
             //none needs upgrade... nothing to ask user
-            var result = System.Windows.Forms.DialogResult.No;
+            var result = DialogResult.No;
             returnSide = fittingSide;
             sideRemoved = false;
             return result;
@@ -529,7 +528,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                                 fittingSide.GetSingleSideIterator().
                                             Where(side => startFittingAids.GetValue(side).IsFirmwareUpdateRequired &&
                                             startFittingAids.GetValue(side).IsFirmwareUpdateAvailable).
-                                            Aggregate(Side.Default, (current, side) => current.AddSide(side));
+                                            Aggregate(Side.Undefined, (current, side) => current.AddSide(side));
         }
 
         private void GetCriticalFirmwareUpdateSide(Side fittingSide, GenericPair<IStartFittingAid> startFittingAids)
@@ -537,7 +536,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             _CriticalFirmwareUpdateSide =
                             fittingSide.GetSingleSideIterator().
                                         Where(side => startFittingAids.GetValue(side).IsCriticalFirmwareUpdateAvailable).
-                                        Aggregate(Side.Default, (current, side) => current.AddSide(side));
+                                        Aggregate(Side.Undefined, (current, side) => current.AddSide(side));
         }
 
         public void TerminateFittingDueToIncompleteRead(Side side, bool shouldDisplayTerminateFittingDialog, bool wasFittingAlreadyTerminated = false)
@@ -685,7 +684,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         public bool CanStartFitting(Side fittingSide, GenericPair<IStartFittingAid> startFittingAids, FittingType type)
         {
             // With no side to fit, nothing is checked and nothing starts.
-            if (fittingSide == Side.Default)
+            if (fittingSide == Side.Undefined)
             {
                 return false;
             }
@@ -698,7 +697,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 _WorkflowFittingServices.GetInstrumentConnectionData(Side.Left),
                 _WorkflowFittingServices.GetInstrumentConnectionData(Side.Right));
 
-            var failedSide = Side.Default;
+            var failedSide = Side.Undefined;
             foreach (var side in fittingSide.GetSingleSideIterator())
             {
                 // An aid reported as already in the fitting but no longer connected is treated the
@@ -713,7 +712,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
             // Failed sides end the fitting before any wait starts, and the terminate dialog is
             // shown for them.
-            if (failedSide != Side.Default)
+            if (failedSide != Side.Undefined)
             {
                 TerminateFittingDueToIncompleteRead(failedSide, true);
                 return false;
@@ -783,20 +782,20 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     BasicLogManager.GetLogger(typeof(CommunicationActivityAdapter))
                         .Info("" + side);
 
-                    if (side != Side.Default && aidIsReadyToBeFit(_WorkflowFittingServices.GetInstrumentConnectionData(side)))
+                    if (side != Side.Undefined && aidIsReadyToBeFit(_WorkflowFittingServices.GetInstrumentConnectionData(side)))
                     {
                         sideWaitingFor = sideWaitingFor.RemoveSide(side);
                     }
 
                     // When only one side is still awaited, it is checked again directly, because
-                    // an update may arrive for the other side or for Side.Default.
+                    // an update may arrive for the other side or for Side.Undefined.
                     if (sideWaitingFor.IsSingleSide() &&
                         aidIsReadyToBeFit(_WorkflowFittingServices.GetInstrumentConnectionData(sideWaitingFor)))
                     {
-                        sideWaitingFor = Side.Default;
+                        sideWaitingFor = Side.Undefined;
                     }
 
-                    if (sideWaitingFor == Side.Default)
+                    if (sideWaitingFor == Side.Undefined)
                         _CommUI.HideFittingWaitDialog();
                 };
  
@@ -822,7 +821,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                             }
                         }
 
-                        if (sideWaitingFor == Side.Default)
+                        if (sideWaitingFor == Side.Undefined)
                         {
                             _CommUI.HideFittingWaitDialog();
                         }
@@ -871,10 +870,10 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                     _communicationErrorShownForSide = null;
 
-                    // sideWaitingFor is still Side.Default only if every side became ready. If the
+                    // sideWaitingFor is still Side.Undefined only if every side became ready. If the
                     // timeout terminated a side, it remains set here and the fitting does not
                     // start.
-                    if (sideWaitingFor == Side.Default)
+                    if (sideWaitingFor == Side.Undefined)
                     {
                         canStartFitting = true;
                     }
@@ -924,7 +923,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     }
                     else if (rightFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
                     {
-                        return Side.Default;
+                        return Side.Undefined;
                     }
                 }
 
@@ -936,7 +935,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     }
                     else if (leftFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
                     {
-                        return Side.Default;
+                        return Side.Undefined;
                     }
 
                 }
@@ -948,7 +947,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 // Can't double fit with Mono XT if it is being sold
                 if (rightInstrument != null && rightInstrument.Has(AudiologyFeature.BilateralNFMICROS))
                 {
-                    return Side.Default;
+                    return Side.Undefined;
                 }
 
                 if (rightFittingMda != null && rightFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Receiver)
@@ -961,7 +960,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 // Can't double fit with Mono XT if it is being sold
                 if (leftInstrument != null && leftInstrument.Has(AudiologyFeature.BilateralNFMICROS))
                 {
-                    return Side.Default;
+                    return Side.Undefined;
                 }
 
                 if (leftFittingMda != null && leftFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Receiver)
@@ -970,7 +969,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 }
             }
 
-            return Side.Default;
+            return Side.Undefined;
         }
 
         private bool IsTransmitterPairedToNonReceiver()
@@ -988,12 +987,12 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
             // True only when both mdas are present and one is a transmitter while the other has no
             // CROS role.
-            if (rightFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && leftFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (rightFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && leftFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return true;
             }
 
-            if (leftFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && rightFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (leftFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && rightFittingMda.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return true;
             }
@@ -1151,7 +1150,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
         private Side CheckIfNeedToClearPediatricGroup(Side fittingSide)
         {
-            var sideNeedsTouchingMda = Side.Default;
+            var sideNeedsTouchingMda = Side.Undefined;
             // Non-adult pediatric groups are cleared only when the patient has the default
             // birthdate.
             if (_CommUI.IsUsingDefaultBirthdate)
@@ -1170,7 +1169,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         public NavigateViewType CheckForPediatricConflicts(Side fittingSide, NavigateViewType defaultViewType)
         {            
             var sideNeedsToBeChanged = CheckIfNeedToClearPediatricGroup(fittingSide);
-            if (sideNeedsToBeChanged != Side.Default)
+            if (sideNeedsToBeChanged != Side.Undefined)
             {
                 // Accepting resets every side in the session to Adult; declining cancels
                 // navigation.
@@ -1187,7 +1186,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             var officeSystemGroup = _CommUI.OfficeSystemPediatricGroup;
             bool launchAutoPath = false;
 
-            Side autoPathNeeded = Side.Default;
+            Side autoPathNeeded = Side.Undefined;
             // The prompt is skipped when AutoPath is already the default view. Otherwise it covers
             // sides that support pediatric features and whose stored group is neither the office
             // group nor Adult.
@@ -1201,7 +1200,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                                         ((IFittingMdaV1)c.audiologyInstrument.FittingMDA).PediatricGroup != PediatricGroup.Adult)
                             .Select(c => c.side)
                             .Aggregate(autoPathNeeded, (current, side) => current.AddSide(side));
-                if (autoPathNeeded != Side.Default)
+                if (autoPathNeeded != Side.Undefined)
                 {
                     launchAutoPath = _CommUI.PromptToLaunchAutoPathForNewPediatricGroup(officeSystemGroup);
                 }
@@ -1418,11 +1417,11 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 object rightInstrFittingCondition = null;
                 object leftInstrFittingCondition = null;
 
-                Side instrInFittingTestedSoFar = Side.Default;
+                Side instrInFittingTestedSoFar = Side.Undefined;
                 // Sides in the session are handled one at a time until all have been tested. For
                 // binaural, Right is first and Left next. The session side is read again on each
                 // pass because creating a condition can change it.
-                while (GetFittingSideFromInstrumentInSession() != Side.Default && instrInFittingTestedSoFar != GetFittingSideFromInstrumentInSession())
+                while (GetFittingSideFromInstrumentInSession() != Side.Undefined && instrInFittingTestedSoFar != GetFittingSideFromInstrumentInSession())
                 {
                     var current = GetFittingSideFromInstrumentInSession().RemoveSide(instrInFittingTestedSoFar);
                     if (current == Side.Binaural)
@@ -1454,7 +1453,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 }
                 catch (AudiologyException)
                 {
-                    _CommUI.ShowUnableToStartFittingDueToBadDevice(Side.Default);
+                    _CommUI.ShowUnableToStartFittingDueToBadDevice(Side.Undefined);
 
                     throw new StartFittingCancelException();
                 }
@@ -1755,7 +1754,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             }
 
             // Check Receiver Change Prompt Occurred
-            var sideNeedsReceiverChange = Side.Default;
+            var sideNeedsReceiverChange = Side.Undefined;
 
             var needsReceiverChangeView = false;
 
@@ -1811,7 +1810,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             }
 
             var returnView = viewType;
-            if (sideNeedsReceiverChange != Side.Default)
+            if (sideNeedsReceiverChange != Side.Undefined)
             {
                 // Navigation happens unless exactly one side needs the change and it is a
                 // transmitter.
@@ -1913,8 +1912,8 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 var leftInstrument = _CommUI.GetHostInstrument(Side.Left);
 
                 // Unable to resolve usercontrol differences when a cros transmitter is paired to a non-cros aid.
-                if ((rightInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None) ||
-                   (leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && rightInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None))
+                if ((rightInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly) ||
+                   (leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter && rightInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly))
                 {
                     return;
                 }
@@ -2186,7 +2185,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                 default:
                     Side autoPathNeeded = GetAutoPathNeededSide(fittingSide);
-                    if (autoPathNeeded != Side.Default)
+                    if (autoPathNeeded != Side.Undefined)
                     {
                         // The pediatric initial view is used only for non-adult patients and only
                         // when the fitting wizard is supported.
@@ -2218,14 +2217,14 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                             && !((IFittingMdaV1)c.audiologyInstrument.FittingMDA).AutoFitHasRun
                             && _CommUI.AutomaticFirstFit)
                 .Select(c => c.side)
-                .Aggregate(Side.Default, (current, side) => current.AddSide(side));
+                .Aggregate(Side.Undefined, (current, side) => current.AddSide(side));
         }
 
         public NavigateViewType CheckForFittingFormulaConflict(Side fittingSide, NavigateViewType defaultViewType)
         {
             var sideNeedsAttention = _CommUI.PreprocessFittingFormulaConflict(fittingSide);
             
-            if (sideNeedsAttention == Side.Default)
+            if (sideNeedsAttention == Side.Undefined)
             {
                 return defaultViewType;
             }
@@ -2275,7 +2274,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
             Side unpairedCrosReceiverSide = GetUnpairedCrosReceiverSide(fittingSide);
 
-            if (unpairedCrosReceiverSide != Side.Default)
+            if (unpairedCrosReceiverSide != Side.Undefined)
             {
                 CheckIfReadyCrosUnpair(fittingSide);
 
@@ -2311,7 +2310,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     if (this.IsTransmitterPairedToNonReceiver())
                     {
                         // The side with no CROS role is the one converted.
-                        if (leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+                        if (leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
                         {
                             _CommUI.DoCrosDeviceConversion(Side.Left, _commMgr.Agent);
                         }
@@ -2589,7 +2588,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         public void CheckIfIsInTestMode(string bookmarkName)
         {
             var aidInTestModeSide = this.AidInTestModeSide();
-            if (aidInTestModeSide != Side.Default)
+            if (aidInTestModeSide != Side.Undefined)
             {
                 _CommUI.ShowAidInTestModeWarning(bookmarkName);
             }
@@ -2597,7 +2596,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
         private Side AidInTestModeSide()
         {
-            var sideHelper = new SideHelper(Side.Default);
+            var sideHelper = new SideHelper(Side.Undefined);
             foreach (Side singleSide in GetFittingSideFromInstrumentInSession().GetSingleSideIterator())
             {
                 var connectionData = _WorkflowFittingServices.GetInstrumentConnectionData(singleSide);
@@ -2631,7 +2630,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         
         public Side GetNewFittingSide(Side fittingSide, GenericPair<IStartFittingAid> startFittingAids)
         {
-            var sideHelper = new SideHelper(Side.Default);
+            var sideHelper = new SideHelper(Side.Undefined);
             foreach (Side side in fittingSide.GetSingleSideIterator())
             {
                 if (startFittingAids.GetValue(side) == null)
@@ -2660,7 +2659,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             }
             var side = _CommUI.GetCurrentSide();
 
-            Side currentSideOfSuccessfulConnect = Side.Default;
+            Side currentSideOfSuccessfulConnect = Side.Undefined;
             switch (fittingType)
             {
                 case FittingType.QuickFit:
@@ -2673,8 +2672,8 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                             return false;
                         }
                         // When the current side already includes the compatible side, the result
-                        // is Side.Default, which fails the single-side check below.
-                        currentSideOfSuccessfulConnect = side.IsSideIncluded(compatibleSide) ? Side.Default : compatibleSide.GetOppositeSide();
+                        // is Side.Undefined, which fails the single-side check below.
+                        currentSideOfSuccessfulConnect = side.IsSideIncluded(compatibleSide) ? Side.Undefined : compatibleSide.GetOppositeSide();
 
                         break;
                     }
@@ -2716,7 +2715,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             // just configuration information
 
             newFittingSideDueToCros = Side.None;
-            SideHelper helper = new SideHelper(Side.Default);
+            SideHelper helper = new SideHelper(Side.Undefined);
             foreach (Side side in fittingSide.GetSingleSideIterator())
             {
                 IStartFittingAid tempConnectionData = startFittingAids.GetValue(side);
@@ -2732,20 +2731,20 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             // Two wireless aids so it is always compatible
             if (IsEitherStartFittingAidAnIIC(startFittingAids) && _commMgr.IsProgrammerWireless())
             {
-                return Side.Default;
+                return Side.Undefined;
             }
             
             var sideToUse = helper.Side;
-            if (sideToUse != Side.Default)
+            if (sideToUse != Side.Undefined)
             {
                 var rightInstrument = _CommUI.GetHostInstrument(Side.Right);
                 var leftInstrument = _CommUI.GetHostInstrument(Side.Left);
 
                 // When CROS rules need a swap fit, compatibility is also reported as none.
                 var swapFitSide = GetSwapFitSide_RequiredForCros(leftInstrument?.CrosBiCrosDeviceType, rightInstrument?.CrosBiCrosDeviceType, startFittingAids, out newFittingSideDueToCros);
-                if (swapFitSide != Side.Default)
+                if (swapFitSide != Side.Undefined)
                 {
-                    return Side.Default;
+                    return Side.Undefined;
                 }
             }            
 
@@ -2754,7 +2753,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
         public Side GetSwapFittableSide(Side fittingSide, ref object rightSessionInstrument, ref object leftSessionInstrument)
         {
-            var helper = new SideHelper(Side.Default);
+            var helper = new SideHelper(Side.Undefined);
 
             rightSessionInstrument = _CommUI.GetHostInstrument(Side.Right);
             leftSessionInstrument = _CommUI.GetHostInstrument(Side.Left);
@@ -2787,7 +2786,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             // check for CROS settings
             var leftCrosType = (_WorkflowFittingServices.GetSessionInstrument(Side.Left, (IActionViewModel)selectedSession) as IAudiologyInstrument)?.CrosBiCrosDeviceType;
             var rightCrosType = (_WorkflowFittingServices.GetSessionInstrument(Side.Right, (IActionViewModel)selectedSession) as IAudiologyInstrument)?.CrosBiCrosDeviceType;
-            return GetSwapFitSide_RequiredForCros(leftCrosType, rightCrosType, startFittingAids, out newFittingSideDueToCros) != Side.Default;
+            return GetSwapFitSide_RequiredForCros(leftCrosType, rightCrosType, startFittingAids, out newFittingSideDueToCros) != Side.Undefined;
         }
 
         public bool IsEitherStartFittingAidAnIIC(GenericPair<IStartFittingAid> startFittingAids)
@@ -2832,13 +2831,13 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 leftSwapFitCrosType = leftStartFittingAid.CrosType;
             }
 
-            bool rightStartFittingAidIsCros = rightSwapFitCrosType != null && rightSwapFitCrosType != CrosBiCrosDeviceType.None;
-            bool rightSessionAidIsCros = rightSessionCrosType != null && rightSessionCrosType != CrosBiCrosDeviceType.None;
-            bool leftStartFittingAidIsCros = leftSwapFitCrosType != null && leftSwapFitCrosType != CrosBiCrosDeviceType.None;
-            bool leftSessionAidIsCros = leftSessionCrosType != null && leftSessionCrosType != CrosBiCrosDeviceType.None;
+            bool rightStartFittingAidIsCros = rightSwapFitCrosType != null && rightSwapFitCrosType != CrosBiCrosDeviceType.HearingAidOnly;
+            bool rightSessionAidIsCros = rightSessionCrosType != null && rightSessionCrosType != CrosBiCrosDeviceType.HearingAidOnly;
+            bool leftStartFittingAidIsCros = leftSwapFitCrosType != null && leftSwapFitCrosType != CrosBiCrosDeviceType.HearingAidOnly;
+            bool leftSessionAidIsCros = leftSessionCrosType != null && leftSessionCrosType != CrosBiCrosDeviceType.HearingAidOnly;
             if (!rightStartFittingAidIsCros && !rightSessionAidIsCros && !leftStartFittingAidIsCros && !leftSessionAidIsCros)
             {
-                return Side.Default;
+                return Side.Undefined;
             }
 
             // Connecting a previously synced pair to the same pair
@@ -2847,18 +2846,18 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             {
                 if (rightSessionCrosType == CrosBiCrosDeviceType.Transmitter || leftSessionCrosType == CrosBiCrosDeviceType.Transmitter)
                 {
-                    return Side.Default;
+                    return Side.Undefined;
                 }
             }
 
             // Connecting a previously synced pair to the same pair but with conversion
             if (rightSwapFitCrosType == null && leftSwapFitCrosType == CrosBiCrosDeviceType.Receiver && leftSessionCrosType == CrosBiCrosDeviceType.Receiver)
             {
-                return Side.Default;
+                return Side.Undefined;
             }
             else if (leftSwapFitCrosType == null && rightSwapFitCrosType == CrosBiCrosDeviceType.Receiver && rightSessionCrosType == CrosBiCrosDeviceType.Receiver)
             {
-                return Side.Default;
+                return Side.Undefined;
             }
 
             // Not a previously synced pair
@@ -2866,7 +2865,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
             if (leftSwapFitCrosType != null && leftSessionCrosType != null)
             {
-                if (leftSwapFitCrosType != CrosBiCrosDeviceType.None || leftSessionCrosType != CrosBiCrosDeviceType.None)
+                if (leftSwapFitCrosType != CrosBiCrosDeviceType.HearingAidOnly || leftSessionCrosType != CrosBiCrosDeviceType.HearingAidOnly)
                 {
                     var leftStartFittingAidProductFamily = (ProductFamily)leftStartFittingAid.ProductFamilyID;
                     // A CROS side needs a swap fit unless it is 2.4 GHz and its role matches the
@@ -2881,7 +2880,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
             if (rightSwapFitCrosType != null && rightSessionCrosType != null)
             {
-                if (rightSwapFitCrosType != CrosBiCrosDeviceType.None || rightSessionCrosType != CrosBiCrosDeviceType.None)
+                if (rightSwapFitCrosType != CrosBiCrosDeviceType.HearingAidOnly || rightSessionCrosType != CrosBiCrosDeviceType.HearingAidOnly)
                 {
                     var rightStartFittingAidProductFamily = (ProductFamily)rightStartFittingAid.ProductFamilyID;
                     if (!rightStartFittingAidProductFamily.Is2_4GhzWirelessProductFamily() || rightSwapFitCrosType != rightSessionCrosType)
@@ -2891,7 +2890,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 }
             }
             
-            if(sideHelper.Side == Side.Default)
+            if(sideHelper.Side == Side.Undefined)
             {
                 if (leftStartFittingAid != null && ((ProductFamily)leftStartFittingAid.ProductFamilyID).Is2_4GhzWirelessProductFamily() &&
                     leftSwapFitCrosType == CrosBiCrosDeviceType.Receiver)
@@ -2909,11 +2908,11 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 // other side has no CROS role.
                 if (newFittingSideDueToCros == Side.None)
                 {
-                    if (leftSessionCrosType == null && leftSwapFitCrosType == CrosBiCrosDeviceType.Transmitter && rightSwapFitCrosType == CrosBiCrosDeviceType.None)
+                    if (leftSessionCrosType == null && leftSwapFitCrosType == CrosBiCrosDeviceType.Transmitter && rightSwapFitCrosType == CrosBiCrosDeviceType.HearingAidOnly)
                     {
                         newFittingSideDueToCros = Side.Right;
                     }
-                    else if (rightSessionCrosType == null && rightSwapFitCrosType == CrosBiCrosDeviceType.Transmitter && leftSwapFitCrosType == CrosBiCrosDeviceType.None)
+                    else if (rightSessionCrosType == null && rightSwapFitCrosType == CrosBiCrosDeviceType.Transmitter && leftSwapFitCrosType == CrosBiCrosDeviceType.HearingAidOnly)
                     {
                         newFittingSideDueToCros = Side.Left;
                     }
@@ -2925,7 +2924,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
         public Side GetSaveSessionSide(object savedSession, GenericPair<IStartFittingAid> startFittingAids)
         {
-            Side sideToUse = Side.Default;
+            Side sideToUse = Side.Undefined;
             var currentSession = (IActionViewModel)savedSession;
             sideToUse = sideToUse.AddSide(currentSession.Side);
             IStartFittingAid tempConnectionData = null;
@@ -3017,7 +3016,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 return;
             }
 
-            var sideNeedingCheck = new SideHelper(Side.Default);
+            var sideNeedingCheck = new SideHelper(Side.Undefined);
             foreach (var side in fittingSide.GetSingleSideIterator())
             {
                 var isFromSuite = _WorkflowFittingServices.IsConnectedAidBrandedBySuite(side);
@@ -3029,7 +3028,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             }
 
             var sideNotBrandedWithSuite = sideNeedingCheck.Side;
-            if (sideNotBrandedWithSuite != Side.Default)
+            if (sideNotBrandedWithSuite != Side.Undefined)
             {
                 foreach (var side in sideNotBrandedWithSuite.GetSingleSideIterator())
                 {
@@ -3076,7 +3075,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 }
             }
 
-            if (sideConnectionFailed.Side != Side.Default)
+            if (sideConnectionFailed.Side != Side.Undefined)
             {
                 IsReadyToCheck = false;
                 this.WaitUntilNecessaryMemoryContentsHaveBeenRead("CommBusyWaitDialogName");
@@ -3163,7 +3162,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
             if (!sidesToCheck.Any())
             {
-                return Side.Default;
+                return Side.Undefined;
             }
 
             var sideHelper = new SideHelper();
@@ -3173,11 +3172,11 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 sideHelper.Add(side);
             }
 
-            // Confirming the prompt continues the fitting (Side.Default). Otherwise the flagged
+            // Confirming the prompt continues the fitting (Side.Undefined). Otherwise the flagged
             // sides are returned to be cancelled.
             if (_CommUI.DisplayRechargeableBatteryDetectedPrompt(sideHelper.Side, voltages.GetValue(Side.Right), voltages.GetValue(Side.Left)))
             {
-                return Side.Default;
+                return Side.Undefined;
             }
 
             return sideHelper.Side;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using Zenrovio.Hia.Audiology.Communications;
-using Zenrovio.Hia.Audiology.Communications.ErrorBus;
 using Zenrovio.Hia.Audiology.Communications.Tasks;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.Communications;
@@ -288,7 +287,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             catch (ObjectDisposedException e)
             {
                 _log.Debug("Exception caught while getting programmer connection status - agent is disposed.", e);
-                return ProgrammerStatus.Unplugged;
+                return ProgrammerStatus.NotConnected;
             }
             // The status is only read from the task after ExecuteTask returns; reading it before
             // would give whatever the task held before running.
@@ -437,7 +436,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         public WirelessDiscoveryMethod GetWirelessDiscoveryMethod(bool isPassive, bool isOnGetStarted)
         {
             //Are the aids in session right now? Then we don't want to mess with them.
-            if (_agent.IsInSharcSession(Side.Both))
+            if (_agent.IsInSharcSession(Side.Binaural))
             {
                 return WirelessDiscoveryMethod.IgnoreInSession;
             }
@@ -590,7 +589,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         public void Read(IInstrumentReadTransaction readTransaction, bool generateReadData)
         {
             // Reads started here are marked as user-initiated.
-            _agent.ExecuteTask(new TaskReadTransaction(null, generateReadData, _agent, readTransaction, InstrumentOperationInitiator.User));
+            _agent.ExecuteTask(new TaskReadTransaction(null, generateReadData, _agent, readTransaction, InstrumentOperationInitiator.Consumer));
         }
 
         /// <summary>

@@ -7,13 +7,10 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.Communications;
 using Zenrovio.Hia.Fitting.ProductSelection;
-using Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Model;
 using Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Objects;
 using Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows;
 using Zenrovio.Inspire.Framework.UserPreferences;
-using Zenrovio.Inspire.Framework.UserPreferences.Logic.Core;
 using Zenrovio.Inspire.OfficeSystem;
-using Zenrovio.InspireSupport;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.WirelessProgrammerSDK;
 

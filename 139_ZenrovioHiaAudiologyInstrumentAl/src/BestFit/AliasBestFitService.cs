@@ -16,10 +16,10 @@ public class AliasBestFitService : RoxoBestFitService
         var m = ((IAudiologyInstrument)ai).Memories[memory];
         // Only the high-frequency entry is checked; the low-frequency entry is assumed to exist
         // whenever the high one does, otherwise the cast of a null would throw.
-        if (m.Adjustments[nameof(AdjustmentType.ThresholdHighFrequencyFlat)] != null)
+        if (m.Adjustments["ThresholdHighFrequencyFlat"] != null)
         {
-            ((IPositionAdjustment)m.Adjustments[nameof(AdjustmentType.ThresholdHighFrequencyFlat)]).Position = 0;
-            ((IPositionAdjustment)m.Adjustments[nameof(AdjustmentType.ThresholdLowFrequencyFlat)]).Position = 0;
+            ((IPositionAdjustment)m.Adjustments["ThresholdHighFrequencyFlat"]).Position = 0;
+            ((IPositionAdjustment)m.Adjustments["ThresholdLowFrequencyFlat"]).Position = 0;
         }
     }
 }

@@ -114,6 +114,29 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 	/// </summary>
 	public class TatraMaxOutputAdjustment : HIAMaxOutputAdjustment, IMaxOutputAdjustment
 	{
+		/// <summary>Lowest and highest value of the channel's OCL threshold parameter.</summary>
+		protected double m_minParamValue;
+		protected double m_maxParamValue;
+
+		/// <summary>
+		/// Reads the limits of the channel's OCL threshold parameter before the taper is built
+		/// within them (no definition: both stay 0).
+		/// </summary>
+		protected override void OnParentSet()
+		{
+			HIAInstrument instrument = (HIAInstrument)Channel.ParentMemory.ParentInstrument;
+			Zenrovio.Hia.Engineering.Firmware.Interfaces.IParamDefinition oclDefinition = instrument.GetParamDefinition(
+				CommonAdjustmentFunctions.GetFirmwareMemory(Channel.ParentMemory.MemoryIndex),
+				Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.OCLThreshold,
+				Channel.DSPChannels[0].ChannelIndex);
+			if (oclDefinition != null)
+			{
+				m_minParamValue = oclDefinition.MinValue;
+				m_maxParamValue = oclDefinition.MaxValue;
+			}
+			base.OnParentSet();
+		}
+
 		/// <summary>The upper range of the modelled OCLs by channel: the product catalog's OCLs.</summary>
 		public virtual double[] PeakModeledOCLValues
 		{
@@ -196,6 +219,46 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 
 	/// <summary>Topaz Two volume-control beep-tone frequency. No file holds this family's own settings; it takes the HIA base's.</summary>
 	public class TopazTwoVolumeControlBeepTonesFrequencyAdjustment : HIAVolumeControlBeepTonesFrequencyAdjustment
+	{
+	}
+
+	/// <summary>Tatra memory-change beep-tone frequency. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TatraMemoryChangeBeepTonesFrequency : HIAMemoryChangeBeepTonesFrequency
+	{
+	}
+
+	/// <summary>Tatra memory-change beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TatraMemoryChangeBeepTonesLevel : HIAMemoryChangeBeepTonesLevel
+	{
+	}
+
+	/// <summary>Topaz Two volume-control beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TopazTwoVolumeControlBeepTonesEnabledAdjustment : HIAVolumeControlBeepTonesEnabledAdjustment
+	{
+	}
+
+	/// <summary>Topaz Two volume-control beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TopazTwoVolumeControlBeepTonesLevelAdjustment : HIAVolumeControlBeepTonesLevelAdjustment
+	{
+	}
+
+	/// <summary>Topaz Two VC-max beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TopazTwoVCMaxBeepTonesEnabledAdjustment : HIAVCMaxBeepTonesEnabledAdjustment
+	{
+	}
+
+	/// <summary>Topaz Two VC-max beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TopazTwoVCMaxBeepTonesLevelAdjustment : HIAVCMaxBeepTonesLevelAdjustment
+	{
+	}
+
+	/// <summary>Topaz Two VC-min beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TopazTwoVCMinBeepTonesEnabledAdjustment : HIAVCMinBeepTonesEnabledAdjustment
+	{
+	}
+
+	/// <summary>Topaz Two VC-min beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	public class TopazTwoVCMinBeepTonesLevelAdjustment : HIAVCMinBeepTonesLevelAdjustment
 	{
 	}
 }

@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization.Adj
             m_name = "AutoAcclimatization";
             m_ToolTipTextBase = "Auto Acclimatization";
             m_undoText = "Auto Acclimatization";
-            m_undoTextType = UndoTextType.defaultPlusSpaceParamName;
+            m_undoTextType = UndoTextType.Name;
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization.Adj
             {
                 if ((!trusted) && (syncValue != modeValue))
                 {
-                    base.OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(syncPosition, newSyncPosition, newSyncPosition));
+                    this.OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(syncPosition, newSyncPosition, newSyncPosition));
                 }
             }
             else if (trusted)
@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization.Adj
             // when TransitionalExperience is not supported. This happens only on external changes.
             if (e.NewPosition == 1)
             {
-                int nearestTransitionTimePosition = base.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TransitionalExperience)
+                int nearestTransitionTimePosition = base.ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceManagerMigration)
                                                     ? 3
                                                     : 2;
                 ((IPositionAdjustment)base.ParentInstrument.Adjustments["ExperienceManagerLevel"]).Position = nearestTransitionTimePosition;
@@ -176,7 +176,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization.Adj
             m_position = DefaultPosition;
             m_ToolTipTextBase = "Duration";
             m_undoText = "Duration";
-            m_undoTextType = UndoTextType.defaultPlusSpaceParamName;
+            m_undoTextType = UndoTextType.Name;
 
             SetEnabled(enabled);
         }
@@ -209,7 +209,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization.Adj
             {
                 if ((!trusted) && (syncValue != syncDurationValue))
                 {
-                    base.OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(syncPosition, newSyncDurationPosition, newSyncDurationPosition));
+                    this.OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(syncPosition, newSyncDurationPosition, newSyncDurationPosition));
                 }
             }
             else if (trusted)

@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RenoRIC.Adjustments
 
             // The fixed offsets apply only on the NC_FCC_STANDARD_2Ch package, to DSP channels
             // ending at or below 750 Hz; all others use the base calculation.
-            if (ParentMemory.ParentInstrument.Definition.AudiologyInstrumentConfig.CircuitFeaturePackageID == (int)HIACircuitFeaturePackageID.NC_FCC_STANDARD_2Ch &&
+            if (ParentMemory.ParentInstrument.Definition.AudiologyInstrumentConfig.CircuitFeaturePackageID == (int)Zenrovio.Hia.Audiology.Definition.CircuitFeaturePackageID.NC_FCC_STANDARD_2Ch &&
                 chan.DSPChannels[dspChannelIndexForThisHiaChannel].HighFrequency <= 750)
             {
                 switch (position)

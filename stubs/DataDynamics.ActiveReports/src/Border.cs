@@ -13,5 +13,11 @@ namespace DataDynamics.ActiveReports
         public BorderLineStyle RightStyle { get; set; }
         public Color TopColor { get; set; } = Color.Black;
         public BorderLineStyle TopStyle { get; set; }
+
+        /// <summary>Sets the colour of all four lines.</summary>
+        public Color Color
+        {
+            set { BottomColor = LeftColor = RightColor = TopColor = value; }
+        }
     }
 }

@@ -32,6 +32,17 @@ namespace DataDynamics.ActiveReports
             set { Width = value.Width; Height = value.Height; }
         }
 
+        public RectangleF Bounds => new RectangleF(Left, Top, Width, Height);
+
+        /// <summary>Moves the control to the end of its section's controls, where it is drawn last (on top).</summary>
+        public void BringToFront()
+        {
+            if (Parent != null && Parent.Controls.Remove(this))
+            {
+                Parent.Controls.Add(this);
+            }
+        }
+
         /// <summary>Takes the bound value of the current record (a DataField match).</summary>
         internal virtual void Bind(object value) { }
     }
@@ -41,6 +52,8 @@ namespace DataDynamics.ActiveReports
         private Font font = new Font("Arial", 10f);
 
         public string Text { get; set; }
+        public object Value { get; set; }
+        public int Angle { get; set; }
         public string Style { get; set; }
         public string ClassName { get; set; }
         public bool MultiLine { get; set; } = true;
@@ -75,7 +88,6 @@ namespace DataDynamics.ActiveReports
     {
         public string OutputFormat { get; set; }
         public string DistinctField { get; set; }
-        public object Value { get; set; }
 
         internal override void Bind(object value)
         {
@@ -115,6 +127,7 @@ namespace DataDynamics.ActiveReports
     public class Picture : ARControl, ISupportInitialize
     {
         public Image Image { get; set; }
+        public System.IO.Stream ImageData { get; set; }
         public SizeModes SizeMode { get; set; }
         public PictureAlignment PictureAlignment { get; set; }
         public Color LineColor { get; set; } = Color.Black;

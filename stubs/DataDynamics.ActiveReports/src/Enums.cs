@@ -9,7 +9,7 @@ namespace DataDynamics.ActiveReports
     public enum RepeatStyle { None, OnPage, All, OnColumn, OnPageIncludeNoDetail }
     public enum GroupKeepTogether { None, FirstDetail, All }
     public enum NewPage { None, Before, After, BeforeAfter }
-    public enum LineStyle { Transparent, Solid, Dash, Dot, DashDot, DashDotDot, Double }
+    public enum LineStyle { Transparent, Solid, Dash, Dot, DashDot, DashDotDot, Double, None = Transparent }
     public enum ColumnDirection { DownAcross, AcrossDown }
     public enum PictureAlignment { TopLeft, TopRight, Center, BottomLeft, BottomRight }
 }

@@ -259,7 +259,11 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
         Level = 32,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        Fitting = 33
+        Fitting = 33,
+        // Members of another version of the program that the Tatra tinnitus user control providers (141) name; no file gives their numbers.
+        Imprecise = 34,
+        // Members of another version of the program that the Tatra auto acclimatization providers (203) name; no file gives their numbers.
+        Initial = 35
     }
 
     public enum AidStateEnum

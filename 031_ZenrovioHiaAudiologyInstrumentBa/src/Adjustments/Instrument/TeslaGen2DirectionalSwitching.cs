@@ -20,7 +20,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Instrument
             m_name = "DirectionalSwitching";
             m_ToolTipTextBase = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.TeslaGenII_DirectionalSwitching_TipBase);
             m_undoText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.TeslaGenII_DirectionalSwitching_Undo);
-            m_undoTextType = UndoTextType.Adjust;
+            m_undoTextType = UndoTextType.Adjustment;
         }
 
 

@@ -1,3 +1,4 @@
+using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
 using System;
 using System.Activities;
 using System.Collections.Generic;
@@ -551,7 +552,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
                     // A left-only side leaves the label empty. Only Both and Right get a
                     // translated label.
                     string aidSide = string.Empty;
-                    if (Side.Both == e.Side)
+                    if (Side.Binaural == e.Side)
                     {
                         aidSide = InspireTranslate.GetString(
                             InspireStringEnums.InspireStringKeys.LeftAndRightLabel);

@@ -18,7 +18,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
 {
     [ComVisible(false)]
-    public class InstrumentStatusWorkflow : Activity, ISupportInitialize
+    public class InstrumentStatusWorkflow : System.Activities.Activity, ISupportInitialize
     {
         private bool _contentLoaded;
         private InArgument<ICommunicationAgentAdapter> _ArgAgentAdapter;

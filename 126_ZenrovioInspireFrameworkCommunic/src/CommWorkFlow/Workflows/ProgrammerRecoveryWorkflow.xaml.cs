@@ -17,7 +17,7 @@ using Zenrovio.Hia.Audiology.Communications;
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
 {
     [ComVisible(false)]
-    public class ProgrammerRecoveryWorkflow : Activity, ISupportInitialize
+    public class ProgrammerRecoveryWorkflow : System.Activities.Activity, ISupportInitialize
     {
         private bool _contentLoaded;
         private InArgument<ICommunicationAgentAdapter> _ArgAgentAdapter;

@@ -13,7 +13,7 @@ using System.Xaml.Permissions;
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
 {
     [ComVisible(false)]
-    public class ProgrammerStatusWorkflow : Activity, ISupportInitialize
+    public class ProgrammerStatusWorkflow : System.Activities.Activity, ISupportInitialize
     {
         private bool _contentLoaded;
         private InArgument<ICommunicationAgentAdapter> _ArgAgentAdapter;

@@ -1,3 +1,6 @@
+using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
+using InvalidRFProfileException = Zenrovio.Hia.HardwareProgrammer.InvalidRFProfileException;
+using UnsupportedRFProfileException = Zenrovio.Hia.HardwareProgrammer.UnsupportedRFProfileException;
 using System;
 using System.Activities;
 using System.Threading;

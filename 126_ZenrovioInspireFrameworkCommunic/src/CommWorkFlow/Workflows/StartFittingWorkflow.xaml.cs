@@ -14,7 +14,7 @@ using System.Xaml.Permissions;
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
 {
   [ComVisible(false)]
-  public class StartFittingWorkflow : Activity, ISupportInitialize
+  public class StartFittingWorkflow : System.Activities.Activity, ISupportInitialize
   {
     private bool _contentLoaded;
     private InArgument<FittingType> _ArgFittingType;

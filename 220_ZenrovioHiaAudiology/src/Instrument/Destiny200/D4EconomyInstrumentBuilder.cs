@@ -147,7 +147,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Destiny200
         /// </summary>
         protected override HIADirectAudioInputAdjustment CreateDirectAudioInputAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.AudiologyInstrumentConfig.Style == Definition.Style.EarCanal)
+            if (ai.Definition.AudiologyInstrumentConfig.Style == Definition.Style.Canal)
             {
                 return new HIADirectAudioInputAdjustment();
             }

@@ -179,7 +179,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Destiny200
         protected override HIADirectAudioInputAdjustment CreateDirectAudioInputAdjustment(IAudiologyInstrument ai)
         {
             // Only the ear-canal style gets direct audio input.
-            if (ai.Definition.AudiologyInstrumentConfig.Style == Definition.Style.EarCanal)
+            if (ai.Definition.AudiologyInstrumentConfig.Style == Definition.Style.Canal)
             {
                 return new HIADirectAudioInputAdjustment();
             }

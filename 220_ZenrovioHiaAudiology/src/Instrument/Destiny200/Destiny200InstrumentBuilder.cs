@@ -72,6 +72,23 @@ namespace Zenrovio.Hia.Audiology.Instrument.Destiny200
         }
 
         /// <summary>
+        /// No file holds a Destiny 200 low-threshold adjustment (the HIA one is abstract), so the
+        /// model has none, as the other Roxo builders without their own class.
+        /// </summary>
+        protected override HIALowThresholdAdjustment CreateLowThreshholdAdjustment(IAudiologyInstrument ai)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// No quiet gain reduction, as the other 200-level Roxo builder (RenoRIC 200).
+        /// </summary>
+        protected override HIAExpansionAdjustment CreateQuietGainReduction()
+        {
+            return null;
+        }
+
+        /// <summary>
         /// Returns a new Destiny 200 lookup on each call.
         /// </summary>
         public override HIATaperLookup GetTaperLookup()

@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             // without a callback, so the result stays false and ViewType is left unchanged.
             if (Updating.Get(context))
             {
-                notifier.UpdateWirelessPairingConflicts(BookmarkName.Get(context), Zenrovio.Hia.Audiology.Side.Both, false);
+                notifier.UpdateWirelessPairingConflicts(BookmarkName.Get(context), Zenrovio.Hia.Audiology.Side.Binaural, false);
                 context.CreateBookmark(BookmarkName.Get(context));
                 return;
             }

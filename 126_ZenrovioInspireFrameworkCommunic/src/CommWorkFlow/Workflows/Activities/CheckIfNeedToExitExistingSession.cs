@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
         {
             // With side Neither there is no new instrument, so AddingNewInstrument is never set
             // and the session is exited.
-            if (NewSide.Get(context) != Zenrovio.Hia.Audiology.Side.Neither)
+            if (NewSide.Get(context) != Zenrovio.Hia.Audiology.Side.None)
             {
                 AddingNewInstrument.Set(context, ActivityAdapter.Get(context).CurrentSessionSupportsBindToNewInstrument(NewSide.Get(context), StartFittingAids.Get(context), FittingType.Get(context)));
                 if (AddingNewInstrument.Get(context))

@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             Result.Set(context, pair.Item1);
 
             // Check to see if the side is unknown.  This is because you can't upgrade when remote wearing and you are only left in the start workflow
-            if (pair.Item1 == Side.Unknown)
+            if (pair.Item1 == Side.Undefined)
             {
                 // ViewType is set before the throw, so the cancel view reaches the enclosing
                 // workflow.

@@ -1,5 +1,7 @@
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activities
 {
+	using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
+	using InstrumentBusyException = Zenrovio.Hia.Engineering.FirmwareCommunications.InstrumentBusyException;
 	using System.Activities;
 	using Zenrovio.Hia.Audiology;
 	using Zenrovio.Hia.Audiology.Communications;
@@ -19,7 +21,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 		protected override InstrumentConnectionStatus Execute(CodeActivityContext context)
 		{
 			// A programmer that is not Ready throws instead of returning a status.
-			if (AgentAdapter.Get(context).GetLastProgrammerStatus() != ProgrammerStatus.Ready)
+			if (AgentAdapter.Get(context).GetLastProgrammerStatus() != ProgrammerStatus.Connected)
 			{
 				throw new ProgrammerNotRespondingException();
 			}

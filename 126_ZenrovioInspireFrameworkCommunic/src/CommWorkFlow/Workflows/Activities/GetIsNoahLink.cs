@@ -1,3 +1,4 @@
+using ProgrammerHandle = Zenrovio.Hia.HardwareProgrammer.ProgrammerHandle;
 using System;
 using System.Activities;
 using System.ComponentModel;

@@ -74,7 +74,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             // single side lets fitting go on.
             case DialogResult.No:
             {
-               if (newSide == Side.Bi)
+               if (newSide == Side.Binaural)
                {
                   ViewType.Set(context,
                                AddingNewInstrument.Get(context) ? NavigateViewType.Selection : NavigateViewType.Fitting);

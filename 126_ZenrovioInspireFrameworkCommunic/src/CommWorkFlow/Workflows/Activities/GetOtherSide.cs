@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             var fittingAid = StartFittingAids.Get(context).GetValue(otherSide);
             if (fittingAid.IsAlreadyInFitting)
             {
-                return Zenrovio.Hia.Audiology.Side.Neither; 
+                return Zenrovio.Hia.Audiology.Side.None; 
             }
             return otherSide;
         }

@@ -1,5 +1,6 @@
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activities
 {
+	using ProgrammerNotInstalledException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotInstalledException;
 	using System.Activities;
 	using Zenrovio.Framework.Logging;
 	using Zenrovio.Hia.Audiology.Communications;
@@ -29,13 +30,13 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 			{
 				BasicLogManager.GetLogger(this.GetType()).Info("ProgrammerNotInstalledException is being handled by the ProgrammerStatusWorkflow:", ex);
 				this.FailureType.Set((ActivityContext)context, ProgrammerFailureType.NotInstalled);
-				this.RemoteError.Set((ActivityContext)context, RemoteProgrammerError.None);
+				this.RemoteError.Set((ActivityContext)context, RemoteProgrammerError.Unknown);
 			}
 
 			// Statuses other than these three leave the Result unset.
 			switch (programmerStatus)
 			{
-				case ProgrammerStatus.Ready:
+				case ProgrammerStatus.Connected:
 					// Ready maps to ConnectedButNotReady; a later step decides full readiness.
 					this.Result.Set((ActivityContext)context, InspireProgrammerStatus.ConnectedButNotReady);
 					break;

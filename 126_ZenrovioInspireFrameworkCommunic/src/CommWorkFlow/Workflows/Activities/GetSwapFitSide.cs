@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 
 		protected override Side Execute(CodeActivityContext context)
 		{
-			var side = Side.NONE;
+			var side = Side.None;
 			object rightInstrument = null;
 			object leftInstrument = null;
 
@@ -39,8 +39,8 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 								StartFittingAids.Get(context), out side);
          
 
-			// Side.NONE means no change, so FittingSide keeps its incoming value.
-			if (side != Side.NONE)
+			// Side.None means no change, so FittingSide keeps its incoming value.
+			if (side != Side.None)
 			{
 				FittingSide.Set(context, side);
 			}

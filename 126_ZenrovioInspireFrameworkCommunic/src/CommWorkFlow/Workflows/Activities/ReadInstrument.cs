@@ -1,18 +1,14 @@
 using System;
 using System.Activities;
 
-using Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Expressions;
 
 using Zenrovio.Hia.Audiology;
 using System.Linq;
 
-using Zenrovio.Hia.Audiology.Communications.Inspire.Common;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Communications;
-using Zenrovio.Hia.Audiology.Communications.Inspire;
-using Zenrovio.Hia.Audiology.Communications.Inspire.HearingAid;
 using Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Notifiers;
 
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activities
@@ -65,7 +61,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
                 BenchmarkController.OnInstrumentReadBegin(side);
 
                 //Perform read contents operations only when aid is not in waiting HA firmware download/upgrade state.
-                if(fitting.HAFirmwareUpgradeStatus == HAFirmwareUpgradeState.None)
+                if(fitting.HAFirmwareUpgradeStatus == HAFirmwareUpgradeState.FirmwareAndParametersValid)
                 {
                     //Read contents that need to be read before Can Start Fitting is set.
                     var contentsToReadOnlyBeforeWeCanStartFitting = CreateReadTransactions(agent, side, this.GetContentToReadBeforeCanStartFitting(instrumentConfig, agent, side)).ToArray();
@@ -296,7 +292,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 
             // Execute reaches this method only when the status is None. This check matters only
             // for other callers.
-            if (commAgent.GetFittingMda(side).HAFirmwareUpgradeStatus == HAFirmwareUpgradeState.None)
+            if (commAgent.GetFittingMda(side).HAFirmwareUpgradeStatus == HAFirmwareUpgradeState.FirmwareAndParametersValid)
             {
                 // Needs more than two memories plus both autostreaming features. For example, a
                 // 3-memory aid with Autostreaming and AutostreamingBinauralV2 qualifies.

@@ -1,5 +1,6 @@
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activities
 {
+	using ResetCommandException = Zenrovio.Sharc2SDK.ResetCommandException;
 	using System;
 	using System.Activities;
 	using System.ComponentModel;

@@ -16,8 +16,8 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 
 		protected override bool Execute(CodeActivityContext context)
 		{
-			// Side.Unknown is passed instead of a specific side.
-			return this.AgentAdapter.Get((ActivityContext)context).ShouldExecutePingTask(Side.Unknown, new TimeSpan(0, 0, 0, 0, SDKAppSettings.AudiologyCommunicationsPollingIntervalInMs));
+			// Side.Undefined is passed instead of a specific side.
+			return this.AgentAdapter.Get((ActivityContext)context).ShouldExecutePingTask(Side.Undefined, new TimeSpan(0, 0, 0, 0, SDKAppSettings.AudiologyCommunicationsPollingIntervalInMs));
 		}
 	}
 }

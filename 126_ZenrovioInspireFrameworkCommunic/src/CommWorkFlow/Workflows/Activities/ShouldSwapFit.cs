@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 		[RequiredArgument]
 		public InArgument<GenericPair<IStartFittingAid>> StartFittingAids { get; set; }
 
-		[DefaultValue(Side.Unknown)]
+		[DefaultValue(Side.Undefined)]
 		public InOutArgument<Side> FittingSide { get; set; }
 
 		protected override bool Execute(CodeActivityContext context)

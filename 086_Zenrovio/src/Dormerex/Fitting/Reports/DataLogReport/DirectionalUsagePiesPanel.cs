@@ -1,13 +1,13 @@
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport {
     using System.Drawing;
     using System.Resources;
     using System.Reflection;
     using DataDynamics.ActiveReports;
     using DataDynamics.ActiveReports.Document;
     using InspireStringEnums;
-    using Zenrovio.Dormerex.Audiology;
-    using Zenrovio.Dormerex.Fitting.Reports.Schemas;
-    using Zenrovio.Dormerex.Fitting.Reports.Utils;
+    using Zenrovio.Hia.Audiology;
+    using Zenrovio.Hia.Fitting.Reports.Schemas;
+    using Zenrovio.Hia.Fitting.Reports.Utils;
 
     [System.Reflection.Obfuscation(Exclude = true)]
     class DirectionalUsagePiesPanel : AutoSizingActiveReport {
@@ -17,7 +17,7 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
         float _pieHOffset;
         float _pieVOffset;
 
-        Zenrovio.Dormerex.Audiology.Side _side;
+        Zenrovio.Hia.Audiology.Side _side;
         DirectionalUsageSet _directionalUsageSet;
         int _memoriesCount = 4;
         private System.ComponentModel.Container components = null;
@@ -26,7 +26,7 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
         /// Chains to the parameterless constructor first, so PrintWidth is already 4.2 when the pie
         /// area is computed below.
         /// </summary>
-        internal DirectionalUsagePiesPanel(string xmlString, Zenrovio.Dormerex.Audiology.Side side)
+        internal DirectionalUsagePiesPanel(string xmlString, Zenrovio.Hia.Audiology.Side side)
             : this() {
 
             this._side = side;

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport {
     using System;
     using System.Drawing;
     using System.Resources;
@@ -14,14 +14,14 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
     [System.Reflection.Obfuscation(Exclude = true)]
     class DirectionalUsageReport : AutoSizingActiveReport, ILocalize {
 
-        Zenrovio.Dormerex.Audiology.Side _side;
+        Zenrovio.Hia.Audiology.Side _side;
         bool _isTopaz;
 
         /// <summary>
         /// InitializeComponent runs first through this(), so the colours and the localized title
         /// set here overwrite the designer values.
         /// </summary>
-        internal DirectionalUsageReport(Zenrovio.Dormerex.Audiology.Side side, bool isTopaz)
+        internal DirectionalUsageReport(Zenrovio.Hia.Audiology.Side side, bool isTopaz)
             : this() {
 
             this._side = side;
@@ -33,7 +33,7 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
             Localize(this);
         }
 
-        internal DirectionalUsageReport(Zenrovio.Dormerex.Audiology.Side side) :
+        internal DirectionalUsageReport(Zenrovio.Hia.Audiology.Side side) :
             this(side, false) {
         }
 
@@ -46,7 +46,7 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
 
         public void Localize(DataDynamics.ActiveReports.ActiveReport target) {
 
-            this.lblName.Text = Zenrovio.Dormerex.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.DirectionalUsage);
+            this.lblName.Text = Zenrovio.Hia.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.DirectionalUsage);
         }
 
         #endregion

@@ -1,4 +1,4 @@
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport {
     using System;
     using System.Drawing;
     using System.Resources;
@@ -6,9 +6,9 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
     using DataDynamics.ActiveReports;
     using DataDynamics.ActiveReports.DataSources;
     using DataDynamics.ActiveReports.Document;
-    using Zenrovio.Dormerex.Fitting.Reports.Schemas;
-    using Zenrovio.Dormerex.Fitting.Reports.Utils;
-    using Zenrovio.Dormerex.Fitting.Reports.DataLogReport.Utils;
+    using Zenrovio.Hia.Fitting.Reports.Schemas;
+    using Zenrovio.Hia.Fitting.Reports.Utils;
+    using Zenrovio.Hia.Fitting.Reports.DataLogReport.Utils;
     using InspireStringEnums;
     using System.Globalization;
     using System.Text;
@@ -41,9 +41,9 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
         /// <exclude/>
         public void Localize(DataDynamics.ActiveReports.ActiveReport target)
         {
-            this.string_memory = Zenrovio.Dormerex.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.MemoryLabel);
-            this.string_NoAdaptiveFA = Zenrovio.Dormerex.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.FnFaNoAdaptiveFA);
-            this.string_PercentageActive = Zenrovio.Dormerex.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.PercentageActive);
+            this.string_memory = Zenrovio.Hia.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.MemoryLabel);
+            this.string_NoAdaptiveFA = Zenrovio.Hia.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.FnFaNoAdaptiveFA);
+            this.string_PercentageActive = Zenrovio.Hia.Audiology.AudiologyTranslator.GetString(AudiologyStringKeys.PercentageActive);
         }
         /// <summary>
         /// Runs once at report start and reads only the node at the current position. The memory
@@ -129,17 +129,17 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport {
         private void groupHeader_Format(Object sender, EventArgs e)
         {
             string featurePath = ((XMLDataSource)this.DataSource).NodeList[((XMLDataSource)this.DataSource).CurrentPosition].Attributes["featureType"].Value;
-            Zenrovio.Dormerex.Audiology.Instrument.EnvironmentType environment = Zenrovio.Dormerex.Audiology.Instrument.EnvironmentType.NotSet;
+            Zenrovio.Hia.Audiology.Instrument.EnvironmentType environment = Zenrovio.Hia.Audiology.Instrument.EnvironmentType.NotSet;
 
             try
             {
                 // A featureType that is not an EnvironmentType name makes Enum.Parse throw
                 // ArgumentException, which is caught so unknown types fall back to NotSet.
-                environment = (Zenrovio.Dormerex.Audiology.Instrument.EnvironmentType)Enum.Parse(typeof(Zenrovio.Dormerex.Audiology.Instrument.EnvironmentType), featurePath);
+                environment = (Zenrovio.Hia.Audiology.Instrument.EnvironmentType)Enum.Parse(typeof(Zenrovio.Hia.Audiology.Instrument.EnvironmentType), featurePath);
             }
             catch (ArgumentException)
             {
-                environment = Zenrovio.Dormerex.Audiology.Instrument.EnvironmentType.NotSet;
+                environment = Zenrovio.Hia.Audiology.Instrument.EnvironmentType.NotSet;
             }
             finally
             {

@@ -4,9 +4,9 @@ using System.Drawing;
 using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.Document;
 using InspireStringEnums;
-using Zenrovio.Dormerex.Audiology;
+using Zenrovio.Hia.Audiology;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport {
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport {
 	/// <summary>
 	/// Fitting-printout section with a title bar and one row of correction values, one column per
 	/// test frequency.

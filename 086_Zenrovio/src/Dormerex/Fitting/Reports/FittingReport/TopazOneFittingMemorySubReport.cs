@@ -1,9 +1,9 @@
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 {
     using DataDynamics.ActiveReports;
     using DataDynamics.ActiveReports.DataSources;
     using InspireStringEnums;
-    using Zenrovio.Dormerex.Audiology;
+    using Zenrovio.Hia.Audiology;
     using System;
     using System.Collections.Generic;
     using System.Globalization;

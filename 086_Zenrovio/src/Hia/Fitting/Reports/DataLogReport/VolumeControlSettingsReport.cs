@@ -8,7 +8,6 @@ using Zenrovio.Hia.Fitting.Reports.Utils;
 using DataDynamics.ActiveReports.Document;
 using System.Drawing.Drawing2D;
 using Zenrovio.Hia.Fitting.Reports.DataLogReport.Controls;
-using Zenrovio.Hia.Fitting.Reports.DataLogReport.Models;
 using Zenrovio.Hia.Fitting.Reports.DataLogReport.Utils;
 using Zenrovio.Hia.Audiology;
 using InspireStringEnums;

@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 	/// Test Page for Instrument Configuration XML.
 	/// </summary>
 	[System.Reflection.Obfuscation(Exclude=true)]
-	internal class ConfigurationSubReport : AutoSizingActiveReport, Zenrovio.Hia.Audiology.ILocalize
+	internal class ConfigurationSubReport : AutoSizingActiveReport, Zenrovio.Hia.Fitting.Reports.ILocalize
 	{
 		#region Instance Variables
 

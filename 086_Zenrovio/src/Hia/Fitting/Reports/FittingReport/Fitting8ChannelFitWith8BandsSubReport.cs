@@ -1,7 +1,7 @@
 namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 {
     [System.Reflection.Obfuscation(Exclude = true)]
-    internal partial class Fitting8ChannelFitWith8BandsSubReport : AutoSizingActiveReport, Zenrovio.Hia.Audiology.ILocalize
+    internal partial class Fitting8ChannelFitWith8BandsSubReport : AutoSizingActiveReport, Zenrovio.Hia.Fitting.Reports.ILocalize
     {
         /// <summary>
         /// The column lines sit every 0.75 inch from 1.5 to 6.75, giving eight 0.75-inch channel
@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
             // Localize is called through an ILocalize reference so the captions set by
             // InitializeComponent are replaced by translated text as soon as the report is built.
             // It must run after InitializeComponent, because the labels do not exist before it.
-            Zenrovio.Hia.Audiology.ILocalize temp_ILocalize = this;
+            Zenrovio.Hia.Fitting.Reports.ILocalize temp_ILocalize = this;
             temp_ILocalize.Localize(this);
         }                     
         public void Localize(DataDynamics.ActiveReports.ActiveReport target)

@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
     /// Copy of the caller's list, so later changes to that list do not alter the graphs; null input
     /// leaves this null and the report prints nothing.
     /// </summary>
-    private readonly List<GraphAdapter> _graphAdapters;
+    private readonly List<FittingReport.GraphAdapter> _graphAdapters;
 
     private XMLDataSource _dataSource;
 
@@ -45,11 +45,11 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
     /// <summary>
     /// Constructor.
     /// </summary>
-    internal MemoryGraphsSubReport(IList<GraphAdapter> graphAdapters)
+    internal MemoryGraphsSubReport(IList<FittingReport.GraphAdapter> graphAdapters)
       : this()
     {
       if (graphAdapters != null)
-        _graphAdapters = new List<GraphAdapter>(graphAdapters);
+        _graphAdapters = new List<FittingReport.GraphAdapter>(graphAdapters);
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using log4net;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Feature.TinnitusE2E.Interfaces;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;

@@ -1,5 +1,6 @@
 using log4net;
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;

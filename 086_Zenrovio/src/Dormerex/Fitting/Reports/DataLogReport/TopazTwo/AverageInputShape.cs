@@ -1,6 +1,6 @@
-using Zenrovio.Dormerex.Audiology;
+using Zenrovio.Hia.Audiology;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 {
     public class AverageInputShape : AutoSizingActiveReport, ILocalize
     {

@@ -8,9 +8,9 @@ using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.Document;
 
 using InspireStringEnums;
-using Zenrovio.Dormerex.Audiology;
+using Zenrovio.Hia.Audiology;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 {
     /// <summary>
     /// Summary description for DaiFmMemories.

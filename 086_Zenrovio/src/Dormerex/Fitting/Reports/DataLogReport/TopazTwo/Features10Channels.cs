@@ -1,10 +1,10 @@
-using Zenrovio.Dormerex.Audiology;
+using Zenrovio.Hia.Audiology;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 {
     using DataDynamics.ActiveReports;
     using DataDynamics.ActiveReports.DataSources;

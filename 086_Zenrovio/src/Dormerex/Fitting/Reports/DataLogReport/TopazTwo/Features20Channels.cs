@@ -6,10 +6,10 @@ using System.Xml;
 using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.Document;
 using InspireStringEnums;
-using Zenrovio.Dormerex.Audiology;
-using Zenrovio.Dormerex.Fitting.Reports.DataLogReport.DataLogColors;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 {
     /// <summary>
     /// Report table that lists each logged feature's name, setting and active state, plus one
@@ -86,8 +86,8 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
             // This runs after InitializeComponent because it writes to labels that
             // InitializeComponent creates. The texts set here replace the designer texts.
             Localize(this);
-            reportHeader1.BackColor = DataLogReport.DataLogColors.DecorationColors.TableColor;
-            detail.BackColor = DataLogReport.DataLogColors.DecorationColors.TableBodyColor;
+            reportHeader1.BackColor = DataLogColors.DecorationColors.TableColor;
+            detail.BackColor = DataLogColors.DecorationColors.TableBodyColor;
         }
 
         /// <summary>

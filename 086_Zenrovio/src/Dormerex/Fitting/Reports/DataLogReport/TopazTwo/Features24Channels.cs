@@ -4,11 +4,11 @@ using System.Globalization;
 using System.Linq;
 using System.Xml;
 using DataDynamics.ActiveReports;
-using Zenrovio.Dormerex.Audiology;
+using Zenrovio.Hia.Audiology;
 using DataDynamics.ActiveReports.DataSources;
-using DataLogColors = Zenrovio.Dormerex.Fitting.Reports.DataLogReport.DataLogColors;
+using DataLogColors = Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 {
     /// <summary>
     /// Report section that prints one row per node of its XMLDataSource, with a fixed column block

@@ -7,10 +7,10 @@ using System.Xml;
 using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.DataSources;
 using DataDynamics.ActiveReports.Document;
-using Zenrovio.Dormerex.Audiology;
-using Zenrovio.Dormerex.Fitting.Reports.DataLogReport.DataLogColors;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 {
 	public class Features4Channels : AutoSizingActiveReport, ILocalize
 	{
@@ -22,7 +22,7 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
 		const int height = 68;
 		int featureNumber;
 
-		private ReportHeader reportHeader1;
+		private DataDynamics.ActiveReports.ReportHeader reportHeader1;
 		private ReportFooter reportFooter1;
 		private Label lblSoundClass;
 		private GroupHeader groupHeader;
@@ -181,7 +181,7 @@ namespace Zenrovio.Dormerex.Fitting.Reports.DataLogReport.TopazTwo
 			line12 = new Line();
 			line13 = new Line();
 			line14 = new Line();
-			reportHeader1 = new ReportHeader();
+			reportHeader1 = new DataDynamics.ActiveReports.ReportHeader();
 			lblHeader3 = new Label();
 			lblHeader4 = new Label();
 			shapeHeader = new Shape();

@@ -4,10 +4,9 @@ using System.Drawing;
 using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.Document;
 using DDCssLib;
-using Zenrovio.Dormerex.Audiology;
-using Zenrovio.Dormerex.Fitting.Reports.Localize;
+using Zenrovio.Hia.Audiology;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport.Opal
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport.Opal
 {
 	/// <summary>
 	/// Configuration Accessories report

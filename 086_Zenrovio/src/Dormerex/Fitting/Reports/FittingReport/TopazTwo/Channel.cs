@@ -1,10 +1,10 @@
 using System.Drawing;
 using System.Globalization;
 using DataDynamics.ActiveReports.DataSources;
-using Zenrovio.Dormerex.Audiology;
-using Zenrovio.Dormerex.Fitting.Reports.Utils;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Fitting.Reports.Utils;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
 {
     /// <summary>
     /// Subreport that prints one row per memory: a name column, then one column per channel, headed

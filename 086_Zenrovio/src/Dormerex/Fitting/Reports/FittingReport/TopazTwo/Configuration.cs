@@ -1,6 +1,6 @@
 using DataDynamics.ActiveReports.DataSources;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
 {
     /// <summary>
     /// Subreport listing configuration settings as type/value rows. Rows are compressed when the

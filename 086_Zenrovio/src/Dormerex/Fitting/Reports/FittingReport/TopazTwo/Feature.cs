@@ -4,12 +4,12 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
-using Zenrovio.Dormerex.Audiology;
-using Zenrovio.Dormerex.Fitting.Reports.Schemas;
-using Zenrovio.Dormerex.Fitting.Reports.Utils;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Fitting.Reports.Schemas;
+using Zenrovio.Hia.Fitting.Reports.Utils;
 using DataDynamics.ActiveReports.DataSources;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
 {
     /// <summary>
     /// Summary description for Feature.

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Resources;
-using Zenrovio.Dormerex.Audiology;
+using Zenrovio.Hia.Audiology;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport.TopazTwo {
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo {
 	public class Features : AutoSizingActiveReport, ILocalize {
 		private int _enableMemoryNumber;
 		private DataDynamics.ActiveReports.Label labelTitle;

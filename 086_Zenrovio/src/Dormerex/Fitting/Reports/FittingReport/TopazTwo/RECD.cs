@@ -1,8 +1,8 @@
 using System.Drawing;
 using DataDynamics.ActiveReports;
-using Zenrovio.Dormerex.Audiology;
+using Zenrovio.Hia.Audiology;
 
-namespace Zenrovio.Dormerex.Fitting.Reports.FittingReport.TopazTwo
+namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
 {
 	/// <summary>
 	/// This prints one header row of frequencies, then one row per data node with its values per

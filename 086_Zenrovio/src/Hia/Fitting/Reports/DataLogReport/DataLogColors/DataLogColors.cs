@@ -1,6 +1,4 @@
 using System.Drawing;
-using Zenrovio.Hia.Audiology.Library.Database;
-using Zenrovio.Hia.Fitting.Reports.DataLogReport.Public.Model;
 
 namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors
 {

@@ -14,8 +14,8 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             Localize(this);
 
             // Recolorize
-            groupHeader.BackColor = DataLogReport.DataLogColors.DecorationColors.TableColor;
-            detail.BackColor = DataLogReport.DataLogColors.DecorationColors.TableBodyColor;
+            groupHeader.BackColor = DataLogColors.DecorationColors.TableColor;
+            detail.BackColor = DataLogColors.DecorationColors.TableBodyColor;
         }
 
         public void Localize(ActiveReport target)

@@ -1,6 +1,4 @@
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Framework;
-using Zenrovio.Hia.Audiology.Framework.Services;
 using System;
 using System.Drawing;
 

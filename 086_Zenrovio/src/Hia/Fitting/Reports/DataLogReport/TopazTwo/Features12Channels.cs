@@ -10,7 +10,6 @@ using DataDynamics.ActiveReports.DataSources;
 using DataDynamics.ActiveReports.Document;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors;
-using Zenrovio.Hia.Fitting.Reports.VeDoc;
 using System.Xml;
 using InspireStringEnums;
 
@@ -36,7 +35,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
         /// </summary>
         private int featureNumber;
 
-        private ReportHeader reportHeader1;
+        private DataDynamics.ActiveReports.ReportHeader reportHeader1;
         private ReportFooter reportFooter1;
         private Label lblSoundClass;
         private GroupHeader groupHeader;
@@ -270,7 +269,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             line19 = new Line();
             line20 = new Line();
             line21 = new Line();
-            reportHeader1 = new ReportHeader();
+            reportHeader1 = new DataDynamics.ActiveReports.ReportHeader();
             shapeHeader = new Shape();
             shapeSoundClass = new Shape();
             lblSoundClass = new Label();

@@ -52,7 +52,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
                 this.subMemorySet.Report.DataSource = channelReportDataSource;
             }
             // set color of border shapes based on instrument frt/lft
-            if (_haInstrumentColor != DataLogReport.DataLogColors.EarColors.DefaultEar)
+            if (_haInstrumentColor != DataLogColors.EarColors.DefaultEar)
             {
                 this.shapeMemories.LineColor = _haInstrumentColor;
             }

@@ -25,9 +25,9 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 
             // The header and body colours are set here, after the designer code, because
             // InitializeComponent never assigns these BackColors.
-            this.shapeComponentHeader.BackColor = DataLogReport.DataLogColors.DecorationColors.TableColor;
-            this.shapeStatusHeader.BackColor = DataLogReport.DataLogColors.DecorationColors.TableColor;
-            this.detail.BackColor = DataLogReport.DataLogColors.DecorationColors.TableBodyColor;
+            this.shapeComponentHeader.BackColor = DataLogColors.DecorationColors.TableColor;
+            this.shapeStatusHeader.BackColor = DataLogColors.DecorationColors.TableColor;
+            this.detail.BackColor = DataLogColors.DecorationColors.TableBodyColor;
         }
 
         #region ILocalize Members

@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport.Opal
     /// A name/value table under a translated heading, with row height taken from the caller's total
     /// row count.
     /// </summary>
-    public class ConfigurationBinauralProcessing : AutoSizingActiveReport, Audiology.ILocalize
+    public class ConfigurationBinauralProcessing : AutoSizingActiveReport, ILocalize
     {
         #region Constants
 

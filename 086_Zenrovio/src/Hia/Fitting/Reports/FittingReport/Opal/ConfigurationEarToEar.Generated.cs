@@ -1,8 +1,6 @@
 namespace Zenrovio.Hia.Fitting.Reports.FittingReport.Opal
 {
-    using Audiology.Reports;
     using DataDynamics.ActiveReports;
-    using DataDynamics.ActiveReports.Data;
     using DataDynamics.ActiveReports.Document;
     using System;
     using System.ComponentModel;

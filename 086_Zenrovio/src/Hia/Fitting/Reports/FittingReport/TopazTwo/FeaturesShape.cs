@@ -8,7 +8,6 @@ using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.DataSources;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Definition.Instrument.Feature;
 using Zenrovio.Hia.Fitting.Reports.DataLogReport.Utils;
 using Zenrovio.Hia.Fitting.Reports.Utils;
 

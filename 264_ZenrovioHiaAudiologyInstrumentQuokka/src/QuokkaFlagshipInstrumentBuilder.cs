@@ -1,0 +1,22 @@
+using System.Reflection;
+using Zenrovio.Hia.Audiology.Instrument.Pig;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Quokka
+{
+    /// <summary>
+    /// No file holds the Quokka family's own settings: it takes those of the Pig flagship builder,
+    /// the family whose features the product definition lists beneath Quokka's.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class QuokkaFlagshipInstrumentBuilder : PigFlagshipInstrumentBuilder
+    {
+        /// <summary>
+        /// Returns a new Quokka flagship lookup on each call.
+        /// </summary>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new QuokkaFlagshipTaperLookup();
+        }
+    }
+}

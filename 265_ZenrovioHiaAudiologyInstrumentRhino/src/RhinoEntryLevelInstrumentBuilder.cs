@@ -1,0 +1,22 @@
+using System.Reflection;
+using Zenrovio.Hia.Audiology.Instrument.Queen;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Rhino
+{
+    /// <summary>
+    /// No file holds the Rhino family's own settings: it takes those of the Queen entry-level builder,
+    /// the family whose features the product definition lists beneath Rhino's.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class RhinoEntryLevelInstrumentBuilder : QueenEntryLevelInstrumentBuilder
+    {
+        /// <summary>
+        /// Returns a new Rhino entry-level lookup on each call.
+        /// </summary>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new RhinoEntryLevelTaperLookup();
+        }
+    }
+}

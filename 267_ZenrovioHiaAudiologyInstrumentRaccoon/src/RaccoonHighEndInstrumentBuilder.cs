@@ -1,0 +1,22 @@
+using System.Reflection;
+using Zenrovio.Hia.Audiology.Instrument.Quokka;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+namespace Zenrovio.Hia.Audiology.Instrument.Raccoon
+{
+    /// <summary>
+    /// No file holds the Raccoon family's own settings: it takes those of the Quokka high-end builder,
+    /// the family whose features the product definition lists beneath Raccoon's.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class RaccoonHighEndInstrumentBuilder : QuokkaHighEndInstrumentBuilder
+    {
+        /// <summary>
+        /// Returns a new Raccoon high-end lookup on each call.
+        /// </summary>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new RaccoonHighEndTaperLookup();
+        }
+    }
+}

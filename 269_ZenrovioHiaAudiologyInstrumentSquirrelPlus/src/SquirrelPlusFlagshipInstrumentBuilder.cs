@@ -1,0 +1,22 @@
+using System.Reflection;
+using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+
+namespace Zenrovio.Hia.Audiology.Instrument.SquirrelPlus
+{
+    /// <summary>
+    /// No file holds the SquirrelPlus family's own settings: it takes those of the RaccoonPlus flagship builder,
+    /// the family whose features the product definition lists beneath SquirrelPlus's.
+    /// </summary>
+    [Obfuscation(Exclude = true, ApplyToMembers = false)]
+    public class SquirrelPlusFlagshipInstrumentBuilder : RaccoonPlusFlagshipInstrumentBuilder
+    {
+        /// <summary>
+        /// Returns a new SquirrelPlus flagship lookup on each call.
+        /// </summary>
+        public override HIATaperLookup GetTaperLookup()
+        {
+            return new SquirrelPlusFlagshipTaperLookup();
+        }
+    }
+}
