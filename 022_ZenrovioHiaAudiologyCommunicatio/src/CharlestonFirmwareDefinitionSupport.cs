@@ -19,64 +19,64 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // map the block to the list of memory type id(s)
             Engineering.Firmware.Memory.MemoryTypeID[][] retVal = new Engineering.Firmware.Memory.MemoryTypeID[125][];
 
-            retVal[(int)InstrumentContentTypes.AcousticPlumbing] = new[] { Engineering.Firmware.Memory.MemoryTypeID.AcousticPlumbing };
-            retVal[(int)InstrumentContentTypes.Chip_Ambient_Classifier_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Ambient_Classifier_Config };
-            retVal[(int)InstrumentContentTypes.Chip_Attenuation_Adjust] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Attenuation_Adjust };
-            retVal[(int)InstrumentContentTypes.Chip_Feedback_Suppression] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Feedback_Suppression };
-            retVal[(int)InstrumentContentTypes.Chip_GEM] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_GEM };
+            retVal[(int)InstrumentContentIdentifiers.AcousticPlumbing] = new[] { Engineering.Firmware.Memory.MemoryTypeID.AcousticPlumbing };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Ambient_Classifier_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Ambient_Classifier_Config };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Attenuation_Adjust] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Attenuation_Adjust };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Feedback_Suppression] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Feedback_Suppression };
+            retVal[(int)InstrumentContentIdentifiers.Chip_GEM] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_GEM };
             // Mic location control, default memory and global parameters all resolve to the same
             // VirtualMemory_Range_02 block, so reading or writing any of them touches that one
             // block.
-            retVal[(int)InstrumentContentTypes.Chip_MicLocationControl] = new[] { Engineering.Firmware.Memory.MemoryTypeID.VirtualMemory_Range_02 };
-            retVal[(int)InstrumentContentTypes.Chip_Noise_Reduction] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Noise_Reduction };
-            retVal[(int)InstrumentContentTypes.Chip_Noise_Suppressor] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Noise_Suppressor };
-            retVal[(int)InstrumentContentTypes.Chip_Pwr_Control_NC] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Pwr_Control_NC };
-            retVal[(int)InstrumentContentTypes.Chip_Sound_Capture_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Sound_Capture_Config };
+            retVal[(int)InstrumentContentIdentifiers.Chip_MicLocationControl] = new[] { Engineering.Firmware.Memory.MemoryTypeID.VirtualMemory_Range_02 };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Noise_Reduction] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Noise_Reduction };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Noise_Suppressor] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Noise_Suppressor };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Pwr_Control_NC] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Pwr_Control_NC };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Sound_Capture_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Sound_Capture_Config };
             // Set to null explicitly so this content type has no block on this platform, even if
             // the base table would supply one.
-            retVal[(int)InstrumentContentTypes.Chip_Sound_Capture_Config_ME] = null;
+            retVal[(int)InstrumentContentIdentifiers.Chip_Sound_Capture_Config_ME] = null;
             // The tinnitus generator spans five memory types, so a read or write of this content
             // type covers all of them.
-            retVal[(int)InstrumentContentTypes.Chip_Tinnitus_Generator] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc_L1, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc_R1, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc_Sweep };
-            retVal[(int)InstrumentContentTypes.Chip_User_Parameter_Defaults] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_User_Parameter_Defaults };
-            retVal[(int)InstrumentContentTypes.Chip_Volume_Control] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Volume_Control };
-            retVal[(int)InstrumentContentTypes.Chip_Wind_Noise_Reduction] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Wind_Noise_Reduction };
-            retVal[(int)InstrumentContentTypes.CustomSoftwareOptions] = new[] { Engineering.Firmware.Memory.MemoryTypeID.CustomSoftwareOptions };
-            retVal[(int)InstrumentContentTypes.EarlyRevDefaults] = new[] { Engineering.Firmware.Memory.MemoryTypeID.EarlyRevDefaults };
-            retVal[(int)InstrumentContentTypes.Event_Log_10Bytes] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Event_Log_10Bytes };
-            retVal[(int)InstrumentContentTypes.DefaultMemory] = new[] { Engineering.Firmware.Memory.MemoryTypeID.VirtualMemory_Range_02 };
-            retVal[(int)InstrumentContentTypes.GlobalParameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.VirtualMemory_Range_02 };
-            retVal[(int)InstrumentContentTypes.Feedback_Safety_Ring1] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_Ring1 };
-            retVal[(int)InstrumentContentTypes.Feedback_Safety_Ring2] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_Ring2 };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Tinnitus_Generator] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc_L1, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc_R1, Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator_Revc_Sweep };
+            retVal[(int)InstrumentContentIdentifiers.Chip_User_Parameter_Defaults] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_User_Parameter_Defaults };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Volume_Control] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Volume_Control };
+            retVal[(int)InstrumentContentIdentifiers.Chip_Wind_Noise_Reduction] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Wind_Noise_Reduction };
+            retVal[(int)InstrumentContentIdentifiers.CustomSoftwareOptions] = new[] { Engineering.Firmware.Memory.MemoryTypeID.CustomSoftwareOptions };
+            retVal[(int)InstrumentContentIdentifiers.EarlyRevDefaults] = new[] { Engineering.Firmware.Memory.MemoryTypeID.EarlyRevDefaults };
+            retVal[(int)InstrumentContentIdentifiers.Event_Log_10Bytes] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Event_Log_10Bytes };
+            retVal[(int)InstrumentContentIdentifiers.DefaultMemory] = new[] { Engineering.Firmware.Memory.MemoryTypeID.VirtualMemory_Range_02 };
+            retVal[(int)InstrumentContentIdentifiers.GlobalParameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.VirtualMemory_Range_02 };
+            retVal[(int)InstrumentContentIdentifiers.Feedback_Safety_Ring1] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_Ring1 };
+            retVal[(int)InstrumentContentIdentifiers.Feedback_Safety_Ring2] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_Ring2 };
             // Ring 3 points at the IC_Strategy_C block, the same one used by the IC_Strategy_C
             // entry below.
-            retVal[(int)InstrumentContentTypes.Feedback_Safety_Ring3] = new[] { Engineering.Firmware.Memory.MemoryTypeID.IC_Strategy_C };
-            retVal[(int)InstrumentContentTypes.Feedback_Safety_Ring4] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_Ring4 };
-            retVal[(int)InstrumentContentTypes.Feedback_Safety_RingComprehensive] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_RingComprehensive };
-            retVal[(int)InstrumentContentTypes.GlobalNotification] = new[] { Engineering.Firmware.Memory.MemoryTypeID.GlobalNotification };
-            retVal[(int)InstrumentContentTypes.GlobalSensor] = new[] { Engineering.Firmware.Memory.MemoryTypeID.GlobalSensor };
-            retVal[(int)InstrumentContentTypes.HIAPlatformPINT_ModeDetectionListeningProg1] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HIAPlatformPINT_ModeDetectionListeningProg1 };
+            retVal[(int)InstrumentContentIdentifiers.Feedback_Safety_Ring3] = new[] { Engineering.Firmware.Memory.MemoryTypeID.IC_Strategy_C };
+            retVal[(int)InstrumentContentIdentifiers.Feedback_Safety_Ring4] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_Ring4 };
+            retVal[(int)InstrumentContentIdentifiers.Feedback_Safety_RingComprehensive] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Feedback_Safety_RingComprehensive };
+            retVal[(int)InstrumentContentIdentifiers.GlobalNotification] = new[] { Engineering.Firmware.Memory.MemoryTypeID.GlobalNotification };
+            retVal[(int)InstrumentContentIdentifiers.GlobalSensor] = new[] { Engineering.Firmware.Memory.MemoryTypeID.GlobalSensor };
+            retVal[(int)InstrumentContentIdentifiers.HIAPlatformPINT_ModeDetectionListeningProg1] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HIAPlatformPINT_ModeDetectionListeningProg1 };
             // Both listening-program mode detection entries map to the Prog1 memory type.
-            retVal[(int)InstrumentContentTypes.HIAPlatformPINT_ModeDetectionListeningProg2] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HIAPlatformPINT_ModeDetectionListeningProg1 };
-            retVal[(int)InstrumentContentTypes.HVGen_Party_Voltage_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HVGen_Party_Voltage_Config };
-            retVal[(int)InstrumentContentTypes.HVGen_Tgl_Voltage_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HVGen_Tgl_Voltage_Config };
-            retVal[(int)InstrumentContentTypes.IC_Strategy_C] = new[] { Engineering.Firmware.Memory.MemoryTypeID.IC_Strategy_C };
-            retVal[(int)InstrumentContentTypes.Interaction_Matrix] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Interaction_Matrix };
-            retVal[(int)InstrumentContentTypes.Memory1Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory1Parameters };
-            retVal[(int)InstrumentContentTypes.Memory2Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory2Parameters };
-            retVal[(int)InstrumentContentTypes.Memory3Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory3Parameters };
-            retVal[(int)InstrumentContentTypes.Memory4Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory4Parameters };
-            retVal[(int)InstrumentContentTypes.RealEarMeasurementData] = new[] { Engineering.Firmware.Memory.MemoryTypeID.RealEarMeasurementData };
-            retVal[(int)InstrumentContentTypes.RelativeVolume] = new[] { Engineering.Firmware.Memory.MemoryTypeID.RelativeVolume };
-            retVal[(int)InstrumentContentTypes.SelfDiagnosisData] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SDCDataBlock };
-            retVal[(int)InstrumentContentTypes.SensorSettings] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SensorSettings };
-            retVal[(int)InstrumentContentTypes.SensorSettings_2] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SensorSettings_2 };
-            retVal[(int)InstrumentContentTypes.SystemParameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SystemParameters };
-            retVal[(int)InstrumentContentTypes.TatraCriticalBlock_A] = new[] { Engineering.Firmware.Memory.MemoryTypeID.CriticalDataA };
+            retVal[(int)InstrumentContentIdentifiers.HIAPlatformPINT_ModeDetectionListeningProg2] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HIAPlatformPINT_ModeDetectionListeningProg1 };
+            retVal[(int)InstrumentContentIdentifiers.HVGen_Party_Voltage_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HVGen_Party_Voltage_Config };
+            retVal[(int)InstrumentContentIdentifiers.HVGen_Tgl_Voltage_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.HVGen_Tgl_Voltage_Config };
+            retVal[(int)InstrumentContentIdentifiers.IC_Strategy_C] = new[] { Engineering.Firmware.Memory.MemoryTypeID.IC_Strategy_C };
+            retVal[(int)InstrumentContentIdentifiers.Interaction_Matrix] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Interaction_Matrix };
+            retVal[(int)InstrumentContentIdentifiers.Memory1Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory1Parameters };
+            retVal[(int)InstrumentContentIdentifiers.Memory2Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory2Parameters };
+            retVal[(int)InstrumentContentIdentifiers.Memory3Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory3Parameters };
+            retVal[(int)InstrumentContentIdentifiers.Memory4Parameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Memory4Parameters };
+            retVal[(int)InstrumentContentIdentifiers.RealEarMeasurementData] = new[] { Engineering.Firmware.Memory.MemoryTypeID.RealEarMeasurementData };
+            retVal[(int)InstrumentContentIdentifiers.RelativeVolume] = new[] { Engineering.Firmware.Memory.MemoryTypeID.RelativeVolume };
+            retVal[(int)InstrumentContentIdentifiers.SelfDiagnosisData] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SDCDataBlock };
+            retVal[(int)InstrumentContentIdentifiers.SensorSettings] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SensorSettings };
+            retVal[(int)InstrumentContentIdentifiers.SensorSettings_2] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SensorSettings_2 };
+            retVal[(int)InstrumentContentIdentifiers.SystemParameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SystemParameters };
+            retVal[(int)InstrumentContentIdentifiers.TatraCriticalBlock_A] = new[] { Engineering.Firmware.Memory.MemoryTypeID.CriticalDataA };
             // The tinnitus scheduler shares the first tinnitus generator block instead of having
             // its own.
-            retVal[(int)InstrumentContentTypes.TinnitusScheduler] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator };
-            retVal[(int)InstrumentContentTypes.UserCalibration2ParametersRAM] = new[] { Engineering.Firmware.Memory.MemoryTypeID.UserCalibration2Parameters_RAM };
+            retVal[(int)InstrumentContentIdentifiers.TinnitusScheduler] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator };
+            retVal[(int)InstrumentContentIdentifiers.UserCalibration2ParametersRAM] = new[] { Engineering.Firmware.Memory.MemoryTypeID.UserCalibration2Parameters_RAM };
             return retVal;
         }
         

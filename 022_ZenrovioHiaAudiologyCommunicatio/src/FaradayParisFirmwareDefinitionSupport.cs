@@ -16,32 +16,32 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
             // The table is indexed by the ContentType value, so each entry replaces the block list
             // for exactly one content type.
-            mapping[(int)ContentType.MiddlewareParameters] = new MemoryTypeID[] { MemoryTypeID.MiddlewareParametersParis};
-            mapping[(int)ContentType.WDRCAndRange] = new MemoryTypeID[] { MemoryTypeID.WDRCandRangeParis};
-            mapping[(int)ContentType.SolutionParameters] = new MemoryTypeID[] { MemoryTypeID.SolutionMasterParis, MemoryTypeID.SolutionChannelParis};
-            mapping[(int)ContentType.BestFitInstance] = new MemoryTypeID[] { MemoryTypeID.BestFitMasterParis, MemoryTypeID.ReducedBestFitChannelParis};
-            mapping[(int)ContentType.FineTuningInstance] = new MemoryTypeID[] { MemoryTypeID.ReducedBestFitChannelParis};
+            mapping[(int)InstrumentContentIdentifiers.MiddlewareParameters] = new MemoryTypeID[] { MemoryTypeID.MiddlewareParametersParis};
+            mapping[(int)InstrumentContentIdentifiers.WDRCAndRange] = new MemoryTypeID[] { MemoryTypeID.WDRCandRangeParis};
+            mapping[(int)InstrumentContentIdentifiers.SolutionParameters] = new MemoryTypeID[] { MemoryTypeID.SolutionMasterParis, MemoryTypeID.SolutionChannelParis};
+            mapping[(int)InstrumentContentIdentifiers.BestFitInstance] = new MemoryTypeID[] { MemoryTypeID.BestFitMasterParis, MemoryTypeID.ReducedBestFitChannelParis};
+            mapping[(int)InstrumentContentIdentifiers.FineTuningInstance] = new MemoryTypeID[] { MemoryTypeID.ReducedBestFitChannelParis};
             // ExpModParis is also listed for ZenMaskerParameters, so these two content types share
             // that block.
-            mapping[(int)ContentType.WNRParameters] = new MemoryTypeID[] { MemoryTypeID.IncrTransMasterParis, MemoryTypeID.IncrTransChannelParis, MemoryTypeID.IncrTransChMasterParis, MemoryTypeID.IncrTransChChannelParis, MemoryTypeID.IncrTransChParis, MemoryTypeID.ExpModParis };
+            mapping[(int)InstrumentContentIdentifiers.WNRParameters] = new MemoryTypeID[] { MemoryTypeID.IncrTransMasterParis, MemoryTypeID.IncrTransChannelParis, MemoryTypeID.IncrTransChMasterParis, MemoryTypeID.IncrTransChChannelParis, MemoryTypeID.IncrTransChParis, MemoryTypeID.ExpModParis };
             // The ZenMaskerParameters block has no Paris suffix, unlike the other blocks in this
             // table.
-            mapping[(int)ContentType.ZenMaskerParameters] = new MemoryTypeID[] { MemoryTypeID.ZenMaskerParameters, MemoryTypeID.ExpModParis };
-            mapping[(int)ContentType.EvaluationFeedback] = new MemoryTypeID[] { MemoryTypeID.EvaluationFeedbackMasterParis };
-            mapping[(int)ContentType.GoalsAndNALs] = new MemoryTypeID[] { MemoryTypeID.GoalsAndNALsMasterParis };
-            mapping[(int)ContentType.ExtendedOutputControl] = new MemoryTypeID[] { MemoryTypeID.ExtendedOutputControlParis};
-            mapping[(int)ContentType.PersonalSoundsParameters] = new MemoryTypeID[] { MemoryTypeID.PersonalSoundsParametersParis};
-            mapping[(int)ContentType.LGTParameters] = new MemoryTypeID[] { MemoryTypeID.LGTProcessingGPParis, MemoryTypeID.LGTProcessingFPParis };
-            mapping[(int)ContentType.OMTParameters] = new MemoryTypeID[] { MemoryTypeID.OMTProcessingGPParis };
-            mapping[(int)ContentType.WSTParameters] = new MemoryTypeID[] { MemoryTypeID.WSTProcessingParis };
-            mapping[(int)ContentType.CompressionKneepoints] = new MemoryTypeID[] { MemoryTypeID.CompressionKneepointsMasterParis};
-            mapping[(int)ContentType.DynamicFrequencyLowering] = new MemoryTypeID[] { MemoryTypeID.DFLProcessingMasterParis, MemoryTypeID.DFLProcessingChannelParis };
-            mapping[(int)ContentType.SSPParameters] = new MemoryTypeID[] { MemoryTypeID.SSPProcessingParis};
+            mapping[(int)InstrumentContentIdentifiers.ZenMaskerParameters] = new MemoryTypeID[] { MemoryTypeID.ZenMaskerParameters, MemoryTypeID.ExpModParis };
+            mapping[(int)InstrumentContentIdentifiers.EvaluationFeedback] = new MemoryTypeID[] { MemoryTypeID.EvaluationFeedbackMasterParis };
+            mapping[(int)InstrumentContentIdentifiers.GoalsAndNALs] = new MemoryTypeID[] { MemoryTypeID.GoalsAndNALsMasterParis };
+            mapping[(int)InstrumentContentIdentifiers.ExtendedOutputControl] = new MemoryTypeID[] { MemoryTypeID.ExtendedOutputControlParis};
+            mapping[(int)InstrumentContentIdentifiers.PersonalSoundsParameters] = new MemoryTypeID[] { MemoryTypeID.PersonalSoundsParametersParis};
+            mapping[(int)InstrumentContentIdentifiers.LGTParameters] = new MemoryTypeID[] { MemoryTypeID.LGTProcessingGPParis, MemoryTypeID.LGTProcessingFPParis };
+            mapping[(int)InstrumentContentIdentifiers.OMTParameters] = new MemoryTypeID[] { MemoryTypeID.OMTProcessingGPParis };
+            mapping[(int)InstrumentContentIdentifiers.WSTParameters] = new MemoryTypeID[] { MemoryTypeID.WSTProcessingParis };
+            mapping[(int)InstrumentContentIdentifiers.CompressionKneepoints] = new MemoryTypeID[] { MemoryTypeID.CompressionKneepointsMasterParis};
+            mapping[(int)InstrumentContentIdentifiers.DynamicFrequencyLowering] = new MemoryTypeID[] { MemoryTypeID.DFLProcessingMasterParis, MemoryTypeID.DFLProcessingChannelParis };
+            mapping[(int)InstrumentContentIdentifiers.SSPParameters] = new MemoryTypeID[] { MemoryTypeID.SSPProcessingParis};
             // Null marks content types that have no memory blocks on this firmware; code reading
             // the table must handle a null entry.
-            mapping[(int)ContentType.OutputLimitParameters] = null;
-            mapping[(int)ContentType.RemoteCalibration] = null;
-            mapping[(int)ContentType.TinnitusConfigurationParameters] = new MemoryTypeID[] { MemoryTypeID.TinnitusParametersParis };
+            mapping[(int)InstrumentContentIdentifiers.OutputLimitParameters] = null;
+            mapping[(int)InstrumentContentIdentifiers.RemoteCalibration] = null;
+            mapping[(int)InstrumentContentIdentifiers.TinnitusConfigurationParameters] = new MemoryTypeID[] { MemoryTypeID.TinnitusParametersParis };
             return mapping;
         }
 

@@ -23,14 +23,14 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Assigning a slot replaces whatever the base mapping put there; it does not append to
             // it.
-            contentMapping[(int) InstrumentContentTypes.FeatureControl] = new[] { MemoryTypeID.Spro_FeatureRuntime, MemoryTypeID.Spro_ProcessingFeatureRuntime, MemoryTypeID.Spro_MainControllerRuntime, MemoryTypeID.Spro_InterFeatureRuntime, MemoryTypeID.Spro_PowerManagerRuntime, MemoryTypeID.Spro_ThermalManagerRuntime, MemoryTypeID.Spro_TinnitusRuntime, MemoryTypeID.Spro_VadRuntime, MemoryTypeID.Spro_BeamformerRuntime };
-            contentMapping[(int) InstrumentContentTypes.RfModuleControl]  = new[] { MemoryTypeID.Spro_DiscoveryModeMda };
-            contentMapping[(int) InstrumentContentTypes.Statistics]       = new[] { MemoryTypeID.Spro_StatisticsRuntime };
-            contentMapping[(int) InstrumentContentTypes.CIC]              = new[] { MemoryTypeID.Spro_CoiRuntime };
-            contentMapping[(int) InstrumentContentTypes.WirelessSignal]   = new[] { MemoryTypeID.Spro_WirelessSignalRuntime };
-            contentMapping[(int) InstrumentContentTypes.WirelessLink]     = new[] { MemoryTypeID.Spro_WirelessLinkRuntime };
-            contentMapping[(int) InstrumentContentTypes.Assistant]        = new[] { MemoryTypeID.Spro_AIBao };
-            contentMapping[(int) InstrumentContentTypes.LogData]          = new[] { MemoryTypeID.Spro_LogDataRuntime, MemoryTypeID.Spro_CrossDevicePassTrough };
+            contentMapping[(int)InstrumentContentIdentifiers.FeatureControl] = new[] { MemoryTypeID.Spro_FeatureRuntime, MemoryTypeID.Spro_ProcessingFeatureRuntime, MemoryTypeID.Spro_MainControllerRuntime, MemoryTypeID.Spro_InterFeatureRuntime, MemoryTypeID.Spro_PowerManagerRuntime, MemoryTypeID.Spro_ThermalManagerRuntime, MemoryTypeID.Spro_TinnitusRuntime, MemoryTypeID.Spro_VadRuntime, MemoryTypeID.Spro_BeamformerRuntime };
+            contentMapping[(int)InstrumentContentIdentifiers.RfModuleControl]  = new[] { MemoryTypeID.Spro_DiscoveryModeMda };
+            contentMapping[(int)InstrumentContentIdentifiers.Statistics]       = new[] { MemoryTypeID.Spro_StatisticsRuntime };
+            contentMapping[(int)InstrumentContentIdentifiers.CIC]              = new[] { MemoryTypeID.Spro_CoiRuntime };
+            contentMapping[(int)InstrumentContentIdentifiers.WirelessSignal]   = new[] { MemoryTypeID.Spro_WirelessSignalRuntime };
+            contentMapping[(int)InstrumentContentIdentifiers.WirelessLink]     = new[] { MemoryTypeID.Spro_WirelessLinkRuntime };
+            contentMapping[(int)InstrumentContentIdentifiers.Assistant]        = new[] { MemoryTypeID.Spro_AIBao };
+            contentMapping[(int)InstrumentContentIdentifiers.LogData]          = new[] { MemoryTypeID.Spro_LogDataRuntime, MemoryTypeID.Spro_CrossDevicePassTrough };
 
             return contentMapping;
         }

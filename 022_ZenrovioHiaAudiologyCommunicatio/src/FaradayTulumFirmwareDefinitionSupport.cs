@@ -14,9 +14,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             MemoryTypeID[][] contentMapping = base.CreateContentTypeMapping();
 
-            contentMapping[(int) InstrumentContentTypes.TelehearMemory] = new[] { MemoryTypeID.Spro_TelehearRwa };
-            contentMapping[(int) InstrumentContentTypes.CmtMemory]      = new[] { MemoryTypeID.Spro_CmtState };
-            contentMapping[(int) InstrumentContentTypes.SplitMemory]    = new[] { MemoryTypeID.Spro_SplitState };
+            contentMapping[(int)InstrumentContentIdentifiers.TelehearMemory] = new[] { MemoryTypeID.Spro_TelehearRwa };
+            contentMapping[(int)InstrumentContentIdentifiers.CmtMemory]      = new[] { MemoryTypeID.Spro_CmtState };
+            contentMapping[(int)InstrumentContentIdentifiers.SplitMemory]    = new[] { MemoryTypeID.Spro_SplitState };
             
             return contentMapping;
         }

@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // All eight blocks go into one slot, so requesting this content covers both VAD blocks
             // and all six abstraction mappings at once.
-            contentMapping[(int) InstrumentContentTypes.BinauralEnhcMemory] = new[]
+            contentMapping[(int)InstrumentContentIdentifiers.BinauralEnhcMemory] = new[]
                                                                                     {
                                                                                         MemoryTypeID.Spro_VadAvbl, MemoryTypeID.Spro_VadAvbr,
                                                                                         MemoryTypeID.Spro_SensorBottomLeftAbstractionMapping, MemoryTypeID.Spro_NetworkBottomRightAbstractionMapping,

@@ -14,22 +14,22 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeID[][] contentTypeMapping = base.CreateContentTypeMapping();
            
             // To make the RTData contentType not even written (done for Saigon)
-            contentTypeMapping[(int)ContentTypes.RealTimeDataComment2] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.RealTimeDataComment2] = null;
 
             // To make the FittingCommonAudiogram contentType not even written (done for Saigon)
-            contentTypeMapping[(int)ContentTypes.FittingCommonAudiogram] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.FittingCommonAudiogram] = null;
 
             // To make the ApplicationDeviceHealthState contentType not even written (done for Sapporo)
-            contentTypeMapping[(int)ContentTypes.ApplicationDeviceHealthState] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.ApplicationDeviceHealthState] = null;
 
             // To make the InstrumentReturnReason contentType not even written (done for Sapporo)
-            contentTypeMapping[(int)ContentTypes.InstrumentReturnReason] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.InstrumentReturnReason] = null;
 
             // To make the FailureObservation contentType not even written (done for Sapporo)
-            contentTypeMapping[(int)ContentTypes.FailureObservation] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.FailureObservation] = null;
 
             // To make the FailureDag contentType not even written (done for Sapporo)
-            contentTypeMapping[(int)ContentTypes.FailureDag] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.FailureDag] = null;
 
             return contentTypeMapping;
         }

@@ -15,11 +15,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeID[][] contentMapping = base.CreateContentTypeMapping();
 
             // Each side's content covers its pendant status block and its patient service block.
-            contentMapping[(int) InstrumentContentTypes.AirPhoneLeft]              = new[] { MemoryTypeID.Spro_StatusLeftTypePendant,     MemoryTypeID.Spro_PatientServiceLeftBao };
-            contentMapping[(int) InstrumentContentTypes.AirPhoneRight]             = new[] { MemoryTypeID.Spro_StatusRightTypePendant,    MemoryTypeID.Spro_PatientServiceRightBao };
-            contentMapping[(int) InstrumentContentTypes.AirPhoneSleepDetector]     = new[] { MemoryTypeID.Spro_AirPhoneLeftSleepDetector, MemoryTypeID.Spro_AirPhoneRightSleepDetector };
-            contentMapping[(int) InstrumentContentTypes.AirPhoneConflictResolver]  = new[] { MemoryTypeID.Spro_AirPhoneConflictResolver };
-            contentMapping[(int) InstrumentContentTypes.AirPhoneConnectionMonitor] = new[] { MemoryTypeID.Spro_AirPhoneConnectionMonitor };        
+            contentMapping[(int)InstrumentContentIdentifiers.AirPhoneLeft]              = new[] { MemoryTypeID.Spro_StatusLeftTypePendant,     MemoryTypeID.Spro_PatientServiceLeftBao };
+            contentMapping[(int)InstrumentContentIdentifiers.AirPhoneRight]             = new[] { MemoryTypeID.Spro_StatusRightTypePendant,    MemoryTypeID.Spro_PatientServiceRightBao };
+            contentMapping[(int)InstrumentContentIdentifiers.AirPhoneSleepDetector]     = new[] { MemoryTypeID.Spro_AirPhoneLeftSleepDetector, MemoryTypeID.Spro_AirPhoneRightSleepDetector };
+            contentMapping[(int)InstrumentContentIdentifiers.AirPhoneConflictResolver]  = new[] { MemoryTypeID.Spro_AirPhoneConflictResolver };
+            contentMapping[(int)InstrumentContentIdentifiers.AirPhoneConnectionMonitor] = new[] { MemoryTypeID.Spro_AirPhoneConnectionMonitor };        
             
             return contentMapping;
         }

@@ -24,14 +24,14 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Both configured equipment content types map to the same block, so asking for either
             // one reads the same memory.
-            map[(int)InstrumentContentTypes.ConfiguredEquipmentInformation] = new[] {MemoryTypeID.ConfiguredEquipmentInformationBlock};
-            map[(int)InstrumentContentTypes.ConfiguredEquipmentInformation2] = new[] { MemoryTypeID.ConfiguredEquipmentInformationBlock };
+            map[(int)InstrumentContentIdentifiers.ConfiguredEquipmentInformation] = new[] {MemoryTypeID.ConfiguredEquipmentInformationBlock};
+            map[(int)InstrumentContentIdentifiers.ConfiguredEquipmentInformation2] = new[] { MemoryTypeID.ConfiguredEquipmentInformationBlock };
             
-            map[(int)InstrumentContentTypes.FrameEnvironment] = new[] { MemoryTypeID.FrameEnvironmentBlock };
+            map[(int)InstrumentContentIdentifiers.FrameEnvironment] = new[] { MemoryTypeID.FrameEnvironmentBlock };
 
             // Receiver characteristics need all six blocks; a request for this content type reads
             // every one of them.
-            map[(int)InstrumentContentTypes.ReceiverCharacteristics] = new[]
+            map[(int)InstrumentContentIdentifiers.ReceiverCharacteristics] = new[]
             {
                 MemoryTypeID.ReceiverCharacteristicsOnsetProcessedValuesBlock,
                 MemoryTypeID.ReceiverCharacteristicsOnsetRegularValuesBlock,
@@ -43,17 +43,17 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             };
 
             //Immediate fitting
-            map[(int)InstrumentContentTypes.ImmediateFittingPureToneUncorrectedResponse] = null;
+            map[(int)InstrumentContentIdentifiers.ImmediateFittingPureToneUncorrectedResponse] = null;
             // A null entry takes these pure tone content types out of the mapping for this
             // platform, whatever the base assigned them.
-            map[(int)InstrumentContentTypes.ImmediateFittingPureToneOutputParameter] = null;
+            map[(int)InstrumentContentIdentifiers.ImmediateFittingPureToneOutputParameter] = null;
             
-            map[(int)InstrumentContentTypes.ImmediateFittingVersioning] = new[] { MemoryTypeID.ImmediateFittingVersioningBlock };
-            map[(int)InstrumentContentTypes.ZSG] = new[] { MemoryTypeID.ZeroSGOutputBlock };
-            map[(int)InstrumentContentTypes.ZSGTargetWorkspaceCurves] = new[] { MemoryTypeID.ZeroSGTargetsWorkspaceCurvesBlock };
+            map[(int)InstrumentContentIdentifiers.ImmediateFittingVersioning] = new[] { MemoryTypeID.ImmediateFittingVersioningBlock };
+            map[(int)InstrumentContentIdentifiers.ZSG] = new[] { MemoryTypeID.ZeroSGOutputBlock };
+            map[(int)InstrumentContentIdentifiers.ZSGTargetWorkspaceCurves] = new[] { MemoryTypeID.ZeroSGTargetsWorkspaceCurvesBlock };
 
             // Maps the temporary immediate fitting content to the A copy of its memory.
-            map[(int)InstrumentContentTypes.IFPTempMemory] = new[] { MemoryTypeID.ImmediateFittingTemporaryMemoryA };
+            map[(int)InstrumentContentIdentifiers.IFPTempMemory] = new[] { MemoryTypeID.ImmediateFittingTemporaryMemoryA };
 
             return map;
         }

@@ -200,18 +200,18 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeID[][] res = base.CreateContentTypeMapping();
 
             // Firmware does not need a Binary block for calibration
-            res[(int)InstrumentContentTypes.CalibrationTable] = new MemoryTypeID[] { ImpalaMemoryTypeID.CalibrationsBlock };
+            res[(int)InstrumentContentIdentifiers.CalibrationTable] = new MemoryTypeID[] { ImpalaMemoryTypeID.CalibrationsBlock };
 
             // Firmware block for FFT Lot Sensor
-            res[(int)InstrumentContentTypes.FftLotSensor] = new MemoryTypeID[] { ImpalaMemoryTypeID.EepromEcFcLimits };
+            res[(int)InstrumentContentIdentifiers.FftLotSensor] = new MemoryTypeID[] { ImpalaMemoryTypeID.EepromEcFcLimits };
 
             // Exclude these blocks from content restore.
-            res[(int)InstrumentContentTypes.ProductionLog] = null;
+            res[(int)InstrumentContentIdentifiers.ProductionLog] = null;
             // These content types are set to null so their wireless pairing and side info are not
             // part of a content restore.
-            res[(int)InstrumentContentTypes.Tatra3WirelessPairingData] = null;
-            res[(int)InstrumentContentTypes.Tatra3LeftWirelessInfo] = null;
-            res[(int)InstrumentContentTypes.Tatra3RightWirelessInfo] = null;
+            res[(int)InstrumentContentIdentifiers.Tatra3WirelessPairingData] = null;
+            res[(int)InstrumentContentIdentifiers.Tatra3LeftWirelessInfo] = null;
+            res[(int)InstrumentContentIdentifiers.Tatra3RightWirelessInfo] = null;
 
             return res;
         }

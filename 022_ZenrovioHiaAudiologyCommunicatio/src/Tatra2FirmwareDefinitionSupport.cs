@@ -14,17 +14,17 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // set for the same content type.
             MemoryTypeID[][] contentTypeMapping = base.CreateContentTypeMapping();
 
-            contentTypeMapping[(int)InstrumentContentTypes.ApplicationLog] = new[] { MemoryTypeID.ApplicationLog };
-            contentTypeMapping[(int)InstrumentContentTypes.DspDump] = new[] { MemoryTypeID.DspDump };
-            contentTypeMapping[(int)InstrumentContentTypes.DebugData] = new[] { MemoryTypeID.DebugData };
-            contentTypeMapping[(int)InstrumentContentTypes.VirtualMemoryRange01] = new[] { MemoryTypeID.VirtualMemoryRange01 };
-            contentTypeMapping[(int)InstrumentContentTypes.VirtualMemoryRange02] = new[] { MemoryTypeID.VirtualMemoryRange02 };
-            contentTypeMapping[(int)InstrumentContentTypes.VirtualMemoryRange03] = new[] { MemoryTypeID.VirtualMemoryRange03 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.ApplicationLog] = new[] { MemoryTypeID.ApplicationLog };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.DspDump] = new[] { MemoryTypeID.DspDump };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.DebugData] = new[] { MemoryTypeID.DebugData };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VirtualMemoryRange01] = new[] { MemoryTypeID.VirtualMemoryRange01 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VirtualMemoryRange02] = new[] { MemoryTypeID.VirtualMemoryRange02 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VirtualMemoryRange03] = new[] { MemoryTypeID.VirtualMemoryRange03 };
             // CcrContamination is mapped to ContaminationCCR for this family, whatever the base
             // assigned to it.
-            contentTypeMapping[(int)InstrumentContentTypes.CcrContamination] = new[] { MemoryTypeID.ContaminationCCR };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.CcrContamination] = new[] { MemoryTypeID.ContaminationCCR };
             // This entry lets a RealEarMeasurementData request reach a memory type on this family.
-            contentTypeMapping[(int)InstrumentContentTypes.RealEarMeasurementData] = new[] { MemoryTypeID.RealEarMeasurementData };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.RealEarMeasurementData] = new[] { MemoryTypeID.RealEarMeasurementData };
 
             return contentTypeMapping;
         }

@@ -30,58 +30,58 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             var contentTypeMapping = new MemoryTypeID[125][];
 
-            contentTypeMapping[(int)InstrumentContentTypes.HardwareId] = new[] { MemoryTypeID.HardwareId };
-            contentTypeMapping[(int)InstrumentContentTypes.TatraCriticalBlock_A] = new[] { MemoryTypeID.TatraCriticalBlockA };
-            contentTypeMapping[(int)InstrumentContentTypes.FittingParameters] = new[] { MemoryTypeID.FittingParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.TatraCriticalBlock_B] = new[] { MemoryTypeID.TatraCriticalBlockB };
-            contentTypeMapping[(int)InstrumentContentTypes.ExperimentalParameters] = new[] { MemoryTypeID.ExperimentalParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.GlobalParameters] = new[] { MemoryTypeID.GlobalParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.Memory1Parameters] = new[] { MemoryTypeID.CriticalBlockA };
-            contentTypeMapping[(int)InstrumentContentTypes.Memory2Parameters] = new[] { MemoryTypeID.CriticalBlockB };
-            contentTypeMapping[(int)InstrumentContentTypes.Memory3Parameters] = new[] { MemoryTypeID.CriticalBlockC };
-            contentTypeMapping[(int)InstrumentContentTypes.Memory4Parameters] = new[] { MemoryTypeID.CriticalBlockD };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.HardwareId] = new[] { MemoryTypeID.HardwareId };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TatraCriticalBlock_A] = new[] { MemoryTypeID.TatraCriticalBlockA };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.FittingParameters] = new[] { MemoryTypeID.FittingParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TatraCriticalBlock_B] = new[] { MemoryTypeID.TatraCriticalBlockB };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.ExperimentalParameters] = new[] { MemoryTypeID.ExperimentalParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.GlobalParameters] = new[] { MemoryTypeID.GlobalParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.Memory1Parameters] = new[] { MemoryTypeID.CriticalBlockA };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.Memory2Parameters] = new[] { MemoryTypeID.CriticalBlockB };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.Memory3Parameters] = new[] { MemoryTypeID.CriticalBlockC };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.Memory4Parameters] = new[] { MemoryTypeID.CriticalBlockD };
             // Firmware is left null on purpose, so it resolves to no memory type.
-            contentTypeMapping[(int)InstrumentContentTypes.Firmware] = null;
-            contentTypeMapping[(int)InstrumentContentTypes.FirmwareLogFile] = new[] { MemoryTypeID.FirmwareLogFile };
-            contentTypeMapping[(int)InstrumentContentTypes.Contamination] = new[] { MemoryTypeID.ContaminationCCR };
-            contentTypeMapping[(int)InstrumentContentTypes.OperationalLogFile] = new[] { MemoryTypeID.OperationalLogFile };
-            contentTypeMapping[(int)InstrumentContentTypes.DataloggingData] = new[] { MemoryTypeID.DataloggingDynamic2bandData };
-            contentTypeMapping[(int)InstrumentContentTypes.OperationCodeFilename] = new[] { MemoryTypeID.PartNumbers };
-            contentTypeMapping[(int)InstrumentContentTypes.OperationCodeVersion] = new[] { MemoryTypeID.OperationVersion };
-            contentTypeMapping[(int)InstrumentContentTypes.RealizedParameters] = new[] { MemoryTypeID.RealizedParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.Firmware] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.FirmwareLogFile] = new[] { MemoryTypeID.FirmwareLogFile };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.Contamination] = new[] { MemoryTypeID.ContaminationCCR };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.OperationalLogFile] = new[] { MemoryTypeID.OperationalLogFile };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.DataloggingData] = new[] { MemoryTypeID.DataloggingDynamic2bandData };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.OperationCodeFilename] = new[] { MemoryTypeID.PartNumbers };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.OperationCodeVersion] = new[] { MemoryTypeID.OperationVersion };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.RealizedParameters] = new[] { MemoryTypeID.RealizedParameters };
             // AdjustmentParameters and SystemParameters point at the same GlobalParameters block
             // as GlobalParameters itself. Requesting any of them reads or writes that one block.
-            contentTypeMapping[(int)InstrumentContentTypes.AdjustmentParameters] = new[] { MemoryTypeID.GlobalParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.SystemParameters] = new[] { MemoryTypeID.GlobalParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.SelfDiagnosisData] = new[] { MemoryTypeID.SelfDiagnosisData };
-            contentTypeMapping[(int)InstrumentContentTypes.CcrContamination] = new[] { MemoryTypeID.CcrContamination };
-            contentTypeMapping[(int)InstrumentContentTypes.VoiceResponseFiles] = new[] { MemoryTypeID.VoicePackages };
-            contentTypeMapping[(int)InstrumentContentTypes.TrumpetContamination1] = new[] { MemoryTypeID.TrumpetContamination1 };
-            contentTypeMapping[(int)InstrumentContentTypes.TrumpetContamination2] = new[] { MemoryTypeID.TrumpetContamination2 };
-            contentTypeMapping[(int)InstrumentContentTypes.TrumpetContamination3] = new[] { MemoryTypeID.TrumpetContamination3 };
-            contentTypeMapping[(int)InstrumentContentTypes.TrumpetContamination4] = new[] { MemoryTypeID.TrumpetContamination4 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.AdjustmentParameters] = new[] { MemoryTypeID.GlobalParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.SystemParameters] = new[] { MemoryTypeID.GlobalParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.SelfDiagnosisData] = new[] { MemoryTypeID.SelfDiagnosisData };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.CcrContamination] = new[] { MemoryTypeID.CcrContamination };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VoiceResponseFiles] = new[] { MemoryTypeID.VoicePackages };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TrumpetContamination1] = new[] { MemoryTypeID.TrumpetContamination1 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TrumpetContamination2] = new[] { MemoryTypeID.TrumpetContamination2 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TrumpetContamination3] = new[] { MemoryTypeID.TrumpetContamination3 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TrumpetContamination4] = new[] { MemoryTypeID.TrumpetContamination4 };
 
             // Both notification directories share one memory type, so a read of either refreshes
             // the same data.
-            contentTypeMapping[(int)InstrumentContentTypes.VoiceNotificationDirectory] = new[] { MemoryTypeID.VoiceNotificationParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.VoiceOCLNotificationDirectory] = new[] { MemoryTypeID.VoiceNotificationParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VoiceNotificationDirectory] = new[] { MemoryTypeID.VoiceNotificationParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VoiceOCLNotificationDirectory] = new[] { MemoryTypeID.VoiceNotificationParameters };
 
-            contentTypeMapping[(int)InstrumentContentTypes.VoiceResponseMessageFiles] = new[] { MemoryTypeID.VoiceMessageFiles };
-            contentTypeMapping[(int)InstrumentContentTypes.VoiceResponseToneFiles] = new[] { MemoryTypeID.VoiceToneFiles };
-            contentTypeMapping[(int)InstrumentContentTypes.ImpedanceThreshold] = new[] { MemoryTypeID.ImpedanceThreshold };
-            contentTypeMapping[(int)InstrumentContentTypes.VoiceResponseOCLFiles] = new[] { MemoryTypeID.VoiceOCLFiles };
-            contentTypeMapping[(int)InstrumentContentTypes.TrumpetContamination5] = new[] { MemoryTypeID.TrumpetContamination5 };
-            contentTypeMapping[(int)InstrumentContentTypes.DataloggingDynamicData] = new[] { MemoryTypeID.DataloggingDynamicData };
-            contentTypeMapping[(int)InstrumentContentTypes.TaskModesParameterG] = new[] { MemoryTypeID.TaskModesParameterG };
-            contentTypeMapping[(int)InstrumentContentTypes.StreamingParameters] = new[] { MemoryTypeID.StreamingParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.ManufacturingData] = new[] { MemoryTypeID.ManufacturingData };
-            contentTypeMapping[(int)InstrumentContentTypes.TinnitusParameters] = new[] { MemoryTypeID.TinnitusParameters };
-            contentTypeMapping[(int)InstrumentContentTypes.FeedbackData] = new[] { MemoryTypeID.FeedbackCancellation };
-            contentTypeMapping[(int)InstrumentContentTypes.MeasurementData] = new[] { MemoryTypeID.MeasurementParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VoiceResponseMessageFiles] = new[] { MemoryTypeID.VoiceMessageFiles };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VoiceResponseToneFiles] = new[] { MemoryTypeID.VoiceToneFiles };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.ImpedanceThreshold] = new[] { MemoryTypeID.ImpedanceThreshold };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.VoiceResponseOCLFiles] = new[] { MemoryTypeID.VoiceOCLFiles };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TrumpetContamination5] = new[] { MemoryTypeID.TrumpetContamination5 };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.DataloggingDynamicData] = new[] { MemoryTypeID.DataloggingDynamicData };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TaskModesParameterG] = new[] { MemoryTypeID.TaskModesParameterG };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.StreamingParameters] = new[] { MemoryTypeID.StreamingParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.ManufacturingData] = new[] { MemoryTypeID.ManufacturingData };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.TinnitusParameters] = new[] { MemoryTypeID.TinnitusParameters };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.FeedbackData] = new[] { MemoryTypeID.FeedbackCancellation };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.MeasurementData] = new[] { MemoryTypeID.MeasurementParameters };
 
             // Realear measurement data
-            contentTypeMapping[(int)InstrumentContentTypes.AdvancedRealEarError] = new[] { MemoryTypeID.AdvancedRealEarError };
-            contentTypeMapping[(int)InstrumentContentTypes.AdvancedRealEarResponses] = new[] { MemoryTypeID.AdvancedRealEarResponses };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.AdvancedRealEarError] = new[] { MemoryTypeID.AdvancedRealEarError };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.AdvancedRealEarResponses] = new[] { MemoryTypeID.AdvancedRealEarResponses };
 
             return contentTypeMapping;
         }

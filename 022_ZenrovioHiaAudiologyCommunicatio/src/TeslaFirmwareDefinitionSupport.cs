@@ -19,21 +19,21 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             var MemoryTypeByInstrumentContentType = base.CreateContentTypeMapping();
 
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.TelecoilCalibration] = new[] { MemoryTypeID.TelecoilCalibration };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.TelecoilCalibration] = new[] { MemoryTypeID.TelecoilCalibration };
             // Telecoil parameters and IBS parameters share the same Telecoil block, so writing one
             // content type rewrites memory the other also uses.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.TelecoilParameter] = new[] { MemoryTypeID.Telecoil }; //b8
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.IBSParameters] = new[] { MemoryTypeID.Telecoil }; //b8
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.TelecoilParameter] = new[] { MemoryTypeID.Telecoil }; //b8
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.IBSParameters] = new[] { MemoryTypeID.Telecoil }; //b8
             // A null entry marks a content type with no memory block on this firmware.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.AccessoryTypes] = null; //Does not exist
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.AccessoryEMC] = null; //Does not exist
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.DoubleMicState] = null; //Does not exist
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.Calibration] = new[] { MemoryTypeID.CalibU3v1 };
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.WhiteNoiseParameters] = new[] { MemoryTypeID.WhiteNoiseParameters};
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.WhiteNoiseSweepParameters] = new[] { MemoryTypeID.WhiteNoiseParameters};
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.Identity] = new[] { MemoryTypeID.IdentityU12v1 };
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.Fonts] = new[] { MemoryTypeID.Fonts };
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.Noah] = new[] { MemoryTypeID.NoahC0 };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.AccessoryTypes] = null; //Does not exist
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.AccessoryEMC] = null; //Does not exist
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.DoubleMicState] = null; //Does not exist
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Calibration] = new[] { MemoryTypeID.CalibU3v1 };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.WhiteNoiseParameters] = new[] { MemoryTypeID.WhiteNoiseParameters};
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.WhiteNoiseSweepParameters] = new[] { MemoryTypeID.WhiteNoiseParameters};
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Identity] = new[] { MemoryTypeID.IdentityU12v1 };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Fonts] = new[] { MemoryTypeID.Fonts };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Noah] = new[] { MemoryTypeID.NoahC0 };
             return MemoryTypeByInstrumentContentType;
         }
 

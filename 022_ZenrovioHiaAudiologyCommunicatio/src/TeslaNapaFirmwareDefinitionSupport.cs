@@ -31,21 +31,21 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Each entry is indexed by the enum value cast to int, so the base array must be long
             // enough to hold every content type used here.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.EnhancementParameters] = new[] { MemoryTypeID.EnhancementParam };
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.Parameters] = new[] { MemoryTypeID.Parameters };
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.ExtendedGain] = new[] { MemoryTypeID.ExtGain};
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.EnhancementParameters] = new[] { MemoryTypeID.EnhancementParam };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Parameters] = new[] { MemoryTypeID.Parameters };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.ExtendedGain] = new[] { MemoryTypeID.ExtGain};
             // Overrides the Tesla calibration block, so calibration content here lives in
             // HIASystemCore rather than CalibU3v1.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.Calibration] = new[] { MemoryTypeID.HIASystemCore };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Calibration] = new[] { MemoryTypeID.HIASystemCore };
             // IndicatorMemoryBlocks is read once here and copied into the array; a subclass
             // overriding that property changes this entry as well.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.IndicatorBlocks] = IndicatorMemoryBlocks.ToArray(); //This tuned allows us to read and write to both V2 and V3 tunes.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.IndicatorParameters] = new[] { MemoryTypeID.Indicator }; //This tuned allows us to read and write to both V2 and V3 tunes.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.PDM] = new[] { MemoryTypeID.SignalPathDm };
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.PMS] = new[] { MemoryTypeID.SignalPath };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.IndicatorBlocks] = IndicatorMemoryBlocks.ToArray(); //This tuned allows us to read and write to both V2 and V3 tunes.
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.IndicatorParameters] = new[] { MemoryTypeID.Indicator }; //This tuned allows us to read and write to both V2 and V3 tunes.
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.PDM] = new[] { MemoryTypeID.SignalPathDm };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.PMS] = new[] { MemoryTypeID.SignalPath };
             // This content type spans four blocks, and the first one is the same block used for
             // PDM alone.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentTypes.PDM3or4] = new[] { MemoryTypeID.SignalPathDm, MemoryTypeID.SignalPathDm2, MemoryTypeID.SignalPathDm3and4, MemoryTypeID.FitRangeDm};
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.PDM3or4] = new[] { MemoryTypeID.SignalPathDm, MemoryTypeID.SignalPathDm2, MemoryTypeID.SignalPathDm3and4, MemoryTypeID.FitRangeDm};
             return MemoryTypeByInstrumentContentType;
 
         }

@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeID[][] map = base.CreateContentTypeMapping();
             // This uses the same block that IndicatorMemoryBlocks adds, so reading this content
             // and reading the indicators cover the same memory.
-            map[(int)InstrumentContentTypes.AncBatteryLifeData] = new[] { MemoryTypeID.AncBatteryLifeBlock_ABCD_EF };
+            map[(int)InstrumentContentIdentifiers.AncBatteryLifeData] = new[] { MemoryTypeID.AncBatteryLifeBlock_ABCD_EF };
             return map;
         }
     }

@@ -39,30 +39,30 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // The base mapping is filled in first and only the slots below are replaced, so every
             // content type not named here keeps the base mapping.
             MemoryTypeID[][] ret = base.CreateContentTypeMapping();
-            ret[(int)InstrumentContentTypes.SpeakerAndIndicatorOutput] = new[] { AM00ParameterRam.MemoryTypeID };
-            ret[(int)InstrumentContentTypes.TGenOutputBlock] = new[] { TGenOutputBlock.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.SpeakerAndIndicatorOutput] = new[] { AM00ParameterRam.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.TGenOutputBlock] = new[] { TGenOutputBlock.MemoryTypeID };
 
             // tuning monitor
-            ret[(int)InstrumentContentTypes.ToneGeneratorSettings] = new[] { AM10ParameterRam.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.ToneGeneratorSettings] = new[] { AM10ParameterRam.MemoryTypeID };
 
             // onset timer
-            ret[(int)InstrumentContentTypes.OnsetTimerSettings] = new[] { OnsetTimerCode.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.OnsetTimerSettings] = new[] { OnsetTimerCode.MemoryTypeID };
 
             // Programmers
             // Advanced - Indicator
-            ret[(int)InstrumentContentTypes.IndicatorBlocks] = IndicatorMemoryBlocks.ToArray();
+            ret[(int)InstrumentContentIdentifiers.IndicatorBlocks] = IndicatorMemoryBlocks.ToArray();
 
             // Develop - MYO
-            ret[(int)InstrumentContentTypes.MyoCommunication] = new[] { MyoCommunicationCode.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.MyoCommunication] = new[] { MyoCommunicationCode.MemoryTypeID };
 
             // Develop - Status
-            ret[(int)InstrumentContentTypes.Status] = new[] { SystemOperatingParameters.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.Status] = new[] { SystemOperatingParameters.MemoryTypeID };
 
             // Develop - Integrator
-            ret[(int)InstrumentContentTypes.Integrator_Custom] = new[] { EarlyMutingOnInspire2EnumOption.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.Integrator_Custom] = new[] { EarlyMutingOnInspire2EnumOption.MemoryTypeID };
 
             // Develop - Control
-            ret[(int)InstrumentContentTypes.Control_ClassDChannelAC] = new[] { ClassDControlFlags1.MemoryTypeID,
+            ret[(int)InstrumentContentIdentifiers.Control_ClassDChannelAC] = new[] { ClassDControlFlags1.MemoryTypeID,
                                                                                ClassDControlFlags3.MemoryTypeID,
                                                                                ClassDControlFlags2.MemoryTypeID,
                                                                                 LinearMasterGain.MemoryTypeID };

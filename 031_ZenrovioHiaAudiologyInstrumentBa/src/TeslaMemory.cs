@@ -206,8 +206,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
             // the parameter is defined for this firmware memory, and it is set to 1. The
             // definition check comes before reading the value.
             if (CommonAdjustmentFunctions.Tesla.DoesCurrentInstrumentStateSupportSpatialHearing(ParentInstrument, MemoryIndex) &&
-                hiaInstrument.GetParamDefinition(firmwareMemory, ParamIdentifier.SpatialHearingEnable, 0) != null &&
-                hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifier.SpatialHearingEnable) == 1)
+                hiaInstrument.GetParamDefinition(firmwareMemory, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.SpatialHearingEnable, 0) != null &&
+                hiaInstrument.GetParamValue(firmwareMemory, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.SpatialHearingEnable) == 1)
             {
                 Curve localOffsets = new CurveData().GetSpatialHearingOffsets(ParentInstrument.Model.GetAudiologyMetadata(), Constants.DEFAULT_TARGET_FREQUENCIES_TESLA);
 

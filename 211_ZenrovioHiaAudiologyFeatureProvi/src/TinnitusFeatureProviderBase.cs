@@ -15,16 +15,11 @@ using Zenrovio.Hia.Audiology.InternalProviders;
 using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments;
 using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Model;
 using Zenrovio.Hia.Audiology.Tinnitus.ReserveOutput.Interfaces;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using System.Collections.Generic;
 using System;
 using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.TaperLookup;
-using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Interfaces;
-using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.HelperExtensions;
 using System.Linq;
-using Zenrovio.Hia.Audiology.Feature.Tinnitus.Constants;
-using Zenrovio.Hia.Audiology.Tinnitus.ReserveOutput.Constants;
-using Corrections = Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Corrections;
+using Corrections = Zenrovio.Hia.Audiology.Corrections;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 {

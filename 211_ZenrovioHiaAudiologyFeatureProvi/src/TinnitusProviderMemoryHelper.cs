@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenrovio.Framework.Diagnostics;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.Adjustment.Common;
 using Zenrovio.Hia.Audiology.Feature.EventBus;
 using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments;
-using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.ReserveOutput.Interfaces;
 using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.TaperLookup;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;

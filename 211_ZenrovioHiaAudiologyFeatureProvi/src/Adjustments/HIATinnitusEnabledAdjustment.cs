@@ -2,7 +2,6 @@ using System.Linq;
 using Zenrovio.Hia.Audiology.Feature.Adjustment.Common;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Tatra;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;

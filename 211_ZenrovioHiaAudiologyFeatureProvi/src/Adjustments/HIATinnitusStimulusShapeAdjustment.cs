@@ -3,7 +3,6 @@ using System.Linq;
 using Zenrovio.Hia.Audiology.Feature.Adjustment.Common;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Tatra;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.ReserveOutput.Interfaces;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Model
 {

@@ -1,6 +1,5 @@
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Feature.Adjustment.Common;
-using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Hardware;
 using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;

@@ -1,4 +1,3 @@
-using ProgrammerHandle = Zenrovio.Hia.HardwareProgrammer.ProgrammerHandle;
 using System;
 using System.Activities;
 using System.ComponentModel;
@@ -24,7 +23,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             {
                 String handle = AgentAdapter.Get(context).ProgrammerHandle;
                 // The false argument is passed to the parser exactly as given.
-                ProgrammerHandle instrumentHandle = ProgrammerHandleParser.ParseHandle(handle, false);
+                ProgrammerHandleInfo instrumentHandle = ProgrammerHandleParser.ParseHandle(handle, false);
                 return instrumentHandle.ProgrammerType == ProgrammerType.NOAHLink;
             }
             catch
