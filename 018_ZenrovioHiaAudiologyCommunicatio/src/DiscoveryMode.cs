@@ -12,5 +12,10 @@ namespace Zenrovio.Hia.Audiology.Communications
         CallForAllAids = 1,
         CallForAllAidsPeriodic = 2,
         ListenForSelfAnnouncePeriodic = 3,
+        // Aid selection modes named by the HIA communications base (022); no file gives their numbers.
+        First = 4,
+        Last = 5,
+        Loudest = 6,
+        Never = 7,
     }
 }

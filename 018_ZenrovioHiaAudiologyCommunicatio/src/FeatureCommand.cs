@@ -14,5 +14,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         FeedbackCanceller = 3,
         RealTimeData = 4,
         RTDInputAndGainMeasurement = 5,
+        // Named by the communications layer (126) of another version of the program; no file gives their numbers.
+        PulsedTones = 6
     }
 }

@@ -9,5 +9,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         NotConnected,   // Instrument is not connected to the programmer wire. This is the DEFAULT value.
         Connected,      // State was detectable and communications are operating correctly.
         Error,          // Instrument could not be detected, but something may be in the wire
+        // Named by the communications layer (126) of another version of the program; no file gives its number.
+        Connecting = 3,
     }
 }

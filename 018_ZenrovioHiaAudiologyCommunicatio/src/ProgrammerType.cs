@@ -25,5 +25,28 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         Sharc2Programmer, //Use NordicBLEDongle instead. This must be here for backwards compatibility with old fit2 versions
         ZenvaTec,
+        // Pairing devices named by the communications layer (126) of another version of the program; no file gives their numbers.
+        GoHearAssistPairingDevice = 14,
+        GoHearAssistPairingKeyDevice = 15,
+        // Programmers named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        Apex = 16,
+        AuditionPro = 17,
+        Aurigen = 18,
+        Cti39 = 19,
+        DiLab = 20,
+        Edge = 21,
+        Fse = 22,
+        HI3D = 23,
+        HI3DLX = 24,
+        HI3DOto = 25,
+        HI3DProPlus = 26,
+        HI3DXpress = 27,
+        HIProgrammer = 28,
+        HIProgrammer10 = 29,
+        Healthcareserver = 30,
+        Trulink = 31,
+        Ufs1 = 32,
+        Ufs2 = 33,
+        Ufs3 = 34,
     }
 }

@@ -8,6 +8,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         ReceiverGainChange,
         SetToShipSettings,
         // A swap fit that keeps the matrix but changes the acoustic option (TaskSwapFit); no file gives its number.
-        AcousticOptionChange
+        AcousticOptionChange,
+        // Restore kinds named by the HIA communications base (022); no file gives their numbers.
+        Device = 3,
+        ResetTherapySettings = 4,
     }
 }

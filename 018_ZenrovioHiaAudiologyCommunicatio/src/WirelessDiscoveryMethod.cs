@@ -9,6 +9,16 @@ namespace Zenrovio.Hia.Audiology.Communications
         AutoDiscovery,
         ManualDiscovery,
         SelfAnnouncePeriodic,
-        CallForAllAids
+        CallForAllAids,
+        // Methods named by the BLE and Sharc discovery state machines of the communications layer (126); no file gives their numbers.
+        Prestart = 5,
+        Passive = 6,
+        PassiveNoFilter = 7,
+        AnnounceOnlyHighDuty = 8,
+        AnnounceAutoOffHighDuty = 9,
+        IgnoreInSession = 10,
+        DiscoverOnOtherPage = 11,
+        DiscoverOnGetStartedAlwaysDiscover = 12,
+        DiscoverOnGetStartedOnce = 13
     }
 }

@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // VirtualMemory_Range_02 block, so reading or writing any of them touches that one
             // block.
             retVal[(int)InstrumentContentIdentifiers.Chip_MicLocationControl] = new[] { Engineering.Firmware.Memory.MemoryTypeID.VirtualMemory_Range_02 };
-            retVal[(int)InstrumentContentIdentifiers.Chip_Noise_Reduction] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Noise_Reduction };
+            retVal[(int)InstrumentContentIdentifiers.NoiseReduction] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Noise_Reduction };
             retVal[(int)InstrumentContentIdentifiers.Chip_Noise_Suppressor] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Noise_Suppressor };
             retVal[(int)InstrumentContentIdentifiers.Chip_Pwr_Control_NC] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Pwr_Control_NC };
             retVal[(int)InstrumentContentIdentifiers.Chip_Sound_Capture_Config] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Sound_Capture_Config };
@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             retVal[(int)InstrumentContentIdentifiers.SensorSettings] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SensorSettings };
             retVal[(int)InstrumentContentIdentifiers.SensorSettings_2] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SensorSettings_2 };
             retVal[(int)InstrumentContentIdentifiers.SystemParameters] = new[] { Engineering.Firmware.Memory.MemoryTypeID.SystemParameters };
-            retVal[(int)InstrumentContentIdentifiers.TatraCriticalBlock_A] = new[] { Engineering.Firmware.Memory.MemoryTypeID.CriticalDataA };
+            retVal[(int)InstrumentContentIdentifiers.CriticalBlock_A] = new[] { Engineering.Firmware.Memory.MemoryTypeID.CriticalDataA };
             // The tinnitus scheduler shares the first tinnitus generator block instead of having
             // its own.
             retVal[(int)InstrumentContentIdentifiers.TinnitusScheduler] = new[] { Engineering.Firmware.Memory.MemoryTypeID.Chip_Tinnitus_Generator };

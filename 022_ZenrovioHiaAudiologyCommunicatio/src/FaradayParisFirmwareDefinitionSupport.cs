@@ -1,3 +1,4 @@
+using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System.Collections.Generic;

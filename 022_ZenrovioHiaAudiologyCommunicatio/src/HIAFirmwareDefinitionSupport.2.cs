@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             ResetE2EAdjustments(instrument);
 
-            if (state.processType == RestoreFactorySettingsProcessType.FactoryDefault
+            if (state.processType == RestoreFactorySettingsProcessType.SetToShipSettings
                 || state.processType == RestoreFactorySettingsProcessType.ResetTherapySettings)
             {
                 SetDeviceNameToDefault(instrument);

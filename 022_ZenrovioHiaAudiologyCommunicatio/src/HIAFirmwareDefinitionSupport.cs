@@ -906,17 +906,17 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                 // WriteBoth has to be tested before WriteLive and WriteNonVolatile, because if it
                 // is the union of both bits either single test would also match it.
-                if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.WriteBoth)) == (int)(InstrumentWriteOptions.WriteBoth))
+                if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.VolatileAndNonVolatile)) == (int)(InstrumentWriteOptions.VolatileAndNonVolatile))
                 {
                     //we want to write both live instrument (RAM) AND to the non-volatile memory (EEPROM)
                     writeTransaction = firmwareDefinition.CaptureWriteTransaction(memoryTypeIds, WriteTransactionTarget.LiveAndNonVolatileInstrumentMemory, writePendingOnly);
                 }
-                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.WriteLive)) == (int)(InstrumentWriteOptions.WriteLive))
+                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.Volatile)) == (int)(InstrumentWriteOptions.Volatile))
                 {
                     //we only want to write the LIVE instrument (RAM) memory blocks.
                     writeTransaction = firmwareDefinition.CaptureWriteTransaction(memoryTypeIds, WriteTransactionTarget.LiveInstrumentMemory, writePendingOnly);
                 }
-                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.WriteNonVolatile)) == (int)(InstrumentWriteOptions.WriteNonVolatile))
+                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.NonVolatile)) == (int)(InstrumentWriteOptions.NonVolatile))
                 {
                     //we only want to write to the non-volatile memory blocks in the instrument (EEPROM)
                     writeTransaction = firmwareDefinition.CaptureWriteTransaction(memoryTypeIds, WriteTransactionTarget.NonVolatileInstrumentMemory, writePendingOnly);
@@ -981,19 +981,19 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                 var liveInstrumentMemoryBlocks = innerInstrumentHandle.GetLiveInstrumentMemoryBlocks(firmwareDefinition);
 
-                if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.WriteBoth)) == (int)(InstrumentWriteOptions.WriteBoth))
+                if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.VolatileAndNonVolatile)) == (int)(InstrumentWriteOptions.VolatileAndNonVolatile))
                 {
                     //we want to write both live instrument (RAM) AND to the non-volatile memory (EEPROM)
                     writeTransaction = liveInstrumentMemoryBlocks.CaptureWriteTransaction(
                         firmwareDefinition, memoryTypeIds, WriteTransactionTarget.LiveAndNonVolatileInstrumentMemory, writePendingOnly);
                 }
-                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.WriteLive)) == (int)(InstrumentWriteOptions.WriteLive))
+                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.Volatile)) == (int)(InstrumentWriteOptions.Volatile))
                 {
                     //we only want to write the LIVE instrument (RAM) memory blocks.
                     writeTransaction = liveInstrumentMemoryBlocks.CaptureWriteTransaction(
                         firmwareDefinition, memoryTypeIds, WriteTransactionTarget.LiveInstrumentMemory, writePendingOnly);
                 }
-                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.WriteNonVolatile)) == (int)(InstrumentWriteOptions.WriteNonVolatile))
+                else if (((int)transactionInstructions.WriteOption & (int)(InstrumentWriteOptions.NonVolatile)) == (int)(InstrumentWriteOptions.NonVolatile))
                 {
                     //we only want to write to the non-volatile memory blocks in the instrument (EEPROM)
                     writeTransaction = liveInstrumentMemoryBlocks.CaptureWriteTransaction(
@@ -1305,7 +1305,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 {
                     // A factory default always restores the CROS or BiCROS type; other reset types
                     // keep it only for CROS.
-                    if (state.processType == RestoreFactorySettingsProcessType.FactoryDefault
+                    if (state.processType == RestoreFactorySettingsProcessType.SetToShipSettings
                         || state.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros)
                     {
                         ((IFittingMdaV6)aidInstrument.FittingMDA).CrosBiCrosDeviceType = state.CrosBiCrosDeviceType;
@@ -1355,7 +1355,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     fittingMda.AcousticPlumbingItemId = acousticPlumbingItemId;
                 }
 
-                if (state.processType == RestoreFactorySettingsProcessType.FactoryDefault)
+                if (state.processType == RestoreFactorySettingsProcessType.SetToShipSettings)
                 {
                   
                     // we're going to update the receiver to be the default receiver so we need to tell the custom code to perform some additional post-update
@@ -1370,7 +1370,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     // predicting stale EEPROM data
                     fittingMda.PediatricGroup = pediatricGroup;
 
-                    if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoFitter))
+                    if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoFit))
                     {
                         fittingMda.AutoFitHasRun = autoFit;
                     }
@@ -1474,7 +1474,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 InstrumentContentTypes.FittingMda
                 | InstrumentContentTypes.GlobalParameters
                 | InstrumentContentTypes.WirelessInformation1
-                | InstrumentContentTypes.WirelessInformation2, InstrumentWriteOptions.WriteBoth);
+                | InstrumentContentTypes.WirelessInformation2, InstrumentWriteOptions.VolatileAndNonVolatile);
 
             // This write runs whether or not the instrument had an MDA, using the side given by
             // the caller.
@@ -1539,7 +1539,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             if (state.processType == RestoreFactorySettingsProcessType.ResetTherapySettings || state.bAcousticOptionChange || state.bMatrixChange)
             {
-                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis))
+                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 {
                     contentsToRead |= InstrumentContentTypes.SelfDiagnosisData;
 
@@ -1599,7 +1599,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                         ((HIAInstrument)aidInstrument).RestoreWirelessInformationData(state.wirelessInformationData, paramsToKeep);
                     }
 
-                    if (aidInstrument.Has(AudiologyFeature.NFMIPairing))
+                    if (aidInstrument.Has(AudiologyFeature.WirelessNfmiPairing))
                     {
                         ((HIAInstrument)aidInstrument).RestoreNFMIPairingData(state.nfmiPairingData);
                     }
@@ -1686,7 +1686,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 }
             }
 
-            if ((state.bSwapFit) && (state.processType == RestoreFactorySettingsProcessType.FactoryDefault))
+            if ((state.bSwapFit) && (state.processType == RestoreFactorySettingsProcessType.SetToShipSettings))
             {
                 writeMdaRaw = false;
             }
@@ -1720,7 +1720,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             if (state.processType == RestoreFactorySettingsProcessType.ResetTherapySettings || state.bAcousticOptionChange || state.bMatrixChange)
             {
-                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis))
+                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 {
                     contentsToWrite |= InstrumentContentTypes.SelfDiagnosisData;
 
@@ -1730,12 +1730,12 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     }
                 }
 
-                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis2))
+                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics2))
                 {
                     contentsToWrite |= InstrumentContentTypes.SelfDiagnosis2Data;
                 }
 
-                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis3))
+                if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics3))
                 {
                     // SelfDiagnosis3 also writes the SelfDiagnosis2 block, so both are written
                     // even if SelfDiagnosis2 is not supported.
@@ -1788,7 +1788,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 }
 
                 var transactionInstructions = new WriteTransactionInstructions(
-                    side, contentsToWrite, InstrumentWriteOptions.WriteBoth);
+                    side, contentsToWrite, InstrumentWriteOptions.VolatileAndNonVolatile);
 
                 var instrumentWriteTransaction = instrument.FirmwareDefinitionSupport.CaptureInstrumentWriteTransaction(hiaAudiologyInstrumentHandle, transactionInstructions);
 
@@ -1908,7 +1908,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 }
 
                 var transactionInstructions = new WriteTransactionInstructions(side,
-                                InstrumentContentTypes.FittingMda | contentsToWrite, InstrumentWriteOptions.WriteBoth);
+                                InstrumentContentTypes.FittingMda | contentsToWrite, InstrumentWriteOptions.VolatileAndNonVolatile);
 
                 var instrumentWriteTransaction = agent.CaptureInstrumentWriteTransaction(transactionInstructions);
 

@@ -134,8 +134,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 case Communications.ProgrammerType.HIProgrammer10:
                     return Zenrovio.Hia.HardwareProgrammer.ProgrammerType.HIProgrammer10;
 
-                case Communications.ProgrammerType.HiPro1_0:
-                    return Zenrovio.Hia.HardwareProgrammer.ProgrammerType.HiPro1_0;
+                case Communications.ProgrammerType.HIPRO:
+                    return Zenrovio.Hia.HardwareProgrammer.ProgrammerType.HIPRO;
 
                 case Communications.ProgrammerType.HIProgrammer:
                     return Zenrovio.Hia.HardwareProgrammer.ProgrammerType.HIProgrammer;

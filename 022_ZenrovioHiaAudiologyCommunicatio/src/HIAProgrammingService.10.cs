@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // There is one entry per DSP band, in the same order as dspBandFrequencies.
                 averageInputStageVariance = new double[dspBandFrequencies.GetLength(0)];
                 SortedList<int, double> noiseFloorResponse =
-                    engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.NoiseFloorCorrection);
+                    engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.NoiseFloor);
                 SortedList<int, double> hearingThresholdResponse =
                     engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.HearingThresholdCorrection);
                 // Convolve Hearing Thesholds (HTG) with Noise Floor Targets (NFT)
@@ -224,7 +224,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 if (audiologyInstrument.Model.AcousticPlumbingItem != null)
                 {
                     acousticPlumbingCorrection =
-                        engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.AcousticPlumbingCorrection);
+                        engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.AcousticPlumbing);
                 }
                 // Convolve Receiver Responses (RRC + APC + 74dB SPL) 
                 // 74dBSPL is what we use as our speech input level into all of our corrections until we DESIGN an Input Stage Correction table otherwise
@@ -591,11 +591,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 					// through to Undefined.
 					if (programmer.Handle.Properties["BLEProgrammerType"].ToLowerInvariant() == "noahlinkwireless")
 					{
-						return Zenrovio.Hia.Audiology.Communications.ProgrammerType.WirelessProgrammer;
+						return Zenrovio.Hia.Audiology.Communications.ProgrammerType.NoahlinkWireless;
                     }
                     if (programmer.Handle.Properties["BLEProgrammerType"].ToLowerInvariant() == "noahlinkwireless2")
                     {
-                        return Zenrovio.Hia.Audiology.Communications.ProgrammerType.WirelessProgrammer2;
+                        return Zenrovio.Hia.Audiology.Communications.ProgrammerType.NoahlinkWireless2;
                     }
                     if (programmer.Handle.Properties["BLEProgrammerType"].ToLowerInvariant() == "trulink")
                     {
@@ -603,7 +603,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     }
                     if (programmer.Handle.Properties["BLEProgrammerType"].ToLowerInvariant() == "nordicble")
                     {
-                        return Zenrovio.Hia.Audiology.Communications.ProgrammerType.NordicBle;
+                        return Zenrovio.Hia.Audiology.Communications.ProgrammerType.NordicBLEDongle;
                     }
                     if (programmer.Handle.Properties["BLEProgrammerType"].ToLowerInvariant() == "zenvatec")
                     {

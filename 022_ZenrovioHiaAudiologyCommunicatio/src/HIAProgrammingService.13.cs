@@ -941,7 +941,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // data on every call.
             if (sensitivity == 0)
             {
-                SortedList<int, double> microphoneSensitivity = engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.MicrophoneSensitivityCorrection);
+                SortedList<int, double> microphoneSensitivity = engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.MicrophoneSensitivity);
                 SortedList<int, double> hybridGainCorrection = engineeringInstrument.Model.ModelData.GetValueSet(ModelDataComponent.HybridGainCorrection);
 
                 // Both corrections are read at the 1000 key of each sorted list; a model without

@@ -47,9 +47,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // first try to find the fitting mda in the SDRAM.
             IMemoryBlockData fittingData = hiaAudiologyInstrumentHandle.FirmwareData.MemoryBlockCollection.CreateOrFind(
-                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.FittingMDA_Ram))
+                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.FittingMda))
                 ?? hiaAudiologyInstrumentHandle.FirmwareData.MemoryBlockCollection.CreateOrFind(
-                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.FittingMda_Eeprom));
+                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.FittingMda_EEPROM));
 
             // If both lookups returned null, this receives null. The cast to IFittingMdaV1 in the
             // log call below then passes null through and dereferences it.
@@ -57,9 +57,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // first try to find the audiology identity mda in the SDRAM.
             IMemoryBlockData audiologyIdentityData = hiaAudiologyInstrumentHandle.FirmwareData.MemoryBlockCollection.CreateOrFind(
-                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.IdentityMDA_Ram))
+                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.AudiologyIdentityMda))
                 ?? hiaAudiologyInstrumentHandle.FirmwareData.MemoryBlockCollection.CreateOrFind(
-                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.IdentityMda_Eeprom));
+                hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.AudiologyIdentityMda_EEPROM));
 
             IAudiologyIdentityMda audiologyIdentityMda = AudiologyIdentityMdaBase.CreateFromBuffer(audiologyIdentityData);
 

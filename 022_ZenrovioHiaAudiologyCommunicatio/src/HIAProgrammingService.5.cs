@@ -520,7 +520,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // The firmware command is preferred when the instrument supports it. Without it,
                 // Tatra instruments get no reset at all, and other instruments have their static
                 // filters reset in the model and written back.
-                if (commands.IsCommandSupported(FirmwareCommand.ResetFbcInitialization))
+                if (commands.IsCommandSupported(FirmwareCommand.ResetFBCInitialization))
                 {
                     _instrumentProgrammer.GetFirmwareCommands(audiologyInstrumentHandle.EngineeringHandle).ResetFBCInitialization();
                 }

@@ -554,7 +554,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
         [System.Obsolete("GetProgrammerType() is deprecated, please use ProgrammerHandleParser.ParseHandle(handle).ProgrammerType instead")]
         public ProgrammerType GetProgrammerType()
         {
-            ProgrammerType programmerType = ProgrammerType.Unknown;
+            ProgrammerType programmerType = ProgrammerType.Undefined;
 
             if (this._programmer != null)
             {

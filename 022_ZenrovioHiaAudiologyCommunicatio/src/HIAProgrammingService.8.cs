@@ -686,12 +686,12 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 InstrumentHandle device = hiaAudiologyInstrumentHandle.EngineeringHandle;
                 IFirmwareCommands firmwareCommands = _instrumentProgrammer.GetFirmwareCommands(device);
                 // If the command is unsupported, the method throws instead of returning zero.
-                if (firmwareCommands.IsCommandSupported(FirmwareCommand.InitializeSelfDiagnostics))
+                if (firmwareCommands.IsCommandSupported(FirmwareCommand.SelfDiagnosticsInit))
                 {
                     _instrumentProgrammer.GetFirmwareCommands(device).InitializeSelfDiagnostics();
                     // The duration is the firmware's expected run time. The caller waits this long
                     // before checking the result.
-                    executionDuration = _instrumentProgrammer.GetFirmwareCommands(device).CommandExecutionDuration(FirmwareCommand.InitializeSelfDiagnostics);
+                    executionDuration = _instrumentProgrammer.GetFirmwareCommands(device).CommandExecutionDuration(FirmwareCommand.SelfDiagnosticsInit);
                 }
                 else
                 {
@@ -724,11 +724,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 InstrumentHandle device = hiaAudiologyInstrumentHandle.EngineeringHandle;
                 IFirmwareCommands firmwareCommands = _instrumentProgrammer.GetFirmwareCommands(device);
                 // If the command is unsupported, the method throws instead of returning zero.
-                if (firmwareCommands.IsCommandSupported(FirmwareCommand.TestSelfDiagnostics))
+                if (firmwareCommands.IsCommandSupported(FirmwareCommand.SelfDiagnosticsTest))
                 {
                     _instrumentProgrammer.GetFirmwareCommands(device).TestSelfDiagnostics();
                     // The expected run time of the test, taken from the firmware.
-                    executionDuration = _instrumentProgrammer.GetFirmwareCommands(device).CommandExecutionDuration(FirmwareCommand.TestSelfDiagnostics);
+                    executionDuration = _instrumentProgrammer.GetFirmwareCommands(device).CommandExecutionDuration(FirmwareCommand.SelfDiagnosticsTest);
                 }
                 else
                 {

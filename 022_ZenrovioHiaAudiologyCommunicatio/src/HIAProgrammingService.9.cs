@@ -144,7 +144,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
        * Write the Speech Indicator directory changes.  *
        **************************************************/
 
-      WriteTransactionInstructions audiologyInstructionsWriteTrans12 = new WriteTransactionInstructions(side, InstrumentContentTypes.VoiceNotificationDirectory, InstrumentWriteOptions.WriteToRamAndEeprom | InstrumentWriteOptions.RecalculateDataAfterWrite);
+      WriteTransactionInstructions audiologyInstructionsWriteTrans12 = new WriteTransactionInstructions(side, InstrumentContentTypes.VoiceNotificationDirectory, InstrumentWriteOptions.VolatileAndNonVolatile | InstrumentWriteOptions.RecalculateDataAfterWrite);
       IInstrumentWriteTransaction audiologyInstrumentWriteTransaction = CaptureInstrumentWriteTransaction(instrumentHandle, audiologyInstructionsWriteTrans12);
       WriteTransaction(instrumentHandle, audiologyInstrumentWriteTransaction, true);
     }
@@ -237,7 +237,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
           //Now Write Memory
           m_log.Info("DownloadSpeechIndicators: Voice Indicator Download Start");
-          WriteTransactionInstructions audiologyInstructionsVND = new WriteTransactionInstructions(side, InstrumentContentTypes.VoiceNotificationDirectory, InstrumentWriteOptions.WriteToRamAndEeprom | InstrumentWriteOptions.RecalculateDataAfterWrite);
+          WriteTransactionInstructions audiologyInstructionsVND = new WriteTransactionInstructions(side, InstrumentContentTypes.VoiceNotificationDirectory, InstrumentWriteOptions.VolatileAndNonVolatile | InstrumentWriteOptions.RecalculateDataAfterWrite);
           IInstrumentWriteTransaction audiologyInstrumentWriteTransaction = CaptureInstrumentWriteTransaction(instrumentHandle, audiologyInstructionsVND);
 
           // The directory is written first; the wave data is then either handed to the remote
@@ -255,7 +255,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
           }
           else
           {
-            audiologyInstructionsVND = new WriteTransactionInstructions(side, InstrumentContentTypes.VoiceNotificationWaveData, InstrumentWriteOptions.WriteToRamAndEeprom | InstrumentWriteOptions.RecalculateDataAfterWrite);
+            audiologyInstructionsVND = new WriteTransactionInstructions(side, InstrumentContentTypes.VoiceNotificationWaveData, InstrumentWriteOptions.VolatileAndNonVolatile | InstrumentWriteOptions.RecalculateDataAfterWrite);
             audiologyInstrumentWriteTransaction = CaptureInstrumentWriteTransaction(instrumentHandle, audiologyInstructionsVND);
             WriteTransaction(instrumentHandle, audiologyInstrumentWriteTransaction, false);
             m_log.Info("DownloadSpeechIndicators: Voice Indicator Download Complete");
@@ -412,7 +412,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         contentTypes |= InstrumentContentTypes.CM3_RAM;
       }
 
-      WriteTransactionInstructions transactionInstructions = new WriteTransactionInstructions(default(Side), contentTypes, InstrumentWriteOptions.WriteToRamAndEeprom);
+      WriteTransactionInstructions transactionInstructions = new WriteTransactionInstructions(default(Side), contentTypes, InstrumentWriteOptions.VolatileAndNonVolatile);
 
       InstrumentWriteTransaction txn = (InstrumentWriteTransaction)handle.FirmwareDefinitionSupport.CaptureInstrumentWriteTransaction(handle, transactionInstructions);
       // The write goes through the engineering handle taken before the side change, not through

@@ -43,30 +43,30 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         protected override void ReadBrandingParameters(HiaAudiologyInstrumentHandle hiaInstrumentHandle, TatraProgrammingService.BrandCapabilities capabilities, Engineering.Instrument.EngineeringInstrument engineeringInstrument)
         {
             _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.ModelIdentityMetadataMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for programming wireless
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.WirelessStatusMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Always On Left"
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.EepromEcFcLimits, this._ProgrammingService.ChecksumOnRead);
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.WirelessConfigStatusMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Immunodefense"
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.WirelessBandMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Channel Hopping"
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.WirelessPowerMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Wireless Power"
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.UserOptionBitsMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Telecoil Eligibility"
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.WirelessStatusMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Always On Left"
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.EepromEcFcLimits, this._ProgrammingService.ChecksumOnRead);
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.WirelessConfigStatusMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Immunodefense"
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.WirelessBandMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Channel Hopping"
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.WirelessPowerMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Wireless Power"
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.UserOptionBitsMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Telecoil Eligibility"
             // These blocks are read only when the brand capability is present.
             if (capabilities.FFU)
             {
-                _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.OwnVoice, this._ProgrammingService.ChecksumOnRead); //needed for user option "Vent Effect"                                        
+                _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.OwnVoice, this._ProgrammingService.ChecksumOnRead); //needed for user option "Vent Effect"                                        
             }
             if (capabilities.REM)
             {
-                _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.ReverberationControl, this._ProgrammingService.ChecksumOnRead); //needed for user option "Reverberation Control"                                        
+                _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.ReverberationControl, this._ProgrammingService.ChecksumOnRead); //needed for user option "Reverberation Control"                                        
             }
             if (capabilities.MaxOCLThresholds)
             {
-                _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.TotalFeatureMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Background Noise Sensitivity "                                        
+                _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.TotalFeatureMemoryBlock, this._ProgrammingService.ChecksumOnRead); //needed for user option "Background Noise Sensitivity "                                        
             }
             _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.EffectiveDatalogMemoryBlock, this._ProgrammingService.ChecksumOnRead);
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, TatraMemoryTypeID.ActiveCoefficientBankStatus, this._ProgrammingService.ChecksumOnRead);
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.StaticSystemMemoryBlockBankA, this._ProgrammingService.ChecksumOnRead);
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.StaticSystemMemoryBlockBankB, this._ProgrammingService.ChecksumOnRead);
-            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, ImpalaMemoryTypeID.BinauralWirelessInfo, this._ProgrammingService.ChecksumOnRead); //needed for wireless programming
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.ActiveCoefficientBankStatus, this._ProgrammingService.ChecksumOnRead);
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.StaticSystemMemoryBlockBankA, this._ProgrammingService.ChecksumOnRead);
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.StaticSystemMemoryBlockBankB, this._ProgrammingService.ChecksumOnRead);
+            _instrumentProgrammer.Read(hiaInstrumentHandle.EngineeringHandle, engineeringInstrument.FirmwareData, MemoryTypeID.BinauralWirelessInfo, this._ProgrammingService.ChecksumOnRead); //needed for wireless programming
             FillWirelessDiscoveryMdaBlock(engineeringInstrument);
         }        
         
@@ -106,8 +106,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Only a bank value of exactly 1 selects bank A; any other value, including an unread
             // or unknown one, falls through to bank B.
-            var activeBank = engineeringInstrument.FirmwareData.GetParamValue(TatraMemoryTypeID.ActiveCoefficientBankStatus, ParamIdentifier.Active_Coefficient_Bank, 0);
-            parentMemoryType = (activeBank == 1) ? ImpalaMemoryTypeID.StaticSystemMemoryBlockBankA : ImpalaMemoryTypeID.StaticSystemMemoryBlockBankB;
+            var activeBank = engineeringInstrument.FirmwareData.GetParamValue(MemoryTypeID.ActiveCoefficientBankStatus, ParamIdentifier.Active_Coefficient_Bank, 0);
+            parentMemoryType = (activeBank == 1) ? MemoryTypeID.StaticSystemMemoryBlockBankA : MemoryTypeID.StaticSystemMemoryBlockBankB;
 
             // CreateOrFind means a missing block is created rather than failing, so the address is
             // still computed when bank data was not read.
@@ -165,13 +165,13 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         protected override void PlayToneSequenceNormal(Side side, HiaAudiologyInstrumentHandle hiaHandle, HIAInstrument ei, ToneSequenceType toneSequenceType)
         {
             //calculate playback parameters from firmware parameters
-            var ssiVol = ei.GetParamValue(HonoluluMemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_SSI_VOL, 0);
-            var ssiSweep = ei.GetParamValue(HonoluluMemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_SSI_SWEEP, 0);
+            var ssiVol = ei.GetParamValue(MemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_SSI_VOL, 0);
+            var ssiSweep = ei.GetParamValue(MemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_SSI_SWEEP, 0);
             // The center frequency is always passed as 0 here.
             var centerFreq = 0;
-            var volMag = ei.GetParamValue(HonoluluMemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_LEVEL, 0);
-            var widthPercent = ei.GetParamValue(HonoluluMemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_SSI_WIDTH, 0);
-            var highFreq = ei.GetParamValue(HonoluluMemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_HIGH, 0);
+            var volMag = ei.GetParamValue(MemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_LEVEL, 0);
+            var widthPercent = ei.GetParamValue(MemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_SSI_WIDTH, 0);
+            var highFreq = ei.GetParamValue(MemoryTypeID.SSIToneBlock, ParamIdentifier.FREQ_HIGH, 0);
             //Play the tone
             PlaySSITone(side, ei, hiaHandle, toneSequenceType, ssiVol, ssiSweep, centerFreq, volMag, widthPercent, highFreq, 0);
         }
@@ -191,12 +191,12 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             var mapMemoryBlocks = base.FirmwareDlMemBlocksToSaveRestore(aidOnWireState, dlFwConfig);
 
-            var BankList = new List<MemoryTypeID>() { ImpalaMemoryTypeID.ActiveCoefMemoryBlockBankA, ImpalaMemoryTypeID.ActiveCoefMemoryBlockBankB, ImpalaMemoryTypeID.StaticSystemMemoryBlockBankA, ImpalaMemoryTypeID.StaticSystemMemoryBlockBankB, ImpalaMemoryTypeID.LoutdCoefBankA, ImpalaMemoryTypeID.LoutdCoefBankB };
+            var BankList = new List<MemoryTypeID>() { MemoryTypeID.ActiveCoefMemoryBlockBankA, MemoryTypeID.ActiveCoefMemoryBlockBankB, MemoryTypeID.StaticSystemMemoryBlockBankA, MemoryTypeID.StaticSystemMemoryBlockBankB, MemoryTypeID.LoutdCoefBankA, MemoryTypeID.LoutdCoefBankB };
             var ActiveBank = DetermineTheActiveMemory(aidOnWireState, BankList);
             if (ActiveBank != null)
             {
-                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, ImpalaMemoryTypeID.LoutdConfig);
-                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, ImpalaMemoryTypeID.TestBoxStatus);
+                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, MemoryTypeID.LoutdConfig);
+                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, MemoryTypeID.TestBoxStatus);
                 // The order of ActiveBank follows the bank list in DetermineTheActiveMemory:
                 // active coefficients, static system, LOUTD coefficients. Indexing assumes all
                 // three survive the intersection with BankList.
@@ -226,15 +226,15 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             List<MemoryTypeID> bankList = null;
             List<MemoryTypeID> activeList = null;
-            _instrumentProgrammer.Read(aidOnWireState.EngineeringHandle, aidOnWireState.FirmwareData, TatraMemoryTypeID.ActiveCoefficientBankStatus, this._ProgrammingService.ChecksumOnRead);
-            double activeBank = aidOnWireState.FirmwareData.GetParamValue(TatraMemoryTypeID.ActiveCoefficientBankStatus, ParamIdentifier.Active_Coefficient_Bank, 0);
+            _instrumentProgrammer.Read(aidOnWireState.EngineeringHandle, aidOnWireState.FirmwareData, MemoryTypeID.ActiveCoefficientBankStatus, this._ProgrammingService.ChecksumOnRead);
+            double activeBank = aidOnWireState.FirmwareData.GetParamValue(MemoryTypeID.ActiveCoefficientBankStatus, ParamIdentifier.Active_Coefficient_Bank, 0);
             if (activeBank == (double)TatraActiveCoefficientBank.BankA)
             {
-                bankList = new List<MemoryTypeID>() { ImpalaMemoryTypeID.ActiveCoefMemoryBlockBankA, ImpalaMemoryTypeID.StaticSystemMemoryBlockBankA, ImpalaMemoryTypeID.LoutdCoefBankA };
+                bankList = new List<MemoryTypeID>() { MemoryTypeID.ActiveCoefMemoryBlockBankA, MemoryTypeID.StaticSystemMemoryBlockBankA, MemoryTypeID.LoutdCoefBankA };
             }
             else if (activeBank == (double)TatraActiveCoefficientBank.BankB)
             {
-                bankList = new List<MemoryTypeID>() { ImpalaMemoryTypeID.ActiveCoefMemoryBlockBankB, ImpalaMemoryTypeID.StaticSystemMemoryBlockBankB, ImpalaMemoryTypeID.LoutdCoefBankB };
+                bankList = new List<MemoryTypeID>() { MemoryTypeID.ActiveCoefMemoryBlockBankB, MemoryTypeID.StaticSystemMemoryBlockBankB, MemoryTypeID.LoutdCoefBankB };
             }
             else
             {

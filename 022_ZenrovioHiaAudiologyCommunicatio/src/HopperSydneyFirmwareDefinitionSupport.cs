@@ -92,7 +92,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
           base.OnSyncAdjustmentsSeparateFromApplyReadTransaction(instrument, contentTypes);
           // Refresh only when this read included SelfDiagnosis2Data and the definition supports
           // SelfDiag2.
-          if (contentTypes.ContainsContent(InstrumentContentTypes.SelfDiagnosis2Data) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiag2))
+          if (contentTypes.ContainsContent(InstrumentContentTypes.SelfDiagnosis2Data) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics2))
           {
             // The flags are set before the refresh so it reads from the aid's data rather than the
             // session.

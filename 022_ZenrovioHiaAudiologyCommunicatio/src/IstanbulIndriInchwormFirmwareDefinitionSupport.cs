@@ -128,7 +128,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 						((HIAInstrument)instrument).RefreshMemoryFromInstrument(0);
 						this.CreateSelfLearning(instrument, 0);
 					}
-					if (contentTypes.ContainsContent(InstrumentContentTypes.RealEarMeasurementData) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdvancedRealEar))
+					if (contentTypes.ContainsContent(InstrumentContentTypes.RealEarMeasurementData) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdvancedRealEarMeasurement))
 					{
 						instrument.Model.LoadAdvancedRealEarErrorFromEngineeringOnRead();
 						instrument.Model.LoadAdvancedRealEarResponsesFromEngineeringOnRead();

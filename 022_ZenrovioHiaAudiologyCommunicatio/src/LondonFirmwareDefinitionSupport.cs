@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Receiver characteristics need all six blocks; a request for this content type reads
             // every one of them.
-            map[(int)InstrumentContentIdentifiers.ReceiverCharacteristics] = new[]
+            map[(int)InstrumentContentIdentifiers.ReceiverParams] = new[]
             {
                 MemoryTypeID.ReceiverCharacteristicsOnsetProcessedValuesBlock,
                 MemoryTypeID.ReceiverCharacteristicsOnsetRegularValuesBlock,
@@ -102,7 +102,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                     // Real ear data is loaded only when it was read and the definition supports
                     // REM.
-                    if (contentTypes.ContainsContent(InstrumentContentTypes.RealEarMeasurementData) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Rem))
+                    if (contentTypes.ContainsContent(InstrumentContentTypes.RealEarMeasurementData) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RealEarMeasurement))
                         {
                             instrument.Model.LoadAdvancedRealEarErrorFromEngineeringOnRead();
                             instrument.Model.LoadAdvancedRealEarResponsesFromEngineeringOnRead();                  

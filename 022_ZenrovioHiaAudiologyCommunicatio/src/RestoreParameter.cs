@@ -200,10 +200,10 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeID[][] res = base.CreateContentTypeMapping();
 
             // Firmware does not need a Binary block for calibration
-            res[(int)InstrumentContentIdentifiers.CalibrationTable] = new MemoryTypeID[] { ImpalaMemoryTypeID.CalibrationsBlock };
+            res[(int)InstrumentContentIdentifiers.CalibrationTable] = new MemoryTypeID[] { MemoryTypeID.CalibrationsBlock };
 
             // Firmware block for FFT Lot Sensor
-            res[(int)InstrumentContentIdentifiers.FftLotSensor] = new MemoryTypeID[] { ImpalaMemoryTypeID.EepromEcFcLimits };
+            res[(int)InstrumentContentIdentifiers.FftLotSensor] = new MemoryTypeID[] { MemoryTypeID.EepromEcFcLimits };
 
             // Exclude these blocks from content restore.
             res[(int)InstrumentContentIdentifiers.ProductionLog] = null;

@@ -360,7 +360,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                  * If the instrument supports it, reset FBC initialization before attaching.
                  */
                 var firmwareCommands = _instrumentProgrammer.GetFirmwareCommands(audiologyHandleHia.EngineeringHandle);
-                if (firmwareCommands.IsCommandSupported(FirmwareCommand.ResetFbcInitialization))
+                if (firmwareCommands.IsCommandSupported(FirmwareCommand.ResetFBCInitialization))
                 {
                     // The FBC reset is sent only if the firmware reports the command. Older
                     // firmware skips it silently.
@@ -420,7 +420,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 IFirmwareCommands firmwareCommandsInMemory = _instrumentProgrammer.GetFirmwareCommands(audiologyHandleHia.EngineeringHandle);
                 // RestoreFittingSettings is sent only when supported, because some bootloaders do
                 // not answer every firmware command.
-                if (firmwareCommandsInMemory.IsCommandSupported(FirmwareCommand.RestoreFittingSettings))
+                if (firmwareCommandsInMemory.IsCommandSupported(FirmwareCommand.RestoreSettings))
                 {
                     _instrumentProgrammer.GetFirmwareCommands(audiologyHandleHia.EngineeringHandle).RestoreFittingSettings();
                 }
@@ -741,7 +741,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // Firmware with burst-tone support uses its own tone IDs, so the generic tone
                 // requests are remapped onto them. Sequences that are not listed pass through
                 // unchanged.
-                if (firmwareCommand.IsCommandSupported(FirmwareCommand.TriggerBurstTone))
+                if (firmwareCommand.IsCommandSupported(FirmwareCommand.ToneBurstSequence))
                 {
                     //FIRMWARE UPDATE the 3 local tones have their own defines; in tatra5 the factory tones should not be altered
                     switch (sequence)

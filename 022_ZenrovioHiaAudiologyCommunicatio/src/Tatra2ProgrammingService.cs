@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 			IFirmwareCommands firmwareCommands = _instrumentProgrammer.GetFirmwareCommands(eeHandle);
 			// Without the stop command in the firmware there is no way to end a custom tone, so
 			// the caller gets NotImplementedException instead of a silent no-op.
-			if (firmwareCommands.IsCommandSupported(FirmwareCommand.SineToneGenStop))
+			if (firmwareCommands.IsCommandSupported(FirmwareCommand.StopCustomToneSequence))
 			{
 				InstrumentCommands commands = _instrumentProgrammer.GetInstrumentCommand(eeHandle, instrument);
 				commands.StopAcousticToneSequence();

@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             var contentTypeMapping = new MemoryTypeID[125][];
 
             contentTypeMapping[(int)InstrumentContentIdentifiers.HardwareId] = new[] { MemoryTypeID.HardwareId };
-            contentTypeMapping[(int)InstrumentContentIdentifiers.TatraCriticalBlock_A] = new[] { MemoryTypeID.TatraCriticalBlockA };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.CriticalBlock_A] = new[] { MemoryTypeID.TatraCriticalBlockA };
             contentTypeMapping[(int)InstrumentContentIdentifiers.FittingParameters] = new[] { MemoryTypeID.FittingParameters };
             contentTypeMapping[(int)InstrumentContentIdentifiers.TatraCriticalBlock_B] = new[] { MemoryTypeID.TatraCriticalBlockB };
             contentTypeMapping[(int)InstrumentContentIdentifiers.ExperimentalParameters] = new[] { MemoryTypeID.ExperimentalParameters };
@@ -41,11 +41,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             contentTypeMapping[(int)InstrumentContentIdentifiers.Memory3Parameters] = new[] { MemoryTypeID.CriticalBlockC };
             contentTypeMapping[(int)InstrumentContentIdentifiers.Memory4Parameters] = new[] { MemoryTypeID.CriticalBlockD };
             // Firmware is left null on purpose, so it resolves to no memory type.
-            contentTypeMapping[(int)InstrumentContentIdentifiers.Firmware] = null;
+            contentTypeMapping[(int)InstrumentContentIdentifiers.FirmwareFieldUpdate] = null;
             contentTypeMapping[(int)InstrumentContentIdentifiers.FirmwareLogFile] = new[] { MemoryTypeID.FirmwareLogFile };
             contentTypeMapping[(int)InstrumentContentIdentifiers.Contamination] = new[] { MemoryTypeID.ContaminationCCR };
             contentTypeMapping[(int)InstrumentContentIdentifiers.OperationalLogFile] = new[] { MemoryTypeID.OperationalLogFile };
-            contentTypeMapping[(int)InstrumentContentIdentifiers.DataloggingData] = new[] { MemoryTypeID.DataloggingDynamic2bandData };
+            contentTypeMapping[(int)InstrumentContentIdentifiers.DataLogParameters] = new[] { MemoryTypeID.DataloggingDynamic2bandData };
             contentTypeMapping[(int)InstrumentContentIdentifiers.OperationCodeFilename] = new[] { MemoryTypeID.PartNumbers };
             contentTypeMapping[(int)InstrumentContentIdentifiers.OperationCodeVersion] = new[] { MemoryTypeID.OperationVersion };
             contentTypeMapping[(int)InstrumentContentIdentifiers.RealizedParameters] = new[] { MemoryTypeID.RealizedParameters };
@@ -231,7 +231,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     // The read must include self-diagnosis data and the definition must support
                     // the feature. The flags are set before the refresh, which then uses the
                     // instrument's data and not the session data.
-                    if (contentTypes.ContainsContent(InstrumentContentTypes.SelfDiagnosisData) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostic))
+                    if (contentTypes.ContainsContent(InstrumentContentTypes.SelfDiagnosisData) && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                     {
                         // The session flag is turned off and the aid data flag on before the
                         // refresh below runs.

@@ -639,7 +639,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                 // The fitting settings are restored before the shared block is read, on firmware
                 // that supports that command.
-                if ( cmds.IsCommandSupported( FirmwareCommand.RestoreFittingMemory ) )
+                if ( cmds.IsCommandSupported( FirmwareCommand.RestoreSettings ) )
                 {
                     _instrumentProgrammer.GetFirmwareCommands( hiaHandle.EngineeringHandle ).RestoreFittingSettings();
                 }
@@ -1305,7 +1305,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             IFirmwareCommands cmds = _instrumentProgrammer.GetFirmwareCommands( instrumentPhysical );
 
             // If the cmds support a custom tone, perform the custom tone functions
-            if ( cmds.IsCommandSupported( FirmwareCommand.StartAcousticToneSequence ) )
+            if ( cmds.IsCommandSupported( FirmwareCommand.StartCustomToneSequence ) )
             {
                 InstrumentCommands commands = _instrumentProgrammer.GetInstrumentCommand( instrumentPhysical, ei );
 
@@ -1363,7 +1363,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             IFirmwareCommands cmds = _instrumentProgrammer.GetFirmwareCommands( instrumentPhysical );
 
             // If the cmds support a custom tone, perform the custom tone functions
-            if ( cmds.IsCommandSupported( FirmwareCommand.StartAcousticToneSequence ) )
+            if ( cmds.IsCommandSupported( FirmwareCommand.StartCustomToneSequence ) )
             {
                 InstrumentCommands commands = _instrumentProgrammer.GetInstrumentCommand( instrumentPhysical, ei );
 
@@ -1413,7 +1413,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Stopping needs the firmware command. Without it the call throws instead of doing
             // nothing.
-            if ( firmwarecommands.IsCommandSupported( FirmwareCommand.StopAcousticToneSequence ) )
+            if ( firmwarecommands.IsCommandSupported( FirmwareCommand.StopCustomToneSequence ) )
             {
                 InstrumentCommands commands = _instrumentProgrammer.GetInstrumentCommand( instrumentPhysical, eInstrument );
                 commands.StopAcousticToneSequence();

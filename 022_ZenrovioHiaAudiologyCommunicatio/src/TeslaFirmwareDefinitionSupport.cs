@@ -28,10 +28,10 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.AccessoryTypes] = null; //Does not exist
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.AccessoryEMC] = null; //Does not exist
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.DoubleMicState] = null; //Does not exist
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Calibration] = new[] { MemoryTypeID.CalibU3v1 };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.CalibrationParameters] = new[] { MemoryTypeID.CalibU3v1 };
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.WhiteNoiseParameters] = new[] { MemoryTypeID.WhiteNoiseParameters};
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.WhiteNoiseSweepParameters] = new[] { MemoryTypeID.WhiteNoiseParameters};
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Identity] = new[] { MemoryTypeID.IdentityU12v1 };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.AudiologyIdentityMda] = new[] { MemoryTypeID.IdentityU12v1 };
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Fonts] = new[] { MemoryTypeID.Fonts };
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Noah] = new[] { MemoryTypeID.NoahC0 };
             return MemoryTypeByInstrumentContentType;

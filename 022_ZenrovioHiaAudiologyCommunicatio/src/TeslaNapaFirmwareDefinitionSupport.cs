@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.ExtendedGain] = new[] { MemoryTypeID.ExtGain};
             // Overrides the Tesla calibration block, so calibration content here lives in
             // HIASystemCore rather than CalibU3v1.
-            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.Calibration] = new[] { MemoryTypeID.HIASystemCore };
+            MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.CalibrationParameters] = new[] { MemoryTypeID.HIASystemCore };
             // IndicatorMemoryBlocks is read once here and copied into the array; a subclass
             // overriding that property changes this entry as well.
             MemoryTypeByInstrumentContentType[(int)InstrumentContentIdentifiers.IndicatorBlocks] = IndicatorMemoryBlocks.ToArray(); //This tuned allows us to read and write to both V2 and V3 tunes.

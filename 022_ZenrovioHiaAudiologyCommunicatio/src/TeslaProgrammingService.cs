@@ -712,7 +712,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             var firmwareCommands = _instrumentProgrammer.GetFirmwareCommands(instrumentHandle);
 
             // Firmware that lacks the stop command throws rather than ignoring the request.
-            if (firmwareCommands.IsCommandSupported(FirmwareCommand.StopAcousticToneSequence))
+            if (firmwareCommands.IsCommandSupported(FirmwareCommand.StopCustomToneSequence))
             {
                 InstrumentCommands instrumentCommands = _instrumentProgrammer.GetInstrumentCommand(instrumentHandle, engineeringInstrument);
                 instrumentCommands.StopAcousticToneSequence();

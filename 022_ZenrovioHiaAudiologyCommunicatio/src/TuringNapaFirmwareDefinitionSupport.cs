@@ -39,33 +39,33 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // The base mapping is filled in first and only the slots below are replaced, so every
             // content type not named here keeps the base mapping.
             MemoryTypeID[][] ret = base.CreateContentTypeMapping();
-            ret[(int)InstrumentContentIdentifiers.SpeakerAndIndicatorOutput] = new[] { AM00ParameterRam.MemoryTypeID };
-            ret[(int)InstrumentContentIdentifiers.TGenOutputBlock] = new[] { TGenOutputBlock.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.SpeakerAndIndicatorOutput] = new[] { MemoryTypeID.AM00ParameterRam };
+            ret[(int)InstrumentContentIdentifiers.TGenOutputBlock] = new[] { MemoryTypeID.TGenOutputBlock };
 
             // tuning monitor
-            ret[(int)InstrumentContentIdentifiers.ToneGeneratorSettings] = new[] { AM10ParameterRam.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.ToneGeneratorSettings] = new[] { MemoryTypeID.AM10ParameterRam };
 
             // onset timer
-            ret[(int)InstrumentContentIdentifiers.OnsetTimerSettings] = new[] { OnsetTimerCode.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.OnsetTimerSettings] = new[] { MemoryTypeID.OnsetTimerCode };
 
             // Programmers
             // Advanced - Indicator
             ret[(int)InstrumentContentIdentifiers.IndicatorBlocks] = IndicatorMemoryBlocks.ToArray();
 
             // Develop - MYO
-            ret[(int)InstrumentContentIdentifiers.MyoCommunication] = new[] { MyoCommunicationCode.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.MyoCommunication] = new[] { MemoryTypeID.MyoCommunicationCode };
 
             // Develop - Status
-            ret[(int)InstrumentContentIdentifiers.Status] = new[] { SystemOperatingParameters.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.Status] = new[] { MemoryTypeID.SystemOperatingParameters };
 
             // Develop - Integrator
-            ret[(int)InstrumentContentIdentifiers.Integrator_Custom] = new[] { EarlyMutingOnInspire2EnumOption.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.Integrator_Custom] = new[] { MemoryTypeID.EarlyMutingOnInspire2EnumOption };
 
             // Develop - Control
-            ret[(int)InstrumentContentIdentifiers.Control_ClassDChannelAC] = new[] { ClassDControlFlags1.MemoryTypeID,
-                                                                               ClassDControlFlags3.MemoryTypeID,
-                                                                               ClassDControlFlags2.MemoryTypeID,
-                                                                                LinearMasterGain.MemoryTypeID };
+            ret[(int)InstrumentContentIdentifiers.Control_ClassDChannelAC] = new[] { MemoryTypeID.ClassDControlFlags1,
+                                                                               MemoryTypeID.ClassDControlFlags3,
+                                                                               MemoryTypeID.ClassDControlFlags2,
+                                                                                MemoryTypeID.LinearMasterGain };
 
             return ret;
         }
@@ -87,7 +87,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // Reading the MyoCommunicationCode block also updates every block listed for
             // IndicatorBlocks, so adding a block to IndicatorMemoryBlocks also widens what this
             // read updates.
-            mapping.Add(MyoCommunicationCode.MemoryTypeID, MapInstrumentContentTypeToMemoryTypes(InstrumentContentTypes.IndicatorBlocks));
+            mapping.Add(MemoryTypeID.MyoCommunicationCode, MapInstrumentContentTypeToMemoryTypes(InstrumentContentTypes.IndicatorBlocks));
 
             return mapping;
         }
@@ -121,37 +121,37 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             {
                 // The order here is the order of the IndicatorBlocks mapping. LinearMasterGain and
                 // the ClassDControlFlags blocks appear here as well as in the Control mapping.
-                yield return VolumeControlCode.MemoryTypeID;
-                yield return EEPromSpecificIndicatorControlCode.MemoryTypeID;
-                yield return IndicatorControlAndPreCannedSoundCode.MemoryTypeID;
-                yield return IndicatorValueToBlinkRateCode.MemoryTypeID;
-                yield return BlinkConfigCode.MemoryTypeID;
-                yield return LinearMasterGain.MemoryTypeID;
-                yield return IndicatorParameterLookupCode.MemoryTypeID;
-                yield return SiloFlags.MemoryTypeID;
-                yield return OutputSwitchFlags.MemoryTypeID;
-                yield return FeatureConfiguration.MemoryTypeID;
-                yield return OutputPinConfigCode.MemoryTypeID;
-                yield return BatteryCheckButtonCode.MemoryTypeID;
-                yield return BatteryCheckIndicatorCode.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode0.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode1.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode2.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode3.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode4.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode5.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode6.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode7.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode8.MemoryTypeID;
-                yield return HardwareIndicatorParameterCode9.MemoryTypeID;
+                yield return MemoryTypeID.VolumeControlCode;
+                yield return MemoryTypeID.EEPromSpecificIndicatorControlCode;
+                yield return MemoryTypeID.IndicatorControlAndPreCannedSoundCode;
+                yield return MemoryTypeID.IndicatorValueToBlinkRateCode;
+                yield return MemoryTypeID.BlinkConfigCode;
+                yield return MemoryTypeID.LinearMasterGain;
+                yield return MemoryTypeID.IndicatorParameterLookupCode;
+                yield return MemoryTypeID.SiloFlags;
+                yield return MemoryTypeID.OutputSwitchFlags;
+                yield return MemoryTypeID.FeatureConfiguration;
+                yield return MemoryTypeID.OutputPinConfigCode;
+                yield return MemoryTypeID.BatteryCheckButtonCode;
+                yield return MemoryTypeID.BatteryCheckIndicatorCode;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode0;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode1;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode2;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode3;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode4;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode5;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode6;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode7;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode8;
+                yield return MemoryTypeID.HardwareIndicatorParameterCode9;
                 // Listed as 1, 2, 3 here, while the Control mapping lists them as 1, 3, 2.
-                yield return ClassDControlFlags1.MemoryTypeID;
-                yield return ClassDControlFlags2.MemoryTypeID;
-                yield return ClassDControlFlags3.MemoryTypeID;
-                yield return HardwareIndicatorParameterCodeA.MemoryTypeID;
-                yield return HardwareIndicatorParameterCodeB.MemoryTypeID;
-                yield return HardwareIndicatorParameterCodeC.MemoryTypeID;
-                yield return VolumeControlPatchParameters.MemoryTypeID;
+                yield return MemoryTypeID.ClassDControlFlags1;
+                yield return MemoryTypeID.ClassDControlFlags2;
+                yield return MemoryTypeID.ClassDControlFlags3;
+                yield return MemoryTypeID.HardwareIndicatorParameterCodeA;
+                yield return MemoryTypeID.HardwareIndicatorParameterCodeB;
+                yield return MemoryTypeID.HardwareIndicatorParameterCodeC;
+                yield return MemoryTypeID.VolumeControlPatchParameters;
             }
         }
 

@@ -561,7 +561,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             
             if (forceWrite)
             {
-                writeOptions |= InstrumentWriteOptions.ForcePhysicalWrite;
+                writeOptions |= InstrumentWriteOptions.ForceAll;
             }
 
             var writeInstructions = new WriteTransactionInstructions(side, contentTypes, writeOptions);

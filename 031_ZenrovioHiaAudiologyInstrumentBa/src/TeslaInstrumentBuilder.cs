@@ -1431,11 +1431,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 				{
-					return new CellPhoneIndicatorEnabledAdjustment();
+					return CreateAdjustmentIfSupportedByCrosDeviceType<CellPhoneIndicatorEnabledAdjustment>(ai);
 				}
 				else
 				{
-					return new HIAPhoneAlertIndicatorToneEnabled();
+					return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPhoneAlertIndicatorToneEnabled>(ai);
 				}
 			}
 
@@ -1459,11 +1459,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return new CellPhoneIndicatorFrequencyAdjustment();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<CellPhoneIndicatorFrequencyAdjustment>(ai);
 			}
 			else
 			{
-				return new HIAPhoneAlertIndicatorToneFrequency();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPhoneAlertIndicatorToneFrequency>(ai);
 			}
 		}
 
@@ -1471,11 +1471,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return new CellPhoneIndicatorLevelAdjustment();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<CellPhoneIndicatorLevelAdjustment>(ai);
 			}
 			else
 			{
-				return new HIAPhoneAlertIndicatorToneLevel();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPhoneAlertIndicatorToneLevel>(ai);
 			}
 		}
 
@@ -1485,7 +1485,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return null;
 			}
-			return new TatraMemoryChangeBeepTonesFrequency();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TatraMemoryChangeBeepTonesFrequency>(ai);
 		}
 
 		/// <summary>
@@ -1549,7 +1549,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return null;
 			}
-			return new TatraMemoryChangeBeepTonesEnabled();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TatraMemoryChangeBeepTonesEnabled>(ai);
 		}
 
 		protected override HIAMemoryChangeBeepTonesLevel CreateMemoryChangeBeepTonesLevel(IAudiologyInstrument ai)
@@ -1558,7 +1558,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return null;
 			}
-			return new TatraMemoryChangeBeepTonesLevel();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TatraMemoryChangeBeepTonesLevel>(ai);
 		}
 
 		/// <summary>
@@ -1590,11 +1590,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return new PowerOnIndicatorFrequencyAdjustment();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<PowerOnIndicatorFrequencyAdjustment>(ai);
 			}
 			else
 			{
-				return new HIAPowerOnBeepTonesFrequencyAdjustment();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPowerOnBeepTonesFrequencyAdjustment>(ai);
 			}
 		}
 
@@ -1602,11 +1602,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 		{
 			if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes))
 			{
-				return new PowerOnIndicatorLevelAdjustment();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<PowerOnIndicatorLevelAdjustment>(ai);
 			}
 			else
 			{
-				return new HIAPowerOnBeepTonesLevelAdjustment();
+				return CreateAdjustmentIfSupportedByCrosDeviceType<HIAPowerOnBeepTonesLevelAdjustment>(ai);
 			}
 		}
 
@@ -1656,7 +1656,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMaxIndicatorEnabledAdjustment>(ai);
 			}
-			return new TopazTwoVCMaxBeepTonesEnabledAdjustment();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMaxBeepTonesEnabledAdjustment>(ai);
 		}
 
 		protected override HIAVCMaxBeepTonesLevelAdjustment CreateVCMaxBeepToneLevelAdjustment(IAudiologyInstrument ai)
@@ -1665,7 +1665,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMaxIndicatorLevelAdjustment>(ai);
 			}
-			return new TopazTwoVCMaxBeepTonesLevelAdjustment();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMaxBeepTonesLevelAdjustment>(ai);
 		}
 
 		protected override HIAVCMinBeepTonesEnabledAdjustment CreateVCMinBeepToneEnabledAdjustment(IAudiologyInstrument ai)
@@ -1674,7 +1674,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMinIndicatorEnabledAdjustment>(ai);
 			}
-			return new TopazTwoVCMinBeepTonesEnabledAdjustment();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMinBeepTonesEnabledAdjustment>(ai);
 		}
 
 		protected override HIAVCMinBeepTonesLevelAdjustment CreateVCMinBeepToneLevelAdjustment(IAudiologyInstrument ai)
@@ -1683,7 +1683,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeMinIndicatorLevelAdjustment>(ai);
 			}
-			return new TopazTwoVCMinBeepTonesLevelAdjustment();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVCMinBeepTonesLevelAdjustment>(ai);
 		}
 
 		protected override HIAVolumeControlBeepTonesEnabledAdjustment CreateVCBeepToneEnabledAdjustment(IAudiologyInstrument ai)
@@ -1692,7 +1692,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeHomeIndicatorEnabledAdjustment>(ai);
 			}
-			return new TopazTwoVolumeControlBeepTonesEnabledAdjustment();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVolumeControlBeepTonesEnabledAdjustment>(ai);
 		}
 
 		protected override HIAVolumeControlBeepTonesLevelAdjustment CreateVCBeepToneLevelAdjustment(IAudiologyInstrument ai)
@@ -1701,7 +1701,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 			{
 				return CreateAdjustmentIfSupportedByCrosDeviceType<VolumeHomeIndicatorLevelAdjustment>(ai);
 			}
-			return new TopazTwoVolumeControlBeepTonesLevelAdjustment();
+			return CreateAdjustmentIfSupportedByCrosDeviceType<TopazTwoVolumeControlBeepTonesLevelAdjustment>(ai);
 		}
 
 		protected override HIAVCMaxBeepTonesFrequencyAdjustment CreateVCMaxBeepToneFrequencyAdjustment(IAudiologyInstrument ai)

@@ -122,6 +122,21 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// Sharc 2 programmer (BLE)
         /// </summary>
         Sharc2Programmer,
+        // Programmers named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        Audio = 18,
+        Cti39 = 19,
+        FSE000106 = 20,
+        FSE000151 = 21,
+        FSE000154PCHE = 22,
+        Fse = 23,
+        HI3D = 24,
+        HI3DLX = 25,
+        HI3DOto = 26,
+        HI3DProPlus = 27,
+        HI3DXpress = 28,
+        HIProgrammer = 29,
+        HIProgrammer10 = 30,
+        Healthcareserver = 31,
     }
 
     /// <summary>

@@ -173,7 +173,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 }
             }
 
-            WirelessDiscoveryMethod = WirelessDiscoveryMethod.ActiveSearch;
+            WirelessDiscoveryMethod = WirelessDiscoveryMethod.AutoDiscovery;
 
             // if we're in prestart the user hasnt pressed the button
             if (!isOnGetStarted)

@@ -582,7 +582,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 InspireCloudServer.OnStopToneRequested(side.ToString());
                 _playingTone = false;
-                OnToneFinished(this, new SingleTonePresentationEventArgs(side, 0, 0.0, LevelUnit.TwoCCSPL));
+                OnToneFinished(this, new SingleTonePresentationEventArgs(side, 0, 0.0, LevelUnit.SPL));
             }
         }
 

@@ -78,7 +78,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             }
 
             // Pause if PeriodicSelfAnnounce before going back to CollectingAddrsState
-            if (StateMachine.WirelessDiscoveryMethod == WirelessDiscoveryMethod.PeriodicSelfAnnounce)
+            if (StateMachine.WirelessDiscoveryMethod == WirelessDiscoveryMethod.SelfAnnouncePeriodic)
             {
                 StateMachine.Log("...Pause before next periodic self announce.");
                 return StateMachine.GetStateFromType(typeof (PauseDuringPeriodicSelfAnnounceState));

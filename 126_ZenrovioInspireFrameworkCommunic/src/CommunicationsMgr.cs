@@ -1,11 +1,11 @@
 namespace Zenrovio.Inspire.Framework.Communications
 {
     using System;
-    using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
-    using MemoryIndexInvalidException = Zenrovio.Hia.Engineering.FirmwareCommunications.MemoryIndexInvalidException;
-    using IOIntegrityException = Zenrovio.Hia.Engineering.FirmwareCommunications.IOIntegrityException;
+    using ProgrammerNotRespondingException = Zenrovio.Hia.Audiology.Communications.ProgrammerNotRespondingException;
+    using MemoryIndexInvalidException = Zenrovio.Hia.Audiology.Communications.MemoryIndexInvalidException;
+    using IOIntegrityException = Zenrovio.Hia.Audiology.Communications.IOIntegrityException;
     using REM2ccReferenceDataInvalidException = Zenrovio.Hia.Engineering.FirmwareCommunications.REM2ccReferenceDataInvalidException;
-    using FirmwareDefinitionException = Zenrovio.Hia.Engineering.Firmware.FirmwareDefinitionException;
+    using FirmwareDefinitionException = Zenrovio.Hia.Audiology.Communications.FirmwareDefinitionException;
     using System.Collections;
     using System.Collections.Generic;
     using System.Globalization;
@@ -513,7 +513,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
                 if (IsInLiveConnectedFitting(side, instrument))
                 {
-                    instrument.CaptureAndWriteTransaction(InstrumentWriteOptions.CreateFlashBasedMemoryTransaction, InstrumentContentTypes.GlobalParameters | InstrumentContentTypes.ActiveMemory, false);
+                    instrument.CaptureAndWriteTransaction(InstrumentWriteOptions.NonVolatile, InstrumentContentTypes.GlobalParameters | InstrumentContentTypes.ActiveMemory, false);
                 }
             }
         }
@@ -536,19 +536,19 @@ namespace Zenrovio.Inspire.Framework.Communications
                 // Writes go only to sides in a live connected fitting that are not disconnected.
                 if (IsInLiveConnectedFitting(side, instrument) && instrument.InLiveDisconnectedMode == false)
                 {
-                    InstrumentWriteOptions writeOptions = InstrumentWriteOptions.CreateRamBasedMemoryTransaction;
+                    InstrumentWriteOptions writeOptions = InstrumentWriteOptions.Volatile;
 
                     // Despite the parameter name, false selects the RAM transaction with
                     // SaveToFirmware and writes only the given content. True writes a flash
                     // transaction without a content filter.
                     if (writeToEEPROM == false)
                     {
-                        writeOptions |= InstrumentWriteOptions.SaveToFirmware;
+                        writeOptions |= InstrumentWriteOptions.NonVolatile;
                         instrument.CaptureAndWriteTransaction(writeOptions, instrumentContentTypes, true);
                     }
                     else
                     {
-                        writeOptions = InstrumentWriteOptions.CreateFlashBasedMemoryTransaction;
+                        writeOptions = InstrumentWriteOptions.NonVolatile;
                         instrument.CaptureAndWriteTransaction(writeOptions, true);
                     }
                 }
@@ -884,11 +884,11 @@ namespace Zenrovio.Inspire.Framework.Communications
                 var programmerype = ProgrammerHandleParser.ParseHandle(this.ProgrammerHandle).ProgrammerType;
                 switch (programmerype)
                 {
-                    case ProgrammerType.TwoPointFourGHz:
-                    case ProgrammerType.BleOutputProgrammer:
-                    case ProgrammerType.LE:
-                    case ProgrammerType.LEBluetooth:
-                    case ProgrammerType.ZenvaTecUsbBluetooth:
+                    case ProgrammerType.BLEProgrammer:
+                    case ProgrammerType.NordicBLEDongle:
+                    case ProgrammerType.NoahlinkWireless:
+                    case ProgrammerType.NoahlinkWireless2:
+                    case ProgrammerType.ZenvaTec:
                         // If a CallForAllAids run is in progress, it is stopped synchronously and
                         // replaced. Any other run already in progress is left alone, and the
                         // request is ignored.
@@ -910,8 +910,8 @@ namespace Zenrovio.Inspire.Framework.Communications
                             _discoveryStateMachine_Ble.Start(targetedAddresses: null, isDiscoveryPassive, isOnGetStarted);
                         }
                         break;
-                    case ProgrammerType.TwoGHz:
-                    case ProgrammerType.RFConnect:
+                    case ProgrammerType.USBWirelessProgrammer:
+                    case ProgrammerType.Sharc2Programmer:
                         if (_discoveryStateMachine_Sharc is object && _discoveryStateMachine_Sharc.IsExecuting())
                         {
                             if (_discoveryStateMachine_Sharc.WirelessDiscoveryMethod == WirelessDiscoveryMethod.CallForAllAids)
@@ -958,11 +958,11 @@ namespace Zenrovio.Inspire.Framework.Communications
                 var programmerype = ProgrammerHandleParser.ParseHandle(this.ProgrammerHandle).ProgrammerType;
                 switch (programmerype)
                 {
-                    case ProgrammerType.TwoPointFourGHz:
-                    case ProgrammerType.BleOutputProgrammer:
-                    case ProgrammerType.LE:
-                    case ProgrammerType.LEBluetooth:
-                    case ProgrammerType.ZenvaTecUsbBluetooth:
+                    case ProgrammerType.BLEProgrammer:
+                    case ProgrammerType.NordicBLEDongle:
+                    case ProgrammerType.NoahlinkWireless:
+                    case ProgrammerType.NoahlinkWireless2:
+                    case ProgrammerType.ZenvaTec:
                         // A targeted request always replaces a running discovery of any method,
                         // unlike StartWirelessDiscovery.
                         if (_discoveryStateMachine_Ble is object && _discoveryStateMachine_Ble.IsExecuting())
@@ -978,8 +978,8 @@ namespace Zenrovio.Inspire.Framework.Communications
                             _discoveryStateMachine_Ble.Start(new GenericPair<string>(leftTargetedAddress, rightTargetedAddress), false, false);
                         }
                         break;
-                    case ProgrammerType.TwoGHz:
-                    case ProgrammerType.RFConnect:
+                    case ProgrammerType.USBWirelessProgrammer:
+                    case ProgrammerType.Sharc2Programmer:
                         if (_discoveryStateMachine_Sharc is object && _discoveryStateMachine_Sharc.IsExecuting())
                         {
                             StopWirelessDiscovery(false);
@@ -991,7 +991,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                             {
                                 IsDiscoveryPassive = false
                             };
-                            _discoveryStateMachine_Sharc = new SharcDiscoveryStateContext(WirelessDiscoveryMethod.TargetedDetection, commAgentAdapter,
+                            _discoveryStateMachine_Sharc = new SharcDiscoveryStateContext(WirelessDiscoveryMethod.CallForAllAids, commAgentAdapter,
                                                                     _agent, this, _beginInvoke,
                                                                     UpdateDetectedDevices, UpdateDiscoveryComplete);
                             _discoveryStateMachine_Sharc.Start(new GenericPair<string>(leftTargetedAddress, rightTargetedAddress),false,false);
@@ -1065,10 +1065,10 @@ namespace Zenrovio.Inspire.Framework.Communications
                 case WirelessDiscoveryMethod.Off:
                     _commUI.UpdateDiscoveryOff(discoveryWasInterrupted, this);
                     break;
-                case WirelessDiscoveryMethod.ManualDetection:
+                case WirelessDiscoveryMethod.ManualDiscovery:
                     _commUI.UpdateManualDiscoveryComplete(discoveryWasInterrupted, this);
                     break;
-                case WirelessDiscoveryMethod.TargetedDetection:
+                case WirelessDiscoveryMethod.CallForAllAids:
                     _commUI.UpdateCallForAllAidsDiscoveryComplete(discoveryWasInterrupted, this);
                     break;
                 default:
@@ -1234,7 +1234,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             if (_agent is object)
             {
                 // Remote counts only while the last programmer status is InSession.
-                returnValue = (_agent.IsProgrammerRemote() && _agent.GetLastProgrammerStatus() == ProgrammerStatus.InSession);
+                returnValue = (_agent.IsProgrammerRemote() && _agent.GetLastProgrammerStatus() == ProgrammerStatus.Connected);
             }
             return returnValue;
         }
@@ -1246,7 +1246,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         public bool IsProgrammerConnected()
         {
             // Connected and Ready both count as connected.
-            return (_commUI.GetCurrentProgrammerStatus(this) == InspireProgrammerStatus.Connected || _commUI.GetCurrentProgrammerStatus(this) == InspireProgrammerStatus.Ready);
+            return (_commUI.GetCurrentProgrammerStatus(this) == InspireProgrammerStatus.ConnectedButNotReady || _commUI.GetCurrentProgrammerStatus(this) == InspireProgrammerStatus.Ready);
         }
 
         /// <summary>
@@ -1353,8 +1353,8 @@ namespace Zenrovio.Inspire.Framework.Communications
                 get
                 {
                     IAudiologyInstrument instrument = _Instrument.Instrument;
-                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.E2ESettings) == true ||
-                        instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralSpeechInNoise) == true ||
+                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarCommunication) == true ||
+                        instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction) == true ||
                         instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.PoweredTCaiTCaim) == true)
                     {
                         // The cast assumes every instrument with these features is an
@@ -1368,8 +1368,8 @@ namespace Zenrovio.Inspire.Framework.Communications
                 set
                 {
                     IAudiologyInstrument instrument = _Instrument.Instrument;
-                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.E2ESettings) == true ||
-                        instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralSpeechInNoise) == true ||
+                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarCommunication) == true ||
+                        instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction) == true ||
                         instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.PoweredTCaiTCaim) == true)
                     {
                         ((HIAInstrument)instrument).E2EPairedAddress = value;
@@ -1384,7 +1384,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
             public bool SupportsWirelessConfiguration
             {
-                get { return _Instrument?.Instrument?.HasAny(AudiologyFeature.E2ESettings, AudiologyFeature.WirelessCToC) ?? false; }
+                get { return _Instrument?.Instrument?.HasAny(AudiologyFeature.Ear2EarCommunication, AudiologyFeature.WirelessConfiguration) ?? false; }
             }
 
             public bool SupportsSpeechInNoise
@@ -1484,7 +1484,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 IgnoreRestartingDiscoveryAfterStopDetectAidTone = true;
                 // For the TwoGHz programmer, the first aid whose required band is not Any decides
                 // the band for the whole fitting. Later aids are not checked.
-                if (ProgrammerHandleParser.ParseHandle(this.ProgrammerHandle).ProgrammerType == ProgrammerType.TwoGHz)
+                if (ProgrammerHandleParser.ParseHandle(this.ProgrammerHandle).ProgrammerType == ProgrammerType.USBWirelessProgrammer)
                 {
                     foreach (var item in _agent.WirelessAidDiscoveryInfos.Enumerate())
                     {
@@ -1816,7 +1816,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 if (!_allowSharc)
                 {
                     var programmerType = ProgrammerHandleParser.ParseHandle(_programmerHandle).ProgrammerType;
-                    if (programmerType == ProgrammerType.TwoGHz || programmerType == ProgrammerType.RFConnect)
+                    if (programmerType == ProgrammerType.USBWirelessProgrammer || programmerType == ProgrammerType.Sharc2Programmer)
                     {
                         IsProgrammerSuppressedSharc = true;
                         _agent = null;
@@ -1826,7 +1826,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
                 this.ValidateProgrammerHandle(_programmerHandle);
 
-                if (ProgrammerHandleParser.ParseHandle(_programmerHandle).ProgrammerType == ProgrammerType.ZenvaTecUsbBluetooth)
+                if (ProgrammerHandleParser.ParseHandle(_programmerHandle).ProgrammerType == ProgrammerType.ZenvaTec)
                 {
                     IsProgrammerZenvaTec = true;
                 }
@@ -2337,7 +2337,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 ConnectedInstrument instrument = this.GetInstrument(side);
                 if (this.IsSideInLiveFitting(instrument.Side) && !instrument.InLiveDisconnectedMode)
                 {
-                    instrument.WritePendingUpdatesWithSynchronousTransaction(InstrumentWriteOptions.CreateFlashBasedMemoryTransaction);
+                    instrument.WritePendingUpdatesWithSynchronousTransaction(InstrumentWriteOptions.NonVolatile);
                 }
             }
             else
@@ -2620,7 +2620,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
         public bool AFINeedsReInitialization(Side side)
         {
-            return GetInstrument(side).CorrectionStatusForAFI == AFIStateCorrectionStatus.NeedsRecorrection;
+            return GetInstrument(side).CorrectionStatusForAFI == AFIStateCorrectionStatus.AFIReinitializationNeeded;
         }
 
         public int GetVoiceLanguageInEEPROM(Side side)
@@ -3968,7 +3968,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         public int[] PerformWirelessEnvironmentDiagnostics()
         {
             // Diagnostics only run for TwoPointFourGHz; every other programmer returns null.
-            if (ProgrammerHandleParser.ParseHandle(_programmerHandle).ProgrammerType != ProgrammerType.TwoPointFourGHz)
+            if (ProgrammerHandleParser.ParseHandle(_programmerHandle).ProgrammerType != ProgrammerType.BLEProgrammer)
             {
                 return null;
             }

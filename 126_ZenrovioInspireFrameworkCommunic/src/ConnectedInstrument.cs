@@ -341,7 +341,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 blockMission |= falseMemoryCorrectionBlocks;
             }
-            if ((this._agent != null) && this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.AidUpdatesCircrtlAWhenWritingCrit))
+            if ((this._agent != null) && this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.FastOCLTimeConstant))
             {
                 blockMission |= ApplyFastOCLTimeConstantCorrection();
             }
@@ -830,7 +830,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 var agentSupportsRarelyChangingBootAssumptions = false;
                 try
                 {
-                    agentSupportsRarelyChangingBootAssumptions = this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.SupportsRarelyChangingCalibrationModeControlBootAssumptions);
+                    agentSupportsRarelyChangingBootAssumptions = this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.SoundCalibrationTimeConstants);
                 }
                 catch (Exception ex)
                 {
@@ -848,7 +848,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 // Begin Workaround for Bug 164316 - Aid FFU results in aid showing normal time constants instead of slow time constants
                 if (agentSupportsRarelyChangingBootAssumptions)
                 {
-                    this._agent.SetSoundCalibrationInputLevelTimeConstants(this._side, SoundCalibrationInputLevelTimeConstants.InputLevelInstrumentPowerSlow);
+                    this._agent.SetSoundCalibrationInputLevelTimeConstants(this._side, SoundCalibrationInputLevelTimeConstants.Slow);
                     contentsToWrite = InstrumentContentTypes.CalibrationModeControl;
                 }
             }
@@ -1132,7 +1132,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 }
                 else
                 {
-                    IAsyncResult asyncResult =this.CaptureAndWriteTransaction(InstrumentWriteOptions.DemoAid, InstrumentContentTypes.ActiveMemory, callback, true, false);
+                    IAsyncResult asyncResult =this.CaptureAndWriteTransaction(InstrumentWriteOptions.Volatile, InstrumentContentTypes.ActiveMemory, callback, true, false);
                 }
 
                 this._newWriteWaitingForCurrentToComplete = false;
@@ -1230,7 +1230,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             switch (instrumentOperation)
             {
                 case InstrumentOperation.Read:
-                case InstrumentOperation.InstrumentWrite:
+                case InstrumentOperation.WriteToVolatileAndNonVolatile:
                     return true;
             }
             return false;
@@ -1589,7 +1589,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     return false;
                 }
 
-                return FittingFormula.NALNL2 == ((IFittingMdaV1)this.Instrument.FittingMDA).FittingFormula;
+                return FittingFormula.NAL_NL2 == ((IFittingMdaV1)this.Instrument.FittingMDA).FittingFormula;
             }
         }
 
@@ -1796,7 +1796,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             InstrumentContentTypes blocksToWrite = InstrumentContentTypes.AllFittingData;
             IAudiologyInstrument audiologyInstrument = this._agent.AudiologyInstrument(this.Side);
 
-            if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Supports_OCL_Max_Threshold_Parameters))
+            if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.OCLMaxThreshold))
             {
                 blocksToWrite |= InstrumentContentTypes.OCLMaxThresholdParameters;
             }
@@ -1820,7 +1820,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     blocksToWrite |= InstrumentContentTypes.VoiceNotificationWaveData;
                 }
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Bluetooth_Streaming_Accessory))
+            if (audiologyInstrument.Has(AudiologyFeature.BluetoothAccessories))
             {
                 blocksToWrite |= InstrumentContentTypes.BluetoothStreamingAccessoryParameters;
             }
@@ -1829,7 +1829,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 blocksToWrite |= InstrumentContentTypes.IMUFeatures;
                 blocksToWrite |= InstrumentContentTypes.IMUBlocks;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Emergency_Management))
+            if (audiologyInstrument.Has(AudiologyFeature.FallEmergency))
             {
                 blocksToWrite |= InstrumentContentTypes.EmergencyManagement;
                 blocksToWrite |= InstrumentContentTypes.DataLogParameters;
@@ -1842,19 +1842,19 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 blocksToWrite |= InstrumentContentTypes.StreamSettingsPerInputType;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Adaptive_Tuning))
+            if (audiologyInstrument.Has(AudiologyFeature.OnDemandAdaptiveTuning))
             {
                 blocksToWrite |= InstrumentContentTypes.AdaptiveTuningMemoryBlocks;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Tinnitus_Custom_Data))
+            if (audiologyInstrument.Has(AudiologyFeature.CustomTinnitusDataBlocks))
             {
                 blocksToWrite |= InstrumentContentTypes.Tinnitus_CustomData;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Self_Diagnosis3))
+            if (audiologyInstrument.Has(AudiologyFeature.SelfDiagnostics3))
             {
                 blocksToWrite |= InstrumentContentTypes.SelfDiagnosis3Data;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Contextual_UI))
+            if (audiologyInstrument.Has(AudiologyFeature.ContextualUI))
             {
                 blocksToWrite |= InstrumentContentTypes.ContextualUI;
             }
@@ -1868,7 +1868,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             InstrumentContentTypes blocksToWrite = InstrumentContentTypes.AllFittingData;
             IAudiologyInstrument audiologyInstrument = this._agent.AudiologyInstrument(this.Side);
 
-            if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Supports_OCL_Max_Threshold_Parameters))
+            if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.OCLMaxThreshold))
             {
                 blocksToWrite |= InstrumentContentTypes.OCLMaxThresholdParameters;
             }
@@ -1884,11 +1884,11 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 blocksToWrite |= InstrumentContentTypes.PolyphonicIndicators | InstrumentContentTypes.VoiceNotificationWaveData;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Bluetooth_Streaming_Accessory))
+            if (audiologyInstrument.Has(AudiologyFeature.BluetoothAccessories))
             {
                 blocksToWrite |= InstrumentContentTypes.BluetoothStreamingAccessoryParameters;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Emergency_Management))
+            if (audiologyInstrument.Has(AudiologyFeature.FallEmergency))
             {
                 blocksToWrite |= InstrumentContentTypes.EmergencyManagement;
                 blocksToWrite |= InstrumentContentTypes.DataLogParameters;
@@ -1906,15 +1906,15 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 blocksToWrite |= InstrumentContentTypes.StreamSettingsPerInputType;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Adaptive_Tuning))
+            if (audiologyInstrument.Has(AudiologyFeature.OnDemandAdaptiveTuning))
             {
                 blocksToWrite |= InstrumentContentTypes.AdaptiveTuningMemoryBlocks;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Tinnitus_Custom_Data))
+            if (audiologyInstrument.Has(AudiologyFeature.CustomTinnitusDataBlocks))
             {
                 blocksToWrite |= InstrumentContentTypes.Tinnitus_CustomData;
             }
-            if (audiologyInstrument.Has(AudiologyFeature.Contextual_UI))
+            if (audiologyInstrument.Has(AudiologyFeature.ContextualUI))
             {
                 blocksToWrite |= InstrumentContentTypes.ContextualUI;
             }
@@ -2091,7 +2091,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
         internal void PrepareAidForRTDFeedForSoundCalibration(SoundCalibrationInputLevelTimeConstants timeConstants)
         {
-            bool agentFirmwareFeaturesSupportCalibrationModeControl = this._agent != null ? this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.SupportsRarelyChangingCalibrationModeControlBootAssumptions) : false;
+            bool agentFirmwareFeaturesSupportCalibrationModeControl = this._agent != null ? this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.SoundCalibrationTimeConstants) : false;
 
             if (agentFirmwareFeaturesSupportCalibrationModeControl)
             {
@@ -2128,11 +2128,11 @@ namespace Zenrovio.Inspire.Framework.Communications
 
         internal void RestoreAidAfterSoundCalibrationRTDFeed()
         {
-            bool agentFirmwareFeaturesSupportCalibrationModeControl = this._agent != null ? this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.SupportsRarelyChangingCalibrationModeControlBootAssumptions) : false;
+            bool agentFirmwareFeaturesSupportCalibrationModeControl = this._agent != null ? this._agent.AidSupportsFWDefinitionFeature(this._side, FirmwareDefinitionSupportedFeatures.SoundCalibrationTimeConstants) : false;
 
             if (agentFirmwareFeaturesSupportCalibrationModeControl && InstrumentConnectionStatus.Connected == this._agent.GetCurrentInstrumentConnectionStatus(this._side))
             {
-                this._agent.SetSoundCalibrationInputLevelTimeConstants(this._side, SoundCalibrationInputLevelTimeConstants.InputLevelInstrumentPowerSlow);
+                this._agent.SetSoundCalibrationInputLevelTimeConstants(this._side, SoundCalibrationInputLevelTimeConstants.Slow);
                 this.CaptureAndWriteSynchronousTransaction(InstrumentWriteOptions.VolatileAndNonVolatile, InstrumentContentTypes.CalibrationModeControl);
             }
         }
@@ -2312,7 +2312,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     if (this._agent.AudiologyInstrument(this.Side).Definition.SupportsAudiologyFeature(AudiologyFeature.All_Cos_Device_HasInitialFittingParameters) || this._aidHasBeenRebooted)
                     {
                         _log.Info("Reconnect - aid has been rebooted");
-                        this.CaptureAndWriteTransactionWithConditional(InstrumentWriteOptions.PermanentDemoAid, true);
+                        this.CaptureAndWriteTransactionWithConditional(InstrumentWriteOptions.VolatileAndNonVolatile, true);
                     }
                     this.CaptureAndWriteTransaction();
                     this.AidIsReadyToFit();
@@ -2321,7 +2321,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
                     this._commMgr.OnCompleteReconnectAfterDemoMode(this.Side);
 
-                    if (this._agent.AudiologyInstrument(this.Side).Definition.SupportsAudiologyFeature(AudiologyFeature.Gemstone_Feature_Private_resistive_ID_results))
+                    if (this._agent.AudiologyInstrument(this.Side).Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveID))
                     {
                         try
                         {
@@ -2329,7 +2329,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
                             if (receiverIDType == ReceiverIDType.ResistiveID)
                             {
-                                ReceiverIDResults rID = this._commMgr.Agent.GetResistiveIDResults(this.Side, ReceiverIDCatalog.MostRecentlyLoadedCatalog, true);
+                                ReceiverIDResults rID = this._commMgr.Agent.GetResistiveIDResults(this.Side, ReceiverIDCatalog.Default, true);
                                 if (rID != null)
                                 {
                                     this._commMgr.CommActivityAdapter.CheckReceiverID(this.Side, rID);

@@ -95,7 +95,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                         lastRssiList[i].RequiredFrequencyBand = tmpFrequencyBand;
                     }
 
-                    FrequencyBand switchFreqBandTo = tmpFrequencyBand == FrequencyBand.FrequencyBand_A ? FrequencyBand.FrequencyBand_B : FrequencyBand.FrequencyBand_A;
+                    FrequencyBand switchFreqBandTo = tmpFrequencyBand == FrequencyBand.UnitedStates ? FrequencyBand.Europe : FrequencyBand.UnitedStates;
                     StateContext.AgentAdapter.SetTemporaryFrequencyBand((byte)switchFreqBandTo);
                     StateContext.AgentAdapter.CollectDiscoveryResults(TimeSpan.FromMilliseconds(0), true, stopCondition);
                 }

@@ -195,11 +195,11 @@ namespace Zenrovio.Inspire.Framework.Communications
                     "Passive:" + isDiscoveryPassive + " GetStarted:" + isOnGetStarted + " " +
                     "Method:" + WirelessDiscoveryMethod + " Targeted:" + IsTargeted);
                 // AnnounceSurvey is the default for any method not listed in the switch.
-                var wdm = DiscoveryMode.AnnounceSurvey;
+                var wdm = DiscoveryMode.CallForAllAidsPeriodic;
                 switch (WirelessDiscoveryMethod)
                 {
-                    case WirelessDiscoveryMethod.PeriodicSelfAnnounce:
-                        wdm = DiscoveryMode.OnlyPeriodicSelfAnnounce;
+                    case WirelessDiscoveryMethod.SelfAnnouncePeriodic:
+                        wdm = DiscoveryMode.ListenForSelfAnnouncePeriodic;
                         break;
                     case WirelessDiscoveryMethod.AnnounceOnlyHighDuty:
                         // Disable age out
@@ -212,10 +212,10 @@ namespace Zenrovio.Inspire.Framework.Communications
                             var aa = BasicLogManager.GetLogger(GetType());
                             aa.Debug("ProgrammerException for EnableDiscoveryAgeOut is being handled by SharcDiscoveryStateMachine", ex);
                         }
-                        wdm = DiscoveryMode.OnlyAnnounce;
+                        wdm = DiscoveryMode.CallForAllAidsPeriodic;
                         break;
                     case WirelessDiscoveryMethod.AnnounceAutoOffHighDuty:
-                        wdm = DiscoveryMode.AnnounceAutoOffHighDuty;
+                        wdm = DiscoveryMode.CallForAllAids;
                         break;
                 }
 
@@ -293,7 +293,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 {
                     // Always put the programmer back to AnnounceSurvey at the end; errors are
                     // ignored so completion still gets signalled.
-                    AgentAdapter.SetWirelessDiscoveryMode(DiscoveryMode.AnnounceSurvey);
+                    AgentAdapter.SetWirelessDiscoveryMode(DiscoveryMode.CallForAllAidsPeriodic);
                 }
                 catch
                 {
@@ -373,7 +373,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             {
                 // Periodic self-announce replaces the list each cycle; other methods collect
                 // results over time.
-                if (WirelessDiscoveryMethod == WirelessDiscoveryMethod.PeriodicSelfAnnounce)
+                if (WirelessDiscoveryMethod == WirelessDiscoveryMethod.SelfAnnouncePeriodic)
                 {
                     _wirelessAidDiscoveryInfos.Clear();
                 }

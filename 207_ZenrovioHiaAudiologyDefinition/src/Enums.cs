@@ -196,7 +196,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		RoxoInstant = 137,
 		RoxoPolyTip = 138,
 		RoxoSlimTip = 139,
-		Shell105tw = 140
+		Shell105tw = 140,
+		// Named by the communications layer (126) of another version of the program; no file gives their numbers.
+		HAT100 = 141
 	}
 
 	/// <summary>
@@ -624,7 +626,13 @@ namespace Zenrovio.Hia.Audiology.Definition
 
 		FIT_Edinburgh = 65,
 
-		E2_v1_3 = 66
+		E2_v1_3 = 66,
+		// Named by the communications layer (126) of another version of the program; no file gives their numbers.
+		HAROW = 67,
+		Jefferson = 68,
+		SharedFirmware = 69,
+		Utica1_2 = 70,
+		Utica2_0 = 71
 	}
 
 	/// <summary>
@@ -1566,6 +1574,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		BTE50EX = 2072,
 		BTE50FX = 2073,
 		BTE50HP = 2074,
-		BTE50L = 2075
+		BTE50L = 2075,
+		// Named by the communications layer (126) of another version of the program; no file gives their numbers.
+		Rome2400 = 2076,
+		Rosalie = 2077
 	}
 }

@@ -154,6 +154,14 @@ namespace Zenrovio.Hia.Engineering
         // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
         AudioSPL2CouplerOR1k = 118,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        KElasticUncConstraintGroup2 = 119
+        KElasticUncConstraintGroup2 = 119,
+        // Members of another version of the program that the HIA communications base (022) names; no file gives their numbers.
+        FMOCLInstance = 120,
+        FOGOCLInstance = 121,
+        GainInstance = 122,
+        HearingThresholdCorrection = 123,
+        HybridGainCorrection = 124,
+        OCLInstance = 125,
+        ReceiverResponseCorrection = 126,
     }
 }

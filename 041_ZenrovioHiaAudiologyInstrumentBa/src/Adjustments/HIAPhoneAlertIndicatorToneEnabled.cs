@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     /// <summary>
     /// Switches the phone alert indicator tone on or off; its frequency and level are the adjustments named here.
     /// </summary>
-    public class HIAPhoneAlertIndicatorToneEnabled : HIABeepTonesEnabledAdjustmentBase
+    public class HIAPhoneAlertIndicatorToneEnabled : HIABeepTonesEnabledAdjustmentBase, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
     {
         public HIAPhoneAlertIndicatorToneEnabled()
         {
@@ -24,6 +24,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         protected override void OnParentSet()
         {
             m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(m_name);
+        }
+        /// <summary>
+        /// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+        {
+            get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     /// <summary>
     /// Frequency (or voice phrase) of the phone alert indicator.
     /// </summary>
-    public class HIAPhoneAlertIndicatorToneFrequency : HIABeepTonesFrequencyAdjustmentBase, IIndicatorFrequency
+    public class HIAPhoneAlertIndicatorToneFrequency : HIABeepTonesFrequencyAdjustmentBase, IIndicatorFrequency, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
     {
         public HIAPhoneAlertIndicatorToneFrequency()
         {
@@ -42,6 +42,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         public virtual int[] GetWarbleToneFrequencies()
         {
             return new int[] { 500, 1000 };
+        }
+        /// <summary>
+        /// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+        {
+            get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     /// <summary>
     /// Level of the phone alert indicator.
     /// </summary>
-    public class HIAPhoneAlertIndicatorToneLevel : HIABeepTonesLevelAdjustmentBase
+    public class HIAPhoneAlertIndicatorToneLevel : HIABeepTonesLevelAdjustmentBase, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
     {
         public HIAPhoneAlertIndicatorToneLevel()
         {
@@ -20,6 +20,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.PhoneAlertIndicatorSpeechLevel;
             m_speechLevelFirmwareParameter = (ParamIdentifier)ParamIdentifierAcoustic.PhoneAlertIndicatorSpeechLevel;
             m_indicatorFrequencyAdjustmentName = "PhoneAlertIndicatorToneFrequency";
+        }
+        /// <summary>
+        /// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+        {
+            get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
         }
     }
 }

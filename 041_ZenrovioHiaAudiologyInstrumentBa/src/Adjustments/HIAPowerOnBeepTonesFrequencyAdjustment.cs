@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     /// <summary>
     /// Frequency (or voice phrase) of the power-on tone.
     /// </summary>
-    public class HIAPowerOnBeepTonesFrequencyAdjustment : HIABeepTonesFrequencyAdjustmentBase, IIndicatorFrequency
+    public class HIAPowerOnBeepTonesFrequencyAdjustment : HIABeepTonesFrequencyAdjustmentBase, IIndicatorFrequency, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
     {
         public HIAPowerOnBeepTonesFrequencyAdjustment()
         {
@@ -44,6 +44,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         public virtual int[] GetWarbleToneFrequencies()
         {
             return new int[] { 1000, 2000 };
+        }
+        /// <summary>
+        /// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+        {
+            get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     /// <summary>
     /// Level of the power-on tone.
     /// </summary>
-    public class HIAPowerOnBeepTonesLevelAdjustment : HIABeepTonesLevelAdjustmentBase
+    public class HIAPowerOnBeepTonesLevelAdjustment : HIABeepTonesLevelAdjustmentBase, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
     {
         public HIAPowerOnBeepTonesLevelAdjustment()
         {
@@ -20,6 +20,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.PowerOnIndicatorSpeechLevel;
             m_speechLevelFirmwareParameter = (ParamIdentifier)ParamIdentifierAcoustic.PowerOnIndicatorSpeechLevel;
             m_indicatorFrequencyAdjustmentName = "PowerOnBeepTonesFrequency";
+        }
+        /// <summary>
+        /// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+        {
+            get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
         }
     }
 }

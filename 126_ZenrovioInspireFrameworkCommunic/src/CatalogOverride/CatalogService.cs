@@ -355,7 +355,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CatalogOverride
             IUserPreferencesManager manager = UserPreferencesManagerProxy.Manager;
             // The country code is read from user preferences on every call, so a change to the
             // preference affects the next compatibility check.
-            string countryCode = manager.GetStringPreference(UserPreference.CountryCode);
+            string countryCode = manager.GetStringPreference(UserPreference.Country);
             return ProductSelectionManager.AreInstrumentAndCatalogCompatible(catalogIdInstrument, catalogIdInspire, countryCode);
         }
 

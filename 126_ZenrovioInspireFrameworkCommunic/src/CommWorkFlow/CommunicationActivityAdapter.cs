@@ -79,10 +79,10 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         {
             switch (discoveryMethod)
             {
-                case WirelessDiscoveryMethod.Manual:
+                case WirelessDiscoveryMethod.ManualDiscovery:
                     _CommUI.UpdateManualDiscoveryComplete(discoveryWasInterrupted, _commMgr);
                     break;
-                case WirelessDiscoveryMethod.CallForAll:
+                case WirelessDiscoveryMethod.CallForAllAids:
                     if (isTargetedDiscovery)
                     {
                         _CommUI.UpdateTargetedDiscoveryComplete(rightTargetedAddress, leftTargetedAddress, _commMgr);
@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                         _CommUI.UpdateCallForAllAidsDiscoveryComplete(discoveryWasInterrupted, _commMgr);
                     }
                     break;
-                case WirelessDiscoveryMethod.None:  
+                case WirelessDiscoveryMethod.Off:  
                     _CommUI.UpdateDiscoveryOff(discoveryWasInterrupted, _commMgr);
                     break;
             }
@@ -314,7 +314,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         private static bool IsValidWireless(IAudiologyInstrument ai)
         {
             return ai != null && !ai.Definition.AudiologyInstrumentConfig.ProductFamily.IsLivioLiteProductFamily() &&
-                   (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.ReceiverIDResistive) || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.E2EWireless));
+                   (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveID) || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarCommunication));
         }
 
 
@@ -571,7 +571,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                 // If there is no comm manager, or the handle cannot be parsed, the programmer type
                 // is Unknown, which leads to the wireless wording below.
-                var programmerType = Zenrovio.Hia.Audiology.Communications.ProgrammerHandleParser.ParseHandle(_commMgr?.ProgrammerHandle, false)?.ProgrammerType ?? ProgrammerType.Unknown;
+                var programmerType = Zenrovio.Hia.Audiology.Communications.ProgrammerHandleParser.ParseHandle(_commMgr?.ProgrammerHandle, false)?.ProgrammerType ?? ProgrammerType.Undefined;
                 var instrument = _CommUI.GetHostInstrument(side);
                 terminateFittingText = GetTerminateFittingText(side, programmerType, instrument);
             }
@@ -852,7 +852,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                     // Wait longer when discovery includes both BLE and Infrared targets because of writing to all targets
                     var programmerHandle = ProgrammerHandleParser.ParseHandle((_commMgr.ProgrammerHandle), false);
-                    if (programmerHandle?.ProgrammerType == ProgrammerType.NahiBluetoothAndInfraredProgrammer)
+                    if (programmerHandle?.ProgrammerType == ProgrammerType.BLEDualProgrammer)
                     {
                         // Adds 30 s per single side being fitted. Example: a binaural fit on this
                         // programmer waits 40 + 2 × 30 = 100 s before timing out.
@@ -945,7 +945,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             else if (fittingSide == Side.Right)
             {
                 // Can't double fit with Mono XT if it is being sold
-                if (rightInstrument != null && rightInstrument.Has(AudiologyFeature.BilateralNFMICROS))
+                if (rightInstrument != null && rightInstrument.Has(AudiologyFeature.NFMIWiCros))
                 {
                     return Side.Undefined;
                 }
@@ -958,7 +958,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             else if (fittingSide == Side.Left)
             {
                 // Can't double fit with Mono XT if it is being sold
-                if (leftInstrument != null && leftInstrument.Has(AudiologyFeature.BilateralNFMICROS))
+                if (leftInstrument != null && leftInstrument.Has(AudiologyFeature.NFMIWiCros))
                 {
                     return Side.Undefined;
                 }
@@ -1487,19 +1487,19 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 foreach (var side in fittingSide.GetSingleSideIterator())
                 {
                     IAudiologyInstrument audiologyInstrument = _CommUI.GetHostInstrument(side);
-                    //  Check NFMI Trannsmitters as they do not AudiologyFeature.ReceiverIDReactive
+                    //  Check NFMI Trannsmitters as they do not AudiologyFeature.ResistiveID
                     if (audiologyInstrument != null && !audiologyInstrument.IsNFMITransmitter())
                     {
-                        if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ReceiverIDReactive))
+                        if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveID))
                         {
                             // Receiver ID failures are ignored so that they do not stop the
                             // fitting from starting.
                             try
                             {
                                 var receiverIDType = _commMgr.Agent.GetReceieverIDType(side);
-                                if (receiverIDType == ReceiverIDType.Reactive)
+                                if (receiverIDType == ReceiverIDType.ResistiveID)
                                 {
-                                    var results = _commMgr.Agent.GetResistiveIDResults(side, ReceiverIDCatalog.None, true);
+                                    var results = _commMgr.Agent.GetResistiveIDResults(side, ReceiverIDCatalog.Default, true);
                                     if (results != null)
                                     {
                                         // We don't want the threading to happen in the model thread.
@@ -1748,7 +1748,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
         public NavigateViewType CheckForReceiverChange(Side fittingSide, NavigateViewType viewType)
         {
-            if (StringThemeManager.GetString(ThemeString.EnableReceiverIndication) != null && StringThemeManager.GetString(ThemeString.EnableReceiverIndication).ToLower(CultureInfo.InvariantCulture) == "false")
+            if (StringThemeManager.GetString(ThemeString.SupportReceiverChange) != null && StringThemeManager.GetString(ThemeString.SupportReceiverChange).ToLower(CultureInfo.InvariantCulture) == "false")
             {
                 return viewType;
             }
@@ -1782,7 +1782,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                                 instrumentIsReceiverIDCapable = true;
                             }
 
-                            if (!audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ReceiverID))
+                            if (!audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveID))
                             {
                                 needsReceiverChangeView = true;
                             }
@@ -1794,7 +1794,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     // in progress, and their auto-fit flag is cleared so it runs again.
                     if (productConfig.ShellCode == ShellCode.HAT100 &&
                         needsRecieverChangePrompt && !_CommUI.StartFittingIsInProgressDueToCrosChanges
-                        && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ReceiverID) )
+                        && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveID) )
                     {
                         sideNeedsReceiverChange = sideNeedsReceiverChange.AddSide(side);
                         if (audiologyInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
@@ -1859,7 +1859,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     identity != null && 
                     !mda.ChangedByBestFitPro)
                 {
-                    bool hasTinnitus = audiologyInstrument.Has(AudiologyFeature.OTI);
+                    bool hasTinnitus = audiologyInstrument.Has(AudiologyFeature.Tinnitus);
 
                     // tinnitus specific override for testing
                     if (hasTinnitus && SDKAppSettings.GetAppSettingFromAnywhere("AlwaysShowInitialExperienceManagerDialog") == "true")
@@ -1874,7 +1874,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                     bool sideNeedsNormals = mda.GetAudiogramCopy(true).Valid(side, mda.FittingFormula) &&
                     audiologyInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Transmitter &&
                     mda.PediatricGroup == PediatricGroup.Adult &&
-                    audiologyInstrument.Has(AudiologyFeature.OTI) && 
+                    audiologyInstrument.Has(AudiologyFeature.Tinnitus) && 
                     mda.ShouldShowExperienceManagerDialog;
 
                     if (sideNeedsNormals || hasTinnitus)
@@ -1958,7 +1958,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
             // The prompt is needed only for adult office patients whose instrument supports user
             // control settings and has not yet shown the prompt.
             return officeSystemPedGroup == PediatricGroup.Adult && audiologyInstrument != null &&
-                   audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UserControlSettings) &&
+                   audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UserControlDialog) &&
                    !((IFittingMdaV1) audiologyInstrument.FittingMDA).TouchMemoryAndVolumeControlConfigurationPromptOccurred;
         }
 
@@ -2165,7 +2165,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         {
             // This flag is true when the theme value is "false", and that turns the wizard check
             // off.
-            bool hasThemeEnabled = StringThemeManager.GetString(ThemeString.AdditionalWizardCapabilityIndicator) != null && StringThemeManager.GetString(ThemeString.AdditionalWizardCapabilityIndicator).ToLower(CultureInfo.InvariantCulture) == "false";
+            bool hasThemeEnabled = StringThemeManager.GetString(ThemeString.SupportAutoPath) != null && StringThemeManager.GetString(ThemeString.SupportAutoPath).ToLower(CultureInfo.InvariantCulture) == "false";
             if (hasThemeEnabled)
             {
                 _CommUI.HasSeenExperienceManagerDialog = false;
@@ -2190,7 +2190,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                         // The pediatric initial view is used only for non-adult patients and only
                         // when the fitting wizard is supported.
                         var viewToLaunchType = (_CommUI.OfficeSystemPediatricGroup != PediatricGroup.Adult &&
-                                                UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.FittingWizard))
+                                                UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.PediatricAutoPath))
                                                    ? NavigateViewType.AutoPathPediatricInitial
                                                    : NavigateViewType.AutoPathInitial;
 
@@ -3221,7 +3221,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         public bool SupportsResistiveID(Side side)
         {
             IAudiologyInstrument audiologyInstrument = _WorkflowFittingServices.GetAudiologyInstrumentInSession(side);
-            return audiologyInstrument != null && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ReceiverIDReactive); 
+            return audiologyInstrument != null && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveID); 
         }        
         #endregion
     }

@@ -786,13 +786,13 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
         {
             // Only Unitron has its own catalog; every other manufacturer, including unknown
             // values, falls back to the Zenrovio catalog.
-            if (currentManufacturer == Manufacturer.Unitron)
+            if (currentManufacturer == Manufacturer.Pelvitix)
             {
-                return ReceiverIDCatalog.UnitronHearingAids;
+                return ReceiverIDCatalog.Pelvitix;
             }
             else
             {
-                return ReceiverIDCatalog.ZenrovioHearingTechnologies;
+                return ReceiverIDCatalog.Default;
             }
         }
     }

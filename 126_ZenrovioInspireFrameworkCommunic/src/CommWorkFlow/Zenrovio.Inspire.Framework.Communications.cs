@@ -528,6 +528,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         InitialExperienceManager,
         ReceiverChangeDueToIncompleteReceiverChange,
         AcousticOptionsDueToIncompleteReceiverChange,
-        RestartFittingSilentlyForCROS
+        RestartFittingSilentlyForCROS,
+        // Views that GetMustUpgradeSides returns to when an upgrade is declined; no file gives their place.
+        Selection,
+        Fitting
     }
 }

@@ -7,7 +7,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
     /// for memory 0 only and copies that value to the other memories. No file holds this family's
     /// own settings; it takes the HIA base's.
     /// </summary>
-    public class TatraMemoryChangeBeepTonesEnabled : HIAMemoryChangeBeepTonesEnabled
+    public class TatraMemoryChangeBeepTonesEnabled : HIAMemoryChangeBeepTonesEnabled, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
     {
+        /// <summary>
+        /// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+        {
+            get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+        }
     }
 }

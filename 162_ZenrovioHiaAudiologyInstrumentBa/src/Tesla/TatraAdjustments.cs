@@ -223,43 +223,99 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 	}
 
 	/// <summary>Tatra memory-change beep-tone frequency. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TatraMemoryChangeBeepTonesFrequency : HIAMemoryChangeBeepTonesFrequency
+	public class TatraMemoryChangeBeepTonesFrequency : HIAMemoryChangeBeepTonesFrequency, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 
 	/// <summary>Tatra memory-change beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TatraMemoryChangeBeepTonesLevel : HIAMemoryChangeBeepTonesLevel
+	public class TatraMemoryChangeBeepTonesLevel : HIAMemoryChangeBeepTonesLevel, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 
 	/// <summary>Topaz Two volume-control beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TopazTwoVolumeControlBeepTonesEnabledAdjustment : HIAVolumeControlBeepTonesEnabledAdjustment
+	public class TopazTwoVolumeControlBeepTonesEnabledAdjustment : HIAVolumeControlBeepTonesEnabledAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 
 	/// <summary>Topaz Two volume-control beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TopazTwoVolumeControlBeepTonesLevelAdjustment : HIAVolumeControlBeepTonesLevelAdjustment
+	public class TopazTwoVolumeControlBeepTonesLevelAdjustment : HIAVolumeControlBeepTonesLevelAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 
 	/// <summary>Topaz Two VC-max beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TopazTwoVCMaxBeepTonesEnabledAdjustment : HIAVCMaxBeepTonesEnabledAdjustment
+	public class TopazTwoVCMaxBeepTonesEnabledAdjustment : HIAVCMaxBeepTonesEnabledAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 
 	/// <summary>Topaz Two VC-max beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TopazTwoVCMaxBeepTonesLevelAdjustment : HIAVCMaxBeepTonesLevelAdjustment
+	public class TopazTwoVCMaxBeepTonesLevelAdjustment : HIAVCMaxBeepTonesLevelAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 
 	/// <summary>Topaz Two VC-min beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TopazTwoVCMinBeepTonesEnabledAdjustment : HIAVCMinBeepTonesEnabledAdjustment
+	public class TopazTwoVCMinBeepTonesEnabledAdjustment : HIAVCMinBeepTonesEnabledAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 
 	/// <summary>Topaz Two VC-min beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
-	public class TopazTwoVCMinBeepTonesLevelAdjustment : HIAVCMinBeepTonesLevelAdjustment
+	public class TopazTwoVCMinBeepTonesLevelAdjustment : HIAVCMinBeepTonesLevelAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
+		/// <summary>
+		/// The device types this beep tone can be set on: those its sibling beep-tone adjustments give.
+		/// </summary>
+		public System.Collections.Generic.IEnumerable<Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType> SupportedCrosDeviceTypes
+		{
+			get { return new[] { Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.Bicros }; }
+		}
 	}
 }
 

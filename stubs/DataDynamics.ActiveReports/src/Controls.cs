@@ -154,3 +154,17 @@ namespace DataDynamics.ActiveReports
         public bool CanShrink { get; set; }
     }
 }
+
+namespace DataDynamics.ActiveReports
+{
+    /// <summary>Hosts a Windows Forms control of the given type on a section.</summary>
+    public class CustomControl : ARControl
+    {
+        public CustomControl(Type controlType)
+        {
+            Control = (System.Windows.Forms.Control)Activator.CreateInstance(controlType);
+        }
+
+        public System.Windows.Forms.Control Control { get; }
+    }
+}

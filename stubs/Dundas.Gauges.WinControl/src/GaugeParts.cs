@@ -4,13 +4,13 @@ using System.Drawing;
 
 namespace Dundas.Gauges.WinControl
 {
-    public enum BackFrameShape { Rectangular }
+    public enum BackFrameShape { Rectangular, Circular }
     public enum BackFrameStyle { None }
     public enum GaugeOrientation { Horizontal, Vertical }
     public enum GradientType { None }
     public enum RangeGradientType { None }
     public enum Placement { Inside, Cross, Outside }
-    public enum MarkerStyle { None, Triangle }
+    public enum MarkerStyle { None, Triangle, Rectangle }
 
     /// <summary>Items kept in order and found by name.</summary>
     public class NamedCollection<T> : Collection<T> where T : NamedElement

@@ -39,6 +39,9 @@ namespace Zenrovio.Hia.Audiology
       TinnitusMasking = 28,
       // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
       DTCUser = 29,
-      Program = 30
+      Program = 30,
+      // Named by the communications layer (126) of another version of the program; no file gives their numbers.
+      FittingRange1 = 31,
+      NoiseBlocker = 32
    }
 }

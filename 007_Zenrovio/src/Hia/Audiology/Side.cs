@@ -11,5 +11,8 @@ namespace Zenrovio.Hia.Audiology
       // One ear only, as the directional feature animation (224) shows it; set by no part yet.
       LeftOnly = 5,
       RightOnly = 6,
+      // Members of another version of the program that the reports (086) name beside Binaural; no file gives their numbers.
+      Center = 7,
+      Both = 8,
    }
 }

@@ -1,4 +1,4 @@
-using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
+using ProgrammerNotRespondingException = Zenrovio.Hia.Audiology.Communications.ProgrammerNotRespondingException;
 using System;
 using System.Activities;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
-using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
-using InvalidRFProfileException = Zenrovio.Hia.HardwareProgrammer.InvalidRFProfileException;
-using UnsupportedRFProfileException = Zenrovio.Hia.HardwareProgrammer.UnsupportedRFProfileException;
+using ProgrammerNotRespondingException = Zenrovio.Hia.Audiology.Communications.ProgrammerNotRespondingException;
+using InvalidRFProfileException = Zenrovio.Hia.Audiology.Communications.InvalidRFProfileException;
+using UnsupportedRFProfileException = Zenrovio.Hia.Audiology.Communications.UnsupportedRFProfileException;
 using System;
 using System.Activities;
 using System.Threading;
@@ -359,7 +359,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
                                     RunOnce = false,
                                     ConnectedAidWFAdapter = GetInstrument(instrumentSide),
                                     InterruptibleDelay = new InterruptibleDelay(),
-                                    InitialConnectionStatus = InstrumentConnectionStatus.Unknown
+                                    InitialConnectionStatus = InstrumentConnectionStatus.NotConnected
                                 });
                     }
                 }

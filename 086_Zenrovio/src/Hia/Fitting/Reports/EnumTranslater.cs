@@ -128,11 +128,11 @@ namespace Zenrovio.Hia.Fitting.Reports
 		{
 			IDictionary<Side, string> sideMap = new Dictionary<Side, string>();
 
-			sideMap.Add(Side.BINAURAL, AudiologyTranslator.GetString(InspireStringEnums.BINAURAL));
-			sideMap.Add(Side.RIGHT, AudiologyTranslator.GetString(InspireStringEnums.RIGHT));
-			sideMap.Add(Side.LEFT, AudiologyTranslator.GetString(InspireStringEnums.LEFT));
-			sideMap.Add(Side.CENTER, AudiologyTranslator.GetString(InspireStringEnums.CENTER));
-			sideMap.Add(Side.BOTH, AudiologyTranslator.GetString(InspireStringEnums.BOTH));
+			sideMap.Add(Side.Binaural, AudiologyTranslator.GetString(InspireStringEnums.BINAURAL));
+			sideMap.Add(Side.Right, AudiologyTranslator.GetString(InspireStringEnums.RIGHT));
+			sideMap.Add(Side.Left, AudiologyTranslator.GetString(InspireStringEnums.LEFT));
+			sideMap.Add(Side.Center, AudiologyTranslator.GetString(InspireStringEnums.CENTER));
+			sideMap.Add(Side.Both, AudiologyTranslator.GetString(InspireStringEnums.BOTH));
 
 			return sideMap;
 		}

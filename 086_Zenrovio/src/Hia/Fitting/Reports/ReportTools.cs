@@ -22,11 +22,11 @@ namespace Zenrovio.Hia.Fitting.Reports
         internal static Color GetColorBySideID(Side sideID)
         {
             Color color = Color.Gray;
-            if (sideID == Side.R)
+            if (sideID == Side.Right)
             {
                 color = RightSideColor;
             }
-            else if (sideID == Side.L)
+            else if (sideID == Side.Left)
             {
                 color = LeftSideColor;
             }

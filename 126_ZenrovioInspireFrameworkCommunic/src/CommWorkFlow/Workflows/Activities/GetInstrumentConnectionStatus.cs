@@ -1,7 +1,7 @@
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activities
 {
-	using ProgrammerNotRespondingException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotRespondingException;
-	using InstrumentBusyException = Zenrovio.Hia.Engineering.FirmwareCommunications.InstrumentBusyException;
+	using ProgrammerNotRespondingException = Zenrovio.Hia.Audiology.Communications.ProgrammerNotRespondingException;
+	using InstrumentBusyException = Zenrovio.Hia.Audiology.Communications.InstrumentBusyException;
 	using System.Activities;
 	using Zenrovio.Hia.Audiology;
 	using Zenrovio.Hia.Audiology.Communications;

@@ -24,7 +24,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
                 String handle = AgentAdapter.Get(context).ProgrammerHandle;
                 // The false argument is passed to the parser exactly as given.
                 ProgrammerHandleInfo instrumentHandle = ProgrammerHandleParser.ParseHandle(handle, false);
-                return instrumentHandle.ProgrammerType == ProgrammerType.NOAHLink;
+                return instrumentHandle.ProgrammerType == ProgrammerType.Noahlink;
             }
             catch
             {

@@ -1,6 +1,6 @@
 namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activities
 {
-	using ProgrammerNotInstalledException = Zenrovio.Hia.HardwareProgrammer.ProgrammerNotInstalledException;
+	using ProgrammerNotInstalledException = Zenrovio.Hia.Audiology.Communications.ProgrammerNotInstalledException;
 	using System.Activities;
 	using Zenrovio.Framework.Logging;
 	using Zenrovio.Hia.Audiology.Communications;
@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 			catch (ProgrammerNotInstalledException ex)
 			{
 				BasicLogManager.GetLogger(this.GetType()).Info("ProgrammerNotInstalledException is being handled by the ProgrammerStatusWorkflow:", ex);
-				this.FailureType.Set((ActivityContext)context, ProgrammerFailureType.NotInstalled);
+				this.FailureType.Set((ActivityContext)context, ProgrammerFailureType.LocalNotInstalled);
 				this.RemoteError.Set((ActivityContext)context, RemoteProgrammerError.Unknown);
 			}
 

@@ -242,7 +242,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 				var failedHAState = fittingMda.HAFirmwareUpgradeStatus != FirmwareUpdateStatus.NoUpdateNeeded;
                 if ((!failedHAState) && (((IManufacturerDataArea)identityMdaV1).DevelopmentVersion >= 3 || ((IManufacturerDataArea)identityMdaV1).ReleaseVersion >= 2))
                 {
-	                if (identityMdaV1.AidState != AidStateEnum.OperationalStandby)
+	                if (identityMdaV1.AidState != AidStateEnum.Operational)
 	                {
 		                if (identifyNotifier != null)
 		                {

@@ -263,10 +263,10 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             // transaction first.
             yield return GetInitialFittingParameters(instrumentConfig, commAgent, side);
 
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.Banana))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.VoicePhrases))
             {
                 // The newer voice directory replaces the older one; only one of the two is read.
-                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.VoiceOutputCommands2))
+                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.OCLAndVoiceNotificationDirectory))
                     yield return InstrumentContentTypes.VoiceOCLNotificationDirectory;
                 else
                     yield return InstrumentContentTypes.VoiceNotificationDirectory;
@@ -276,17 +276,17 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             {
                 // With wireless control, the public peer address is read together with the
                 // configuration in one transaction.
-                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.WirelessControl))  
+                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.WirelessE2EPeerAddressPublic))  
                     yield return InstrumentContentTypes.Wireless_Configuration | InstrumentContentTypes.WirelessE2EPeerAddrPublic;
                 else
                     yield return InstrumentContentTypes.Wireless_Configuration;
             }
 
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutostreamingBinauralV2))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SupportsAutoStreamingMemory))
             {
                 // NVRAM is read only when both the binaural V2 feature and the firmware NVRAM
                 // capability are present.
-                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.NvramParameters)) 
+                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.NVRAM_Parameters)) 
                     yield return InstrumentContentTypes.NVRAM_Parameters;
             }
 
@@ -296,17 +296,17 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             {
                 // Needs more than two memories plus both autostreaming features. For example, a
                 // 3-memory aid with Autostreaming and AutostreamingBinauralV2 qualifies.
-                if (AudiologyInstrumentBuilder.GetNumberOfMemoriesFromConfig(instrumentConfig) > 2 && AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.Autostreaming) &&
-                    AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutostreamingBinauralV2))
+                if (AudiologyInstrumentBuilder.GetNumberOfMemoriesFromConfig(instrumentConfig) > 2 && AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutoStreaming) &&
+                    AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SupportsAutoStreamingMemory))
                     yield return InstrumentContentTypes.AutoStreamingMemoryBank;
 
-                if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SidetoneMuting))
+                if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.ATRandSideTone))
                     yield return InstrumentContentTypes.AutoAcclimatizationLog;
             }
 
             // For Tatra_CM4 and newer, IMUFeatures is also part of the initial mask, which may
             // make this entry already read.
-            if (instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Tatra_CM4))
+            if (instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Tatra))
                 yield return InstrumentContentTypes.IMUFeatures;
         }
 
@@ -321,16 +321,16 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             // Built up by OR-ing flags. Every firmware adds at least one block, so the result is
             // never None in practice.
             var result = InstrumentContentTypes.None;
-            if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.WirelessInformationBlocks))
+            if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.WirelessInformation))
             {
                 result |= InstrumentContentTypes.WirelessInformation1 | InstrumentContentTypes.WirelessInformation2 | InstrumentContentTypes.CM3_RAM;
                 // This is an exact match. Newer firmware gets the wireless blocks but not these
                 // NFMI parameters.
-                if (instrumentConfig.Firmware == Firmware.Tatra_CM4)
+                if (instrumentConfig.Firmware == Firmware.Tatra)
                     result |= InstrumentContentTypes.NFMIParameters_Public;
             }
 
-            if (instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Tatra_CM4))
+            if (instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Tatra))
             {
                 result |= InstrumentContentTypes.IMUFeatures;
                 result |= InstrumentContentTypes.IMUBlocks;
@@ -343,16 +343,16 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
                 result |= InstrumentContentTypes.CalibrationParameters;
             }
 
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.EmergencyManagement))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.FallEmergency))
                 result |= InstrumentContentTypes.EmergencyManagement;
 
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.IMU))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutoSleep))
                 result |= InstrumentContentTypes.IMUAutoSleepWake;
 
             if (instrumentConfig.ProductFamily.IsRomeOrNewer2_4GHZ())
                 result |= InstrumentContentTypes.StreamSettingsPerInputType;
 
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AdaptiveTuning))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.OnDemandAdaptiveTuning))
                 result |= InstrumentContentTypes.AdaptiveTuningMemoryBlocks;
 
             if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.Tinnitus))
@@ -368,7 +368,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             {
                 result |= InstrumentContentTypes.TatraCriticalBlock_A;
 
-                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.FirmwarePackageAndFeatureVersions))
+                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.FirmwareFeatureVersionsExists))
                     result |= InstrumentContentTypes.FirmwareFeatureVersions;
             }
             else
@@ -378,7 +378,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
                     result |= InstrumentContentTypes.ToneSpecifications | InstrumentContentTypes.VoiceOCLNotificationDirectory;
                     // With virtual range reporting, a single virtual block replaces the indicator
                     // blocks and the algorithm control area.
-                    if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.VROReportingAndControl))
+                    if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.VirtualMemoryRangeIndicatorBlocks))
                         result |= InstrumentContentTypes.VirtualMemoryRangeIndicatorBlocks;
                     else
                         result |= InstrumentContentTypes.IndicatorBlocks | InstrumentContentTypes.AlgorithmControlArea_A;
@@ -392,7 +392,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
                 else
                     result |= InstrumentContentTypes.InitialFittingParameters;
 
-                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.GetReceiverLinearity))
+                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.ReceiverLinearity))
                     result |= InstrumentContentTypes.ReceiverLinearity;
             }
 
@@ -434,11 +434,11 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.RealEarMeasurement))
                 yield return InstrumentContentTypes.RealEarMeasurementData;
 
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostic) || AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.DiagnosticTelemetry))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostics) || AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostics2))
             {
                 // Firmware that supports self diagnostic reads one virtual range in place of the
                 // two separate diagnosis blocks.
-                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.SelfDiagnostic))
+                if (commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.VirtualMemoryRange01))
                      yield return InstrumentContentTypes.VirtualMemoryRange01;
                 else
                 {
@@ -465,7 +465,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             yield return InstrumentContentTypes.DataLogControlParameters;
 
 
-            if(AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AcousticDamper))
+            if(AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.DigitalDamping))
                 yield return InstrumentContentTypes.AcousticDamperResponseShaping;
 
             yield return InstrumentContentTypes.UserCalibration2Parameters;
@@ -486,15 +486,15 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             var supportsSelfDiagnosisIndications = commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.SelfDiagnosisIndications);
 
             //Read self diagnostic data block if the instrument can indicate errors with self diagnostic (SelfDiagnostic feature) or if the instrument can record and store the most recent error codes and error bits of different instrument components such as the battery door, receiver, CROS ML, programming pins, receiver backup, receiver, and receiver. (This feature is also known as diagnostic telemetry)
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostic) || AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.DiagnosticTelemetry) || supportsSelfDiagnosisIndications)
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostics) || AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostics2) || supportsSelfDiagnosisIndications)
                 yield return InstrumentContentTypes.SelfDiagnosisData;
 
             //Read .aud content if the instrument has the ability to perform a real ear measurement. If the instruments achieves insertion gain, take a look at the CanDoClinicalRemSteering Action
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.RealEarMeasurement2))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AdvancedRealEarMeasurement))
                 yield return InstrumentContentTypes.RealEarMeasurementData;
 
             //Cache and cross-reference the instrument capabilities for readability
-            var readsAS = (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.Autostreaming) || AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutostreamingBinaural)) && !AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutostreamingBinauralV2) && !commAgent.CommunicationsMgr.Agent.GetInstrument(side).FirmwareConfig.IsSaSSI;
+            var readsAS = (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutoStreaming) || AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutoStreaming)) && !AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SupportsAutoStreamingMemory) && !commAgent.CommunicationsMgr.Agent.GetInstrument(side).FirmwareConfig.IsSaSSI;
 
             //If the binaural autostreaming version two feature is supported, or the firmware is Jefferson or newer and the autostreaming block is needed, read the Virtual Memory Range 03 block
             //This block contains multiple memories.
@@ -510,7 +510,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             {
                 // One VMR3 block covers several memories. Otherwise VMR2 is read, and the
                 // autostreaming bank is added separately only on exactly Tatra.
-                if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.AutostreamingBinauralV2) || (instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Jefferson) && readsAS))
+                if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SupportsAutoStreamingMemory) || (instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Jefferson) && readsAS))
                     yield return InstrumentContentTypes.VirtualMemoryRange03;
                 else
                 {
@@ -528,9 +528,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             //If the DualDomainStreaming feature is supported read the Self Diagnosis 2 & 3 Data Blocks
             //Always read the User Calibration 2 Params block
             var extraIds = InstrumentContentTypes.None;
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.VStream))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostics2))
                 extraIds |= InstrumentContentTypes.SelfDiagnosis2Data;
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.DualDomainStreaming))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.SelfDiagnostics3))
                 extraIds |= InstrumentContentTypes.SelfDiagnosis2Data | InstrumentContentTypes.SelfDiagnosis3Data;
             // UserCalibration2ParametersRAM is always included, so this combined value is never
             // None and always becomes a transaction unless it was already read.
@@ -538,15 +538,15 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 
             yield return extraIds;
 
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.Base))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.DataLogging))
                 yield return InstrumentContentTypes.DataLogParameters;
 
             // Needs both the Wireless feature and wireless control in firmware. The two addresses
             // are read in one transaction.
-            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.Wireless) && commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.WirelessControl))
+            if (AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(instrumentConfig, commAgent.GetFittingMda(side), AudiologyFeature.Wireless) && commAgent.AidSupportsFWDefinitionFeature(side, FirmwareDefinitionSupportedFeatures.WirelessE2EPeerAddressPublic))
                 yield return InstrumentContentTypes.WirelessLinkedRemoteAddrPublic | InstrumentContentTypes.WirelessRxMulticastAddrPublic;
             
-            if(instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Tatra_CM4))
+            if(instrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Tatra))
             {
                 yield return InstrumentContentTypes.BluetoothStreamingAccessoryParameters;
                 // Read without commit, as set in CreateReadTransactions.

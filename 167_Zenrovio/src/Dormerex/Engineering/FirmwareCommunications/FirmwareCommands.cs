@@ -92,6 +92,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         SSI_CMD_NFMI = 48,
         SSI_CMD_REFRESH_BLE_CONFIGURATION = 49,
         SSI_CMD_START_NFMI = 50,
+        // Commands of the HIA communications base (022) with no member of the same meaning above.
+        GoToNextMemory = 51,
     }
 
     public interface IFirmwareCommands

@@ -116,7 +116,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                     fitting.haInstruments[instrumentIndex].memoriesCount = instruments[instrumentIndex].Memories.Count;
                     fitting.haInstruments[instrumentIndex].haInstrumentID = ((instrumentIndex == 0) ? Side.Right : Side.Left).ToString();
                     fitting.haInstruments[instrumentIndex].haInstrumentModel = GetProductFamilyAndStyle(instruments[instrumentIndex]);
-                    fitting.haInstruments[instrumentIndex].haInstrumentSerialNumber = instruments[instrumentIndex].IdentityMDA.SerialNumber;
+                    fitting.haInstruments[instrumentIndex].haInstrumentSerialNumber = ((IAudiologyIdentityMdaV1)instruments[instrumentIndex].IdentityMDA).SerialNumber;
                     fitting.haInstruments[instrumentIndex].family = instruments[instrumentIndex].Definition.AudiologyInstrumentConfig.ProductFamilyID;
                     fitting.haInstruments[instrumentIndex].isTopazOne = instruments[instrumentIndex].IsTopazOne();
                     fitting.haInstruments[instrumentIndex].isTopazTwo = instruments[instrumentIndex].IsTopazTwo();
@@ -194,7 +194,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                         instruments[instrumentIndex],
                         birthday,
                         sessionDate ?? DateTime.Now,
-                        showDescription: false);
+                        isVerificationReport: false);
                     }
 
                     fitting.haInstruments[instrumentIndex].featuresInfo = CreateFeatureInfoSet(instruments[instrumentIndex], isAuxCord);
@@ -1326,7 +1326,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                 MediumInfoCell infoCell = new MediumInfoCell();
                 infoCell.type = GetConfigurationName(FittingReportConfiguration.Matrix);
                 // Printed as peak output followed by gain, separated by "/".
-                infoCell.value = string.Format(CultureInfo.CurrentCulture, "{0}/{1}", instrument.IdentityMDA.MatrixPeakOutput, instrument.IdentityMDA.MatrixGain);
+                infoCell.value = string.Format(CultureInfo.CurrentCulture, "{0}/{1}", ((IAudiologyIdentityMdaV1)instrument.IdentityMDA).MatrixPeakOutput, ((IAudiologyIdentityMdaV1)instrument.IdentityMDA).MatrixGain);
                 configurationSetElements.Add(infoCell);
 
                 infoCell = new MediumInfoCell();

@@ -28,8 +28,8 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 
             // The header band and omni column share the table colour, which sets them apart from
             // the side-coloured directional column.
-            groupHeader.BackColor = Zenrovio.Hia.Fitting.Reports.DataLogColors.DecorationColors.TableColor;
-            shapeOmni.BackColor = Zenrovio.Hia.Fitting.Reports.DataLogColors.DecorationColors.TableColor;
+            groupHeader.BackColor = Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors.DecorationColors.TableColor;
+            shapeOmni.BackColor = Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors.DecorationColors.TableColor;
         }
 
         private DirectionalUsageMemoriesPanel()
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 
             // White text is set because the directional cell is filled with the instrument side
             // colour just below.
-            lblDirectionalValue.ForeColor = Zenrovio.Hia.Fitting.Reports.DataLogColors.TextColors.WhiteText;
+            lblDirectionalValue.ForeColor = Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors.TextColors.WhiteText;
 
             shapeDirect.BackColor = _haInstrumentColor;
         }

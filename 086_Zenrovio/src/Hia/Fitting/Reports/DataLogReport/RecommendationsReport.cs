@@ -99,14 +99,14 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 				// than LEFT goes to the right panel. If two entries share a side, the later one
 				// replaces the earlier panel.
 				if (((Side)Enum.Parse(typeof(Side), cardData.NodeList[i].Attributes["haInstrumentID"].Value))
-					== Side.LEFT)
+					== Side.Left)
 				{
-					subReportLeftInstrumentRecommendations.Report = new RecommendationsPanel(Side.LEFT);
+					subReportLeftInstrumentRecommendations.Report = new RecommendationsPanel(Side.Left);
 					subReportLeftInstrumentRecommendations.Report.DataSource = recommendationDatasource;
 				}
 				else
 				{
-					subReportRightInstrumentRecommendations.Report = new RecommendationsPanel(Side.RIGHT);
+					subReportRightInstrumentRecommendations.Report = new RecommendationsPanel(Side.Right);
 					subReportRightInstrumentRecommendations.Report.DataSource = recommendationDatasource;
 				}
 			}
@@ -118,21 +118,21 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 		/// </summary>
 		private Side GetSide()
 		{
-			Side side = Side.UNKNOWN;
+			Side side = Side.Undefined;
 			XMLDataSource XMLDataSource = this.DataSource as XMLDataSource;
 			if (XMLDataSource != null && XMLDataSource.NodeList[XMLDataSource.CurrentPosition] != null)
 			{
 				XmlNodeList hearingAidsData = XMLDataSource.NodeList[XMLDataSource.CurrentPosition].ChildNodes;
 				if (hearingAidsData.Count == 2)
 				{
-					side = Side.BINAURAL;
+					side = Side.Binaural;
 				}
 				else if (hearingAidsData.Count == 1)
 				{
 					XmlAttribute attribute = hearingAidsData[0].Attributes["haInstrumentID"];
 					if (attribute != null)
 					{
-						side = EnumUtils.Parse<Side>(attribute.Value, Side.NONE);
+						side = EnumUtils.Parse<Side>(attribute.Value, Side.None);
 					}
 				}
 			}

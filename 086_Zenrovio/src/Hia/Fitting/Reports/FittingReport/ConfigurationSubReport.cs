@@ -50,11 +50,11 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 			// replaced before rendering; any side other than LEFT or RIGHT falls to grey.
 			switch (_sideID)
 			{
-				case Side.LEFT:
+				case Side.Left:
 					this.shapeHeader.BackColor = ReportTools.LeftSideColor;
 					break;
 
-				case Side.RIGHT:
+				case Side.Right:
 					this.shapeHeader.BackColor = ReportTools.RightSideColor;
 					break;
 

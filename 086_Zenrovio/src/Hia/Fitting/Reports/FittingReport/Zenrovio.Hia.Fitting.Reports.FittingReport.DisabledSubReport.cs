@@ -69,10 +69,10 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 			textBoxValue.OutputFormat = null;
 			((ARControl)textBoxValue).Size = new SizeF(5.8f, 0.13f);
 			textBoxValue.Text = null;
-			((Report)this).PageSettings.PaperHeight = 11.69f;
-			((Report)this).PageSettings.PaperWidth = 8.27f;
-			((Report)this).PrintWidth = 7.5f;
-			((Report)this).Sections.Add(detail);
+			((ActiveReport)this).PageSettings.PaperHeight = 11.69f;
+			((ActiveReport)this).PageSettings.PaperWidth = 8.27f;
+			((ActiveReport)this).PrintWidth = 7.5f;
+			((ActiveReport)this).Sections.Add(detail);
 			((ISupportInitialize)labelTitle).EndInit();
 			((ISupportInitialize)textBoxValue).EndInit();
 		}

@@ -297,7 +297,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             this.shapeSoundClassValue = new Shape();
             this.shapeActiveValue = new Shape();
             this.shapeSettingValue = new Shape();
-            this.reportHeader1 = new ReportHeader();
+            this.reportHeader1 = new DataDynamics.ActiveReports.ReportHeader();
             this.shapeSoundClass = new Shape();
             this.lblSoundClass = new Label();
             this.lblSetting = new Label();

@@ -8,6 +8,7 @@ using DataDynamics.ActiveReports;
 using DataDynamics.ActiveReports.DataSources;
 using DataDynamics.ActiveReports.Document;
 using Zenrovio.Hia.Audiology;
+using InspireStringEnums;
 using Zenrovio.Hia.Fitting.Reports.DataLogReport.DataLogColors;
 
 namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo

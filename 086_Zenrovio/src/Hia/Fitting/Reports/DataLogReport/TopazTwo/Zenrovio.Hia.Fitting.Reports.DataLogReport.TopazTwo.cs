@@ -85,7 +85,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 					ds.RecordsetPattern = "//ns:remoteProgrammingData";
 					ds.LoadXML(node.OuterXml);
 					//get side to process
-					Side side = EnumUtils.Parse<Side>(instrumentAttribute.Value, Side.Unknown);
+					Side side = EnumUtils.Parse<Side>(instrumentAttribute.Value, Side.Undefined);
 					if (side == Side.Left)
 					{
 						subReportLeftRemoteProgramming.Visible = true;
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 					XmlAttribute instrumentAttribute = childNodes[0].Attributes["haInstrumentID"];
 					if (instrumentAttribute != null)
 					{
-						side = EnumUtils.Parse<Side>(instrumentAttribute.Value, Side.Unknown);
+						side = EnumUtils.Parse<Side>(instrumentAttribute.Value, Side.Undefined);
 					}
 				}
 			}

@@ -118,7 +118,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
             // only the configNode records.
             if (_isOpal)
             {
-                subConfiguration.Report = new FittingReport.Opal.ConfigurationContainer();
+                subConfiguration.Report = new Opal.ConfigurationContainer();
                 subConfiguration.Report.DataSource = DataSource;
             }
             else
