@@ -1,5 +1,5 @@
-using Zenrovio.Dormerex.Audiology.Definition;
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Faraday;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.InstrumentBase.Faraday;
 
 namespace Zenrovio.Dormerex.Audiology.InstrumentBase.Hopper
 {

@@ -55,6 +55,11 @@ namespace Zenrovio.Hia.Audiology.Communications
             : base( side, message )
         {
         }
+
+        public InstrumentHandleNullException( string message, Exception inner )
+            : base( message, inner )
+        {
+        }
     }
 
     /// <summary>
@@ -141,6 +146,11 @@ namespace Zenrovio.Hia.Audiology.Communications
     {
         public FBCInitCancelException( Side side, string message )
             : base( side, message )
+        {
+        }
+
+        public FBCInitCancelException( string message, Exception inner )
+            : base( message, inner )
         {
         }
     }

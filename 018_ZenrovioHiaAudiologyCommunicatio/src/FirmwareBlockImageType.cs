@@ -11,5 +11,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         Code = 1,
         Bootloader = 2,
         Params = 3,
+        // Image type named by the HIA communications base (022); no file gives its number.
+        ApolloBootloader = 4,
     }
 }

@@ -288,6 +288,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         FittingCommonAudiogram,
         InstrumentReturnReason,
         RealTimeDataComment2,
+        Tpm,
         /// <summary>
         /// Count sentinel, one past the last identifier; it stays below 256 so the byte range
         /// holds, and it must stay last.

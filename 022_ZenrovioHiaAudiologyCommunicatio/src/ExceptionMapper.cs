@@ -23,7 +23,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 			if (exception is Zenrovio.Hia.HardwareProgrammer.RemoteProgrammerException)
 			{
 				Zenrovio.Hia.HardwareProgrammer.RemoteProgrammerException ex = (Zenrovio.Hia.HardwareProgrammer.RemoteProgrammerException)exception;
-				Zenrovio.Hia.Audiology.Communications.RemoteProgrammerException ex2 = new Zenrovio.Hia.Audiology.Communications.RemoteProgrammerException(ex.Message, ex.ServerType, ex.RemoteProgrammerError, ex);
+				Zenrovio.Hia.Audiology.Communications.RemoteProgrammerException ex2 = new Zenrovio.Hia.Audiology.Communications.RemoteProgrammerException(ex.Message, (Zenrovio.Hia.Audiology.Communications.RemoteProgrammerServerType)ex.ServerType, (Zenrovio.Hia.Audiology.Communications.RemoteProgrammerError)ex.RemoteProgrammerError, ex);
 				throw ex2;
 			}
 			if (exception is Zenrovio.Hia.Engineering.Firmware.FirmwareDefinitionException)
@@ -78,7 +78,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 			}
 			if (exception is Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException)
 			{
-				ApplicationId applicationId = ((Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException)exception).ApplicationId;
+				int? applicationId = ((Zenrovio.Hia.Engineering.FirmwareCommunications.HybridIdNotFoundException)exception).ApplicationId;
 				Zenrovio.Hia.Audiology.Communications.HybridIdNotFoundException ex13 = new Zenrovio.Hia.Audiology.Communications.HybridIdNotFoundException(exception.Message, applicationId, exception);
 				throw ex13;
 			}

@@ -1,3 +1,4 @@
+using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using System.Collections.Generic;
 
@@ -15,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // The TPM content type is replaced with a single TpmMemory1 block, whatever the base
             // class had set for it.
-            mapping[(int)FirmwareDefinitionContentType.Tpm] = new[] { MemoryTypeID.TpmMemory1 };
+            mapping[(int)InstrumentContentIdentifiers.Tpm] = new[] { MemoryTypeID.TpmMemory1 };
 
             return mapping;
         }

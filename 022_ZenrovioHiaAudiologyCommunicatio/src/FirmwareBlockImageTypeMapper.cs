@@ -17,9 +17,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 		public static Engineering.Firmware.FirmwareBlockImageType Convert(Audiology.Communications.FirmwareBlockImageType src)
 		{
 			Engineering.Firmware.FirmwareBlockImageType result;
-			if (src != Audiology.Communications.FirmwareBlockImageType.Application)
+			if (src != Audiology.Communications.FirmwareBlockImageType.Code)
 			{
-				if (src != Audiology.Communications.FirmwareBlockImageType.Tatra2Bootloader)
+				if (src != Audiology.Communications.FirmwareBlockImageType.Bootloader)
 				{
 					if (src != Audiology.Communications.FirmwareBlockImageType.ApolloBootloader)
 					{
@@ -33,12 +33,12 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 				}
 				else
 				{
-					result = Engineering.Firmware.FirmwareBlockImageType.Tatra2Bootloader;
+					result = Engineering.Firmware.FirmwareBlockImageType.Bootloader;
 				}
 			}
 			else
 			{
-				result = Engineering.Firmware.FirmwareBlockImageType.Application;
+				result = Engineering.Firmware.FirmwareBlockImageType.Code;
 			}
 			return result;
 		}

@@ -78,7 +78,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     | InstrumentContentTypes.VirtualMemoryRange02
                     | InstrumentContentTypes.VirtualMemoryRange03
                 },
-                {SerializationMemoryBlock.REM, InstrumentContentTypes.RealEarMeasurementData}
+                {SerializationMemoryBlock.RealEarMeasurement, InstrumentContentTypes.RealEarMeasurementData}
             };
 
         // For each block in the instrument, the following relationship shows what AA content types are
@@ -102,7 +102,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     | InstrumentContentTypes.VirtualMemoryRange02
                     | InstrumentContentTypes.VirtualMemoryRange03
                 },
-                {SerializationMemoryBlock.REM, InstrumentContentTypes.RealEarMeasurementData}
+                {SerializationMemoryBlock.RealEarMeasurement, InstrumentContentTypes.RealEarMeasurementData}
             };
 
 
@@ -189,7 +189,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                         var isProRic = (instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Pro ||
                                         instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Premium) &&
-                                     (instrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.HearingAidRIC);
+                                     (instrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.RIC);
 
                         // Show the loud curves option if Custom Controller or Matrix Style Based, checking the right criteria conditions ...
                         if ((isCustomCController || isStrictNFMI || isCrossPro || isProRic))
@@ -1432,7 +1432,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     // when the restore factory process is run it sets the receiver type to the default
                     if (aidInstrument.Has(AudiologyFeature.LoudCurves))
                     {
-                        if (aidInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.HearingAidRIC)
+                        if (aidInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.RIC)
                         {
                             RICReceiverMatrix ricReceiverDefaultMatrix = CommonAdjustmentFunctions.GetFactoryDefaultRICReceiver(aidInstrument);
                             fittingMda.RICReceiverType = ricReceiverDefaultMatrix.RICRcvrType;
@@ -1615,7 +1615,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     if (aidInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessPath) && WirelessParamsHaveOverlappedMemorySpace(aidInstrument))
                     {
                         bool privateDataRetrieved = false;
-                        state.wirelessPrivateData = ((HIAInstrument)aidInstrument).RetrieveWirelessPrivateData(aidInstrument, ref privateDataRetrieved);
+                        state.wirelessPrivateData = ((HIAInstrument)aidInstrument).RetrieveWirelessPrivateData(aidInstrument, out privateDataRetrieved);
                     }
                 }
             }
@@ -1966,7 +1966,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.FBC))
             {
                 hiaInstument.ResetFBCStaticFilters();
-                hiaInstument.ClearFBCData(ref hasOLC, ref hasRamp);
+                hiaInstument.ClearFBCData(out hasOLC, out hasRamp);
                 hiaInstument.ClearFBCMSGData();
                 hiaInstument.AdjustFBCInitializationTaper();
 

@@ -735,7 +735,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 ParseAidInfo(aidDiscoveryData.VendorData, aidInfo);
 
                 aidInfo.Protocol = GetWirelessProtocol();
-                if (aidInfo.Protocol == WirelessProtocol.Tatra)
+                if (aidInfo.Protocol == WirelessProtocol.Bluetooth_Low_Energy)
                 {
                     aidInfo.ConnectionAddress = connectionAddr;
                     // Trailing NUL padding is removed from the node and paired addresses. The node
@@ -901,7 +901,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             switch (_programmer.Type)
             {
                 case Zenrovio.Hia.HardwareProgrammer.ProgrammerType.BLEProgrammer:
-                    return WirelessProtocol.Tatra;
+                    return WirelessProtocol.Bluetooth_Low_Energy;
 
 				case Zenrovio.Hia.HardwareProgrammer.ProgrammerType.FSE000151:
                 case Zenrovio.Hia.HardwareProgrammer.ProgrammerType.FSE000154PCHE:

@@ -192,11 +192,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             /// </summary>
             public static ulong MapSideToChannel( ProgrammerHandle handle, Side side )
             {
-                if ( side == Side.LeftHearingAid )
+                if ( side == Side.Left )
                 {
                     return 1;
                 }
-                if ( side == Side.RightHearingAid )
+                if ( side == Side.Right )
                 {
                     return 0;
                 }

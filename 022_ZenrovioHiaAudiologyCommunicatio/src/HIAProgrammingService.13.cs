@@ -684,7 +684,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                     if (firmwareMeasurement != null)
                     {
-                        supportsMeasurement = firmwareMeasurement.IsMeasurementSupported(Zenrovio.Hia.Engineering.FirmwareCommunications.FirmwareMeasurement.DigitalRealTime);
+                        supportsMeasurement = firmwareMeasurement.IsMeasurementSupported(Zenrovio.Hia.Engineering.FirmwareCommunications.FirmwareMeasurement.RealTimeData);
                     }
                 }
             }

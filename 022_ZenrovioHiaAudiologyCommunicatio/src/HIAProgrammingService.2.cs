@@ -526,7 +526,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             // Every config type other than Prod is compared against the non-production bootloader
             // version.
-            bool isProd = config == FirmwareConfigType.Prod;
+            bool isProd = config == FirmwareConfigType.Production;
 
             Version bootLoaderOnInstrument = EngineeringInstrument.GetBootLoaderVersion(firmware, isProd);
             return bootLoader == bootLoaderOnInstrument;
@@ -551,10 +551,10 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             }
 
             // Prefer the SDRAM over EEPROM.
-            double gmrFeatureA = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.HybridparamsRam, ParamIdentifier.PdbGmrSwitchingSupported);
+            double gmrFeatureA = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.HybridparamsRam, ParamIdentifier.PdbGmrSwitchingSupported, 0);
             // A, from the RAM region, is what the hybrid reports. B, from the Hybridparams region,
             // is what the enabled configuration requests.
-            double gmrFeatureB = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.Hybridparams, ParamIdentifier.PdbGmrSwitchingSupported);
+            double gmrFeatureB = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.Hybridparams, ParamIdentifier.PdbGmrSwitchingSupported, 0);
 
             // A requested feature, B > 0, fails only when the hybrid reports exactly 0. A nonzero
             // A, including 255, lets it pass.
@@ -566,8 +566,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 }
             }
 
-            double daiFeatureA = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.HybridparamsRam, ParamIdentifier.PdbDaiSwitchingSupported);
-            double daiFeatureB = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.Hybridparams, ParamIdentifier.PdbDaiSwitchingSupported);
+            double daiFeatureA = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.HybridparamsRam, ParamIdentifier.PdbDaiSwitchingSupported, 0);
+            double daiFeatureB = engineeringInstrument.GetInstrumentParameter(MemoryTypeID.Hybridparams, ParamIdentifier.PdbDaiSwitchingSupported, 0);
 
             // Same rule as GMR: DAI is rejected only when it is requested and the hybrid reports
             // 0.

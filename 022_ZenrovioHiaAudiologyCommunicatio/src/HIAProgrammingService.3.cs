@@ -439,8 +439,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             var platform = EngineeringInstrument.FirmwareToPlatformVersion(firmwareVersion);
 
-            if ((platform.Id != fwConfigAidOnWire.PlatformID) ||
-                (platform.Version != fwConfigAidOnWire.PlatformVersion))
+            if ((platform.PlatformID != fwConfigAidOnWire.PlatformID) ||
+                (platform.PlatformRevisionID != fwConfigAidOnWire.PlatformVersion))
             {
                 throw new PlatformNotCompatibleException(PlatformNotCompatibleException.DefaultErrMsg(programmerSide));
             }
@@ -464,7 +464,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             int physicalInstrumentId = iden1.EngineeringInstrumentID;
 
             HIAInstrument hiaInstrument = (HIAInstrument)audiologyInstrument;
-            iden1 = hiaInstrument.EngineeringInstrumentIdentity as ManufacturableEngineeringIdentityMdaV1;
+            iden1 = hiaInstrument.EngineeringInstrument.EngineeringInstrumentIdentity as ManufacturableEngineeringIdentityMdaV1;
             int expectedInstrumentId = iden1.EngineeringInstrumentID;
 
             // The fields are checked in a fixed order. The first mismatch is logged at Debug level
@@ -755,7 +755,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 HiaAudiologyInstrumentHandle nativeHandle = (HiaAudiologyInstrumentHandle)audiologyHandle;
                 InstrumentHandle handle = nativeHandle.EngineeringHandle;
                 // Reads the flag live from the device.
-                ret = this._instrumentProgrammer.GetFirmwareCommands(handle).ReadStatusFlag(FirmwareStatusFlag.UserVolumeMuted);
+                ret = this._instrumentProgrammer.GetFirmwareCommands(handle).ReadStatusFlag(FirmwareStatusFlag.MuteStatus);
                 return ret;
             }
             catch (EngineeringException ex)
@@ -777,7 +777,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 HiaAudiologyInstrumentHandle nativeHandle = (HiaAudiologyInstrumentHandle)audiologyHandle;
                 InstrumentHandle handle = nativeHandle.EngineeringHandle;
                 // Reads the cached flag value without querying the device.
-                ret = this._instrumentProgrammer.GetFirmwareCommands(handle).ReadLastStatusFlag(FirmwareStatusFlag.UserVolumeMuted);
+                ret = this._instrumentProgrammer.GetFirmwareCommands(handle).ReadLastStatusFlag(FirmwareStatusFlag.MuteStatus);
                 return ret;
             }
             catch (EngineeringException ex)

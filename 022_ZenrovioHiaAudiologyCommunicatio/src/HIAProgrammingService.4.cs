@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 bool retVal = false;
                 HiaAudiologyInstrumentHandle KObject = (HiaAudiologyInstrumentHandle)audiologyHandle;
                 InstrumentHandle handle = KObject.EngineeringHandle;
-                retVal = _instrumentProgrammer.GetFirmwareCommands(handle).ReadStatusFlag(FirmwareStatusFlag.STATUS_FLAG_DSP_ENABLED);
+                retVal = _instrumentProgrammer.GetFirmwareCommands(handle).ReadStatusFlag(FirmwareStatusFlag.DSPEnabled);
 
                 return retVal;
             }
@@ -183,7 +183,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
         public AFIStateCorrectionStatus GetAFIState(IAudiologyInstrument audiologyInstrument)
         {
-            AFIStateCorrectionStatus correctionStatus = AFIStateCorrectionStatus.NoActionNeeded;
+            AFIStateCorrectionStatus correctionStatus = AFIStateCorrectionStatus.NoCorrectionsNeeded;
 
             // A null instrument returns NoActionNeeded rather than throwing, so callers treat a
             // missing instrument the same as a device that needs no correction.
@@ -233,7 +233,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 && (FBCInitAttempted == 1)
                 && AFIStateIsValid == false)
             {
-                correctionStatus = AFIStateCorrectionStatus.RequiredRunBeforeContinuing;
+                correctionStatus = AFIStateCorrectionStatus.AFIReinitializationNeeded;
             }
             m_log.Debug("HIAProgrammingService.GetAFIState: correctionStatus = " + correctionStatus.ToString());
             return correctionStatus;
@@ -345,7 +345,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     //Reference 2cc data values exist and are set to zero
                     if (reference2CCDataManager.Reference2cc.Length != 0 && REMSum == 0)
                     {
-                        throw new REM2ccReferenceDataInvalidException(sideString + AudiologyTranslator.GetString(
+                        throw new Zenrovio.Hia.Audiology.Communications.REM2ccReferenceDataInvalidException(sideString + AudiologyTranslator.GetString(
                             InspireStringEnums.AudiologyStringKeys.Audiology_ValuesAreEqualToZero), null);
                     }
 
@@ -353,7 +353,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 else
                 {
                     //Reference 2cc data values do not exist in passed in data
-                    throw new REM2ccReferenceDataInvalidException(sideString + AudiologyTranslator.GetString(
+                    throw new Zenrovio.Hia.Audiology.Communications.REM2ccReferenceDataInvalidException(sideString + AudiologyTranslator.GetString(
                         InspireStringEnums.AudiologyStringKeys.Audiology_IsNotAvailable), null);
                 }
             }
@@ -500,7 +500,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // Firmware at or above Firmware2 that defines the wireless tone frequency parameter
             // takes the generic tone path and returns early. The algorithm-control writes and the
             // sine-generator command below are then never used for it.
-            if (HiaInstrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Firmware2) &&
+            if (HiaInstrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Firmware_2) &&
                 HiaInstrument.GetParamDefinition(MemoryTypeID.CUSTMEMTYPE_CUSTOM_ALGORITHMCONTROLMEMORY, ParamIdentifier.INS_WIRELESS_TONE_GEN_FREQ) != null)
             {
                 KObject.FirmwareDefinitionSupport.SetFrequencyAndLevel(frequency, level);
@@ -513,7 +513,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             {
                 // The extra routing parameters exist only beyond Firmware0; Firmware0 gets
                 // frequency and gain alone.
-                if (audiologyInstrument.Definition.AudiologyInstrumentConfig.Firmware != Firmware.Firmware0)
+                if (audiologyInstrument.Definition.AudiologyInstrumentConfig.Firmware != Firmware.Zero)
                 {
                     // Set additional parameters when turning on tone
                     HiaInstrument.SetParamValue(MemoryTypeID.CUSTMEMTYPE_ALGORITHMCONTROLMEMORY, ParamIdentifier.INS_AUTO_TEST_TONE_ENABLE, 0);

@@ -106,7 +106,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // The content types are turned into the memory blocks that make them up, and each
             // block is then checked on its own.
-            MemoryTypeID[] memInstBlocks = thisHandle.FirmwareDefinitionSupport.MapInstrumentContentTypeToMemoryTypes(instrumentContentTypes);
+            MemoryTypeID[] memInstBlocks = thisHandle.HIAFirmwareDefinitionSupport.MapInstrumentContentTypeToMemoryTypes(instrumentContentTypes);
 
             // All stops at the first block that fails, so later blocks are not verified. An empty
             // mapping gives true, meaning content types with no memory blocks always pass.
@@ -150,7 +150,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 InstrumentWriteTransaction trans = (InstrumentWriteTransaction)writeTransaction;
                 if (trans == null)
     			{
-				    throw new Hia.AudiologyException("invalid instrumentWriteTransaction for HIAProgrammingService_WriteTransaction");
+				    throw new AudiologyException("invalid instrumentWriteTransaction for HIAProgrammingService_WriteTransaction");
 			    }
 
                 // Only the WriteToDefaultMemory bit is checked here; other write options in the
@@ -212,14 +212,14 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 InstrumentWriteTransaction trans = (InstrumentWriteTransaction)writeTransaction;
                 if (trans == null)
                 {
-                    throw new Hia.AudiologyException("Invalid InstrumentWriteTransaction");
+                    throw new AudiologyException("Invalid InstrumentWriteTransaction");
                 }
 
                 // The content types must equal ActiveMemory exactly; a combination that contains
                 // ActiveMemory together with other types is rejected.
                 if (trans.Instructions.ContentTypes != InstrumentContentTypes.ActiveMemory)
                 {
-                    throw new Hia.AudiologyException(
+                    throw new AudiologyException(
                         "Invalid InstrumentContentTypes - This task should only be used to write to ActiveMemory");
                 }
 
@@ -272,7 +272,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 InstrumentWriteTransaction trans = (InstrumentWriteTransaction)writeTransaction;
                 if (trans == null)
                 {
-                    throw new Hia.AudiologyException("invalid instrumentWriteTransaction for HIAProgrammingService_WriteTransaction");
+                    throw new AudiologyException("invalid instrumentWriteTransaction for HIAProgrammingService_WriteTransaction");
                 }
 
                 bool defaultMemory = false;
@@ -369,11 +369,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Any channel other than Left or Right, including a combined channel, is reported as
             // Both.
-            if (e.ProgrammerChannel == (ulong)ProgrammerChannelID.Left)
+            if (e.ProgrammerChannel == (ulong)Zenrovio.Hia.HardwareProgrammer.ProgrammerChannel.Left)
             {
                 side = Zenrovio.Hia.Audiology.Side.Left;
             }
-            else if (e.ProgrammerChannel == (ulong)ProgrammerChannelID.Right)
+            else if (e.ProgrammerChannel == (ulong)Zenrovio.Hia.HardwareProgrammer.ProgrammerChannel.Right)
             {
                 side = Zenrovio.Hia.Audiology.Side.Right;
             }
@@ -609,7 +609,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // The model reports which groups it actually changed, and only those groups are
             // written, so an instrument with nothing to clear gets no write at all.
-            hiaInstrument.ClearFBCData(ref targetFreqsAndGainsCleared, ref globalParametersCleared);
+            hiaInstrument.ClearFBCData(out targetFreqsAndGainsCleared, out globalParametersCleared);
 
             if (targetFreqsAndGainsCleared)
             {

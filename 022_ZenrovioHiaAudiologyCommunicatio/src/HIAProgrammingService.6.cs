@@ -59,7 +59,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                         if (correction != null)
                         {
                             leftREMDataManager.REMCorrection = correction;
-                            leftREMDataManager.REMCorrectionType = REMCorrectionType.Earhook;
+                            leftREMDataManager.REMCorrectionType = REMCorrectionType.EarHook;
                         }
                         // Clearing here means a stale earhook correction can never be re-applied
                         // below. If a gain correction also loads, it replaces the earhook one, so
@@ -99,7 +99,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                         if (correction != null)
                         {
                             rightREMDataManager.REMCorrection = correction;
-                            rightREMDataManager.REMCorrectionType = REMCorrectionType.Earhook;
+                            rightREMDataManager.REMCorrectionType = REMCorrectionType.EarHook;
                         }
 
                         // Gain Correction
@@ -139,7 +139,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     {
                         // A side whose instrument lacks the RealEarMeasurement feature reports no
                         // failure at all, even when its comm def carries an exception.
-                        if (leftAudiologyInstrument.Has((AudiologyFeature) AudiologyFeatureType.RealEarMeasurement))
+                        if (leftAudiologyInstrument.Has(AudiologyFeature.RealEarMeasurement))
                         {
                             if (leftInstrumentCommDef.Exception != null)
                             {
@@ -171,7 +171,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                                 // Only a response quality of Measured loads the RECD curve. Any
                                 // other quality is reported as a failure for this ear.
-                                if (leftREMDataManager.REMResponseQuality == REMResponseQuality.Measured)
+                                if (leftREMDataManager.REMResponseQuality == (int)REMResponseQuality.Valid)
                                 {
                                     leftAudiologyInstrument.Model.LoadRECDMeasuredCurveFromEngineering();
                                 }
@@ -189,7 +189,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                     if (rightAudiologyInstrument != null && rightInstrumentCommDef != null)
                     {
-                        if (rightAudiologyInstrument.Has((AudiologyFeature) AudiologyFeatureType.RealEarMeasurement))
+                        if (rightAudiologyInstrument.Has(AudiologyFeature.RealEarMeasurement))
                         {
                             if (rightInstrumentCommDef.Exception != null)
                             {
@@ -214,7 +214,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                                 IREMDataManager rightREMDataManager = rightEngineeringInstrument.FirmwareData.REMDataManager;
                                 m_log.Info("RunRealEarMeasurementOperation - Right REMResponseQuality = " + rightREMDataManager.REMResponseQuality.ToString(CultureInfo.InvariantCulture));
 
-                                if (rightREMDataManager.REMResponseQuality == REMResponseQuality.Measured)
+                                if (rightREMDataManager.REMResponseQuality == (int)REMResponseQuality.Valid)
                                 {
                                     rightAudiologyInstrument.Model.LoadRECDMeasuredCurveFromEngineering();
                                 }
@@ -702,7 +702,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             InstrumentContentTypes contentTypes = InstrumentContentTypes.None;
 
-            FirmwareConfig firmwareConfig = ai.Definition.AudiologyInstrumentConfig.Firmware;
+            var firmwareConfig = ai.Definition.AudiologyInstrumentConfig.Firmware;
 
             return contentTypes;
         }

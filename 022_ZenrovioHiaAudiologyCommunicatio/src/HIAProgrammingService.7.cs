@@ -74,9 +74,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
             // The identity can be written only in Decoded mode. It is always left in Encoded mode
             // afterwards, even if it was in another mode on entry.
             IAudiologyIdentityMdaV1 identMda = ai.IdentityMDA as IAudiologyIdentityMdaV1;
-            identMda.AccessMode = Instrument.AudiologyIdentityMdaAccessMode.Decoded;
+            identMda.AccessMode = AudiologyIdentityMdaAccessMode.Overwrite;
             identMda.BrandTime = brandTime;
-            identMda.AccessMode = Instrument.AudiologyIdentityMdaAccessMode.Encoded;
+            identMda.AccessMode = AudiologyIdentityMdaAccessMode.Normal;
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
                 var previous = engineeringInstrumentCurrent.EngineeringInstrumentIdentity.AccessMode;
 
                 engineeringInstrumentCurrent.EngineeringInstrumentIdentity.AccessMode =
-                                                     Engineering.Instrument.EngineeringIdentityMdaAccessMode.Decoded;
+                                                     Engineering.Instrument.EngineeringIdentityMdaAccessMode.FullAccess;
 
                 (engineeringInstrumentCurrent.EngineeringInstrumentIdentity as Engineering.Instrument.ManufacturableEngineeringIdentityMdaV1).
                     EngineeringInstrumentID = manufacturingID;
@@ -478,7 +478,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
 
                 // -1 is passed where the memory index goes, since a volume write is not tied to a
                 // memory.
-                Engineering.Firmware.DataReadWriteTransaction writeTransaction = new Engineering.Firmware.DataReadWriteTransaction(Engineering.Firmware.DataReadWriteType.Volume, level, -1);
+                Engineering.Firmware.DataReadWriteTransaction writeTransaction = new Engineering.Firmware.DataReadWriteTransaction(Engineering.Firmware.DataReadWriteType.HAVolumeControl, level, -1);
                 writeDataFunctions.WriteData(writeTransaction, hiaHandle.EngineeringHandle.ProgrammerChannel);
             }
             catch (Engineering.EngineeringException engineeringException)
@@ -507,7 +507,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
 
                 // Firmware expects 1 or 0 rather than a bool.
                 int enableAsInt = (enable == true ? 1 : 0);
-                Engineering.Firmware.DataReadWriteTransaction writeTransaction = new Engineering.Firmware.DataReadWriteTransaction(Engineering.Firmware.DataReadWriteType.Memory, enableAsInt, memoryIndex);
+                Engineering.Firmware.DataReadWriteTransaction writeTransaction = new Engineering.Firmware.DataReadWriteTransaction(Engineering.Firmware.DataReadWriteType.MemoryEnable, enableAsInt, memoryIndex);
 
                 writeDataFunctions.WriteData(writeTransaction, hiaHandle.EngineeringHandle.ProgrammerChannel);
             }
@@ -605,7 +605,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
         {
             FirmwareConfigType config;
             // The obsolete overloads default to the Release configuration.
-            config = FirmwareConfigType.Release;
+            config = FirmwareConfigType.Production;
             return DownloadFirmware(firmwareInfo, sideProgrammer, audiologyHandle, config);
         }
         /// <summary>
@@ -642,7 +642,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
 
                 IEnumerable<Engineering.Firmware.Memory.MemoryBlockDefinition> firmwareMemoryBlocks;
                 firmwareMemoryBlocks = Zenrovio.Hia.Engineering.Instrument.EngineeringInstrument.GetFirmwareMemoryBlocks((Engineering.FirmwareVersion)firmwareInfo,
-                    (config == FirmwareConfigType.Release));
+                    (config == FirmwareConfigType.Production));
 
                 // An empty or null block list is rejected before the handle's firmware definition
                 // is changed, which leaves the handle unchanged.
@@ -710,7 +710,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
                 // This overload selects blocks by image type as well. Unlike the overload without
                 // an image type, it does not check for shadow-memory blocks.
                 firmwareMemoryBlocks = Zenrovio.Hia.Engineering.Instrument.EngineeringInstrument.GetFirmwareMemoryBlocks((Engineering.FirmwareVersion)firmwareInfo,
-                    FirmwareBlockImageTypeMapper.Convert(imageType), (config == FirmwareConfigType.Release));
+                    FirmwareBlockImageTypeMapper.Convert(imageType), (config == FirmwareConfigType.Production));
 
                 if (firmwareMemoryBlocks == null || firmwareMemoryBlocks.Count() == 0)
                 {
@@ -751,7 +751,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
             IAudiologyInstrumentHandle audiologyHandle)
         {
             FirmwareConfigType config;
-            config = FirmwareConfigType.Release;
+            config = FirmwareConfigType.Production;
             return DownloadFirmwareAndHybridLabImage(firmwareInfo, sideProgrammer, audiologyHandle, config);
         }
     }

@@ -119,11 +119,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 _instrumentProgrammer.WriteFlashImage(nonPublicHandle.EngineeringHandle, nonPublicHandle.FirmwareDefinition, memoryBlocks.ToArray());
 
                 //Download should invoke the detection logic, but since that will reset the values we must write them back
-                readHandle = this.Detect(sideProgrammer);
+                readHandle = this.Detect(sideProgrammer, null);
                 // Identification must come before EnablePrivateParameters and the restore. The
                 // newly detected handle needs firmware data for the built-in definition before its
                 // private parameters can be reached.
-                this.IdentifyEngineering(ref readHandle, FirmwareDefinitionType.BuiltIn);
+                this.IdentifyEngineering(ref readHandle, FirmwareDefinitionType.Default);
                 // Private parameters are off on a freshly identified handle. Without this step,
                 // calibration parameters marked private could not be found or written during the
                 // restore.
@@ -249,16 +249,16 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             _instrumentProgrammer.WriteFlashImage(aidOnWireState.EngineeringHandle, aidOnWireState.FirmwareDefinition, memoryBlocks.ToArray());
 
             //Download should invoke the detection logic
-            IAudiologyInstrumentHandle readHandle = Detect(sideProgrammer);
+            IAudiologyInstrumentHandle readHandle = Detect(sideProgrammer, null);
 
             //Restore id and cal values read before hybrid dl
-            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.BuiltIn);
+            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.Default);
             // A direct "as" cast. If detection returns another handle type, the restore fails with
             // a NullReferenceException.
             RestoreSavedParamValues(readHandle as HiaAudiologyInstrumentHandle, paramBeforeFirmwareDl);
 
             //Re-identify to avoid audiology detection problems on new handle
-            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.BuiltIn);
+            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.Default);
             // The returned handle is identified twice: once before the restore so writes can use
             // its layout, and once after.
             return readHandle;
@@ -696,9 +696,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 else
                 {
                     m_log.Info("InitiateSelfDiagnosticsBaseline:: Self Diagnostics Baseline operation is not supported by this device.");
-                    // SelfDiagnosticsFailException is not an EngineeringException, so it passes
+                    // SelfDiagnosticsException is not an EngineeringException, so it passes
                     // straight through the catch below.
-                    throw new SelfDiagnosticsFailException(side, "Self Diagnostics Baseline operation is not supported by this device.");
+                    throw new SelfDiagnosticsException(side, "Self Diagnostics Baseline operation is not supported by this device.");
                 }
             }
             catch (EngineeringException engException)
@@ -735,7 +735,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     m_log.Info("InitiateSelfDiagnosticsTest:: Self Diagnostics Test operation is not supported by this device.");
                     // This exception is not an EngineeringException, so the catch below does not
                     // map it.
-                    throw new SelfDiagnosticsFailException(side, "Self Diagnostics Test operation is not supported by this device.");
+                    throw new SelfDiagnosticsException(side, "Self Diagnostics Test operation is not supported by this device.");
                 }
             }
             catch (EngineeringException engException)
@@ -813,9 +813,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     // other value is reported as a general failure.
                     if (isBadRatio == badRatioBaseline)
                     {
-                        throw new SelfDiagnosticsTooMuchNoiseException(side, "Self Diagnostics Baseline operation failed as a result of too much noise.");
+                        throw new SelfDiagnosticsTooMuchNoiseException(side, "Self Diagnostics Baseline operation failed as a result of too much noise.", null);
                     }
-                    throw new SelfDiagnosticsFailException(side, "Self Diagnostics Baseline operations failed.");
+                    throw new SelfDiagnosticsException(side, "Self Diagnostics Baseline operations failed.");
                 }
             }
             catch (EngineeringException engException)

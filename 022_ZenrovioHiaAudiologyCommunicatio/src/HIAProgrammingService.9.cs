@@ -692,8 +692,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         ulong channel = SideChannelMapper.MapSideToChannel(this._engineeringProgrammingHandle, side);
         try
         {
-          programmer.GetProgrammerChannelLevels((ProgrammerChannel)channel, ref SignalLevel,
-              ref NoiseLevel, ref BatteryLevel, ref BatteryPercent, ref WirelessChannel, ref Antenna);
+          programmer.GetProgrammerChannelLevels((ProgrammerChannel)channel, out SignalLevel,
+              out NoiseLevel, out BatteryLevel, out BatteryPercent, out WirelessChannel, out Antenna);
         }
         catch (Zenrovio.Hia.Engineering.EngineeringException exception)
         {

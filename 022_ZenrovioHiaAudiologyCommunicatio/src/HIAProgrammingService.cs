@@ -191,7 +191,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             try
             {
                 _programmer.Open(cancellationToken);
-                _programmer.InitializeProtocol(Zenrovio.Hia.HardwareProgrammer.ProtocolIdentifier.Firmware);
+                _programmer.InitializeProtocol(Zenrovio.Hia.HardwareProgrammer.ProtocolIdentifier.Protocol_SSI);
                 // Set only after both the open and the firmware protocol setup succeed. A failure
                 // in either leaves IsOpen false, and the engineering exception is rethrown in
                 // mapped form.

@@ -173,8 +173,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 }
                 else
                 {
-                    var arguments = new object[] { firmwareConfig.PlatformID, firmwareConfig.PlatformVersion, firmwareConfig.FirmwareID, firmwareConfig.FittingBreakingVersion, firmwareConfig.FittingCompatibleVersion };
-                    throw new HybridIdNotFoundException(string.Format(CultureInfo.InvariantCulture, "Invalid PlatformID -> {0}, PlatformVersion -> {1}, FirmwareID -> {2}, FittingBreakingVersion -> {3}, FittingCompatibleVersion -> {4}", arguments), platformId);
+                    var honoluluArguments = new object[] { firmwareConfig.PlatformID, firmwareConfig.PlatformVersion, firmwareConfig.FirmwareID, firmwareConfig.FittingBreakingVersion, firmwareConfig.FittingCompatibleVersion };
+                    throw new HybridIdNotFoundException(string.Format(CultureInfo.InvariantCulture, "Invalid PlatformID -> {0}, PlatformVersion -> {1}, FirmwareID -> {2}, FittingBreakingVersion -> {3}, FittingCompatibleVersion -> {4}", honoluluArguments), platformId);
                 }
 
                 break;

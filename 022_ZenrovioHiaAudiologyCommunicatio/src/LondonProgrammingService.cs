@@ -516,13 +516,13 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         protected void EnterLowSpeedCommunications( IBLELinkProperties linkSpeedInterface )
         {
             Log("LondonProgrammingService:Entering Low Speed BLE Communications");
-            linkSpeedInterface.UpdateBLELinkSpeed(BLELinkSpeed.BLELinkSpeedLow);
+            linkSpeedInterface.UpdateBLELinkSpeed(BLELinkSpeed.Low);
         }
 
         private void EnterHighSpeedCommunications( IBLELinkProperties linkSpeedInterface )
         {
             Log("LondonProgrammingService:Entering High Speed BLE Communications");
-            linkSpeedInterface.UpdateBLELinkSpeed( BLELinkSpeed.BLELinkSpeedHigh );
+            linkSpeedInterface.UpdateBLELinkSpeed( BLELinkSpeed.High );
         }
 
         private bool IsMemoryActivatingToMicFromTelecoilMemory(IAudiologyInstrument audiologyInstrument,

@@ -119,7 +119,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // The Calibrations flags are masked to the RealEarMeared bit and narrowed to a
                 // byte before the compare. The bit must sit in the low byte for this test to ever
                 // be true.
-                supportsCals = ((byte)(disposableInstrument.Definition.CalibrationsSupported & Zenrovio.Hia.Audiology.Instrument.Calibrations.RealEarMeared)) == (int)Zenrovio.Hia.Audiology.Instrument.Calibrations.RealEarMeared;
+                supportsCals = ((byte)(disposableInstrument.Definition.CalibrationsSupported & Zenrovio.Hia.Audiology.Definition.CalibrationType.RealEarMeasurmentCalibrated)) == (int)Zenrovio.Hia.Audiology.Definition.CalibrationType.RealEarMeasurmentCalibrated;
                 if (supportsCals)
                 {
                     ictPartsSupported = ictPartsSupported | Zenrovio.Hia.Audiology.Communications.InstrumentContentTypes.RealEarMeasurementData;
@@ -194,7 +194,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 var MDA = (IAudiologyIdentityMdaV1)loadedSrcInstrument.IdentityMDA;
                 MDA.BrandTime = DateTime.UtcNow;
                 MDA.AccessMode = AudiologyIdentityMdaAccessMode.Normal;
-                MDA.AidState = AidStateEnum.Normal;
+                MDA.AidState = AidStateEnum.Operational;
 
                 // The identity buffer comes from the caller's audiologyIdentityMda, not from
                 // loadedSrcInstrument.IdentityMDA, where the brand time and states were just set.
@@ -404,7 +404,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 }
                 else
                 {
-                    audiologyHandleHia.FirmwareData = FirmwareDataBuilder.CreateFirmwareData(ConsumerApplicationType.Unknown, config, firmwareDefinitionType);
+                    audiologyHandleHia.FirmwareData = FirmwareDataBuilder.CreateFirmwareData(ConsumerApplicationType.None, config, firmwareDefinitionType);
                 }
 
                 // Firmware that defines ApplicationBreakInfo is read through that block. Other
@@ -1308,7 +1308,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // An unknown enum value returns without changing either parameter.
             switch (timeConstants)
             {
-                case SoundCalibrationInputLevelTimeConstants.Default:
+                case SoundCalibrationInputLevelTimeConstants.Slow:
                     powerTimeConstantParameterValue = DefaultEnvironmentDetectionPowerTimeConstant;
                     powerLimitParameterValue = DefaultEnvironmentDetectionPowerLimit;
                     break;

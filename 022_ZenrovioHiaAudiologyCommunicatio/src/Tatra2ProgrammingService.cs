@@ -119,7 +119,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 					--retries;
 					if (retries <= 0)
 					{
-						InstrumentBusyException exBusy = new InstrumentBusyException("HIAProgrammingService.StopCustomTone: Timeout waiting for Sine Generator enabled bit to clear.", null);
+						Zenrovio.Hia.Audiology.Communications.InstrumentBusyException exBusy = new Zenrovio.Hia.Audiology.Communications.InstrumentBusyException("HIAProgrammingService.StopCustomTone: Timeout waiting for Sine Generator enabled bit to clear.", null);
 						throw exBusy;
 					}
 					System.Threading.Thread.Sleep(delayMs);
@@ -156,7 +156,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 					try
 					{
 						IFirmwareMeasurements measurements = _instrumentProgrammer.GetFirmwareMeasurements(instrumentHandle.EngineeringHandle);
-						if (null != measurements && measurements.IsMeasurementSupported(FirmwareMeasurement.WirelessStats))
+						if (null != measurements && measurements.IsMeasurementSupported(FirmwareMeasurement.WirelessStatistics))
 						{
 							IMeasurementData aidStats = measurements.GetWirelessStats();
 							aidStatsXmlDocument = BuildAidStatsXMLDocument(aidAddress, aidStats);

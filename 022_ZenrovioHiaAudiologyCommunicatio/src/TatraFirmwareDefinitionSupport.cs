@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             engInstrument.SetParamValue(MemoryTypeID.RealizedParameters, ParamIdentifier.RealizedParameters_MeasurementControl_BlockingCapModeEnable, 1.0);
             // The DSP channel is derived from the requested frequency, so a new frequency also
             // moves the measurement to its matching channel.
-            engInstrument.SetParamValue(MemoryTypeID.RealizedParameters, ParamIdentifier.RealizedParameters_MeasurementControl_DSPChannel, AudiologyInstrument.GetDSPChannelFromFrequency(Frequency));
+            engInstrument.SetParamValue(MemoryTypeID.RealizedParameters, ParamIdentifier.RealizedParameters_MeasurementControl_DSPChannel, ((AudiologyInstrumentBase)AudiologyInstrument).GetDSPChannelFromFrequency(Frequency));
             engInstrument.SetParamValue(MemoryTypeID.RealizedParameters, ParamIdentifier.RealizedParameters_MeasurementControl_ThirtyDBpreemphasisEnable, 0.0);
             engInstrument.SetParamValue(MemoryTypeID.RealizedParameters, ParamIdentifier.RealizedParameters_MeasurementControl_StimulusTHDCancelEnable, 0.0);
             engInstrument.SetParamValue(MemoryTypeID.RealizedParameters, ParamIdentifier.RealizedParameters_MeasurementControl_MicMuteEnable, 1.0);
@@ -202,7 +202,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                         ((HIAInstrument)instrument).SyncInstrumentAdjustmentsWithUntrustedParameters();
 
                         // Sets the start up options based upon the memory transferred with the read
-                        var startupOption = (instrument.Side == Side.both) ? 1.0f : 2.0f;
+                        var startupOption = (instrument.Side == Side.Both) ? 1.0f : 2.0f;
                         ((HIAInstrument)instrument).SetParamValue(MemoryTypeID.GlobalParameters, ParamIdentifier.GlobalParamStartupOptions, startupOption);
 
                         // Need to update AcousticPlumbing items since some fail to write depending on the value of GlobalParamOutputMode and GlobalParamOutput1aOutput1bMode.
@@ -277,7 +277,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     // Manually increment which memories are flagged for rebalance.
                     for (var memory = 0; memory < instrument.Memories.Count; memory++)
                     {
-                        ((instrument.Model.ModelAdapter as HIAModelAdapter).ManuallyFireModelChangedEvent(memory));
+                        (instrument.Model.ModelAdapter as HIAModelAdapter).ManuallyFireModelChangedEvent(memory);
                     }
                 }
             }

@@ -42,7 +42,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 return new BrandCapabilities()
                 {
                     FFU = engineeringInstrument.FirmwareData.GetMemoryTypes().Contains( MemoryTypeID.EEPROM_MemoryID ),
-                    REM = ( ( int ) hybrid.Definition.CalibrationsSupported & ( int ) InstrumentCalibrations.Rem ) == ( int ) InstrumentCalibrations.Rem,
+                    REM = ( ( int ) hybrid.Definition.CalibrationsSupported & ( int ) Zenrovio.Hia.Audiology.Definition.CalibrationType.RealEarMeasurmentCalibrated ) == ( int ) Zenrovio.Hia.Audiology.Definition.CalibrationType.RealEarMeasurmentCalibrated,
                     MaxOCLThresholds = engineeringInstrument.FirmwareData.GetMemoryTypes().Contains( MemoryTypeID.ManufacturerDataArea_A_ModelID ),
                     WirelessFirmwareButWiredProduct = hybrid.Definition.SupportsAudiologyFeature( AudiologyFeature.WirelessFirmwareBuild )
                 };
@@ -322,8 +322,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // The brand time is stored in UTC. The aid state is then reset so a branded aid
                 // starts in normal-user mode.
                 myAudiologyIdentityMda.BrandTime = DateTime.UtcNow;
-                myAudiologyIdentityMda.AccessMode = AudiologyIdentityMdaAccessMode.NormalUser;
-                myAudiologyIdentityMda.AidState = AidStateEnum.NormalUser;
+                myAudiologyIdentityMda.AccessMode = AudiologyIdentityMdaAccessMode.Normal;
+                myAudiologyIdentityMda.AidState = AidStateEnum.Operational;
 
                 // copy the mdas directly to the firmware definition.
                 _ProgrammingService.SetFirmwareDefinitionData( instrument, MemoryTypeID.ManufacturingIdentityMDA_ModelID, audiologyIdentityMda.GetBuffer() );
@@ -1317,7 +1317,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 EngineeringInstrument eng = ( EngineeringInstrument ) ( HIAInstrument ) ai;
                 // The requested level is taken as dB SPL and converted to dBFS for the tone's
                 // frequency.
-                double levelDBFS = eng.AcousticParameterTranslator.ConvertToneLevelFromAcousticToDigital( level, frequency, forCustomTones: true, convertDBSPLToDBHL: true, convertDBHLToDBFS: true );
+                double levelDBFS = eng.AcousticParameterTranslator.ConvertToneLevelFromAcousticToDigital( level, frequency, true, true, true );
                 // The difference is recorded as acoustic sensitivity. Example: 80 dB SPL that
                 // converts to -20 dBFS gives a sensitivity of 100.
                 double acousticSensit = (double)( level - levelDBFS );
@@ -1373,7 +1373,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                 // Opportunity to convert from dbspl to dbfs
                 EngineeringInstrument eng = ( EngineeringInstrument ) ( HIAInstrument ) ai;
-                double levelDBFS = eng.AcousticParameterTranslator.ConvertToneLevelFromAcousticToDigital( level, frequency, forCustomTones: true, convertDBSPLToDBHL: true, convertDBHLToDBFS: true );
+                double levelDBFS = eng.AcousticParameterTranslator.ConvertToneLevelFromAcousticToDigital( level, frequency, true, true, true );
                 double acousticSensit = (double)( level - levelDBFS );
                 freqLevel.AcousticSensitivity = acousticSensit;
                 freqLevel.LevelInDBFS = levelDBFS;
@@ -1788,7 +1788,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             switch ( timeConstants )
             {
-                case SoundCalibrationInputLevelTimeConstants.Default:
+                case SoundCalibrationInputLevelTimeConstants.Slow:
                     powerTimeConstant = DefaultEnvironmentDetectionPowerTimeConstant;
                     powerLimit = DefaultEnvironmentDetectionPowerLimit;
                     break;

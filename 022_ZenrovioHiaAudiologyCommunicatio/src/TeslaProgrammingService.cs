@@ -95,7 +95,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             // Need to check if changing to none, because then we need to turn of the MDAs on the aid.
             bool changingToNone = fittingMDA.CrosBiCrosDeviceType != crosBiCrosDeviceType
-                                  && crosBiCrosDeviceType == CrosBiCrosDeviceType.None;
+                                  && crosBiCrosDeviceType == CrosBiCrosDeviceType.NoCrosOrBiCros;
 
             // Write CROS/Bi-CROS device type to instrument
             fittingMDA.CrosBiCrosDeviceType = crosBiCrosDeviceType;
@@ -131,7 +131,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // unchanged. This resets parameters that were previously edited.
             switch (crosBiCrosDeviceType)
             {
-                case CrosBiCrosDeviceType.None:
+                case CrosBiCrosDeviceType.NoCrosOrBiCros:
                     CommonAdjustmentFunctions.Tesla.SetDefaultParamForHearingAid(audiologyInstrumentBase);
                     break;
                 case CrosBiCrosDeviceType.Receiver:
@@ -1186,7 +1186,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     try
                     {
                         IFirmwareMeasurements firmwareMeasurements = _instrumentProgrammer.GetFirmwareMeasurements(hiaHandle.EngineeringHandle);
-                        if (firmwareMeasurements != null && firmwareMeasurements.IsMeasurementSupported(FirmwareMeasurement.GetWirelessStatistics))
+                        if (firmwareMeasurements != null && firmwareMeasurements.IsMeasurementSupported(FirmwareMeasurement.WirelessStatistics))
                         {
                             // The statistics block is read before the parameter values below are
                             // taken from the local copy.

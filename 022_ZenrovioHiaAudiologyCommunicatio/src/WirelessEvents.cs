@@ -124,7 +124,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // Power off is the only notice that carries a reason along with the message, and both
             // must be copied into the new argument.
             var eventReason = e.Reason;
-            var eventArgs = new Communications.PowerOffEventArgs(e.Message, eventReason);
+            var eventArgs = new Communications.PowerOffEventArgs(e.Message, (Communications.PowerOffReason)eventReason);
             this.PowerOff?.Invoke(sender, eventArgs);
         }
         /// <summary>

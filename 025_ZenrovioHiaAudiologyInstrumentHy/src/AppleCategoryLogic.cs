@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Hydra
                 case MemoryEnvironment.HearingInMusic:
                     return AppleProgramCategory.Concert;
 
-                case MemoryEnvironment.TV:
+                case MemoryEnvironment.Television:
                     return AppleProgramCategory.Television;
 
                 case MemoryEnvironment.Outdoors:

@@ -71,7 +71,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
 
             if (m_adjustmentSupportsFrequencies == true)
             {
-                if (m_acousticLevelFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                if (m_acousticLevelFirmwareParameter != ParamIdentifierAcoustic.None)
                 {
                     ster = hiaInstrument.GetParamValue(MemoryTypeID.Stereo, m_frequencyFirmwareParameter, m_memoryIndexesToUse[0]);
                 }
@@ -194,7 +194,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
             HIAInstrument hiaInstrument = (HIAInstrument)ParentInstrument;
 
             // See if the parameters in the instrument are enabled
-            if (m_acousticLevelFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+            if (m_acousticLevelFirmwareParameter != ParamIdentifierAcoustic.None)
             {
                 if (m_positionsForVoice != null)
                 {
@@ -236,17 +236,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
                                 hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_asToneParameter, memoryIndex, 1, false);
 
                                 // Set the sine and unique tone firmware parameters to be in sync with the adjustment to support the setting of the beep tones (Volume Control->2G tones)
-                                if (m_sineGeneratorEnableFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                                if (m_sineGeneratorEnableFirmwareParameter != SystemParamIdentifier100.None)
                                 {
                                     hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_sineGeneratorEnableFirmwareParameter, memoryIndex, m_sineGenEnable, false);
                                 }
-                                if (m_uniqueToneEnableFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                                if (m_uniqueToneEnableFirmwareParameter != SystemParamIdentifier100.None)
                                 {
                                     hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_uniqueToneEnableFirmwareParameter, memoryIndex, m_uniqueEnable, false);
                                 }
                             }
 
-                            if (m_asToneParameter2 != SystemParamIdentifier100.Invalid)
+                            if (m_asToneParameter2 != SystemParamIdentifier100.None)
                             {
                                 if (hiaInstrument.GetParamDefinition(MemoryTypeID.Stereo, m_asToneParameter2, 0) != null)
                                 {
@@ -272,16 +272,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
                             hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_asToneParameter, memoryIndex, 0, false);
 
                             // Set the sine and unique tone firmware parameters to be in sync with the adjustment to support the setting of the voice tones
-                            if (m_sineGeneratorEnableFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                            if (m_sineGeneratorEnableFirmwareParameter != SystemParamIdentifier100.None)
                             {
                                 hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_sineGeneratorEnableFirmwareParameter, memoryIndex, 1, false);
                             }
-                            if (m_uniqueToneEnableFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                            if (m_uniqueToneEnableFirmwareParameter != SystemParamIdentifier100.None)
                             {
                                 hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_uniqueToneEnableFirmwareParameter, memoryIndex, 0, false);
                             }
 
-                            if (m_asToneParameter2 != SystemParamIdentifier100.Invalid)
+                            if (m_asToneParameter2 != SystemParamIdentifier100.None)
                             {
                                 hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_asToneParameter2, memoryIndex, 0, false);
                             }
@@ -348,7 +348,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
             double toneLevel = hiaInstrument.GetParamValue(MemoryTypeID.Stereo, m_acousticLevelFirmwareParameter, m_memoryIndexesToUse[0]);
             double toneLevel2 = double.MinValue;
 
-            if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.Invalid)
+            if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.None)
             {
                 toneLevel2 = hiaInstrument.GetParamValue(MemoryTypeID.Stereo, m_acousticLevelFirmwareParameter2, m_memoryIndexesToUse[0]);
             }
@@ -371,15 +371,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
                     // Support setting of related nonVol firmware parameters.  This is an adaptation of TuringBeepTonesFrequency to support SB
                     // changes.  The setting of these parameters should be changed to be less hard coded and take into account different
                     // products and algorithms.  i.e. support a group of parameters to set and not just one.
-                    if (m_sineGeneratorEnableFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                    if (m_sineGeneratorEnableFirmwareParameter != SystemParamIdentifier100.None)
                     {
                         hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_sineGeneratorEnableFirmwareParameter, memoryIndex, m_sineGenEnable, false);
                     }
-                    if (m_uniqueToneEnableFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                    if (m_uniqueToneEnableFirmwareParameter != SystemParamIdentifier100.None)
                     {
                         hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_uniqueToneEnableFirmwareParameter, memoryIndex, m_uniqueEnable, false);
                     }
-                    if (m_chanIndexFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                    if (m_chanIndexFirmwareParameter != SystemParamIdentifier100.None)
                     {
                         int chanIndex = hiaInstrument.GetDSPChannelFromFrequency((int)Taper[e.NewPosition]);
                         hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_chanIndexFirmwareParameter, memoryIndex, chanIndex, false);
@@ -388,7 +388,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
                     // overriding the m_uniqueEnable value written just above.
                     if ((int)m_chanIndexFirmwareParameter == 769 || (int)m_chanIndexFirmwareParameter == 100)
                     {
-                        if (m_uniqueToneEnableFirmwareParameter != ParamIdentifierAcoustic.Invalid)
+                        if (m_uniqueToneEnableFirmwareParameter != SystemParamIdentifier100.None)
                             hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_uniqueToneEnableFirmwareParameter, memoryIndex, 1, false);
                     }
                 }
@@ -398,7 +398,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
             // Starts equal to the captured value, so a missing second level parameter never
             // triggers the restore.
             double toneLevel2_after = toneLevel2;
-            if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.Invalid)
+            if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.None)
             {
                 toneLevel2_after = hiaInstrument.GetParamValue(MemoryTypeID.Stereo, m_acousticLevelFirmwareParameter2,
                     m_memoryIndexesToUse[0]);
@@ -413,7 +413,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
                     hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_asToneParameter, memoryIndex, 1, false);
                 }
 
-                if (m_asToneParameter2 != SystemParamIdentifier100.Invalid &&
+                if (m_asToneParameter2 != SystemParamIdentifier100.None &&
                     hiaInstrument.GetParamDefinition(MemoryTypeID.Stereo, m_asToneParameter2, m_memoryIndexesToUse[0]) != null)
                 {
                     hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_asToneParameter2, memoryIndex, 1, false);
@@ -426,7 +426,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
                 {
                     hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_acousticLevelFirmwareParameter, memoryIndex, toneLevel);
 
-                    if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.Invalid)
+                    if (m_acousticLevelFirmwareParameter2 != ParamIdentifierAcoustic.None)
                     {
                         hiaInstrument.SetParamValue(MemoryTypeID.Stereo, m_acousticLevelFirmwareParameter2,
                             memoryIndex, toneLevel2);

@@ -290,8 +290,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
         public HIATuringNoiseControlBeepToneLevel()
         {
             this.m_name = "NoiseControlBeepToneLevel";
-            this.m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.SpeechBeepLevelAcoustic;
-            this.m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.SpeechLevelAcoustic;
+            this.m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.NoiseControlIndicatorToneLevel;
+            this.m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.NoiseControlIndicatorSpeechLevel;
             this.m_speechLevelFirmwareParameter = ParamIdentifier.SpeechLevel_Index;
             this.m_indicatorFrequencyAdjustmentName = "NoiseControlBeepToneFrequency";
         }

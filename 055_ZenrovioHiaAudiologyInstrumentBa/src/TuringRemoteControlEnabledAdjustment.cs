@@ -23,7 +23,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
 
             // Position 1 only for a locked five-button remote; every other style maps to 0. Fails
             // on the cast if the fitting MDA lacks the V2 interface.
-            if (((IFittingMdaV2)((HIAInstrument)this.ParentInstrument).FittingMDA).WirelessRemoteStyle == WirelessRemoteStyle.Locked5Button)
+            if (((IFittingMdaV2)((HIAInstrument)this.ParentInstrument).FittingMDA).WirelessRemoteStyle == WirelessRemoteStyle.RemoteControl)
             {
                 newValue = 1;
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Instrument.Common;
 using Zenrovio.Hia.Audiology.Instrument.Opal;
 using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
@@ -92,7 +91,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Gorilla
                 yield return new OpalRemoteControlTypeAdjustment();
                 // The streaming adjustments are added only when the audio streaming feature is not
                 // declared.
-                if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HIAFeatureForAudioStreaming))
+                if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsStreaming))
                 {
                     yield return new HIAAudioStreamingEnabled();
                     yield return new HIAAudioStreamingMode();

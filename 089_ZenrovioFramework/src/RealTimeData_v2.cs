@@ -4,7 +4,7 @@ namespace Zenrovio.Framework
     /// Implementation of IRealTimeData_v2 interface: one real time data sample built from values
     /// already parsed (the hard-coded samples of the RTD unit test and an empty snapshot).
     /// </summary>
-    public class RealTimeData_v2 : IRealTimeData_v2
+    public partial class RealTimeData_v2 : IRealTimeData_v2
     {
         /// <summary>
         /// Stores the caller's arrays without copying them, like TatraRealTimeData.

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.CopyFittingAspects;
 using Zenrovio.Hia.Audiology.InstrumentBase.Faraday.CopyFittingAspects;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.CopyFittingAspects;
+using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday

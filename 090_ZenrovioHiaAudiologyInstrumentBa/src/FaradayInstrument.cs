@@ -91,13 +91,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             // number (8) to 0xFF. Otherwise each field is derived from the instrument and paired
             // serial numbers, and the encoder is called once per field.
             var encryptedDiversifierBytes = (pairedBluetoothAddress == "") ? Enumerable.Repeat((byte)255, 2).ToArray() :
-                BluetoothIdEncoder.GetEncodedValues(this.IdentityMDA.SerialNumber, pairedSerialNumber).EncryptedDiversifier;
+                BluetoothIdEncoder.GetEncodedValues(((IAudiologyIdentityMdaV1)this.IdentityMDA).SerialNumber, pairedSerialNumber).EncryptedDiversifier;
 
             var longTermKeyBytes = (pairedBluetoothAddress == "") ? Enumerable.Repeat((byte)255, 16).ToArray() :
-                BluetoothIdEncoder.GetEncodedValues(this.IdentityMDA.SerialNumber, pairedSerialNumber).LongTermKey;
+                BluetoothIdEncoder.GetEncodedValues(((IAudiologyIdentityMdaV1)this.IdentityMDA).SerialNumber, pairedSerialNumber).LongTermKey;
 
             var randomNumberBytes = (pairedBluetoothAddress == "") ? Enumerable.Repeat((byte)255, 8).ToArray() :
-                BluetoothIdEncoder.GetEncodedValues(this.IdentityMDA.SerialNumber, pairedSerialNumber).RandomNumber;
+                BluetoothIdEncoder.GetEncodedValues(((IAudiologyIdentityMdaV1)this.IdentityMDA).SerialNumber, pairedSerialNumber).RandomNumber;
 
             for (int encDivIndex = 0; encDivIndex < encryptedDiversifierBytes.Length; encDivIndex++)
             {
@@ -348,7 +348,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
                 SpecialTargetMatchProcessor.GetTarget(
                     ai,
                     5,
-                    TargetGeneration.MemoryEnvironment.Test,
+                    MemoryEnvironment.Test,
                     nonAcousticTargetMatchVariableProvider);
             }
 
@@ -359,36 +359,36 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
 
             //Ensure all parameters in the targets are in the same state
             //Differencing targets with different parameters will lead to bad results
-            if (prescribedTarget.Coupler != TargetGeneration.Coupler.Coupler_0cc_flat)
+            if (prescribedTarget.Coupler != Coupler.ZeroCC)
             {
-                prescribedTarget.Coupler = TargetGeneration.Coupler.Coupler_0cc_flat;
+                prescribedTarget.Coupler = Coupler.ZeroCC;
                 prescribedTarget.Refresh();
             }
-            if (measuredTarget.Coupler != TargetGeneration.Coupler.Coupler_0cc_flat)
+            if (measuredTarget.Coupler != Coupler.ZeroCC)
             {
-                measuredTarget.Coupler = TargetGeneration.Coupler.Coupler_0cc_flat;
+                measuredTarget.Coupler = Coupler.ZeroCC;
                 measuredTarget.Refresh();
             }
 
-            if (prescribedTarget.Mode != TargetGeneration.TargetMode.Mode_UseMemoryNumber)
+            if (prescribedTarget.Mode != TargetMode.Mode_UseMemoryNumber)
             {
-                prescribedTarget.Mode = TargetGeneration.TargetMode.Mode_UseMemoryNumber;
+                prescribedTarget.Mode = TargetMode.Mode_UseMemoryNumber;
                 prescribedTarget.Refresh();
             }
-            if (measuredTarget.Mode != TargetGeneration.TargetMode.Mode_UseMemoryNumber)
+            if (measuredTarget.Mode != TargetMode.Mode_UseMemoryNumber)
             {
-                measuredTarget.Mode = TargetGeneration.TargetMode.Mode_UseMemoryNumber;
+                measuredTarget.Mode = TargetMode.Mode_UseMemoryNumber;
                 measuredTarget.Refresh();
             }
 
-            if (prescribedTarget.InputStimulus != TargetGeneration.InputStimulus.Type1_body_speech_spec_smoothed_iso)
+            if (prescribedTarget.InputStimulus != InputStimulus.Speech)
             {
-                prescribedTarget.InputStimulus = TargetGeneration.InputStimulus.Type1_body_speech_spec_smoothed_iso;
+                prescribedTarget.InputStimulus = InputStimulus.Speech;
                 prescribedTarget.Refresh();
             }
-            if (measuredTarget.InputStimulus != TargetGeneration.InputStimulus.Type1_body_speech_spec_smoothed_iso)
+            if (measuredTarget.InputStimulus != InputStimulus.Speech)
             {
-                measuredTarget.InputStimulus = TargetGeneration.InputStimulus.Type1_body_speech_spec_smoothed_iso;
+                measuredTarget.InputStimulus = InputStimulus.Speech;
                 measuredTarget.Refresh();
             }
 
@@ -433,7 +433,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             // Not currently upgrading
             if (!mda.HAFirmwareUpgradeInProgress)
             {
-                if (checkState == HAFirmwareUpgradeState.Normal)
+                if (checkState == HAFirmwareUpgradeState.FirmwareAndParametersValid)
                 {
                     return true;
                 }
@@ -447,7 +447,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             switch (checkState)
             {
                 case HAFirmwareUpgradeState.Requested:
-                    if (ffuState != HAFirmwareUpgradeState.Normal)
+                    if (ffuState != HAFirmwareUpgradeState.FirmwareAndParametersValid)
                     {
                         return true;
                     }
@@ -456,7 +456,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
                 case HAFirmwareUpgradeState.Downloading:
                     if (ffuState == HAFirmwareUpgradeState.Downloading ||
                         ffuState == HAFirmwareUpgradeState.Verifying ||
-                        ffuState == HAFirmwareUpgradeState.VerificationFailed ||
+                        ffuState == HAFirmwareUpgradeState.Failed ||
                         ffuState == HAFirmwareUpgradeState.Installed)
                     {
                         return true;
@@ -465,15 +465,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
                     return false;
                 case HAFirmwareUpgradeState.Verifying:
                     if (ffuState == HAFirmwareUpgradeState.Verifying ||
-                        ffuState == HAFirmwareUpgradeState.VerificationFailed ||
+                        ffuState == HAFirmwareUpgradeState.Failed ||
                         ffuState == HAFirmwareUpgradeState.Installed)
                     {
                         return true;
                     }
 
                     return false;
-                case HAFirmwareUpgradeState.VerificationFailed:
-                    if (ffuState == HAFirmwareUpgradeState.VerificationFailed ||
+                case HAFirmwareUpgradeState.Failed:
+                    if (ffuState == HAFirmwareUpgradeState.Failed ||
                         ffuState == HAFirmwareUpgradeState.Installed)
                     {
                         return true;
@@ -482,10 +482,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
                     return false;
                 case HAFirmwareUpgradeState.Installed:
                     return ffuState == HAFirmwareUpgradeState.Installed;
-                case HAFirmwareUpgradeState.Normal:
+                case HAFirmwareUpgradeState.FirmwareAndParametersValid:
                     // While an upgrade is in progress, Normal matches only if the status itself
                     // still reads Normal.
-                    return ffuState == HAFirmwareUpgradeState.Normal;
+                    return ffuState == HAFirmwareUpgradeState.FirmwareAndParametersValid;
 
                 default:
                     return false;

@@ -55,8 +55,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
         public int SlotCount => 5;
         public int RemoteSlotCount => 10;
 
-        public bool IsNuanceTableMicSupported => _hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.IsNuanceMicBlockPresent);
-        public bool IsMiniRemoteMicSupported => _hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.IsMiniRemoteMicBlockPresent);
+        public bool IsNuanceTableMicSupported => _hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic);
+        public bool IsMiniRemoteMicSupported => _hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniRemoteMic);
 
         /// <summary>
         /// Reads channel 0 of the accessory type parameter from each slot's special table. Slot i
@@ -103,8 +103,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
         public void LoadSimulatedData()
         {
             SlotPairingInfo = new StreamingAccessory[SlotCount];
-            SlotPairingInfo[0] = StreamingAccessory.MicFieldAccessory;
-            SlotPairingInfo[1] = StreamingAccessory.TvStreamer;
+            SlotPairingInfo[0] = StreamingAccessory.MultiFunctionAccessory;
+            SlotPairingInfo[1] = StreamingAccessory.TVStreamer;
             if (IsMiniRemoteMicSupported)
             {
                 SlotPairingInfo[2] = StreamingAccessory.MiniRemoteMic;
@@ -112,11 +112,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
 
             if (IsNuanceTableMicSupported)
             {
-                SlotPairingInfo[3] = StreamingAccessory.TableMicNuance;
+                SlotPairingInfo[3] = StreamingAccessory.NuanceTableMic;
             }
 
             RemoteSlotPairingInfo = new BluetoothRemoteAccessory[RemoteSlotCount];
-            RemoteSlotPairingInfo[0] = BluetoothRemoteAccessory.UL01;
+            RemoteSlotPairingInfo[0] = BluetoothRemoteAccessory.RemoteControl;
         }
 
         /// <summary>
@@ -197,14 +197,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
                     var logMessage = new StringBuilder(string.Format(CultureInfo.InvariantCulture, "ACCESSORY PAIRING - Read up the following remotes on the {0} side: ", _hiaInstrument.Side));
                     // Only UL01 counts as paired for logging. Slots holding None or Unpaired are
                     // left out of the list.
-                    if (!_remoteSlotPairingInfo.Any(x => x == BluetoothRemoteAccessory.UL01))
+                    if (!_remoteSlotPairingInfo.Any(x => x == BluetoothRemoteAccessory.RemoteControl))
                     {
                         logMessage.Append("None");
                     }
 
                     for (var i = 0; i < _remoteSlotPairingInfo.Length; i++)
                     {
-                        if (_remoteSlotPairingInfo[i] == BluetoothRemoteAccessory.UL01)
+                        if (_remoteSlotPairingInfo[i] == BluetoothRemoteAccessory.RemoteControl)
                         {
                             logMessage.Append(string.Format(CultureInfo.InvariantCulture, "\n\tSlot {0}: {1}", i, _remoteSlotPairingInfo[i].ToString()));
                         }
@@ -221,9 +221,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             }
         }
 
-        public bool IsRemoteControlPaired => RemoteSlotPairingInfo.Contains(BluetoothRemoteAccessory.UL01);
+        public bool IsRemoteControlPaired => RemoteSlotPairingInfo.Contains(BluetoothRemoteAccessory.RemoteControl);
         public bool IsAccessoryPaired(StreamingAccessory accessoryType) => SlotPairingInfo.Contains(accessoryType);
-        public bool IsNuanceTableMicPaired => SlotPairingInfo.Contains(StreamingAccessory.TableMicNuance);
+        public bool IsNuanceTableMicPaired => SlotPairingInfo.Contains(StreamingAccessory.NuanceTableMic);
 
         public void UnpairSlot(int slotIndex)
         {
@@ -348,17 +348,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             switch (parameterValue)
             {
                 case MfaPairedParameterValueCh0:
-                    return StreamingAccessory.MicFieldAccessory;
+                    return StreamingAccessory.MultiFunctionAccessory;
                 case TvsPairedParameterValueCh0:
-                    return StreamingAccessory.TvStreamer;
+                    return StreamingAccessory.TVStreamer;
                 case MiniRemoteMicPairedParameterValueCh0:
                     return StreamingAccessory.MiniRemoteMic;
                 case NuancePairedParameterValue:
-                    return StreamingAccessory.TableMicNuance;
+                    return StreamingAccessory.NuanceTableMic;
                 case UnpairedParameterValueCh1:
                     return StreamingAccessory.Unknown;
                 default:
-                    return StreamingAccessory.Unpaired;
+                    return StreamingAccessory.None;
             }
         }
 
@@ -367,11 +367,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             switch (parameterValue)
             {
                 case RemoteControlParameterValue:
-                    return BluetoothRemoteAccessory.UL01;
+                    return BluetoothRemoteAccessory.RemoteControl;
                 case RemoteControlUnpairedParameterValue:
                     return BluetoothRemoteAccessory.None;
                 default:
-                    return BluetoothRemoteAccessory.Unpaired;
+                    return BluetoothRemoteAccessory.None;
             }
         }
 
@@ -419,7 +419,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             {
                 for (var i = 0; i < previouslyPairedRemotes.Count; i++)
                 {
-                    if (currentlyPairedRemotes[i] == BluetoothRemoteAccessory.UL01)
+                    if (currentlyPairedRemotes[i] == BluetoothRemoteAccessory.RemoteControl)
                     {
                         return i;
                     }

@@ -865,6 +865,8 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// dspGetReceiverTypeID
         /// </summary>
         GetReceiverTypeID = 61,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        GetDSPDataPackets = 62,
     }
 
 
@@ -993,6 +995,8 @@ namespace Zenrovio.Hia.HardwareProgrammer
         RecieverOutput = 27,
         // Status type of the Faraday1 protocol (170), which reports it as never set.
         TwoWayStatePresent = 28,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        LeadInOut = 29,
     }
 
     /// <summary>

@@ -907,7 +907,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                         if (_agent is object)
                         {
                             _discoveryStateMachine_Ble = new BleDiscoveryStateMachine(_agent, _beginInvoke, UpdateDetectedDevices, UpdateDiscoveryComplete);
-                            _discoveryStateMachine_Ble.Start(targetedAddresses: null, isDiscoveryPassive, isOnGetStarted);
+                            _discoveryStateMachine_Ble.Start(targetedInstrumentAddresses: null, isDiscoveryPassive, isOnGetStarted);
                         }
                         break;
                     case ProgrammerType.USBWirelessProgrammer:
@@ -935,7 +935,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                             _discoveryStateMachine_Sharc = new SharcDiscoveryStateContext(wirelessDiscoveryMethod, commAgentAdapter,
                                                                     _agent, this, _beginInvoke,
                                                                     UpdateDetectedDevices, UpdateDiscoveryComplete);
-                            _discoveryStateMachine_Sharc.Start(targetedAddresses: null, isDiscoveryPassive, isOnGetStarted);
+                            _discoveryStateMachine_Sharc.Start(targetedInstrumentAddresses: null, isDiscoveryPassive, isOnGetStarted);
                         }
                         break;
                 }
@@ -2463,7 +2463,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     ConnectedInstrument instrument = this.GetInstrument(side);
                     if (!this.GetInitialReadComplete(side).ContainsContent(_expectedBlocksRead[memoryIndex]))
                     {
-                        throw new MemoryIndexInvalidException(string.Format(CultureInfo.InvariantCulture, "The memory index {0} requested for activation has not been read yet", memoryIndex));
+                        throw new MemoryIndexInvalidException(string.Format(CultureInfo.InvariantCulture, "The memory index {0} requested for activation has not been read yet", memoryIndex), null);
                     }
                 }
 

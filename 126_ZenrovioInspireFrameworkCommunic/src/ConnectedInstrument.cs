@@ -2118,7 +2118,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     }
                 }
 
-                this._agent.GetSoundCalibrationInputLevelTimeConstants(this._side, ref _powerTimeConstantParameterValue, ref _powerLimitParameterValue);
+                this._agent.GetSoundCalibrationInputLevelTimeConstants(this._side, out _powerTimeConstantParameterValue, out _powerLimitParameterValue);
 
                 this._agent.SetSoundCalibrationInputLevelTimeConstants(this._side, timeConstants);
 

@@ -10,6 +10,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
         None,
         Professional = 3,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        HI = 4
+        HI = 4,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        CustomerCare = 5,
+        Legacy = 6,
+        Recovery = 7,
     }
 }

@@ -118,6 +118,12 @@ namespace Zenrovio.Hia.Engineering.Firmware
       Orela_1_02_05 = 12100007,
       V_5_3 = 12100008,
       Version12010600 = 12100009,
-      v12_01_06_00 = 12100010  // Roxo FW 12.10.0.5: first to carry the receiver calibration (linearity) parameters.
+      v12_01_06_00 = 12100010, // Roxo FW 12.10.0.5: first to carry the receiver calibration (linearity) parameters.
+      // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+      FW_1_2_1_5 = 12100011,
+      FW_1_2_1_6 = 12100012,
+      FW_1_2_2_1 = 12100013,
+      FW_1_2_2_2 = 12100014,
+      Faraday1V10 = 12100015,
    }
 }

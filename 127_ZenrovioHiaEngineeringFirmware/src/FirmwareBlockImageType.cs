@@ -7,6 +7,8 @@ namespace Zenrovio.Hia.Engineering.Firmware
    {
       Code     = 1,
       Bootloader  ,
-      Params
+      Params,
+      // Image type named by the HIA communications base (022); no file gives its number.
+      ApolloBootloader = 4,
    }
 }

@@ -2280,6 +2280,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
         CoilMmryNmbr = 9201,
         MaskngMcInsrtnSlwcEnblRt = 9202,
         MicDetEnbl = 9203,
-        ReceiveStreamMicsStnr = 9204
+        ReceiveStreamMicsStnr = 9204,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        RECEIVER_GAIN_ADJUST = 9205,
+        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        FCC_ACCESSORY_TYPE = 9206,
+        FCC_REMOTE_ACCESSORY_TYPE = 9207
     }
 }

@@ -16,5 +16,11 @@ namespace Zenrovio.Hia.Audiology.Instrument
     CompletedButBaselineRunning = 7,
     CompletedNotPassed = 8,
     CompletedPassed = 9,
+    // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+    Partial = 10,
+    MicroControllerTestAndAmericanConfigurationPass = 11,
+    NormalUsage = 12,
+    SelfCheckResultsExpired = 13,
+    ManualInitialTestFailed = 14,
   }
 }

@@ -54,6 +54,13 @@ namespace Zenrovio.Hia.Audiology.Instrument
         // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
         NoisyStairs = 12,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        AudioStreaming = 13
+        AudioStreaming = 13,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        Quietest = 14,
+        Other = 15,
+        NotSet = 16,
+        SoundDirectionLearning = 17,
+        MicrophoneLocation = 18,
+        MusicAdaptation = 19,
     }
 }

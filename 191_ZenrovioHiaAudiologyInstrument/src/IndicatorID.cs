@@ -176,6 +176,22 @@ namespace Zenrovio.Hia.Audiology.Instrument
         StreamVolumeDown = 162,
         TelephoneLoudness = 163,
         TinnitusVolumeDown = 164,
-        TrulinkStreamBoostLoudness = 165
+        TrulinkStreamBoostLoudness = 165,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        VolumeControlAmerican = 166,
+        VolumeControlAmericanV3_1 = 167,
+        VolumeControlAmericanV3_5 = 168,
+        VolumeControlAmericanV3_6 = 169,
+        TinnitusBeepToneAmerican = 170,
+        TinnitusBeepToneAmericanV3_1 = 171,
+        TinnitusBeepToneAmericanV3_5 = 172,
+        TinnitusBeepToneAmericanV3_6 = 173,
+        Balance = 174,
+        BalanceV3_1 = 175,
+        BalanceV3_5 = 176,
+        BalanceV3_6 = 177,
+        // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
+        Left = 178,
+        Right = 179,
     }
 }

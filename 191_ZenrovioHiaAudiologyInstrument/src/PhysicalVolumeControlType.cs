@@ -17,6 +17,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
         LeftRocker = 8,
         Remote = 9,
         RightRocker = 10,
-        UpDown = 11
+        UpDown = 11,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        Potentiometer = 12,
+        DigitalVolumeControl = 13,
+        DigitalCycleSwitch = 14,
+        DigitalSwitch = 15,
+        DaedalusArray = 16,
     }
 }

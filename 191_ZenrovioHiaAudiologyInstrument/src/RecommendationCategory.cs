@@ -52,6 +52,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         kCommonApply = 8589934592,
         kMinorAdjustment = 17179869184,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        AUDIOLOGY_MUSIC = 34359738368
+        AUDIOLOGY_MUSIC = 34359738368,
+        // Named by the fitting reports (086) of another version of the program: None is no flag at all (0),
+        // ApplicationDefault the next free flag; no file gives their numbers.
+        None = 0,
+        ApplicationDefault = 68719476736,
     }
 }

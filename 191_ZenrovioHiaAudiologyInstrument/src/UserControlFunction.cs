@@ -131,6 +131,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         DirectionalMicrophone_Omnidirectional_Toggle = 111,
         Telecoil_Toggle = 112,
         Gesture = 113,
-        EnableAdvancedComposites = 114
+        EnableAdvancedComposites = 114,
+        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        NFMITransceiverPickUp = 115,
+        OLIVE = 116
     }
 }

@@ -22,6 +22,15 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Tap,
         TxTap,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        ExtendedPressE2E = 16
+        ExtendedPressE2E = 16,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        UpSwitch = 17,
+        DownSwitch = 18,
+        LongPressBoth = 19,
+        LongPressFront = 20,
+        LongPressRear = 21,
+        TransmitterUpSwitch = 22,
+        TransmitterDownSwitch = 23,
+        TransmitterModeToggle = 24,
     }
 }

@@ -164,6 +164,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         // A member of another version of the program that the Opal instruments (016) name; no file gives its number.
         ReceiverInTheEarB14 = 808,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        OurentaRic = 809
+        OurentaRic = 809,
+        // Members of another version of the program that the Koala instruments (217) name; no file gives their numbers.
+        NXITEWIRELESS = 810,
+        NXSpecialEditionANSI = 811,
+        Phosphorus = 812
     }
 }

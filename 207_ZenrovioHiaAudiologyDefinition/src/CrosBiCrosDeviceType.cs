@@ -31,6 +31,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         StandardPlus = 21,
         Stream = 22,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        ExternalDevices = 23
+        ExternalDevices = 23,
+        // A member of another version of the program that the Tatra tinnitus provider (211) names; no file gives its number.
+        CrosBother = 24
     }
 }

@@ -140,7 +140,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         LP = 130,
         MicroCIC = 131,
         Skua1InlineRIE = 132,
-        Speech = 133
+        Speech = 133,
+		// Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+		CCCIC = 134,
+		CCITC = 135,
+		NFMI_MC = 136,
 	}
 
 	/// <summary>
@@ -198,7 +202,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		RoxoSlimTip = 139,
 		Shell105tw = 140,
 		// Named by the communications layer (126) of another version of the program; no file gives their numbers.
-		HAT100 = 141
+		HAT100 = 141,
+		// Named by the Tatra tinnitus provider (211) of another version of the program; no file gives its number.
+		HockeyPuck = 142,
+		// Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+		IIC = 143,
 	}
 
 	/// <summary>
@@ -500,7 +508,18 @@ namespace Zenrovio.Hia.Audiology.Definition
 		// Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
 		Full = 39,
 		RIC = 40,
-		Rs2000 = 41
+		Rs2000 = 41,
+		// Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+		Cross = 42,
+		Premium = 43,
+		Pro = 44,
+		// Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+		Dsl = 45,
+		DslStereo = 46,
+		OpalStellar = 47,
+		PFF = 48,
+		TatraMini = 49,
+		TopazOneStereo = 50,
 	}
 
 	/// <summary>
@@ -632,7 +651,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Jefferson = 68,
 		SharedFirmware = 69,
 		Utica1_2 = 70,
-		Utica2_0 = 71
+		Utica2_0 = 71,
+		// Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+		Charleston = 72,
+		JaguarLevel = 73,
+		Sirius = 74,
 	}
 
 	/// <summary>
@@ -780,7 +803,15 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Circuit_M1 = 202,
 		RightHandWidget = 203,
 		SwitchOnOpposingVolumeControls = 204,
-		XCouplerTelecoilMode = 205
+		XCouplerTelecoilMode = 205,
+		// Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+		DefaultToneBurst = 206,
+		IntegrationDelayIsConfigurable = 207,
+		// Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+		ASIC_ACOUSTIC_OPTIONS = 208,
+		PushButtonMute = 209,
+		Telephone_Audio_Input = 210,
+		VAF = 211,
 	}
 
 	public enum ProductType
@@ -814,7 +845,10 @@ namespace Zenrovio.Hia.Audiology.Definition
 		// Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
 		BiCros = 21,
 		// Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-		ITC = 22
+		ITC = 22,
+		// Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+		Base = 23,
+		USBAccessory = 24,
 	}
 
 	public enum FitDepth

@@ -699,6 +699,27 @@ namespace Zenrovio.Hia.Audiology.Definition
         WirelessFirmwareBuild = 674,
         WirelessInformation = 675,
         WirelessPath = 676,
+        // Named by the Impala (188), Gorilla (062) and Hydra (025) families of another version of the program; no file gives their numbers.
+        AppleSupported = 677,
+        EnhancedAutomaticProgramSelection = 678,
+        HIAFeatureForBFIC = 679,
+        HIAFeatureForNextGenWireless = 680,
+        TransparentData = 681,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        ChannelSwitchCount = 682,
+        CrosStreamingEnabled = 683,
+        MachineNoiseSensitivitySetting = 684,
+        ProbeTubeCalibration = 685,
+        ProgTestBoxRecd = 686,
+        REUG = 687,
+        UsesCareLinkGainAdjustment = 688,
+        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        SupportsRemoteControlUl01 = 689,
+        DataLogsSensorsAndRecommenderV1 = 690,
+        FallDetectionOSv2_0 = 691,
+        Le_Audio = 692,
+        VolumeControlStepEnabled = 693,
+        ON_EAR_SPEECH_ASSESSMENT = 694
     }
 
     /// <summary>

@@ -67,7 +67,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 				_muteMicEnabledAdjustmentTaperLookup = new TinnitusMuteMicEnabledAdjustmentTaperLookup<I>(Instrument);
 			}
 
-			if (instrument.Has(AudiologyFeature.TinnitusStimulusShape))
+			if (instrument.Has(AudiologyFeature.AudiogramShapedTinnitusStimulus))
 			{
 				_stimulusShapeAdjustmentTaperLookup = new TinnitusStimulusShapeAdjustmentTaperLookup<I>(Instrument);
 			}
@@ -209,8 +209,8 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 			var otherInstrument = otherInstrumentProvider.GetOtherInstrument(Instrument);
 
 			//Tinnitus master
-			int masterLocation = ((IPositionAdjustment)Instrument.Adjustments[AdjustmentName.TinnitusLevelControlReserveOutput]).Position;
-			int masterMapOffset = ((IPositionAdjustment)otherInstrument.Adjustments[AdjustmentName.TinnitusLevelControlReserveOutput]).Position;
+			int masterLocation = ((IPositionAdjustment)Instrument.Adjustments[AdjustmentNames.TinnitusLevelControlReserveOutput]).Position;
+			int masterMapOffset = ((IPositionAdjustment)otherInstrument.Adjustments[AdjustmentNames.TinnitusLevelControlReserveOutput]).Position;
 
 			// Equal reserve-output positions on both sides mean nothing is toggled.
 			if (masterLocation == masterMapOffset)
@@ -409,7 +409,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 		/// <summary>
 		/// Determines if instrument supports audiogram stimulus shape based on feature definition.
 		/// </summary>
-		public bool IsTinnitusStimulusShapeSupported => Instrument.Has(AudiologyFeature.TinnitusStimulusShape);
+		public bool IsTinnitusStimulusShapeSupported => Instrument.Has(AudiologyFeature.AudiogramShapedTinnitusStimulus);
 
 		#endregion TinnitusMuteMic
 
@@ -420,7 +420,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 		/// </summary>
 		public int GetCurrentReserveOutputLevel()
 		{
-			return (int)Instrument.Adjustments[AdjustmentName.TinnitusLevelControlReserveOutput].Value;
+			return (int)Instrument.Adjustments[AdjustmentNames.TinnitusLevelControlReserveOutput].Value;
 		}
 
 		/// <summary>
@@ -527,7 +527,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 			// see WFF-7616 for details. Change this method while also making changes in Tablet.
 			var adjustment = _tinnitusMemories[memoryIndex].TinnitusStimulusShapeAdjustment?.RawAdjustment;
 
-			adjustment?.UpdateTaperAndPerformanceString();
+			adjustment?.UpdateTaperAndPerformanceString(null);
 
 			// The options are not enumerated here, so this call does no work.
 			var options = GetStimulusShapeOptions(memoryIndex);
@@ -795,7 +795,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 			var tinnitusFeature = ai.GetFeature<ITinnitusFeature>();
 
 			var bandValues = Enumerable.Range(0, tinnitusFeature.BandCount)
-					.Select(index => ai.GetMemory(0).Adjustments[AdjustmentName.TinnitusBand + index].Taper[0])
+					.Select(index => ai.GetMemory(0).Adjustments["TinnitusBand" + index].Taper[0])
 					.ToArray();
 
 			var levelAsTargetDbSpl = new int[bandValues.Length];
@@ -900,7 +900,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 		{
 			var tinAdjustment = _tinnitusMemories[memoryIndex].TinnitusBands[bandIndex].TinnitusBandAdjustment.RawAdjustment;
 
-			var reserveOuputIndB = tinAdjustment.ParentMemory.ParentInstrument.Adjustments[AdjustmentName.TinnitusLevelControlReserveOutput].Value;
+			var reserveOuputIndB = tinAdjustment.ParentMemory.ParentInstrument.Adjustments[AdjustmentNames.TinnitusLevelControlReserveOutput].Value;
 
 			var stimulusLevelIndB = tinAdjustment.Taper[tinAdjustment.Position] - reserveOuputIndB;
 
@@ -1045,7 +1045,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 		private void SetFlatDefaultBandLevels(int memoryIndex)
 		{
 			var pureToneAverage = double.NaN;
-			var compensatedUnaidedAudiogram = Instrument.FittingMDA.GetAudiogramCopy(true).GetATLCurve(Instrument.Side);
+			var compensatedUnaidedAudiogram = ((IFittingMdaV1)Instrument.FittingMDA).GetAudiogramCopy(true).GetATLCurve(Instrument.Side);
 			var isValidAudiogram = Audiogram.HasPointsAt500_1k_2k_4k(compensatedUnaidedAudiogram);
 
 			if (isValidAudiogram)
@@ -1232,7 +1232,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 
 		private static Curve GetAudiogramCurveIndBHL(IAudiologyInstrument ai)
 		{
-			var audiogram = ai.FittingMDA.GetAudiogramCopy(true).GetATLCurve(ai.Side);
+			var audiogram = ((IFittingMdaV1)ai.FittingMDA).GetAudiogramCopy(true).GetATLCurve(ai.Side);
 
 			var mappedTimes = new Curve(audiogram.Count);
 			mappedTimes.TransferValuesIn(audiogram.Keys.ToArray(), audiogram.Values.Select(point => point.Value).ToArray());
@@ -1266,8 +1266,8 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 			// Each reserve-output position moves the band down by the current step size in taper
 			// positions. Example: step 2 with reserve position 3 takes 6 positions off the nearest
 			// position.
-			var positionDelta = (int)Instrument.Adjustments[AdjustmentName.TinnitusLevelControlStepSize].Taper[Instrument.Adjustments[AdjustmentName.TinnitusLevelControlStepSize].Position];
-			positionToSet -= Instrument.Adjustments[AdjustmentName.TinnitusLevelControlReserveOutput].Position * positionDelta;
+			var positionDelta = (int)Instrument.Adjustments[AdjustmentNames.TinnitusLevelControlStepSize].Taper[Instrument.Adjustments[AdjustmentNames.TinnitusLevelControlStepSize].Position];
+			positionToSet -= Instrument.Adjustments[AdjustmentNames.TinnitusLevelControlReserveOutput].Position * positionDelta;
 
 			if (forceAdjustmentPositionRefresh)
 			{
@@ -1495,7 +1495,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 		/// </summary>
 		public void DisableTinnitusStimulus(int memoryIndex)
 		{
-			_tinnitusMemories[memoryIndex].TinnitusEnabledAdjustment.SetPositionWithLock((int)TatraTinnitusEnablement.Disabled);
+			_tinnitusMemories[memoryIndex].TinnitusEnabledAdjustment.SetPositionWithLock((int)OnOff.Off);
 			OnFireStimulusEnabledChanged(memoryIndex);
 		}
 
@@ -1516,7 +1516,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 		/// <param name="memoryIndex">memory index to be changed</param>
 		public void EnableTinnitusStimulus(int memoryIndex)
 		{
-			_tinnitusMemories[memoryIndex].TinnitusEnabledAdjustment.SetPositionWithLock((int)TatraTinnitusEnablement.Enabled);
+			_tinnitusMemories[memoryIndex].TinnitusEnabledAdjustment.SetPositionWithLock((int)OnOff.On);
 			OnFireStimulusEnabledChanged(memoryIndex);
 		}
 

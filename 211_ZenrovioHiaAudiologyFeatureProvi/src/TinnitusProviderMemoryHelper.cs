@@ -143,7 +143,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
         {
             double[] result;
 
-            if (audInst.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.Custom)
+            if (audInst.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.Custom_DME)
             {
                 // custom products (1500,4500) store a different list of tinnitus maxes, need to read from a different place
                 result = new CurveData().GetTinnitusLimits(audInst.Definition.AudiologyInstrumentConfig, audInst.Model.AcousticPlumbingItem);

@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         protected override HIAWindNoiseGainReductionAdjustment CreateHIAWindNoiseGainReductionAdjustment(
             IAudiologyInstrument ai)
         {
-            return ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXITEWIRELESS
+            return ai.Definition.Catalog == Catalog.NXITEWIRELESS
                 ? (HIAWindNoiseGainReductionAdjustment) null
                 : (HIAWindNoiseGainReductionAdjustment) new HIAWindNoiseEDAGainReductionAdjustment();
         }
@@ -115,7 +115,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
                 yield return (HIAInstrumentAdjustmentBase)new OpalRemoteControlTypeAdjustment();
                 // Same negated form: the streaming adjustments are considered only when
                 // GenericCros is NOT supported.
-                if ((ai.Definition.SupportsAudiologyFeature(AudiologyFeature.GenericCros) ? 0 : 1) != 0)
+                if ((ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen) ? 0 : 1) != 0)
                 {
                     // The helper can return null when the CROS device type does not support the
                     // adjustment. Nulls are filtered out here, so the caller never receives one.
@@ -197,9 +197,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         /// </summary>
         protected override HIAAudioStreamingOverrideEnabled CreateAudioStreamingOverrideEnabled(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
-            if ((ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RFModule2Point4) && !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.GenericCros)) && (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl)))
+            if ((ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Wireless) && !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen)) && (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl)))
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<HIAAudioStreamingOverrideEnabled>(ai);
             return null;
         }
@@ -211,9 +211,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         protected override HIAAudioStreamingMicrophoneEnabledPerMemory CreateAudioStreamingMicrophoneEnabledPerMemory(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
-            if ((ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RFModule2Point4) && !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.GenericCros)) && (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl)))
+            if ((ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Wireless) && !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen)) && (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl)))
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<TeslaAudioStreamingMicrophoneEnabledPerMemory>(ai);
             return  null;
         }
@@ -258,7 +258,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         /// </summary>
         protected override HIASelfLearningEnable CreateSelfLearningEnableAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningEnable) ? new HIASelfLearningEnable() : (HIASelfLearningEnable)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning) ? new HIASelfLearningEnable() : (HIASelfLearningEnable)null;
         }
         #endregion
 
@@ -270,7 +270,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         protected override HIADirectionalityPlusAdjustment CreateDirectionalityPlusAdjustment(
             AudiologyInstrumentDefinition definition)
         {
-            return definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalityPlus) ? new HIADirectionalityPlusAdjustment() : (HIADirectionalityPlusAdjustment)null;
+            return definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus) ? new HIADirectionalityPlusAdjustment() : (HIADirectionalityPlusAdjustment)null;
         }
         #endregion
 
@@ -285,7 +285,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
             // Without the 2.4 GHz RF module none of the steps below apply, so the method stops
             // after the base set.
-            if ((audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RFModule2Point4) ? 0 : 1) != 0)
+            if ((audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.Wireless) ? 0 : 1) != 0)
                 return;
             // Enumerating here adds each yielded adjustment as soon as it is produced.
             foreach (var adjustment in GetWirelessCommonAdjustments(audInst.Definition, audInst))
@@ -293,13 +293,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(adjustment, (IAudiologyInstrument)audInst);
             }
             // The self-check initialization adjustment is tied to MorseCodeOutput support.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MorseCodeOutput))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)new OpalE2ESelfCheckInitializationEnabledAdjustment(), (IAudiologyInstrument)audInst);
             // The special-feature, CPED and phone-alert tone adjustments are added only for
             // instruments without GenericCros. For NXSpecialEditionANSI, most of these factories
             // return null, and that null is passed straight to
             // AddInstrumentAdjustmentToInstrument.
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.GenericCros))
+            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)CreateSpecialFeatureBeepToneEnabledAdjustment((IAudiologyInstrument)audInst), (IAudiologyInstrument)audInst);
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)CreateSpecialFeatureBeepToneFrequencyAdjustment((IAudiologyInstrument)audInst), (IAudiologyInstrument)audInst);
@@ -309,10 +309,10 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)CreatePhoneAlertIndicatorToneFrequencyAdjustment((IAudiologyInstrument)audInst), (IAudiologyInstrument)audInst);
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)CreatePhoneAlertIndicatorToneLevelAdjustment((IAudiologyInstrument)audInst), (IAudiologyInstrument)audInst);
             }
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteMicMute))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteMicCapable))
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)CreateRemoteMicEnabledAdjustment((IAudiologyInstrument)audInst), (IAudiologyInstrument)audInst);
             // MiniMobile is the last optional step, so a plain return is used to skip it.
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobile))
+            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobileCapable))
                 return;
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)CreateMiniMobileEnabledAdjustment((IAudiologyInstrument)audInst), (IAudiologyInstrument)audInst);
         }
@@ -347,7 +347,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         /// </summary>
         protected override HIALowBatteryBeepTonesAlert CreateLowBatteryBeepToneAlert(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.PolyphonicTone))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.PolyphonicToneGeneration))
                 return (HIALowBatteryBeepTonesAlert) new LowBatteryCueEnabledAdjustment();
             return new HIALowBatteryBeepTonesAlert();
         }
@@ -522,7 +522,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         protected override HIAMachineNoiseGainReductionAdjustment CreateHIAMachineNoiseGainReductionAdjustment(
            IAudiologyInstrument ai)
         {
-            return ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXITEWIRELESS
+            return ai.Definition.Catalog == Catalog.NXITEWIRELESS
                 ? (HIAMachineNoiseGainReductionAdjustment)null
                 : (HIAMachineNoiseGainReductionAdjustment)new TatraMachineNoiseGainReductionAdjustment();
         }
@@ -533,42 +533,42 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         /// </summary>
         protected override HIASpecialFeatureBeepToneEnabled CreateSpecialFeatureBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
             return base.CreateSpecialFeatureBeepToneEnabledAdjustment(ai);
         }
 
         protected override HIASpecialFeatureBeepToneFrequency CreateSpecialFeatureBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
             return base.CreateSpecialFeatureBeepToneFrequencyAdjustment(ai);
         }
 
         protected override HIASpecialFeatureUnlockBeepToneLevel CreateSpecialFeatureUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
             return base.CreateSpecialFeatureUnlockBeepToneLevelAdjustment(ai);
         }
 
         protected override HIAPhoneAlertIndicatorToneEnabled CreatePhoneAlertIndicatorToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
             return base.CreatePhoneAlertIndicatorToneEnabledAdjustment(ai);
         }
 
         protected override HIAPhoneAlertIndicatorToneFrequency CreatePhoneAlertIndicatorToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
             return base.CreatePhoneAlertIndicatorToneFrequencyAdjustment(ai);
         }
 
         protected override HIAPhoneAlertIndicatorToneLevel CreatePhoneAlertIndicatorToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == AudiologyFrontEndProductCatalog.NXSpecialEditionANSI)
+            if (ai.Definition.Catalog == Catalog.NXSpecialEditionANSI)
                 return null;
             return base.CreatePhoneAlertIndicatorToneLevelAdjustment(ai);
         }

@@ -286,7 +286,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         {
             // The Directionality Plus adjustment exists only for definitions that list the
             // DirectionalityPlus feature.
-            if (definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalityPlus))
+            if (definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus))
             {
                 return new HIADirectionalityPlusAdjustment();
             }
@@ -309,7 +309,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
 
             // Without the WirelessEnabled feature, none of the wireless, E2E, beep-tone,
             // phone-alert, remote-mic or mini-mobile adjustments below are added.
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessEnabled))
+            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.Wireless))
             {
                 return;
             }
@@ -324,7 +324,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             // The E2E dynamic directionality adjustment is added only when the definition also has
             // the Tesla circuit feature. Machine-noise and wind-noise E2E are added
             // unconditionally on wireless devices.
-            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Tesla))
+            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 AddInstrumentAdjustmentToInstrument(CreateE2EDynamicDirectionalityEnabledAdjustment(audInst), audInst);
             }
@@ -332,7 +332,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             AddInstrumentAdjustmentToInstrument(CreateE2EMachineNoiseEnabledAdjustment(audInst), audInst);
             AddInstrumentAdjustmentToInstrument(CreateE2EWindNoiseManagementEnabledAdjustment(audInst), audInst);
 
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.E2ERestrictedVcEnabled))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
             {
                 AddInstrumentAdjustmentToInstrument(new OpalE2ESelfCheckInitializationEnabledAdjustment(), audInst);
             }
@@ -340,7 +340,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             // These seven beep-tone, CPED and phone-alert adjustments are added only when the
             // Hack2016Folder4Params feature is absent. The condition is inverted compared with the
             // other feature checks in this method.
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.Hack2016Folder4Params))
+            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen))
             {
                 AddInstrumentAdjustmentToInstrument(CreateSpecialFeatureBeepToneEnabledAdjustment(audInst), audInst);
                 AddInstrumentAdjustmentToInstrument(CreateSpecialFeatureBeepToneFrequencyAdjustment(audInst), audInst);
@@ -351,17 +351,17 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
                 AddInstrumentAdjustmentToInstrument(CreatePhoneAlertIndicatorToneLevelAdjustment(audInst), audInst);
             }
 
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.E2EMusicAdaptationEnabled))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicAdaptation))
             {
                 AddInstrumentAdjustmentToInstrument(new E2EMusicAdaptationEnabled(), audInst);
             }
 
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteMicEnabled))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteMicCapable))
             {
                 AddInstrumentAdjustmentToInstrument(CreateRemoteMicEnabledAdjustment(audInst), audInst);
             }
 
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.EnhancedSP))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobileCapable))
             {
                 AddInstrumentAdjustmentToInstrument(CreateMiniMobileEnabledAdjustment(audInst), audInst);
             }

@@ -168,7 +168,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         {
             // Self learning exists only when the definition carries the Biznaga self-learning
             // feature tag, and otherwise is left out.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeBiznagaSelfLearning))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning))
             {
                 return null;
             }
@@ -177,7 +177,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
 
         protected override HIADirectionalityPlusAdjustment CreateDirectionalityPlusAdjustment(AudiologyInstrumentDefinition definition)
         {
-            if (definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeBiznagaDirectionalityPlus))
+            if (definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus))
             {
                 return new HIADirectionalityPlusAdjustment();
             }
@@ -198,7 +198,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
 
             // All adjustments below depend on the easy-streaming feature. Without it the
             // instrument keeps only the base set.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeEasyStreaming)) 
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.Wireless)) 
             {
                 IEnumerable<HIAInstrumentAdjustmentBase> teslaAdjustments = GetWirelessCommonAdjustments(
                         audInst.Definition,
@@ -210,7 +210,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
 
                 // Dynamic directionality over E2E needs circuit support, while the machine-noise
                 // and wind-noise E2E adjustments below are added whenever streaming is present.
-                if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.CircuitSupportsE2EAdjustments))
+                if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
                 {
                     AddInstrumentAdjustmentToInstrument(CreateE2EDynamicDirectionalityEnabledAdjustment(audInst), audInst);
                 }
@@ -218,14 +218,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
                 AddInstrumentAdjustmentToInstrument(CreateE2EMachineNoiseEnabledAdjustment(audInst), audInst);
                 AddInstrumentAdjustmentToInstrument(CreateE2EWindNoiseManagementEnabledAdjustment(audInst), audInst);
               
-                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeE2ESelfDiagnostic))
+                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 {
                     AddInstrumentAdjustmentToInstrument(new OpalE2ESelfCheckInitializationEnabledAdjustment(), audInst);
                 }
 
                 // The beep tone, CPED and phone alert tone adjustments are added only when the
                 // definition lacks the AudiologyE2E feature tag.
-                if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeAudiologyE2E))
+                if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen))
                 {
                     AddInstrumentAdjustmentToInstrument(CreateSpecialFeatureBeepToneEnabledAdjustment(audInst), audInst);
                     AddInstrumentAdjustmentToInstrument(CreateSpecialFeatureBeepToneFrequencyAdjustment(audInst), audInst);
@@ -236,18 +236,18 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
                     AddInstrumentAdjustmentToInstrument(CreatePhoneAlertIndicatorToneLevelAdjustment(audInst), audInst);
                 }
 
-                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeMusicMemoryEnvironment))
+                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicAdaptation))
                 {
                     AddInstrumentAdjustmentToInstrument(new E2EMusicAdaptationEnabled(), audInst);
                 }
 
                 // The remote-mic adjustment is tied to the telecoil feature tag.
-                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeTelecoil))
+                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteMicCapable))
                 {
                     AddInstrumentAdjustmentToInstrument(CreateRemoteMicEnabledAdjustment(audInst), audInst);
                 }
 
-                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiologyFeatureTagTypeMiniMobileMicType))
+                if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobileCapable))
                 {
                     AddInstrumentAdjustmentToInstrument(CreateMiniMobileEnabledAdjustment(audInst), audInst);
                 }

@@ -14,7 +14,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Wireless;
 using Zenrovio.Hia.Audiology.Instrument.Topaz.Adjustments;
 
@@ -259,7 +258,7 @@ public class KoalaLowEndInstrumentBuilder : TeslaInstrumentBuilder
     {
         // Self-learning is offered only when the definition supports SelfLearningAndSupportsAAR.
         // Otherwise it returns null.
-        if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningAndSupportsAAR))
+        if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning))
         {
             return new HIASelfLearningEnable();
         }
@@ -272,7 +271,7 @@ public class KoalaLowEndInstrumentBuilder : TeslaInstrumentBuilder
     /// <inheritdoc/>
     protected override HIADirectionalityPlusAdjustment? CreateDirectionalityPlusAdjustment(AudiologyInstrumentDefinition definition)
     {
-        if (definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalityPlus))
+        if (definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus))
         {
             return new HIADirectionalityPlusAdjustment();
         }
@@ -302,19 +301,19 @@ public class KoalaLowEndInstrumentBuilder : TeslaInstrumentBuilder
 
             // Dynamic directionality for ear-to-ear communication needs both the Phosphorus
             // catalog and the ThinPlus circuit feature.
-            if (audInst.Definition.Catalog == ZenrovioProductCatalog.Phosphorus && audInst.Definition.SupportsCircuitFeature(CircuitFeatures.ThinPlus))
+            if (audInst.Definition.Catalog == Catalog.Phosphorus && audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new OpalE2EDynamicDirectionalityEnabledAdjustment(audInst), audInst);
             }
 
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HasE2ESelfCheck))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new OpalE2ESelfCheckInitializationEnabledAdjustment(), audInst);
             }
             
             // The special-feature beep tones, the CPED setting and the phone alert tones are added
             // only when the definition lacks UnlockInSingleMemory.
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.UnlockInSingleMemory))
+            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(this.CreateSpecialFeatureBeepToneEnabledAdjustment(audInst), audInst);
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(this.CreateSpecialFeatureBeepToneFrequencyAdjustment(audInst), audInst);
@@ -326,12 +325,12 @@ public class KoalaLowEndInstrumentBuilder : TeslaInstrumentBuilder
             }
         }
 
-        if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsRemoteMic))
+        if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteMicCapable))
         {
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(this.CreateRemoteMicEnabledAdjustment(audInst), audInst);
         }
 
-        if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobile))
+        if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobileCapable))
         {
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(this.CreateMiniMobileEnabledAdjustment(audInst), audInst);
         }

@@ -268,7 +268,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         protected override HIADirectionalityPlusAdjustment CreateDirectionalityPlusAdjustment(AudiologyInstrumentDefinition definition)
         {
             // Directionality Plus is offered only when the definition supports it.
-            return definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalityPlus) ? new HIADirectionalityPlusAdjustment() : null;
+            return definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus) ? new HIADirectionalityPlusAdjustment() : null;
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             }
 
             //E2E directionality
-            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Enhanced2EarCog))
+            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 // Dynamic directionality is added only for the Enhanced2EarCog circuit, while
                 // machine noise and wind noise below are added for every wireless instrument.
@@ -304,13 +304,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             AddInstrumentAdjustmentToInstrument(CreateE2EWindNoiseManagementEnabledAdjustment(audInst), audInst);
 
             //fit-to-trigger
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.FitToTriggers))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
             {
                 AddInstrumentAdjustmentToInstrument(new OpalE2ESelfCheckInitializationEnabledAdjustment(), audInst);
             }
 
             //audible alerts
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.UserInterfaceInstrumentType))
+            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen))
             {
                 AddInstrumentAdjustmentToInstrument(CreateSpecialFeatureBeepToneEnabledAdjustment(audInst), audInst);
                 AddInstrumentAdjustmentToInstrument(CreateSpecialFeatureBeepToneFrequencyAdjustment(audInst), audInst);
@@ -322,19 +322,19 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             }
 
             //Music Adaptation
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NMEMusicAdaptation))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicAdaptation))
             {
                 AddInstrumentAdjustmentToInstrument(new E2EMusicAdaptationEnabled(), audInst);
             }
 
             //Remote Mic
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AudioUnitUserMic))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteMicCapable))
             {
                 AddInstrumentAdjustmentToInstrument(CreateRemoteMicEnabledAdjustment(audInst), audInst);
             }
 
             //Mini-Mobile
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobileSupported))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MiniMobileCapable))
             {
                 AddInstrumentAdjustmentToInstrument(CreateMiniMobileEnabledAdjustment(audInst), audInst);
             }

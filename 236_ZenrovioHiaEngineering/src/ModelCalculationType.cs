@@ -141,6 +141,11 @@ namespace Zenrovio.Hia.Engineering
         Acoustic = 1002,
         MaximalElectricCouplerOutput = 1003,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        Max2ccGain = 1004
+        Max2ccGain = 1004,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        BgspToOutputToReceiver = 1005,
+        BsplSilenceToBgspToRaw = 1006,
+        CalculateDBSPL_TotalEarSignal = 1007,
+        TgspToReceiver = 1008,
     }
 }

@@ -163,5 +163,8 @@ namespace Zenrovio.Hia.Engineering
         HybridGainCorrection = 124,
         OCLInstance = 125,
         ReceiverResponseCorrection = 126,
+        // Members of another version of the program that the Tatra tinnitus provider (211) names; no file gives their numbers.
+        NOISE_WIZARD_TARGET = 127,
+        ONE_VOLT_AT_D = 128,
     }
 }

@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Hydra.Adjustments
         /// </summary>
         public override void UpdateTaper(List<VoiceSetPhrase> data)
         {
-            m_taper = m_parentInstrument.TaperLookup.GetAdjustmentTaper(m_name);
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(m_name);
             // Each taper rebuild arms a single forced sync, which the next ForceSyncPosition call
             // consumes.
             _forceNextSyncPosition = true;
@@ -49,7 +49,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Hydra.Adjustments
                 j++;
             }
 
-            m_performanceStringList = m_parentInstrument.TaperLookup.FillPerformanceStringList(m_name, tempArray, m_taper);
+            m_performanceStringList = ((HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(m_name, tempArray, m_taper);
             // With no voice phrases the base entries are kept, so the list still has a position to
             // select.
             if (data.Count > 0)

@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Hydra.Adjustments
         {
             // Each call reloads the base taper from the lookup, so repeated calls do not keep
             // appending voice indexes.
-            m_taper = m_parentInstrument.TaperLookup.GetAdjustmentTaper(m_name);
+            m_taper = ((HIAInstrument)m_parentInstrument).TaperLookup.GetAdjustmentTaper(m_name);
 
             //reset the positions for voice list
             m_positionsForVoice.Clear();
@@ -47,7 +47,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Hydra.Adjustments
                     j++;
                 }
 
-                m_performanceStringList = this.m_parentInstrument.TaperLookup.FillPerformanceStringList(
+                m_performanceStringList = ((HIAInstrument)this.m_parentInstrument).TaperLookup.FillPerformanceStringList(
                     m_name, tempTranslatedNames, m_taper);
 
                 List<string> tempString = new List<string>(m_performanceStringList);
@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Hydra.Adjustments
             else
             {
                 // leave data alone and regenerate the adjustments
-                this.m_performanceStringList = this.m_parentInstrument.TaperLookup.FillPerformanceStringList(
+                this.m_performanceStringList = ((HIAInstrument)this.m_parentInstrument).TaperLookup.FillPerformanceStringList(
                     m_name, m_taper);
             }
             // If our current position is greater than the number of choices, lets just

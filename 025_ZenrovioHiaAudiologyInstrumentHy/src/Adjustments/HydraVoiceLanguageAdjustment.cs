@@ -1,20 +1,6 @@
 using System.Collections.Generic;
-using Zenrovio.Hia.Audiology.Instrument.Hydra.Collections;
-using Zenrovio.Hia.Audiology.Instrument.Hydra.Exceptions;
-using Zenrovio.Hia.Audiology.Instrument.Hydra.HIAPIBase;
-using Zenrovio.Hia.Audiology.Instrument.Hydra.Readback;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Collections;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Enums;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Definitions;
-using Zenrovio.Hia.Audiology.Instrument.Hydra.MemoryCommands;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.MemoryInfo;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Util;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.MemoryInfo.Sections;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Utilities;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.MemoryCommands;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Validation;
 
 namespace Zenrovio.Hia.Audiology.Instrument.Hydra.Adjustments
 {

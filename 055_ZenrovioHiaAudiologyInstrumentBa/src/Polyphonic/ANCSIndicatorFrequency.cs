@@ -13,14 +13,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments.Polyphonic
         /// Index and count of the notification tone in the tone specification table, read once per
         /// instance.
         /// </summary>
-        private readonly int _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.ANCS, IndicatorPresentationType.ASTONE);
-        private readonly int _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.ANCS, IndicatorPresentationType.ASTONE);
+        private readonly int _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.ANCSAlert, IndicatorPresentationType.WarbleTone);
+        private readonly int _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.ANCSAlert, IndicatorPresentationType.WarbleTone);
 
         public ANCSIndicatorFrequency()
             : base()
         {
             m_frequencyFirmwareParameter = ParamIdentifier.TONE_FREQUENCY;
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
             m_speechIndexParameter = ParamIdentifier.SPEECH_INDEX;
             m_asToneParameter = ParamIdentifier.AS_TONE;
             m_chanIndexFirmwareParameter = ParamIdentifier.CHAN_INDEX;

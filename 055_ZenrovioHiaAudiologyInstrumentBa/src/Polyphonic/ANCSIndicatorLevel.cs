@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments.Polyphonic
 
         public ANCSIndicatorLevel() : base()
         {
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
             m_memoryTypeID = MemoryTypeID.TURING_ANCS_TONE_LEFT;
         }
 

@@ -2,9 +2,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.HargStrategyAdjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Polyphonic;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums.Strategy;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments.Polyphonic
 {

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Polyphonic;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 

@@ -18,16 +18,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments.Polyphonic
         public TuringNoiseControlIndicatorFrequencyAdjustment()
             : base()
         {
-            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.NC_LOCK, IndicatorPresentationType.ASTONE);
-            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.NC_LOCK, IndicatorPresentationType.ASTONE);
+            _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(IndicatorID.NoiseControl, IndicatorPresentationType.WarbleTone);
+            _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(IndicatorID.NoiseControl, IndicatorPresentationType.WarbleTone);
 
             // All tone parameters for this indicator live in the tonal signaling memory.
             m_memoryTypeID = MemoryTypeID.SYSTEM2_0_TONAL_SIGNALING_MEMORYTYPEID;
             m_asToneParameter = ParamIdentifier.AS_TONE;
             m_speechIndexParameter = ParamIdentifier.SPEECH_INDEX;
             m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.TONE_SPECIFICATION_INDEX;
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.LEVEL;
-            m_speechLevelParameter = ParamIdentifierAcoustic.SPEECH_LEVEL;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_speechLevelParameter = ParamIdentifierAcoustic.SPEECH_OUTPUT_LEVEL;
             m_frequencyFirmwareParameter = ParamIdentifier.TONE_FREQUENCY;
             m_chanIndexFirmwareParameter = ParamIdentifier.CHAN_INDEX;
         }

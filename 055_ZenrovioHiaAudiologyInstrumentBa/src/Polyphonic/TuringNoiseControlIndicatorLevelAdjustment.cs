@@ -1,8 +1,6 @@
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Polyphonic;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Strategy;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -21,8 +19,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments.Polyphonic
             m_memoryTypeID = MemoryTypeID.SYSTEM2_0_TONAL_SIGNALING_MEMORYTYPEID;
             m_name = "NoiseControlBeepToneLevel";
             m_indicatorFrequencyAdjustmentName = "NoiseControlBeepToneFrequency";
-            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.LEVEL;
-            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.SPEECH_LEVEL; 
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.OUTPUT_LEVEL;
+            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.SPEECH_OUTPUT_LEVEL; 
             m_speechLevelFirmwareParameter = ParamIdentifier.SPEECH_LEVEL;
         }
     }

@@ -23,7 +23,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         {
             m_name = "FallDetectionEnabled";
             m_undoText = AudiologyTranslator.GetString(AudiologyStringKeys.FallDetectionEnabled_Undo);
-            m_undoTextType = UndoTextType.Enabled;
+            m_undoTextType = UndoTextType.EnableDisable;
             m_reverseUndoSuffix = true;
         }
 
@@ -48,7 +48,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
 
         public override AdjustmentType AdjustmentType
         {
-            get { return AdjustmentType.Enumerated; }
+            get { return AdjustmentType.Discrete; }
         }
 
         protected override void OnSetPositionInternally(AdjustmentPositionChangeAttemptedEventArgs e)

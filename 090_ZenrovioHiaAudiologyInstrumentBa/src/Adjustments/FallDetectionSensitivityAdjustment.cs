@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
 
         public override AdjustmentType AdjustmentType
         {
-            get { return AdjustmentType.Enumerated; }
+            get { return AdjustmentType.Discrete; }
         }
 
         protected override void OnSetPositionInternally(AdjustmentPositionChangeAttemptedEventArgs e)

@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
     public class FallManagementAlertCancelledIndicatorFrequencyAdjustment : FallManagementIndicatorFrequencyAdjustmentBase
     {
         public FallManagementAlertCancelledIndicatorFrequencyAdjustment()
-            : base(IndicatorID.HEMI)
+            : base(IndicatorID.FallManagementAlertCancelled)
         {
             m_name = "FallManagementAlertCancelledIndicatorFrequency";
             // Frequency choices are turned off for this indicator, although frequency parameters

@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
     /// </summary>
     public class FallManagementAlertReceivedIndicatorFrequencyAdjustment : FallManagementIndicatorFrequencyAdjustmentBase
     {
-        public FallManagementAlertReceivedIndicatorFrequencyAdjustment() : base(IndicatorID.FallAlertReceivedIndicator)
+        public FallManagementAlertReceivedIndicatorFrequencyAdjustment() : base(IndicatorID.AlertReceived)
         {
             m_name = "FallManagementAlertReceivedIndicatorFrequency";
             // This indicator offers no choice of frequency, so the base class must not list

@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
     /// </summary>
     public class FallManagementAlertSentIndicatorFrequencyAdjustment : FallManagementIndicatorFrequencyAdjustmentBase
     {
-        public FallManagementAlertSentIndicatorFrequencyAdjustment() : base(IndicatorID.FallAlertSentIndicator)
+        public FallManagementAlertSentIndicatorFrequencyAdjustment() : base(IndicatorID.AlertSent)
         {
             m_name = "FallManagementAlertSentIndicatorFrequency";
             // This indicator has no selectable frequency, so the base class must not offer a list

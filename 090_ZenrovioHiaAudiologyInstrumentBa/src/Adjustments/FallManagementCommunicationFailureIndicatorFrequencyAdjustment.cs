@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.P_FMW_CFI_OTGT4;
             m_asToneParameter = ParamIdentifier.P_FMW_CFI_OTYP4;
             m_speechIndexParameter = ParamIdentifier.P_FMW_CFI_SPEECHINDEX;
-            m_speechLevelParameter = ParamIdentifierAcoustic.P_SOFT_SPEECH_REF_LEVEL;
+            m_speechLevelParameter = ParamIdentifierAcoustic.SpeechLevel;
             m_memoryTypeID = MemoryTypeID.EnvBiCros;
         }
 
@@ -38,18 +38,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         /// out.
         /// </summary>
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes =>
-            new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+            new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
 
         /// <summary>
         /// The warble tone is looked up under the primary-receiver-battery-low indicator in voice
         /// presentation, not under this alert's own indicator ID.
         /// </summary>
         private readonly int _tstWarbleToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(
-            IndicatorID.Device_FallManagement_PrimaryReceiverBatteryLo,
+            IndicatorID.LowBattery,
             IndicatorPresentationType.Voice);
 
         private readonly int _tstWarbleToneCount = CommonAdjustmentFunctions.GetToneCountInTST(
-            IndicatorID.Device_FallManagement_PrimaryReceiverBatteryLo,
+            IndicatorID.LowBattery,
             IndicatorPresentationType.Voice);
 
         /// <summary>

@@ -21,13 +21,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
             m_name = "FallManagementCommunicationFailureIndicatorLevel";
             m_indicatorFrequencyAdjustmentName = "FallManagementCommunicationFailureIndicatorFrequency";
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.P_FMW_CFI_OTGT4;
-            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.P_SOFT_SPEECH_REF_LEVEL;
+            m_acousticSpeechLevelFirmwareParameter = ParamIdentifierAcoustic.SpeechLevel;
             m_speechLevelFirmwareParameter = ParamIdentifier.P_ORIG_SPEECH_VALUE;
             m_memoryTypeID = MemoryTypeID.EnvBiCros;
         }
 
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes =>
-            new[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros };
+            new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
 
         /// <summary>
         /// Runs after the base level change, mirroring the EnvBiCros tone and speech reference
@@ -43,14 +43,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
             // Read from EnvBiCros after the change so EnvWorking receives the value just set, not
             // the older one.
             var ToneLevel = ParentHIAInstrument.GetParamValue(
-                m_memoryTypeID, m_acousticLevelFirmwareParameter);
+                m_memoryTypeID, m_acousticLevelFirmwareParameter, 0);
             ParentHIAInstrument.SetParamValue(
-                enumFMonly, m_acousticLevelFirmwareParameter, ToneLevel);
+                enumFMonly, m_acousticLevelFirmwareParameter, 0, ToneLevel);
 
             var SpeechLevel = ParentHIAInstrument.GetParamValue(
-                m_memoryTypeID, m_acousticSpeechLevelFirmwareParameter);
+                m_memoryTypeID, m_acousticSpeechLevelFirmwareParameter, 0);
             ParentHIAInstrument.SetParamValue(
-                enumFMonly, m_acousticSpeechLevelFirmwareParameter, SpeechLevel);
+                enumFMonly, m_acousticSpeechLevelFirmwareParameter, 0, SpeechLevel);
         }
     }
 }

@@ -59,13 +59,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         {
             switch (indicatorId)
             {
-                case IndicatorID.FallManagementManualEmergencyDetected:
+                case IndicatorID.FallManagementCallEmergencyContact:
                     return MemoryTypeID.Global2;
 
-                case IndicatorID.FallManagementAutomaticFallDetected:
+                case IndicatorID.FallManagementFallDetected:
                     return MemoryTypeID.Global4;
 
-                case IndicatorID.FallManagementFallDetectionCanceled:
+                case IndicatorID.FallManagementAlertCancelled:
                     return MemoryTypeID.Global3;
 
                 default:
@@ -77,13 +77,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         {
             switch (indicatorId)
             {
-                case IndicatorID.FallManagementManualEmergencyDetected:
+                case IndicatorID.FallManagementCallEmergencyContact:
                     return "FallManagementAlertSentCueEnabled";
 
-                case IndicatorID.FallManagementAutomaticFallDetected:
+                case IndicatorID.FallManagementFallDetected:
                     return "FallManagementAlertReceivedCueEnabled";
 
-                case IndicatorID.FallManagementFallDetectionCanceled:
+                case IndicatorID.FallManagementAlertCancelled:
                     return "FallManagementAlertCancelledCueEnabled";
 
                 default:

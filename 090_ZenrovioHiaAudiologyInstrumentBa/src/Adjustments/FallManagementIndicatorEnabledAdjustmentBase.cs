@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         {
             // A new array is returned on every read. Plain CROS is left out, so these indicators
             // do not apply to it.
-            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.BiCros }; }
+            get { return new CrosBiCrosDeviceType[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros }; }
         }
         #endregion // ICrosBiCrosAdjustment Members
 

@@ -270,7 +270,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
 
         protected override void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e, bool internalChange)
         {
-            if (GetPresentationType(e.NewPosition) == IndicatorPresentationType.Speech)
+            if (GetPresentationType(e.NewPosition) == IndicatorPresentationType.Voice)
             {
                 int voiceLanguage = (int)ParentInstrument.Adjustments["VoiceLanguage"].Value;
                 // The speech data is written before the performance string and phrase text are
@@ -291,7 +291,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         {
             if (m_taper[0] != 0)
             {
-                return IndicatorPresentationType.Speech;
+                return IndicatorPresentationType.Voice;
             }
 
             return IndicatorPresentationType.Tone;   
@@ -386,13 +386,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         {
             switch (indicatorId)
             {
-                case IndicatorID.FallManagementAlertSentCueEnabled:
+                case IndicatorID.AlertSent:
                     return "FallManagementAlertSentCueEnabled";
 
-                case IndicatorID.FallManagementAlertReceivedCueEnabled:
+                case IndicatorID.AlertReceived:
                     return "FallManagementAlertReceivedCueEnabled";
 
-                case IndicatorID.FallManagementAlertCancelledCueEnabled:
+                case IndicatorID.AlertCancelled:
                     return "FallManagementAlertCancelledCueEnabled";
 
                 default:
@@ -413,7 +413,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         {
             string translatedPhrase = "";
 
-            if (GetPresentationType(position) == IndicatorPresentationType.Speech
+            if (GetPresentationType(position) == IndicatorPresentationType.Voice
                 && m_voiceSetPhraseData != null)
             {
                 double id = m_taper[position];

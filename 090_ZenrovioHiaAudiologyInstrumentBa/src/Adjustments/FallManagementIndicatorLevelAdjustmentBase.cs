@@ -10,13 +10,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
     /// </summary>
     public class FallManagementIndicatorLevelAdjustmentBase : HIABeepTonesLevelAdjustmentBase, IVoiceParameterTokenizer, ICrosBiCrosAdjustment
     {
-        public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes => new[] { CrosBiCrosDeviceType.NotCross, CrosBiCrosDeviceType.BiCros };
+        public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes => new[] { CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.BiCros };
 
         VoiceStateToken IVoiceParameterTokenizer.GetCurrentStateToken()
         {
             return new VoiceStateToken(Name, new List<ParameterToken>
             {
-                new ParameterToken(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter))
+                new ParameterToken(m_memoryTypeID, (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)m_acousticLevelFirmwareParameter, 0, ParentHIAInstrument.GetParamValue(m_memoryTypeID, m_acousticLevelFirmwareParameter, 0))
             });
         }
 

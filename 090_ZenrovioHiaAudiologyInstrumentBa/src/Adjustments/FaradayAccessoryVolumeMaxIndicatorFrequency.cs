@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
 			// The taper value at the new position is passed to the shared polyphonic pure-tone
 			// helper as the frequency selection for VolumeMaxCue. newPosition must be within the
 			// taper.
-			CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.VolumeMaxCue, m_memoryTypeID, this.Taper[newPosition]);
+			CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.AccessoryVolumeMax, m_memoryTypeID, this.Taper[newPosition]);
 		}
 
 		protected override void OnParentSet()

@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
 			// The taper value at the new position is passed as the frequency selection for
 			// VolumeMinCue. The indicator ID must match this memory type, or the settings land on
 			// another cue.
-			CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.VolumeMinCue, m_memoryTypeID, this.Taper[newPosition]);
+			CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.AccessoryVolumeMin, m_memoryTypeID, this.Taper[newPosition]);
 		}
 
 		protected override void OnParentSet()

@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
 		{
 			// The taper value at the new position is passed as the frequency selection for
 			// VolumeStepCue. The indicator ID must stay paired with GLOBAL_AV_STEP.
-			CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, IndicatorID.VolumeStepCue, m_memoryTypeID, this.Taper[newPosition]);
+			CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument, Zenrovio.Hia.Audiology.Instrument.IndicatorID.AccessoryVolumeStep, m_memoryTypeID, this.Taper[newPosition]);
 		}
 
 		protected override void OnParentSet()

@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
                 // Performance method will be called
                 if (E2EAdjustment != null && E2EAdjustment.Position != E2EPosition)
                 {
-                    E2EAdjustment.SetPositionInternallyWithoutParameterChanges(E2EPosition);
+                    ((HIAAdjustmentBase)E2EAdjustment).SetPositionInternallyWithoutParameterChanges(E2EPosition);
                 }
 
                 if (formerPosition != newPosition)
@@ -141,10 +141,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
             // Sized to the full enum so the cast values index directly; functions not set here
             // stay false and are therefore unavailable.
             var enabledStates = new bool[System.Enum.GetValues(typeof(UserControlFunction)).Length];
-            enabledStates[(int)UserControlFunction.Ignore] = true;
+            enabledStates[(int)UserControlFunction.Disabled] = true;
             // NFMI transmitter gestures can only be set to Ignore.
             enabledStates[(int)UserControlFunction.NFMITransceiverPickUp] = !IsNFMITransmitterGesture;
-            enabledStates[(int)UserControlFunction.VoiceControlEvent] = !IsNFMITransmitterGesture && ParentInstrument.Has(AudiologyFeature.VOICE_CONTROL);
+            enabledStates[(int)UserControlFunction.PersonalVoiceAssistant] = !IsNFMITransmitterGesture && ParentInstrument.Has(AudiologyFeature.PersonalVoiceAssistant);
             enabledStates[(int)UserControlFunction.OLIVE] = !IsNFMITransmitterGesture && ParentInstrument.Has(AudiologyFeature.ON_EAR_SPEECH_ASSESSMENT);
             Taper.EnabledStates = enabledStates;
         }

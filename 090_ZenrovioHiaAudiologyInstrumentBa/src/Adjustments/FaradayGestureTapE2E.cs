@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
             {
                 // Allowed only on non-CROS fittings, and only when the gesture's function supports
                 // ear-to-ear and is not OLIVE.
-                return ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None &&
+                return ParentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly &&
                        GestureAdjustment.PositionAsUserControlFunction.IsEligibleForE2E() &&
                        GestureAdjustment.PositionAsUserControlFunction != UserControlFunction.OLIVE;
             }

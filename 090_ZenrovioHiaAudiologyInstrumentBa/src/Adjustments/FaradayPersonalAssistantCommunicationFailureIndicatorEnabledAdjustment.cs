@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
         {
             // Only standard and BiCros fittings expose this alert.
-            get { yield return CrosBiCrosDeviceType.None; yield return CrosBiCrosDeviceType.BiCros; }
+            get { yield return CrosBiCrosDeviceType.HearingAidOnly; yield return CrosBiCrosDeviceType.BiCros; }
         }
 
         protected override void OnParentSet()

@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
     {
         public IEnumerable<CrosBiCrosDeviceType> SupportedCrosDeviceTypes
         {
-            get { yield return CrosBiCrosDeviceType.None; yield return CrosBiCrosDeviceType.BiCros; }
+            get { yield return CrosBiCrosDeviceType.HearingAidOnly; yield return CrosBiCrosDeviceType.BiCros; }
         }
 
         public FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment()
@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
             m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.P_FMW_CFI_OTGT4;
             m_asToneParameter = ParamIdentifier.P_FMW_CFI_OTYP4;
             m_speechIndexParameter = ParamIdentifier.P_FMW_CFI_SPEECHINDEX;
-            m_speechLevelParameter = ParamIdentifierAcoustic.P_SOFT_SPEECH_REF_LEVEL;
+            m_speechLevelParameter = ParamIdentifierAcoustic.SpeechLevel;
             m_memoryTypeID = MemoryTypeID.EnvBinaural;
         }
 
@@ -43,10 +43,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
         public int[] GetWarbleToneFrequencies()
         {
             var tstToneSpecificationIndex = CommonAdjustmentFunctions.GetToneSpecificationIndexInTST(
-                IndicatorID.Device_FallManagement_TinniusManagementPrimaryReceiverBatteryLo,
+                IndicatorID.LowBattery,
                 IndicatorPresentationType.Voice);
             var tstToneCount = CommonAdjustmentFunctions.GetToneCountInTST(
-                IndicatorID.Device_FallManagement_TinniusManagementPrimaryReceiverBatteryLo,
+                IndicatorID.LowBattery,
                 IndicatorPresentationType.Voice);
 
             return CommonAdjustmentFunctions.GetWarbleToneFrequencies(

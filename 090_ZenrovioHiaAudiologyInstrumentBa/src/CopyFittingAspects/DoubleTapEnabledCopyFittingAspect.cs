@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.CopyFittingAspects
             IAudiologyInstrument destinationInstrument) :
             base(
                 sourceInstrument,
-                (MemoryTypeID)TatraMemoryBlocksEx.HighAdjustments,
+                MemoryTypeID.SettingsHigh,
                 ParamIdentifier.GestureDoubletapControlId)
         {
             _destinationInstrument = destinationInstrument;
@@ -42,7 +42,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.CopyFittingAspects
         {
             // A null snapshot also counts as not None, so data is restored whenever no gesture
             // adjustment was found.
-            if (preCopyDoubleTapFunction != UserControlFunction.None)
+            if (preCopyDoubleTapFunction != UserControlFunction.Disabled)
             {
                 base.RestoreSnapshotData();
             }
@@ -53,7 +53,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.CopyFittingAspects
             var excludedParameters = new List<ParamIdentifier>();
             // While the double-tap setting is excluded, the copy keeps the destination's value;
             // with None it takes the source's.
-            if (preCopyDoubleTapFunction != UserControlFunction.None)
+            if (preCopyDoubleTapFunction != UserControlFunction.Disabled)
             {
                 excludedParameters.Add(ParamIdentifier.GestureDoubletapControlId);
             }

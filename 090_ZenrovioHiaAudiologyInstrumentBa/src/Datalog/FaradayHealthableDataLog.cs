@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
                     XmlConvert.ToString(CommunicationFailureCount));
 
                 writer.WriteStartElement("m_dataLogMemoryArray");
-                ((FaradayParisDataLogMemory) GetDataLogMemory(MemoryType.Global)).SerializeMemoryData(writer);
+                ((FaradayParisDataLogMemory) GetDataLogMemory(MemoryType.AllMemories)).SerializeMemoryData(writer);
 
                 foreach (var memoryTypeIndex in _baseMemoryIndexes)
                 {
@@ -189,11 +189,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
                             new MemoryTypeInstrumentDataLogMemoryCollection();
 
                         var globalMemory = new FaradayParisDataLogMemory(this);
-                        globalMemory.CopyTatraDataLogMemoryV5((TatraDataLogMemoryV5) m_dataLogMemoryArray[MemoryType.Global]);
+                        globalMemory.CopyTatraDataLogMemoryV5((TatraDataLogMemoryV5) m_dataLogMemoryArray[MemoryType.AllMemories]);
 
                         globalMemory.DeserializeMemoryData(reader, this);
 
-                        newMemoryArray[MemoryType.Global] =
+                        newMemoryArray[MemoryType.AllMemories] =
                             globalMemory;
 
                         foreach (var memoryTypeIndex in _baseMemoryIndexes)

@@ -51,9 +51,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
             }
 
             // The global block is created separately because it is not in the base index list.
-            m_dataLogMemoryArray[(MemoryType)TatraMemoryBlocksEx.Global] =
+            m_dataLogMemoryArray[MemoryType.AllMemories] =
                 new FaradayParisDataLogMemory(ai, m_isDataSimulated,
-                    (MemoryType)TatraMemoryBlocksEx.Global, this);
+                    MemoryType.AllMemories, this);
 
             var hiaInstrument = (HIAInstrument)ai;
 
@@ -163,7 +163,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
                 // back in the same order.
                 writer.WriteStartElement("m_dataLogMemoryArray");
                 ((FaradayParisDataLogMemory)this.GetDataLogMemory(
-                    (MemoryType)TatraMemoryBlocksEx.Global)).SerializeMemoryData(writer);
+                    MemoryType.AllMemories)).SerializeMemoryData(writer);
 
                 foreach (int memoryTypeIndex in _baseMemoryIndexes)
                 {
@@ -218,9 +218,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
                 {
                     case "AccessoryVolumePerInputType":
                         AccessoryVolumePerInputType =
-                            InstrumentDataLogMemoryV1
-                                .DeserializeDoubleArray(
-                                    reader, "AccessoryVolumePerInputType");
+                            (double[])typeof(InstrumentDataLogMemoryV1)
+                                .GetMethod("DeserializeDoubleArray", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] {
+                                    reader, "AccessoryVolumePerInputType" });
                         break;
 
                     case "m_dataLogMemoryArray":
@@ -235,11 +235,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
                         // Each new memory starts as a copy of the current one, so values not in
                         // the XML keep their loaded state.
                         globalMemory.CopyTatraDataLogMemoryV5(
-                            (TatraDataLogMemoryV5)m_dataLogMemoryArray[(MemoryType)TatraMemoryBlocksEx.Global]);
+                            (TatraDataLogMemoryV5)m_dataLogMemoryArray[MemoryType.AllMemories]);
 
                         globalMemory.DeserializeMemoryData(reader, this);
 
-                        newMemoryArray[(MemoryType)TatraMemoryBlocksEx.Global] =
+                        newMemoryArray[MemoryType.AllMemories] =
                             globalMemory;
 
                         foreach (int memoryTypeIndex in _baseMemoryIndexes)

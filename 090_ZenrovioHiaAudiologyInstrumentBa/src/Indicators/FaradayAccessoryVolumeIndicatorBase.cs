@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Indicators
             SetIsIndicatorAvailableProperty(true);
             if (setEnabledPositionAlso)
             {
-                ((IPositionAdjustment)Enable).Position = (int)IndicatorState.On;
+                ((IPositionAdjustment)Enable).Position = (int)OnOff.On;
             }
         }
     }

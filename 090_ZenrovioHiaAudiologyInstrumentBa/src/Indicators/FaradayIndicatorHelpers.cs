@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Indicators
         ///<param name="ai">Audiology instrument with the indicator</param>
         public static void AddVCHomeIndicatorToIndicatorManager(IAudiologyInstrument ai)
         {
-            var IID = IndicatorID.VolumeControlHomePosition;
+            var IID = IndicatorID.VCProgrammed;
             if (ai.Adjustments["VolumeControlBeepTonesEnabled"] != null)
             {
 
@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Indicators
         ///<param name="ai">Audiology instrument with the indicator</param>
         public static void AddVCMaxIndicatorToIndicatorManager(IAudiologyInstrument ai)
         {
-            var IID = IndicatorID.VolumeControlMaximumPosition;
+            var IID = IndicatorID.VCMax;
             if (ai.Adjustments["VCMaxBeepTonesEnabled"] != null)
             {
 
@@ -49,7 +49,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Indicators
         ///<param name="ai">Audiology instrument with the indicator</param>
         public static void AddVCMinIndicatorToIndicatorManager(IAudiologyInstrument ai)
         {
-            var IID = IndicatorID.VolumeControlMinimumPosition;
+            var IID = IndicatorID.VCMin;
             if (ai.Adjustments["VCMinBeepTonesEnabled"] != null)
             {
 
@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Indicators
         ///<param name="ai">Audiology instrument with the indicator</param>
         public static void AddVCStepIndicatorToIndicatorManager(IAudiologyInstrument ai)
         {
-            var IID = IndicatorID.VolumeControlIntermediatePosition;
+            var IID = IndicatorID.VCIntermediate;
             if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.VolumeControlStepEnabled))
             {
                 if (ai.Adjustments["VCIntermediateBeepTonesEnabled"] != null)

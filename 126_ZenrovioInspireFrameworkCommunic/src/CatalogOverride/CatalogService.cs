@@ -352,7 +352,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CatalogOverride
         /// <returns>A value indicating whether the instrument and catalog are compatible.</returns>
         private bool AreInstrumentAndCatalogCompatible(int catalogIdInstrument, int catalogIdInspire)
         {
-            IUserPreferencesManager manager = UserPreferencesManagerProxy.Manager;
+            UserPreferencesManager manager = UserPreferencesManagerProxy.Manager;
             // The country code is read from user preferences on every call, so a change to the
             // preference affects the next compatibility check.
             string countryCode = manager.GetStringPreference(UserPreference.Country);

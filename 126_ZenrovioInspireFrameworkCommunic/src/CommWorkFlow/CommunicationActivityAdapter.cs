@@ -1234,7 +1234,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                 if (leftInstrument != null)
                 {
-                    var mdaLeftSn = leftInstrument?.AudiologyIdentity?.SerialNumber ?? "";
+                    var mdaLeftSn = (leftInstrument?.AudiologyIdentity as IAudiologyIdentityMdaV1)?.SerialNumber ?? "";
                     var parameterLeftInstrmtAddress = _WorkflowFittingServices.GetInstrumentConnectionData(Side.Left)?.InstrumentAddress ?? "";
                     logger.Debug(string.Format(CultureInfo.InvariantCulture, "Left Instrument Address in MDA is {0}", mdaLeftSn));
                     logger.Debug(string.Format(CultureInfo.InvariantCulture, "Left Instrument Address parameter value is {0}", parameterLeftInstrmtAddress));
@@ -1242,7 +1242,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
 
                 if (rightInstrument != null)
                 {
-                    var mdaRightSn = rightInstrument?.AudiologyIdentity?.SerialNumber ?? "";
+                    var mdaRightSn = (rightInstrument?.AudiologyIdentity as IAudiologyIdentityMdaV1)?.SerialNumber ?? "";
                     var parameterRightInstrmtAddress = _WorkflowFittingServices.GetInstrumentConnectionData(Side.Right)?.InstrumentAddress ?? "";
                     logger.Debug(string.Format(CultureInfo.InvariantCulture, "Right Instrument Address in MDA is {0}", mdaRightSn));
                     logger.Debug(string.Format(CultureInfo.InvariantCulture, "Right Instrument Address parameter value is {0}", parameterRightInstrmtAddress));
@@ -1333,8 +1333,8 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                             // address and the right serial number, and the right connection gets
                             // the left address and the left serial number. A missing address
                             // becomes an empty string.
-                            var rightConnectionAddress = startFittingAids[Side.Right]?.WirelessAidDiscoveryInfo?.ConnectionAddress ?? "";
-                            var leftConnectionAddress = startFittingAids[Side.Left]?.WirelessAidDiscoveryInfo?.ConnectionAddress ?? "";
+                            var rightConnectionAddress = startFittingAids.GetValue(Side.Right)?.WirelessAidDiscoveryInfo?.ConnectionAddress ?? "";
+                            var leftConnectionAddress = startFittingAids.GetValue(Side.Left)?.WirelessAidDiscoveryInfo?.ConnectionAddress ?? "";
                             connectionData.SetBluetoothPairingInfo(rightConnectionAddress, otherSideConnectionData.SerialNumber);
                             otherSideConnectionData.SetBluetoothPairingInfo(leftConnectionAddress, connectionData.SerialNumber);
                         }

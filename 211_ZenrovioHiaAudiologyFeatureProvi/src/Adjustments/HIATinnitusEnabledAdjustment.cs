@@ -20,7 +20,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             this.m_name = "TinnitusEnabled";
             this.m_ToolTipTextBase = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.TinnitusMaximumLevelTooltip);
             this.m_undoText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.TinnitusEnabledAdjustmentUndoText);
-            this.m_undoTextType = UndoTextType.On;
+            this.m_undoTextType = UndoTextType.EnableDisable;
             // Undo text reads as on/off, with the suffix reversed.
             this.m_reverseUndoSuffix = true;
         }

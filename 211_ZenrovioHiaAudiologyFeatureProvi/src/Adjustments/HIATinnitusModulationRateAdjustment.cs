@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             this.m_name = "TinnitusModulationRate";
             this.m_ToolTipTextBase = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.TinnitusModulationRateTooltip);
             this.m_undoText = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.TinnitusModulationRateUndoText);
-            this.m_undoTextType = UndoTextType.EnumValueChanged;
+            this.m_undoTextType = UndoTextType.Changed;
             // The enabled state comes from the constructor argument rather than being fixed.
             this.SetEnabled(enabled);
         }

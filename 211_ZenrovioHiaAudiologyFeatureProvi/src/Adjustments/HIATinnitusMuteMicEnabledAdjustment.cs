@@ -83,7 +83,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             // mode from the current position.
             if (Enabled)
             {
-                SetParentMemoryMicMode(Position == (int)HIATinnitusMuteMicPositions.Mute);
+                SetParentMemoryMicMode(Position == (int)OnOff.On);
             }
         }
 
@@ -92,13 +92,13 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             // Muting is refused while tinnitus is off for this memory. The requested position is
             // reverted to the old one, and the early return skips the mic mode, telecoil and
             // performance-string updates.
-            if (!IsTinnitusEnabled && e.NewPosition == (int)HIATinnitusMuteMicPositions.Mute)
+            if (!IsTinnitusEnabled && e.NewPosition == (int)OnOff.On)
             {
                 e.NewPosition = e.OldPosition;
                 return;
             }
 
-            SetParentMemoryMicMode(e.NewPosition == (int)HIATinnitusMuteMicPositions.Mute);
+            SetParentMemoryMicMode(e.NewPosition == (int)OnOff.On);
             // Telecoil parameters for the memory are refreshed after every accepted position
             // change, whether it mutes or unmutes.
             CommonAdjustmentFunctions.SetTelecoilParametersForMemory(Memory);
@@ -112,7 +112,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
                 // Mute maps to PhonemicRegulating and unmute to Normal. The mode is only written
                 // while this adjustment is enabled and tinnitus is on, otherwise the request is
                 // dropped.
-                ParentMemory.MicMode = mute ? MicMode.PhonemicRegulating : MicMode.Normal;
+                ParentMemory.MicMode = mute ? MicMode.TinnitusMicMuted : MicMode.MicEnabled;
             }
         }
 
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
                 return;
             }
 
-            bool newIsMicMuted = e.NewPosition == (int)HIATinnitusMuteMicPositions.Mute;
+            bool newIsMicMuted = e.NewPosition == (int)OnOff.On;
             ReconcileStateWithOtherAdjustments(newIsMicMuted);
         }
 
@@ -167,7 +167,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
         {
             // Reconciliation at start-up only happens for a memory that is already muted. An
             // unmuted memory keeps its loaded state.
-            if (Position == (int)HIATinnitusMuteMicPositions.Mute)
+            if (Position == (int)OnOff.On)
             {
                 IEnumerable<AdjustmentState> stateBeforeReconcile = GetCodependentAdjustmentState();
                 ReconcileStateWithOtherAdjustments(true);
@@ -279,13 +279,13 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
 
             if (isMicMuted)
             {
-                adjustment.SetPositionInternally((int)HIAFrequencyTranslationEnabledPositions.Off);
+                adjustment.SetPositionInternally((int)OnOff.Off);
             }
             else
             {
                 adjustment.SetPositionInternally(isNormalFTCandidate || isBorderlineFTCandidate ?
-                    (byte)HIAFrequencyTranslationEnabledPositions.On :
-                    (byte)HIAFrequencyTranslationEnabledPositions.Off);
+                    (byte)OnOff.On :
+                    (byte)OnOff.Off);
             }
 
             // Enabled follows only the mute state. When unmuted it is enabled even if the position
@@ -315,12 +315,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             {
                 // When muted, the adjustment is disabled and then forced to Off.
                 adjustment.SetEnabledInternal(false);
-                adjustment.SetPositionInternally((int)HIAFrequencyTranslationRangePositions.Off);
+                adjustment.SetPositionInternally((int)OnOff.Off);
             }
             else
             {
                 bool isCandidate = isNormalFTCandidate || isBorderlineFTCandidate;
-                int bestFitPosition = (int)HIAFrequencyTranslationRangePositions.Off;
+                int bestFitPosition = (int)OnOff.Off;
 
                 if (isCandidate)
                 {
@@ -358,14 +358,14 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             if (isMicMuted)
             {
                 adjustment.SetEnabledInternal(false);
-                adjustment.SetPositionInternally((int)HIAFrequencyTranslationGainPositions.Off);
+                adjustment.SetPositionInternally((int)OnOff.Off);
             }
             else
             {
                 bool isCandidate = isNormalFTCandidate || isBorderlineFTCandidate;
 
                 // Both candidate kinds share one best-fit gain. Non-candidates get Off.
-                int bestFitPosition = isCandidate ? FrequencyTranslation.BestFitGainPosition : (int)HIAFrequencyTranslationGainPositions.Off;
+                int bestFitPosition = isCandidate ? FrequencyTranslation.BestFitGainPosition : (int)OnOff.Off;
 
                 adjustment.SetPositionInternally(bestFitPosition);
                 // Gain is enabled only for a candidate, matching the range rule.
@@ -381,8 +381,8 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             }
 
             // Both left and right Cros positions count. A null adjustment counts as not Cros.
-            return adjDAI.Position == (int)HIADirectAudioInputPositions.CrosLeft ||
-                   adjDAI.Position == (int)HIADirectAudioInputPositions.CrosRight;
+            return adjDAI.Position == (int)DAIType.CROS ||
+                   adjDAI.Position == (int)DAIType.BiCROS;
         }
 
         /// <summary>

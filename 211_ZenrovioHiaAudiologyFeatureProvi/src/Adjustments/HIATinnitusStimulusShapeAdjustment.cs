@@ -178,9 +178,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             var states = new bool[Enum.GetValues(typeof(TinnitusStimulusShape)).Length];
 
             // these modes are always available
-            states[(int)TinnitusStimulusShape.Narrowband] = true;
-            states[(int)TinnitusStimulusShape.Wideband] = true;
-            states[(int)TinnitusStimulusShape.Tonal] = true;
+            states[(int)TinnitusStimulusShape.None] = true;
+            states[(int)TinnitusStimulusShape.AudiogramShaped] = true;
+            states[(int)TinnitusStimulusShape.Flat] = true;
 
             var feature = m_parentInstrument.GetFeature<ITinnitusFeature>();
             // Custom is offered only after the tinnitus wizard has run and the feature can set a

@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Model
             if (Instrument.Model.AcousticPlumbingItem != null)
             {
                 // Grab acoustic plumbing item offsets from model data.
-                var acousticPlumbingItemOffsetsDbReTypical = _ei.Model.ModelData.GetValueSet(ModelDataComponent.ACOUSTIC_PLUMBING_ITEM).Values.Cast<double>().ToArray();
+                var acousticPlumbingItemOffsetsDbReTypical = _ei.Model.ModelData.GetValueSet(ModelDataComponent.AcousticPlumbingItem).Values.Cast<double>().ToArray();
 
                 // Set device-specific responses in the TinnitusModel
                 _tinnitusModel.SetAcousticPlumbingItemOffsets(acousticPlumbingItemOffsetsDbReTypical);

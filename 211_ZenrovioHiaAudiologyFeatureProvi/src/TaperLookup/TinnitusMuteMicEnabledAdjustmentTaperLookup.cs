@@ -20,8 +20,8 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.TaperLookup
             // Labels follow taper order: index 0 is Off, index 1 is On.
             return new string[]
                        {
-                           AudiologyTranslator.GetString(SpecialAdjustmentKeys.SettingsOff),
-                           AudiologyTranslator.GetString(SpecialAdjustmentKeys.SettingsOn)
+                           AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.Off),
+                           AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.On)
                        };
         }
 

@@ -116,7 +116,19 @@ namespace Zenrovio.Hia.Audiology
         SpecialRationales = 70,
         PedsAAA = 71,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        NAL_NL_2_MEDBONE = 72
+        NAL_NL_2_MEDBONE = 72,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        CAM2 = 73,
+        CAM_CHILD_OR_CAMEQ5_IE = 74,
+        CAM_UNKNOWN = 75,
+        CAMEQ5 = 76,
+        PHIMAX = 77,
+        IGO = 78,
+        NAL_RP = 79,
+        PHIMAX_ADULT = 80,
+        PHIMAX_KIDS = 81,
+        PHIMAX_POWER = 82,
+        SKYLINE = 83,
     }
 
     public enum FittingRangeRuleCategory
@@ -263,7 +275,13 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the Tatra tinnitus user control providers (141) name; no file gives their numbers.
         Imprecise = 34,
         // Members of another version of the program that the Tatra auto acclimatization providers (203) name; no file gives their numbers.
-        Initial = 35
+        Initial = 35,
+        // Members of another version of the program that the Tatra tinnitus provider (211) names; no file gives their numbers.
+        External = 36,
+        BuiltIn = 37,
+        Hidden = 38,
+        // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
+        DynamicRangeReserveGain = 39
     }
 
     public enum AidStateEnum
@@ -289,7 +307,9 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
         ChargerOn = 22,
         NotConnectedOrInProductID = 23,
-        PRE = 24
+        PRE = 24,
+        // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
+        Test = 25
     }
 
     public enum AudioStreamingEnabled
@@ -319,7 +339,9 @@ namespace Zenrovio.Hia.Audiology
         NoResponse = 1,
         Estimated = 2,
         OutOfRangeHigher = 3,
-        Value = 4
+        Value = 4,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        Clip = 5,
     }
 
     public enum AudiogramSource
@@ -328,7 +350,9 @@ namespace Zenrovio.Hia.Audiology
         InSitu = 1,
         Manufacturing = 2,
         // A fallback value that 191's fitting data area names; no file gives its number.
-        Smoked = 3
+        Smoked = 3,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        RecalculatedAudiogram = 4,
     }
 
     public enum AudiologyIdentityMdaAccessMode
@@ -464,7 +488,10 @@ namespace Zenrovio.Hia.Audiology
         /// </summary>
         None = -1,
         Pediatric = 0,
-        Adult = 1
+        Adult = 1,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        ADULT_EXPERIENCED = 2,
+        ADULT_UNEXPERIENCED = 3,
     }
 
     public enum Connector
@@ -478,7 +505,9 @@ namespace Zenrovio.Hia.Audiology
         OneMms = 6,
         OneAndAHalfMms = 7,
         TwoAndAHalfMms = 8,
-        ThreeMms = 9
+        ThreeMms = 9,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        CommonSoundCoupler_Tube = 10,
     }
 
     public enum Coupler
@@ -502,7 +531,9 @@ namespace Zenrovio.Hia.Audiology
         DMC = 14,
         // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
         REAR = 15,
-        RealEarCanal = 16
+        RealEarCanal = 16,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        ERECD = 17,
     }
 
     public enum CrosBiCrosMode
@@ -605,7 +636,9 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the best fit (148) names.
         Ni = 8,
         // A fallback value that 191's fitting data area names; no file gives its number.
-        TFC = 9
+        TFC = 9,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        Solid = 10,
     }
 
     public enum EarpieceType
@@ -622,7 +655,9 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the best fit (148) names.
         Vented = 9,
         // A fallback value that 191's fitting data area names; no file gives its number.
-        TFC = 10
+        TFC = 10,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        Smooth = 11,
     }
 
     public enum ExperienceLevelGeneration2
@@ -748,6 +783,8 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         Detect = 4,
         Off = 5,
-        Whoop = 6
+        Whoop = 6,
+        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        CancellingInTransition = 7,
     }
 }

@@ -20,6 +20,11 @@ namespace Zenrovio.Hia.Audiology
       PostHAFWUploadRefreshNeeded = 11,
       Renegade = 12,
       UploadFirmware = 13,
-      UploadStarting = 14
+      UploadStarting = 14,
+      // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+      Requested = 15,
+      Downloading = 16,
+      Verifying = 17,
+      Installed = 18
    }
 }

@@ -13,6 +13,8 @@ namespace Zenrovio.Hia.Audiology
       MPLFull = 7,
       MaximumOutput = 8,
       // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
-      Level200HG = 9
+      Level200HG = 9,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      dB90SPL = 10,
    }
 }

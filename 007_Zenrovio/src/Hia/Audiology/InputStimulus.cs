@@ -20,6 +20,10 @@ namespace Zenrovio.Hia.Audiology
       Soft = 10,
       // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
       FlatSpeechTwoCC = 11,
-      OpenEarFlatSpeech = 12
+      OpenEarFlatSpeech = 12,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      ENVIRONMENTAL_MICS = 13,
+      TELECOIL = 14,
+      SOUNDFIELD_FIXED_GAIN_REFERENCE = 15,
    }
 }

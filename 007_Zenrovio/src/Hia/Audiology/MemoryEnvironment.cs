@@ -312,6 +312,20 @@ namespace Zenrovio.Hia.Audiology
       MusicVentCancellation = 312,
       PhoneStreaming = 313,
       StreamMusic = 314,
-      StreamingE2E = 315
+      StreamingE2E = 315,
+      // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+      Test = 316,
+      FaradayPrime = 317,
+      EivasIdentify = 318,
+      FaradayPrimeV1 = 319,
+      Shower = 320,
+      ClearinghouseStreaming = 321,
+      // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
+      RestaurantGroup = 322,
+      RestaurantOrQuietDownin = 323,
+      Car = 324,
+      MusicOrConcerts = 325,
+      HearingInMusic = 326,
+      QuietCalm = 327
    }
 }

@@ -42,6 +42,8 @@ namespace Zenrovio.Hia.Audiology
       Program = 30,
       // Named by the communications layer (126) of another version of the program; no file gives their numbers.
       FittingRange1 = 31,
-      NoiseBlocker = 32
+      NoiseBlocker = 32,
+      // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
+      TwinMic = 33
    }
 }

@@ -31,6 +31,9 @@ namespace Zenrovio.Hia.Audiology
       // A pediatric group of another version of the program that the communications layer (018) names; no file gives its number.
       RTBC = 21,
       // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-      Both = 22
+      Both = 22,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      StandardPediatric = 23,
+      ToddlerPediatric = 24,
    }
 }

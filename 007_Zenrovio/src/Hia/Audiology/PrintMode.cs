@@ -7,5 +7,7 @@ namespace Zenrovio.Hia.Audiology
    {
       OldStyle,
       Speech_2ccGain,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      USE_MODEL_PRINT = 2,
    }
 }

@@ -10,6 +10,9 @@ namespace Zenrovio.Hia.Audiology
       Measured,     //Dispense measured REUG2Cpl applied to the flat gain
       Custom,
       AdvancedMeasured,
-      AutoREM //Auto REM
+      AutoREM, //Auto REM
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      EREAR = 6,
+      REAR_TO_EREAR = 7,
    }
 }

@@ -13,6 +13,13 @@ namespace Zenrovio.Hia.Audiology
       HA2_EarMold,
       ARE,
       AutoREM,
-      Computed
+      Computed,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      RealEarWithProgrammingTestBox = 10,
+      StandardTestFittingSystemBox = 11,
+      Average8kHz = 12,
+      Average70dBSPL = 13,
+      DirectMeasurement = 14,
+      ProgrammingTestBox = 15,
    }
 }

@@ -13,6 +13,11 @@ namespace Zenrovio.Hia.Audiology
       DSLv5BiaurlCustomMoldCurve,
       DSLv5BinauralReferenceCurve,
       DSLv5UniaurlCustomeMoldCurve,
-      Nal_Nl2 = 8
+      Nal_Nl2 = 8,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      Average2cc = 9,
+      Average3cc = 10,
+      Average4cc = 11,
+      DirectMeasurement = 12,
    }
 }

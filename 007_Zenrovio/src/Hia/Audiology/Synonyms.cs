@@ -78,6 +78,10 @@ namespace Zenrovio.Hia.Audiology
       // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
       kHfa = 71,
       // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-      VoiceOff = 72
+      VoiceOff = 72,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      SoundDirectionLearning = 73,
+      MicrophoneLocation = 74,
+      AutoStreamingOnlyMemory = 75,
    }
 }

@@ -19,6 +19,8 @@ namespace Zenrovio.Hia.Audiology
         TwoCC = 8,
         // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
         Normal = 9,
-        NALv2A = 10
+        NALv2A = 10,
+        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        Mode_UseMemoryNumber = 11
     }
 }

@@ -12,6 +12,10 @@ namespace Zenrovio.Hia.Audiology
       RealEar = 3,
       // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
       Peak = 4,
-      RMS = 5
+      RMS = 5,
+      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      TunedAidsSettings = 6,
+      UntunedAidsSettings = 7,
+      EREG = 8,
    }
 }

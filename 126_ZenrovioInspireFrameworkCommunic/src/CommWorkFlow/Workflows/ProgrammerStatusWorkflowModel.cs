@@ -345,7 +345,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
                     // the last reset. Only start the ConnectionStatus workflow for Hardwired connections. For
                     // Wirelessly connected instruments, the RecoverWirelessInstrumentAfterProgrammerRecovery method
                     // kicks off the ConnectionStatus workflow.
-                    foreach (var instrumentSide in SideHelper.BinauralSingleSideIterator)
+                    foreach (Side instrumentSide in SideHelper.BinauralSingleSideIterator)
                     {
                         // Each side gets its own adapter over the same agent, so the two
                         // connection workflows do not share adapter state with this one;

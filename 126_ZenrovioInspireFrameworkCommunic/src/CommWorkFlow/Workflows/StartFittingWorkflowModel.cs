@@ -623,9 +623,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
 
                     // The cursor is released while the prompt is open and taken back afterwards,
                     // so the dialog is not covered by the busy cursor.
-                    _StartFittingActivityAdapter.UpdateCursor(false);
+                    _StartFittingActivityAdapter.UpdateCursor(false, CursorType.Wait);
                     bool patientSelected = _StartFittingActivityAdapter.PromptForCurrentPatientIfNecessary();
-                    _StartFittingActivityAdapter.UpdateCursor(true);
+                    _StartFittingActivityAdapter.UpdateCursor(true, CursorType.Wait);
                     ResumeBookmark(e.BookmarkName, patientSelected);
                 }
             );

@@ -152,14 +152,14 @@ namespace Zenrovio.Hia.Fitting.Reports
             switch (side)
             {
                 case Side.Both:
-                    return ((this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReducedSpeechEnhancement))
-                        || (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReducedSpeechEnhancement)));
+                    return ((this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction))
+                        || (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction)));
 
                 case Side.Left:
-                    return (this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReducedSpeechEnhancement));
+                    return (this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction));
 
                 case Side.Right:
-                    return (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReducedSpeechEnhancement));
+                    return (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction));
 
                 default:
                     throw new NotSupportedException();
@@ -171,14 +171,14 @@ namespace Zenrovio.Hia.Fitting.Reports
             switch (side)
             {
                 case Side.Both:
-                    return ((this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReducedSpeechEnhancement))
-                        || (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReducedSpeechEnhancement)));
+                    return ((this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction))
+                        || (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction)));
 
                 case Side.Left:
-                    return (this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReducedSpeechEnhancement));
+                    return (this.LeftInstrument != null && this.LeftInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction));
 
                 case Side.Right:
-                    return (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReducedSpeechEnhancement));
+                    return (this.RightInstrument != null && this.RightInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction));
 
                 default:
                     throw new NotSupportedException();

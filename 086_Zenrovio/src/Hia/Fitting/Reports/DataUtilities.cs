@@ -20,7 +20,7 @@ namespace Zenrovio.Hia.Fitting.Reports
         {
             List<MediumInfoCell> list = null;
 
-            if (memory == null || memory.MemoryEnvironment == MemoryEnvironment.Unspecified)
+            if (memory == null || memory.MemoryEnvironment == MemoryEnvironment.None)
             {
                 return list;
             }
@@ -40,7 +40,7 @@ namespace Zenrovio.Hia.Fitting.Reports
                 // Topaz Two devices at tier T1E or lower show position strings instead of
                 // performance strings.
                 if (memory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsTopazTwoProductFamily() &&
-                    memory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.T1E))
+                    memory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.EntryLevel))
                 {
                     // Our Tier 1 devices will read positions but store performance values in info string.
                     // Display positions for these devices
@@ -144,7 +144,7 @@ namespace Zenrovio.Hia.Fitting.Reports
                 // An RECD type not listed here leaves the representation name unset.
                 switch (instrument.Model.CurrentRECDType)
                 {
-                    case Recd_Type.Average30_8kHz:
+                    case Recd_Type.Average:
                         set.valuesRepresentationName = AudiologyTranslator.GetString(AudiologyStringKeys.Sr30_8kHzAverageRecd);
                         break;
                     case Recd_Type.RealEarWithProgrammingTestBox:

@@ -102,20 +102,20 @@ namespace Zenrovio.Hia.Fitting.Reports
 			formulaMap.Add(FittingFormula.CAM_UNKNOWN, AudiologyTranslator.GetString(InspireStringEnums.CAM2_DEFAULT_UNKNOWN));
 			formulaMap.Add(FittingFormula.CAMEQ5, AudiologyTranslator.GetString(InspireStringEnums.CAMEQ5));
 			formulaMap.Add(FittingFormula.PHIMAX, AudiologyTranslator.GetString(InspireStringEnums.CAMEQ5_ELROTO));
-			formulaMap.Add(FittingFormula.POGO, AudiologyTranslator.GetString(InspireStringEnums.DSL_I_O));
-			formulaMap.Add(FittingFormula.DSL_V5, AudiologyTranslator.GetString(InspireStringEnums.DSL_V5));
-			formulaMap.Add(FittingFormula.BERGER_FORMULA, AudiologyTranslator.GetString(InspireStringEnums.IDEAL));
+			formulaMap.Add(FittingFormula.Pogo2, AudiologyTranslator.GetString(InspireStringEnums.DSL_I_O));
+			formulaMap.Add(FittingFormula.DSL5, AudiologyTranslator.GetString(InspireStringEnums.DSL_V5));
+			formulaMap.Add(FittingFormula.Berger, AudiologyTranslator.GetString(InspireStringEnums.IDEAL));
 			formulaMap.Add(FittingFormula.IGO, AudiologyTranslator.GetString(InspireStringEnums.IGO));
 			formulaMap.Add(FittingFormula.NAL_R, AudiologyTranslator.GetString(InspireStringEnums.NAL_R));
 			formulaMap.Add(FittingFormula.NAL_RP, AudiologyTranslator.GetString(InspireStringEnums.NAL_RP));
-			formulaMap.Add(FittingFormula.NAL_NL1, AudiologyTranslator.GetString(InspireStringEnums.NAL_NL1));
+			formulaMap.Add(FittingFormula.NALNonlinear, AudiologyTranslator.GetString(InspireStringEnums.NAL_NL1));
 			formulaMap.Add(FittingFormula.NAL_NL2, AudiologyTranslator.GetString(InspireStringEnums.NAL_NL2));
 			formulaMap.Add(FittingFormula.PHIMAX_ADULT, AudiologyTranslator.GetString(InspireStringEnums.PHIMAX_ADULT));
 			formulaMap.Add(FittingFormula.PHIMAX_KIDS, AudiologyTranslator.GetString(InspireStringEnums.PHIMAX_KIDS));
 			formulaMap.Add(FittingFormula.PHIMAX_POWER, AudiologyTranslator.GetString(InspireStringEnums.PHIMAX_POWER));
 			formulaMap.Add(FittingFormula.SKYLINE, AudiologyTranslator.GetString(InspireStringEnums.ELROTO_SKYLINE));
-			formulaMap.Add(FittingFormula.DSL_V5_CHILD, AudiologyTranslator.GetString(InspireStringEnums.DSL50_V5_AUDIENT));
-			formulaMap.Add(FittingFormula.UNKNOWN, AudiologyTranslator.GetString(InspireStringEnums.UNKNOWN));
+			formulaMap.Add(FittingFormula.DSLv5Pediatrics, AudiologyTranslator.GetString(InspireStringEnums.DSL50_V5_AUDIENT));
+			formulaMap.Add(FittingFormula.Undefined, AudiologyTranslator.GetString(InspireStringEnums.UNKNOWN));
 
 			return formulaMap;
 		}
@@ -143,7 +143,7 @@ namespace Zenrovio.Hia.Fitting.Reports
 
 			// NONE maps to an empty string rather than to a translated key, so it shows as blank
 			// text instead of a label.
-			inputStimulusToStringMap.Add(InputStimulus.NONE, string.Empty);
+			inputStimulusToStringMap.Add(InputStimulus.Undefined, string.Empty);
 			inputStimulusToStringMap.Add(InputStimulus.ENVIRONMENTAL_MICS, AudiologyTranslator.GetString(InspireStringEnums.ENVIROMICS));
 			inputStimulusToStringMap.Add(InputStimulus.TELECOIL, AudiologyTranslator.GetString(InspireStringEnums.TELECOIL));
 
@@ -158,7 +158,7 @@ namespace Zenrovio.Hia.Fitting.Reports
 			IDictionary<Client_Type, string> clientType = new Dictionary<Client_Type, string>();
 
 			clientType.Add(Client_Type.ADULT_EXPERIENCED, AudiologyTranslator.GetString(InspireStringEnums.EXPERIENCED));
-			clientType.Add(Client_Type.UNKNOWN, AudiologyTranslator.GetString(InspireStringEnums.UNKNOWN_CLIENT_TYPE));
+			clientType.Add(Client_Type.None, AudiologyTranslator.GetString(InspireStringEnums.UNKNOWN_CLIENT_TYPE));
 			clientType.Add(Client_Type.ADULT_UNEXPERIENCED, AudiologyTranslator.GetString(InspireStringEnums.UNEXPERIENCED));
 
 			return clientType;

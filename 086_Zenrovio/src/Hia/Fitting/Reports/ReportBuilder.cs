@@ -86,7 +86,7 @@ namespace Zenrovio.Hia.Fitting.Reports
 
                 // The null entry is added instead of asking the provider for a graph for this
                 // memory.
-                if (instrumentMemory.MemoryEnvironment == MemoryEnvironment.Pioneer_AutoStreamingControlMemory)
+                if (instrumentMemory.MemoryEnvironment == MemoryEnvironment.AutoStreamingProcess)
                 {
                     images.Add(null);
                     continue;

@@ -238,7 +238,7 @@ namespace Zenrovio.Hia.Fitting.Reports
         /// </summary>
         internal static bool IsDSLv5(IAudiologyInstrument instrument)
 		{
-			return (((IFittingMdaV1)instrument.FittingMDA).FittingFormula == FittingFormula.DSLv5); 
+			return (((IFittingMdaV1)instrument.FittingMDA).FittingFormula == FittingFormula.DSL5); 
         }
 
         /// <summary>

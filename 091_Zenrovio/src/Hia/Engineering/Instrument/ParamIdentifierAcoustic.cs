@@ -717,6 +717,25 @@ namespace Zenrovio.Hia.Engineering.Instrument
         Dsp_USER_KPEAK_GAIN = 20183,
         GAverageLCCgMluss = 20184,
         PCm = 20185,
-        PcVm = 20186
+        PcVm = 20186,
+        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        INS_SIGNAL_GEN_GAIN = 20187,
+        PTO = 20188,
+        UpActMaxOutputWide_VoiceOutput = 20189,
+        WN_SPL_dB = 20190,
+        // Named by the Turing100 instrument base (055) of another version of the program; no file gives their numbers.
+        ANCSBeepToneLevelAcoustic = 20191,
+        NoiseMonitorBlockingWarningLevelAcoustic = 20192,
+        NoiseMonitorBlockingSpeechLevelAcoustic = 20193,
+        StreamBoostBeepLevel = 20194,
+        StreamBoostSpeechLevel = 20195,
+        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        HEMILevel = 20196,
+        HEMIToneLevel = 20197,
+        FallAlertCanceledLevel = 20198,
+        FallAlertRcvdLevel = 20199,
+        FallAlertSentLevel = 20200,
+        P_FMW_CFI_OTGT4 = 20201,
+        INDICATOR_LEVEL = 20202
     }
 }

@@ -23,7 +23,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 			// A programmer that is not Ready throws instead of returning a status.
 			if (AgentAdapter.Get(context).GetLastProgrammerStatus() != ProgrammerStatus.Connected)
 			{
-				throw new ProgrammerNotRespondingException();
+				throw new ProgrammerNotRespondingException(null, null);
 			}
 
 			InstrumentConnectionStatus status;

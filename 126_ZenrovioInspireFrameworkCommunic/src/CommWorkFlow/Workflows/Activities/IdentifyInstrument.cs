@@ -239,7 +239,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 				// The standby check applies only when no firmware upgrade is pending and the
 				// firmware is at development version 3+ or release version 2+, e.g. release 2 with
 				// development 0 qualifies.
-				var failedHAState = fittingMda.HAFirmwareUpgradeStatus != FirmwareUpdateStatus.NoUpdateNeeded;
+				var failedHAState = fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.FirmwareAndParametersValid;
                 if ((!failedHAState) && (((IManufacturerDataArea)identityMdaV1).DevelopmentVersion >= 3 || ((IManufacturerDataArea)identityMdaV1).ReleaseVersion >= 2))
                 {
 	                if (identityMdaV1.AidState != AidStateEnum.Operational)

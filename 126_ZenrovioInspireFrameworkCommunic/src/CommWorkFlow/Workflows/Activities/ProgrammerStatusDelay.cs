@@ -39,7 +39,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             adapter.ProgrammerFailureEvent += ( s, ea ) =>
             {
                 _ErrorOccurred = true;
-                _Error = ea.Ex;
+                _Error = ea.Ex as ProgrammerException;
             };
 
             _WaitEvent = new AutoResetEvent( false );

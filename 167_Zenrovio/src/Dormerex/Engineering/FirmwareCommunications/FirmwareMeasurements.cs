@@ -36,6 +36,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         REMCorrectionState          = 22,
         REMGainsImpliedREAR         = 23,
         REMRealEarFrequencyResponse = 24,
+        // Measurements of the HIA communications base (022) with no member of the same meaning above; no file gives their numbers.
+        DigitalOptimizationsRealtimeData = 25,
+        RealtimeReceiverLevelData = 26,
+        RTDInputAndGain = 27,
     }
 
     /// <summary>

@@ -135,7 +135,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                     var configurationList = GetConfigurationList(instruments[instrumentIndex], displayModes[instrumentIndex], binauralCorrections[instrumentIndex]).ToList();
 
                     //Reset tx_config to match ld_config since they have to be the same
-                    if ((instruments[instrumentIndex].CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosTransmitter)
+                    if ((instruments[instrumentIndex].CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
                         && instruments[(instrumentIndex + 1) % 2] != null
                         && instruments[instrumentIndex].IsFaradayOrNewer()
                         && instruments[instrumentIndex].Definition.SupportsAudiologyFeature(AudiologyFeature.CrosStreamingEnabled))
@@ -159,7 +159,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                     fitting.haInstruments[instrumentIndex].configurationInfo = CreateMediumInfoSetList(configurationList, configurationList.Count);
 
                     // CROS transmitters get no indicator-tone section.
-                    if (instruments[instrumentIndex].CrosBiCrosDeviceType != CrosBiCrosDeviceType.CrosTransmitter)
+                    if (instruments[instrumentIndex].CrosBiCrosDeviceType != CrosBiCrosDeviceType.Transmitter)
                     {
                         fitting.haInstruments[instrumentIndex].indicatorTonesInfo = CreateIndicatorTonesList(indicatorTonesList, indicatorTonesList.Count);
                     }
@@ -225,7 +225,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
             var config = ai.Definition.AudiologyInstrumentConfig;
 
             // For Taos Tx, we want to always just show "Taos Tx", not "Taos Tx BTE/Mini BTE".
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosTransmitter)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
             {
                 return Naming.GetTierAgnosticProductLineNameForCrosTransmitter(config.ProductFamilyID);
             }
@@ -390,10 +390,10 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
         {
             switch (source)
             {
-                case AudiogramSource.Audiometry:
+                case AudiogramSource.Fitting:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiogramValues_ManualEntry);
 
-                case AudiogramSource.ASP:
+                case AudiogramSource.InSitu:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiogramValues_ASPResult_withParentheses);
 
                 case AudiogramSource.RecalculatedAudiogram:
@@ -981,7 +981,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
             if (isFourMemory && (instrument.Adjustments[HardCodedStrings.StandbyBeepTonesEnabled]) != null)
             {
                 IndicatorTonesInfoElement it = new IndicatorTonesInfoElement();
-                it.type = instrument?.GetTranslatedSynonym(Synonyms.Standby) ?? string.Empty;
+                it.type = instrument?.GetTranslatedSynonym(Synonyms.StandByIndicator) ?? string.Empty;
                 it.level = ReportTools.GetAdjustmentValue(instrument.Adjustments[HardCodedStrings.StandbyBeepTonesLevel]).ToString(CultureInfo.CurrentCulture);
                 it.presentation = ReportTools.GetSafePerformanceStringFromAdjustmentForProductFamily(
                     instrument,
@@ -1002,7 +1002,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                 && (instrument.Adjustments[HardCodedStrings.VolumeControlBeepTonesFrequency]) != null)
             {
                 IndicatorTonesInfoElement it = new IndicatorTonesInfoElement();
-                it.type = instrument.GetTranslatedSynonym(Synonyms.VolumeControlChange);
+                it.type = instrument.GetTranslatedSynonym(Synonyms.IndicatorVolumeControlName);
                 it.level = ReportTools.GetAdjustmentValue(instrument.Adjustments[HardCodedStrings.VolumeControlBeepTonesLevel]).ToString(CultureInfo.CurrentCulture);
                 it.presentation = ReportTools.GetSafePerformanceStringFromAdjustmentForProductFamily(
                     instrument,
@@ -1026,7 +1026,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                 if ((instrument.Adjustments[HardCodedStrings.MemoryChangeBeepTonesEnabled]) != null)
                 {
                     IndicatorTonesInfoElement it = new IndicatorTonesInfoElement();
-                    it.type = instrument?.GetTranslatedSynonym(Synonyms.MemoryChange) ?? string.Empty;
+                    it.type = instrument?.GetTranslatedSynonym(Synonyms.MemoryChangeIndicator) ?? string.Empty;
                     it.level = ReportTools.GetAdjustmentValue(instrument.Adjustments[HardCodedStrings.MemoryChangeBeepTonesLevel]).ToString(CultureInfo.CurrentCulture);
                     it.presentation = ReportTools.GetSafePerformanceStringFromAdjustmentForProductFamily(
                         instrument,
@@ -1035,7 +1035,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                     it.state = ReportTools.GetSafePerformanceStringFromAdjustment(instrument.Adjustments[HardCodedStrings.MemoryChangeBeepTonesEnabled]);
                     itones.Add(it);
                 }
-                else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessStreaming))
+                else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsStreaming))
                 {
                     foreach (IMemory memory in instrument.BaseMemories)
                     {
@@ -1054,7 +1054,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                         if (toneFrequencyAdjustment is IMemoryVoicePhraseAdjustment)
                         {
                             IndicatorTonesInfoElement it = new IndicatorTonesInfoElement();
-                            it.type = instrument?.GetTranslatedSynonym(Synonyms.MemoryChange) ?? string.Empty;
+                            it.type = instrument?.GetTranslatedSynonym(Synonyms.MemoryChangeIndicator) ?? string.Empty;
                             it.level = ReportTools.GetAdjustmentValue(toneLevelAdjustment).ToString(CultureInfo.CurrentCulture);
                             it.presentation = ReportTools.GetSafePerformanceStringFromAdjustmentForProductFamily(instrument,
                                 toneEnabledAdjustment, toneFrequencyAdjustment);
@@ -1288,7 +1288,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                 configurationSetElements = new List<MediumInfoCell>();
                 string acousticConfiguration = string.Empty;
 
-                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ACOUSTIC_OPTION))
+                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent))
                 {
                     var option = instrument.Model.AcousticOptionWithVent;
                     // Without a connector, only the vent is shown. IIC shells add the matrix gain
@@ -1371,10 +1371,10 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
 
                 // Traditional fittings report either the auto-acclimatization state or the
                 // experience level, never both. Pediatric groups report their group name instead.
-                if (fittingMda.PediatricGroup == PediatricGroup.Traditional)
+                if (fittingMda.PediatricGroup == PediatricGroup.NoPediatric)
                 {
                     bool autoAcclimStateReported = false;
-                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AUTO_ACCLIMATIZATION))
+                    if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
                     {
                         var autoAcclimatizationFeature = instrument.GetFeature<Audiology.Feature.AutoAcclimatization.Interfaces.IAutoAcclimatizationFeature>();
                         if (autoAcclimatizationFeature.IsAutoAcclimatizationOn)
@@ -1415,7 +1415,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                         case PediatricGroup.StandardPediatric:
                             pedType = AudiologyTranslator.GetString(AudiologyStringKeys.Ped_StandardPediatric_v4_0);
                             break;
-                        case PediatricGroup.InfancyPediatric:
+                        case PediatricGroup.Infant:
                             pedType = AudiologyTranslator.GetString(AudiologyStringKeys.Ped_InfancyPediatric_v4_0);
                             break;
                         case PediatricGroup.ToddlerPediatric:
@@ -1435,10 +1435,10 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                 string crosBiCrosSetting = null;
                 switch (instrument.CrosBiCrosDeviceType)
                 {
-                    case CrosBiCrosDeviceType.CrosTransmitter:
+                    case CrosBiCrosDeviceType.Transmitter:
                         crosBiCrosSetting = AudiologyTranslator.GetString(AudiologyStringKeys.CrosBiCros_Transmit);
                         break;
-                    case CrosBiCrosDeviceType.BiCrosReceiver:
+                    case CrosBiCrosDeviceType.Receiver:
                         crosBiCrosSetting = AudiologyTranslator.GetString(AudiologyStringKeys.CrosBiCros_BiCrosReceive);
                         break;
                 }
@@ -1569,7 +1569,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                     configurationSetElements.Add(infoCell);
                 }
 
-                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfCheck))
+                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 {
                     infoCell = new MediumInfoCell();
                     infoCell.type = GetConfigurationName(FittingReportConfiguration.SelfDiagnostics);
@@ -1579,7 +1579,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
 
                 // The reminder date is skipped for Opal instruments. A date at DateTime.MinValue
                 // or DateTime.MaxValue is treated as unset.
-                if (!instrument.IsOpal() && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ReminderDate))
+                if (!instrument.IsOpal() && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FollowUpReminder))
                 {
                     infoCell = new MediumInfoCell();
                     infoCell.type = GetConfigurationName(FittingReportConfiguration.ReminderTime);
@@ -1741,12 +1741,12 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
 
                 // Auto-streaming memories receive no characteristics. For them, the result is an
                 // empty list, not null.
-                if (memory.MemoryEnvironment != MemoryEnvironment.AutoStreaming)
+                if (memory.MemoryEnvironment != MemoryEnvironment.AutoStreamingProcess)
                 {
                     // The reserve gain line is written only when the instrument supports neither
                     // the CAP sensor nor the ASIC acoustic-options circuit feature, and the memory
                     // has a virtual volume control adjustment.
-                    if (!(memory.ParentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.CAP_SENSOR)
+                    if (!(memory.ParentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch)
                           || (memory.ParentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.ASIC_ACOUSTIC_OPTIONS))) //In these cases VC Reserve Gain and Cap sensor are mutually exclusive
                         )
                     {
@@ -1763,7 +1763,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                     }
 
                     MediumInfoCell fbcInfoCell = new MediumInfoCell();
-                    fbcInfoCell.type = memory.ParentInstrument.GetTranslatedSynonym(Synonyms.FeedbackCancellation);
+                    fbcInfoCell.type = memory.ParentInstrument.GetTranslatedSynonym(Synonyms.FeedbackCancellerName);
                     fbcInfoCell.value = ReportTools.GetSafePerformanceStringFromAdjustment(memory.Adjustments[fbc]);
                     // Appends the translated "transition in progress" text directly to the
                     // feedback value, with no separator.
@@ -1783,7 +1783,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                         {
                             memoryCharacteristics.Add(new MediumInfoCell()
                             {
-                                type = memory.ParentInstrument.GetTranslatedSynonym(Synonyms.Directionality),
+                                type = memory.ParentInstrument.GetTranslatedSynonym(Synonyms.DirectionalSystemName),
                                 value = ReportTools.GetSafePerformanceStringFromAdjustment(
                                             memory.Adjustments[directionality])
                             });
@@ -1803,7 +1803,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                             string displayFormat = "{0} ({1})";
                             var directionalityInfo = new MediumInfoCell()
                             {
-                                type = memory.ParentInstrument.GetTranslatedSynonym(Synonyms.DirectionalityWithRollOff),
+                                type = memory.ParentInstrument.GetTranslatedSynonym(Synonyms.DirectionalSystemWithRolloffName),
                                 value = string.Format(
                                     CultureInfo.InvariantCulture,
                                     displayFormat,
@@ -2071,7 +2071,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
 
             // Auto-streaming memories are left out of both the count and the loop, so
             // memory_Instance indexes a dense array of memoryCount slots.
-            int memoryCount = instrument.Memories.Count(memory => memory.MemoryEnvironment != MemoryEnvironment.AutoStreaming);
+            int memoryCount = instrument.Memories.Count(memory => memory.MemoryEnvironment != MemoryEnvironment.AutoStreamingProcess);
             string memory_title = AudiologyTranslator.GetString(AudiologyStringKeys.Memory);
             // Shortens the localized word for "memory" to its first four characters plus "..."
             // when it is longer than 7 characters and there are more than 3 columns. For example,
@@ -2085,10 +2085,10 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
             string strValueOn = AudiologyTranslator.GetString(AudiologyStringKeys.DisplayValue_On);
             string strValueOff = AudiologyTranslator.GetString(AudiologyStringKeys.DisplayValue_Off);
 
-            foreach (var memory in instrument.Memories.Where(mem => (mem.MemoryEnvironment != MemoryEnvironment.AutoStreaming)))
+            foreach (var memory in instrument.Memories.Where(mem => (mem.MemoryEnvironment != MemoryEnvironment.AutoStreamingProcess)))
             {
                 List<MediumInfoCell> memory_environment_characteristics = DataUtilities.GetMemoryEnvironmentsList(memory);
-                memory_environment_characteristics.AddRange(GetMemoryCharacteristicsList(memory, instrument.Definition.SupportsCircuitFeature(CircuitFeatures.DIRECTIONALITY), showAccessories, instrument, separateFeaturesSection: true));
+                memory_environment_characteristics.AddRange(GetMemoryCharacteristicsList(memory, instrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional), showAccessories, instrument, separateFeaturesSection: true));
 
                 foreach (MediumInfoCell item in memory_environment_characteristics)
                 {
@@ -2195,7 +2195,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                     string memType = AudiologyTranslator.GetString(AudiologyStringKeys.Memory);
                     memories = new List<MemoryInfoElement>();
 
-                    bool isDirectionalitySupported = instrument.Definition.SupportsCircuitFeature(CircuitFeatures.DIRECTIONALITY);
+                    bool isDirectionalitySupported = instrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional);
 
                     bool hasEarhookPlumbing = (instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Dsl
                         || instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.DslStereo);
@@ -2214,7 +2214,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                         {
                             // Only Topaz One instruments set isEnabled. For other families it
                             // keeps its default value.
-                            memoryInfo.isEnabled = (memory.MemoryEnvironment != MemoryEnvironment.AutoStreaming);
+                            memoryInfo.isEnabled = (memory.MemoryEnvironment != MemoryEnvironment.AutoStreamingProcess);
                         }
                         memoryInfo.bandsCount = memory.Bands.Count;
                         memoryInfo.channelsCount = memory.Channels.Count;
@@ -2236,7 +2236,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                             // starting at 1.
                             memoryInfo.memoryName = string.Format(CultureInfo.InvariantCulture, "{0} {1} - {2}", memType, memory.MemoryIndex + 1, memory.CurrentEnvironmentName);
                         }
-                        if (memory.MemoryEnvironment != MemoryEnvironment.AutoStreaming)
+                        if (memory.MemoryEnvironment != MemoryEnvironment.AutoStreamingProcess)
                         {
                             // The current setting is formatted in the invariant culture, while the
                             // label is formatted in the current culture.
@@ -2378,7 +2378,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
         private static SelfCheckStatus GetSelfCheckStatus(IAudiologyInstrument instrument)
         {
             // Perform a check to determine if self check is supported
-            if (instrument != null && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfCheck))
+            if (instrument != null && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
             {
                 ISelfDiagnostics selfDiagnostics = instrument.SelfDiagnostics;
                 if (selfDiagnostics.BaselineCaptured)
@@ -2466,7 +2466,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                 if ((_instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.PushButton)
                     && (_instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.DigitalCycleSwitch)
                     && (_instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.DigitalSwitch)
-                    && (_instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.DigitalRotary))
+                    && (_instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.Digital))
                 {
                     ret_vc_type = new MediumInfoCell();
                     ret_vc_type.type = GetConfigurationName(FittingReportConfiguration.VolumeControlType);
@@ -2497,7 +2497,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
 
                 // Analog rotary controls have no step-size row. Their knob position is reported by
                 // GetVCPosition instead.
-                if (_instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.AnalogRotary)
+                if (_instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.Analog)
                 {
                     if (!_instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsHydraProductFamily() &&
                         !_instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsJaguarProductFamily())
@@ -2580,14 +2580,14 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
             private MediumInfoCell GetVCPosition()
             {
                 MediumInfoCell ret_vc_position = null;
-                if (_instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.AnalogRotary)
+                if (_instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.Analog)
                 {
                     ret_vc_position = new MediumInfoCell();
                     ret_vc_position.type = GetConfigurationName(FittingReportConfiguration.VolumeControlPosition);
                     string positionValue = AudiologyTranslator.GetString(AudiologyStringKeys.Config_N_A);
                     if (_instrument.UserControlManager.IsAnalogRotaryVolumeControlEnabled)
                     {
-                        if (IsTopazOrGreater || _ProductType == ProductType.BTE)
+                        if (IsTopazOrGreater || _ProductType == ProductType.Bte)
                         {
                             // Only 16-position tapers are supported, and the 16 positions map onto
                             // 8 labels. For example, BTE positions 1 and 2 map to label 2. Any

@@ -180,7 +180,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
                 // First() takes the right instrument whenever the selection includes Right, so
                 // with both ears selected the text comes from the right device; with no side
                 // included it throws.
-                string noiseReductionText = GetActiveInstruments().First().GetTranslatedSynonym(Synonyms.NoiseReductionSystem);
+                string noiseReductionText = GetActiveInstruments().First().GetTranslatedSynonym(Synonyms.NoiseSystemNameBase);
                 subMemoryReport.Report = new MemorySetReportShape(m_outerXml, headerColor, noiseReductionText, _data.CommonReportData.IsTinnitusSupported(_instrumentID));
                 subMemoryReport.Report.DataSource = ds;
             }

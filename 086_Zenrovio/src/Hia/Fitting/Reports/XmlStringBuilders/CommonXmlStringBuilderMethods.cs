@@ -171,7 +171,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             }
             //Legacy
             else if (instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.PushButton ||
-                instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsJaguarProductFamily() && instrument.Definition.AudiologyInstrumentConfig.ShellCode == Zenrovio.Hia.Audiology.Definition.ShellCode.ShellCode101)
+                instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsJaguarProductFamily() && instrument.Definition.AudiologyInstrumentConfig.ShellCode == Zenrovio.Hia.Audiology.Definition.ShellCode.BTE)
             {
                 // The cell is created before its value is known. If no rule below sets a value,
                 // the cell is still returned with its type set and its value unset.
@@ -180,20 +180,20 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     type = FittingReportData.GetConfigurationName(FittingReportConfiguration.PushButtonConfiguration)
                 };
                 // Without a short-press adjustment, no value is assigned.
-                if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null)
+                if (instrument.Adjustments["GestureShortPress"] != null)
                 {
                     // The volume shortcut applies only when an extended-press adjustment exists
                     // and sits at position 0. A missing extended press skips it and falls through
                     // to the table lookup with 0.
-                    if (instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress] != null
-                         && ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress]).Position == 0)
+                    if (instrument.Adjustments["GestureExtendedPress"] != null
+                         && ((IPositionAdjustment)instrument.Adjustments["GestureExtendedPress"]).Position == 0)
                     {
                         // Any of the four increment or decrement short-press modes counts as a
                         // volume control here.
-                        if (((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolume
-                        || ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume
-                        || ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolumeWhenExtremeLongPress
-                        || ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolumeWhenExtremeLongPress)
+                        if (((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolume
+                        || ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume
+                        || ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolumeWhenExtremeLongPress
+                        || ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolumeWhenExtremeLongPress)
                         {
                             // The short combined string is used only on Opal, and only when the
                             // caller asks for it. It takes priority over the up/down wording.
@@ -201,8 +201,8 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                             {
                                 pushButtonConfigurationCell.value = AudiologyTranslator.GetString(AudiologyStringKeys.SettingsReportOpalPrimaryGestureBothAreasShortPressLabelDefaultText);
                             }
-                            else if (((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume
-                                || ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolumeWhenExtremeLongPress)
+                            else if (((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume
+                                || ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolumeWhenExtremeLongPress)
                             {
                                 // Both decrement variants, including the extreme-long-press one,
                                 // share the same label.
@@ -222,9 +222,9 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     int gestureExtendedPressPosition;
                     // A missing extended-press adjustment is treated as position 0, so the lookup
                     // uses the (short, 0) row.
-                    if (((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress]) != null)
+                    if (((IPositionAdjustment)instrument.Adjustments["GestureExtendedPress"]) != null)
                     {
-                        gestureExtendedPressPosition = ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress]).Position;
+                        gestureExtendedPressPosition = ((IPositionAdjustment)instrument.Adjustments["GestureExtendedPress"]).Position;
                     }
                     else
                     {
@@ -233,10 +233,10 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     // The legacy path shares the Tesla table. A (short, extended) pair that has no
                     // row leaves the value unset.
                     if (TeslaPushButtonModeToUserControlFunctionStringKeys.ContainsKey(
-                        ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position, gestureExtendedPressPosition))
+                        ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position, gestureExtendedPressPosition))
                     {
                         pushButtonConfigurationCell.value = AudiologyTranslator.GetString(TeslaPushButtonModeToUserControlFunctionStringKeys[
-                            ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position, gestureExtendedPressPosition]);
+                            ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position, gestureExtendedPressPosition]);
                     }
                 }
             }
@@ -247,7 +247,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 // not push-button mode, is reported as a volume toggle.
                 if ((instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.Potentiometer || instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.DigitalVolumeControl) &&
                     instrument.Definition.SupportsCircuitFeature(CircuitFeatures.PushButtonMute) &&
-                    !instrument.Definition.SupportsCircuitFeature(CircuitFeatures.PushButtonMode))
+                    !instrument.Definition.SupportsCircuitFeature(CircuitFeatures.PushButton))
                 {
                     pushButtonConfigurationCell = new MediumInfoCell
                     {
@@ -258,8 +258,8 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                 // When this rule also matches, it replaces the cell built above with an identical
                 // one. When neither rule matches, the method returns null.
-                if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null &&
-                    ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.VolumeToggle &&
+                if (instrument.Adjustments["GestureShortPress"] != null &&
+                    ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.VolumeToggle &&
                     instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.DaedalusArray &&
                     instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.RockerSwitch &&
                     instrument.VolumeControlManager.VolumeControlType != PhysicalVolumeControlType.CapSwitch)
@@ -667,19 +667,19 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
         private static string GetLegacyRockerSwitchConfigurationValue(IAudiologyInstrument instrument)
         {
             // Without a short-press adjustment this returns empty, so the caller drops the row.
-            if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null)
+            if (instrument.Adjustments["GestureShortPress"] != null)
             {
                 // A missing extended-press adjustment counts as position 0, so the lookup uses the
                 // (short, 0) row. For example, short 3 with no extended press reads row (3, 0), a
                 // volume label.
                 int gestureExtendedPressPosition =
-                    ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress])?.Position ?? 0;
+                    ((IPositionAdjustment)instrument.Adjustments["GestureExtendedPress"])?.Position ?? 0;
                 // Pairs with no row in the table give an empty string instead of a label.
                 if (PushButtonModeToUserControlFunctionStringKeys.ContainsKey(
-                    ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position, gestureExtendedPressPosition))
+                    ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position, gestureExtendedPressPosition))
                 {
                     return AudiologyTranslator.GetString(PushButtonModeToUserControlFunctionStringKeys[
-                        ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position, gestureExtendedPressPosition]);
+                        ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position, gestureExtendedPressPosition]);
                 }
             }
 
@@ -715,9 +715,9 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 };
                 // Only the plain increment and decrement modes are checked here. The
                 // extreme-long-press variants fall through to the branches below.
-                if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null &&
-                    (((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolume ||
-                     ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume))
+                if (instrument.Adjustments["GestureShortPress"] != null &&
+                    (((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolume ||
+                     ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume))
                 {
                     // The short combined string needs all three conditions: the caller asks for
                     // it, the instrument is Opal, and the control is a Daedalus array. A plain cap
@@ -726,14 +726,14 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     {
                         capSwitchModeCell.value = AudiologyTranslator.GetString(AudiologyStringKeys.SettingsReportOpalPrimaryGestureBothAreasShortPressLabelDefaultText);
                     }
-                    else if (instrument.Adjustments[InstrumentAdjustments.GestureCapacativeSweep] != null &&
+                    else if (instrument.Adjustments["GestureCapacativeSweep"] != null &&
                             CapSwitchModeToUserControlFunctionStringKeys.ContainsKey(
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position,
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureCapacativeSweep]).Position))
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position,
+                                ((IPositionAdjustment)instrument.Adjustments["GestureCapacativeSweep"]).Position))
                     {
                         capSwitchModeCell.value = AudiologyTranslator.GetString(CapSwitchModeToUserControlFunctionStringKeys[
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position,
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureCapacativeSweep]).Position]);
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position,
+                                ((IPositionAdjustment)instrument.Adjustments["GestureCapacativeSweep"]).Position]);
                     }
                     else
                     {
@@ -741,7 +741,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         // Decrement gives the decrement label, and everything else reaching here,
                         // which is only increment, gives the increment label.
                         capSwitchModeCell.value =
-                          ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume
+                          ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume
                           ? AudiologyTranslator.GetString(AudiologyStringKeys.AdjustmentsUiGestureDecrementVolumeLabel)
                           : AudiologyTranslator.GetString(AudiologyStringKeys.AdjustmentsUiGestureIncrementVolumeLabel);
                     }
@@ -749,54 +749,54 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 //Daedalos, Benbow and Legacy 64
                 else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Tinnitus))
                 {
-                    if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null)
+                    if (instrument.Adjustments["GestureShortPress"] != null)
                     {
                         // A missing extended press counts as 0. For example, short 10 with no
                         // extended press reads row (10, 0), the increment tinnitus label.
                         int gestureExtendedPressPosition =
-                            ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress])?.Position ?? 0;
+                            ((IPositionAdjustment)instrument.Adjustments["GestureExtendedPress"])?.Position ?? 0;
                         // Pairs with no row in the tinnitus table leave the value unset.
                         if (TinnitusPushButtonModeToUserControlFunctionStringKeys.ContainsKey(
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position, gestureExtendedPressPosition))
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position, gestureExtendedPressPosition))
                         {
                             capSwitchModeCell.value = AudiologyTranslator.GetString(TinnitusPushButtonModeToUserControlFunctionStringKeys[
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position, gestureExtendedPressPosition]);
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position, gestureExtendedPressPosition]);
                         }
                     }
                 }
                 else
                 {
-                    if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null && instrument.Adjustments[InstrumentAdjustments.GestureCapacativeSweep] != null &&
-                        (((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position != (int)UserControlGestureShortPressPushButtonMode.IncrementVolume ||
-                        ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position != (int)UserControlGestureShortPressPushButtonMode.DecrementVolume))
+                    if (instrument.Adjustments["GestureShortPress"] != null && instrument.Adjustments["GestureCapacativeSweep"] != null &&
+                        (((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position != (int)UserControlGestureShortPressPushButtonMode.IncrementVolume ||
+                        ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position != (int)UserControlGestureShortPressPushButtonMode.DecrementVolume))
                     {
                         // Pairs with no row in the cap switch table leave the value unset.
                         if (CapSwitchModeToUserControlFunctionStringKeys.ContainsKey(
-                            ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position,
-                            ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureCapacativeSweep]).Position))
+                            ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position,
+                            ((IPositionAdjustment)instrument.Adjustments["GestureCapacativeSweep"]).Position))
                         {
                             capSwitchModeCell.value = AudiologyTranslator.GetString(CapSwitchModeToUserControlFunctionStringKeys[
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position,
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureCapacativeSweep]).Position]);
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position,
+                                ((IPositionAdjustment)instrument.Adjustments["GestureCapacativeSweep"]).Position]);
                         }
                     }
-                    else if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null && instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress] != null)
+                    else if (instrument.Adjustments["GestureShortPress"] != null && instrument.Adjustments["GestureExtendedPress"] != null)
                     {
                         // The volume mapping applies only when the extended press is at position
                         // 0. Any other extended position falls through to the sound-off label.
-                        if (((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress]).Position == 0)
+                        if (((IPositionAdjustment)instrument.Adjustments["GestureExtendedPress"]).Position == 0)
                         {
-                            if (((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.VolumeToggle ||
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolume ||
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume ||
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolumeWhenExtremeLongPress ||
-                                ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolumeWhenExtremeLongPress)
+                            if (((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.VolumeToggle ||
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolume ||
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolume ||
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.IncrementVolumeWhenExtremeLongPress ||
+                                ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position == (int)UserControlGestureShortPressPushButtonMode.DecrementVolumeWhenExtremeLongPress)
                             {
                                 // No ContainsKey check precedes this lookup. Every short-press
                                 // mode accepted above therefore needs a row with extended press 0
                                 // in the push button table.
                                 capSwitchModeCell.value = AudiologyTranslator.GetString(PushButtonModeToUserControlFunctionStringKeys[
-                                    ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position, ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureExtendedPress]).Position]);
+                                    ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position, ((IPositionAdjustment)instrument.Adjustments["GestureExtendedPress"]).Position]);
                                 // Returns early so the sound-off label below does not overwrite
                                 // the volume label.
                                 return capSwitchModeCell;
@@ -806,8 +806,8 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         //push button per spec
                         capSwitchModeCell.value = AudiologyTranslator.GetString(AudiologyStringKeys.AdjustmentsUiTinnitusSoundOffLabel);
                     }
-                    else if (instrument.Adjustments[InstrumentAdjustments.GestureShortPress] != null &&
-                        ((IPositionAdjustment)instrument.Adjustments[InstrumentAdjustments.GestureShortPress]).Position != (int)UserControlGestureShortPressPushButtonMode.Mute &&
+                    else if (instrument.Adjustments["GestureShortPress"] != null &&
+                        ((IPositionAdjustment)instrument.Adjustments["GestureShortPress"]).Position != (int)UserControlGestureShortPressPushButtonMode.Mute &&
                         instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.DaedalusArray)
                     {
                         // On a Daedalus array, any short-press mode other than mute is reported as

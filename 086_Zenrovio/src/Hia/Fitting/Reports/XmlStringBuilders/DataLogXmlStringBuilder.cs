@@ -24,13 +24,13 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
         /// </summary>
         private readonly FirmwareInputLevelMapping[] _FirmwareInputLevelMappings = new[]
             {
-                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Lv1 }, "<40"),
-                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Lv2, FirmwareInputLevel.Lv3}, "40-50"),
-                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Lv4, FirmwareInputLevel.Lv5}, "50-60"),
-                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Lv6, FirmwareInputLevel.Lv7}, "60-70"),
-                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Lv8, FirmwareInputLevel.Lv9}, "70-80"),
-                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Lv10, FirmwareInputLevel.Lv11 }, "80-90"),
-                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Lv12 }, ">90"),
+                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Below40 }, "<40"),
+                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Between40and45, FirmwareInputLevel.Between45and50}, "40-50"),
+                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Between50and55, FirmwareInputLevel.Between55and60}, "50-60"),
+                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Between60and65, FirmwareInputLevel.Between65and70}, "60-70"),
+                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Between70and75, FirmwareInputLevel.Between75and80}, "70-80"),
+                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Between80and85, FirmwareInputLevel.Between85and90 }, "80-90"),
+                new FirmwareInputLevelMapping(new[] { FirmwareInputLevel.Above90 }, ">90"),
             };
 
         private bool[] _calcAvg;
@@ -252,7 +252,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         }
 
                         //memory[ALL], used later for Volume Control adjustment
-                        IDataLogMemoryV1 all = dataLogs[hiaIndex].GetDataLogMemory(MemoryType.All);
+                        IDataLogMemoryV1 all = dataLogs[hiaIndex].GetDataLogMemory(MemoryType.AllMemories);
 
                         //get instrument configuration
                         string[] instrumentConfiguration = GetInstrumentConfiguration(instruments[hiaIndex]);
@@ -485,17 +485,17 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         }
 
                         //directionality Usage - optional
-                        if (instruments[hiaIndex].Definition.SupportsCircuitFeature(CircuitFeatures.Directionality))
+                        if (instruments[hiaIndex].Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
                         {
                             commonData.directionalUsageData = FillDirectionalUsageData(memSet, instruments[hiaIndex].Memories, hiaIndex, isSufficientDataLogged, isTopazOrOpal);
                         }
 
                         //self diagnostics - optional
-                        if (instruments[hiaIndex].Definition.SupportsAudiologyFeature(AudiologyFeature.DiagnosticsResultsAccessible))
+                        if (instruments[hiaIndex].Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                         {
                             commonData.selfDiagData = FillSelfDiagnosticsData(instruments[hiaIndex].SelfDiagnostics,
                                                                               instruments[hiaIndex].Definition.SupportsCircuitFeature(
-                                                                              CircuitFeatures.Directionality),
+                                                                              CircuitFeatures.Directional),
                                                                               isSufficientDataLogged);
                         }
 
@@ -505,7 +505,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         {
                             //T2 data and memory structure is available only for Tatras (DataLogV2 class)
                             IDataLogV2 dataLogV2 = dataLogs[hiaIndex] as IDataLogV2;
-                            IDataLogMemoryV2 memV2 = dataLogs[hiaIndex].GetDataLogMemory(MemoryType.All) as IDataLogMemoryV2;
+                            IDataLogMemoryV2 memV2 = dataLogs[hiaIndex].GetDataLogMemory(MemoryType.AllMemories) as IDataLogMemoryV2;
 
                             // Per-memory data is built only when the All memory is a V2 memory.
                             // The regular memories are then assumed to be V2 as well.
@@ -736,22 +736,22 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             switch (i)
             {
                 case 0:
-                    recommendationCategory = RecommendationCategory.MemoryOne;
+                    recommendationCategory = RecommendationCategory.Memory1;
 
                     break;
 
                 case 1:
-                    recommendationCategory = RecommendationCategory.MemoryTwo;
+                    recommendationCategory = RecommendationCategory.Memory2;
 
                     break;
 
                 case 2:
-                    recommendationCategory = RecommendationCategory.MemoryThree;
+                    recommendationCategory = RecommendationCategory.Memory3;
 
                     break;
 
                 case 3:
-                    recommendationCategory = RecommendationCategory.MemoryFour;
+                    recommendationCategory = RecommendationCategory.Memory4;
 
                     break;
             }
@@ -839,18 +839,18 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                     break;
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     featureName = AudiologyTranslator.GetString(AudiologyStringKeys.DataLog_WindNoise);
 
                     break;
 
                 case EnvironmentType.MachineNoise:
-                    featureName = instruments[instrumentID].GetTranslatedSynonym(Synonyms.MachineNoise);
+                    featureName = instruments[instrumentID].GetTranslatedSynonym(Synonyms.MechanicalSounds);
 
                     break;
 
                 case EnvironmentType.NoiseManagement:
-                    featureName = instruments[instrumentID].GetTranslatedSynonym(Synonyms.NoiseManagement);
+                    featureName = instruments[instrumentID].GetTranslatedSynonym(Synonyms.NoiseSystemNameBase);
 
                     break;
 
@@ -888,7 +888,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                     break;
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     reduction = ((IAdjustment)memory.Adjustments["WindNoiseGainReduction"]).PerformanceString;
 
                     break;
@@ -954,7 +954,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                     break;
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     channelsSet.channelData = LimitChannelData(memory.WindNoiseGainReductionPerChannel, max);
 
                     break;
@@ -1005,7 +1005,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                     break;
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     channelsSet.channelData = LimitChannelData(memory.WindNoiseGainReductionPerChannel, max);
 
                     break;
@@ -1117,9 +1117,9 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     case EnvironmentType.Quiet:
                         return (double)dataLog.MaxEnvironmentGainAdaptationData.Quiet;
 
-                    case EnvironmentType.WindNoise:
+                    case EnvironmentType.TotalWindNoise:
                         // Wind noise has a separate maximum when directionality is supported.
-                        return (double)(instruments[instrumentID].Definition.SupportsCircuitFeature(CircuitFeatures.Directionality)
+                        return (double)(instruments[instrumentID].Definition.SupportsCircuitFeature(CircuitFeatures.Directional)
                             ? dataLog.MaxEnvironmentGainAdaptationData.WindNoisePdiSupported
                             : dataLog.MaxEnvironmentGainAdaptationData.WindNoise);
                 }
@@ -1315,7 +1315,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             if (instruments[instrumentID].Memories[0].Adjustments["WindNoiseGainReduction"] != null)
             {
                 AdaptiveFeatureElement windNoiseGainReduction = FillAdaptiveFeatureData(dataLogMemories, memories,
-                                                                                               EnvironmentType.WindNoise,
+                                                                                               EnvironmentType.TotalWindNoise,
                                                                                                instrumentID);
 
                 list.Add(windNoiseGainReduction);
@@ -1382,13 +1382,13 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                 IAudiologyInstrument instrument = instruments[instrumentID];
 
-                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ClassicAutoAcclimatization) ||
-                    instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TatraAutoAcclimatization))
+                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization) ||
+                    instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
                 {
                     environmentType = EnvironmentType.SoundDirectionLearning;
                 }
-                else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ClassicDirectionality) ||
-                         instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TatraDirectionality))
+                else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsDirectionality) ||
+                         instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsDirectionality))
                 {
                     environmentType = EnvironmentType.MicrophoneLocation;
                 }
@@ -1404,14 +1404,14 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
         private double[] GetRoundedMemoryPercentages(Dictionary<MemoryType, double> memPercentages)
         {
-            var filtered = memPercentages.Where(m => m.Key != MemoryType.All);
+            var filtered = memPercentages.Where(m => m.Key != MemoryType.AllMemories);
             // This rounds each share to a whole percent with midpoint away from zero. For example,
             // 0.125 becomes 13, not the banker's 12.
             var percentages = filtered.Select(p => Math.Round(100 * p.Value, MidpointRounding.AwayFromZero)).ToArray();
             var totalRoundedPart = percentages.Sum();
             // Ties are broken by dictionary enumeration order, because First returns the earliest
             // entry holding the maximum. The dictionary must hold at least one entry besides
-            // MemoryType.All, or Max throws.
+            // MemoryType.AllMemories, or Max throws.
             var largestVal = filtered.Max(p => p.Value);
             var largestPart = filtered.First(p => p.Value == largestVal).Key;
 
@@ -1460,10 +1460,10 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     memoryElement.timeSpendInMemory = processed ? string.Format(CultureInfo.CurrentCulture, "{0}%", timeSpendInMemory) : AudiologyTranslator.GetString(AudiologyStringKeys.NotAvailable);
 
                     memoryElement.featuresData = GetFeaturesData(dataLogMemories[memory.MemoryIndex], memory, vcAdjustment, instrumentID, noTimeSpentInMemory,
-                        instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteVolumeControlForIOS));
+                        instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.iOSRemoteVolumeControl));
 
                     if (vcAdjustment != null &&
-                        !instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteVolumeControlForIOS) &&
+                        !instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.iOSRemoteVolumeControl) &&
                         !noTimeSpentInMemory)
                     {
                         // What is the Average Program change
@@ -1674,7 +1674,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 case EnvironmentType.NoiseOnly:
                     return dataLogMemory.NoiseOnlyGainReductionPerChannel;
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     return dataLogMemory.WindNoiseGainReductionPerChannel;
 
                 // MusicAdaptation and any unlisted type yield NaN for every channel.
@@ -1720,7 +1720,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             {
                 FeatureElement windNoiseGainReduction = GetFeatureElement(dataLogMemory, memory, vcAdjustment,
                                                                                  instrumentID,
-                                                                                 EnvironmentType.WindNoise,
+                                                                                 EnvironmentType.TotalWindNoise,
                                                                                  isNoTimeSpendInMemory,
                                                                                  usesIOSRemoteVolumeControl);
                 features.Add(windNoiseGainReduction);
@@ -1772,15 +1772,15 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
             IAudiologyInstrument instrument = instruments[instrumentID];
 
-            if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ClassicAutoAcclimatization) ||
-                instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TatraAutoAcclimatization))
+            if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization) ||
+                instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
             {
                 features.Add(GetFeatureElement(dataLogMemory, memory, vcAdjustment, instrumentID,
                                                EnvironmentType.SoundDirectionLearning, isNoTimeSpendInMemory,
                                                usesIOSRemoteVolumeControl));
             }
-            else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ClassicDirectionality) ||
-                     instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TatraDirectionality))
+            else if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsDirectionality) ||
+                     instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsDirectionality))
             {
                 features.Add(GetFeatureElement(dataLogMemory, memory, vcAdjustment, instrumentID,
                                                EnvironmentType.MicrophoneLocation, isNoTimeSpendInMemory,
@@ -1805,12 +1805,12 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     // Nice OWN is off, getting other values from Expansion and Nice OTHER is off, , getting other values from WindNoiseGainReduction
                     return (memory.Adjustments[GetExpansionAdjustmentName(instruments[instrumentID])] != null);
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     // Note: if feature exists and firmware is older than Firmware2, return true, else false.
                     if (memory.Adjustments["WindNoiseGainReduction"] != null)
                     {
                         // Wind noise counts toward 100% only on firmware older than Firmware2.
-                        return !instruments[instrumentID].Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Firmware2);
+                        return !instruments[instrumentID].Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Firmware.Firmware_2);
                     }
                     return false;
 
@@ -1824,15 +1824,15 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                     return (memory.Adjustments[GetNoiseOnlyAdjustmentName(instruments[instrumentID])] != null);
 
                 case EnvironmentType.SoundDirectionLearning:
-                    return (instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.ClassicAutoAcclimatization) ||
-                            instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.TatraAutoAcclimatization));
+                    return (instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization) ||
+                            instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization));
 
                 case EnvironmentType.MicrophoneLocation:
-                    return (instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.ClassicDirectionality) ||
-                            instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.TatraDirectionality));
+                    return (instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsDirectionality) ||
+                            instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsDirectionality));
 
                 case EnvironmentType.MusicAdaptation:
-                    return instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.MusicProcessing);
+                    return instruments[instrumentID].Definition.SupportsAudiologyFeature(AudiologyFeature.MusicFeature);
 
                 default:
                     return false;
@@ -1954,7 +1954,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         element.occlusionIncrease = (dataLogV2.T2OcclusionControlIncreaseCount);
                         element.occlusionDecrease = (dataLogV2.T2OcclusionControlDecreaseCount);
 
-                        if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DiagnosticCheck))
+                        if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                         {
                             element.feature = dataLogV2.T2InitiatedSelfCheckDiagnostics;
                             element.selfCheck = dataLogV2.T2InitiatedSelfCheckDiagnostics;
@@ -2001,7 +2001,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 switch (((IPositionAdjustment)capSwitch).Position)
                 {
                     // CapAll
-                    case (int)CapSwitchMode.CapAll:
+                    case (int)CapSwitchMode.Dual:
                         element.setting = AudiologyTranslator.GetString(AudiologyStringKeys.CapSwitchMode_CapAll);
                         element.sweepDown = sufficientDataLogged ? CountMeasurementFormatter.FormatMeasurement(dataLogV2.AvgDailySweepDownCount) : AudiologyTranslator.GetString(AudiologyStringKeys.NotAvailable);
                         element.sweepUp = sufficientDataLogged ? CountMeasurementFormatter.FormatMeasurement(dataLogV2.AvgDailySweepUpCount) : AudiologyTranslator.GetString(AudiologyStringKeys.NotAvailable);
@@ -2009,7 +2009,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         break;
 
                     // Sweep
-                    case (int)CapSwitchMode.SweepOnly:
+                    case (int)CapSwitchMode.VCSweep:
                         element.setting = AudiologyTranslator.GetString(AudiologyStringKeys.CapSwitchMode_SweepOnly);
                         element.sweepDown = AudiologyTranslator.GetString(AudiologyStringKeys.NotAvailable);
                         element.sweepUp = AudiologyTranslator.GetString(AudiologyStringKeys.NotAvailable);
@@ -2017,7 +2017,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         break;
 
                     // Tap
-                    case (int)CapSwitchMode.TapOnly:
+                    case (int)CapSwitchMode.VCTap:
                         element.setting = AudiologyTranslator.GetString(AudiologyStringKeys.CapSwitchMode_TapOnly);
 
                         element.sweepDown = sufficientDataLogged ? CountMeasurementFormatter.FormatMeasurement(dataLogV2.AvgDailySweepDownCount) : AudiologyTranslator.GetString(AudiologyStringKeys.NotAvailable);
@@ -2026,7 +2026,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         break;
 
                     // Nothing
-                    case (int)CapSwitchMode.NoAction:
+                    case (int)CapSwitchMode.None:
 
                         element.setting = AudiologyTranslator.GetString(AudiologyStringKeys.CapSwitchMode_NoAction);
                         element.sweepDown = AudiologyTranslator.GetString(AudiologyStringKeys.NotAvailable);
@@ -2081,7 +2081,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                     break;
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     adjustment = memory.Adjustments["WindNoiseGainReduction"];
 
                     break;
@@ -2137,7 +2137,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 case EnvironmentType.NoiseManagement:
                     return isPurifySettingOn ? "100%" : "0%";
 
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     return isPurifySettingOn ? "100%" : "0%";
 
                 case EnvironmentType.MachineNoise:
@@ -2258,7 +2258,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 selfDiagSet.diagnosticsAttempted = selfDiagnostics.NumberOfUserRuns;
 
                 // Only successful or partial runs carry values. Otherwise every row is -1.
-                if (selfDiagnostics.DiagnosticsCompletedState == DiagnosticsCompletedState.Success
+                if (selfDiagnostics.DiagnosticsCompletedState == DiagnosticsCompletedState.CompletedPassed
                     || selfDiagnostics.DiagnosticsCompletedState == DiagnosticsCompletedState.Partial)
                 {
                     selfDiagSet.selfDiagDataElement[0].value = selfDiagnostics.CircuitPercentGood;
@@ -2533,9 +2533,9 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             averageInputElement = new MemoryAverageInputElement();
             averageInputElement.memoryID = AudiologyTranslator.GetString(AudiologyStringKeys.DataLog_All);
             averageInputElement.inputLevel = new InpuLevel();
-            averageInputElement.inputLevel.lvl50 = isSufficientDataLogged ? Convert.ToInt32(100 * all.InputLevelPercentage[DisplayInputLevel.Lv50]) : 0;
-            averageInputElement.inputLevel.lvl5080 = isSufficientDataLogged ? Convert.ToInt32(100 * all.InputLevelPercentage[DisplayInputLevel.Lv5080]) : 0;
-            averageInputElement.inputLevel.lvl80 = isSufficientDataLogged ? Convert.ToInt32(100 * all.InputLevelPercentage[DisplayInputLevel.Lv80]) : 0;
+            averageInputElement.inputLevel.lvl50 = isSufficientDataLogged ? Convert.ToInt32(100 * all.InputLevelPercentage[DisplayInputLevel.Soft]) : 0;
+            averageInputElement.inputLevel.lvl5080 = isSufficientDataLogged ? Convert.ToInt32(100 * all.InputLevelPercentage[DisplayInputLevel.Average]) : 0;
+            averageInputElement.inputLevel.lvl80 = isSufficientDataLogged ? Convert.ToInt32(100 * all.InputLevelPercentage[DisplayInputLevel.Loud]) : 0;
 
             averageInputElements[memoryCount] = averageInputElement;
 
@@ -2629,19 +2629,19 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 switch (memoryIndex)
                 {
                     case 0:
-                        return MemoryType.M1;
+                        return MemoryType.Memory1;
 
                     case 1:
-                        return MemoryType.M2;
+                        return MemoryType.Memory2;
 
                     case 2:
-                        return MemoryType.M3;
+                        return MemoryType.Memory3;
 
                     case 3:
-                        return MemoryType.M4;
+                        return MemoryType.Memory4;
                 }
 
-                return MemoryType.M1;
+                return MemoryType.Memory1;
             }
 
             /// <summary>
@@ -2654,16 +2654,16 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 // Memory types other than M1 to M4 fall back to index 0.
                 switch (memoryType)
                 {
-                    case MemoryType.M1:
+                    case MemoryType.Memory1:
                         return 0;
 
-                    case MemoryType.M2:
+                    case MemoryType.Memory2:
                         return 1;
 
-                    case MemoryType.M3:
+                    case MemoryType.Memory3:
                         return 2;
 
-                    case MemoryType.M4:
+                    case MemoryType.Memory4:
                         return 3;
                 }
 

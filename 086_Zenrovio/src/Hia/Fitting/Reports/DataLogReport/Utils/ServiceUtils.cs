@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.Utils
             {
                 // Speech and Quiet share the Normal palette, so they cannot be told apart by
                 // color.
-                case EnvironmentType.Speech:
+                case EnvironmentType.SpeechOnly:
                 case EnvironmentType.Quiet:
                     if (colorID == 1)
                         color = FeaturesColors.NormalColor1;
@@ -35,13 +35,13 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.Utils
                     else
                         color = FeaturesColors.QuietColor2;
                     break;
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     if (colorID == 1)
                         color = FeaturesColors.WindColor1;
                     else
                         color = FeaturesColors.WindColor2;
                     break;
-                case EnvironmentType.Mechanical:
+                case EnvironmentType.MachineNoise:
                     if (colorID == 1)
                         color = FeaturesColors.MechanicalColor1;
                     else
@@ -73,16 +73,16 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.Utils
             switch (head)
             {
                 case EnvironmentType.Quiet:
-                case EnvironmentType.Speech:
+                case EnvironmentType.SpeechOnly:
                     color = FeaturesColors.NormalColor1;
                     break;
                 case EnvironmentType.Quietest:
                     color = FeaturesColors.QuietColor1;
                     break;
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     color = FeaturesColors.WindColor1;
                     break;
-                case EnvironmentType.Mechanical:
+                case EnvironmentType.MachineNoise:
                     color = FeaturesColors.MechanicalColor1;
                     break;
                 case EnvironmentType.Other:
@@ -104,15 +104,15 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.Utils
             Color color = TextColors.DefaultText;
             switch (head)
             {
-                case EnvironmentType.Mechanical:
+                case EnvironmentType.MachineNoise:
                 case EnvironmentType.Quiet:
-                case EnvironmentType.Speech:
+                case EnvironmentType.SpeechOnly:
                 case EnvironmentType.Quietest:
                     color = TextColors.BlackText;
                     break;
                 case EnvironmentType.NoiseOnly:
                 case EnvironmentType.Other:
-                case EnvironmentType.WindNoise:
+                case EnvironmentType.TotalWindNoise:
                     color = TextColors.WhiteText;
                     break;
             }
