@@ -3,7 +3,6 @@ using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using InspireStringEnums;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 

@@ -5,8 +5,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Feature.Common;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
-using Zenrovio.Hia.Audiology.Instrument.SingleSide;
 using Zenrovio.Inspire.OfficeSystem;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore

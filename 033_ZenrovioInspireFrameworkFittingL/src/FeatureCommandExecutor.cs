@@ -7,12 +7,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Feature.Common;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
-using Zenrovio.Hia.Audiology.Instrument.SingleSide;
-using Zenrovio.Hia.Audiology.Instrument.SingleSide.Communications.ReadWrite;
-using Zenrovio.Hia.Communications;
 using System.Diagnostics.CodeAnalysis;
-using Zenrovio.Hia.Audiology.Communications.Manager;
 using Zenrovio.Inspire.OfficeSystem;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore

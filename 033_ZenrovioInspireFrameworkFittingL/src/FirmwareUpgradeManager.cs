@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {

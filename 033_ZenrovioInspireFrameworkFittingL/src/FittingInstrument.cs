@@ -8,7 +8,6 @@ using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Fitting.Undo;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Diagnostics;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
 using Zenrovio.Inspire.Framework.FittingLogicCore.Managers;
 using Zenrovio.Inspire.Framework.GlobalResources;

@@ -3,20 +3,9 @@ using System.Windows;
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
-using Zenrovio.Hia.Audiology.Instrument.Feature;
-using Zenrovio.Hia.Audiology.Instrument.Feature.Functionality;
-using Zenrovio.Hia.Audiology.Instrument.Feature.Functionality.Enumerations;
-using Zenrovio.Hia.Audiology.Instrument.Feature.Tinnitus.E2E;
-using Zenrovio.Hia.Audiology.Instrument.Feature.Tinnitus.ToneGenerator;
-using Zenrovio.Hia.Audiology.Instrument.Feature.Tinnitus.UserControlled;
-using Zenrovio.Hia.Audiology.Tatra100;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Inspire.OfficeSystem.Noah4;
 using Zenrovio.Translation;
-using TpxDataStore;
-using Zenrovio.Inspire.InspireStringEnums;
-using Zenrovio.Inspire.OfficeSystem.DataModels;
 using Zenrovio.Hia.Fitting.ExpertAssistant;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore

@@ -4,31 +4,21 @@ using System.Globalization;
 using System.Linq;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Common;
-using Zenrovio.Hia.Audiology.Communications.Data;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.Common;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Feature.TinnitusE2E.Interfaces;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
-using Zenrovio.Hia.Audiology.FittingMath.MSG;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Error;
-using Zenrovio.Hia.Audiology.InstrumentBase.Audiologic;
-using Zenrovio.Hia.Audiology.InstrumentBase.Audiologic.Tatra100;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.MemoryAdjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic;
-using Zenrovio.Hia.Audiology.Instrument.Sound;
 using Zenrovio.Hia.Cloud.Data;
 using Zenrovio.Inspire.Cloud;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.Remoting.Json;
-using Zenrovio.InspireSupport;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {

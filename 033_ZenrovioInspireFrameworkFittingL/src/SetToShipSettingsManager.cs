@@ -1,6 +1,5 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Framework.GlobalResources;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore

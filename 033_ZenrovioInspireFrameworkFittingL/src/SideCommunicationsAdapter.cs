@@ -2,15 +2,12 @@ using System;
 using System.Globalization;
 using Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows;
 using Zenrovio.Framework;
-using Zenrovio.Framework.WeakEvents;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Instrument;
 using System.Linq;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Noah;
-using Zenrovio.Hia.Audiology.Instrument.Feature.StatusTransfer;
 using Zenrovio.Inspire.Framework.Communications;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore

@@ -251,7 +251,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         {
             // The circuit feature picks the generic DRVC step size class. Without it, the Turing
             // variant is used.
-            if (ai.Definition.SupportsCircuitFeature(CircuitFeatures.VolumeControlStepSize))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.VolumeControlStepSize))
             {
                 return new HIAVolumeControlStepSizeForDRVCAdjustment();
             }

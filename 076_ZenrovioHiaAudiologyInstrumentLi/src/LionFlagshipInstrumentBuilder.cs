@@ -85,7 +85,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
             // Dynamic directionality is added only when the circuit supports it, and not
             // supporting it does not stop the later steps.
-            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.DynamicDirectionality))
+            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(
                     CreateE2EDynamicDirectionalityEnabledAdjustment(audInst), 
@@ -112,7 +112,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
             #region MusicAdaptation on Lion
             // If instrument doesn't support MusicAdaptation, exit early.
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicAdaptationWireless))
+            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicAdaptation))
                 return;
 
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(
@@ -206,7 +206,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         {
             // RTE circuits get the generic step-size adjustment. All others get the Turing
             // variant.
-            if (ai.Definition.SupportsCircuitFeature(CircuitFeatures.RTE))
+            if (ai.Definition.SupportsCircuitFeature(CircuitFeatures.Ric))
             {
                 return new HIAVolumeControlStepSizeForDRVCAdjustment();
             }
@@ -221,8 +221,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneFrequency CreateDTMFUnlockBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
             // No DTMF on HB or HC; Only monaural; HC not supported on Turing
-            if (ai.Definition.Catalog == (ProductCatalog)712) return null;
-            else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Monaural)
+            if (ai.Definition.Catalog == (Catalog)712) return null;
+            else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return new InstrumentBase.Turing100.Adjustments.HIATuringDTMFUnlockBeepToneFrequency();
             }
@@ -232,8 +232,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
             // No DTMF on HB or HC; Only monaural; HC not supported on Turing
-            if (ai.Definition.Catalog == (ProductCatalog)712) return null;
-            else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Monaural)
+            if (ai.Definition.Catalog == (Catalog)712) return null;
+            else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return new InstrumentBase.Turing100.Adjustments.HIATuringDTMFUnlockBeepToneLevel();
             }
@@ -243,8 +243,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
             // The same catalog and monaural rule as the frequency and level settings.
-            if (ai.Definition.Catalog == (ProductCatalog)712) return null;
-            else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Monaural)
+            if (ai.Definition.Catalog == (Catalog)712) return null;
+            else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return new InstrumentBase.Turing100.Adjustments.HIATuringDTMFUnlockBeepToneEnabled();
             }

@@ -76,7 +76,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
 			// Dynamic directionality is added only when the circuit reports
 			// E2EDynamicDirectionality, so the other Turing instruments do without it.
-			if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.E2EDynamicDirectionality))
+			if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
 			{
 				HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(CreateE2EDynamicDirectionalityEnabledAdjustment(audInst), audInst);
 			}
@@ -88,7 +88,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 			HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(CreateNoiseControlIndicatorLevelAdjustment(audInst), audInst);
 
 			// Music adaptation needs its own audiology feature on top of Turing.
-			if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AS0104AuraMusicAdaptation))
+			if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicAdaptation))
 			{
 				HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new E2EMusicAdaptationEnabled(), audInst);
 			}
@@ -170,7 +170,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 			// The three circuit flags are combined into a single mask before the check. Which
 			// flags must match is decided by SupportsCircuitFeature.
 			if (ai.Definition.SupportsCircuitFeature(
-				CircuitFeatures.Mosaic | CircuitFeatures.E2E | CircuitFeatures.E2EDynamicDirectionality))
+				CircuitFeatures.Mosaic | CircuitFeatures.E2E | CircuitFeatures.Directional))
 			{
 				return new HIAVolumeControlStepSizeForDRVCAdjustment();
 			}
@@ -188,11 +188,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 		{
 			// LeapBoostCic is checked first, so it never gets this adjustment, whatever its CROS
 			// type. The same order is used for the level and enabled unlock tones below.
-			if (ai.Definition.Catalog == Catalog.LeapBoostCic)
+			if (ai.Definition.Catalog == Catalog.KIND)
 			{
 				return null;
 			}
-			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				return new HIATuringDTMFUnlockBeepToneFrequency();
 			}
@@ -201,11 +201,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
 		protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
 		{
-			if (ai.Definition.Catalog == Catalog.LeapBoostCic)
+			if (ai.Definition.Catalog == Catalog.KIND)
 			{
 				return null;
 			}
-			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				return new HIATuringDTMFUnlockBeepToneLevel();
 			}
@@ -214,11 +214,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
 		protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
 		{
-			if (ai.Definition.Catalog == Catalog.LeapBoostCic)
+			if (ai.Definition.Catalog == Catalog.KIND)
 			{
 				return null;
 			}
-			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				return new HIATuringDTMFUnlockBeepToneEnabled();
 			}

@@ -150,7 +150,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 			// The three circuit flags are combined into a single mask before the check. Which
 			// flags must match is decided by SupportsCircuitFeature.
 			if (ai.Definition.SupportsCircuitFeature(
-				CircuitFeatures.Mosaic | CircuitFeatures.E2E | CircuitFeatures.E2EDynamicDirectionality))
+				CircuitFeatures.Mosaic | CircuitFeatures.E2E | CircuitFeatures.Directional))
 			{
 				return new HIAVolumeControlStepSizeForDRVCAdjustment();
 			}
@@ -168,11 +168,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 		{
 			// LeapBoostCic is checked first, so it never gets this adjustment, whatever its CROS
 			// type. The same order is used for the level and enabled unlock tones below.
-			if (ai.Definition.Catalog == Catalog.LeapBoostCic)
+			if (ai.Definition.Catalog == Catalog.KIND)
 			{
 				return null;
 			}
-			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				return new HIATuringDTMFUnlockBeepToneFrequency();
 			}
@@ -181,11 +181,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
 		protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
 		{
-			if (ai.Definition.Catalog == Catalog.LeapBoostCic)
+			if (ai.Definition.Catalog == Catalog.KIND)
 			{
 				return null;
 			}
-			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				return new HIATuringDTMFUnlockBeepToneLevel();
 			}
@@ -194,11 +194,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
 		protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
 		{
-			if (ai.Definition.Catalog == Catalog.LeapBoostCic)
+			if (ai.Definition.Catalog == Catalog.KIND)
 			{
 				return null;
 			}
-			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+			else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
 			{
 				return new HIATuringDTMFUnlockBeepToneEnabled();
 			}

@@ -102,7 +102,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
             // Dynamic directionality also needs its own circuit feature. Passing only the manual
             // program change check is not enough.
-            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.WirelessDynamicDirectionalityEnabled))
+            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(
                     CreateE2EDynamicDirectionalityEnabledAdjustment(audInst), audInst);
@@ -116,7 +116,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
             // Music adaptation is the only adjustment here gated by a second audiology feature,
             // and the mid level tier is the only one that adds it.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.Music_Adaptation))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicAdaptation))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new E2EMusicAdaptationEnabled(), audInst);
             }
@@ -281,7 +281,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         {
             // When the definition has a VolumeControlStepSize circuit feature, the generic DRVC
             // step size adjustment is used. Otherwise the Turing variant is used.
-            if (ai.Definition.SupportsCircuitFeature(CircuitFeatures.VolumeControlStepSize))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.VolumeControlStepSize))
             {
                 return new HIAVolumeControlStepSizeForDRVCAdjustment();
             }
@@ -309,7 +309,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneFrequency CreateDTMFUnlockBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
             //DP3-10170
-            if (ai.Definition.Catalog == Catalog.K13)
+            if (ai.Definition.Catalog == Catalog.KIND)
                 return null;
 
             // The K13 catalog returns null before the device type is checked. Past that point,
@@ -332,7 +332,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
             //DP3-10170
-            if (ai.Definition.Catalog == Catalog.K13)
+            if (ai.Definition.Catalog == Catalog.KIND)
                 return null;
 
             // The same rule applies as for the unlock frequency: K13 and non CrosBiCros devices
@@ -354,7 +354,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
             //DP3-10170
-            if (ai.Definition.Catalog == Catalog.K13)
+            if (ai.Definition.Catalog == Catalog.KIND)
                 return null;
 
             // The same rule applies again for the enable flag. Keep all three unlock factories in

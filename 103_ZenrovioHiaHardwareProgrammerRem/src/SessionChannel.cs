@@ -5,7 +5,6 @@ using System.Threading;
 using System.Xml;
 using Google.ProtocolBuffers;
 using log4net;
-using Zenrovio.Hia.Engineering.Common.Interfaces;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.RemoteProgrammer.Protocol;
 using Zenrovio.Rpc;

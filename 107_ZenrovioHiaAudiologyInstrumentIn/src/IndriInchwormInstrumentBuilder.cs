@@ -256,7 +256,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.IndriInchworm
     /// Indri/Inchworm high-end instrument.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
-    public class IndriInchwormHighEndInstrumentBuilder : ImpalaHighEndInstrumentBuilder
+    public partial class IndriInchwormHighEndInstrumentBuilder : ImpalaHighEndInstrumentBuilder
     {
         #region IAudiologyInstrumentBuilder Members
         /// <inheritdoc/>

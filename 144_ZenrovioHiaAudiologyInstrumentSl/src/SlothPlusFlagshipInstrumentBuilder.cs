@@ -49,21 +49,21 @@ namespace Zenrovio.Hia.Audiology.Instrument.SlothPlus
         {
             // Returns null when the device lacks the personal-assistant feature, so no adjustment
             // exists and the indicator is skipped.
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistant)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                 ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument)
                 : null;
         }
 
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistant)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                 ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument)
                 : null;
         }
 
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistant)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                 ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument)
                 : null;
         }

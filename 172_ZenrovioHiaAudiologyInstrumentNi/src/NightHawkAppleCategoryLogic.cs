@@ -83,7 +83,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
             out string environmentName)
         {
             var memory = instrument.GetMemory(memoryIndex);
-            var indicator = memoryIndex.FromMemoryIndex();
+            var indicator = IndicatorIDExtensions.FromMemoryIndex(memoryIndex);
             // Adjustment names are 1-based while memory indexes are 0-based, so memory index 0
             // reads "Memory1IndicatorFrequency".
             var informativeMemoryIndicatorFrequency =

@@ -53,7 +53,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
             // Devices without TruLinkConnectivity_IS_AVAILABLE get none of the nine remote-control
             // and memory-indicator adjustments below.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.TruLinkConnectivity_IS_AVAILABLE))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(CreateRemoteControlEnabled(), audInst);
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new TuringRemoteControlSpecialFeatureAdjustment(), audInst);
@@ -82,7 +82,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override AppleCategoryLogic CreateMemoryEnvironmentNamingServiceAppleCategoryLogic(
             HIAInstrument audInst)
         {
-            if (audInst.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 // With the feature present, NightHawkAppleCategoryLogic replaces what the base
                 // would build; otherwise the base result is returned.
@@ -96,7 +96,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIANoiseControlLockBeepToneEnabled CreateNoiseControlIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorEnabledAdjustment();
             }
@@ -109,7 +109,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override HIANoiseControlLockBeepToneFrequency CreateNoiseControlIndicatorFrequencyAdjustment(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorFrequencyAdjustment();
             }
@@ -121,7 +121,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateNoiseControlIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorLevelAdjustment();
             }
@@ -192,7 +192,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesEnabledAdjustmentBase CreateANCSBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorEnabled();
             }
@@ -204,7 +204,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesFrequencyAdjustmentBase CreateANCSBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorFrequency();
             }
@@ -216,7 +216,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateANCSBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorLevel();
             }
@@ -229,7 +229,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override HIAStandbyBeepTonesEnabledAdjustment CreateHIAStandbyBeepTonesEnabledAdjustment(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new MuteIndicatorEnabledAdjustment();
             }
@@ -244,7 +244,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // Uses the entry-level Gen210 variant where the mid-level builder uses Gen216; the
             // feature check reads the parent instrument, not an ai argument.
-            if (this.parentHiaInstrument.Has((AudiologyFeature)AudiologyFeature.ConfigTwoStepQuietGainReductionRange))
+            if (this.parentHiaInstrument.Has(AudiologyFeature.ConfigTwoStepQuietGainReductionRange))
             {
                 return new TeslaGen210QuietGainReductionAdjustment();
             }

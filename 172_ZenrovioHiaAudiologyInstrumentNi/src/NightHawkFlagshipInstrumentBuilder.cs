@@ -64,7 +64,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
 
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1RemoteControl2))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl))
             {
                 AddInstrumentAdjustmentToInstrument(CreateRemoteControlEnabled(), audInst);
                 AddInstrumentAdjustmentToInstrument(new TuringRemoteControlSpecialFeatureAdjustment(), audInst);
@@ -101,7 +101,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override Hydra.AppleCategoryLogic CreateMemoryEnvironmentNamingServiceAppleCategoryLogic(HIAInstrument audInst)
         {
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new NightHawkAppleCategoryLogic(audInst);
             }
@@ -115,7 +115,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIANoiseControlLockBeepToneEnabled CreateNoiseControlIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorEnabledAdjustment();
             }
@@ -124,7 +124,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIANoiseControlLockBeepToneFrequency CreateNoiseControlIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorFrequencyAdjustment();
             }
@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateNoiseControlIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorLevelAdjustment();
             }
@@ -196,7 +196,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIABeepTonesEnabledAdjustmentBase CreateANCSBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorEnabled();
             }
@@ -205,7 +205,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesFrequencyAdjustmentBase CreateANCSBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorFrequency();
             }
@@ -214,7 +214,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateANCSBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorLevel();
             }
@@ -227,7 +227,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIAStandbyBeepTonesEnabledAdjustment CreateHIAStandbyBeepTonesEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                return new MuteIndicatorEnabledAdjustment();
             }
@@ -242,14 +242,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIADTMFUnlockBeepToneFrequency CreateDTMFUnlockBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == Catalog.northstar)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorFrequencyAdjustment();
                 }
@@ -260,14 +260,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == Catalog.northstar)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorLevelAdjustment();
                 }
@@ -278,14 +278,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == Catalog.northstar)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen1TruLink))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorEnabledAdjustment();
                 }
@@ -300,7 +300,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIAExpansionAdjustment CreateQuietGainReduction()
         {
-            if (parentHiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HasQuietGainReductionFullStartATSnr))
+            if (parentHiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ConfigTwoStepQuietGainReductionRange))
             {
                 return new TeslaGen224QuietGainReductionAdjustment();
             }
@@ -315,7 +315,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIADynDirSwitchingThresholds CreateDirectionalSwitchingAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen2Directionality))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalAdaptiveWindNoiseRedux))
             {
                 return new TeslaGen2DirectionalSwitching();
             }
@@ -325,12 +325,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIADynDirSwitchingThresholds CreateDynDirSwitchingThresholdsAdjustment(IAudiologyInstrument ai)
         {
-            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen2Directionality)) ? null : base.CreateDynDirSwitchingThresholdsAdjustment(ai);
+            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalAdaptiveWindNoiseRedux)) ? null : base.CreateDynDirSwitchingThresholdsAdjustment(ai);
         }
 
         protected override HIADynDirTransitionStep CreateHIADynDirTransitionStep(IAudiologyInstrument ai)
         {
-            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TeslaGen2Directionality)) ? null : base.CreateHIADynDirTransitionStep(ai);
+            return (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalAdaptiveWindNoiseRedux)) ? null : base.CreateHIADynDirTransitionStep(ai);
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
 
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessRemoteControl))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl))
             {
                 AddInstrumentAdjustmentToInstrument(CreateRemoteControlEnabled(), audInst);
 
@@ -252,13 +252,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override HIADTMFUnlockBeepToneFrequency CreateDTMFUnlockBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
             //ear suction
-            if (ai.Definition.Catalog == Catalog.RightEarSuction)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
             // Every CROS/BiCROS type except None falls through to the null at the end.
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
@@ -279,12 +279,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
             //ear suction
-            if (ai.Definition.Catalog == Catalog.RightEarSuction)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
@@ -304,12 +304,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
             //ear suction
-            if (ai.Definition.Catalog == Catalog.RightEarSuction)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
@@ -328,7 +328,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIAExpansionAdjustment CreateQuietGainReduction()
         {
-            if (parentHiaInstrument.Has(AudiologyFeature.TeslaGen2HighPrecisionHighFrequencyBoostBelow1kHz))
+            if (parentHiaInstrument.Has(AudiologyFeature.ConfigTwoStepQuietGainReductionRange))
             {
                 return new TeslaGen220QuietGainReductionAdjustment();
             }

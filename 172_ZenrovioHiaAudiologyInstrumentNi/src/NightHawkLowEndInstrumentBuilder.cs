@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
             // Everything in this block depends only on the RemoteControl feature. The six
             // memory-change indicator adjustments are therefore added only for remote-control
             // models, not for every TruLinkRadio model.
-            if (audInst.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.RemoteControl))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(CreateRemoteControlEnabled(), audInst);
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new TuringRemoteControlSpecialFeatureAdjustment(), audInst);
@@ -90,7 +90,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override AppleCategoryLogic CreateMemoryEnvironmentNamingServiceAppleCategoryLogic(HIAInstrument audInst)
         {
             // Radio models use NightHawkAppleCategoryLogic; all others keep the base logic.
-            if (audInst.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new NightHawkAppleCategoryLogic(audInst);
             }
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIANoiseControlLockBeepToneEnabled CreateNoiseControlIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorEnabledAdjustment();
             }
@@ -115,7 +115,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIANoiseControlLockBeepToneFrequency CreateNoiseControlIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorFrequencyAdjustment();
             }
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateNoiseControlIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorLevelAdjustment();
             }
@@ -156,37 +156,37 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected HIAInstrumentAdjustmentBase CreateTruLinkMemoryChangeIndicatorEnabled()
         {
-            return new MemoryIndicatorEnabledAdjustment(eMemoryChangeTone.TruLink);
+            return new MemoryIndicatorEnabledAdjustment(4);
         }
 
         protected HIAInstrumentAdjustmentBase CreateTruLinkMemoryChangeIndicatorFrequency()
         {
-            return new MemoryIndicatorFrequencyAdjustment(eMemoryChangeTone.TruLink);
+            return new MemoryIndicatorFrequencyAdjustment(4);
         }
 
         protected HIAInstrumentAdjustmentBase CreateTruLinkMemoryChangeIndicatorLevel()
         {
-            return new MemoryIndicatorLevelAdjustment(eMemoryChangeTone.TruLink);
+            return new MemoryIndicatorLevelAdjustment(4);
         }
 
         protected HIAInstrumentAdjustmentBase CreateStreamBoostMemoryChangeIndicatorEnabled()
         {
-            return new MemoryIndicatorEnabledAdjustment(eMemoryChangeTone.StreamBoost);
+            return new MemoryIndicatorEnabledAdjustment(5);
         }
 
         protected HIAInstrumentAdjustmentBase CreateStreamBoostMemoryChangeIndicatorFrequency()
         {
-            return new MemoryIndicatorFrequencyAdjustment(eMemoryChangeTone.StreamBoost);
+            return new MemoryIndicatorFrequencyAdjustment(5);
         }
 
         protected HIAInstrumentAdjustmentBase CreateStreamBoostMemoryChangeIndicatorLevel()
         {
-            return new MemoryIndicatorLevelAdjustment(eMemoryChangeTone.StreamBoost);
+            return new MemoryIndicatorLevelAdjustment(5);
         }
 
         protected override HIABeepTonesEnabledAdjustmentBase CreateANCSBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorEnabled();
             }
@@ -196,7 +196,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesFrequencyAdjustmentBase CreateANCSBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorFrequency();
             }
@@ -206,7 +206,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateANCSBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorLevel();
             }
@@ -220,7 +220,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         /// </summary>
         protected override HIAStandbyBeepTonesEnabledAdjustment CreateHIAStandbyBeepTonesEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new MuteIndicatorEnabledAdjustment();
             }
@@ -232,15 +232,15 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // SABRE_RIC gets no unlock tone adjustments at all. This check comes before the device
             // type test, so it wins even for a User device.
-            if (ai.Definition.Catalog == CatalogRecord.SABRE_RIC)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
                 return null;
 
             // Only a User device gets unlock tones; any other CrosBiCrosDeviceType falls through
             // to null. The same three-way choice is repeated in the level and enabled methods
             // below, so a change here must be made in all three to keep the trio consistent.
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.User)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorFrequencyAdjustment();
                 }
@@ -253,12 +253,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == CatalogRecord.SABRE_RIC)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
                 return null;
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.User)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorLevelAdjustment();
                 }
@@ -271,12 +271,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.Catalog == CatalogRecord.SABRE_RIC)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
                 return null;
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.User)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature(TahoeAudiologyFeature.TruLinkRadio))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorEnabledAdjustment();
                 }
@@ -291,7 +291,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // The choice depends on a feature of parentHiaInstrument rather than on a definition
             // argument, so that field must already be set when this runs.
-            if (parentHiaInstrument.Has(TeslaGen23Aug15AudiologyFeature.EnhanceSofter))
+            if (parentHiaInstrument.Has(AudiologyFeature.ConfigTwoStepQuietGainReductionRange))
             {
                 return new TeslaGen212QuietGainReductionAdjustment();
             }

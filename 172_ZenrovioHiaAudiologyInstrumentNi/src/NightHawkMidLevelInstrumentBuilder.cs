@@ -56,7 +56,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
             // Devices without TruLinkConnectivity_IS_AVAILABLE get none of the nine adjustments
             // below, neither remote-control nor memory-change indicators.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.TruLinkConnectivity_IS_AVAILABLE))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(CreateRemoteControlEnabled(), audInst);
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new TuringRemoteControlSpecialFeatureAdjustment(), audInst);
@@ -88,7 +88,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // With the feature present, NightHawkAppleCategoryLogic takes the place of whatever
             // the base would build; without it the base result is returned unchanged.
-            if (audInst.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new NightHawkAppleCategoryLogic(audInst);
             }
@@ -100,7 +100,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIANoiseControlLockBeepToneEnabled CreateNoiseControlIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorEnabledAdjustment();
             }
@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override HIANoiseControlLockBeepToneFrequency CreateNoiseControlIndicatorFrequencyAdjustment(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorFrequencyAdjustment();
             }
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateNoiseControlIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new TuringNoiseControlIndicatorLevelAdjustment();
             }
@@ -192,7 +192,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesEnabledAdjustmentBase CreateANCSBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorEnabled();
             }
@@ -201,7 +201,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesFrequencyAdjustmentBase CreateANCSBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorFrequency();
             }
@@ -210,7 +210,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
 
         protected override HIABeepTonesLevelAdjustmentBase CreateANCSBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new ANCSIndicatorLevel();
             }
@@ -220,7 +220,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         protected override HIAStandbyBeepTonesEnabledAdjustment CreateHIAStandbyBeepTonesEnabledAdjustment(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
             {
                 return new MuteIndicatorEnabledAdjustment();
             }
@@ -232,19 +232,19 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // This catalog entry gets no DTMF unlock tone at all, whatever its CROS/BiCROS type or
             // features.
-            if ((HiddenCatalogValue)ai.Definition.Catalog == HiddenCatalogValue.TRBTERIC_P_NO_FIT_CODE_FULL_POWER_48k24k_48k)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
             // Only devices whose CrosBiCrosDeviceType is Unknown get an unlock tone; any known
             // CROS/BiCROS type falls through to null.
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Unknown)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 // The choice between the newer indicator adjustment and the Turing beep tone must
                 // stay the same across the enabled, frequency and level methods so the three parts
                 // of one tone match.
-                if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorFrequencyAdjustment();
                 }
@@ -258,14 +258,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // Same catalog, CROS/BiCROS and feature rules as the frequency adjustment, so the
             // level is created exactly when the frequency is.
-            if ((HiddenCatalogValue)ai.Definition.Catalog == HiddenCatalogValue.TRBTERIC_P_NO_FIT_CODE_FULL_POWER_48k24k_48k)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Unknown)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorLevelAdjustment();
                 }
@@ -278,14 +278,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // Same rules as the frequency and level adjustments, so all three unlock-tone parts
             // are created or omitted together.
-            if ((HiddenCatalogValue)ai.Definition.Catalog == HiddenCatalogValue.TRBTERIC_P_NO_FIT_CODE_FULL_POWER_48k24k_48k)
+            if (ai.Definition.Catalog == Catalog.OurentaRic)
             {
                 return null;
             }
 
-            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Unknown)
+            if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
-                if (ai.Definition.SupportsAudiologyFeature((AudiologyFeature)AudiologyFeature.MemoryHandlingAndStreamingBoost_IS_AVAILABLE))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.StreamBoost))
                 {
                     return new DTMFUnlockIndicatorEnabledAdjustment();
                 }
@@ -300,7 +300,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.NightHawk
         {
             // The quiet-gain-reduction variant is chosen from the parent instrument's features,
             // not from the ai argument the other factory methods use.
-            if (this.parentHiaInstrument.Has((AudiologyFeature)AudiologyFeature.ConfigTwoStepQuietGainReductionRange))
+            if (this.parentHiaInstrument.Has(AudiologyFeature.ConfigTwoStepQuietGainReductionRange))
             {
                 return new TeslaGen216QuietGainReductionAdjustment();
             }

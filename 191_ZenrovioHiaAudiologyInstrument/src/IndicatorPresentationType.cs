@@ -20,6 +20,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
         Audible = 11,
         SPEAKER = 12,
-        SilenceOrUndefined = 13
+        SilenceOrUndefined = 13,
+        // Members of another version of the program that the NightHawk family (172) names; no file gives their numbers.
+        Acoustic = 14,
+        AcousticAndTelecoil = 15
     }
 }

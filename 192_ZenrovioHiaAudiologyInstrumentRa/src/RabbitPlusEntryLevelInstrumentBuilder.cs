@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Only the ready-to-assist feature enables this adjustment; the communication failure
             // alert alone does not.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 // Even with the feature present, the result can still be null when the device type
                 // is not supported.
@@ -54,7 +54,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Uses the same gate as the enabled adjustment, so the frequency setting appears only
             // alongside it.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -69,7 +69,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Uses the same gate as the other ready-to-assist adjustments, so the three always
             // appear or disappear together.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -84,8 +84,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Either feature is enough. A device with ready-to-assist but no separate failure
             // alert still gets the failure indicator.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist) ||
-                hiaInstrument.Has(AudiologyFeature.RelayCommunicationFailureAlert))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 // The device type check still applies after the feature check passes.
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument);
@@ -101,8 +101,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // This condition must stay identical to the enabled adjustment's condition, or a
             // frequency setting could exist without its switch.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist) ||
-                hiaInstrument.Has(AudiologyFeature.RelayCommunicationFailureAlert))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -117,8 +117,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // This condition must match the other two communication failure adjustments so all
             // three stay in step.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist) ||
-                hiaInstrument.Has(AudiologyFeature.RelayCommunicationFailureAlert))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Without this feature, null is returned and the instrument has no global streaming
             // accessory mic attenuation.
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceGameV15))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 // The stream-specific subtype is returned in place of the declared base type.
                 return new HIAStreamSpecificAccessoryMicAttenuationAdjustment();
@@ -156,7 +156,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
 
             // This is the same feature gate as the streaming attenuation above, so both accessory
             // mic adjustments come together.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceGameV15))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new HIANuanceAccessoryMicAttenuationAdjustment(), audInst);
             }

@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Only the ready-to-assist feature enables this adjustment; the communication failure
             // alert alone does not.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 // Even with the feature present, the result can still be null when the device type
                 // is not supported.
@@ -53,7 +53,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Uses the same gate as the enabled adjustment, so the frequency setting appears only
             // alongside it.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Uses the same gate as the other ready-to-assist adjustments, so the three always
             // appear or disappear together.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -83,8 +83,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Either feature is enough, so a device with ready-to-assist also gets failure
             // indicators.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist) ||
-                hiaInstrument.Has(AudiologyFeature.RelayCommunicationFailureAlert))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -99,8 +99,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // This condition must stay identical to the enabled adjustment's condition, or a
             // frequency setting could exist without its switch.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist) ||
-                hiaInstrument.Has(AudiologyFeature.RelayCommunicationFailureAlert))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -115,8 +115,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // This condition must match the other two communication failure adjustments so all
             // three stay in step.
-            if (hiaInstrument.Has(AudiologyFeature.RelayReadyToAssist) ||
-                hiaInstrument.Has(AudiologyFeature.RelayCommunicationFailureAlert))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -131,7 +131,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         {
             // Without this feature, null is returned and the instrument has no global streaming
             // accessory mic attenuation.
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceGameV15))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 return new HIAStreamSpecificAccessoryMicAttenuationAdjustment();
             }
@@ -153,7 +153,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
 
             // This is the same feature gate as the streaming attenuation, so both accessory mic
             // adjustments come together.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceGameV15))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new HIANuanceAccessoryMicAttenuationAdjustment(), audInst);
             }

@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     {
       // A null result means the adjustment is left off this instrument; the CROS device type check
       // can still return null even when the feature is present.
-      return hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport)
+      return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
         ? (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>((IAudiologyInstrument) hiaInstrument)
         : (HIAInstrumentAdjustmentBase) null;
     }
@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     // PersonalAssistantReadyToAssistIndicatorFrequencyAdjustment
     protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
     {
-      return hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport)
+      return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
         ? (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>((IAudiologyInstrument) hiaInstrument)
         : (HIAInstrumentAdjustmentBase) null;
     }
@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     // PersonalAssistantReadyToAssistIndicatorLevelAdjustment
     protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
     {
-      return hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport)
+      return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
         ? (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>((IAudiologyInstrument) hiaInstrument)
         : (HIAInstrumentAdjustmentBase) null;
     }
@@ -49,8 +49,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     {
       // This needs either feature, unlike the ready-to-assist indicators, which need the assistant
       // feature alone; manual streaming by itself is enough to get the failure indicators.
-      return !hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport) &&
-             !hiaInstrument.Has(AudiologyFeature.RequestManualStreamingSupport)
+      return !hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) &&
+             !hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
         ? (HIAInstrumentAdjustmentBase) null
         : (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>((IAudiologyInstrument) hiaInstrument);
     }
@@ -59,8 +59,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     protected override HIAInstrumentAdjustmentBase
       CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
     {
-      return !hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport) &&
-             !hiaInstrument.Has(AudiologyFeature.RequestManualStreamingSupport)
+      return !hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) &&
+             !hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
         ? (HIAInstrumentAdjustmentBase) null
         : (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>((IAudiologyInstrument) hiaInstrument);
     }
@@ -69,8 +69,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     protected override HIAInstrumentAdjustmentBase
       CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
     {
-      return !hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport) &&
-             !hiaInstrument.Has(AudiologyFeature.RequestManualStreamingSupport)
+      return !hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) &&
+             !hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
         ? (HIAInstrumentAdjustmentBase) null
         : (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>((IAudiologyInstrument) hiaInstrument);
     }
@@ -81,7 +81,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     /// </summary>
     protected override HIAGlobalStreamingAccessoryMicAttenuationAdjustment CreateHIAGlobalStreamingAccessoryMicAttenuationAdjustment(IAudiologyInstrument ai)
     {
-      return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportStreamSpecificNuanceAGM) ? (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) new HIAStreamSpecificAccessoryMicAttenuationAdjustment() : (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) null;
+      return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic) ? (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) new HIAStreamSpecificAccessoryMicAttenuationAdjustment() : (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) null;
     }
 
     /// <summary>
@@ -94,7 +94,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
       HIAInstrument audInst)
     {
       base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
-      if (!((AudiologyInstrumentBase) audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.SupportStreamSpecificNuanceAGM))
+      if (!((AudiologyInstrumentBase) audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
         return;
       // This pairs with the three-step "NuanceTableMicStreamingMicrophoneAttenuation" taper and
       // its labels in the taper lookup.

@@ -23,7 +23,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     {
       // Null leaves the adjustment off; it is created only when the assistant feature is present
       // and the CROS device type allows it.
-      return hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport)
+      return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
         ? (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>((IAudiologyInstrument) hiaInstrument)
         : (HIAInstrumentAdjustmentBase) null;
     }
@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     // PersonalAssistantReadyToAssistIndicatorFrequencyAdjustment
     protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
     {
-      return hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport)
+      return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
         ? (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>((IAudiologyInstrument) hiaInstrument)
         : (HIAInstrumentAdjustmentBase) null;
     }
@@ -39,7 +39,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     // PersonalAssistantReadyToAssistIndicatorLevelAdjustment
     protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
     {
-      return hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport)
+      return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
         ? (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>((IAudiologyInstrument) hiaInstrument)
         : (HIAInstrumentAdjustmentBase) null;
     }
@@ -50,8 +50,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     {
       // Either the assistant feature or manual streaming support is enough here, which is broader
       // than the ready-to-assist indicators.
-      return !hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport) &&
-             !hiaInstrument.Has(AudiologyFeature.RequestManualStreamingSupport)
+      return !hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) &&
+             !hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
         ? (HIAInstrumentAdjustmentBase) null
         : (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>((IAudiologyInstrument) hiaInstrument);
     }
@@ -60,8 +60,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     protected override HIAInstrumentAdjustmentBase
       CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
     {
-      return !hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport) &&
-             !hiaInstrument.Has(AudiologyFeature.RequestManualStreamingSupport)
+      return !hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) &&
+             !hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
         ? (HIAInstrumentAdjustmentBase) null
         : (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>((IAudiologyInstrument) hiaInstrument);
     }
@@ -70,8 +70,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     protected override HIAInstrumentAdjustmentBase
       CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
     {
-      return !hiaInstrument.Has(AudiologyFeature.HearingAndVisionAsstPlusVACAndPACSupport) &&
-             !hiaInstrument.Has(AudiologyFeature.RequestManualStreamingSupport)
+      return !hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) &&
+             !hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
         ? (HIAInstrumentAdjustmentBase) null
         : (HIAInstrumentAdjustmentBase) TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>((IAudiologyInstrument) hiaInstrument);
     }
@@ -82,7 +82,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
     /// </summary>
     protected override HIAGlobalStreamingAccessoryMicAttenuationAdjustment CreateHIAGlobalStreamingAccessoryMicAttenuationAdjustment(IAudiologyInstrument ai)
     {
-      return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportStreamSpecificNuanceAGM) ? (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) new HIAStreamSpecificAccessoryMicAttenuationAdjustment() : (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) null;
+      return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic) ? (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) new HIAStreamSpecificAccessoryMicAttenuationAdjustment() : (HIAGlobalStreamingAccessoryMicAttenuationAdjustment) null;
     }
 
     /// <summary>
@@ -94,7 +94,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
       HIAInstrument audInst)
     {
       base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
-      if (!((AudiologyInstrumentBase) audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.SupportStreamSpecificNuanceAGM))
+      if (!((AudiologyInstrumentBase) audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
         return;
       // This must stay matched with the "NuanceTableMicStreamingMicrophoneAttenuation" taper and
       // labels in RabbitPlusMidLevelTaperLookup.

@@ -1,4 +1,4 @@
-using MathNet.Numerics.LinearAlgebra;
+using Matrix = MathNet.Numerics.LinearAlgebra.Matrix<double>;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint;
 

@@ -1,4 +1,4 @@
-using MathNet.Numerics.LinearAlgebra;
+using Matrix = MathNet.Numerics.LinearAlgebra.Matrix<double>;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 {
@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 		/// </summary>
 		public Matrix Interpolate(Matrix w, Matrix P)
 		{
-			var returnval = new Matrix(P.RowCount, 1);
+			var returnval = Matrix.Build.Dense(P.RowCount, 1);
 			for (int rowI = 0; rowI < P.RowCount; rowI++)
 			{
 				double numerator = 0, denom = 0;

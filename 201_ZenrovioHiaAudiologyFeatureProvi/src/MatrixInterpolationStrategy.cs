@@ -1,4 +1,4 @@
-using MathNet.Numerics.LinearAlgebra;
+using Matrix = MathNet.Numerics.LinearAlgebra.Matrix<double>;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 {
@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 
 		public void Init(int q)
 		{
-			_W = new Matrix(q, q); // QxQ
+			_W = Matrix.Build.Dense(q, q); // QxQ
 		}
 
 		public void StoreWeights(int currentQ, int otherQ, double distance)
@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 		/// </summary>
 		public void Train(Matrix P, int q)
 		{
-			var w = new Matrix(q+1, q);
+			var w = Matrix.Build.Dense(q+1, q);
 			for (int i = 0; i < w.RowCount - 1; i++)
 			{
 				for (int j = 0; j < w.ColumnCount; j++)
@@ -38,11 +38,11 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 				w[w.RowCount - 1, j] = 1;
 			}
 
-			var wT = P * w.Inverse();
+			var wT = P * w.PseudoInverse(); // w is (q+1) x q: the older Matrix.Inverse solved it by least squares, which the pseudo-inverse gives
 
 			// The last column of the solution becomes the offset _b and the rest becomes _T.
-			_T = new Matrix(wT.RowCount, wT.ColumnCount-1);
-			_b = new Matrix(wT.RowCount, 1);
+			_T = Matrix.Build.Dense(wT.RowCount, wT.ColumnCount-1);
+			_b = Matrix.Build.Dense(wT.RowCount, 1);
 			for (int i = 0; i < wT.RowCount; i++)
 			{
 				for (int j = 0; j < wT.ColumnCount-1; j++)

@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InternalProviders;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint

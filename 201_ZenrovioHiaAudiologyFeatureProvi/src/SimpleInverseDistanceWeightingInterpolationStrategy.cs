@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using MathNet.Numerics.LinearAlgebra;
+using Matrix = MathNet.Numerics.LinearAlgebra.Matrix<double>;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 {
@@ -35,9 +35,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 
 		private Matrix ConvertWToWeights(Matrix w)
 		{
-			w.Transpose();
+			w = w.Transpose(); // MathNet.Numerics 5 returns the transpose; the older Matrix transposed in place
 
-			var weights = w.GetArray()[0];
+			var weights = w.ToRowArrays()[0];
 
 			// A zero distance means the point sits on a preset: each such preset gets weight 1 and
 			// the others 0, which avoids dividing by zero.
@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 				}
 			}
 
-			var weightColumn = new Matrix(weights.Length, 1);
+			var weightColumn = Matrix.Build.Dense(weights.Length, 1);
 
 			for (int i = 0; i < weights.Length; i++)
 			{

@@ -8,7 +8,7 @@ using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;
-using MathNet.Numerics.LinearAlgebra;
+using Matrix = MathNet.Numerics.LinearAlgebra.Matrix<double>;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -75,7 +75,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 
             // _r is the number of unique channel/parameter combinations. Each one will have a target value, for each 
             // Q (the number of presets to interpolate across. Q will grow big if auto active loss is enabled)
-            _P = new Matrix(_r, _q);
+            _P = Matrix.Build.Dense(_r, _q);
             // Stale preset snapshots are dropped here. Otherwise StoreParametersIntoP(Q) would
             // read a snapshot left over from an earlier run.
             _parameterP.Clear();
@@ -149,7 +149,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
             var qIndex = 0;
             // u must list the presets in the same order as the columns of _P, because the strategy
             // pairs them by index.
-            var u = new Matrix(_gainTargetProvider.GainTargets.Count, 1);
+            var u = Matrix.Build.Dense(_gainTargetProvider.GainTargets.Count, 1);
             var maxDistance = Double.MinValue;
             foreach (ISoundPointGainTargetView gainTarget in _gainTargetProvider.GainTargets)
             {
@@ -172,9 +172,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
             Matrix I = GetInterpolationMatrix(xMapPosition, yMapPosition);
             // Turns the strategy's result into a single row so that row 0 holds every interpolated
             // value in _P row order.
-            I.Transpose();
+            I = I.Transpose(); // MathNet.Numerics 5 returns the transpose; the older Matrix transposed in place
 
-            var interpolatedValues = I.GetArray()[0];
+            var interpolatedValues = I.ToRowArrays()[0];
             // Constraint rules run on the raw interpolation before anything is written to the
             // device.
             var enforcedValues = SoundPointProvider.EnforceRules(interpolatedValues);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Zenrovio.Hia.Audiology.Definition.SoundPointPreset;
 using Zenrovio.Hia.Audiology.Feature.SoundPoint.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;

@@ -168,6 +168,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Members of another version of the program that the Koala instruments (217) name; no file gives their numbers.
         NXITEWIRELESS = 810,
         NXSpecialEditionANSI = 811,
-        Phosphorus = 812
+        Phosphorus = 812,
+        // Members of another version of the program that the Indri/Inchworm instruments (107) name; no file gives their numbers.
+        Bayonet = 813,
+        BayonetMidLevel = 814
     }
 }

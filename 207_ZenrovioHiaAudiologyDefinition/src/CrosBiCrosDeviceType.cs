@@ -33,6 +33,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
         ExternalDevices = 23,
         // A member of another version of the program that the Tatra tinnitus provider (211) names; no file gives its number.
-        CrosBother = 24
+        CrosBother = 24,
+        // A member of another version of the program that the Lion family (076) names; no file gives its number.
+        CrosBiCros = 25
     }
 }

@@ -145,6 +145,8 @@ namespace Zenrovio.Hia.Audiology.Definition
 		CCCIC = 134,
 		CCITC = 135,
 		NFMI_MC = 136,
+		// A member of another version of the program that the Indri/Inchworm instruments (107) name; no file gives its number.
+		MustDispense_Ric_Bayonet = 137
 	}
 
 	/// <summary>
@@ -812,6 +814,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		PushButtonMute = 209,
 		Telephone_Audio_Input = 210,
 		VAF = 211,
+		// Named by the Lion family (076) of another version of the program; no file gives their numbers.
+		Mosaic = 212,
+		E2E = 213,
 	}
 
 	public enum ProductType
@@ -1611,6 +1616,8 @@ namespace Zenrovio.Hia.Audiology.Definition
 		BTE50L = 2075,
 		// Named by the communications layer (126) of another version of the program; no file gives their numbers.
 		Rome2400 = 2076,
-		Rosalie = 2077
+		Rosalie = 2077,
+		// A member of another version of the program that the Indri/Inchworm instruments (107) name; no file gives its number.
+		Boldt_HcRie = 2078
 	}
 }

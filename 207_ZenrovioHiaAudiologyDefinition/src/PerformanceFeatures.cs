@@ -719,7 +719,15 @@ namespace Zenrovio.Hia.Audiology.Definition
         FallDetectionOSv2_0 = 691,
         Le_Audio = 692,
         VolumeControlStepEnabled = 693,
-        ON_EAR_SPEECH_ASSESSMENT = 694
+        ON_EAR_SPEECH_ASSESSMENT = 694,
+        // Named by the Lion family (076) of another version of the program; no file gives their numbers.
+        TurboWindNoiseManagement = 695,
+        Control_Availability_Manual_Program_Change = 696,
+        AS0097Turing = 697,
+        // Named by the NightHawk family (172) of another version of the program, which picks its Gen2 quiet gain reduction by it; no file gives its number.
+        ConfigTwoStepQuietGainReductionRange = 698,
+        // Named by the RabbitPlus family (192) of another version of the program, beside the ready-to-assist feature, for its personal-assistant communication-failure indicators; no file gives its number.
+        PersonalAssistantCommunicationFailureAlert = 705
     }
 
     /// <summary>

@@ -6,11 +6,8 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
-using Zenrovio.Hia.Audiology.Target;
-using Zenrovio.Hia.Audiology.Target.Generators.Hia;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
-using Zenrovio.Inspire.Framework.Resources;
 using Zenrovio.Inspire.Cloud;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud {

@@ -6,7 +6,6 @@ using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Inspire.Framework.FittingLogicCore.AutoSensing;
 using Zenrovio.Inspire.Framework.FittingLogicCore.Extensions;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 

@@ -1,7 +1,6 @@
 using System.Resources;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Framework.FittingLogicCore.Extensions;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Audiology.Communications;

@@ -7,15 +7,11 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Zenrovio.Framework;
-using Zenrovio.Framework.Composite;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.SoftwareVersion;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Hia.Audiology.FeatureInfo;
 using Zenrovio.Hia.Audiology.Instrument;
 using InspireStringEnums;
 using Zenrovio.Hia.Cloud.Data;
-using Zenrovio.Hia.Audiology.Common;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
 {

@@ -12,12 +12,10 @@ using InspireStringEnums;
 using Zenrovio.Hia.Fitting.Undo;
 using System.IO;
 using Zenrovio.Hia.Engineering.Firmware;
-using Zenrovio.Hia.Engineering.Firmware.MemoryEnums;
 using Zenrovio.Hia.Fitting.ExpertAssistant;
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Instrument;
 using System.Runtime.Serialization.Formatters.Binary;
-using Zenrovio.Hia.Engineering.Instrument.Enums;
 using System.ComponentModel;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime {

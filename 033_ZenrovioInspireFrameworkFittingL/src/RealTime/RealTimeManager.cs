@@ -10,17 +10,12 @@ using Zenrovio.Hia.Audiology.InstrumentBase;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Communications.InstrumentCommands;
 using Zenrovio.Framework;
 using Zenrovio.Framework.Collections;
 using Zenrovio.Inspire.Framework.Communications;
-using Zenrovio.Inspire.Framework.DataProvider;
-using Zenrovio.Inspire.Framework.DataProvider.InstrumentCommands;
 using Zenrovio.Framework.Xml;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Inspire.Framework.FittingLogicCore.RealtimeCommands;
-using Zenrovio.Inspire.Framework.Remoting.RealTimeData;
 
 using Zenrovio.Hia.Fitting;
 

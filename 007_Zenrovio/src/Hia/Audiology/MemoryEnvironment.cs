@@ -326,6 +326,8 @@ namespace Zenrovio.Hia.Audiology
       Car = 324,
       MusicOrConcerts = 325,
       HearingInMusic = 326,
-      QuietCalm = 327
+      QuietCalm = 327,
+      // Named by the NightHawk family (172) of another version of the program; no file gives its number.
+      Mobile = 328
    }
 }

@@ -44,6 +44,8 @@ namespace Zenrovio.Hia.Audiology
       FittingRange1 = 31,
       NoiseBlocker = 32,
       // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
-      TwinMic = 33
+      TwinMic = 33,
+      // Named by the NightHawk family (172) of another version of the program; no file gives its number.
+      Custom = 34
    }
 }
