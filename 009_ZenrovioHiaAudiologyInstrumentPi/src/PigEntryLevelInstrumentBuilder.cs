@@ -34,7 +34,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                 // Only the Enabled entry is checked; the Level and Frequency entries are passed as
                 // they are, so whatever creates the Enabled adjustment must also create the
                 // matching pair.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryStreamIndicator,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryStream,
                     new AccessoryStreamIndicator((IAdjustment)audInst.Adjustments["AccessoryStreamIndicatorEnabled"],
                     (IAdjustment)audInst.Adjustments["AccessoryStreamIndicatorLevel"],
                     (IAdjustment)audInst.Adjustments["AccessoryStreamIndicatorFrequency"]));
@@ -45,8 +45,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             {
                 // The last constructor argument is passed as null for all three accessory volume
                 // indicators.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMaxIndicator,
-                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMaxIndicator,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMax,
+                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMax,
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"],
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeMaxIndicatorLevel"],
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeMaxIndicatorFrequency"],
@@ -56,8 +56,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // Accessory Volume Min Indicator
             if (audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMinIndicator,
-                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMinIndicator,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMin,
+                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMin,
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"],
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeMinIndicatorLevel"],
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeMinIndicatorFrequency"],
@@ -67,8 +67,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // Accessory Volume Step Indicator
             if (audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeStepIndicator,
-                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeStepIndicator,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeStep,
+                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeStep,
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"],
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeStepIndicatorLevel"],
                     (IAdjustment)audInst.Adjustments["AccessoryVolumeStepIndicatorFrequency"],
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The explicit comparison with true keeps this written the same way as the other
             // feature checks; an unsupported feature gives no adjustment.
-            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralSpeechBasedNoiseReduction) == true
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction) == true
                 ? new FaradayMonauralNoiseReductionAdjustment(ai)
                 : null;
         }
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // Two gates apply: the definition must report binaural noise reduction, and the helper
             // may still return null depending on the CROS device type.
-            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralSpeechBasedNoiseReduction) == true
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction) == true
                 ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<BinauralNoiseReductionEnabledAdjustment>(ai, inst => new BinauralNoiseReductionEnabledAdjustment(inst))
                 : null;
         }
@@ -143,7 +143,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // Same two-step gate as binaural noise reduction, keyed on the cross-device transient
             // noise reduction feature.
-            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TransientNoiseReductionCrossDevice) == true
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TransientNoiseReduction) == true
                 ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<TransientNoiseReductionAdjustment>(ai, inst => new TransientNoiseReductionAdjustment(inst))
                 : null;
         }
@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // Ear-to-ear phone streaming mode is created only when the instrument has that
             // feature.
-            return ai.Has(AudiologyFeature.EarToEarPhoneStreaming) == true
+            return ai.Has(AudiologyFeature.Ear2EarPhoneStreaming) == true
                 ? new FaradayEarToEarPhoneStreamingModeAdjustment()
                 : null;
         }
@@ -212,7 +212,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // Returns null when the feature is absent; the caller only reaches this inside the
             // same feature check.
-            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryStreaming)
                 ? new HIAGlobalStreamingAccessoryMicAttenuationAdjustment()
                 : null;
         }
@@ -227,7 +227,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // are added only with global streaming accessory mic attenuation, so
             // AddIndicatorManagers finds no "AccessoryStreamIndicatorEnabled" entry without it and
             // skips that indicator.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryStreaming))
             {
                 AddInstrumentAdjustmentToInstrument(new FaradayRemoteControlSpecialFeatureAdjustment(audInst), audInst);
                 AddInstrumentAdjustmentToInstrument(CreateHIAGlobalStreamingAccessoryMicAttenuationAdjustment(audInst), audInst);
@@ -239,7 +239,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // Everything below depends on wireless adjustments; a device without them keeps only
             // the base adjustments and the accessory stream group above, and gets no wireless
             // common or noise control indicator adjustments.
-            if (!audInst.Has(AudiologyFeature.WirelessAdjustments)) { return; }
+            if (!audInst.Has(AudiologyFeature.Wireless)) { return; }
 
             foreach (HIAInstrumentAdjustmentBase ai in GetWirelessCommonAdjustments(audInst))
             {
@@ -311,7 +311,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // All nine accessory volume indicator adjustments share this feature gate, so Max, Min
             // and Step indicators appear or vanish together with the accessory stream adjustments;
             // the cast lets the conditional expression type the null branch.
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeMaxIndicatorEnabled()
                 : (HIABeepTonesEnabledAdjustmentBase)null;
         }
@@ -321,7 +321,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMaxIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeMaxIndicatorFrequency()
                 : (HIABeepTonesFrequencyAdjustmentBase)null;
         }
@@ -331,7 +331,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMaxIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeMaxIndicatorLevel()
                 : (HIABeepTonesLevelAdjustmentBase)null;
         }
@@ -341,7 +341,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeMinIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeMinIndicatorEnabled()
                 : (HIABeepTonesEnabledAdjustmentBase)null;
         }
@@ -351,7 +351,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMinIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeMinIndicatorFrequency()
                 : (HIABeepTonesFrequencyAdjustmentBase)null;
         }
@@ -361,7 +361,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMinIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeMinIndicatorLevel()
                 : (HIABeepTonesLevelAdjustmentBase)null;
         }
@@ -371,7 +371,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeStepIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeStepIndicatorEnabled()
                 : (HIABeepTonesEnabledAdjustmentBase)null;
         }
@@ -381,7 +381,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeStepIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeStepIndicatorFrequency()
                 : (HIABeepTonesFrequencyAdjustmentBase)null;
         }
@@ -391,7 +391,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeStepIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.GlobalStreamingAccessoryMicAttenuation)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                 ? new FaradayAccessoryVolumeStepIndicatorLevel()
                 : (HIABeepTonesLevelAdjustmentBase)null;
         }

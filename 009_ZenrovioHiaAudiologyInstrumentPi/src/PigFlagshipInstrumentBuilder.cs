@@ -37,26 +37,26 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // in the same step as Enabled.
             if (audInst.Adjustments["AccessoryStreamIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.Indicator38, new AccessoryStreamIndicator(audInst.Adjustments["AccessoryStreamIndicatorEnabled"], audInst.Adjustments["AccessoryStreamIndicatorLevel"], audInst.Adjustments["AccessoryStreamIndicatorFrequency"]));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryStream, new AccessoryStreamIndicator(audInst.Adjustments["AccessoryStreamIndicatorEnabled"], audInst.Adjustments["AccessoryStreamIndicatorLevel"], audInst.Adjustments["AccessoryStreamIndicatorFrequency"]));
             }
 
             if (audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"] != null)
             {
                 // Each accessory volume indicator takes its own IndicatorID twice, once as the
                 // dictionary key and once in the constructor, and the two must match.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.Indicator39, new FaradayAccessoryVolumeIndicatorBase(IndicatorID.Indicator39, audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"], audInst.Adjustments["AccessoryVolumeMaxIndicatorLevel"], audInst.Adjustments["AccessoryVolumeMaxIndicatorFrequency"], null));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMax, new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMax, audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"], audInst.Adjustments["AccessoryVolumeMaxIndicatorLevel"], audInst.Adjustments["AccessoryVolumeMaxIndicatorFrequency"], null));
             }
 
             if (audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"] != null)
             {
                 // Min is registered as Indicator41 and Step as Indicator40, so the IDs do not
                 // follow the order Max, Min, Step.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.Indicator41, new FaradayAccessoryVolumeIndicatorBase(IndicatorID.Indicator41, audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"], audInst.Adjustments["AccessoryVolumeMinIndicatorLevel"], audInst.Adjustments["AccessoryVolumeMinIndicatorFrequency"], null));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMin, new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMin, audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"], audInst.Adjustments["AccessoryVolumeMinIndicatorLevel"], audInst.Adjustments["AccessoryVolumeMinIndicatorFrequency"], null));
             }
 
             if (audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.Indicator40, new FaradayAccessoryVolumeIndicatorBase(IndicatorID.Indicator40, audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"], audInst.Adjustments["AccessoryVolumeStepIndicatorLevel"], audInst.Adjustments["AccessoryVolumeStepIndicatorFrequency"], null));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeStep, new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeStep, audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"], audInst.Adjustments["AccessoryVolumeStepIndicatorLevel"], audInst.Adjustments["AccessoryVolumeStepIndicatorFrequency"], null));
             }
         }
 
@@ -140,7 +140,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override MonauralNoiseReductionAdjustment CreateMonauralNoiseReductionAdjustment(IAudiologyInstrument ai)
         {
             // Without the monaural noise reduction feature the adjustment is left out entirely.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonaturalNoiseReduction))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction))
             {
                 return null;
             }
@@ -200,7 +200,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The rotation adjustment only makes sense when a custom memory slot exists, so it is
             // null when no memory sits at CustomPosition.
-            if (ai.GetMemory(MemorySlots.CustomPosition) != null)
+            if (ai.GetMemory(4) != null)
             {
                 return new HIAIncludeCustomMemoryInRotationAdjustment();
             }
@@ -223,7 +223,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIAEarToEarPhoneStreamingMode CreateE2EPhoneStreamingModeAdjustment(IAudiologyInstrument ai)
         {
             // Parrot and Bronco don't have phone streaming
-            if (ai.Has(AudiologyFeature.PhoneStreamingWithLoudnessManagement)) // LM means we can do phone streaming again
+            if (ai.Has(AudiologyFeature.Ear2EarPhoneStreaming)) // LM means we can do phone streaming again
             {
                 // Phone streaming mode depends on the loudness-management phone streaming feature,
                 // not on a general streaming flag.
@@ -264,7 +264,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // This repeats the Ironside check made by the caller, so a call from another place
             // still returns null for devices without Ironside.
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ironside))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryStreaming))
             {
                 return new HIAGlobalStreamingAccessoryMicAttenuationAdjustment();
             }
@@ -285,7 +285,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             #region Add Instrument Specific Adjustments
 
             // Add RemoteControlSpecialFeatureAdjustment
-            if( audInst.Definition.SupportsAudiologyFeature( AudiologyFeature.Ironside ) )
+            if( audInst.Definition.SupportsAudiologyFeature( AudiologyFeature.AccessoryStreaming ) )
             {
                 // Only Ironside devices get the remote control special feature, the mic
                 // attenuation parent and the stream indicator adjustments. The parent is added
@@ -298,7 +298,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             }
             // Every adjustment in this block, including music adaptation, needs ear-to-ear noise
             // management.
-            if( audInst.Has( AudiologyFeature.E2ENoiseManagement ) )
+            if( audInst.Has( AudiologyFeature.Wireless ) )
             {
                 AddInstrumentAdjustmentToInstrument( CreateE2EMachineNoiseEnabledAdjustment( audInst ), audInst );
                 AddInstrumentAdjustmentToInstrument( CreateE2EWindNoiseManagementEnabledAdjustment( audInst ), audInst );
@@ -310,7 +310,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
                 // Dynamic directionality also needs the matching circuit feature, not only the
                 // audiology feature.
-                if( audInst.Definition.SupportsCircuitFeature( CircuitFeatures.CommonMemoryDynamicDirectionality ) )
+                if( audInst.Definition.SupportsCircuitFeature( CircuitFeatures.Directional ) )
                 {
                     AddInstrumentAdjustmentToInstrument( CreateE2EDynamicDirectionalityEnabledAdjustment( audInst ), audInst );
                 }
@@ -322,7 +322,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                 AddInstrumentAdjustmentToInstrument( CreateNoiseControlIndicatorLevelAdjustment( audInst ), audInst );
 
                 // E2EMusicAdaptation
-                if( audInst.Has( AudiologyFeature.E2EMusicAdaptation ) )
+                if( audInst.Has( AudiologyFeature.MusicAdaptation ) )
                 {
                     AddInstrumentAdjustmentToInstrument( new E2EMusicAdaptationEnabled(), audInst );
                 }
@@ -391,7 +391,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // check. That keeps the three adjustments for Max, Min and Step present or absent
             // together, which AddIndicatorManagers relies on when it reads level and frequency by
             // name.
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeMaxIndicatorEnabled();
             }
@@ -401,7 +401,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMaxIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeMaxIndicatorFrequency();
             }
@@ -411,7 +411,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMaxIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeMaxIndicatorLevel();
             }
@@ -426,7 +426,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // Same Ironside check as the Max group; if it changed here alone, AddIndicatorManagers
             // could read a missing level or frequency adjustment.
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeMinIndicatorEnabled();
             }
@@ -436,7 +436,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMinIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeMinIndicatorFrequency();
             }
@@ -446,7 +446,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMinIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeMinIndicatorLevel();
             }
@@ -460,7 +460,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeStepIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
             // Same Ironside check as the Max and Min groups, for the same reason.
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeStepIndicatorEnabled();
             }
@@ -470,7 +470,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeStepIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeStepIndicatorFrequency();
             }
@@ -480,7 +480,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeStepIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.Ironside))
+            if (ai.Has(AudiologyFeature.AccessoryStreaming))
             {
                 return new FaradayAccessoryVolumeStepIndicatorLevel();
             }

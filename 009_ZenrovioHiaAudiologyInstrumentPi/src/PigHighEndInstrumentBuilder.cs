@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                 // AccessoryStreamIndicatorEnabled is already registered. This method must
                 // therefore run after the adjustments are filled in. The level and frequency
                 // lookups are not checked and are passed as they come back.
-                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryStreamingIndicator,
+                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryStream,
                     new AccessoryStreamIndicator( audInst.Adjustments["AccessoryStreamIndicatorEnabled"],
                         audInst.Adjustments["AccessoryStreamIndicatorLevel"],
                         audInst.Adjustments["AccessoryStreamIndicatorFrequency"] ) );
@@ -44,8 +44,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // for the max, min and step indicators.
             if( audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"] != null )
             {
-                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryVolMaxReached,
-                    new FaradayAccessoryVolumeIndicatorBase( IndicatorID.AccessoryVolMaxReached,
+                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryVolumeMax,
+                    new FaradayAccessoryVolumeIndicatorBase( IndicatorID.AccessoryVolumeMax,
                         audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"],
                         audInst.Adjustments["AccessoryVolumeMaxIndicatorLevel"],
                         audInst.Adjustments["AccessoryVolumeMaxIndicatorFrequency"],
@@ -54,8 +54,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
             if( audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"] != null )
             {
-                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryVolMinReached,
-                    new FaradayAccessoryVolumeIndicatorBase( IndicatorID.AccessoryVolMinReached,
+                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryVolumeMin,
+                    new FaradayAccessoryVolumeIndicatorBase( IndicatorID.AccessoryVolumeMin,
                         audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"],
                         audInst.Adjustments["AccessoryVolumeMinIndicatorLevel"],
                         audInst.Adjustments["AccessoryVolumeMinIndicatorFrequency"],
@@ -64,8 +64,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
             if( audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"] != null )
             {
-                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryVolStepSet,
-                    new FaradayAccessoryVolumeIndicatorBase( IndicatorID.AccessoryVolStepSet,
+                audInst.IndicatorMgr.Indicators.Add( IndicatorID.AccessoryVolumeStep,
+                    new FaradayAccessoryVolumeIndicatorBase( IndicatorID.AccessoryVolumeStep,
                         audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"],
                         audInst.Adjustments["AccessoryVolumeStepIndicatorLevel"],
                         audInst.Adjustments["AccessoryVolumeStepIndicatorFrequency"],
@@ -168,7 +168,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The option to include the custom memory in rotation exists only when the instrument
             // has a Mem4 memory, and it returns null otherwise.
-            if( ai.GetMemory( MemoryLocationID.Mem4 ) != null )
+            if( ai.GetMemory( 4 ) != null )
             {
                 return new HIAIncludeCustomMemoryInRotationAdjustment();
             }
@@ -188,7 +188,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // This uses the instrument's Has check instead of Definition.SupportsAudiologyFeature,
             // unlike the noise reduction creators above.
-            if( ai.Has( AudiologyFeature.E2EPhoneStreamingMode ) )
+            if( ai.Has( AudiologyFeature.Ear2EarPhoneStreaming ) )
             {
                 return new FaradayEarToEarPhoneStreamingModeAdjustment();
             }
@@ -218,7 +218,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // This repeats the feature test made by the caller because the method is virtual and
             // returns null on its own for unsupported devices.
-            if( ai.Definition.SupportsAudiologyFeature( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Definition.SupportsAudiologyFeature( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new HIAGlobalStreamingAccessoryMicAttenuationAdjustment();
             }
@@ -234,7 +234,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects( audiologyInstrumentConfig, audInst );
 
             // Global Streaming Microphone Attenuation Adjustment (near mic + far mic)
-            if( audInst.Definition.SupportsAudiologyFeature( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( audInst.Definition.SupportsAudiologyFeature( AudiologyFeature.AccessoryStreaming ) )
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument( new FaradayRemoteControlSpecialFeatureAdjustment( audInst ), audInst );
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument( CreateHIAGlobalStreamingAccessoryMicAttenuationAdjustment( audInst ), audInst );
@@ -247,7 +247,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // machine noise settings, the wireless common adjustments, the noise control indicator
             // and music adaptation. A device without that feature gets none of them, even if it
             // supports MusicAdaptation or E2EDynamicDirectionality.
-            if( !audInst.Has( AudiologyFeature.AutomaticNoiseControl ) )
+            if( !audInst.Has( AudiologyFeature.Wireless ) )
             {
                 return;
             }
@@ -261,7 +261,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             }
 
             // Noise Control
-            if( audInst.Definition.SupportsCircuitFeature( CircuitFeatures.E2EDynamicDirectionality ) )
+            if( audInst.Definition.SupportsCircuitFeature( CircuitFeatures.Directional ) )
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument( CreateE2EDynamicDirectionalityEnabledAdjustment( audInst ), audInst );
             }
@@ -329,7 +329,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // The accessory volume beep tones are tied to GlobalStreamingAccessoryMicAttenuation
             // rather than to a feature of their own. The same test is repeated in every Max, Min
             // and Step creator below, so changing the gate means changing all nine.
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeMaxIndicatorEnabled();
             }
@@ -341,7 +341,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMaxIndicatorFrequencyAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeMaxIndicatorFrequency();
             }
@@ -351,7 +351,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMaxIndicatorLevelAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeMaxIndicatorLevel();
             }
@@ -361,7 +361,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeMinIndicatorEnabledAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeMinIndicatorEnabled();
             }
@@ -371,7 +371,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMinIndicatorFrequencyAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeMinIndicatorFrequency();
             }
@@ -381,7 +381,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMinIndicatorLevelAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeMinIndicatorLevel();
             }
@@ -391,7 +391,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeStepIndicatorEnabledAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeStepIndicatorEnabled();
             }
@@ -401,7 +401,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeStepIndicatorFrequencyAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeStepIndicatorFrequency();
             }
@@ -411,7 +411,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeStepIndicatorLevelAdjustment(
             IAudiologyInstrument ai )
         {
-            if( ai.Has( AudiologyFeature.GlobalStreamingAccessoryMicAttenuation ) )
+            if( ai.Has( AudiologyFeature.AccessoryStreaming ) )
             {
                 return new FaradayAccessoryVolumeStepIndicatorLevel();
             }

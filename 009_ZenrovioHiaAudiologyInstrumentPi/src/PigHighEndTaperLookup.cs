@@ -23,73 +23,73 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             switch (adjustmentName)
             {
-                case GenericInstrumentAdjustmentConstants.BNRAdjustments.BNREnabled:
+                case "BNREnabled":
                     // A two-level on/off switch, unlike most entries here, which have three
                     // levels.
                     return new Taper(new List<double> { 0, 1 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_MaxAttnAboveTk:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_MaxAttnAboveTk:
+                case "MNR_AHL_MaxAttnAboveTk":
+                case "BNR_AHL_MaxAttnAboveTk":
                     return new Taper(new List<double> { 0, -6, -8 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_SlopeAboveTk:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_SlopeAboveTk:
+                case "MNR_AHL_SlopeAboveTk":
+                case "BNR_AHL_SlopeAboveTk":
                     // Each three-value list holds one value per level, index 0 first; the level
                     // count must match the label lists built for the same adjustment.
                     return new Taper(new List<double> { -.09, -.17188, -.22656 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_GainTaylorSlope:
+                case "MNR_GainTaylorSlope":
                     return new Taper(new List<double> { .02617, .02169, .02617 });
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_GainTaylorSlope:
+                case "BNR_GainTaylorSlope":
                     return new Taper(new List<double> { .03540, .02934, .03540 });
-                case GenericInstrumentAdjustmentConstants.LTASSAdjustments.LTASSOffsets:
+                case "LTASSOffsets":
                     return new Taper(new List<double> { 0, 0, 0 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_MaxAttnBelowTk_Ch0:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_MaxAttnBelowTk_Ch0:
+                case "MNR_AHL_MaxAttnBelowTk_Ch0":
+                case "BNR_AHL_MaxAttnBelowTk_Ch0":
                     return new Taper(new List<double> { 0, -1.5, -3.01 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_MaxAttnBelowTk_Ch1:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_MaxAttnBelowTk_Ch1:
+                case "MNR_AHL_MaxAttnBelowTk_Ch1":
+                case "BNR_AHL_MaxAttnBelowTk_Ch1":
                     return new Taper(new List<double> { 0, -3.01, -6.02 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_SlopeBelowTk_Ch0:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_SlopeBelowTk_Ch0:
+                case "MNR_AHL_SlopeBelowTk_Ch0":
+                case "BNR_AHL_SlopeBelowTk_Ch0":
                     return new Taper(new List<double> { 0, 0.29688, 0.60156 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_SlopeBelowTk_Ch1:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_SlopeBelowTk_Ch1:
+                case "MNR_AHL_SlopeBelowTk_Ch1":
+                case "BNR_AHL_SlopeBelowTk_Ch1":
                     return new Taper(new List<double> { 0, 0.60156, 1.20313 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_MaxAttnBelowTk_Ch0_telecoil:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_MaxAttnBelowTk_Ch0_telecoil:
+                case "MNR_AHL_MaxAttnBelowTk_Ch0_telecoil":
+                case "BNR_AHL_MaxAttnBelowTk_Ch0_telecoil":
                     return new Taper(new List<double> { 0, 0, -1.5 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_MaxAttnBelowTk_Ch1_telecoil:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_MaxAttnBelowTk_Ch1_telecoil:
+                case "MNR_AHL_MaxAttnBelowTk_Ch1_telecoil":
+                case "BNR_AHL_MaxAttnBelowTk_Ch1_telecoil":
                     return new Taper(new List<double> { 0, -1.5, -1.5 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_SlopeBelowTk_Ch0_telecoil:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_SlopeBelowTk_Ch0_telecoil:
+                case "MNR_AHL_SlopeBelowTk_Ch0_telecoil":
+                case "BNR_AHL_SlopeBelowTk_Ch0_telecoil":
                     return new Taper(new List<double> { 0, 0, 0.29688 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_SlopeBelowTk_Ch1_telecoil:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_SlopeBelowTk_Ch1_telecoil:
+                case "MNR_AHL_SlopeBelowTk_Ch1_telecoil":
+                case "BNR_AHL_SlopeBelowTk_Ch1_telecoil":
                     return new Taper(new List<double> { 0, 0.29688, 0.29688 });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_MaxAttnBelowTk_Ch0_music:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_MaxAttnBelowTk_Ch0_music:
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_MaxAttnBelowTk_Ch1_music:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_MaxAttnBelowTk_Ch1_music:
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_SlopeBelowTk_Ch0_music:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_SlopeBelowTk_Ch0_music:
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_AHL_SlopeBelowTk_Ch1_music:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_AHL_SlopeBelowTk_Ch1_music:
+                case "MNR_AHL_MaxAttnBelowTk_Ch0_music":
+                case "BNR_AHL_MaxAttnBelowTk_Ch0_music":
+                case "MNR_AHL_MaxAttnBelowTk_Ch1_music":
+                case "BNR_AHL_MaxAttnBelowTk_Ch1_music":
+                case "MNR_AHL_SlopeBelowTk_Ch0_music":
+                case "BNR_AHL_SlopeBelowTk_Ch0_music":
+                case "MNR_AHL_SlopeBelowTk_Ch1_music":
+                case "BNR_AHL_SlopeBelowTk_Ch1_music":
                     // All music-program attenuation and slope values stay at 0 at every level.
                     return new Taper(new List<double> { 0, 0, 0 });
-                case GenericInstrumentAdjustmentConstants.TVCCAdjustments.NR_TVCC_MinAttn:
+                case "NR_TVCC_MinAttn":
                     return new Taper(new List<double> { -3, -3, -3 });
-                case GenericInstrumentAdjustmentConstants.RemoteControlSpecialFeatures.RemoteControlSpecialFeature_ForFirmware2_5_AndHigherFaraday:
+                case "RemoteControlSpecialFeature_ForFirmware2_5_AndHigherFaraday":
                     // Seven levels, indexed in step with the seven remote-control labels built in
                     // FillPerformanceStringList.
                     return new Taper(new List<double> { 0, 0, 64, 60, 61, 62, 5 });
-                case GenericInstrumentAdjustmentConstants.AccessoryStreamingAdjustments.AccessoryStreamingMicrophoneAttenuation:
+                case "AccessoryStreamingMicrophoneAttenuation":
                     return new Taper(new List<double> { 0, 50, 100 });
-                case GenericInstrumentAdjustmentConstants.TNRAdjustments.TNREnable:
+                case "TNREnable":
                     return new Taper(new List<double> { 0, 1, 1 });
-                case GenericInstrumentAdjustmentConstants.TNRAdjustments.TNRFdmalLimitHigh:
+                case "TNRFdmalLimitHigh":
                     return new Taper(new List<double> { 0, 6, 9 });
-                case GenericInstrumentAdjustmentConstants.TNRAdjustments.TNRFdmalLimitLow:
+                case "TNRFdmalLimitLow":
                     return new Taper(new List<double> { 0, 5, 5 });
-                case GenericInstrumentAdjustmentConstants.TNRAdjustments.TNRAttenMax:
+                case "TNRAttenMax":
                     return new Taper(new List<double> { 0, 15, 15 });
                 default:
                     // Any adjustment not listed here takes the parent family's taper.
@@ -168,8 +168,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                 // These seven labels pair by index with the seven-level remote-control taper in
                 // GetAdjustmentTaper, so the taper passed in must have at least seven levels or
                 // the writes run past the array.
-                case GenericInstrumentAdjustmentConstants.RemoteControlSpecialFeatures.RemoteControlSpecialFeature_ForFirmware2_5_AndHigher_DirFaraday:
-                case GenericInstrumentAdjustmentConstants.RemoteControlSpecialFeatures.RemoteControlSpecialFeature_ForFirmware2_5_AndHigher_OmniFaraday:
+                case "RemoteControlSpecialFeature_ForFirmware2_5_AndHigher_DirFaraday":
+                case "RemoteControlSpecialFeature_ForFirmware2_5_AndHigher_OmniFaraday":
                     finalList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.NA);
                     finalList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.Off);
                     finalList[2] = AudiologyTranslator.GetString(AudiologyStringKeys.VolumeUp);
@@ -180,13 +180,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                     return finalList;
                 // Three labels for the three attenuation levels 0, 50 and 100; unlike the noise
                 // reduction labels below, they are rebuilt on every call and not cached.
-                case GenericInstrumentAdjustmentConstants.AccessoryStreamingAdjustments.AccessoryStreamingMicrophoneAttenuation:
+                case "AccessoryStreamingMicrophoneAttenuation":
                     finalList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.Able1080105500000Adjustment);
                     finalList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.Too);
                     finalList[2] = AudiologyTranslator.GetString(AudiologyStringKeys.Able1080105550000Adjustment);
                     return finalList;
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MonauralNoiseReduction:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.TransientNoiseReduction:
+                case "MonauralNoiseReduction":
+                case "TransientNoiseReduction":
                     finalList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.No);
                     finalList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.Option3);
                     finalList[2] = AudiologyTranslator.GetString(AudiologyStringKeys.Option4);
@@ -197,7 +197,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                     return this.performanceStringTable[adjustmentName];
                 // Only two labels are written; if the taper has more levels, the remaining slots
                 // of the cached array stay null.
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BinauralNoiseReductionEnabled:
+                case "BinauralNoiseReductionEnabled":
                     finalList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.No);
                     finalList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.Yes);
                     this.performanceStringTable.Add(adjustmentName, finalList);
@@ -219,14 +219,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             switch (adjustmentName)
             {
-                case GenericInstrumentAdjustmentConstants.GeneralAdjustments.ExpansionRatio:
+                case "ExpansionRatio":
                     // Each list repeats one value across 24 entries, one per index; all three
                     // lists must keep the same length.
                     var expansionRatioFirstList = Enumerable.Repeat(1.00, 24).ToArray();
                     var expansionRatioSecondList = Enumerable.Repeat(0.85, 24).ToArray();
                     var expansionRatioThirdList = Enumerable.Repeat(0.70, 24).ToArray();
                     return new IndexedValueTaper(new List<double[]> { expansionRatioFirstList, expansionRatioSecondList, expansionRatioThirdList });
-                case GenericInstrumentAdjustmentConstants.GeneralAdjustments.TelecoilExpansionRatio:
+                case "TelecoilExpansionRatio":
                     var telecoilExpansionRatioFirstList = Enumerable.Repeat(1.00, 24).ToArray();
                     var telecoilExpansionRatioSecondList = Enumerable.Repeat(0.70, 24).ToArray();
                     // The third telecoil level falls from 0.30 at the first index to 0.15 from
@@ -234,7 +234,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                     // two lists.
                     var telecoilExpansionRatioThirdList = new double[] { 0.30, 0.30, 0.275, 0.25, 0.225, 0.20, 0.20, 0.20, 0.20, 0.20, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15, 0.15 };
                     return new IndexedValueTaper(new List<double[]> { telecoilExpansionRatioFirstList, telecoilExpansionRatioSecondList, telecoilExpansionRatioThirdList });
-                case GenericInstrumentAdjustmentConstants.NoiseReductionAdjustments.MNR_SNROffsetdB:
+                case "MNR_SNROffsetdB":
                     // Noise reduction offsets use 16 entries per level instead of the 24 used for
                     // expansion. The first and third levels share the same value and the middle
                     // level differs.
@@ -242,13 +242,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                     var noiseReductionSecondList = Enumerable.Repeat(-2.78, 16).ToArray();
                     var noiseReductionThirdList = Enumerable.Repeat(-1.32, 16).ToArray();
                     return new IndexedValueTaper(new List<double[]> { noiseReductionFirstList, noiseReductionSecondList, noiseReductionThirdList });
-                case GenericInstrumentAdjustmentConstants.NoiseReductionAdjustments.BNR_SNROffsetdB:
+                case "BNR_SNROffsetdB":
                     var noiseReductionFirstListBinaural = Enumerable.Repeat(-6.59, 16).ToArray();
                     var noiseReductionSecondListBinaural = Enumerable.Repeat(-7.67, 16).ToArray();
                     var noiseReductionThirdListBinaural = Enumerable.Repeat(-6.59, 16).ToArray();
                     return new IndexedValueTaper(new List<double[]> { noiseReductionFirstListBinaural, noiseReductionSecondListBinaural, noiseReductionThirdListBinaural });
-                case GenericInstrumentAdjustmentConstants.MonauralNoiseReductionAdjustments.MNR_GainRuleMaxAttendB:
-                case GenericInstrumentAdjustmentConstants.BinauralNoiseReductionAdjustments.BNR_GainRuleMaxAttendB:
+                case "MNR_GainRuleMaxAttendB":
+                case "BNR_GainRuleMaxAttendB":
                     // One table serves both monaural and binaural gain-rule maximum attenuation.
                     var noiseReductionFirstListGainRuleMax = Enumerable.Repeat(-11.99, 16).ToArray();
                     var noiseReductionSecondListGainRuleMax = Enumerable.Repeat(-10.02, 16).ToArray();

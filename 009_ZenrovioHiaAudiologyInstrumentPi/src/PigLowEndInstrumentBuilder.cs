@@ -40,7 +40,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                 // Only Enabled is checked, so the three names must stay matched with the
                 // adjustments registered in
                 // FillInstrumentSpecificInstrumentsWithAdjustmentsObjects.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryStreamIndicatorId,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryStream,
                     new AccessoryStreamIndicator(
                         audInst.Adjustments["AccessoryStreamIndicatorEnabled"],
                         audInst.Adjustments["AccessoryStreamIndicatorLevel"],
@@ -51,29 +51,29 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // to it must match the key it is added under.
             if (audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMaxIndicatorId,
-                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMaxIndicatorId,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMax,
+                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMax,
                         audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"],
                         audInst.Adjustments["AccessoryVolumeMaxIndicatorLevel"],
-                        audInst.Adjustments["AccessoryVolumeMaxIndicatorFrequency"]));
+                        audInst.Adjustments["AccessoryVolumeMaxIndicatorFrequency"], null));
             }
 
             if (audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMinIndicatorId,
-                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMinIndicatorId,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMin,
+                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMin,
                         audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"],
                         audInst.Adjustments["AccessoryVolumeMinIndicatorLevel"],
-                        audInst.Adjustments["AccessoryVolumeMinIndicatorFrequency"]));
+                        audInst.Adjustments["AccessoryVolumeMinIndicatorFrequency"], null));
             }
 
             if (audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeStepIndicatorId,
-                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeStepIndicatorId,
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeStep,
+                    new FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeStep,
                         audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"],
                         audInst.Adjustments["AccessoryVolumeStepIndicatorLevel"],
-                        audInst.Adjustments["AccessoryVolumeStepIndicatorFrequency"]));
+                        audInst.Adjustments["AccessoryVolumeStepIndicatorFrequency"], null));
             }
         }
 
@@ -156,7 +156,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // Monaural noise reduction exists only when the definition supports noise reduction
             // level control. Otherwise it returns null and the adjustment is left out.
             return ai.Definition
-                       .SupportsAudiologyFeature(AudiologyFeature.SupportsNoiseRedLevelControl)
+                       .SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction)
                        ?
                        new FaradayMonauralNoiseReductionAdjustment(ai)
                        : null;
@@ -174,7 +174,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // CROS device type check in TeslaInstrumentBuilder must also allow it. If either
             // fails, no adjustment is created.
             return ai.Definition
-                       .SupportsAudiologyFeature(AudiologyFeature.SupportsBinauralNoiseReduction)
+                       .SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction)
                        ?
                        TeslaInstrumentBuilder
                            .CreateAdjustmentIfSupportedByCrosDeviceType(ai,
@@ -193,7 +193,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // Transient noise reduction uses the same two gates: the definition feature first,
             // then the CROS device type check.
             return ai.Definition
-                       .SupportsAudiologyFeature(AudiologyFeature.SupportsTransientNoiseReduction)
+                       .SupportsAudiologyFeature(AudiologyFeature.TransientNoiseReduction)
                        ?
                        TeslaInstrumentBuilder
                            .CreateAdjustmentIfSupportedByCrosDeviceType(ai,
@@ -219,7 +219,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The custom-memory rotation flag only makes sense when a custom memory exists.
             // Memories must therefore be created before this method runs, or it returns null.
-            if (ai.GetMemory(MemoryType.CustomMemory) != null)
+            if (ai.GetMemory(4) != null)
             {
                 return new HIAIncludeCustomMemoryInRotationAdjustment();
             }
@@ -247,7 +247,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The ear-to-ear phone streaming mode needs the phone streaming feature. Without it,
             // this returns null.
-            return ai.Has(AudiologyFeature.SupportsPhoneStreaming) ? new FaradayEarToEarPhoneStreamingModeAdjustment() : null;
+            return ai.Has(AudiologyFeature.Ear2EarPhoneStreaming) ? new FaradayEarToEarPhoneStreamingModeAdjustment() : null;
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The caller in this class already checks IrSupported. The check is repeated here
             // because this virtual method can be called or overridden from elsewhere.
-            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.IrSupported)
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryStreaming)
                                         ?
                                         new HIAGlobalStreamingAccessoryMicAttenuationAdjustment()
                                         : null;
@@ -315,7 +315,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
             // The IR-related adjustments are added before the wireless check. They are therefore
             // present on IR devices even when wireless is not supported.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.IrSupported))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryStreaming))
             {
                 // The remote control special feature adjustment is added for every IR device, with
                 // no further check.
@@ -332,7 +332,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
             // Non-wireless devices stop here. They get neither the common wireless adjustments nor
             // the noise control indicator adjustments.
-            if (!audInst.Has(AudiologyFeature.SupportsWireless))
+            if (!audInst.Has(AudiologyFeature.Wireless))
             {
                 return;
             }
@@ -437,7 +437,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // All nine accessory volume beep adjustments below are gated on IrSupported. An
             // Enabled adjustment is registered only for IR devices, and AddIndicatorManagers adds
             // the matching indicator only when it is present.
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeMaxIndicatorEnabled()
                        : null;
         }
@@ -451,7 +451,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // This must stay gated the same way as the Enabled adjustment, so that the indicator
             // never looks up a frequency that is not there.
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeMaxIndicatorFrequency()
                        : null;
         }
@@ -465,7 +465,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // This must stay gated the same way as the Enabled adjustment, so that the indicator
             // always finds its level.
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeMaxIndicatorLevel()
                        : null;
         }
@@ -478,7 +478,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeMinIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
             // This follows the same IrSupported gate as the max indicator adjustments.
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeMinIndicatorEnabled()
                        : null;
         }
@@ -490,7 +490,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// <returns>FaradayAccessoryVolumeMinIndicatorFrequency</returns>
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMinIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeMinIndicatorFrequency()
                        : null;
         }
@@ -502,7 +502,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// <returns>FaradayAccessoryVolumeMinIndicatorLevel</returns>
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMinIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeMinIndicatorLevel()
                        : null;
         }
@@ -515,7 +515,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         protected override HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeStepIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
             // This follows the same IrSupported gate as the max and min indicator adjustments.
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeStepIndicatorEnabled()
                        : null;
         }
@@ -527,7 +527,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// <returns>FaradayAccessoryVolumeStepIndicatorFrequency</returns>
         protected override HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeStepIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeStepIndicatorFrequency()
                        : null;
         }
@@ -539,7 +539,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// <returns>FaradayAccessoryVolumeStepIndicatorLevel</returns>
         protected override HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeStepIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.IrSupported)
+            return ai.Has(AudiologyFeature.AccessoryStreaming)
                        ? new FaradayAccessoryVolumeStepIndicatorLevel()
                        : null;
         }

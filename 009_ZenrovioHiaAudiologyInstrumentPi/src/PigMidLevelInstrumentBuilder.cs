@@ -30,46 +30,46 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // The indicator is added only when the Enabled adjustment exists. The Level and
             // Frequency adjustments are then looked up without a check, so any family reusing this
             // method must create all three together.
-            if (audInst.Adjustments[PayloadKeyEnum.AccessoryStreamIndicatorEnabled.ToString()] != null)
+            if (audInst.Adjustments["AccessoryStreamIndicatorEnabled"] != null)
             {
                 // The stream indicator key is checked only through its Enabled adjustment. That
                 // adjustment goes through the CROS device-type filter, so its Level and Frequency
                 // adjustments must pass that filter in step with it.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryStreamIndicator, new HIALib.AccessoryStreamIndicator(
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryStreamIndicatorEnabled.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryStreamIndicatorLevel.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryStreamIndicatorFrequency.ToString()]));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryStream, new HIALib.AccessoryStreamIndicator(
+                    audInst.Adjustments["AccessoryStreamIndicatorEnabled"],
+                    audInst.Adjustments["AccessoryStreamIndicatorLevel"],
+                    audInst.Adjustments["AccessoryStreamIndicatorFrequency"]));
             }
 
             // In this builder the max-volume Enabled, Level and Frequency adjustments share the
             // one streaming-accessory feature test, so they exist either all together or not at
             // all.
-            if (audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMaxIndicatorEnabled.ToString()] != null)
+            if (audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMaxIndicator, new FaradayIndicators.FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMaxIndicator,
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMaxIndicatorEnabled.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMaxIndicatorLevel.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMaxIndicatorFrequency.ToString()]));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMax, new FaradayIndicators.FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMax,
+                    audInst.Adjustments["AccessoryVolumeMaxIndicatorEnabled"],
+                    audInst.Adjustments["AccessoryVolumeMaxIndicatorLevel"],
+                    audInst.Adjustments["AccessoryVolumeMaxIndicatorFrequency"], null));
             }
 
             // The min-volume trio is created under the same streaming-accessory feature test as
             // the max trio, so both indicators appear or neither does.
-            if (audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMinIndicatorEnabled.ToString()] != null)
+            if (audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMinIndicator, new FaradayIndicators.FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMinIndicator,
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMinIndicatorEnabled.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMinIndicatorLevel.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeMinIndicatorFrequency.ToString()]));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeMin, new FaradayIndicators.FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeMin,
+                    audInst.Adjustments["AccessoryVolumeMinIndicatorEnabled"],
+                    audInst.Adjustments["AccessoryVolumeMinIndicatorLevel"],
+                    audInst.Adjustments["AccessoryVolumeMinIndicatorFrequency"], null));
             }
 
             // The step trio follows the same streaming-accessory feature test, so the key check
             // here matches the one on the other two volume indicators.
-            if (audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeStepIndicatorEnabled.ToString()] != null)
+            if (audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"] != null)
             {
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeStepIndicator, new FaradayIndicators.FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeStepIndicator,
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeStepIndicatorEnabled.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeStepIndicatorLevel.ToString()],
-                    audInst.Adjustments[PayloadKeyEnum.AccessoryVolumeStepIndicatorFrequency.ToString()]));
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.AccessoryVolumeStep, new FaradayIndicators.FaradayAccessoryVolumeIndicatorBase(IndicatorID.AccessoryVolumeStep,
+                    audInst.Adjustments["AccessoryVolumeStepIndicatorEnabled"],
+                    audInst.Adjustments["AccessoryVolumeStepIndicatorLevel"],
+                    audInst.Adjustments["AccessoryVolumeStepIndicatorFrequency"], null));
             }
         }
 
@@ -126,7 +126,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // Monaural noise reduction exists only with the Pig noise reduction feature. Without
             // it, null is returned.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.XX_PIG_NOISE_REDUCTION_AID))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction))
             {
                 return null;
             }
@@ -136,7 +136,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIAMemAdj.BinauralNoiseReductionEnabledAdjustment CreateBinauralNoiseReductionEnabledAdjustment(IAudiologyInstrument ai)
         {
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.XX_BINAURAL_ENABLED))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction))
             {
                 return null;
             }
@@ -149,7 +149,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
         protected override HIAMemAdj.TransientNoiseReductionAdjustment CreateTransientNoiseReductionAdjustment(IAudiologyInstrument ai)
         {
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.XX_TN))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TransientNoiseReduction))
             {
                 return null;
             }
@@ -178,7 +178,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // This returns the adjustment only if a CustomRound memory already exists. If it is
             // called before the memories are created, it gets null.
-            if (ai.GetMemory((int)ProgramType.CustomRound) != null)
+            if (ai.GetMemory(4) != null)
             {
                 return new Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.HIAIncludeCustomMemoryInRotationAdjustment();
             }
@@ -202,7 +202,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The phone streaming mode adjustment exists only with its feature. Otherwise null is
             // returned.
-            return (ai.Has(AudiologyFeature.XX_E2E_PHONE_STREAMING_MODE)) ? new FaradayAdj.FaradayEarToEarPhoneStreamingModeAdjustment() : null;
+            return (ai.Has(AudiologyFeature.Ear2EarPhoneStreaming)) ? new FaradayAdj.FaradayEarToEarPhoneStreamingModeAdjustment() : null;
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             //Null Global Mic avoids sending message 
             //If this adjustment is null, it can create problems when switching instruments.
             //Mic Attenuation will continue to call the same function as before, Tesla builders generate new function call.
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryStreaming))
             {
                 // Only the feature decides here. No CROS device-type filter is applied, unlike the
                 // stream indicator adjustments.
@@ -259,7 +259,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // The five streaming-accessory adjustments below are added only with this feature.
             // This is the same feature that gates the accessory volume indicator adjustments
             // further down.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryStreaming))
             {
                 HIALib.HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new Faraday.Adjustments.FaradayRemoteControlSpecialFeatureAdjustment(audInst), audInst);
                 // The factory repeats the feature test itself. Here it is already inside that
@@ -274,7 +274,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             }
 
             // These adjustments are common to all Wireless/Binaural aids and are stored in the Lion builder, rather than the Nighthawk builder, because they aren't supported by DSP instruments.
-            if (!audInst.Has(AudiologyFeature.XX_MACHINE_NOISE_CANCELLING_ENABLED))
+            if (!audInst.Has(AudiologyFeature.Wireless))
             {
                 // Everything below, including the noise-control indicators and music adaptation,
                 // is skipped unless the machine noise cancelling feature is present. A new
@@ -294,7 +294,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
             // This is gated on a circuit feature, not an audiology feature, so it can be off even
             // when the machine noise feature is on.
-            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.DirectionalE2E))
+            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 HIALib.HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(CreateE2EDynamicDirectionalityEnabledAdjustment(audInst), audInst);
             }
@@ -307,7 +307,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
 
             // Music adaptation requires both the machine noise cancelling feature and its own
             // feature.
-            if (audInst.Has(AudiologyFeature.OR_MUSIC_ADAPTATION_AND_STABILITY))
+            if (audInst.Has(AudiologyFeature.MusicAdaptation))
             {
                 HIALib.HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments.E2EMusicAdaptationEnabled(), audInst);
             }
@@ -384,7 +384,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         {
             // The same streaming-accessory feature gates all nine accessory volume indicator
             // adjustments, and the indicator setup depends on that.
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeMaxIndicatorEnabled() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeMaxIndicatorEnabled() : null;
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMaxIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeMaxIndicatorFrequency() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeMaxIndicatorFrequency() : null;
         }
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMaxIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeMaxIndicatorLevel() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeMaxIndicatorLevel() : null;
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeMinIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeMinIndicatorEnabled() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeMinIndicatorEnabled() : null;
         }
 
         /// <summary>
@@ -416,7 +416,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeMinIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeMinIndicatorFrequency() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeMinIndicatorFrequency() : null;
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeMinIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeMinIndicatorLevel() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeMinIndicatorLevel() : null;
         }
 
         /// <summary>
@@ -432,7 +432,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesEnabledAdjustmentBase CreateAccessoryVolumeStepIndicatorEnabledAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeStepIndicatorEnabled() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeStepIndicatorEnabled() : null;
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesFrequencyAdjustmentBase CreateAccessoryVolumeStepIndicatorFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeStepIndicatorFrequency() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeStepIndicatorFrequency() : null;
         }
 
         /// <summary>
@@ -448,7 +448,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
         /// </summary>
         protected override HIAAdj.HIABeepTonesLevelAdjustmentBase CreateAccessoryVolumeStepIndicatorLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Has(AudiologyFeature.XX_STREAMING_ACCESSORY_SIGNAL_FLOW) ? new FaradayAdj.FaradayAccessoryVolumeStepIndicatorLevel() : null;
+            return ai.Has(AudiologyFeature.AccessoryStreaming) ? new FaradayAdj.FaradayAccessoryVolumeStepIndicatorLevel() : null;
         }
 
         #endregion

@@ -15,6 +15,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         RealTimeData = 4,
         RTDInputAndGainMeasurement = 5,
         // Named by the communications layer (126) of another version of the program; no file gives their numbers.
-        PulsedTones = 6
+        PulsedTones = 6,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        RealtimeDataStartStop = 7,
+        RealtimeDataStartStopEx = 8
     }
 }

@@ -27,5 +27,14 @@ namespace Zenrovio.Hia.Audiology.Communications
         Reboot3 = 16,
         After3rdReadEEPROM = 17,
         After4thReadEEPROM = 18,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        CompressingUpgradeData = 19,
+        HAMemoriesSetupForModelUpgrade = 20,
+        PersistingUpgradeData = 21,
+        PreparingUpgradeData = 22,
+        ProcessCompleted = 23,
+        TransferingUpgradeData = 24,
+        VerifyingUpgradeData = 25,
+        WritingUninterruptablePortionOfUpgradeData = 26
     }
 }

@@ -13,6 +13,21 @@ namespace Zenrovio.Hia.Audiology.Communications
         CalculatingSpectrum, //5
         TestingSpectrum, //6
         CalculatingRECD, //7
-        UpdatingInstrument //8
+        UpdatingInstrument, //8
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        AnalyzingData = 9,
+        ApplyHAER = 10,
+        ApplySoundFadeIn = 11,
+        ApplySoundFadeOut = 12,
+        CollectingData = 13,
+        CompareToTarget = 14,
+        DetermineStableNoise = 15,
+        Finalizing = 16,
+        PlayingReferenceChamberNoise = 17,
+        PrepareREMandDownloadTables = 18,
+        SilenceMeasurement = 19,
+        StopPlaying = 20,
+        VerifyingFirmware = 21,
+        WaitingForInput = 22
     }
 }

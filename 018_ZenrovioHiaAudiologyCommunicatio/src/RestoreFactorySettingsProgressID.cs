@@ -11,5 +11,17 @@ namespace Zenrovio.Hia.Audiology.Communications
 		
 		RestoreSavedSettings,
 		RestoreSavedSettingsComplete,
-	}
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        CheckingVersionNumbers = 5,
+        Configuring = 6,
+        Finalizing = 7,
+        Initializing = 8,
+        ReadStart = 9,
+        ReadingAudiologyPage = 10,
+        Reconnect = 11,
+        Restore = 12,
+        Start = 13,
+        SwappingReceiver = 14,
+        WritingToInstrument = 15
+    }
 }

@@ -467,6 +467,9 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         IndicatorSelectionControlGradientColor = 106,
         PrimaryBlue = 107,
         TrackBar_Colored_Gradient_Start = 108,
-        TrackBar_Colored_Gradient_End = 109
+        TrackBar_Colored_Gradient_End = 109,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        LeftEarTreatmentColor = 110,
+        RightEarTreatmentColor = 111
     }
 }

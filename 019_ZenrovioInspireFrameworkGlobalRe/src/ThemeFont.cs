@@ -119,6 +119,9 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         ControlText = 24,
         ControlTextSmall = 25,
         FormComboBox = 26,
-        FormControl = 27
+        FormControl = 27,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        InspireTooltipText = 28,
+        InspireTooltipTitle = 29
     }
 }

@@ -37,6 +37,9 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         Printing,
         SimulateCros,
         RemoteCloudProgramming,
-        RenewalCode
+        RenewalCode,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        BoneConducationGainRatio = 27,
+        ReceiverChange = 28
     }
 }

@@ -183,7 +183,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                                                         new[] { FeatureName, FeatureName, sideDescription });
                     break;
 
-                case FBCInitProgressIDs.Initializing:
+                case FBCInitProgressIDs.InitializingAid:
                     message = GetTranslatorString(InspireStringEnums.InspireStringKeys.FITTING__CAUTION_FEATURE_X_WILL_BE_INITIALIZED_FOR_X_DURING_THIS_PROCESS,
                                                         new[] { FeatureName, FeatureName, sideDescription });
                     break;

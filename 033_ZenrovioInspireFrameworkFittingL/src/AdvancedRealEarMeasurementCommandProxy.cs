@@ -239,7 +239,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 				case REMProgressID.StopPlaying:
 					ies = InspireStringEnums.InspireStringKeys.Progress_Advanced_Real_Ear_Progress_Stop_Playing;
 					break;
-				case REMProgressID.Initializing:
+				case REMProgressID.InitializingMeasurement:
 					ies = InspireStringEnums.InspireStringKeys.Progress_Advanced_Real_Ear_Progress_Initializing;
 					break;
 				case REMProgressID.SilenceMeasurement:

@@ -115,9 +115,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             FittingInstrument left = GetFittingInstrument(Side.Left);
             FittingInstrument right = GetFittingInstrument(Side.Right);
             if (left.Instrument != null && right.Instrument != null
-                && left.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticOptions) == right.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticOptions))
+                && left.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent) == right.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent))
             {
-                if (left.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticOptions))
+                if (left.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent))
                 {
                     IAcousticOption leftOption = left.AcousticOptionSideManager.SelectedAcousticOption;
                     IAcousticOption rightOption = right.AcousticOptionSideManager.SelectedAcousticOption;
@@ -180,7 +180,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             FittingInstrument instrumentToCheck = GetFittingInstrument(side);
 
             return instrumentToCheck.Instrument != null
-                && instrumentToCheck.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticPlumbing)
+                && instrumentToCheck.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HasOpenClosedAcousticPlumbingChoice)
                 && instrumentToCheck.Instrument.Model.AdvancedRealEarModelError != null;
         }
 
@@ -189,7 +189,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             FittingInstrument instrumentToCheck = GetFittingInstrument(side);
 
             return instrumentToCheck.Instrument != null
-                && instrumentToCheck.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticPlumbing)
+                && instrumentToCheck.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HasOpenClosedAcousticPlumbingChoice)
                 && instrumentToCheck.Instrument.Model.AdvancedRealEarResponses != null;
         }
 
@@ -503,7 +503,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             // If the Instrument Doesn't Support AcousticPlumbing, and we don't have a live instrument, 
             // Then stop listening for commands on it.
-            if (GetFittingInstrument(side) != null && GetFittingInstrument(side).Source == FittingInstrumentSource.Live && !GetFittingInstrument(side).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticPlumbing))
+            if (GetFittingInstrument(side) != null && GetFittingInstrument(side).Source == FittingInstrumentSource.Live && !GetFittingInstrument(side).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HasOpenClosedAcousticPlumbingChoice))
             {
                 // We don't support Advanced Real ear on this side.
                 StopListeningForCommunicationEvents(side);

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     /// </summary>
     public class AutoCenterGain : AutoCenterGainAndOutputBase
     {
-        public AutoCenterGain() : base(TargetMode.SPL)
+        public AutoCenterGain() : base(TargetMode.Output)
         {
             // N/A
         }

@@ -133,7 +133,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     // Calculate "real target based" auto center
                     TargetMode originalMode = target.Mode;
-                    target.Mode = TargetMode.SPL;
+                    target.Mode = TargetMode.Output;
                     // Refresh after each mode change so that the soft and loud curves reflect the
                     // mode that was just set.
                     target.Refresh();

@@ -219,7 +219,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             Curve measured = ConvertCurveToThirdOctaveFrequency(SmoothMeasuredCurve(measuredValues));
 
             // Save the measured curve as the REUG
-            ModelAndTargetParameters.SetREUGData(measured, Acoustic_Transform_Procedures.AUTOREM_ACOUSTIC_TRANSFORM);
+            ModelAndTargetParameters.SetREUGData(measured, Acoustic_Transform_Procedures.AutoREM);
             LogMessage("Saving REUG Curve in instrument");
             // A clone is stored so that later changes to the curve passed to SetREUGData cannot
             // affect the stored gain. The setter interpolates the clone back onto the third-octave

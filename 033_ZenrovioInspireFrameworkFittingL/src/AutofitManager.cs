@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 return false;
             }
 
-            return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Autofit);
+            return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoFit);
         }
 
         public bool AutofitCanBeRun(Side side)

@@ -45,7 +45,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             _BestFitPreferences.SoftTargetWeight = 0;
             _BestFitPreferences.BestFitType = BestFitType.SNPro;
 
-            _initialFitExperienceLevel = InitialFitExperienceLevel.NewToHearingAids;
+            _initialFitExperienceLevel = InitialFitExperienceLevel.Novice;
         }
 
         public static string TargetMatchUndoText => UITranslator.GetString(InspireStrings.TargetMatchUndoText);
@@ -85,7 +85,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // For the default level, the user preferences decide the change type, and the birth
             // date check decides whether the preferred level or Adult is used. Any explicit
             // initial fit level forces frequency-response variation at the mapped level.
-            if (_initialFitExperienceLevel == InitialFitExperienceLevel.NewToHearingAids)
+            if (_initialFitExperienceLevel == InitialFitExperienceLevel.Novice)
             {
                 _BestFitPreferences.ExperienceManagerLevelChangeType = tauFacade.IsExperienceManagerEnabled
                   ? ExperienceManagerChangeType.VaryFrequencyResponse
@@ -112,8 +112,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             switch (level)
             {
-                case InitialFitExperienceLevel.NewToHearingAids:
-                    return BestFitExperienceLevel.NewToHearingAids;
+                case InitialFitExperienceLevel.Novice:
+                    return BestFitExperienceLevel.Inexperienced;
                 case InitialFitExperienceLevel.FirstFewYears:
                     return BestFitExperienceLevel.No_improvement;
                 case InitialFitExperienceLevel.OneYearPlus:
@@ -220,7 +220,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // fitting memory 0 directly.
             if (target != null)
             {
-                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.TinnitusFeature))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Tinnitus))
                 {
                     BestFitInitialize(_BestFitPreferences.PediatricGroup,false);
                 
@@ -243,7 +243,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
                 foreach (int f in pseudoTargetCurve)
                     pseudoTarget.Audiogram[f] = pseudoTargetCurve[f];
-                pseudoTarget.FittingRule = FittingFormula.DSL_io;
+                pseudoTarget.FittingRule = FittingFormula.DSLio;
 
                 _BestFitService.BestFitMemory(ai, pseudoTarget, 0, _BestFitPreferences, otherSideACAudiogramCurve, false);
                 ai.SetToMaxGain(0);
@@ -299,7 +299,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             // Restaurant memories keep their current indicator. Adjustment names are one-based, so
             // memory index 0 maps to Memory1IndicatorFrequency.
-            foreach (var memory in instrument.BaseMemories.Where(m => m.MemoryEnvironment != MemoryEnvironment.Restaurant))
+            foreach (var memory in instrument.BaseMemories.Where(m => m.MemoryEnvironment != MemoryEnvironment.RestaurantParty))
             {
                 if (instrument.Adjustments["Memory" + (memory.MemoryIndex + 1) + "IndicatorFrequency"]
                         is IMemoryVoicePhraseAdjustment memoryAdjustment)

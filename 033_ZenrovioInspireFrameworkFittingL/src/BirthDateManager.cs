@@ -138,13 +138,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         public static bool IsSelfCheckSupported
         {
-            get { return OfficeSystemPediatricGroup != PediatricGroup.FirstGroup; }
+            get { return OfficeSystemPediatricGroup != PediatricGroup.Group1; }
         }
 
 
         public static bool IsFBCInitializationSupported
         {
-            get { return OfficeSystemPediatricGroup != PediatricGroup.FirstGroup; }
+            get { return OfficeSystemPediatricGroup != PediatricGroup.Group1; }
         }
 
 

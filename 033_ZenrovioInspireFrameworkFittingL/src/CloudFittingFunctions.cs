@@ -23,12 +23,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     using Inspire.Framework.Communications;
     using Inspire.Framework.FittingLogicCore.Cloud;
     using Inspire.Framework.FittingLogicCore.Cloud.Deserializer;
-    using Inspire.Framework.FittingLogicCore.InstrumentPresentation.AdvancedOptions;
     using Inspire.Framework.Remoting;
     using Inspire.OfficeSystem;
     using Inspire.OfficeSystem.Interfaces;
     using Inspire.OfficeSystem.Noah4;
-    using Logging;
+
     using log4net;
     using Newtonsoft.Json.Linq;
 
@@ -86,7 +85,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 if (!CloudService.Instance.IsLoggedIn)
                 {
-                    return CloudServiceCallResult.UserNotLoggedInError;
+                    return CloudServiceCallResult.NotLoggedIn;
                 }
 
                 // Serial numbers are sent hashed, never in plain form. A null or empty serial
@@ -99,7 +98,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // Forbidden is handled before the general failure check so that the instruments
                 // are marked Unauthorized. Other failures leave their status unchanged, so a later
                 // pull can retry them.
-                if (result == CloudServiceCallResult.CloudResourceAccessForbidden)
+                if (result == CloudServiceCallResult.AuthorizationError)
                 {
                     // No aid data for this patient is accessible by the logged in user.
                     foreach (FittingInstrument instrument in instrumentsToPull)
@@ -708,7 +707,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             // Both self-diagnostic branches switch to data from the aid rather than from the
             // session before refreshing.
-            if (instrument.Has(AudiologyFeature.RealEarMeasure))
+            if (instrument.Has(AudiologyFeature.RealEarMeasurement))
             {
                 instrument.SelfDiagnostics.UseSessionFlag = false;
                 instrument.SelfDiagnostics.UseAidDataFlag = true;

@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         #region Public Methods
 
 
-        public static bool CheckBinauralFittingCompatibility(AudiologyInstrumentConfig config1, AudiologyInstrumentConfig config2, out CompatibilityFailureReason failureReason, CrosBiCrosDeviceType crosDeviceType1 = CrosBiCrosDeviceType.None, CrosBiCrosDeviceType crosDeviceType2 = CrosBiCrosDeviceType.None, bool isSimulate = false, bool deviceOneIsDemoUnit = false, bool deviceTwoIsDemoUnit = false)
+        public static bool CheckBinauralFittingCompatibility(AudiologyInstrumentConfig config1, AudiologyInstrumentConfig config2, out CompatibilityFailureReason failureReason, CrosBiCrosDeviceType crosDeviceType1 = CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType crosDeviceType2 = CrosBiCrosDeviceType.HearingAidOnly, bool isSimulate = false, bool deviceOneIsDemoUnit = false, bool deviceTwoIsDemoUnit = false)
         {
             return AudiologyInstrumentBuilder.BinauralFittingCompatibility(config1, config2, out failureReason, crosDeviceType1, crosDeviceType2, isSimulate, deviceOneIsDemoUnit, deviceTwoIsDemoUnit);
         }
@@ -1103,11 +1103,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // returns false.
             switch (ff)
             {
-                case FittingFormula.DSLI5:
+                case FittingFormula.DSL5i:
                 case FittingFormula.Greener:
-                case FittingFormula.NALNL1:
-                case FittingFormula.NALNL1_Zenrovio:
-                case FittingFormula.NALNL2:
+                case FittingFormula.NALNonlinear:
+                case FittingFormula.NALNonlinearZenrovio:
+                case FittingFormula.NAL_NL2:
                 case FittingFormula.SpatialHearingBestFit:
                     return true;
             }
@@ -1137,10 +1137,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // the key empty.
             switch (fittingFormula)
             {
-                case FittingFormula.BERGER:
+                case FittingFormula.Berger:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_BERGER";
                     break;
-                case FittingFormula.DSLIO:
+                case FittingFormula.DSLio:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_DSLIO";
                     break;
                 case FittingFormula.Fig6:
@@ -1149,25 +1149,25 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 case FittingFormula.WFA:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_WFA";
                     break;
-                case FittingFormula.NALNL2:
+                case FittingFormula.NAL_NL2:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_NALNL2";
                     break;
-                case FittingFormula.NALNL1:
+                case FittingFormula.NALNonlinear:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_NALNL1";
                     break;
-                case FittingFormula.NALNL1_Zenrovio:
+                case FittingFormula.NALNonlinearZenrovio:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_NALNL1_Zenrovio";
                     break;
-                case FittingFormula.NALRP:
+                case FittingFormula.NAL_RP:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_NALR";
                     break;
-                case FittingFormula.POGOII:
+                case FittingFormula.Pogo2:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_POGOII";
                     break;
                 case FittingFormula.Libby:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_LIBBY";
                     break;
-                case FittingFormula.DSLI5:
+                case FittingFormula.DSL5i:
                     ff = "PFS_UI_Shell_UserPreferencesXML_FittingFormula_DSLIO5";
                     break;
                 case FittingFormula.Greener:
@@ -1211,7 +1211,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 case ViewMode.DB_HL:
                     switch (coupler)
                     {
-                        case Coupler.Zwislocki_2cc:
+                        case Coupler.Zwislocki:
                             return UITranslator.GetString(InspireStringKeys.Text_dB_HL_2cc);
                         case Coupler.ITE_REM:
                             return UITranslator.GetString(InspireStringKeys.Text_dB_HL_REAR);
@@ -1219,10 +1219,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
                     break;
 
-                case ViewMode.DB_SPL:
+                case ViewMode.OutPut:
                     switch (coupler)
                     {
-                        case Coupler.Zwislocki_2cc:
+                        case Coupler.Zwislocki:
                             return UITranslator.GetString(InspireStringKeys.Text_dB_SPL_2cc);
 
                         case Coupler.ITE_REM:
@@ -1230,7 +1230,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                                 // For REM in SPL, the first supported model wins: AutoREM, then
                                 // advanced real-ear model error, then measured RECD. Each model
                                 // chooses between measured REAR and predicted REAR wording.
-                                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoREM_12_0))
+                                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoRealEarMeasurement))
                                 {
                                     return instrument.Model.UseAutoREMModelError
                                                        ? UITranslator.GetString(InspireStringKeys.Text_dB_SPL_REAR)
@@ -1333,9 +1333,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             var dict = new Dictionary<InputLevel, Curve>();
             dict.Add(InputLevel.Soft, FilterTargetFrequenciesForDisplay(target, target.SoftTargetCurve));
-            dict.Add(InputLevel.Moderate, FilterTargetFrequenciesForDisplay(target, target.AverageTargetCurve));
+            dict.Add(InputLevel.Average, FilterTargetFrequenciesForDisplay(target, target.AverageTargetCurve));
             dict.Add(InputLevel.Loud, FilterTargetFrequenciesForDisplay(target, target.LoudTargetCurve));
-            dict.Add(InputLevel.Max, FilterTargetFrequenciesForDisplay(target, target.MaxTargetCurve));
+            dict.Add(InputLevel.HeadRoom, FilterTargetFrequenciesForDisplay(target, target.MaxTargetCurve));
             return dict;
         }
 
@@ -1376,7 +1376,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 else
                 {
                     // In Zwislocki_2cc and Open ear mode, frequencies below 1000 Hz are extremely difective, so exclude targets there.
-                    if (key < 1000 && target.Coupler == Coupler.Zwislocki_2cc && target.OpenEar)
+                    if (key < 1000 && target.Coupler == Coupler.Zwislocki && target.OpenEar)
                     {
                         result.Remove(key);
                     }
@@ -1762,7 +1762,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     // HA becomes None and anything else becomes HA. The log wording above calls
                     // None a Receiver.
                     agent.GetFeatureCommandAgent(localSide).SetCrosBiCrosDeviceType(currentInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HA
-                        ? CrosBiCrosDeviceType.None
+                        ? CrosBiCrosDeviceType.HearingAidOnly
                         : CrosBiCrosDeviceType.HA);
                 }
                 catch (CommunicationsException)

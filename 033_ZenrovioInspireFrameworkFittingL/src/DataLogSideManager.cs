@@ -20,7 +20,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             get
             {
-                return (_AudiologyInstrument != null) && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DataLog);
+                return (_AudiologyInstrument != null) && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DataLogging);
             }
         }
 
@@ -41,7 +41,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             get
             {
                 return IsDataLogSupported 
-                    && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningSupport);
+                    && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning);
             }
         }
 

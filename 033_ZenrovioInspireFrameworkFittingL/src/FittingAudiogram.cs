@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             //remove any new proxy curve values put into the audiogram from the old
             //framework naive approach of a curve being empty when no point not the
             //new hia approach of no curve means not present
-            AudiogramProcessor.UnprocessAudiogram(audiogram, Side.B);
+            AudiogramProcessor.UnprocessAudiogram(audiogram, Side.Binaural);
             _audiogram = audiogram;
 
             // Creating all six wrappers up front subscribes to their PointChanged events, so edits
@@ -43,7 +43,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// </summary>
         public void RefreshAudiogram(Audiogram audiogram)
         {
-            AudiogramProcessor.UnprocessAudiogram(audiogram, Side.B);
+            AudiogramProcessor.UnprocessAudiogram(audiogram, Side.Binaural);
             _audiogram = audiogram;
             _fittingATLCurveDictionary.Clear();
             _fittingUCLCurveDictionary.Clear();
@@ -59,12 +59,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 return;
             }
-            GetATLCurve(Side.R);
-            GetATLCurve(Side.L);
-            GetUCLCurve(Side.R);
-            GetUCLCurve(Side.L);
-            GetBoneThresholdCurve(Side.R);
-            GetBoneThresholdCurve(Side.L);
+            GetATLCurve(Side.Right);
+            GetATLCurve(Side.Left);
+            GetUCLCurve(Side.Right);
+            GetUCLCurve(Side.Left);
+            GetBoneThresholdCurve(Side.Right);
+            GetBoneThresholdCurve(Side.Left);
         }
 
         /// <summary>

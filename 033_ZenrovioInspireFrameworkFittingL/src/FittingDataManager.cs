@@ -99,7 +99,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       {
         // The right instrument is used to check the Sync feature, which assumes both sides match
         // in a binaural fitting.
-        return SupportedSide == Side.Binaural && GetInstrument(Side.Right).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Sync);
+        return SupportedSide == Side.Binaural && GetInstrument(Side.Right).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralSynchronization);
       }
     }
 
@@ -267,7 +267,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
           break;
 
         case Synonyms.NoiseManagementExpansionAdapRate:
-        case Synonyms.NoiseManagement:
+        case Synonyms.NoiseSystemNameBase:
           winningTranslatedSynonym = DetermineWinningTranslatedSynonym(synonym, "NoiseManagement");
           break;
 
@@ -475,7 +475,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     private static bool IsValidWireless(IAudiologyInstrument ai)
     {
       if (ai != null &&
-          (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Sync)
+          (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralSynchronization)
           || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization)
           || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RealTimeAudiologyUsageStatus)))
       {
@@ -524,8 +524,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       // The supported side is checked before otherSide is used, so otherSide is only dereferenced
       // in a binaural fitting.
       if (IsKeepingIndicatorsInSync && SupportedSide == Side.Binaural &&
-          justChanged.Definition.SupportsAudiologyFeature(AudiologyFeature.VoiceIndicators) &&
-          otherSide.Definition.SupportsAudiologyFeature(AudiologyFeature.VoiceIndicators))
+          justChanged.Definition.SupportsAudiologyFeature(AudiologyFeature.VoicePhrases) &&
+          otherSide.Definition.SupportsAudiologyFeature(AudiologyFeature.VoicePhrases))
       {
         BinauralSynchronizer.ResolveDifferences(justChanged, otherSide, false);
         binauralSynced = true;
@@ -677,7 +677,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
           otherFi.Instrument.ExternalServices.RegisterService<IReserveOutputStepSizeBinauralController>(_reserveOutputStepSizeBinauralController);
           otherFi.Instrument.ExternalServices.RegisterService<INonAcousticTargetMatchVariableProvider>(targetVariableProvider);
           otherFi.Instrument.ExternalServices.RegisterService(EarToEarWrap);
-          CommonAdjustmentFunctions.CalculateAvailableIndicatorAndAlertState(otherFi.Instrument, true, new List<IndicatorID> { IndicatorID.Undefined });
+          CommonAdjustmentFunctions.CalculateAvailableIndicatorAndAlertState(otherFi.Instrument, true, new List<IndicatorID> { IndicatorID.None });
         }
         if (cannyFi.Instrument != null)
         {
@@ -694,7 +694,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
           cannyFi.Instrument.ExternalServices.RegisterService<IReserveOutputStepSizeBinauralController>(_reserveOutputStepSizeBinauralController);
           cannyFi.Instrument.ExternalServices.RegisterService<INonAcousticTargetMatchVariableProvider>(targetVariableProvider);
           cannyFi.Instrument.ExternalServices.RegisterService(EarToEarWrap);
-          CommonAdjustmentFunctions.CalculateAvailableIndicatorAndAlertState(cannyFi.Instrument, true, new List<IndicatorID> { IndicatorID.Undefined });
+          CommonAdjustmentFunctions.CalculateAvailableIndicatorAndAlertState(cannyFi.Instrument, true, new List<IndicatorID> { IndicatorID.None });
         }
 
         _realTimeManager.Initialize(otherFi, cannyFi);
@@ -1756,7 +1756,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
       foreach (IMemory mem in fi.Instrument.Memories)
       {
-        if (MemoryEnvironment.NullMemory != mem.MemoryEnvironment)
+        if (MemoryEnvironment.None != mem.MemoryEnvironment)
         {
           Target t = fi.GetTarget(mem.MemoryIndex);
           if (null != t)
@@ -2108,7 +2108,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     /// <returns>The comma separated list of paired accessories for data tracking.</returns>
     private static string GetDataTrackingAccessoriesString(FittingInstrument fi)
     {
-      if (!fi.Instrument.Has(AudiologyFeature.MfiStreaming))
+      if (!fi.Instrument.Has(AudiologyFeature.AppleSupported))
       {
         return string.Empty;
       }
@@ -2119,7 +2119,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       for (int i = 0; i < slotCount; i++)
       {
         StreamingAccessory accessoryProto = fi.Instrument.AccessoryPairingManager.GetPairedAccessoryForSlot(i);
-        if (accessoryProto != StreamingAccessory.Invalid && accessoryProto != StreamingAccessory.Unpaired)
+        if (accessoryProto != StreamingAccessory.Invalid && accessoryProto != StreamingAccessory.None)
         {
           protos.Add(accessoryProto.ToString());
         }
@@ -2127,7 +2127,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       for (int i = 0; i < remoteSlotCount; i++)
       {
         BluetoothRemoteAccessory remoteProto = fi.Instrument.AccessoryPairingManager.GetPairedRemoteForSlot(i);
-        if (remoteProto != BluetoothRemoteAccessory.Invalid && remoteProto != BluetoothRemoteAccessory.Unpaired)
+        if (remoteProto != BluetoothRemoteAccessory.Invalid && remoteProto != BluetoothRemoteAccessory.None)
         {
           protos.Add(remoteProto.ToString());
         }

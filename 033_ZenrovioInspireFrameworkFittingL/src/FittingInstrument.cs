@@ -3,6 +3,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.BestFit;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
+using ModelChangedEventArgs = Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs;
 using Zenrovio.Hia.Audiology.Instrument.InstrumentServices;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Fitting.Undo;
@@ -610,7 +611,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 this._AI.NotProcessedDueToFactoryReset = true;
             }
 
-            _TargetManager.IsCrosFitting = _AI != null && _AI.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Unknown;
+            _TargetManager.IsCrosFitting = _AI != null && _AI.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly;
 
             this._Source = source;
 
@@ -666,7 +667,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     int index = 0;
                     // With cloud remote programming, every memory is included, custom memories
                     // among them, so each one can be edited.
-                    foreach (IMemory mem in (_AI.Has(AudiologyFeature.CloudRemoteProgramming) ? _AI.GetAllMemories() : _AI.Memories))
+                    foreach (IMemory mem in (_AI.Has(AudiologyFeature.CloudRemoteProgrammingEnable) ? _AI.GetAllMemories() : _AI.Memories))
                     {
                         index = mem.MemoryIndex;
 
@@ -849,7 +850,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 e2ememEnvSyncSvc.MemoryEnvironmentSyncCompleted += e2eMemoryEnvironmentSyncService_MemoryEnvironmentSyncCompleted;
             }
 
-            if (_AI.Definition.SupportsAudiologyFeature(AudiologyFeature.Binaural))
+            if (_AI.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralProcessing))
             {
                 this._AI.Model.SpatialHearingStatusChanged += new ModelChangedEventHandler(AI_SpatialHearingStatusChanged);
             }
@@ -860,7 +861,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 _AI.Adjustments["DataLogEnabled"].PositionChangeAttempted += Instrument_DataLogEnabledChanged;
             }
 
-            if (this._AI.Definition.SupportsAudiologyFeature(AudiologyFeature.CloudRemoteProgramming) &&
+            if (this._AI.Definition.SupportsAudiologyFeature(AudiologyFeature.CloudRemoteProgrammingEnable) &&
                 !((IFittingMdaV1)_AI.FittingMDA).HAFirmwareUpgradeInProgress)
             {
                 _AI.Adjustments["CloudRemoteProgrammingEnabled"].PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(cloudRemoteProgrammingEnabled_PositionChangeAttempted);
@@ -919,7 +920,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 e2ememEnvSyncSvc.MemoryEnvironmentSyncCompleted -= e2eMemoryEnvironmentSyncService_MemoryEnvironmentSyncCompleted;
             }
 
-            if (this._AI.Definition.SupportsAudiologyFeature(AudiologyFeature.Binaural))
+            if (this._AI.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralProcessing))
             {
                 this._AI.Model.SpatialHearingStatusChanged -= new ModelChangedEventHandler(AI_SpatialHearingStatusChanged);
             }
@@ -930,7 +931,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 _AI.Adjustments["DataLogEnabled"].PositionChangeAttempted -= Instrument_DataLogEnabledChanged;
             }
 
-            if (this._AI.Definition.SupportsAudiologyFeature(AudiologyFeature.CloudRemoteProgramming) &&
+            if (this._AI.Definition.SupportsAudiologyFeature(AudiologyFeature.CloudRemoteProgrammingEnable) &&
                 !((IFittingMdaV1)_AI.FittingMDA).HAFirmwareUpgradeInProgress)
             {
                 _AI.Adjustments["CloudRemoteProgrammingEnabled"].PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(cloudRemoteProgrammingEnabled_PositionChangeAttempted);
@@ -1160,7 +1161,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             // Hidden memories count as editable only when the memory is custom, cloud programming
             // is supported and a custom memory is loaded.
-            return _AI.GetAllMemories().Where(m => m.Visible || (_AI.Definition.SupportsAudiologyFeature(AudiologyFeature.CloudRemoteProgramming) && CloudInformation.IsCustomMemoryLoaded && m.IsCustomMemory));
+            return _AI.GetAllMemories().Where(m => m.Visible || (_AI.Definition.SupportsAudiologyFeature(AudiologyFeature.CloudRemoteProgrammingEnable) && CloudInformation.IsCustomMemoryLoaded && m.IsCustomMemory));
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         private static readonly object lockObj = new object();
         private static bool _GenderCameFromOfficeSystem= false;
-        private static Gender _Gender = Gender.Unspecified;
+        private static Gender _Gender = Gender.Unknown;
         
 
         public static void SetGender( Gender value )

@@ -129,7 +129,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 switch ((string)row["FittingFormula"])
                 {
                     case "PFS_UI_Shell_UserPreferencesXML_FittingFormula_BERGER":
-                        theFormulas = new FittingFormula[] { FittingFormula.BERGER };
+                        theFormulas = new FittingFormula[] { FittingFormula.Berger };
                         break;
                     case "PFS_UI_Shell_UserPreferencesXML_FittingFormula_WFA":
                         theFormulas = new FittingFormula[] { FittingFormula.WFA };
@@ -144,13 +144,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                         theFormulas = new FittingFormula[] { FittingFormula.NALNL1_LO };
                         break;
                     case "PFS_UI_Shell_UserPreferencesXML_FittingFormula_NALR":
-                        theFormulas = new FittingFormula[] { FittingFormula.NALR };
+                        theFormulas = new FittingFormula[] { FittingFormula.NAL_R };
                         break;
                     case "PFS_UI_Shell_UserPreferencesXML_FittingFormula_DSLIO5":
-                        theFormulas = new FittingFormula[] { FittingFormula.DSLIO5_ADULT };
+                        theFormulas = new FittingFormula[] { FittingFormula.DSLv5Adult };
                         break;
                     case "PFS_UI_Shell_UserPreferencesXML_FittingFormula_Greener":
-                        theFormulas = new FittingFormula[] { FittingFormula.GREENER };
+                        theFormulas = new FittingFormula[] { FittingFormula.Greener };
                         break;
                     default:
                         theFormulas = new FittingFormula[0];

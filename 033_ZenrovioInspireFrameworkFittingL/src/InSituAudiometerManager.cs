@@ -682,7 +682,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                                             _highLightSymbolFrequency,
                                             inputLevel,
                                             Pulsed,
-                                            LevelUnit.dBHL);
+                                            LevelUnit.HL);
 
             // The point is stored only after the device accepted the tone, so a failed start
             // leaves the curve unchanged.

@@ -36,7 +36,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             }
 
             ModelCalculation calc = new ModelCalculation( ai.Model,
-                                                          AudiologyModelCalculationType.Gain,
+                                                          AudiologyModelCalculationType.AcousticGain,
                                                           ModelConsumerType.Manual,
                                                           memoryIndex,
                                                           breaks.ToArray() );

@@ -395,7 +395,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             }
                             // A device that supports T2 but has a pot volume control is never
                             // listed, even when it lacks a tinnitus control.
-                            bool t2isSupportedButIsPot = (audi.Definition.SupportsAudiologyFeature(AudiologyFeature.FullT2) || audi.Definition.SupportsAudiologyFeature(AudiologyFeature.OnsetT2)) && audi.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.Pot;
+                            bool t2isSupportedButIsPot = (audi.Definition.SupportsAudiologyFeature(AudiologyFeature.FullT2) || audi.Definition.SupportsAudiologyFeature(AudiologyFeature.OnsetT2)) && audi.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.Potentiometer;
                             if (!tinnitusUcIsOn && !t2isSupportedButIsPot)
                             {
                                 var sideStr = (singleSide == Side.Right) ? UITranslator.GetString(InspireStringKeys.RightLabel) : UITranslator.GetString(InspireStringKeys.LeftLabel);
@@ -803,7 +803,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     // The first instrument without media streaming support ends the check with no
                     // error, even if the other ear supports it.
-                    if (!audiInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MediaStreaming))
+                    if (!audiInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BluetoothStreaming))
                     {
                         return false; //no errors with media streaming because not supported.
                     }

@@ -150,7 +150,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     return true;
                 }
                 if( _instrument != null &&
-                    !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.FittingDataLogging ) ) {
+                    !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.DataLogging ) ) {
                     return true;
                 }
 
@@ -186,7 +186,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         private bool AreRealEarMeasurementFlagsSet() {
             // Ready when neither real-ear measurement feature is supported, or when its data flag
             // is set.
-            return !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.RealEarMeasurement ) && !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.NewRealEarMeasurement ) ||
+            return !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.RealEarMeasurement ) && !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.AdvancedRealEarMeasurement ) ||
                 AreFlagsSet( InstrumentContentTypes.RealEarMeasurementData );
         }
 
@@ -327,8 +327,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     // Index 4 uses the auto streaming bank flag when only the second auto
                     // streaming feature exists or signal streaming is present, otherwise the fifth
                     // memory flag.
-                    if((_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.AutoStreamingMemory2 ) && !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.AutoStreamingMemory ) ) ||
-                        _instrument.Has( AudiologyFeature.SignalStreaming ) )
+                    if((_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.AutoStreamingMemory2 ) && !_instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.SupportsAutoStreamingMemory ) ) ||
+                        _instrument.Has( AudiologyFeature.SupportsStreaming ) )
                     {
                         flags = InstrumentContentTypes.AutoStreamingMemoryBank;
                     }

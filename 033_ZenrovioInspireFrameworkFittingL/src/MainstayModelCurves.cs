@@ -71,12 +71,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         }
 
         public Curve SoftCurve          => GetCurveResult( Hia.Audiology.InputLevel.Soft );
-        public Curve MediumCurve        => GetCurveResult( Hia.Audiology.InputLevel.Medium );
+        public Curve MediumCurve        => GetCurveResult( Hia.Audiology.InputLevel.Average );
         public Curve LoudCurve          => GetCurveResult( Hia.Audiology.InputLevel.Loud );
-        public Curve MaxCurve           => GetCurveResult( Hia.Audiology.InputLevel.MaxOutput );
+        public Curve MaxCurve           => GetCurveResult( Hia.Audiology.InputLevel.MaximumOutput );
 
         public Curve SoftCurve_IgnoreAutoAccOffsets   => GetCurveResult( Hia.Audiology.InputLevel.Soft, true );
-        public Curve MediumCurve_IgnoreAutoAccOffsets => GetCurveResult( Hia.Audiology.InputLevel.Medium, true );
+        public Curve MediumCurve_IgnoreAutoAccOffsets => GetCurveResult( Hia.Audiology.InputLevel.Average, true );
         public Curve LoudCurve_IgnoreAutoAccOffsets   => GetCurveResult( Hia.Audiology.InputLevel.Loud, true );
 
         /// <summary>

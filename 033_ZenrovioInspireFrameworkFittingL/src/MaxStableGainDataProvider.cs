@@ -6,6 +6,7 @@ using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
+using ModelChangedEventArgs = Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing;
 
@@ -139,7 +140,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         public bool IsSpatialHearingOn {
             get {
-                if(BoundInstrument != null && BoundInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SpatialHearingEnabled) && IsMemoryEnabled) {
+                if(BoundInstrument != null && BoundInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SpatialHearing) && IsMemoryEnabled) {
                     var a = BoundInstrument.GetMemory(CurrentMemoryIndex).Adjustments["SpatialHearingEnabled"];
                     return a.Position == (int)OnOffPosition.On;
                 }
@@ -361,7 +362,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// Gets a value indicating whether the instrument is always directional
         /// and never omni regardless of directionality status.
         /// </summary>
-        public bool IsDirectionalOnly => CurrentDirectionalityMode == DirectionalityMode.DirectionalOnly;
+        public bool IsDirectionalOnly => CurrentDirectionalityMode == DirectionalityMode.Directional;
 
         /// <summary>
         /// Gets a value indicating whether any memory of the instrument is always directional
@@ -372,7 +373,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 if(BoundInstrument != null) {
                     foreach(var memory in BoundInstrument.Memories) {
                         DirectionalityMode? directionalityMode = GetDirectionalityModeForMemory(memory.MemoryIndex);
-                        if(directionalityMode == DirectionalityMode.DirectionalOnly) {
+                        if(directionalityMode == DirectionalityMode.Directional) {
                             return true;
                         }
                     }
@@ -393,7 +394,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // have a Directionality adjustment are checked further.
             if(BoundInstrument != null && BoundInstrument.GetMemory(memoryIndex).Adjustments.ContainsKey("Directionality")) {
                 DirectionalityMode? directionalityMode = GetDirectionalityModeForMemory(memoryIndex);
-                return directionalityMode == DirectionalityMode.DirectionalOnly;
+                return directionalityMode == DirectionalityMode.Directional;
             }
 
             return false;
@@ -667,7 +668,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 }
             }
 
-            return directionalityMode == DirectionalityMode.DirectionalOnly;
+            return directionalityMode == DirectionalityMode.Directional;
         }
         #endregion
 
@@ -889,44 +890,44 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// lazily, so each curve reflects the state at the moment it is enumerated.
         /// </summary>
         public IEnumerable<CurveCalculation> GetNamedMSGCurveCalculations() {
-            yield return new CurveCalculation(GetOmniOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc Coupler) - Omni Off", string.Empty);
+            yield return new CurveCalculation(GetOmniOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc Coupler) - Omni Off", string.Empty);
             yield return new CurveCalculation(GetOmniOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Omni Off", string.Empty);
-            yield return new CurveCalculation(GetOmniOnCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc Coupler) - Omni On", string.Empty);
+            yield return new CurveCalculation(GetOmniOnCurve(Coupler.TwoCC), "Max Stable Gain (2cc Coupler) - Omni On", string.Empty);
             yield return new CurveCalculation(GetOmniOnCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Omni On", string.Empty);
 
-            yield return new CurveCalculation(GetOmniOffFOGLimitOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - Omni Off (Unconstrained by FOG)", string.Empty);
+            yield return new CurveCalculation(GetOmniOffFOGLimitOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - Omni Off (Unconstrained by FOG)", string.Empty);
             yield return new CurveCalculation(GetOmniOffFOGLimitOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Omni Off (Unconstrained by FOG)", string.Empty);
-            yield return new CurveCalculation(GetOmniOnFOGLimitOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - Omni On (Unconstrained by FOG)", string.Empty);
+            yield return new CurveCalculation(GetOmniOnFOGLimitOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - Omni On (Unconstrained by FOG)", string.Empty);
             yield return new CurveCalculation(GetOmniOnFOGLimitOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Omni On (Unconstrained by FOG)", string.Empty);
 
-            yield return new CurveCalculation(GetDirectionalOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - Directional Off", string.Empty);
+            yield return new CurveCalculation(GetDirectionalOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - Directional Off", string.Empty);
             yield return new CurveCalculation(GetDirectionalOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Directional Off", string.Empty);
-            yield return new CurveCalculation(GetDirectionalOnCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - Directional On", string.Empty);
+            yield return new CurveCalculation(GetDirectionalOnCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - Directional On", string.Empty);
             yield return new CurveCalculation(GetDirectionalOnCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Directional On", string.Empty);
 
-            yield return new CurveCalculation(GetDirectionalOffFOGLimitOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - Directional Off (Unconstrained by FOG)", string.Empty);
+            yield return new CurveCalculation(GetDirectionalOffFOGLimitOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - Directional Off (Unconstrained by FOG)", string.Empty);
             yield return new CurveCalculation(GetDirectionalOffFOGLimitOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Directional Off (Unconstrained by FOG)", string.Empty);
-            yield return new CurveCalculation(GetDirectionalOnFOGLimitOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - Directional On (Unconstrained by FOG)", string.Empty);
+            yield return new CurveCalculation(GetDirectionalOnFOGLimitOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - Directional On (Unconstrained by FOG)", string.Empty);
             yield return new CurveCalculation(GetDirectionalOnFOGLimitOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - Directional On (Unconstrained by FOG)", string.Empty);
 
-            yield return new CurveCalculation(GetHFDirectionalOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - HF Directional Off", string.Empty);
+            yield return new CurveCalculation(GetHFDirectionalOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - HF Directional Off", string.Empty);
             yield return new CurveCalculation(GetHFDirectionalOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - HF Directional Off", string.Empty);
-            yield return new CurveCalculation(GetHFDirectionalOnCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - HF Directional On", string.Empty);
+            yield return new CurveCalculation(GetHFDirectionalOnCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - HF Directional On", string.Empty);
             yield return new CurveCalculation(GetHFDirectionalOnCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - HF Directional On", string.Empty);
 
-            yield return new CurveCalculation(GetHFDirectionalOffFOGLimitOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - HF Directional Off (Unconstrained by FOG)", string.Empty);
+            yield return new CurveCalculation(GetHFDirectionalOffFOGLimitOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - HF Directional Off (Unconstrained by FOG)", string.Empty);
             yield return new CurveCalculation(GetHFDirectionalOffFOGLimitOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - HF Directional Off (Unconstrained by FOG)", string.Empty);
-            yield return new CurveCalculation(GetHFDirectionalOnFOGLimitOffCurve(Coupler.TwoCCCOupler), "Max Stable Gain (2cc coupler) - HF Directional On (Unconstrained by FOG)", string.Empty);
+            yield return new CurveCalculation(GetHFDirectionalOnFOGLimitOffCurve(Coupler.TwoCC), "Max Stable Gain (2cc coupler) - HF Directional On (Unconstrained by FOG)", string.Empty);
             yield return new CurveCalculation(GetHFDirectionalOnFOGLimitOffCurve(Coupler.Insertion), "Max Stable Gain (Insertion) - HF Directional On (Unconstrained by FOG)", string.Empty);
 
             // The TK curve is read once and shared by all four gain-margin curves. Gain margins
             // are given for the 2cc coupler only.
             var tkCurve = TKCurve;
 
-            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetOmniOffCurve(Coupler.TwoCCCOupler)), "Gain Margin (2cc coupler) by Channel - Omni Off", string.Empty);
-            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetOmniOnCurve(Coupler.TwoCCCOupler)), "Gain Margin (2cc coupler) by Channel - Omni On", string.Empty);
-            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetDirectionalOffCurve(Coupler.TwoCCCOupler)), "Gain Margin (2cc coupler) by Channel - Directional Off", string.Empty);
-            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetDirectionalOnCurve(Coupler.TwoCCCOupler)), "Gain Margin (2cc coupler) by Channel - Directional On", string.Empty);
+            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetOmniOffCurve(Coupler.TwoCC)), "Gain Margin (2cc coupler) by Channel - Omni Off", string.Empty);
+            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetOmniOnCurve(Coupler.TwoCC)), "Gain Margin (2cc coupler) by Channel - Omni On", string.Empty);
+            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetDirectionalOffCurve(Coupler.TwoCC)), "Gain Margin (2cc coupler) by Channel - Directional Off", string.Empty);
+            yield return new CurveCalculation(GetGainMarginCurve(tkCurve, GetDirectionalOnCurve(Coupler.TwoCC)), "Gain Margin (2cc coupler) by Channel - Directional On", string.Empty);
         }
 
         Curve GetGainMarginCurve(Curve tkCurve, Curve msgCurve) {
@@ -957,7 +958,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 }
                 // The model-change sentry always uses the 2cc coupler, whatever coupler the caller
                 // later asks for.
-                _ModelChangedSentry = new ModelChangedSentry(maxStableGainDataProvider.BoundInstrument, Coupler.TwoCCCOupler);
+                _ModelChangedSentry = new ModelChangedSentry(maxStableGainDataProvider.BoundInstrument, Coupler.TwoCC);
             }
 
             /// <summary>

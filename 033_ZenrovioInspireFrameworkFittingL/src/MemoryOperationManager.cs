@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
-using Resources = Zenrovio.Inspire.Framework.GlobalResources.Resources;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
@@ -220,7 +219,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 // SelectedSide records which ears currently have this memory linked. Neither means
                 // it is unlinked on this instrument.
-                Side selectedSide = Side.Neither;
+                Side selectedSide = Side.None;
 
                 if (instrument.Memories.LinkedMemories.Contains(memory))
                 {
@@ -254,7 +253,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 else
                 {
                     // This is a new item. Don't think we would every get here though...
-                    item = new MemoryOperationItem(Side.Neither, Side.Left, memory.MemoryIndex);
+                    item = new MemoryOperationItem(Side.None, Side.Left, memory.MemoryIndex);
                     _MemoryLinkItemTable.Add(memory.MemoryIndex, item);
                 }
 
@@ -286,7 +285,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             foreach (IMemory memory in instrument.Memories)
             {
-                _MemoryCopyItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.Neither, instrumentSide, memory.MemoryIndex));
+                _MemoryCopyItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.None, instrumentSide, memory.MemoryIndex));
             }
         }
 
@@ -306,7 +305,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 }
                 else
                 {
-                    _MemoryCopyItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.Neither, Side.Left, memory.MemoryIndex));
+                    _MemoryCopyItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.None, Side.Left, memory.MemoryIndex));
                 }
             }
         }
@@ -320,7 +319,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             foreach (IMemory memory in instrument.Memories)
             {
-                _MemoryMoveItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.Neither, instrumentSide, memory.MemoryIndex));
+                _MemoryMoveItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.None, instrumentSide, memory.MemoryIndex));
             }
         }
 
@@ -339,7 +338,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 }
                 else
                 {
-                    _MemoryMoveItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.Neither, Side.Left, memory.MemoryIndex));
+                    _MemoryMoveItemTable.Add(memory.MemoryIndex, new MemoryOperationItem(Side.None, Side.Left, memory.MemoryIndex));
                 }
             }
         }
@@ -486,7 +485,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                                 _LeftInstrument.Memories.LinkedMemories.Remove(_LeftInstrument.GetMemory(memoryIndex));
                                 break;
 
-                            case Side.Neither:
+                            case Side.None:
                                 // We are linking, so add to both instruments
                                 _RightInstrument.Memories.LinkedMemories.Add(_RightInstrument.GetMemory(memoryIndex));
                                 _LeftInstrument.Memories.LinkedMemories.Add(_LeftInstrument.GetMemory(memoryIndex));

@@ -109,9 +109,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 _FittingInstrument.ForceModelCurvesChangedEvent();
             }
 
-            if (_FittingTargetPrefs.HasUserPreferenceChanged(UserPreference.TargetsInputLevelLoud)
-                || _FittingTargetPrefs.HasUserPreferenceChanged(UserPreference.TargetsInputLevelMedium)
-                || _FittingTargetPrefs.HasUserPreferenceChanged(UserPreference.TargetsInputLevelSoft))
+            if (_FittingTargetPrefs.HasUserPreferenceChanged(UserPreference.TargetLevelLoud)
+                || _FittingTargetPrefs.HasUserPreferenceChanged(UserPreference.TargetLevelMedium)
+                || _FittingTargetPrefs.HasUserPreferenceChanged(UserPreference.TargetLevelSoft))
             {
                 RefreshInputLevels();
                 InputLevelsChanged?.Invoke(this, EventArgs.Empty);

@@ -77,7 +77,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // Defaults used when no per-side change data or no destination acoustic option is
             // supplied: open vent, open dome, unknown earbud.
             ModelingVent destVent = ModelingVent.Open;
-            EarpieceType destEarpieceType = EarpieceType.OpenDome;
+            EarpieceType destEarpieceType = EarpieceType.Open;
             EarbudType destEarbudType = EarbudType.Unknown;
             var destMatrixToSend = new RICReceiverMatrix(destMatrix, Corrections.GetReceiverTypeFromMatrix(destMatrix));
             // The feature parameter is expected to be keyed by side; any other type leaves it null

@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         public override bool IsInstrumentValidForFeature(FittingInstrument fi)
         {
             return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics)
-                || fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosticsV2);
+                || fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics2);
         }
 
         protected override IAsyncResult BeginFeatureImpl(IBinauralFeatureCommandServices featureCommandServices, Side side)

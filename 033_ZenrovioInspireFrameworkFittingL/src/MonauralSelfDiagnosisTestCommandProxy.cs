@@ -25,6 +25,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             _SelfDiagnosisManager = selfDiagnosisManager;
         }
 
+        public override bool IsInstrumentValidForFeature(FittingInstrument fi)
+        {
+            return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics)
+                || fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics2);
+        }
+
         public override bool IsFeatureCommandReady(ReadCompleteState readCompleteState)
         {
             return readCompleteState.IsSelfDiagnosisReady;

@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore {
                 // 0, so channels must be ordered by rising frequency.
                 int highestFreqForRMSCalculation = fi.Instrument.GetMemory( 0 ).Channels.Last().ModelCenterFrequency;
                
-                if(fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCRProcessing))
+                if(fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompressionRatios))
                 {
                     rmsError = CalculateDualCompressionRatioRMS(fi, modelCurves.ToArray(), highestFreqForRMSCalculation);
                 }

@@ -68,7 +68,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             FittingInstrument fi = GetFittingInstrument (side);
             // Instruments whose definition lacks RECD real-ear support always report false, even
             // if a measured curve exists.
-            if (fi != null && fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature (AudiologyFeature.RealEarMeasurementRecd))
+            if (fi != null && fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature (AudiologyFeature.HasRECD))
             {
                 // The desired-response quality file is processed on every call, so this check is
                 // not a pure read and runs each time Refresh does.
@@ -513,7 +513,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             FittingInstrument fi = GetFittingInstrument (side);
             // A live instrument without RECD support will never supply measurement data, so
             // listening for it stops for good.
-            if (fi != null && fi.Source == FittingInstrumentSource.Live && !fi.Instrument.Definition.SupportsAudiologyFeature (AudiologyFeature.RealEarMeasurementRecd))
+            if (fi != null && fi.Source == FittingInstrumentSource.Live && !fi.Instrument.Definition.SupportsAudiologyFeature (AudiologyFeature.HasRECD))
             {
                 // stop listening to communication events so that Refresh() is not called again.
                 StopListeningForCommunicationEvents (side);

@@ -48,7 +48,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     // Start processing with the right (LeftNextCommand == to null) if user is fitting both sides
                     // and if this is a CROS device.
-                    IsBinauralStartedWithRightSide = !sideToUpdate.IsSideIncluded(Side.Both) || (rightInstrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None)
+                    IsBinauralStartedWithRightSide = !sideToUpdate.IsSideIncluded(Side.Both) || (rightInstrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly)
                 };
 
             FeatureCommandExecutor fce = new FeatureCommandExecutor(

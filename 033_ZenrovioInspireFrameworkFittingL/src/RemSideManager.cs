@@ -37,7 +37,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 instrument.Definition.SupportsAudiologyFeature(RealEarMeasurementFeature))
             {
                 // It is supported ... check for acoustic plumbing.
-                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticPlumbing))
+                if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HasOpenClosedAcousticPlumbingChoice))
                 {
                     return SupportedStatuses.Supported;
                 }

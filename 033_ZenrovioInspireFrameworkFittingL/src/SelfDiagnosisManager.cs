@@ -122,7 +122,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         public bool HasBaseline(Side side)
         {
-            if (side == Side.None || side == Side.Undetermined)
+            if (side == Side.None || side == Side.Undefined)
             {
                 throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Invalid side {0} fed to get HasBaseline", side));
             }
@@ -195,7 +195,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 FittingInstrument fittingInstrument = fittingDataManager.GetInstrument(side);
                 if (fittingInstrument.Instrument != null && fittingInstrument.Source == FittingInstrumentSource.Live)
                 {
-                    if (!fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis))
+                    if (!fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                     {
                         StopListeningForCommunicationEvents(side);
                         return;
@@ -258,7 +258,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 FittingInstrument fittingInstrument = GetFittingInstrument(side);
                 IAudiologyInstrument instrument = fittingInstrument.Instrument;
                 if (instrument != null
-                    && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis)
+                    && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics)
                     && instrument.SelfDiagnostics.DiagnosticsCompletedState == DiagnosticsCompletedState.DiagnosticResultsViewed)
                 {
                     instrument.SelfDiagnostics.DiagnosticsCompletedState = DiagnosticsCompletedState.BaselineComplete;

@@ -99,7 +99,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 if (fi == null) return false;
                 if (fi.Instrument == null) return false;
-                return fi.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CROS;
+                return fi.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros;
             });
         }
         public Curve GetMeasuredRECDCurve(Side side) => _targetManager.GetMeasuredRECDCurve(side);

@@ -7,7 +7,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 	/// <summary>
 	/// Get upDown adjustment from instrument
 	/// </summary>
-	public delegate UpDownAdjustment GetUpDownAdjustment(Hia.Audiology.Instrument.IAudiologyMemory theMemory);
+	public delegate Hia.Audiology.Instrument.IUpDownAdjustment GetUpDownAdjustment(Hia.Audiology.Instrument.IMemory theMemory);
 
 	#endregion
 

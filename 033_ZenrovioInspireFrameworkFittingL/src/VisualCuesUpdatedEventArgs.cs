@@ -36,13 +36,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // Any other SetFromSide value leaves both selections as passed in.
                 switch (_setFromSide)
                 {
-                    case Side.R:
+                    case Side.Right:
                         // Requires an entry for R, or a KeyNotFoundException is thrown.
-                        this._selectedIndices[Side.L] = this._selectedIndices[Side.R];
+                        this._selectedIndices[Side.Left] = this._selectedIndices[Side.Right];
                         break;
 
-                    case Side.L:
-                        this._selectedIndices[Side.R] = this._selectedIndices[Side.L];
+                    case Side.Left:
+                        this._selectedIndices[Side.Right] = this._selectedIndices[Side.Left];
                         break;
                 }
             }
@@ -77,12 +77,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// </summary>
         public List<int> LeftSelectedIndices
         {
-            get { return this.SelectedIndices[Side.L]; }
+            get { return this.SelectedIndices[Side.Left]; }
         }
 
         public List<int> RightSelectedIndices
         {
-            get { return this.SelectedIndices[Side.R]; }
+            get { return this.SelectedIndices[Side.Right]; }
         }
 
         public Dictionary<Side, List<int>> HoveredIndices
@@ -92,12 +92,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         public List<int> LeftHoveredIndices
         {
-            get { return this.HoveredIndices[Side.L]; }
+            get { return this.HoveredIndices[Side.Left]; }
         }
 
         public List<int> RightHoveredIndices
         {
-            get { return this.HoveredIndices[Side.R]; }
+            get { return this.HoveredIndices[Side.Right]; }
         }
 
         public Dictionary<Side, List<int>> WeakSelectedIndices
@@ -107,12 +107,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         public List<int> LeftWeakSelectedIndices
         {
-            get { return this.WeakSelectedIndices[Side.L]; }
+            get { return this.WeakSelectedIndices[Side.Left]; }
         }
 
         public List<int> RightWeakSelectedIndices
         {
-            get { return this.WeakSelectedIndices[Side.R]; }
+            get { return this.WeakSelectedIndices[Side.Right]; }
         }
 
         public List<FrequencyHighlightRange> HighlightedFrequencyRanges

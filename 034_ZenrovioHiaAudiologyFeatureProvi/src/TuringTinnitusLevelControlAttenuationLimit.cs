@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Turing.TinnitusUserControl.Ad
 
             // Optional mirror parameter, written only when the firmware defines it, always with
             // the same value.
-            if (hia.EngineeringInstrument.FirmwareData.ParamExists(MemoryTypeID.NonVolatile, (ParamIdentifier)10625))
+            if (hia.EngineeringInstrument.FirmwareData.ParamExists(MemoryTypeID.NonVolatile, (ParamIdentifier)10625, 0))
                 hia.SetParamValue(MemoryTypeID.NonVolatile, (ParamIdentifier)10625, 0, adjValue);
 
             CalculateAndSetPerformanceString(e.NewPosition);

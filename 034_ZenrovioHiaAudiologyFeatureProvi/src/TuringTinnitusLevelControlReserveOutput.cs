@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Turing.TinnitusUserControl.Ad
 
             // The second parameter exists only on some firmware, so it is written only when
             // present and then holds the same value.
-            if (hia.EngineeringInstrument.FirmwareData.ParamExists(MemoryTypeID.NonVolatile, (ParamIdentifier)10624))
+            if (hia.EngineeringInstrument.FirmwareData.ParamExists(MemoryTypeID.NonVolatile, (ParamIdentifier)10624, 0))
                 hia.SetParamValue(MemoryTypeID.NonVolatile, (ParamIdentifier)10624, 0, adjValue);
         }
 

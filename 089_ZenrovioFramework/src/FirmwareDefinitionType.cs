@@ -20,6 +20,8 @@ namespace Zenrovio.Framework
 		FromInstrumentFirmwareData = 4,
 		Reduced = 5,
 		Released = 6,
-		Test = 7
-	}
+		Test = 7,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        IQEngine = 8
+    }
 }

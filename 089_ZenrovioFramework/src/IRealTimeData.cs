@@ -286,5 +286,14 @@ namespace Zenrovio.Framework
 		All						= (BandLevels | InputLevelInDbSpl | ExpansionPerChannel |
 									EnvironmentDetection | AdaptationGainPerChannel | 
 									GainPerChannel | DirectionalityWeighting),
+		// Named by the fitting logic (033) of another version of the program; no file gives their bits.
+		None					= 0x0000,
+		AudioLevels = 0x0080,
+		DriverMic = 0x0100,
+		EnvironmentClassification = 0x0200,
+		FeatureFlags = 0x0400,
+		MusicAa = 0x0800,
+		OutputWaveform = 0x1000,
+		Response = 0x2000
 	};
 }

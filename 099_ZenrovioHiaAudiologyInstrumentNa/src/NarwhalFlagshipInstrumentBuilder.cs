@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Narwhal
         {
             // Directional switching is created only when the instrument definition reports
             // decision-tree directional support. Otherwise the adjustment is absent (null).
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DecisionTreeDirectionalEnabled))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectionalAdaptiveWindNoiseRedux))
             {
                 return new TeslaGen2DirectionalSwitching();
             }

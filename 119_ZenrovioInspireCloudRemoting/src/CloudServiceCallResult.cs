@@ -11,6 +11,9 @@ namespace Zenrovio.Inspire.Cloud.Remoting
         NotLoggedIn,
         ActionNoLongerValid,
         Success,
-        ResourceNotFound = 6
+        ResourceNotFound = 6,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        ClientCallGenericCloudFailure = 7,
+        NotAttempted = 8
     }
 }

@@ -15,5 +15,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         CustomerCare = 5,
         Legacy = 6,
         Recovery = 7,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        InspirePal = 8
     }
 }

@@ -9,6 +9,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         TwoCCOutput,
         TwoCCGain,
         RealEarResponse,
-        SimulatedInsertionGain
+        SimulatedInsertionGain,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        REAR_LOF = 4,
+        REAR_LTASS = 5,
+        RETSPL_LOF = 6,
+        RETSPL_LTASS = 7
     }
 }

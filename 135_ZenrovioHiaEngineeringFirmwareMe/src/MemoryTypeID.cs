@@ -2082,5 +2082,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         HardwareIndicatorParameterCodeB = 13262,
         HardwareIndicatorParameterCodeC = 13263,
         VolumeControlPatchParameters = 13264,
+        // The accessory stream indicator block beside GLOBAL_AV_MAX/MIN/STEP that the Pig families (009) write; no file gives its number.
+        GLOBAL_AV_STREAM = 13265,
     }
 }

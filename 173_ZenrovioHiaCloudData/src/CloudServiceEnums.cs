@@ -55,9 +55,15 @@ namespace Zenrovio.Hia.Cloud.Data
     /// <summary>
     /// Unlike the neighbouring enums, this one starts at zero, so a default value reads as NotSent.
     /// </summary>
-    public enum RemoteProgrammingRequestGlobalUpdateStatus { NotSent, Sent, Accepted, Rejected };
+    public enum RemoteProgrammingRequestGlobalUpdateStatus { NotSent, Sent, Accepted, Rejected,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Completed = 4
+    };
 
-    public enum RemoteProgrammingRequestMemoryUpdateStatus { Sent = 1, Accepted, Rejected };
+    public enum RemoteProgrammingRequestMemoryUpdateStatus { Sent = 1, Accepted, Rejected,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Completed = 4
+    };
 
     /// <summary>
     /// The gap between Unknown at -1 and Pass at 1 leaves zero unnamed.

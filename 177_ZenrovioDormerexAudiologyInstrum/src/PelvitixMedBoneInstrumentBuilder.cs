@@ -1,5 +1,5 @@
 using System.Reflection;
-using Zenrovio.Dormerex.Audiology.Instrument.Lion;
+using Zenrovio.Hia.Audiology.Instrument.Lion;
 
 namespace Zenrovio.Dormerex.Audiology.Instrument.Pelvitix
 {

@@ -22,5 +22,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
     NormalUsage = 12,
     SelfCheckResultsExpired = 13,
     ManualInitialTestFailed = 14,
-  }
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        BaselineComplete = 15,
+        DiagnosticResultsViewed = 16,
+        DiagnosticsComplete = 17,
+        NoBaseline = 18
+    }
 }

@@ -193,5 +193,16 @@ namespace Zenrovio.Hia.Audiology.Instrument
         // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
         Left = 178,
         Right = 179,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        AutoAlertOff = 180,
+        AutoHighSensitivity = 181,
+        AutoMedSensitivity = 182,
+        PersonalAssistantBypassOff = 183,
+        PersonalAssistantBypassOn = 184,
+        TinnitusPause = 185,
+        TinnitusStart = 186,
+        TuningAssistantBypassOn = 187,
+        StreamingMute = 188,
+        StreamingEnd = 189
     }
 }

@@ -9,6 +9,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Telephone = 1,
         All = 2,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        Voice = 3
+        Voice = 3,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        NonTelephone = 4
     }
 }

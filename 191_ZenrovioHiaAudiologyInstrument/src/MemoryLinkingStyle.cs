@@ -7,6 +7,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
     {
         TwoWay = 0,
         OneWay = 1,
-        LinkAny = 2
+        LinkAny = 2,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        FlexLinked = 3
     }
 }

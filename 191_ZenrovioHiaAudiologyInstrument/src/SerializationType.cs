@@ -16,6 +16,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
         WithAllMemoryBlocks = 7,
         // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
         FullSave = 8,
-        TempSave = 9
+        TempSave = 9,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        DataLog = 10,
+        Digital_HeavyWeight = 11,
+        Digital_LightWeight = 12,
+        xmlSerialization = 13,
+        xmlSerializationWithFootprints = 14
     }
 }

@@ -93,7 +93,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
                             IFineTuningAdjustment loudAdjustment = channel.LoudFineTuningAdjustment;
                             // This cast throws for channels that are not dual-compression, and the
                             // catch below reports the frequency.
-                            IFineTuningAdjustment averageAdjustment = ((TatraDualCompressionChannel)channel).AverageFineTuningAdjustment;
+                            IFineTuningAdjustment averageAdjustment = ((IDualCompressionChannel)channel).AverageFineTuningAdjustment;
 
                             bool continuebumping = true;
                             bool softAchieved = false;

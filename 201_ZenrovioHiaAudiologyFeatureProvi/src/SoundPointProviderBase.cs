@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
     /// Base class for product-specific SoundPoint providers. Subclasses supply the gain targets,
     /// generator, controller, interpolator and constraint enforcer.
     /// </summary>
-    public abstract class SoundPointProviderBase : Zenrovio.Hia.Audiology.InternalProviders.ISoundPointProvider, Zenrovio.Hia.Audiology.InternalProviders.IAudiologyProvider
+    public abstract partial class SoundPointProviderBase : Zenrovio.Hia.Audiology.InternalProviders.ISoundPointProvider, Zenrovio.Hia.Audiology.InternalProviders.IAudiologyProvider
     {
         #region IAudiologyProvider
         [Import(AllowRecomposition = true, AllowDefault = true)]

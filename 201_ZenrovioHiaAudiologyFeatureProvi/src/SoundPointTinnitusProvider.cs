@@ -29,14 +29,14 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 		public override bool IsTinnitusSoundPoint { get { return true; } }
 
 		/// <summary>
-		/// Firmware at or above Definition.Firmware.Apps puts "SubjectiveSpace-" plus the product
+		/// Firmware at or above Definition.Firmware.App puts "SubjectiveSpace-" plus the product
 		/// tier in front of "SubjectiveSpaceTargets-Tinnitus"; older firmware uses the targets
 		/// folder alone.
 		/// </summary>
 		public override string GetPresetFolder()
 		{
 			string presetFolder = "";
-			if (_hiaInstrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Definition.Firmware.Apps))
+			if (_hiaInstrument.Definition.AudiologyInstrumentConfig.Firmware.IsGreaterThanOrEqualTo(Definition.Firmware.App))
 			{
 				presetFolder = @"SubjectiveSpace-" + _hiaInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier() + @"\";
 			}

@@ -22,12 +22,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
             // Adaptive expansion values are emitted only when all parameters are wanted, the
             // definition supports them and the fitting has applied them; a saved-only request
             // skips them.
-            if (!savedParametersOnly && _hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ExpansionAdaptiveParameters)
-                && _hiaInstrument.FittingMDA.AdaptiveExpansionApplied)
+            if (!savedParametersOnly && _hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveExpansionThresholds)
+                && ((Zenrovio.Hia.Audiology.Instrument.IFittingMdaV1)_hiaInstrument.FittingMDA).AdaptiveExpansionApplied)
             {
                 var activeMemoryType = _hiaInstrument.GetMemoryType(CommonAdjustmentFunctions.GetFirmwareMemory(_memoryIndex));
 
-                var translator = _hiaInstrument.ParamValues.AdaptiveParameterTranslator;
+                var translator = _hiaInstrument.EngineeringInstrument.ParamValues.AdaptiveParameterTranslator;
 
                 // Only values for the memory type of the active memory are yielded, so other
                 // memories' adaptive values are left out.
@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
                 }
             }
 
-            if (_hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TinnitusManagementCore))
+            if (_hiaInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Tinnitus))
             {
                 // Without notch filter support the iterator ends here, so nothing after this check
                 // is yielded for this instrument.

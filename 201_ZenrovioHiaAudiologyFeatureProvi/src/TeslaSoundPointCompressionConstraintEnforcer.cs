@@ -1,3 +1,4 @@
+using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Instrument;

@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 		{
 			IAudiologyParametersData audParam = new AudiologyDataFactory().Create("IAudiologyParametersData") as IAudiologyParametersData;
 			AudiologyInstrumentConfig devConfig = hiaInstrument.Definition.AudiologyInstrumentConfig;
-			String fullOnGainFittingPreset = CommonAdjustmentFunctions.GetFWConfigString(hiaInstrument);
+			String fullOnGainFittingPreset = CommonAdjustmentFunctions.GetFWConfigString(hiaInstrument.EngineeringInstrument);
 
 			List<String> parameters = audParam.GetFullOnGainParameters(devConfig.ProductFamilyID, devConfig.StyleID, devConfig.Matrix.Output,
 														   devConfig.Matrix.Gain, devConfig.Matrix.Slope, devConfig.DesignGroupID, 

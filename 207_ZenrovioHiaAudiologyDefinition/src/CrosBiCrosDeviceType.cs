@@ -35,6 +35,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         // A member of another version of the program that the Tatra tinnitus provider (211) names; no file gives its number.
         CrosBother = 24,
         // A member of another version of the program that the Lion family (076) names; no file gives its number.
-        CrosBiCros = 25
+        CrosBiCros = 25,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        HA = 26,
+        PP = 27,
+        RICCROS = 28,
+        Tesla100 = 29
     }
 }

@@ -146,8 +146,13 @@ namespace Zenrovio.Hia.Audiology.Definition
 		CCITC = 135,
 		NFMI_MC = 136,
 		// A member of another version of the program that the Indri/Inchworm instruments (107) name; no file gives its number.
-		MustDispense_Ric_Bayonet = 137
-	}
+		MustDispense_Ric_Bayonet = 137,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        BTE2 = 138,
+        ITS = 139,
+        OTE = 140,
+        RIC_MICRO = 141
+    }
 
 	/// <summary>
 	/// The number that represents ITE is 98.  ITE + 1 = 99 = ITC.  ITC + 1 = 100 = CIC.  CIC + 1 = 101 = BTE.  OTE = 103.  OTE + 1 = 104 = MLD.  MLD + 1 = 105 = RIC.
@@ -209,7 +214,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		HockeyPuck = 142,
 		// Named by the fitting reports (086) of another version of the program; no file gives their numbers.
 		IIC = 143,
-	}
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        ISOF = 144
+    }
 
 	/// <summary>
 	/// This matches the numeric definition of the AudiologyPackages table exclusively for the AudiologyPackageRevisions.
@@ -522,7 +529,13 @@ namespace Zenrovio.Hia.Audiology.Definition
 		PFF = 48,
 		TatraMini = 49,
 		TopazOneStereo = 50,
-	}
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        MiniFit = 51,
+        Nido = 52,
+        Renoir = 53,
+        Sonar = 54,
+        TrialInstrument = 55
+    }
 
 	/// <summary>
 	/// This names a tier of the instrument.
@@ -559,7 +572,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         Riser4 = 23,
         Topaz1 = 24,
         Topaz2 = 25,
-        Topaz3 = 26
+        Topaz3 = 26,
+        // Members of another version of the program that the Koala/Lion sound point providers (013, 122) name; no file gives their numbers.
+        Platinum = 27,
+        Tierless = 28
 	}
 
 	/// <summary>
@@ -658,7 +674,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Charleston = 72,
 		JaguarLevel = 73,
 		Sirius = 74,
-	}
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        BaseMahi_3050_4 = 75,
+        HA1 = 76,
+        Hiqa = 77
+    }
 
 	/// <summary>
 	/// This is a collection of broad classifications of features support in the instrument.
@@ -817,7 +837,25 @@ namespace Zenrovio.Hia.Audiology.Definition
 		// Named by the Lion family (076) of another version of the program; no file gives their numbers.
 		Mosaic = 212,
 		E2E = 213,
-	}
+		// Named by the Jaguar family (219) of another version of the program; no file gives their numbers.
+		LC = 230,
+		SoundRecognition = 231,
+		MorseCircuit = 232,
+		HapticAndDualSpeaker = 233,
+		FSMono = 234,
+		JaguarDigitalFeatures = 235,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        BTE = 236,
+        BaseMemory = 237,
+        DataLogTinnitus = 238,
+        DirectionalDataLogging = 239,
+        FMStreamingAH10RCircuit = 240,
+        LimaReceiver = 241,
+        Receiver = 242,
+        SOSManual = 243,
+        SOSManualDoubleTap = 244,
+        StreamingUSoundProcessing = 245
+    }
 
 	public enum ProductType
 	{
@@ -899,8 +937,11 @@ namespace Zenrovio.Hia.Audiology.Definition
 		ZenrovioSt = 18,
 		// Members of another version of the program that the communications part (018) names; no file gives their numbers.
 		WindScreened = 19,
-		WindScreenedGFR = 20
-	}
+		WindScreenedGFR = 20,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        HearingReceiver = 21,
+        OpenMed = 22
+    }
 
 
 	[ObfAttribute(Exclude = true)]

@@ -727,7 +727,53 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Named by the NightHawk family (172) of another version of the program, which picks its Gen2 quiet gain reduction by it; no file gives its number.
         ConfigTwoStepQuietGainReductionRange = 698,
         // Named by the RabbitPlus family (192) of another version of the program, beside the ready-to-assist feature, for its personal-assistant communication-failure indicators; no file gives its number.
-        PersonalAssistantCommunicationFailureAlert = 705
+        PersonalAssistantCommunicationFailureAlert = 705,
+        // Named by the Tatra SoundPoint provider (201) of another version of the program; no file gives their numbers.
+        TinnitusStimulusNotchFilter = 706,
+        ClassDAmp = 707,
+        // Named by the Jaguar family (219) of another version of the program; no file gives their numbers.
+        TruLinkStreamBoostGainOffsetAdjustment = 730,
+        JaguarWirelessCommon = 731,
+        ControllerWireless = 732,
+        AutosenseOSXFocused = 733,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        ADAPTIVE_LEVELS_FM_RATIO = 734,
+        AdvancedRealEarModelError = 735,
+        AutoStreamingMemory2 = 736,
+        AutomaticFeedbackDetectionSweepSelfDiagnostic = 737,
+        BestFit = 738,
+        BinauralBestFitCorrection = 739,
+        CircuitPowerDownSetting = 740,
+        CloudSoundOutput = 741,
+        DigitalSerialInterfacePublicAudio = 742,
+        DynamicKneepointControl = 743,
+        F_True_Adaptive_Cancellation = 744,
+        FirstToLastReceive2 = 745,
+        FirstToLastReceiver = 746,
+        FullT2 = 747,
+        IndicatorsGen2_12_4ForS8 = 748,
+        IntentionalTinnitusMasking = 749,
+        Latency = 750,
+        MemoryDel = 751,
+        OmniPlus = 752,
+        OnsetT2 = 753,
+        Rbswe = 754,
+        RealEarMeasurementPortable = 755,
+        RealTimeAudiologyUsageStatus = 756,
+        ReceiverGainChange = 757,
+        ResponseCurveFromHearingAid = 758,
+        SLDToneGeneration = 759,
+        SelfDiagnosisSelfCheckThreeAndFourPointOh = 760,
+        StreamingSourceDsioOr2MicAC = 761,
+        SwapFit = 762,
+        TWIST_AND_CONDITIONING = 763,
+        TelephonePresetReversePolarityNearOnlyEnabled = 764,
+        TinnitusFoundationV1 = 765,
+        TrueRealEar = 766,
+        VoiceCancellationWithSelfLearning = 767,
+        VoiceNotificationVolume = 768,
+        WatchmanProcessor = 769,
+        XbitCarbon = 770
     }
 
     /// <summary>

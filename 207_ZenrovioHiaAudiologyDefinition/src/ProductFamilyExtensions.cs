@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.Definition
                 return Firmware.Roxo;
             }
 
-            if (productFamilyGroup == ProductFamilyGroup.TopazBased || productFamilyGroup == ProductFamilyGroup.Surelock)
+            if (productFamilyGroup == ProductFamilyGroup.TopazBased || productFamilyGroup == ProductFamilyGroup.Surelock || productFamilyGroup == ProductFamilyGroup.Topaz)
             {
                 // Checks run as Hopper, then Faraday, then Tatra, and the first match wins. The
                 // three shown sets are disjoint today, so the order only decides the result if a

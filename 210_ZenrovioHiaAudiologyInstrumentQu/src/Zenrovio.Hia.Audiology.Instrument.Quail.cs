@@ -6,7 +6,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hopper;
+using Zenrovio.Dormerex.Audiology.InstrumentBase.Hopper;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments;
 
 namespace Zenrovio.Hia.Audiology.Instrument.Quail

@@ -1,13 +1,8 @@
 namespace Zenrovio.Hia.Audiology.Instrument.TortoisePlus
 {
     using System.Reflection;
-    using Zenrovio.Hia.Audiology.Exceptions;
     using Zenrovio.Hia.Audiology.Instrument.RabbitPlus;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Controls;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Exceptions;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Model;
-    using Zenrovio.Hia.Audiology.Logging;
 
     /// <summary>
     /// Tortoise Plus Mid Level Instrument Builder.

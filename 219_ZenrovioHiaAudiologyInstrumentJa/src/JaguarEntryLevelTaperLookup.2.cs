@@ -17,7 +17,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
     /// </summary>
     /// <param name="adjustmentName">The name of the instrument adjustment for which the taper is retrieved.</param>
     /// <returns>The taper that is applied to the requested adjustment.</returns>
-    public override InstrumentBase.Hia.HIATaperLookup.Taper GetAdjustmentTaper(string adjustmentName)
+    public override Taper GetAdjustmentTaper(string adjustmentName)
     {
       // Both wind noise names map to the same taper, so the ProAkustik variant and the plain
       // adjustment always step identically.
@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
         case "WindNoiseGainReduction":
           // Two steps only, 0 and 0.125; every other adjustment name falls through to the Gorilla
           // entry-level lookup unchanged.
-          return new InstrumentBase.Hia.HIATaperLookup.Taper(new[] { 0D, 0.125 });
+          return new Taper(new[] { 0D, 0.125 });
 
       }
 

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
     /// </summary>
     /// <param name="adjustmentName">The name of the instrument adjustment for which the taper is retrieved.</param>
     /// <returns>The taper that is applied to the requested adjustment.</returns>
-    public override InstrumentBase.Hia.HIATaperLookup.Taper GetAdjustmentTaper(string adjustmentName)
+    public override Taper GetAdjustmentTaper(string adjustmentName)
     {
       // Names not listed here fall back to the Hydra flagship lookup.
       switch (adjustmentName)
@@ -21,13 +21,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
         case "WindNoiseGainReduction_ProAkustik":
         case "WindNoiseGainReduction":
           // Five wind noise steps, 0, 0.125, 0.25, 0.374 and 0.499, against two on entry level.
-          return new InstrumentBase.Hia.HIATaperLookup.Taper(new[] { 0D, 0.125, 0.25, 0.374, 0.499 });
+          return new Taper(new[] { 0D, 0.125, 0.25, 0.374, 0.499 });
         case "DynDirSwitchingThresholds":
           // Thresholds fall 3 apart, -46, -49 and -52.
-          return new InstrumentBase.Hia.HIATaperLookup.Taper(new[] { -46D, -49D, -52D });
+          return new Taper(new[] { -46D, -49D, -52D });
         case "DynDirTransitionStep":
           // Transition steps shrink from 10 to 5 to 2.
-          return new InstrumentBase.Hia.HIATaperLookup.Taper(new[] { 10D, 5D, 2D });
+          return new Taper(new[] { 10D, 5D, 2D });
       }
 
       return base.GetAdjustmentTaper(adjustmentName);

@@ -11,7 +11,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments;
 using Zenrovio.Hia.Audiology.Instrument.Impala;
 using Zenrovio.Hia.Audiology.Instrument.Jaguar.Adjustments;
-using Zenrovio.Hia.Audiology.Instrument.Jaguar.Feature;
 using Zenrovio.Hia.Audiology.Instrument.Services;
 using Topaz12NXQuietGainReductionAdjustment = Zenrovio.Hia.Audiology.Instrument.Topaz.Adjustments.Topaz12NXQuietGainReductionAdjustment;
 using NXVoiceLanguageAdjustment = Zenrovio.Hia.Audiology.Instrument.Topaz.Adjustments.NXVoiceLanguageAdjustment;
@@ -129,6 +128,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
             return new Topaz12NXQuietGainReductionAdjustment();
         }
 
+        // The HIA builder allows only one of Expansion and QuietGainReduction per memory; this
+        // model takes quiet gain reduction, so it creates no Expansion (as Koala does).
+        protected override HIAExpansionAdjustment CreateExpansionAdjustment()
+        {
+            return null;
+        }
+
         protected override HIAShutdownToneEnabled CreateShutdownToneEnabled()
         {
             return null;
@@ -235,7 +241,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
 
         protected override HIADirectionalityPlusAdjustment CreateDirectionalityPlusAdjustment(AudiologyInstrumentDefinition definition)
         {
-            if (definition.SupportsAudiologyFeature(AudiologyFeature.Directionalityplus))
+            if (definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus))
             {
                 return new HIADirectionalityPlusAdjustment();
             }
@@ -315,7 +321,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
 
             // Ear-to-ear dynamic directionality also needs the EarToEar circuit feature on top of
             // telecoil support.
-            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.EarToEar))
+            if (audInst.Definition.SupportsCircuitFeature(CircuitFeatures.E2E))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new JaguarE2EDynamicDirectionalityAdjustment(), audInst);
             }

@@ -1,7 +1,5 @@
 namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
 {
-    using Engineering.Firmware.Command;
-    using Engineering.Firmware.Settings;
     using InspireStringEnums;
     using Instrument.Jaguar.Adjustments;
     using Instrument.Opal.Adjustments;
@@ -12,7 +10,6 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
     using InstrumentBase.Tatra100;
     using InstrumentBase.Tatra100.Adjustments;
     using System.Collections.Generic;
-    using TruLink;
     using Definition = Definition;
 
     /// <summary>
@@ -130,6 +127,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
         protected override HIAExpansionAdjustment CreateQuietGainReduction()
         {
             return new Topaz8QuietGainReductionAdjustment();
+        }
+
+        // The HIA builder allows only one of Expansion and QuietGainReduction per memory; this
+        // model takes quiet gain reduction, so it creates no Expansion (as Koala does).
+        protected override HIAExpansionAdjustment CreateExpansionAdjustment()
+        {
+            return null;
         }
 
         /// <summary>
@@ -320,7 +324,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar
 
             // Without TruLinkStreamBoost, the wireless, E2E directionality and noise control lock
             // beep adjustments are all skipped.
-            if (!audInst.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.TruLinkStreamBoost))
+            if (!audInst.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.StreamBoost))
             {
                 return;
             }

@@ -2,15 +2,10 @@ using System.Collections.Generic;
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument.Koala;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Universal.Aggregated;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Enums;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Average;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Hearable.Average;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Support.Average;
 
 namespace Zenrovio.Hia.Audiology.Instrument.Kudu
 {
@@ -59,7 +54,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Kudu
         protected override HIADTMFUnlockBeepToneFrequency CreateDTMFUnlockBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
             // HP catalogue instruments get no beep-tone frequency setting.
-            if (ai.Definition.Catalog == AudiologyInstrumentProductCatalog.HP)
+            if (ai.Definition.Catalog == Catalog.ElectronicHearingProtection)
             { return null; }
             else
             { return new HIADTMFUnlockBeepToneFrequency(); }
@@ -69,7 +64,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Kudu
         {
             // Same HP rule as the frequency setting, so level and frequency are present or absent
             // together.
-            if (ai.Definition.Catalog == AudiologyInstrumentProductCatalog.HP)
+            if (ai.Definition.Catalog == Catalog.ElectronicHearingProtection)
             { return null; }
             else
             { return new HIADTMFUnlockBeepToneLevel(); }
@@ -79,7 +74,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Kudu
         {
             // Same HP rule; without it HP instruments would offer an enable switch with no
             // frequency or level behind it.
-            if (ai.Definition.Catalog == AudiologyInstrumentProductCatalog.HP)
+            if (ai.Definition.Catalog == Catalog.ElectronicHearingProtection)
             { return null; }
             else
             { return new HIADTMFUnlockBeepToneEnabled(); }

@@ -2,15 +2,10 @@ using System.Collections.Generic;
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument.Koala;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Universal.Aggregated;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Enums;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Average;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Hearable.Average;
-using Zenrovio.Hia.Audiology.Instrument.Koala.Support.Average;
 
 namespace Zenrovio.Hia.Audiology.Instrument.Kudu
 {

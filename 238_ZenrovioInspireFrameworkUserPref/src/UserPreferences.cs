@@ -594,7 +594,13 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         FittingFormula_Adult = 258,
         HiddenFittingFormulas = 259,
         IsExperienceManagerEnabled = 260,
-
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        TargetsDSLv5_ABR_nHL_eHL = 261,
+        TargetsDSLv5_TransducerType = 262,
+        TargetsDSLv5_nHL_To_eHL = 263,
+        TargetsDefaultGain = 264,
+        TargetsDefaultLimits = 265,
+        TargetsDesiredTargetFormat = 266
     }
     #endregion UserPreference Enumerations
 }

@@ -5,5 +5,10 @@ namespace Zenrovio.Hia.Audiology.Feature.SoundPoint.Interfaces
     /// </summary>
     public interface ISoundPointParameterView
     {
+        int ParamID { get; }
+
+        int ChannelIndex { get; }
+
+        double ParamValue { get; set; }
     }
 }

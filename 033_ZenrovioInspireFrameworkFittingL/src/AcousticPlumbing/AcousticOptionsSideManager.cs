@@ -249,7 +249,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 
 			// Nothing is rebound when the instrument lacks the feature or has no option list; the
 			// old handlers were still removed above, so the manager stays unbound.
-			if (_AudiologyInstrument != null && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AcousticOptions)
+			if (_AudiologyInstrument != null && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent)
 				&& _AudiologyInstrument.Model.AllAvailableAcousticOptionsWithVent != null)
 			{
 				// With an empty list the selection keeps its previous value and no model events
@@ -324,7 +324,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 		private RICReceiverTypeEnum GetReceiverType()
 		{
 			return _FittingInstrument.ReceiverChangeSideManager.IsARic ?
-				_FittingInstrument.ReceiverChangeSideManager.DisplayReceiverType : RICReceiverTypeEnum.Invalid;
+				_FittingInstrument.ReceiverChangeSideManager.DisplayReceiverType : RICReceiverTypeEnum.Unknown;
 		}
 
 		private void GetAvailableVents( IList<IAcousticOption> list, IAcousticOption selection )
@@ -378,7 +378,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 			OnAvailbleAcousticEarbudOptionsChanged();
 		}
 
-		private void GetAvailableEarpieces( IList<IAcousticOption> list, IAcousticOption selection, RICReceiverTypeEnum receiverType = RICReceiverTypeEnum.Invalid )
+		private void GetAvailableEarpieces( IList<IAcousticOption> list, IAcousticOption selection, RICReceiverTypeEnum receiverType = RICReceiverTypeEnum.Unknown )
 		{
 			_AvailableEarpieces.Clear();
 			IEnumerable<EarpieceType> epList = list.Where( x => x.EngineeringInstrumentId ==
@@ -791,7 +791,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 					// Without Coburn support the current vent is kept when the new receiver offers
 					// it; an Invalid vent is never kept.
 					if ( !SupportsCoburnAcousticOptions &&
-						coarsePick.Any( o => o.Vent == SelectedAcousticOption.Vent && SelectedAcousticOption.Vent != ModelingVent.Invalid ) )
+						coarsePick.Any( o => o.Vent == SelectedAcousticOption.Vent && SelectedAcousticOption.Vent != ModelingVent.Unknown ) )
 					{
 						coarsePick.RemoveAll( o => !( o.Vent == SelectedAcousticOption.Vent ) );
 					}
@@ -1013,7 +1013,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 				return false;
 			}
 
-			return start.Vent == ModelingVent.ClosedVent && end.Vent != ModelingVent.ClosedVent;
+			return start.Vent == ModelingVent.Occluded && end.Vent != ModelingVent.Occluded;
 		}
 
         private bool IsSelfCheckBaselineAvailable()
@@ -1067,7 +1067,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 		    bool initialized = false;
 		    foreach ( Hia.Audiology.Instrument.IMemory memory in _AudiologyInstrument.Memories )
 		    {
-			    if ( memory.FeedbackCancellationState != FeedbackCancellationState.Inactive )
+			    if ( memory.FeedbackCancellationState != FeedbackCancellationState.Off )
 			    {
 				    initialized = true;
 				    break;
@@ -1089,7 +1089,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 
 	    private bool IsCustomTinnitusStimulusShapeSelectedInAnyMemory()
 	    {
-			if (_AudiologyInstrument.Has(AudiologyFeature.TinnitusStimulusShapeExpansion))
+			if (_AudiologyInstrument.Has(AudiologyFeature.AudiogramShapedTinnitusStimulus))
 			{
 				ITinnitusFeature lTinnitusFeature = _AudiologyInstrument.GetFeature<ITinnitusFeature>();
 				foreach (Hia.Audiology.Instrument.IMemory lMemory in _AudiologyInstrument.GetAllMemories())
@@ -1111,7 +1111,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 	    /// </summary>
 	    private bool SupportsCoburnAcousticOptions
 		{
-			get { return (_AudiologyInstrument != null && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsCoburnAcousticOptions)); }
+			get { return (_AudiologyInstrument != null && _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.CoburnAcousticOptions)); }
 	    }
 
         private IAcousticOptionRecommendation AcousticOptionWithVentRecommendation

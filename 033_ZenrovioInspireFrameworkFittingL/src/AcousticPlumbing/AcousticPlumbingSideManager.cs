@@ -114,7 +114,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
         {
             get
             {
-                return _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AppliedRECDefinition);
+                return _AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HasRECD);
             }
         }
 

@@ -75,7 +75,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 			get
 			{
 				return _AudiologyInstrument != null &&
-					   _AudiologyInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.Ric;
+					   _AudiologyInstrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.RIC;
 			}
 		}
 

@@ -51,7 +51,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud
             // Global parameters count as updated only when at least one serial maps to a non-empty
             // value; the empty placeholders added before the save do not count.
             Request.GlobalParametersUpdatedStatus = this.ConvertedFootprints.GlobalParameters.Any(x => !string.IsNullOrEmpty(x.Value)) ? 
-                    RemoteProgrammingRequestGlobalUpdateStatus.Completed : RemoteProgrammingRequestGlobalUpdateStatus.None;
+                    RemoteProgrammingRequestGlobalUpdateStatus.Completed : RemoteProgrammingRequestGlobalUpdateStatus.NotSent;
 
             foreach (KeyValuePair<ICloudCustomMemory, string> pair in this.ConvertedFootprints.CustomMemories.Where(x => !string.IsNullOrEmpty(x.Value)))
             {

@@ -151,7 +151,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FeatureCommands
                 case Side.Right:
                     sideText = UITranslator.GetString(InspireStringKeys.SwapFitRightReceiver_Text);
                     break;
-                case Side.Bilateral:
+                case Side.Binaural:
                     sideText = UITranslator.GetString(InspireStringKeys.SwapFitBilateralReceiver_Text);
                     break;
                 default:

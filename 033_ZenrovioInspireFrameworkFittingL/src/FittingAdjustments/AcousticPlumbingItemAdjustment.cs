@@ -44,7 +44,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                 if (_Items.Count > 1)
                     return _Items[Position].Icon;
                 else
-                    return AcousticPlumbingIconType.None;
+                    return AcousticPlumbingIconType.Unspecified;
             }
         }
 

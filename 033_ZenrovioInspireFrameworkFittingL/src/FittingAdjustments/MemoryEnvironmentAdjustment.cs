@@ -207,12 +207,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                     if (matchingMemoryEnvironmentItem != null)
                     {
                         //identify whether normal offset need we need include based on the current memory env
-                        normalOffsetEnvToInclude = matchingMemoryEnvironmentItem.MemoryEnvironmentType == MemoryEnvironmentType.PhoneOffset ?
+                        normalOffsetEnvToInclude = matchingMemoryEnvironmentItem.MemoryEnvironmentType == MemoryEnvironmentType.TelephoneOffsets ?
                             memory.MemoryEnvironment // if the memory environment is a normal offset env, use it
                             : E2ESynchronizer.DefaultNormalOffsetEnv(); // if the memory env is not a normal offset env , use the default normal offset env to display in the list
 
                         //identify whether receiver offset need we include based on the current memory env
-                        receiverOffsetEnvToInclude = matchingMemoryEnvironmentItem.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffset
+                        receiverOffsetEnvToInclude = matchingMemoryEnvironmentItem.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets
                             ? memory.MemoryEnvironment // if the memory environment is an receiver offset env, use it
                             : E2ESynchronizer.DefaultReceiverOffsetEnv(matchingMemoryEnvironmentItem.MemoryEnvironment.IsNonAcousticReceiveStreamingEnvironment()); // if the memory env is not a receile offset env , use the default receive offset env to display in the list
                     }
@@ -238,15 +238,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                     break;
                 case MemoryAdjustmentFilter.PhoneOffsetsOnly:
                     memoryEnvironments = memoryEnvironments.Where(
-                        o => o.MemoryEnvironmentType == MemoryEnvironmentType.PhoneOffset).ToArray();
+                        o => o.MemoryEnvironmentType == MemoryEnvironmentType.TelephoneOffsets).ToArray();
                     break;
                 case MemoryAdjustmentFilter.ReceiverOffsetsOnly_AcousticSource:
                     memoryEnvironments = memoryEnvironments.Where(
-                        o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffset && o.MemoryEnvironment.IsAcousticReceiveStreamingEnvironment()).ToArray();
+                        o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets && o.MemoryEnvironment.IsAcousticReceiveStreamingEnvironment()).ToArray();
                     break;
                 case MemoryAdjustmentFilter.ReceiverOffsetsOnly_NonAcousticSource:
                     memoryEnvironments = memoryEnvironments.Where(
-                        o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffset && o.MemoryEnvironment.IsNonAcousticReceiveStreamingEnvironment()).ToArray();
+                        o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets && o.MemoryEnvironment.IsNonAcousticReceiveStreamingEnvironment()).ToArray();
                     break;
             }
 
@@ -303,15 +303,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             // Passes one empty string per item, matching the item count.
             Initialize(_Name, GetPerformanceStringList(), new string[EnvironmentItems.Length]);
 
-            bool SupportsOmniPlusDevice = FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.OmniPlus) || FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DuoCrosBiCros)
+            bool SupportsOmniPlusDevice = FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.OmniPlus) || FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.CrosBiCros)
                                             || FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MemoryDel);
             // Assumes MaxPosition is the item count minus one, as set by Initialize just above.
             // The loop indexes EnvironmentItems with it.
             for (int i = 0; i <= MaxPosition; ++i)
             {
                 if (_IsItemEnabledMappedToTaperEnabled || (SupportsOmniPlusDevice &&
-                    EnvironmentItems[i].MemoryEnvironmentType == MemoryEnvironmentType.PhoneOffset ||
-                    EnvironmentItems[i].MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffset))
+                    EnvironmentItems[i].MemoryEnvironmentType == MemoryEnvironmentType.TelephoneOffsets ||
+                    EnvironmentItems[i].MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets))
                 {
                     Taper.EnabledStates[i] = true;
                 }
@@ -458,7 +458,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             var linkedMemories = FI.Instrument.Memories.LinkedMemories;
             // Linking is checked on both sides. The other side may have no instrument, and the
             // null-conditionals then treat it as not linked.
-            var isLinkedTwoWay = linkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.Bidirectional;
+            var isLinkedTwoWay = linkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.TwoWay;
             // A link set with a single memory does not count as linked.
             var isLocalMemoryLinked = linkedMemories.Contains(FI.Instrument.GetMemory(MemoryIndex)) && linkedMemories.Count > 1;
             var otherSideInstrument = FI.Instrument.GetOtherSideInstrument();
@@ -492,14 +492,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         {
             // Child settings exist only for devices with OmniPlus, DuoCrosBiCros or MemoryDel.
             if (!FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.OmniPlus)
-                && !FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DuoCrosBiCros)
+                && !FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.CrosBiCros)
                 && !FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MemoryDel))
             {
                 return null;
             }
 
             // A memory in a bidirectional link gets no child setting.
-            if (FI.Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.Bidirectional && FI.Instrument.Memories.LinkedMemories.Contains(FI.Instrument.GetMemory(MemoryIndex)))
+            if (FI.Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.TwoWay && FI.Instrument.Memories.LinkedMemories.Contains(FI.Instrument.GetMemory(MemoryIndex)))
             {
                 return null;
             }
@@ -513,7 +513,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                 switch (e.MemoryEnvironmentType)
                 {
                     case MemoryEnvironmentType.FrequencyModulation:
-                        if (FI.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None)
+                        if (FI.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly)
                         {
                             // FM environments are on/off for CROS|BiCROS customers
                             if (e.MemoryEnvironment != MemoryEnvironment.NakedFM && e.MemoryEnvironment != MemoryEnvironment.NakedFMOuterFront && e.MemoryEnvironment != MemoryEnvironment.NakedFMOuter)
@@ -529,14 +529,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                         break;
                     case MemoryEnvironmentType.PhoneIndicatorInSettingsLibrary:
                         // Offered only for uni-aural, with no CROS or BiCROS device.
-                        if (currentSide == Side.UniAural && FI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+                        if (currentSide == Side.UniAural && FI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
                         {
                             // Reversed polarity is offered only on memories other than index 0.
                             var reversedTelephoneSupported = FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TelephonePresetReversePolarityNearOnlyEnabled) && MemoryIndex != 0;
                             childAdjustment = new PhoneSupportAdjustment(this, (int)e.MemoryEnvironment, isOtherSideSupported, reversedTelephoneSupported);
                         }
                         break;
-                    case MemoryEnvironmentType.PhoneOffset:
+                    case MemoryEnvironmentType.TelephoneOffsets:
                         // Created once and reused on later calls, then disposed in Dispose. The
                         // environment id passed in is the first one requested.
                         if (_phoneOffsetAdjustmentProxy == null)
@@ -555,14 +555,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
 
         internal int GetPhoneOffsetId()
         {
-            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.PhoneOffset).FirstOrDefault();
+            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.TelephoneOffsets).FirstOrDefault();
             // Returns -1 when the list holds no phone offset.
             return offsetEnvItem == null ? -1 : (int)offsetEnvItem.MemoryEnvironment;
         }
 
         internal int GetStreamingOffsetId()
         {
-            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffset).FirstOrDefault();
+            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets).FirstOrDefault();
             return offsetEnvItem == null ? -1 : (int)offsetEnvItem.MemoryEnvironment;
         }
 
@@ -571,14 +571,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
 
             // Falls back to the receiver offset when there is no phone offset. Returns -1 when
             // neither exists.
-            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.PhoneOffset).FirstOrDefault() ??
-                                EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffset).FirstOrDefault();
+            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.TelephoneOffsets).FirstOrDefault() ??
+                                EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets).FirstOrDefault();
             return offsetEnvItem == null ? -1 : Array.IndexOf(EnvironmentItems, offsetEnvItem);
         }
 
         internal int GetReceiverOffsetPosition()
         {
-            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffset).FirstOrDefault();
+            var offsetEnvItem = EnvironmentItems.Where(o => o.MemoryEnvironmentType == MemoryEnvironmentType.ReceiveStreamingOffsets).FirstOrDefault();
             return offsetEnvItem == null ? -1 : Array.IndexOf(EnvironmentItems, offsetEnvItem);
         }
 

@@ -93,7 +93,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                         // Phone offset is enabled only when the two sides run different
                         // environments and this side is in a phone offset environment; otherwise
                         // it is explicitly disabled.
-                        if (thisSideEnvironment != otherSideEnvironment && thisSideEnvType == MemoryEnvironmentType.PhoneOffset)
+                        if (thisSideEnvironment != otherSideEnvironment && thisSideEnvType == MemoryEnvironmentType.TelephoneOffsets)
                         {
                             enable = true;
                         }
@@ -107,7 +107,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
 
                         // Same rule for the receiver option, but keyed to the streaming offset
                         // environment type.
-                        if (thisSideEnvironment != otherSideEnvironment && thisSideEnvType == MemoryEnvironmentType.StreamingOffset)
+                        if (thisSideEnvironment != otherSideEnvironment && thisSideEnvType == MemoryEnvironmentType.ReceiveStreamingOffsets)
                         {
                             enable = true;
                         }

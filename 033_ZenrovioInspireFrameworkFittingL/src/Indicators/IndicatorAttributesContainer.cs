@@ -60,25 +60,25 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             IndicatorMappings.Add(IndicatorGroup.LowBattery,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.LowBattery, InspireStringEnums.InspireStringKeys.INDICATOR_LOW_BATTERY, ToneSequence.LowBattery, ToneSequence.Silence)
+                        new IndicatorAttributes(IndicatorID.LowBattery, InspireStringEnums.InspireStringKeys.INDICATOR_LOW_BATTERY, ToneSequence.LowBatteryWarningEvent, ToneSequence.Silence)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.PowerOn,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.On, InspireStringEnums.InspireStringKeys.INDICATOR_POWER_ON, ToneSequence.PowerOn, ToneSequence.HearingDeviceOn)
+                        new IndicatorAttributes(IndicatorID.PowerOn, InspireStringEnums.InspireStringKeys.INDICATOR_POWER_ON, ToneSequence.PowerOnEvent, ToneSequence.PowerOnVoiceIndicator)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.PowerOff,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.Off, InspireStringEnums.InspireStringKeys.INDICATOR_POWER_OFF, ToneSequence.PowerOff, ToneSequence.PowerOff)
+                        new IndicatorAttributes(IndicatorID.PowerOff, InspireStringEnums.InspireStringKeys.INDICATOR_POWER_OFF, ToneSequence.PowerOff, ToneSequence.PowerOff)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.MemChange,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.MemChange, memChangeMessage, ToneSequence.MemChange, ToneSequence.MemOneDash)
+                        new IndicatorAttributes(IndicatorID.MemChange, memChangeMessage, ToneSequence.MemChange, ToneSequence.Memory1VoiceIndicator)
                     }
                 );
             // Informative memories need informative support, and also memory support, which holds
@@ -89,12 +89,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                 IndicatorMappings.Add(IndicatorGroup.InformativeMemories,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.MemOne, 0, ToneSequence.MemOne,ToneSequence.MemOneDash,false),
-                        new IndicatorAttributes(IndicatorID.MemTwo, 1, ToneSequence.MemTwo,ToneSequence.MemTwoDash,false),
-                        new IndicatorAttributes(IndicatorID.MemThree, 2, ToneSequence.MemThree,ToneSequence.MemThreeDash,false),
-                        new IndicatorAttributes(IndicatorID.MemFour, 3, ToneSequence.MemFour,ToneSequence.MemFourDash,false),
-                        new IndicatorAttributes(IndicatorID.MemFive, 4, ToneSequence.MemFive,ToneSequence.MemFiveDash,false),
-                        new IndicatorAttributes(IndicatorID.MemSix, 5, ToneSequence.MemSix,ToneSequence.MemSixDash,false)
+                        new IndicatorAttributes(IndicatorID.Memory1, 0, ToneSequence.Memory1Event,ToneSequence.Memory1VoiceIndicator,false),
+                        new IndicatorAttributes(IndicatorID.Memory2, 1, ToneSequence.Memory2Event,ToneSequence.Memory2VoiceIndicator,false),
+                        new IndicatorAttributes(IndicatorID.Memory3, 2, ToneSequence.Memory3Event,ToneSequence.Memory3VoiceIndicator,false),
+                        new IndicatorAttributes(IndicatorID.Memory4, 3, ToneSequence.Memory4Event,ToneSequence.Memory4VoiceIndicator,false),
+                        new IndicatorAttributes(IndicatorID.Memory5, 4, ToneSequence.Memory5Event,ToneSequence.Memory5VoiceIndicator,false),
+                        new IndicatorAttributes(IndicatorID.Memory6, 5, ToneSequence.Memory6Event,ToneSequence.Memory6VoiceIndicator,false)
                     }
                 );
             }
@@ -102,25 +102,25 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             IndicatorMappings.Add(IndicatorGroup.CrosStreamStart,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.StreamStart, InspireStringEnums.InspireStringKeys.INDICATOR_STREAM_START, ToneSequence.StreamStart, ToneSequence.StreamStartDoubleChirp)
+                        new IndicatorAttributes(IndicatorID.CrosStreamStart, InspireStringEnums.InspireStringKeys.INDICATOR_STREAM_START, ToneSequence.CrosStreamStartEvent, ToneSequence.CrosStreamStartIndicator)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.CrosStreamStop,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.StreamStop, InspireStringEnums.InspireStringKeys.INDICATOR_STREAM_STOP, ToneSequence.StreamStop, ToneSequence.StreamStopDoubleChirp)
+                        new IndicatorAttributes(IndicatorID.CrosStreamStop, InspireStringEnums.InspireStringKeys.INDICATOR_STREAM_STOP, ToneSequence.CrosStreamStopEvent, ToneSequence.CrosStreamStopIndicator)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.TruLinkStreamBoost,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.TruLinkStreamBoost, InspireStringEnums.InspireStringKeys.INDICATOR_TRULINK_STREAM, ToneSequence.StreamBoost, ToneSequence.TruLinkMonoToneSequence)
+                        new IndicatorAttributes(IndicatorID.TruLinkStreamBoostMemoryChange, InspireStringEnums.InspireStringKeys.INDICATOR_TRULINK_STREAM, ToneSequence.TruLinkStreamBoost, ToneSequence.TruLinkMonoToneSequence)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.Telephone,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.Telephone, InspireStringEnums.InspireStringKeys.INDICATOR_TELEPHONE, ToneSequence.Telecoil, ToneSequence.TelecoilEOT)
+                        new IndicatorAttributes(IndicatorID.Telephone, InspireStringEnums.InspireStringKeys.INDICATOR_TELEPHONE, ToneSequence.Telecoil, ToneSequence.TelecoilVoiceIndicator)
                     }
                 );
             // The telephone variant of the informative memories is gated only on informative
@@ -131,12 +131,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                 IndicatorMappings.Add(IndicatorGroup.InformativeMemoryTelephone,
                         new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.MemOne, 0, ToneSequence.MemOne,ToneSequence.MemOneDash,true),
-                        new IndicatorAttributes(IndicatorID.MemTwo, 1, ToneSequence.MemTwo,ToneSequence.MemTwoDash,true),
-                        new IndicatorAttributes(IndicatorID.MemThree, 2, ToneSequence.MemThree,ToneSequence.MemThreeDash,true),
-                        new IndicatorAttributes(IndicatorID.MemFour, 3, ToneSequence.MemFour,ToneSequence.MemFourDash,true),
-                        new IndicatorAttributes(IndicatorID.MemFive, 4, ToneSequence.MemFive,ToneSequence.MemFiveDash,true),
-                        new IndicatorAttributes(IndicatorID.MemSix, 5, ToneSequence.MemSix,ToneSequence.MemSixDash,true)
+                        new IndicatorAttributes(IndicatorID.Memory1, 0, ToneSequence.Memory1Event,ToneSequence.Memory1VoiceIndicator,true),
+                        new IndicatorAttributes(IndicatorID.Memory2, 1, ToneSequence.Memory2Event,ToneSequence.Memory2VoiceIndicator,true),
+                        new IndicatorAttributes(IndicatorID.Memory3, 2, ToneSequence.Memory3Event,ToneSequence.Memory3VoiceIndicator,true),
+                        new IndicatorAttributes(IndicatorID.Memory4, 3, ToneSequence.Memory4Event,ToneSequence.Memory4VoiceIndicator,true),
+                        new IndicatorAttributes(IndicatorID.Memory5, 4, ToneSequence.Memory5Event,ToneSequence.Memory5VoiceIndicator,true),
+                        new IndicatorAttributes(IndicatorID.Memory6, 5, ToneSequence.Memory6Event,ToneSequence.Memory6VoiceIndicator,true)
                     });
             }
             // Firmware at or above Tesla on either side selects the Tesla volume and balance
@@ -166,40 +166,40 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                 IndicatorMappings.Add(IndicatorGroup.VCMax,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.VCMax, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL, ToneSequence.VolumeControlMax, ToneSequence.VolumeControlMaxEOT)
+                            new IndicatorAttributes(IndicatorID.VCMax, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL, ToneSequence.VCMaxEvent, ToneSequence.VCMaxVoiceIndicator)
                         }
                     );
                 IndicatorMappings.Add(IndicatorGroup.VCIncrease,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.VCIncrease, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_INCREASE, ToneSequence.VolumeControlIncrease, ToneSequence.VolumeControlIncreaseEOT)
+                            new IndicatorAttributes(IndicatorID.VCIncrease, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_INCREASE, ToneSequence.VCIncEvent, ToneSequence.VCIncVoiceIndicator)
                         }
                     );
 
                 IndicatorMappings.Add(IndicatorGroup.VCProgrammed,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.VCProgrammed, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_PROGRAMMED, ToneSequence.VolumeControlPrograming, ToneSequence.VolumeControlProgramingEOT)
+                            new IndicatorAttributes(IndicatorID.VCProgrammed, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_PROGRAMMED, ToneSequence.VCDefaultEvent, ToneSequence.VCDefaultVoiceIndicator)
                         }
                     );
 
                 IndicatorMappings.Add(IndicatorGroup.VCDecrease,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.VCDecrease, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_DECREASE, ToneSequence.VolumeControlDecrease, ToneSequence.VolumeControlDecreaseEOT)
+                            new IndicatorAttributes(IndicatorID.VCDecrease, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_DECREASE, ToneSequence.VCDecEvent, ToneSequence.VCDecVoiceIndicator)
                         }
                     );
                 IndicatorMappings.Add(IndicatorGroup.VCIntermediate,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.VCIntermediate, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_INTERMEDIATE,ToneSequence.VolumeControlIntermediate, ToneSequence.VolumeControlIntermediateDash)
+                            new IndicatorAttributes(IndicatorID.VCIntermediate, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_INTERMEDIATE,ToneSequence.VCIntEvent, ToneSequence.VCIntVoiceIndicator)
                         }
                     );
 
                 IndicatorMappings.Add(IndicatorGroup.VCMin,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.VCMin, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_MINIMUM, ToneSequence.VolumeControlMin, ToneSequence.VolumeControlMinEOT)
+                            new IndicatorAttributes(IndicatorID.VCMin, InspireStringEnums.InspireStringKeys.INDICATOR_VOLUME_CONTROL_MINIMUM, ToneSequence.VCMinEvent, ToneSequence.VCMinVoiceIndicator)
                         }
                     );
             }
@@ -209,10 +209,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                 IndicatorMappings.Add(IndicatorGroup.Tinnitus,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.TinnitusMax, InspireStringEnums.InspireStringKeys.INDICATOR_MAXTINNITUSLEVEL, ToneSequence.TinnitusLevelControlMax, ToneSequence.VolumeControlMaxMonoTone),
-                            new IndicatorAttributes(IndicatorID.TinnitusPause, InspireStringEnums.InspireStringKeys.INDICATOR_PAUSEMODETINNITUSLEVEL, ToneSequence.TinnitusEnableConsolation, ToneSequence.VolumeControlProgramingEOT),
+                            new IndicatorAttributes(IndicatorID.TinnitusMax, InspireStringEnums.InspireStringKeys.INDICATOR_MAXTINNITUSLEVEL, ToneSequence.TinnitusMaxEvent, ToneSequence.VolumeControlMaxMonoTone),
+                            new IndicatorAttributes(IndicatorID.TinnitusPause, InspireStringEnums.InspireStringKeys.INDICATOR_PAUSEMODETINNITUSLEVEL, ToneSequence.TinnitusEnableConsolation, ToneSequence.VCDefaultVoiceIndicator),
                             new IndicatorAttributes(IndicatorID.TinnitusStart, InspireStringEnums.InspireStringKeys.INDICATOR_STARTMODETINNITUSLEVEL, ToneSequence.TinnitusDisableConsolation, ToneSequence.VolumeControlProgramingMonoTone),
-                            new IndicatorAttributes(IndicatorID.TinnitusMin, InspireStringEnums.InspireStringKeys.INDICATOR_MINTINNITUSLEVEL, ToneSequence.TinnitusLevelControlMin, ToneSequence.VolumeControlMinMonoTone)
+                            new IndicatorAttributes(IndicatorID.TinnitusMin, InspireStringEnums.InspireStringKeys.INDICATOR_MINTINNITUSLEVEL, ToneSequence.TinnitusMinEvent, ToneSequence.VolumeControlMinMonoTone)
                         }
                     );
             }
@@ -222,9 +222,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                 IndicatorMappings.Add(IndicatorGroup.AccessoryStream,
                         new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.Streaming, InspireStringEnums.InspireStringKeys.INDICATOR_ACCESSORY_STREAM, ToneSequence.AccessoryStreamStartEOT, ToneSequence.AccessoryStreamStartEOT),
+                            new IndicatorAttributes(IndicatorID.AccessoryStream, InspireStringEnums.InspireStringKeys.INDICATOR_ACCESSORY_STREAM, ToneSequence.AccessoryStreamStartEOT, ToneSequence.AccessoryStreamStartEOT),
                             new IndicatorAttributes(IndicatorID.StreamingMute, InspireStringEnums.InspireStringKeys.INDICATOR_MAXTINNITUSLEVEL, ToneSequence.AccessoryStreamMute, ToneSequence.VolumeControlMaxMonoTone),
-                            new IndicatorAttributes(IndicatorID.StreamingStart, InspireStringEnums.InspireStringKeys.INDICATOR_STARTMODETINNITUSLEVEL, ToneSequence.AccessoryStreamStart, ToneSequence.VolumeControlProgramingMonoTone),
+                            new IndicatorAttributes(IndicatorID.AccessoryStreamerStart, InspireStringEnums.InspireStringKeys.INDICATOR_STARTMODETINNITUSLEVEL, ToneSequence.AccessoryStreamStartEvent, ToneSequence.VolumeControlProgramingMonoTone),
                             new IndicatorAttributes(IndicatorID.StreamingEnd, InspireStringEnums.InspireStringKeys.INDICATOR_MINTINNITUSLEVEL, ToneSequence.AccessoryStreamEnd, ToneSequence.VolumeControlMinMonoTone)
                         });
             }
@@ -233,25 +233,25 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             IndicatorMappings.Add(IndicatorGroup.Standby,
                 new List<IndicatorAttributes>()
                         {
-                            new IndicatorAttributes(IndicatorID.Standby, mySynonim, ToneSequence.Standby, ToneSequence.StandbyEOT)
+                            new IndicatorAttributes(IndicatorID.Standby, mySynonim, ToneSequence.Standby, ToneSequence.StandbyVoiceIndicator)
                         }
                     );
             IndicatorMappings.Add(IndicatorGroup.SelfCheckPass,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.SelfCheck, InspireStringEnums.InspireStringKeys.INDICATOR_SELF_CHECK_PASSED, ToneSequence.SelfCheckPased, ToneSequence.SelfCheckPasedDash)
+                        new IndicatorAttributes(IndicatorID.SelfCheckPass, InspireStringEnums.InspireStringKeys.INDICATOR_SELF_CHECK_PASSED, ToneSequence.SelfDiagPassedEvent, ToneSequence.SelfDiagPassedVoiceIndicator)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.SelfCheckFail,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.SelfCheckFailed, InspireStringEnums.InspireStringKeys.INDICATOR_SELF_CHECK_FAILED, ToneSequence.SelfCheckFailed, ToneSequence.SelfCheckFailedDash)
+                        new IndicatorAttributes(IndicatorID.SelfCheckFail, InspireStringEnums.InspireStringKeys.INDICATOR_SELF_CHECK_FAILED, ToneSequence.SelfDiagFailedEvent, ToneSequence.SelfDiagFailedVoiceIndicator)
                     }
                 );
             IndicatorMappings.Add(IndicatorGroup.Reminder,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.Reminder, InspireStringEnums.InspireStringKeys.INDICATOR_REMINDER, ToneSequence.Reminder, ToneSequence.ReminderDoubleChirp)
+                        new IndicatorAttributes(IndicatorID.Reminder, InspireStringEnums.InspireStringKeys.INDICATOR_REMINDER, ToneSequence.FollowUpReminderEvent, ToneSequence.FollowUpReminderVoiceIndicator)
                     }
                 );
 
@@ -269,7 +269,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             IndicatorMappings.Add(IndicatorGroup.PhoneAlertIndicator,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.PhoneAlertIndicator, InspireStringEnums.InspireStringKeys.INDICATOR_PHONE_ALERT, ToneSequence.PhoneAlert, ToneSequence.PhoneAlertDoubleChirp)
+                        new IndicatorAttributes(IndicatorID.PhoneAlertIndicator, InspireStringEnums.InspireStringKeys.INDICATOR_PHONE_ALERT, ToneSequence.PhoneAlertEvent, ToneSequence.PhoneAlertDoubleChirp)
                     }
                 );
              
@@ -282,7 +282,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             IndicatorMappings.Add(IndicatorGroup.T2Wake,
                     new List<IndicatorAttributes>()
                     {
-                        new IndicatorAttributes(IndicatorID.T2Wake, InspireStringEnums.InspireStringKeys.INDICATOR_T2_WAKE, ToneSequence.T2Wake, ToneSequence.T2WakeDoubleChirp)
+                        new IndicatorAttributes(IndicatorID.T2Wake, InspireStringEnums.InspireStringKeys.INDICATOR_T2_WAKE, ToneSequence.T2WakeEvent, ToneSequence.T2WakeDoubleChirp)
                     }
                 );
 
@@ -295,7 +295,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                         new IndicatorAttributes(IndicatorID.AutoAlertOff, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_OFF, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_AUTO_FALL_CONFIGURATION, ToneSequence.AutoAlertOff, ToneSequence.AutoAlertOff ),
                         new IndicatorAttributes(IndicatorID.AutoHighSensitivity, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_HIGH_CONFIDENCE_ON, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_AUTO_FALL_HIGH_SENSITIVITY, ToneSequence.AutoAlertHighSensitivity, ToneSequence.AutoAlertHighSensitivity ),
                         new IndicatorAttributes(IndicatorID.AutoMedSensitivity, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_MEDIUM_CONFIDENCE_ON, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_AUTO_FALL_MEDIUM_SENSITIVITY, ToneSequence.AutoAlertMedSensitivity, ToneSequence.AutoAlertMedSensitivity ),
-                        new IndicatorAttributes(IndicatorID.FallManagementFallHasBeenCalled, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_SENT, ToneSequence.AutoAlertAlert, ToneSequence.AutoAlertAlert )
+                        new IndicatorAttributes(IndicatorID.AlertSent, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_SENT, ToneSequence.FallManagementAlertSentVoiceIndicator, ToneSequence.FallManagementAlertSentVoiceIndicator )
                     }
                 );
             }
@@ -309,7 +309,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                         new IndicatorAttributes(IndicatorID.AutoAlertOff, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_OFF, InspireStringEnums.InspireStringKeys.INDICATOR_PERSONAL_EMERGENCY_OFF, ToneSequence.AutoAlertOff, ToneSequence.AutoAlertOff),
                         new IndicatorAttributes(IndicatorID.AutoHighSensitivity, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_HIGH_CONFIDENCE_ON, InspireStringEnums.InspireStringKeys.INDICATOR_PERSONAL_EMERGENCY_FEATURE_NAME_WITH_VALUE, ToneSequence.AutoAlertHighSensitivity, ToneSequence.AutoAlertHighSensitivity),
                         new IndicatorAttributes(IndicatorID.AutoMedSensitivity, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_MEDIUM_CONFIDENCE_ON, InspireStringEnums.InspireStringKeys.INDICATOR_PERSONAL_EMERGENCY_FEATURE_NAME, ToneSequence.AutoAlertMedSensitivity, ToneSequence.AutoAlertMedSensitivity),
-                        new IndicatorAttributes(IndicatorID.FallManagementFallHasBeenCalled, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_SENT, ToneSequence.AutoAlertAlert, ToneSequence.AutoAlertAlert)
+                        new IndicatorAttributes(IndicatorID.AlertSent, InspireStringEnums.InspireStringKeys.INDICATOR_TITLE_FALL_ALERT_SENT, ToneSequence.FallManagementAlertSentVoiceIndicator, ToneSequence.FallManagementAlertSentVoiceIndicator)
                     }
                 );
             }
@@ -373,7 +373,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                 new GenericPair<IAudiologyInstrument>(leftInstrument, rightInstrument);
             return instrumentPair.Either((ai, side) =>
                 ai != null &&
-                ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemories));
+                ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes));
         }
 
         private static bool SupportsMemoryIndicator(IAudiologyInstrument rightInstrument, IAudiologyInstrument leftInstrument)
@@ -385,7 +385,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             {
                 return instrumentPair.Either((ai, side) =>
                 ai != null &&
-                ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemories));
+                ai.Definition.SupportsAudiologyFeature(AudiologyFeature.InformativeMemoryChimes));
             }else
             {
                 return true;
@@ -405,15 +405,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
         /// </summary>
         private static bool SupportsAccessoryStreamIndicator(IAudiologyInstrument rightInstrument, IAudiologyInstrument leftInstrument)
         {
-            bool rightSupports = rightInstrument?.Has(AudiologyFeature.AccessoryStreamingLevelControl) == true;
-            bool leftSupports = leftInstrument?.Has(AudiologyFeature.AccessoryStreamingLevelControl) == true;
+            bool rightSupports = rightInstrument?.Has(AudiologyFeature.AccessoryStreamUserControl) == true;
+            bool leftSupports = leftInstrument?.Has(AudiologyFeature.AccessoryStreamUserControl) == true;
             return rightSupports || leftSupports;
         }
 
         private static bool SupportsAutoFallIndicators(IAudiologyInstrument rightInstrument, IAudiologyInstrument leftInstrument)
         {
-            bool rightSupports = rightInstrument?.Has(AudiologyFeature.FallManagementFeature) == true;
-            bool leftSupports = leftInstrument?.Has(AudiologyFeature.FallManagementFeature) == true;
+            bool rightSupports = rightInstrument?.Has(AudiologyFeature.FallManagement) == true;
+            bool leftSupports = leftInstrument?.Has(AudiologyFeature.FallManagement) == true;
             return rightSupports || leftSupports;
         }
 
@@ -436,7 +436,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
         /// </summary>
         private static bool SupportsPersonalAssistantIndicators(params IAudiologyInstrument[] instruments)
         {
-            return instruments.Any(instrument => instrument?.Has(AudiologyFeature.CASPersonalAssistant) == true);
+            return instruments.Any(instrument => instrument?.Has(AudiologyFeature.PersonalVoiceAssistant) == true);
         }
 
         /// <summary>
@@ -474,12 +474,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             // Devices with an accessory volume control get separate increase and decrease entries,
             // each gated by a predicate on the volume-control style; all others get a single
             // intermediate entry.
-            if (LeftInstrument?.Has(AudiologyFeature.AccessoryVolumeControl) == true || RightInstrument?.Has(AudiologyFeature.AccessoryVolumeControl) == true)
+            if (LeftInstrument?.Has(AudiologyFeature.AccessoryVolumeUserControl) == true || RightInstrument?.Has(AudiologyFeature.AccessoryVolumeUserControl) == true)
             {
                 return new List<IndicatorAttributes>()
                 {
-                    new IndicatorAttributes(IndicatorID.VCMax, maxMessage, ToneSequence.VolumeControlMax, ToneSequence.VolumeControlMaxEOT),
-                    new IndicatorAttributes(IndicatorID.VCIncrease, intraMessage, increaseMessage, ToneSequence.VolumeControlIncrease, ToneSequence.VolumeControlIncreaseEOT,
+                    new IndicatorAttributes(IndicatorID.VCMax, maxMessage, ToneSequence.VCMaxEvent, ToneSequence.VCMaxVoiceIndicator),
+                    new IndicatorAttributes(IndicatorID.VCIncrease, intraMessage, increaseMessage, ToneSequence.VCIncEvent, ToneSequence.VCIncVoiceIndicator,
                         () =>
                         {
                             // The side is read each time the predicate runs, not when the list is
@@ -501,8 +501,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                                            ((IPositionAdjustment)rightVcStyleAdj)?.Position == 0;
                             }
                         }),
-                    new IndicatorAttributes(IndicatorID.VCProgrammed, progMessage, ToneSequence.VolumeControlPrograming, ToneSequence.VolumeControlProgramingEOT),
-                    new IndicatorAttributes(IndicatorID.VCDecrease, intraMessage, decreaseMessage, ToneSequence.VolumeControlDecrease, ToneSequence.VolumeControlDecreaseEOT,
+                    new IndicatorAttributes(IndicatorID.VCProgrammed, progMessage, ToneSequence.VCDefaultEvent, ToneSequence.VCDefaultVoiceIndicator),
+                    new IndicatorAttributes(IndicatorID.VCDecrease, intraMessage, decreaseMessage, ToneSequence.VCDecEvent, ToneSequence.VCDecVoiceIndicator,
                         () =>
                         {
                             switch (CurrentSideProvider.CurrentSide)
@@ -516,16 +516,16 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                                            ((IPositionAdjustment)rightVcStyleAdj)?.Position == 0;
                             }
                         }),
-                    new IndicatorAttributes(IndicatorID.VCMin, minMessage, ToneSequence.VolumeControlMin, ToneSequence.VolumeControlMinEOT)
+                    new IndicatorAttributes(IndicatorID.VCMin, minMessage, ToneSequence.VCMinEvent, ToneSequence.VCMinVoiceIndicator)
                 };
             }
 
             return new List<IndicatorAttributes>
             {
-                new IndicatorAttributes(IndicatorID.VCMax, maxMessage, ToneSequence.VolumeControlMax, ToneSequence.VolumeControlMaxEOT),
-                new IndicatorAttributes(IndicatorID.VCProgrammed, progMessage, ToneSequence.VolumeControlPrograming, ToneSequence.VolumeControlProgramingEOT),
-                new IndicatorAttributes(IndicatorID.VCIntermediate, intraMessage, ToneSequence.VolumeControlIntermediate, ToneSequence.VolumeControlIntermediateDash),
-                new IndicatorAttributes(IndicatorID.VCMin, minMessage, ToneSequence.VolumeControlMin, ToneSequence.VolumeControlMinEOT)
+                new IndicatorAttributes(IndicatorID.VCMax, maxMessage, ToneSequence.VCMaxEvent, ToneSequence.VCMaxVoiceIndicator),
+                new IndicatorAttributes(IndicatorID.VCProgrammed, progMessage, ToneSequence.VCDefaultEvent, ToneSequence.VCDefaultVoiceIndicator),
+                new IndicatorAttributes(IndicatorID.VCIntermediate, intraMessage, ToneSequence.VCIntEvent, ToneSequence.VCIntVoiceIndicator),
+                new IndicatorAttributes(IndicatorID.VCMin, minMessage, ToneSequence.VCMinEvent, ToneSequence.VCMinVoiceIndicator)
             };
         }
 
@@ -541,10 +541,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             var decreaseMessage = InspireStringEnums.InspireStringKeys.INDICATOR_STARTMODETINNITUSLEVEL;
             return new List<IndicatorAttributes>()
             {
-                new IndicatorAttributes(IndicatorID.CrosBalanceMax, maxMessage, ToneSequence.BalanceControlMax, ToneSequence.VolumeControlMaxEOT),
-                new IndicatorAttributes(IndicatorID.CrosBalanceCC, progMessage, ToneSequence.BalanceControlProgramming, ToneSequence.VolumeControlProgramingEOT),
-                new IndicatorAttributes(IndicatorID.CrosBalanceCW, decreaseMessage, ToneSequence.BalanceControlDecrease, ToneSequence.VolumeControlIntermediateDash),
-                new IndicatorAttributes(IndicatorID.CrosBalanceMin, minMessage, ToneSequence.BalanceControlMin, ToneSequence.VolumeControlMinEOT)
+                new IndicatorAttributes(IndicatorID.BalanceMax, maxMessage, ToneSequence.BalanceMaxEvent, ToneSequence.VCMaxVoiceIndicator),
+                new IndicatorAttributes(IndicatorID.BalanceHome, progMessage, ToneSequence.BalanceHomeEvent, ToneSequence.VCDefaultVoiceIndicator),
+                new IndicatorAttributes(IndicatorID.BalanceStep, decreaseMessage, ToneSequence.BalanceStepEvent, ToneSequence.VCIntVoiceIndicator),
+                new IndicatorAttributes(IndicatorID.BalanceMin, minMessage, ToneSequence.BalanceMinEvent, ToneSequence.VCMinVoiceIndicator)
             };
         }
 

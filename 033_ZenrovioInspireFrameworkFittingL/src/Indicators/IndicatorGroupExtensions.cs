@@ -108,7 +108,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
         {
             if (indicatorGroup == IndicatorGroup.AccessoryStream)
             {
-                return IndicatorID.VolumeControlPlus;
+                return IndicatorID.VCIncrease;
             }
 
             throw new InvalidOperationException("There is no enabled indicator for the indicatorGroup in question: " + indicatorGroup);

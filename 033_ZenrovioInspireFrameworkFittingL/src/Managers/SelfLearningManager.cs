@@ -67,7 +67,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Managers
         {
             // Only live aids are cleared; aids from other sources are left alone.
             return GetFittingInstrument(side).Source == FittingInstrumentSource.Live
-                && GetFittingInstrument(side).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimat);
+                && GetFittingInstrument(side).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization);
         }
 
         protected override FittingInstrument GetFittingInstrument(Side side)

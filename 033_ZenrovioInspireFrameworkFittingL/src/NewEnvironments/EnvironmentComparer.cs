@@ -21,7 +21,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
         {
             {MemoryEnvironment.Quiet, 0},
             {MemoryEnvironment.Speech, 1},
-            {MemoryEnvironment.Noise, 2},
+            {MemoryEnvironment.NOISE, 2},
             {MemoryEnvironment.Music, 3},
             {MemoryEnvironment.Older, 4},
             {MemoryEnvironment.Improved, 5},

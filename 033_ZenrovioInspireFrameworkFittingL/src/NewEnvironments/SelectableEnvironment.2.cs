@@ -85,9 +85,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
             switch (item.MemoryEnvironmentType)
             {
                 //non-receiver environments
-                case MemoryEnvironmentType.EnvironmentMusic:
+                case MemoryEnvironmentType.Music:
                 case MemoryEnvironmentType.EnvironmentReceive:
-                case MemoryEnvironmentType.EnvironmentTelecoil:
+                case MemoryEnvironmentType.Telecoil:
                 case MemoryEnvironmentType.EnvironmentStreamCompensation:
                 case MemoryEnvironmentType.EnvironmentStreamBoost:
                     return new SimpleSelectableEnvironment(service, item, mediator);

@@ -6,6 +6,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
     public enum CaptureType
     {
         NormalCapture,
-        SpeechMappingCapture
+        SpeechMappingCapture,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        CaptureOverTime = 2
     }
 }

@@ -238,7 +238,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
 
                 // The cached value also folds in whether the instrument definition supports real
                 // time at all.
-                bool isRealTimeSupported = isSupported.Value && fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RealTime);
+                bool isRealTimeSupported = isSupported.Value && fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FullSpeedRealTime);
 
                 Dictionary<RealTimeSupport, bool> cachedFeatures = _CachedRealTimeSupport[fittingInstrument.Side];
                 cachedFeatures[realTimeSupport] = isRealTimeSupported;

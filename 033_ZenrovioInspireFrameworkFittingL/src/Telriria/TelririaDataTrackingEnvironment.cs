@@ -25,6 +25,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Telriria
         /// <summary>
         /// The production
         /// </summary>
-        Production
+        Production,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Live = 4
     }
 }

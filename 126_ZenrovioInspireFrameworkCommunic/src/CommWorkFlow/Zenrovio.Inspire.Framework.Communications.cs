@@ -477,7 +477,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         SetToShipSettings,
         SwapFitWithoutLiveFitting,
         SwapFitWithLiveFitting,
-        UpgradeFirmware
+        UpgradeFirmware,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        SessionLiveTuning = 12
     }
 
     /// <summary>

@@ -25,6 +25,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 			AddVCMaxIndicatorToIndicatorManager(audInst);
 			AddVCMinIndicatorToIndicatorManager(audInst);
 			AddVCStepIndicatorToIndicatorManager(audInst);
+			AddStandbyIndicatorToIndicatorManager(audInst);
 		}
 
 		protected virtual void AddPowerOnIndicatorToIndicatorManager(IAudiologyInstrument audInst)

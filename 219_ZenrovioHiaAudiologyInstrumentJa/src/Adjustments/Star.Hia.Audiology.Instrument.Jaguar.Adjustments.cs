@@ -1,8 +1,6 @@
 namespace Zenrovio.Hia.Audiology.Instrument.Jaguar.Adjustments
 {
     using Engineering.Firmware;
-    using Engineering.Firmware.Command;
-    using Engineering.Firmware.Settings;
     using InspireStringEnums;
     using Instrument.Opal.Adjustments;
     using InstrumentBase.Tatra100.Adjustments;
@@ -16,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar.Adjustments
         public JaguarE2EDynamicDirectionalityAdjustment()
         {
             this.m_name = @"E2EDynamicDirectionalityEnabled";
-            this.m_undoTextType = UndoTextType.Directionality;
+            this.m_undoTextType = UndoTextType.Feature;
             this.ParameterType = ParameterType.Normal;
             this.ParamIdentifier = ParamIdentifier.E2EDynamicDirectionalityEnabled;
             this.m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.low_prioritizedDirectionality_tooltip);
@@ -36,8 +34,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Jaguar.Adjustments
             // Sized from the enum's value count, which assumes its values run 0..n-1 so the
             // indexes below stay in range.
             bool[] enabledStates = new bool[System.Enum.GetValues(typeof(UserControlFunction)).Length];
-            enabledStates[(int) UserControlFunction.None] = true;
-            enabledStates[(int)UserControlFunction.VolumeControl] = true;
+            enabledStates[(int) UserControlFunction.Disabled] = true;
+            enabledStates[(int)UserControlFunction.Volume] = true;
             this.Taper.EnabledStates = enabledStates;
         }
 

@@ -129,6 +129,13 @@ namespace Zenrovio.Hia.Audiology
         PHIMAX_KIDS = 81,
         PHIMAX_POWER = 82,
         SKYLINE = 83,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Lybarger = 84,
+        NALNL1_HI = 85,
+        NALNL1_LO = 86,
+        NALNL2_HI = 87,
+        RenorirStandard_Ric = 88,
+        SpatialHearingBestFit = 89
     }
 
     public enum FittingRangeRuleCategory
@@ -211,7 +218,11 @@ namespace Zenrovio.Hia.Audiology
         NotSpecified = 22,
         REAG = 23,
         RealEarToHa1 = 24,
-        SimulatedRealEarEar = 25
+        SimulatedRealEarEar = 25,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        AdvancedREM = 26,
+        AutoRealEarMeasurement = 27,
+        MeasuredREM = 28
     }
 
     public enum Acoustic_Transform_Type
@@ -342,6 +353,9 @@ namespace Zenrovio.Hia.Audiology
         Value = 4,
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         Clip = 5,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Invalid = 6,
+        MaskedNoData = 7
     }
 
     public enum AudiogramSource
@@ -353,6 +367,9 @@ namespace Zenrovio.Hia.Audiology
         Smoked = 3,
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         RecalculatedAudiogram = 4,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Standard = 5,
+        Unknown = 6
     }
 
     public enum AudiologyIdentityMdaAccessMode
@@ -441,7 +458,11 @@ namespace Zenrovio.Hia.Audiology
         HighGain = 5,
         Disabled = -5,
         // Members of another version of the program that the best fit (148) names.
-        Standard = 6
+        Standard = 6,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Adult = 7,
+        No_improvement = 8,
+        User5 = 9
     }
 
     public enum BestFitFitting
@@ -449,7 +470,9 @@ namespace Zenrovio.Hia.Audiology
         Monaural = 0,
         Binaural = 1,
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
-        None = 2
+        None = 2,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        ContraLateral = 3
     }
 
     public enum BestFitType
@@ -462,14 +485,18 @@ namespace Zenrovio.Hia.Audiology
         SimpleOptimization = 4,
         Full = 5,
         Linear = 6,
-        TwoState = 7
+        TwoState = 7,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        SNPro = 8
     }
 
     public enum BluetoothRemoteAccessory
     {
         None = 0,
         Unknown = 1,
-        RemoteControl = 2
+        RemoteControl = 2,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Invalid = 3
     }
 
     public enum CapSwitchMode
@@ -508,6 +535,8 @@ namespace Zenrovio.Hia.Audiology
         ThreeMms = 9,
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         CommonSoundCoupler_Tube = 10,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Unknown = 11
     }
 
     public enum Coupler
@@ -534,6 +563,11 @@ namespace Zenrovio.Hia.Audiology
         RealEarCanal = 16,
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         ERECD = 17,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        HA1 = 18,
+        ITE_REM = 19,
+        Insertion = 20,
+        ProvidedRECD = 21
     }
 
     public enum CrosBiCrosMode
@@ -658,6 +692,8 @@ namespace Zenrovio.Hia.Audiology
         TFC = 10,
         // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
         Smooth = 11,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        FullShell = 12
     }
 
     public enum ExperienceLevelGeneration2
@@ -689,7 +725,11 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
         Class1 = 6,
         Class2 = 7,
-        TargetFormulaUpdateWithDirectionalityChange = 8
+        TargetFormulaUpdateWithDirectionalityChange = 8,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        DisableChange = 9,
+        UpAndDownwardSpeechSoundOmission = 10,
+        VaryFrequencyResponse = 11
     }
 
     public enum ExperienceManagerLevel

@@ -25,6 +25,8 @@ namespace Zenrovio.Hia.Audiology
       Requested = 15,
       Downloading = 16,
       Verifying = 17,
-      Installed = 18
-   }
+      Installed = 18,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        UpgradeSuccessful = 19
+    }
 }

@@ -11,6 +11,10 @@ namespace Zenrovio.Hia.Audiology
       HighGain,
       Off = 4,
       // A fallback value that 191's fitting data area names; no file gives its number.
-      Default = 5
-   }
+      Default = 5,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Advanced = 6,
+        FirstFewYears = 7,
+        OneYearPlus = 8
+    }
 }

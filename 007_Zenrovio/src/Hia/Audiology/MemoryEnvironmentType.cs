@@ -46,6 +46,15 @@ namespace Zenrovio.Hia.Audiology
       // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
       TwinMic = 33,
       // Named by the NightHawk family (172) of another version of the program; no file gives its number.
-      Custom = 34
-   }
+      Custom = 34,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        EnvironmentReceive = 35,
+        EnvironmentReceiver = 36,
+        EnvironmentStreamBoost = 37,
+        EnvironmentStreamCompensation = 38,
+        FrequencyModulation = 39,
+        MemoriesForE2E = 40,
+        PhoneIndicatorInSettingsLibrary = 41,
+        eController = 42
+    }
 }

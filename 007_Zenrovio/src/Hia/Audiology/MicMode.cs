@@ -23,6 +23,9 @@ namespace Zenrovio.Hia.Audiology
       ExtendedHiriseHD = 13,
       HiriseHD = 14,
       MirageMode = 15,
-      OtherMicsDisabled = 16
+      OtherMicsDisabled = 16,
+      // Named by the SoundPoint provider (201) of another version of the program; no file gives their numbers.
+      Bypass = 17,
+      AudioStreaming = 18
    }
 }

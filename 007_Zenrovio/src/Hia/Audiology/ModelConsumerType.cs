@@ -22,6 +22,9 @@ namespace Zenrovio.Hia.Audiology
       GeneratedTargets = 512,
       MainInputPath = 1024,
       None = 2048,
-      SufficiencyOutputMap = 4096
-   }
+      SufficiencyOutputMap = 4096,
+      // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+      Manual = 8192,
+      Sound = 16384
+    }
 }

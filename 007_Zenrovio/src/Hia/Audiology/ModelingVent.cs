@@ -17,6 +17,8 @@ namespace Zenrovio.Hia.Audiology
       FullyOccluded = 9,
       SuperTight = 10,
       Tight = 11,
-      Leaky = 12
-   }
+      Leaky = 12,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Sleeve = 13
+    }
 }

@@ -14,5 +14,9 @@ namespace Zenrovio.Hia.Audiology
       // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
       EREAR = 6,
       REAR_TO_EREAR = 7,
-   }
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Classic = 8,
+        Quick = 9,
+        RealEarModelV2 = 10
+    }
 }

@@ -21,5 +21,14 @@ namespace Zenrovio.Hia.Audiology
       Average70dBSPL = 13,
       DirectMeasurement = 14,
       ProgrammingTestBox = 15,
-   }
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        AnotherDeviceDesiredResponse = 16,
+        AutoAcc = 17,
+        CurrentlyConnectedDevice = 18,
+        ManualDesiredResponse = 19,
+        NotUsed = 20,
+        SavedAdvancedMeasured = 21,
+        UseAdvancedRealEarModelError = 22,
+        UseMeasuredRecd = 23
+    }
 }

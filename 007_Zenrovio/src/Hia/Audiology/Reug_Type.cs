@@ -19,5 +19,7 @@ namespace Zenrovio.Hia.Audiology
       Average3cc = 10,
       Average4cc = 11,
       DirectMeasurement = 12,
-   }
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        AutoAcc = 13
+    }
 }

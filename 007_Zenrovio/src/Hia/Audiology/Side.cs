@@ -14,5 +14,8 @@ namespace Zenrovio.Hia.Audiology
       // Members of another version of the program that the reports (086) name beside Binaural; no file gives their numbers.
       Center = 7,
       Both = 8,
-   }
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Local = 9,
+        Simulator = 10
+    }
 }

@@ -10,6 +10,8 @@ namespace Zenrovio.Hia.Audiology
         MultiFunctionAccessory,
         MiniRemoteMic,
         TVStreamer,
-        NuanceTableMic
+        NuanceTableMic,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        Invalid = 6
     }
 }

@@ -83,5 +83,19 @@ namespace Zenrovio.Hia.Audiology
       SoundDirectionLearning = 73,
       MicrophoneLocation = 74,
       AutoStreamingOnlyMemory = 75,
-   }
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        BinauralCorrectionName = 76,
+        BinauralCorrectionToolTip = 77,
+        DataLoggingOtherSoundsName = 78,
+        DataLoggingOtherSoundsToolTip = 79,
+        FeedbackCancellationAdaptationRate = 80,
+        FeedbackCancellationFrequencyAttenuation = 81,
+        FeedbackCancellationName = 82,
+        Memory = 83,
+        NoiseManagementExpansionAdapRate = 84,
+        NoiseManagementExpansionThreshold = 85,
+        RbsweLongName = 86,
+        RbsweToolTip = 87,
+        StandbyMode = 88
+    }
 }

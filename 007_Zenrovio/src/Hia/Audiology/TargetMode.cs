@@ -21,6 +21,9 @@ namespace Zenrovio.Hia.Audiology
         Normal = 9,
         NALv2A = 10,
         // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
-        Mode_UseMemoryNumber = 11
+        Mode_UseMemoryNumber = 11,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        All = 12,
+        FlexSPL = 13
     }
 }

@@ -19,6 +19,9 @@ namespace Zenrovio.Hia.Audiology
       IIC_v5,
       IIC_v54,
       UCL_Measurement,
-      NORMAL = 14
-   }
+      NORMAL = 14,
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        ER3A_ABR = 15,
+        ER3A_ABR_Reverse = 16
+    }
 }

@@ -17,5 +17,10 @@ namespace Zenrovio.Hia.Audiology
       TunedAidsSettings = 6,
       UntunedAidsSettings = 7,
       EREG = 8,
-   }
+        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        DB_HL = 9,
+        End_of_Canal = 10,
+        LossOverOutput = 11,
+        OutputSpectrum = 12
+    }
 }

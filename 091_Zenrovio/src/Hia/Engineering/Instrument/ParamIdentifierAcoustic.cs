@@ -736,6 +736,12 @@ namespace Zenrovio.Hia.Engineering.Instrument
         FallAlertRcvdLevel = 20199,
         FallAlertSentLevel = 20200,
         P_FMW_CFI_OTGT4 = 20201,
-        INDICATOR_LEVEL = 20202
+        INDICATOR_LEVEL = 20202,
+        // Named by the SoundPoint provider (201) of another version of the program; no file gives their numbers.
+        AgrpsInputKnee = 20203,
+        AgrpsHighOutputMid = 20204,
+        SUBJECTIVE_COMPRESSION_LOW_GAIN = 20205,
+        SUBJECTIVE_COMPRESSION_AVERAGE_GAIN = 20206,
+        SUBJECTIVE_COMPRESSION_HIGH_GAIN = 20207
     }
 }

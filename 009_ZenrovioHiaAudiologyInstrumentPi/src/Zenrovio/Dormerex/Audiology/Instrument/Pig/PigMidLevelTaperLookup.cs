@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text;
 using InspireStringEnums;
 
-namespace Zenrovio.Dormerex.Audiology.Instrument.Pig
+namespace Zenrovio.Hia.Audiology.Instrument.Pig
 {
     /// <summary>
     /// Mid level taper definition for Pig.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.InternalProviders;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
+using RegisterMemoryParameterMap = Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint.RegisterMemoryParameterMap;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Koala
 {

@@ -6,6 +6,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InternalProviders;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
+using RegisterMemoryParameterMap = Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint.RegisterMemoryParameterMap;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Lion
 {

@@ -1,0 +1,12 @@
+namespace Zenrovio.Inspire.Framework.FittingLogicCore
+{
+    /// <summary>
+    /// State of the cloud data check.
+    /// </summary>
+    public enum CloudDataStatus
+    {
+        NotChecked,
+        Ready,
+        Unauthorized
+    }
+}

@@ -1,0 +1,12 @@
+namespace Zenrovio.Inspire.Framework.FittingLogicCore
+{
+    /// <summary>
+    /// How compression thresholds are adjusted.
+    /// </summary>
+    public enum CompressionAdjustmentType
+    {
+        PerChannelThreshold,
+        PerMemoryThresholdWithSpectrumType,
+        PerMemoryThresholdWithoutSpectrumType
+    }
+}

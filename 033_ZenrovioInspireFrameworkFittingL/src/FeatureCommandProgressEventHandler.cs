@@ -1,0 +1,4 @@
+namespace Zenrovio.Inspire.Framework.FittingLogicCore
+{
+    public delegate void FeatureCommandProgressEventHandler(object sender, FeatureCommandProgressArgs e);
+}

@@ -1,0 +1,6 @@
+namespace Zenrovio.Inspire.Framework.FittingLogicCore
+{
+    public interface IRemoteProgrammerServices
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using Zenrovio.Framework;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Communications;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Inspire.Framework.Communications;
+
+namespace Zenrovio.Inspire.Framework.FittingLogicCore
+{
+    /// <summary>
+    /// Connection and read state of one side.
+    /// </summary>
+    public interface ISideConnectionStatusServices
+    {
+        event EventHandler InitialReadCompleteChanged;
+        bool LastInstrumentConnectionStatus { get; }
+        InstrumentContentTypes GetInitialReadComplete { get; }
+    }
+}

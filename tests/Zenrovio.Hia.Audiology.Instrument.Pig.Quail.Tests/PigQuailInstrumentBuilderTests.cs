@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Moq;
+using Xunit;
+using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Instrument.Pig;
+using Zenrovio.Hia.Audiology.Instrument.Quail;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+
+public class PigQuailInstrumentBuilderTests
+{
+    static PigQuailInstrumentBuilderTests()
+    {
+        // The config path is the code base with "file:///" cut off, relative to the root on Linux.
+        Directory.SetCurrentDirectory("/");
+        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
+            "<AudiologyInstrumentAssemblies>" +
+            Entry(ProductFamily.PigHighEnd, typeof(PigHighEndInstrumentBuilder)) +
+            Entry(ProductFamily.QuailHighEnd, typeof(QuailHighEndInstrumentBuilder)) +
+            "</AudiologyInstrumentAssemblies>");
+    }
+
+    static string Entry(ProductFamily family, Type type) =>
+        "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)family + "\" Assembly=\"" + Path.GetFileName(type.Assembly.Location) +
+        "\" Class=\"" + type.FullName + "\" />";
+
+    static IInstrumentBuilder Builder(ProductFamily family) => AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
+
+    [Fact]
+    public void PigHighEndOffersCustomMemoryRotationOnlyWithAFifthMemory()
+    {
+        var builder = Assert.IsType<PigHighEndInstrumentBuilder>(Builder(ProductFamily.PigHighEnd));
+        var factory = builder.GetType().GetMethod("CreateIncludeCustomMemoryInRotationAdjustment", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        var withCustom = new Mock<IAudiologyInstrument>();
+        withCustom.Setup(a => a.GetMemory(4)).Returns(new Mock<IMemory>().Object);
+        Assert.IsType<HIAIncludeCustomMemoryInRotationAdjustment>(factory.Invoke(builder, new object[] { withCustom.Object }));
+        Assert.Null(factory.Invoke(builder, new object[] { new Mock<IAudiologyInstrument>().Object }));
+    }
+
+    [Fact]
+    public void QuailHighEndTapersRejectBinauralNoiseReductionAndKeepThePigMonauralSteps()
+    {
+        var lookup = Assert.IsType<QuailHighEndInstrumentBuilder>(Builder(ProductFamily.QuailHighEnd)).GetTaperLookup();
+
+        Assert.Throws<ArgumentException>(() => lookup.GetAdjustmentTaper("BNR_AHL_MaxAttnAboveTk"));
+        Assert.Equal(new[] { 0.0, -2.0, -4.0 }, lookup.GetAdjustmentTaper("MNR_AHL_MaxAttnBelowTk_Ch1"));
+        // Names Quail does not list come from the Pig high-end table.
+        Assert.Equal(new[] { 0.0, -6, -8 }, lookup.GetAdjustmentTaper("MNR_AHL_MaxAttnAboveTk"));
+        Assert.Equal(new[] { 0.0, 0, 64, 60, 61, 62, 5 }, lookup.GetAdjustmentTaper("RemoteControlSpecialFeature_ForFirmware2_5_AndHigherFaraday"));
+    }
+}
