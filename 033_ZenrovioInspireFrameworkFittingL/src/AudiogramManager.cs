@@ -516,7 +516,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     // Any failure during conversion is logged at debug level and the method
                     // returns null.
-                    BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug(ex, "");
+                    BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug(1, "", ex);
                 }
             }
             return null;

@@ -124,7 +124,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         private IFittingMdaV1 GetMDA(Side side)
         {
-            return GetFittingInstrument(side)?.Instrument?.FittingMDA;            
+            return GetFittingInstrument(side)?.Instrument?.FittingMDA as IFittingMdaV1;            
         }
     }
 }

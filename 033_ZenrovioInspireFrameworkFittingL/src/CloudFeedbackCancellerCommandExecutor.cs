@@ -90,7 +90,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
                 SingleFeedbackCancellationResultEntity curFBCiResult = e[side];
                 bool successful = curFBCiResult.Successful;
-                FittingInstrument curFittingInstrument = _instruments[side];
+                FittingInstrument curFittingInstrument = _instruments.GetValue(side);
                 IAudiologyInstrument curInstrument = curFittingInstrument.Instrument;
                 // The double cast assumes every instrument here is an HIA engineering instrument;
                 // any other type throws InvalidCastException.
@@ -186,7 +186,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             }
             foreach (Side side in Side.Local.GetSingleSideIterator().Where(s => e[s] != null))
             {
-                FittingInstrument instrument = _instruments[side];
+                FittingInstrument instrument = _instruments.GetValue(side);
                 if (instrument.Instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsParisOrNewer())
                 {
                     Logger.LogInfoEntry($"Processing Remote FeedbackCancellerCompleted Auto Adjust notification for {side}.");
@@ -209,7 +209,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             foreach (Side side in Side.Local.GetSingleSideIterator().Where(s => e[s] != null))
             {
                 bool hasMemoriesWithMidFrequencyManagementOptimization = false;
-                FittingInstrument instrument = _instruments[side];
+                FittingInstrument instrument = _instruments.GetValue(side);
                 foreach (IMemory memory in instrument.Instrument.GetAllMemories())
                 {
                     if (memory.ReduceFeedbackUsingFBCMidFrequencyManagement())
@@ -290,7 +290,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         private bool HasTrueAdaptiveCancellation(Side s)
         {
-            FittingInstrument fittingInstrument = _instruments[s];
+            FittingInstrument fittingInstrument = _instruments.GetValue(s);
             // A side with no fitting instrument is treated as not capable rather than throwing.
             return fittingInstrument != null && fittingInstrument.Instrument.Has(AudiologyFeature.F_True_Adaptive_Cancellation);
         }

@@ -373,7 +373,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     try
                     {
-                        if (cloudOfficeSystemRoot.SelectPatientUsingIdentifier(currentSystem.Value.PatientId, ref patientIsLocked))
+                        if (cloudOfficeSystemRoot.SelectPatientUsingIdentifier(currentSystem.Value.PatientId, out patientIsLocked))
                         {
                             Logger.LogInfoEntry("CLOUD AUTOLAUNCH - Successfully selected the patient");
                             return PatientSelectionStatus.Success;

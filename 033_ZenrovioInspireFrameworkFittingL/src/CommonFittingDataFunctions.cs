@@ -283,7 +283,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 return (FittingFormula)(-1);
             }
 
-            var otherSideFF = otherSideInstrument.FittingMDA.FittingFormula;
+            var otherSideFF = ((IFittingMdaV1)otherSideInstrument.FittingMDA).FittingFormula;
             return otherSideFF;
         }
 
@@ -612,7 +612,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// <returns></returns>
         public static string GetMatrixDisplayString(AudiologyInstrumentConfig config)
         {
-            var matrixDisplayString = Matrix.ToString(config.Matrix.Output, config.Matrix.Gain);
+            var matrixDisplayString = Matrix.ToString(config.Matrix.Output, config.Matrix.Gain, "");
 
             return matrixDisplayString ?? string.Empty;
         }
@@ -780,7 +780,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             log.Info("Instrument Name = " + GetInstrumentName(config.ProductLineIncludeID, version, config.Style));
             log.Info("Style Name      = " + Naming.GetStyleNameForProductLineAndCircuitFeaturePackage(config.StyleID, config.ProductLineIncludeID, config.CircuitFeaturePackageID));
-            log.Info("Matrix          = " + Matrix.ToString(config.Matrix.Output, config.Matrix.Gain));
+            log.Info("Matrix          = " + Matrix.ToString(config.Matrix.Output, config.Matrix.Gain, ""));
 
             string volumeControl = Naming.GetTextVolumeControl(config.CircuitFeaturePackageID);
             // Unlike the tooltip and config text helpers, the text here is not null-checked before
@@ -899,7 +899,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     styleText = string.Empty;
                 }
 
-                string matrix = Matrix.ToString(config.Matrix.Output, config.Matrix.Gain);
+                string matrix = Matrix.ToString(config.Matrix.Output, config.Matrix.Gain, "");
                 if (matrix == null)
                 {
                     matrix = string.Empty;
@@ -1087,7 +1087,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 return false;
             }
 
-            FittingFormula ff = instrument.FittingMDA.FittingFormula;
+            FittingFormula ff = ((IFittingMdaV1)instrument.FittingMDA).FittingFormula;
 
             return RequiresBirthday(ff);
         }

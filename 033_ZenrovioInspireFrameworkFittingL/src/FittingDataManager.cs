@@ -313,7 +313,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
           hasSynonymTranslatedSynonym = instrument.GetTranslatedSynonym(synonym);
           // A missing key is treated as not present (a null result); this assumes the Adjustments
           // indexer returns null for a missing key rather than throwing.
-          if (instrument.GetMemory().Adjustments[adjustmentName] != null)
+          if (instrument.GetMemory(0).Adjustments[adjustmentName] != null)
           {
             winningTranslatedSynonym = hasSynonymTranslatedSynonym;
             break;
@@ -1761,7 +1761,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
           Target t = fi.GetTarget(mem.MemoryIndex);
           if (null != t)
           {
-            t.Coupler = Coupler._2cc;
+            t.Coupler = Coupler.TwoCC;
             t.Mode = TargetMode.All;
             t.InputStimulus = InputStimulus.Comfortable;
             t.Refresh();
@@ -1784,13 +1784,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       FBCdataTrackingDictionary.Add("FBC Parameters - InitializedSide", SupportedSide.ToString());
       if (SupportedSide.IsSideIncluded(Side.Left))
       {
-        FBCdataTrackingDictionary.Add("FBC - Initialized State Left Before", GetInstrument(Side.Left).Instrument.GetMemory().FeedbackCancellationState.ToString());
+        FBCdataTrackingDictionary.Add("FBC - Initialized State Left Before", GetInstrument(Side.Left).Instrument.GetMemory(0).FeedbackCancellationState.ToString());
         double leftBulkDelayInMilliseconds = GetInstrument(Side.Left).Instrument.BulkDelay;
         FBCdataTrackingDictionary.Add("FBC - Left BulkDelay", leftBulkDelayInMilliseconds.ToString(CultureInfo.InvariantCulture));
       }
       if (SupportedSide.IsSideIncluded(Side.Right))
       {
-        FBCdataTrackingDictionary.Add("FBC - Initialized State Right Before", GetInstrument(Side.Right).Instrument.GetMemory().FeedbackCancellationState.ToString());
+        FBCdataTrackingDictionary.Add("FBC - Initialized State Right Before", GetInstrument(Side.Right).Instrument.GetMemory(0).FeedbackCancellationState.ToString());
         double rightBulkDelayInMilliseconds = GetInstrument(Side.Right).Instrument.BulkDelay;
         FBCdataTrackingDictionary.Add("FBC - Right BulkDelay", rightBulkDelayInMilliseconds.ToString(CultureInfo.InvariantCulture));
       }
@@ -2276,7 +2276,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
           int memIndex = mem.MemoryIndex;
           if (tinnitusFeature.GetMemoryController(memIndex).StimulusEnabled)
           {
-            int[] tinnitusBandLevels = CommonFittingDataFunctions.GetTinnitusBandLevelsForDataTracking(ai, memIndex);
+            var tinnitusBandLevels = CommonFittingDataFunctions.GetTinnitusBandLevelsForDataTracking(ai, memIndex);
             TrackData.TrackCurrentTinnitusLevels(sideFeatureString, tinnitusBandLevels, memIndex);
           }
         }

@@ -1403,14 +1403,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
                 // The target is switched to the view mode shown in the UI and refreshed, so
                 // end-of-canal and coupler targets stay consistent with the display.
-                if (target != null && target.Mode == Zenrovio.Hia.Audiology.TargetGeneration.TargetMode.End_of_Canal && this.ModelAndTargetParameters.ViewMode == Zenrovio.Hia.Audiology.ViewMode.Coupler)
+                if (target != null && target.Mode == Zenrovio.Hia.Audiology.TargetMode.Canal && this.ModelAndTargetParameters.ViewMode == Zenrovio.Hia.Audiology.ViewMode.Coupler)
                 {
-                    target.Mode = Zenrovio.Hia.Audiology.TargetGeneration.TargetMode.Coupler;
+                    target.Mode = Zenrovio.Hia.Audiology.TargetMode.TwoCC;
                     target.Refresh();
                 }
-                else if (target != null && target.Mode == Zenrovio.Hia.Audiology.TargetGeneration.TargetMode.Coupler && this.ModelAndTargetParameters.ViewMode == Zenrovio.Hia.Audiology.ViewMode.End_of_Canal)
+                else if (target != null && target.Mode == Zenrovio.Hia.Audiology.TargetMode.TwoCC && this.ModelAndTargetParameters.ViewMode == Zenrovio.Hia.Audiology.ViewMode.End_of_Canal)
                 {
-                    target.Mode = Zenrovio.Hia.Audiology.TargetGeneration.TargetMode.End_of_Canal;
+                    target.Mode = Zenrovio.Hia.Audiology.TargetMode.Canal;
                     target.Refresh();
                 }
 

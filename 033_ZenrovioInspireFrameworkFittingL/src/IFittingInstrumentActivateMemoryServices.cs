@@ -1,6 +1,8 @@
+using System;
 namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
     public interface IFittingInstrumentActivateMemoryServices
     {
+        void AttemptActivateCurrentMemory(Action postAction);
     }
 }

@@ -2,5 +2,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
     public interface IFittingInstrumentConnectionStatusServices
     {
+        ReadCompleteState GetReadCompleteState();
+        bool IsInstrumentCurrentlyLiveOnWire { get; }
+        void ForceLiveDisconnectedModeIfCurrentlyNotLiveOnWire();
     }
 }

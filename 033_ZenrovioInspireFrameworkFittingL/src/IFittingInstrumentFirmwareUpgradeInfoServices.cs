@@ -2,5 +2,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
     public interface IFittingInstrumentFirmwareUpgradeInfoServices
     {
+        Zenrovio.Hia.Audiology.Instrument.HAFirmwareFieldUpgradeInfo GetUpgradeInfo();
     }
 }

@@ -2,5 +2,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
     public interface IProgrammerServices
     {
+        string GetCurrentDisplayableProgrammerName(bool useInvariantName = false);
+        string GetProgrammerFirmware();
     }
 }

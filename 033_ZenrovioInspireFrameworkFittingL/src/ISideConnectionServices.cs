@@ -13,5 +13,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     public interface ISideConnectionServices
     {
         void FlushPendingWriteTransactionAsync();
+        IAudiologyInstrument AudiologyInstrumentConnected { get; }
     }
 }

@@ -15,5 +15,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         event EventHandler InitialReadCompleteChanged;
         bool LastInstrumentConnectionStatus { get; }
         InstrumentContentTypes GetInitialReadComplete { get; }
+        bool IsInstrumentCurrentlyLiveOnWire { get; }
+        bool IsInLiveDisconnectedMode { get; }
+        event EventHandler LiveDisconnectedModeChanged;
+        void DisconnectAid();
+        void ForceLiveDisconnectedMode();
+        IAsyncResult StartBeginGetInstrumentConnectionStatus();
     }
 }

@@ -294,7 +294,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// </summary>
         public void UsePrimaryInSituAudiogramInFitting(Side side, AudiogramMode audiogramMode)
         {
-            _fittingDataManager.SetMainAudiogram(PrimaryInSituAudiogram.Audiogram, side, audiogramMode);
+            _fittingDataManager.SetMainAudiogram(PrimaryInSituAudiogram.Audiogram, side, audiogramMode, false);
 
             var insituAudiogram = PrimaryInSituAudiogram.Audiogram;
 
@@ -322,7 +322,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 var insituAudiogram = PrimaryInSituAudiogram.Audiogram;
 
-                _fittingDataManager.SetMainAudiogram(insituAudiogram, side, audiogramMode);
+                _fittingDataManager.SetMainAudiogram(insituAudiogram, side, audiogramMode, false);
 
                 // The main audiogram and the device copy must both hold the in-situ audiogram
                 // before BestFitSingle runs from them.
@@ -337,8 +337,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             else if (side == Side.Binaural)
             {
                 var insituAudiogram = PrimaryInSituAudiogram.Audiogram;
-                _fittingDataManager.SetMainAudiogram(insituAudiogram, Side.Left, audiogramMode);
-                _fittingDataManager.SetMainAudiogram(insituAudiogram, Side.Right, audiogramMode);
+                _fittingDataManager.SetMainAudiogram(insituAudiogram, Side.Left, audiogramMode, false);
+                _fittingDataManager.SetMainAudiogram(insituAudiogram, Side.Right, audiogramMode, false);
 
                 this.PutAudiogramIntoMDA(insituAudiogram, Side.Left, audiogramMode);
                 // Only the right ear gets otherSideAudiogramMode; the left ear and both main
@@ -389,7 +389,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 try
                 {
                     // make sure to wrap this only around the line where the action by the in situ calc takes place, throwing a second event will break the gain adapt curve
-                    using (this._fittingDataManager.CreateBinauralEventTransaction())
+                    using (this._fittingDataManager.CreateBinauralEventTransaction(string.Empty))
                     {
                         foreach (Side singleSide in new SideHelper(side).SingleSideIterator)
                         {

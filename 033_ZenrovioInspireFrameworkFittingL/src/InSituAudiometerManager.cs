@@ -560,7 +560,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             IAudiologyInstrument audiologyInstrument = this.FittingDataManager.GetInstrument(Side).Instrument;
             if (audiologyInstrument != null)
             {
-                Audiometer.GetPlayableRangesForInSituByInstrumentConfig(audiologyInstrument, ref _upperLimitTonePresentationRange, ref _lowerLimitTonePresentationRange);
+                Audiometer.GetPlayableRangesForInSituByInstrumentConfig(audiologyInstrument, out _upperLimitTonePresentationRange, out _lowerLimitTonePresentationRange);
             }
             else
             {

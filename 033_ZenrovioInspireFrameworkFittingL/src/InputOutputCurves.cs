@@ -45,7 +45,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 int input = kvc.Key;
                 var curves = kvc.Value.GetResult();
-                foreach( var kvi in curves )
+                foreach( var kvi in (SortedList<int, double>)curves )
                 {
                     int frequency = kvi.Key;
                     // Each frequency's curve is created on first sight with all break points, then

@@ -86,8 +86,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         [WeakEvent("_StatusChanged")]
         public event EventHandler StatusChanged
         {
-            add { _StatusChanged = WeakMulticastDelegate<EventHandler>.Add(_StatusChanged, value); }
-            remove { _StatusChanged = WeakMulticastDelegate<EventHandler>.Remove(_StatusChanged, value); }
+            add { WeakMulticastDelegate<EventHandler>.Add(ref _StatusChanged, value); }
+            remove { WeakMulticastDelegate<EventHandler>.Remove(ref _StatusChanged, value); }
         }
 
         private void FireStatusChangedEvent()

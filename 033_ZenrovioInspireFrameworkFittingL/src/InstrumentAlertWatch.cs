@@ -316,7 +316,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                         var tinnitusStimEnabled = false;
                         foreach (var memoryIndex in GetVisibleMemoriesAndCloudMemoryIndicesIfAppropriate(audi))
                         {
-                            var tinnitusStimulusEnabled = audi.GetMemory(memoryIndex).Adjustments[AdjustmentId.TinnitusEnabled];
+                            var tinnitusStimulusEnabled = audi.GetMemory(memoryIndex).Adjustments["TinnitusEnabled"];
                             // Each memory overwrites the flag, so break on the first enabled
                             // memory keeps the result true.
                             tinnitusStimEnabled = tinnitusStimulusEnabled.Position == 1 ? true : false;
@@ -368,7 +368,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                         var tinnitusStimulusEnabled = false;
                         foreach (var memoryIndex in GetVisibleMemoriesAndCloudMemoryIndicesIfAppropriate(audi))
                         {
-                            var tinnitusStimEnabled = audi.GetMemory(memoryIndex).Adjustments[AdjustmentId.TinnitusEnabled];
+                            var tinnitusStimEnabled = audi.GetMemory(memoryIndex).Adjustments["TinnitusEnabled"];
                             tinnitusStimulusEnabled = tinnitusStimEnabled.Position == 1 ? true : false;
                             if (tinnitusStimulusEnabled)
                             {
@@ -401,7 +401,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                                 var sideStr = (singleSide == Side.Right) ? UITranslator.GetString(InspireStringKeys.RightLabel) : UITranslator.GetString(InspireStringKeys.LeftLabel);
                                 tinnitusUserControlInfo.Add(new Tuple<Side, string>(singleSide, sideStr));
 
-                                var tlControl = audi.Adjustments[AdjustmentId.TruLinkEnabled] as IExternalUserControl;
+                                var tlControl = audi.Adjustments["TruLinkEnabled"] as IExternalUserControl;
 
                                 // This product family forces the flag false, which can clear a
                                 // true value set earlier by the other side.
@@ -447,7 +447,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             {
                                 // Position 2 of CrosBiCrosMode in any memory suppresses the bullet
                                 // for this device.
-                                if (m.Adjustments[AdjustmentId.CrosBiCrosMode] != null && m.Adjustments[AdjustmentId.CrosBiCrosMode].Position == 2)
+                                if (m.Adjustments[AdjustmentID.CrosBiCrosMode] != null && m.Adjustments[AdjustmentID.CrosBiCrosMode].Position == 2)
                                 {
                                     bothMode = true;
                                     break;
@@ -656,12 +656,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         public static Boolean IsT2OnDemandEnabled(IAudiologyInstrument ai)
         {
             // Missing adjustments count as disabled rather than throwing.
-            return ai != null && ai.Adjustments.ContainsKey(AdjustmentId.DTMFRemoteProgrammingEnable) && ai.Adjustments[AdjustmentId.DTMFRemoteProgrammingEnable].Position == 1;
+            return ai != null && ai.Adjustments.ContainsKey("DTMFRemoteProgrammingEnable") && ai.Adjustments["DTMFRemoteProgrammingEnable"].Position == 1;
         }
 
         public static Boolean IsT2RemoteControlEnabled(IAudiologyInstrument ai)
         {
-            return ai != null && ai.Adjustments.ContainsKey(AdjustmentId.DTMFVolumeControlEnabled) && ai.Adjustments[AdjustmentId.DTMFVolumeControlEnabled].Position == 1;
+            return ai != null && ai.Adjustments.ContainsKey(AdjustmentID.DTMFVolumeControlEnabled) && ai.Adjustments[AdjustmentID.DTMFVolumeControlEnabled].Position == 1;
         }
 
         public static Boolean GetMicrophoneMutedForAnyMemory(IAudiologyInstrument ai)
@@ -707,10 +707,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             }
             // Position 4 of the attenuation or gain adjustment is the muted-mic state for coil or
             // loop memories and for E2E phone streaming memories.
-            return (memory.MemoryEnvironment.IsCoilOrLoopEnvironment() && memory.Adjustments.ContainsKey(AdjustmentId.TelecoilMicAttenuation) &&
-                    memory.Adjustments[AdjustmentId.TelecoilMicAttenuation].Position == 4) ||
+            return (memory.MemoryEnvironment.IsCoilOrLoopEnvironment() && memory.Adjustments.ContainsKey("TelecoilMicAttenuation") &&
+                    memory.Adjustments["TelecoilMicAttenuation"].Position == 4) ||
                    (memory.MemoryEnvironment.GetMemoryEnvironmentType() == MemoryEnvironmentType.MemoriesForE2E &&
-                    memory.Adjustments.ContainsKey(AdjustmentId.E2EPhoneStreamingMicGain) && memory.Adjustments[AdjustmentId.E2EPhoneStreamingMicGain].Position == 4);
+                    memory.Adjustments.ContainsKey("E2EPhoneStreamingMicGain") && memory.Adjustments["E2EPhoneStreamingMicGain"].Position == 4);
         }
 
       
@@ -807,10 +807,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     {
                         return false; //no errors with media streaming because not supported.
                     }
-                    var audioStreaming = instrument.GetAdjustment(AdjustmentId.AudioStreamingEnabled);
-                    var audioStreamingMode = instrument.GetAdjustment(AdjustmentId.AudioStreamingMode);
+                    var audioStreaming = instrument.GetAdjustment("AudioStreamingEnabled");
+                    var audioStreamingMode = instrument.GetAdjustment("AudioStreamingMode");
                     var audioStreamingEnabled = audioStreaming != null && audioStreaming.Enabled && audioStreaming.Position == 1;
-                    var audioStreamingModeIsAuto = audioStreamingMode != null && audioStreamingMode.Enabled && audioStreamingMode.Position == (int)AudioStreamingModeType.Automatic;
+                    var audioStreamingModeIsAuto = audioStreamingMode != null && audioStreamingMode.Enabled && audioStreamingMode.Position == (int)AudioStreamingMode.Automatic;
                     if (audioStreamingEnabled && audioStreamingModeIsAuto)
                     {
                         var atLeastOneMemoryHasAudioStreaming = false;
@@ -819,7 +819,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             // The first instrument in auto mode decides the result; the error
                             // means no memory outside auto-streaming memories has the override at
                             // position 0.
-                            if (!m.IsAutoStreamingMemory && m.Adjustments[AdjustmentId.AudioStreamingOverrideEnabled].Position == 0)
+                            if (!m.IsAutoStreamingMemory && m.Adjustments["AudioStreamingOverrideEnabled"].Position == 0)
                             {
                                 atLeastOneMemoryHasAudioStreaming = true;
                             }
@@ -843,22 +843,22 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 var instrument = _Instruments.GetValue(singleSide);
                 if (instrument != null)
                 {
-                    var audioStreaming = instrument.GetAdjustment(AdjustmentId.AudioStreamingEnabled);
-                    var audioStreamingMode = instrument.GetAdjustment(AdjustmentId.AudioStreamingMode);
-                    var cellPhoneSupported = instrument.GetAdjustment(AdjustmentId.CellPhoneEntertainmentDeviceEnabled);
-                    var remoteControlEnabled = instrument.GetAdjustment(AdjustmentId.RemoteControlEnabled);
-                    var lightningAdapter = instrument.GetAdjustment(AdjustmentId.LightningAdapterEnabled);
+                    var audioStreaming = instrument.GetAdjustment("AudioStreamingEnabled");
+                    var audioStreamingMode = instrument.GetAdjustment("AudioStreamingMode");
+                    var cellPhoneSupported = instrument.GetAdjustment(AdjustmentID.CellPhoneEntertainmentDeviceEnabled);
+                    var remoteControlEnabled = instrument.GetAdjustment(AdjustmentID.RemoteControlEnabled);
+                    var lightningAdapter = instrument.GetAdjustment("LightningAdapterEnabled");
                     // Set from the first non-null instrument, and reset to false if no instrument
                     // is in manual mode.
                     isLightningAdapterSupported = lightningAdapter != null; 
-                    var remoteControlSpecialFeature = instrument.GetAdjustment(AdjustmentId.RemoteControlSpecialFeature);
+                    var remoteControlSpecialFeature = instrument.GetAdjustment(AdjustmentID.RemoteControlSpecialFeature);
                     var audioStreamingEnabled = audioStreaming != null && audioStreaming.Enabled && audioStreaming.Position == 1;
-                    var audioStreamingModeIsManual = audioStreamingMode != null && audioStreamingMode.Enabled && audioStreamingMode.Position == (int)AudioStreamingModeType.Manual;
+                    var audioStreamingModeIsManual = audioStreamingMode != null && audioStreamingMode.Enabled && audioStreamingMode.Position == (int)AudioStreamingMode.Manual;
                     var remoteControlIsEnabled = remoteControlEnabled != null && remoteControlEnabled.Enabled && remoteControlEnabled.Position == 1;
                     var lightningAdapterIsEnabled = lightningAdapter != null && lightningAdapter.Enabled && lightningAdapter.Position == 1;
                     var cellPhoneIsEnabled = cellPhoneSupported != null && cellPhoneSupported.Enabled && cellPhoneSupported.Position == 1;
                     var remoteControlSpecialFeatureSupported = remoteControlSpecialFeature != null && remoteControlSpecialFeature.Enabled;
-                    var remoteControlSpecialFeatureIsEnabled = remoteControlSpecialFeature != null && remoteControlSpecialFeature.Position == (int)RemoteControlSpecialFeatureType.ExclusivelyOnZenrovioApp;
+                    var remoteControlSpecialFeatureIsEnabled = remoteControlSpecialFeature != null && remoteControlSpecialFeature.Position == (int)RemoteControlSpecialFeature.StartStopAudioStream;
                     if (audioStreamingEnabled && audioStreamingModeIsManual)
                     {
                         // In manual mode it is an error when the special remote-control feature is

@@ -197,7 +197,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         private bool AreReminderDateFlagsSet() {
             // A missing instrument or no reminder interval adjustment counts as ready.
-            return _instrument == null || !_instrument.Adjustments.ContainsKey( AdjustmentIDs.ReminderDateInterval ) ||
+            return _instrument == null || !_instrument.Adjustments.ContainsKey( "ReminderDateInterval" ) ||
                 AreFlagsSet( InstrumentContentTypes.FollowUpTimeData );
         }
 

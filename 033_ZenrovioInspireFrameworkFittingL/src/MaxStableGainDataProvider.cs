@@ -132,7 +132,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     // Only read when the feature is supported and the memory is enabled, so the
                     // adjustment is expected to exist.
                     var a = BoundInstrument.GetMemory(CurrentMemoryIndex).Adjustments["FrequencyTranslationEnabled"];
-                    return a.Position == (int)OnOffPosition.On;
+                    return a.Position == (int)OnOff.On;
                 }
                 return false;
             }
@@ -142,7 +142,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             get {
                 if(BoundInstrument != null && BoundInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SpatialHearing) && IsMemoryEnabled) {
                     var a = BoundInstrument.GetMemory(CurrentMemoryIndex).Adjustments["SpatialHearingEnabled"];
-                    return a.Position == (int)OnOffPosition.On;
+                    return a.Position == (int)OnOff.On;
                 }
                 return false;
             }

@@ -224,7 +224,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // DSLv5 settings stored on the device are used only when its formula is
             // UserDefinedDSLRoot and the data came from a loaded session or a live device;
             // otherwise they come from user preferences.
-            bool useDSLv5DataFromInstrument = (Mda.FittingFormula == FittingFormula.UserDefinedDSLRoot) &&
+            bool useDSLv5DataFromInstrument = (Mda.FittingFormula == FittingFormula.DSL5) &&
                 (source.IsLoadedSession() || source == FittingInstrumentSource.Live);
             RefreshConflictingDSLv5Settings(useDSLv5DataFromInstrument);
             nHLToeHLConversionCurve = (_FittingInstrument.Side == Side.Right) ? _FittingTargetPrefs.DSLv5Prefs.NHL_To_EHL_Conversion_Right_Curve : _FittingTargetPrefs.DSLv5Prefs.NHL_To_EHL_Conversion_Left_Curve;
@@ -238,7 +238,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             }
             // In auto REM mode the measured REUG and model error held by the data manager are
             // pushed into the model, and the mode is then read back from the flags.
-            if (RealEarMode == RealEarMode.AutoRealEarMeasurement)
+            if (RealEarMode == RealEarMode.AutoREM)
             {
                 Recd_Type recdType = GetRecdTypeFromModelUsingMeasuredFlags();
                 SetREUGData(_FittingInstrument.AutoRealEarMeasurementDataManager.MeasuredREUG, Corrections.GetAcousticTransformProcedure(recdType), true);
@@ -369,7 +369,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             using (_FittingInstrument.CreateEventTransaction())
             {
-                Coupler = Coupler.Ear;
+                Coupler = Coupler.RealEarCanal;
                 ViewMode = Hia.Audiology.ViewMode.LossOverOutput;
                 if (SwitchedToRealEarResponse != null)
                 {
@@ -415,7 +415,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             // and Sonar product groups.
                             forcing |= (Model.AcousticPlumbingItem.IsOpen && (productFamilyGroup == ProductFamilyGroup.Nido || productFamilyGroup == ProductFamilyGroup.Sonar));
                         }
-                        forcing |= (RealEarMode == RealEarMode.RealEarMeasurement || RealEarMode == RealEarMode.CustomTransform || RealEarMode == RealEarMode.AutoRealEarMeasurement);
+                        forcing |= (RealEarMode == RealEarMode.Measured || RealEarMode == RealEarMode.Custom || RealEarMode == RealEarMode.AutoREM);
                     }
                 }
                 catch { }
@@ -456,10 +456,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 case GraphicalViewType.RETSPL_LOF:
                 case GraphicalViewType.RETSPL_LTASS:
-                    return Coupler.Coupler2cc;
+                    return Coupler.TwoCC;
                 case GraphicalViewType.REAR_LOF:
                 case GraphicalViewType.REAR_LTASS:
-                    return Coupler.Ear;
+                    return Coupler.RealEarCanal;
                 default:
                     throw new ArgumentException("Unknown GraphicalViewType " + view);
             }
@@ -542,7 +542,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // because the target manager already holds the same formula.
                 Mda.FittingFormula = value;
 
-                bool useCustomDSLv5Data = (value == FittingFormula.UserDefinedDSLRoot);
+                bool useCustomDSLv5Data = (value == FittingFormula.DSL5);
 
                 bool doReloadRealEarMode = true;
                 if (useCustomDSLv5Data)
@@ -550,7 +550,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     GetCustomDSLv5CurvesFromInstrument(false);
                     RealEarMode = GetRealEarModeFromCurrentRECDType();
                 }
-                else if (GetRealEarModeFromModelUsingMeasuredFlags() == RealEarMode.AutoRealEarMeasurement)
+                else if (GetRealEarModeFromModelUsingMeasuredFlags() == RealEarMode.AutoREM)
                 {
                     SetREUGData(GetREUGCurve(Corrections.GetRealEarMode(Acoustic_Transform_Procedures.AutoRealEarMeasurement)), Acoustic_Transform_Procedures.AutoRealEarMeasurement, doReloadRealEarMode);
                 }
@@ -606,7 +606,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // adult and the child defaults.
             if(UITranslator.Context.targetAudience == "Pelvitix")
             {
-                return FittingFormula.Pelvitix2012MBSfix;
+                return FittingFormula.Pelvitix;
             }
             if (pediatricGroup == PediatricGroup.Adult)
             {
@@ -622,7 +622,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 }
                 return defaultAdultFF;
             }
-            return FittingFormula.UserDefinedDSLRoot;
+            return FittingFormula.DSL5;
         }
         #endregion
 
@@ -805,11 +805,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         #region REUG
         public Curve GetREUGCurve(RealEarMode mode)
         {
-            if (mode == RealEarMode.NAL_DSL_SugestedCurve)
+            if (mode == RealEarMode.Average)
             {
                 return Model.GetAverageReugCurve();
             }
-            else if (mode == RealEarMode.AutoRealEarMeasurement)
+            else if (mode == RealEarMode.AutoREM)
             {
                 return Model.CustomREUGCurveForAutoREM.CustomDisplayCurve;
             }
@@ -828,7 +828,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 Reug_Type reugValue = Corrections.GetReugType(currentAcousticTransformProcedure);
                 // For DSLv5 with reloading the cache is cleared first and then refilled only when
                 // the new REUG is a custom DSLv5 type.
-                if (reloadRealEarMode && this.FittingFormula == FittingFormula.UserDefinedDSLRoot)
+                if (reloadRealEarMode && this.FittingFormula == FittingFormula.DSL5)
                 {
                     _LastDSLv5_REUG_ATP = 0;
                 }
@@ -872,15 +872,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         #region RECD / real-ear
         public Curve GetRECDCurve(RealEarMode mode)
         {
-            if (Model.IsRECDMeasuredCurveDataAvailable() && mode == RealEarMode.RealEarMeasurement)
+            if (Model.IsRECDMeasuredCurveDataAvailable() && mode == RealEarMode.Measured)
             {
                 return Model.RECDMeasuredCurve.CloneCurve();
             }
-            else if (mode == RealEarMode.NAL_DSL_SugestedCurve)
+            else if (mode == RealEarMode.Average)
             {
                 return Model.GetAverageRecdCurve();
             }
-            else if (mode == RealEarMode.CustomTransform)
+            else if (mode == RealEarMode.Custom)
             {
                 return Model.CustomRECD.CustomDisplayCurve;
             }
@@ -900,15 +900,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             using (_FittingInstrument.CreateEventTransaction())
             {
                 RealEarMode acousticTransformProcedureToRealEarMode = Corrections.GetRealEarMode(currentAcousticTransformProcedure);
-                if (reloadRealEarMode && this.FittingFormula == FittingFormula.UserDefinedDSLRoot)
+                if (reloadRealEarMode && this.FittingFormula == FittingFormula.DSL5)
                 {
                     _LastDSLv5_RECD_ATP = 0;
                 }
 
-                if (acousticTransformProcedureToRealEarMode == RealEarMode.CustomTransform)
+                if (acousticTransformProcedureToRealEarMode == RealEarMode.Custom)
                 {
                     _LastCustomRECD_ATP = currentAcousticTransformProcedure;
-                    if (reloadRealEarMode && this.FittingFormula == FittingFormula.UserDefinedDSLRoot)
+                    if (reloadRealEarMode && this.FittingFormula == FittingFormula.DSL5)
                     {
                         _LastDSLv5_RECD_ATP = currentAcousticTransformProcedure;
                     }
@@ -955,7 +955,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // With UserDefinedDSLRoot the mode follows the model's CurrentRECDType; for other
                 // formulas it follows the model's Use* flags, so the two branches can report
                 // different modes for the same model state.
-                if (FittingFormula == FittingFormula.UserDefinedDSLRoot)
+                if (FittingFormula == FittingFormula.DSL5)
                 {
                     _LastKnownRealEarMode = GetRealEarModeFromCurrentRECDType();
                 }
@@ -971,7 +971,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     }
                     else
                     {
-                        _LastKnownRealEarMode = RealEarMode.NAL_DSL_SugestedCurve; // fake it until the comm is available.
+                        _LastKnownRealEarMode = RealEarMode.Average; // fake it until the comm is available.
                     }
                 }
                 else
@@ -986,8 +986,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // Store variable to compare
                 var oldRealEarMode = _LastKnownRealEarMode;
 
-                bool realEarMeasurementNotMeasured = (value == RealEarMode.RealEarMeasurement && Model.MeasuredRECDInterpolatedCurve == null);
-                bool advancedRealEarMeasurementNotMeasured = (value == RealEarMode.AdvancedRealEarMeasurement &&  Model.AdvancedRealEarModelError == null);
+                bool realEarMeasurementNotMeasured = (value == RealEarMode.Measured && Model.MeasuredRECDInterpolatedCurve == null);
+                bool advancedRealEarMeasurementNotMeasured = (value == RealEarMode.AdvancedMeasured &&  Model.AdvancedRealEarModelError == null);
 
                 // Asking for measured or advanced real-ear data that the model does not hold yet
                 // has two outcomes: on a live device whose read is still running, the request is
@@ -1020,7 +1020,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                         // InstrumentConnectionStatus_InitialReadCompleteChanged.
                         return;
                     }
-                    value = RealEarMode.NAL_DSL_SugestedCurve; // fake it!
+                    value = RealEarMode.Average; // fake it!
                 }
 
                 using (_FittingInstrument.CreateEventTransaction())
@@ -1030,7 +1030,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     // case must clear the others in the same way.
                     switch (value)
                     {
-                        case RealEarMode.NAL_DSL_SugestedCurve:
+                        case RealEarMode.Average:
                             Model.CurrentRECDType = Recd_Type.NotUsed;
                             Model.UseMeasuredRECD = false;
                             Model.UseAdvancedRealEarModelError = false;
@@ -1042,7 +1042,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             _TargetManager.SetAcousticTrnfrmProcRECD(Side, 0);
                             _TargetManager.SetAcousticTrnfrmProcREUG(Side, 0);
                             break;
-                        case RealEarMode.RealEarMeasurement:
+                        case RealEarMode.Measured:
                             Model.CurrentRECDType = Recd_Type.UseMeasuredRecd;
                             Model.UseMeasuredRECD = true;
                             Model.UseAdvancedRealEarModelError = false;
@@ -1056,7 +1056,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             _TargetManager.SetAcousticTrnfrmProcRECD(Side, Acoustic_Transform_Procedures.MeasuredREM);
                             _TargetManager.SetAcousticTrnfrmProcREUG(Side, 0);
                             break;
-                        case RealEarMode.CustomTransform:
+                        case RealEarMode.Custom:
                             // CustomTransform uses the last custom RECD procedure stored by
                             // SetRECDData; if no custom RECD was ever set, that field still holds
                             // its default of zero.
@@ -1070,7 +1070,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             _TargetManager.SetAcousticTrnfrmProcRECD(Side, _LastCustomRECD_ATP);
                             _TargetManager.SetAcousticTrnfrmProcREUG(Side, 0);
                             break;
-                        case RealEarMode.AdvancedRealEarMeasurement:
+                        case RealEarMode.AdvancedMeasured:
                             Model.CurrentRECDType = Recd_Type.UseAdvancedRealEarModelError;
                             Model.UseMeasuredRECD = false;
                             Model.UseAdvancedRealEarModelError = true;
@@ -1082,7 +1082,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             _TargetManager.SetAcousticTrnfrmProcRECD(Side, Acoustic_Transform_Procedures.AdvancedREM);
                             _TargetManager.SetAcousticTrnfrmProcREUG(Side, 0);
                             break;
-                        case RealEarMode.AutoRealEarMeasurement:
+                        case RealEarMode.AutoREM:
                             Model.CurrentRECDType = Recd_Type.AutoAcc;
                             Model.UseMeasuredRECD = false;
                             Model.UseAdvancedRealEarModelError = false;
@@ -1152,11 +1152,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // measurement.
                 if (_AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RealEarMeasurement))
                 {
-                    RealEarMode = RealEarMode.RealEarMeasurement;
+                    RealEarMode = RealEarMode.Measured;
                 }
                 else if (_AudiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdvancedRealEarMeasurement))
                 {
-                    RealEarMode = RealEarMode.AdvancedRealEarMeasurement;
+                    RealEarMode = RealEarMode.AdvancedMeasured;
                 }
                 SwitchedToRealEarResponse?.Invoke(this, EventArgs.Empty);
             }
@@ -1170,17 +1170,17 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             // Measured data that is cleared while in use drops the mode to the suggested curve so
             // the targets do not point at a missing curve.
-            if (Model.RECDMeasuredCurve == null && RealEarMode == RealEarMode.RealEarMeasurement)
+            if (Model.RECDMeasuredCurve == null && RealEarMode == RealEarMode.Measured)
             {
-                RealEarMode = RealEarMode.NAL_DSL_SugestedCurve;
+                RealEarMode = RealEarMode.Average;
             }
         }
 
         private void Model_AdvancedRealEarResponsesChanged(object sender, EventArgs e)
         {
-            if (Model.AdvancedRealEarResponses == null && RealEarMode == RealEarMode.AdvancedRealEarMeasurement)
+            if (Model.AdvancedRealEarResponses == null && RealEarMode == RealEarMode.AdvancedMeasured)
             {
-                RealEarMode = RealEarMode.NAL_DSL_SugestedCurve;
+                RealEarMode = RealEarMode.Average;
             }
         }
 
@@ -1191,7 +1191,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // measurements.
             if(Model.AutoRealEarModelError == null)
             {
-                RealEarMode = RealEarMode.NAL_DSL_SugestedCurve;
+                RealEarMode = RealEarMode.Average;
                 _FittingInstrument.AutoRealEarMeasurementDataManager?.ClearAutoRealEarMeasurementsFromDataManager();
             }
         }
@@ -1200,7 +1200,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             get
             {
-                return GetRealEarModeFromModelUsingMeasuredFlags() != RealEarMode.NAL_DSL_SugestedCurve;
+                return GetRealEarModeFromModelUsingMeasuredFlags() != RealEarMode.Average;
             }
         }
 
@@ -1208,11 +1208,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             switch (GetRealEarModeFromModelUsingMeasuredFlags())
             {
-                case RealEarMode.RealEarMeasurement:
+                case RealEarMode.Measured:
                     return Recd_Type.UseMeasuredRecd;
-                case RealEarMode.AdvancedRealEarMeasurement:
+                case RealEarMode.AdvancedMeasured:
                     return Recd_Type.UseAdvancedRealEarModelError;
-                case RealEarMode.AutoRealEarMeasurement:
+                case RealEarMode.AutoREM:
                     return Recd_Type.AutoAcc;
                 default:
                     return Recd_Type.NotUsed;
@@ -1226,12 +1226,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         private RealEarMode GetRealEarModeFromModelUsingMeasuredFlags()
         {
             if (Model.UseAutoREMModelError)
-                return RealEarMode.AutoRealEarMeasurement;
+                return RealEarMode.AutoREM;
             if (Model.UseAdvancedRealEarModelError)
-                return RealEarMode.AdvancedRealEarMeasurement;
+                return RealEarMode.AdvancedMeasured;
             if (Model.UseMeasuredRECD)
-                return RealEarMode.RealEarMeasurement;
-            return RealEarMode.NAL_DSL_SugestedCurve;
+                return RealEarMode.Measured;
+            return RealEarMode.Average;
         }
 
         private RealEarMode GetRealEarModeFromCurrentRECDType()

@@ -82,7 +82,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 // Cancel, noise and failure exceptions are expected outcomes: logged at status
                 // level and turned into Canceled or Failed instead of rethrown.
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(SwallowedExceptionLevel.Status);
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
 
                 completionInfo.CompletedStatus = FeatureCommandCompletedStatus.Canceled;
                 if (_Side == Side.Right)
@@ -96,7 +96,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             }
             catch (SelfDiagnosticsTooMuchNoiseException)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(SwallowedExceptionLevel.Status);
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
 
                 completionInfo.CompletedStatus = FeatureCommandCompletedStatus.Failed;
                 if (_Side == Side.Right)
@@ -110,7 +110,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             }
             catch (SelfDiagnosticsFailException)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(SwallowedExceptionLevel.Status);
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
 
                 completionInfo.CompletedStatus = FeatureCommandCompletedStatus.Failed;
                 if (_Side == Side.Right)

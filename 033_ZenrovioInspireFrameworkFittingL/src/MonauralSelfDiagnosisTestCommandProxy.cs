@@ -1,6 +1,7 @@
 using System;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Inspire.Framework.Communications;
 
@@ -92,7 +93,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 // A cancel is expected: logged at status level and reported as Canceled, not as an
                 // error.
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(SwallowedExceptionLevel.Status);
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
 
                 commandCompletionInfo.CompletedStatus = FeatureCommandCompletedStatus.Canceled;
                 if (_Side == Side.Right)

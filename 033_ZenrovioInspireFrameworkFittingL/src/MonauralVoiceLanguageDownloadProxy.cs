@@ -42,7 +42,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 // Begun here and aborted in EndFeatureImpl's finally block, so Begin and End must
                 // stay paired.
-                GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin();
+                GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin(String.Empty, _Side);
 
                 IAdjustment adjustment = _VoiceIndicatorsDownloadManager.GetVoiceLanguageAdjustment(_Side);
 

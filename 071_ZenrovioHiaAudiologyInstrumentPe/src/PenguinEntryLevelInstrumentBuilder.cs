@@ -58,7 +58,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Penguin
         {
             // The adjustment is created only when the definition lists the feature; otherwise null
             // leaves it out.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReductionAdjustment))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction))
             {
                 return null;
             }

@@ -57,7 +57,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Penguin
         /// </summary>
         protected override MonauralNoiseReductionAdjustment CreateMonauralNoiseReductionAdjustment(IAudiologyInstrument ai)
         {
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SpecialFeatureSpeechFinder))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction))
             {
                 return null;
             }

@@ -1,5 +1,4 @@
 using System.Linq;
-using Zenrovio.Hia.Audiology.Core;
 using Zenrovio.Hia.Audiology.Instrument.Narwhal;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;

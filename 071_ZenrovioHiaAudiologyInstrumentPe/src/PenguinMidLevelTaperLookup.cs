@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Zenrovio.Hia.Audiology.Core;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Instrument.Narwhal;
 using InspireStringEnums;

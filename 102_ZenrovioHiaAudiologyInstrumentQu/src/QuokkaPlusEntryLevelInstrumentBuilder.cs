@@ -29,12 +29,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTap CreateTapAdjustment(IAudiologyInstrument ai)
         {
-            bool includesGestures = ai.Has(AudiologyFeature.GenericGestures);
+            bool includesGestures = ai.Has(AudiologyFeature.TapUserControl);
 
             if (includesGestures)
             {
-                GestureTapInformationProvider tapInformationProvider = new GestureTapInformationProvider(UserControlGesture.SingleTap,
-                    ai.Has(AudiologyFeature.NFMI));
+                GestureTapInformationProvider tapInformationProvider = new GestureTapInformationProvider(UserControlGesture.Tap,
+                    ai.Has(AudiologyFeature.UserControlAudibleFeedback));
                 FaradayGestureTap teslaGestureTap = new FaradayGestureTap(tapInformationProvider);
                 return teslaGestureTap;
             }
@@ -48,7 +48,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTapE2E CreateTapE2EAdjustment(IAudiologyInstrument ai)
         {
-            bool includesGestures = ai.Has(AudiologyFeature.GenericGestures);
+            bool includesGestures = ai.Has(AudiologyFeature.TapUserControl);
 
             if (includesGestures)
             {
@@ -85,7 +85,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -95,7 +95,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -105,7 +105,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -115,7 +115,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -135,7 +135,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -167,9 +167,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
                 // Argument order is level, then frequency, which differs from the order the locals
                 // are read in.
-                PersonalAssistantIndicator personalAssistantReadyIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantReady, readyAdjustment, levelAdjustment, frequencyAdjustment);
+                PersonalAssistantIndicator personalAssistantReadyIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantReadyToAssist, readyAdjustment, levelAdjustment, frequencyAdjustment);
                 // Add throws if the base call already registered this ID.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantReady, personalAssistantReadyIndicator);
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantReadyToAssist, personalAssistantReadyIndicator);
             }
 
             const string paCommFailureAdjustmentName = "PersonalAssistantCommunicationFailureIndicatorEnabled";
@@ -183,8 +183,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
                 IInstrumentAdjustment paCommFailureFrequencyAdjustment = audInst.Adjustments[paCommFailureFrequencyAdjustmentName];
                 IInstrumentAdjustment paCommFailureLevelAdjustment = audInst.Adjustments[paCommFailureLevelAdjustmentName];
 
-                PersonalAssistantIndicator personalAssistantCommFailureIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantCommFailure, paCommFailureAdjustment, paCommFailureLevelAdjustment, paCommFailureFrequencyAdjustment);
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantCommFailure, personalAssistantCommFailureIndicator);
+                PersonalAssistantIndicator personalAssistantCommFailureIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantCommunicationFailure, paCommFailureAdjustment, paCommFailureLevelAdjustment, paCommFailureFrequencyAdjustment);
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantCommunicationFailure, personalAssistantCommFailureIndicator);
             }
         }
     }

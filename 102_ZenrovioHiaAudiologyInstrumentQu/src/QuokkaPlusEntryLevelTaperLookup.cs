@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Zenrovio.Hia.Audiology.InstrumentBase.Definition.Parameters;
+using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Python;
 
 namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus

@@ -30,13 +30,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAGestureShortPress CreateTxShortPressAdjustment(IAudiologyInstrument ai)
         {
             bool supportsHearingEnhancementOff =
-                ai.Definition.SupportsCircuitFeature(CircuitFeatures.AeanaHearingEnhancementOff);
+                ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
 
             bool isRfModel = ai.IsNFMIReceiver();
 
             GestureRockerShortPressInformationProvider informationProvider =
-                new GestureRockerShortPressInformationProvider(UserControlGesture.Rocker,
-                    ai.Has(AudiologyFeature.NFMI));
+                new GestureRockerShortPressInformationProvider(UserControlGesture.RockerTxShortPress,
+                    ai.Has(AudiologyFeature.UserControlAudibleFeedback));
             // Both conditions are required; either one alone yields null.
             if (supportsHearingEnhancementOff && isRfModel)
             {
@@ -54,7 +54,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAGestureExtendedPress CreateTxExtendedPressAdjustment(IAudiologyInstrument ai)
         {
             bool supportsHearingEnhancementOff =
-                ai.Definition.SupportsCircuitFeature(CircuitFeatures.AeanaHearingEnhancementOff);
+                ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
 
             bool isRfModel = ai.IsNFMIReceiver();
 
@@ -62,7 +62,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
             {
                 GestureRockerExtendedPressInformationProvider informationProvider =
                     new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerExtendedPress,
-                        ai.Has(AudiologyFeature.NFMI));
+                        ai.Has(AudiologyFeature.UserControlAudibleFeedback));
                 TeslaGestureRockerExtendedPress teslaGestureExtendedPress = new TeslaGestureRockerExtendedPress(informationProvider);
                 return teslaGestureExtendedPress;
             }
@@ -75,13 +75,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTap CreateTapAdjustment(IAudiologyInstrument ai)
         {
-            bool includesGestures = ai.Has(AudiologyFeature.GenericGestures);
+            bool includesGestures = ai.Has(AudiologyFeature.TapUserControl);
 
             if (includesGestures)
             {
                 GestureTapInformationProvider tapInformationProvider = 
-                    new GestureTapInformationProvider(UserControlGesture.SingleTap,
-                    ai.Has(AudiologyFeature.NFMI));
+                    new GestureTapInformationProvider(UserControlGesture.Tap,
+                    ai.Has(AudiologyFeature.UserControlAudibleFeedback));
                 FaradayGestureTap teslaGestureTap = new FaradayGestureTap(tapInformationProvider);
                 return teslaGestureTap;
             }
@@ -94,7 +94,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTapE2E CreateTapE2EAdjustment(IAudiologyInstrument ai)
         {
-            bool includesGestures = ai.Has(AudiologyFeature.GenericGestures);
+            bool includesGestures = ai.Has(AudiologyFeature.TapUserControl);
 
             if (includesGestures)
             {
@@ -112,15 +112,15 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTap CreateTxTapAdjustment(IAudiologyInstrument ai)
         {
-            bool hasTxTapGesture = ai.Has(AudiologyFeature.GenericGestures) && ai.IsNFMIReceiver();
+            bool hasTxTapGesture = ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver();
 
             if (hasTxTapGesture)
             {
                 // TxSingleTap keeps this distinct from the ear-side SingleTap, even though both
                 // produce a FaradayGestureTap.
                 GestureTapInformationProvider tapInformationProvider =
-                    new GestureTapInformationProvider(UserControlGesture.TxSingleTap,
-                    ai.Has(AudiologyFeature.NFMI));
+                    new GestureTapInformationProvider(UserControlGesture.TxTap,
+                    ai.Has(AudiologyFeature.UserControlAudibleFeedback));
                 FaradayGestureTap faradayGestureTap = new FaradayGestureTap(tapInformationProvider);
                 return faradayGestureTap;
             }
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTapE2E CreateTxTapE2EAdjustment(IAudiologyInstrument ai)
         {
-            bool hasTxTapGesture = ai.Has(AudiologyFeature.GenericGestures) && ai.IsNFMIReceiver();
+            bool hasTxTapGesture = ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver();
 
             if (hasTxTapGesture)
             {
@@ -170,7 +170,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -180,7 +180,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -190,7 +190,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -200,7 +200,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -210,7 +210,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -220,7 +220,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.AsteroidAudio))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -250,9 +250,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
                 IInstrumentAdjustment levelAdjustment = audInst.Adjustments[levelAdjustmentName];
 
                 // The constructor takes level before frequency.
-                PersonalAssistantIndicator personalAssistantReadyIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantReady, readyAdjustment, levelAdjustment, frequencyAdjustment);
+                PersonalAssistantIndicator personalAssistantReadyIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantReadyToAssist, readyAdjustment, levelAdjustment, frequencyAdjustment);
                 // Add throws on a duplicate ID, for example if the base already added it.
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantReady, personalAssistantReadyIndicator);
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantReadyToAssist, personalAssistantReadyIndicator);
             }
 
             const string paCommFailureAdjustmentName = "PersonalAssistantCommunicationFailureIndicatorEnabled";
@@ -266,8 +266,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
                 IInstrumentAdjustment paCommFailureFrequencyAdjustment = audInst.Adjustments[paCommFailureFrequencyAdjustmentName];
                 IInstrumentAdjustment paCommFailureLevelAdjustment = audInst.Adjustments[paCommFailureLevelAdjustmentName];
 
-                PersonalAssistantIndicator personalAssistantCommFailureIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantCommFailure, paCommFailureAdjustment, paCommFailureLevelAdjustment, paCommFailureFrequencyAdjustment);
-                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantCommFailure, personalAssistantCommFailureIndicator);
+                PersonalAssistantIndicator personalAssistantCommFailureIndicator = new PersonalAssistantIndicator(IndicatorID.PersonalAssistantCommunicationFailure, paCommFailureAdjustment, paCommFailureLevelAdjustment, paCommFailureFrequencyAdjustment);
+                audInst.IndicatorMgr.Indicators.Add(IndicatorID.PersonalAssistantCommunicationFailure, personalAssistantCommFailureIndicator);
             }
         }
     }

@@ -35,11 +35,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // Both flags are read before the provider is built, so the provider is constructed
             // even when the method then returns null.
-            bool supportsBtLeIntegrate = ai.Definition.SupportsCircuitFeature(CircuitFeatures.BleIntegrate);
+            bool supportsBtLeIntegrate = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             bool isRemote = ai.IsNFMIReceiver();
             // The remote-device flag passed here comes from a separate feature check and does not
             // gate whether the adjustment exists.
-            var providerRemote = new GestureRockerShortPressInformationProvider(UserControlGesture.TwisterLeftTripleTap, ai.Has(AudiologyFeature.CircuitGestureRemoteDevice));
+            var providerRemote = new GestureRockerShortPressInformationProvider(UserControlGesture.RockerTxShortPress, ai.Has(AudiologyFeature.UserControlAudibleFeedback));
 
             // The rocker short press exists only when the circuit supports BLE integration and the
             // instrument is an NFMI receiver; any other combination yields no adjustment.
@@ -60,12 +60,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// <returns>Gesture Extended Press object</returns>
         protected override HIAGestureExtendedPress CreateTxExtendedPressAdjustment(IAudiologyInstrument ai)
         {
-            bool supportsBtLeIntegrate = ai.Definition.SupportsCircuitFeature(CircuitFeatures.BleIntegrate);
+            bool supportsBtLeIntegrate = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             bool isRemote = ai.IsNFMIReceiver();
 
             // Same gate as the short press; the extended press maps to left triple tap and hold.
             return supportsBtLeIntegrate && isRemote ? new TeslaGestureRockerExtendedPress(
-                new GestureRockerExtendedPressInformationProvider(UserControlGesture.TwisterLeftTripleTapAndHold, ai.Has(AudiologyFeature.CircuitGestureRemoteDevice))) : null;
+                new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerTxExtendedPress, ai.Has(AudiologyFeature.UserControlAudibleFeedback))) : null;
         }
 
         // faraday
@@ -79,7 +79,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // Touch support alone decides whether the double tap exists; the remote-device flag
             // only configures the provider.
-            return ai.Has(AudiologyFeature.CircuitTouch) ? new FaradayGestureTap(new GestureTapInformationProvider(UserControlGesture.DoubleTap, ai.Has(AudiologyFeature.CircuitGestureRemoteDevice))) : null;
+            return ai.Has(AudiologyFeature.TapUserControl) ? new FaradayGestureTap(new GestureTapInformationProvider(UserControlGesture.Tap, ai.Has(AudiologyFeature.UserControlAudibleFeedback))) : null;
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // The key string passed here must stay distinct from the Tx variant's key, or the two
             // adjustments would share one name.
-            return ai.Has(AudiologyFeature.CircuitTouch) ? new FaradayGestureTapE2E(new GestureTapE2EInformationProvider("GestureTapE2E")) : null;
+            return ai.Has(AudiologyFeature.TapUserControl) ? new FaradayGestureTapE2E(new GestureTapE2EInformationProvider("GestureTapE2E")) : null;
         }
 
         /// <summary>
@@ -103,8 +103,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // Unlike the plain tap, the Tx tap also requires the instrument to be an NFMI
             // receiver.
-            return ai.Has(AudiologyFeature.CircuitTouch) && ai.IsNFMIReceiver() ?
-                new FaradayGestureTap(new GestureTapInformationProvider(UserControlGesture.TwisterLeftDoubleTap, ai.Has(AudiologyFeature.CircuitGestureRemoteDevice))) : null;
+            return ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver() ?
+                new FaradayGestureTap(new GestureTapInformationProvider(UserControlGesture.TxTap, ai.Has(AudiologyFeature.UserControlAudibleFeedback))) : null;
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAGestureTapE2E CreateTxTapE2EAdjustment(IAudiologyInstrument ai)
         {
             // Needs both touch support and an NFMI receiver, mirroring the Tx tap gate above.
-            return ai.Has(AudiologyFeature.CircuitTouch) && ai.IsNFMIReceiver() ? new FaradayGestureTapE2E(new GestureTapE2EInformationProvider("GestureTxTapE2E")) : null;
+            return ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver() ? new FaradayGestureTapE2E(new GestureTapE2EInformationProvider("GestureTxTapE2E")) : null;
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // All six personal assistant adjustments share one feature check, so they appear or
             // vanish together unless the CROS device type check filters some out.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument) : null;
         }
 
@@ -165,7 +165,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
             // Gated by the same ready-to-assist feature as the enabled adjustment.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument) : null;
         }
 
@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
             // Gated by the same ready-to-assist feature as the enabled adjustment.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument) : null;
         }
 
@@ -182,21 +182,21 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // The communication failure indicator is gated by the ready-to-assist feature too, not
             // a feature of its own.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument) : null;
         }
 
         /// <inheritdoc />
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument) : null;
         }
 
         /// <inheritdoc />
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument) : null;
         }
 

@@ -7,7 +7,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Indicators;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments;
-using static Zenrovio.Hia.Audiology.InstrumentBase.Faraday.FaradayInstrumentBuilder;
+
 
 namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 {
@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // Only touch support decides availability; the low end defines no Tx tap overrides
             // here, so any Tx taps come from the base builder.
-            return ai.Has(AudiologyFeature.CircuitTouch) ? new FaradayGestureTap(new GestureTapInformationProvider(UserControlGesture.DoubleTap, ai.Has(AudiologyFeature.CircuitGestureRemoteDevice))) : null;
+            return ai.Has(AudiologyFeature.TapUserControl) ? new FaradayGestureTap(new GestureTapInformationProvider(UserControlGesture.Tap, ai.Has(AudiologyFeature.UserControlAudibleFeedback))) : null;
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAGestureTapE2E CreateTapE2EAdjustment(IAudiologyInstrument ai)
         {
             // Uses the same key string as the high end tap end-to-end adjustment.
-            return ai.Has(AudiologyFeature.CircuitTouch) ? new FaradayGestureTapE2E(new GestureTapE2EInformationProvider("GestureTapE2E")) : null;
+            return ai.Has(AudiologyFeature.TapUserControl) ? new FaradayGestureTapE2E(new GestureTapE2EInformationProvider("GestureTapE2E")) : null;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         {
             // All six personal assistant adjustments depend on the single ready-to-assist feature,
             // filtered by CROS device type.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument) : null;
         }
 
@@ -92,7 +92,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
             // Gated by the same ready-to-assist feature.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument) : null;
         }
 
@@ -100,7 +100,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
             // Gated by the same ready-to-assist feature.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument) : null;
         }
 
@@ -108,7 +108,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
             // Failure indicator adjustments also depend on the ready-to-assist feature.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument) : null;
         }
 
@@ -116,7 +116,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
             // Gated by the same ready-to-assist feature.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument) : null;
         }
 
@@ -124,7 +124,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
             // Gated by the same ready-to-assist feature.
-            return hiaInstrument.Has(AudiologyFeature.ReadyToAssistIndicator) ?
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ?
                 TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument) : null;
         }
 

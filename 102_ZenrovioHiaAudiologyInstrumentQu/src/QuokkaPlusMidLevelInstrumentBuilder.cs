@@ -34,11 +34,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureShortPress CreateTxShortPressAdjustment(IAudiologyInstrument ai)
         {
-            var teslaH2GestureControl = ai.Definition.SupportsCircuitFeature(CircuitFeatures.Tesla);
+            var teslaH2GestureControl = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             var nfmi = ai.IsNFMIReceiver();
             // The provider is built before the check and is unused when the method returns null.
-            var gestRockerShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.K3Npressed,
-                ai.Has(AudiologyFeature.PersonalAssistant));
+            var gestRockerShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.RockerTxShortPress,
+                ai.Has(AudiologyFeature.UserControlAudibleFeedback));
 
             if (teslaH2GestureControl && nfmi)
                 return new TeslaGestureRockerShortPress(gestRockerShortPressInformationProvider);
@@ -50,12 +50,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureExtendedPress CreateTxExtendedPressAdjustment(IAudiologyInstrument ai)
         {
-            var teslaH2GestureControl = ai.Definition.SupportsCircuitFeature(CircuitFeatures.Tesla);
+            var teslaH2GestureControl = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             var nfmi = ai.IsNFMIReceiver();
             if (teslaH2GestureControl && nfmi)
                 return new TeslaGestureRockerExtendedPress(
-                  new GestureRockerExtendedPressInformationProvider(UserControlGesture.K3N1pressedOver2Sec,
-                  ai.Has(AudiologyFeature.PersonalAssistant)));
+                  new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerTxExtendedPress,
+                  ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
             return null;
         }
 
@@ -65,11 +65,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTap CreateTapAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.GestureTapPresence))
+            if (ai.Has(AudiologyFeature.TapUserControl))
                 return
                     new FaradayGestureTap(
                         new GestureTapInformationProvider(UserControlGesture.Tap,
-                        ai.Has(AudiologyFeature.PersonalAssistant)));
+                        ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
             return null;
         }
 
@@ -78,7 +78,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTapE2E CreateTapE2EAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.GestureTapPresence))
+            if (ai.Has(AudiologyFeature.TapUserControl))
                 return
                     new FaradayGestureTapE2E(
                         new GestureTapE2EInformationProvider("GestureTapE2E"));
@@ -91,17 +91,17 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAGestureTap CreateTxTapAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.GestureTapPresence) && ai.IsNFMIReceiver())
+            if (ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver())
                 return
                     new FaradayGestureTap(
-                        new GestureTapInformationProvider(UserControlGesture.Tap2,
-                        ai.Has(AudiologyFeature.PersonalAssistant)));
+                        new GestureTapInformationProvider(UserControlGesture.TxTap,
+                        ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
 
             return null;
         }
         protected override HIAGestureTapE2E CreateTxTapE2EAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.GestureTapPresence) && ai.IsNFMIReceiver())
+            if (ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver())
                 return
                     new FaradayGestureTapE2E(
                         new GestureTapE2EInformationProvider("GestureTxTapE2E"));
@@ -131,7 +131,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicator))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -141,7 +141,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicator))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -151,7 +151,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicator))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -161,7 +161,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicator))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -171,7 +171,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicator))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -181,7 +181,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.QuokkaPlus
 
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicator))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument);
             }

@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Unau
         {
             // Monaural noise reduction is created only when the definition supports memory
             // control; otherwise null is returned.
-            return !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MemoryControl) ? null : new MonauralNoiseReductionAdjustment(ai);
+            return !ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction) ? null : new MonauralNoiseReductionAdjustment(ai);
         }
     }
 }

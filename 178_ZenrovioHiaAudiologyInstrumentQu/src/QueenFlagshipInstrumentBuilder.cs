@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Queen
             bool isNfmiMode = ai.IsNFMIReceiver();
             // The provider is built before the check and is dropped when the method returns null;
             // it maps the short press to the rocker up gesture.
-            var txShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.GestureRockerUp, ai.Has(AudiologyFeature.SingleEarStyleTuning));
+            var txShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.RockerTxShortPress, ai.Has(AudiologyFeature.ContextualUI));
 
             if (isGestureEventSupported && isNfmiMode)
             {
@@ -65,7 +65,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Queen
             {
                 // The extended press maps to the rocker middle gesture, while the short press maps
                 // to rocker up.
-                var txExtendedPressInformationProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.GestureRockerMiddle, ai.Has(AudiologyFeature.SingleEarStyleTuning));
+                var txExtendedPressInformationProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerTxExtendedPress, ai.Has(AudiologyFeature.ContextualUI));
                 return new TeslaGestureRockerExtendedPress(txExtendedPressInformationProvider);
             }
 

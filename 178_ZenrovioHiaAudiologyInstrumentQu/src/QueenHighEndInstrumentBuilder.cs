@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Queen
             bool isNfmiMode = ai.IsNFMIReceiver();
             // The single ear style tuning flag is read even when the result is discarded by the
             // null return.
-            var txShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.GestureRockerUp, ai.Has(AudiologyFeature.SingleEarStyleTuning));
+            var txShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.RockerTxShortPress, ai.Has(AudiologyFeature.ContextualUI));
 
             if (isGestureEventSupported && isNfmiMode)
             {
@@ -63,7 +63,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Queen
             if (isGestureEventSupported && isNfmiMode)
             {
                 // Extended press maps to the rocker middle gesture.
-                var txExtendedPressInformationProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.GestureRockerMiddle, ai.Has(AudiologyFeature.SingleEarStyleTuning));
+                var txExtendedPressInformationProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerTxExtendedPress, ai.Has(AudiologyFeature.ContextualUI));
                 return new TeslaGestureRockerExtendedPress(txExtendedPressInformationProvider);
             }
 

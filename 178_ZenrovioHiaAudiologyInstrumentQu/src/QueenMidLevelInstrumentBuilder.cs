@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Queen
             bool isGestureEventSupported = ai.Definition.SupportsCircuitFeature(CircuitFeatures.GestureMsg);
             bool isNfmiMode = ai.IsNFMIReceiver();
             // Short press maps to rocker up; this provider is discarded when null is returned.
-            var txShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.GestureRockerUp, ai.Has(AudiologyFeature.SingleEarStyleTuning));
+            var txShortPressInformationProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.RockerTxShortPress, ai.Has(AudiologyFeature.ContextualUI));
 
             if (isGestureEventSupported && isNfmiMode)
             {
@@ -63,7 +63,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Queen
             if (isGestureEventSupported && isNfmiMode)
             {
                 // Extended press maps to rocker middle.
-                var txExtendedPressInformationProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.GestureRockerMiddle, ai.Has(AudiologyFeature.SingleEarStyleTuning));
+                var txExtendedPressInformationProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerTxExtendedPress, ai.Has(AudiologyFeature.ContextualUI));
                 return new TeslaGestureRockerExtendedPress(txExtendedPressInformationProvider);
             }
 

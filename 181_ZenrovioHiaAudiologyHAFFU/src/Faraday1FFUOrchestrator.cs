@@ -15,7 +15,8 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
-using Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo100;
+using Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo;
+using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 using HIAInstrument = Zenrovio.Hia.Audiology.InstrumentBase.Hia.HIAInstrument;
@@ -1593,7 +1594,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
                         // NoCondition takes every segment, and ImageOnly and ParamsOnly take only
                         // unconditional ones. An empty result is allowed for these types.
-                        if (type == FWIImageType.NoCondition)
+                        if (type == FWIImageType.NoConditional)
                         {
                             relevantSegments = firmwareConditions.ToList();
                         }

@@ -2,7 +2,6 @@ using Zenrovio.Framework.Encryption;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Events;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Engineering.Firmware;
@@ -74,34 +73,34 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
             // because they call it. The handle must be a HiaAudiologyInstrumentHandle, or the cast
             // throws.
             switch (firmwareConfig.PlatformID) {
-                case (int)Platforms.Roxo200:
+                case (int)PlatformTypeEnum.Roxo:
                     _HAFirmwareUpgradeOrchestrator = new Roxo200FFUOrchestrator(this);
                     break;
 
-                case (int)Platforms.Tatra1:
+                case (int)PlatformTypeEnum.Tatra1:
                     _HAFirmwareUpgradeOrchestrator = new Tatra1FFUOrchestrator(this);
                     break;
 
-                case (int)Platforms.Tatra2:
+                case (int)PlatformTypeEnum.Tatra2:
                     _HAFirmwareUpgradeOrchestrator = new Tatra2FFUOrchestrator(this);
                     break;
 
-                case (int)Platforms.Tatra3:
+                case (int)PlatformTypeEnum.Tatra3:
                     _HAFirmwareUpgradeOrchestrator = new Tatra3FFUOrchestrator(this);
                     break;
 
-                case (int)Platforms.Tatra4:
+                case (int)PlatformTypeEnum.Tatra4:
                     _HAFirmwareUpgradeOrchestrator = new Tatra4FFUOrchestrator(this);
                     break;
 
-                case (int)Platforms.Tatra5:
+                case (int)PlatformTypeEnum.Tatra5:
                     _HAFirmwareUpgradeOrchestrator = new Tatra5FFUOrchestrator(this);
                     break;
 
-                case (int)Platforms.Faraday1:
+                case (int)PlatformTypeEnum.Faraday:
                     _HAFirmwareUpgradeOrchestrator = new Faraday1FFUOrchestrator(this, upgradeInfo);
                     break;
-                case (int)Platforms.Hopper1:
+                case (int)PlatformTypeEnum.Hopper:
                     _HAFirmwareUpgradeOrchestrator = new Hopper1FFUOrchestrator(this, upgradeInfo);
                     break;
                 default:

@@ -180,7 +180,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         /// Data words per frame. Both frame splitting and the progress totals depend on it.
         /// </summary>
         private const UInt16 MAXBUFFERSIZE = 2000;
-        private HiPerfTimer m_Timer = new HiPerfTimer();
+        private Zenrovio.Hia.Engineering.HiPerfTimer m_Timer = new Zenrovio.Hia.Engineering.HiPerfTimer();
 
         private ManualResetEvent m_CancelEvent = new ManualResetEvent(false);
         private FFUCommDef ffuCommDef;

@@ -22,7 +22,6 @@ using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 using Zenrovio.Hia.Engineering.FirmwareCommunications;
-using Zenrovio.Hia.Engineering.FirmwareEnums;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Engineering.IO;
 using Zenrovio.Hia.HardwareProgrammer;

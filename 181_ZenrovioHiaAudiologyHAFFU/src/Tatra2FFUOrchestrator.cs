@@ -2,7 +2,6 @@ using log4net;
 using Zenrovio.Framework.Encryption;
 using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
 using Zenrovio.Hia.Audiology.HAFFU.Implementation;
-using Zenrovio.Hia.Audiology.HAFFU.Interfaces;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Engineering.Firmware;

@@ -405,7 +405,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                                     PopulateBleBlocksFromFWI(def, xpath, appParamFileBlocks, recoveryParamsSection, FWIImageType.RSL10_BOOTRECORD, "rsl10FirstComponent", fwiConditional: "load");
                                     if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DisconnectNFMIMicrophone))
                                     {
-                                        PopulateBleBlocksFromFWI(def, xpath, NFMIImageFileBlocks, ActiveCM3.Unavailable, FWIImageType.NFMI_BITSTREAM, "nfmi", fwiConditional: "load");
+                                        PopulateBleBlocksFromFWI(def, xpath, NFMIImageFileBlocks, ActiveCM3.Unavailable, FWIImageType.NFMI, "nfmi", fwiConditional: "load");
                                     }
                                     PopulateBleBlocksFromFWI(def, xpath, activateAppImageBlocks, ActiveCM3.Unavailable, FWIImageType.RSL_IMG1_ACT, "activateImage", fwiConditional: "activate");
                                     PopulateBleBlocksFromFWI(def, xpath, deactivateRecoveryImageBlocks, ActiveCM3.Unavailable, FWIImageType.RSL_IMG1_ACT, "deactivateImage", fwiConditional: "activate");

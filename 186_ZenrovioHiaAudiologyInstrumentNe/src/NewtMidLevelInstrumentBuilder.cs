@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Newt
         {
             // The adjustment is created only when the device definition reports the DynVolCtl
             // feature. Otherwise null leaves it out.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DynVolCtl))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.DynamicVolumeControl))
             {
                 return null;
             }

@@ -33,9 +33,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.Python
                 // The communication failure indicator gets null in place of a cue adjustment,
                 // because no cue-enabled adjustment is created for it.
                 audInst.IndicatorMgr.Indicators.Add(
-                    IndicatorID.FallCommunicationFailedIndicator,
+                    IndicatorID.CommunicationFailure,
                     new FallManagementIndicator(
-                        IndicatorID.FallCommunicationFailedIndicator,
+                        IndicatorID.CommunicationFailure,
                         audInst.Adjustments["FallManagementCommunicationFailureIndicatorEnabled"],
                         audInst.Adjustments["FallManagementCommunicationFailureIndicatorLevel"],
                         audInst.Adjustments["FallManagementCommunicationFailureIndicatorFrequency"],
@@ -47,9 +47,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.Python
             if (audInst.Adjustments["FallManagementAlertReceivedIndicatorEnabled"] != null)
             {
                 audInst.IndicatorMgr.Indicators.Add(
-                    IndicatorID.FallAlertReceivedIndicator,
+                    IndicatorID.AlertReceived,
                     new FallManagementIndicator(
-                        IndicatorID.FallAlertReceivedIndicator,
+                        IndicatorID.AlertReceived,
                         audInst.Adjustments["FallManagementAlertReceivedIndicatorEnabled"],
                         audInst.Adjustments["FallManagementAlertReceivedIndicatorLevel"],
                         audInst.Adjustments["FallManagementAlertReceivedIndicatorFrequency"],
@@ -59,9 +59,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.Python
             if (audInst.Adjustments["FallManagementAlertSentIndicatorEnabled"] != null)
             {
                 audInst.IndicatorMgr.Indicators.Add(
-                    IndicatorID.FallAlertSentIndicator,
+                    IndicatorID.AlertSent,
                     new FallManagementIndicator(
-                        IndicatorID.FallAlertSentIndicator,
+                        IndicatorID.AlertSent,
                         audInst.Adjustments["FallManagementAlertSentIndicatorEnabled"],
                         audInst.Adjustments["FallManagementAlertSentIndicatorLevel"],
                         audInst.Adjustments["FallManagementAlertSentIndicatorFrequency"],
@@ -71,9 +71,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.Python
             if (audInst.Adjustments["FallManagementAlertCancelledIndicatorEnabled"] != null)
             {
                 audInst.IndicatorMgr.Indicators.Add(
-                    IndicatorID.FallAlertCancelledIndicator,
+                    IndicatorID.AlertCancelled,
                     new FallManagementIndicator(
-                        IndicatorID.FallAlertCancelledIndicator,
+                        IndicatorID.AlertCancelled,
                         audInst.Adjustments["FallManagementAlertCancelledIndicatorEnabled"],
                         audInst.Adjustments["FallManagementAlertCancelledIndicatorLevel"],
                         audInst.Adjustments["FallManagementAlertCancelledIndicatorFrequency"],
@@ -113,19 +113,19 @@ namespace Zenrovio.Hia.Audiology.Instrument.Python
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FallManagementAlertSentIndicatorFrequencyAdjustment>(audInst), audInst);
             // The cue-enabled adjustment is always created for the sent tone, keyed by its
             // IndicatorID, even when the sent tone's other adjustments were not created.
-            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new FallManagementCueEnabledAdjustment(IndicatorID.FallAlertSentIndicator), audInst);
+            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new FallManagementCueEnabledAdjustment(IndicatorID.AlertSent), audInst);
             //   Alert ReceivedCue
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FallManagementAlertReceivedIndicatorEnabledAdjustment>(audInst), audInst);
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FallManagementAlertReceivedIndicatorLevelAdjustment>(audInst), audInst);
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FallManagementAlertReceivedIndicatorFrequencyAdjustment>(audInst), audInst);
             // Always created, keyed by the received alert IndicatorID.
-            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new FallManagementCueEnabledAdjustment(IndicatorID.FallAlertReceivedIndicator), audInst);
+            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new FallManagementCueEnabledAdjustment(IndicatorID.AlertReceived), audInst);
             //   Alert Cancelled Cue
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FallManagementAlertCancelledIndicatorEnabledAdjustment>(audInst), audInst);
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FallManagementAlertCancelledIndicatorLevelAdjustment>(audInst), audInst);
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FallManagementAlertCancelledIndicatorFrequencyAdjustment>(audInst), audInst);
             // Always created, keyed by the cancelled alert IndicatorID.
-            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new FallManagementCueEnabledAdjustment(IndicatorID.FallAlertCancelledIndicator), audInst);
+            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new FallManagementCueEnabledAdjustment(IndicatorID.AlertCancelled), audInst);
         }
     }
 }

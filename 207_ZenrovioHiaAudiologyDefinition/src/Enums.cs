@@ -854,7 +854,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         Receiver = 242,
         SOSManual = 243,
         SOSManualDoubleTap = 244,
-        StreamingUSoundProcessing = 245
+        StreamingUSoundProcessing = 245,
+        // Named by the Queen instruments (178) of another version of the program; no file gives its number.
+        GestureMsg = 246
     }
 
 	public enum ProductType

@@ -66,7 +66,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Panther
             // The device definition decides per instrument whether per-memory noise reduction
             // exists. Without this check every device would get a memory adjustment its definition
             // does not list.
-            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NoiseReductionMemory))
+            if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.MonauralNoiseReduction))
             {
                 return null;
             }

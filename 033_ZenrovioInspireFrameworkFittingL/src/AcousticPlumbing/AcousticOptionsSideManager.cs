@@ -1025,9 +1025,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 		        _FittingInstrument.SelfDiagnosisSideManager.GetNonCachedSelfDiagnosisStatus(
 			        allowCommunicationAttempt );
 
-	        return state == SelfDiagnosisManager.SelfDiagnosisStatus.BaselineAvailableMatch
-	               || state == SelfDiagnosisManager.SelfDiagnosisStatus.BaselineAvailableMatchWithSuppression
-	               || state == SelfDiagnosisManager.SelfDiagnosisStatus.BaselineAvailableMismatch;
+	        return state == SelfDiagnosisManager.SelfDiagnosisStatus.Pass
+	               || state == SelfDiagnosisManager.SelfDiagnosisStatus.BaselineExistsButNoResults
+	               || state == SelfDiagnosisManager.SelfDiagnosisStatus.Fail;
         }
 
 	    public bool IsSelfCheck3DataAvailableToClear()
@@ -1045,8 +1045,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 			    _FittingInstrument.SelfDiagnosisSideManager.GetNonCachedSelfDiagnosisStatus(
 				    allowCommunicationAttempt );
 
-		    return state == SelfDiagnosisManager.SelfDiagnosisStatus.PassedSelf3DataAvailable
-		           || state == SelfDiagnosisManager.SelfDiagnosisStatus.PassedSelf4DataAvailable;
+		    return state == SelfDiagnosisManager.SelfDiagnosisStatus.Pass
+		           || state == SelfDiagnosisManager.SelfDiagnosisStatus.Pass;
 	    }
 
         private bool IsRealEarDataAvailable()

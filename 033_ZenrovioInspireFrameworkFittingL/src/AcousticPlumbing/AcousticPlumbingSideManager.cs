@@ -258,7 +258,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
                 if (value != null && value != loldItem)
                 {
                     // Post item change logging
-                    ILogger appLog = BasicLogManager.GetLogger(GetType());
+                    IBasicLog appLog = BasicLogManager.GetLogger(GetType());
                     appLog.Info(string.Format(CultureInfo.InvariantCulture, "Changing Acoustic Plumbing to {0} {1}", value.CategoryName, value.Name));
 
                     // This Event Transaction must be started to ensure that all other data is propped off until

@@ -80,7 +80,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             PerformanceStringListChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        public AdjustmentType AdjustmentType => AdjustmentType.Standard;
+        public AdjustmentType AdjustmentType => AdjustmentType.Absolute;
 
         private bool _Enabled = true;
 

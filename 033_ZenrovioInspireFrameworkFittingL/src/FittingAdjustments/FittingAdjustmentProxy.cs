@@ -150,7 +150,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
 
         public virtual double Value => _RealAdjustment == null ? double.NaN : _RealAdjustment.Value;
 
-        public virtual UndoTextType UndoTextType => _RealAdjustment == null ? UndoTextType.Undefined : _RealAdjustment.UndoTextType;
+        public virtual UndoTextType UndoTextType => _RealAdjustment == null ? UndoTextType.NoActionText : _RealAdjustment.UndoTextType;
 
         public virtual void BeginMinMaxMeasurement()
         {

@@ -529,7 +529,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                         break;
                     case MemoryEnvironmentType.PhoneIndicatorInSettingsLibrary:
                         // Offered only for uni-aural, with no CROS or BiCROS device.
-                        if (currentSide == Side.UniAural && FI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
+                        if ((currentSide == Side.Left || currentSide == Side.Right) && FI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
                         {
                             // Reversed polarity is offered only on memories other than index 0.
                             var reversedTelephoneSupported = FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TelephonePresetReversePolarityNearOnlyEnabled) && MemoryIndex != 0;

@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
         {
             // Reads On if any indicator is on or is a TruLink or StreamBoost memory.
             get => _indicators.Any(indicator => (indicator as InformativeMemoryIndicatorBase)?.IsTrulinkOrStreamBoostMemory == true ||
-                indicator.Enable.Position == (int)MasterOptionState.On) ? (int)MasterOptionState.On : (int)MasterOptionState.Off;
+                indicator.Enable.Position == (int)OnOff.On) ? (int)OnOff.On : (int)OnOff.Off;
             set
             {
                 // Writes go only to indicators that are enabled and available. Others keep their

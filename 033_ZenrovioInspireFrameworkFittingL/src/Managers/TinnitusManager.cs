@@ -1,4 +1,5 @@
 using System;
+using Zenrovio.Hia.Audiology;
 using System.Linq;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;

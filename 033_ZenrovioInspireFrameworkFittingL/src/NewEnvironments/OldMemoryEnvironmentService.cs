@@ -1,5 +1,6 @@
 using System.Resources;
 using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore.Extensions;
 using Zenrovio.Inspire.Framework.GlobalResources;

@@ -60,7 +60,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
                     {
                         if (selected)
                         {
-                            _mediator.SetPreviewed(this);
+                            _mediator.SetPreviewed(this, null);
                         }
                         else
                         {

@@ -22,7 +22,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments
     /// </summary>
     public class FallManagementIndicatorFrequencyAdjustmentBase :
         HIABeepTonesFrequencyAdjustmentBase,
-        IFallManagementIndicatorFrequency
+        IFallManagementIndicatorFrequency,
+        ICrosBiCrosAdjustment
     {
         public string TranslatedPhrase { get; private set; }
 

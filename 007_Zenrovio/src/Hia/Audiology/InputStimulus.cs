@@ -25,5 +25,7 @@ namespace Zenrovio.Hia.Audiology
       ENVIRONMENTAL_MICS = 13,
       TELECOIL = 14,
       SOUNDFIELD_FIXED_GAIN_REFERENCE = 15,
+      // Named by the fitting logic (033) of another version of the program; no file gives its number.
+      Comfortable = 16,
    }
 }

@@ -21,6 +21,8 @@ namespace Zenrovio.Hia.Audiology
         DB_HL = 9,
         End_of_Canal = 10,
         LossOverOutput = 11,
-        OutputSpectrum = 12
+        OutputSpectrum = 12,
+        Coupler = 13,
+        GainOverOutput = 14
     }
 }

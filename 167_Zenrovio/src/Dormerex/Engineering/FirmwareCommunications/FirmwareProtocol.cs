@@ -68,7 +68,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         BLEParams = 1,
         NFMI = 2,
         NoConditional = 3,
-        All = 4
+        All = 4,
+        Unused = 5,
+        RSL10_BOOTRECORD = 6,
+        RSL_IMG1_ACT = 7,
+        RSL10_COMP1 = 8,
+        ImageOnly = 9,
+        ParamsOnly = 10,
+        ImageAndParams = 11,
+        ParamsAndImage = 12
     }
 
     public enum BLELinkSpeed

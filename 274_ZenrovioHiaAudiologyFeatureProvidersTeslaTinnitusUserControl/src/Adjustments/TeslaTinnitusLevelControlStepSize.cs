@@ -1,0 +1,17 @@
+using Zenrovio.Hia.Audiology.Feature.Adjustment.Common;
+using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.TinnitusUserControl.Adjustments;
+
+namespace Zenrovio.Hia.Audiology.Feature.Providers.Tesla.TinnitusUserControl.Adjustments
+{
+    /// <summary>
+    /// Tinnitus level control step size of the Tesla families. No file holds Tesla's own settings;
+    /// it takes the Tatra base's (families such as Turing override the parameter writes).
+    /// </summary>
+    public class TeslaTinnitusLevelControlStepSize : TinnitusLevelControlStepSize
+    {
+        public TeslaTinnitusLevelControlStepSize(ITaperLookup<TinnitusLevelControlStepSize> taperLookup)
+            : base(taperLookup)
+        {
+        }
+    }
+}
