@@ -184,7 +184,7 @@ namespace Zenrovio.Hia.Audiology.Communications
     /// <summary>
     /// A real ear measurement failed.
     /// </summary>
-    public class RealEarMeasurementException : MeasurementException
+    public partial class RealEarMeasurementException : MeasurementException
     {
         public RealEarMeasurementException( string message, Exception inner )
             : base( message, inner )

@@ -15,7 +15,7 @@ namespace Zenrovio.Hia.Audiology.Communications
     /// This class provides miscellaneous API calls that are IAsyncResult capable. THis class
     /// is only accessible from the CommunicationAgent class file.
     /// </summary>
-    public sealed class FeatureCommandAgent
+    public sealed partial class FeatureCommandAgent
     {
         // Mute status:
         private bool m_currentMuteStatus;

@@ -94,7 +94,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
                 CloudServiceCallResult result = new CloudServiceCallResult();
 
-                var cloudAidData = CloudService.Instance.GetHearingAidDataForPatientBySerialNumbers(encodedSerialNumbers, includeAuditTrail:false, result:ref result);
+                var cloudAidData = CloudService.Instance.GetHearingAidDataForPatientBySerialNumbers(encodedSerialNumbers, isCloudFitting: false, callResult: out result);
                 // Forbidden is handled before the general failure check so that the instruments
                 // are marked Unauthorized. Other failures leave their status unchanged, so a later
                 // pull can retry them.
@@ -438,7 +438,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 if (!string.IsNullOrEmpty(fittableItem.AidOne)) { fittableSerialNumbers.Add(fittableItem.AidOne); }
                 if (!string.IsNullOrEmpty(fittableItem.AidTwo)) { fittableSerialNumbers.Add(fittableItem.AidTwo); }
 
-                cloudAidData = CloudService.Instance.GetHearingAidDataForPatientByID(fittableItem.PatientID, fittableSerialNumbers, includeAuditTrail: true, result: ref cloudResult);
+                cloudAidData = CloudService.Instance.GetHearingAidDataForPatientByID(fittableItem.PatientID, fittableSerialNumbers, isCloudFitting: true, callResult: out cloudResult);
                 // Serials from the fittable item are used as given, without hashing, because they
                 // are compared directly with AidID. An empty AidOne or AidTwo finds no match
                 // unless an AidID is also empty.
@@ -538,8 +538,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // The custom memory always takes its noise steering from the star-normal memory,
                 // whatever the cloud footprint contains.
                 int starNormalMem = hiaInstrument.FindStarNormalMemoryIndex();
-                double noiseSteeringValue = hiaInstrument.GetParamValue(starNormalMem.GetFirmwareMemory(), ParamIdentifier.NoiseSteeringAlgorithm);
-                hiaInstrument.SetParamValue(instrumentCustomMemory.MemoryIndex.GetFirmwareMemory(), ParamIdentifier.NoiseSteeringAlgorithm, noiseSteeringValue);
+                double noiseSteeringValue = hiaInstrument.GetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(starNormalMem), ParamIdentifier.NoiseSteeringAlgorithm);
+                hiaInstrument.SetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(instrumentCustomMemory.MemoryIndex), ParamIdentifier.NoiseSteeringAlgorithm, noiseSteeringValue);
                 
                 cloudInformation.CustomMemoryBaselineSnapshots[customMemoryIdentifier] = CreateCustomMemorySnapshot(hiaInstrument);
             }
@@ -554,11 +554,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         public static CustomMemorySnapshot CreateCustomMemorySnapshot(HIAInstrument hiaInstrument)
         {
             var memoryForSnapshot = hiaInstrument.GetCustomMemory();
-            var digitalMemoryTypeId = memoryForSnapshot.MemoryIndex.GetFirmwareMemoryAsEEPROM();
+            var digitalMemoryTypeId = CommonAdjustmentFunctions.GetFirmwareMemoryAsEEPROM(memoryForSnapshot.MemoryIndex);
             var digitalStateString = hiaInstrument.EngineeringInstrument.SerializeParametersByMemoryType(
-                digitalMemoryTypeId, EngineeringInstrument.SerializationParameterFormat.NextGen);
+                digitalMemoryTypeId, EngineeringInstrument.SerializationParameterFormat.Digital);
             var acousticStateString = hiaInstrument.EngineeringInstrument.SerializeParametersByMemoryType(
-                digitalMemoryTypeId, EngineeringInstrument.SerializationParameterFormat.CurrentGen);
+                digitalMemoryTypeId, EngineeringInstrument.SerializationParameterFormat.Acoustic);
             int musicPosition = ((IPositionAdjustment) memoryForSnapshot.Adjustments["MusicAdaptation"])?.Position ?? 0;
             int tinnitusStimulusShapePosition = ((IPositionAdjustment) memoryForSnapshot.Adjustments["TinnitusStimulusShape"])?.Position ?? 0;
 
@@ -592,8 +592,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             // Always load noise management from the starNormal.
             int starNormalMem = hiaInstrument.FindStarNormalMemoryIndex();
-            double noiseSteeringValue = hiaInstrument.GetParamValue(starNormalMem.GetFirmwareMemory(), ParamIdentifier.NoiseSteeringAlgorithm);
-            hiaInstrument.SetParamValue(memoryToLoadInto.MemoryIndex.GetFirmwareMemory(), ParamIdentifier.NoiseSteeringAlgorithm, noiseSteeringValue);
+            double noiseSteeringValue = hiaInstrument.GetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(starNormalMem), ParamIdentifier.NoiseSteeringAlgorithm);
+            hiaInstrument.SetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory(memoryToLoadInto.MemoryIndex), ParamIdentifier.NoiseSteeringAlgorithm, noiseSteeringValue);
         }
 
         private static int? GetMusicPositionFromNextGenParameters(string nextGenParameterJson)

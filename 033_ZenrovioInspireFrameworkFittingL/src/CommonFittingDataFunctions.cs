@@ -1362,7 +1362,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // with Replace gives the 250 Hz display point a value derived from the rest of the
                 // curve.
                 result.Add(250, -32767);
-                result = Curve.SpectralConvert(result, null, ExtensionMethod.Replace);
+                result = Curve.SpectralConvert(result, null, ExtensionMethod.NONE);
             }
 
             foreach (var key in result.Keys.ToArray())

@@ -931,7 +931,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         }
 
         Curve GetGainMarginCurve(Curve tkCurve, Curve msgCurve) {
-            return MaxStableGainFunctions.GetGainMarginCurveForTechToolbox(tkCurve, msgCurve, BoundInstrument, CurrentMemoryIndex);
+            return MaxStableGainFunctions.GetGainMarginCurve(tkCurve, msgCurve, MaxStableGainMarginOfError);
         }
         #endregion
 

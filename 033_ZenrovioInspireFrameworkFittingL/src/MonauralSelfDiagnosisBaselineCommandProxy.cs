@@ -108,7 +108,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     completionInfo.Description = GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.COMMAND_SELF_DIAG_BASELINE_FAILED_NOISE_ONE);
                 }                    
             }
-            catch (SelfDiagnosticsFailException)
+            catch (SelfDiagnosticsException)
             {
                 BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
 

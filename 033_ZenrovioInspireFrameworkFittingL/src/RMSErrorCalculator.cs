@@ -112,7 +112,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore {
         private static double CalculateRMSError( Curve[] responseCurves, Curve[] targetCurves ) {
             double calculatedRMS;
 
-            TargetMatchService.CalculateRMSError( responseCurves, targetCurves, out calculatedRMS, false );
+            calculatedRMS = TargetMatchService.CalculateRMSErrorAtFrequencies( responseCurves, targetCurves, responseCurves[0].TransferKeysOut() );
 
             return calculatedRMS;
         }

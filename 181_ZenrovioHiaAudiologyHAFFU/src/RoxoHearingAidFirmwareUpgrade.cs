@@ -122,8 +122,8 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         {
             string eepromFilename;
             string parameterFilename;
-            FilePathMustExist paramChecker;
-            FilePathMustExist preprocessorChecker;
+            string paramChecker;
+            string preprocessorChecker;
             string hexFilePath;
             GetFFUFilePaths(huid, out eepromFilename, out parameterFilename, out paramChecker, out preprocessorChecker, out hexFilePath);
 
@@ -339,7 +339,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             hps.MuteOutput(aiHandle, true);
 
             HiaAudiologyInstrumentHandle hiaHandle = (HiaAudiologyInstrumentHandle)aiHandle;
-            EngineeringInstrument ei = ((HIAInstrument)ai);
+            EngineeringInstrument ei = (EngineeringInstrument)(HIAInstrument)ai;
             try
             {
                 if (_HAFirmwareUpgradeOrchestrator != null)
@@ -365,8 +365,8 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     // Get filenames from Orchestrator function
                     string eepromFilename;
                     string parameterFilename;
-                    FilePathMustExist paramChecker;
-                    FilePathMustExist preprocessorChecker;
+                    string paramChecker;
+                    string preprocessorChecker;
                     string hexFilePath;
                     GetFFUFilePaths(hiaHandle.EngineeringIdentity.HybridId, out eepromFilename, out parameterFilename, out paramChecker, out preprocessorChecker, out hexFilePath);
 
@@ -467,7 +467,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     fittingMda = null;
                     detectedIdentity = hps.Identify(aiHandle, out fittingMda, out instrumentVersion, firmwareDefinitionType);
                     ai = instrument.FirmwareDefinitionSupport.CreateInstrument(aiHandle, detectedIdentity);
-                    ei = ((HIAInstrument)ai);
+                    ei = (EngineeringInstrument)(HIAInstrument)ai;
                     hiaHandle = (HiaAudiologyInstrumentHandle)aiHandle;
 
                     _instrumentProgrammer.FirmwareProtocols[hiaHandle.EngineeringHandle].StopDSP();

@@ -677,7 +677,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         BaseMahi_3050_4 = 75,
         HA1 = 76,
-        Hiqa = 77
+        Hiqa = 77,
+        stflex1p1u4 = 78
     }
 
 	/// <summary>

@@ -6,7 +6,7 @@ namespace Zenrovio.Hia.Audiology.TargetMatch
     /// Measures how closely response curves match their target curves. The best-fit services keep
     /// one instance per fitting and hand it on with their recommended-gain diagnostics.
     /// </summary>
-    public class TargetMatchService
+    public partial class TargetMatchService
     {
         public TargetMatchService()
         {

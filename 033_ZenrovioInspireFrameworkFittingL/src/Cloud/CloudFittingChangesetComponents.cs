@@ -263,7 +263,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud {
             HIAInstrument hiaInstrument = fi.Instrument as HIAInstrument;
             Dictionary<MemoryTypeID, string> retvalDict = new Dictionary<MemoryTypeID, string>();
             foreach (MemoryTypeID memoryType in modifiedMemoryBlocks) {
-                string serializedParameters = hiaInstrument.EngineeringInstrument.SerializeParametersByMemoryType(memoryType, Zenrovio.Hia.Engineering.Instrument.EngineeringInstrument.SerializationParameterFormat.Acoustic_All_Denormalized);
+                string serializedParameters = hiaInstrument.EngineeringInstrument.SerializeParametersByMemoryType(memoryType, Zenrovio.Hia.Engineering.Instrument.EngineeringInstrument.SerializationParameterFormat.Acoustic);
                 retvalDict[memoryType] = serializedParameters;
             }
 

@@ -86,9 +86,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FeatureCommands
                                                                                 tubeSizeString,
                                                                                 ricReceiverType,
                                                                                 this,
-                                                                                CommonFittingDataFunctions.GetUserPreferenceVoiceLanguagePosition(instrument),
-                                                                                setAgingState:true,
-                                                                                isSwapFit:true);
+                                                                                CommonFittingDataFunctions.GetUserPreferenceVoiceLanguagePosition(instrument));
             }
             return result;
         }

@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
             E2ESynchronizer.SetAndResolveMemoryEnvironments(masterInstrument,slaveInstrument,
                         memoryIndex, newMemoryEnvironment, sync, telephoneSupport, isMasterStreamer);
 
-            IGeneralAccessUserPreferencesFacade generalAccessPrefFacade = new GeneralAccessUserPreferencesFacade();
+            GeneralAccessUserPreferencesFacade generalAccessPrefFacade = new GeneralAccessUserPreferencesFacade();
             if (generalAccessPrefFacade.ApplyAutoGainAdjust)
             {
                 // Gain is auto-adjusted for the same memory index on both sides, after the

@@ -1,0 +1,11 @@
+using Zenrovio.Hia.Audiology.Instrument.Python;
+
+namespace Zenrovio.Hia.Audiology.Instrument.QueenPlus
+{
+    /// <summary>
+    /// No file holds the QueenPlus family's own tapers: its values are the Python flagship ones.
+    /// </summary>
+    public class QueenPlusFlagshipTaperLookup : PythonFlagshipTaperLookup
+    {
+    }
+}
