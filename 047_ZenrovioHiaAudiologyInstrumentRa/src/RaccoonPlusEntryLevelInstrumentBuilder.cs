@@ -38,11 +38,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
 
             // The 20ms gesture method needs both the parametric circuit feature and an NFMI
             // receiver; either missing yields null, so no short press adjustment is added.
-            bool supports20ms = ai.Definition.SupportsCircuitFeature(CircuitFeatures.GestureHasParametricSupport);
+            bool supports20ms = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             bool isNfmiReceiver = ai.IsNFMIReceiver();
             // The provider is built before the check even though only the supported branch uses
             // it; it binds the short press to RockerUp.
-            var infoProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.RockerUp, ai.Has(AudiologyFeature.HasJoanne));
+            var infoProvider = new GestureRockerShortPressInformationProvider(UserControlGesture.RockerTxShortPress, ai.Has(AudiologyFeature.UserControlAudibleFeedback));
 
             // Returning null here, rather than deferring to the base builder, removes the short
             // press for any instrument that fails this test.
@@ -62,13 +62,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // The same two conditions as the short press gate the extended press, so the two
             // gestures appear or vanish together.
-            bool supports20ms = ai.Definition.SupportsCircuitFeature(CircuitFeatures.GestureHasParametricSupport);
+            bool supports20ms = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             bool isNfmiReceiver = ai.IsNFMIReceiver();
 
             if (supports20ms && isNfmiReceiver)
             {
                 // Provide extended press for Tesla; 20ms method
-                var infoProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerUpOuter, ai.Has(AudiologyFeature.HasJoanne));
+                var infoProvider = new GestureRockerExtendedPressInformationProvider(UserControlGesture.RockerTxExtendedPress, ai.Has(AudiologyFeature.UserControlAudibleFeedback));
                 return new TeslaGestureRockerExtendedPress(infoProvider);
             }
 
@@ -82,9 +82,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // Tap depends on gesture monitoring being enabled, not on the parametric circuit
             // feature used by the presses.
-            if (ai.Has(AudiologyFeature.EnableGestureMonitoring) && ai.IsNFMIReceiver())
+            if (ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver())
             {
-                var infoProvider = new GestureTapInformationProvider(UserControlGesture.Tap, ai.Has(AudiologyFeature.HasJoanne));
+                var infoProvider = new GestureTapInformationProvider(UserControlGesture.Tap, ai.Has(AudiologyFeature.UserControlAudibleFeedback));
 
                 return new FaradayGestureTap(infoProvider);
             }
@@ -99,7 +99,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // This uses the same condition as the plain tap, so the E2E tap exists only alongside
             // it.
-            if (ai.Has(AudiologyFeature.EnableGestureMonitoring) && ai.IsNFMIReceiver())
+            if (ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver())
             {
                 // The provider is keyed by the fixed name "GestureTxTapE2E"; renaming it would
                 // break any lookup by that name.
@@ -116,7 +116,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // Without the ready-to-assist feature this returns null, so the adjustment is absent
             // rather than disabled.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 // Even with the feature present, the shared Tesla helper may still decline for the
                 // instrument's CROS device type.
@@ -132,7 +132,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // Frequency follows the same feature gate as Enabled, so the ready-to-assist group is
             // created all together or not at all.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -145,7 +145,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
             // Level shares the ready-to-assist gate with Enabled and Frequency.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -159,8 +159,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // Communication failure indicators exist if either the ready-to-assist or the
             // assignment-tone feature is present, a wider gate than the ready-to-assist group.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable) ||
-                hiaInstrument.Has(AudiologyFeature.PersonalAssistantAssignmentToneIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -174,8 +174,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // This is the same either-feature gate as the communication failure Enabled
             // adjustment.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable) ||
-                hiaInstrument.Has(AudiologyFeature.PersonalAssistantAssignmentToneIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -188,8 +188,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
             // This is the same either-feature gate as the other communication failure adjustments.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable) ||
-                hiaInstrument.Has(AudiologyFeature.PersonalAssistantAssignmentToneIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -203,7 +203,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // With stream-specific AMA supported, the global streaming adjustment is replaced by
             // the stream-specific type; otherwise none is created.
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAtten))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 return new HIAStreamSpecificAccessoryMicAttenuationAdjustment();
             }
@@ -221,7 +221,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
             // This is the same feature check as the stream-specific AMA factory, so both
             // adjustments are present or absent together.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAtten))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new HIANuanceAccessoryMicAttenuationAdjustment(), audInst);
             }

@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
             // Without the ready-to-assist feature this returns null, so the adjustment is absent.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 // The shared Tesla helper may still decline for the instrument's CROS device type.
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument);
@@ -50,7 +50,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
             // Frequency shares the ready-to-assist gate with Enabled.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -63,7 +63,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
             // Level shares the ready-to-assist gate with Enabled and Frequency.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -77,8 +77,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // Either the ready-to-assist or the assignment-tone feature is enough for
             // communication failure indicators.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable) ||
-                hiaInstrument.Has(AudiologyFeature.PersonalAssistantAssignmentToneIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument);
             }
@@ -92,8 +92,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // This is the same either-feature gate as the communication failure Enabled
             // adjustment.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable) ||
-                hiaInstrument.Has(AudiologyFeature.PersonalAssistantAssignmentToneIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument);
             }
@@ -106,8 +106,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
             // This is the same either-feature gate as the other communication failure adjustments.
-            if (hiaInstrument.Has(AudiologyFeature.PersonalAssistantVoiceReadyToAssistIndicatorAvailable) ||
-                hiaInstrument.Has(AudiologyFeature.PersonalAssistantAssignmentToneIndicatorAvailable))
+            if (hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert))
             {
                 return TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument);
             }
@@ -121,7 +121,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // With stream-specific AMA supported, the stream-specific type replaces the global
             // adjustment; otherwise none is created.
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAtten))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 return new HIAStreamSpecificAccessoryMicAttenuationAdjustment();
             }
@@ -137,7 +137,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
             // The base runs first so its adjustments exist before this one is added.
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
             // This matches the AMA factory's check, so both adjustments appear together.
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAtten))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(new HIANuanceAccessoryMicAttenuationAdjustment(), audInst);
             }

@@ -35,13 +35,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // Despite the name, this is a single flag for the top rocker circuit feature, not a
             // list of gestures.
-            var supportedGestures = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerTop);
+            var supportedGestures = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             var isNfmiReceiver    = ai.IsNFMIReceiver();
 
             // Built before the check, so the provider exists even when null is returned.
             var gestureRockerShortPressInformationProvider = new GestureRockerShortPressInformationProvider(
-                UserControlGesture.RockerTop,
-                ai.Has(AudiologyFeature.HasCustomerControlledNfmiStreaming));
+                UserControlGesture.RockerTxShortPress,
+                ai.Has(AudiologyFeature.UserControlAudibleFeedback));
 
             if (supportedGestures && isNfmiReceiver)
             {
@@ -57,15 +57,15 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         /// </summary>
         protected override HIAGestureExtendedPress CreateTxExtendedPressAdjustment(IAudiologyInstrument ai)
         {
-            var supportedGestures = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerTop);
+            var supportedGestures = ai.Definition.SupportsCircuitFeature(CircuitFeatures.RockerSwitch);
             var isNfmiReceiver    = ai.IsNFMIReceiver();
 
             if (supportedGestures && isNfmiReceiver)
             {
                 // Unlike the short press, the provider is only built once the gate passes.
                 var gestureRockerExtendedPressInformationProvider = new GestureRockerExtendedPressInformationProvider(
-                    UserControlGesture.RockerBottom,
-                    ai.Has(AudiologyFeature.HasCustomerControlledNfmiStreaming));
+                    UserControlGesture.RockerTxExtendedPress,
+                    ai.Has(AudiologyFeature.UserControlAudibleFeedback));
 
                 return new TeslaGestureRockerExtendedPress(gestureRockerExtendedPressInformationProvider);
             }
@@ -79,11 +79,11 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         /// </summary>
         protected override HIAGestureTap CreateTxTapAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.HasGestureControlledPaceMakerTap) && ai.IsNFMIReceiver())
+            if (ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver())
             {
                 return new FaradayGestureTap(new GestureTapInformationProvider(
                     UserControlGesture.Tap,
-                    ai.Has(AudiologyFeature.HasCustomerControlledNfmiStreaming)));
+                    ai.Has(AudiologyFeature.UserControlAudibleFeedback)));
             }
 
             return null;
@@ -91,7 +91,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
 
         protected override HIAGestureTapE2E CreateTxTapE2EAdjustment(IAudiologyInstrument ai)
         {
-            if (ai.Has(AudiologyFeature.HasGestureControlledPaceMakerTap) && ai.IsNFMIReceiver())
+            if (ai.Has(AudiologyFeature.TapUserControl) && ai.IsNFMIReceiver())
             {
                 // The ear-to-ear tap provider takes only a name, not the streaming flag.
                 return new FaradayGestureTapE2E(new GestureTapE2EInformationProvider("GestureTxTapE2E"));
@@ -107,7 +107,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorEnabledAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument)
                 : null;
@@ -116,7 +116,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument)
                 : null;
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument)
                 : null;
@@ -138,8 +138,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorEnabledAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging) ||
-                hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantGeneralCalloutMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument)
                 : null;
@@ -148,8 +148,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging) ||
-                hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantGeneralCalloutMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument)
                 : null;
@@ -158,8 +158,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging) ||
-                hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantGeneralCalloutMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument)
                 : null;
@@ -172,7 +172,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAGlobalStreamingAccessoryMicAttenuationAdjustment CreateHIAGlobalStreamingAccessoryMicAttenuationAdjustment(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAttenuation))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 return new HIAStreamSpecificAccessoryMicAttenuationAdjustment();
             }
@@ -193,7 +193,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
             HIAInstrument             audInst)
         {
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAttenuation))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 // Added under the same feature test as the stream-specific adjustment, so the two
                 // appear together.

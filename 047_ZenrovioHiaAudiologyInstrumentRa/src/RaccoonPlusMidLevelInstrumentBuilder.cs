@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         {
             // Ready-to-assist indicators need cross-device messaging only; the cross-device type
             // check may still yield no adjustment.
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument)
                 : null;
@@ -39,7 +39,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument)
                 : null;
@@ -48,7 +48,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument)
                 : null;
@@ -61,8 +61,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorEnabledAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging) ||
-                hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantGeneralCalloutMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorEnabledAdjustment>(hiaInstrument)
                 : null;
@@ -71,8 +71,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging) ||
-                hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantGeneralCalloutMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorFrequencyAdjustment>(hiaInstrument)
                 : null;
@@ -81,8 +81,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAInstrumentAdjustmentBase CreatePersonalAssistantCommunicationFailureIndicatorLevelAdjustment(
             HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantCrossDeviceMessaging) ||
-                hiaInstrument.Has(AudiologyFeature.HasPersonalAssistantGeneralCalloutMessaging)
+            return hiaInstrument.Has(AudiologyFeature.PersonalVoiceAssistant) ||
+                hiaInstrument.Has(AudiologyFeature.PersonalAssistantCommunicationFailureAlert)
                 ? TeslaInstrumentBuilder
                     .CreateAdjustmentIfSupportedByCrosDeviceType<FaradayPersonalAssistantCommunicationFailureIndicatorLevelAdjustment>(hiaInstrument)
                 : null;
@@ -95,7 +95,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
         protected override HIAGlobalStreamingAccessoryMicAttenuationAdjustment CreateHIAGlobalStreamingAccessoryMicAttenuationAdjustment(
             IAudiologyInstrument ai)
         {
-            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAttenuation))
+            if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 return new HIAStreamSpecificAccessoryMicAttenuationAdjustment();
             }
@@ -114,7 +114,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.RaccoonPlus
             HIAInstrument             audInst)
         {
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
-            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.HasStreamSpecificAccessoryMicAttenuation))
+            if (audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.NuanceTableMic))
             {
                 // Added under the same feature test as the stream-specific adjustment, so the two
                 // appear together.

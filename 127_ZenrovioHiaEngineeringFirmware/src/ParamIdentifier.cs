@@ -2285,6 +2285,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
         RECEIVER_GAIN_ADJUST = 9205,
         // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
         FCC_ACCESSORY_TYPE = 9206,
-        FCC_REMOTE_ACCESSORY_TYPE = 9207
+        FCC_REMOTE_ACCESSORY_TYPE = 9207,
+        // named by the ready-to-assist indicators (090); no file gives their numbers
+        P_FMW_ENABLE_PA_RTA_BINAURAL = 9208,
+        P_FMW_PA_RTA_OTYP4 = 9209,
+        P_FMW_PA_RTA_SPEECHINDEX = 9210,
+        P_FMW_ENABLE_TA_RTA_BINAURAL = 9211,
+        P_FMW_TA_RTA_OTYP4 = 9212,
+        P_FMW_TA_RTA_SPEECHINDEX = 9213
     }
 }

@@ -742,6 +742,9 @@ namespace Zenrovio.Hia.Engineering.Instrument
         AgrpsHighOutputMid = 20204,
         SUBJECTIVE_COMPRESSION_LOW_GAIN = 20205,
         SUBJECTIVE_COMPRESSION_AVERAGE_GAIN = 20206,
-        SUBJECTIVE_COMPRESSION_HIGH_GAIN = 20207
+        SUBJECTIVE_COMPRESSION_HIGH_GAIN = 20207,
+        // named by the ready-to-assist indicators (090); no file gives their numbers
+        P_FMW_PA_RTA_OTGT4 = 20208,
+        P_FMW_TA_RTA_OTGT4 = 20209
     }
 }
