@@ -71,17 +71,17 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
         /// <summary>
         /// Selected color of the keyboardAwareListBox.
         /// </summary>
-        private Color m_selectedColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowSelectedColor);
+        private Color m_selectedColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonSelectedItemBackgroundColor);
 
         /// <summary>
         /// Navigate color of the keyboardAwareListBox.
         /// </summary>
-        private Color m_navigateColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowNavigateColor); 
+        private Color m_navigateColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonNavigationItemBackgroundColor); 
 
         /// <summary>
         /// Navigate selected color of the keyboardAwareListBox.
         /// </summary>
-        private Color m_navigateSelectedColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowNavigateSelectedColor);
+        private Color m_navigateSelectedColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonNavigationAndSelectedItemBackgroundColor);
 
         #endregion Private Instance Fields
 
@@ -126,23 +126,23 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
 
             InitializeComponent();
 
-            BorderColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowBorderColor);
-            BackColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowBackgroundColor);
+            BorderColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonBorderColor);
+            BackColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonBackgroundColor);
 
             // Create image dictionaries
             Dictionary<string, Image> preDict = new Dictionary<string, Image>(3);
-            preDict.Add(Side.Right.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.ListBoxBalloonWindowRightSmall));
-            preDict.Add(Side.Left.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.ListBoxBalloonWindowLeftSmall));
-            preDict.Add(Side.Binaural.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.ListBoxBalloonWindowBinauralSmall));
+            preDict.Add(Side.Right.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallRightForImageList));
+            preDict.Add(Side.Left.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallLeftForImageList));
+            preDict.Add(Side.Binaural.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallBinauralForImageList));
             keyboardAwareListBox.PreImageList = preDict;
 
             Dictionary<string, Image> postDict = new Dictionary<string, Image>(2);
-            postDict.Add(Side.Right.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.ListBoxBalloonWindowSideRightSmall));
-            postDict.Add(Side.Left.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.ListBoxBalloonWindowSideLeftSmall));
+            postDict.Add(Side.Right.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallRightForImageList));
+            postDict.Add(Side.Left.ToString(), ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallLeftForImageList));
             keyboardAwareListBox.PostImageList = postDict;
 
-            keyboardAwareListBox.Font = FontTheme.GetFont(ThemeFont.ListBoxBalloonWindow);
-            keyboardAwareListBox.ForeColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowText);            
+            keyboardAwareListBox.Font = FontTheme.GetFont(ThemeFont.MemoryBalloon);
+            keyboardAwareListBox.ForeColor = ColorTheme.GetColor(ThemeColor.ControlText);            
 
             // Register events
             keyboardAwareListBox.MouseMove += new System.Windows.Forms.MouseEventHandler(keyboardAwareListBox_MouseMove);
@@ -491,7 +491,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
             this.AnchorMargin = 14;
             this.AnchorOffset = 0;
             this.AnchorOffsetBase = 1;
-            this.AnchorQuadrantBase = Zenrovio.Shared.Controls.BalloonWindow.AnchorQuadrant.TopLeft;
+            this.AnchorQuadrantBase = Zenrovio.Shared.Controls.BalloonWindow.AnchorQuadrant.NW;
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.AnchorInCenterOfMargin = true;
             this.ClientSize = new System.Drawing.Size(86, 132);

@@ -89,17 +89,17 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
         /// <summary>
         /// Selected color of the keyboardAwareListBox.
         /// </summary>
-        private Color m_selectedColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowSelectedColor);
+        private Color m_selectedColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonSelectedItemBackgroundColor);
 
         /// <summary>
         /// Navigate color of the keyboardAwareListBox.
         /// </summary>
-        private Color m_navigateColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowNavigateColor); 
+        private Color m_navigateColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonNavigationItemBackgroundColor); 
 
         /// <summary>
         /// Navigate selected color of the keyboardAwareListBox.
         /// </summary>
-        private Color m_navigateSelectedColor = ColorTheme.GetColor(ThemeColor.ListBoxBalloonWindowNavigateSelectedColor);
+        private Color m_navigateSelectedColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonNavigationAndSelectedItemBackgroundColor);
 
         #endregion Private Instance Fields
 

@@ -32,9 +32,9 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
         private Side m_instrumentSide;
         private SideBySideManagerProxy m_SideBySideManagerProxy;
         private int m_navigationIndex = -1;
-        private Color m_selectedColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_SelectedItemBGColor);
-        private Color m_navigateColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_HighlightedItemBGColor);
-        private Color m_navigateSelectedColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_HighlightedSelectedItemBGColor);
+        private Color m_selectedColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonSelectedItemBackgroundColor);
+        private Color m_navigateColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonNavigationItemBackgroundColor);
+        private Color m_navigateSelectedColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonNavigationAndSelectedItemBackgroundColor);
 
         private ListBoxBalloonWindow m_tandemListBoxBalloonWindow;
         private const int minListboxMargin = 3;
@@ -52,11 +52,11 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
             //
             InitializeComponent();
 
-            BorderColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_BorderColor);
-            BackColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_BGColor);
+            BorderColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonBorderColor);
+            BackColor = ColorTheme.GetColor(ThemeColor.MemoryBalloonBackgroundColor);
 
-            keyboardAwareListBox.Font = FontTheme.GetFont(ThemeFont.DropDownGeneral_ItemFont);
-            keyboardAwareListBox.ForeColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_ItemForeColor);
+            keyboardAwareListBox.Font = FontTheme.GetFont(ThemeFont.MemoryBalloon);
+            keyboardAwareListBox.ForeColor = ColorTheme.GetColor(ThemeColor.ControlText);
 
             keyboardAwareListBox.DrawMode = DrawMode.OwnerDrawFixed;
             keyboardAwareListBox.DrawItem += new DrawItemEventHandler(keyboardAwareListBox_DrawItem);
@@ -118,7 +118,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
                 foreach (InstrumentListItem instrumentListItem in m_SideBySideManagerProxy.GetListItems(this.m_instrumentSide))
                 {
                     if (instrumentListItem.SelectedSide == m_instrumentSide ||
-                        instrumentListItem.SelectedSide == Side.BOTH)
+                        instrumentListItem.SelectedSide == Side.Binaural)
                     {
                         keyboardAwareListBox.Items.Add(instrumentListItem);
                         keyboardAwareListBox.SelectedItem = instrumentListItem;
@@ -135,7 +135,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
                     keyboardAwareListBox.Items.Add(instrumentListItem);
  
                     if (instrumentListItem.SelectedSide == m_instrumentSide ||
-                        instrumentListItem.SelectedSide == Side.BOTH)
+                        instrumentListItem.SelectedSide == Side.Binaural)
                     {
                         keyboardAwareListBox.SelectedItem = instrumentListItem;
                     }
@@ -399,7 +399,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
             this.AnchorMargin = 14;
             this.AnchorOffset = 0;
             this.AnchorOffsetBase = 1;
-            this.AnchorQuadrantBase = Zenrovio.Shared.Controls.BalloonWindow.AnchorQuadrant.UpperLeft;
+            this.AnchorQuadrantBase = Zenrovio.Shared.Controls.BalloonWindow.AnchorQuadrant.NW;
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.AnchorInCenterOfMargin = true;
             this.ClientSize = new System.Drawing.Size(86, 132);
@@ -461,7 +461,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
 
                 // Each item holds text for both ears; the side of this window picks which one is
                 // shown.
-                if (InstrumentSide == Side.RIGHT)
+                if (InstrumentSide == Side.Right)
                 {
                     text = ((InstrumentListItem)keyboardAwareListBox.Items[e.Index]).RightText;
                 }
@@ -470,7 +470,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
                     text = ((InstrumentListItem)keyboardAwareListBox.Items[e.Index]).LeftText;
                 }
 
-                using (Brush foreColorBrush = new SolidBrush(ColorTheme.GetColor(ThemeColor.DropDownGeneral_ItemForeColor)))
+                using (Brush foreColorBrush = new SolidBrush(ColorTheme.GetColor(ThemeColor.ControlText)))
                 {
                     e.Graphics.DrawString(text, Font, foreColorBrush, e.Bounds.X, e.Bounds.Y);
                 }
@@ -624,7 +624,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
                 return;
             }
 
-            if (this.m_instrumentSide == Side.RIGHT)
+            if (this.m_instrumentSide == Side.Right)
             {
                 this.m_SideBySideManagerProxy.RightBookmarkChanged += new SideBySideManagerProxy.BookmarkChangedEventHandler(SideBySideManagerProxy_BookmarkChanged);
             }
@@ -647,7 +647,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
                 return;
             }
 
-            if (this.m_instrumentSide == Side.RIGHT)
+            if (this.m_instrumentSide == Side.Right)
             {
                 this.m_SideBySideManagerProxy.RightBookmarkChanged -= SideBySideManagerProxy_BookmarkChanged;
             }

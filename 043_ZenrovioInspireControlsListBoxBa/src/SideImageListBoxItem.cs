@@ -13,13 +13,13 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
 	{
 		public SideImageListBoxItem( string text ) : base( text )
 		{
-            ForeColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_ItemForeColor);
+            ForeColor = ColorTheme.GetColor(ThemeColor.ControlText);
         }
 
         public SideImageListBoxItem(string text, Side preImageSide)
             : base(text, preImageSide.ToString())
         {
-            ForeColor = ColorTheme.GetColor(ThemeColor.DropDownGeneral_ItemForeColor);
+            ForeColor = ColorTheme.GetColor(ThemeColor.ControlText);
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
                 }
                 catch (System.Exception)
                 {
-                    return Side.LEFT;
+                    return Side.Left;
                 }
             }
             set
@@ -58,7 +58,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
                 }
                 catch (System.Exception)
                 {
-                    return Side.LEFT;
+                    return Side.Left;
                 }
             }
             set

@@ -3,11 +3,8 @@
 namespace Zenrovio.Hia.Audiology.Instrument.TamarinPlus
 {
     using System.Reflection;
-    using Zenrovio.Hia.Audiology.Instrument.DataService;
-    using Zenrovio.Hia.Audiology.Instrument.Raccoon.Hydra;
     using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Split;
     
 
     /// <summary>

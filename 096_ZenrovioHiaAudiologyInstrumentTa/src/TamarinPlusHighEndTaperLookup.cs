@@ -2,11 +2,8 @@
 
 namespace Zenrovio.Hia.Audiology.Instrument.TamarinPlus
 {
-    using Zenrovio.Hia.Audiology.Instrument.DataService;
-    using Zenrovio.Hia.Audiology.Instrument.Raccoon.Hydra;
     using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-    using Zenrovio.Hia.Audiology.InstrumentBase.Split;
 
     /// <summary>
     /// Adds nothing, so all taper data comes from the RaccoonPlus high-end lookup; overrides added

@@ -5,7 +5,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Cloud.Data;
 using Zenrovio.Inspire.Cloud;
 using Zenrovio.Inspire.Cloud.Remoting;
@@ -28,6 +27,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DialogResult = System.Windows.Forms.DialogResult;
 using System.Windows.Input;
 
 

@@ -1,14 +1,11 @@
 using System;
 using Zenrovio.Inspire.OfficeSystem;
-using Zenrovio.Hia.Audiology.InstrumentBase.FancySerializers;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
-using Zenrovio.Inspire.Framework.FittingLogicCore.UndoRedo;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Fitting.Undo;
-using Zenrovio.Inspire.Framework.MVC.FittingPageControllers.FirmwareManagementExtension;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 
 namespace Zenrovio.Inspire.Framework.MVC

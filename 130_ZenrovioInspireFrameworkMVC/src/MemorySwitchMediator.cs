@@ -1,4 +1,5 @@
 using System;
+using Zenrovio.Hia.Audiology;
 
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Definition;

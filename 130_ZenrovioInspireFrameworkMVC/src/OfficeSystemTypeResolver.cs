@@ -7,7 +7,6 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Engineering.Firmware;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.Fitting.ProductSelection.Options;

@@ -5,11 +5,9 @@ using Zenrovio.Framework;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Shared.OrderSchema;
 using System.ComponentModel;
-using Zenrovio.Inspire.OfficeSystem.Calculator;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Audiology.Instrument;
-using Common = Zenrovio.Inspire.Framework.UserPreferencesLogicCore.PreferencesManager.Common;
 
 namespace Zenrovio.Inspire.Framework.MVC
 {

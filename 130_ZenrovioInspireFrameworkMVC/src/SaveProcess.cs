@@ -3,7 +3,6 @@ namespace Zenrovio.Inspire.Framework.MVC
     using System;
     using Zenrovio.Framework.Logging;
     using Zenrovio.Hia.Audiology.Definition;
-    using Zenrovio.Hia.Audiology.FirmwareDefinition;
     using Zenrovio.Hia.Audiology.Instrument;
     using Zenrovio.Inspire.Cloud.Remoting;
     using Zenrovio.Inspire.OfficeSystem;

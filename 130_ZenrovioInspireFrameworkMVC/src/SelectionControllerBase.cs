@@ -8,8 +8,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Framework.Logging;
 using System.Collections;
 using Zenrovio.Hia.Audiology.TargetGeneration;
-using Zenrovio.Inspire.Framework.MVC.Interface;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using InspireStringEnums;
 using Zenrovio.Inspire.OfficeSystem;
 using System.ComponentModel;

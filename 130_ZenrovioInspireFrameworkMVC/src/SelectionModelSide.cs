@@ -1,7 +1,6 @@
 using Zenrovio.Framework.Xml;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.FirmwareDefinition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.ProductSelection;
 using Zenrovio.Inspire.Framework.FittingLogicCore;

@@ -3,24 +3,17 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferences;
-using Zenrovio.Inspire.Framework.MVC.Session.Events;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Hia.Fitting.ProductSelection.Options.Feature;
 using Zenrovio.Hia.Fitting.ProductSelection;
 using Zenrovio.Hia.Fitting.Reports.FittingReport;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.RemoteProgrammerClient;
 using Zenrovio.Hia.Fitting.Undo;
-using Zenrovio.Hia.Fitting.Reports.Definition;
-using Zenrovio.Hia.Fitting.Reports.Feature;
-using Zenrovio.Hia.Audiology.ZipKey;
 using Zenrovio.Inspire.Framework.Communications;
 using InspireStringEnums;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Translation;
-using Zenrovio.Hia.Cloud.Data.Entity.ThriveCommon;
 using Zenrovio.Hia.Cloud.Data;
 
 namespace Zenrovio.Inspire.Framework.MVC

@@ -8,7 +8,6 @@ using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.InstrumentBase.Roxo100;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.OfficeSystem;

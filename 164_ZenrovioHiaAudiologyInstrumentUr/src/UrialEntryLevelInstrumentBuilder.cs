@@ -1,7 +1,5 @@
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Enums;
-using Zenrovio.Hia.Audiology.Definition.Outcomes;
 using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;

@@ -1,6 +1,5 @@
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Enums;
 using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
 using Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
@@ -40,14 +39,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
                 // order in which the values are read above.
                 var tuningAssistantReadyIndicatorManager =
                     new PersonalAssistantIndicator(
-                        IndicatorID.TuningAssistantReadyIndicatorId,
+                        IndicatorID.TuningAssistantReadyToAssist,
                         isEnabledAdjustment,
                         levelAdjustment,
                         frequencyAdjustment);
 
                 // Add throws if the base builder has already registered this ID.
                 audInst.IndicatorMgr.Indicators.Add(
-                    IndicatorID.TuningAssistantReadyIndicatorId,
+                    IndicatorID.TuningAssistantReadyToAssist,
                     tuningAssistantReadyIndicatorManager);
             }
         }
@@ -58,7 +57,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicatorIsEnabled)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                     ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument)
                     : null;
         }
@@ -69,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicatorIsEnabled)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                    ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument)
                    : null;
         }
@@ -79,7 +78,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicatorIsEnabled)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                    ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument)
                    : null;
         }

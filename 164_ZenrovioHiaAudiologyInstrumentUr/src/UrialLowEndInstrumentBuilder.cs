@@ -1,7 +1,5 @@
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Enums;
-using Zenrovio.Hia.Audiology.Definition.Outcomes;
 using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
 using Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
@@ -26,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
 
             // E2E adjustments
-            if (audInst.Definition.Catalog == InstrumentCatalog.SolanaOpn2302IX)
+            if (audInst.Definition.Catalog == Catalog.SolanaOpn2302IX)
             {
                 // Each adjustment comes from a virtual factory, so a subclass can replace it
                 // without changing this gating.

@@ -1,6 +1,5 @@
 using System.Reflection;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Definition.Enums;
 using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
 using Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
@@ -38,14 +37,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
                 // The constructor takes its arguments in the order enabled, level, frequency.
                 var tuningAssistantReadyIndicatorManager =
                     new PersonalAssistantIndicator(
-                        IndicatorID.TuningAssistantReadyIndicatorId,
+                        IndicatorID.TuningAssistantReadyToAssist,
                         isEnabledAdjustment,
                         levelAdjustment,
                         frequencyAdjustment);
 
                 // Add throws if this ID has already been registered.
                 audInst.IndicatorMgr.Indicators.Add(
-                    IndicatorID.TuningAssistantReadyIndicatorId,
+                    IndicatorID.TuningAssistantReadyToAssist,
                     tuningAssistantReadyIndicatorManager);
             }
         }
@@ -55,7 +54,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorEnabledAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicatorIsEnabled)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                     ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorEnabledAdjustment>(hiaInstrument)
                     : null;
         }
@@ -65,7 +64,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorFrequencyAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicatorIsEnabled)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                    ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorFrequencyAdjustment>(hiaInstrument)
                    : null;
         }
@@ -75,7 +74,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Urial
         /// </summary>
         protected override HIAInstrumentAdjustmentBase CreateTuningAssistantReadyToAssistIndicatorLevelAdjustment(HIAInstrument hiaInstrument)
         {
-            return hiaInstrument.Has(AudiologyFeature.PersonalAssistantIndicatorIsEnabled)
+            return hiaInstrument.Has(AudiologyFeature.TuningAssistant)
                    ? TeslaInstrumentBuilder.CreateAdjustmentIfSupportedByCrosDeviceType<FaradayTuningAssistantReadyToAssistIndicatorLevelAdjustment>(hiaInstrument)
                    : null;
         }

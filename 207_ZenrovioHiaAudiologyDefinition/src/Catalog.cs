@@ -171,6 +171,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         Phosphorus = 812,
         // Members of another version of the program that the Indri/Inchworm instruments (107) name; no file gives their numbers.
         Bayonet = 813,
-        BayonetMidLevel = 814
+        BayonetMidLevel = 814,
+        // A member of another version of the program that the Urial instruments (164) name; no file gives its number.
+        SolanaOpn2302IX = 815
     }
 }

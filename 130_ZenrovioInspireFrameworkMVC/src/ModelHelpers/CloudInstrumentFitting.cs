@@ -3,7 +3,6 @@ using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Cloud.Data;
 using Zenrovio.Hia.Engineering.Firmware;
