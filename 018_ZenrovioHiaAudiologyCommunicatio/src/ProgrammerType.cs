@@ -48,5 +48,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         Ufs1 = 32,
         Ufs2 = 33,
         Ufs3 = 34,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        HandsFreeSession = 35
     }
 }

@@ -40,6 +40,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         RenewalCode,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         BoneConducationGainRatio = 27,
-        ReceiverChange = 28
+        ReceiverChange = 28,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        AdvancedProductServices = 29
     }
 }

@@ -8,6 +8,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Cancel,
         UseTypedAudiogram,
         UseInstrumentAudiogram,
-        UseOriginalValues
+        UseOriginalValues,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        UseSwappedAudiogram = 4
     }
 }

@@ -7,6 +7,16 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         None,
         Regular,
-        InSitu
+        InSitu,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        Fit = 3,
+        UCL = 4,
+        RealEar = 5,
+        FromAudiogramGraph = 6,
+        EarLevel = 7,
+        MixedOnSimulation = 8,
+        Patient = 9,
+        Simulated = 10,
+        SimulationFitting = 11
     }
 }

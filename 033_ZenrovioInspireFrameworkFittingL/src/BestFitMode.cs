@@ -12,6 +12,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         TargetFitAll,
         TargetFitSingle,
         TargetFitTinnitus,
-        ExitTestModeDuringRead
+        ExitTestModeDuringRead,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        TargetMatch = 8,
+        Synchronize = 9,
+        BestFitTinnitus = 10,
+        SetLevels = 11
     }
 }

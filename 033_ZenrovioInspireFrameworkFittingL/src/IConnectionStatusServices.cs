@@ -1,3 +1,4 @@
+using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.Communications;
 namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
@@ -5,5 +6,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         event InitialReadCompleteChangedEventHandler InitialReadCompleteChanged;
         event InstrumentConnectionStatusChangedEventHandler InstrumentConnectionStatusChanged;
+        void ReadWirelessInstrument(string nodeAddress, Side side, bool mustConnectUnsecured, bool isPublicAddress);
+        void StopInstrumentConnectionStatus(Side side);
+        void WaitForInstrumentConnectionStatusWorkflowFinished(Side side);
     }
 }

@@ -20,5 +20,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         bool IsCommandAvailable(Side side);
         void Begin(Side side);
         void Cancel();
+        bool InProgress { get; }
     }
 }

@@ -4,5 +4,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         string GetCurrentDisplayableProgrammerName(bool useInvariantName = false);
         string GetProgrammerFirmware();
+        bool IsProgrammerWireless();
     }
 }

@@ -1,6 +1,9 @@
+using System;
 namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
     public interface IReadTransactionServices
     {
+        event EventHandler BeforeApplyReadTransaction;
+        event EventHandler AfterApplyReadTransaction;
     }
 }

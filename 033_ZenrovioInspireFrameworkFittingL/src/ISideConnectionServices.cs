@@ -14,5 +14,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         void FlushPendingWriteTransactionAsync();
         IAudiologyInstrument AudiologyInstrumentConnected { get; }
+        IAudiologyInstrument AudiologyInstrumentInSession { get; }
+        IInstrumentConnectionData InstrumentConnectionData { get; }
     }
 }

@@ -21,5 +21,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         void DisconnectAid();
         void ForceLiveDisconnectedMode();
         IAsyncResult StartBeginGetInstrumentConnectionStatus();
+        event EventHandler ReadCompleteChanged;
+        bool InstrumentIsConnected { get; }
+        void ForcePermanentLiveDisconnectedMode();
+        bool HasPendingChangesToWrite { get; }
+        event EventHandler HasPendingChangesToWriteChanged;
     }
 }

@@ -11,6 +11,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         OSInfoMissing,
         CloudNotSupported,
         IncompatibleOfficeSystem,
-        IncompatibleModuleRunning
+        IncompatibleModuleRunning,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        PatientProfileConversionError = 7,
+        IncorrectReferencesForCloudDevice = 8
     }
 }

@@ -13,6 +13,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         BrandIncompatibleInstrumentFound,
         VersionIncompatibleInstrumentFound,
         PatientIsLocked,
-        IncompatibleModuleRunning
+        IncompatibleModuleRunning,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        CloudSessionCreationFailure = 9,
+        InstrumentDeserializationError = 10,
+        PatientProfileConverstionError = 11,
+        NoCloudAids = 12,
+        IncorrectReferenceInformationForCloudDevice = 13,
+        CatalogIncompatibility = 14,
+        AlreadyInFitting = 15,
+        InspireLicenseStatusIneligible = 16
     }
 }

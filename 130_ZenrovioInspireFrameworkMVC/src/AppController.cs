@@ -29,6 +29,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DialogResult = System.Windows.Forms.DialogResult;
 using System.Windows.Input;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 
 
@@ -447,7 +448,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     // A session exit here always terminates communications and may prompt for
                     // save. A cancel is caught below and keeps the application open.
                     ExitSession(true, true);
-                    UserPreferencesManagerProxy.Manager.CommitPendingUpdates(svcRestart: true);
+                    UserPreferencesManagerProxy.Manager.CommitPendingUpdates(true);
                     OfficeSystemRoot.Instance.Shutdown();
                     e.IsSafeToClose = true;
                 }
@@ -457,7 +458,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 // this, so IsShutDown stays false.
                 IsShutDown = true;
 
-                ApplicationHelper.Updater.InspireClosing();
+                Zenrovio.nFusionUpdater.ApplicationHelper.Updater.InspireClosing();
             }
             catch (CancelException cancelEx)
             {                
@@ -848,7 +849,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                             throw new CancelException();
                         }
 
-                        InspireCloudServer.OnRealTimeRemoteSessionCallCloseRequested(CloseAllRTcalls: true);
+                        InspireCloudServer.OnRealTimeRemoteSessionCallCloseRequested(isExitingFitting: true);
                         // The save may prompt the user, and a cancel throws CancelException out of
                         // ExitSession. The session is then still live and _exiting is reset.
                         _sessionController.Save(SaveProcess.CreateSessionExitingSaveProcess(shuttingDown, isClosingToLaunchNewCloudRequest));

@@ -205,7 +205,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         {
             // Support binaural Tinnitus target match -- use the non-disabled side
             Side bestFitSide = Side.Binaural;
-            if (bestFitMode == BestFitMode.TargetMatchTinnitus)
+            if (bestFitMode == BestFitMode.TargetFitTinnitus)
             {
                 if (!_State.RightContext.Instrument.GetFeature<ITinnitusFeature>().GetMemoryController(_State.RightContext.CurrentMemoryIndex).StimulusEnabled)
                 {
@@ -219,7 +219,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             // These modes touch only the current memory. All other modes check every memory for
             // max gain.
-            bool isSingleMemory = bestFitMode == BestFitMode.BestFitSingleMemory || bestFitMode == BestFitMode.TargetMatch || bestFitMode == BestFitMode.TargetMatchTinnitus;
+            bool isSingleMemory = bestFitMode == BestFitMode.BestFitSingle || bestFitMode == BestFitMode.TargetMatch || bestFitMode == BestFitMode.TargetFitTinnitus;
 
             // This is worked out before the fit runs. When any targeted ear is currently at max
             // gain in the memory or memories concerned, the shared undo history is cleared
@@ -273,13 +273,13 @@ namespace Zenrovio.Inspire.Framework.MVC
         {
             switch (bestFitMode)
             {
-                case BestFitMode.BestFitAllMemories:
-                case BestFitMode.BestFitSingleMemory:
+                case BestFitMode.BestFitAll:
+                case BestFitMode.BestFitSingle:
                     return BestFitter.BestFitUndoText;
                 case BestFitMode.TargetMatch:
                 case BestFitMode.Synchronize:
                     return BestFitter.TargetMatchUndoText;
-                case BestFitMode.TargetMatchTinnitus:
+                case BestFitMode.TargetFitTinnitus:
                     return BestFitter.TargetMatchTinnitusUndoText;
                 default:
                     throw new ArgumentException("Unknown BestFitMode: " + bestFitMode);

@@ -103,7 +103,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     }
                     break;
             }
-            return FittingFormula.Unknown;
+            return FittingFormula.Undefined;
         }
 
         /// <summary>

@@ -12,5 +12,10 @@ namespace Zenrovio.Inspire.Framework.MVC
             : base("The operation was cancelled by the user.")
         {
         }
+
+        public CancelException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
     }
 }

@@ -51,7 +51,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             string name = info.DisplayName;
             // Only a HiPro2 can be shown under its custom name, and only when that name has
             // visible characters; otherwise the display name stays.
-            if (info.ProgrammerType == ProgrammerType.HiPro2 &&
+            if (info.ProgrammerType == ProgrammerType.HIPRO &&
                 !string.IsNullOrWhiteSpace(info.CustomName))
             {
                 name = info.CustomName;

@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             Manufacturer currentManufacturer = ManufacturerInfos.Instance.InspireManufacturerInfo.Manufacturer;
 
             // okay, we will first check for the only ONE implemented so far - English - Default
-            if (currentManufacturer == Manufacturer.DefaultManufactuer)
+            if (currentManufacturer == Manufacturer.Zenrovio)
             {
                 // The default manufacturer needs both the "Default" audience and the "en" locale.
                 // The listed manufacturers below need only "en".

@@ -17,7 +17,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       static FirmwareDefinitionResolver()
       {
          // FDT is the fallback when the setting is missing or names no known type.
-         _firmwareDefinitionType = FirmwareDefinitionType.FDT;
+         _firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition;
 
          String overrideFirmwareType = System.Configuration.ConfigurationManager.AppSettings["FirmwareDefinitionType"];
 

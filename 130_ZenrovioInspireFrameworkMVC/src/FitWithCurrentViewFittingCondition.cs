@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         {
             // NotSet, because the formula comes from the copied settings rather than from this
             // condition.
-            return FittingFormula.NotSet;
+            return FittingFormula.Undefined;
         }
 
         public override void DoPostInitialization(FittingFormula fittingFormula)

@@ -21,7 +21,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
            
             // Always do this regardless of the mediation
-            startFC.CheckForAudiogramConflict();
+            startFC.CheckForAudiogramConflict(null);
 
             AppController.Instance.SessionController.FittingController.BindToConnectedInstrument(startFC);
 

@@ -230,7 +230,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             /// </summary>
             protected void PushAudiogramIntoAid(IAudiologyInstrument ai, Side side, Audiogram audiogramToUseForFitting, AudiogramMode audiogramMode)
             {
-                IFittingMdaV1 mda = ai.FittingMDA;
+                IFittingMdaV1 mda = (IFittingMdaV1)ai.FittingMDA;
                 if (audiogramToUseForFitting != null)
                 {
                     mda.PutAudiogramIntoMDA(audiogramToUseForFitting, side);
@@ -243,8 +243,8 @@ namespace Zenrovio.Inspire.Framework.MVC
                             mda.AudiogramUCLSource = AudiogramSource.Ucl;
                             break;
                         case AudiogramMode.Fit:
-                            mda.AudiogramThresholdSource = AudiogramSource.LoadedByProfessional;
-                            mda.AudiogramUCLSource = AudiogramSource.LoadedByProfessional;
+                            mda.AudiogramThresholdSource = AudiogramSource.Fitting;
+                            mda.AudiogramUCLSource = AudiogramSource.Fitting;
                             break;
                         default:
                             break;
@@ -253,8 +253,8 @@ namespace Zenrovio.Inspire.Framework.MVC
                 else
                 {
                     mda.PutAudiogramIntoMDA(null, mda.Side);
-                    mda.AudiogramThresholdSource = AudiogramSource.LoadedByProfessional;
-                    mda.AudiogramUCLSource = AudiogramSource.LoadedByProfessional;
+                    mda.AudiogramThresholdSource = AudiogramSource.Fitting;
+                    mda.AudiogramUCLSource = AudiogramSource.Fitting;
                 }
             }
 
@@ -266,7 +266,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             {
                 if (mda != null)
                 {
-                    mda.AudiogramThresholdSource = audiogramMode == AudiogramMode.UCL ? AudiogramSource.Ucl : AudiogramSource.LoadedByProfessional;
+                    mda.AudiogramThresholdSource = audiogramMode == AudiogramMode.UCL ? AudiogramSource.Ucl : AudiogramSource.Fitting;
                 }
             }
 
@@ -287,7 +287,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             /// </summary>
             public virtual void CheckForAudiogramConflict(AudiogramConflictResolution? conflictResolution)
             {
-                IFittingMdaV1 mda = AudiologyInstrument.FittingMDA;
+                IFittingMdaV1 mda = (IFittingMdaV1)AudiologyInstrument.FittingMDA;
                 // Read before any branch writes to the device, so the prompt shows the in-situ
                 // state the device had on entry.
                 bool isHAAudiogramInSitu = mda.AudiogramThresholdSource == AudiogramSource.Ucl;
@@ -298,7 +298,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 AudiogramProcessor.UnprocessAudiogram(ComparisonAudiogram, Side);
                 Audiogram comparisonAudiogram = ComparisonAudiogram;
 
-                IFittingMdaV1 mdb = AudiologyInstrument.FittingMDA;
+                IFittingMdaV1 mdb = (IFittingMdaV1)AudiologyInstrument.FittingMDA;
                 FittingFormula ff = mdb.FittingFormula;
                 if (AudiologyInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Cros)
                 {
@@ -317,7 +317,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                         // PutAudiogramModeIntoMDA then sets it again from MainAudiogramMode.
                         mdb.PutAudiogramIntoMDA(comparisonAudiogram, Side);
                         //  Setting main audiogram mode needs to go in here to avoid disasters
-                        mda.AudiogramThresholdSource = AudiogramSource.LoadedByProfessional;
+                        mda.AudiogramThresholdSource = AudiogramSource.Fitting;
                         this.PutAudiogramModeIntoMDA(mdb, this.MainAudiogramMode);
                         AudiogramForThisSide = comparisonAudiogram?.CopyAudiogram();
                     }
@@ -389,7 +389,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     {
                         if (AppController.Instance.StartFittingIsInProgressDueToCrosChanges || AppController.Instance.SkipAudiogramConflict == true)
                         {
-                            resolution = AudiogramConflictResolution.UseHAAudiogram;
+                            resolution = AudiogramConflictResolution.UseInstrumentAudiogram;
                         }
                         else
                         {
@@ -403,7 +403,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
                     switch (resolution)
                     {
-                        case AudiogramConflictResolution.UseHAAudiogram:
+                        case AudiogramConflictResolution.UseInstrumentAudiogram:
                             logger.Info("Using hearing aid audiogram");
                             if (processAudiogram)
                             {
@@ -420,7 +420,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                             this.SetMainAudiogramMode(fittingMDA.AudiogramThresholdSource == AudiogramSource.Ucl ? AudiogramMode.UCL : AudiogramMode.Fit);
                             this.PutAudiogramModeIntoMDA(fittingMDA, this.MainAudiogramMode);
                             break;
-                        case AudiogramConflictResolution.UseHFAAudiogram:
+                        case AudiogramConflictResolution.UseTypedAudiogram:
                             logger.Info("Using office system audiogram");
                             if (processAudiogram)
                             {
@@ -478,15 +478,15 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             public override void SetMainAudiogramMode(AudiogramMode audiogramMode)
             {
-                IFittingMdaV1 mda = AudiologyInstrument.FittingMDA;
-                mda.AudiogramThresholdSource = audiogramMode == AudiogramMode.UCL ? AudiogramSource.Ucl : AudiogramSource.LoadedByProfessional;
+                IFittingMdaV1 mda = (IFittingMdaV1)AudiologyInstrument.FittingMDA;
+                mda.AudiogramThresholdSource = audiogramMode == AudiogramMode.UCL ? AudiogramSource.Ucl : AudiogramSource.Fitting;
             }
 
             public override AudiogramMode MainAudiogramMode
             {
                 get
                 {
-                    if (AudiologyInstrument.FittingMDA.AudiogramThresholdSource == AudiogramSource.Ucl)
+                    if (((IFittingMdaV1)AudiologyInstrument.FittingMDA).AudiogramThresholdSource == AudiogramSource.Ucl)
                     {
                         return AudiogramMode.UCL;
                     }
@@ -516,7 +516,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     IFittingMdaV1 mda = (IFittingMdaV1)AudiologyInstrument.FittingMDA;
                     AudiogramProcessor.DoAudiogramProcessing(AudiogramForThisSide, side, ff);
                     mda.PutAudiogramIntoMDA(AudiogramForThisSide, Side);
-                    mda.AudiogramThresholdSource = AudiogramSource.LoadedByProfessional;
+                    mda.AudiogramThresholdSource = AudiogramSource.Fitting;
                 }
                 else
                 {
@@ -623,7 +623,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 AudiologyInstrument = ai;
                 if (useSessionAudiogram)
                 {
-                    IFittingMdaV1 mda = ai.FittingMDA;
+                    IFittingMdaV1 mda = (IFittingMdaV1)ai.FittingMDA;
                     AudiogramProcessor.DoAudiogramProcessing(sessionAudiogram, side, mda.FittingFormula);
                     mda.PutAudiogramIntoMDA(sessionAudiogram, side);
                 }

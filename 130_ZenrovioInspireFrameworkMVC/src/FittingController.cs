@@ -135,11 +135,11 @@ namespace Zenrovio.Inspire.Framework.MVC
                 {
                     bool rightFittingFormulaChanged;
 
-                    if (rightInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CROS)
+                    if (rightInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros)
                     {
                         CommonFittingDataFunctions.DoWiCrosSynchronization(leftInstrument, rightInstrument, out rightFittingFormulaChanged);
                     }
-                    else if (leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CROS)
+                    else if (leftInstrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros)
                     {
                         CommonFittingDataFunctions.DoWiCrosSynchronization(rightInstrument, leftInstrument, out rightFittingFormulaChanged);
                     }
@@ -689,7 +689,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         {
             var instrument = Model.FittingDataManager.GetInstrument(e.Side).Instrument;
             //We should not check if the audiogram is valid for any device other than a first fit, which is signified by not being Cros device type.
-            if (instrument != null && instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.CROS)
+            if (instrument != null && instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Cros)
             {
                 IFittingMdaV1 instrumentFittingMda = (IFittingMdaV1)instrument.FittingMDA;
                 Audiogram audiogram = instrumentFittingMda.GetAudiogramCopy(false);

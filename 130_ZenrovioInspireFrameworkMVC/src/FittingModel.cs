@@ -279,7 +279,7 @@ namespace Zenrovio.Inspire.Framework.MVC
     /// </summary>
     public bool CheckForExperienceLevelModificationWithUserPrompt(Hia.Audiology.Side side, BestFitMode bestFitMode)
     {
-      if (bestFitMode == BestFitMode.SetLevels || side == Hia.Audiology.Side.Invalid || side == Hia.Audiology.Side.None)
+      if (bestFitMode == BestFitMode.SetLevels || side == Hia.Audiology.Side.Undefined || side == Hia.Audiology.Side.None)
         return true;
       var promptMessages = new Dictionary<Hia.Audiology.Side, string>();
       foreach (var sideToProcess in side.GetSingleSideIterator())
@@ -324,6 +324,28 @@ namespace Zenrovio.Inspire.Framework.MVC
         return promptResult;
       }
       return true;
+    }
+
+    /// <summary>
+    /// Names the experience level that a best fit applies to the side (the side's best fit
+    /// preference); null when the side has no instrument or its level is not one the prompt names.
+    /// </summary>
+    private string GetExperienceLevelChangeSideMessage(Hia.Audiology.Side side, BestFitMode bestFitMode)
+    {
+      FittingInstrument fittingInstrument = FittingDataManager.GetInstrument(side);
+      if (fittingInstrument == null || fittingInstrument.Instrument == null)
+        return null;
+      BestFitExperienceLevel level = fittingInstrument.BestFitPreferences.ExperienceManagerLevel;
+      switch (level)
+      {
+        case BestFitExperienceLevel.New:
+        case BestFitExperienceLevel.Experienced:
+        case BestFitExperienceLevel.MoreAggressive:
+        case BestFitExperienceLevel.Custom:
+          return GetExperienceLevelString(level);
+        default:
+          return null;
+      }
     }
 
     /// <summary>
@@ -463,7 +485,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         if (monauralFittingCondition.Side == Hia.Audiology.Side.Right)
         {
           _SupportedSide = Hia.Audiology.Side.Binaural;
-          _CrosTransmitterSide = Hia.Audiology.Side.Invalid;
+          _CrosTransmitterSide = Hia.Audiology.Side.Undefined;
           _ShowCrosTransmitterData = false;
         }
         else
@@ -479,7 +501,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         if (monauralFittingCondition.Side == Hia.Audiology.Side.Left)
         {
           _SupportedSide = Hia.Audiology.Side.Binaural;
-          _CrosTransmitterSide = Hia.Audiology.Side.Invalid;
+          _CrosTransmitterSide = Hia.Audiology.Side.Undefined;
           _ShowCrosTransmitterData = false;
         }
         else
@@ -758,7 +780,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       {
         _CurrentContext = BinauralContext;
         _SupportedSide = Hia.Audiology.Side.Binaural;
-        _CrosTransmitterSide = Hia.Audiology.Side.Invalid;
+        _CrosTransmitterSide = Hia.Audiology.Side.Undefined;
         _ShowCrosTransmitterData = false;
 
         var leftInstrument = fittingDataManager.GetInstrument(Hia.Audiology.Side.Left);
@@ -818,7 +840,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       {
         // In a monaural fitting a receiver-only device means the transmitter sits on the opposite,
         // unfitted ear.
-        _CrosTransmitterSide = Hia.Audiology.Side.Invalid;
+        _CrosTransmitterSide = Hia.Audiology.Side.Undefined;
 
         // Right is checked before Left, so right is taken if both contexts were valid while the
         // binaural context was not.
@@ -828,7 +850,7 @@ namespace Zenrovio.Inspire.Framework.MVC
           _SupportedSide = Hia.Audiology.Side.Right;
 
           var rightInstrument = fittingDataManager.GetInstrument(Hia.Audiology.Side.Right);
-          if (rightInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.ReceiverOnly)
+          if (rightInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Receiver)
           {
             _CrosTransmitterSide = Hia.Audiology.Side.Left;
           }
@@ -844,7 +866,7 @@ namespace Zenrovio.Inspire.Framework.MVC
           _SupportedSide = Hia.Audiology.Side.Left;
 
           var leftInstrument = fittingDataManager.GetInstrument(Hia.Audiology.Side.Left);
-          if (leftInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.ReceiverOnly)
+          if (leftInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Receiver)
           {
             _CrosTransmitterSide = Hia.Audiology.Side.Right;
           }
@@ -877,7 +899,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
       // The theme depends on SupportsFeature, which needs the contexts and the data manager, so it
       // comes last.
-      ThemeDataManager.Instance.CurrentThemeStyle = SupportsFeature(FittingFeatures.UserInterface2009) ? ThemeStyle.FittingSoftware2009 : ThemeStyle.FittingSoftware;
+      ThemeDataManager.Instance.CurrentThemeStyle = SupportsFeature(FittingFeatures.UserInterface2009) ? ThemeStyle.UserInterface2009 : ThemeStyle.Original;
     }
 
     /// <summary>
@@ -979,7 +1001,7 @@ namespace Zenrovio.Inspire.Framework.MVC
           _adaptiveFeatureAdjustmentsToRestore = null;
 
           //drop back to old theme as we go back to product selection
-          ThemeDataManager.Instance.CurrentThemeStyle = ThemeStyle.FittingSoftware;
+          ThemeDataManager.Instance.CurrentThemeStyle = ThemeStyle.Original;
           _LastAutoCenterResult = null;
           OnDisposed();
         }
@@ -2093,10 +2115,10 @@ namespace Zenrovio.Inspire.Framework.MVC
       switch (feature)
       {
         case FittingFeatures.RealEarMeasurement:
-          return (fittingInstrument.RemSideManager.GetSupportedStatus(Hia.Audiology.Definition.AudiologyFeature.StandardREM) != FeatureSupportedStatus.NotSupported);
+          return (fittingInstrument.RemSideManager.GetSupportedStatus(Hia.Audiology.Definition.AudiologyFeature.StandardREM) != RemSideManager.SupportedStatuses.NotSupportedByInstrument);
 
         case FittingFeatures.AdvancedRealEarMeasurement:
-          return (fittingInstrument.RemSideManager.GetSupportedStatus(Hia.Audiology.Definition.AudiologyFeature.AdvancedREM) != FeatureSupportedStatus.NotSupported);
+          return (fittingInstrument.RemSideManager.GetSupportedStatus(Hia.Audiology.Definition.AudiologyFeature.AdvancedREM) != RemSideManager.SupportedStatuses.NotSupportedByInstrument);
 
         case FittingFeatures.DataLog:
           return fittingInstrument.DataLogSideManager.IsDataLogSupported;
@@ -2134,10 +2156,10 @@ namespace Zenrovio.Inspire.Framework.MVC
       {
         case FittingFeatures.InSituAudiometry:
           // In-situ audiometry is always offered when the application is not in full mode.
-          return (ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.InSituAudiometry) ||
+          return (ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.InSitu) ||
                   !AppController.Instance.InspireIsInFullMode);
         case FittingFeatures.VerifyLoudness:
-          return ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.VerificationOfLoudness);
+          return ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.VerifyLoudness);
 
         case FittingFeatures.VolumeControl:
           return ai.Adjustments.ContainsKey("PhysicalVolumeControl");
@@ -2154,13 +2176,13 @@ namespace Zenrovio.Inspire.Framework.MVC
           return ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.NoiseOnly);
         case FittingFeatures.SelfDiagnosis:
           return (BirthDateManager.IsSelfCheckSupported &&
-                  ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.SelfDiagnosis));
+                  ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.SelfDiagnostics));
         case FittingFeatures.SelfDiagnosis2:
           return (BirthDateManager.IsSelfCheckSupported &&
-                  ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.SelfDiagnosis2));
+                  ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.SelfDiagnostics2));
         case FittingFeatures.SelfDiagnosis3:
           return (BirthDateManager.IsSelfCheckSupported &&
-                  ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.SelfDiagnosis3));
+                  ai.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.SelfDiagnostics3));
         case FittingFeatures.Acoustics:
           return (null != ai.Model.AvailableAcousticPlumbingItems && ai.Model.AvailableAcousticPlumbingItems.Count > 0);
         case FittingFeatures.FeatureValidation:

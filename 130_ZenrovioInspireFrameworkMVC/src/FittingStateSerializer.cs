@@ -191,9 +191,9 @@ namespace Zenrovio.Inspire.Framework.MVC
                 return;
             }
 
-            CommonFittingDataFunctions.LogInstrument("Saving", _DeserializedInstrument.FittingMDA.Side,
+            CommonFittingDataFunctions.LogInstrument("Saving", ((IFittingMdaV1)_DeserializedInstrument.FittingMDA).Side,
                                                           _DeserializedInstrument.Definition.AudiologyInstrumentConfig,
-                                                          _DeserializedInstrument.IdentityMDA.SerialNumber,
+                                                          ((IAudiologyIdentityMdaV1)_DeserializedInstrument.IdentityMDA).SerialNumber,
                                                           _DeserializedInstrument.GetFirmwareVersion());
             binaural = _DeserializedBinauralFitting;
             // This check always passes after the return above.
@@ -315,14 +315,14 @@ namespace Zenrovio.Inspire.Framework.MVC
                         // and moves the reader past it.
                         StringReader stringReader = new StringReader(reader.ReadOuterXml());
                         audiogramDataSet.ReadXml(stringReader, XmlReadMode.ReadSchema);
-                        _DeserializedAudiogram = Audiogram.DeserializeState(audiogramDataSet);
+                        _DeserializedAudiogram = Audiogram.DeserializeState(audiogramDataSet, null);
                         break;
                     case TAGNAME_PRIMARY_INSITU_AUDIOGRAM:
                         ReadThroughElementWithName(reader, SERIALIZED_AUDIOGRAM_DATASET_NAME);
                         DataSet inSituDataSet = new DataSet(SERIALIZED_AUDIOGRAM_DATASET_NAME);
                         StringReader inSituReader = new StringReader(reader.ReadOuterXml());
                         inSituDataSet.ReadXml(inSituReader, XmlReadMode.ReadSchema);
-                        _DeserializedPrimaryInSituAudiogram = Audiogram.DeserializeState(inSituDataSet);
+                        _DeserializedPrimaryInSituAudiogram = Audiogram.DeserializeState(inSituDataSet, null);
                         break;
                     case TAGNAME_BINAURAL_FITTING:
                         // Any value other than the exact text "True", including "true", reads as
@@ -539,9 +539,9 @@ namespace Zenrovio.Inspire.Framework.MVC
                 ProductSelectionManager.RegisterInstrumentBeingReadOrOpened(
                     _DeserializedInstrument.Definition.AudiologyInstrumentConfig, cid,
                     _DeserializedInstrument.GetFirmwareVersion());
-                CommonFittingDataFunctions.LogInstrument("Reading", _DeserializedInstrument.FittingMDA.Side,
+                CommonFittingDataFunctions.LogInstrument("Reading", ((IFittingMdaV1)_DeserializedInstrument.FittingMDA).Side,
                                                   _DeserializedInstrument.Definition.AudiologyInstrumentConfig,
-                                                  _DeserializedInstrument.IdentityMDA.SerialNumber,
+                                                  ((IAudiologyIdentityMdaV1)_DeserializedInstrument.IdentityMDA).SerialNumber,
                                                   _DeserializedInstrument.GetFirmwareVersion());
                 _InstrumentIsValid = true;
             }
@@ -607,7 +607,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                         return instrumentFittingMda.CrosBiCrosDeviceType;
                     }
                 }
-                return CrosBiCrosDeviceType.NotCrosBiCros;
+                return CrosBiCrosDeviceType.HearingAidOnly;
             }
         }
 
@@ -669,10 +669,10 @@ namespace Zenrovio.Inspire.Framework.MVC
 
                 if (di != null)
                 {
-                    return di.FittingMDA.FittingFormula;
+                    return ((IFittingMdaV1)di.FittingMDA).FittingFormula;
                 }
 
-                return FittingFormula.NotSet;
+                return FittingFormula.Undefined;
             }
         }
 

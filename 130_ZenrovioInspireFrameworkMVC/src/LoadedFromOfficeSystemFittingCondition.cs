@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             // A side is created only when its fitting was found; a null side stays null in the
             // binaural condition. Both sides share one audiogram composer, and calledFromChild is
             // false because this is a plain office-system load.
-            return new Zenrovio.Inspire.Framework.FittingLogicCore.BinauralFittingCondition(rightFitting == null ? null : new LoadedFromOfficeSystemFittingCondition(rightFitting, CreateAudiologyInstrument(rightFitting), ac, false), leftFitting == null ? null : new LoadedFromOfficeSystemFittingCondition(leftFitting, CreateAudiologyInstrument(leftFitting), ac, false));
+            return new BinauralFittingCondition(rightFitting == null ? null : new LoadedFromOfficeSystemFittingCondition(rightFitting, CreateAudiologyInstrument(rightFitting), ac, false), leftFitting == null ? null : new LoadedFromOfficeSystemFittingCondition(leftFitting, CreateAudiologyInstrument(leftFitting), ac, false));
         }
 
 
@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             {
                 // Both is rejected because a single fitting has to name one ear; the message and
                 // parameter name describe the local variable, not a caller argument.
-                case OfficeSystemSide.Both:
+                case OfficeSystemSide.Unknown:
                     throw new ArgumentException("The side specified cannot be unknown", "side");
                 case OfficeSystemSide.Left:
                     leftFitting = fitting;
@@ -305,8 +305,8 @@ namespace Zenrovio.Inspire.Framework.MVC
             // Replaces the audiogram scenario started by the base constructor, now applied to the
             // connected instrument.
             AudiogramComposer.StartFitWithCurrentViewAudiogramScenario(this.Side, toInstrument,
-                (fitting.Fitting as Hia.Audiology.InstrumentBase.FancySerializers.FittingStateSerializer).DeserializedAudiogram,
-                (fitting.Fitting as Hia.Audiology.InstrumentBase.FancySerializers.FittingStateSerializer).DeserializedAudiogramMode);
+                (fitting.Fitting as FittingStateSerializer).DeserializedAudiogram,
+                (fitting.Fitting as FittingStateSerializer).DeserializedAudiogramMode);
         }
 
 

@@ -695,7 +695,10 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// <summary>
         /// Mid Frequency Management dialog.
         /// </summary>
-        MidFrequencyManagementSettings
+        MidFrequencyManagementSettings,
+        // Named by the fitting controller; no file gives their numbers.
+        EndUserStats = 109,
+        UserControlSnapshotList = 110
     }
 
     /// <summary>A method with no return value and no input parameters.</summary>
@@ -1233,6 +1236,10 @@ namespace Zenrovio.Inspire.Framework.MVC
                                                        ProductServicesViewType viewType);
 
         ITeleHearView CreateTeleHearView(TeleHearController teleHearController);
+
+        IInspireOnlineView CreateInspireOnlineView(InspireOnlineController inspireOnlineController);
+
+        ILatestNewsView CreateLatestNewsView(LatestNewsController latestNewsController);
     }
 
     /// <summary>Top level interface for any MVC view.</summary>

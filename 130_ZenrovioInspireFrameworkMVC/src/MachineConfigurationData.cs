@@ -85,7 +85,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             {
                 // Any load failure, such as a corrupt XML file, backs up the old file and starts
                 // over with defaults; it is not treated as a first launch.
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(SwallowedExceptionMode.Trace, "");
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ExceptionVerbosityLevel.MinorException, "");
                 // Null means the path could not even be built, so there is nowhere to recreate the
                 // file and _dataset stays null.
                 if (ProductNamePath != null)
@@ -113,7 +113,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             }
             catch
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(SwallowedExceptionMode.Trace, "");
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ExceptionVerbosityLevel.MinorException, "");
             }
             // CreateDataSet already syncs the tables; the second sync adds nothing but may write
             // the file to the path before the WriteXml below.

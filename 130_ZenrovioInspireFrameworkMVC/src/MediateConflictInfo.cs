@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// </summary>
         public MediateConflictInfo(IAudiologyInstrument ai)
             : this(ai.FittingMDA as IFittingMdaV1,
-                   ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoPathSelection), 
+                   ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoPath), 
                    ai.Definition.SupportsAudiologyFeature(AudiologyFeature.FittingMemorySynchronization) || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.IntuisHandshake),
                    !String.IsNullOrEmpty(ai.InstrumentAddress) ? ai.InstrumentAddress : "0",
                    ai.PairAddress.ToString())

@@ -67,7 +67,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 IAudiologyInstrument ai = GetAudiologyInstrument(Side);
                 // The audiometer is allowed when there is no instrument, when the instrument
                 // supports real-ear measurement, or when the app is not in full mode.
-                return (ai == null) || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RealEar) || (!AppController.Instance.InspireIsInFullMode);
+                return (ai == null) || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.RealEarMeasurement) || (!AppController.Instance.InspireIsInFullMode);
             }
         }
         public override RealTimeCaptureCollection GetCapturedRealTimedata(Side side)

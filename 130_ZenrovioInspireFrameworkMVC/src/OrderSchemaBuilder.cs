@@ -560,7 +560,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             // Standard hearing aids get a part number looked up from the chosen options. Every
             // other product type is sent as CValue with an empty part number.
-            if (((AudiologyInstrumentConfig)selectionSideInformation.SelectedInstrumentConfig).ProductType == ProductType.StandardHearingAid)
+            if (((AudiologyInstrumentConfig)selectionSideInformation.SelectedInstrumentConfig).ProductType == ProductType.Standard)
             {
                 item.HASelection.HAType = HASelectionHAType.SValue;
                 OptionManager optionMgt = new OptionManager();
@@ -581,7 +581,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             {
                 // If there is no fitting state, the default formula for the office system's
                 // pediatric group is used, so FittingFormulaID is always sent.
-                item.HASelection.FittingFormulaID = (int)ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup);
+                item.HASelection.FittingFormulaID = (int)ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null);
             }
 
             item.HASelection.FittingFormulaIDSpecified = true;
@@ -645,27 +645,27 @@ namespace Zenrovio.Inspire.Framework.MVC
             // ArgumentException.
             switch (((Warranty)selection.Warranty).Duration)
             {
-                case WarrantyDuration.One:
+                case WarrantyDuration.OneYear:
                     {
                         return HASelectionWarrantyDuration.One;
                     }
 
-                case WarrantyDuration.Two:
+                case WarrantyDuration.TwoYears:
                     {
                         return HASelectionWarrantyDuration.Two;
                     }
 
-                case WarrantyDuration.Three:
+                case WarrantyDuration.ThreeYears:
                     {
                         return HASelectionWarrantyDuration.Three;
                     }
 
-                case WarrantyDuration.Four:
+                case WarrantyDuration.FourYears:
                     {
                         return HASelectionWarrantyDuration.Four;
                     }
 
-                case WarrantyDuration.Five:
+                case WarrantyDuration.FiveYears:
                     {
                         return HASelectionWarrantyDuration.Five;
                     }
@@ -1393,17 +1393,17 @@ namespace Zenrovio.Inspire.Framework.MVC
             {
                 if (((IOfficeSystemSidedSelection)selection).Side == OfficeSystemSide.Left)
                 {
-                    return TransactionItemProductType.Left_Ear_Instrument;
+                    return eTONAProductType.Left_Ear_Instrument.ToString();
                 }
                 else if (((IOfficeSystemSidedSelection)selection).Side == OfficeSystemSide.Right)
                 {
-                    return TransactionItemProductType.Right_Ear_Instrument;
+                    return eTONAProductType.Right_Ear_Instrument.ToString();
                 }
             }
 
             // Unsided selections, and sided ones with neither Left nor Right, are reported as
             // Stock.
-            return TransactionItemProductType.Stock;
+            return eTONAProductType.Stock.ToString();
         }
 
         /// <summary>
@@ -1450,25 +1450,25 @@ namespace Zenrovio.Inspire.Framework.MVC
                         case Style.CicReceiverInTheCanal:
                         case Style.MicroRitReceiverInTheCanal:
                         case Style.RitReceiverInTheCanal:
-                            return TransactionItemStyle.BTE;
+                            return eTONAOrderItemStyle.BTE.ToString();
 
-                        case Style.Cic:
-                            return TransactionItemStyle.CIC;
+                        case Style.CIC:
+                            return eTONAOrderItemStyle.CIC.ToString();
 
                         case Style.HalfShell:
-                            return TransactionItemStyle.Half_Shell;
+                            return eTONAOrderItemStyle.Half_Shell.ToString();
 
                         case Style.Canal:
-                            return TransactionItemStyle.Canal;
+                            return eTONAOrderItemStyle.Canal.ToString();
 
-                        case Style.Ite:
-                            return TransactionItemStyle.ITE;
+                        case Style.ITE:
+                            return eTONAOrderItemStyle.ITE.ToString();
 
                         case Style.LowProfile:
-                            return TransactionItemStyle.Low_Profile;
+                            return eTONAOrderItemStyle.Low_Profile.ToString();
 
                         case Style.MiniCanal:
-                            return TransactionItemStyle.Mini_Canal;
+                            return eTONAOrderItemStyle.Mini_Canal.ToString();
 
                         default:
                             // Isk is outside the switch cases but is reported as BTE, like the
@@ -1476,7 +1476,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                             if (style == Style.Isk)
                             {
                                 // ISK = Insert Ear Hook
-                                return TransactionItemStyle.BTE;
+                                return eTONAOrderItemStyle.BTE.ToString();
                             }
 
                             break;
@@ -1484,7 +1484,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 }
             }
 
-            return TransactionItemStyle.Stock;
+            return eTONAOrderItemStyle.Stock.ToString();
         }
 
         /// <summary>

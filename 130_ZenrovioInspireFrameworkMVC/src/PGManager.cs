@@ -69,7 +69,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// </summary>
         public static void PushOfficeSystemPediatricGroupIntoHearingAid(Hia.Audiology.Instrument.IAudiologyInstrument instrument)
         {
-            instrument.FittingMDA.PediatricGroup = BirthDateManager.OfficeSystemPediatricGroup;
+            ((Hia.Audiology.Instrument.IFittingMdaV1)instrument.FittingMDA).PediatricGroup = BirthDateManager.OfficeSystemPediatricGroup;
         }
 
         private readonly GenericPair<MediateConflictInfo> _MediateConflictInfos;
@@ -82,7 +82,7 @@ namespace Zenrovio.Inspire.Framework.MVC
     /// </summary>
     public class PediatricInfo
     {
-        public PediatricInfo(Hia.Audiology.Instrument.IAudiologyInstrument ai):this(ai.FittingMDA, ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoPath))
+        public PediatricInfo(Hia.Audiology.Instrument.IAudiologyInstrument ai):this((Hia.Audiology.Instrument.IFittingMdaV1)ai.FittingMDA, ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoPath))
         {
         }
 

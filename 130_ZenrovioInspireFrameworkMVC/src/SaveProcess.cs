@@ -257,7 +257,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     BasicLogManager.GetLogger(GetType()).Info(FormattableString.Invariant($"Processed save with status {saveResult}"));
 
                     // A request the patient has already viewed ends the loop without retrying.
-                    if (saveResult == CloudServiceCallResult.RequestAlreadyViewedByPatient)
+                    if (saveResult == CloudServiceCallResult.ActionNoLongerValid)
                     {
                         AppController.Instance.PromptForCloudRequestAlreadyViewedByPatient();
                         return;
@@ -325,10 +325,10 @@ namespace Zenrovio.Inspire.Framework.MVC
             var message = String.Empty;
             switch (saveResult)
             {
-                case CloudServiceCallResult.Unauthorized:
+                case CloudServiceCallResult.AuthorizationError:
                     return AppController.Instance.PromptForCloudRequestUnauthorized();
-                case CloudServiceCallResult.CommunicationsError:
-                    return AppController.Instance.PromptForCloudSaveErrorRetry();
+                case CloudServiceCallResult.HTTPCommunicationsError:
+                    return AppController.Instance.PromptForCloudSaveErrorRetry(null, null);
                 default:
                     message = UITranslator.GetString(InspireStringKeys.Error_ChangesNotSaved);
                     break;

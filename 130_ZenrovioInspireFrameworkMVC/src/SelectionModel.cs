@@ -23,7 +23,7 @@ namespace Zenrovio.Inspire.Framework.MVC
     SelectionModelBase<ProductSelectionManager, SelectionModelSide, IOfficeSystemHearingAid>
   {
     private readonly SelectionTargetProvider _SelectionTargetProvider = new SelectionTargetProvider();
-    private Side _crosTransmitterSide = Side.Unknown;
+    private Side _crosTransmitterSide = Side.Undefined;
 
     private SelectionModel()
     {
@@ -135,7 +135,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       // One state object is shared across both passes, so both aids end up holding the same
       // instance.
       var productSelectionManagerState = new ProductSelectionManagerState();
-      foreach (var side in EnumExtensions.GetSingleSideIterator(Side.Both))
+      foreach (var side in Zenrovio.Hia.Audiology.EnumExtensions.GetSingleSideIterator(Side.Both))
       {
         if (GetSide(side).AudiologyInstrumentConfig != AudiologyInstrumentConfig.Empty)
         {
@@ -310,7 +310,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                                                                                      item.RICReceiverTypeEnum ==
                                                                                      ricReceiverType
                                                                                      && ((item.Vent == vent) ||
-                                                                                         (vent == ModelingVent.Empty))
+                                                                                         (vent == ModelingVent.None))
                                                                                      &&
                                                                                      item.ConnectorType ==
                                                                                      previousConnector
@@ -431,7 +431,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       var oppSide = (side == Side.Right) ? Side.Left : Side.Right;
       if (CrosTransmitterSide == oppSide)
         return CrosBiCrosDeviceType.BiCros;
-      return CrosBiCrosDeviceType.NotApplicable;
+      return CrosBiCrosDeviceType.HearingAidOnly;
     }
 
     public bool DisplayBinauralToggleButton

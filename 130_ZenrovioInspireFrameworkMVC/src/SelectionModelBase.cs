@@ -202,7 +202,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
     public bool IsRicAP()
     {
-      return EnumExtensions.GetSingleSideIterator(Side.Both).Any(side => GetSide(side).IsRicAP);
+      return Zenrovio.Hia.Audiology.EnumExtensions.GetSingleSideIterator(Side.Both).Any(side => GetSide(side).IsRicAP);
     }
 
     #region INotifyPropertyChanged Members

@@ -39,7 +39,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         {
             HearingAid.ProductName = InstrumentName + " " + StyleName;
             HearingAid.ProductFamily = (int)AudiologyInstrumentConfig.ProductFamily;
-            HearingAid.StockItem = AudiologyInstrumentConfig.ProductType == ProductType.Stock;
+            HearingAid.StockItem = AudiologyInstrumentConfig.ProductType == ProductType.Standard;
             HearingAid.ProductName = InstrumentName + " " + StyleName;
             HearingAid.Warranty = WarrantyUtil.GetDefaultWarranty();
             // Also false when no instrument is selected. The duration becomes the maximum only
@@ -162,7 +162,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 {
                     var firmwareDefinitionType = FirmwareDefinitionResolver.FirmwareDefinitionType;
                     IAudiologyInstrument instrument = CreateInstrument(AudiologyInstrumentConfig, firmwareDefinitionType);
-                    IFittingMdaV1 mda = instrument.FittingMDA;
+                    IFittingMdaV1 mda = (IFittingMdaV1)instrument.FittingMDA;
                     // New simulations take the office-system age group, matching
                     // PushOfficeSystemPediatricGroupIntoHearingAid.
                     PediatricGroup pediatricGroup = BirthDateManager.OfficeSystemPediatricGroup;
@@ -174,7 +174,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                         instrument.CrosBiCrosDeviceType = crosBiCrosDeviceType;
                         // After the device type changes, the instrument is rebuilt through a
                         // serialize and deserialize round trip, allowing an incompatible matrix.
-                        instrument = Deserialize(instrument.Serialize(), unlockIncompatibleMatrix:true);
+                        instrument = Deserialize(instrument.Serialize());
                     }
                     isNewSimulation = true;
                     return new SimulatedInstrumentFittingCondition(instrument, _Side, audiogramComposer);

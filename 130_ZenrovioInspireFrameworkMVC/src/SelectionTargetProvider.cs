@@ -94,10 +94,10 @@ namespace Zenrovio.Inspire.Framework.MVC
             TargetManager.SoftInputLevel = CommonFittingDataFunctions.IsValidInputLevel((short)_TargetUserPrefs.TargetPrefs.TargetLevelSoft) ? (short)_TargetUserPrefs.TargetPrefs.TargetLevelSoft : 50;
             
             // calling is done so that future binaural fittings use the correct fitting formula.  
-            TargetManager.SetFittingFormula(Side.Binaural, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup));
+            TargetManager.SetFittingFormula(Side.Binaural, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null));
             // The right side gets the same default formula as binaural, chosen from the pediatric
             // group.
-            TargetManager.SetFittingFormula(Side.Right, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup));
+            TargetManager.SetFittingFormula(Side.Right, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null));
             
             TargetManager.EndTransaction();
         }

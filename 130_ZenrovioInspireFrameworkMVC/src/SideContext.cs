@@ -111,7 +111,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
         public virtual Side Side
         {
-            get { return Side.Unknown; }
+            get { return Side.Undefined; }
         }
 
         MemoryMode _MemoryMode = MemoryMode.Individual;
@@ -161,7 +161,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             }
             catch (Exception)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
 
                 return 0;
             }
@@ -181,7 +181,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             try {
                 return CurrentMemory.CurrentSettings;
             } catch (Exception) {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
                 return String.Empty;
             }
         }
@@ -282,7 +282,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             IFittingMdaV1 mda = (IFittingMdaV1)_AI.FittingMDA;
             _State.PediatricGroup = mda.PediatricGroup;
 
-            FittingDataManager.BindToInstrument(MyFittingCondition.GetAudiologyInstrument(Side), MyFittingCondition.GetContextInitializeCondition(Side), MyFittingCondition.GetDataLog(Side), Side, MyFittingCondition.AudiogramComposer);
+            FittingDataManager.BindToInstrument(MyFittingCondition.GetAudiologyInstrument(Side), MyFittingCondition.GetContextInitializeCondition(Side), MyFittingCondition.GetDataLog(Side), Side, MyFittingCondition.AudiogramComposer, 0);
 
             // Memory 0 is made current without events during binding, so listeners are not
             // notified while state is half built.
@@ -377,22 +377,22 @@ namespace Zenrovio.Inspire.Framework.MVC
         [WeakEvent("_CurrentMemoryEnabledChanged")]
         public event EventHandler CurrentMemoryEnabledChanged
         {
-            add { WeakMulticastDelegate.Add(ref _CurrentMemoryEnabledChanged, value); }
-            remove { WeakMulticastDelegate.Remove(ref _CurrentMemoryEnabledChanged, value); }
+            add { WeakMulticastDelegate<EventHandler>.Add(ref _CurrentMemoryEnabledChanged, value); }
+            remove { WeakMulticastDelegate<EventHandler>.Remove(ref _CurrentMemoryEnabledChanged, value); }
         }
 
         [WeakEvent("_AnyMemoryEnabledChanged")]
         public event EventHandler AnyMemoryEnabledChanged
         {
-            add { WeakMulticastDelegate.Add(ref _AnyMemoryEnabledChanged, value); }
-            remove { WeakMulticastDelegate.Remove(ref _AnyMemoryEnabledChanged, value); }
+            add { WeakMulticastDelegate<EventHandler>.Add(ref _AnyMemoryEnabledChanged, value); }
+            remove { WeakMulticastDelegate<EventHandler>.Remove(ref _AnyMemoryEnabledChanged, value); }
         }
 
         [WeakEvent("_AnyMemoryEnvironmentChanged")]
         public event MemoryEnvironmentChangeEventHandler AnyMemoryEnvironmentChanged
         {
-            add { WeakMulticastDelegate.Add(ref _AnyMemoryEnvironmentChanged, value); }
-            remove { WeakMulticastDelegate.Remove(ref _AnyMemoryEnvironmentChanged, value); }
+            add { WeakMulticastDelegate<MemoryEnvironmentChangeEventHandler>.Add(ref _AnyMemoryEnvironmentChanged, value); }
+            remove { WeakMulticastDelegate<MemoryEnvironmentChangeEventHandler>.Remove(ref _AnyMemoryEnvironmentChanged, value); }
         }
 
         public bool IsCurrentMemoryEnabled
@@ -488,8 +488,8 @@ namespace Zenrovio.Inspire.Framework.MVC
             {
                 // RETD-8728 once a custom memory is loaded it needs to be like a normal memory, best fit shouldn't keep it custom anymore
                 if (bestFitMode == BestFitMode.BestFitAll || bestFitMode == BestFitMode.BestFitSingle ||
-                    bestFitMode == BestFitMode.BestFitTinnitus || bestFitMode == BestFitMode.TargetMatchAll ||
-                    bestFitMode == BestFitMode.TargetMatchSingle)
+                    bestFitMode == BestFitMode.BestFitTinnitus || bestFitMode == BestFitMode.TargetFitAll ||
+                    bestFitMode == BestFitMode.TargetFitSingle)
                 {
                     // Any side that is not Left is treated as Right here.
                     var otherSide = Side == Side.Left ? Side.Right : Side.Left;
@@ -515,13 +515,13 @@ namespace Zenrovio.Inspire.Framework.MVC
                 case BestFitMode.BestFitSingle:
                     bestFitter.BestFitSingle();
                     break;
-                case BestFitMode.TargetMatchTinnitus:
+                case BestFitMode.TargetFitTinnitus:
                     bestFitter.TargetMatchTinnitus();
                     break;
-                case BestFitMode.TargetMatchAll:
+                case BestFitMode.TargetFitAll:
                     bestFitter.TargetMatchAll();
                     break;
-                case BestFitMode.TargetMatchSingle:
+                case BestFitMode.TargetFitSingle:
                     bestFitter.TargetMatchSingle();
                     break;
                 default:
@@ -658,7 +658,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     isValidAudiogram &= newAudiogram.Valid(otherSideInstrument.Side, ((IFittingMdaV1) otherSideInstrument.FittingMDA).FittingFormula);
                 }
 
-                FittingDataManager.SetMainAudiogram(newAudiogram, Side, AudiogramMode.FromAudiogramGraph);
+                FittingDataManager.SetMainAudiogram(newAudiogram, Side, AudiogramMode.FromAudiogramGraph, false);
 
                 mda.PutAudiogramIntoMDA(newAudiogram, Side);
                 mda.AudiogramThresholdSource = AudiogramSource.Measured;
@@ -672,8 +672,8 @@ namespace Zenrovio.Inspire.Framework.MVC
                     IFittingMdaV6 otherSideMda = FittingDataManager.GetInstrument(otherSide)?.Instrument?.FittingMDA as IFittingMdaV6;
                     if (otherSideMda != null)
                     {
-                        otherSideMda.CopyAudiogramFrom(Instrument.FittingMDA);
-                        FittingDataManager.SetMainAudiogram(otherSideMda.GetAudiogramCopy(), otherSide, AudiogramMode.FromAudiogramGraph);
+                        otherSideMda.CopyAudiogramFrom((IFittingMdaV1)Instrument.FittingMDA);
+                        FittingDataManager.SetMainAudiogram(otherSideMda.GetAudiogramCopy(), otherSide, AudiogramMode.FromAudiogramGraph, false);
                     }
                 }
 

@@ -34,10 +34,10 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// </summary>
         /// <param name="side">Office system side</param>
         /// <returns>Audiology Side</returns>
-        public static Side GetAudiologySide(OfficeSystemSide side)
+        public static Side GetAudiologySide(this OfficeSystemSide side)
         {
             // Any value not listed below leaves Side.Unknown as the result instead of throwing.
-            Side returnValue = Side.Unknown;
+            Side returnValue = Side.Undefined;
             switch (side)
             {
                 case OfficeSystemSide.Unknown:
@@ -68,7 +68,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// </summary>
         /// <param name="side">Audiology Side</param>
         /// <returns>Office system side</returns>
-        public static OfficeSystemSide GetOfficeSystemSide(Side side)
+        public static OfficeSystemSide GetOfficeSystemSide(this Side side)
         {
             switch (side)
             {

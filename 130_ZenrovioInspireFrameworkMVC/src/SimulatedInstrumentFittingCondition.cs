@@ -45,7 +45,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         public override FittingFormula GetFittingFormula(Side side)
         {
             // No formula is defined for a simulated fitting.
-            return FittingFormula.Unknown;
+            return FittingFormula.Undefined;
         }
 
         /// <summary>

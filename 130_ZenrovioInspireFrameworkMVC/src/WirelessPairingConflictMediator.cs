@@ -75,9 +75,9 @@ namespace Zenrovio.Inspire.Framework.MVC
             // need no prompt.
             switch (result)
             {
-                case E2EPairingResult.NEW1_OLD2:
-                case E2EPairingResult.NEW2_OLD1:
-                case E2EPairingResult.PROCEED_SERVER_OVERWRITE:
+                case E2EPairingResult.LeftPairedRightNotPaired:
+                case E2EPairingResult.LeftNotPairedRightPaired:
+                case E2EPairingResult.LeftAndRightPairedNotTogether:
                 {
                     // The flag is set before prompting, so a cancelled prompt is not shown again
                     // on a later call.
@@ -95,7 +95,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     break;
                 }
 
-                case E2EPairingResult.AUDIOWAREHOUSE_DETECTED_IN_AID_PAIR_MODE:
+                case E2EPairingResult.MonaurallyPaired:
                 {
                     if (this.monauralPromptHasBeenCalled == false)
                     {
@@ -143,7 +143,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// <returns>E2EPairingResult indicating E2E pairing result</returns>
         private static E2EPairingResult DetermineE2EPairing(GenericPair<MediateConflictInfo> mediateConflictInfos)
         {
-            E2EPairingResult result = E2EPairingResult.NONE;
+            E2EPairingResult result = E2EPairingResult.NeitherPaired;
 
             MediateConflictInfo left = mediateConflictInfos.GetValue(Side.Left);
             MediateConflictInfo right = mediateConflictInfos.GetValue(Side.Right);
@@ -159,21 +159,21 @@ namespace Zenrovio.Inspire.Framework.MVC
                 if (ValidAddress(right.PairedInstrumentAddress) == false
                     && ValidAddress(left.PairedInstrumentAddress) == false)
                 {
-                    result = E2EPairingResult.NONE;
+                    result = E2EPairingResult.NeitherPaired;
                 }
 
                 // Only the left aid holds a pairing.
                 if (ValidAddress(left.PairedInstrumentAddress)
                     && ValidAddress(right.PairedInstrumentAddress) == false)
                 {
-                    result = E2EPairingResult.NEW1_OLD2;
+                    result = E2EPairingResult.LeftPairedRightNotPaired;
                 }
 
                 // Only the right aid holds a pairing.
                 if (ValidAddress(left.PairedInstrumentAddress) == false
                     && ValidAddress(right.PairedInstrumentAddress))
                 {
-                    result = E2EPairingResult.NEW2_OLD1;
+                    result = E2EPairingResult.LeftNotPairedRightPaired;
                 }
 
                 // Runs last, so when both aids hold a pairing its result replaces any set above.
@@ -186,11 +186,11 @@ namespace Zenrovio.Inspire.Framework.MVC
                     if (right.InstrumentAddress == left.PairedInstrumentAddress
                         && left.InstrumentAddress == right.PairedInstrumentAddress)
                     {
-                        result = E2EPairingResult.ALREADY_PAIRED_TO_EACH_OTHER;
+                        result = E2EPairingResult.LeftAndRightPairedTogether;
                     }
                     else
                     {
-                        result = E2EPairingResult.PROCEED_SERVER_OVERWRITE;
+                        result = E2EPairingResult.LeftAndRightPairedNotTogether;
                     }
                 }
             }
@@ -205,8 +205,8 @@ namespace Zenrovio.Inspire.Framework.MVC
                 if (my.IsWirelessSupported)
                 {
                     result = ValidAddress(my.PairedInstrumentAddress)
-                        ? E2EPairingResult.AUDIOWAREHOUSE_DETECTED_IN_AID_PAIR_MODE
-                        : E2EPairingResult.AUDIOWAREHOUSE_NONE_DETECTED_IN_AID_PAIR_MODE;
+                        ? E2EPairingResult.MonaurallyPaired
+                        : E2EPairingResult.MonaurallyNotPaired;
                 }
             }
 

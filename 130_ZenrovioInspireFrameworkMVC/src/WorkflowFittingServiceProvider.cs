@@ -564,7 +564,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
         public FittingFormula GetDefaultFittingFormula()
         {
-            return ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup);
+            return ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null);
         }
     }
 }

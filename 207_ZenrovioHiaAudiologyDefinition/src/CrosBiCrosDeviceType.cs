@@ -40,6 +40,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         HA = 26,
         PP = 27,
         RICCROS = 28,
-        Tesla100 = 29
+        Tesla100 = 29,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        CrosMixedGain = 30,
+        CrosExchangedGain = 31,
+        BaseStation = 32
     }
 }

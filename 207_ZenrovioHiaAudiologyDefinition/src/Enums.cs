@@ -151,7 +151,15 @@ namespace Zenrovio.Hia.Audiology.Definition
         BTE2 = 138,
         ITS = 139,
         OTE = 140,
-        RIC_MICRO = 141
+        RIC_MICRO = 141,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        BestCanalReceiver = 142,
+        BestReceiverInTheEar = 143,
+        BteReceiverInTheCanal = 144,
+        CicReceiverInTheCanal = 145,
+        MicroRitReceiverInTheCanal = 146,
+        RitReceiverInTheCanal = 147,
+        Isk = 148
     }
 
 	/// <summary>
@@ -215,7 +223,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		// Named by the fitting reports (086) of another version of the program; no file gives their numbers.
 		IIC = 143,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        ISOF = 144
+        ISOF = 144,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        MinuetLShell = 145
     }
 
 	/// <summary>
@@ -534,7 +544,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         Nido = 52,
         Renoir = 53,
         Sonar = 54,
-        TrialInstrument = 55
+        TrialInstrument = 55,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        V = 56
     }
 
 	/// <summary>
@@ -943,7 +955,12 @@ namespace Zenrovio.Hia.Audiology.Definition
 		WindScreenedGFR = 20,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         HearingReceiver = 21,
-        OpenMed = 22
+        OpenMed = 22,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        Occluded = 23,
+        Open = 24,
+        CHRO = 25,
+        HidingAtProcessor = 26
     }
 
 

@@ -773,7 +773,36 @@ namespace Zenrovio.Hia.Audiology.Definition
         VoiceCancellationWithSelfLearning = 767,
         VoiceNotificationVolume = 768,
         WatchmanProcessor = 769,
-        XbitCarbon = 770
+        XbitCarbon = 770,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        AcousticPlumbing_Modeling_Vent = 771,
+        AdvancedREM = 772,
+        Audiometer = 773,
+        AutomatedRealEar = 774,
+        DataLogFeatureValidation = 775,
+        DualCompression = 776,
+        E2EPairedTinnitus = 777,
+        E2E_REV2 = 778,
+        ExpansionMeetingInUIchange1 = 779,
+        ExpansionMeetingInUIchange2 = 780,
+        FittingMemorySynchronization = 781,
+        FourChannelAudiogram = 782,
+        IntuisHandshake = 783,
+        LNT_Config_Parameters = 784,
+        LowLevelGainRedux = 785,
+        MonauralSpeechEnhancement = 786,
+        NoiseOnly = 787,
+        OriginalUIBasis2009 = 788,
+        Reserve_Output_Step_Size = 789,
+        SpeechMapping = 790,
+        StandardREM = 791,
+        SupportsBluetoothLowEnergyDistanceChecking = 792,
+        TinnitusBrightnessOutputShaping = 793,
+        VoiceActivityDetection = 794,
+        VoiceRelevantFocusingSettingPerBand = 795,
+        VoiceRelevantFocusingSettingPerFixedBands = 796,
+        WirelessAdvanced = 797,
+        WirelessMobileConfiguration = 798
     }
 
     /// <summary>

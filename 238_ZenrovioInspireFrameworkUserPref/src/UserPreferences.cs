@@ -600,7 +600,9 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         TargetsDSLv5_nHL_To_eHL = 263,
         TargetsDefaultGain = 264,
         TargetsDefaultLimits = 265,
-        TargetsDesiredTargetFormat = 266
+        TargetsDesiredTargetFormat = 266,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        ProductCatalog = 267
     }
     #endregion UserPreference Enumerations
 }

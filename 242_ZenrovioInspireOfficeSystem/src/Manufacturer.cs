@@ -25,6 +25,15 @@ namespace Zenrovio.Inspire.OfficeSystem
     Torrefen,
     Dravenia,
     Elroto = 18,
+    // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+    Audiosonics = 19,
+    Siemens = 20,
+    Zounds = 21,
+    Etymotic = 22,
+    Resoundlinx = 23,
+    Widex = 24,
+    Individual = 25,
+    AllSet500C = 26
     #endregion FIELDS
   }
 }

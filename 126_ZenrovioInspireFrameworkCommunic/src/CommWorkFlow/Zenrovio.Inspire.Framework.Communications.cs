@@ -479,7 +479,13 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         SwapFitWithLiveFitting,
         UpgradeFirmware,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        SessionLiveTuning = 12
+        SessionLiveTuning = 12,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        New = 13,
+        Compatible = 14,
+        Sync = 15,
+        LiveWithAlgorithmMode1 = 16,
+        SwapFit = 17
     }
 
     /// <summary>

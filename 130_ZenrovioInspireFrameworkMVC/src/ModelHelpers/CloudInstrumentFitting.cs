@@ -249,7 +249,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
 
 				// Keys are returned only when the call result is Successful, even if the service
 				// returned an object.
-				return callResult == CloudServiceCallResult.Successful ? accessKeys : null;
+				return callResult == CloudServiceCallResult.Success ? accessKeys : null;
 			}
 			catch (RemotingException re)
 			{
@@ -424,7 +424,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
 
 				accessKeys = CloudService.Instance.GetRealTimeRemoteProgrammingAccessKeys(userId, patientId, out callResult);
 
-				return callResult == CloudServiceCallResult.Successful ? accessKeys : null;
+				return callResult == CloudServiceCallResult.Success ? accessKeys : null;
 			}
 			catch (RemotingException re)
 			{
@@ -540,7 +540,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
 			loadFittingWorker.RunWorkerCompleted += LoadFitting_Completed;
 			loadFittingWorker.RunWorkerAsync();
 
-			DataTracking.TrackData.TrackCloudFittingLaunched(isRealTime: true);
+			DataTracking.TrackData.TrackCloudFittingLaunched(isSynchronous: true);
 
 			AppController.Instance.ShowRemoteProgrammingSessionLoadingDialog();
 		}
@@ -561,7 +561,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
 			loadFittingWorker.RunWorkerCompleted += LoadFitting_Completed;
 
 			loadFittingWorker.RunWorkerAsync();
-			DataTracking.TrackData.TrackCloudFittingLaunched(isRealTime: false);
+			DataTracking.TrackData.TrackCloudFittingLaunched(isSynchronous: false);
 
 			AppController.Instance.ShowRemoteProgrammingSessionLoadingDialog();
 		}

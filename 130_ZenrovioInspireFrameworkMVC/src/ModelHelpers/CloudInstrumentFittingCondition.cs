@@ -32,7 +32,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
             {
                 CloudHearingAidData = _cloudHearingAidData,
                 AssociatedPatient = associatedPatient,
-                DataStatus = CloudDataStatus.Good
+                DataStatus = CloudDataStatus.Ready
             };
 
             // Any source other than Simulated is treated as patient audiogram data.

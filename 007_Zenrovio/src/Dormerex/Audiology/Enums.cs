@@ -135,7 +135,9 @@ namespace Zenrovio.Hia.Audiology
         NALNL1_LO = 86,
         NALNL2_HI = 87,
         RenorirStandard_Ric = 88,
-        SpatialHearingBestFit = 89
+        SpatialHearingBestFit = 89,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        Derived_Audioscan = 90
     }
 
     public enum FittingRangeRuleCategory
@@ -369,7 +371,11 @@ namespace Zenrovio.Hia.Audiology
         RecalculatedAudiogram = 4,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         Standard = 5,
-        Unknown = 6
+        Unknown = 6,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        Ucl = 7,
+        Simulated = 8,
+        Measured = 9
     }
 
     public enum AudiologyIdentityMdaAccessMode
@@ -462,7 +468,11 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         Adult = 7,
         No_improvement = 8,
-        User5 = 9
+        User5 = 9,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        New = 10,
+        MoreAggressive = 11,
+        Custom = 12
     }
 
     public enum BestFitFitting
@@ -519,6 +529,8 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         ADULT_EXPERIENCED = 2,
         ADULT_UNEXPERIENCED = 3,
+        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        CLIENT_TYPE_CHILD_LT3 = 4
     }
 
     public enum Connector
