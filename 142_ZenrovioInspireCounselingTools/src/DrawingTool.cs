@@ -62,5 +62,12 @@ namespace Zenrovio.Inspire.CounselingTools
         {
             _isDrawing = false;
         }
+
+        /// <summary>
+        /// Typed text reaching the canvas; none of the shape tools takes text, so the base ignores it.
+        /// </summary>
+        internal virtual void TextInput(TextCompositionEventArgs e)
+        {
+        }
     }
 }

@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using Zenrovio.Inspire.Controls.General.WPF.Commands;
+using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
 {

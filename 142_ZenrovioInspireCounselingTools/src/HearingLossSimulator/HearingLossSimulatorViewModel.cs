@@ -13,6 +13,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Zenrovio.Inspire.Controls.General.WPF;
+using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
@@ -227,7 +228,7 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
             {
                 // None and Custom are ignored. Selecting one of them would leave the preset mode
                 // with nothing displayable.
-                if (value != AudiogramPresetType.None && value != AudiogramPresetType.Custom)
+                if (value != AudiogramPresetType.Unknown && value != AudiogramPresetType.Separator)
                 {
                     CurrentlySelectedAudiogramPresetType = value;
                     CurrentlyDisplayedAudiogramMode = HLSAudiogramMode.Preset;
@@ -439,7 +440,7 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
                 _CurrentDisplayedAudiogramMode = value;
                 // A Custom preset cannot be displayed as a preset, so the view falls back to the
                 // normal chart instead.
-                if (_CurrentDisplayedAudiogramMode == HLSAudiogramMode.Preset && GetLastSelectedAudiogramPresetType(CurrentSide) == AudiogramPresetType.Custom)
+                if (_CurrentDisplayedAudiogramMode == HLSAudiogramMode.Preset && GetLastSelectedAudiogramPresetType(CurrentSide) == AudiogramPresetType.Separator)
                 {
                     _CurrentDisplayedAudiogramMode = HLSAudiogramMode.Normal;
                 }
@@ -499,14 +500,14 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
 
         public AudiogramPresetType GetLastSelectedAudiogramPresetType(Side side)
         {
-            AudiogramPresetType audiogramPresetType = AudiogramPresetType.None;            
+            AudiogramPresetType audiogramPresetType = AudiogramPresetType.Unknown;            
             if (_lastSelectedAudiogramPresetTypes.ContainsKey(side))
             {
                 audiogramPresetType = _lastSelectedAudiogramPresetTypes[side];
             }
             // When this side has no preset, the other side's choice is used, so picking a preset
             // on one ear is enough to show it on both.
-            if (audiogramPresetType == AudiogramPresetType.None && _lastSelectedAudiogramPresetTypes.ContainsKey(side.OtherSide()))
+            if (audiogramPresetType == AudiogramPresetType.Unknown && _lastSelectedAudiogramPresetTypes.ContainsKey(side.OtherSide()))
             {
                 audiogramPresetType = _lastSelectedAudiogramPresetTypes[side.OtherSide()];
             }
@@ -570,7 +571,7 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
         public bool PresetEnabled
         {
             // Disable for None and Custom
-            get { return !(CurrentlySelectedAudiogramPresetType == AudiogramPresetType.None || CurrentlySelectedAudiogramPresetType == AudiogramPresetType.Custom); }
+            get { return !(CurrentlySelectedAudiogramPresetType == AudiogramPresetType.Unknown || CurrentlySelectedAudiogramPresetType == AudiogramPresetType.Separator); }
             set{}
         }
 
@@ -596,21 +597,21 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
 
         public SortedList<int, double> LeftBCPoints
         {
-            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetBoneThresholdCurve(Side.Left).Curve, AudiogramPointType.Tested); }
+            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetBoneThresholdCurve(Side.Left).Curve, AudiogramPointType.Normal); }
         }
 
         public SortedList<int, double> RightBCPoints
         {
-            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetBoneThresholdCurve(Side.Right).Curve, AudiogramPointType.Tested); }
+            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetBoneThresholdCurve(Side.Right).Curve, AudiogramPointType.Normal); }
         }
 
         public SortedList<int, double> RightAudiogramPoints
         {
-            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetATLCurve(Side.Right).Curve, AudiogramPointType.Tested); }
+            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetATLCurve(Side.Right).Curve, AudiogramPointType.Normal); }
         }
         public SortedList<int, double> LeftAudiogramPoints
         {
-            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetATLCurve(Side.Left).Curve, AudiogramPointType.Tested); }
+            get { return GetAudiogramCurveAsSortedList(CurrentlyDisplayedAudiogram.GetATLCurve(Side.Left).Curve, AudiogramPointType.Normal); }
         }
 
         public SortedList<int, double> LeftBCPointsNoResponse
@@ -909,9 +910,9 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
             AudiogramCurve uclCurve = RawCurrentlyDisplayedAudiogram.GetUCLCurve(side);
             AudiogramCurve bcCurve = RawCurrentlyDisplayedAudiogram.GetBoneThresholdCurve(side);
 
-            UpdateSeriesCollection(atlCurve, FittingAudiogramCurveType.ATL, side);
+            UpdateSeriesCollection(atlCurve, FittingAudiogramCurveType.ACL, side);
             UpdateSeriesCollection(uclCurve, FittingAudiogramCurveType.UCL, side);
-            UpdateSeriesCollection(bcCurve, FittingAudiogramCurveType.BoneConduction, side);
+            UpdateSeriesCollection(bcCurve, FittingAudiogramCurveType.BCL, side);
         }
 
         private void UpdateAudiogramPresetViews()
@@ -941,18 +942,18 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
                 // The hidden points stretch a threshold curve with more than one point to 250 Hz
                 // and 8000 Hz, using the first and last thresholds, so the drawn line spans the
                 // chart. Curves with one point are not extended.
-                if (curveType == FittingAudiogramCurveType.ATL && curve.Count > 1)
+                if (curveType == FittingAudiogramCurveType.ACL && curve.Count > 1)
                 {
                     //Only add 250 if the first frequency is greater than 250
                     if (curve[hz] == curve.First().Value && frequency > 250)
-                        updatedCurve.Add(new AudiometricPoint(250, db, AudiogramPointType.Tested, true));
+                        updatedCurve.Add(new AudiometricPoint(250, db, AudiogramPointType.Normal, true));
                 }
                 updatedCurve.Add(new AudiometricPoint(frequency, db, curve[hz].AudiogramPointType));
                 
                 //Add hidden extension points after last frequency
-                if (curveType == FittingAudiogramCurveType.ATL && value > 1 && curve.IndexOfKey(hz) == (value - 1) && frequency < 8000)
+                if (curveType == FittingAudiogramCurveType.ACL && value > 1 && curve.IndexOfKey(hz) == (value - 1) && frequency < 8000)
                 {
-                    updatedCurve.Add(new AudiometricPoint(8000, db, AudiogramPointType.Tested, true));
+                    updatedCurve.Add(new AudiometricPoint(8000, db, AudiogramPointType.Normal, true));
                 }
             }
         }
@@ -1090,7 +1091,7 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
                 case HLSAudiogramMode.Preset:
                     // With no preset chosen for this ear or the other one, the ear keeps the
                     // curves it already shows.
-                    if (GetLastSelectedAudiogramPresetType(side) == AudiogramPresetType.None)
+                    if (GetLastSelectedAudiogramPresetType(side) == AudiogramPresetType.Unknown)
                     {
                         return;
                     }
@@ -1256,9 +1257,9 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
 
             // All three sides are set to None so that GetLastSelectedAudiogramPresetType finds no
             // fallback from the other ear.
-            InitializeLastSelectedAudiogramPresetTypes(Side.Left, AudiogramPresetType.None);
-            InitializeLastSelectedAudiogramPresetTypes(Side.Right, AudiogramPresetType.None);
-            InitializeLastSelectedAudiogramPresetTypes(Side.Binaural, AudiogramPresetType.None);
+            InitializeLastSelectedAudiogramPresetTypes(Side.Left, AudiogramPresetType.Unknown);
+            InitializeLastSelectedAudiogramPresetTypes(Side.Right, AudiogramPresetType.Unknown);
+            InitializeLastSelectedAudiogramPresetTypes(Side.Binaural, AudiogramPresetType.Unknown);
 
             // When the patient has data for only one ear, the view starts on that ear.
             if (!Model.PatientAudiogramHasAudiogramOnSide(Side.Right) && Model.PatientAudiogramHasAudiogramOnSide(Side.Left) && CurrentSide != Side.Left)
@@ -1482,7 +1483,7 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
                 bool show = false;
                 // bool.Parse throws unless the theme string is "True" or "False" in any letter
                 // case.
-                if (bool.Parse(StringThemeManager.GetString(ThemeString.Display_LifestyleSolution)))
+                if (bool.Parse(StringThemeManager.GetString(ThemeString.ShowLifestyleSolutions)))
                 {
                     show = true;
                 }

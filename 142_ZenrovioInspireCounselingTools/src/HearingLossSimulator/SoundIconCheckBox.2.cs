@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
     /// A check box that exposes one read-only flag, true while the pointer is over it or it is
     /// checked, so a template can highlight both states with a single trigger.
     /// </summary>
-    public class SoundIconCheckBox : CheckBox
+    public partial class SoundIconCheckBox : CheckBox
     {
         /// <summary>
         /// Registered read-only so only this class can write the flag; outside code and bindings

@@ -81,15 +81,15 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
         {
             switch (presetType)
             {
-                case AudiogramPresetType.Flat_Mild:
+                case AudiogramPresetType.GradFlatMild:
                     _presetBrush = (Brush)resources["hls_grad_flat_mild"];
                     _disabledPresetBrush = (Brush)resources["hls_grad_flat_mild_disabled"];
                     return;
-                case AudiogramPresetType.Flat_Moderate:
+                case AudiogramPresetType.GradFlatModerate:
                     _presetBrush = (Brush)resources["hls_grad_flat_moderate"];
                     _disabledPresetBrush = (Brush)resources["hls_grad_flat_moderate_disabled"];
                     return;
-                case AudiogramPresetType.Flat_Severe:
+                case AudiogramPresetType.GradFlatSevere:
                     _presetBrush = (Brush)resources["hls_grad_flat_severe"];
                     _disabledPresetBrush = (Brush)resources["hls_grad_flat_severe_disabled"];
                     return;
@@ -99,47 +99,47 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
                     return;
                 // These keys do not follow the enum names; the resource dictionary must contain
                 // exactly these strings.
-                case AudiogramPresetType.Audiogram_500Mild_1KModerate:
+                case AudiogramPresetType.Precip1500MildMod:
                     _presetBrush = (Brush)resources["hls__500mild_mod"];
                     _disabledPresetBrush = (Brush)resources["hls__500mild_mod_disabled"];
                     return;
-                case AudiogramPresetType.Audiogram_500Moderate_1KSevere:
+                case AudiogramPresetType.Precip1500ModSev:
                     _presetBrush = (Brush)resources["hls__500mod_severe"];
                     _disabledPresetBrush = (Brush)resources["hls__500mod_severe_disabled"];
                     return;
-                case AudiogramPresetType.Audiogram_500Moderate_2KMild:
+                case AudiogramPresetType.Precip2000MildMod:
                     _presetBrush = (Brush)resources["hls__000mild_mod"];
                     _disabledPresetBrush = (Brush)resources["hls__000mild_mod_disabled"];
                     return;
-                case AudiogramPresetType.Audiogram_500Moderate_2KSevere:
+                case AudiogramPresetType.Precip2000Severe:
                     _presetBrush = (Brush)resources["hls__000mod_severe"];
                     _disabledPresetBrush = (Brush)resources["hls__000mod_severe_disabled"];
                     return;
-                case AudiogramPresetType.Rising_Mild:
+                case AudiogramPresetType.RisingMild:
                     _presetBrush = (Brush)resources["hls_grad_rising_mild"];
                     _disabledPresetBrush = (Brush)resources["hls_grad_rising_mild_disabled"];
                     return;
-                case AudiogramPresetType.Rising_Moderate:
+                case AudiogramPresetType.RisingModerate:
                     _presetBrush = (Brush)resources["hls_grad_rising_mod"];
                     _disabledPresetBrush = (Brush)resources["hls_grad_rising_mod_disabled"];
                     return;
-                case AudiogramPresetType.Rising_Severe:
+                case AudiogramPresetType.RisingSevere:
                     _presetBrush = (Brush)resources["hls_grad_rising_severe"];
                     _disabledPresetBrush = (Brush)resources["hls_grad_rising_severe_disabled"];
                     return;
-                case AudiogramPresetType.Slope_Mild:
+                case AudiogramPresetType.SteeplySlopingMild:
                     _presetBrush = (Brush)resources["hls_steep_slope_mild"];
                     _disabledPresetBrush = (Brush)resources["hls_steep_slope_mild_disabled"];
                     return;
-                case AudiogramPresetType.Slope_Moderate:
+                case AudiogramPresetType.SteeplySlopingModerate:
                     _presetBrush = (Brush)resources["hls_steep_slope_mod"];
                     _disabledPresetBrush = (Brush)resources["hls_steep_slope_mod_disabled"];
                     return;
-                case AudiogramPresetType.Slope_Severe:
+                case AudiogramPresetType.SteeplySlopingSevere:
                     _presetBrush = (Brush)resources["hls_steep_slope_severe"];
                     _disabledPresetBrush = (Brush)resources["hls_steep_slope_severe_disabled"];
                     return;
-                case AudiogramPresetType.Cookiebite:
+                case AudiogramPresetType.CookieBite:
                     _presetBrush = (Brush)resources["hls_cookiebite"];
                     _disabledPresetBrush = (Brush)resources["hls_cookiebite_disabled"];
                     return;

@@ -1,3 +1,5 @@
+using Zenrovio.Hia.Audiology;
+
 namespace Zenrovio.Hia.Audiology.Feature.Diagnostics
 {
     /// <summary>
@@ -6,5 +8,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Diagnostics
     /// </summary>
     public interface ITinnitusDiagnostics : IDiagnostics
     {
+        /// <summary>
+        /// The modelled response of the tinnitus stimulus in the given memory.
+        /// </summary>
+        CurveCalculation GetStimulusResponse(int memoryIndex);
     }
 }
