@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Zenrovio.Hia.Engineering.Instrument.Controls;
 
 namespace Zenrovio.Inspire.TechnicalToolbox
 {

@@ -101,8 +101,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             Dock = DockStyle.Fill;
             InitializeComponent();
             // Theme colors replace the designer's red and blue splitter backgrounds.
-            scRightLog.BackColor = ColorTheme.GetColor(ThemeColor.RightSideLine1);
-            scLeftLog.BackColor = ColorTheme.GetColor(ThemeColor.LeftSideLine1);
+            scRightLog.BackColor = ColorTheme.GetColor(ThemeColor.RightSideColor);
+            scLeftLog.BackColor = ColorTheme.GetColor(ThemeColor.LeftSideColor);
 
             PopulatePage();
         }
@@ -243,7 +243,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             {
                 // The failure is logged and swallowed, and the caller gets "N/A". A getter that
                 // throws therefore cannot break grid building or logging.
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ExceptionVerbosityLevel.MinorException, "");
             }
 
             return "N/A";
@@ -731,7 +731,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             {
                 // A failure is logged and swallowed, and whatever choices were added before it are
                 // returned.
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ExceptionVerbosityLevel.MinorException, "");
             }
 
             return choices;
@@ -817,7 +817,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             dgvRightGrid.Columns.Add(dgvPanelIsEnabled);
             // Visual styles are turned off so the themed header color takes effect.
             dgvRightGrid.EnableHeadersVisualStyles = false;
-            dgvRightGrid.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.RightSideLine1);
+            dgvRightGrid.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.RightSideColor);
             dgvRightGrid.ColumnHeadersDefaultCellStyle.ForeColor = Color.White;
             dgvRightGrid.BackgroundColor = Color.FromArgb(224, 224, 224);
             dgvRightGrid.RowHeadersVisible = false;
@@ -878,7 +878,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             dgvPanelIsEnabled2.SortMode = DataGridViewColumnSortMode.NotSortable;
             dgvLeftGrid.Columns.Add(dgvPanelIsEnabled2);
             dgvLeftGrid.EnableHeadersVisualStyles = false;
-            dgvLeftGrid.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.LeftSideLine1);
+            dgvLeftGrid.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.LeftSideColor);
             dgvLeftGrid.ColumnHeadersDefaultCellStyle.ForeColor = Color.White;
             dgvLeftGrid.BackgroundColor = Color.FromArgb(224, 224, 224);
             dgvLeftGrid.RowHeadersVisible = false;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
+using Curve = Zenrovio.Graphing.GraphControl.Curve;
 
 namespace Zenrovio.Inspire.TechnicalToolbox
 {

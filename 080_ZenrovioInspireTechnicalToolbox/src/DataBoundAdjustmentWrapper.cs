@@ -114,7 +114,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                     {
                         // A rejected position is only logged. The adjustment keeps its old value
                         // and the display parameter is not reset here.
-                        BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                        BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ExceptionVerbosityLevel.MinorException, "");
                     }
                 }
             }
@@ -155,7 +155,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             }
             catch (Exception) //getter may throw
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ExceptionVerbosityLevel.MinorException, "");
                 // If the getter fails, the display shows "N/A" and listeners are still notified.
                 _parameter.PerformanceString = "N/A";
             }
@@ -178,7 +178,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             }
             catch (Exception) //getter may throw
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug();
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(ExceptionVerbosityLevel.MinorException, "");
                 // All three values are reset, because a failure part way through would otherwise
                 // leave the count and arrays out of step.
                 _parameter.TaperCount = 0;

@@ -167,7 +167,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                         InstrumentContentTypes instrumentContentType =
                             new InstrumentContentTypes((InstrumentContentIdentifiers)Enum.GetValues(typeof(InstrumentContentIdentifiers)).GetValue(i));
                         
-                        var memoryTypeIds = _commServices.GetCommMgr().Agent.GetInstrument(side).FirmwareDefinitionSupport.MapInstrumentContentTypeToMemoryTypes(instrumentContentType);
+                        var memoryTypeIds = ((Zenrovio.Hia.Audiology.CommunicationsBase.Hia.HIAFirmwareDefinitionSupport)_commServices.GetCommMgr().Agent.GetInstrument(side).FirmwareDefinitionSupport).MapInstrumentContentTypeToMemoryTypes(instrumentContentType);
 
                         for (int j = 0; j < memoryTypeIds.Length; j++)
                         {
@@ -618,7 +618,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             SaveFileDialog saveFile = new SaveFileDialog();
             saveFile.Title = string.Format(System.Globalization.CultureInfo.InvariantCulture, "Save {0} Engineering Instrument", side);
             saveFile.Filter = "Engineering Instrument XML Files (*.xml)|*.xml";
-            if (saveFile.ShowDialog() == DialogResult.OK)
+            if (saveFile.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 EngineeringInstrument engineeringInstrument = ((HIAInstrument)ai).EngineeringInstrument;
 

@@ -207,7 +207,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             GetList(headerInfo, listCounter++).Add("StimulusMode: " + fi.ModelAndTargetParameters.InputStimulus);
 
             //new style data items.
-            if (fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ZenrovioAcousticPlumbing)
+            if (fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DeviceHasAcousticOptionsWithVent)
                 && fi.AcousticOptionSideManager.SelectedAcousticOption != null)
             {
                 // Commas in the option text are replaced with semicolons so the text stays in one
@@ -226,7 +226,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             // This line appears only for instruments with directionality, which shifts every
             // following entry down by one line relative to the other side.
-            if (fi.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directionality))
+            if (fi.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
                 GetList(headerInfo, listCounter++).Add("Directionality Mode: " + ((IAdjustment)fi.CurrentMemory.Adjustments["Directionality"]).PerformanceString);
             }

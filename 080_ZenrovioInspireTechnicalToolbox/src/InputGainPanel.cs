@@ -77,7 +77,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         private void InitializeSide(FittingInstrument fi, SideInfo sideInfo)
         {
             // set title
-            var leftTitle = new Title {Value = UITranslator.GetString(StringConstants.FittingSoftware_ToolboxInputGainTitle)};
+            var leftTitle = new Title {Value = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Description_HIAGainAtInputCurveData)};
             leftTitle.Color = sideInfo.GraphTitleColor;
             leftTitle.Font = new Font(FontFamily.GenericSansSerif, 16f, FontStyle.Bold);
             leftTitle.AntiAliased = true;
@@ -113,8 +113,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                             DashCap.Flat,
                             false),
                         new GridLineLabel(gridValue.ToString(CultureInfo.InvariantCulture),
-                            FontTheme.GetFont(ThemeFont.Graph_TickMark),
-                            ColorTheme.GetColor(ThemeColor.Fitting_Default_ActiveGroup),
+                            FontTheme.GetFont(ThemeFont.NormalSmall),
+                            ColorTheme.GetColor(ThemeColor.DefaultFontColor),
                             0.0f,
                             new Border(new LineStyle(SystemColors.WindowFrame,
                                 2.0f,
@@ -174,8 +174,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                             DashCap.Flat,
                             false),
                         new GridLineLabel(gridValue.ToString(CultureInfo.InvariantCulture),
-                            FontTheme.GetFont(ThemeFont.Graph_TickMark),
-                            ColorTheme.GetColor(ThemeColor.Fitting_Default_ActiveGroup),
+                            FontTheme.GetFont(ThemeFont.NormalSmall),
+                            ColorTheme.GetColor(ThemeColor.DefaultFontColor),
                             0.0f,
                             new Border(new LineStyle(SystemColors.WindowFrame,
                                 2.0f,
@@ -205,8 +205,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                                 DashCap.Flat,
                                 false),
                             new GridLineLabel("",
-                                FontTheme.GetFont(ThemeFont.Graph_TickMark),
-                                ColorTheme.GetColor(ThemeColor.Fitting_Default_ActiveGroup),
+                                FontTheme.GetFont(ThemeFont.NormalSmall),
+                                ColorTheme.GetColor(ThemeColor.DefaultFontColor),
                                 0.0f,
                                 new Border(new LineStyle(SystemColors.WindowFrame,
                                     2.0f,
@@ -602,7 +602,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             /// </summary>
             public Dictionary<int, CheckBox> ChannelCurveCheckBoxes = new Dictionary<int, CheckBox>();
             public Color GraphTitleColor { get; set; }
-            public TrackBar Slider { get; set; }
+            public System.Windows.Forms.TrackBar Slider { get; set; }
             public CheckBox CustomCurveCheckBox { get; set; }
 
             /// <summary>

@@ -37,7 +37,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // Adaptive expansion is editable only when the right instrument's definition supports
             // BinauralRealTimeSpeechF1. Short-circuit evaluation means the instrument is consulted
             // only after RightMDA is known to be non-null.
-            rightAdaptiveExpansionAppliedCheckBox.Enabled = RightMDA != null && _Fitting.RightContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralRealTimeSpeechF1);
+            rightAdaptiveExpansionAppliedCheckBox.Enabled = RightMDA != null && _Fitting.RightContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveExpansionThresholds);
             
             // The "is" test is false for a null record. When the record is null or not V2, these
             // controls keep whatever enabled state they already had.
@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 rightActsLikeADRVCCheckBox.Enabled = RightMDA != null;
                 // First target match also needs the FirstTargetMatch feature on the right
                 // instrument.
-                rightFirstTargetMatchAppliedToMem6CheckBox.Enabled = RightMDA != null && _Fitting.RightContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FirstTargetMatch);
+                rightFirstTargetMatchAppliedToMem6CheckBox.Enabled = RightMDA != null && _Fitting.RightContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ApplyTargetMatchToMem6DuringFirstFit);
             }
 
             if (RightMDA != null)
@@ -161,7 +161,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 leftAutoFitCheckBox.Enabled = LeftMDA != null;
 
             // Requires the BinauralRealTimeSpeechF1 feature on the left instrument's definition.
-            leftAdaptiveExpansionAppliedCheckBox.Enabled = LeftMDA != null && _Fitting.LeftContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralRealTimeSpeechF1);
+            leftAdaptiveExpansionAppliedCheckBox.Enabled = LeftMDA != null && _Fitting.LeftContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveExpansionThresholds);
             
             // False for a null record, so these controls keep their previous enabled state when
             // the record is absent or not V2.
@@ -171,7 +171,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 leftRemoteControlTypeComboBox.Enabled = LeftMDA != null;
                 leftRemoteControlStyleComboBox.Enabled = LeftMDA != null;
                 leftActsLikeADRVCCheckBox.Enabled = LeftMDA != null;
-                leftFirstTargetMatchAppliedToMem6CheckBox.Enabled = LeftMDA != null && _Fitting.LeftContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FirstTargetMatch);
+                leftFirstTargetMatchAppliedToMem6CheckBox.Enabled = LeftMDA != null && _Fitting.LeftContext.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ApplyTargetMatchToMem6DuringFirstFit);
             }
 
             if (LeftMDA != null)
@@ -301,12 +301,12 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // and the device unchanged.
             if (rightHasBlankProductLineIDCheckBox.Checked)
             {
-                ((IAudiologyIdentityMda)RightIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.Full;
+                ((IAudiologyIdentityMda)RightIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.FullAccess;
                 // ProductLineId is set while the identity record is in Full access mode, and
                 // Limited is restored immediately afterward. If this assignment throws, the record
                 // is left in Full mode.
                 RightIdentityMda.ProductLineId = 0;
-                ((IAudiologyIdentityMda)RightIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.Limited;
+                ((IAudiologyIdentityMda)RightIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.Normal;
                 // After the in-memory change, the blank product line id is also sent to the right
                 // instrument through its binaural feature command agent.
                 _Fitting.FittingDataManager.GetInstrument(RightMDA.Side).SideCommServices.GetInterface<IBinauralFeatureCommandServices>().FeatureCommandAgent.WriteBlankProductLineID(RightMDA.Side);
@@ -321,11 +321,11 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // Only the checked transition blanks anything. Unchecking does nothing.
             if (leftHasBlankProductLineIDCheckBox.Checked)
             {
-                ((IAudiologyIdentityMda)LeftIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.Full;
+                ((IAudiologyIdentityMda)LeftIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.FullAccess;
                 // Written under Full access, then dropped back to Limited. An exception here skips
                 // the restore.
                 LeftIdentityMda.ProductLineId = 0;
-                ((IAudiologyIdentityMda)LeftIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.Limited;
+                ((IAudiologyIdentityMda)LeftIdentityMda).AccessMode = AudiologyIdentityMdaAccessMode.Normal;
                 // Sends the blanking command to the left instrument for the record's side.
                 _Fitting.FittingDataManager.GetInstrument(LeftMDA.Side).SideCommServices.GetInterface<IBinauralFeatureCommandServices>().FeatureCommandAgent.WriteBlankProductLineID(LeftMDA.Side);
             }

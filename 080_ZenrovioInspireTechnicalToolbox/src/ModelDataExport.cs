@@ -100,7 +100,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                     new CurveCalculation(target.SoftTargetCurve, "Soft Target", string.Format(CultureInfo.InvariantCulture, "{0} dB SPL", target.SoftLevel)),
                     new CurveCalculation(target.AverageTargetCurve, "Average Target", string.Format(CultureInfo.InvariantCulture, "{0} db SPL", target.AverageLevel)),
                     new CurveCalculation(target.LoudTargetCurve, "Loud Target", string.Format(CultureInfo.InvariantCulture, "{0} db SPL", target.LoudLevel)),
-                    new CurveCalculation(Zenrovio.Hia.Audiology.Curve.SpectralConvert(target.MaxTargetCurve, target.LoudTargetCurve.Keys.ToArray(), Zenrovio.Framework.ExtensionMethod.Traveler), "Max Target", string.Empty)
+                    new CurveCalculation(Zenrovio.Hia.Audiology.Curve.SpectralConvert(target.MaxTargetCurve, target.LoudTargetCurve.Keys.ToArray(), Zenrovio.Framework.ExtensionMethod.Default), "Max Target", string.Empty)
                 };
 
                 targetCurves.Add(memory.MemoryIndex, curveSet);
@@ -233,7 +233,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             AddDisplayMode(fi, sheetData, shareStringPart, isBinaural, currentRowToAddInfo++);
             AddStimulusMode(fi, sheetData, shareStringPart, isBinaural, currentRowToAddInfo++);
             AddAccousticPlumbingItem(fi, sheetData, shareStringPart, isBinaural, currentRowToAddInfo++);
-            if (fi.Instrument.Definition.SupportsCircuitFeature(Hia.Audiology.Definition.CircuitFeatures.Directionality))
+            if (fi.Instrument.Definition.SupportsCircuitFeature(Hia.Audiology.Definition.CircuitFeatures.Directional))
                 AddDirectionalityMode(fi, sheetData, shareStringPart, isBinaural, memoryIndex, currentRowToAddInfo++);
             AddFittingFormulaMode(fi, sheetData, shareStringPart, isBinaural, currentRowToAddInfo++);
             AddRECDSourceMode(fi, sheetData, shareStringPart, isBinaural, currentRowToAddInfo++);
@@ -444,7 +444,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // The acoustic option is used only when the instrument supports that feature and has a
             // selection. Otherwise the plumbing item's description is used, and "N/A" when neither
             // is set.
-            if (fi.Instrument.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.AcousticOptions) && fi.AcousticOptionSideManager.SelectedAcousticOption != null)
+            if (fi.Instrument.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.DeviceHasAcousticOptionsWithVent) && fi.AcousticOptionSideManager.SelectedAcousticOption != null)
             {
                 accousticPlumbingMode.Append(fi.AcousticOptionSideManager.SelectedAcousticOption.ToString());
             }

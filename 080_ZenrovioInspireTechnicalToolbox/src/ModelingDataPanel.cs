@@ -140,8 +140,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                     Value = x,
                     Label = new GridLineLabel
                     {
-                        Font = FontTheme.GetFont(ThemeFont.NumericText),
-                        Color = ColorTheme.GetColor(ThemeColor.FontColorMedium),
+                        Font = FontTheme.GetFont(ThemeFont.Normal),
+                        Color = ColorTheme.GetColor(ThemeColor.DefaultFontColor),
                         AntiAliased = true,
                         Value = GetFrequencyString(x),
                         Alignment = StringAlignment.Center,
@@ -168,8 +168,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                     Value = y,
                     Label = new GridLineLabel
                     {
-                        Font = FontTheme.GetFont(ThemeFont.NumericText),
-                        Color = ColorTheme.GetColor(ThemeColor.FontColorMedium),
+                        Font = FontTheme.GetFont(ThemeFont.Normal),
+                        Color = ColorTheme.GetColor(ThemeColor.DefaultFontColor),
                         AntiAliased = true,
                         Value = y.ToString(CultureInfo.CurrentCulture),
                         Alignment = StringAlignment.Center,

@@ -135,7 +135,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             ExportModelCentersCommand = new ExportVisibleCurvesCommand(this, exportFrequencies);
             // The fixed frequency list is offered only from this firmware generation on; otherwise
             // the command stays null.
-            if (sampleInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.ToFirmware().IsGreaterThanOrEqualTo(Firmware.GermaniumOne))
+            if (sampleInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.ToFirmware().IsGreaterThanOrEqualTo(Firmware.Tesla))
             {
                 int[] teslaExportFrequencies = { 100, 156, 469, 781, 1094, 1406, 1718, 2031, 2344, 2654, 2969, 3281, 3594, 3906, 4219, 4531, 4844, 5156, 5625, 6250, 6875, 7500, 8125, 8750, 9375, 10000 };
                 ExportTeslaModelCentersCommand = new ExportVisibleCurvesCommand(this, teslaExportFrequencies);
@@ -328,7 +328,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             CurveCalculationViewModel MusicTargetViewModel = null;
 
-            if ((_Fitting.LeftFittingInstrument.Instrument ?? _Fitting.RightFittingInstrument.Instrument).Definition.SupportsAudiologyFeature(AudiologyFeature.MusicTarget))
+            if ((_Fitting.LeftFittingInstrument.Instrument ?? _Fitting.RightFittingInstrument.Instrument).Definition.SupportsAudiologyFeature(AudiologyFeature.FittingGoalMusic))
             {
                 Tree<Curve> leftmTargetCurves = CreateMusicTargetCurves(_Fitting.LeftFittingInstrument, _LeftGraph);
                 Tree<Curve> rightmTargetCurves = CreateMusicTargetCurves(_Fitting.RightFittingInstrument, _RightGraph);
@@ -414,7 +414,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
         private Tree<Curve> CreateDynamicModelCurves(FittingInstrument fi, GraphControl parentGraph)
         {
-            MainstayModelCurves dynamicModelCurves = (fi.ModelAndTargetParameters.ViewMode == ViewMode.DspDomain)
+            MainstayModelCurves dynamicModelCurves = (fi.ModelAndTargetParameters.ViewMode == ViewMode.Gain)
                                                        ? (MainstayModelCurves)fi.GetModelCurves<ModelGainCurves>()
                                                        : fi.GetModelCurves<ModelOutputCurves>();
             Tree<Curve> curveTree = new Tree<Curve>();
@@ -589,7 +589,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             yield return new CurveCalculation(target.LoudTargetCurve, "Loud Target", GetInputLevelString(target.LoudLevel));
             // The maximum target is resampled onto the loud target's frequencies so it plots on
             // the same x points. This needs LoudTargetCurve to be non-null.
-            yield return new CurveCalculation(AudiologyCurve.SpectralConvert(target.MaxTargetCurve, target.LoudTargetCurve.Keys.ToArray(), ExtensionMethod.ByInput), "Max Target", string.Empty);
+            yield return new CurveCalculation(AudiologyCurve.SpectralConvert(target.MaxTargetCurve, target.LoudTargetCurve.Keys.ToArray(), ExtensionMethod.Default), "Max Target", string.Empty);
             yield return new CurveCalculation(target.CurrentRECDCurve, "RECD", string.Empty);
             yield return new CurveCalculation(target.CurrentREUGCurve, "REUG", string.Empty);
             yield return new CurveCalculation(target.CurrentMLECurve, "MLE", string.Empty);
@@ -615,7 +615,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
         private Tree<Curve> CreateMusicTargetCurves(FittingInstrument fi, GraphControl parentGraph)
         {
-            Target target = fi.GetTargetForFittingFormula(fi.CurrentMemoryIndex, FittingFormula.ZenrovioMusicOne);
+            Target target = fi.GetTargetForFittingFormula(fi.CurrentMemoryIndex, FittingFormula.MusicZenrovio);
             Tree<Curve> targetCurves = new Tree<Curve>();
 
             if (target != null)
@@ -703,7 +703,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             yield return new CurveCalculation(target.LoudTargetCurve, "Loud Target", GetInputLevelString(target.LoudLevel));
             // This is the same resampling as for the standard targets; the music target group
             // reuses these four calculations.
-            yield return new CurveCalculation(AudiologyCurve.SpectralConvert(target.MaxTargetCurve, target.LoudTargetCurve.Keys.ToArray(), ExtensionMethod.ByInput), "Max Target", string.Empty);
+            yield return new CurveCalculation(AudiologyCurve.SpectralConvert(target.MaxTargetCurve, target.LoudTargetCurve.Keys.ToArray(), ExtensionMethod.Default), "Max Target", string.Empty);
         }
 
         private Tree<Curve> CreateFBCCurves(FittingInstrument fi, GraphControl parentGraph)
@@ -945,7 +945,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         #region Standard Defaults/Comparison
         private static CurveStyle GetDefaultCurveStyle()
         {
-            return new CurveStyle { AntiAliased = true, CurveType = CurveType.Linear, Width = 2.0F };
+            return new CurveStyle { AntiAliased = true, CurveType = Zenrovio.Graphing.GraphControl.CurveType.Linear, Width = 2.0F };
         }
 
         private bool AreCurvesEqual(Curve c1, Curve c2)

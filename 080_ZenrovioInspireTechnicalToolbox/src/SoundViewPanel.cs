@@ -125,7 +125,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 m_dgRightSoundView.BackColor = Color.FromArgb(224, 224, 224);
                 m_dgRightSoundView.Dock = DockStyle.Fill;
                 m_dgRightSoundView.EnableHeadersVisualStyles = false;
-                m_dgRightSoundView.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.RightBackground);
+                m_dgRightSoundView.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.RightSideColor);
                 m_dgRightSoundView.ColumnHeadersDefaultCellStyle.ForeColor = Color.White;
                 m_dgRightSoundView.Tag = RIGHT;
                 m_dgRightSoundView.MouseDown += new MouseEventHandler(M_dgRightSoundView_MouseDown);
@@ -134,7 +134,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 m_dgLeftSoundView.BackColor = Color.FromArgb(224, 224, 224);
                 m_dgLeftSoundView.Dock = DockStyle.Fill;
                 m_dgLeftSoundView.EnableHeadersVisualStyles = false;
-                m_dgLeftSoundView.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.LeftBackground);
+                m_dgLeftSoundView.ColumnHeadersDefaultCellStyle.BackColor = ColorTheme.GetColor(ThemeColor.LeftSideColor);
                 m_dgLeftSoundView.ColumnHeadersDefaultCellStyle.ForeColor = Color.White;
                 m_dgLeftSoundView.Tag = LEFT;
                 m_dgLeftSoundView.MouseDown += new MouseEventHandler(M_dgLeftSoundView_MouseDown);

@@ -46,7 +46,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 {
                     // If an add fails, the collection is returned holding only the choices added
                     // before the failure.
-                    Zenrovio.Framework.Logging.BasicLogManager.GetLogger(typeof(TargetChoices)).SwallowedExceptionDebug(exc);
+                    Zenrovio.Framework.Logging.BasicLogManager.GetLogger(typeof(TargetChoices)).SwallowedExceptionDebug(1, exc.Message, exc);
                 }
                 return targetChoicesCollection;
             }

@@ -86,7 +86,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             m_dgRightTarget.BackColor = Color.FromArgb(224, 224, 224);
             m_dgRightTarget.Dock = DockStyle.Fill;
-            m_dgRightTarget.HeaderBackColor = ColorTheme.GetColor(ThemeColor.MediumBlue);
+            m_dgRightTarget.HeaderBackColor = ColorTheme.GetColor(ThemeColor.RightSideColor);
 
             // Same rules as the right ear; see above.
             if (_Fitting.LeftContext.IsValidContext)
@@ -105,7 +105,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             m_dgLeftTarget.BackColor = Color.FromArgb(224, 224, 224);
             m_dgLeftTarget.Dock = DockStyle.Fill;
-            m_dgLeftTarget.HeaderBackColor = ColorTheme.GetColor(ThemeColor.MediumRed);
+            m_dgLeftTarget.HeaderBackColor = ColorTheme.GetColor(ThemeColor.LeftSideColor);
 
             }
             // Added after the using block so the table joins this control with its layout already

@@ -129,7 +129,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 Label toneFrequencyLabel = new Label
                 {
                     Font = FontTheme.GetFont(ThemeFont.Normal),
-                    ForeColor = ColorTheme.GetColor(ThemeColor.Primary),
+                    ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue),
                     Text = "Frequency:",
                     TextAlign = ContentAlignment.MiddleRight,
                     Width = 90,
@@ -153,7 +153,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 Label toneFrequencyUnits = new Label
                 {
                     Font = FontTheme.GetFont(ThemeFont.Normal),
-                    ForeColor = ColorTheme.GetColor(ThemeColor.Primary),
+                    ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue),
                     Text = "Hz",
                     TextAlign = ContentAlignment.MiddleLeft,
                     Location = new Point(235, 50)
@@ -163,7 +163,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 Label toneLevelLabel = new Label
                 {
                     Font = FontTheme.GetFont(ThemeFont.Normal),
-                    ForeColor = ColorTheme.GetColor(ThemeColor.Primary),
+                    ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue),
                     Text = "Level:",
                     TextAlign = ContentAlignment.MiddleRight,
                     Width = 90,
@@ -183,7 +183,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 Label toneLevelUnits = new Label
                 {
                     Font = FontTheme.GetFont(ThemeFont.Normal),
-                    ForeColor = ColorTheme.GetColor(ThemeColor.Primary),
+                    ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue),
                     Text = "dB",
                     TextAlign = ContentAlignment.MiddleLeft,
                     Location = new Point(235, 75)
@@ -196,7 +196,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 // left is not.
                 m_leftRadioButton.Checked = m_leftRadioButton.Enabled;
                 m_leftRadioButton.Font = FontTheme.GetFont(ThemeFont.Normal);
-                m_leftRadioButton.ForeColor = ColorTheme.GetColor(ThemeColor.Primary);
+                m_leftRadioButton.ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue);
                 m_leftRadioButton.Text = "Left Instrument";
                 m_leftRadioButton.TextAlign = ContentAlignment.MiddleLeft;
                 m_leftRadioButton.Width = 180;
@@ -206,7 +206,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 m_rightRadioButton = new RadioButton();
                 m_rightRadioButton.Enabled = (m_rightConnectedInstrument != null);
                 m_rightRadioButton.Font = FontTheme.GetFont(ThemeFont.Normal);
-                m_rightRadioButton.ForeColor = ColorTheme.GetColor(ThemeColor.Primary);
+                m_rightRadioButton.ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue);
                 m_rightRadioButton.Text = "Right Instrument";
                 m_rightRadioButton.TextAlign = ContentAlignment.MiddleLeft;
                 m_rightRadioButton.Width = 180;
@@ -218,8 +218,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 Controls.Add(m_rightRadioButton);
 
                 m_startButton = new RoundButton();
-                m_startButton.Font = FontTheme.GetFont(ThemeFont.Small);
-                m_startButton.ForeColor = ColorTheme.GetColor(ThemeColor.Primary);
+                m_startButton.Font = FontTheme.GetFont(ThemeFont.NormalSmall);
+                m_startButton.ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue);
                 m_startButton.Width = 75;
                 m_startButton.Text = "Start";
                 m_startButton.Location = new Point(95, 175);
@@ -227,8 +227,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 Controls.Add(m_startButton);
 
                 m_stopButton = new RoundButton();
-                m_stopButton.Font = FontTheme.GetFont(ThemeFont.Small);
-                m_stopButton.ForeColor = ColorTheme.GetColor(ThemeColor.Primary);
+                m_stopButton.Font = FontTheme.GetFont(ThemeFont.NormalSmall);
+                m_stopButton.ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue);
                 m_stopButton.Width = 75;
                 m_stopButton.Text = "Stop";
                 m_stopButton.Enabled = false;
@@ -245,8 +245,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             else
             {
                 Label message = new Label();
-                message.Font = FontTheme.GetFont(ThemeFont.SmallHeading);
-                message.ForeColor = ColorTheme.GetColor(ThemeColor.Primary);
+                message.Font = FontTheme.GetFont(ThemeFont.NormalSmallBold);
+                message.ForeColor = ColorTheme.GetColor(ThemeColor.PrimaryBlue);
                 message.Text = "In order to generate tones you must have a connected instrument and be in a live fitting.";
                 message.Location = new Point(25, 50);
                 message.AutoSize = true;
@@ -502,7 +502,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // The calculation runs on a clone so that test mode never touches the live instrument.
             instrument = (IAudiologyInstrument)instrument.Clone();
             // CalculationOnly mode computes values without affecting the hardware.
-            instrument.EnterTestMode(Hia.Audiology.Instrument.TestMode.CalculationOnly);
+            instrument.EnterTestMode(Hia.Audiology.Instrument.TestMode.UserGain);
 
             // Save to state of CurveCalculation.TrackCalculations so it can be restored in the finally block.
             bool originalTrackResults = CurveCalculation.TrackCalculations;
@@ -513,10 +513,10 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
                 // Maximum output is taken as the insertion response to a 90 dB pure tone on a
                 // device-to-device coupler.
-                ModelCalculation mc = new ModelCalculation(instrument.Model, AudiologyModelCalculationType.Insertion, ModelConsumerType.Default, 0, new[] { InputLevel.Level90 })
+                ModelCalculation mc = new ModelCalculation(instrument.Model, AudiologyModelCalculationType.AcousticOutput, ModelConsumerType.Default, 0, new[] { 90 })
                 {
-                    Coupler = (Coupler)CouplerType.Device2Device,
-                    InputStimulus = (InputStimulus)InputStimulusType.PureTone,
+                    Coupler = Coupler.TwoCC,
+                    InputStimulus = InputStimulus.Sinusoid,
                 };
                 // The indexer throws KeyNotFoundException if the rounded frequency is not among
                 // the calculated points.

@@ -263,7 +263,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // Best fit runs after the new mode is written, so the fit takes the new OCL mode into
             // account.
             if (_bestFitCheckbox.Checked)
-                sideContext.DoBestFit(BestFitMode.Match, true, true);
+                sideContext.DoBestFit(BestFitMode.TargetMatch, true, true);
 
             // Notifies listeners on both the fitting model and the instrument, so whatever view is
             // on show recalculates.

@@ -20,7 +20,7 @@ namespace Audiology.Feature.Providers.Koala
     /// <seealso cref="IAudiologyInstrumentProvider{TeslaInstrument}" />
     [Export(typeof(IAudiologyInstrumentProvider<TeslaInstrument>))]
     [Export(typeof(ITinnitusDiagnostics))]
-    internal class KoalaTinnitusFeatureProvider : TinnitusFeatureProviderBase<TeslaInstrument>, IAudiologyInstrumentProvider<TeslaInstrument>
+    internal class KoalaTinnitusFeatureProvider : TinnitusFeatureProviderBase<TeslaInstrument>, IAudiologyInstrumentProvider<TeslaInstrument>, ITinnitusDiagnostics
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="KoalaTinnitusFeatureProvider"/> class.
