@@ -54,8 +54,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 try
                 {
                     // Any failure in loading or in GetTypes skips the whole file, including types
-                    // found before the failure.
-                    foreach (var handlerType in Assembly.LoadFile(assemblyPath).GetTypes().Where(t => t.IsSubclassOf(typeof(HearingAidFirmwareUpgradeFactory))))
+                    // found before the failure. LoadFile takes only a full path; under Mono the
+                    // stripped code base above is relative to the root.
+                    foreach (var handlerType in Assembly.LoadFile(Path.GetFullPath(assemblyPath)).GetTypes().Where(t => t.IsSubclassOf(typeof(HearingAidFirmwareUpgradeFactory))))
                     {
                         // Example: "FooHearingAidFirmwareUpgradeFactory" gives prefix "Foo". A
                         // name without that text gives -1, and Substring then throws, skipping the

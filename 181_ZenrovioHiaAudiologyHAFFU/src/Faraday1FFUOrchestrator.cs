@@ -20,6 +20,7 @@ using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
 using Zenrovio.Hia.Engineering.Instrument;
 using Zenrovio.Hia.HardwareProgrammer;
 using HIAInstrument = Zenrovio.Hia.Audiology.InstrumentBase.Hia.HIAInstrument;
+using HAFFUException = Zenrovio.Hia.Engineering.FirmwareCommunications.HAFFUException;
 using ParameterState = Zenrovio.Hia.Engineering.Firmware.ParameterState;
 using Zenrovio.Hia.Engineering.Firmware.Data;
 using Zenrovio.Hia.Engineering.Firmware.Interfaces;
@@ -42,9 +43,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         private const ulong StartAddressMask = 0xFF_FFFF;
         #endregion //SDAStartAddress mask
 
-        protected ActiveCM3 originalActiveImage = ActiveCM3.None;
-        protected ActiveCM3 originalParametersSection = ActiveCM3.None;
-        protected ActiveCM3 newParametersSection = ActiveCM3.None;
+        protected ActiveCM3 originalActiveImage = ActiveCM3.Unknown;
+        protected ActiveCM3 originalParametersSection = ActiveCM3.Unknown;
+        protected ActiveCM3 newParametersSection = ActiveCM3.Unknown;
 
         /// <summary> Contains meta data about the image to be programmed. </summary>
         private readonly HAFirmwareFieldUpgradeInfo _upgradeInfo;
@@ -167,13 +168,13 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         /// <remarks>Faraday1 nuances to Tatra5</remarks>
         protected override void PerformDownloadToHA(DateTime powerOnDelayExpiration, string sourceFW, string destinationFW)
         {  
-            UpdateDownloadStatus(FFUProgressID.Status);
+            UpdateDownloadStatus(FFUProgressID.Initializing);
             LogInfoEntry("Faraday1FFUOrchestrator::PerformDownload - Loading Firmware Definitions");                        
             bool verified = true;
             EngineeringInstrument ei = (EngineeringInstrument)_hiaInstrument;
                         
             // Do FittingMDA Check to determine if we are in Encrypted mode
-            HAFirmwareUpgradeStatus haUpgradeStatus = _hiaInstrument.FittingMDA.HAFirmwareUpgradeStatus;
+            HAFirmwareUpgradeState haUpgradeStatus = ((IFittingMdaV1)_hiaInstrument.FittingMDA).HAFirmwareUpgradeStatus;
             bool haInAppStatus = _hiaInstrument.DoesCurrentFFUStateInclude(HAFirmwareUpgradeState.AppImageConfirmed);
             DateTime waitTimeComplete = DateTime.Now;
             int loopCount = 0;
@@ -196,7 +197,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             }
             ulong activeAppStartAddress = GetSDAStartAddress();
 
-            if (!IsBleProgrammer() && ffuCommDef.FirmwareProtocol.IsValidCommand(InstrumentCommand.BLERadio))
+            if (!IsBleProgrammer() && ffuCommDef.FirmwareProtocol.IsValidCommand(InstrumentCommand.RFDisable))
             {
                 // Wireless is disabled when the app image is not yet confirmed, when the SDA
                 // already points at the application, or when source and target firmware are the
@@ -228,7 +229,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             for (int retryCount = maxSsiRetryCount; retryCount >= 0; retryCount--)
             {
                 currentBlocksWritten = 0;
-                UpdateDownloadStatus(FFUProgressID.AppCm3);
+                UpdateDownloadStatus(FFUProgressID.DownloadingFirmware);
                 try
                 {
                     LogInfoEntry("Faraday1FFUOrchestrator::Firmware Download Process - Started");
@@ -368,14 +369,14 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     Console.WriteLine(String.Format(CultureInfo.InvariantCulture, "Encrypted Firmware Download Time - Duration = {0}, Elapsed = {1}", firmwareLoadedTime - endTimeTatraSsi, firmwareLoadedTime - waitTimeComplete));
                        
 
-                    if (!_hiaInstrument.DoesCurrentFFUStateInclude(HAFirmwareUpgradeState.UnencryptedCodeCopied))
+                    if (!_hiaInstrument.DoesCurrentFFUStateInclude(HAFirmwareUpgradeState.NFMIComplete))
                     {
                         verified = UploadUnencryptedFirmwareImage(NFMIImageFileBlocks, MemoryTypeID.FlashSmallBlock);
                         DateTime verifyTimeStopWatch = DateTime.Now;
 
                         Console.WriteLine(String.Format(CultureInfo.InvariantCulture, "Verify Time - Duration = {0}, Elapsed = {1}", verifyTimeStopWatch - firmwareLoadedTime, verifyTimeStopWatch - waitTimeComplete));
 
-                        UpdateFWUpgradeState(HAFirmwareUpgradeState.UnencryptedCodeCopied);
+                        UpdateFWUpgradeState(HAFirmwareUpgradeState.NFMIComplete);
                     }
 
                     // A continue on the last attempt ends the loop with verified false, which is
@@ -901,10 +902,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         protected virtual void PerformDownloadToHAPart2()
         {
             // Initialize the aid to allow image download.
-            if (!_hiaInstrument.DoesCurrentFFUStateInclude(HAFirmwareUpgradeState.AppToggleComplete))
+            if (!_hiaInstrument.DoesCurrentFFUStateInclude(HAFirmwareUpgradeState.RadioPart2Complete))
             {
                 LogInfoEntry(string.Format(CultureInfo.InvariantCulture, "Faraday1FFUOrchestrator::PerformDownloadToHAPart2 - Started"));
-                UpdateDownloadStatus(FFUProgressID.AppImage);
+                UpdateDownloadStatus(FFUProgressID.DownloadingFirmwarePart2);
 
                 // Get the product's active image and the recovery parameter section.
                 ActiveCM3 imageInUse = GetActiveBLEImage(ffuCommDef, _hiaInstrument, true);
@@ -958,7 +959,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             // Take a firmware definition from projectdata that corresponds to the target firmware.
             FirmwareConfig tConfig = _upgradeInfo.TargetFirmwareConfig;
             FirmwareDefinitionFactory tFirmwareDefinitionFactory = new FirmwareDefinitionFactory();
-            FirmwareDefinition tTargetFirmwareDefinition = (FirmwareDefinition)FirmwareDataBuilder.CreateFirmwareData(ConsumerApplicationType.HIA, tConfig, FirmwareDefinitionType.Default);
+            FirmwareDefinition tTargetFirmwareDefinition = (FirmwareDefinition)FirmwareDataBuilder.CreateFirmwareData(ConsumerApplicationType.HI, tConfig, FirmwareDefinitionType.Default);
             FirmwareDataBuilder.EnablePrivateParameters(tTargetFirmwareDefinition);
 
             // We want to check the past-current firmware definitions to see if we have a blocks and parameters, and determine
@@ -1094,7 +1095,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         {
             LogInfoEntry(String.Format(CultureInfo.InvariantCulture, "Faraday1FFUOrchestrator::PerformDownloadToHAPart3 - Started"));
             
-            UpdateDownloadStatus(FFUProgressID.AppImageConfimation);
+            UpdateDownloadStatus(FFUProgressID.DownloadingFirmwarePart3);
 
             // The DSP32 blocks are written only while Image1 is active. Any other state aborts
             // with an SSI verification exception.
@@ -1539,7 +1540,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     ImageInUseDouble), def.InstrumentHandle.ProgrammerChannel);
             }
 
-            if (activeImage == ActiveCM3.None)
+            if (activeImage == ActiveCM3.Unknown)
             {
                 throw new HAFFUErrorException("Could not determine the active image: encountered an unknown value.",
                     def.InstrumentHandle.ProgrammerChannel);

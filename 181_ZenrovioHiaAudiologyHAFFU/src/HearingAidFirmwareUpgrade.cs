@@ -582,12 +582,12 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
 
             FileStream serializationFileStream = null;
 
-            EncryptionType encryptionType = EncryptionType.SymmetricCSP;
+            EncryptionType encryptionType = EncryptionType.PlainText;
             // CSP is used only when PreferUnencryptedFWDEF is "true", in any case. Otherwise
             // BouncyCastle is used. SaveDataFile applies the same rule, so both kinds of file are
             // encrypted the same way for a given setting.
             if (string.Compare(SDKAppSettings.GetAppSettingFromAnywhere("PreferUnencryptedFWDEF"), "true", true, CultureInfo.InvariantCulture) != 0) {
-                encryptionType = EncryptionType.SymmetricBouncyCastle;
+                encryptionType = EncryptionType.DES;
             }
             // FileMode.Create truncates any earlier file at this path, and file names depend only
             // on the HUID, so each save replaces the previous backup.
@@ -828,7 +828,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                         sb.Append(memBlockData);
                     }
 
-                    var digSB = new StringBuilder(ei.SerializeParametersByMemoryType(mtid, Engineering.Instrument.EngineeringInstrument.SerializationParameterFormat.Decimal));
+                    var digSB = new StringBuilder(ei.SerializeParametersByMemoryType(mtid, Engineering.Instrument.EngineeringInstrument.SerializationParameterFormat.Digital));
                     if (paramsToNotSerialize != null) {
                         foreach (var paramBlock in paramsToNotSerialize) {
                             if (!string.IsNullOrEmpty(paramBlock?.Item1)) {
@@ -898,9 +898,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
         internal static void SaveDataFile(string fileName, string xmlString) {
             // The setting applies as in SaveParametersToFile: "true" gives CSP, anything else
             // gives BouncyCastle.
-            EncryptionType encryptionType = EncryptionType.SymmetricBouncyCastle;
+            EncryptionType encryptionType = EncryptionType.DES;
             if (string.Compare(SDKAppSettings.GetAppSettingFromAnywhere("PreferUnencryptedFWDEF"), "true", true, CultureInfo.InvariantCulture) == 0) {
-                encryptionType = EncryptionType.SymmetricCSP;
+                encryptionType = EncryptionType.PlainText;
             }
             ASCIIEncoding encoding = new ASCIIEncoding();
             byte[] dataToEncrypt = encoding.GetBytes(xmlString);

@@ -22,6 +22,8 @@ using Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo;
 using Zenrovio.Hia.Engineering.IO;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Framework.Encryption;
+using HAFFUException = Zenrovio.Hia.Engineering.FirmwareCommunications.HAFFUException;
+using ProtocolException = Zenrovio.Hia.HardwareProgrammer.ProtocolException;
 
 
 namespace Zenrovio.Hia.Audiology.HAFFU
@@ -227,7 +229,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         /// </summary>
         private void PerformDownloadToHA()
         {
-            UpdateDownloadStatus(FFUProgressID.StartReadingFirmwareDefinition);
+            UpdateDownloadStatus(FFUProgressID.Initializing);
 
             m_log.Info("FFUOrchestrator::PerformDownload - Loading Firmware Definitions");
             ReadRCoreObjectFiles();
@@ -244,7 +246,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             {
                 // Progress starts again from zero on each pass.
                 this.currentBlocksWritten = 0;
-                UpdateDownloadStatus(FFUProgressID.StartReadingFirmwareDefinition);
+                UpdateDownloadStatus(FFUProgressID.Initializing);
                 try
                 {
                     DownloadDecryptionModule(this.ffuCommDef);
@@ -254,7 +256,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
                     // Depends on the decryption module written just above. Any result other than
                     // Ok stops the upgrade.
-                    if (SetDecryptionKey(this.DefaultKey) != Roxo200DecryptReturnCode.Ok)
+                    if (SetDecryptionKey(this.DefaultKey) != Roxo200DecryptReturnCode.Success)
                     {
                         HAFFUErrorException DecryptError =
                         new HAFFUErrorException("Unable to set encryption key");
@@ -286,14 +288,14 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
                     SetSDAStartAddress(Start); //RenoSSI start address!
 
-                    UpdateDownloadStatus(FFUProgressID.DownloadingDSPBootLoader);
+                    UpdateDownloadStatus(FFUProgressID.DownloadingBootLoader);
 
                     DownloadBootloader();
 
                     DateTime t4 = DateTime.Now;
                     Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Bootloader Download Time - Duration = {0}, Elapsed = {1}", (t4 - t3).ToString(), (t4 - t0).ToString()));
 
-                    UpdateDownloadStatus(FFUProgressID.DownloadingFirmwareImage);
+                    UpdateDownloadStatus(FFUProgressID.DownloadingFirmware);
 
                     DownloadFirmwareImage();
 
@@ -463,26 +465,26 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             #endregion
             switch (WriteAndDecryptBlock(ffuCommDef, bf))
             {
-                case (UInt16)Roxo200DecryptReturnCode.Ok:
-                    return Roxo200DecryptReturnCode.Ok;
+                case (UInt16)Roxo200DecryptReturnCode.Success:
+                    return Roxo200DecryptReturnCode.Success;
 
-                case (UInt16)Roxo200DecryptReturnCode.CheckSumError:
-                    return Roxo200DecryptReturnCode.CheckSumError;
+                case (UInt16)Roxo200DecryptReturnCode.CommChecksumFailure:
+                    return Roxo200DecryptReturnCode.CommChecksumFailure;
 
                 // An invalid key in mode 0 is tried again in the BasicKey mode. In any other mode
                 // the error is returned.
-                case (UInt16)Roxo200DecryptReturnCode.InvalidKeyError:
+                case (UInt16)Roxo200DecryptReturnCode.KeyChecksumFailure:
                     if (keyMode == 0)
                     {
                         return SetDecryptionKey((int)Roxo200DecryptKeyType.BasicKey);
                     }
                     {
-                        return Roxo200DecryptReturnCode.InvalidKeyError;
+                        return Roxo200DecryptReturnCode.KeyChecksumFailure;
                     }
 
                 // Status codes not listed above all become UndefinedError.
                 default:
-                    return Roxo200DecryptReturnCode.UndefinedError;
+                    return Roxo200DecryptReturnCode.Unrecognized;
             }
         }
 
@@ -522,12 +524,12 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         {
             bool DownloadAnyway;
             string BootLoaderVersionString;
-            if (this.ffuCommDef.FirmwareData.ParamExists(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, (ParamIndex)0))
+            if (this.ffuCommDef.FirmwareData.ParamExists(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, 0))
             {
-                this.ffuCommDef.FirmwareProtocol.Read(this.ffuCommDef.InstrumentHandle, this.ffuCommDef.FirmwareData, MemoryTypeID.ServiceInfo);
-                int BLMajor = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, (ParamIndex)0));
-                int BLMinor = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, (ParamIndex)1));
-                int BLBuild = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, (ParamIndex)2));
+                this.ffuCommDef.FirmwareProtocol.Read(this.ffuCommDef.InstrumentHandle, this.ffuCommDef.FirmwareData, MemoryTypeID.ServiceInfo, true);
+                int BLMajor = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, 0));
+                int BLMinor = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, 1));
+                int BLBuild = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.ServiceInfo, ParamIdentifier.BootLoaderMajorVersion, 2));
                 // Example: 2, 5 and 3 give "2.05.03", the string compared against
                 // bootloaderVersion.
                 BootLoaderVersionString = string.Format(CultureInfo.InvariantCulture, "{0}.{1:00}.{2:00}", BLMajor, BLMinor, BLBuild);
@@ -754,9 +756,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     //Get firmware error code
                     ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle,
                                                     ffuCommDef.FirmwareData,
-                                                    (MemoryTypeID)0x21e);
+                                                    (MemoryTypeID)0x21e, true);
 
-                    status = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue((MemoryTypeID)0x21e, (ParamIdentifier)68, (ParamIndex)0));
+                    status = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue((MemoryTypeID)0x21e, (ParamIdentifier)68, 0));
                 }
                 catch (ProtocolException e)
                 {
@@ -840,7 +842,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             // Append firmware definition file so that the new values get read correctly
             FirmwareDataBuilder.AppendToFirmwareDefinition(ffuCommDef.FirmwareData, DecryptFWDEF, null);
 
-            this.ffuCommDef.FirmwareProtocol.Read(this.ffuCommDef.InstrumentHandle, this.ffuCommDef.FirmwareData, (MemoryTypeID)0x21f);
+            this.ffuCommDef.FirmwareProtocol.Read(this.ffuCommDef.InstrumentHandle, this.ffuCommDef.FirmwareData, (MemoryTypeID)0x21f, true);
         }
 
         private string GetDataUnitFile(string FN)
@@ -1188,7 +1190,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             {
                 try
                 {
-                    if (def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.Timeout))
+                    if (def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.BusyStatus))
                     {
                         m_log.Debug("FFUOrchestrator::VerifyAidsAreIdle - Aid Timeout on channel (" +
                             def.InstrumentHandle.ProgrammerChannel.ToString(CultureInfo.InvariantCulture) + ")");

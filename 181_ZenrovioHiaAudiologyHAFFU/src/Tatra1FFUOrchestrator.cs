@@ -377,7 +377,7 @@ using Zenrovio.Hia.HardwareProgrammer;
            
             //Update the progress before anything happens
             //so the user knows something is going on.
-            this.UpdateDownloadStatus(FFUProgressID.FHHADownloadStarted);
+            this.UpdateDownloadStatus(FFUProgressID.Initializing);
             m_log.Info("Tatra1FFUOrchestrator::PerformDownload - Loading Firmware Definitions");
 
             //Load the firmware files to download.
@@ -404,7 +404,7 @@ using Zenrovio.Hia.HardwareProgrammer;
                 // Each pass restarts progress from zero because the images are written again in
                 // full.
                 currentBlocksWritten = 0;
-                this.UpdateDownloadStatus(FFUProgressID.FHHADownloadStarted);
+                this.UpdateDownloadStatus(FFUProgressID.Initializing);
                 try
                 {
                     //Download the decryption code - no encryption used
@@ -476,7 +476,7 @@ using Zenrovio.Hia.HardwareProgrammer;
                     // after a verified download is it switched to the bootloader start.
                     this.SetSDAStartAddress(startAddress);
 
-                    this.UpdateDownloadStatus(FFUProgressID.FHDownloadDataBegin);
+                    this.UpdateDownloadStatus(FFUProgressID.DownloadingBootLoader);
 
                     //If ifs updated - then force download of bootloader
                     bool forceDL = (SYSSecSpe & 0x00000004) != 0;
@@ -485,7 +485,7 @@ using Zenrovio.Hia.HardwareProgrammer;
                     DateTime BootloaderEndTime = System.DateTime.Now;
                     System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Bootloader Download Time - Duration = {0}, Elapsed = {1}", BootloaderEndTime - SSIEndTime, BootloaderEndTime - startTime));
 
-                    this.UpdateDownloadStatus(FFUProgressID.FHLastDownloadDataCompleted);
+                    this.UpdateDownloadStatus(FFUProgressID.DownloadingFirmware);
                     // Write order: unencrypted images, App and parameter images from the EDF
                     // files, forced bytes, then the encrypted image, with the boot check last.
                     this.DownloadUnencryptedFirmwareImage(this.ueFileBlocks);
@@ -514,11 +514,11 @@ using Zenrovio.Hia.HardwareProgrammer;
                         // since fixed indices are used here.
                         if (encFileBlock.FilePath !=null)
                         {  
-                           verified = ffuCommDef.FirmwareProtocol.VerifyEEPROMisBootable(ffuCommDef.FirmwareData, BLFileBlock.FirmwareImageBlocks[0].start, encFileBlock.FirmwareImageBlocks[1].address, ref SYSSecSpe);
+                           verified = ffuCommDef.FirmwareProtocol.VerifyEEPROMisBootable(ffuCommDef.FirmwareData, BLFileBlock.FirmwareImageBlocks[0].start, encFileBlock.FirmwareImageBlocks[1].address, out SYSSecSpe);
                         }
                         else
                         {
-                           verified = ffuCommDef.FirmwareProtocol.VerifyEEPROMisBootable(ffuCommDef.FirmwareData, BLFileBlock.FirmwareImageBlocks[0].start, AppFileBlocks[4].FirmwareImageBlocks[0].address, ref SYSSecSpe);
+                           verified = ffuCommDef.FirmwareProtocol.VerifyEEPROMisBootable(ffuCommDef.FirmwareData, BLFileBlock.FirmwareImageBlocks[0].start, AppFileBlocks[4].FirmwareImageBlocks[0].address, out SYSSecSpe);
                         }
                         m_log.Info(string.Format(CultureInfo.InvariantCulture, "Tatra1FFUOrchestrator::VerifyEEPROMisBootable - ###End - {0}", verified));
                     }
@@ -1371,7 +1371,7 @@ using Zenrovio.Hia.HardwareProgrammer;
        /// </summary>
        protected virtual string GetDataUnitFile(string FN)
        {
-            return Path.Combine(SDKAppSettings.GetProgramDataDataUnitsPath(), FN);
+            return Path.Combine(Zenrovio.Hia.Audiology.SDKAppSettings.GetProgramDataDataUnitsPath(), FN);
        }
 
 
@@ -1962,7 +1962,7 @@ using Zenrovio.Hia.HardwareProgrammer;
             {
                 try
                 {
-                    bool memStatus = def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.MemBusySemaphore);
+                    bool memStatus = def.FirmwareProtocol.GetStatus(def.InstrumentHandle.ProgrammerChannel, InstrumentStatus.BusyStatus);
 
                     if (memStatus)
                     {

@@ -326,7 +326,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             if ( ((AudiologyInstrumentBase)ai).IsMemoryBlockValidToSerialize( SerializationMemoryBlock.SparseParameterBlock ) )
             {
                 // ASCII encoding turns any non-ASCII character of the serialized XML into '?'.
-                byte[] xmlString = System.Text.ASCIIEncoding.ASCII.GetBytes( ai.Serialize( SerializationType.PrivateAndCommon ) );
+                byte[] xmlString = System.Text.ASCIIEncoding.ASCII.GetBytes( ai.Serialize( SerializationType.Normal ) );
                 newai.DeserializeIntoForUndo( xmlString );
                 ( (HIAInstrument)newai ).RecordMemoryBlockHasBeenRead( SerializationMemoryBlock.SparseParameterBlock );
 
@@ -416,13 +416,13 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     Version sourceVersion;
 
                     // set up HxReg etc to allow these setting to be saved
-                    commDef.FirmwareData.EnablePrivateParameters();
+                    FirmwareDataBuilder.EnablePrivateParameters(commDef.FirmwareData);
                     sourceVersion = upgradeInfo.SourceVersionInfo;
 
                     // file operations
-                    if (fittingFFUStatus != HAFirmwareUpgradeState.ResumingPrecompute && fittingFFUStatus != HAFirmwareUpgradeState.Downloading)
+                    if (fittingFFUStatus != HAFirmwareUpgradeState.FWUpgradeInProgress && fittingFFUStatus != HAFirmwareUpgradeState.Downloading)
                     {
-                        UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.ReadEEPROM);
+                        UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.SavingHearingAidSettings);
                         ReadEEPROMWithFWUpgradeProgress(commDef, false);
                         DateTime after1stRead = DateTime.Now;
                         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Read1 Time - Duration = {0}, Elapsed = {1}", (after1stRead - lastTime).ToString(), (after1stRead - lastTime).ToString()));
@@ -473,7 +473,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                             // resume precomputing or skip straight to reboot and restore. The
                             // change event is suspended while the status is set.
                             fittingMDA.SuspendFittingMDAChangedEvent();
-                            fittingMDA.HAFirmwareUpgradeStatus = HAFirmwareUpgradeState.ResumingPrecompute;
+                            fittingMDA.HAFirmwareUpgradeStatus = HAFirmwareUpgradeState.FWUpgradeInProgress;
                             fittingMDA.ResumeFittingMDAChangedEvent();
 
                             // writing to block 0x230 (EE) signals the Orchestrator that we are in the upgrade process
@@ -500,7 +500,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     m_log.Info("HIAProgrammingService::RunHAFirmwareUpgradeOperation - Orchestrator done");
                     DateTime after2ndRead = DateTime.Now;
                     Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Download Time - Duration = {0}, Elapsed = {1}", (after2ndRead - startTime).ToString(), (after2ndRead - lastTime).ToString()));
-                    UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.RestartInstrument);
+                    UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.Reboot1);
 
                     // Restart the instrument
                     hps.RebootHearingInstrumentAndWaitForNotBusy(aiHandle);
@@ -520,7 +520,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     _HAFirmwareUpgradeOrchestrator.RunPart3(CreateHAFirmwareUpgradeCommDefObject(aiHandle));
 
                     hps.EnableAidControls(aiHandle, false);
-                    ei.FirmwareData.EnablePrivateParameters();
+                    FirmwareDataBuilder.EnablePrivateParameters(ei.FirmwareData);
                     ReadEEPROMWithFWUpgradeProgress(hiaHandle.EngineeringHandle, ei, false);
                     DateTime after3rdRead = DateTime.Now;
                     Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Read2 Time - Duration = {0}, Elapsed = {1}", (after3rdRead - after2ndRead).ToString(), (after3rdRead - lastTime).ToString()));
@@ -597,7 +597,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                                 // Restart the instrument
                                 DateTime after4thRead = DateTime.Now;
                                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Hex Download Time - Duration = {0}, Elapsed = {1}", (after4thRead - after3rdRead).ToString(), (after4thRead - lastTime).ToString()));
-                                UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.RestoreParameters);
+                                UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.RestoringParameters);
                                 // A second reboot lets the restored binary blocks take effect. The
                                 // EEPROM is then re-read so that parameter restore starts from the
                                 // aid's current contents.
@@ -606,7 +606,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                                 // Reset the state
                                 _instrumentProgrammer.FirmwareProtocols[hiaHandle.EngineeringHandle].StopDSP();
                                 hps.EnableAidControls(aiHandle, false);
-                                ei.FirmwareData.EnablePrivateParameters();
+                                FirmwareDataBuilder.EnablePrivateParameters(ei.FirmwareData);
                                 ReadEEPROMWithFWUpgradeProgress(hiaHandle.EngineeringHandle, ei, false);
                                 DateTime after5thRead = DateTime.Now;
                                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Read3 Time - Duration = {0}, Elapsed = {1}", (after5thRead - after4thRead).ToString(), (after5thRead - lastTime).ToString()));
@@ -665,7 +665,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                                 DateTime after6thRead = DateTime.Now;
                                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Parameter restore Time - Duration = {0}, Elapsed = {1}", (after6thRead - after5thRead).ToString(), (after6thRead - lastTime).ToString()));
 
-                                UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.PostProcessing);
+                                UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.PerformingPostProcessing);
 
                                 // Perform any post processing here ...
                                 m_log.Info("HIAProgrammingService::RunHAFirmwareUpgradeOperation - Postprocessing");
@@ -704,7 +704,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                         hps.ClearDataLog(side, aiHandle, ai);
                         ((IFittingMdaV1)fittingMda).SuspendFittingMDAChangedEvent();
                         ((IFittingMdaV1)fittingMda).DataLogClearedTimeInUTC = DateTime.UtcNow;
-                        ((IFittingMdaV1)fittingMda).HAFirmwareUpgradeStatus = HAFirmwareUpgradeState.NotInProgress;
+                        ((IFittingMdaV1)fittingMda).HAFirmwareUpgradeStatus = HAFirmwareUpgradeState.FirmwareAndParametersValid;
                         ((IFittingMdaV1)fittingMda).ResumeFittingMDAChangedEvent();
                         _instrumentProgrammer.Write(hiaHandle.EngineeringHandle, ei.FirmwareData, MemoryTypeID.HAFirmwareUpgradeBlock, true, false, false);
 
@@ -722,7 +722,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                         }
 
                         updatedAI = new PostFirmwareUpgradeAidInfo(ai.IdentityMDA, ai, ai.FirmwareConfig);
-                        UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.FinishComplete);
+                        UpdateCurrentFWUpgradeStep(HAFirmwareUpgradeProgressIDs.UpgradeComplete);
                     }
                 }
                 else

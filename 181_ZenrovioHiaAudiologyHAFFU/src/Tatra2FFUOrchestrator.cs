@@ -138,7 +138,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             // write the SDA app of the SSI, point the start address at the SSI app, then write
             // app, parameter and unencrypted images, copy parameters and force bytes. The SDA
             // images and the bootloader start address come last, outside the retry loop.
-            UpdateDownloadStatus(FFUProgressID.Empty);
+            UpdateDownloadStatus(FFUProgressID.Initializing);
             m_log.Info("FFUOrchestrator::PerformDownload - Loading Firmware Definitions");
 
             // Three attempts (retry 2, 1, 0). Only a failed checksum on the app, parameter or
@@ -162,7 +162,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             for (int retry = iRETRIES; retry >= 0; retry--)
             {
                 currentBlocksWritten = 0;
-                UpdateDownloadStatus(FFUProgressID.Empty);
+                UpdateDownloadStatus(FFUProgressID.Initializing);
                 try
                 {
                     m_log.Info("FFUOrchestrator::Firmware Download Process - Started");
@@ -275,7 +275,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                         // written. It moves to bootloaderAddress only after everything has
                         // verified.
                         SetSDAStartAddress(address);
-                        UpdateDownloadStatus(FFUProgressID.SSIImageLoaded);
+                        UpdateDownloadStatus(FFUProgressID.DownloadingFirmware);
 
                         // The &= on a bool does not short-circuit, so all three lists are
                         // downloaded even when an earlier one failed. CopyParameters and the force
@@ -368,7 +368,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             {
                 ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.Bootloader, true);
                 ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.Bootloader).Data(0x0000, address);
-                ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.Bootloader, true);
+                ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.Bootloader, true, true);
             }
             catch (Exception e)
             {
@@ -537,7 +537,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     }
 
                     ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, toBlockType,
-                        true);
+                        true, true);
                     memblocksupdated.Add(toBlockType);
                 }
 
@@ -562,7 +562,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                         {
                             memblocksupdated.Add(pBlock);
                         }
-                        ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, pBlock, true);
+                        ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, pBlock, true, true);
                     }
                 }
             }
@@ -866,7 +866,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             memRange.Length = bytesRead;
             m_log.Debug("Tatra2FFUOrchestrator::WriteRawEEPROM - " + (range[0].StartAddress).ToString("X4", CultureInfo.InvariantCulture));
 
-            ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData.MemoryBlockCollection, range, false);
+            ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData.MemoryBlockCollection, range, false, false);
         }
 
         /// <summary>
@@ -905,7 +905,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
             m_log.Debug("Tatra2FFUOrchestrator::WriteRawEEPROMSegment - " + (range[0].StartAddress).ToString("X4", CultureInfo.InvariantCulture));
 
-            ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData.MemoryBlockCollection, range, false);
+            ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData.MemoryBlockCollection, range, false, false);
         }
 
         /// <summary>

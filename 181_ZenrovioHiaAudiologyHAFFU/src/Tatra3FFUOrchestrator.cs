@@ -401,17 +401,17 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                                 if (instrument.Definition
                                     .SupportsAudiologyFeature(AudiologyFeature.BaseBootByteCodeUpdateAndAutoBypassUpgrade)) {
                                     #region BLE Block Retrieval
-                                    PopulateBleBlocksFromFWI(def, xpath, appImageFileBlocks, ActiveCM3.Secondary, FWIImageType.RSL10_COMP1, "rsl10FirstComponent", fwiConditional: "load");
+                                    PopulateBleBlocksFromFWI(def, xpath, appImageFileBlocks, ActiveCM3.Image2, FWIImageType.RSL10_COMP1, "rsl10FirstComponent", fwiConditional: "load");
                                     PopulateBleBlocksFromFWI(def, xpath, appParamFileBlocks, recoveryParamsSection, FWIImageType.RSL10_BOOTRECORD, "rsl10FirstComponent", fwiConditional: "load");
                                     if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DisconnectNFMIMicrophone))
                                     {
-                                        PopulateBleBlocksFromFWI(def, xpath, NFMIImageFileBlocks, ActiveCM3.Unavailable, FWIImageType.NFMI, "nfmi", fwiConditional: "load");
+                                        PopulateBleBlocksFromFWI(def, xpath, NFMIImageFileBlocks, ActiveCM3.Unknown, FWIImageType.NFMI, "nfmi", fwiConditional: "load");
                                     }
-                                    PopulateBleBlocksFromFWI(def, xpath, activateAppImageBlocks, ActiveCM3.Unavailable, FWIImageType.RSL_IMG1_ACT, "activateImage", fwiConditional: "activate");
-                                    PopulateBleBlocksFromFWI(def, xpath, deactivateRecoveryImageBlocks, ActiveCM3.Unavailable, FWIImageType.RSL_IMG1_ACT, "deactivateImage", fwiConditional: "activate");
-                                    PopulateBleBlocksFromFWI(def, xpath, appBootParam1Blocks, ActiveCM3.Primary, FWIImageType.RSL10_BOOTRECORD, "rsl10SecondBootRecord", ActiveCM3.Secondary, FWIImageType.RSL10_COMP1, "load");
-                                    PopulateBleBlocksFromFWI(def, xpath, appBootParam2Blocks, ActiveCM3.Secondary, FWIImageType.RSL10_BOOTRECORD, "rsl10SecondBootRecord", ActiveCM3.Secondary, FWIImageType.RSL10_COMP1, "load");
-                                    PopulateBleBlocksFromFWI(def, xpath, dsp32ImageFileBlocks, ActiveCM3.Primary, FWIImageType.RSL10_COMP1, "rsl10ThirdComponent", fwiConditional: "load");
+                                    PopulateBleBlocksFromFWI(def, xpath, activateAppImageBlocks, ActiveCM3.Unknown, FWIImageType.RSL_IMG1_ACT, "activateImage", fwiConditional: "activate");
+                                    PopulateBleBlocksFromFWI(def, xpath, deactivateRecoveryImageBlocks, ActiveCM3.Unknown, FWIImageType.RSL_IMG1_ACT, "deactivateImage", fwiConditional: "activate");
+                                    PopulateBleBlocksFromFWI(def, xpath, appBootParam1Blocks, ActiveCM3.Image1, FWIImageType.RSL10_BOOTRECORD, "rsl10SecondBootRecord", ActiveCM3.Image2, FWIImageType.RSL10_COMP1, "load");
+                                    PopulateBleBlocksFromFWI(def, xpath, appBootParam2Blocks, ActiveCM3.Image2, FWIImageType.RSL10_BOOTRECORD, "rsl10SecondBootRecord", ActiveCM3.Image2, FWIImageType.RSL10_COMP1, "load");
+                                    PopulateBleBlocksFromFWI(def, xpath, dsp32ImageFileBlocks, ActiveCM3.Image1, FWIImageType.RSL10_COMP1, "rsl10ThirdComponent", fwiConditional: "load");
                                     #endregion
                                 }
                                 else {
@@ -579,12 +579,12 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                             if (instrument.Definition
                                 .SupportsAudiologyFeature(AudiologyFeature.BaseBootByteCodeUpdateAndAutoBypassUpgrade)) {
                                 #region BLE Block Retrieval
-                                PopulateBleBlocksFromFWI(def, ssiBlocks, recoveryImageFileBlocks, ActiveCM3.Unavailable, FWIImageType.RSL_IMG1_ACT, "rsl10Image2", fwiConditional: "load");
+                                PopulateBleBlocksFromFWI(def, ssiBlocks, recoveryImageFileBlocks, ActiveCM3.Unknown, FWIImageType.RSL_IMG1_ACT, "rsl10Image2", fwiConditional: "load");
                                 PopulateBleBlocksFromFWI(def, ssiBlocks, recoveryParamFileBlocks, appParamsSection, FWIImageType.RSL10_BOOTRECORD, "rsl10Image2", fwiConditional: "load");
-                                PopulateBleBlocksFromFWI(def, ssiBlocks, recoveryBootParam1Blocks, ActiveCM3.Secondary, FWIImageType.RSL10_BOOTRECORD, "rsl10Image2BootRecord", fwiConditional: "load");
-                                PopulateBleBlocksFromFWI(def, ssiBlocks, recoveryBootParam2Blocks, ActiveCM3.Primary, FWIImageType.RSL10_BOOTRECORD, "rsl10Image2BootRecord", fwiConditional: "load");
-                                PopulateBleBlocksFromFWI(def, ssiBlocks, activateRecoveryImageBlocks, ActiveCM3.Unavailable, FWIImageType.RSL_IMG1_ACT, "rsl10Image2Activate", fwiConditional: "activate");
-                                PopulateBleBlocksFromFWI(def, ssiBlocks, deactivateAppImageBlocks, ActiveCM3.Unavailable, FWIImageType.RSL_IMG1_ACT, "rsl10Image1Deactivate", fwiConditional: "activate");
+                                PopulateBleBlocksFromFWI(def, ssiBlocks, recoveryBootParam1Blocks, ActiveCM3.Image2, FWIImageType.RSL10_BOOTRECORD, "rsl10Image2BootRecord", fwiConditional: "load");
+                                PopulateBleBlocksFromFWI(def, ssiBlocks, recoveryBootParam2Blocks, ActiveCM3.Image1, FWIImageType.RSL10_BOOTRECORD, "rsl10Image2BootRecord", fwiConditional: "load");
+                                PopulateBleBlocksFromFWI(def, ssiBlocks, activateRecoveryImageBlocks, ActiveCM3.Unknown, FWIImageType.RSL_IMG1_ACT, "rsl10Image2Activate", fwiConditional: "activate");
+                                PopulateBleBlocksFromFWI(def, ssiBlocks, deactivateAppImageBlocks, ActiveCM3.Unknown, FWIImageType.RSL_IMG1_ACT, "rsl10Image1Deactivate", fwiConditional: "activate");
                                 #endregion
                             }
                             else {
@@ -877,33 +877,33 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                 throw new HAFFUErrorException(string.Format(CultureInfo.CurrentCulture, "Could not determine the active static section. {0} is an unexpected value.", trimmed), def.InstrumentHandle.ProgrammerChannel);
             }
 
-            if (activeStaticSection == ActiveCM3.Unavailable)
+            if (activeStaticSection == ActiveCM3.Unknown)
                 throw new HAFFUErrorException("Could not determine the active static section: encountered an unknown value.", def.InstrumentHandle.ProgrammerChannel);
 
             return activeStaticSection;
         }
 
         protected virtual ActiveCM3 GetAppRSLParamSection(FFUCommDef def, HIAInstrument instrument, bool firstRead = false) {
-            return ActiveCM3.Unavailable;
+            return ActiveCM3.Unknown;
         }
 
         protected virtual ActiveCM3 GetRecoveryRSLParamSection(FFUCommDef def, HIAInstrument instrument, bool firstRead = false) {
-            return ActiveCM3.Unavailable;
+            return ActiveCM3.Unknown;
         }
 
         /// <summary>
         /// Anything other than Primary, including Unavailable, maps to Primary.
         /// </summary>
         protected virtual ActiveCM3 GetOtherBLEImage(ActiveCM3 active) {
-            return active == ActiveCM3.Primary ? ActiveCM3.Secondary : ActiveCM3.Primary;
+            return active == ActiveCM3.Image1 ? ActiveCM3.Image2 : ActiveCM3.Image1;
         }
 
         public virtual ActiveCM3 GetActiveParametersSection(FFUCommDef def, HIAInstrument instrument, bool firstRead = false) {
-            return ActiveCM3.Unavailable;
+            return ActiveCM3.Unknown;
         }
 
         protected virtual ActiveCM3 GetOtherParametersSection(ActiveCM3 other) {
-            return ActiveCM3.Unavailable;
+            return ActiveCM3.Unknown;
         }
 
         #region activeCM3
@@ -932,11 +932,11 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
             var activeSectionCode = new byte[] { 1, 8, 0 };
 
             if (section1Code.SequenceEqual(activeSectionCode)) {
-                return ActiveCM3.Primary;
+                return ActiveCM3.Image1;
             }
 
             if (section2Code.SequenceEqual(activeSectionCode)) {
-                return ActiveCM3.Secondary;
+                return ActiveCM3.Image2;
             }
 
             throw new HAFFUErrorException("Could not identify the active CM3 image. Neither ActiveStaticSectionIdentifier is active.");
@@ -957,7 +957,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
         /// True only for a Flexport programmer.
         /// </summary>
         protected bool IsBleProgrammer() {
-            return ffuCommDef.InstrumentHandle.Programmer.ProgrammerType == ProgrammerType.Flexport;
+            return ffuCommDef.InstrumentHandle.Programmer.ProgrammerType == ProgrammerType.BLEProgrammer;
         }
 
         protected void UpdateCm3FirmwareImage(DateTime? radioOffExpiration) {
@@ -1054,11 +1054,11 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
 
             // Switch active static sections.
             switch (activeImage) {
-                case ActiveCM3.Primary:
-                    ActivateCm3Image(ActiveCM3.Secondary, _hiaInstrument);
+                case ActiveCM3.Image1:
+                    ActivateCm3Image(ActiveCM3.Image2, _hiaInstrument);
                     break;
-                case ActiveCM3.Secondary:
-                    ActivateCm3Image(ActiveCM3.Primary, _hiaInstrument);
+                case ActiveCM3.Image2:
+                    ActivateCm3Image(ActiveCM3.Image1, _hiaInstrument);
                     break;
                 default:
                     throw new HAFFUErrorException("Could not determine active static section image.", ffuCommDef.InstrumentHandle.ProgrammerChannel);
@@ -1066,7 +1066,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
 
             // Must follow the activation, because it reads the freshly written static sections.
             UpdateWirelessDiscoveryMda();
-            UpdateFWUpgradeState(HAFirmwareUpgradeState.ReprogramCompleteReconnectRequired);
+            UpdateFWUpgradeState(HAFirmwareUpgradeState.FWUpgradeInProgress_CM3UpdateCompleted);
         }
 
         private void ActivateCm3Image(ActiveCM3 imageToBecomeActive, HIAInstrument hiaInstrument) {
@@ -1076,11 +1076,11 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
             // Primary active therefore writes 1,8,0 to static section 1, which is what
             // GetNextActiveCm3 checks first.
             switch (imageToBecomeActive) {
-                case ActiveCM3.Primary:
+                case ActiveCM3.Image1:
                     activeStaticSectionMemoryType = EepromStaticSection2MemoryType;
                     inactiveStaticSectionMemoryType = EepromStaticSection1MemoryType;
                     break;
-                case ActiveCM3.Secondary:
+                case ActiveCM3.Image2:
                     activeStaticSectionMemoryType = EepromStaticSection1MemoryType;
                     inactiveStaticSectionMemoryType = EepromStaticSection2MemoryType;
                     break;
@@ -1121,7 +1121,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
             // GetNextActiveCm3 reads the static sections from the device, so this must run after
             // ActivateCm3Image has written them. When Primary comes next, the offset is subtracted
             // rather than added.
-            bool reenablePowerUp = GetNextActiveCm3(commDef, hiaInstrument) == ActiveCM3.Primary;
+            bool reenablePowerUp = GetNextActiveCm3(commDef, hiaInstrument) == ActiveCM3.Image1;
 
             if (reenablePowerUp) {
                 startIndex = -startIndex;

@@ -46,9 +46,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         {
             m_log.Info(string.Format(CultureInfo.InvariantCulture, "Tatra4FFUOrchestrator::GetSDAStartAddress"));
 
-            ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, HaMemoryType.BootControlWord, true);
-            UInt64 baseAddress1 = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(HaMemoryType.BootControlWord)).Data(0);
-            UInt64 baseAddress2 = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(HaMemoryType.BootControlWord)).Data(1);
+            ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.SysMem, true);
+            UInt64 baseAddress1 = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.SysMem)).Data(0);
+            UInt64 baseAddress2 = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.SysMem)).Data(1);
 
             // The low byte of word 0 gives bits 16-23 and word 1 is added below them. For example,
             // 0x12AB and 0x3456 give 0xAB3456. Because this is addition rather than OR, a word 1
@@ -66,7 +66,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 ourMemoryRange.Length = fwb.length - fwb.bytesToSkip;
                 // The same range object is reused and refilled on each pass.
                 ourMemoryRange.StartAddress = fwb.address + fwb.bytesToSkip;
-                ourMemoryRange.MemoryTypeID = HaMemoryType.Eeprom;
+                ourMemoryRange.MemoryTypeID = MemoryTypeID.EEPROM;
 
                 if (!((FirmwareProtocolBase)ffuCommDef.FirmwareProtocol).VerifyMemoryRangeChecksum(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData.MemoryBlockCollection, ourMemoryRange, true))
                 {
@@ -85,7 +85,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         {
             MemoryRange memRange = new MemoryRange();
             memRange.StartAddress = (UInt32)(fwb.address + fwb.bytesToSkip);
-            memRange.MemoryTypeID = HaMemoryType.Eeprom;
+            memRange.MemoryTypeID = MemoryTypeID.EEPROM;
             memRange.Length = (UInt32)(fwb.length);
 
             MemoryRange[] ourMemoryRangeCollection = {
@@ -131,7 +131,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             // must start in the 16-bit range.
             memRange.StartAddress = (UInt16)Convert.ToUInt16(address);
             memRange.Length = (UInt32)(data.Length);
-            memRange.MemoryTypeID = HaMemoryType.Eeprom;
+            memRange.MemoryTypeID = MemoryTypeID.EEPROM;
 
             MemoryRange[] ourMemoryRangeCollection = {
                 memRange
@@ -166,7 +166,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 MemoryRange memRange = new MemoryRange();
                 memRange.StartAddress = bs.address;
                 memRange.MemoryTypeName = "EEPROM";
-                memRange.MemoryTypeID = HaMemoryType.Eeprom;
+                memRange.MemoryTypeID = MemoryTypeID.EEPROM;
                 memRange.Length = 1;
 
                 MemoryRange[] ourMemoryRangeCollection = {

@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
         protected override string SsiBlockName => "Tatra5SSI";
 
-        protected override MemoryTypeID Cm3InformationMemoryBlock => HaMemoryType.BcmInformation;
+        protected override MemoryTypeID Cm3InformationMemoryBlock => MemoryTypeID.EEPROM_BCM15Information;
         protected override string PreProcessorXmlFilePath
         {
             get
@@ -39,10 +39,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             }
         }
         protected override string Cm3Name => "bcm-cm3";
-        protected override MemoryTypeID Cm3EepromMemoryType => HaMemoryType.BcmEeprom;
-        protected override MemoryTypeID EepromStaticSection2MemoryType => HaMemoryType.BcmStaticSection2;
-        protected override MemoryTypeID EepromStaticSection1MemoryType => HaMemoryType.BcmStaticSection1;
-        protected override MemoryTypeID PublicKeyMemoryType => HaMemoryType.PublicKey;
+        protected override MemoryTypeID Cm3EepromMemoryType => MemoryTypeID.BCM_EEPROM;
+        protected override MemoryTypeID EepromStaticSection2MemoryType => MemoryTypeID.EEPROM_StaticSection2;
+        protected override MemoryTypeID EepromStaticSection1MemoryType => MemoryTypeID.EEPROM_StaticSection1;
+        protected override MemoryTypeID PublicKeyMemoryType => MemoryTypeID.EEPROM_PublicKeyMemory;
 
 
         // Programmer-specific SDA start address
@@ -50,10 +50,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         {
             LogInfoEntry(string.Format(CultureInfo.InvariantCulture, "Tatra5FFUOrchestrator::GetSDAStartAddress"));
 
-            ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, HaMemoryType.BootControlWord, true);
+            ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.SysMem, true);
             // Only the low 24 bits of word 0 hold the start address, and the upper bits are
             // dropped. For example, word 0x5A123456 gives address 0x123456.
-            UInt64 baseAddress = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(HaMemoryType.BootControlWord)).Data(0) & StartAddressMask;
+            UInt64 baseAddress = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.SysMem)).Data(0) & StartAddressMask;
             return (baseAddress);
         }
 
@@ -65,10 +65,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             try
             {
                 // Get current Boot Control Word value
-                ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, HaMemoryType.BootControlWord, true);
+                ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.SysMem, true);
                 // The current word is read first so its upper bits survive the write. Without this
                 // read they would be overwritten with whatever the buffer held.
-                UInt64 baseAddress = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(HaMemoryType.BootControlWord)).Data(0);
+                UInt64 baseAddress = (ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.SysMem)).Data(0);
 
                 // Mask-off lower 24 bits
                 baseAddress &= 0xFFFFFFFFFF000000;
@@ -77,8 +77,8 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 baseAddress |= (address & StartAddressMask);
 
                 // Download new value
-                ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(HaMemoryType.BootControlWord).Data(0, baseAddress);
-                ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, HaMemoryType.BootControlWord, true, true, false);
+                ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.SysMem).Data(0, baseAddress);
+                ffuCommDef.FirmwareProtocol.Write(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.SysMem, true, true, false);
             }
             catch(Exception ex)
             {
@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
         protected override void WriteRawEEPROMSegment(ulong address, Byte[] data)
         {
-            WriteRawSegment(HaMemoryType.Eeprom, address, data);
+            WriteRawSegment(MemoryTypeID.EEPROM, address, data);
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 MemoryRange memRange = new MemoryRange();
                 memRange.StartAddress = bs.address;
                 memRange.MemoryTypeName = "EEPROM";
-                memRange.MemoryTypeID = HaMemoryType.Eeprom;
+                memRange.MemoryTypeID = MemoryTypeID.EEPROM;
                 memRange.Length = 1;
 
                 MemoryRange[] ourMemoryRangeCollection = {

@@ -15,6 +15,11 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory5 = 5,
         Memory6 = 6,
         // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
-        Model = 7
+        Model = 7,
+        // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
+        SparseParameterBlock = 8,
+        FrequencyDependantParameterBlockA = 9,
+        FrequencyDependantParameterBlockB = 10,
+        VariableResponseBlock = 11
     }
 }

@@ -546,7 +546,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         Sonar = 54,
         TrialInstrument = 55,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
-        V = 56
+        V = 56,
+        // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
+        Sirius = 57,
+        Spirit = 58
     }
 
 	/// <summary>

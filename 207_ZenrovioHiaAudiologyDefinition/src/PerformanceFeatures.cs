@@ -802,7 +802,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         VoiceRelevantFocusingSettingPerBand = 795,
         VoiceRelevantFocusingSettingPerFixedBands = 796,
         WirelessAdvanced = 797,
-        WirelessMobileConfiguration = 798
+        WirelessMobileConfiguration = 798,
+        // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
+        BaseBootByteCodeUpdateOnTwoWireProgramming = 799,
+        BaseBootByteCodeUpdateAndAutoBypassUpgrade = 800,
+        DisconnectNFMIMicrophone = 801
     }
 
     /// <summary>

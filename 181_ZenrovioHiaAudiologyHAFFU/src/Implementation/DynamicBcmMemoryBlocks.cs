@@ -22,15 +22,15 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
             {
                 {
                     "BCM_EEPROM_StaticSection",
-                    new DynamicCm3MemoryBlock(activeCm3, HaMemoryType.BcmStaticSection1, HaMemoryType.BcmStaticSection2)
+                    new DynamicCm3MemoryBlock(activeCm3, MemoryTypeID.EEPROM_StaticSection1, MemoryTypeID.EEPROM_StaticSection2)
                 },
                 {
                     "BCM_EEPROM_WirelessConfiguration",
-                    new DynamicCm3MemoryBlock(activeCm3, HaMemoryType.BcmWirelessConfiguration1, HaMemoryType.BcmWirelessConfiguration2)
+                    new DynamicCm3MemoryBlock(activeCm3, MemoryTypeID.EEPROM_WirelessConfiguration1, MemoryTypeID.EEPROM_WirelessConfiguration2)
                 },
                 {
                     "BCM_EEPROM_WirelessInformation",
-                    new DynamicCm3MemoryBlock(activeCm3, HaMemoryType.BcmWirelessInformation1, HaMemoryType.BcmWirelessInformation2)
+                    new DynamicCm3MemoryBlock(activeCm3, MemoryTypeID.EEPROM_WirelessInformation1, MemoryTypeID.EEPROM_WirelessInformation2)
                 }
             };
         }

@@ -32,9 +32,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
             {
                 switch (_activeCm3)
                 {
-                    case ActiveCM3.Cm3Image1:
+                    case ActiveCM3.Image1:
                         return _block1;
-                    case ActiveCM3.Cm3Image2:
+                    case ActiveCM3.Image2:
                         return _block2;
                     // Any ActiveCM3 value other than the two images throws. This includes the
                     // wireless areas, even though the message mentions the static section.
@@ -51,9 +51,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
             {
                 switch (_activeCm3)
                 {
-                    case ActiveCM3.Cm3Image1:
+                    case ActiveCM3.Image1:
                         return _block2;
-                    case ActiveCM3.Cm3Image2:
+                    case ActiveCM3.Image2:
                         return _block1;
                     default:
                         throw new System.Exception(string.Format(CultureInfo.CurrentCulture,

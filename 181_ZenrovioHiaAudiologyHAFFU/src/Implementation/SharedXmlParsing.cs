@@ -243,13 +243,13 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
                 return;
             }
 
-            EncryptionType encType = EncryptionType.RC4;
+            EncryptionType encType = EncryptionType.PlainText;
 
             // RC4 is used only when the setting PreferUnencryptedFWDEF equals "true", ignoring
             // case. A missing or different value selects the type set below.
             if (String.Compare(SDKAppSettings.GetAppSettingFromAnywhere("PreferUnencryptedFWDEF"), "true", true, CultureInfo.InvariantCulture) != 0)
             {
-                encType = EncryptionType.Zenrovio19;
+                encType = EncryptionType.DES;
             }
 
             // All sets go into one buffer, one after another, and are then encrypted as a single
@@ -488,13 +488,13 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
         /// </summary>
         public static void SaveAdjustmentsToFile(string AdjFileName, string password, IAudiologyInstrument ai, List<Tuple<string, int?, int?, string, bool>> AdjustmentsToSave, string wildCardReadBlockMarker = "*")
         {
-            EncryptionType encType = EncryptionType.RC4;
+            EncryptionType encType = EncryptionType.PlainText;
 
             bool saveWildcardMemoryBlockAdditionalReadString = !string.IsNullOrEmpty(wildCardReadBlockMarker);
 
             if (String.Compare(SDKAppSettings.GetAppSettingFromAnywhere("PreferUnencryptedFWDEF"), "true", true, CultureInfo.InvariantCulture) != 0)
             {
-                encType = EncryptionType.Zenrovio19;
+                encType = EncryptionType.DES;
             }
 
             using (FileStream adjOut = new FileStream(AdjFileName, FileMode.Create, FileAccess.Write, FileShare.Write))

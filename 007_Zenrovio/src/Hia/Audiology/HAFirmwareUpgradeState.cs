@@ -27,6 +27,9 @@ namespace Zenrovio.Hia.Audiology
       Verifying = 17,
       Installed = 18,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        UpgradeSuccessful = 19
+        UpgradeSuccessful = 19,
+        // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
+        AppImageConfirmed = 20,
+        SsiDataImageConfirmed = 21
     }
 }

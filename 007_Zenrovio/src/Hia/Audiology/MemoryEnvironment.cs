@@ -388,6 +388,8 @@ namespace Zenrovio.Hia.Audiology
         WideAreaTelecoilAndAcousticReceiveStreaming = 383,
         WideAreaTelecoilAndMagneticReceiveStreaming = 384,
         WideMagneticStreaming = 385,
-        WindNoise = 386
+        WindNoise = 386,
+        // Named by the field firmware update (181) of another version of the program; no file gives its number.
+        Audiology_Program = 387
     }
 }

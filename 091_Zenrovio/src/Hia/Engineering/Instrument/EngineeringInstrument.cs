@@ -49,7 +49,9 @@ namespace Zenrovio.Hia.Engineering.Instrument
             Text = 3,
             CommaSeparatedValues = 4,
             // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
-            Wad = 5
+            Wad = 5,
+            // Named by the field firmware update (181) of another version of the program; no file gives its number.
+            Hexidecimal = 6
         }
 
         private IModel m_Model;

@@ -57,6 +57,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         /// </summary>
         DownloadingFirmwarePart3 = 4,
 
+        // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
+        Decompress = 5,
+        VerifyTargetVersion = 6,
+        BackupPresentSetting = 7,
+        Programming = 8,
+        PostProcessing = 9
     }
 
     /// <summary>

@@ -23,6 +23,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     }
 
     /// <summary>
+    /// Key modes of the decryption module (named by the field firmware update, 181): BasicKey sends the fixed key frame.
+    /// </summary>
+    public enum Roxo200DecryptKeyType
+    {
+        BasicKey = 1
+    }
+
+    /// <summary>
     /// These are the tone sequence codes that the Roxo 200 has to offer. 
     /// </summary>
 

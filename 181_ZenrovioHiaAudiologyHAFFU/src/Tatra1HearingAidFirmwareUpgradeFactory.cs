@@ -1,0 +1,16 @@
+using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
+using Zenrovio.Hia.Engineering.InstrumentCommunications;
+
+namespace Zenrovio.Hia.Audiology.HAFFU
+{
+    /// <summary>
+    /// The factory 022's programming service asks for by "Tatra1" (and when no platform is known).
+    /// </summary>
+    public class Tatra1HearingAidFirmwareUpgradeFactory : HearingAidFirmwareUpgradeFactory
+    {
+        public override IHearingAidFirmwareUpgrade Create(InstrumentProgrammer instrumentProgrammer)
+        {
+            return new Tatra1HearingAidFirmwareUpgrade(instrumentProgrammer);
+        }
+    }
+}
