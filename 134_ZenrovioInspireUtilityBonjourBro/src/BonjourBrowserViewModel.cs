@@ -77,7 +77,34 @@ namespace Zenrovio.Inspire.Utility.BonjourBrowser
         }
 
         /// <summary>
-        /// The address argument is only logged here; an exception in this handler clears the
+        /// Creates the Bonjour service and the shared event manager whose callbacks reach this view model;
+        /// a failure leaves service null and raises BonjourInitializationError.
+        /// </summary>
+        private void ConstructBonjour()
+        {
+            try
+            {
+                service = new DNSSDService();
+                eventManager = new DNSSDEventManager();
+                eventManager.ServiceFound += ServiceFound;
+                eventManager.ServiceLost += ServiceLost;
+                eventManager.ServiceResolved += ServiceResolved;
+                eventManager.AddressFound += eventManager_AddressFound;
+                eventManager.OperationFailed += OperationFailed;
+            }
+            catch (Exception ex)
+            {
+                service = null;
+                Logger.LogInfoEntry(string.Format(CultureInfo.InvariantCulture, "RemoteControl - ConstructBonjour - BonjourInitializationError - {0}", ex.Message));
+                if (BonjourInitializationError != null)
+                {
+                    BonjourInitializationError(this, new BonjourInitializationErrorEventArgs(ex));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The address is kept on the connected service; an exception in this handler clears the
         /// discovered list and the connected service.
         /// </summary>
         private void eventManager_AddressFound(DNSSDService service, DNSSDFlags flags, uint ifIndex, string hostname, DNSSDAddressFamily addressFamily, string address, uint ttl)
@@ -106,6 +133,8 @@ namespace Zenrovio.Inspire.Utility.BonjourBrowser
                 {
                     Logger.LogInfoEntry("RemoteControl - eventManager_AddressFound - address is null or empty before StartClient attempt");
                 }
+
+                _connectedRemoteService.Address = address;
 
                 Logger.LogInfoEntry("RemoteControl - eventManager_AddressFound - After StartClient");
 
@@ -242,6 +271,26 @@ namespace Zenrovio.Inspire.Utility.BonjourBrowser
         }
 
         private RemoteService _connectedRemoteService;
+
+        /// <summary>
+        /// The remote chosen in the view; choosing one resolves it to its host and port, and then its address.
+        /// </summary>
+        public RemoteService ConnectedRemoteService
+        {
+            get { return _connectedRemoteService; }
+            set
+            {
+                if (resolver != null)
+                {
+                    resolver.Stop();
+                }
+                _connectedRemoteService = value;
+                if (value != null)
+                {
+                    resolver = service.Resolve(0, value.InterfaceIndex, value.ServiceName, value.RegType, value.Domain, eventManager);
+                }
+            }
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
