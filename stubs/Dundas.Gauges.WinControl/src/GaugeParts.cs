@@ -4,13 +4,19 @@ using System.Drawing;
 
 namespace Dundas.Gauges.WinControl
 {
-    public enum BackFrameShape { Rectangular, Circular }
+    public enum BackFrameShape { Rectangular, Circular, AutoShape }
     public enum BackFrameStyle { None }
     public enum GaugeOrientation { Horizontal, Vertical }
-    public enum GradientType { None }
+    public enum GradientType { None, LeftRight, VerticalCenter }
     public enum RangeGradientType { None }
     public enum Placement { Inside, Cross, Outside }
-    public enum MarkerStyle { None, Triangle, Rectangle }
+    public enum MarkerStyle { None, Triangle, Rectangle, Wedge, Trapezoid }
+    public enum ResizeMode { AutoFit }
+    public enum ThermometerStyle { Flask }
+    public enum FontUnit { Default }
+
+    /// <summary>A marker points at its value; a thermometer fills the scale from its minimum up to its value.</summary>
+    public enum LinearPointerType { Marker, Thermometer }
 
     /// <summary>Items kept in order and found by name.</summary>
     public class NamedCollection<T> : Collection<T> where T : NamedElement
@@ -108,6 +114,15 @@ namespace Dundas.Gauges.WinControl
         public Color ThermometerBackColor { get; set; }
         public Color ThermometerBackGradientEndColor { get; set; }
         public float Width { get; set; }
+        public Color FillGradientEndColor { get; set; }
+        public MarkerStyle MarkerStyle { get; set; }
+        /// <summary>The scale the pointer is drawn along; the gauge's first scale when none is named.</summary>
+        public string ScaleName { get; set; }
+        public float ThermometerBulbOffset { get; set; }
+        public float ThermometerBulbSize { get; set; }
+        public ThermometerStyle ThermometerStyle { get; set; }
+        public LinearPointerType Type { get; set; }
+        public bool Visible { get; set; } = true;
     }
 
     public class LinearRange : NamedElement
@@ -127,6 +142,24 @@ namespace Dundas.Gauges.WinControl
     {
         public TickMark TickMarkStyle { get; } = new TickMark();
         public double Value { get; set; }
+        public float DistanceFromScale { get; set; }
+        public Font Font { get; set; }
+        public FontUnit FontUnit { get; set; }
+        public string Text { get; set; }
+    }
+
+    /// <summary>A text placed in percent of its parent gauge ("LinearGauges.name") or of the container.</summary>
+    public class GaugeLabel : NamedElement
+    {
+        public Color BackColor { get; set; }
+        public Color BackGradientEndColor { get; set; }
+        public Font Font { get; set; }
+        public GaugeLocation Location { get; } = new GaugeLocation();
+        public string Parent { get; set; }
+        public ResizeMode ResizeMode { get; set; }
+        public GaugeSize Size { get; } = new GaugeSize();
+        public string Text { get; set; }
+        public ContentAlignment TextAlignment { get; set; }
     }
 
     public class LinearScale : NamedElement
@@ -142,6 +175,13 @@ namespace Dundas.Gauges.WinControl
         public float StartMargin { get; set; }
         public float EndMargin { get; set; }
         public float Width { get; set; }
+        /// <summary>Where the scale runs across the gauge, in percent of its thickness.</summary>
+        public float Position { get; set; }
+        /// <summary>Values grow from the far end of the scale.</summary>
+        public bool Reversed { get; set; }
+        public float ShadowOffset { get; set; }
+        public bool TickMarksOnTop { get; set; }
+        public bool Visible { get; set; } = true;
     }
 
     public class LinearGauge : NamedElement
