@@ -60,6 +60,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common
         FittingLeft = 131,
         FittingRight = 132,
         JournalEntry = 256,
-        Order = 258
+        Order = 258,
+        // The codes mirror NOAH's data type codes; no file gives these two, so Unknown takes
+        // NOAH's unknown code (182's Noah3DataTypeCode.Unknown) and Audiogram22 the number of its name.
+        Audiogram22 = 22,
+        Unknown = 0x0201
     }
 }
