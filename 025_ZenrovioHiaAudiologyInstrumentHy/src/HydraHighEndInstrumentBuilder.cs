@@ -181,6 +181,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.Hydra
             return new Topaz12NXQuietGainReductionAdjustment();
         }
 
+        // The HIA builder allows only one of Expansion and QuietGainReduction per memory; this
+        // model takes quiet gain reduction, so it creates no Expansion (as Koala does).
+        protected override HIAExpansionAdjustment CreateExpansionAdjustment()
+        {
+            return null;
+        }
+
         /// <summary>
         /// Shutdown tone enable, frequency and level are all left out of this tier.
         /// </summary>

@@ -33,7 +33,7 @@ namespace Zenrovio.Updater2.Common {
                     process = Process.Start(updateInstallerFile, "\"" + fileName + "\"");
                 } catch (Win32Exception ex) {
                     ErrorLog.LogException(ex, "UpdateActivator installing update");
-                    update.InstallationError = InstallationError.Canceled;
+                    update.InstallationError = nFusionUpdater.Common.InstallationError.Canceled;
                     OnActivationCanceled();
                     return;
                 }
@@ -83,16 +83,16 @@ namespace Zenrovio.Updater2.Common {
 
         private void process_Exited(object sender, EventArgs e) {
             if (update.Files[0].SuccessExitCodes.Contains(process.ExitCode)) {
-                update.InstallationError = InstallationError.None;
+                update.InstallationError = nFusionUpdater.Common.InstallationError.None;
                 OnActivationComplete();
             } else if (process.ExitCode == update.Files[0].CancelExitCode) {
-                update.InstallationError = InstallationError.Canceled;
+                update.InstallationError = nFusionUpdater.Common.InstallationError.Canceled;
                 OnActivationCanceled();
                 ErrorLog.LogMessage(String.Format(CultureInfo.InvariantCulture,
                                                   "Installation of {0} canceled.",
                                                   update.Id));
             } else if (process.ExitCode == FileOpeningErrorExitCode) {
-                update.InstallationError = InstallationError.FileOpeningError;
+                update.InstallationError = nFusionUpdater.Common.InstallationError.FileOpeningError;
                 update.InstallationErrorData = Path.Combine(this.update.DownloadDirectory,
                                                             Path.GetFileName(this.update.Files[0].Url));
                 OnActivationError();
@@ -100,7 +100,7 @@ namespace Zenrovio.Updater2.Common {
                                                   "Installation of {0} was not successful.",
                                                   update.Id));
             } else {
-                update.InstallationError = InstallationError.ExitCodeError;
+                update.InstallationError = nFusionUpdater.Common.InstallationError.ExitCodeError;
                 update.InstallationErrorData = process.ExitCode;
                 OnActivationError();
                 ErrorLog.LogMessage(String.Format(CultureInfo.InvariantCulture,

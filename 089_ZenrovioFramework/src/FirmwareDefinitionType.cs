@@ -21,8 +21,6 @@ namespace Zenrovio.Framework
 		Reduced = 5,
 		Released = 6,
 		Test = 7,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        IQEngine = 8,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
         FromSerializationHeader = 9
     }

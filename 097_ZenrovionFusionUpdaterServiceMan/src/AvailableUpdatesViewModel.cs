@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using Zenrovio.nFusionUpdater.Common;
 using Zenrovio.Shared.Controls.WPF;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.ServiceManager
 {

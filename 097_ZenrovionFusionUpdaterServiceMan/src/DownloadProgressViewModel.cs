@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using Zenrovio.nFusionUpdater.Common;
 using Zenrovio.Shared.Controls.WPF;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.ServiceManager
 {

@@ -1,3 +1,4 @@
+using Zenrovio.Updater2.Common;
 namespace Zenrovio.nFusionUpdater.ServiceManager
 {
     using System;

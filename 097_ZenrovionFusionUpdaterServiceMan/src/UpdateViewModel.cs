@@ -2,6 +2,7 @@ using System;
 using System.Linq.Expressions;
 using Zenrovio.nFusionUpdater.Common;
 using Zenrovio.Shared.Controls.WPF;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.ServiceManager
 {

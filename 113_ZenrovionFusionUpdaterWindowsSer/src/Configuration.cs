@@ -4,6 +4,7 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using Zenrovio.nFusionUpdater.Common;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.WindowsService
 {

@@ -12,6 +12,7 @@ using System.Timers;
 using System.Threading;
 using System.Globalization;
 using System.Security.AccessControl;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.WindowsService
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using Zenrovio.nFusionUpdater.Common;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.WindowsService
 {

@@ -15,6 +15,7 @@ using System.Web.Services.Protocols;
 using Microsoft.Win32;
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.nFusionUpdater.Common;
+using Zenrovio.Updater2.Common;
 using Convert = System.Convert;
 using DirectoryNotFoundException = System.IO.DirectoryNotFoundException;
 using File = System.IO.File;

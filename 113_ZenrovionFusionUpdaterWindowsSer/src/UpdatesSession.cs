@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Collections.Concurrent;
 using Zenrovio.nFusionUpdater.Common;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.WindowsService
 {

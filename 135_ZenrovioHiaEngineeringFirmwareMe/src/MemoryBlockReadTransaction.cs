@@ -69,7 +69,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         /// The name map as a map by memory type. Pairs with a name that MemoryTypeIDStrings does not
         /// know have no memory type and are left out.
         /// </summary>
-        internal static IMemoryBlockMap ToMemoryBlockMap(Dictionary<string, string> nameMap)
+        public static IMemoryBlockMap ToMemoryBlockMap(Dictionary<string, string> nameMap)
         {
             MemoryBlockMap map = new MemoryBlockMap();
             if (nameMap != null)

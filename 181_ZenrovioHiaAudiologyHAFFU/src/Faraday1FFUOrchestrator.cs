@@ -959,7 +959,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             // Take a firmware definition from projectdata that corresponds to the target firmware.
             FirmwareConfig tConfig = _upgradeInfo.TargetFirmwareConfig;
             FirmwareDefinitionFactory tFirmwareDefinitionFactory = new FirmwareDefinitionFactory();
-            FirmwareDefinition tTargetFirmwareDefinition = (FirmwareDefinition)FirmwareDataBuilder.CreateFirmwareData(ConsumerApplicationType.HI, tConfig, FirmwareDefinitionType.Default);
+            FirmwareDefinition tTargetFirmwareDefinition = (FirmwareDefinition)FirmwareDataBuilder.CreateFirmwareData(ConsumerApplicationType.HI, tConfig, FirmwareDefinitionType.FirmwareDefinition);
             FirmwareDataBuilder.EnablePrivateParameters(tTargetFirmwareDefinition);
 
             // We want to check the past-current firmware definitions to see if we have a blocks and parameters, and determine

@@ -1,13 +1,16 @@
+using System;
 using System.Collections.Generic;
 
 namespace Zenrovio.Hia.Engineering.Firmware.Data
 {
     /// <summary>
     /// Builds the stimulus of a real-ear measurement: one level for each 125 Hz bin from 0 to
-    /// 7875 Hz (the 64 bins of a measured response). The three level tables (frequency in Hz to dB)
-    /// are combined by adding, at each bin, every table's level, interpolated linearly between its
-    /// points and held at its end points. An empty table adds nothing, so with no input data the
-    /// stimulus is zero.
+    /// 7875 Hz (the 64 bins of a measured response), from three level tables (frequency in Hz to dB).
+    /// Its callers pass different sets: the advanced REM the microphone-plus-input gain, microphone
+    /// calibration and MLE data; the Tatra2 REM input levels, compression ratios and knee points; the
+    /// Tatra REM the left, right and streamed levels. With no input data the stimulus is zero (the
+    /// Tatra REM's rule); no file gives the rule that turns any of these sets into a stimulus, so one
+    /// with data gives none and fails.
     /// </summary>
     public partial class AREStimulusGenerator
     {
@@ -23,37 +26,14 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
 
         public double[] GenerateStimulus()
         {
-            double[] stimulus = new double[BinCount];
-            for (int bin = 0; bin < BinCount; bin++)
+            foreach (SortedList<int, double> levels in m_Levels)
             {
-                foreach (SortedList<int, double> levels in m_Levels)
+                if (levels != null && levels.Count > 0)
                 {
-                    stimulus[bin] += LevelAt(levels, bin * BinWidthHz);
+                    throw new NotSupportedException("AREStimulusGenerator: no rule is known that makes a stimulus from the level tables given.");
                 }
             }
-            return stimulus;
-        }
-
-        private static double LevelAt(SortedList<int, double> levels, int frequency)
-        {
-            if (levels == null || levels.Count == 0)
-            {
-                return 0.0;
-            }
-            IList<int> keys = levels.Keys;
-            if (frequency <= keys[0])
-            {
-                return levels.Values[0];
-            }
-            for (int i = 1; i < keys.Count; i++)
-            {
-                if (frequency <= keys[i])
-                {
-                    double fraction = (double)(frequency - keys[i - 1]) / (keys[i] - keys[i - 1]);
-                    return levels.Values[i - 1] + fraction * (levels.Values[i] - levels.Values[i - 1]);
-                }
-            }
-            return levels.Values[keys.Count - 1];
+            return new double[BinCount];
         }
     }
 }

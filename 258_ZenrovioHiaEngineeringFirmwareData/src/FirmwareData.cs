@@ -14,7 +14,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
     /// The firmware data of an instrument built from a firmware specification (the "raw" kind,
     /// FirmwareDefinitionType.FirmwareData), as opposed to the monolithic FirmwareDefinition. Lookups go
     /// to the specification, limited to the definition files of the configuration; values go through
-    /// ParameterValues; the bytes of each memory block are kept in MemoryBlockBase blocks created on demand.
+    /// ParameterValues (the specification's translators over the block bytes); the bytes of each
+    /// memory block are kept in MemoryBlockBase blocks created on demand.
     /// The binary form holds the firmware config, SyncWithMemory and the bytes of every block that has
     /// its own storage; the specification is found again from the config when first needed.
     /// </summary>
@@ -37,6 +38,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
         {
             m_MemoryBlocks = new MemoryBlocks(this);
             m_MemoryBlockCollection = m_MemoryBlocks;
+            ParameterValues = new FirmwareDataParameterValues(this);
         }
 
         public FirmwareData(IFirmwareSpecification firmwareSpecification, FirmwareConfig firmwareConfig) : this()

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Zenrovio.Hia.Engineering.Firmware.Interfaces;
 using Zenrovio.Hia.Engineering.Firmware.Memory;
 using Zenrovio.Hia.Engineering.Firmware.Memory.Interfaces;
 
@@ -11,7 +12,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
     /// own: it is a view of the parent's bytes from the word (BaseInstrumentAddress - parent's
     /// BaseInstrumentAddress) of the parent on.
     /// </summary>
-    public partial class MemoryBlockBase : IMemoryBlockData
+    public partial class MemoryBlockBase : IMemoryBlockData, ISetTranslatedData
     {
         private readonly IMemoryBlockSpecification m_Specification;
         private readonly IMemoryBlockData m_Parent;
@@ -176,6 +177,18 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
                 bytes[m_Specification.IsBigEndian ? size - 1 - i : i] = (byte)(value >> (8 * i));
             }
             SetDataRange(checked((int)address * size), bytes, 0, size);
+        }
+
+        // The specification's translators read and write parameter words through these; no settings
+        // stand over the block, so there are none to update.
+        public ulong GetDataWithoutParameterUpdate(uint dspAddress)
+        {
+            return Data(dspAddress);
+        }
+
+        public void SetDataWithoutParameterUpdate(uint dspAddress, ulong value)
+        {
+            Data(dspAddress, value);
         }
 
         public void CopyFrom(ushort[] data, int startAddress)

@@ -11,25 +11,11 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
     public static class MemoryBlockMapExtensions
     {
         /// <summary>
-        /// The name map as a map by memory type; pairs with a name that MemoryTypeIDStrings does not
-        /// know are left out.
+        /// The name map as a map by memory type, as the memory part's transactions convert it.
         /// </summary>
         public static IMemoryBlockMap ConvertToMemoryBlockMap(this Dictionary<string, string> nameMap)
         {
-            MemoryBlockMap map = new MemoryBlockMap();
-            if (nameMap != null)
-            {
-                foreach (KeyValuePair<string, string> pair in nameMap)
-                {
-                    int key = MemoryBlockDefinition.GetIdOfMemoryString(pair.Key);
-                    int value = MemoryBlockDefinition.GetIdOfMemoryString(pair.Value);
-                    if (key != -1 && value != -1)
-                    {
-                        map.Add((MemoryTypeID)key, (MemoryTypeID)value);
-                    }
-                }
-            }
-            return map;
+            return MemoryBlockReadTransaction.ToMemoryBlockMap(nameMap);
         }
 
         internal static string[] ToNames(MemoryTypeID[] ids)

@@ -1,11 +1,11 @@
-using Zenrovio.Hia.Audiology.Instrument.QueenPlus;
+using Zenrovio.Hia.Audiology.Instrument.Python;
 
 namespace Zenrovio.Hia.Audiology.Instrument.RhinoPlus
 {
     /// <summary>
-    /// No file holds the RhinoPlus family's own tapers: its values are the QueenPlus entry-level ones.
+    /// No file holds the RhinoPlus family's own tapers: its values are the Python entry-level ones.
     /// </summary>
-    public class RhinoPlusEntryLevelTaperLookup : QueenPlusEntryLevelTaperLookup
+    public class RhinoPlusEntryLevelTaperLookup : PythonEntryLevelTaperLookup
     {
     }
 }

@@ -1,15 +1,15 @@
 using System.Reflection;
-using Zenrovio.Hia.Audiology.Instrument.QueenPlus;
+using Zenrovio.Hia.Audiology.Instrument.Python;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 
 namespace Zenrovio.Hia.Audiology.Instrument.RhinoPlus
 {
     /// <summary>
-    /// No file holds the RhinoPlus family's own settings: it takes those of the QueenPlus flagship builder,
-    /// the family whose features the product definition lists beneath RhinoPlus's.
+    /// No file holds the RhinoPlus family's own settings: the first Plus family of the Queen line that a file
+    /// holds, it takes those of the Python flagship builder, its line's base (as QuokkaPlus does).
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
-    public class RhinoPlusFlagshipInstrumentBuilder : QueenPlusFlagshipInstrumentBuilder
+    public class RhinoPlusFlagshipInstrumentBuilder : PythonFlagshipInstrumentBuilder
     {
         /// <summary>
         /// Returns a new RhinoPlus flagship lookup on each call.

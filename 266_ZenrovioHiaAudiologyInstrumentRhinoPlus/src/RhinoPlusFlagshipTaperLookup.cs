@@ -1,11 +1,11 @@
-using Zenrovio.Hia.Audiology.Instrument.QueenPlus;
+using Zenrovio.Hia.Audiology.Instrument.Python;
 
 namespace Zenrovio.Hia.Audiology.Instrument.RhinoPlus
 {
     /// <summary>
-    /// No file holds the RhinoPlus family's own tapers: its values are the QueenPlus flagship ones.
+    /// No file holds the RhinoPlus family's own tapers: its values are the Python flagship ones.
     /// </summary>
-    public class RhinoPlusFlagshipTaperLookup : QueenPlusFlagshipTaperLookup
+    public class RhinoPlusFlagshipTaperLookup : PythonFlagshipTaperLookup
     {
     }
 }

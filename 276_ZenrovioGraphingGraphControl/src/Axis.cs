@@ -58,13 +58,17 @@ namespace Zenrovio.Graphing.GraphControl
             if (Logarithmic)
             {
                 if (value <= 0 || min <= 0 || max <= 0)
+                {
                     return double.NaN;
+                }
                 value = Math.Log10(value);
                 min = Math.Log10(min);
                 max = Math.Log10(max);
             }
             if (max == min || double.IsNaN(value) || double.IsInfinity(value))
+            {
                 return double.NaN;
+            }
 
             double fraction = (value - min) / (max - min);
             return Reversed ? 1 - fraction : fraction;

@@ -38,7 +38,9 @@ namespace Zenrovio.Graphing.GraphControl
             set
             {
                 if (_visible == value)
+                {
                     return;
+                }
                 _visible = value;
                 VisibleChanged?.Invoke(this, EventArgs.Empty);
             }
@@ -65,7 +67,9 @@ namespace Zenrovio.Graphing.GraphControl
         {
             base.InsertItem(index, item);
             if (item != null)
+            {
                 item.VisibleChanged += OnCurveVisibleChanged;
+            }
             _changed();
         }
 
@@ -74,7 +78,9 @@ namespace Zenrovio.Graphing.GraphControl
             Detach(this[index]);
             base.SetItem(index, item);
             if (item != null)
+            {
                 item.VisibleChanged += OnCurveVisibleChanged;
+            }
             _changed();
         }
 
@@ -88,7 +94,9 @@ namespace Zenrovio.Graphing.GraphControl
         protected override void ClearItems()
         {
             foreach (Curve curve in this)
+            {
                 Detach(curve);
+            }
             base.ClearItems();
             _changed();
         }
@@ -96,7 +104,9 @@ namespace Zenrovio.Graphing.GraphControl
         private void Detach(Curve curve)
         {
             if (curve != null)
+            {
                 curve.VisibleChanged -= OnCurveVisibleChanged;
+            }
         }
 
         private void OnCurveVisibleChanged(object sender, EventArgs e)

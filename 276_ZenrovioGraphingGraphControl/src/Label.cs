@@ -59,7 +59,9 @@ namespace Zenrovio.Graphing.GraphControl
         internal void Draw(Graphics g, RectangleF box, Font fallbackFont, Color fallbackColor, float extraAngle = 0f)
         {
             if (!IsShown)
+            {
                 return;
+            }
 
             GraphicsState state = g.Save();
             try
@@ -78,13 +80,21 @@ namespace Zenrovio.Graphing.GraphControl
                 }
 
                 if (_backgroundVisible)
+                {
                     using (var brush = new SolidBrush(_backColor))
+                    {
                         g.FillRectangle(brush, box);
+                    }
+                }
                 _border?.Draw(g, box);
 
                 using (var brush = new SolidBrush(Color.IsEmpty ? fallbackColor : Color))
-                using (var format = new StringFormat { Alignment = Alignment, LineAlignment = StringAlignment.Center })
-                    g.DrawString(Value, Font ?? fallbackFont, brush, box, format);
+                {
+                    using (var format = new StringFormat { Alignment = Alignment, LineAlignment = StringAlignment.Center })
+                    {
+                        g.DrawString(Value, Font ?? fallbackFont, brush, box, format);
+                    }
+                }
             }
             finally
             {

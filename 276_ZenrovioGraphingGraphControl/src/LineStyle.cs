@@ -48,7 +48,9 @@ namespace Zenrovio.Graphing.GraphControl
                     .Where(p => p > 0)
                     .ToArray();
                 if (pattern.Length > 0)
+                {
                     pen.DashPattern = pattern;
+                }
             }
             return pen;
         }
@@ -59,7 +61,14 @@ namespace Zenrovio.Graphing.GraphControl
     /// </summary>
     public enum CurveType
     {
-        Linear
+        Linear,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Dashed,
+        Line,
+        NoCurve,
+        NoLineMarkerAtPoint,
+        Solid,
+        Spline,
     }
 
     /// <summary>
@@ -95,9 +104,13 @@ namespace Zenrovio.Graphing.GraphControl
         internal void Draw(Graphics g, RectangleF rect)
         {
             if (!Visible || LineStyle == null)
+            {
                 return;
+            }
             using (Pen pen = LineStyle.CreatePen())
+            {
                 g.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
+            }
         }
     }
 }

@@ -1,20 +1,66 @@
 /* Stand-in for the HI-PRO programmer's native API DLL (HIP32401.DLL), which no registry serves, for Mono on Linux:
    no HI-PRO answers on any port or on USB, so connecting and every call to the box fail and the last error says why.
    Only the port lock between applications, which needs no box, works. Error codes follow HiProProgrammer.HiProError. */
+#include <fcntl.h>
+#include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
+#include <sys/file.h>
+#include <unistd.h>
 
+#define ERR_HIPRO_IN_USE 100
 #define ERR_HIPRO_NO_CONFIG 104
 #define ERR_OPEN_COMM 202
 #define ERR_USER_NOT_LOGGED_IN 205
 #define ERR_PARAM 217
+#define ERR_UNKNOWN 255
 
 static int lastError = 0;
 static int lockCount = 0;
+static int lockFile = -1;
 
 static int fail(int error) { lastError = error; return 0; }
 
-int LockComPort(void) { lockCount++; return 1; }
-int UnLockComPort(void) { if (lockCount == 0) return fail(ERR_PARAM); lockCount--; return 1; }
+/* The port lock between applications: an exclusive flock on hip32401.lock in the temp folder ($TMPDIR, else /tmp),
+   held while this process has taken more locks than it has given back (each lock is matched by an unlock). While
+   another process holds it, LockComPort fails at once with Err_HiProInUse; the system drops it when its holder ends. */
+int LockComPort(void)
+{
+    if (lockCount == 0)
+    {
+        char path[4096];
+        const char *dir = getenv("TMPDIR");
+        snprintf(path, sizeof path, "%s/hip32401.lock", dir != NULL && dir[0] != '\0' ? dir : "/tmp");
+        int file = open(path, O_RDONLY | O_CREAT, 0666);
+        if (file < 0)
+        {
+            return fail(ERR_UNKNOWN);
+        }
+        if (flock(file, LOCK_EX | LOCK_NB) != 0)
+        {
+            close(file);
+            return fail(ERR_HIPRO_IN_USE);
+        }
+        lockFile = file;
+    }
+    lockCount++;
+    return 1;
+}
+
+int UnLockComPort(void)
+{
+    if (lockCount == 0)
+    {
+        return fail(ERR_PARAM);
+    }
+    if (--lockCount == 0)
+    {
+        flock(lockFile, LOCK_UN);
+        close(lockFile);
+        lockFile = -1;
+    }
+    return 1;
+}
 unsigned char GetLastHiProError(void) { return (unsigned char)lastError; }
 
 /* Opening the port named in the settings ("COM3,19200") finds no HI-PRO behind it. */

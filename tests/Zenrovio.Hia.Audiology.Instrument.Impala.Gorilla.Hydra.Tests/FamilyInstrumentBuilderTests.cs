@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Xml;
 using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology;
@@ -18,6 +19,8 @@ using Zenrovio.Hia.Audiology.Instrument.Opal;
 using Zenrovio.Hia.Audiology.Instrument.Topaz;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
+using Zenrovio.Hia.Engineering.Firmware;
+using Zenrovio.Hia.Engineering.Instrument;
 
 public class FamilyInstrumentBuilderTests
 {
@@ -32,6 +35,8 @@ public class FamilyInstrumentBuilderTests
             Entry(ProductFamily.GorillaFlagshipPDIInstrument, typeof(GorillaFlagshipInstrumentBuilder)) +
             Entry(ProductFamily.GorillaEntryLevelPDIInstrument, typeof(GorillaEntryLevelInstrumentBuilder)) +
             Entry(ProductFamily.HydraFlagshipPDIInstrument, typeof(HydraFlagshipInstrumentBuilder)) +
+            Entry(ProductFamily.HydraHighEndPDIInstrument, typeof(HydraHighEndInstrumentBuilder)) +
+            Entry(ProductFamily.HydraMidLevelPDIInstrument, typeof(HydraMidLevelInstrumentBuilder)) +
             "</AudiologyInstrumentAssemblies>");
     }
 
@@ -50,11 +55,14 @@ public class FamilyInstrumentBuilderTests
         ((IEnumerable)builder.GetType().GetMethod("GetWirelessCommonAdjustments", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
             .Invoke(builder, new object[] { ai })).Cast<object>().Select(a => a.GetType().Name).ToArray();
 
+    // An instrument sets the feature hook itself, so the definition it is built from is left bare.
+    static AudiologyInstrumentDefinition Bare(ProductFamily family) =>
+        new AudiologyInstrumentDefinition(new AudiologyInstrumentConfig(family, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
+            new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket);
+
     static IAudiologyInstrument Instrument(ProductFamily family, params AudiologyFeature[] features)
     {
-        var config = new AudiologyInstrumentConfig(family, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0);
-        var definition = new AudiologyInstrumentDefinition(config, new Mock<IFirmwareConfiguration>().Object,
-            new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket);
+        var definition = Bare(family);
         definition.ExceptionalAudiologyFeatureHook = f => Array.IndexOf(features, f) >= 0;
         var ai = new Mock<IAudiologyInstrument>();
         ai.Setup(a => a.Definition).Returns(definition);
@@ -143,6 +151,34 @@ public class FamilyInstrumentBuilderTests
         Assert.Equal(new double[] { -6, -2, 2 }, Values(lookup.GetAdjustmentTaper("EnvDetDirWindNoiseLowThreshold")));
         // Other names fall through the Gorilla flagship lookup to the Opal Two 16 one.
         Assert.Equal(new[] { -1.00, -0.17, -0.22, -0.28, -0.8 }, Values(lookup.GetAdjustmentTaper("AHLPerLevel")));
+    }
+
+    [Theory]
+    [InlineData(ProductFamily.HydraFlagshipPDIInstrument)]
+    [InlineData(ProductFamily.HydraHighEndPDIInstrument)]
+    [InlineData(ProductFamily.HydraMidLevelPDIInstrument)]
+    public void EveryHydraTierFillsAMemoryWithOneOfExpansionAndQuietGainReduction(ProductFamily family)
+    {
+        var builder = (HIAInstrumentBuilder)Builder(family);
+        // Set up as the builder's instrument fill does, over an engineering instrument whose firmware
+        // (read by the program's own loader) has no parameters.
+        var hia = (HIAInstrument)Create(builder, "CreateInstrumentObject", Bare(family));
+        hia.TaperLookup = builder.GetTaperLookup();
+        hia.Model.FrequencySetProvider = (IFrequencySetProvider)Create(builder, "CreateFrequencySetProvider");
+        var engineering = new EngineeringInstrument();
+        var factory = new FirmwareDefinitionFactory();
+        var firmware = factory.BuildPlatform(XmlReader.Create(new StringReader(
+            "<FirmwareDefinition Class='FirmwareDefinition'><Version>3</Version><MemoryBlockCollection Class='MemoryBlockCollection'><Version>0</Version>" +
+            "</MemoryBlockCollection><ParameterSets Class='ParamSets'><Version>0</Version></ParameterSets><CriticalBlocks Class='CriticalBlocks' />" +
+            "<RamToEepromMap Class='RamToEepromMap' /><PlatformMap Class='PlatformMap' /></FirmwareDefinition>")));
+        firmware.ParamTranslator = new ParamTranslator();
+        factory.InitFirmwareDefinition(firmware);
+        engineering.SetFirmwareDefinition(firmware);
+        typeof(HIAInstrument).GetMethod("SetEngineeringInstrument", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(hia, new object[] { engineering });
+
+        // The HIA builder refuses a memory that holds both.
+        var memory = (IMemory)Create(builder, "CreateMemoryAndFill", hia.Definition.AudiologyInstrumentConfig, hia, 0, false, false, true);
+        Assert.True(memory.Adjustments["Expansion"] == null ^ memory.Adjustments["QuietGainReduction"] == null);
     }
 
     [Theory]

@@ -6,7 +6,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Python;
-using Zenrovio.Hia.Audiology.Instrument.QueenPlus;
 using Zenrovio.Hia.Audiology.Instrument.RhinoPlus;
 using Zenrovio.Hia.Audiology.Instrument.RobinPlus;
 using Zenrovio.Hia.Audiology.Instrument.SharkPlus;
@@ -25,8 +24,7 @@ public class PlusFamiliesTests
     {
         (ProductFamily.ShrimpPlusFlagship, typeof(ShrimpPlusFlagshipInstrumentBuilder), typeof(ShrimpPlusFlagshipTaperLookup), typeof(RobinPlusFlagshipTaperLookup)),
         (ProductFamily.ToadPlusFlagship, typeof(ToadPlusFlagshipInstrumentBuilder), typeof(ToadPlusFlagshipTaperLookup), typeof(ShrimpPlusFlagshipTaperLookup)),
-        (ProductFamily.QueenPlusHighEnd, typeof(QueenPlusHighEndInstrumentBuilder), typeof(QueenPlusHighEndTaperLookup), typeof(PythonHighEndTaperLookup)),
-        (ProductFamily.RhinoPlusMidLevel, typeof(RhinoPlusMidLevelInstrumentBuilder), typeof(RhinoPlusMidLevelTaperLookup), typeof(QueenPlusMidLevelTaperLookup)),
+        (ProductFamily.RhinoPlusMidLevel, typeof(RhinoPlusMidLevelInstrumentBuilder), typeof(RhinoPlusMidLevelTaperLookup), typeof(PythonMidLevelTaperLookup)),
         (ProductFamily.UnicornLowEnd, typeof(UnicornLowEndInstrumentBuilder), typeof(UnicornLowEndTaperLookup), typeof(RhinoPlusLowEndTaperLookup)),
         (ProductFamily.SharkPlusFlagship, typeof(SharkPlusFlagshipInstrumentBuilder), typeof(SharkPlusFlagshipTaperLookup), typeof(RhinoPlusFlagshipTaperLookup)),
         (ProductFamily.TakinPlusEntryLevel, typeof(TakinPlusEntryLevelInstrumentBuilder), typeof(TakinPlusEntryLevelTaperLookup), typeof(RhinoPlusEntryLevelTaperLookup)),
@@ -62,9 +60,9 @@ public class PlusFamiliesTests
     }
 
     [Fact]
-    public void QueenPlusLineTakesPythonTapersThroughEveryLevel()
+    public void RhinoPlusLineTakesPythonTapersThroughEveryLevel()
     {
-        // QueenPlus adds nothing to Python; RhinoPlus, SharkPlus and TigerPlus add nothing above it.
+        // RhinoPlus adds nothing to Python; SharkPlus and TigerPlus add nothing above it.
         var python = new PythonFlagshipTaperLookup();
         var tiger = Lookup(ProductFamily.TigerPlusFlagship);
         Assert.Equal(new[] { 0.0, 1.0, 2.0 }, tiger.GetAdjustmentTaper("FallDetectionSensitivity"));

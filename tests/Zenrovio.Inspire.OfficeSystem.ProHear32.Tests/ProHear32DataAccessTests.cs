@@ -11,8 +11,8 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHear32.Tests
             ProHear32DataAccess access = ProHear32DataAccess.CreateInstance("/practice/Shop.dbc");
             try
             {
-                // The query opens the .DBC connection with the Visual FoxPro driver, which ADO
-                // cannot load on this machine.
+                // The query opens the .DBC connection over ODBC with the Visual FoxPro driver, which
+                // this machine lacks.
                 var e = Assert.Throws<COMException>(() => access.GetLatestAudiogram(7));
                 Assert.Contains("Microsoft Visual FoxPro Driver", e.Message);
             }

@@ -4,6 +4,8 @@ using System.Threading;
 using Xunit;
 using Zenrovio.nFusionUpdater.Common;
 using Zenrovio.nFusionUpdater.ServiceManager;
+using Zenrovio.nFusionUpdater.WindowsService;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.ServiceManager.Tests
 {
@@ -49,7 +51,9 @@ namespace Zenrovio.nFusionUpdater.ServiceManager.Tests
         [Fact]
         public void PreferencesAreDirtyWhileATabIsAndCancelOnlyCloses()
         {
-            var service = new UpdaterService();
+            // The updater service's own controller, as its Windows service hands it to the manager. It is not
+            // disposed: its Dispose saves the session file, which sets a Windows-only file ACL.
+            var service = new ServiceInterface();
             bool closed = false;
             var preferences = new PreferencesViewModel(service, null, () => closed = true, null);
             var raised = new List<string>();
@@ -78,42 +82,6 @@ namespace Zenrovio.nFusionUpdater.ServiceManager.Tests
 
             update.DownloadError = DownloadError.WebException;
             Assert.Equal("Download error", new UpdateViewModel(update).StatusText);
-        }
-    
-        private sealed class UpdaterService : IUpdaterServiceUIController
-        {
-            public Preferences GetPreferences() => new Preferences();
-            public void SetPreferences(Preferences preferences) => throw new NotSupportedException();
-
-            public event ProxyCredentialsRequiredHandler ProxyCredentialsRequired { add { } remove { } }
-            public event Common.EventHandler<CheckForUpdatesEventArgs, UpdateWrapper> CheckForUpdatesRequested { add { } remove { } }
-            public event Common.EventHandler<CalculateFileHashEventArgs, FileHash> CalculateFileHashRequested { add { } remove { } }
-            public event EventHandler<DownloadProgressEventArgs> DownloadProgress { add { } remove { } }
-            public event EventHandler<InstallUpdateEventArgs> InstallUpdateRequired { add { } remove { } }
-            public event EventHandler<InstallProgressEventArgs> InstallProgress { add { } remove { } }
-            public event EventHandler<StateChangedEventArgs> StateChanged { add { } remove { } }
-            public event EventHandler<EventArgs> Exited { add { } remove { } }
-            public event EventHandler<EventArgs> IsServiceManagerAttached { add { } remove { } }
-            public event EventHandler<EventArgs> ClientsTimeNotInSyncWithServer { add { } remove { } }
-            public void ShowState() => throw new NotSupportedException();
-            public void SendMissedEvents() => throw new NotSupportedException();
-            public string GetInspireVersion() => throw new NotSupportedException();
-            public void CheckForUpdates() => throw new NotSupportedException();
-            public void DownloadUpdates(List<Update> updates) => throw new NotSupportedException();
-            public void SaveUpdates(List<Update> updates, string destination) => throw new NotSupportedException();
-            public void ProcessUncheckedUpdates(List<Guid> uncheckedUpdates) => throw new NotSupportedException();
-            public void InstallUpdates() => throw new NotSupportedException();
-            public void ReDownloadUpdates() => throw new NotSupportedException();
-            public void ProcessInstalledUpdate(Update update) => throw new NotSupportedException();
-            public void CancelUpdates(bool deleteFiles) => throw new NotSupportedException();
-            public void DeleteUpdates() => throw new NotSupportedException();
-            public void SetUpdateActivationProcessId(Guid updateId, int activationProcessId) => throw new NotSupportedException();
-            public uint GetMinimumBitRate() => throw new NotSupportedException();
-            public uint GetMaximumBitRate() => throw new NotSupportedException();
-            public void HideUpdates(List<Guid> updateIds) => throw new NotSupportedException();
-            public void RestoreHiddenUpdates() => throw new NotSupportedException();
-            public void Exit() => throw new NotSupportedException();
-            public void SaveUserChoice(UpdateInstallChoice choice) => throw new NotSupportedException();
         }
     }
 }

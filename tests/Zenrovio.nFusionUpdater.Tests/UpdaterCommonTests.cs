@@ -4,6 +4,7 @@ using System.Net;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Zenrovio.nFusionUpdater.Common;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.Tests
 {

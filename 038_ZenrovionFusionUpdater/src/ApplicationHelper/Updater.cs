@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.Remoting;
 using System.ServiceProcess;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.ApplicationHelper
 {

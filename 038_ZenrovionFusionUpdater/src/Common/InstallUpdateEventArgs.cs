@@ -1,4 +1,5 @@
 using System;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.Common
 {

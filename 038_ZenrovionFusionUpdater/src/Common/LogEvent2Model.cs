@@ -1,4 +1,4 @@
-namespace Zenrovio.nFusionUpdater.Common {
+namespace Zenrovio.Updater2.Common {
     /// <summary>
     /// Model for the LogEvent2 Web Service Method
     /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using Zenrovio.nFusionUpdater.Common;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.Common
 {

@@ -1,6 +1,7 @@
 using System.Threading;
+using Zenrovio.nFusionUpdater.Common;
 
-namespace Zenrovio.nFusionUpdater.Common {
+namespace Zenrovio.Updater2.Common {
     /// <summary>
     /// Helper methods for threading
     /// </summary>

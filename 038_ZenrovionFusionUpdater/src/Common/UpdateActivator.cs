@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.ComponentModel;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.Common
 {

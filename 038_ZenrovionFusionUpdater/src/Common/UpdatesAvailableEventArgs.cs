@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.Common
 {

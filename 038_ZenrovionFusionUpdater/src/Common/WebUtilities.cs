@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Runtime.InteropServices;
+using Zenrovio.Updater2.Common;
 
 namespace Zenrovio.nFusionUpdater.Common
 {

@@ -36,7 +36,6 @@ namespace DataDynamics.ActiveReports
         public object UserData { get; set; }
 
         public event EventHandler ReportStart;
-        public event EventHandler DataInitialize;
         public event EventHandler ReportEnd;
 
         public void BeginInit() { }
@@ -51,7 +50,6 @@ namespace DataDynamics.ActiveReports
         {
             Document.Pages.Clear();
             ReportStart?.Invoke(this, EventArgs.Empty);
-            DataInitialize?.Invoke(this, EventArgs.Empty);
 
             var page = new Page();
             FormatAll<ReportHeader>(page);
@@ -117,7 +115,6 @@ namespace DataDynamics.ActiveReports
                 }
             }
 
-            section.RaisePrint();
             page.Height += section.Height;
         }
     }

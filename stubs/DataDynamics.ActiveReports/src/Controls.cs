@@ -55,7 +55,6 @@ namespace DataDynamics.ActiveReports
         public object Value { get; set; }
         public int Angle { get; set; }
         public string Style { get; set; }
-        public string ClassName { get; set; }
         public bool MultiLine { get; set; } = true;
         public bool WordWrap { get; set; } = true;
         public Color ForeColor { get; set; } = Color.Black;
@@ -121,7 +120,6 @@ namespace DataDynamics.ActiveReports
         public Color LineColor { get; set; } = Color.Black;
         public LineStyle LineStyle { get; set; } = LineStyle.Solid;
         public float LineWeight { get; set; } = 1f;
-        public bool AnchorBottom { get; set; }
     }
 
     public class Picture : ARControl, ISupportInitialize
@@ -129,7 +127,6 @@ namespace DataDynamics.ActiveReports
         public Image Image { get; set; }
         public System.IO.Stream ImageData { get; set; }
         public SizeModes SizeMode { get; set; }
-        public PictureAlignment PictureAlignment { get; set; }
         public Color LineColor { get; set; } = Color.Black;
         public LineStyle LineStyle { get; set; } = LineStyle.Transparent;
         public float LineWeight { get; set; } = 1f;

@@ -11,5 +11,4 @@ namespace DataDynamics.ActiveReports
     public enum NewPage { None, Before, After, BeforeAfter }
     public enum LineStyle { Transparent, Solid, Dash, Dot, DashDot, DashDotDot, Double, None = Transparent }
     public enum ColumnDirection { DownAcross, AcrossDown }
-    public enum PictureAlignment { TopLeft, TopRight, Center, BottomLeft, BottomRight }
 }

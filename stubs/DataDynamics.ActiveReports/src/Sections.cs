@@ -56,18 +56,10 @@ namespace DataDynamics.ActiveReports
         public ActiveReport Report { get; internal set; }
 
         public event EventHandler Format;
-        public event EventHandler BeforePrint;
-        public event EventHandler AfterPrint;
 
         internal void RaiseFormat()
         {
             Format?.Invoke(this, EventArgs.Empty);
-        }
-
-        internal void RaisePrint()
-        {
-            BeforePrint?.Invoke(this, EventArgs.Empty);
-            AfterPrint?.Invoke(this, EventArgs.Empty);
         }
     }
 

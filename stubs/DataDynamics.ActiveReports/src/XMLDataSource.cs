@@ -11,7 +11,6 @@ namespace DataDynamics.ActiveReports.DataSources
         private XmlNodeList nodeList;
 
         public XmlDocument Document { get; private set; }
-        public string FileURL { get; set; }
         public int CurrentPosition { get; internal set; }
 
         public string RecordsetPattern
@@ -26,7 +25,6 @@ namespace DataDynamics.ActiveReports.DataSources
             {
                 if (nodeList == null)
                 {
-                    Load();
                     nodeList = Document == null || string.IsNullOrEmpty(recordsetPattern)
                         ? Document?.SelectNodes("/*")
                         : Document.SelectNodes(recordsetPattern, CreateNamespaceManager(Document));
@@ -59,16 +57,6 @@ namespace DataDynamics.ActiveReports.DataSources
         {
             CurrentPosition = position;
             return NodeList != null && position < NodeList.Count;
-        }
-
-        private void Load()
-        {
-            if (Document == null && !string.IsNullOrEmpty(FileURL))
-            {
-                var document = new XmlDocument { XmlResolver = null };
-                document.Load(FileURL);
-                Document = document;
-            }
         }
 
         private static XmlNamespaceManager CreateNamespaceManager(XmlDocument document)

@@ -1,4 +1,4 @@
-// Stand-in for the Windows API Code Pack taskbar API, which no registry serves: it keeps the progress state and value it is given and shows nothing.
+// Stand-in for the Windows API Code Pack taskbar API, which no registry serves: it takes the progress state and value it is given and shows nothing.
 using System;
 
 namespace Microsoft.WindowsAPICodePack.Taskbar
@@ -34,23 +34,13 @@ namespace Microsoft.WindowsAPICodePack.Taskbar
 
         public string ApplicationId { get; set; }
 
-        public TaskbarProgressBarState ProgressState { get; private set; }
-        public int ProgressValue { get; private set; }
-        public int ProgressMaximum { get; private set; }
-
+        // No taskbar shows the progress here, and nothing reads it back.
         public void SetProgressState(TaskbarProgressBarState state)
         {
-            ProgressState = state;
         }
 
         public void SetProgressValue(int currentValue, int maximumValue)
         {
-            ProgressValue = currentValue;
-            ProgressMaximum = maximumValue;
-            if (ProgressState == TaskbarProgressBarState.NoProgress || ProgressState == TaskbarProgressBarState.Indeterminate)
-            {
-                ProgressState = TaskbarProgressBarState.Normal;
-            }
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the programmer's native peer-connection core (C++/CLI driver), which no registry serves: it has no native engine, so it reaches no programmer.
+// Stand-in for the programmer's native peer-connection core (C++/CLI driver), which no registry serves: it has no native engine, so it fails to initialise and reaches no programmer.
 using System;
 
 namespace TelririaProgrammerCoreNative
@@ -54,11 +54,15 @@ namespace TelririaProgrammerCoreNative
         private OnDataChannelMessageDelegate _onDataChannelMessage;
         private OnPeerConnectionStateChangeDelegate _onPeerConnectionStateChange;
         private OnStatisticsAvailableDelegate _onStatisticsAvailable;
-        private bool _disposed;
 
         public string GetVersion() => typeof(TelririaProgrammerCore).Assembly.GetName().Name + " " + typeof(TelririaProgrammerCore).Assembly.GetName().Version + " (no native engine)";
 
-        public bool Initialize() => !_disposed;
+        // Without the native engine there is nothing to initialise, so the caller takes its not-initialised path.
+        public bool Initialize()
+        {
+            _log?.Invoke("No native engine: the programmer core cannot be initialised.");
+            return false;
+        }
 
         public void SetLoggingCallbackDelegate(LoggingLevel level, OnSetLoggingCallbackDelegate callback) => _log = callback;
         public void SetOnLocalOfferReadyDelegate(OnLocalOfferReadyDelegate callback) => _onLocalOfferReady = callback;
@@ -93,7 +97,6 @@ namespace TelririaProgrammerCoreNative
 
         public void Dispose()
         {
-            _disposed = true;
             _log = null;
             _onLocalOfferReady = null;
             _onLocalCandidatesGenerated = null;

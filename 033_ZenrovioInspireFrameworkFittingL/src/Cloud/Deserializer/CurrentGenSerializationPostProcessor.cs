@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud.Deserializer
                     FittingBreakingVersion = int.Parse(firmwareConfigParts[3], System.Globalization.CultureInfo.InvariantCulture),
                     FittingCompatibleVersion = int.Parse(firmwareConfigParts[4], System.Globalization.CultureInfo.InvariantCulture),
                 };
-            IFirmwareData firmwareData = FirmwareDataBuilder.CreateFirmwareData(Zenrovio.Hia.Engineering.Firmware.ConsumerApplicationType.InspirePal, firmwareConfig, Zenrovio.Framework.FirmwareDefinitionType.IQEngine);
+            IFirmwareData firmwareData = FirmwareDataBuilder.CreateFirmwareData(Zenrovio.Hia.Engineering.Firmware.ConsumerApplicationType.InspirePal, firmwareConfig, Zenrovio.Framework.FirmwareDefinitionType.FirmwareDefinition);
 
             List<CurrentGenParameter> parameters = GetCurrentGenParameters(parsedHearingAidComponentsWrapper.ProcessedParameters, firmwareData);
 
