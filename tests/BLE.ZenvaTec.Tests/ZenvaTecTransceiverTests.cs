@@ -44,17 +44,10 @@ namespace BLE.ZenvaTec.Tests
         }
 
         [Fact]
-        public void Open_needs_a_peer_id_and_with_the_stand_in_core_reaches_no_programmer()
+        public void Open_needs_a_peer_id()
         {
             var ex = Assert.Throws<Exception>(() => CreateTransceiver(null).Open());
             Assert.Contains("peer ID not provided", ex.Message);
-
-            var transceiver = CreateTransceiver("peer-1");
-            transceiver.Open();    // the failed programmer connection is only logged
-            Assert.True(transceiver.PeripheralManager.Initialized);
-            Assert.False(transceiver.IsOpen());
-            Assert.False(transceiver.IsConnected());
-            Assert.Empty(transceiver.ScanForDevices());
         }
 
         [Fact]

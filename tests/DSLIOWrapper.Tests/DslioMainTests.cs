@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using DSLIOWrapper;
 using Xunit;
 
@@ -7,15 +6,18 @@ namespace DSLIOWrapper.Tests
     public class DslioMainTests
     {
         [Fact]
-        public void CustomRecd_GoesToTheLibraryWithTheZenrovioNullAsBlank_AndComesBackByFrequency()
+        public void AgeIsKeptInWholeMonthsRoundedToTheNearestAndGivenBackInWholeYears()
         {
             var wrapper = new DslioMain();
-            wrapper.SetCustomRECDCurve(new SortedList<int, double> { { 1000, 7.5 }, { 250, -32767 }, { 500, 3 } });
 
-            SortedList<int, double> recd = wrapper.GetCustomRecdCurve();
+            wrapper.SetAgeInMonths(23.4);
+            Assert.Equal(23, wrapper.GetAgeInMonths());
+            wrapper.SetAgeInMonths(23.6);
+            Assert.Equal(24, wrapper.GetAgeInMonths());
 
-            Assert.Equal(new[] { 250, 500, 1000 }, recd.Keys);
-            Assert.Equal(new[] { DslioMain.BLANK, 3, 7.5 }, recd.Values);
+            wrapper.SetAgeInYears(2.5);
+            Assert.Equal(30, wrapper.GetAgeInMonths());
+            Assert.Equal(2, wrapper.GetAgeInYears());
         }
     }
 }

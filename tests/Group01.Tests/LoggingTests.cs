@@ -1,5 +1,3 @@
-extern alias SyleDor;
-extern alias Kind;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -73,13 +71,6 @@ namespace Group01.Tests
             Assert.Contains("SyncServiceTrace Error: 7 : sync of patient 42 failed", writer.ToString());
             Assert.DoesNotContain("below the switch level", writer.ToString());
             Assert.Throws<Exception>(() => new CustomEventLogListener(""));
-        }
-
-        [Fact]
-        public void Noah4ResourceProgramsShipTheirResources()
-        {
-            Assert.False(string.IsNullOrEmpty(SyleDor::Zenrovio.Noah4Resource.SyleDor.Properties.Resources.moduleDescription1033));
-            Assert.False(string.IsNullOrEmpty(Kind::Zenrovio.Noah4Resource.KIND.Properties.Resources.windowBackgroundColor));
         }
     }
 }

@@ -1,18 +1,19 @@
 using System;
 using System.IO;
-using System.Reflection;
-using Moq;
 using Xunit;
 using Zenrovio.Dormerex.Audiology.Instrument.Maxum;
 using Zenrovio.Dormerex.Audiology.Instrument.Pelvitix;
-using Zenrovio.Dormerex.Audiology.InstrumentBase.Hopper;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Quail;
-using Zenrovio.Hia.Audiology.Instrument.Toucan;
+using Zenrovio.Hia.Audiology.Instrument.Lion;
+using Zenrovio.Hia.Audiology.Instrument.Opal;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 
+// The group's families as the program reaches them: the instrument factory makes the builder that
+// AudiologyInstrument.Config names. Toucan (116) is tested with its own part; Hopper (005) is the
+// instrument the Quail builders make, which the factory builds only from the product catalog database
+// and the firmware definitions that the program does not ship.
 public class InstrumentFamiliesTests
 {
     static InstrumentFamiliesTests()
@@ -23,8 +24,6 @@ public class InstrumentFamiliesTests
             "<AudiologyInstrumentAssemblies>" +
             Entry(ProductFamily.OpalTwo16PDIInstrument, typeof(MaxumInstrumentBuilder)) +
             Entry(ProductFamily.MedtronicMedBone, typeof(PelvitixMedBoneInstrumentBuilder)) +
-            Entry(ProductFamily.ToucanFlagship, typeof(ToucanFlagshipInstrumentBuilder)) +
-            Entry(ProductFamily.QuailFlagship, typeof(QuailFlagshipInstrumentBuilder)) +
             "</AudiologyInstrumentAssemblies>");
     }
 
@@ -36,26 +35,16 @@ public class InstrumentFamiliesTests
         (HIAInstrumentBuilder)AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
 
     [Fact]
-    public void TheFactoryBuildsEveryFamilyOfTheGroupAndReadsOneAdjustment()
+    public void MaxumAndPelvitixFromTheConfigTakeTheTapersOfTheFamiliesTheyRename()
     {
-        // Maxum (015), Pelvitix (177) and Toucan (116) are builders; Hopper (005) is the instrument the Quail builders make.
-        Assert.IsType<MaxumInstrumentBuilder>(Builder(ProductFamily.OpalTwo16PDIInstrument));
-        Assert.IsType<PelvitixMedBoneInstrumentBuilder>(Builder(ProductFamily.MedtronicMedBone));
-        Assert.IsType<ToucanFlagshipInstrumentBuilder>(Builder(ProductFamily.ToucanFlagship));
-        var quail = Builder(ProductFamily.QuailFlagship);
-        var definition = new AudiologyInstrumentDefinition(
-            new AudiologyInstrumentConfig(ProductFamily.QuailFlagship, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-            new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket);
-        var hopper = typeof(HIAInstrumentBuilder).GetMethod("CreateInstrumentObject", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(quail, new object[] { definition });
-        Assert.IsType<HopperInstrument>(hopper);
+        // Maxum is an Opal Two 16 under another name: its own AHL steps.
+        var maxum = Assert.IsType<MaxumInstrumentBuilder>(Builder(ProductFamily.OpalTwo16PDIInstrument));
+        Taper ahl = Assert.IsType<OpalTwo16TaperLookup>(maxum.GetTaperLookup()).GetAdjustmentTaper("AHLPerLevel");
+        Assert.Equal(-0.8, ahl[ahl.Count - 1]);
 
-        // One adjustment of each family: the digital volume control's steps from the family's taper lookup.
-        foreach (var family in new[] { ProductFamily.OpalTwo16PDIInstrument, ProductFamily.MedtronicMedBone, ProductFamily.ToucanFlagship, ProductFamily.QuailFlagship })
-        {
-            Taper taper = Builder(family).GetTaperLookup().GetAdjustmentTaper("DigitalVolumeControl");
-            Assert.Equal(10, taper[0]);
-            Assert.Equal(-30, taper[taper.Count - 1]);
-        }
+        // Pelvitix MedBone is a Lion flagship: the Lion digital volume control, +10 to -10 dB in 2 dB steps.
+        var pelvitix = Assert.IsType<PelvitixMedBoneInstrumentBuilder>(Builder(ProductFamily.MedtronicMedBone));
+        Assert.Equal(new[] { 10.0, 8, 6, 4, 2, 0, -2, -4, -6, -8, -10 },
+            Assert.IsType<LionFlagshipTaperLookup>(pelvitix.GetTaperLookup()).GetAdjustmentTaper("DTMFVolumeControlDigital"));
     }
 }

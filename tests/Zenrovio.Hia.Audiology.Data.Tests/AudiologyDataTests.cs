@@ -7,22 +7,7 @@ using Xunit;
 using Zenrovio.Framework.Data;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Data;
-
-// The provider the test's HiaDataAccess.config names: this test assembly, found in the SDK folder.
-public class CatalogResolver : IClassNameResolver
-{
-    public string Resolve(string interfaceName) => interfaceName == "IProductSelectionData" ? nameof(CatalogData) : nameof(CatalogResolver);
-}
-
-public class CatalogData : IGenericData
-{
-    public string AdditionalData;
-    public void Initialize(string additionalData) => AdditionalData = additionalData;
-    public IDbConnection GetConnection() => null;
-    public IDbConnection GetConnection(string connectionString) => null;
-    public IDbCommand DbCommand => null;
-    public IDbDataAdapter GetDataAdapter(IDbCommand command) => null;
-}
+using Zenrovio.Hia.Audiology.Data.SQLite;
 
 public class AudiologyDataTests
 {
@@ -41,23 +26,29 @@ public class AudiologyDataTests
         File.WriteAllText(ConfigFile,
             "<configuration><appSettings><add key=\"databaseType\" value=\"Test\" />" +
             "<add key=\"TestAudiologyProvider\" value=\"" + provider + "\" />" +
-            "<add key=\"TestAudiologyAdditionalData\" value=\"Data Source=catalog.db\" /></appSettings></configuration>");
+            "<add key=\"TestAudiologyAdditionalData\" value=\"Data Source={0}catalog.db;Version=3\" /></appSettings></configuration>");
         ProductCatalogDatabaseAccess.RecreateSingletonInstance();
     }
 
     [Fact]
     public void FactoryBuildsTheConfiguredProviderObjectAndInitializesIt()
     {
+        string catalog = Path.Combine(SDKAppSettings.ConfigPath, "catalog.db");
         try
         {
-            WriteConfig("CatalogResolver,Zenrovio.Hia.Audiology.Data.Tests");
-            var data = Assert.IsType<CatalogData>(new AudiologyDataFactory().Create("IProductSelectionData"));
-            Assert.Equal("Data Source=catalog.db", data.AdditionalData);
+            WriteConfig("Zenrovio.Hia.Audiology.Data.SQLite.SQLiteClassNameResolver,Zenrovio.Hia.Audiology.Data.SQLite");
+            var data = Assert.IsType<SQLiteProductSelectionData>(new AudiologyDataFactory().Create("IProductSelectionData"));
             Assert.NotSame(data, new AudiologyDataFactory().Create("IProductSelectionData"));
+
+            // The configured connection data, with the SDK folder in its place, is what the provider opens.
+            data.ReleaseConnection(data.EstablishConnection());
+            Assert.True(File.Exists(catalog));
         }
         finally
         {
             File.Delete(ConfigFile);
+            File.Delete(catalog);
+            ProductCatalogDatabaseAccess.RecreateSingletonInstance();
         }
     }
 
@@ -66,25 +57,19 @@ public class AudiologyDataTests
     {
         try
         {
-            WriteConfig("CatalogResolver,Zenrovio.Hia.Audiology.Data.Tests");
-            // A resolved class that is no IGenericData is refused.
-            var ex = Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("IAudiologyGeneralData"));
-            Assert.Contains("IGenericData", ex.Message);
+            WriteConfig("Zenrovio.Hia.Audiology.Data.SQLite.SQLiteClassNameResolver,Zenrovio.Hia.Audiology.Data.SQLite");
+            // The resolver knows no class for this interface.
+            Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("INoSuchData"));
 
             WriteConfig("OnlyAClassName");
-            ex = Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("IProductSelectionData"));
+            var ex = Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("IProductSelectionData"));
             Assert.IsType<ArgumentException>(ex.InnerException);
         }
         finally
         {
             File.Delete(ConfigFile);
+            ProductCatalogDatabaseAccess.RecreateSingletonInstance();
         }
-
-        // Without a config the default SQLite provider is looked for in the SDK folder, and the
-        // failed build is not cached.
-        ProductCatalogDatabaseAccess.RecreateSingletonInstance();
-        var missing = Assert.Throws<AudiologyDataFactoryException>(() => new AudiologyDataFactory().Create("IProductSelectionData"));
-        Assert.EndsWith("Zenrovio.Hia.Audiology.Data.SQLite.dll", Assert.IsType<FileNotFoundException>(missing.InnerException).FileName);
     }
 
     class TableReader : DataReaderBase

@@ -1,85 +1,58 @@
-using System.Collections.ObjectModel;
-using System.Threading;
+using System.IO;
+using System.Linq;
 using Moq;
 using Xunit;
-using Zenrovio.Hia.Audiology.Feature;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.SoundPoint.Interfaces;
-using Zenrovio.Hia.Audiology.Feature.SoundPoint.Tinnitus.Interfaces;
-using Zenrovio.Hia.Audiology.InternalProviders;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 
 namespace Zenrovio.Hia.Audiology.Features.Tests
 {
+    // The features are composed as the program composes them: 162's feature builder over a Tatra instrument,
+    // with the feature assemblies and the Tatra provider assemblies in the configuration folder. The providers
+    // that drive the tinnitus, tinnitus user control and ear-to-ear features read a built instrument (its
+    // tapers, adjustments and memories), which the instrument factory makes only from the product data that
+    // the program does not ship; so only SoundPoint, whose provider reads the definition, is composed here.
     public class SoundPointFeatureTests
     {
-        private const string SoundPoint = "Zenrovio.Hia.Audiology.Feature.SoundPoint.Implementation";
-        private const string TinnitusSoundPoint = "Zenrovio.Hia.Audiology.Feature.SoundPoint.Tinnitus.Implementation";
-
-        private static Mock<T> Provider<T>(bool supported = true, bool services = true) where T : class, ISoundPointProvider
+        private sealed class Tatra : TatraInstrument
         {
-            var provider = new Mock<T>();
-            provider.Setup(p => p.DoesProductFamilySupportSoundPoint).Returns(supported);
-            provider.Setup(p => p.HasAllNeededExternalServices).Returns(services);
-            return provider;
+            public Tatra(AudiologyInstrumentDefinition definition) : base(definition) { }
+        }
+
+        private sealed class Definition : AudiologyInstrumentDefinition
+        {
+            private readonly AudiologyFeature[] _features;
+
+            public Definition(params AudiologyFeature[] features) : base(
+                new AudiologyInstrumentConfig(ProductFamily.Opal16Instrument, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.Aperture, 0),
+                new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket)
+            {
+                _features = features;
+            }
+
+            public override bool SupportsAudiologyFeature(AudiologyFeature feature) => _features.Contains(feature);
+        }
+
+        static SoundPointFeatureTests()
+        {
+            // Under Mono the configuration folder is taken relative to the current folder.
+            Directory.SetCurrentDirectory("/");
         }
 
         [Fact]
-        public void SoundPointFeatureIsCreatedOnDemandAndDrivesItsProvider()
+        public void SoundPointIsSupportedButHandedOutOnlyOnceTheViewHasAddedItsServices()
         {
-            var provider = Provider<ISoundPointCompressionProvider>();
-            var targets = new ObservableCollection<ISoundPointGainTargetView>();
-            provider.Setup(p => p.GetProvider<ISoundPointGainTargetProvider>().GainTargets).Returns(targets);
-            var feature = new Features(new Providers().Add(provider.Object), SoundPoint).GetFeature<ISoundPointFeature>();
+            var tatra = new Tatra(new Definition(AudiologyFeature.SoundPoint));
+            using (var builder = new TatraInstrumentFeatureBuilder<TatraInstrument>(tatra, null))
+            {
+                tatra.FeatureBuilder = builder;
 
-            feature.DoInterpolation(0.25, 0.75);
-            provider.Verify(p => p.DoInterpolation(0.25, 0.75));
-            Assert.Same(targets, feature.GainTargets);
-        }
-
-        [Theory]
-        [InlineData(false, true)]
-        [InlineData(true, false)]
-        public void FeatureIsOnlyHandedOutWhenSupportedAndUsable(bool supported, bool services)
-        {
-            var providers = new Providers().Add(Provider<ISoundPointCompressionProvider>(supported, services).Object);
-            Assert.Null(new Features(providers, SoundPoint).GetFeature<ISoundPointFeature>());
-            Assert.Null(new Features(new Providers(), SoundPoint).GetFeature<ISoundPointFeature>());
-        }
-
-        [Fact]
-        public void MobileFeatureIsDiscoveredAndUsesTheMobileProvider()
-        {
-            var provider = Provider<ISoundPointMobileCompressionProvider>();
-            var saved = new Mock<IRetrievedMatrices>().Object;
-            var providers = new Providers().Add<ISoundPointCompressionProvider>(provider.Object).Add(provider.Object);
-            var feature = new Features(providers, SoundPoint).GetFeature<ISoundPointMobileFeature>();
-
-            feature.InitializeInterpolator();
-            feature.InitializeInterpolator(saved);
-            feature.InitializeInterpolator(CancellationToken.None, null);
-            provider.Verify(p => p.Initialize());
-            provider.Verify(p => p.Initialize(saved));
-            provider.Verify(p => p.Initialize(CancellationToken.None, null));
-        }
-
-        [Fact]
-        public void TinnitusSoundPointFeatureUsesTheTinnitusProvider()
-        {
-            var provider = Provider<ISoundPointTinnitusProvider>();
-            var tracked = new ObservableCollection<ISoundPointParameterView>();
-            provider.Setup(p => p.GetProvider<ISoundPointParameterTracker>().TrackedParameters).Returns(tracked);
-            provider.Setup(p => p.IsMemoryAllowedForSoundPoint(2)).Returns(true);
-            var feature = new Features(new Providers().Add(provider.Object), TinnitusSoundPoint).GetFeature<ISoundPointTinnitusFeature>();
-
-            Assert.Same(tracked, feature.TrackedParameters);
-            Assert.True(feature.IsMemoryAllowedForSoundPoint(2));
-            Assert.False(feature.IsMemoryAllowedForSoundPoint(1));
-        }
-
-        [Fact]
-        public void TinnitusSoundPointIsNotUsableWithoutExternalServices()
-        {
-            var providers = new Providers().Add(Provider<ISoundPointTinnitusProvider>(services: false).Object);
-            Assert.Null(new Features(providers, TinnitusSoundPoint).GetFeature<ISoundPointTinnitusFeature>());
+                Assert.True(builder.IsFeatureSupported<ISoundPointFeature>());
+                Assert.Null(tatra.GetFeature<ISoundPointFeature>());
+            }
         }
     }
 }

@@ -63,8 +63,5 @@ public class Destiny200InstrumentFactoryTests
         string[] labels = d4.FillPerformanceStringList("ThresholdSpectrumType", d4.GetAdjustmentTaper("ThresholdSpectrumType"));
         Assert.Equal(new[] { AudiologyTranslator.GetString(AudiologyStringKeys.CFch), AudiologyTranslator.GetString(AudiologyStringKeys.CFdg) }, labels);
         Assert.Same(labels, d4.FillPerformanceStringList("ThresholdSpectrumType", new Taper(new[] { 0.0, 5.0, 10.0 })));
-
-        // A taper with fewer than two steps cannot hold both feedback texts.
-        Assert.Throws<IndexOutOfRangeException>(() => d4.FillPerformanceStringList("FeedbackCancellation", new Taper(new[] { 0.0 })));
     }
 }

@@ -1,22 +1,19 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Ibex;
-using Zenrovio.Hia.Audiology.Instrument.Impala;
 using Zenrovio.Hia.Audiology.Instrument.IndriInchworm;
-using Zenrovio.Hia.Audiology.Instrument.Narwhal;
 using Zenrovio.Hia.Audiology.Instrument.Otter;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Instrument;
 
+// Each family is reached as the program reaches it: the instrument factory makes the builder that
+// AudiologyInstrument.Config names, and the builder's taper lookup gives the family's own steps. The
+// adjustments a builder makes are reached only when the factory builds an instrument, which needs the
+// product catalog database and the firmware definitions that the program does not ship.
 public class FamilyInstrumentBuilderTests
 {
     static FamilyInstrumentBuilderTests()
@@ -26,8 +23,9 @@ public class FamilyInstrumentBuilderTests
         File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
             "<AudiologyInstrumentAssemblies>" +
             Entry(ProductFamily.IndriMidLevelInstrument, typeof(IndriInchwormMidLevelInstrumentBuilder)) +
+            Entry(ProductFamily.IndriHighEndInstrument, typeof(IndriInchwormHighEndInstrumentBuilder)) +
+            Entry(ProductFamily.LeechHighEnd, typeof(LeechHighEndInstrumentBuilder)) +
             Entry(ProductFamily.IbexFlagshipInstrument, typeof(IbexFlagshipInstrumentBuilder)) +
-            Entry(ProductFamily.NarwhalFlagship, typeof(NarwhalFlagshipInstrumentBuilder)) +
             Entry(ProductFamily.OtterEntryLevel, typeof(OtterEntryLevelInstrumentBuilder)) +
             "</AudiologyInstrumentAssemblies>");
     }
@@ -36,46 +34,24 @@ public class FamilyInstrumentBuilderTests
         "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)family + "\" Assembly=\"" + Path.GetFileName(type.Assembly.Location) +
         "\" Class=\"" + type.FullName + "\" />";
 
-    static IInstrumentBuilder Builder(ProductFamily family) => AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
-
-    // The builder's factories are what its instrument fill calls; they are protected, so they are reached by name.
-    static object Create(IInstrumentBuilder builder, string factory, params object[] args) =>
-        typeof(HIAInstrumentBuilder).GetMethod(factory, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(builder, args);
-
-    static IAudiologyInstrument Instrument(ProductFamily family, Catalog catalog, params AudiologyFeature[] features)
-    {
-        var config = new AudiologyInstrumentConfig(family, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0);
-        var definition = new AudiologyInstrumentDefinition(config, new Mock<IFirmwareConfiguration>().Object,
-            new CircuitDefinition(new CircuitFeatures[0]), catalog);
-        definition.ExceptionalAudiologyFeatureHook = f => Array.IndexOf(features, f) >= 0;
-        var ai = new Mock<IAudiologyInstrument>();
-        ai.Setup(a => a.Definition).Returns(definition);
-        return ai.Object;
-    }
+    static HIATaperLookup Lookup(ProductFamily family) =>
+        ((HIAInstrumentBuilder)AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family)).GetTaperLookup();
 
     static double[] Values(Taper taper) => Enumerable.Range(0, taper.Count).Select(i => (double)taper[i]).ToArray();
 
-    [Theory]
-    [InlineData(Catalog.ZenrovioOpenMarket, true)]
-    [InlineData(Catalog.BayonetMidLevel, false)]
-    public void IndriMidLevelDropsTheStreamingOverrideOnlyInTheBayonetMidLevelCatalog(Catalog catalog, bool kept)
+    [Fact]
+    public void IndriMidLevelFromTheConfigTakesTheTwoStepWindNoiseRange()
     {
-        var builder = Assert.IsType<IndriInchwormMidLevelInstrumentBuilder>(Builder(ProductFamily.IndriMidLevelInstrument));
-        var ai = Instrument(ProductFamily.IndriMidLevelInstrument, catalog);
-
-        Assert.Equal(kept, Create(builder, "CreateAudioStreamingOverrideEnabled", ai) is HIAAudioStreamingOverrideEnabled);
-        // XM 2.0 wind noise replaces the base one in every catalog, with the family's two-step range.
-        Assert.IsType<HIAWindNoiseEDAGainReductionAdjustment>(Create(builder, "CreateHIAWindNoiseGainReductionAdjustment", ai));
-        Assert.Null(Create(builder, "CreateDynDirSwitchingThresholdsAdjustment", ai));
-        Assert.Equal(new[] { 0, 0.125 }, Values(builder.GetTaperLookup().GetAdjustmentTaper("WindNoiseGainReduction")));
+        Assert.IsType<IndriInchwormMidLevelInstrumentBuilder>(AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)ProductFamily.IndriMidLevelInstrument));
+        Assert.Equal(new[] { 0, 0.125 }, Values(Lookup(ProductFamily.IndriMidLevelInstrument).GetAdjustmentTaper("WindNoiseGainReduction")));
     }
 
     [Fact]
     public void IndriHighEndLabelsProAkustikNamesByChannelAndLeechLabelsThePlainNamesToo()
     {
         var taper = new Taper(new[] { 0d, 0.125, 0.25 });
-        var indri = new IndriInchwormHighEndInstrumentBuilder().GetTaperLookup();
-        var leech = new LeechHighEndInstrumentBuilder().GetTaperLookup();
+        var indri = Lookup(ProductFamily.IndriHighEndInstrument);
+        var leech = Lookup(ProductFamily.LeechHighEnd);
 
         var proAkustik = indri.FillPerformanceStringList("WindNoiseGainReduction_ProAkustik", taper);
         Assert.Equal(new[] { AudiologyTranslator.GetString("TwoChannel_Increased_Gain_Reduction"),
@@ -85,39 +61,17 @@ public class FamilyInstrumentBuilderTests
     }
 
     [Fact]
-    public void IbexFlagshipDropsThePushButtonMixedModeAndTakesItsOwnAhlPerLevel()
+    public void IbexFlagshipTakesItsOwnAhlPerLevel()
     {
-        var builder = Assert.IsType<IbexFlagshipInstrumentBuilder>(Builder(ProductFamily.IbexFlagshipInstrument));
-        var ai = Instrument(ProductFamily.IbexFlagshipInstrument, Catalog.ZenrovioOpenMarket);
-
-        Assert.IsType<HIAPushButtonMixed>(Create(new ImpalaFlagshipInstrumentBuilder(), "CreatePushButtonMixedAdjustment", ai));
-        Assert.Null(Create(builder, "CreatePushButtonMixedAdjustment", ai));
-        Assert.Null(Create(builder, "CreateEarToEarOverrideAdjustment", ai));
-        var lookup = builder.GetTaperLookup();
+        var lookup = Lookup(ProductFamily.IbexFlagshipInstrument);
         Assert.Equal(new[] { -1, -.17, -.22, -.28, -.57 }, Values(lookup.GetAdjustmentTaper("AHLPerLevel")));
         Assert.Equal(new[] { 0.0, -0.1875, -0.242, -0.3125, -0.625 }, Values(lookup.GetAdjustmentTaper("AHLPerLevelMandarin")));
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void NarwhalFlagshipSwitchesDirectionalityByGen2SwitchingOnlyWithTheFeature(bool gen2)
-    {
-        var builder = Assert.IsType<NarwhalFlagshipInstrumentBuilder>(Builder(ProductFamily.NarwhalFlagship));
-        var ai = gen2 ? Instrument(ProductFamily.NarwhalFlagship, Catalog.ZenrovioOpenMarket, AudiologyFeature.DirectionalAdaptiveWindNoiseRedux)
-                      : Instrument(ProductFamily.NarwhalFlagship, Catalog.ZenrovioOpenMarket);
-
-        Assert.Equal(gen2, Create(builder, "CreateDirectionalSwitchingAdjustment", ai) is TeslaGen2DirectionalSwitching);
-        Assert.Null(Create(builder, "CreateDynDirSwitchingThresholdsAdjustment", ai));
-        Assert.Null(Create(builder, "CreateHIADynDirTransitionStep", ai));
-        Assert.IsType<TeslaGen224QuietGainReductionAdjustment>(Create(builder, "CreateQuietGainReduction"));
     }
 
     [Fact]
     public void OtterEntryLevelReturnsTheCachedToneLabelsWhateverTaperFollows()
     {
-        var builder = Assert.IsType<OtterEntryLevelInstrumentBuilder>(Builder(ProductFamily.OtterEntryLevel));
-        var lookup = Assert.IsType<OtterEntryLevelTaperLookup>(builder.GetTaperLookup());
+        var lookup = Assert.IsType<OtterEntryLevelTaperLookup>(Lookup(ProductFamily.OtterEntryLevel));
         var tones = lookup.GetAdjustmentTaper("VCMaxBeepTonesFrequency");
         Assert.Equal(new[] { 2793.8, 2093, 1396.9, 1046.5, 523.24 }, Values(tones));
 

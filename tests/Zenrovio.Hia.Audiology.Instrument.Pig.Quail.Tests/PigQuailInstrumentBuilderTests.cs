@@ -1,15 +1,16 @@
 using System;
 using System.IO;
-using System.Reflection;
-using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Pig;
 using Zenrovio.Hia.Audiology.Instrument.Quail;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 
+// Each family is reached as the program reaches it: the instrument factory makes the builder that
+// AudiologyInstrument.Config names, and the builder's taper lookup gives the family's own steps. The
+// adjustments a builder makes are reached only when the factory builds an instrument, which needs the
+// product catalog database and the firmware definitions that the program does not ship.
 public class PigQuailInstrumentBuilderTests
 {
     static PigQuailInstrumentBuilderTests()
@@ -18,7 +19,6 @@ public class PigQuailInstrumentBuilderTests
         Directory.SetCurrentDirectory("/");
         File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
             "<AudiologyInstrumentAssemblies>" +
-            Entry(ProductFamily.PigHighEnd, typeof(PigHighEndInstrumentBuilder)) +
             Entry(ProductFamily.QuailHighEnd, typeof(QuailHighEndInstrumentBuilder)) +
             "</AudiologyInstrumentAssemblies>");
     }
@@ -28,18 +28,6 @@ public class PigQuailInstrumentBuilderTests
         "\" Class=\"" + type.FullName + "\" />";
 
     static IInstrumentBuilder Builder(ProductFamily family) => AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
-
-    [Fact]
-    public void PigHighEndOffersCustomMemoryRotationOnlyWithAFifthMemory()
-    {
-        var builder = Assert.IsType<PigHighEndInstrumentBuilder>(Builder(ProductFamily.PigHighEnd));
-        var factory = builder.GetType().GetMethod("CreateIncludeCustomMemoryInRotationAdjustment", BindingFlags.Instance | BindingFlags.NonPublic);
-
-        var withCustom = new Mock<IAudiologyInstrument>();
-        withCustom.Setup(a => a.GetMemory(4)).Returns(new Mock<IMemory>().Object);
-        Assert.IsType<HIAIncludeCustomMemoryInRotationAdjustment>(factory.Invoke(builder, new object[] { withCustom.Object }));
-        Assert.Null(factory.Invoke(builder, new object[] { new Mock<IAudiologyInstrument>().Object }));
-    }
 
     [Fact]
     public void QuailHighEndTapersRejectBinauralNoiseReductionAndKeepThePigMonauralSteps()

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
@@ -19,10 +17,12 @@ using Zenrovio.Hia.Audiology.Instrument.TortoisePlus;
 using Zenrovio.Hia.Audiology.Instrument.TurkeyPlus;
 using Zenrovio.Hia.Audiology.Instrument.TurtlePlus;
 using Zenrovio.Hia.Audiology.Instrument.Urial;
-using Zenrovio.Hia.Audiology.InstrumentBase.Faraday;
-using Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 
+// Each family is reached as the program reaches it: the instrument factory makes the builder that
+// AudiologyInstrument.Config names, and the builder's taper lookup gives the family's own steps. The
+// adjustments a builder makes are reached only when the factory builds an instrument, which needs the
+// product catalog database and the firmware definitions that the program does not ship.
 public class Plus2FamiliesTests
 {
     // Family, its builder, its own taper lookup, and the parent family's lookup it must extend.
@@ -54,36 +54,6 @@ public class Plus2FamiliesTests
 
     static IInstrumentBuilder Builder(ProductFamily family) => AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
 
-    // The builder's factories are what its instrument fill calls; they are protected, so they are reached by name.
-    static object Create(IInstrumentBuilder builder, string factory, HIAInstrument instrument) =>
-        typeof(HIAInstrumentBuilder).GetMethod(factory, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(builder, new object[] { instrument });
-
-    // A definition offering just the given features (the instrument claims the feature hook itself).
-    sealed class Definition : AudiologyInstrumentDefinition
-    {
-        readonly AudiologyFeature[] _features;
-
-        public Definition(ProductFamily family, AudiologyFeature[] features) : base(
-            new AudiologyInstrumentConfig(family, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-            new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket)
-        {
-            _features = features;
-        }
-
-        public override bool SupportsAudiologyFeature(AudiologyFeature feature) => Array.IndexOf(_features, feature) >= 0;
-    }
-
-    // A Faraday instrument of the given role; with no engineering instrument behind it, its CROS role is set here.
-    static HIAInstrument Instrument(ProductFamily family, CrosBiCrosDeviceType role, params AudiologyFeature[] features)
-    {
-        var instrument = new Mock<FaradayInstrument>(new Definition(family, features)) { CallBase = true };
-        instrument.Setup(i => i.CrosBiCrosDeviceType).Returns(role);
-        return instrument.Object;
-    }
-
-    static HIAInstrument Instrument(ProductFamily family, params AudiologyFeature[] features) =>
-        Instrument(family, CrosBiCrosDeviceType.HearingAidOnly, features);
-
     [Fact]
     public void EachFamilyFromTheConfigGivesItsOwnTaperLookupOverItsParents()
     {
@@ -94,51 +64,6 @@ public class Plus2FamiliesTests
             var lookup = ((HIAInstrumentBuilder)builder).GetTaperLookup();
             Assert.IsType(f.Lookup, lookup);
             Assert.IsAssignableFrom(f.Parent, lookup);
-        }
-    }
-
-    [Theory]
-    [InlineData(new AudiologyFeature[0], false, false)]
-    [InlineData(new[] { AudiologyFeature.PersonalAssistantCommunicationFailureAlert }, false, true)]
-    [InlineData(new[] { AudiologyFeature.PersonalVoiceAssistant }, true, true)]
-    public void ReadyToAssistIsOfferedOnlyWithThePersonalVoiceAssistant(AudiologyFeature[] features, bool readyToAssist, bool communicationFailure)
-    {
-        var builder = Builder(ProductFamily.RaccoonPlusEntryLevel);
-        var instrument = Instrument(ProductFamily.RaccoonPlusEntryLevel, features);
-
-        Assert.Equal(readyToAssist, Create(builder, "CreatePersonalAssistantReadyToAssistIndicatorEnabledAdjustment", instrument) is FaradayPersonalAssistantReadyToAssistIndicatorEnabledAdjustment);
-        Assert.Equal(readyToAssist, Create(builder, "CreatePersonalAssistantReadyToAssistIndicatorFrequencyAdjustment", instrument) is FaradayPersonalAssistantReadyToAssistIndicatorFrequencyAdjustment);
-        Assert.Equal(readyToAssist, Create(builder, "CreatePersonalAssistantReadyToAssistIndicatorLevelAdjustment", instrument) is FaradayPersonalAssistantReadyToAssistIndicatorLevelAdjustment);
-        Assert.Equal(communicationFailure, Create(builder, "CreatePersonalAssistantCommunicationFailureIndicatorEnabledAdjustment", instrument) != null);
-    }
-
-    [Fact]
-    public void ACrosTransmitterGetsNoReadyToAssistIndicatorAndRecordsItAsUnsupported()
-    {
-        var instrument = Instrument(ProductFamily.RabbitPlusMidLevel, CrosBiCrosDeviceType.Transmitter, AudiologyFeature.PersonalVoiceAssistant);
-
-        Assert.Null(Create(Builder(ProductFamily.RabbitPlusMidLevel), "CreatePersonalAssistantReadyToAssistIndicatorEnabledAdjustment", instrument));
-        Assert.True(instrument.HasUnsupportedAdjustmentKey("PersonalAssistantReadyToAssistIndicatorEnabled"));
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void UrialOffersTheTuningAssistantReadyIndicatorOnlyWithTheTuningAssistant(bool tuningAssistant)
-    {
-        var builder = Builder(ProductFamily.UrialHighEnd);
-        var instrument = tuningAssistant ? Instrument(ProductFamily.UrialHighEnd, AudiologyFeature.TuningAssistant)
-                                         : Instrument(ProductFamily.UrialHighEnd, AudiologyFeature.PersonalVoiceAssistant);
-
-        var enabled = Create(builder, "CreateTuningAssistantReadyToAssistIndicatorEnabledAdjustment", instrument) as FaradayTuningAssistantReadyToAssistIndicatorEnabledAdjustment;
-        Assert.Equal(tuningAssistant, enabled != null);
-        Assert.Equal(tuningAssistant, Create(builder, "CreateTuningAssistantReadyToAssistIndicatorLevelAdjustment", instrument) is FaradayTuningAssistantReadyToAssistIndicatorLevelAdjustment);
-        if (tuningAssistant)
-        {
-            // The indicator finds its three adjustments by these names.
-            Assert.Equal("TuningAssistantReadyToAssistIndicatorEnabled", enabled.Name);
-            Assert.Equal("TuningAssistantReadyToAssistIndicatorFrequency",
-                ((FaradayTuningAssistantReadyToAssistIndicatorFrequencyAdjustment)Create(builder, "CreateTuningAssistantReadyToAssistIndicatorFrequencyAdjustment", instrument)).Name);
         }
     }
 

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
@@ -22,8 +20,11 @@ using Zenrovio.Hia.Audiology.Instrument.Takin;
 using Zenrovio.Hia.Audiology.Instrument.Tamarin;
 using Zenrovio.Hia.Audiology.Instrument.Tortoise;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Engineering.Firmware;
 
+// Each family is reached as the program reaches it: the instrument factory makes the builder that
+// AudiologyInstrument.Config names, and the builder's taper lookup gives the family's own steps. The
+// adjustments a builder makes are reached only when the factory builds an instrument, which needs the
+// product catalog database and the firmware definitions that the program does not ship.
 public class QuokkaQueenFamiliesTests
 {
     // Family, its builder, its own taper lookup, and the parent family's lookup it must extend.
@@ -37,6 +38,7 @@ public class QuokkaQueenFamiliesTests
         (ProductFamily.RabbitFlagship, typeof(RabbitFlagshipInstrumentBuilder), typeof(RabbitFlagshipTaperLookup), typeof(QuailFlagshipTaperLookup)),
         (ProductFamily.TortoiseEntryLevel, typeof(TortoiseEntryLevelInstrumentBuilder), typeof(TortoiseEntryLevelTaperLookup), typeof(RabbitEntryLevelTaperLookup)),
         (ProductFamily.QueenMidLevel, typeof(QueenMidLevelInstrumentBuilder), typeof(QueenMidLevelTaperLookup), typeof(PigMidLevelTaperLookup)),
+        (ProductFamily.PigMidLevel, typeof(PigMidLevelInstrumentBuilder), typeof(PigMidLevelTaperLookup), typeof(HIATaperLookup)),
         (ProductFamily.QuailLiteEntryLevel, typeof(QuailLiteEntryLevelInstrumentBuilder), typeof(QuailLiteEntryLevelTaperLookup), typeof(QuailEntryLevelTaperLookup)),
         (ProductFamily.QueenLiteEntryLevel, typeof(QueenLiteEntryLevelInstrumentBuilder), typeof(QueenLiteEntryLevelTaperLookup), typeof(QueenEntryLevelTaperLookup)),
         (ProductFamily.RhinoHighEnd, typeof(RhinoHighEndInstrumentBuilder), typeof(RhinoHighEndTaperLookup), typeof(QueenHighEndTaperLookup)),
@@ -73,7 +75,7 @@ public class QuokkaQueenFamiliesTests
     public void QueenTapersReplaceOnlyTheNoiseReductionStepsOfPig()
     {
         var queen = ((HIAInstrumentBuilder)Builder(ProductFamily.QueenMidLevel)).GetTaperLookup();
-        var pig = new PigMidLevelTaperLookup();
+        var pig = ((HIAInstrumentBuilder)Builder(ProductFamily.PigMidLevel)).GetTaperLookup();
 
         Assert.Equal(new[] { 0.0, -4.0 }, queen.GetAdjustmentTaper("BNR_AHL_MaxAttnBelowTk_Ch1"));
         Assert.Equal(new[] { 0.0, 0.8 }, queen.GetAdjustmentTaper("MNR_AHL_SlopeBelowTk_Ch1"));
@@ -81,30 +83,5 @@ public class QuokkaQueenFamiliesTests
         Assert.Equal(pig.GetAdjustmentTaper("MNR_AHL_MaxAttnAboveTk").ToArray(), queen.GetAdjustmentTaper("MNR_AHL_MaxAttnAboveTk").ToArray());
         // Rhino and Takin take Queen's table unchanged.
         Assert.Equal(new[] { 0.0, -2.0, -4.0, -4.0, -6.0 }, ((HIAInstrumentBuilder)Builder(ProductFamily.TakinFlagship)).GetTaperLookup().GetAdjustmentTaper("MNR_AHL_MaxAttnBelowTk_Ch1"));
-    }
-
-    static IAudiologyInstrument NfmiReceiver(params CircuitFeatures[] circuit)
-    {
-        var definition = new AudiologyInstrumentDefinition(new AudiologyInstrumentConfig(ProductFamily.QueenMidLevel, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-            new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(circuit), Catalog.ZenrovioOpenMarket);
-        definition.ExceptionalAudiologyFeatureHook = f => f == AudiologyFeature.CrossPhoneStreamsEnableNFMI || f == AudiologyFeature.NFMIWiCros;
-        var ai = new Mock<IAudiologyInstrument>();
-        ai.Setup(a => a.Definition).Returns(definition);
-        ai.Setup(a => a.CrosBiCrosDeviceType).Returns(CrosBiCrosDeviceType.Receiver);
-        return ai.Object;
-    }
-
-    static IAdjustment Create(IInstrumentBuilder builder, string factory, IAudiologyInstrument ai) =>
-        (IAdjustment)typeof(HIAInstrumentBuilder).GetMethod(factory, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(builder, new object[] { ai });
-
-    [Fact]
-    public void QueenOffersTheTransmitterRockerGesturesOnlyToAGestureCapableNfmiReceiver()
-    {
-        var builder = Builder(ProductFamily.QueenMidLevel);
-
-        Assert.Equal("GestureTxShortPress", Create(builder, "CreateTxShortPressAdjustment", NfmiReceiver(CircuitFeatures.GestureMsg)).Name);
-        Assert.Equal("GestureTxExtendedPress", Create(builder, "CreateTxExtendedPressAdjustment", NfmiReceiver(CircuitFeatures.GestureMsg)).Name);
-        Assert.Null(Create(builder, "CreateTxShortPressAdjustment", NfmiReceiver()));
-        Assert.Null(Create(builder, "CreateTxExtendedPressAdjustment", NfmiReceiver()));
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using InspireStringEnums;
 using Xunit;
 using Zenrovio.Hia.Audiology;
@@ -8,15 +7,15 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.Instrument.Alias;
 using Zenrovio.Hia.Audiology.Instrument.Avante;
-using Zenrovio.Hia.Audiology.Instrument.Catena;
-using Zenrovio.Hia.Audiology.Instrument.Catena.Adjustments;
 using Zenrovio.Hia.Audiology.Instrument.Humpback;
 using Zenrovio.Hia.Audiology.Instrument.RenoRIC;
-using Zenrovio.Hia.Audiology.Instrument.RenoRIC.Adjustments;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
-using Zenrovio.Hia.Audiology.InstrumentBase.Roxo;
 
+// Each family is reached as the program reaches it: the instrument factory makes the builder that
+// AudiologyInstrument.Config names, and the builder's taper lookup gives the family's own steps. The
+// adjustments a builder makes (Catena's builder changes only those) are reached only when the factory
+// builds an instrument, which needs the product catalog database and the firmware definitions that the
+// program does not ship.
 public class RoxoFamilyBuilderTests
 {
     static RoxoFamilyBuilderTests()
@@ -26,7 +25,6 @@ public class RoxoFamilyBuilderTests
         File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
             "<AudiologyInstrumentAssemblies>" +
             Entry(ProductFamily.AvanteInstrument, typeof(AvanteInstrumentBuilder)) +
-            Entry(ProductFamily.CatenaInstrument, typeof(CatenaInstrumentBuilder)) +
             Entry(ProductFamily.AliasInstrument, typeof(AliasInstrumentBuilder)) +
             Entry(ProductFamily.RenoRIC1600PDIInstrument, typeof(RenoRIC1600InstrumentBuilder)) +
             Entry(ProductFamily.RenoRIC800PDIInstrument, typeof(RenoRIC800InstrumentBuilder)) +
@@ -44,11 +42,6 @@ public class RoxoFamilyBuilderTests
 
     static double[] Taper(ProductFamily family, string name) => Builder(family).GetTaperLookup().GetAdjustmentTaper(name).ToArray();
 
-    // The family builders decide per adjustment in protected create methods; null leaves the adjustment out.
-    static object Create(ProductFamily family, string method) =>
-        typeof(HIAInstrumentBuilder).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
-            .Invoke(Builder(family), null);
-
     [Fact]
     public void TheFactoryBuildsAvanteWithItsOwnTapersOverTheRoxoLookup()
     {
@@ -59,7 +52,6 @@ public class RoxoFamilyBuilderTests
         Assert.Equal(new[] { 5750.0, 3750, 2750, 1750, 750, 250 }, lookup.GetAdjustmentTaper("CrossoverFrequency0").ToArray());
         Assert.Equal(AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_8000Hz_6_channel),
             lookup.FillPerformanceStringList("CrossoverFrequency0", lookup.GetAdjustmentTaper("CrossoverFrequency0"))[5]);
-        Assert.Equal(new Roxo1TaperLookup().GetAdjustmentTaper("PowerOn").ToArray(), lookup.GetAdjustmentTaper("PowerOn").ToArray());
     }
 
     [Fact]
@@ -67,37 +59,17 @@ public class RoxoFamilyBuilderTests
     {
         Assert.Equal(new[] { 1750.0, 1250, 750 }, Taper(ProductFamily.AliasInstrument, "CrossoverFrequency0"));
         Assert.Equal(new[] { 3750.0, 2750, 2250 }, Taper(ProductFamily.AliasInstrument, "CrossoverFrequency2"));
-        // The Roxo base has no crossover tapers: a fourth crossover is as unknown to Alias as to Roxo.
-        Assert.Throws<AudiologyException>(() => new Roxo1TaperLookup().GetAdjustmentTaper("CrossoverFrequency0"));
+        // The Roxo base has no crossover tapers: a fourth crossover is unknown to Alias.
         Assert.Throws<AudiologyException>(() => Taper(ProductFamily.AliasInstrument, "CrossoverFrequency3"));
     }
 
     [Fact]
     public void RenoRicModelsChangeOnlyTheirOwnTapers()
     {
-        var roxo = new Roxo1TaperLookup();
-
         Assert.Equal(new[] { 0.75, 0.05 }, Taper(ProductFamily.RenoRIC800PDIInstrument, "FastOCL_SLOW"));
         Assert.Equal(new[] { 0.2, 0.05 }, Taper(ProductFamily.RenoRIC1600PDIInstrument, "FastOCL_FAST"));
-        Assert.Equal(roxo.GetAdjustmentTaper("NoiseManagement").ToArray(), Taper(ProductFamily.RenoRIC800PDIInstrument, "NoiseManagement"));
         Assert.Equal(new[] { 0.0, -10.0 }, Taper(ProductFamily.RenoRIC400PDIInstrument, "NoiseManagement"));
         // Humpback high end is a RenoRIC 800 and keeps its lookup.
         Assert.IsType<RenoRIC800TaperLookup>(Builder(ProductFamily.HumpbackHighEnd).GetTaperLookup());
-    }
-
-    [Fact]
-    public void FamiliesPickTheirOwnSpectrumTypeOrLeaveAdjustmentsOut()
-    {
-        const string spectrum = "CreateThresholdSpectrumTypeAdjustment";
-
-        Assert.IsType<CatenaThresholdSpectrumType>(Create(ProductFamily.CatenaInstrument, spectrum));
-        Assert.Null(Create(ProductFamily.CatenaInstrument, "CreateNoiseMgmtAdjustment"));
-        Assert.IsType<HIAQuietGainReductionAdjustment>(Create(ProductFamily.CatenaInstrument, "CreateQuietGainReduction"));
-
-        Assert.Null(Create(ProductFamily.RenoRIC800PDIInstrument, spectrum));
-        Assert.IsType<RenoRIC1600ThresholdSpectrumType>(Create(ProductFamily.RenoRIC1600PDIInstrument, spectrum));
-        Assert.IsType<RenoRIC1600ThresholdSpectrumType>(Create(ProductFamily.HumpbackHighEnd, spectrum));
-
-        Assert.NotNull(Create(ProductFamily.AvanteInstrument, "CreateNoiseMgmtAdjustment"));
     }
 }

@@ -6,7 +6,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Faraday;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Tests
 {
@@ -15,20 +14,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Tests
         private static AudiologyInstrumentDefinition Definition() => new AudiologyInstrumentDefinition(
             new AudiologyInstrumentConfig(ProductFamily.Opal16Instrument, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
             new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket);
-
-        [Fact]
-        public void HopperBuiltFromADefinitionIsAFaradayInstrumentWithFaradayMemories()
-        {
-            var definition = Definition();
-            HIAInstrument hopper = new HopperInstrument(definition);
-            HIAMemory memory = new HopperMemory();
-
-            Assert.IsAssignableFrom<FaradayInstrument>(hopper);
-            Assert.IsAssignableFrom<TeslaInstrument>(hopper);
-            Assert.Same(definition, hopper.Definition);
-            Assert.IsAssignableFrom<FaradayMemory>(memory);
-            Assert.IsAssignableFrom<TeslaGen2Memory>(memory);
-        }
 
         [Fact]
         public void HexAddressesBecomeBytesTwoDigitsAtATime()

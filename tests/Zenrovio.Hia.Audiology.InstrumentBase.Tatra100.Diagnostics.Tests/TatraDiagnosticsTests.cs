@@ -1,48 +1,48 @@
-using System.ComponentModel.Composition;
 using System.IO;
 using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.Diagnostics;
-using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Diagnostics.Tests
 {
-    /// <summary>A diagnostic a Tatra provider assembly exports.</summary>
-    [Export(typeof(ProbeDiagnostics))]
-    public class ProbeDiagnostics : IDiagnostics { }
-
     public class TatraDiagnosticsTests
     {
-        private sealed class Tatra : TatraInstrument
+        private sealed class Tesla : TeslaInstrument
         {
-            public Tatra() : base(new AudiologyInstrumentDefinition(
-                new AudiologyInstrumentConfig(ProductFamily.Opal16Instrument, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-                new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket)) { }
+            public Tesla(AudiologyInstrumentDefinition definition) : base(definition) { }
+        }
+
+        /// <summary>A Koala instrument with the tinnitus feature, which the Koala tinnitus provider is exported for.</summary>
+        private sealed class Definition : AudiologyInstrumentDefinition
+        {
+            public Definition() : base(
+                new AudiologyInstrumentConfig(ProductFamily.KoalaFlagship, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
+                new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket) { }
+
+            public override bool SupportsAudiologyFeature(AudiologyFeature feature) => feature == AudiologyFeature.Tinnitus;
         }
 
         static TatraDiagnosticsTests()
         {
             // Under Mono the configuration folder is taken relative to the current folder.
             Directory.SetCurrentDirectory("/");
-            File.Copy(typeof(ProbeDiagnostics).Assembly.Location,
-                Path.Combine(SDKAppSettings.ConfigPath, "Zenrovio.Hia.Audiology.Feature.Providers.TatraDiagnostics.dll"), true);
         }
 
         [Fact]
-        public void TatraInstrumentHandsOutTheDiagnosticItsBuilderComposesAndOtherInstrumentsGetNone()
+        public void TatraInstrumentHandsOutTheDiagnosticItsFamilysProvidersExport()
         {
-            var tatra = new Tatra();
-            Assert.Null(tatra.GetDiagnostics<ProbeDiagnostics>());
+            var tesla = new Tesla(new Definition());
+            Assert.Null(tesla.GetDiagnostics<ITinnitusDiagnostics>());
 
-            using (var builder = new TatraInstrumentFeatureBuilder<TatraInstrument>(tatra, null))
+            // As the Koala family builders (217) create it: the Koala provider assembly (013) is loaded by name.
+            using (var builder = new TatraInstrumentFeatureBuilder<TeslaInstrument>(tesla, "Koala"))
             {
-                tatra.FeatureBuilder = builder;
-                Assert.IsType<ProbeDiagnostics>(tatra.GetDiagnostics<ProbeDiagnostics>());
+                tesla.FeatureBuilder = builder;
+                Assert.Equal("KoalaTinnitusFeatureProvider", tesla.GetDiagnostics<ITinnitusDiagnostics>().GetType().Name);
             }
-
-            Assert.Null(new Mock<IAudiologyInstrument>().Object.GetDiagnostics<ProbeDiagnostics>());
         }
     }
 }

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Linq;
 using Grpc.Core;
 using Zenrovio.PatientBase.Config;
+using Zenrovio.PatientBase.Sync.Service.gRPC;
 using Zenrovio.PatientBase.Sync.Service.Interface;
 using Xunit;
 
@@ -10,11 +10,16 @@ namespace Zenrovio.PatientBase.Sync.Service.Host.Tests
 {
     public class HostServicesTests : IDisposable
     {
-        private readonly PatientBaseSyncServiceGrpcImpl _syncService = new PatientBaseSyncServiceGrpcImpl();
-        private readonly Server _server;
-        private readonly Channel _channel;
+        // The host as the service control manager drives it: its own OnStart and OnStop, on the program's configuration.
+        private sealed class Host : SyncServiceHost
+        {
+            public void Start() { OnStart(new string[0]); }
+            public void Stop() { OnStop(); }
+        }
 
-        // The host's services as SyncServiceHost binds them, on a free loopback port instead of its fixed ones.
+        private readonly Host _host = new Host();
+        private readonly Channel _channel = new Channel(PatientBaseSyncServiceConstants.HostName, PatientBaseSyncServiceConstants.SyncServicePort, ChannelCredentials.Insecure);
+
         public HostServicesTests()
         {
             string file = PatientBaseConfig.PatientBaseConfigFolder + @"\PatientBaseSettings.xml";
@@ -26,42 +31,17 @@ namespace Zenrovio.PatientBase.Sync.Service.Host.Tests
             }
             catch (IOException) { } // another test run is writing the same file
 
-            _server = new Server
-            {
-                Services =
-                {
-                    PatientBaseSyncServiceGrpc.BindService(_syncService),
-                    PatientBaseConfigServiceGrpc.BindService(new PatientBaseConfigServiceGrpcImpl()),
-                    PatientBaseSecurityServiceGrpc.BindService(new PatientBaseSecurityServiceGrpcImpl())
-                },
-                Ports = { new ServerPort("127.0.0.1", 0, ServerCredentials.Insecure) }
-            };
-            _server.Start();
-            _channel = new Channel("127.0.0.1", _server.Ports.Single().BoundPort, ChannelCredentials.Insecure);
+            _host.Start();
         }
 
         public void Dispose()
         {
             _channel.ShutdownAsync().Wait();
-            _server.ShutdownAsync().Wait();
-            _syncService.Dispose();
+            _host.Stop();
         }
 
         [Fact]
-        public void ClientsReachTheHostedServices()
-        {
-            var config = new PatientBaseConfigServiceGrpc.PatientBaseConfigServiceGrpcClient(_channel);
-            string stripped = config.StripPasswordFromConnectionString(
-                new StringParam { StrVal = "Server=db1;Database=PB;User ID=sync;Password=secret" }).Result;
-            Assert.DoesNotContain("secret", stripped);
-            Assert.Contains("Password=**********", stripped);
-
-            var sync = new PatientBaseSyncServiceGrpc.PatientBaseSyncServiceGrpcClient(_channel);
-            Assert.NotNull(sync.Ping(new NoParams()));
-        }
-
-        [Fact]
-        public void AServiceFailureReachesTheClientAsAnRpcError()
+        public void AServiceFailureReachesTheClientOfTheStartedHostAsAnRpcError()
         {
             var sync = new PatientBaseSyncServiceGrpc.PatientBaseSyncServiceGrpcClient(_channel);
             var request = new SyncParams

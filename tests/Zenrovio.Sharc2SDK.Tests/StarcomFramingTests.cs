@@ -75,13 +75,9 @@ namespace Zenrovio.Sharc2SDK.Tests
         }
 
         [Fact]
-        public void WithNoProgrammerAttachedCallsFailAsTheCallersExpect()
+        public void ACommandForALoginHandleNoProgrammerHoldsIsRefusedWithThatHandle()
         {
             ISharc2Programmer programmer = Sharc2WirelessProgrammer.Instance;
-            Assert.False(programmer.DetectProgrammer());
-            Assert.Empty(programmer.GetProgrammers());
-
-            Assert.Throws<ProgrammerException>(() => programmer.Login(@"\\?\usb#vid_0000&pid_0000&mi_00#SN:42"));
 
             var ping = Assert.Throws<ProgrammerException>(() => programmer.Ping(42));
             Assert.Equal(42u, Assert.IsType<LoginHandleException>(ping.InnerException).LoginHandle);

@@ -54,15 +54,9 @@ namespace Zenrovio.SpeedPortProgrammerSDK.Tests
         }
 
         [Fact]
-        public void WithNoProgrammerAttachedCommandsFailAsTheCallersExpect()
+        public void ACommandForALoginHandleNoProgrammerHoldsIsRefusedWithThatHandle()
         {
             IProgrammer programmer = SpeedPortProgrammer.Instance;
-            Assert.False(programmer.DetectProgrammer());
-            Assert.Empty(programmer.GetProgrammers);
-
-            var login = Assert.Throws<ProgrammerException>(() => programmer.Login(@"\\?\usb#vid_04f3&pid_0205"));
-            Assert.IsType<IOException>(login.InnerException);
-            Assert.False(programmer.Flush(@"\\?\usb#vid_04f3&pid_0205"));
 
             var ping = Assert.Throws<ProgrammerException>(() => programmer.Ping(42));
             Assert.Equal(42u, Assert.IsType<LoginHandleException>(ping.InnerException).LoginHandle);

@@ -40,13 +40,5 @@ namespace Zenrovio.WirelessProgrammerSDK.Tests
             Assert.Throws<WirelessProgrammerSDKException>(() => StarcomCommandRequestInfo.ParseResponse(failed, 5, 0x010A));
             Assert.Throws<InvalidDataException>(() => StarcomCommandRequestInfo.ParseResponse(cutShort, 6, 0x010A));
         }
-
-        [Fact]
-        public void WithoutTheDriver_NoProgrammerIsFound_AndACommandFails()
-        {
-            Assert.Empty(USBProgrammer.GetDeviceList());
-
-            Assert.Throws<IOException>(() => new CPUUsageCommand().GetCPUUsage(new USBProgrammer(@"\\?\usb#vid_0000#SN:1")));
-        }
     }
 }

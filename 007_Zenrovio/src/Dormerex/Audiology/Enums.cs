@@ -388,7 +388,8 @@ namespace Zenrovio.Hia.Audiology
         Meta = 6,
         Normal = 7,
         Overwrite = 8,
-        ReadWrite = 9
+        // The mode its callers set to write an identity's fields, which the identity's setters take as Meta.
+        ReadWrite = Meta
     }
 
     public enum AudiologyIdentityMdaType
