@@ -333,7 +333,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 this._audInstHandle = _ips.Detect(this._sideUsed, nullableAppId);
                 this.CheckForCancel();
 
-                this._identityMda = _ips.Identify(this._audInstHandle, out this._fittingMda, out firmwareVersion, FirmwareDefinitionType.Reduced);
+                this._identityMda = _ips.Identify(this._audInstHandle, out this._fittingMda, out firmwareVersion, FirmwareDefinitionType.FirmwareDefinition);
                 this.CheckForCancel();
 
                 this.VerifyProductIsSupported(this._identityMda);                        

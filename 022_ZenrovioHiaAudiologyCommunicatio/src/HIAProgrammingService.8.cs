@@ -123,7 +123,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // Identification must come before EnablePrivateParameters and the restore. The
                 // newly detected handle needs firmware data for the built-in definition before its
                 // private parameters can be reached.
-                this.IdentifyEngineering(ref readHandle, FirmwareDefinitionType.Default);
+                this.IdentifyEngineering(ref readHandle, FirmwareDefinitionType.FirmwareDefinition);
                 // Private parameters are off on a freshly identified handle. Without this step,
                 // calibration parameters marked private could not be found or written during the
                 // restore.
@@ -252,13 +252,13 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             IAudiologyInstrumentHandle readHandle = Detect(sideProgrammer, null);
 
             //Restore id and cal values read before hybrid dl
-            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.Default);
+            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.FirmwareDefinition);
             // A direct "as" cast. If detection returns another handle type, the restore fails with
             // a NullReferenceException.
             RestoreSavedParamValues(readHandle as HiaAudiologyInstrumentHandle, paramBeforeFirmwareDl);
 
             //Re-identify to avoid audiology detection problems on new handle
-            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.Default);
+            IdentifyEngineering(ref readHandle, FirmwareDefinitionType.FirmwareDefinition);
             // The returned handle is identified twice: once before the restore so writes can use
             // its layout, and once after.
             return readHandle;

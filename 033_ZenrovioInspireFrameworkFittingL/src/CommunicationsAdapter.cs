@@ -360,7 +360,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         #region IStartupShutdownServices Members
 
-        public void Startup(IBeginInvoke beginInvoke, ICommunicationsUI commUI, int catalogId, bool checksumOnRead, bool allowSharc, byte currentWirelessRFProfile, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Default)
+        public void Startup(IBeginInvoke beginInvoke, ICommunicationsUI commUI, int catalogId, bool checksumOnRead, bool allowSharc, byte currentWirelessRFProfile, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition)
         {
             _beginInvoke = beginInvoke;
             _CommMgr.Startup(beginInvoke, commUI, catalogId, checksumOnRead, allowSharc, currentWirelessRFProfile, firmwareDefinitionType);

@@ -5,7 +5,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
     public interface IStartupShutdownServices
     {
-        void Startup(IBeginInvoke beginInvoke, ICommunicationsUI commUI, int catalogId, bool checksumOnRead, bool allowSharc, byte currentWirelessRFProfile, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.Default);
+        void Startup(IBeginInvoke beginInvoke, ICommunicationsUI commUI, int catalogId, bool checksumOnRead, bool allowSharc, byte currentWirelessRFProfile, FirmwareDefinitionType firmwareDefinitionType = FirmwareDefinitionType.FirmwareDefinition);
         void Shutdown();
         void Reset();
     }

@@ -29,14 +29,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             if (ConfigurationManager.AppSettings["ConsumerAppType"] == null)
                 return EngineeringInstrumentBuilder.Construct(ConsumerApplicationType.HI,
                                               engineeringInstrumentConfig,
-                                              FirmwareDefinitionType.Released,
+                                              FirmwareDefinitionType.FirmwareDefinition,
                                               fittingBreakingVersion);
 
             // The setting must match a ConsumerApplicationType name exactly, since Enum.Parse is
             // case-sensitive here and throws on unknown or empty text.
             return EngineeringInstrumentBuilder.Construct((ConsumerApplicationType)Enum.Parse(typeof(ConsumerApplicationType), ConfigurationManager.AppSettings["ConsumerAppType"]),
                                                                 engineeringInstrumentConfig,
-                                                                FirmwareDefinitionType.Released,
+                                                                FirmwareDefinitionType.FirmwareDefinition,
                                                                 fittingBreakingVersion);
         }
 
@@ -52,12 +52,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             if (ConfigurationManager.AppSettings["ConsumerAppType"] == null)
                 return EngineeringInstrumentBuilder.Construct(ConsumerApplicationType.HI,
                                                               engineeringInstrumentConfig,
-                                                              FirmwareDefinitionType.Test,
+                                                              FirmwareDefinitionType.FirmwareData,
                                                               fittingBreakingVersion);
 
             return EngineeringInstrumentBuilder.Construct((ConsumerApplicationType)Enum.Parse(typeof(ConsumerApplicationType), ConfigurationManager.AppSettings["ConsumerAppType"]),
                                                                 engineeringInstrumentConfig,
-                                                                FirmwareDefinitionType.Test,
+                                                                FirmwareDefinitionType.FirmwareData,
                                                                 fittingBreakingVersion);
         }
 
@@ -74,13 +74,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             if (ConfigurationManager.AppSettings["ConsumerAppType"] == null)
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct(ConsumerApplicationType.HI,
                                                                                 engineeringInstrumentConfig,
-                                                                                FirmwareDefinitionType.Released,
+                                                                                FirmwareDefinitionType.FirmwareDefinition,
                                                                                 fittingBreakingVersion);
             else
             {
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct((ConsumerApplicationType)Enum.Parse(typeof(ConsumerApplicationType), ConfigurationManager.AppSettings["ConsumerAppType"]),
                                                                                engineeringInstrumentConfig,
-                                                                               FirmwareDefinitionType.Released,
+                                                                               FirmwareDefinitionType.FirmwareDefinition,
                                                                                fittingBreakingVersion);
             }
 
@@ -99,13 +99,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             if (ConfigurationManager.AppSettings["ConsumerAppType"] == null)
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct(ConsumerApplicationType.HI,
                                                                                engineeringInstrumentConfig,
-                                                                               FirmwareDefinitionType.Test,
+                                                                               FirmwareDefinitionType.FirmwareData,
                                                                                fittingBreakingVersion);
             else
             {
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct((ConsumerApplicationType)Enum.Parse(typeof(ConsumerApplicationType), ConfigurationManager.AppSettings["ConsumerAppType"]),
                                                                                engineeringInstrumentConfig,
-                                                                               FirmwareDefinitionType.Test,
+                                                                               FirmwareDefinitionType.FirmwareData,
                                                                                fittingBreakingVersion);
             }
 
@@ -126,13 +126,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct(ConsumerApplicationType.HI,
                                                                                engineeringInstrumentConfig,
                                                                                firmwareConfig,
-                                                                               FirmwareDefinitionType.Released);
+                                                                               FirmwareDefinitionType.FirmwareDefinition);
             else
             {
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct((ConsumerApplicationType)Enum.Parse(typeof(ConsumerApplicationType), ConfigurationManager.AppSettings["ConsumerAppType"]),
                                                                                engineeringInstrumentConfig,
                                                                                firmwareConfig,
-                                                                               FirmwareDefinitionType.Released);
+                                                                               FirmwareDefinitionType.FirmwareDefinition);
             }
 
             SetEngineeringInstrument(hiaInstrument, engineeringInstrument, hiaModelAdaptor);
@@ -152,13 +152,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct(ConsumerApplicationType.HI,
                                                                                engineeringInstrumentConfig,
                                                                                firmwareConfig,
-                                                                               FirmwareDefinitionType.Test);
+                                                                               FirmwareDefinitionType.FirmwareData);
             else
             {
                 engineeringInstrument = EngineeringInstrumentBuilder.Construct((ConsumerApplicationType)Enum.Parse(typeof(ConsumerApplicationType), ConfigurationManager.AppSettings["ConsumerAppType"]),
                                                                                engineeringInstrumentConfig,
                                                                                firmwareConfig,
-                                                                               FirmwareDefinitionType.Test);
+                                                                               FirmwareDefinitionType.FirmwareData);
             }
 
             SetEngineeringInstrument(hiaInstrument, engineeringInstrument, hiaModelAdaptor);

@@ -19,8 +19,6 @@ namespace Zenrovio.Framework
 		Default = 3,
 		FromInstrumentFirmwareData = 4,
 		Reduced = 5,
-		Released = 6,
-		Test = 7,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
         FromSerializationHeader = 9
     }

@@ -9,8 +9,9 @@ namespace Zenrovio.Hia.Audiology
       Tatra1 = 5,
       Tatra2 = 6,
       Tatra3 = 7,
-      Tatra4 = 8,
-      Tatra5 = 9,
+      // No file gives the Tatra4 and Tatra5 platform numbers; they take 127's, above every number a file gives.
+      Tatra4 = 13,
+      Tatra5 = 14,
       Faraday = 10,
       Hopper = 11,
       Roxo = 12,
