@@ -54,7 +54,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // Begin handles one result. Overlapping Begin calls would share that single
             // completion.
             InspireCloudServer.FeedbackCancellerCompleted += InspireCloudServer_FeedbackCancellerCompleted;
-            InspireCloudServer.OnInitializeFeedbackCanceller(side.ToString());
+            // Both shares Binaural's value, so its name is spelled out: the request reads "Binaural".
+            InspireCloudServer.OnInitializeFeedbackCanceller(side == Side.Binaural ? nameof(Side.Binaural) : side.ToString());
         }
 
         public void Cancel()

@@ -13,9 +13,19 @@ namespace Zenrovio.Hia.Audiology
       RightOnly = 6,
       // Members of another version of the program that the reports (086) name beside Binaural; no file gives their numbers.
       Center = 7,
-      Both = 8,
+      // The other version's name for both ears: the same value as Binaural.
+      Both = Binaural,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         Local = 9,
-        Simulator = 10
+        Simulator = 10,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Contralateral = 11,
+        CrosTransmitter = 12,
+        Ipsilateral = 13,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        BothAidsWithInstrumentA = 14,
+        InstrumentMissing = 15,
+        Monaural = 16,
+        UserPref = 17,
     }
 }

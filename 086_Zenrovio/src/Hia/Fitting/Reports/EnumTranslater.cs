@@ -121,7 +121,7 @@ namespace Zenrovio.Hia.Fitting.Reports
 		}
 
 		/// <summary>
-		/// Lists five sides, including both BINAURAL and BOTH, each with its own text. Reading a
+		/// Lists four sides; BOTH is the same value as BINAURAL and shows BINAURAL's text. Reading a
 		/// side that is not listed throws.
 		/// </summary>
 		private static IDictionary<Side, string> GetSideEnumToStringMap()
@@ -132,7 +132,6 @@ namespace Zenrovio.Hia.Fitting.Reports
 			sideMap.Add(Side.Right, AudiologyTranslator.GetString(InspireStringEnums.RIGHT));
 			sideMap.Add(Side.Left, AudiologyTranslator.GetString(InspireStringEnums.LEFT));
 			sideMap.Add(Side.Center, AudiologyTranslator.GetString(InspireStringEnums.CENTER));
-			sideMap.Add(Side.Both, AudiologyTranslator.GetString(InspireStringEnums.BOTH));
 
 			return sideMap;
 		}
