@@ -19,8 +19,20 @@ namespace Zenrovio.Shared.Controls.WPF
             _canExecute = canExecute;
         }
 
+        /// <summary>
+        /// When set, the command also reports that it cannot execute while a task it started still
+        /// runs. Off by default: the command stays enabled while its task runs.
+        /// </summary>
+        public bool UseIsExecutingInCanExecute { get; set; }
+
+        private bool _isExecuting;
+
         public override bool CanExecute(object parameter)
         {
+            if (UseIsExecutingInCanExecute && _isExecuting)
+            {
+                return false;
+            }
             return _canExecute == null || _canExecute(parameter);
         }
 
@@ -30,7 +42,23 @@ namespace Zenrovio.Shared.Controls.WPF
         /// </summary>
         public override async void Execute(object parameter)
         {
-            await _execute(parameter);
+            _isExecuting = true;
+            if (UseIsExecutingInCanExecute)
+            {
+                FireCanExecuteChanged();
+            }
+            try
+            {
+                await _execute(parameter);
+            }
+            finally
+            {
+                _isExecuting = false;
+                if (UseIsExecutingInCanExecute)
+                {
+                    FireCanExecuteChanged();
+                }
+            }
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Zenrovio.Shared.Controls.WPF
     /// CalloutBorder instances to achieve different behavior or positions
     /// In addition, BorderThickness must be symmetric (left and top primarily)
     /// </summary>
-    public class CalloutBorder : CustomBorder
+    public partial class CalloutBorder : CustomBorder
     {
         public CalloutBorder()
             : base()

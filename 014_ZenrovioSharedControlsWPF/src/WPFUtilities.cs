@@ -46,7 +46,7 @@ namespace Zenrovio.Shared.Controls.WPF
         /// <summary>
         /// First descendant (depth-first) that satisfies the predicate, or null.
         /// </summary>
-        public static DependencyObject FindVisualDescendant(DependencyObject root, Func<DependencyObject, bool> predicate)
+        public static DependencyObject FindVisualDescendant(this DependencyObject root, Func<DependencyObject, bool> predicate)
         {
             if (root == null)
             {
@@ -75,7 +75,7 @@ namespace Zenrovio.Shared.Controls.WPF
         /// <summary>
         /// First descendant of type T (depth-first), or null.
         /// </summary>
-        public static T FindVisualDescendantByType<T>(DependencyObject root) where T : DependencyObject
+        public static T FindVisualDescendantByType<T>(this DependencyObject root) where T : DependencyObject
         {
             return (T)FindVisualDescendant(root, d => d is T);
         }
@@ -83,7 +83,7 @@ namespace Zenrovio.Shared.Controls.WPF
         /// <summary>
         /// Nearest ancestor of type T, or null; the element itself is not considered.
         /// </summary>
-        public static T FindVisualAncestorByType<T>(DependencyObject element) where T : DependencyObject
+        public static T FindVisualAncestorByType<T>(this DependencyObject element) where T : DependencyObject
         {
             DependencyObject current = element == null ? null : VisualTreeHelper.GetParent(element);
             while (current != null)

@@ -11,5 +11,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         Error,          // Instrument could not be detected, but something may be in the wire
         // Named by the communications layer (126) of another version of the program; no file gives its number.
         Connecting = 3,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        IncompatibleInstrument = 4
     }
 }

@@ -8,5 +8,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         Local = 0,
         Remote = 1,
         LocalNotInstalled = 2,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        CommunicationFailure = 3,
+        FindIdNotSupported = 4,
+        RemoteProgrammer = 5,
     }
 }

@@ -49,6 +49,18 @@ namespace Zenrovio.Hia.Audiology.Communications
         Ufs2 = 33,
         Ufs3 = 34,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
-        HandsFreeSession = 35
+        HandsFreeSession = 35,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AX2_USB = 36,
+        Artemis = 37,
+        CleoMDTTelriria = 38,
+        DaVinci = 39,
+        Lores = 40,
+        MirElite = 41,
+        Noah = 42,
+        RPro = 43,
+        ReSound = 44,
+        aPIRA = 45,
+        iD500 = 46
     }
 }

@@ -10,6 +10,10 @@ namespace Zenrovio.Hia.Audiology.Communications
         InvalidData,
         DeviceIsBusy,
         UnableToDetermineReceiver,
-        Successful // used for when the data is currently being monitored.
+        Successful, // used for when the data is currently being monitored.
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        MissingReceiver,
+        StillInitializing,
+        Success,
     }
 }

@@ -19,6 +19,11 @@ namespace Zenrovio.Hia.Audiology.Communications
         IncompatibleHostVersion,
         IncompatibleClientVersion,
         BadPassword,
-        HostDisconnected
+        HostDisconnected,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        AccessIsForbidden = 1,
+        DeviceUnsupported = 2,
+        PackageNotAvailable = 3,
+        ProgrammerBeingUsed = 4,
     }
 }

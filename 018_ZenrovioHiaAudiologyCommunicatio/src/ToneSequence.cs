@@ -351,5 +351,26 @@ namespace Zenrovio.Hia.Audiology.Communications
         VolumeControlMaxMonoTone = 360,
         VolumeControlMinMonoTone = 361,
         VolumeControlProgramingMonoTone = 362,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Off = 363,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Indicator_0x01 = 364,
+        Indicator_0x04 = 365,
+        Indicator_0x05 = 366,
+        Indicator_0x06 = 367,
+        Indicator_0x07 = 368,
+        Indicator_0x08 = 369,
+        Indicator_0x09 = 370,
+        Indicator_0x0A = 371,
+        Indicator_0x0B = 372,
+        Indicator_0x80 = 373,
+        Indicator_0x84 = 374,
+        Indicator_0x85 = 375,
+        Indicator_0x86 = 376,
+        Indicator_0x87 = 377,
+        Indicator_0x88 = 378,
+        Indicator_0x89 = 379,
+        Indicator_0x8A = 380,
+        Indicator_0x8C = 381,
     }
 }

@@ -25,6 +25,10 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         Disabled,
         
         /// <summary> Disabled Button Down </summary>
-        DisabledDown
+        DisabledDown,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Target,
+        Target_Extended,
+        Target_Narrow,
     }
 }

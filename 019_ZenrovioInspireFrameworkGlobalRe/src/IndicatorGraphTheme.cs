@@ -48,6 +48,16 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// <summary>
         /// Volume control theme.
         /// </summary>
-        VolumeControl
+        VolumeControl,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        IndicatorGraphBatteryLevelFailTheme,
+        IndicatorGraphBatteryLevelPassTheme,
+        IndicatorGraphLowBatteryTheme,
+        IndicatorGraphMemoryChangeTheme,
+        IndicatorGraphReminderTheme,
+        IndicatorGraphShutDownTheme,
+        IndicatorGraphStandByTheme,
+        IndicatorGraphTelephoneTheme,
+        IndicatorGraphVolumeControlTheme,
     }
 }

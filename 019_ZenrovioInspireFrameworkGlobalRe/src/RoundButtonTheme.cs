@@ -20,6 +20,31 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// <summary>
         /// InnerButton look
         /// </summary>
-        SecondaryButton
+        SecondaryButton,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Action,
+        Blue,
+        ButtonBlue,
+        ButtonPanel,
+        CoralButton_SmallMargin,
+        Custom0ControlPanelButton,
+        Default,
+        DialogButton,
+        DialogButtonNonFlipped,
+        DialogLightButton,
+        EnabledWhiteRoundButton,
+        InSitu,
+        Large,
+        LeftCornerWideBottomLeftRounded_GoldenrodFont12,
+        LightBlue,
+        Main,
+        Memory,
+        Normal,
+        Primary,
+        PrimaryAction,
+        RoundButton,
+        SmallRoundButtonTheme,
+        Standard,
+        Teal,
     }
 }

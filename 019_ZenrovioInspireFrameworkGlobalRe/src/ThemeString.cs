@@ -74,6 +74,16 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// </summary>
         SupportReceiverChange,
 
-        #endregion  SupportedFeatures
+        #endregion  SupportedFeatures,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        RestrictRead,
+        ShowCurrentSettings,
+        ShowDebugInformation,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        ApplicationTitle,
+        ShowCouplerGainConfigurations,
+        StartWithoutAutopath,
+        SupportsAutoPath,
+        ThemeShowMainstayLinearInformation,
     }
 }

@@ -15,6 +15,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// <summary>
         /// ThemeStyle User Interface 2009.
         /// </summary>
-        UserInterface2009
+        UserInterface2009,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Blue,
     }
 }

@@ -42,6 +42,35 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         BoneConducationGainRatio = 27,
         ReceiverChange = 28,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
-        AdvancedProductServices = 29
+        AdvancedProductServices = 29,
+        // Named by the patient database office system (225); no file gives its number.
+        SpeechMap = 31,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        CheckForUpdates = 32,
+        DisableInspireLogFilesZipGenerator = 33,
+        EarmoldOrdersAndRepairs = 34,
+        ExperienceOnly = 35,
+        HelpReportAProblem = 36,
+        LiveRemoteSession = 37,
+        Print = 38,
+        PrintMenu = 39,
+        ProductSelectionEnabled = 40,
+        REPORTS = 41,
+        RelocateExperienceManager = 42,
+        RenewalCodes = 43,
+        RepairOrders = 44,
+        Report = 45,
+        ShowBrarilioCustomerCare = 46,
+        ShowCablesAndConnectors = 47,
+        ShowEmailSupport = 48,
+        ShowEmailSupportAudiology = 49,
+        ShowPdfHelpMenu = 50,
+        ShowTaldaVanCustomerCare = 51,
+        ShowZenrovioCustomerCare = 52,
+        ShowZenrovioOnline = 53,
+        SimpleUI = 54,
+        SupportRenewalCode = 55,
+        T2Help = 56,
+        UseRenewalCodes = 57
     }
 }

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 	/// Static lookups keyed on the current target audience and locale, read from
 	/// UITranslator.Context on every call, so changing the context changes the results that follow.
 	/// </summary>
-	public class UIConfigurationManager
+	public partial class UIConfigurationManager
 	{
 		/// <summary>
 		/// Returns the downloaded news text, or "N/A" when news is hidden by setting, hidden for
@@ -122,6 +122,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 				case UIConfigurationFeature.SimulateCros: return SupportsCrosSimulation();
 				case UIConfigurationFeature.RemoteCloudProgramming: return SupportsRemoteCloudProgramming();
 				case UIConfigurationFeature.RenewalCode: return SupportsRenewalCode();
+				// No audience rule names speech mapping, so no audience has it.
+				case UIConfigurationFeature.SpeechMap: return false;
 				default: throw new NotImplementedException("Unsupported feature");
 			}
 		}

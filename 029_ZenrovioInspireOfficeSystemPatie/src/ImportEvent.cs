@@ -24,6 +24,14 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
         /// <summary>
         /// Reported after the data has been written, when optimizing after import is enabled.
         /// </summary>
-        OptimizingDatabase
+        OptimizingDatabase,
+
+        // Stages of another version's importer that 056's progress view names; this importer reports none of them.
+        AdoptingEventClientAppPairs,
+        MatchingPairs,
+        CleaningUpData,
+        AssigningEvents,
+        SettingUpDefaultData,
+        UpdatingMetaData
     }
 }

@@ -6,6 +6,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     public enum AdvancedRealEarMeasureType
     {
         REM,
-        Verification
+        Verification,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Match
     }
 }

@@ -794,7 +794,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             /// <summary>
             /// UCL values are converted for display from the coupler to BTE plus tube.
             /// </summary>
-            UCL = 1  // Ear Canal SPL coupler TO BTE+TUBE (Ac+Tm)
+            UCL = 1,  // Ear Canal SPL coupler TO BTE+TUBE (Ac+Tm)
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            ATL = 2,
         }
     }
 }

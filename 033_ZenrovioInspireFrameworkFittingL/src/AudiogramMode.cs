@@ -17,6 +17,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         MixedOnSimulation = 8,
         Patient = 9,
         Simulated = 10,
-        SimulationFitting = 11
+        SimulationFitting = 11,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Speech = 12,
     }
 }

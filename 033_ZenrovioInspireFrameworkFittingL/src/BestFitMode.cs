@@ -17,6 +17,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         TargetMatch = 8,
         Synchronize = 9,
         BestFitTinnitus = 10,
-        SetLevels = 11
+        SetLevels = 11,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Default = 12,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        DSLIO = 13,
+        OneClick = 14,
+        RealEar = 15,
+        Traditional = 16,
+        UserScenario = 17,
     }
 }

@@ -7,6 +7,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         NotChecked,
         Ready,
-        Unauthorized
+        Unauthorized,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        FailedToPull
     }
 }

@@ -1002,6 +1002,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         Valid,
         BinauralMemoryCountMismatch,
-        BinauralMemoryIdentifierMismatch
+        BinauralMemoryIdentifierMismatch,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        NoLiveInstrument,
+        ServerSideModelVersionMismatch
     }
 }

@@ -7,6 +7,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         PerChannelThreshold,
         PerMemoryThresholdWithSpectrumType,
-        PerMemoryThresholdWithoutSpectrumType
+        PerMemoryThresholdWithoutSpectrumType,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Alias,
+        Avante,
+        Catena,
     }
 }

@@ -28,7 +28,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     /// transactions, so a burst of edits ends in one FittingDataChanged with pending flags merged,
     /// not one event per edit.
     /// </summary>
-    public class FittingInstrument : IDisposable
+    public partial class FittingInstrument : IDisposable
     {
         IBeginInvoke BeginInvoker;
 

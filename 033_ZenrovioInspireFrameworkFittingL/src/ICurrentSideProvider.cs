@@ -12,6 +12,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     /// </summary>
     public interface ICurrentSideProvider
     {
-        Side CurrentSide { get; }
+        Side CurrentSide { get; set; }
+
+        // The members below are the ones the fitting views (123) and the main program (063) call; the
+        // main program's data-context provider implements them over the fitting model.
+        event EventHandler CurrentSideChanged;
+
+        Side CrosTransmitterSide { get; }
+
+        bool ShowCrosTransmitterData { get; }
     }
 }

@@ -23,7 +23,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             AboveRange = 0x1,
             BelowRange = 0x2,
             RightOfRange = 0x4,
-            LeftOfRange = 0x8
+            LeftOfRange = 0x8,
+            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            InAudible = 0x10,
+            NotAudibleFromTone = 0x20,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            OutsideMosle = 64,
+            OutsidePeakClipping = 128,
+            OutsideTone = 256,
+            OutsideToneBottom = 512,
         }
 
         [Flags]
@@ -33,7 +41,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             TopBorder = 0x1,
             BottomBorder = 0x2,
             RightBorder = 0x4,
-            LeftBorder = 0x8
+            LeftBorder = 0x8,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            AtBottom = 16,
+            AtTop = 32,
         }
 
         [Flags]
@@ -41,7 +52,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             None = 0x0,
             MostLeft = 0x1,
-            MostRight = 0x2
+            MostRight = 0x2,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            AtLeft = 4,
+            AtRight = 8,
         }
 
         public enum PrimaryInSituCurveMode
@@ -49,7 +63,16 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             Unknown,
             ATLCurve,
             UCLCurve,
-            BCLCurve
+            BCLCurve,
+            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            HearingLevel,
+            Worksheet,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            ATL,
+            BCL,
+            Threshold,
+            UCL,
+            UcL,
         }
 
         public delegate void EnableGraphControlEventHandler(object sender, bool enabled);

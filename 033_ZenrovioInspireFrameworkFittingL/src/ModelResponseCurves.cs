@@ -16,6 +16,34 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         protected ModelResponseCurves( IAudiologyInstrument ai, int memoryIndex, AudiologyModelCalculationType calculationType )
             : base( ai )
         {
+            Calculate( ai, memoryIndex, calculationType );
+        }
+
+        /// <summary>
+        /// Curves for the given input stimulus and coupler: the model is switched to them without
+        /// model events for the calculation and put back afterwards.
+        /// </summary>
+        protected ModelResponseCurves( IAudiologyInstrument ai, int memoryIndex, AudiologyModelCalculationType calculationType, InputStimulus inputStimulus, Coupler coupler )
+            : base( ai )
+        {
+            Model model = ai.Model;
+            InputStimulus savedInputStimulus = model.InputStimulus;
+            Coupler savedCoupler = model.Coupler;
+            model.SetInputStimulusWithOutEvents( inputStimulus );
+            model.SetCouplerWithOutEvents( coupler );
+            try
+            {
+                Calculate( ai, memoryIndex, calculationType );
+            }
+            finally
+            {
+                model.SetCouplerWithOutEvents( savedCoupler );
+                model.SetInputStimulusWithOutEvents( savedInputStimulus );
+            }
+        }
+
+        private void Calculate( IAudiologyInstrument ai, int memoryIndex, AudiologyModelCalculationType calculationType )
+        {
             Model model = ai.Model;
             int[] inputLevels = { model.SoftInputLevel, model.AverageInputLevel, model.LoudInputLevel, model.HeadRoomInputLevel };
 
@@ -46,6 +74,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             : base( ai, memoryIndex, AudiologyModelCalculationType.AcousticOutput )
         {
         }
+
+        public ModelOutputCurves( IAudiologyInstrument ai, int memoryIndex, InputStimulus inputStimulus, Coupler coupler )
+            : base( ai, memoryIndex, AudiologyModelCalculationType.AcousticOutput, inputStimulus, coupler )
+        {
+        }
     }
 
     /// <summary>
@@ -55,6 +88,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         public ModelGainCurves( IAudiologyInstrument ai, int memoryIndex )
             : base( ai, memoryIndex, AudiologyModelCalculationType.AcousticGain )
+        {
+        }
+
+        public ModelGainCurves( IAudiologyInstrument ai, int memoryIndex, InputStimulus inputStimulus, Coupler coupler )
+            : base( ai, memoryIndex, AudiologyModelCalculationType.AcousticGain, inputStimulus, coupler )
         {
         }
     }

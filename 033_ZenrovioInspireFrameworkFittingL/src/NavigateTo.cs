@@ -18,6 +18,35 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Default, // The default => depends on the context.  When Band is the master, this is band, else, it's fine tuning.
         Cancel, // The cancel says take me to where I should go if we cancel the original context.
         Current, // The current says stay in the current mode.
-        SetToShipSettings
+        SetToShipSettings,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Features,
+        FitSettingsScreen,
+        FittingPage,
+        HearingAidLockCode_Cancel,
+        HearingAidLockCode_SetToFactorySettings,
+        InstrumentConfiguration,
+        NextForCurrentPatient,
+        None,
+        NowOrNext_FittingHome_AcceptFormula_UseCurrent,
+        NowOrNext_Inspire_Cancel,
+        Programming,
+        RealEarCanal,
+        ReceiverChangeDialog,
+        ReceiverChangeInProgress,
+        Receivers,
+        Review,
+        SystemHardware,
+        TunePatientTab,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        BinauralFitting,
+        FittingSummary,
+        ParisChangeDeviceWiredAccessoryReceivedData,
+        ParisChangeDeviceWiredAccessorySwitchError,
+        PatientSelection,
+        PowerOffCompleteError,
+        ReceiverChangeComplete,
+        Unknown,
+        WirelessConnection,
     }
 }

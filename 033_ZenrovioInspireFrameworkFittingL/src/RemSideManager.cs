@@ -20,7 +20,22 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             NotSupportedByInstrument,
             NotSupportedByAcousticPlumbing,
-            Supported
+            Supported,
+            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            NotSupported,
+            ReadWrite,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            Allowed,
+            Available,
+            CanLoadStandAlone,
+            DoesNotSupport,
+            InternalOnly,
+            NA,
+            None,
+            Recommended,
+            Smartfit,
+            SupportedButNotSelected,
+            isSupported,
         }
 
         /// <summary>

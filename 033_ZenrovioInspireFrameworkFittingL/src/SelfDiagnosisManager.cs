@@ -291,6 +291,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             BaselineExistsButNoResults,
             Pass,
             Fail,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            ActiveButNotVerified,
         }
     }
 }

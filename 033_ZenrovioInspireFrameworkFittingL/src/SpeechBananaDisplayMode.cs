@@ -10,6 +10,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// </summary>
         dbHL,
         dbSPL,
-        None
+        None,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Full,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        AddToTitleLine,
+        Low,
+        Outside,
     }
 }

@@ -23,7 +23,10 @@ namespace Zenrovio.Shared.Controls.Widgets
 		public enum RoundedBorderStyles
 		{
 			FullRoundedEdges,
-			BottomCurveOfHighlightedControl
+			BottomCurveOfHighlightedControl,
+			// Other-version names that 063 uses; no file gives their meaning or values.
+			All,
+			Top,
 		}
 
 		RoundedBorderStyles _borderStyle;

@@ -118,7 +118,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
         else
         {
           // Ask the user if they would like to pin this database.
-          if( SimpleCustomWpfMessageBox.Show( PatientBaseTranslator.GetString( InspirePatientBaseStringKeys.QuestionPinDatabase ), "", System.Windows.Forms.MessageBoxButtons.YesNo, CustomMessageBoxIcon.Questionmark, "", this.Dialog ) == UITranslator.GetString( InspireStringKeys.Yes ) )
+          if( SimpleCustomWpfMessageBox.Show( PatientBaseTranslator.GetString( InspirePatientBaseStringKeys.QuestionPinDatabase ), "", System.Windows.Forms.MessageBoxButtons.YesNo, CustomMessageBoxIcon.Question, "", this.Dialog ) == UITranslator.GetString( InspireStringKeys.Yes ) )
           {
             new SqlDatabaseManager().UseDatabase( importDbVM.SuccessfullyUpgradedDatabaseName );
             PatientBaseRoot.Instance.DataTrackingManager.TrackDatabaseAction( "Upgrade Legacy after Choose" );

@@ -9,8 +9,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
     using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
     using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
     using Zenrovio.PatientBase.Sync.Contract;
-    using Zenrovio.PatientBase.Sync.Contract.Events;
     using Zenrovio.Shared.Controls.WPF;
+    using ConflictType = Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common.ConflictType;
 
     /// <summary>
     /// Runs the join-to-cloud dialogs in order: user conflicts, admin access, download, review,
@@ -109,14 +109,14 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
                 {
                     // Both raises both flags, so the conflict view is shown first and the admin
                     // view after it.
-                    if (userConflictData.ConflictType == ConflictType.Authentication ||
-                        userConflictData.ConflictType == ConflictType.Both)
+                    if (userConflictData.ConflictType == ConflictType.Password ||
+                        userConflictData.ConflictType == ConflictType.PasswordAdmin)
                     {
                         _displayConflict = true;
                     }
 
                     if (userConflictData.ConflictType == ConflictType.Admin ||
-                        userConflictData.ConflictType == ConflictType.Both)
+                        userConflictData.ConflictType == ConflictType.PasswordAdmin)
                     {
                         _displayAdminAccess = true;
                     }

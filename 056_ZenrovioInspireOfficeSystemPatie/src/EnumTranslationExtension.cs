@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using System.Windows.Markup;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.Common.Extension;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 {

@@ -7,16 +7,16 @@ using System.Windows.Input;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Overlays;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.GlobalViews.WPF.TopToolbar;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Main;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.ExchangeData;
 using Zenrovio.Framework.Logging;
 using Zenrovio.PatientBase.Sync.Contract;
 using Zenrovio.PatientBase.Sync.Service.Proxy;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
+using ICommand = System.Windows.Input.ICommand;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 {

@@ -87,7 +87,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
         viewModel.Dialog = dialog;
         view.DataContext = viewModel;
 
-        return dialog.ShowDialog();
+        return (bool?)dialog.ShowDialog();
       }
     }
   }

@@ -120,7 +120,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 			}
 			else
 			{
-				DisplayProHearImportDataView(_isInitialWorkflow ? ProHearImportState.ScopeYourDataMigration : ProHearImportState.PatientDataAvailable);
+				DisplayProHearImportDataView(_isInitialWorkflow ? ProHearImportState.Initial : ProHearImportState.Normal);
 			}
 		}
 

@@ -21,6 +21,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
     using Zenrovio.Shared.Controls.WPF;
 
     using Action = System.Action;
+    using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
     /// <summary>
     /// Drives a running import: starts the importer on a background worker as soon as it is built,

@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Messaging;
-using Zenrovio.Inspire.Framework.Translation;
 using Zenrovio.PatientBase.Sync.Contract;
 using Zenrovio.Shared.Controls.WPF;
 

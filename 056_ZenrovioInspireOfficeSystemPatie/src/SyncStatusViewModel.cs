@@ -8,6 +8,7 @@ using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.PatientBase.Config;
 using Zenrovio.PatientBase.Sync.Service.Proxy;
+using Zenrovio.PatientBase.Sync.Contract;
 using System.Configuration;
 using System.Diagnostics;
 using System.Globalization;
@@ -341,7 +342,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 			else if (LastSyncResult != null)
 			{
 				// Set the UI appropriately with the result from the last sync
-				if ((LastSyncResult.Status & SyncFileStatus.Success) == SyncFileStatus.Success)
+				if ((LastSyncResult.Status & SyncStatus.Success) == SyncStatus.Success)
 				{
 					// was it a manual sync or an automatic sync
 					if (isManual)
@@ -357,13 +358,13 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 						LastSyncMessage = string.Format(CultureInfo.CurrentCulture, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.StatusBarText_Sync_TimeOfCompletedSync), LastSyncResult.StartTime.ToLocalTime().ToString(CultureInfo.CurrentCulture));	
 					}
 				}
-				else if ((LastSyncResult.Status & SyncFileStatus.Offline) == SyncFileStatus.Offline)
+				else if ((LastSyncResult.Status & SyncStatus.Disconnected) == SyncStatus.Disconnected)
 				{
 					ClientButtonSyncState = PatientBaseSyncState.Disconnected;
                     SyncStatusMessage = PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.StatusBarText_Sync_Disconnected);
 					LastSyncMessage = string.Format(CultureInfo.CurrentCulture, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.StatusBarText_Sync_LastAttemptedSync), LastSyncResult.StartTime.ToLocalTime().ToString(CultureInfo.CurrentCulture));
 				}
-				else if ((LastSyncResult.Status & SyncFileStatus.Failed) == SyncFileStatus.Failed)
+				else if ((LastSyncResult.Status & SyncStatus.Error) == SyncStatus.Error)
 				{
 					ClientButtonSyncState = PatientBaseSyncState.Error;
                     SyncStatusMessage = PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.StatusBarText_Sync_Failed);
@@ -372,14 +373,14 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 
 				// Status is a flag set; an incompatible version overrides the message chosen above
 				// and formats the time with the invariant culture, not the current one.
-				if ((LastSyncResult.Status & SyncFileStatus.IncompatibleMinorVersion) == SyncFileStatus.IncompatibleMinorVersion)
+				if ((LastSyncResult.Status & SyncStatus.VersionIncompatibilityMinor) == SyncStatus.VersionIncompatibilityMinor)
 				{
                     ClientButtonSyncState = PatientBaseSyncState.IncompatibleMinorVersion;
                     SyncStatusMessage = PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.IncompatibleClientOrServerMinorVersion) + " ";
                     LastSyncMessage = string.Format(CultureInfo.InvariantCulture, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.StatusBarText_Sync_TimeOfCompletedSync), LastSyncResult.StartTime.ToLocalTime().ToString(CultureInfo.InvariantCulture));
 				}
 
-				if ((LastSyncResult.Status & SyncFileStatus.IncompatibleMajorVersion) == SyncFileStatus.IncompatibleMajorVersion)
+				if ((LastSyncResult.Status & SyncStatus.VersionIncompatibilityMajor) == SyncStatus.VersionIncompatibilityMajor)
 				{
 					ClientButtonSyncState = PatientBaseSyncState.IncompatibleMajorVersion;
                     SyncStatusMessage = PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.IncompatibleClientOrServerMajorVersion) + " ";

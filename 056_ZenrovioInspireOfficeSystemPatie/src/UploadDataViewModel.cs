@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Win32;
-using Zenrovio.Inspire.Framework.Translation;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud;
@@ -115,7 +114,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 
             // A BatchApplied item takes precedence. If the same event also carries an Error item,
             // that error is ignored.
-            var syncProgressItem = syncProgressEventArgs.ProgressItems.FirstOrDefault(pi => pi.Progress == SyncProgress.BatchApplied);
+            var syncProgressItem = syncProgressEventArgs.ProgressItems.FirstOrDefault(pi => pi.Progress == SyncProgress.Uploading);
 
             if (syncProgressItem != null)
             {
@@ -123,7 +122,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
                 return;
             }
 
-            if (syncProgressEventArgs.ProgressItems.FirstOrDefault(pi => pi.Progress == SyncProgress.Error) != null)
+            if (syncProgressEventArgs.ProgressItems.FirstOrDefault(pi => pi.Progress == SyncProgress.SyncFailed) != null)
             {
                 ErrorOccurred = true;
             }

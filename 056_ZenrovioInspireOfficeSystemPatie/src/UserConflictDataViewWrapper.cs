@@ -105,7 +105,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
                 // database.
                 if (_userconflictData.Role == PatientBaseRole.Superadmin)
                 {
-                    _userconflictData.ConflictType = ConflictType.ReUseExistingInNewDB;
+                    _userconflictData.ConflictType = ConflictType.NonePreserveRole;
                 }
             }
 

@@ -263,7 +263,7 @@ namespace Zenrovio.Inspire.Host.Noah4Host
         {
             switch (button)
             {
-                case ButtonTypes.OK:
+                case ButtonTypes.Ok:
                     return System.Windows.Forms.MessageBoxButtons.OK;
                 case ButtonTypes.OkCancel:
                     return System.Windows.Forms.MessageBoxButtons.OKCancel;

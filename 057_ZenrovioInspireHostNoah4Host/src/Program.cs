@@ -12,7 +12,6 @@ using Zenrovio.Inspire.Host.Common.RemoteFitting;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
 using Zenrovio.Inspire.OfficeSystem.Noah4;
-using Zenrovio.Inspire.OfficeSystem.Noah4.BootStrapping;
 
 namespace Zenrovio.Inspire.Host.Noah4Host
 {
@@ -55,7 +54,7 @@ namespace Zenrovio.Inspire.Host.Noah4Host
             if (RemoteFittingStartingHelper.StartAnotherProcessIfRequired(initialAction, args, out manufacturerModuleIDString))
                 return;
 
-            ModuleIDEnum manufacturerToLaunchAs = ModuleIDEnum.HIMSA;
+            ModuleIDEnum manufacturerToLaunchAs = ModuleIDEnum.ZenrovioFitting;
             
             // If the app is launched in remote mode, the module to launch as can be found in the parameter that is the
             // initial action.  It could potentially also be in a value by itself, but Noah doesn't do that today.
@@ -80,7 +79,7 @@ namespace Zenrovio.Inspire.Host.Noah4Host
             }
             // This handles the patient sync case
             else if (args.Length > 1 && args[1] == "ZenrovioCloud")
-                manufacturerToLaunchAs = ModuleIDEnum.ZenrovioCloud;
+                manufacturerToLaunchAs = ModuleIDEnum.ZenrovioCloudOther;
             // Telriria Fitting deals with an telriria specific launch string: "RemoteFitting_TelririaRemoteProgramming."
             else if (args.Length > 1 && args[1].Contains("Fitting"))
             {
@@ -127,7 +126,7 @@ namespace Zenrovio.Inspire.Host.Noah4Host
                 if (manufacturerInfo.ModuleID == Int32.MinValue)
                 {
                     // If we aren't sure what module we wanted, at least make sure we get HIMSA so we have an audiogram ui.
-                    manufacturerInfo = manufacturerInfos.GetByModuleID((int)ModuleIDEnum.HIMSA);
+                    manufacturerInfo = manufacturerInfos.GetByModuleID((int)ModuleIDEnum.ZenrovioFitting);
                 }
 
                 // Save them in an array.
@@ -147,7 +146,7 @@ namespace Zenrovio.Inspire.Host.Noah4Host
                     foreach (var mgrInfo in AllEvenDeadManufacturerInfos.Instance)
                     {
                         // Can't deregister ZenrovioCloud, PenifitPen, GetTested, or TelririaRemoteProgramming. The process that registered it must deregister itself.
-                        if (mgrInfo.Noah4ModuleCategory == Noah4ModuleCategory.BuilderOnly || mgrInfo.Noah4ModuleCategory == Noah4ModuleCategory.TermOnly)
+                        if (mgrInfo.Noah4ModuleCategory == Noah4ModuleCategory.Fitting)
                             Noah4Root.Instance.Unregister(mgrInfo);
                     }
                 }
@@ -157,7 +156,7 @@ namespace Zenrovio.Inspire.Host.Noah4Host
                     {
                         IManufacturerInfo mgrInfo = manufacturerInfos.GetByModuleID((int)moduleId);
                         // Can't register ZenrovioCloud, PenifitPen, GetTested, or TelririaRemoteProgramming
-                        if (mgrInfo.Noah4ModuleCategory == Noah4ModuleCategory.BuilderOnly || mgrInfo.Noah4ModuleCategory == Noah4ModuleCategory.TermOnly)
+                        if (mgrInfo.Noah4ModuleCategory == Noah4ModuleCategory.Fitting)
                             Noah4Root.Instance.RegisterWithNoah(mgrInfo, true, true, false);
                     }
                 }

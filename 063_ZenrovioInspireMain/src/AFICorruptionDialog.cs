@@ -11,14 +11,10 @@ using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.CounselingTools;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework;
 using Zenrovio.Shared.Controls.Widgets;
-using Zenrovio.Inspire.GlobalViews.Widgets;
-using Zenrovio.Inspire.GlobalViews.Widgets.Interfaces;
-using Zenrovio.Inspire.RemoteDispenser;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.OfficeSystem;
 

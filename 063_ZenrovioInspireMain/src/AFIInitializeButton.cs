@@ -37,7 +37,7 @@ namespace Zenrovio.Inspire.Main
             this.Enabled = false;
              return;
         }
-        bool validSideExists = this.State.FittingDataManager.ActiveFeedbackInterceptManager.DetermineValidSideForFeature(this.State.CurrentSide) != Side.Neither;
+        bool validSideExists = this.State.FittingDataManager.ActiveFeedbackInterceptManager.DetermineValidSideForFeature(this.State.CurrentSide) != Side.None;
         bool msgCurvesAvailable;
             switch (this.State.CurrentSide)
             {

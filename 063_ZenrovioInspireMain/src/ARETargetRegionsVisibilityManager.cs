@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Cloud.Data.AdvancedRealEar;
 using Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar;
 using Zenrovio.Inspire.Framework.Communications;
 

@@ -3,7 +3,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Main.Directors;
-using Zenrovio.Framework.Validation;
 using System.Windows.Forms;
 using InspireStringEnums;
 

@@ -23,6 +23,7 @@ using InspireStringEnums;
 using Zenrovio.Hia.Cloud.Data;
 using System.Globalization;
 using Zenrovio.Framework.Logging;
+using DialogResult = System.Windows.Forms.DialogResult;
 
 namespace Zenrovio.Inspire.Main
 {

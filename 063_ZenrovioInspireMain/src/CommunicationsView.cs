@@ -27,7 +27,6 @@ using NavigateViewType = Zenrovio.Inspire.Framework.Communications.CommWorkFlow.
 using DialogResult = Zenrovio.Inspire.Framework.Communications.DialogResult;
 using Zenrovio.Inspire.Main.Dialogs.SaveSession;
 using Zenrovio.Inspire.Main.Dialogs.VoiceIndicatorsDownload;
-using Zenrovio.Inspire.Main.Generic;
 
 namespace Zenrovio.Inspire.Main
 {
@@ -44,7 +43,7 @@ namespace Zenrovio.Inspire.Main
         /// service. The view model may be null at construction, and in that case no handler is
         /// attached until the change event fires.
         /// </summary>
-        public CommunicationsView(CommunicationsController communicationsController) : base(communicationsController, CommunicationsViewType.None)
+        public CommunicationsView(CommunicationsController communicationsController) : base(communicationsController, CommunicationsViewType.Standard)
         {
             CommunicationsViewModel = new GlobalViews.WPF.Toast.CommunicationsViewModel(communicationsController, new CommunicationsFittingProxy());
 
@@ -879,7 +878,7 @@ namespace Zenrovio.Inspire.Main
 
         public bool IsFittingInstrumentSourceLive(Side side)
         {
-            return AppController.Instance.SessionController.FittingController.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.LiveAid;
+            return AppController.Instance.SessionController.FittingController.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.LiveInstrument;
         }
 
         public NavigateViewType GetReturnNavigateViewType()
@@ -1224,7 +1223,7 @@ namespace Zenrovio.Inspire.Main
             CompatibilityFailureReason incompatibilityReason;
 
             return CommonFittingDataFunctions.CheckBinauralFittingCompatibility(compatibleConfig, detectedConfig, out incompatibilityReason,
-              CrosBiCrosDeviceType.None, CrosBiCrosDeviceType.None, false, false, false);
+              CrosBiCrosDeviceType.HearingAidOnly, CrosBiCrosDeviceType.HearingAidOnly, false, false, false);
         }
 
         public bool CanSwapFitSide(Side side)

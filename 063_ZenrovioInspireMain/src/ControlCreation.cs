@@ -12,6 +12,7 @@ using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
 	public abstract class ControlCreationImplementorBase
 	{
 		public abstract bool IsMemoryAdjustmentSupported(string adjustmentName);

@@ -13,6 +13,7 @@ using System.Windows.Forms;
 using Curve = Zenrovio.Graphing.GraphControl.Curve;
 using Region = Zenrovio.Graphing.GraphControl.Region;
 using PointF = Zenrovio.Graphing.GraphControl.PointF;
+using Label = System.Windows.Forms.Label;
 
 namespace Zenrovio.Inspire.Main
 {
@@ -230,7 +231,7 @@ namespace Zenrovio.Inspire.Main
         {
             switch (coupler)
             {
-                case Coupler.Ear:
+                case Coupler.RealEarCanal:
                     if (viewMode == ViewMode.Gain)
                         return UITranslator.GetString(InspireStringEnums.InspireStringKeys.ficCouGridEarGain);
                     else

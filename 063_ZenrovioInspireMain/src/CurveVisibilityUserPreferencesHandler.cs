@@ -71,7 +71,7 @@ namespace Zenrovio.Inspire.Main
          {
             // Thresholds are shown for the NALNL2 and CPNIX formulas even when the threshold
             // preference is off.
-            return m_generalPrefsFacade.DisplayThresholdsOnSplGraph || _FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.NALNL2 || _FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.CPNIX;
+            return m_generalPrefsFacade.DisplayThresholdsOnSplGraph || _FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.NAL_NL2 || _FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.CPNIX;
          }
       }
 

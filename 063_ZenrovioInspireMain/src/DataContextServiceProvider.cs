@@ -18,29 +18,16 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.FittingViews.WPF;
-using Zenrovio.Inspire.FittingViews.WPF.AudioFiles;
 using Zenrovio.Inspire.FittingViews.WPF.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.InspireCloud.Data;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.Framework.UserPreferences;
-using Zenrovio.Hia.Cloud.Data.Patient;
-using Zenrovio.Inspire.FittingViews.WPF.Comments;
 using Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin;
-using Zenrovio.Inspire.Framework.EnvironmentSettings;
-using Zenrovio.Inspire.GlobalViews.WPF.ReceiverChange;
-using Zenrovio.Inspire.GlobalViews.WPF.Warning;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
-using Zenrovio.Inspire.GlobalViews.WPF.HALockCode;
-using Zenrovio.Inspire.FittingViews.WPF.T2RemoteProgramming;
 using Zenrovio.Inspire.GlobalViews.WPF;
 using ReceiverChange = Zenrovio.Inspire.Main.AcousticPlumbing.ReceiverUpdateDialog;
-using Zenrovio.Inspire.FittingViews.WPF.Undo;
-using Zenrovio.Inspire.Framework.FittingLogicCore.DataLogging;
 using Zenrovio.Inspire.FittingViews.WPF.DataLogging;
 using Zenrovio.Inspire.GlobalViews.WPF.Dialogs;
-using GlobalResx = Zenrovio.Inspire.Framework.GlobalResources.Properties.Resources;
-using Zenrovio.Inspire.Main.ControlInspectorPanel;
 using Zenrovio.Inspire.Main.Directors;
 using Zenrovio.Inspire.Main.RealTimeCapture;
 using Zenrovio.DataTracking;
@@ -362,7 +349,7 @@ namespace Zenrovio.Inspire.Main
 
     // A new command is built on every get, so the feature check is re-evaluated each time.
     // Tinnitus-capable fittings go to TinnitusMemories, and all others go to MemorySummary.
-    public ICommand NavigateToExperienceManager
+    public System.Windows.Input.ICommand NavigateToExperienceManager
     {
       get
       {
@@ -377,12 +364,12 @@ namespace Zenrovio.Inspire.Main
       }
     }
 
-    public ICommand NavigateToExpertAssistant
+    public System.Windows.Input.ICommand NavigateToExpertAssistant
     {
       get { return new NavigationCommand(FittingViewType.ExpertAssistant); }
     }
 
-    public ICommand CreateNavigateToAFICommand()
+    public System.Windows.Input.ICommand CreateNavigateToAFICommand()
     {
       return new AFINavigationCommand();
     }
@@ -392,51 +379,51 @@ namespace Zenrovio.Inspire.Main
       get { return new NavigationCommand(FittingViewType.SelfCheck); }
     }
     
-    public ICommand NavigateToIntegratedSpeechMapping
+    public System.Windows.Input.ICommand NavigateToIntegratedSpeechMapping
     {
       get { return new NavigationCommand(FittingViewType.IntegratedSpeechMapping); }
     }
 
     // The print command is created on first use and then reused, so bindings keep the same
     // instance.
-    public ICommand NavigateToPrint
+    public System.Windows.Input.ICommand NavigateToPrint
     {
       get { if (_PrintCommand == null)
             { _PrintCommand = new DelegateCommand(ExecutePrint); }
             return _PrintCommand; }
     }
 
-    public ICommand NavigateToSubjectiveSpace
+    public System.Windows.Input.ICommand NavigateToSubjectiveSpace
     {
       get { return new NavigationCommand(FittingViewType.HyperacusisSubjectiveSpace); }
     }
     
-    public ICommand NavigateToTinnitusSubjectiveSpace
+    public System.Windows.Input.ICommand NavigateToTinnitusSubjectiveSpace
     {
       get { return new NavigationCommand(FittingViewType.TinnitusSubjectiveSpace); }
     }
     
-    public ICommand NavigateToUserControlsSelfLearning
+    public System.Windows.Input.ICommand NavigateToUserControlsSelfLearning
     {
       get { return new NavigationCommand(FittingViewType.UserControlsSelfLearning); }
     }
 
-    public ICommand NavigateToUserControlsVCRangeAndStepSize
+    public System.Windows.Input.ICommand NavigateToUserControlsVCRangeAndStepSize
     {
       get { return new NavigationCommand(FittingViewType.UserControlsVCRangeAndStepSize); }
     }
 
-    public ICommand NavigateToUserControlsTinnitusOutputRangeAndStepSize
+    public System.Windows.Input.ICommand NavigateToUserControlsTinnitusOutputRangeAndStepSize
     {
       get { return new NavigationCommand(FittingViewType.UserControlsTinnitusOutputRangeAndStepSize); }
     }
     
-    public ICommand NavigateToSelfLearning
+    public System.Windows.Input.ICommand NavigateToSelfLearning
     {
       get { return new NavigationCommand(FittingViewType.SelfLearning); }
     }
     
-    public ICommand NavigateToHearingAidLockCode
+    public System.Windows.Input.ICommand NavigateToHearingAidLockCode
     {
       get { return new NavigationCommand(FittingViewType.HearingAidLockCode); }
     }
@@ -447,27 +434,27 @@ namespace Zenrovio.Inspire.Main
       mi.Action();
     }
     
-    public ICommand NavigateToDeviceAccessSettings
+    public System.Windows.Input.ICommand NavigateToDeviceAccessSettings
     {
       get { return new NavigationCommand(FittingViewType.DeviceAccessSettings); }
     }
     
-    public ICommand NavigateToRemoteProgramming
+    public System.Windows.Input.ICommand NavigateToRemoteProgramming
     { 
       get { return new NavigationCommand(FittingViewType.RemoteProgramming); }
     }
 
-    public ICommand NavigateToMemories
+    public System.Windows.Input.ICommand NavigateToMemories
     {
       get { return new NavigationCommand(FittingViewType.Memories); }
     }
 
-    public ICommand NavigateToFineTuning
+    public System.Windows.Input.ICommand NavigateToFineTuning
     {
       get { return new NavigationCommand(FittingViewType.FineTuningAdjustment); }
     }
 
-    public ICommand NavigateToFineTuningHeader
+    public System.Windows.Input.ICommand NavigateToFineTuningHeader
     {
       // With AidFamilyManagementSubPage the header screen is shown. Otherwise this falls back to
       // the adjustment screen.
@@ -475,42 +462,42 @@ namespace Zenrovio.Inspire.Main
       }
     }
     
-    public ICommand NavigateToFineTuningTables
+    public System.Windows.Input.ICommand NavigateToFineTuningTables
     {
       get { return new NavigationCommand(FittingViewType.FineTuningTables); }
     }
 
-    public ICommand NavigateToQuickFit
+    public System.Windows.Input.ICommand NavigateToQuickFit
     {
       get { return new NavigationCommand(FittingViewType.QuickFitting); }
     }
     
-    public ICommand NavigateToIndicators
+    public System.Windows.Input.ICommand NavigateToIndicators
     {
       get { return new NavigationCommand(FittingViewType.Indicators); }
     }
 
-    public ICommand NavigateToNoiseControl
+    public System.Windows.Input.ICommand NavigateToNoiseControl
     {
       get { return new NavigationCommand(FittingViewType.NoiseControl); }
     }
 
-    public ICommand NavigateToWirelessConfigurationAccessories
+    public System.Windows.Input.ICommand NavigateToWirelessConfigurationAccessories
     {
       get { return new NavigationCommand(FittingViewType.WirelessConfigurationAccessories); }
     }
     
-    public ICommand NavigateToUserControlSettings
+    public System.Windows.Input.ICommand NavigateToUserControlSettings
     {
       get { return new NavigationCommand(FittingViewType.UserControlSettings); }
     }
     
-    public ICommand NavigateToUserControls
+    public System.Windows.Input.ICommand NavigateToUserControls
     {
       get { return new NavigationCommand(FittingViewType.UserControlSelection); }
     }
 
-    public ICommand NavigateToRealEarMeasurement
+    public System.Windows.Input.ICommand NavigateToRealEarMeasurement
     {
       get
       {
@@ -522,17 +509,17 @@ namespace Zenrovio.Inspire.Main
       }
     }
 
-    public ICommand NavigateToDAISettings
+    public System.Windows.Input.ICommand NavigateToDAISettings
     {
       get { return new NavigationCommand(FittingViewType.DAISettings); }
     }
 
-    public ICommand NavigateToFrequencyTranslation
+    public System.Windows.Input.ICommand NavigateToFrequencyTranslation
     {
       get { return new NavigationCommand(FittingViewType.FrequencyTranslation); }
     }
 
-    public ICommand NavigateToTinnitus
+    public System.Windows.Input.ICommand NavigateToTinnitus
     {
       get { return new NavigationCommand(FittingViewType.Tinnitus); }
     }
@@ -550,7 +537,7 @@ namespace Zenrovio.Inspire.Main
 
     #region IT2RemoteProgrammerService
 
-    public ICommand NavigateToReceiverChange
+    public System.Windows.Input.ICommand NavigateToReceiverChange
     {
       get
       {
@@ -582,7 +569,7 @@ namespace Zenrovio.Inspire.Main
       }
     }
     
-    public ICommand NavigateToAcousticOptions 
+    public System.Windows.Input.ICommand NavigateToAcousticOptions 
     {
       get 
       {
@@ -621,7 +608,7 @@ namespace Zenrovio.Inspire.Main
       }
     }
     
-    public ICommand NavigateToFirmwareUpgrade 
+    public System.Windows.Input.ICommand NavigateToFirmwareUpgrade 
     {
       get 
       {
@@ -638,77 +625,77 @@ namespace Zenrovio.Inspire.Main
       mi.Action();
     }
 
-    public ICommand NavigateToFittingSummary
+    public System.Windows.Input.ICommand NavigateToFittingSummary
     {
       get { return new NavigationCommand(FittingViewType.FittingSummary); }
     }
 
-    public ICommand NavigateToFittingSummaryComments
+    public System.Windows.Input.ICommand NavigateToFittingSummaryComments
     {
       get { return new NavigationCommand(FittingViewType.FittingSummaryComments); }
     }
 
-    public ICommand NavigateToSoundEnhancementDetails
+    public System.Windows.Input.ICommand NavigateToSoundEnhancementDetails
     {
       get { return new NavigationCommand(FittingViewType.SoundEnhancementDetails); }
     }
 
-    public ICommand NavigateToAcousticAnalyzerComfortDetails
+    public System.Windows.Input.ICommand NavigateToAcousticAnalyzerComfortDetails
     {
       get { return new NavigationCommand(FittingViewType.AcousticAnalyzerComfortDetails); }
     }
 
-    public ICommand NavigateToAcousticAnalyzerMusicDetails
+    public System.Windows.Input.ICommand NavigateToAcousticAnalyzerMusicDetails
     {
       get { return new NavigationCommand(FittingViewType.AcousticAnalyzerMusicDetails); }
     }
 
-    public ICommand NavigateToAcousticAnalyzerDirectionalityDetails
+    public System.Windows.Input.ICommand NavigateToAcousticAnalyzerDirectionalityDetails
     {
       get { return new NavigationCommand(FittingViewType.AcousticAnalyzerDirectionalityDetails); }
     }
     
-    public ICommand NavigateToCros
+    public System.Windows.Input.ICommand NavigateToCros
     {
       get { return new NavigationCommand(FittingViewType.Cros); }
     }
 
-    public ICommand NavigateToParisBluetoothRemotePairingInstructions
+    public System.Windows.Input.ICommand NavigateToParisBluetoothRemotePairingInstructions
     {
         get { return new NavigationCommand(FittingViewType.ParisBluetoothRemotePairingInstructions); }
     }
 
-    public ICommand NavigateToParisBluetoothStreamingAccessoryPairingInstructions
+    public System.Windows.Input.ICommand NavigateToParisBluetoothStreamingAccessoryPairingInstructions
     {
       get { return new NavigationCommand(FittingViewType.ParisBluetoothStreamingAccessoryPairingInstructions); }
     }
 
-    public ICommand NavigateToNuanceTableMicPairingInstructions
+    public System.Windows.Input.ICommand NavigateToNuanceTableMicPairingInstructions
     {
       get { return new NavigationCommand(FittingViewType.NuanceTableMicPairingInstructions); }
     }
 
-    public ICommand NavigateToPatientToolsSelfCheck
+    public System.Windows.Input.ICommand NavigateToPatientToolsSelfCheck
     {
       get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.SelfCheck); }
     }
 
-    public ICommand NavigateToFallManagement
+    public System.Windows.Input.ICommand NavigateToFallManagement
     {
       get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.FallManagement); }
     }
 
-    public ICommand NavigateToCloudProgramming
+    public System.Windows.Input.ICommand NavigateToCloudProgramming
     {
       get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.CloudProgramming); }
     }
 
-    public ICommand NavigateToTinnitusFittingWizard
+    public System.Windows.Input.ICommand NavigateToTinnitusFittingWizard
     {
       get { return new NavigationCommand(FittingViewType.TinnitusWizard); }
     }
 
-    public ICommand NavigateToMidFrequencyManagementSettings
+    public System.Windows.Input.ICommand NavigateToMidFrequencyManagementSettings
     {
       get { return new NavigationCommand(FittingViewType.MidFrequencyManagementSettings); }
     }
@@ -783,7 +770,7 @@ namespace Zenrovio.Inspire.Main
 
       resetDataLogDialog.ShowDialog();
 
-      return resetDataLogViewModel.DialogResult != Zenrovio.Inspire.Framework.Communications.DialogResult.Ok ? Side.None : resetDataLogViewModel.GetClearSide();
+      return resetDataLogViewModel.DialogResult != Zenrovio.Inspire.Framework.Communications.DialogResult.OK ? Side.None : resetDataLogViewModel.GetClearSide();
     }
 
     #endregion IConfirmResetDataLogServices
@@ -2096,8 +2083,8 @@ namespace Zenrovio.Inspire.Main
     {
       get
       {
-        return (LeftInstrument.Instrument != null && LeftInstrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None) || 
-               (RightInstrument.Instrument != null && RightInstrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None);
+        return (LeftInstrument.Instrument != null && LeftInstrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly) || 
+               (RightInstrument.Instrument != null && RightInstrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly);
       }
     }
 

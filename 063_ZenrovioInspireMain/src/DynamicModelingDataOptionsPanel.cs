@@ -1,3 +1,4 @@
+using Label = System.Windows.Forms.Label;
 namespace Zenrovio.Inspire.Main
 {
     using Zenrovio.Graphing.GraphControl;

@@ -43,7 +43,7 @@ namespace Zenrovio.Inspire.Main
         {
             _FOGCurve.Symbols.Clear();
 
-            Zenrovio.Hia.Audiology.Curve fogCurve = _MaxStableGainDataProvider.GetFOGCurve(Coupler.Ear);
+            Zenrovio.Hia.Audiology.Curve fogCurve = _MaxStableGainDataProvider.GetFOGCurve(Coupler.RealEarCanal);
 
             for (int i = 0; i < fogCurve.Count; ++i)
             {

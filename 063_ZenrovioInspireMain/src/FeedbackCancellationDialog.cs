@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Main.Directors;
-using Zenrovio.Inspire.Main.Views;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -10,7 +10,6 @@ using Zenrovio.Inspire.Main.Dialogs;
 using Zenrovio.Inspire.Main.Directors;
 using Zenrovio.Inspire.Main.Directors.Wpf;
 using Zenrovio.Inspire.Main.SpeechMapping;
-using UserPreferencesLogicCore;
 namespace Zenrovio.Inspire.Main
 {
     public class FittingDialogView : AbstractFittingView, IDialogView
@@ -158,7 +157,7 @@ namespace Zenrovio.Inspire.Main
         {
             switch (this.ViewType)
             {
-                case FittingViewType.AFICorruption:
+                case FittingViewType.AFI_Corruption:
                     return new AFICorruptionDialog();
                 case FittingViewType.XPhysiologicMeasuresManager:
                     return new FeatureSensitivityDialog();

@@ -1,8 +1,6 @@
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Analog;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.CounselingTools;
 using Zenrovio.Inspire.Main.DataLogging;
 using Zenrovio.Inspire.Main.Directors;
@@ -11,8 +9,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Main.Controls;
-using Zenrovio.Inspire.Main.Directors.Wpf.DataLogging;
 using System;
 using System.Text;
 using System.Windows.Threading;
@@ -140,7 +136,7 @@ namespace Zenrovio.Inspire.Main
 						: new FittingMemoryManagerAdvancedFormDirector(fittingController);
 				case FittingViewType.FineTuning:
 					return new FineTuningPanelDirector(fittingController);
-				case FittingViewType.FineTuning_Tables:
+				case FittingViewType.FineTuningTables:
 					return new FineTuningTablesPanelDirector(fittingController);
                 case FittingViewType.Compression:
 					return new CompressionPanelDirector(fittingController);

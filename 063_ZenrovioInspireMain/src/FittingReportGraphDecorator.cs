@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GlobalResources.Tools;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Axis = Zenrovio.Graphing.GraphControl.Axis;
@@ -17,6 +16,7 @@ using Image = System.Drawing.Image;
 using InspireStringKeys = InspireStringEnums.InspireStringKeys;
 using Size = System.Drawing.Size;
 using Label = Zenrovio.Graphing.GraphControl.Label;
+using Curve = Zenrovio.Graphing.GraphControl.Curve;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -4,10 +4,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.Reports;
 using Zenrovio.Inspire.Framework.MVC;
 
-using Zenrovio.Hia.UserPreferences.Common;
 using Zenrovio.Inspire.Framework.Communications;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
-using Zenrovio.Inspire.Framework.Common;
 using Zenrovio.Inspire.Main.DataLogging;
 using Zenrovio.Hia.Audiology.Definition;
 

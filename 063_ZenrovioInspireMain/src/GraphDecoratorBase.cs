@@ -8,6 +8,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Graphing.GraphControl;
 using Color = System.Drawing.Color;
 using Region = Zenrovio.Graphing.GraphControl.Region;
+using Curve = Zenrovio.Graphing.GraphControl.Curve;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -20,7 +20,7 @@ namespace Zenrovio.Inspire.Main
 
         protected override GraphDisplayModeChange GetGraphDisplayModeChange()
         {
-            return new GraphDisplayModeChange(null, GraphDisplayType.FrequencyGain, null, Coupler._2cc);
+            return new GraphDisplayModeChange(null, GraphDisplayType.FrequencyGain, null, Coupler.TwoCC);
         }
 
         public override int RemovedState()
@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.Main
 
         protected override GraphDisplayModeChange GetGraphDisplayModeChange()
         {
-            return new GraphDisplayModeChange(null, GraphDisplayType.FrequencyOutput, null, Coupler._2cc);
+            return new GraphDisplayModeChange(null, GraphDisplayType.FrequencyOutput, null, Coupler.TwoCC);
         }
 
         public override int RemovedState()

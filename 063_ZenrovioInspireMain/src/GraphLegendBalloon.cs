@@ -1,4 +1,5 @@
 using Zenrovio.Inspire.Framework.GlobalResources;
+using PointF = System.Drawing.PointF;
 
 namespace Zenrovio.Inspire.Main
 {

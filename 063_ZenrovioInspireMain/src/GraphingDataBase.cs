@@ -488,7 +488,7 @@ namespace Zenrovio.Inspire.Main
         {
             get
             {
-                return AssociatedContext.FittingInstrument.ModelAndTargetParameters.RealEarMode == RealEarMode.CustomCurve;
+                return AssociatedContext.FittingInstrument.ModelAndTargetParameters.RealEarMode == RealEarMode.Custom;
             }
         }
 

@@ -4,10 +4,7 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.CounselingTools.HearingLossSimulator;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Controls.General;
-using Zenrovio.Inspire.Controls.General.WPF.Graphing;
-using Zenrovio.Hia.Cloud.Data.Cloud;
 using Zenrovio.Hia.Cloud.Data;
-using Zenrovio.Hia.Fitting.Communications.Cloud;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using SimulatorContentView = Zenrovio.Inspire.CounselingTools.HearingLossSimulator.HearingLossSimulatorView;
@@ -205,7 +202,7 @@ namespace Zenrovio.Inspire.Main
       /// <returns>True if ours</returns>
       public override bool IsViewType(object type)
       {
-         return type is CounselingToolsViewType && ((CounselingToolsViewType)type == CounselingToolsViewType.HearingLossSimulatorView);
+         return type is CounselingToolsViewType && ((CounselingToolsViewType)type == CounselingToolsViewType.HearingLossSimulator);
       }
 
       /// <summary>

@@ -5,7 +5,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Inspire.Main.Patterns;
-using MultiCurve;
 using Zenrovio.Inspire.FittingViews.WPF.Tinnitus;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using Zenrovio.Inspire.FittingViews.WPF.FineTuning;

@@ -1,12 +1,9 @@
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.AudiogramManager;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Main.FineTuning;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using System;
-using Zenrovio.Inspire.Main.FittingViews.SoundView;
-using QuickFit;
 namespace Zenrovio.Inspire.Main
 {
     /// <summary>

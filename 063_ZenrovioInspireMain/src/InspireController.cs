@@ -41,6 +41,7 @@ using Zenrovio.Inspire.Cloud.Remoting;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using System.Xml.Linq;
 using Side = Zenrovio.Hia.Audiology.Side;
+using EnumExtensions = Zenrovio.Hia.Audiology.EnumExtensions;
 
 namespace Zenrovio.Inspire.Main
 {

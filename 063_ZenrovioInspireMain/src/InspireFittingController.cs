@@ -17,7 +17,6 @@ using Zenrovio.Framework;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Fitting.Communications;
 using Zenrovio.Hia.Fitting.Reports;
 using Zenrovio.Hia.Fitting.Undo;
@@ -2261,11 +2260,11 @@ namespace Zenrovio.Inspire.Main
 
             if (fi.Instrument.IsRoxo())
             {
-                fi.Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle = MemoryLinkingStyle.UnLinked;
+                fi.Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle = MemoryLinkingStyle.Unlinked;
                 return;
             }
 
-            MemoryLinkingStyle linkStyle = _generalUserPreferences.EnableOneWayMemoryLinking ? MemoryLinkingStyle.OneWayLinked : MemoryLinkingStyle.UnLinked;
+            MemoryLinkingStyle linkStyle = _generalUserPreferences.EnableOneWayMemoryLinking ? MemoryLinkingStyle.OneWayLinked : MemoryLinkingStyle.Unlinked;
             fi.Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle = linkStyle;
             fi.Instrument.Memories.LinkedMemories.Clear();
             if (linkStyle == MemoryLinkingStyle.OneWayLinked)

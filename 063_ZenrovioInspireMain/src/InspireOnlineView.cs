@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.Main
 		/// </summary>
 		/// <param name="controller">The controller methods that are used to interact with Main.</param>
 		public InspireOnlineView(InspireOnlineController controller)
-			: base(controller, InspireOnlineViewType.TextView)
+			: base(controller, InspireOnlineViewType.Standard)
 		{
 		    // This can be null if the communications controller's current view is not a
 		    // CommunicationsView; Show and Hide use it without a null check.
@@ -45,7 +45,7 @@ namespace Zenrovio.Inspire.Main
         /// <returns>Returns true if parameter type is of the same type as <see cref="InspireOnlineViewType"/>, otherwise returns false.</returns>
         override public bool IsViewType(object type)
         {
-            return type is InspireOnlineViewType && ((InspireOnlineViewType)type) == InspireOnlineViewType.TextView;
+            return type is InspireOnlineViewType && ((InspireOnlineViewType)type) == InspireOnlineViewType.Standard;
         }
 		#endregion Constructor.
 

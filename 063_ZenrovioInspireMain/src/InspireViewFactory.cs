@@ -1,18 +1,13 @@
 using System;
 
-using Zenrovio.Hia.Audiology.AudioFiles;
 using Zenrovio.Hia.Cloud.Data;
 using Zenrovio.Inspire.CounselingTools;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.Directors.Wpf;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Cloud.Data.Cloud;
 using Zenrovio.Inspire.Controls.General;
-using Zenrovio.Inspire.Controls.General.WPF.Graphing;
-using Zenrovio.Inspire.Controls.ListBoxBalloonWindow.WPF;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UnhandledExceptions;
-using Zenrovio.Hia.Fitting.Communications.Cloud;
 using Zenrovio.Inspire.CounselingTools.HearingLossSimulator;
 
 namespace Zenrovio.Inspire.Main
@@ -106,7 +101,7 @@ namespace Zenrovio.Inspire.Main
       {
          switch (viewType)
          {
-            case CounselingToolsViewType.HearingLossSimulatorView:
+            case CounselingToolsViewType.HearingLossSimulator:
                return new HearingLossSimulatorView(controller, viewType);
             // Callers must handle null for any counseling tools type other than the simulator.
             default: return null;

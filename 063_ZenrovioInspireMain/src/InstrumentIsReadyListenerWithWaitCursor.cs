@@ -1,5 +1,4 @@
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.Remoting.Interface;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Audiology;

@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.Main
 		/// </summary>
 		/// <param name="controller">The controller methods that are used to interact with Main.</param>
 		public LatestNewsView(LatestNewsController controller)
-			: base(controller, LatestNewsViewType.TextView)
+			: base(controller, LatestNewsViewType.Standard)
 		{
 		}
 
@@ -37,7 +37,7 @@ namespace Zenrovio.Inspire.Main
 		/// <returns>Returns true if parameter type is of the same type as <see cref="LatestNewsViewType"/>, otherwise returns false.</returns>
 		override public bool IsViewType(object type)
 		{
-			return type is LatestNewsViewType && (LatestNewsViewType)type == LatestNewsViewType.TextView;
+			return type is LatestNewsViewType && (LatestNewsViewType)type == LatestNewsViewType.Standard;
 		}
 		#region IView Type Members
 

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Collections.Generic;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Inspire.Framework.MVC;
+using PointF = System.Drawing.PointF;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -6,7 +6,6 @@ using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Controls.ListBoxBalloonWindow;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;

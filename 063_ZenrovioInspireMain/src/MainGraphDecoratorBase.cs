@@ -12,7 +12,6 @@ using Zenrovio.Inspire.Main.Directors;
 
 using System.Drawing;
 
-using DisposableShared;
 
 namespace Zenrovio.Inspire.Main
 {

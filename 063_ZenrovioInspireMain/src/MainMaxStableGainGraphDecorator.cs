@@ -15,7 +15,6 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 
 using System.Drawing;
 
-using DisposableShared;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -2,6 +2,7 @@ using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
+using Curve = Zenrovio.Hia.Audiology.Curve;
 
 namespace Zenrovio.Inspire.Main
 {

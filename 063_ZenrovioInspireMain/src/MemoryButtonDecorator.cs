@@ -21,7 +21,6 @@ using Zenrovio.Framework;
 using Zenrovio.Graphing.GraphControl;
 
 using Zenrovio.Inspire.Controls.General;
-using Zenrovio.InspireSupport;
 
 using InspireStringEnums;
 

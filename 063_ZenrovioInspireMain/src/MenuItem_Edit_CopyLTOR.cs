@@ -1,7 +1,6 @@
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using System;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 
 namespace Zenrovio.Inspire.Main
 {

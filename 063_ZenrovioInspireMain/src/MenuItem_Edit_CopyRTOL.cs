@@ -1,6 +1,5 @@
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 
 namespace Zenrovio.Inspire.Main
 {

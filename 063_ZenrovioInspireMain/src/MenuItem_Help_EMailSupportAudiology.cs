@@ -1,5 +1,4 @@
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Shared.Controls.Dialogs;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -1,5 +1,4 @@
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GlobalViews;
 using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main

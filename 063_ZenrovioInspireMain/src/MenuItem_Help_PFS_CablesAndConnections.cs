@@ -11,6 +11,7 @@ using Zenrovio.Translation;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
 	/// <summary>
 	/// Menu command that opens the cables-and-connectors PDF for the current target audience and
 	/// locale, falling back to a default folder.

@@ -5,6 +5,7 @@ using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Menu command that opens the PDF help through the help system, tagged as opened from the
     /// menu.

@@ -3,6 +3,7 @@ using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Opens the on-demand training site in the default browser.
     /// </summary>

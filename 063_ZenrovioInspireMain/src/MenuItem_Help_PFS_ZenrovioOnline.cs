@@ -7,6 +7,7 @@ using Zenrovio.Translation;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Opens the online support page in the default browser, passing the audience, locale and
     /// version.

@@ -7,6 +7,7 @@ using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Base class for commands that open the preferences dialog on one tab. Subclasses choose the
     /// tab and the caption.

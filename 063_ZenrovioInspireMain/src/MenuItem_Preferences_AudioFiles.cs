@@ -4,6 +4,7 @@ using Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Opens preferences on the audio-file tab. This item exists only in full mode.
     /// </summary>

@@ -3,6 +3,7 @@ using Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Opens preferences on the General tab.
     /// </summary>

@@ -3,6 +3,7 @@ using Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// The "Information" caption opens the Shipping tab.
     /// </summary>

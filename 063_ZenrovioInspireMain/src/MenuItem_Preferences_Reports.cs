@@ -1,4 +1,3 @@
-using Zenrovio.Hia.Fitting.Reports.Configuration;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf;

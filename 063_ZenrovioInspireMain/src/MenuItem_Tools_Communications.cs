@@ -3,6 +3,7 @@ using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
 	/// <summary>
 	/// Starts detection of the programming device through the communications status view model.
 	/// </summary>

@@ -3,6 +3,7 @@ using Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Opens preferences on the DSLio tab. It is enabled only while DSLio is available, which
     /// overrides the shared preferences flag.

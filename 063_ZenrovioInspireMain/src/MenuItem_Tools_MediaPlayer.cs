@@ -4,6 +4,7 @@ using Zenrovio.Inspire.Main.MediaPlayer;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Shows the media player.
     /// </summary>

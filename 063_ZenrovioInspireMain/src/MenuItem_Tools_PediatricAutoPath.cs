@@ -2,7 +2,6 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Main.Dialogs.AutoPath;
 
 namespace Zenrovio.Inspire.Main
 {

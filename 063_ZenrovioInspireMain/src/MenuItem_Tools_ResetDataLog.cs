@@ -7,7 +7,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.FittingViews.WPF.DataLogging;
-using Zenrovio.Shared.Controls.WPF.Dialog;
 using Zenrovio.Hia.Audiology;
 
 namespace Zenrovio.Inspire.Main

@@ -1,7 +1,6 @@
 using System;
 using System.Configuration;
 using Zenrovio.Inspire.Main.Dialogs.ShowTranslations;
-using CGS.Framework.Win;
 
 namespace Zenrovio.Inspire.Main
 {

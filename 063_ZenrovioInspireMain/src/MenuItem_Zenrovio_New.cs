@@ -7,6 +7,7 @@ using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Starts a new session by going to the welcome screen.
     /// </summary>

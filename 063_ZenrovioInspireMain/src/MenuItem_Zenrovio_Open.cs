@@ -9,6 +9,7 @@ using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Opens a saved session chosen from the retrieve-sessions dialog.
     /// </summary>

@@ -7,6 +7,7 @@ using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Saves the current session explicitly.
     /// </summary>

@@ -1727,7 +1727,7 @@ namespace Zenrovio.Inspire.Main
             {
                 ret = false;
             }
-            else if ((FittingModel.LeftContext.IsValidContext && FittingModel.LeftContext.CurrentFittingFormula == FittingFormula.DSLIO) || (FittingModel.RightContext.IsValidContext && FittingModel.RightContext.CurrentFittingFormula == FittingFormula.DSLIO))
+            else if ((FittingModel.LeftContext.IsValidContext && FittingModel.LeftContext.CurrentFittingFormula == FittingFormula.DSLio) || (FittingModel.RightContext.IsValidContext && FittingModel.RightContext.CurrentFittingFormula == FittingFormula.DSLio))
             {
                 ret = true;
             }

@@ -7,7 +7,6 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feedback;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Main.Properties;
 
 namespace Zenrovio.Inspire.Main
 {

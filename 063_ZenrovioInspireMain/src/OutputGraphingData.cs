@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Inspire.Controls.DataVisualization;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.WaveForm;
-using Zenrovio.Inspire.Framework.FittingLogicCore.WaveForms;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using InspireStringEnums;
 using Zenrovio.Inspire.Framework.Remoting;
@@ -84,7 +82,7 @@ namespace Zenrovio.Inspire.Main
                 // than read it repeatedly.
                 if (AssociatedContext != null)
                 {
-                    if (Instrument.Model.ViewMode == Zenrovio.Hia.Audiology.ViewMode.Output)
+                    if (Instrument.Model.ViewMode == Zenrovio.Hia.Audiology.ViewMode.OutPut)
                         return new ModelOutputCurves(Instrument, CurrentMemoryIndex, Instrument.Model.InputStimulus, Instrument.Model.Coupler);
                     else
                         return new ModelGainCurves(Instrument, CurrentMemoryIndex, Instrument.Model.InputStimulus, Instrument.Model.Coupler);
@@ -105,7 +103,7 @@ namespace Zenrovio.Inspire.Main
                 // Stimuli other than pure tone and speech leave the label empty.
                 switch (Instrument.Model.InputStimulus)
                 {
-                    case InputStimulus.Pure_Tone:
+                    case InputStimulus.Sinusoid:
                         axisLabel = UITranslator.GetString(InspireStringKeys.GRAPH_AXIS_TITLE_FREQUENCY);
                         break;
 

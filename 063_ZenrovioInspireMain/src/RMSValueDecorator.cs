@@ -6,6 +6,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.Widgets;
 using System.ComponentModel;
+using Label = System.Windows.Forms.Label;
 
 namespace Zenrovio.Inspire.Main
 {

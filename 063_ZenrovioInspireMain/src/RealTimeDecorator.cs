@@ -19,6 +19,8 @@ using Zenrovio.Inspire.Main.RealTimeCapture;
 
 using PointF = Zenrovio.Graphing.GraphControl.PointF;
 using Region = Zenrovio.Graphing.GraphControl.Region;
+using Curve = Zenrovio.Graphing.GraphControl.Curve;
+using CurveType = Zenrovio.Graphing.GraphControl.CurveType;
 
 namespace Zenrovio.Inspire.Main
 {

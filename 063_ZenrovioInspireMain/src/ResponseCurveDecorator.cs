@@ -115,7 +115,7 @@ namespace Zenrovio.Inspire.Main
             _HighlightCurves[CurveInputLevel.Soft] = CreateSoftResponseCurve(true);
             _HighlightCurves[CurveInputLevel.Medium] = CreateAverageResponseCurve(true);
             _HighlightCurves[CurveInputLevel.Loud] = CreateLoudResponseCurve(true);
-            _HighlightCurves[CurveInputLevel.Max] = CreateMaxOutputResponseCurve(true);
+            _HighlightCurves[CurveInputLevel.MaxOutput] = CreateMaxOutputResponseCurve(true);
 
             // Highlight curves are added before the adjustment curves, so the adjustment curves
             // are added later and presumably drawn on top.
@@ -143,7 +143,7 @@ namespace Zenrovio.Inspire.Main
             RegisterCurveForAutoEnableDisable(_LoudAdjustmentCurve, true);
             RegisterCurveForAutoEnableDisable(_MaxOutputCurve, true);
 
-            InteractiveCurves interactiveCurves = GraphControl.Curves;
+            InteractiveCurves interactiveCurves = (InteractiveCurves)GraphControl.Curves;
             interactiveCurves.SymbolMultiSelect = false;
             interactiveCurves.MultiSelect = false;
 
@@ -234,7 +234,7 @@ namespace Zenrovio.Inspire.Main
                     return modelCurves.MediumCurve;
                 case CurveInputLevel.Loud:
                     return modelCurves.LoudCurve;
-                case CurveInputLevel.Max:
+                case CurveInputLevel.MaxOutput:
                     return modelCurves.MaxCurve;
             }
             throw new Exception("Invalid HighlightCurve value");
@@ -832,7 +832,7 @@ namespace Zenrovio.Inspire.Main
             if (MaxOutputCurve != null)
             {
                 MaxOutputCurve.Visible = visible;
-                SetHighlightCurveVisible(CurveInputLevel.Max, visible);
+                SetHighlightCurveVisible(CurveInputLevel.MaxOutput, visible);
             }
         }
 

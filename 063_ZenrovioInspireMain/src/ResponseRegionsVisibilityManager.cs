@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.Main
 		{
 			// Each curve level maps to a region on the decorator; m_decorator must be non-null
 			// before visibility is pushed.
-			set { m_decorator.SetRegionVisible(CurveInputLevel.Max, value); }
+			set { m_decorator.SetRegionVisible(CurveInputLevel.MaxOutput, value); }
 		}
 
 		protected override bool LoudCurveVisible
@@ -55,7 +55,7 @@ namespace Zenrovio.Inspire.Main
 
 		protected override bool AverageCurveVisible
 		{
-			set { m_decorator.SetRegionVisible(CurveInputLevel.Average, value); }
+			set { m_decorator.SetRegionVisible(CurveInputLevel.Medium, value); }
 		}
 	}
 }

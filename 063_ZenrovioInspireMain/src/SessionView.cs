@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Main
 {
    public class SessionView : AbstractView<SessionModel, SessionControllerBase, SessionViewType>, ISessionView
    {
-      public SessionView(SessionControllerBase controller) : base(controller, SessionViewType.SessionView)
+      public SessionView(SessionControllerBase controller) : base(controller, SessionViewType.Standard)
       {
       }
 
@@ -80,7 +80,7 @@ namespace Zenrovio.Inspire.Main
 
       public override bool IsViewType(object type)
       {
-         return type is SessionViewType && ((SessionViewType)type == SessionViewType.SessionView);
+         return type is SessionViewType && ((SessionViewType)type == SessionViewType.Standard);
       }
    }
 }

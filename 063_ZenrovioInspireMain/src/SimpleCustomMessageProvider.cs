@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Main
         /// Only Ok and YesNo buttons are supported; any other value throws ArgumentException here
         /// before a box is created.
         /// </summary>
-        public IMessageUI GetUIObject(string text, string caption = "", MessageButtons buttons = MessageButtons.Ok, MessageIcon icon = MessageIcon.None)
+        public IMessageUI GetUIObject(string text, string caption = "", MessageButtons buttons = MessageButtons.OK, MessageIcon icon = MessageIcon.None)
         {
             MessageBoxButtons mbButtons = ToMessageBoxButtons(buttons);
             CustomMessageBoxIcon mbIcon = ToCustomMessageBoxIcon(icon);
@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Main
             {
                 case Framework.Communications.MessageIcon.Error:
                     return CustomMessageBoxIcon.Error;
-                case Framework.Communications.MessageIcon.Information:
+                case Framework.Communications.MessageIcon.None:
                     return CustomMessageBoxIcon.Inform;
                 case Framework.Communications.MessageIcon.Warning:
                     return CustomMessageBoxIcon.NotAllowed;
@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.Main
         {
             switch (buttons)
             {
-                case Framework.Communications.MessageButtons.Ok:
+                case Framework.Communications.MessageButtons.OK:
                     return MessageBoxButtons.OK;
                 case Framework.Communications.MessageButtons.YesNo:
                     return MessageBoxButtons.YesNo;

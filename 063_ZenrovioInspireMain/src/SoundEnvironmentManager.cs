@@ -4,7 +4,6 @@ using Zenrovio.Inspire.Framework.SoundEnvironments;
 using Zenrovio.Inspire.Framework.SoundEnvironments.FMOD;
 using Zenrovio.Shared.Controls.WPF;
 using System.Windows.Forms;
-using Region = Zenrovio.Inspire.Framework.FittingLogicCore.Region;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -1,19 +1,12 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.DataTransferObjects;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.UserPreferencesLogicCore.UserPreferences;
 using Zenrovio.Inspire.Main;
 using System;
-using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.LiveUpdates;
-using Zenrovio.Inspire.OfficeFramework.EventManagement;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
-using Zenrovio.Inspire.Framework.GraphCommunications;
 using Zenrovio.Inspire.Main.RealTimeCapture;
-using Zenrovio.Inspire.Framework.FittingLogicCore.RealEarCapture.Models;
-using Zenrovio.Inspire.Framework.GraphDataProviders;
 using InspireStringEnums;
 
 namespace Zenrovio.Inspire.Main

@@ -2,11 +2,9 @@ using System;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using System.Drawing;
-using Zenrovio.Shared.Controls.Graphing;
-using Zenrovio.Inspire.OfficeFramework.EventManagement;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.UserPreferencesLogicCore.UserPreferences;
 using System.Globalization;
+using Curve = Zenrovio.Graphing.GraphControl.Curve;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -7,7 +7,6 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Hia.Fitting.Undo;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Undo.Changes;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 
 namespace Zenrovio.Inspire.Main

@@ -1,23 +1,14 @@
 using System;
 using System.Text;
 
-using Log = Zenrovio.Inspire.Controls.General.VernacularAssistant;
 using UserTranslator = Zenrovio.Inspire.Framework.GlobalResources.UITranslator;
 using InspireStringKeys = InspireStringEnums.InspireStringKeys;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.SubMenus;
 using Zenrovio.Inspire.Main;
 using Zenrovio.Inspire.Main.AudiogramView;
-using Zenrovio.Inspire.Main.Prompts;
-using Zenrovio.Inspire.Main.ProductSelection;
-using Zenrovio.Inspire.Main.Assist;
 using Zenrovio.Inspire.Main.GraphDecorators;
-using Zenrovio.Inspire.Framework.WindowManagement;
-using Zenrovio.Inspire.Main.ProductSelection.Decorators;
-using Zenrovio.Inspire.Main.ProductSelection.Interfaces;
 using Zenrovio.Graphing.GraphControl;
-using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
 using Side = Zenrovio.Hia.Audiology.Side;
 using Font = System.Drawing.Font;
 using Color = System.Drawing.Color;
@@ -27,9 +18,11 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Diagnostics;
+using Margins = Zenrovio.Graphing.GraphControl.Margins;
 
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     /// <summary>
     /// Wraps a left and a right audiogram graph for the verification report and renders each side
     /// as a bitmap sized in inches at the device DPI.

@@ -4,7 +4,6 @@ using InspireStringKeys = InspireStringEnums.InspireStringKeys;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Sessions;
 using Zenrovio.Inspire.Main.AudiogramView;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Graphing.GraphControl;

@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.Main
                     // coupler, for the current memory.
                     result = new ModelOutputCurves(this.Instrument,
                                                    this.CurrentMemoryIndex,
-                                                   InputStimulus.NoInputStimulus,
+                                                   InputStimulus.Off,
                                                    Coupler.HearingAidTest);
                 }
 
@@ -70,7 +70,7 @@ namespace Zenrovio.Inspire.Main
 
                 // Stimulus, mode and coupler are switched and the target refreshed so the curves
                 // match the report's general-gain, hearing-aid-test view.
-                target.InputStimulus = InputStimulus.NoInputStimulus;
+                target.InputStimulus = InputStimulus.Off;
                 target.Mode = TargetMode.GeneralGain;
                 target.Coupler = Coupler.HearingAidTest;
                 target.Refresh();

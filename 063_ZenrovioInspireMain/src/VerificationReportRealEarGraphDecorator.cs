@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using InspireStringKeys = InspireStringEnums.InspireStringKeys;
-using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
-using Log = Zenrovio.Inspire.Controls.General.VernacularAssistant;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Graphing.GraphControl;
@@ -13,6 +11,7 @@ using System.Drawing;
 using System.Globalization;
 namespace Zenrovio.Inspire.Main
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     internal class VerificationReportRealEarGraphDecorator : VerificationReportBaseGraphDecorator
     {
 

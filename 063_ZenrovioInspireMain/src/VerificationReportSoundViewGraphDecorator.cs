@@ -10,6 +10,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Inspire.Controls;
 using Zenrovio.Inspire.Main.RealTimeCapture;
+using PointF = System.Drawing.PointF;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -233,7 +233,7 @@ namespace Zenrovio.Inspire.Main
             }
 
             var instrument = FittingGraphViewModel.ResponseCurves.FittingInstrument.Instrument;
-            if (instrument.Model.Coupler == Coupler.Coupler2cc)
+            if (instrument.Model.Coupler == Coupler.TwoCC)
             {
                 curve = curve.SubtractCurve(instrument.Model.GetCurrentlyUsedRecdCurve)
                              .SubtractCurve(instrument.Model.GetMLE);

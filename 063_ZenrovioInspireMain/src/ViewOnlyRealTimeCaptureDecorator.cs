@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO.Compression;
-using Zenrovio.Inspire.Framework.FittingLogicCore.RealEarCapture.Models; 
 
 namespace Zenrovio.Inspire.Main
 {

@@ -51,7 +51,7 @@ namespace Zenrovio.Inspire.Main
             }
 
             // Unknown names get UNKNOWN, so several unknown adjustments can share that level.
-            return CurveInputLevel.UNKNOWN;
+            return CurveInputLevel.None;
         }
 
         public VisualCuesMediator GetVisualCuesMediator(CurveInputLevel lvl)

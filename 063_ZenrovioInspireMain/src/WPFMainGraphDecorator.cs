@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Audiometry;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
@@ -19,7 +18,6 @@ using Zenrovio.Inspire.FittingViews.WPF.Tinnitus;
 using Zenrovio.Inspire.FittingViews.WPF.UpperGraphs;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Inspire.Main.Patterns;
-using Zenrovio.Inspire.Main.Tools;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace Zenrovio.Inspire.Main

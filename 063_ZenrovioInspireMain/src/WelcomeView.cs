@@ -20,7 +20,7 @@ namespace Zenrovio.Inspire.Main
         /// </summary>
         /// <param name="controller">The controller.</param>
         public WelcomeView(WelcomeController controller)
-            : base(controller, WelcomeViewType.Welcome)
+            : base(controller, WelcomeViewType.Standard)
         {
         }
 
@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Main
         {
             // Also answers true for the GetStarted fitting type, so checks for that screen match
             // this view.
-            return type is WelcomeViewType && (WelcomeViewType) type == WelcomeViewType.Welcome || 
+            return type is WelcomeViewType && (WelcomeViewType) type == WelcomeViewType.Standard || 
                 type is FittingViewType && (FittingViewType)type == FittingViewType.GetStarted;
         }
 

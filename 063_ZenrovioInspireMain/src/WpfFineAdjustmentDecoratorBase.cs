@@ -616,7 +616,7 @@ namespace Zenrovio.Inspire.Main
         {
             // On the compression screen, selection on the Average and High curves is refused and
             // false is returned, leaving the other levels' selection unchanged.
-            if (IsCompressionScreen && (lvl == CurveInputLevel.Average || lvl == CurveInputLevel.High))
+            if (IsCompressionScreen && (lvl == CurveInputLevel.Medium || lvl == CurveInputLevel.High))
             {
                 return false;
             }
@@ -626,7 +626,7 @@ namespace Zenrovio.Inspire.Main
 
         public override void OnMouseEnterCurve(Side setFromSide, CurveInputLevel lvl)
         {
-            if (IsCompressionScreen && (lvl == CurveInputLevel.Average || lvl ==  CurveInputLevel.High))
+            if (IsCompressionScreen && (lvl == CurveInputLevel.Medium || lvl ==  CurveInputLevel.High))
             {
                 return;
             }
@@ -636,7 +636,7 @@ namespace Zenrovio.Inspire.Main
 
         public override void OnMouseLeaveCurve(Side setFromSide, CurveInputLevel lvl)
         {
-            if (IsCompressionScreen && (lvl == CurveInputLevel.Average || lvl == CurveInputLevel.High))
+            if (IsCompressionScreen && (lvl == CurveInputLevel.Medium || lvl == CurveInputLevel.High))
             {
                  return;
             }

@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.Host.AlriTo
             {
                 noAction = args[0];
             }
-            ModuleIDEnum moduleID = ModuleIDEnum.InspireHAModule;
+            ModuleIDEnum moduleID = ModuleIDEnum.ZenrovioFitting;
 
             // If the second argument names a fitting module, it is matched case-insensitively
             // against the enum names. Enum.Parse here is case-sensitive, so a name that differs
@@ -71,19 +71,19 @@ namespace Zenrovio.Inspire.Host.AlriTo
                 // IDs.
                 if(manufacturerInfo.ModuleID == Int32.MinValue) //Failsafe for when an unknown module ID was passed.
                 {
-                    manufacturerInfo = manufacturerInfos.GetByModuleID((int)ModuleIDEnum.InspireHAModule);
+                    manufacturerInfo = manufacturerInfos.GetByModuleID((int)ModuleIDEnum.ZenrovioFitting);
                 }
                 creationArgs[0] = manufacturerInfo.ModuleID;
                 creationArgs[1] = manufacturerInfo.DocumentType_HIMSA_GUID;
 
-                WeltelixRoot.Instance.UIObserver = new WeltelixOfficeSystemObserver();
+                GaesRoot.Instance.UIObserver = new WeltelixOfficeSystemObserver();
                 // Any initial action other than "/WeltelixHub", including "register" and "launch",
                 // counts as standalone.
-                WeltelixRoot.Instance.IsLaunchedAsStandalone = !initialAction.Equals("/WeltelixHub", StringComparison.InvariantCultureIgnoreCase);
+                GaesRoot.Instance.IsLaunchedAsStandalone = !initialAction.Equals("/WeltelixHub", StringComparison.InvariantCultureIgnoreCase);
 
                 if (initialAction.Equals("register", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    WeltelixRoot.Instance.RegisterWithWeltelix(manufacturerInfo,false, true, false);
+                    GaesRoot.Instance.RegisterWithGaes(manufacturerInfo,false, true, false);
                 }
                 else
                 {
@@ -105,7 +105,7 @@ namespace Zenrovio.Inspire.Host.AlriTo
                     }
 
 
-                    window = bootstrapper.CreateUI(true, new OfficeSystemRootProvider(() => WeltelixRoot.Instance), creationArgs);
+                    window = bootstrapper.CreateUI(true, new OfficeSystemRootProvider(() => GaesRoot.Instance), creationArgs);
                     if (window == IntPtr.Zero)
                     {
                         return;
@@ -124,7 +124,7 @@ namespace Zenrovio.Inspire.Host.AlriTo
             // thrown UI creation. In each case startup stops and the office system is shut down.
             if (window == IntPtr.Zero) //Create UI failed for some reason.
             {
-                WeltelixRoot.Instance.Shutdown();
+                GaesRoot.Instance.Shutdown();
                 return;
             }
             try
@@ -138,7 +138,7 @@ namespace Zenrovio.Inspire.Host.AlriTo
             {
                 // The office system is shut down even when the application loop throws. Those
                 // exceptions are discarded.
-                WeltelixRoot.Instance.Shutdown();
+                GaesRoot.Instance.Shutdown();
             }
         }
     }

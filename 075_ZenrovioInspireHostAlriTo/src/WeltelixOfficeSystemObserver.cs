@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.Host.AlriTo
     /// Relays the office system's UI requests onto the application's UI thread. When no primary
     /// dispatcher exists yet, most members run the work directly on the calling thread instead.
     /// </summary>
-    public class WeltelixOfficeSystemObserver : IWeltelixObserver
+    public class WeltelixOfficeSystemObserver : IGaesObserver
     {
         /// <summary>
         /// Null until the bootstrapper has a primary dispatcher. Every caller here must check for
@@ -274,7 +274,7 @@ namespace Zenrovio.Inspire.Host.AlriTo
                     {
                         return MessageBoxButtons.OK;
                     }
-                case ButtonTypes.OKCancel:
+                case ButtonTypes.OkCancel:
                     {
                         return MessageBoxButtons.OKCancel;
                     }

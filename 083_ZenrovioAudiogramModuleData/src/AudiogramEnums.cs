@@ -13,7 +13,9 @@ namespace Zenrovio.AudiogramModule.Data
     {
         NoSide,
         Left,
-        Right
+        Right,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        Binaural
     }
 
     /// <summary>
@@ -46,7 +48,11 @@ namespace Zenrovio.AudiogramModule.Data
     {
         NoSignal = 1,
         Tone,
-        AUX
+        AUX,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        Continuous,
+        Pulsed,
+        Speech
     }
 
     /// <summary>
@@ -61,13 +67,21 @@ namespace Zenrovio.AudiogramModule.Data
         BCL,
         BCR,
         FFL,
-        FFR
+        FFR,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        Binaural,
+        HeadphoneBinaural,
+        BoneConductorBinaural,
+        MainDevice,
+        Headphones
     }
 
     public enum AUXParm : short
     {
         NoAUXParm = 1,
-        DichoticWords
+        DichoticWords,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        SpeechAudiogram
     }
 
     public enum PresentType : short
@@ -89,18 +103,27 @@ namespace Zenrovio.AudiogramModule.Data
     public enum dbWeighting : short
     {
         NodBWeighting = 1,
-        HTL
+        HTL,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        Speech
     }
 
     public enum Condition : short
     {
         NoCondition = 1,
         UnAided,
-        Aided
+        Aided,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        Masked,
+        Unmasked,
+        SpeechMasker,
+        All
     }
 
     public enum PointStatus : short
     {
-        NoStatus = 1
+        NoStatus = 1,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        NoResponse
     }
 }

@@ -34,6 +34,15 @@ namespace Zenrovio.AudiogramModule.Data
 			m_status = PointStatus.NoStatus;
 		}
 
+		/// <summary>
+		/// A point at the given frequency with its level (Intensity1) set, as the audiogram editor (231) builds it.
+		/// </summary>
+		public TonePoint(short freq1, short intensity1)
+			: this(freq1)
+		{
+			m_intensity1 = intensity1;
+		}
+
 		#endregion Constructors
 
 		#region Public Properties & Methods

@@ -116,7 +116,7 @@ namespace Zenrovio.Inspire.Host.Standalone
                 case "Success": return FeatureCommandCompletedStatus.Successful;
                 case "Failed": return FeatureCommandCompletedStatus.Failed;
                 case "Canceled": return FeatureCommandCompletedStatus.Canceled;
-                default: return FeatureCommandCompletedStatus.NotInitiated;
+                default: return FeatureCommandCompletedStatus.None;
             }
         }
 

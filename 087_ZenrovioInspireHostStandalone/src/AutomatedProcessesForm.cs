@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Host.Standalone
         {
             // Navigate first so SessionController is a SelectProductsSessionController. The "as"
             // cast yields null otherwise, and the next line would throw NullReferenceException.
-            AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+            AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
             var controller = AppController.Instance.SessionController as SelectProductsSessionController;
             var model = controller.SelectionController.Model;
 
@@ -46,7 +46,7 @@ namespace Zenrovio.Inspire.Host.Standalone
 
             for (int i = 0; i < n; i++)
             {
-                AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+                AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
 
                 // Alternates between product items 0 and 1, so each pass changes the chosen
                 // hearing aid rather than repeating it.
@@ -64,11 +64,11 @@ namespace Zenrovio.Inspire.Host.Standalone
 
         private void saveHearingAidWelcome_Click(object sender, EventArgs e)
         {
-            AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+            AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
 
             for (int i = 0; i < n; i++)
             {
-                AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+                AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
                 // Fetched again each pass because the welcome navigation below leaves the
                 // selection session, and the previous controller may no longer be current.
                 var controller = AppController.Instance.SessionController as SelectProductsSessionController;
@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.Host.Standalone
 
         private void simulateSameFitting_Click(object sender, EventArgs e)
         {
-            AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+            AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
             var controller = AppController.Instance.SessionController as SelectProductsSessionController;
             var model = controller.SelectionController.Model;
             var manager = model.SelectionManager;
@@ -120,10 +120,10 @@ namespace Zenrovio.Inspire.Host.Standalone
                 AppController.Instance.NavigateToView(view);
 
                 Application.DoEvents();
-                AppController.Instance.NavigateToFitting(FittingViewType.Fitting);
+                AppController.Instance.NavigateToFitting(FittingViewType.Default);
 
                 Application.DoEvents();
-                AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+                AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
                 Application.DoEvents();
             }
         }
@@ -144,7 +144,7 @@ namespace Zenrovio.Inspire.Host.Standalone
 
         private void simulateDifferentFittings_Click(object sender, EventArgs e)
         {
-            AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+            AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
 
             NullView view = new NullView();
 
@@ -171,9 +171,9 @@ namespace Zenrovio.Inspire.Host.Standalone
                 AppController.Instance.NavigateToView(view);
 
                 Application.DoEvents();
-                AppController.Instance.NavigateToFitting(FittingViewType.Fitting);
+                AppController.Instance.NavigateToFitting(FittingViewType.Default);
 
-                AppController.Instance.NavigateToSelection(SelectionViewType.ChooseHearingAid);
+                AppController.Instance.NavigateToSelection(SelectionViewType.HASelect);
                 Application.DoEvents();
             }
         }

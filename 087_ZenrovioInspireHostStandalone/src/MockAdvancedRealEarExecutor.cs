@@ -28,8 +28,8 @@ namespace Zenrovio.Inspire.Host.Standalone
         public void CompleteCommand(Side side, FeatureCommandCompletedStatus leftStatus, FeatureCommandCompletedStatus rightStatus)
         {
             FeatureCommandCompleted?.Invoke(this, new RealEarMeasurementCompletedEventArgs(this.CommandSupportedSide.Side, 
-                this.GetStatusAndGenCurvesForSuccess(Side.Left, (side.IsSideIncluded(Side.Left) ? leftStatus : FeatureCommandCompletedStatus.InvalidStatus)), 
-                this.GetStatusAndGenCurvesForSuccess(Side.Right, (side.IsSideIncluded(Side.Right) ? rightStatus : FeatureCommandCompletedStatus.InvalidStatus))));
+                this.GetStatusAndGenCurvesForSuccess(Side.Left, (side.IsSideIncluded(Side.Left) ? leftStatus : FeatureCommandCompletedStatus.None)), 
+                this.GetStatusAndGenCurvesForSuccess(Side.Right, (side.IsSideIncluded(Side.Right) ? rightStatus : FeatureCommandCompletedStatus.None))));
         }
 
         /// <summary>
@@ -43,21 +43,21 @@ namespace Zenrovio.Inspire.Host.Standalone
                 FittingInstrument hearingInstrument = GetInstrument(side);
                 if (hearingInstrument.Instrument == null)
                 {
-                    return new OneSideREMCompletionStatus(FeatureCommandCompletedStatus.InvalidStatus);
+                    return new OneSideREMCompletionStatus(FeatureCommandCompletedStatus.None, false);
                 }
 
                 var measuredCurves = new Dictionary<InputLevel, Curve>(3);
                 // Input levels map as soft 50, moderate 70, high 90, each read from the
                 // preview-fitting model.
-                measuredCurves.Add(InputLevel.SoftReference, hearingInstrument.Instrument.Model.GetAcousticOutput(0, ModelConsumerType.PreviewFitting, 50));
-                measuredCurves.Add(InputLevel.ModerateReference, hearingInstrument.Instrument.Model.GetAcousticOutput(0, ModelConsumerType.PreviewFitting, 70));
-                measuredCurves.Add(InputLevel.HighReference, hearingInstrument.Instrument.Model.GetAcousticOutput(0, ModelConsumerType.PreviewFitting, 90));
+                measuredCurves.Add(InputLevel.Soft, hearingInstrument.Instrument.Model.GetAcousticOutput(0, ModelConsumerType.Normal, 50));
+                measuredCurves.Add(InputLevel.Average, hearingInstrument.Instrument.Model.GetAcousticOutput(0, ModelConsumerType.Normal, 70));
+                measuredCurves.Add(InputLevel.Loud, hearingInstrument.Instrument.Model.GetAcousticOutput(0, ModelConsumerType.Normal, 90));
 
-                return new OneSideREMCompletionStatus(FeatureCommandCompletedStatus.Success);
+                return new OneSideREMCompletionStatus(FeatureCommandCompletedStatus.Success, false);
             }
             else
             {
-                return new OneSideREMCompletionStatus(status);
+                return new OneSideREMCompletionStatus(status, false);
             }
         }
 
@@ -106,7 +106,7 @@ namespace Zenrovio.Inspire.Host.Standalone
         {
             // Cancel always reports UserCanceled for the whole command. It takes no side.
             InProgress = false;
-            FeatureCommandCompleted?.Invoke(this, new FeatureCommandCompletedEventArgs(FeatureCommandCompletedStatus.UserCanceled, "ARE Command Completed"));
+            FeatureCommandCompleted?.Invoke(this, new FeatureCommandCompletedEventArgs(FeatureCommandCompletedStatus.Canceled, "ARE Command Completed"));
         }
 
         public void SetFeatureParameter(object featureParameter)

@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.Host.Standalone
         {
             BenchmarkController.OnLaunch();
 
-            ModuleIDEnum manufacturerToLaunchAs = ModuleIDEnum.ZENROVIO;
+            ModuleIDEnum manufacturerToLaunchAs = ModuleIDEnum.ZenrovioFitting;
             try
             {
                 // CodeBase is a URI, so it is converted to a local path before taking its folder;
@@ -144,7 +144,7 @@ namespace Zenrovio.Inspire.Host.Standalone
                 // the launch falls back to ZENROVIO rather than failing.
                 if (manufacturerInfo.ModuleID == int.MinValue)
                 {
-                    manufacturerInfo = manufacturerInfoRepository.GetByModuleID((int)ModuleIDEnum.ZENROVIO);
+                    manufacturerInfo = manufacturerInfoRepository.GetByModuleID((int)ModuleIDEnum.ZenrovioFitting);
                 }
                 // The helper is created before CreateUI and kept only as a local, so whatever it
                 // registers with the bootstrapper must happen in its constructor.
@@ -427,7 +427,7 @@ namespace Zenrovio.Inspire.Host.Standalone
 
         private void writeToLog_Click(object sender, RoutedEventArgs e)
         {
-            ILogger log = BasicLogManager.GetLogger(GetType());
+            IBasicLog log = BasicLogManager.GetLogger(GetType());
             log.Info("XXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXX");
         }
 
@@ -581,16 +581,16 @@ namespace Zenrovio.Inspire.Host.Standalone
                 {
                     switch (group)
                     {
-                        case PediatricGroup.Toddler:
+                        case PediatricGroup.Group1:
                             // The ages are picked to fall inside each group: Toddler 2 years,
                             // Child 10, Adolescent 15. Adult and any other group use the default
                             // birth date.
                             SARoot.Instance.SetBirthDate(DateTime.Now.AddYears(-2));
                             break;
-                        case PediatricGroup.Child:
+                        case PediatricGroup.Group2:
                             SARoot.Instance.SetBirthDate(DateTime.Now.AddYears(-10));
                             break;
-                        case PediatricGroup.Adolescent:
+                        case PediatricGroup.Group3:
                             SARoot.Instance.SetBirthDate(DateTime.Now.AddYears(-15));
                             break;
                         default:
@@ -650,14 +650,14 @@ namespace Zenrovio.Inspire.Host.Standalone
             _startupActions.Add(new Tuple<string, FittingViewType>("User Controls", FittingViewType.UserControls));
             _startupActions.Add(new Tuple<string, FittingViewType>("Experience Manager", FittingViewType.ExperienceManager));
             _startupActions.Add(new Tuple<string, FittingViewType>("Feedback Canceller", FittingViewType.FeedbackCanceller));
-            _startupActions.Add(new Tuple<string, FittingViewType>("Spectral iQ", FittingViewType.SpectralIQ));
+            _startupActions.Add(new Tuple<string, FittingViewType>("Spectral iQ", FittingViewType.FrequencyTranslation));
             _startupActions.Add(new Tuple<string, FittingViewType>("Noise Control", FittingViewType.NoiseControl));
-            _startupActions.Add(new Tuple<string, FittingViewType>("Multiflex Tinnitus", FittingViewType.MultiflexTinnitus));
+            _startupActions.Add(new Tuple<string, FittingViewType>("Multiflex Tinnitus", FittingViewType.Tinnitus));
             _startupActions.Add(new Tuple<string, FittingViewType>("Memories", FittingViewType.Memories));
             _startupActions.Add(new Tuple<string, FittingViewType>("Indicators", FittingViewType.Indicators));
             _startupActions.Add(new Tuple<string, FittingViewType>("Accessories", FittingViewType.Accessories));
             _startupActions.Add(new Tuple<string, FittingViewType>("Fitting Summary", FittingViewType.FittingSummary));
-            _startupActions.Add(new Tuple<string, FittingViewType>("Data Log", FittingViewType.DataLog));
+            _startupActions.Add(new Tuple<string, FittingViewType>("Data Log", FittingViewType.DataLogSummary));
             _startupActions.Add(new Tuple<string, FittingViewType>("Hearing Aid Test", FittingViewType.HearingAidTest));
 
 

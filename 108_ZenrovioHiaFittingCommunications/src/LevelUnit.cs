@@ -6,6 +6,8 @@ namespace Zenrovio.Hia.Fitting.Communications
     public enum LevelUnit
     {
         SPL,
-        HL
+        HL,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Device,
     }
 }

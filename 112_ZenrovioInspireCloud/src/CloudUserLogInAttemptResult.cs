@@ -26,6 +26,19 @@ namespace Zenrovio.Inspire.Cloud
         UserNotConnectedToTelehear,
         HimsaSsoMissingTelehearPermissions,
         HimsaSsoAdminMissingTelehearPermissions,
-        HimsaUserInAnotherOrg
+        HimsaUserInAnotherOrg,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        BackofficeRequireHimsaConfig,
+        EmailMissingOrInvalid,
+        HimsaUsernameNotSet,
+        NeedToAcceptTelririaTermsAndConditions,
+        NeedToAcceptTermsAndConditions,
+        NoHimsaPermissions,
+        NoTeleHearPermissions,
+        SubscriptionExpired,
+        TeleHearPendingCloudAidMatch,
+        UserCancelled,
+        UserNotFound,
+        WrongPassword
     }
 }

@@ -9,6 +9,9 @@ namespace Zenrovio.Inspire.Cloud.Remoting
         UnknownFailure,
         LaunchDenied,
         RequestAlreadyOpen,
-        NoInspireRunning
+        NoInspireRunning,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        InspireIsBusy,
+        RequestAlreadyModified,
     }
 }

@@ -10,7 +10,6 @@ using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.OfficeSystem;
-using Zenrovio.Inspire.OfficeSystem.FittingOptions;
 using Zenrovio.Shared.Controls.WPF;
 using AppController = Zenrovio.Inspire.Framework.MVC.AppController;
 using FittingModel = Zenrovio.Inspire.Framework.MVC.FittingModel;

@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF
 	using Zenrovio.Hia.Audiology.Definition;
 	using Zenrovio.Inspire.Controls.General.WPF;
 	using System.Linq;
-	using Zenrovio.Inspire.Framework.FittingLogicCore.FittingDataManager;
+	using static Zenrovio.Inspire.Framework.FittingLogicCore.FittingDataManager;
 
 	// Summary:
 	//     Identifies a location on the fitting screen.

@@ -18,6 +18,9 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// <summary>
         /// the aid that is expected is connected.
         /// </summary>
-        SameAidConnected
+        SameAidConnected,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        AboutToChange,
+        FinishedChanging,
     }
 }

@@ -24,6 +24,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// No & Cancel buttons.
         /// </summary>
         NoCancel = MessageBoxButton.YesNoCancel,
+        // Named by the AlriTo host (075) of another version of the program; no file gives its number.
+        YesOrCancel = 4,
     };
 
     /// <summary>
@@ -47,6 +49,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// Exclamation icon
         /// </summary>
         Exclamation,
+        // Named by the AlriTo host (075) of another version of the program; no file gives its number.
+        Information,
 
     };
 

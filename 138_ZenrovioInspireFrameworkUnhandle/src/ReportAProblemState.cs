@@ -7,6 +7,9 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
     {
         ExperiencingAnIssue,
         LogFilesSent,
-        PreviousSubmissions
+        PreviousSubmissions,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        SubmitReport1,
+        ViewSavedSubmissionsSplashPage,
     }
 }

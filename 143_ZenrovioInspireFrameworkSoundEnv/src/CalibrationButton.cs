@@ -8,6 +8,11 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Start = 0,
         SpeakerVolume,
         ChannelVolume,
-        Cancel = 4
+        Cancel = 4,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Back = 5,
+        Forward = 6,
+        Help = 7,
+        ToggleAction = 8,
     }
 }

@@ -11,6 +11,15 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         NotStarted,
         SeventyDBCalibration,
         ChannelCalibration,
-        ReadyToSave
+        ReadyToSave,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Avoidance = 2,
+        CalibratingChannels = 3,
+        CalibratingVolume = 4,
+        Complete = 5,
+        ComplianceAndHeadroom = 6,
+        Paused = 7,
+        Start = 8,
+        Unpaused = 9,
     }
 }

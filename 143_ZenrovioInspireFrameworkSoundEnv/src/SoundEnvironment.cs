@@ -13,6 +13,15 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Outdoors = 4,
         SoundCalibration = 5,
         HearingLossSimulator = 6,
-        SpeechMapping = 7
+        SpeechMapping = 7,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        CounselingMusicSettingOnly = 8,
+        Demo = 9,
+        MediaPlayer = 10,
+        None = 11,
+        NotSet = 12,
+        Sample = 13,
+        Tinnitus = 14,
+        Verify = 15,
     }
 }

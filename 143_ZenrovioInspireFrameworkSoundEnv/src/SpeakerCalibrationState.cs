@@ -9,6 +9,9 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         NotPlaying,
         Playing,
         NotCalibrated,
-        Calibrated
+        Calibrated,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Muting = 0,
+        Volume = 1,
     }
 }

@@ -12,6 +12,16 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         RearLeft,
         FrontLeft,
         StereoRight,
-        StereoLeft
+        StereoLeft,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Front = 1,
+        LeftCenter = 2,
+        Side = 3,
+        TrueLeftFront = 4,
+        TrueLeftRear = 5,
+        TrueRightCenter = 6,
+        TrueRightFront = 7,
+        TrueRightFrontCenter = 8,
+        TrueRightRear = 9,
     }
 }

@@ -8,6 +8,13 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Undefined = -1,
         NoSpeaker,
         DesktopStereoSpeakers = 2,
-        FiveOneSurroundSpeakers = 6
+        FiveOneSurroundSpeakers = 6,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        FiveOne = 7,
+        NoSpeakers = 8,
+        None = 9,
+        SixSpeaker = 10,
+        Stereo = 11,
+        TwoSpeaker = 12,
     }
 }

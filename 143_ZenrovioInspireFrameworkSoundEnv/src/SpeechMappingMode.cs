@@ -9,6 +9,10 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Standard_Calibration = 1,
         Custom_Calibration = 2,
         Standard_Test = 3,
-        Custom_Test = 4
+        Custom_Test = 4,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        AIC = 5,
+        Bone = 6,
+        OL = 7,
     }
 }

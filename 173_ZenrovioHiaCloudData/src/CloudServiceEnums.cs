@@ -82,7 +82,10 @@ namespace Zenrovio.Hia.Cloud.Data
     {
         OK,
         EmailNotFound,
-        OtherError
+        OtherError,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        NotSentNotLoggedOut,
+        NotSentOffline
     }
 
     public enum TeleHearFeature

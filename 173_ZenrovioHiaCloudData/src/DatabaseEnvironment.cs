@@ -6,7 +6,9 @@ namespace Zenrovio.Hia.Cloud.Data
         Integration,
         QA,
         Stage,
-        Production
+        Production,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Nightly
     }
 
     public static class DatabaseEnvironmentExtensions

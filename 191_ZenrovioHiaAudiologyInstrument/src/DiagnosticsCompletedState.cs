@@ -26,6 +26,15 @@ namespace Zenrovio.Hia.Audiology.Instrument
         BaselineComplete = 15,
         DiagnosticResultsViewed = 16,
         DiagnosticsComplete = 17,
-        NoBaseline = 18
+        NoBaseline = 18,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AutomaticOnly = 19,
+        BothAutomaticAndManual = 20,
+        ManualOnly = 21,
+        NeitherAutomaticNorManual = 22,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        IncompleteMinArtifacts = 23,
+        IncompleteNoArtifacts = 24,
+        NonePerformed = 25,
     }
 }

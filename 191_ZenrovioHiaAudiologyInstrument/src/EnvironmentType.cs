@@ -62,5 +62,27 @@ namespace Zenrovio.Hia.Audiology.Instrument
         SoundDirectionLearning = 17,
         MicrophoneLocation = 18,
         MusicAdaptation = 19,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        All = 20,
+        BasicSpeechInNoise = 21,
+        SpecialListeningEnvironment = 22,
+        SpeechInNoiseEnvironment = 23,
+        SpeechInQuiet = 24,
+        _5_SMNR = 25,
+        _4_Speech_Dominant = 26,
+        _4_Speech_Dominant_SERIAL = 27,
+        _6_OtherLoudSound = 28,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        ActiveAmount = 29,
+        Machine_MonauralProduct = 30,
+        MusicAmount = 31,
+        NoiseAmount = 32,
+        OverallAmount = 33,
+        QuietAmount = 34,
+        Speech = 35,
+        TV = 36,
+        TV_ZoomFeature = 37,
+        Travel = 38,
+        Wind = 39,
     }
 }

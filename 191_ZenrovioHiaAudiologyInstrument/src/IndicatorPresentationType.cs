@@ -23,6 +23,20 @@ namespace Zenrovio.Hia.Audiology.Instrument
         SilenceOrUndefined = 13,
         // Members of another version of the program that the NightHawk family (172) names; no file gives their numbers.
         Acoustic = 14,
-        AcousticAndTelecoil = 15
+        AcousticAndTelecoil = 15,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Auto = 16,
+        Both = 17,
+        Click = 18,
+        Directional_R = 19,
+        HubAssist = 20,
+        Signal_R = 21,
+        SpeechAndVoice = 22,
+        VoiceBeepRepeat = 23,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Broaden_Down = 24,
+        Broaden_Up = 25,
+        Kind3 = 26,
+        Normal = 27,
     }
 }

@@ -11,6 +11,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         Voice = 3,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        NonTelephone = 4
+        NonTelephone = 4,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        NapaSpeech = 5,
+        TelephoneSpeech = 6
     }
 }

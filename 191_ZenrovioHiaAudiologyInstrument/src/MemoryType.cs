@@ -26,6 +26,25 @@ namespace Zenrovio.Hia.Audiology.Instrument
         INVALID = 12,
         Coil1 = 13,
         Coil2 = 14,
-        Coil3 = 15
+        Coil3 = 15,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Before = 16,
+        Day = 17,
+        Last = 18,
+        Memory = 19,
+        MemoryATotal = 20,
+        Music = 21,
+        Noise = 22,
+        Now = 23,
+        Outdoor = 24,
+        Restaurant = 25,
+        Speech = 26,
+        Universal = 27,
+        Unknown = 28,
+        User = 29,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Communication = 30,
+        GeneralPurpose = 31,
+        NotApplicable = 32,
     }
 }

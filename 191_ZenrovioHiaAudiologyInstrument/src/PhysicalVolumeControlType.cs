@@ -24,5 +24,15 @@ namespace Zenrovio.Hia.Audiology.Instrument
         DigitalCycleSwitch = 14,
         DigitalSwitch = 15,
         DaedalusArray = 16,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Dap = 17,
+        DigitalS2s = 18,
+        Live = 19,
+        LiveS2s = 20,
+        NoVolumeControl = 21,
+        PhysicalVolumeControl = 22,
+        Progressive = 23,
+        Rotary = 24,
+        RotaryOrDigital = 25
     }
 }

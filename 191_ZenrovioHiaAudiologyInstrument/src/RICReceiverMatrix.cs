@@ -22,5 +22,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// The receiver type this matrix is offered for.
         /// </summary>
         public RICReceiverTypeEnum RICRcvrType { get; set; }
+
+        /// <summary>
+        /// The matrix text followed by the receiver type, e.g. "118/52/03 (Standard)": it tells apart
+        /// equal matrices offered for different receiver types.
+        /// </summary>
+        public string ToStringWithType()
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} ({1})", ToString(), RICRcvrType);
+        }
     }
 }

@@ -57,5 +57,13 @@ namespace Zenrovio.Hia.Audiology.Instrument
         // ApplicationDefault the next free flag; no file gives their numbers.
         None = 0,
         ApplicationDefault = 68719476736,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AllGeneral = 0x2000000000L,
+        DataLogReset = 0x4000000000L,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        FeatureUsage = 549755813888,
+        ListeningRange = 1099511627776,
+        SoundEnvironmentUsage = 2199023255552,
+        TV = 4398046511104,
     }
 }

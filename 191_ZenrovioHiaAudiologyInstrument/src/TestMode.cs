@@ -16,6 +16,13 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Monitor = 6,
         Train = 7,
         // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
-        Finalize = 8
+        Finalize = 8,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        FOG = 9,
+        FOGPlus = 10,
+        Off = 11,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        ReferenceGain = 12,
+        ReferenceUserGain = 13,
     }
 }

@@ -37,6 +37,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         ReplaceEnabledWithThis = 28,
         Toning = 29,
         TypeAndEarPlusParentheses = 30,
-        UserControls = 31
+        UserControls = 31,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Multiple = 32
     }
 }

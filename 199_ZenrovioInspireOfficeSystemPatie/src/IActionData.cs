@@ -64,6 +64,14 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common
         // The codes mirror NOAH's data type codes; no file gives these two, so Unknown takes
         // NOAH's unknown code (182's Noah3DataTypeCode.Unknown) and Audiogram22 the number of its name.
         Audiogram22 = 22,
-        Unknown = 0x0201
+        Unknown = 0x0201,
+        // The kinds of action that the session headers (225's PatientBaseAPI.GetActionHeaders) pick out;
+        // neither NOAH's codes nor any file give their numbers, so they take free codes above NOAH's.
+        AudiometricConfig = 0x0401,
+        Graph = 0x0402,
+        HaController = 0x0403,
+        SmartHAController = 0x0404,
+        Guide = 0x0405,
+        SmartGuide = 0x0406
     }
 }

@@ -23,7 +23,6 @@ using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.PatientBrowser;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Overlays;
 using Zenrovio.Shared.Controls.WPF;
 using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 
@@ -71,8 +70,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
 			{
 				AdminLoginViewModel adminLoginViewModel = new AdminLoginViewModel(patientBaseLogin, pbStartupOperation);
 				base.ShowModalDialog(new UserManagementView(), adminLoginViewModel,
-					PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.UserManagementTitle),
-					isResizable: false, directSetMinWidth: false);
+					PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.UserManagementTitle), false, false);
 				// Read after the modal dialog closes, so it reflects what the user entered or
 				// left.
 				return adminLoginViewModel.LoginViewModel.LoginData;
@@ -80,8 +78,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
 
 			//regular login dialog
 			var loginViewModel = new LoginViewModel(patientBaseLogin, pbStartupOperation);
-			base.ShowModalDialog(new LoginView(), loginViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_Login),
-				isResizable: false, directSetMinWidth: false);
+			base.ShowModalDialog(new LoginView(), loginViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_Login), false, false);
 			return loginViewModel.LoginData;
 		}
 
@@ -167,8 +164,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
 
 			var patientBrowserViewModel = new PatientBrowserViewModel(patientBaseApi);
 			patientBrowserViewModel.ShowModalDialog(new PatientBrowserView(), patientBrowserViewModel,
-				PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_PatientBrowser),
-				isResizable: true, directSetMinWidth: false);
+				PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_PatientBrowser), false, false);
 			if (audiogramPopupViewModelWasOpen)
 			{
 				PatientBaseAudiogramPopupViewModel.Instance.IsOpen = true;
@@ -190,7 +186,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
 				}
 				// A separate API object bound to the audiogram viewer module id, so the new action
 				// and the lookup belong to that module rather than to the calling one.
-				var objCurrentSession = new OfficeSystem.PatientBase.PatientBaseAPI(audiogramViewerModuleId, patientBaseApi.SessionToken, null, patientBaseApi.CurrentUser.Id.ToString(), AppDomain.CurrentDomain.BaseDirectory);
+				var objCurrentSession = new OfficeSystem.PatientBase.PatientBaseAPI(audiogramViewerModuleId, patientBaseApi.SessionToken, null, patientBaseApi.CurrentUser.Id.ToString(), AppDomain.CurrentDomain.BaseDirectory, this);
 				objCurrentSession.SetCurrentPatient(patientBaseApi.CurrentPatient);
 				// We will want to grab all audiogram data and load in the dialog
 
@@ -359,16 +355,14 @@ namespace Zenrovio.Inspire.Host.PatientBase
 		public string ChooseInactiveDatabaseDialog(DataOptionsStartupMode presentStrippedDownOptions)
 		{
 			var dataOptionsViewModel = new DataOptionsViewModel(presentStrippedDownOptions);
-			dataOptionsViewModel.ShowModalDialog(new DataOptionsView(), dataOptionsViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_DataOptions),
-				isResizable: false, directSetMinWidth: false);
+			dataOptionsViewModel.ShowModalDialog(new DataOptionsView(), dataOptionsViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_DataOptions), false, false);
 			return dataOptionsViewModel.ViewResult;
 		}
 
 		public string UpgradeLegacyInactiveDatabaseDialog()
 		{
 			var chooseLegacyDatabaseViewModel = new ChooseLegacyDatabaseViewModel(true);
-			chooseLegacyDatabaseViewModel.ShowModalDialog(new ChooseLegacyDatabaseView(), chooseLegacyDatabaseViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_DataOptions),
-				isResizable: false, directSetMinWidth: false);
+			chooseLegacyDatabaseViewModel.ShowModalDialog(new ChooseLegacyDatabaseView(), chooseLegacyDatabaseViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_DataOptions), false, false);
 			// Null means no database was upgraded, for example when the dialog was cancelled.
 			if (chooseLegacyDatabaseViewModel.SuccessfullyUpgradedDatabaseName != null)
 			{
@@ -382,8 +376,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
 
 			var upgradeDatabaseViewModel = new UpgradeLegacyDatabaseViewModel(databaseName);
 			var upgradeDatabaseView = new UpgradeLegacyDatabaseView();
-			ShowModalDialog(upgradeDatabaseView, upgradeDatabaseViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_DatabaseTransition),
-					isResizable: false, directSetMinWidth: false);
+			ShowModalDialog(upgradeDatabaseView, upgradeDatabaseViewModel, PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_DatabaseTransition), false, false);
 			// The dialog reports success only through a non-null upgraded database name.
 			if (upgradeDatabaseViewModel.SuccessfullyUpgradedDatabaseName != null)
 			{
@@ -532,14 +525,12 @@ namespace Zenrovio.Inspire.Host.PatientBase
 				// reports the exit attempt, not a successful save.
 				Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action)(() =>
 				{
-					saveDialogResult = AppController.Instance.AttemptExitSession(displaySavePrompt: true,
-						shouldForceSessionShutdownOnFailedSave: true);
+					saveDialogResult = AppController.Instance.AttemptExitSession();
 				}));
 			}
 			else
 			{
-				saveDialogResult = AppController.Instance.AttemptExitSession(displaySavePrompt: true,
-						shouldForceSessionShutdownOnFailedSave: true);
+				saveDialogResult = AppController.Instance.AttemptExitSession();
 			}
 
 			if (!string.IsNullOrEmpty(promptOverride))

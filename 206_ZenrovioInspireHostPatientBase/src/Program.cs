@@ -41,7 +41,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
             // When the helper hands the launch to another process this instance exits at once;
             // otherwise it may fill iManufacturer from the arguments, which the integer branch
             // below reads.
-            if (RemoteFittingStartingHelper.StartAnotherProcessIfRequired(initialAction, args, ref iManufacturer))
+            if (RemoteFittingStartingHelper.StartAnotherProcessIfRequired(initialAction, args, out iManufacturer))
             {
                 return;
             }
@@ -295,7 +295,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
                 //Load the skin
                 switch (manufacturerInfo.Manufacturer)
                 {
-                    case Manufacturer.BTE:
+                    case Manufacturer.SyleDor:
                         skinChoice = "SyleDor";
                         break;
                     case Manufacturer.AudiofonBrazil:

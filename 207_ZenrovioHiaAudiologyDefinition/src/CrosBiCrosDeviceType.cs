@@ -44,6 +44,27 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
         CrosMixedGain = 30,
         CrosExchangedGain = 31,
-        BaseStation = 32
+        BaseStation = 32,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        BiCrosT2 = 33,
+        BiCrosTransmitter = 34,
+        Both = 35,
+        CrosT2 = 36,
+        CrosToRight = 37,
+        Hub = 38,
+        Incompatible = 39,
+        Normal = 40,
+        Off = 41,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Base = 42,
+        CrosOnly = 43,
+        CrosReceiver = 44,
+        EarSimulated = 45,
+        NFMIReceiver = 46,
+        NFMITransmitter = 47,
+        TransmitOnly = 48,
+        True = 49,
+        Unknown = 50,
+        ZenrovioSingleChip = 51,
     }
 }

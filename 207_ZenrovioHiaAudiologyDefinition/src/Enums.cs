@@ -159,7 +159,20 @@ namespace Zenrovio.Hia.Audiology.Definition
         CicReceiverInTheCanal = 145,
         MicroRitReceiverInTheCanal = 146,
         RitReceiverInTheCanal = 147,
-        Isk = 148
+        Isk = 148,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        BTE16 = 149,
+        BTE3 = 150,
+        BTEFull = 151,
+        BTEMini = 152,
+        BTEPower = 153,
+        IC = 154,
+        LinkBte = 155,
+        RIC60 = 156,
+        RICFull = 157,
+        RICStrip = 158,
+        RICStripC4 = 159,
+        RIC_UP = 160
     }
 
 	/// <summary>
@@ -225,7 +238,20 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         ISOF = 144,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
-        MinuetLShell = 145
+        MinuetLShell = 145,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        BTE_130A = 146,
+        CIC_160A = 147,
+        IBE105 = 148,
+        ITC101 = 149,
+        ITC_150A = 150,
+        ITE_140A = 151,
+        RIC_170A = 152,
+        RITE = 153,
+        Zephyr = 154,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        BTE_BEHIND_THE_EAR = 155,
+        CIC_RECEIVER_IN_CANAL = 156,
     }
 
 	/// <summary>
@@ -549,7 +575,15 @@ namespace Zenrovio.Hia.Audiology.Definition
         V = 56,
         // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
         Sirius = 57,
-        Spirit = 58
+        Spirit = 58,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Faraday = 59,
+        Hercules = 60,
+        M2 = 61,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Dot = 62,
+        Nucleus = 63,
+        Reno = 64,
     }
 
 	/// <summary>
@@ -590,7 +624,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         Topaz3 = 26,
         // Members of another version of the program that the Koala/Lion sound point providers (013, 122) name; no file gives their numbers.
         Platinum = 27,
-        Tierless = 28
+        Tierless = 28,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Gold = 29,
+        Silver = 30
 	}
 
 	/// <summary>
@@ -693,7 +730,19 @@ namespace Zenrovio.Hia.Audiology.Definition
         BaseMahi_3050_4 = 75,
         HA1 = 76,
         Hiqa = 77,
-        stflex1p1u4 = 78
+        stflex1p1u4 = 78,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Firmware1200 = 79,
+        Forward = 80,
+        PreKiev = 81,
+        STAR1 = 82,
+        Staccato = 83,
+        Trillian = 84,
+        V3_7 = 85,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        R3_3 = 86,
+        V4Standard = 87,
+        Xprimax102Clf = 88,
     }
 
 	/// <summary>
@@ -872,7 +921,49 @@ namespace Zenrovio.Hia.Audiology.Definition
         SOSManualDoubleTap = 244,
         StreamingUSoundProcessing = 245,
         // Named by the Queen instruments (178) of another version of the program; no file gives its number.
-        GestureMsg = 246
+        GestureMsg = 246,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AutophoneNextProgram = 247,
+        AutophoneVolDown = 248,
+        AutophoneVolUp = 249,
+        BlackBerryCircuit = 250,
+        CircuitType = 251,
+        Direct = 252,
+        DivalProgram = 253,
+        DivergingPath = 254,
+        DualMicDirectional = 255,
+        ElrotoMicConfigADD = 256,
+        EndToEnd = 257,
+        FeatureFilters = 258,
+        InductiveVolDown = 259,
+        InductiveVolUp = 260,
+        JaguarVolumeControl = 261,
+        JaguarVolumeControlPower = 262,
+        JaguarVolumeControlWithPwSw = 263,
+        MomentarySwitch = 264,
+        NFMI = 265,
+        NewGdVolumeControl = 266,
+        NewVolumeControl = 267,
+        NewVolumeControlPower = 268,
+        NoiseCanceller = 269,
+        PDI = 270,
+        ParisVolumeControl = 271,
+        RotaryVolumeControl = 272,
+        SelfCheck = 273,
+        SurfaceControl = 274,
+        TelephoneCoilSensing = 275,
+        Toggle = 276,
+        ToggleSwitch = 277,
+        TouchControl = 278,
+        VoiceImmitanceMemories = 279,
+        WirelessCrossSpatialization = 280,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        ActiveControl = 281,
+        Autocoil = 282,
+        Directionality = 283,
+        PhysicalVolumeControl = 284,
+        SpeechSeparator = 285,
+        VoiceControls = 286,
     }
 
 	public enum ProductType
@@ -910,6 +1001,20 @@ namespace Zenrovio.Hia.Audiology.Definition
 		// Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
 		Base = 23,
 		USBAccessory = 24,
+		// Named by the fitting views (123) of another version of the program; no file gives their numbers.
+		CustomDevice = 25,
+		KaleidoscopeSeries = 26,
+		TeslaSeries = 27,
+		// Other-version names that 063 uses; no file gives their meaning or values.
+		AIC = 28,
+		Hearing = 29,
+		NearZero = 30,
+		Numeric = 31,
+		OpenBTE = 32,
+		OpenLooking = 33,
+		Snug = 34,
+		Solano = 35,
+		Tinnitus = 36,
 	}
 
 	public enum FitDepth
@@ -963,7 +1068,19 @@ namespace Zenrovio.Hia.Audiology.Definition
         Occluded = 23,
         Open = 24,
         CHRO = 25,
-        HidingAtProcessor = 26
+        HidingAtProcessor = 26,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Custom = 27,
+        CustomHR = 28,
+        CustomUHR = 29,
+        ManufacturedRIC = 30,
+        ResistiveStock = 31,
+        Semi_Custom = 32,
+        SoundPoint = 33,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        AVW_Type_3 = 34,
+        HighPowerReceiver = 35,
+        Undefined = 36,
     }
 
 
@@ -1682,6 +1799,10 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Rome2400 = 2076,
 		Rosalie = 2077,
 		// A member of another version of the program that the Indri/Inchworm instruments (107) name; no file gives its number.
-		Boldt_HcRie = 2078
+		Boldt_HcRie = 2078,
+		// Named by the fitting views (123) of another version of the program; no file gives their numbers.
+		Halo = 2079,
+		Halo2 = 2080,
+		Halo3 = 2081
 	}
 }

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Zenrovio.Hia.Audiology.Feature.Common;
 
 namespace Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces
 {
@@ -12,5 +13,15 @@ namespace Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces
         /// and interfaces will not be available.
         /// </summary>
         bool FluctuationEnabled { get; }
+
+        /// <summary>
+        /// The fluctuations the controller's memory offers (what the tinnitus feature implements).
+        /// </summary>
+        System.Collections.Generic.IEnumerable<AudiologyAdjustmentOption> FluctuationOptions { get; }
+
+        /// <summary>
+        /// The fluctuation selected for the controller's memory (what the tinnitus feature implements).
+        /// </summary>
+        AudiologyAdjustmentOption SelectedFluctuationOption { get; set; }
     }
 }

@@ -4,7 +4,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF
     {
         Increase,
         Decrease,
-        NoChange
+        NoChange,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Remote
     }
 
     public interface IAdjustmentSequence

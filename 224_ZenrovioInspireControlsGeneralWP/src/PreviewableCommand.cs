@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
@@ -6,11 +7,52 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 {
     /// <summary>
     /// Wraps the command an up/down adjustment runs (BasicCommand). SetPreviewableCommand attaches
-    /// it to a template button, whose Command then runs BasicCommand.
+    /// it to a template button, whose Command then runs BasicCommand; the command counts as
+    /// previewed while the mouse is over that button.
     /// </summary>
-    public class PreviewableCommand
+    public class PreviewableCommand : INotifyPropertyChanged
     {
+        private bool _isCommandPreviewed;
+        private object _toolTip;
+
         public ICommand BasicCommand { get; set; }
+
+        /// <summary>
+        /// The command's tooltip text; the up/down view models also take it as their undo text.
+        /// </summary>
+        public object ToolTip
+        {
+            get { return _toolTip; }
+            set
+            {
+                _toolTip = value;
+                RaisePropertyChanged(nameof(ToolTip));
+            }
+        }
+
+        /// <summary>
+        /// True while the mouse is over a button the command is attached to, so a view can show
+        /// what the command would change before it runs.
+        /// </summary>
+        public bool IsCommandPreviewed
+        {
+            get { return _isCommandPreviewed; }
+            set
+            {
+                if (_isCommandPreviewed != value)
+                {
+                    _isCommandPreviewed = value;
+                    RaisePropertyChanged(nameof(IsCommandPreviewed));
+                }
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private void RaisePropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
 
         public static readonly DependencyProperty PreviewableCommandProperty =
             DependencyProperty.RegisterAttached("PreviewableCommand", typeof(PreviewableCommand), typeof(PreviewableCommand),
@@ -35,6 +77,34 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             {
                 PreviewableCommand command = e.NewValue as PreviewableCommand;
                 button.Command = command != null ? command.BasicCommand : null;
+                button.MouseEnter -= OnButtonMouseEnter;
+                button.MouseLeave -= OnButtonMouseLeave;
+                button.MouseEnter += OnButtonMouseEnter;
+                button.MouseLeave += OnButtonMouseLeave;
+            }
+
+            PreviewableCommand oldCommand = e.OldValue as PreviewableCommand;
+            if (oldCommand != null)
+            {
+                oldCommand.IsCommandPreviewed = false;
+            }
+        }
+
+        private static void OnButtonMouseEnter(object sender, MouseEventArgs e)
+        {
+            PreviewableCommand command = ((DependencyObject)sender).GetValue(PreviewableCommandProperty) as PreviewableCommand;
+            if (command != null)
+            {
+                command.IsCommandPreviewed = true;
+            }
+        }
+
+        private static void OnButtonMouseLeave(object sender, MouseEventArgs e)
+        {
+            PreviewableCommand command = ((DependencyObject)sender).GetValue(PreviewableCommandProperty) as PreviewableCommand;
+            if (command != null)
+            {
+                command.IsCommandPreviewed = false;
             }
         }
     }

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
     /// reports the change for the ears named by AdjustmentSide. It raises activate and deactivate
     /// routed events that bubble, so templates and parents can show the pressed state.
     /// </summary>
-    public class UpDownSingleSideContextControl : Control
+    public partial class UpDownSingleSideContextControl : Control
     {
         public static readonly RoutedEvent IncrementActivateEvent = EventManager.RegisterRoutedEvent(
             "IncrementActivate",

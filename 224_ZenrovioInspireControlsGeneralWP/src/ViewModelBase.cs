@@ -12,6 +12,13 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         private IIsActive _IsActive;
         private bool _Active;
 
+        /// <summary>
+        /// A view model with no shared active flag.
+        /// </summary>
+        protected ViewModelBase() : this(null)
+        {
+        }
+
         public ViewModelBase(IIsActive isActive)
         {
             _IsActive = isActive;

@@ -68,7 +68,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
             return null;
         }
 
-        public bool LaunchWithAction(string moduleName, out Action callback)
+        public bool LaunchWithAction(string moduleName, out System.Action callback)
         {
             callback = null;
             // A false return with a null callback means the launch did not happen.
@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
             return false;
         }
 
-        public void Unregister(Noah3Compatibility.ManufacturerInfo info)
+        public void Unregister(ManufacturerInfo info)
         {
             // nothing to do
         }
@@ -89,7 +89,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
         /// <summary>
         /// Always reports that registration did not take place.
         /// </summary>
-        public bool RegisterWithNoah(Noah3Compatibility.ManufacturerInfo info, bool requireArtwork, bool currentlyInstalling)
+        public bool RegisterWithNoah(ManufacturerInfo info, bool requireArtwork, bool currentlyInstalling)
         {
             // nothing to do
             return false;

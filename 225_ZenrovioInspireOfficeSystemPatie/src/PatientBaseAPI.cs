@@ -656,7 +656,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 }
 
                 // Get this actual item
-                var audiogramActionData = !useSpeechMappingValue ? ag.Where(a => a.DataTypeCode == ActionType.GraphTitle) : new List<IActionData>();
+                var audiogramActionData = !useSpeechMappingValue ? ag.Where(a => a.DataTypeCode == ActionType.Audiogram) : new List<IActionData>();
                 // The upper bits of DataTypeFormatExt hold the controller type. Only values below
                 // Legacy count as instrument actions.
                 var instrumentActionData = ag.Where(a => (a.DataTypeCode == ActionType.SmartHAController || a.DataTypeCode == ActionType.HaController) && (a.DataTypeFormatExt>>8) < (int)ControllerType.Legacy);
@@ -710,7 +710,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                     string s = null;
 
                     // Determine a description for this item
-                    var ss = action.DataType.Code == (short)ActionType.GraphTitle ? convertType : soundType;
+                    var ss = action.DataType.Code == (short)ActionType.Audiogram ? convertType : soundType;
                     foreach (var st in ss)
                     {
                         var index = action.Description?.IndexOf(st);
@@ -727,7 +727,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 }
 
                 string guideSoundName = null;
-                if (action.DataType.Code != (short)ActionType.GraphTitle)
+                if (action.DataType.Code != (short)ActionType.Audiogram)
                 {
                     var leftSound =
                         instrumentActionData.Where(a => a.Side == Side.Left).FirstOrDefault()?.Description ??

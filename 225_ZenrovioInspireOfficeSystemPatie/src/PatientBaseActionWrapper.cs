@@ -4,7 +4,6 @@ using Zenrovio.Inspire.OfficeSystem.Interfaces;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 {
-    using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 
     /// <summary>
     ///  Wrapper used by consuming modules to access action objects without actually using the IPatientBaseAction interface.

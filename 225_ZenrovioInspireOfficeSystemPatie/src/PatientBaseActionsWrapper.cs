@@ -2,7 +2,6 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 
     public class PatientBaseActionsWrapper : Common.IActions
     {

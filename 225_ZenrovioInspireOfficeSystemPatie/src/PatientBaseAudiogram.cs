@@ -102,16 +102,16 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
             if (args == PatientBaseNotificationType.ActionUpdated ||
                 args == PatientBaseNotificationType.ActionInserted)
             {
-                OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Modified));
+                OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Updated));
             }
             else if (args == PatientBaseNotificationType.ActionDeleted)
             {
-                OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Deleted));
+                OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Removed));
             }
             else
             {
                 // Any other notification type, including null, is reported as New.
-                OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.New));
+                OnAudiogramChanged(new AudiogramChangedEventArgs(ActionChangedType.Added));
             }
         }
     }

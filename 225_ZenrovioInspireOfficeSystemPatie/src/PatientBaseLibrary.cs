@@ -261,7 +261,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
             // The later reads of format and dates then use that converted action.
             object audiogramData = FetchRawAudiogramData(ref action);
 
-            base.GetLatestAudiogram(action.DataTypeFormat, audiogramData, this._audiogram);
+            base.GetLatestAudiogram(action.DataTypeFormat, (byte[])audiogramData, this._audiogram);
 
             this._audiogram.Description = action.Description;
             this._audiogram.SetCreateDate(action.CreateDate);
@@ -816,7 +816,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 tmpAction = tmpActions.GetAction(actionIndex);
 
                 // Find the right action type
-                if (noah3DataTypeCode == Noah3DataTypeCode.Any)
+                if (noah3DataTypeCode == Noah3DataTypeCode.ZENROVIO_GENERIC)
                 {
                     validAction = true;
                 }
@@ -828,14 +828,14 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                     {
                         validAction = true;
                     }
-                    else if (code == (short)Noah3DataTypeCode.Any)
+                    else if (code == (short)Noah3DataTypeCode.ZENROVIO_GENERIC)
                     {
                         validAction = true;
                     }
                 }
 
                 // Make sure the file is actually an action
-                if (validAction && tmpAction.DataType.Code != (short)Noah3DataTypeCode.Frxml)
+                if (validAction && tmpAction.DataType.Code != (short)Noah3DataTypeCode.ZENROVIO_PRINT_REQUEST)
                 {
                     if (callback(ActionWrapper.Wrap(tmpAction), cacheContext))
                     {
@@ -950,7 +950,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 tmpAction = tmpActions.GetAction(actionIndex);
 
                 // Find the right action type
-                if (manufacturer == Manufacturer.Any)
+                if (manufacturer == Manufacturer.Unknown)
                 {
                     validAction = true;
                 }
@@ -963,14 +963,14 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                     {
                         validAction = true;
                     }
-                    else if (tmpManufacturer == Manufacturer.Any)
+                    else if (tmpManufacturer == Manufacturer.Unknown)
                     {
                         validAction = true;
                     }
                 }
 
                 // Make sure the file is actually an action
-                if (validAction && tmpAction.DataType.Code != (short)Noah3DataTypeCode.Frxml)
+                if (validAction && tmpAction.DataType.Code != (short)Noah3DataTypeCode.ZENROVIO_PRINT_REQUEST)
                 {
                     if (callback(ActionWrapper.Wrap(tmpAction), cacheContext))
                     {

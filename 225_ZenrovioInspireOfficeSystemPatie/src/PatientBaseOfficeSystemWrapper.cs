@@ -8,7 +8,6 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
     using System.IO;
     using System.Reflection;
     using System.Xml;
-    using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 
     /// <summary>
     /// Adapts IPatientBaseAPI to IModuleAPI for modules. Until Connect succeeds, most members

@@ -34,7 +34,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 case Data.Common.Gender.Female:
                     Gender = 1;
                     break;
-                case Data.Common.Gender.Other:
+                case Data.Common.Gender.Unknown:
                     Gender = 2;
                     break;
             }

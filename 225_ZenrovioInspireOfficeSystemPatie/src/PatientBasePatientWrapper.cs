@@ -3,7 +3,6 @@ using Zenrovio.Inspire.OfficeSystem.Interfaces;
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 {
     using System;
-    using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 
     /// <summary>
     /// Wrapper class used by consuming modules to access patient information without

@@ -1,4 +1,5 @@
 using System;
+using InspireStringEnums;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics.CodeAnalysis;
@@ -319,10 +320,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                     {
                         // Launch actions with these data type codes are only reported to the user.
                         // No starting item or order is taken from them.
-                        if (firstAction.DataTypeCode == 260 ||
-                            firstAction.DataTypeCode == 300 ||
-                            firstAction.DataTypeCode == 301 ||
-                            firstAction.DataTypeCode == 302)
+                        if ((int)firstAction.DataTypeCode == 260 ||
+                            (int)firstAction.DataTypeCode == 300 ||
+                            (int)firstAction.DataTypeCode == 301 ||
+                            (int)firstAction.DataTypeCode == 302)
                         {
                             UIObserver.ShowUIMessageBox(UITranslator.GetString(InspireStringKeys.PatientBaseSyncErrorTitle), UITranslator.GetString(InspireStringKeys.PatientBaseSyncInvalidCodeSFError), Zenrovio.Inspire.OfficeSystem.PatientBase.Common.ButtonTypes.OK, Zenrovio.Inspire.OfficeSystem.PatientBase.Common.IconTypes.Information);
                         }
@@ -334,7 +335,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                             // Find the containing order, if any, for this item and set it as the current order.
                             for (IOfficeSystemBaseItem item = startingItem; item != null; item = item.Parent)
                             {
-                                if (item.SpecificType == OfficeSystemType.OrderType)
+                                if (item.SpecificType == OfficeSystemType.Order)
                                 {
                                     if (item.NeedsFetch)
                                     {

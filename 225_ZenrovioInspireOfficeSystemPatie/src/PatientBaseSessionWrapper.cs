@@ -1,7 +1,6 @@
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 {
     using System;
-    using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 
     /// <summary>
     /// Wrapper used by consuming modules to access session information without needing to

@@ -1,7 +1,6 @@
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 {
     using System.Collections.Generic;
-    using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 
     public class PatientBaseSessionsWrapper : Common.ISessions
     {

@@ -3,7 +3,6 @@ using Zenrovio.Inspire.OfficeSystem.Interfaces;
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 {
     using System.Xml;
-    using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 
     public class PatientBaseUserWrapper : Common.IUser
     {

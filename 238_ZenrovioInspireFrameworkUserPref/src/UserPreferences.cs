@@ -602,7 +602,27 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         TargetsDefaultLimits = 265,
         TargetsDesiredTargetFormat = 266,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
-        ProductCatalog = 267
+        ProductCatalog = 267,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        REALEAR_INPUT_OPTION_SOFT = 268,
+        TeslaMaxSoundLevel = 269,
+        TeslaMeasureLoud = 270,
+        TeslaMeasureSoft = 271,
+        TeslaSelectedStimulus = 272,
+        TeslaSelectedTool = 273,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        AppTargetsDefaultFormula = 274,
+        Ear = 275,
+        FormulaRegularized = 276,
+        Language = 277,
+        RealEarRowDisabled = 278,
+        ShippingTab_BillToAccountOptions = 279,
+        ShippingTab_ShipToAccountOptions = 280,
+        eUserPreference_AutoPathWizard_AFI = 281,
+        eUserPreference_AutoPathWizard_BestFit = 282,
+        eUserPreference_AutoPathWizard_LanguageSection = 283,
+        eUserPreference_AutoPathWizard_REM = 284,
+        eUserPreference_AutoPathWizard_ResetDataLog = 285,
     }
     #endregion UserPreference Enumerations
 }

@@ -1357,7 +1357,10 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         public enum PreferenceSource
         {
             Active = 0,
-            Pending = 1
+            Pending = 1,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            AppDefaults = 2,
+            Local = 3,
         }
 
         public class MissingTargetAudienceEventArgs : EventArgs

@@ -16,7 +16,10 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 
         YesNo,
 
-        NoCancel
+        NoCancel,
+
+        // Named by the NOAH 4 host (057) of another version of the program; no file gives its number.
+        Custom
     }
 
     /// <summary>
@@ -31,6 +34,9 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
         Question,
 
         Exclamation,
+
+        // Named by the NOAH 4 host (057) of another version of the program; no file gives its number.
+        Information,
     }
 
     /// <summary>

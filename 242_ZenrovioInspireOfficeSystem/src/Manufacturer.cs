@@ -33,7 +33,14 @@ namespace Zenrovio.Inspire.OfficeSystem
     Resoundlinx = 23,
     Widex = 24,
     Individual = 25,
-    AllSet500C = 26
+    AllSet500C = 26,
     #endregion FIELDS
+    // Other-version names that 063 uses; no file gives their meaning or values.
+    AnhuiHeAo = 26,
+    Sonic = 27,
+    ViennaSound = 28,
+    // Other-version names that 206 uses (skins of their own); no file gives their values.
+    AudiofonBrazil = 29,
+    Unitron = 30,
   }
 }

@@ -472,6 +472,13 @@ namespace Zenrovio.Inspire.OfficeSystem
         {
             Welcome = 0,
             TeleHear = 1,
+            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            CurrentWindow = 2,
+            ReturnToPatientWorkArea = 3,
+            // Other-version names that 063 uses; no file gives their meaning or values.
+            Main = 4,
+            MainWindowProductSelection = 5,
+            TeleHearDirector = 6,
         }
         /// <summary>
         /// Invokes the Office Client Module in the Office System.

@@ -23,7 +23,14 @@ namespace Zenrovio.Inspire.OfficeSystem
     ElectronicOrder,
     ElectronicOrderItem,
     ElectronicUpdate,
-    DummySelection
+    DummySelection,
     #endregion FIELDS
+    // Other-version names that 063 uses; no file gives their meaning or values.
+    AllShapeOrder,
+    LowPower,
+    PaperOrder,
+    RealEar,
+    RealEarLight,
+    WirelessPaperOrder,
   }
 }

@@ -4244,5 +4244,31 @@ namespace InspireStringEnums
         wholeDevice,
         wizcap_Error_InstrumentNotSupported_Message,
         wizcap_Maximum_Captures_Message,
+        // Named by the fitting views (123) under another version's key classes (InspireStringFittingsKeys, InspireStringOtherKeys, GlobalResourceKeys).
+        SoundSpace_HelpExplore1,
+        SoundSpace_HelpExplore2,
+        SoundSpace_HelpExplore3,
+        SoundSpace_HelpFavorite1,
+        SoundSpace_HelpFavorite2,
+        SoundSpace_HelpFavorite3,
+        SoundSpace_HelpPick1,
+        SoundSpace_HelpPick2,
+        SoundSpace_HelpPick3,
+        Undo_SubjectiveSpace,
+        Undo_SubjectiveSpaceTinnitus,
+        Bits,
+        SoundSpace_NoFavoriteChosenTitle,
+        MixedGeneration_UnsupportedMsg,
+        MixedTiers_UnsupportedMsg,
+        // Named by the fitting views (123) under another version's key classes (AcousticAnalyzerApplication, AcousticAnalyzer2Keys).
+        AcousticAnalyzerTitle,
+        AdjustYourSoundQualityTitle,
+        TuneYourBackgroundNoiseTitle,
+        AAOptions,
+        // The push button memory and volume mode proxies' names (123), named as their tinnitus siblings' keys.
+        ConfigurationSectionView_PushButtonModeMemory_Name,
+        ConfigurationSectionView_PushButtonModeVolumeControl_Name,
+        // Named by the tinnitus tables (123) under another version's key class (TinnitusPanel.ResourceKeys).
+        InputLevelsCellTooltipFormat
     }
 }

@@ -38,6 +38,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Common
 
         IPatientBaseAction CreateAction(IPatientBaseDataType dataType);
 
+        IPatientBaseDataType CreateDataType();
+
         IPatientBaseDataType CreateDataType(short code, int format, int formatExt);
 
         Guid SaveAction(IPatientBaseAction patientBaseAction);

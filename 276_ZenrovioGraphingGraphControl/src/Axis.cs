@@ -7,7 +7,7 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// A line across the plot at a value of its axis, with an optional label.
     /// </summary>
-    public class GridLine
+    public partial class GridLine
     {
         public GridLine()
         {
@@ -37,15 +37,24 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// One axis of the graph: its range, scale, grid lines and label.
     /// </summary>
-    public class Axis
+    public partial class Axis
     {
         public GridLines GridLines { get; set; } = new GridLines();
         public AxisLabel Label { get; set; } = new AxisLabel();
         public bool Visible { get; set; } = true;
         public bool Reversed { get; set; }
         public bool Logarithmic { get; set; }
-        public double Min { get; set; } = 0;
-        public double Max { get; set; } = 100;
+        public double Min
+        {
+            get { return _min; }
+            set { SetMin(value); }
+        }
+
+        public double Max
+        {
+            get { return _max; }
+            set { SetMax(value); }
+        }
 
         /// <summary>
         /// Where <paramref name="value"/> lies along the axis: 0 at the start, 1 at the end (the

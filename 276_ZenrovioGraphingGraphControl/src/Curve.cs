@@ -8,7 +8,7 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// A point of a curve, in axis units; drawn as a marker when it and its curve's symbols are visible.
     /// </summary>
-    public class Symbol
+    public partial class Symbol
     {
         public float X { get; set; }
         public float Y { get; set; }
@@ -23,7 +23,7 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// A curve of the graph: its points, style and legend text.
     /// </summary>
-    public class Curve
+    public partial class Curve
     {
         private bool _visible = true;
 
@@ -52,7 +52,7 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// The curves of a graph. The graph is repainted when a curve is added, removed or shown/hidden.
     /// </summary>
-    public class Curves : Collection<Curve>
+    public partial class Curves : Collection<Curve>
     {
         private readonly Action _changed;
 

@@ -8,7 +8,7 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// A piece of text drawn on the graph (title, axis label or grid line label).
     /// </summary>
-    public class Label
+    public partial class Label
     {
         private readonly float _angle;
         private readonly Border _border;
@@ -103,11 +103,11 @@ namespace Zenrovio.Graphing.GraphControl
         }
     }
 
-    public class Title : Label
+    public partial class Title : Label
     {
     }
 
-    public class AxisLabel : Label
+    public partial class AxisLabel : Label
     {
         public AxisLabel()
         {

@@ -10,12 +10,12 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// How a line is stroked: colour, width and dash.
     /// </summary>
-    public class LineStyle
+    public partial class LineStyle
     {
-        private readonly DashStyle _dashStyle = DashStyle.Solid;
-        private readonly string _dashPattern;
-        private readonly DashCap _dashCap = DashCap.Flat;
-        private readonly bool _useDashPattern;
+        private DashStyle _dashStyle = DashStyle.Solid;
+        private string _dashPattern;
+        private DashCap _dashCap = DashCap.Flat;
+        private bool _useDashPattern;
 
         public LineStyle()
         {
@@ -62,6 +62,10 @@ namespace Zenrovio.Graphing.GraphControl
     public enum CurveType
     {
         Linear,
+        // Named by 063 (Zenrovio.Inspire.Main); drawn as straight segments.
+        PolynomialHermite,
+        Marker,
+        Markers,
         // Other-version names that 063 uses; no file gives their meaning or values.
         Dashed,
         Line,
@@ -74,7 +78,7 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// The line style of a curve.
     /// </summary>
-    public class CurveStyle : LineStyle
+    public partial class CurveStyle : LineStyle
     {
         public bool AntiAliased { get; set; }
         public CurveType CurveType { get; set; } = CurveType.Linear;
@@ -89,6 +93,11 @@ namespace Zenrovio.Graphing.GraphControl
         {
             LineStyle = new LineStyle();
             Visible = true;
+        }
+
+        public Border(LineStyle lineStyle)
+            : this(lineStyle, true)
+        {
         }
 
         public Border(LineStyle lineStyle, bool visible)

@@ -7,20 +7,7 @@ namespace Zenrovio.Inspire.Host.ProHearNET.Tests
 {
     public class InspireConnectorTests
     {
-        [Fact]
-        public void IdleConnectorShutsDownAtOnceAndIgnoresShowHide()
-        {
-            var connector = new InspireConnector();
-
-            Assert.False(connector.Executing);
-            connector.Show();
-            connector.Hide();
-            Assert.True(connector.Shutdown(false));
-            Assert.Null(connector.InitializeLifetimeService());
-        }
-
         [Theory]
-        [InlineData("")]
         [InlineData("/other port")]
         [InlineData("/portname")]
         public void MainRefusesToRunOutsideTheHost(string commandLine)

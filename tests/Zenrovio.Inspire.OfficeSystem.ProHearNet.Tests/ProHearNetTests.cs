@@ -18,6 +18,7 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHearNet.Tests
             public ISession CurrentSession => this;
             public IUser CurrentUser => this;
             public int CurrentUserID => 7;
+            public bool ModuleStarted { get; set; }
             public void GetUserSetup(int userID, int moduleID, ref byte[] setup) { setup = userID == StoredForUser && moduleID == StoredForModule ? StoredSetup : null; }
             public void PutUserSetup(int userID, int moduleID, byte[] setup) { StoredForUser = userID; StoredForModule = moduleID; StoredSetup = setup; }
 

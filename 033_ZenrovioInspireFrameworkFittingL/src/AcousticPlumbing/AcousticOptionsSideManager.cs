@@ -84,7 +84,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 			SelfCheck,
 			RealEar,
 			AutoRealEarMeasurement,
-			CustomTinnitusStimulus
+			CustomTinnitusStimulus,
+			// Other-version names that 063 uses; no file gives their meaning or values.
+			Amplification = 1,
+			FineTuning = 2,
+			Noise = 3,
+			SituationalAssist = 4,
+			UnwantedSound = 5,
 		}
 
 

@@ -29,6 +29,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         /// <summary>
         /// Retrieve only adjustments that are receiver offsets, with no acoustic elements in the audio path.
         /// </summary>
-        ReceiverOffsetsOnly_NonAcousticSource
+        ReceiverOffsetsOnly_NonAcousticSource,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AudioStreamingMicAttenPerMemory,
+        Cros
     }
 }

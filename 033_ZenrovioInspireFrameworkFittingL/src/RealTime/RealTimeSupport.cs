@@ -6,6 +6,17 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
     public enum RealTimeSupport
     {
         BaseRealTime,
-        InputAndGain
+        InputAndGain,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        PcLPlay,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Both,
+        Calibration,
+        HardwareCalibration,
+        HardwareLoop,
+        InputOnly,
+        Main,
+        SupportedNotRequested,
+        TransmitOnly,
     }
 }

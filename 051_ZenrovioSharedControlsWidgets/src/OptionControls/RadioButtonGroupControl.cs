@@ -7,7 +7,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
     /// button placed in the group takes the RadioButtonText settings (its disabled colour while the
     /// group is disabled).
     /// </summary>
-    public class RadioButtonGroup : UserControl {
+    public partial class RadioButtonGroup : UserControl {
         private readonly Label label = new Label();
         private readonly ToolTip toolTip = new ToolTip();
         private Font radioButtonTextFont;
@@ -18,6 +18,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
             label.AutoSize = true;
             label.Dock = DockStyle.Top;
             Controls.Add(label);
+            HookCollections();
         }
 
         public string LabelText {
@@ -82,6 +83,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
                     radioButton.ForeColor = Enabled ? radioButtonTextColor : radioButtonTextDisabledColor;
                 }
             }
+            RefreshRowLabels();
         }
     }
 }

@@ -72,12 +72,12 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud
                {
                    // Only group and undefined entries decide whether polling stops. Other entries
                    // are only passed on in the progress event.
-                   foreach (SyncProgressItem prog in syncProgress.Where(pi => pi.Progress == SyncProgress.Group |
-                                                                              pi.Progress == SyncProgress.Undefined))
+                   foreach (SyncProgressItem prog in syncProgress.Where(pi => pi.Progress == SyncProgress.Complete |
+                                                                              pi.Progress == SyncProgress.SyncFailed))
                    {
                        // Requiring a timestamp later than the one captured at start keeps an
                        // earlier completed run from ending polling at once.
-                       if (prog.Progress == SyncProgress.Group && prog.IsComplete && 
+                       if (prog.Progress == SyncProgress.Complete && prog.IsComplete && 
                            prog.LastModifiedDate > _recentSync)
                        {
                            // Change(-1, -1) pauses the timer without disposing it. A callback
@@ -86,7 +86,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud
                            OnSyncComplete();
                        }
 
-                       if (prog.Progress == SyncProgress.Undefined)
+                       if (prog.Progress == SyncProgress.SyncFailed)
                        {
                            // An undefined entry stops polling without raising SyncComplete.
                            _timer.Change(-1, -1);
@@ -138,7 +138,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud
             {
                 // Only the first group entry is used. If there is none, the timestamp stays at
                 // DateTime.MinValue, so any completed group counts as new.
-                var mostRecentSyncItem = syncProgress.FirstOrDefault(pi => pi.Progress == SyncProgress.Group);
+                var mostRecentSyncItem = syncProgress.FirstOrDefault(pi => pi.Progress == SyncProgress.Complete);
                 if (mostRecentSyncItem != null)
                 {
                     _recentSync = mostRecentSyncItem.LastModifiedDate;

@@ -28,9 +28,9 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Converters
             // Global and unchecking Global yields Local.
             if (!(bool)value && (UserSource)parameter == UserSource.Local)
             {
-                return UserSource.Global;
+                return UserSource.Cloud;
             }
-            if (!(bool)value && (UserSource)parameter == UserSource.Global)
+            if (!(bool)value && (UserSource)parameter == UserSource.Cloud)
             {
                 return UserSource.Local;
             }

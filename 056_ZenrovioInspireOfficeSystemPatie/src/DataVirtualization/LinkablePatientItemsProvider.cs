@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization
             // Asks for one row only to get the total match count through countTotal; the row is
             // discarded. Null or empty search text is sent as an empty string. This total includes
             // patients that GetLinkableCount leaves out.
-            this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, 0, 1, ref countTotal);
+            this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, 0, 1, out countTotal);
             return countTotal;
         }
         public int GetLinkableCount()
@@ -60,7 +60,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization
             int countTotal = 0;
             // Fetches up to 100000 rows in one call and filters them in memory; matches beyond
             // that limit are not counted.
-            var patints = this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, 0, 100000, ref countTotal);
+            var patints = this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, 0, 100000, out countTotal);
             var patientCount = 0;
             foreach (var patient in patints)
             {
@@ -86,7 +86,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization
             int countTotal = 0;
             // Returns the search page as it comes, without the linkable filter used in
             // GetLinkableCount.
-            return this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, startIndex, count, ref countTotal).ToList();
+            return this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, startIndex, count, out countTotal).ToList();
         }
     }
 }

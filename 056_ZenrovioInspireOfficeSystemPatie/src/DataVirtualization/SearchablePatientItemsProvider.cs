@@ -57,7 +57,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization
             int countTotal = 0;
             // Asks for one row only to get the total match count through countTotal. Null or empty
             // search text is sent as an empty string.
-            this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, 0, 1, ref countTotal);
+            this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, 0, 1, out countTotal);
             return countTotal;
         }
 
@@ -71,7 +71,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization
         {
             int countTotal = 0;
             // countTotal is filled by this call but not used here.
-            var patients =  this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, startIndex, count, ref countTotal);
+            var patients =  this._patientBaseApi.GetSearchPatientDataForRange(string.IsNullOrEmpty(this.SearchText) ? "" : this.SearchText, startIndex, count, out countTotal);
             var tempPatients = new List<IPatientBasePatient>();
             foreach (var patient in patients)
             {

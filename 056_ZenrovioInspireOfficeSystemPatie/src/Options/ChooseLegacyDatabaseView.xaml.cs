@@ -1,4 +1,3 @@
-using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import.UI.ViewModels;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.TreeListViewControl;
 using System.Windows.Controls;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Zenrovio.PatientBase.Config;
-using InspireStringEnums = Zenrovio.Inspire.Framework.GlobalResources.InspireStringEnums;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options
 {

@@ -14,7 +14,6 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options
   using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
   using Zenrovio.PatientBase.Config;
   using Zenrovio.Shared.Controls.WPF;
-  using Translations;
 
   /// <summary>
   /// View Model for the options view

@@ -1,19 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
-using InspireStringEnums = Zenrovio.Inspire.Framework.GlobalResources.InspireStringEnums;
 using Zenrovio.Inspire.Main;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.Common.ViewModels;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.Common.Model;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Model;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Model.Common;
 using Zenrovio.PatientBase.Config;
 using Zenrovio.Shared.Controls.WPF;
 using System.Security;
 using System.Xml.Serialization;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Base;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options
 {

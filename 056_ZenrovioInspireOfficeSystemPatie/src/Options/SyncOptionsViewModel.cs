@@ -10,7 +10,6 @@ using Zenrovio.Framework.Logging;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Overlays;
 using Zenrovio.PatientBase.Config;
 using Zenrovio.PatientBase.Sync.Contract;
 using Zenrovio.PatientBase.Sync.Service.Proxy;
@@ -346,7 +345,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options
 
                         ExitConnectToCloudtWorkflow();
                     }
-                    else if (KeyValidationResult.KeyValidation != null && KeyValidationResult.KeyValidation.Result == ValidationResult.Valid)
+                    else if (KeyValidationResult.KeyValidation != null && KeyValidationResult.KeyValidation.Result == ValidationResult.Success)
                     {
                         // Flags are set before the workflow starts so the tracking manager sees
                         // the join as begun from this menu.
@@ -354,7 +353,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options
                         PatientBaseRoot.Instance.DataTrackingManager.JoinCloudStartedFromMenu = true;
                         // The same exit callback is passed for both completion and cancel, so
                         // either way the key is cleared and cloud state reread.
-                        _connectToCloudWorkflow = new ConnectToCloudWorkflow(_sqlDbManager, KeyValidationResult.KeyValidation.Data, ExitConnectToCloudtWorkflow, ExitConnectToCloudtWorkflow);
+                        _connectToCloudWorkflow = new ConnectToCloudWorkflow(_sqlDbManager, KeyValidationResult.KeyValidation.Data, ExitConnectToCloudtWorkflow, ExitConnectToCloudtWorkflow, true, ExitConnectToCloudtWorkflow);
 
                         _connectToCloudWorkflow.ContinueConnectToCloudWorkflow();
                         PatientBaseRoot.Instance.DataTrackingManager.TrackJoinTheCloud();

@@ -1,5 +1,4 @@
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Overlays;
 using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Collections.Generic;

@@ -16,6 +16,7 @@ using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization;
 using Zenrovio.Shared.Controls.WPF;
 using System.Windows.Input;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 #endregion
 
@@ -705,7 +706,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.PatientBrowser
             int unused = 0;
             // A match needs both first and last name equal, ignoring case, with null and empty
             // treated as the same.
-            return (_patientBaseApi.GetSearchPatientDataForRange(string.Empty, 0, 1000, ref unused)).Any(
+            return (_patientBaseApi.GetSearchPatientDataForRange(string.Empty, 0, 1000, out unused)).Any(
                 patientBasePatient => (NameAreEqual(patientBasePatient.FirstName, addPatientViewModel.PatientData.FirstName) && NameAreEqual(patientBasePatient.LastName, addPatientViewModel.PatientData.LastName)));
         }
 

@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.SelectManufacturer
         private void ExecuteMfgSelectCommand(object obj)
         {
             // Any parameter that is not a ModuleIDEnum, including null, selects NoVendor.
-            var sMfg = ModuleIDEnum.NoVendor;
+            var sMfg = ModuleIDEnum.Unknown;
             if (obj is ModuleIDEnum)
             {
                 var mfg = (ModuleIDEnum)obj;

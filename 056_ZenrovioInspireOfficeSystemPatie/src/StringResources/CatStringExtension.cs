@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows.Markup;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Translation;
-using Zenrovio.Translation.Common;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.StringResources
 {

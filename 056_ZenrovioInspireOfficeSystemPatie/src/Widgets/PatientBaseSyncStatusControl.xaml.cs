@@ -1,7 +1,6 @@
 #region
 
 using System.Windows.Controls;
-using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ViewModels.SyncStatus;
 
 #endregion
 

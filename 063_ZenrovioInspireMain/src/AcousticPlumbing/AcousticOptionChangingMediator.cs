@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Fitting;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing;
 using Zenrovio.Inspire.Framework.GlobalResources;

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Zenrovio.Inspire.Fitting;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.GlobalResources.Providers;

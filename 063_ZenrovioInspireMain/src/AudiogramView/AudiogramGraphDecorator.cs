@@ -8,6 +8,7 @@ using System.Resources;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.GlobalResources;
+using Curve = Zenrovio.Graphing.GraphControl.Curve;
 
 namespace Zenrovio.Inspire.Main.AudiogramView
 {

@@ -44,7 +44,7 @@ namespace Zenrovio.Inspire.Main.Autofit
         /// NotSet until Run accepts a side; the completed handler later overwrites it with the side
         /// reported by the measurement.
         /// </summary>
-        private Hia.Audiology.Side sideToRun = Side.NotSet;
+        private Hia.Audiology.Side sideToRun = Side.Undefined;
         /// <summary>
         /// Starts true, so no results are written unless a completed, connected measurement clears
         /// it.

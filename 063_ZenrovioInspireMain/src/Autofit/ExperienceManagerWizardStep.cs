@@ -51,7 +51,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             {
                 // RIC products pass without an audiogram check; other product types need a valid
                 // audiogram for the side's fitting formula.
-                if (((ai).Definition as Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrumentDefinition).AudiologyInstrumentConfig.ProductType == ProductType.Ric ||
+                if (((ai).Definition as Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrumentDefinition).AudiologyInstrumentConfig.ProductType == ProductType.RIC ||
                     fitting.FittingDataManager.Audiogram.Valid(side, fitting.FittingDataManager.GetInstrument(side).ModelAndTargetParameters.FittingFormula as FittingFormula))
                 {
                     // Even when the instrument qualifies, the birth-date rule has the final say.
@@ -108,7 +108,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             // ear never reaches GetResultText.
             var sideToUpdate = GetCompletionSide();
 
-            foreach (Side side in Side.GenericBinaural.GetSingleSideIterator())
+            foreach (Side side in Side.Binaural.GetSingleSideIterator())
             {
                 if (sideToUpdate.IsSideIncluded(side))
                 {

@@ -295,7 +295,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             // Any mode other than measured or hybrid leaves that ear's result unchanged.
             switch (CurrentViewManager.Instance.BoundFittingState.FittingDataManager.GetInstrument(side).ModelAndTargetParameters.RealEarMode)
             {
-                case RealEarMode.RealEarMeasurement:
+                case RealEarMode.Measured:
                     UpdateResults(side, UITranslator.GetString(InspireStringKeys.Autofit_WizardStep_RealEar_Complete));
                     break;
                 case RealEarMode.HybridBypassRealEarMeasurement:

@@ -87,7 +87,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             foreach (var s in sides)
             {
                 var fittingInstrument = FittingState.FittingDataManager.GetInstrument(s);
-                if (args.featureSide == Side.GenericBinaural || args.featureSide == s)
+                if (args.featureSide == Side.Binaural || args.featureSide == s)
                 {
                     if (!fittingInstrument.CanCommunicateWithLiveInstrument)
                     {

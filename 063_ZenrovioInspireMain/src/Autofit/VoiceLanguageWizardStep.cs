@@ -129,7 +129,7 @@ namespace Zenrovio.Inspire.Main.Autofit
                     return new WizardStepCompletionIndicator(this.GetConnectedSide()) { CompletedText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Result_Failed) };
                 default:
                     // Cancel and Stop show no completed side.
-                    return new WizardStepCompletionIndicator(Side.NotSet);
+                    return new WizardStepCompletionIndicator(Side.Undefined);
             }
         }
 
@@ -212,7 +212,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             if (rightInstrument != null)
                 return Side.Right;
             else
-                return Side.NotSet;
+                return Side.Undefined;
         }
     }
 }

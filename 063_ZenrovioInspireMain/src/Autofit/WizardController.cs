@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Threading;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Main.Controller.AutoPath;
 using Autodata = Zenrovio.DataTracking.TrackData;
 
 namespace Zenrovio.Inspire.Main.Autofit
@@ -68,7 +67,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             listeners.ForEach(listener => listener.WizardResetting());
 
             stepEnumerator = null;
-            CompletedSide = Side.Unknown;
+            CompletedSide = Side.Undefined;
             hasRunRealEarMeasurementWizardStep = false;
         }
 
@@ -264,8 +263,8 @@ namespace Zenrovio.Inspire.Main.Autofit
 
         private void SkipToFinalStep()
         {
-            // The final step runs with Side.Unknown.
-            RunningSide = Side.Unknown;
+            // The final step runs with Side.Undefined.
+            RunningSide = Side.Undefined;
             UnbindFromEvents(CurrentStep);
 
             // Moves until the final step is current; RunNextStep then advances one more place, so

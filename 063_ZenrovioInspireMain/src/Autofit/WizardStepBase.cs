@@ -3,7 +3,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.Autofit.WPF;
-using Zenrovio.Inspire.Main.Controller.AutoPath;
 
 using ZenrovioStrings = InspireStringEnums.InspireStringKeys;
 
@@ -116,7 +115,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             string result = "";
             switch (side)
             {
-                case Side.GenericBinaural:
+                case Side.Binaural:
                     result = UITranslator.GetString(ZenrovioStrings.LeftManufacturerRetails_Left_and_Right_Ears);
                     break;
                 case Side.Right:

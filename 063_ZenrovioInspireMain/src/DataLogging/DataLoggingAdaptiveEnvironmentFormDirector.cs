@@ -311,9 +311,9 @@ namespace Zenrovio.Inspire.Main.DataLogging
             switch(environmentType)
             {
                 case EnvironmentType.Machine_MonauralProduct:
-                    return RecommendationCategory.Machine;
+                    return RecommendationCategory.MachineNoise;
                 case EnvironmentType.Wind:
-                    return RecommendationCategory.Wind;
+                    return RecommendationCategory.WindNoise;
                 case EnvironmentType.TV:
                     return RecommendationCategory.TV;
                 case EnvironmentType.Quiet:

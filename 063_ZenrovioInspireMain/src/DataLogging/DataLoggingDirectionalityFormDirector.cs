@@ -586,7 +586,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                     && this.m_rightMemory != this.MemoryTypeForContext(this.State.RightContext))
                 {
                     this.m_rightMemory = this.MemoryTypeForContext(this.State.RightContext);
-                    this.PopulateRecommendationsList(Side.Right, RecommendationCategory.DirectionalityRecommender);
+                    this.PopulateRecommendationsList(Side.Right, RecommendationCategory.Directionality);
                 }
             }
         }
@@ -601,29 +601,29 @@ namespace Zenrovio.Inspire.Main.DataLogging
                     && this.m_leftMemory != this.MemoryTypeForContext(this.State.LeftContext))
                 {
                     this.m_leftMemory = this.MemoryTypeForContext(this.State.LeftContext);
-                    this.PopulateRecommendationsList(Side.Left, RecommendationCategory.DirectionalityRecommender);
+                    this.PopulateRecommendationsList(Side.Left, RecommendationCategory.Directionality);
                 }
             }
         }
 
         protected override void RecommendationsChanged_Right(object sender, EventArgs e)
         {
-            this.PopulateRecommendationsList(Side.Right, RecommendationCategory.DirectionalityRecommender);
+            this.PopulateRecommendationsList(Side.Right, RecommendationCategory.Directionality);
         }
 
         protected override void RecommendationsChanged_Left(object sender, EventArgs e)
         {
-            this.PopulateRecommendationsList(Side.Left, RecommendationCategory.DirectionalityRecommender);
+            this.PopulateRecommendationsList(Side.Left, RecommendationCategory.Directionality);
         }
 
         protected override void EnvironmentChanged_Right(IMemory memory, MemoryEnvironment newEnvironment, MemoryEnvironment oldEnvironment)
         {
-            this.PopulateRecommendationsList(Side.Right, RecommendationCategory.DirectionalityRecommender, this.m_rightRecommendationListPanel);
+            this.PopulateRecommendationsList(Side.Right, RecommendationCategory.Directionality, this.m_rightRecommendationListPanel);
         }
 
         protected override void EnvironmentChanged_Left(IMemory memory, MemoryEnvironment newEnvironment, MemoryEnvironment oldEnvironment)
         {
-            this.PopulateRecommendationsList(Side.Left, RecommendationCategory.DirectionalityRecommender, this.m_leftRecommendationListPanel);
+            this.PopulateRecommendationsList(Side.Left, RecommendationCategory.Directionality, this.m_leftRecommendationListPanel);
         }
 
         /// <summary>
@@ -633,7 +633,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// <param name="e">arguments</param>
         protected void m_applyRecommendationsButton_Click(object sender, EventArgs e)
         {
-            this.ApplyRecommendations(RecommendationCategory.DirectionalityRecommender);
+            this.ApplyRecommendations(RecommendationCategory.Directionality);
         }
 
         /// <summary>
@@ -655,7 +655,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 this.SynchronizeRecommendationList(m_leftRecommendationListPanel);
             }
 
-            m_applyRecommendationsButton.Enabled = this.ShouldApplyButtonBeEnabled(RecommendationCategory.DirectionalityRecommender);
+            m_applyRecommendationsButton.Enabled = this.ShouldApplyButtonBeEnabled(RecommendationCategory.Directionality);
         }
 
         /// <summary>
@@ -701,12 +701,12 @@ namespace Zenrovio.Inspire.Main.DataLogging
         {
             if (this.m_rightDataLog != null)
             {
-                this.PopulateRecommendationsList(Side.Right, RecommendationCategory.DirectionalityRecommender);
+                this.PopulateRecommendationsList(Side.Right, RecommendationCategory.Directionality);
             }
 
             if (this.m_leftDataLog != null)
             {
-                this.PopulateRecommendationsList(Side.Left, RecommendationCategory.DirectionalityRecommender);
+                this.PopulateRecommendationsList(Side.Left, RecommendationCategory.Directionality);
             }
         }
 
@@ -768,9 +768,9 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 dataLogMemory = this.m_leftDataLog.GetDataLogMemory(memoryType);
             }
 
-            var percentageQuiet = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Low] * 100, MidpointRounding.AwayFromZero));
-            var percentageModerate = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Moderate] * 100, MidpointRounding.AwayFromZero));
-            var percentageLoud = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.High] * 100, MidpointRounding.AwayFromZero));
+            var percentageQuiet = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Soft] * 100, MidpointRounding.AwayFromZero));
+            var percentageModerate = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Average] * 100, MidpointRounding.AwayFromZero));
+            var percentageLoud = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Loud] * 100, MidpointRounding.AwayFromZero));
 
             // When every rounded share is zero the method returns null instead of an array, so the
             // pie control must handle a null data set.

@@ -10,34 +10,25 @@ using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using Zenrovio.Customer.Prebuilt;
 using Zenrovio.DataTracking;
 using Zenrovio.Framework;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.TargetGeneration;
-using Zenrovio.Inspire.Auditory.Emulator;
 using Zenrovio.Inspire.CounselingTools;
-using Zenrovio.Inspire.CounselingTools.ViewModel;
-using Zenrovio.Inspire.CounselingTools.ViewModel.Benefit;
-using Zenrovio.Inspire.CounselingTools.ViewModel.Sound;
-using Zenrovio.Inspire.CounselingTools.Views;
-using Zenrovio.Inspire.Framework.AudioEnvironmentProcessor;
 using Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.Remoting;
-using Zenrovio.Inspire.GlobalViews.ListBoxBalloonWindow;
 using Zenrovio.Inspire.GlobalViews.WPF;
 using Zenrovio.Inspire.Main;
 using Zenrovio.Inspire.Main.Directors;
-using Zenrovio.Inspire.Main.Views;
-using Zenrovio.Inspire.Main.Views.Benefit;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Main.Dialogs;
+using GraphicButton = Zenrovio.Shared.Controls.Widgets.GraphicButton;
 
 namespace Zenrovio.Inspire.Main.DataLogging
 {
@@ -1341,16 +1332,16 @@ namespace Zenrovio.Inspire.Main.DataLogging
                     switch(aMemory.MemoryIndex)
                     {
                         case 0:
-                            Combined = Combined | RecommendationCategory.MemoryOne;
+                            Combined = Combined | RecommendationCategory.Memory1;
                             break;
                         case 1:
-                            Combined = Combined | RecommendationCategory.MemoryTwo;
+                            Combined = Combined | RecommendationCategory.Memory2;
                             break;
                         case 2:
-                            Combined = Combined | RecommendationCategory.MemoryThree;
+                            Combined = Combined | RecommendationCategory.Memory3;
                             break;
                         case 3:
-                            Combined = Combined | RecommendationCategory.MemoryFour;
+                            Combined = Combined | RecommendationCategory.Memory4;
                             break;
                         case 4:
                             break;
@@ -1366,16 +1357,16 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 switch(context.CurrentMemoryIndex)
                 {
                     case 0:
-                        Combined = Combined | RecommendationCategory.MemoryOne;
+                        Combined = Combined | RecommendationCategory.Memory1;
                         break;
                     case 1:
-                        Combined = Combined | RecommendationCategory.MemoryTwo;
+                        Combined = Combined | RecommendationCategory.Memory2;
                         break;
                     case 2:
-                        Combined = Combined | RecommendationCategory.MemoryThree;
+                        Combined = Combined | RecommendationCategory.Memory3;
                         break;
                     case 3:
-                        Combined = Combined | RecommendationCategory.MemoryFour;
+                        Combined = Combined | RecommendationCategory.Memory4;
                         break;
                     case 4:
                         break;

@@ -163,7 +163,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         {
             if (m_rightStatisticsLayout != null)
             {
-                PopulateRecommendationsList(Side.Right, RecommendationCategory.SelfDiagnostics, m_rightRecommendationListPanel);
+                PopulateRecommendationsList(Side.Right, RecommendationCategory.SelfCheck, m_rightRecommendationListPanel);
 
                 // Forces the right ear into live memory mode and raises the change by hand, so the
                 // display matches before the memory buttons are disabled for this screen.
@@ -176,7 +176,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
 
             if (m_leftStatisticsLayout != null)
             {
-                PopulateRecommendationsList(Side.Left, RecommendationCategory.SelfDiagnostics, m_leftRecommendationListPanel);
+                PopulateRecommendationsList(Side.Left, RecommendationCategory.SelfCheck, m_leftRecommendationListPanel);
 
                 // Same live-mode switch for the left ear; Hide re-enables the buttons it disables
                 // here.
@@ -223,7 +223,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         protected override void RecommendationsChanged_Right(object sender, EventArgs e)
         {
-            PopulateRecommendationsList(Side.Right, RecommendationCategory.SelfDiagnostics, m_rightRecommendationListPanel);
+            PopulateRecommendationsList(Side.Right, RecommendationCategory.SelfCheck, m_rightRecommendationListPanel);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         protected override void RecommendationsChanged_Left(object sender, EventArgs e)
         {
-            PopulateRecommendationsList(Side.Left, RecommendationCategory.SelfDiagnostics, m_leftRecommendationListPanel);
+            PopulateRecommendationsList(Side.Left, RecommendationCategory.SelfCheck, m_leftRecommendationListPanel);
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
 
             // The button state considers every recommendation category, not only self-diagnostics,
             // although clicking it applies only the self-diagnostics category.
-            m_applyRecommendationsButton.Enabled = ShouldApplyButtonBeEnabled(RecommendationCategory.FeatureUsage | RecommendationCategory.SoundEnvironmentUsage | RecommendationCategory.StandardNoise | RecommendationCategory.ListeningRange | RecommendationCategory.WindNoise | RecommendationCategory.SelfDiagnostics);
+            m_applyRecommendationsButton.Enabled = ShouldApplyButtonBeEnabled(RecommendationCategory.FeatureUsage | RecommendationCategory.SoundEnvironmentUsage | RecommendationCategory.Noise | RecommendationCategory.ListeningRange | RecommendationCategory.WindNoise | RecommendationCategory.SelfCheck);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         protected void m_applyRecommendationsButton_Click(object sender, EventArgs e)
         {
-            ApplyRecommendations(RecommendationCategory.SelfDiagnostics);
+            ApplyRecommendations(RecommendationCategory.SelfCheck);
         }
 
         #endregion

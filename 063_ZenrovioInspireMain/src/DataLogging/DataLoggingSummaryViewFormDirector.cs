@@ -681,7 +681,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 {
                     // Regenerate recommendations only if the memory has been changed for binaural session
                     m_rightMemory = MemoryTypeForContext(State.RightContext);
-                    PopulateRecommendationsList(Side.Right, RecommendationCategory.All, m_rightRecommendationListPanel);
+                    PopulateRecommendationsList(Side.Right, RecommendationCategory.AllScreens, m_rightRecommendationListPanel);
                 }
             }
         }
@@ -703,7 +703,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 {
                     // Regenerate recommendations only if the memory has been changed for binaural session
                     m_leftMemory = MemoryTypeForContext(State.LeftContext);
-                    PopulateRecommendationsList(Side.Left, RecommendationCategory.All, m_leftRecommendationListPanel);
+                    PopulateRecommendationsList(Side.Left, RecommendationCategory.AllScreens, m_leftRecommendationListPanel);
                 }
             }
         }
@@ -722,7 +722,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
             if (m_leftDataLog != null) SynchronizeRecommendationList(m_leftRecommendationListPanel);
 
             // Update the button status.
-            m_applyRecommendationsButton.Enabled = ShouldApplyButtonBeEnabled(RecommendationCategory.All);
+            m_applyRecommendationsButton.Enabled = ShouldApplyButtonBeEnabled(RecommendationCategory.AllScreens);
         }
 
         /// <summary>
@@ -730,7 +730,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// </summary>
         protected override void RecommendationsChanged_Right(Object sender, EventArgs e)
         {
-            PopulateRecommendationsList(Side.Right, RecommendationCategory.All, m_rightRecommendationListPanel);
+            PopulateRecommendationsList(Side.Right, RecommendationCategory.AllScreens, m_rightRecommendationListPanel);
         }
 
         /// <summary>
@@ -738,7 +738,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// </summary>
         protected override void RecommendationsChanged_Left(Object sender, EventArgs e)
         {
-            PopulateRecommendationsList(Side.Left, RecommendationCategory.All, m_leftRecommendationListPanel);
+            PopulateRecommendationsList(Side.Left, RecommendationCategory.AllScreens, m_leftRecommendationListPanel);
         }
 
         /// <summary>
@@ -746,7 +746,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// </summary>
         protected override void EnvironmentChanged_Right(IMemory memory, MemoryEnvironment newEnvironment, MemoryEnvironment oldEnvironment)
         {
-            PopulateRecommendationsList(Side.Right, RecommendationCategory.All, m_rightRecommendationListPanel);
+            PopulateRecommendationsList(Side.Right, RecommendationCategory.AllScreens, m_rightRecommendationListPanel);
         }
 
         /// <summary>
@@ -754,7 +754,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// </summary>
         protected override void EnvironmentChanged_Left(IMemory memory, MemoryEnvironment newEnvironment, MemoryEnvironment oldEnvironment)
         {
-            PopulateRecommendationsList(Side.Left, RecommendationCategory.All, m_leftRecommendationListPanel);
+            PopulateRecommendationsList(Side.Left, RecommendationCategory.AllScreens, m_leftRecommendationListPanel);
         }
 
         /// <summary>
@@ -764,7 +764,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// <param name="e">Evnt argumens.</param>
         protected void m_applyRecommendationsButton_Click(object sender, EventArgs e)
         {
-            ApplyRecommendations(RecommendationCategory.All);
+            ApplyRecommendations(RecommendationCategory.AllScreens);
         }
 
         /// <summary>
@@ -821,12 +821,12 @@ namespace Zenrovio.Inspire.Main.DataLogging
             // Update values
             if (m_rightDataLog != null)
             {
-                PopulateRecommendationsList(Side.Right, RecommendationCategory.All, m_rightRecommendationListPanel);
+                PopulateRecommendationsList(Side.Right, RecommendationCategory.AllScreens, m_rightRecommendationListPanel);
             }
 
             if (m_leftDataLog != null)
             {
-                PopulateRecommendationsList(Side.Left, RecommendationCategory.All, m_leftRecommendationListPanel);
+                PopulateRecommendationsList(Side.Left, RecommendationCategory.AllScreens, m_leftRecommendationListPanel);
             }
         }
 
@@ -870,7 +870,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
 
             // Each input-level share is a fraction of logged time, turned into a whole percent
             // with half away from zero rounding. For example, 0.296 gives 30.
-            int envPercentage1 = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Quiet] * 100, MidpointRounding.AwayFromZero));
+            int envPercentage1 = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Soft] * 100, MidpointRounding.AwayFromZero));
             int envPercentage2 = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Average] * 100, MidpointRounding.AwayFromZero));
             int envPercentage3 = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Loud] * 100, MidpointRounding.AwayFromZero));
 

@@ -6,10 +6,7 @@ using InspireStringEnums;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.GlobalResources.Providers;
-using Zenrovio.Inspire.Framework.GlobalResources.Utilities.IWindowHostExtensions;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Framework.GlobalResources.Utilities.EventArgsExtensions;
-using Zenrovio.Inspire.Controls.General.WPF.SelfDiagnosisUI;
 
 #endregion
 
@@ -61,7 +58,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                         gaugeTheme.PassImage = ThemeImage.EarRightBlue;
                         controlThemeProvider.SetTheme(selfDiagnosticsSingleGauge, gaugeTheme);
                         break;
-                    case Side.Neither:
+                    case Side.None:
                     case Side.Both:
                     default:
                         gaugeTheme.FailImage = null;

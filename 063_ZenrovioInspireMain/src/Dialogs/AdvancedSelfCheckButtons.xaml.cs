@@ -1,5 +1,4 @@
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GlobalResources.Theming;
 using Zenrovio.Shared.Controls.WPF;
 using System.Windows;
 using System.Windows.Controls;

@@ -6,7 +6,6 @@ using Zenrovio.Inspire.Framework.GlobalResources.Providers;
 namespace Zenrovio.Inspire.Main.Dialogs
 {
     using Zenrovio.Hia.Audiology;
-    using Zenrovio.Inspire.Instrument.Controls;
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;

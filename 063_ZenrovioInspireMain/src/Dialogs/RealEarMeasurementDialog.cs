@@ -11,7 +11,6 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.Directors;
 using Zenrovio.Inspire.Main.FittingPanels;
-using Zenrovio.Inspire.Main.FittingPanels.Wizards;
 using Zenrovio.Shared.Controls.Widgets;
 
 
@@ -282,7 +281,7 @@ namespace Zenrovio.Inspire.Main.Dialogs
             SimpleCustomWpfMessageBox.Show(messageText,
                                            UITranslator.GetString(InspireStringEnums.InspireStringKeys.REAL_EAR_ERROR_MESSAGE_CONFIRMATION),
                                            MessageBoxButtons.OK,
-                                           CustomMessageBoxIcon.WARNING);
+                                           CustomMessageBoxIcon.Warning);
         }
 
         /// <summary>

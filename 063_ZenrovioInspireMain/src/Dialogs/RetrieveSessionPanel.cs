@@ -14,7 +14,6 @@ using Zenrovio.Inspire.Controls.General;
 using InspireStringEnums;
 
 using Zenrovio.Inspire.Framework.GlobalResources.Providers;
-using Zenrovio.Inspire.Controls.General.LayoutMgr;
 using Zenrovio.Inspire.Controls.General.Animation;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 

@@ -1,9 +1,7 @@
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.FittingViews.WPF;
-using Zenrovio.Inspire.FittingViews.WPF.Fitting;
 
 namespace Zenrovio.Inspire.Main.Directors
 {

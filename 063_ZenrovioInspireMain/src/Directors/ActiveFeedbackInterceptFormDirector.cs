@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Controls.General;
-using Zenrovio.Inspire.Controls.General.Graphing.Decorators;
-using Zenrovio.Inspire.Framework.CounselingToolsLogicCore;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
@@ -18,7 +16,7 @@ using Zenrovio.Shared.Controls;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Graphing.GraphControl;
-using Zenrovio.Inspire.Main.Directors.ActiveFeedbackInterceptGraphDecorators;
+using GraphicButton = Zenrovio.Shared.Controls.Widgets.GraphicButton;
 
 namespace Zenrovio.Inspire.Main.Directors
 {

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Main.Views;
 using System.Linq;
 
 namespace Zenrovio.Inspire.Main.Directors

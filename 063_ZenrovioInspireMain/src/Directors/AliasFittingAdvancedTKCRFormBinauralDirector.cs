@@ -6,6 +6,7 @@ using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.LayoutMgr;
 using Zenrovio.Shared.Controls.Widgets;
+using Label = System.Windows.Forms.Label;
 
 namespace Zenrovio.Inspire.Main.Directors
 {

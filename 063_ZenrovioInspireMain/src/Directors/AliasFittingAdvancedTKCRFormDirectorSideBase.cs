@@ -8,6 +8,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Shared.Controls.LayoutMgr;
 using Zenrovio.Shared.Controls.Widgets;
+using Label = System.Windows.Forms.Label;
 
 namespace Zenrovio.Inspire.Main.Directors
 {

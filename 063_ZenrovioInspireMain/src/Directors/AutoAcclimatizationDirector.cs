@@ -11,7 +11,6 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.CommonControls;
 using Zenrovio.Inspire.Main.FittingDecorators;
-using WPFGraphControl;
 
 #endregion
 

@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.FittingViews.WPF;
-using Zenrovio.Inspire.FittingViews.WPF.AdjustmentGroups;
 using Zenrovio.Inspire.FittingViews.WPF.FineTuning;
 using Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection;
 using Zenrovio.Inspire.Main.GraphDecorators;

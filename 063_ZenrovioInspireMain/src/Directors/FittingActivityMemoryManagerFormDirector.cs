@@ -8,7 +8,6 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using System.Windows.Forms;
 
 using Zenrovio.Shared.Controls.Widgets;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using System.Drawing;
 using System.Globalization;

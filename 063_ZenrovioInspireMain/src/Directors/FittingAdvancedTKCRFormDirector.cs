@@ -6,7 +6,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Framework.Logging;
 
 namespace Zenrovio.Inspire.Main.Directors

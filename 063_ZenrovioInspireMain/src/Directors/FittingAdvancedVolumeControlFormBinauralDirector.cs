@@ -1,18 +1,15 @@
 using System;
 using System.Windows.Forms;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Directors;
 using Zenrovio.Inspire.Controls;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
-using Zenrovio.Inspire.Framework.MVC.Models;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.LayoutMgr;
 using Zenrovio.Inspire.Controls.General;
-using Zenrovio.Inspire.Controls.General.SoundSpaces;
 using InspireStringEnums;
 
 namespace Zenrovio.Inspire.Main.Directors

@@ -1,4 +1,3 @@
-using Guts.Client.OfficeSystem;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -9,7 +8,6 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Controls.General.Inspire;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main.Directors {

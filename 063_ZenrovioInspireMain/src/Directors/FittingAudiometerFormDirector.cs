@@ -22,6 +22,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.Communications;
 using Zenrovio.Hia.Fitting.Reports;
+using GraphicButton = Zenrovio.Shared.Controls.Widgets.GraphicButton;
 
 namespace Zenrovio.Inspire.Main.Directors
 {
@@ -1999,14 +2000,14 @@ namespace Zenrovio.Inspire.Main.Directors
             var rightIsDefaultSim = false;
             if (rightIsValid)
             {
-                rightIsDefaultSim = State.RightContext.ContextInitializeCondition == FittingInstrumentSource.Simulated;
+                rightIsDefaultSim = State.RightContext.ContextInitializeCondition == FittingInstrumentSource.Simulation;
             }
 
             var leftIsValid = State.LeftContext.IsValidContext;
             var leftIsDefaultSim = false;
             if (leftIsValid)
             {
-                leftIsDefaultSim = State.LeftContext.ContextInitializeCondition == FittingInstrumentSource.Simulated;
+                leftIsDefaultSim = State.LeftContext.ContextInitializeCondition == FittingInstrumentSource.Simulation;
             }
         }
         #endregion

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.DataEntities;
-using Zenrovio.Inspire.Framework.FittingLogicCore.DataEnums;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.MVC;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.DataEnums;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.MVC;

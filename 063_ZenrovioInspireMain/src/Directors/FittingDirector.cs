@@ -9,7 +9,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Main.Views.General;
 
 
 namespace Zenrovio.Inspire.Main.Directors

@@ -3,12 +3,9 @@ using System.Windows.Forms;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Hia.Fitting.ExpertAssistant;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.RemotingFittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.GraphingCore;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.Exceptions;
 using Zenrovio.Hia.Fitting.ProductSelection.Options;
 
 using InspireStringEnums;

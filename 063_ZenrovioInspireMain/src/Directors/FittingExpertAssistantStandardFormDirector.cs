@@ -4,7 +4,6 @@ using System.Drawing;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.GraphingCore;
 using Zenrovio.Hia.Fitting.ExpertAssistant;
 using Zenrovio.Inspire.Main.MediaPlayer;
 using Zenrovio.Shared.Controls.Widgets;

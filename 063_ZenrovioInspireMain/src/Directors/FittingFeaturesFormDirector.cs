@@ -3,16 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Fitting.ProductSelection.Options;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework;
-using Zenrovio.Inspire.Framework.FeaturesLogicCore;
-using Zenrovio.Inspire.Framework.Features.Geometry;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GlobalViews;
-using Zenrovio.Inspire.Framework.GraphViews;
 using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main.Directors

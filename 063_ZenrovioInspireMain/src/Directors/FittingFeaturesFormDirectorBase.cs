@@ -3,13 +3,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Controls.General;
-using Zenrovio.Inspire.Controls.ScaledUp.Widgets;
 using Zenrovio.Inspire.Framework;
 using Zenrovio.Inspire.Main.Dialogs;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.Widgets;
-using WFC = Zenrovio.Inspire.Controls.Features.Containers;
+using WFC = Zenrovio.Inspire.Main;
 
 namespace Zenrovio.Inspire.Main.Directors
 {

@@ -3,9 +3,8 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.GlobalViews;
 using Zenrovio.Inspire.Main.Dialogs;
-using WFC = Zenrovio.Inspire.Controls.Features.Containers;
+using WFC = Zenrovio.Inspire.Main;
 namespace Zenrovio.Inspire.Main.Directors
 {
     /// <summary>

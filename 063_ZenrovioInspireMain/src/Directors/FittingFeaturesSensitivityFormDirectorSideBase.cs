@@ -2,7 +2,6 @@ using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.Directors;
-using Zenrovio.Inspire.Framework.GlobalViews;
 
 namespace Zenrovio.Inspire.Main.Directors
 {

@@ -261,7 +261,7 @@ namespace Zenrovio.Inspire.Main.Directors
 						case Side.Both:
 							if (item.RightText != item.LeftText)
 							{
-								if (item.SelectedSide == Side.Both || item.SelectedSide == Side.Neither)
+								if (item.SelectedSide == Side.Both || item.SelectedSide == Side.None)
 									displayedValue = item.RightText + "/" + item.LeftText;
 								else if (item.SelectedSide == Side.Right)
 									displayedValue = item.RightText;

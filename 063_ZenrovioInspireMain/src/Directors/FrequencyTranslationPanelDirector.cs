@@ -7,6 +7,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation;
 using System.ComponentModel.Composition;
+using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 
 namespace Zenrovio.Inspire.Main.Directors
 {

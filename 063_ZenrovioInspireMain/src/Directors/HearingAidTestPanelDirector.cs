@@ -72,12 +72,12 @@ namespace Zenrovio.Inspire.Main.Directors
             bool result = base.BinauralAndCircuitsAreIncompatible();
 
             //If both channels are binaural, the memory counts are the same - HAT is compatible
-            if (State.CurrentSide == Side.BINAURAL && result == false)
+            if (State.CurrentSide == Side.Binaural && result == false)
             {
                 // Only pairs where one side has 4 or more memories are checked; a 4 and a 2 memory
                 // aid count as incompatible, while 2 and 3 do not.
-                var leftMemories = State.GetHostInstrument(Side.LEFT).Memories;
-                var rightMemories = State.GetHostInstrument(Side.RIGHT).Memories;
+                var leftMemories = State.GetHostInstrument(Side.Left).Memories;
+                var rightMemories = State.GetHostInstrument(Side.Right).Memories;
                 if (leftMemories.Count >= 4 || rightMemories.Count >= 4)
                 {
                     //If both channels are binaural, the memory counts are the same.
@@ -143,8 +143,8 @@ namespace Zenrovio.Inspire.Main.Directors
             State.IsInHAT = true;
             AppController.Instance.SessionController.PreSave += new EventHandler(SessionController_PreSave);
             // Every test run starts at 1:1 on both sides, whatever was picked last time.
-            _ReferenceGainCompressionMap[Side.LEFT] = ReferenceGainCompression.OneToOne;
-            _ReferenceGainCompressionMap[Side.RIGHT] = ReferenceGainCompression.OneToOne;
+            _ReferenceGainCompressionMap[Side.Left] = ReferenceGainCompression.OneToOne;
+            _ReferenceGainCompressionMap[Side.Right] = ReferenceGainCompression.OneToOne;
             // Coil and directional support must be known before the panel is first drawn by
             // base.Show below.
             UpdateReferenceGainOptions();
@@ -155,7 +155,7 @@ namespace Zenrovio.Inspire.Main.Directors
 
             // Clearing this list means the gain test notice is shown again once per side on every
             // visit to this screen.
-            _FOGMessageAlreadyBeenDisplayedSide.Side = Side.NONE;
+            _FOGMessageAlreadyBeenDisplayedSide.Side = Side.None;
 
             if (_MainGraphDecorator is WPFMainGraphDecorator)
             {
@@ -174,7 +174,7 @@ namespace Zenrovio.Inspire.Main.Directors
             bool canStartImmediately = true;
             foreach (Side thisSide in new SideHelper(State.SupportedSide).SingleSideIterator)
             {
-                if (State.GetContextInitializeCondition(thisSide) != FittingInstrumentSource.InstrumentRead)    // context's instrument's supported
+                if (State.GetContextInitializeCondition(thisSide) != FittingInstrumentSource.Read)    // context's instrument's supported
                 {
                     canStartImmediately = false;
                 }
@@ -191,8 +191,8 @@ namespace Zenrovio.Inspire.Main.Directors
 
             // Either instrument may be null when only one side is fitted; that side's mute flag
             // then stays false.
-            FittingInstrument rightInstrument = State.FittingDataManager.GetInstrument(Side.RIGHT);
-            FittingInstrument leftInstrument = State.FittingDataManager.GetInstrument(Side.LEFT);
+            FittingInstrument rightInstrument = State.FittingDataManager.GetInstrument(Side.Right);
+            FittingInstrument leftInstrument = State.FittingDataManager.GetInstrument(Side.Left);
             
             // remember the mute states so they can be put back when leaving
             if (rightInstrument != null)
@@ -227,8 +227,8 @@ namespace Zenrovio.Inspire.Main.Directors
         {
             // Mutes are restored before the test modes are undone and the snapshots reapplied, so
             // either of those can change muting after this step.
-            FittingInstrument rightInstrument = State.FittingDataManager.GetInstrument(Side.RIGHT);
-            FittingInstrument leftInstrument = State.FittingDataManager.GetInstrument(Side.LEFT);
+            FittingInstrument rightInstrument = State.FittingDataManager.GetInstrument(Side.Right);
+            FittingInstrument leftInstrument = State.FittingDataManager.GetInstrument(Side.Left);
 
             // put the mutes back where they were as apply might mess with them
             if (rightInstrument != null)
@@ -424,12 +424,12 @@ namespace Zenrovio.Inspire.Main.Directors
         {
             // A replaced right instrument keeps any snapshot already stored for the right side,
             // since SaveInstrumentStates skips sides that have one.
-            HandleInstrumentChanged(Side.RIGHT);
+            HandleInstrumentChanged(Side.Right);
         }
 
         private void FittingDataManager_LeftInstrumentChanged(object sender, EventArgs e)
         {
-            HandleInstrumentChanged(Side.LEFT);
+            HandleInstrumentChanged(Side.Left);
         }
 
         private void FittingModel_ChangeHAT(object sender, ChangeHATEventArgs e)
@@ -601,11 +601,11 @@ namespace Zenrovio.Inspire.Main.Directors
             SideHelper testModeSideHelper = SideTestModeManager.GetTestModeSide(testMode);
             // If the mode is not running anywhere, nothing changes, but the buttons are still
             // refreshed when asked.
-            if (testModeSideHelper.Side != Side.NONE)
+            if (testModeSideHelper.Side != Side.None)
             {
                 // Exit HAT mode, remove sides that need to be to kept in real ear mode
                 SideHelper removeSideHelper = new SideHelper(testModeSideHelper.GetIntersection(side));
-                if (removeSideHelper.Side != Side.NONE)
+                if (removeSideHelper.Side != Side.None)
                 {
                     using (State.FittingDataManager.CreateBinauralEventTransaction(String.Empty))
                     {
@@ -693,23 +693,23 @@ namespace Zenrovio.Inspire.Main.Directors
         private void GiveReturnToUserSettingsMessage()
         {
             SideHelper anyTestModeSide = SideTestModeManager.GetAnyTestModeSide();
-            if (anyTestModeSide.Side != Side.NONE)
+            if (anyTestModeSide.Side != Side.None)
             {
                 string sideString = String.Empty;
                 InspireStringEnums.InspireStringKeys inspireStringKey = InspireStringEnums.InspireStringKeys.ReferenceFullOnGainTest_OnSide;
                 switch (anyTestModeSide.Side)
                 {
-                    case Side.BINAURAL:
+                    case Side.Binaural:
                         // Both sides use the both-sides text with a "Left/Right" label.
                         sideString = String.Format(CultureInfo.CurrentCulture, "{0}/{1}", UITranslator.GetString(InspireStringEnums.InspireStringKeys.GlobalString_Left), UITranslator.GetObject(InspireStringEnums.InspireStringKeys.GlobalString_Right));
                         inspireStringKey = InspireStringEnums.InspireStringKeys.ReferenceFullOnGainTest_OnBothSides;
                         break;
 
-                    case Side.LEFT:
+                    case Side.Left:
                         sideString = UITranslator.GetString(InspireStringEnums.InspireStringKeys.GlobalString_Left);
                         break;
 
-                    case Side.RIGHT:
+                    case Side.Right:
                         sideString = UITranslator.GetString(InspireStringEnums.InspireStringKeys.GlobalString_Right);
                         break;
 
@@ -752,9 +752,9 @@ namespace Zenrovio.Inspire.Main.Directors
         private void UpdateReferenceGainOptions()
         {
             // Find Telecoil capable instruments
-            _TelecoilSide.Side = Side.NONE;
-            _AutocoilSide.Side = Side.NONE;
-            _DirectionalSide.Side = Side.NONE;
+            _TelecoilSide.Side = Side.None;
+            _AutocoilSide.Side = Side.None;
+            _DirectionalSide.Side = Side.None;
             foreach (Side thisSide in new SideHelper(State.SupportedSide).SingleSideIterator)
             {
                 IAudiologyInstrument hostInstrument = State.FittingDataManager.GetInstrument(thisSide).Instrument;
@@ -870,7 +870,7 @@ namespace Zenrovio.Inspire.Main.Directors
 
             // When both sides are in FullOnGain, the switch is sent for the right side, for
             // example BINAURAL becomes RIGHT; the mediators then decide about the left side.
-            return modifySide == Side.BINAURAL ? Side.RIGHT : modifySide;
+            return modifySide == Side.Binaural ? Side.Right : modifySide;
         }
 
         /// <summary>
@@ -931,9 +931,9 @@ namespace Zenrovio.Inspire.Main.Directors
                     bool autcoilPresent = false;
                     foreach (EnvironmentItem item in environmentList)
                     {
-                        if (item.MemoryEnvironment == MemoryEnvironment.AutoCoil)
+                        if (item.MemoryEnvironment == MemoryEnvironment.Autocoil)
                         {
-                            sideMemory.SetEnvironment(MemoryEnvironment.AutoCoil, 0);
+                            sideMemory.SetEnvironment(MemoryEnvironment.Autocoil, 0);
                             autcoilPresent = true;
                             break;
                         }
@@ -1018,15 +1018,15 @@ namespace Zenrovio.Inspire.Main.Directors
                 get
                 {
                     // Used only while FullOnGain runs somewhere and the view shows one side.
-                    // Memento.GetContext(Side.RIGHT) gives the other side's memory index, so a
+                    // Memento.GetContext(Side.Right) gives the other side's memory index, so a
                     // memory of 1 or higher on either side picks that index. Mediation is taken
                     // when any clicked side lacks the feature for that index.
-                    if (!(_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side == Side.NONE))
+                    if (!(_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side == Side.None))
                     {
-                        if (Memento._CurrentSide != Side.BINAURAL)
+                        if (Memento._CurrentSide != Side.Binaural)
                         {
                             IFittingContext context = Memento.GetContext(Memento._CurrentSide);
-                            IFittingContext otherContext = Memento.GetContext(Side.RIGHT);
+                            IFittingContext otherContext = Memento.GetContext(Side.Right);
                             if ((context.CurrentMemoryIndex >= 1) || ((otherContext != null) && (otherContext.CurrentMemoryIndex >= 1)))
                             {
                                 int expectedMemoryIndex = ((context.CurrentMemoryIndex >= 1) ? context.CurrentMemoryIndex : otherContext.CurrentMemoryIndex);
@@ -1054,7 +1054,7 @@ namespace Zenrovio.Inspire.Main.Directors
             public override SwitchResult ManageSideSwitch()
             {
                 // Forces the view to both sides with memory 0 on each.
-                return new SwitchResult(Side.BINAURAL, 0, 0);
+                return new SwitchResult(Side.Binaural, 0, 0);
             }
         }
 
@@ -1078,7 +1078,7 @@ namespace Zenrovio.Inspire.Main.Directors
                 {
                     // Used when one side is in ReferenceGain and the view shows one side; the
                     // switch is turned into a switch to both sides on memory 0.
-                    return ((Memento._CurrentSide != Side.BINAURAL) && (_SideTestModeManager.GetTestModeSide(TestMode.ReferenceGain).IsSingleSide));
+                    return ((Memento._CurrentSide != Side.Binaural) && (_SideTestModeManager.GetTestModeSide(TestMode.ReferenceGain).IsSingleSide));
                 }
             }
 
@@ -1087,7 +1087,7 @@ namespace Zenrovio.Inspire.Main.Directors
             /// </summary>
             public override SwitchResult ManageSideSwitch()
             {
-                return new SwitchResult(Side.BINAURAL, 0, 0);
+                return new SwitchResult(Side.Binaural, 0, 0);
             }
         }
 
@@ -1145,7 +1145,7 @@ namespace Zenrovio.Inspire.Main.Directors
                     if (_MediationManager.MediationManagedForThisSide(Memento._ClickedMemoryIndex, sideContext) == false)
                     {
                         // Since we are not going to flip memory 1, keep the other memory index the same
-                        return (side == Side.RIGHT) ? new SwitchResult(side, Memento._ClickedMemoryIndex, Memento._LeftContext.CurrentMemoryIndex) :
+                        return (side == Side.Right) ? new SwitchResult(side, Memento._ClickedMemoryIndex, Memento._LeftContext.CurrentMemoryIndex) :
                                                       new SwitchResult(side, Memento._RightContext.CurrentMemoryIndex, Memento._ClickedMemoryIndex);
                         
                     }
@@ -1251,12 +1251,12 @@ namespace Zenrovio.Inspire.Main.Directors
                     // when both sides are shown and exactly one side is in a test.
                     SideHelper forceMonauralSideHelper = _SideTestModeManager.GetTestModeSide(TestMode.ReferenceGain);
 
-                    if (_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side != Side.NONE)
+                    if (_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side != Side.None)
                     {
                         forceMonauralSideHelper.Add(_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side);
                     }
 
-                    return ((Memento._CurrentSide == Side.BINAURAL) && (forceMonauralSideHelper.IsSingleSide));
+                    return ((Memento._CurrentSide == Side.Binaural) && (forceMonauralSideHelper.IsSingleSide));
                 }
             }
 
@@ -1268,7 +1268,7 @@ namespace Zenrovio.Inspire.Main.Directors
             {
                 int rightMemoryIndex = -1;
                 int leftMemoryIndex = -1;
-                Side currentSide = Side.BINAURAL;
+                Side currentSide = Side.Binaural;
 
                 // A click on one side changes only that side. A click on both sides goes to the
                 // side not in a test; for example, with LEFT in ReferenceGain the click is applied
@@ -1280,7 +1280,7 @@ namespace Zenrovio.Inspire.Main.Directors
                 else
                 {
                     SideHelper forceMonauralSideHelper = _SideTestModeManager.GetTestModeSide(TestMode.ReferenceGain);
-                    if (_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side != Side.NONE)
+                    if (_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side != Side.None)
                     {
                         forceMonauralSideHelper.Add(_SideTestModeManager.GetTestModeSide(TestMode.FullOnGain).Side);
                     }
@@ -1293,12 +1293,12 @@ namespace Zenrovio.Inspire.Main.Directors
 
                 switch (currentSide)
                 {
-                    case Side.RIGHT:
+                    case Side.Right:
                         rightMemoryIndex = Memento._ClickedMemoryIndex;
                         leftMemoryIndex = Memento._LeftContext.CurrentMemoryIndex;
                         break;
 
-                    case Side.LEFT:
+                    case Side.Left:
                         leftMemoryIndex = Memento._ClickedMemoryIndex;
                         rightMemoryIndex = Memento._RightContext.CurrentMemoryIndex;
                         break;

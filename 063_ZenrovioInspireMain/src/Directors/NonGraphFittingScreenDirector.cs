@@ -4,7 +4,6 @@ using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GlobalViews.WPF;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.CommonControls;
 using Zenrovio.Inspire.OfficeSystem;
@@ -14,17 +13,10 @@ using Zenrovio.Inspire.FittingViews.WPF;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Windows.Threading;
-using Zenrovio.Inspire.Framework.LimitsLogicCore;
-using Zenrovio.Inspire.Framework.TechnicalToolbox;
-using WT = Zenrovio.Inspire.Framework.TechnicalToolbox.WindowsTechnicalToolbox;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Framework.ProductInformationLogicCore;
-using Infrastructure=Zenrovio.Inspire.Main.Common.Infrastructure;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
-using Zenrovio.Inspire.Main.CommonControls.RealTime;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using WPF = System.Windows.Controls;
 
 namespace Zenrovio.Inspire.Main.Directors

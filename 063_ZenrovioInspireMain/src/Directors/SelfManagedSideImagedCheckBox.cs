@@ -50,7 +50,7 @@ namespace Zenrovio.Inspire.Main.Directors
 			String text,
 			Side sideDisplaying,
 			BooleanAdjustmentWrapper adjustmentWrapper) :
-			base(text, sideDisplaying == Side.Both ? adjustmentWrapper.CheckedSide : Side.Neither)
+			base(text, sideDisplaying == Side.Both ? adjustmentWrapper.CheckedSide : Side.None)
 		{
 
 			this._BooleanAdjustmentWrapper = adjustmentWrapper;
@@ -58,7 +58,7 @@ namespace Zenrovio.Inspire.Main.Directors
 
 			// Checked whenever either ear is on; only Neither leaves it unchecked.
 			this.CheckBox.Checked = (
-				adjustmentWrapper.CheckedSide == Side.Neither ? false : true);
+				adjustmentWrapper.CheckedSide == Side.None ? false : true);
 
 			this.CheckBox.Click += new EventHandler(CheckBox_Click);
 
@@ -174,11 +174,11 @@ namespace Zenrovio.Inspire.Main.Directors
 			// removing this code causes redundant calls between the two CheckedChanged events
 			this.CheckBox.Click -= new EventHandler(CheckBox_Click);
 
-			this.CheckBox.Checked = (checkedSide == Side.Neither ? false : true);
+			this.CheckBox.Checked = (checkedSide == Side.None ? false : true);
 
 			// In single-ear mode the image cell always shows the empty placeholder.
 			if (this.SideDisplaying == Side.Both) ReplaceImage(checkedSide);
-			else ReplaceImage(Side.Neither);
+			else ReplaceImage(Side.None);
 
 			// re-add the listener
 			this.CheckBox.Click += new EventHandler(CheckBox_Click);

@@ -171,7 +171,7 @@ namespace Zenrovio.Inspire.Main.Directors
 		protected void AddAppropriateControlForImage(Side side)
 		{
 			// Neither and the zero value both get the empty placeholder instead of an image.
-			if (side == Side.Neither || side == 0)
+			if (side == Side.None || side == 0)
 			{
 				((Control)_layoutManager.Control).Controls.Add(_ctlEmpty);
 				return;

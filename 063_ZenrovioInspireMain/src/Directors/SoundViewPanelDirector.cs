@@ -3,7 +3,6 @@ using System.Text;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.FittingPanels;
-using Infrastructure=Zenrovio.Inspire.Main.Common.Infrastructure;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Inspire.Main.MediaPlayer;
 using Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore;

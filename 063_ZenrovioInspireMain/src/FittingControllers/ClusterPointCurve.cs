@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Shared.Controls.Widgets;
-using Zenrovio.Inspire.Framework.GlobalResources.Utilities.EventExtensions;
-using Zenrovio.Inspire.Framework.GlobalResources.Utilities.InvalidateFittingAttribute;
 using PointF = Zenrovio.Graphing.GraphControl.PointF;
 
 #endregion

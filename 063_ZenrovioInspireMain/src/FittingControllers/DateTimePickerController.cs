@@ -5,7 +5,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Framework.GlobalResources.Utilities.InvalidateFittingAttribute;
 
 namespace Zenrovio.Inspire.Main.FittingControllers
 {

@@ -8,11 +8,11 @@ using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.Logging;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.AcousticPlumbing;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.WPF;
+using GraphicButton = Zenrovio.Shared.Controls.Widgets.GraphicButton;
 
 namespace Zenrovio.Inspire.Main.FittingDecorators
 {

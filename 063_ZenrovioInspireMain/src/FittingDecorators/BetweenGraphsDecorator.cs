@@ -12,6 +12,7 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.RealTimeCapture;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.WPF;
+using GraphicButton = Zenrovio.Shared.Controls.Widgets.GraphicButton;
 
 namespace Zenrovio.Inspire.Main.FittingDecorators
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;

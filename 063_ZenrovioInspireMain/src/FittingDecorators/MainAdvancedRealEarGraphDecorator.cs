@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Zenrovio.Framework.PanelGraphingFramework.Resolver;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Controls.General;

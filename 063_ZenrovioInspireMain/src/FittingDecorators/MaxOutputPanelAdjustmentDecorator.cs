@@ -1,6 +1,5 @@
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Logic.Core;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Inspire.Main.Patterns;
 

@@ -44,9 +44,9 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
             // A null button is skipped by AddButton, so the map may hold fewer than three entries
             // and each loop over it covers only the buttons passed in.
             _Buttons = new Dictionary<Side, GraphicToggleButton>();
-            AddButton(Side.LEFT, buttonLeft);
-            AddButton(Side.BOTH, buttonBinaural);
-            AddButton(Side.RIGHT, buttonRight);
+            AddButton(Side.Left, buttonLeft);
+            AddButton(Side.Both, buttonBinaural);
+            AddButton(Side.Right, buttonRight);
 
             _ButtonRight = buttonRight;
             _ButtonRight.Toggled += ButtonRight_Toggled;

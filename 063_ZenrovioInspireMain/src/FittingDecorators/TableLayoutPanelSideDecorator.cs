@@ -34,7 +34,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
         /// <summary>
         /// Indicates which side(s) should be drawn on table layout panel.
         /// </summary>
-        private Side _side = Side.BOTH;
+        private Side _side = Side.Both;
 
         /// <summary>
         /// The left-most column index of the right-side group.
@@ -271,7 +271,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
                 bottom += Margin.Bottom;
             }
 
-            if (Side == Side.BOTH || Side == Side.RIGHT)
+            if (Side == Side.Both || Side == Side.Right)
             {
                 // Both edge cells in row 0 must exist, because their Left and Right give the
                 // horizontal extent of the outline.
@@ -292,7 +292,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
                 }
             }
 
-            if (Side == Side.BOTH || Side == Side.LEFT)
+            if (Side == Side.Both || Side == Side.Left)
             {
                 if (TableLayoutPanel.GetControlFromPosition(LeftSideLeftColumn, 0) != null && TableLayoutPanel.GetControlFromPosition(LeftSideRightColumn, 0) != null)
                 {

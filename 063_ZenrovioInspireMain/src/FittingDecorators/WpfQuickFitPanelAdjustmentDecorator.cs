@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Logic.Core;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Inspire.Main.Patterns;
 

@@ -16,7 +16,6 @@ using Zenrovio.Inspire.Framework.GlobalResources.Providers;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.Directors;
 using Zenrovio.Inspire.Main.FittingControllers;
-using Zenrovio.Inspire.Main.Properties;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.Widgets.OptionControls;
 using System.Windows.Threading;

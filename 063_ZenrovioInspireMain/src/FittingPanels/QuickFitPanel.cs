@@ -8,6 +8,7 @@ using Zenrovio.Inspire.Framework.GlobalResources.Providers;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.FittingControllers;
 using Zenrovio.Shared.Controls.Widgets;
+using NavigationController = Zenrovio.Inspire.Main.FittingControllers.NavigationController;
 
 namespace Zenrovio.Inspire.Main.FittingPanels
 {

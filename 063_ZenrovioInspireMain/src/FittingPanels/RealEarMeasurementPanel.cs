@@ -19,7 +19,7 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.GlobalResources.Providers;
 using InspireStringEnums;
-using RadioButton = Zenrovio.Shared.Controls.Widgets.OptionControls.RadioButton;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace Zenrovio.Inspire.Main.FittingPanels
 {
@@ -148,7 +148,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 				}
 			}
 
-			return RealEarMode.Unknown;
+			return RealEarMode.None;
 		}
 
 		private void radioGroupRealEarFittingOptions_RadioButtonChecked(object sender, RadioButtonCheckedEventArgs e)
@@ -165,11 +165,11 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 		{
 			switch (row) {
 				case 0:
-					return RealEarMode.MeasuredREM;
+					return RealEarMode.Measured;
 				case 1:
 					return RealEarMode.ZenrovioREM;
 				case 2:
-					return RealEarMode.CustomREM;
+					return RealEarMode.Custom;
 			}
 			// Any row other than 0–2 falls back to the average data, matching the default row of 1
 			// returned below.
@@ -179,11 +179,11 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 		private int GetRowOfRealEarMode(RealEarMode realEarMode)
 		{
 			switch (realEarMode) {
-				case RealEarMode.MeasuredREM:
+				case RealEarMode.Measured:
 					return 0;
 				case RealEarMode.ZenrovioREM:
 					return 1;
-				case RealEarMode.CustomREM:
+				case RealEarMode.Custom:
 					return 2;
 			}
 			// Unknown or unlisted modes map to row 1, the average-data row, which always exists.
@@ -205,14 +205,14 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 			foreach (Side realSetSide in apply.SingleSideIterator) {
 				// Choosing measured data takes away the retry overlay for that ear. Other modes
 				// leave any overlay in place.
-				if (realEarMode == RealEarMode.MeasuredREM & _RetryPanelMap.ContainsKey(realSetSide)) {
+				if (realEarMode == RealEarMode.Measured & _RetryPanelMap.ContainsKey(realSetSide)) {
 					RemoveRetryPanel(realSetSide);
 				}
 			}
 
 			// If neither ear qualified, the combined side stays Unknown and no mode is sent to the
 			// manager.
-			if (apply.Side != Side.Unknown)
+			if (apply.Side != Side.Undefined)
 				RealEarMeasurementManager.SetRealEarMeasurementMode(apply.Side, realEarMode);
 			RefreshCopyButtonEnabledStatus();
 		}
@@ -511,7 +511,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 		}
 		private Boolean AnySideHasREMData()
 		{
-			return !(RealEarMeasurementManager.DetermineREMDataSide(_State.SupportedSide) == Side.Unknown);
+			return !(RealEarMeasurementManager.DetermineREMDataSide(_State.SupportedSide) == Side.Undefined);
 		}
 
 		private SideHelper GetREMSupportedSide()
@@ -529,7 +529,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 		private void DetermineCustomDataMode()
 		{
 			_CustomUsedSideHelper = RealEarMeasurementManager.DetermineCustomUsedSide(State.SupportedSide);
-			if (_CustomUsedSideHelper.Side == Side.Unknown) {
+			if (_CustomUsedSideHelper.Side == Side.Undefined) {
 				// No sides are using custom
 				return;
 			}
@@ -546,7 +546,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 
 		private void UpdateCustomRadioText()
 		{
-			int customIndex = GetRowOfRealEarMode(RealEarMode.CustomREM);
+			int customIndex = GetRowOfRealEarMode(RealEarMode.Custom);
 			if (customIndex >= radioGroupRealEarFittingOptions.RadioButtonRows.Count) {
 				return;
 			}
@@ -702,8 +702,8 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 				// The measured and average rows are enabled only for ears with data. Having a
 				// custom curve also enables the average row, so custom can be switched back to
 				// average.
-				GetRadioButton(checkSide, RealEarMode.MeasuredREM).Enabled = GetRadioButton(checkSide, RealEarMode.ZenrovioREM).Enabled = realSetSide.IsSideIncluded(checkSide);
-				RadioButton CustomRealEarRadioButton = GetRadioButton(checkSide, RealEarMode.CustomREM);
+				GetRadioButton(checkSide, RealEarMode.Measured).Enabled = GetRadioButton(checkSide, RealEarMode.ZenrovioREM).Enabled = realSetSide.IsSideIncluded(checkSide);
+				RadioButton CustomRealEarRadioButton = GetRadioButton(checkSide, RealEarMode.Custom);
 				if (CustomRealEarRadioButton != null) {
 					CustomRealEarRadioButton.Enabled = _CustomUsedSideHelper.IsSideIncluded(checkSide);
 					GetRadioButton(checkSide, RealEarMode.ZenrovioREM).Enabled |= CustomRealEarRadioButton.Enabled;
@@ -729,7 +729,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 		}
 		private void SetTargetFitToolTip(RealEarMode realEarMode)
 		{
-			if (realEarMode == Zenrovio.Hia.Audiology.RealEarMode.MeasuredREM)
+			if (realEarMode == Zenrovio.Hia.Audiology.RealEarMode.Measured)
 			{
 				ToolTip.SetToolTip(this.buttonTargetFit, Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.RealEarMeasurementPanel_TargetFitButton_ToolTip_MeasuredREM));
 			}
@@ -737,7 +737,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 			{
 				ToolTip.SetToolTip(this.buttonTargetFit, Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.RealEarMeasurementPanel_TargetFitButton_ToolTip_ZenrovioData));
 			}
-			else if (realEarMode == Zenrovio.Hia.Audiology.RealEarMode.CustomREM)
+			else if (realEarMode == Zenrovio.Hia.Audiology.RealEarMode.Custom)
 			{
 				ToolTip.SetToolTip(this.buttonTargetFit, Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.RealEarMeasurementPanel_TargetFitButton_ToolTip_CustomREM));
 			}
@@ -1439,7 +1439,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 			roundedCornerPanelInnerRealEarOptions.Margin = new Padding(0);
 			roundedCornerPanelInnerRealEarOptions.Name = "roundedCornerPanelInnerRealEarOptions";
 			roundedCornerPanelInnerRealEarOptions.RightMargin = 1;
-			roundedCornerPanelInnerRealEarOptions.RoundedCornerLocations = RoundedCornerLocations.BottomLeft | RoundedCornerLocations.BottomRight;
+			roundedCornerPanelInnerRealEarOptions.RoundedCornerLocations = RoundedCornerLocations.LeftBottom | RoundedCornerLocations.RightBottom;
 			roundedCornerPanelInnerRealEarOptions.Size = new Size(211, 62);
 			roundedCornerPanelInnerRealEarOptions.TabIndex = 0;
 			roundedCornerPanelInnerRealEarOptions.TopMargin = -3;

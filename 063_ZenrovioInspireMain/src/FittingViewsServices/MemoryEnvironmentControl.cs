@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         {
             var masterInstrument = _Instruments.GetValue(_side);
             var slaveInstrument = _Instruments.GetValue(_side.OtherSide());
-            SetEnvironment(masterInstrument, slaveInstrument, newMemoryEnvironment, _currentSideProvider.CurrentSide == Side.both, telephoneSupport, isMasterStreamer);
+            SetEnvironment(masterInstrument, slaveInstrument, newMemoryEnvironment, _currentSideProvider.CurrentSide == Side.Both, telephoneSupport, isMasterStreamer);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         {
             var masterInstrument = _Instruments.GetValue(_side);
             var slaveInstrument = _Instruments.GetValue(_side.OtherSide());
-            SetEnvironment(slaveInstrument, masterInstrument, newMemoryEnvironment, _currentSideProvider.CurrentSide == Side.both, telephoneSupport, isMasterStreamer);
+            SetEnvironment(slaveInstrument, masterInstrument, newMemoryEnvironment, _currentSideProvider.CurrentSide == Side.Both, telephoneSupport, isMasterStreamer);
         }
 
         /// <summary>

@@ -46,8 +46,8 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         {
             var memoryLists = new GenericPair<InstrumentMemoryList>(new InstrumentMemoryList(), new InstrumentMemoryList());
 
-            var memoryListsLeft = GetAllEnvironmentLists(Side.left);
-            var memoryListsRight = GetAllEnvironmentLists(Side.right);
+            var memoryListsLeft = GetAllEnvironmentLists(Side.Left);
+            var memoryListsRight = GetAllEnvironmentLists(Side.Right);
             // Loops to the larger memory count, so if the sides differ the shorter side's list is
             // indexed past its end and throws.
             var numberOfMemories = Math.Max(memoryListsLeft.Count, memoryListsRight.Count);
@@ -56,10 +56,10 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
                 // One mediator per memory index, shared by the left and right lists, so a
                 // selection on one side can be coordinated with the same memory on the other.
                 var mediator = new SelectableEnvironmentMediator();
-                foreach (var side in Side.both.GetSingleSideIterator())
+                foreach (var side in Side.Both.GetSingleSideIterator())
                 {
                     var control = CreateControl(side, i);
-                    var environmentList = side == Side.left ? memoryListsLeft[i] : memoryListsRight[i];
+                    var environmentList = side == Side.Left ? memoryListsLeft[i] : memoryListsRight[i];
                     var memoryEnvironmentList = SelectableEnvironmentFactory.MakeSelectableEnvironmentList(environmentList, control, mediator);
                     memoryLists.GetValue(side).Add(memoryEnvironmentList);
                     mediator.RegisterMemoryBank(side, memoryEnvironmentList);

@@ -53,7 +53,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         /// </summary>
         public bool IsTinnitusEnabledInAnyMemory()
         {
-            foreach (var side in Side.both.GetSingleSideIterator())
+            foreach (var side in Side.Both.GetSingleSideIterator())
             {
                 var instrument = _fittingModel.GetFittingInstrument(side)?.Instrument;
                 if (instrument != null)
@@ -78,7 +78,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         /// </summary>
         public bool IsAutoSleepEnabled()
         {
-            foreach (var side in Side.both.GetSingleSideIterator())
+            foreach (var side in Side.Both.GetSingleSideIterator())
             {
                 var instrument = _fittingModel.GetFittingInstrument(side)?.Instrument;
                 if (instrument != null)

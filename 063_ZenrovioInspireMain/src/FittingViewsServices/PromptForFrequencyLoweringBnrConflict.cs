@@ -78,7 +78,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         /// </summary>
         public bool IsFrequencyLoweringEnabled(int memoryIndex)
         {
-            foreach (var side in Side.both.GetSingleSideIterator())
+            foreach (var side in Side.Both.GetSingleSideIterator())
             {
                 if (_fittingModel.GetFittingInstrument(side)?.Instrument?.GetMemory(memoryIndex)?.Adjustments["FrequencyTranslationEnabled"]?.Position == 1)
                 {

@@ -13,10 +13,11 @@ using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using InspireStringEnums;
 
-using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
+using FittingGraphs = Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 
 namespace Zenrovio.Inspire.Main.FittingViewsServices
 {
+    using GlobalResources = Zenrovio.Inspire.Framework.GlobalResources;
     [Export(typeof(IPromptToFlattenResponse)), PartCreationPolicy(CreationPolicy.NonShared)]
     public class PromptToFlattenResponse : IPromptToFlattenResponse
     {
@@ -100,7 +101,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         private Side ConvertSideArgumentForCrosTransmitterSide(Side side)
         {
             //Since side can be left/right in the context of a transmitter side transmitter may be left/right we need to adjust it.
-            if (side == Side.Transmitter && this.CrosTransmitterSide != Side.Both)
+            if (side == Side.CrosTransmitter && this.CrosTransmitterSide != Side.Both)
             {
                 if(this.CrosTransmitterSide == Side.Left)
                 {
@@ -118,10 +119,10 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
 
         private string ComposeMessage(Side side, Dictionary<Side, IEnumerable<IMemory>> affectedMemories, string reserveGainOutputString)
         {
-            // The combined "both ears" wording is used only for Side.Transmitter with matching
+            // The combined "both ears" wording is used only for Side.CrosTransmitter with matching
             // index sequences. The side has already been converted, so a transmitter that sits on
             // one ear never reaches this branch.
-            if (side == Side.Transmitter &&
+            if (side == Side.CrosTransmitter &&
                 AreTheSameMemoriesAffectedOnEachSide(affectedMemories))
             {
                 // Right is read as representative because the left and right memory indexes were

@@ -807,7 +807,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
 					realCurve = this.GraphingData.ModelCurves;
 					break;
-				case ViewMode.Output:
+				case ViewMode.OutPut:
 					this.GraphingData.Instrument.GetAdjustmentMinMaxRangeOutput(
 						this.GraphingData.CurrentMemoryIndex,
 						adjustments,
@@ -1197,7 +1197,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 				case CurveInputLevel.Loud:
 					inputLevel = _ComfortsCurves.LoudCurve[frequency];
 					break;
-				case CurveInputLevel.Max:
+				case CurveInputLevel.MaxOutput:
 					inputLevel = _ComfortsCurves.MaxCurve[frequency];
 					break;
 			}

@@ -145,7 +145,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
         public override CurveInputLevel CurveInputLevel
         {
-            get { return CurveInputLevel.Average; }
+            get { return CurveInputLevel.Medium; }
         }
 
         public override double GetModelingLevel(Model model)

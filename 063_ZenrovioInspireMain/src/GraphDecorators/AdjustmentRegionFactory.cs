@@ -23,13 +23,13 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
         {
             switch (inputLevel)
             {
-                case CurveInputLevel.SofterInputLevel:
+                case CurveInputLevel.Soft:
                     return CreateSoftResponseRegion(alpha);
 
-                case CurveInputLevel.AverageInputLevel:
+                case CurveInputLevel.Medium:
                     return CreateAverageResponseRegion(alpha);
 
-                case CurveInputLevel.LoudInputLevel:
+                case CurveInputLevel.Loud:
                     return CreateLoudResponseRegion(alpha);
 
                 case CurveInputLevel.MaxOutput:

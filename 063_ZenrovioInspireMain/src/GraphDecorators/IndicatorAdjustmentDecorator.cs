@@ -15,6 +15,7 @@ using Zenrovio.Inspire.Main.FittingPanels;
 using Curve = Zenrovio.Graphing.GraphControl.Curve;
 using Label = Zenrovio.Graphing.GraphControl.Label;
 using PointF = Zenrovio.Graphing.GraphControl.PointF;
+using CurveType = Zenrovio.Graphing.GraphControl.CurveType;
 
 namespace Zenrovio.Inspire.Main.GraphDecorators
 {

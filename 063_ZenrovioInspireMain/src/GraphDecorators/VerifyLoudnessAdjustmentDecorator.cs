@@ -290,7 +290,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             double[] levels = new double[] { e.DoubleClickedSymbol.Y };
             // Levels are converted before playing; the tone is sent in dB HL.
             ConvertLevels(frequencies, ref levels);
-            LevelUnit levelUnit = LevelUnit.dBHL;
+            LevelUnit levelUnit = LevelUnit.HL;
             // Any tones already playing on this side are stopped before the new one starts.
             this._AudiometerManager.StopTones(Side);
             _AudiometerManager.StartPlayingTones(this.GraphingData.Instrument, !this.GraphingData.IsFittingInstrumentSourceLive, this.Side, frequencies, levels, this._AudiometerManager.SweepSpeed, levelUnit);

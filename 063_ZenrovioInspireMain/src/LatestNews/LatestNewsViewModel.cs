@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using CefSharp;
 using CefSharp.Wpf;
+using LifeSpanHandler = Zenrovio.Inspire.FittingViews.WPF.LifeSpanHandler;
 
 namespace Zenrovio.Inspire.Main.LatestNews
 {

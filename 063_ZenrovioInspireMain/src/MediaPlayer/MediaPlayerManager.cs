@@ -27,6 +27,7 @@ namespace Zenrovio.Inspire.Main.MediaPlayer
     using Zenrovio.Inspire.Framework.WaveForm;
     using Zenrovio.Inspire.GlobalViews.WPF.Dialogs;
     using Zenrovio.Shared.Controls.WPF;
+    using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
     /// <summary>
     /// The <see cref="MediaPlayerManager"/> is used by the Inspire application to launch, display,

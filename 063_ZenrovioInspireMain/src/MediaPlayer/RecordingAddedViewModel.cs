@@ -3,6 +3,7 @@ using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main.MediaPlayer
 {
+    using ICommand = System.Windows.Input.ICommand;
     /// <summary>
     /// Backs the recording-added notice: the text to show and an OK command that closes the host
     /// dialog.

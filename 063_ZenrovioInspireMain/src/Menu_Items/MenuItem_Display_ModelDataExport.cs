@@ -4,7 +4,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.TechnicalToolbox;
-using Zenrovio.Inspire.Framework.HIASessionLogic;
 using Zenrovio.Hia.Cloud.Data;
 
 namespace Zenrovio.Inspire.Main.Menu_Items

@@ -4,7 +4,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog;
 using Zenrovio.Inspire.Main.Directors;
 using Zenrovio.Inspire.Main.Directors.Wpf;
-using Zenrovio.Inspire.FittingViews.WPF.Extensions;
 
 namespace Zenrovio.Inspire.Main.Printing
 {

@@ -34,7 +34,7 @@ namespace Zenrovio.Inspire.Main.Printing
             // has the 65 dB SPL stimulus, frequency output display and 2cc coupler that this
             // report needs.
             bool isInRTMode = _controller.RealTimePresentationMediator.IsRealTimeViewPresented ||
-                              inputStimulus == InputStimulus.Stim65DBSpl && graphType == GraphDisplayType.FrequencyOutput && coupler == Coupler.Zero2CC;
+                              inputStimulus == InputStimulus.Stim65DBSpl && graphType == GraphDisplayType.FrequencyOutput && coupler == Coupler.ZeroCC;
 
             try
             {
@@ -46,7 +46,7 @@ namespace Zenrovio.Inspire.Main.Printing
                         new GraphDisplayModeChange(InputStimulus.Stim65DBSpl,
                                                    GraphDisplayType.FrequencyOutput,
                                                    false,
-                                                   Coupler.Zero2CC,
+                                                   Coupler.ZeroCC,
                                                    null,
                                                    null
                         ));

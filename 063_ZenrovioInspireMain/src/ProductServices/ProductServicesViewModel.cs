@@ -26,6 +26,7 @@ using Zenrovio.Translation;
 
 namespace Zenrovio.Inspire.Main.ProductServices
 {
+    using ICommand = System.Windows.Input.ICommand;
     public class ProductServicesViewModel : PropertyChangedViewModel, IDisposable
     {
         /// <summary>
@@ -454,7 +455,7 @@ namespace Zenrovio.Inspire.Main.ProductServices
 		private string GetSideSelectionParameter()
 		{
 			// Unknown and None send no side parameter. Left, Right and Both map to L, R and B.
-			if (_selectionController.Model.SupportedSide == Side.Unknown || _selectionController.Model.SupportedSide == Side.None)
+			if (_selectionController.Model.SupportedSide == Side.Undefined || _selectionController.Model.SupportedSide == Side.None)
 				return string.Empty;
 
 			return CreateQueryParameter(ParameterNames.SideSelection, ConvertSideToParamValueCode(_selectionController.Model.SupportedSide));

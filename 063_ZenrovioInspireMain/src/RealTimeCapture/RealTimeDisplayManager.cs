@@ -351,7 +351,7 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
         internal void UpdateViewMode()
         {
             if ((_FittingDataManager == null) ||
-                (_DisplaySide == Side.Unknown)||
+                (_DisplaySide == Side.Undefined)||
                 (_DisplaySide == Side.None))
             {
                 return;

@@ -1,11 +1,8 @@
 using InspireStringEnums;
 using Zenrovio.Inspire.Controls.General.WPF;
-using Zenrovio.Inspire.Controls.General.WPF.Properties;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GlobalResources.Localization.Extensions;
 using Zenrovio.Inspire.Framework.GlobalResources.Providers;
 using Zenrovio.Inspire.Framework.WaveForm;
-using Zenrovio.Inspire.Main.WaveForm;
 using Zenrovio.Shared.Controls.Widgets;
 using System;
 using System.ComponentModel;

@@ -163,8 +163,8 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
 			chkView.Checked = _RealTimeCaptureCompositeData.CurveVisible;
 			// Either indicator image may be null when that side has no capture data or an
 			// unhandled data type, which leaves that picture box blank.
-			picRightDataIndicator.Image = GetIndicatorImage( Side.RIGHT );
-			picLeftDataIndicator.Image = GetIndicatorImage( Side.LEFT );
+			picRightDataIndicator.Image = GetIndicatorImage( Side.Right );
+			picLeftDataIndicator.Image = GetIndicatorImage( Side.Left );
 			txtLabel.Text = _RealTimeCaptureCompositeData.Label;
 			txtLabel.LostFocus += new System.EventHandler( txtLabel_LostFocus );
 			picCurveColor.BackColor = _RealTimeCaptureCompositeData.CurveColor;
@@ -321,7 +321,7 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
 			RealTimeCaptureData data;
 
 			//find the appropriate data
-			if ( side == Side.RIGHT )
+			if ( side == Side.Right )
 				data = _RealTimeCaptureCompositeData.RightData;
 			else
 				data = _RealTimeCaptureCompositeData.LeftData;
@@ -333,11 +333,11 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
 			switch ( data.CurrentRealTimeDataType )
 			{
 				case RealTimeDataType.REAL_EAR:
-					return ThemeManager.Instance.GetThemeImage( (side == Side.RIGHT) ? ThemeImage.Right_RealEar : ThemeImage.Left_RealEar );
+					return ThemeManager.Instance.GetThemeImage( (side == Side.Right) ? ThemeImage.Right_RealEar : ThemeImage.Left_RealEar );
 				case RealTimeDataType.SIMULATED_EAR:
-					return ThemeManager.Instance.GetThemeImage( ( side == Side.RIGHT ) ? ThemeImage.Right_SimulatedEar : ThemeImage.Left_SimulatedEar );
+					return ThemeManager.Instance.GetThemeImage( ( side == Side.Right ) ? ThemeImage.Right_SimulatedEar : ThemeImage.Left_SimulatedEar );
 				case RealTimeDataType.SPEECH_MAP:
-					return ThemeManager.Instance.GetThemeImage( ( side == Side.RIGHT ) ? ThemeImage.Right_AdaptiveSpeechMap : ThemeImage.Left_AdaptiveSpeechMap );
+					return ThemeManager.Instance.GetThemeImage( ( side == Side.Right ) ? ThemeImage.Right_AdaptiveSpeechMap : ThemeImage.Left_AdaptiveSpeechMap );
 				default:
 					return null;
 			}
@@ -377,9 +377,9 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
 		{
 			// The indicator is removed from Controls, not hidden, so it is not re-added by later
 			// visibility changes; it stays owned but unparented.
-			if( side == Side.LEFT )
+			if( side == Side.Left )
 				this.Controls.Remove( picLeftDataIndicator );
-			else if( side == Side.RIGHT )
+			else if( side == Side.Right )
 				this.Controls.Remove( picRightDataIndicator );
 		}
 

@@ -13,7 +13,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Shared.Controls.LayoutMgr;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Inspire.Framework.SoundEnvironments;
-using Zenrovio.Framework.Settings;
 using System.Diagnostics;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
@@ -525,7 +524,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration
 					// For a bilateral fitting only one side is measured: left is preferred, right
 					// is used if left is simulated or lacks SoundView, and the active side becomes
 					// None if neither qualifies.
-					case Side.BiLateral:
+					case Side.Binaural:
 
 						if (!_fittingState.IsSideSimulated(Side.Left) && _soundViewSupportedSide.IsSideIncluded(Side.Left))
 						{
@@ -567,7 +566,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration
 				switch (_activeSide)
 				{
 					case Side.Left:
-					case Side.BiLateral:
+					case Side.Binaural:
 						_realTimeManager.StopRealTimeForSoundCalibration(Side.Left);
 						break;
 

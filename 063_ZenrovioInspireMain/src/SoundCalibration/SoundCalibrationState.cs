@@ -31,11 +31,11 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         /// <summary>
         /// Defines private field <strong>_currentStage</strong> as the current stage of the calibration sequence.
         /// </summary>
-        private CalibrationStage _currentStage = CalibrationStage._undefined;
+        private CalibrationStage _currentStage = CalibrationStage.Undefined;
         /// <summary>
         /// Defines private field <strong>_previousStage</strong> as the previous stage of the calibration sequence.
         /// </summary>
-        private CalibrationStage _previousStage = CalibrationStage._undefined;
+        private CalibrationStage _previousStage = CalibrationStage.Undefined;
         /// <summary>
         /// Defines private field <strong>_initializing</strong> as a flag that determines whether the sound calibration state object
         /// is being initialized.
@@ -44,11 +44,11 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         /// <summary>
         /// Defines private field <strong>_currentSpeakerSetup</strong> as the current speaker setup chosen by the user.
         /// </summary>
-        private SpeakerSetup _currentSpeakerSetup = SpeakerSetup._undefined;
+        private SpeakerSetup _currentSpeakerSetup = SpeakerSetup.Undefined;
         /// <summary>
         /// Defines private field <strong>_currentSpeaker</strong> as the currently selected speaker.
         /// </summary>
-        private SpeakerPosition _currentSpeaker = SpeakerPosition._undefined;
+        private SpeakerPosition _currentSpeaker = SpeakerPosition.Undefined;
         /// <summary>
         /// Defines private field <strong>_currentHelpText</strong> as the current help text string.
         /// </summary>
@@ -223,8 +223,8 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
                 else {
                     state = SpeakerCalibrationState.NotCalibrated;
                 }
-                _currentStage = CalibrationStage._undefined;
-                _previousStage = CalibrationStage._undefined;
+                _currentStage = CalibrationStage.Undefined;
+                _previousStage = CalibrationStage.Undefined;
                 _currentHelpText = string.Empty;
                 _buttonInformation = new Hashtable();
                 _speakerInformation = new Hashtable();
@@ -294,7 +294,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         /// <param name="nextPosition">Next position around the speaker ring.</param>
         /// <param name="state">Calibration state of the speaker.</param>
         private void AddSpeaker(SpeakerPosition position, SpeakerPosition nextPosition, SpeakerCalibrationState state) {
-            if (position == SpeakerPosition._undefined) {
+            if (position == SpeakerPosition.Undefined) {
                 throw new ArgumentException(UITranslator.GetString(InspireStringEnum.InspireStringKeys.Error_UndefinedSpeakerPosition_EXT_MSG), "position");
             }
             if (!Initializing) {
@@ -345,7 +345,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         /// <param name="position">Position to get calibration state for.</param>
         /// <returns>Return calibration state.</returns>
         public SpeakerCalibrationState GetCalibrationState(SpeakerPosition position) {
-            SpeakerCalibrationState state = SpeakerCalibrationState._undefined;
+            SpeakerCalibrationState state = SpeakerCalibrationState.Undefined;
             SpeakerInformation information = GetSpeakerInformation(position);
             if (information != null) {
                 state = information.CalibrationState;
@@ -470,7 +470,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         private bool SetStage(CalibrationStage stage) {
             // A stage equal to the current one returns false without refreshing the help text or
             // buttons.
-            if (stage == CalibrationStage._undefined) {
+            if (stage == CalibrationStage.Undefined) {
                 throw new ArgumentException(UITranslator.GetString(InspireStringEnum.InspireStringKeys.Error_CanNotSetUndefinedStageInSoundCalibrationState_EXT_MSG), "stage");
             }
             if (stage == CurrentStage) {
@@ -843,7 +843,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
             switch (button) {
                 case CalibrationButton.Start:
                 switch (stage) {
-                    case CalibrationStage._undefined:
+                    case CalibrationStage.Undefined:
                     case CalibrationStage.Start:
                     case CalibrationStage.Complete:
                     return UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_StartButton_UI_EXT);
@@ -877,7 +877,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         /// <returns>Return true if the button is enabled, false if not.</returns>
         private static bool GetButtonEnabled(CalibrationButton button, CalibrationStage stage) {
             // Before the first stage is set, every button is disabled, including Help.
-            if (stage == CalibrationStage._undefined) {
+            if (stage == CalibrationStage.Undefined) {
                 return false;
             }
             switch (button) {
@@ -959,7 +959,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
             /// <summary>
             /// Defines private field <strong>_calibrationState</strong> as the speaker calibration state.
             /// </summary>
-            private SpeakerCalibrationState _calibrationState = SpeakerCalibrationState._undefined;
+            private SpeakerCalibrationState _calibrationState = SpeakerCalibrationState.Undefined;
             /// <summary>
             /// Defines private field <strong>_position</strong> as the speaker position.
             /// </summary>
@@ -1033,10 +1033,10 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
             public SpeakerInformation(SpeakerPosition position, SpeakerPosition nextPosition) {
                 // Both ends of the ring link must be defined, because the ring walk follows
                 // NextPosition without checking it.
-                if (position == SpeakerPosition._undefined) {
+                if (position == SpeakerPosition.Undefined) {
                     throw new ArgumentException("The speaker position specified cannot be undefined.", "position");
                 }
-                if (nextPosition == SpeakerPosition._undefined) {
+                if (nextPosition == SpeakerPosition.Undefined) {
                     throw new ArgumentException("The next speaker position specified cannot be undefined.", "nextPosition");
                 }
                 _position = position;

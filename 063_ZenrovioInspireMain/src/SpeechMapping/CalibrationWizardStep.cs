@@ -384,7 +384,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                 string messageFormat;
                 // Neither means nothing was calibrated; the message depends on whether one side or
                 // both are in use and on which side is disconnected from live input.
-                if (calibratedSides.Side == Side.Neither)
+                if (calibratedSides.Side == Side.None)
                 {
                     if (currentInputSide.IsSingleSide)
                     {
@@ -407,7 +407,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                     UITranslator.GetString(
                                         InspireStringEnums.InspireStringKeys.SMInstructCancelRightContinueLeft);
                                 break;
-                            case Side.Neither:
+                            case Side.None:
                                 this._WizardDirector.IManipulateWizardControls.InstructionsText =
                                     UITranslator.GetString(
                                         InspireStringEnums.InspireStringKeys.SMInstructWithoutHA);

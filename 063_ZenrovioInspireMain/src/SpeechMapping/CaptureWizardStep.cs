@@ -193,7 +193,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
 
             // Add individual capture if no side is disconnected and there is a reason we must do 
             // left and right individual captures
-            if (this._InitialLiveDisconnectedSideHelper.Side == Side.Neither && this.OneSideAtATimeCaptureRequired)
+            if (this._InitialLiveDisconnectedSideHelper.Side == Side.None && this.OneSideAtATimeCaptureRequired)
             {
                 BasicLogManager.GetLogger(this.GetType()).Info("One side at a time speech map capture being executed");
                 // The reversed iterator sets the order in which the per-side captures run.
@@ -209,7 +209,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
 
                 // Otherwise, do a combined capture -- "All at once"
                 Side singleSide = currentInputSide.GetComplement(this._InitialLiveDisconnectedSideHelper.Side);
-                if (singleSide != Side.Neither) // Nothing to do if complement is Neither, because no live side
+                if (singleSide != Side.None) // Nothing to do if complement is Neither, because no live side
                 {
                     this._captureProcessSteps.Add(
                         new AllAtOnceSpeechMappingCaptureProcessStep(singleSide, this._WizardDirector));
@@ -238,7 +238,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
             // use is disconnected; otherwise capture was incomplete, and Retry is offered with a
             // reason.
             if (currentLiveDisconnect.Side == this._InitialLiveDisconnectedSideHelper.Side
-                || currentSide.GetIntersection(currentLiveDisconnect.Side) == Side.Neither)
+                || currentSide.GetIntersection(currentLiveDisconnect.Side) == Side.None)
             {
                 this._WizardDirector.IManipulateWizardControls.MoveNext();
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Fitting;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Hia.Audiology;
 using System.Windows.Forms;

@@ -2,12 +2,10 @@ using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Fitting;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Inspire.Main.RealTimeCapture;
-using Zenrovio.Inspire.Main.UserPreferences;
 using System.Collections.Generic;
 
 

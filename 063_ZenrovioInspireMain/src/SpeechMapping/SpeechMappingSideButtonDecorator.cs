@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Fitting;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 
 namespace Zenrovio.Inspire.Main.SpeechMapping

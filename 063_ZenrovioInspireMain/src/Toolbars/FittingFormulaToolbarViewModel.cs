@@ -10,14 +10,13 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.UserPreferences;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.Main.Directors;
-using Zenrovio.Inspire.Main.Views.FittingViews.FittingSystemSettingsView;
-using Zenrovio.InspireStringEnums;
 using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 #nullable disable
 namespace Zenrovio.Inspire.Main.Toolbars
@@ -106,7 +105,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
           foreach (Side side in sideHelper.SingleSideIterator)
           {
             FittingFormula currentFittingFormula = this._director.State.GetSideContext(side).CurrentFittingFormula;
-            if (!flag && currentFittingFormula == FittingFormula.NalNl2 && !this.IsCurrentMemoryMusic && CommonFittingDataFunctions.IsAudiogramValid(side, this._director.State.FittingDataManager.Audiogram, currentFittingFormula))
+            if (!flag && currentFittingFormula == FittingFormula.NAL_NL2 && !this.IsCurrentMemoryMusic && CommonFittingDataFunctions.IsAudiogramValid(side, this._director.State.FittingDataManager.Audiogram, currentFittingFormula))
               flag = true;
           }
         }
@@ -231,7 +230,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
         FittingFormula formula = this._director.State.GetSideContext(Side.Right).CurrentFittingFormula;
         // A side whose formula is still Unknown takes the user's preferred formula. The undo
         // stacks are cleared so this initial assignment cannot be undone as a user change.
-        if (formula == FittingFormula.Unknown)
+        if (formula == FittingFormula.Undefined)
         {
           formula = (FittingFormula) UserPreferencesManagerProxy.Manager.GetIntPreference(UserPreference.FormulaRegularized);
           this._director.State.GetSideContext(Side.Right).CurrentFittingFormula = formula;
@@ -244,7 +243,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
       if (this._director != null && this._director.State.GetSideContext(Side.Left).Instrument != null)
       {
         FittingFormula formula = this._director.State.GetSideContext(Side.Left).CurrentFittingFormula;
-        if (formula == FittingFormula.Unknown)
+        if (formula == FittingFormula.Undefined)
         {
           formula = (FittingFormula) UserPreferencesManagerProxy.Manager.GetIntPreference(UserPreference.FormulaRegularized);
           this._director.State.GetSideContext(Side.Left).CurrentFittingFormula = formula;
@@ -321,7 +320,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
           // Keeps a formula that the list manager no longer offers selectable when an ear already
           // uses it, so the combo can still show the current value. Unknown is kept out for single
           // sides only.
-          if (currentFittingFormula != FittingFormula.None && !observableCollection.Contains(currentFittingFormula) && currentFittingFormula != FittingFormula.Unknown)
+          if (currentFittingFormula != FittingFormula.Undefined && !observableCollection.Contains(currentFittingFormula) && currentFittingFormula != FittingFormula.Undefined)
             observableCollection.Add(currentFittingFormula);
         }
       }
@@ -332,13 +331,13 @@ namespace Zenrovio.Inspire.Main.Toolbars
           FittingFormula currentFittingFormula = this._director.State.GetSideContext(Side.Left).CurrentFittingFormula;
           // The binaural branch does not filter Unknown; that path feeds
           // GetFittingFormulaFromName, which assumes every formula has a list item.
-          if (currentFittingFormula != FittingFormula.None && !observableCollection.Contains(currentFittingFormula))
+          if (currentFittingFormula != FittingFormula.Undefined && !observableCollection.Contains(currentFittingFormula))
             observableCollection.Add(currentFittingFormula);
         }
         if (this._director.State.SupportedSide.IsSideIncluded(Side.Right))
         {
           FittingFormula currentFittingFormula = this._director.State.GetSideContext(Side.Right).CurrentFittingFormula;
-          if (currentFittingFormula != FittingFormula.None && !observableCollection.Contains(currentFittingFormula))
+          if (currentFittingFormula != FittingFormula.Undefined && !observableCollection.Contains(currentFittingFormula))
             observableCollection.Add(currentFittingFormula);
         }
       }
@@ -498,7 +497,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
               fittingInstrument.ModelAndTargetParameters.FittingFormula = formulaFromName.FittingFormula;
               // NAL-NL2 always triggers a best fit, even when the BestFitFormulaChange preference
               // is off.
-              if (((TargetAccessUserPreferencesFacade) this._director.State.TargetUserPreferences).BestFitFormulaChange || formulaFromName.FittingFormula == FittingFormula.NalNl2)
+              if (((TargetAccessUserPreferencesFacade) this._director.State.TargetUserPreferences).BestFitFormulaChange || formulaFromName.FittingFormula == FittingFormula.NAL_NL2)
                 this._director.State.DoBestFit(side1, BestFitMode.UserScenario);
               break;
             }
@@ -507,7 +506,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
             {
               this._director.State.FittingDataManager.GetInstrument(Side.Right).ModelAndTargetParameters.FittingFormula = formulaFromName.FittingFormula;
               this._director.State.FittingDataManager.GetInstrument(Side.Left).ModelAndTargetParameters.FittingFormula = formulaFromName.FittingFormula;
-              if (((TargetAccessUserPreferencesFacade) this._director.State.TargetUserPreferences).BestFitFormulaChange || formulaFromName.FittingFormula == FittingFormula.NalNl2)
+              if (((TargetAccessUserPreferencesFacade) this._director.State.TargetUserPreferences).BestFitFormulaChange || formulaFromName.FittingFormula == FittingFormula.NAL_NL2)
                 this._director.State.DoBestFit(this._director.State.CurrentSide, BestFitMode.UserScenario);
               break;
             }

@@ -29,10 +29,10 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Cloud.Data;
-using Zenrovio.Zenrovio.Inspire.TechnicalToolbox;
 
 namespace Zenrovio.Inspire.Main.Toolbars
 {
+    using ICommand = System.Windows.Input.ICommand;
     public class TopToolbarViewModel : PropertyChangedViewModel
     {
         private IFittingView _fittingView;

@@ -2,7 +2,6 @@
 
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer.AdjustRelaxHack;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Hia.Audiology;
@@ -38,7 +37,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 
 		public override string DetailTitle
 		{
-			get { return GlobalResources.UITranslator.GetString( GlobalResources.UITranslator.ObtainInspireStringKey( AcousticAnalyzerApplication.AcousticAnalyzerTitle ) ); }
+			get { return UITranslator.GetString( InspireStringEnums.InspireStringKeys.AcousticAnalyzerTitle ); }
 		}
 
 		public override bool IsGoLiveVisible

@@ -67,7 +67,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 			// does nothing.
 			Memories = _currentMemoryIndexProvider == null
 				? Enumerable.Empty<MemorySelectorViewModel>()
-				: memorySelectorViewModelFactory.CreateMemories(_currentMemoryIndexProvider.CurrentMemoryIndex, MemoryItem_PropertyChanged, Side.BothSides, true, false, true);
+				: memorySelectorViewModelFactory.CreateMemories(_currentMemoryIndexProvider.CurrentMemoryIndex, MemoryItem_PropertyChanged, Side.Binaural, true, false, true);
 		}
 
 		protected override void OnPropertyChanged(string propertyName)

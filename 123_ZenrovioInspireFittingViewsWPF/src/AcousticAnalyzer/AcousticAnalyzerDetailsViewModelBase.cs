@@ -1,7 +1,5 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
-using Zenrovio.Inspire.FittingViews.WPF.Adjustments.Interfaces;
-using Zenrovio.Inspire.FittingViews.WPF.CollectionAdapters;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Shared.Controls.WPF;
 using System;

@@ -163,14 +163,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                 switch (this.CurrentSide)
                 {
                     case Side.Left:
-                        return this._LeftFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveDirectionalityPlus);
+                        return this._LeftFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus);
 
                     case Side.Right:
-                        return this._RightFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveDirectionalityPlus);
+                        return this._RightFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus);
 
                     case Side.Both:
-                        return this._LeftFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveDirectionalityPlus)
-                            || this._RightFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveDirectionalityPlus);
+                        return this._LeftFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus)
+                            || this._RightFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus);
 
                     case Side.None:
                     default:

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Zenrovio.Inspire.Controls.General.WPF;
+using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 {

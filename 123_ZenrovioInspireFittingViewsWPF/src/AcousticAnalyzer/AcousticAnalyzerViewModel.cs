@@ -217,12 +217,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 
         public bool IsSpatialHearingSupportedForCurrentSide
         {
-            get { return SideSupportsAudiologyFeature(AudiologyFeature.SpatialHearingEnabled, CurrentSide); }
+            get { return SideSupportsAudiologyFeature(AudiologyFeature.SpatialHearing, CurrentSide); }
         }
 
         public bool IsSpatialHearingSupported
         {
-            get { return SideSupportsAudiologyFeature(AudiologyFeature.SpatialHearingEnabled, SupportedSide); }
+            get { return SideSupportsAudiologyFeature(AudiologyFeature.SpatialHearing, SupportedSide); }
         }
 
         [Import("AllowCustomMemoriesInAcousticAnalyzer", AllowDefault = true)]

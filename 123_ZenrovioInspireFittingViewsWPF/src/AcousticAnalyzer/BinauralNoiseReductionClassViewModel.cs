@@ -264,7 +264,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             // must run before the tier check, which dereferences both instruments.
             if (_LeftFI.Instrument == null || _RightFI.Instrument == null)
             {
-                this.InformationPopupText = UITranslator.GetString(GlobalResourceKeys.Fitting.Learning.MixedGeneration_UnsupportedMsg);
+                this.InformationPopupText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.MixedGeneration_UnsupportedMsg);
                 this.ShowInformationIcon = true;
                 return;
             }
@@ -272,7 +272,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             if (_LeftFI.Instrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier() 
                 != _RightFI.Instrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier())
             {
-                this.InformationPopupText = UITranslator.GetString(GlobalResourceKeys.Fitting.Learning.MixedTiers_UnsupportedMsg);
+                this.InformationPopupText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.MixedTiers_UnsupportedMsg);
                 this.ShowInformationIcon = true;
                 return;
             }
@@ -408,7 +408,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                 return false;
             }
 
-            return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MeBinauralNoiseReduction);
+            return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BinauralNoiseReduction);
         }
 
         #endregion

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
-using Zenrovio.Inspire.FittingViews.WPF.ExternalDispenserViewModels;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using InspireStringEnums;

@@ -7,10 +7,8 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.FittingViews.WPF.ExternalDispenserViewModels;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
-using Zenrovio.Inspire.FittingViews.WPF.RemoteProgrammer.Tatra100CommonViewModels;
 using InspireStringEnums;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
@@ -184,7 +182,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                 if (Instruments.Either((FittingInstrument fi, Side side) =>
                 {
                     return fi.Instrument != null &&
-                            (fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.EarToEarWireless) ||
+                            (fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarCommunication) ||
                              fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.UnitedFitting));
                 }))
                 {
@@ -363,7 +361,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                     // "0" as unpaired, while the other features treat an empty address as
                     // unpaired. An NFMI CROS device does not count under UnitedFitting.
                     FittingInstrument fi = GetInstrument(SupportedSide);
-                    if (fi.Instrument.Has(AudiologyFeature.BasicWireless) && fi.Instrument.PairAddress != "0")
+                    if (fi.Instrument.Has(AudiologyFeature.Wireless) && fi.Instrument.PairAddress != "0")
                     {
                         isEarToEarSupported = true;
                     }

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
-using Zenrovio.Hia.Audiology.Fitting;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.FittingViews.WPF.Memories;
 

@@ -6,7 +6,6 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
-using Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer.AdjustRelaxHack;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 {
@@ -36,7 +35,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 
 		public override string DetailTitle
 		{
-			get { return GlobalResources.UITranslator.GetString( GlobalResources.UITranslator.ObtainInspireStringKey( AcousticAnalyzerApplication.TuneYourBackgroundNoiseTitle ) ); }
+			get { return UITranslator.GetString( InspireStringEnums.InspireStringKeys.TuneYourBackgroundNoiseTitle ); }
 		}
 
 		public override bool IsGoLiveVisible

@@ -2,7 +2,6 @@
 
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer.AdjustRelaxHack;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
 using Zenrovio.Hia.Audiology;
 using System;
@@ -45,7 +44,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 
 		public override string DetailTitle
 		{
-			get { return GlobalResources.UITranslator.GetString( GlobalResources.UITranslator.ObtainInspireStringKey( AcousticAnalyzerApplication.AdjustYourSoundQualityTitle ) ); }
+			get { return UITranslator.GetString( InspireStringEnums.InspireStringKeys.AdjustYourSoundQualityTitle ); }
 		}
 
 		public override bool IsGoLiveVisible

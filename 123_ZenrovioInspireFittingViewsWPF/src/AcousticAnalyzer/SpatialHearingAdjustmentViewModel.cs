@@ -149,7 +149,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             }
 
             // The audiogram is processed binaurally with VAC before its ATL curves are read below.
-            Audiogram.DoAudiogramProcessing(Side.Binaural, FittingFormula.VAC);
+            AudiogramProcessor.DoAudiogramProcessing(Audiogram, Side.Binaural, FittingFormula.VAC);
             
             // The left instrument is preferred when it is present, so "LeftATL" is the curve for
             // whichever side was picked. That may be the right ear.
@@ -166,7 +166,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 
             // Candidacy uses the chosen instrument's pediatric group and fitting formula, plus the
             // other side's formula.
-            var allCandidate = Audiogram.TranslateATLCurve(LeftATL).IsSpatialHearingBestFitCandidate(mda.PediatricGroup, RightATL, mda.FittingFormula, Instr.GetOtherSideFittingFormula());
+            var allCandidate = CommonFunctions.IsSpatialHearingBestFitCandidate(Audiogram.TranslateATLCurve(LeftATL), mda.PediatricGroup, RightATL, mda.FittingFormula, CommonFittingDataFunctions.GetOtherSideFittingFormula(Instr));
 
             Zenrovio.DataTracking.TrackData.TrackSpatialHearingManualChange(allCandidate, enable);
         }

@@ -3,10 +3,8 @@ using Zenrovio.Hia.Audiology.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
-using Zenrovio.Inspire.FittingViews.WPF.AlertBoard.Adjustments;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.AutoSoundManager;
 using System;
 using System.Collections.Generic;
 
@@ -59,11 +57,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
         {
 
             // Only show attached memory in state, if capable instrument is present.
-            InstrumentInterfaces.IAudiologyInstrument leftMemoryInstrument = GetInstrument(Side.LeftOrMono)?.Instrument;
+            InstrumentInterfaces.IAudiologyInstrument leftMemoryInstrument = GetInstrument(Side.Left)?.Instrument;
             // Either instrument may be absent (for example in a monaural fitting); the
             // null-conditional leaves the reference null so the checks below fall back to false
             // instead of throwing.
-            InstrumentInterfaces.IAudiologyInstrument rightMemoryInstrument = GetInstrument(Side.RightOrMono)?.Instrument;
+            InstrumentInterfaces.IAudiologyInstrument rightMemoryInstrument = GetInstrument(Side.Right)?.Instrument;
 
             // Each ear is tested against the same memory index; a missing instrument on a side
             // always yields false for that side.
@@ -94,8 +92,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                                                           isLeftTPMemoryInState,
                                                           leftForExpertSoundIsEnabled,
                                                           rightForExpertSoundIsEnabled,
-                                                          GetInstrument(Side.RightOrMono),
-                                                          GetInstrument(Side.LeftOrMono),
+                                                          GetInstrument(Side.Right),
+                                                          GetInstrument(Side.Left),
                                                           isCustomMemory);
         }
 
@@ -145,14 +143,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                 AudiogramProcessor.DoAudiogramProcessing(audiogram, Side.Binaural, FittingFormula.ExpertSoundV1);
                 // The right curve is translated before the check and the left curve is passed as
                 // is, so the two sides reach the candidate check in different forms.
-                AudiogramCurve rightATL = audiogram.GetATLCurve(Side.RightOrMono);
-                AudiogramCurve leftATL = audiogram.GetATLCurve(Side.LeftOrMono);
+                AudiogramCurve rightATL = audiogram.GetATLCurve(Side.Right);
+                AudiogramCurve leftATL = audiogram.GetATLCurve(Side.Left);
 
                 candidate = CommonFunctions.IsSpatialHearingBestFitCandidate(Audiogram.TranslateATLCurve(rightATL),
                                                                                   tpFittingMDA.PediatricGroup,
                                                                                   leftATL,
                                                                                   tpFittingMDA.FittingFormula,
-                                                                                  tesla.GetOtherSideFittingFormula());
+                                                                                  CommonFittingDataFunctions.GetOtherSideFittingFormula(tesla));
             }
             // Stays false unless the MDA check above passed and the candidate check agreed.
             return candidate;

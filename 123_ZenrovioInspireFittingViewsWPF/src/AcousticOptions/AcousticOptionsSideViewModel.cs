@@ -191,7 +191,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
             // Only a real vent is matched here. First throws if the list holds no vent with that
             // value, for example when it still holds earbuds.
-            if (e.NewAcousticOption.EarpieceType != EarpieceType.ZenrovioEarbud && e.NewAcousticOption.Vent != ModelingVent.Invalid)
+            if (e.NewAcousticOption.EarpieceType != EarpieceType.ZenrovioEarbud && e.NewAcousticOption.Vent != ModelingVent.Unknown)
             {
                 _SelectedVent = Vents.First(x => x != emptyPair && (ModelingVent)x.Key == e.NewAcousticOption.Vent);
                 RaisePropertyChanged(() => SelectedVent);
@@ -296,9 +296,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
             var stockPair = new AcousticOptionsElement()
             {
-                Key = RICReceiverTypeEnum.Stock,
+                Key = RICReceiverTypeEnum.StockReceiver,
                 DisplayText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AcousticOptionsSide_Stock_Text),
-                IsRecommended = AcousticOptionsSideManager.IsRecommendedReceiverType(RICReceiverTypeEnum.Stock)
+                IsRecommended = AcousticOptionsSideManager.IsRecommendedReceiverType(RICReceiverTypeEnum.StockReceiver)
             };
             receiverTypes.Add(stockPair);
 
@@ -345,7 +345,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
             {
                 foreach (var option in AcousticOptionsSideManager.AvailableVents)
                 {
-                    if (option != ModelingVent.Invalid)
+                    if (option != ModelingVent.Unknown)
                     {
                         var pair = new AcousticOptionsElement()
                         {
@@ -364,7 +364,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
             {
                 foreach (var option in AcousticOptionsSideManager.AvailableEarbudss)
                 {
-                    if (option != EarbudType.Invalid)
+                    if (option != EarbudType.Unknown)
                     {
                         var pair = new AcousticOptionsElement()
                         {
@@ -396,7 +396,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                 // receiver uses the stock text, and anything else uses the plain text.
                 string displayText = AcousticOptionsSideManager.IsInstrumentABTE && AcousticOptionsSideManager.SelectedAcousticOption.ConnectorType == Connector.ThinTube
                     ? option.GetCatStringForBTEThinTube()
-                    : ReceiverChangeSideManager.IsARic && ReceiverChangeSideManager.DisplayReceiverType == RICReceiverTypeEnum.Stock
+                    : ReceiverChangeSideManager.IsARic && ReceiverChangeSideManager.DisplayReceiverType == RICReceiverTypeEnum.StockReceiver
                     ? option.GetCatStringForRICStock()
                     : option.GetCatString();
 
@@ -938,7 +938,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
                 // When earpieces are supported, a missing or Invalid earpiece disables the vent
                 // choice.
-                var checkVent = AcousticOptionsSideManager.SupportsEarpiece && (SelectedEarpiece == null || (EarpieceType)SelectedEarpiece.Key == EarpieceType.Invalid);
+                var checkVent = AcousticOptionsSideManager.SupportsEarpiece && (SelectedEarpiece == null || (EarpieceType)SelectedEarpiece.Key == EarpieceType.Unknown);
 
                 return !IsEmptyOptionSelected && !checkVent;
             }

@@ -1043,7 +1043,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                     LeftVentText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AcousticOptionsClosedVent);
                     ShowInfoButton = Visibility.Visible;
                 }
-                else if (_LeftFI.AcousticOptionSideManager.SelectedAcousticOption.EarpieceType == EarpieceType.EarBud)
+                else if (_LeftFI.AcousticOptionSideManager.SelectedAcousticOption.EarpieceType == EarpieceType.Earbud)
                 {
                     LeftVentText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AcousticOptionsEarbud);
                     LeftVentToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AcousticOptionsEarbudToolTip);
@@ -1059,7 +1059,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                     RightVentText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AcousticOptionsClosedVent);
                     ShowInfoButton = Visibility.Visible;
                 }
-                else if (_RightFI.AcousticOptionSideManager.SelectedAcousticOption.EarpieceType == EarpieceType.EarBud)
+                else if (_RightFI.AcousticOptionSideManager.SelectedAcousticOption.EarpieceType == EarpieceType.Earbud)
                 {
                     RightVentText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AcousticOptionsEarbud);
                     RightVentToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AcousticOptionsEarbudToolTip);
@@ -1184,7 +1184,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                 }
                 else if (instConfiguration.ProductFamily.IsLionOrNightHawkProductFamily())
                     path = instConfiguration.Style == Style.RICFull ? "lion ric13.png" : "Milan_RIC312Rocker.png";
-                else if (instConfiguration.ProductFamily.IsMedtronicMedBoneProductFamily())
+                else if (instConfiguration.ProductFamily.IsPelvitixMedBoneProductFamily())
                     path = "medtronic_magnitude.png";
                 else if (instConfiguration.ProductFamily.IsPigOrPandaProductFamily() ||
                          instConfiguration.ProductFamily.IsPythonProductFamily() ||
@@ -1331,19 +1331,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                         case EarpieceType.DomeClosed:
                             return new BitmapImage(new Uri("Images/bte_thintube_earmold.png", UriKind.Relative));
 
-                        case EarpieceType.EarBud:
+                        case EarpieceType.Earbud:
                             switch ((EarbudType)sideVM.SelectedVent.Key)
                             {
-                                case EarbudType.EarbudComfortOcclude:
+                                case EarbudType.Occluded:
                                     return new BitmapImage(new Uri("Images/earbud_comfort_Occluded.png", UriKind.Relative));
 
-                                case EarbudType.EarbudComfortOpen:
+                                case EarbudType.Open:
                                     return new BitmapImage(new Uri("Images/earbud_comfort_Open.png", UriKind.Relative));
 
-                                case EarbudType.EarbudPowerdome:
+                                case EarbudType.Power:
                                     return new BitmapImage(new Uri("Images/earbud_Powerdome.png", UriKind.Relative));
 
-                                case EarbudType.EarbudSleeve:
+                                case EarbudType.Sleeve:
                                     return new BitmapImage(new Uri("Images/earbud_Sleeve.png", UriKind.Relative));
                             }
 
@@ -1371,19 +1371,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                     case EarpieceType.DomeClosed:
                         return new BitmapImage(new Uri("Images/earmold_RIC.png", UriKind.Relative));
 
-                    case EarpieceType.EarBud:
+                    case EarpieceType.Earbud:
                         switch ((EarbudType)sideVM.SelectedVent.Key)
                         {
-                            case EarbudType.EarbudComfortOcclude:
+                            case EarbudType.Occluded:
                                 return new BitmapImage(new Uri("Images/earbud_comfort_Occluded.png", UriKind.Relative));
 
-                            case EarbudType.EarbudComfortOpen:
+                            case EarbudType.Open:
                                 return new BitmapImage(new Uri("Images/earbud_comfort_Open.png", UriKind.Relative));
 
-                            case EarbudType.EarbudPowerdome:
+                            case EarbudType.Power:
                                 return new BitmapImage(new Uri("Images/earbud_Powerdome.png", UriKind.Relative));
 
-                            case EarbudType.EarbudSleeve:
+                            case EarbudType.Sleeve:
                                 return new BitmapImage(new Uri("Images/earbud_Sleeve.png", UriKind.Relative));
                         }
                         break;
@@ -1547,7 +1547,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                     IAudiologyInstrument instrument = GetInstrument(side).Instrument;
                     // Only BTEs with self check on the current sides have their baseline data
                     // cleared.
-                    if (instrument.Has(AudiologyFeature.SelfCheck) &&
+                    if (instrument.Has(AudiologyFeature.SelfDiagnostics) &&
                         GetDeviceType(instrument) == DeviceType.BTE)
                     {
                         (instrument as Zenrovio.Hia.Audiology.InstrumentBase.Hia.HIAInstrument).ClearSelfCheckData();
@@ -1727,7 +1727,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
         {
             foreach (Side side in Side.Both.GetSingleSideIterator())
             {
-                if (CurrentSide.IsSideIncluded(side) && GetInstrument(side).Instrument.Has(AudiologyFeature.SelfCheck))
+                if (CurrentSide.IsSideIncluded(side) && GetInstrument(side).Instrument.Has(AudiologyFeature.SelfDiagnostics))
                 {
                     return true;
                 }

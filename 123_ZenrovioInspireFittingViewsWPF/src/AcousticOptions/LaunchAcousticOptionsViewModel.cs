@@ -4,9 +4,7 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.FittingViews.WPF.AcousticPlumbing;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
-using Zenrovio.Inspire.FittingViews.WPF.CardinalViewModels.Controls;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Hia.Audiology;
@@ -211,7 +209,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 				var sideParser = new SideHelper();
 				foreach( var side in SupportedSide.GetSingleSideIterator() )
 				{
-					if( GetInstrument( side ).Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.ResistiveIDSwitchSupport ) )
+					if( GetInstrument( side ).Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.ResistiveID ) )
 					{
 						sideParser.Add( side );
 					}
@@ -232,7 +230,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 				foreach (var side in SupportedSide.GetSingleSideIterator())
 				{
 					var fittingInstrument = GetInstrument( side );
-					if (fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveIDSwitchSupport) &&
+					if (fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ResistiveID) &&
 						(!fittingInstrument.ReceiverChangeSideManager.RIDPollingHasBegun) &&
 						 fittingInstrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Transmitter)
 					{
@@ -251,7 +249,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 			// whether the vent is shown with measurements.
 			string strLeft = _LeftFI.Instrument != null ? GetStatusText( _LeftAcousticOptionsManager, _LeftFI.ReceiverChangeSideManager, _LeftFI.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.AmplifiedVentSupport ) ) : string.Empty;
 			string strRight = _RightFI.Instrument != null ? GetStatusText( _RightAcousticOptionsManager, _RightFI.ReceiverChangeSideManager, _RightFI.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.AmplifiedVentSupport ) ) : string.Empty;
-			var title = GlobalResources.UITranslator.GetString( GlobalResources.UITranslator.ObtainInspireStringKey( AcousticAnalyzer2.AcousticAnalyzer2Keys.AAOptions ) );
+			var title = UITranslator.GetString( InspireStringEnums.InspireStringKeys.AAOptions );
 			Status = new BinauralToolTip( CurrentSide, title, strLeft, strRight, CrosTransmitterSide );
 		}
 
@@ -281,7 +279,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 					// With gain the text reads "<gain> <translated gain label> <earbud or vent>",
 					// formatted with the invariant culture.
 					result = string.Format( System.Globalization.CultureInfo.InvariantCulture, "{0} {1} {2}", receiverSideManager.CurrentMatrix.Gain,
-						GlobalResources.UITranslator.GetString( GlobalResources.UITranslator.ObtainInspireStringKey( InspireStringEnums.InspireStringKeys.PackageAAdGain ) ), receiverString );
+						UITranslator.GetString( InspireStringEnums.InspireStringKeys.PackageAAdGain ), receiverString );
 				}
 			}
 			else if( sideManager.IsInstrumentABTE )

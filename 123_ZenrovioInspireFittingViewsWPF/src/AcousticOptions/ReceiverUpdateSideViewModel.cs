@@ -5,13 +5,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
     using InspireStringEnums;
 
-    using Zenrovio.Hia.Audiology.Framework.Resource;
     using Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing;
     using Zenrovio.Inspire.Framework.GlobalResources;
     using Zenrovio.Hia.Audiology.Definition;
     using Zenrovio.Shared.Controls.WPF;
 
-    using Translator;
 
     /// <summary>
     /// Per-ear view state for a receiver change. Setting UpdateMatrix, PercentComplete or Status
@@ -113,7 +111,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
             }
             // An empty event after completion must not clear UpdateMatrix, since that would drop
             // Status from Completed back to None.
-            if (this.Status == ReceiverChangeUpdateState.Completed && e.NewMatrix == null && e.NewReceiverType == RICReceiverTypeEnum.NotSet)
+            if (this.Status == ReceiverChangeUpdateState.Completed && e.NewMatrix == null && e.NewReceiverType == RICReceiverTypeEnum.NoReceiverType)
             {
                 return;
             }

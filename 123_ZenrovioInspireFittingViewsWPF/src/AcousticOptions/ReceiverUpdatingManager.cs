@@ -9,7 +9,6 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
     using Zenrovio.Hia.Audiology;
     using Zenrovio.Hia.Audiology.Definition;
-    using Zenrovio.Hia.Audiology.Framework.Resource;
     using Zenrovio.Inspire.Framework.CustomMessageCore;
     using Zenrovio.Inspire.Framework.FittingLogicCore;
     using Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing;
@@ -17,7 +16,6 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
     using Zenrovio.Inspire.Framework.GlobalResources;
     using Zenrovio.Shared.Controls.WPF;
 
-    using Translator;
 
     using ReceiverChangeData = Zenrovio.Inspire.Framework.FittingLogicCore.FeatureCommandParameters.ReceiverChangeData;
 
@@ -189,7 +187,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                 FeatureCommandCompletionInfo info = e.GetCompletedInfo(side);
                 if (info != null)
                 {
-                    if (info.CompletedStatus == FeatureCommandCompletedStatus.Success)
+                    if (info.CompletedStatus == FeatureCommandCompletedStatus.SuccessfullyCompleted)
                     {
                         if (side == Side.Right)
                         {
@@ -249,7 +247,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
             // Completed only when the overall result is Success and every side that was asked for
             // also succeeded; anything else leaves Status at Pending.
-            if (e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Success && (!this.sideToUpdate.IsSideIncluded(Side.Left) || this.SuccessfullyUpdatedSide.IsSideIncluded(Side.Left)) && (!this.sideToUpdate.IsSideIncluded(Side.Right) || this.SuccessfullyUpdatedSide.IsSideIncluded(Side.Right)))
+            if (e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.SuccessfullyCompleted && (!this.sideToUpdate.IsSideIncluded(Side.Left) || this.SuccessfullyUpdatedSide.IsSideIncluded(Side.Left)) && (!this.sideToUpdate.IsSideIncluded(Side.Right) || this.SuccessfullyUpdatedSide.IsSideIncluded(Side.Right)))
             {
                 this.Status = ReceiverChangeUpdateState.Completed;
             }

@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             }
         }
 
-        public static void AttemptDispose(object obj)
+        public static void AttemptDispose(this object obj)
         {
             IDisposable disposable = obj as IDisposable;
             if (disposable != null)

@@ -136,7 +136,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             }
             // No requested ear yielded an adjustment, so there is nothing to bind and the caller
             // receives null.
-            if (adjustments.NonDefaultSide == Side.NotDefined)
+            if (adjustments.NonDefaultSide == Side.Undefined)
             {
                 return null;
             }

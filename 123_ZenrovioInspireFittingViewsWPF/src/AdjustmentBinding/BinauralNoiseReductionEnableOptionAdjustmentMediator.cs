@@ -24,7 +24,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
         {
             SideHelper selectableSides = new SideHelper();
             // When changes apply binaurally, both sides are checked even if only one was clicked.
-            foreach (Side eachSide in (ApplyChangesBinaurally() ? Side.BOTH : side).GetSingleSideIterator())
+            foreach (Side eachSide in (ApplyChangesBinaurally() ? Side.Binaural : side).GetSingleSideIterator())
             {
                 Controls.General.WPF.IOptionAdjustmentChoice choice = GetChoiceFromId(eachSide, id);
                 if (ChoiceCanBeSelected(eachSide, choice) && CheckForConflict(choice))
@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 
             // The user is prompted at most once, however many sides conflict. Declining cancels
             // the selection on every side.
-            if (selectableSides.Side == Side.NONE || PromptForFrequencyLoweringBnrConflict.PromptUserToChangeFrequencyLowering())
+            if (selectableSides.Side == Side.None || PromptForFrequencyLoweringBnrConflict.PromptUserToChangeFrequencyLowering())
             {
                 base.SetSelected(side, id);
             }   

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Controls.General.WPF;
-using Zenrovio.Inspire.Framework.Communications.FittingAdjustments.Noah;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding

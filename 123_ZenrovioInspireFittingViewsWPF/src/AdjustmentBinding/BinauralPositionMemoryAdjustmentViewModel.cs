@@ -2,13 +2,9 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Fitting.Undo.UndoObjects;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
-using Zenrovio.Inspire.Framework.FittingLogicCore.FittingMemories;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Undo;
-using Zenrovio.InspireSupport;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 {

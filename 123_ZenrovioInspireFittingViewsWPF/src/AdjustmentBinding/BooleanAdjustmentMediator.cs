@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                 // The transaction is opened before either side changes so both per-side undo
                 // entries nest inside it, and it is disposed only after both sides are set.
                 var txn = this.CreateDefaultBinauralUndoTransaction(position);
-                foreach (var singleSide in SideHelper.BinauralSingleSideIterator)
+                foreach (var singleSide in SideHelper.GenericBinauralSingleSideIterator)
                 {
                     var adjustment = BooleanAdjustments.GetValue(singleSide);
                     // In binaural mode a side is skipped when it is missing, disabled, or its

@@ -9,6 +9,7 @@ using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 {

@@ -163,10 +163,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                     undoSide = Side.Left;
                     switch (rightChange)
                     {
-                        case AdjustmentChange.Increment:
+                        case AdjustmentChange.Increase:
                             innerUndoText = (string)IncrementCommand.ToolTip;
                             break;
-                        case AdjustmentChange.Decrement:
+                        case AdjustmentChange.Decrease:
                             innerUndoText = (string)DecrementCommand.ToolTip;
                             break;
                         default:
@@ -179,10 +179,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                     undoSide = Side.Right;
                     switch (leftChange)
                     {
-                        case AdjustmentChange.Increment:
+                        case AdjustmentChange.Increase:
                             innerUndoText = (string)IncrementCommand.ToolTip;
                             break;
-                        case AdjustmentChange.Decrement:
+                        case AdjustmentChange.Decrease:
                             innerUndoText = (string)DecrementCommand.ToolTip;
                             break;
                         default:

@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
         protected override bool EnvironmentDependentApplyChangesBinaurally(Side side, object id)
         {
             if (AdjustmentViewModels.NonDefaultSide == Side.Binaural)
-                foreach (var someSide in SideHelper.BinauralSingleSideIterator)
+                foreach (var someSide in SideHelper.GenericBinauralSingleSideIterator)
                 {
                     if (AdjustmentViewModels.GetValue(someSide).AvailableChoices.Where(o => Equals(o.ID, id)).
                           FirstOrDefault() == null)

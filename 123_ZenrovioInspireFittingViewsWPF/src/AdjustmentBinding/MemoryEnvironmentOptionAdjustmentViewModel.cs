@@ -4,7 +4,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
-using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments.Environments;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 {

@@ -70,7 +70,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                 // binaural transaction; disposing it afterwards closes the group.
                 var txBinaural = CreateDefaultBinauralUndoTransaction(desiredPosition);
 
-                foreach (var singleSide in SideHelper.BinauralSingleSideIterator)
+                foreach (var singleSide in SideHelper.GenericBinauralSingleSideIterator)
                 {
                     IAdjustment adjustment = BooleanAdjustments.GetValue(singleSide);
                     // In binaural mode a side is skipped when it is missing, disabled, or its

@@ -509,7 +509,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                 // the choice.
                 if (OptionAdjustments.NonDefaultSide == Side.Binaural)
                 {
-                    if (IsSelectedBinauralLogic == IsSelectedBinauralLogic.All)
+                    if (IsSelectedBinauralLogic == IsSelectedBinauralLogic.AND)
                     {
                         return IsSelected(Side.Right, id) && IsSelected(Side.Left, id);
                     }

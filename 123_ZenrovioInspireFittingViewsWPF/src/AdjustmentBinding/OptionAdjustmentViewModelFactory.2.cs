@@ -129,7 +129,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
     {
         IncreaseDecrease,
         EnableDisable,
-        Adjust
+        Adjust,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Blank
     }
 
     #endregion

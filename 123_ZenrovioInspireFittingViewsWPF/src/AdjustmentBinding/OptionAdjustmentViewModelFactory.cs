@@ -7,13 +7,6 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 {
-    public enum ToolTipSource
-    {
-        Default,
-        UseBaseTooltipForAllChoices,
-        ShowTaperInToolTip
-    }
-
     /// <summary>
     ///     Generates generic option adjustment view model and the associated mediator. To modify
     ///     the default behavior a construction of this class will be needed.

@@ -2,7 +2,6 @@ using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.FittingViews.WPF.Extensions;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 {

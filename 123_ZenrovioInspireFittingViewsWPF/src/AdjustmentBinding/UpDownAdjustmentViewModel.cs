@@ -281,9 +281,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             AdjustmentChange change = _FittingInstrument.Side == Side.Right ? rightChange : leftChange;
             switch (change)
             {
-                case AdjustmentChange.Increment:
+                case AdjustmentChange.Increase:
                     return (string)IncrementCommand.ToolTip;
-                case AdjustmentChange.Decrement:
+                case AdjustmentChange.Decrease:
                     return (string)DecrementCommand.ToolTip;
                 default:
                     // Any change other than increment or decrement throws, so the sequence must

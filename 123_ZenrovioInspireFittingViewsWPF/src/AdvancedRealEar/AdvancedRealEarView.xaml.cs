@@ -4,7 +4,6 @@ using System.Windows.Forms.Integration;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.General;
 using Zenrovio.Inspire.Framework.GlobalResources;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar;

@@ -9,13 +9,11 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework;
-using Zenrovio.Inspire.Framework.Core;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
-using Zenrovio.Inspire.Framework.UserPreferencesLogicCore.InspireAppPreferences;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.Controls.General.WPF;
 
@@ -44,7 +42,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
 
             // An ear counts as supporting the feature only when its RemSideManager reports
             // Supported for real ear.
-            SetFeatureSupportedSide(side => GetInstrument(side).RemSideManager.GetSupportedStatus(AudiologyFeature.RealEar)
+            SetFeatureSupportedSide(side => GetInstrument(side).RemSideManager.GetSupportedStatus(AudiologyFeature.RealEarMeasurement)
                 == Inspire.Framework.FittingLogicCore.RemSideManager.SupportedStatuses.Supported);
 
             _ResponseFittingAdjustments = new Dictionary<Side, FittingAdjustment>();
@@ -1119,7 +1117,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
                 // set the position.
                 AdvancedRealEarManager.SetRealEarMeasurementMode(side.Key, 
                     e.NewPosition == MeasuredAdjustmentPosition 
-                    ? RealEarMode.RealEar : RealEarMode.Predicted);
+                    ? RealEarMode.RealEar : RealEarMode.Average);
             }           
         }
 
@@ -1259,7 +1257,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
             {
                 return;
             }
-            CurrentAdvancedRealEarMeasureType = AdvancedRealEarMeasureType.Measure;
+            CurrentAdvancedRealEarMeasureType = AdvancedRealEarMeasureType.REM;
             RunAdvancedRealEarCommand(CurrentSide, false);
         }
 

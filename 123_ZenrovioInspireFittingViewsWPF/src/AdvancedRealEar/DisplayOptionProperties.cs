@@ -18,14 +18,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
         public DisplayOptionProperties(InputSelectProperties inputSelectProperties)
         {
             _InputSelectProperties = inputSelectProperties;
-            _SoftResponse = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.SOFT), true, true, UserPreference.REALEAR_DISPLAY_OPTION_SOFT_INPUT);
-            _AverageResponse = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.AVERAGE), true, true, UserPreference.REALEAR_DISPLAY_OPTION_MID_INPUT);
-            _LoudResponse = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.LOUD), true, true, UserPreference.REALEAR_DISPLAY_OPTION_LOUD_INPUT);
+            _SoftResponse = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.SOFT), true, true, UserPreference.AREDisplayOptionsSoftResponse);
+            _AverageResponse = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.AVERAGE), true, true, UserPreference.AREDisplayOptionsAverageResponse);
+            _LoudResponse = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.LOUD), true, true, UserPreference.AREDisplayOptionsLoudResponse);
             
-            Targets = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.TARGETS), true, true, UserPreference.REALEAR_DISPLAY_OPTION_TARGETS);
-            TargetRegions = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.TARGET_REGION), true, true, UserPreference.REALEAR_DISPLAY_OPTION_TARGET_REGION);
-            AudiometricThresholds = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.AUDIOMETRIC_THRESHOLDS), true, true, UserPreference.REALEAR_DISPLAY_OPTION_AUDIOMETRIC_THRESHOLDS);
-            UnaidedSpeech = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.UNAIDED_SPEECH), true, true, UserPreference.REALEAR_DISPLAY_OPTION_UNAIDED_SPEECH);
+            Targets = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.TARGETS), true, true, UserPreference.AREDisplayOptionsTargets);
+            TargetRegions = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.TARGET_REGION), true, true, UserPreference.AREDisplayOptionsTargetRegions);
+            AudiometricThresholds = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.AUDIOMETRIC_THRESHOLDS), true, true, UserPreference.AREDisplayOptionsAudiometricThresholds);
+            UnaidedSpeech = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.UNAIDED_SPEECH), true, true, UserPreference.AREDisplayOptionsUnaidedSpeech);
 
             // Only soft and loud are linked to input selection; the average response is never
             // disabled from here.

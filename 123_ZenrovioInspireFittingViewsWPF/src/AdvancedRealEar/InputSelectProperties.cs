@@ -24,8 +24,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
             TargetAccessUserPreferencesFacade userPrefs = new TargetAccessUserPreferencesFacade();
 
             _SoftSpeech = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.SOFT), true, true, UserPreference.REALEAR_INPUT_OPTION_SOFT);
-            _AverageSpeech = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.AVERAGE), true, false, UserPreference.REALEAR_INPUT_OPTION_MID);
-            _LoudSpeech = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.LOUD), true, true, UserPreference.REALEAR_INPUT_OPTION_LOUD);
+            _AverageSpeech = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.AVERAGE), true, false, UserPreference.AREInputSelectAverageSpeech);
+            _LoudSpeech = CreateProperty(UITranslator.GetString(InspireStringEnums.InspireStringKeys.LOUD), true, true, UserPreference.AREInputSelectLoudSpeech);
 
             // A target level of zero or below forces the option off and locks it, overriding any
             // saved preference.

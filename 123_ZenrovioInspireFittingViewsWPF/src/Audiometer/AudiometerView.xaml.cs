@@ -100,7 +100,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
         {
             // Any view type other than Thresholds yields OnUCL, so only two view types are
             // distinguished.
-            return (AudiometerViewType)value == AudiometerViewType.Thresholds ? OnThreshold : OnUCL;
+            return (AudiometerViewType)value == AudiometerViewType.Threshold ? OnThreshold : OnUCL;
         }
 
         public object ConvertBack(
@@ -111,7 +111,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
         {
             // Any bool not equal to OnThreshold maps to UCL, so swapping OnThreshold and OnUCL in
             // XAML inverts a RadioButton without code changes.
-            return ((bool)value) == OnThreshold ? AudiometerViewType.Thresholds : AudiometerViewType.UCL;
+            return ((bool)value) == OnThreshold ? AudiometerViewType.Threshold : AudiometerViewType.UCL;
         }
 
         #endregion

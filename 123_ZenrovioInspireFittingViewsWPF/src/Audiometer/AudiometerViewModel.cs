@@ -232,7 +232,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
 
             // CurveExtent is a flag set. Stepping up is blocked once the MaxFreq bit is set,
             // whatever other bits are present.
-            if (((int)CurrentInSituAudiometerManager.GetCurveExtent() & (int)InSituAudiometerManager.CurveExtent.MaxFreq) == (int)InSituAudiometerManager.CurveExtent.MaxFreq)
+            if (((int)CurrentInSituAudiometerManager.GetCurveExtent() & (int)InSituAudiometerManager.CurveExtent.MostRight) == (int)InSituAudiometerManager.CurveExtent.MostRight)
             {
                 return false;
             }
@@ -256,7 +256,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
                 return false;
             }
 
-            if (((int)CurrentInSituAudiometerManager.GetCurveExtent() & (int)InSituAudiometerManager.CurveExtent.MinFreq) == (int)InSituAudiometerManager.CurveExtent.MinFreq)
+            if (((int)CurrentInSituAudiometerManager.GetCurveExtent() & (int)InSituAudiometerManager.CurveExtent.MostLeft) == (int)InSituAudiometerManager.CurveExtent.MostLeft)
             {
                 return false;
             }
@@ -288,10 +288,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
 
             // Increase is blocked at the upper presentation limit, when the level is flagged not
             // audible from the tone, or when the frequency is outside the range on either side.
-            if (((int)rangeExtent & (int)InSituAudiometerManager.TonePresentationRangeExtent.MaxLimit) == (int)InSituAudiometerManager.TonePresentationRangeExtent.MaxLimit
-                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.NotAudibleFromTone) == (int)InSituAudiometerManager.OutsideTonePresentationRange.NotAudibleFromTone
-                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeLt) == (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeLt
-                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeGt) == (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeGt)
+            if (((int)rangeExtent & (int)InSituAudiometerManager.TonePresentationRangeExtent.BottomBorder) == (int)InSituAudiometerManager.TonePresentationRangeExtent.BottomBorder
+                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.BelowRange) == (int)InSituAudiometerManager.OutsideTonePresentationRange.BelowRange
+                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.LeftOfRange) == (int)InSituAudiometerManager.OutsideTonePresentationRange.LeftOfRange
+                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.RightOfRange) == (int)InSituAudiometerManager.OutsideTonePresentationRange.RightOfRange)
             {
                 return false;
             }
@@ -321,10 +321,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
 
             // Decrease is blocked at the lower limit, when the level is flagged inaudible, or when
             // the frequency is outside the range on either side.
-            if (((int)rangeExtent & (int)InSituAudiometerManager.TonePresentationRangeExtent.MinLimit) == (int)InSituAudiometerManager.TonePresentationRangeExtent.MinLimit
-                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.InAudible) == (int)InSituAudiometerManager.OutsideTonePresentationRange.InAudible
-                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeLt) == (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeLt
-                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeGt) == (int)InSituAudiometerManager.OutsideTonePresentationRange.OutsideFrequencyRangeGt)
+            if (((int)rangeExtent & (int)InSituAudiometerManager.TonePresentationRangeExtent.TopBorder) == (int)InSituAudiometerManager.TonePresentationRangeExtent.TopBorder
+                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.AboveRange) == (int)InSituAudiometerManager.OutsideTonePresentationRange.AboveRange
+                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.LeftOfRange) == (int)InSituAudiometerManager.OutsideTonePresentationRange.LeftOfRange
+                || ((int)outsideRange & (int)InSituAudiometerManager.OutsideTonePresentationRange.RightOfRange) == (int)InSituAudiometerManager.OutsideTonePresentationRange.RightOfRange)
             {
                 return false;
             }
@@ -507,11 +507,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
                         }.Any(ff => ff.UsesBoneConductionAudiogramPoints());
 
                 var curveMode = hasBoneConduction
-                            ? InSituAudiometerManager.PrimaryInSituCurveMode.HearingLevel
-                            : InSituAudiometerManager.PrimaryInSituCurveMode.Threshold;
+                            ? InSituAudiometerManager.PrimaryInSituCurveMode.BCLCurve
+                            : InSituAudiometerManager.PrimaryInSituCurveMode.ATLCurve;
 
-                InSituAudiometerLeftManager?.HandleChangedInSituCurveMode(value == AudiometerViewType.Threshold ? curveMode : InSituAudiometerManager.PrimaryInSituCurveMode.Worksheet);
-                InSituAudiometerRightManager?.HandleChangedInSituCurveMode(value == AudiometerViewType.Threshold ? curveMode : InSituAudiometerManager.PrimaryInSituCurveMode.Worksheet);
+                InSituAudiometerLeftManager?.HandleChangedInSituCurveMode(value == AudiometerViewType.Threshold ? curveMode : InSituAudiometerManager.PrimaryInSituCurveMode.UCLCurve);
+                InSituAudiometerRightManager?.HandleChangedInSituCurveMode(value == AudiometerViewType.Threshold ? curveMode : InSituAudiometerManager.PrimaryInSituCurveMode.UCLCurve);
             }
         }
 
@@ -658,7 +658,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
         {
             get
             {
-                return CurrentInSituAudiometerManager.GetHighLightSymbolPosition().decibels.ToString(CultureInfo.CurrentCulture) + UITranslator.GetString(InspireStringKeys.DecibelAbbreviation);
+                return CurrentInSituAudiometerManager.GetHighLightSymbolPosition().Item2.ToString(CultureInfo.CurrentCulture) + UITranslator.GetString(InspireStringKeys.DecibelAbbreviation);
             }
         }
 
@@ -666,7 +666,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
         {
             get
             {
-                int hz = CurrentInSituAudiometerManager.GetHighLightSymbolPosition().frequency;
+                int hz = CurrentInSituAudiometerManager.GetHighLightSymbolPosition().Item1;
                 // Frequencies of 1000 Hz and above are shown in kHz with the current culture's
                 // decimal separator. For example, 1500 becomes "1.5" plus the kHz label, and 750
                 // stays "750" plus the Hz label.
@@ -822,7 +822,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Audiometer
                 e.Handled = true;
                 // Deletes the point at the highlighted frequency on the primary curve, then
                 // refreshes, because the manager raises no event for this here.
-                CurrentInSituAudiometerManager.DeletePointOnPrimaryInSituCurve(CurrentInSituAudiometerManager.GetHighLightSymbolPosition().frequency);
+                CurrentInSituAudiometerManager.DeletePointOnPrimaryInSituCurve(CurrentInSituAudiometerManager.GetHighLightSymbolPosition().Item1);
                 RefreshControls();
             }
         }

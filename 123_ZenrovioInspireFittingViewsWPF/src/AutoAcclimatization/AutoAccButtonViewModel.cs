@@ -151,7 +151,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                 // IsSelected is false.
                 if (aaFeature != null && (
                     aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Enabled ||
-                    aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Starting))
+                    aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Setup))
                 {
                     // Same zero-based to one-based offset as IsSelected.
                     return ((int)aaFeature.SelectedStartLevel + 1 == StartLevel);
@@ -212,7 +212,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
 
                         IAutoAcclimatizationFeature aaFeature = ParentViewModel.GetAAFeatureForSide(Side);
                         return aaFeature != null &&
-                            aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Disabled;
+                            aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Off;
                     });
                 }
                 return _command;

@@ -969,7 +969,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                 //if the other side is already AA enabled, then setting this one on will cause a change that should only apply to the side we enabled it on
                 if (otherSideFeature != null)
                 {
-                    if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active
+                    if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress
                         || otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused)
                     {
                         setSideForUndoTransaction = setFromSide;
@@ -993,14 +993,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                         otherSideFeature = null;
                     }
                     else if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.StepLevelChange
-                        || otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Finished)
+                        || otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Completed)
                     {
                         setSideForUndoTransaction = Side.Both;
                     }
-                    else if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active
+                    else if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress
                         || otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused)
                     {
-                        if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active
+                        if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress
                         || thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused)
                         {
                             setSideForUndoTransaction = Side.Both;
@@ -1033,10 +1033,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
             else
             {
                 string message = UITranslator.GetString(InspireStringKeys.TurningAAOffWillNotRestoPreviousSetting);
-                if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active
+                if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress
                 || thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused
                 || (otherSideFeature != null
-                    && (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active
+                    && (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress
                         || otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused)))
                 {
                     var result = SimpleCustomWpfMessageBox.Show(message, UITranslator.GetString(InspireStringKeys.WarningMessageBox_Title), MessageBoxButtons.OKCancel, CustomMessageBoxIcon.Question, "", null, false);
@@ -1137,7 +1137,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                 {
                     return UITranslator.GetString(InspireStringKeys.ResumeWord);
                 }
-                else if (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active)
+                else if (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress)
                 {
                     return UITranslator.GetString(InspireStringKeys.PauseWord);
                 }
@@ -1165,7 +1165,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                 {
                     return UITranslator.GetString(InspireStringKeys.TooltipResumeButton);
                 }
-                else if (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active)
+                else if (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress)
                 {
                     return UITranslator.GetString(InspireStringKeys.TooltipPauseButton);
                 }
@@ -1193,7 +1193,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                         }
 
                         var aaFeature = this.GetAAFeatureForSide(Side.Right);
-                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active ||
+                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress ||
                                                         aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused);
                     }
                 ));
@@ -1219,7 +1219,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                         }
 
                         var aaFeature = this.GetAAFeatureForSide(Side.Left);
-                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active ||
+                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress ||
                                                      aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused);
                     }
                 ));
@@ -1243,7 +1243,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
             {
                 bool paused = false;
                 bool resumed = false;
-                if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active)
+                if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress)
                 {
                     //pause curr side
                     thisSideFeature.PauseAutoAcclimatization();
@@ -1260,7 +1260,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
 
                 if (otherSideFeature != null)
                 {
-                    if (paused && otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active)
+                    if (paused && otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress)
                     {
                         //pause the other too
                         otherSideFeature.PauseAutoAcclimatization();
@@ -1300,7 +1300,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                         }
 
                         var aaFeature = this.GetAAFeatureForSide(Side.Right);
-                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active ||
+                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress ||
                                                         aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused);
                     }
                 ));
@@ -1326,7 +1326,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
                         }
 
                         var aaFeature = this.GetAAFeatureForSide(Side.Left);
-                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active ||
+                        return aaFeature != null && (aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress ||
                                                      aaFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused);
                     }
                 ));
@@ -1350,7 +1350,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
 
             if (otherSideFeature != null)
             {
-                if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active ||
+                if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress ||
                     otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused)
                 {
                     //reset both sides
@@ -1361,7 +1361,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
             string undoDescription = UITranslator.GetString(InspireStringKeys.WarningMessageBox_EventTransaction_AutoAcclimatizationResetProgress);
             using (setSideForUndoTransaction.IsSingleSide() ? GetInstrument(setSideForUndoTransaction).CreateEventTransaction(undoDescription) : BinauralTransactionManager.CreateBinauralFittingDataTransaction(undoDescription))
             {
-                if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active ||
+                if (thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress ||
                     thisSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused)
                 {
                     thisSideFeature.ResetAutoAcclimatization();
@@ -1369,7 +1369,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
 
                 if (otherSideFeature != null)
                 {
-                    if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active ||
+                    if (otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress ||
                         otherSideFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused)
                     {
                         otherSideFeature.ResetAutoAcclimatization();
@@ -1404,9 +1404,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
 
         public bool LeftAAIsInSetup { get { return LeftAAFeature != null && LeftAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.StepLevelChange; } }
 
-        public bool ShowInProgressButtonsRight { get { return RightAAFeature != null && (RightAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active || RightAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused); } }
+        public bool ShowInProgressButtonsRight { get { return RightAAFeature != null && (RightAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress || RightAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused); } }
 
-        public bool ShowInProgressButtonsLeft { get { return LeftAAFeature != null && (LeftAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Active || LeftAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused); } }
+        public bool ShowInProgressButtonsLeft { get { return LeftAAFeature != null && (LeftAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.InProgress || LeftAAFeature.CurrentAutoAcclimatizationState == AutoAcclimatizationProgressState.Paused); } }
 
         public string LeftAutoAccState { get { return this.GetStateString(Side.Left); } }
 

@@ -32,6 +32,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using CustomMessageCore = Zenrovio.Inspire.Framework.CustomMessageCore;
+using Constants = Zenrovio.Hia.Audiology.Constants;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 {
@@ -654,7 +655,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			var activeAcousticOption = fi.AcousticOptionSideManager.SelectedAcousticOption;
 			// An earbud is described by its size. Every other earpiece is described by its vent.
 			// An unlisted vent or earbud value throws.
-			if (fi.AcousticOptionSideManager.SelectedAcousticOption.EarpieceType != EarpieceType.EarBud)
+			if (fi.AcousticOptionSideManager.SelectedAcousticOption.EarpieceType != EarpieceType.Earbud)
 			{
 				switch (activeAcousticOption.Vent)
 				{
@@ -664,7 +665,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 						return UITranslator.GetString(InspireStringEnums.InspireStringKeys.SetupPage_Occlusion);
 					case ModelingVent.Open:
 						return UITranslator.GetString(InspireStringEnums.InspireStringKeys.SetupPage_Open);
-					case ModelingVent.Vent:
+					case ModelingVent.Vented:
 						return UITranslator.GetString(InspireStringEnums.InspireStringKeys.SetupPage_Vent);
 					default:
 						throw new Exception("Unexpected vent type!");
@@ -847,7 +848,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			{
 				if (_selectedTool != null && _selectedTool.InputLevels != null)
 				{
-					return _selectedTool.InputLevels[InputLevel.Medium];
+					return _selectedTool.InputLevels[InputLevel.Average];
 				}
 				else
 				{
@@ -1476,7 +1477,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 
 			// The three tool levels are packed into an array ordered by the level index constants,
 			// which is the order Target.SetInputLevels expects.
-			var inputLevels = new[] { InputLevel.Soft, InputLevel.Medium, InputLevel.Loud };
+			var inputLevels = new[] { InputLevel.Soft, InputLevel.Average, InputLevel.Loud };
 
 			var DefaultSoftInputLevel = Constants.SOFT_LEVEL_INDEX;
 			var DefaultMediumInputLevel = Constants.AVERAGE_LEVEL_INDEX;
@@ -1485,7 +1486,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			var DefaultInputLevelCountMap = new Dictionary<InputLevel, int>
 			{
 				{ InputLevel.Soft, DefaultSoftInputLevel },
-				{ InputLevel.Medium, DefaultMediumInputLevel },
+				{ InputLevel.Average, DefaultMediumInputLevel },
 				{ InputLevel.Loud, DefaultLoudInputLevel }
 			};
 
@@ -1493,7 +1494,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			// be restored after a temporary change.
 			var DefaultInputLevels = new int[DefaultInputLevelCountMap.Count];
 			DefaultInputLevels[DefaultInputLevelCountMap[InputLevel.Soft]] = ((TargetAccessUserPreferencesFacade)_targetTabUserPreferencesFacade).TargetLevelSoft;
-			DefaultInputLevels[DefaultInputLevelCountMap[InputLevel.Medium]] = ((TargetAccessUserPreferencesFacade)_targetTabUserPreferencesFacade).TargetLevelMedium;
+			DefaultInputLevels[DefaultInputLevelCountMap[InputLevel.Average]] = ((TargetAccessUserPreferencesFacade)_targetTabUserPreferencesFacade).TargetLevelMedium;
 			DefaultInputLevels[DefaultInputLevelCountMap[InputLevel.Loud]] = ((TargetAccessUserPreferencesFacade)_targetTabUserPreferencesFacade).TargetLevelLoud;
 
 			var inputLevelsArray = new int[DefaultInputLevelCountMap.Count];
@@ -2452,7 +2453,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			// for a non-CROS/BiCROS device or an NFMI receiver.
 			if ((fi.Source == FittingInstrumentSource.LiveInstrument) && (!fi.CanCommunicateWithLiveInstrument))
 			{
-				if ((fi.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None) ||
+				if ((fi.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly) ||
 					(fi.Instrument.IsNFMIReceiver()))
 				{
 					// Disconnected...
@@ -2944,7 +2945,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			});
 		}
 
-		private void _remTool_UnaidedOperation_DataReceived(IRemOperation sender, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.Medium,
+		private void _remTool_UnaidedOperation_DataReceived(IRemOperation sender, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.Average,
 			bool isVerificationMeasurement = false, SortedList<int, double> speechRegionLower = null, SortedList<int, double> speechRegionUpper = null)
 		{
 			_beginInvoke.BeginInvoke(() =>
@@ -2960,7 +2961,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			});
 		}
 
-		private void _remTool_AidedOperation_DataReceived(IRemOperation sender, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.Medium,
+		private void _remTool_AidedOperation_DataReceived(IRemOperation sender, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.Average,
 			bool isVerificationMeasurement = false, SortedList<int, double> speechRegionLower = null, SortedList<int, double> speechRegionUpper = null)
 		{
 			_beginInvoke.BeginInvoke(() =>
@@ -3013,7 +3014,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 					measurementCurves.ShowAverageSpeechRegion = false;
 					measurementCurves.ShowLoudSpeechRegion = false;
 				}
-				else if (level == InputLevel.Medium)
+				else if (level == InputLevel.Average)
 				{
 					measurementCurves.AverageLevel = inputLevel;
 					if (isVerificationMeasurement)
@@ -3068,8 +3069,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 							// therefore be posted before its MeasurementComplete.
 							rem.Add(InputLevel.Soft, isVerificationMeasurement ? RightFittingGraphViewModel.MeasurementCurves.SoftValidationCurve : RightFittingGraphViewModel.MeasurementCurves.SoftCurve);
 							break;
-						case InputLevel.Medium:
-							rem.Add(InputLevel.Medium, isVerificationMeasurement ? RightFittingGraphViewModel.MeasurementCurves.AverageValidationCurve : RightFittingGraphViewModel.MeasurementCurves.AverageCurve);
+						case InputLevel.Average:
+							rem.Add(InputLevel.Average, isVerificationMeasurement ? RightFittingGraphViewModel.MeasurementCurves.AverageValidationCurve : RightFittingGraphViewModel.MeasurementCurves.AverageCurve);
 							break;
 						case InputLevel.Loud:
 							rem.Add(InputLevel.Loud, isVerificationMeasurement ? RightFittingGraphViewModel.MeasurementCurves.LoudValidationCurve : RightFittingGraphViewModel.MeasurementCurves.LoudCurve);
@@ -3084,8 +3085,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 						case InputLevel.Soft:
 							rem.Add(InputLevel.Soft, isVerificationMeasurement ? LeftFittingGraphViewModel.MeasurementCurves.SoftValidationCurve : LeftFittingGraphViewModel.MeasurementCurves.SoftCurve);
 							break;
-						case InputLevel.Medium:
-							rem.Add(InputLevel.Medium, isVerificationMeasurement ? LeftFittingGraphViewModel.MeasurementCurves.AverageValidationCurve : LeftFittingGraphViewModel.MeasurementCurves.AverageCurve);
+						case InputLevel.Average:
+							rem.Add(InputLevel.Average, isVerificationMeasurement ? LeftFittingGraphViewModel.MeasurementCurves.AverageValidationCurve : LeftFittingGraphViewModel.MeasurementCurves.AverageCurve);
 							break;
 						case InputLevel.Loud:
 							rem.Add(InputLevel.Loud, isVerificationMeasurement ? LeftFittingGraphViewModel.MeasurementCurves.LoudValidationCurve : LeftFittingGraphViewModel.MeasurementCurves.LoudCurve);
@@ -3122,9 +3123,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 						// A target curve supplied by the tool is used as the expected curve when
 						// present. Otherwise expectedCurve stays null and the data manager decides
 						// against its own reference.
-						if (_remTool.Targets.ContainsKey(InputLevel.Medium) && _remTool.Targets[InputLevel.Medium].ContainsKey(side))
+						if (_remTool.Targets.ContainsKey(InputLevel.Average) && _remTool.Targets[InputLevel.Average].ContainsKey(side))
 						{
-							expectedCurve = new Curve(_remTool.Targets[InputLevel.Medium][side]);
+							expectedCurve = new Curve(_remTool.Targets[InputLevel.Average][side]);
 						}
 
 						var measuredResponses = side == Side.Right ? _rightMeasuredResponsesAfterFirstMeasurement : _leftMeasuredResponsesAfterFirstMeasurement;

@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
     /// <summary>
     /// Measurement handler for the REM measurement operation.
     /// </summary>
-    public delegate void RemMeasurementDataHandler(IRemOperation operation, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.Default, bool isVerificationMeasurement = false, SortedList<int, double> speechRegionLower = null, SortedList<int, double> speechRegionUpper = null);
+    public delegate void RemMeasurementDataHandler(IRemOperation operation, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.Average, bool isVerificationMeasurement = false, SortedList<int, double> speechRegionLower = null, SortedList<int, double> speechRegionUpper = null);
 
     /// <summary>
     /// Handler for the REM operation events.

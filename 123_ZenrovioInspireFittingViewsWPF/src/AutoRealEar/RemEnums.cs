@@ -48,6 +48,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
     {
         General,
         MaxLevelExceeded,
-        Critical
+        Critical,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        None
     }
 }

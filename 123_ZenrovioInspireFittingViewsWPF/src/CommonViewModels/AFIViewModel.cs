@@ -46,7 +46,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
             FittingInstrument instrument = this.GetACurrentFittingInstrument();
             if (instrument.Instrument != null)
             {
-                this.FeatureName = instrument.Instrument.GetTranslatedSynonym(Synonyms.FeedbackCancellation);
+                this.FeatureName = instrument.Instrument.GetTranslatedSynonym(Synonyms.FeedbackCancellationName);
                 this.IsSupported = BirthDateManager.IsFBCInitializationSupported &&
                     instrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FeedbackCancellation);
             }

@@ -39,6 +39,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         SpatialHearing,
         MonauralNoiseReduction,
         BinauralNoiseReduction, 
-        TransientNoiseReduction
+        TransientNoiseReduction,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        SignalEnhancementV2,
+        SignalEnhancementV4,
+        SoundRelaxO,
+        SoundRelaxU,
+        Unknown
     }
 }

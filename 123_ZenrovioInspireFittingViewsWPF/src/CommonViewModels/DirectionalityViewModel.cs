@@ -8,7 +8,6 @@ using System.Threading;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding.Selector;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
 {
@@ -178,7 +177,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
                 this.RefreshAdjustmentViewModel(
                 this.AdaptiveDirectionalityPlusAdjustment,
                 new BooleanAdjustmentViewModelFactory { Name = UITranslator.GetString(InspireStringEnums.InspireStringKeys.MemoryEnvironmentDisplayStringDirectionalityPlus) },
-                this.GetAdaptiveDirectionalityPlusAdjustment
+                GetAdaptiveDirectionalityPlusAdjustment
                 );
 
             // Runs after the composites are rebuilt so subclasses can position them.

@@ -189,7 +189,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
                     {
                         if (new SideHelper(side).DoesSideIntersect(this.LinkingExplicitlyEnabledSide))
                         {
-                            Memories currentInstrumentMemories = this.GetInstrument(side).Instrument.Memories;
+                            Zenrovio.Hia.Audiology.Instrument.Memories currentInstrumentMemories = this.GetInstrument(side).Instrument.Memories;
                             foreach (IMemory currentMemory in currentInstrumentMemories)
                             {
                                 if (enableOrEliminate)

@@ -155,7 +155,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
             // active instrument.
             return IsInstrumentActive(fi)
                 && BirthDateManager.IsSelfCheckSupported
-                && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis);
+                && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics);
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
             // Ear-to-ear starts off on every refresh and is switched on only when each check below
             // passes.
             IsEarToEarEnabled = false;
-            if (EarToEarType != AdjustmentClassType.NotDefined)
+            if (EarToEarType != AdjustmentClassType.None)
             {
                 FittingInstrument earInstrument = _parentViewModel.GetInstrument(CurrentSide);
                 if (earInstrument.GetAdjustment(EarToEarType.ToAdjustmentName(earInstrument.Instrument)) != null)

@@ -2,13 +2,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Zenrovio.Inspire.FittingViews.WPF.CustomTooltips;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Shared.Controls.WPF;
-using Zenrovio.Inspire.FittingViews.WPF.ToolTip.Controllers.Interface;
-using Zenrovio.Hia.Fitting.Reports.ReportUtilities;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Compression
 {

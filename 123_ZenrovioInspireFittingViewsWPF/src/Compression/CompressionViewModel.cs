@@ -583,7 +583,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Compression
             {
                 // Reads the instrument on the current side without null checks, unlike
                 // ModelingDataFactories below.
-                return GetInstrument(CurrentSide).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualDynamicRange);
+                return GetInstrument(CurrentSide).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompressionRatios);
             }
         }
 
@@ -597,7 +597,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Compression
                  FittingInstrument fi = GetInstrument(CurrentSide);
 
                 // Guards a null Instrument and falls back to the standard factories.
-                if (fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualDynamicRange))
+                if (fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DualCompressionRatios))
                 {
                     return _ModelingData_DualCompressionTKOnly;
                 }

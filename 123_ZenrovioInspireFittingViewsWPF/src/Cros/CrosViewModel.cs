@@ -8,7 +8,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.Undo;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.UserPreferences.Interfaces;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Shared.Controls.WPF;
@@ -113,7 +112,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Cros
                 CrosDemoMode != null &&
                 CrosDemoMode.OkToEnterDemoMode &&
                 !memoryAdj.IsAutoStreamingMemory &&
-                memoryAdj.MemoryEnvironment != MemoryEnvironment.TinnitusMasker;
+                memoryAdj.MemoryEnvironment != MemoryEnvironment.TinnitusMask;
         }
 
         /// <summary>

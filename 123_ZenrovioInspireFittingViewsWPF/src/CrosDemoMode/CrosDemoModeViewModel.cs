@@ -5,6 +5,7 @@ using System.Windows;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Instrument;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.CrosDemoMode
 {
@@ -71,7 +72,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CrosDemoMode
             {
                 // Demo mode needs both instruments connected; if either is missing, entry fails
                 // without a comm call.
-                if (GetDisconnectedSide() != Side.Nothing)
+                if (GetDisconnectedSide() != Side.None)
                 {
                     TransitionToFailedToEnterDemoMode();
                     return;

@@ -102,7 +102,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
             {
                 // First throws if the list lacks the report type, so every type looked up here
                 // must be created in CreateReports.
-                reportOption = Reports.First(r => r.ReportType == Report.HearingLossSim);
+                reportOption = Reports.First(r => r.ReportType == Report.HearingLossSimulatorReport);
             }
 
             if (_controller.IsInFitting)
@@ -124,12 +124,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
                 // wins over the device guide and verification defaults.
                 if (ViewTypeIsDataLog(activeView))
                 {
-                    reportOption = Reports.First(r => r.ReportType == Report.DataLog);
+                    reportOption = Reports.First(r => r.ReportType == Report.DataLogReport);
                 }
             }
             else if (reportOption == null && OfficeSystemRoot.Instance.HasCurrentClient && OfficeSystemRoot.Instance.SupportsAudiogramReport)
             {
-                reportOption = Reports.First(r => r.ReportType == Report.Audiogram);
+                reportOption = Reports.First(r => r.ReportType == Report.AudiogramReport);
             }
 
             // A preferred report that is disabled in this context is dropped in favour of the
@@ -164,12 +164,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
 
         private ReportViewModel CreateAudiogram()
         {
-            return new ReportViewModel(UITranslator.GetString(InspireStringEnums.InspireStringKeys.OutputTypeCustomAudiogram), null, string.Empty, OfficeSystemRoot.Instance.SupportsAudiogramReport, OfficeSystemRoot.Instance.HasCurrentClient, Report.Audiogram, this);
+            return new ReportViewModel(UITranslator.GetString(InspireStringEnums.InspireStringKeys.OutputTypeCustomAudiogram), null, string.Empty, OfficeSystemRoot.Instance.SupportsAudiogramReport, OfficeSystemRoot.Instance.HasCurrentClient, Report.AudiogramReport, this);
         }
 
         private ReportViewModel CreateHearingLoss()
         {
-            return new ReportViewModel(UITranslator.GetString(InspireStringEnums.InspireStringKeys.OutputTypeCustomSimulatorReport), null, string.Empty, true, _controller.Parent.Parent.CounselingToolsController.CanCreateHearingLossSimulatorReport, Report.HearingLossSim, this);
+            return new ReportViewModel(UITranslator.GetString(InspireStringEnums.InspireStringKeys.OutputTypeCustomSimulatorReport), null, string.Empty, true, _controller.Parent.Parent.CounselingToolsController.CanCreateHearingLossSimulatorReport, Report.HearingLossSimulatorReport, this);
         }
 
         private ReportViewModel CreateVerification(bool isInFittingView)
@@ -190,7 +190,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
             // Auto REM needs the fitting feature plus either office support or the user preference
             // to scan the network for Verifit devices.
             bool supportsAutoREM =
-                controller.Model.SupportsFeature(FittingFeatures.AutoReal) &&
+                controller.Model.SupportsFeature(FittingFeatures.AutoRealEarMeasurement) &&
                 (OfficeSystemManager.CurrentRoot.SupportsAutoRealEar ||
                  new AutoRealEarAccessUserPreferencesFacade().ScanNetworkForVerifits);
 
@@ -233,16 +233,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
                 if (DeviceGuideSupportsOptionalAccessories)
                 {
                     // load simulated data for non-data-connected instruments
-                    if (pair.Either((fi, side) => fi.Source == FittingInstrumentSource.Simulated))
+                    if (pair.Either((fi, side) => fi.Source == FittingInstrumentSource.Simulation))
                     {
                         pair.ForEach(i => i.Instrument?.AccessoryPairingManager?.LoadSimulatedData());
                     }
 
                     bool hasMFA = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsAccessoryPaired(StreamingAccessory.MultiFunctionRemote) == true);
                     bool hasRC = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsRemoteControlPaired == true);
-                    bool hasTVStream = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsAccessoryPaired(StreamingAccessory.TelevisionStreamer) == true);
+                    bool hasTVStream = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsAccessoryPaired(StreamingAccessory.TVStreamer) == true);
                     bool hasMiniRemoteMic = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsAccessoryPaired(StreamingAccessory.SimpleMic) == true);
-                    bool hasNuance = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsAccessoryPaired(StreamingAccessory.Nuance) == true);
+                    bool hasNuance = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsAccessoryPaired(StreamingAccessory.NuanceTableMic) == true);
                     bool isNuanceTableMicSupported = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsNuanceTableMicSupported == true);
                     bool isMiniRemoteMicSupported = pair.Either((fi, side) => fi.Instrument?.AccessoryPairingManager?.IsMiniRemoteMicSupported == true);
 
@@ -280,12 +280,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
                 new ReportOption(UITranslator.GetString(InspireStringEnums.InspireStringKeys.OptionOutputTypeCustomGainAdaptation), true, true, true, "Include Gain Adaptation data")
             };
 
-            return new ReportViewModel(UITranslator.GetString(InspireStringEnums.InspireStringKeys.OptionOutputTypeCustomDataLog), options, string.Empty, true, IsDataLogReportSupported(isInFittingView), Report.DataLog, this);
+            return new ReportViewModel(UITranslator.GetString(InspireStringEnums.InspireStringKeys.OptionOutputTypeCustomDataLog), options, string.Empty, true, IsDataLogReportSupported(isInFittingView), Report.DataLogReport, this);
         }
 
         private bool IsDataLogReportSupported(bool isInFittingView)
         {
-            if (!isInFittingView || !_controller.Model.SupportsFeature(FittingFeatures.DataLoggingEnabled))
+            if (!isInFittingView || !_controller.Model.SupportsFeature(FittingFeatures.DataLog))
             {
                 return false;
             }
@@ -320,7 +320,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
         {
             // The device guide also requires the data logging feature, the same gate as the data
             // log report.
-            if (!isInFittingView || !_controller.Model.SupportsFeature(FittingFeatures.DataLoggingEnabled))
+            if (!isInFittingView || !_controller.Model.SupportsFeature(FittingFeatures.DataLog))
             {
                 return false;
             }
@@ -432,17 +432,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
                     return "Device Guide";
                 case Report.FittingReport:
                     return "Fitting report";
-                case Report.DataLog:
+                case Report.DataLogReport:
                     return "Data Log report";
                 case Report.VerificationReport:
                     return "Verification report";
-                case Report.HearingLossSim:
+                case Report.HearingLossSimulatorReport:
                     return "Hearing loss simulator report";
-                case Report.Lifestyle:
+                case Report.LifestyleReport:
                     return "LifeStyle report";
-                case Report.Order:
+                case Report.OrderReport:
                     return "Order report";
-                case Report.Audiogram:
+                case Report.AudiogramReport:
                     return "Audiogram report";
                 default:
                     return "Unknown report";

@@ -1,7 +1,5 @@
-using Zenrovio.Hia.Audiology.Feature.TranslationHIOverride;
 using Zenrovio.Hia.Fitting.Reports;
 using Zenrovio.Hia.Fitting.Reports.Data;
-using Zenrovio.Inspire.Frame.NightlyRunLogSubmission;
 using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Collections.Generic;
@@ -29,7 +27,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
             // unboxing cast throw.
             switch ((Zenrovio.Hia.Fitting.Reports.Report)value)
             {
-                case Hia.Fitting.Reports.Report.Audiogram: // Audiogram
+                case Hia.Fitting.Reports.Report.AudiogramReport: // Audiogram
                     return _folderName + @"AudiogramReport.png";
                 case Hia.Fitting.Reports.Report.FittingReport: // Fitting
                     return _folderName + @"FittingReport.png";
@@ -45,7 +43,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
                     {
                         return _folderName + @"VerificationReport.png";
                     }
-                case Hia.Fitting.Reports.Report.DataLog: //Data Log
+                case Hia.Fitting.Reports.Report.DataLogReport: //Data Log
                     {
                         return _folderName + @"DataLogReport.png";
                     }

@@ -8,9 +8,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
-using Zenrovio.Inspire.FittingViews.WPF.Controllers;
 using Zenrovio.Inspire.FittingViews.WPF.Memories;
-using Zenrovio.Inspire.FittingViews.WPF.ModeProgram;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Hia.Fitting.Undo;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
@@ -189,7 +187,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
                 if (_leftInstrument == null || _leftInstrument.Instrument == null)// PTS: 22276219
                     return _EmptySelection;
 
-                if (!_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) )//PTS: 22277928
+                if (!_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) )//PTS: 22277928
                     return _EmptySelection;
                 if (IsTelephone(_MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment))
                     return _HAOnlySelectionLeft;
@@ -208,7 +206,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
                 if (_rightInstrument == null || _rightInstrument.Instrument == null)// PTS: 22276219
                     return _EmptySelection;
 
-                if (!_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) )//PTS: 22277928
+                if (!_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) )//PTS: 22277928
                     return _EmptySelection;
                 if (IsTelephone(_MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment))
                     return _HAOnlySelectionRight;
@@ -231,7 +229,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
                 if (_leftInstrument == null || _leftInstrument.Instrument == null)// PTS: 22276219
                     return null;
 
-                if (!_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) )//PTS: 22277928
+                if (!_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) )//PTS: 22277928
                     return null;
                 if (IsTelephone(_MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment))
                     return _HAOnlyChoiceLeft;
@@ -258,7 +256,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
                 if (_rightInstrument == null || _rightInstrument.Instrument == null)// PTS: 22276219
                     return null;
 
-                if (!_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) )//PTS: 22277928
+                if (!_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) )//PTS: 22277928
                     return null;
                 if (IsTelephone(_MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment))
                     return _HAOnlyChoiceRight;
@@ -304,7 +302,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
                 bool Left = true;
                 bool Right = true;
                 if (_leftInstrument.Instrument == null ||            
-                    !_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) ||
+                    !_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment == null ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment.SelectedChoice == null ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment.BinauralDisplayText.Equals(UITranslator.GetString(InspireStringEnums.InspireStringKeys.Disabled)) /*Disabled*/ )
@@ -312,7 +310,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
                     Left = false;
                 }
                 if (_rightInstrument.Instrument == null ||
-                    !_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) ||
+                    !_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment == null ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment.SelectedChoice == null ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment.BinauralDisplayText.Equals(UITranslator.GetString(InspireStringEnums.InspireStringKeys.Disabled)) /*Disabled*/ )
@@ -322,7 +320,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
 
                 if (Left && Right)
                 {
-                    return Side.Left_Right;
+                    return Side.Binaural;
                 }
                 else if (Left)
                 {
@@ -372,14 +370,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
             {
                 if (_rightInstrument != null && _rightInstrument.Instrument != null)
                 {
-                    if (_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) &&
+                    if (_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) &&
                         _MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment != null &&
                         (!(_MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment.BinauralDisplayText.Equals(UITranslator.GetString(InspireStringEnums.InspireStringKeys.Disabled))) /*Disabled*/ ))
                         return true;
                 }
                 if (_leftInstrument != null && _leftInstrument.Instrument != null)
                 {
-                    if (_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DirectAudioInput) &&
+                    if (_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) &&
                         _MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment != null &&
                         (!(_MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment.BinauralDisplayText.Equals(UITranslator.GetString(InspireStringEnums.InspireStringKeys.Disabled))) /*Disabled*/ ))
                         return true;

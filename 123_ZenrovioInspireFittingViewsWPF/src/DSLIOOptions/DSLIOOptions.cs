@@ -4,7 +4,6 @@ using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Fitting.Communications;
-using Zenrovio.Hia.Fitting.Communications.OutputCommands;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
 {

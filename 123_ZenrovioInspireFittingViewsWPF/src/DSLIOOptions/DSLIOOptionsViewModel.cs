@@ -77,12 +77,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
             /// </summary>
             public DSL5Property()
             {
-                RecdCurves.Add(RealEarMode.REM, new Curve());
+                RecdCurves.Add(RealEarMode.Measured, new Curve());
                 RecdCurves.Add(RealEarMode.REAG, new Curve());
                 RecdCurves.Add(RealEarMode.UnaidedAOA, new Curve());
-                RecdCurves.Add(RealEarMode.AdvancedREM, new Curve());
+                RecdCurves.Add(RealEarMode.AdvancedMeasured, new Curve());
                 RecdCurves.Add(RealEarMode.AutoREM, new Curve());
-                ReugCurves.Add(RealEarMode.REM, new Curve());
+                ReugCurves.Add(RealEarMode.Measured, new Curve());
                 ReugCurves.Add(RealEarMode.UnaidedAOA, new Curve());
                 ReugCurves.Add(RealEarMode.AutoREM, new Curve());
             }
@@ -153,7 +153,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                                                                 };
         #endregion
 
-        private readonly List<Acoustic_Transform_Procedures> readOnlyProcedures = new List<Acoustic_Transform_Procedures> {Acoustic_Transform_Procedures.NoCurveSelected, Acoustic_Transform_Procedures.PlatformScaledAutoRem, Acoustic_Transform_Procedures.RealEarREM, Acoustic_Transform_Procedures.AutoRem};
+        private readonly List<Acoustic_Transform_Procedures> readOnlyProcedures = new List<Acoustic_Transform_Procedures> {Acoustic_Transform_Procedures.NotSpecified, Acoustic_Transform_Procedures.PlatformScaledAutoRem, Acoustic_Transform_Procedures.RealEarREM, Acoustic_Transform_Procedures.AutoREM};
 
 
         public event EventHandler<DSLIOOptionsDialogCloseEventArgs> CloseCommandExecuted;
@@ -760,13 +760,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                 if (SetProperty(ref _rightSelectedRECDModeOption, value, nameof(RECDRightSelectedMode)))
                 {
                     UpdateSelectedRECDItem(value.Key, Side.Right);
-                    if (value.Key == Acoustic_Transform_Procedures.AutoRem)
+                    if (value.Key == Acoustic_Transform_Procedures.AutoREM)
                     {
                         REUGRightSelectedMode = value;
                     }
-                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoRem && _rightSelectedREUGModeOption.Key == Acoustic_Transform_Procedures.AutoRem && value.Key != Acoustic_Transform_Procedures.AutoRem)
+                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoREM && _rightSelectedREUGModeOption.Key == Acoustic_Transform_Procedures.AutoREM && value.Key != Acoustic_Transform_Procedures.AutoREM)
                     {
-                        REUGRightSelectedMode = REUGRightModes.First(x => x.Key == Acoustic_Transform_Procedures.NoCurveSelected);
+                        REUGRightSelectedMode = REUGRightModes.First(x => x.Key == Acoustic_Transform_Procedures.NotSpecified);
                     }
                     // Mirroring stops after one step, because the other ear's setter finds its own
                     // value unchanged and returns early.
@@ -788,13 +788,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                 if (SetProperty(ref _leftSelectedRECDModeOption, value, nameof(RECDLeftSelectedMode)))
                 {
                     UpdateSelectedRECDItem(value.Key, Side.Left);
-                    if (value.Key == Acoustic_Transform_Procedures.AutoRem)
+                    if (value.Key == Acoustic_Transform_Procedures.AutoREM)
                     {
                         REUGLeftSelectedMode = value;
                     }
-                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoRem && _leftSelectedREUGModeOption.Key == Acoustic_Transform_Procedures.AutoRem && value.Key != Acoustic_Transform_Procedures.AutoRem)
+                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoREM && _leftSelectedREUGModeOption.Key == Acoustic_Transform_Procedures.AutoREM && value.Key != Acoustic_Transform_Procedures.AutoREM)
                     {
-                        REUGLeftSelectedMode = REUGLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.NoCurveSelected);
+                        REUGLeftSelectedMode = REUGLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.NotSpecified);
                     }
 
                     if (ApplyChangesBinaurally)
@@ -1211,13 +1211,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                 if (SetProperty(ref _rightSelectedREUGModeOption, value, nameof(REUGRightSelectedMode)))
                 {
                     UpdateSelectedREUGItem(value.Key, Side.Right);
-                    if (value.Key == Acoustic_Transform_Procedures.AutoRem)
+                    if (value.Key == Acoustic_Transform_Procedures.AutoREM)
                     {
                         RECDRightSelectedMode = value;
                     }
-                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoRem && _rightSelectedRECDModeOption.Key == Acoustic_Transform_Procedures.AutoRem && value.Key != Acoustic_Transform_Procedures.AutoRem)
+                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoREM && _rightSelectedRECDModeOption.Key == Acoustic_Transform_Procedures.AutoREM && value.Key != Acoustic_Transform_Procedures.AutoREM)
                     {
-                        RECDRightSelectedMode = RECDRightModes.First(x => x.Key == Acoustic_Transform_Procedures.NoCurveSelected);
+                        RECDRightSelectedMode = RECDRightModes.First(x => x.Key == Acoustic_Transform_Procedures.NotSpecified);
                     }
 
                     if (ApplyChangesBinaurally)
@@ -1238,13 +1238,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                 if (SetProperty(ref _leftSelectedREUGModeOption, value, nameof(REUGLeftSelectedMode)))
                 {
                     UpdateSelectedREUGItem(value.Key, Side.Left);
-                    if (value.Key == Acoustic_Transform_Procedures.AutoRem)
+                    if (value.Key == Acoustic_Transform_Procedures.AutoREM)
                     {
                         RECDLeftSelectedMode = value;
                     }
-                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoRem && _leftSelectedRECDModeOption.Key == Acoustic_Transform_Procedures.AutoRem && value.Key != Acoustic_Transform_Procedures.AutoRem)
+                    else if (initalKey.Key == Acoustic_Transform_Procedures.AutoREM && _leftSelectedRECDModeOption.Key == Acoustic_Transform_Procedures.AutoREM && value.Key != Acoustic_Transform_Procedures.AutoREM)
                     {
-                        RECDLeftSelectedMode = RECDLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.NoCurveSelected);
+                        RECDLeftSelectedMode = RECDLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.NotSpecified);
                     }
 
                     if (ApplyChangesBinaurally)
@@ -1568,9 +1568,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
         /// <summary>
         /// REUG uses its own read-only rule. Only NoCurveSelected and AutoRem block editing here.
         /// </summary>
-        public bool REUGRightTableReadOnly => REUGRightSelectedMode.Key == Acoustic_Transform_Procedures.NoCurveSelected  || REUGRightSelectedMode.Key == Acoustic_Transform_Procedures.AutoRem;
+        public bool REUGRightTableReadOnly => REUGRightSelectedMode.Key == Acoustic_Transform_Procedures.NotSpecified  || REUGRightSelectedMode.Key == Acoustic_Transform_Procedures.AutoREM;
 
-        public bool REUGLeftTableReadOnly => REUGLeftSelectedMode.Key == Acoustic_Transform_Procedures.NoCurveSelected || REUGLeftSelectedMode.Key == Acoustic_Transform_Procedures.AutoRem;
+        public bool REUGLeftTableReadOnly => REUGLeftSelectedMode.Key == Acoustic_Transform_Procedures.NotSpecified || REUGLeftSelectedMode.Key == Acoustic_Transform_Procedures.AutoREM;
 
         private void FireREUGTablePropertyChangedEvents(Side side)
         {
@@ -1687,7 +1687,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
         {
             #region Client Type Initialization
             PatientTypes = new ObservableCollection<PatientTypeItem>();
-            PatientTypes.Add(new PatientTypeItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsChildComboText), Client_Type.Child));
+            PatientTypes.Add(new PatientTypeItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsChildComboText), Client_Type.Pediatric));
             PatientTypes.Add(new PatientTypeItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsAdultComboText), Client_Type.Adult));
             #endregion
 
@@ -1704,33 +1704,33 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
 
             #region RECD Options
             RECDRightModes = new ObservableCollection<AcousticTransformItem> {
-                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NoCurveSelected),
+                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NotSpecified),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsAFGCurve), Acoustic_Transform_Procedures.RealEarAFG),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsMeasuredREMCurveComboText), Acoustic_Transform_Procedures.RealEarRECD),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsCalibrationCouplerComboText), Acoustic_Transform_Procedures.Coupler),
-                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsManualCurveComboText), Acoustic_Transform_Procedures.Custom),
+                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsManualCurveComboText), Acoustic_Transform_Procedures.CustomCurve),
             };
 
             RECDLeftModes = new ObservableCollection<AcousticTransformItem>
                                 {
-                                    new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NoCurveSelected),
+                                    new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NotSpecified),
                                     new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsAFGCurve), Acoustic_Transform_Procedures.RealEarAFG),
                                     new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsMeasuredREMCurveComboText), Acoustic_Transform_Procedures.RealEarRECD),
                                     new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsCalibrationCouplerComboText), Acoustic_Transform_Procedures.Coupler),
-                                    new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsManualCurveComboText), Acoustic_Transform_Procedures.Custom),
+                                    new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsManualCurveComboText), Acoustic_Transform_Procedures.CustomCurve),
                                 };
             #endregion
 
             #region REUG Options
             REUGLeftModes = new ObservableCollection<AcousticTransformItem> {
-                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NoCurveSelected),
+                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NotSpecified),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsMeasuredREUGCurveComboText), Acoustic_Transform_Procedures.RealEarREUG),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLioOptionsManualOpenCurve), Acoustic_Transform_Procedures.ManualOpen),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLioOptionsAOARECDCurve), Acoustic_Transform_Procedures.AOARECDEstimation),
             };
 
             REUGRightModes =  new ObservableCollection<AcousticTransformItem> {
-                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NoCurveSelected),
+                new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsNoCurveSelected), Acoustic_Transform_Procedures.NotSpecified),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsMeasuredREUGCurveComboText), Acoustic_Transform_Procedures.RealEarREUG),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLioOptionsManualOpenCurve), Acoustic_Transform_Procedures.ManualOpen),
                 new AcousticTransformItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLioOptionsAOARECDCurve), Acoustic_Transform_Procedures.AOARECDEstimation),
@@ -1793,7 +1793,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
 
                     // AdvancedREM and AutoREM curves are not edited here. Their RECD data is never
                     // checked or reset before the write below.
-                    if (selectedRECDMode != RealEarMode.AdvancedREM && selectedRECDMode != RealEarMode.AutoREM)
+                    if (selectedRECDMode != RealEarMode.AdvancedMeasured && selectedRECDMode != RealEarMode.AutoREM)
                     {
                         if (_dsl5Properties[side].RecdCurves.ContainsKey(selectedRECDMode))
                         {
@@ -1804,7 +1804,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                             if (_dsl5Properties[side].RecdCurves[selectedRECDMode].Count < 2)
                             {
                                 mntData.SetRECDData(_dsl5Properties[side].RecdCurves[selectedRECDMode], _dsl5Properties[side].RecdAcousticTrnsFrmProc);
-                                _dsl5Properties[side].RecdAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NoCurveSelected;
+                                _dsl5Properties[side].RecdAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NotSpecified;
                             }
                         }
                         else
@@ -1812,7 +1812,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                             // When the mode has no curve slot, the procedure falls back to
                             // NoCurveSelected. PlatformScaledAutoRem is the exception and is kept.
                             if(_dsl5Properties[side].RecdAcousticTrnsFrmProc != Acoustic_Transform_Procedures.PlatformScaledAutoRem)
-                                _dsl5Properties[side].RecdAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NoCurveSelected;
+                                _dsl5Properties[side].RecdAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NotSpecified;
                         }
                     }
 
@@ -1826,12 +1826,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                         if (_dsl5Properties[side].ReugCurves[selectedREUGMode].Count < 2)
                         {
                             mntData.SetREUGData(_dsl5Properties[side].ReugCurves[selectedREUGMode],  _dsl5Properties[side].ReugAcousticTrnsFrmProc);
-                            _dsl5Properties[side].ReugAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NoCurveSelected;
+                            _dsl5Properties[side].ReugAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NotSpecified;
                         }                        
                     }
                     else
                     {
-                        _dsl5Properties[side].ReugAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NoCurveSelected;
+                        _dsl5Properties[side].ReugAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NotSpecified;
                     }
                     // Like the RECD write, this needs ReugCurves to contain selectedREUGMode. The
                     // other case throws.
@@ -1886,7 +1886,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
         private void DetermineDefaultPatientType()
         {      
             var iniType = GetACurrentFittingInstrument().ModelAndTargetParameters.ClientType;
-            Client_Type defaultType = iniType != Client_Type.Undefined ? iniType : BirthDateManager.GetClientAgeInYears() >= ADULT_YEARS ? Client_Type.Adult : Client_Type.Child;
+            Client_Type defaultType = iniType != Client_Type.Undefined ? iniType : BirthDateManager.GetClientAgeInYears() >= ADULT_YEARS ? Client_Type.Adult : Client_Type.Pediatric;
 
             foreach (var side in _dsl5Properties.Keys)
             {
@@ -1952,7 +1952,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
         #region ARM AOA UGEST
         private bool IsAREDataAvailable(Side side)
         {
-            if (GetInstrument(side).RemSideManager.GetSupportedStatus(AudiologyFeature.AdvancedRealEarMeasuresSupported) != RemSideManager.SupportedStatuses.NotSupported)
+            if (GetInstrument(side).RemSideManager.GetSupportedStatus(AudiologyFeature.AdvancedRealEarMeasurement) != RemSideManager.SupportedStatuses.NotSupported)
             {
                 return FittingDataManager.AdvancedRealEarMeasurementManager?.GetIsAdvancedRealEarMeasuredDataAvailable(side) ?? false;
             }
@@ -1963,7 +1963,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
         #region AutoREM AOA UGEST and RECD
         private bool IsAutoREMDataAvailable(Side side)
         {
-            if (GetInstrument(side).Instrument.Has(AudiologyFeature.AutoRealEarMeasurementSupported))
+            if (GetInstrument(side).Instrument.Has(AudiologyFeature.AutoRealEarMeasurement))
             {
                 var reugCurve =  GetInstrument(side).AutoRealEarMeasurementDataManager?.HasMeasuredREUG ?? false;
                 return reugCurve;
@@ -2065,21 +2065,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
             {
                 if (IsAutoREMDataAvailable(Side.Right))
                 {
-                    if (!RECDRightModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoRem))
+                    if (!RECDRightModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoREM))
                     {
                         var name = UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsAutomatedREM);
-                        RECDRightModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoRem));
-                        REUGRightModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoRem));
+                        RECDRightModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoREM));
+                        REUGRightModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoREM));
                     }
                 }
                 else if (!IsAutoREMDataAvailable(Side.Right))
                 {
-                    if (RECDRightModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoRem))
+                    if (RECDRightModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoREM))
                     {
                         
-                        RECDRightModes.Remove(RECDRightModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoRem));
+                        RECDRightModes.Remove(RECDRightModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoREM));
                         
-                        REUGRightModes.Remove(REUGRightModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoRem));
+                        REUGRightModes.Remove(REUGRightModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoREM));
                     }
                 }
             }
@@ -2087,19 +2087,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
             {
                 if (IsAutoREMDataAvailable(Side.Left))
                 {
-                    if (!RECDLeftModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoRem))
+                    if (!RECDLeftModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoREM))
                     {
                         var name = UITranslator.GetString(InspireStringEnums.InspireStringKeys.DSLIOOptionsAutomatedREM);
-                        RECDLeftModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoRem));
-                        REUGLeftModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoRem));
+                        RECDLeftModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoREM));
+                        REUGLeftModes.Add(new AcousticTransformItem(name, Acoustic_Transform_Procedures.AutoREM));
                     }
                 }
                 else if (!IsAutoREMDataAvailable(Side.Left))
                 {
-                    if (RECDLeftModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoRem))
+                    if (RECDLeftModes.Any(x => x.Key == Acoustic_Transform_Procedures.AutoREM))
                     {
-                        RECDLeftModes.Remove(RECDLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoRem));
-                        REUGLeftModes.Remove(REUGLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoRem));
+                        RECDLeftModes.Remove(RECDLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoREM));
+                        REUGLeftModes.Remove(REUGLeftModes.First(x => x.Key == Acoustic_Transform_Procedures.AutoREM));
                     }
                 }
             }
@@ -2149,8 +2149,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
 
                         switch (mode)
                         {                            
-                            case RealEarMode.Undefined:
-                            case RealEarMode.AdvancedREM:
+                            case RealEarMode.None:
+                            case RealEarMode.AdvancedMeasured:
                             case RealEarMode.AutoREM:
                                 break; // These don't get set from side cache.
                             default:
@@ -2205,9 +2205,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                     {
                         switch (mode)
                         {
-                            case RealEarMode.Undefined:
+                            case RealEarMode.None:
                             case RealEarMode.REAG:
-                            case RealEarMode.AdvancedREM:                            
+                            case RealEarMode.AdvancedMeasured:                            
                                 break; // These don't get set from side cache
                             default:
                                 if (!_dsl5Properties[side].ReugCurves.ContainsKey(mode))
@@ -2219,7 +2219,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                                     var curve = mnt.GetREUGCurve(mode);
                                     // The conversion runs before the null check below, so a null
                                     // curve is passed straight to SpectralConvert.
-                                    curve = Curve.SpectralConvert(curve, new TenkHzBandwidthFrequencySetProvider().AudiometerPlayableFrequencies, ExtensionMethod.None);
+                                    curve = Curve.SpectralConvert(curve, new TenkHzBandwidthFrequencySetProvider().AudiometerPlayableFrequencies, ExtensionMethod.NONE);
                                     if (curve != null)
                                     {
                                         foreach (var point in curve)
@@ -2324,7 +2324,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
         {
             var mode = _dsl5Properties[side].RecdAcousticTrnsFrmProc.GetRealEarMode();
 
-            return mode == RealEarMode.AdvancedREM;
+            return mode == RealEarMode.AdvancedMeasured;
         }
 
         private bool IsAutoRealEarMeasurementMode(Acoustic_Transform_Procedures acousticTransformProcedure)

@@ -2,6 +2,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 {
     public class AverageInputLevelsPerMemory : DataLoggingMeasuredValueMapping
     {
+        public AverageInputLevelsPerMemory(int memoryIndex, double? leftMeasurement, double? rightMeasurement, IMeasurementFormatter formatter)
+            : base((memoryIndex + 1).ToString(System.Globalization.CultureInfo.InvariantCulture), leftMeasurement, rightMeasurement, formatter)
+        {
+            MemoryIndex = memoryIndex;
+        }
+
         internal int MemoryIndex { get; private set; }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging {
             Dictionary<int, FormattedMeasurement> rightFormattedMeasurements = CalculateFormattedMeasurements(rightFI);
             // Only memories present on both sides are listed, so a memory on one side alone is
             // dropped.
-            int[] memoryIndices = MemoriesUtils.GetIntersectionOfBaseMemoryIndicesForAllInstruments(leftFI.Instrument, rightFI.Instrument);
+            List<int> memoryIndices = MemoriesUtils.GetIntersectionOfBaseMemoryIndicesForAllInstruments(leftFI.Instrument, rightFI.Instrument);
 
             foreach (int memoryIndex in memoryIndices) {
                 // A side without data logging yields an empty dictionary, so its entry here is

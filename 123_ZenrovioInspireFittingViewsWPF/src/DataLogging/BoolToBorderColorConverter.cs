@@ -32,9 +32,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 return OnFalse;
             }
 
-            // A missing or unresolved value falls back to Side.none or false, which ends up as
+            // A missing or unresolved value falls back to Side.None or false, which ends up as
             // OnFalse.
-            Side side = (values[0] is Side) ? (Side)values[0] : Side.none;
+            Side side = (values[0] is Side) ? (Side)values[0] : Side.None;
             bool leftIsEnabled = (values[1] is bool) ? (bool)values[1] : false;
             bool rightIsEnabled = (values[2] is bool) ? (bool)values[2] : false;
 
@@ -42,11 +42,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             {
                 // With both sides selected, the border is highlighted if either instrument is
                 // enabled.
-                case Side.both:
+                case Side.Binaural:
                     return leftIsEnabled || rightIsEnabled ? OnTrue : OnFalse;
-                case Side.left:
+                case Side.Left:
                     return leftIsEnabled ? OnTrue : OnFalse;
-                case Side.right:
+                case Side.Right:
                     return rightIsEnabled ? OnTrue : OnFalse;
                 default:
                     return OnFalse;

@@ -34,17 +34,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 return OnFalse;
             }
 
-            Side side = (values[0] is Side) ? (Side)values[0] : Side.none;
+            Side side = (values[0] is Side) ? (Side)values[0] : Side.None;
             bool leftIsEnabled = (values[1] is bool) ? (bool)values[1] : false;
             bool rightIsEnabled = (values[2] is bool) ? (bool)values[2] : false;
 
             switch (side)
             {
-                case Side.both:
+                case Side.Binaural:
                     return leftIsEnabled || rightIsEnabled ? OnTrue : OnFalse;
-                case Side.left:
+                case Side.Left:
                     return leftIsEnabled ? OnTrue : OnFalse;
-                case Side.right:
+                case Side.Right:
                     return rightIsEnabled ? OnTrue : OnFalse;
                 default:
                     return OnFalse;

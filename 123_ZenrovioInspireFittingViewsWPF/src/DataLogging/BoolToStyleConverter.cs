@@ -27,13 +27,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 return null;
             }
 
-            Side side = (values[0] is Side) ? (Side)values[0] : Side.none;
+            Side side = (values[0] is Side) ? (Side)values[0] : Side.None;
             bool leftIsEnabled = (values[1] is bool) ? (bool)values[1] : false;
             bool rightIsEnabled = (values[2] is bool) ? (bool)values[2] : false;
 
             // A single selected side, or both sides enabled, gets no special style. Only a
             // one-sided binaural fitting gets OnLeft or OnRight.
-            if (side == Side.both)
+            if (side == Side.Binaural)
             {
                 if (leftIsEnabled && (!rightIsEnabled))
                 {

@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             switch (memoryIndex)
             {
                 case -1:
-                    return MemoryType.MemoryATotal;
+                    return MemoryType.AllMemories;
                 case 0:
                     return MemoryType.Memory1;
                 case 1:
@@ -36,7 +36,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         {
             switch (memoryType)
             {
-                case MemoryType.MemoryATotal:
+                case MemoryType.AllMemories:
                     return -1;
                 case MemoryType.Memory1:
                     return 0;
@@ -103,7 +103,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
         internal static string GetFormattedMemoryName(MemoryType type)
         {
-            if (type == MemoryType.MemoryATotal)
+            if (type == MemoryType.AllMemories)
             {
                 return UITranslator.GetString(InspireStringEnums.InspireStringKeys.Miscellaneous_TableTotal);
             }

@@ -11,7 +11,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging {
     /// current directionality setting and omni/directional split.
     /// </summary>
     public class DataLoggingDirectionalViewModel : DataLoggingViewModelBase {
-        readonly List<MemoryType> _SupportedMemoryTabs = new List<MemoryType> { MemoryType.Music, MemoryType.Noise, MemoryType.Speech, MemoryType.User };
+        readonly List<MemoryType> _SupportedMemoryTabs = new List<MemoryType> { MemoryType.Memory1, MemoryType.Memory2, MemoryType.Memory3, MemoryType.Memory4 };
 
         public DataLoggingDirectionalViewModel(DataLoggingHostViewModel hostViewModel)
             : base(hostViewModel) {

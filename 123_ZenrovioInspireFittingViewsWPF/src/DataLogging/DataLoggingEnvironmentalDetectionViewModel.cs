@@ -307,10 +307,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(new[] { "QuietGainReduction", "Expansion" }, InspireStringEnums.InspireStringKeys.QuietChannel, EnvironmentType.Quiet));
             featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(null, Synonyms.SpeechInQuiet, EnvironmentType.All));
             featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(new[] { GetNoiseAdjustmentName(fittingInstrument) }, InspireStringEnums.InspireStringKeys.NoiseChannel, EnvironmentType.Noise));
-            featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(GetSpeechInNoiseAdjustmentNames(fittingInstrument), Synonyms.SpeechInNoise, EnvironmentType.Speech));
+            featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(GetSpeechInNoiseAdjustmentNames(fittingInstrument), Synonyms.SpeechInNoise, EnvironmentType.SpeechOnly));
             featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(new[] { "MachineNoiseGainReduction" }, Synonyms.MachineManagement, EnvironmentType.MachineNoise));
             featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(new[] { "MusicAdaptation" }, InspireStringEnums.InspireStringKeys.MusicChannel, EnvironmentType.Music));
-            featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(new[] { "WindNoiseGainReduction" }, InspireStringEnums.InspireStringKeys.WindChannel, EnvironmentType.Wind));
+            featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(new[] { "WindNoiseGainReduction" }, InspireStringEnums.InspireStringKeys.WindChannel, EnvironmentType.WindNoiseOnly));
             featureEnvironmentMappings.Add(new FeatureEnvironmentMapping(new[] { "BinauralNoiseReductionEnabled" }, InspireStringEnums.InspireStringKeys.DataLoggingCountersBinauralNoiseReduction, EnvironmentType.BinauralNoiseReduction));
             return featureEnvironmentMappings;
         }
@@ -384,7 +384,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 EnvironmentType environmentType = featureEnvironmentMapping.GetEnvironmentTypeToUse(fittingInstrument);
                 // On instruments with stereo wind management the speech environment is left out of
                 // the list.
-                if (environmentType == EnvironmentType.Speech &&
+                if (environmentType == EnvironmentType.SpeechOnly &&
                     fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.StereoWindManagement))
                 {
                     continue;
@@ -393,17 +393,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 if (featureEnvironmentMapping.IsSupported(fittingInstrument, DataLogHelper.GetMemoryIndex(HostViewModel.CurrentMemoryType)))
                 {
                     DataLoggingFeature feature = new DataLoggingFeature(
-                        dataLoggingEnvironmentType: environmentType,
+                        environmentType: environmentType,
                         name: featureEnvironmentMapping.GetName(fittingInstrument),
                         percent: new IndexedDataLoggingMeasuredValueMapping(
+                            externalIndex: i,
                             internalIndex: i,
-                            percentReductionIndex: i,
-                            primaryMeasurement: primaryEnvironmentPercentages.GetPercentage(environmentType),
-                            secondaryMeasurement: secondaryEnvironmentPercentages.GetPercentage(environmentType),
-                            measurementFormatter: _percentMeasurementFormatter),
-                        isAdjustmentSupported: true,
-                        isDataLoggingSupported: true,
-                        selectableWhenAdjustmentsNotSupported: false
+                            leftMeasurement: primaryEnvironmentPercentages.GetPercentage(environmentType),
+                            rightMeasurement: secondaryEnvironmentPercentages.GetPercentage(environmentType),
+                            formatter: _percentMeasurementFormatter),
+                        isVisible: true,
+                        isEnabled: true,
+                        isSelected: false
                         );
                     DataLoggingFeatures.Add(feature);
                 }
@@ -434,7 +434,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 {
                     return null;
                 }
-                DataLoggingFeature windFeature = DataLoggingFeatures.FirstOrDefault(feature => feature.EnvironmentType == EnvironmentType.Wind);
+                DataLoggingFeature windFeature = DataLoggingFeatures.FirstOrDefault(feature => feature.EnvironmentType == EnvironmentType.WindNoiseOnly);
                 if (windFeature == null || windFeature.Percent == null)
                 {
                     return null;
@@ -516,7 +516,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
         private DataLoggingFeature GetWindFeature()
         {
-            return DataLoggingFeatures.FirstOrDefault(feature => feature.EnvironmentType == EnvironmentType.Wind);
+            return DataLoggingFeatures.FirstOrDefault(feature => feature.EnvironmentType == EnvironmentType.WindNoiseOnly);
         }
 
         private DelegateCommand _SelectTimeInWindCommand;
@@ -565,7 +565,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             {
                 // The popup is keyed by the name of the speech feature, while its text comes from
                 // the binaural noise reduction feature.
-                DataLoggingFeature BNRFeature = DataLoggingFeatures.FirstOrDefault(f => f.EnvironmentType == EnvironmentType.Speech);
+                DataLoggingFeature BNRFeature = DataLoggingFeatures.FirstOrDefault(f => f.EnvironmentType == EnvironmentType.SpeechOnly);
 
                 if (BNRFeature != null)
                 {
@@ -614,7 +614,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 // as the selection.
                 if (IsTimeSpentInWindSeparateFeature)
                 {
-                    return DataLoggingFeatures.FirstOrDefault(x => x.EnvironmentType == EnvironmentType.Wind);
+                    return DataLoggingFeatures.FirstOrDefault(x => x.EnvironmentType == EnvironmentType.WindNoiseOnly);
                 }
             }
             DataLoggingFeature feature = GetDataLoggingFeatureFromSelectedMapping(selectedMapping);
@@ -653,7 +653,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         private string GetPiePieceNameFromIndex(int index, string sideName)
         {
             // Any side name other than "Right" or "Left" falls back to both sides.
-            Side side = Side.LeftAndRight;
+            Side side = Side.Binaural;
             if (sideName == "Right")
             {
                 side = Side.Right;
@@ -686,9 +686,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 // Wind is kept off the pie when it is shown as its own feature, and binaural noise
                 // reduction is never a pie piece, which matches the way those types are left out
                 // of the 100 percent sum.
-                if ((environmentType == EnvironmentType.Speech &&
+                if ((environmentType == EnvironmentType.SpeechOnly &&
                     instrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.StereoWindManagement)) ||
-                    (environmentType == EnvironmentType.Wind && IsTimeSpentInWindSeparateFeature) ||
+                    (environmentType == EnvironmentType.WindNoiseOnly && IsTimeSpentInWindSeparateFeature) ||
                     (environmentType == EnvironmentType.BinauralNoiseReduction))
                 {
                     continue;
@@ -727,7 +727,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                         includeInSum = false;
                     }
                     // Wind is separate and excluded from the sum when IsTimeSpentInWindSeparateFeature is true
-                    else if (envType == EnvironmentType.Wind && IsTimeSpentInWindSeparateFeature) 
+                    else if (envType == EnvironmentType.WindNoiseOnly && IsTimeSpentInWindSeparateFeature) 
                     {
                         includeInSum = false;
                     }
@@ -976,13 +976,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                     result.Minimum = dataLog.MaxEnvironmentGainAdaptationData.MachineNoise;
                     perChannelPercentReductions = dataLogMemory.MachineNoiseGainReductionPerChannel;
                     break;
-                case EnvironmentType.Wind:
+                case EnvironmentType.WindNoiseOnly:
                     result.Minimum = fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.PDI)
                         ? dataLog.MaxEnvironmentGainAdaptationData.WindNoisePdiSupported
                         : dataLog.MaxEnvironmentGainAdaptationData.WindNoise;
                     perChannelPercentReductions = dataLogMemory.WindNoiseGainReductionPerChannel;
                     break;
-                case EnvironmentType.Speech:
+                case EnvironmentType.SpeechOnly:
                     result.Minimum = dataLog.MaxEnvironmentGainAdaptationData.NoiseManagement;
                     perChannelPercentReductions = dataLogMemory.NoiseManagementGainReductionPerChannel;
                     break;
@@ -1164,7 +1164,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                         noGainAdaptationMessage += ". " + string.Format(
                             CultureInfo.CurrentCulture,
                             UITranslator.GetString(InspireStringEnums.InspireStringKeys.DataLoggingNoiseManagementDisabled),
-                            instruments.First().GetTranslatedSynonym(Synonyms.MonauralNoiseReduction));
+                            instruments.First().GetTranslatedSynonym(Synonyms.MonauralNoiseReductionLabel));
                     }
 
                 }
@@ -1197,10 +1197,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         /// </summary>
         private readonly List<MemoryType> _SupportedMemoryTabs = new List<MemoryType>
         {
-            MemoryType.Now,
-            MemoryType.Before,
-            MemoryType.Day,
-            MemoryType.Last
+            MemoryType.Memory1,
+            MemoryType.Memory2,
+            MemoryType.Memory3,
+            MemoryType.Memory4
         };
 
         protected override List<MemoryType> SupportedMemoryTabs

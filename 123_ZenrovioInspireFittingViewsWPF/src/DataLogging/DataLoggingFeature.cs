@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         /// </summary>
         public bool IsZeroPercent(Side side)
         {
-            double value = side == Side.left ? this.Percent.LeftMeasurement : this.Percent.RightMeasurement;
+            double value = side == Side.Left ? this.Percent.LeftMeasurement : this.Percent.RightMeasurement;
             // This is an exact double comparison, so a value like 0.001 counts as non-zero.
             return value == 0;
         }

@@ -45,7 +45,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         private bool _IsContentValid;
         private string _InvalidContentMessage;
 
-        private ResetDataLogViewModel _ResetDataLogViewModel;
+        private CommonViewModels.ResetDataLogViewModel _ResetDataLogViewModel;
         #endregion
         #region Constructor
         private BinauralBooleanAdjustmentCompositeViewModel _dataLoggingEnabledViewModel;
@@ -57,7 +57,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         [ImportingConstructor]
         public DataLoggingHostViewModel(
             [Import("isBinauralFeatureSupportIdentical")] bool isBinauralFeatureSupportIdentical,
-            ResetDataLogViewModel resetDataLogViewModel,
+            CommonViewModels.ResetDataLogViewModel resetDataLogViewModel,
             ICurrentMemoryIndexProvider currentMemoryIndexProvider,
             RecommendationsViewModel recommendationsViewModel,
             IWinningTranslatedSynonymProvider winningTranslatedSynonymProvider, 
@@ -144,13 +144,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             MemorySelectorViewModel allMemoryTab =
                 this.Memories.FirstOrDefault(
                     memory =>
-                    memory.MemoryIndex == DataLogHelper.GetMemoryIndex(MemoryType.All));
+                    memory.MemoryIndex == DataLogHelper.GetMemoryIndex(MemoryType.AllMemories));
 
             // The "All" tab is selected only when it exists and is enabled. Otherwise the current
             // selection is left alone.
             if (allMemoryTab != null && allMemoryTab.IsEnabled == true)
             {
-                this.CurrentMemoryType = MemoryType.All;
+                this.CurrentMemoryType = MemoryType.AllMemories;
             }
         }
 
@@ -208,7 +208,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                     // The "All" tab has no memory of its own, so choosing it leaves
                     // CurrentMemoryIndex, which is shared through the provider, untouched. Any
                     // other tab moves the shared index to that memory.
-                    if (_CurrentMemoryType != MemoryType.All)
+                    if (_CurrentMemoryType != MemoryType.AllMemories)
                     {
                         this.CurrentMemoryIndex = DataLogHelper.GetMemoryIndex(_CurrentMemoryType);
                     }
@@ -435,7 +435,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 // A memory that no shown instrument has visible is always disabled, whatever
                 // SupportedMemoryTabs says. The "All" tab skips this check. When
                 // SupportedMemoryTabs is null, IsEnabled is left as it was.
-                if (type != MemoryType.All && !visibleMemoryIndices.Contains(memory.MemoryIndex))
+                if (type != MemoryType.AllMemories && !visibleMemoryIndices.Contains(memory.MemoryIndex))
                 {
                     memory.IsEnabled = false;
                 }
@@ -496,7 +496,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             foreach (MemorySelectorViewModel memory in this.Memories)
             {
                 MemoryType type = DataLogHelper.GetMemoryType(memory.MemoryIndex);
-                if (type != MemoryType.All)
+                if (type != MemoryType.AllMemories)
                 {
                     int index = DataLogHelper.GetMemoryIndex(type);
                     string toolTip = string.Empty;

@@ -1,5 +1,4 @@
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Communications.Results;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
@@ -64,14 +63,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             FittingInstrument instrument = GetInstrument(results.Side);
 
 
-            (string indicatorText, bool _) = instrument.SelfDiagnosisSideManager.GetSelfDiagnosisStatus(true);
+            string indicatorText = instrument.SelfDiagnosisSideManager.GetSelfDiagnosisStatus(true, null).indicatorText;
             switch (instrument.SelfDiagnosisSideManager.GetNonCachedSelfDiagnosisStatus(true))
             {
-                case SelfDiagnosisManager.SelfDiagnosisStatus.NotRun:
-                case SelfDiagnosisManager.SelfDiagnosisStatus.Failed:
+                case SelfDiagnosisManager.SelfDiagnosisStatus.NoBaselineExists:
+                case SelfDiagnosisManager.SelfDiagnosisStatus.BaselineExistsButNoResults:
                     results.RefreshNoResults(HostViewModel.GetNavigationCommand(commands => commands.NavigateToSelfCheck), indicatorText);
                     break;
-                case SelfDiagnosisManager.SelfDiagnosisStatus.NotSupported:
+                case SelfDiagnosisManager.SelfDiagnosisStatus.Unavailable:
                     results.RefreshNotSupported();
                     break;
                 default:
@@ -213,9 +212,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         /// <summary>
         /// This screen has no memory tabs; only Unknown is supported.
         /// </summary>
-        protected override MemoryType MemoryTypeOnRefresh => MemoryType.Unknown;
+        protected override MemoryType MemoryTypeOnRefresh => MemoryType.AllMemories;
 
-        private readonly List<MemoryType> _SupportedMemoryTabs = new List<MemoryType> {MemoryType.Unknown};
+        private readonly List<MemoryType> _SupportedMemoryTabs = new List<MemoryType> {MemoryType.AllMemories};
 
         protected override List<MemoryType> SupportedMemoryTabs => _SupportedMemoryTabs;
 

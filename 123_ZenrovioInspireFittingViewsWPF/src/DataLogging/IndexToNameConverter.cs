@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             Tuple<BinauralPieChartsViewModel, int> pieChartAndIndex = null;
-            if (!ConverterUtils.TryType(values, ref pieChartAndIndex))
+            if (!ConverterUtils.TryType(values, out pieChartAndIndex))
                 return System.Windows.DependencyProperty.UnsetValue;
 
             return pieChartAndIndex.Item1.GetNameFromIndex(pieChartAndIndex.Item2, parameter as String);

@@ -41,7 +41,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
         public void Refresh(MemoryType memoryType)
         {
-            Refresh(FittingInstrument.DataLogSideManager.DataLog.GetDataLogMemory(memoryType));
+            Refresh(((IDataLogV1)FittingInstrument.DataLogSideManager.DataLog).GetDataLogMemory(memoryType));
         }
 
         public void Refresh(IDataLogMemoryV1 dataLogMemory)

@@ -5,6 +5,7 @@ using System.Windows;
 
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using System.ComponentModel.Composition;
 using Zenrovio.DataTracking;
@@ -61,7 +62,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             if (Side.Both.GetSingleSideIterator().Any(singleSide =>
             {
                 var fi = GetInstrument(singleSide);
-                return fi?.Instrument != null && fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None;
+                return fi?.Instrument != null && fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly;
             }))
             {
                 return list;
@@ -317,7 +318,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
                 switch (currentMemoryType)
                 {
-                    case MemoryType.Universal:
+                    case MemoryType.AllMemories:
                         foreach (var memory in fi.Instrument.Memories)
                         {
                             result |= GetCategoryByIndex(memory.MemoryIndex);

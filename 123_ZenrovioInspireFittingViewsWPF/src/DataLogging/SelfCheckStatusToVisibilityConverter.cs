@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             bool isDefined = false;
             if (value is SelfCheckStatus)
             {
-                isDefined = (SelfCheckStatus)value != SelfCheckStatus.NotDefined;
+                isDefined = (SelfCheckStatus)value != SelfCheckStatus.Undefined;
             }
             return (isDefined ? this.OnDefined : this.OnUndefined);
         }
@@ -44,7 +44,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             {
                 if (value is SelfCheckStatus)
                 {
-                    isData |= (SelfCheckStatus)value != SelfCheckStatus.NotDefined;
+                    isData |= (SelfCheckStatus)value != SelfCheckStatus.Undefined;
                 }
             }
             return (isData ? this.OnDefined : this.OnUndefined);

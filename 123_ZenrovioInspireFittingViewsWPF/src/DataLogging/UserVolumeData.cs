@@ -180,7 +180,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 			{
 				CurrentVolumeControlType = DataLogVolumeControlType.None;
 			}
-			else if (FittingInstrument.Instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.Disabled)
+			else if (FittingInstrument.Instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.None)
 			{
 				CurrentVolumeControlType = DataLogVolumeControlType.None;
 			}

@@ -48,8 +48,6 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 						return OnDigital;
 					case PhysicalVolumeControlType.DigitalS2s:
 						return OnDigital;
-					case PhysicalVolumeControlType.Disabled:
-						return OnNone;
 					default:
 						// Unlisted control types are shown as digital.
 						return OnDigital;

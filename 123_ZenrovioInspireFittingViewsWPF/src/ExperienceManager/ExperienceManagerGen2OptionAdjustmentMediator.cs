@@ -7,10 +7,6 @@ using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using InspireStringEnums;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.RibbonSupport;
-using IUserAdjustmentCommand = Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding.IUserAdjustmentCommand;
-using UserAdjustmentCommandBuilderFactory = Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding.UserAdjustmentCommandBuilderFactory;
-using UserAdjustmentOperationBase = Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding.UserAdjustmentOperationBase;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
 {

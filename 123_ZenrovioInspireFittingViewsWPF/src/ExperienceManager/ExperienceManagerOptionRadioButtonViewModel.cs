@@ -65,7 +65,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
         {
             ExperienceManagerAdjustment = RefreshAdjustmentViewModel(ExperienceManagerAdjustment,
                 new ExperienceManagerOptionAdjustmentViewModelFactory(
-                    GetAutoAccEnabledSideFilter, false, IsExperienceManagerGen2,AFL4200New: false),
+                    GetAutoAccEnabledSideFilter, false, IsExperienceManagerGen2,useShortNames: false),
                 GetExperienceManagerLevelAdjustment);
 
             // update the binaural tooltips to the specific text
@@ -111,7 +111,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
             {
                 return false;
             }
-            return instrument.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.ExperienceLevel);
+            return instrument.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.ExperienceLevelGeneration2);
         }
 
         /// <summary>
@@ -168,12 +168,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
         private InitialFitExperienceLevel GetInitialFitExperienceLevelFromMDA(Side side)
         {
             IAudiologyInstrument instrument = Instruments.GetValue(side)?.Instrument;
-            if ((instrument == null) || (instrument.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.ExperienceLevel) == false))
+            if ((instrument == null) || (instrument.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.ExperienceLevelGeneration2) == false))
             {
-                return InitialFitExperienceLevel.na;
+                return InitialFitExperienceLevel.Unknown;
             }
 
-            return instrument.FittingMDA.InitialFitExperienceLevel;
+            return ((IFittingMdaV6)instrument.FittingMDA).InitialFitExperienceLevel;
         }
 
         /// <summary>
@@ -187,13 +187,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
             var sideFitLevel = GetInitialFitExperienceLevelFromMDA(side);
             var otherSideFitLevel = GetInitialFitExperienceLevelFromMDA(otherSide);
 
-            if ((sideFitLevel == InitialFitExperienceLevel.na) &&
-                (otherSideFitLevel == InitialFitExperienceLevel.na))
+            if ((sideFitLevel == InitialFitExperienceLevel.Unknown) &&
+                (otherSideFitLevel == InitialFitExperienceLevel.Unknown))
             {
                 return GetInitialFitExperienceLevelFromAudiogram(side);
             }
 
-            return (sideFitLevel == InitialFitExperienceLevel.na) ? otherSideFitLevel : sideFitLevel;
+            return (sideFitLevel == InitialFitExperienceLevel.Unknown) ? otherSideFitLevel : sideFitLevel;
         }
 
         public string InitialFitLevelText
@@ -235,7 +235,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
                 var instrument = fittingInstrument?.Instrument;
                 if (instrument != null)
                 {
-                    FittingFormula formula = instrument.FittingMDA.FittingFormula;
+                    FittingFormula formula = ((IFittingMdaV6)instrument.FittingMDA).FittingFormula;
                     var audiogram = fittingInstrument.Audiogram;
                     if (CommonFittingDataFunctions.IsSevereToProfoundHearingLossPresent(singleSideSide, audiogram, formula))
                         return true;
@@ -280,7 +280,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
                             foreach (var instrumentSide in side.GetSingleSideIterator())
                             {
                                 var instrument = Instruments.GetValue(instrumentSide);
-                                PediatricGroup pediatricGroup = instrument.Instrument.FittingMDA.PediatricGroup;
+                                PediatricGroup pediatricGroup = ((IFittingMdaV6)instrument.Instrument.FittingMDA).PediatricGroup;
                                 var fitter = new BestFitter(instrument);
                                 fitter.InitialFitAll(pediatricGroup, GetInitialFitExperienceLevel(instrumentSide), side == Side.Binaural);
                             }

@@ -13,6 +13,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
     using Inspire.OfficeSystem;
     using InspireStringEnums;
     using Shared.Controls.WPF;
+    using EnumExtensions = Hia.Audiology.EnumExtensions;
 
     /// <summary>
     /// NonShared gives each dialog its own instance, so the saved side and the option list never
@@ -89,7 +90,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
                 var selectedOption = SelectedOption;
                 if (selectedOption == null)
                 {
-                    return ExperienceLevelGeneration2.None;
+                    return ExperienceLevelGeneration2.Off;
                 }
 
                 if (selectedOption.HasSecondaryOptions)
@@ -316,7 +317,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
                 case InitialExperienceOption.PowerFitting:
                     return ExperienceLevelGeneration2.Power;
                 default:
-                    return ExperienceLevelGeneration2.None;
+                    return ExperienceLevelGeneration2.Off;
             }
         }
 
@@ -336,7 +337,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
                 case ManufacturerOption.Widex:
                     return ExperienceLevelGeneration2.Power;
                 default:
-                    return ExperienceLevelGeneration2.None;
+                    return ExperienceLevelGeneration2.Off;
             }
         }
 

@@ -9,10 +9,10 @@ using Zenrovio.DataTracking;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Fitting.ExpertAssistant;
-using Zenrovio.Hia.Fitting.ExpertAssistant.ResponseAction;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Shared.Controls.WPF;
 using Action = Zenrovio.Hia.Fitting.ExpertAssistant.Action;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.ExpertAssistant
 {
@@ -66,7 +66,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExpertAssistant
         /// Evaluated on every read, so IsEnabled has to be raised again whenever the memory index,
         /// memory environment or side changes. The handlers below do that.
         /// </summary>
-        private bool IsDedicatedMusic => GetACurrentFittingInstrument().Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DedicatedMusicProgram)
+        private bool IsDedicatedMusic => GetACurrentFittingInstrument().Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.MusicProgram)
                                          && GetACurrentFittingInstrument().Instrument.GetMemory(_currentMemoryIndexProvider.CurrentMemoryIndex).MemoryEnvironment == MemoryEnvironment.Music;
         #endregion
 

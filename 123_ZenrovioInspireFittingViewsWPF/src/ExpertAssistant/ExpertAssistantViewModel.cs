@@ -334,7 +334,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExpertAssistant
         {
             // Only this one custom function id is handled; every other id is ignored and
             // FunctionSucceeded is left untouched.
-            if (e.FunctionID == (int)CustomComplaintFunction.ROXO_AFI_COMMAND_HIJACK)
+            if (e.FunctionID == (int)Zenrovio.Hia.Fitting.ExpertAssistant.Functions.Custom_InitializeFeedbackCancellation)
             {
                 if (IsRoxo)
                 {

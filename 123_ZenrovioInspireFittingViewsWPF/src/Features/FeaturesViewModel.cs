@@ -11,10 +11,12 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations;
+using DirectionalityMode = Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations.DirectionalityMode;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
+using InspireStringEnums;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Features
 {
@@ -35,8 +37,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Features
             _RealTimeSupportedSide.Side = realTimeSupportedSide;
             AFIViewModel = afiViewModel;
             SelfCheckViewModel = selfCheckViewModel;
-            SceneAnalyzerName = GetACurrentFittingInstrument().Instrument.GetTranslatedSynonym(Synonyms.SceneAnalyzer);
-            DirectionalSystemName = GetACurrentFittingInstrument().Instrument.GetTranslatedSynonym(Synonyms.DirectionalSystem);
+            SceneAnalyzerName = GetACurrentFittingInstrument().Instrument.GetTranslatedSynonym(Synonyms.FeaturesSceneAnalyzerName);
+            DirectionalSystemName = GetACurrentFittingInstrument().Instrument.GetTranslatedSynonym(Synonyms.DirectionalSystemName);
             InitializeAcousticSignatures();
         }
         #endregion
@@ -279,7 +281,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Features
             // active instrument.
             var instrument = GetActiveInstruments().First();
             FeedbackCancellationAdjustment = RefreshAdjustmentViewModel(FeedbackCancellationAdjustment, new OptionAdjustmentViewModelFactory { AdjustmentName = instrument.GetTranslatedSynonym(Synonyms.NRFR) }, GetFeedbackCancellationAdjustment);
-            DirectionalityAdjustment = RefreshAdjustmentViewModel(DirectionalityAdjustment, new OptionAdjustmentViewModelFactory { AdjustmentName = instrument.GetTranslatedSynonym(Synonyms.DirectionalSystem) }, GetDirectionalityAdjustment);
+            DirectionalityAdjustment = RefreshAdjustmentViewModel(DirectionalityAdjustment, new OptionAdjustmentViewModelFactory { AdjustmentName = instrument.GetTranslatedSynonym(Synonyms.DirectionalSystemName) }, GetDirectionalityAdjustment);
             RollOffAdjustment = RefreshAdjustmentViewModel(RollOffAdjustment, new OptionAdjustmentViewModelFactory { AdjustmentName = UITranslator.GetString(InspireStringKeys.PrefUI_DisplayAndColors_lbl_LowFrequencyRolloffLevel) }, GetRollOffAdjustment);
 
             var factory = new TaperSortedOptionAdjustmentViewModelFactory(true);
@@ -390,7 +392,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Features
             switch (position)
             {
                 case 0: mode = DirectionalityMode.Omni; break;
-                case 1: mode = DirectionalityMode.Mixed; break;
+                case 1: mode = DirectionalityMode.Dynamic; break;
                 case 2: mode = DirectionalityMode.Directional; break;
             }
             if (side == Side.Left)

@@ -1,5 +1,6 @@
 using System.Windows;
 using Zenrovio.Inspire.Controls.General.WPF;
+using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Features
 {

@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
+using Zenrovio.Hia.Audiology;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
 {

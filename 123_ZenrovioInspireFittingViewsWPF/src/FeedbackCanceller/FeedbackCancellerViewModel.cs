@@ -18,16 +18,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
     using Hia.Audiology;
     using Hia.Audiology.Definition;
     using Hia.Audiology.Instrument;
-    using DataVisualization.WPF4;
-    using DataVisualization.WPF4.Charts;
-    using DataVisualization.WPF4.Extensions;
-    using DataVisualization.WPF4.Infrastructure;
     using Controls.General.WPF;
     using Framework.CustomMessageCore;
     using Framework.FittingLogicCore;
     using Framework.GlobalResources;
     using Framework.MVC;
-    using Framework.MVC.Fitting;
     using AdjustmentBinding;
     using CommonViewModels;
     using UpperGraphs;
@@ -55,7 +50,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
         private DelegateCommand _closeCommand;
         private DelegateCommand _beginCancelCommand;
         private bool _fbcInitializationInProgress;
-        private Side _fbcInitializationSide = Side.Neither;
+        private Side _fbcInitializationSide = Side.None;
         private int numberOfRefreshesQueued;
         private FBCScreenData _dataTrackingData;
         private FeedbackCancellationState _originalRightFeedbackCancellationState;
@@ -91,7 +86,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
 
             // The mid-frequency management command exists only for instruments with that feature.
             // Elsewhere, a null command means the feature is absent.
-            if (GetACurrentFittingInstrument().Instrument.Has(AudiologyFeature.MidFrequencyManagement))
+            if (GetACurrentFittingInstrument().Instrument.Has(AudiologyFeature.FBCMidFrequencyManagement))
             {
                 MidFrequencyManagementCommand = GetNavigationCommand(commands => commands.NavigateToMidFrequencyManagementSettings);
             }
@@ -118,8 +113,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             // below would always see equal values and the other side would never be redrawn.
             var oldNeedsLargeRangeForYAxis = otherSideGraph.NeedsLargeRangeForYAxis;
 
-            graph.CalculateMaxStableGainBars();
-            otherSideGraph.CalculateMaxStableGainBars();
+            graph.CalculateMaxStableGainBars(false);
+            otherSideGraph.CalculateMaxStableGainBars(false);
             var currentNeedsLargeRangeForYAxis = graph.NeedsLargeRangeForYAxis;
             var newNeedsLargeRangeForYAxis = otherSideGraph.NeedsLargeRangeForYAxis;
 
@@ -352,7 +347,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             {
                 doesInstrumentSupportAdaptiveDirectionality =
                     fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.NoiseCanceller) &&
-                    (fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Directionality) ||
+                    (fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsDirectionality) ||
                      fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ActiveEnvironment));
             }
             return doesInstrumentSupportAdaptiveDirectionality;
@@ -364,7 +359,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             if (fittingInstrument.Instrument != null)
             {
                 doesInstrumentSupportAdaptiveDirectionality =
-                    fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AdaptiveFbc);
+                    fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStaticFBCOptionForProduct);
             }
             return doesInstrumentSupportAdaptiveDirectionality;
         }
@@ -953,7 +948,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
                 foreach (Side side in this.CurrentSide.GetSingleSideIterator())
                 {
                     FittingInstrument fi = GetInstrument(side);
-                    if (fi.Instrument != null && fi.CurrentMemory.FeedbackCancellationState == FeedbackCancellationState.Success)
+                    if (fi.Instrument != null && fi.CurrentMemory.FeedbackCancellationState == FeedbackCancellationState.InitializationSucceeded)
                     {
                         return true;
                     }
@@ -1040,7 +1035,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             {
                 var fi = GetInstrument(memoryWithPotentialFeedback.Side);
 
-                var isMidFrequencyManagementSupported = fi.Instrument.Has(AudiologyFeature.MidFrequencyManagement);
+                var isMidFrequencyManagementSupported = fi.Instrument.Has(AudiologyFeature.FBCMidFrequencyManagement);
                 var msgDataProvider = fi.MaxStableGainDataProvider;
                 // The provider's memory index is switched temporarily to inspect each memory at
                 // risk. It is restored in finally so the graphs are not left showing a different
@@ -1224,7 +1219,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
         {
             var side = FeedbackCancellationCommandExecutor.DetermineValidSideForFeature(this.CurrentSide);
 
-            return side != Side.Neither && !(this.FBCInitializationInProgress && this.IsCloudFitting);
+            return side != Side.None && !(this.FBCInitializationInProgress && this.IsCloudFitting);
         }
 
         private IFeatureCommandExecutor FeedbackCancellationCommandExecutor
@@ -1319,7 +1314,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             FeedbackCancellationCommandExecutor.FeatureCommandCompleted -= FeedbackCancellationCommandExecutor_FeatureCommandCompleted;
             FeedbackCancellationCommandExecutor.UnexpectedExceptionEaten -= FeedbackCancellationCommandExecutor_UnexpectedExceptionEaten;
 
-            if (e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Successful)
+            if (e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.SuccessfullyCompleted)
             {
                 this.FeedbackCancellerMainLabelViewModel.AddDescriptionText(GetTranslatorString(InspireStringEnums.InspireStringKeys.IDS_FEATURE_SUBVIEW_INFOTEXT_INITIALIZED, new[] { FeatureName }));
             }
@@ -1357,7 +1352,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             TrackFBCParameterData();
 
             // Reset _fbcInitializationSide
-            _fbcInitializationSide = Side.Neither;
+            _fbcInitializationSide = Side.None;
         }
 
         void FeedbackCancellationCommandExecutor_FeatureCommandProgress(object sender, FeatureCommandProgressArgs e)

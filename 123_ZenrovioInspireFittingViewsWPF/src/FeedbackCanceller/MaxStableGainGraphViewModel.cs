@@ -8,10 +8,11 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Audiology = Zenrovio.Hia.Audiology;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
 {
+    // Inside the namespace: the global namespace Audiology (031) would clash with the alias outside it.
+    using Audiology = Zenrovio.Hia.Audiology;
     /// <summary>
     /// Per-side view model for the added stable gain graph: picks the microphone mode, builds one
     /// bar per band, and sets the axes, grid lines and peak text. Bars are rebuilt by
@@ -170,17 +171,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
         /// </summary>
         private bool IsDynamic
         {
-            get { return MaxStableGainDataProvider.IsOmni() && MaxStableGainDataProvider.IsDirectional(); }
+            get { return MaxStableGainDataProvider.IsOmni(Coupler.Occluded) && MaxStableGainDataProvider.IsDirectional(Coupler.Occluded); }
         }
 
         public bool IsOmni
         {
-            get { return MaxStableGainDataProvider.IsOmni(); }
+            get { return MaxStableGainDataProvider.IsOmni(Coupler.Occluded); }
         }
 
         public bool IsDirectional
         {
-            get { return MaxStableGainDataProvider.IsDirectional(); }
+            get { return MaxStableGainDataProvider.IsDirectional(Coupler.Occluded); }
         }
 
         /// <summary>
@@ -192,7 +193,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             get
             {
                 // true if taking a true metric
-                if (MaxStableGainDataProvider.IsOmni())
+                if (MaxStableGainDataProvider.IsOmni(Coupler.Occluded))
                     return true;
 
                 // true if can convert something into an omni metric
@@ -215,7 +216,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             get
             {
                 // true if taking a true metric
-                if (MaxStableGainDataProvider.IsDirectional())
+                if (MaxStableGainDataProvider.IsDirectional(Coupler.Occluded))
                     return true;
 
                 // true if can convert something into an directional metric
@@ -303,7 +304,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             _maxStableGainBars = new List<MaxStableGainBar>();
             if (MaxStableGainDataProvider.IsMemoryEnabled && MaxStableGainDataProvider.AreMSGCurvesAvailable && !MaxStableGainDataProvider.IsPhoneRelatedMemoryWithNoMic && !MaxStableGainDataProvider.IsTinnitusEnabledAndMicrophoneOff)
             {
-                SetBarsAndMSGDirectionalityModeFromListOfCandidates(MaxStableGainDataProvider.GetPossibleMSGDirectionalityModes(), memoryIndexChanging);
+                SetBarsAndMSGDirectionalityModeFromListOfCandidates(MaxStableGainDataProvider.GetPossibleMSGDirectionalityModes(Coupler.Occluded), memoryIndexChanging);
             }
         }
 
@@ -316,7 +317,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             // Otherwise every candidate is built, and its largest bar value is recorded.
             if (possibleModes.Any(m => m == MaxStableGainDirectionalityMode) && IsDynamic) // if existing mode is valid and the device supports dynamic beamforming, use the current mode.
             {
-                _maxStableGainBars = CreateBars(MaxStableGainDataProvider.GetMSGCurveForMode(MaxStableGainDirectionalityMode));
+                _maxStableGainBars = CreateBars(MaxStableGainDataProvider.GetMSGCurveForMode(MaxStableGainDirectionalityMode, Coupler.Occluded));
             }
             else
             {
@@ -330,7 +331,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
                     // can never win the greatest range.
                     var maxValue = double.MinValue;
 
-                    var muskCurve = MaxStableGainDataProvider.GetMSGCurveForMode(mode);
+                    var muskCurve = MaxStableGainDataProvider.GetMSGCurveForMode(mode, Coupler.Occluded);
                     foreach (var muskKey in muskCurve.Keys)
                     {
                         if (MaxStableGainDataProvider.TKCurve.ContainsKey(muskKey))
@@ -489,10 +490,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
                 // With no bars on a simulated instrument, the grid uses the channel centre
                 // frequencies instead. The division by 1000 is integer or floating depending on
                 // the type of ModelCenterFrequency.
-                var numberOfChannels = AudiologyInstrument.GetMemory().Channels.Count;
+                var numberOfChannels = AudiologyInstrument.GetMemory(_currentMemoryIndexProvider.CurrentMemoryIndex).Channels.Count;
 
                 var newGridLines = new ObservableCollection<BarGridLine>();
-                foreach (var channel in AudiologyInstrument.GetMemory().Channels)
+                foreach (var channel in AudiologyInstrument.GetMemory(_currentMemoryIndexProvider.CurrentMemoryIndex).Channels)
                 {
                     ++bandIndex;
                     newGridLines.Add(new BarGridLine(
@@ -628,19 +629,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
                 && !MaxStableGainDataProvider.IsTinnitusEnabledAndMicrophoneOff)
             {
                 // Figure out the peak added stable gain depending on what curves are enabled.
-                if (MaxStableGainDataProvider.IsOmni())
+                if (MaxStableGainDataProvider.IsOmni(Coupler.Occluded))
                 {
-                    SetPeakAddedStableGainValue(MaxStableGainDataProvider.GetOmniOnCurve(), MaxStableGainDataProvider.GetOmniOffCurve());
+                    SetPeakAddedStableGainValue(MaxStableGainDataProvider.GetOmniOnCurve(Coupler.Occluded), MaxStableGainDataProvider.GetOmniOffCurve(Coupler.Occluded));
                 }
 
-                if (MaxStableGainDataProvider.IsHFDirectional())
+                if (MaxStableGainDataProvider.IsHFDirectional(Coupler.Occluded))
                 {
-                    SetPeakAddedStableGainValue(MaxStableGainDataProvider.GetHFDirectionalOnCurve(), MaxStableGainDataProvider.GetHFDirectionalOffCurve());
+                    SetPeakAddedStableGainValue(MaxStableGainDataProvider.GetHFDirectionalOnCurve(Coupler.Occluded), MaxStableGainDataProvider.GetHFDirectionalOffCurve(Coupler.Occluded));
                 }
 
-                if (MaxStableGainDataProvider.IsDirectional())
+                if (MaxStableGainDataProvider.IsDirectional(Coupler.Occluded))
                 {
-                    SetPeakAddedStableGainValue(MaxStableGainDataProvider.GetDirectionalOnCurve(), MaxStableGainDataProvider.GetDirectionalOffCurve());
+                    SetPeakAddedStableGainValue(MaxStableGainDataProvider.GetDirectionalOnCurve(Coupler.Occluded), MaxStableGainDataProvider.GetDirectionalOffCurve(Coupler.Occluded));
                 }
             }
 

@@ -149,7 +149,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
             // Collects every single side whose instrument supports broadband OCL; starts from NONE
             // so a side with no support adds nothing.
-            OsloSubbandOCLSupportedSide = Side.NONE;
+            OsloSubbandOCLSupportedSide = Side.None;
             foreach (Side s in SupportedSide.GetSingleSideIterator())
             {
                 if (this.GetInstrument(s).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BroadbandOCL))
@@ -641,7 +641,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
             {
                 // The image is shown on a single-side control only while both sides are being
                 // fitted.
-                OCLPlusAdjustmentContext.ShowImageWhenSingleSide = (CurrentSide == Side.BOTH);
+                OCLPlusAdjustmentContext.ShowImageWhenSingleSide = (CurrentSide == Side.Binaural);
             }
             RaisePropertyChanged(() => OCLPlusAdjustmentContext);
         }
@@ -685,14 +685,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
             // cleared and set to drop its selection when the graph loses focus.
             if (PreviewedAdjustmentCommand != null && PreviewedAdjustmentCommand.Adjustment == adjustmentVM)
             {
-                _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjustment, PreviewedAdjustmentCommand.Side, Side.NONE, SelectedFrequencies,
+                _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjustment, PreviewedAdjustmentCommand.Side, Side.None, SelectedFrequencies,
                     PreviewedAdjustmentCommand.IncreaseIncluded, PreviewedAdjustmentCommand.DecreaseIncluded);
 
                 _VisualCuesServiceProvider.ClearSelectionWhenGraphLosesFocus(adjustment, false);
             }
             else
             {
-                _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjustment, Side.NONE, new List<int>());
+                _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjustment, Side.None, new List<int>());
 
                 _VisualCuesServiceProvider.ClearSelectionWhenGraphLosesFocus(adjustment, true);
             }
@@ -720,7 +720,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                 // arrows.
                 foreach (string adjPrefix in TranslateAdjustmentPrefix(info.AdjustmentPrefix))
                 {
-                    _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjPrefix, info.Side, Side.NONE, SelectedFrequencies, showUpDownArrows, showUpDownArrows);
+                    _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjPrefix, info.Side, Side.None, SelectedFrequencies, showUpDownArrows, showUpDownArrows);
                     _VisualCuesServiceProvider.ClearSelectionWhenGraphLosesFocus(adjPrefix, false);
                 }
             }
@@ -728,7 +728,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
             {
                 foreach (string adjPrefix in TranslateAdjustmentPrefix(info.AdjustmentPrefix))
                 {
-                    _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjPrefix, Side.NONE, new List<int>());
+                    _VisualCuesServiceProvider.SetSelectedAdjustmentIndices(adjPrefix, Side.None, new List<int>());
                     _VisualCuesServiceProvider.ClearSelectionWhenGraphLosesFocus(adjPrefix, true);
                 }
             }
@@ -838,11 +838,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                     {
                         if (adj.BinauralAdjustment.DecrementCommand.IsCommandPreviewed == true)
                         {
-                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, false, true, Side.BOTH);
+                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, false, true, Side.Binaural);
                         }
                         else if (adj.BinauralAdjustment.IncrementCommand.IsCommandPreviewed == true)
                         {
-                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, true, false, Side.BOTH);
+                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, true, false, Side.Binaural);
                         }
                     }
 
@@ -853,11 +853,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                     {
                         if (adj.RightAdjustment.DecrementCommand.IsCommandPreviewed == true)
                         {
-                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, false, true, Side.RIGHT);
+                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, false, true, Side.Right);
                         }
                         else if (adj.RightAdjustment.IncrementCommand.IsCommandPreviewed == true)
                         {
-                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, true, false, Side.RIGHT);
+                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, true, false, Side.Right);
                         }
                     }
 
@@ -865,11 +865,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                     {
                         if (adj.LeftAdjustment.DecrementCommand.IsCommandPreviewed == true)
                         {
-                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, false, true, Side.LEFT);
+                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, false, true, Side.Left);
                         }
                         else if (adj.LeftAdjustment.IncrementCommand.IsCommandPreviewed == true)
                         {
-                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, true, false, Side.LEFT);
+                            previewedCommand = new PreviewedAdjustmentCommandInfo(adj, true, false, Side.Left);
                         }
                     }
                 }
@@ -974,7 +974,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
             }
             if (adjustmentGetter == GetMaxOutputUpDownAdjustment)
             {
-                ret.Add(CurveInputLevel.Maximum);
+                ret.Add(CurveInputLevel.MaxOutput);
             }
 
             return ret;
@@ -988,7 +988,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                     return GetLoudSoundsUpDownAdjustment;
                 case CurveInputLevel.Soft:
                     return GetSoftSoundsUpDownAdjustment;
-                case CurveInputLevel.Maximum:
+                case CurveInputLevel.MaxOutput:
                     return GetMaxOutputUpDownAdjustment;
                 case CurveInputLevel.Medium:
                     // Medium maps to the average getter only with dual compression, mirroring how
@@ -1252,7 +1252,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                     case ViewMode.Gain:
                         responseCurves = fi.GetModelCurves<ModelGainCurves>();
                         break;
-                    case ViewMode.Output:
+                    case ViewMode.OutPut:
                         responseCurves = fi.GetModelCurves<ModelOutputCurves>();
                         break;
                     default:

@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
         /// </summary>
         public ModelingDataViewModel(GetUpDownAdjustmentByIndex adjustmentGetter, string text, string toolTip, bool isSelected,
             Color color, bool isLineShown, bool isDashed,
-            ModelingDataViewModelSelectionRule selectionRule, bool isFirst, bool isLast) : 
+            ModelingDataViewModelSelectionRule selectionRule, bool isFirst = false, bool isLast = false) : 
             this(adjustmentGetter, text, toolTip, isSelected, new SolidColorBrush(color), isLineShown, isDashed, selectionRule, isFirst, isLast)
         {
          
@@ -36,7 +36,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
         public ModelingDataViewModel(GetUpDownAdjustmentByIndex adjustmentGetter, string text, string toolTip, bool isSelected,
             Brush stroke, bool isLineShown, bool isDashed,
-            ModelingDataViewModelSelectionRule selectionRule, bool isFirst, bool isLast)
+            ModelingDataViewModelSelectionRule selectionRule, bool isFirst = false, bool isLast = false)
         {
             this.AdjustmentGetter = adjustmentGetter;
             this.Text = text;

@@ -1,10 +1,8 @@
 #region Usings
 
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Audiology.Communications.Data;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Definition.Assembly;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.RemoteProgrammer.SoundPoint;

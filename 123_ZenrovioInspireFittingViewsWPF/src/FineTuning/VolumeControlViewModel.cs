@@ -13,10 +13,8 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.FineTuningData;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.MVC.ViewServices;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
@@ -691,13 +689,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                         vcSideContext => vcSideContext.IsRotaryVCEnabled);
 
                     // Opens no undo transaction when both ears already match the requested state.
-                    if (sideDiff != Side.Default)
+                    if (sideDiff != Side.Undefined)
                     {
                         try
                         {
                             // Side.Default, both switched off, takes the left label; any other
                             // value takes the right label.
-                            string transactionTitle = value == Side.Default
+                            string transactionTitle = value == Side.Undefined
                                                           ? UITranslator.GetString(InspireStringKeys.Label_Left_Volume_Control)
                                                           : UITranslator.GetString(InspireStringKeys.Label_Right_Volume_Control);
 

@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingFormulaConflict
         /// Replaced by the user's stored default formula in RefreshViewModel, which the constructor
         /// calls.
         /// </summary>
-        private FittingFormula _defaultFF = FittingFormula.INVALID_FITTING_FORMULA;
+        private FittingFormula _defaultFF = FittingFormula.Undefined;
         #endregion
 
         #region Fields
@@ -75,7 +75,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingFormulaConflict
         public void RefreshViewModel()
         {
             _defaultFF = (FittingFormula)UserPreferencesManagerProxy.Manager.GetIntPreference(UserPreference.DefaultFittingFormula);
-            _conflictingFFs = new GenericPair<FittingFormula>(FittingFormula.INVALID_FITTING_FORMULA, FittingFormula.INVALID_FITTING_FORMULA);
+            _conflictingFFs = new GenericPair<FittingFormula>(FittingFormula.Undefined, FittingFormula.Undefined);
             _conflictingMDAs = new GenericPair<IFittingMdaV1>(null, null);
 
             // Collects only the sides whose MDA asks for a conflict check and whose formula
@@ -273,11 +273,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingFormulaConflict
             {
                 if (eachSide == Side.Left)
                 {
-                    tracking.LeftBefore = _conflictingMDAs.GetValue(eachSide).FittingFormula.GetFriendlyFittingFormulaName();
+                    tracking.LeftBefore = CommonFittingDataFunctions.GetFriendlyFittingFormulaName(_conflictingMDAs.GetValue(eachSide).FittingFormula);
                 }
                 else
                 {
-                    tracking.RightBefore = _conflictingMDAs.GetValue(eachSide).FittingFormula.GetFriendlyFittingFormulaName();
+                    tracking.RightBefore = CommonFittingDataFunctions.GetFriendlyFittingFormulaName(_conflictingMDAs.GetValue(eachSide).FittingFormula);
                 }
             }
 
@@ -304,11 +304,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingFormulaConflict
             {
                 if (eachSide == Side.Left)
                 {
-                    tracking.LeftAfter = _conflictingMDAs.GetValue(eachSide).FittingFormula.GetFriendlyFittingFormulaName();
+                    tracking.LeftAfter = CommonFittingDataFunctions.GetFriendlyFittingFormulaName(_conflictingMDAs.GetValue(eachSide).FittingFormula);
                 }
                 else
                 {
-                    tracking.RightAfter = _conflictingMDAs.GetValue(eachSide).FittingFormula.GetFriendlyFittingFormulaName();
+                    tracking.RightAfter = CommonFittingDataFunctions.GetFriendlyFittingFormulaName(_conflictingMDAs.GetValue(eachSide).FittingFormula);
                 }
             }
 

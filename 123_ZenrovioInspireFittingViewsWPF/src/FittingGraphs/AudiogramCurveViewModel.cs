@@ -118,7 +118,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             this.ThresholdCurve = CommonFittingDataFunctions.GetAirThresholdCurveForDisplay(FittingInstrument);
             // Under Dsl_io_v5 the UCL comes from the target's maximum curve, filtered to the
             // display frequencies. Under any other formula it comes from the audiogram.
-            this.UCLCurve = target.FittingRule == FittingFormula.Dsl_io_v5
+            this.UCLCurve = target.FittingRule == FittingFormula.DSLv5Adult
                 ? CommonFittingDataFunctions.FilterTargetFrequenciesForDisplay(target, target.MaxTargetCurve)
                 : AudiogramManager.Instance.TranslateAudiogramCurveForFittingDisplay(AudiogramManager.AudiogramCurveType.UCL, FittingInstrument);
 
@@ -132,7 +132,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             // When the audiogram has no measured UCL points for this side, the displayed UCL
             // counts as predicted.
             IsUCLCurvePredicted = (0 == FittingInstrument.Audiogram.GetUCLCurve(Side).Count);
-            IsDsliov5 = (target.FittingRule == FittingFormula.Dsl_io_v5);
+            IsDsliov5 = (target.FittingRule == FittingFormula.DSLv5Adult);
             IsAudiogramInSitu = IsAudiogramInSituProvider.IsAudiogramInSitu(Side);
 
             // Make sure that the display is updated in response to the new data.
@@ -176,7 +176,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 {
                     return _areThresholdsVisiblePerCurveVisibilityManager;
                 }
-                else if (FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.Dsl_io_v5)
+                else if (FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.DSLv5Adult)
                 {
                     // Always show UCL markers to user if fitting with Dsl_io_v5
                     return true;
@@ -204,7 +204,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 {
                     return _areThresholdsVisiblePerCurveVisibilityManager;
                 }
-                else if (FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.Dsl_io_v5)
+                else if (FittingInstrument.ModelAndTargetParameters.FittingFormula == FittingFormula.DSLv5Adult)
                 {
                     // Always show threshold to user if fitting with Dsl_io_v5
                     return true;

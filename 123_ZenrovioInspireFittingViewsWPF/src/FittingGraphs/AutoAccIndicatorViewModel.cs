@@ -45,7 +45,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             base.SetActive();
             // Subscribe only when the feature is supported; the unsubscribe in SetInactive applies
             // the same check, so the pairs stay matched.
-            if(this.FittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Auto_Acc))
+            if(this.FittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
             {
                 this.FittingInstrument.Instrument.GetFeature<Hia.Audiology.Feature.AutoAcclimatization.Interfaces.IAutoAcclimatizationFeature>().AutoAcclimatizationStateChanged += this.FeatOnAutoAcclimatizationStateChanged;
             }
@@ -62,7 +62,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             base.SetInactive();
 
             GlobalFittingData.Instance.UndoMgr.UndoStackChanged -= this.UndoMgrOnUndoStackChanged;
-            if(this.FittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Auto_Acc))
+            if(this.FittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
             {
                 var feat = this.FittingInstrument.Instrument.GetFeature<Hia.Audiology.Feature.AutoAcclimatization.Interfaces.IAutoAcclimatizationFeature>();
                 if(feat != null)
@@ -98,7 +98,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             get
             {
-                if(!this.FittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Auto_Acc))
+                if(!this.FittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization))
                 {
                     return false;
                 }

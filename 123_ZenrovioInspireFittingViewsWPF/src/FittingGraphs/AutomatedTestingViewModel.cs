@@ -95,7 +95,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 return new DelegateCommand(
                     param =>
                     {
-                        this.SelectCurve(CurveInputLevel.Average);
+                        this.SelectCurve(CurveInputLevel.Medium);
                     });
             }
         }
@@ -138,7 +138,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     curveName = "_softCurveControl";
                     break;
 
-                case CurveInputLevel.Average:
+                case CurveInputLevel.Medium:
                     curveName = "_averageCurveControl";
                     break;
 

@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using Zenrovio.Inspire.FittingViews.WPF.Interfaces;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Audiology;

@@ -11,7 +11,7 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.FittingViews.WPF.Graphing.GraphCurveControl;
+using static Zenrovio.Inspire.FittingViews.WPF.Graphing.GraphCurveControl;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.DataTracking;
 using InspireStringEnums;
@@ -754,7 +754,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     return UITranslator.GetString(InspireStringKeys.Ref1641545);
                 case CurveInputLevel.Loud:
                     return UITranslator.GetString(InspireStringKeys.Ref1641546);
-                case CurveInputLevel.MPO:
+                case CurveInputLevel.MaxOutput:
                     return UITranslator.GetString(InspireStringKeys.Ref1641548);
                 default:
                     throw new Exception();
@@ -1317,7 +1317,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     freq = String.Format(CultureInfo.CurrentCulture, "{0:N1}", frequency / 1000.0m);
                 }
             }
-            loudness = (this.CurveInputLevel == CurveInputLevel.MPO) ?
+            loudness = (this.CurveInputLevel == CurveInputLevel.MaxOutput) ?
                 UITranslator.GetString(InspireStringKeys.Ref1638517) : UITranslator.GetString(InspireStringKeys.Ref1638516);
 
             // The model is evaluated at this single frequency, in 2cc coupler, with the stimulus
@@ -1326,7 +1326,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             var modelCurve = new Sinusoid2CCModelGainCurves(this.FittingInstrument.Instrument,
                 this.FittingInstrument.CurrentMemoryIndex,
                 InputStimulus.Off,
-                Coupler.Coupler2cc,
+                Coupler.TwoCC,
                 ViewMode.ChangeInGain,
                 new int[] { frequency });
             double modelOutputValue = 0.0;
@@ -1336,7 +1336,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 case CurveInputLevel.Soft: modelOutputValue = modelCurve.SoftCurve[frequency]; break;
                 case CurveInputLevel.Medium: modelOutputValue = modelCurve.MediumCurve[frequency]; break;
                 case CurveInputLevel.Loud: modelOutputValue = modelCurve.LoudCurve[frequency]; break;
-                case CurveInputLevel.MPO: modelOutputValue = modelCurve.MaxCurve[frequency]; break;
+                case CurveInputLevel.MaxOutput: modelOutputValue = modelCurve.MaxCurve[frequency]; break;
             }
             string ttp = string.Empty;
             // The translated string is used as the format, with argument 0 being the rounded curve
@@ -1350,7 +1350,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             {
                 // The extra model value is shown only when debug information is enabled and the
                 // instrument's display setup differs from the model setup used above.
-                if ((this.FittingInstrument.Instrument.Model.Coupler != Coupler.Coupler2cc) ||
+                if ((this.FittingInstrument.Instrument.Model.Coupler != Coupler.TwoCC) ||
                         (this.FittingInstrument.Instrument.Model.InputStimulus != InputStimulus.Off) ||
                         (this.FittingInstrument.Instrument.Model.ViewMode != ViewMode.ChangeInGain))
                 {

@@ -57,7 +57,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 
             // A CROS transmitter replaces the product line name with the tier-agnostic name,
             // overriding the earlier lookup.
-            if (FittingInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosTransmitter)
+            if (FittingInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
             {
                 InstrumentName = Zenrovio.Hia.Audiology.Instrument.Naming.GetTierAgnosticProductLineNameForCrosTransmitter(config.ProductFamilyID);
             }
@@ -65,11 +65,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             // The order of these calls sets the order of the lines in the feature list.
             var features = new List<string>();
 
-            this.AddStyleAndMatix(        config, features);
-            this.AddVolumeControl(        config, features);
-            this.AddMemories(             config, features);
-            this.AddTelephoneOrCoil(      config, features);
-            this.AddDirectional(          config, features);
+            AddStyleAndMatix(        config, features);
+            AddVolumeControl(        config, features);
+            AddMemories(             config, features);
+            AddTelephoneOrCoil(      config, features);
+            AddDirectional(          config, features);
             this.AddSerialNumber(                 features);
             this.AddDAIMode(                      features);
 
@@ -169,7 +169,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             var firmwareVersion = FittingInstrument.Instrument.GetFirmwareVersion();
             if (firmwareVersion.IsDefaultValue() == false)
             {
-                this.InstrumentFirmware = firmwareVersion.FormattedForDisplay(maxComponentsToDisplay: 4);
+                this.InstrumentFirmware = firmwareVersion.FormattedForDisplay(4);
             }
         }
 

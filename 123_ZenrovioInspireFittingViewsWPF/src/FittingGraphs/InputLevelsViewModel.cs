@@ -172,15 +172,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             switch (level)
             {
-                case InputLevel.LowLevel:
+                case InputLevel.Soft:
                     SoftLevel = value;
                     break;
 
-                case InputLevel.MidLevel:
+                case InputLevel.Average:
                     AverageLevel = value;
                     break;
 
-                case InputLevel.HighLevel:
+                case InputLevel.Loud:
                     LoudLevel = value;
                     break;
 

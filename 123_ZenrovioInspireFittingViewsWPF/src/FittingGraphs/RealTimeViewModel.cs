@@ -408,7 +408,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
                 // Input bars are shown in GAIN and INPUT capture modes. Gain bars are shown only
                 // in GAIN mode and output bars only in OUTPUT mode.
-                if (cm.DataCaptureMode != RealTimeDataType.GAIN && cm.DataCaptureMode != RealTimeDataType.INPUT)
+                if (cm.DataCaptureMode != RealTimeDataType.InputAndGain && cm.DataCaptureMode != RealTimeDataType.Input)
                 {
                     inputBarsVisible = false;
                 }
@@ -436,7 +436,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 bool gainBarsVisible = this.RealTimeVisible;
 
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
-                if (cm.DataCaptureMode != RealTimeDataType.GAIN)
+                if (cm.DataCaptureMode != RealTimeDataType.InputAndGain)
                 {
                     gainBarsVisible = false;
                 }
@@ -462,7 +462,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 bool outputBarsVisible = this.RealTimeVisible;
 
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
-                if (cm.DataCaptureMode != RealTimeDataType.OUTPUT)
+                if (cm.DataCaptureMode != RealTimeDataType.Output)
                 {
                     outputBarsVisible = false;
                 }
@@ -491,7 +491,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
                 // Input lines are hidden only in OUTPUT mode, and output lines only in INPUT mode.
                 // Any other capture mode shows both lines when style 1 is active.
-                if (cm.DataCaptureMode == RealTimeDataType.OUTPUT)
+                if (cm.DataCaptureMode == RealTimeDataType.Output)
                 {
                     inputLinesVisible = false;
                 }
@@ -517,7 +517,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 bool outputLinesVisible = this.RealTimeVisible;
 
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
-                if (cm.DataCaptureMode == RealTimeDataType.INPUT)
+                if (cm.DataCaptureMode == RealTimeDataType.Input)
                 {
                     outputLinesVisible = false;
                 }

@@ -110,7 +110,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             // Bootstrap curves with default values
             Soft.Initialize(CurveInputLevel.Soft, false);
-            Average.Initialize(CurveInputLevel.Average, false);
+            Average.Initialize(CurveInputLevel.Medium, false);
             Loud.Initialize(CurveInputLevel.Loud, false);
             MaxOutput.Initialize(CurveInputLevel.MaxOutput, false);
 
@@ -177,7 +177,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             {
                 case CurveInputLevel.Soft:
                     return Soft;
-                case CurveInputLevel.Average:
+                case CurveInputLevel.Medium:
                     return Average;
                 case CurveInputLevel.Loud:
                     return Loud;

@@ -1,6 +1,5 @@
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.FittingViews.WPF.Interfaces;
 using System.Windows;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs

@@ -192,7 +192,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             var curvesDictionary = CommonFittingDataFunctions.GetDisplayCurvesFromTarget(target);
             SoftCurve = curvesDictionary[InputLevel.Soft];
             // The Medium input level feeds the curve named Average.
-            AverageCurve = curvesDictionary[InputLevel.Medium];
+            AverageCurve = curvesDictionary[InputLevel.Average];
             LoudCurve = curvesDictionary[InputLevel.Loud];
         }
 
@@ -272,7 +272,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     this._softCurveOverride = curve;
                     this.OnPropertyChanged(@"SoftCurve");
                     break;
-                case InputLevel.Medium:
+                case InputLevel.Average:
                     this._averageCurveOverride = curve;
                     this.OnPropertyChanged(@"AverageCurve");
                     break;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CrosTransmitterLabel = Zenrovio.Inspire.FittingViews.WPF.Graphing.CrosTransmitterLabel;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 {

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using System.Windows.Controls;
-using CrosTransmitterLabel = Zenrovio.Inspire.FittingViews.WPF.Graphing.CrosTransmitterLabel;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 {

@@ -773,25 +773,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             {
                 // The 90 dB curve is cleared with no indices, while the 50 dB curve gets a single
                 // wrapped index 0, which puts the default selection root on the soft curve.
-                NinetyCurve.OnSelectedAdjustmentsChanged(
-                    isFromOtherGraph: true,
-                    viewModel: null,
-                    wrappedToUnwrappedIndices: new List<int>(),
-                    selectedIndices: new List<int>(),
-                    gainsOutputUnwrappedIndices: new List<int>(),
-                    highlight: false,
-                    fireEvent: false,
-                    isFromSwitchingApps: true);
+                NinetyCurve.OnSelectedAdjustmentsChanged(isFullyHighlightedCurve: false, highlightedFreqs: null, selectedIndices: new List<int>(),
+                    hoveredIndices: null, weakSelectedIndices: null, showDecrease: false, showIncrease: false);
 
-                FiftyCurve.OnSelectedAdjustmentsChanged(
-                    isFromOtherGraph: true,
-                    viewModel: null,
-                    wrappedToUnwrappedIndices: new List<int> { 0 },
-                    selectedIndices: new List<int>(),
-                    gainsOutputUnwrappedIndices: new List<int>(),
-                    highlight: false,
-                    fireEvent: false,
-                    isFromSwitchingApps: true);
+                FiftyCurve.OnSelectedAdjustmentsChanged(isFullyHighlightedCurve: false, highlightedFreqs: null, selectedIndices: new List<int>(),
+                    hoveredIndices: null, weakSelectedIndices: null, showDecrease: false, showIncrease: false);
             }
         }
 

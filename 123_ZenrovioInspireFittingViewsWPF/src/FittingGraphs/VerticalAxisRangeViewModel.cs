@@ -5,9 +5,7 @@ using System.Linq;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.FittingViews.WPF.Graphing;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.FTControls;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.Infrastructure;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
@@ -289,7 +287,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                                     .CalculateAutoCenterStrategy<ModelMulticurveGainCurves>(
                                     softCurveVisible, averageCurveVisible, loudCurveVisible, maxOutputCurveVisible);
                             break;
-                        case ViewMode.Output:
+                        case ViewMode.OutPut:
                             autoCenterResult =
                                 BinauralFittingDataProvider
                                     .CalculateAutoCenterStrategy<ModelMulticurveOutputCurves>(
@@ -311,7 +309,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                                     .CalculateAutoCenterStrategy<ModelGainCurves>(
                                     softCurveVisible, averageCurveVisible, loudCurveVisible, maxOutputCurveVisible);
                             break;
-                        case ViewMode.Output:
+                        case ViewMode.OutPut:
                             autoCenterResult =
                                 BinauralFittingDataProvider
                                     .CalculateAutoCenterStrategy<ModelOutputCurves>(

@@ -4,10 +4,7 @@ using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.FTControls;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GlobalResources.Language;
-using Zenrovio.Inspire.Framework.Infrastructure;
 using Zenrovio.Hia.Audiology.Instrument;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
@@ -152,7 +149,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 // and only for devices with no CROS/BiCROS type or that are NFMI receivers.
                 if (!FittingInstrument.CanCommunicateWithLiveInstrument)
                 {
-                    if (FittingInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None ||
+                    if (FittingInstrument.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly ||
                         FittingInstrument.Instrument.IsNFMIReceiver())
                     {
                         strings.Add(UITranslator.GetString(InspireStringKeys.Qp1640757_DataFromInstrumentFile));

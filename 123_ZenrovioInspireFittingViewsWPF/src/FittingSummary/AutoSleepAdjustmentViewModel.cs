@@ -1,4 +1,5 @@
 using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using System;
 

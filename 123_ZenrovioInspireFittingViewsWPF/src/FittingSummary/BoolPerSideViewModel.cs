@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
-using Zenrovio.Inspire.FittingViews.WPF.Languages;
 using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Linq.Expressions;

@@ -208,7 +208,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				this.acousticAnalyzerViewModel.DirectionalityClass.PropertyChanged += this.DirectionalityClassOnPropertyChanged;
 			}
 
-			if (this.IsAudiologyFeatureSupported(AudiologyFeature.AutoSleepFeature))
+			if (this.IsAudiologyFeatureSupported(AudiologyFeature.AutoSleep))
 			{
 				this.PromptForAutoSleepTinnitusConflict.AutoSleepPromptDeclined += this.AutoSleepPromptDeclined;
 			}
@@ -360,7 +360,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				this.acousticAnalyzerViewModel.DirectionalityClass.PropertyChanged -= this.DirectionalityClassOnPropertyChanged;
 			}
 
-			if (this.IsAudiologyFeatureSupported(AudiologyFeature.AutoSleepFeature))
+			if (this.IsAudiologyFeatureSupported(AudiologyFeature.AutoSleep))
 			{
 				this.PromptForAutoSleepTinnitusConflict.AutoSleepPromptDeclined -= this.AutoSleepPromptDeclined;
 			}
@@ -453,7 +453,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 		}
 
 		public bool SupportsUserControls => this.DoesEitherSideSupportFeature(AudiologyFeature.UserControls) ||
-			this.DoesEitherSideSupportFeature(AudiologyFeature.FineTuning) ||
+			this.DoesEitherSideSupportFeature(AudiologyFeature.FineTuningAdjustments) ||
 			this.DoesEitherSideSupportFeature(AudiologyFeature.SelfLearning) ||
 			this.DoesEitherSideSupportFeature(AudiologyFeature.RemoteControlledHarmonyMNP);
 
@@ -478,7 +478,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 
 		private IEnumerable<GestureBasedUserControlModel> GetSupportedUserControls()
 		{
-			return this.configurationPanelViewModel.GetUserControlsByGesture(Side.Both);
+			return UserControlsUtilities.GetUserControlsByGesture(this.configurationPanelViewModel, Side.Both);
 		}
 
 		private bool ShouldShowSummary(FittingInstrument fi)
@@ -1557,7 +1557,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 					// CROS rows appear as soon as either side has any CROS or BiCROS device type.
 					return this.Instruments.Either(
 						(fi, side) =>
-							fi.Instrument != null && fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None);
+							fi.Instrument != null && fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly);
 				default:
 					return false;
 			}
@@ -1818,7 +1818,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 
 		public ICommand PrintCommand { get; set; }
 
-		public bool IsPrintAvailable => UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Print);
+		public bool IsPrintAvailable => UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Printing);
 
 		public ICommand ShowGraphsCommand { get; set; }
 
@@ -1830,7 +1830,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 
 			public bool IsSupportedBy(IAudiologyInstrument ai)
 			{
-				return ai != null && ai.CrosBiCrosDeviceType != CrosBiCrosDeviceType.None;
+				return ai != null && ai.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly;
 			}
 
 			public string GetName(IAudiologyInstrument ai)
@@ -1842,7 +1842,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 			{
 				switch (fi.Instrument.CrosBiCrosDeviceType)
 				{
-					case CrosBiCrosDeviceType.None:
+					case CrosBiCrosDeviceType.HearingAidOnly:
 						return UITranslator.GetString(InspireStringEnums.InspireStringKeys.Off);
 					case CrosBiCrosDeviceType.BiCrosT2:
 						return UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingSummaryCROSBiCROS);
@@ -1934,7 +1934,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 		{
 			public bool IsSupportedBy(IAudiologyInstrument ai)
 			{
-				return BirthDateManager.IsSelfCheckSupported && ai != null && ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnosis);
+				return BirthDateManager.IsSelfCheckSupported && ai != null && ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics);
 			}
 
 			public string GetName(IAudiologyInstrument ai)
@@ -1944,7 +1944,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 
 			public string GetStatus(FittingInstrument fi)
 			{
-				return fi.SelfDiagnosisSideManager.GetSelfDiagnosisStatus(false).indicatorText;
+				return fi.SelfDiagnosisSideManager.GetSelfDiagnosisStatus(false, null).indicatorText;
 			}
 
 			public void BindToStatusChanged(FittingInstrument fi, EventHandler eventHandler)
@@ -1989,7 +1989,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 
 			public string GetStatus(FittingInstrument fi)
 			{
-				return fi.SelfDiagnosisSideManager.GetSelfDiagnosisStatus(false).indicatorText;
+				return fi.SelfDiagnosisSideManager.GetSelfDiagnosisStatus(false, null).indicatorText;
 			}
 
 			public void BindToStatusChanged(FittingInstrument fi, EventHandler eventHandler)
@@ -3019,7 +3019,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				{
 					// When both sides are simulated or loaded from a session, ear-to-ear is
 					// reported as supported without checking addresses.
-					if ((this._LeftFI.Source == FittingInstrumentSource.Simulated || this._LeftFI.Source.IsLoadedSession()) && (this._RightFI.Source == FittingInstrumentSource.Simulated || this._RightFI.Source.IsLoadedSession()))
+					if ((this._LeftFI.Source == FittingInstrumentSource.Simulation || this._LeftFI.Source.IsLoadedSession()) && (this._RightFI.Source == FittingInstrumentSource.Simulation || this._RightFI.Source.IsLoadedSession()))
 					{
 						return true;
 					}
@@ -3064,7 +3064,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 
 		private bool SupportsBluetoothAccessories(FittingInstrument fi)
 		{
-			return this.ShouldShowSummary(fi) && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BluetoothAndAccessories);
+			return this.ShouldShowSummary(fi) && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.BluetoothAccessories);
 		}
 
 		private bool SupportsFrequencyTranslation(FittingInstrument fi)
@@ -3102,7 +3102,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				.All(side =>
 				{
 					var fi = this.GetInstrument(side);
-					return this.ShouldShowSummary(fi) && fi.Instrument.Has(AudiologyFeature.BluetoothAccessoriesPairedOutsideOfInspire);
+					return this.ShouldShowSummary(fi) && fi.Instrument.Has(AudiologyFeature.BluetoothAccessoriesPairedOutsideFitting);
 				});
 
 		public bool IsNoAccessoryPaired
@@ -3190,7 +3190,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				IAccessoryPairingManager apm = this.Instruments[side].Instrument.AccessoryPairingManager;
 				// Simulated instruments reload their simulated pairing data so the list reflects
 				// current settings.
-				if (this.Instruments[side].Source == FittingInstrumentSource.Simulated && apm != null)
+				if (this.Instruments[side].Source == FittingInstrumentSource.Simulation && apm != null)
 				{
 					apm.LoadSimulatedData(); //force an update of the paired accessory information
 				}

@@ -165,7 +165,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
             var selectedCurveIndicesLeftRight = e.SelectedIndices;
 
             // In the combined view, the right side's curve selection drives the band selection.
-            List<int> selectedIndicesLeftRight = (CurrentSide == Side.Combined) ? selectedCurveIndicesLeftRight[Side.Right] : selectedCurveIndicesLeftRight[CurrentSide];
+            List<int> selectedIndicesLeftRight = (CurrentSide == Side.Binaural) ? selectedCurveIndicesLeftRight[Side.Right] : selectedCurveIndicesLeftRight[CurrentSide];
             var selectedIndices = selectedIndicesLeftRight;
             if (selectedIndices.Count > 0)
             {
@@ -291,11 +291,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
             // Unknown group do not appear as selectable.
             var groups = new Dictionary<FrequencyRangeGroupType, List<FrequencyRange>>()
             {
-                { FrequencyRangeGroupType.Unknown, new List<FrequencyRange>() },
-                { FrequencyRangeGroupType.Low, new List<FrequencyRange>() },
-                { FrequencyRangeGroupType.Mid, new List<FrequencyRange>() },
-                { FrequencyRangeGroupType.High, new List<FrequencyRange>() },
-                { FrequencyRangeGroupType.Ultra, new List<FrequencyRange>() }
+                { FrequencyRangeGroupType.None, new List<FrequencyRange>() },
+                { FrequencyRangeGroupType.LowFrequency, new List<FrequencyRange>() },
+                { FrequencyRangeGroupType.MidFrequency, new List<FrequencyRange>() },
+                { FrequencyRangeGroupType.HighFrequency, new List<FrequencyRange>() },
+                { FrequencyRangeGroupType.UltraHighFrequency, new List<FrequencyRange>() }
             };
 
             foreach (var band in memory.Bands)
@@ -320,10 +320,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
             (
                 new FrequencyRangeGroup[]
                 {
-                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderLow), groups[FrequencyRangeGroupType.Low]),
-                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderMid), groups[FrequencyRangeGroupType.Mid]),
-                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderHigh), groups[FrequencyRangeGroupType.High]),
-                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderUltra), groups[FrequencyRangeGroupType.Ultra])
+                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderLow), groups[FrequencyRangeGroupType.LowFrequency]),
+                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderMid), groups[FrequencyRangeGroupType.MidFrequency]),
+                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderHigh), groups[FrequencyRangeGroupType.HighFrequency]),
+                    new FrequencyRangeGroup(UITranslator.GetString(InspireStringKeys.FrequencyRangeGroupHeaderUltra), groups[FrequencyRangeGroupType.UltraHighFrequency])
                 }
             );
         }

@@ -6,7 +6,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using System.Globalization;
 using System.Windows.Input;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using static InspireStringEnums;
+using InspireStringEnums;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
 {

@@ -11,8 +11,6 @@ using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using Zenrovio.DataTracking;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.FittingViews.WPF.ViewContexts;
-using InstrumentFittingAdjustment = Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments.InstrumentFittingAdjustment;
 using FittingAdjustmentProxy = Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments.FittingAdjustmentProxy;
 
 // ReSharper disable ExplicitCallerInfoArgument
@@ -473,7 +471,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
             }
             else
             {
-                return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SpatialHearingEnabled);
+                return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SpatialHearing);
             }
         }
 
@@ -583,7 +581,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
             // Without a supplied delegate, the proxy-creating GetEnabledAdjustment is used.
             getEnabledAdjustment = getEnabledAdjustment ?? GetEnabledAdjustment;
             
-            FTEnabledAdjustment = RefreshAdjustmentViewModel<BinauralOptionAdjustmentCompositeViewModel>(
+            FTEnabledAdjustment = RefreshAdjustmentViewModel(
                 FTEnabledAdjustment,
                 new FrequencyTranslationEnableOptionAdjustmentViewModelFactory
                 {
@@ -601,7 +599,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
             // used unwrapped.
             getSpatialHearingEnabledAdjustment = getSpatialHearingEnabledAdjustment ?? GetSpatialHearingEnabledAdjustment;
 
-            SpatialHearingEnabledAdjustment = RefreshAdjustmentViewModel<BinauralOptionAdjustmentCompositeViewModel>(
+            SpatialHearingEnabledAdjustment = RefreshAdjustmentViewModel(
                 SpatialHearingEnabledAdjustment,
                 new FrequencyTranslationEnableOptionAdjustmentViewModelFactory
                 {

@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Input;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using static InspireStringEnums;
+using InspireStringEnums;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
 {

@@ -1894,9 +1894,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 					{
 						double newPointY = _allPointsDictionary[_draggedSegment.GraphX].Y;
 						if ((CurveAdjustmentCallback.InstrumentSupportsDualCompression())
-							&& ((CurveAdjustmentCallback.GetCurveInputLevel() == CurveInputLevel.LOW)
-							|| (CurveAdjustmentCallback.GetCurveInputLevel() == CurveInputLevel.MEDIUM)
-							|| (CurveAdjustmentCallback.GetCurveInputLevel() == CurveInputLevel.HIGH)))
+							&& ((CurveAdjustmentCallback.GetCurveInputLevel() == CurveInputLevel.Soft)
+							|| (CurveAdjustmentCallback.GetCurveInputLevel() == CurveInputLevel.Medium)
+							|| (CurveAdjustmentCallback.GetCurveInputLevel() == CurveInputLevel.Loud)))
 						{
 							// Special case #1, for graphs that have adjustment regions at nonmatching positions.  However, if mouse going wrong direction
 							// setup so that mouse doesn't start adjusting until hit a new dB value.

@@ -46,8 +46,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidLockCode
             IsHearingAidLockCodeSupported = true;
             ValidHearingAidLockCode = validCode;            
 
-            var fittingSide = Side.Neither;
-            var setSide = Side.Neither;
+            var fittingSide = Side.None;
+            var setSide = Side.None;
 
             // Set hearing aid lock code accesibility
             if (HasLeftDevice)
@@ -56,7 +56,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidLockCode
                 if (context.LeftInstrument.Source == FittingInstrumentSource.Live)
                 {
                     _HearingAidLockCodeAdjustment.SetValue(Side.Left,
-                        new FittingAdjustment("LeftHearingAidLockCodeAdj", "Off", "On"));
+                        new FittingAdjustment("LeftHearingAidLockCodeAdj", new[] { "Off", "On" }));
                     var leftLock = context.LeftInstrument.Instrument.GetInstrumentService<IInstrumentLockService>();
                     // Starting position comes from the device: 1 when its lock subscription is
                     // enabled, 0 otherwise, matching the "Off", "On" order of the adjustment
@@ -69,7 +69,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidLockCode
                 else
                 {
                     _HearingAidLockCodeAdjustment.SetValue(Side.Left,
-                        new DisabledFittingAdjustment("LeftHearingAidLockCodeAdj", "Off", "On"));
+                        new DisabledFittingAdjustment("LeftHearingAidLockCodeAdj", new[] { "Off", "On" }));
                 }
             }
 
@@ -79,7 +79,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidLockCode
                 if (context.RightInstrument.Source == FittingInstrumentSource.Live)
                 {
                     _HearingAidLockCodeAdjustment.SetValue(Side.Right,
-                        new FittingAdjustment("RightHearingAidLockCodeAdj", "Off", "On"));
+                        new FittingAdjustment("RightHearingAidLockCodeAdj", new[] { "Off", "On" }));
                     var rightLock = context.RightInstrument.Instrument.GetInstrumentService<IInstrumentLockService>();
                     _HearingAidLockCodeAdjustment.GetValue(Side.Right).Position = Convert.ToInt32(rightLock.GetSubscriptionEnabled());
                     _HearingAidLockCodeAdjustment.GetValue(Side.Right).PositionChangeAttempted
@@ -88,7 +88,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidLockCode
                 }
                 else
                 {
-                    _HearingAidLockCodeAdjustment.SetValue(Side.Right, new DisabledFittingAdjustment("RightHearingAidLockCodeAdj", "Off", "On"));
+                    _HearingAidLockCodeAdjustment.SetValue(Side.Right, new DisabledFittingAdjustment("RightHearingAidLockCodeAdj", new[] { "Off", "On" }));
                 }
             }
             // FittingSide holds every connected side, while HearingAidLockCodeLiveSide holds only

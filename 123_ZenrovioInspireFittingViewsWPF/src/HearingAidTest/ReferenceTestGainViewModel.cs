@@ -832,7 +832,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
         {
             foreach (Side side in new SideHelper(CurrentSide).SingleSideIterator)
             {
-                if (GetAudiologyInstrument(side).Definition.SupportsCircuitFeature(CircuitFeatures.Directionality))
+                if (GetAudiologyInstrument(side).Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
                 {
                     return true;
                 }

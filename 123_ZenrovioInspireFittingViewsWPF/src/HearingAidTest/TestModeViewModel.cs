@@ -2,13 +2,9 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.EnhancedFeatures;
-using Zenrovio.Inspire.Framework.FittingLogicCore.OneButtonStreaming;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.SharedController;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
-using Zenrovio.Inspire.FittingViews.WPF.DigitalAcceleration;
 using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Collections.Generic;
@@ -17,7 +13,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using static InspireStringEnums;
+using InspireStringEnums;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
 {
@@ -201,7 +197,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
         internal void ExitTestMode(Side side, TestMode testMode, bool updateForTestModeChange = true)
         {
             SideHelper exitSide = new SideHelper(SideTestModeManager.GetTestModeSide(testMode).GetIntersection(side));
-            if (exitSide.Side != Side.Nothing)
+            if (exitSide.Side != Side.None)
             {
                 using (AppController.Instance.SessionController.FittingController.Model.FittingDataManager.CreateBinauralEventTransaction(string.Empty))
                 {
@@ -266,7 +262,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
             foreach (TestMode tm in Enum.GetValues(typeof(TestMode)))
             {
                Side returnSide = SideTestModeManager.GetTestModeSide(tm).GetIntersection(side);
-                if (returnSide != Side.Nothing)
+                if (returnSide != Side.None)
                     ExitTestMode(returnSide, tm);
             }
         }
@@ -289,7 +285,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
         {
             SideHelper testModeSide = SideTestModeManager.GetAnyTestModeSide();
 
-            if (testModeSide.Side != Side.Nothing)
+            if (testModeSide.Side != Side.None)
             {
                 // For a side value not listed below, the text stays empty and the singular message
                 // is used.

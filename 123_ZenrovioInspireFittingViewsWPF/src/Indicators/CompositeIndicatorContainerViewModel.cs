@@ -237,7 +237,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
                 && ActiveIndicator.IndicatorID == IndicatorID.BatteryReminder
                 && fittingInstrument.Instrument != null && fittingInstrument.Instrument.Adjustments.ContainsKey("ReminderDateInterval"))
             {
-                var adj = fittingInstrument.Instrument.Adjustments["ReminderDateInterval"];
+                IAdjustment adj = fittingInstrument.Instrument.Adjustments["ReminderDateInterval"];
                 // A side whose instrument source is SetInactive gets the always-disabled proxy, so
                 // the interval is shown but cannot be edited.
                 if (fittingInstrument.Source == FittingInstrumentSource.SetInactive)

@@ -10,15 +10,15 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Indicators;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
 using Zenrovio.Inspire.Framework.FittingLogicCore.Indicators;
-using Zenrovio.Inspire.Framework.FittingLogicCore.SoundPoint.Tinnitus;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.SoundEnvironments.FMOD;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding.AdjustmentFactories;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -544,7 +544,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         {
             get
             {
-                return AnyIndicatorIs(IndicatorPresentationType.Speech, IndicatorPresentationType.SpeechAndVoice);
+                return AnyIndicatorIs(IndicatorPresentationType.Voice, IndicatorPresentationType.SpeechAndVoice);
             }
         }
 
@@ -1130,7 +1130,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
                 {
                     indicator = schemeAdj.DetermineUnderlyingIndicator(indicatorID);
                 }
-                return presentationAdjustment.CurrentPresentationType != IndicatorPresentationType.Speech
+                return presentationAdjustment.CurrentPresentationType != IndicatorPresentationType.Voice
                     ? _model.IndicatorAttributesById[indicator].ToneSequence
                     : _model.IndicatorAttributesById[indicator].VoiceIndicator;
             }
@@ -1488,7 +1488,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
             RefreshSideInfo();
 
-            foreach (var side in SideHelper.BinauralSingleSideIterator)
+            foreach (var side in SideHelper.GenericBinauralSingleSideIterator)
             {
                 // Inactive screens and excluded sides get null, so the contexts stop tracking
                 // those indicators.
@@ -1822,7 +1822,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             else if (AvailableSide == Side.None)
             {
                 binauralBrush = null;
-                foreach (var side in SideHelper.BinauralSingleSideIterator)
+                foreach (var side in SideHelper.GenericBinauralSingleSideIterator)
                     SetIndicatorTypeBrushName(side, null);
             }
 
@@ -2003,7 +2003,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
         private IUpDownAdjustment? GetSpeechLevelUpDownAdjustment(IMemory memory)
         {
-            List<IndicatorPresentationType> presentationTypes = new List<IndicatorPresentationType>() { IndicatorPresentationType.Speech, IndicatorPresentationType.SpeechAndVoice };
+            List<IndicatorPresentationType> presentationTypes = new List<IndicatorPresentationType>() { IndicatorPresentationType.Voice, IndicatorPresentationType.SpeechAndVoice };
             return GetLevelAdjustment(memory, presentationTypes, GetMemoryIndicatorType());
         }
 

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
 using Zenrovio.Inspire.Framework.FittingLogicCore.Indicators;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
@@ -679,7 +679,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             }
 
             List<GenericPair<IIndicator>> indicators = new List<GenericPair<IIndicator>>();
-            Side preventManualChangesForSide = Side.Neither;
+            Side preventManualChangesForSide = Side.None;
 
             foreach (var attribute in _indicatorAttributes)
             {
@@ -869,7 +869,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             string toolTip = string.Format(
     System.Globalization.CultureInfo.CurrentCulture,
     UITranslator.GetString(InspireStringEnums.InspireStringKeys.MemoryEnvironmentToolTipTemplate), (envID).ToString(System.Globalization.CultureInfo.CurrentCulture));
-            BinauralToolTip = new BinauralToolTip(SupportedSide, toolTip, Side.Neither);
+            BinauralToolTip = new BinauralToolTip(SupportedSide, toolTip, Side.None);
             BinauralToolTip.LeftText = LeftMemoryEnvironmentName;
             BinauralToolTip.RightText = RightMemoryEnvironmentName;
             // In the both-sides view, a side with no memory name is dropped, so the tooltip shows

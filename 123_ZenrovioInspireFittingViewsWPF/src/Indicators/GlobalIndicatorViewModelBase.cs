@@ -287,7 +287,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             RefreshPresentationLevelAdjustmentContext();
             RaisePropertyChanged(() => this.PresentationLevelAdjustmentContext);
             var enabledSide = new SideHelper();
-            foreach (var side in SideHelper.BinauralSingleSideIterator)
+            foreach (var side in SideHelper.GenericBinauralSingleSideIterator)
             {
                 if (this.IsActive && CurrentSide.IsSideIncluded(side))
                 {
@@ -388,7 +388,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         private void RefreshPerformanceStringSide()
         {
             SideHelper enabled = new SideHelper();
-            foreach (var side in SideHelper.BinauralSingleSideIterator)
+            foreach (var side in SideHelper.GenericBinauralSingleSideIterator)
             {
                 if (this.IsActive && CurrentSide.IsSideIncluded(side))
                 {

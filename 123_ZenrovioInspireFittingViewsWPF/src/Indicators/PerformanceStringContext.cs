@@ -101,12 +101,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
                 Side visibleSide = this.CurrentSide;
                 // A BiCROS device on an ear is removed from the visible sides. With BiCROS on both
                 // ears nothing is left visible.
-                if (this._LeftFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCROS)
+                if (this._LeftFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCros)
                 {
                     visibleSide = visibleSide.RemoveSide(Side.Left);
                 }
 
-                if (this._RightFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCROS)
+                if (this._RightFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCros)
                 {
                     visibleSide = visibleSide.RemoveSide(Side.Right);
                 }
@@ -121,12 +121,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             {
                 // Uses the same BiCROS rule as VisibleSide, so a hidden ear is never enabled.
                 Side enabledSide = this.CurrentSide;
-                if (this._LeftFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCROS)
+                if (this._LeftFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCros)
                 {
                     enabledSide = enabledSide.RemoveSide(Side.Left);
                 }
 
-                if (this._RightFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCROS)
+                if (this._RightFI.Instrument?.CrosBiCrosDeviceType == CrosBiCrosDeviceType.BiCros)
                 {
                     enabledSide = enabledSide.RemoveSide(Side.Right);
                 }

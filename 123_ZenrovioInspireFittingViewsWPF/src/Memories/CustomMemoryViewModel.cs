@@ -1,5 +1,6 @@
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Cloud;
 using Zenrovio.Inspire.Cloud.Remoting;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
@@ -344,7 +345,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 foreach (Side side in new SideHelper(SupportedSide).SingleSideIterator)
                 {
                     var instrumentSource = GetInstrument(side).Source;
-                    if (instrumentSource != FittingInstrumentSource.LiveFitting && instrumentSource != FittingInstrumentSource.CloudFitting)
+                    if (instrumentSource != FittingInstrumentSource.Live && instrumentSource != FittingInstrumentSource.Cloud)
                     {
                         return false;
                     }
@@ -544,7 +545,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
         /// <summary>
         /// True when the list is empty, because All returns true on an empty sequence.
         /// </summary>
-        private bool CloudDataReadyToProcess => _validInstruments.All(x => x.CloudInformation.DataStatus == CloudDataStatus.Pulled);
+        private bool CloudDataReadyToProcess => _validInstruments.All(x => x.CloudInformation.DataStatus == CloudDataStatus.Ready);
 
         private void InspireCloudServer_CloudDataPullAttemptedForCurrentSession(object sender, EventArgs e)
         {   
@@ -611,7 +612,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 var translatedProgrammer = UITranslator.GetString(InspireStringKeys.TeleHear);
                 var result = CloudFittingFunctions.IsCustomMemoryDataValid(_validInstruments.Select(x => x.CloudInformation.CloudHearingAidData));
 
-                if (result != CustomMemoryValidationResult.Success)
+                if (result != CustomMemoryValidationResult.Valid)
                 {
                     // Every failure result, including cases not listed, currently shows the same
                     // generic message.

@@ -15,6 +15,6 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
         /// Entries not flagged with includeStreaming, includeAll or includeCustom are all false by
         /// default, so callers who need them must ask.
         /// </summary>
-        IEnumerable<MemorySelectorViewModel> CreateMemories( int currentMemoryIndex, PropertyChangedEventHandler propertyChangedEventHandler = null, Side side = Side.Either, bool includeStreaming = false, bool includeAll = false, bool includeCustom = false );
+        IEnumerable<MemorySelectorViewModel> CreateMemories( int currentMemoryIndex, PropertyChangedEventHandler propertyChangedEventHandler = null, Side side = Side.Binaural, bool includeStreaming = false, bool includeAll = false, bool includeCustom = false );
     }
 }

@@ -75,7 +75,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
       {
         // Bilateral counts as single-memory only when both instruments have exactly one memory;
         // one single-memory side alone is reported through CircuitsAreDifferent.
-        if (CurrentSide == Side.Bilateral)
+        if (CurrentSide == Side.Binaural)
           return (_RightFI.Instrument.Memories.Count == 1 &&
                   _LeftFI.Instrument.Memories.Count == 1);
 
@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
       {
         // True when exactly one side has a single memory, e.g. left with 4 memories and right with
         // 1; two single-memory sides, or two multi-memory sides, give false.
-        if (CurrentSide == Side.Bilateral)
+        if (CurrentSide == Side.Binaural)
           return (!((_RightFI.Instrument.Memories.Count == 1) == (_LeftFI.Instrument.Memories.Count == 1)));
 
         // A single side is never compared with the other, so this is always false outside

@@ -1,9 +1,9 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
+using Definition = Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Undo.Framework;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.Framework.RemoteProgrammer.SoundPoint;

@@ -136,9 +136,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 {
                     FittingInstrument rightFI = GetInstrument(Side.Right);
                     FittingInstrument leftFI = GetInstrument(Side.Left);
-                    if (rightFI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosTransmitter)
+                    if (rightFI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
                         optionViewModelFactory.CrosTransmitterSide = Side.Right;
-                    else if (leftFI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosTransmitter)
+                    else if (leftFI.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
                         optionViewModelFactory.CrosTransmitterSide = Side.Left;
                 }
                 // RefreshAdjustmentViewModel receives the previous view model so it can reuse or
@@ -537,9 +537,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
             var environmentAdjustment = GetEnvironmentAdjustment(side) as MemoryEnvironmentAdjustment;
             // Phone offsets only exist while the environment position is of type Phone; for any
             // other environment no offset control is shown.
-            if (environmentAdjustment != null && environmentAdjustment.GetEnvironmentType(environmentAdjustment.Position) == MemoryEnvironmentType.Phone)
+            if (environmentAdjustment != null && environmentAdjustment.GetEnvironmentType(environmentAdjustment.Position) == MemoryEnvironmentType.Telephone)
             {
-                var adjustmentName = FittingInstrument.GetFilteredMemoryAdjustmentName(MemoryIndex, MemoryAdjustmentFilter.PhoneOffset);
+                var adjustmentName = FittingInstrument.GetFilteredMemoryAdjustmentName(MemoryIndex, MemoryAdjustmentFilter.PhoneOffsetsOnly);
                 return fi.GetAdjustment(adjustmentName);
             }
             return null;
@@ -1155,6 +1155,26 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
         
         #region Properties
         internal bool ArePhoneOffsetsFilteredOut { get; set; }
+
+        /// <summary>
+        /// Whether the environment list offers phone-support sub-choices: the environment adjustment of a
+        /// supported side hands out child adjustments (phone support, phone offsets), which only the
+        /// phone-support factory builds.
+        /// </summary>
+        protected bool IsPhoneSupportEnabled
+        {
+            get
+            {
+                foreach (Side side in SupportedSide.GetSingleSideIterator())
+                {
+                    if (GetEnvironmentAdjustment(side) is IChildFittingAdjustmentProvider)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
         #endregion
     }
 }

@@ -236,7 +236,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
     public IEnumerable<MemorySelectorViewModel> CreateMemories(
       int currentMemoryIndex,
       PropertyChangedEventHandler propertyChangedEventHandler = null,
-      Side side = Side.Bilateral,
+      Side side = Side.Binaural,
       bool includeStreaming = false,
       bool includeAll = false,
       bool includeCustom = false)
@@ -256,12 +256,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
       // an instrument memory.
       if (includeAll)
       {
-        int index = DataLogHelper.GetMemoryIndex(MemoryType.All);
+        int index = DataLogHelper.GetMemoryIndex(MemoryType.AllMemories);
         var memSVM = new MemorySelectorViewModel
         {
           Label = UITranslator.GetString(InspireStringKeys.Memories_All),
           MemoryIndex = index,
-          Side = Side.Bilateral,
+          Side = Side.Binaural,
           IsChecked = currentMemoryIndex == index,
         };
         retVal.Add(memSVM);
@@ -296,7 +296,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
         {
           Label = label,
           MemoryIndex = i,
-          Side = Side.Bilateral,
+          Side = Side.Binaural,
           IsChecked = currentMemoryIndex == i,
           ToolTip = GetMemoryEnvironmentTooltip(LeftFittingInstrument, RightFittingInstrument, i)
         };

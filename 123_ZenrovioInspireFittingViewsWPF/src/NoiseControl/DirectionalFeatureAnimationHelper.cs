@@ -2,7 +2,6 @@ using Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using InspireStringEnums;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Controls.General.WPF.Interfaces;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl
 {

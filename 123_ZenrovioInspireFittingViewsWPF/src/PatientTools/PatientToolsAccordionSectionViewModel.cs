@@ -35,17 +35,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools
 
         public bool IsSelfCheck
         {
-            get { return FittingViewSubType == FittingViewSubType.SelfCheck; }
+            get { return FittingViewSubType == FittingViewSubType.PatientToolsSelfCheck; }
         }
 
         public bool IsRemoteProgramming
         {
-            get { return FittingViewSubType == FittingViewSubType.RemoteProgramming; }
+            get { return FittingViewSubType == FittingViewSubType.PatientToolsCloudProgramming; }
         }
 
         public bool IsAutoFallAlert
         {
-            get { return FittingViewSubType == FittingViewSubType.AutoFallAlert; }
+            get { return FittingViewSubType == FittingViewSubType.PatientToolsFallManagement; }
         }
 
         public FittingViewSubType FittingViewSubType { get; private set; }
@@ -90,8 +90,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools
         {
             switch(FittingViewSubType)
             {
-                case FittingViewSubType.RemoteProgramming:
-                case FittingViewSubType.AutoFallAlert:
+                case FittingViewSubType.PatientToolsCloudProgramming:
+                case FittingViewSubType.PatientToolsFallManagement:
                     return true;
             }
             return false;

@@ -105,7 +105,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools
             RestoreSelectedSideFromForcedBinaural();
 
             // Reset Fall Management Questionnaire
-            if(CurrentSubView == FittingViewSubType.AutoFallAlert)
+            if(CurrentSubView == FittingViewSubType.PatientToolsFallManagement)
             {
                 FallManagementViewModel.ResetQuestionnaire();
             }
@@ -151,7 +151,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools
             CurrentSubView = newViewType;
             // The questionnaire is reset only when leaving Auto Fall Alert for a different
             // subview; choosing it again keeps its answers.
-            if(oldFittingViewSubType != newViewType && oldFittingViewSubType == FittingViewSubType.AutoFallAlert)
+            if(oldFittingViewSubType != newViewType && oldFittingViewSubType == FittingViewSubType.PatientToolsFallManagement)
                 this.FallManagementViewModel.ResetQuestionnaire();
         }
 
@@ -225,13 +225,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools
                 // The sections are checked in order, Self Check first, and the first available one
                 // becomes the default from the host state; the later checks then find the subview
                 // already changed and skip.
-                if(CurrentSubView == FittingViewSubType.PatientToolsHost)
-                    ChangeToSubView(FittingViewSubType.SelfCheck);
+                if(CurrentSubView == FittingViewSubType.None)
+                    ChangeToSubView(FittingViewSubType.PatientToolsSelfCheck);
 
                 AccordionViewModel.AddItem(new PatientToolsAccordionSectionViewModel(
                     UITranslator.GetString(InspireStringKeys.SelfCheck_Header_InitialTestHeaderText),
                     "Section_PatientTools_SelfCheck",
-                        this, FittingViewSubType.SelfCheck));
+                        this, FittingViewSubType.PatientToolsSelfCheck));
             }
 
             /******************************************************
@@ -240,13 +240,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools
              ******************************************************/
             if(CloudFittingFunctions.IsRemoteCloudProgrammingSupportedAndEnabled && DoesEitherSideSupportFeature(AudiologyFeature.RemoteCloudProgrammingSupported))
             {
-                if(CurrentSubView == FittingViewSubType.PatientToolsHost)
-                    ChangeToSubView(FittingViewSubType.RemoteProgramming);
+                if(CurrentSubView == FittingViewSubType.None)
+                    ChangeToSubView(FittingViewSubType.PatientToolsCloudProgramming);
 
                 AccordionViewModel.AddItem(new PatientToolsAccordionSectionViewModel(
                     UITranslator.GetString(InspireStringKeys.TeleHear_RemoteCloudProgrammingHeader),
                     "Section_PatientTools_RemoteProgramming",
-                        this, FittingViewSubType.RemoteProgramming));
+                        this, FittingViewSubType.PatientToolsCloudProgramming));
             }
 
             /******************************************************
@@ -255,13 +255,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools
              ******************************************************/
             if(DoesEitherSideSupportFeature(AudiologyFeature.FallManagementEnabledFFDC))
             {
-                if(CurrentSubView == FittingViewSubType.PatientToolsHost)
-                    ChangeToSubView(FittingViewSubType.AutoFallAlert);
+                if(CurrentSubView == FittingViewSubType.None)
+                    ChangeToSubView(FittingViewSubType.PatientToolsFallManagement);
 
                 AccordionViewModel.AddItem(new PatientToolsAccordionSectionViewModel(
                     UITranslator.GetString(InspireStringKeys.PatientTools_AutoFallAlert_SectionHeader),
                     "Section_PatientTools_AutoFallAlert",
-                        this, FittingViewSubType.AutoFallAlert));
+                        this, FittingViewSubType.PatientToolsFallManagement));
             }
 
             RaisePropertyChanged("AccordionViewModel");

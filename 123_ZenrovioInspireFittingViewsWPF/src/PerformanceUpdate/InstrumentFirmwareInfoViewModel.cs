@@ -1,4 +1,3 @@
-using CommonViewLibraryWPF.MVC;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;

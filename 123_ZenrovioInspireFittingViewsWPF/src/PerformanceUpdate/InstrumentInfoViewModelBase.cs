@@ -1,5 +1,3 @@
-using CommonViewLibraryWPF.MVC;
-using CommunicationsProgrammerLibrary;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
@@ -253,7 +251,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
                     return LastKnownSerialNumber;
                 }
 
-                string serialNumber = _Instrument.Instrument.IdentityMDA.SerialNumber;
+                string serialNumber = ((IAudiologyIdentityMdaV1)_Instrument.Instrument.IdentityMDA).SerialNumber;
 
                 if (string.IsNullOrEmpty(serialNumber))
                 {
@@ -419,7 +417,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
                 }
                 else
                 {
-                    isCrosBiCrosNum4Or5 = instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosBiCros4Or5;
+                    isCrosBiCrosNum4Or5 = instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosBiCros;
                 }
 
                 // Binaural and CROS cases are limited to tiers present in
@@ -564,7 +562,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
         /// <returns>Tier agnostic product name if devicetype is Transmitter, otherwise passed in string.</returns>
         protected string GetTierAgnosticProductStringIfTransmitter(string stringIfNotTransmitter)
         {
-            if (_Instrument.Instrument == null || _Instrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.CrosTransmitter)
+            if (_Instrument.Instrument == null || _Instrument.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Transmitter)
             {
                 return stringIfNotTransmitter;
             }

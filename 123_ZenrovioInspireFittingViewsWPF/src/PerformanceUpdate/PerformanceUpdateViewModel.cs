@@ -30,7 +30,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
         private ProgressPageViewModel _ProgressPageViewModel;
         private bool _updateWasInterrupted = false;
         private bool _InProgress = false;
-        private Audiology.Side _SideRunningUpgrade = Audiology.Side.None;
+        private Side _SideRunningUpgrade = Side.None;
         private bool _ShowInstructions = true;
         private const string SPEEDPORT_PROGRAMMER = "SpeedPortProgrammer";
         private const string NOAHLINK_PROGRAMMER = "Noahlink";
@@ -209,8 +209,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
                 }
 
                 // If all considered devices are disconnected then disable the upgrade button
-                Audiology.Side isDisconnected = Audiology.Side.None;
-                Audiology.Side considered = Audiology.Side.None;
+                Side isDisconnected = Side.None;
+                Side considered = Side.None;
 
                 foreach (var currentSide in new SideHelper(this.CurrentSide).SingleSideIterator)
                 {
@@ -297,12 +297,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
                 // If this is a binaural session check if a side has errored before running the upgrade,
                 // if so, hide this button and cause the user to see the error message rather than being able
                 // to restart the upgrade
-                if (CurrentSide == Audiology.Side.Both)
+                if (CurrentSide == Side.Both)
                 {
                     // Covers binaural cases where one side cannot finish, so the user sees the
                     // error instead of retrying.
-                    var left = GetViewModel(Audiology.Side.Left);
-                    var right = GetViewModel(Audiology.Side.Right);
+                    var left = GetViewModel(Side.Left);
+                    var right = GetViewModel(Side.Right);
 
                     // Check the right side first and then cross it with the left. Don't show back/upgrade buttons if:
                     // this side has been interrupted and the other side is complete or has no update available
@@ -330,7 +330,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
                 }
 
                 // If no side is running the upgrade then show them
-                if (this._SideRunningUpgrade == Audiology.Side.None)
+                if (this._SideRunningUpgrade == Side.None)
                 {
                     return true;
                 }
@@ -398,19 +398,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
         public Page UpgradeTypeSelectionPage
         {
             get { return _UpgradeTypeSelectionPage; }
-            set { SetProperty<EmptyPage>(ref _UpgradeTypeSelectionPage, value as EmptyPage, () => this.UpgradeTypeSelectionPage); }
+            set { SetProperty<EmptyPage>(ref _UpgradeTypeSelectionPage, value as EmptyPage); }
         }
 
         public Page UpgradeEntryAndExecutionPage
         {
             get { return _UpgradeEntryAndExecutionPage; }
-            set { SetProperty<UpgradeExecutionPage>(ref _UpgradeEntryAndExecutionPage, value as UpgradeExecutionPage, () => this.UpgradeEntryAndExecutionPage); }
+            set { SetProperty<UpgradeExecutionPage>(ref _UpgradeEntryAndExecutionPage, value as UpgradeExecutionPage); }
         }
 
         public Page ProgressBarPage
         {
             get { return _ProgressBarPage; }
-            set { SetProperty<ProgressPage>(ref _ProgressBarPage, value as ProgressPage, () => this.ProgressBarPage); }
+            set { SetProperty<ProgressPage>(ref _ProgressBarPage, value as ProgressPage); }
         }
 
         public Page BillBoard
@@ -468,7 +468,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             }
 
             // Both sides are reinitialized, even in a monaural session.
-            foreach (var side in new SideHelper(Audiology.Side.Both).SingleSideIterator)
+            foreach (var side in new SideHelper(Side.Both).SingleSideIterator)
             {
                 var viewModel = GetViewModel(side);
                 viewModel.Init(true);
@@ -503,7 +503,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
         #endregion
 
         #region Instrument Status
-        public Audiology.Side SideRunningUpgrade
+        public Side SideRunningUpgrade
         {
             get
             {
@@ -514,7 +514,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
         /// <summary>
         /// This is for restricting IsUpgradeAvailiable when the CurrentSide is Both but one side has an issue that prevents it from being run
         /// </summary>
-        public Audiology.Side CannotPerformUpgradeSide
+        public Side CannotPerformUpgradeSide
         {
             get
             {
@@ -527,7 +527,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
 
                 // Combines the failing sides, for example Left plus Right gives Both, and None
                 // when no side fails.
-                return sidesToCheck.Aggregate(Audiology.Side.None, (current, side) =>
+                return sidesToCheck.Aggregate(Side.None, (current, side) =>
                 {
                     return current.AddSide(side);
                 });
@@ -539,7 +539,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             get
             {
                 bool isComplete = true;
-                if (this._SideRunningUpgrade == Audiology.Side.None)
+                if (this._SideRunningUpgrade == Side.None)
                 {
                     isComplete = false;
                 }
@@ -560,7 +560,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             get
             {
                 bool isChargeable = false;
-                if (this._SideRunningUpgrade == Audiology.Side.None)
+                if (this._SideRunningUpgrade == Side.None)
                 {
                     isChargeable = false;
                 }
@@ -606,8 +606,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             }
             else if (this._CurrentUpgradeType == UpgradeType.FirmwareProductUpgrade)
             {
-                Dictionary<Audiology.Side, uint> upgradeValues = new Dictionary<Audiology.Side, uint>();
-                foreach (Audiology.Side currentSide in new Audiology.SideHelper(this._SideRunningUpgrade).SingleSideIterator)
+                Dictionary<Side, uint> upgradeValues = new Dictionary<Side, uint>();
+                foreach (Side currentSide in new SideHelper(this._SideRunningUpgrade).SingleSideIterator)
                 {
                     InstrumentFirmwareInfoViewModel viewModel = this.GetViewModel(currentSide) as InstrumentFirmwareInfoViewModel;
                     // A null cast, from a Main view model that is not the firmware type, would
@@ -624,8 +624,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
                 // other side's code as it was entered and not as already swapped.
                 LeftProductInstrumentInfo.SwapIfNecessary(rightCode);
                 RightProductInstrumentInfo.SwapIfNecessary(leftCode);
-                Dictionary<Audiology.Side, uint> upgradeValues = new Dictionary<Audiology.Side, uint>();
-                foreach (Audiology.Side currentSide in new Audiology.SideHelper(this._SideRunningUpgrade).SingleSideIterator)
+                Dictionary<Side, uint> upgradeValues = new Dictionary<Side, uint>();
+                foreach (Side currentSide in new SideHelper(this._SideRunningUpgrade).SingleSideIterator)
                 {
                     InstrumentProductInfoViewModel viewModel = this.GetViewModel(currentSide) as InstrumentProductInfoViewModel;
                     if (viewModel.IsChargeableUpgrade)
@@ -645,8 +645,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             {
                 // Disables tier selection for the duration of the run.
                 this.TierUpdateEnabled = false;
-                Dictionary<Audiology.Side, uint> upgradeValues = new Dictionary<Audiology.Side, uint>();
-                foreach (Audiology.Side currentSide in new Audiology.SideHelper(this._SideRunningUpgrade).SingleSideIterator)
+                Dictionary<Side, uint> upgradeValues = new Dictionary<Side, uint>();
+                foreach (Side currentSide in new SideHelper(this._SideRunningUpgrade).SingleSideIterator)
                 {
                     IAudiologyInstrument instrument = this.GetInstrument(currentSide).Instrument;
                     InstrumentProductInfoViewModel viewModel = this.GetViewModel(currentSide) as InstrumentProductInfoViewModel;
@@ -871,7 +871,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
 
             // Cancelled or UnknownError at the top level resets the UI and returns early, so no
             // per-side tracking, success text or CSV log entry is written.
-            if ((e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Cancelled) ||
+            if ((e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Canceled) ||
                 (e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.UnknownError))
 
             {
@@ -963,7 +963,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
 
         private void UpdateTierChangeAdditionalText(bool leftInstrumentUpdated, bool rightInstrumentUpdated)
         {
-            List<Audiology.Side> sidesToCheck = new List<Audiology.Side>();
+            List<Side> sidesToCheck = new List<Side>();
             if (leftInstrumentUpdated)
             {
                 sidesToCheck.Add(Side.Left);
@@ -1165,7 +1165,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             {
                 // Only the sides the downloader accepts as valid stay, and any side already marked
                 // complete is removed so a rerun never writes to it again.
-                Audiology.Side haveValidSideForFirmwareUpdate = this.FirmwareDownloader.DetermineValidSideForFeature(this.CurrentSide);
+                Side haveValidSideForFirmwareUpdate = this.FirmwareDownloader.DetermineValidSideForFeature(this.CurrentSide);
                 InstrumentInfoViewModelBase rightFirmware = this.GetViewModel(Side.Right);
                 if (rightFirmware.CurrentState == UpgradeState.UpgradeComplete)
                 {
@@ -1181,7 +1181,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             }
             else if (this._CurrentUpgradeType == UpgradeType.FirmwareProductUpgrade)
             {
-                Audiology.Side validSide = this.ProductDownloader.DetermineValidSideForFeature(this.CurrentSide);
+                Side validSide = this.ProductDownloader.DetermineValidSideForFeature(this.CurrentSide);
                 InstrumentInfoViewModelBase rightProduct = this.GetViewModel(Side.Right);
                 if (rightProduct.CurrentState == UpgradeState.UpgradeComplete)
                 {
@@ -1197,7 +1197,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             }
             else if (this._CurrentUpgradeType == UpgradeType.ProductUpgrade)
             {
-                Audiology.Side validSide = this.ProductDownloader.DetermineValidSideForFeature(this.CurrentSide);
+                Side validSide = this.ProductDownloader.DetermineValidSideForFeature(this.CurrentSide);
                 InstrumentInfoViewModelBase rightProduct = this.GetViewModel(Side.Right);
                 if (rightProduct.CurrentState == UpgradeState.UpgradeComplete)
                 {
@@ -1213,7 +1213,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             }
             else if (this._CurrentUpgradeType == UpgradeType.TierUpgrade)
             {
-                Audiology.Side validSide = this.TierDownloader.DetermineValidSideForFeature(this.CurrentSide);
+                Side validSide = this.TierDownloader.DetermineValidSideForFeature(this.CurrentSide);
                 InstrumentInfoViewModelBase rightTier = this.GetViewModel(Side.Right);
                 if (rightTier.CurrentState == UpgradeState.UpgradeComplete)
                 {
@@ -1232,7 +1232,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             RefreshButtonProperties();
 
             // With no side left to run, the progress text and bullet list stay as they were.
-            if (this._SideRunningUpgrade != Audiology.Side.None)
+            if (this._SideRunningUpgrade != Side.None)
             {
                 // forceInitialUpdateReadyText shows the ready text on entering the screen even
                 // while the upgrade button is still disabled, such as before a tier is chosen.
@@ -1444,13 +1444,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
             }
         }
 
-        private InstrumentInfoViewModelBase GetViewModel(Audiology.Side side)
+        private InstrumentInfoViewModelBase GetViewModel(Side side)
         {
             // Only Left or Right is accepted; Both or None throws.
             return side switch
             {
-                Audiology.Side.Right => this.MainRightInstrumentInfo,
-                Audiology.Side.Left => this.MainLeftInstrumentInfo,
+                Side.Right => this.MainRightInstrumentInfo,
+                Side.Left => this.MainLeftInstrumentInfo,
                 _ => throw new ArgumentException("Must select either Side.Right or Side.Left"),
             };
         }

@@ -5,10 +5,8 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Inspire.Main;
 using InspireStringEnums;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Hia.PerformanceUpdate;
 using Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate;
 using System.Windows.Markup;
 

@@ -3,7 +3,6 @@ using InspireStringEnums;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Hia.Audiology.Framework;
 using Zenrovio.Hia.Audiology.Instrument;
 using System.Windows.Markup;
 

@@ -112,7 +112,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.QuickFit
             {
                 // The context comes from the attached AdjustmentBinding property on the hovered
                 // control, which tells the view model which adjustment to highlight.
-                var context = AdjustmentBinding.GetBinauralAdjustmentContext(sender as DependencyObject);
+                var context = Zenrovio.Inspire.Controls.General.WPF.AdjustmentBinding.GetBinauralAdjustmentContext(sender as DependencyObject);
                 qfvm.UpdateHoverState(context);
             }
         }

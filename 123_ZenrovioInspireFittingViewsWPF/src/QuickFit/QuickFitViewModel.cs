@@ -18,12 +18,10 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferences;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.FittingViews.WPF.CommonViewModels;
-using Zenrovio.Inspire.FittingViews.WPF.Controls;
 using Zenrovio.Inspire.FittingViews.WPF.ExperienceManager;
 using Zenrovio.Inspire.FittingViews.WPF.SelfLearning;
 using Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace;
 using Zenrovio.Shared.Controls.WPF;
-using Zenrovio.Inspire.FittingViews.WPF.Controls.QuickFit;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.QuickFit
 {
@@ -232,7 +230,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.QuickFit
                 // navigation.
                 return _navToFineTuningCommand ?? (_navToFineTuningCommand = new DelegateCommand(obj =>
                     {
-                        DataTracking.TrackData.TrackQuickFitFTToggle(isHeader: false);
+                        DataTracking.TrackData.TrackQuickFitFTToggle(isQuickFit: false);
                         NavCommands.NavigateToFineTuningHeader.Execute(null);
                     }));
             }
@@ -553,7 +551,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.QuickFit
         internal bool IsPreKievInstrument()
         {
             var firmware = GetACurrentFittingInstrument().Instrument.Definition.AudiologyInstrumentConfig.Firmware;
-            return firmware == Firmware.Tesla100 || firmware == Firmware.Tatra100;
+            return firmware == Firmware.Tesla || firmware == Firmware.Tatra;
         }
 
         /// <summary>

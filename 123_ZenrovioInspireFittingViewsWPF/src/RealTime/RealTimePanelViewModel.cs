@@ -389,7 +389,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
                 }
             }
 
-            if (!_RealTimeManager.IsRealTimeSupportedOnAllSides(side.Side, RealTimeSupport.PcLPlay))
+            if (!_RealTimeManager.IsRealTimeSupportedOnAllSides(side.Side, RealTimeSupport.PcLPlay, false))
             {
                 SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringEnums.InspireStringKeys.C1641228),
                                                string.Empty,

@@ -1,7 +1,7 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.WPF;

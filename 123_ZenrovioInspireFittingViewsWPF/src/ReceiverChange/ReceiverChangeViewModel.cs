@@ -234,13 +234,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
                 mtx.PropertyChanged += matrix_PropertyChanged;
 
                 // Split matrix pickers for custom/standard RIC when supported
-                if (item.Key.RICRcvrType == RICReceiverTypeEnum.CustomRIC)
+                if (item.Key.RICRcvrType == RICReceiverTypeEnum.CustomReceiver)
                 {
                     // Types other than custom or standard stay in inputList but appear in neither
                     // picker.
                     customMatrix.Add(mtx);
                 }
-                else if (item.Key.RICRcvrType == RICReceiverTypeEnum.StandardRIC)
+                else if (item.Key.RICRcvrType == RICReceiverTypeEnum.Standard)
                 {
                     standardMatrix.Add(mtx);
                 }
@@ -376,7 +376,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
                 {
                     switch (descriptionSideHelper.Side)
                     {
-                        case Side.Unknown:
+                        case Side.Undefined:
                         case Side.None:
                         case Side.Both:
                             // Reads the backing fields, so this reflects the checkbox state after
@@ -415,7 +415,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
 
                     switch (descriptionSide)
                     {
-                        case Side.Unknown:
+                        case Side.Undefined:
                         case Side.None:
                         case Side.Both:
                             Description = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AD_Adjustments_ReceiverChange_TemporarilyDisabled);
@@ -525,7 +525,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
                     break;
                 }
                 //level 1
-                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.ReceiverChangeSupport))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.ReceiverChange))
                 {
                     level = Math.Max(level, 1);
                     break;                     
@@ -713,7 +713,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
                     if (newMatrix != null)
                     {
                         //Set Right Receiver custom to occluded, for renova5 and above AD_606
-                        if (_InitialNavigationProvider.IsInitial && (newMatrix.RICRcvrType == RICReceiverTypeEnum.CustomRIC))
+                        if (_InitialNavigationProvider.IsInitial && (newMatrix.RICRcvrType == RICReceiverTypeEnum.CustomReceiver))
                         {
                             InitializeCustomRecieverRICToOccluded(_RightFI);
                         }
@@ -752,7 +752,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
                     if (newMatrix != null)
                     {
                         //Set Left Receiver custom to occluded, for renova5 and above AD_606
-                        if (_InitialNavigationProvider.IsInitial && (newMatrix.RICRcvrType == RICReceiverTypeEnum.CustomRIC))
+                        if (_InitialNavigationProvider.IsInitial && (newMatrix.RICRcvrType == RICReceiverTypeEnum.CustomReceiver))
                         {
                             InitializeCustomRecieverRICToOccluded(_LeftFI);
                         }
@@ -944,17 +944,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
         {
             get
             {
-                return RightRecieverType == RICReceiverTypeEnum.CustomRIC;
+                return RightRecieverType == RICReceiverTypeEnum.CustomReceiver;
             }
             set
             {
                 if (value)
                 {
-                    RightRecieverType = RICReceiverTypeEnum.CustomRIC;
+                    RightRecieverType = RICReceiverTypeEnum.CustomReceiver;
                 }
                 else
                 {
-                    RightRecieverType = RICReceiverTypeEnum.StandardRIC;
+                    RightRecieverType = RICReceiverTypeEnum.Standard;
                 }
 
                 this.RaisePropertyChanged(() => IsRightTypeValid);
@@ -965,17 +965,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
         {
             get
             {
-                return RightRecieverType == RICReceiverTypeEnum.StandardRIC;
+                return RightRecieverType == RICReceiverTypeEnum.Standard;
             }
             set
             {
                 if (value)
                 {
-                    RightRecieverType = RICReceiverTypeEnum.StandardRIC;
+                    RightRecieverType = RICReceiverTypeEnum.Standard;
                 }
                 else
                 {
-                    RightRecieverType = RICReceiverTypeEnum.CustomRIC;
+                    RightRecieverType = RICReceiverTypeEnum.CustomReceiver;
                 }
 
                 this.RaisePropertyChanged(() => IsRightTypeValid);
@@ -1014,7 +1014,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
         {
             get
             {
-                return (_RightRecieverType == RICReceiverTypeEnum.CustomRIC) ? RightCustomDisplayMatrix : RightStandardDisplayMatrix;
+                return (_RightRecieverType == RICReceiverTypeEnum.CustomReceiver) ? RightCustomDisplayMatrix : RightStandardDisplayMatrix;
             }
         }
 
@@ -1063,17 +1063,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
         {
             get
             {
-                return LeftRecieverType == RICReceiverTypeEnum.CustomRIC;
+                return LeftRecieverType == RICReceiverTypeEnum.CustomReceiver;
             }
             set
             {
                 if (value)
                 {
-                    LeftRecieverType = RICReceiverTypeEnum.CustomRIC;
+                    LeftRecieverType = RICReceiverTypeEnum.CustomReceiver;
                 }
                 else
                 {
-                    LeftRecieverType = RICReceiverTypeEnum.StandardRIC;
+                    LeftRecieverType = RICReceiverTypeEnum.Standard;
                 }
 
                 this.RaisePropertyChanged(() => IsLeftTypeValid);
@@ -1084,17 +1084,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
         {
             get
             {
-                return LeftRecieverType == RICReceiverTypeEnum.StandardRIC;
+                return LeftRecieverType == RICReceiverTypeEnum.Standard;
             }
             set
             {
                 if (value)
                 {
-                    LeftRecieverType = RICReceiverTypeEnum.StandardRIC;
+                    LeftRecieverType = RICReceiverTypeEnum.Standard;
                 }
                 else
                 {
-                    LeftRecieverType = RICReceiverTypeEnum.CustomRIC;
+                    LeftRecieverType = RICReceiverTypeEnum.CustomReceiver;
                 }
 
                 this.RaisePropertyChanged(() => IsLeftTypeValid);
@@ -1133,7 +1133,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ReceiverChange
         {
             get
             {
-                return (_LeftRecieverType == RICReceiverTypeEnum.CustomRIC) ? LeftCustomDisplayMatrix : LeftStandardDisplayMatrix;
+                return (_LeftRecieverType == RICReceiverTypeEnum.CustomReceiver) ? LeftCustomDisplayMatrix : LeftStandardDisplayMatrix;
             }
         }
 

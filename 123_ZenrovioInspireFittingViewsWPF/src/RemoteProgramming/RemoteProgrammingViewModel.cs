@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Windows;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.MVC;

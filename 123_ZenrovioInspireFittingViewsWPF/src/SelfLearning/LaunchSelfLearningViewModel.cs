@@ -7,7 +7,6 @@ using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.FittingViews.WPF.ControlFunctions;
 using Zenrovio.DataTracking.DataTrackingObjects;
 using static Zenrovio.DataTracking.TrackData;
 
@@ -43,7 +42,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
             base.SetActive();
             RaisePropertyChangeNotifications();
             TrackSelfLearningData();
-            ForEachSideIncludedSelfLearningObject(WireSelfLearningChangedHandler);
+            this.ForEachSideIncludedSelfLearningObject(WireSelfLearningChangedHandler);
         }
 
         /// <summary>
@@ -65,7 +64,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
                 
                 if (IsSelfLearningSupported && SelfLearningAdjustment != null && SelfLearningAdjustment.ActiveAdjustment.SelectedChoice != null)
                 {
-                    slData.SelfLearningEnabled = (SelfLearningAdjustment.ActiveAdjustment.SelectedChoice.ID == 1) ? true : false;
+                    slData.SelfLearningEnabled = Equals(SelfLearningAdjustment.ActiveAdjustment.SelectedChoice.ID, 1) ? true : false;
                 }
 
                 if (_LeftFI != null && _LeftFI.Instrument != null && slData.SelfLearningOccurred)
@@ -94,7 +93,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         protected override void SetInactive()
         {
             base.SetInactive();
-            ForEachSideIncludedSelfLearningObject(UnwireSelfLearningChangedHandler);
+            this.ForEachSideIncludedSelfLearningObject(UnwireSelfLearningChangedHandler);
         }
 
         private void WireSelfLearningChangedHandler(ISelfLearning selfLearning)
@@ -231,8 +230,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         /// </summary>
         private void SideHasChanged()
         {
-            ForEachSideIncludedSelfLearningObject(UnwireSelfLearningChangedHandler);
-            ForEachSideIncludedSelfLearningObject(WireSelfLearningChangedHandler);
+            this.ForEachSideIncludedSelfLearningObject(UnwireSelfLearningChangedHandler);
+            this.ForEachSideIncludedSelfLearningObject(WireSelfLearningChangedHandler);
             RaisePropertyChangeNotifications();
         }
 

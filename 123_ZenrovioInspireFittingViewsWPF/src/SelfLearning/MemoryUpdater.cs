@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         {
             List<int> baseMemIndices = GetBaseMemoryIndices(CurrentSide);
             foreach (MemorySelectorViewModel memoryInfo in memories.Where(mem =>
-                    mem.MemoryIndex != DataLogHelper.GetMemoryIndex(MemoryType.Unknown) &&
+                    mem.MemoryIndex != DataLogHelper.GetMemoryIndex(MemoryType.AllMemories) &&
                     !baseMemIndices.Contains(mem.MemoryIndex)))
             {
                 memoryInfo.IsEnabled = false;
@@ -37,7 +37,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         /// </summary>
         public void UpdateMemoryToolTips(IEnumerable<MemorySelectorViewModel> memories)
         {
-            foreach (MemorySelectorViewModel memoryInfo in memories.Where(mem => DataLogHelper.GetMemoryType(mem.MemoryIndex) != MemoryType.Unknown))
+            foreach (MemorySelectorViewModel memoryInfo in memories.Where(mem => DataLogHelper.GetMemoryType(mem.MemoryIndex) != MemoryType.AllMemories))
             {
                 memoryInfo.ToolTip = string.Empty;
             }
@@ -51,7 +51,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         {
             List<int> memIndices = GetBaseMemoryIndices(side);
             var instrument = GetInstrument(side);
-            foreach (MemorySelectorViewModel memoryInfo in memories.Where(mem => DataLogHelper.GetMemoryType(mem.MemoryIndex) != MemoryType.Unknown))
+            foreach (MemorySelectorViewModel memoryInfo in memories.Where(mem => DataLogHelper.GetMemoryType(mem.MemoryIndex) != MemoryType.AllMemories))
             {
                 if (memIndices.Contains(memoryInfo.MemoryIndex) && instrument != null)
                 {
@@ -82,11 +82,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         /// </summary>
         private readonly List<MemoryType> _SupportedMemoryTabs = new List<MemoryType>
         {
-            MemoryType.Unknown,
-            MemoryType.Memory,
-            MemoryType.Restaurant,
-            MemoryType.Outdoor,
-            MemoryType.Music
+            MemoryType.AllMemories,
+            MemoryType.Memory1,
+            MemoryType.Memory2,
+            MemoryType.Memory3,
+            MemoryType.Memory4
         };
     }
 }

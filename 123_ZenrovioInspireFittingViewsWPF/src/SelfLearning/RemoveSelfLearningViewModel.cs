@@ -89,9 +89,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
             {
                 _UndoManager.UndoTransactionBegin(UITranslator.GetString(InspireStringKeys.ResetSelfLearningKey), FeatureSupportedSide);
 
-                // MemoryType.Invalid is the "no single memory selected" value and means reset
+                // MemoryType.AllMemories is the "no single memory selected" value and means reset
                 // every enabled memory on the current side.
-                if (_MemoryType == MemoryType.Invalid)
+                if (_MemoryType == MemoryType.AllMemories)
                 {
                     TrackData.TrackSelfLearningUndoLearning("ALL");
                     UndoSelfLearning(item => true);
@@ -162,7 +162,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
 
             // There must also be at least one item that is not yet undone and has a non-zero
             // delta. A memory with zero learned change has nothing to undo.
-            if (_MemoryType == MemoryType.Invalid)
+            if (_MemoryType == MemoryType.AllMemories)
             {
                 return GetEnabledMemoryDataForCurrentSide().FirstOrDefault(item => item.Undone == false && item.Delta != 0) != null;
             }
@@ -174,14 +174,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         {
             // For both sides, right and left items are merged. An item is kept only if its memory
             // is enabled on that item's own side.
-            if (this.CurrentSide == Side.BothSides)
+            if (this.CurrentSide == Side.Binaural)
             {
                 return RightData.Where(item => item.Memory.RightEnabled == true)
                     .Union(LeftData.Where(item => item.Memory.LeftEnabled == true))
                     .ToList();
             }
 
-            if (this.CurrentSide == Side.RightSide)
+            if (this.CurrentSide == Side.Right)
             {
                 return RightData.Where(item => item.Memory.RightEnabled == true).ToList();
             }

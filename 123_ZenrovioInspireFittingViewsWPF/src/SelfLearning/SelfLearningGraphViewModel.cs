@@ -104,7 +104,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
                 // Every item is shown normally when no single memory is selected (Invalid).
                 // Otherwise, only items for the selected memory are shown normally and the rest
                 // are greyed out.
-                item.IsGrayedOut = (item.Memory.MemoryType == memoryType || memoryType == MemoryType.Invalid) ? false : true;
+                item.IsGrayedOut = (item.Memory.MemoryType == memoryType || memoryType == MemoryType.AllMemories) ? false : true;
             }
 
             _GraphMemoryHelper.UpdateMemoryEnvironmentNames(_GraphMemoryViewModels, this);
@@ -114,7 +114,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         {
             if (IsInstrumentSupported(_RightFI) && _RightFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningEnable))
             {
-                AddDataToSide(Side.RightSide);
+                AddDataToSide(Side.Right);
             }
         }
 
@@ -122,7 +122,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         {
             if (IsInstrumentSupported(_LeftFI) && _LeftFI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningEnable))
             {
-                AddDataToSide(Side.LeftSide);
+                AddDataToSide(Side.Left);
             }
         }
 
@@ -138,7 +138,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
             }
 
             var dataMemory = inst.Instrument;
-            ObservableCollection<SelfLearningItemViewModel> dataCollection = (side == Side.RightSide) ? RightData : LeftData;
+            ObservableCollection<SelfLearningItemViewModel> dataCollection = (side == Side.Right) ? RightData : LeftData;
 
             // Only look at the base memories
             foreach (int memIndex in _GraphMemoryHelper.GetBaseMemoryIndices(side))

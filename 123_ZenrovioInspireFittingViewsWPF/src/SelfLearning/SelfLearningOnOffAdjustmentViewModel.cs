@@ -45,8 +45,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         {
             get
             {
-                return (GetSelfLearningAdjustment(Side.LeftSide) != null) &&
-                    GetSelfLearningAdjustment(Side.LeftSide).Enabled;
+                return (GetSelfLearningAdjustment(Side.Left) != null) &&
+                    GetSelfLearningAdjustment(Side.Left).Enabled;
             }
         }
 
@@ -54,8 +54,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         {
             get
             {
-                return (GetSelfLearningAdjustment(Side.RightSide) != null) &&
-                    GetSelfLearningAdjustment(Side.RightSide).Enabled;
+                return (GetSelfLearningAdjustment(Side.Right) != null) &&
+                    GetSelfLearningAdjustment(Side.Right).Enabled;
             }
         }
 
@@ -151,7 +151,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
         internal override void SetSelected(Side side, object id)
         {
             // If Auto Acclimatization is enabled, we do not want to allow user to enable self-learning
-            if (_autoAccEnabled && (int)id == (int)DataOnOff.DataOn)
+            if (_autoAccEnabled && (int)id == (int)OnOff.On)
             {
                 return;
             }

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Zenrovio.DataTracking;
+using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Controls.General.WPF;
@@ -74,7 +75,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
                 {
                     // Turning self-learning on is refused while a conflicting feature is active;
                     // the message box is shown and the selection is left unchanged.
-                    if ((SelfLearningOption)selectedOption.ID == SelfLearningOption.On &&
+                    if ((OnOff)selectedOption.ID == OnOff.On &&
                         ((SelfLearningOnOffViewModel) this.DataContext).DoesAutoAccConflictExist())
                     {
                         SimpleCustomWpfMessageBox.Show(
@@ -94,7 +95,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
                 }
                 // Tracking runs for disabled options too, and it records the option that was
                 // clicked, not the resulting state.
-                TrackData.TrackSelfLearningEnabled((SelfLearningOption) selectedOption.ID == SelfLearningOption.On);
+                TrackData.TrackSelfLearningEnabled((OnOff) selectedOption.ID == OnOff.On);
             }
         }
     }

@@ -11,7 +11,6 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Fitting.Undo;
 using Zenrovio.Inspire.FittingViews.WPF.DataLogging;
 using Zenrovio.Inspire.FittingViews.WPF.Memories;
-using Zenrovio.Inspire.FittingViews.WPF.Sides;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
 {
@@ -92,8 +91,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
                 return;
             }
 
-            // Each activation resets the selection to MemoryType.None.
-            CurrentMemoryType = MemoryType.None;
+            // Each activation resets the selection to MemoryType.AllMemories.
+            CurrentMemoryType = MemoryType.AllMemories;
 
             RaisePropertyChanged(() => HasSelfLearningOccurredOnTheCurrentSide);
             RaisePropertyChanged(() => Message);
@@ -265,8 +264,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SelfLearning
                     CurrentMemoryType = memType;
 
                     SelfLearningGraphViewModel.UpdateSelectedMemory(CurrentMemoryType);
-                    // The on/off switch is shown only for MemoryType.None.
-                    SelfLearningOnOffViewModel.IsVisible = (memType == MemoryType.None);
+                    // The on/off switch is shown only for MemoryType.AllMemories.
+                    SelfLearningOnOffViewModel.IsVisible = (memType == MemoryType.AllMemories);
                     RemoveSelfLearningViewModel.SetMemoryType(this.CurrentMemoryType);
                 }
             }

@@ -5,16 +5,10 @@ using Zenrovio.DataTracking;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Inspire.Controls.General.WPF.Shared.General;
-using Zenrovio.Inspire.FittingLogicCore.FittingLogicControl;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
-using Zenrovio.Inspire.FittingViews.WPF.Core.WpfUtilities;
-using Zenrovio.Inspire.FittingViews.WPF.Core.WPFUtilities;
 using Zenrovio.Shared.Controls;
-using Zenrovio.Shared.Definition.Dispense;
-using Zenrovio.Shared.Model;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using InspireStringEnums;
@@ -570,7 +564,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ShippedSettings
             // Unflashed counts as a failure only when an aid on the current side is disconnected;
             // Failure always counts.
             if ((e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Unflashed && DoesTheCurrentSideContainADisconnectedAid()) ||
-                e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Failure)
+                e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Failed)
             {
                 Failed = true;
                 DataTracking.TrackData.ResetToFactoryResult("Fail");

@@ -1,8 +1,5 @@
 using InspireStringEnums;
-using Zenrovio.Hia.Fitting.Reports.PDFviewer;
-using Zenrovio.Inspire.FittingViews.WPF.DataBinding;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
-using Zenrovio.Inspire.FittingViews.WPF.GraphControl;
 using Zenrovio.Hia.Audiology.Instrument;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using InspireStringEnums;
 using Zenrovio.DataTracking;
 using Zenrovio.DataTracking.DataTrackingObjects;
-using Zenrovio.Hia.Application;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
@@ -15,13 +14,10 @@ using Zenrovio.Hia.Fitting.Communications;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.GUI.Common;
-using Zenrovio.Inspire.Framework.GUI.Usability;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
-using Zenrovio.Inspire.FittingViews.WPF.GainCurves;
 using Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.SoundInSpace;
 using Zenrovio.Shared.Controls.WPF;
 using System;
@@ -223,9 +219,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
             get
             {
                 return
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpExplore1) + Environment.NewLine + Environment.NewLine +
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpExplore2) + Environment.NewLine + Environment.NewLine +
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpExplore3);
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpExplore1) + Environment.NewLine + Environment.NewLine +
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpExplore2) + Environment.NewLine + Environment.NewLine +
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpExplore3);
             }
         }
 
@@ -234,9 +230,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
             get
             {
                 return
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpFavorite1) + Environment.NewLine + Environment.NewLine +
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpFavorite2) + Environment.NewLine + Environment.NewLine +
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpFavorite3);
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpFavorite1) + Environment.NewLine + Environment.NewLine +
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpFavorite2) + Environment.NewLine + Environment.NewLine +
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpFavorite3);
             }
         }
 
@@ -245,9 +241,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
             get
             {
                 return
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpPick1) + Environment.NewLine + Environment.NewLine +
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpPick2) + Environment.NewLine + Environment.NewLine +
-                    UITranslator.GetString(InspireStringFittingsKeys.SoundSpace_HelpPick3);
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpPick1) + Environment.NewLine + Environment.NewLine +
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpPick2) + Environment.NewLine + Environment.NewLine +
+                    UITranslator.GetString(InspireStringKeys.SoundSpace_HelpPick3);
             }
         }
 
@@ -1255,7 +1251,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
             {
                 return false;
             }
-            return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FrequencyTransposition);
+            return fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FrequencyTranslation);
         }
 
         internal static bool InstrumentSupportsTinnitus(Zenrovio.Inspire.Framework.FittingLogicCore.FittingInstrument fi)
@@ -1345,7 +1341,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
         {
             get
             {
-                return string.Format(CultureInfo.InvariantCulture, "{0} {1}", BinauralAverageRealTimeInputLevel, UITranslator.GetString(InspireStringOtherKeys.Bits));
+                return string.Format(CultureInfo.InvariantCulture, "{0} {1}", BinauralAverageRealTimeInputLevel, UITranslator.GetString(InspireStringKeys.Bits));
             }
         }
 
@@ -1644,7 +1640,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
         public bool UserWantsToCloseWithNoFavorite()
         {
             string message = UITranslator.GetString("SoundSpace_NoFavoriteChosenMessage");
-            string title = UITranslator.GetString(InspireStringOtherKeys.SoundSpace_NoFavoriteChosenTitle);
+            string title = UITranslator.GetString(InspireStringKeys.SoundSpace_NoFavoriteChosenTitle);
 
             return (SimpleCustomWpfMessageBox.Show(message, title, System.Windows.Forms.MessageBoxButtons.YesNo, CustomMessageBoxIcon.Question) == WinFormDialogResult.Yes.ToString());
         }
@@ -1667,7 +1663,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
             {
                 try
                 {
-                    string Undo_iPointStatementBase = IsTinnitusSoundPoint ? UITranslator.GetString(InspireStringFittingsKeys.Undo_SubjectiveSpaceTinnitus) : UITranslator.GetString(InspireStringFittingsKeys.Undo_SubjectiveSpace);
+                    string Undo_iPointStatementBase = IsTinnitusSoundPoint ? UITranslator.GetString(InspireStringKeys.Undo_SubjectiveSpaceTinnitus) : UITranslator.GetString(InspireStringKeys.Undo_SubjectiveSpace);
                     string statementDesc = string.Format(CultureInfo.InvariantCulture, Undo_iPointStatementBase, (GetACurrentFittingInstrument().CurrentMemoryIndex + 1).ToString(CultureInfo.InvariantCulture));
                     GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin(statementDesc, SupportedSide);
 
@@ -2064,7 +2060,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
         private int GetWaitTime(string programmerHandle)
         {
             Zenrovio.Hia.Audiology.Communications.ProgrammerHandleInfo info = Zenrovio.Hia.Audiology.Communications.ProgrammerHandleParser.ParseHandle(programmerHandle, false);
-            Zenrovio.Hia.Audiology.Communications.ProgrammerType programmerType = (info != null) ? info.ProgrammerType : Zenrovio.Hia.Audiology.Communications.ProgrammerType.Unknown;
+            Zenrovio.Hia.Audiology.Communications.ProgrammerType programmerType = (info != null) ? info.ProgrammerType : Zenrovio.Hia.Audiology.Communications.ProgrammerType.Undefined;
             int ret = 100;
 
             switch (programmerType)
@@ -2091,7 +2087,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
                 case ProgrammerType.Lores:
                 case ProgrammerType.ReSound:
                 case ProgrammerType.RPro:
-                case ProgrammerType.Unknown:
+                case ProgrammerType.Undefined:
                 default:
                     break;
             }

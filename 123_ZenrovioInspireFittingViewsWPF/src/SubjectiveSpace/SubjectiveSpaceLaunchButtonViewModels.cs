@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
     /// </summary>
     protected override bool IsInstrumentValidForSubjectiveSpace( FittingInstrument fi )
     {
-      return fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.SoundPointProcedure );
+      return fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.SoundPoint );
     }
   }
 
@@ -155,7 +155,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
     /// </summary>
     protected override bool IsInstrumentValidForSubjectiveSpace( FittingInstrument fi )
     {
-      return fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.SoundPointProcedure ) && fi.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.TinnitusStimulatorControls );
+      return fi.Instrument != null && fi.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.SoundPoint ) && fi.Instrument.Definition.SupportsAudiologyFeature( AudiologyFeature.TinnitusStimulatorControls );
     }
 
     /// <summary>
@@ -166,8 +166,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
     {
       get
       {
-        return _LeftFI != null && _LeftFI.Instrument != null && _LeftFI.Instrument.Has( AudiologyFeature.SoundPointProcedure )
-          || _RightFI != null && _RightFI.Instrument != null && _RightFI.Instrument.Has( AudiologyFeature.SoundPointProcedure );
+        return _LeftFI != null && _LeftFI.Instrument != null && _LeftFI.Instrument.Has( AudiologyFeature.SoundPoint )
+          || _RightFI != null && _RightFI.Instrument != null && _RightFI.Instrument.Has( AudiologyFeature.SoundPoint );
       }
     }
 

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
     using Zenrovio.Inspire.Framework.GlobalResources;
     using global::InspireStringEnums;
 
-    using static InspireStringKeys;
+    using static global::InspireStringEnums.InspireStringKeys;
 
     /// <summary>
     /// NonShared gives each wizard run its own instance, so texts computed in the constructor match

@@ -163,7 +163,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 
                         // Custom options
                         case EarpieceType.Custom:
-                            if (acousticOptionWithVent.Vent == ModelingVent.Closed)
+                            if (acousticOptionWithVent.Vent == ModelingVent.Occluded)
                             {
                                 vent = UITranslator.GetString(InspireStringEnums.InspireStringKeys.RECEIVER_CHANGE_ID);
                             }

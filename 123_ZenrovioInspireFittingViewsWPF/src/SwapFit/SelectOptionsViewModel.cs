@@ -218,7 +218,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
                     case EarpieceType.Custom:
                         // The cast assumes a vent is selected whose key is a ModelingVent; a null
                         // SelectedVent throws here.
-                        if ((ModelingVent)DeviceAcousticOptions.SelectedVent.Key == ModelingVent.Closed)
+                        if ((ModelingVent)DeviceAcousticOptions.SelectedVent.Key == ModelingVent.Occluded)
                         {
                             DeviceVentHeading = UITranslator.GetString(InspireStringEnums.InspireStringKeys.RECEIVER_CHANGE_ID);
                         }

@@ -141,7 +141,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 			{
 				if (collection.Count == 1)
 				{
-					if (collection[0].Side == Side.BINAURAL)
+					if (collection[0].Side == Side.Binaural)
 					{
 						return true;
 					}
@@ -157,8 +157,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 		private void AddSessionInstruments()
         {
             // A side not included in the swap gives null, so that ear is left out of the list.
-            IAudiologyInstrument rightInstrument = _SwapFitSide.IsSideIncluded(Side.RIGHT) ? _RightSessionInstrument : null;
-            IAudiologyInstrument leftInstrument = _SwapFitSide.IsSideIncluded(Side.LEFT) ? _LeftSessionInstrument : null;
+            IAudiologyInstrument rightInstrument = _SwapFitSide.IsSideIncluded(Side.Right) ? _RightSessionInstrument : null;
+            IAudiologyInstrument leftInstrument = _SwapFitSide.IsSideIncluded(Side.Left) ? _LeftSessionInstrument : null;
 
             AddInstruments(rightInstrument, leftInstrument, SessionInstruments);
         }
@@ -167,8 +167,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
         {
             // The connected devices come from the fitting instruments of the base view model, not
             // from the wizard data.
-            IAudiologyInstrument rightInstrument = _SwapFitSide.IsSideIncluded(Side.RIGHT) ? _RightFI.Instrument : null;
-            IAudiologyInstrument leftInstrument = _SwapFitSide.IsSideIncluded(Side.LEFT) ? _LeftFI.Instrument : null;
+            IAudiologyInstrument rightInstrument = _SwapFitSide.IsSideIncluded(Side.Right) ? _RightFI.Instrument : null;
+            IAudiologyInstrument leftInstrument = _SwapFitSide.IsSideIncluded(Side.Left) ? _LeftFI.Instrument : null;
             
             AddInstruments(rightInstrument, leftInstrument, ConnectedInstruments);
         }
@@ -180,7 +180,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 	        // each non-null ear gets its own entry.
 	        if (AreInstrumentProductLinesAndStylesEqualForOpposingSides(rightInstrument, leftInstrument))
 	        {
-		        collection.Add(InstrumentInfoViewModel.GetInstrumentInfo(rightInstrument, Side.BINAURAL, false));
+		        collection.Add(InstrumentInfoViewModel.GetInstrumentInfo(rightInstrument, Side.Binaural, false));
 	        } else
             {
                 AddDifferingInstruments(rightInstrument, leftInstrument, collection);
@@ -190,12 +190,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
         {
             if (rightInstrument != null)
             {
-                collection.Add(InstrumentInfoViewModel.GetInstrumentInfo(rightInstrument, Side.RIGHT, false));
+                collection.Add(InstrumentInfoViewModel.GetInstrumentInfo(rightInstrument, Side.Right, false));
             }
 
             if (leftInstrument != null)
             {
-	            collection.Add(InstrumentInfoViewModel.GetInstrumentInfo(leftInstrument, Side.LEFT, false));
+	            collection.Add(InstrumentInfoViewModel.GetInstrumentInfo(leftInstrument, Side.Left, false));
             }
         }
 
@@ -209,8 +209,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 		        return false;
 	        }
 
-            return InstrumentInfoViewModel.GetInstrumentInfo(right, Side.RIGHT, false).ProductFamilyAndStyle ==
-                   InstrumentInfoViewModel.GetInstrumentInfo(left, Side.LEFT, false).ProductFamilyAndStyle;
+            return InstrumentInfoViewModel.GetInstrumentInfo(right, Side.Right, false).ProductFamilyAndStyle ==
+                   InstrumentInfoViewModel.GetInstrumentInfo(left, Side.Left, false).ProductFamilyAndStyle;
         }
 
         private void Instruments_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

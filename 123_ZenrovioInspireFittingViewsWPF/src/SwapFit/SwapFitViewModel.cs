@@ -445,6 +445,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
             return CurrentItem != null && CurrentItem.CanGoBack;
         }
 
+        private bool CanCancel(object param)
+        {
+            return CurrentItem != null && CurrentItem.CanBeCanceled;
+        }
+
         private void GoToPreviousContent(object param)
         {
             if (CurrentItem != null)

@@ -44,8 +44,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
         {
             var sideHelper = new SideHelper();
 
-            AddSingleSideIfInstrumentIsSwapFitting(sideHelper, Side.RIGHT);
-            AddSingleSideIfInstrumentIsSwapFitting(sideHelper, Side.LEFT);
+            AddSingleSideIfInstrumentIsSwapFitting(sideHelper, Side.Right);
+            AddSingleSideIfInstrumentIsSwapFitting(sideHelper, Side.Left);
 
             _SwapFitSide = sideHelper.Side;
         }
@@ -53,7 +53,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
         private void AddSingleSideIfInstrumentIsSwapFitting(SideHelper sideHelper, Side side)
         {
 	        FittingInstrument fi = GetInstrument(side);
-	        IAudiologyInstrument sessionInstrument = (side == Side.RIGHT) ? _RightSessionInstrument : _LeftSessionInstrument;
+	        IAudiologyInstrument sessionInstrument = (side == Side.Right) ? _RightSessionInstrument : _LeftSessionInstrument;
 
             // A side counts only when a live connected device supports swap fitting and a session
             // device exists for that ear.
@@ -109,13 +109,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
         /// </summary>
         private bool AreAllDevicesInFittingSwapFitting()
         {
-            if (_SwapFitSide == Side.BINAURAL)
+            if (_SwapFitSide == Side.Binaural)
             {
                 return true;
             }
 
-            if ((_SwapFitSide == Side.LEFT && _RightFI.Instrument !=null) ||
-                (_SwapFitSide == Side.RIGHT && _LeftFI.Instrument !=null))
+            if ((_SwapFitSide == Side.Left && _RightFI.Instrument !=null) ||
+                (_SwapFitSide == Side.Right && _LeftFI.Instrument !=null))
             {
                 return false;
             }
@@ -125,7 +125,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 
         private FittingInstrument GetInstrument(Side side)
         {
-	        return side == Side.LEFT ? _LeftFI : _RightFI;
+	        return side == Side.Left ? _LeftFI : _RightFI;
         }
 	}
 }

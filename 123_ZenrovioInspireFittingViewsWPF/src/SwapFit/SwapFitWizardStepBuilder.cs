@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 
         public SwapFitWizardData WizardData { get { return _WizardData; } }
 
-        public Side SwapFitSide => WizardData?.SwapFitSide ?? Side.NONE;
+        public Side SwapFitSide => WizardData?.SwapFitSide ?? Side.None;
 
         public void BuildSteps(System.Action<int, Side> updateProgress, ICommand nextCommand)
         {
@@ -99,12 +99,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
         {
             // Any side other than RIGHT is labelled Left.
             StepsViewModel.AddStep(UITranslator.GetString(InspireStringKeys.SwapFitStep_SelectOptions) + " - " +
-                                   ((side == Side.RIGHT) ? UITranslator.GetString(InspireStringKeys.Right) : UITranslator.GetString(InspireStringKeys.Left)));
+                                   ((side == Side.Right) ? UITranslator.GetString(InspireStringKeys.Right) : UITranslator.GetString(InspireStringKeys.Left)));
         }
 
         private FittingInstrument GetInstrument(Side side)
         {
-            return side == Side.LEFT ? _LeftFI : _RightFI;
+            return side == Side.Left ? _LeftFI : _RightFI;
         }
 
         private bool IsFittingAidARIC(Side side)
@@ -121,7 +121,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
         private bool IsFittingAidACrosTransmitter(Side side)
         {
             var instrument = GetInstrument(side).Instrument;
-            return instrument != null && instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosTransmitter;
+            return instrument != null && instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter;
         }
 
         private bool IsFittingAidABTE(Side side)

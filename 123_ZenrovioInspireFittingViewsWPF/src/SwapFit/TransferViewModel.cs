@@ -50,7 +50,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
             _FeatureCommandExecutor = featureCommandExecutor;
             // The executor receives the wizard data before Begin is ever called, so it knows which
             // devices to swap.
-            _FeatureCommandExecutor.SetFeatureParameter(wizardData);
+            ((FeatureCommandExecutor)_FeatureCommandExecutor).SetFeatureParameter(wizardData);
 
             _UpdateProgress = updateProgress;
             _NextCommand = nextCommand;
@@ -208,7 +208,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
             // A failed swap after a disconnect, or a cancel, just stops listening; the disconnect
             // path has already restored mute and updated the UI.
             if (e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.FailedSwapFit && _AtLeastOneInstrumentDisconnected || 
-                e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Cancelled)
+                e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Canceled)
             {
                 UnhookFeatureCommandExecutorEventHandlers();
                 return;

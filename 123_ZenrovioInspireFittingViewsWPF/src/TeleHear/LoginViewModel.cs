@@ -13,6 +13,7 @@ using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
@@ -159,16 +160,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
                 case CloudUserLogInAttemptResult.UserNotFound:
                     SetErrorMessage(InspireStringKeys._1644867_Login_account_does_not_exist);
                     break;
-                case CloudUserLogInAttemptResult.NewPasswordRequired:
+                case CloudUserLogInAttemptResult.PasswordExpired:
                     CloudServiceFunctions.LaunchPasswordChangeWebPage(username);
                     break;
                 case CloudUserLogInAttemptResult.WrongPassword:
                     SetErrorMessage(InspireStringKeys._1644869_Login_username_or_password_are_incorrect);
                     break;
-                case CloudUserLogInAttemptResult.LockedOut:
+                case CloudUserLogInAttemptResult.TooManyLoginAttempts:
                     SetErrorMessage(InspireStringKeys._1644969_Login_account_is_locked);                    
                     break;
-                case CloudUserLogInAttemptResult.EmailUnverified:
+                case CloudUserLogInAttemptResult.EmailNotVerified:
                     SetErrorMessage(InspireStringKeys._1644871_Login_email_not_verified);
                     break;
                 case CloudUserLogInAttemptResult.SubscriptionExpired:
@@ -191,7 +192,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
                 default:
                     SetErrorMessage(InspireStringKeys._1644873_Login_error_unable_connect);
                     break;
-                case CloudUserLogInAttemptResult.Success:
+                case CloudUserLogInAttemptResult.CloudUserLogInAttemptSuccessful:
                     LoginCommandExecuted?.Invoke(this, new EventArgs());
                     break;
             }
@@ -244,7 +245,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
 
                 switch (loginResult)
                 {
-                    case CloudUserLogInAttemptResult.Success:
+                    case CloudUserLogInAttemptResult.CloudUserLogInAttemptSuccessful:
                         FailStatusMessage = string.Empty;
                         break;
                     case CloudUserLogInAttemptResult.UserCancelled:
@@ -327,7 +328,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
 
                     SimpleCustomWpfMessageBox.ShowWithCustomButtons(UITranslator.GetString(InspireStringKeys._1711032_TelehearPrivacyError_message) + "\n" + UITranslator.GetString(InspireStringKeys._1711262_TelehearPrivacyError_telririaAcceptMessage),
                         UITranslator.GetString(InspireStringKeys._1711031_TelehearPrivacyError_title),
-                        UITranslator.GetString(InspireStringKeys._1639762_Button_Cancel));
+                        UITranslator.GetString(InspireStringKeys._1639762_Button_Cancel), false, CustomMessageBoxIcon.None);
                     break;
 
                 case CloudUserLogInAttemptResult.BackofficeRequireHimsaConfig:

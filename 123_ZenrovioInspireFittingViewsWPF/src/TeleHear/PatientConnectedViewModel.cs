@@ -147,7 +147,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
 
         private void StartRemoteSession()
         {
-            CustomMessageBoxResult result = SimpleCustomWpfMessageBox.Show(
+            string result = SimpleCustomWpfMessageBox.Show(
                 UITranslator.GetString(InspireStringKeys._1644739_Cloud_Fitting_Start_QuestionMessage),
                 UITranslator.GetString(InspireStringKeys._1644738_Cloud_Fitting_Start_QuestionTitle),
                 System.Windows.Forms.MessageBoxButtons.OKCancel, CustomMessageBoxIcon.Question);
@@ -156,7 +156,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
             {
                 // Passes ConnectedPatientInfo as it is, so it needs to be set before the user
                 // confirms.
-                ModelHelpers.CloudInstrumentFitting.StartNewFitting(Zenrovio.Inspire.Cloud.CloudService.Instance, ConnectedPatientInfo);
+                Zenrovio.Inspire.Framework.MVC.ModelHelpers.CloudInstrumentFitting.StartNewFitting(Zenrovio.Inspire.Cloud.CloudService.Instance, ConnectedPatientInfo);
             }
         }
 

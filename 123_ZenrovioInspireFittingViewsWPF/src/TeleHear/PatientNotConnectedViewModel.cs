@@ -7,6 +7,7 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
 {

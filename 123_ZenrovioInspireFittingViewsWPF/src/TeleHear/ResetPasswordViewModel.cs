@@ -109,7 +109,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
             // status code is not used.
             switch (response)
             {
-                case PasswordResetResponse.Success:
+                case PasswordResetResponse.OK:
                     EmailSent = true;
                     break;
 

@@ -70,7 +70,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
                     return true;
 
                 // Favor the setting if available for determining if we're production.
-                if (CloudManager.Instance.ServiceProvider.DatabaseEnvironment == DatabaseEnvironment.PROD)
+                if (CloudManager.Instance.ServiceProvider.DatabaseEnvironment == DatabaseEnvironment.Production)
                     return false;
 
                 return true;
@@ -432,7 +432,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
         {
             // Notifies other listeners first; Logout runs here too, in addition to any
             // LogOutRequested handler this instance has subscribed.
-            CloudManager.Instance.OnUserLogOutRequested(LogoutRequestedReason.UserInvoked);
+            CloudManager.Instance.OnUserLogOutRequested(LogoutRequestedReason.Manual);
 
             this.Logout();
         }

@@ -242,10 +242,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
         /// same instances the view binds to.
         /// </summary>
         public DelegateCommand BestFitSingleCommand => _bestFitSingleCommand ??
-                                                       ( _bestFitSingleCommand = CreateBestFitCommand( BestFitMode.Single ) );
+                                                       ( _bestFitSingleCommand = CreateBestFitCommand( BestFitMode.BestFitSingle ) );
 
         public DelegateCommand BestFitAllCommand => _bestFitAllCommand ??
-                                                    ( _bestFitAllCommand = CreateBestFitCommand( BestFitMode.All ) );
+                                                    ( _bestFitAllCommand = CreateBestFitCommand( BestFitMode.BestFitAll ) );
 
         public DelegateCommand TargetFitSingleCommand => _targetFitSingleCommand ??
                                                          ( _targetFitSingleCommand = CreateBestFitCommand( BestFitMode.TargetFitSingle ) );
@@ -286,14 +286,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
                 // Any mode not listed can never execute.
                 switch ( mode )
                 {
-                    case BestFitMode.Single:
+                    case BestFitMode.BestFitSingle:
                     case BestFitMode.TargetFitSingle:
                         return CanBestFitSingle();
 
                     case BestFitMode.TargetFitTinnitus:
                         return CanBestFitTinnitus();
 
-                    case BestFitMode.All:
+                    case BestFitMode.BestFitAll:
                     case BestFitMode.TargetFitAll:
                         // All-memory modes check only the current memory, not each side's best fit
                         // availability.

@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
         public FeatureBasedUserControlModel(string name)
         {
             this.name = name;
-            Gestures = new GenericPair<UserControlFunction>(UserControlFunction.NotSpecified, UserControlFunction.NotSpecified);
+            Gestures = new GenericPair<UserControlFunction>(UserControlFunction.Disabled, UserControlFunction.Disabled);
             EarToEarData = new GenericPair<UserControlEarToEarData>(new UserControlEarToEarData(), new UserControlEarToEarData());
         }
 

@@ -5,7 +5,7 @@ using Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSect
 using System.Collections.Generic;
 using System.Linq;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using InspireKeys = InspireStringEnums.InspireStringKeys.InspireStringKeysClass;
+using InspireKeys = InspireStringEnums.InspireStringKeys;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
 {

@@ -127,7 +127,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
             get
             {
                 int position;
-                if (_Side == Hia.Audiology.Side.Combined && base.Position >= 2)
+                if (_Side == Hia.Audiology.Side.Binaural && base.Position >= 2)
                 {
                     // For the combined side, real positions 2 and 3 are swapped before mapping, so
                     // the two manual entries appear in the opposite order; with all four enabled,
@@ -143,7 +143,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
             set
             {
                 var realPosition = GetRealPosition(value);
-                if (_Side == Hia.Audiology.Side.Combined && realPosition >= 2)
+                if (_Side == Hia.Audiology.Side.Binaural && realPosition >= 2)
                 {
                     // Mirrors the getter swap so writing the visible position back lands on the
                     // same real position it was read from; with all enabled, visible 2 maps to

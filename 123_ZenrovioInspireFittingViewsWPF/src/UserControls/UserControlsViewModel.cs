@@ -20,7 +20,6 @@ using Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ManagePhoneCallsS
 using Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.Legacy;
 using Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection;
 using Zenrovio.Shared.Controls.WPF;
-using DualMonauralVolumeControlViewModel = Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.DualMonauralVolumeControlViewModel;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
 {
@@ -265,7 +264,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
                 RaisePropertyChanged(() => ShowNewUI);
             }
 
-			if (DoesEitherSideSupportFeature(AudiologyFeature.ManagePhoneCalls))
+			if (DoesEitherSideSupportFeature(AudiologyFeature.PhoneCallAcceptReject))
 			{
 				var paSection = new UserControlsAccordionSectionViewModel(UITranslator.GetString(InspireStringEnums.InspireStringKeys.phonecall), "Section_ManagePhoneCalls",
 																		  UserControlAccordionSectionType.ManagePhoneCalls, this, false);
@@ -281,7 +280,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
 
             // The volume section is selected when it is the requested view or the only section so
             // far; later sections can also be selected, so more than one may end up selected.
-            if (DefaultView == FittingViewType.FittingViewVolumeControl || AccordionViewModel.Items.Count() == 1)
+            if (DefaultView == FittingViewType.VolumeControl || AccordionViewModel.Items.Count() == 1)
             {
                 vcSection.IsSelected = true;
             }
@@ -619,7 +618,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
                     userControlLabel = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NFMIToJapanese);
                 }
 
-                if (fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControllable))
+                if (fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.RemoteControl))
                 {
                     userControlLabel = UITranslator.GetString(InspireStringEnums.InspireStringKeys.RemoteControl);
                 }

@@ -6,25 +6,16 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Zenrovio.Framework.CDK;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Settings;
 using Zenrovio.Hia.Fitting.Communications;
-using Zenrovio.Hia.Fitting.Communications.Settings;
-using Zenrovio.Inspire.Controls.General.WPF.Shared.General;
-using Zenrovio.Inspire.FittingLogicCore.FittingLogicControl;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
-using Zenrovio.Inspire.FittingViews.WPF.Core.WpfUtilities;
-using Zenrovio.Inspire.FittingViews.WPF.Core.WPFUtilities;
-using Zenrovio.Inspire.FittingViews.WPF.Measure01;
-using Zenrovio.Inspire.FittingViews.WPF.UI;
 using Zenrovio.Shared.Controls.WPF;
 using SideHelper = Zenrovio.Hia.Audiology.SideHelper;
 using UITranslator = Zenrovio.Inspire.Framework.GlobalResources.UITranslator;
@@ -202,7 +193,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.VerifyComfort
             SetFeatureEnabledSide(side =>
             {
                 IAudiologyInstrument instrument = GetInstrument(side).Instrument;
-                bool hasVerifyComfort = instrument.Has(AudiologyFeature.DiscomfortTestWithSoundDisplay);
+                bool hasVerifyComfort = instrument.Has(AudiologyFeature.VerifyLoudness);
 
                 bool supportsPersonalAmplification = instrument.Has(AudiologyFeature.PersonalAmplification);
                 // Open-ear models qualify only when they also support personal amplification;
@@ -263,7 +254,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.VerifyComfort
                 infoMessage.ToString(),
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.VC_Title_PEC),
                 MessageBoxButtons.OK,
-                CustomMessageBoxIcon.Info
+                CustomMessageBoxIcon.Information
             );
         }
 
@@ -302,7 +293,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.VerifyComfort
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.VC_Sweeping_Speed_Information),
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.VC_Title_PEC),
                 MessageBoxButtons.OK,
-                CustomMessageBoxIcon.Info
+                CustomMessageBoxIcon.Information
             );
         }
 

@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         public BinauralBooleanAdjustmentCompositeViewModel earToEarDynamicDirectionalityContext;
         public BinauralBooleanAdjustmentCompositeViewModel earToEarWindNoiseManagementContext;
         public BinauralBooleanAdjustmentCompositeViewModel earToEarMachineNoiseManagementContext;
-        private BinauralToolTip _Tooltip = new BinauralToolTip(Side.NONE, "", Side.NONE);
+        private BinauralToolTip _Tooltip = new BinauralToolTip(Side.None, "", Side.None);
 
         /// <summary>
         /// Control view model constructor
@@ -232,9 +232,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                 // This reads _LeftFI.Instrument and _RightFI.Instrument directly, so both fitting
                 // instruments must be non-null whenever a context exists.
                 if (_LeftFI.Instrument != null && _RightFI.Instrument != null &&
-                    context.CurrentSide != Side.BOTH)
+                    context.CurrentSide != Side.Binaural)
                 {
-                    context.CurrentSide = Side.NONE;
+                    context.CurrentSide = Side.None;
                 }
             }
         }
@@ -514,8 +514,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                 // side whose aid has no memory is treated as absent.
                 var side = memoryPair.GetTrueSide(GetExistingSides);
 
-                var left = memoryPair.GetValue(Side.LEFT);
-                var right = memoryPair.GetValue(Side.RIGHT);
+                var left = memoryPair.GetValue(Side.Left);
+                var right = memoryPair.GetValue(Side.Right);
 
                 // A missing memory on either side gets an empty environment name, so the tooltip
                 // can still be built for a single aid.

@@ -2,7 +2,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.Service.FittingServices;
 using System;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration

@@ -25,6 +25,7 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.DataTracking;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 {
@@ -96,7 +97,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 
             // A Savio-sourced side counts as simulated unless it was live when the fitting was
             // first opened.
-            return fi.Source == FittingInstrumentSource.Simulated || (fi.Source == FittingInstrumentSource.Savio && !wasSideOriginallyLiveProvider.WasSideOriginallyLive(fi.Side));
+            return fi.Source == FittingInstrumentSource.Simulation || (fi.Source == FittingInstrumentSource.Savio && !wasSideOriginallyLiveProvider.WasSideOriginallyLive(fi.Side));
         }
 
         private void LoadSimulatedData()
@@ -718,7 +719,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.TitleWarning),
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.ButtonOK),
                     true,
-                    CustomMessageBoxIcon.WarningBangIcon);
+                    CustomMessageBoxIcon.Exclamation);
             }
         }
 
@@ -767,7 +768,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 
                 if (SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringEnums.InspireStringKeys.UnpairScanCompleteBody),
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.TitleWarning), MessageBoxButtons.OKCancel, 
-                    CustomMessageBoxIcon.WarningBangIcon).Equals(CustomMessageBoxResult.OK))
+                    CustomMessageBoxIcon.Exclamation).Equals(CustomMessageBoxResult.OK))
                 {
                     foreach (var instrument in SupportedInstruments)
                     {
@@ -817,7 +818,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 
             // Empty slots produce no tracking event. The same rule applies to the two tracking
             // methods below.
-            if (acc != BluetoothRemoteAccessory.NotPaired)
+            if (acc != BluetoothRemoteAccessory.None)
             {
                 TrackData.TrackAccessoryPaired(side.ToString(), acc.ToString());
             }
@@ -827,7 +828,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         {
             var acc = SupportedInstruments[side].AccessoryPairingManager.GetPairedAccessoryForSlot(slotIndex);
 
-            if (acc != StreamingAccessory.NotPaired)
+            if (acc != StreamingAccessory.None)
             {
                 TrackData.TrackAccessoryPaired(side.ToString(), acc.ToString());
             }
@@ -837,7 +838,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         {
             var acc = SupportedInstruments[side].AccessoryPairingManager.GetPairedAccessoryForSlot(slotIndex);
 
-            if (acc != StreamingAccessory.NotPaired)
+            if (acc != StreamingAccessory.None)
             {
                 TrackData.TrackAccessoryDeleted(side.ToString(), acc.ToString());
             }

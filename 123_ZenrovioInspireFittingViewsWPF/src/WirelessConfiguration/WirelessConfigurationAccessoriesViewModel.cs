@@ -16,6 +16,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Input;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 {
@@ -329,7 +330,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 
                     // Each side's tooltip text comes from its CROS adjustment for this memory. If
                     // a side has no such adjustment, that side's text is empty.
-                    var memoryTooltip = new BinauralToolTip(Side.BINAURAL, memoryTitle, this.CrosTransmitterSide);
+                    var memoryTooltip = new BinauralToolTip(Side.Binaural, memoryTitle, this.CrosTransmitterSide);
                     var crosLeft = this._LeftFI.GetAdjustment(FittingInstrument.GetFilteredMemoryAdjustmentName(memIdx, MemoryAdjustmentFilter.Cros));
                     memoryTooltip.LeftText = crosLeft != null ? crosLeft.PerformanceString : string.Empty;
                     var crosRight = this._RightFI.GetAdjustment(FittingInstrument.GetFilteredMemoryAdjustmentName(memIdx, MemoryAdjustmentFilter.Cros));
@@ -415,7 +416,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                           UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING_WARNING),
                           UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING),
                           MessageBoxButtons.OK,
-                          CustomMessageBoxIcon.WARNING);
+                          CustomMessageBoxIcon.Warning);
                 }
             }
             finally
@@ -451,7 +452,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         /// </summary>
         private bool IsTelephoneMemory(int memoryIndex)
         {
-            return this.IsTelephoneMemory(memoryIndex, Side.R) || this.IsTelephoneMemory(memoryIndex, Side.L);
+            return this.IsTelephoneMemory(memoryIndex, Side.Right) || this.IsTelephoneMemory(memoryIndex, Side.Left);
         }
 
         private bool IsTelephoneMemory(int memoryIndex, Side side)
@@ -482,7 +483,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         /// </summary>
         private void RefreshPerMemoryStreamingAttenuation()
         {
-            Memories mems = this.GetACurrentFittingInstrument().Instrument.Memories;
+            Zenrovio.Hia.Audiology.Instrument.Memories mems = this.GetACurrentFittingInstrument().Instrument.Memories;
             int memCount = mems.Count();
             List<BinauralOptionAdjustmentCompositeViewModel> models = new List<BinauralOptionAdjustmentCompositeViewModel>();
             for (int i = 0; i < memCount; i++)
@@ -710,7 +711,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         /// </summary>
         private IAdjustment GetRemoteControlSpecialFeatureViewModel(Side side)
         {
-            FittingInstrument fi = side == Side.L ? this._LeftFI : this._RightFI;
+            FittingInstrument fi = side == Side.Left ? this._LeftFI : this._RightFI;
             return fi.GetAdjustment(FittingInstrument.AdjustmentKeys.RemoteControlSpecialFeature);
         }
 
@@ -802,7 +803,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         /// </summary>
         private string GetPrefixString(string adj)
         {
-            var targetFI = this.RemoteControlEnabledViewModel.CurrentSide == Side.L ? this._LeftFI : this._RightFI;
+            var targetFI = this.RemoteControlEnabledViewModel.CurrentSide == Side.Left ? this._LeftFI : this._RightFI;
             var pairingAddressPrefix = targetFI.GetAdjustment(adj) as IPairingAddressPrefix;
             if (pairingAddressPrefix != null)
             {
@@ -997,7 +998,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                         UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING_WARNING),
                         UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING),
                         MessageBoxButtons.OK,
-                        CustomMessageBoxIcon.WARNING);
+                        CustomMessageBoxIcon.Warning);
                 }
             }
             finally
@@ -1328,7 +1329,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                        UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING_WARNING),
                        UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING),
                        MessageBoxButtons.OK,
-                       CustomMessageBoxIcon.WARNING);
+                       CustomMessageBoxIcon.Warning);
                 }
             }
             finally
@@ -1603,7 +1604,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING_WARNING),
                                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_STREAMBOOSTWARNING),
                                     MessageBoxButtons.OK,
-                                    CustomMessageBoxIcon.WARNING);
+                                    CustomMessageBoxIcon.Warning);
                             }
                         }
                         finally
@@ -2148,7 +2149,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESSCONFIGURATION_REMOTEMICUNPAIRINGWARNINGMESSAGE), 
                                 String.Empty, 
                                 MessageBoxButtons.OK,
-                                CustomMessageBoxIcon.NONE);
+                                CustomMessageBoxIcon.None);
                         }
                     });
                 }
@@ -2225,7 +2226,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
             // When no single side is current, the first eligible instrument stands for the pair.
             // With no eligible instrument the result is null, and MulticastAddress and IsPaired
             // fall back to empty and false.
-            if (this.CurrentSide == Side.BINAURAL || this.CurrentSide == Side.NONE || this.CurrentSide == Side.UNKNOWN)
+            if (this.CurrentSide == Side.Binaural || this.CurrentSide == Side.None || this.CurrentSide == Side.Undefined)
             {
                 return this.FittingInstruments.FirstOrDefault();
             }

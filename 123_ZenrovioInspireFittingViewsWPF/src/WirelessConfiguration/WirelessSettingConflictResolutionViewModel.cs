@@ -87,7 +87,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
             {
                 case PairingConflictCategories.PushButton:
                     return UITranslator.GetString(InspireStringEnums.InspireStringKeys.LBL_WirelessSettingConflictPB);
-                case PairingConflictCategories.Memory:
+                case PairingConflictCategories.Memories:
                     // Streaming boost instruments get a different memory heading, matching the
                     // frequency that GetStringForNonStreamBoostMemory adds to each memory line.
                     if(GetInstrument(side).Instrument.Has(AudiologyFeature.NonStreamingBoostWithMemories))
@@ -136,7 +136,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
             {
                 case PairingConflictCategories.PushButton:
                     return GetPushButtonStrings(GetInstrument(side).Instrument, conflictingItems);
-                case PairingConflictCategories.Memory:
+                case PairingConflictCategories.Memories:
                     return GetMemoryStrings(GetInstrument(side).Instrument, conflictingItems);
                 case PairingConflictCategories.RemoteControl:
                     return GetRemoteControlStrings(GetInstrument(side).Instrument, conflictingItems);
@@ -491,7 +491,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
             {
                 // The indicator is found by converting the memory index, so the indicator for a
                 // memory is the one at the converted id, not at the raw index.
-                var indId = memoryIndex.FromMemoryIndex();
+                var indId = IndicatorIDExtensions.FromMemoryIndex(memoryIndex);
                 var freqStr = ai.IndicatorMgr.Indicators[indId].Enable.Position == 1 ? ai.IndicatorMgr.Indicators[indId].Frequency.PerformanceString : UITranslator.GetString(InspireStringEnums.InspireStringKeys.STR_TB40_NonstreamingOff);
                 // Memory numbers are shown 1-based. For example, index 2 with a matching
                 // environment and an enabled indicator gives "3. <environment> / <frequency>". A

@@ -16,7 +16,12 @@ namespace Zenrovio.Inspire.Controls.General.Animation
         /// <summary>
         /// Disable the animation. Thus, nothing will display in its place
         /// </summary>
-        Disabled = 4
+        Disabled = 4,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Idle = 5,
+        MouseOverWhileActive = 6,
+        MouseOverWhileIdle = 7,
+        Transition = 8,
     }
     
     /// <summary>
@@ -34,6 +39,18 @@ namespace Zenrovio.Inspire.Controls.General.Animation
         Speech_In_Noise = 6,
         Wind = 7,
         Speech_Mapping_Center = 8,
-        Speech_Mapping_Right = 9
+        Speech_Mapping_Right = 9,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        DefaultAnimationStyle = 10,
+        DialoguePriority = 11,
+        DirectionalMicrophones = 12,
+        MachineNoiseManager = 13,
+        NoiseOnlyEnvironment = 14,
+        QuietEnvironment = 15,
+        SpeechInBabble = 16,
+        SpeechMapperCenter = 17,
+        SpeechMapperOffCenter = 18,
+        SpeechOnlyEnvironment = 19,
+        WindManager = 20,
     }
 }

@@ -485,7 +485,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         Compatible = 14,
         Sync = 15,
         LiveWithAlgorithmMode1 = 16,
-        SwapFit = 17
+        SwapFit = 17,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        ReadAndFit = 18,
     }
 
     /// <summary>
@@ -502,7 +504,14 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         MonaurallyPaired,
         MonaurallyPairedBinauralSession,
         MonaurallyNotPaired,
-        MonaurallyNotPairedBinauralSession
+        MonaurallyNotPairedBinauralSession,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        CrosslinkHearingAidMismatch,
+        E2EPairingFailure,
+        ExternalConflict,
+        NoMatchingPairIsAvailable,
+        ReceiverChangeOnCrosTransmitterNeeded,
+        TransmitterIncompatibleWithHearingAids,
     }
 
     /// <summary>
@@ -539,6 +548,31 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         RestartFittingSilentlyForCROS,
         // Views that GetMustUpgradeSides returns to when an upgrade is declined; no file gives their place.
         Selection,
-        Fitting
+        Fitting,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Advanced,
+        AdvancedFrequencyLowering,
+        AdvancedGainKneepoints,
+        AdvancedMPO,
+        AdvancedOutputLimit,
+        AdvancedVelocity,
+        BoneConduction,
+        Customize,
+        ExitFitting,
+        FittingView,
+        Mixoid,
+        PatientView,
+        PreAudioGram,
+        QuickCheck,
+        RemoteProfiling,
+        RemoteProfilingTab,
+        RemoteProfilingTabPatient,
+        Starting,
+        Verify,
+        VerifyMeasureAid,
+        VerifyRealEar,
+        VoiceIndicators,
+        VoiceIndicatorsPart1,
+        WidexHandsFreeAdivisoryIntegration,
     }
 }

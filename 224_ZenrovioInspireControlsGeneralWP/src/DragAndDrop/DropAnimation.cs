@@ -8,6 +8,11 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
         None,
         SlideToStartPoint,
         SlideToDestinationPoint,
-        Shrink
+        Shrink,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        CollapseToSource,
+        ContractToTarget,
+        Decelerate,
+        Defy
     }
 }

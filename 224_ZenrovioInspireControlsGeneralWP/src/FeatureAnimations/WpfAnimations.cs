@@ -14,7 +14,10 @@ namespace Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations
     {
         Omni,
         Directional,
-        Disabled
+        Disabled,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        OmniDirectional,
+        StrongDirectionality,
     }
 
     /// <summary>

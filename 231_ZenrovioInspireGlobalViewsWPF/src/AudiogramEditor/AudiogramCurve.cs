@@ -62,11 +62,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                 // Threshold is the fallback: any curve type other than uncomfortable or most
                 // comfortable level builds a ToneTHRAudiogram.
                 PureToneAudiogram audiogram = new ToneTHRAudiogram(GetMeasuringCondition());
-                if (CurveType == PureToneAudiogramType.UncomfortableLevel)
+                if (CurveType == PureToneAudiogramType.UCL)
                 {
                     audiogram = new ToneUCLAudiogram(GetMeasuringCondition());
                 }
-                else if(CurveType == PureToneAudiogramType.MostComfortableLevel)
+                else if(CurveType == PureToneAudiogramType.MCL)
                 {
                     audiogram = new ToneMCLAudiogram(GetMeasuringCondition());
                 }
@@ -94,7 +94,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             measuringCondition.SignalOutput2 = SignalOutput.Headphones;
             // Only the two threshold types get a masked first condition; every other type is
             // unmasked.
-            if(CurveType == PureToneAudiogramType.AirboneThreshold || CurveType == PureToneAudiogramType.BoneThreshold)
+            if(CurveType == PureToneAudiogramType.Air || CurveType == PureToneAudiogramType.Bone)
             {
                 measuringCondition.Condition1 = Condition.Masked;
             }
@@ -114,10 +114,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             // Any side other than Left or Binaural falls to the right-side output in each branch.
             switch(CurveType)
             {
-                case PureToneAudiogramType.AirboneThreshold:
+                case PureToneAudiogramType.Air:
                     if(Side == Side.Left)
                     {
-                        output = SignalOutput.HeadphoneLeft;
+                        output = SignalOutput.ACL;
                     }
                     else if (Side == Side.Binaural)
                     {
@@ -125,13 +125,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                     }
                     else
                     {
-                        output = SignalOutput.HeadphoneRight;
+                        output = SignalOutput.ACR;
                     }
                     break;
-                case PureToneAudiogramType.BoneThreshold:
+                case PureToneAudiogramType.Bone:
                     if(Side == Side.Left)
                     {
-                        output = SignalOutput.BoneConductorLeft;
+                        output = SignalOutput.BCL;
                     }
                     else if(Side == Side.Binaural)
                     {
@@ -139,14 +139,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                     }
                     else
                     {
-                        output = SignalOutput.BoneConductorRight;
+                        output = SignalOutput.BCR;
                     }
                     break;
                 // Non-threshold curves use the same headphone outputs as air conduction.
                 default:
                     if(Side == Side.Left)
                     {
-                        output = SignalOutput.HeadphoneLeft;
+                        output = SignalOutput.ACL;
                     }
                     else if (Side == Side.Binaural)
                     {
@@ -154,7 +154,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                     }
                     else
                     {
-                        output = SignalOutput.HeadphoneRight;
+                        output = SignalOutput.ACR;
                     }
                     break;
             }

@@ -19,13 +19,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
       string inspireString = type.ToString();
       switch (type)
       {
-        case PureToneAudiogramType.AirConduction:
+        case PureToneAudiogramType.Air:
           inspireString = UITranslator.GetString(InspireStringKeys.Reports_ACGraphAxis);
           break;
-        case PureToneAudiogramType.BoneConduction:
+        case PureToneAudiogramType.Bone:
           inspireString = UITranslator.GetString(InspireStringKeys.Reports_BCGraphAxis);
           break;
-        case PureToneAudiogramType.UncomfortableLoudness:
+        case PureToneAudiogramType.UCL:
           inspireString = UITranslator.GetString(InspireStringKeys.Reports_UCLGraphAxis);
           break;
       }

@@ -63,7 +63,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                     {
                         // Uncomfortable-level curves cannot be masked, so M is left unhandled and
                         // reaches the text box for them.
-                        if(Curve.CurveType != PureToneAudiogramType.UncomfortableLevel)
+                        if(Curve.CurveType != PureToneAudiogramType.UCL)
                         {
                             point.IsMasked = !point.IsMasked;
                             e.Handled = true;

@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
         /// snaps to 500, and 1250 snaps to 1000 rather than 1500.
         /// </summary>
         private static readonly List<int> FrequencyList = new List<int> { 125, 250, 500, 1000, 2000, 4000, 8000, 750, 1500, 3000, 6000 };
-        private static readonly List<PureToneAudiogramType> _curveTypeSelection = new List<PureToneAudiogramType>() { PureToneAudiogramType.ACType, PureToneAudiogramType.BCType, PureToneAudiogramType.UCLType };
+        private static readonly List<PureToneAudiogramType> _curveTypeSelection = new List<PureToneAudiogramType>() { PureToneAudiogramType.Air, PureToneAudiogramType.Bone, PureToneAudiogramType.UCL };
         private bool _isMaskedMode;
         private bool _isNoResponseMode;
         private PureToneAudiogramType _currentCurveType;
@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             // HasLeftAudiogramData, can be evaluated.
             InitDefaultCurveLists();
             CheckPrinterAvailability();
-            CurrentCurveType = PureToneAudiogramType.ACType;
+            CurrentCurveType = PureToneAudiogramType.Air;
             ClearAudiogramCommand = new AudiogramDelegateCommand(ExecuteClearCommand, CanExecuteClearCommand);
             CopyAudiogramCommand = new AudiogramDelegateCommand(ExecuteCopyAudiogramCommand, CanExecuteCopyAudiogramCommand);
             PrintCommand = new AudiogramDelegateCommand(ExecutePrintCommand, CanExecutePrintCommand);
@@ -119,12 +119,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             // New audiograms default to format 200, which matches the format GetAudiogramData
             // writes.
             this.FormatType = 200;
-            this.LeftAcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.ACType };
-            this.LeftBcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.BCType };
-            this.LeftUclCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.UCLType };
-            this.RightAcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.ACType };
-            this.RightBcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.BCType };
-            this.RightUclCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.UCLType };
+            this.LeftAcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.Air };
+            this.LeftBcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.Bone };
+            this.LeftUclCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.UCL };
+            this.RightAcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.Air };
+            this.RightBcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.Bone };
+            this.RightUclCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.UCL };
         }
 
         private void CheckPrinterAvailability()
@@ -164,19 +164,19 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
 
             if (data != null)
             {
-                var acLeft = data.GetPointsForToneCurve(PureToneAudiogramType.ACType, Side.Left);
+                var acLeft = data.GetPointsForToneCurve(PureToneAudiogramType.Air, Side.Left);
                 this.LeftAcCurve.ObservableCurvePoints = CopyAudiogramPoints(acLeft);
-                var acRight = data.GetPointsForToneCurve(PureToneAudiogramType.ACType, Side.Right);
+                var acRight = data.GetPointsForToneCurve(PureToneAudiogramType.Air, Side.Right);
                 this.RightAcCurve.ObservableCurvePoints = CopyAudiogramPoints(acRight);
 
-                var bcLeft = data.GetPointsForToneCurve(PureToneAudiogramType.BCType, Side.Left);
+                var bcLeft = data.GetPointsForToneCurve(PureToneAudiogramType.Bone, Side.Left);
                 this.LeftBcCurve.ObservableCurvePoints = CopyAudiogramPoints(bcLeft);
-                var bcRight = data.GetPointsForToneCurve(PureToneAudiogramType.BCType, Side.Right);
+                var bcRight = data.GetPointsForToneCurve(PureToneAudiogramType.Bone, Side.Right);
                 this.RightBcCurve.ObservableCurvePoints = CopyAudiogramPoints(bcRight);
 
-                var uclLeft = data.GetPointsForToneCurve(PureToneAudiogramType.UCLType, Side.Left);
+                var uclLeft = data.GetPointsForToneCurve(PureToneAudiogramType.UCL, Side.Left);
                 this.LeftUclCurve.ObservableCurvePoints = CopyAudiogramPoints(uclLeft);
-                var uclRight = data.GetPointsForToneCurve(PureToneAudiogramType.UCLType, Side.Right);
+                var uclRight = data.GetPointsForToneCurve(PureToneAudiogramType.UCL, Side.Right);
                 this.RightUclCurve.ObservableCurvePoints = CopyAudiogramPoints(uclRight);
 
                 //update properties
@@ -223,12 +223,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                     // later duplicates are ignored. For binaural entries, Intensity1 is the left
                     // value and Intensity2 the right value. GetSpeechAudiogram writes them back in
                     // the same order.
-                    if (output == SignalOutput.Left && foundLeftMcl == false)
+                    if (output == SignalOutput.ACL && foundLeftMcl == false)
                     {
                         foundLeftMcl = true;
                         SpeechMclLeft = (int)point.Intensity1;
                     }
-                    else if (output == SignalOutput.Right && foundRightMcl == false)
+                    else if (output == SignalOutput.ACR && foundRightMcl == false)
                     {
                         foundRightMcl = true;
                         SpeechMclRight = (int)point.Intensity1;
@@ -250,12 +250,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                 {
                     SignalOutput output = item.MeasCond.SignalOutput1;
                     SpeechPoint point = item.GetPoint();
-                    if (output == SignalOutput.Left && foundLeftUcl == false)
+                    if (output == SignalOutput.ACL && foundLeftUcl == false)
                     {
                         foundLeftUcl = true;
                         SpeechUclLeft = (int)point.Intensity1;
                     }
-                    else if (output == SignalOutput.Right && foundRightUcl == false)
+                    else if (output == SignalOutput.ACR && foundRightUcl == false)
                     {
                         foundRightUcl = true;
                         SpeechUclRight = (int)point.Intensity1;
@@ -269,7 +269,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                 }
             }
 
-            var srtAudiograms = data.GetSpeechAudiometryAudiograms(SpeechAudiogramType.ANSIS3_6);
+            var srtAudiograms = data.GetSpeechAudiometryAudiograms(SpeechAudiogramType.SRT);
             bool foundLeftSrt = false, foundRightSrt = false, foundBinauralSrt = false;
             if (srtAudiograms != null)
             {
@@ -278,12 +278,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                     SignalOutput output = item.MeasCond.SignalOutput1;
                     SpeechPoint point = item.GetPoint();
 
-                    if (output == SignalOutput.Left && foundLeftSrt == false)
+                    if (output == SignalOutput.ACL && foundLeftSrt == false)
                     {
                         foundLeftSrt = true;
                         SpeechSrtLeft = (int)point.Intensity1;
                     }
-                    else if (output == SignalOutput.Right && foundRightSrt == false)
+                    else if (output == SignalOutput.ACR && foundRightSrt == false)
                     {
                         foundRightSrt = true;
                         SpeechSrtRight = (int)point.Intensity1;
@@ -301,14 +301,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             }
 
             bool foundLeftWr = false, foundRightWr = false, foundBinauralWr = false;
-            var wrAudiograms = data.GetSpeechAudiometryAudiograms(SpeechAudiogramType.ANSIS3_6Num);
+            var wrAudiograms = data.GetSpeechAudiometryAudiograms(SpeechAudiogramType.WR);
             if (wrAudiograms != null)
             {
                 foreach (SpeechAudiometryAudiogram item in wrAudiograms)
                 {
                     SignalOutput output = item.MeasCond.SignalOutput1;
                     SpeechPoint point = item.GetPoint();
-                    if (output == SignalOutput.Left && foundLeftWr == false)
+                    if (output == SignalOutput.ACL && foundLeftWr == false)
                     {
                         foundLeftWr = true;
                         // ScorePct and the intensities are cast to int, and the properties become
@@ -316,7 +316,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                         SpeechWrPercentLeft = (int)point.ScorePct;
                         SpeechWrPresentationLevelLeft = (int)point.Intensity1;
                     }
-                    else if (output == SignalOutput.Right && foundRightWr == false)
+                    else if (output == SignalOutput.ACR && foundRightWr == false)
                     {
                         foundRightWr = true;
                         SpeechWrPercentRight = (int)point.ScorePct;
@@ -390,13 +390,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
 
                 //SRT
                 if (SpeechSrtLeft != null)
-                    data.AddSpeechAudiometryAudiogram(GetSpeechAudiogram(SpeechAudiogramType.ANSIS3_6, Side.Left, (int)SpeechSrtLeft));
+                    data.AddSpeechAudiometryAudiogram(GetSpeechAudiogram(SpeechAudiogramType.SRT, Side.Left, (int)SpeechSrtLeft));
 
                 if (SpeechSrtRight != null)
-                    data.AddSpeechAudiometryAudiogram(GetSpeechAudiogram(SpeechAudiogramType.ANSIS3_6, Side.Right, (int)SpeechSrtRight));
+                    data.AddSpeechAudiometryAudiogram(GetSpeechAudiogram(SpeechAudiogramType.SRT, Side.Right, (int)SpeechSrtRight));
 
                 if (SpeechSrtBinaural != null)
-                    data.AddSpeechAudiometryAudiogram(GetSpeechAudiogram(SpeechAudiogramType.ANSIS3_6, Side.Binaural, (int)SpeechSrtBinaural));
+                    data.AddSpeechAudiometryAudiogram(GetSpeechAudiogram(SpeechAudiogramType.SRT, Side.Binaural, (int)SpeechSrtBinaural));
 
                 //WR
                 if (SpeechWrPercentLeft != null)
@@ -518,7 +518,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             {
                 switch (CurrentCurveType)
                 {
-                    case PureToneAudiogramType.ACType:
+                    case PureToneAudiogramType.Air:
                         LeftAcCurve.ObservableCurvePoints = new ObservableCollection<AudiogramPoint>();
                         foreach (AudiogramPoint point in this.RightAcCurve.ObservableCurvePoints)
                         {
@@ -532,7 +532,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                         RaisePropertyChanged("LeftAcCurve");
 
                         break;
-                    case PureToneAudiogramType.BCType:
+                    case PureToneAudiogramType.Bone:
                         LeftBcCurve.ObservableCurvePoints = new ObservableCollection<AudiogramPoint>();
                         foreach (AudiogramPoint point in this.RightBcCurve.ObservableCurvePoints)
                         {
@@ -543,7 +543,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                         LeftBcCurve.RaiseObservableCurvePointsChanged();
                         RaisePropertyChanged("LeftBcCurve");
                         break;
-                    case PureToneAudiogramType.UCLType:
+                    case PureToneAudiogramType.UCL:
                         LeftUclCurve.ObservableCurvePoints = new ObservableCollection<AudiogramPoint>();
                         foreach (AudiogramPoint point in this.RightUclCurve.ObservableCurvePoints)
                         {
@@ -561,7 +561,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             {
                 switch (CurrentCurveType)
                 {
-                    case PureToneAudiogramType.ACType:
+                    case PureToneAudiogramType.Air:
                         RightAcCurve.ObservableCurvePoints = new ObservableCollection<AudiogramPoint>();
                         foreach (AudiogramPoint point in this.LeftAcCurve.ObservableCurvePoints)
                         {
@@ -572,7 +572,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                         RightAcCurve.RaiseObservableCurvePointsChanged();
                         RaisePropertyChanged("RightAcCurve");
                         break;
-                    case PureToneAudiogramType.BCType:
+                    case PureToneAudiogramType.Bone:
                         RightBcCurve.ObservableCurvePoints = new ObservableCollection<AudiogramPoint>();
                         foreach (AudiogramPoint point in this.LeftBcCurve.ObservableCurvePoints)
                         {
@@ -583,7 +583,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                         RightBcCurve.RaiseObservableCurvePointsChanged();
                         RaisePropertyChanged("RightBcCurve");
                         break;
-                    case PureToneAudiogramType.UCLType:
+                    case PureToneAudiogramType.UCL:
                         RightUclCurve.ObservableCurvePoints = new ObservableCollection<AudiogramPoint>();
                         foreach (AudiogramPoint point in this.LeftUclCurve.ObservableCurvePoints)
                         {
@@ -751,7 +751,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
 
                 // Masking does not apply to UCL, so selecting the UCL curve switches masked mode
                 // off. Switching back to AC or BC leaves it off.
-                if (_currentCurveType == PureToneAudiogramType.UCLType)
+                if (_currentCurveType == PureToneAudiogramType.UCL)
                 {
                     IsMaskedMode = false;
                 }
@@ -1230,17 +1230,17 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
         {
             switch (CurrentCurveType)
             {
-                case PureToneAudiogramType.ACType:
+                case PureToneAudiogramType.Air:
                     UpdateCurvePoint(LeftAcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     RaisePropertyChanged("LeftAcCurve");
                     LeftAcCurve.RaiseObservableCurvePointsChanged();
                     break;
-                case PureToneAudiogramType.BCType:
+                case PureToneAudiogramType.Bone:
                     UpdateCurvePoint(LeftBcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     RaisePropertyChanged("LeftBcCurve");
                     LeftBcCurve.RaiseObservableCurvePointsChanged();
                     break;
-                case PureToneAudiogramType.UCLType:
+                case PureToneAudiogramType.UCL:
                     UpdateCurvePoint(LeftUclCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     RaisePropertyChanged("LeftUclCurve");
                     LeftUclCurve.RaiseObservableCurvePointsChanged();
@@ -1258,17 +1258,17 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
         {
             switch (CurrentCurveType)
             {
-                case PureToneAudiogramType.ACType:
+                case PureToneAudiogramType.Air:
                     UpdateCurvePoint(RightAcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     RaisePropertyChanged("RightAcCurve");
                     RightAcCurve.RaiseObservableCurvePointsChanged();
                     break;
-                case PureToneAudiogramType.BCType:
+                case PureToneAudiogramType.Bone:
                     UpdateCurvePoint(RightBcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     RaisePropertyChanged("RightBcCurve");
                     RightBcCurve.RaiseObservableCurvePointsChanged();
                     break;
-                case PureToneAudiogramType.UCLType:
+                case PureToneAudiogramType.UCL:
                     UpdateCurvePoint(RightUclCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     RaisePropertyChanged("RightUclCurve");
                     RightUclCurve.RaiseObservableCurvePointsChanged();
@@ -1290,15 +1290,15 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
         {
             switch (CurrentCurveType)
             {
-                case PureToneAudiogramType.ACType:
+                case PureToneAudiogramType.Air:
                     UpdateCurvePoint(RightAcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     UpdateCurvePoint(LeftAcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     break;
-                case PureToneAudiogramType.BCType:
+                case PureToneAudiogramType.Bone:
                     UpdateCurvePoint(RightBcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     UpdateCurvePoint(LeftBcCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     break;
-                case PureToneAudiogramType.UCLType:
+                case PureToneAudiogramType.UCL:
                     UpdateCurvePoint(RightUclCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     UpdateCurvePoint(LeftUclCurve, key, value, IsMaskedMode, IsNoResponseMode);
                     break;
@@ -1415,10 +1415,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             switch (side)
             {
                 case Side.Left:
-                    measCon.SignalOutput1 = SignalOutput.Left;
+                    measCon.SignalOutput1 = SignalOutput.ACL;
                     break;
                 case Side.Right:
-                    measCon.SignalOutput1 = SignalOutput.Right;
+                    measCon.SignalOutput1 = SignalOutput.ACR;
                     break;
                 case Side.Binaural:
                     measCon.SignalOutput1 = SignalOutput.Binaural;
@@ -1431,11 +1431,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             measCon.Condition1 = Condition.SpeechMasker;
             measCon.Condition2 = Condition.All;
             measCon.SignalType1 = Signal.Speech;
-            measCon.SignalType2 = Signal.Sine;
+            measCon.SignalType2 = Signal.Tone;
             measCon.AuxParm1 = AUXParm.SpeechAudiogram;
-            measCon.AuxParm2 = AUXParm.Default;
+            measCon.AuxParm2 = AUXParm.NoAUXParm;
             measCon.dBWeighting1 = dbWeighting.Speech;
-            measCon.dBWeighting2 = dbWeighting.None;
+            measCon.dBWeighting2 = dbWeighting.NodBWeighting;
 
             SpeechAudiometryAudiogram speechAudiogram = new SpeechAudiometryAudiogram(type, measCon);
 
@@ -1457,10 +1457,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             switch (side)
             {
                 case Side.Left:
-                    measCon.SignalOutput1 = SignalOutput.Left;
+                    measCon.SignalOutput1 = SignalOutput.ACL;
                     break;
                 case Side.Right:
-                    measCon.SignalOutput1 = SignalOutput.Right;
+                    measCon.SignalOutput1 = SignalOutput.ACR;
                     break;
                 case Side.Binaural:
                     measCon.SignalOutput1 = SignalOutput.Binaural;
@@ -1471,15 +1471,15 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             measCon.Condition1 = Condition.SpeechMasker;
             measCon.Condition2 = Condition.All;
             measCon.SignalType1 = Signal.Speech;
-            measCon.SignalType2 = Signal.Sine;
+            measCon.SignalType2 = Signal.Tone;
             measCon.AuxParm1 = AUXParm.SpeechAudiogram;
-            measCon.AuxParm2 = AUXParm.Default;
+            measCon.AuxParm2 = AUXParm.NoAUXParm;
             measCon.dBWeighting1 = dbWeighting.Speech;
-            measCon.dBWeighting2 = dbWeighting.None;
+            measCon.dBWeighting2 = dbWeighting.NodBWeighting;
 
             // Word-recognition entries are always of type ANSIS3_6Num, which is the type
             // GetSpeechAudiogramValues reads the scores from.
-            SpeechAudiometryAudiogram wordRecAudiogram = new SpeechAudiometryAudiogram(SpeechAudiogramType.ANSIS3_6Num, measCon);
+            SpeechAudiometryAudiogram wordRecAudiogram = new SpeechAudiometryAudiogram(SpeechAudiogramType.WR, measCon);
 
             SpeechPoint point = new SpeechPoint() { Intensity1 = (short)intensity, ScorePct = (short)percent };
 

@@ -18,12 +18,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             FormatType = 200;
             // Every curve exists from construction, so the getters never return null before data
             // is loaded.
-            LeftAcCurve = new AudiogramCurve() { Side = Side.Left, CurveType = PureToneAudiogramType.AirConduction };
-            LeftBcCurve = new AudiogramCurve() { Side = Side.Left, CurveType = PureToneAudiogramType.BoneConduction };
-            LeftUclCurve = new AudiogramCurve() { Side = Side.Left, CurveType = PureToneAudiogramType.UncomfortableLoudness };
-            RightAcCurve = new AudiogramCurve() { Side = Side.Right, CurveType = PureToneAudiogramType.AirConduction };
-            RightBcCurve = new AudiogramCurve() { Side = Side.Right, CurveType = PureToneAudiogramType.BoneConduction };
-            RightUclCurve = new AudiogramCurve() { Side = Side.Right, CurveType = PureToneAudiogramType.UncomfortableLoudness };
+            LeftAcCurve = new AudiogramCurve() { Side = Side.Left, CurveType = PureToneAudiogramType.Air };
+            LeftBcCurve = new AudiogramCurve() { Side = Side.Left, CurveType = PureToneAudiogramType.Bone };
+            LeftUclCurve = new AudiogramCurve() { Side = Side.Left, CurveType = PureToneAudiogramType.UCL };
+            RightAcCurve = new AudiogramCurve() { Side = Side.Right, CurveType = PureToneAudiogramType.Air };
+            RightBcCurve = new AudiogramCurve() { Side = Side.Right, CurveType = PureToneAudiogramType.Bone };
+            RightUclCurve = new AudiogramCurve() { Side = Side.Right, CurveType = PureToneAudiogramType.UCL };
         }
 
         public void SetAudiogramData(byte[] audiogramData, int format)
@@ -47,19 +47,19 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
             // If no session is produced, the curves keep their previous points.
             if (session != null)
             {
-                ArrayList leftAc = session.GetPointsForToneCurve(PureToneAudiogramType.AirConduction, Side.Left);
+                ArrayList leftAc = session.GetPointsForToneCurve(PureToneAudiogramType.Air, Side.Left);
                 LeftAcCurve.ObservableCurvePoints = CopyAudiogramPoints(leftAc);
-                ArrayList rightAc = session.GetPointsForToneCurve(PureToneAudiogramType.AirConduction, Side.Right);
+                ArrayList rightAc = session.GetPointsForToneCurve(PureToneAudiogramType.Air, Side.Right);
                 RightAcCurve.ObservableCurvePoints = CopyAudiogramPoints(rightAc);
 
-                ArrayList leftBc = session.GetPointsForToneCurve(PureToneAudiogramType.BoneConduction, Side.Left);
+                ArrayList leftBc = session.GetPointsForToneCurve(PureToneAudiogramType.Bone, Side.Left);
                 LeftBcCurve.ObservableCurvePoints = CopyAudiogramPoints(leftBc);
-                ArrayList rightBc = session.GetPointsForToneCurve(PureToneAudiogramType.BoneConduction, Side.Right);
+                ArrayList rightBc = session.GetPointsForToneCurve(PureToneAudiogramType.Bone, Side.Right);
                 RightBcCurve.ObservableCurvePoints = CopyAudiogramPoints(rightBc);
 
-                ArrayList leftUcl = session.GetPointsForToneCurve(PureToneAudiogramType.UncomfortableLoudness, Side.Left);
+                ArrayList leftUcl = session.GetPointsForToneCurve(PureToneAudiogramType.UCL, Side.Left);
                 LeftUclCurve.ObservableCurvePoints = CopyAudiogramPoints(leftUcl);
-                ArrayList rightUcl = session.GetPointsForToneCurve(PureToneAudiogramType.UncomfortableLoudness, Side.Right);
+                ArrayList rightUcl = session.GetPointsForToneCurve(PureToneAudiogramType.UCL, Side.Right);
                 RightUclCurve.ObservableCurvePoints = CopyAudiogramPoints(rightUcl);
 
 

@@ -14,13 +14,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramReport
         {
             // Each ear gets air, bone and unmaskable-level curves, matching the six curves that
             // the report binds to.
-            LeftAcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.AirConduction };
-            LeftBcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.BoneConduction };
-            LeftUclCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.UnmaskableLevel };
+            LeftAcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.Air };
+            LeftBcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.Bone };
+            LeftUclCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.UCL };
 
-            RightAcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.AirConduction };
-            RightBcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.BoneConduction };
-            RightUclCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.UnmaskableLevel };
+            RightAcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.Air };
+            RightBcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.Bone };
+            RightUclCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.UCL };
 
             // Sample points give the designer something to draw; the last level, 160, is far above
             // the others.

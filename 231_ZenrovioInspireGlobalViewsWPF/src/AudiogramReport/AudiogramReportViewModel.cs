@@ -25,13 +25,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramReport
 
         private void InitDefaultCurveLists()
         {
-            LeftAcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.AirConduction };
-            LeftBcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.BoneConduction };
-            LeftUclCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.UncomfortableLoudness };
+            LeftAcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.Air };
+            LeftBcCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.Bone };
+            LeftUclCurve = new AudiogramCurve { Side = Side.Left, CurveType = PureToneAudiogramType.UCL };
             
-            RightAcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.AirConduction };
-            RightBcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.BoneConduction };
-            RightUclCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.UncomfortableLoudness };
+            RightAcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.Air };
+            RightBcCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.Bone };
+            RightUclCurve = new AudiogramCurve { Side = Side.Right, CurveType = PureToneAudiogramType.UCL };
 
         }
 

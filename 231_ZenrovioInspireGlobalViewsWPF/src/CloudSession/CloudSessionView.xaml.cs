@@ -2,7 +2,6 @@ using Zenrovio.Inspire.Cloud.Remoting;
 using System.Windows.Controls;
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.GlobalViews.WPF.Toast;
-using Zenrovio.Inspire.GlobalViews.WPF.InspireRibbon;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.CloudSession
 {

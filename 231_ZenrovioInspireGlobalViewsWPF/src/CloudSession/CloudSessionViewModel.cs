@@ -20,6 +20,8 @@ using Zenrovio.Inspire.GlobalViews.WPF.Toast.ViewModels;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Shared.Controls.WPF;
 using System.Windows.Forms;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
+using ModelHelpers = Zenrovio.Inspire.Framework.MVC.ModelHelpers;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.CloudSession
 {
@@ -151,7 +153,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.CloudSession
         /// </summary>
         private void ExecuteClient(object parameter)
         {
-            OfficeSystemRoot.Instance.InvokeClient(OfficeSystemRoot.InvokeClientReturnScreen.Cloud_Help_About_Client);
+            OfficeSystemRoot.Instance.InvokeClient(OfficeSystemRoot.InvokeClientReturnScreen.TeleHear);
         }
 
         private void ExecuteAudiogram(object parameter)
@@ -455,16 +457,16 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.CloudSession
             var ratingString = string.Empty;
             switch (rating)
             {
-                case PatientSatisfactionRating.NA:
+                case PatientSatisfactionRating.NotRated:
                     ratingString = string.Empty;
                     break;
-                case PatientSatisfactionRating.Negative:
+                case PatientSatisfactionRating.VeryUnsatisfied:
                     ratingString = UITranslator.GetString(InspireStringEnums.InspireStringKeys.MA_CLOUD_REMOTE_PROGRAMMING_REQUEST_IS_NEGATIVE);
                     break;
-                case PatientSatisfactionRating.Neutral:
+                case PatientSatisfactionRating.Unsatisfied:
                     ratingString = UITranslator.GetString(InspireStringEnums.InspireStringKeys.MA_CLOUD_REMOTE_PROGRAMMING_REQUEST_IS_NEUTRAL);
                     break;
-                case PatientSatisfactionRating.Positive:
+                case PatientSatisfactionRating.Satisfied:
                     ratingString = UITranslator.GetString(InspireStringEnums.InspireStringKeys.MA_CLOUD_REMOTE_PROGRAMMING_REQUEST_IS_POSITIVE);
                     break;
                 default:
@@ -483,7 +485,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.CloudSession
             var ratingString = string.Empty;
             switch (rating)
             {
-                case PatientSatisfactionRatingSecondary.NA:
+                case PatientSatisfactionRatingSecondary.NotRated:
                     ratingString = string.Empty;
                     break;
                 case PatientSatisfactionRatingSecondary.Sound:

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Media;
 using InspireStringEnums;
 using System.ComponentModel;
-using Zenrovio.Hia.Audiology.CentralServices.Client.Contracts.Converters;
 using Zenrovio.Inspire.Framework.UserPreferences;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs

@@ -1,5 +1,3 @@
-using Zenrovio.Communications.Definitions.InstrumentFitting;
-using Zenrovio.Inspire.Fitting;
 using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Windows.Forms;

@@ -1,13 +1,10 @@
 using System;
 using System.Text;
-using Zenrovio.Files.Hye.Remote;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.GlobalViews.WPF.Toast;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using InspireStringEnums;
-using Zenrovio.Communications.CommunicationsManager.Instruments;
-using Zenrovio.Inspire.Fitting;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
 {

@@ -1,12 +1,4 @@
-using Zenrovio.Files.Xml.Cadenza.AcousticModel;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Hia.Fitting.Base;
-using Zenrovio.Hia.Fitting.Base.Audiology;
-using Zenrovio.Hia.Fitting.FittingLogicCore.BrandIndependent.Fitting;
-using Zenrovio.Hia.Fitting.FittingLogicCore.BrandIndependent.Fitting.Extensions;
-using Zenrovio.Hia.Fitting.Processor.AcousticModel;
-using Zenrovio.Inspire.FittingViews.WPF.Back;
-using Zenrovio.Inspire.FittingViews.WPF.Toast;
 using System.Runtime.CompilerServices;
 using InspireStringEnums;
 using Zenrovio.Inspire.GlobalViews.WPF.Dialogs;

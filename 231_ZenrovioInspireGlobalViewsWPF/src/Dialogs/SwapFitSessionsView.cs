@@ -2,9 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Framework.Translation;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.GlobalViews.WPF.ManageFitSessionsDialog;
 using Zenrovio.Inspire.GlobalViews.WPF.Toast;
 using AudioEnums = Zenrovio.Hia.Audiology;
 

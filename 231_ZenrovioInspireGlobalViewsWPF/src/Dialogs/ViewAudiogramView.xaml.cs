@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Zenrovio.Hia.Audiology.Definition.ProductFeatures;
+using static Zenrovio.Hia.Audiology.Definition.ProductFeatures;
 using Zenrovio.Inspire.FittingViews.WPF.Graphing;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Input;
 using Zenrovio.DataTracking;
 using Zenrovio.Framework.Logging;
-using Zenrovio.Framework.Translation;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
@@ -32,12 +31,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         /// <summary>
         /// Left instrument config of the aid
         /// </summary>
-        AudiologyInstrumentConfig _leftConfig = null;
+        AudiologyInstrumentConfig _leftConfig = AudiologyInstrumentConfig.Empty;
 
         /// <summary>
         /// Right instrument config of the aid
         /// </summary>
-        AudiologyInstrumentConfig _rightConfig = null;
+        AudiologyInstrumentConfig _rightConfig = AudiologyInstrumentConfig.Empty;
 
         /// <summary>
         /// WPF Dialog

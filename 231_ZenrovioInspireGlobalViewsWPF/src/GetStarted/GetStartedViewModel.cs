@@ -178,7 +178,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.GetStarted
 		#region Command Execution
 		private void ExecuteClient(object parameter)
 		{
-			OfficeSystemRoot.Instance.InvokeClient(OfficeSystemRoot.InvokeClientReturnScreen.GettingStarted);
+			OfficeSystemRoot.Instance.InvokeClient(OfficeSystemRoot.InvokeClientReturnScreen.Welcome);
 		}
 
 		private void ExecuteAudiogram(object parameter)

@@ -7,8 +7,6 @@ using System.Linq;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.GlobalViews.WPF.Helpers;
-using Zenrovio.InspireSupport;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.GetStarted
 {

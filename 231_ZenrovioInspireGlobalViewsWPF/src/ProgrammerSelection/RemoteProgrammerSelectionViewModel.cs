@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Windows.Input;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Communications;
-using Zenrovio.Hia.Audiology.Definition.Instrument;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
@@ -16,7 +15,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.RemoteProgrammerClient;
-using Zenrovio.Inspire.Framework.Remoting.Responses;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
 {

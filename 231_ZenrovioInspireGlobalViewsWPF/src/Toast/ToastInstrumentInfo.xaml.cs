@@ -2,7 +2,6 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 {
     using System.Windows;
     using System.Windows.Controls;
-    using Zenrovio.Shared.Controls.WPF.Helpers;
     using Zenrovio.Hia.Audiology;
 
     /// <summary>

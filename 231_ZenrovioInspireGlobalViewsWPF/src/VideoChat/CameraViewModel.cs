@@ -1,4 +1,4 @@
-using OpenTok.VideoCapturer;
+using static OpenTok.VideoCapturer;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.VideoChat

@@ -1,4 +1,4 @@
-using OpenTok.AudioDevice;
+using static OpenTok.AudioDevice;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.VideoChat

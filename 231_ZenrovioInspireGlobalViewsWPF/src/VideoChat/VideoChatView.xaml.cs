@@ -4,8 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using OpenTok;
-using OpenTok.AudioDevice;
-using OpenTok.VideoCapturer;
+using static OpenTok.AudioDevice;
+using static OpenTok.VideoCapturer;
 using Zenrovio.Hia.Cloud.Data;
 using Zenrovio.Inspire.Framework.GlobalResources;
 

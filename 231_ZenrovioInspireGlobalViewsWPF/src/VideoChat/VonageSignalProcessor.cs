@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Newtonsoft.Json;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Cloud.GenerateContinuousToneAction;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.Cloud.GenerateContinuousToneAction;
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.Framework.Remoting.ProtoBufDeserialization;
 using Zenrovio.Inspire.Framework.Remoting.ProtoBufDeserialization.FeedbackCanceller;

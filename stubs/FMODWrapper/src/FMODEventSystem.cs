@@ -40,6 +40,14 @@ namespace FMODWrapper
             get { return 0; }
         }
 
+        /// <summary>
+        /// Whether the output has a centre speaker: the null driver has no speakers.
+        /// </summary>
+        public bool HasCenterSpeaker
+        {
+            get { return !IsUsingNullDriver && SoundEnvironmentSpeakerSetup > 0; }
+        }
+
         private string GroupFolder(string name)
         {
             return Path.Combine(_projectFolder, name.Replace('/', Path.DirectorySeparatorChar));

@@ -10,6 +10,7 @@ namespace Zenrovio.ModuleInterfaces
         ISession CurrentSession { get; }
         IUser CurrentUser { get; }
         int CurrentUserID { get; }
+        bool ModuleStarted { get; set; }
         void GetUserSetup(int userID, int moduleID, ref byte[] setup);
         void PutUserSetup(int userID, int moduleID, byte[] setup);
     }

@@ -137,7 +137,31 @@ namespace Zenrovio.Hia.Audiology
         RenorirStandard_Ric = 88,
         SpatialHearingBestFit = 89,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
-        Derived_Audioscan = 90
+        Derived_Audioscan = 90,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        CAZFULL = 91,
+        CAZSEMI = 92,
+        DSLMCHILD = 93,
+        DSLMCHILD_64 = 94,
+        DSLMFF = 95,
+        DSLSFULL = 96,
+        DSLSSEMI = 97,
+        DSL_5_Base14 = 98,
+        DSL_DELTA = 99,
+        DSL_EN = 100,
+        DSL_EN_MIN = 101,
+        ExpertSoundV1 = 102,
+        HISTORICAL_DSLMCHILD_64 = 103,
+        LIBERTAN = 104,
+        NAL_NR_50DB = 105,
+        NAL_NR_65DB = 106,
+        VAC = 107,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        CPNIX = 108,
+        ESTAT = 109,
+        IWFA = 110,
+        RachelleS = 111,
+        Regularized = 112,
     }
 
     public enum FittingRangeRuleCategory
@@ -190,7 +214,19 @@ namespace Zenrovio.Hia.Audiology
         ClosedGreenFilter = 2,
         ClosedWhiteFilter = 3,
         OpenEar = 4,
-        Occluded = 5
+        Occluded = 5,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Atmosphere = 6,
+        Earhook = 7,
+        Hearing = 8,
+        None = 9,
+        NotApplicable = 10,
+        Occlusion = 11,
+        Reality = 12,
+        SealControlling = 13,
+        Telephone = 14,
+        Vented = 15,
+        WindHairstyle = 16,
     }
 
     public enum Acoustic_Transform_Procedures
@@ -224,7 +260,16 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         AdvancedREM = 26,
         AutoRealEarMeasurement = 27,
-        MeasuredREM = 28
+        MeasuredREM = 28,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AOARECDEstimation = 29,
+        Coupler = 30,
+        ManualOpen = 31,
+        PlatformScaledAutoRem = 32,
+        RealEarAFG = 33,
+        RealEarRECD = 34,
+        RealEarREM = 35,
+        RealEarREUG = 36
     }
 
     public enum Acoustic_Transform_Type
@@ -343,7 +388,10 @@ namespace Zenrovio.Hia.Audiology
     public enum AudioStreamingMode
     {
         Automatic = 0,
-        Manual = 1
+        Manual = 1,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        StreamAudio = 2,
+        StreamAudioAndTouchTone = 3
     }
 
     public enum AudiogramPointType
@@ -357,7 +405,14 @@ namespace Zenrovio.Hia.Audiology
         Clip = 5,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         Invalid = 6,
-        MaskedNoData = 7
+        MaskedNoData = 7,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Bone_Masked = 8,
+        Unmasked = 9,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        NR = 10,
+        SoundFieldThresholds = 11,
+        Standard = 12,
     }
 
     public enum AudiogramSource
@@ -375,7 +430,11 @@ namespace Zenrovio.Hia.Audiology
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
         Ucl = 7,
         Simulated = 8,
-        Measured = 9
+        Measured = 9,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Atlas = 10,
+        PostAdaptation = 11,
+        PreAdaptation = 12
     }
 
     public enum AudiologyIdentityMdaAccessMode
@@ -438,7 +497,10 @@ namespace Zenrovio.Hia.Audiology
         Setup = 1,
         InProgress = 2,
         Paused = 3,
-        Completed = 4
+        Completed = 4,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Enabled = 5,
+        StepLevelChange = 6
     }
 
     public enum AutoAcclimatizationStartLevel
@@ -507,7 +569,9 @@ namespace Zenrovio.Hia.Audiology
         Unknown = 1,
         RemoteControl = 2,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        Invalid = 3
+        Invalid = 3,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        RemoteMeter = 4
     }
 
     public enum CapSwitchMode
@@ -531,7 +595,10 @@ namespace Zenrovio.Hia.Audiology
         ADULT_EXPERIENCED = 2,
         ADULT_UNEXPERIENCED = 3,
         // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
-        CLIENT_TYPE_CHILD_LT3 = 4
+        CLIENT_TYPE_CHILD_LT3 = 4,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Undefined = 5,
+        Unknown = 6
     }
 
     public enum Connector
@@ -549,7 +616,14 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         CommonSoundCoupler_Tube = 10,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        Unknown = 11
+        Unknown = 11,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        DemosTube = 12,
+        ESlim = 13,
+        RIC = 14,
+        Standard = 15,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        ThinTubing = 16,
     }
 
     public enum Coupler
@@ -580,7 +654,19 @@ namespace Zenrovio.Hia.Audiology
         HA1 = 18,
         ITE_REM = 19,
         Insertion = 20,
-        ProvidedRECD = 21
+        ProvidedRECD = 21,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Acoustic_Manikin = 22,
+        CC = 23,
+        CPL = 24,
+        Hearing_Aid = 25,
+        Simulator = 26,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Dsm = 27,
+        Earmold = 28,
+        HearingAidTest = 29,
+        ReferenceEar = 30,
+        Sig = 31,
     }
 
     public enum CrosBiCrosMode
@@ -686,6 +772,11 @@ namespace Zenrovio.Hia.Audiology
         TFC = 9,
         // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
         Solid = 10,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Medium = 11,
+        NFMI = 12,
+        Small = 13,
+        XSmall = 14
     }
 
     public enum EarpieceType
@@ -706,7 +797,17 @@ namespace Zenrovio.Hia.Audiology
         // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
         Smooth = 11,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        FullShell = 12
+        FullShell = 12,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        CShell = 13,
+        DomeClosed = 14,
+        Foam = 15,
+        Semi_Custom = 16,
+        Silicone = 17,
+        Standard = 18,
+        ThinTube = 19,
+        Tube = 20,
+        ZenrovioEarbud = 21
     }
 
     public enum ExperienceLevelGeneration2
@@ -723,7 +824,17 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
         Modified = 9,
         // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-        Off = 10
+        Off = 10,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Balanced = 11,
+        Beginner = 12,
+        Comfort = 13,
+        Level1 = 14,
+        Level2 = 15,
+        Level3 = 16,
+        Level4 = 17,
+        Power = 18,
+        Task = 19
     }
 
     public enum ExperienceManagerChangeType
@@ -754,7 +865,16 @@ namespace Zenrovio.Hia.Audiology
         // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
         High = 4,
         Low = 5,
-        Medium = 6
+        Medium = 6,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Balanced = 7,
+        Level1 = 8,
+        Level2 = 9,
+        Level3 = 10,
+        Level4 = 11,
+        Pleasantness = 12,
+        Quality = 13,
+        Task = 14
     }
 
     public enum FBCSensitivity
@@ -839,5 +959,14 @@ namespace Zenrovio.Hia.Audiology
         Whoop = 6,
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         CancellingInTransition = 7,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Active = 8,
+        AlwaysFeedbackCancellation = 9,
+        Inactive = 10,
+        On = 11,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Disabled = 12,
+        Enabled = 13,
+        NotConnected = 14,
     }
 }

@@ -39,7 +39,7 @@ namespace Zenrovio.Hia.Audiology
         /// The real-ear mode of an acoustic transform procedure: the mode of the RECD type it
         /// measures.
         /// </summary>
-        public static RealEarMode GetRealEarMode(Acoustic_Transform_Procedures procedure)
+        public static RealEarMode GetRealEarMode(this Acoustic_Transform_Procedures procedure)
         {
             return GetRealEarMode(GetRecdType(procedure));
         }

@@ -25,6 +25,9 @@ namespace Zenrovio.Hia.Audiology
       FLEXWhenInstrumentDowngraded = 15,
       FLEXWhenInstrumentUpgraded = 16,
       // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
-      ForcedTinnitusChangeOnBringInFit = 17
+      ForcedTinnitusChangeOnBringInFit = 17,
+      // Other-version names that 063 uses; no file gives their meaning or values.
+      AdjustmentTypeSetToXProConvDefault = 18,
+      NoChangeRequired = 19,
    }
 }

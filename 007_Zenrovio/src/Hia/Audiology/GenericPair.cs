@@ -36,6 +36,14 @@ namespace Zenrovio.Hia.Audiology
         }
 
         /// <summary>
+        /// The value of Left or Right, as GetValue gives it (the form the fitting views index by).
+        /// </summary>
+        public T this[Side side]
+        {
+            get { return GetValue(side); }
+        }
+
+        /// <summary>
         /// Binaural sets both values; None, Undefined or another side throws.
         /// </summary>
         public void SetValue(Side side, T value)

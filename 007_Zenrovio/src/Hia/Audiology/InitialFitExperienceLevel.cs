@@ -15,6 +15,12 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         Advanced = 6,
         FirstFewYears = 7,
-        OneYearPlus = 8
+        OneYearPlus = 8,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Exceptional = 9,
+        Most = 10,
+        Move = 11,
+        None = 12,
+        Transition = 13
     }
 }

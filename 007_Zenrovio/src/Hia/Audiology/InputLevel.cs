@@ -16,5 +16,13 @@ namespace Zenrovio.Hia.Audiology
       Level200HG = 9,
       // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
       dB90SPL = 10,
+      // Other-version names that 063 uses; no file gives their meaning or values.
+      Avg = 11,
+      LL = 12,
+      MPO = 13,
+      MPO50 = 14,
+      MPO90 = 15,
+      UL = 16,
+      UncomfortableLoud = 17,
    }
 }

@@ -27,5 +27,24 @@ namespace Zenrovio.Hia.Audiology
       SOUNDFIELD_FIXED_GAIN_REFERENCE = 15,
       // Named by the fitting logic (033) of another version of the program; no file gives its number.
       Comfortable = 16,
+      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      Clinical = 17,
+      IEC711 = 18,
+      ITE_50dB = 19,
+      ITE_90dB = 20,
+      LTASS = 21,
+      OSPL = 22,
+      Off = 23,
+      SPL = 24,
+      Test = 25,
+      // Other-version names that 063 uses; no file gives their meaning or values.
+      Ear = 26,
+      FlatInspiro = 27,
+      Live = 28,
+      Quiet = 29,
+      REM = 30,
+      Smooth = 31,
+      Stim65DBSpl = 32,
+      Tones = 33,
    }
 }

@@ -390,6 +390,35 @@ namespace Zenrovio.Hia.Audiology
         WideMagneticStreaming = 385,
         WindNoise = 386,
         // Named by the field firmware update (181) of another version of the program; no file gives its number.
-        Audiology_Program = 387
+        Audiology_Program = 387,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AT2 = 388,
+        AT3 = 389,
+        ActiveEntertainment = 390,
+        AutoTelephoneAcoustic = 391,
+        BTESuspended = 392,
+        ClassroomAmplification = 393,
+        Coil_T = 394,
+        Coil_VCT = 395,
+        DedicatedMusic = 396,
+        EFitMode = 397,
+        EnvironmentDirectionalToOmniDynUPD = 398,
+        LT_SPEECH_IN_NOISE = 399,
+        ManualNonSpeech = 400,
+        ManualSpeech1 = 401,
+        ManualSpeech2 = 402,
+        NOT_APPLICABLE = 403,
+        Neutral = 404,
+        TelephoneLeft = 405,
+        TelephoneLeftMusic = 406,
+        TelephoneRight = 407,
+        TelephoneRightMusic = 408,
+        VCSDefaults = 409,
+        WirelessRemote3 = 410,
+        WirelessTelecoil = 411,
+        ZenrovioMedia = 412,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        PermanentMusic = 413,
+        TelecoilFull = 414,
     }
 }

@@ -55,6 +55,17 @@ namespace Zenrovio.Hia.Audiology
         FrequencyModulation = 39,
         MemoriesForE2E = 40,
         PhoneIndicatorInSettingsLibrary = 41,
-        eController = 42
+        eController = 42,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Diagnostics = 43,
+        Input = 44,
+        Offset = 45,
+        PhoneStreaming = 46,
+        ReceiveStream = 47,
+        StreamerToHAMixed = 48,
+        TelecoilInputProgram = 49,
+        TelephoneInputProgram = 50,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Communication = 51,
     }
 }

@@ -25,6 +25,8 @@ namespace Zenrovio.Hia.Audiology
       SufficiencyOutputMap = 4096,
       // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
       Manual = 8192,
-      Sound = 16384
+      Sound = 16384,
+      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      Fitting_Report = 0x8000
     }
 }

@@ -19,6 +19,10 @@ namespace Zenrovio.Hia.Audiology
       Tight = 11,
       Leaky = 12,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        Sleeve = 13
+        Sleeve = 13,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        FullShell = 14,
+        OPED = 15,
+        Occlusion = 16
     }
 }

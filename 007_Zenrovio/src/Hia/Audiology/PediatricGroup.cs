@@ -35,5 +35,10 @@ namespace Zenrovio.Hia.Audiology
       // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
       StandardPediatric = 23,
       ToddlerPediatric = 24,
+      // Other-version names that 063 uses; no file gives their meaning or values.
+      Child = 25,
+      NonPediatric = 26,
+      NotPediatric = 27,
+      ShowAdultview = 28,
    }
 }

@@ -17,6 +17,22 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         Classic = 8,
         Quick = 9,
-        RealEarModelV2 = 10
+        RealEarModelV2 = 10,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AutoActive = 11,
+        Coupler = 12,
+        Ear = 13,
+        REAG = 14,
+        RealEar = 15,
+        UnaidedAOA = 16,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        AdvancedRemCollect = 17,
+        HybridBypassRealEarMeasurement = 18,
+        Length = 19,
+        SSIOnly = 20,
+        SSIPlusGain = 21,
+        TargetConformed2cc = 22,
+        UseTargetCurve = 23,
+        ZenrovioREM = 24,
     }
 }

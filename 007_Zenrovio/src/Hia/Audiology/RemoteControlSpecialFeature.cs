@@ -16,6 +16,12 @@ namespace Zenrovio.Hia.Audiology
       Favorite = 7,
       // Members of another version of the program that the Opal instruments (016) name; no file gives their numbers.
       WindStatus = 8,
-      DirectClassic = 9
+      DirectClassic = 9,
+      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      EnvironmentControl = 10,
+      MemoryControl = 11,
+      Mute = 12,
+      UserGainControl = 13,
+      VolumeControl = 14
    }
 }

@@ -12,6 +12,16 @@ namespace Zenrovio.Hia.Audiology
         TVStreamer,
         NuanceTableMic,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        Invalid = 6
+        Invalid = 6,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        AudioHub = 7,
+        MobileAudioLink = 8,
+        MultiFunctionRemote = 9,
+        SimpleMic = 10,
+        TVBox = 11,
+        TeleCoilStreamer = 12,
+        Thread = 13,
+        ZenrovioMicUltra = 14,
+        ZircaRemoteControl = 15
     }
 }

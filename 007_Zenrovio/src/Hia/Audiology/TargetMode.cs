@@ -24,6 +24,8 @@ namespace Zenrovio.Hia.Audiology
         Mode_UseMemoryNumber = 11,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         All = 12,
-        FlexSPL = 13
+        FlexSPL = 13,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        GeneralGain = 14,
     }
 }

@@ -13,5 +13,11 @@ namespace Zenrovio.Hia.Audiology
       ShortPressTinnitus,
       VCShortTinnitusLong,
       MemoryShortTinnitusLong,
+      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      ExtendedPressControlsLevelImmediatelyOtherwiseTinnitusStimulus,
+      PushToActivateStimulusAndLevelControl,
+      PushToActivateStimulusAndMemoryModeControl,
+      TinnitusStimulusAndMemoryModeTap,
+      TinnitusStimulusOrMemoryModeControl
    }
 }

@@ -23,6 +23,20 @@ namespace Zenrovio.Hia.Audiology
         LossOverOutput = 11,
         OutputSpectrum = 12,
         Coupler = 13,
-        GainOverOutput = 14
+        GainOverOutput = 14,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Aided = 15,
+        Binaural = 16,
+        ChangeInGain = 17,
+        Dispensed = 18,
+        InputOutput = 19,
+        OFF = 20,
+        Simulated = 21,
+        SspGain = 22,
+        Usable = 23,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        GainFullOnLinear = 24,
+        GainMode = 25,
+        OutputMode = 26,
     }
 }

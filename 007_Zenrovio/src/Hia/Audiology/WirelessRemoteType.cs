@@ -10,5 +10,8 @@ namespace Zenrovio.Hia.Audiology
       Basic,
       // A member of another version of the program that the Opal instruments (016) name; no file gives its number.
       Custom = 3,
+      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      MiniQ = 4,
+      None = 5
    }
 }

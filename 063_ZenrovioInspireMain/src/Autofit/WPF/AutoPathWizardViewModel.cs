@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Inspire.Main.Calculator;
 using Zenrovio.Inspire.Main.Autofit.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
@@ -19,7 +18,6 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Forms;
-using Zenrovio.Inspire.Main.Main.CustomMessageDialog;
 using Zenrovio.Inspire.Main.Directors;
 using Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing;
 using Zenrovio.Inspire.Framework.UserPreferences;
@@ -1278,7 +1276,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
             // does not support.
             foreach (var side in new SideHelper(FittingModel.CurrentSide).SingleSideIterator)
             {
-                FittingModel.GetSideContext(side).FittingInstrument.ModelAndTargetParameters.FittingFormula = Hia.Audiology.FittingFormula.DSLv5;
+                FittingModel.GetSideContext(side).FittingInstrument.ModelAndTargetParameters.FittingFormula = Hia.Audiology.FittingFormula.DSL5;
             }
 
 

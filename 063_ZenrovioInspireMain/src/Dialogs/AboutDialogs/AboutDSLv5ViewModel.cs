@@ -8,6 +8,7 @@ using InspireStringEnums;
 
 namespace Zenrovio.Inspire.Main.Dialogs.AboutDialogs
 {
+    using ICommand = System.Windows.Input.ICommand;
     public class AboutDSLv5ViewModel
     {
         public AboutDSLv5ViewModel(Action<object> executeClose)

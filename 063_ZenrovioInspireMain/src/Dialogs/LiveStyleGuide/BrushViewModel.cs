@@ -5,6 +5,7 @@ using System.Windows.Media;
 
 namespace Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide
 {
+    using ICommand = System.Windows.Input.ICommand;
     /// <summary>
     /// Wraps one brush resource, by key, for display and editing in the style guide.
     /// </summary>

@@ -9,6 +9,7 @@ using System.Windows.Markup;
 
 namespace Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide
 {
+    using ICommand = System.Windows.Input.ICommand;
     public class StyleGuideViewModel : ViewModelBase
     {
         private DelegateCommand _applyCommand;

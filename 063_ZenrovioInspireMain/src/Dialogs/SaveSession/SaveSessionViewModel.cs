@@ -15,6 +15,7 @@ using Zenrovio.Hia.Cloud.Data;
 
 namespace Zenrovio.Inspire.Main.Dialogs.SaveSession
 {
+    using ICommand = System.Windows.Input.ICommand;
 	public class SaveSessionViewModel : Controls.General.WPF.ViewModelBase
 	{
 		public SaveSessionViewModel(Action close, Framework.MVC.SaveParameters saveParams)
@@ -159,7 +160,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.SaveSession
                 case SaveType.Fitting:
                     saveTypeText = UITranslator.GetString(InspireStringKeys.SaveSessionTypeFitting);
                     break;
-                case SaveType.Fitting_Creation:
+                case SaveType.Fitting:
                     saveTypeText = UITranslator.GetString(InspireStringKeys.SaveSessionTypeFittingCreation);
                     break;
                 case SaveType.Counseling:

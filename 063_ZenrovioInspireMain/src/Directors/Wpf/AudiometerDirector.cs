@@ -10,6 +10,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
     using System.ComponentModel.Composition.Hosting;
     using System.Windows;
     using System.Windows.Controls;
+    using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 
     /// <summary>
     /// Director for the audiometer.
@@ -98,9 +99,9 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
                 case Side.Both:
                     // A CROS device on one side selects that side. The right side is checked
                     // first.
-                    if (this.State.RightContext.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CROS) {
+                    if (this.State.RightContext.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros) {
                         this.Controller.Gesture_SelectRightSideButtonClicked();
-                    } else if (this.State.LeftContext.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CROS) {
+                    } else if (this.State.LeftContext.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Cros) {
                         this.Controller.Gesture_SelectLeftSideButtonClicked();
                     } else {
                         // The right ear is preferred when it supports in-situ or the application

@@ -7,7 +7,6 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
     using Zenrovio.Inspire.Framework.GlobalResources;
     using Zenrovio.Inspire.Framework.MVC;
     using Zenrovio.Inspire.Main.Autofit;
-    using Zenrovio.Inspire.Main.Autofit.Steps.Wpf;
     using Zenrovio.Inspire.Main.Autofit.WPF;
     using Zenrovio.Inspire.Main.Dialogs;
     using System;
@@ -128,7 +127,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
             SideHelper side = new SideHelper();
 
             foreach (Side single in Side.Both.GetSingleSideIterator()) {
-                if (State.SupportedSide.IsSideIncluded(single) && State.FittingDataManager.GetInstrument(single).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Autopath)) {
+                if (State.SupportedSide.IsSideIncluded(single) && State.FittingDataManager.GetInstrument(single).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AutoPath)) {
                     side.Add(single);
                 }
             }

@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
@@ -224,7 +223,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             _Controller.GraphDisplayModeMediator.SetDefaultDisplayMode(new GraphDisplayModeChange(InputStimulus.Smooth, 
                                                                                                   GraphDisplayType.FrequencyOutput, 
                                                                                                   false, 
-                                                                                                  Coupler.IEC711, 
+                                                                                                  Coupler.IEC, 
                                                                                                   null, 
                                                                                                   null));
 

@@ -64,7 +64,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
         public override void Hide() {
             // When the left instrument is a CROS/BiCROS device, leaving this screen reselects the
             // binaural side; a null instrument skips this.
-            if (Controller.FittingModel.LeftFittingInstrument.Instrument != null && Controller.FittingModel.LeftFittingInstrument.Instrument.CrosBiCrosDeviceType != Hia.Audiology.Definition.CrosBiCrosDeviceType.None) {
+            if (Controller.FittingModel.LeftFittingInstrument.Instrument != null && Controller.FittingModel.LeftFittingInstrument.Instrument.CrosBiCrosDeviceType != Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly) {
                 this.Controller.Gesture_SelectBinauralSideButtonClicked();
             }
             base.Hide();

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Windows;
-using Zenrovio.Framework.IoCFramework.Container;
-using Zenrovio.Framework.IoCFramework.Container.Attributes;
 using Zenrovio.Graphing.GraphControl;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
@@ -273,7 +271,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 				rightServiceProvider.IsActive = true;
 			}
 			((DelegateCommand)CurrentViewModel.ShowGraphsCommand).FireCanExecuteChanged();
-			Controller.AddTrackedObject(multicuveGraphDialog, DisposalRule.NoPolicy);
+			Controller.AddTrackedObject(multicuveGraphDialog, DisposalRule.DoNothing);
 			multicuveGraphDialog.ShowNonModal(InspireController.Instance.View);
 		}
 

@@ -13,17 +13,8 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 using Zenrovio.Inspire.Main.MediaPlayer;
-using Zenrovio.Inspire.ButtonDetector;
-using Zenrovio.Inspire.Framework.Core;
-using Zenrovio.Hia.Audiology.Instrument.SensoryDefinition;
-using Zenrovio.Inspire.Controls.General.PreferencesAccess;
-using Zenrovio.Framework.Hearing.Core.Hardware.Definition;
-using Zenrovio.Shared.Configuration.Hardware;
-using Zenrovio.Hia.Audiology.Storage;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
-using Zenrovio.Inspire.Shared.Configuration.Hardware;
 using System.ComponentModel.Composition.ReflectionModel;
-using Zenrovio.Inspire.Main.Prescription.WPF;
 using Zenrovio.Inspire.Main.Dialogs;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf

@@ -7,21 +7,10 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.FittingViews;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Framework.Hearing.Firmware;
-using Zenrovio.Framework.Hearing.Core;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.UserPreferences;
-using Zenrovio.Inspire.Framework.UserPreferences.TypeConverters;
 using Zenrovio.Inspire.Main.MemoriesListView;
 using Zenrovio.Inspire.FittingViews.WPF.Memories;
-using Zenrovio.Inspire.Framework.Core;
-using Zenrovio.Hia.Audiology.Instrument.SensoryDefinition;
-using Zenrovio.Inspire.Controls.General.PreferencesAccess;
-using Zenrovio.Framework.Hearing.Core.Hardware.Definition;
-using Zenrovio.Shared.Configuration.Hardware;
-using Zenrovio.Hia.Audiology.Storage;
-using Zenrovio.Inspire.Controls.General.Graph.WPF;
-using Zenrovio.Inspire.Shared.Configuration.Hardware;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf
 {

@@ -8,7 +8,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.Remoting.UserInput;
 using Zenrovio.Inspire.FittingViews.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate;
 using Zenrovio.Inspire.GlobalViews.WPF.Toast;
@@ -59,7 +58,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             // None and Unknown both mean there is no side to warn about, so the message appears
             // only for a real side.
             Side cannotPerformUpgradeSide = PUViewModel.CannotPerformUpgradeSide;
-            if (cannotPerformUpgradeSide != Side.None && cannotPerformUpgradeSide != Side.Unknown)
+            if (cannotPerformUpgradeSide != Side.None && cannotPerformUpgradeSide != Side.Undefined)
             {
                 InspireController.Instance.DisplayCannotPerformUpgrade("", PUViewModel.CannotPerformUpgradeSide);
             }

@@ -9,15 +9,9 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Main.Dialogs;
 using System.Windows;
-using Zenrovio.Inspire.Controls.General.PreferencesAccess;
 using Zenrovio.Inspire.Main.MediaPlayer;
-using Zenrovio.Inspire.SoundEnvironments;
-using Zenrovio.Framework.Hearing.Core.Hardware.Definition;
-using Zenrovio.Shared.Configuration.Hardware;
-using Zenrovio.Hia.Audiology.Storage;
 using System.Windows.Controls;
 using Zenrovio.Inspire.FittingViews.WPF.RealTime;
-using Zenrovio.Inspire.Shared.Configuration.Hardware;
 using Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf

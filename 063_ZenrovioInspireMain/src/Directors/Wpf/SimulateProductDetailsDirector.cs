@@ -4,7 +4,6 @@ using Zenrovio.Hia.Fitting.ProductSelection;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView;
 using Zenrovio.Inspire.OfficeSystem;
-using UNITOOL;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf
 {

@@ -12,6 +12,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Main.FittingPanels;
 using InspireStringEnums;
+using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf
 {

@@ -1,12 +1,8 @@
-using AudiologyCalculations;
-using FMOD;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 using Zenrovio.Inspire.Controls.General.WPF;
-using Zenrovio.Inspire.Framework.Cloud.Remoting;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
@@ -781,7 +777,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 var fittingInstrument = Controller.Model.FittingDataManager.GetInstrument(side);
                 // Tinnitus sessions require a different feature than regular sessions, so a side
                 // can be valid in one mode and not in the other.
-                AudiologyFeature requiredSSAudiologyFeature = this.IsTinnitusSoundPoint? AudiologyFeature.SoundPoint_Tinnitus : AudiologyFeature.SoundPoint;
+                AudiologyFeature requiredSSAudiologyFeature = this.IsTinnitusSoundPoint? AudiologyFeature.SoundPointTinnitus : AudiologyFeature.SoundPoint;
                 if (fittingInstrument.Instrument.Definition.SupportsAudiologyFeature(requiredSSAudiologyFeature))
                 {
                     SubjectiveSpaceValidSides.Add(fittingInstrument.Side);
@@ -1081,10 +1077,10 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // The name reads the other way; the code gives this result.
                 return !(((Controller.FittingModel.FittingDataManager.GetInstrument(Side.Left).Instrument != null) &&
                         (Controller.FittingModel.FittingDataManager.GetInstrument(Side.Left).Source ==
-                         FittingInstrumentSource.Simulated)) ||
+                         FittingInstrumentSource.Simulation)) ||
                         ((Controller.FittingModel.FittingDataManager.GetInstrument(Side.Right).Instrument != null) &&
                         (Controller.FittingModel.FittingDataManager.GetInstrument(Side.Right).Source ==
-                         FittingInstrumentSource.Simulated)));
+                         FittingInstrumentSource.Simulation)));
             }
         }
 
@@ -1111,7 +1107,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                     Controller.CommServices.GetInterface<ITimeConstantsServices>().SetAidToFastTimeConstants(side);
                 }
 
-                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.Simulated)
+                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.Simulation)
                 {
                     Controller.Model.FittingDataManager.RealTimeManager.StartRealTimeForSoundCalibration(side);
                 }
@@ -1128,7 +1124,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // never changed them.
                 Controller.CommServices.GetInterface<ITimeConstantsServices>().RestoreAidToOriginalTimeConstants(side);
 
-                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.Simulated)
+                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.Simulation)
                 {
                     Controller.Model.FittingDataManager.RealTimeManager.StopRealTimeForSoundCalibration(side);
                 }

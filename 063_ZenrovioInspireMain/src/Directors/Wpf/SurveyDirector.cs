@@ -9,7 +9,6 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Controls.General.WPF.Behaviors;
@@ -21,16 +20,11 @@ using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.CounselingTools;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.Framework.WaveForm;
-using Zenrovio.Inspire.Framework.WaveForm.WPF;
 using Zenrovio.Inspire.FittingViews.WPF;
-using Zenrovio.Inspire.FittingViews.WPF.BinauralFitting;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Inspire.TechnicalToolbox;
 using Zenrovio.Inspire.Main;
-using Zenrovio.Inspire.Main.Views.Wpf;
 using Zenrovio.Inspire.Cloud.Remoting;
-using Zenrovio.Hia.Cloud.Data.Structures;
-using Zenrovio.Inspire.Controls.BalloonWindow;
 using Zenrovio.Inspire.FittingViews.WPF.Survey;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf

@@ -8,6 +8,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Main.FittingPanels;
 using InspireStringEnums;
+using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf
 {

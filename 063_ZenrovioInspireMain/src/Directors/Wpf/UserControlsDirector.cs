@@ -1,13 +1,10 @@
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Windows;
-using Zenrovio.Inspire.Connector.Instrument;
-using Zenrovio.Inspire.FittingViews.WPF.Menu;
 using Zenrovio.Inspire.FittingViews.WPF.UserControls;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Main.MenuItems;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;

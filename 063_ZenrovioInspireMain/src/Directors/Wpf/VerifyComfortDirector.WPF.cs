@@ -16,6 +16,7 @@ using Zenrovio.Inspire.Framework.Communications;
 using InspireStringEnums;
 using Zenrovio.Shared.Controls.WPF;
 using CustomMessageBoxIcon = Zenrovio.Inspire.Framework.CustomMessageCore.CustomMessageBoxIcon;
+using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 
 
 
@@ -373,7 +374,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             this.State.ShowingMonauralOnlyScreen = false;
 
             // Reset no matter what instrument change event may occur
-            _sideThatWasActiveUponEnteringVerifyLoudness = Side.Neither;
+            _sideThatWasActiveUponEnteringVerifyLoudness = Side.None;
 
             // Passing the default graph type returns the WPF graphs from the verify comfort view
             // to the normal view.
@@ -469,7 +470,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 	                return Side.Right;
 	            }
 
-	            return Side.Neither;
+	            return Side.None;
 	        }
 	    }
 
@@ -763,7 +764,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             // box is shown instead.
             Side side = GetLiveOrCloudSide(this.State);
 
-	        if (side != Side.Neither)
+	        if (side != Side.None)
 	        {
 	            // Empty arrays are replaced by the decorator through ref; if they stay empty
 	            // nothing is played.
@@ -771,7 +772,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 
 	            double[] levels = new double[0];
 
-	            LevelUnit units = LevelUnit.Hl;
+	            LevelUnit units = LevelUnit.HL;
 
 	            _sideDecorators[this.State.CurrentSide].PrepareToPlayTones(isPlayDirectionWest,
 	                ref frequencies, ref levels);

@@ -128,7 +128,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
 		/// <summary>
 		/// Called when a sub-operation has retrieved data.
 		/// </summary>
-		private void MeasurementOp_DataReceived(IRemOperation sender, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.INPUT_AVG_LEVEL, bool isVerificationMeasurement = false, SortedList<int, double> speechRegionLower = null, SortedList<int, double> speechRegionUpper = null)
+		private void MeasurementOp_DataReceived(IRemOperation sender, Side side, SortedList<int, double> dataPoints, int inputLevel, InputLevel level = InputLevel.Average, bool isVerificationMeasurement = false, SortedList<int, double> speechRegionLower = null, SortedList<int, double> speechRegionUpper = null)
 		{
 			// Validation is decided by membership in ValidationMeasurementOperations, so the flag
 			// the sub-operation passes is ignored here.
@@ -290,19 +290,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
 			{
 				// Test numbers follow the levels measured: with soft enabled, soft is test 1 and
 				// average test 2; without it, average is test 1.
-				AddMeasurement(InputLevel.INPUT_SOFT_LEVEL, testNumber: testNumber, validation: false);
-				AddMeasurement(InputLevel.INPUT_SOFT_LEVEL, testNumber: testNumber, validation: true);
+				AddMeasurement(InputLevel.Soft, testNumber: testNumber, validation: false);
+				AddMeasurement(InputLevel.Soft, testNumber: testNumber, validation: true);
 				testNumber++;
 			}
 
-			AddMeasurement(InputLevel.INPUT_AVG_LEVEL, testNumber: testNumber, validation: false);
-			AddMeasurement(InputLevel.INPUT_AVG_LEVEL, testNumber: testNumber, validation: true);
+			AddMeasurement(InputLevel.Average, testNumber: testNumber, validation: false);
+			AddMeasurement(InputLevel.Average, testNumber: testNumber, validation: true);
 			testNumber++;
 
 			if (MeasureLoud)
 			{
-				AddMeasurement(InputLevel.INPUT_LOUD_LEVEL, testNumber: testNumber, validation: false);
-				AddMeasurement(InputLevel.INPUT_LOUD_LEVEL, testNumber: testNumber, validation: true);
+				AddMeasurement(InputLevel.Loud, testNumber: testNumber, validation: false);
+				AddMeasurement(InputLevel.Loud, testNumber: testNumber, validation: true);
 				testNumber++;
 			}
 

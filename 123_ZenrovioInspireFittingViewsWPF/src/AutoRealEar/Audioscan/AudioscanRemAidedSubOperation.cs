@@ -88,7 +88,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
 			// adjust sides if they need adjustment for verifit (i.e. verifit doesn't allow measuring two ears together)
 			Side[] sides = { Tool.Side };
 			// On a Verifit a bilateral request is run as two measurements, left then right.
-			if (Tool.Equipment.model.label == "Verifit") {if (Tool.Side == Side.Bilateral) { sides = new[] { Side.Left, Side.Right }; } }
+			if (Tool.Equipment.model.label == "Verifit") {if (Tool.Side == Side.Binaural) { sides = new[] { Side.Left, Side.Right }; } }
 
 			foreach (var side0 in sides)
 			{

@@ -188,7 +188,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
                                 break;
                         }
                         break;
-                    case Zenrovio.Hia.Audiology.FittingFormula.NAL_NL1:
+                    case Zenrovio.Hia.Audiology.FittingFormula.NALNonlinear:
                         FittingFormula = VF_Formula_Key_NALNL1;
                         break;
                     case Zenrovio.Hia.Audiology.FittingFormula.NAL_NL2:
@@ -421,7 +421,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
             AutoRealEarHelper.LogMessage("AudioscanRemTool.SetClient: Stimulus = " + stimulus.key);
 
             CalculateTargets(stimulus, InputLevel.Soft);
-            CalculateTargets(stimulus, InputLevel.Medium);
+            CalculateTargets(stimulus, InputLevel.Average);
             CalculateTargets(stimulus, InputLevel.Loud);
         }
 
@@ -591,7 +591,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
             }
             else
             {
-                SidesCalibrated = Side.Unknown;
+                SidesCalibrated = Side.Undefined;
             }
         }
 

@@ -133,8 +133,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
         AddMeasurement(InputLevel.Soft, true);
       }
 
-      AddMeasurement(InputLevel.Medium);
-      AddMeasurement(InputLevel.Medium, true);
+      AddMeasurement(InputLevel.Average);
+      AddMeasurement(InputLevel.Average, true);
 
       if (MeasureLoud)
       {
@@ -224,7 +224,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
 
     private void MeasurementOp_DataReceived(
       IRemOperation sender, Side side, SortedList<int, double> dataPoints, int inputLevel,
-      InputLevel level = InputLevel.Medium, bool isVerificationMeasurement = false,
+      InputLevel level = InputLevel.Average, bool isVerificationMeasurement = false,
       SortedList<int, double> speechRegionLower = null, SortedList<int, double> speechRegionUpper = null)
     {
       // The extra speech-region arguments are not forwarded; the verification flag is derived from

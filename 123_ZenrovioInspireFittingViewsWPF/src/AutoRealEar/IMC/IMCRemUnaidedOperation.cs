@@ -78,7 +78,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
 			// The measurement runs at the average input level only, and data is reported against
 			// that same level in OnData.
 			IMCTool.SetMeasurementConditions(TMeasurementIdentification.IM_REAL_EAR,
-				IMCTool.InputLevels[Hia.Audiology.InputLevel.INPUT_AVG_LEVEL],
+				IMCTool.InputLevels[Hia.Audiology.InputLevel.Average],
 				TSignalType.IM_SIGNAL_SIGNAL_2, 5);
 
 			object obj = null;
@@ -106,7 +106,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
 			if (data.Status == DataReadyType.IM_DATA_READY_ERROR)
 			{
 				string error = data.StatusText;
-				End(error, InSituSignal);
+				End(error, new WaitHandle[] { InSituSignal });
 				return;
 			}
 
@@ -120,7 +120,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
 					var points = GetDataPoints(data, true);
 
 					// raise event and complete
-					DataReceived?.Invoke(this, IMCTool.ConvertSide(data.Side), points, IMCTool.InputLevels[InputLevel.INPUT_AVG_LEVEL]);
+					DataReceived?.Invoke(this, IMCTool.ConvertSide(data.Side), points, IMCTool.InputLevels[InputLevel.Average]);
 				}
 				return;
 			}

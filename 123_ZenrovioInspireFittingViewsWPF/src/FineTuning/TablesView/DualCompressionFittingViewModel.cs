@@ -1,7 +1,7 @@
 namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
 {
     using global::InspireStringEnums;
-    using LassoTracker;
+    using static LassoTracker;
     using Zenrovio.DataTracking;
     using Zenrovio.Hia.Audiology;
     using Zenrovio.Hia.Audiology.Instrument;
@@ -277,7 +277,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                             // Only the MaxOutput row reads the channel's MaxOutput adjustment to
                             // flag cells in the OCL-plus zone; the other curve rows only get
                             // rounded values.
-                            var adjustment = memory.Channels[index].Adjustments[nameof(DynamicStrings.MaxOutput)];
+                            var adjustment = memory.Channels[index].Adjustments["MaxOutput"];
                             cell.InOclPlusRange = FineTuningViewModel.IsInOCLPlusZone(instrument, adjustment as IMaxOutputAdjustment);
                         }
                         index++;

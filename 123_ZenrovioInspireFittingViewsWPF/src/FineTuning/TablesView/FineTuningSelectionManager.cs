@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 // the mediator.
                 vm.SelectedChanged += OnSelectedChanged;
 
-                vm = new CellGroupSelectionInfo(CurveInputLevel.Average, false, false, centerFreqsPerGroup, lowFreqsPerGroup, highFreqsPerGroup);
+                vm = new CellGroupSelectionInfo(CurveInputLevel.Medium, false, false, centerFreqsPerGroup, lowFreqsPerGroup, highFreqsPerGroup);
                 AverageGroupsSelectionInfoList.Add(vm);
                 AverageCellSelectionInfoList.AddRange(vm.CellSelectionInfos);
                 vm.SelectedChanged += OnSelectedChanged;
@@ -191,7 +191,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 case CurveInputLevel.Soft:
                     groupList = SoftGroupsSelectionInfoList;
                     break;
-                case CurveInputLevel.Average:
+                case CurveInputLevel.Medium:
                     groupList = AverageGroupsSelectionInfoList;
                     break;
                 case CurveInputLevel.Loud:
@@ -223,7 +223,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             switch (cil)
             {
                 case CurveInputLevel.Soft: return SoftCellSelectionInfoList;
-                case CurveInputLevel.Average: return AverageCellSelectionInfoList;
+                case CurveInputLevel.Medium: return AverageCellSelectionInfoList;
                 case CurveInputLevel.Loud: return LoudCellSelectionInfoList;
                 case CurveInputLevel.MaxOutput: return MaxOutputCellSelectionInfoList;
                 default: throw new InvalidOperationException();
@@ -282,7 +282,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             switch (cil)
             {
                 case CurveInputLevel.Loud: return LoudGroupsSelectionInfoList;
-                case CurveInputLevel.Average: return AverageGroupsSelectionInfoList;
+                case CurveInputLevel.Medium: return AverageGroupsSelectionInfoList;
                 case CurveInputLevel.Soft: return SoftGroupsSelectionInfoList;
                 case CurveInputLevel.MaxOutput: return MaxOutputGroupsSelectionInfoList;
                 default: throw new InvalidOperationException();
@@ -317,10 +317,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             // MaxOutput is excluded both from this check and from the toggle below.
             bool selected =
                 !IsRowFullySelected(CurveInputLevel.Loud) ||
-                !IsRowFullySelected(CurveInputLevel.Average) ||
+                !IsRowFullySelected(CurveInputLevel.Medium) ||
                 !IsRowFullySelected(CurveInputLevel.Soft);
             foreach (CurveInputLevel cil in new List<CurveInputLevel>
-                { CurveInputLevel.Loud, CurveInputLevel.Average, CurveInputLevel.Soft }) {
+                { CurveInputLevel.Loud, CurveInputLevel.Medium, CurveInputLevel.Soft }) {
                 foreach (CellGroupSelectionInfo vm in GetGroupSelectionInfoListFromInputLevel(cil)) {
                     foreach (CellSelectionInfo cell in vm.CellSelectionInfos) {
                         cell.Selected = selected;
@@ -346,7 +346,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             }
             // The first level with any hard-selected cell wins, in the order Loud, Average, Soft,
             // MaxOutput. Selections spread over several levels report only the first one.
-            foreach (CurveInputLevel cil1 in new List<CurveInputLevel> { CurveInputLevel.Loud, CurveInputLevel.Average, CurveInputLevel.Soft, CurveInputLevel.MaxOutput })
+            foreach (CurveInputLevel cil1 in new List<CurveInputLevel> { CurveInputLevel.Loud, CurveInputLevel.Medium, CurveInputLevel.Soft, CurveInputLevel.MaxOutput })
             {
                 //ChannelVMs only return true for IsHardSelected iff all of its cells are selected.
                 if (GetAllCellSelectionInfosForInputLevel(cil1).Any(csi => { return csi.IsHardSelected(); }))

@@ -388,7 +388,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             // belong to no gog. Such a group still gets a cell grid lookup in
             // CreateGridsForColumns, where _groupToGridMap has no entry for it and the lookup
             // throws.
-            IEnumerator<Zenrovio.Inspire.FittingViews.WPF.IColumnGroup> groups = this.Groups.GetEnumerator();
+            IEnumerator<IColumnGroup> groups = this.Groups.GetEnumerator();
             foreach (IGog gog in this.Gogs)
             {
                 List<IColumnGroup> gogGroups = new List<IColumnGroup>();

@@ -210,52 +210,52 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
     {
       ((FineTuningTablesViewModel)DataContext).FineTuningSelectionManager.HoverSelectionChangesOnlyFlag = true;
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.LOUD, true);
+        CurveInputLevel.Loud, true);
     }
 
     private void LoudButton_MouseLeave(object sender, MouseEventArgs e)
     {
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.LOUD, false);
+        CurveInputLevel.Loud, false);
     }
 
     private void AverageButton_MouseEnter(object sender, MouseEventArgs e)
     {
       ((FineTuningTablesViewModel)DataContext).FineTuningSelectionManager.HoverSelectionChangesOnlyFlag = true;
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.AVERAGE, true);
+        CurveInputLevel.Medium, true);
     }
 
     private void AverageButton_MouseLeave(object sender, MouseEventArgs e)
     {
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.AVERAGE, false);
+        CurveInputLevel.Medium, false);
     }
 
     private void SoftButton_MouseEnter(object sender, MouseEventArgs e)
     {
       ((FineTuningTablesViewModel)DataContext).FineTuningSelectionManager.HoverSelectionChangesOnlyFlag = true;
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.SOFT, true);
+        CurveInputLevel.Soft, true);
     }
 
     private void SoftButton_MouseLeave(object sender, MouseEventArgs e)
     {
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.SOFT, false);
+        CurveInputLevel.Soft, false);
     }
 
     private void MaxOutputButton_MouseEnter(object sender, MouseEventArgs e)
     {
       ((FineTuningTablesViewModel)DataContext).FineTuningSelectionManager.HoverSelectionChangesOnlyFlag = true;
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.MAXOUTPUT, true);
+        CurveInputLevel.MaxOutput, true);
     }
 
     private void MaxOutputButton_MouseLeave(object sender, MouseEventArgs e)
     {
       ((DualCompressionFittingViewModel)((FrameworkElement)sender).DataContext).HoverSelectAllCellsOnRow(
-        CurveInputLevel.MAXOUTPUT, false);
+        CurveInputLevel.MaxOutput, false);
     }
 
    

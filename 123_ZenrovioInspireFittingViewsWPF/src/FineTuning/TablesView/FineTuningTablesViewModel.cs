@@ -51,7 +51,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             NavCommands = navCommands;
             SelectionInProgressRefCountMap.Add(CurveInputLevel.Soft, 0);
             SelectionInProgressRefCountMap.Add(CurveInputLevel.Medium, 0);
-            SelectionInProgressRefCountMap.Add(CurveInputLevel.Average, 0);
+            SelectionInProgressRefCountMap.Add(CurveInputLevel.Medium, 0);
             SelectionInProgressRefCountMap.Add(CurveInputLevel.Loud, 0);
         }
 
@@ -237,7 +237,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             // and must not rebuild the table selection, so a nested call returns at once.
             if (SelectionInProgressRefCountMap[CurveInputLevel.Soft] > 0 ||
                 SelectionInProgressRefCountMap[CurveInputLevel.Medium] > 0 ||
-                SelectionInProgressRefCountMap[CurveInputLevel.Average] > 0 ||
+                SelectionInProgressRefCountMap[CurveInputLevel.Medium] > 0 ||
                 SelectionInProgressRefCountMap[CurveInputLevel.Loud] > 0)
             {
                 return;
@@ -248,7 +248,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             // zero.
             SelectionInProgressRefCountMap[CurveInputLevel.Soft]++;
             SelectionInProgressRefCountMap[CurveInputLevel.Medium]++;
-            SelectionInProgressRefCountMap[CurveInputLevel.Average]++;
+            SelectionInProgressRefCountMap[CurveInputLevel.Medium]++;
             SelectionInProgressRefCountMap[CurveInputLevel.Loud]++;
 
             Dictionary<CurveInputLevel, List<FrequencyHighlightRange>> highlightRanges;
@@ -313,7 +313,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             }
             SelectionInProgressRefCountMap[CurveInputLevel.Soft]--;
             SelectionInProgressRefCountMap[CurveInputLevel.Medium]--;
-            SelectionInProgressRefCountMap[CurveInputLevel.Average]--;
+            SelectionInProgressRefCountMap[CurveInputLevel.Medium]--;
             SelectionInProgressRefCountMap[CurveInputLevel.Loud]--;
         }
         private void FineTuningSelectionManager_SelectedChanged()
@@ -415,7 +415,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         /// converters depend on keeping the same length and order.
         /// </summary>
         static readonly List<string> _adjustmentNamesForEachInputLevel = new List<string>() { "GSoft", "Band", "GLoud", "MaxOutput" };
-        static readonly List<CurveInputLevel> _curveInputLevels = new List<CurveInputLevel>() { CurveInputLevel.Soft, CurveInputLevel.Medium, CurveInputLevel.Average, CurveInputLevel.Loud };
+        static readonly List<CurveInputLevel> _curveInputLevels = new List<CurveInputLevel>() { CurveInputLevel.Soft, CurveInputLevel.Medium, CurveInputLevel.Medium, CurveInputLevel.Loud };
         static private CurveInputLevel ConvertAdjustmentNameToCIL(string adjName)
         {
             int i = 0;
@@ -942,7 +942,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 // echo, as in UpdateCurvesWithCurrentHighlightRanges.
                 SelectionInProgressRefCountMap[CurveInputLevel.Soft]++;
                 SelectionInProgressRefCountMap[CurveInputLevel.Medium]++;
-                SelectionInProgressRefCountMap[CurveInputLevel.Average]++;
+                SelectionInProgressRefCountMap[CurveInputLevel.Medium]++;
                 SelectionInProgressRefCountMap[CurveInputLevel.Loud]++;
                 PreviewableCommand previewedUpDownCommand = (PreviewableCommand)o;
                 Side sideToSetTable = Side.Left;
@@ -1018,7 +1018,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
 
                 SelectionInProgressRefCountMap[CurveInputLevel.Soft]--;
                 SelectionInProgressRefCountMap[CurveInputLevel.Medium]--;
-                SelectionInProgressRefCountMap[CurveInputLevel.Average]--;
+                SelectionInProgressRefCountMap[CurveInputLevel.Medium]--;
                 SelectionInProgressRefCountMap[CurveInputLevel.Loud]--;
             }
         }

@@ -17,7 +17,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         private readonly bool isCr1;
         private readonly bool isCr2;
 
-        public InputLevelModel(CurveInputLevel curveInputLevel, IEnumerable<SingleCellModel> cells, bool isCr1, bool isCr2)
+        public InputLevelModel(CurveInputLevel curveInputLevel, IEnumerable<SingleCellModel> cells, bool isCr1 = false, bool isCr2 = false)
         {
             this.curveInputLevel = curveInputLevel;
             // The sequence is kept as given, not copied, so a lazy source is enumerated again on

@@ -196,17 +196,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                                 IUpDownAdjustment adj;
                                 switch (cellSI.CurveInputLevel)
                                 {
-                                    case Zenrovio.Inspire.Framework.FittingLogicCore.CurveInputLevel.LOUD: // Loud
+                                    case Zenrovio.Inspire.Framework.FittingLogicCore.CurveInputLevel.Loud: // Loud
                                         adj = (IUpDownAdjustment)chan.LoudFineTuningAdjustment;
                                         _selectedAdjustments.Add(adj);
                                         ((IPositionAdjustment)adj).PositionChangeAttempted += OnPositionChangeAttempted;
                                         break;
-                                    case Zenrovio.Inspire.Framework.FittingLogicCore.CurveInputLevel.SOFT:
+                                    case Zenrovio.Inspire.Framework.FittingLogicCore.CurveInputLevel.Soft:
                                         adj = (IUpDownAdjustment)chan.SoftFineTuningAdjustment;
                                         _selectedAdjustments.Add(adj);
                                         ((IPositionAdjustment)adj).PositionChangeAttempted += OnPositionChangeAttempted;
                                         break;
-                                    case Zenrovio.Inspire.Framework.FittingLogicCore.CurveInputLevel.AVERAGE:
+                                    case Zenrovio.Inspire.Framework.FittingLogicCore.CurveInputLevel.Medium:
                                         // The average level exists only on dual compression
                                         // channels; the cast throws for any other channel type.
                                         adj = (IUpDownAdjustment)((IDualCompressionChannel)chan).AverageFineTuningAdjustment;

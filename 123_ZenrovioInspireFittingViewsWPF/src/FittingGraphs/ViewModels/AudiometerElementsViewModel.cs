@@ -208,7 +208,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
             {
                 // SortedList.Add throws on a duplicate key, so each curve must hold at most one
                 // point per frequency and type.
-                curve.Where(p => p.Value.AudiogramPointType == pointType).ForEach(p => values.Add(p.Key, p.Value.Value));
+                curve.Where(p => p.Value.AudiogramPointType == pointType).ToList().ForEach(p => values.Add(p.Key, p.Value.Value));
             }
 
             return values;
@@ -293,7 +293,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
         {
             get
             {
-                return _primaryInSituCurveMode == InSituAudiometerManager.PrimaryInSituCurveMode.AudiometricThresholdLevel;
+                return _primaryInSituCurveMode == InSituAudiometerManager.PrimaryInSituCurveMode.ATLCurve;
             }
         }
 
@@ -301,7 +301,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
         {
             get
             {
-                return _primaryInSituCurveMode == InSituAudiometerManager.PrimaryInSituCurveMode.UncomfortableLoudnessLevel;
+                return _primaryInSituCurveMode == InSituAudiometerManager.PrimaryInSituCurveMode.UCLCurve;
             }
         }
 
@@ -309,7 +309,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
         {
             get
             {
-                return _primaryInSituCurveMode == InSituAudiometerManager.PrimaryInSituCurveMode.BoneConductionLevel;
+                return _primaryInSituCurveMode == InSituAudiometerManager.PrimaryInSituCurveMode.BCLCurve;
             }
         }
 

@@ -186,7 +186,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
             // experience levels view. Each route logs its own tracking event.
             if (FittingInstrument.Instrument.Definition.SupportsAudiologyFeature(Hia.Audiology.Definition.AudiologyFeature.LureAutoAcclimatization))
             {
-                AppController.Instance.NavigateToFitting(FittingViewType.AutoAcc);
+                AppController.Instance.NavigateToFitting(FittingViewType.AutoAcclimatization);
                 TrackData.TrackAutoAccGraphLinkClicked();
             }
             else

@@ -374,7 +374,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
 			_memoryIndex = _singleAdjustment.ParentChannel.ParentMemory.MemoryIndex;
 		}
 
-		private void Model_ModelChanged(object sender, ModelChangedEventArgs e)
+		private void Model_ModelChanged(object sender, Zenrovio.Hia.Engineering.Instrument.ModelChangedEventArgs e)
 		{
 			// Model changes in other memories are ignored, so only this bar's memory triggers a
 			// Level refresh.

@@ -16,6 +16,7 @@ using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.Cloud.Remoting;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 using Zenrovio.Inspire.OfficeSystem;
 
 // ReSharper disable ExplicitCallerInfoArgument

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Zenrovio.DataVisualization.WPF4.Core;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.PatientTools;
 

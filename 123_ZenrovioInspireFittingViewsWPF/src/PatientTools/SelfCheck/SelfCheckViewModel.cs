@@ -12,7 +12,6 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Shared.Controls.WPF;
-using Zenrovio.InspireSupport;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools.SelfCheck
 {
@@ -99,8 +98,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools.SelfCheck
             bool rightHasBaseline = rightReceiverSupported && rightResult.BaselineCaptured;
             // A result needs a captured baseline and a diagnostics run that is not in the NotRun
             // state.
-            bool leftHasResult = leftReceiverSupported && leftResult.BaselineCaptured && leftResult.DiagnosticsCompletedState != ReceiverDiagnosticsCompletedState.NotRun;
-            bool rightHasResult = rightReceiverSupported && rightResult.BaselineCaptured && rightResult.DiagnosticsCompletedState != ReceiverDiagnosticsCompletedState.NotRun;
+            bool leftHasResult = leftReceiverSupported && leftResult.BaselineCaptured && leftResult.DiagnosticsCompletedState != DiagnosticsCompletedState.None;
+            bool rightHasResult = rightReceiverSupported && rightResult.BaselineCaptured && rightResult.DiagnosticsCompletedState != DiagnosticsCompletedState.None;
 
             SelfCheckResults.Add(new SelfCheckResult
             {
@@ -292,7 +291,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools.SelfCheck
 					if (Zenrovio.Inspire.Framework.CustomMessageCore.SimpleCustomWpfMessageBox.Show(CreateMessage(this.CurrentSide, SelfCheckManager.HasBaseline(Side.Right), SelfCheckManager.HasBaseline(Side.Left)),
 							 UITranslator.GetString(InspireStringEnums.InspireStringKeys.Warning4Word),
 							 System.Windows.Forms.MessageBoxButtons.YesNo,
-							 CustomMessageBoxIcon.QuestionYesNo) == CustomMessageBoxResult.No)
+							 CustomMessageBoxIcon.Question) == CustomMessageBoxResult.No)
 					{
 						return;
 					}

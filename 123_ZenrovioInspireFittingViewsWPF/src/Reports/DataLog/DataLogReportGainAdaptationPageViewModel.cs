@@ -137,9 +137,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
             }
 
             GridVector quiet = new GridVector();
-            quiet.Values.Add(new GridVectorItem() { Value = GetSoundClassName(EnvironmentType.QuietEnvironment), IsHeader = true });
+            quiet.Values.Add(new GridVectorItem() { Value = GetSoundClassName(EnvironmentType.Quiet), IsHeader = true });
 
-            foreach (double value in AdjustGainAdaptationFeatureValues(dataLogMemory.QuietGainReductionPerChannel, EnvironmentType.QuietEnvironment, environmentPercentages))
+            foreach (double value in AdjustGainAdaptationFeatureValues(dataLogMemory.QuietGainReductionPerChannel, EnvironmentType.Quiet, environmentPercentages))
             {
                 // Rounded to a whole number with the default midpoint rounding (to even), so 2.5
                 // shows as "2".
@@ -161,15 +161,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
             }
 
             GridVector machine = new GridVector();
-            machine.Values.Add(new GridVectorItem() { Value = GetSoundClassName(EnvironmentType.MachineNoiseEnvironment), IsHeader = true });
-            foreach (double value in AdjustGainAdaptationFeatureValues(dataLogMemory.MachineNoiseGainReductionPerChannel, EnvironmentType.MachineNoiseEnvironment, environmentPercentages))
+            machine.Values.Add(new GridVectorItem() { Value = GetSoundClassName(EnvironmentType.MachineNoise), IsHeader = true });
+            foreach (double value in AdjustGainAdaptationFeatureValues(dataLogMemory.MachineNoiseGainReductionPerChannel, EnvironmentType.MachineNoise, environmentPercentages))
             {
                 machine.Values.Add(new GridVectorItem() { Value = Math.Round(value).ToString(System.Globalization.CultureInfo.CurrentCulture) });
             }
 
             GridVector windNoise = new GridVector();
-            windNoise.Values.Add(new GridVectorItem() { Value = GetSoundClassName(EnvironmentType.WindNoiseEnvironment), IsHeader = true });
-            foreach (double value in AdjustGainAdaptationFeatureValues(dataLogMemory.WindNoiseGainReductionPerChannel, EnvironmentType.WindNoiseEnvironment, environmentPercentages))
+            windNoise.Values.Add(new GridVectorItem() { Value = GetSoundClassName(EnvironmentType.TotalWindNoise), IsHeader = true });
+            foreach (double value in AdjustGainAdaptationFeatureValues(dataLogMemory.WindNoiseGainReductionPerChannel, EnvironmentType.TotalWindNoise, environmentPercentages))
             {
                 windNoise.Values.Add(new GridVectorItem() { Value = Math.Round(value).ToString(System.Globalization.CultureInfo.CurrentCulture) });
             }
@@ -208,15 +208,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
         {
             switch (environment)
             {
-                case EnvironmentType.QuietEnvironment:
+                case EnvironmentType.Quiet:
                     return UITranslator.GetString(InspireStringEnums.InspireStringKeys.Datalog_QuietEnvironmentAcronym);
                 case EnvironmentType.SpeechInNoiseEnvironment:
                     return UITranslator.GetString(InspireStringEnums.InspireStringKeys.Datalog_NoiseEnvironmentAcronym);
                 case EnvironmentType.BasicSpeechInNoise:
                     return _fittingInstrument.Instrument.GetTranslatedSynonym(Synonyms.SpeechInNoise);
-                case EnvironmentType.MachineNoiseEnvironment:
+                case EnvironmentType.MachineNoise:
                     return _fittingInstrument.Instrument.GetTranslatedSynonym(Synonyms.Machine);
-                case EnvironmentType.WindNoiseEnvironment:
+                case EnvironmentType.TotalWindNoise:
                     return UITranslator.GetString(InspireStringEnums.InspireStringKeys.WindAcronym);
                 default:
                     // Only the five sound classes built above have labels. Any other value throws.

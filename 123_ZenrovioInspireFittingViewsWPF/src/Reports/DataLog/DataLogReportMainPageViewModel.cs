@@ -309,7 +309,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
         {
             if (_fittingInstrument?.Instrument?.Has(AudiologyFeature.CbcStimulusUsage) == true)
             {
-                var dataLogMemory = GetDataLogMemoryV3(_fittingInstrument, MemoryType.Undefined);
+                var dataLogMemory = GetDataLogMemoryV3(_fittingInstrument, MemoryType.AllMemories);
                 if (dataLogMemory != null)
                 {
                     var stim = new UserStimulusData(_fittingInstrument);
@@ -323,7 +323,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
 
         private UserVolumeData CreateVolumeControlData()
         {
-            var datamem = GetDataLogMemory(_fittingInstrument, MemoryType.Undefined);
+            var datamem = GetDataLogMemory(_fittingInstrument, MemoryType.AllMemories);
             if (datamem != null)
             {
                 UserVolumeData volData;
@@ -720,7 +720,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                 IsHeader = true
             });
 
-            MemoryType memoryType = MemoryType.All;
+            MemoryType memoryType = MemoryType.AllMemories;
             bool enoughDataMeasuredInMemory = GetWasEnoughDataMeasuredInMemory(memoryType);
             int[] firmwareInputLevelPercentages = CalculateInputLevelPercentages(memoryType);
             // One cell per mapping, in the same order as the range headers. If the mappings count

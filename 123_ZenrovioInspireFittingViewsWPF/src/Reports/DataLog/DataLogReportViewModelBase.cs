@@ -77,7 +77,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
         protected MemoryType GetDataLogMemoryType(int? memoryIndex = null)
         {
             if (!memoryIndex.HasValue)
-                return MemoryType.Unknown;
+                return MemoryType.AllMemories;
 
             return (MemoryType)Enum.Parse(typeof(MemoryType), "Memory" + (memoryIndex + 1));
         }
@@ -142,15 +142,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
         {
             var types = new HashSet<EnvironmentType>();
 
-            foreach (MemoryType t in fittingInstrument.Instrument.Memories.Select(x => x.MemoryEnvironmentType))
+            foreach (int memoryIndex in fittingInstrument.Instrument.Memories.Select(x => x.MemoryIndex))
             {
                 foreach (var m in _featureEnvironmentMappings)
                 {
                     var envType = m.GetEnvironmentTypeToUse(fittingInstrument);
-                    if (envType == EnvironmentType.Unknown)
+                    if (envType == EnvironmentType.NotSet)
                         continue;
 
-                    if (m.IsSupported(fittingInstrument, t.GetMemoryIndex()))
+                    if (m.IsSupported(fittingInstrument, memoryIndex))
                     {
                         types.Add(envType);
                     }

@@ -55,7 +55,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             _slotBasedAccessoriesViewModel = slotBasedAccessoriesViewModel;
             _indicatorsViewModel = indicatorsViewModel;
             // Computed once at construction. Later changes to the instruments do not update it.
-            IsCustomStyle = Instruments?.Any(i => i.Instrument?.Definition?.AudiologyInstrumentConfig?.ProductType == ProductType.CustomDevice) ?? false;
+            IsCustomStyle = Instruments?.Any(i => i.Instrument?.Definition?.AudiologyInstrumentConfig.ProductType == ProductType.CustomDevice) ?? false;
             // Memory and levels headers are bold in every section text that shares this list.
             _textToBold = new List<string>
             {
@@ -165,7 +165,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
 
         private IEnumerable<IGestureViewModel> GetGestures(Side side)
         {
-            // Side.Both and Side.Neither fall through to the left gestures. A missing manager or
+            // Side.Both and Side.None fall through to the left gestures. A missing manager or
             // list becomes an empty sequence, so callers never see null.
             var gestures = side == Side.Right ? SelectionManager?.RightGestures : SelectionManager?.LeftGestures;
             return gestures ?? Enumerable.Empty<IGestureViewModel>();
@@ -1211,7 +1211,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
         {
             // Streaming text needs the ACC_AccessoryStreaming feature, the function offered, and a
             // streaming gesture assigned.
-            if (Instruments.Enumerate().Any(x => x.Instrument?.Has(AudiologyFeature.ACC_AccessoryStreaming) == true))
+            if (Instruments.Enumerate().Any(x => x.Instrument?.Has(AudiologyFeature.AccessoryStreaming) == true))
             {
                 if (SelectionManager?.Functions.Any(x => x.Category == UserControlCategory.AccessoryStream) == true &&
                 (GetGestures(Side.Right).Any(x => x.SelectedFunction.IsAccessoryStream()) ||
@@ -1309,7 +1309,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
         private bool SupportsAccessoryVolume()
         {
             //Accessory volume requires accessory streaming and accessory volume control
-            var supportsAccessoryStreaming = Instruments.Enumerate().Any(x => x.Instrument?.Has(AudiologyFeature.ACC_AccessoryStreaming) == true);
+            var supportsAccessoryStreaming = Instruments.Enumerate().Any(x => x.Instrument?.Has(AudiologyFeature.AccessoryStreaming) == true);
             var rightHasAccessoryVolume = GetGestures(Side.Right).Any(gesture => gesture.SelectedFunction.IsAccessoryVolumeControl());
             var leftHasAccessoryVolume = GetGestures(Side.Left).Any(gesture => gesture.SelectedFunction.IsAccessoryVolumeControl());
             var hasAccessoryVolume = rightHasAccessoryVolume || leftHasAccessoryVolume;
@@ -1677,7 +1677,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             if (productFamily.IsNightHawkProductFamily())
                 return PCTranslator.GetString("PC_PFSPRODUCTSELECTIONGROUP_88");
 
-            if (productFamily.IsMedtronicMedBoneProductFamily())
+            if (productFamily.IsPelvitixMedBoneProductFamily())
                 return PCTranslator.GetString("PC_PFSPRODUCTSELECTIONGROUP_86");
 
             if (productFamily.IsLionProductFamily())
@@ -1827,7 +1827,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
                 fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Both);
 
             // Neither adds no text. Both uses the shared wording. A single side names that side.
-            if (side != Side.Neither)
+            if (side != Side.None)
             {
                 if (newLine)
                 {

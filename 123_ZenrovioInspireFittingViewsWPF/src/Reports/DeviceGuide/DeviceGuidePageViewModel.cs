@@ -244,7 +244,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
                         defaultPath = "Halo_RIC13.jpg";
                     // This is a separate if, not else-if, so a family that matches both tests ends
                     // with the later image.
-                    if (productFamily.IsLionOrNightHawkProductFamily() || productFamily.IsMedtronicMedBoneProductFamily())
+                    if (productFamily.IsLionOrNightHawkProductFamily() || productFamily.IsPelvitixMedBoneProductFamily())
                         defaultPath = "Halo2_RIC13PB.jpg";
 
                     break;

@@ -45,7 +45,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
                 return DeviceGuidePageViewModel.DeviceGuideTranslator.GetString(InspireStringKeys.NoBinauralPairGiven);
             }
 
-            if (device.CrosBiCrosDeviceType == CrosBiCrosDeviceType.SingleInstrument)
+            if (device.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return DeviceGuidePageViewModel.DeviceGuideTranslator.GetString(InspireStringKeys.NoBinauralPairGiven);
             }
@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             {
                 return DeviceGuidePageViewModel.DeviceGuideTranslator.GetString(InspireStringKeys.HearingAidRecognition);
             }
-            if (device.CrosBiCrosDeviceType == CrosBiCrosDeviceType.SingleInstrument)
+            if (device.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return DeviceGuidePageViewModel.DeviceGuideTranslator.GetString(InspireStringKeys.HearingAidRecognition);
             }

@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             }
             // Without a one-sided microphone setup there is no side swap to describe, so the
             // generic text applies.
-            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return DeviceGuideTranslator.GetString(InspireStringKeys.DeviceGuidePairingInstructions);
             }
@@ -58,7 +58,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             // A CrosReceiver keeps its own side as the left slot; every other one-sided type puts
             // its own side in the right slot. For example, a CrosReceiver on the right gives left
             // slot Right and right slot Left.
-            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosReceiver)
+            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Receiver)
             {
                 leftDeviceSide = instrument.Side;
                 rightDeviceSide = instrument.Side.GetOppositeSide();
@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             {
                 return DeviceGuideTranslator.GetString(InspireStringKeys.DeviceGuideParisRemoteHeader);
             }
-            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return DeviceGuideTranslator.GetString(InspireStringKeys.DeviceGuideParisRemoteHeader);
             }

@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             // When both sides are fitted the left instrument is read, otherwise the right one. The
             // streaming mode is read only once, here, so later changes do not show until a new
             // instance is created.
-            IAudiologyInstrument instrument = context.CurrentSideProvider.CurrentSide == Side.Both
+            var instrument = context.CurrentSideProvider.CurrentSide == Side.Both
                 ? context.LeftInstrument
                 : context.RightInstrument;
             IAdjustment audioStreamingAdjustment = instrument.GetAdjustment("AudioStreamingMode");

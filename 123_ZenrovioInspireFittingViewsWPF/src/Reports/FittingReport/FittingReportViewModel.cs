@@ -390,8 +390,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             bool supportsKneepoint = memory.SupportsKneepoint();
             var controller = (Controller<FittingModel>)AppController.Instance.SessionController.FittingController;
             FittingModel fittingModel = controller.Model;
-            bool isRightSideContextValid = fittingModel.RightContext != null && fittingModel.RightContext.IsValidContext && fittingModel.RightContext.Instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.Tesla;
-            bool isLeftSideContextValid = fittingModel.LeftContext != null && fittingModel.LeftContext.IsValidContext && fittingModel.LeftContext.Instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.Tesla;
+            bool isRightSideContextValid = fittingModel.RightContext != null && fittingModel.RightContext.IsValidContext && fittingModel.RightContext.Instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.TeslaBased;
+            bool isLeftSideContextValid = fittingModel.LeftContext != null && fittingModel.LeftContext.IsValidContext && fittingModel.LeftContext.Instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.TeslaBased;
             // Right instruments read the right context and left instruments the left. Tesla
             // contexts never count as valid.
             bool isTheOtherSideContextValid = instrument.Side == Side.Right ? isRightSideContextValid : isLeftSideContextValid;
@@ -404,11 +404,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                 viewMode = sideContext.FittingDataManager.ViewMode;
             }
 
-            bool isTeslaOrFaraday = instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Tesla || instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Faraday;
-            bool isOpalTwo = instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Tatra100
+            bool isTeslaOrFaraday = instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.TeslaBased || instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Faraday;
+            bool isOpalTwo = instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Tatra1
                               && instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsOpalTwoProductFamily();
             bool isTatraTopazOrOpalOne = instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Hercules 
-                         || (instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Tatra100
+                         || (instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Tatra1
                              && instrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsOpalOneProductFamily());
                 
             List<ChannelsAdjustmentElement> channelSpecificValues = GetChannelSpecificValues(memory, instrument, supportsKneepoint, isTheOtherSideContextValid, viewMode, isTeslaOrFaraday, isOpalTwo, isTatraTopazOrOpalOne);
@@ -473,10 +473,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                 return channelInformation;
             }
 
-            int softInputLevel = instrument.Model.GetInputLevelFromEnum(InputLevel.LowLevel, memory.MemoryIndex);
-            int averageInputLevel = instrument.Model.GetInputLevelFromEnum(InputLevel.MidLevel, memory.MemoryIndex);
-            int loudInputLevel = instrument.Model.GetInputLevelFromEnum(InputLevel.HighLevel, memory.MemoryIndex);
-            int maxInputLevel = instrument.Model.GetInputLevelFromEnum(InputLevel.MaxOutputLevel, memory.MemoryIndex);
+            int softInputLevel = instrument.Model.GetInputLevelFromEnum(Zenrovio.Hia.Audiology.InputLevel.Soft, memory.MemoryIndex);
+            int averageInputLevel = instrument.Model.GetInputLevelFromEnum(Zenrovio.Hia.Audiology.InputLevel.Average, memory.MemoryIndex);
+            int loudInputLevel = instrument.Model.GetInputLevelFromEnum(Zenrovio.Hia.Audiology.InputLevel.Loud, memory.MemoryIndex);
+            int maxInputLevel = instrument.Model.GetInputLevelFromEnum(Zenrovio.Hia.Audiology.InputLevel.HeadRoom, memory.MemoryIndex);
 
             Dictionary<int, Curve> modelCurves = GetModelCurves(memory, instrument, useDefaults, defaultViewMode, softInputLevel, averageInputLevel, loudInputLevel, maxInputLevel);
 
@@ -560,7 +560,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         {
             switch (inputLevel.CurveInputLevel)
             {
-                case CurveInputLevel.Average:
+                case CurveInputLevel.Medium:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.InspireString_FittingReport_GAverage), averageInputLevel);
 
                 case CurveInputLevel.Loud:
@@ -572,7 +572,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                 case CurveInputLevel.Soft:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.InspireString_FittingReport_GSoft), softInputLevel);
 
-                case CurveInputLevel.Unknown:
+                case CurveInputLevel.None:
                     // Unknown input levels are compression-ratio rows, split into moderate and
                     // soft by the IsCr1 flag.
                     return IsModerateCompressionRatio(inputLevel) 
@@ -591,14 +591,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
 
         private static bool IsModerateCompressionRatio(InputLevelModel inputLevel)
         {
-            return inputLevel.CurveInputLevel == CurveInputLevel.Unknown && inputLevel.IsCr1;
+            return inputLevel.CurveInputLevel == CurveInputLevel.None && inputLevel.IsCr1;
         }
 
         private static string GetChannelAdjustmentElementId(InputLevelModel inputLevel)
         {
             switch (inputLevel.CurveInputLevel)
             {
-                case CurveInputLevel.Average:
+                case CurveInputLevel.Medium:
                     return ChannelSpecificValueNameAverage;
 
                 case CurveInputLevel.Loud:
@@ -610,7 +610,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                 case CurveInputLevel.Soft:
                     return ChannelSpecificValueNameSoft;
 
-                case CurveInputLevel.Unknown:
+                case CurveInputLevel.None:
                     return IsModerateCompressionRatio(inputLevel) ? "CompressionRatioModerate" : "CompressionRatioSoft";
 
                 default:
@@ -957,7 +957,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         {
             // CROS transmitters get no accessory section at all. Null, as opposed to an empty
             // list, is returned here.
-            if (instrument == null || instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.CrosTransmitter)
+            if (instrument == null || instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.Transmitter)
             {
                 return null;
             }
@@ -1115,7 +1115,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         private IEnumerable<LabelAndValue> GetOldIndicators(IAudiologyInstrument instrument)
         {
             // Memory-change and standby tones exist only on four-memory circuits.
-            bool isFourMemory = instrument.Definition.SupportsCircuitFeature(CircuitFeatures.FourMemoryDSP);
+            bool isFourMemory = instrument.Definition.SupportsCircuitFeature(CircuitFeatures.FourMemory);
             var beepToneIndicators = new List<LabelAndValue>
             {
                 GetIndicatorTonesMemoryChange(instrument, isFourMemory),
@@ -1247,7 +1247,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             return adj == null ? AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_Disabled) : adj.PerformanceString;
         }
 
-        private static LabelAndValue GetLabelAndValueForNullableBooleanViewModel(string label, BinauralNullableBooleanAdjustmentCompositeViewModel nullableBooleanViewModel, Side side = Side.NotSpecified)
+        private static LabelAndValue GetLabelAndValueForNullableBooleanViewModel(string label, BinauralNullableBooleanAdjustmentCompositeViewModel nullableBooleanViewModel, Side side = Side.Undefined)
         {
             var labelAndValue = new LabelAndValue { Label = label, Value = UITranslator.GetString(InspireStringKeys.InspireString_FittingReport_LabelAndValueTag) };
 
@@ -1269,13 +1269,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             return labelAndValue;
         }
 
-        private static bool TryGetNullableBooleanAdjustmentViewModel(BinauralNullableBooleanAdjustmentCompositeViewModel nullableBooleanViewModel, out INullableBooleanAdjustmentViewModel adjustmentViewModel, Side side = Side.NotSpecified)
+        private static bool TryGetNullableBooleanAdjustmentViewModel(BinauralNullableBooleanAdjustmentCompositeViewModel nullableBooleanViewModel, out INullableBooleanAdjustmentViewModel adjustmentViewModel, Side side = Side.Undefined)
         {
             adjustmentViewModel = null;
             // Other side values leave the view model null, so the Try methods return false.
             switch (side)
             {
-                case Side.NotSpecified:
+                case Side.Undefined:
                     adjustmentViewModel = nullableBooleanViewModel.ActiveAdjustment;
                     break;
                 case Side.Left:
@@ -1289,12 +1289,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             return adjustmentViewModel != null;
         }
 
-        private static bool TryGetBooleanAdjustmentViewModel(BinauralBooleanAdjustmentCompositeViewModel booleanViewModel, out IBooleanAdjustmentViewModel adjustmentViewModel, Side side = Side.NotSpecified)
+        private static bool TryGetBooleanAdjustmentViewModel(BinauralBooleanAdjustmentCompositeViewModel booleanViewModel, out IBooleanAdjustmentViewModel adjustmentViewModel, Side side = Side.Undefined)
         {
             adjustmentViewModel = null;
             switch (side)
             {
-                case Side.NotSpecified:
+                case Side.Undefined:
                     adjustmentViewModel = booleanViewModel.ActiveAdjustment;
                     break;
                 case Side.Left:
@@ -1308,12 +1308,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             return adjustmentViewModel != null;
         }
 
-        private static bool TryGetOptionAdjustmentViewModel(BinauralOptionAdjustmentCompositeViewModel booleanViewModel, out IOptionAdjustmentViewModel adjustmentViewModel, Side side = Side.NotSpecified)
+        private static bool TryGetOptionAdjustmentViewModel(BinauralOptionAdjustmentCompositeViewModel booleanViewModel, out IOptionAdjustmentViewModel adjustmentViewModel, Side side = Side.Undefined)
         {
             adjustmentViewModel = null;
             switch (side)
             {
-                case Side.NotSpecified:
+                case Side.Undefined:
                     adjustmentViewModel = booleanViewModel.ActiveAdjustment;
                     break;
                 case Side.Left:
@@ -1483,7 +1483,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             string value = null;
             switch (instrument.CrosBiCrosDeviceType)
             {
-                case CrosBiCrosDeviceType.CrosTransmitter:
+                case CrosBiCrosDeviceType.Transmitter:
                     value = AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_CrosDevice);
                     break;
 
@@ -1588,16 +1588,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                 case SelfCheckStatus.AutomaticOnly:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_MainStay_IndividualizedSelfCheck_Automatic);
 
-                case SelfCheckStatus.BaselineNotCaptured:
+                case SelfCheckStatus.NoBaselineExists:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_MainStay_IndividualizedSelfCheck_BaselineNotCaptured);
 
                 case SelfCheckStatus.ManualOnly:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_MainStay_IndividualizedSelfCheck_Manual);
 
-                case SelfCheckStatus.Off:
+                case SelfCheckStatus.Unavailable:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_MainStay_IndividualizedSelfCheck_Off);
 
-                case SelfCheckStatus.ResultsPending:
+                case SelfCheckStatus.BaselineExistsButNoResults:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_MainStay_IndividualizedSelfCheck_ResultsPending);
 
                 default:
@@ -1623,16 +1623,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                         case DiagnosticsCompletedState.AutomaticOnly:
                         case DiagnosticsCompletedState.ManualOnly:
                         case DiagnosticsCompletedState.NeitherAutomaticNorManual:
-                            return SelfCheckStatus.ResultsPending;
+                            return SelfCheckStatus.BaselineExistsButNoResults;
                     }
                 }
                 else
                 {
-                    return SelfCheckStatus.BaselineNotCaptured;
+                    return SelfCheckStatus.NoBaselineExists;
                 }
             }
 
-            return SelfCheckStatus.Off;
+            return SelfCheckStatus.Unavailable;
         }
 
         /// <summary>
@@ -1669,8 +1669,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                                                     {FittingFormula.DSL_DELTA, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_DSLDELTA)},
                                                     {FittingFormula.DSL_EN, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_DSLEN)},
                                                     {FittingFormula.LIBERTAN, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_LIBERTAN)},
-                                                    {FittingFormula.NAL, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_NAL)},
-                                                    {FittingFormula.NAL_NL1, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_NALNL1)},
+                                                    {FittingFormula.NAL_R, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_NAL)},
+                                                    {FittingFormula.NALNonlinear, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_NALNL1)},
                                                     {FittingFormula.NAL_NL2, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_NALNL2)},
                                                     {FittingFormula.NAL_NR_50DB, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_NALNR50)},
                                                     {FittingFormula.NAL_NR_65DB, AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_NALNR65)},
@@ -1706,7 +1706,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         {
             switch (type)
             {
-                case Client_Type.NOT_SET:
+                case Client_Type.None:
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_FittingReport_Unset);
 
                 case Client_Type.Pediatric:
@@ -1724,11 +1724,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         {
             if (instrument == null || instrument.Model == null)
             {
-                return Client_Type.NOT_SET;
+                return Client_Type.None;
             }
 
             // An explicitly set client type always wins over the age-derived one.
-            if (instrument.Model.CurrentClientType != Client_Type.NOT_SET)
+            if (instrument.Model.CurrentClientType != Client_Type.None)
             {
                 return instrument.Model.CurrentClientType;
             }
@@ -1758,7 +1758,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         {
             acousticConfiguration = null;
 
-            if (fi == null || !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.AcousticPlumbing))
+            if (fi == null || !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.AcousticOptions))
             {
                 return false;
             }
@@ -2031,7 +2031,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         {
             // Defaults to the false template. It becomes true only when every memory has feedback
             // cancellation always on; a mix of memories stays false.
-            feedbackCanceller = new LabelAndValue {Label = instrument.GetTranslatedSynonym(Synonyms.FC), Value = "false", TemplateName = FalseTemplateName};
+            feedbackCanceller = new LabelAndValue {Label = instrument.GetTranslatedSynonym(Synonyms.FBC), Value = "false", TemplateName = FalseTemplateName};
             if (!instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FeedbackCanceller))
             {
                 return false;
@@ -2221,7 +2221,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
         {
             stepSizeValue = string.Empty;
 
-            if (instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.AnalogRotaryVolumeControl)
+            if (instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.Analog)
             {
                 return false;
             }
@@ -2244,7 +2244,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             {
                 stepSizeValue = DisabledText;
             }
-            else if (instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.AnalogRotaryVolumeControl)
+            else if (instrument.VolumeControlManager.VolumeControlType == PhysicalVolumeControlType.Analog)
             {
                 stepSizeValue = UITranslator.GetString(InspireStringKeys.InspireString_FittingReport_LabelAndValueTag);
             }

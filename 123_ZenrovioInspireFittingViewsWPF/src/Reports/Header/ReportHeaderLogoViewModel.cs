@@ -46,7 +46,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.Header
 		public bool IsImageVisible
 		{
 			// Every option except Text shows an image, and the text lines are hidden in that case.
-			get { return _dataProvider.ReportHeaderSelectedOption != Framework.UserPreferencesLogicCore.ReportHeaderOptions.Text; }
+			get { return _dataProvider.ReportHeaderSelectedOption != Framework.UserPreferencesLogicCore.ReportHeaderOptions.UseText; }
 		}
 
 		public bool IsTextVisible
@@ -60,10 +60,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.Header
 			{
 				switch (_dataProvider.ReportHeaderSelectedOption)
 				{
-					case Framework.UserPreferencesLogicCore.ReportHeaderOptions.Manufacturer:
+					case Framework.UserPreferencesLogicCore.ReportHeaderOptions.UseManufacturerLogo:
 						return GetManufacturerLogo();
 
-					case Framework.UserPreferencesLogicCore.ReportHeaderOptions.Personalized:
+					case Framework.UserPreferencesLogicCore.ReportHeaderOptions.UsePersonalLogo:
 						return GetPersonalLogo();
 
 					default:

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using System.Drawing;
 using System.IO;
+using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore.ReportHeaderImageProvider;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Reports.Header
@@ -24,7 +25,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.Header
             // Only the Personal option produces an image; every other option returns null.
             ReportHeaderOptions selectedOption = dataProvider.ReportHeaderSelectedOption;
 
-            if (selectedOption == ReportHeaderOptions.Personal)
+            if (selectedOption == ReportHeaderOptions.UsePersonalLogo)
             {
                 returnValue = GetPersonalImage(dataProvider.ReportHeaderPersonalImageFilePath);
             }

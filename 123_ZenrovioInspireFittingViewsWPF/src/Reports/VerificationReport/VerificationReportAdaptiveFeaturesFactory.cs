@@ -196,10 +196,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.VerificationReport {
 
                 // Only the ON_INITIALIZED state adds the "initialized" suffix; every other state
                 // shows the plain performance string.
-                if (memory.FeedbackCancellationState == FeedbackCancellationState.ON_INITIALIZED) {
+                if (memory.FeedbackCancellationState == FeedbackCancellationState.InitializationSucceeded) {
                     fbcString = $"{fbcString} ({UITranslator.GetString(InspireStringEnums.InspireStringKeys.STR_SC_INITIALIZED)})";
                 }
-                _fbcFeature = new AdaptiveFeature(_ai.GetTranslatedSynonym(Synonyms.FeedbackCanceller), fbcString);
+                _fbcFeature = new AdaptiveFeature(_ai.GetTranslatedSynonym(Synonyms.FeedbackCancellerName), fbcString);
             }
         }
 

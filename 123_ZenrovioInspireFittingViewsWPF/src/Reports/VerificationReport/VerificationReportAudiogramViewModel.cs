@@ -26,17 +26,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.VerificationReport {
         /// <summary>
         /// Gets the <see cref="AC"/> curve as a <see cref="SortedList{F, O}"/>
         /// </summary>
-        public SortedList<int, double> ACCurve => GetAudiogramCurveAsSortedList("AC", AudiogramPointType.Response);
+        public SortedList<int, double> ACCurve => GetAudiogramCurveAsSortedList("AC", AudiogramPointType.Normal);
 
         /// <summary>
         /// Gets the <see cref="BC"/> curve as a <see cref="SortedList{F, O}"/>
         /// </summary>
-        public SortedList<int, double> BCCurve => GetAudiogramCurveAsSortedList("BC", AudiogramPointType.Response);
+        public SortedList<int, double> BCCurve => GetAudiogramCurveAsSortedList("BC", AudiogramPointType.Normal);
 
         /// <summary>
         /// Gets the <see cref="UCL"/> curve as a <see cref="SortedList{F, O}"/>
         /// </summary>
-        public SortedList<int, double> UCLCurve => GetAudiogramCurveAsSortedList("UCL", AudiogramPointType.Response);
+        public SortedList<int, double> UCLCurve => GetAudiogramCurveAsSortedList("UCL", AudiogramPointType.Normal);
 
         /// <summary>
         /// Gets the <see cref="AC"/> No Response curve as a <see cref="SortedList{F, O}"/>

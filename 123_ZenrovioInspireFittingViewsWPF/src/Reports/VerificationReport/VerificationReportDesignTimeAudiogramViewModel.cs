@@ -43,8 +43,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.VerificationReport {
         public string YAxis => "db (HL)";
 
         /// <summary>
-        /// <see cref="Side.All"/>
+        /// <see cref="Side.Binaural"/>
         /// </summary>
-        public Side Side => Side.All;
+        public Side Side => Side.Binaural;
     }
 }

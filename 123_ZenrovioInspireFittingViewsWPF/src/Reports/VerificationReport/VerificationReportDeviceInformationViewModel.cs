@@ -2,7 +2,6 @@ using System.Drawing;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.WPF;
-using Zenrovio.Shared.Controls.WPF.ExtensionMethods;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Reports.VerificationReport
 {

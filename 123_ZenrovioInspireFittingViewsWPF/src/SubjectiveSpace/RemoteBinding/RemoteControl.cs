@@ -420,6 +420,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
 
                                 // Call the static Resolve function of the DNSSDService class to discover the Socket ip and port of the remote.
                                 DNSSDEventManager serviceEventManager = new DNSSDEventManager();
+                                // The resolve gives the remote's port and protocol version, which the
+                                // connect below reads, before its address.
+                                serviceEventManager.ServiceResolved += (resolvedService, resolvedFlags, resolvedIfIndex, fullName, hostName, port, txtRecord) =>
+                                {
+                                    inRemoteService.FullName = fullName;
+                                    inRemoteService.HostName = hostName;
+                                    inRemoteService.Port = port;
+                                    inRemoteService.SupportsProtocolVersion = DoesRemoteSupportsProtocolVersion(txtRecord);
+                                };
                                 serviceEventManager.AddressFound += new _IDNSSDEvents_AddressFoundEventHandler((DNSSDService addressFoundService,
                                                                                                                 DNSSDFlags addressFoundFlags,
                                                                                                                 uint addressFoundIfIndex,

@@ -9,7 +9,6 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using InspireStringEnums;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using UITranslations = Zenrovio.Translation.UITranslations;
 
 using Zenrovio.Inspire.Framework.Remoting;
 using Zenrovio.Inspire.Cloud.Remoting;

@@ -63,7 +63,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.ConfigurationSection
             //Do the button that was functioning now go to X-Spot?
             if ((!vm.IsWireless &&
                  vm.CurrentSide.IsSideIncluded(vm.Side.GetOppositeSide())) || 
-                (functionType == FunctionType.RightRaiseLeftLower || functionType == FunctionType.Disabled))
+                (functionType == FunctionType.RightRaiseLeftLower || functionType == FunctionType.NA))
             {
                 //If so then find the other button in the same physical device as the original button in order to animate        
                 var gvm = vm.SelectionManager.GetGesture(vm.Side.GetOppositeSide(), vm.GestureType) as GestureViewModel;

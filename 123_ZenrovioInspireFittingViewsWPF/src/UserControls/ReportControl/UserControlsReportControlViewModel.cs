@@ -2,6 +2,7 @@ using System.ComponentModel.Composition;
 using Zenrovio.Shared.Controls.WPF;
 
 using Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection;
+using Zenrovio.Hia.Audiology.Instrument;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.ReportControl
 {

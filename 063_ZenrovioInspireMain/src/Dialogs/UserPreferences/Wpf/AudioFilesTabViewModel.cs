@@ -10,6 +10,7 @@ using Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore;
 
 namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 {
+    using ICommand = System.Windows.Input.ICommand;
     /// <summary>
     /// Represents the View Model for the Audio Files Tab on User Preferences
     /// <para>inherits from <see cref="TabViewModelBase"/></para>

@@ -19,6 +19,7 @@ using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 {
+    using ICommand = System.Windows.Input.ICommand;
     public class Verifit : PropertyChangedViewModel
     {
         #region "Data Fields"

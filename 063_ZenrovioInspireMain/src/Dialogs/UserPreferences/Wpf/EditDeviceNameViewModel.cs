@@ -7,6 +7,7 @@ using System.Windows.Input;
 
 namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 {
+    using ICommand = System.Windows.Input.ICommand;
     public class EditDeviceNameViewModel : PropertyChangedViewModel
     {
         /// <summary>

@@ -3,7 +3,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.WPF;
-using Zenrovio.Inspire.GlobalViews.WPF.UserControls.Wpf;
 using System;
 using System.Windows;
 using System.Windows.Controls;

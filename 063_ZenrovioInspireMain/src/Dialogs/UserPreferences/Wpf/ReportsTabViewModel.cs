@@ -10,7 +10,6 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
     using System.Windows.Input;
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
-    using Zenrovio.Inspire.Controls.General.WPF.Utilities.Property;
     using Zenrovio.Inspire.FittingViews.WPF.Reports.Header;
     using Zenrovio.Inspire.Framework.CustomMessageCore;
     using Zenrovio.Inspire.Framework.GlobalResources;

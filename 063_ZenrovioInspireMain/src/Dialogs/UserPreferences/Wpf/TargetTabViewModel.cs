@@ -643,7 +643,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             }
             set
             {
-                this.SetProperty(ref this._nalnl2Selected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.NALNL2)), () => this.NALNL2Selected);
+                this.SetProperty(ref this._nalnl2Selected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.NAL_NL2)), () => this.NALNL2Selected);
                 this.IsDirty = true;
             }
         }
@@ -653,7 +653,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         {
             get
             {
-                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.NALNL2);
+                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.NAL_NL2);
             }
         }
 
@@ -665,7 +665,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             }
             set
             {
-                this.SetProperty(ref this._nalnl1Selected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.NALNL1)), () => this.NALNL1Selected);
+                this.SetProperty(ref this._nalnl1Selected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.NALNonlinear)), () => this.NALNL1Selected);
                 this.IsDirty = true;
             }
         }
@@ -675,7 +675,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         {
             get
             {
-                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.NALNL1);
+                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.NALNonlinear);
             }
         }
 
@@ -687,7 +687,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             }
             set
             {
-                this.SetProperty(ref this._dslv5Selected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.DSLIO5)), () => this.DSLv5Selected);
+                this.SetProperty(ref this._dslv5Selected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.Dslio5Rule)), () => this.DSLv5Selected);
                 this.IsDirty = true;
             }
         }
@@ -697,7 +697,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         {
             get
             {
-                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.DSLIO5);
+                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.Dslio5Rule);
             }
         }
 
@@ -709,7 +709,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             }
             set
             {
-                this.SetProperty(ref this._nalrSelected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.NALR)), () => this.NALRSelected);
+                this.SetProperty(ref this._nalrSelected, (this.FittingFormula_CheckedChanged((bool)value, FittingFormula.NAL_R)), () => this.NALRSelected);
                 this.IsDirty = true;
             }
         }
@@ -719,7 +719,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         {
             get
             {
-                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.NALR);
+                return FittingFormulaListManager.Instance.AllFittingFormulas.Keys.Cast<FittingFormula>().Any(ff => ff == FittingFormula.NAL_R);
             }
         }
 

@@ -16,6 +16,7 @@ using Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using System.ComponentModel.Composition;
 using System.Windows.Threading;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 {

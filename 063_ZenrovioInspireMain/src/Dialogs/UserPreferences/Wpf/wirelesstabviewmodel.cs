@@ -12,17 +12,13 @@ using InspireStringEnums;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Shared.Controls.WPF;
-using Zenrovio.Framework.UIString;
-using Zenrovio.Framework.Utilities.Models;
-using Zenrovio.Shared.Controls.WPF.CustomControls;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.FittingProxy;
-using Zenrovio.Hia.Audiology.Instrument.Binaural;
 using Zenrovio.Inspire.Framework.WaveForm;
 
 namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 {
+    using ICommand = System.Windows.Input.ICommand;
     /// <summary>
     /// Edits the ignored serial numbers, the patient-name toast setting and the RF profile.
     /// </summary>

@@ -12,6 +12,15 @@ namespace Zenrovio.Hia.Fitting.Reports
         HearingLossSimulatorReport,
         LifestyleReport,
         PatientAdjustmentReport,
-        AudiogramReport
+        AudiogramReport,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        DeviceGuide,
+        HearingLossSummary,
+        InSituVerification,
+        // Other-version names that 063 uses; no file gives their meaning or values.
+        Audiograms,
+        DataLog,
+        HLS,
+        Verification,
     }
 }

@@ -10,6 +10,10 @@ namespace Zenrovio.Hia.Fitting.Reports
         BaselineExistsButNoResults,
         Pass,
         Fail,
-        Active
+        Active,
+        // Named by the fitting report of the fitting views (123) of another version of the program; no file gives their numbers.
+        AutomaticAndManualEnabled,
+        AutomaticOnly,
+        ManualOnly
     }
 }

@@ -1,4 +1,3 @@
-using LassoTracker;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +17,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
 {
-  public class TinnitusFittingViewModel : AdjustmentFittingViewModel, ILassoGroupMonitor, IDisposable
+  public class TinnitusFittingViewModel : AdjustmentFittingViewModel, LassoTracker.ILassoGroupMonitor, IDisposable
   {
     #region properties
     public TinnitusTablesViewModel ParentViewModel { get; private set; }
@@ -1148,7 +1147,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
     {
       get
       {
-        return string.Format(System.Globalization.CultureInfo.CurrentCulture, UITranslator.GetString(TinnitusPanel.ResourceKeys.InputLevelsCellTooltipFormat_KEY), GetInstrument(CurrentSide).Instrument.Model.SoftInputLevel);
+        return string.Format(System.Globalization.CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.InputLevelsCellTooltipFormat), GetInstrument(CurrentSide).Instrument.Model.SoftInputLevel);
       }
     }
 
@@ -1185,14 +1184,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
     {
       Side side = SupportedSide;
 
-      if (SupportedSide == Side.LeftAndRight)
+      if (SupportedSide == Side.Binaural)
       {
         if (!ViewModelContext.BinauralCompatibilityProvider.IsBinaurallyIncompatible
           && ViewModelContext.RightInstrument.Instrument.Memories.ContainsVisibleMemoryIndex(ViewModelContext.LeftInstrument.CurrentMemoryIndex)
           && ViewModelContext.LeftInstrument.Instrument.Memories.ContainsVisibleMemoryIndex(ViewModelContext.RightInstrument.CurrentMemoryIndex))
         {
 
-          side = Side.LeftAndRight;
+          side = Side.Binaural;
         }
         else
         {

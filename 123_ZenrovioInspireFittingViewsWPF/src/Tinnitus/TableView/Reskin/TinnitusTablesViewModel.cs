@@ -1,4 +1,5 @@
 using System;
+using InspireStringEnums;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
@@ -8,7 +9,6 @@ using System.Windows.Input;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.Common;
-using Zenrovio.Hia.Audiology.Feature.Common.SelectableAudiologyAdjustments;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus.Interfaces;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Controls.General.WPF;
@@ -18,7 +18,6 @@ using Zenrovio.Inspire.FittingViews.WPF.UpperGraphs;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
-using Zenrovio.InspireSupport;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.Framework.UserPreferences;
 using Zenrovio.Inspire.Framework.MVC;
@@ -26,14 +25,19 @@ using Zenrovio.DataTracking;
 using System.Collections;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using System.Globalization;
-using Zenrovio.Inspire.Framework.FittingLogicCore.Mediators;
 using Zenrovio.Hia.Audiology.Feature.Tinnitus;
 using System.Collections.ObjectModel;
 using Zenrovio.Hia.Audiology.Feature.TinnitusUserControl.Interfaces;
 using static Zenrovio.Hia.Audiology.SDKAppSettings;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
 {
+    // Both Zenrovio.Hia.Audiology and Zenrovio.Shared.Controls.WPF offer ForEach; this one is nearer.
+    using static Zenrovio.Hia.Audiology.EnumerableExtensions;
+
     [Export]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public class TinnitusTablesViewModel : AdjustmentFittingViewModel
@@ -587,8 +591,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                 // This call writes _t2RemoteControlTinnitusMicOff and _t2OnDemandTinnitusMicOff
                 // through its out parameters. The properties that depend on those flags are raised
                 // right after, and they are current only once this getter has run.
-                var linq = InstrumentAlertWatch.GetMicrophoneOffT2Info(instLeft, instRight, out _t2RemoteControlTinnitusMicOff, out _t2OnDemandTinnitusMicOff, out isTelephone, out isStreaming, check_mic_off: true,
-                    clumpErrors: true, require_stimulus_enabled: true, ignore_memory_index: false);
+                var linq = InstrumentAlertWatch.GetMicrophoneOffT2Info(instLeft, instRight, out _t2RemoteControlTinnitusMicOff, out _t2OnDemandTinnitusMicOff, out isTelephone, out isStreaming, includeCoil: false);
                 RaisePropertyChanged(() => TinnitusMicrophoneOffT2Warning);
                 RaisePropertyChanged(() => TinnitusMicrophoneOffHasRemoteControlAlert);
                 RaisePropertyChanged(() => TinnitusMicrophoneOffHasOnDemandAlert);
@@ -1313,7 +1316,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             foreach (Side s in new SideHelper(SupportedSide).SingleSideIterator)
             {
                 FittingInstrument fi = GetInstrument(s);
-                isSimulated = isSimulated || fi.Source == FittingInstrumentSource.Simulated;
+                isSimulated = isSimulated || fi.Source == FittingInstrumentSource.Simulation;
                 isPhysical = isPhysical || fi.Source == FittingInstrumentSource.Physical;
             }
             bool showTinnitusWizardInSimulate = SDKAppSettings.GetAppSettingBool("ShowTinnitusWizardInSimulate") ?? false;
@@ -1342,7 +1345,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                 // This checks the current side, while IsAudiogramShapedStimulusSupported checks
                 // all supported sides. Both expect fi.Instrument to be set whenever fi is not
                 // null.
-                return CurrentSide.GetSingleSideIterator().Any(x => { FittingInstrument fi = GetInstrument(x); return (null != fi) && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TinnitusWizard); });
+                return CurrentSide.GetSingleSideIterator().Any(x => { FittingInstrument fi = GetInstrument(x); return (null != fi) && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TinnitusFittingWizard); });
             }
         }
         #endregion
@@ -1353,7 +1356,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
         {
             get
             {
-                return SupportedSide.GetSingleSideIterator().Any(x => { FittingInstrument fi = GetInstrument(x); return (null != fi) && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.TinnitusAudiogramShapedMasking); });
+                return SupportedSide.GetSingleSideIterator().Any(x => { FittingInstrument fi = GetInstrument(x); return (null != fi) && fi.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AudiogramShapedTinnitusStimulus); });
             }
         }
         private void SetupSelectionManager()

@@ -96,7 +96,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.AdditionalCon
                     // Cached on first read and never reset. It is true only when every supported
                     // side has an instrument with the feature; a missing instrument makes it
                     // false.
-                    _volumeResetOnMemoryChangeSupported = SupportedSide.GetSingleSideIterator().All(x => GetInstrument(x)?.Instrument?.Has(AudiologyFeature.DeviceControlsMemoryVC) == true);
+                    _volumeResetOnMemoryChangeSupported = SupportedSide.GetSingleSideIterator().All(x => GetInstrument(x)?.Instrument?.Has(AudiologyFeature.VolumeResetOnMemoryChange) == true);
                 }
 
                 return _volumeResetOnMemoryChangeSupported.Value;
@@ -108,7 +108,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.AdditionalCon
             get
             {
                 var instrument = GetAudiologyInstrument(CurrentSide);
-                return instrument?.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearningInfo) == true;
+                return instrument?.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning) == true;
             }
         }
 
@@ -249,7 +249,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.AdditionalCon
                 // no fittable throws here.
                 var instruments = SupportedSide.GetSingleSideIterator().Select(side => GetInstrument(side).Instrument);
                 // If either side has auto-streaming, the wind variant of the text is used.
-                if (instruments.Any(instrument => instrument?.HasAny(AudiologyFeature.AutoStreaming1, AudiologyFeature.AutoStreaming2AudioIn) == true))
+                if (instruments.Any(instrument => instrument?.HasAny(AudiologyFeature.AutoStreaming, AudiologyFeature.AutoStreamingMemory2) == true))
                 {
                     UIKey = InspireStringKeys.UIUVolumeResetPopupTextWind;
                 }

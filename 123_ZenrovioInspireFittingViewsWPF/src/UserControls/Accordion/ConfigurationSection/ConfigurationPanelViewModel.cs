@@ -20,6 +20,9 @@ using UIStringKeys = InspireStringEnums.InspireStringKeys;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection
 {
+    // Both Zenrovio.Hia.Audiology and Zenrovio.Shared.Controls.WPF offer ForEach; this one is nearer.
+    using static Zenrovio.Hia.Audiology.EnumerableExtensions;
+
     /// <summary>
     /// One shared instance serves every import. Activation state must be reset in SetInactive, or
     /// the next SetActive adds a second set of gestures and handlers.
@@ -55,6 +58,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             this.UncheckFunctionsCommand = new DelegateCommand(ExecuteUncheckFunctions);
             this.NavigateToTinnitusCommand = new DelegateCommand(ExecuteNavigateToTinnitus);
             this.NavigateToMemoriesCommand = new DelegateCommand(ExecuteNavigateToMemories);
+            this.ShowInformationCommand = new DelegateCommand(_ => ShowInformationPopup = true);
 
             _taskManager = new UserControlTaskManager();
 
@@ -629,6 +633,18 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         private List<Tuple<ICommand, string, bool>> _microphoneOffT2Navigations;
         public List<Tuple<ICommand, string, bool>> MicrophoneOffT2Navigations => this._microphoneOffT2Navigations;
 
+        private bool _showInformationPopup;
+
+        /// <summary>
+        /// Whether the information popup is open; ShowInformationCommand opens it and the popup
+        /// closes it.
+        /// </summary>
+        public bool ShowInformationPopup
+        {
+            get { return _showInformationPopup; }
+            set { this.SetProperty(ref _showInformationPopup, value, () => ShowInformationPopup); }
+        }
+
         private DelegateCommand _showT2RemotePopupCommand;
         private bool _showT2RemotePopup;
         public DelegateCommand ShowT2RemotePopupCommand
@@ -653,7 +669,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         {
             // The comparison with true treats an instrument that is not loaded as not supporting
             // tap adjustment.
-            get { return Instruments.Either((fi, side) => fi.Instrument?.Has(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.TapAdjustment) == true); }
+            get { return Instruments.Either((fi, side) => fi.Instrument?.Has(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.TapSensitivity) == true); }
         }
 
         private bool DoesInstrumentHaveAutomaticTelephoneEnvironment(FittingInstrument fittingInstrument,
@@ -689,7 +705,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return false;
                     }
                 }
-                return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Reporting);
+                return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Printing);
             }
         }
 

@@ -17,6 +17,7 @@ using Zenrovio.Inspire.Controls.General.WPF.DragAndDrop;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection
 {
@@ -149,7 +150,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 // function. In either case the opposite-ear gesture is cleared too, but only when
                 // it holds the same function, so an independent assignment on the other ear
                 // survives.
-                if ((IsWireless == false && CurrentSide == Side.Y) || DoesFunctionRequiresSyncForNFMICrosGestures())
+                if ((IsWireless == false && CurrentSide == Side.Binaural) || DoesFunctionRequiresSyncForNFMICrosGestures())
                 {
                     GestureViewModel otherSideGestureViewModel = SelectionManager.GetGesture(Side.OtherSide(), GestureType) as GestureViewModel;
                     if (otherSideGestureViewModel != null && otherSideGestureViewModel.SelectedFunction == SelectedFunction)
@@ -260,8 +261,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 // and can currently be dragged to; otherwise it is Invalid. Unselected gestures
                 // always fall back to Default.
                 DropTargetState = SupportsAnyFunction(functionsBeingDragged) && IsGestureDraggable()
-                    ? DropTargetState.Valid
-                    : DropTargetState.Invalid;
+                    ? DropTargetState.Allowed
+                    : DropTargetState.NotAllowed;
             }
             RaisePropertyChanged(() => IsAnyFunctionSelected);
         }
@@ -347,6 +348,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             }
 
             RefreshFunctionProperties();
+        }
+
+        /// <summary>
+        /// Removes the gesture's function: the gesture is left disabled, the state of a gesture
+        /// with no function.
+        /// </summary>
+        public void ClearSelectedFunction(bool updateAdjustment)
+        {
+            SetSelectedFunction(UserControlFunction.Disabled, updateAdjustment);
         }
 
         private void RefreshFunctionProperties()
@@ -562,7 +572,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             // When editing both sides, or on an NFMI receiver, the right-ear gesture shows no
             // popup if a left counterpart exists, so the text appears only once per mirrored pair.
             if (Side == Side.Right &&
-                (CurrentSide == Side.Y || IsNFMIReceiver) &&
+                (CurrentSide == Side.Binaural || IsNFMIReceiver) &&
                 SelectionManager.GetGesture(Side.OtherSide(), GestureType) is GestureViewModel)
             {
                 return String.Empty;
@@ -895,7 +905,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 
                 // Under linked sides, dragging from the opposite-ear twin that already holds the
                 // same function would only move it onto itself, so the drop is ignored.
-                if ((IsWireless == false && CurrentSide == Side.Y) || DoesFunctionRequiresSyncForNFMICrosGestures())
+                if ((IsWireless == false && CurrentSide == Side.Binaural) || DoesFunctionRequiresSyncForNFMICrosGestures())
                 {
                     if (otherSideGesture != null && dragDropData.SourceGesture == otherSideGesture && otherSideGesture.SelectedFunction == SelectedFunction)
                     {
@@ -970,7 +980,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         // When both ears are kept in step, a drop from the same gesture type on
                         // either ear is not treated as a move. Otherwise the opposite-ear copy is
                         // cleared along with the source so the ears do not drift apart.
-                        if ((IsWireless == false && CurrentSide == Side.Y) || DoesFunctionRequiresSyncForNFMICrosGestures())
+                        if ((IsWireless == false && CurrentSide == Side.Binaural) || DoesFunctionRequiresSyncForNFMICrosGestures())
                         {
                             if (dragDropData.SourceGesture.GestureType == GestureType)
                             {
@@ -1008,7 +1018,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                     // The opposite-ear gesture is given the same function view model only while it
                     // still holds the same function as this one, which keeps mirrored gestures
                     // displaying the same thing.
-                    if ((IsWireless == false && CurrentSide == Side.Y) || DoesFunctionRequiresSyncForNFMICrosGestures())
+                    if ((IsWireless == false && CurrentSide == Side.Binaural) || DoesFunctionRequiresSyncForNFMICrosGestures())
                     {
                         IGestureViewModel otherSideGestureViewModel = SelectionManager.GetGesture(Side.GetOppositeSide(), GestureType);
                         if (otherSideGestureViewModel != null && otherSideGestureViewModel.SelectedFunction == SelectedFunction)

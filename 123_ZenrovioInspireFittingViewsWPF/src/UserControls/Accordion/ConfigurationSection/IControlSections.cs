@@ -257,7 +257,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// <summary>
         /// Hearing Aid Tuning Assistant
         /// </summary>
-        TuningAssistant
+        TuningAssistant,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        None
     }
 
     /// <summary>
@@ -296,6 +298,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// <summary>
         /// Not applicable
         /// </summary>
-        NA
+        NA,
+        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        Others
     }
 }

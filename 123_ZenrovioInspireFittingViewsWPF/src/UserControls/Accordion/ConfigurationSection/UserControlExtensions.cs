@@ -21,20 +21,20 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 
             switch (function)
             {
-                case UserControlFunction.Sprinkler_VolumeDown:
+                case UserControlFunction.VolumeSprinklerDecrease:
                     // The translated format string must contain placeholders no higher than {1}.
                     // Otherwise string.Format throws a FormatException.
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_Sprinkler_VolumeDown), assignedSideConstraint, gestureName);
 
-                case UserControlFunction.Sprinkler_VolumeUp:
+                case UserControlFunction.VolumeSprinklerIncrease:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_Sprinkler_VolumeUp), assignedSideConstraint, gestureName);
 
-                case UserControlFunction.LeftVolume:
+                case UserControlFunction.VolumeLeftRaiseRightLower:
                     // The side-bound functions use a fixed tooltip, because the side is already
                     // part of the function.
                     return UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_LeftVolume);
 
-                case UserControlFunction.RightVolume:
+                case UserControlFunction.VolumeRightRaiseLeftLower:
                     return UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_RightVolume); 
 
                 case UserControlFunction.VolumeDown:
@@ -45,45 +45,45 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 case UserControlFunction.VolumeUp:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_VolumeUp), assignedSideConstraint);
 
-                case UserControlFunction.Sprinkler_TinnitusDown:
+                case UserControlFunction.TinnitusLevelSprinklerDecrease:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_Sprinkler_TinnitusDown), assignedSideConstraint, gestureName);
 
-                case UserControlFunction.Sprinkler_TinnitusUp:
+                case UserControlFunction.TinnitusLevelSprinklerIncrease:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_Sprinkler_TinnitusUp), assignedSideConstraint, gestureName);
 
-                case UserControlFunction.LeftTinnitus:
+                case UserControlFunction.TinnitusLeftRaiseRightLower:
                     return UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_LeftTinnitus);
 
-                case UserControlFunction.RightTinnitus:
+                case UserControlFunction.TinnitusRightRaiseLeftLower:
                     return UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_RightTinnitus);
 
-                case UserControlFunction.TinnitusDown:
+                case UserControlFunction.TinnitusDownUp:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_TinnitusDown), assignedSideConstraint);
 
-                case UserControlFunction.TinnitusUp:
+                case UserControlFunction.TinnitusUpDown:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Fitting_AccordionConfiguration_Function_TinnitusUp), assignedSideConstraint);
 
-                case UserControlFunction.Sprinkler_AccessoryVolumeDown:
+                case UserControlFunction.AccessoryVolumeSprinklerDecrease:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Sprinkler_AccessoryVolumeDown_Tooltip), assignedSideConstraint, gestureName);
                     
-                case UserControlFunction.Sprinkler_AccessoryVolumeUp:
+                case UserControlFunction.AccessoryVolumeSprinklerIncrease:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Sprinkler_AccessoryVolumeUp_Tooltip), assignedSideConstraint, gestureName);
 
-                case UserControlFunction.LeftAccessoryVolume:
+                case UserControlFunction.AccessoryVolumeLeftRaiseRightLower:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_LeftAccessoryVolume_Tooltip);
 
-                case UserControlFunction.RightAccessoryVolume:
+                case UserControlFunction.AccessoryVolumeRightRaiseLeftLower:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_RightAccessoryVolume_Tooltip);
 
-                case UserControlFunction.AccessoryVolumeDown:
+                case UserControlFunction.AccessoryVolumeDownUp:
                     // AccessoryVolumeDown uses the DownUp key and AccessoryVolumeUp the UpDown
                     // key, matching the DownUp and UpDown groups in GetFunctionType.
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Sprinkler_AccessoryVolumeDownUp_Tooltip), assignedSideConstraint);
 
-                case UserControlFunction.AccessoryVolumeUp:
+                case UserControlFunction.AccessoryVolumeUpDown:
                     return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Sprinkler_AccessoryVolumeUpDown_Tooltip), assignedSideConstraint);
 
-                case UserControlFunction.Sprinkler_DecreaseBalance:
+                case UserControlFunction.BalanceSprinklerDecrease:
                     return UITranslator.GetString(InspireStringKeys.Accordion_Ctrl_Function_DecreaseBalance);
 
                 case UserControlFunction.Balance_NotAssigned:
@@ -108,58 +108,58 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 case UserControlFunction.Balance:
                     return UITranslator.GetString(InspireStringKeys.Language_Ctrl_Balance);
 
-                case UserControlFunction.Sprinkler_DecreaseBalance:
+                case UserControlFunction.BalanceSprinklerDecrease:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_Balance_Title);
 
                 case UserControlFunction.Disabled:
                     return UITranslator.GetString(InspireStringKeys.Language_Ctrl_Disabled);
 
-                case UserControlFunction.MemoryChange:
+                case UserControlFunction.MemoryIncrease:
                     return UITranslator.GetString(InspireStringKeys.Accordion_Ctrl_Function_Memory);
 
                 case UserControlFunction.Mute:
                     return UITranslator.GetString(InspireStringKeys.Language_Ctrl_Mute);
 
-                case UserControlFunction.Tinnitus:
+                case UserControlFunction.TinnitusLevel:
                     return UITranslator.GetString(InspireStringKeys.Language_Ctrl_Tinnitus);
 
-                case UserControlFunction.Sprinkler_TinnitusDown:
-                case UserControlFunction.Sprinkler_TinnitusUp:
+                case UserControlFunction.TinnitusLevelSprinklerDecrease:
+                case UserControlFunction.TinnitusLevelSprinklerIncrease:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_Tinnitus_Title);
 
                 case UserControlFunction.Volume:
                     return UITranslator.GetString(InspireStringKeys.Language_Ctrl_Volume);
 
-                case UserControlFunction.Sprinkler_VolumeDown:
-                case UserControlFunction.Sprinkler_VolumeUp:
+                case UserControlFunction.VolumeSprinklerDecrease:
+                case UserControlFunction.VolumeSprinklerIncrease:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_Volume_Title);
 
-                case UserControlFunction.Sprinkler_AccessoryVolumeDown:
-                case UserControlFunction.Sprinkler_AccessoryVolumeUp:
+                case UserControlFunction.AccessoryVolumeSprinklerDecrease:
+                case UserControlFunction.AccessoryVolumeSprinklerIncrease:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_Accessory_AudioVolume_Title);
                 
                 case UserControlFunction.PowerOff:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_PowerOff_Name);
                 
-                case UserControlFunction.StreamAccessoryInput:
+                case UserControlFunction.AccessoryStream:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_AccessoryStreaming_Name);
 
                 case UserControlFunction.AccessoryVolume:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_AccessoryVolume_Name);
                 
-                case UserControlFunction.Sprinkler_ManualAlert:
+                case UserControlFunction.ManualAlert:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_Manual_Alert_Title);
                 
-                case UserControlFunction.Sprinkler_PersonalVoiceAssistant:
+                case UserControlFunction.PersonalVoiceAssistant:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_PersonalVoice_Title);
                 
-                case UserControlFunction.Sprinkler_TuningAssistant:
+                case UserControlFunction.TuningAssistant:
                     return UITranslator.GetString(InspireStringKeys.Sprinkler_TuningAssistant_Title);
 
                 // The side-bound functions pick their label from the side alone: the side named in
                 // the function raises and the other side lowers. For example, RightTinnitus shows
                 // "down" on the left and "up" on the right.
-                case UserControlFunction.RightTinnitus:
+                case UserControlFunction.TinnitusRightRaiseLeftLower:
                     if (side == Side.Left)
                     {
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_TinnitusDown);
@@ -169,7 +169,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_TinnitusUp);
                     }
 
-                case UserControlFunction.LeftTinnitus:
+                case UserControlFunction.TinnitusLeftRaiseRightLower:
                     if (side == Side.Left)
                     {
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_TinnitusUp);
@@ -179,7 +179,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_TinnitusDown);
                     }
 
-                case UserControlFunction.RightVolume:
+                case UserControlFunction.VolumeRightRaiseLeftLower:
                     if (side == Side.Left)
                     {
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_VolumeDown);
@@ -189,7 +189,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_VolumeUp); 
                     }
 
-                case UserControlFunction.LeftVolume:
+                case UserControlFunction.VolumeLeftRaiseRightLower:
                     if (side == Side.Left)
                     {
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_VolumeUp);
@@ -199,7 +199,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_VolumeDown); 
                     }
 
-                case UserControlFunction.RightAccessoryVolume:
+                case UserControlFunction.AccessoryVolumeRightRaiseLeftLower:
                     if (side == Side.Left)
                     {
                         return UITranslator.GetString(InspireStringKeys.Sprinkler_Accessory_AudioVolumeDown_Title);
@@ -209,7 +209,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Sprinkler_Accessory_AudioVolumeUp_Title);
                     }
 
-                case UserControlFunction.LeftAccessoryVolume:
+                case UserControlFunction.AccessoryVolumeLeftRaiseRightLower:
                     if (side == Side.Left)
                     {
                         return UITranslator.GetString(InspireStringKeys.Sprinkler_Accessory_AudioVolumeUp_Title);
@@ -224,7 +224,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                     // Both balance variants display the same label as Balance.
                     return UITranslator.GetString(InspireStringKeys.Language_Ctrl_Balance);
 
-                case UserControlFunction.TinnitusUp:
+                case UserControlFunction.TinnitusUpDown:
                     // A short press takes the named direction and every other gesture takes the
                     // opposite one. So TinnitusUp shows "up" on a short press and "down" on a long
                     // or extended press.
@@ -237,7 +237,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_TinnitusDown); 
                     }
 
-                case UserControlFunction.TinnitusDown:
+                case UserControlFunction.TinnitusDownUp:
                     if (gestureType.IsShortPress())
                     {
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_TinnitusDown);
@@ -267,7 +267,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Language_Ctrl_VolumeUp);
                     }
 
-                case UserControlFunction.AccessoryVolumeUp:
+                case UserControlFunction.AccessoryVolumeUpDown:
                     if (gestureType.IsShortPress())
                     {
                         return UITranslator.GetString(InspireStringKeys.Sprinkler_Accessory_AudioVolumeUp_Title);
@@ -277,7 +277,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                         return UITranslator.GetString(InspireStringKeys.Sprinkler_Accessory_AudioVolumeDown_Title);
                     }
 
-                case UserControlFunction.AccessoryVolumeDown:
+                case UserControlFunction.AccessoryVolumeDownUp:
                     if (gestureType.IsShortPress())
                     {
                         return UITranslator.GetString(InspireStringKeys.Sprinkler_Accessory_AudioVolumeDown_Title);
@@ -301,40 +301,40 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         {
             switch (function)
             {
-                case UserControlFunction.Sprinkler_DecreaseBalance:
+                case UserControlFunction.BalanceSprinklerDecrease:
                     return FunctionType.SprinklerDecreaseBalance;
 
-                case UserControlFunction.RightVolume:
-                case UserControlFunction.RightTinnitus:
+                case UserControlFunction.VolumeRightRaiseLeftLower:
+                case UserControlFunction.TinnitusRightRaiseLeftLower:
                 // Balance_NotAssigned is grouped with the right-raise functions and so takes row
                 // 0, column 0. Balance_NA falls to NA and takes row 2.
                 case UserControlFunction.Balance_NotAssigned:
-                case UserControlFunction.RightAccessoryVolume:
+                case UserControlFunction.AccessoryVolumeRightRaiseLeftLower:
                     return FunctionType.RightRaiseLeftLower;
 
-                case UserControlFunction.LeftVolume:
-                case UserControlFunction.LeftTinnitus:
-                case UserControlFunction.LeftAccessoryVolume:
+                case UserControlFunction.VolumeLeftRaiseRightLower:
+                case UserControlFunction.TinnitusLeftRaiseRightLower:
+                case UserControlFunction.AccessoryVolumeLeftRaiseRightLower:
                     return FunctionType.LeftRaiseRightLower;
 
                 case UserControlFunction.VolumeUp:
-                case UserControlFunction.TinnitusUp:
-                case UserControlFunction.AccessoryVolumeUp:
+                case UserControlFunction.TinnitusUpDown:
+                case UserControlFunction.AccessoryVolumeUpDown:
                     return FunctionType.UpDown;
 
                 case UserControlFunction.VolumeDown:
-                case UserControlFunction.TinnitusDown:
-                case UserControlFunction.AccessoryVolumeDown:
+                case UserControlFunction.TinnitusDownUp:
+                case UserControlFunction.AccessoryVolumeDownUp:
                     return FunctionType.DownUp;
 
-                case UserControlFunction.Sprinkler_VolumeUp:
-                case UserControlFunction.Sprinkler_TinnitusUp:
-                case UserControlFunction.Sprinkler_AccessoryVolumeUp:
+                case UserControlFunction.VolumeSprinklerIncrease:
+                case UserControlFunction.TinnitusLevelSprinklerIncrease:
+                case UserControlFunction.AccessoryVolumeSprinklerIncrease:
                     return FunctionType.SprinklerIncrease;
 
-                case UserControlFunction.Sprinkler_VolumeDown:
-                case UserControlFunction.Sprinkler_TinnitusDown:
-                case UserControlFunction.Sprinkler_AccessoryVolumeDown:
+                case UserControlFunction.VolumeSprinklerDecrease:
+                case UserControlFunction.TinnitusLevelSprinklerDecrease:
+                case UserControlFunction.AccessoryVolumeSprinklerDecrease:
                     return FunctionType.SprinklerDecrease;
 
                 case UserControlFunction.Balance_NA:
@@ -463,11 +463,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         {
             // Side checks come first, so a side-bound function never reaches the gesture checks
             // below.
-            if (side == Side.Right && function == UserControlFunction.RightVolume)
+            if (side == Side.Right && function == UserControlFunction.VolumeRightRaiseLeftLower)
             {
                 return true;
             }
-            else if (side == Side.Left && function == UserControlFunction.LeftVolume)
+            else if (side == Side.Left && function == UserControlFunction.VolumeLeftRaiseRightLower)
             {
                 return true;
             }
@@ -492,11 +492,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// </summary>
         public static bool IsVolumeDecreaseOnGestureSide(this UserControlFunction function, UserControlGesture gesture, Side side)
         {
-            if (side == Side.Right && function == UserControlFunction.LeftVolume)
+            if (side == Side.Right && function == UserControlFunction.VolumeLeftRaiseRightLower)
             {
                 return true;
             }
-            else if (side == Side.Left && function == UserControlFunction.RightVolume)
+            else if (side == Side.Left && function == UserControlFunction.VolumeRightRaiseLeftLower)
             {
                 return true;
             }

@@ -154,7 +154,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             var function = this.Functions.FirstOrDefault(f => f.IsSelected);
             if (function != null)
             {
-                gesture.AssignSubOptions(function.Functions);
+                gesture.AssignSubOptions(function.Functions, null);
                 gesture.SelectedFunctionViewModel = function;
                 this.Functions.ForEach(f => f.SetSelected(false));
 
@@ -244,7 +244,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 }
                 else if (model != null && (model.SelectedFunction.IsPowerOff() || model.SelectedFunction.IsManualAlert()))
                 {
-                    model.SetSelectedFunction(UserControlFunction.Undefined, true);
+                    model.SetSelectedFunction(UserControlFunction.Disabled, true);
                 }
             }
 

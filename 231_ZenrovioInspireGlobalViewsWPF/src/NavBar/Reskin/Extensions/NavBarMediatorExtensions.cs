@@ -1493,7 +1493,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             return new NavBarItem
                 (
                     "placeholder",
-                    itemType, onSelectionChanged: null, vm)
+                    itemType, onSelected: null, vm)
             {
                 IsSpacer = true,
                 HideContent = true

@@ -1,7 +1,6 @@
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
-using Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.Streaming;
 using InspireStringEnums;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.MemoryTable.ColumnFactories

@@ -1,5 +1,4 @@
 using Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration;
-using Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.Streaming;
 using InspireStringEnums;
 using Zenrovio.Inspire.FittingViews.WPF.CommonControls;
 using Zenrovio.Hia.Audiology;

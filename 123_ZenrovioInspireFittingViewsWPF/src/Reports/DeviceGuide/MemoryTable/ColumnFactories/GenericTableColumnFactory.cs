@@ -5,7 +5,6 @@ using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.Streaming;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.MemoryTable.ColumnFactories

@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport.Data.FeatureFa
         public override FittingReportFeature Create()
         {
             // Instruments with no CROS/BiCROS device get no section.
-            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.None)
+            if (instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
                 return null;
 
             // Disabled memories show the false string, so the list keeps one entry per memory in

@@ -77,8 +77,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport.Data.FeatureFa
                 // The memory selector ignores its argument and always returns the memory of this
                 // iteration, so the view model reads only that memory.
                 var translatedRangeViewModel = new TranslatedRangeViewModel(
-                    fiPair.GetValue(Side.LeftSide),
-                    fiPair.GetValue(Side.RightSide),
+                    fiPair.GetValue(Side.Left),
+                    fiPair.GetValue(Side.Right),
                     ai.Side,
                     getMemoryfi => memory);
 
@@ -208,8 +208,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport.Data.FeatureFa
 
             var newProxy = new FrequencyTranslationViewModel.FrequencyTranslationEnabledProxyAdjustment(
                 enabledAdjustmentOfRecipient,
-                fiPair.GetValue(Side.LeftSide),
-                fiPair.GetValue(Side.RightSide),
+                fiPair.GetValue(Side.Left),
+                fiPair.GetValue(Side.Right),
                 side);
 
             // The view model is refreshed with a factory that returns the same proxy for either

@@ -105,7 +105,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport.Data.FeatureFa
         {
             // Any side other than right reads the left text; a blank side text falls back to the
             // shared cell text, which may itself be null.
-            string text = side == Side.RightSide ? cellViewModel.RightText : cellViewModel.LeftText;
+            string text = side == Side.Right ? cellViewModel.RightText : cellViewModel.LeftText;
             if (string.IsNullOrWhiteSpace(text))
             {
                 text = cellViewModel.Text;

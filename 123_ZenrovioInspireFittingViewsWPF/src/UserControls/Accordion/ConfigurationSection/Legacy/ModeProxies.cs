@@ -10,6 +10,18 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 {
     internal abstract class PushButtonModeProxy : FittingAdjustmentProxy
     {
+        /// <summary>
+        /// The push-button modes in the order that the state and transition tables of the derived proxies
+        /// index them (this version's numbering; the shared PushButtonMode enum numbers its modes otherwise).
+        /// </summary>
+        protected enum PushButtonMode
+        {
+            Off,
+            Memory,
+            Volume,
+            MemoryWithVolume
+        }
+
         protected readonly IGestureAdjustment _shortPress = null;
         protected readonly IGestureAdjustment _extendedPress = null;
 
@@ -211,6 +223,20 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
     internal class TinnitusPushButtonModeProxy : PushButtonModeProxy
     {
         /// <summary>
+        /// The push-button modes with tinnitus level control, in the row order of the tinnitus proxies'
+        /// state and transition tables.
+        /// </summary>
+        protected enum TinnitusPushButtonMode
+        {
+            Off,
+            Memory,
+            Volume,
+            TinnitusLevelControl,
+            TinnitusLevelControlWithVolume,
+            TinnitusLevelControlWithMemory
+        }
+
+        /// <summary>
         /// This override reads the long press without a null check, so tinnitus proxies require a
         /// long-press adjustment.
         /// </summary>
@@ -287,7 +313,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 case TinnitusPushButtonMode.TinnitusLevelControl:
                     if (_shortPress.PositionAsUserControlFunction.IsSprinklerIncrease() || _extendedPress.PositionAsUserControlFunction.IsSprinklerIncrease())
                     {
-                        _shortPress.PositionAsUserControlFunction = UserControlFunction.TinnitusLevelIncreaseTap;
+                        _shortPress.PositionAsUserControlFunction = UserControlFunction.TinnitusLevelSprinklerIncrease;
                     }
                     else
                     {
@@ -316,7 +342,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 
                     if (_shortPress.PositionAsUserControlFunction.IsSprinklerIncrease() || _extendedPress.PositionAsUserControlFunction.IsSprinklerIncrease())
                     {
-                        _extendedPress.PositionAsUserControlFunction = UserControlFunction.TinnitusLevelIncreaseTap;
+                        _extendedPress.PositionAsUserControlFunction = UserControlFunction.TinnitusLevelSprinklerIncrease;
                     }
                     else
                     {
@@ -325,6 +351,32 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 
                     break;
             }
+        }
+    }
+
+    /// <summary>
+    /// Push button mode proxy whose panel value turns memory change on the button on (1) or off
+    /// (0), keeping a volume function the button already has: Off and Volume read 0, Memory and
+    /// MemoryWithVolume read 1. Memory together with volume needs the long press, so without one
+    /// turning memory on from Volume gives Memory. No file gives a rule that depends on a rocker
+    /// switch, so isRockerSwitch leaves the tables as they are.
+    /// </summary>
+    internal class PushButtonModeMemoryProxy : PushButtonModeProxy
+    {
+        public PushButtonModeMemoryProxy(IAdjustment shortPress, IAdjustment extendedPress, bool isRockerSwitch, IBinauralTransactionManager transactionManager)
+            : base(shortPress, extendedPress, new int[] { 0, 1, 0, 1 },
+                new int[,]
+                            {
+                                { 0, 1 },
+                                { 0, 1 },
+                                { 2, extendedPress != null ? 3 : 1 },
+                                { 2, 3 },
+                            },
+                InspireStringKeys.ConfigurationSectionView_PushButtonModeMemory_Name,
+                InspireStringKeys.ConfigurationSectionView_CapSwitchMemoryAdjustmentToolTip_Text,
+                0,
+                transactionManager)
+        {
         }
     }
 
@@ -350,6 +402,29 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
     /// </summary>
     internal class PushButtonModeVolumeControlProxy : PushButtonModeProxy
     {
+        /// <summary>
+        /// The panel value turns volume control on the button on (1) or off (0), keeping memory
+        /// change: Off and Memory read 0, Volume and MemoryWithVolume read 1. Volume together with
+        /// memory needs the long press, so without one turning volume on from Memory gives Volume.
+        /// No file gives a rule that depends on a rocker switch, so isRockerSwitch leaves the
+        /// tables as they are.
+        /// </summary>
+        public PushButtonModeVolumeControlProxy(IAdjustment shortPress, IAdjustment extendedPress, bool isRockerSwitch, IBinauralTransactionManager transactionManager)
+            : base(shortPress, extendedPress, new int[] { 0, 0, 1, 1 },
+                new int[,]
+                            {
+                                { 0, 2 },
+                                { 1, extendedPress != null ? 3 : 2 },
+                                { 0, 2 },
+                                { 1, 3 },
+                            },
+                InspireStringKeys.ConfigurationSectionView_PushButtonModeVolumeControl_Name,
+                InspireStringKeys.ConfigurationSectionView_CapSwitchVolumeControlAdjustmentToolTip_Text,
+                0,
+                transactionManager)
+        {
+        }
+
         public override bool Enabled
         {
             get { return _shortPress.SupportsBeingSetToVolumeControl; }

@@ -29,8 +29,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 // States 0 and 1 are always enabled. State 2 is enabled when either gesture can
                 // take volume-up or tinnitus-up, and state 3 when either can take volume-down or
                 // tinnitus-down. The extended press is only consulted when it is present.
-                newTaper.EnabledStates = new[]{true, true, _shortPress.Taper.EnabledStates[(int)UserControlFunction.VolumeControlUp] || _shortPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusLevelControlUp] || (_extendedPress != null && (_extendedPress.Taper.EnabledStates[(int)UserControlFunction.VolumeControlUp] || _extendedPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusLevelControlUp])),
-                                                   _shortPress.Taper.EnabledStates[(int)UserControlFunction.VolumeControlDown] || _shortPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusLevelControlDown] || (_extendedPress != null && (_extendedPress.Taper.EnabledStates[(int)UserControlFunction.VolumeControlDown] || _extendedPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusLevelControlDown]))};
+                newTaper.EnabledStates = new[]{true, true, _shortPress.Taper.EnabledStates[(int)UserControlFunction.VolumeRightRaiseLeftLower] || _shortPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusRightRaiseLeftLower] || (_extendedPress != null && (_extendedPress.Taper.EnabledStates[(int)UserControlFunction.VolumeRightRaiseLeftLower] || _extendedPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusRightRaiseLeftLower])),
+                                                   _shortPress.Taper.EnabledStates[(int)UserControlFunction.VolumeLeftRaiseRightLower] || _shortPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusLeftRaiseRightLower] || (_extendedPress != null && (_extendedPress.Taper.EnabledStates[(int)UserControlFunction.VolumeLeftRaiseRightLower] || _extendedPress.Taper.EnabledStates[(int)UserControlFunction.TinnitusLeftRaiseRightLower]))};
                 return newTaper;
             }
         }
@@ -41,14 +41,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             {
                 // The checks run in this order, so if the two gestures disagree, Off wins over Up
                 // and Up wins over Down. Neither gesture being Off, Up or Down gives 0.
-                if (_shortPress.PositionAsUserControlFunction == UserControlFunction.VolumeControlOff || _shortPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelControlOff
-                    || (_extendedPress != null && (_extendedPress.PositionAsUserControlFunction == UserControlFunction.VolumeControlOff || _extendedPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelControlOff)))
+                if (_shortPress.PositionAsUserControlFunction == UserControlFunction.VolumeSprinklerIncrease || _shortPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelSprinklerIncrease
+                    || (_extendedPress != null && (_extendedPress.PositionAsUserControlFunction == UserControlFunction.VolumeSprinklerIncrease || _extendedPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelSprinklerIncrease)))
                     return 1;
-                if (_shortPress.PositionAsUserControlFunction == UserControlFunction.VolumeControlUp || _shortPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelControlUp
-                    || (_extendedPress != null && (_extendedPress.PositionAsUserControlFunction == UserControlFunction.VolumeControlUp || _extendedPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelControlUp)))
+                if (_shortPress.PositionAsUserControlFunction == UserControlFunction.VolumeRightRaiseLeftLower || _shortPress.PositionAsUserControlFunction == UserControlFunction.TinnitusRightRaiseLeftLower
+                    || (_extendedPress != null && (_extendedPress.PositionAsUserControlFunction == UserControlFunction.VolumeRightRaiseLeftLower || _extendedPress.PositionAsUserControlFunction == UserControlFunction.TinnitusRightRaiseLeftLower)))
                     return 2;
-                if (_shortPress.PositionAsUserControlFunction == UserControlFunction.VolumeControlDown || _shortPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelControlDown
-                    || (_extendedPress != null && (_extendedPress.PositionAsUserControlFunction == UserControlFunction.VolumeControlDown || _extendedPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLevelControlDown)))
+                if (_shortPress.PositionAsUserControlFunction == UserControlFunction.VolumeLeftRaiseRightLower || _shortPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLeftRaiseRightLower
+                    || (_extendedPress != null && (_extendedPress.PositionAsUserControlFunction == UserControlFunction.VolumeLeftRaiseRightLower || _extendedPress.PositionAsUserControlFunction == UserControlFunction.TinnitusLeftRaiseRightLower)))
                     return 3;
                 return 0;
             }
@@ -165,7 +165,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         {
             get { return UITranslator.GetString(InspireStringEnums.InspireStringKeys.Configuration_PushButtonMode_1_Text); }
         }
-        public override UndoTextType UndoTextType => UndoTextType.UserControlChange;
+        public override UndoTextType UndoTextType => UndoTextType.UserControls;
 
         /// <summary>
         /// A null is passed to the base, so the base has no real adjustment. Both arguments are

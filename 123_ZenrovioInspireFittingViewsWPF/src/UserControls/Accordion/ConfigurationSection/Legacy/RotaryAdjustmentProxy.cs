@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         public override int Position
         {
             // Only the Program function maps to 1, and every other function maps to 0.
-            get { return _rotate.PositionAsUserControlFunction != UserControlFunction.Program ? 0 : 1; }
+            get { return _rotate.PositionAsUserControlFunction != UserControlFunction.MemoryIncrease ? 0 : 1; }
             // Proxy position 1 is written to the real adjustment as position 2, and anything else
             // as 0. This matches the reads of EnabledStates[2] below.
             set { base.Position = value == 1 ? 2 : 0; }

@@ -1,6 +1,4 @@
 using Zenrovio.Inspire.Controls.General.WPF;
-using Zenrovio.Inspire.FittingLogicCore.Factories;
-using Zenrovio.Inspire.Framework.GlobalResources.ResourceDictionaries.TranslationHelpers;
 using Zenrovio.Shared.Controls.WPF;
 using System.Collections.Generic;
 using System.Linq.Expressions;

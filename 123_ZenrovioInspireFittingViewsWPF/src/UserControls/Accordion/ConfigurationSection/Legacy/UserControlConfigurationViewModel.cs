@@ -1341,7 +1341,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 var fittingInstrument = GetInstrument(side);
                 // Only supported sides are overwritten. An unsupported side keeps its previous
                 // proxy, which is Empty when no instrument was ever seen on it.
-                var gesture = new MemoryGestureAdjustmentProxy(UITranslator.GetString(InspireStringKeys.MemoryGesture), fittingInstrument.Instrument.UserControlManager.GestureAdjustments, fittingInstrument.GetAdjustment("DTMFVolumeControlEnabled"), fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch));
+                var gesture = new MemoryGestureAdjustmentProxy(UITranslator.GetString(InspireStringKeys.MemoryGesture), fittingInstrument.Instrument.UserControlManager.GestureAdjustments, fittingInstrument.GetAdjustment("DTMFVolumeControlEnabled"), fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch));
                 _memoryGestureProxies.SetValue(fittingInstrument.Side, gesture);
             }
 
@@ -1356,7 +1356,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             foreach (var side in FeatureSupportedSide.GetSingleSideIterator())
             {
                 var fittingInstrument = GetInstrument(side);
-                var gesture = new VolumeControlGestureAdjustmentProxy(UITranslator.GetString(InspireStringKeys.VolumeControlGesture), fittingInstrument.Instrument.UserControlManager.GestureAdjustments, fittingInstrument.GetAdjustment("DTMFVolumeControlEnabled"), fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch), fittingInstrument.Instrument.UserControlManager.CouldVolumeControlBeEnabledOnEar);
+                var gesture = new VolumeControlGestureAdjustmentProxy(UITranslator.GetString(InspireStringKeys.VolumeControlGesture), fittingInstrument.Instrument.UserControlManager.GestureAdjustments, fittingInstrument.GetAdjustment("DTMFVolumeControlEnabled"), fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch), fittingInstrument.Instrument.UserControlManager.CouldVolumeControlBeEnabledOnEar);
                 _volumeControlGestureProxies.SetValue(fittingInstrument.Side, gesture);
             }
 
@@ -1419,7 +1419,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         {
             // Cap switch instruments are handled only by SetUpCapSwitch. TearDownPushButton
             // applies the same early returns, so setup and teardown stay paired.
-            if (fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch))
+            if (fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch))
             {
                 return;
             }
@@ -1468,7 +1468,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// <param name="fittingInstrument">The fitting instrument.</param>
         private void TearDownPushButton(FittingInstrument fittingInstrument)
         {
-            if (fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch))
+            if (fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch))
             {
                 return;
             }
@@ -1601,7 +1601,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             var pushButtonMode = fittingInstrument.GetAdjustment("PushButtonMode");
             if (memoryOnly == null
                 && (!fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.PushButton)
-                    || fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch)
+                    || fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch)
                     || pushButtonMode != null))
             {
                 return;
@@ -1736,7 +1736,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// <param name="fittingInstrument">The fitting instrument.</param>
         private void SetUpCapSwitch(FittingInstrument fittingInstrument)
         {
-            if (!fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch))
+            if (!fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch))
             {
                 return;
             }
@@ -1760,7 +1760,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// <param name="fittingInstrument">The fitting instrument.</param>
         private void TearDownCapSwitch(FittingInstrument fittingInstrument)
         {
-            if (!fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch))
+            if (!fittingInstrument.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch))
             {
                 return;
             }
@@ -2363,7 +2363,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         private bool IsMemoryAutomaticTelephoneMemory(IMemory memory)
         {
             // Both automatic telephone variants count.
-            return memory.MemoryEnvironment == MemoryEnvironment.AutoTelephone || memory.MemoryEnvironment == MemoryEnvironment.AutoTelephoneAcoustic;
+            return memory.MemoryEnvironment == MemoryEnvironment.AutomaticTelephone || memory.MemoryEnvironment == MemoryEnvironment.AutoTelephoneAcoustic;
         }
 
         /// <summary>
@@ -2388,7 +2388,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 {
                     userControlString = UITranslator.GetString(InspireStringKeys.UserControlDigitalVolumeControl);
                 }
-                else if (definition.SupportsCircuitFeature(CircuitFeatures.CapacitiveSwitch) || definition.SupportsCircuitFeature(CircuitFeatures.SurfaceControl) || definition.SupportsCircuitFeature(CircuitFeatures.TouchControl))
+                else if (definition.SupportsCircuitFeature(CircuitFeatures.CapSwitch) || definition.SupportsCircuitFeature(CircuitFeatures.SurfaceControl) || definition.SupportsCircuitFeature(CircuitFeatures.TouchControl))
                 {
                     userControlString = UITranslator.GetString(InspireStringKeys.UserControlSurfaceControl);
                 }

@@ -560,6 +560,11 @@ namespace Zenrovio.Hia.Audiology.Instrument
             LevelDependancy,
             Stimulus,
             SpeechAlertTone,
+            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            Gen2_169,
+            Gen2_170,
+            Gen8_38,
+            GenNone_33
         }
         #endregion
 

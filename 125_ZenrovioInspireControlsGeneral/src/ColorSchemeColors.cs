@@ -1,0 +1,13 @@
+// Written for 142's SoundIconCheckBox, which names it and no file holds it: the colour of the audiogram that an icon
+// goes with; Green switches the icon to the "Images2" artwork.
+namespace Zenrovio.Inspire.Controls.General
+{
+    /// <summary>
+    /// The colours of the program's colour schemes. Red is the default.
+    /// </summary>
+    public enum ColorSchemeColors
+    {
+        Red,
+        Green
+    }
+}
