@@ -32,8 +32,20 @@ namespace Zenrovio.Inspire.Utility.BonjourBrowser.Tests
         // Built off any synchronization context, so the stand-in's callbacks come on its own thread, as on a UI thread they come in turn.
         static BonjourBrowserViewModel StartBrowser() => Task.Run(() => new BonjourBrowserViewModel()).Result;
 
-        RemoteService Listed(BonjourBrowserViewModel browser) =>
-            browser.DiscoveredRemotes.ToArray().FirstOrDefault(remote => remote != null && remote.ServiceName == profile.InstanceName.ToString());
+        RemoteService Listed(BonjourBrowserViewModel browser)
+        {
+            while (true)
+            {
+                try
+                {
+                    return browser.DiscoveredRemotes.ToArray().FirstOrDefault(remote => remote != null && remote.ServiceName == profile.InstanceName.ToString());
+                }
+                catch (ArgumentException)
+                {
+                    // The browser's callback thread changed the list while it was copied: read it again.
+                }
+            }
+        }
 
         [Fact]
         public void ListsTheAnnouncedServiceAndResolvesTheChosenOneToHostPortAndAddress()
