@@ -12,5 +12,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         CommunicationFailure = 3,
         FindIdNotSupported = 4,
         RemoteProgrammer = 5,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        SocketFailureDetected = 6,
     }
 }

@@ -61,6 +61,23 @@ namespace Zenrovio.Hia.Audiology.Communications
         RPro = 43,
         ReSound = 44,
         aPIRA = 45,
-        iD500 = 46
+        iD500 = 46,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        BLEProgrammer2 = 47,
+        BLEProgrammer2Classic = 48,
+        BLEProgrammer2BAND = 49,
+        OtiAdvantageUSB = 50,
+        OticonGlideB = 51,
+        ClassAHarmonyB = 52,
+        MicroclearFS = 53,
+        OticonGlideIP = 54,
+        OticonGlideBBLE = 55,
+        OticonGlideIPBLE = 56,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        FutureBLE = 57,
+        Hermes = 58,
+        Muse = 59,
+        Sharc1 = 60,
+        iOneProgrammerV1 = 61
     }
 }

@@ -25,5 +25,11 @@ namespace Zenrovio.Hia.Audiology.Communications
         DeviceUnsupported = 2,
         PackageNotAvailable = 3,
         ProgrammerBeingUsed = 4,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        BlockedIP = 15,
+        SchedulerNotSynchronised = 16,
+        ConnectionFailed = 17,
+        RequestParsingError = 18,
+        RequestInternationalisationError = 19,
     }
 }

@@ -71,6 +71,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         SimpleUI = 54,
         SupportRenewalCode = 55,
         T2Help = 56,
-        UseRenewalCodes = 57
+        UseRenewalCodes = 57,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        EnforceDiagnosticsOnlySalesDemoRestrictions = 58
     }
 }

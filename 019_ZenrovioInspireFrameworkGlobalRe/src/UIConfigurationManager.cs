@@ -124,6 +124,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 				case UIConfigurationFeature.RenewalCode: return SupportsRenewalCode();
 				// No audience rule names speech mapping, so no audience has it.
 				case UIConfigurationFeature.SpeechMap: return false;
+				// No audience rule names the diagnostics-only sales demo, so no audience enforces it.
+				case UIConfigurationFeature.EnforceDiagnosticsOnlySalesDemoRestrictions: return false;
 				default: throw new NotImplementedException("Unsupported feature");
 			}
 		}

@@ -7,6 +7,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         event InitialReadCompleteChangedEventHandler InitialReadCompleteChanged;
         event InstrumentConnectionStatusChangedEventHandler InstrumentConnectionStatusChanged;
         void ReadWirelessInstrument(string nodeAddress, Side side, bool mustConnectUnsecured, bool isPublicAddress);
+        void StopInstrumentConnectionStatus();
         void StopInstrumentConnectionStatus(Side side);
         void WaitForInstrumentConnectionStatusWorkflowFinished(Side side);
     }

@@ -8,5 +8,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         void TerminateFitting(Side side, bool terminateCommunications);
         void AbortFittingWorkflow();
         void FinishPendingTasks();
+        bool IsLiveFittingActiveForEitherSide();
     }
 }

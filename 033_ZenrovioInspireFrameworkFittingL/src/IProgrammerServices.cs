@@ -5,5 +5,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         string GetCurrentDisplayableProgrammerName(bool useInvariantName = false);
         string GetProgrammerFirmware();
         bool IsProgrammerWireless();
+        string CurrentProgrammerHandle { get; }
     }
 }

@@ -13,6 +13,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     public interface ISideConnectionServices
     {
         void FlushPendingWriteTransactionAsync();
+        void RedisplayReadErrors();
         IAudiologyInstrument AudiologyInstrumentConnected { get; }
         IAudiologyInstrument AudiologyInstrumentInSession { get; }
         IInstrumentConnectionData InstrumentConnectionData { get; }

@@ -11,6 +11,8 @@ namespace Zenrovio.Shared.Controls.Widgets
     {
         private Image bulletImage;
         private string[] paragraphs = new string[0];
+        private bool bulleted = true;
+        private int paragraphSpacing = -1;
 
         public ParagraphLayoutPanel()
         {
@@ -29,9 +31,24 @@ namespace Zenrovio.Shared.Controls.Widgets
             set { paragraphs = value ?? new string[0]; Invalidate(); }
         }
 
+        /// <summary>Whether each paragraph is led by the bullet image.</summary>
+        public bool Bulleted
+        {
+            get { return bulleted; }
+            set { bulleted = value; Invalidate(); }
+        }
+
+        /// <summary>The space between paragraphs in pixels; negative (the default) is half the font's height.</summary>
+        public int ParagraphSpacing
+        {
+            get { return paragraphSpacing; }
+            set { paragraphSpacing = value; Invalidate(); }
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            Image bulletImage = bulleted ? this.bulletImage : null;
             int indent = bulletImage != null ? bulletImage.Width + 4 : 0;
             int width = System.Math.Max(1, ClientSize.Width - Padding.Horizontal - indent);
             float top = Padding.Top;
@@ -45,7 +62,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                     }
                     SizeF size = e.Graphics.MeasureString(paragraph ?? string.Empty, Font, width);
                     e.Graphics.DrawString(paragraph ?? string.Empty, Font, brush, new RectangleF(Padding.Left + indent, top, width, size.Height));
-                    top += System.Math.Max(size.Height, bulletImage != null ? bulletImage.Height : 0) + Font.Height / 2f;
+                    top += System.Math.Max(size.Height, bulletImage != null ? bulletImage.Height : 0) + (paragraphSpacing >= 0 ? paragraphSpacing : Font.Height / 2f);
                 }
             }
         }

@@ -242,7 +242,7 @@ namespace Zenrovio.Inspire.Main
         {
             base.GraphingData_PropertyChanged(sender, e);
 
-            if(e.PropertyName == nameof(IGraphingData.RealEarMode))
+            if(e.PropertyName == nameof(RealEarMode))
             {
                 UpdateResponseCurves();
             }

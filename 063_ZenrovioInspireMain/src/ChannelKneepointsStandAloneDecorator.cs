@@ -55,7 +55,7 @@ namespace Zenrovio.Inspire.Main
             _KneepointsCurve = new Curve();
             _KneepointsCurve.CurveStyle.CurveType = CurveType.NoLineMarkerAtPoint;
             _KneepointsCurve.LegendText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Legend_Kneepoints);
-            _KneepointsCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.GraphObjectType.TKCurve);
+            _KneepointsCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.MSG_ThresholdKneepointGainCurve);
 
             RegenerateCurve();
 

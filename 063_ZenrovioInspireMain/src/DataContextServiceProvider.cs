@@ -1365,7 +1365,7 @@ namespace Zenrovio.Inspire.Main
         return false;
       }
       
-      return captureMgr.RealTimeManager.IsRealTimeCurrentlyPolling();
+      return captureMgr.RealTimeManager.IsRealTimeCurrentlyPolling(Side.Both);
     }
 
     // The capture manager is looked up at each add and remove. If it is absent when add runs, the
@@ -1676,31 +1676,31 @@ namespace Zenrovio.Inspire.Main
       _targetTabUserPreferencesFacade.TargetLevelMediumChanged += OnUserPrefTargetLevelChanged;
       _targetTabUserPreferencesFacade.TargetLevelLoudChanged   += OnUserPrefTargetLevelChanged;
       
-      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.AudiometricThreshold, 
+      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.AudiometricThresholds, 
                                                        UITranslator.GetString(InspireStringKeys.SoundViewAudiometricThresholds), 
                                                        ()=>true, 
                                                        DisplayManager_IsCurveShown,
                                                        DisplayManager_ShowCurve));
       
-      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.Soft,
+      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.SoftTarget,
                                                        UITranslator.GetString(InspireStringKeys.RealTimeOptions_ShowSoftCurves),
                                                        () => _targetTabUserPreferencesFacade.TargetLevelSoft != -1 && RealTimeDisplayManager != null && !RealTimeDisplayManager.OverrideShowSoftOn,
                                                        DisplayManager_IsCurveShown,
                                                        DisplayManager_ShowCurve));
                                                   
-      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.Average,
+      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.AverageTarget,
                                                        UITranslator.GetString(InspireStringKeys.RealTimeOptions_ShowMediumCurves),
                                                        () => _targetTabUserPreferencesFacade.TargetLevelMedium != -1 && RealTimeDisplayManager != null && !RealTimeDisplayManager.OverrideShowAverageOn,
                                                        DisplayManager_IsCurveShown,
                                                        DisplayManager_ShowCurve));
                                                   
-      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.Loud,
+      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.LoudTarget,
                                                        UITranslator.GetString(InspireStringKeys.RealTimeOptions_ShowLoudCurves),
                                                        () => _targetTabUserPreferencesFacade.TargetLevelLoud != -1 && RealTimeDisplayManager != null && !RealTimeDisplayManager.OverrideShowLoudOn,
                                                        DisplayManager_IsCurveShown,
                                                        DisplayManager_ShowCurve));
                                                        
-      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.MaximumOutput,
+      _displayOptionInfoList.Add(new DisplayOptionInfo(DisplayOption.MaxOutput,
                                                        UITranslator.GetString(InspireStringKeys.RealTimeOptions_ShowMaxOutputCurves),
                                                        () => RealTimeDisplayManager != null && !RealTimeDisplayManager.OverrideShowMaxOutputOn,
                                                        DisplayManager_IsCurveShown,
@@ -1791,20 +1791,20 @@ namespace Zenrovio.Inspire.Main
       }
       switch (displayOption)
       {
-        case DisplayOption.AudiometricThreshold:
+        case DisplayOption.AudiometricThresholds:
           // The property name is spelled "Threashold" as it stands.
           return dm.ShowAudiometricThreasholdCurves;
 
-        case DisplayOption.Soft:              
+        case DisplayOption.SoftTarget:              
           return dm.ShowSoftTargetsAndResponseCurves;
 
-        case DisplayOption.Average:          
+        case DisplayOption.AverageTarget:          
           return dm.ShowAverageTargetsAndResponseCurves;
 
-        case DisplayOption.Loud:         
+        case DisplayOption.LoudTarget:         
           return dm.ShowLoudTargetsAndResponseCurves;
 
-        case DisplayOption.MaximumOutput:         
+        case DisplayOption.MaxOutput:         
           return dm.ShowMaxOutputCurves;
 
         default:
@@ -1821,19 +1821,19 @@ namespace Zenrovio.Inspire.Main
       }
       switch (displayOption)
       {
-        case DisplayOption.AudiometricThreshold:
+        case DisplayOption.AudiometricThresholds:
           dm.ShowAudiometricThreasholdCurves = display;
           break;
-        case DisplayOption.Soft:
+        case DisplayOption.SoftTarget:
           dm.ShowSoftTargetsAndResponseCurves = display;
           break;
-        case DisplayOption.Average:
+        case DisplayOption.AverageTarget:
           dm.ShowAverageTargetsAndResponseCurves = display;
           break;
-        case DisplayOption.Loud:
+        case DisplayOption.LoudTarget:
           dm.ShowLoudTargetsAndResponseCurves = display;
           break;
-        case DisplayOption.MaximumOutput:
+        case DisplayOption.MaxOutput:
           dm.ShowMaxOutputCurves = display;
           break;
         default:
@@ -2199,7 +2199,7 @@ namespace Zenrovio.Inspire.Main
       }      
       
       bool globalError = false;
-      var tinnitusUserControlInfo = instrumentAlertWatch.GetTinnitusUserControlInfo(ref globalError);
+      var tinnitusUserControlInfo = instrumentAlertWatch.GetTinnitusUserControlInfo(out globalError);
       if (tinnitusUserControlInfo != null && tinnitusUserControlInfo.Any())
       {
         ProductFamily productFamily = ProductFamily.Unknown;
@@ -2217,7 +2217,7 @@ namespace Zenrovio.Inspire.Main
         yield return new TinnitusUserControlWarning(tinnitusUserControlInfo, this, globalError, isParis24GHZ);        
       }
       bool isMicrophoneOnly = false, isMicrophoneLoopBack = false, isStreamingLoopBack = false, isStreamingAndMicLoopBack = false;
-      var microphoneOffT2Info = instrumentAlertWatch.GetMicrophoneOffT2Info(ref isMicrophoneOnly, ref isMicrophoneLoopBack, ref isStreamingLoopBack, ref isStreamingAndMicLoopBack);
+      var microphoneOffT2Info = instrumentAlertWatch.GetMicrophoneOffT2Info(out isMicrophoneOnly, out isMicrophoneLoopBack, out isStreamingLoopBack, out isStreamingAndMicLoopBack);
       if (microphoneOffT2Info != null && microphoneOffT2Info.Any())
       {
         yield return new MicrophoneOffT2Warning(microphoneOffT2Info, this, isMicrophoneOnly, isMicrophoneLoopBack, isStreamingLoopBack, isStreamingAndMicLoopBack);

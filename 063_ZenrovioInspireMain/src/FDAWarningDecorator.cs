@@ -70,7 +70,7 @@ namespace Zenrovio.Inspire.Main
                     _FDAWarningRegion.RegionStyle = new RegionStyle(System.Drawing.Color.FromArgb(96, System.Drawing.Color.Red), FillGradientType.None,
                         System.Drawing.SystemColors.Window, true);
                     _FDAWarningRegion.LegendText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.FDAInBandLevelExplaination);
-                    _FDAWarningRegion.Tag = new GraphObjectDescriptor(GraphObjectRepresentativeResourceName.FDAWarningRegion);
+                    _FDAWarningRegion.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.FDAWarningRegion);
                     _FDAWarningRegion.Points.Add(new PointF(1f, FDA_WARNING_LEVEL));
                     _FDAWarningRegion.Points.Add(new PointF(1f, 150f));
                     _FDAWarningRegion.Points.Add(new PointF(10000f, 150f));

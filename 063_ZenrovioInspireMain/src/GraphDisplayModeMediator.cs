@@ -169,10 +169,10 @@ namespace Zenrovio.Inspire.Main
         {
             switch (desiredCoupler)
             {
-                case Coupler.EarmoldCoupler:
-                    return currentFittingView.SupportsFeature(FittingFeatures.EarmoldCoupler) ? Coupler.EarmoldCoupler : Coupler._2cc_Coupler;
-                case Coupler._2cc_Coupler:
-                    return currentFittingView.SupportsFeature(FittingFeatures._2ccCoupler) ? Coupler._2cc_Coupler : Coupler.EarmoldCoupler;
+                case Coupler.None:
+                    return currentFittingView.SupportsFeature(FittingFeatures.CouplerNone) ? Coupler.None : Coupler.TwoCC;
+                case Coupler.TwoCC:
+                    return currentFittingView.SupportsFeature(FittingFeatures.Coupler2CC) ? Coupler.TwoCC : Coupler.None;
                 default:
                     throw new ArgumentException("Invalid Coupler: " + desiredCoupler);
             }
@@ -186,10 +186,10 @@ namespace Zenrovio.Inspire.Main
         {
             switch (desiredInputStimulus)
             {
-                case InputStimulus.SoundPressure:
-                    return currentFittingView.SupportsFeature(FittingFeatures.SpeechInput) ? InputStimulus.SoundPressure : InputStimulus.SpeechMap;
-                case InputStimulus.SpeechMap:
-                    return currentFittingView.SupportsFeature(FittingFeatures.SoundPressureInput) ? InputStimulus.SpeechMap : InputStimulus.SoundPressure;
+                case InputStimulus.Sinusoid:
+                    return currentFittingView.SupportsFeature(FittingFeatures.InputStimulusSpeech) ? InputStimulus.Sinusoid : InputStimulus.Speech;
+                case InputStimulus.Speech:
+                    return currentFittingView.SupportsFeature(FittingFeatures.InputStimulusSinusoid) ? InputStimulus.Speech : InputStimulus.Sinusoid;
                 default:
                     throw new ArgumentException("Invalid InputStimulus: " + desiredInputStimulus);
             }
@@ -270,7 +270,7 @@ namespace Zenrovio.Inspire.Main
         /// </summary>
         public void SwitchToRealEarResponse()
         {
-            SetDefaultDisplayMode(new GraphDisplayModeChange(null, GraphDisplayType.FrequencyOutput, false, Coupler.EarmoldCoupler, null, false));
+            SetDefaultDisplayMode(new GraphDisplayModeChange(null, GraphDisplayType.FrequencyOutput, false, Coupler.None, null, false));
         }
 
         /// <summary>

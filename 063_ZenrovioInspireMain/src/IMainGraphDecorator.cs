@@ -10,6 +10,7 @@ using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using Zenrovio.Inspire.FittingViews.WPF.FineTuning;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Main.Directors;
+using IAudiometerManager = Zenrovio.Inspire.Framework.Communications.IAudiometerManager;
 namespace Zenrovio.Inspire.Main {
 	/// <summary>
 	/// Interface for all main graph decorators.

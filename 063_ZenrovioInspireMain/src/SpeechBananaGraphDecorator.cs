@@ -73,7 +73,7 @@ namespace Zenrovio.Inspire.Main
                     // LegendText is copied only when the region is created; changing it later does
                     // not reach an existing region.
                     _SpeechBananaRegion.LegendText = this.LegendText;
-                    _SpeechBananaRegion.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.Elements.SpeechBanana);
+                    _SpeechBananaRegion.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.SpeechSpectrumRegion);
                 }
                 return _SpeechBananaRegion; 
             }

@@ -44,7 +44,7 @@ namespace Zenrovio.Inspire.Main
                         UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingWindow_Measured) : 
                         UITranslator.GetString(InspireStringEnums.InspireStringKeys.Symbol_LegendUncomfortableSound);
 
-                    _AudiogramCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.GraphObjectType.UCL);
+                    _AudiogramCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.UCLCurve);
                 }
 
                 return _AudiogramCurve;

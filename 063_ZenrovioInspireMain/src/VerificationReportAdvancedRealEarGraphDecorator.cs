@@ -182,7 +182,7 @@ namespace Zenrovio.Inspire.Main
             servicesProvider.AddService<IAdvancedRealEarServicesProvider>(advancedRealEarServicesProvider);
             // One view model holds the display options, and all visibility managers below read
             // from it, so the report follows the same curve and region choices.
-            AdvancedRealEarViewModel advancedRealEarDataContext = new AdvancedRealEarViewModel(AdvancedRealEarViewModel.AdvancedRealEarContainerType.Graph, advancedRealEarServicesProvider, servicesProvider, servicesProvider);
+            AdvancedRealEarViewModel advancedRealEarDataContext = new AdvancedRealEarViewModel(AdvancedRealEarViewModel.AdvancedRealEarContainerType.StandAlone, advancedRealEarServicesProvider, servicesProvider, servicesProvider);
 
             ThresholdDecorator leftThresholdDecorator = new ThresholdDecorator(graphingData, side, graph);
             leftThresholdDecorator.CustomCurvesVisibilityManager = new AREThresholdCurvesVisibilityManager(leftThresholdDecorator, advancedRealEarDataContext);

@@ -19,6 +19,7 @@ using Zenrovio.Inspire.FittingViews.WPF.UpperGraphs;
 using Zenrovio.Inspire.Main.GraphDecorators;
 using Zenrovio.Inspire.Main.Patterns;
 using Rectangle = System.Drawing.Rectangle;
+using IAudiometerManager = Zenrovio.Inspire.Framework.Communications.IAudiometerManager;
 
 namespace Zenrovio.Inspire.Main
 {

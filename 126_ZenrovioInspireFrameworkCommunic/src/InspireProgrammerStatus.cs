@@ -24,6 +24,8 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// <summary>
         /// The programmer is in an error state.
         /// </summary>
-        Error
+        Error,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        SearchForSharedSession
     }
 }

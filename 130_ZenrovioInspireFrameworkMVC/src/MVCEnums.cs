@@ -515,6 +515,20 @@ namespace Zenrovio.Inspire.Framework.MVC
         iCal2NoahLink = 202,
         // Named by the standalone host (087) of another version of the program; no file gives its number.
         ExtendedHaGainAndCirosound = 203,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        AudiologyNR = 204,
+        ConversationControl = 205,
+        ExpanderNoiseControlNav = 206,
+        FragmentExpertAssistant_RC = 207,
+        FragmentFittingStrategesUnderMP = 208,
+        HasCommandLevelData = 209,
+        MultiEnvironmentControl = 210,
+        MusicProgram = 211,
+        NeurofitEnabled = 212,
+        PatientTools = 213,
+        PatientToolsMET = 214,
+        PatientToolsSMET = 215,
+        PatientTools_RC = 216
     }
 
     /// <summary>
@@ -1051,6 +1065,21 @@ namespace Zenrovio.Inspire.Framework.MVC
         WirelessSettingsConflictResolution = 298,
         XPhysiologicMeasures = 299,
         XPhysiologicMeasuresManager = 300,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        AdaptiveMusicManager = 301,
+        ControlBars = 302,
+        CustomHiLo = 303,
+        EnableDevelopmentMode = 304,
+        IsGlobalAdjustment = 305,
+        IsGuidedListeningCompareOnly = 306,
+        IsGuidedListeningCompareTextMode = 307,
+        IsGuidedListeningCompareVideophoneMode = 308,
+        IsGuidedListeningSummaryScreen = 309,
+        IsGuidedListeningTextMode = 310,
+        IsGuidedListeningVideophoneMode = 311,
+        IsNotSimulated = 312,
+        MusicStrategy_Dynamic = 313,
+        TFEnableDevelopmentModeNav = 314
     }
 
     /// <summary>A method with no return value and no input parameters.</summary>

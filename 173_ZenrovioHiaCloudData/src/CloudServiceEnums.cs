@@ -39,7 +39,14 @@ namespace Zenrovio.Hia.Cloud.Data
         NotRated = 0,
         Worse = 1,
         Same = 2,
-        Better = 3
+        Better = 3,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        Sound = 4,
+        Hearing = 5,
+        GeneralComfort = 6,
+        Volume = 7,
+        Restriction = 8,
+        Stability = 9
     };
 
 

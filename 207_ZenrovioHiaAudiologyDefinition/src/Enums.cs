@@ -252,6 +252,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Other-version names that 063 uses; no file gives their meaning or values.
         BTE_BEHIND_THE_EAR = 155,
         CIC_RECEIVER_IN_CANAL = 156,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        RIC_105dBPeSPL = 157
     }
 
 	/// <summary>
@@ -584,6 +586,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         Dot = 62,
         Nucleus = 63,
         Reno = 64,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        CamUnknown = 65,
+        CamStyloFamily = 66
     }
 
 	/// <summary>
@@ -627,7 +632,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         Tierless = 28,
         // Named by the fitting views (123) of another version of the program; no file gives their numbers.
         Gold = 29,
-        Silver = 30
+        Silver = 30,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        Solo = 31,
+        King = 32,
+        Asteria3 = 33
 	}
 
 	/// <summary>
@@ -1015,6 +1024,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Snug = 34,
 		Solano = 35,
 		Tinnitus = 36,
+		// Named by the global views (231) of another version of the program; no file gives their numbers.
+		General = 37,
+		CAM = 38
 	}
 
 	public enum FitDepth
@@ -1803,6 +1815,28 @@ namespace Zenrovio.Hia.Audiology.Definition
 		// Named by the fitting views (123) of another version of the program; no file gives their numbers.
 		Halo = 2079,
 		Halo2 = 2080,
-		Halo3 = 2081
+		Halo3 = 2081,
+		// Named by the global views (231) of another version of the program; no file gives their numbers.
+		Danforth = 2082,
+		Toucan5xx = 2083,
+		Toucan8xx = 2084,
+		Toucan15xx = 2085,
+		ToucanPlus5xx = 2086,
+		ToucanPlus8xx = 2087,
+		ToucanPlus15xx = 2088,
+		Tucan5xx = 2089,
+		Tucan7xx = 2090,
+		Tucan14xx = 2091,
+		TucanPlus5xx = 2092,
+		TucanPlus7xx = 2093,
+		TucanPlus14xx = 2094,
+		TucanPlusBasic5xx = 2095,
+		TucanPlusBasic7xx = 2096,
+		TucanPlusBasic14xx = 2097,
+		VibePlus5xx = 2098,
+		VibePlus7xx = 2099,
+		VibePlus10xx = 2100,
+		VibePlus11xx = 2101,
+		VibePlus14xx = 2102
 	}
 }

@@ -1075,7 +1075,16 @@ namespace Zenrovio.Hia.Audiology.Definition
         Evie_Flow = 1063,
         Evie_HardwareFlow = 1064,
         LinkedMemory = 1065,
-        LinkedMemoryNavigator = 1066
+        LinkedMemoryNavigator = 1066,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        SplitExperience = 1067,
+        MemoryControl = 1068,
+        DirectionalityControl = 1069,
+        StreamingDirectionalityControl = 1070,
+        AccessoryWarranty = 1071,
+        CrosPlusMic = 1072,
+        Subwoofer = 1073,
+        WirelessChargerConfig = 1074
     }
 
     /// <summary>

@@ -66,6 +66,17 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         }
 
         /// <summary>
+        /// Stops following the shared active flag; the view model is no longer used.
+        /// </summary>
+        public virtual void Cleanup()
+        {
+            if (_IsActive != null)
+            {
+                _IsActive.IsActiveChanged -= active_IsActiveChanged;
+            }
+        }
+
+        /// <summary>
         /// Picks up changes made to the shared object elsewhere, e.g. by another view model bound
         /// to the same instance.
         /// </summary>

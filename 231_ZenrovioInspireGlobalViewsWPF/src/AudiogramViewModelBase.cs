@@ -149,11 +149,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
                 // its previous aid.
                 foreach (IDetectedAid detectedAid in _detectedDevicesViewModel.DevicesDetected)
                 {
-                    if (detectedAid.Side == Side.Left || detectedAid.Side == Side.LeftAndRight)
+                    if (detectedAid.Side == Side.Left || detectedAid.Side == Side.Binaural)
                     {
                         _leftFittingMDAV1 = detectedAid.FittingMda;
                     }
-                    if (detectedAid.Side == Side.Right || detectedAid.Side == Side.LeftAndRight)
+                    if (detectedAid.Side == Side.Right || detectedAid.Side == Side.Binaural)
                     {
                         _rightFittingMDAV1 = detectedAid.FittingMda;
                     }
@@ -293,11 +293,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
             {
                 IAudiologyInstrument instrumentForSideOrNull = sideToCheck.IsSideIncluded(Side.Left) ? GetInstrumentForSideOrNull(Side.Left) : null;
                 IAudiologyInstrument audiologyInstrument = sideToCheck.IsSideIncluded(Side.Right) ? GetInstrumentForSideOrNull(Side.Right) : null;
-                if (instrumentForSideOrNull != null && instrumentForSideOrNull.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosBiCros)
+                if (instrumentForSideOrNull != null && instrumentForSideOrNull.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosOrBiCros)
                 {
                     flag |= IsRawAudiogramInvalid(Side.Left);
                 }
-                if (audiologyInstrument != null && audiologyInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosBiCros)
+                if (audiologyInstrument != null && audiologyInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosOrBiCros)
                 {
                     flag |= IsRawAudiogramInvalid(Side.Right);
                 }
@@ -333,18 +333,18 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
             IAudiologyInstrument instrumentForSideOrNull = GetInstrumentForSideOrNull(side);
             if (instrumentForSideOrNull != null)
             {
-                return instrumentForSideOrNull.FittingMDA.FittingFormula;
+                return ((IFittingMdaV1)instrumentForSideOrNull.FittingMDA).FittingFormula;
             }
             if (UITranslator.Context.targetAudience == "Pelvitix")
             {
-                return FittingFormula.PelvitixMedWDRC;
+                return FittingFormula.Pelvitix;
             }
             if (BirthDateManager.IsPediatric())
             {
                 return FittingFormula.NalNlPedBand1Filter;
             }
-            ITargetAccessUserPreferencesFacade targetAccessUserPreferencesFacade = new TargetAccessUserPreferencesFacade();
-            return targetAccessUserPreferencesFacade.DefaultAdultFittingFormula;
+            TargetAccessUserPreferencesFacade targetAccessUserPreferencesFacade = new TargetAccessUserPreferencesFacade();
+            return targetAccessUserPreferencesFacade.DefaultAdultFittingFormulaEnum;
         }
 
         protected IAudiologyInstrument GetInstrumentForSideOrNull(Side side)
@@ -367,24 +367,24 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
             if (processAudiogram)
             {
                 FittingFormula defaultFittingFormula = ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null);
-                AudiogramProcessor.DoAudiogramProcessing(audiogram, Side.LeftAndRight, defaultFittingFormula);
+                AudiogramProcessor.DoAudiogramProcessing(audiogram, Side.Binaural, defaultFittingFormula);
             }
             else
             {
-                AudiogramProcessor.UnprocessAudiogram(audiogram, Side.LeftAndRight);
+                AudiogramProcessor.UnprocessAudiogram(audiogram, Side.Binaural);
             }
             IAudiologyInstrument instrumentForSideOrNull = GetInstrumentForSideOrNull(side);
             if (instrumentForSideOrNull != null)
             {
                 // A plain instrument always reports the records as source, even when the records
                 // hold no curves; a missing audiogram is replaced by an empty processed one.
-                if (instrumentForSideOrNull.CrosBiCrosDeviceType == CrosBiCrosDeviceType.NoCrosBiCros)
+                if (instrumentForSideOrNull.CrosBiCrosDeviceType == CrosBiCrosDeviceType.NoCrosOrBiCros)
                 {
                     audiogramSource = AudiogramSourceType.OfficeSystem;
                     if (audiogram == null)
                     {
                         audiogram = new Audiogram();
-                        AudiogramProcessor.DoAudiogramProcessing(audiogram, Side.LeftAndRight, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null));
+                        AudiogramProcessor.DoAudiogramProcessing(audiogram, Side.Binaural, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null));
                     }
                     return audiogram;
                 }
@@ -407,7 +407,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
                 // An unprocessed request gets a bare empty audiogram.
                 if (processAudiogram)
                 {
-                    AudiogramProcessor.DoAudiogramProcessing(audiogram, Side.LeftAndRight, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null));
+                    AudiogramProcessor.DoAudiogramProcessing(audiogram, Side.Binaural, ModelAndTargetParameters.GetDefaultFittingFormula(BirthDateManager.OfficeSystemPediatricGroup, null));
                 }
             }
             return audiogram;
@@ -456,7 +456,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
                 {
                     // LeftAndRight matches any aid; an aid found without a fitting interface is
                     // skipped.
-                    if (detectedAid.Side == side || side == Side.LeftAndRight)
+                    if (detectedAid.Side == side || side == Side.Binaural)
                     {
                         if (detectedAid.FittingMda != null)
                         {

@@ -623,6 +623,9 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         eUserPreference_AutoPathWizard_LanguageSection = 283,
         eUserPreference_AutoPathWizard_REM = 284,
         eUserPreference_AutoPathWizard_ResetDataLog = 285,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        DisableMixedIncompatibleConnections = 286,
+        Wireless320KHzNBDeploymentEnabled = 287
     }
     #endregion UserPreference Enumerations
 }

@@ -4269,6 +4269,11 @@ namespace InspireStringEnums
         ConfigurationSectionView_PushButtonModeMemory_Name,
         ConfigurationSectionView_PushButtonModeVolumeControl_Name,
         // Named by the tinnitus tables (123) under another version's key class (TinnitusPanel.ResourceKeys).
-        InputLevelsCellTooltipFormat
+        InputLevelsCellTooltipFormat,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        UI_TestCancelled,
+        UI_TestNotTested,
+        UI_SubtestNoResponse,
+        UI_SubtestTestHardware
     }
 }

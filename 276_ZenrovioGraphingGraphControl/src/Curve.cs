@@ -27,7 +27,16 @@ namespace Zenrovio.Graphing.GraphControl
     {
         private bool _visible = true;
 
-        public Symbols Symbols { get; set; } = new Symbols();
+        private Symbols _symbols = new Symbols();
+
+        /// <summary>The curve's points; replacing them raises Changed.</summary>
+        public Symbols Symbols
+        {
+            get { return _symbols; }
+            set { _symbols = value; Changed?.Invoke(this, EventArgs.Empty); }
+        }
+
+        public event EventHandler Changed;
         public string LegendText { get; set; }
         public CurveStyle CurveStyle { get; set; } = new CurveStyle();
         public object Tag { get; set; }

@@ -47,6 +47,15 @@ namespace Zenrovio.Graphing.GraphControl
         }
     }
 
+    public partial class Curves
+    {
+        /// <summary>A collection of curves that belongs to no graph (nothing is repainted when it changes).</summary>
+        public Curves()
+            : this(() => { })
+        {
+        }
+    }
+
     public partial class CurveStyle
     {
         public CurveStyle()
@@ -260,6 +269,8 @@ namespace Zenrovio.Graphing.GraphControl
         public Regions Regions { get; } = new Regions();
         public Legend Legend { get; set; } = new Legend();
         public Margins GraphLegendMargins { get; set; } = new Margins();
+        /// <summary>Space kept around the title, in pixels.</summary>
+        public Margins TitleMargins { get; set; } = new Margins();
         public Margins AxisLabelMargins { get; set; } = new Margins();
         public Margins GridLineLabelMargins { get; set; } = new Margins();
         public Color GraphBackColor { get; set; } = Color.Transparent;

@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.Main.AcousticPlumbing
             set
                 {
                 _Side = value;
-                roundedCornerPanel.HeaderBackColor = ColorTheme.GetColor((_Side == Side.Bilateral ? ThemeColor.InfoPanel_BilateralHeader_Background : ThemeColor.InfoPanel_MonoSideHeader_Background));
+                roundedCornerPanel.HeaderBackColor = ColorTheme.GetColor((_Side == Side.Binaural ? ThemeColor.InfoPanel_BilateralHeader_Background : ThemeColor.InfoPanel_MonoSideHeader_Background));
                 }
             }
         public String InstrumentProductName

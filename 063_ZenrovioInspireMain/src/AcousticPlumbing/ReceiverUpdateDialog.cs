@@ -18,6 +18,7 @@ using System.Globalization;
 using System.Windows.Forms;
 using Matrix = Zenrovio.Hia.Audiology.Definition.Matrix;
 using ZenrovioShared = Zenrovio.Shared;
+using FeatureCommandParameters = Zenrovio.Inspire.Framework.FittingLogicCore.FeatureCommandParameters;
 
 namespace Zenrovio.Inspire.Main.AcousticPlumbing
 {

@@ -6,6 +6,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using InspireStringEnums;
 using System.Collections.Generic;
+using Definition = Zenrovio.Hia.Audiology.Definition;
 
 namespace Zenrovio.Inspire.Main.Autofit
 {
@@ -60,7 +61,7 @@ namespace Zenrovio.Inspire.Main.Autofit
                 (ai, side) =>
                 {
                     return BirthDateManager.IsFBCInitializationSupported
-                           && ai != null && ai.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.FeedbackCancellationCommand);
+                           && ai != null && ai.Definition.SupportsAudiologyFeature(Definition.AudiologyFeature.AFI);
                 });
         }
 

@@ -84,13 +84,13 @@ namespace Zenrovio.Inspire.Main.Autofit
 
             // GetInstrument is called for both Left and Right, so both instruments must exist when
             // the step is built.
-            AdvancedRealEarMeasurementManager.SetAdvancedRealEarParameters(isQuietTestEnabled: false,
-                isAverageTest: true,
-                isCreateMemoryEnabled: false,
-                initialGain: 0,
-                initialTargetLevel: userPreferences.TargetLevelMedium,
-                firstMemoryIndex: FittingState.FittingDataManager.GetInstrument(Side.Left).CurrentMemoryIndex,
-                secondMemoryIndex: FittingState.FittingDataManager.GetInstrument(Side.Right).CurrentMemoryIndex);
+            AdvancedRealEarMeasurementManager.SetAdvancedRealEarParameters(softLevelEnable: false,
+                averageLevelEnable: true,
+                loudLevelEnable: false,
+                softLevel: userPreferences.TargetLevelSoft,
+                averageLevel: userPreferences.TargetLevelMedium,
+                rightMemoryIndex: FittingState.FittingDataManager.GetInstrument(Side.Right).CurrentMemoryIndex,
+                leftMemoryIndex: FittingState.FittingDataManager.GetInstrument(Side.Left).CurrentMemoryIndex);
             _AdvancedRealEarServicesProvider = new AdvancedRealEarServicesProvider(controller);
         }
 
@@ -382,7 +382,7 @@ namespace Zenrovio.Inspire.Main.Autofit
 
             // A new view model, graph director and view are built on each call, replacing any
             // previous ones.
-            areViewModel = new AdvancedRealEarViewModel(AdvancedRealEarViewModel.AdvancedRealEarContainerType.Wizard, _AdvancedRealEarServicesProvider, dataContextServiceProvider, dataContextServiceProvider);
+            areViewModel = new AdvancedRealEarViewModel(AdvancedRealEarViewModel.AdvancedRealEarContainerType.AutoPath, _AdvancedRealEarServicesProvider, dataContextServiceProvider, dataContextServiceProvider);
             areGraphDirector = new AdvancedRealEarGraphDirector(FittingController, areViewModel, _AdvancedRealEarServicesProvider);
             advancedRealEarPanel = new AdvancedRealEarView();
             if (_PediatricGroup != PediatricGroup.NonPediatric)

@@ -51,8 +51,8 @@ namespace Zenrovio.Inspire.Main.Autofit
             {
                 // RIC products pass without an audiogram check; other product types need a valid
                 // audiogram for the side's fitting formula.
-                if (((ai).Definition as Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrumentDefinition).AudiologyInstrumentConfig.ProductType == ProductType.RIC ||
-                    fitting.FittingDataManager.Audiogram.Valid(side, fitting.FittingDataManager.GetInstrument(side).ModelAndTargetParameters.FittingFormula as FittingFormula))
+                if (((ai).Definition as Zenrovio.Hia.Audiology.Definition.AudiologyInstrumentDefinition).AudiologyInstrumentConfig.ProductType == ProductType.RIC ||
+                    fitting.FittingDataManager.Audiogram.Valid(side, (FittingFormula)fitting.FittingDataManager.GetInstrument(side).ModelAndTargetParameters.FittingFormula))
                 {
                     // Even when the instrument qualifies, the birth-date rule has the final say.
                     return BirthDateManager.IsExperienceManagerSupported();

@@ -48,7 +48,7 @@ namespace Zenrovio.Inspire.Main.Autofit
         {
             // Logging must be supported and not switched off; a missing or non-position
             // DataLogEnabled adjustment gives null, which is not 0, so it counts as enabled.
-            return (ai != null && (ai.Definition as IAudiologyInstrumentDefinition)
+            return (ai != null && (ai.Definition as AudiologyInstrumentDefinition)
                     .SupportsAudiologyFeature(AudiologyFeature.DataLog) && (ai.Adjustments["DataLogEnabled"] as IPositionAdjustment)?.Position != 0);
         }
 

@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
             this.doubleBufferedTableLayoutPanelMain = new Zenrovio.Shared.Controls.Widgets.DoubleBufferedTableLayoutPanel();
             this.antiAliasLabelNotAvailable = new Zenrovio.Shared.Controls.Widgets.AntiAliasLabel();
             this.doubleBufferedTableLayoutPanelMainInfo = new Zenrovio.Shared.Controls.Widgets.DoubleBufferedTableLayoutPanel();
-            this.buttonSelfCheck = new Zenrovio.Inspire.Main.DataLogging.AFIInitializeButton();
+            this.buttonSelfCheck = new Zenrovio.Inspire.Main.AFIInitializeButton();
             this.controlThemeProvider = new Zenrovio.Inspire.Framework.GlobalResources.Providers.ControlThemeProvider(this.components);
             this.resourceContextChooser = new Zenrovio.Inspire.Framework.GlobalResources.Providers.ResourceContextChooser(this.components);
             this.doubleBufferedTableLayoutPanelMain.SuspendLayout();

@@ -125,7 +125,7 @@ namespace Zenrovio.Inspire.Main.Dialogs
             {
                 // Failure to grey the button is logged and swallowed so the dialog still opens
                 // with a working close button.
-                BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug((int)Categories.Utilities, ex.ToString());
+                BasicLogManager.GetLogger(this.GetType()).SwallowedExceptionDebug(1, ex.ToString());
             }
         }
 

@@ -76,7 +76,7 @@ namespace Zenrovio.Inspire.Main.FittingControllers
         void ClusterPoint_MouseEnter(object sender, MouseEventArgs e)
         {
             // Raised on every mouse enter, even when the cluster is already expanded.
-            CurveExpanded.notify(this, e);
+            CurveExpanded?.Invoke(this, e);
         }
 
         #endregion

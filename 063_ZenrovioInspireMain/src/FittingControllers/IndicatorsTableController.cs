@@ -150,7 +150,6 @@ namespace Zenrovio.Inspire.Main.FittingControllers {
         /// </summary>
         public void PopulateWithControls(FittingModel state) {
             Debug.Assert(Panel != null);
-            Debug.Assert(Panel.LayoutEngine is IndicatorsTableLayout);
 
             if (_PopulatedWithControls) {
                 _AdjustmentControlsInfo.Clear();
@@ -442,25 +441,25 @@ namespace Zenrovio.Inspire.Main.FittingControllers {
         /// the other ear. The pair is stored so that the matching end event reports the same pair.
         /// </summary>
         private void rightLevelComboBox_UndoCompositeTransactionBegin(object sender, CompositeUndoEventArgs e) {
-            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(rightLevelComboBox.Adjustment, leftLevelComboBox.Adjustment, isLevelAdjustment: true);
+            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(rightLevelComboBox.Adjustment, leftLevelComboBox.Adjustment, adjustRelative: true);
 
             this.FireDoubleMonauralAdjustmentBegin();
         }
 
         private void rightPresentationComboBox_UndoCompositeTransactionBegin(object sender, CompositeUndoEventArgs e) {
-            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(rightPresentationComboBox.Adjustment, leftPresentationComboBox.Adjustment, isLevelAdjustment: false);
+            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(rightPresentationComboBox.Adjustment, leftPresentationComboBox.Adjustment, adjustRelative: false);
 
             this.FireDoubleMonauralAdjustmentBegin();
         }
 
         private void leftLevelComboBox_UndoCompositeTransactionBegin(object sender, CompositeUndoEventArgs e) {
-            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(leftLevelComboBox.Adjustment, rightLevelComboBox.Adjustment, isLevelAdjustment: true);
+            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(leftLevelComboBox.Adjustment, rightLevelComboBox.Adjustment, adjustRelative: true);
 
             this.FireDoubleMonauralAdjustmentBegin();
         }
 
         private void leftPresentationComboBox_UndoCompositeTransactionBegin(object sender, CompositeUndoEventArgs e) {
-            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(leftPresentationComboBox.Adjustment, rightPresentationComboBox.Adjustment, isLevelAdjustment: false);
+            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(leftPresentationComboBox.Adjustment, rightPresentationComboBox.Adjustment, adjustRelative: false);
 
             this.FireDoubleMonauralAdjustmentBegin();
         }
@@ -484,13 +483,13 @@ namespace Zenrovio.Inspire.Main.FittingControllers {
         DoubleMonauralAdjustment _CurrentDoubleMonauralAdjustment;
 
         private void rightEnabledCheckBox_UndoCompositeTransactionBegin(object sender, CompositeUndoEventArgs e) {
-            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(rightEnabledCheckBox.Adjustment, leftEnabledCheckBox.Adjustment, isLevelAdjustment: false);
+            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(rightEnabledCheckBox.Adjustment, leftEnabledCheckBox.Adjustment, adjustRelative: false);
 
             this.FireDoubleMonauralAdjustmentBegin();
         }
 
         private void leftEnabledCheckBox_UndoCompositeTransactionBegin(object sender, CompositeUndoEventArgs e) {
-            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(leftEnabledCheckBox.Adjustment, rightEnabledCheckBox.Adjustment, isLevelAdjustment: false);
+            _CurrentDoubleMonauralAdjustment = new DoubleMonauralAdjustment(leftEnabledCheckBox.Adjustment, rightEnabledCheckBox.Adjustment, adjustRelative: false);
 
             this.FireDoubleMonauralAdjustmentBegin();
         }

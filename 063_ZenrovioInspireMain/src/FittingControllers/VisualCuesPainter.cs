@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Main.FittingControllers
 						if (currentRoundedRect != Rectangle.Empty)
 						{
 							// A run is drawn when the first unselected slot after it is reached.
-							CommonDrawingFunctions.DrawAndFillRoundedRectangle(currentRoundedRect, g, null, selectPen, selectPadding, 15);
+							CommonDrawingFunctions.DrawAndFillRoundedRectangle(currentRoundedRect, g, null, selectPen, selectPadding, 15, true, true, true, true);
 							currentRoundedRect = Rectangle.Empty;
 						}
 

@@ -44,7 +44,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
             Image buttonImage = ThemeManager.Instance.GetButtonThemeImage(ButtonTheme.AcousticOptionsNormal,
                 ButtonImageType.NormalSize);
 
-            foreach (Side side in new SideHelper(Side.SelectedSide).SingleSideIterator)
+            foreach (Side side in new SideHelper(Side.Binaural).SingleSideIterator)
             {
                 var button = new GraphicButton
                 {
@@ -86,7 +86,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
 
             // Handlers are attached per ear so a change on either instrument updates only that
             // ear's button.
-            foreach (Side side in new SideHelper(Side.SelectedSide).SingleSideIterator)
+            foreach (Side side in new SideHelper(Side.Binaural).SingleSideIterator)
             {
                 State.FittingDataManager.GetInstrument(side).AcousticPlumbingSideManager.AcousticPlumbingItemChanged += AcousticOptionsDecorator_AcousticPlumbingItemChanged;
             }
@@ -106,7 +106,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
             _IsDecorated = false;
             base.UnDecorate();
 
-            foreach (Side side in new SideHelper(Side.SelectedSide).SingleSideIterator)
+            foreach (Side side in new SideHelper(Side.Binaural).SingleSideIterator)
             {
                 State.FittingDataManager.GetInstrument(side).AcousticPlumbingSideManager.AcousticPlumbingItemChanged -= AcousticOptionsDecorator_AcousticPlumbingItemChanged;
             }
@@ -185,7 +185,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
             _AcousticPlumbingBinder.Clear();
             // Pairing needs both ears active, identical categories and both buttons visible;
             // otherwise only the clicked side opens.
-            bool shouldShowBinauralBalloons = State.CurrentSide == Side.SelectedSide &&
+            bool shouldShowBinauralBalloons = State.CurrentSide == Side.Binaural &&
                                               State.FittingDataManager.GetInstrument(Side.Right).AcousticPlumbingSideManager.AcousticPlumbingCategories == State.FittingDataManager.GetInstrument(Side.Left).AcousticPlumbingSideManager.AcousticPlumbingCategories
                                                  && GetAcousticOptionsButton(Side.Right).Visible && GetAcousticOptionsButton(Side.Left).Visible;
 
@@ -195,7 +195,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
             {
                 // The clicked side is shown last, so its balloon opens after the other one.
                 sidesToShow = new[] { _LastClickedOnSide == Side.Left ? Side.Right : Side.Left, _LastClickedOnSide };
-                _AcousticPlumbingItemChangingMediator.Initialize(Side.SelectedSide);
+                _AcousticPlumbingItemChangingMediator.Initialize(Side.Binaural);
             }
             else
             {
@@ -264,7 +264,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
         {
             var supportedSide = new SideHelper(State.SupportedSide);
             var sideHelper = new SideHelper(State.CurrentSide);
-            foreach (Side side in new SideHelper(Side.SelectedSide).SingleSideIterator)
+            foreach (Side side in new SideHelper(Side.Binaural).SingleSideIterator)
             {
                 bool iconSpecified = false;
                 bool enableAcousticOptionsButton = false;
@@ -344,7 +344,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
         {
             // Indexing by side throws if a button is missing, but the constructor creates one for
             // each side iterated here.
-            foreach (Side side in new SideHelper(Side.SelectedSide).SingleSideIterator)
+            foreach (Side side in new SideHelper(Side.Binaural).SingleSideIterator)
             {
                 GraphicButton backupButton = _AcousticOptionsButtons[side];
                 Controller.UnBindEnabledStateFromBestFitMemoryBlocksRead(backupButton);

@@ -390,7 +390,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
     /// </summary>
     private void BestFitTargetMatchToggleButton_Toggled(object sender, EventArgs e)
     {
-      m_bestFitTargetMatchPanel.SetExpanded(!m_bestFitTargetMatchPanel.Expanded);
+      m_bestFitTargetMatchPanel.SetExpanded(!m_bestFitTargetMatchPanel.Expanded, 250);
       ButtonTheme theme = m_bestFitTargetMatchPanel.Expanded ? ButtonTheme.ActiveDropToggle : ButtonTheme.DropToggle;
       ThemeManager.Instance.ApplyTheme(m_bestFitTargetMatchPanel.ToggleButton, theme);
       m_bestFitTargetMatchPanel.ToggleButton.Selectable = true;

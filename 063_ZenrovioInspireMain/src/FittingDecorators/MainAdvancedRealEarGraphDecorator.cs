@@ -6,6 +6,7 @@ using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
+using Zenrovio.Hia.Audiology.Definition;
 
 namespace Zenrovio.Inspire.Main.FittingDecorators
 {
@@ -292,7 +293,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
             // scrolling off. Any other side value changes nothing.
             switch (State.CurrentSide)
             {
-                case Side.SelectedSide:
+                case Side.Binaural:
                     EnableGraphTitleInteractive(LeftGraph, true);
                     EnableGraphTitleInteractive(RightGraph, true);
                     _VerticalGraphScrollingDecorator.EnableGraphScrolling(Side.Left, LeftDecoratorsEnabled);

@@ -8,6 +8,7 @@ using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main.FittingDecorators
 {

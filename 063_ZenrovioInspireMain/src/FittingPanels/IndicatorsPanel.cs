@@ -24,7 +24,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 	/// <summary>
 	/// Summary description for IndicatorsPanel.
 	/// </summary>
-	public class IndicatorsPanel: Zenrovio.Inspire.Main.FittingPanels.FittingPanel, Zenrovio.Inspire.Main.FittingControllers.IFittingPanelController
+	public class IndicatorsPanel: Zenrovio.Inspire.Main.FittingPanel, Zenrovio.Inspire.Main.FittingControllers.IFittingPanelController
 	{
 		private readonly Zenrovio.Inspire.Controls.General.PFSToolTip toolTip;
 		private readonly bool _initialized;
@@ -294,7 +294,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 		#endregion
 
 		#region IFittingPanelController
-		public override void Update( Zenrovio.Inspire.Framework.MVC.FittingModel state, Zenrovio.Inspire.Main.Controllers.InspireFittingController mainController )
+		public override void Update( Zenrovio.Inspire.Framework.MVC.FittingModel state, Zenrovio.Inspire.Main.InspireFittingController mainController )
 		{
 			base.Update( state, mainController );
 

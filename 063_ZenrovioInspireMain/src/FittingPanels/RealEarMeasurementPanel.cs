@@ -887,7 +887,7 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 			MainGraphControl graphControl = side == Side.Right ? RightGraph : LeftGraph;
 			// The overlay covers the plotting area. The size is rounded and 2 is added so the
 			// border covers the edge. For example, a width of 200.5 becomes 201 + 2 = 203.
-			existingRetryPanel.Bounds = new Rectangle((int) graphControl.GraphRectangle.Left, (int) graphControl.GraphRectangle.Top, (int) Math.Round(graphControl.GraphRectangle.Width, MidpointRounding.AwayFromZero) + 2, (int) Math.Round(graphControl.GraphRectangle.Height, MidpointRounding.AwayFromZero) + 2);
+			existingRetryPanel.Bounds = new Rectangle((int) graphControl.GraphRectangle.Left, (int) graphControl.GraphRectangle.Top, (int) Math.Round((double) graphControl.GraphRectangle.Width, MidpointRounding.AwayFromZero) + 2, (int) Math.Round((double) graphControl.GraphRectangle.Height, MidpointRounding.AwayFromZero) + 2);
 			graphControl.Controls.Add(existingRetryPanel);
 			existingRetryPanel.BringToFront();
 		}

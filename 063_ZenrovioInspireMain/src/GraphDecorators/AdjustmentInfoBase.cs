@@ -260,7 +260,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
         public override CurveInputLevel CurveInputLevel
         {
-            get { return CurveInputLevel.HeadRoom; }
+            get { return CurveInputLevel.MaxOutput; }
         }
 
         public override double GetModelingLevel(Model model)
@@ -363,7 +363,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
         public override InteractiveCurve GetAdjustmentCurve(GraphDecoratorBase curveDecorator)
         {
-            return (curveDecorator as Directors.Wpf.VerifyLoudnessResponseCurveDecorator).SoftAdjustmentCurve;
+            return (curveDecorator as VerifyLoudnessResponseCurveDecorator).SoftAdjustmentCurve;
         }
     }
     public class VerifyLoudAdjustmentInfo : VerifyAdjustmentInfo
@@ -402,7 +402,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
         public override InteractiveCurve GetAdjustmentCurve(GraphDecoratorBase curveDecorator)
         {
-            return (curveDecorator as Directors.Wpf.VerifyLoudnessResponseCurveDecorator).LoudAdjustmentCurve;
+            return (curveDecorator as VerifyLoudnessResponseCurveDecorator).LoudAdjustmentCurve;
         }
     }
 }

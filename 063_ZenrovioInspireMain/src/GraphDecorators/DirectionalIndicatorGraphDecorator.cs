@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             _IndicatorSymbolCurve = new Zenrovio.Graphing.GraphControl.Curve();
             // The descriptor tag lets other graph code recognise this curve as the directional
             // indicator.
-            _IndicatorSymbolCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.GraphObjectType.DirectionalIndicatorCurve);
+            _IndicatorSymbolCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.DirectionalityCurve);
             _IndicatorSymbolCurve.LegendText = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DIRECTIONAL_INDICATOR);
             // The curve line is transparent, so only its symbols draw.
             _IndicatorSymbolCurve.CurveStyle.Color = System.Drawing.Color.Transparent;

@@ -78,7 +78,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
         {
             var dummyPointCurve = new Curve();
             dummyPointCurve.LegendText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.LEGEND_TOOLTIP_FREQUENCYRESPONSESHAPINGDROPPOINTS);
-            dummyPointCurve.Tag = new GraphObjectDescriptor(GraphObjectTypes.AdjustmentDecoratorDummyOffset);
+            dummyPointCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.IndicatorDropPointCurve);
             dummyPointCurve.CurveStyle.CurveType = CurveType.Marker;
             dummyPointCurve.Symbols.Add(new Symbol(0, 0, false, DraggableSymbolCurve.CreatePossiblePointSymbolStyle(), true));
             dummyPointCurve.Symbols.Add(new Symbol(0, 0, false, DraggableSymbolCurve.CreatePossiblePointSymbolStyle(), true));

@@ -40,25 +40,25 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             _MeasuredRealEarCurve.CurveStyle.Width = 2.0f;
             _MeasuredRealEarCurve.CurveStyle.DashStyle = DashStyle.Solid;
             _MeasuredRealEarCurve.LegendText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.LEGEND_MEASUREDRESPONSE);
-            _MeasuredRealEarCurve.Tag = new GraphObjectDescriptor(GraphObjectTypes.MeasuredRealEarCurve);
+            _MeasuredRealEarCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.RealEarMeasuredCurve);
 
             _AverageRealEarCurve = new Curve();
             _AverageRealEarCurve.CurveStyle.Color = System.Drawing.Color.Black;
             _AverageRealEarCurve.CurveStyle.Width = 2.0f;
             _AverageRealEarCurve.CurveStyle.DashStyle = DashStyle.Dash;
             _AverageRealEarCurve.LegendText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.LEGEND_AVERAGERESPONSE);
-            _AverageRealEarCurve.Tag = new GraphObjectDescriptor(GraphObjectTypes.AverageRealEarCurve);
+            _AverageRealEarCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.RealEarAverageCurve);
 
             _CustomRealEarCurve = new Curve();
             _CustomRealEarCurve.CurveStyle.Color = ColorTheme.GetColor(side == Side.Left ? ThemeColor.GraphLeftEarRealEar : ThemeColor.GraphRightEarRealEar);
             _CustomRealEarCurve.CurveStyle.Width = 2.0f;
             _CustomRealEarCurve.CurveStyle.DashStyle = DashStyle.DashDot;
-            _CustomRealEarCurve.Tag = new GraphObjectDescriptor(GraphObjectTypes.CustomRealEarCurve);
+            _CustomRealEarCurve.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.RealEarCustomCurve);
 
             _FittingAccuracyRegion = new Region();
             _FittingAccuracyRegion.RegionStyle = new RegionStyle(System.Drawing.Color.FromArgb(128, 172, 172, 255), FillGradientType.None, System.Drawing.SystemColors.Window, true);
             _FittingAccuracyRegion.LegendText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.LEGEND_FITTINGACCURACY);
-            _FittingAccuracyRegion.Tag = new GraphObjectDescriptor(GraphObjectTypes.FittingAccuracyRegion);
+            _FittingAccuracyRegion.Tag = new GraphObjectDescriptor(GraphObjectDescriptor.LegendSortOrder.RealEarFittingAccuracyRegion);
 
             // Curves are built here before decoration so they already hold data; Decorate rebuilds
             // them again.

@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
             // The order of AddDecorator calls is kept as is, since the base class may apply the
             // decorators in that order.
-            _TargetCurveDecorator = new TargetCurveDecorator(graphingData, side, graphControl, isCurveEditable: false);
+            _TargetCurveDecorator = new TargetCurveDecorator(graphingData, side, graphControl, onFittingReport: false);
             AddDecorator(_TargetCurveDecorator);
 
             _ThresholdDecorator = new ThresholdDecorator(graphingData, side, graphControl);
@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             _RMSValueDecorator = new RMSValueDecorator(graphingData, side, graphControl);
             AddDecorator(_RMSValueDecorator);
 
-            _ResponseCurveDecorator = new ResponseCurveDecorator(graphingData, side, graphControl, isCurveEditable: false);
+            _ResponseCurveDecorator = new ResponseCurveDecorator(graphingData, side, graphControl, onFittingReport: false);
             AddDecorator(_ResponseCurveDecorator);
 
             _DirectionalIndicatorDecorator = new DirectionalIndicatorGraphDecorator(graphingData, side, graphControl);

@@ -363,11 +363,11 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
                 if (IsActiveFeed())
                 {
                     string message = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.RealTimeTooManyCapturesNoteMessage), 20.ToString(CultureInfo.CurrentCulture));
-                    SimpleCustomWpfMessageBox.Show(message, string.Empty, MessageBoxButtons.OK, CustomMessageBoxIcon.Information, "", null, consoleOnlyIfPossible: false);
+                    SimpleCustomWpfMessageBox.Show(message, string.Empty, MessageBoxButtons.OK, CustomMessageBoxIcon.Information, "", null);
                 }
                 else
                 {
-                    SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringEnums.InspireStringKeys.RealTimeTooManyCapturesNotRealTimeWarningMessage), string.Empty, MessageBoxButtons.OK, CustomMessageBoxIcon.Information, "", null, consoleOnlyIfPossible: false);
+                    SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringEnums.InspireStringKeys.RealTimeTooManyCapturesNotRealTimeWarningMessage), string.Empty, MessageBoxButtons.OK, CustomMessageBoxIcon.Information, "", null);
                 }
 
                 _ShowingTooManyCapturesMessage = false;

@@ -87,7 +87,7 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
         {
             // AfterFeedback and QAB must both be view items; otherwise the indexer throws
             // KeyNotFoundException.
-            _ItemRadioMap[RealTimeDataType.AfterFeedback].Enabled = _ItemRadioMap[RealTimeDataType.QAB].Enabled = (this.RealTimeDisplayManager.ViewMode != RealTimeDataView.PlotView);
+            _ItemRadioMap[RealTimeDataType.AfterFeedback].Enabled = _ItemRadioMap[RealTimeDataType.QAB].Enabled = (this.RealTimeDisplayManager.ViewMode != RealTimeDisplayManager.SupportedViewMode.OutputOnly);
 
             // set the radio button with the associated value to checked
             AntiAliasRadioButton radio = _ItemRadioMap[RealTimeCaptureManager.DataCaptureMode];

@@ -212,7 +212,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                             CultureInfo.CurrentCulture,
                                             UITranslator.GetString(
                                                 InspireStringEnums.InspireStringKeys.SMInstructFirstReading),
-                                            result.Side.GetSideText());
+                                            CommonFittingDataFunctions.GetSideText(result.Side));
                         }
                         else
                         {
@@ -220,7 +220,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                             CultureInfo.CurrentCulture,
                                             UITranslator.GetString(
                                                 InspireStringEnums.InspireStringKeys.SMInstructReading),
-                                            result.Side.GetSideText(),
+                                            CommonFittingDataFunctions.GetSideText(result.Side),
                                             Math.Truncate(result.LastGatheredInputLevel),
                                             result.TargetInputLevel);
                         }
@@ -231,7 +231,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                         CultureInfo.CurrentCulture,
                                         UITranslator.GetString(
                                             InspireStringEnums.InspireStringKeys.SMInstructCanceled),
-                                        e.Side.GetSideText());
+                                        CommonFittingDataFunctions.GetSideText(e.Side));
                         break;
                     default:
                         labelText = string.Empty;
@@ -348,8 +348,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                                                                                 InspireStringEnums
                                                                                                     .InspireStringKeys
                                                                                                     .SMInstructCompleted),
-                                                                                        calibratedSides.Side
-                                                                                            .GetSideText()),
+                                                                                        CommonFittingDataFunctions.GetSideText(calibratedSides.Side)),
                                                                                     UITranslator.GetString(
                                                                                         InspireStringEnums
                                                                                             .InspireStringKeys
@@ -396,7 +395,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                         this._WizardDirector.IManipulateWizardControls.InstructionsText = string.Format(
                             CultureInfo.CurrentCulture,
                             messageFormat,
-                            currentInputSide.Side.GetSideText());
+                            CommonFittingDataFunctions.GetSideText(currentInputSide.Side));
                     }
                     else
                     {
@@ -417,9 +416,8 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                     CultureInfo.CurrentCulture,
                                     UITranslator.GetString(
                                         InspireStringEnums.InspireStringKeys.SMInstructCancelSideContinueSide),
-                                    currentInputSide.GetComplement(liveDisconnectedSideHelper.Side)
-                                        .GetSideText(),
-                                    liveDisconnectedSideHelper.Side.GetSideText());
+                                    CommonFittingDataFunctions.GetSideText(currentInputSide.GetComplement(liveDisconnectedSideHelper.Side)),
+                                    CommonFittingDataFunctions.GetSideText(liveDisconnectedSideHelper.Side));
                                 break;
                         }
                     }
@@ -444,7 +442,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                 CultureInfo.CurrentCulture,
                                 UITranslator.GetString(
                                     InspireStringEnums.InspireStringKeys.SMIntructDCErrorSingle),
-                                calibrationComplementSide.Side.GetSideText());
+                                CommonFittingDataFunctions.GetSideText(calibrationComplementSide.Side));
                         }
                         else
                         {
@@ -452,8 +450,8 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                                 CultureInfo.CurrentCulture,
                                 UITranslator.GetString(
                                     InspireStringEnums.InspireStringKeys.SMInstructCancelSideContinueSide),
-                                calibrationComplementSide.Side.GetSideText(),
-                                calibratedSides.Side.GetSideText());
+                                CommonFittingDataFunctions.GetSideText(calibrationComplementSide.Side),
+                                CommonFittingDataFunctions.GetSideText(calibratedSides.Side));
                         }
 
                         //Save current results before we go on to the other side

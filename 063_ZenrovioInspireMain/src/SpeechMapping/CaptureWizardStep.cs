@@ -255,7 +255,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                         CultureInfo.CurrentCulture,
                         UITranslator.GetString(
                             InspireStringEnums.InspireStringKeys.SMSpeechProccessWhitoutHW),
-                        currentLiveDisconnect.Side.GetSideText());
+                        CommonFittingDataFunctions.GetSideText(currentLiveDisconnect.Side));
                 }
                 else
                 {

@@ -79,7 +79,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                         // Entries can hold non-composite captures for a side. Only a Composite
                         // capture counts, and walking from the end finds the most recent one.
                         realTimeCaptureData = _WizardDirector.RealTimeCaptureManager.CompositeDataCollection[i].GetRealTimeCaptureData(singleSide);
-                        if (realTimeCaptureData != null && realTimeCaptureData.CaptureType == CaptureType.Composite)
+                        if (realTimeCaptureData != null && realTimeCaptureData.CaptureType == CaptureType.SpeechMappingCapture)
                         {
                             //composite capture
                             break;

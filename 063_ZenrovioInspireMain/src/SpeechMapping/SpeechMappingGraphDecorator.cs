@@ -195,7 +195,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                     // Only speech-mapping captures are drawn. Other capture types in the same data
                     // are ignored.
                     List<CaptureType> decoratedTypes = new List<CaptureType>();
-                    decoratedTypes.Add(CaptureType.SpeechMapping);
+                    decoratedTypes.Add(CaptureType.SpeechMappingCapture);
                     _RealTimeCaptureDecorator = new RealTimeCaptureDecorator(GraphingData, Side, GraphControl, decoratedTypes);
                 }
                 return _RealTimeCaptureDecorator;

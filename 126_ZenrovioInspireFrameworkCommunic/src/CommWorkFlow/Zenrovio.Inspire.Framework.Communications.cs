@@ -488,6 +488,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         SwapFit = 17,
         // Other-version names that 063 uses; no file gives their meaning or values.
         ReadAndFit = 18,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        ResetToFactory = 19,
+        SwapFitSuppressAudiogramConflict = 20
     }
 
     /// <summary>

@@ -43,9 +43,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
         
         #region Commands
 
-        private AudiogramRelayCommand _cancelCommand;
+        private AudiogramDelegateCommand _cancelCommand;
         public ICommand CancelCommand =>
-            _cancelCommand ?? (_cancelCommand = new AudiogramRelayCommand(() =>
+            _cancelCommand ?? (_cancelCommand = new AudiogramDelegateCommand(_ =>
             {
                 // Cancel only sets the result when the current close check allows it; a false
                 // result leaves the dialog open.
@@ -53,11 +53,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
                 {
                     SetDialogResult(false);
                 }
-            }));
+            }, null));
 
-        private AudiogramRelayCommand _okCommand;
+        private AudiogramDelegateCommand _okCommand;
         public ICommand OkCommand =>
-            _okCommand ?? (_okCommand = new AudiogramRelayCommand(() =>
+            _okCommand ?? (_okCommand = new AudiogramDelegateCommand(_ =>
             {
                 // OK sets the result to true unconditionally; CanPerformOkAction only gates
                 // whether the command is enabled.

@@ -11,6 +11,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Cloud
     using Zenrovio.Inspire.OfficeSystem;
     using Zenrovio.Inspire.OfficeSystem.Interfaces;
     using Zenrovio.Shared.Controls.WPF;
+    using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
     /// <summary>
     /// View model for CloudGenerateTokenControl.

@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         public Side GetInvalidSideForThisFitting()
         {
             SideHelper disconnectedInstruments = new SideHelper();
-            foreach (Side side in Side.Co.GetSingleSideIterator())
+            foreach (Side side in Side.Binaural.GetSingleSideIterator())
             {
                 if (!CommunicationsViewModel.GetActiveCommService().GetCommMgr().GetLastInstrumentConnectionStatus(side))
                 {
@@ -76,7 +76,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
                 // default generic message applies.
                 switch (GetInvalidSideForThisFitting())
                 {
-                    case Side.CoOr:
+                    case Side.Binaural:
                         return wirelessFitting ? UITranslator.GetString(InspireStringKeys.GVMessages_EqualizerDeviceNotConnected_cl1)
                                                : UITranslator.GetString(InspireStringKeys.GVMessages_EqualizerInstrumentNotConnected_cl1);
                     case Side.Right:

@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
 
             // Read once at construction; orders are hidden unless online order submission is a
             // supported feature.
-            this._localeSupportsOnlineOrdering = UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.OnlineOrderSubmission); 
+            this._localeSupportsOnlineOrdering = UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.OnlineOrdering); 
             this.UpdateSessionList();
         }
 

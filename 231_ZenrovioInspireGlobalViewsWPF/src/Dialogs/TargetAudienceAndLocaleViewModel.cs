@@ -271,7 +271,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         public bool BillToNumberAvailable
         {
             // Evaluated on every read; no change notification is raised for it.
-            get { return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.BillToNumberAvailable); }
+            get { return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.InspireSetupBillingNumber); }
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         /// </summary>
         public bool ShipToNumberAvailable
         {
-            get { return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShipToNumberAvailable); }
+            get { return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.InspireSetupAccountNumber); }
         }
 
         /// <summary>

@@ -277,7 +277,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
                 }
                 else
                 {
-                    return GetAudiogramCurveAsSortedList(AudioEnums.Left, "AC", AudioPointType.Measurement, true);
+                    return GetAudiogramCurveAsSortedList(AudioEnums.Left, "AC", AudioPointType.Normal, true);
                 }
             }
         }
@@ -289,7 +289,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "AC", AudioPointType.Measurement, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "AC", AudioPointType.Normal, false);
             }
         }
 
@@ -306,7 +306,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
                 }
                 else
                 {
-                    return GetAudiogramCurveAsSortedList(AudioEnums.Right, "AC", AudioPointType.Measurement, true);
+                    return GetAudiogramCurveAsSortedList(AudioEnums.Right, "AC", AudioPointType.Normal, true);
                 }
             }
         }
@@ -318,7 +318,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "AC", AudioPointType.Measurement, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "AC", AudioPointType.Normal, false);
             }
         }
 
@@ -329,7 +329,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "BC", AudioPointType.Measurement, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "BC", AudioPointType.Normal, false);
             }
         }
 
@@ -340,7 +340,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "BC", AudioPointType.Measurement, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "BC", AudioPointType.Normal, false);
             }
         }
 
@@ -357,7 +357,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
                 }
                 else
                 {
-                    return GetAudiogramCurveAsSortedList(AudioEnums.Left, "UCL", AudioPointType.Measurement, true);
+                    return GetAudiogramCurveAsSortedList(AudioEnums.Left, "UCL", AudioPointType.Normal, true);
                 }
             }
         }
@@ -369,7 +369,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "UCL", AudioPointType.Measurement, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "UCL", AudioPointType.Normal, false);
             }
         }
 
@@ -386,7 +386,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
                 }
                 else
                 {
-                    return GetAudiogramCurveAsSortedList(AudioEnums.Right, "UCL", AudioPointType.Measurement, true);
+                    return GetAudiogramCurveAsSortedList(AudioEnums.Right, "UCL", AudioPointType.Normal, true);
                 }
             }
         }
@@ -398,7 +398,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "UCL", AudioPointType.Measurement, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "UCL", AudioPointType.Normal, false);
             }
         }
 
@@ -409,7 +409,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "AC", AudioPointType.Estimate, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "AC", AudioPointType.Estimated, false);
             }
         }
 
@@ -420,7 +420,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "AC", AudioPointType.Estimate, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "AC", AudioPointType.Estimated, false);
             }
         }
 
@@ -431,7 +431,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "BC", AudioPointType.Estimate, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "BC", AudioPointType.Estimated, false);
             }
         }
 
@@ -442,7 +442,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "BC", AudioPointType.Estimate, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "BC", AudioPointType.Estimated, false);
             }
         }
 
@@ -453,7 +453,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "UCL", AudioPointType.Estimate, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Left, "UCL", AudioPointType.Estimated, false);
             }
         }
 
@@ -464,7 +464,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "UCL", AudioPointType.Estimate, false);
+                return GetAudiogramCurveAsSortedList(AudioEnums.Right, "UCL", AudioPointType.Estimated, false);
             }
         }
 
@@ -688,7 +688,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
                 // only.
                 IAudiologyInstrument instrument = GetInstrumentForSideOrNull(AudioEnums.Right);
                 return instrument != null &&
-                    instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.CROS &&
+                    instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Cros &&
                     ShowAudiogramWarning;
             }
         }
@@ -702,7 +702,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
             {
                 IAudiologyInstrument instrument = GetInstrumentForSideOrNull(AudioEnums.Left);
                 return instrument != null &&
-                    instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.CROS &&
+                    instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Cros &&
                     ShowAudiogramWarning;
             }
         }

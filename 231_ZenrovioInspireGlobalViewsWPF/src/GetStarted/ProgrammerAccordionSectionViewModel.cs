@@ -63,8 +63,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.GetStarted
 				// If a programmer gets disconnected, we make sure its section is highlighted
 				if (DetectedDevicesViewModel.ProgrammerHasBeenDisconnected)
 				{
-					if (DetectedDevicesViewModel.ProgrammerStatus == InspireProgrammerStatus.CriticalError
-						|| DetectedDevicesViewModel.ProgrammerStatus == InspireProgrammerStatus.Warning)
+					if (DetectedDevicesViewModel.ProgrammerStatus == InspireProgrammerStatus.Error
+						|| DetectedDevicesViewModel.ProgrammerStatus == InspireProgrammerStatus.ConnectedButNotReady)
 					{
 						this.IsSelected = true;
 					}

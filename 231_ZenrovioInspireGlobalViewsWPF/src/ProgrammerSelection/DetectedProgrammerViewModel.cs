@@ -264,7 +264,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
             {
                 switch (_programmerType)
                 {
-                    case ProgrammerType.BLEProgrammer1:
+                    case ProgrammerType.BLEProgrammer:
                     case ProgrammerType.BLEProgrammer2:
                     case ProgrammerType.BLEProgrammer2Classic:
                     case ProgrammerType.BLEProgrammer2BAND:

@@ -14,6 +14,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.RemoteProgrammerClient;
 using Zenrovio.Shared.Controls.WPF;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
 {

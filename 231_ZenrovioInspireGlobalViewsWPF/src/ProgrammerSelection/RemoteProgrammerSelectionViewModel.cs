@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
+using DialogResult = System.Windows.Forms.DialogResult;
 using System.Windows.Input;
 using Zenrovio.Framework.Logging;
 using Zenrovio.Hia.Audiology.Communications;
@@ -395,7 +396,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
 
             switch( ex.RemoteProgrammerError )
             {
-                case RemoteProgrammerError.Timeout:
+                case RemoteProgrammerError.ServerTimeout:
                     msg = string.Format( CultureInfo.CurrentCulture,
                                          UITranslator.GetString(
 							                 InspireStringEnums.InspireStringKeys.RemoteProgrammerSelectionContent_TimeoutErrorFormat ),
@@ -403,7 +404,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
                     title = UITranslator.GetString( InspireStringEnums.InspireStringKeys.ErrorRemoteTitle );
                     result = MessageBoxButtons.OK;
                     break;
-                case RemoteProgrammerError.RequestRejected:
+                case RemoteProgrammerError.BadPassword:
                     msg = string.Format( CultureInfo.CurrentCulture,
                                          UITranslator.GetString(
 							                 InspireStringEnums.InspireStringKeys.RemoteProgrammerSelectionContent_PasswordErrorFormat ),
@@ -428,7 +429,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
                 case RemoteProgrammerError.ConnectionFailed:
                 case RemoteProgrammerError.RequestParsingError:
                 case RemoteProgrammerError.RequestInternationalisationError:
-                case RemoteProgrammerError.NoAssociatedServers:
+                case RemoteProgrammerError.NoProgrammingServerAvailable:
 
                     msg = string.Format( CultureInfo.CurrentCulture,
                                          UITranslator.GetString(

@@ -61,7 +61,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts
       get
       {
         // Read every time it is accessed, so it follows the current UI configuration.
-        return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ProductFilter);
+        return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ProductFiltering);
       }
     }
   }

@@ -286,7 +286,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts
         SetSelectedProduct(productGroupId, this._styleKey, productGroupItemId, true, hasCosmeticsFilterSelection);
 
         // Hard Coded for back button
-        AppController.Instance.NavigateToSelection(SelectionViewType.SelectionView);
+        AppController.Instance.NavigateToSelection(SelectionViewType.SimulateProductDetailsView);
       }
       finally
       {

@@ -44,8 +44,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts
       // false.
       var sectionStyle = (FilterSectionStyle)value;
       FilterSectionStyle segmentedControlStyle = FilterSectionStyle.SegmentedControl;
-      FilterSectionStyle horizontalCheckboxStyle = FilterSectionStyle.HorizontalCheckbox;
-      FilterSectionStyle verticalCheckboxStyle = FilterSectionStyle.VerticalCheckbox;
+      FilterSectionStyle horizontalCheckboxStyle = FilterSectionStyle.HorizontalCheckboxes;
+      FilterSectionStyle verticalCheckboxStyle = FilterSectionStyle.VerticalCheckboxes;
 
       // Each style gives back the flag configured on this converter instance, so one class can
       // drive several setters from XAML.

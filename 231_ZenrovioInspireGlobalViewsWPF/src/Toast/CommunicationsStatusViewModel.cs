@@ -15,7 +15,6 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
     using Zenrovio.Inspire.Framework.FittingLogicCore;
     using Zenrovio.Inspire.Framework.GlobalResources;
     using Zenrovio.Inspire.OfficeSystem;
-    using Zenrovio.Inspire.OfficeSystem.WPF;
     using Zenrovio.Shared.Controls.WPF;
     using Zenrovio.Translation;
 
@@ -270,7 +269,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 ProgrammerHandleInfo info = GetProgrammerHandleInfo();
                 if (info == null)
                 {
-                    return ProgrammerType.Unknown;
+                    return ProgrammerType.Undefined;
                 }
 
                 return info.ProgrammerType;
@@ -668,16 +667,16 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // Values not listed in the switch fall through to an empty string.
             switch (rating)
             {
-                case PatientSatisfactionRating.None:
+                case PatientSatisfactionRating.NotRated:
                     priorRatingText = string.Empty;
                     break;
-                case PatientSatisfactionRating.Excellent:
+                case PatientSatisfactionRating.Satisfied:
                     priorRatingText = UITranslator.GetString(InspireStringKeys.CLOUD_RATING_EXCELLENT);
                     break;
-                case PatientSatisfactionRating.Good:
+                case PatientSatisfactionRating.Unsatisfied:
                     priorRatingText = UITranslator.GetString(InspireStringKeys.CLOUD_RATING_GOOD);
                     break;
-                case PatientSatisfactionRating.Poor:
+                case PatientSatisfactionRating.VeryUnsatisfied:
                     priorRatingText = UITranslator.GetString(InspireStringKeys.CLOUD_RATING_POOR);
                     break;
             }
@@ -697,7 +696,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // Values not listed in the switch fall through to an empty string.
             switch (rating)
             {
-                case PatientSatisfactionRatingSecondary.None:
+                case PatientSatisfactionRatingSecondary.NotRated:
                     priorRatingText = string.Empty;
                     break;
                 case PatientSatisfactionRatingSecondary.Volume:
@@ -876,12 +875,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             ProgrammerStatus = status;
             // Anything other than Live clears both signal bars and both icons; a Live status
             // leaves them as they are.
-            if (status != InspireProgrammerStatus.Live)
+            if (status != InspireProgrammerStatus.Ready)
             {
                 LeftSignalStrength = 0;
                 RightSignalStrength = 0;
-                LeftInstrumentIconState = InstrumentIconState.None;
-                RightInstrumentIconState = InstrumentIconState.None;
+                LeftInstrumentIconState = InstrumentIconState.NotConnected;
+                RightInstrumentIconState = InstrumentIconState.NotConnected;
             }
 
             RaisePropertyChanged(() => IsCurrentProgrammerWireless);
@@ -1001,7 +1000,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             }
 
             // OtherDevice and None both zero the bars for the given side.
-            if (iconState == InstrumentIconState.OtherDevice || iconState == InstrumentIconState.None)
+            if (iconState == InstrumentIconState.OtherDevice || iconState == InstrumentIconState.NotConnected)
             {
                 UpdateSignalStrength(side, 0);
             }

@@ -443,7 +443,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                     // A new programmer starts as Disconnected until OnProgrammerStatusChanged
                     // reports otherwise. Dictionary.Add throws if the key already exists, and that
                     // is ruled out because no entry mapped to this manager.
-                    _programmerConnectedStatus.Add(cm, InspireProgrammerStatus.ProgrammerDisconnected);
+                    _programmerConnectedStatus.Add(cm, InspireProgrammerStatus.NotConnected);
                 }
             }
 
@@ -582,7 +582,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         private static void Manager_UserPreferenceChanged(UserPreference changedPreference)
         {
             // Changing either wireless preference clears the machine-wide RF profile override.
-            if (changedPreference == UserPreference.WirelessRFProfile || changedPreference == UserPreference.Wireless320KHzNBDeploymentEnabled)
+            if (changedPreference == UserPreference.RFProfileCountry || changedPreference == UserPreference.Wireless320KHzNBDeploymentEnabled)
             {
                 MachineConfigurationData.Instance.WirelessRFProfileOverride = String.Empty;
             }
@@ -638,8 +638,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             _curDetectedDevicesViewModel = DDVMFromCommMgr(currentMgr);
             if (ddvmChanged)
             {
-                this.CommunicationsStatusViewModel.UpdateInstrumentStatusIcon(Side.Right, InstrumentIconState.None);
-                this.CommunicationsStatusViewModel.UpdateInstrumentStatusIcon(Side.Left, InstrumentIconState.None);
+                this.CommunicationsStatusViewModel.UpdateInstrumentStatusIcon(Side.Right, InstrumentIconState.NotConnected);
+                this.CommunicationsStatusViewModel.UpdateInstrumentStatusIcon(Side.Left, InstrumentIconState.NotConnected);
                 if (DetectedDevicesViewModelChanged != null)
                 {
                     DetectedDevicesViewModelChanged(this, EventArgs.Empty);
@@ -648,11 +648,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
             if (_curDetectedDevicesViewModel == null)
             {
-                this.CommunicationsStatusViewModel.ProgrammerStatus = InspireProgrammerStatus.ProgrammerDisconnected;
+                this.CommunicationsStatusViewModel.ProgrammerStatus = InspireProgrammerStatus.NotConnected;
             }
             else if (currentMgr != null && currentMgr.IsProgrammerSuppressedSharc)
             {
-                this.CommunicationsStatusViewModel.ProgrammerStatus = InspireProgrammerStatus.ProgrammerDisconnected;
+                this.CommunicationsStatusViewModel.ProgrammerStatus = InspireProgrammerStatus.NotConnected;
             }
 
             RaisePropertyChanged(() => JustTheCurrentDetectedDevicesViewModel);
@@ -731,7 +731,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 foreach (DetectedDevicesViewModelBase ddvm in AllDetectedDevicesViewModels)
                 {
                     InspireProgrammerStatus ips = GetProgrammerStatus(ddvm);
-                    if (ips == InspireProgrammerStatus.ProgrammerConnected || ips == InspireProgrammerStatus.ProgrammerInitialization)
+                    if (ips == InspireProgrammerStatus.Ready || ips == InspireProgrammerStatus.ConnectedButNotReady)
                     {
                         return true;
                     }
@@ -746,7 +746,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             {
                 foreach (DetectedDevicesViewModelBase ddvm in AllDetectedDevicesViewModels)
                 {
-                    if (GetProgrammerStatus(ddvm) == InspireProgrammerStatus.ProgrammerInitialization)
+                    if (GetProgrammerStatus(ddvm) == InspireProgrammerStatus.ConnectedButNotReady)
                         return true;
                 }
                 return false;
@@ -999,8 +999,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         }
 
         // SK-89309 Wireless Probe DDVM listing The Wrong Aid
-        public bool CheckForMatchingAid<T>(string instrumentAddress, ref T matchingDDVM, ref IDetectedAid matchingAid) where T : DetectedDevicesViewModelBase
+        public bool CheckForMatchingAid<T>(string instrumentAddress, out T matchingDDVM, out IDetectedAid matchingAid) where T : DetectedDevicesViewModelBase
         {
+            matchingDDVM = null;
+            matchingAid = null;
             foreach (DetectedDevicesViewModelBase ddvm in AllDetectedDevicesViewModels)
             {
                 if (ddvm is T)
@@ -1091,7 +1093,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // A manager with no recorded status reads as Disconnected.
             if ((commMgr == null) || (!_programmerConnectedStatus.ContainsKey(commMgr)))
             {
-                return InspireProgrammerStatus.ProgrammerDisconnected;
+                return InspireProgrammerStatus.NotConnected;
             }
             else
             {
@@ -1118,7 +1120,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                     if (_programmerConnectedStatus[commMgr] != newStatus)
                     {
                         stateChanged = true;
-                        if (newStatus == InspireProgrammerStatus.ProgrammerConnected)
+                        if (newStatus == InspireProgrammerStatus.Ready)
                         {
                             cameToConnectedState = true;
                         }
@@ -1140,7 +1142,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                             // new connection gets a fresh set of discovery attempts.
                             wddvm.StatusReadyCounter = 0;
                         }
-                        if (newStatus == InspireProgrammerStatus.ProgrammerConnected)
+                        if (newStatus == InspireProgrammerStatus.Ready)
                         {
                             // SK-89225 Probe devices do not appear in the list and must be connected after the program has booted
                             // SK-92767 related: Start discovery of Wireless programmer as test really for sure once it's found (until desired outcome is known or we reached attempt limit)
@@ -1166,7 +1168,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                                 }
                             }
                         }
-                        wddvm.UpdateProgrammerConnected(newStatus == InspireProgrammerStatus.ProgrammerConnected);
+                        wddvm.UpdateProgrammerConnected(newStatus == InspireProgrammerStatus.Ready);
                     }
                     else if (stateChanged)
                     {
@@ -1177,7 +1179,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
             // Any status other than Connected or Initialization is treated as a disconnect. It
             // runs on every such report, even when the status has not changed.
-            if (newStatus != InspireProgrammerStatus.ProgrammerConnected && newStatus != InspireProgrammerStatus.ProgrammerInitialization && (ddvm != null))
+            if (newStatus != InspireProgrammerStatus.Ready && newStatus != InspireProgrammerStatus.ConnectedButNotReady && (ddvm != null))
             {
                 ddvm.OnProgrammerDisconnected();
                 ddvm.CommService.GetInterface<IConnectionStatusServices>().StopInstrumentConnectionStatus();

@@ -239,7 +239,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // execute until this flag is cleared. Nothing shown in this class clears it.
             FittingStarting = true;
 
-            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.QuickConnect, SFAs);
+            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.QuickFit, SFAs, null, null);
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 case Side.Right:
                     System.Windows.Forms.MessageBox.Show(Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingLogic_Text_ConnectionFailed_Node1));
                     break;
-                case Side.Full:
+                case Side.Binaural:
                     System.Windows.Forms.MessageBox.Show(Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingLogic_Text_ConnectionFailed_NodeBoth));
                     break;
                 default:
@@ -381,7 +381,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
             FittingStarting = true;
 
-            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.SessionRetrieve, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(fittingSides));
+            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.SessionConnect, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(fittingSides), null, null);
         }
 
 
@@ -461,7 +461,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
             // Upgrade uses SelectedSide rather than GetFittingSides, and it skips both the node
             // address check and the low battery tracking that the other connect paths do.
-            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(SelectedSide, FittingType.FirmwareUpgrade, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(SelectedSide));
+            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(SelectedSide, FittingType.UpgradeFirmware, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(SelectedSide), null, null);
         }
 
         /// <summary>
@@ -570,7 +570,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // A live CROS fitting that is loaded onto a session needs both sides present, unless
             // the aids are reached wirelessly. Otherwise the clinician sees a message and no
             // fitting starts.
-            if (isLiveCrosFitting && fittingSides != Side.Full && !isBluetoothFitting)
+            if (isLiveCrosFitting && fittingSides != Side.Binaural && !isBluetoothFitting)
             {
                  System.Windows.Forms.MessageBox.Show(UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingLogic_Text_LiveOnSessionCrosFit));
                 return;
@@ -631,7 +631,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         {
             Zenrovio.DataTracking.TrackData.ResetToFactorySource(fromGetStartedScreen ? "From Get Started" : "From Within Fitting");
             // Any side other than Full or Left, including None, is recorded as "Right".
-            Zenrovio.DataTracking.TrackData.ResetToFactorySide(side == Side.Full ? "Binaural" : side == Side.Left ? "Left" : "Right");
+            Zenrovio.DataTracking.TrackData.ResetToFactorySide(side == Side.Binaural ? "Binaural" : side == Side.Left ? "Left" : "Right");
             GenericPair<IDetectedAid> selectedData = _CommViewModel.DetectedDevicesViewModel.SelectedData;
             foreach (Side sideLowerCase in GetFittingSides().GetSingleSideIterator())
             {
@@ -675,7 +675,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // Fitting sides are read again after the deselection above, so aids that need firmware
             // are left out of the reset.
             Side fittingSides = GetFittingSides();
-            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.ResetToFactory, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(fittingSides));
+            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.ResetToFactory, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(fittingSides), null, null);
             // Set after StartNewFitting has been called, so it carries whether the reset came from
             // the get started screen.
             _CommViewModel.DetectedDevicesViewModel.CommService.GetCommMgr().DontFullyProcessInstrumentDueToFactoryReset = fromGetStartedScreen;
@@ -847,7 +847,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         private static bool IsDetectedAidASwapFitDestination(IDetectedAid aid)
         {
             if (aid == null) return false;
-            return AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(aid.InstrumentConfig, null, AudiologyFeature.EligibleForSwapFitDestination);
+            return AudiologyInstrumentBuilder.SupportsAudiologyFeatureFromConfig(aid.InstrumentConfig, null, AudiologyFeature.SwapFitDestination);
         }
 
         /// <summary>
@@ -862,7 +862,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             }
             // Side.Full is iterated here rather than the selection, so both sides are checked and
             // empty ones are skipped.
-            foreach (Side side in Side.Full.GetSingleSideIterator())
+            foreach (Side side in Side.Binaural.GetSingleSideIterator())
             {
                 IDetectedAid aid = _CommViewModel.DetectedDevicesViewModel.SelectedData.GetValue(side);
                 if(aid != null)
@@ -885,7 +885,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // A failure on one aid does not stop the attempt on the other aid. All failures are
             // collected and reported once, after both attempts.
             List<Side> failedPowerOffs = new List<Side>();
-            foreach (Side side in Side.Full.GetSingleSideIterator())
+            foreach (Side side in Side.Binaural.GetSingleSideIterator())
             {
                 WirelessDetectedAid wirelessAid = (WirelessDetectedAid)_CommViewModel.DetectedDevicesViewModel.SelectedData.GetValue(side);
                 if (wirelessAid != null)
@@ -935,7 +935,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             }
             // Only the first non-null aid that the iterator reaches decides the result. A second
             // aid is not checked.
-            foreach (Side side in Side.Full.GetSingleSideIterator())
+            foreach (Side side in Side.Binaural.GetSingleSideIterator())
             {
                 IDetectedAid aid = _CommViewModel.DetectedDevicesViewModel.SelectedData.GetValue(side);
                 if (aid != null)
@@ -1079,9 +1079,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             {
                 swapFitSide = current.Side.OtherSide();
             }
-            else if (fitting.Sibling != null && _CommViewModel.DetectedDevicesViewModel.SelectedSide == Side.Full)
+            else if (fitting.Sibling != null && _CommViewModel.DetectedDevicesViewModel.SelectedSide == Side.Binaural)
             {
-                swapFitSide = Side.Full;
+                swapFitSide = Side.Binaural;
             }
             return swapFitSide;
         }
@@ -1096,9 +1096,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             {
                 return current.Side.OtherSide();
             }
-            else if (((IOfficeSystemFitting)current.OfficeSystemObject).Sibling != null && fittingSide == Side.Full)
+            else if (((IOfficeSystemFitting)current.OfficeSystemObject).Sibling != null && fittingSide == Side.Binaural)
             {
-                return Side.Full;
+                return Side.Binaural;
             }
             return current.Side;
         }
@@ -1129,7 +1129,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             Zenrovio.DataTracking.TrackData.TrackToastDiscoveredDevices(_CommViewModel.NumberOfDetectedInstruments);
             Zenrovio.DataTracking.TrackData.TrackToastDisplayedProgrammerCount(_CommViewModel.VisibleProgrammerCount);
 
-            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.FitMe, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(fittingSides));
+            _CommViewModel.GetActiveCommService().GetInterface<IFittingServices>().StartNewFitting(fittingSides, FittingType.HearingAidTest, _CommViewModel.DetectedDevicesViewModel.GetStartFittingAids(fittingSides), null, null);
         }
 
         public bool IsCurrentlyConnected(Side side)

@@ -33,11 +33,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             {
                 return OnHearingAidOnly;
             }
-            if (crosType == CrosBiCrosDeviceType.CrosBic_Receiver)
+            if (crosType == CrosBiCrosDeviceType.Receiver)
             {
                 return OnReceiver;
             }
-            if (crosType == CrosBiCrosDeviceType.CrosBic_Transmitter)
+            if (crosType == CrosBiCrosDeviceType.Transmitter)
             {
                 return OnTransmitter;
             }

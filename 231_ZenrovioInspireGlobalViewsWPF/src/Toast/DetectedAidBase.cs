@@ -277,7 +277,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         /// IsSelectedChanged fires only when the stored value really changes, so forcing false on
         /// an already unselected aid raises no event.
         /// </summary>
-        public virtual void SetIsSelected(bool isSelected, bool showDialog)
+        public virtual void SetIsSelected(bool isSelected, bool showDialog = true)
         {
             bool oldValue = _isSelected;
             _isSelected = isSelected;
@@ -621,13 +621,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 string productLineName = HearingAidNamePrefix
                     + Naming.GetMasterProductLineName_FromProductLineIncludeID( productLineID, FWVersion, InstrumentConfig.Style );
                 string hearingAidName = productLineName;
-                if (CrosType == CrosBiCrosDeviceType.CrosBic_Receiver)
+                if (CrosType == CrosBiCrosDeviceType.Receiver)
                 {
                     hearingAidName = string.Format( System.Globalization.CultureInfo.CurrentCulture,
                         UITranslator.GetString( InspireStringKeys.CrosBic_ReceiverNameFormatString ),
                         productLineName );
                 }
-                else if (CrosType == CrosBiCrosDeviceType.CrosBic_Transmitter)
+                else if (CrosType == CrosBiCrosDeviceType.Transmitter)
                 {
                     hearingAidName = string.Format( System.Globalization.CultureInfo.CurrentCulture,
                         UITranslator.GetString( InspireStringKeys.CrosBic_TransmitterNameFormatString ),

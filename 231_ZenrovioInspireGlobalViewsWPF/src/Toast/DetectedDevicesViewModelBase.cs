@@ -588,7 +588,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                         string title, message;
                         switch( compatibilityFailureReason )
                         {
-                            case CompatibilityFailureReason.BothChinaTransmitter:
+                            case CompatibilityFailureReason.CrosTwoTransmitters:
                                 title = UITranslator.GetString( InspireStringEnums.InspireStringKeys.StringTransmitterInBinauralFittningTitle );
                                 message = UITranslator.GetString( InspireStringEnums.InspireStringKeys.StringTransmitterInBinauralFittningMessage );
                                 break;
@@ -602,7 +602,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                                 break;
                             case CompatibilityFailureReason.Iteration2TransmitterDifferentTier:
                             case CompatibilityFailureReason.Iteration2ReceiverDifferentTier:
-                            case CompatibilityFailureReason.CannotCombineAids:
+                            case CompatibilityFailureReason.Generic:
                                 title = UITranslator.GetString( InspireStringEnums.InspireStringKeys.StringCannotSelectSecondAidDeviceRestrictions );
                                 message = UITranslator.GetString( InspireStringEnums.InspireStringKeys.StringDifferentTierMessageShort );
                                 break;
@@ -639,7 +639,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // two cros transmitters or two cros receivers not pairable
             if(a1.CrosType == a2.CrosType)
             {
-                if(a1.CrosType == CrosBiCrosDeviceType.CrosTransmitter)
+                if(a1.CrosType == CrosBiCrosDeviceType.Transmitter)
                 {
                     return CrosPairingIncompatibilityReason.TwoTransmitters;
                 }
@@ -768,7 +768,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             if ( selectedAids.NonDefaultSide == Side.Both )
             {
                 if( selectedAids.Both( delegate(IDetectedAid aid, Side side) {
-                         return aid != null && aid.CrosType == CrosBiCrosDeviceType.CrosTransmitter;
+                         return aid != null && aid.CrosType == CrosBiCrosDeviceType.Transmitter;
                 } ) )
                 {
                     return false;
@@ -777,7 +777,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             else
             {
                 if( selectedAids.Either( delegate(IDetectedAid aid, Side side) {
-                        return aid != null && aid.CrosType == CrosBiCrosDeviceType.CrosTransmitter && !doesConfigExist;
+                        return aid != null && aid.CrosType == CrosBiCrosDeviceType.Transmitter && !doesConfigExist;
                 } ) )
                 {
                     return false;
@@ -792,7 +792,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             {
                 if( selectedAids.Both( delegate(IDetectedAid aid, Side side)
                 {
-                    return aid != null && aid.CrosType == CrosBiCrosDeviceType.CrosTransmitter;
+                    return aid != null && aid.CrosType == CrosBiCrosDeviceType.Transmitter;
                 } ) )
                 {
                     return false;
@@ -805,7 +805,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 // plays no part here.
                 if( selectedAids.Either( delegate(IDetectedAid aid, Side side)
                 {
-                    return aid != null && aid.CrosType == CrosBiCrosDeviceType.CrosTransmitter && !aid.IsPartOf2_4CROSSystem();
+                    return aid != null && aid.CrosType == CrosBiCrosDeviceType.Transmitter && !aid.IsPartOf2_4CROSSystem();
                 } ) )
                 {
                     return false;
@@ -886,7 +886,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 var stringBuilder = new StringBuilder();
                 foreach ( var device in criticalAids )
                 {
-                    stringBuilder.Append( device.Side.GetTranslatedAudiologySide() );
+                    stringBuilder.Append( SideEnumTranslator.GetTranslatedAudiologySide( device.Side ) );
                     stringBuilder.Append( ": " );
                     stringBuilder.Append( device.CriticalFirmwareUpdateMessage.Replace( "{0}", Environment.NewLine ) );
                     stringBuilder.Append( Environment.NewLine );
@@ -956,7 +956,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             {
                 return aid != null && aid.UsingDSLv5FittingFormula;
             } );
-            if ( DslV5Side == Side.Neither )
+            if ( DslV5Side == Side.None )
             {
                 NotificationHeader = string.Empty;
                 NotificationMessage = string.Empty;

@@ -166,7 +166,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         /// <summary>
         /// showDialog chooses whether a selection change may show a dialog to the user.
         /// </summary>
-        void SetIsSelected(bool isSelected, bool showDialog);
+        void SetIsSelected(bool isSelected, bool showDialog = true);
 
 
         bool ShowName { get; set; }

@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Zenrovio.Hia.Audiology;
-using Zenrovio.Inspire.Controls.General.WPF.Dialog;
-using Zenrovio.Inspire.Controls.General.WPF.Interfaces;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.GlobalViews.WPF.Dialogs;

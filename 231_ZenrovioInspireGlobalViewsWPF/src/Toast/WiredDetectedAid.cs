@@ -41,7 +41,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 			IFittingMdaV6 fittingMdaV6 = ConnectionData.FittingMda as IFittingMdaV6;
 			// Aids whose fitting data lacks the V6 interface are treated as non-CROS, not
 			// resetting and not demo units.
-			CrosType = (fittingMdaV6 != null) ? fittingMdaV6.CrosBiCrosDeviceType : CrosBiCrosDeviceType.None;
+			CrosType = (fittingMdaV6 != null) ? fittingMdaV6.CrosBiCrosDeviceType : CrosBiCrosDeviceType.HearingAidOnly;
 
 			IsResetSettingsInProgress = (fittingMdaV6 != null) ? fittingMdaV6.IsResetSettingsInProgress : false;
 			IsDemoUnit = (fittingMdaV6 != null) ? fittingMdaV6.IsDemoUnit : false;
@@ -537,7 +537,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 			// keeps it on the aid.
 			WriteTransactionInstructions instructions = 
 				new WriteTransactionInstructions(side, InstrumentContentTypes.FittingMda, 
-				InstrumentWriteOptions.Save | InstrumentWriteOptions.Force);
+				InstrumentWriteOptions.NonVolatile | InstrumentWriteOptions.ForceAll);
 
 			IInstrumentWriteTransaction transaction = 
 				CommsMgr.Agent.CaptureInstrumentWriteTransaction(instructions);
@@ -552,7 +552,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
 		protected void LogDebugInfo(string text)
 		{
-			ILog log = BasicLogManager.GetLogger(this.GetType());
+			IBasicLog log = BasicLogManager.GetLogger(this.GetType());
 			log.Info(String.Format(CultureInfo.InvariantCulture, "WiredDetectedAid: {0}", text));
 		}
 

@@ -275,7 +275,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
             _InitialInstrumentConnectionStatusSide.Add(side);
 
-            if (instrumentConnectionStatus == InstrumentConnectionStatus.Completed)
+            if (instrumentConnectionStatus == InstrumentConnectionStatus.Connected)
             {
                 // Known wired, possibly discoverable Piccolo will have already been added to this.DevicesDetected.
                 // So, we want to check if updates are needed or if they should be removed from the list.
@@ -311,7 +311,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         public bool IsInitialConnectionStatusReceived
         {
             // True once status has been received for both sides, whatever the order of arrival.
-            get { return _InitialInstrumentConnectionStatusSide.Side == Side.Bilateral; }
+            get { return _InitialInstrumentConnectionStatusSide.Side == Side.Binaural; }
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         {
             // Invoke "refresh connected instrument" to reselect operative side.
             // The instrument config reading subsequently invokes "getting started" view control visibility.
-            RefreshConnectedInstrumentData(Side.Bilateral);
+            RefreshConnectedInstrumentData(Side.Binaural);
         }
         #endregion
         #endregion Methods

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Globalization;
 using System.Windows.Input;
+using SDKAppSettings = Zenrovio.Hia.Audiology.SDKAppSettings;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 {
@@ -49,7 +50,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         {
             // Piccolo status is set before anything else because the WirelessDiscovery setter
             // below reads IsPiccoloAid to decide whether to query firmware update info.
-            IsPiccoloAid = discovery.AppId.GetIsPiccoloApplicationId();
+            IsPiccoloAid = PiccoloApplicationIdCheck.GetIsPiccoloApplicationId(discovery.AppId);
             _DetectedDevicesViewModel = ddvm;
             _CommService = commService;
             // Assigning through the property, not the field, sets Side, IsConnected and
@@ -57,7 +58,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             WirelessDiscovery = discovery;
             // The programmer type comes from the comm manager's current programmer handle, so a
             // comm manager must already be available when an aid is constructed.
-            ProgrammerType = _CommService.GetCommMgr().ProgrammerHandle.ParseHandle().ProgrammerType;
+            ProgrammerType = ProgrammerHandleParser.ParseHandle(_CommService.GetCommMgr().ProgrammerHandle).ProgrammerType;
             LastDetected = DateTime.Now;
             WasDiscoveredMostRecent = true; // because current device is always most recent
 
@@ -245,8 +246,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 // The band is a static setting shared by all discoveries, not a value per aid.
                 switch (WirelessAidDiscoveryInfo.RequiredFrequencyBand)
                 {
-                    case FrequencyBand._2_4GHz_ISM: return "US";
-                    case FrequencyBand._2_4GHz_MICS: return "EU";
+                    case FrequencyBand.UnitedStates: return "US";
+                    case FrequencyBand.Europe: return "EU";
                     default: return string.Empty;
                 }
             }
@@ -457,7 +458,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                     // Normal.
                     return BatteryVoltage < 1.16
                         ? BatteryState.Low
-                        : BatteryState.Normal;
+                        : BatteryState.Decent;
                 }
 
                 if (AudiologyInstrumentConfig.ProductFamily.IsQuebecOrNewer2_4GHz())
@@ -467,13 +468,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                     var ignoreBatteryState = SDKAppSettings.GetAppSettingBool("IgnoreBatteryState");
                     if (ignoreBatteryState != null)
                     {
-                        if (ignoreBatteryState.Value) return BatteryState.Normal;
+                        if (ignoreBatteryState.Value) return BatteryState.Decent;
                     }
-                    return !IsBatteryLevelCritical ? BatteryState.Normal : BatteryState.Low;
+                    return !IsBatteryLevelCritical ? BatteryState.Decent : BatteryState.Low;
                 }
 
                 // Families not matched above use the percentage: 25 reads as Low and 26 as Normal.
-                return BatteryLevel > 25 ? BatteryState.Normal : BatteryState.Low;
+                return BatteryLevel > 25 ? BatteryState.Decent : BatteryState.Low;
             }
         }
 

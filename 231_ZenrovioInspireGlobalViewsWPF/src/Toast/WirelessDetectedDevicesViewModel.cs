@@ -53,7 +53,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
         /// </summary>
         public override void OnShowCommunicationsView()
         {
-            if (CommViewModel.GetProgrammerStatus(this) != InspireProgrammerStatus.PortOpenNoDevice)
+            if (CommViewModel.GetProgrammerStatus(this) != InspireProgrammerStatus.Ready)
             {
                 return;
             }
@@ -98,7 +98,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
             // The programmer status is read again because the bluetooth reminder and flag changes
             // above may run before the port state is checked.
-            if (CommViewModel.GetProgrammerStatus(this) == InspireProgrammerStatus.PortOpenNoDevice)
+            if (CommViewModel.GetProgrammerStatus(this) == InspireProgrammerStatus.Ready)
             {
                 // When no toast popup can show, the discovery service is asked to raise its own
                 // timeout alert.
@@ -333,7 +333,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             {
                 // The pair is kept together in the list even when CROS pairing is incompatible;
                 // only the paired flags depend on compatibility.
-                if (GetCrosPairingIncompatibilityReason(device, devicePair) == CompatibilityFailureReason.None)
+                if (GetCrosPairingIncompatibilityReason(device, devicePair) == CrosPairingIncompatibilityReason.Compatible)
                 {
                     device.IsPaired = true;
                     devicePair.IsPaired = true;
@@ -383,7 +383,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 }
 
                 // retain user's selection when switching
-                device.SetIsSelected(device.IsSelected || devicePair.IsSelected, doDialog: false);
+                device.SetIsSelected(device.IsSelected || devicePair.IsSelected, showDialog: false);
             }
             else if (device.IsPiccoloAid)
             {
@@ -421,7 +421,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             // found the connection task starts on its own.
             if (BenchmarkController.CheckRunBenchmarks() && BenchmarkController.IsValidWirelessDevice(device.ProgrammerType, device.SerialNumber))
             {
-                ((WirelessDetectedAid)device).SetIsSelected(true, doDialog: false);
+                ((WirelessDetectedAid)device).SetIsSelected(true, showDialog: false);
                 if (BenchmarkController.AutomaticallyLaunchToQuickFit()
                     && DevicesDetected.Count == BenchmarkController.NumAids)
                 {
@@ -456,7 +456,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                     // An aid passed in for fitting but missing from the list is added back and
                     // selected before the fitting flags are set.
                     AddWirelessDeviceDetected(aid);
-                    aid.SetIsSelected(true, doDialog: false);
+                    aid.SetIsSelected(true, showDialog: false);
                 }
             }
 
@@ -537,7 +537,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             if (instrumentConnectionStatus != InstrumentConnectionStatus.Connected && aid.IsAlreadyInFitting)
             {
                 // lost connection
-                aid.SetIsSelected(false, doDialog: false);
+                aid.SetIsSelected(false, showDialog: false);
                 if (aid.IsPaired)
                 {
                     // Unpair aid's pair.
@@ -557,7 +557,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 if (!DevicesDetected.Contains(aid) && aid.SerialNumber == serialNumber)
                 {
                     AddWirelessDeviceDetected(aid);
-                    aid.SetIsSelected(true, doDialog: false);
+                    aid.SetIsSelected(true, showDialog: false);
                 }
             }
         }
@@ -624,7 +624,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                         DevicesDetected.Remove(aidThatWasReset);
                         this.StartWirelessDiscovery(false);
 
-                        TrackData.TrackAidSideSwitched(aidThatWasReset.Side.GetSideString(false), pairedAid.Side.GetSideString(false), success: true);
+                        TrackData.TrackAidSideSwitched(aidThatWasReset.Side.GetSideString(false), pairedAid.Side.GetSideString(false), binauralswap: true);
                     }
                     else
                     {
@@ -638,7 +638,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 else
                 {
                     // A lone aid is tracked as a failed switch here whatever Success reports.
-                    TrackData.TrackAidSideSwitched(aidThatWasReset.Side.GetSideString(false), aidThatWasReset.Side.GetOppositeSide().GetSideString(false), success: false);
+                    TrackData.TrackAidSideSwitched(aidThatWasReset.Side.GetSideString(false), aidThatWasReset.Side.GetOppositeSide().GetSideString(false), binauralswap: false);
                     foreach (var aid in DevicesDetected)
                     {
                         aid.CanPresentTone = true;
@@ -758,7 +758,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                         aidPair = DevicesDetected.First(a => newSelected.WantsToPairWith(a));
                         // By default update the paired aid at the same time to avoid unexpected behavior
                         aidPair.SetSelectedNoEvents(true);
-                        if (aidPair.IsBleMotivateOrMotion)
+                        if (aidPair.IsPiccoloAid)
                         {
                             bluetoothAid = true;
                         }
@@ -824,15 +824,15 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                     failureReasonString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectIdenticalFailReason);
                     failureInstructionsString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectIdenticalFailInstruction);
                     break;
-                case CompatibilityFailureReason.ModelFamilyMismatch:
+                case CompatibilityFailureReason.ProductFamily:
                     failureReasonString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectBinauralFailReason);
                     failureInstructionsString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectBinauralFailInstruction);
                     break;
-                case CompatibilityFailureReason.GenerationMismatch:
+                case CompatibilityFailureReason.FamilyGroup:
                     failureReasonString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectFailGenerationMismatchReason);
                     failureInstructionsString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectIdenticalFailInstruction);
                     break;
-                case CompatibilityFailureReason.LevelMismatch:
+                case CompatibilityFailureReason.FirmwareFeaturePackage:
                 case CompatibilityFailureReason.CoreMismatch:
                     failureReasonString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectFailCoreMismatchReason);
                     failureInstructionsString = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.DiscoveryUI_ConnectIdenticalFailInstruction);
@@ -902,7 +902,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 // port with no device.
                 return !ActiveDiscoveryInProgress
                     && !AreTwoAidsInFitting /* don't start new discovery while we're in fitting */
-                    && CommViewModel.GetProgrammerStatus(this) == InspireProgrammerStatus.PortOpenNoDevice;
+                    && CommViewModel.GetProgrammerStatus(this) == InspireProgrammerStatus.Ready;
             }
         }
 
@@ -950,7 +950,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 if (!_IsAutoDiscovery.HasValue)
                 {
                     var userPref = new WirelessAccessUserPreferencesFacade();
-                    _IsAutoDiscovery = userPref.SharcEnvironment == SharcEnvironment.Home;
+                    _IsAutoDiscovery = userPref.SharcEnvironment == SharcEnvironment.AutomaticDiscoveryAndRecovery;
                 }
 
                 return _IsAutoDiscovery.Value;

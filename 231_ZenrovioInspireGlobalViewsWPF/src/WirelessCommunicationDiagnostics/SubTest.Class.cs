@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using Zenrovio.Hia.Audiology.Communications;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using InStr = Zenrovio.InspireSupport.StringEnums.InspireStringEnums.InspireStringKeys;
+using InStr = InspireStringEnums.InspireStringKeys;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
 {

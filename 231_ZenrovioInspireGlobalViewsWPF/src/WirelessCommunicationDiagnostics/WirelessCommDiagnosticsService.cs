@@ -396,7 +396,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
                     {
                         // The substring "Sharc2" decides the type, and any other matching handle
                         // counts as Sharc1.
-                        _selectedProgrammerType = detProgrammer.Handle.Contains("Sharc2") ? ProgrammerType.Sharc2 : ProgrammerType.Sharc1;
+                        _selectedProgrammerType = detProgrammer.Handle.Contains("Sharc2") ? ProgrammerType.Sharc2Programmer : ProgrammerType.Sharc1;
 
                         return detProgrammer.Handle;
                     }
@@ -423,7 +423,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
             {
                 // This depends on _selectedProgrammerType, which is None until GetSharcHandle
                 // runs. None falls through to the Sharc1 registry key.
-                string programmerName = _selectedProgrammerType == ProgrammerType.Sharc2 ? "SHARC2Programmer" : "SHARCProgrammer";
+                string programmerName = _selectedProgrammerType == ProgrammerType.Sharc2Programmer ? "SHARC2Programmer" : "SHARCProgrammer";
                 RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"Software\Zenrovio Laboratories\" + programmerName);
 
                 if (rk == null)
@@ -816,6 +816,41 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
         }
 
         /// <summary>
+        /// Called by the BeginCheckDiscoveryChannelsForInterference method upon the
+        /// communication completion
+        /// </summary>
+        /// <param name="ar">The asynchronous result</param>
+        /// <returns>The channel quality percentage.</returns>
+        public byte EndCheckDiscoveryChannelsForInterference(IAsyncResult ar)
+        {
+            LogInfoEntry("Entering EndCheckDiscoveryChannelsForInterference()");
+
+            try
+            {
+                // Graded as the programming channels are: 11 or more passes.
+                byte qualityPercentage = Agent.EndGetWirelessDiscoveryChannelQuality(ar);
+
+                this.testResults.Append(qualityPercentage >= 11
+                                            ? String.Format(CultureInfo.InvariantCulture,
+                                                WirelessCommDiagnosticsService.CheckDiscoveryChannelsSubTest_Pass,
+                                                qualityPercentage)
+                                            : String.Format(CultureInfo.InvariantCulture,
+                                                WirelessCommDiagnosticsService.CheckDiscoveryChannelsSubTest_Fail,
+                                                qualityPercentage));
+                return qualityPercentage;
+            }
+            catch
+            {
+                this.testResults.Append(WirelessCommDiagnosticsService.CheckDiscoveryChannelsSubTest_Fail2);
+                throw;
+            }
+            finally
+            {
+                LogInfoEntry("Exiting EndCheckDiscoveryChannelsForInterference()");
+            }
+        }
+
+        /// <summary>
         /// Check programming channels for interference
         /// </summary>
         /// <param name="callback">Defines a method to be called when the communication completes.</param>
@@ -1051,6 +1086,58 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
             finally
             {
                 LogInfoEntry("Exiting BeginCheckWirelessCommunications()");
+            }
+        }
+
+        /// <summary>
+        /// Called by the BeginCheckWirelessCommunications method upon the communication completion.
+        /// Keeps the programmer and aid statistics of the distance tested for the diagnostics log.
+        /// </summary>
+        /// <param name="ar">The asynchronous result</param>
+        /// <returns>The percentage of failed transactions; zero passes.</returns>
+        public byte EndCheckWirelessCommunications(IAsyncResult ar)
+        {
+            LogInfoEntry("Entering EndCheckWirelessCommunications()");
+
+            try
+            {
+                byte failedPercentage = Agent.EndCheckWirelessCommunication(ar);
+
+                Zenrovio.Hia.Audiology.Communications.Tasks.TaskCheckWirelessCommunications task = ar as Zenrovio.Hia.Audiology.Communications.Tasks.TaskCheckWirelessCommunications;
+                if (task != null && _distanceTest == 1)
+                {
+                    _programmerStartingStats_OneMeter = task.ProgrammerStartingStats;
+                    _programmerEndingStats_OneMeter = task.ProgrammerEndingStats;
+                    _aidStartingStats_OneMeter = task.AidStartingStats;
+                    _aidEndingStats_OneMeter = task.AidEndingStats;
+                }
+                else if (task != null && _distanceTest == 3)
+                {
+                    _programmerStartingStats_ThreeMeter = task.ProgrammerStartingStats;
+                    _programmerEndingStats_ThreeMeter = task.ProgrammerEndingStats;
+                    _aidStartingStats_ThreeMeter = task.AidStartingStats;
+                    _aidEndingStats_ThreeMeter = task.AidEndingStats;
+                }
+
+                // Only the one-meter pass and fail texts exist; both distances use them, as both
+                // use its Fail2 text.
+                this.testResults.Append(failedPercentage == 0
+                                            ? String.Format(CultureInfo.InvariantCulture,
+                                                WirelessCommDiagnosticsService.CheckOneMeterWirelessCommunicationsSubTest_Pass,
+                                                failedPercentage)
+                                            : String.Format(CultureInfo.InvariantCulture,
+                                                WirelessCommDiagnosticsService.CheckOneMeterWirelessCommunicationsSubTest_Fail,
+                                                failedPercentage));
+                return failedPercentage;
+            }
+            catch
+            {
+                this.testResults.Append(WirelessCommDiagnosticsService.CheckOneMeterWirelessCommunicationsSubTest_Fail2);
+                throw;
+            }
+            finally
+            {
+                LogInfoEntry("Exiting EndCheckWirelessCommunications()");
             }
         }
 

@@ -21,6 +21,7 @@ using Zenrovio.Inspire.Framework.UnhandledExceptions;
 using System.Windows.Forms;
 using Zenrovio.Hia.Fitting.Reports;
 using Zenrovio.Inspire.Framework.WaveForm;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
 {
@@ -38,7 +39,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
         /// Usage statistics for this run, filled in as sub-tests complete and sent to data tracking
         /// once in Close.
         /// </summary>
-        private DataTracking.WirelessDiagnosticsData stats = new DataTracking.WirelessDiagnosticsData();
+        private Zenrovio.DataTracking.DataTrackingObjects.WirelessDiagnosticsData stats = new Zenrovio.DataTracking.DataTrackingObjects.WirelessDiagnosticsData();
 
         /// <summary>
         /// The object used for invoking to the main thread.

@@ -162,6 +162,8 @@ namespace Zenrovio.Hia.Audiology
         IWFA = 110,
         RachelleS = 111,
         Regularized = 112,
+        // Named by the global views (231) of another version of the program; no file gives its number.
+        NalNlPedBand1Filter = 113,
     }
 
     public enum FittingRangeRuleCategory
@@ -185,7 +187,14 @@ namespace Zenrovio.Hia.Audiology
         FamilyGroup = 7,
         FirmwareFeaturePackage = 8,
         Generic = 9,
-        IsSameCROSside = 10
+        IsSameCROSside = 10,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        BinauralCrosTransmitterRestriction = 11,
+        Iteration2DifferentTier = 12,
+        Iteration2TransmitterDifferentTier = 13,
+        Iteration2ReceiverDifferentTier = 14,
+        FrequencyBandMismatch = 15,
+        CoreMismatch = 16
     }
 
     public enum ABR_nHL_eHL

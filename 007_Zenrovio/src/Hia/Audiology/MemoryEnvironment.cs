@@ -420,5 +420,7 @@ namespace Zenrovio.Hia.Audiology
         // Other-version names that 063 uses; no file gives their meaning or values.
         PermanentMusic = 413,
         TelecoilFull = 414,
+        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        CONFERENCE = 415
     }
 }

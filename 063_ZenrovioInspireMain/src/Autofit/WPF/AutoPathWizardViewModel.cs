@@ -30,6 +30,7 @@ using System.Windows;
 using System.Drawing;
 using System.Globalization;
 using System.Collections.ObjectModel;
+using Zenrovio.Inspire.Main.Directors.Wpf;
 
 namespace Zenrovio.Inspire.Main.Autofit.WPF
 {
@@ -359,7 +360,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
                     results.Add(UITranslator.GetString(InspireStringEnums.InspireStringKeys.APATH_SUMMARY_PEDI_TINNITUS));
 
                     break;
-                case PediatricGroup.Teenager:
+                case PediatricGroup.Teen:
 
                     results.Add(UITranslator.GetString(InspireStringEnums.InspireStringKeys.APATH_SUMMARY_PEDI));
 
@@ -686,7 +687,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
                 }
             }
 
-            return aosm.SelectedAcousticOption.EarpieceType != AcousticOptions.NoEarpiece;
+            return aosm.SelectedAcousticOption.EarpieceType != EarpieceType.None;
         }
 
         private string GetEarpieceLabel(Side side, AcousticOptionsSideManager aosm)
@@ -712,7 +713,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
 
         private bool HasEarbud(Side side, AcousticOptionsSideManager aosm)
         {
-            return aosm.SelectedAcousticOption.EarbudType != AcousticOptions.NoEarbud;
+            return aosm.SelectedAcousticOption.EarbudType != EarbudType.None;
         }
 
         private string GetEarbudLabel(Side side, AcousticOptionsSideManager aosm)
@@ -724,12 +725,12 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
             Side side, AcousticOptionsSideManager aosm, IAudiologyInstrument ai)
         {
             // Medtronic MedBone product families never report a vent.
-            if (ai.Definition.AudiologyInstrumentConfig.ProductFamily.IsMedtronicMedBoneProductFamily())
+            if (ai.Definition.AudiologyInstrumentConfig.ProductFamily.IsPelvitixMedBoneProductFamily())
             {
                 return false;
             }
 
-            return aosm.SelectedAcousticOption.Vent != AcousticOptions.Vents.NotSet;
+            return aosm.SelectedAcousticOption.Vent != ModelingVent.Unknown;
         }
 
         private string GetVentLabel(Side side, AcousticOptionsSideManager aosm)
@@ -1228,7 +1229,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
 
                 if (
                     !FittingModel.FittingDataManager.RealTimeManager.IsRealTimeSupportedOnAllSides(
-                        sides.Side, RealTimeSupport.Main))
+                        sides.Side, RealTimeSupport.Main, false))
                 {
                    SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringEnums.InspireStringKeys.TOOLSLIVE23), String.Empty, MessageBoxButtons.OK, CustomMessageBoxIcon.Warning);
                 }

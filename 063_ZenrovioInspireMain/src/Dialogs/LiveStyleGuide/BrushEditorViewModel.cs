@@ -1,5 +1,6 @@
 using System.Windows.Markup;
 using System.Windows.Media;
+using Zenrovio.Inspire.Controls.General.WPF;
 
 namespace Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide
 {

@@ -2,6 +2,7 @@ using Zenrovio.Shared.Controls.WPF;
 using System;
 using System.Windows.Input;
 using System.Windows.Media;
+using Zenrovio.Inspire.Controls.General.WPF;
 
 namespace Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide
 {

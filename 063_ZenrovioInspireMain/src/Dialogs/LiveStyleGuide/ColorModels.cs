@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using Zenrovio.Inspire.Controls.General.WPF;
 
 namespace Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide
 {

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
+using Zenrovio.Inspire.Controls.General.WPF;
 
 namespace Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide
 {

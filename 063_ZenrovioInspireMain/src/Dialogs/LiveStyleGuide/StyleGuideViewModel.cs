@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Markup;
+using Zenrovio.Inspire.Controls.General.WPF;
 
 namespace Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide
 {

@@ -160,9 +160,6 @@ namespace Zenrovio.Inspire.Main.Dialogs.SaveSession
                 case SaveType.Fitting:
                     saveTypeText = UITranslator.GetString(InspireStringKeys.SaveSessionTypeFitting);
                     break;
-                case SaveType.Fitting:
-                    saveTypeText = UITranslator.GetString(InspireStringKeys.SaveSessionTypeFittingCreation);
-                    break;
                 case SaveType.Counseling:
                     saveTypeText = UITranslator.GetString(InspireStringKeys.SaveSessionTypeCounseling);
                     break;

@@ -138,7 +138,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.SelfCheck
 													   ? this.ViewModelContext.LeftInstrument
 													   : this.ViewModelContext.RightInstrument;
 
-					canRunSelfCheck |= instrument.SelfDiagnosisSideManager.GetSelfDiagnosisStatus().canShowDialog;
+					canRunSelfCheck |= instrument.SelfDiagnosisSideManager.GetSelfDiagnosisStatus(false, null).canShowDialog;
 				}
 
 				this.ButtonsViewModel.BeginCancelEnabled = canRunSelfCheck;
@@ -229,7 +229,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.SelfCheck
 		{
 			SimpleCustomWpfMessageBox.Show(
 				string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.SelfCheckUnexpectedErrorFormat),
-							  this.CurrentSide.GetTranslatedAudiologySide(),
+							  SideEnumTranslator.GetTranslatedAudiologySide(this.CurrentSide),
 							  UITranslator.GetString(InspireStringKeys.Execute)),
 				UITranslator.GetString(InspireStringKeys.Error),
 				MessageBoxButtons.OK,

@@ -5,7 +5,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Zenrovio.Framework.Util;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Inspire.Framework.MVC;

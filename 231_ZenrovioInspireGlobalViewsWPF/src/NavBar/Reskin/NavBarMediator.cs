@@ -103,7 +103,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
 
             // Hidden items are kept in one preference that is shared by both modes, and they are
             // stored as a comma-separated list of enum values.
-            var hiddenItemsFromPreference = UserPreferencesManagerProxy.Manager.GetStringPreference(UserPreference._SecondarySettings);
+            var hiddenItemsFromPreference = UserPreferencesManagerProxy.Manager.GetStringPreference(UserPreference.NavBarHiddenItems);
             navBarHiddenItems = GetNavBarItemTypesFromPreference(hiddenItemsFromPreference);
 
             // The Reset command's enabled state depends on the hidden list as well as the order,
@@ -186,8 +186,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
         private static UserPreference GetNavBarOrderPreference()
         {
             return AppController.Instance.InspireIsInFullMode
-                ? UserPreference._SecondarySecondarySettings
-                : UserPreference._SecondarySecondarySecondarySettings;
+                ? UserPreference.NavBarOrder
+                : UserPreference.NavBarInspireLiteOrder;
         }
 
         private static ReadOnlyCollection<NavBarItemType> GetNavBarOrderDefault()
@@ -200,12 +200,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
                 : DefaultNavBarInspireLiteOrder;
             // The Remove then Insert pair moves Audiometer to index 1 and keeps it to a single
             // entry. In the full default, index 1 is the first slot after FittingSection.
-            if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ACOUSTIC_REFLEX))
+            if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.AlwaysShowAudiometerInLeftNav))
             {
                 list.Remove(NavBarItemType.Audiometer);
                 list.Insert(1, NavBarItemType.Audiometer);
             }
-            if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ACCLIMATIZATION))
+            if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowExperienceManagerAsAdvancedFeature))
             {
                 list.Remove(NavBarItemType.Acclimatization);
                 // If AdvancedSection is missing, as in the lite list, IndexOf gives -1 and
@@ -947,7 +947,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
                 var copyOfHiddenItems = navBarHiddenItems.ToList();
                 if (navBarHiddenItems.Remove(navBarItem.Type))
                 {
-                    UpdateNavBarPreference(copyOfHiddenItems, navBarHiddenItems, new List<NavBarItemType>(), UserPreference._SecondarySettings);
+                    UpdateNavBarPreference(copyOfHiddenItems, navBarHiddenItems, new List<NavBarItemType>(), UserPreference.NavBarHiddenItems);
                     navBarItem.IsHidden = false;
                 }
                 navBarItem.SetSelectedWithoutNavigation(true);
@@ -1138,7 +1138,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
                         return inner;
                     }
                     if (inner.ViewType is SelectionViewType &&
-                        (view.IsViewType(SelectionViewType.IsCombineSimulate) || view.IsViewType(SelectionViewType.IsIndividualSimulate)))
+                        (view.IsViewType(SelectionViewType.SimulateProductsView) || view.IsViewType(SelectionViewType.SimulateProductDetailsView)))
                     {
                         return inner;
                     }
@@ -1255,15 +1255,15 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
             return true;
         }
 
-        internal bool SuppressRepairOrder => !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.REPAIR_ORDER);
+        internal bool SuppressRepairOrder => !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ServiceRequest);
 
-        internal bool LocaleSupportsOnlineOrdering => UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.MALL_URL);
+        internal bool LocaleSupportsOnlineOrdering => UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.OnlineOrdering);
 
         internal bool InstrumentSupportsDualCompressionRatios
         {
             get
             {
-                return (Model != null) && Model.SupportsFeature(FittingFeatures.AudiologyDualCompressionRatios);
+                return (Model != null) && Model.SupportsFeature(FittingFeatures.DualCompressionRatios);
             }
         }
 
@@ -1683,7 +1683,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
                 text += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_GlobalAdjustments) + Environment.NewLine;
                 text += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_FinalAdjustments) + Environment.NewLine;
 
-                if (SimpleCustomWpfMessageBox.Show(text, UITranslator.GetString(InspireStringKeys._NavBar_EnterReorderingModeTitle), System.Windows.Forms.MessageBoxButtons.OKCancel, CustomMessageBoxIcon.None, uniqueKey: "MessageBox_ReorderNavBar") == CustomMessageBoxResult.OK)
+                if (SimpleCustomWpfMessageBox.Show(text, UITranslator.GetString(InspireStringKeys._NavBar_EnterReorderingModeTitle), System.Windows.Forms.MessageBoxButtons.OKCancel, CustomMessageBoxIcon.None, automationID: "MessageBox_ReorderNavBar") == CustomMessageBoxResult.OK)
                 {
                     IsReorderingActive = true;
                 }
@@ -1706,7 +1706,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
             // are stored as one update.
             UpdateNavBarPreference(navBarOrderBackup, navBarOrder, defaultOrder, defaultOrderPreference, false);
             var defaultHiddenOrder = new List<NavBarItemType>();
-            UpdateNavBarPreference(navBarHiddenItemsBackup, navBarHiddenItems, defaultHiddenOrder, UserPreference._SecondarySettings, false);
+            UpdateNavBarPreference(navBarHiddenItemsBackup, navBarHiddenItems, defaultHiddenOrder, UserPreference.NavBarHiddenItems, false);
             UserPreferencesManagerProxy.Manager.CommitPendingUpdates(true);
         }
 

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Zenrovio.Inspire.GlobalViews.WPF.Toast;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
 {
@@ -200,7 +201,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
         {
             DetailViewModel.PreviousCrosTransmitterSide = AppController.Instance.GetCrosTransmitterSideIfInFitting();
             
-            Mediator.NavigateToServices.NavigateToSelection(SelectionViewType.ProductSelection);
+            Mediator.NavigateToServices.NavigateToSelection(SelectionViewType.SimulateProductsView);
         }
 
         private bool CanExecuteBackToProductSelection(object parameter)

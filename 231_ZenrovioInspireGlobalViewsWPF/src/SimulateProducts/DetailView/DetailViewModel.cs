@@ -19,6 +19,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 {
@@ -375,7 +376,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 			{
 				//UIConfig
 
-				if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.CrosBiCros))
+				if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.SimulateCros))
 					return false;
 
 				CompatibilityFailureReason reason = CompatibilityFailureReason.None;
@@ -385,7 +386,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 					return false;
 				}
 
-				bool Supports = CommonFittingDataFunctions.CheckBinauralFittingCompatibility(RightProductSelectionSide.SelectedInstrumentConfig, LeftProductSelectionSide.SelectedInstrumentConfig, out reason, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.CrosCapable, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.CrosCapable, true);
+				bool Supports = CommonFittingDataFunctions.CheckBinauralFittingCompatibility(RightProductSelectionSide.SelectedInstrumentConfig, LeftProductSelectionSide.SelectedInstrumentConfig, out reason, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, Zenrovio.Hia.Audiology.Definition.CrosBiCrosDeviceType.HearingAidOnly, true);
 				//If this check fails it means the tiers are not the same... both sides require product tiers to match
 				bool left_right_have_same_tier = RightProductSelectionSide.SelectedInstrumentConfig.ProductFamily.Tier() == LeftProductSelectionSide.SelectedInstrumentConfig.ProductFamily.Tier();
 				return ((Supports && reason == CompatibilityFailureReason.None) && left_right_have_same_tier);
@@ -967,7 +968,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 		}
 		private void ExecuteStartOver(object parameter)
 		{
-			AppController.Instance.NavigateToSelection(SelectionViewType.Selection);
+			AppController.Instance.NavigateToSelection(SelectionViewType.SimulateProductsView);
 			CrosTransmitterSide = Side.None;
 			RaisePropertyChanged(() => CrosTransmitterRightSideChecked);
 			RaisePropertyChanged(() => CrosTransmitterLeftSideChecked);
@@ -1662,7 +1663,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
                     PCTranslator.GetString("BalloonText_Multimemory"),
                     PCTranslator.GetString("BalloonText_Telecoil") };                    
                 }
-                else if (config.ProductFamily.IsNarwhalOrNewtProductFamily() && config.Style == Zenrovio.Hia.Audiology.Definition.Style.InTheCanal)
+                else if (config.ProductFamily.IsNarwhalOrNewtProductFamily() && config.Style == Zenrovio.Hia.Audiology.Definition.Style.ITC)
                 {
                     features.Remove(PCTranslator.GetString("BalloonText_AcuityDirectionality"));
                     features.Remove(PCTranslator.GetString("BalloonText_WF_Indented_NaturalDirectionality"));

@@ -701,7 +701,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
             // No firmware is most likely a device with firmware < T2.4.
             // Firmware won't be in the db if the device does not have the firmware on it. Thats why 
             // we need to check wether its Topaz 1.
-            if (_productSelectionSide.SelectedInstrumentConfig.Firmware == Firmware.NoFirmwareOrFlex)
+            if (_productSelectionSide.SelectedInstrumentConfig.Firmware == Firmware.None)
                 return true;
 
             if (_productSelectionSide.SelectedInstrumentConfig.ProductFamily.IsTopazTwoProductFamily()

@@ -49,34 +49,34 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
         /// both views of the same data can be bound at once.
         /// </summary>
         public SortedList<int, double> AllLeftACPoints
-        { get { return GetAudiogramCurveAsSortedList(Side.Left, "AC", AudiogramPointType.Standard, true); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Left, "AC", AudiogramPointType.Normal, true); } }
 
         public SortedList<int, double> LeftACCurve
-        { get { return GetAudiogramCurveAsSortedList(Side.Left, "AC", AudiogramPointType.Standard, false); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Left, "AC", AudiogramPointType.Normal, false); } }
 
         public SortedList<int, double> AllRightACPoints
-        { get { return GetAudiogramCurveAsSortedList(Side.Right, "AC", AudiogramPointType.Standard, true); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Right, "AC", AudiogramPointType.Normal, true); } }
 
         public SortedList<int, double> RightACCurve
-        { get { return GetAudiogramCurveAsSortedList(Side.Right, "AC", AudiogramPointType.Standard, false); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Right, "AC", AudiogramPointType.Normal, false); } }
 
         public SortedList<int, double> LeftBCCurve
-        { get { return GetAudiogramCurveAsSortedList(Side.Left, "BC", AudiogramPointType.Standard, false); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Left, "BC", AudiogramPointType.Normal, false); } }
 
         public SortedList<int, double> RightBCCurve
-        { get { return GetAudiogramCurveAsSortedList(Side.Right, "BC", AudiogramPointType.Standard, false); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Right, "BC", AudiogramPointType.Normal, false); } }
 
         public SortedList<int, double> AllLeftUCLPoints
-        { get { return GetAudiogramCurveAsSortedList(Side.Left, "UCL", AudiogramPointType.Standard, true); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Left, "UCL", AudiogramPointType.Normal, true); } }
 
         public SortedList<int, double> LeftUCLCurve
-        { get { return GetAudiogramCurveAsSortedList(Side.Left, "UCL", AudiogramPointType.Standard, false); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Left, "UCL", AudiogramPointType.Normal, false); } }
 
         public SortedList<int, double> AllRightUCLPoints
-        { get { return GetAudiogramCurveAsSortedList(Side.Right, "UCL", AudiogramPointType.Standard, true); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Right, "UCL", AudiogramPointType.Normal, true); } }
 
         public SortedList<int, double> RightUCLCurve
-        { get { return GetAudiogramCurveAsSortedList(Side.Right, "UCL", AudiogramPointType.Standard, false); } }
+        { get { return GetAudiogramCurveAsSortedList(Side.Right, "UCL", AudiogramPointType.Normal, false); } }
 
         public SortedList<int, double> EstimatedLeftACCurve
         { get { return GetAudiogramCurveAsSortedList(Side.Left, "AC", AudiogramPointType.Estimated, false); } }

@@ -232,7 +232,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast.ViewModels
             {
               // this fit has a sibling, combine these actions as one entry until support for
               // more than 2 siblings is developed.
-              siblingActionViewModel.DisplaySide = Side.Bi;
+              siblingActionViewModel.DisplaySide = Side.Binaural;
               // When both ears use the same product the name is left as is. Otherwise the listed
               // action's name becomes "Left: A, Right: B", ordered by that action's Side.
               if (string.Compare(actionViewModel.ProductName, siblingActionViewModel.ProductName, System.StringComparison.CurrentCulture) != 0)

@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             // nothing. Calling it twice adds two entries.
             var navBarItem = new NavBarItem(title, NavBarItemType.TeleHear, mediator.OnItemSelectionChanged, vm)
             {
-                ViewType = FittingViewType.ConnectionsTeleHear,
+                ViewType = FittingViewType.TeleHear,
                 NavigateToFunc = mediator.NavigateToServices.NavigateToTeleHear,
                 ToolTip = title
             };
@@ -81,8 +81,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.HearingAidSelectionSimulateProducts),
                     NavBarItemType.HASelection, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = SelectionViewType.SimulateProducts,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToSelection(type), SelectionViewType.SimulateProducts),
+                    ViewType = SelectionViewType.SimulateProductsView,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToSelection(type), SelectionViewType.SimulateProductsView),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.HearingAidSelectionSimulateProductsMessage)
                 });
         }
@@ -122,8 +122,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                             title, NavBarItemType.ProductServices,
                             mediator.OnItemSelectionChanged, vm)
                         {
-                            ViewType = ProductServicesViewType.OnlineOrderingAndServiceRepair,
-                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToProductServices(type), ProductServicesViewType.OnlineOrderingAndServiceRepair),
+                            ViewType = ProductServicesViewType.ProductServices,
+                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToProductServices(type), ProductServicesViewType.ProductServices),
                             ToolTip = toolTip
                         });
             }
@@ -143,7 +143,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                     mediator.OnItemSelectionChanged, vm)
                 {
                     //Connect form will be started regardless, but when returning from full mode, we will want to mark it as selected.
-                    ViewType = FittingViewType.ConnectForm,
+                    ViewType = FittingViewType.Welcome,
                     NavigateToFunc = mediator.NavigateToServices.NavigateToWelcome,
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.ConnectDevicesTitle),
                     IsSelected = !AppController.Instance.InspireIsInFullMode
@@ -158,7 +158,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             // The item is withheld only when both are true: the app is in full mode and Audiometry
             // is not supported. Outside full mode the audiometer is always offered, whatever the
             // feature set.
-            if (!mediator.IsFeatureSupported(FittingFeatures.Audiometry) &&
+            if (!mediator.IsFeatureSupported(FittingFeatures.InSituAudiometry) &&
                 AppController.Instance.InspireIsInFullMode)
             {
                 return null;
@@ -174,8 +174,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingAudiometer),
                 NavBarItemType.Audiometer, mediator.OnItemSelectionChanged, vm)
             {
-                ViewType = FittingViewType.Audiometry,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.Audiometry),
+                ViewType = FittingViewType.Audiometer,
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.Audiometer),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingNavigationAudiometricTestSuite),
                 TrackVisited = true,
                 CanBeHidden = canBeHidden
@@ -197,7 +197,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
 
             // Both the Acclimatization feature and experience manager support are needed in
             // addition to full mode.
-            if (!mediator.IsFeatureSupported(FittingFeatures.Acclimatization) ||
+            if (!mediator.IsFeatureSupported(FittingFeatures.AutoAcclimatization) ||
                 !BirthDateManager.IsExperienceManagerSupported())
             {
                 return null;
@@ -207,8 +207,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.ExperienceManager),
                 NavBarItemType.Acclimatization, mediator.OnItemSelectionChanged, vm)
             {
-                ViewType = FittingViewType.Acclimatization,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.Acclimatization),
+                ViewType = FittingViewType.ExperienceManager,
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.ExperienceManager),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.ExperienceManagerTips),
                 TrackVisited = true
             };
@@ -307,7 +307,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 NavBarItemType.FineTuningTablesView, mediator.OnItemSelectionChanged, vm)
                 {
                     ViewType = FittingViewType.FineTuningTables,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.FineTuningTablesView),
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.FineTuningTables),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Fittings_FineTuneDestriptionDistortion),
                     TrackVisited = true
                 };
@@ -358,8 +358,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationItemCrosBiCrosRemote),
                 NavBarItemType.CrosBiCros, mediator.OnItemSelectionChanged, vm)
             {
-                ViewType = FittingViewType.CrosBiCrosRemote,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.CrosBiCrosRemote),
+                ViewType = FittingViewType.CrosBiCros,
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.CrosBiCros),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationItemCrosBiCrosRemote),
                 TrackVisited = true
             };
@@ -512,8 +512,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                title,
                NavBarItemType.Compression, mediator.OnItemSelectionChanged, vm)
                {
-                   ViewType = FittingViewType.CompressionSoftLoud,
-                   NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.CompressionSoftLoud),
+                   ViewType = FittingViewType.Compression,
+                   NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.Compression),
                    ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingInstrumentCompressionPRENoteText),
                    TrackVisited = true
                };
@@ -575,7 +575,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 return null;
             }
             // The SpectralIQ item uses the FrequencyTranslation item type.
-            if (!mediator.IsFeatureSupported(FittingFeatures.SpectralIQ))
+            if (!mediator.IsFeatureSupported(FittingFeatures.FrequencyTranslation))
             {
                 return null;
             }
@@ -584,8 +584,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingNavigationSpectralIQ),
                 NavBarItemType.FrequencyTranslation, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = FittingViewType.SpectralIQ,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.SpectralIQ),
+                    ViewType = FittingViewType.FrequencyTranslation,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.FrequencyTranslation),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageSpectralIQReview),
                     TrackVisited = true
                 };
@@ -602,7 +602,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             {
                 return null;
             }
-            if (!mediator.IsFeatureSupported(FittingFeatures.EnvironmentControl))
+            if (!mediator.IsFeatureSupported(FittingFeatures.NoiseControl))
             {
                 return null;
             }
@@ -625,8 +625,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 title,
                 NavBarItemType.EnvironmentManager, mediator.OnItemSelectionChanged, vm)
             {
-                ViewType = FittingViewType.EnvironmentControl,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.EnvironmentControl),
+                ViewType = FittingViewType.NoiseControl,
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.NoiseControl),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationItemEnvironmentManagerMessage),
                 TrackVisited = true
             };
@@ -672,8 +672,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                UITranslator.GetString(InspireStringEnums.InspireStringKeys.EnvironmentControl),
                NavBarItemType.Features, mediator.OnItemSelectionChanged, vm)
             {
-                ViewType = FittingViewType.EnvironmentControl,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.EnvironmentControl),
+                ViewType = FittingViewType.NoiseControl,
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.NoiseControl),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationItemEnvironmentManagerMessage),
                 TrackVisited = true
             };
@@ -696,7 +696,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             {
                 return null;
             }
-            if (!mediator.IsFeatureSupported(FittingFeatures.FeatureValidationControl))
+            if (!mediator.IsFeatureSupported(FittingFeatures.FeatureValidation))
             {
                 return null;
             }
@@ -728,7 +728,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             // MultiEnvironmentControl or ConversationControl, which is the opposite of the
             // condition that suppresses AddFeatures.
             if (!mediator.IsFeatureSupported(FittingFeatures.FineTuning) ||
-                mediator.IsFeatureSupported(FittingFeatures.EnvironmentControl))
+                mediator.IsFeatureSupported(FittingFeatures.NoiseControl))
             {
                 return null;
             }
@@ -746,8 +746,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.NoiseControl),
                 NavBarItemType.NoiseControl, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = FittingViewType.EnvironmentControl,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.EnvironmentControl),
+                    ViewType = FittingViewType.NoiseControl,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.NoiseControl),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationItemEnvironmentManagerMessage),
                     TrackVisited = true
                 };
@@ -830,7 +830,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
         public static NavBarItem AddTinnitus(this NavBarMediator mediator, NavBarSectionViewModel vm)
         {
             // Tinnitus is gated only by its feature, not by full mode.
-            if (!mediator.IsFeatureSupported(FittingFeatures.TinnitusConfiguration))
+            if (!mediator.IsFeatureSupported(FittingFeatures.Tinnitus))
             {
                 return null;
             }
@@ -928,8 +928,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 NavBarItemType.Memories, mediator.OnItemSelectionChanged, vm)
             {
                 ChildItems = memoryAdvancedCollection,
-                ViewType = FittingViewType.MemoriesMultiPage,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.MemoriesMultiPage),
+                ViewType = FittingViewType.Memories,
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.Memories),
                 ToolTip = toolTip,
                 TrackVisited = true
             };
@@ -945,7 +945,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             // The item is withheld when neither AccessorySettings nor AccessoryWarranty is
             // supported, when either instrument supports CrosPlusMic, or when accessories are
             // disabled in the RF profile config. Model is dereferenced, so it must be set.
-            if ((!mediator.IsFeatureSupported(FittingFeatures.AccessorySettings) && !mediator.Model.EitherInstrumentSupportsAudiologyFeature(AudiologyFeature.AccessoryWarranty)) || //Fitting or RDT
+            if ((!mediator.IsFeatureSupported(FittingFeatures.WirelessConfiguration) && !mediator.Model.EitherInstrumentSupportsAudiologyFeature(AudiologyFeature.AccessoryWarranty)) || //Fitting or RDT
                 (mediator.Model.EitherInstrumentSupportsAudiologyFeature(AudiologyFeature.CrosPlusMic) || //No Programmable CROS
                     RFProfileConfig.Default.AccessoriesEnabled == false)) //And model is enabled
             {
@@ -1007,8 +1007,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationVerifyComfort),
                 NavBarItemType.VerifyComfort, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = FittingViewType.TestBox,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.TestBox),
+                    ViewType = FittingViewType.VerifyComfort,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.VerifyComfort),
                     ToolTip = toolTip,
                     TrackVisited = true
                 };
@@ -1026,7 +1026,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 return null;
             }
             // The session summary appears only in full mode with SessionSummary supported.
-            if (!mediator.IsFeatureSupported(FittingFeatures.SessionSummary))
+            if (!mediator.IsFeatureSupported(FittingFeatures.FittingSummary))
             {
                 return null;
             }
@@ -1086,14 +1086,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 TrackVisited = true
             });
 
-            if (mediator.IsFeatureSupported(FittingFeatures.DataLoggingSelfLearning))
+            if (mediator.IsFeatureSupported(FittingFeatures.SelfLearning))
             {
                 items.Add(new NavBarItem(
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.MenuItemSelfLearning),
                     NavBarItemType.DataLoggingSelfLearning, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = FittingViewType.DataLogSelfLearning,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogSelfLearning),
+                    ViewType = FittingViewType.SelfLearning,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.SelfLearning),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageSelfLearning),
                     TrackVisited = true
                 });
@@ -1106,8 +1106,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
            UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationDataLogDirectionality),
            NavBarItemType.DataLoggingDirectionality, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = FittingViewType.DataLogDirectionality,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogDirectionality),
+                    ViewType = FittingViewType.DataLogDirectional,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogDirectional),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageDataLogDirectionalityReview),
                     TrackVisited = true
                 });
@@ -1124,21 +1124,21 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 TrackVisited = true
             });
 
-            if (mediator.IsFeatureSupported(FittingFeatures.DataLoggingWindNoise))
+            if (mediator.IsFeatureSupported(FittingFeatures.EnvironmentalWindNoise))
             {
                 items.Add(new NavBarItem
                         (
                         UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationDataLogWindNoise),
                         NavBarItemType.DataLoggingWindNoise, mediator.OnItemSelectionChanged, vm)
                         {
-                            ViewType = FittingViewType.DataLogWindNoise,
-                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogWindNoise),
+                            ViewType = FittingViewType.DataLogWind,
+                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogWind),
                             ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageDataLogWindNoiseReview),
                             TrackVisited = true
                         });
             }
 
-            if (mediator.IsFeatureSupported(FittingFeatures.DataLogMachineNoise))
+            if (mediator.IsFeatureSupported(FittingFeatures.EnvironmentalMachineNoise))
             {
                 // The ConversationControl feature alone picks which header and tooltip strings
                 // this entry uses.
@@ -1160,8 +1160,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                         headerText,
                         NavBarItemType.DataLoggingMachineNoise, mediator.OnItemSelectionChanged, vm)
                         {
-                            ViewType = FittingViewType.DataLogMachineNoise,
-                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogMachineNoise),
+                            ViewType = FittingViewType.DataLogMechanical,
+                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogMechanical),
                             ToolTip = tooltipText,
                             TrackVisited = true
                         });
@@ -1174,21 +1174,21 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                     mediator.Model.DataLoggingOtherSoundsName,
                     NavBarItemType.DataLoggingOtherSounds, mediator.OnItemSelectionChanged, vm)
                     {
-                        ViewType = FittingViewType.DataLogOtherSounds,
-                        NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogOtherSounds),
+                        ViewType = FittingViewType.DataLogOther,
+                        NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogOther),
                         ToolTip = mediator.Model.DataLoggingOtherSoundsToolTip,
                         TrackVisited = true
                     });
 
-            if (mediator.IsFeatureSupported(FittingFeatures.DataLoggingNoiseManagement))
+            if (mediator.IsFeatureSupported(FittingFeatures.NoiseOnly))
             {
                 items.Add(new NavBarItem
                         (
                         UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationDataLogNoise),
                         NavBarItemType.DataLoggingNoise, mediator.OnItemSelectionChanged, vm)
                         {
-                            ViewType = FittingViewType.DataLogNoise,
-                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogNoise),
+                            ViewType = FittingViewType.DataLogNoiseOnly,
+                            NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLogNoiseOnly),
                             ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageDataLogNoiseReview),
                             TrackVisited = true
                         });
@@ -1227,14 +1227,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 items.Add(new NavBarItem(UITranslator.GetString(InspireStringEnums.InspireStringKeys.DataLog_Item_SelfLearning),
                     NavBarItemType.DataLoggingSelfLearning, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = FittingViewType.DataLoggingSelfLearning,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLoggingSelfLearning),
+                    ViewType = FittingViewType.SelfLearning,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.SelfLearning),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.DataLog_Item_SelfLearning),
                     TrackVisited = true
                 });
             }
 
-            if (mediator.IsFeatureSupported(FittingFeatures.DataLoggingSelfLearning))
+            if (mediator.IsFeatureSupported(FittingFeatures.SelfLearning))
             {
                 items.Add(new NavBarItem
                         (
@@ -1255,8 +1255,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.DataLog_Item_AudioScape),
                     NavBarItemType.DataLoggingAudioScape, mediator.OnItemSelectionChanged, vm)
                     {
-                        ViewType = FittingViewType.DataLoggingAudioScape,
-                        NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLoggingAudioScape),
+                        ViewType = FittingViewType.WpfDataLogEnvironmentalDetection,
+                        NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.WpfDataLogEnvironmentalDetection),
                         ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.DataLog_Item_AudioScape_Tooltip),
                         TrackVisited = true
                     });
@@ -1368,9 +1368,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 NavBarItemType.ExpertAssistant, mediator.OnItemSelectionChanged, vm)
             {
                 ChildItems = expertAssistantFactoryItems,
-                ViewType = FittingViewType.ExpertAssistantMultiPage,
+                ViewType = FittingViewType.ExpertAssistant,
                 NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) =>
-                        mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.ExpertAssistantMultiPage),
+                        mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.ExpertAssistant),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageStrategyWizardsPRE),
                 TrackVisited = true
             };
@@ -1389,7 +1389,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
             }
             // The hearing aid test appears only when the UI configuration enables test box
             // configurations, in addition to full mode.
-            if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.TestBoxConfigurations))
+            if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.HearingAidTest))
             {
                 return null;
             }
