@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
@@ -314,28 +313,11 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
         /// </summary>
         public static void CompressDatabaseTables(string databaseName)
         {
-            using (var connection = new SqlConnection(AdminConnectionString(PatientBaseConfig.SqlServerInstanceName, databaseName)))
-            {
-                connection.Open();
-                var tables = new List<string>();
-                var quoter = new SqlCommandBuilder();
-                using (var command = new SqlCommand("SELECT SCHEMA_NAME(schema_id), name FROM sys.tables WHERE is_ms_shipped = 0", connection))
-                using (var reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        tables.Add(quoter.QuoteIdentifier(reader.GetString(0)) + "." + quoter.QuoteIdentifier(reader.GetString(1)));
-                    }
-                }
-
-                foreach (string table in tables)
-                {
-                    using (var command = new SqlCommand("ALTER TABLE " + table + " REBUILD WITH (DATA_COMPRESSION = PAGE)", connection) { CommandTimeout = LongCommandTimeout })
-                    {
-                        command.ExecuteNonQuery();
-                    }
-                }
-            }
+            Execute(AdminConnectionString(PatientBaseConfig.SqlServerInstanceName, databaseName),
+                @"DECLARE @sql NVARCHAR(MAX) = N'';
+                  SELECT @sql = @sql + N'ALTER TABLE ' + QUOTENAME(SCHEMA_NAME(schema_id)) + N'.' + QUOTENAME(name) + N' REBUILD WITH (DATA_COMPRESSION = PAGE); '
+                  FROM sys.tables WHERE is_ms_shipped = 0;
+                  EXEC (@sql);");
         }
 
         public static void DeleteBackupFile(string backupFileName)

@@ -14,6 +14,7 @@ namespace Group01.Tests
         static readonly string Root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Zenrovio Laboratories");
         static readonly string Units = Path.Combine(Root, "DataUnits");
         readonly string temp = Path.Combine(Path.GetTempPath(), "du" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+        readonly FileStream dataUnitsLock = DataUnitsLock.Take();
 
         public DataUnitsInstalledTests()
         {
@@ -25,6 +26,7 @@ namespace Group01.Tests
         {
             if (Directory.Exists(Units)) Directory.Delete(Units, true);
             Directory.Delete(temp, true);
+            dataUnitsLock.Dispose();
         }
 
         int Run(out string log)

@@ -9,12 +9,18 @@ namespace InspireUpdaterSDK.Tests
     /// <summary>
     /// Runs the built updater service under mono-service with its own InspireUpdaterSDK.exe.config, as the README starts it.
     /// </summary>
-    public class UpdaterServiceTests
+    public class UpdaterServiceTests : IDisposable
     {
         static readonly string CommonData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
         static readonly string UpdaterFolder = Path.Combine(CommonData, "Inspire Updater");
         static readonly string DataUnits = Path.Combine(CommonData, "Zenrovio Laboratories", "DataUnits");
         static readonly string UpdatesLog = Path.Combine(DataUnits, "Updates.log");
+        readonly FileStream dataUnitsLock = Group01.Tests.DataUnitsLock.Take();
+
+        public void Dispose()
+        {
+            dataUnitsLock.Dispose();
+        }
 
         [Fact]
         public void ServiceStartsRunsTheUpdateCheckOnItsTimerAndStops()

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
     {
         // An engineering instrument over the firmware data that FirmwareDataBuilder builds for the
         // FirmwareData setting: a FirmwareData over the specification of the config entry, here the
-        // generated ParameterPlatform.fwdef that the config files beside the SDK name.
+        // generated TestPlatform.fwdef that the config files beside the SDK name.
         private static EngineeringInstrument Instrument()
         {
             string bin = Path.GetDirectoryName(typeof(FirmwareDataParameterValuesTests).Assembly.Location);
@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
             new LateBoundConfigLoader(Path.Combine(bin, "ParameterTranslator.config"), new XmlSchema());
             // Config entries name definition files by Windows path: the part after the last backslash
             // is the file's key, which the firmware data looks its parameters up under.
-            var entry = new FirmwareConfigFileEntry { ParameterDefinitionFile = bin + "\\ParameterPlatform.fwdef" };
+            var entry = new FirmwareConfigFileEntry { ParameterDefinitionFile = bin + "\\TestPlatform.fwdef" };
             var instrument = new EngineeringInstrument();
             instrument.SetFirmwareDefinition(new FirmwareData(FirmwareSpecificationCollection.GetFirmwareSpecification(entry), entry));
             return instrument;
@@ -36,8 +36,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
             // -6 dB is stored as the nearest 6.02 dB step: raw -16 at scale 16.
             Assert.Equal(-6.02, instrument.ParamValues.SetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0, -6.0), 2);
             Assert.Equal(-6.02, instrument.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0), 2);
-            // Word 0 of the FrontEnd block is EEPROM bytes 0x10 and 0x11 (little-endian).
-            Assert.Equal(new byte[] { 0xF0, 0xFF }, instrument.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.EEPROM).Read(0x10, 2));
+            // Word 2 of the FrontEnd block is EEPROM bytes 0x14 and 0x15 (little-endian).
+            Assert.Equal(new byte[] { 0xF0, 0xFF }, instrument.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.EEPROM).Read(0x14, 2));
 
             instrument.ParamValues.SetParametersToDefault(MemoryTypeID.FrontEnd);
             Assert.Equal(0, instrument.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0));
@@ -56,7 +56,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
 
             Assert.Throws<WriteToReadOnlyException>(() => values.SetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.SampleFrequencyConst, 0, 8000));
             Assert.Equal(8000, values.SetParamValueOverrideReadOnly(MemoryTypeID.FrontEnd, ParamIdentifier.SampleFrequencyConst, 0, 8000));
-            Assert.Throws<FirmwareDefinitionException>(() => values.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Volume, 0));
+            Assert.Throws<FirmwareDefinitionException>(() => values.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.CompMaxGain, 0));
         }
+    }
+
+    // The Specification tests' generated TestPlatform.fwdef, under the class name the loader looks for in this assembly.
+    public class TestPlatform : Firmware.Specification.Tests.TestPlatform
+    {
     }
 }

@@ -23,6 +23,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
         readonly ServiceDiscovery announcer = new ServiceDiscovery();
         readonly ServiceProfile profile;
         readonly RemoteControl remoteControl = new RemoteControl();
+        readonly SynchronizationContext testContext = SynchronizationContext.Current;
 
         public SoundPointRemoteTests()
         {
@@ -40,6 +41,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
             remoteControl.StopRemote();
             announcer.Dispose();
             listener.Stop();
+            SynchronizationContext.SetSynchronizationContext(testContext);
         }
 
         int IndexOfAnnounced() =>

@@ -771,8 +771,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             if (FittingInstrument != null && FittingInstrument.Instrument != null && FittingInstrument.CurrentMemory != null)
             {
-                // The 90 dB curve is cleared with no indices, while the 50 dB curve gets a single
-                // wrapped index 0, which puts the default selection root on the soft curve.
+                // The 90 dB and 50 dB curves are both cleared with no indices.
                 NinetyCurve.OnSelectedAdjustmentsChanged(isFullyHighlightedCurve: false, highlightedFreqs: null, selectedIndices: new List<int>(),
                     hoveredIndices: null, weakSelectedIndices: null, showDecrease: false, showIncrease: false);
 

@@ -113,18 +113,11 @@ namespace Audioscan.Exceptions
     }
 
     /// <summary>An error the SDK cannot place.</summary>
-    public class UnknownException : System.Exception
+    public class UnknownException : ServerException
     {
         public UnknownException(string error, string command, string method, string message)
-            : base(message)
+            : base(error, command, method, message)
         {
-            Error = error;
-            Command = command;
-            Method = method;
         }
-
-        public string Error { get; }
-        public string Command { get; }
-        public string Method { get; }
     }
 }

@@ -89,8 +89,9 @@ namespace Audioscan.FittingSystem
 namespace Audioscan.FittingSimulator
 {
     /// <summary>
-    /// The SDK's local Verifit simulator. It names itself (the model it was made for, serial "0000",
-    /// this machine) but has no measurement engine: every other command returns false (not sent).
+    /// The SDK's local Verifit simulator. It names itself (the model it was made for, serial "0000", which
+    /// the program's AudioscanRemTool.VF_SimulatedSN tells a simulator by, this machine) but has no
+    /// measurement engine: every other command returns false (not sent).
     /// </summary>
     public class FittingSimulator : FittingSystem.FittingSystem
     {

@@ -27,7 +27,10 @@ namespace Dundas.Gauges.WinControl
             {
                 foreach (T item in this)
                 {
-                    if (item.Name == name) return item;
+                    if (item.Name == name)
+                    {
+                        return item;
+                    }
                 }
                 return null;
             }
@@ -98,7 +101,10 @@ namespace Dundas.Gauges.WinControl
             set
             {
                 this.value = value;
-                if (Owner != null) Owner.Invalidate();
+                if (Owner != null)
+                {
+                    Owner.Invalidate();
+                }
             }
         }
     }
