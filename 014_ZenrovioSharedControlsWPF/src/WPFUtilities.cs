@@ -126,7 +126,7 @@ namespace Zenrovio.Shared.Controls.WPF
         /// Renders the element into a bitmap at the given dots per inch. An element that has not
         /// been laid out (e.g. never shown) is measured and arranged at its desired size first.
         /// </summary>
-        public static RenderTargetBitmap BuildRenderTargetBitmapOfControl(FrameworkElement control, double dpi)
+        public static RenderTargetBitmap BuildRenderTargetBitmapOfControl(this FrameworkElement control, double dpi)
         {
             if (control.ActualWidth <= 0.0 || control.ActualHeight <= 0.0)
             {

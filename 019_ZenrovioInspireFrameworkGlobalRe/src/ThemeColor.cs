@@ -649,5 +649,6 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         leftSideTextLabel = 285,
         outlineGroupBoxText = 286,
         rightSideTextLabel = 287,
+        Graphs_Label_Text = 288,
     }
 }

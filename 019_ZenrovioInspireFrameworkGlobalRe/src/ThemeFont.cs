@@ -228,5 +228,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         Window = 131,
         headerTitle = 132,
         infoMemoryTab = 133,
+        Graphs_Audiogram_Title = 134,
+        Graphs_GridLine_Label = 135,
+        ScreenList = 136,
     }
 }

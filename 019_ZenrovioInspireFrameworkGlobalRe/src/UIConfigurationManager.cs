@@ -126,6 +126,19 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 				case UIConfigurationFeature.SpeechMap: return false;
 				// No audience rule names the diagnostics-only sales demo, so no audience enforces it.
 				case UIConfigurationFeature.EnforceDiagnosticsOnlySalesDemoRestrictions: return false;
+				// No audience rule names the brands' customer-care e-mail items; they follow the support e-mail.
+				case UIConfigurationFeature.ShowZenrovioCustomerCare:
+				case UIConfigurationFeature.ShowBrarilioCustomerCare:
+				case UIConfigurationFeature.ShowTaldaVanCustomerCare: return SupportsInspireEmailSupport();
+				// No audience rule names these, so no audience has them.
+				case UIConfigurationFeature.BoneConducationGainRatio:
+				case UIConfigurationFeature.ReceiverChange:
+				case UIConfigurationFeature.AdvancedProductServices:
+				case UIConfigurationFeature.CheckForUpdates:
+				case UIConfigurationFeature.DisableInspireLogFilesZipGenerator:
+				case UIConfigurationFeature.ExperienceOnly:
+				case UIConfigurationFeature.ProductSelectionEnabled:
+				case UIConfigurationFeature.SimpleUI: return false;
 				default: throw new NotImplementedException("Unsupported feature");
 			}
 		}

@@ -7,6 +7,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         void StartNewFitting(Side side, FittingType fittingType, GenericPair<IStartFittingAid> startFittingAids, object rightSessionInstrument, object leftSessionInstrument);
         void TerminateFitting(Side side, bool terminateCommunications);
         void AbortFittingWorkflow();
+        event Zenrovio.Inspire.Framework.Communications.InstrumentTransitionWhileInFittingEventHandler InstrumentTransitionWhileInFittingEvent;
         void FinishPendingTasks();
         bool IsLiveFittingActiveForEitherSide();
     }

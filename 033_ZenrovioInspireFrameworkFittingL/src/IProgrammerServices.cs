@@ -5,6 +5,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         string GetCurrentDisplayableProgrammerName(bool useInvariantName = false);
         string GetProgrammerFirmware();
         bool IsProgrammerWireless();
+        bool IsProgrammerRemote();
         string CurrentProgrammerHandle { get; }
+        bool IsHIPROProgrammerConnected { get; }
     }
 }

@@ -2,5 +2,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 {
     public interface IRemoteProgrammerServices
     {
+        void FireBadRemoteProgrammerPasswordEvent();
     }
 }

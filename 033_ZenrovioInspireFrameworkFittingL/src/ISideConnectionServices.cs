@@ -14,8 +14,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         void FlushPendingWriteTransactionAsync();
         void RedisplayReadErrors();
+        void WritePendingUpdatesSynchronouslyForActiveSide();
         IAudiologyInstrument AudiologyInstrumentConnected { get; }
         IAudiologyInstrument AudiologyInstrumentInSession { get; }
         IInstrumentConnectionData InstrumentConnectionData { get; }
+        bool AFINeedsReInitialization { get; }
     }
 }

@@ -9,6 +9,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         void StartWirelessDiscovery(bool isPassive, bool isOnGetStarted);
         void StopWirelessDiscovery();
+        void DoTargetedDiscovery(string rightInstrumentAddress, string leftInstrumentAddress);
         event WirelessResetAidSideCompleteEventHandler WirelessResetAidSideComplete;
         event WirelessPresentToneCompleteEventHandler WirelessPresentToneCompleteEvent;
         IAsyncResult StartResetWirelessAidSide(WirelessAidDiscoveryInfo discovery, Side side, object state);

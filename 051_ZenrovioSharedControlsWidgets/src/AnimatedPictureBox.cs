@@ -10,7 +10,7 @@ namespace Zenrovio.Shared.Controls.Widgets
 	public class AnimatedPictureBox : PictureBox
 	{
 		/// <summary>
-		/// Time each frame stays on screen. No file gives the frame rate; ten frames a second.
+		/// Time each frame stays on screen until <see cref="Framerate"/> is set: ten frames a second.
 		/// </summary>
 		private const int FrameMilliseconds = 100;
 
@@ -53,6 +53,33 @@ namespace Zenrovio.Shared.Controls.Widgets
 			}
 		}
 
+		/// <summary>
+		/// Frames shown per second while animating.
+		/// </summary>
+		public int Framerate
+		{
+			get { return 1000 / frameTimer.Interval; }
+			set { frameTimer.Interval = Math.Max(1, 1000 / Math.Max(1, value)); }
+		}
+
+		/// <summary>
+		/// When true the background is not painted before the frame, so what lies behind a transparent frame stays.
+		/// </summary>
+		public bool NoPaintBackground { get; set; }
+
+		/// <summary>
+		/// Raised on each tick of the animation, before the next frame is shown.
+		/// </summary>
+		public event EventHandler PreImageUpdate;
+
+		protected override void OnPaintBackground(PaintEventArgs pevent)
+		{
+			if (!NoPaintBackground)
+			{
+				base.OnPaintBackground(pevent);
+			}
+		}
+
 		private void UpdateTimer()
 		{
 			// One frame or none needs no timer.
@@ -61,6 +88,7 @@ namespace Zenrovio.Shared.Controls.Widgets
 
 		private void FrameTimer_Tick(object sender, EventArgs e)
 		{
+			PreImageUpdate?.Invoke(this, EventArgs.Empty);
 			if (images == null || images.Length == 0)
 				return;
 			frameIndex = (frameIndex + 1) % images.Length;

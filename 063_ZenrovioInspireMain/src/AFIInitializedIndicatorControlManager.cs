@@ -1,6 +1,7 @@
 using System.Linq;
 
 using Zenrovio.Hia.Audiology;
+using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;

@@ -71,7 +71,7 @@ namespace Zenrovio.Inspire.Main
 
             // E2802 containers use view-model-driven rules; every other container type uses the
             // auto-path handler.
-            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.E2802)
+            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.StandAlone)
             {
                 AddHandler(new AREResponseCurveVisibilityHandler(_AdvancedRealEarViewModel), VisibilityHandlerType.SimpleVote);
             }

@@ -76,7 +76,7 @@ namespace Zenrovio.Inspire.Main
 
             // Only E2802 containers pass the view model; all other types use the auto-path
             // handler.
-            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.E2802)
+            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.StandAlone)
             {
                 AddHandler(new ARETargetCurveVisibilityHandler(_AdvancedRealEarViewModel), VisibilityHandlerType.SimpleVote);
             }

@@ -76,7 +76,7 @@ namespace Zenrovio.Inspire.Main
 
             // E2802 uses two handlers here, both for target curves and regions; other container
             // types use one auto-path region handler.
-            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.E2802)
+            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.StandAlone)
             {
                 AddHandler(new ARETargetCurveVisibilityHandler(_AdvancedRealEarViewModel), VisibilityHandlerType.SimpleVote);
                 AddHandler(new ARETargetRegionVisibilityHandler(_AdvancedRealEarViewModel, _GraphingData), VisibilityHandlerType.SimpleVote);

@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.Main
 
             // E2802 uses the display option properties; every other container type uses the
             // auto-path threshold handler.
-            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.E2802)
+            if (_AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.StandAlone)
             {
                 AddHandler(new AREThresholdCurveVisibilityHandler(_AdvancedRealEarViewModel.DisplayOptionProperties), VisibilityHandlerType.SimpleVote);
             }

@@ -471,7 +471,7 @@ namespace Zenrovio.Inspire.Main
 
 		public DialogResult IncompatibleSessionPrompt(bool isBinaural)
 		{
-			return Zenrovio.Inspire.InspireController.Instance.IncompatibleSessionPrompt(isBinaural);
+			return InspireController.Instance.IncompatibleSessionPrompt(isBinaural);
 		}
 
 		public void OpenRetrievedSessionsDlg()

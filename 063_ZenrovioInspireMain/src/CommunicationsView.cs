@@ -369,7 +369,7 @@ namespace Zenrovio.Inspire.Main
             {
                 s = s.AddSide(Side.Left);
             }
-            CommunicationsViewModel.ConnectionTaskViewModel.RelaunchFitting(s, FittingType.Binaural, rightTargetedAddress, leftTargetedAddress, (IAudiologyInstrument)null, (IAudiologyInstrument)null);
+            CommunicationsViewModel.ConnectionTaskViewModel.RelaunchFitting(s, FittingType.ReadAndFit, rightTargetedAddress, leftTargetedAddress, (IAudiologyInstrument)null, (IAudiologyInstrument)null);
         }
 
         public void UpdateDiscoveryOff(bool discoveryWasInterrupted, ICommunicationsMgr commMgr)
@@ -496,23 +496,23 @@ namespace Zenrovio.Inspire.Main
 
         public DialogResult DisplaySetRFProfileException(string bookmarkName)
         {
-            return InspireController.Instance.DisplaySetRFProfileException(bookmarkName);
+            return (DialogResult)InspireController.Instance.DisplaySetRFProfileException(bookmarkName);
         }
 
         public DialogResult DisplayProgrammerFailure(string bookmarkName, string programmerHandle, ProgrammerFailureType failureType, RemoteProgrammerError remoteError)
         {
             this.CommunicationsViewModel.ConnectionTaskViewModel.FireUIEvents_EnabledStates();
-            return InspireController.Instance.DisplayProgrammerFailure(bookmarkName, programmerHandle, failureType, remoteError);
+            return (DialogResult)InspireController.Instance.DisplayProgrammerFailure(bookmarkName, programmerHandle, failureType, remoteError);
         }
 
         public DialogResult DisplayProgrammerRecoveryFailed(string bookmarkName)
         {
-            return InspireController.Instance.DisplayProgrammerRecoveryFailed(bookmarkName);
+            return (DialogResult)InspireController.Instance.DisplayProgrammerRecoveryFailed(bookmarkName);
         }
 
         public DialogResult DisplayInitiateWirelessConnectionAddressException(string bookmarkName, Side side)
         {
-            return InspireController.Instance.DisplayInitiateWirelessConnectionAddressException(bookmarkName, side);
+            return (DialogResult)InspireController.Instance.DisplayInitiateWirelessConnectionAddressException(bookmarkName, side);
         }
 
         public void DisplayWirelessRecoverySucceeded(string bookmarkName, Side side)
@@ -535,7 +535,7 @@ namespace Zenrovio.Inspire.Main
             // instruments all run firmware older than V4Standard, because IsNFMICROSFitting
             // returns true as soon as any CROS host is at V4Standard or later.
             this.CommunicationsViewModel.Recovery.DisplayRecovery(side, isInitialRecovery,
-                (s, dr) => resume.Invoke(s, dr), SetCrosDisconnectedMode, IsCrosFitting() && !IsNFMICROSFitting()); ;
+                (s, dr) => resume.Invoke(s, (DialogResult)dr), SetCrosDisconnectedMode, IsCrosFitting() && !IsNFMICROSFitting()); ;
         }
 
         /// <summary>
@@ -620,12 +620,12 @@ namespace Zenrovio.Inspire.Main
 
         public DialogResult ShowFirmwareUpgradeRequired(string bookmarkName, Side firmwareUpgradeRequiredSide)
         {
-            return InspireController.Instance.DisplayFirmwareUpgradeRequired(bookmarkName, firmwareUpgradeRequiredSide);
+            return (DialogResult)InspireController.Instance.DisplayFirmwareUpgradeRequired(bookmarkName, firmwareUpgradeRequiredSide);
         }
 
         public DialogResult ShowCriticalFirmwareUpdateAvailable(string bookmarkName, Side firmwareUpgradeRequiredSide, string message)
         {
-            return InspireController.Instance.DisplayCriticalFirmwareUpdateAvailable(bookmarkName, firmwareUpgradeRequiredSide, message);
+            return (DialogResult)InspireController.Instance.DisplayCriticalFirmwareUpdateAvailable(bookmarkName, firmwareUpgradeRequiredSide, message);
         }
 
         public IFirmwareCompatibilityInfo GetFirmwareCompatibilityInfo(Version currentFirmwareVersion, bool isUpgradeAvailable, Version postUpgradeFirmwareVersion)
@@ -655,7 +655,7 @@ namespace Zenrovio.Inspire.Main
 
         public DialogResult ShowFirmwareUpgradeRequiredIncompatible(string bookmarkName, Side upgradeSide)
         {
-            return InspireController.Instance.DisplayFirmwareUpgradeRequiredIncompatible(bookmarkName, upgradeSide);
+            return (DialogResult)InspireController.Instance.DisplayFirmwareUpgradeRequiredIncompatible(bookmarkName, upgradeSide);
         }
 
         public void ShowFirmwareUpgradeRequiredIncompatibleButNotAvailable(string bookmarkName, Side upgradeSide)
@@ -1286,6 +1286,11 @@ namespace Zenrovio.Inspire.Main
         public void AlertToInvalidAudiogram()
         {
             InspireController.Instance.AlertToInvalidAudiogram();
+        }
+
+        public void DisplaySessionConnectCompletionMsg(DateTime sessionConnectDlgSessionDate)
+        {
+            InspireController.Instance.DisplaySessionConnectCompletionMsg(sessionConnectDlgSessionDate);
         }
 
         public void AlertToVoiceIndicatorUpdateNeeded(Side affectedSide)

@@ -20,7 +20,7 @@ namespace Zenrovio.Inspire.Main
             bool targetsCopied = false;
             bool aidAreApplicable = false;
             CommonFittingDataFunctions.DoSmartCopyFitting(sourceInstrument, destinationInstrument, side,
-                ref targetsCopied, ref aidAreApplicable);
+                out targetsCopied, out aidAreApplicable);
         }
     }
 }

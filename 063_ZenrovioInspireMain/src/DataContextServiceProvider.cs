@@ -376,7 +376,7 @@ namespace Zenrovio.Inspire.Main
 
     public INavigationCommand NavigateToSelfCheck
     {
-      get { return new NavigationCommand(FittingViewType.SelfCheck); }
+      get { return new NavigationCommand(FittingViewType.SelfDiagnosis); }
     }
     
     public System.Windows.Input.ICommand NavigateToIntegratedSpeechMapping
@@ -677,17 +677,17 @@ namespace Zenrovio.Inspire.Main
 
     public System.Windows.Input.ICommand NavigateToPatientToolsSelfCheck
     {
-      get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.SelfCheck); }
+      get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.PatientToolsSelfCheck); }
     }
 
     public System.Windows.Input.ICommand NavigateToFallManagement
     {
-      get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.FallManagement); }
+      get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.PatientToolsFallManagement); }
     }
 
     public System.Windows.Input.ICommand NavigateToCloudProgramming
     {
-      get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.CloudProgramming); }
+      get { return new NavigationWithSubScreenCommand(FittingViewType.PatientTools, FittingViewSubType.PatientToolsCloudProgramming); }
     }
 
     public System.Windows.Input.ICommand NavigateToTinnitusFittingWizard

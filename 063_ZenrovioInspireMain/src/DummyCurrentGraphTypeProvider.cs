@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Main
     {
         public FittingGraphType GetCurrentlyDisplayedGraphType()
         {
-            return FittingGraphType.AudiometricFit;
+            return FittingGraphType.Graph;
         }
     }
 }

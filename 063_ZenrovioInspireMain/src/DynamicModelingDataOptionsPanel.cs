@@ -1,7 +1,7 @@
-using Label = System.Windows.Forms.Label;
 namespace Zenrovio.Inspire.Main
 {
     using Zenrovio.Graphing.GraphControl;
+    using Label = System.Windows.Forms.Label;
     using System;
     using System.Drawing;
     using System.Windows.Forms;

@@ -37,7 +37,7 @@ namespace Zenrovio.Inspire.Main
         private Color _primaryPanelBackgroundColorBegin = ColorTheme.GetColor(ThemeColor.PrimaryPanelBackgroundBegin);
         private Color _primaryPanelBackgroundColorEnd = ColorTheme.GetColor(ThemeColor.SecondaryMenuSelectedColor);
         public FittingCanvasControl(FittingDirector director)
-            : base(CommonDrawingFunctions_CURVE_RADIUS, ControlCorners.Tab, 4, 12 + 2 * CommonDrawingFunctions_CURVE_RADIUS, 12)
+            : base(CommonDrawingFunctions_CURVE_RADIUS, 4, 4, 12 + 2 * CommonDrawingFunctions_CURVE_RADIUS, 12)
         {
             _Director = director;
 

@@ -159,7 +159,7 @@ namespace Zenrovio.Inspire.Main
             {
                 case FittingViewType.AFI_Corruption:
                     return new AFICorruptionDialog();
-                case FittingViewType.XPhysiologicMeasuresManager:
+                case FittingViewType.FeatureSensitivity:
                     return new FeatureSensitivityDialog();
                 case FittingViewType.FeedbackCancellation:
                     return new FeedbackCancellationDialog();
@@ -174,29 +174,29 @@ namespace Zenrovio.Inspire.Main
                 case FittingViewType.ReceiverUpdate:
                     return new ReceiverUpdateDialog();
 
-                case FittingViewType.InitialExperience:
-                case FittingViewType.SelfCheck:
-                case FittingViewType.UserControls:
+                case FittingViewType.InitialExperienceManager:
+                case FittingViewType.SelfDiagnosis:
+                case FittingViewType.UserControlSettings:
                 case FittingViewType.PerformanceUpdate:
                 case FittingViewType.SetToShipSettings:
                 case FittingViewType.SoundEnhancementDetails:
                 case FittingViewType.AcousticAnalyzerMusicDetails:
-                case FittingViewType.SoundManagerComfortDetails:
+                case FittingViewType.AcousticAnalyzerComfortDetails:
                 case FittingViewType.AcousticAnalyzerDirectionalityDetails:
-                case FittingViewType.AutoRealEar:
+                case FittingViewType.AutoRealEarMeasurement:
                 case FittingViewType.DSLIOOptions:
                 case FittingViewType.AcousticOptions:
-                case FittingViewType.DevicePreference:
+                case FittingViewType.DAISettings:
                 case FittingViewType.DeviceAccessSettings:
-                case FittingViewType.TrainOptions:
+                case FittingViewType.ExperienceManager:
                 case FittingViewType.ReceiverChange:
                 case FittingViewType.ReceiverChangeDLTD:
                 case FittingViewType.AdvancedRealEarStandAlonePanel:
-                case FittingViewType.SilentPair:
-                case FittingViewType.LockCodeMgr:
+                case FittingViewType.SwapFit:
+                case FittingViewType.HearingAidLockCode:
                 case FittingViewType.AcousticOptionsHighPower:
-                case FittingViewType.WirelessSettingsConflictResolution:
-                case FittingViewType.IndicatorsSettingsConflictResolution:
+                case FittingViewType.WirelessSettingConflictResolution:
+                case FittingViewType.IndicatorConflictResolution:
                 case FittingViewType.FittingFormulaConflictResolution:
                 case FittingViewType.FittingSummaryComments:
                 case FittingViewType.BluetoothCompanionImplantSettings:
@@ -206,7 +206,7 @@ namespace Zenrovio.Inspire.Main
                 case FittingViewType.ReceiverChangeHighPower:
                 case FittingViewType.TinnitusFittingWizard:
                 case FittingViewType.MidNeckLoopSettings:
-                case FittingViewType.MidFrequencyManagement:
+                case FittingViewType.MidFrequencyManagementSettings:
                     // All of these share one WPF dialog shell; what each one shows comes from the
                     // director that CreateDirector picks for the view type.
                     WPFFittingDialog dialog = new WPFFittingDialog((InspireFittingController)this.Controller);
@@ -261,7 +261,7 @@ namespace Zenrovio.Inspire.Main
         {
             switch (viewType)
             {
-                case FittingViewType.UserControls:
+                case FittingViewType.UserControlSettings:
                     // The last argument is read from the model's support for SelfCheckRESM when
                     // the director is created.
                     return new UserControlsDialogDirector(wpfDialog, viewType, Model.SupportsFeature(FittingFeatures.SelfCheckRESM));
@@ -289,24 +289,24 @@ namespace Zenrovio.Inspire.Main
                     return new ReceiverChangeDirector(wpfDialog, false, false);
                 case FittingViewType.ReceiverChangeDLTD:
                     return new ReceiverChangeDirector(wpfDialog, true, true);
-                case FittingViewType.DevicePreference:
+                case FittingViewType.DAISettings:
                     return new DAISettingsDirector(wpfDialog);
                 case FittingViewType.DeviceAccessSettings:
                     return new DeviceAccessSettingsDirector(wpfDialog);
-                case FittingViewType.WirelessSettingsConflictResolution:
+                case FittingViewType.WirelessSettingConflictResolution:
                     return new WirelessSettingConflictResolutionDirector(wpfDialog);
-                case FittingViewType.IndicatorsSettingsConflictResolution:
+                case FittingViewType.IndicatorConflictResolution:
                     return new IndicatorConflictResolutionDirector(wpfDialog);
                 case FittingViewType.NoiseMgr:
                     // Undoes the ForceClose requirement set in CreateShellFormView; this has to
                     // run after that setting.
                     wpfDialog.RequiresForceClose = false;
                     return new SubjectiveSpacePanelDirector(wpfDialog, FittingViewType.NoiseMgr);
-                case FittingViewType.SilentPair:
+                case FittingViewType.SwapFit:
                     return new SwapFitDirector(wpfDialog);
-                case FittingViewType.TrainOptions:
+                case FittingViewType.ExperienceManager:
                     return new ExperienceManagerDirector(wpfDialog);
-                case FittingViewType.LockCodeMgr:
+                case FittingViewType.HearingAidLockCode:
                     return new HearingAidLockCodeDirector(wpfDialog);
                 case FittingViewType.FitSoundSpace:
                     return new SubjectiveSpacePanelDirector(wpfDialog, FittingViewType.FitSoundSpace);
@@ -316,10 +316,10 @@ namespace Zenrovio.Inspire.Main
                     return new FittingSummaryCommentsDirector(wpfDialog);
                 case FittingViewType.SoundEnhancementDetails:
                     return new SoundEnhancementDetailsDirector(wpfDialog);
-                case FittingViewType.SoundManagerComfortDetails:
+                case FittingViewType.AcousticAnalyzerComfortDetails:
                     // The Sound Manager details are used if either side supports the feature,
                     // otherwise the Acoustic Analyzer details.
-                    return LeftOrRightSupportAudiologyFeature(wpfDialog.Controller, AudiologyFeature.SoundManager) ? (AbstractSoundTestComfortDetailsDirector) 
+                    return LeftOrRightSupportAudiologyFeature(wpfDialog.Controller, AudiologyFeature.SoundManager) ? (AcousticAnalyzerDetailsDirector) 
                         new SoundManagerComfortDetailsDirector(wpfDialog) : new AcousticAnalyzerComfortDetailsDirector(wpfDialog);
                 case FittingViewType.AcousticAnalyzerMusicDetails:
                     return new AcousticAnalyzerMusicDetailsDirector(wpfDialog);
@@ -343,9 +343,9 @@ namespace Zenrovio.Inspire.Main
                     return new AutoFitDialogDirector(wpfDialog, Model.PediatricGroup, true, true);
                 case FittingViewType.AutoHW:
                     return new AutoFitDialogDirector(wpfDialog, Model.PediatricGroup == PediatricGroup.Adult ? PediatricGroup.Child : Model.PediatricGroup, true);
-                case FittingViewType.SelfCheck:
+                case FittingViewType.SelfDiagnosis:
                     return new SelfCheckDirector(wpfDialog);
-                case FittingViewType.InitialExperience:
+                case FittingViewType.InitialExperienceManager:
                     return new InitialExperienceManagerDirector(wpfDialog);
                 case FittingViewType.DSLIOOptions:
                         return new DSLIOOptionsDirector(wpfDialog);
@@ -356,11 +356,11 @@ namespace Zenrovio.Inspire.Main
                     // The three Bluetooth types share one director, which gets the view type and
                     // whether either side supports CompanionImplant.
                     return new ParisBluetoothPairingInstructionsDirector(wpfDialog, viewType,LeftOrRightSupportAudiologyFeature(wpfDialog.Controller,AudiologyFeature.CompanionImplant));
-                case FittingViewType.AutoRealEar:
+                case FittingViewType.AutoRealEarMeasurement:
                     return new AutoRealEarDirector(wpfDialog);
                 case FittingViewType.TinnitusFittingWizard:
                     return new TinnitusFittingWizardDirector(wpfDialog);
-                case FittingViewType.MidFrequencyManagement:
+                case FittingViewType.MidFrequencyManagementSettings:
                     return new MidFrequencyManagementSettingsDirector(wpfDialog);
                 default:
                     // Any view type sent to a WPF dialog but missing here fails when the dialog is

@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Main
                     return Model.SupportsFeature(FittingFeatures.ReorganizedAcclimatizationAndQuickfit)
                         ? new WpfQuickFitPanelDirector(fittingController) as FittingDirector
 					    : new QuickFitPanelDirector(fittingController);
-				case FittingViewType.FrequencyTransposition:
+				case FittingViewType.FrequencyTranslation:
 					return new FrequencyTranslationPanelDirector(fittingController);
 				case FittingViewType.AutoAcclimatization:
 					return new AutoAcclimatizationDirector(fittingController);
@@ -62,9 +62,9 @@ namespace Zenrovio.Inspire.Main
                     return Model.SupportsFeature(FittingFeatures.ReorganizedAcclimatizationAndQuickfit) 
                         ? new AudiometerDirector(fittingController) as FittingDirector
 						: new FittingAudiometerFormDirector(fittingController);
-				case FittingViewType.BandPanel:
+				case FittingViewType.Band:
 					return new BandPanelDirector(fittingController);
-				case FittingViewType.ChannelPanel:
+				case FittingViewType.Channel:
 					return new ChannelPanelDirector(fittingController);
 				case FittingViewType.AdvancedTKCR:
 					return new FittingAdvancedTKCRFormDirector(fittingController);
@@ -76,9 +76,9 @@ namespace Zenrovio.Inspire.Main
 					return new FittingRealTimeAdaptiveFeaturesFormDirector(fittingController);
 				case FittingViewType.Features:
 					return new FittingFeaturesFormDirector(fittingController);
-				case FittingViewType.AdvancedVolumeControl:
+				case FittingViewType.VolumeControl:
 					return new FittingAdvancedVolumeControlFormDirector(fittingController);
-				case FittingViewType.BinauralFeatures:
+				case FittingViewType.Indicators:
 					// A CompositeDirector receives a per-side factory, a check that both ears
 					// agree on feature support, and a factory for the screen shown when they do
 					// not.
@@ -89,17 +89,17 @@ namespace Zenrovio.Inspire.Main
 				case FittingViewType.MaxOutput:
 					return new MaxOutputPanelDirector(fittingController);
 
-				case FittingViewType.DataLoggingDirectionality:
+				case FittingViewType.DataLogDirectional:
 					return new DataLoggingDirectionalityFormDirector(fittingController);
-				case FittingViewType.DataLoggingEnvironmentQuiet:
+				case FittingViewType.DataLogQuiet:
 					return new DataLoggingAdaptiveEnvironmentFormDirector(fittingController, EnvironmentType.QuietAmount);
-				case FittingViewType.DataLoggingEnvironmentNoise:
+				case FittingViewType.DataLogNoiseOnly:
 					return new DataLoggingAdaptiveEnvironmentFormDirector(fittingController, EnvironmentType.NoiseAmount);
 				case FittingViewType.DataLoggingEnvironmentMusic:
 					return new DataLoggingAdaptiveEnvironmentFormDirector(fittingController, EnvironmentType.MusicAmount);
-				case FittingViewType.DataLoggingSelfDiagnosis:
+				case FittingViewType.DataLogSelfCheck:
 					return new DataLoggingSelfDiagnosisFormDirector(fittingController);
-				case FittingViewType.DataLoggingSummary:
+				case FittingViewType.DataLogSummary:
 					return new DataLoggingSummaryViewFormDirector(fittingController);
 				case FittingViewType.DataLoggingEnvironmentActive:
 					return new DataLoggingAdaptiveEnvironmentFormDirector(fittingController, EnvironmentType.ActiveAmount);
@@ -126,11 +126,11 @@ namespace Zenrovio.Inspire.Main
                     return Model.SupportsFeature(FittingFeatures.ReorganizedAcclimatizationAndQuickfit)
                         ? new MemoriesPanelDirector(fittingController) as FittingDirector
                         : throw new Exception("The combined Memories panel is not available for Destiny and zon.");
-				case FittingViewType.Memory_Manager_Standard:
+				case FittingViewType.MemoriesStandard:
                     return Model.SupportsFeature(FittingFeatures.ReorganizedAcclimatizationAndQuickfit)
                         ? throw new Exception("Memories Standard has been combined with Memories Advanced for Topaz and forward.")
 						: new FittingMemoryManagerStandardFormDirector(fittingController);
-				case FittingViewType.Memory_Manager_Advanced:
+				case FittingViewType.MemoriesAdvanced:
                     return Model.SupportsFeature(FittingFeatures.ReorganizedAcclimatizationAndQuickfit)
                         ? throw new Exception("Memories Standard has been combined with Memories Advanced for Topaz and forward.")
 						: new FittingMemoryManagerAdvancedFormDirector(fittingController);
@@ -140,7 +140,7 @@ namespace Zenrovio.Inspire.Main
 					return new FineTuningTablesPanelDirector(fittingController);
                 case FittingViewType.Compression:
 					return new CompressionPanelDirector(fittingController);
-				case FittingViewType.FeaturesPanel:
+				case FittingViewType.WpfFeatures:
 					return new CompositeDirector(fittingController, UITranslator.GetString(InspireStringEnums.InspireStringKeys.Features_TabTitle),
                             new Func<InspireFittingController, Side, FittingDirector>(CreateWpfFeaturesDirector),
                             AreBothBinauralFeatureSupportIdentical(AudiologyFeature.InputLevelControlsAndTone, AudiologyFeature.BinauralTransmission),
@@ -150,48 +150,48 @@ namespace Zenrovio.Inspire.Main
 							new Func<InspireFittingController, Side, FittingDirector>(CreateFittingSummaryDirector),
 							IsBinauralFeatureSupportIdentical(AudiologyFeature.SpeechBasedCompression),
 							new Func<InspireFittingController, string, FittingDirector>(CreateCircuitsIncompatibleDirector));
-                case FittingViewType.Accessories:
+                case FittingViewType.WirelessConfigurationAccessories:
 					return new CompositeDirector(fittingController, UITranslator.GetString(InspireStringEnums.InspireStringKeys.BinauralFeatures_Title),
 							new Func<InspireFittingController, Side, FittingDirector>(CreateAccessoriesDirector),
 							IsBinauralFeatureSupportIdentical(AudiologyFeature.BinauralFeatures),
 							new Func<InspireFittingController, string, FittingDirector>(CreateCircuitsIncompatibleDirector));
-				case FittingViewType.DataLogging_Summary:
+				case FittingViewType.WpfDataLogSummary:
 					return new DataLoggingSummaryPanelDirector(fittingController);
-                case FittingViewType.DataLogging_SelfCheck:
+                case FittingViewType.WpfDataLogSelfCheck:
                     return new DataLoggingSelfCheckPanelDirector(fittingController);
-                case FittingViewType.DataLogging_Directional:
+                case FittingViewType.WpfDataLogDirectional:
                     return new DataLoggingDirectionalPanelDirector(fittingController);
-                case FittingViewType.DataLogging_EnvironmentalDetection:
+                case FittingViewType.WpfDataLogEnvironmentalDetection:
 					// The empty title is passed on to the data logging incompatible director, and
 					// that director ignores its title.
 					return new CompositeDirector(fittingController, "",
 								new Func<InspireFittingController, Side, FittingDirector>(CreateDataLoggingEnvironmentalDetectionPanelDirector),
 								IsBinauralFeatureSupportIdentical(AudiologyFeature.InputLevelControlsAndTone),
 								new Func<InspireFittingController, string, FittingDirector>(CreateDataLogCircuitsIncompatibleDirector));
-				case FittingViewType.TinnitusTable:
+				case FittingViewType.TinnitusTables:
 					return new TinnitusTablePanelDirector(fittingController);
 		
 				case FittingViewType.VerifyComfort:
 					return new VerifyComfortDirector(fittingController);
                 case FittingViewType.FeedbackCanceller:
                     return new FeedbackCancellerDirector(fittingController);
-                case FittingViewType.SoundPoint_Step1:
+                case FittingViewType.SoundPoint:
                     return new SoundPointDirector(fittingController, false);
-                case FittingViewType.SoundPoint_Step2:
+                case FittingViewType.SoundPointTinnitus:
                     return new SoundPointDirector(fittingController, true);
-                case FittingViewType.UserControls_Memories:
+                case FittingViewType.UserControls:
                     return new UserControlsDirector(fittingController);
                 case FittingViewType.UserControls_Sounds:
                 case FittingViewType.UserControls_BoostLearning:
                 case FittingViewType.UserControls_FindMySetting:
                     return new UserControlsDirector(fittingController, ViewType);
-                case FittingViewType.CrosSetup:
+                case FittingViewType.CrosBiCros:
                     return new CrosDirector(fittingController);
 
 				case FittingViewType.RealTimeData:
 					return new RealTimeDirector(fittingController);
 
-				case FittingViewType.HearingTest:
+				case FittingViewType.HearingAidTest:
 					return new HearingAidTestDirector(fittingController,false);
 				case FittingViewType.Audiometer:
 					return new AudiometerDirector(fittingController);

@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.Main
         #region constructors
 
         public FittingReportGraphView(InspireFittingController controller)
-            : base(controller, FittingViewType.FittingReportGraph)
+            : base(controller, FittingViewType.FittingReport)
         {
             _leftGraphingData = new ReportGraphingData(controller, Side.Left);
             _rightGraphingData = new ReportGraphingData(controller, Side.Right);
@@ -83,7 +83,7 @@ namespace Zenrovio.Inspire.Main
 
 		public override bool IsViewType(object type)
 		{
-			return ((type is FittingViewType) && ((FittingViewType)type) == FittingViewType.FittingReportGraph);
+			return ((type is FittingViewType) && ((FittingViewType)type) == FittingViewType.FittingReport);
 		}
 
 		#endregion

@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.Main
         private CompositionContainer _container;
 
         public FittingReportWpfGraphView(InspireFittingController controller)
-            : base(controller, FittingViewType.Reports)
+            : base(controller, FittingViewType.FittingReport)
         {
         }
 
@@ -111,7 +111,7 @@ namespace Zenrovio.Inspire.Main
             if (type is FittingViewType)
             {
                 var viewType = (FittingViewType)type;
-                return viewType == FittingViewType.Reports;
+                return viewType == FittingViewType.FittingReport;
             }
             return false;
         }

@@ -121,7 +121,7 @@ namespace Zenrovio.Inspire.Main
         public override int RemovedState()
         {
             // Removed (1) only for that target audience, otherwise visible (0).
-            return (UITranslator.Context.targetAudience == R.TargetAudiences.Medtronic) ? 1 : 0;
+            return (UITranslator.Context.targetAudience == "Medtronic") ? 1 : 0;
         }
     }
 
@@ -139,7 +139,7 @@ namespace Zenrovio.Inspire.Main
 
         public override int RemovedState()
         {
-            return (UITranslator.Context.targetAudience == R.TargetAudiences.Medtronic) ? 1 : 0;
+            return (UITranslator.Context.targetAudience == "Medtronic") ? 1 : 0;
         }
     }
 }

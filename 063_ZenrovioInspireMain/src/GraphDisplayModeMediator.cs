@@ -467,7 +467,7 @@ namespace Zenrovio.Inspire.Main
         public readonly bool? ShowInputStimulusChange;
         public readonly bool? ShowDeviceGain;
 
-        public GraphDisplayModeChange(InputStimulus? inputStimulusChange, GraphDisplayType? graphDisplayTypeChange, bool? multiCurveChange, Coupler? couplerChange, bool? showInputStimulusChange, bool? showDeviceGain)
+        public GraphDisplayModeChange(InputStimulus? inputStimulusChange = null, GraphDisplayType? graphDisplayTypeChange = null, bool? multiCurveChange = null, Coupler? couplerChange = null, bool? showInputStimulusChange = null, bool? showDeviceGain = null)
         {
             InputStimulusChange = inputStimulusChange;
             GraphDisplayTypeChange = graphDisplayTypeChange;

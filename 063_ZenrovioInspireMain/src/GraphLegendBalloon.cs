@@ -1,5 +1,4 @@
 using Zenrovio.Inspire.Framework.GlobalResources;
-using PointF = System.Drawing.PointF;
 
 namespace Zenrovio.Inspire.Main
 {
@@ -8,6 +7,7 @@ namespace Zenrovio.Inspire.Main
      using System.Drawing.Drawing2D;
      using System.Windows.Forms;
      using Zenrovio.Graphing.GraphControl;
+     using PointF = System.Drawing.PointF;
      using Zenrovio.Shared.Controls.BalloonWindow;
      using Zenrovio.Shared.Controls.Widgets;
      using InspireStringEnums;

@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Main
    /// <summary>
    /// The View for the Hearing Loss Simulator.
    /// </summary>
-   class HearingLossSimulatorView : AbstractView<CounselingToolsModel, CounselingToolsController, CounselingToolsViewType>, ICounselingToolsView, IHearingLossSimulatorView
+   class HearingLossSimulatorView : AbstractView<CounselingToolsModel, CounselingToolsController, CounselingToolsViewType>, ICounselingToolsView, IHearingLossSimulatorView, Directors.IDirector
    {
       private bool _mostRecentFittingParticipation;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.AudiogramManager;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.AudiogramManager;
 using Zenrovio.Inspire.Framework.Communications;
 using Zenrovio.Inspire.Main.RealTimeCapture;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;

@@ -1,5 +1,5 @@
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.AudiogramManager;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.AudiogramManager;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using Zenrovio.Inspire.Main.GraphDecorators;

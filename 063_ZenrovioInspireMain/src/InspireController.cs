@@ -137,7 +137,7 @@ namespace Zenrovio.Inspire.Main
             NavigateToOrderNotSupported += InspireController_NavigateToOrderNotSupported;
             topLevelView.ShortcutInvoked += this.topLevelView_ShortcutInvoked;
 
-			if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.LiveRemoteSession))
+			if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.RemoteCloudProgramming))
 			{
 				InspireCloudServer.LaunchRemoteProgrammingRequestRequested += OnLaunchRemoteProgrammingRequestRequested;
 				InspireCloudServer.LaunchLiveRemoteFittingRequested += OnLaunchLiveRemoteFittingRequested;
@@ -440,7 +440,7 @@ namespace Zenrovio.Inspire.Main
 				Zenrovio.DataTracking.TrackData.TrackInspireOfficeConnection(_dataTrackingOfficeConnection);
 			}
 
-			if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.LiveRemoteSession))
+			if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.RemoteCloudProgramming))
 			{
 				InspireCloudServer.LaunchRemoteProgrammingRequestRequested -= OnLaunchRemoteProgrammingRequestRequested;
 				InspireCloudServer.LaunchLiveRemoteFittingRequested -= OnLaunchLiveRemoteFittingRequested;
@@ -921,12 +921,12 @@ namespace Zenrovio.Inspire.Main
 				// force-closes it. The prompt actually shown comes from ShowWithCustomButtons
 				// below. Results are compared by translated button text.
 				_ReconnectAidsToSaveMessage = new CustomMessageBox(UITranslator.GetString(InspireStringKeys.DialogWording_UnableToSendToHAT),
-					UITranslator.GetString(InspireStringKeys.MainWord_Warning), new CustomMessageBoxButton(UITranslator.GetString(InspireStringKeys.DialogWording_SaveToLocalFileSystem),
-					CustomMessageBoxResult.Continue), new CustomMessageBoxButton(UITranslator.GetString(InspireStringKeys.WirelessConnect_TryButton), CustomMessageBoxResult.Retry));
+					UITranslator.GetString(InspireStringKeys.MainWord_Warning), new[] { new CustomMessageBoxButton(UITranslator.GetString(InspireStringKeys.DialogWording_SaveToLocalFileSystem),
+					CustomMessageBoxResult.Continue), new CustomMessageBoxButton(UITranslator.GetString(InspireStringKeys.WirelessConnect_TryButton), CustomMessageBoxResult.Retry) });
 
 				var result = SimpleCustomWpfMessageBox.ShowWithCustomButtons(UITranslator.GetString(InspireStringKeys.DialogWording_UnableToSendToHAT),
 					UITranslator.GetString(InspireStringKeys.MainWord_Warning), UITranslator.GetString(InspireStringKeys.DialogWording_SaveToLocalFileSystem), false,
-					UITranslator.GetString(InspireStringKeys.WirelessConnect_TryButton), true, CustomMessageBoxIcon.Information, uid: "Dialog_SaveSessionForLiveDisconnectedMode");
+					UITranslator.GetString(InspireStringKeys.WirelessConnect_TryButton), true, CustomMessageBoxIcon.Information, automationID: "Dialog_SaveSessionForLiveDisconnectedMode");
 
 				_ReconnectAidsToSaveMessage = null;
 
@@ -1066,7 +1066,7 @@ namespace Zenrovio.Inspire.Main
 			IsPromptToLaunchAutoPathForNewPediatricGroupVisible = true;
 			var result = SimpleCustomWpfMessageBox.ShowWithCustomButtons(questionText, UITranslator.GetString(InspireStringKeys.DialogButtons_Cancel),
 				UITranslator.GetString(InspireStringKeys.DialogWording_Yes),
-				false, UITranslator.GetString(InspireStringKeys.PediatricPrompts_AutoFit), false, CustomMessageBoxIcon.Question, uid: "PediatricFittingDialog");
+				false, UITranslator.GetString(InspireStringKeys.PediatricPrompts_AutoFit), false, CustomMessageBoxIcon.Question, automationID: "PediatricFittingDialog");
 			IsPromptToLaunchAutoPathForNewPediatricGroupVisible = false;
 			return result == UITranslator.GetString(InspireStringKeys.PediatricPrompts_AutoFit);
 		}
@@ -1518,7 +1518,7 @@ namespace Zenrovio.Inspire.Main
                 AppController.Instance.ExitSession(false, false);
 
                 CommunicationsController.CommServices.GetInterface<IFittingServices>().StartNewFitting(
-                    AcousticPlumbing.ReceiverUpdateDialog.PendingReceiverChangeSide, FittingType.ReceiverChangeStartFitting,
+                    AcousticPlumbing.ReceiverUpdateDialog.PendingReceiverChangeSide, FittingType.ReceiverUpdate,
                     CreateStartFittingAidFromAudiologyInstrument(rightAI, leftAI), null, null);
             }
             catch (CancelException)
@@ -2067,7 +2067,7 @@ namespace Zenrovio.Inspire.Main
 		/// <returns>True, if Inspire may open. False, if there is a licensing issue that prevents Inspire from opening.</returns>
 		public bool CheckAndPromptForRenewalCode()
 		{
-			bool supportsRenewalCodes = UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.UseRenewalCodes);
+			bool supportsRenewalCodes = UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.RenewalCode);
 			GlobalViews.WPF.RenewalCode.RenewalCodeManager.Instance.InitializeEvaluationMonitor(supportsRenewalCodes);
 
 			if (!supportsRenewalCodes)
@@ -2898,6 +2898,28 @@ namespace Zenrovio.Inspire.Main
 			dialog.ShowDialog();
 		}
 
+		/// <summary>
+		/// After a receiver change, the wired instruments shown in the communications panel show their connection's
+		/// new configuration (receiver matrix).
+		/// </summary>
+		public void RefreshWiredMatrix(Side side)
+		{
+			CommunicationsView communicationsView = CommunicationsController.CurrentView as CommunicationsView;
+			if (communicationsView == null)
+			{
+				return;
+			}
+			foreach (Side singleSide in side.GetSingleSideIterator())
+			{
+				WiredDetectedAid aid = communicationsView.CommunicationsViewModel.DetectedDevicesViewModel.GetSelectedForSide(singleSide) as WiredDetectedAid;
+				ISideConnectionServices connection = CommunicationsController.CommServices.GetSideInterface<ISideConnectionServices>(singleSide);
+				if (aid != null && connection != null && connection.InstrumentConnectionData != null)
+				{
+					aid.ConnectionData = connection.InstrumentConnectionData;
+				}
+			}
+		}
+
 		public void AlertToVoiceIndicatorUpdateNeeded(Side affectedSide)
 		{
 			FittingModel model = ((FittingController)SessionController.FittingController).Model;
@@ -3194,7 +3216,7 @@ namespace Zenrovio.Inspire.Main
                 return true;
             }
 
-            return CommonFittingDataFunctions.DoWiCrosSynchronization(receiver, transmitter, ref voiceLanguageChanged);
+            return CommonFittingDataFunctions.DoWiCrosSynchronization(receiver, transmitter, out voiceLanguageChanged);
         }
 
         /// <summary>
@@ -3299,7 +3321,7 @@ namespace Zenrovio.Inspire.Main
                             // The start side is derived from the aids present. With only a right
                             // aid it is Right; with both it is Binaural.
                             Side side = aids.GetTrueSide((aid, s) => aid != null);
-                            CommunicationsController.CommServices.GetInterface<Zenrovio.Inspire.Framework.FittingLogicCore.IFittingServices>().StartNewFitting(side, FittingType.NahmStartFitting, aids, null, null);
+                            CommunicationsController.CommServices.GetInterface<Zenrovio.Inspire.Framework.FittingLogicCore.IFittingServices>().StartNewFitting(side, FittingType.ReadAndFit, aids, null, null);
                         }
 
                         // This flag is set only when starting discovery or the fitting did not
@@ -3481,7 +3503,7 @@ namespace Zenrovio.Inspire.Main
 				string cause = null;
 				for (Exception current = ex; current != null; current = current.InnerException)
 				{
-					if (OfficeSystemRoot.Instance.TryGetExceptionCause(current, ref cause))
+					if (OfficeSystemRoot.Instance.TryGetExceptionCause(current, out cause))
 					{
 						string title = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.DialogMessages_OfficeSystemErrorTitle), OfficeSystemRoot.Instance.OfficeSystemName);
 						string message = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.DialogMessages_OfficeSystemErrorCause), cause);

@@ -26,7 +26,7 @@ using Zenrovio.Inspire.Controls.General.WPF.BinauralConfirmationDialog;
 using Zenrovio.Inspire.Framework;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.FittingDataManager;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.FittingDataManager;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.Main
     {
         private CompositionContainer _Container;
         private AggregateCatalog _Catalog = new AggregateCatalog();
-        private GenericPair<List<FrequencyRangeSelection.FrequencyRange>> _SelectedFrequencyRanges = new GenericPair<List<FrequencyRangeSelection.FrequencyRange>>(null, null);
+        private GenericPair<List<FrequencyRange>> _SelectedFrequencyRanges = new GenericPair<List<FrequencyRange>>(null, null);
         private Dictionary<FittingDirectorType, FittingDirector> _MostRecentlyCreatedCompatibleDirector = new Dictionary<FittingDirectorType, FittingDirector>();
         private Side _sideToCheckForAFIIssue = Side.None;
         private Side _sideForAFINeedsReinitialization = Side.None;
@@ -476,12 +476,12 @@ namespace Zenrovio.Inspire.Main
             return GraphDisplayModeMediator.GetGraphDisplayModeTitle(side);
         }
 
-        public List<FrequencyRangeSelection.FrequencyRange> RetrieveSelectedFrequencyRanges(Side side)
+        public List<FrequencyRange> RetrieveSelectedFrequencyRanges(Side side)
         {
             return this._SelectedFrequencyRanges.GetValue(side);
         }
 
-        public void StoreSelectedFrequencyRanges(Side side, List<FrequencyRangeSelection.FrequencyRange> ranges)
+        public void StoreSelectedFrequencyRanges(Side side, List<FrequencyRange> ranges)
         {
             this._SelectedFrequencyRanges.SetValue(side, ranges);
         }

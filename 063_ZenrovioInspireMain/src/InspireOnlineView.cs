@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Main
 	/// Main View of Inspire Online that holds Inspire Online User Control.
     /// NOTE: do not initialize _inspireOnlineView here, since this causes memory leaks when this view is disposed.
 	/// </summary>
-	public class InspireOnlineView : AbstractView<InspireOnlineModel, InspireOnlineController, InspireOnlineViewType>, IInspireOnlineView
+	public class InspireOnlineView : AbstractView<InspireOnlineModel, InspireOnlineController, InspireOnlineViewType>, IInspireOnlineView, Directors.IDirector
 	{
 		// Private Members
 		private bool _isShowing = false;

@@ -58,8 +58,8 @@ namespace Zenrovio.Inspire.Main
       public IFittingView CreateFittingView(FittingController fittingController, FittingViewType viewType)
       {
          // Report is checked first so it always gets a graph view, even if its value sits above
-         // DialogStart.
-         if (viewType == FittingViewType.Report)
+         // DialogPlaceHolder.
+         if (viewType == FittingViewType.FittingReport)
          {
             return CreateFittingReportView(fittingController);
          }
@@ -85,6 +85,15 @@ namespace Zenrovio.Inspire.Main
          return new FittingReportGraphView((InspireFittingController)fittingController);
       }
 
+      // The names appended to 130's enum for 063 (another version's) are numbered past 130's own dialogs; these are FittingDirectorView's.
+      private static readonly FittingViewType[] AppendedDirectorViewTypes =
+      {
+         FittingViewType.AdvancedTKCR, FittingViewType.RealTimeAdaptiveFeatures, FittingViewType.DataLoggingEnvironmentMusic,
+         FittingViewType.DataLoggingEnvironmentActive, FittingViewType.DataLoggingEnvironmentOverall, FittingViewType.UserControls_Sounds,
+         FittingViewType.UserControls_BoostLearning, FittingViewType.UserControls_FindMySetting, FittingViewType.RealTimeData,
+         FittingViewType.HearingAidTest
+      };
+
       /// <summary>
       /// Checks If FittingViewType Is A Dialog Or A Director.
       /// </summary>
@@ -92,9 +101,9 @@ namespace Zenrovio.Inspire.Main
       /// <returns>True If The Fitting View Type Is A Dialog, False If It Is A Director.</returns>
       private bool IsDialog(FittingViewType viewType)
       {
-         // Relies on enum order: every dialog type must be declared after DialogStart, and
-         // DialogStart itself counts as a director.
-         return (int)viewType > (int)FittingViewType.DialogStart;
+         // Relies on enum order: every dialog type must be declared after DialogPlaceHolder, and
+         // DialogPlaceHolder itself counts as a director.
+         return (int)viewType > (int)FittingViewType.DialogPlaceHolder && Array.IndexOf(AppendedDirectorViewTypes, viewType) < 0;
       }
 
       public ICounselingToolsView CreateCounselingToolsView(CounselingToolsController controller, CounselingToolsViewType viewType)
@@ -118,6 +127,16 @@ namespace Zenrovio.Inspire.Main
       public ITeleHearView CreateTeleHearView(TeleHearController teleHearController)
       {
          return new TeleHearDirectorView(teleHearController);
+      }
+
+      public IInspireOnlineView CreateInspireOnlineView(InspireOnlineController inspireOnlineController)
+      {
+         return new InspireOnlineView(inspireOnlineController);
+      }
+
+      public ILatestNewsView CreateLatestNewsView(LatestNewsController latestNewsController)
+      {
+         return new LatestNewsView(latestNewsController);
       }
 
       #endregion

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Main
 	/// Main View of LatestNews that holds LatestNews User Control.
     /// NOTE: do not initialize _latestNewsView here, since this causes memory leaks when this view is disposed.
 	/// </summary>
-	public class LatestNewsView : AbstractView<LatestNewsModel, LatestNewsController, LatestNewsViewType>, ILatestNewsView
+	public class LatestNewsView : AbstractView<LatestNewsModel, LatestNewsController, LatestNewsViewType>, ILatestNewsView, Directors.IDirector
 	{
 		// Private Members
 		private bool _isShowing = false;

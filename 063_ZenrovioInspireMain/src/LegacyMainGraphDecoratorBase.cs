@@ -487,6 +487,11 @@ namespace Zenrovio.Inspire.Main
             return new FrequencyFittingPanelAdjustmentDecorator(this.Controller, this, visualCuesMediatorManager, graphicalAdjustmentInfo);
         }
 
+        public IDecorator CreateFineTuningTablesPanelAdjustmentDecorator(VisualCuesMediatorManager visualCuesMediatorManager)
+        {
+            throw new InvalidOperationException(); // The fine-tuning tables panel adjusts the WPF graphs only.
+        }
+
         /// <summary>
         /// Unlike the other factory methods, this one is bound to a single side's graph, instrument
         /// and standard decorator.

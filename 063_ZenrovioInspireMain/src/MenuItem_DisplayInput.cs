@@ -17,7 +17,7 @@ namespace Zenrovio.Inspire.Main
 
         protected override GraphDisplayModeChange GetGraphDisplayModeChange()
         {
-            return new GraphDisplayModeChange(displayType: GraphDisplayType.FrequencyOutput, displayHASimCurve: true);
+            return new GraphDisplayModeChange(graphDisplayTypeChange: GraphDisplayType.FrequencyOutput, showInputStimulusChange: true);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.Main
             if (controller != null)
             {
                 controller.GraphDisplayModeMediator.SetDefaultDisplayMode(
-                    new GraphDisplayModeChange(displayType: GraphDisplayType.FrequencyOutput, displayHASimCurve: this.CheckedState() == ComponentFactory.MenuManager.Unchecked));
+                    new GraphDisplayModeChange(graphDisplayTypeChange: GraphDisplayType.FrequencyOutput, showInputStimulusChange: this.CheckedState() == ComponentFactory.MenuManager.Unchecked));
                 RaisePropertyChangeNotifications();
             }
         }

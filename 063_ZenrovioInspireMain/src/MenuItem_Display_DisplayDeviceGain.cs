@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.Main
 
         protected override GraphDisplayModeChange GetGraphDisplayModeChange()
         {
-            return new GraphDisplayModeChange(displayType: GraphDisplayType.FrequencyGain, hasRetargetingRequest: true);
+            return new GraphDisplayModeChange(graphDisplayTypeChange: GraphDisplayType.FrequencyGain, showDeviceGain: true);
         }
 
         /// <summary>
@@ -43,8 +43,8 @@ namespace Zenrovio.Inspire.Main
                 {
                     controller.GraphDisplayModeMediator.SetDefaultDisplayMode(
                         new GraphDisplayModeChange(
-                            displayType: GraphDisplayType.FrequencyGain,
-                            hasRetargetingRequest: this.CheckedState() == ComponentFactory.MenuManager.Unchecked));
+                            graphDisplayTypeChange: GraphDisplayType.FrequencyGain,
+                            showDeviceGain: this.CheckedState() == ComponentFactory.MenuManager.Unchecked));
                     RaisePropertyChangeNotifications();
                 }
             }

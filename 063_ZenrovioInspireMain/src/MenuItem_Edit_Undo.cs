@@ -41,7 +41,7 @@ namespace Zenrovio.Inspire.Main
 		public void Action()
 		{
 			// Action does not re-check EnabledState; it relies on the menu disabling the item.
-			UndoRedoManager.Undo();
+			UndoRedoManager.Undo(0);
 		}
 	}
 }

@@ -61,7 +61,7 @@ namespace Zenrovio.Inspire.Main
 		{
 			// The configuration feature decides whether the item appears at all. EnabledState only
 			// greys it out.
-			return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowEmailSupport) ?
+			return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.InspireEmailSupport) ?
 				(int)ERemovedState.visible : (int)ERemovedState.removed;
 		}
 

@@ -61,7 +61,7 @@ namespace Zenrovio.Inspire.Main
 		{
 			// Removed unless the audiology e-mail feature is configured. EnabledState separately
 			// greys it out.
-			return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowEmailSupportAudiology) ?
+			return UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.AudiologyEmailSupport) ?
 				(int)ERemovedState.visible : (int)ERemovedState.removed;
 		}
 

@@ -311,7 +311,7 @@ namespace Zenrovio.Inspire.Main
         /// </summary>
         public int RemovedState()
         {
-			if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowCablesAndConnectors))
+			if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.CablesAndConnectors))
 			{
 				return (int)MenuCommandState.MF_REMOVED;
 			}

@@ -42,7 +42,7 @@ namespace Zenrovio.Inspire.Main
         /// </summary>
         public int RemovedState()
         {
-            if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowPdfHelpMenu))
+            if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.InspireHelp))
             {
                 return (int)MenuCommandState.MF_REMOVED;
             }

@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.Main
         /// </summary>
         public int RemovedState()
         {
-            if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowZenrovioOnline))
+            if (!UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ZenrovioOnline))
             {
                 return (int)MenuCommandState.MF_REMOVED;
             }

@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.Main
         public int RemovedState()
         {
             bool enabled = AppController.Instance.InspireIsInFullMode;
-            enabled = enabled && UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.T2Help);
+            enabled = enabled && UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.T2OnDemandWorksheet);
             return !enabled ? ComponentFactory.MenuManager.Removed : ComponentFactory.MenuManager.Normal;
         }
 

@@ -30,7 +30,7 @@ namespace Zenrovio.Inspire.Main
         protected static bool IsRenewalCodeAvailable()
         {
             return (UIConfigurationManager.SupportsUIConfigurationFeature(
-                UIConfigurationFeature.SupportRenewalCode));
+                UIConfigurationFeature.RenewalCode));
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.Main
 		public override int RemovedState()
 		{
 			// Only available in full mode with report support.
-			if (AppController.Instance.InspireIsInFullMode == false || !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Report))
+			if (AppController.Instance.InspireIsInFullMode == false || !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Printing))
 			{
 				// Removed if either condition fails: not in full mode, or report support is not
 				// configured.

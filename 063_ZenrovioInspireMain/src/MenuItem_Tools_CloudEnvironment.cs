@@ -5,7 +5,6 @@ using Zenrovio.Inspire.FittingViews.WPF.TeleHear;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Inspire.GlobalViews.WPF;
-using Zenrovio.Inspire.GlobalViews.WPF.Dialog;
 
 namespace Zenrovio.Inspire.Main
 {

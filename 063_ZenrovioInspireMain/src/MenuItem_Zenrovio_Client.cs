@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.Main
             }
             catch (CancelException)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(StringTable.NoStackNeeded);
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1);
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using Zenrovio.Hia.Fitting.Reports;
 using Zenrovio.Inspire.FittingViews.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog;
-using Zenrovio.Inspire.GlobalViews.WPF.Dialog;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Main.Managers;
@@ -90,7 +89,7 @@ namespace Zenrovio.Inspire.Main
         public int RemovedState()
         {
             bool removed = AppController.Instance.InspireIsInFullMode;
-            removed = removed && UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.PrintMenu);
+            removed = removed && UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Printing);
             return !removed ? ComponentFactory.MenuManager.Removed : ComponentFactory.MenuManager.Normal;
         }
 

@@ -11,7 +11,7 @@ namespace Zenrovio.Inspire.Main
         public override int RemovedState()
         {
             if (!AppController.Instance.InspireIsInFullMode ||
-                !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Print))
+                !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Printing))
             {
                 return (int)MenuCommandState.MF_REMOVED;
             }

@@ -73,7 +73,7 @@ namespace Zenrovio.Inspire.Main
             }
             catch (CancelException)
             {
-                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(Zenrovio.Framework.Logging.LoggerVerbosity.Major, "");
+                BasicLogManager.GetLogger(GetType()).SwallowedExceptionDebug(1, "");
             }
             finally
             {

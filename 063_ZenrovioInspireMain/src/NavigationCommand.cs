@@ -4,7 +4,7 @@ using System.Windows.Input;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.Feedback;
+using static Zenrovio.Hia.Audiology.Feedback;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.MVC;
 

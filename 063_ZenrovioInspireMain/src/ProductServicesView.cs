@@ -28,7 +28,7 @@ namespace Zenrovio.Inspire.Main
             if (type is ProductServicesViewType)
             {
                 var viewType = (ProductServicesViewType)type;
-                return viewType == ProductServicesViewType.ProductServicesList;
+                return viewType == ProductServicesViewType.ProductServices;
             }
             return false;
         }

@@ -1230,7 +1230,7 @@ namespace FittingDecorators
             }
         }
 
-        public RealTimeData_v2 EmptyRealTimeDataV3
+        public RealTimeData_v3 EmptyRealTimeDataV3
         {
             get
             {

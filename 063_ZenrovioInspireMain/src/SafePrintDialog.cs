@@ -4,6 +4,8 @@ using System.Printing;
 using System.Security.Permissions;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Xps;
 using System.Windows.Documents.Serialization;
 using System.Windows.Xps.Serialization;
 
@@ -154,6 +156,19 @@ namespace Zenrovio.Inspire.Main
                 _pageRangeSelection = printDialog.PageRangeSelection;
             }
             return (result == PrintDialogResultPrint);
+        }
+
+        /// <summary>
+        /// Prints the document on the chosen printer with the chosen ticket (the ticket is also given to the document
+        /// sequence when the writer asks for it).
+        /// </summary>
+        public void PrintDocument(DocumentPaginator documentPaginator, string description)
+        {
+            VerifyPrintSettings();
+            _printQueue.CurrentJobSettings.Description = description;
+            XpsDocumentWriter writer = PrintQueue.CreateXpsDocumentWriter(_printQueue);
+            writer.WritingPrintTicketRequired += new TicketEventHandler(_printTicket).SetPrintTicket;
+            writer.Write(documentPaginator, _printTicket);
         }
 
         public PageRange PageRange

@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Main
             {
                 case Framework.Communications.MessageIcon.Error:
                     return CustomMessageBoxIcon.Error;
-                case Framework.Communications.MessageIcon.None:
+                case Framework.Communications.MessageIcon.Exclamation:
                     return CustomMessageBoxIcon.Inform;
                 case Framework.Communications.MessageIcon.Warning:
                     return CustomMessageBoxIcon.NotAllowed;

@@ -128,7 +128,7 @@ namespace Zenrovio.Inspire.Main
 
         private void GraphDisplayModeMediator_ShowingGainChanged(object sender, EventArgs e)
         {
-            OnPropertyChanged(nameof(ShowingGain));
+            OnPropertyChanged("ShowingGain");
         }
         private void FittingState_ShowRMSValueChanged(object sender, EventArgs e)
         {
@@ -214,11 +214,11 @@ namespace Zenrovio.Inspire.Main
             }
             if (e.AutoCenterRequired)
             {
-                OnPropertyChanged(nameof(AutoCenterStrategy));
+                OnPropertyChanged("AutoCenterStrategy");
             }
 
             // Raised on every data change, whatever the side or kind of change.
-            OnPropertyChanged(nameof(CurrentContextSettings));
+            OnPropertyChanged("CurrentContextSettings");
 
             // Reset to null so the arguments are available only while this handler runs.
             activeBinauralFittingDataChangedEventArgs = null;

@@ -93,7 +93,7 @@ namespace Zenrovio.Inspire.Main
 
 		#region Data members
 
-		private readonly ITargetCurvesVisibilityUpdatesClient _UpdatesClient;
+		protected readonly ITargetCurvesVisibilityUpdatesClient _UpdatesClient;
 		private readonly RealTimeCapture.RealTimePresentationMediator _RealTimePresentationMediator;
 		private readonly GraphDisplayModeMediator _GraphDisplayModeMediator;
 		private readonly FittingInstrument _FittingInstrument;

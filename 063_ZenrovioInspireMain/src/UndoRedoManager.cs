@@ -8,6 +8,7 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Hia.Fitting.Undo;
 using Zenrovio.Inspire.Framework.CustomMessageCore;
+using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
 
 namespace Zenrovio.Inspire.Main
 {

@@ -172,8 +172,8 @@ namespace Zenrovio.Inspire.Main
             // watermark.
             if (!isAREInstruemnt)
             {
-                VerificationReportNoMeasuredDataWatermarkDecorator watermarkDecorator = new VerificationReportNoMeasuredDataWatermarkDecorator(graphingData, side, graph);
-                graphDecoratorBase.AddDecorator(watermarkDecorator);
+                VerificationReportNoMeasuredDataWatermarkDecorator noMeasuredDataWatermarkDecorator = new VerificationReportNoMeasuredDataWatermarkDecorator(graphingData, side, graph);
+                graphDecoratorBase.AddDecorator(noMeasuredDataWatermarkDecorator);
                 return graphDecoratorBase;
             }
 

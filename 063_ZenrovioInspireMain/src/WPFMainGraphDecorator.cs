@@ -555,20 +555,20 @@ namespace Zenrovio.Inspire.Main
             {
                 switch (_previousFittingGraphType)
                 {
-                    case FittingGraphType.Response:
+                    case FittingGraphType.Graph:
                         // The response graph is always built for a supported side, so it needs no
                         // null check, unlike the lazily built views.
                         LeftGraph.Visibility = Visibility.Hidden;
                         break;
 
-                    case FittingGraphType.FrequencyTranslation:
+                    case FittingGraphType.FrequencyAlteration:
                         if (LeftFrequencyTranslationGraph != null)
                         {
                             LeftFrequencyTranslationGraph.Visibility = Visibility.Hidden;
                         }
                         break;
 
-                    case FittingGraphType.CustomProcessing:
+                    case FittingGraphType.VerifyComfort:
                         if (LeftVerifyComfortFittingGraph != null)
                         {
                             LeftVerifyComfortFittingGraph.Visibility = Visibility.Hidden;
@@ -595,18 +595,18 @@ namespace Zenrovio.Inspire.Main
             {
                 switch (_previousFittingGraphType)
                 {
-                    case FittingGraphType.Response:
+                    case FittingGraphType.Graph:
                         RightGraph.Visibility = Visibility.Hidden;
                         break;
 
-                    case FittingGraphType.FrequencyTranslation:
+                    case FittingGraphType.FrequencyAlteration:
                         if (RightFrequencyTranslationGraph != null)
                         {
                             RightFrequencyTranslationGraph.Visibility = Visibility.Hidden;
                         }
                         break;
 
-                    case FittingGraphType.CustomProcessing:
+                    case FittingGraphType.VerifyComfort:
                         if (RightVerifyComfortFittingGraph != null)
                         {
                             RightVerifyComfortFittingGraph.Visibility = Visibility.Hidden;
@@ -631,7 +631,7 @@ namespace Zenrovio.Inspire.Main
 
             switch (graphType)
             {
-                case FittingGraphType.Response:
+                case FittingGraphType.Graph:
                     if (showLeft)
                     {
                         LeftGraph.Visibility = Visibility.Visible;
@@ -648,7 +648,7 @@ namespace Zenrovio.Inspire.Main
 
                     break;
 
-                case FittingGraphType.FrequencyTranslation:
+                case FittingGraphType.FrequencyAlteration:
                     if (showLeft)
                     {
                         // Created on first use and added to the side's container. Later switches
@@ -688,7 +688,7 @@ namespace Zenrovio.Inspire.Main
 
                     break;
 
-                case FittingGraphType.CustomProcessing:
+                case FittingGraphType.VerifyComfort:
                     if (showLeft)
                     {
                         if (LeftVerifyComfortFittingGraph == null)

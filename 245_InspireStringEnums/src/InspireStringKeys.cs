@@ -4274,6 +4274,14 @@ namespace InspireStringEnums
         UI_TestCancelled,
         UI_TestNotTested,
         UI_SubtestNoResponse,
-        UI_SubtestTestHardware
+        UI_SubtestTestHardware,
+        // Named by the main application (063) under another version's key classes (ButtonKey, StringKeys, InspireStrings.Main.Toolbar).
+        Audiogram,
+        AudiogramFromFile,
+        FormTitle_Audiogram,
+        SingularUndoMultipleToolTipText,
+        PluralUndoMultipleToolTipText,
+        SingularRedoMultipleToolTipText,
+        PluralRedoMultipleToolTipText
     }
 }

@@ -8,10 +8,8 @@ namespace Zenrovio.Graphing.GraphControl
     /// <summary>
     /// A point of a curve, in axis units; drawn as a marker when it and its curve's symbols are visible.
     /// </summary>
-    public partial class Symbol
+    public partial class Symbol : PointF
     {
-        public float X { get; set; }
-        public float Y { get; set; }
         public bool Visible { get; set; } = true;
     }
 

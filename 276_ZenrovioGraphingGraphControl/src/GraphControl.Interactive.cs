@@ -119,8 +119,6 @@ namespace Zenrovio.Graphing.GraphControl
         }
 
         public SymbolStyle SymbolStyle { get; set; } = new SymbolStyle();
-        /// <summary>When true, changing the symbol does not repaint the graph by itself.</summary>
-        public bool ChangedSuspended { get; set; }
         public string LegendText { get; set; }
         public object Tag { get; set; }
         /// <summary>When true, the curve's line is not drawn from the previous symbol to this one.</summary>

@@ -17,7 +17,7 @@ namespace Zenrovio.Shared.Controls.LayoutMgr
         internal LayoutControl Owner { get; set; }
 
         /// <summary>The control whose children this manager places.</summary>
-        public Control Control
+        public LayoutControl Control
         {
             get { return Owner; }
         }

@@ -264,12 +264,12 @@ namespace Zenrovio.Inspire.Main.Directors
 
         private MaxStableGainDataProvider LeftMSGDataProvider
         {
-            get { return State.FittingDataManager.GetInstrument(Side.LeftSide).MaxStableGainDataProvider; }
+            get { return State.FittingDataManager.GetInstrument(Side.Left).MaxStableGainDataProvider; }
         }
 
         private MaxStableGainDataProvider RightMSGDataProvider
         {
-            get { return State.FittingDataManager.GetInstrument(Side.RightSide).MaxStableGainDataProvider; }
+            get { return State.FittingDataManager.GetInstrument(Side.Right).MaxStableGainDataProvider; }
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace Zenrovio.Inspire.Main.Directors
             {
                 // The advanced view is refused only when neither ear has curves; one ear with
                 // curves is enough to open it.
-                if (AreMSGCurvesAvailable(Side.RightSide) == false && AreMSGCurvesAvailable(Side.LeftSide) == false)
+                if (AreMSGCurvesAvailable(Side.Right) == false && AreMSGCurvesAvailable(Side.Left) == false)
                 {
                     SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringKeys.AFIAdvanceViewMessage), UITranslator.GetString(InspireStringKeys.AFIAdvanceViewTitle), MessageBoxButtons.OK, CustomMessageBoxIcon.Information, "", null, false);
                     // The handler is detached while the radio is reset, so setting Checked does
@@ -326,22 +326,22 @@ namespace Zenrovio.Inspire.Main.Directors
         {
             if (_RightGraphDecorator != null)
             {
-                _RightGraphDecorator.Enabled = (((State.CurrentSide == Side.BinauralSide) || (State.CurrentSide == Side.RightSide))
-                                                && AreMSGCurvesAvailable(Side.RightSide));
+                _RightGraphDecorator.Enabled = (((State.CurrentSide == Side.Binaural) || (State.CurrentSide == Side.Right))
+                                                && AreMSGCurvesAvailable(Side.Right));
             }
 
             if (_LeftGraphDecorator != null)
             {
-                _LeftGraphDecorator.Enabled = (((State.CurrentSide == Side.BinauralSide) || (State.CurrentSide == Side.LeftSide))
-                                                && AreMSGCurvesAvailable(Side.LeftSide));
+                _LeftGraphDecorator.Enabled = (((State.CurrentSide == Side.Binaural) || (State.CurrentSide == Side.Left))
+                                                && AreMSGCurvesAvailable(Side.Left));
             }
 
-            _MainMaxStableGainGraphDecorator.RightDecoratorsEnabled = AreMSGCurvesAvailable(Side.RightSide);
-            _MainMaxStableGainGraphDecorator.LeftDecoratorsEnabled = AreMSGCurvesAvailable(Side.LeftSide);
+            _MainMaxStableGainGraphDecorator.RightDecoratorsEnabled = AreMSGCurvesAvailable(Side.Right);
+            _MainMaxStableGainGraphDecorator.LeftDecoratorsEnabled = AreMSGCurvesAvailable(Side.Left);
 
             // Begin is enabled whenever the manager maps the current side to any side other than
             // NoSide.
-            btnBegin.Enabled = ActiveFeedbackInterceptManager.DetermineValidSideForFeature(State.CurrentSide) != Side.NoSide;
+            btnBegin.Enabled = ActiveFeedbackInterceptManager.DetermineValidSideForFeature(State.CurrentSide) != Side.None;
             RefreshReduceFeedbackButtonEnabledStatus();
         }
         #endregion
@@ -355,7 +355,7 @@ namespace Zenrovio.Inspire.Main.Directors
         private void UpdateAdvancedViewAndAvailability()
         {
             // The advanced view needs at least one ear whose initialization succeeded.
-            bool advancedViewEnabledStatusShouldBeEnabled = (_AFIInitializedStatus.InitializedSucceededSide != Side.NoSide);
+            bool advancedViewEnabledStatusShouldBeEnabled = (_AFIInitializedStatus.InitializedSucceededSide != Side.None);
 
             if (radioAvailableGainView.Enabled != advancedViewEnabledStatusShouldBeEnabled)
             {
@@ -374,12 +374,12 @@ namespace Zenrovio.Inspire.Main.Directors
         /// </summary>
         private bool AreMSGCurvesAvailable(Side side)
         {
-            return (side == Side.LeftSide) ? LeftMSGDataProvider.AreMSGCurvesAvailable : RightMSGDataProvider.AreMSGCurvesAvailable;
+            return (side == Side.Left) ? LeftMSGDataProvider.AreMSGCurvesAvailable : RightMSGDataProvider.AreMSGCurvesAvailable;
         }
 
         private bool AreFeedbackRegionsAvailable(Side side)
         {
-            MaxStableGainDataProvider dataProvider = (side == Side.LeftSide) ? LeftMSGDataProvider : RightMSGDataProvider;
+            MaxStableGainDataProvider dataProvider = (side == Side.Left) ? LeftMSGDataProvider : RightMSGDataProvider;
             // A null band list and an empty band list both count as no feedback regions.
             if ((dataProvider.BandsWithPotentialFeedback != null) && (dataProvider.BandsWithPotentialFeedback.Count > 0))
             {
@@ -400,14 +400,14 @@ namespace Zenrovio.Inspire.Main.Directors
 
             switch (State.CurrentSide)
             {
-                case Side.BinauralSide:
-                    newEnabledStatus &= (AreFeedbackRegionsAvailable(Side.RightSide) || AreFeedbackRegionsAvailable(Side.LeftSide));
+                case Side.Binaural:
+                    newEnabledStatus &= (AreFeedbackRegionsAvailable(Side.Right) || AreFeedbackRegionsAvailable(Side.Left));
                     break;
-                case Side.LeftSide:
-                    newEnabledStatus &= AreFeedbackRegionsAvailable(Side.LeftSide);
+                case Side.Left:
+                    newEnabledStatus &= AreFeedbackRegionsAvailable(Side.Left);
                     break;
-                case Side.RightSide:
-                    newEnabledStatus &= AreFeedbackRegionsAvailable(Side.RightSide);
+                case Side.Right:
+                    newEnabledStatus &= AreFeedbackRegionsAvailable(Side.Right);
                     break;
                 default:
                     newEnabledStatus = false;
@@ -759,22 +759,22 @@ namespace Zenrovio.Inspire.Main.Directors
             // determine supported sides for AFI and enable/disable left, right, and binaural sides
             if (CurrentViewManager.Instance.IsInExpertAssistant)
             {
-                if (State.CurrentSide != Side.BinauralSide)
-                    FittingCanvasControl.EnableSideButton(Side.BinauralSide, false);
+                if (State.CurrentSide != Side.Binaural)
+                    FittingCanvasControl.EnableSideButton(Side.Binaural, false);
 
-                if (State.CurrentSide != Side.RightSide)
-                    FittingCanvasControl.EnableSideButton(Side.RightSide, false);
+                if (State.CurrentSide != Side.Right)
+                    FittingCanvasControl.EnableSideButton(Side.Right, false);
 
-                if (State.CurrentSide != Side.LeftSide)
-                    FittingCanvasControl.EnableSideButton(Side.LeftSide, false);
+                if (State.CurrentSide != Side.Left)
+                    FittingCanvasControl.EnableSideButton(Side.Left, false);
             }
             else
             {
-                FittingCanvasControl.EnableSideButton(Side.BinauralSide, true);
+                FittingCanvasControl.EnableSideButton(Side.Binaural, true);
 
-                FittingCanvasControl.EnableSideButton(Side.RightSide, true);
+                FittingCanvasControl.EnableSideButton(Side.Right, true);
 
-                FittingCanvasControl.EnableSideButton(Side.LeftSide, true);
+                FittingCanvasControl.EnableSideButton(Side.Left, true);
             }
         }
 
@@ -986,7 +986,7 @@ namespace Zenrovio.Inspire.Main.Directors
             {
                 if (_LeftCurrentSettingStringDecorator == null)
                 {
-                    _LeftCurrentSettingStringDecorator = new CurrentSettingStringDecorator(Controller.LeftGraphingData, Side.LeftSide, LeftGraph);
+                    _LeftCurrentSettingStringDecorator = new CurrentSettingStringDecorator(Controller.LeftGraphingData, Side.Left, LeftGraph);
                 }
                 return _LeftCurrentSettingStringDecorator as GraphDecoratorBase;
             }
@@ -997,7 +997,7 @@ namespace Zenrovio.Inspire.Main.Directors
             {
                 if (_RightCurrentSettingStringDecorator == null)
                 {
-                    _RightCurrentSettingStringDecorator = new CurrentSettingStringDecorator(Controller.RightGraphingData, Side.RightSide, RightGraph);
+                    _RightCurrentSettingStringDecorator = new CurrentSettingStringDecorator(Controller.RightGraphingData, Side.Right, RightGraph);
                 }
                 return _RightCurrentSettingStringDecorator as GraphDecoratorBase;
             }
@@ -1170,9 +1170,9 @@ namespace Zenrovio.Inspire.Main.Directors
             pictureBoxWaitAnimation.Visible = true;
             
             // Disable pertinent UI elements
-            FittingCanvasControl.EnableSideButton(Side.BinauralSide, false);
-            FittingCanvasControl.EnableSideButton(Side.RightSide, false);
-            FittingCanvasControl.EnableSideButton(Side.LeftSide, false);
+            FittingCanvasControl.EnableSideButton(Side.Binaural, false);
+            FittingCanvasControl.EnableSideButton(Side.Right, false);
+            FittingCanvasControl.EnableSideButton(Side.Left, false);
 
             MaxStableGainTableLayoutPanel.Enabled = false;
             chkDisplayResponseGainCurves.Enabled = false;

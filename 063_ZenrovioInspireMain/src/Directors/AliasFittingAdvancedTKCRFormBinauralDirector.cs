@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Main.Directors
          MainPanelWithTKAndGraphCreator mainPanelTKAndGraphCreator = new MainPanelWithTKAndGraphCreator(Controller, ToolTip);
          // CoreHearing from Side is passed so the creator decides which ear graphs to add around
          // the centre column.
-         DoubleBufferedTableLayoutPanel mainLayoutPanel = mainPanelTKAndGraphCreator.CreateMainLayoutPanel(Side.CoreHearing, CreateCompressionShapeLayoutContainer());
+         DoubleBufferedTableLayoutPanel mainLayoutPanel = mainPanelTKAndGraphCreator.CreateMainLayoutPanel(Side.Binaural, CreateCompressionShapeLayoutContainer());
          parentControl.Controls.Add(mainLayoutPanel);
 
          // This member is now tied to the live UI

@@ -108,7 +108,7 @@ namespace Zenrovio.Inspire.Main.Directors
 
             // The adjustment container is built as an argument here, so all layout fields are
             // assigned before the main panel is added anywhere.
-            DoubleBufferedTableLayoutPanel mainLayoutPanel = mainPanelWithTK.CreateMainLayoutPanel(Side.TwoSides, CreateAdjustmentLayoutContainer());
+            DoubleBufferedTableLayoutPanel mainLayoutPanel = mainPanelWithTK.CreateMainLayoutPanel(Side.Binaural, CreateAdjustmentLayoutContainer());
 
             parentControl.Controls.Add(mainLayoutPanel);
 

@@ -613,7 +613,7 @@ namespace Zenrovio.Inspire.Main.Directors
                         // reused after a rebuild.
                         if (_speechBananaLeftDecorator == null)
                         {
-                            _speechBananaLeftDecorator = new SpeechBananaGraphDecorator(_Controller.LeftGraphingData, Side.None, LegacyMainGraphDecorator.LeftGraph);
+                            _speechBananaLeftDecorator = new SpeechBananaGraphDecorator(_Controller.LeftGraphingData, Side.None, LegacyMainGraphDecorator.LeftGraph, SpeechBananaDisplayMode.Low);
                         }
                         if (_commonSoundsLeftDecorator == null)
                         {
@@ -647,7 +647,7 @@ namespace Zenrovio.Inspire.Main.Directors
 
                         if (_speechBananaRightDecorator == null)
                         {
-                            _speechBananaRightDecorator = new SpeechBananaGraphDecorator(_Controller.RightGraphingData, Side.None, LegacyMainGraphDecorator.RightGraph);
+                            _speechBananaRightDecorator = new SpeechBananaGraphDecorator(_Controller.RightGraphingData, Side.None, LegacyMainGraphDecorator.RightGraph, SpeechBananaDisplayMode.Low);
                         }
                         if (_commonSoundsRightDecorator == null)
                         {

@@ -34,7 +34,7 @@ namespace Zenrovio.Inspire.Main.Directors
 		/// <summary>
 		/// The Inspire controller
 		/// </summary>
-		protected readonly Inspire.Framework.MVC.InspireFittingController _Controller = null;
+		protected readonly InspireFittingController _Controller = null;
 
 		/// <summary>
 		/// The state information that this Director might need
@@ -396,7 +396,7 @@ namespace Zenrovio.Inspire.Main.Directors
 		/// <summary>
 		/// Get the Inspire FF Controller
 		/// </summary>
-		public Inspire.Framework.MVC.InspireFittingController Controller
+		public InspireFittingController Controller
 		{
 			get
 			{

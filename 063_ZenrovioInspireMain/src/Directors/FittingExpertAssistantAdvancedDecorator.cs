@@ -8,9 +8,9 @@ using Zenrovio.Hia.Fitting.ExpertAssistant;
 using Zenrovio.Hia.Fitting.Undo;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
-using Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
 using Zenrovio.Inspire.Framework.GlobalResources;
-using Zenrovio.Inspire.Framework.MVC.FittingModel;
+using static Zenrovio.Inspire.Framework.MVC.FittingModel;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.WPF;
@@ -341,7 +341,7 @@ namespace Zenrovio.Inspire.Main.Directors
             if (UndoRedoManager.UndoItemsExist)
             {
                 TrackData.UndoExpertAssistantAdjustment();
-                UndoRedoManager.Undo();
+                UndoRedoManager.Undo(0);
             }
         }
 

@@ -433,7 +433,7 @@ namespace Zenrovio.Inspire.Main.Directors
 
 		protected virtual void ExpertExecuteCustomFunction(object sender, ExecuteCustomFunctionEventArgs e)
 		{
-			if (e.FunctionID == (int)Zenrovio.Hia.Fitting.ExpertAssistant.CustomFunctions.RunActiveFeedbackIntercept)
+			if (e.FunctionID == (int)Zenrovio.Hia.Fitting.ExpertAssistant.Functions.Custom_InitializeFeedbackCancellation)
 			{
 				try
 				{

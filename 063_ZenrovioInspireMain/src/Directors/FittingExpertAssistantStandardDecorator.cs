@@ -7,12 +7,12 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.MVC.FittingModel;
+using static Zenrovio.Inspire.Framework.MVC.FittingModel;
 using Zenrovio.Shared.Controls.WPF;
 using Zenrovio.Hia.Fitting.ExpertAssistant;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.DataTracking;
-using Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
+using static Zenrovio.Inspire.Framework.FittingLogicCore.BestFitter;
 
 #endregion
 

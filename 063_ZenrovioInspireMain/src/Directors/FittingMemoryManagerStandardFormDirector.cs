@@ -8,7 +8,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.MVC.FittingModel;
+using static Zenrovio.Inspire.Framework.MVC.FittingModel;
 using Zenrovio.Shared.Controls.Widgets;
 using CustomWindowModalStateManager = Zenrovio.Shared.Controls.WPF.CustomWindowModalStateManager;
 using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;

@@ -103,7 +103,7 @@ namespace Zenrovio.Inspire.Main.Directors
             return UITranslator.GetString(InspireStringEnums.InspireStringKeys.HA_ADAPTIVE_FEATURES_FORM_TITLE);
         }
 
-        private Director CreateSideDirector(Side side)
+        private FittingDirector CreateSideDirector(Side side)
         {
             Zenrovio.Hia.Audiology.Instrument.IAudiologyInstrument instrument = this.Controller.Model.FittingDataManager.GetInstrument(side).Instrument;
             // An unsupported director is returned only when an instrument is present and lacks

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
@@ -235,7 +236,7 @@ namespace Zenrovio.Inspire.Main.Directors
 		protected virtual void EnforceSideRules()
 		{
 			bool incompatible = BinauralAndCircuitsAreIncompatible();
-			FittingDirector current = null;
+			Director current = null;
 			if (IsShowing && !incompatible)
 			{
 				switch (State.CurrentSide)
@@ -251,9 +252,9 @@ namespace Zenrovio.Inspire.Main.Directors
 						break;
 				}
 			}
-			foreach (FittingDirector director in new[] { LeftDirector, RightDirector, BinauralDirector })
+			foreach (Director director in new[] { LeftDirector, RightDirector, BinauralDirector })
 			{
-				if (director != null && director != current && director.IsShowing)
+				if (director != null && director != current)
 				{
 					director.Hide();
 				}
@@ -413,8 +414,7 @@ namespace Zenrovio.Inspire.Main.Directors
 			{
 				return;
 			}
-			DataContextAndAssociatedServiceProvider previous = _CurrentDataContext;
-			if (previous != null)
+			if (_CurrentDataContext != null)
 			{
 				DeActivateCurrentViewModel();
 			}
@@ -425,9 +425,10 @@ namespace Zenrovio.Inspire.Main.Directors
 				dataContext = new DataContextAndAssociatedServiceProvider(CreateViewModel(serviceProvider), serviceProvider);
 				_DataContexts.SetValue(side, dataContext);
 				_CurrentDataContext = dataContext;
-				if (previous != null && previous.DataContext != null && dataContext.DataContext != null)
+				DataContextAndAssociatedServiceProvider otherSide = _DataContexts.GetValue(side == Side.Left ? Side.Right : Side.Left);
+				if (otherSide != null && otherSide.DataContext != null && dataContext.DataContext != null)
 				{
-					CopySettingsFromOtherSideViewModel(previous.DataContext);
+					CopySettingsFromOtherSideViewModel(otherSide.DataContext);
 				}
 			}
 			_CurrentDataContext = dataContext;
@@ -524,12 +525,9 @@ namespace Zenrovio.Inspire.Main.Directors
 			{
 				State.SideChanged -= State_SideChanged;
 			}
-			foreach (FittingDirector director in new[] { LeftDirector, RightDirector, BinauralDirector })
+			foreach (IDisposable director in new[] { LeftDirector, RightDirector, BinauralDirector }.OfType<IDisposable>())
 			{
-				if (director != null)
-				{
-					director.Dispose();
-				}
+				director.Dispose();
 			}
 			if (_ScreenContainer != null)
 			{

@@ -75,7 +75,7 @@ namespace Zenrovio.Inspire.Main.Directors
         public override void Show()
         {
             // Show frequency translation graphs; the current settings are not supported on this screen.
-            ((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.FrequencyTranslationView);
+            ((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.FrequencyAlteration);
 
             // Either graph view model can be null, for example when only one side's graph exists,
             // so each side is checked separately.
@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.Main.Directors
             // back to the frequency type and their settings are flagged as supported again.
             base.Hide();
 
-            ((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.Frequency);
+            ((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.Graph);
 
             if (((WPFMainGraphDecorator)_MainGraphDecorator).LeftGraphViewModel != null)
             {

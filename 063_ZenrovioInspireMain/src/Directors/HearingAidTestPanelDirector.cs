@@ -304,7 +304,7 @@ namespace Zenrovio.Inspire.Main.Directors
                 case FittingFeatures.SaveSettings:      // MainFittignScreenskip This will make options disabled like load and save settings.
                 case FittingFeatures.LoadSettings:      // MainFittignScreenskip Load Settings in File menu.
                 case FittingFeatures.ReorderListButtons:// MainFittignScreenskip Reordering the prescription list
-                case FittingFeatures.RealEar:           // MainFittignScreenskip REM mode.
+                case FittingFeatures.RealEarMeasurement:         // MainFittignScreenskip REM mode.
                 // Returning false turns these features off for the whole time this screen is
                 // active.
                 case FittingFeatures.NoaHl:             // skip TxB and MemB

@@ -116,7 +116,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
 
         private bool ShouldShowGraphFor(FittingInstrument fi)
         {
-            RemSideManager.SupportedStatuses remSupportedStatus = fi.RemSideManager.GetSupportedStatus(AudiologyFeature.SimulatedVsAmplified);
+            RemSideManager.SupportedStatuses remSupportedStatus = fi.RemSideManager.GetSupportedStatus(AudiologyFeature.AdvancedRealEarMeasurement);
 
             switch (remSupportedStatus)
             {

@@ -70,7 +70,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
 
         private List<IEnumerable<EnvironmentItem>> GetAllEnvironmentLists(Side side)
         {
-            return _Instruments.GetValue(side).Memories.ConvertAll((memory) => memory.GetEnvironmentList());
+            return _Instruments.GetValue(side).Memories.ConvertAll((memory) => (IEnumerable<EnvironmentItem>)memory.GetEnvironmentList());
         }
 
         public InstrumentMemoryList GetEnvironmentItems(Side side)

@@ -166,7 +166,7 @@ namespace Zenrovio.Inspire.Main.InspireOnline
         /// <summary>
         /// Gets the refresh command.
         /// </summary>
-        public ICommand RefreshCommand => _refreshCommand ?? (_refreshCommand = new DelegateCommand(ExecuteRefresh));
+        public System.Windows.Input.ICommand RefreshCommand => _refreshCommand ?? (_refreshCommand = new DelegateCommand(ExecuteRefresh));
 
         private void ExecuteRefresh(object parameter)
         {

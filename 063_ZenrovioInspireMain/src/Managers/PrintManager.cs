@@ -51,13 +51,13 @@ namespace Zenrovio.Inspire.Main.Managers
             {
                 case Report.FittingReport:
                     return new FittingReportInitializer(controller, options);
-                case Report.Verification:
+                case Report.VerificationReport:
                     return new VerificationReportInitializer(controller, options);
-                case Report.DataLog:
+                case Report.DataLogReport:
                     return new DataLogReportInitializer(controller, options);
-                case Report.Audiograms:
+                case Report.AudiogramReport:
                     return new AudiogramReportInitializer(controller, options);
-                case Report.HLS:
+                case Report.HearingLossSimulatorReport:
                     return new HLSReportInitializer(controller, options);
                 case Report.DeviceGuide:
                     return new DeviceGuideReportInitializer(controller, options);

@@ -686,7 +686,7 @@ namespace Zenrovio.Inspire.Main.MediaPlayer
 
         private bool CanLaunchAudioFileManagementPreferences(object o)
         {
-            return _audioFileManagementPreferencesMenuItem.EnabledState() != Enabled.Disabled;
+            return _audioFileManagementPreferencesMenuItem.EnabledState() != MenuItemState.Disabled;
         }
 
         private MenuItem_Preferences_AudioFiles _audioFileManagementPreferencesMenuItem;

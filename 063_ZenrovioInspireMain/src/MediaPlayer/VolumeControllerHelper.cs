@@ -798,14 +798,14 @@ namespace Zenrovio.Inspire.Main.MediaPlayer
         private static void UnknownMixerError()
         {
             // Written as an info entry, so a missing controller shows up only in the log.
-            Zenrovio.Inspire.Main.MediaPlayer.Logger.LogInfoEntry("VolumeController - No volume controller has been supplied for the current platform.");
+            Zenrovio.Inspire.Main.Logger.LogInfoEntry("VolumeController - No volume controller has been supplied for the current platform.");
         }
 
         private static void VolumeSettingError()
         {
             // Logged whenever the platform controller reports that the stored value does not match
             // the requested one.
-            Zenrovio.Inspire.Main.MediaPlayer.Logger.LogInfoEntry("VolumeController - An error has occurred setting to volume.");
+            Zenrovio.Inspire.Main.Logger.LogInfoEntry("VolumeController - An error has occurred setting to volume.");
         }
 
     }//VolumeController

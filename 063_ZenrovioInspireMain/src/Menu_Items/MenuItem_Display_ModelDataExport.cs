@@ -56,8 +56,8 @@ namespace Zenrovio.Inspire.Main.Menu_Items
         /// </summary>
         public int RemovedState()
         {
-            if (!SDKAppSettings.GetAppSettingBool(nameof(SDKAppSettings.ShowTechnicalToolbox)).GetValueOrDefault() && 
-                !SDKAppSettings.GetAppSettingBool(nameof(SDKAppSettings.ShowModelDataExport)).GetValueOrDefault())
+            if (!SDKAppSettings.GetAppSettingBool("ShowTechnicalToolbox").GetValueOrDefault() && 
+                !SDKAppSettings.GetAppSettingBool("ShowModelDataExport").GetValueOrDefault())
             {
                 return ((int)MenuStateEnum.Removed);
             }

@@ -86,7 +86,7 @@ namespace Zenrovio.Inspire.Main.Menu_Items
         public int RemovedState()
         {
             return 
-                !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.HelpReportAProblem)
+                !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.InspireLogFilesEmail)
                 ? ((int)MenuStateEnum.Removed)
                 : ((int)MenuStateEnum.Keep);
         }

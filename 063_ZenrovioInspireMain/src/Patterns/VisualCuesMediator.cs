@@ -592,8 +592,8 @@ namespace Zenrovio.Inspire.Main.Patterns
         {
             // Handlers are held through a weak multicast delegate, so a subscriber that is never
             // removed does not keep graphs alive through this mediator.
-            add { _SelectedAdjustmentsChanged = WeakMulticastDelegate<EventHandler<VisualCuesUpdatedEventArgs>>.Add(_SelectedAdjustmentsChanged, value); }
-            remove { _SelectedAdjustmentsChanged = WeakMulticastDelegate<EventHandler<VisualCuesUpdatedEventArgs>>.Remove(_SelectedAdjustmentsChanged, value); }
+            add { WeakMulticastDelegate<EventHandler<VisualCuesUpdatedEventArgs>>.Add(ref _SelectedAdjustmentsChanged, value); }
+            remove { WeakMulticastDelegate<EventHandler<VisualCuesUpdatedEventArgs>>.Remove(ref _SelectedAdjustmentsChanged, value); }
         }
 
         private WeakMulticastDelegate<EventHandler<VisualCuesUpdatedEventArgs>> _SelectedAdjustmentsChanged;

@@ -131,8 +131,8 @@ namespace Zenrovio.Inspire.Main.ProductServices
 			OfficeSystemRoot.Instance.PatientUpdated += Instance_PatientChanged;
 		}
 
-		public bool SuppressEarmoldOrder => !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.EarmoldOrdersAndRepairs);
-		public bool SuppressRepairOrder => !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.RepairOrders);
+		public bool SuppressEarmoldOrder => !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.EarmoldOrder);
+		public bool SuppressRepairOrder => !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ServiceRequest);
 
 		private void WebHelper_ConnectedToInternetStateChanged(object sender, EventArgs e)
 		{
@@ -394,13 +394,13 @@ namespace Zenrovio.Inspire.Main.ProductServices
 				switch(s.Type)
 				{
 					case OrderHeaderAudiogramSpeechType.Left:
-						leftUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((double)s.UCL) ? s.UCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
+						leftUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((float)s.UCL) ? s.UCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
 						break;
 					case OrderHeaderAudiogramSpeechType.Right:
-						rightUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((double)s.UCL) ? s.UCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
+						rightUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((float)s.UCL) ? s.UCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
 						break;
 					case OrderHeaderAudiogramSpeechType.Both:
-						bothUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((double)s.UCL) ? s.UCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
+						bothUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((float)s.UCL) ? s.UCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
 						break;
 				}
 			}
@@ -432,13 +432,13 @@ namespace Zenrovio.Inspire.Main.ProductServices
 				switch (s.Type)
 				{
 					case OrderHeaderAudiogramSpeechType.Left:
-						leftUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((double)s.MCL) ? s.MCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
+						leftUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((float)s.MCL) ? s.MCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
 						break;
 					case OrderHeaderAudiogramSpeechType.Right:
-						rightUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((double)s.MCL) ? s.MCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
+						rightUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((float)s.MCL) ? s.MCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
 						break;
 					case OrderHeaderAudiogramSpeechType.Both:
-						bothUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((double)s.MCL) ? s.MCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
+						bothUnc = CommonFittingDataFunctions.VerifyAudiogramPointValue((float)s.MCL) ? s.MCL.ToString(CultureInfo.InvariantCulture) : string.Empty;
 						break;
 				}
 			}

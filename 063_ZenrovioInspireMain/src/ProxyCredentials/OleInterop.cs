@@ -46,16 +46,6 @@ namespace Zenrovio.Inspire.Main.ProxyCredentials
 
     public enum OLECMDID
     {
-        OLECMDID_OPEN = 1,
-        OLECMDID_NEW = 2,
-        OLECMDID_SAVE = 3,
-        OLECMDID_SAVEAS = 4,
-        OLECMDID_PRINT = 6,
-        OLECMDID_PRINTPREVIEW = 7,
-        OLECMDID_PAGESETUP = 8,
-        OLECMDID_REFRESH = 22,
-        OLECMDID_STOP = 23,
-        OLECMDID_ZOOM = 19,
-        OLECMDID_OPTICAL_ZOOM = 63
+        OLECMDID_ZOOM = 19
     }
 }

@@ -373,10 +373,10 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
         {
             if (this.WaitForSecondsToElapse(this._initialSecondsToElapse))
             {
-                OnCalibrationStatusChanged(side, CalibrationProgressMode.Active);
+                OnCalibrationStatusChanged(side, CalibrationProgressMode.InProgress);
             }
             else
-                OnCalibrationStatusChanged(side, CalibrationProgressMode.InitialDelay);
+                OnCalibrationStatusChanged(side, CalibrationProgressMode.InitialWait);
         }
 
         private void OnCalibrationTerminated()

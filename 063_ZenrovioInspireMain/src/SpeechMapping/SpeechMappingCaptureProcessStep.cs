@@ -283,7 +283,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
             {
                 // The final event is posted through BeginInvoke, not raised inline, so handlers
                 // run after the last step's Completed call stack has unwound.
-                AppController.Instance.BeginInvoke.BeginInvoke(new MethodInvoker(() =>
+                AppController.Instance.BeginInvoke.BeginInvoke(new Action(() =>
                 {
                     if (_AllStepsCompleted != null)
                         _AllStepsCompleted.Invoke(this, EventArgs.Empty);

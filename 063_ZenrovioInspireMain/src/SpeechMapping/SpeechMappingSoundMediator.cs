@@ -79,11 +79,11 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
 			int speaker = SoundEnvironmentManager.Instance.SpeechMappingSoundEnvironment.SoundEnvironmentSpeakerSetup;
 			if (speaker == 2)
 			{
-				_speakerPosition = SpeakerPosition.LeftWithCenter;
+				_speakerPosition = SpeakerPosition.StereoLeft;
 			}
 			else if (speaker == 4)
 			{
-				_speakerPosition = SpeakerPosition.LeftWithRight;
+				_speakerPosition = SpeakerPosition.FrontLeft;
 			}
 			else
 			{

@@ -13,7 +13,6 @@ using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.FittingLogicCore.RealTime;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Framework.MVC;
-using Zenrovio.Inspire.Framework.MVC.FittingModel;
 using Zenrovio.Inspire.Framework.SoundEnvironments;
 using Zenrovio.Inspire.Framework.UserPreferencesLogicCore;
 using Zenrovio.Inspire.Main.Directors;

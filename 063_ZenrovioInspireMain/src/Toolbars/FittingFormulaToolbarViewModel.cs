@@ -17,6 +17,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using CursorType = Zenrovio.Shared.Controls.WPF.CursorType;
+using InspireStringEnums;
 
 #nullable disable
 namespace Zenrovio.Inspire.Main.Toolbars

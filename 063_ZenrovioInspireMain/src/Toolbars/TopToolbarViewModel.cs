@@ -29,6 +29,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Cloud.Data;
+using InspireStringEnums;
 
 namespace Zenrovio.Inspire.Main.Toolbars
 {
@@ -331,11 +332,11 @@ namespace Zenrovio.Inspire.Main.Toolbars
             {
                 if (ClientButtonIsSupported)
                 {
-                    return UITranslator.GetString(ButtonKey.Audiogram);
+                    return UITranslator.GetString(InspireStringKeys.Audiogram);
                 }
                 else
                 {
-                    return UITranslator.GetString(ButtonKey.AudiogramFromFile);
+                    return UITranslator.GetString(InspireStringKeys.AudiogramFromFile);
                 }
             }
 
@@ -388,7 +389,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
             }
         }
 
-        public bool PrintButtonIsAvailable => InspireIsInFullMode && UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Print);
+        public bool PrintButtonIsAvailable => InspireIsInFullMode && UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Printing);
 
         public bool NewButtonEnabled => SaveProcess.Enabled && !SaveProcess.IsSaving;
 
@@ -467,7 +468,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
 
                 // The tooltip shows the undo label followed by the text of the top entry, for
                 // example "Undo " plus that entry's text.
-                return UITranslator.GetString(ButtonKey.Undo) + " " + _undoManager.UndoStack.Peek().UndoRedoText;
+                return UITranslator.GetString(InspireStringKeys.Undo) + " " + _undoManager.UndoStack.Peek().UndoRedoText;
             }
         }
 
@@ -486,11 +487,11 @@ namespace Zenrovio.Inspire.Main.Toolbars
                     return String.Empty;
                 }
 
-                return UITranslator.GetString(ButtonKey.Redo) + " " + _undoManager.RedoStack.Peek().UndoRedoText;
+                return UITranslator.GetString(InspireStringKeys.Redo) + " " + _undoManager.RedoStack.Peek().UndoRedoText;
             }
         }
 
-        public string MediaPlayerButtonTooltip => UITranslator.GetString(ButtonKey.MediaPlayer);
+        public string MediaPlayerButtonTooltip => UITranslator.GetString(InspireStringKeys.MediaPlayer);
 
         public bool TeleHearButtonIsAvailable => CloudFittingFunctions.IsRemoteCloudProgrammingSupportedAndEnabled;
 
@@ -586,7 +587,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
             DataTracking.TrackData.ToolbarItemClicked("View Audiogram");    // Track this event
             
             var audioView = new ViewAudiogramView();
-            var dialog = _communicationsViewModel.FittingProxy.CreateWPFDialog(UITranslator.GetString(StringKeys.FormTitle_Audiogram), false, audioView, "ViewAudiogramDialog");
+            var dialog = _communicationsViewModel.FittingProxy.CreateWPFDialog(UITranslator.GetString(InspireStringKeys.FormTitle_Audiogram), false, audioView, "ViewAudiogramDialog");
             ViewAudiogramViewModel viewModel = new ViewAudiogramViewModel(_communicationsViewModel, dialog);
             viewModel.RightGraph = audioView.RightGraphControl;
             viewModel.LeftGraph = audioView.LeftGraphControl;

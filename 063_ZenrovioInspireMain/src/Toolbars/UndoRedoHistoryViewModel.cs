@@ -87,20 +87,20 @@ namespace Zenrovio.Inspire.Main.Toolbars
                 {
                     if (first == 1)
                     {
-                        return UITranslator.GetString(InspireStrings.Main.Toolbar.SingularUndoMultipleToolTipText);
+                        return UITranslator.GetString(InspireStringKeys.SingularUndoMultipleToolTipText);
                     }
 
                     return string.Format(CultureInfo.InvariantCulture,
-                                UITranslator.GetString(InspireStrings.Main.Toolbar.PluralUndoMultipleToolTipText),
+                                UITranslator.GetString(InspireStringKeys.PluralUndoMultipleToolTipText),
                                 first.ToString(CultureInfo.InvariantCulture));
                 }
 
                 if (first == 1)
                 {
-                    return UITranslator.GetString(InspireStrings.Main.Toolbar.SingularRedoMultipleToolTipText);
+                    return UITranslator.GetString(InspireStringKeys.SingularRedoMultipleToolTipText);
                 }
                 return string.Format(CultureInfo.InvariantCulture,
-                            UITranslator.GetString(InspireStrings.Main.Toolbar.PluralRedoMultipleToolTipText),
+                            UITranslator.GetString(InspireStringKeys.PluralRedoMultipleToolTipText),
                             first.ToString(CultureInfo.InvariantCulture));
             }
         }

@@ -103,7 +103,7 @@ namespace UpdaterSettingsFiles
 
         internal static Zenrovio.Inspire.Main.PersistedSettings Load(string preferencesFileName)
         {
-            return PersistedSettingsHelper<Zenrovio.Inspire.Main.PersistedSettings>.Load(preferencesFileName);
+            return Zenrovio.nFusionUpdater.Common.PersistedSettingsHelper<Zenrovio.Inspire.Main.PersistedSettings>.Load(preferencesFileName);
         }
 
         public static void Save()

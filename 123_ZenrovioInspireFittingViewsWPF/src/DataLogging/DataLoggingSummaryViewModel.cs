@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.ComponentModel.Composition;
 using System.Linq;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Instrument;
+using Zenrovio.Inspire.Framework.FittingLogicCore;
 using Zenrovio.Inspire.Framework.GlobalResources;
+using Zenrovio.Inspire.FittingViews.WPF.FineTuning;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 {
@@ -13,8 +16,30 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
     /// The data-log summary's measurements (daily use, battery life, streaming, input-level ranges),
     /// formatted as the data logs format their own summary strings.
     /// </summary>
+    [Export, PartCreationPolicy(CreationPolicy.NonShared)]
     public class DataLoggingSummaryViewModel
     {
+        /// <summary>
+        /// The summary screen's logged volume use of each fitted ear (the volume control view model is the one the
+        /// fine-tuning screen shares); the screen's director deactivates it when the screen unloads.
+        /// </summary>
+        [ImportingConstructor]
+        public DataLoggingSummaryViewModel(IFittingViewModelContext context, VolumeControlViewModel volumeControlViewModel)
+        {
+            UserVolumeData = new UserVolumeDataMapping(
+                CreateUserVolumeData(context.LeftInstrument, volumeControlViewModel),
+                CreateUserVolumeData(context.RightInstrument, volumeControlViewModel));
+        }
+
+        public UserVolumeDataMapping UserVolumeData { get; private set; }
+
+        private static UserVolumeData CreateUserVolumeData(FittingInstrument fittingInstrument, VolumeControlViewModel volumeControlViewModel)
+        {
+            return fittingInstrument != null && fittingInstrument.Instrument != null
+                ? new UserVolumeData(fittingInstrument, volumeControlViewModel)
+                : null;
+        }
+
         /// <summary>
         /// Battery life is shown only from this many batteries on: one battery is always in use, so
         /// fewer give no history.

@@ -7,14 +7,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
     public enum FittingGraphType
     {
         Graph,
-        AdjustGraph,
         SspLevels,
-        Comfort,
         VerifyComfort,
         Audiometer,
         FrequencyAlteration,
         Tinnitus,
         TinnitusWizard,
-        VerificationReportPage1
+        VerificationReportPage1,
+        // The frequency-translation adjust graph and the comfort graph, as 123's curves read them; 063's main graph
+        // shows them as FrequencyAlteration and VerifyComfort.
+        AdjustGraph = FrequencyAlteration,
+        Comfort = VerifyComfort
     }
 }

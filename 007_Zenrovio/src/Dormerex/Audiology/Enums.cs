@@ -421,7 +421,8 @@ namespace Zenrovio.Hia.Audiology
         // Other-version names that 063 uses; no file gives their meaning or values.
         NR = 10,
         SoundFieldThresholds = 11,
-        Standard = 12,
+        // The measured point, as 063's in-situ graph reads it: the same as Normal, which is what measured points get.
+        Standard = Normal,
     }
 
     public enum AudiogramSource

@@ -144,7 +144,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
                         || (HasSeenExperienceManagerDialog
                         || !isPreFitting
                         || IsPediatric
-                        || !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.RelocateExperienceManager)),
+                        || !UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowExperienceManagerAsAdvancedFeature)),
                     HasSeenExperienceManagerDialog
                           ? UITranslator.GetString(InspireStringEnums.InspireStringKeys.TOOMANIOPATIONS)
                           : UITranslator.GetString(InspireStringEnums.InspireStringKeys.MAIN_WINDOW112),

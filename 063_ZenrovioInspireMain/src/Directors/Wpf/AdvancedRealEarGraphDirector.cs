@@ -178,7 +178,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // command is running.
                 bool shouldEnable = _Controller.Model.CurrentSide.IsSideIncluded(side) && !this._AdvancedRealEarCommandInProgress;
                 // The targets' shown/hidden state is left as the user set it.
-                this._BaseDecorators[side].Enable(shouldEnable, leaveShowTargetsStatusUnchanged: true);
+                this._BaseDecorators[side].Enable(shouldEnable, true);
                 }
             }
 
@@ -275,11 +275,11 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             AdvancedRealEarWatermarkDecorator watermarkDecorator = new AdvancedRealEarWatermarkDecorator(graphingData, side, graphControl, _AdvancedRealEarServicesProvider);
             // The small font is used only in the in-measurement container, where the graph has
             // less room.
-            watermarkDecorator.UseSmallFont = this._AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.InMeasurement;
+            watermarkDecorator.UseSmallFont = this._AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.AutoPath;
             decorator.AddDecorator(watermarkDecorator);
             }
 
-            if (this._AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.InMeasurement)
+            if (this._AdvancedRealEarViewModel.AREContainerType == AdvancedRealEarViewModel.AdvancedRealEarContainerType.AutoPath)
                 {
                 // Move the Y-axis text to the far edge to allow space for the middle controls.
             graphControl.YAxis.Label.Alignment = System.Drawing.StringAlignment.Far;

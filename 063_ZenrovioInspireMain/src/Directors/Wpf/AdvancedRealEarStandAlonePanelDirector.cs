@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             // The services provider is exported into the child container so parts composed there
             // resolve IAdvancedRealEarServicesProvider to this same instance.
             AttributedModelServices.ComposeExportedValue<IAdvancedRealEarServicesProvider>(this._Container, this._AdvancedRealEarServicesProvider);
-            AdvancedRealEarViewModel = new AdvancedRealEarViewModel(AdvancedRealEarViewModel.AdvancedRealEarContainerType.Standalone,
+            AdvancedRealEarViewModel = new AdvancedRealEarViewModel(AdvancedRealEarViewModel.AdvancedRealEarContainerType.StandAlone,
                 this._AdvancedRealEarServicesProvider, advancedRealEarStandAloneContextProvider, advancedRealEarStandAloneContextProvider);
 
             HostPanel.DataContext = AdvancedRealEarViewModel;

@@ -201,7 +201,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
             }
 
             // The raw graph view is used while measuring. Hide switches back to the smooth view.
-            GetWpfMainGraphDecorator()?.ShowGraphsBasedOnCurrentViewType(FittingGraphType.Raw);
+            GetWpfMainGraphDecorator()?.ShowGraphsBasedOnCurrentViewType(FittingGraphType.Audiometer);
 
             base.Show();
         }
@@ -297,7 +297,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
             this._rightSideMemoryThatWasActiveUponEnteringAudiometer = 0;
             this._leftSideMemoryThatWasActiveUponEnteringAudiometer = 0;
 
-            ((WPFMainGraphDecorator)this._MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.Smooth);
+            ((WPFMainGraphDecorator)this._MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.Graph);
 
             // Detaches both managers from the graph decorator so the graphs stop using them after
             // the screen closes.

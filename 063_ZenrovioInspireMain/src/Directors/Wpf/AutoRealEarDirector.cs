@@ -172,7 +172,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         /// <summary>
         /// This screen always shows curve or speech graphs, whatever the user has chosen elsewhere.
         /// </summary>
-        public FittingGraphType GetCurrentlyDisplayedGraphType() => FittingGraphType.CurveOrSpeech;
+        public FittingGraphType GetCurrentlyDisplayedGraphType() => FittingGraphType.Graph;
 
         /// <summary>
         /// The Show

@@ -2,6 +2,7 @@
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf {
     using Zenrovio.Inspire.Framework.GlobalResources;
+    using Zenrovio.Hia.Audiology;
     using Zenrovio.Inspire.Framework.MVC;
     using Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions;
     using Zenrovio.Inspire.Main.Dialogs;
@@ -67,6 +68,13 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
             if (e.DoRealEar) {
                 this.Controller.NavigateToView(FittingViewType.FittingScreenRealEar);
             }
+        }
+
+        /// <summary>
+        /// The fitted ears that the DSL options apply to: every supported ear but a CROS transmitter, which amplifies nothing.
+        /// </summary>
+        public static Zenrovio.Hia.Audiology.Side GetDslSupportedSide(FittingModel fittingModel) {
+            return fittingModel.SupportedSide.RemoveSide(fittingModel.CrosTransmitterSide);
         }
 
         public override void Dispose() {

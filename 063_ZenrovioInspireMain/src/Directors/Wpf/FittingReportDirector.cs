@@ -189,7 +189,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         private IGraphImageProvider GetImageProvider()
         {
             // Returns null if the created view does not implement IGraphImageProvider.
-            return AppController.Instance.ViewFactory.CreateFittingView(this.Controller, FittingViewType.FittingReportGraphs) as IGraphImageProvider;
+            return AppController.Instance.ViewFactory.CreateFittingView(this.Controller, FittingViewType.FittingReport) as IGraphImageProvider;
         }
 
         /// <summary>

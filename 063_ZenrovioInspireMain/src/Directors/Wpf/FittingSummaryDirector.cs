@@ -15,6 +15,7 @@ using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.FittingViews.WPF;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using Zenrovio.Inspire.FittingViews.WPF.FittingSummary;
+using MulticurveViewModel = Zenrovio.Inspire.FittingViews.WPF.FittingSummary.MulticurveViewModel;
 using Zenrovio.Inspire.FittingViews.WPF.Memories;
 using Zenrovio.Inspire.GlobalViews.WPF;
 using Zenrovio.Shared.Controls.WPF;

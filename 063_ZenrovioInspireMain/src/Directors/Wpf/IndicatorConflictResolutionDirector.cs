@@ -8,6 +8,7 @@ using Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding;
 using System.Windows;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.GlobalResources;
+using Zenrovio.Inspire.Main.Dialogs;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf
 {
@@ -54,7 +55,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             {
                 // The Viewbox only shrinks the view, uniformly, and never enlarges it past its
                 // natural size.
-                Dialog.Content = new Viewbox()
+                ((Dialogs.WPFFittingDialog)Dialog).Content = new Viewbox()
                 {
                     MaxHeight = 650, /*determined after observing the desired vertical/horizontal combination of stacked group boxes*/
                     Stretch = Stretch.Uniform,

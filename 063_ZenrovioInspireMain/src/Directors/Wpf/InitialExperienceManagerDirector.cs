@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             // subscription to the close event.
             if (!IsShowing)
             {
-                Dialog.Content = _mainPanel;
+                ((Dialogs.WPFFittingDialog)Dialog).Content = _mainPanel;
                 ActivateViewModel();
             }
 

@@ -9,7 +9,6 @@ using Zenrovio.Inspire.FittingViews;
 using Zenrovio.Inspire.Framework.GlobalResources;
 using Zenrovio.Inspire.Controls.General.WPF;
 using Zenrovio.Inspire.Framework.UserPreferences;
-using Zenrovio.Inspire.Main.MemoriesListView;
 using Zenrovio.Inspire.FittingViews.WPF.Memories;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf

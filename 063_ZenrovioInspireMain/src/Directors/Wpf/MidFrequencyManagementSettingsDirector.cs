@@ -42,7 +42,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // visible does not nest a second transaction.
                 GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin(UITranslator.GetString(InspireStringEnums.InspireStringKeys.MidFrequencyManagementSettingsTitle), State.SupportedSide);
 
-                Dialog.Content = new FeedbackCancellerMidFrequencyManagementSettingsControl()
+                ((Dialogs.WPFFittingDialog)Dialog).Content = new FeedbackCancellerMidFrequencyManagementSettingsControl()
                 {
                     DataContext = _viewModel
                 };

@@ -96,7 +96,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             {
                 PUViewModel.IsActive = true;
                 HostPanel.DataContext = PUViewModel;
-                Dialog.Content = HostPanel;
+                ((Dialogs.WPFFittingDialog)Dialog).Content = HostPanel;
                 PUViewModel.CloseCommandExecuted += PUViewModel_CloseCommandExecuted;
             }
 

@@ -65,7 +65,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // set.
                 ActivateViewModel();
                 InitializeDirector();
-                Dialog.Content = HostPanel;
+                ((Dialogs.WPFFittingDialog)Dialog).Content = HostPanel;
 
                 State.FittingDataManager.BinauralInstrumentChanged += FittingDataManager_BinauralInstrumentChanged;
             }

@@ -90,7 +90,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 this.SetToShipSettingsViewModel.IsActive = true;
 
                 this.HostPanel.DataContext = this.SetToShipSettingsViewModel;
-                this.Dialog.Content = this.HostPanel;
+                ((Dialogs.WPFFittingDialog)this.Dialog).Content = this.HostPanel;
             }
             base.Show();
         }

@@ -123,7 +123,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             // at activation (false if activation returned early).
             FittingScreenViewModel.AreSideButtonsVisible = _SavedAreSideButtonsVisible; 
 
-			((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.CompressionFrequencyThresholds);
+			((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.Graph);
 		}
 
         private void CurrentViewModel_SoundPointTypeChanged(object sender, EventArgs e)
@@ -145,11 +145,11 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             // Picks the graph from IsForAmplification, not from the tinnitus flag.
             if (CurrentViewModel.IsForAmplification)
             {
-				((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.CompressionFrequencyThresholds);
+				((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.Graph);
 			}
             else
             {
-				((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.TinnitusForContourTest);
+				((WPFMainGraphDecorator)_MainGraphDecorator).ShowGraphsBasedOnCurrentViewType(FittingGraphType.Tinnitus);
 			}
         }
 

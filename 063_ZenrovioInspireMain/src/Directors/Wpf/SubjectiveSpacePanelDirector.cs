@@ -1102,7 +1102,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 
             foreach (Side side in new SideHelper(Controller.Model.SupportedSide).SingleSideIterator)
             {
-                if (realTimeMode != SubjectiveSpaceRealTimeMode.Calibration)
+                if (realTimeMode != SubjectiveSpaceRealTimeMode.BeforeSpaceStarted)
                 {
                     Controller.CommServices.GetInterface<ITimeConstantsServices>().SetAidToFastTimeConstants(side);
                 }

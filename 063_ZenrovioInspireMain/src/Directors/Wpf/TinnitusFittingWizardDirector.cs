@@ -161,7 +161,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         /// </summary>
         public FittingGraphType GetCurrentlyDisplayedGraphType()
         {
-            return FittingGraphType.TinnitusOutput;
+            return FittingGraphType.TinnitusWizard;
         }
 
         public override void Show()
@@ -179,7 +179,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.QckFitTinnitusSetupGenerateUndoMessage),
                 State.SupportedSide);
 
-            Dialog.Content = View;
+            ((Dialogs.WPFFittingDialog)Dialog).Content = View;
             ViewModel.IsActive = true;
             ViewModel.CloseRequested += ViewModel_CloseRequested;
             // Muting is saved per side here and restored in Hide, so the instruments are audible

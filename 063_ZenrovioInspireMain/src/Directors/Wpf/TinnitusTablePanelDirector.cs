@@ -106,7 +106,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         {
 			WPFMainGraphDecorator mainGraphDecorator = _MainGraphDecorator as WPFMainGraphDecorator;
 			// Tinnitus graphs are chosen before base.Show so the screen opens with them.
-			mainGraphDecorator.ShowGraphsBasedOnCurrentViewType(FittingGraphType.TinnitusForContourTest);          
+			mainGraphDecorator.ShowGraphsBasedOnCurrentViewType(FittingGraphType.Tinnitus);          
 
             base.Show();
 
@@ -120,7 +120,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 			WPFMainGraphDecorator mainGraphDecorator = _MainGraphDecorator as WPFMainGraphDecorator;
 			// Compression graphs are restored before base.Hide so the next screen does not inherit
 			// the tinnitus graphs.
-			mainGraphDecorator.ShowGraphsBasedOnCurrentViewType(FittingGraphType.CompressionFrequencyThresholds);
+			mainGraphDecorator.ShowGraphsBasedOnCurrentViewType(FittingGraphType.Graph);
 			
 
             base.Hide();

@@ -18,6 +18,7 @@ using Zenrovio.Inspire.Main.Dialogs;
 using InspireStringEnums;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.Legacy;
+using DualMonauralVolumeControlViewModel = Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.Legacy.DualMonauralVolumeControlViewModel;
 using Zenrovio.Shared.Controls.WPF;
 
 namespace Zenrovio.Inspire.Main.Directors.Wpf
@@ -107,7 +108,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         {
             if (!IsShowing)
             {
-                Dialog.Content = HostPanel;
+                ((Dialogs.WPFFittingDialog)Dialog).Content = HostPanel;
 
                 // Subscribed only on the first Show, matching the unsubscribe in Hide.
                 State.FittingDataManager.BinauralInstrumentChanged += FittingDataManager_BinauralInstrumentChanged;

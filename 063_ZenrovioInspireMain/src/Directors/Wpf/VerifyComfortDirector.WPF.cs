@@ -17,6 +17,8 @@ using InspireStringEnums;
 using Zenrovio.Shared.Controls.WPF;
 using CustomMessageBoxIcon = Zenrovio.Inspire.Framework.CustomMessageCore.CustomMessageBoxIcon;
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
+using IAudiometerManager = Zenrovio.Inspire.Framework.Communications.IAudiometerManager;
+using VerifyComfortViewModel = Zenrovio.Inspire.FittingViews.WPF.VerifyComfort.VerifyComfortViewModel;
 
 
 

@@ -361,7 +361,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping.CalibrationProcess
 
             //If no skip wait, fire the calibration status changed event to update the balloon
             OnCalibrationStatusChanged(_currentCalibrationProcessVisitor.SideToCalibrate, new CalibrationStatus(_currentCalibrationProcessVisitor.SideToCalibrate,
-                new SpeechMappingCalibrationProgressResult(_currentCalibrationProcessVisitor.SideToCalibrate, (_currentCalibrationProcessVisitor.InitialDelayElapsed ? CalibrationProgressMode.GatheringData : CalibrationProgressMode.Delay), 0, 0, 0, 0, INITIAL_SECONDS_TO_WAIT, _millisecondsElapsed / 1000, PER_SAMPLE_DELAY, _currentCalibrationProcessVisitor.TargetInputLevel, _lastGatheredInputLevelForStatusMessage)));
+                new SpeechMappingCalibrationProgressResult(_currentCalibrationProcessVisitor.SideToCalibrate, (_currentCalibrationProcessVisitor.InitialDelayElapsed ? CalibrationProgressMode.InProgress : CalibrationProgressMode.InitialWait), 0, 0, 0, 0, INITIAL_SECONDS_TO_WAIT, _millisecondsElapsed / 1000, PER_SAMPLE_DELAY, _currentCalibrationProcessVisitor.TargetInputLevel, _lastGatheredInputLevelForStatusMessage)));
 
             //Stop the calibration process and get the results
             if (_currentCalibrationProcessVisitor.EndProcess)

@@ -331,7 +331,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 				// this will happen whenever the user changes the Country
 				// need to reset wireless profile value so that the default into the Model is 
 				// Zero (Use Locale Default)
-				_parent.WirelessTabViewModel.WirelessProfile = RFProfileLocales.FromModel;
+				_parent.WirelessTabViewModel.WirelessProfile = RFProfileLocales.Automatic;
 
 				// if there is only one item in the list, default the TargetAudience to it (was the rule in inspire3)
 				ObservableCollection<TargetAudienceOrLocale> audiences = this.TargetAudiences;

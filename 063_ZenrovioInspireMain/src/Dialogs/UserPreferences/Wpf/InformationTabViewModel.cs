@@ -511,7 +511,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             get
             {
                 return
-                    UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.RenewalCodes);
+                    UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.RenewalCode);
             }
         }
 
@@ -571,15 +571,14 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                 // reason gives an empty message.
                 switch (RenewalCodeManager.Instance.WhyInvalid)
                 { 
-                    case InvalidState.IncorrectLength:
-                    case InvalidState.Decrypt:
+                    case InvalidState.InvalidCode:
                         return String.Format(CultureInfo.InvariantCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.RenewalCodeInvalidRenewalCodeMessage_V1616), ManufacturerInfos.Instance.InspireManufacturerInfo.Manufacturer.ToString());
                                
                     case InvalidState.Expired:
                         return String.Format(CultureInfo.InvariantCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.RenewalCodeExpiredMessageBody_V1617), ManufacturerInfos.Instance.InspireManufacturerInfo.Manufacturer.ToString());
                     
                    
-                    case InvalidState.Valid:
+                    case InvalidState.None:
                         return "";
 
                     default:

@@ -238,7 +238,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                 return OnPersonalLogo;
             }
 
-            if (val == ReportHeaderOptions.UseTextLogo)
+            if (val == ReportHeaderOptions.UseText)
             {
                 return OnTextLogo;
             }
@@ -274,7 +274,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             {
                 return OnManufacturerLogo ? ReportHeaderOptions.UseManufacturerLogo :
                        OnPersonalLogo ? ReportHeaderOptions.UsePersonalLogo :
-                       ReportHeaderOptions.UseTextLogo;
+                       ReportHeaderOptions.UseText;
             }
 
             return System.Windows.Data.Binding.DoNothing;
@@ -671,7 +671,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                     isValid = false;
                 }
             }
-            else if (ReportHeaderSelectedOption == ReportHeaderOptions.UseTextLogo)
+            else if (ReportHeaderSelectedOption == ReportHeaderOptions.UseText)
             {
                 // Lines are trimmed before joining, so whitespace-only lines count as empty. For
                 // example, "  " and three empty lines join to a length of 0 and fail.

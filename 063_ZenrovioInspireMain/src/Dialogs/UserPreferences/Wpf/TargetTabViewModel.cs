@@ -246,7 +246,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             // contents before the second index lookup.
             this.eSTATSelected = this._targetTabFacade.FittingFormulaGreener;
 
-            this.MedtronicSelected = this._targetTabFacade.FittingFormulaMedtronic;
+            this.MedtronicSelected = this._targetTabFacade.FittingFormulaPelvitix;
 
             this.NALNL1Selected = this._targetTabFacade.FittingFormulaNALNL1;
 

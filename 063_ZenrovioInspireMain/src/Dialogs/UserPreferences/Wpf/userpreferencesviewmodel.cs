@@ -40,10 +40,10 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         private UserPreference[] _preferenceChangesRequireFittingModuleClose;
         private UserPreference[] _preferenceChangesOccurOnNextFitting;
 
-        public ICommand RestoreToDefaultsCommand { get; private set; }
-        public ICommand OkCommand { get; private set; }
-        public ICommand CancelCommand { get; private set; }
-        public ICommand ApplyCommand { get; private set; }
+        public System.Windows.Input.ICommand RestoreToDefaultsCommand { get; private set; }
+        public System.Windows.Input.ICommand OkCommand { get; private set; }
+        public System.Windows.Input.ICommand CancelCommand { get; private set; }
+        public System.Windows.Input.ICommand ApplyCommand { get; private set; }
 
         public GeneralTabViewModel GeneralTabViewModel { get; private set; }
         public TargetTabViewModel TargetTabViewModel { get; private set; }
@@ -55,6 +55,24 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         public ConfigurationTabViewModel ConfigurationTabViewModel { get; private set; }
         public List<TabViewModelBase> Tabs { get; private set; }
         #endregion
+
+        /// <summary>
+        /// The preferences dialog's view model, opened on the given tab; it closes the given dialog. No preference is
+        /// known to take effect only on the next fitting or after the fitting module closes, so no such notice is shown.
+        /// </summary>
+        public UserPreferencesViewModel(IWPFDialog wpfDialog, UserPreferenceTab activeTab)
+        {
+            _wpfDialog = wpfDialog;
+            _preferenceChangesRequireFittingModuleClose = new UserPreference[0];
+            _preferenceChangesOccurOnNextFitting = new UserPreference[0];
+            RestoreToDefaultsCommand = new DelegateCommand(ExecuteRestoreToDefaults);
+            OkCommand = new DelegateCommand(ExecuteOK);
+            CancelCommand = new DelegateCommand(ExecuteCancel);
+            ApplyCommand = new DelegateCommand(ExecuteApply);
+            CreateChildTabs();
+            (Tabs.FirstOrDefault(tab => tab.UserPreferenceType == activeTab) ?? Tabs[0]).IsSelected = true;
+            UserPreferencesManagerProxy.Manager.UserPreferenceChanged += new UserPreferencesManager.UserPreferenceChangedEventHandler(Instance_UserPreferenceChanged);
+        }
 
         /// <summary>
         /// Every tab view model is always created, even one left out of Tabs, because other tabs
@@ -87,7 +105,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             if (AppController.Instance.InspireIsInFullMode)
             {
                 Tabs.Add(AudioFilesTabViewModel);
-                if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.REPORTS))
+                if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.Printing))
                 {
                     Tabs.Add(ReportsTabViewModel);
                 }

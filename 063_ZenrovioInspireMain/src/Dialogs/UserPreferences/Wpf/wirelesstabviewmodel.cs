@@ -240,7 +240,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             get
             {
                 string activeWirelessProfileString = string.Empty;
-                if (WirelessProfile == RFProfileLocales.UseDefaultProfile)
+                if (WirelessProfile == RFProfileLocales.Automatic)
                 {
                     string wirelessProfileQueryString = string.Format(CultureInfo.InvariantCulture, "Region = '{0}' AND Country = '{1}'", EscapeFilterValue(_parent.ConfigurationTabViewModel.RegionSelectedValue), EscapeFilterValue(_parent.ConfigurationTabViewModel.CountrySelectedValue));
                     System.Data.DataRow[] activeWirelessProfile = RFProfileConfig.Default.RFProfileDataSet.Tables["Locale"].Select(wirelessProfileQueryString);

@@ -17,10 +17,5 @@ namespace Zenrovio.Hia.Fitting.Reports
         DeviceGuide,
         HearingLossSummary,
         InSituVerification,
-        // Other-version names that 063 uses; no file gives their meaning or values.
-        Audiograms,
-        DataLog,
-        HLS,
-        Verification,
     }
 }

@@ -956,8 +956,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.FittingNavigationAccessories),
                 NavBarItemType.Accessories, mediator.OnItemSelectionChanged, vm)
                 {
-                    ViewType = FittingViewType.Accessories,
-                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.Accessories),
+                    ViewType = FittingViewType.WirelessConfigurationAccessories,
+                    NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.WirelessConfigurationAccessories),
                     ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageAccessories),
                     TrackVisited = true
                 };
@@ -1213,8 +1213,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.DataLogSummaryNavItem),
                  NavBarItemType.DataLoggingSummary, mediator.OnItemSelectionChanged, vm)
             {
-                ViewType = FittingViewType.DataLoggingSummary,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLoggingSummary),
+                ViewType = FittingViewType.WpfDataLogSummary,
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.WpfDataLogSummary),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageDataLogSummaryReview),
                 TrackVisited = true
             });
@@ -1269,7 +1269,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin.Extensions
                 NavBarItemType.DataLogging, mediator.OnItemSelectionChanged, vm)
             {
                 ChildItems = items,
-                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.DataLoggingSummary),
+                NavigateToFunc = NavBarMediator.CreateNavigationCallback((type) => mediator.NavigateToServices.NavigateToFitting(type), FittingViewType.WpfDataLogSummary),
                 ToolTip = UITranslator.GetString(InspireStringEnums.InspireStringKeys.NavigationMessageDataLog),
                 TrackVisited = true
             };

@@ -1,0 +1,17 @@
+// VoiceIndicatorsDownloadView, which no file held: a plain view of its view model, written from its callers (InspireController,
+// the fitting views' voice-indicator prompt).
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.Main.Dialogs.VoiceIndicatorsDownload
+{
+	/// <summary>
+	/// The voice indicator download prompt: the message, progress and OK/cancel of its VoiceIndicatorsDownloadViewModel.
+	/// </summary>
+	public partial class VoiceIndicatorsDownloadView : UserControl
+	{
+		public VoiceIndicatorsDownloadView()
+		{
+			InitializeComponent();
+		}
+	}
+}

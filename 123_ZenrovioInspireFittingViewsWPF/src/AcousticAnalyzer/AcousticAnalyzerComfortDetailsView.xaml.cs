@@ -1,0 +1,19 @@
+// AcousticAnalyzerComfortDetailsView, which no file held: a plain view of its view model, written from its caller in 063.
+using System.ComponentModel.Composition;
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
+{
+	/// <summary>
+	/// The acoustic analyzer's comfort details (AcousticAnalyzerComfortDetailsViewModel is its data context).
+	/// </summary>
+	[Export]
+	[PartCreationPolicy(CreationPolicy.NonShared)]
+	public partial class AcousticAnalyzerComfortDetailsView : UserControl
+	{
+		public AcousticAnalyzerComfortDetailsView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,13 @@
+// Written from its callers (063's DSL options director and AutoPath wizard): the code-behind of the DSL options view.
+namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
+{
+    using System.Windows.Controls;
+
+    public partial class DSLIOOptionsView : UserControl
+    {
+        public DSLIOOptionsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

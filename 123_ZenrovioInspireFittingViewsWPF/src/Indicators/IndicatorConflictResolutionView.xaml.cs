@@ -1,0 +1,16 @@
+// IndicatorConflictResolutionView, which no file held: a plain view of its view model, written from its caller in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
+{
+	/// <summary>
+	/// The indicator conflict dialog (IndicatorConflictResolutionViewModel is its data context).
+	/// </summary>
+	public partial class IndicatorConflictResolutionView : UserControl
+	{
+		public IndicatorConflictResolutionView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// MemoriesView, which no file held: a plain view of its view model, written from its caller in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.FittingViews.WPF.Memories
+{
+	/// <summary>
+	/// The memories screen (MemoriesViewModel is its data context).
+	/// </summary>
+	public partial class MemoriesView : UserControl
+	{
+		public MemoriesView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// ParisBluetoothPairingInstructionsView, which no file held: a plain view of its view model, written from its caller in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.SlotBasedAccessoryViews
+{
+	/// <summary>
+	/// The pairing instructions of a Bluetooth accessory (ParisBluetoothPairingInstructionsViewModel is its data context).
+	/// </summary>
+	public partial class ParisBluetoothPairingInstructionsView : UserControl
+	{
+		public ParisBluetoothPairingInstructionsView()
+		{
+			InitializeComponent();
+		}
+	}
+}

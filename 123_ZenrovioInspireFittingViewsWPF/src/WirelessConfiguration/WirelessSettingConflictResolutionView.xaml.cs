@@ -1,0 +1,16 @@
+// WirelessSettingConflictResolutionView, which no file held: a plain view of its view model, written from its caller in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
+{
+	/// <summary>
+	/// The wireless setting conflict dialog (WirelessSettingConflictResolutionViewModel is its data context).
+	/// </summary>
+	public partial class WirelessSettingConflictResolutionView : UserControl
+	{
+		public WirelessSettingConflictResolutionView()
+		{
+			InitializeComponent();
+		}
+	}
+}

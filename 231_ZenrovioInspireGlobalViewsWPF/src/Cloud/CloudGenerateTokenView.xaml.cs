@@ -1,0 +1,16 @@
+// CloudGenerateTokenView, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.Cloud
+{
+	/// <summary>
+	/// The remote programming code: its client option, the generated code and errors, and the generate and close buttons (CloudGenerateTokenViewModel).
+	/// </summary>
+	public partial class CloudGenerateTokenView : UserControl
+	{
+		public CloudGenerateTokenView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// AboutView, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
+{
+	/// <summary>
+	/// The About box: the versions, target audience, locale, addresses and copyright of its AboutViewModel, and its close button.
+	/// </summary>
+	public partial class AboutView : UserControl
+	{
+		public AboutView()
+		{
+			InitializeComponent();
+		}
+	}
+}

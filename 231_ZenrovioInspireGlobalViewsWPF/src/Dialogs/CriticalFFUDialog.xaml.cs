@@ -1,0 +1,16 @@
+// CriticalFFUDialog, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
+{
+	/// <summary>
+	/// The critical firmware update notice: the message and buttons of its WPFMessageBoxViewModel.
+	/// </summary>
+	public partial class CriticalFFUDialog : UserControl
+	{
+		public CriticalFFUDialog()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// CrosDisconnectedModeView, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
+{
+	/// <summary>
+	/// The CROS disconnected-mode notice with its reconnect and exit-session buttons (CrosDisconnectedModeViewModel).
+	/// </summary>
+	public partial class CrosDisconnectedModeView : UserControl
+	{
+		public CrosDisconnectedModeView()
+		{
+			InitializeComponent();
+		}
+	}
+}

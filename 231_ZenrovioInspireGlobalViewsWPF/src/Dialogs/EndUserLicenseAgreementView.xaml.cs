@@ -1,0 +1,16 @@
+// EndUserLicenseAgreementView, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
+{
+	/// <summary>
+	/// The licence agreement's text with its print and close buttons (EndUserLicenseAgreementViewModel).
+	/// </summary>
+	public partial class EndUserLicenseAgreementView : UserControl
+	{
+		public EndUserLicenseAgreementView()
+		{
+			InitializeComponent();
+		}
+	}
+}

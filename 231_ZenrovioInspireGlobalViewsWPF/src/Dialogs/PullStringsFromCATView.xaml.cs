@@ -1,0 +1,16 @@
+// PullStringsFromCATView, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
+{
+	/// <summary>
+	/// The strings pulled from the translation system, filtered by the search text (PullStringsFromCATViewModel).
+	/// </summary>
+	public partial class PullStringsFromCATView : UserControl
+	{
+		public PullStringsFromCATView()
+		{
+			InitializeComponent();
+		}
+	}
+}

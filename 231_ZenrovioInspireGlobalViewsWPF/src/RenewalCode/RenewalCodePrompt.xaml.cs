@@ -1,0 +1,16 @@
+// RenewalCodePrompt, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.RenewalCode
+{
+	/// <summary>
+	/// The renewal-code prompt: instructions, remaining days, account, code, error and OK/cancel of its RenewalCodePromptViewModel.
+	/// </summary>
+	public partial class RenewalCodePrompt : UserControl
+	{
+		public RenewalCodePrompt()
+		{
+			InitializeComponent();
+		}
+	}
+}

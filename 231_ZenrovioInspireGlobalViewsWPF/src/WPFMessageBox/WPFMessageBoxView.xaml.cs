@@ -1,0 +1,16 @@
+// WPFMessageBoxView, which no file held: a plain view of its view model, written from its callers in 063.
+using System.Windows.Controls;
+
+namespace Zenrovio.Inspire.GlobalViews.WPF.WPFMessageBox
+{
+	/// <summary>
+	/// The message, icon and buttons of a WPFMessageBoxViewModel; a button sets the view model's Result and asks to close.
+	/// </summary>
+	public partial class WPFMessageBoxView : UserControl
+	{
+		public WPFMessageBoxView()
+		{
+			InitializeComponent();
+		}
+	}
+}

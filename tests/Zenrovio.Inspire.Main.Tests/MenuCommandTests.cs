@@ -1,0 +1,95 @@
+using Xunit;
+using Zenrovio.Inspire.Framework.GlobalResources;
+
+namespace Zenrovio.Inspire.Main.Tests
+{
+    // Issue 11's jobs for 063's menu: each MenuItem_* command is reached through CommandManager by its menu ID, which loads
+    // the command on first use and asks it for its text and states; a click runs the command's handler only while it is
+    // enabled. These commands need no open session.
+    public class MenuCommandTests
+    {
+        private const int Close = 1, PreferencesGeneral = 32801, PreferencesTarget = 32802, PreferencesInformation = 32805,
+            PreferencesConfiguration = 32899, Communications = 32808, Help = 32823, About = 32826, EmailSupport = 32849,
+            Separator = 32853, EmailSupportSeparator = 32870, AboutDSLv5 = 32874, LiveStyleGuide = 32889, ShowTranslations = 32891,
+            RecognisedWithoutCommand = 32803, Unknown = 12345;
+
+        private static (string Text, int Enabled, int Checked, int Radio, int Removed) Status(int id)
+        {
+            string text = null;
+            int enabled = -1, check = -1, radio = -1, removed = -1;
+            CommandManager.CommandStatus(id, ref text, ref enabled, ref check, ref radio, ref removed);
+            return (text, enabled, check, radio, removed);
+        }
+
+        [Theory]
+        [InlineData(Close)]
+        [InlineData(Communications)]
+        [InlineData(Help)]
+        [InlineData(About)]
+        [InlineData(EmailSupport)]
+        public void AlwaysAvailableCommandsAreLoadedWithTheirTextAndEnabled(int id)
+        {
+            var status = Status(id);
+
+            Assert.False(string.IsNullOrEmpty(status.Text));
+            Assert.Equal((int)CommandIDEnabled.Enabled, status.Enabled);
+            Assert.Equal((int)CommandIDChecked.UnChecked, status.Checked);
+            Assert.Equal((int)CommandIDRemoved.NotRemoved, status.Removed);
+            Assert.True(CommandManager.CommandExists(id));
+        }
+
+        [Fact]
+        public void SeparatorsDrawAsADash()
+        {
+            Assert.Equal("-", Status(Separator).Text);
+            Assert.Equal("-", Status(EmailSupportSeparator).Text);
+        }
+
+        [Theory]
+        [InlineData(RecognisedWithoutCommand)]
+        [InlineData(Unknown)]
+        public void AnIdWithoutACommandKeepsTheDefaults(int id)
+        {
+            var status = Status(id);
+
+            Assert.Equal(string.Empty, status.Text);
+            Assert.Equal((int)CommandIDEnabled.Enabled, status.Enabled);
+            Assert.Equal((int)CommandIDRemoved.NotRemoved, status.Removed);
+            Assert.False(CommandManager.CommandExists(id));
+        }
+
+        // The preferences items stay disabled until the application enables them once it is up; while disabled, a click
+        // does not run the handler (which would open the preferences dialog).
+        [Fact]
+        public void PreferencesAreDisabledUntilTheApplicationEnablesThem()
+        {
+            int[] preferences = { PreferencesGeneral, PreferencesTarget, PreferencesInformation, PreferencesConfiguration };
+            foreach (int id in preferences)
+            {
+                Assert.Equal((int)CommandIDEnabled.Disabled, Status(id).Enabled);
+            }
+
+            CommandManager.ExecuteCommand(PreferencesGeneral);
+
+            MenuItem_Preferences.SetPreferencesToEnabled();
+            foreach (int id in preferences)
+            {
+                Assert.Equal((int)CommandIDEnabled.Enabled, Status(id).Enabled);
+            }
+        }
+
+        [Fact]
+        public void DeveloperItemsAppearOnlyWhenTheirSettingIsExactlyTrue()
+        {
+            Assert.Equal((int)CommandIDRemoved.NotRemoved, Status(LiveStyleGuide).Removed);
+            Assert.Equal((int)CommandIDRemoved.Removed, Status(ShowTranslations).Removed);
+        }
+
+        [Fact]
+        public void TheDSLv5AboutBoxIsOnlyInTheSimpleInterface()
+        {
+            Assert.False(UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.SimpleUI));
+            Assert.Equal((int)CommandIDRemoved.Removed, Status(AboutDSLv5).Removed);
+        }
+    }
+}
