@@ -44,8 +44,20 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
             SynchronizationContext.SetSynchronizationContext(testContext);
         }
 
-        int IndexOfAnnounced() =>
-            Array.FindIndex(remoteControl.DiscoveredRemotes.ToArray(), remote => remote != null && remote.ServiceName == profile.InstanceName.ToString());
+        int IndexOfAnnounced()
+        {
+            while (true)
+            {
+                try
+                {
+                    return Array.FindIndex(remoteControl.DiscoveredRemotes.ToArray(), remote => remote != null && remote.ServiceName == profile.InstanceName.ToString());
+                }
+                catch (ArgumentException)
+                {
+                    // The browse's callback thread changed the list while it was copied: read it again.
+                }
+            }
+        }
 
         [Fact]
         public void ChoosingTheAnnouncedRemoteConnectsToItsPortAndSendsTheCodesFlagged()
