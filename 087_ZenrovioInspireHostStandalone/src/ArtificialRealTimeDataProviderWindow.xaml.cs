@@ -134,7 +134,7 @@ namespace Zenrovio.Inspire.Host.Standalone
 
         public bool IsInstrumentSourceValidForRealTime(FittingInstrument fittingInstrument)
         {
-            return fittingInstrument.Source != FittingSource.None;
+            return fittingInstrument.Source != FittingInstrumentSource.Unknown;
         }
 
         public bool CanGetRTDFrom(FittingInstrument fittingInstrument)

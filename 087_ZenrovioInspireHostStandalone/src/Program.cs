@@ -655,7 +655,7 @@ namespace Zenrovio.Inspire.Host.Standalone
             _startupActions.Add(new Tuple<string, FittingViewType>("Multiflex Tinnitus", FittingViewType.Tinnitus));
             _startupActions.Add(new Tuple<string, FittingViewType>("Memories", FittingViewType.Memories));
             _startupActions.Add(new Tuple<string, FittingViewType>("Indicators", FittingViewType.Indicators));
-            _startupActions.Add(new Tuple<string, FittingViewType>("Accessories", FittingViewType.Accessories));
+            _startupActions.Add(new Tuple<string, FittingViewType>("Accessories", FittingViewType.WirelessConfigurationAccessories));
             _startupActions.Add(new Tuple<string, FittingViewType>("Fitting Summary", FittingViewType.FittingSummary));
             _startupActions.Add(new Tuple<string, FittingViewType>("Data Log", FittingViewType.DataLogSummary));
             _startupActions.Add(new Tuple<string, FittingViewType>("Hearing Aid Test", FittingViewType.HearingAidTest));

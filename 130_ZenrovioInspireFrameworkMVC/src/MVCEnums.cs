@@ -892,7 +892,6 @@ namespace Zenrovio.Inspire.Framework.MVC
         AFIBugDialog = 130,
         AFIInitializeDialog = 131,
         AFIInitialize_Intro = 132,
-        Accessories = 133,
         AcousticOptionsHighPower = 134,
         ActiveFeedbackIntercept = 135,
         ActivityLevels = 136,
