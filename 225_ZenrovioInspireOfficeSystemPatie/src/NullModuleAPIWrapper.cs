@@ -11,7 +11,6 @@ using Zenrovio.Inspire.Framework.MVC;
 using System.Reflection;
 using Zenrovio.Framework;
 using Zenrovio.Inspire.Main;
-using Zenrovio.InspireSupport;
 
 using Common = Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
 using PbAPI = Zenrovio.Inspire.OfficeSystem.PatientBase.Common;

@@ -5,6 +5,7 @@ using System.Linq;
 using Xunit;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
+using Zenrovio.Inspire.OfficeSystem.PatientBase.Tests;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
@@ -15,6 +16,11 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
     /// </summary>
     public class PatientListTests
     {
+        static PatientListTests()
+        {
+            PatientBaseSettingsFile.Ensure();
+        }
+
         // Nothing listens on port 1 of this machine, so every connection is refused at once.
         private const string Unreachable = "Server=127.0.0.1,1;Database=PatientBase;User ID=pb;Password=secret;Connect Timeout=2";
 
