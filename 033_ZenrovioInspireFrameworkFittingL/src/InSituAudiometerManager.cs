@@ -24,9 +24,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             BelowRange = 0x2,
             RightOfRange = 0x4,
             LeftOfRange = 0x8,
-            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
-            InAudible = 0x10,
-            NotAudibleFromTone = 0x20,
             // Other-version names that 063 uses; no file gives their meaning or values.
             OutsideMosle = 64,
             OutsidePeakClipping = 128,

@@ -814,7 +814,6 @@ namespace Zenrovio.Hia.Audiology.Definition
         UserControl_Rotary_Volume_AnyDigital = 121,
         // Members of another version of the program that the best fit (148) names.
         CapacitiveGestureControl = 122,
-        HighPower = 123,
         MCHearMemoryConfiguration = 124,
         MPowerMemoryConfiguration = 125,
         NoiseAndPSAP = 126,

@@ -11,8 +11,5 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
         CaptureOverTime = 2,
         // Named by the fitting views (123) of another version of the program; no file gives their numbers.
         Real = 3,
-        // Other-version names that 063 uses; no file gives their meaning or values.
-        Composite = 4,
-        SpeechMapping = 5,
     }
 }
