@@ -11,7 +11,8 @@ namespace Zenrovio.Hia.Audiology.Communications
         // Other-version names that 063 uses; no file gives their meaning or values.
         CommunicationFailure = 3,
         FindIdNotSupported = 4,
-        RemoteProgrammer = 5,
+        // A remote programmer's failure, which the communications agent reports as Remote.
+        RemoteProgrammer = Remote,
         // Named by the global views (231) of another version of the program; no file gives their numbers.
         SocketFailureDetected = 6,
     }

@@ -20,11 +20,12 @@ namespace Zenrovio.Hia.Audiology.Communications
         IncompatibleClientVersion,
         BadPassword,
         HostDisconnected,
-        // Other-version names that 063 uses; no file gives their meaning or values.
-        AccessIsForbidden = 1,
-        DeviceUnsupported = 2,
-        PackageNotAvailable = 3,
-        ProgrammerBeingUsed = 4,
+        // Other-version names that 063 uses; no file gives their meaning or values, so they are numbered after every other member.
+        AccessIsForbidden = 20,
+        DeviceUnsupported = 21,
+        PackageNotAvailable = 22,
+        // The programmer's session is held by another user: the remote admin channel reports it as ProgrammerInUse.
+        ProgrammerBeingUsed = ProgrammerInUse,
         // Named by the global views (231) of another version of the program; no file gives their numbers.
         BlockedIP = 15,
         SchedulerNotSynchronised = 16,

@@ -878,7 +878,7 @@ namespace Zenrovio.Inspire.Main
 
         public bool IsFittingInstrumentSourceLive(Side side)
         {
-            return AppController.Instance.SessionController.FittingController.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.LiveInstrument;
+            return AppController.Instance.SessionController.FittingController.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.Live;
         }
 
         public NavigateViewType GetReturnNavigateViewType()

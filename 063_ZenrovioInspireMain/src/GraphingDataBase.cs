@@ -552,7 +552,7 @@ namespace Zenrovio.Inspire.Main
         {
             get
             {
-                return AssociatedContext.ContextInitializeCondition == FittingInstrumentSource.LiveInstrument;
+                return AssociatedContext.ContextInitializeCondition == FittingInstrumentSource.Live;
             }
         }
 

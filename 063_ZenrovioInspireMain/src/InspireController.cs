@@ -1054,7 +1054,7 @@ namespace Zenrovio.Inspire.Main
 		public override bool PromptToLaunchAutoPathForNewPediatricGroup(PediatricGroup officeSystemGroup)
 		{
 			string questionText;
-			if (officeSystemGroup == PediatricGroup.ShowAdultview)
+			if (officeSystemGroup == PediatricGroup.Adult)
 			{
 				questionText = UITranslator.GetString(InspireStringKeys.PediatricPrompts_AdultTestPrompt);
 			}

@@ -2144,7 +2144,7 @@ namespace Zenrovio.Inspire.Main
             IAudiologyInstrument instrument = Model.GetHostInstrument(side);
 
             //we need to check that the user is trying to upload from the same instrument, not a different instrument
-            if (readCompleteInstrument != null && instrument != null && readCompleteInstrument.HasSameHybridId(instrument) && Model.FittingDataManager.GetInstrument(side).CanCommunicateWithLiveInstrument && intializeCondition == FittingInstrumentSource.LiveInstrument)
+            if (readCompleteInstrument != null && instrument != null && readCompleteInstrument.HasSameHybridId(instrument) && Model.FittingDataManager.GetInstrument(side).CanCommunicateWithLiveInstrument && intializeCondition == FittingInstrumentSource.Live)
             {
                 RefreshReadCompleteState(side);
                 Model.FittingDataManager.TrackFittingSessionStart();

@@ -85,13 +85,26 @@ namespace Zenrovio.Inspire.Main
          return new FittingReportGraphView((InspireFittingController)fittingController);
       }
 
-      // The names appended to 130's enum for 063 (another version's) are numbered past 130's own dialogs; these are FittingDirectorView's.
-      private static readonly FittingViewType[] AppendedDirectorViewTypes =
+      // The view types that FittingDialogView builds a dialog for (130's own after DialogPlaceHolder and other-version names appended
+      // past them); any other type, a 130 dialog that 063 has no dialog for included, is FittingDirectorView's (its screen, else quick fit).
+      private static readonly FittingViewType[] DialogViewTypes =
       {
-         FittingViewType.AdvancedTKCR, FittingViewType.RealTimeAdaptiveFeatures, FittingViewType.DataLoggingEnvironmentMusic,
-         FittingViewType.DataLoggingEnvironmentActive, FittingViewType.DataLoggingEnvironmentOverall, FittingViewType.UserControls_Sounds,
-         FittingViewType.UserControls_BoostLearning, FittingViewType.UserControls_FindMySetting, FittingViewType.RealTimeData,
-         FittingViewType.HearingAidTest
+         FittingViewType.AFI_Corruption, FittingViewType.FeatureSensitivity, FittingViewType.FeedbackCancellation,
+         FittingViewType.RealEarMeasurement, FittingViewType.XPhysiologicMeasures, FittingViewType.SpeechMapping,
+         FittingViewType.ReceiverUpdate, FittingViewType.InitialExperienceManager, FittingViewType.SelfDiagnosis,
+         FittingViewType.UserControlSettings, FittingViewType.PerformanceUpdate, FittingViewType.SetToShipSettings,
+         FittingViewType.SoundEnhancementDetails, FittingViewType.AcousticAnalyzerMusicDetails,
+         FittingViewType.AcousticAnalyzerComfortDetails, FittingViewType.AcousticAnalyzerDirectionalityDetails,
+         FittingViewType.AutoRealEarMeasurement, FittingViewType.DSLIOOptions, FittingViewType.AcousticOptions, FittingViewType.DAISettings,
+         FittingViewType.DeviceAccessSettings, FittingViewType.ExperienceManager, FittingViewType.ReceiverChange,
+         FittingViewType.ReceiverChangeDLTD, FittingViewType.AdvancedRealEarStandAlonePanel, FittingViewType.SwapFit,
+         FittingViewType.HearingAidLockCode, FittingViewType.AcousticOptionsHighPower, FittingViewType.WirelessSettingConflictResolution,
+         FittingViewType.IndicatorConflictResolution, FittingViewType.FittingFormulaConflictResolution,
+         FittingViewType.FittingSummaryComments, FittingViewType.BluetoothCompanionImplantSettings, FittingViewType.BluetoothPhoneAdapter,
+         FittingViewType.IroBluetoothPairing, FittingViewType.ConnexxtorPairing, FittingViewType.ReceiverChangeHighPower,
+         FittingViewType.TinnitusFittingWizard, FittingViewType.MidNeckLoopSettings, FittingViewType.MidFrequencyManagementSettings,
+         FittingViewType.AutoFit, FittingViewType.AutoHW, FittingViewType.AutoChild, FittingViewType.AutoInfant, FittingViewType.UpdatePerf,
+         FittingViewType.UpdatePerfChild, FittingViewType.NoiseMgr, FittingViewType.FitSoundSpace
       };
 
       /// <summary>
@@ -103,7 +116,7 @@ namespace Zenrovio.Inspire.Main
       {
          // Relies on enum order: every dialog type must be declared after DialogPlaceHolder, and
          // DialogPlaceHolder itself counts as a director.
-         return (int)viewType > (int)FittingViewType.DialogPlaceHolder && Array.IndexOf(AppendedDirectorViewTypes, viewType) < 0;
+         return (int)viewType > (int)FittingViewType.DialogPlaceHolder && Array.IndexOf(DialogViewTypes, viewType) >= 0;
       }
 
       public ICounselingToolsView CreateCounselingToolsView(CounselingToolsController controller, CounselingToolsViewType viewType)

@@ -152,7 +152,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             ConnectedInstrument connectedInstrument = _commServices.GetCommMgr().GetInstrument(side);
             // we only get memory types based on what blocks were read unless the InLiveDisconnected setting / feature is allowing discontinued devices to be connected
             // if blocks were not read, make sure that we still populate the memory type list
-            if (this._Fitting.GetContextInitializeCondition(side) == FittingInstrumentSource.Connected &&
+            if (this._Fitting.GetContextInitializeCondition(side) == FittingInstrumentSource.Live &&
                 !connectedInstrument.InLiveDisconnectedMode &&
                 connectedInstrument.BlocksRead != null &&
                 connectedInstrument.BlocksRead.ContentFlags.Cast<bool>().Any(bit => bit) &&

@@ -10,10 +10,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         TwoCCGain,
         RealEarResponse,
         SimulatedInsertionGain,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
-        REAR_LOF = 4,
-        REAR_LTASS = 5,
-        RETSPL_LOF = 6,
-        RETSPL_LTASS = 7
+        // 033's names for the stored choices: REAR is the real-ear coupler, RETSPL the 2cc one; LOF is the
+        // output view (as its real-ear response), LTASS the gain view.
+        REAR_LOF = RealEarResponse,
+        REAR_LTASS = SimulatedInsertionGain,
+        RETSPL_LOF = TwoCCOutput,
+        RETSPL_LTASS = TwoCCGain
     }
 }

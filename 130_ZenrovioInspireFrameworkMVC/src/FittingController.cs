@@ -451,7 +451,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             {
                 FittingInstrument fittingInstrument = Model.FittingDataManager.GetInstrument(side);
                 if (CommServices.GetSideInterface<ISideConnectionStatusServices>(side).InstrumentIsConnected &&
-                    fittingInstrument.Source == FittingInstrumentSource.Connected)
+                    fittingInstrument.Source == FittingInstrumentSource.Live)
                 {
                     if (fittingInstrument.ReadCompleteState.IsReadCompletelyFinished == false)
                     {
@@ -746,8 +746,8 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             Model.BindToConnectedInstrument(fittingCondition);
             OnInstrumentBound(fittingCondition);
-            if (Model.RightFittingInstrument.Source == FittingInstrumentSource.Connected &&
-                Model.LeftFittingInstrument.Source == FittingInstrumentSource.Connected)
+            if (Model.RightFittingInstrument.Source == FittingInstrumentSource.Live &&
+                Model.LeftFittingInstrument.Source == FittingInstrumentSource.Live)
             {
                 // Pairing properties are set only when both sides are connected instruments.
                 WirelessPairingConflictMediator.SetInstrumentProperties(Model.RightFittingInstrument.Instrument, Model.LeftFittingInstrument.Instrument);
@@ -770,7 +770,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         public IEnumerable<FittingInstrument> GetInstrumentsWithPendingChangesToWrite()
         {
             FittingInstrument[] allFittingInstruments = { Model.LeftFittingInstrument, Model.RightFittingInstrument };
-            return allFittingInstruments.Where(fi => fi.Source == FittingInstrumentSource.Connected && fi.SideCommServices.GetInterface<ISideConnectionStatusServices>().HasPendingChangesToWrite);
+            return allFittingInstruments.Where(fi => fi.Source == FittingInstrumentSource.Live && fi.SideCommServices.GetInterface<ISideConnectionStatusServices>().HasPendingChangesToWrite);
         }
 
         internal void RunSavePromptsForDisconnectedInstruments()

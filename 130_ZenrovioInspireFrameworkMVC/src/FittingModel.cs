@@ -67,14 +67,14 @@ namespace Zenrovio.Inspire.Framework.MVC
       return FittingInstrumentSource.NotConnected;
     }
     /// <summary>
-    /// Either side being FittingInstrumentSource.Fitting makes this property return true
+    /// Either side being FittingInstrumentSource.Live makes this property return true
     /// </summary>
     public bool IsThereALiveFitting
     {
       get
       {
-        return (GetContextInitializeCondition(Zenrovio.Hia.Audiology.Side.Right) == FittingInstrumentSource.Fitting ||
-                GetContextInitializeCondition(Zenrovio.Hia.Audiology.Side.Left) == FittingInstrumentSource.Fitting);
+        return (GetContextInitializeCondition(Zenrovio.Hia.Audiology.Side.Right) == FittingInstrumentSource.Live ||
+                GetContextInitializeCondition(Zenrovio.Hia.Audiology.Side.Left) == FittingInstrumentSource.Live);
       }
     }
     public bool IsT2RemoteProgrammingEnabled
@@ -228,7 +228,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       var side = (Zenrovio.Hia.Audiology.Side) sender;
       var fittingInstrument = FittingDataManager.GetInstrument(side);
 
-      if (fittingInstrument.Source != FittingLogicCore.FittingInstrumentSource.Fitting)
+      if (fittingInstrument.Source != FittingLogicCore.FittingInstrumentSource.Live)
         return;
 
       _PendingEventTransactionsFromApplyReadTransaction.SetValue(side, fittingInstrument.CreateEventTransaction());
@@ -398,7 +398,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
       // A simulated or cloud instrument counts as read-complete once it exists. Only live
       // instruments are checked with the predicate.
-      if (fittingInstrument.Source == FittingInstrumentSource.Fitting &&
+      if (fittingInstrument.Source == FittingInstrumentSource.Live &&
           (isReadCompleteStateReady(fittingInstrument.ReadCompleteState) == false))
       {
         return false;
@@ -416,7 +416,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       FittingInstrument fittingInstrument = FittingDataManager.GetInstrument(side);
 
       if (fittingInstrument.Instrument != null)
-        return fittingInstrument.Source != FittingInstrumentSource.Fitting;
+        return fittingInstrument.Source != FittingInstrumentSource.Live;
       // Throws instead of guessing when the side has no instrument.
       throw new Exception("Cannot check side simulation for null instrument");
     }
@@ -914,7 +914,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         foreach (var side in new[] { Hia.Audiology.Side.Right, Hia.Audiology.Side.Left })
         {
           var fittingInstrument = FittingDataManager.GetInstrument(side);
-          if (fittingInstrument.Source == FittingInstrumentSource.Simulation)
+          if (fittingInstrument.Source == FittingInstrumentSource.ChosenFromSimulation)
           {
             fittingInstrument.BestFitter.BestFitInitialize();
           }

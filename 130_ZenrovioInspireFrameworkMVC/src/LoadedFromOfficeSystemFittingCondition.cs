@@ -228,7 +228,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// <returns>A value from the FittingInstrumentSource enumeration.</returns>
         public override FittingInstrumentSource GetContextInitializeCondition(Side side)
         {
-            return FittingInstrumentSource.OfficeSystem;
+            return FittingInstrumentSource.LoadedFromOfficeSystem;
         }
 
 
@@ -313,7 +313,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
         public override FittingInstrumentSource GetContextInitializeCondition(Side side)
         {
-            return FittingInstrumentSource.SessionLive;
+            return FittingInstrumentSource.Live;
         }
 
 

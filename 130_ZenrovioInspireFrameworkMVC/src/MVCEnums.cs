@@ -393,7 +393,9 @@ namespace Zenrovio.Inspire.Framework.MVC
         CounselMeMode = 80,
         CustomListeningTest = 81,
         DataLogCompressed = 82,
-        DataLogging = 83,
+        // 063's and 231's names for features above: the data log, the gain and output views, the multicurve
+        // view, the input-stimulus curves and loudness verification.
+        DataLogging = DataLog,
         DataLogging_Print = 84,
         DataLogging_SaveAs = 85,
         DataloggingSummary = 86,
@@ -413,8 +415,8 @@ namespace Zenrovio.Inspire.Framework.MVC
         FineTuning = 101,
         FittingFeature = 102,
         FittingFormula = 103,
-        FrequencyGain = 104,
-        FrequencyOutput = 105,
+        FrequencyGain = GainView,
+        FrequencyOutput = OutputView,
         FrequencyScaling = 106,
         GlobalGain = 107,
         GraphButton = 108,
@@ -444,7 +446,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         Modifiers = 132,
         ModifyDefaultFittingList = 133,
         MultiSidedFrequencyPanel = 134,
-        Multicurve = 135,
+        Multicurve = MultiCurveView,
         Mute = 136,
         NewFormatHearingAidUsage = 137,
         NfbAtrFrequencySliders = 138,
@@ -478,7 +480,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         ShowHideAutofit = 167,
         ShowHideMemorySelect = 168,
         ShowHideVolumeSelect = 169,
-        ShowInputStimulus = 170,
+        ShowInputStimulus = ShowInputStimulusCurves,
         SimpleAdjust = 171,
         SoundDirection = 172,
         SoundPath = 173,
@@ -502,7 +504,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         UnHide = 193,
         UndoButton = 194,
         Verifit = 195,
-        VerifyComfort = 196,
+        VerifyComfort = VerifyLoudness,
         VolumeControlTest = 197,
         VolumeOffset = 198,
         Wireless = 199,
@@ -1640,10 +1642,10 @@ namespace Zenrovio.Inspire.Framework.MVC
         OK,
         Cancel,
         CreateNewSelection,
-        // Other-version names that 063 uses; no file gives their meaning or values.
-        AddNewButton,
-        CancelButton,
-        OKButton,
+        // 063's names for the prompt's buttons, which the selection controller takes as the members above.
+        AddNewButton = CreateNewSelection,
+        CancelButton = Cancel,
+        OKButton = OK,
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             // Calls a virtual method from the base constructor, so derived overrides run before
             // their own constructor bodies and must not rely on their own fields.
-            _AudiologyInstrument.IsCloudFitting = GetContextInitializeCondition(_Side) == FittingInstrumentSource.OrderFileCloud;
+            _AudiologyInstrument.IsCloudFitting = GetContextInitializeCondition(_Side) == FittingInstrumentSource.Cloud;
         }
 
         public override IAudiologyInstrument GetAudiologyInstrument(Side side)

@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
         public override FittingInstrumentSource GetContextInitializeCondition(Side side)
         {
-            return FittingInstrumentSource.NewLive;
+            return FittingInstrumentSource.Live;
         }
 
         public override FittingFormula GetFittingFormula(Side side)

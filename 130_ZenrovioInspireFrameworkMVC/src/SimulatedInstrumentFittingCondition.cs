@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         {
             // The instrument always comes from the provider, never from a connected aid, whatever
             // side is asked for.
-            return FittingInstrumentSource.Provider;
+            return FittingInstrumentSource.ChosenFromSimulation;
         }
 
         /// <summary>

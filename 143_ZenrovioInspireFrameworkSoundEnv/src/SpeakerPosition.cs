@@ -13,15 +13,17 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         FrontLeft,
         StereoRight,
         StereoLeft,
-        // Other-version names that 063 uses; no file gives their meaning or values.
-        Front = 1,
-        LeftCenter = 2,
-        Side = 3,
-        TrueLeftFront = 4,
-        TrueLeftRear = 5,
-        TrueRightCenter = 6,
-        TrueRightFront = 7,
-        TrueRightFrontCenter = 8,
-        TrueRightRear = 9,
+        // Other-version names that 063 uses. The calibration rings' speakers are the dialog's (stereo: the front
+        // pair; 5.1: center, front and rear pairs), and Front is the center speaker that speech mapping plays;
+        // no file gives the meaning of LeftCenter, Side and TrueRightCenter, so they are numbered after every other member.
+        Front = Center,
+        LeftCenter = 8,
+        Side = 9,
+        TrueLeftFront = FrontLeft,
+        TrueLeftRear = RearLeft,
+        TrueRightCenter = 10,
+        TrueRightFront = FrontRight,
+        TrueRightFrontCenter = Center,
+        TrueRightRear = RearRight,
     }
 }

@@ -9,12 +9,13 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         NoSpeaker,
         DesktopStereoSpeakers = 2,
         FiveOneSurroundSpeakers = 6,
-        // Other-version names that 063 uses; no file gives their meaning or values.
-        FiveOne = 7,
-        NoSpeakers = 8,
+        // Other-version names that 063 uses for the speaker count that the sound card reports (FiveOne and
+        // SixSpeaker are 5.1, Stereo and TwoSpeaker the desktop pair); no file gives None's meaning.
+        FiveOne = FiveOneSurroundSpeakers,
+        NoSpeakers = NoSpeaker,
         None = 9,
-        SixSpeaker = 10,
-        Stereo = 11,
-        TwoSpeaker = 12,
+        SixSpeaker = FiveOneSurroundSpeakers,
+        Stereo = DesktopStereoSpeakers,
+        TwoSpeaker = DesktopStereoSpeakers,
     }
 }

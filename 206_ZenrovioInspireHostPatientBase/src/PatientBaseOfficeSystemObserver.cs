@@ -525,12 +525,12 @@ namespace Zenrovio.Inspire.Host.PatientBase
 				// reports the exit attempt, not a successful save.
 				Dispatcher.Invoke(DispatcherPriority.Normal, (System.Action)(() =>
 				{
-					saveDialogResult = AppController.Instance.AttemptExitSession();
+					saveDialogResult = AppController.Instance.AttemptExitSession(true, true);
 				}));
 			}
 			else
 			{
-				saveDialogResult = AppController.Instance.AttemptExitSession();
+				saveDialogResult = AppController.Instance.AttemptExitSession(true, true);
 			}
 
 			if (!string.IsNullOrEmpty(promptOverride))

@@ -993,7 +993,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         AREMeasurement = 1005,
         AccessorySlots = 1006,
         Acoustic = 1007,
-        AcousticOptions = 1008,
+        // The product feature of acoustic options, as 033 asks for them.
+        AcousticOptions = DeviceHasAcousticOptionsWithVent,
         AcousticOptionsDeviceTipType = 1009,
         AcousticPlumbingPrepareForPendingChange = 1010,
         AdaptiveFeatures = 1011,
@@ -1013,7 +1014,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         CrosBrg = 1025,
         CrosBrgNfmi = 1026,
         CustomHybridCircuitFeedbackCancellationFixedStrength = 1027,
-        DataLog = 1028,
+        // The product feature of data logging.
+        DataLog = DataLogging,
         DualCompressionReceivers = 1029,
         ECeptResetMemoryToShipSettingsCommand = 1030,
         ExpertMode = 1031,
@@ -1031,7 +1033,8 @@ namespace Zenrovio.Hia.Audiology.Definition
         PasscodeChangeWithoutResetSupport = 1043,
         PocketProcessor = 1044,
         ProbeToneControl = 1045,
-        REM = 1046,
+        // The product feature of real-ear measurement, which the REM side manager takes.
+        REM = RealEarMeasurement,
         RealEarMeasurement_DisconnectedMode = 1047,
         RealEarSoundOutputChartTest = 1048,
         RealEarSpeech = 1049,

@@ -14,13 +14,12 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore
         Question,
         Stop,
         Warning,
-        // Other-version names that 063 uses; no file gives their meaning or values.
-        Alert = 1,
-        Attention = 2,
-        Inform = 3,
-        NoIcon = 4,
-        NotAllowed = 5,
-        x32_Error = 6,
+        // Other-version names that 063 uses; no file gives their meaning or values, so they are numbered after every other member.
+        Alert = 11,
+        Attention = 12,
+        Inform = 13,
+        NotAllowed = 14,
+        x32_Error = 15,
         // Other-version names that 056 uses; no member has their meaning and no file gives their values.
         Success = 9,
         Domain = 10,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -44,36 +45,50 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
             SynchronizationContext.SetSynchronizationContext(testContext);
         }
 
-        int IndexOfAnnounced()
+        // The program makes the remote control and chooses on the UI thread, so the Bonjour results (posted to the context of
+        // the thread that made their manager) run one at a time between the UI's own reads of the list. This is that thread's
+        // queue: the test posts into it and runs it while it waits.
+        sealed class UiThreadQueue : SynchronizationContext
         {
-            while (true)
+            readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+
+            public override void Post(SendOrPostCallback d, object state) => posted.Add(() => d(state));
+
+            public bool RunUntil(Func<bool> done)
             {
-                try
+                DateTime end = DateTime.UtcNow + SoundPointRemoteTests.Wait;
+                while (!done())
                 {
-                    return Array.FindIndex(remoteControl.DiscoveredRemotes.ToArray(), remote => remote != null && remote.ServiceName == profile.InstanceName.ToString());
+                    TimeSpan left = end - DateTime.UtcNow;
+                    if (left <= TimeSpan.Zero || !posted.TryTake(out Action next, left))
+                    {
+                        return done();
+                    }
+                    next();
                 }
-                catch (ArgumentException)
-                {
-                    // The browse's callback thread changed the list while it was copied: read it again.
-                }
+                return true;
             }
         }
+
+        readonly UiThreadQueue uiThread = new UiThreadQueue();
+
+        int IndexOfAnnounced() =>
+            remoteControl.DiscoveredRemotes.ToList().FindIndex(remote => remote.ServiceName == profile.InstanceName.ToString());
 
         [Fact]
         public void ChoosingTheAnnouncedRemoteConnectsToItsPortAndSendsTheCodesFlagged()
         {
-            var connected = new ManualResetEventSlim();
-            remoteControl.Connected += (sender, e) => connected.Set();
+            SynchronizationContext.SetSynchronizationContext(uiThread);
+            bool connected = false;
+            remoteControl.Connected += (sender, e) => connected = true;
             remoteControl.StartUpRemote("_inspire-space._tcp");
-            Assert.True(SpinWait.SpinUntil(() => IndexOfAnnounced() >= 0, Wait), "the announced remote was not listed");
+            Assert.True(uiThread.RunUntil(() => IndexOfAnnounced() >= 0), "the announced remote was not listed");
             int index = IndexOfAnnounced();
             RemoteService chosen = remoteControl.DiscoveredRemotes[index];
 
-            // The program chooses on the UI thread; the connect is posted to the chooser's context.
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
             remoteControl.SetSelectedRemoteIndex(index, null);
 
-            Assert.True(connected.Wait(Wait), "the app did not connect to the remote");
+            Assert.True(uiThread.RunUntil(() => connected), "the app did not connect to the remote");
             Assert.True(remoteControl.IsConnected);
             Assert.Equal(((IPEndPoint)listener.LocalEndpoint).Port, chosen.Port);
             Assert.True(chosen.SupportsProtocolVersion);

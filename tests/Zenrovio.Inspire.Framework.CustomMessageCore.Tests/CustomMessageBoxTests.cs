@@ -86,6 +86,31 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore.Tests
         }
 
         [Fact]
+        public void AHostsQuestionBoxShowsTheQuestionIcon()
+        {
+            // The office-system hosts (057, 075, 206) ask with these icons; the box maps them by name.
+            var question = new CustomMessageBox("Save the session?", "Inspire", MessageBoxButtons.YesNo, CustomMessageBoxIcon.Question);
+            bool iconShown = false;
+            string result = ShowAndThen(question, form =>
+            {
+                PictureBox icon = PicturesOf(form).Single();
+                iconShown = icon.Visible && icon.Image != null;
+                ButtonsOf(form).Single(b => b.Text == "Yes").PerformClick();
+            });
+            Assert.Equal(CustomMessageBoxResult.Yes, result);
+            Assert.True(iconShown);
+
+            var information = new CustomMessageBox("Saved", "Inspire", MessageBoxButtons.OK, CustomMessageBoxIcon.Information);
+            Assert.Equal(CustomMessageBoxResult.OK, ShowAndThen(information, form => ButtonsOf(form).Single().PerformClick()));
+        }
+
+        private static PictureBox[] PicturesOf(Control control)
+        {
+            return control.Controls.Cast<Control>()
+                .SelectMany(c => c is PictureBox p ? new[] { p } : PicturesOf(c)).ToArray();
+        }
+
+        [Fact]
         public void StandardButtonsAreFixedAndNullButtonsAreRefused()
         {
             var button = new CustomMessageBoxStandardButton(CustomMessageBoxStandardButtonType.Cancel);

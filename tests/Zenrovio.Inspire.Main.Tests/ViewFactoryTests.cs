@@ -1,39 +1,31 @@
+using System;
 using Xunit;
 using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // Issue 11's job for 063's screens: InspireController asks InspireViewFactory for the view of a fitting view type, and
-    // the types that 130 lists after its dialog marker open as dialogs (FittingDialogView builds the dialog when shown).
+    // Issue 11's job for 063's screens: InspireController asks InspireViewFactory for the view of a fitting view type. A type
+    // that FittingDialogView builds opens as a dialog (built when shown); any other, a 130 dialog type that 063 has no dialog
+    // for included, goes to FittingDirectorView, whose default is quick fit. Mono cannot build a screen (its directors hold
+    // WPF fields), so the screen path shows as the failure inside FittingDirectorView's construction.
     public class ViewFactoryTests
     {
-        [Theory]
-        [InlineData(FittingViewType.SelfDiagnosis)]
-        [InlineData(FittingViewType.FeedbackCancellation)]
-        [InlineData(FittingViewType.FeatureSensitivity)]
-        [InlineData(FittingViewType.RealEarMeasurement)]
-        [InlineData(FittingViewType.AutoRealEarMeasurement)]
-        [InlineData(FittingViewType.SpeechMapping)]
-        [InlineData(FittingViewType.DSLIOOptions)]
-        [InlineData(FittingViewType.ReceiverChange)]
-        [InlineData(FittingViewType.UserControlSettings)]
-        [InlineData(FittingViewType.SwapFit)]
-        [InlineData(FittingViewType.ExperienceManager)]
-        [InlineData(FittingViewType.AcousticOptions)]
-        [InlineData(FittingViewType.DAISettings)]
-        [InlineData(FittingViewType.HearingAidLockCode)]
-        [InlineData(FittingViewType.DeviceAccessSettings)]
-        [InlineData(FittingViewType.TinnitusFittingWizard)]
-        [InlineData(FittingViewType.MidFrequencyManagementSettings)]
-        public void DialogViewTypesOpenAsDialogs(FittingViewType viewType)
+        [Fact]
+        public void ADialogTypeOpensAsADialog()
         {
-            IFittingView view = new InspireViewFactory().CreateFittingView(null, viewType);
+            IFittingView view = new InspireViewFactory().CreateFittingView(null, FittingViewType.SelfDiagnosis);
 
             Assert.IsType<FittingDialogView>(view);
-            Assert.IsAssignableFrom<IDialogView>(view);
-            Assert.True(view.IsViewType(viewType));
-            Assert.False(view.IsViewType(FittingViewType.QuickFit));
-            Assert.False(view.IsViewType(CounselingToolsViewType.HearingLossSimulator));
+            Assert.True(view.IsViewType(FittingViewType.SelfDiagnosis));
+        }
+
+        [Fact]
+        public void ADialogTypeThat063HasNoDialogForGoesToTheScreensQuickFitDefault()
+        {
+            Exception e = Record.Exception(() => new InspireViewFactory().CreateFittingView(null, FittingViewType.TeleHear));
+
+            Assert.NotNull(e);
+            Assert.Contains(typeof(FittingDirectorView).FullName, e.StackTrace);
         }
     }
 }

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using System.IO;
 using System.Reflection;
 using System.Text;
 using Xunit;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
-using Zenrovio.PatientBase.Config;
+using Zenrovio.Inspire.OfficeSystem.PatientBase.Tests;
 using Gender = Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common.Gender;
 
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Tests
@@ -24,19 +23,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Tests
         // one with Windows permissions, which Mono cannot set.
         static SqlPatientBaseDataProviderTests()
         {
-            string file = PatientBaseConfig.PatientBaseConfigFolder + @"\PatientBaseSettings.xml";
-            try
-            {
-                Directory.CreateDirectory(PatientBaseConfig.PatientBaseConfigFolder);
-                if (!File.Exists(file))
-                {
-                    File.WriteAllText(file, "<?xml version=\"1.0\"?><PatientBaseSettings><Version>2</Version></PatientBaseSettings>");
-                }
-            }
-            catch (IOException)
-            {
-                // another test run is writing the same file
-            }
+            PatientBaseSettingsFile.Ensure();
         }
 
         // Nothing listens on port 1 of this machine, so every connection is refused at once.

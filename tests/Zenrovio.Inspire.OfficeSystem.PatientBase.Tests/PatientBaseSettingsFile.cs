@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Zenrovio.PatientBase.Config;
 
@@ -12,17 +13,21 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Tests
         internal static void Ensure()
         {
             string file = PatientBaseConfig.PatientBaseConfigFolder + @"\PatientBaseSettings.xml";
+            string temp = file + "." + Guid.NewGuid().ToString("N");
             try
             {
                 Directory.CreateDirectory(PatientBaseConfig.PatientBaseConfigFolder);
                 if (!File.Exists(file))
                 {
-                    File.WriteAllText(file, "<?xml version=\"1.0\"?><PatientBaseSettings><Version>2</Version></PatientBaseSettings>");
+                    // Written beside it and moved into place, so a test run in another process never reads it half-written.
+                    File.WriteAllText(temp, "<?xml version=\"1.0\"?><PatientBaseSettings><Version>2</Version></PatientBaseSettings>");
+                    File.Move(temp, file);
                 }
             }
             catch (IOException)
             {
-                // another test run is writing the same file
+                // another test run put the file in place first
+                File.Delete(temp);
             }
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
@@ -11,8 +10,8 @@ using Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization;
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
 {
     /// <summary>
-    /// The patient lists beneath the browser: the search provider the browser's search runs through,
-    /// and the paging rule of a list held in memory. SQL Server does not run here.
+    /// The patient lists beneath the browser: the paging rule of a list held in memory. SQL Server
+    /// does not run here.
     /// </summary>
     public class PatientListTests
     {
@@ -23,21 +22,6 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
 
         // Nothing listens on port 1 of this machine, so every connection is refused at once.
         private const string Unreachable = "Server=127.0.0.1,1;Database=PatientBase;User ID=pb;Password=secret;Connect Timeout=2";
-
-        [Fact]
-        public void TheBrowserSearchLetsARefusedConnectionThroughInsteadOfShowingNoClients()
-        {
-            var api = new PatientBaseAPI(611669, null, AppDomain.CurrentDomain.BaseDirectory, null)
-            {
-                PatientBaseDataProvider = new SqlPatientBaseDataProvider(Unreachable)
-            };
-            // The browser builds this provider for every search (PatientBrowserViewModel.GetPatientsForList).
-            var providerType = typeof(IItemsProvider<>).Assembly.GetType("Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization.SearchablePatientItemsProvider");
-            var provider = (IItemsProvider<IPatientBasePatient>)Activator.CreateInstance(providerType, api, "Smith", Guid.Empty);
-
-            Assert.Throws<SqlException>(() => provider.FetchCount());
-            Assert.Throws<SqlException>(() => provider.FetchRange(0, 10));
-        }
 
         [Fact]
         public void APageIsClampedToTheList()

@@ -1,8 +1,8 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.IO;
 using Zenrovio.PatientBase.Config;
+using Zenrovio.Inspire.OfficeSystem.PatientBase.Tests;
 using Zenrovio.PatientBase.Sync.Data;
 using Xunit;
 
@@ -14,14 +14,7 @@ namespace Zenrovio.PatientBase.Sync.Data.Tests
         // create one with Windows permissions, which Mono cannot set.
         static SyncDataAccessTests()
         {
-            string file = PatientBaseConfig.PatientBaseConfigFolder + @"\PatientBaseSettings.xml";
-            try
-            {
-                Directory.CreateDirectory(PatientBaseConfig.PatientBaseConfigFolder);
-                if (!File.Exists(file))
-                    File.WriteAllText(file, "<?xml version=\"1.0\"?><PatientBaseSettings><Version>2</Version></PatientBaseSettings>");
-            }
-            catch (IOException) { } // another test run is writing the same file
+            PatientBaseSettingsFile.Ensure();
         }
 
         // Nothing listens on port 1 of this machine, so every connection is refused at once.

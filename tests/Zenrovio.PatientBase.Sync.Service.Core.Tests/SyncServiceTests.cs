@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using Microsoft.Synchronization;
-using Zenrovio.PatientBase.Config;
+using Zenrovio.Inspire.OfficeSystem.PatientBase.Tests;
 using Zenrovio.PatientBase.Sync.Contract;
 using Zenrovio.PatientBase.Sync.Diagnostics;
 using Xunit;
@@ -36,14 +35,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Tests
         // create one with Windows permissions, which Mono cannot set.
         static SyncServiceTests()
         {
-            string file = PatientBaseConfig.PatientBaseConfigFolder + @"\PatientBaseSettings.xml";
-            try
-            {
-                Directory.CreateDirectory(PatientBaseConfig.PatientBaseConfigFolder);
-                if (!File.Exists(file))
-                    File.WriteAllText(file, "<?xml version=\"1.0\"?><PatientBaseSettings><Version>2</Version></PatientBaseSettings>");
-            }
-            catch (IOException) { } // another test run is writing the same file
+            PatientBaseSettingsFile.Ensure();
             SyncServiceTrace.Instance.Switch.Level = SourceLevels.All;
             SyncServiceTrace.Instance.TraceListeners.Add(Trace);
         }

@@ -1,7 +1,6 @@
 using System;
-using System.IO;
 using Grpc.Core;
-using Zenrovio.PatientBase.Config;
+using Zenrovio.Inspire.OfficeSystem.PatientBase.Tests;
 using Zenrovio.PatientBase.Sync.Service.gRPC;
 using Zenrovio.PatientBase.Sync.Service.Interface;
 using Xunit;
@@ -22,14 +21,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Host.Tests
 
         public HostServicesTests()
         {
-            string file = PatientBaseConfig.PatientBaseConfigFolder + @"\PatientBaseSettings.xml";
-            try
-            {
-                Directory.CreateDirectory(PatientBaseConfig.PatientBaseConfigFolder);
-                if (!File.Exists(file))
-                    File.WriteAllText(file, "<?xml version=\"1.0\"?><PatientBaseSettings><Version>2</Version></PatientBaseSettings>");
-            }
-            catch (IOException) { } // another test run is writing the same file
+            PatientBaseSettingsFile.Ensure();
 
             _host.Start();
         }

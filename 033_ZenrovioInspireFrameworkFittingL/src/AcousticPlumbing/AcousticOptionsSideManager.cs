@@ -85,11 +85,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 			RealEar,
 			AutoRealEarMeasurement,
 			CustomTinnitusStimulus,
-			// Other-version names that 063 uses; no file gives their meaning or values.
-			Amplification = 1,
-			FineTuning = 2,
-			Noise = 3,
-			SituationalAssist = 4,
+			// Other-version names that 063 uses; no file gives their meaning or values, so they are numbered after every other member.
+			Amplification = 6,
+			FineTuning = 7,
+			Noise = 8,
+			SituationalAssist = 9,
 			UnwantedSound = 5,
 		}
 

@@ -171,7 +171,7 @@ namespace Zenrovio.Inspire.Main.Autofit
         {
             //Custom RECDs only exist on Pedi instruments
             bool customRecdExists = false;
-            if (FittingState.PediatricGroup != PediatricGroup.NonPediatric)
+            if (FittingState.PediatricGroup != PediatricGroup.Adult)
             {
                 // Any single side in AdvancedRemCollect mode is enough to show the warning once.
                 foreach (Side s in new SideHelper(side).SingleSideIterator)
@@ -385,7 +385,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             areViewModel = new AdvancedRealEarViewModel(AdvancedRealEarViewModel.AdvancedRealEarContainerType.AutoPath, _AdvancedRealEarServicesProvider, dataContextServiceProvider, dataContextServiceProvider);
             areGraphDirector = new AdvancedRealEarGraphDirector(FittingController, areViewModel, _AdvancedRealEarServicesProvider);
             advancedRealEarPanel = new AdvancedRealEarView();
-            if (_PediatricGroup != PediatricGroup.NonPediatric)
+            if (_PediatricGroup != PediatricGroup.Adult)
             {
                 // The pediatric text color is converted from System.Drawing to a WPF color for the
                 // brush.

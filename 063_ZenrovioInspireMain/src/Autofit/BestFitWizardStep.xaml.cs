@@ -230,7 +230,7 @@ namespace Zenrovio.Inspire.Main.Autofit
         void BestFitInstrument(FittingInstrument fittingInstrument)
         {
             // Adults get a full best fit. Every pediatric group only initializes the best fitter.
-            if (_PediatricGroup == PediatricGroup.NotPediatric)
+            if (_PediatricGroup == PediatricGroup.Adult)
             {
                 fittingInstrument.BestFitter.BestFitAll(_PediatricGroup, false, true);
             }

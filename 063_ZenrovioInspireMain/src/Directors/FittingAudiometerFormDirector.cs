@@ -2000,14 +2000,14 @@ namespace Zenrovio.Inspire.Main.Directors
             var rightIsDefaultSim = false;
             if (rightIsValid)
             {
-                rightIsDefaultSim = State.RightContext.ContextInitializeCondition == FittingInstrumentSource.Simulation;
+                rightIsDefaultSim = State.RightContext.ContextInitializeCondition == FittingInstrumentSource.ChosenFromSimulation;
             }
 
             var leftIsValid = State.LeftContext.IsValidContext;
             var leftIsDefaultSim = false;
             if (leftIsValid)
             {
-                leftIsDefaultSim = State.LeftContext.ContextInitializeCondition == FittingInstrumentSource.Simulation;
+                leftIsDefaultSim = State.LeftContext.ContextInitializeCondition == FittingInstrumentSource.ChosenFromSimulation;
             }
         }
         #endregion

@@ -41,7 +41,7 @@ namespace Zenrovio.Inspire.Main.Menu_Items
                 Side speceficSide = supportedSide == Side.Both ? Side.Right : supportedSide;
                 FittingInstrument fittingInstrument = fittingView.Controller.Model.FittingDataManager.GetInstrument(speceficSide);
                 instrument = fittingInstrument.Instrument;
-                if (fittingInstrument.Source != FittingInstrumentSource.LiveInstrument)
+                if (fittingInstrument.Source != FittingInstrumentSource.Live)
                 {
                     return (int)MenuStateEnum.UncheckedDisabled;
                 }

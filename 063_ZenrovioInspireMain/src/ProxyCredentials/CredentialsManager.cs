@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Windows.Forms;
 using System.Globalization;
+using Zenrovio.nFusionUpdater.Common;
 
 namespace Zenrovio.Inspire.Main.ProxyCredentials
 {
@@ -49,7 +50,7 @@ namespace Zenrovio.Inspire.Main.ProxyCredentials
                 {
                     // We don't, prompt for and store the credentials
                     //
-                    using (CredentialsForm credentialsForm = new CredentialsForm(hostName))
+                    using (CredentialsForm credentialsForm = new CredentialsForm(hostName, false))
                     {
 						// On a forced prompt the dialog is prefilled with the stored values; with
 						// no entry both are null.

@@ -797,7 +797,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration
 
 
 				CustomMessageBoxButton[] messageButtons = new CustomMessageBoxButton[] { new CustomMessageBoxButton(UITranslator.GetString(InspireStringKeys.SoundCalibration_ContinueToUse_UntillCalibration_Button), "CV"),  new CustomMessageBoxButton(UITranslator.GetString(InspireStringKeys.SoundCalibration_NeverAskAgain_Button), "NA"), new CustomMessageBoxButton(UITranslator.GetString(InspireStringKeys.Button_StopHearingAids), "SV") };
-				CustomMessageBox custMessageDialog = new CustomMessageBox(sEarSelectTitleText, UITranslator.GetString(InspireStringKeys.SoundCalibration_AvoidSoundDistortion), messageButtons, CustomMessageBoxIcon.NoIcon);
+				CustomMessageBox custMessageDialog = new CustomMessageBox(sEarSelectTitleText, UITranslator.GetString(InspireStringKeys.SoundCalibration_AvoidSoundDistortion), messageButtons, CustomMessageBoxIcon.None);
 				sEarSelectText = custMessageDialog.Show();
 
 				if (sEarSelectText == "SV")

@@ -2451,7 +2451,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 		{
 			// The watermark is shown only for a live instrument that cannot communicate, and only
 			// for a non-CROS/BiCROS device or an NFMI receiver.
-			if ((fi.Source == FittingInstrumentSource.LiveInstrument) && (!fi.CanCommunicateWithLiveInstrument))
+			if ((fi.Source == FittingInstrumentSource.Live) && (!fi.CanCommunicateWithLiveInstrument))
 			{
 				if ((fi.Instrument.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly) ||
 					(fi.Instrument.IsNFMIReceiver()))

@@ -233,7 +233,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
                 if (DeviceGuideSupportsOptionalAccessories)
                 {
                     // load simulated data for non-data-connected instruments
-                    if (pair.Either((fi, side) => fi.Source == FittingInstrumentSource.Simulation))
+                    if (pair.Either((fi, side) => fi.Source == FittingInstrumentSource.ChosenFromSimulation))
                     {
                         pair.ForEach(i => i.Instrument?.AccessoryPairingManager?.LoadSimulatedData());
                     }

@@ -75,7 +75,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             var source = FittingInstrument.Source;
             // Simulated data gets no source notice. Live data gets a notice only when it cannot
             // communicate.
-            if (source == FittingInstrumentSource.Simulation)
+            if (source == FittingInstrumentSource.ChosenFromSimulation)
                 return;
             if (source == FittingInstrumentSource.Live)
             {

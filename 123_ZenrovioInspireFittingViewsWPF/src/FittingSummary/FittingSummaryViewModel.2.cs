@@ -3019,7 +3019,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				{
 					// When both sides are simulated or loaded from a session, ear-to-ear is
 					// reported as supported without checking addresses.
-					if ((this._LeftFI.Source == FittingInstrumentSource.Simulation || this._LeftFI.Source.IsLoadedSession()) && (this._RightFI.Source == FittingInstrumentSource.Simulation || this._RightFI.Source.IsLoadedSession()))
+					if ((this._LeftFI.Source == FittingInstrumentSource.ChosenFromSimulation || this._LeftFI.Source.IsLoadedSession()) && (this._RightFI.Source == FittingInstrumentSource.ChosenFromSimulation || this._RightFI.Source.IsLoadedSession()))
 					{
 						return true;
 					}
@@ -3190,7 +3190,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				IAccessoryPairingManager apm = this.Instruments[side].Instrument.AccessoryPairingManager;
 				// Simulated instruments reload their simulated pairing data so the list reflects
 				// current settings.
-				if (this.Instruments[side].Source == FittingInstrumentSource.Simulation && apm != null)
+				if (this.Instruments[side].Source == FittingInstrumentSource.ChosenFromSimulation && apm != null)
 				{
 					apm.LoadSimulatedData(); //force an update of the paired accessory information
 				}

@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 
             // A Savio-sourced side counts as simulated unless it was live when the fitting was
             // first opened.
-            return fi.Source == FittingInstrumentSource.Simulation || (fi.Source == FittingInstrumentSource.Savio && !wasSideOriginallyLiveProvider.WasSideOriginallyLive(fi.Side));
+            return fi.Source == FittingInstrumentSource.ChosenFromSimulation || (fi.Source == FittingInstrumentSource.Savio && !wasSideOriginallyLiveProvider.WasSideOriginallyLive(fi.Side));
         }
 
         private void LoadSimulatedData()

@@ -51,7 +51,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
 
         public override FittingInstrumentSource GetContextInitializeCondition(Side side)
         {
-            return FittingInstrumentSource.Remote;
+            return FittingInstrumentSource.Cloud;
         }
 
         public override FittingFormula GetFittingFormula(Side side)

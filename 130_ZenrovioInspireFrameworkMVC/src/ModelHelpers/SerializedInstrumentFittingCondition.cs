@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
         /// </summary>
         public override FittingInstrumentSource GetContextInitializeCondition(Side side)
         {
-            return FittingInstrumentSource.OfficeSystem;
+            return FittingInstrumentSource.LoadedFromOfficeSystem;
         }
 
         /// <summary>

@@ -657,7 +657,8 @@ namespace Zenrovio.Hia.Audiology
         DMC = 14,
         // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
         REAR = 15,
-        RealEarCanal = 16,
+        // The real-ear coupler, which this version names None (033 sets it where 063's mediator takes None).
+        RealEarCanal = None,
         // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
         ERECD = 17,
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.

@@ -28,6 +28,7 @@ namespace Zenrovio.Hia.Audiology
       ForcedTinnitusChangeOnBringInFit = 17,
       // Other-version names that 063 uses; no file gives their meaning or values.
       AdjustmentTypeSetToXProConvDefault = 18,
-      NoChangeRequired = 19,
+      // The instruments' "no forced change" result: None.
+      NoChangeRequired = None,
    }
 }

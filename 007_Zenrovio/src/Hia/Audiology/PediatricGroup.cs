@@ -37,8 +37,5 @@ namespace Zenrovio.Hia.Audiology
       ToddlerPediatric = 24,
       // Other-version names that 063 uses; no file gives their meaning or values.
       Child = 25,
-      NonPediatric = 26,
-      NotPediatric = 27,
-      ShowAdultview = 28,
    }
 }

@@ -34,14 +34,16 @@ namespace Zenrovio.Hia.Audiology
         TDH49 = 24,
         TDH50 = 25,
         // Other-version names that 063 uses; no file gives their meaning or values.
-        DIRECT_ABR_EARMOLD = 26,
-        DIRECT_ABR_TIP = 27,
-        DIRECT_EARPHONE_EARMOLD = 28,
-        DIRECT_EARPHONE_TIP = 29,
+        // The DSL preferences' insert-earphone and ABR types (the preference table's numbers, ABR being 2 and 3)
+        // and the sound-field angles are the members above; no file gives the meaning of the two DIRECT_ types left.
+        DIRECT_ABR_EARMOLD = ABR_EARMOLD,
+        DIRECT_ABR_TIP = ABR_TIP,
+        DIRECT_EARPHONE_EARMOLD = INSERT_EARMOLD,
+        DIRECT_EARPHONE_TIP = INSERT_TIP,
         DIRECT_INSERT_PHONE = 30,
         DIRECT_REAL_EAR = 31,
-        SOUNDFIELD_0 = 32,
-        SOUNDFIELD_45 = 33,
-        SOUNDFIELD_90 = 34,
+        SOUNDFIELD_0 = LS0,
+        SOUNDFIELD_45 = LS45,
+        SOUNDFIELD_90 = LS90,
     }
 }

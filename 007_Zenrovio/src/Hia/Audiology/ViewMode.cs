@@ -20,10 +20,12 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
         DB_HL = 9,
         End_of_Canal = 10,
-        LossOverOutput = 11,
+        // The real-ear response view (033's SwitchToRealEarResponse), which 063's mediator shows as output.
+        LossOverOutput = OutPut,
         OutputSpectrum = 12,
         Coupler = 13,
-        GainOverOutput = 14,
+        // The other view of 033's default-view choice, which 063's mediator shows as gain.
+        GainOverOutput = Gain,
         // Named by the fitting views (123) of another version of the program; no file gives their numbers.
         Aided = 15,
         Binaural = 16,
@@ -36,7 +38,8 @@ namespace Zenrovio.Hia.Audiology
         Usable = 23,
         // Other-version names that 063 uses; no file gives their meaning or values.
         GainFullOnLinear = 24,
-        GainMode = 25,
-        OutputMode = 26,
+        // 063's names for this version's two views.
+        GainMode = Gain,
+        OutputMode = OutPut,
     }
 }

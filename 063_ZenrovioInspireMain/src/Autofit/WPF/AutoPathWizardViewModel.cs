@@ -382,7 +382,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
                     results.Add(UITranslator.GetString(InspireStringEnums.InspireStringKeys.APATH_SUMMARY_PEDI_TINNITUS));
 
                     break;
-                case PediatricGroup.NotPediatric:
+                case PediatricGroup.Adult:
                 default:
                     break;
             }
@@ -411,7 +411,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
             }
         }
 
-        public bool IsPediatric => PediatricGroup != PediatricGroup.NotPediatric;
+        public bool IsPediatric => PediatricGroup != PediatricGroup.Adult;
         public bool IsInitial { get; set; }
         public bool HasSeenExperienceManagerDialog { get; set; }
 
@@ -1043,7 +1043,7 @@ namespace Zenrovio.Inspire.Main.Autofit.WPF
 
             // The speech mapping button is allowed only after a non-pediatric wizard finishes,
             // whether it finished or was cancelled. Reset takes the permission away again.
-            if (PediatricGroup == PediatricGroup.NotPediatric)
+            if (PediatricGroup == PediatricGroup.Adult)
             {
                 _AllowShowSpeechMappingButton = true;
                 RefreshSpeechMappingButtonVisible();

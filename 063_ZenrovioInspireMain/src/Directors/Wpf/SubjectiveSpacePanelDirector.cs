@@ -1077,10 +1077,10 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // The name reads the other way; the code gives this result.
                 return !(((Controller.FittingModel.FittingDataManager.GetInstrument(Side.Left).Instrument != null) &&
                         (Controller.FittingModel.FittingDataManager.GetInstrument(Side.Left).Source ==
-                         FittingInstrumentSource.Simulation)) ||
+                         FittingInstrumentSource.ChosenFromSimulation)) ||
                         ((Controller.FittingModel.FittingDataManager.GetInstrument(Side.Right).Instrument != null) &&
                         (Controller.FittingModel.FittingDataManager.GetInstrument(Side.Right).Source ==
-                         FittingInstrumentSource.Simulation)));
+                         FittingInstrumentSource.ChosenFromSimulation)));
             }
         }
 
@@ -1107,7 +1107,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                     Controller.CommServices.GetInterface<ITimeConstantsServices>().SetAidToFastTimeConstants(side);
                 }
 
-                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.Simulation)
+                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.ChosenFromSimulation)
                 {
                     Controller.Model.FittingDataManager.RealTimeManager.StartRealTimeForSoundCalibration(side);
                 }
@@ -1124,7 +1124,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // never changed them.
                 Controller.CommServices.GetInterface<ITimeConstantsServices>().RestoreAidToOriginalTimeConstants(side);
 
-                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.Simulation)
+                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.ChosenFromSimulation)
                 {
                     Controller.Model.FittingDataManager.RealTimeManager.StopRealTimeForSoundCalibration(side);
                 }

@@ -1316,7 +1316,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             foreach (Side s in new SideHelper(SupportedSide).SingleSideIterator)
             {
                 FittingInstrument fi = GetInstrument(s);
-                isSimulated = isSimulated || fi.Source == FittingInstrumentSource.Simulation;
+                isSimulated = isSimulated || fi.Source == FittingInstrumentSource.ChosenFromSimulation;
                 isPhysical = isPhysical || fi.Source == FittingInstrumentSource.Physical;
             }
             bool showTinnitusWizardInSimulate = SDKAppSettings.GetAppSettingBool("ShowTinnitusWizardInSimulate") ?? false;
