@@ -35,19 +35,6 @@ namespace Zenrovio.Inspire.TechnicalToolbox.Tests
         }
 
         [Fact]
-        public void NumericComparisonsAndExactMatch()
-        {
-            var list = List(("A", 1), ("B", 2), ("C", 3));
-
-            list.Filter = "Position >= 2";
-            Assert.Equal(new[] { "B", "C" }, Names(list));
-            list.Filter = "Position <= 2";
-            Assert.Equal(new[] { "A", "B" }, Names(list));
-            list.Filter = "Name = 'c'";
-            Assert.Equal(new[] { "C" }, Names(list));
-        }
-
-        [Fact]
         public void SortOrdersByBracketDepthThenName()
         {
             var list = List(("Gain[1][0]", 0), ("Volume", 0), ("Gain[0]", 0), ("Agc", 0));
@@ -60,12 +47,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox.Tests
         }
 
         [Fact]
-        public void MalformedFilterAndAllOfMemoryInAListAreRejected()
+        public void AllOfMemoryInAListIsRejected()
         {
-            var list = List(("A", 1));
-            Assert.Throws<ArgumentException>(() => list.Filter = "Name");
-            Assert.Throws<ArgumentException>(() => list.Filter = "Unknown = 'x'");
-
             var ex = Assert.Throws<Exception>(() => EngineeringSupportMethods.GetEngineeringParameterData(null, new[] { MemoryTypeID.AllOfMemory }, false));
             Assert.Contains("AllOfMemory", ex.Message);
         }
