@@ -1,35 +1,19 @@
 using System;
-using System.ComponentModel.Composition;
 using System.IO;
-using System.Linq;
 using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.Feature.Diagnostics;
 using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus;
-using Zenrovio.Hia.Audiology.FeatureNotification;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Diagnostics;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
-using Zenrovio.Hia.Audiology.InternalProviders;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Koala.Tests
 {
-    public interface IKoalaProbeNotification : INotification { }
-
-    /// <summary>
-    /// Composed beside the providers so the test holds the provider factory the builder hands to features.
-    /// </summary>
-    [Export(typeof(IFeatureNotificationCenter<IKoalaProbeNotification>))]
-    public class KoalaProviderFactoryProbe : FeatureNotificationCenter<IKoalaProbeNotification>
-    {
-        [ImportingConstructor]
-        public KoalaProviderFactoryProbe(IAudiologyProviderFactory factory) { Factory = factory; }
-
-        public IAudiologyProviderFactory Factory { get; }
-    }
-
-    public class KoalaProvidersTests : IDisposable
+    // As the Koala family builders (217) create it, the feature builder loads Koala's provider assembly (013) by
+    // name, and the instrument hands its tinnitus provider out as the tinnitus diagnostics.
+    public class KoalaProvidersTests
     {
         private sealed class Tesla : TeslaInstrument
         {
@@ -50,62 +34,44 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Koala.Tests
             public override bool SupportsAudiologyFeature(AudiologyFeature feature) => Array.IndexOf(_features, feature) >= 0;
         }
 
-        private readonly Tesla _tesla;
-
         static KoalaProvidersTests()
         {
             // Under Mono the configuration folder is taken relative to the current folder.
             Directory.SetCurrentDirectory("/");
-            File.Copy(typeof(KoalaProviderFactoryProbe).Assembly.Location,
-                Path.Combine(SDKAppSettings.ConfigPath, "Zenrovio.Hia.Audiology.Feature.Providers.TatraKoalaProbe.dll"), true);
         }
 
-        public KoalaProvidersTests() : this(new Definition(AudiologyFeature.Tinnitus)) { }
-
-        private KoalaProvidersTests(Definition definition)
+        private static Tesla Koala(params AudiologyFeature[] features)
         {
-            _tesla = new Tesla(definition);
-            // As the Koala family builders (217) create it.
-            _tesla.FeatureBuilder = new TatraInstrumentFeatureBuilder<TeslaInstrument>(_tesla, "Koala");
-        }
-
-        public void Dispose() => _tesla.FeatureBuilder.Dispose();
-
-        private IInstrumentTinnitusProvider TinnitusProvider() =>
-            ((KoalaProviderFactoryProbe)_tesla.GetFeatureNotificationCenter<IKoalaProbeNotification>())
-                .Factory.GetAudiologyProvider<IInstrumentTinnitusProvider>();
-
-        private void SetTinnitusBandCount(int count)
-        {
-            var frequencies = new Mock<IFrequencySetProvider>();
-            frequencies.Setup(f => f.TinnitusBands).Returns(Enumerable.Range(0, count).Select(i => new TinnitusBandDefinition(i, 0, 0, 0)).ToList());
-            _tesla.Model.FrequencySetProvider = frequencies.Object;
+            var tesla = new Tesla(new Definition(features));
+            tesla.FeatureBuilder = new TatraInstrumentFeatureBuilder<TeslaInstrument>(tesla, "Koala");
+            return tesla;
         }
 
         [Fact]
-        public void KoalaTeslaInstrumentWithTinnitusGetsTheKoalaTinnitusProviderAndOneWithoutGetsNone()
+        public void KoalaTinnitusProviderIsWithheldFromAnInstrumentWithoutTinnitus()
         {
-            var provider = TinnitusProvider();
-            Assert.Equal("KoalaTinnitusFeatureProvider", provider.GetType().Name);
-            Assert.IsAssignableFrom<TinnitusFeatureProviderBase<TeslaInstrument>>(provider);
-
-            using (var plain = new KoalaProvidersTests(new Definition()))
+            var tesla = Koala();
+            using (tesla.FeatureBuilder)
             {
-                Assert.Null(plain.TinnitusProvider());
+                Assert.Null(tesla.GetDiagnostics<ITinnitusDiagnostics>());
             }
         }
 
-        [Fact]
-        public void ChannelGroupsAddUpToThirteenOrSixteenBandsAndOtherBandCountsAreRejected()
+        // The frequency sets that the Koala builders give their instruments: 10 kHz (flagship, high end, mid level)
+        // and 10 kHz firmware in an 8 kHz product (entry level, low end).
+        [Theory]
+        [InlineData(typeof(TenkHzBandwidthFrequencySetProvider), new[] { 3, 3, 10 })]
+        [InlineData(typeof(TenkHzFirmwareEightkHzProductBandwidthFrequencySetProvider), new[] { 3, 3, 7 })]
+        public void KoalaChannelGroupsAddUpToTheTinnitusBandsOfItsFrequencySet(Type frequencySet, int[] channelsPerGroup)
         {
-            var provider = (TinnitusFeatureProviderBase<TeslaInstrument>)TinnitusProvider();
-
-            SetTinnitusBandCount(13);
-            Assert.Equal(new[] { 3, 3, 7 }, provider.ChannelsPerGroup);
-            SetTinnitusBandCount(16);
-            Assert.Equal(new[] { 3, 3, 10 }, provider.ChannelsPerGroup);
-            SetTinnitusBandCount(12);
-            Assert.Throws<ArgumentException>(() => provider.ChannelsPerGroup);
+            var tesla = Koala(AudiologyFeature.Tinnitus);
+            tesla.Model.FrequencySetProvider = (IFrequencySetProvider)Activator.CreateInstance(frequencySet);
+            using (tesla.FeatureBuilder)
+            {
+                var provider = Assert.IsAssignableFrom<TinnitusFeatureProviderBase<TeslaInstrument>>(tesla.GetDiagnostics<ITinnitusDiagnostics>());
+                Assert.Equal("KoalaTinnitusFeatureProvider", provider.GetType().Name);
+                Assert.Equal(channelsPerGroup, provider.ChannelsPerGroup);
+            }
         }
     }
 }

@@ -1,34 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition;
-using System.IO;
 using System.Linq;
 using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology.Definition;
-using Zenrovio.Hia.Audiology.FeatureNotification;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
-using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
-using Zenrovio.Hia.Audiology.InternalProviders;
 using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint.Tests
 {
-    public interface IProbeNotification : INotification { }
-
-    /// <summary>
-    /// Composed beside the providers so the test holds the provider factory the builder hands to features.
-    /// </summary>
-    [Export(typeof(IFeatureNotificationCenter<IProbeNotification>))]
-    public class ProviderFactoryProbe : FeatureNotificationCenter<IProbeNotification>
-    {
-        [ImportingConstructor]
-        public ProviderFactoryProbe(IAudiologyProviderFactory factory) { Factory = factory; }
-
-        public IAudiologyProviderFactory Factory { get; }
-    }
-
+    // The provider itself (SoundPoint supported, handed out only once the view has added its services) is reached
+    // through the program's SoundPoint feature discovery and 162's feature builder in
+    // tests/Zenrovio.Hia.Audiology.Features.Tests.
     public class TatraSoundPointTests
     {
         private sealed class Tatra : TatraInstrument
@@ -53,32 +37,6 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint.Tests
         private sealed class Controller : TatraSoundPointFeatureController
         {
             public List<ParameterState> Sets(bool savedParametersOnly) => GetFeatureParameterSets(savedParametersOnly).ToList();
-        }
-
-        static TatraSoundPointTests()
-        {
-            // Under Mono the configuration folder is taken relative to the current folder.
-            Directory.SetCurrentDirectory("/");
-            File.Copy(typeof(ProviderFactoryProbe).Assembly.Location,
-                Path.Combine(SDKAppSettings.ConfigPath, "Zenrovio.Hia.Audiology.Feature.Providers.TatraSoundPointProbe.dll"), true);
-        }
-
-        [Fact]
-        public void TatraInstrumentWithSoundPointGetsTheTatraSoundPointProvider()
-        {
-            var tatra = new Tatra(new Definition(AudiologyFeature.SoundPoint));
-            using (var builder = new TatraInstrumentFeatureBuilder<TatraInstrument>(tatra, null))
-            {
-                tatra.FeatureBuilder = builder;
-                var factory = ((ProviderFactoryProbe)tatra.GetFeatureNotificationCenter<IProbeNotification>()).Factory;
-                var provider = factory.GetAudiologyProvider<ISoundPointCompressionProvider>();
-
-                Assert.Equal("TatraSoundPointCompressionProvider", provider.GetType().Name);
-                Assert.True(provider.DoesProductFamilySupportSoundPoint);
-                Assert.Equal(16, provider.MaxChannels);
-                // The view has not added its variable providers yet.
-                Assert.False(provider.HasAllNeededExternalServices);
-            }
         }
 
         [Fact]

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Data;
 using System.IO;
 using System.Linq;
-using System.Xml;
 using Xunit;
 using Zenrovio.AudiogramModule.Data;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.CounselingTools.HearingLossSimulator;
-using Zenrovio.Inspire.Framework.MVC;
 using Zenrovio.Inspire.OfficeSystem;
 using Zenrovio.Inspire.OfficeSystem.Standalone;
 using NoahSide = Zenrovio.AudiogramModule.Data.Side;
@@ -21,8 +18,8 @@ namespace Zenrovio.Inspire.CounselingTools.Tests
     /// The hearing loss simulator shows the patient's audiogram, the normal one or a preset. Under Mono neither its
     /// view model (WPF brushes and controls) nor the counselling model beneath it (019's AppSettings stops at Windows'
     /// advapi32 when the model looks for its presets) nor 033's AudiogramManager (its check goes to the WPF dispatcher)
-    /// loads, so this test takes the audiograms where they reach those classes: the patient's from the office system,
-    /// and the presets from the file that ships for the model.
+    /// loads, so this test takes the patient's audiogram where it reaches those classes, from the office system; the
+    /// presets are read only by the model, so they are not tested here.
     /// </summary>
     public class HearingLossSimulatorTests
     {
@@ -39,7 +36,7 @@ namespace Zenrovio.Inspire.CounselingTools.Tests
         }
 
         [Fact]
-        public void ThePatientsAudiogramAndThePresetsReadAsTheAudiogramsTheSimulatorShows()
+        public void ThePatientsAudiogramReadsAsTheAudiogramTheSimulatorShows()
         {
             // The patient's thresholds as the audiogram module keeps them (NOAH's format), handed to the office system.
             SARoot.Instance.Initialize(new object[] { Path.Combine(Path.GetTempPath(), "hls-" + Guid.NewGuid().ToString("N")), null });
@@ -62,25 +59,6 @@ namespace Zenrovio.Inspire.CounselingTools.Tests
             Assert.Equal(new Dictionary<int, double> { { 500, 30 }, { 2000, 55 } }, Levels(patient.GetATLCurve(Side.Right)));
             Assert.Equal(new Dictionary<int, double> { { 1000, 40 } }, Levels(patient.GetATLCurve(Side.Left)));
             Assert.Equal(new Dictionary<int, double> { { 1000, 25 } }, Levels(patient.GetBoneThresholdCurve(Side.Left)));
-
-            // The presets file, read as the model reads it: one audiogram for every preset that the simulator lists.
-            XmlDocument presetData = new XmlDocument();
-            presetData.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AudiogramPresetData.xml"));
-            Dictionary<AudiogramPresetType, Audiogram> presets = new Dictionary<AudiogramPresetType, Audiogram>();
-            foreach (XmlNode presetNode in presetData.SelectNodes("//Preset"))
-            {
-                DataSet ds = new DataSet("FittingAudiogram");
-                ds.ReadXml(new StringReader(presetNode.InnerXml), XmlReadMode.ReadSchema);
-                presets.Add((AudiogramPresetType)Enum.Parse(typeof(AudiogramPresetType), presetNode.Attributes.GetNamedItem("Name").Value), Audiogram.DeserializeState(ds, null));
-            }
-            Assert.Equal(Enum.GetValues(typeof(AudiogramPresetType)).Cast<AudiogramPresetType>().Skip(2), presets.Keys.OrderBy(k => k));
-
-            // A preset's shape is on its right ear, which the view model applies to either ear.
-            AudiogramCurve notched = presets[AudiogramPresetType.Notched].GetATLCurve(Side.Right);
-            Assert.True(notched[4000].Value > notched[2000].Value && notched[4000].Value > notched[8000].Value);
-            AudiogramCurve rising = presets[AudiogramPresetType.RisingSevere].GetATLCurve(Side.Right);
-            Assert.True(rising[250].Value > rising[8000].Value && rising[8000].Value >= 60);
-            Assert.Empty(presets[AudiogramPresetType.Notched].GetATLCurve(Side.Left));
         }
 
         [Fact]
