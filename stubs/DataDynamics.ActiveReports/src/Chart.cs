@@ -65,7 +65,6 @@ namespace DataDynamics.ActiveReports.Chart.Graphics
             Gradient = gradient;
             Pattern = pattern;
             Picture = picture;
-            PictureStyle = pictureStyle;
         }
 
         public BackdropStyle Style { get; set; }
@@ -74,7 +73,6 @@ namespace DataDynamics.ActiveReports.Chart.Graphics
         public GradientType Gradient { get; set; }
         public HatchStyle Pattern { get; set; }
         public Image Picture { get; set; }
-        public PicturePutStyle PictureStyle { get; set; }
     }
 
     public class FontInfo

@@ -9,14 +9,10 @@ namespace DDCssLib
 
         public StyleSheetRule(string cssText, string name, string parentName)
         {
-            CssText = cssText;
             Name = name;
-            ParentName = parentName;
         }
 
-        public string CssText { get; set; }
         public string Name { get; }
-        public string ParentName { get; }
     }
 
     public class StyleSheet : List<StyleSheetRule>

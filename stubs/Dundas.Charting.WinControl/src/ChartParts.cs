@@ -80,11 +80,9 @@ namespace Dundas.Charting.WinControl
     {
         public DataPoint(double xValue, double yValue)
         {
-            XValue = xValue;
             YValues = new[] { yValue };
         }
 
-        public double XValue { get; set; }
         public double[] YValues { get; set; }
         public Color Color { get; set; }
         public Color BackGradientEndColor { get; set; }

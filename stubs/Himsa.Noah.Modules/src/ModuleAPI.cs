@@ -21,14 +21,6 @@ namespace Himsa.Noah.Modules
     public class EventPublisher
     {
         public event EventHandler Notify;
-
-        /// <summary>
-        /// Passes a host notification to the subscribers.
-        /// </summary>
-        protected internal void OnNotify(NotifyEventArgs args)
-        {
-            Notify?.Invoke(this, args);
-        }
     }
 
     public class NotifyEventArgs : EventArgs

@@ -11,11 +11,8 @@ namespace Microsoft.Synchronization.Data.SqlServer
 
         public SqlSyncProvider(string scopeName, SqlConnection connection)
         {
-            ScopeName = scopeName;
             Connection = connection ?? throw new ArgumentNullException(nameof(connection));
         }
-
-        public string ScopeName { get; }
 
         public SqlConnection Connection { get; }
 

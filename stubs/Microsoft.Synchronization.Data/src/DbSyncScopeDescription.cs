@@ -7,10 +7,7 @@ namespace Microsoft.Synchronization.Data
     {
         public DbSyncScopeDescription(string scopeName)
         {
-            ScopeName = scopeName;
         }
-
-        public string ScopeName { get; }
 
         public Collection<DbSyncTableDescription> Tables { get; } = new Collection<DbSyncTableDescription>();
     }

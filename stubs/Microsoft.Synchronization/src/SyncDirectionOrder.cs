@@ -5,7 +5,6 @@ namespace Microsoft.Synchronization
     {
         Upload = 0,
         Download = 1,
-        UploadAndDownload = 2,
         DownloadAndUpload = 3
     }
 }

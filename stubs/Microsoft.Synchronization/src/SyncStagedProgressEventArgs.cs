@@ -12,9 +12,7 @@ namespace Microsoft.Synchronization
 
     public enum SessionProgressStage
     {
-        ChangeDetection = 0,
-        ChangeEnumeration = 1,
-        ChangeApplication = 2
+        ChangeEnumeration = 1
     }
 
     public class SyncStagedProgressEventArgs : EventArgs

@@ -111,19 +111,16 @@ namespace Nibelung2.CPD.Device
     }
 
     /// <summary>
-    /// The identity address and identity resolving key an aid gave when bonding.
+    /// The identity an aid gave when bonding.
     /// </summary>
     public class DeviceIdentity
     {
-        public DeviceIdentity(string identityAddress, byte[] identityResolvingKey)
+        public DeviceIdentity(string identityAddress)
         {
             IdentityAddress = identityAddress;
-            IdentityResolvingKey = identityResolvingKey;
         }
 
         public string IdentityAddress { get; private set; }
-
-        public byte[] IdentityResolvingKey { get; private set; }
     }
 
     /// <summary>
