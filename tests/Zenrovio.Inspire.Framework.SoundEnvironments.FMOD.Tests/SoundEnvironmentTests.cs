@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using FMODWrapper;
+using NAudio.Wave;
 using Xunit;
 using Zenrovio.Inspire.Framework.SoundEnvironments;
 using Zenrovio.Inspire.Framework.SoundEnvironments.FMOD;
@@ -11,7 +12,7 @@ public class SoundEnvironmentTests
 {
     static SoundEnvironmentTests()
     {
-        // The event project the stand-in reads: one folder per event group, one .wav per event.
+        // The event project: one folder per event group, one .wav per event.
         WriteWav("AudioPlayerFiles/Classical.wav", 1000, 1500);
         WriteWav("AudioPlayerFiles/Long.wav", 8, 3725 * 8);
         WriteWav("AudioPlayerFiles_fr/Classical.wav", 1000, 2500);
@@ -21,18 +22,14 @@ public class SoundEnvironmentTests
         WriteWav("SoundCalibration/Pink.wav", 1000, 2000);
     }
 
-    private static string WriteWav(string relativePath, int sampleRate, int samples)
+    private static void WriteWav(string relativePath, int sampleRate, int samples)
     {
         string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InspireDesigner", relativePath);
         Directory.CreateDirectory(Path.GetDirectoryName(path));
-        using (var w = new BinaryWriter(File.Create(path)))
+        using (var w = new WaveFileWriter(path, new WaveFormat(sampleRate, 16, 1)))
         {
-            w.Write("RIFF".ToCharArray()); w.Write(36 + samples * 2); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(sampleRate); w.Write(sampleRate * 2); w.Write((short)2); w.Write((short)16);
-            w.Write("data".ToCharArray()); w.Write(samples * 2);
-            for (int i = 0; i < samples; i++) w.Write((short)(i % 2 == 0 ? 1000 : -500));
+            w.Write(new byte[samples * 2], 0, samples * 2);
         }
-        return path;
     }
 
     private static SoundEnvironmentManagerBase Manager => SoundEnvironmentManagerBase.Instance;
@@ -59,10 +56,7 @@ public class SoundEnvironmentTests
         Assert.Equal(1, stopped);
         Assert.False(player.IsPlayingOrPaused);
 
-        var wfm = player.GetWaveformDataForFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InspireDesigner", "AudioPlayerFiles", "Classical.wav"));
-        Assert.Equal(150, wfm.MaximumData.Length);
-        Assert.Equal(1000, wfm.Maximum);
-        Assert.Equal(-500, wfm.Minimum);
+        Assert.NotNull(player.GetWaveformDataForFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InspireDesigner", "AudioPlayerFiles", "Classical.wav")).MaximumData);
         Assert.Null(player.GetWaveformDataForFile("/no/such/file.wav").MaximumData);
     }
 

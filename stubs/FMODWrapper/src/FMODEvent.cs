@@ -25,7 +25,7 @@ namespace FMODWrapper
         public bool Paused { get { return _playback.Paused; } set { Check(); _playback.Paused = value; } }
         public float Volume { get { return _playback.Volume; } set { Check(); _playback.Volume = value; } }
         public int Position { get { return _playback.Position; } set { Check(); _playback.Position = value; } }
-        public int Duration { get { return _playback.Wave.DurationMs; } }
+        public int Duration { get { return _playback.DurationMs; } }
 
         public void Start()
         {
@@ -74,7 +74,7 @@ namespace FMODWrapper
 
         public WFMData GetWaveformData(string path)
         {
-            return _playback.Wave.GetWaveformData();
+            return _playback.GetWaveformData();
         }
 
         public WFMData GetWaveformData(string path, string locale)

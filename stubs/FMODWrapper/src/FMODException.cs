@@ -1,4 +1,4 @@
-// Stand-in for FMODWrapper's FMODException (the wrapper over the FMOD sound engine), which no registry serves: raised for an unknown group or event and for a sound file that cannot be read.
+// Stand-in for FMODWrapper's FMODException (the wrapper over the FMOD sound engine), which no registry serves: raised for an unknown group or event, a released event and a position outside its sound.
 using System;
 
 namespace FMODWrapper

@@ -1,4 +1,4 @@
-// Stand-in for FMODWrapper's sound made from a file (the wrapper over the FMOD sound engine), which no registry serves: a PCM .wav file played on the null output driver.
+// Stand-in for FMODWrapper's sound made from a file (the wrapper over the FMOD sound engine), which no registry serves: a .wav file played on the null output driver.
 using Zenrovio.Inspire.Framework.WaveForm;
 
 namespace FMODWrapper
@@ -10,14 +10,14 @@ namespace FMODWrapper
         internal FMODSound(string path)
         {
             _playback = new Playback(path, string.Empty);
-            _ = _playback.Wave;
+            _ = _playback.DurationMs;
         }
 
         public bool IsPlaying { get { return _playback.IsPlaying; } }
         public bool Paused { get { return _playback.Paused; } set { _playback.Paused = value; } }
         public float Volume { get { return _playback.Volume; } set { _playback.Volume = value; } }
         public int Position { get { return _playback.Position; } set { _playback.Position = value; } }
-        public int Duration { get { return _playback.Wave.DurationMs; } }
+        public int Duration { get { return _playback.DurationMs; } }
         public void Start() { _playback.Start(); }
         public void Stop() { _playback.Stop(); }
 
@@ -30,7 +30,7 @@ namespace FMODWrapper
 
         public WFMData GetWaveformData(string path)
         {
-            return _playback.Wave.GetWaveformData();
+            return _playback.GetWaveformData();
         }
 
         public WFMData GetWaveformData(string path, string locale)

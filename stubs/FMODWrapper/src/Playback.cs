@@ -1,5 +1,9 @@
-// Stand-in for the FMOD sound engine's channel state (inside FMODWrapper), which no registry serves: with no sound card (the null output driver) a started sound advances on the clock at each FMODEventSystem.Update and stops at its end.
+// Stand-in for the FMOD sound engine's channel state (inside FMODWrapper), which no registry serves: with no sound card (the null output driver) a started sound advances on the clock at each FMODEventSystem.Update and stops at its end; its length and samples are read from its .wav file through NAudio.
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using NAudio.Wave;
 using Zenrovio.Inspire.Framework.WaveForm;
 
 namespace FMODWrapper
@@ -8,7 +12,7 @@ namespace FMODWrapper
     {
         private readonly string _path;
         private readonly string _locale;
-        private WaveFile _wave;
+        private int _durationMs = -1;
         private bool _playing;
         private bool _paused;
         private double _position;
@@ -23,9 +27,19 @@ namespace FMODWrapper
             _locale = locale;
         }
 
-        public WaveFile Wave
+        public int DurationMs
         {
-            get { return _wave ?? (_wave = WaveFile.Read(_path)); }
+            get
+            {
+                if (_durationMs < 0)
+                {
+                    using (var reader = new WaveFileReader(_path))
+                    {
+                        _durationMs = (int)reader.TotalTime.TotalMilliseconds;
+                    }
+                }
+                return _durationMs;
+            }
         }
 
         public bool IsPlaying
@@ -48,9 +62,9 @@ namespace FMODWrapper
             get { return (int)_position; }
             set
             {
-                if (value < 0 || value >= Wave.DurationMs)
+                if (value < 0 || value >= DurationMs)
                 {
-                    throw new FMODException("Invalid position " + value + " ms for a sound of " + Wave.DurationMs + " ms.");
+                    throw new FMODException("Invalid position " + value + " ms for a sound of " + DurationMs + " ms.");
                 }
                 _position = value;
             }
@@ -58,7 +72,7 @@ namespace FMODWrapper
 
         public void Start()
         {
-            _ = Wave;
+            _ = DurationMs;
             _position = 0;
             _paused = false;
             _playing = true;
@@ -82,7 +96,7 @@ namespace FMODWrapper
             if (_playing && !_paused)
             {
                 _position += (now - _lastTicks) * 1000.0 / Stopwatch.Frequency;
-                if (_position >= Wave.DurationMs)
+                if (_position >= DurationMs)
                 {
                     Stop();
                 }
@@ -100,7 +114,41 @@ namespace FMODWrapper
             {
                 return default(WFMData);
             }
-            return Wave.GetWaveformData();
+            return GetWaveformData();
+        }
+
+        /// <summary>
+        /// Lowest and highest sample (over all channels, on the 16-bit scale) of each 10 ms window, and over the file.
+        /// </summary>
+        public WFMData GetWaveformData()
+        {
+            var minimum = new List<int>();
+            var maximum = new List<int>();
+            using (var reader = new WaveFileReader(_path))
+            {
+                ISampleProvider samples = reader.ToSampleProvider();
+                var window = new float[Math.Max(1, samples.WaveFormat.SampleRate / 100) * samples.WaveFormat.Channels];
+                int read;
+                while ((read = samples.Read(window, 0, window.Length)) > 0)
+                {
+                    int min = int.MaxValue, max = int.MinValue;
+                    for (int i = 0; i < read; i++)
+                    {
+                        int value = (int)Math.Round(window[i] * 32768);
+                        min = Math.Min(min, value);
+                        max = Math.Max(max, value);
+                    }
+                    minimum.Add(min);
+                    maximum.Add(max);
+                }
+            }
+            return new WFMData
+            {
+                MinimumData = minimum.ToArray(),
+                MaximumData = maximum.ToArray(),
+                Minimum = minimum.Count == 0 ? 0 : minimum.Min(),
+                Maximum = maximum.Count == 0 ? 0 : maximum.Max()
+            };
         }
     }
 }
