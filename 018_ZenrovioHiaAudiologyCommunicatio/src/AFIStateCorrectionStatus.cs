@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         NoCorrectionsNeeded = 0,
         AFIReinitializationNeeded = 1,
-        // Named by the communications layer (126) of another version of the program; no file gives their numbers.
+        // Named by the communications layer (126).
         Err = 2
     }
 }

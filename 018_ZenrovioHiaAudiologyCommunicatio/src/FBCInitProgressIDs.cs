@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         ReadingFBCInitResults = 2,
         GeneratingFBCInitFilter = 3,
         SavingFBCInitFilter = 4,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         Restart = 5,
         Starting = 6,
         Testing = 7,

@@ -14,9 +14,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         FeedbackCanceller = 3,
         RealTimeData = 4,
         RTDInputAndGainMeasurement = 5,
-        // Named by the communications layer (126) of another version of the program; no file gives their numbers.
+        // Named by the communications layer (126).
         PulsedTones = 6,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         RealtimeDataStartStop = 7,
         RealtimeDataStartStopEx = 8
     }

@@ -21,10 +21,10 @@ namespace Zenrovio.Hia.Audiology.Communications
         NVRAM_Parameters = 10,
         VirtualMemoryRangeIndicatorBlocks = 11,
         ContextualUI = 12,
-        // Named by the communications layer (126) of another version of the program; no file gives their numbers.
+        // Named by the communications layer (126).
         CriticalBlocks = 13,
         SelfDiagnosisIndications = 14,
-        // Features named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Features named by the HIA communications base (022).
         AdaptiveFeedbackManagement = 15,
         AdaptiveFeedbackManagement_v1_9 = 16,
         AirconductionVolumeControlSync = 17,

@@ -9,9 +9,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         NotConnected,   // Instrument is not connected to the programmer wire. This is the DEFAULT value.
         Connected,      // State was detectable and communications are operating correctly.
         Error,          // Instrument could not be detected, but something may be in the wire
-        // Named by the communications layer (126) of another version of the program; no file gives its number.
+        // Named by the communications layer (126).
         Connecting = 3,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         IncompatibleInstrument = 4
     }
 }

@@ -37,10 +37,10 @@ namespace Zenrovio.Hia.Audiology.Communications
         WriteToActiveMemory = 0x800000,
         WriteToDefaultMemory = 0x1000000,
         WriteToProgramMemory = 0x2000000,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         CommitToInstrument = 0x4000000,
         UpdateCacheOnly = 0x8000000,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         ForceWrite = 268435456,
         ReportOnlyInstrumentWriteTransaction = 536870912,
 

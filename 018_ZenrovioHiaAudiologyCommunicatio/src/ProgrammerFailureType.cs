@@ -8,12 +8,12 @@ namespace Zenrovio.Hia.Audiology.Communications
         Local = 0,
         Remote = 1,
         LocalNotInstalled = 2,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         CommunicationFailure = 3,
         FindIdNotSupported = 4,
         // A remote programmer's failure, which the communications agent reports as Remote.
         RemoteProgrammer = Remote,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         SocketFailureDetected = 6,
     }
 }

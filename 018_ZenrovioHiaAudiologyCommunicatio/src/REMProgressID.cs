@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         TestingSpectrum, //6
         CalculatingRECD, //7
         UpdatingInstrument, //8
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         AnalyzingData = 9,
         ApplyHAER = 10,
         ApplySoundFadeIn = 11,

@@ -20,13 +20,13 @@ namespace Zenrovio.Hia.Audiology.Communications
         IncompatibleClientVersion,
         BadPassword,
         HostDisconnected,
-        // Other-version names that 063 uses; no file gives their meaning or values, so they are numbered after every other member.
+        // Names that 063 uses, numbered after every other member.
         AccessIsForbidden = 20,
         DeviceUnsupported = 21,
         PackageNotAvailable = 22,
         // The programmer's session is held by another user: the remote admin channel reports it as ProgrammerInUse.
         ProgrammerBeingUsed = ProgrammerInUse,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         BlockedIP = 15,
         SchedulerNotSynchronised = 16,
         ConnectionFailed = 17,

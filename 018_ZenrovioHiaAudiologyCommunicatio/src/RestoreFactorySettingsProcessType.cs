@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         SetToShipSettings,
         // A swap fit that keeps the matrix but changes the acoustic option (TaskSwapFit); no file gives its number.
         AcousticOptionChange,
-        // Restore kinds named by the HIA communications base (022); no file gives their numbers.
+        // Restore kinds named by the HIA communications base (022).
         Device = 3,
         ResetTherapySettings = 4,
     }

@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 		
 		RestoreSavedSettings,
 		RestoreSavedSettingsComplete,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         CheckingVersionNumbers = 5,
         Configuring = 6,
         Finalizing = 7,

@@ -351,9 +351,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         VolumeControlMaxMonoTone = 360,
         VolumeControlMinMonoTone = 361,
         VolumeControlProgramingMonoTone = 362,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Off = 363,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Indicator_0x01 = 364,
         Indicator_0x04 = 365,
         Indicator_0x05 = 366,

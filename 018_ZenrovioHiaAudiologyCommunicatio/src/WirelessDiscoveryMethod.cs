@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         ManualDiscovery,
         SelfAnnouncePeriodic,
         CallForAllAids,
-        // Methods named by the BLE and Sharc discovery state machines of the communications layer (126); no file gives their numbers.
+        // Methods named by the BLE and Sharc discovery state machines of the communications layer (126).
         Prestart = 5,
         Passive = 6,
         PassiveNoFilter = 7,

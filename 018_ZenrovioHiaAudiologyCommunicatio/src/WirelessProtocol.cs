@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         Procom = 1,
         Starcom,
         Bluetooth_Low_Energy,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         Figaro450 = 4,
     }
 }

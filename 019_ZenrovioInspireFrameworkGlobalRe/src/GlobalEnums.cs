@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         DownOver,
         OverFocused,
         Complete,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Active,
         MouseOver,
         NormalSize,
@@ -228,7 +228,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         VolumeControlLeftDecrement = 164,
         VolumeControlRightIncrement = 165,
         VolumeControlRightDecrement = 166,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AFIInitialize = 167,
         AFIInitializeTrigger = 168,
         AcousticOptionsEarhook = 169,

@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         
         /// <summary> Disabled Button Down </summary>
         DisabledDown,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Target,
         Target_Extended,
         Target_Narrow,

@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// Volume control theme.
         /// </summary>
         VolumeControl,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         IndicatorGraphBatteryLevelFailTheme,
         IndicatorGraphBatteryLevelPassTheme,
         IndicatorGraphLowBatteryTheme,

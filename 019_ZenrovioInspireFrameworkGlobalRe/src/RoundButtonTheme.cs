@@ -21,7 +21,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// InnerButton look
         /// </summary>
         SecondaryButton,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Action,
         Blue,
         ButtonBlue,

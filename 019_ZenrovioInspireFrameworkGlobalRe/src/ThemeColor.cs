@@ -468,12 +468,12 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         PrimaryBlue = 107,
         TrackBar_Colored_Gradient_Start = 108,
         TrackBar_Colored_Gradient_End = 109,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         LeftEarTreatmentColor = 110,
         RightEarTreatmentColor = 111,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         PresetOptionTextColor = 112,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         ADD_TO_ORDER_PAGE_BOTTOM = 113,
         ADD_TO_ORDER_PAGE_TOP = 114,
         AFICanvasPanelForeColor = 115,

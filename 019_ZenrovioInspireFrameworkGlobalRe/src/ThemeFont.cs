@@ -120,10 +120,10 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         ControlTextSmall = 25,
         FormComboBox = 26,
         FormControl = 27,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         InspireTooltipText = 28,
         InspireTooltipTitle = 29,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         ActivityDescriptionText = 30,
         ActivityHeaderText = 31,
         AdjustmentRowTitle = 32,

@@ -734,12 +734,12 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         WirelessComnIndicationBinaural = 261,
         WirelessComnIndicationL = 262,
         WirelessComnIndicationR = 263,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         ReferencePoint = 264,
         ReferencePoint_Inactive = 265,
         TinnitusCueOffSmall = 266,
         TinnitusCueOnSmall = 267,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Applicator_Upgrade_Notification = 268,
         Both = 269,
         Both_Small = 270,

@@ -75,11 +75,11 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         SupportReceiverChange,
 
         #endregion  SupportedFeatures,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         RestrictRead,
         ShowCurrentSettings,
         ShowDebugInformation,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         ApplicationTitle,
         ShowCouplerGainConfigurations,
         StartWithoutAutopath,

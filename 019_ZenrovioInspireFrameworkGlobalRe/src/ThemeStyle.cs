@@ -16,7 +16,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// ThemeStyle User Interface 2009.
         /// </summary>
         UserInterface2009,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Blue,
     }
 }

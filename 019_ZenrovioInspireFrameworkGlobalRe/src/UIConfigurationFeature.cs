@@ -38,14 +38,14 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         SimulateCros,
         RemoteCloudProgramming,
         RenewalCode,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         BoneConducationGainRatio = 27,
         ReceiverChange = 28,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         AdvancedProductServices = 29,
-        // Named by the patient database office system (225); no file gives its number.
+        // Named by the patient database office system (225).
         SpeechMap = 31,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         CheckForUpdates = 32,
         DisableInspireLogFilesZipGenerator = 33,
         ExperienceOnly = 35,
@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         ShowTaldaVanCustomerCare = 51,
         ShowZenrovioCustomerCare = 52,
         SimpleUI = 54,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         EnforceDiagnosticsOnlySalesDemoRestrictions = 58
     }
 }

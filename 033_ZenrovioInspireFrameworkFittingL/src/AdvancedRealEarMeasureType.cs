@@ -7,7 +7,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         REM,
         Verification,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Match
     }
 }

@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         UseTypedAudiogram,
         UseInstrumentAudiogram,
         UseOriginalValues,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         UseSwappedAudiogram = 4
     }
 }

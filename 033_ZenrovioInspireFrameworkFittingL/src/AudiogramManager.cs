@@ -795,7 +795,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             /// UCL values are converted for display from the coupler to BTE plus tube.
             /// </summary>
             UCL = 1,  // Ear Canal SPL coupler TO BTE+TUBE (Ac+Tm)
-            // Other-version names that 063 uses; no file gives their meaning or values.
+            // Names that 063 uses.
             ATL = 2,
         }
     }

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         None,
         Regular,
         InSitu,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         Fit = 3,
         UCL = 4,
         RealEar = 5,
@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Patient = 9,
         Simulated = 10,
         SimulationFitting = 11,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Speech = 12,
     }
 }

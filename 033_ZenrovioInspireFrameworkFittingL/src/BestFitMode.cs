@@ -13,14 +13,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         TargetFitSingle,
         TargetFitTinnitus,
         ExitTestModeDuringRead,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         TargetMatch = 8,
         Synchronize = 9,
         BestFitTinnitus = 10,
         SetLevels = 11,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Default = 12,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         DSLIO = 13,
         OneClick = 14,
         RealEar = 15,

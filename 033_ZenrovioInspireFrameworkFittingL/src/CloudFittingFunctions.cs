@@ -1003,7 +1003,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Valid,
         BinauralMemoryCountMismatch,
         BinauralMemoryIdentifierMismatch,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         NoLiveInstrument,
         ServerSideModelVersionMismatch
     }

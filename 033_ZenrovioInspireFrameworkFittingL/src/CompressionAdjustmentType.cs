@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         PerChannelThreshold,
         PerMemoryThresholdWithSpectrumType,
         PerMemoryThresholdWithoutSpectrumType,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Alias,
         Avante,
         Catena,

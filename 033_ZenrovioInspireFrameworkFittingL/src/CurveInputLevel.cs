@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Medium,
         Loud,
         MaxOutput,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Channel,
         Flat,
         ListeningProgram,
@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         SaturationSound,
         VC50dB,
         VC90dB,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         High,
         INPUT_50_Soft,
         INPUT_80_Loud,

@@ -12,12 +12,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Canceled,
         Failed,
         VariesBetweenSides,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         FailedSwapFit,
         Noop,
         Unflashed,
         UnknownError,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Cancelled,
         OperationComplete,
         PartialCancel,

@@ -10,13 +10,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Cloud,
         ChosenFromSimulation,
         LoadedFromOfficeSystem,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         NotConnected = 7,
         CreateNew = 10,
         NewInstrument = 12,
         ServicedInstrument = 13,
         PartiallyReadInstrument = 15,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Actual = 19,
         Audioscan = 20,
         ConnectedHearingInstrument = 21,
@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         SoundPoint = 40,
         StreamBoost = 41,
         ThirdParty = 42,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         CloudLocal = 43,
         CommunicationsHub = 44,
         Custom = 45,

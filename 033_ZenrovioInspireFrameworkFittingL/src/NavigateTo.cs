@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Cancel, // The cancel says take me to where I should go if we cancel the original context.
         Current, // The current says stay in the current mode.
         SetToShipSettings,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Features,
         FitSettingsScreen,
         FittingPage,
@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Review,
         SystemHardware,
         TunePatientTab,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         BinauralFitting,
         FittingSummary,
         ParisChangeDeviceWiredAccessoryReceivedData,

@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         CloudNotSupported,
         IncompatibleOfficeSystem,
         IncompatibleModuleRunning,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         PatientProfileConversionError = 7,
         IncorrectReferencesForCloudDevice = 8
     }

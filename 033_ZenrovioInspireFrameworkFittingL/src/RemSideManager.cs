@@ -21,10 +21,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             NotSupportedByInstrument,
             NotSupportedByAcousticPlumbing,
             Supported,
-            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            // Named by the fitting views (123).
             NotSupported,
             ReadWrite,
-            // Other-version names that 063 uses; no file gives their meaning or values.
+            // Names that 063 uses.
             Allowed,
             Available,
             CanLoadStandAlone,

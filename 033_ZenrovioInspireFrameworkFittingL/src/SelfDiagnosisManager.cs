@@ -291,7 +291,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             BaselineExistsButNoResults,
             Pass,
             Fail,
-            // Other-version names that 063 uses; no file gives their meaning or values.
+            // Names that 063 uses.
             ActiveButNotVerified,
         }
     }

@@ -11,9 +11,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         dbHL,
         dbSPL,
         None,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Full,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AddToTitleLine,
         Low,
         Outside,

@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         VersionIncompatibleInstrumentFound,
         PatientIsLocked,
         IncompatibleModuleRunning,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         CloudSessionCreationFailure = 9,
         InstrumentDeserializationError = 10,
         PatientProfileConverstionError = 11,

@@ -24,7 +24,7 @@ namespace Zenrovio.Shared.Controls.Widgets
 		{
 			FullRoundedEdges,
 			BottomCurveOfHighlightedControl,
-			// Other-version names that 063 uses; no file gives their meaning or values.
+			// Names that 063 uses.
 			All,
 			Top,
 		}

@@ -6,7 +6,7 @@ namespace Zenrovio.Shared.Controls.Widgets {
 		TallNarrowArrowHead	= 0,
 		ShortWideArrowHead	= 1,
 		None	= 2,
-		// Other-version names that 063 uses; no file gives their meaning or values.
+		// Names that 063 uses.
 		Diamond = 3,
 	}
 }

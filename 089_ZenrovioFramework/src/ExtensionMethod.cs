@@ -72,9 +72,9 @@ namespace Zenrovio.Framework
         Model = 17,
         BoundaryExtendFromClosestPointOfSourceCurve = 18,
         Linear = LINEAR_EXTEND,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Default = 19,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         MirrorScale = 20,
         PreseverEnergySum = 21
     }

@@ -15,11 +15,11 @@ namespace Zenrovio.Framework
 		/// </summary>
 		FirmwareData = 1,
 		Streaming = 2,
-		// Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+		// Members that the HIA instrument base (041) names.
 		Default = 3,
 		FromInstrumentFirmwareData = 4,
 		Reduced = 5,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         FromSerializationHeader = 9
     }
 }

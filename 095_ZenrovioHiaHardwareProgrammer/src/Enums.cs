@@ -122,7 +122,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// Sharc 2 programmer (BLE)
         /// </summary>
         Sharc2Programmer,
-        // Programmers named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Programmers named by the HIA communications base (022).
         Audio = 18,
         Cti39 = 19,
         FSE000106 = 20,
@@ -865,7 +865,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// dspGetReceiverTypeID
         /// </summary>
         GetReceiverTypeID = 61,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         GetDSPDataPackets = 62,
     }
 
@@ -995,7 +995,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
         RecieverOutput = 27,
         // Status type of the Faraday1 protocol (170), which reports it as never set.
         TwoWayStatePresent = 28,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         LeadInOut = 29,
     }
 

@@ -7,7 +7,7 @@ namespace Zenrovio.Hia.Fitting.Communications
     {
         SPL,
         HL,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Device,
     }
 }

@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.Cloud
         HimsaSsoMissingTelehearPermissions,
         HimsaSsoAdminMissingTelehearPermissions,
         HimsaUserInAnotherOrg,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         BackofficeRequireHimsaConfig,
         EmailMissingOrInvalid,
         HimsaUsernameNotSet,

@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Cloud.Remoting
         ActionNoLongerValid,
         Success,
         ResourceNotFound = 6,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         ClientCallGenericCloudFailure = 7,
         NotAttempted = 8
     }

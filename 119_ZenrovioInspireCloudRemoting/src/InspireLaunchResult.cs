@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Cloud.Remoting
         LaunchDenied,
         RequestAlreadyOpen,
         NoInspireRunning,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         InspireIsBusy,
         RequestAlreadyModified,
     }

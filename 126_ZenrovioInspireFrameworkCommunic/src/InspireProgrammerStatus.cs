@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// The programmer is in an error state.
         /// </summary>
         Error,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         SearchForSharedSession
     }
 }

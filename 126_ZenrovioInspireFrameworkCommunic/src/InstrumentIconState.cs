@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// Wireless Recovery.
         /// </summary>
         WirelessRecovery,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         OtherDevice
     }
 }

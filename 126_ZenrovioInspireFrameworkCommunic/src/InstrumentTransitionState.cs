@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// the aid that is expected is connected.
         /// </summary>
         SameAidConnected,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AboutToChange,
         FinishedChanging,
     }

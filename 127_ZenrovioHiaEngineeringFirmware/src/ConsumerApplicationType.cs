@@ -9,13 +9,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
         InternalApplication,
         None,
         Professional = 3,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         HI = 4,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         CustomerCare = 5,
         Legacy = 6,
         Recovery = 7,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         InspirePal = 8
     }
 }

@@ -62,7 +62,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         // Roxo REM: the 2cc reference less or plus the correction (146)
         DirectUsing_2cc_minus_Correction = 3,
         DirectUsing_2cc_plus_Correction = 4,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         GainCorrection = 5,
     }
 

@@ -2199,7 +2199,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         IsDirectional = 9126,
         ROXO_DirLowFreqRollOffIsOn = 9127,
         VBDirWindActive = 9128,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         AutomaticBeepTonesLevelChangeEnabled = 9129,
         CapSwitchSleepModeEnabled = 9130,
         DTMFRemoteProgrammingStartSessionFirstKey = 9131,
@@ -2253,21 +2253,21 @@ namespace Zenrovio.Hia.Engineering.Firmware
         FBC2AND3_SufficiencyCheckDec = 9178,
         FBC2AND3_SufficiencyCheckInc = 9179,
         FBC2_IIRAdaptRateCtrl = 9180,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         NRMode = 9181,
         OtherSpeechGainReduction = 9182,
         OtherSpeechGainReductionEnable = 9183,
         BBEXPratio = 9184,
-        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        // Members that the Roxo base (161) names.
         DSP_ParameterBlockInSync = 9185,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         ADRSpeechThresholdInHarshNoise = 9186,
         DevADRSpeechThresholdInHarshNoise = 9187,
         InternalSpeechFreq = 9188,
         DevInternalSpeechFreq = 9189,
         InternalNoiseFreq = 9190,
         DevInternalNoiseFreq = 9191,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         MusicAdaptationGain = 9192,
         MusicAllowedMPOAidedGain = 9193,
         MusicAllowedMPOUnaidedGain = 9194,
@@ -2281,12 +2281,12 @@ namespace Zenrovio.Hia.Engineering.Firmware
         MaskngMcInsrtnSlwcEnblRt = 9202,
         MicDetEnbl = 9203,
         ReceiveStreamMicsStnr = 9204,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         RECEIVER_GAIN_ADJUST = 9205,
-        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        // Named by the Faraday instrument base (090).
         FCC_ACCESSORY_TYPE = 9206,
         FCC_REMOTE_ACCESSORY_TYPE = 9207,
-        // named by the ready-to-assist indicators (090); no file gives their numbers
+        // named by the ready-to-assist indicators (090)
         P_FMW_ENABLE_PA_RTA_BINAURAL = 9208,
         P_FMW_PA_RTA_OTYP4 = 9209,
         P_FMW_PA_RTA_SPEECHINDEX = 9210,

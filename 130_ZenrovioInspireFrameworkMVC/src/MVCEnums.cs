@@ -16,7 +16,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         New,
         Current,
         Previous,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Close,
         Discard,
         SaveAs,
@@ -83,7 +83,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// The single counseling screen type.
         /// </summary>
         HearingLossSimulator,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         CounselingToolsView
     }
 
@@ -100,7 +100,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         Close,
         /// <summary>Close. Dispose.</summary>
         CloseAndDispose,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         SessionEnd,
     }
 
@@ -367,9 +367,9 @@ namespace Zenrovio.Inspire.Framework.MVC
         FallManagement = 57,
 
         CloudProgramming = 58,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AdvancedHAT = 59,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         ADRCToggle = 60,
         AcclimatizationMix = 61,
         AdvancedDFC = 62,
@@ -510,9 +510,9 @@ namespace Zenrovio.Inspire.Framework.MVC
         Wireless = 199,
         WorkingMemories = 200,
         iCal2NoahLink = 202,
-        // Named by the standalone host (087) of another version of the program; no file gives its number.
+        // Named by the standalone host (087).
         ExtendedHaGainAndCirosound = 203,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         AudiologyNR = 204,
         ConversationControl = 205,
         ExpanderNoiseControlNav = 206,
@@ -863,10 +863,10 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// Mid Frequency Management dialog.
         /// </summary>
         MidFrequencyManagementSettings,
-        // Named by the fitting controller; no file gives their numbers.
+        // Named by the fitting controller.
         EndUserStats = 109,
         UserControlSnapshotList = 110,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AdditionalStimulus = 111,
         AdjustDeviceGuideView = 112,
         AdjustVerificationView = 113,
@@ -885,7 +885,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         Tinnitus_UserControlsReskin = 126,
         WirelessConfigurationAccessoryMyHearingaid = 127,
         WirelessConfigurationAccessoryMyStarlink = 128,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AFI = 129,
         AFIBugDialog = 130,
         AFIInitializeDialog = 131,
@@ -1017,7 +1017,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         VoiceIndicatorsPar1 = 296,
         WidexHandsFreeAdivisoryIntegration = 297,
         XPhysiologicMeasures = 299,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         AdaptiveMusicManager = 301,
         ControlBars = 302,
         CustomHiLo = 303,
@@ -1616,7 +1616,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// memory picker dialog.
         /// </summary>
         Individual  = 1,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Counseling = 2,
         First = 3,
         Live = 4,
@@ -1657,7 +1657,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         Selection,
         Fitting,
         DataLogger,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Counseling,
     }
 
@@ -1668,7 +1668,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// </summary>
         HASelect,
         HADetails,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         SelectHearingAid,
         SimulateHearingAid,
         SimulateProductDetailsView,

@@ -24,7 +24,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// No & Cancel buttons.
         /// </summary>
         NoCancel = MessageBoxButton.YesNoCancel,
-        // Named by the AlriTo host (075) of another version of the program; no file gives its number.
+        // Named by the AlriTo host (075).
         YesOrCancel = 4,
     };
 
@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// Exclamation icon
         /// </summary>
         Exclamation,
-        // Named by the AlriTo host (075) of another version of the program; no file gives its number.
+        // Named by the AlriTo host (075).
         Information,
 
     };

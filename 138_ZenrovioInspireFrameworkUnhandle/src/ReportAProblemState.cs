@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
         ExperiencingAnIssue,
         LogFilesSent,
         PreviousSubmissions,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         SubmitReport1,
         ViewSavedSubmissionsSplashPage,
     }

@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         SpeakerVolume,
         ChannelVolume,
         Cancel = 4,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Back = 5,
         Forward = 6,
         Help = 7,

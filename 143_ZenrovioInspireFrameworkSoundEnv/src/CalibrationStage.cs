@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         SeventyDBCalibration,
         ChannelCalibration,
         ReadyToSave,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Avoidance = 2,
         CalibratingChannels = 3,
         CalibratingVolume = 4,

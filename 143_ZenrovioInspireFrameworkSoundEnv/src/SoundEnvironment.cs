@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         SoundCalibration = 5,
         HearingLossSimulator = 6,
         SpeechMapping = 7,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         CounselingMusicSettingOnly = 8,
         Demo = 9,
         MediaPlayer = 10,

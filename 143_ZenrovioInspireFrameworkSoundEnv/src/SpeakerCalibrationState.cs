@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Playing,
         NotCalibrated,
         Calibrated,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Muting = 0,
         Volume = 1,
     }

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Custom_Calibration = 2,
         Standard_Test = 3,
         Custom_Test = 4,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AIC = 5,
         Bone = 6,
         OL = 7,

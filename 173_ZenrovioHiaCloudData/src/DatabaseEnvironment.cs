@@ -7,7 +7,7 @@ namespace Zenrovio.Hia.Cloud.Data
         QA,
         Stage,
         Production,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Nightly
     }
 

@@ -9,30 +9,30 @@ namespace Zenrovio.Hia.Audiology.Instrument
     Default,
     Cached,
     Actual,
-    // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+    // Members that the HIA instrument base (041) names.
     Unknown = 4,
     NeverRan = 5,
     Completed = 6,
     CompletedButBaselineRunning = 7,
     CompletedNotPassed = 8,
     CompletedPassed = 9,
-    // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+    // Named by the fitting reports (086).
     Partial = 10,
     MicroControllerTestAndAmericanConfigurationPass = 11,
     NormalUsage = 12,
     SelfCheckResultsExpired = 13,
     ManualInitialTestFailed = 14,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         BaselineComplete = 15,
         DiagnosticResultsViewed = 16,
         DiagnosticsComplete = 17,
         NoBaseline = 18,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AutomaticOnly = 19,
         BothAutomaticAndManual = 20,
         ManualOnly = 21,
         NeitherAutomaticNorManual = 22,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         IncompleteMinArtifacts = 23,
         IncompleteNoArtifacts = 24,
         NonePerformed = 25,

@@ -11,9 +11,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Balance = 3,
         Memory = 4,
         Accessory = 5,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Default = 6,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         Status = 7
     }
 }

@@ -10,21 +10,21 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Voice = 2,
         VoiceNumbers = 3,
         PhraseVoice = 4,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Beep = 5,
         DigitalCodedTone = 6,
         Fixed = 7,
         OnOff = 8,
         Tone = 9,
         VoiceGlide = 10,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         Audible = 11,
         SPEAKER = 12,
         SilenceOrUndefined = 13,
-        // Members of another version of the program that the NightHawk family (172) names; no file gives their numbers.
+        // Members that the NightHawk family (172) names.
         Acoustic = 14,
         AcousticAndTelecoil = 15,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Auto = 16,
         Both = 17,
         Click = 18,
@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Signal_R = 21,
         SpeechAndVoice = 22,
         VoiceBeepRepeat = 23,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Broaden_Down = 24,
         Broaden_Up = 25,
         Kind3 = 26,

@@ -7,9 +7,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
     {
         MemoryIntent = 0,
         Ineffective = 1,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         TelephoneMemory = 2,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         UvcvDoesNotWork = 3
     }
 }

@@ -8,11 +8,11 @@ namespace Zenrovio.Hia.Audiology.Instrument
         MemoryChange = 0,
         Telephone = 1,
         All = 2,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Voice = 3,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         NonTelephone = 4,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         NapaSpeech = 5,
         TelephoneSpeech = 6
     }

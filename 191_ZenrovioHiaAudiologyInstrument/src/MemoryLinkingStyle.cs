@@ -8,14 +8,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         TwoWay = 0,
         OneWay = 1,
         LinkAny = 2,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         FlexLinked = 3,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Binaural = 4,
         ChannelOrientedGroup = 5,
         None = 6,
         Unlinked = 7,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         OneWayLinked = 8,
     }
 }

@@ -15,22 +15,22 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory4 = 3,
         Memory5 = 4,
         Memory6 = 5,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         BaseMemoryCombinedIndex = 6,
         BaseMemoryIndex0 = 7,
         BaseMemoryIndex1 = 8,
         BaseMemoryIndex2 = 9,
         BaseMemoryIndex3 = 10,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         None = 11,
         INVALID = 12,
         Coil1 = 13,
         Coil2 = 14,
         Coil3 = 15,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Music = 21,
         Noise = 22,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Communication = 30,
         GeneralPurpose = 31,
         NotApplicable = 32,

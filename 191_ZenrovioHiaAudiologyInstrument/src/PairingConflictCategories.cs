@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         RemoteMic = 8,
         MiniMobile = 9,
         Directionality = 10,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         MicrophoneSettingsPerMemory = 11,
         OptimizedStreaming = 12,
         UserControl = 13

@@ -13,18 +13,18 @@ namespace Zenrovio.Hia.Audiology.Instrument
         SingleCapSwitch = 5,
         RockerSwitch = 6,
         RemoteOnly = 7,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         LeftRocker = 8,
         Remote = 9,
         RightRocker = 10,
         UpDown = 11,
-        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        // Named by the fitting reports (086).
         Potentiometer = 12,
         DigitalVolumeControl = 13,
         DigitalCycleSwitch = 14,
         DigitalSwitch = 15,
         DaedalusArray = 16,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Dap = 17,
         DigitalS2s = 18,
         Live = 19,

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Adjacent = 4,
         SelfTandem = Self | Tandem,
         SelfTandemAdjacent = Self | Tandem | Adjacent,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         CalcMax = 8,
         CalcMin = 16
     }

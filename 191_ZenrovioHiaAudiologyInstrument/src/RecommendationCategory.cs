@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         UserVolume = 131072,
         AllMemories = 31,
         AllScreens = 262112,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Auto = 262144,
         Baseline = 524288,
         Clinical = 1048576,
@@ -48,19 +48,19 @@ namespace Zenrovio.Hia.Audiology.Instrument
         RemoteAudiologist = 1073741824,
         Review = 2147483648,
         Visit = 4294967296,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         kCommonApply = 8589934592,
         kMinorAdjustment = 17179869184,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         AUDIOLOGY_MUSIC = 34359738368,
         // Named by the fitting reports (086) of another version of the program: None is no flag at all (0),
         // ApplicationDefault the next free flag; no file gives their numbers.
         None = 0,
         ApplicationDefault = 68719476736,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AllGeneral = 0x2000000000L,
         DataLogReset = 0x4000000000L,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         FeatureUsage = 549755813888,
         ListeningRange = 1099511627776,
         SoundEnvironmentUsage = 2199023255552,

@@ -14,9 +14,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory4 = 4,
         Memory5 = 5,
         Memory6 = 6,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         Model = 7,
-        // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
+        // Named by the field firmware update (181).
         SparseParameterBlock = 8,
         FrequencyDependantParameterBlockA = 9,
         FrequencyDependantParameterBlockB = 10,

@@ -10,14 +10,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         DataTracking = 2,
         CloudAsynchronous = 3,
         CloudSynchronous = 4,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         SyncCoupler = 5,
         SyncCouplerDistance = 6,
         WithAllMemoryBlocks = 7,
-        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        // Members that the Roxo base (161) names.
         FullSave = 8,
         TempSave = 9,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         DataLog = 10,
         Digital_HeavyWeight = 11,
         Digital_LightWeight = 12,

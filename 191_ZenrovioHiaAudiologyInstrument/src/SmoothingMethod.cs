@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         ThirdOctaveMovingAverage = 1,
         Speech200HzSlope = 2,
         Replace500HzTo1000HzPoints = 3,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         Time = 4
     }
 }

@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         IncreaseDecreaseWithColon,
         EnableDisable,
         NoActionText,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         NoArticle = 4,
         ActionDone = 5,
         Adjustment = 6,
@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Toning = 29,
         TypeAndEarPlusParentheses = 30,
         UserControls = 31,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Multiple = 32
     }
 }

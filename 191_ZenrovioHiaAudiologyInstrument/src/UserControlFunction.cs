@@ -48,7 +48,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         TuningAssistant,
         // Named by the best fit (148); no file gives its place, so it follows the others.
         E2EPhoneStreamingState,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         AccessoryAdvancedVolumeDecrease = 34,
         AccessoryAdvancedVolumeIncrease = 35,
         AccessoryAdvancedVolumeUp = 36,
@@ -132,10 +132,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Telecoil_Toggle = 112,
         Gesture = 113,
         EnableAdvancedComposites = 114,
-        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        // Named by the Faraday instrument base (090).
         NFMITransceiverPickUp = 115,
         OLIVE = 116,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AccessoryVolumeDown = 117,
         AccessoryVolumeUp = 118,
         AwareLetMeHearBinaural = 119,

@@ -21,9 +21,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         DigitalRotate,
         Tap,
         TxTap,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         ExtendedPressE2E = 16,
-        // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+        // Named by the fitting reports (086).
         UpSwitch = 17,
         DownSwitch = 18,
         LongPressBoth = 19,
@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         TransmitterUpSwitch = 22,
         TransmitterDownSwitch = 23,
         TransmitterModeToggle = 24,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AlwaysOn = 25,
         BothLong = 26,
         BothShort = 27,

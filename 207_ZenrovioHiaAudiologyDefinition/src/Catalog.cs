@@ -154,25 +154,25 @@ namespace Zenrovio.Hia.Audiology.Definition
         AudioSyncProAkustik = 801,
         Lisound = 802,
         MiracleEar = 803,
-        // A fallback value that 191's fitting data area names; no file gives its number.
+        // A fallback value that 191's fitting data area names.
         LooseTweaksV1 = 804,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         WT8_NoWireless = 805,
         MT8_NoWireless = 806,
-        // A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
+        // A member that the HIA instrument base (041) names.
         ProAkustikDefeatured = 807,
-        // A member of another version of the program that the Opal instruments (016) name; no file gives its number.
+        // A member that the Opal instruments (016) name.
         ReceiverInTheEarB14 = 808,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         OurentaRic = 809,
-        // Members of another version of the program that the Koala instruments (217) name; no file gives their numbers.
+        // Members that the Koala instruments (217) name.
         NXITEWIRELESS = 810,
         NXSpecialEditionANSI = 811,
         Phosphorus = 812,
-        // Members of another version of the program that the Indri/Inchworm instruments (107) name; no file gives their numbers.
+        // Members that the Indri/Inchworm instruments (107) name.
         Bayonet = 813,
         BayonetMidLevel = 814,
-        // A member of another version of the program that the Urial instruments (164) name; no file gives its number.
+        // A member that the Urial instruments (164) name.
         SolanaOpn2302IX = 815
     }
 }

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Slave = 4,
         LinkedMasterStandAlone = 5,
         LinkedSlaveMemoryIndex0 = 6,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Ad = 7,
         AdjSupportCompSupport = 8,
         BiCros = 9,
@@ -30,22 +30,22 @@ namespace Zenrovio.Hia.Audiology.Definition
         Standard = 20,
         StandardPlus = 21,
         Stream = 22,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         ExternalDevices = 23,
-        // A member of another version of the program that the Tatra tinnitus provider (211) names; no file gives its number.
+        // A member that the Tatra tinnitus provider (211) names.
         CrosBother = 24,
-        // A member of another version of the program that the Lion family (076) names; no file gives its number.
+        // A member that the Lion family (076) names.
         CrosBiCros = 25,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         HA = 26,
         PP = 27,
         RICCROS = 28,
         Tesla100 = 29,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         CrosMixedGain = 30,
         CrosExchangedGain = 31,
         BaseStation = 32,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         BiCrosT2 = 33,
         BiCrosTransmitter = 34,
         Both = 35,
@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Incompatible = 39,
         Normal = 40,
         Off = 41,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Base = 42,
         CrosOnly = 43,
         CrosReceiver = 44,

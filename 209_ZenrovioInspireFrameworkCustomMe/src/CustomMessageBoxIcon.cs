@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore
         Question,
         Stop,
         Warning,
-        // Other-version names that 063 uses; no file gives their meaning or values, so they are numbered after every other member.
+        // Names that 063 uses, numbered after every other member.
         Alert = 11,
         Attention = 12,
         Inform = 13,

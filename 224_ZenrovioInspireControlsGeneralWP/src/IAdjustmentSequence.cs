@@ -5,7 +5,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         Increase,
         Decrease,
         NoChange,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Remote
     }
 

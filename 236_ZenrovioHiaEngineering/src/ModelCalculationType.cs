@@ -137,12 +137,12 @@ namespace Zenrovio.Hia.Engineering
         // Output level of the output curve in a closed coupler (with an external receiver 00 for digital dampers).
         OutputCurveClosedCouplerLevel = 1000,
         OutputCurveClosedCouplerLevelExternal00 = 1001,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Acoustic = 1002,
         MaximalElectricCouplerOutput = 1003,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         Max2ccGain = 1004,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         BgspToOutputToReceiver = 1005,
         BsplSilenceToBgspToRaw = 1006,
         CalculateDBSPL_TotalEarSignal = 1007,

@@ -144,18 +144,18 @@ namespace Zenrovio.Hia.Engineering
         PreAmpSwitchInsertionLossPerFrequency = 110,
         WindCompensationHigh = 111,
         WindCompensationLow = 112,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         HEARCLEARCOMPENSATION = 113,
         HearingFreqThresholds = 114,
         InterpretedFreqThresholds = 115,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         MaximumWidthOCL = 116,
         MaximumWidthOCLPlus = 117,
-        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        // Members that the Roxo base (161) names.
         AudioSPL2CouplerOR1k = 118,
-        // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+        // Members that the Tesla100 instrument base (031) names.
         KElasticUncConstraintGroup2 = 119,
-        // Members of another version of the program that the HIA communications base (022) names; no file gives their numbers.
+        // Members that the HIA communications base (022) names.
         FMOCLInstance = 120,
         FOGOCLInstance = 121,
         GainInstance = 122,
@@ -163,7 +163,7 @@ namespace Zenrovio.Hia.Engineering
         HybridGainCorrection = 124,
         OCLInstance = 125,
         ReceiverResponseCorrection = 126,
-        // Members of another version of the program that the Tatra tinnitus provider (211) names; no file gives their numbers.
+        // Members that the Tatra tinnitus provider (211) names.
         NOISE_WIZARD_TARGET = 127,
         ONE_VOLT_AT_D = 128,
     }

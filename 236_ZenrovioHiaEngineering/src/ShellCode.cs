@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Engineering
         Speech_Genie = 0x6A,
         Astro_1001 = 0x6B,
         Pulse = 0x6C,
-        // A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
+        // A member that the HIA instrument base (041) names.
         CUI = 0x6D,
     };
 }

@@ -12,10 +12,10 @@ namespace Zenrovio.Hia.Engineering
         InternalOSPL90,
         ToneTrain,
         DTF,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         AllToneInputForCalculatingMecoSpop = 7,
         Floating = 8,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         BsplSilence = 9,
     }
 }

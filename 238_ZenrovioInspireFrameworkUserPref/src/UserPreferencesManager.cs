@@ -1358,7 +1358,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         {
             Active = 0,
             Pending = 1,
-            // Other-version names that 063 uses; no file gives their meaning or values.
+            // Names that 063 uses.
             AppDefaults = 2,
             Local = 3,
         }

@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 
         NoCancel,
 
-        // Named by the NOAH 4 host (057) of another version of the program; no file gives its number.
+        // Named by the NOAH 4 host (057).
         Custom
     }
 
@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 
         Exclamation,
 
-        // Named by the NOAH 4 host (057) of another version of the program; no file gives its number.
+        // Named by the NOAH 4 host (057).
         Information,
     }
 

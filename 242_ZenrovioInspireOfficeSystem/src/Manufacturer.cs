@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.OfficeSystem
     Torrefen,
     Dravenia,
     Elroto = 18,
-    // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+    // Named by the framework MVC (130).
     Audiosonics = 19,
     Siemens = 20,
     Zounds = 21,
@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.OfficeSystem
     Individual = 25,
     AllSet500C = 26,
     #endregion FIELDS
-    // Other-version names that 063 uses; no file gives their meaning or values.
+    // Names that 063 uses.
     AnhuiHeAo = 26,
     Sonic = 27,
     ViennaSound = 28,

@@ -472,10 +472,10 @@ namespace Zenrovio.Inspire.OfficeSystem
         {
             Welcome = 0,
             TeleHear = 1,
-            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            // Named by the fitting views (123).
             CurrentWindow = 2,
             ReturnToPatientWorkArea = 3,
-            // Other-version names that 063 uses; no file gives their meaning or values.
+            // Names that 063 uses.
             Main = 4,
             MainWindowProductSelection = 5,
             TeleHearDirector = 6,

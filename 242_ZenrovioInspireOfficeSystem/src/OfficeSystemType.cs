@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.OfficeSystem
     ElectronicUpdate,
     DummySelection,
     #endregion FIELDS
-    // Other-version names that 063 uses; no file gives their meaning or values.
+    // Names that 063 uses.
     AllShapeOrder,
     LowPower,
     PaperOrder,

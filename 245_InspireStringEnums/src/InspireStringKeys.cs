@@ -4270,7 +4270,7 @@ namespace InspireStringEnums
         ConfigurationSectionView_PushButtonModeVolumeControl_Name,
         // Named by the tinnitus tables (123) under another version's key class (TinnitusPanel.ResourceKeys).
         InputLevelsCellTooltipFormat,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         UI_TestCancelled,
         UI_TestNotTested,
         UI_SubtestNoResponse,

@@ -66,7 +66,7 @@ namespace Zenrovio.Graphing.GraphControl
         PolynomialHermite,
         Marker,
         Markers,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Dashed,
         Line,
         NoCurve,

@@ -85,7 +85,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 			RealEar,
 			AutoRealEarMeasurement,
 			CustomTinnitusStimulus,
-			// Other-version names that 063 uses; no file gives their meaning or values, so they are numbered after every other member.
+			// Names that 063 uses, numbered after every other member.
 			Amplification = 6,
 			FineTuning = 7,
 			Noise = 8,

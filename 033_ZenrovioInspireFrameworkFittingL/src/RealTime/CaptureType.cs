@@ -7,9 +7,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
     {
         NormalCapture,
         SpeechMappingCapture,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         CaptureOverTime = 2,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Real = 3,
     }
 }

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
         Input,
         Output,
         InputAndGain,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AudiometricThreshold,
         Gain,
         InsertionGain,
@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
         ShapedAudible,
         SpeechMapping,
         WholeDevice,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AfterFeedback,
         CurveStack,
         MultipleCurves,

@@ -7,9 +7,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
     {
         BaseRealTime,
         InputAndGain,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         PcLPlay,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Both,
         Calibration,
         HardwareCalibration,

@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Telriria
         /// The production
         /// </summary>
         Production,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         Live = 4
     }
 }

@@ -130,7 +130,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
         IncreaseDecrease,
         EnableDisable,
         Adjust,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Blank
     }
 

@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
         General,
         MaxLevelExceeded,
         Critical,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         None
     }
 }

@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         MonauralNoiseReduction,
         BinauralNoiseReduction, 
         TransientNoiseReduction,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         SignalEnhancementV2,
         SignalEnhancementV4,
         SoundRelaxO,

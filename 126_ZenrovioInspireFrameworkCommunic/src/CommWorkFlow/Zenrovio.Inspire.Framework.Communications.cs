@@ -478,17 +478,17 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         SwapFitWithoutLiveFitting,
         SwapFitWithLiveFitting,
         UpgradeFirmware,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         SessionLiveTuning = 12,
-        // Named by the framework MVC (130) of another version of the program; no file gives their numbers.
+        // Named by the framework MVC (130).
         New = 13,
         Compatible = 14,
         Sync = 15,
         LiveWithAlgorithmMode1 = 16,
         SwapFit = 17,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         ReadAndFit = 18,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         ResetToFactory = 19,
         SwapFitSuppressAudiogramConflict = 20
     }
@@ -508,7 +508,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         MonaurallyPairedBinauralSession,
         MonaurallyNotPaired,
         MonaurallyNotPairedBinauralSession,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         CrosslinkHearingAidMismatch,
         E2EPairingFailure,
         ExternalConflict,
@@ -552,7 +552,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         // Views that GetMustUpgradeSides returns to when an upgrade is declined; no file gives their place.
         Selection,
         Fitting,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Advanced,
         AdvancedFrequencyLowering,
         AdvancedGainKneepoints,

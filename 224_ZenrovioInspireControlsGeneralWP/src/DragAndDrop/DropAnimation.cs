@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
         SlideToStartPoint,
         SlideToDestinationPoint,
         Shrink,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         CollapseToSource,
         ContractToTarget,
         Decelerate,

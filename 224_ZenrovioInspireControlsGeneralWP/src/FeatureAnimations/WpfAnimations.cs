@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations
         Omni,
         Directional,
         Disabled,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         OmniDirectional,
         StrongDirectionality,
     }

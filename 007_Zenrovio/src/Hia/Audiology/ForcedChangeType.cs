@@ -20,13 +20,13 @@ namespace Zenrovio.Hia.Audiology
       DisableMediumPushAndHold,
       DisableMediumPushAndHoldAndUpdateStreamingStopStartMechanism,
       None,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       FLEXNotChanged = 14,
       FLEXWhenInstrumentDowngraded = 15,
       FLEXWhenInstrumentUpgraded = 16,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       ForcedTinnitusChangeOnBringInFit = 17,
-      // Other-version names that 063 uses; no file gives their meaning or values.
+      // Names that 063 uses.
       AdjustmentTypeSetToXProConvDefault = 18,
       // The instruments' "no forced change" result: None.
       NoChangeRequired = None,

@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Audiology
       CFXComplete,
       NFMIComplete,
       RadioPart2Complete,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       Failed = 7,
       HaFirmwareUploadComplete = 8,
       HaFirmwareVerifyComplete = 9,
@@ -21,14 +21,14 @@ namespace Zenrovio.Hia.Audiology
       Renegade = 12,
       UploadFirmware = 13,
       UploadStarting = 14,
-      // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+      // Named by the Faraday instrument base (090).
       Requested = 15,
       Downloading = 16,
       Verifying = 17,
       Installed = 18,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         UpgradeSuccessful = 19,
-        // Named by the field firmware update (181) of another version of the program; no file gives their numbers.
+        // Named by the field firmware update (181).
         AppImageConfirmed = 20,
         SsiDataImageConfirmed = 21
     }

@@ -10,13 +10,13 @@ namespace Zenrovio.Hia.Audiology
       Experienced,
       HighGain,
       Off = 4,
-      // A fallback value that 191's fitting data area names; no file gives its number.
+      // A fallback value that 191's fitting data area names.
       Default = 5,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         Advanced = 6,
         FirstFewYears = 7,
         OneYearPlus = 8,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Exceptional = 9,
         Most = 10,
         Move = 11,

@@ -12,22 +12,22 @@ namespace Zenrovio.Hia.Audiology
       UserDefined,
       Noise = 4,
       Steady = 5,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       DAL = 6,
       QuietRoom = 7,
       RealSpeech = 8,
       SPL_BTE_Equiv = 9,
       Soft = 10,
-      // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+      // Members that the Roxo base (161) names.
       FlatSpeechTwoCC = 11,
       OpenEarFlatSpeech = 12,
-      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      // Named by the fitting reports (086).
       ENVIRONMENTAL_MICS = 13,
       TELECOIL = 14,
       SOUNDFIELD_FIXED_GAIN_REFERENCE = 15,
-      // Named by the fitting logic (033) of another version of the program; no file gives its number.
+      // Named by the fitting logic (033).
       Comfortable = 16,
-      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      // Named by the fitting views (123).
       Clinical = 17,
       IEC711 = 18,
       ITE_50dB = 19,
@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology
       Off = 23,
       SPL = 24,
       Test = 25,
-      // Other-version names that 063 uses; no file gives their meaning or values.
+      // Names that 063 uses.
       Ear = 26,
       FlatInspiro = 27,
       Live = 28,

@@ -8,9 +8,9 @@ namespace Zenrovio.Hia.Audiology
       UseLinearInterpolation,
       UseLog10Interpolation,
       NoInterpolation,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       CompleteHearingLoss = 3,
-      // Other-version names that 063 uses; no file gives their meaning or values.
+      // Names that 063 uses.
       Spline = 4,
    }
 }

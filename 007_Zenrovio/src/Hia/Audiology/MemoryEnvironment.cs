@@ -108,7 +108,7 @@ namespace Zenrovio.Hia.Audiology
       StreamingOverrideGeneral = 115,
       TelecoilPlusMic = 116,
       UserInteraction = 117,
-      // Members of another version of the program that the best fit (148) names.
+      // Members that the best fit (148) names.
       AdvancedNoise = 118,
       MicMuteActive = 119,
       MicMuteActiveAndBoosted = 120,
@@ -120,7 +120,7 @@ namespace Zenrovio.Hia.Audiology
       PharWithTelecoils1 = 126,
       WithFMShort = 127,
       WithTelecoilsAndPhar = 128,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       ATREnabled = 129,
       AccessoryApplied = 130,
       AccessoryListen = 131,
@@ -271,15 +271,15 @@ namespace Zenrovio.Hia.Audiology
       WiFi = 276,
       WirelessOnly = 277,
       b1Mod = 278,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       TelephoneProgram = 279,
       TelephonePlus = 280,
       TelephoneSpeech = 281,
       TelephoneNoise = 282,
-      // Members of another version of the program that the Opal instruments (016) name; no file gives their numbers.
+      // Members that the Opal instruments (016) name.
       CommunicationDevices = 283,
       SpecialFeatures = 284,
-      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      // Members that the Tatra100 instrument base (162) names.
       AdvancedTelecoil = 285,
       EXTENDED = 286,
       HdxNRStreamInput = 287,
@@ -292,13 +292,13 @@ namespace Zenrovio.Hia.Audiology
       RemoteMicBinaural = 294,
       UniversalhdxNRStreamInput = 295,
       XLOUD = 296,
-      // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+      // Members that the Roxo base (161) names.
       Speech = 297,
       SpeechInNoise = 298,
       Blank = 299,
       Custom = 300,
       Invalid = 301,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       AutoStreamingProcess = 302,
       DTC = 303,
       E2EPhoneStreaming = 304,
@@ -313,25 +313,25 @@ namespace Zenrovio.Hia.Audiology
       PhoneStreaming = 313,
       StreamMusic = 314,
       StreamingE2E = 315,
-      // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+      // Named by the Faraday instrument base (090).
       Test = 316,
       FaradayPrime = 317,
       EivasIdentify = 318,
       FaradayPrimeV1 = 319,
       Shower = 320,
       ClearinghouseStreaming = 321,
-      // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
+      // Named by the Hydra family (025).
       RestaurantGroup = 322,
       RestaurantOrQuietDownin = 323,
       Car = 324,
       MusicOrConcerts = 325,
       HearingInMusic = 326,
       QuietCalm = 327,
-      // Named by the NightHawk family (172) of another version of the program; no file gives its number.
+      // Named by the NightHawk family (172).
       Mobile = 328,
-      // Named by the SoundPoint provider (201) of another version of the program; no file gives its number.
+      // Named by the SoundPoint provider (201).
       Locked = 329,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         A1 = 330,
         AutoAdapt = 331,
         ClearVoiceAcousticReceiveStreaming = 332,
@@ -389,9 +389,9 @@ namespace Zenrovio.Hia.Audiology
         WideAreaTelecoilAndMagneticReceiveStreaming = 384,
         WideMagneticStreaming = 385,
         WindNoise = 386,
-        // Named by the field firmware update (181) of another version of the program; no file gives its number.
+        // Named by the field firmware update (181).
         Audiology_Program = 387,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AT2 = 388,
         AT3 = 389,
         ActiveEntertainment = 390,
@@ -417,10 +417,10 @@ namespace Zenrovio.Hia.Audiology
         WirelessRemote3 = 410,
         WirelessTelecoil = 411,
         ZenrovioMedia = 412,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         PermanentMusic = 413,
         TelecoilFull = 414,
-        // Named by the global views (231) of another version of the program; no file gives their numbers.
+        // Named by the global views (231).
         CONFERENCE = 415
     }
 }

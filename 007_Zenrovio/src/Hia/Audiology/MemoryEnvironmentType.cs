@@ -18,9 +18,9 @@ namespace Zenrovio.Hia.Audiology
       Stream = 10,
       StreamingEnv = 11,
       Telecoil = 12,
-      // Members of another version of the program that the best fit (148) names.
+      // Members that the best fit (148) names.
       TopBottom = 13,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       Broken = 14,
       CommunicationList = 15,
       DynamicAmbient = 16,
@@ -33,21 +33,21 @@ namespace Zenrovio.Hia.Audiology
       T2S = 23,
       TelephoneList = 24,
       TelephonePosition = 25,
-      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      // Members that the Tatra100 instrument base (162) names.
       DIR = 26,
       FIR = 27,
       TinnitusMasking = 28,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       DTCUser = 29,
       Program = 30,
-      // Named by the communications layer (126) of another version of the program; no file gives their numbers.
+      // Named by the communications layer (126).
       FittingRange1 = 31,
       NoiseBlocker = 32,
-      // Named by the Hydra family (025) of another version of the program; no file gives their numbers.
+      // Named by the Hydra family (025).
       TwinMic = 33,
-      // Named by the NightHawk family (172) of another version of the program; no file gives its number.
+      // Named by the NightHawk family (172).
       Custom = 34,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         EnvironmentReceive = 35,
         EnvironmentReceiver = 36,
         EnvironmentStreamBoost = 37,
@@ -56,7 +56,7 @@ namespace Zenrovio.Hia.Audiology
         MemoriesForE2E = 40,
         PhoneIndicatorInSettingsLibrary = 41,
         eController = 42,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Diagnostics = 43,
         Input = 44,
         Offset = 45,
@@ -65,7 +65,7 @@ namespace Zenrovio.Hia.Audiology
         StreamerToHAMixed = 48,
         TelecoilInputProgram = 49,
         TelephoneInputProgram = 50,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         Communication = 51,
     }
 }

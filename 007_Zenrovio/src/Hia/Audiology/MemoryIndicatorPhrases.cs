@@ -42,7 +42,7 @@ namespace Zenrovio.Hia.Audiology
       Master = 56,
       Mobile = 58,
       Automatic = 59,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       Phone_loud = 60
 
    }

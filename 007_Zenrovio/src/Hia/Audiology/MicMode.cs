@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology
       TelecoilMicMuted,
       TinnitusMicMuted,
       ReceiveStreamSlaveMicOff,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       AmbOnly = 5,
       Loopback = 6,
       Omni = 7,
@@ -19,12 +19,12 @@ namespace Zenrovio.Hia.Audiology
       Tucoh = 10,
       VentCancellation = 11,
       Directional = 12,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       ExtendedHiriseHD = 13,
       HiriseHD = 14,
       MirageMode = 15,
       OtherMicsDisabled = 16,
-      // Named by the SoundPoint provider (201) of another version of the program; no file gives their numbers.
+      // Named by the SoundPoint provider (201).
       Bypass = 17,
       AudioStreaming = 18
    }

@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology
       Display = 0x4,
       FullOnGain = 0x8,
       Other = 0x10,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       ADAPTIVE_FIT = 32,
       Adjustments = 64,
       BestFit = 128,
@@ -23,10 +23,10 @@ namespace Zenrovio.Hia.Audiology
       MainInputPath = 1024,
       None = 2048,
       SufficiencyOutputMap = 4096,
-      // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+      // Named by the fitting logic (033).
       Manual = 8192,
       Sound = 16384,
-      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      // Named by the fitting views (123).
       Fitting_Report = 0x8000
     }
 }

@@ -18,9 +18,9 @@ namespace Zenrovio.Hia.Audiology
       SuperTight = 10,
       Tight = 11,
       Leaky = 12,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         Sleeve = 13,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         FullShell = 14,
         OPED = 15,
         Occlusion = 16

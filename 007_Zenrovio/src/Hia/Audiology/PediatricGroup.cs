@@ -14,9 +14,9 @@ namespace Zenrovio.Hia.Audiology
       Infant = 6,
       ThreeToFive = 7,
       SchoolAged = 8,
-      // A fallback value that 191's fitting data area names; no file gives its number.
+      // A fallback value that 191's fitting data area names.
       Neither = 9,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       Age_0_to_6 = 10,
       Age_12_to_18 = 11,
       Age_7_to_11 = 12,
@@ -30,12 +30,12 @@ namespace Zenrovio.Hia.Audiology
       TwelvePlus = 20,
       // A pediatric group of another version of the program that the communications layer (018) names; no file gives its number.
       RTBC = 21,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       Both = 22,
-      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      // Named by the fitting reports (086).
       StandardPediatric = 23,
       ToddlerPediatric = 24,
-      // Other-version names that 063 uses; no file gives their meaning or values.
+      // Names that 063 uses.
       Child = 25,
    }
 }

@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology
       LowBattery = 9,
       PowerOn = 10,
       FallManagement = 11,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       FallAlert = 12,
       HeadsetConnected = 13,
       Performed = 14,

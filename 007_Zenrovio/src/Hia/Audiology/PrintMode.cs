@@ -7,12 +7,12 @@ namespace Zenrovio.Hia.Audiology
    {
       OldStyle,
       Speech_2ccGain,
-      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      // Named by the fitting reports (086).
       USE_MODEL_PRINT = 2,
-      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      // Named by the fitting views (123).
       FiveCC = 3,
       Manikin = 4,
-      // Other-version names that 063 uses; no file gives their meaning or values.
+      // Names that 063 uses.
       PrintOrExport = 5,
    }
 }

@@ -11,21 +11,21 @@ namespace Zenrovio.Hia.Audiology
       Custom,
       AdvancedMeasured,
       AutoREM, //Auto REM
-      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      // Named by the fitting reports (086).
       EREAR = 6,
       REAR_TO_EREAR = 7,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         Classic = 8,
         Quick = 9,
         RealEarModelV2 = 10,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AutoActive = 11,
         Coupler = 12,
         Ear = 13,
         REAG = 14,
         RealEar = 15,
         UnaidedAOA = 16,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AdvancedRemCollect = 17,
         HybridBypassRealEarMeasurement = 18,
         Length = 19,

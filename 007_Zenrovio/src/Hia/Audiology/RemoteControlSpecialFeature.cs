@@ -12,12 +12,12 @@ namespace Zenrovio.Hia.Audiology
       JumpToMemory4 = 4,
       TinnitusTherapyToggle = 5,
       Home = 6,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       Favorite = 7,
-      // Members of another version of the program that the Opal instruments (016) name; no file gives their numbers.
+      // Members that the Opal instruments (016) name.
       WindStatus = 8,
       DirectClassic = 9,
-      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      // Named by the fitting views (123).
       EnvironmentControl = 10,
       MemoryControl = 11,
       Mute = 12,

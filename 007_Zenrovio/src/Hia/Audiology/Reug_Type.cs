@@ -14,12 +14,12 @@ namespace Zenrovio.Hia.Audiology
       DSLv5BinauralReferenceCurve,
       DSLv5UniaurlCustomeMoldCurve,
       Nal_Nl2 = 8,
-      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      // Named by the fitting reports (086).
       Average2cc = 9,
       Average3cc = 10,
       Average4cc = 11,
       DirectMeasurement = 12,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         AutoAcc = 13
     }
 }

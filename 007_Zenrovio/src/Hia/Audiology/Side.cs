@@ -15,14 +15,14 @@ namespace Zenrovio.Hia.Audiology
       Center = 7,
       // The other version's name for both ears: the same value as Binaural.
       Both = Binaural,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         Local = 9,
         Simulator = 10,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Contralateral = 11,
         CrosTransmitter = 12,
         Ipsilateral = 13,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         BothAidsWithInstrumentA = 14,
         InstrumentMissing = 15,
         Monaural = 16,

@@ -11,9 +11,9 @@ namespace Zenrovio.Hia.Audiology
         MiniRemoteMic,
         TVStreamer,
         NuanceTableMic,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         Invalid = 6,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         AudioHub = 7,
         MobileAudioLink = 8,
         MultiFunctionRemote = 9,

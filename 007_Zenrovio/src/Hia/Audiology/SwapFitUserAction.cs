@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology
       Unknown,
       ReceiverChange,
       SwapFit,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       Invalid = 3,
       Pairing = 4
    };

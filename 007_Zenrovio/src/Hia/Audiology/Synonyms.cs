@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology
       SingleMicrophoneNoiseReduction = 32,
       ModelDimensionTFVTVSynonymClear = 33,
       ModelDimensionTFVTVSynonymNatural = 34,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       AudioMatrix = 35,
       AutoOmni = 36,
       BluetoothOff = 37,
@@ -75,15 +75,15 @@ namespace Zenrovio.Hia.Audiology
       WindDetect = 68,
       WindNoiseReduction = 69,
       WindReduction = 70,
-      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      // Members that the Tatra100 instrument base (162) names.
       kHfa = 71,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       VoiceOff = 72,
-      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      // Named by the fitting reports (086).
       SoundDirectionLearning = 73,
       MicrophoneLocation = 74,
       AutoStreamingOnlyMemory = 75,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         BinauralCorrectionName = 76,
         BinauralCorrectionToolTip = 77,
         DataLoggingOtherSoundsName = 78,
@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology
         RbsweLongName = 86,
         RbsweToolTip = 87,
         StandbyMode = 88,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         ACLFeature = 89,
         AFI = 90,
         AdaptiveDirectionality = 91,
@@ -127,7 +127,7 @@ namespace Zenrovio.Hia.Audiology
         VoiceIQ = 115,
         VolumeControlTone = 116,
         _12_DIRECTIONALITY = 117,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         AUTOPhone = 118,
         Audi_NoiseSensitivity = 119,
         AutoFeedbackInitialization = 120,

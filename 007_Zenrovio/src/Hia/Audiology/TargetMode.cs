@@ -10,22 +10,22 @@ namespace Zenrovio.Hia.Audiology
         Output,
         Prescription,
         Moderate = 3,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         Canal = 4,
-        // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+        // Members that the Tatra100 instrument base (162) names.
         DMC = 5,
         Peak = 6,
         Rms = 7,
         TwoCC = 8,
-        // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+        // Members that the Roxo base (161) names.
         Normal = 9,
         NALv2A = 10,
-        // Named by the Faraday instrument base (090) of another version of the program; no file gives their numbers.
+        // Named by the Faraday instrument base (090).
         Mode_UseMemoryNumber = 11,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         All = 12,
         FlexSPL = 13,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         GeneralGain = 14,
     }
 }

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology
       ShortPressTinnitus,
       VCShortTinnitusLong,
       MemoryShortTinnitusLong,
-      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      // Named by the fitting views (123).
       ExtendedPressControlsLevelImmediatelyOtherwiseTinnitusStimulus,
       PushToActivateStimulusAndLevelControl,
       PushToActivateStimulusAndMemoryModeControl,

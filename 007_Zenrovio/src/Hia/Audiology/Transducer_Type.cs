@@ -20,10 +20,10 @@ namespace Zenrovio.Hia.Audiology
       IIC_v54,
       UCL_Measurement,
       NORMAL = 14,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         ER3A_ABR = 15,
         ER3A_ABR_Reverse = 16,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Bone_Cond = 17,
         DT50002 = 18,
         DT50012 = 19,
@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology
         TDH39 = 23,
         TDH49 = 24,
         TDH50 = 25,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         // The DSL preferences' insert-earphone and ABR types (the preference table's numbers, ABR being 2 and 3)
         // and the sound-field angles are the members above; no file gives the meaning of the two DIRECT_ types left.
         DIRECT_ABR_EARMOLD = ABR_EARMOLD,

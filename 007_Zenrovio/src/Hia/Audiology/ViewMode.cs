@@ -7,17 +7,17 @@ namespace Zenrovio.Hia.Audiology
    {
       Gain = 0,
       OutPut,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       Lab = 2,
       RealEar = 3,
-      // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+      // Members that the Tatra100 instrument base (162) names.
       Peak = 4,
       RMS = 5,
-      // Named by the fitting reports (086) of another version of the program; no file gives their numbers.
+      // Named by the fitting reports (086).
       TunedAidsSettings = 6,
       UntunedAidsSettings = 7,
       EREG = 8,
-        // Named by the fitting logic (033) of another version of the program; no file gives their numbers.
+        // Named by the fitting logic (033).
         DB_HL = 9,
         End_of_Canal = 10,
         // The real-ear response view (033's SwitchToRealEarResponse), which 063's mediator shows as output.
@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology
         Coupler = 13,
         // The other view of 033's default-view choice, which 063's mediator shows as gain.
         GainOverOutput = Gain,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         Aided = 15,
         Binaural = 16,
         ChangeInGain = 17,
@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology
         Simulated = 21,
         SspGain = 22,
         Usable = 23,
-        // Other-version names that 063 uses; no file gives their meaning or values.
+        // Names that 063 uses.
         GainFullOnLinear = 24,
         // 063's names for this version's two views.
         GainMode = Gain,

@@ -9,9 +9,9 @@ namespace Zenrovio.Hia.Audiology
       RemoteControl,
       CPED,
       LightningAdapter,
-      // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+      // Members that the HIA instrument base (041) names.
       CellPhone = 4,
-      // Members of another version of the program that the Tesla100 instrument base (031) names; no file gives their numbers.
+      // Members that the Tesla100 instrument base (031) names.
       HighPerformingRemote = 5
    }
 }

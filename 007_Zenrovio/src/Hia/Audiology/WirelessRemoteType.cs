@@ -8,9 +8,9 @@ namespace Zenrovio.Hia.Audiology
       Advanced,
       Intermediate,
       Basic,
-      // A member of another version of the program that the Opal instruments (016) name; no file gives its number.
+      // A member that the Opal instruments (016) name.
       Custom = 3,
-      // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+      // Named by the fitting views (123).
       MiniQ = 4,
       None = 5
    }

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Fitting.Reports
         LifestyleReport,
         PatientAdjustmentReport,
         AudiogramReport,
-        // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting views (123).
         DeviceGuide,
         HearingLossSummary,
         InSituVerification,

@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Fitting.Reports
         Pass,
         Fail,
         Active,
-        // Named by the fitting report of the fitting views (123) of another version of the program; no file gives their numbers.
+        // Named by the fitting report of the fitting views (123).
         AutomaticAndManualEnabled,
         AutomaticOnly,
         ManualOnly

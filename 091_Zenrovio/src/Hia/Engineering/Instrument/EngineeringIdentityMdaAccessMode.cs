@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// EngineeringIdentityMda can not change any values.
         /// </summary>
         ReadOnly,
-        // Members of another version of the program that the HIA instrument base (041) names; no file gives their numbers.
+        // Members that the HIA instrument base (041) names.
         ReadWrite = 2
     }
 }

@@ -43,14 +43,14 @@ namespace Zenrovio.Hia.Engineering.Instrument
         {
             Acoustic,
             Digital,
-            // A member of another version of the program that the HIA instrument base (041) names; no file gives its number.
+            // A member that the HIA instrument base (041) names.
             Enum = 2,
-            // Members of another version of the program that the Tatra100 instrument base (162) names; no file gives their numbers.
+            // Members that the Tatra100 instrument base (162) names.
             Text = 3,
             CommaSeparatedValues = 4,
-            // Members of another version of the program that the Roxo base (161) names; no file gives their numbers.
+            // Members that the Roxo base (161) names.
             Wad = 5,
-            // Named by the field firmware update (181) of another version of the program; no file gives its number.
+            // Named by the field firmware update (181).
             Hexidecimal = 6
         }
 

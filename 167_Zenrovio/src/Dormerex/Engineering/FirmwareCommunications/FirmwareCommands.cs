@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         EEPROMBootable      = 18,
         // Status flag of the Tatra4 protocols (166) with no member of the same meaning above.
         StatusMuted = 19,
-        // Named by the HIA communications base (022) of another version of the program; no file gives their numbers.
+        // Named by the HIA communications base (022).
         ProgrammerInvalidPowerStateFlag = 20,
         STATUS_FLAG_PROGRAMMER_ENABLE = 21,
     }

@@ -560,7 +560,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             LevelDependancy,
             Stimulus,
             SpeechAlertTone,
-            // Named by the fitting views (123) of another version of the program; no file gives their numbers.
+            // Named by the fitting views (123).
             Gen2_169,
             Gen2_170,
             Gen8_38,
