@@ -4,8 +4,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
 namespace Zenrovio.Hia.Audiology.Instrument.Topaz
 {
     /// <summary>
-    /// Builder of the Topaz 6 family on the Tatra base. No file holds this family's own settings;
-    /// it takes the Tatra and HIA base's.
+    /// Builder of the Topaz 6 family on the Tatra base. It takes the Tatra and HIA base's
+    /// settings.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
     public class Topaz6InstrumentBuilder : TatraInstrumentBuilder

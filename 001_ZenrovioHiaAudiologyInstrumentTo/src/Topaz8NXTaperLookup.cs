@@ -3,8 +3,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100;
 namespace Zenrovio.Hia.Audiology.Instrument.Topaz
 {
     /// <summary>
-    /// Taper lookup of the Topaz 8 NX family. No file holds this family's own tapers; it takes
-    /// the Tatra and HIA base's.
+    /// Taper lookup of the Topaz 8 NX family. It takes the Tatra and HIA base's
+    /// tapers.
     /// </summary>
     public class Topaz8NXTaperLookup : TatraTaperLookup
     {

@@ -8,8 +8,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 namespace Zenrovio.Hia.Audiology.Instrument.Opal
 {
     /// <summary>
-    /// Builds the Opal 6 adjustment set on the Topaz 6 builder. No file holds this family's own
-    /// settings beyond the wireless common set, which it adds as the Opal 8 builder does; the rest
+    /// Builds the Opal 6 adjustment set on the Topaz 6 builder: the wireless common
+    /// set, which it adds as the Opal 8 builder does; the rest
     /// comes from the Topaz 6 and HIA base.
     /// </summary>
     [System.Reflection.Obfuscation(Exclude = true, ApplyToMembers = false)]
@@ -44,8 +44,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
     }
 
     /// <summary>
-    /// Taper lookup of the Opal 6 family. No file holds this family's own tapers; it takes the
-    /// Tatra and HIA base's.
+    /// Taper lookup of the Opal 6 family. It takes the Tatra and HIA base's
+    /// tapers.
     /// </summary>
     public class Opal6TaperLookup : Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.TatraTaperLookup
     {

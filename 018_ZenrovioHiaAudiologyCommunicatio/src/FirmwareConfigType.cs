@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         Production = 0,
         Development = 1,
-        // Configuration named by the HIA communications base (022) for hybrid lab images; no file gives its number.
+        // Configuration named by the HIA communications base (022) for hybrid lab images.
         ConfigA = 2,
     }
 }

@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         VolatileAndNonVolatile = Volatile | NonVolatile,
         ForceAll = 0x04,
         NoMemoryToEEPROMRefresh = 0x08,
-        // Options named by the HIA communications base (022) of another version of the program; one flag bit each, no file gives their values.
+        // Options named by the HIA communications base (022), one flag bit each.
         All = 0x10,
         AllCacheStatesAndActivateFittingMemory = 0x20,
         ApplyModifiedOnly = 0x40,

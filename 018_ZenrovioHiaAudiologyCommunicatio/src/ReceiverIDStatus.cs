@@ -11,8 +11,8 @@ namespace Zenrovio.Hia.Audiology.Communications
         DeviceIsBusy,
         UnableToDetermineReceiver,
         Successful, // used for when the data is currently being monitored.
-        // Other-version names that 063 uses. MissingReceiver is a read that matched no receiver and Success a
-        // matched one, as ReceiverIDResults reports them; no file gives StillInitializing's meaning.
+        // Names that 063 uses. MissingReceiver is a read that matched no receiver and Success a
+        // matched one, as ReceiverIDResults reports them.
         MissingReceiver = UnableToDetermineReceiver,
         StillInitializing = 6,
         Success = Successful,

@@ -7,7 +7,7 @@ namespace Zenrovio.Hia.Audiology.Communications
     {
         ReceiverGainChange,
         SetToShipSettings,
-        // A swap fit that keeps the matrix but changes the acoustic option (TaskSwapFit); no file gives its number.
+        // A swap fit that keeps the matrix but changes the acoustic option (TaskSwapFit).
         AcousticOptionChange,
         // Restore kinds named by the HIA communications base (022).
         Device = 3,

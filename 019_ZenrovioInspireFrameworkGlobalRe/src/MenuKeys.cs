@@ -1,4 +1,4 @@
-// Written from its callers in 063 (menu commands): the menu-state values a command returns (enabled 1, unchecked 0), as
+// The menu-state values a command returns (enabled 1, unchecked 0), as
 // 063's ICommand documents them.
 namespace Zenrovio.Inspire.Framework.GlobalResources
 {

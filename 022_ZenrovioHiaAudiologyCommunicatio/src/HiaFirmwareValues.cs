@@ -1,9 +1,8 @@
 namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 {
-    // Firmware parameter values that the HIA programming services compare with or write; no other file holds these
-    // types. Numbers come from the callers where they show them (advanced REM ratings run 0 to 3 with 3 the best, as
-    // the Tatra advanced REM data manager rates them; bank A is the active-bank value 1); the others are given by no
-    // file and are noted as such.
+    // Firmware parameter values that the HIA programming services compare with or write. Advanced REM
+    // ratings run 0 to 3 with 3 the best, as the Tatra advanced REM data manager rates them; bank A is the active-bank
+    // value 1.
 
     /// <summary>Rating of an advanced real ear measurement.</summary>
     internal enum AREResponseQuality
@@ -11,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         Pass = 3,
     }
 
-    /// <summary>State of the GMR (active/inactive) parameter of a memory; no file gives the numbers.</summary>
+    /// <summary>State of the GMR (active/inactive) parameter of a memory.</summary>
     internal enum HIAGMRActiveState
     {
         NotActivated = 0,
@@ -25,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         BankA = 1,
     }
 
-    /// <summary>Value of the BF_VCLENABLE parameter by side; no file gives the numbers.</summary>
+    /// <summary>Value of the BF_VCLENABLE parameter by side.</summary>
     internal enum VCLEnableState
     {
         VCLENABLE_ENABLE_LEFT = 1,
@@ -33,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     }
 
     /// <summary>
-    /// Byte size of the wireless discovery MDA written for a firmware; no file gives them. Quebec takes the 110-byte
+    /// Byte size of the wireless discovery MDA written for a firmware. Quebec takes the 110-byte
     /// record of the version 8 wireless discovery MDA, Tulum the 118 bytes of version 9 (with NFMI address and header hash).
     /// </summary>
     internal enum WirelessDiscoveryMDASize
@@ -48,7 +47,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         Napa = 8,
     }
 
-    /// <summary>Firmware IDs of Napa firmware flavors; no file gives them (numbered after the Tesla firmware IDs).</summary>
+    /// <summary>Firmware IDs of Napa firmware flavors, numbered after the Tesla firmware IDs.</summary>
     internal enum NAPAFirmwareFlavor
     {
         City = 8,

@@ -7,7 +7,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 	{
 		/// <summary>
 		/// Element name of one wireless statistics channel in the aid statistics document: the
-		/// measurement type followed by the channel index (no file names the channels).
+		/// measurement type followed by the channel index.
 		/// </summary>
 		private static string GetAidStatsName(int index, IMeasurementData aidStats)
 		{

@@ -4,8 +4,8 @@ using Zenrovio.Sharc2SDK.Interop;
 namespace Zenrovio.Sharc2SDK
 {
     /// <summary>
-    /// The hardware version command. Its command ID and message layout are in no file, so it sends
-    /// nothing to the programmer and fails instead of sending a guessed command.
+    /// The hardware version command. It sends nothing to the programmer and fails
+    /// (NotSupportedException).
     /// </summary>
     internal class HwVersionCommand
     {

@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
         /// </summary>
         OptimizingDatabase,
 
-        // Stages of another version's importer that 056's progress view names; this importer reports none of them.
+        // Stages that 056's progress view names; this importer reports none of them.
         AdoptingEventClientAppPairs,
         MatchingPairs,
         CleaningUpData,

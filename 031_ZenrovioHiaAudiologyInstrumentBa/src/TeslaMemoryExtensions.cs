@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
 {
     /// <summary>
     /// Checks on a memory that the Tesla gain adjustments make before touching the adaptive tuning
-    /// scenario blocks. No file gives this class.
+    /// scenario blocks.
     /// </summary>
     public static class TeslaMemoryExtensions
     {

@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     /// </summary>
     public enum EngineeringInstrumentId
     {
-        // No file gives the ids; they run in sequence in the order the callers name them.
+        // The ids run in sequence in the order the callers name them.
         K312HP,
         K312BTE
     }

@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     /// </summary>
     public enum SpecialFeatureRemote
     {
-        // No file gives its number; it follows in sequence after RemoteControlSpecialFeature's
+        // It follows in sequence after RemoteControlSpecialFeature's
         // members (None 0 .. Favorite 7), the positions the same adjustment takes.
         ProgramSwitch = 8
     }

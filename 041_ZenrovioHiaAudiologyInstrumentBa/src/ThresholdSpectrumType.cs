@@ -6,7 +6,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     public enum ThresholdSpectrumType
     {
         // Flat is position 3 of the ThresholdSpectrumType adjustment (HIAThresholdSpectrumType:
-        // positions 0 to 2 are speech, 3 is flat); no file gives NotFound's value, so it follows in sequence.
+        // positions 0 to 2 are speech, 3 is flat); NotFound follows in sequence.
         Flat = 3,
         NotFound = 4
     }

@@ -1,5 +1,5 @@
-// The conversion of a rendered WPF bitmap into a GDI+ image, which no file held: written from its caller (the report's WPF
-// graphs and legend, whose images go into the printed reports).
+// The conversion of a rendered WPF bitmap into a GDI+ image, for the report's WPF graphs and legend, whose images go into
+// the printed reports.
 using System.IO;
 using System.Windows.Media.Imaging;
 

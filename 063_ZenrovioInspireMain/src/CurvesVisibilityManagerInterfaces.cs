@@ -1,4 +1,4 @@
-// Written from their callers in 063: the visibility managers that the graphing data makes for the target and input-stimulus
+// The visibility managers that the graphing data makes for the target and input-stimulus
 // curve decorators, which dispose them; TargetCurvesVisibilityManager and ReportTargetCurvesVisibilityManager implement the
 // first, InputStimulusCurvesVisibilityManager the second.
 using System;

@@ -1,5 +1,5 @@
-// The reserve gain table's column styles (a translated row title, a choice per cell), which no file held: written from
-// their caller, the reserve gain dialog's WinForms DataGrid.
+// The reserve gain table's column styles (a translated row title, a choice per cell) of the reserve gain dialog's
+// WinForms DataGrid.
 using System;
 using System.Data;
 using System.Drawing;

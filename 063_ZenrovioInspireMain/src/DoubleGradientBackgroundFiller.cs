@@ -1,5 +1,5 @@
-// Written from its callers (CommonDrawingFunctions, the receiver update dialog and info panel): the double gradient
-// background of 063's WinForms panels.
+// The double gradient background of 063's WinForms panels (CommonDrawingFunctions, the receiver update dialog and info
+// panel).
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;

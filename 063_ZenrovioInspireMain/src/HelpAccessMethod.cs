@@ -1,4 +1,4 @@
-// Written from its callers (InspireHelp and the menus, dialogs and toolbar that open the help): how the help was asked for.
+// How the help was asked for (InspireHelp and the menus, dialogs and toolbar that open the help).
 namespace Zenrovio.Inspire.Main
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Written from its caller (StandardGraphingData): the target curves' visibility manager (outside the fitting report) whose
+// StandardGraphingData's target curves' visibility manager (outside the fitting report) whose
 // multi-curve vote also shows or hides the client's multi-curve.
 using Zenrovio.Inspire.FittingViews.WPF.FittingGraphs;
 using Zenrovio.Inspire.Framework.FittingLogicCore;

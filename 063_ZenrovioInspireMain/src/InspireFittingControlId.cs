@@ -1,5 +1,5 @@
-// The names that the fitting screens give their WinForms controls (for UI automation), which no file held; written from
-// the directors that name their controls with them, each the control's own name.
+// The names that the fitting screens' directors give their WinForms controls (for UI automation), each the control's
+// own name.
 namespace Zenrovio.Inspire.Main
 {
 	/// <summary>

@@ -85,7 +85,7 @@ namespace Zenrovio.Inspire.Main
          return new FittingReportGraphView((InspireFittingController)fittingController);
       }
 
-      // The view types that FittingDialogView builds a dialog for (130's own after DialogPlaceHolder and other-version names appended
+      // The view types that FittingDialogView builds a dialog for (130's own after DialogPlaceHolder and the names appended
       // past them); any other type, a 130 dialog that 063 has no dialog for included, is FittingDirectorView's (its screen, else quick fit).
       private static readonly FittingViewType[] DialogViewTypes =
       {

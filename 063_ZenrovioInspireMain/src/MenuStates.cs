@@ -1,4 +1,4 @@
-// The menu-state values that the commands return, written from their callers: ICommand (enabled 0/1/2, checked 1/0,
+// The menu-state values that the commands return, as their callers read them: ICommand (enabled 0/1/2, checked 1/0,
 // radio 1/0/2), CommandManager.CommandStatus and MenuManager.SetMenuItemState (removed 1 hides an item).
 namespace Zenrovio.Inspire.Main
 {

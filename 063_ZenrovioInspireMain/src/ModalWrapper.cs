@@ -1,5 +1,5 @@
-// The program's modal-dialog runner, which no file held: written from its caller (InspireView.ShowForm), which shows WinForms
-// and WPF dialogs through it and returns their results.
+// The program's modal-dialog runner: InspireView.ShowForm shows WinForms and WPF dialogs through it and returns their
+// results.
 using System.Collections.Generic;
 using Zenrovio.Shared.Controls.BalloonWindow;
 

@@ -1,5 +1,5 @@
-// A module's version as the updater settings file keeps it, which no file held: written from its callers (PersistedSettings,
-// UpdaterSettings, which store the program's version read from its assembly).
+// A module's version as the updater settings file keeps it (PersistedSettings, UpdaterSettings, which store the program's
+// version read from its assembly).
 namespace Zenrovio.Inspire.Main
 {
 	/// <summary>

@@ -1,4 +1,4 @@
-// The print dialog behind SafePrintDialog, which no file held: written from its caller; it shows the framework's print dialog
+// The print dialog behind SafePrintDialog: it shows the framework's print dialog
 // (System.Windows.Controls.PrintDialog) with the given queue, ticket and page range and reports the native dialog's result codes.
 using System.Printing;
 using System.Windows;

@@ -1,5 +1,4 @@
-// Written from its callers (the graph decorators, InspireView and the real-ear graph director): a WindowsFormsHost
-// that does not erase its window's background before the hosted control paints, so the hosted graphs do not flicker.
+// A WindowsFormsHost (for the graph decorators, InspireView and the real-ear graph director) that does not erase its window's background before the hosted control paints, so the hosted graphs do not flicker.
 using System;
 using System.Windows.Forms.Integration;
 

@@ -1,5 +1,5 @@
-// The program's video chat host for remote programming sessions, which no file held: written from its callers (130's cloud
-// fitting asks AppController.VideoChatController to open the window; InspireController creates this one).
+// The program's video chat host for remote programming sessions (130's cloud fitting asks AppController.VideoChatController
+// to open the window; InspireController creates this one).
 using System;
 using System.ComponentModel;
 using Zenrovio.Hia.Cloud.Data;

@@ -1,5 +1,5 @@
-// The dialog that adds or renames one shipping preference option, which no file held: written from its caller
-// (ShippingPreferenceEditableOptionsDialog), which checks the new text through the delegate it hands in.
+// The dialog that adds or renames one shipping preference option for ShippingPreferenceEditableOptionsDialog,
+// which checks the new text through the delegate it hands in.
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -20,7 +20,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         }
 
         /// <summary>
-        /// No file holds an Opal Two set of its own; it is the Opal set.
+        /// The Opal Two set is the Opal set.
         /// </summary>
         public static IEnumerable<HIAInstrumentAdjustmentBase> GetOpalTwoCommonAdjustments(IAudiologyInstrument ai)
         {

@@ -4,7 +4,7 @@ namespace Zenrovio.Inspire.GlobalResources
 {
     /// <summary>
     /// Translated strings that the fitting screens' XAML reads with x:Static. Each property is the
-    /// translation of the key of its own name (no file gives the text).
+    /// translation of the key of its own name.
     /// </summary>
     public static class InspireStrings
     {

@@ -438,7 +438,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         /// <summary>
         /// Moves down from the start position (more gain) until the compression slope from the
         /// first knee point (x1, y1) to (x2, taper gain) is no steeper than the maximum
-        /// compression slope. No file gives this method; it is the downward twin of
+        /// compression slope: the downward twin of
         /// IncreaseAdjPositionUntilItHasAValidCompressionSlope, whose message it shares.
         /// </summary>
         /// <exception cref="AudiologyException">Thrown if no position down to 0 has a valid slope.</exception>

@@ -170,8 +170,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         /// <summary>
         /// The memory's environment changed, which may move it into or out of music: the enabled
-        /// positions are worked out again and the position checked against them. No file gives
-        /// this handler.
+        /// positions are worked out again and the position checked against them.
         /// </summary>
         private void ParentMemory_MemoryEnvironmentPartiallyChanged(IMemory memory, MemoryEnvironment newEnvironment, MemoryEnvironment oldEnvironment)
         {

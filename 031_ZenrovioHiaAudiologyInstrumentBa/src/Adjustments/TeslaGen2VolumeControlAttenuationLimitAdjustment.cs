@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
         #region Public and Protected Methods
 
-        // The HIA base of this version has no DRUC switch: the limit takes the position and its enabled state is worked out again.
+        // The HIA base has no DRUC switch: the limit takes the position and its enabled state is worked out again.
         public void StartFunctioningLikeDRUC(int newPosition)
         {
             SetPositionInternally(newPosition);

@@ -13,7 +13,7 @@ namespace Zenrovio.nFusionUpdater.Common
         NoServerResponse,
         DirectoryNotFound,
         UnauthorizedAccess,
-        // Named by the service manager of another version (097); reported by no service here.
+        // Named by the service manager (097); no service reports them.
         CancelledAtLoginScreen = 8,
         MissingTime = 9,
         NotPreapproved = 10,

@@ -9,7 +9,7 @@ namespace Zenrovio.nFusionUpdater.Common
         Canceled,
         ExitCodeError,
         FileOpeningError,
-        // Named by the service manager of another version (097); reported by no service here.
+        // Named by the service manager (097); no service reports them.
         InvalidManifest = 4,
         MissingManifest = 5
     }

@@ -10,7 +10,7 @@ namespace Zenrovio.nFusionUpdater.Common
         DownloadingUpdates, UpdatesDownloaded, UpdatesDownloadedValidationError,
         InstallingUpdates, UpdatesInstalled,
         Extracted,
-        // Named by the service manager of another version (097); set by no service here.
+        // Named by the service manager (097); no service sets them.
         InstallingAtExit = 10
     }
     /// <summary>

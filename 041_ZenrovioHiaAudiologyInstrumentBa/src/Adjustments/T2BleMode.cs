@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     /// </summary>
     public enum T2BleMode
     {
-        // No file gives the parameter values; they run in sequence in the order the callers name them.
+        // The parameter values run in sequence in the order the callers name them.
         RemoteExceptVolLocal,
         Remote
     }

@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 {
     /// <summary>
     /// Frequency of the StreamBoost memory change tone, played when the wireless remote toggles
-    /// between memories 4 and 5. No file holds this tone's own firmware frequency parameter; family
+    /// between memories 4 and 5. It has no firmware frequency parameter of its own; family
     /// adjustments derived from it set theirs.
     /// </summary>
     public class TruLinkStreamBoostMemoryChangeBeepToneFrequency : HIABeepTonesFrequencyAdjustmentBase

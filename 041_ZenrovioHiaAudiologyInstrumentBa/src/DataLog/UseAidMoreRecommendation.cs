@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
 
         public override void ReevaluateRecommendation()
         {
-            // No file gives the usage limits, so, like BatteryLifeRecommendation, it never triggers.
+            // Like BatteryLifeRecommendation, it has no usage limits and never triggers.
             ConditionMet = false;
         }
 

@@ -1,5 +1,5 @@
-// Written from 063's callers (Zenrovio.Inspire.Main's real-ear, hearing-aid test and receiver panels): the radio-button grid
-// of RadioButtonGroup, laid out as its sibling CheckBoxGroup lays out its check boxes.
+// The radio-button grid of RadioButtonGroup (for 063's real-ear, hearing-aid test and receiver panels), laid out as its
+// sibling CheckBoxGroup lays out its check boxes.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

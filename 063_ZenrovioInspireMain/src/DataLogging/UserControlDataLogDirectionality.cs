@@ -1,5 +1,5 @@
-// Written from its caller (DataLoggingDirectionalityFormDirector), in the shape of the other data-log controls beside
-// it: the data-log directionality statistics of one side.
+// The data-log directionality statistics of one side, shown by DataLoggingDirectionalityFormDirector like the other
+// data-log controls beside it.
 using System;
 using System.Drawing;
 using System.Globalization;

@@ -1,5 +1,5 @@
-// Written from its callers (the self-check dialog's view and view model, SelfCheckDirector and
-// SelfDiagnosisPanelDirector): the WinForms self-check panel hosted in the self-check dialog.
+// The WinForms self-check panel hosted in the self-check dialog (its view and view model, SelfCheckDirector and
+// SelfDiagnosisPanelDirector).
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,4 +1,4 @@
-// The OLE/COM declarations that ProxyAwareWebBrowser uses and no file held (IOleClientSite, IOleObject's SetClientSite,
+// The OLE/COM declarations that ProxyAwareWebBrowser uses (IOleClientSite, IOleObject's SetClientSite,
 // the DWebBrowserEvents2 NavigateError event, OLECMDID), declared as the Windows SDK defines them, beside the file's
 // IAuthenticate, IServiceProvider and IWebBrowser2.
 using System;

@@ -1,5 +1,5 @@
-// Written from its callers (the real-time capture decorators, sound-view panels and fitting controller of 063): the
-// WinForms graph curves of one side of a real-time capture, and the manager that keeps them in step with 033's captures.
+// The WinForms graph curves of one side of a real-time capture (for the real-time capture decorators, sound-view panels
+// and fitting controller), and the manager that keeps them in step with 033's captures.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
-// Written from its callers (the sound-view panel and the real-time mid-graph panel), in the shape of the speech-mapping
-// display options beside it: the real-time display options (which curves the sound view shows) as check boxes, on a
-// panel and in a balloon.
+// The real-time display options of the sound-view panel and the real-time mid-graph panel (which curves the sound view
+// shows) as check boxes, on a panel and in a balloon, like the speech-mapping display options beside it.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

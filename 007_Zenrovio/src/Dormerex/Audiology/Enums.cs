@@ -657,7 +657,7 @@ namespace Zenrovio.Hia.Audiology
         DMC = 14,
         // Members that the Roxo base (161) names.
         REAR = 15,
-        // The real-ear coupler, which this version names None (033 sets it where 063's mediator takes None).
+        // The real-ear coupler, the same value as None (033 sets it where 063's mediator takes None).
         RealEarCanal = None,
         // Named by the fitting reports (086).
         ERECD = 17,

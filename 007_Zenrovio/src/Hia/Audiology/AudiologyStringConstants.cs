@@ -2,7 +2,7 @@ namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// Keys of audiology strings looked up by text through AudiologyTranslator.GetString(string).
-    /// No file gives these keys' text, so each key is its own name.
+    /// Each key is its own name.
     /// </summary>
     public static class AudiologyStringConstants
     {

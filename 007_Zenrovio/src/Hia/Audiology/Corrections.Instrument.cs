@@ -59,8 +59,7 @@ namespace Zenrovio.Hia.Audiology
         /// <summary>
         /// The default correction from ABR thresholds in dB nHL to estimated hearing levels
         /// (dB eHL), at the ABR frequencies that the DSL v5 preferences list (250 to 6000 Hz).
-        /// The published values are in no file of the program, so every point is missing
-        /// (Constants.NO_DATA), as in the other correction tables; a clinic's own conversion
+        /// Every point is missing (Constants.NO_DATA), as in the other correction tables; a clinic's own conversion
         /// replaces it.
         /// </summary>
         public static readonly Lazy<Curve> NHLToEHLConversionData =

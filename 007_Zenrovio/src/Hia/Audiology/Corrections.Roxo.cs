@@ -51,15 +51,14 @@ namespace Zenrovio.Hia.Audiology
         }
 
         /// <summary>
-        /// The real-ear unaided gain of an open ear. No file gives it, so the table is 0 dB at
-        /// every frequency (the direct path passes the input unchanged).
+        /// The real-ear unaided gain of an open ear: 0 dB at every frequency (the direct path passes the input unchanged).
         /// </summary>
         public static readonly Lazy<Curve> OpenEarRealEarUnaidedGainData =
             new Lazy<Curve>(() => CreateOpenEarTable(0));
 
         /// <summary>
-        /// The highest output an open-ear fitting may reach at each frequency. No file gives the
-        /// limits, so the table sets none.
+        /// The highest output an open-ear fitting may reach at each frequency. The table sets no
+        /// limit.
         /// </summary>
         public static readonly OpenEarGainLimitTable OpenEarGainLimits = new OpenEarGainLimitTable();
 

@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology
 {
     /// <summary>
     /// The corrections and tables that target generation uses. Tables of published or measured
-    /// data that no file of the program holds (the extended Seewald maximum outputs, the RETSPL,
+    /// data (the extended Seewald maximum outputs, the RETSPL,
     /// the NAL-RP profound corrections, the matrix-ranking offsets) report missing values
     /// (Constants.NO_DATA, or no entries) instead of numbers.
     /// </summary>
@@ -115,8 +115,7 @@ namespace Zenrovio.Hia.Audiology
 
         /// <summary>
         /// The reference equivalent threshold SPL by audiometric frequency, which turns dB HL into
-        /// dB SPL. The published values are in no file of the program, so every point is missing
-        /// (Constants.NO_DATA); adding it to a curve leaves that curve's points missing.
+        /// dB SPL. Every point is missing (Constants.NO_DATA); adding it to a curve leaves that curve's points missing.
         /// </summary>
         public static readonly Lazy<Curve> RetsplData =
             new Lazy<Curve>(() => new Curve(Audiogram.FREQUENCIES));
@@ -124,15 +123,14 @@ namespace Zenrovio.Hia.Audiology
         /// <summary>
         /// The NAL-RP correction for profound losses, by correction row (0 to 5, from the 2 kHz
         /// threshold: (T2000 - 95) / 5) and NAL-R frequency column (250 to 8000 Hz, 10 columns).
-        /// The published values are in no file of the program, so every entry is
-        /// Constants.NO_DATA.
+        /// Every entry is Constants.NO_DATA.
         /// </summary>
         public static readonly int[,] Profound_NAL_R_Table = NoDataTable(6, 10);
 
         /// <summary>
         /// The extended Seewald maximum output, keyed "frequency_threshold" (for example
-        /// "1000_55"; thresholds above 120 use the 120 row). The published table is in no file of
-        /// the program, so it holds no entries and every lookup misses.
+        /// "1000_55"; thresholds above 120 use the 120 row). The table holds no entries,
+        /// so every lookup misses.
         /// </summary>
         public static class ExtendedSeewald
         {

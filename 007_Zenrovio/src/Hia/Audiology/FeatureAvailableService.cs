@@ -15,7 +15,7 @@ namespace Zenrovio.Hia.Audiology
         }
 
         /// <summary>
-        /// No file lists parameters for a post-release feature, so none are loaded.
+        /// A post-release feature has no parameters listed, so none are loaded.
         /// </summary>
         public HIAParameterStateExtended[] GetParameters(PostReleaseFeature feature)
         {

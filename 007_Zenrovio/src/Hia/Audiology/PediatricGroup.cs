@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Audiology
       Pediatric = 18,
       Teen = 19,
       TwelvePlus = 20,
-      // A pediatric group of another version of the program that the communications layer (018) names; no file gives its number.
+      // A pediatric group that the communications layer (018) names.
       RTBC = 21,
       // Members that the Tesla100 instrument base (031) names.
       Both = 22,

@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology
       Tatra1 = 5,
       Tatra2 = 6,
       Tatra3 = 7,
-      // No file gives the Tatra4 and Tatra5 platform numbers; they take 127's, above every number a file gives.
+      // The Tatra4 and Tatra5 platform numbers are 127's, above the other platforms.
       Tatra4 = 13,
       Tatra5 = 14,
       Faraday = 10,

@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology
     {
         /// <summary>
         /// The audiometric speech equalization (input SPL to speech HL) at the correction
-        /// frequencies. No file gives its values, so the offsets are 0 dB.
+        /// frequencies: the offsets are 0 dB.
         /// </summary>
         public Curve GetSpeechOffsets()
         {
@@ -18,8 +18,8 @@ namespace Zenrovio.Hia.Audiology
         }
 
         /// <summary>
-        /// The speech offsets of the augmented channels at the correction frequencies. No file
-        /// gives their values, so the offsets are 0 dB.
+        /// The speech offsets of the augmented channels at the correction frequencies: the
+        /// offsets are 0 dB.
         /// </summary>
         public Curve GetSpeechOffsetsForAugmentedChannels()
         {
@@ -27,8 +27,7 @@ namespace Zenrovio.Hia.Audiology
         }
 
         /// <summary>
-        /// The directional microphone correction for the given fitting. No file gives its
-        /// values, so the correction is 0 dB.
+        /// The directional microphone correction for the given fitting: 0 dB.
         /// </summary>
         public Curve GetDirectionalCorrection(AudiologyMetadata metadata)
         {

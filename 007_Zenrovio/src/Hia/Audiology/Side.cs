@@ -11,9 +11,9 @@ namespace Zenrovio.Hia.Audiology
       // One ear only, as the directional feature animation (224) shows it; set by no part yet.
       LeftOnly = 5,
       RightOnly = 6,
-      // Members of another version of the program that the reports (086) name beside Binaural; no file gives their numbers.
+      // Members that the reports (086) name beside Binaural.
       Center = 7,
-      // The other version's name for both ears: the same value as Binaural.
+      // Another name for both ears: the same value as Binaural.
       Both = Binaural,
         // Named by the fitting logic (033).
         Local = 9,

@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology
         TDH50 = 25,
         // Names that 063 uses.
         // The DSL preferences' insert-earphone and ABR types (the preference table's numbers, ABR being 2 and 3)
-        // and the sound-field angles are the members above; no file gives the meaning of the two DIRECT_ types left.
+        // and the sound-field angles are the members above.
         DIRECT_ABR_EARMOLD = ABR_EARMOLD,
         DIRECT_ABR_TIP = ABR_TIP,
         DIRECT_EARPHONE_EARMOLD = INSERT_EARMOLD,

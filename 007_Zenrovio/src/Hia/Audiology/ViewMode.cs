@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology
         Usable = 23,
         // Names that 063 uses.
         GainFullOnLinear = 24,
-        // 063's names for this version's two views.
+        // 063's names for the two views.
         GainMode = Gain,
         OutputMode = OutPut,
     }

@@ -1,5 +1,5 @@
-// Written from its caller (MenuItem_Tools_ShowTranslations) and its view model: the non-modal dialog that lists every
-// target audience and locale and switches the translation context to the one picked.
+// The non-modal dialog of MenuItem_Tools_ShowTranslations that lists every target audience and locale and switches the
+// translation context to the one picked.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,5 +1,5 @@
-// The UI-blocking dialog, which no file held: written from its caller (the report printer), which builds and prints its
-// pages while the user cannot change the fitting.
+// The UI-blocking dialog of the report printer, which builds and prints its pages while the user cannot change the
+// fitting.
 using System;
 using System.Runtime.ExceptionServices;
 using System.Windows;

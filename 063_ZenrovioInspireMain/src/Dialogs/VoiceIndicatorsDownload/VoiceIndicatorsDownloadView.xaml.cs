@@ -1,5 +1,5 @@
-// VoiceIndicatorsDownloadView, which no file held: a plain view of its view model, written from its callers (InspireController,
-// the fitting views' voice-indicator prompt).
+// VoiceIndicatorsDownloadView: a plain view of its view model, shown by InspireController for the fitting views'
+// voice-indicator prompt.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.Main.Dialogs.VoiceIndicatorsDownload

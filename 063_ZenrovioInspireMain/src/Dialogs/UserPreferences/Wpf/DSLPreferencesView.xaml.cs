@@ -1,4 +1,4 @@
-// Written from its caller (the target tab's preferences command): the code-behind of the DSL preferences view.
+// The code-behind of the DSL preferences view that the target tab's preferences command opens.
 namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 {
     using System.Windows.Controls;
