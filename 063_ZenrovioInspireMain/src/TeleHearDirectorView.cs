@@ -1,5 +1,5 @@
-// The remote-care (TeleHear) screen's view, which no file held: written from its callers (the view factory, the client menu item),
-// as the Inspire Online and latest-news views show their user controls.
+// The remote-care (TeleHear) screen's view, which the view factory and the client menu item open, showing its user control
+// as the Inspire Online and latest-news views show theirs.
 using Zenrovio.Inspire.FittingViews.WPF.TeleHear;
 using Zenrovio.Inspire.Framework.MVC;
 

@@ -1,5 +1,5 @@
-// Written from its callers (the adaptive-features screen's "view graphs" button and InspireFittingController): the
-// non-modal dialog that shows the standard fitting graphs through StandardGraphPackage.
+// The non-modal dialog that shows the standard fitting graphs through StandardGraphPackage (the adaptive-features
+// screen's "view graphs" button and InspireFittingController open it).
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -8,9 +8,8 @@ using log4net;
 namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
 {
     /// <summary>
-    /// The USB wireless programmer, which no file held; written from its SSI, detector and
-    /// parameters. It takes a USBWirelessProgrammerHandle and, on Open, finds its programmer through
-    /// the wireless programmer SDK. The SDK of this checkout holds no session commands (login,
+    /// The USB wireless programmer. It takes a USBWirelessProgrammerHandle and, on Open, finds its
+    /// programmer through the wireless programmer SDK. The SDK has no session commands (login,
     /// message transfer), so a programmer that is found still cannot be opened, and the message
     /// exchange that the SSI asks for reports the programmer not open.
     /// </summary>

@@ -54,8 +54,7 @@ namespace Zenrovio.Framework
         ConvertToHighRes = 8,
 
         /// <summary>
-        /// Names of another version of the target generation code; outside points follow the end
-        /// segment.
+        /// Names that the target generation code uses; outside points follow the end segment.
         /// </summary>
         LowEndFirst = 9,
         HighEndFirst = 10,
@@ -66,7 +65,7 @@ namespace Zenrovio.Framework
         Unknown = 15,
 
         /// <summary>
-        /// Names of another version of the instrument code; outside points follow the end segment.
+        /// Names that the instrument code uses; outside points follow the end segment.
         /// </summary>
         Mean = 16,
         Model = 17,

@@ -6,8 +6,8 @@ namespace Zenrovio.Framework
     /// Positions in the real time data array of the Roxo firmware protocols (Roxo300FirmwareProtocol.ReadRealTimeData):
     /// 41 entries for version 1, 53 with the channel detector levels of version 2, 55 with the two extra detector flags
     /// of version 3. Detector flag bits 0 to 2 are taken as wind, machine and other noise, in the order IRealTimeData
-    /// lists them, and bits 3 and 4 as speech and noise only; no file names the bits, nor a speech-in-noise flag, and the
-    /// frame carries no own-speech or expansion-gain value.
+    /// lists them, and bits 3 and 4 as speech and noise only; there is no speech-in-noise flag, and the frame carries no
+    /// own-speech or expansion-gain value.
     /// </summary>
     public static class RoxoRealTimeDataLayout
     {

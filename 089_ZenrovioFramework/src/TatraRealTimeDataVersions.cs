@@ -145,8 +145,8 @@ namespace Zenrovio.Framework
 
     /// <summary>
     /// Implementation of ITeslaRealTimeData. The Tesla firmware protocols return the same 138-entry real time data
-    /// array as Tatra, which TatraRealTimeData parses; no file gives a position for the music flag, so a frame parsed
-    /// from raw data reports no music.
+    /// array as Tatra, which TatraRealTimeData parses; the array has no music flag, so a frame parsed from raw data
+    /// reports no music.
     /// </summary>
     public class TeslaRealTimeData : TatraRealTimeData, ITeslaRealTimeData
     {

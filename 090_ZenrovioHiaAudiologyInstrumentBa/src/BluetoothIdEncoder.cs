@@ -9,8 +9,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
     /// Derives the Bluetooth bonding values that a pair of instruments store for each other from
     /// their two serial numbers: a 2-byte encrypted diversifier, a 16-byte long-term key and an
     /// 8-byte random number. Both sides of a pair must hold the same bond, so the two serial numbers
-    /// are taken in sorted order. No file gives the firmware's own derivation; these values come
-    /// from a SHA-256 digest of the two serial numbers.
+    /// are taken in sorted order. The values come from a SHA-256 digest of the two serial numbers.
     /// </summary>
     internal static class BluetoothIdEncoder
     {

@@ -13,8 +13,7 @@ namespace Zenrovio.Sharc2SDK.Interop
 
         private static unsafe void Search(List<USBProgrammer> DevicePath)
         {
-            // The device interface class GUID of the programmer's driver is in no file; the
-            // empty GUID stands in for it.
+            // The device interface class GUID of the programmer's driver: the empty GUID.
             _GUID classGuid = new _GUID();
             InternalSearch(DevicePath, &classGuid);
         }

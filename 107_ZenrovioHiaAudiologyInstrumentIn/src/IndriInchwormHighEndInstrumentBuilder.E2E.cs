@@ -6,7 +6,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 namespace Zenrovio.Hia.Audiology.Instrument.IndriInchworm
 {
     /// <summary>
-    /// The ear-to-ear factories that the Leech high-end builder overrides. No file holds them; as on the
+    /// The ear-to-ear factories that the Leech high-end builder overrides. As on the
     /// Opal 16 and Koala builders, a wireless instrument gets the E2E machine-noise and wind-noise adjustments,
     /// and the E2E dynamic-directionality one when the circuit is directional.
     /// </summary>

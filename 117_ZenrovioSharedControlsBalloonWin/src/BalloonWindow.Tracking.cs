@@ -1,5 +1,5 @@
-// Written from its callers in 063 (Zenrovio.Inspire.Main: the real-time, sound-view and legend balloons, the list-box
-// balloon mediator and InspireView): showing a balloon at a control or a place, and following the control it points at.
+// Showing a balloon at a control or a place, and following the control it points at (063's real-time, sound-view and
+// legend balloons, the list-box balloon mediator and InspireView).
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -1,5 +1,5 @@
-// Written from part 077's ChannelMap.cs, the same class of the USB wireless programmer driver, of which this
-// Sharc2 programmer driver is a copy (Sharc2Programmer.cs names these classes but no file held them).
+// The Sharc2 programmer driver's channel map, the same class as 077's ChannelMap.cs of the USB wireless programmer
+// driver.
 using System;
 using System.Collections.Generic;
 

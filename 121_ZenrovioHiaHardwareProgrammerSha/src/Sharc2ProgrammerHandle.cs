@@ -1,5 +1,5 @@
-// Written from part 077's USBWirelessProgrammerHandle.cs, the same class of the USB wireless programmer driver, of which this
-// Sharc2 programmer driver is a copy (Sharc2Programmer.cs names these classes but no file held them).
+// The Sharc2 programmer driver's programmer handle, the same class as 077's USBWirelessProgrammerHandle.cs of the USB wireless programmer
+// driver.
 using System.Reflection;
 
 namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer

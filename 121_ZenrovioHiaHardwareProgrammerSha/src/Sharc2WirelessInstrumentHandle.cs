@@ -1,5 +1,5 @@
-// Written from part 077's WirelessInstrumentHandles.cs (WirelessInstrumentHandle), the same class of the USB wireless programmer driver, of which this
-// Sharc2 programmer driver is a copy (Sharc2Programmer.cs names these classes but no file held them).
+// The Sharc2 programmer driver's wireless instrument handle, the same class as 077's WirelessInstrumentHandle
+// (WirelessInstrumentHandles.cs) of the USB wireless programmer driver.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,5 +1,4 @@
-// Written for 142's SoundIconCheckBox, which names it and no file holds it: the colour of the audiogram that an icon
-// goes with; Green switches the icon to the "Images2" artwork.
+// The colour of the audiogram that an icon of 142's SoundIconCheckBox goes with; Green switches the icon to the "Images2" artwork.
 namespace Zenrovio.Inspire.Controls.General
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Written from its caller (063's RetrieveSessionPanel): the tree view that tells a double-click on a leaf node apart.
+// The tree view of 063's RetrieveSessionPanel, which tells a double-click on a leaf node apart.
 using System;
 using System.Windows.Forms;
 

@@ -1,5 +1,5 @@
-// Written from its caller (063's channel adjustment controller), as the one-ear counterpart of
-// ExpandingBinauralChannelAdjustmentControl: the loud and soft gain of one channel on a dual-thumb track bar.
+// The one-ear counterpart of ExpandingBinauralChannelAdjustmentControl (063's channel adjustment controller): the loud
+// and soft gain of one channel on a dual-thumb track bar.
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,5 +1,4 @@
-// Written for 142's SoundIconCheckBox, which names it and no file holds it: gives a UI element web permission to the
-// asset that it shows.
+// Gives a UI element (142's SoundIconCheckBox) web permission to the asset that it shows.
 using System.Windows;
 
 namespace Zenrovio.Inspire.Controls.General

@@ -1,4 +1,4 @@
-// Written from its caller (the top toolbar's logo double-click): opens the program's debugging tool, the technical
+// On the top toolbar's logo double-click: opens the program's debugging tool, the technical
 // toolbox, where the technical toolbox menu item would be offered.
 namespace Zenrovio.Inspire.Main.Toolbars
 {

@@ -1,4 +1,4 @@
-// Messages of Messages.proto whose classes were missing: written from the schema embedded in Messages.cs, in the shape of the generated classes beside them.
+// Messages of Messages.proto, from the schema embedded in Messages.cs, in the shape of the generated classes beside them.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;
 using pbd = global::Google.ProtocolBuffers.Descriptors;

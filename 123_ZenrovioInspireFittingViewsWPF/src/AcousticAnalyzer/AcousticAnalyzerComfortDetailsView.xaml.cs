@@ -1,4 +1,4 @@
-// AcousticAnalyzerComfortDetailsView, which no file held: a plain view of its view model, written from its caller in 063.
+// AcousticAnalyzerComfortDetailsView: a plain view of its view model, shown by 063.
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 

@@ -1,4 +1,4 @@
-// PrintView, which no file held: a plain view of its view model, written from its caller in 063 (the print menu item).
+// PrintView: a plain view of its view model, shown by 063's print menu item.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog

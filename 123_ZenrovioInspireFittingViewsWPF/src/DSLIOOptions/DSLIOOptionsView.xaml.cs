@@ -1,4 +1,4 @@
-// Written from its callers (063's DSL options director and AutoPath wizard): the code-behind of the DSL options view.
+// The code-behind of the DSL options view (063's DSL options director and AutoPath wizard).
 namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
 {
     using System.Windows.Controls;

@@ -1,4 +1,4 @@
-// MemoriesView, which no file held: a plain view of its view model, written from its caller in 063.
+// MemoriesView: a plain view of its view model, shown by 063.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Memories

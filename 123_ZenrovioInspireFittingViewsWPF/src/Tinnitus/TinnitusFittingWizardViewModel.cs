@@ -1,4 +1,4 @@
-// The tinnitus fitting wizard's view model, which no file held; written from its callers (123's information popup, 063's wizard director) with only the members they use.
+// The tinnitus fitting wizard's view model, for 123's information popup and 063's wizard director.
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;

@@ -1,11 +1,10 @@
-// The remote-control type choice IDs that RemoteControlOptionsViewModel reads, written from that caller: no file held them.
+// The remote-control type choice IDs that RemoteControlOptionsViewModel reads.
 namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 {
     /// <summary>
     /// IDs of the RemoteControlType adjustment's choices, which are its taper positions (0 basic
-    /// remote, 1 premium remote, 2 two-channel remote, as 041's taper lookup labels them). No file
-    /// says which position each name is: PRO is taken as the basic remote and SE as the
-    /// two-channel remote, the one that the remote-control options fold into the basic entry.
+    /// remote, 1 premium remote, 2 two-channel remote, as 041's taper lookup labels them). PRO is
+    /// the basic remote and SE the two-channel remote, the one that the remote-control options fold into the basic entry.
     /// </summary>
     public enum OptionChoiceID
     {

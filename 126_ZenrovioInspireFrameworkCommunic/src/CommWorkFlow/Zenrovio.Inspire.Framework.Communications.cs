@@ -549,7 +549,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         ReceiverChangeDueToIncompleteReceiverChange,
         AcousticOptionsDueToIncompleteReceiverChange,
         RestartFittingSilentlyForCROS,
-        // Views that GetMustUpgradeSides returns to when an upgrade is declined; no file gives their place.
+        // Views that GetMustUpgradeSides returns to when an upgrade is declined.
         Selection,
         Fitting,
         // Names that 063 uses.

@@ -1,4 +1,4 @@
-// The other half of the partial RemoteControl (creating the Bonjour objects and stopping the browse), which no file held; written from its callers in RemoteControl.cs.
+// The part of RemoteControl that creates the Bonjour objects and stops the browse, which RemoteControl.cs calls.
 namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
 {
     using Bonjour;

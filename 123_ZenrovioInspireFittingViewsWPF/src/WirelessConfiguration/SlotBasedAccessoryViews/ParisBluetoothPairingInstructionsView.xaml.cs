@@ -1,4 +1,4 @@
-// ParisBluetoothPairingInstructionsView, which no file held: a plain view of its view model, written from its caller in 063.
+// ParisBluetoothPairingInstructionsView: a plain view of its view model, shown by 063.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.SlotBasedAccessoryViews

@@ -3,8 +3,7 @@ namespace Zenrovio.Hia.Fitting.Reports
     /// <summary>
     /// Names the report data looks up by text: instrument adjustment names, the dash shown for a
     /// feature that is off, and the target audience the unaided real-ear label depends on. Each
-    /// adjustment name is the adjustment's own key; no file gives the audience's text, so it is
-    /// its own name.
+    /// adjustment name is the adjustment's own key, and the audience is its own name.
     /// </summary>
     public static class HardCodedStrings
     {

@@ -805,8 +805,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
         }
 
         /// <summary>
-        /// The OCL+ boost in dB that the instrument adds to its output limits. No file gives its amount, so the base
-        /// instrument has none (0 dB), as output-referred devices report.
+        /// The OCL+ boost in dB that the instrument adds to its output limits. The base instrument has none (0 dB), as output-referred devices report.
         /// </summary>
         public virtual double GetOCLPlusOffset()
         {

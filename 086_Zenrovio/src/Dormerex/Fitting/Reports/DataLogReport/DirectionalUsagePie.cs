@@ -7,7 +7,7 @@ using Zenrovio.Hia.Fitting.Reports.Schemas;
 namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 {
     /// <summary>
-    /// No file holds this report: the plainest one its caller needs. For one memory it shows the
+    /// The directional usage of one memory: it shows the
     /// memory number and its omni and directional shares; the directional share is in the side's
     /// colour. A share of 255 marks a memory without a value and is shown empty.
     /// </summary>

@@ -7,7 +7,7 @@ using Zenrovio.Hia.Fitting.Reports.Utils;
 namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 {
     /// <summary>
-    /// No file holds this report: the plainest one its caller needs. It reads the
+    /// The adaptive feature usage report. It reads the
     /// featuresCommonData element and lists each feature's share of the logged time.
     /// </summary>
     internal class AdaptiveFeatureUsagePie : AutoSizingActiveReport

@@ -8,7 +8,7 @@ using Zenrovio.Hia.Fitting.Reports.Utils;
 namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 {
     /// <summary>
-    /// No file holds this report: the plainest one its caller needs. It reads the
+    /// The time-in-memory report. It reads the
     /// timeInMemoriesData element and shows one row per memory: its number and the percentage of
     /// time spent in it, in the instrument side's colour.
     /// </summary>

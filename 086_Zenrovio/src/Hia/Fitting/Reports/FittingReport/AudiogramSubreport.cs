@@ -6,7 +6,7 @@ using Zenrovio.Hia.Audiology;
 namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 {
     /// <summary>
-    /// No file holds this report: the plainest one its callers need. One row per audiogramInfo
+    /// The audiogram sub-report: one row per audiogramInfo
     /// record: its values representation name, then the threshold at each test frequency
     /// (the frequency ids the fitting data writes), under a title bar in the side colour, with an
     /// optional no-response note.

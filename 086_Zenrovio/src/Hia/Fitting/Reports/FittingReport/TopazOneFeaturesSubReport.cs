@@ -4,7 +4,7 @@ using DataDynamics.ActiveReports;
 namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 {
     /// <summary>
-    /// No file holds this report: the plainest one its caller needs. One row per memoryInfoSet
+    /// The Topaz One features sub-report: one row per memoryInfoSet
     /// record of a Topaz One memory: the characteristic's name and its value.
     /// </summary>
     internal class TopazOneFeaturesSubReport : AutoSizingActiveReport

@@ -1,5 +1,5 @@
-// Schema classes of the fitting and data log report documents that no file holds, written in the
-// style of FittingOutputReport.Generated.cs: element and attribute names are those the reports'
+// Schema classes of the fitting and data log report documents, in the style of
+// FittingOutputReport.Generated.cs: element and attribute names are those the reports'
 // XPath patterns and data fields read; only the members the callers use.
 namespace Zenrovio.Hia.Fitting.Reports.Schemas {
     using System.Xml.Serialization;

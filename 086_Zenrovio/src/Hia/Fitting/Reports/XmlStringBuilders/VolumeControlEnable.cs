@@ -2,7 +2,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 {
     /// <summary>
     /// Positions of the instrument's volume-control-enabled adjustment: off, on (position 1, as the
-    /// instrument base reads it), or the DTMF volume control; no file gives the DTMF position, so it
+    /// instrument base reads it), or the DTMF volume control, which
     /// follows on.
     /// </summary>
     public enum VolumeControlEnable

@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
     {
         /// <summary>
         /// The push-button modes in the order that the state and transition tables of the derived proxies
-        /// index them (this version's numbering; the shared PushButtonMode enum numbers its modes otherwise).
+        /// index them (the shared PushButtonMode enum numbers its modes otherwise).
         /// </summary>
         protected enum PushButtonMode
         {
@@ -358,8 +358,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
     /// Push button mode proxy whose panel value turns memory change on the button on (1) or off
     /// (0), keeping a volume function the button already has: Off and Volume read 0, Memory and
     /// MemoryWithVolume read 1. Memory together with volume needs the long press, so without one
-    /// turning memory on from Volume gives Memory. No file gives a rule that depends on a rocker
-    /// switch, so isRockerSwitch leaves the tables as they are.
+    /// turning memory on from Volume gives Memory. isRockerSwitch leaves the tables as they are.
     /// </summary>
     internal class PushButtonModeMemoryProxy : PushButtonModeProxy
     {
@@ -406,8 +405,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// The panel value turns volume control on the button on (1) or off (0), keeping memory
         /// change: Off and Memory read 0, Volume and MemoryWithVolume read 1. Volume together with
         /// memory needs the long press, so without one turning volume on from Memory gives Volume.
-        /// No file gives a rule that depends on a rocker switch, so isRockerSwitch leaves the
-        /// tables as they are.
+        /// isRockerSwitch leaves the tables as they are.
         /// </summary>
         public PushButtonModeVolumeControlProxy(IAdjustment shortPress, IAdjustment extendedPress, bool isRockerSwitch, IBinauralTransactionManager transactionManager)
             : base(shortPress, extendedPress, new int[] { 0, 0, 1, 1 },

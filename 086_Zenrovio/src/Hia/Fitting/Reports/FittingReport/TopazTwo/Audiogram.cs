@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology;
 namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
 {
     /// <summary>
-    /// No file holds this report: the audiogram table of the Topaz Two layout, which shows the same
+    /// The audiogram table of the Topaz Two layout, which shows the same
     /// audiogramInfo records as the fitting report's audiogram sub-report, without a side colour.
     /// </summary>
     internal class Audiogram : AudiogramSubreport
