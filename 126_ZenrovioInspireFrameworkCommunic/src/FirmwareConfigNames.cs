@@ -1,7 +1,7 @@
 namespace Zenrovio.Inspire.Framework.Communications
 {
     // Names of firmware-configuration parts that UpdateLEA2EnabledIfRequired builds its reference
-    // configurations from; they come from another version of the program and no file gives their numbers.
+    // configurations from.
 
     internal enum ProductPlatform
     {

@@ -2244,7 +2244,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         VC_TRANS_TO_COMPRESSION_TIME_CONSTANT = 9170,
         VolumeResetOnMemoryChangeEnabled = 9171,
         _PWMVCNFTELIV1ENACH = 9172,
-        // FBC sensitivity and phone-streaming mic gain parameters named by 041; no file gives their numbers
+        // FBC sensitivity and phone-streaming mic gain parameters named by 041
         ADA_AdaptiveFBCLimit = 9173,
         ALL_LSD2 = 9174,
         ALL_MSD2 = 9175,

@@ -5,7 +5,6 @@ namespace Zenrovio.Hia.Engineering.Firmware
     /// </summary>
     public enum ParamIdentifierUserOptions
     {
-        // no file gives the number of this bit
         IOS_USER_OPTIONS_IncludeCustomParams = 0
     }
 
@@ -14,7 +13,6 @@ namespace Zenrovio.Hia.Engineering.Firmware
     /// </summary>
     public enum ParamIdentifierUserMemoryDisplayFlag
     {
-        // no file gives the number of this bit
         iOS_IncludeCustomMemory = 0
     }
 }

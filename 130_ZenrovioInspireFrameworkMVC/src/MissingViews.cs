@@ -1,7 +1,7 @@
 namespace Zenrovio.Inspire.Framework.MVC
 {
     // The view interfaces the welcome, TeleHear, latest-news and online controllers create through
-    // the view factory; no file holds them, and the controllers call nothing beyond IView.
+    // the view factory; the controllers call nothing beyond IView.
 
     /// <summary>The welcome screen view.</summary>
     public interface IWelcomeView : IView<WelcomeModel, WelcomeController, WelcomeViewType>

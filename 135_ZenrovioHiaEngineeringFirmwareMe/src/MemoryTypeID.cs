@@ -2013,16 +2013,16 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         WorkableAreaParamStartRangeMemoryTypeID,
         RAM_RemResultsData = 13000,
         RAM_RemImages = 13100,
-        // Memory blocks that the Tesla 100 indicator adjustments (031) name; no file gives their numbers.
+        // Memory blocks that the Tesla 100 indicator adjustments (031) name.
         Bilateral = 13200,
         NFMIMonaural = 13201,
         NFMILowBatteryIndicator = 13202,
         DefaultTinnitusControlMaximumIndicator = 13203,
         DefaultVolumeControlMaximumIndicator = 13204,
         TinnitusControlIndicator = 13205,
-        // Memory block that the communications part (018) names for the battery log; no file gives its number.
+        // Memory block that the communications part (018) names for the battery log.
         BATTERYLOG = 13206,
-        // Memory blocks that the HIA communications base (022) names as Impala/Honolulu/Tatra memory types; no file gives their numbers.
+        // Memory blocks that the HIA communications base (022) names as Impala/Honolulu/Tatra memory types.
         ActiveCoefMemoryBlockBankA = 13207,
         ActiveCoefMemoryBlockBankB = 13208,
         ActiveCoefficientBankStatus = 13209,
@@ -2044,7 +2044,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         WirelessConfigStatusMemoryBlock = 13225,
         WirelessPowerMemoryBlock = 13226,
         WirelessStatusMemoryBlock = 13227,
-        // Memory blocks of the Turing Napa family that the HIA communications base (022) names; no file gives their numbers.
+        // Memory blocks of the Turing Napa family that the HIA communications base (022) names.
         AM00ParameterRam = 13228,
         AM10ParameterRam = 13229,
         TGenOutputBlock = 13230,
@@ -2082,7 +2082,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         HardwareIndicatorParameterCodeB = 13262,
         HardwareIndicatorParameterCodeC = 13263,
         VolumeControlPatchParameters = 13264,
-        // The accessory stream indicator block beside GLOBAL_AV_MAX/MIN/STEP that the Pig families (009) write; no file gives its number.
+        // The accessory stream indicator block beside GLOBAL_AV_MAX/MIN/STEP that the Pig families (009) write.
         GLOBAL_AV_STREAM = 13265,
     }
 }

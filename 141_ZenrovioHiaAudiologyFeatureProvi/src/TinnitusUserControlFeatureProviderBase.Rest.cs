@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.Instrument;
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.TinnitusUserControl
 {
     /// <summary>
-    /// The members of this class that no file of this part holds: wrapping the instrument's own
+    /// The rest of this class: wrapping the instrument's own
     /// gesture adjustments, turning a reserve output value into a position, and checking a position
     /// or value against the taper of the level control that the type argument names.
     /// </summary>

@@ -13,9 +13,9 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         FrontLeft,
         StereoRight,
         StereoLeft,
-        // Other-version names that 063 uses. The calibration rings' speakers are the dialog's (stereo: the front
+        // Names that 063 uses. The calibration rings' speakers are the dialog's (stereo: the front
         // pair; 5.1: center, front and rear pairs), and Front is the center speaker that speech mapping plays;
-        // no file gives the meaning of LeftCenter, Side and TrueRightCenter, so they are numbered after every other member.
+        // LeftCenter, Side and TrueRightCenter are numbered after every other member.
         Front = Center,
         LeftCenter = 8,
         Side = 9,

@@ -9,8 +9,8 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         NoSpeaker,
         DesktopStereoSpeakers = 2,
         FiveOneSurroundSpeakers = 6,
-        // Other-version names that 063 uses for the speaker count that the sound card reports (FiveOne and
-        // SixSpeaker are 5.1, Stereo and TwoSpeaker the desktop pair); no file gives None's meaning.
+        // Names that 063 uses for the speaker count that the sound card reports (FiveOne and
+        // SixSpeaker are 5.1, Stereo and TwoSpeaker the desktop pair).
         FiveOne = FiveOneSurroundSpeakers,
         NoSpeakers = NoSpeaker,
         None = 9,

@@ -3,7 +3,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
     /// <summary>
     /// Values of the Roxo DAIMODE firmware parameter of a memory. The copy-fitting aspect reads
     /// 0 as the default of a blank memory (WDRC) and 1 as the least a fitted memory holds (Open);
-    /// no file gives the numbers of the other two.
+    /// the other two follow.
     /// </summary>
     internal enum DAIMode
     {

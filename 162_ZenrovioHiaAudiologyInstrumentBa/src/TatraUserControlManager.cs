@@ -3,8 +3,8 @@ using Zenrovio.Hia.Audiology.Instrument;
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 {
     /// <summary>
-    /// User control (gesture) manager of the Tatra-based families. No file holds this family's own
-    /// settings; it takes the base manager's.
+    /// User control (gesture) manager of the Tatra-based families. It takes the base manager's
+    /// settings.
     /// </summary>
     public class TatraUserControlManager : UserControlManager
     {

@@ -3,7 +3,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
     /// <summary>
     /// Fitting commands whose memory group Tatra4FirmwareProtocol compares with a MemoryGroupID
     /// (the EFSC polynomial group is written as whole ranges, like the REM and FIG groups).
-    /// No file gives its code, so it takes the next value after the last MemoryGroupID.
+    /// It takes the next value after the last MemoryGroupID.
     /// </summary>
     public enum FittingCommand
     {

@@ -1394,7 +1394,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
 
             #region Log things if necessary.
             Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - EEPROM Address -> {0}", ofv.SubProgramEntryPoint));
-            // This version's FirmwareConfig has no JumpTableAddress and its CFXObjectFile no StackMemoryWordSize:
+            // FirmwareConfig has no JumpTableAddress and its CFXObjectFile no StackMemoryWordSize:
             // Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - fwdef.FirmwareConfig.JumpTableAddress -> {0}", fwdef.FirmwareConfig.JumpTableAddress));
             Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - ofv.SubProgramEntryPoint -> {0}", ofv.SubProgramEntryPoint));
             // Log.Debug(string.Format(CultureInfo.InvariantCulture, "DownloadAndExecuteVerifyModule - (2 * ofv.StackMemoryWordSize) -> {0}", 2 * ofv.StackMemoryWordSize));

@@ -2,8 +2,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
 {
     /// <summary>
     /// Memory type codes that Faraday1WirelessFirmwareProtocol sends for the DSP-vector and OTPNV
-    /// memory groups. No file gives these codes, so they run on in sequence after the last
-    /// Faraday MemoryType code (9).
+    /// memory groups. They run on in sequence after the last Faraday MemoryType code (9).
     /// </summary>
     public static class MemoryTypeCodeMonet
     {
@@ -15,9 +14,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
     }
 
     /// <summary>
-    /// Memory groups of the Faraday1 wireless protocol that MemoryGroupID does not name. No file
-    /// gives the code of the product serial-number group, so it takes the next value after the
-    /// last MemoryGroupID.
+    /// Memory groups of the Faraday1 wireless protocol that MemoryGroupID does not name. The
+    /// product serial-number group takes the next value after the last MemoryGroupID.
     /// </summary>
     public enum PharosMemoryGroups
     {

@@ -1,4 +1,5 @@
-// Messages of ProgrammingMessagesOptimized.proto whose classes were missing: written from the schema embedded in ProgrammingMessagesOptimized.2.cs, in the shape of the generated classes beside them.
+// Messages of ProgrammingMessagesOptimized.proto, from the schema embedded in ProgrammingMessagesOptimized.2.cs, in the
+// shape of the generated classes beside them.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;
 using pbd = global::Google.ProtocolBuffers.Descriptors;

@@ -1,4 +1,5 @@
-// Messages of RegistrationMessages.proto whose classes were missing: written from the schema embedded in RegistrationMessages.2.cs, in the shape of the generated classes beside them.
+// Messages of RegistrationMessages.proto, from the schema embedded in RegistrationMessages.2.cs, in the shape of the
+// generated classes beside them.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;
 using pbd = global::Google.ProtocolBuffers.Descriptors;

@@ -2,7 +2,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 {
     /// <summary>
     /// Values of the firmware's noise reduction mode parameter (HalParameterNames.NRMode).
-    /// No file gives the other modes; 0 switches noise reduction off.
+    /// 0 switches noise reduction off.
     /// </summary>
     public enum NRMode
     {

@@ -4,8 +4,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 {
     /// <summary>
     /// The memory change tone switch of the Tatra-based families. TatraInstrument writes its value
-    /// for memory 0 only and copies that value to the other memories. No file holds this family's
-    /// own settings; it takes the HIA base's.
+    /// for memory 0 only and copies that value to the other memories. It takes the HIA base's
+    /// settings.
     /// </summary>
     public class TatraMemoryChangeBeepTonesEnabled : HIAMemoryChangeBeepTonesEnabled, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
     {

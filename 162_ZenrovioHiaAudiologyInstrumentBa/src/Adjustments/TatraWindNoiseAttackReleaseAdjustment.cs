@@ -3,8 +3,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 {
     /// <summary>
-    /// The Tatra-platform wind noise attack and release adjustment that the Tatra families create. No file holds this
-    /// variant's own settings; it takes the HIA base's.
+    /// The Tatra-platform wind noise attack and release adjustment that the Tatra families create. It takes the HIA
+    /// base's settings.
     /// </summary>
     public class TatraWindNoiseAttackReleaseAdjustment : HIAWindNoiseAttackReleaseAdjustment
     {

@@ -2285,7 +2285,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
 
         private static int DesiredExperienceManagerPosition(IAudiologyInstrument ai, int previousExperienceManagerPosition, BestFitPreferences bfPrefs)
         {
-            // No file maps the other change types (Class1, Class2, NoChange...) to a level: only an Overwrite takes the preferences' level, the rest keep the previous position.
+            // Only an Overwrite takes the preferences' level, the rest keep the previous position.
             if (bfPrefs.ExperienceManagerLevelChangeType != ExperienceManagerChangeType.Overwrite)
             {
                 return previousExperienceManagerPosition;

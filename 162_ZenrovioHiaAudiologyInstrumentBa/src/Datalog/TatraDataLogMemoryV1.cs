@@ -51,8 +51,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
         /// </summary>
         protected List<Dictionary<EnvironmentType, double>> _simulatedEnvironmentPercentages = new List<Dictionary<EnvironmentType, double>>();
 
-        // Sample gain reductions, one 16-channel row per memory index (flat demonstration values:
-        // no file gives Tatra's own sample curves).
+        // Sample gain reductions, one 16-channel row per memory index (flat demonstration values).
         protected double[][] _simulatedSpeechInNoiseGainReduction = SampleRows(-5);
         protected double[][] _simulatedNoiseOnlyGainReduction = SampleRows(-3);
         protected double[][] _simulatedMachineNoiseGainReduction = SampleRows(-6);

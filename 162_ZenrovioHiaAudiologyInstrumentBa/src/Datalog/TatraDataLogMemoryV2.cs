@@ -26,8 +26,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
         /// </summary>
         protected double[] _FSMNRSpeechInSpeechInNoiseGainReduction = new double[0];
 
-        // No file names the data log parameters of the FSMNR machine-noise shares or of the
-        // feedback histograms: they stay 0 / empty unless a saved log holds them.
+        // The FSMNR machine-noise shares and the feedback histograms stay 0 / empty unless a saved
+        // log holds them.
         protected double _FSMNRMachineActivePercentage;
         protected double _nonFSMNRMachineActivePercentage;
         protected double[] _feedbackDetectionHistogram = new double[0];

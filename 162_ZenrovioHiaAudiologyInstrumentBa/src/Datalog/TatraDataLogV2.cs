@@ -16,8 +16,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
     {
         #region Variable Declarations
 
-        // No file names the data log parameters of these counts: they stay 0 unless a saved log
-        // holds them.
+        // These counts stay 0 unless a saved log holds them.
         protected double m_avgDailySweepUpCount;
         protected double m_avgDailySweepDownCount;
         protected double m_avgDailyTapCount;

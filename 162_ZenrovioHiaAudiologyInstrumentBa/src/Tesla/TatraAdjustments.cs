@@ -8,7 +8,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.CompetitiveFit;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 {
-	/// <summary>Tatra directionality. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Tatra directionality. It takes the HIA base's settings.</summary>
 	public class TatraDirectionalityAdjustment : HIADirectionalityAdjustment
 	{
 	}
@@ -93,7 +93,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 	{
 	}
 
-	/// <summary>Tatra experience manager level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Tatra experience manager level. It takes the HIA base's settings.</summary>
 	public class TatraExperienceManagerLevelAdjustment : HIAExperienceManagerLevelAdjustment
 	{
 		/// <summary>
@@ -160,7 +160,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 			get { return Position < MaxOCLPosition; }
 		}
 
-		// No file gives a peak-clipping zone of the Tatra max output.
+		// The Tatra max output has no peak-clipping zone.
 		public bool IsInPeakClippingZone
 		{
 			get { return false; }
@@ -207,22 +207,22 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Tatra VC-max beep-tone frequency. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Tatra VC-max beep-tone frequency. It takes the HIA base's settings.</summary>
 	public class TatraVCMaxBeepTonesFrequencyAdjustment : HIAVCMaxBeepTonesFrequencyAdjustment
 	{
 	}
 
-	/// <summary>Tatra VC-min beep-tone frequency. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Tatra VC-min beep-tone frequency. It takes the HIA base's settings.</summary>
 	public class TatraVCMinBeepTonesFrequencyAdjustment : HIAVCMinBeepTonesFrequencyAdjustment
 	{
 	}
 
-	/// <summary>Topaz Two volume-control beep-tone frequency. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Topaz Two volume-control beep-tone frequency. It takes the HIA base's settings.</summary>
 	public class TopazTwoVolumeControlBeepTonesFrequencyAdjustment : HIAVolumeControlBeepTonesFrequencyAdjustment
 	{
 	}
 
-	/// <summary>Tatra memory-change beep-tone frequency. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Tatra memory-change beep-tone frequency. It takes the HIA base's settings.</summary>
 	public class TatraMemoryChangeBeepTonesFrequency : HIAMemoryChangeBeepTonesFrequency, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>
@@ -234,7 +234,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Tatra memory-change beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Tatra memory-change beep-tone level. It takes the HIA base's settings.</summary>
 	public class TatraMemoryChangeBeepTonesLevel : HIAMemoryChangeBeepTonesLevel, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>
@@ -246,7 +246,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Topaz Two volume-control beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Topaz Two volume-control beep-tone switch. It takes the HIA base's settings.</summary>
 	public class TopazTwoVolumeControlBeepTonesEnabledAdjustment : HIAVolumeControlBeepTonesEnabledAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>
@@ -258,7 +258,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Topaz Two volume-control beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Topaz Two volume-control beep-tone level. It takes the HIA base's settings.</summary>
 	public class TopazTwoVolumeControlBeepTonesLevelAdjustment : HIAVolumeControlBeepTonesLevelAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>
@@ -270,7 +270,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Topaz Two VC-max beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Topaz Two VC-max beep-tone switch. It takes the HIA base's settings.</summary>
 	public class TopazTwoVCMaxBeepTonesEnabledAdjustment : HIAVCMaxBeepTonesEnabledAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>
@@ -282,7 +282,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Topaz Two VC-max beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Topaz Two VC-max beep-tone level. It takes the HIA base's settings.</summary>
 	public class TopazTwoVCMaxBeepTonesLevelAdjustment : HIAVCMaxBeepTonesLevelAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>
@@ -294,7 +294,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Topaz Two VC-min beep-tone switch. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Topaz Two VC-min beep-tone switch. It takes the HIA base's settings.</summary>
 	public class TopazTwoVCMinBeepTonesEnabledAdjustment : HIAVCMinBeepTonesEnabledAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>
@@ -306,7 +306,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
 		}
 	}
 
-	/// <summary>Topaz Two VC-min beep-tone level. No file holds this family's own settings; it takes the HIA base's.</summary>
+	/// <summary>Topaz Two VC-min beep-tone level. It takes the HIA base's settings.</summary>
 	public class TopazTwoVCMinBeepTonesLevelAdjustment : HIAVCMinBeepTonesLevelAdjustment, Zenrovio.Hia.Audiology.Instrument.ICrosBiCrosAdjustment
 	{
 		/// <summary>

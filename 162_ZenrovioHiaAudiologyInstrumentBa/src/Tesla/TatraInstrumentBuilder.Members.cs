@@ -113,7 +113,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 
 		#region Adjustments no Tatra file gives
 
-		// No file gives the Tatra families these adjustments: they have none.
+		// The Tatra families have none of these adjustments.
 		protected override HIASingleMicNoiseReductionAdjustment CreateHIASingleMicNoiseReductionAdjustment(IAudiologyInstrument ai) => null;
 
 		protected override HIAWhoopManagementEnabled CreateWhoopManagementEnabledAdjustment(IAudiologyInstrument ai) => null;

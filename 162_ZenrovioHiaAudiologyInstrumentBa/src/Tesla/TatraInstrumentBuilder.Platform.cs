@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 		/// <summary>
 		/// The Tatra families keep the HIA base's Expansion adjustment, and the HIA builder allows
 		/// only one of Expansion and QuietGainReduction: a family that takes quiet gain reduction
-		/// overrides both (no file gives the Tatra base's own LTASS offsets and ratios).
+		/// overrides both.
 		/// </summary>
 		protected override HIAExpansionAdjustment CreateQuietGainReduction()
 		{

@@ -7,8 +7,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 	/// <summary>
 	/// Base builder of the Tatra-based instrument families. It registers the instrument's
 	/// indicators one factory at a time, so that each family can swap an indicator, and reads the
-	/// MDA sections of the XML that <see cref="XmlTatraInstrumentSerializer"/> writes. No file holds
-	/// the family's other settings; it takes the HIA base's.
+	/// MDA sections of the XML that <see cref="XmlTatraInstrumentSerializer"/> writes. It takes the
+	/// family's other settings from the HIA base.
 	/// </summary>
 	public abstract partial class TatraInstrumentBuilder : HIAInstrumentBuilder
 	{

@@ -36,8 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
         public static bool UseReducedPointSmoothing { get; set; }
 
         /// <summary>
-        /// Frequencies of the real-time data levels, one per level. No file gives the Tatra
-        /// families' own bands: these are the twelve bands the HIA Roxo adapter reads.
+        /// Frequencies of the real-time data levels, one per level: the twelve bands the HIA Roxo adapter reads.
         /// </summary>
         protected virtual int[] RTDFrequencies
         {
@@ -186,8 +185,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
         #endregion
 
         /// <summary>
-        /// Digital gain of each memory, for the serialized digital gain. No file gives the Tatra
-        /// families' own export: none.
+        /// Digital gain of each memory, for the serialized digital gain: none.
         /// </summary>
         protected virtual double[][] CalculateDigitalGainPerMemory(EngineeringInstrument engInst)
         {

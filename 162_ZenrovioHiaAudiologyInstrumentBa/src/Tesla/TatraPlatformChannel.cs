@@ -9,8 +9,7 @@ using Zenrovio.Hia.Engineering.Instrument;
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 {
 	/// <summary>
-	/// Channel that the Tatra builder gives families without a channel of their own. No file holds
-	/// such a family's own channel settings: the ratios and threshold are read from the firmware
+	/// Channel that the Tatra builder gives families without a channel of their own. The ratios and threshold are read from the firmware
 	/// parameters of the channel's DSP channels, and the model centre is the centre of its range.
 	/// </summary>
 	public class TatraPlatformChannel : TatraDualCompressionChannel

@@ -5,8 +5,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 {
 	/// <summary>
-	/// Model adapter that the Tatra builder gives families without an adapter of their own. No file
-	/// holds such a family's own model settings; it takes the Tatra adapter's.
+	/// Model adapter that the Tatra builder gives families without an adapter of their own. It takes
+	/// the Tatra adapter's model settings.
 	/// </summary>
 	public class TatraPlatformModelAdaptor : TatraModelAdaptor
 	{

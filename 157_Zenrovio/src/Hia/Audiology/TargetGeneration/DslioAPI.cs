@@ -3,8 +3,8 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
     /// <summary>
     /// The program's runner of the DSL [i/o] (version 4) prescription: it gathers the thresholds,
     /// the RECD and the transform settings of a fitting, and gives the prescribed insert-coupler
-    /// and ear-canal SPL at the input level. The DSL [i/o] 4 computation belongs to that library,
-    /// which no file holds, so GetOutput leaves every output point missing (Constants.NO_DATA).
+    /// and ear-canal SPL at the input level. The DSL [i/o] 4 computation belongs to that library;
+    /// GetOutput leaves every output point missing (Constants.NO_DATA).
     /// </summary>
     internal class DslioAPI
     {

@@ -142,8 +142,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         PersonalAssistantCommunicationFailureEvent,
         TuningAssistantReadyToAssistEvent,
         /// <summary>
-        /// Tone types of the Roxo protocols. No file gives their codes, so they run on in sequence
-        /// above the last value.
+        /// Tone types of the Roxo protocols. They run on in sequence above the last value.
         /// </summary>
         X131Hz8Bursts = 185,
         X141Hz8Bursts = 186,

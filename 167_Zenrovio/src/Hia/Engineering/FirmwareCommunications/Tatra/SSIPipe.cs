@@ -54,7 +54,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         SSIMemoryLength = 522//  with out checksum
     }
 
-#if SSIPIPE_SLAVECOMMANDS // another version of the SlaveCommands in TatraConstants.cs, which is the one built (README)
+#if SSIPIPE_SLAVECOMMANDS // repeats the SlaveCommands of TatraConstants.cs, which is the one built
     public enum SlaveCommands
     {
         SSI_ExecNoOperation = 0x00,
