@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.Robin
 {
     /// <summary>
-    /// No file holds the Robin family's own settings: it takes those of the Quail flagship builder,
+    /// The Robin family takes the settings of the Quail flagship builder,
     /// the family whose features the product definition lists beneath Robin's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

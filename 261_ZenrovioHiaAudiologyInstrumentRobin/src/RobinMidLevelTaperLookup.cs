@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Quail;
 namespace Zenrovio.Hia.Audiology.Instrument.Robin
 {
     /// <summary>
-    /// No file holds the Robin family's own tapers: its values are the Quail mid-level ones.
+    /// The Robin family's tapers are the Quail mid-level ones.
     /// </summary>
     public class RobinMidLevelTaperLookup : QuailMidLevelTaperLookup
     {

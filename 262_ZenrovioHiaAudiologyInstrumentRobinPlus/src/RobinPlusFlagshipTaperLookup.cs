@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.QuailPlus;
 namespace Zenrovio.Hia.Audiology.Instrument.RobinPlus
 {
     /// <summary>
-    /// No file holds the RobinPlus family's own tapers: its values are the QuailPlus flagship ones.
+    /// The RobinPlus family's tapers are the QuailPlus flagship ones.
     /// </summary>
     public class RobinPlusFlagshipTaperLookup : QuailPlusFlagshipTaperLookup
     {

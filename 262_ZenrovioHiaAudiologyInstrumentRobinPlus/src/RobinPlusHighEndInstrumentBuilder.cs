@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.RobinPlus
 {
     /// <summary>
-    /// No file holds the RobinPlus family's own settings: it takes those of the QuailPlus high-end builder,
+    /// The RobinPlus family takes the settings of the QuailPlus high-end builder,
     /// the family whose features the product definition lists beneath RobinPlus's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.Unicorn
 {
     /// <summary>
-    /// No file holds the Unicorn family's own settings: it takes those of the RhinoPlus low-end builder,
+    /// The Unicorn family takes the settings of the RhinoPlus low-end builder,
     /// the nearest family beneath Unicorn's in the product definition with a low-end builder (SharkPlus and
     /// TigerPlus have flagship ones only).
     /// </summary>

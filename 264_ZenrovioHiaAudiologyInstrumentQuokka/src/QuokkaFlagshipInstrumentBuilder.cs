@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.Quokka
 {
     /// <summary>
-    /// No file holds the Quokka family's own settings: it takes those of the Pig flagship builder,
+    /// The Quokka family takes the settings of the Pig flagship builder,
     /// the family whose features the product definition lists beneath Quokka's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Pig;
 namespace Zenrovio.Hia.Audiology.Instrument.Quokka
 {
     /// <summary>
-    /// No file holds the Quokka family's own tapers: its values are the Pig high-end ones.
+    /// The Quokka family's tapers are the Pig high-end ones.
     /// </summary>
     public class QuokkaHighEndTaperLookup : PigHighEndTaperLookup
     {

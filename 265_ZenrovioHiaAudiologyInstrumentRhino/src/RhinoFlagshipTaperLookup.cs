@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Queen;
 namespace Zenrovio.Hia.Audiology.Instrument.Rhino
 {
     /// <summary>
-    /// No file holds the Rhino family's own tapers: its values are the Queen flagship ones.
+    /// The Rhino family's tapers are the Queen flagship ones.
     /// </summary>
     public class RhinoFlagshipTaperLookup : QueenFlagshipTaperLookup
     {

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.Rhino
 {
     /// <summary>
-    /// No file holds the Rhino family's own settings: it takes those of the Queen high-end builder,
+    /// The Rhino family takes the settings of the Queen high-end builder,
     /// the family whose features the product definition lists beneath Rhino's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Queen;
 namespace Zenrovio.Hia.Audiology.Instrument.Rhino
 {
     /// <summary>
-    /// No file holds the Rhino family's own tapers: its values are the Queen high-end ones.
+    /// The Rhino family's tapers are the Queen high-end ones.
     /// </summary>
     public class RhinoHighEndTaperLookup : QueenHighEndTaperLookup
     {

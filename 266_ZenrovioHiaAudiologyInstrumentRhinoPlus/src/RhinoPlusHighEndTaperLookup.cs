@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Python;
 namespace Zenrovio.Hia.Audiology.Instrument.RhinoPlus
 {
     /// <summary>
-    /// No file holds the RhinoPlus family's own tapers: its values are the Python high-end ones.
+    /// The RhinoPlus family's tapers are the Python high-end ones.
     /// </summary>
     public class RhinoPlusHighEndTaperLookup : PythonHighEndTaperLookup
     {

@@ -5,8 +5,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.RhinoPlus
 {
     /// <summary>
-    /// No file holds the RhinoPlus family's own settings: the first Plus family of the Queen line that a file
-    /// holds, it takes those of the Python mid-level builder, its line's base (as QuokkaPlus does).
+    /// The RhinoPlus family, the first Plus family of the Queen line, takes the settings of the Python mid-level
+    /// builder, its line's base (as QuokkaPlus does).
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
     public class RhinoPlusMidLevelInstrumentBuilder : PythonMidLevelInstrumentBuilder

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Quokka;
 namespace Zenrovio.Hia.Audiology.Instrument.Raccoon
 {
     /// <summary>
-    /// No file holds the Raccoon family's own tapers: its values are the Quokka entry-level ones.
+    /// The Raccoon family's tapers are the Quokka entry-level ones.
     /// </summary>
     public class RaccoonEntryLevelTaperLookup : QuokkaEntryLevelTaperLookup
     {

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Quokka;
 namespace Zenrovio.Hia.Audiology.Instrument.Raccoon
 {
     /// <summary>
-    /// No file holds the Raccoon family's own tapers: its values are the Quokka flagship ones.
+    /// The Raccoon family's tapers are the Quokka flagship ones.
     /// </summary>
     public class RaccoonFlagshipTaperLookup : QuokkaFlagshipTaperLookup
     {

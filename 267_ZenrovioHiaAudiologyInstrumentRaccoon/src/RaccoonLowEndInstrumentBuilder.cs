@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.Raccoon
 {
     /// <summary>
-    /// No file holds the Raccoon family's own settings: it takes those of the Quokka low-end builder,
+    /// The Raccoon family takes the settings of the Quokka low-end builder,
     /// the family whose features the product definition lists beneath Raccoon's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Quail;
 namespace Zenrovio.Hia.Audiology.Instrument.Rabbit
 {
     /// <summary>
-    /// No file holds the Rabbit family's own tapers: its values are the Quail entry-level ones.
+    /// The Rabbit family's tapers are the Quail entry-level ones.
     /// </summary>
     public class RabbitEntryLevelTaperLookup : QuailEntryLevelTaperLookup
     {

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Quail;
 namespace Zenrovio.Hia.Audiology.Instrument.Rabbit
 {
     /// <summary>
-    /// No file holds the Rabbit family's own tapers: its values are the Quail high-end ones.
+    /// The Rabbit family's tapers are the Quail high-end ones.
     /// </summary>
     public class RabbitHighEndTaperLookup : QuailHighEndTaperLookup
     {

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.Rabbit
 {
     /// <summary>
-    /// No file holds the Rabbit family's own settings: it takes those of the Quail mid-level builder,
+    /// The Rabbit family takes the settings of the Quail mid-level builder,
     /// the family whose features the product definition lists beneath Rabbit's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.SquirrelPlus
 {
     /// <summary>
-    /// No file holds the SquirrelPlus family's own settings: it takes those of the RaccoonPlus flagship builder,
+    /// The SquirrelPlus family takes the settings of the RaccoonPlus flagship builder,
     /// the family whose features the product definition lists beneath SquirrelPlus's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.RaccoonPlus;
 namespace Zenrovio.Hia.Audiology.Instrument.SquirrelPlus
 {
     /// <summary>
-    /// No file holds the SquirrelPlus family's own tapers: its values are the RaccoonPlus flagship ones.
+    /// The SquirrelPlus family's tapers are the RaccoonPlus flagship ones.
     /// </summary>
     public class SquirrelPlusFlagshipTaperLookup : RaccoonPlusFlagshipTaperLookup
     {

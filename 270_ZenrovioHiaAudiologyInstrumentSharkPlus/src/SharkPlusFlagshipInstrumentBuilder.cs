@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.SharkPlus
 {
     /// <summary>
-    /// No file holds the SharkPlus family's own settings: it takes those of the RhinoPlus flagship builder,
+    /// The SharkPlus family takes the settings of the RhinoPlus flagship builder,
     /// the family whose features the product definition lists beneath SharkPlus's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.ShrimpPlus
 {
     /// <summary>
-    /// No file holds the ShrimpPlus family's own settings: it takes those of the RobinPlus flagship builder,
+    /// The ShrimpPlus family takes the settings of the RobinPlus flagship builder,
     /// the family whose features the product definition lists beneath ShrimpPlus's.
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]

@@ -3,7 +3,7 @@ using Zenrovio.Hia.Audiology.Instrument.Python;
 namespace Zenrovio.Hia.Audiology.Instrument.QuailPlus
 {
     /// <summary>
-    /// No file holds the QuailPlus family's own tapers: its values are the Python flagship ones.
+    /// The QuailPlus family's tapers are the Python flagship ones.
     /// </summary>
     public class QuailPlusFlagshipTaperLookup : PythonFlagshipTaperLookup
     {

@@ -5,7 +5,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.Instrument.QuailPlus
 {
     /// <summary>
-    /// No file holds the QuailPlus family's own settings: it takes those of the Python low-end builder,
+    /// The QuailPlus family takes the settings of the Python low-end builder,
     /// which the first Plus family of a line derives from (as QuokkaPlus does).
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
