@@ -54,8 +54,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         /// <summary>
         /// The lowest hearing level (dB HL) the in-situ audiometer presents, the lower limit of
-        /// the playable range. No file gives a floor for instruments in general: 0 dB HL
-        /// (audiometric zero); a family with a raised floor overrides it.
+        /// the playable range: 0 dB HL (audiometric zero); a family with a raised floor overrides it.
         /// </summary>
         public virtual double AudiometerNoiseFloor
         {

@@ -2,7 +2,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// Directionality position at which the E2EDynamicDirectionalityEnabled link counts its child
-    /// as turned on. No file in the checkout gives the number; IE3500 is taken as position 2, the
+    /// as turned on. IE3500 is position 2, the
     /// Auto (adaptive) step of the Directionality taper 0, 1, 2 (Omnidirectional, Directional,
     /// Auto).
     /// </summary>

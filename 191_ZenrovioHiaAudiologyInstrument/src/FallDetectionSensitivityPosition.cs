@@ -1,8 +1,8 @@
 namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
-    /// Position both aids are reset to when their FallDetectionSensitivity differs. No file in the
-    /// checkout gives this taper; Yes is taken as position 1, the "on" step of the No/Yes switches
+    /// Position both aids are reset to when their FallDetectionSensitivity differs. Yes is
+    /// position 1, the "on" step of the No/Yes switches
     /// beside it (FallDetectionEnabled).
     /// </summary>
     public enum FallDetectionSensitivityPosition

@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		public static IFittingMda CreateNewV6()
 		{
 			FittingMdaBase mda = new FittingMdaV6();
-			// No file gives a current development version; every non-zero one binds the same layout.
+			// Every non-zero development version binds the same layout.
 			const uint developmentVersion = 1;
 			mda.AttachToInternalBuffer(developmentVersion);
 			mda.BindFields(developmentVersion);
@@ -207,7 +207,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		}
 
 		/// <summary>
-		/// The byte size of this version's layout for the given development version.
+		/// The byte size of this layout for the given development version.
 		/// </summary>
 		public abstract int GetMdaSize(uint nonBreakingVersion);
 
@@ -264,7 +264,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		#region XML
 
 		/// <summary>
-		/// Writes the fields of this version; returns true when reading a threshold reported a
+		/// Writes the fields of this layout; returns true when reading a threshold reported a
 		/// stored value that had to be treated as empty.
 		/// </summary>
 		protected abstract bool WriteXmlElements(XmlWriter writer);

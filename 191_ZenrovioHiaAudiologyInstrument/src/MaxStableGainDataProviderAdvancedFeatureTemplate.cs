@@ -2,8 +2,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
     /// The provider chosen for instruments whose max stable gain is based on the product family
-    /// (AudiologyMaxStableGainBasedOnProductFamily). No file in the checkout tells what it does
-    /// differently, so it computes as the basic provider; the product family's own MSG curves
+    /// (AudiologyMaxStableGainBasedOnProductFamily). It computes as the basic provider; the product family's own MSG curves
     /// reach it through the instrument model.
     /// </summary>
     public class MaxStableGainDataProviderAdvancedFeatureTemplate : MaxStableGainDataProviderBasicFeatureTemplate

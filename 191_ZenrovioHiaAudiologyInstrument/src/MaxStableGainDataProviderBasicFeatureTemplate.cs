@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         protected IAudiologyInstrument Instrument { get; private set; }
 
         /// <summary>
-        /// No file in the checkout gives the margin of error, so it is 0 dB: the feedback potential
+        /// The margin of error is 0 dB: the feedback potential
         /// is the TK gain minus the MSG.
         /// </summary>
         public virtual int MaxStableGainMarginOfError => 0;

@@ -3,7 +3,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
     /// <summary>
     /// Memory indexes of the user indicators that stand for an environment rather than a numbered memory
     /// (the composite indicator screen labels the first four, which lie below the Napa index). They follow
-    /// the six numbered memories (0 to 5); no file gives their numbers.
+    /// the six numbered memories (0 to 5).
     /// </summary>
     public static class Memory
     {

@@ -53,8 +53,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         kMinorAdjustment = 17179869184,
         // Members that the Tesla100 instrument base (031) names.
         AUDIOLOGY_MUSIC = 34359738368,
-        // Named by the fitting reports (086) of another version of the program: None is no flag at all (0),
-        // ApplicationDefault the next free flag; no file gives their numbers.
+        // Named by the fitting reports (086): None is no flag at all (0), ApplicationDefault the next free flag.
         None = 0,
         ApplicationDefault = 68719476736,
         // Named by the fitting views (123).

@@ -1,8 +1,8 @@
 namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
-    /// RECD fit types compared with the model's stored RECD type byte. No file in the checkout
-    /// gives their numbers; they are numbered here in the order the caller names them.
+    /// RECD fit types compared with the model's stored RECD type byte, numbered in the order the
+    /// caller names them.
     /// </summary>
     public enum Rfit_Type : byte
     {

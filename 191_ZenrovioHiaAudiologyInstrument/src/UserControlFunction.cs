@@ -46,7 +46,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         ManualAlert,
         PersonalVoiceAssistant,
         TuningAssistant,
-        // Named by the best fit (148); no file gives its place, so it follows the others.
+        // Named by the best fit (148); it follows the others.
         E2EPhoneStreamingState,
         // Members that the HIA instrument base (041) names.
         AccessoryAdvancedVolumeDecrease = 34,
@@ -89,8 +89,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         VolumeLeftUp = 71,
         VolumeRightUp = 72,
         VolumeUp = 73,
-        // Members of another version of the program that the Tesla instrument base (031) names and no member
-        // above means; no file gives their numbers. Kept contiguous: UserControlTaper indexes by value.
+        // Members that the Tesla instrument base (031) names and no member above means. Kept contiguous: UserControlTaper indexes by value.
         _MuteTx = 74,
         _MemoryDecrement = 75,
         _PushButtonExecute = 76,

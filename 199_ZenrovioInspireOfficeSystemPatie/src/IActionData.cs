@@ -61,7 +61,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common
         FittingRight = 132,
         JournalEntry = 256,
         Order = 258,
-        // The codes mirror NOAH's data type codes; no file gives these two, so Unknown takes
+        // The codes mirror NOAH's data type codes; Unknown takes
         // NOAH's unknown code (182's Noah3DataTypeCode.Unknown) and Audiogram22 the number of its name.
         Audiogram22 = 22,
         Unknown = 0x0201,

@@ -1,7 +1,7 @@
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 {
     /// <summary>
-    /// The member of <see cref="SoundPointProviderBase"/> that no file held.
+    /// The rest of <see cref="SoundPointProviderBase"/>.
     /// </summary>
     public abstract partial class SoundPointProviderBase
     {

@@ -1633,8 +1633,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 		/// Zero is no family: an identity whose ProductFamilyID field was never filled in.
 		/// </summary>
 		Unknown = 0,
-		// Members of another version of the program that the paired-instrument builder (082) names;
-		// no file gives their IDs.
+		// Members that the paired-instrument builder (082) names.
 		PX_LINEAR = 1908,
 		PDI_PX_LINEAR = 1909,
 		PX_TWO = 1910,

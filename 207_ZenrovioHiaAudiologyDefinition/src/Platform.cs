@@ -7,8 +7,8 @@ namespace Zenrovio.Hia.Audiology.Definition
     {
         FLearCBass = 5,
         FSphere = 6,
-        // A member of another version of the program that the HIA instrument base (041) names; no file gives its number,
-        // so it is above every platform number that a file gives (5-12) and 127's TATRA4 and TATRA5 (13, 14).
+        // A member that the HIA instrument base (041) names, above the other platform numbers (5-12) and 127's TATRA4
+        // and TATRA5 (13, 14).
         Hi2 = 15,
         // Named by the Tatra100 instrument base (162): the Tatra1 platform of 007's FirmwarePlatformID.
         Tatra1 = 5

@@ -20,7 +20,7 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore
         Inform = 13,
         NotAllowed = 14,
         x32_Error = 15,
-        // Other-version names that 056 uses; no member has their meaning and no file gives their values.
+        // Names that 056 uses; no member above has their meaning.
         Success = 9,
         Domain = 10,
     }

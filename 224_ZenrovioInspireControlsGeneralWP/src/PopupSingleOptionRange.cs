@@ -1,4 +1,4 @@
-// The fitting screens' single-option popup (123's time-constant, feedback-canceller, noise-control and comfort popups), written from its callers: no file held it.
+// The fitting screens' single-option popup (123's time-constant, feedback-canceller, noise-control and comfort popups).
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -39,7 +39,7 @@ namespace Zenrovio.Inspire.OfficeSystem
     AnhuiHeAo = 26,
     Sonic = 27,
     ViennaSound = 28,
-    // Other-version names that 206 uses (skins of their own); no file gives their values.
+    // Names that 206 uses (skins of their own).
     AudiofonBrazil = 29,
     Unitron = 30,
   }

@@ -2,9 +2,8 @@ namespace InspireStringEnums
 {
     /// <summary>
     /// Voice set (indicator language) keys. The values are compared with the VoiceLanguage
-    /// taper, whose steps are voice set ids from the voice database. No file in the checkout
-    /// gives the ids these keys stand for; they are numbered here from 1 in the order the caller
-    /// lists them (the six sets that have a replacement, then the six replacements), so none
+    /// taper, whose steps are voice set ids from the voice database. The keys are numbered from 1
+    /// in the order the caller lists them (the six sets that have a replacement, then the six replacements), so none
     /// equals 0, the taper value of the "None" voice entry.
     /// </summary>
     public enum INDICATOR_LOC

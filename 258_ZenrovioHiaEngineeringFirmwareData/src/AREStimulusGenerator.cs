@@ -9,8 +9,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Data
     /// Its callers pass different sets: the advanced REM the microphone-plus-input gain, microphone
     /// calibration and MLE data; the Tatra2 REM input levels, compression ratios and knee points; the
     /// Tatra REM the left, right and streamed levels. With no input data the stimulus is zero (the
-    /// Tatra REM's rule); no file gives the rule that turns any of these sets into a stimulus, so one
-    /// with data gives none and fails.
+    /// Tatra REM's rule); a set with data gives none and fails.
     /// </summary>
     public partial class AREStimulusGenerator
     {

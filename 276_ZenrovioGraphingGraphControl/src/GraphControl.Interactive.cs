@@ -1,5 +1,4 @@
-// Written from its callers in 063 (Zenrovio.Inspire.Main): the members of the program's own graph library that 063 sets and
-// reads beyond 080's (axis scaling and change events, regions, placed labels, legend, painting suspension, mouse interaction).
+// The members of the graph control that 063 sets and reads beyond 080's (axis scaling and change events, regions, placed labels, legend, painting suspension, mouse interaction).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

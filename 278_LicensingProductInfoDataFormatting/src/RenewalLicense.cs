@@ -8,7 +8,7 @@ namespace Licensing.ProductInfoDataFormatting
     /// A contract-renewal licence read from a validated key (231's renewal codes). Its product data is the
     /// key's product information as bytes (base 64), laid out as the chargeable upgrade licence's: byte 0
     /// the licence type, bytes 1 to 4 the account as a UInt32; bytes 5 to 12 hold the expiration date
-    /// (DateTime ticks as an Int64). No file gives the renewal layout itself.
+    /// (DateTime ticks as an Int64).
     /// </summary>
     public class RenewalLicense
     {

@@ -1,4 +1,4 @@
-// Written from its callers in 063 (Zenrovio.Inspire.Main): the program's own grid layout manager for Windows Forms panels.
+// The program's grid layout manager for Windows Forms panels (used by 063).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

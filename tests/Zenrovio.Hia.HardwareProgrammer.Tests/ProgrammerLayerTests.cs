@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Tests
         {
             Assert.Equal(new[] { ProgrammerType.BLEProgrammer, ProgrammerType.Noahlink }, ProgrammerFactory.GetSupportedProgrammerTypes());
 
-            // The BLE detector runs over the NoahLink plug-ins, whose stand-in SDKs see no dongle; the
+            // The BLE detector runs over the NoahLink plug-ins, whose SDKs see no dongle; the
             // Noahlink detector's assembly is not installed, so that type is skipped.
             Assert.Empty(ProgrammerDetector.Detect());
             var bleDetector = (IProgrammerDetectorWithComPortProvider)ProgrammerDetectorFactory.Create(ProgrammerType.BLEProgrammer);

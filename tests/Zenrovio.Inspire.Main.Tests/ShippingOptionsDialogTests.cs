@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // Issue 11's job for 063's shipping options (Windows Forms; the options editor of the preferences' information tab opens
+    // The job of 063's shipping options (Windows Forms; the options editor of the preferences' information tab opens
     // this dialog to add or rename an option): OK takes a new text only when the editor's duplicate check accepts it. The
     // options editor itself draws with 019's themes, whose manager holds a WPF control, so it does not run under Mono.
     public class ShippingOptionsDialogTests

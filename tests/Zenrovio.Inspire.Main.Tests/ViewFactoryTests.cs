@@ -4,7 +4,7 @@ using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // Issue 11's job for 063's screens: InspireController asks InspireViewFactory for the view of a fitting view type. A type
+    // The job of 063's screens: InspireController asks InspireViewFactory for the view of a fitting view type. A type
     // that FittingDialogView builds opens as a dialog (built when shown); any other, a 130 dialog type that 063 has no dialog
     // for included, goes to FittingDirectorView, whose default is quick fit. Mono cannot build a screen (its directors hold
     // WPF fields), so the screen path shows as the failure inside FittingDirectorView's construction.

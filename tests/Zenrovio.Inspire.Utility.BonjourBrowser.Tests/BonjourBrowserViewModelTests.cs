@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.Utility.BonjourBrowser.Tests
             announcer.Dispose();
         }
 
-        // Built off any synchronization context, so the stand-in's callbacks come on its own thread, as on a UI thread they come in turn.
+        // Built off any synchronization context, so the browser's callbacks come on its own thread, as on a UI thread they come in turn.
         static BonjourBrowserViewModel StartBrowser() => Task.Run(() => new BonjourBrowserViewModel()).Result;
 
         RemoteService Listed(BonjourBrowserViewModel browser)

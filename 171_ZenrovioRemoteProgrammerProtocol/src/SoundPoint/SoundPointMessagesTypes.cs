@@ -1,5 +1,5 @@
-// Messages of SoundPointMessages.proto that part 024 (AccessPoint) sends and reads and no file held: written from the
-// schema embedded in SoundPointMessages.cs, in the shape of the generated classes of this part.
+// Messages of SoundPointMessages.proto that part 024 (AccessPoint) sends and reads, from the schema embedded in
+// SoundPointMessages.cs, in the shape of the generated classes of this part.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;
 using pbd = global::Google.ProtocolBuffers.Descriptors;

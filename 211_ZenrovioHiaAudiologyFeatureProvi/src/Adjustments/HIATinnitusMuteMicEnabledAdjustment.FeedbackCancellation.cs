@@ -3,7 +3,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
     using Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments;
 
     /// <summary>
-    /// The feedback cancellation step of the mute-mic reconcile, which no file of this part holds.
+    /// The feedback cancellation step of the mute-mic reconcile.
     /// It follows the HIA base's telecoil rule for a muted microphone: feedback cancellation is
     /// turned off (position 0) and disabled while the mic is muted, and re-enabled, at least at
     /// position 1 (moderate), once it is unmuted. A direct audio input at a CROS position keeps

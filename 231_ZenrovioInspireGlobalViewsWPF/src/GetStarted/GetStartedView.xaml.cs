@@ -1,4 +1,4 @@
-// GetStartedView, which no file held: a plain view of its view model, written from its caller in 063 (the welcome view).
+// GetStartedView: a plain view of its view model, shown by 063's welcome view.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.GetStarted

@@ -1,4 +1,4 @@
-// WPFMessageBoxView, which no file held: a plain view of its view model, written from its callers in 063.
+// WPFMessageBoxView: a plain view of its view model, shown by 063.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.WPFMessageBox

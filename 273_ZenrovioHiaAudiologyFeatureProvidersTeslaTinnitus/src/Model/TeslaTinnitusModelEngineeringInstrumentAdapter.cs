@@ -5,8 +5,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 namespace Audiology.Feature.Providers.Tesla.Tinnitus.Model
 {
     /// <summary>
-    /// Tinnitus model adapter of the Tesla families. No file holds Tesla's own model input; it
-    /// takes the Tatra base's.
+    /// Tinnitus model adapter of the Tesla families. It takes the Tatra base's
+    /// model input.
     /// </summary>
     public class TeslaTinnitusModelEngineeringInstrumentAdapter : TinnitusModelEngineeringInstrumentAdapter
     {

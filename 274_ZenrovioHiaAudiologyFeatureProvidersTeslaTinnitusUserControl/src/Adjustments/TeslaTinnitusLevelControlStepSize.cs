@@ -4,8 +4,8 @@ using Zenrovio.Hia.Audiology.Feature.Providers.Tatra.TinnitusUserControl.Adjustm
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tesla.TinnitusUserControl.Adjustments
 {
     /// <summary>
-    /// Tinnitus level control step size of the Tesla families. No file holds Tesla's own settings;
-    /// it takes the Tatra base's (families such as Turing override the parameter writes).
+    /// Tinnitus level control step size of the Tesla families. It takes the Tatra base's
+    /// settings (families such as Turing override the parameter writes).
     /// </summary>
     public class TeslaTinnitusLevelControlStepSize : TinnitusLevelControlStepSize
     {

@@ -7,8 +7,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Roxo;
 namespace Zenrovio.Hia.Audiology.Instrument.Destiny200
 {
     /// <summary>
-    /// The Destiny 200 Core instrument, which the D4, D8 and D200 Economy builders override. No file
-    /// holds this family's own settings: it takes the Roxo1 base's, with the two-channel, eight-band
+    /// The Destiny 200 Core instrument, which the D4, D8 and D200 Economy builders override. It
+    /// takes the Roxo1 base's settings, with the two-channel, eight-band
     /// layout of the Roxo 200 level (the one D200 Economy keeps, as it overrides no channel or band).
     /// </summary>
     [Obfuscation(Exclude = true, ApplyToMembers = false)]
@@ -72,8 +72,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Destiny200
         }
 
         /// <summary>
-        /// No file holds a Destiny 200 low-threshold adjustment (the HIA one is abstract), so the
-        /// model has none, as the other Roxo builders without their own class.
+        /// The model has no low-threshold adjustment (the HIA one is abstract), as the other Roxo builders without their own class.
         /// </summary>
         protected override HIALowThresholdAdjustment CreateLowThreshholdAdjustment(IAudiologyInstrument ai)
         {

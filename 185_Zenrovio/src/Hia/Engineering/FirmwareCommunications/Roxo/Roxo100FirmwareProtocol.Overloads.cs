@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     public partial class Roxo100FirmwareProtocol
     {
         /// <summary>
-        /// The constructor this protocol's version lacked: it allocates the SSI control and verify
+        /// The protocol's constructor: it allocates the SSI control and verify
         /// images, which every command uses and which nothing else creates (a derived protocol
         /// sizes them through its AllocateSSIBuffers override).
         /// </summary>

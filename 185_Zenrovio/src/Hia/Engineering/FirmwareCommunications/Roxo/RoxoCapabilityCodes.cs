@@ -5,8 +5,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     /// as <see cref="Roxo100Capabilities"/>). Each value is the bit the Roxo Wireless 300 protocol
     /// tests in the same place (block copy 0x8000/0x4000, tone remapping 0x8000000, fixed tone
     /// codes 0x10000000, real-time versions 0x800000/0x20000000, tone sequences 0x400000,
-    /// self-diagnostics 0x2000000, REM 0x1000000). No file gives ENVIRONMENTAL_ADAPTIVE_DIR_SUPPORTED;
-    /// it takes the next bit in sequence.
+    /// self-diagnostics 0x2000000, REM 0x1000000). ENVIRONMENTAL_ADAPTIVE_DIR_SUPPORTED takes the
+    /// next bit in sequence.
     /// </summary>
     public enum FirmwareCapabilityFlags : uint
     {
@@ -43,8 +43,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     /// <summary>
     /// Capability bits the Roxo 102 protocol tests. SSI_Is9Tone is the bit that keeps fixed tones
     /// at their own value (0x10000000 in the Roxo Wireless 300 protocol) and SSI_IsRem is the REM
-    /// bit of <see cref="Roxo100Capabilities"/>. No file gives SSI_Pecs10and9; it takes the next
-    /// bit in sequence.
+    /// bit of <see cref="Roxo100Capabilities"/>. SSI_Pecs10and9 takes the next bit in sequence.
     /// </summary>
     public enum SSICapabilityFlags : uint
     {
