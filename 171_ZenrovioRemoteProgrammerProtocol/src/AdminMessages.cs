@@ -1,4 +1,4 @@
-// File-level class of AdminMessages.proto, which was missing: InitiateProgrammingSessionResponse reads its descriptor
+// File-level class of AdminMessages.proto: InitiateProgrammingSessionResponse reads its descriptor
 // and accessor table here, and so do the admin messages that part 103 sends and reads (AdminMessagesTypes.cs).
 // The schema is ../proto/AdminMessages.proto; its serialized form is embedded below.
 using pb = global::Google.ProtocolBuffers;

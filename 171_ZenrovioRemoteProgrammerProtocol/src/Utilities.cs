@@ -11,8 +11,8 @@ namespace Zenrovio.RemoteProgrammer.Protocol
     /// host sends (e.g. a wireless report) back into a document. Encrypt and Decrypt turn a remote
     /// programmer password into the text that is saved per location and handed to the
     /// programming server, and back. The text is Base64 of a random IV followed by the AES-CBC cipher
-    /// text of the UTF-8 password; the key is derived from the protocol's pass phrase, which the first
-    /// commit does not hold (placeholder below, as elsewhere in the program).
+    /// text of the UTF-8 password; the key is derived from the protocol's pass phrase
+    /// (PASS_PHRASE).
     /// </summary>
     public static class Utilities
     {

@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology
       Right,
       Left,
       Binaural,
-      // One ear only, as the directional feature animation (224) shows it; set by no part yet.
+      // One ear only, as the directional feature animation (224) shows it; no part sets it.
       LeftOnly = 5,
       RightOnly = 6,
       // Members that the reports (086) name beside Binaural.

@@ -1,5 +1,5 @@
-// The schema-context helper that the workflow XAML compiler generates beside the *.xaml.cs files;
-// the generated file is not among the sources, so it is written here for the InitializeComponent code.
+// The schema-context helper of the workflow XAML compiler, which the InitializeComponent code of the *.xaml.cs files
+// uses.
 namespace XamlStaticHelperNamespace
 {
     using System.Collections.Generic;

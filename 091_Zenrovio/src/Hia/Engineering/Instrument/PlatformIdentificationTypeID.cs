@@ -3,7 +3,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
     /// <summary>
     /// Platform identifiers of a firmware configuration (FirmwareConfig.PlatformID). Orela is 12,
     /// the platform code of the Orela firmware definition versions (FWDefVersion 12xxxxxx); the
-    /// checkout gives no identifier for the other platforms, which follow it in the order listed.
+    /// other platforms follow it in the order listed.
     /// </summary>
     public enum PlatformIdentificationTypeID
     {

@@ -1,6 +1,6 @@
 // Schema classes of the fitting and data log report documents, in the style of
 // FittingOutputReport.Generated.cs: element and attribute names are those the reports'
-// XPath patterns and data fields read; only the members the callers use.
+// XPath patterns and data fields read.
 namespace Zenrovio.Hia.Fitting.Reports.Schemas {
     using System.Xml.Serialization;
     
