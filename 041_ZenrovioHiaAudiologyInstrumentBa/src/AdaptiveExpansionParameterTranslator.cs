@@ -11,7 +11,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
     /// Adapts the expansion thresholds of the DSP channels from the first channel to the last one
     /// (the channels the instrument maps 3000 and 5500 Hz to). The translator keeps each adapted
     /// threshold's nominal value (the fitting's) and its instrument value (the one written to the
-    /// instrument). Adaptation hands the nominal value on as the instrument value, and a read takes the instrument value back as the nominal one.
+    /// instrument). Adaptation hands the nominal value on as the instrument value, and a read takes the instrument
+    /// value back as the nominal one.
     /// </summary>
     internal sealed class AdaptiveExpansionParameterTranslator : IAdaptiveParameterTranslator
     {

@@ -1,4 +1,5 @@
-// A WindowsFormsHost (for the graph decorators, InspireView and the real-ear graph director) that does not erase its window's background before the hosted control paints, so the hosted graphs do not flicker.
+// A WindowsFormsHost (for the graph decorators, InspireView and the real-ear graph director) that does not erase its
+// window's background before the hosted control paints, so the hosted graphs do not flicker.
 using System;
 using System.Windows.Forms.Integration;
 

@@ -1,5 +1,5 @@
-// The Sharc2 programmer driver's programmer handle, the same class as 077's USBWirelessProgrammerHandle.cs of the USB wireless programmer
-// driver.
+// The Sharc2 programmer driver's programmer handle, the same class as 077's USBWirelessProgrammerHandle.cs of the USB
+// wireless programmer driver.
 using System.Reflection;
 
 namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer

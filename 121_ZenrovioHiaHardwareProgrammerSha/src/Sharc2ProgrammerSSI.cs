@@ -1,5 +1,5 @@
-// The Sharc2 programmer driver's programmer SSI, the same class as 077's USBWirelessProgrammerSSI.cs of the USB wireless programmer
-// driver.
+// The Sharc2 programmer driver's programmer SSI, the same class as 077's USBWirelessProgrammerSSI.cs of the USB
+// wireless programmer driver.
 using Zenrovio.Hia.Engineering;
 using System;
 using System.Collections.Generic;

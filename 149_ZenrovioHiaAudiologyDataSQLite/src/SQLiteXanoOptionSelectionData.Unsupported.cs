@@ -4,7 +4,8 @@ using Zenrovio.Hia.Audiology.Definition;
 
 namespace Zenrovio.Hia.Audiology.Data.SQLite
 {
-	// The base class declares these members abstract, and the Xano option store (OPTION, OPTION_GROUP, OPTION_TEMPLATE_* tables) holds no circuit features,
+	// The base class declares these members abstract, and the Xano option store (OPTION, OPTION_GROUP, OPTION_TEMPLATE_*
+	// tables) holds no circuit features,
 	// images or part numbers to answer them; the program calls none of them on this data source.
 	public partial class SQLiteXanoOptionSelectionData
 	{

@@ -1,4 +1,5 @@
-// Stores a waveform (.wfm) for 063's media player and audio-file management next to the media player's files and the MD5 checksum (.md5) that tells whether a custom audio file changed since.
+// Stores a waveform (.wfm) for 063's media player and audio-file management next to the media player's files and the
+// MD5 checksum (.md5) that tells whether a custom audio file changed since.
 using System;
 using System.IO;
 using System.Security.Cryptography;

@@ -1,4 +1,5 @@
-// The designer part of RetrieveSessionPanel: creates and wires the panel's declared controls (the sessions tree over OK and Cancel buttons, and the wait animation).
+// The designer part of RetrieveSessionPanel: creates and wires the panel's declared controls (the sessions tree over
+// OK and Cancel buttons, and the wait animation).
 using System.Drawing;
 using System.Windows.Forms;
 using InspireStringEnums;

@@ -805,7 +805,8 @@ namespace Zenrovio.Hia.Engineering.Instrument
         }
 
         /// <summary>
-        /// The OCL+ boost in dB that the instrument adds to its output limits. The base instrument has none (0 dB), as output-referred devices report.
+        /// The OCL+ boost in dB that the instrument adds to its output limits. The base instrument has none (0 dB), as
+        /// output-referred devices report.
         /// </summary>
         public virtual double GetOCLPlusOffset()
         {
