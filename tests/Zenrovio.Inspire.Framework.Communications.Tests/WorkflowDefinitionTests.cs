@@ -131,6 +131,11 @@ namespace Zenrovio.Inspire.Framework.Communications.Tests
             }
 
             TypeDefinition type = ResolveType(element.Name, arguments.Length);
+            // Child objects written straight inside an object go to its content property.
+            if (element.Elements().Any(e => !e.Name.LocalName.Contains(".")))
+            {
+                Assert.True(HasPublicContentProperty(type), type.Name + " takes no content");
+            }
             foreach (XAttribute attribute in element.Attributes().Where(a => !a.IsNamespaceDeclaration))
             {
                 if (attribute.Name.Namespace == XNamespace.None)
@@ -147,16 +152,34 @@ namespace Zenrovio.Inspire.Framework.Communications.Tests
             }
         }
 
-        private static bool HasMember(TypeDefinition type, string name)
+        private static bool HasPublicContentProperty(TypeDefinition type)
         {
             for (TypeDefinition t = type; t != null; t = t.BaseType == null ? null : t.BaseType.Resolve())
             {
-                if (t.Properties.Any(p => p.Name == name))
+                CustomAttribute content = t.CustomAttributes.FirstOrDefault(a => a.AttributeType.Name == "ContentPropertyAttribute");
+                if (content != null)
                 {
-                    return true;
+                    string name = (string)content.ConstructorArguments[0].Value;
+                    return Properties(type).Any(p => p.Name == name && p.GetMethod != null && p.GetMethod.IsPublic);
                 }
             }
             return false;
+        }
+
+        private static IEnumerable<PropertyDefinition> Properties(TypeDefinition type)
+        {
+            for (TypeDefinition t = type; t != null; t = t.BaseType == null ? null : t.BaseType.Resolve())
+            {
+                foreach (PropertyDefinition property in t.Properties)
+                {
+                    yield return property;
+                }
+            }
+        }
+
+        private static bool HasMember(TypeDefinition type, string name)
+        {
+            return Properties(type).Any(p => p.Name == name);
         }
 
         /// <summary>
