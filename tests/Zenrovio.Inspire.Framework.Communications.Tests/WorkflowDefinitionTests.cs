@@ -136,6 +136,12 @@ namespace Zenrovio.Inspire.Framework.Communications.Tests
             {
                 Assert.True(HasPublicContentProperty(type), type.Name + " takes no content");
             }
+            // Windows Workflow refuses an activity whose required argument is left unbound.
+            foreach (PropertyDefinition required in Properties(type).Where(p => p.CustomAttributes.Any(a => a.AttributeType.Name == "RequiredArgumentAttribute")))
+            {
+                Assert.True(element.Attribute(required.Name) != null || element.Elements().Any(e => e.Name.LocalName.EndsWith("." + required.Name)),
+                    type.Name + " leaves its required " + required.Name + " unbound");
+            }
             foreach (XAttribute attribute in element.Attributes().Where(a => !a.IsNamespaceDeclaration))
             {
                 if (attribute.Name.Namespace == XNamespace.None)
