@@ -6,7 +6,8 @@ namespace Zenrovio.PatientBase.Config
     /// Picks the patient base SQL Server instance and its data folder for the Windows version:
     /// the 2019 instance from Windows 10, the 2014 instance from Windows 8, else the first
     /// (2008) instance. Folder names and instance names are those LocalSqlServersMetadata looks
-    /// for ("Data", "Data_2014", "Data_2019"; "PATIENTBASE..." under "(local)\").
+    /// for ("Data", "Data_2014", "Data_2019"; "PATIENTBASE", "PATIENTBASE_2014" and
+    /// "PATIENTBASE_2019" under "(local)\", whose service accounts the attach step names).
     /// PBDataFolder is a format string whose {0} is the patient base config folder.
     /// </summary>
     internal static class WindowsOsVersion
@@ -30,9 +31,9 @@ namespace Zenrovio.PatientBase.Config
             get
             {
                 if (OsVersion.Major >= 10)
-                    return @"(local)\PATIENTBASE2019";
+                    return @"(local)\PATIENTBASE_2019";
                 if (OsVersion >= new Version(6, 2))
-                    return @"(local)\PATIENTBASE2014";
+                    return @"(local)\PATIENTBASE_2014";
                 return @"(local)\PATIENTBASE";
             }
         }
