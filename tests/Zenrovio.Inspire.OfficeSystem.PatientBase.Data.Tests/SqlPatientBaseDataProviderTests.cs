@@ -150,5 +150,16 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Tests
             Assert.StartsWith("Initialization failed", init.Message);
             Assert.IsType<SqlException>(init.InnerException);
         }
+
+        [Fact]
+        public void TheShippedSettingsGiveTheProgramsConnectionItsAccountAndDecryptedPassword()
+        {
+            // The patient-database host's App.config is this test's configuration (see the project).
+            var connection = new SqlConnectionStringBuilder(new SqlPatientBaseDataProvider().ConnectionString);
+
+            Assert.Contains(connection.DataSource, new[] { @"(local)\PATIENTBASE_2019", @"(local)\PATIENTBASE_2014", @"(local)\PATIENTBASE" });
+            Assert.Equal("PatientBaseUser", connection.UserID);
+            Assert.Equal("QmcccFPXj63AT2Qn", connection.Password);
+        }
     }
 }
