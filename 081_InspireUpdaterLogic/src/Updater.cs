@@ -584,7 +584,23 @@ namespace InspireUpdaterLogic
 
         private Dictionary<string, string> GetListCurrentVersions()
         {
-            return new Dictionary<string, string>();
+            // Each data unit folder with a Current folder, and the name of the version file (*.ver) in it.
+            Dictionary<string, string> currentVersions = new Dictionary<string, string>();
+
+            foreach (string dataUnitFolder in Directory.GetDirectories(dataUnitsFolder))
+            {
+                string currentFolder = string.Format(CultureInfo.InvariantCulture, "{0}\\Current", dataUnitFolder);
+                if (Directory.Exists(currentFolder))
+                {
+                    string versionFile = Directory.GetFiles(currentFolder, "*.ver").FirstOrDefault();
+                    if (versionFile != null)
+                    {
+                        currentVersions.Add(dataUnitFolder, Path.GetFileName(versionFile));
+                    }
+                }
+            }
+
+            return currentVersions;
         }
 
         private bool CanInspireUpdaterRun()

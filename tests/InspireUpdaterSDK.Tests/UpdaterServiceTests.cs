@@ -1,7 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace InspireUpdaterSDK.Tests
@@ -71,6 +77,98 @@ namespace InspireUpdaterSDK.Tests
                 {
                     Directory.Delete(DataUnits, true);
                 }
+            }
+        }
+
+        [Fact]
+        public void TheUpdateCheckAsksTheUpdateServerAboutADataUnitWithItsCurrentVersion()
+        {
+            string exe = typeof(InspireUpdaterService).Assembly.Location;
+            string serverUrl = ConfigurationManager.OpenExeConfiguration(exe).AppSettings.Settings["CheckForUpdatesRestApiUrl"].Value;
+            string commonFile = Path.Combine(UpdaterFolder, "Common.config");
+            string settingsFile = Path.Combine(DataUnits, "Settings.xml");
+            string downloads = Path.Combine(DataUnits, "Downloads");
+            string unit = Path.Combine(DataUnits, "UpdaterTestUnit");
+            bool madeUpdaterFolder = !Directory.Exists(UpdaterFolder);
+            bool madeDataUnits = !Directory.Exists(DataUnits);
+            bool madeDownloads = !Directory.Exists(downloads);
+            string oldCommon = File.Exists(commonFile) ? File.ReadAllText(commonFile) : null;
+            string oldSettings = File.Exists(settingsFile) ? File.ReadAllText(settingsFile) : null;
+            string lockFile = Path.Combine(Path.GetTempPath(), "updater-" + Guid.NewGuid().ToString("N") + ".lock");
+            var requests = new List<JObject>();
+
+            // The client ids (Common.config), the updater's settings asking for updates from the internet, and one data
+            // unit whose Current folder holds its version file.
+            Directory.CreateDirectory(UpdaterFolder);
+            File.WriteAllText(commonFile, "<Configuration><ClientId>" + Guid.NewGuid() + "</ClientId><ClientId2>test-client</ClientId2></Configuration>");
+            Directory.CreateDirectory(Path.Combine(unit, "Current"));
+            File.WriteAllText(settingsFile, "<PersistedSettings><CheckForUpdatesFromInternet>true</CheckForUpdatesFromInternet></PersistedSettings>");
+            File.WriteAllText(Path.Combine(unit, "Current", "UpdaterTestUnit.ver"),
+                "<Version><Major>2</Major><Minor>3</Minor><Build>4</Build><Revision>5</Revision></Version>");
+
+            // The update server at the address the service's config names, on this machine: no update for anything.
+            var listener = new HttpListener();
+            listener.Prefixes.Add(serverUrl);
+            listener.Start();
+            var info = new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " \"" + exe + "\"") { UseShellExecute = false };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            var service = Process.Start(info);
+            try
+            {
+                DateTime end = DateTime.Now.AddSeconds(60);
+                while (!requests.Any(r => (string)r["Application"] == "UpdaterTestUnit"))
+                {
+                    var context = listener.GetContextAsync();
+                    Assert.True(context.Wait(end - DateTime.Now), "no update check reached the server");
+                    using (var reader = new StreamReader(context.Result.Request.InputStream))
+                    {
+                        requests.Add(JObject.Parse(reader.ReadToEnd()));
+                    }
+                    byte[] answer = Encoding.UTF8.GetBytes("{}");
+                    context.Result.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Result.Response.Close();
+                }
+
+                JObject request = requests.Single(r => (string)r["Application"] == "UpdaterTestUnit");
+                Assert.Equal("2.3.4.5", (string)request["Properties"].Single(p => (string)p["Name"] == "Version")["Value"]);
+                Assert.Equal("test-client", (string)request["ClientId2"]);
+            }
+            finally
+            {
+                if (!service.HasExited)
+                {
+                    service.Kill();
+                }
+                service.Dispose();
+                listener.Close();
+                File.Delete(lockFile);
+                Directory.Delete(unit, true);
+                Restore(settingsFile, oldSettings);
+                Restore(commonFile, oldCommon);
+                if (madeDownloads && Directory.Exists(downloads))
+                {
+                    Directory.Delete(downloads, true);
+                }
+                if (madeUpdaterFolder)
+                {
+                    Directory.Delete(UpdaterFolder, true);
+                }
+                if (madeDataUnits)
+                {
+                    Directory.Delete(DataUnits, true);
+                }
+            }
+        }
+
+        private static void Restore(string file, string content)
+        {
+            if (content == null)
+            {
+                File.Delete(file);
+            }
+            else
+            {
+                File.WriteAllText(file, content);
             }
         }
 
