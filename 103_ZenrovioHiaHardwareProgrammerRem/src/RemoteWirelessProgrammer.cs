@@ -2,13 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Zenrovio.Hia.HardwareProgrammer;
+using Zenrovio.Rpc;
 
 namespace Zenrovio.Hia.HardwareProgrammer.Remote
 {
     /// <summary>
     /// Client-side wireless programmer that forwards every call to the session service of the
-    /// current remote programmer. Any failure is rethrown through ExceptionMapper as a Hardware
-    /// error, so callers never see raw transport exceptions.
+    /// current remote programmer. Any failure is rethrown through ExceptionMapper as a
+    /// ProgrammingServer error, so callers never see raw transport exceptions.
     /// </summary>
     class RemoteWirelessProgrammer : IWirelessProgrammer, IWirelessProgrammerDebug
     {
@@ -69,7 +70,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             catch (Exception e)
             {
                 // Catching Exception wraps every failure, including argument errors raised
-                // locally, as a Hardware-type error.
+                // locally, as a ProgrammingServer-type error.
                 throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, e);
             }
         }
@@ -364,15 +365,16 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
             }
         }
 
-        // The remote session protocol carries no temporary frequency band operation.
+        // The remote session protocol carries no temporary frequency band operation, so both calls
+        // fail as an operation the programming server does not support.
         void IWirelessProgrammer.SetTemporaryFrequencyBand(byte FrequencyBandID)
         {
-            throw new NotImplementedException();
+            throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, new OperationNotSupportedException("SetTemporaryFrequencyBand"));
         }
 
         byte IWirelessProgrammer.GetTemporaryFrequencyBand()
         {
-            throw new NotImplementedException();
+            throw ExceptionMapper.MapException(RemoteProgrammerServerType.ProgrammingServer, new OperationNotSupportedException("GetTemporaryFrequencyBand"));
         }
 
         void IWirelessProgrammer.SetHearingAidResponseWaitTime(uint HARespWaitTime)

@@ -98,6 +98,25 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote.Tests
         }
 
         [Fact]
+        public void TheTemporaryFrequencyBandFailsAsTheProgrammingServersError()
+        {
+            // A wireless programmer as the server lists it; discovery asks its wireless commands for the band.
+            var info = ProgrammerInfo.CreateBuilder()
+                .SetProgrammerId(ByteString.CopyFrom(Programmer.ToByteArray())).SetCustomName("Front desk").SetLocationCode("LOC3")
+                .SetLocationName("Clinic").SetProgrammerType("USBWirelessProgrammer").SetSerialNumber("SN-7")
+                .SetProtocolVersion("2.1").SetIsInUse(false).SetIsIWirelessProgrammer(true).Build();
+            var programmer = new RemoteProgrammer();
+            programmer.Configure(new RemoteProgrammerHandle(info));
+            IWirelessProgrammer wireless = programmer.GetWirelessCommands();
+
+            var get = Assert.Throws<RemoteProgrammerException>(() => wireless.GetTemporaryFrequencyBand());
+            var set = Assert.Throws<RemoteProgrammerException>(() => wireless.SetTemporaryFrequencyBand(1));
+            Assert.Equal(RemoteProgrammerServerType.ProgrammingServer, get.ServerType);
+            Assert.Equal(RemoteProgrammerError.RpcError, get.RemoteProgrammerError);
+            Assert.Equal(RemoteProgrammerError.RpcError, set.RemoteProgrammerError);
+        }
+
+        [Fact]
         public void FailuresAreMappedToRemoteProgrammerErrors()
         {
             var programmerError = new ProgrammerException("kept");
