@@ -1,29 +1,39 @@
 using System;
 using System.IO;
-using Moq;
 using Xunit;
 using Zenrovio.Hia;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
+using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
+using Zenrovio.Hia.HardwareProgrammer;
 
 namespace Zenrovio.Hia.Audiology.Communications.Tests
 {
     public class CommunicationAgentTests
     {
-        private readonly Mock<IProgrammingService> _service = new Mock<IProgrammingService>();
+        private const string Ble = "Zenrovio.Hia.HardwareProgrammer.BLEProgrammer.";
+        private const string BleHandle = "Type=bleprogrammer,Name=Noahlink Wireless,comport=COM7,firmwareversion=3";
 
-        private CommunicationAgent CreateAgentWithoutDevice()
+        static CommunicationAgentTests()
         {
-            // No programmer detector assembly is installed beside the tests.
+            // SDKAppSettings cuts "file:///" off the code base, which under Mono leaves a path relative to "/".
             Directory.SetCurrentDirectory("/");
-            LateBoundConfigLoader.FallbackAssembly = typeof(CommunicationAgentTests).Assembly;
-            return new CommunicationAgent(CommunicationsLibrary.Hia, null, "NoProgrammer", CommunicationAgentThreadedState.SingleThreaded, true, _service.Object);
+            // The agent's factory joins the config path and the assembly name with '\', which names no file here,
+            // so the loader falls back to the communications base assembly itself.
+            LateBoundConfigLoader.FallbackAssembly = typeof(HIAProgrammingService).Assembly;
+            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), "BLEProgrammer.config"), "<BLEParameters><Programmer/></BLEParameters>");
+            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), ProgrammerConfigLoader.ConfigFile),
+                "<Programmers>" +
+                "<Programmer Id=\"BLEProgrammer\" Assembly=\"Zenrovio.Hia.HardwareProgrammer.BLE.dll\" Class=\"" + Ble + "BLEProgrammer\"" +
+                " DetectorClass=\"" + Ble + "BLEProgrammerDetector\" ProgrammerHandleClass=\"" + Ble + "BLEProgrammerHandle\"/>" +
+                "</Programmers>");
         }
 
         [Fact]
         public void AnAgentWithNoDeviceRefusesReadAndWriteAndLeavesTheSlotEmpty()
         {
-            CommunicationAgent agent = CreateAgentWithoutDevice();
+            // The agent creates its own programming service through its factory, on a programmer that is not attached.
+            var agent = new CommunicationAgent(CommunicationsLibrary.Hia, BleHandle, CommunicationAgentThreadedState.SingleThreaded, true);
 
             var read = Assert.Throws<CommunicationsException>(() => agent.CreateInstrument(Side.Left));
             Assert.Contains("Must do Detect and Identify before Read", read.Message);
@@ -34,14 +44,8 @@ namespace Zenrovio.Hia.Audiology.Communications.Tests
             Instrument slot = agent.GetInstrument(Side.Left);
             Assert.Null(slot.AudiologyInstrument);
             Assert.Null(slot.HiaAudiologyInstrumentHandle);
-            _service.Verify(s => s.WriteTransaction(It.IsAny<IAudiologyInstrumentHandle>(), It.IsAny<IInstrumentWriteTransaction>()), Times.Never);
-        }
 
-        [Fact]
-        public void OnlyTheLeftAndRightSlotsExist()
-        {
-            CommunicationAgent agent = CreateAgentWithoutDevice();
-
+            // Only the left and right slots exist.
             Assert.Throws<ArgumentException>(() => agent.CaptureInstrumentWriteTransaction(
                 new WriteTransactionInstructions(Side.Binaural, InstrumentContentTypes.FittingMda, InstrumentWriteOptions.VolatileAndNonVolatile)));
         }

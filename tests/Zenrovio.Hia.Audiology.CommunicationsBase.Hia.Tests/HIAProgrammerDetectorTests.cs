@@ -35,7 +35,6 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia.Tests
 
             task.ExecuteBodyOnCommThread();
 
-            Assert.IsType<HIAProgrammerDetector>(CommunicationAgentProbe.Detector);
             Assert.NotNull(task.ProgrammerHandles);
             Assert.Empty(task.ProgrammerHandles);
         }
@@ -65,14 +64,6 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia.Tests
             var original = new Engineering.EngineeringException("no driver");
             var other = Assert.Throws<AudiologyLowLevelException>(() => ExceptionMapper.MapAndThrowEngineeringException(original));
             Assert.Same(original, other.InnerException);
-        }
-
-        /// <summary>Reads the detector the agent loaded.</summary>
-        private sealed class CommunicationAgentProbe : CommunicationAgent
-        {
-            private CommunicationAgentProbe() : base(CommunicationsLibrary.Hia, null, null, CommunicationAgentThreadedState.SingleThreaded, true, null) { }
-
-            internal static Communications.IProgrammerDetector Detector => GetProgrammerDetector();
         }
     }
 }

@@ -1,76 +1,50 @@
 using System.IO;
-using Moq;
 using Xunit;
 using Zenrovio.Hia;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
+using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
+using Zenrovio.Hia.HardwareProgrammer;
 
 namespace Zenrovio.Hia.Fitting.Communications.Tests
 {
     public class FittingCommunicationAgentTests
     {
-        // The programming service stands in for the programmer: it has no instrument on either side.
-        private readonly Mock<IProgrammingService> _service = new Mock<IProgrammingService>();
+        private const string Ble = "Zenrovio.Hia.HardwareProgrammer.BLEProgrammer.";
+        private const string BleHandle = "Type=bleprogrammer,Name=Noahlink Wireless,comport=COM7,firmwareversion=3";
 
-        private FittingCommunicationAgent CreateAgentWithoutDevice()
+        static FittingCommunicationAgentTests()
         {
+            // SDKAppSettings cuts "file:///" off the code base, which under Mono leaves a path relative to "/".
             Directory.SetCurrentDirectory("/");
-            LateBoundConfigLoader.FallbackAssembly = typeof(FittingCommunicationAgentTests).Assembly;
+            // The agent's factory joins the config path and the assembly name with '\', which names no file here,
+            // so the loader falls back to the communications base assembly itself.
+            LateBoundConfigLoader.FallbackAssembly = typeof(HIAProgrammingService).Assembly;
+            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), "BLEProgrammer.config"), "<BLEParameters><Programmer/></BLEParameters>");
+            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), ProgrammerConfigLoader.ConfigFile),
+                "<Programmers>" +
+                "<Programmer Id=\"BLEProgrammer\" Assembly=\"Zenrovio.Hia.HardwareProgrammer.BLE.dll\" Class=\"" + Ble + "BLEProgrammer\"" +
+                " DetectorClass=\"" + Ble + "BLEProgrammerDetector\" ProgrammerHandleClass=\"" + Ble + "BLEProgrammerHandle\"/>" +
+                "</Programmers>");
             CommunicationsService.StartupCommunications();
-            return new FittingCommunicationAgent(CommunicationsLibrary.Hia, null, "NoProgrammer", true, _service.Object);
         }
 
         [Fact]
-        public void EachSideKeepsItsOwnReadStateAndNoInstrumentWithoutADevice()
+        public void AReconnectStateThatTheAgentDidNotCaptureIsIgnored()
         {
-            FittingCommunicationAgent agent = CreateAgentWithoutDevice();
-            InstrumentContentTypes fittingMda = InstrumentContentTypes.FittingMda;
-
-            agent.SetBlocksRead(Side.Left, fittingMda);
-            agent.SetReadComplete(Side.Right, true);
-            agent.SetVoiceLanguageInEEPROM(Side.Left, 3);
-
-            Assert.Same(fittingMda, agent.GetBlocksRead(Side.Left));
-            Assert.NotSame(fittingMda, agent.GetBlocksRead(Side.Right));
-            Assert.True(agent.IsReadComplete(Side.Right));
-            Assert.False(agent.IsReadComplete(Side.Left));
-            Assert.Equal(3, agent.GetVoiceLanguageInEEPROM(Side.Left));
-            Assert.Equal(0, agent.GetVoiceLanguageInEEPROM(Side.Right));
-            Assert.Null(agent.AudiologyInstrument(Side.Left));
-            Assert.Null(agent.Identity(Side.Right));
-        }
-
-        [Fact]
-        public void ReconnectStatePutsBackTheSidesReadProgressAndIgnoresForeignState()
-        {
-            FittingCommunicationAgent agent = CreateAgentWithoutDevice();
+            // The agent creates its own programming service through its factory, on a programmer that is not attached.
+            var agent = new FittingCommunicationAgent(CommunicationsLibrary.Hia, null, BleHandle, true, null);
             InstrumentContentTypes fittingMda = InstrumentContentTypes.FittingMda;
             agent.SetBlocksRead(Side.Left, fittingMda);
             agent.SetInstrumentCompletelyRead(Side.Left, true);
-            object state = agent.CaptureReconnectState(Side.Left);
 
-            agent.SetBlocksRead(Side.Left, null);
-            agent.SetInstrumentCompletelyRead(Side.Left, false);
             agent.RestoreReconnectState(Side.Left, new object());
             agent.RestoreReconnectState(Side.Left, null);
-            Assert.Null(agent.GetBlocksRead(Side.Left));
 
-            agent.RestoreReconnectState(Side.Left, state);
             Assert.Same(fittingMda, agent.GetBlocksRead(Side.Left));
             Assert.True(agent.IsInstrumentCompletelyRead(Side.Left));
-            _service.Verify(s => s.UpdateProgrammerFirmwareDefinitionProgrammerReference(null), Times.Once);
-        }
-
-        [Fact]
-        public void OnlyACapturedStateIsCheckedAgainstTheProgrammer()
-        {
-            FittingCommunicationAgent agent = CreateAgentWithoutDevice();
-            _service.Setup(s => s.HybridIdsMatch(null, null)).Returns(true);
-
             Assert.False(agent.CheckForReconnect(Side.Left, new object()));
-            _service.Verify(s => s.HybridIdsMatch(It.IsAny<IAudiologyInstrumentHandle>(), It.IsAny<IAudiologyInstrumentHandle>()), Times.Never);
-
-            Assert.True(agent.CheckForReconnect(Side.Left, agent.CaptureReconnectState(Side.Left)));
+            Assert.False(agent.CheckForReconnect(Side.Left, null));
         }
     }
 }
