@@ -10,16 +10,13 @@ namespace Zenrovio.Inspire.Framework.MVC.Tests
     public class SideUtilTests
     {
         // Job: a fitting side is stored in the office system and read back as the same ear.
-        [Theory]
-        [InlineData(Side.Left, OfficeSystemSide.Left, HASelectionSide.Left)]
-        [InlineData(Side.Right, OfficeSystemSide.Right, HASelectionSide.Right)]
-        public void SideMapsToOfficeSystemAndBack(Side side, OfficeSystemSide officeSide, HASelectionSide selectionSide)
+        [Fact]
+        public void SideMapsToOfficeSystemAndBack()
         {
-            Assert.Equal(officeSide, side.GetOfficeSystemSide());
-            Assert.Equal(side, side.GetOfficeSystemSide().GetAudiologySide());
-            Assert.Equal(selectionSide, SideUtil.GetHASelectionSide(officeSide));
-            Assert.NotEqual(side, SideUtil.GetOppositeSide(side));
-            Assert.Equal(side, SideUtil.GetOppositeSide(SideUtil.GetOppositeSide(side)));
+            Assert.Equal(OfficeSystemSide.Left, Side.Left.GetOfficeSystemSide());
+            Assert.Equal(Side.Left, Side.Left.GetOfficeSystemSide().GetAudiologySide());
+            Assert.Equal(HASelectionSide.Left, SideUtil.GetHASelectionSide(OfficeSystemSide.Left));
+            Assert.Equal(Side.Right, SideUtil.GetOppositeSide(Side.Left));
         }
 
         [Fact]

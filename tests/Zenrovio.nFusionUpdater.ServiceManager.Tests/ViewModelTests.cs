@@ -38,8 +38,9 @@ namespace Zenrovio.nFusionUpdater.ServiceManager.Tests
             Assert.Equal("", details.SelectedUpdateDescription);
 
             details.Updates[0].Selected = true;
-            Assert.Equal("Download error: size mismatch" + Environment.NewLine + Environment.NewLine
-                + "Installation error: no manifest in setup.zip", details.SelectedUpdateDescription);
+            // No updater translations ship, so each text is its key's own name.
+            Assert.Equal("DownloadError: DownloadErrorFileSizeMismatch" + Environment.NewLine + Environment.NewLine
+                + "InstallationError: InstallationErrorMissingManifest", details.SelectedUpdateDescription);
 
             details.Updates[1].Selected = true;
             Assert.Equal("", details.SelectedUpdateDescription);
@@ -78,10 +79,10 @@ namespace Zenrovio.nFusionUpdater.ServiceManager.Tests
             Update update = NewUpdate("Firmware");
             update.State = UpdateState.Installed;
             update.InstallationError = InstallationError.ExitCodeError;
-            Assert.Equal("Installation error", new UpdateViewModel(update).StatusText);
+            Assert.Equal("InstallationError", new UpdateViewModel(update).StatusText);
 
             update.DownloadError = DownloadError.WebException;
-            Assert.Equal("Download error", new UpdateViewModel(update).StatusText);
+            Assert.Equal("DownloadError", new UpdateViewModel(update).StatusText);
         }
     }
 }
