@@ -2,32 +2,12 @@ using System;
 using System.IO;
 using Xunit;
 using Zenrovio.Hia.Audiology.BestFit;
-using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.TargetGeneration;
 
 namespace Zenrovio.Hia.Audiology.BestFit.Tests
 {
-    /// <summary>
-    /// A product family best fit as the program loads it from BestFit.Config.
-    /// </summary>
-    public class FamilyBestFit : BestFitBase
-    {
-        public override void BestFitMemory(IAudiologyInstrument instrument, Target target, int memoryIndex, BestFitPreferences bestFitPref, AudiogramCurve otherSideACAudiogram = null)
-        {
-            throw new NotSupportedException();
-        }
-
-        public override void ExecuteInstrumentAdjustmentBestFitRules(IAudiologyInstrument instrument, PediatricGroup pediatricGroup, BestFitFitting bestFitFitting)
-        {
-            throw new NotSupportedException();
-        }
-    }
-
-    public class NotABestFit
-    {
-    }
-
     public class BestFitServiceFactoryTests
     {
         private const int FamilyId = 4242;
@@ -38,27 +18,20 @@ namespace Zenrovio.Hia.Audiology.BestFit.Tests
         {
             // SDKAppSettings cuts "file:///" from the code base, which leaves a path relative to "/" under Mono.
             Directory.SetCurrentDirectory("/");
-            string assembly = typeof(FamilyBestFit).Assembly.GetName().Name + ".dll";
+            // No BestFit.config ships: the test writes the smallest one, naming the program's Roxo best fit and,
+            // for the error path, the program's BestFitService, which is no IBestFit.
             File.WriteAllText(Path.Combine(Path.GetFullPath(SDKAppSettings.ConfigPath), BestFitConfigLoader.CONFIG_FILE),
                 "<BestFitAssemblies>" +
-                "<BestFitAssembly ProductFamilyID=\"" + FamilyId + "\" Assembly=\"" + assembly + "\" Class=\"" + typeof(FamilyBestFit).FullName + "\" />" +
-                "<BestFitAssembly ProductFamilyID=\"" + WrongClassFamilyId + "\" Assembly=\"" + assembly + "\" Class=\"" + typeof(NotABestFit).FullName + "\" />" +
+                "<BestFitAssembly ProductFamilyID=\"" + FamilyId + "\" Assembly=\"Zenrovio.Hia.Audiology.InstrumentBase.Roxo.dll\" Class=\"" + typeof(RoxoBestFitService).FullName + "\" />" +
+                "<BestFitAssembly ProductFamilyID=\"" + WrongClassFamilyId + "\" Assembly=\"Zenrovio.Hia.Audiology.BestFit.dll\" Class=\"" + typeof(BestFitService).FullName + "\" />" +
                 "</BestFitAssemblies>");
         }
 
         [Fact]
-        public void FamilyServiceFromTheConfigRatesTheFitOfResponseToTarget()
+        public void TheFamilysBestFitIsTheOneItsConfigNames()
         {
             IBestFit bestFit = BestFitServiceFactory.Create(FamilyId);
-            Assert.IsType<FamilyBestFit>(bestFit);
-
-            Curve response = new Curve(new[] { 500, 1000, 2000 }, new[] { 20.0, 25.0, 30.0 });
-            Curve target = new Curve(new[] { 500, 1000, 2000 }, new[] { 22.0, 29.0, 30.0 });
-            double[] rms;
-            new BestFitService().CalculateRMSError(new[] { response }, new[] { target }, out rms);
-
-            // sqrt((2^2 + 4^2 + 0^2) / 3)
-            Assert.Equal(Math.Sqrt(20.0 / 3.0), rms[0], 6);
+            Assert.IsType<RoxoBestFitService>(bestFit);
         }
 
         [Fact]

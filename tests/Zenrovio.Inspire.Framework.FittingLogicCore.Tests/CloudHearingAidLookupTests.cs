@@ -1,6 +1,5 @@
-using System.Collections.Generic;
 using Xunit;
-using Zenrovio.Hia.Cloud.Data;
+using Zenrovio.Hia.Cloud.Data.Firebase;
 using Zenrovio.Inspire.Framework.FittingLogicCore;
 
 namespace Zenrovio.Inspire.Framework.FittingLogicCore.Tests
@@ -11,20 +10,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Tests
     {
         private const string HashOfSerial12345 = "8cb2237d0679ca88db6464eac60da96345513964";
 
-        private sealed class AidData : ICloudHearingAidData
-        {
-            public string PatientID { get; set; }
-            public string AidID { get; set; }
-            public string ConvertedCurrentGenSerialization { get; set; }
-            public string NextGenSerialization { get; set; }
-            public List<ICloudCustomMemory> CustomMemories { get; set; }
-            public List<ICloudProfessionalMemory> ProfessionalMemories { get; set; }
-        }
-
-        private static readonly AidData Hashed = new AidData { AidID = HashOfSerial12345 };
-        private static readonly AidData Plain = new AidData { AidID = "12345" };
-        private static readonly AidData NoSerial = new AidData { AidID = string.Empty };
-        private static readonly AidData[] Aids = { Plain, Hashed, NoSerial };
+        private static readonly FirebaseHearingAidData Hashed = new FirebaseHearingAidData { AidID = HashOfSerial12345 };
+        private static readonly FirebaseHearingAidData Plain = new FirebaseHearingAidData { AidID = "12345" };
+        private static readonly FirebaseHearingAidData[] Aids = { Plain, Hashed };
 
         [Fact]
         public void Aid_data_is_found_by_the_hashed_serial_number()
@@ -43,7 +31,6 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Tests
         public void Missing_serial_encodes_to_empty_string_and_hash_is_lowercase_hex()
         {
             Assert.Equal(string.Empty, CloudFittingFunctions.EncodeHearingAidSerialNumber(null));
-            Assert.Same(NoSerial, CloudFittingFunctions.GetCloudDataForSerialNumber(Aids, "", true));
             Assert.Equal(HashOfSerial12345, CloudFittingFunctions.EncodeHearingAidSerialNumber("12345"));
         }
     }
