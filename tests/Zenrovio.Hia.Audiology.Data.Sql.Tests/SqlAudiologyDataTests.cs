@@ -9,42 +9,19 @@ using Zenrovio.Framework.Data.Sql;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Data.Sql;
+using Zenrovio.Hia.Audiology.Data.SQLite;
 
-// The SQL classes read a product catalog the test builds in a SQLite file, joined the way the
-// program's SQLite data classes join them: a factory handed over by GetDatabaseFactory.
+// The SQL classes read a product catalog the test builds in a SQLite file, through the program's
+// SQLite data classes, which hand them their SQLite factory.
 public class SqlAudiologyDataTests
 {
-    class SQLiteFactory : IDatabaseFactory
-    {
-        public SQLiteFactory(string connectionString) { ConnectionString = connectionString; }
-        public string ConnectionString { get; }
-        public string DatabasePath => "";
-        public IDbConnection GetConnection(string connectionString) => new SQLiteConnection(connectionString);
-        public IDbCommand GetCommand(string query, IDbConnection connection) => new SQLiteCommand(query, (SQLiteConnection)connection);
-        public IDbCommand GetCommand() => new SQLiteCommand();
-        public IDbDataAdapter GetDataAdapter(IDbCommand command) => new SQLiteDataAdapter((SQLiteCommand)command);
-        public void Initialize(string connectionData) { }
-    }
-
-    class ProductSelection : SqlProductSelectionData
-    {
-        public override IDatabaseFactory GetDatabaseFactory(string connectionData) => new SQLiteFactory(connectionData);
-    }
-
-    class GeneralData : SqlAudiologyGeneralData
-    {
-        public override IDatabaseFactory GetDatabaseFactory(string connectionData) => new SQLiteFactory(connectionData);
-    }
-
-    class CatalogItems : SqlAudiologyCatalogItemData
-    {
-        public override IDatabaseFactory GetDatabaseFactory(string connectionData) => new SQLiteFactory(connectionData);
-    }
-
     static readonly string Catalog = "Data Source=" + Path.Combine(Path.GetTempPath(), "AudiologyDataSqlTests.db3") + ";Version=3";
 
     static SqlAudiologyDataTests()
     {
+        // The SQLite factory reads the config path, which SDKAppSettings takes from the code base ("file:///" cut off,
+        // relative to "/" under Mono).
+        Directory.SetCurrentDirectory("/");
         File.Delete(Path.Combine(Path.GetTempPath(), "AudiologyDataSqlTests.db3"));
         Exec(@"CREATE TABLE HEARINGINSTRUMENT (ID INT, PRODUCTFAMILY INT, STYLE INT, PEAKOUTPUT INT, GAIN INT, SLOPE TEXT);
 CREATE TABLE DESIGN (ID INT, DESIGNGROUP INT, HEARINGINSTRUMENT INT);
@@ -113,7 +90,7 @@ CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
     [Fact]
     public void FindsTheProductLineOfTheInstrumentTheCallerDescribes()
     {
-        IProductSelectionData data = Open<ProductSelection>();
+        IProductSelectionData data = Open<SQLiteProductSelectionData>();
 
         Assert.Equal(8, data.GetProductLineID(Lookup(2, "H")));
         // Another catalog edition holds no such instrument.
@@ -123,7 +100,7 @@ CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
     [Fact]
     public void SlopeMatchesExactlyAndNoSlopeMatchesAnInstrumentStoredWithout()
     {
-        IProductSelectionData data = Open<ProductSelection>();
+        IProductSelectionData data = Open<SQLiteProductSelectionData>();
 
         Assert.Equal(7, data.GetProductLineID(Lookup(2, null)));
         Assert.Equal(7, data.GetProductLineID(Lookup(2, "")));
@@ -135,7 +112,7 @@ CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
     [Fact]
     public void CatalogItemIsOfferedByTheLifeCycleInForceOnTheDate()
     {
-        IAudiologyCatalogItemData data = Open<CatalogItems>();
+        IAudiologyCatalogItemData data = Open<SQLiteAudiologyCatalogItemData>();
         Func<string, DateTime, int, int[]> items = (slope, date, orderType) =>
             data.GetCatalogItem(8, 40, 3, 110, 50, slope, date, orderType).Tables["CatalogItem"].Rows
                 .Cast<DataRow>().Select(r => Convert.ToInt32(r["CatalogItemID"])).ToArray();
@@ -151,7 +128,7 @@ CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
     [Fact]
     public void CatalogEditionsOfTheFourMostRecentlyUsedProductLinesAreKept()
     {
-        IAudiologyGeneralData data = Open<GeneralData>();
+        IAudiologyGeneralData data = Open<SQLiteAudiologyGeneralData>();
         for (int i = 101; i <= 104; i++) Assert.Equal(3, data.GetCatalogEditionFromProductLineInclude(i));
         Exec("UPDATE PRODUCTLINEINCLUDE SET CATALOGEDITION = @v0 WHERE ID IN (101, 102)", 6);
 
@@ -167,13 +144,13 @@ CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
     [Fact]
     public void VersionIsTheNewestRowAndAFailedQueryIsADataReaderException()
     {
-        DBVersion version = Open<GeneralData>().GetDatabaseVersion();
+        DBVersion version = Open<SQLiteAudiologyGeneralData>().GetDatabaseVersion();
         Assert.Equal(2, version.Major);
         Assert.Equal(4, version.Minor);
 
         string empty = Path.Combine(Path.GetTempPath(), "AudiologyDataSqlTests.empty.db3");
         File.Delete(empty);
-        var data = new GeneralData();
+        var data = new SQLiteAudiologyGeneralData();
         data.Initialize("Data Source=" + empty + ";Version=3");
         Assert.Throws<DataReaderException>(() => data.GetDatabaseVersion());
     }
