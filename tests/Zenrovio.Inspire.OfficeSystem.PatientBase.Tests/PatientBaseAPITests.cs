@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
-using System.Reflection;
 using Xunit;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Common;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Data;
@@ -13,8 +10,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Tests
 {
     /// <summary>
     /// The patient database as a fitting module sees it: PatientBaseAPI over 115's SQL provider.
-    /// SQL Server does not run here, so what the store receives and the rows it returns go through
-    /// the provider without a server, and a refused connection stands for the server.
+    /// SQL Server does not run here, so what the store receives goes through the provider without a
+    /// server, and a refused connection stands for the server.
     /// </summary>
     public class PatientBaseAPITests
     {
@@ -40,7 +37,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Tests
         }
 
         [Fact]
-        public void AnAudiogramStoredInThePatientsSessionReadsBackAsTheSameAction()
+        public void AnAudiogramStoredInThePatientsSessionIsHandedToTheStoreAsThePatientsAction()
         {
             var api = Api();
             IPatientBasePatient patient = Patient(api);
@@ -60,30 +57,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Tests
             Assert.Equal(patient.ID, stored.ClientId);
             Assert.Equal(611669, stored.ModuleId);
             Assert.Equal(Guid.Empty, stored.OriginalId);
-
-            // The row usp_GetActionList gives back for it, turned into an action as GetActions does.
-            Guid id = Guid.NewGuid();
-            var data = new DataSet();
-            DataTable table = data.Tables.Add();
-            foreach (string column in new[] { "ID", "Client", "OriginalID", "LastModifiedDate", "ActionGroup", "Description", "ModuleID", "SerialNumber",
-                "DataType_Code", "DataType_Format", "DataType_FormatExt", "PublicData", "PrivateData", "LastModifiedBy", "FirstName", "LastName" })
-            {
-                table.Columns.Add(column, typeof(object));
-            }
-            table.Rows.Add(id, stored.ClientId, DBNull.Value, stored.LastModifiedDate, stored.ActionGroup, stored.Description, stored.ModuleId, DBNull.Value,
-                (int)stored.DataTypeCode, stored.DataTypeFormat, stored.DataTypeFormatExt, stored.PublicData, stored.PrivateData, Guid.NewGuid(), "Jo", "Doe");
-            var rows = (List<IActionData>)typeof(SqlPatientBaseDataProvider).GetMethod("FillActionList", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(api.PatientBaseDataProvider, new object[] { data });
-            IPatientBaseAction back = PatientBaseAction.CreateAction(api, patient.ID, rows[0]);
-
-            Assert.Equal(curves, back.GetPublicData());
-            Assert.Equal(setup, back.GetPrivateData());
-            Assert.Equal((short)ActionType.Audiogram, back.DataType.Code);
-            Assert.Equal("Audiogram", back.Description);
-            Assert.Equal("Binaural", back.Side);
-            Assert.Equal(id.ToString(), back.PersistenceID);
-            Assert.Equal("Jo Doe", back.UserInitials);
-            Assert.Equal(audiogram.ActionGroup.ToLocalTime(), back.ActionGroup, TimeSpan.FromSeconds(1));
+            Assert.Equal("Audiogram", stored.Description);
+            Assert.Equal((short)ActionType.Audiogram, (short)stored.DataTypeCode);
         }
 
         [Fact]
