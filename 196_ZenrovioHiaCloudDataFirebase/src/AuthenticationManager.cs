@@ -40,7 +40,9 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
             const string apiVersion = "2";
 
-            string baseAuthenticationServiceUrl = string.Format(CultureInfo.InvariantCulture, "https://{0}audiologist-auth.service.example/", _cloudAuthServiceEnvPrefix);
+            // A CloudAuthenticationServiceUrl setting points the auth-service calls at another address.
+            string baseAuthenticationServiceUrl = SDKAppSettings.GetAppSettingFromAnywhere("CloudAuthenticationServiceUrl")
+                ?? string.Format(CultureInfo.InvariantCulture, "https://{0}audiologist-auth.service.example/", _cloudAuthServiceEnvPrefix);
             string apiVersionUrlSegment = string.Format(CultureInfo.InvariantCulture, "v{0}/", apiVersion);
             // With apiVersion "2" this gives "api/v2/". The login URL is then base +
             // "api/v2/Accounts/SignIn".

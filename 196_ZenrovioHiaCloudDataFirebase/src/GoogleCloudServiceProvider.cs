@@ -238,6 +238,8 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                     this.BaseWebApiURL = "https://conversion-test.example/api/";
                     break;
             }
+            // A CloudCoreApiUrl setting points the cloud-core calls at another address.
+            this.BaseCloudCoreApiUrl = Zenrovio.Hia.Audiology.SDKAppSettings.GetAppSettingFromAnywhere("CloudCoreApiUrl") ?? this.BaseCloudCoreApiUrl;
             this._cloudCoreApiGetGoogleCloudDataEndpoint = this.BaseCloudCoreApiUrl + "v1/inspireCloudStorageProxy";
             this._cloudCoreApiGetAudiologistTokenEndpoint = this.BaseCloudCoreApiUrl + "v1/generateRemoteProgrammingInviteCode";
             this._cloudCoreApiGetHearingAidDataForPatientEndpoint = this.BaseCloudCoreApiUrl + "v1/inspireGetHearingAidDataForPatient";

@@ -5,23 +5,28 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using log4net;
-using Zenrovio.Hia.Cloud.Data.Firebase;
+using Zenrovio.Hia.Audiology;
 
 namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
 {
     /// <summary>
     /// A cloud endpoint on this machine (127.0.0.1): each path answers with the status and body a
-    /// test gives it, and the last body posted to each path is kept.
+    /// test gives it, and the last body posted to each path is kept. One serves the process: the
+    /// settings file that points the program's cloud-core and auth-service addresses at it is read
+    /// once.
     /// </summary>
-    public sealed class LocalCloud : IDisposable
+    public sealed class LocalCloud
     {
+        private static readonly Lazy<LocalCloud> Shared = new Lazy<LocalCloud>(() => new LocalCloud());
+
+        public static LocalCloud Instance => Shared.Value;
+
         private readonly HttpListener _listener = new HttpListener();
         public readonly ConcurrentDictionary<string, Tuple<int, string>> Replies = new ConcurrentDictionary<string, Tuple<int, string>>();
         public readonly ConcurrentDictionary<string, string> Posted = new ConcurrentDictionary<string, string>();
         public string Root { get; }
 
-        public LocalCloud()
+        private LocalCloud()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -31,6 +36,20 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
             _listener.Prefixes.Add(Root);
             _listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
+
+            string settings = Path.Combine(Path.GetTempPath(), "LocalCloud_" + port + ".config");
+            File.WriteAllText(settings, "<configuration><appSettings>" +
+                "<add key=\"CloudCoreApiUrl\" value=\"" + Root + "\"/>" +
+                "<add key=\"CloudAuthenticationServiceUrl\" value=\"" + Root + "\"/>" +
+                "</appSettings></configuration>");
+            SDKAppSettings.AddExternalSettingFile(settings);
+        }
+
+        /// <summary>Forgets the replies and posts of the last test.</summary>
+        public void Clear()
+        {
+            Replies.Clear();
+            Posted.Clear();
         }
 
         private void Serve()
@@ -48,34 +67,6 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
                 context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
             }
-        }
-
-        public void Dispose() => _listener.Close();
-    }
-
-    /// <summary>The auth-service provider with its endpoints pointed at a LocalCloud.</summary>
-    public class LocalProvider : GoogleZenrovioAuthServiceProvider
-    {
-        [ThreadStatic] private static string _root;
-
-        private LocalProvider() : base(LogManager.GetLogger(typeof(LocalProvider)), DatabaseEnvironment.QA) { }
-
-        public static LocalProvider For(LocalCloud cloud)
-        {
-            _root = cloud.Root;
-            return new LocalProvider();
-        }
-
-        protected override void Initialize(DatabaseEnvironment database)
-        {
-            base.Initialize(database);
-            _cloudAuthenticationLoginRoot = _root + "signin";
-            _cloudAuthenticationRefreshRoot = _root + "refresh";
-            _cloudAuthenticationChangePasswordRoot = _root + "password";
-            _cloudSendPasswordResetRoot = _root + "reset";
-            _cloudCoreApiGetHearingAidDataForPatientEndpoint = _root + "aids";
-            _cloudCoreApiGetRemoteProgrammingRequestEndpoint = _root + "request";
-            _cloudCoreApiProcessRemoteProgrammingRequestUpdateEndpoint = _root + "update";
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -11,21 +12,29 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
 {
     public class ProviderTests : IDisposable
     {
-        private readonly LocalCloud _cloud = new LocalCloud();
+        private const string SignIn = "api/v2/Accounts/SignIn", Refresh = "api/v2/Accounts/RefreshToken", Password = "api/v2/Accounts/ChangePassword",
+            Reset = "v2/ForgotPassword", Aids = "v1/inspireGetHearingAidDataForPatient", Request = "v1/inspireGetRemoteProgrammingRequest",
+            Update = "v1/inspireProcessRemoteProgrammingRequestUpdate";
 
-        public void Dispose() => _cloud.Dispose();
+        private readonly LocalCloud _cloud = LocalCloud.Instance;
+
+        public void Dispose() => _cloud.Clear();
 
         private void Reply(string path, int status, string body) => _cloud.Replies[path] = Tuple.Create(status, body);
+
+        // The provider as the program's cloud manager builds it.
+        private static GoogleCloudServiceProvider Provider() =>
+            (GoogleCloudServiceProvider)new CloudServiceProviderFactory(LogManager.GetLogger(typeof(ProviderTests)), DatabaseEnvironment.QA).CreateServiceProvider();
 
         [Fact]
         public void RequestAndAidDocumentsBecomeRecordsAndTheUpdateGoesBack()
         {
-            Reply("request", 200, "{\"PatientId\":\"p1\",\"AudId\":\"a1\",\"UniqueId\":\"r1\",\"Status\":14,\"DateReplied\":86400," +
+            Reply(Request, 200, "{\"PatientId\":\"p1\",\"AudId\":\"a1\",\"UniqueId\":\"r1\",\"Status\":14,\"DateReplied\":86400," +
                                   "\"Request\":\"Too loud\",\"Rating\":3,\"FitInOffice\":true,\"MemoriesRequested\":{\"~3\":{\"Index\":3,\"Name\":\"Restaurant\"}}}");
-            Reply("aids", 200, "{\"hearingAidData\":{\"SN1\":{\"pro\":{\"m\":{\"HASerialNumber\":\"SN1\",\"MemoryIndex\":3,\"Name\":\"Restaurant\"," +
+            Reply(Aids, 200, "{\"hearingAidData\":{\"SN1\":{\"pro\":{\"m\":{\"HASerialNumber\":\"SN1\",\"MemoryIndex\":3,\"Name\":\"Restaurant\"," +
                                "\"UniqueId\":\"u3\",\"PendingFootprint\":\"pf\"}}},\"SN9\":{\"pro\":{}}}}");
-            Reply("update", 200, "");
-            var provider = LocalProvider.For(_cloud);
+            Reply(Update, 200, "");
+            var provider = Provider();
 
             var request = provider.GetRemoteProgrammingRequest("p1", "r1", "a1", out _);
             Assert.Equal(("p1", "a1", "r1", "Too loud"), (request.PatientID, request.AudiologistID, request.RequestID, request.RequestDetails));
@@ -48,7 +57,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
             Assert.Equal(RemoteProgrammingRequestStatus.ReceivedByHA, request.Status);
             Assert.Equal(RemoteProgrammingRequestMemoryUpdateStatus.Sent, request.MemoriesUpdated["~3"].Status);
 
-            var sent = JObject.Parse(_cloud.Posted["update"]);
+            var sent = JObject.Parse(_cloud.Posted[Update]);
             Assert.Equal((int)RemoteProgrammingRequestStatus.ReceivedByHA, (int)sent["newStatus"]);
             Assert.Equal((int)RemoteProgrammingRequestGlobalUpdateStatus.Sent, (int)sent["globalFootprintsStatus"]);
             Assert.Equal(86400, (long)sent["dateReplied"]);
@@ -67,8 +76,8 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
         [Fact]
         public void FailedOrMalformedCloudRepliesLeaveTheRecordsAlone()
         {
-            var provider = LocalProvider.For(_cloud);
-            Reply("request", 404, "");
+            var provider = Provider();
+            Reply(Request, 404, "");
             Assert.Null(provider.GetRemoteProgrammingRequest("p1", "r1", "a1", out var status));
             Assert.Equal(HttpStatusCode.NotFound, status);
 
@@ -79,14 +88,14 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
                 CustomMemories = new Dictionary<ICloudCustomMemory, string>(),
                 GlobalParameters = new Dictionary<string, string> { { "SN1", "" } }
             };
-            Reply("update", 500, "");
+            Reply(Update, 500, "");
             Assert.False(provider.ProcessUpdateForRemoteProgrammingRequest(footprints, "note", request, out _));
             Assert.Equal(RemoteProgrammingRequestStatus.New, request.Status);
-            Assert.Equal((int)RemoteProgrammingRequestGlobalUpdateStatus.NotSent, (int)JObject.Parse(_cloud.Posted["update"])["globalFootprintsStatus"]);
+            Assert.Equal((int)RemoteProgrammingRequestGlobalUpdateStatus.NotSent, (int)JObject.Parse(_cloud.Posted[Update])["globalFootprintsStatus"]);
 
-            Reply("aids", 200, "null");
+            Reply(Aids, 200, "null");
             Assert.Null(provider.GetHearingAidDataForPatient("p1", new[] { "SN1" }, out _));
-            Reply("aids", 200, "{\"hearingAidData\":[1]}");
+            Reply(Aids, 200, "{\"hearingAidData\":[1]}");
             var error = Assert.Throws<CloudDataException>(() => provider.GetHearingAidDataForPatient("p1", new[] { "SN1" }, out _));
             Assert.Equal("{\"hearingAidData\":[1]}", error.RawData);
         }
@@ -104,35 +113,35 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase.Tests
         [InlineData(500, null, AuthenticateUserError.Unknown)]
         public void SignInErrorsMapToTheirReasons(int status, string error, AuthenticateUserError expected)
         {
-            Reply("signin", status, error == null ? "<html>" : "{\"error\":\"" + error + "\"}");
-            var response = LocalProvider.For(_cloud).AuthenticateUserWithEmailAndPassword("a@b.c", "pw", out _);
+            Reply(SignIn, status, error == null ? "<html>" : "{\"error\":\"" + error + "\"}");
+            var response = Provider().AuthenticateUserWithEmailAndPassword("a@b.c", "pw", out _);
             Assert.Null(response.User);
             Assert.Equal(expected, response.Error);
-            Assert.Equal("a@b.c", (string)JObject.Parse(_cloud.Posted["signin"])["email"]);
+            Assert.Equal("a@b.c", (string)JObject.Parse(_cloud.Posted[SignIn])["email"]);
         }
 
         [Fact]
         public void PasswordAndRefreshErrorsMapToTheirResults()
         {
-            var provider = LocalProvider.For(_cloud);
-            Reply("password", 400, "{\"error\":\"password_requirements_not_met\",\"minimumLength\":12}");
+            var provider = Provider();
+            Reply(Password, 400, "{\"error\":\"password_requirements_not_met\",\"minimumLength\":12}");
             var change = provider.ChangePasswordForUser("a@b.c", "old", "new", out _);
             Assert.Equal((PasswordChangeError.NewPasswordNotSecure, 12), (change.Error, change.PasswordMinimumLength));
-            Reply("password", 400, "{\"error\":\"password_previously_used\"}");
+            Reply(Password, 400, "{\"error\":\"password_previously_used\"}");
             Assert.Equal(PasswordChangeError.NewPasswordRecentlyUsed, provider.ChangePasswordForUser("a@b.c", "old", "new", out _).Error);
-            Reply("password", 400, "{\"error\":\"invalid_credentials\"}");
+            Reply(Password, 400, "{\"error\":\"invalid_credentials\"}");
             Assert.Equal(PasswordChangeError.InvalidCredentials, provider.ChangePasswordForUser("a@b.c", "old", "new", out _).Error);
 
-            Reply("reset", 200, "");
+            Reply(Reset, 200, "");
             Assert.Equal(PasswordResetResponse.OK, provider.SendPasswordResetEmail("a@b.c", "en", out _));
-            Reply("reset", 404, "{\"error\":\"invalid_credentials\"}");
+            Reply(Reset, 404, "{\"error\":\"invalid_credentials\"}");
             Assert.Equal(PasswordResetResponse.EmailNotFound, provider.SendPasswordResetEmail("a@b.c", "en", out _));
-            Reply("reset", 500, "{\"error\":\"other\"}");
+            Reply(Reset, 500, "{\"error\":\"other\"}");
             Assert.Equal(PasswordResetResponse.OtherError, provider.SendPasswordResetEmail("a@b.c", "en", out _));
 
-            Reply("refresh", 401, "{\"error\":\"invalid_refresh_token\"}");
+            Reply(Refresh, 401, "{\"error\":\"invalid_refresh_token\"}");
             Assert.Equal(RefreshAuthenticationResponse.InvalidRefreshToken, provider.RefreshAuthentication(out _));
-            Reply("refresh", 500, "not json");
+            Reply(Refresh, 500, "not json");
             Assert.Equal(RefreshAuthenticationResponse.CommunicationsError, provider.RefreshAuthentication(out _));
             Assert.Equal(CloudAuthenticationStatus.Invalid, provider.CurrentUser.AuthenticationStatus);
         }

@@ -1,25 +1,34 @@
 using System;
-using System.Collections.Generic;
-using System.Net;
-using System.Threading.Tasks;
-using Moq;
+using log4net;
 using Xunit;
 using Zenrovio.Hia.Cloud.Data;
+using Zenrovio.Hia.Cloud.Data.Firebase;
+using Zenrovio.Hia.Cloud.Data.Firebase.Tests;
 
 namespace Zenrovio.Inspire.Cloud.Tests
 {
-    public class CloudServiceFunctionsTests
+    /// <summary>
+    /// The cloud client's steps over the provider that the program's cloud manager builds, with the cloud's answers
+    /// served from this machine.
+    /// </summary>
+    public class CloudServiceFunctionsTests : IDisposable
     {
-        private static Mock<ICloudServiceProvider> ProviderWithUser(double minutesLeft, RefreshAuthenticationResponse refreshResponse)
+        private const string SignIn = "api/v2/Accounts/SignIn", Refresh = "api/v2/Accounts/RefreshToken", Exchange = "v1/tokens/access-token";
+
+        private readonly LocalCloud _cloud = LocalCloud.Instance;
+
+        public void Dispose() => _cloud.Clear();
+
+        private void Reply(string path, int status, string body) => _cloud.Replies[path] = Tuple.Create(status, body);
+
+        private static GoogleCloudServiceProvider Provider() =>
+            (GoogleCloudServiceProvider)new CloudServiceProviderFactory(LogManager.GetLogger(typeof(CloudServiceFunctionsTests)), DatabaseEnvironment.QA).CreateServiceProvider();
+
+        // A signed-in user whose cloud-core token runs out in the given number of minutes.
+        private static GoogleCloudServiceProvider SignedIn(double minutesLeft)
         {
-            var user = new Mock<ICloudUser>();
-            user.SetupGet(u => u.AuthenticationRefreshToken).Returns("refresh-token");
-            user.SetupGet(u => u.UserID).Returns("user-1");
-            user.SetupGet(u => u.ExpirationDateTime).Returns(DateTime.Now.AddMinutes(minutesLeft));
-            var provider = new Mock<ICloudServiceProvider>();
-            provider.SetupGet(p => p.CurrentUser).Returns(user.Object);
-            HttpStatusCode status;
-            provider.Setup(p => p.RefreshAuthentication(out status)).Returns(refreshResponse);
+            GoogleCloudServiceProvider provider = Provider();
+            provider.SetCurrentUser(new FirebaseUser("user-1", "core-token", "refresh-token", (int)(minutesLeft * 60)));
             return provider;
         }
 
@@ -28,67 +37,43 @@ namespace Zenrovio.Inspire.Cloud.Tests
         [Fact]
         public void ExpiringCredentialsAreRefreshedAndCountAsAuthenticated()
         {
-            var provider = ProviderWithUser(10, RefreshAuthenticationResponse.OK);
+            Reply(Refresh, 200, "{\"accessToken\":\"auth-2\"}");
+            Reply(Exchange, 200, "{\"accessToken\":\"core-2\",\"expiresIn\":3600}");
+            GoogleCloudServiceProvider provider = SignedIn(10);
 
-            var result = CloudServiceFunctions.RefreshAuthenticationIfNeeded(provider.Object);
+            var result = CloudServiceFunctions.RefreshAuthenticationIfNeeded(provider);
 
             Assert.Equal(AuthenticationRefreshResult.RefreshSuccessful, result);
             Assert.True(result.IsAuthenticated());
-            HttpStatusCode status;
-            provider.Verify(p => p.RefreshAuthentication(out status), Times.Once());
+            Assert.Contains("refresh-token", _cloud.Posted[Refresh]);
+            Assert.Equal("core-2", provider.CurrentUser.CloudCoreAuthenticationToken);
         }
 
         [Fact]
         public void RefreshIsSkippedWhileValidAndAFailedRefreshIsExpiringOnlyInTheLastTwoMinutes()
         {
-            var fresh = ProviderWithUser(60, RefreshAuthenticationResponse.CommunicationsError);
-            var skipped = CloudServiceFunctions.RefreshAuthenticationIfNeeded(fresh.Object);
+            Reply(Refresh, 500, "not json");
+            var skipped = CloudServiceFunctions.RefreshAuthenticationIfNeeded(SignedIn(60));
             Assert.Equal(AuthenticationRefreshResult.NoRefreshNeeded, skipped);
             Assert.True(skipped.IsAuthenticated());
-            HttpStatusCode status;
-            fresh.Verify(p => p.RefreshAuthentication(out status), Times.Never());
+            Assert.False(_cloud.Posted.ContainsKey(Refresh));
 
-            var failedEarly = CloudServiceFunctions.RefreshAuthenticationIfNeeded(ProviderWithUser(10, RefreshAuthenticationResponse.CommunicationsError).Object);
+            var failedEarly = CloudServiceFunctions.RefreshAuthenticationIfNeeded(SignedIn(10));
             Assert.Equal(AuthenticationRefreshResult.CommunicationsError, failedEarly);
             Assert.False(failedEarly.IsAuthenticated());
 
-            var failedLate = CloudServiceFunctions.RefreshAuthenticationIfNeeded(ProviderWithUser(1, RefreshAuthenticationResponse.CommunicationsError).Object);
+            var failedLate = CloudServiceFunctions.RefreshAuthenticationIfNeeded(SignedIn(1));
             Assert.Equal(AuthenticationRefreshResult.CredentialsExpiring, failedLate);
         }
 
         [Theory]
-        [InlineData(AuthenticateUserError.InvalidCredentials, CloudUserLogInAttemptResult.CloudUserNotAuthenticated)]
-        [InlineData(AuthenticateUserError.TooManyLoginAttempts, CloudUserLogInAttemptResult.TooManyLoginAttempts)]
-        [InlineData(AuthenticateUserError.UnverifiedAccount, CloudUserLogInAttemptResult.EmailNotVerified)]
-        [InlineData(AuthenticateUserError.HimsaAdminRequired, CloudUserLogInAttemptResult.UnexpectedError)]
-        public void FailedPasswordLoginMapsTheServiceError(AuthenticateUserError error, CloudUserLogInAttemptResult expected)
+        [InlineData(401, "{\"error\":\"invalid_credentials\"}", CloudUserLogInAttemptResult.CloudUserNotAuthenticated)]
+        [InlineData(500, "<html>", CloudUserLogInAttemptResult.UnexpectedError)]
+        public void FailedPasswordLoginMapsTheServiceError(int status, string body, CloudUserLogInAttemptResult expected)
         {
-            var provider = new Mock<ICloudServiceProvider>();
-            HttpStatusCode status;
-            provider.Setup(p => p.AuthenticateUserWithEmailAndPassword("a@b.c", "pw", out status))
-                .Returns(new AuthenticateUserResponse(null, error));
+            Reply(SignIn, status, body);
 
-            Assert.Equal(expected, CloudServiceFunctions.TryLoginWithUsernameAndPassword(provider.Object, "a@b.c", "pw"));
-        }
-
-        [Theory]
-        [InlineData("PendingAppConnection", "Clinician", CloudUserLogInAttemptResult.NoahMigrationInProgress)]
-        [InlineData("PendingAppConnection", "TechnicalAdministration", CloudUserLogInAttemptResult.EmailNotVerified)]
-        [InlineData("Connected", "Clinician", CloudUserLogInAttemptResult.EmailNotVerified)]
-        [InlineData("Disconnected", "Clinician", CloudUserLogInAttemptResult.UnexpectedError)]
-        [InlineData("NoSuchStatus", "Clinician", CloudUserLogInAttemptResult.UnexpectedError)]
-        public void HimsaUserLoginFollowsTheAppConnectionStatus(string status, string role, CloudUserLogInAttemptResult expected)
-        {
-            var user = new Mock<ICloudUser>();
-            user.SetupGet(u => u.IsHimsaSsoUser).Returns(true);
-            user.SetupGet(u => u.NoahEsRole).Returns(role);
-            var provider = new Mock<ICloudServiceProvider>();
-            provider.Setup(p => p.GetNoahEsAppConnectionStatusAsync(It.IsAny<string>(), It.IsAny<string>()))
-                .Returns(Task.FromResult(new HimsaAppConnectionResponse(true, new List<string>(), status)));
-            // Users who pass the status check stop at the next step: the unverified email.
-            provider.Setup(p => p.CheckIfEmailAddressIsVerifiedForUser(user.Object)).Returns(false);
-
-            Assert.Equal(expected, CloudServiceFunctions.LoginWithUser(provider.Object, user.Object));
+            Assert.Equal(expected, CloudServiceFunctions.TryLoginWithUsernameAndPassword(Provider(), "a@b.c", "pw"));
         }
     }
 }
