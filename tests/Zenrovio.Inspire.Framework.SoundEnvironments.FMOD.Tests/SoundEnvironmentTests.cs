@@ -6,6 +6,7 @@ using FMODWrapper;
 using Xunit;
 using Zenrovio.Inspire.Framework.SoundEnvironments;
 using Zenrovio.Inspire.Framework.SoundEnvironments.FMOD;
+using Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore;
 
 public class SoundEnvironmentTests
 {
@@ -69,14 +70,14 @@ public class SoundEnvironmentTests
     [Fact]
     public void LocaleIsTakenWhenThePlayerIsCreatedAndLocalizedEventsWin()
     {
-        Manager.SetDefaultAudioLocale(new Locale("fr"));
+        Manager.SetDefaultAudioLocale(new AudioLocale("fr", "fr", "fr"));
         Manager.DisposeAllSoundEnvironments();
         var player = Manager.MediaPlayerSoundEnvironment;
         player.SetCurrentMedia("Classical", true);
         Assert.Equal("fr", player.Locale);
         Assert.Equal(2500, player.Duration);
 
-        Manager.SetDefaultAudioLocale(new Locale("en"));
+        Manager.SetDefaultAudioLocale(new AudioLocale("en", "en", "en"));
         Assert.Equal("fr", Manager.MediaPlayerSoundEnvironment.Locale);
         Manager.DisposeAllSoundEnvironments();
         Assert.Equal(string.Empty, Manager.MediaPlayerSoundEnvironment.Locale);
@@ -152,12 +153,5 @@ public class SoundEnvironmentTests
         Assert.True(Manager.FMODEventSystem.IsUsingNullDriver);
         _ = Manager.FMODEventSystem;
         Assert.Equal(1, notices);
-    }
-
-    private class Locale : IAudioLocale
-    {
-        public Locale(string locale) { HLSLocale = MediaPlayerLocale = locale; }
-        public string HLSLocale { get; }
-        public string MediaPlayerLocale { get; }
     }
 }
