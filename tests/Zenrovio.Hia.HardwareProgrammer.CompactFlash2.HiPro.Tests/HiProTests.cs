@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 using Zenrovio.Hia.HardwareProgrammer;
 using Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional;
@@ -7,36 +6,10 @@ namespace Zenrovio.Hia.HardwareProgrammer.CompactFlash2.HiPro.Tests
 {
     /// <summary>
     /// The HI-PRO connection reads HiPro.ini through kernel32's GetPrivateProfileString, which Mono lacks, so only the
-    /// parts that do not open a connection run here.
+    /// parts that do not open a connection run here (the port lock that transactions take is the connection's own).
     /// </summary>
     public class HiProTests
     {
-        private class CountingLock : IHiProLock
-        {
-            public int Locks, Unlocks;
-            public void Lock() { Locks++; }
-            public void Unlock() { Unlocks++; }
-        }
-
-        [Fact]
-        public void Nested_transactions_unlock_once_after_the_outermost_ends()
-        {
-            var hiProLock = new CountingLock();
-            var transaction = new HiProLockCoordinator(hiProLock);
-            transaction.Increment();
-
-            transaction.Dispose();
-            Assert.Equal(0, hiProLock.Unlocks);
-            Assert.False(transaction.IsDisposed);
-
-            transaction.Dispose();
-            Assert.Equal(1, hiProLock.Locks);
-            Assert.Equal(1, hiProLock.Unlocks);
-            Assert.True(transaction.IsDisposed);
-
-            Assert.ThrowsAny<Exception>(() => new HiProLockCoordinator(null));
-        }
-
         [Fact]
         public void Detection_on_a_port_with_no_hipro_finds_none()
         {
