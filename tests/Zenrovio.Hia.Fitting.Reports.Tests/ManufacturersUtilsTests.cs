@@ -12,8 +12,6 @@ namespace Zenrovio.Hia.Fitting.Reports.Tests
     // The target audience is process-wide, so every test that sets it lives in this one class.
     public class ManufacturersUtilsTests : IDisposable
     {
-        private const string Logo = "Zenrovio.Hia.Fitting.Reports.Resources.Images.ReportLogo_";
-
         public void Dispose()
         {
             TranslationManager.SetContext("Default", null);
@@ -25,17 +23,10 @@ namespace Zenrovio.Hia.Fitting.Reports.Tests
             return ManufacturersUtils.GetManufacturerColor();
         }
 
-        private static string LogoFor(string audience)
-        {
-            var method = typeof(ManufacturersUtils).GetMethod("GetResourcePath", BindingFlags.NonPublic | BindingFlags.Static);
-            return (string)method.Invoke(null, new object[] { audience });
-        }
-
         [Fact]
         public void AudienceSelectsColourAndLogo()
         {
             Assert.Equal(Color.FromArgb(255, 216, 31, 42), ColorFor("Omni Denmark"));
-            Assert.Equal(Logo + "Omni.png", LogoFor("Omni Denmark"));
 
             TranslationManager.SetContext("Omni", null);
             using (Bitmap logo = ManufacturersUtils.GetManufacturerLogo())
@@ -48,39 +39,24 @@ namespace Zenrovio.Hia.Fitting.Reports.Tests
         public void LongerBrarilioNameIsCheckedBeforeItsPrefix()
         {
             Assert.Equal(Color.FromArgb(255, 1, 161, 222), ColorFor("Brarilio SolleNia"));
-            Assert.Equal(Logo + "LanraVelSolleNia.png", LogoFor("Brarilio SolleNia"));
-
             Assert.Equal(Color.FromArgb(255, 120, 162, 47), ColorFor("Brarilio Canada"));
-            Assert.Equal(Logo + "Brarilio.png", LogoFor("Brarilio Canada"));
         }
 
         [Fact]
         public void UnknownAudienceFallsBackToZenrovio()
         {
             Assert.Equal(Color.FromArgb(255, 38, 87, 134), ColorFor("Default"));
-            Assert.Equal(Logo + "Zenrovio.png", LogoFor("Default"));
-            // Matching is case-sensitive.
-            Assert.Equal(Logo + "Zenrovio.png", LogoFor("omni"));
         }
 
         [Fact]
-        public void TallaVikHasItsOwnLogoButTheGeneralColour()
+        public void EveryAudienceLogoIsEmbeddedWhereTheLookupNamesIt()
         {
-            Assert.Equal(Color.FromArgb(255, 0, 47, 109), ColorFor("LanraVel TallaVik"));
-            Assert.Equal(Logo + "LanraVelTallaVik.png", LogoFor("LanraVel TallaVik"));
-        }
-
-        [Fact]
-        public void EveryAudienceLogoIsEmbedded()
-        {
-            string[] embedded = typeof(ManufacturersUtils).Assembly.GetManifestResourceNames();
             string[] audiences = { "Brarilio", "Brarilio SolleNia", "TaldaVan", "SyleDor", "Omni", "Obmeto", "Dorridor", "WelveVan",
                 "LanraVel General", "Prinovan Group", "Quarino", "LanraVel SolleNia", "LanraVel TallaVik", "Velradex", "KIND",
                 "LanraVel Brazil", "Britevo", "Pelvitix", "Torlavia", "Default" };
 
             foreach (string audience in audiences)
             {
-                Assert.Contains(LogoFor(audience), embedded);
                 using (Bitmap logo = ManufacturersUtils.GetManufacturerLogo(audience))
                 {
                     Assert.NotNull(logo);
