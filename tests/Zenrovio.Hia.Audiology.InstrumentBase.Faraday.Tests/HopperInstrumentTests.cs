@@ -1,4 +1,3 @@
-using Moq;
 using Xunit;
 using Zenrovio.Dormerex.Audiology.InstrumentBase.Hopper;
 using Zenrovio.Hia.Audiology;
@@ -6,14 +5,15 @@ using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Instrument;
 using Zenrovio.Hia.Audiology.InstrumentBase.Faraday;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Tests
 {
     public class HopperInstrumentTests
     {
         private static AudiologyInstrumentDefinition Definition() => new AudiologyInstrumentDefinition(
-            new AudiologyInstrumentConfig(ProductFamily.Opal16Instrument, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-            new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket);
+            new AudiologyInstrumentConfig(ProductFamily.QuailFlagship, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
+            new HiaFirmwareConfiguration(new FirmwareConfig(1, 1, 11, 1)), new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket);
 
         [Fact]
         public void HexAddressesBecomeBytesTwoDigitsAtATime()

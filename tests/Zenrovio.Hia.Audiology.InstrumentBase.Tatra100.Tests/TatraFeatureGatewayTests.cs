@@ -1,12 +1,13 @@
 using System.IO;
-using Moq;
 using Xunit;
-using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
 using Zenrovio.Hia.Audiology.Feature.AutoAcclimatization.Interfaces;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.FeatureSupport;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Public;
+using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
+using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Tests
 {
@@ -14,14 +15,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Tests
     // Tatra providers (114) and the Jaguar auto acclimatization provider (202, on 203's base), with the
     // auto acclimatization feature (140). Composing that provider needs a built instrument (its model's
     // frequency set and memories), which the instrument factory makes only from the product data, so only
-    // the case where the builder withholds it is tested here.
+    // the case where the builder withholds it is tested here: a Koala entry level instrument, which the
+    // product feature tables give no auto acclimatization.
     public class TatraFeatureGatewayTests
     {
-        private sealed class Tatra : TatraInstrument
-        {
-            public Tatra(AudiologyInstrumentDefinition definition) : base(definition) { }
-        }
-
         static TatraFeatureGatewayTests()
         {
             // Under Mono the configuration folder is taken relative to the current folder.
@@ -31,17 +28,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Tests
         [Fact]
         public void TatraAutoAcclimatizationProviderIsWithheldFromAnInstrumentWithoutTheFeature()
         {
-            var definition = new AudiologyInstrumentDefinition(
-                new AudiologyInstrumentConfig(ProductFamily.Opal16Instrument, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-                new Mock<IFirmwareConfiguration>().Object, new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket);
-            var tatra = new Tatra(definition);
-            Assert.False(definition.SupportsAudiologyFeature(AudiologyFeature.AutoAcclimatization));
+            var tesla = new TeslaInstrument(new AudiologyInstrumentDefinition(
+                new AudiologyInstrumentConfig(ProductFamily.KoalaEntryLevel, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
+                new HiaFirmwareConfiguration(new FirmwareConfig(1, 1, 8, 1)), new CircuitDefinition(new CircuitFeatures[0]), Catalog.ZenrovioOpenMarket));
 
-            using (var builder = new TatraInstrumentFeatureBuilder<TatraInstrument>(tatra, null))
+            using (var builder = new TatraInstrumentFeatureBuilder<TeslaInstrument>(tesla, "Koala"))
             {
-                tatra.FeatureBuilder = builder;
-                Assert.False(tatra.SupportsAutoAcclimatizationFeature());
-                Assert.Null(tatra.GetFeature<IAutoAcclimatizationFeature>());
+                tesla.FeatureBuilder = builder;
+                Assert.False(tesla.SupportsAutoAcclimatizationFeature());
+                Assert.Null(tesla.GetFeature<IAutoAcclimatizationFeature>());
             }
         }
     }
