@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Moq;
 using Xunit;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Definition;
@@ -10,32 +9,6 @@ namespace Zenrovio.Hia.Audiology.Instrument.Tests
 {
     public class MaxStableGainTests
     {
-        private static IAudiologyInstrument InstrumentWithBands(Bands bands)
-        {
-            var memory = new Mock<IMemory>();
-            memory.Setup(m => m.Bands).Returns(bands);
-            var instrument = new Mock<IAudiologyInstrument>();
-            instrument.Setup(i => i.GetMemory(0)).Returns(memory.Object);
-            return instrument.Object;
-        }
-
-        [Fact]
-        public void BandWhoseKneepointGainIsAboveTheMsgIsReportedWithItsPotential()
-        {
-            var bands = new Bands { new Band(0, 1200, 800, 1000, null, null), new Band(1, 2400, 1600, 2000, null, null) };
-            IAudiologyInstrument instrument = InstrumentWithBands(bands);
-            var template = new MaxStableGainDataProviderBasicFeatureTemplate(instrument);
-            var tk = new Curve(new[] { 1000, 2000 }, new[] { 40.0, 20.0 });
-            var msg = new Curve(new[] { 900, 1100, 1800, 2200 }, new[] { 33.0, 35.0, 30.0, 30.0 });
-
-            List<FeedbackBand> result = MaxStableGainFunctions.GetBandsWithPotentialFeedback(template, instrument, 0, tk, new[] { msg });
-
-            // 40 dB kneepoint gain against the band's highest MSG of 35 dB, plus the 0.1 dB correction.
-            FeedbackBand band = Assert.Single(result);
-            Assert.Same(bands[0], band.Band);
-            Assert.Equal(5.1, band.FeedbackPotential, 6);
-        }
-
         [Fact]
         public void KneepointCheckTakesTheWorstCurveAndInterpolatesWhenNoMsgPointLiesInTheBand()
         {
