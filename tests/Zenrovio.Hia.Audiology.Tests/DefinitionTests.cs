@@ -1,35 +1,13 @@
 using System;
 using Xunit;
 using Zenrovio.Hia.Audiology.Definition;
+using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
+using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.Tests
 {
     public class DefinitionTests
     {
-        /// <summary>
-        /// Firmware of platform 6, firmware 10, with none of the optional feature sets.
-        /// </summary>
-        private class Firmware : IFirmwareConfiguration
-        {
-            public int FirmwareID => 10;
-            public int PlatformID => 6;
-            public bool IsSaSSI => false;
-            public bool IsRSL => false;
-            public Zenrovio.Hia.Engineering.Firmware.FirmwareConfig FirmwareConfig => null;
-            public bool SupportsEvanstonFeatures => false;
-            public bool SupportsFlorenceFeatures => false;
-            public bool SupportsOrela2_5Features => false;
-            public bool SupportsTatra1_2Features => false;
-            public bool SupportsXanaduFeatures => false;
-            public bool IsCompatibleWith(IFirmwareConfiguration other) => true;
-            public bool IsCompatibleForFittingTogether(IFirmwareConfiguration other) => true;
-            public bool IsCompatibleForFittingTogether(IFirmwareConfiguration other, out bool okAfterUpgrade) { okAfterUpgrade = false; return true; }
-            public bool PlatformEqual(IFirmwareConfiguration other) => other.PlatformID == PlatformID;
-            public string Serialize() => "6.10";
-            public bool IsDenverOrDuluthFirmware() => false;
-            public int CompareTo(object obj) => 0;
-        }
-
         [Fact]
         public void AnInstrumentConfigIsQueriedThroughItsStyleAndMatrix()
         {
@@ -48,10 +26,10 @@ namespace Zenrovio.Hia.Audiology.Tests
             var directional = new CircuitDefinition(new[] { CircuitFeatures.Directional });
             var ric = new AudiologyInstrumentDefinition(
                 new AudiologyInstrumentConfig(ProductFamily.KoalaFlagship, Style.RIC312, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-                new Firmware(), directional, Catalog.ZenrovioOpenMarket);
+                new HiaFirmwareConfiguration(new FirmwareConfig(1, 1, 8, 1)), directional, Catalog.ZenrovioOpenMarket);
             var cic = new AudiologyInstrumentDefinition(
                 new AudiologyInstrumentConfig(ProductFamily.KoalaFlagship, Style.CIC, new Matrix("118/52"), 0, 0, FitDepth.SecondBend, 0),
-                new Firmware(), directional, Catalog.ZenrovioOpenMarket);
+                new HiaFirmwareConfiguration(new FirmwareConfig(1, 1, 8, 1)), directional, Catalog.ZenrovioOpenMarket);
 
             Assert.True(ric.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityParameters));
             Assert.False(cic.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityParameters));
