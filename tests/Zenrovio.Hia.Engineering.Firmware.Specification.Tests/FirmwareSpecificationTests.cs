@@ -20,8 +20,9 @@ public class FirmwareSpecificationTests
 {
     private static readonly List<string> Mask = new List<string> { "TestPlatform.fwdef" };
 
-    // The specification for TestPlatform.fwdef, found the way the program finds it: the config files
-    // beside the SDK name the translator family and the assembly holding the generated definition.
+    // The specification for TestPlatform.fwdef, found the way the program finds it: the config file beside
+    // the SDK names the translator family, and with no generated-code assembly configured the definition
+    // file is read by the program's XML loader.
     private static readonly Lazy<FirmwareSpecification> Spec = new Lazy<FirmwareSpecification>(() =>
     {
         string bin = Path.GetDirectoryName(typeof(FirmwareSpecificationTests).Assembly.Location);

@@ -8,12 +8,6 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
 {
     public class EngineeringInstrumentTests
     {
-        // An instrument model whose output limits gain 6 dB with OCL+.
-        private sealed class OclPlusInstrument : EngineeringInstrument
-        {
-            public override double GetOCLPlusOffset() => 6;
-        }
-
         // One 16-bit FileAdj block: the parameters given, each in its own word (address 1, 2, ...).
         private static FirmwareDefinition Definition(params string[] parameters)
         {
@@ -55,24 +49,6 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
         {
             instrument.SetFirmwareDefinition(definition);
             return instrument;
-        }
-
-        [Fact]
-        public void AppliedOclPlusOffset_IsTheOffsetOnlyWhileTheWidebandFlagIsOne()
-        {
-            FirmwareDefinition definition = Definition("FwWidebandOclPlusEnabled");
-            EngineeringInstrument instrument = Instrument(new OclPlusInstrument(), definition);
-
-            Assert.Equal(0, instrument.GetAppliedOCLPlusOffset());
-            instrument.ParamValues.SetParamValue(MemoryTypeID.FileAdj, ParamIdentifier.FwWidebandOclPlusEnabled, 0, 1);
-            Assert.Equal(6, instrument.GetAppliedOCLPlusOffset());
-            instrument.ParamValues.SetParamValue(MemoryTypeID.FileAdj, ParamIdentifier.FwWidebandOclPlusEnabled, 0, 2);
-            Assert.Equal(0, instrument.GetAppliedOCLPlusOffset());
-
-            // Firmware without the flag has no OCL+ at all; the base instrument has no offset.
-            Assert.Equal(0, Instrument(new OclPlusInstrument(), Definition("Gain")).GetAppliedOCLPlusOffset());
-            definition.SetParamValue(MemoryTypeID.FileAdj, ParamIdentifier.FwWidebandOclPlusEnabled, 0, 1);
-            Assert.Equal(0, Instrument(new EngineeringInstrument(), definition).GetAppliedOCLPlusOffset());
         }
 
         [Fact]

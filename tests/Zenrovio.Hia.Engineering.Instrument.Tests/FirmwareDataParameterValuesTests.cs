@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
     {
         // An engineering instrument over the firmware data that FirmwareDataBuilder builds for the
         // FirmwareData setting: a FirmwareData over the specification of the config entry, here the
-        // generated TestPlatform.fwdef that the config files beside the SDK name.
+        // Specification tests' TestPlatform.fwdef, read by the program's XML loader.
         private static EngineeringInstrument Instrument()
         {
             string bin = Path.GetDirectoryName(typeof(FirmwareDataParameterValuesTests).Assembly.Location);
@@ -58,10 +58,5 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tests
             Assert.Equal(8000, values.SetParamValueOverrideReadOnly(MemoryTypeID.FrontEnd, ParamIdentifier.SampleFrequencyConst, 0, 8000));
             Assert.Throws<FirmwareDefinitionException>(() => values.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.CompMaxGain, 0));
         }
-    }
-
-    // The Specification tests' generated TestPlatform.fwdef, under the class name the loader looks for in this assembly.
-    public class TestPlatform : Firmware.Specification.Tests.TestPlatform
-    {
     }
 }
