@@ -37,7 +37,8 @@ public class Faraday1ProtocolTests
         public bool Read(int address, int length, int destOffset, byte[] data) { Sent.Add("read " + address); return true; }
         public bool ReadMore(int length, int destOffset, byte[] data)
         {
-            Array.Copy(m_LastCommand == 5 ? Capabilities : Status, 0, data, destOffset, length);
+            byte[] reply = m_LastCommand == 5 ? Capabilities : Status;
+            Array.Copy(reply, 0, data, destOffset, Math.Min(length, reply.Length));
             return true;
         }
         public bool SendCommand(int commandType) { m_LastCommand = commandType; Sent.Add("command " + commandType); return true; }
@@ -57,27 +58,26 @@ public class Faraday1ProtocolTests
         public byte[] SendStatusCommandWithRead() => throw new NotSupportedException();
     }
 
-    private class Faraday1OnChannel : Faraday1FirmwareProtocol<Tatra5WiredSsiControl>
+    // The protocol as the program gets it: the factory hands it the programmer, and identifying the aid
+    // reads its capabilities.
+    private static Faraday1FirmwareProtocol<Tatra5WiredSsiControl> Identified(RecordingProgrammer programmer)
     {
-        public Faraday1OnChannel(RecordingProgrammer programmer)
-        {
-            SetProgrammer(programmer);
-            GetFirmwareCommands(new InstrumentHandle { Programmer = programmer.Handle, ProgrammerChannel = 0 });
-        }
-        public void ReadCapabilities() { ReadSSICapabilites(0); }
+        var protocol = new Faraday1FirmwareProtocol<Tatra5WiredSsiControl>();
+        protocol.SetProgrammer(programmer);
+        protocol.Identify(0);
+        return protocol;
     }
 
     [Fact]
     public void PresetsAndUserInterfaceFollowTheReportedCapabilitiesAndFaradayCodes()
     {
         var programmer = new RecordingProgrammer();   // an aid that reports nothing has the presets (0x200)
-        var protocol = new Faraday1OnChannel(programmer);
-        protocol.ReadCapabilities();
+        var protocol = Identified(programmer);
         Assert.True(protocol.IsCommandSupported(FirmwareCommand.ActivatePreset));
         Assert.False(protocol.IsCommandSupported(FirmwareCommand.EnableUserInterface));
 
         programmer.Capabilities = new byte[] { 0x00, 0x01, 0, 0, 0 };   // the user-interface bit
-        protocol.ReadCapabilities();
+        protocol.Identify(0);
         programmer.Sent.Clear();
         protocol.ActivatePreset(0);
         protocol.EnableUserInterface(false);

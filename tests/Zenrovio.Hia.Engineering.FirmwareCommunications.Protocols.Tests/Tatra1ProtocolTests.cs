@@ -42,7 +42,7 @@ public class Tatra1ProtocolTests
         public bool ReadMore(int length, int destOffset, byte[] data)
         {
             Sent.Add("status");
-            Array.Copy(Status, 0, data, destOffset, length);
+            Array.Copy(Status, 0, data, destOffset, Math.Min(length, Status.Length));
             return true;
         }
         public bool SendCommand(int commandType) { Sent.Add("command " + commandType); return true; }
@@ -63,20 +63,21 @@ public class Tatra1ProtocolTests
         public byte[] SendStatusCommandWithRead() => throw new NotSupportedException();
     }
 
-    private class Tatra1OnChannel : Tatra1FirmwareProtocol
+    // The protocol on a channel, as the program gets it: the factory hands it the programmer and the
+    // instrument's commands are asked for with the instrument's handle.
+    private static Tatra1FirmwareProtocol On(RecordingProgrammer programmer, ulong channel)
     {
-        public Tatra1OnChannel(RecordingProgrammer programmer, ulong channel)
-        {
-            SetProgrammer(programmer);
-            InstrumentHandle = new InstrumentHandle { Programmer = programmer.Handle, ProgrammerChannel = channel };
-        }
+        var protocol = new Tatra1FirmwareProtocol();
+        protocol.SetProgrammer(programmer);
+        protocol.GetFirmwareCommands(new InstrumentHandle { Programmer = programmer.Handle, ProgrammerChannel = channel });
+        return protocol;
     }
 
     [Fact]
     public void SlaveCommandIsWrittenIntoTheControlImageAndExecutedOnceTheAidIsIdle()
     {
         var programmer = new RecordingProgrammer();
-        var protocol = new Tatra1OnChannel(programmer, 1);
+        var protocol = On(programmer, 1);
 
         protocol.TriggerPulsedSineGenerator();
 
@@ -93,7 +94,7 @@ public class Tatra1ProtocolTests
     public void StatusWordBitsAreReadBehindTheDspRouting()
     {
         var programmer = new RecordingProgrammer { Status = new byte[] { 0x80, 0x07 } };
-        var protocol = new Tatra1OnChannel(programmer, 0);
+        var protocol = On(programmer, 0);
 
         Assert.True(protocol.GetStatus(0, InstrumentStatus.BusyStatus));
         Assert.True(protocol.GetLastStatus(InstrumentStatus.AutoExecuteEnabled));
@@ -105,7 +106,7 @@ public class Tatra1ProtocolTests
     public void BootCheckNeedsAConnectedInstrument()
     {
         var programmer = new RecordingProgrammer { Connected = false };
-        var protocol = new Tatra1OnChannel(programmer, 0);
+        var protocol = On(programmer, 0);
         uint result;
 
         var error = Assert.Throws<EngineeringException>(() => protocol.VerifyEEPROMisBootable(null, 0x100, 0x200, out result));

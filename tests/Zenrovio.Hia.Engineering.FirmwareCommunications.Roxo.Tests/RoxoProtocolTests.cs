@@ -42,7 +42,7 @@ public class RoxoProtocolTests
         public bool ReadMore(int length, int destOffset, byte[] data)
         {
             Sent.Add("status");
-            Array.Copy(Status, 0, data, destOffset, length);
+            Array.Copy(Status, 0, data, destOffset, Math.Min(length, Status.Length));
             return true;
         }
         public bool SendCommand(int commandType)
@@ -68,14 +68,14 @@ public class RoxoProtocolTests
         public byte[] SendStatusCommandWithRead() => throw new NotSupportedException();
     }
 
-    private class Roxo300OnChannel : Roxo300FirmwareProtocol
+    // The protocol as the program gets it: the factory hands it the programmer, and identifying the aid
+    // reads its capabilities.
+    private static Roxo300FirmwareProtocol Identified(RecordingProgrammer programmer)
     {
-        public Roxo300OnChannel(RecordingProgrammer programmer, ulong channel)
-        {
-            SetProgrammer(programmer);
-            GetFirmwareCommands(new InstrumentHandle { Programmer = programmer.Handle, ProgrammerChannel = channel });
-        }
-        public void ReadCapabilities() { ReadSSICapabilites(m_instrumentHandle.ProgrammerChannel); }
+        var protocol = new Roxo300FirmwareProtocol();
+        protocol.SetProgrammer(programmer);
+        protocol.Identify(0);
+        return protocol;
     }
 
     [Fact]
@@ -102,7 +102,7 @@ public class RoxoProtocolTests
         foreach (Func<RecordingProgrammer, FirmwareProtocolBase> create in new Func<RecordingProgrammer, FirmwareProtocolBase>[]
         {
             p => { var r = new Roxo100FirmwareProtocol(); r.SetProgrammer(p); return r; },
-            p => new Roxo300OnChannel(p, 0),
+            p => { var r = new Roxo300FirmwareProtocol(); r.SetProgrammer(p); r.GetFirmwareCommands(new InstrumentHandle { Programmer = p.Handle, ProgrammerChannel = 0 }); return r; },
             p => { var r = new RoxoWireless300FirmwareProtocol(); r.SetProgrammer(p); return r; },
         })
         {
@@ -122,8 +122,7 @@ public class RoxoProtocolTests
     public void ToneCommandsFollowTheCapabilitiesTheAidReports()
     {
         var programmer = new RecordingProgrammer { Capabilities = new byte[] { 0x04, 0x00, 0x00, 0x00 } };   // sine generator only
-        var protocol = new Roxo300OnChannel(programmer, 0);
-        protocol.ReadCapabilities();
+        var protocol = Identified(programmer);
 
         Assert.True(protocol.IsCommandSupported(FirmwareCommand.EnableSineGenerator));
         Assert.Throws<CommandNotSupportedException>(() => protocol.StopToneSequence());
@@ -132,7 +131,7 @@ public class RoxoProtocolTests
         Assert.Empty(programmer.Sent);
 
         programmer.Capabilities = new byte[] { 0x00, 0x00, 0x08, 0x40 };   // tone control (0x8000000) and custom tones (0x400000)
-        protocol.ReadCapabilities();
+        protocol.Identify(0);
         programmer.Sent.Clear();
         protocol.TriggerBurstToneSequence(ToneSequenceType.Warning);
         protocol.StopToneSequence();

@@ -36,7 +36,8 @@ public class Tatra4ProtocolTests
         public bool Read(int address, int length, int destOffset, byte[] data) { Sent.Add("read " + address); return true; }
         public bool ReadMore(int length, int destOffset, byte[] data)
         {
-            Array.Copy(m_LastCommand == 5 ? Capabilities : Status, 0, data, destOffset, length);
+            byte[] reply = m_LastCommand == 5 ? Capabilities : Status;
+            Array.Copy(reply, 0, data, destOffset, Math.Min(length, reply.Length));
             return true;
         }
         public bool SendCommand(int commandType) { m_LastCommand = commandType; Sent.Add("command " + commandType); return true; }
@@ -56,24 +57,15 @@ public class Tatra4ProtocolTests
         public byte[] SendStatusCommandWithRead() => throw new NotSupportedException();
     }
 
-    private class Tatra4OnChannel : Tatra4FirmwareProtocol
-    {
-        public Tatra4OnChannel(RecordingProgrammer programmer)
-        {
-            SetProgrammer(programmer);
-            GetFirmwareCommands(new InstrumentHandle { Programmer = programmer.Handle, ProgrammerChannel = 0 });
-        }
-        public void ReadCapabilities() { ReadSSICapabilites(0); }
-    }
-
     [Fact]
     public void ShutdownCapabilityOffersMuteAndMuteIsSentAsSlaveCommand8()
     {
         var programmer = new RecordingProgrammer { Capabilities = new byte[] { 0x80, 0, 0, 0, 0 } };
-        var protocol = new Tatra4OnChannel(programmer);
-        protocol.ReadCapabilities();
+        var protocol = new Tatra4FirmwareProtocol();
+        protocol.SetProgrammer(programmer);
+        protocol.Identify(0);
 
-        Assert.Equal("command 5", programmer.Sent[0]);   // the capability word is read with bus command 5
+        Assert.Contains("command 5", programmer.Sent);   // the capability word is read with bus command 5
         Assert.True(protocol.IsCommandSupported(FirmwareCommand.MuteOutput));
         Assert.False(protocol.IsCommandSupported(FirmwareCommand.ActivatePreset));
 
@@ -82,7 +74,7 @@ public class Tatra4ProtocolTests
         Assert.Equal(new[] { "command 4", "command 4", "write 2: 08-00", "command 2" }, programmer.Sent);
 
         programmer.Capabilities = new byte[5];   // an aid that reports nothing has the test commands (0x200)
-        protocol.ReadCapabilities();
+        protocol.Identify(0);
         Assert.True(protocol.IsCommandSupported(FirmwareCommand.ActivatePreset));
         Assert.False(protocol.IsCommandSupported(FirmwareCommand.MuteOutput));
     }

@@ -36,7 +36,8 @@ public class Tatra5ProtocolTests
         public bool Read(int address, int length, int destOffset, byte[] data) { Sent.Add("read " + address); return true; }
         public bool ReadMore(int length, int destOffset, byte[] data)
         {
-            Array.Copy(m_LastCommand == 5 ? Capabilities : Status, 0, data, destOffset, length);
+            byte[] reply = m_LastCommand == 5 ? Capabilities : Status;
+            Array.Copy(reply, 0, data, destOffset, Math.Min(length, reply.Length));
             return true;
         }
         public bool SendCommand(int commandType) { m_LastCommand = commandType; Sent.Add("command " + commandType); return true; }
@@ -56,22 +57,21 @@ public class Tatra5ProtocolTests
         public byte[] SendStatusCommandWithRead() => throw new NotSupportedException();
     }
 
-    private class Tatra5OnChannel : Tatra5FirmwareProtocol<Tatra5WiredSsiControl>
+    // The protocol as the program gets it: the factory hands it the programmer, and identifying the aid
+    // reads its capabilities.
+    private static Tatra5FirmwareProtocol<Tatra5WiredSsiControl> Identified(RecordingProgrammer programmer)
     {
-        public Tatra5OnChannel(RecordingProgrammer programmer)
-        {
-            SetProgrammer(programmer);
-            GetFirmwareCommands(new InstrumentHandle { Programmer = programmer.Handle, ProgrammerChannel = 0 });
-        }
-        public void ReadCapabilities() { ReadSSICapabilites(0); }
+        var protocol = new Tatra5FirmwareProtocol<Tatra5WiredSsiControl>();
+        protocol.SetProgrammer(programmer);
+        protocol.Identify(0);
+        return protocol;
     }
 
     [Fact]
     public void UserInterfaceCapabilityOffersTheUserInterfaceCommandSentAsSlaveCommand9()
     {
         var programmer = new RecordingProgrammer { Capabilities = new byte[] { 0x00, 0x01, 0, 0, 0 } };
-        var protocol = new Tatra5OnChannel(programmer);
-        protocol.ReadCapabilities();
+        var protocol = Identified(programmer);
         Assert.True(protocol.IsCommandSupported(FirmwareCommand.EnableUserInterface));
         Assert.False(protocol.IsCommandSupported(FirmwareCommand.MuteOutput));
 
