@@ -157,4 +157,16 @@ CREATE TABLE DBVERSION (ID INTEGER, MAJORVERSION INTEGER, MINORVERSION INTEGER);
         Assert.Equal(string.Empty, new SQLiteClassNameResolver().Resolve("IUnknownData"));
         Assert.Throws<EngineeringDataFactoryException>(() => new EngineeringDataFactory().Create("IUnknownData"));
     }
+
+    [Fact]
+    public void PresetAcousticOptionsAreServedWithoutTheDatabase()
+    {
+        var model = (IModelFactoryData)new EngineeringDataFactory().Create("IModelFactoryData");
+        AcousticPlumbingItem[] items = model.GetAvailableAcousticPlumbingItems(1526, "5.01.11.04.00");
+
+        Assert.Equal(new[] { 178, 179 }, Array.ConvertAll(items, i => i.Id));
+        Assert.True(items[0].IsFittingDefault);
+        Assert.Equal(AcousticPlumbingIconType.RICWithOcclusionPlug, items[1].Icon);
+        Assert.Equal(AcousticPlumbingConnector.Adapter, items[1].Connector);
+    }
 }

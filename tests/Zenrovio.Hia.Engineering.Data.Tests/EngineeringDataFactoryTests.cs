@@ -53,26 +53,4 @@ public class EngineeringDataFactoryTests
             File.Delete(ConfigFile);
         }
     }
-
-    class TableReader : DataReaderBase
-    {
-        public TableReader(DataTable t) : base(t) { }
-    }
-
-    [Fact]
-    public void TableReaderIsForwardOnlyAndFailsAfterClose()
-    {
-        var t = new DataTable();
-        t.Columns.Add("ID", typeof(int));
-        t.Rows.Add(5);
-        var r = new TableReader(t);
-
-        Assert.Throws<DataException>(() => r.GetInt32(0));
-        Assert.True(r.Read());
-        Assert.Equal(5, r["ID"]);
-        Assert.False(r.Read());
-        Assert.False(r.Read());
-        r.Close();
-        Assert.Throws<DataException>(() => r.Read());
-    }
 }

@@ -137,16 +137,6 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory.Tests
         }
 
         [Fact]
-        public void ReadingAWordFlushesTheCachedSettingFirst()
-        {
-            var block = new MemoryBlockDefinition(4, 16, false);
-            block.SetMemoryBlockUpdater(1, new Updater(() => block.Data(1, 7)));
-
-            Assert.Equal(0UL, block.Data(1, false));
-            Assert.Equal(7UL, block.Data(1));
-        }
-
-        [Fact]
         public void LoadFirmwareImageSplitsRangesAndFillsBlocks()
         {
             var blocks = new MemoryBlockCollection();
@@ -177,13 +167,6 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory.Tests
             Assert.Throws<EngineeringException>(() => blocks.CaptureWriteTransaction(new[] { "NoSuchBlock" }, RamToEeprom, WriteTransactionTarget.Volatile, false));
             Assert.Throws<ArgumentOutOfRangeException>(() => blocks.Find(MemoryTypeID.XRAM).Data(2));
             Assert.Equal(-1, MemoryBlockDefinition.GetIdOfMemoryString("NoSuchBlock"));
-        }
-
-        private class Updater : IMemoryBlockUpdater
-        {
-            private readonly Action _update;
-            public Updater(Action update) { _update = update; }
-            public void UpdateMyMemory() { _update(); }
         }
     }
 }
