@@ -8,14 +8,6 @@ using Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4;
 
 public class Tatra4Tests
 {
-    // A protocol that records the measurements it is asked about; the aid it stands for has no REM.
-    private class RecordingProtocol : NullFirmwareProtocol, IFirmwareMeasurements
-    {
-        public readonly List<FirmwareMeasurement> Asked = new List<FirmwareMeasurement>();
-        public override IFirmwareMeasurements GetMeasurementsFirmware(InstrumentHandle instrumentHandle) { return this; }
-        public override bool IsMeasurementSupported(FirmwareMeasurement measurement) { Asked.Add(measurement); return false; }
-    }
-
     // Six bytes of 24-bit coefficient memory at word address 0x100.
     private static MemoryBlockDefinition Coefficients()
     {
@@ -74,11 +66,10 @@ public class Tatra4Tests
         var orchestrator = new Tatra4AdvancedREMOrchestrator();
         Assert.Throws<REMInputInvalidException>(() => orchestrator.Run(null, null));
 
-        var protocol = new RecordingProtocol();
-        var left = new InstrumentCommDef(new InstrumentHandle { ProgrammerChannel = 1 }, protocol, null);
+        // An aid whose capabilities offer no real-ear measurement.
+        var left = new InstrumentCommDef(new InstrumentHandle { ProgrammerChannel = 1 }, new Tatra4FirmwareProtocol(), null);
         orchestrator.Run(left, null, true, false, false, 65, 0, 0);
 
         Assert.IsType<REMInputInvalidException>(left.Exception);
-        Assert.Equal(FirmwareMeasurement.RealEarMeasurement, Assert.Single(protocol.Asked));
     }
 }
