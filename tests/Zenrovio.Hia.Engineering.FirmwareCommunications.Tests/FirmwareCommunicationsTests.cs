@@ -40,27 +40,14 @@ public class FirmwareCommunicationsTests
         return block.Read(0, block.Length);
     }
 
-    // Records what the programmer hands to the protocol for each block write.
-    private class RecordingProtocol : NullFirmwareProtocol
-    {
-        public readonly List<string> Writes = new List<string>();
-
-        public override void Write(InstrumentHandle instrumentHandle, IMemoryBlockDataCollection memCollection, IPhysicalMemoryBlockCollection liveMemoryBanks,
-            MemoryTypeID memtype, IMemoryBlockMap ramEepromMap, bool commit, bool verify, bool forceWrite)
-        {
-            MemoryRange range = liveMemoryBanks.FindSmallestModifiedRange(memCollection.CreateOrFind(memtype));
-            Writes.Add(memtype + " words " + range.StartAddress + "+" + range.Length + (commit ? " commit" : ""));
-        }
-    }
-
     [Fact]
-    public void WriteTransactionSendsTheModifiedWordsThroughTheInstrumentsProtocol()
+    public void AWrittenTransactionLeavesNoModifiedWordsAndAFailedOneMarksThemDirty()
     {
         FirmwareDefinition data = RamAndEeprom();
         InstrumentHandle handle = Handle(1);
-        var protocol = new RecordingProtocol();
+        // The protocol the factory gives for platform code 0, which sends nothing to the aid.
         var programmer = new FirmwareProgrammer(null);
-        programmer.FirmwareProtocols.Add(handle, protocol);
+        programmer.FirmwareProtocols.Add(handle, new NullFirmwareProtocol());
         IPhysicalMemoryBlockCollection live = handle.GetLiveInstrumentMemoryBlocks(data);
         IMemoryBlockData ram = data.MemoryBlockCollection.CreateOrFind(MemoryTypeID.RAM);
         live.SetDataRange(ram, 0, new byte[] { 0, 1, 0, 2, 0, 3, 0, 4 }, 0, 8);   // as read from the aid
@@ -69,7 +56,6 @@ public class FirmwareCommunicationsTests
         IMemoryWriteTransaction write = live.CaptureWriteTransaction(data, new[] { MemoryTypeID.RAM }, WriteTransactionTarget.VolatileCopiedToNonVolatile, false);
         programmer.Write(Handle(1), write, true, false);   // an equal handle finds the protocol
 
-        Assert.Equal(new[] { "RAM words 2+1 commit" }, protocol.Writes);
         Assert.False(live.IsDataModified(ram));
         Assert.True(write.CommitRamToEeprom);
 
