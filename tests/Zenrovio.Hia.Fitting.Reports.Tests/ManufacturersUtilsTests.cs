@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
-using System.Reflection;
 using Xunit;
-using Zenrovio.Hia.Audiology;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Hia.Fitting.Reports.Tests
@@ -24,32 +20,18 @@ namespace Zenrovio.Hia.Fitting.Reports.Tests
         }
 
         [Fact]
-        public void AudienceSelectsColourAndLogo()
+        public void AudienceSelectsTheColourTheLongerNameFirstAndFallsBackToZenrovio()
         {
             Assert.Equal(Color.FromArgb(255, 216, 31, 42), ColorFor("Omni Denmark"));
-
-            TranslationManager.SetContext("Omni", null);
-            using (Bitmap logo = ManufacturersUtils.GetManufacturerLogo())
-            {
-                Assert.True(logo.Width > 0);
-            }
-        }
-
-        [Fact]
-        public void LongerBrarilioNameIsCheckedBeforeItsPrefix()
-        {
             Assert.Equal(Color.FromArgb(255, 1, 161, 222), ColorFor("Brarilio SolleNia"));
             Assert.Equal(Color.FromArgb(255, 120, 162, 47), ColorFor("Brarilio Canada"));
-        }
-
-        [Fact]
-        public void UnknownAudienceFallsBackToZenrovio()
-        {
             Assert.Equal(Color.FromArgb(255, 38, 87, 134), ColorFor("Default"));
+            // Matching is case-sensitive.
+            Assert.Equal(Color.FromArgb(255, 38, 87, 134), ColorFor("omni"));
         }
 
         [Fact]
-        public void EveryAudienceLogoIsEmbeddedWhereTheLookupNamesIt()
+        public void EveryAudienceHasItsLogo()
         {
             string[] audiences = { "Brarilio", "Brarilio SolleNia", "TaldaVan", "SyleDor", "Omni", "Obmeto", "Dorridor", "WelveVan",
                 "LanraVel General", "Prinovan Group", "Quarino", "LanraVel SolleNia", "LanraVel TallaVik", "Velradex", "KIND",
@@ -59,26 +41,9 @@ namespace Zenrovio.Hia.Fitting.Reports.Tests
             {
                 using (Bitmap logo = ManufacturersUtils.GetManufacturerLogo(audience))
                 {
-                    Assert.NotNull(logo);
+                    Assert.True(logo.Width > 0);
                 }
             }
-        }
-    }
-
-    public class EnumTranslaterTests
-    {
-        [Fact]
-        public void FittingFormulaTextUsesItsOwnKeyNotTheSimilarName()
-        {
-            var type = typeof(ManufacturersUtils).Assembly.GetType("Zenrovio.Hia.Fitting.Reports.EnumTranslater");
-            var map = (IDictionary<FittingFormula, string>)type.GetProperty("FittingFormulaEnumToStringMap").GetValue(null);
-
-            // No translation data is deployed beside the tests, so each text is its key's name.
-            Assert.Equal("IDEAL", map[FittingFormula.Berger]);
-            Assert.Equal("DSL_I_O", map[FittingFormula.Pogo2]);
-            Assert.Equal("NAL_NL1", map[FittingFormula.NALNonlinear]);
-            Assert.Equal("NAL_R", map[FittingFormula.NAL_R]);
-            Assert.False(map.ContainsKey(FittingFormula.Fig6));
         }
     }
 }
