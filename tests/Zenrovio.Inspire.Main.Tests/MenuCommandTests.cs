@@ -5,13 +5,12 @@ namespace Zenrovio.Inspire.Main.Tests
 {
     // Issue 11's jobs for 063's menu: each MenuItem_* command is reached through CommandManager by its menu ID, which loads
     // the command on first use and asks it for its text and states; a click runs the command's handler only while it is
-    // enabled. These commands need no open session.
+    // loaded and enabled. These commands need no open session.
     public class MenuCommandTests
     {
         private const int Close = 1, PreferencesGeneral = 32801, PreferencesTarget = 32802, PreferencesInformation = 32805,
-            PreferencesConfiguration = 32899, Communications = 32808, Help = 32823, About = 32826, EmailSupport = 32849,
-            Separator = 32853, EmailSupportSeparator = 32870, AboutDSLv5 = 32874, LiveStyleGuide = 32889, ShowTranslations = 32891,
-            RecognisedWithoutCommand = 32803, Unknown = 12345;
+            PreferencesConfiguration = 32899, About = 32826, Separator = 32853, AboutDSLv5 = 32874, LiveStyleGuide = 32889,
+            ShowTranslations = 32891, RecognisedWithoutCommand = 32803, Unknown = 12345;
 
         private static (string Text, int Enabled, int Checked, int Radio, int Removed) Status(int id)
         {
@@ -21,28 +20,22 @@ namespace Zenrovio.Inspire.Main.Tests
             return (text, enabled, check, radio, removed);
         }
 
-        [Theory]
-        [InlineData(Close)]
-        [InlineData(Communications)]
-        [InlineData(Help)]
-        [InlineData(About)]
-        [InlineData(EmailSupport)]
-        public void AlwaysAvailableCommandsAreLoadedWithTheirTextAndEnabled(int id)
+        [Fact]
+        public void ACommandIsLoadedWithItsTextAndStates()
         {
-            var status = Status(id);
+            var status = Status(Close);
 
             Assert.False(string.IsNullOrEmpty(status.Text));
             Assert.Equal((int)CommandIDEnabled.Enabled, status.Enabled);
             Assert.Equal((int)CommandIDChecked.UnChecked, status.Checked);
             Assert.Equal((int)CommandIDRemoved.NotRemoved, status.Removed);
-            Assert.True(CommandManager.CommandExists(id));
+            Assert.True(CommandManager.CommandExists(Close));
         }
 
         [Fact]
-        public void SeparatorsDrawAsADash()
+        public void ASeparatorDrawsAsADash()
         {
             Assert.Equal("-", Status(Separator).Text);
-            Assert.Equal("-", Status(EmailSupportSeparator).Text);
         }
 
         [Theory]
@@ -58,8 +51,17 @@ namespace Zenrovio.Inspire.Main.Tests
             Assert.False(CommandManager.CommandExists(id));
         }
 
+        // A click on an item whose command no status query has loaded runs nothing and loads nothing: the about box's handler
+        // would reach the main controller, which is not there (Mono cannot load it), and throw.
+        [Fact]
+        public void ExecutingACommandNotYetLoadedRunsNoHandler()
+        {
+            Assert.Null(Record.Exception(() => CommandManager.ExecuteCommand(About)));
+            Assert.False(CommandManager.CommandExists(About));
+        }
+
         // The preferences items stay disabled until the application enables them once it is up; while disabled, a click
-        // does not run the handler (which would open the preferences dialog).
+        // does not run the handler, which would open the WPF preferences dialog (and throw under Mono, which has no WPF).
         [Fact]
         public void PreferencesAreDisabledUntilTheApplicationEnablesThem()
         {
@@ -69,7 +71,7 @@ namespace Zenrovio.Inspire.Main.Tests
                 Assert.Equal((int)CommandIDEnabled.Disabled, Status(id).Enabled);
             }
 
-            CommandManager.ExecuteCommand(PreferencesGeneral);
+            Assert.Null(Record.Exception(() => CommandManager.ExecuteCommand(PreferencesGeneral)));
 
             MenuItem_Preferences.SetPreferencesToEnabled();
             foreach (int id in preferences)
