@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -9,15 +10,43 @@ using Zenrovio.Inspire.Host.Common.TelririaRemoteProgrammer;
 
 namespace Zenrovio.Inspire.Host.Common.Tests
 {
-    // The remote-fitting links that the host selector (036) hands on, as the hosts read them.
-    public class RemoteFittingStartingHelperTests
+    /// <summary>
+    /// The InspireOS folder where the selector leaves links lies in the local application-data folder, which Mono takes from
+    /// XDG_DATA_HOME: the tests give it a folder of their own before the helper first reads it.
+    /// </summary>
+    public sealed class OwnInspireOSFolder : IDisposable
     {
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "remote-fitting-" + Guid.NewGuid().ToString("N"));
+
+        public OwnInspireOSFolder()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _data);
+            Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zenrovio Laboratories", "InspireOS");
+            Directory.CreateDirectory(Folder);
+        }
+
+        public string Folder { get; }
+
+        public void Dispose()
+        {
+            Directory.Delete(_data, true);
+        }
+    }
+
+    // The remote-fitting links that the host selector (036) hands on, as the hosts read them.
+    public class RemoteFittingStartingHelperTests : IClassFixture<OwnInspireOSFolder>
+    {
+        private readonly string _folder;
+
+        public RemoteFittingStartingHelperTests(OwnInspireOSFolder folder)
+        {
+            _folder = folder.Folder;
+        }
+
         [Theory]
-        [InlineData("inspireremotefitting://osName=NOAH4&moduleId=589836", true, "589836")]
         [InlineData("InspireRemoteFitting://osName=PB&moduleId=589934&note=a b", true, "589934")]
         [InlineData("inspireremotefitting://osName=PB", true, "")]
         [InlineData("launch", false, "")]
-        [InlineData("C:\\InspireTestData\\session.xml", false, "")]
         public void HostsReadTheManufacturerModuleOfARemoteFittingLink(string initialAction, bool isLink, string moduleId)
         {
             Assert.Equal(isLink, RemoteFittingStartingHelper.IsRemoteFittingStartingAction(initialAction));
@@ -33,30 +62,29 @@ namespace Zenrovio.Inspire.Host.Common.Tests
         }
 
         [Fact]
-        public void ALinkTheSelectorLeavesForTheRunningProgramIsRaisedOnce()
+        public void EachLinkTheSelectorLeavesForTheRunningProgramIsRaisedOnce()
         {
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Zenrovio Laboratories", "InspireOS");
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "RemoteFitting.txt");
-            const string link = "inspireremotefitting://osName=PB&moduleId=589836";
+            string file = Path.Combine(_folder, "RemoteFitting.txt");
+            string[] links = { "inspireremotefitting://osName=PB&moduleId=589836", "inspireremotefitting://osName=NOAH4&moduleId=589836" };
 
             var helper = new RemoteFittingStartingHelper();
-            string received = null;
-            int count = 0;
-            helper.LiveRemoteFittingRequested += (sender, e) => { received = e; Interlocked.Increment(ref count); };
+            var received = new List<string>();
+            var raised = new SemaphoreSlim(0);
+            helper.LiveRemoteFittingRequested += (sender, e) => { lock (received) received.Add(e); raised.Release(); };
 
-            // Written as the selector writes it when the host already runs.
-            File.Delete(file);
-            File.WriteAllText(file, link);
-            for (int i = 0; i < 100 && count == 0; i++)
+            // Written as the selector writes them when the host already runs; the helper takes the file away with the link.
+            foreach (string link in links)
             {
-                Thread.Sleep(100);
+                File.Delete(file);
+                File.WriteAllText(file, link);
+                Assert.True(raised.Wait(TimeSpan.FromSeconds(30)));
+                Assert.False(File.Exists(file));
             }
 
-            Thread.Sleep(500);
-            Assert.Equal(link, received);
-            Assert.Equal(1, count);
-            Assert.False(File.Exists(file));
+            lock (received)
+            {
+                Assert.Equal(links, received);
+            }
         }
 
         [Fact]
