@@ -26,6 +26,7 @@ namespace Zenrovio.Inspire.Hosts.Tests
             string running = Path.Combine(data, "Zenrovio.Inspire.Host.Noah4Host");
             File.Copy("/bin/sleep", running);
             Process.Start("chmod", "+x \"" + running + "\"").WaitForExit();
+            using (Noah4HostLock.Take())
             using (Process runningCopy = Process.Start(running, "120"))
             {
                 try
