@@ -62,11 +62,8 @@ public class HostSelectorTests
     public void Noah4LinkStartsTheBrandsShortcutElseTheHost()
     {
         // Module 589836 is the Zenrovio fitting module; the scheme is matched in any case.
-        using (Zenrovio.Inspire.Hosts.Tests.Noah4HostLock.Take())
-        {
-            Assert.Equal("Inspire - Zenrovio.lnk|1|INSPIREREMOTEFITTING://osName=NOAH4&moduleId=589836", Started("\"INSPIREREMOTEFITTING://osName=NOAH4&moduleId=589836\""));
-            Assert.Equal("Zenrovio.Inspire.Host.Noah4Host.exe|1|inspireremotefitting://osName=NOAH4", Started("\"inspireremotefitting://osName=NOAH4\""));
-        }
+        Assert.Equal("Inspire - Zenrovio.lnk|1|INSPIREREMOTEFITTING://osName=NOAH4&moduleId=589836", Started("\"INSPIREREMOTEFITTING://osName=NOAH4&moduleId=589836\""));
+        Assert.Equal("Zenrovio.Inspire.Host.Noah4Host.exe|1|inspireremotefitting://osName=NOAH4", Started("\"inspireremotefitting://osName=NOAH4\""));
     }
 
     [Fact]
