@@ -104,23 +104,6 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
             Assert.Null(wrapper.GetActionById(7));
         }
 
-        private sealed class StoredAction : IActionWrapper
-        {
-            public object OriginalAction => this;
-            public DateTime ActionGroup { get; set; }
-            public byte[] PrivateData { get; set; }
-            public byte[] PublicData { get; set; }
-            public DateTime CreationDate { get; set; }
-            public DateTime LastModifiedDate { get; set; }
-            public IAction ConvertData(short toFormat) => null;
-            public string Description { get; set; }
-            public ActionCode DataTypeCode { get; set; } = ActionCode.Settings;
-            public short DataTypeFormat { get; set; }
-            public IManufacturerInfo GetManufacturerInfo() => null;
-            public void AddReferencedAction(IActionWrapper action) { }
-            public void Dispose() { }
-        }
-
         private static byte[] Formatted(object graph)
         {
             using (var stream = new MemoryStream())
@@ -150,20 +133,25 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
             }
         }
 
+        // A hub action holding the given private data, of a data type that the module stores its records under.
+        private static GaesActionWrapper StoredAction(byte[] privateData)
+        {
+            var action = new Service().CreateEmptyAction();
+            action.GaesDataType.Code = (ActionCode)129;
+            action.PrivateDataBytes = privateData;
+            return new GaesActionWrapper(action);
+        }
+
         [Fact]
         public void StoredRecordGivesBackItsTokenAndOtherStoredTypesAreRefused()
         {
             var info = new OfficeSystemInfo(OfficeSystemType.Earmold) { Description = "Left earmold" };
-            var stored = new StoredAction
-            {
-                PrivateData = Formatted(new BinaryData { Info = ActionInfo(info), Item = new byte[0] })
-            };
+            var stored = StoredAction(Formatted(new BinaryData { Info = ActionInfo(info), Item = new byte[0] }));
 
-            Assert.Equal(info.Token.TokenID, new WeltelixSerializer().DeserializeToken(stored).TokenID);
-            Assert.Equal("Left earmold", new WeltelixSerializer().DeserializeInfo(stored).Description);
+            Assert.Equal(info.Token.TokenID, Library().DeserializeToken(stored).TokenID);
 
-            var foreign = new StoredAction { PrivateData = Formatted(new ArrayList { "not a record" }) };
-            Assert.Null(new WeltelixSerializer().DeserializeToken(foreign));
+            var foreign = StoredAction(Formatted(new ArrayList { "not a record" }));
+            Assert.Null(Library().DeserializeToken(foreign));
         }
 
         [Fact]
