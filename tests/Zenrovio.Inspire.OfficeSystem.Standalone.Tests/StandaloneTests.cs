@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml;
 using Xunit;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.OfficeSystem;
+using Zenrovio.Inspire.OfficeSystem.Noah3Compatibility;
 using Zenrovio.Inspire.OfficeSystem.Standalone;
 
 public class StandaloneTests
@@ -63,6 +65,27 @@ public class StandaloneTests
 
         var read = (OfficeSystemFitting)SARoot.Instance.CreateItem(saved.Token);
         Assert.Equal("Model 9", read.ProductName);
+    }
+
+    [Fact]
+    public void UnreadableActionGivesNoTokenAndIsThenSkippedThroughTheCache()
+    {
+        var action = SALibrary.Instance.CreateAction(OfficeSystemFitting.Create(new OfficeSystemInfo(OfficeSystemType.Fitting)));
+        action.PrivateData = Encoding.UTF8.GetBytes("not a record");
+        using (var cache = new SerializationCacheContext())
+        {
+            Assert.Null(new NoahSerializer(null, cache).DeserializeToken(action));
+
+            string info = string.Empty, item = string.Empty;
+            int length = 0;
+            new NoahSerializer(null, cache).DeserializeItem(action, ref info, ref item, ref length);
+            Assert.Equal(-1, length);
+        }
+
+        string info2 = string.Empty, item2 = string.Empty;
+        int uncachedLength = 0;
+        new NoahSerializer(null).DeserializeItem(action, ref info2, ref item2, ref uncachedLength);
+        Assert.Equal(action.PrivateData.Length, uncachedLength);
     }
 
     [Fact]
