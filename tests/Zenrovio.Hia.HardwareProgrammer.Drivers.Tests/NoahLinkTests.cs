@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Drivers.Tests
             var ex = Assert.Throws<ProgrammerNotRespondingException>(() => programmer.Open());
             Assert.Equal("No NOAHlink is connected.", ex.AdditionalInformation["HIMSAError"]);
             Assert.Throws<ProgrammerNotRespondingException>(() => programmer.IsProgrammerConnected());
-            Assert.Throws<ArgumentOutOfRangeException>(() => programmer.Configure(new RemoteHandle()));
+            Assert.Throws<ArgumentOutOfRangeException>(() => programmer.Configure(new ProgrammerHandle(ProgrammerType.RemoteProgrammer)));
         }
 
         [Fact]
@@ -37,11 +37,6 @@ namespace Zenrovio.Hia.HardwareProgrammer.Drivers.Tests
             Assert.Equal(4, controller.NOAHlinkNumberOfWords(10));
             var ex = Assert.Throws<ProgrammerException>(() => controller.Write(0, 1, new byte[] { 1 }));
             Assert.Equal("Programmer is not open.", ex.Message);
-        }
-
-        private class RemoteHandle : ProgrammerHandle
-        {
-            public RemoteHandle() : base(ProgrammerType.RemoteProgrammer) { }
         }
     }
 }

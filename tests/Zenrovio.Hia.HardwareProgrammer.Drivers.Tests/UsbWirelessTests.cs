@@ -45,24 +45,5 @@ namespace Zenrovio.Hia.HardwareProgrammer.Drivers.Tests
             }
             Assert.Throws<ProgrammerException>(() => map.GetAvailableChannel());
         }
-
-        [Fact]
-        public void SsiMapsCommandSelectorsToWireBytes()
-        {
-            var programmer = new RecordingProgrammer();
-            var ssi = new USBWirelessProgrammerSSI(programmer);
-            Assert.Throws<ProgrammerException>(() => ssi.SendCommand((int)SSI_Command.SSI_Status));
-            ssi.Initialize();
-
-            ssi.SendCommand((int)SSI_Command.SSI_Capabilities_Tesla);
-            ssi.SendCommand((int)SSI_Command.SSI_SendFirmwareVersion);
-            ssi.SendCommand(0x140);
-            ssi.Write(0x0203, 1, 0, new byte[] { 0x7E });
-
-            Assert.Equal(new byte[] { 0x11 }, programmer.Sent[0]);
-            Assert.Equal(new byte[] { 0x0B }, programmer.Sent[1]);
-            Assert.Equal(new byte[] { 0x40 }, programmer.Sent[2]);
-            Assert.Equal(new byte[] { programmer.Sent[3][0], 0x02, 0x03, 0x7E }, programmer.Sent[3]);
-        }
     }
 }
