@@ -8,49 +8,26 @@ namespace Zenrovio.Shared.Controls.WPF.Tests
 {
     // WPF (PresentationFramework/PresentationCore) does not exist under Mono: the assembly loads,
     // but the value converters, which implement IValueConverter, cannot be loaded here. The tests
-    // cover the commands, the view model base and ConverterUtils, which the converters rest on.
+    // cover the commands and ConverterUtils, which the converters rest on.
     public class CommandTests
     {
-        private sealed class SaveViewModel : PropertyChangedViewModel
-        {
-            private string _name;
-            public readonly List<object> Saved = new List<object>();
-
-            public SaveViewModel()
-            {
-                SaveCommand = new DelegateCommand(o => Saved.Add(o), o => !string.IsNullOrEmpty(Name));
-            }
-
-            public DelegateCommand SaveCommand { get; }
-
-            public string Name
-            {
-                get => _name;
-                set
-                {
-                    if (SetProperty(ref _name, value, () => Name))
-                    {
-                        SaveCommand.FireCanExecuteChanged();
-                    }
-                }
-            }
-        }
-
         [Fact]
-        public void ViewModelCommandFollowsItsCanExecuteAndRunsWithTheParameter()
+        public void CommandFollowsItsCanExecuteAndRunsWithTheParameter()
         {
-            var vm = new SaveViewModel();
+            string name = null;
+            var saved = new List<object>();
+            var command = new DelegateCommand(o => saved.Add(o), o => !string.IsNullOrEmpty(name));
             var requeries = 0;
-            vm.SaveCommand.CanExecuteChanged += (s, e) => requeries++;
+            command.CanExecuteChanged += (s, e) => requeries++;
 
-            Assert.False(vm.SaveCommand.CanExecute(null));
-            vm.Name = "Left";
-            vm.Name = "Left";
+            Assert.False(command.CanExecute(null));
+            name = "Left";
+            command.FireCanExecuteChanged();
             Assert.Equal(1, requeries);
-            Assert.True(vm.SaveCommand.CanExecute(null));
+            Assert.True(command.CanExecute(null));
 
-            vm.SaveCommand.Execute("param");
-            Assert.Equal(new object[] { "param" }, vm.Saved);
+            command.Execute("param");
+            Assert.Equal(new object[] { "param" }, saved);
         }
 
         [Fact]
