@@ -4,62 +4,41 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using Zenrovio.Framework.Xml;
+using Zenrovio.Inspire.OfficeSystem;
 using Xunit;
 
 namespace Group01.Tests
 {
-    public class Fitting : IXmlTextSerializable
-    {
-        public string Patient;
-        public int Gain;
-
-        public void ReadXml(XmlReader reader)
-        {
-            reader.ReadStartElement();
-            Patient = reader.ReadElementString("Patient");
-            Gain = int.Parse(reader.ReadElementString("Gain"));
-            reader.ReadEndElement();
-        }
-
-        public void WriteXml(XmlWriter writer)
-        {
-            writer.WriteElementString("Patient", Patient);
-            writer.WriteElementString("Gain", Gain.ToString());
-        }
-    }
-
+    // Runs on the office system's record token, which the program stores through this serializer.
     public class XmlTextSerializerTests
     {
         [Fact]
         public void RoundTripsThroughStreamAndDocument()
         {
+            var token = new OfficeSystemToken(Guid.NewGuid());
+            token.SetCreateDate(new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Utc));
             var stream = new MemoryStream();
-            XmlTextSerializer.Serialize(new Fitting { Patient = "Ann", Gain = 12 }, stream, Encoding.UTF8);
+            XmlTextSerializer.Serialize(token, stream, Encoding.UTF8);
             stream.Position = 0;
-            var back = (Fitting)XmlTextSerializer.Deserialize(stream);
-            Assert.Equal("Ann", back.Patient);
-            Assert.Equal(12, back.Gain);
+            var back = (OfficeSystemToken)XmlTextSerializer.Deserialize(stream);
+            Assert.Equal(token.TokenID, back.TokenID);
+            Assert.Equal(token.CreateDate, back.CreateDate);
 
             XmlDocument doc = XmlTextSerializer.Serialize(back, Encoding.UTF8);
-            Assert.Equal(typeof(Fitting).FullName, doc.DocumentElement.Name);
-            Assert.Equal(12, ((Fitting)XmlTextSerializer.Deserialize(doc)).Gain);
+            Assert.Equal(typeof(OfficeSystemToken).FullName, doc.DocumentElement.Name);
+            Assert.Equal(token.TokenID, ((OfficeSystemToken)XmlTextSerializer.Deserialize(doc)).TokenID);
         }
 
         [Fact]
         public void RejectsDocumentsItCannotPlace()
         {
+            XmlDocument doc = XmlTextSerializer.Serialize(new OfficeSystemToken(Guid.NewGuid()), Encoding.UTF8);
             var noAssembly = new XmlDocument();
-            noAssembly.LoadXml("<Group01.Tests.Fitting><Patient>A</Patient><Gain>1</Gain></Group01.Tests.Fitting>");
+            noAssembly.LoadXml(doc.OuterXml);
+            noAssembly.DocumentElement.RemoveAttribute("Assembly");
             Assert.Throws<SerializationException>(() => XmlTextSerializer.Deserialize(noAssembly));
 
-            XmlDocument doc = XmlTextSerializer.Serialize(new Fitting { Patient = "B", Gain = 2 }, Encoding.UTF8);
-            Assert.Throws<SerializationException>(() => XmlTextSerializer.Deserialize(new Other(), doc));
-        }
-
-        class Other : IXmlTextSerializable
-        {
-            public void ReadXml(XmlReader reader) { }
-            public void WriteXml(XmlWriter writer) { }
+            Assert.Throws<SerializationException>(() => XmlTextSerializer.Deserialize(new OfficeSystemInfo(OfficeSystemType.Fitting), doc));
         }
     }
 }
