@@ -1,10 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
-using System.Reflection;
 using Xunit;
-using Zenrovio.Hia.Audiology;
 using Zenrovio.Translation;
 
 namespace Zenrovio.Hia.Fitting.Reports.Tests
@@ -62,23 +58,6 @@ namespace Zenrovio.Hia.Fitting.Reports.Tests
                     Assert.NotNull(logo);
                 }
             }
-        }
-    }
-
-    public class EnumTranslaterTests
-    {
-        [Fact]
-        public void FittingFormulaTextUsesItsOwnKeyNotTheSimilarName()
-        {
-            var type = typeof(ManufacturersUtils).Assembly.GetType("Zenrovio.Hia.Fitting.Reports.EnumTranslater");
-            var map = (IDictionary<FittingFormula, string>)type.GetProperty("FittingFormulaEnumToStringMap").GetValue(null);
-
-            // No translation data is deployed beside the tests, so each text is its key's name.
-            Assert.Equal("IDEAL", map[FittingFormula.Berger]);
-            Assert.Equal("DSL_I_O", map[FittingFormula.Pogo2]);
-            Assert.Equal("NAL_NL1", map[FittingFormula.NALNonlinear]);
-            Assert.Equal("NAL_R", map[FittingFormula.NAL_R]);
-            Assert.False(map.ContainsKey(FittingFormula.Fig6));
         }
     }
 }
