@@ -10,18 +10,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 using Zenrovio.DataTracking.Service;
-using Zenrovio.DataTracking.Service.Properties;
 
-// The service is started the way the service host starts it (OnStart), against an upload server
-// the test runs on the loopback interface.
-public class DataTrackingServiceTests
+// The service runs under mono-service, as the README starts it, from a folder of its own whose configuration file
+// points it at an upload server that the test runs on the loopback interface. It reads the support files from its
+// default folder under the common application data folder (/usr/share under Mono: the tests run as root).
+public class DataTrackingServiceTests : IDisposable
 {
-    class Host : DataTrackingService
-    {
-        public void Start() => OnStart(new string[0]);
-        public void End() => OnStop();
-    }
-
     // One received upload: its form fields (the file's bytes as text in Latin-1) and file name.
     class Upload
     {
@@ -30,18 +24,47 @@ public class DataTrackingServiceTests
     }
 
     static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
-    static readonly string Folder = Path.Combine(Path.GetTempPath(), "DataTrackingServiceTests");
+    static readonly string InspireOS = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Zenrovio Laboratories", "InspireOS");
+    static readonly string Folder = Path.Combine(InspireOS, "SupportFiles");
+    static readonly string ServiceFolder = Path.Combine(Path.GetTempPath(), "DataTrackingServiceTests");
+    readonly bool madeInspireOS = !Directory.Exists(InspireOS);
+    readonly bool madeFolder = !Directory.Exists(Folder);
 
     static DataTrackingServiceTests()
     {
-        if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        if (Directory.Exists(ServiceFolder)) Directory.Delete(ServiceFolder, true);
+        Directory.CreateDirectory(ServiceFolder);
+        // The service program with a configuration of its own beside it; its libraries are found beside the tests.
+        File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Zenrovio.DataTracking.Service.exe"),
+            Path.Combine(ServiceFolder, "Zenrovio.DataTracking.Service.exe"));
+    }
+
+    public DataTrackingServiceTests()
+    {
         Directory.CreateDirectory(Folder);
-        // A rooted setting replaces the common application data folder it is joined to.
-        Settings.Default.DataTrackingRelativeFileLocation = Folder;
+    }
+
+    public void Dispose()
+    {
+        if (madeFolder) Directory.Delete(Folder, true);
+        if (madeInspireOS) Directory.Delete(InspireOS, true);
+    }
+
+    // The service's configuration file: the upload server's address.
+    static void Configure(string server)
+    {
+        const string section = "Zenrovio.DataTracking.Service.Properties.Settings";
+        File.WriteAllText(Path.Combine(ServiceFolder, "Zenrovio.DataTracking.Service.exe.config"),
+            "<configuration><configSections>" +
+            "<sectionGroup name=\"applicationSettings\" type=\"System.Configuration.ApplicationSettingsGroup, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089\">" +
+            "<section name=\"" + section + "\" type=\"System.Configuration.ClientSettingsSection, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089\" />" +
+            "</sectionGroup></configSections>" +
+            "<applicationSettings><" + section + "><setting name=\"Zenrovio_DataTracking_Service_UpdaterWebService_LogUpdateActivity\" serializeAs=\"String\"><value>" + server +
+            "</value></setting></" + section + "></applicationSettings></configuration>");
     }
 
     // Serves uploads with the given answers in turn (status code, body) and records what came in.
-    static List<Upload> Serve(Queue<Tuple<int, string>> answers, out HttpListener listener)
+    static List<Upload> Serve(Queue<Tuple<int, string>> answers, out HttpListener listener, out string server)
     {
         int port;
         var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
@@ -51,7 +74,8 @@ public class DataTrackingServiceTests
         listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
-        Settings.Default["Zenrovio_DataTracking_Service_UpdaterWebService_LogUpdateActivity"] = "http://127.0.0.1:" + port;
+        server = "http://127.0.0.1:" + port;
+        Configure(server);
         var uploads = new List<Upload>();
         var l = listener;
         Task.Run(async () =>
@@ -92,13 +116,30 @@ public class DataTrackingServiceTests
 
     static void RunOnce(Func<bool> done)
     {
-        var host = new Host();
-        host.Start();
-        var clock = Stopwatch.StartNew();
-        while (!done() && clock.Elapsed < TimeSpan.FromSeconds(20)) Thread.Sleep(50);
-        // Leave time for the file work that follows the server's answer.
-        Thread.Sleep(500);
-        host.End();
+        string lockFile = Path.Combine(ServiceFolder, Guid.NewGuid().ToString("N") + ".lock");
+        var info = new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " \"" + Path.Combine(ServiceFolder, "Zenrovio.DataTracking.Service.exe") + "\"") { UseShellExecute = false };
+        info.EnvironmentVariables["MONO_IOMAP"] = "all";
+        info.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
+        using (Process service = Process.Start(info))
+        {
+            try
+            {
+                var clock = Stopwatch.StartNew();
+                while (!done() && !service.HasExited && clock.Elapsed < TimeSpan.FromSeconds(30)) Thread.Sleep(50);
+                Assert.False(service.HasExited, "the service did not stay up");
+                // Leave time for the file work that follows the server's answer.
+                Thread.Sleep(500);
+                // Ending the service (its OnStop stops the timer) ends the process.
+                Process.Start("kill", service.Id.ToString()).WaitForExit();
+                Assert.True(service.WaitForExit(30000));
+                Assert.Equal(0, service.ExitCode);
+            }
+            finally
+            {
+                if (!service.HasExited) service.Kill();
+                File.Delete(lockFile);
+            }
+        }
     }
 
     static string Gunzip(string latin1)
@@ -114,7 +155,7 @@ public class DataTrackingServiceTests
         string old = Write("support.log", "line 1\nline 2\n", DateTime.Today.AddDays(-1).AddHours(12));
         string current = Write("today.log", "still being written", DateTime.Now);
         HttpListener listener;
-        List<Upload> uploads = Serve(new Queue<Tuple<int, string>>(new[] { Tuple.Create(200, "true") }), out listener);
+        List<Upload> uploads = Serve(new Queue<Tuple<int, string>>(new[] { Tuple.Create(200, "true") }), out listener, out _);
         try
         {
             RunOnce(() => uploads.Count == 1);
@@ -142,7 +183,7 @@ public class DataTrackingServiceTests
         string old = Write("refused.log", "refused once", DateTime.Today.AddDays(-2));
         HttpListener listener;
         // The server fails the first run, then accepts.
-        List<Upload> uploads = Serve(new Queue<Tuple<int, string>>(new[] { Tuple.Create(500, "busy"), Tuple.Create(200, "true") }), out listener);
+        List<Upload> uploads = Serve(new Queue<Tuple<int, string>>(new[] { Tuple.Create(500, "busy"), Tuple.Create(200, "true") }), out listener, out _);
         try
         {
             RunOnce(() => uploads.Count == 1);
@@ -166,10 +207,11 @@ public class DataTrackingServiceTests
     {
         string old = Write("answer.gz", "x", DateTime.Today);
         HttpListener listener;
-        List<Upload> uploads = Serve(new Queue<Tuple<int, string>>(new[] { Tuple.Create(200, "false") }), out listener);
+        string server;
+        List<Upload> uploads = Serve(new Queue<Tuple<int, string>>(new[] { Tuple.Create(200, "false") }), out listener, out server);
         try
         {
-            using (var client = new DataTrackingWebService((string)Settings.Default["Zenrovio_DataTracking_Service_UpdaterWebService_LogUpdateActivity"]))
+            using (var client = new DataTrackingWebService(server))
             {
                 Assert.False(await client.UploadSupportFileAsync(old, true));
                 Assert.Equal(bool.TrueString, uploads.Single().Fields["isZenrovioMachine"]);
