@@ -1,5 +1,4 @@
-using System;
-using System.Reflection;
+using System.Diagnostics;
 using Xunit;
 using Zenrovio.Inspire.Host.ProHearNET;
 
@@ -7,16 +6,22 @@ namespace Zenrovio.Inspire.Host.ProHearNET.Tests
 {
     public class InspireConnectorTests
     {
-        [Theory]
-        [InlineData("/other port")]
-        [InlineData("/portname")]
-        public void MainRefusesToRunOutsideTheHost(string commandLine)
+        // The host program is started as ProHear.NET starts it, but without the port it names.
+        [Fact]
+        public void MainRefusesToRunOutsideTheHost()
         {
-            string[] args = commandLine.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            MethodInfo main = typeof(InspireConnector).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-
-            var ex = Assert.Throws<TargetInvocationException>(() => main.Invoke(null, new object[] { args }));
-            Assert.IsType<ApplicationException>(ex.InnerException);
+            var info = new ProcessStartInfo("mono", "\"" + typeof(InspireConnector).Assembly.Location + "\" /portname")
+            {
+                UseShellExecute = false,
+                RedirectStandardError = true
+            };
+            using (Process host = Process.Start(info))
+            {
+                string error = host.StandardError.ReadToEnd();
+                Assert.True(host.WaitForExit(60000));
+                Assert.Equal(1, host.ExitCode);
+                Assert.Contains("System.ApplicationException: This plugin must be run from within ProHear.NET", error);
+            }
         }
     }
 }
