@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -9,10 +8,15 @@ namespace Zenrovio.Inspire.Controls.TabControl.Tests
 {
     public class TabControlTests
     {
+        // A left click on the tab's header, delivered to it as the system delivers it.
         private static void ClickHeader(TabControl control, string text)
         {
             Tab tab = control.Controls.OfType<Tab>().Single(t => t.Text == text);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tab, new object[] { EventArgs.Empty });
+            IntPtr at = (IntPtr)((4 << 16) | 4);
+            Message down = Message.Create(tab.Handle, 0x0201, (IntPtr)1, at);
+            Message up = Message.Create(tab.Handle, 0x0202, IntPtr.Zero, at);
+            tab.WindowTarget.OnMessage(ref down);
+            tab.WindowTarget.OnMessage(ref up);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using Zenrovio.Shared.Controls.BalloonWindow;
 using Xunit;
@@ -8,11 +7,15 @@ namespace Zenrovio.Shared.Controls.BalloonWindow.Tests
 {
     public class BalloonMessageTests
     {
+        // A left click on the link's first letters, delivered to the link as the system delivers it.
         static void ClickLink(BalloonMessage balloon, string name)
         {
-            LinkLabel link = (LinkLabel)balloon.ClientAreaPanel.Controls[name];
-            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            Control link = balloon.ClientAreaPanel.Controls[name];
+            IntPtr at = (IntPtr)((4 << 16) | 4);
+            Message down = Message.Create(link.Handle, 0x0201, (IntPtr)1, at);
+            Message up = Message.Create(link.Handle, 0x0202, IntPtr.Zero, at);
+            link.WindowTarget.OnMessage(ref down);
+            link.WindowTarget.OnMessage(ref up);
         }
 
         [Fact]
