@@ -10,7 +10,6 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia.Tests
 {
     public class HIAProgrammerDetectorTests
     {
-        private const string Ble = "Zenrovio.Hia.HardwareProgrammer.BLEProgrammer.";
         private const string BleHandle = "Type=bleprogrammer,Name=Noahlink Wireless,comport=COM7,firmwareversion=3";
 
         static HIAProgrammerDetectorTests()
@@ -20,12 +19,6 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia.Tests
             // The agent's factory joins the config path and the assembly name with '\', which names no file here,
             // so the loader falls back to the communications base assembly itself.
             LateBoundConfigLoader.FallbackAssembly = typeof(HIAProgrammerDetector).Assembly;
-            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), "BLEProgrammer.config"), "<BLEParameters><Programmer/></BLEParameters>");
-            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), ProgrammerConfigLoader.ConfigFile),
-                "<Programmers>" +
-                "<Programmer Id=\"BLEProgrammer\" Assembly=\"Zenrovio.Hia.HardwareProgrammer.BLE.dll\" Class=\"" + Ble + "BLEProgrammer\"" +
-                " DetectorClass=\"" + Ble + "BLEProgrammerDetector\" ProgrammerHandleClass=\"" + Ble + "BLEProgrammerHandle\"/>" +
-                "</Programmers>");
         }
 
         [Fact]

@@ -10,7 +10,6 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Tests
 {
     public class HearingAidFirmwareUpgradeTests
     {
-        private const string Ble = "Zenrovio.Hia.HardwareProgrammer.BLEProgrammer.";
         private const string BleHandle = "Type=bleprogrammer,Name=Noahlink Wireless,comport=COM7,firmwareversion=3";
         private static readonly string DataUnits;
 
@@ -18,12 +17,6 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Tests
         {
             // SDKAppSettings and the discovery cut "file:///" off the code base, which under Mono leaves a path relative to "/".
             Directory.SetCurrentDirectory("/");
-            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), "BLEProgrammer.config"), "<BLEParameters><Programmer/></BLEParameters>");
-            File.WriteAllText(Path.Combine(Engineering.SDKAppSettings.EngineeringSDKConfigPath(), ProgrammerConfigLoader.ConfigFile),
-                "<Programmers>" +
-                "<Programmer Id=\"BLEProgrammer\" Assembly=\"Zenrovio.Hia.HardwareProgrammer.BLE.dll\" Class=\"" + Ble + "BLEProgrammer\"" +
-                " DetectorClass=\"" + Ble + "BLEProgrammerDetector\" ProgrammerHandleClass=\"" + Ble + "BLEProgrammerHandle\"/>" +
-                "</Programmers>");
             // A DataUnits folder beside the program is where the upgrade files are read from.
             DataUnits = Path.Combine(SDKAppSettings.ConfigPath, "DataUnits");
             Directory.CreateDirectory(DataUnits);

@@ -22,20 +22,7 @@ public class RoxoFamilyBuilderTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies>" +
-            Entry(ProductFamily.AvanteInstrument, typeof(AvanteInstrumentBuilder)) +
-            Entry(ProductFamily.AliasInstrument, typeof(AliasInstrumentBuilder)) +
-            Entry(ProductFamily.RenoRIC1600PDIInstrument, typeof(RenoRIC1600InstrumentBuilder)) +
-            Entry(ProductFamily.RenoRIC800PDIInstrument, typeof(RenoRIC800InstrumentBuilder)) +
-            Entry(ProductFamily.RenoRIC400PDIInstrument, typeof(RenoRIC400InstrumentBuilder)) +
-            Entry(ProductFamily.HumpbackHighEnd, typeof(HumpbackHighEndInstrumentBuilder)) +
-            "</AudiologyInstrumentAssemblies>");
     }
-
-    static string Entry(ProductFamily family, Type type) =>
-        "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)family + "\" Assembly=\"" + Path.GetFileName(type.Assembly.Location) +
-        "\" Class=\"" + type.FullName + "\" />";
 
     static HIAInstrumentBuilder Builder(ProductFamily family) =>
         (HIAInstrumentBuilder)AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
