@@ -20,16 +20,7 @@ public class InstrumentFamiliesTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies>" +
-            Entry(ProductFamily.OpalTwo16PDIInstrument, typeof(MaxumInstrumentBuilder)) +
-            Entry(ProductFamily.MedtronicMedBone, typeof(PelvitixMedBoneInstrumentBuilder)) +
-            "</AudiologyInstrumentAssemblies>");
     }
-
-    static string Entry(ProductFamily family, Type type) =>
-        "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)family + "\" Assembly=\"" + Path.GetFileName(type.Assembly.Location) +
-        "\" Class=\"" + type.FullName + "\" />";
 
     static HIAInstrumentBuilder Builder(ProductFamily family) =>
         (HIAInstrumentBuilder)AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
@@ -38,7 +29,7 @@ public class InstrumentFamiliesTests
     public void MaxumAndPelvitixFromTheConfigTakeTheTapersOfTheFamiliesTheyRename()
     {
         // Maxum is an Opal Two 16 under another name: its own AHL steps.
-        var maxum = Assert.IsType<MaxumInstrumentBuilder>(Builder(ProductFamily.OpalTwo16PDIInstrument));
+        var maxum = Assert.IsType<MaxumInstrumentBuilder>(Builder(ProductFamily.MaxumFlagshipInstrument));
         Taper ahl = Assert.IsType<OpalTwo16TaperLookup>(maxum.GetTaperLookup()).GetAdjustmentTaper("AHLPerLevel");
         Assert.Equal(-0.8, ahl[ahl.Count - 1]);
 
