@@ -15,17 +15,7 @@ public class Destiny200InstrumentFactoryTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        string assembly = Path.GetFileName(typeof(Destiny200InstrumentBuilder).Assembly.Location);
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies>" +
-            Entry(ProductFamily.Destiny200Instrument, assembly, typeof(Destiny200InstrumentBuilder)) +
-            Entry(ProductFamily.D200EconomyInstrument, assembly, typeof(D200EconomyInstrumentBuilder)) +
-            Entry(ProductFamily.D4EconomyInstrument, assembly, typeof(D4EconomyInstrumentBuilder)) +
-            "</AudiologyInstrumentAssemblies>");
     }
-
-    static string Entry(ProductFamily family, string assembly, Type type) =>
-        "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)family + "\" Assembly=\"" + assembly + "\" Class=\"" + type.FullName + "\" />";
 
     static HIATaperLookup LookupOf(ProductFamily family) =>
         ((HIAInstrumentBuilder)AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family)).GetTaperLookup();

@@ -30,11 +30,6 @@ public class FamilyInstrumentBuilderTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies>" + string.Concat(Families.Select(f =>
-                "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)f.Family + "\" Assembly=\"" + Path.GetFileName(f.Type.Assembly.Location) +
-                "\" Class=\"" + f.Type.FullName + "\" />")) +
-            "</AudiologyInstrumentAssemblies>");
     }
 
     static HIATaperLookup Lookup(ProductFamily family) =>

@@ -20,19 +20,7 @@ public class FamilyInstrumentBuilderTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies>" +
-            Entry(ProductFamily.IndriMidLevelInstrument, typeof(IndriInchwormMidLevelInstrumentBuilder)) +
-            Entry(ProductFamily.IndriHighEndInstrument, typeof(IndriInchwormHighEndInstrumentBuilder)) +
-            Entry(ProductFamily.LeechHighEnd, typeof(LeechHighEndInstrumentBuilder)) +
-            Entry(ProductFamily.IbexFlagshipInstrument, typeof(IbexFlagshipInstrumentBuilder)) +
-            Entry(ProductFamily.OtterEntryLevel, typeof(OtterEntryLevelInstrumentBuilder)) +
-            "</AudiologyInstrumentAssemblies>");
     }
-
-    static string Entry(ProductFamily family, Type type) =>
-        "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)family + "\" Assembly=\"" + Path.GetFileName(type.Assembly.Location) +
-        "\" Class=\"" + type.FullName + "\" />";
 
     static HIATaperLookup Lookup(ProductFamily family) =>
         ((HIAInstrumentBuilder)AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family)).GetTaperLookup();

@@ -18,16 +18,7 @@ public class KoalaInstrumentBuilderTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies>" +
-            Entry(ProductFamily.KoalaFlagship, typeof(KoalaFlagshipInstrumentBuilder)) +
-            Entry(ProductFamily.KoalaEntryLevel, typeof(KoalaEntryLevelInstrumentBuilder)) +
-            "</AudiologyInstrumentAssemblies>");
     }
-
-    static string Entry(ProductFamily family, Type type) =>
-        "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)family + "\" Assembly=\"" + Path.GetFileName(type.Assembly.Location) +
-        "\" Class=\"" + type.FullName + "\" />";
 
     static HIATaperLookup Lookup(ProductFamily family) =>
         ((HIAInstrumentBuilder)AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family)).GetTaperLookup();

@@ -18,10 +18,6 @@ public class NightHawkInstrumentBuilderTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        var type = typeof(NightHawkLowEndInstrumentBuilder);
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies><AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)ProductFamily.NightHawkLowEnd +
-            "\" Assembly=\"" + Path.GetFileName(type.Assembly.Location) + "\" Class=\"" + type.FullName + "\" /></AudiologyInstrumentAssemblies>");
     }
 
     [Fact]

@@ -49,11 +49,6 @@ public class QuokkaQueenFamiliesTests
     {
         // The config path is the code base with "file:///" cut off, relative to the root on Linux.
         Directory.SetCurrentDirectory("/");
-        File.WriteAllText(Path.Combine(SDKAppSettings.ConfigPath, AudiologyInstrumentConfigLoader.CONFIG_FILE),
-            "<AudiologyInstrumentAssemblies>" + string.Concat(Families.Select(f =>
-                "<AudiologyInstrumentAssembly ProductFamilyID=\"" + (int)f.Family + "\" Assembly=\"" + Path.GetFileName(f.Builder.Assembly.Location) +
-                "\" Class=\"" + f.Builder.FullName + "\" />")) +
-            "</AudiologyInstrumentAssemblies>");
     }
 
     static IInstrumentBuilder Builder(ProductFamily family) => AudiologyInstrumentBuilder.CreateInstrumentBuilder((int)family);
