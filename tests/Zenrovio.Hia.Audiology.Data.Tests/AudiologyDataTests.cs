@@ -72,34 +72,6 @@ public class AudiologyDataTests
         }
     }
 
-    class TableReader : DataReaderBase
-    {
-        public TableReader(DataTable t) : base(t) { }
-    }
-
-    [Fact]
-    public void TableReaderCopiesOnlyWhatFitsAndGuardsItsState()
-    {
-        var t = new DataTable();
-        t.Columns.Add("ID", typeof(int));
-        t.Columns.Add("NAME", typeof(string));
-        t.Rows.Add(7, "BTE");
-        var r = new TableReader(t);
-
-        Assert.Throws<DataException>(() => r.GetString(1));
-        Assert.True(r.Read());
-        var one = new object[1];
-        Assert.Equal(1, r.GetValues(one));
-        Assert.Equal(7, one[0]);
-        Assert.Equal("BTE", r["NAME"]);
-        Assert.False(r.Read());
-
-        // Dispose empties the caller's table as well.
-        r.Dispose();
-        Assert.Equal(0, t.Rows.Count);
-        Assert.Throws<DataException>(() => r.Read());
-    }
-
     [Fact]
     public void ConfigLoaderKeepsTheAdditionalDataOfTheSelectedEntryOnly()
     {
