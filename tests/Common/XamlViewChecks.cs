@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using Mono.Cecil;
 
 namespace Zenrovio.Tests.Common
 {
@@ -16,7 +17,7 @@ namespace Zenrovio.Tests.Common
     /// - an element that the code looks up by name or Uid and the view does not hold.
     ///
     /// Use (a test project imports ../Common/XamlViewChecks.props, which links this file and gives it the .NET
-    /// Framework reference assemblies and System.Reflection.MetadataLoadContext):
+    /// Framework reference assemblies and Mono.Cecil, which reads the view models' metadata without loading them):
     ///
     ///     var problems = new XamlViewChecks("231_ZenrovioInspireGlobalViewsWPF", "Zenrovio.Inspire.GlobalViews.WPF")
     ///         .PairByName()                                  // X.xaml or XView.xaml with XViewModel, XVM, X + "ViewModel"
@@ -37,6 +38,9 @@ namespace Zenrovio.Tests.Common
     /// </summary>
     public sealed class XamlViewChecks
     {
+        private const string CommandInterface = "System.Windows.Input.ICommand";
+        private const string GenericEnumerable = "System.Collections.Generic.IEnumerable`1";
+
         private static readonly XNamespace XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
 
         private static readonly string[] ItemContextProperties =
@@ -44,10 +48,17 @@ namespace Zenrovio.Tests.Common
             "ItemTemplate", "ItemContainerStyle", "ItemTemplateSelector", "Columns", "View", "CellTemplate", "RowStyle"
         };
 
+        private static readonly string[] LateBound =
+        {
+            "System.Object", "System.Collections.IEnumerable", "System.ComponentModel.ICustomTypeDescriptor",
+            "System.Collections.IDictionary", "System.Dynamic.IDynamicMetaObjectProvider", "System.ComponentModel.ITypedList"
+        };
+
         private readonly string root;
         private readonly string part;
-        private readonly MetadataLoadContext context;
-        private readonly Assembly assembly;
+        private readonly string output;
+        private readonly DefaultAssemblyResolver resolver = new DefaultAssemblyResolver();
+        private readonly ModuleDefinition module;
         private readonly List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
         private readonly List<KeyValuePair<string, string>> lookups = new List<KeyValuePair<string, string>>();
         private readonly HashSet<string> bound = new HashSet<string>();
@@ -57,31 +68,29 @@ namespace Zenrovio.Tests.Common
         {
             root = FindRoot();
             part = Path.Combine(root, partFolder);
-            string output = AppDomain.CurrentDomain.BaseDirectory;
+            output = AppDomain.CurrentDomain.BaseDirectory;
             string framework = typeof(XamlViewChecks).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
                 .First(a => a.Key == "FrameworkReferenceAssemblies").Value;
             framework = Path.Combine(framework, ".NETFramework", "v4.8");
-            var files = Directory.GetFiles(output, "*.dll")
-                .Concat(Directory.GetFiles(output, "*.exe"))
-                .Concat(Directory.GetFiles(framework, "*.dll"))
-                .Concat(Directory.GetFiles(Path.Combine(framework, "Facades"), "*.dll"));
-            context = new MetadataLoadContext(new PathAssemblyResolver(files), "mscorlib");
-            assembly = context.LoadFromAssemblyName(assemblyName);
+            resolver.AddSearchDirectory(output);
+            resolver.AddSearchDirectory(framework);
+            resolver.AddSearchDirectory(Path.Combine(framework, "Facades"));
+            module = resolver.Resolve(AssemblyNameReference.Parse(assemblyName)).MainModule;
         }
 
         /// <summary>Pairs each view of the part with the view model of its name, where the assembly has one.</summary>
         public XamlViewChecks PairByName()
         {
-            var types = assembly.GetTypes().ToLookup(t => t.Name);
+            var types = module.GetTypes().ToLookup(t => t.Name);
             foreach (string file in Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories))
             {
                 string name = Path.GetFileNameWithoutExtension(file);
                 string stem = name.EndsWith("View") ? name.Substring(0, name.Length - 4) : name;
-                Type viewModel = new[] { stem + "ViewModel", stem + "VM", name + "ViewModel" }
+                TypeDefinition viewModel = new[] { stem + "ViewModel", stem + "VM", name + "ViewModel" }
                     .SelectMany(n => types[n]).FirstOrDefault();
                 if (viewModel != null)
                 {
-                    pairs.Add(new KeyValuePair<string, string>(Relative(file), viewModel.FullName));
+                    pairs.Add(new KeyValuePair<string, string>(Relative(file), viewModel.FullName.Replace('/', '+')));
                 }
             }
 
@@ -105,10 +114,10 @@ namespace Zenrovio.Tests.Common
 
         public IList<string> Problems()
         {
-            var viewModels = new List<Type>();
+            var viewModels = new List<TypeReference>();
             foreach (var pair in pairs)
             {
-                Type viewModel = FindType(pair.Value);
+                TypeReference viewModel = FindType(pair.Value);
                 if (viewModel == null)
                 {
                     problems.Add(pair.Key + ": no type " + pair.Value);
@@ -117,7 +126,7 @@ namespace Zenrovio.Tests.Common
 
                 viewModels.Add(viewModel);
                 XDocument view = XDocument.Load(Path.Combine(part, pair.Key));
-                Walk(pair.Key, view.Root, viewModel, view.Root);
+                Walk(pair.Key, view.Root, viewModel);
             }
 
             foreach (string file in Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories))
@@ -139,11 +148,11 @@ namespace Zenrovio.Tests.Common
                 problems.Add(missing + ": no such view");
             }
 
-            CheckCommands(viewModels.Distinct());
+            CheckCommands(viewModels.GroupBy(v => v.FullName).Select(g => g.First()));
             return problems;
         }
 
-        private void Walk(string view, XElement element, Type data, XElement top)
+        private void Walk(string view, XElement element, TypeReference data)
         {
             string local = element.Name.LocalName;
             if (local == "ControlTemplate")
@@ -178,7 +187,7 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
-            Type items = null;
+            TypeReference items = null;
             XAttribute itemsSource = element.Attribute("ItemsSource");
             if (itemsSource != null && IsBinding(itemsSource.Value))
             {
@@ -193,7 +202,7 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
-            Type content = null;
+            TypeReference content = null;
             XAttribute contentAttribute = element.Attribute("Content");
             if (contentAttribute != null && IsBinding(contentAttribute.Value))
             {
@@ -202,13 +211,13 @@ namespace Zenrovio.Tests.Common
 
             foreach (XElement child in element.Elements())
             {
-                Type childData = data;
+                TypeReference childData = data;
                 string name = child.Name.LocalName;
                 int dot = name.IndexOf('.');
                 if (dot > 0)
                 {
                     string property = name.Substring(dot + 1);
-                    if (property == "Resources")
+                    if (property == "Resources" || property == "Template")
                     {
                         childData = null;
                     }
@@ -220,17 +229,13 @@ namespace Zenrovio.Tests.Common
                     {
                         childData = content;
                     }
-                    else if (property == "Template")
-                    {
-                        childData = null;
-                    }
                 }
 
-                Walk(view, child, childData, top);
+                Walk(view, child, childData);
             }
         }
 
-        private Type CheckBinding(string view, Dictionary<string, string> binding, Type data)
+        private TypeReference CheckBinding(string view, Dictionary<string, string> binding, TypeReference data)
         {
             if (binding == null || data == null || binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource")
                 || binding.ContainsKey("Source"))
@@ -239,7 +244,7 @@ namespace Zenrovio.Tests.Common
             }
 
             string path = binding.TryGetValue("Path", out string given) ? given : string.Empty;
-            Type current = data;
+            TypeReference current = data;
             foreach (string step in Steps(path))
             {
                 if (step.StartsWith("(") || step.StartsWith("[") || IsLateBound(current))
@@ -256,54 +261,61 @@ namespace Zenrovio.Tests.Common
                     indexed = true;
                 }
 
-                PropertyInfo property = FindProperty(current, name);
-                if (property == null)
+                var property = FindProperty(current, name);
+                if (property.Key == null)
                 {
                     problems.Add(view + ": {Binding " + path + "}: " + current.FullName + " has no public property " + name);
                     return null;
                 }
 
-                bound.Add(property.DeclaringType.FullName + "." + property.Name);
-                current = SafePropertyType(property);
-                if (current == null)
-                {
-                    return null;
-                }
-
+                bound.Add(property.Value.DeclaringType.FullName + "." + name);
+                current = Substitute(property.Value.PropertyType, property.Key);
                 if (indexed)
                 {
                     current = ElementType(current);
-                    if (current == null)
-                    {
-                        return null;
-                    }
+                }
+
+                if (current == null)
+                {
+                    return null;
                 }
             }
 
             return current;
         }
 
-        private Type ResolveBinding(Dictionary<string, string> binding, Type data)
+        private TypeReference ResolveBinding(Dictionary<string, string> binding, TypeReference data)
         {
             int before = problems.Count;
-            Type type = CheckBinding("", binding, data);
+            TypeReference type = CheckBinding("", binding, data);
             problems.RemoveRange(before, problems.Count - before);
             return type;
         }
 
-        private void CheckCommands(IEnumerable<Type> viewModels)
+        private void CheckCommands(IEnumerable<TypeReference> viewModels)
         {
-            Type command = context.LoadFromAssemblyName("System").GetType("System.Windows.Input.ICommand");
-            var unbound = new List<PropertyInfo>();
-            foreach (Type viewModel in viewModels)
+            // Each unbound command with the names of the view model types that offer it: C# that executes it, or
+            // hands it to a control, must name one of them in the same file.
+            var unbound = new Dictionary<string, HashSet<string>>();
+            foreach (TypeReference viewModel in viewModels)
             {
-                foreach (PropertyInfo property in viewModel.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                var owners = new HashSet<string>();
+                foreach (TypeReference type in SelfAndBases(viewModel))
                 {
-                    Type type = SafePropertyType(property);
-                    if (type != null && command.IsAssignableFrom(type)
-                        && !bound.Contains(property.DeclaringType.FullName + "." + property.Name))
+                    TypeDefinition definition = Resolve(type);
+                    owners.Add(definition.Name.Split('`')[0]);
+                    foreach (PropertyDefinition property in definition.Properties.Where(p => IsPublic(p) && !IsStatic(p)))
                     {
-                        unbound.Add(property);
+                        string key = definition.FullName + "." + property.Name;
+                        if (IsCommand(Substitute(property.PropertyType, type)) && !bound.Contains(key))
+                        {
+                            if (!unbound.ContainsKey(key))
+                            {
+                                unbound[key] = new HashSet<string>();
+                            }
+
+                            unbound[key].UnionWith(owners);
+                        }
                     }
                 }
             }
@@ -313,28 +325,32 @@ namespace Zenrovio.Tests.Common
                 return;
             }
 
-            var names = unbound.Select(p => p.Name).Distinct().ToList();
-            var used = new Regex(@"\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\s*\??\s*\.\s*Execute\s*\("
-                + @"|\bCommand\s*=\s*[\w.()]*?\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\b");
+            Func<string, string> nameOf = key => key.Substring(key.LastIndexOf('.') + 1);
+            string names = string.Join("|", unbound.Keys.Select(nameOf).Distinct().Select(Regex.Escape));
+            var used = new Regex(@"\b(" + names + @")\s*\??\s*\.\s*Execute\s*\(|\bCommand\s*=\s*[\w.()]*?\b(" + names + @")\b");
             var found = new HashSet<string>();
             foreach (string folder in Directory.GetDirectories(root).Where(d => Regex.IsMatch(Path.GetFileName(d), @"^\d{3}_")))
             {
                 foreach (string file in Directory.EnumerateFiles(Path.Combine(folder, "src"), "*.cs", SearchOption.AllDirectories))
                 {
-                    foreach (Match match in used.Matches(File.ReadAllText(file)))
+                    string code = File.ReadAllText(file);
+                    foreach (Match match in used.Matches(code))
                     {
-                        found.Add(match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value);
+                        string name = match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value;
+                        foreach (var entry in unbound.Where(e => nameOf(e.Key) == name && !found.Contains(e.Key)))
+                        {
+                            if (entry.Value.Any(owner => Regex.IsMatch(code, @"\b" + Regex.Escape(owner) + @"\b")))
+                            {
+                                found.Add(entry.Key);
+                            }
+                        }
                     }
                 }
             }
 
-            foreach (PropertyInfo property in unbound.Where(p => !found.Contains(p.Name)))
+            foreach (string key in unbound.Keys.Where(k => !found.Contains(k)))
             {
-                string problem = property.DeclaringType.FullName + "." + property.Name + ": bound by no view, executed by no code";
-                if (!problems.Contains(problem))
-                {
-                    problems.Add(problem);
-                }
+                problems.Add(key.Replace('/', '+') + ": bound by no view, executed by no code");
             }
         }
 
@@ -343,10 +359,10 @@ namespace Zenrovio.Tests.Common
             string folder = Path.GetDirectoryName(xamlFile);
             string stem = Path.GetFileNameWithoutExtension(xamlFile);
             var lookup = new Regex(@"\b(?:FindName|GetTemplateChild)\s*\(\s*""(\w+)""");
-            foreach (string file in Directory.GetFiles(folder, stem + ".*cs").Where(f => f.EndsWith(".xaml.cs") || f.EndsWith(".cs")))
+            foreach (string file in Directory.GetFiles(folder, stem + ".*.cs"))
             {
                 string name = Path.GetFileName(file);
-                if (name == stem + ".xaml.cs" || (name.StartsWith(stem + ".") && name.EndsWith(".xaml.cs")))
+                if (name.EndsWith(".xaml.cs"))
                 {
                     foreach (Match match in lookup.Matches(File.ReadAllText(file)))
                     {
@@ -371,7 +387,6 @@ namespace Zenrovio.Tests.Common
 
             return binding;
         }
-
         /// <summary>Splits a {Binding ...} markup extension into its named arguments; the positional one is Path.</summary>
         private static Dictionary<string, string> ParseBinding(string markup)
         {
@@ -486,94 +501,150 @@ namespace Zenrovio.Tests.Common
             yield return path.Substring(start).Trim();
         }
 
-        private static bool IsLateBound(Type type)
+        private bool IsLateBound(TypeReference type)
         {
-            if (type.FullName == "System.Object" || type.IsGenericParameter || type.IsInterface && type.FullName == "System.Collections.IEnumerable")
-            {
-                return true;
-            }
-
-            return AllInterfaces(type).Any(i => i.FullName == "System.ComponentModel.ICustomTypeDescriptor"
-                || i.FullName == "System.Collections.IDictionary" || i.FullName == "System.Dynamic.IDynamicMetaObjectProvider"
-                || i.FullName == "System.ComponentModel.ITypedList");
+            return type is GenericParameter || LateBound.Contains(type.FullName)
+                || Interfaces(type).Any(i => LateBound.Contains(i.FullName));
         }
 
-        private static IEnumerable<Type> AllInterfaces(Type type)
+        private bool IsCommand(TypeReference type)
         {
-            try
-            {
-                return type.GetInterfaces();
-            }
-            catch (FileNotFoundException)
-            {
-                return Enumerable.Empty<Type>();
-            }
+            return type.FullName == CommandInterface || Interfaces(type).Any(i => i.FullName == CommandInterface);
         }
 
-        private static PropertyInfo FindProperty(Type type, string name)
+        private static bool IsPublic(PropertyDefinition property)
         {
-            var types = new List<Type> { type };
-            if (type.IsInterface)
+            return (property.GetMethod != null && property.GetMethod.IsPublic) || (property.SetMethod != null && property.SetMethod.IsPublic);
+        }
+
+        private static bool IsStatic(PropertyDefinition property)
+        {
+            return !property.HasThis;
+        }
+
+        /// <summary>The public property of that name on the type, its bases or (for an interface) the interfaces it extends, with the type that declares it.</summary>
+        private KeyValuePair<TypeReference, PropertyDefinition> FindProperty(TypeReference type, string name)
+        {
+            var types = SelfAndBases(type).ToList();
+            if (Resolve(type)?.IsInterface == true)
             {
-                types.AddRange(AllInterfaces(type));
+                types.AddRange(Interfaces(type));
             }
 
-            foreach (Type candidate in types)
+            foreach (TypeReference candidate in types)
             {
-                PropertyInfo property = candidate.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-                    .Where(p => p.Name == name).OrderBy(p => Depth(candidate, p.DeclaringType)).FirstOrDefault();
+                PropertyDefinition property = Resolve(candidate)?.Properties.FirstOrDefault(p => p.Name == name && IsPublic(p));
                 if (property != null)
                 {
-                    return property;
+                    return new KeyValuePair<TypeReference, PropertyDefinition>(candidate, property);
                 }
             }
 
-            return null;
+            return default(KeyValuePair<TypeReference, PropertyDefinition>);
         }
 
-        private static int Depth(Type type, Type declaring)
+        private IEnumerable<TypeReference> SelfAndBases(TypeReference type)
         {
-            int depth = 0;
-            for (Type t = type; t != null && t != declaring; t = t.BaseType)
+            for (TypeReference current = type; current != null;)
             {
-                depth++;
-            }
+                TypeDefinition definition = Resolve(current);
+                if (definition == null)
+                {
+                    yield break;
+                }
 
-            return depth;
+                yield return current;
+                current = Substitute(definition.BaseType, current);
+            }
         }
 
-        private static Type SafePropertyType(PropertyInfo property)
+        private IEnumerable<TypeReference> Interfaces(TypeReference type)
         {
-            try
+            foreach (TypeReference current in SelfAndBases(type))
             {
-                return property.PropertyType;
-            }
-            catch (FileNotFoundException)
-            {
-                return null;
+                foreach (InterfaceImplementation implementation in Resolve(current).Interfaces)
+                {
+                    TypeReference face = Substitute(implementation.InterfaceType, current);
+                    yield return face;
+                    foreach (TypeReference inherited in Interfaces(face))
+                    {
+                        yield return inherited;
+                    }
+                }
             }
         }
 
-        private static Type ElementType(Type type)
+        /// <summary>The type with the generic arguments of the instance that declares it put in for its parameters.</summary>
+        private static TypeReference Substitute(TypeReference type, TypeReference owner)
+        {
+            var instance = owner as GenericInstanceType;
+            if (instance == null || type == null)
+            {
+                return type;
+            }
+
+            if (type is GenericParameter parameter)
+            {
+                return parameter.Type == GenericParameterType.Type && parameter.Position < instance.GenericArguments.Count
+                    ? instance.GenericArguments[parameter.Position]
+                    : type;
+            }
+
+            if (type is ArrayType array)
+            {
+                return new ArrayType(Substitute(array.ElementType, owner), array.Rank);
+            }
+
+            if (type is GenericInstanceType generic)
+            {
+                var result = new GenericInstanceType(generic.ElementType);
+                foreach (TypeReference argument in generic.GenericArguments)
+                {
+                    result.GenericArguments.Add(Substitute(argument, owner));
+                }
+
+                return result;
+            }
+
+            return type;
+        }
+
+        private TypeReference ElementType(TypeReference type)
         {
             if (type == null)
             {
                 return null;
             }
 
-            if (type.IsArray)
+            if (type is ArrayType array)
             {
-                return type.GetElementType();
+                return array.ElementType;
             }
 
-            Type enumerable = (type.IsGenericType && type.GetGenericTypeDefinition().FullName == "System.Collections.Generic.IEnumerable`1")
-                ? type
-                : AllInterfaces(type).FirstOrDefault(i => i.IsGenericType
-                    && i.GetGenericTypeDefinition().FullName == "System.Collections.Generic.IEnumerable`1");
-            return enumerable?.GetGenericArguments()[0];
+            GenericInstanceType enumerable = (type as GenericInstanceType)?.ElementType.FullName == GenericEnumerable
+                ? (GenericInstanceType)type
+                : Interfaces(type).OfType<GenericInstanceType>().FirstOrDefault(i => i.ElementType.FullName == GenericEnumerable);
+            return enumerable?.GenericArguments[0];
         }
 
-        private Type ResolveXamlType(XElement element, string value)
+        private static TypeDefinition Resolve(TypeReference type)
+        {
+            if (type == null || type is GenericParameter || type is ArrayType)
+            {
+                return null;
+            }
+
+            try
+            {
+                return type.Resolve();
+            }
+            catch (AssemblyResolutionException)
+            {
+                return null;
+            }
+        }
+
+        private TypeReference ResolveXamlType(XElement element, string value)
         {
             Match match = Regex.Match(value, @"^\{\s*x:Type\s+(?:TypeName\s*=\s*)?(?:(\w+):)?([\w.]+)\s*\}$");
             if (!match.Success)
@@ -593,31 +664,28 @@ namespace Zenrovio.Tests.Common
                 return null;
             }
 
-            Assembly home = clr.Groups[2].Success && clr.Groups[2].Value.Length > 0
-                ? context.LoadFromAssemblyName(clr.Groups[2].Value)
-                : assembly;
+            ModuleDefinition home = clr.Groups[2].Success && clr.Groups[2].Value.Length > 0
+                ? resolver.Resolve(AssemblyNameReference.Parse(clr.Groups[2].Value)).MainModule
+                : module;
             return home.GetType(clr.Groups[1].Value + "." + match.Groups[2].Value);
         }
 
-        private Type FindType(string fullName)
+        private TypeReference FindType(string fullName)
         {
-            Type type = assembly.GetType(fullName);
+            string name = fullName.Replace('+', '/');
+            TypeReference type = module.GetType(name);
             if (type != null)
             {
                 return type;
             }
 
-            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+            foreach (string file in Directory.GetFiles(output, "*.dll").Concat(Directory.GetFiles(output, "*.exe")))
             {
                 try
                 {
-                    type = context.LoadFromAssemblyPath(file).GetType(fullName);
+                    type = resolver.Resolve(AssemblyNameReference.Parse(Path.GetFileNameWithoutExtension(file))).MainModule.GetType(name);
                 }
-                catch (BadImageFormatException)
-                {
-                    continue;
-                }
-                catch (FileLoadException)
+                catch (Exception e) when (e is BadImageFormatException || e is AssemblyResolutionException)
                 {
                     continue;
                 }
