@@ -982,6 +982,9 @@ namespace Inspire.Setup
 					Thread.Sleep(500);
 				}
 			}
+			// Install sets _installing before the workers start and only an item's end clears it, so
+			// a run with no items clears it here.
+			_installing = false;
 			_everythingDone = true;
 		}
 

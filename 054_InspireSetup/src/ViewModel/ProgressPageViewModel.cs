@@ -218,7 +218,8 @@ namespace Inspire.Setup.ViewModel
 
             double fiftyPercentOfTotalWeight = (double)ProgressBarMaximum * 0.01;
             
-            if(CurrPos < RealCurrPos + installSizes[currentitem] - fiftyPercentOfTotalWeight)
+            // With no items queued there is no size to step towards.
+            if(currentitem < installSizes.Count && CurrPos < RealCurrPos + installSizes[currentitem] - fiftyPercentOfTotalWeight)
             {
                 CurrPos = CurrPos + Convert.ToInt32(fiftyPercentOfTotalWeight);
                 NotifyPropertyChanged("ProgressBarValue");
