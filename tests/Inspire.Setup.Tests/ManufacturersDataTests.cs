@@ -9,6 +9,7 @@ using Xunit;
 namespace Inspire.Setup.Tests
 {
     // One class: the current directory and the run mode are shared by the whole process.
+    [Collection("Current directory")]
     public class ManufacturersDataTests : IDisposable
     {
         private readonly string _oldDirectory = Environment.CurrentDirectory;
