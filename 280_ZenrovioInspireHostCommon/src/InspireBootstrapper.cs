@@ -66,8 +66,9 @@ namespace Zenrovio.Inspire.Host.Common
         /// or the evaluation renewal code is refused, and no window is made.</returns>
         public IntPtr CreateUI(bool isRegisteredModule, OfficeSystemRootProvider rootProvider, params object[] initializationArgs)
         {
+            // The dialogs before the top-level window (WPF's first main window) must not end the application.
             Application application = Application.Current ?? new Application();
-            application.ShutdownMode = ShutdownMode.OnMainWindowClose;
+            application.ShutdownMode = ShutdownMode.OnExplicitShutdown;
 
             var beginInvoke = new BeginInvokeProxy();
             var controller = new InspireController(beginInvoke);
@@ -93,6 +94,7 @@ namespace Zenrovio.Inspire.Host.Common
             beginInvoke.SetDispatcher(window.Dispatcher);
             controller.CreateUI(new TopLevelView(), window);
             application.MainWindow = window;
+            application.ShutdownMode = ShutdownMode.OnMainWindowClose;
             _primaryDispatcher = window.Dispatcher;
             window.Show();
 
