@@ -1,7 +1,8 @@
-// Stand-in for HIMSA's NOAH 4 module SDK, which no registry serves: a module's connection to the NOAH 4 host, which is never running here.
+// Stand-in for HIMSA's NOAH 4 module SDK, which no registry serves: a module's connection to the NOAH 4 host (NoahHost), reading its chosen patient, session and user.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 
 namespace Himsa.Noah.Modules
 {
@@ -87,33 +88,54 @@ namespace Himsa.Noah.Modules
     }
 
     /// <summary>
-    /// A module's connection to the NOAH 4 host. Without a host, connecting and every host call
-    /// throw a RemotingException; before a connection there is no patient, session or user.
+    /// A module's connection to the NOAH 4 host (NoahHost). Only a registered module connects, once at a
+    /// time; while connected it reads the host's chosen patient, session and user, and before that none.
     /// </summary>
     public class ModuleAPI : IDisposable
     {
         private bool _disposed;
+        private int? _moduleId;
 
         public ModuleAPI()
         {
             EventPublisher = new EventPublisher();
         }
 
+        /// <summary>
+        /// The host's client version is the version of this SDK; its server is this machine.
+        /// </summary>
         public static NoahProperties GetNoahProperties()
         {
-            throw NoahHost.NotRunning();
+            return new NoahProperties
+            {
+                ClientVersion = FileVersionInfo.GetVersionInfo(typeof(ModuleAPI).Assembly.Location),
+                ServerMachineName = Environment.MachineName
+            };
         }
 
         public EventPublisher EventPublisher { get; }
 
-        public Patient CurrentPatient { get; private set; }
+        public Patient CurrentPatient
+        {
+            get { return _moduleId == null ? null : NoahHost.CurrentPatient; }
+        }
 
-        public Session CurrentSession { get; private set; }
+        public Session CurrentSession
+        {
+            get { return _moduleId == null ? null : NoahHost.CurrentSession; }
+        }
 
-        public User CurrentUser { get; private set; }
+        public User CurrentUser
+        {
+            get { return _moduleId == null ? null : NoahHost.CurrentUser; }
+        }
 
         public List<Module> Modules { get; } = new List<Module>();
 
+        /// <summary>
+        /// An unregistered module is refused with an InvalidOperationException whose message holds
+        /// "DoNotExist", as is a module that is already connected.
+        /// </summary>
         public void Connect(int moduleId, ICallbackHandler callbackHandler)
         {
             if (_disposed)
@@ -124,14 +146,18 @@ namespace Himsa.Noah.Modules
             {
                 throw new ArgumentNullException(nameof(callbackHandler));
             }
-            throw NoahHost.NotRunning();
+            NoahHost.Connect(moduleId);
+            _moduleId = moduleId;
+            Modules.AddRange(NoahHost.Modules);
         }
 
         public void Disconnect()
         {
-            CurrentPatient = null;
-            CurrentSession = null;
-            CurrentUser = null;
+            if (_moduleId != null)
+            {
+                NoahHost.Disconnect(_moduleId.Value);
+            }
+            _moduleId = null;
             Modules.Clear();
         }
 
@@ -141,9 +167,19 @@ namespace Himsa.Noah.Modules
             _disposed = true;
         }
 
+        /// <summary>
+        /// The module ID and action the host launched this module with; no module ID when the host did
+        /// not launch it.
+        /// </summary>
         public LaunchInfo GetLaunchInfo()
         {
-            throw NoahHost.NotRunning();
+            int moduleId = ConnectedModuleId();
+            Action action;
+            if (NoahHost.TryGetLaunch(moduleId, out action))
+            {
+                return new LaunchInfo { ModuleId = moduleId, Action = action };
+            }
+            return new LaunchInfo();
         }
 
         public void LaunchWithAction(Module module, Action action)
@@ -152,32 +188,89 @@ namespace Himsa.Noah.Modules
             {
                 throw new ArgumentNullException(nameof(module));
             }
-            throw NoahHost.NotRunning();
+            ConnectedModuleId();
+            NoahHost.Launch(module.ModuleId, action);
         }
 
+        /// <summary>
+        /// Stores the identification with the chosen patient.
+        /// </summary>
         public void PutInfoByPatientID(string identification)
         {
-            throw NoahHost.NotRunning();
+            CurrentPatientOrThrow().Identification = identification;
         }
 
         public bool SetPatientByInfo(int[] patientInfo, out int patientId)
         {
-            throw NoahHost.NotRunning();
+            int lockedByUserId;
+            return SetPatientByInfo(patientInfo, out patientId, out lockedByUserId) == SwitchPatientRes.SwitchPatientResOK;
         }
 
+        /// <summary>
+        /// Chooses the first patient of the database whose ID is given. Without IDs the host's patient
+        /// browser gives the patient its user has chosen, and -1 when there is none. No patient is locked
+        /// by another user.
+        /// </summary>
         public SwitchPatientRes SetPatientByInfo(int[] patientInfo, out int patientId, out int lockedByUserId)
         {
-            throw NoahHost.NotRunning();
+            ConnectedModuleId();
+            lockedByUserId = 0;
+            Patient patient = patientInfo == null
+                ? NoahHost.CurrentPatient
+                : NoahHost.Patients.FirstOrDefault(p => patientInfo.Contains(p.Id));
+            if (patient == null)
+            {
+                patientId = -1;
+                return SwitchPatientRes.SwitchPatientResFailed;
+            }
+            if (patient != NoahHost.CurrentPatient)
+            {
+                NoahHost.SelectPatient(patient);
+            }
+            patientId = patient.Id;
+            return SwitchPatientRes.SwitchPatientResOK;
         }
 
+        /// <summary>
+        /// The IDs of the patients stored with the given identification.
+        /// </summary>
         public void GetPatientIDsByInfo(string patientInfo, out int[] patientIDs)
         {
-            throw NoahHost.NotRunning();
+            ConnectedModuleId();
+            patientIDs = NoahHost.Patients.Where(p => p.Identification == patientInfo).Select(p => p.Id).ToArray();
         }
 
+        /// <summary>
+        /// The chosen patient's setup for this module, if the patient holds one.
+        /// </summary>
         public IEnumerable<PatientSetup> GetPatientsSetupEx()
         {
-            throw NoahHost.NotRunning();
+            int moduleId = ConnectedModuleId();
+            Patient patient = CurrentPatientOrThrow();
+            if (patient.GetSetupData() == null)
+            {
+                return new PatientSetup[0];
+            }
+            return new[] { new PatientSetup { CreateDate = patient.CreateDate, PatientId = patient.Id, ModuleId = moduleId, Setup = patient.GetSetupData() } };
+        }
+
+        private int ConnectedModuleId()
+        {
+            if (_moduleId == null)
+            {
+                throw new InvalidOperationException("The module is not connected to NOAH.");
+            }
+            return _moduleId.Value;
+        }
+
+        private Patient CurrentPatientOrThrow()
+        {
+            ConnectedModuleId();
+            if (NoahHost.CurrentPatient == null)
+            {
+                throw new InvalidOperationException("No patient is chosen in NOAH.");
+            }
+            return NoahHost.CurrentPatient;
         }
     }
 }

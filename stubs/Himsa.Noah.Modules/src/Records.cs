@@ -1,4 +1,4 @@
-// Stand-in for HIMSA's NOAH 4 module SDK, which no registry serves: the patient, session, action and module records a module reads from and writes to the NOAH 4 host.
+// Stand-in for HIMSA's NOAH 4 module SDK, which no registry serves: the patient, session, action and module records that the NOAH 4 host (NoahHost) holds and a module reads and adds to.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,11 +91,26 @@ namespace Himsa.Noah.Modules
         public string UserInitials { get; internal set; }
 
         /// <summary>
-        /// Format conversion is done by the host's conversion modules.
+        /// An action already in the format is returned as a copy; the host converts to no other format.
         /// </summary>
         public Action ConvertData(short convertToFormat)
         {
-            throw NoahHost.NotRunning();
+            if (DataType == null || DataType.Format != convertToFormat)
+            {
+                throw new InvalidOperationException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "NOAH has no conversion to format {0}.", convertToFormat));
+            }
+            Action converted = new Action
+            {
+                ActionGroup = ActionGroup,
+                DataType = new DataType { Code = DataType.Code, Format = DataType.Format, FormatExt = DataType.FormatExt },
+                Description = Description,
+                Module = Module,
+                ModuleId = ModuleId,
+                UserInitials = UserInitials
+            };
+            converted.SetPrivateData(_privateData);
+            converted.SetPublicData(_publicData);
+            return converted;
         }
 
         public byte[] GetPrivateData()
@@ -133,7 +148,8 @@ namespace Himsa.Noah.Modules
     }
 
     /// <summary>
-    /// The actions of a session, in the order they were added.
+    /// The actions of a session, in the order they were added; the host records each under the connected
+    /// module and the logged-in user.
     /// </summary>
     public class Actions
     {
@@ -158,6 +174,9 @@ namespace Himsa.Noah.Modules
             }
             action.Id = ++_lastId;
             action.Parent = this;
+            action.Module = NoahHost.ConnectedModule;
+            action.ModuleId = action.Module == null ? 0 : action.Module.ModuleId;
+            action.UserInitials = NoahHost.CurrentUser == null ? null : NoahHost.CurrentUser.Initials;
             _items.Add(action);
         }
 
@@ -196,6 +215,11 @@ namespace Himsa.Noah.Modules
         {
             get { return _items[index]; }
         }
+
+        internal void Add(Session session)
+        {
+            _items.Add(session);
+        }
     }
 
     public class Patient
@@ -221,6 +245,10 @@ namespace Himsa.Noah.Modules
         public string Email { get; internal set; }
 
         public Sessions Sessions { get; }
+
+        internal int Id { get; set; }
+
+        internal string Identification { get; set; }
 
         public byte[] GetSetupData()
         {
@@ -251,6 +279,8 @@ namespace Himsa.Noah.Modules
         private byte[] _setupData;
 
         public string Name { get; internal set; }
+
+        internal string Initials { get; set; }
 
         public byte[] GetSetupData()
         {
@@ -286,10 +316,13 @@ namespace Himsa.Noah.Modules
 
         public string IMCServer { get; internal set; }
 
+        internal int ManufacturerId { get; set; }
+
         public List<Protocol> Protocols { get; }
 
         /// <summary>
-        /// The host starts the module's IMC server and calls the client back.
+        /// The host would start the module's IMC server, a measurement module's program, and call the
+        /// client back; it starts none, so the launch fails.
         /// </summary>
         public void LaunchIMCModule(Himsa.Noah.IMC.IIMCClient imcClient)
         {
@@ -297,7 +330,7 @@ namespace Himsa.Noah.Modules
             {
                 throw new ArgumentNullException(nameof(imcClient));
             }
-            throw NoahHost.NotRunning();
+            throw new InvalidOperationException(string.Format(System.Globalization.CultureInfo.InvariantCulture, "NOAH cannot start the IMC server '{0}' of module {1}.", IMCServer, ModuleId));
         }
     }
 }

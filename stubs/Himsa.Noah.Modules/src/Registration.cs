@@ -1,4 +1,4 @@
-// Stand-in for HIMSA's NOAH 4 module SDK, which no registry serves: registering a module in the NOAH 4 host's module database, which is not installed here.
+// Stand-in for HIMSA's NOAH 4 module SDK, which no registry serves: registering a module in the module list of the NOAH 4 host (NoahHost).
 using System;
 using System.Collections.Generic;
 
@@ -61,7 +61,8 @@ namespace Himsa.Noah.Modules.Registration
     }
 
     /// <summary>
-    /// Adds and removes modules in the host's module database.
+    /// Adds and removes modules in the host's module list. Registering a module again replaces it;
+    /// unregistering an unknown module changes nothing.
     /// </summary>
     public class Registration : IDisposable
     {
@@ -75,12 +76,25 @@ namespace Himsa.Noah.Modules.Registration
             {
                 throw new ArgumentException("A module needs a name and an executable path.", nameof(data));
             }
-            throw NoahHost.NotRunning();
+            Module module = new Module
+            {
+                ModuleId = data.ManufacturerModuleId,
+                Name = data.ModuleName,
+                Path = data.ExePath,
+                IMCServer = data.IMCServer,
+                ManufacturerId = data.ManufacturerId
+            };
+            if (data.Protocols != null)
+            {
+                module.Protocols.AddRange(data.Protocols);
+            }
+            UnRegisterModule(data.ManufacturerId, data.ManufacturerModuleId);
+            NoahHost.Modules.Add(module);
         }
 
         public void UnRegisterModule(int manufacturerId, int moduleId)
         {
-            throw NoahHost.NotRunning();
+            NoahHost.Modules.RemoveAll(m => m.ManufacturerId == manufacturerId && m.ModuleId == moduleId);
         }
 
         public void Dispose()
