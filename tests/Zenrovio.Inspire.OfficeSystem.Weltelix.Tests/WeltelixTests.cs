@@ -80,30 +80,6 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
             Assert.Equal(new[] { "Right|BoneThresholdCurve|500|20|NoResponse", "Left|UCLCurve|4000|95|Normal" }, Rows(audiogram));
         }
 
-        [Fact]
-        public void ActionsAddedToASessionAreCopiesAndUnknownIdsAreNotFound()
-        {
-            var actions = new Actions();
-            var wrapper = new GaesActionsWrapper(actions);
-            var source = new GaesActionWrapper(new Service().CreateEmptyAction());
-            source.OriginalAction.Description = "Audiogram";
-            source.OriginalAction.GaesDataType.Code = ActionCode.NG_Audiogram;
-            source.OriginalAction.GaesDataType.PublicFormat = 100;
-            source.PublicData = "public";
-            source.OriginalAction.ActionId = 7;
-
-            wrapper.Add(source);
-
-            IAction added = wrapper.GetAction(0);
-            Assert.NotSame(source.OriginalAction, added.OriginalAction);
-            Assert.Equal("Audiogram", added.Description);
-            Assert.Equal(ActionCode.NG_Audiogram, added.GaesDataType.Code);
-            Assert.Equal(100, added.GaesDataType.PublicFormat);
-            Assert.Equal("public", added.PublicData);
-            Assert.Equal(0, added.ActionId);
-            Assert.Null(wrapper.GetActionById(7));
-        }
-
         private static byte[] Formatted(object graph)
         {
             using (var stream = new MemoryStream())
@@ -154,9 +130,97 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
             Assert.Null(Library().DeserializeToken(foreign));
         }
 
-        [Fact]
-        public void WithoutTheHubTheModuleGivesEmptyAnswersAndLeavesTheAudiogram()
+        // The root counts itself connected with the hub's answer to the module's registration, as its start does
+        // (GaesRoot.Initialize, which asks 075's observer and so runs only with the WPF program).
+        private static GaesModuleAPIWrapper RegisteredWithTheHub()
         {
+            var api = new GaesModuleAPIWrapper();
+            GaesRoot.Instance.IsConnectedToGaes = api.RegisterApplicationIntoGaesHub();
+            return api;
+        }
+
+        private static void Disconnect(GaesModuleAPIWrapper api)
+        {
+            api.UnRegister();
+            GaesRoot.Instance.IsConnectedToGaes = false;
+        }
+
+        // The job: the patient and session chosen in the hub are read by the module, and an action it adds to the
+        // session is kept there as a copy.
+        [Fact]
+        public void PatientAndSessionChosenInTheHubAreReadAndAnAddedActionIsKept()
+        {
+            Hub.SelectPatient(new Patient { PatientId = 12, FirstName = "Jane", LastName = "Doe", BirthDate = new DateTime(1950, 3, 4) });
+            Session session = Hub.OpenSession();
+
+            var api = RegisteredWithTheHub();
+            IAction added;
+            try
+            {
+                Assert.True(GaesRoot.Instance.IsConnectedToGaes);
+                Assert.Equal("Doe", api.CurrentPatient.LastName);
+                Assert.Equal("Jane", api.CurrentPatient.FirstName);
+                Assert.Equal(new DateTime(1950, 3, 4), api.CurrentPatient.BirthDate);
+                Assert.Equal(session.CreationDate, api.CurrentSession.CreationDate);
+                Assert.Equal(session.SessionId, api.CurrentSession.SessionId);
+
+                added = api.CreateEmptyAction();
+                added.OriginalAction.Description = "Audiogram";
+                added.OriginalAction.GaesDataType.Code = ActionCode.NG_Audiogram;
+                added.OriginalAction.GaesDataType.PublicFormat = 100;
+                added.PublicData = "public";
+                api.CurrentSession.Actions.Add(added);
+            }
+            finally
+            {
+                Disconnect(api);
+            }
+
+            var again = RegisteredWithTheHub();
+            try
+            {
+                IAction kept = again.CurrentSession.Actions.GetAction(0);
+                Assert.NotSame(added.OriginalAction, kept.OriginalAction);
+                Assert.Equal("Audiogram", kept.Description);
+                Assert.Equal(ActionCode.NG_Audiogram, kept.GaesDataType.Code);
+                Assert.Equal(100, kept.GaesDataType.PublicFormat);
+                Assert.Equal("public", kept.PublicData);
+            }
+            finally
+            {
+                Disconnect(again);
+            }
+        }
+
+        // With no patient chosen in the hub the module reads no patient and no session (the start then sets no
+        // session date).
+        [Fact]
+        public void WithNoPatientChosenTheModuleReadsNoPatientOrSession()
+        {
+            Hub.SelectPatient(null);
+
+            var api = RegisteredWithTheHub();
+            try
+            {
+                Assert.False(api.CurrentPatient.IsSet());
+                Assert.Null(api.CurrentPatient.LastName);
+                Assert.False(api.CurrentSession.IsSet());
+                Assert.Equal(DateTime.MinValue, api.CurrentSession.CreationDate);
+            }
+            finally
+            {
+                Disconnect(api);
+            }
+        }
+
+        // Before the module is registered with the hub (a standalone start) it asks the hub nothing, though a patient
+        // is chosen there, and leaves the audiogram.
+        [Fact]
+        public void UnregisteredTheModuleGivesEmptyAnswersAndLeavesTheAudiogram()
+        {
+            Hub.SelectPatient(new Patient { PatientId = 13, FirstName = "John", LastName = "Roe" });
+            Hub.OpenSession();
+
             var api = new GaesModuleAPIWrapper();
             Assert.False(GaesRoot.Instance.IsConnectedToGaes);
             Assert.False(api.CurrentPatient.IsSet());

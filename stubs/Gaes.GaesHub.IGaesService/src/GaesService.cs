@@ -1,7 +1,9 @@
-// Stand-in for the GAES hub's client library, which no registry serves: no GAES hub runs here, so registering with it fails, there is no current patient or session, and a new action is an in-memory record that belongs to no session.
+// Stand-in for the GAES hub's client library, which no registry serves: a module's service connection to the GAES hub (Hub), answering from the patient, session and launch action the hub's user chose and keeping the actions the module adds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 
 namespace Gaes.GaesHub.IGaesService
 {
@@ -78,6 +80,11 @@ namespace Gaes.GaesHub.IGaesService
         public Actions Actions { get; } = new Actions();
         public DateTime CreationDate { get; set; }
         public int SessionId { get; set; }
+
+        internal Action FindAction(int actionId)
+        {
+            return Actions.Cast<Action>().FirstOrDefault(a => a.ActionId == actionId);
+        }
     }
 
     public class Sessions : IEnumerable
@@ -89,6 +96,11 @@ namespace Gaes.GaesHub.IGaesService
         public IEnumerator GetEnumerator()
         {
             return _sessions.GetEnumerator();
+        }
+
+        internal void Add(Session session)
+        {
+            _sessions.Add(session);
         }
     }
 
@@ -141,15 +153,194 @@ namespace Gaes.GaesHub.IGaesService
         public ApplicationData Application { get; } = new ApplicationData();
     }
 
-    public class Setup
+    /// <summary>
+    /// The GAES hub on this machine: the applications registered into the system, the connected
+    /// services, and what the hub's user chose: the patient, the open session, the action a module is
+    /// started with and the language.
+    /// </summary>
+    public static class Hub
     {
-        /// <summary>99 is the hub's failure result: no hub is installed here.</summary>
-        public int RegisterApplicationIntoSystem(RegistrationData regData)
+        private static readonly List<Service> _connected = new List<Service>();
+        private static int _lastSessionId;
+        private static int _lastActionId;
+
+        public static List<RegistrationData> Applications { get; } = new List<RegistrationData>();
+
+        /// <summary>
+        /// The chosen patient; null when none is chosen.
+        /// </summary>
+        public static Patient CurrentPatient { get; private set; }
+
+        /// <summary>
+        /// The session open for the chosen patient; null when none is open.
+        /// </summary>
+        public static Session CurrentSession { get; private set; }
+
+        /// <summary>
+        /// The action the hub starts the module with; null to start it without one.
+        /// </summary>
+        public static Action LaunchAction { get; set; }
+
+        public static CultureInfo Language { get; set; } = CultureInfo.CurrentUICulture;
+
+        /// <summary>
+        /// Chooses a patient, or none with null; no session is open afterwards.
+        /// </summary>
+        public static void SelectPatient(Patient patient)
         {
-            return 99;
+            CurrentPatient = patient;
+            CurrentSession = null;
+        }
+
+        /// <summary>
+        /// Opens a new session for the chosen patient.
+        /// </summary>
+        public static Session OpenSession()
+        {
+            if (CurrentPatient == null)
+            {
+                throw new InvalidOperationException("No patient is chosen in the hub.");
+            }
+            CurrentSession = new Session { SessionId = ++_lastSessionId, CreationDate = DateTime.Now };
+            CurrentPatient.Sessions.Add(CurrentSession);
+            return CurrentSession;
+        }
+
+        internal static void Connect(Service service)
+        {
+            if (!_connected.Contains(service))
+            {
+                _connected.Add(service);
+            }
+        }
+
+        internal static void Disconnect(Service service)
+        {
+            _connected.Remove(service);
+        }
+
+        internal static bool IsConnected(Service service)
+        {
+            return _connected.Contains(service);
+        }
+
+        /// <summary>
+        /// Stores an action in the open session under the connected application, and tells the
+        /// connected services.
+        /// </summary>
+        internal static void AddToSession(Service service, Action action)
+        {
+            Session session = SessionOrThrow();
+            action.ActionId = ++_lastActionId;
+            action.SessionId = session.SessionId;
+            action.PatientId = CurrentPatient.PatientId;
+            action.ApplicationId = service.Registration == null ? 0 : service.Registration.Application.Id;
+            action.ManufacturerId = service.Registration == null ? 0 : service.Registration.ManufacturerId;
+            action.CreationDate = DateTime.Now;
+            action.LastModifiedDate = action.CreationDate;
+            session.Actions.Add(action);
+            foreach (Service connected in _connected.ToList())
+            {
+                connected.OnActionAdded(action);
+            }
+        }
+
+        /// <summary>
+        /// Writes an action's description, type and data over the stored action of the same ID in the
+        /// open session, and tells the connected services.
+        /// </summary>
+        internal static void UpdateInSession(Action action)
+        {
+            Action stored = SessionOrThrow().FindAction(action.ActionId);
+            if (stored == null)
+            {
+                throw new InvalidOperationException(string.Format(CultureInfo.InvariantCulture, "Action {0} is not in the open session.", action.ActionId));
+            }
+            stored.Description = action.Description;
+            stored.GaesDataType = action.GaesDataType;
+            stored.GroupAction = action.GroupAction;
+            stored.PrivateDataBytes = action.PrivateDataBytes;
+            stored.PublicDataBytes = action.PublicDataBytes;
+            stored.LastModifiedDate = DateTime.Now;
+            foreach (Service connected in _connected.ToList())
+            {
+                connected.OnActionUpdated(stored);
+            }
+        }
+
+        private static Session SessionOrThrow()
+        {
+            if (CurrentSession == null)
+            {
+                throw new InvalidOperationException("No session is open in the hub.");
+            }
+            return CurrentSession;
         }
     }
 
+    /// <summary>
+    /// The hub's functions on its open session.
+    /// </summary>
+    internal class SessionFunctions : IGaesFunctionsSession
+    {
+        private readonly Service _service;
+
+        public SessionFunctions(Service service)
+        {
+            _service = service;
+        }
+
+        /// <summary>
+        /// The open session; null when none is open.
+        /// </summary>
+        public Session GetSession()
+        {
+            return Hub.CurrentSession;
+        }
+
+        public void Add(Action action)
+        {
+            Hub.AddToSession(_service, action);
+        }
+
+        public void UpdateActionSimple(Action action)
+        {
+            Hub.UpdateInSession(action);
+        }
+    }
+
+    /// <summary>
+    /// The hub's data functions.
+    /// </summary>
+    internal class DataFunctions : IGaesFunctions
+    {
+    }
+
+    /// <summary>
+    /// Registers applications into the system.
+    /// </summary>
+    public class Setup
+    {
+        /// <summary>
+        /// Adds the application, or replaces its earlier registration; 0 is success (99 is the hub's
+        /// failure result).
+        /// </summary>
+        public int RegisterApplicationIntoSystem(RegistrationData regData)
+        {
+            if (regData == null)
+            {
+                throw new ArgumentNullException(nameof(regData));
+            }
+            Hub.Applications.RemoveAll(r => r.ManufacturerId == regData.ManufacturerId && r.Application.Id == regData.Application.Id);
+            Hub.Applications.Add(regData);
+            return 0;
+        }
+    }
+
+    /// <summary>
+    /// A module's connection to the hub. It answers from what the hub holds; the hub's user's choices
+    /// are read anew at each call.
+    /// </summary>
     public class Service
     {
         public delegate void EventActionAddedEventHandler(Action action);
@@ -160,13 +351,20 @@ namespace Gaes.GaesHub.IGaesService
 
         public event EventActionUpdatedEventHandler EventActionUpdated;
 
-        public Patient CurrentPatient => null;
+        public Service()
+        {
+            CurrentSession = new SessionFunctions(this);
+        }
 
-        public IGaesFunctionsSession CurrentSession => null;
+        public Patient CurrentPatient => Hub.CurrentPatient;
 
-        public IGaesFunctions Data => null;
+        public IGaesFunctionsSession CurrentSession { get; }
+
+        public IGaesFunctions Data { get; } = new DataFunctions();
 
         public Setup Setup { get; } = new Setup();
+
+        internal RegistrationData Registration { get; private set; }
 
         public Action CreateEmptyAction()
         {
@@ -175,26 +373,47 @@ namespace Gaes.GaesHub.IGaesService
 
         public int GetLanguageLCID()
         {
-            return -1;
+            return Hub.Language.LCID;
         }
 
         public Action GetLaunchAction()
         {
-            return null;
+            return Hub.LaunchAction;
         }
 
         public string GetProxyState()
         {
-            return "NotConnected";
+            return Hub.IsConnected(this) ? "Connected" : "NotConnected";
         }
 
+        /// <summary>
+        /// Connects the application to the hub.
+        /// </summary>
         public bool Register(RegistrationData regData)
         {
-            return false;
+            if (regData == null)
+            {
+                throw new ArgumentNullException(nameof(regData));
+            }
+            Registration = regData;
+            Hub.Connect(this);
+            return true;
         }
 
         public void UnRegister()
         {
+            Hub.Disconnect(this);
+            Registration = null;
+        }
+
+        internal void OnActionAdded(Action action)
+        {
+            EventActionAdded?.Invoke(action);
+        }
+
+        internal void OnActionUpdated(Action action)
+        {
+            EventActionUpdated?.Invoke(action);
         }
     }
 }
