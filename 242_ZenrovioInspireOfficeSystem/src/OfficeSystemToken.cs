@@ -25,14 +25,15 @@ namespace Zenrovio.Inspire.OfficeSystem
 		private OfficeSystemToken() { }
 
 		/// <summary>
-		/// A token for the item with the given id; it counts as new until it is saved.
+		/// A token for the item with the given id; it counts as new until it is saved. Its session date is the day
+		/// it is made, as a session's date (ProHear.NET's FindAction compares it with the date of each session).
 		/// </summary>
 		public OfficeSystemToken( Guid tokenID )
 		{
 			_tokenID = tokenID;
 			_isNew = true;
 			_createDate = DateTime.Now;
-			_sessionDate = _createDate;
+			_sessionDate = _createDate.Date;
 		}
 
 		/// <summary>
@@ -106,6 +107,20 @@ namespace Zenrovio.Inspire.OfficeSystem
 		public override int GetHashCode()
 		{
 			return _tokenID.GetHashCode();
+		}
+
+		/// <summary>
+		/// Tokens are equal when their ids are, as the libraries compare a stored action's token with the one they
+		/// look for; null equals only null.
+		/// </summary>
+		public static bool operator ==( OfficeSystemToken token, IOfficeSystemToken other )
+		{
+			return ReferenceEquals( token, null ) ? ReferenceEquals( other, null ) : token.Equals( other );
+		}
+
+		public static bool operator !=( OfficeSystemToken token, IOfficeSystemToken other )
+		{
+			return !( token == other );
 		}
 
 		public override string ToString()

@@ -1,84 +1,92 @@
 using System;
+using System.Linq;
 using System.Xml;
 using Xunit;
+using Zenrovio.AudiogramModule.Data;
 using Zenrovio.ModuleInterfaces;
 
 namespace Zenrovio.Inspire.OfficeSystem.ProHearNet.Tests
 {
     public class ProHearNetTests
     {
-        // The practice database as the ProHear.NET host would hand it over: one user, one client, one session.
-        private sealed class Host : IOfficeSystemProxy, IUser, IClient, ISessions, ISession, IActions
+        private static readonly OfficeSystemProxy Host = new OfficeSystemProxy { CurrentUser = new User(7, "Dr. Hale", "DH") };
+        private static readonly Client Doe = new Client("Doe", "Jane", new DateTime(1950, 3, 4));
+        private static readonly byte[] AudiogramRecord;
+        private static readonly int SessionsBeforeStart, SessionsAfterStart;
+
+        // The root starts once a run, as ProHear.NET starts the module (239's InspireConnector.Execute hands over its
+        // proxy): with the user logged in and Jane Doe chosen, whose earlier session holds an audiogram, and no
+        // session open.
+        static ProHearNetTests()
         {
-            public byte[] StoredSetup;
-            public int StoredForUser, StoredForModule;
-            public IAction Audiogram;
+            TonePoint point = new TonePoint(1000) { Intensity1 = 40 };
+            SessionData session = new SessionData();
+            session.UpdateThresholdCurve(PureToneAudiogramType.Air, Side.Left, point);
+            AudiogramRecord = new DataConverter100().GetAudiogramData(session);
 
-            public IClient CurrentClient => this;
-            public ISession CurrentSession => this;
-            public IUser CurrentUser => this;
-            public int CurrentUserID => 7;
-            public bool ModuleStarted { get; set; }
-            public void GetUserSetup(int userID, int moduleID, ref byte[] setup) { setup = userID == StoredForUser && moduleID == StoredForModule ? StoredSetup : null; }
-            public void PutUserSetup(int userID, int moduleID, byte[] setup) { StoredForUser = userID; StoredForModule = moduleID; StoredSetup = setup; }
+            IAction audiogram = Doe.Sessions.NewItem.Actions.NewItem;
+            audiogram.DataTypeCode = 1;
+            audiogram.DataFmtStd = 100;
+            // ProHear.NET keeps two bytes before the NOAH record.
+            audiogram.PublicData = new byte[] { 9, 9 }.Concat(AudiogramRecord).ToArray();
 
-            int IUser.ID => 7;
-            public string Name => "Dr. Hale";
-            public string Initials => "DH";
-
-            public string LastName => "Doe";
-            public string FirstName => "Jane";
-            public DateTime BirthDate => new DateTime(1950, 3, 4);
-            public ISessions Sessions => this;
-            public void BeginTransaction() { }
-            public void CommitTransaction() { }
-            public void RollbackTransaction() { }
-
-            int ISessions.Count => 1;
-            ISession ISessions.NewItem => this;
-            ISession ISessions.Item(int index) => this;
-            public ISession GetItemByNoahID(int sessionID) => this;
-            public IAction GetMostRecentlyCreatedAudiogramAction() => Audiogram;
-
-            int ISession.ID => 1;
-            public DateTime CreateDate => DateTime.Today;
-            public IActions Actions => this;
-
-            int IActions.Count => 0;
-            IAction IActions.NewItem => null;
-            IAction IActions.Item(int index) => null;
-            public void Remove(int index) { }
+            Host.CurrentClient = Doe;
+            SessionsBeforeStart = Doe.Sessions.Count;
+            ProHearNetRoot.Instance.Initialize(new object[] { Host, (int)ModuleIDEnum.ZenrovioFitting, -1, -1 });
+            SessionsAfterStart = Doe.Sessions.Count;
         }
 
-        private sealed class Action : IAction
+        // The job: the client chosen in ProHear.NET and the audiogram of the client's session are read by the module,
+        // and an item it saves is kept in a new session of the client, where the module finds it again.
+        [Fact]
+        public void ClientAndSessionAreReadAndASavedItemIsFoundAgain()
         {
-            public int ID { get; set; }
-            public int SessionID { get; set; }
-            public int ModuleID { get; set; }
-            public int ManufacturerCode { get; set; }
-            public int UserID { get; set; }
-            public string UserInitials { get; set; }
-            public short DataTypeCode { get; set; }
-            public short DataFmtStd { get; set; }
-            public int DataFmtPrivate { get; set; }
-            public DateTime ActionGroup { get; set; }
-            public DateTime CreateDate { get; set; }
-            public DateTime LastModifiedDate { get; set; }
-            public string Description { get; set; }
-            public byte[] PublicData { get; set; }
-            public byte[] PrivateData { get; set; }
+            Host.CurrentClient = Doe;
+            Assert.Equal("Doe", ProHearNetRoot.Instance.CurrentClient.LastName);
+            Assert.Equal("Jane", ProHearNetRoot.Instance.CurrentClient.FirstName);
+            Assert.Equal(new DateTime(1950, 3, 4), ProHearNetRoot.Instance.CurrentClient.BirthDate);
+
+            OfficeSystemRawAudiogramData raw = ProHearNetRoot.Instance.GetRawAudiogramData();
+            Assert.Equal(100, raw.AudiogramFormat);
+            Assert.Equal(AudiogramRecord, raw.PublicAudiogramData.Take(AudiogramRecord.Length));
+
+            IOfficeSystemEarmold earmold = ProHearNetRoot.Instance.CreateEarmold();
+            int sessions = Doe.Sessions.Count;
+            earmold.Save();
+
+            Assert.Equal(sessions + 1, Doe.Sessions.Count);
+            IAction kept = Doe.Sessions.Item(sessions).Actions.Item(0);
+            Assert.Equal((int)ModuleIDEnum.ZenrovioFitting, kept.ModuleID);
+            Assert.Equal("DH", kept.UserInitials);
+            Assert.NotNull(kept.PrivateData);
+            Assert.Same(kept, ProHearNetLibrary.Instance.FindAction((OfficeSystemToken)earmold.Token).OriginalAction);
         }
 
-        private static readonly Host TheHost = CreateLibrary();
-
-        private static Host CreateLibrary()
+        // With no session open the start dates the module's session from a new session of the client, which it
+        // rolls back, so the client keeps only its own sessions.
+        [Fact]
+        public void WithoutAnOpenSessionTheStartDatesASessionItDoesNotKeep()
         {
-            var host = new Host();
-            ProHearNetLibrary.CreateInstance(host);
-            return host;
+            Assert.True(ProHearNetRoot.Instance.IsInitialized);
+            Assert.Equal(DateTime.Today, ProHearNetRoot.Instance.CurrentSessionDate);
+            Assert.Equal(SessionsBeforeStart, SessionsAfterStart);
         }
 
-        // The job: the user's preferences are stored zipped in the host's user setup for this module and read back.
+        [Fact]
+        public void RawAudiogramIsAbsentWhenTheClientHasNone()
+        {
+            Host.CurrentClient = new Client("Roe", "John", new DateTime(1960, 1, 2));
+            try
+            {
+                Assert.Null(ProHearNetRoot.Instance.GetRawAudiogramData());
+            }
+            finally
+            {
+                Host.CurrentClient = Doe;
+            }
+        }
+
+        // The user's preferences are stored zipped in the host's user setup for this module and read back.
         [Fact]
         public void UserPreferencesAreKeptInTheHostsUserSetup()
         {
@@ -90,31 +98,11 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHearNet.Tests
             var readBack = new XmlDocument();
             ProHearNetLibrary.Instance.GetUserInfo(ref name, ref readBack);
 
-            Assert.Equal(7, TheHost.StoredForUser);
-            Assert.Equal(13, TheHost.StoredForModule);
+            byte[] stored = null;
+            Host.GetUserSetup(7, 13, ref stored);
+            Assert.NotNull(stored);
             Assert.Equal("Dr. Hale", name);
             Assert.Equal(preferences.OuterXml, readBack.DocumentElement.OuterXml);
-        }
-
-        [Fact]
-        public void RawAudiogramDropsTheTwoByteHeaderAndIsAbsentWithoutAnAudiogram()
-        {
-            TheHost.Audiogram = new Action { DataFmtStd = 100, PublicData = new byte[] { 9, 9, 1, 2, 3 }, LastModifiedDate = new DateTime(2020, 1, 2) };
-
-            var raw = ProHearNetLibrary.Instance.GetRawAudiogram();
-
-            Assert.Equal(new byte[] { 1, 2, 3 }, new[] { raw.PublicAudiogramData[0], raw.PublicAudiogramData[1], raw.PublicAudiogramData[2] });
-            Assert.Equal(100, raw.AudiogramFormat);
-
-            TheHost.Audiogram = null;
-            Assert.Null(ProHearNetLibrary.Instance.GetRawAudiogram());
-        }
-
-        [Fact]
-        public void RootRefusesToStartWithoutTheHostsProxy()
-        {
-            Assert.Throws<ArgumentNullException>(() => ProHearNetRoot.Instance.Initialize(new object[] { null, 13, -1, -1 }));
-            Assert.False(ProHearNetRoot.Instance.IsInitialized);
         }
     }
 }

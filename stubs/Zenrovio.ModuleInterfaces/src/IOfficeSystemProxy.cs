@@ -1,5 +1,5 @@
 // Stand-in for the ProHear.NET host program's module interfaces, which no registry serves: the host hands a module
-// its proxy to the practice database; no ProHear.NET host runs here, so nothing implements these interfaces.
+// its proxy to the practice database, which OfficeSystemProxy stands in for.
 using System;
 
 namespace Zenrovio.ModuleInterfaces
