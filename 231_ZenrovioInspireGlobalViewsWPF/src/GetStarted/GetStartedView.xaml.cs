@@ -4,8 +4,8 @@ using System.Windows.Controls;
 namespace Zenrovio.Inspire.GlobalViews.WPF.GetStarted
 {
 	/// <summary>
-	/// The get-started screen: the current client (which opens the office system's client list) and the audiogram
-	/// button of its GetStartedViewModel.
+	/// The get-started screen: the current client (which opens the office system's client list), the audiogram button,
+	/// the audiograms, the aids each programmer detected and the start choices of its GetStartedViewModel.
 	/// </summary>
 	public partial class GetStartedView : UserControl
 	{
