@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Win32;
 
 namespace Zenrovio.PatientBase.Config
 {
@@ -12,7 +13,9 @@ namespace Zenrovio.PatientBase.Config
     /// </summary>
     internal static class WindowsOsVersion
     {
-        private static readonly Version OsVersion = Environment.OSVersion.Version;
+        // Windows 10 and later tell a program without a manifest 6.2; the registry holds their real major version
+        private static readonly Version OsVersion = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion", "CurrentMajorVersionNumber", null) is int major
+            ? new Version(major, 0) : Environment.OSVersion.Version;
 
         public static string PBDataFolder
         {
