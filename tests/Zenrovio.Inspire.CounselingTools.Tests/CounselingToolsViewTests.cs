@@ -1,0 +1,26 @@
+using Xunit;
+using Zenrovio.Tests.Common;
+
+namespace Zenrovio.Inspire.CounselingTools.Tests
+{
+    /// <summary>
+    /// 142's views, read as data (WPF does not run under Mono), with the view model that the simulator's view and
+    /// 063's report page give them.
+    /// </summary>
+    public class CounselingToolsViewTests
+    {
+        [Fact]
+        public void EachViewBindsItsViewModelAndHoldsWhatTheCodeLooksUp()
+        {
+            var problems = new XamlViewChecks("142_ZenrovioInspireCounselingTools", "Zenrovio.Inspire.CounselingTools")
+                .PairByName()
+                .Pair("src/HearingLossSimulatorReport/HearingLossSimulatorReportView.xaml",
+                    "Zenrovio.Inspire.CounselingTools.HearingLossSimulator.HearingLossSimulatorViewModel")
+                // the preset button's fill, which the view model takes from the dictionary by its key
+                .Lookup("src/HearingLossSimulator/Resources/Templates/ButtonResources.xaml", "hls_presetaudiogram")
+                .Problems();
+
+            Assert.True(problems.Count == 0, string.Join("\n", problems));
+        }
+    }
+}
