@@ -33,8 +33,10 @@ namespace Zenrovio.Tests.Common
     /// a DataTemplate's DataType; the item type of an ItemsSource binding for the item templates, container styles,
     /// columns and DisplayMemberPath of that control; the Content binding's type for a ContentTemplate. Bindings with
     /// ElementName, RelativeSource or Source, and those in a control template or in resources without a known type,
-    /// are not checked, nor are path steps past a type that resolves members at run time (object, data rows,
-    /// dictionaries, indexers, attached properties).
+    /// are not checked (but for DataContext.X through ElementName of the view's named root, which is the paired view
+    /// model's X), nor are path steps past a type that resolves members at run time (object, data rows, dictionaries,
+    /// indexers, attached properties). A command is bound when a binding names it on the view model, on an interface
+    /// the view model implements, or as DataContext.Name through another element.
     /// </summary>
     public sealed class XamlViewChecks
     {
@@ -62,6 +64,9 @@ namespace Zenrovio.Tests.Common
         private readonly List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
         private readonly List<KeyValuePair<string, string>> lookups = new List<KeyValuePair<string, string>>();
         private readonly HashSet<string> bound = new HashSet<string>();
+        private readonly HashSet<string> boundThroughDataContext = new HashSet<string>();
+        private TypeReference rootViewModel;
+        private string rootName;
         private readonly List<string> problems = new List<string>();
 
         public XamlViewChecks(string partFolder, string assemblyName)
@@ -126,6 +131,8 @@ namespace Zenrovio.Tests.Common
 
                 viewModels.Add(viewModel);
                 XDocument view = XDocument.Load(Path.Combine(part, pair.Key));
+                rootViewModel = viewModel;
+                rootName = (string)view.Root.Attribute(XamlNamespace + "Name");
                 Walk(pair.Key, view.Root, viewModel);
             }
 
@@ -237,6 +244,21 @@ namespace Zenrovio.Tests.Common
 
         private TypeReference CheckBinding(string view, Dictionary<string, string> binding, TypeReference data)
         {
+            if (binding != null && (binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource"))
+                && binding.TryGetValue("Path", out string outer) && outer.StartsWith("DataContext."))
+            {
+                string inner = outer.Substring("DataContext.".Length);
+                if (binding.TryGetValue("ElementName", out string element) && element == rootName)
+                {
+                    binding = new Dictionary<string, string> { { "Path", inner } };
+                    data = rootViewModel;
+                }
+                else
+                {
+                    boundThroughDataContext.Add(inner.Split('.')[0]);
+                }
+            }
+
             if (binding == null || data == null || binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource")
                 || binding.ContainsKey("Source"))
             {
@@ -307,7 +329,8 @@ namespace Zenrovio.Tests.Common
                     foreach (PropertyDefinition property in definition.Properties.Where(p => IsPublic(p) && !IsStatic(p)))
                     {
                         string key = definition.FullName + "." + property.Name;
-                        if (IsCommand(Substitute(property.PropertyType, type)) && !bound.Contains(key))
+                        if (IsCommand(Substitute(property.PropertyType, type)) && !bound.Contains(key)
+                            && !Interfaces(viewModel).Any(i => bound.Contains(Resolve(i)?.FullName + "." + property.Name)))
                         {
                             if (!unbound.ContainsKey(key))
                             {
@@ -348,7 +371,7 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
-            foreach (string key in unbound.Keys.Where(k => !found.Contains(k)))
+            foreach (string key in unbound.Keys.Where(k => !found.Contains(k) && !boundThroughDataContext.Contains(nameOf(k))))
             {
                 problems.Add(key.Replace('/', '+') + ": bound by no view, executed by no code");
             }
