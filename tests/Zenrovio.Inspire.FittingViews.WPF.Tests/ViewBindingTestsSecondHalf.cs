@@ -1,0 +1,35 @@
+using Xunit;
+using Zenrovio.Tests.Common;
+
+namespace Zenrovio.Inspire.FittingViews.WPF.Tests
+{
+    /// <summary>
+    /// The fitting screens' views, read as data: each binding names a member of the view model the code pairs the view
+    /// with, each command of those view models is bound or executed, and what other code looks up by name is there.
+    /// </summary>
+    public class ViewBindingTestsSecondHalf
+    {
+        [Fact]
+        public void ViewsBindTheirViewModelsAndHoldWhatTheCodeLooksUp()
+        {
+            var problems = new XamlViewChecks("123_ZenrovioInspireFittingViewsWPF", "Zenrovio.Inspire.FittingViews.WPF")
+                .PairByName()
+                .Pair("src/AcousticAnalyzer/DirectionalSwitchingOptionRadioButtonUserControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.IOptionAdjustmentViewModel")
+                .Pair("src/AcousticAnalyzer/DirectionalityOptionRadioButtonUserControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.IOptionAdjustmentViewModel")
+                .Pair("src/AdvancedRealEar/AdvancedRealEarAnimationPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar.AdvancedRealEarViewModel")
+                .Pair("src/AdvancedRealEar/AdvancedRealEarStandAloneView.xaml", "Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar.AdvancedRealEarViewModel")
+                .Pair("src/AdvancedRealEar/DisplayOptionsPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar.DisplayOptionProperties")
+                .Pair("src/AdvancedRealEar/InputSelectPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar.InputSelectProperties")
+                .Pair("src/ExperienceManager/ExperienceManagerInitialDialog.xaml", "Zenrovio.Inspire.FittingViews.WPF.ExperienceManager.InitialExperienceManagerViewModel")
+                .Pair("src/ExperienceManager/ExperienceManagerPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.ExperienceManager.ExperienceManagerViewModel")
+                .Pair("src/RemoteProgramming/KeypadKeyGroupUserControl.xaml", "Zenrovio.Inspire.FittingViews.WPF.RemoteProgramming.KeypadKeyGroupViewModel")
+                .Pair("src/RemoteProgramming/KeypadSelectionUserControl.xaml", "Zenrovio.Inspire.FittingViews.WPF.RemoteProgramming.KeypadSelectionViewModel")
+                .Pair("src/RemoteProgramming/RemoteProgrammingPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.RemoteProgramming.RemoteProgrammingViewModel")
+                .Pair("src/ShippedSettings/SetToShipSettingsPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.ShippedSettings.SetToShipSettingsViewModel")
+                .Pair("src/SwapFit/SwapFitPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.SwapFit.SwapFitViewModel")
+                .Pair("src/ExperienceManager/ExperienceManagerOptionRadioButtonUserControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.IOptionAdjustmentViewModel")
+                .Problems();
+            Assert.True(problems.Count == 0, string.Join("\n", problems));
+        }
+    }
+}
