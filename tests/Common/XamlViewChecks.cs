@@ -32,7 +32,8 @@ namespace Zenrovio.Tests.Common
     /// a DataTemplate's DataType; the item type of an ItemsSource binding for the item templates, container styles,
     /// columns and DisplayMemberPath of that control; the Content binding's type for a ContentTemplate. Bindings with
     /// ElementName, RelativeSource or Source, and those in a control template or in resources without a known type,
-    /// are not checked, nor are path steps past a type that resolves members at run time (object, data rows,
+    /// are not checked (except DataContext.X through ElementName of the view's named root, which is the paired view
+    /// model's X), nor are path steps past a type that resolves members at run time (object, data rows,
     /// dictionaries, indexers, attached properties).
     /// </summary>
     public sealed class XamlViewChecks
@@ -52,6 +53,8 @@ namespace Zenrovio.Tests.Common
         private readonly List<KeyValuePair<string, string>> lookups = new List<KeyValuePair<string, string>>();
         private readonly HashSet<string> bound = new HashSet<string>();
         private readonly List<string> problems = new List<string>();
+        private Type rootViewModel;
+        private string rootName;
 
         public XamlViewChecks(string partFolder, string assemblyName)
         {
@@ -117,6 +120,8 @@ namespace Zenrovio.Tests.Common
 
                 viewModels.Add(viewModel);
                 XDocument view = XDocument.Load(Path.Combine(part, pair.Key));
+                rootViewModel = viewModel;
+                rootName = (string)view.Root.Attribute(XamlNamespace + "Name");
                 Walk(pair.Key, view.Root, viewModel, view.Root);
             }
 
@@ -232,6 +237,13 @@ namespace Zenrovio.Tests.Common
 
         private Type CheckBinding(string view, Dictionary<string, string> binding, Type data)
         {
+            if (binding != null && binding.TryGetValue("ElementName", out string element) && element == rootName
+                && binding.TryGetValue("Path", out string rooted) && rooted.StartsWith("DataContext."))
+            {
+                binding = new Dictionary<string, string> { { "Path", rooted.Substring("DataContext.".Length) } };
+                data = rootViewModel;
+            }
+
             if (binding == null || data == null || binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource")
                 || binding.ContainsKey("Source"))
             {

@@ -14,6 +14,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
         {
             var problems = new XamlViewChecks("123_ZenrovioInspireFittingViewsWPF", "Zenrovio.Inspire.FittingViews.WPF")
                 .PairByName()
+                .Pair("src/DataLogging/AverageGainAdaptationPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.DataLoggingEnvironmentalDetectionViewModel")
+                .Pair("src/DataLogging/DataLogDisabledView.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.DataLoggingHostViewModel")
+                .Pair("src/DataLogging/DataLoggingRecommendationsView.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.RecommendationsViewModel")
+                .Pair("src/DataLogging/DirectionalityPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.DirectionalitySettings")
+                .Pair("src/DataLogging/ResetDataLogView.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.ResetDataLogViewModel")
                 .Pair("src/AcousticAnalyzer/DirectionalSwitchingOptionRadioButtonUserControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.IOptionAdjustmentViewModel")
                 .Pair("src/AcousticAnalyzer/DirectionalityOptionRadioButtonUserControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.IOptionAdjustmentViewModel")
                 .Pair("src/AdvancedRealEar/AdvancedRealEarAnimationPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar.AdvancedRealEarViewModel")
