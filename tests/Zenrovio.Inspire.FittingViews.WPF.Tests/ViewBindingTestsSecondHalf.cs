@@ -14,6 +14,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
         {
             var problems = new XamlViewChecks("123_ZenrovioInspireFittingViewsWPF", "Zenrovio.Inspire.FittingViews.WPF")
                 .PairByName()
+                .Pair("src/ExpertAssistant/ExpertAssistantDifferentCircuitsView.xaml", "Zenrovio.Inspire.FittingViews.WPF.ExpertAssistant.ExpertAssistantViewModel")
+                .Pair("src/ExpertAssistant/ExpertAssistantLaunchMediaPlayerView.xaml", "Zenrovio.Inspire.FittingViews.WPF.ExpertAssistant.ExpertAssistantViewModel")
+                .Pair("src/FeedbackCanceller/FeedbackCancellerMidFrequencyManagementSettingsControl.xaml", "Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller.FeedbackCancellerMidFrequencyManagementViewModel")
+                .Pair("src/FrequencyTranslation/FrequencyTranslationOptionRadioButtonUserControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.IOptionAdjustmentViewModel")
                 .Pair("src/DataLogging/AverageGainAdaptationPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.DataLoggingEnvironmentalDetectionViewModel")
                 .Pair("src/DataLogging/DataLogDisabledView.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.DataLoggingHostViewModel")
                 .Pair("src/DataLogging/DataLoggingRecommendationsView.xaml", "Zenrovio.Inspire.FittingViews.WPF.DataLogging.RecommendationsViewModel")
