@@ -1,5 +1,6 @@
 // Stand-in for CefSharp's WPF browser control, whose Chromium renderer no registry serves: an empty control that loads no page; each load ends in a load error.
 using System;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace CefSharp.Wpf
@@ -10,7 +11,23 @@ namespace CefSharp.Wpf
 
     public class ChromiumWebBrowser : ContentControl, IWpfWebBrowser
     {
+        /// <summary>The control itself, for a view to hand to its view model (WebBrowser="{Binding ..., Mode=OneWayToSource}").</summary>
+        public static readonly DependencyProperty WebBrowserProperty =
+            DependencyProperty.Register(nameof(WebBrowser), typeof(IWpfWebBrowser), typeof(ChromiumWebBrowser));
+
         private bool _disposed;
+
+        public ChromiumWebBrowser()
+        {
+            WebBrowser = this;
+            Loaded += (sender, e) => WebBrowser = this;
+        }
+
+        public IWpfWebBrowser WebBrowser
+        {
+            get { return (IWpfWebBrowser)GetValue(WebBrowserProperty); }
+            set { SetValue(WebBrowserProperty, value); }
+        }
 
         public event EventHandler<FrameLoadEndEventArgs> FrameLoadEnd;
         public event EventHandler<LoadErrorEventArgs> LoadError;
