@@ -12,7 +12,7 @@ namespace Zenrovio.Tests.Common
     /// Reads a part's views as data (WPF does not run under Mono) and finds what keeps a view from working with the
     /// view model that the code pairs it with:
     /// - a {Binding} path that names no public property of the object it is evaluated on;
-    /// - a command of a paired view model that no checked view binds and no C# executes or hands to a control;
+    /// - a command of a paired view model that no checked view binds and no C# executes, hands to a control or passes on as an argument;
     /// - an element that the code looks up by name or Uid and the view does not hold.
     ///
     /// Use (a test project imports ../Common/XamlViewChecks.props, which links this file and gives it the .NET
@@ -327,7 +327,8 @@ namespace Zenrovio.Tests.Common
 
             var names = unbound.Select(p => p.Name).Distinct().ToList();
             var used = new Regex(@"\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\s*\??\s*\.\s*Execute\s*\("
-                + @"|\bCommand\s*=\s*[\w.()]*?\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\b");
+                + @"|\bCommand\s*=\s*[\w.()]*?\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\b"
+                + @"|[(,]\s*(?:this\.)?(" + string.Join("|", names.Select(Regex.Escape)) + @")\s*[,)]");
             var found = new HashSet<string>();
             foreach (string folder in Directory.GetDirectories(root).Where(d => Regex.IsMatch(Path.GetFileName(d), @"^\d{3}_")))
             {
@@ -335,7 +336,7 @@ namespace Zenrovio.Tests.Common
                 {
                     foreach (Match match in used.Matches(File.ReadAllText(file)))
                     {
-                        found.Add(match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value);
+                        found.Add(match.Groups.Cast<Group>().Skip(1).First(g => g.Success).Value);
                     }
                 }
             }

@@ -14,6 +14,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
         {
             var problems = new XamlViewChecks("123_ZenrovioInspireFittingViewsWPF", "Zenrovio.Inspire.FittingViews.WPF")
                 .PairByName()
+                .Pair("src/SelfLearning/SelfLearningPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.SelfLearning.SelfLearningViewModel")
+                .Pair("src/SubjectiveSpace/SubjectiveSpacePanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.SubjectiveSpaceDataContext")
+                .Pair("src/SubjectiveSpace/DrawingUserControl.xaml", "Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.SubjectiveSpaceDataContext")
+                .Pair("src/SubjectiveSpace/MessageControl.xaml", "Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.IWarningViewModel")
+                .Pair("src/RealTime/CaptureDisplayMenu.xaml", "Zenrovio.Inspire.FittingViews.WPF.RealTime.CaptureDisplayMenuViewModel")
                 .Pair("src/PatientTools/PatientToolsAccordionHeader.xaml", "Zenrovio.Inspire.FittingViews.WPF.PatientTools.PatientToolsAccordionSectionViewModel")
                 .Pair("src/PatientTools/PatientToolsAccordionContent.xaml", "Zenrovio.Inspire.FittingViews.WPF.PatientTools.PatientToolsAccordionSectionViewModel")
                 .Pair("src/PerformanceUpdate/PerformanceUpdateWindow.xaml", "Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate.PerformanceUpdateViewModel")
