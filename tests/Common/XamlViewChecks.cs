@@ -12,7 +12,7 @@ namespace Zenrovio.Tests.Common
     /// Reads a part's views as data (WPF does not run under Mono) and finds what keeps a view from working with the
     /// view model that the code pairs it with:
     /// - a {Binding} path that names no public property of the object it is evaluated on;
-    /// - a command of a paired view model that no checked view binds and no C# executes, hands to a control or passes on as an argument;
+    /// - a command of a paired view model that no checked view binds and no C# executes (or asks CanExecute of), hands to a control or passes on as an argument;
     /// - an element that the code looks up by name or Uid and the view does not hold.
     ///
     /// Use (a test project imports ../Common/XamlViewChecks.props, which links this file and gives it the .NET
@@ -326,7 +326,7 @@ namespace Zenrovio.Tests.Common
             }
 
             var names = unbound.Select(p => p.Name).Distinct().ToList();
-            var used = new Regex(@"\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\s*\??\s*\.\s*Execute\s*\("
+            var used = new Regex(@"\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\s*\??\s*\.\s*(?:Can)?Execute\s*\("
                 + @"|\bCommand\s*=\s*[\w.()]*?\b(" + string.Join("|", names.Select(Regex.Escape)) + @")\b"
                 + @"|[(,]\s*(?:this\.)?(" + string.Join("|", names.Select(Regex.Escape)) + @")\s*[,)]");
             var found = new HashSet<string>();

@@ -52,6 +52,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
                 .Pair("src/ShippedSettings/SetToShipSettingsPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.ShippedSettings.SetToShipSettingsViewModel")
                 .Pair("src/SwapFit/SwapFitPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.SwapFit.SwapFitViewModel")
                 .Pair("src/ExperienceManager/ExperienceManagerOptionRadioButtonUserControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.IOptionAdjustmentViewModel")
+                .Pair("src/Tinnitus/TinnitusWizardInformationPopup.xaml", "Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TinnitusFittingWizardViewModel")
+                .Pair("src/WirelessConfiguration/WirelessConfigurationAccessoriesView.xaml", "Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.WirelessConfigurationViewModel")
+                .Pair("src/WirelessConfiguration/SlotBasedAccessoryViews/ParisBluetoothPairingInstructionsView.xaml", "Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.ParisBluetoothPairingInstructionsViewModel")
+                .Pair("src/WirelessConfiguration/SlotBasedAccessoryViews/SlotBasedRemoteControlView.xaml", "Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.SlotBasedAccessoriesViewModel")
+                .Pair("src/WirelessConfiguration/SlotBasedAccessoryViews/SlotBasedStreamingAccessoryView.xaml", "Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.SlotBasedAccessoriesViewModel")
                 .Problems();
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
