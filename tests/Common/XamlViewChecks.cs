@@ -13,7 +13,8 @@ namespace Zenrovio.Tests.Common
     /// Reads a part's views as data (WPF does not run under Mono) and finds what keeps a view from working with the
     /// view model that the code pairs it with:
     /// - a {Binding} path that names no public property of the object it is evaluated on;
-    /// - a command of a paired view model that no checked view binds and no C# executes or hands to a control;
+    /// - a command of a paired view model that no checked view binds and no C# executes (or asks CanExecute of), hands
+    ///   to a control or passes on as an argument;
     /// - an element that the code looks up by name or Uid and the view does not hold.
     ///
     /// Use (a test project imports ../Common/XamlViewChecks.props, which links this file and gives it the .NET
@@ -350,7 +351,8 @@ namespace Zenrovio.Tests.Common
 
             Func<string, string> nameOf = key => key.Substring(key.LastIndexOf('.') + 1);
             string names = string.Join("|", unbound.Keys.Select(nameOf).Distinct().Select(Regex.Escape));
-            var used = new Regex(@"\b(" + names + @")\s*\??\s*\.\s*Execute\s*\(|\bCommand\s*=\s*[\w.()]*?\b(" + names + @")\b");
+            var used = new Regex(@"\b(" + names + @")\s*\??\s*\.\s*(?:Can)?Execute\s*\(|\bCommand\s*=\s*[\w.()]*?\b(" + names + @")\b"
+                + @"|[(,]\s*(?:this\.)?(" + names + @")\s*[,)]");
             var found = new HashSet<string>();
             foreach (string folder in Directory.GetDirectories(root).Where(d => Regex.IsMatch(Path.GetFileName(d), @"^\d{3}_")))
             {
@@ -359,7 +361,7 @@ namespace Zenrovio.Tests.Common
                     string code = File.ReadAllText(file);
                     foreach (Match match in used.Matches(code))
                     {
-                        string name = match.Groups[1].Success ? match.Groups[1].Value : match.Groups[2].Value;
+                        string name = match.Groups.Cast<Group>().Skip(1).First(g => g.Success).Value;
                         foreach (var entry in unbound.Where(e => nameOf(e.Key) == name && !found.Contains(e.Key)))
                         {
                             if (entry.Value.Any(owner => Regex.IsMatch(code, @"\b" + Regex.Escape(owner) + @"\b")))
