@@ -33,7 +33,8 @@ namespace Zenrovio.Tests.Common
     /// columns and DisplayMemberPath of that control; the Content binding's type for a ContentTemplate. Bindings with
     /// ElementName, RelativeSource or Source, and those in a control template or in resources without a known type,
     /// are not checked, nor are path steps past a type that resolves members at run time (object, data rows,
-    /// dictionaries, indexers, attached properties).
+    /// dictionaries, indexers, attached properties). A command is bound when a binding names it on the view model,
+    /// on an interface the view model implements, or as DataContext.Name through another element.
     /// </summary>
     public sealed class XamlViewChecks
     {
@@ -51,6 +52,7 @@ namespace Zenrovio.Tests.Common
         private readonly List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
         private readonly List<KeyValuePair<string, string>> lookups = new List<KeyValuePair<string, string>>();
         private readonly HashSet<string> bound = new HashSet<string>();
+        private readonly HashSet<string> boundThroughDataContext = new HashSet<string>();
         private readonly List<string> problems = new List<string>();
 
         public XamlViewChecks(string partFolder, string assemblyName)
@@ -232,6 +234,12 @@ namespace Zenrovio.Tests.Common
 
         private Type CheckBinding(string view, Dictionary<string, string> binding, Type data)
         {
+            if (binding != null && (binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource"))
+                && binding.TryGetValue("Path", out string outer) && outer.StartsWith("DataContext."))
+            {
+                boundThroughDataContext.Add(outer.Substring("DataContext.".Length));
+            }
+
             if (binding == null || data == null || binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource")
                 || binding.ContainsKey("Source"))
             {
@@ -301,7 +309,8 @@ namespace Zenrovio.Tests.Common
                 {
                     Type type = SafePropertyType(property);
                     if (type != null && command.IsAssignableFrom(type)
-                        && !bound.Contains(property.DeclaringType.FullName + "." + property.Name))
+                        && !bound.Contains(property.DeclaringType.FullName + "." + property.Name)
+                        && !AllInterfaces(viewModel).Any(i => bound.Contains(i.FullName + "." + property.Name)))
                     {
                         unbound.Add(property);
                     }
@@ -328,7 +337,7 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
-            foreach (PropertyInfo property in unbound.Where(p => !found.Contains(p.Name)))
+            foreach (PropertyInfo property in unbound.Where(p => !found.Contains(p.Name) && !boundThroughDataContext.Contains(p.Name)))
             {
                 string problem = property.DeclaringType.FullName + "." + property.Name + ": bound by no view, executed by no code";
                 if (!problems.Contains(problem))
