@@ -34,7 +34,7 @@ namespace Zenrovio.Tests.Common
     /// ElementName, RelativeSource or Source, and those in a control template or in resources without a known type,
     /// are not checked, nor are path steps past a type that resolves members at run time (object, data rows,
     /// dictionaries, indexers, attached properties). A command is bound when a binding names it on the view model,
-    /// on an interface the view model implements, or as DataContext.Name through another element.
+    /// on an interface the view model implements, or as DataContext.Name of the view's own view model through another element.
     /// </summary>
     public sealed class XamlViewChecks
     {
@@ -52,7 +52,7 @@ namespace Zenrovio.Tests.Common
         private readonly List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
         private readonly List<KeyValuePair<string, string>> lookups = new List<KeyValuePair<string, string>>();
         private readonly HashSet<string> bound = new HashSet<string>();
-        private readonly HashSet<string> boundThroughDataContext = new HashSet<string>();
+        private Type rootViewModel;
         private readonly List<string> problems = new List<string>();
 
         public XamlViewChecks(string partFolder, string assemblyName)
@@ -118,6 +118,7 @@ namespace Zenrovio.Tests.Common
                 }
 
                 viewModels.Add(viewModel);
+                rootViewModel = viewModel;
                 XDocument view = XDocument.Load(Path.Combine(part, pair.Key));
                 Walk(pair.Key, view.Root, viewModel, view.Root);
             }
@@ -235,9 +236,13 @@ namespace Zenrovio.Tests.Common
         private Type CheckBinding(string view, Dictionary<string, string> binding, Type data)
         {
             if (binding != null && (binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource"))
-                && binding.TryGetValue("Path", out string outer) && outer.StartsWith("DataContext."))
+                && binding.TryGetValue("Path", out string outer) && outer.StartsWith("DataContext.") && rootViewModel != null)
             {
-                boundThroughDataContext.Add(outer.Substring("DataContext.".Length));
+                PropertyInfo property = FindProperty(rootViewModel, outer.Substring("DataContext.".Length));
+                if (property != null)
+                {
+                    bound.Add(property.DeclaringType.FullName + "." + property.Name);
+                }
             }
 
             if (binding == null || data == null || binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource")
@@ -337,7 +342,7 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
-            foreach (PropertyInfo property in unbound.Where(p => !found.Contains(p.Name) && !boundThroughDataContext.Contains(p.Name)))
+            foreach (PropertyInfo property in unbound.Where(p => !found.Contains(p.Name)))
             {
                 string problem = property.DeclaringType.FullName + "." + property.Name + ": bound by no view, executed by no code";
                 if (!problems.Contains(problem))
