@@ -1,0 +1,67 @@
+using Xunit;
+using Zenrovio.Tests.Common;
+
+namespace Zenrovio.Inspire.FittingViews.WPF.Tests
+{
+    /// <summary>
+    /// The fitting views, read as data: each binding names a member of the view model that the code pairs the view
+    /// with, each command of those view models is bound or executed, and each element that code looks up is there.
+    /// </summary>
+    public class ViewBindingTests
+    {
+        [Fact]
+        public void FittingViewsBindWhatTheirViewModelsOffer()
+        {
+            var problems = new XamlViewChecks("123_ZenrovioInspireFittingViewsWPF", "Zenrovio.Inspire.FittingViews.WPF")
+                .PairByName()
+                // FittingGraphs, Reports, UserControls, Graphing, UpperGraphs, FineTuning, Indicators, Common, CustomPrintDialog, Memories, FittingSummary, Features
+                .Pair("src/FittingGraphs/AudiometerFittingGraph.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/FittingGraphs/FrequencyTranslationFittingGraph.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/FittingGraphs/VerifyComfortFittingGraph.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/FittingGraphs/TinnitusFittingGraph.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/FittingGraphs/FittingReportGraph.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/FittingGraphs/Legend.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/FittingGraphs/RealTimeElements.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/FittingGraphs/ResponseCurves.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ResponseCurveViewModel")
+                .Pair("src/FittingGraphs/MaxOutputCurve.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ResponseCurveViewModel")
+                .Pair("src/FittingGraphs/TargetCurves.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.TargetCurveViewModel")
+                .Pair("src/FittingGraphs/AudiogramElements.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.AudiogramCurveViewModel")
+                .Pair("src/FittingGraphs/MultiCurves.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.MulticurveViewModel")
+                .Pair("src/FittingGraphs/VerifyComfortCurves.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.VerifyComfortViewModel")
+                .Pair("src/FittingGraphs/FrequencyTranslationSourceRegion.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FrequencyTranslationCurveViewModel")
+                .Pair("src/FittingGraphs/FrequencyTranslationTargetRegion.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FrequencyTranslationCurveViewModel")
+                .Pair("src/FittingGraphs/AutomatedTestingControls.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.AutomatedTestingViewModel")
+                .Pair("src/FittingGraphs/SpatialHearingIndicator.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels.SpatialHearingEnabledViewModel")
+                .Pair("src/FittingGraphs/VerificationReportGraph.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")
+                .Pair("src/Reports/DeviceGuide/DeviceGuideSecondPage.xaml", "Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.DeviceGuideMainPageViewModel")
+                .Pair("src/Reports/DeviceGuide/MemorySectionControl.xaml", "Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.DeviceGuideMainPageViewModel")
+                .Pair("src/Reports/DeviceGuide/LevelSectionControl.xaml", "Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.DeviceGuideMainPageViewModel")
+                .Pair("src/Reports/DeviceGuide/DeviceGuideSurfLinkMobileIncomingCallPage.xaml", "Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.DeviceGuideSurfLinkMobilePageViewModel")
+                .Pair("src/Reports/DeviceGuide/DeviceGuideDeviceInformationView.xaml", "Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.DeviceGuidePageViewModel")
+                .Pair("src/Reports/FittingReport/ChannelSpecificValuesView.xaml", "Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport.FittingReportViewModel")
+                .Pair("src/Reports/VerificationReport/VerificationReportCaptures.xaml", "Zenrovio.Inspire.FittingViews.WPF.RealTime.IReportCapturesViewModel")
+                .Pair("src/UserControls/Accordion/UserControlsHeader.xaml", "Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.UserControlsAccordionSectionViewModel")
+                .Pair("src/UserControls/Accordion/UserControlsAccordionContent.xaml", "Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.UserControlsAccordionSectionViewModel")
+                .Pair("src/UserControls/Accordion/ConfigurationSection/InformationPopup.xaml", "Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.ConfigurationPanelViewModel")
+                .Pair("src/UserControls/Accordion/ConfigurationSection/SelectUserControlOverlay.xaml", "Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.GestureViewModel")
+                .Pair("src/UserControls/Accordion/ConfigurationSection/Legacy/UserControlSettingsView.xaml", "Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.Legacy.UserControlConfigurationViewModel")
+                .Pair("src/UserControls/Accordion/ConfigurationSection/Legacy/UserControlSummaryView.xaml", "Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.ConfigurationSection.Legacy.UserControlConfigurationViewModel")
+                .Pair("src/UserControls/AdditionalConfigurationSection/AdditionalConfigurationPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.AdditionalConfigurationSection.AdditionalConfigurationViewModel")
+                .Pair("src/UserControls/AdditionalConfigurationSection/SelfLearningPanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.SelfLearning.SelfLearningViewModel")
+                .Pair("src/UserControls/TinnitusSection/TinnitusRangeAndStepSizePanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.Tinnitus.LevelControl.TinnitusLevelViewModel")
+                .Pair("src/UserControls/VolumeControlSection/VCRangeAndStepSizePanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.FineTuning.VolumeControlViewModel")
+                .Pair("src/Indicators/GlobalIndicatorView.xaml", "Zenrovio.Inspire.FittingViews.WPF.Indicators.GlobalIndicatorContainerViewModel")
+                .Pair("src/Memories/MemoriesAccordionHeader.xaml", "Zenrovio.Inspire.FittingViews.WPF.Memories.MemoriesAccordionSectionViewModel")
+                .Pair("src/Memories/MemoriesAccordionContent.xaml", "Zenrovio.Inspire.FittingViews.WPF.Memories.MemoriesAccordionSectionViewModel")
+                .Pair("src/Features/GainAdaptionPopup.xaml", "Zenrovio.Inspire.FittingViews.WPF.Features.FeaturesViewModel")
+                .Pair("src/Features/FeaturesPersonalizationPopup.xaml", "Zenrovio.Inspire.FittingViews.WPF.Features.FeaturesViewModel")
+                .Pair("src/Features/FeaturesRolloffPopup.xaml", "Zenrovio.Inspire.Controls.General.WPF.BinauralOptionAdjustmentCompositeViewModel")
+                .Pair("src/FittingSummary/MulticurveView.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingSummary.MulticurveViewModel")
+                .Lookup("src/FittingGraphs/RealTimeElements.xaml", "visibleIfTrueConverter")
+                .Lookup("src/CustomPrintDialog/PrintView.xaml", "checkboxReportOptionTemplate", "checkboxReportOptionPlusSeparatorTemplate",
+                    "comboboxReportOptionTemplate", "comboboxReportOptionPlusSeparatorTemplate")
+                .Problems();
+            Assert.True(problems.Count == 0, string.Join("\n", problems));
+        }
+    }
+}
