@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Mono.Cecil;
+using Mono.Cecil.Cil;
 
 namespace Zenrovio.Tests.Common
 {
@@ -13,9 +14,12 @@ namespace Zenrovio.Tests.Common
     /// Reads a part's views as data (WPF does not run under Mono) and finds what keeps a view from working with the
     /// view model that the code pairs it with:
     /// - a {Binding} path that names no public property of the object it is evaluated on;
-    /// - a command of a paired view model that no checked view binds and no C# executes (or asks CanExecute of), hands
-    ///   to a control or passes on as an argument;
-    /// - an element that the code looks up by name or Uid and the view does not hold.
+    /// - a command of a paired view model, or of a type that a template of a paired view shows, that no checked view
+    ///   binds and no C# executes (or asks CanExecute of), hands to a control or passes on as an argument;
+    /// - an element that the code looks up by name or Uid and the view does not hold;
+    /// - a member that the test names (.Binds) and the view does not bind;
+    /// - a command bound with no CommandParameter whose execute handler unboxes its parameter or keeps it as state;
+    /// - a {Translate InspireStringKeys_X} whose X names no member of InspireStringKeys.
     ///
     /// Use (a test project imports ../Common/XamlViewChecks.props, which links this file and gives it the .NET
     /// Framework reference assemblies and Mono.Cecil, which reads the view models' metadata without loading them):
@@ -37,7 +41,7 @@ namespace Zenrovio.Tests.Common
     /// are not checked (but for DataContext.X through ElementName of the view's named root, which is the paired view
     /// model's X), nor are path steps past a type that resolves members at run time (object, data rows, dictionaries,
     /// indexers, attached properties). A command is bound when a binding names it on the view model, on an interface
-    /// the view model implements, or as DataContext.Name through another element.
+    /// the view model implements, or as DataContext.Name of the view's own view model through another element.
     /// </summary>
     public sealed class XamlViewChecks
     {
@@ -60,14 +64,18 @@ namespace Zenrovio.Tests.Common
         private readonly string root;
         private readonly string part;
         private readonly string output;
+        private readonly string framework;
         private readonly DefaultAssemblyResolver resolver = new DefaultAssemblyResolver();
         private readonly ModuleDefinition module;
         private readonly List<KeyValuePair<string, string>> pairs = new List<KeyValuePair<string, string>>();
         private readonly List<KeyValuePair<string, string>> lookups = new List<KeyValuePair<string, string>>();
         private readonly HashSet<string> bound = new HashSet<string>();
-        private readonly HashSet<string> boundThroughDataContext = new HashSet<string>();
+        private readonly HashSet<string> boundInView = new HashSet<string>();
+        private readonly List<TypeReference> templated = new List<TypeReference>();
+        private readonly List<KeyValuePair<string, string>> binds = new List<KeyValuePair<string, string>>();
         private TypeReference rootViewModel;
         private string rootName;
+        private PropertyDefinition lastProperty;
         private readonly List<string> problems = new List<string>();
 
         public XamlViewChecks(string partFolder, string assemblyName)
@@ -75,7 +83,7 @@ namespace Zenrovio.Tests.Common
             root = FindRoot();
             part = Path.Combine(root, partFolder);
             output = AppDomain.CurrentDomain.BaseDirectory;
-            string framework = typeof(XamlViewChecks).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
+            framework = typeof(XamlViewChecks).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>()
                 .First(a => a.Key == "FrameworkReferenceAssemblies").Value;
             framework = Path.Combine(framework, ".NETFramework", "v4.8");
             resolver.AddSearchDirectory(output);
@@ -118,6 +126,13 @@ namespace Zenrovio.Tests.Common
             return this;
         }
 
+        /// <summary>Members that a view must bind (on whatever data context it binds them).</summary>
+        public XamlViewChecks Binds(string view, params string[] members)
+        {
+            binds.AddRange(members.Select(m => new KeyValuePair<string, string>(view, m)));
+            return this;
+        }
+
         public IList<string> Problems()
         {
             var viewModels = new List<TypeReference>();
@@ -151,12 +166,32 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
+            var keys = new Regex(@"\bTranslate\s+(?:Key\s*=\s*)?InspireStringKeys_(\w+)");
+            HashSet<string> members = null;
+            foreach (string file in Directory.GetFiles(Path.Combine(part, "src"), "*.xaml", SearchOption.AllDirectories))
+            {
+                foreach (Match match in keys.Matches(File.ReadAllText(file)))
+                {
+                    members = members ?? new HashSet<string>(Resolve(FindType("InspireStringEnums.InspireStringKeys"))?.Fields
+                        .Where(f => f.IsStatic).Select(f => f.Name) ?? Enumerable.Empty<string>());
+                    if (!members.Contains(match.Groups[1].Value))
+                    {
+                        problems.Add(Relative(file) + ": InspireStringKeys has no member " + match.Groups[1].Value);
+                    }
+                }
+            }
+
+            foreach (var member in binds.Where(b => !boundInView.Contains(b.Key + ":" + b.Value)))
+            {
+                problems.Add(member.Key + ": binds no " + member.Value);
+            }
+
             foreach (string missing in lookups.Select(l => l.Key).Distinct().Where(v => !File.Exists(Path.Combine(part, v))))
             {
                 problems.Add(missing + ": no such view");
             }
 
-            CheckCommands(viewModels.GroupBy(v => v.FullName).Select(g => g.First()));
+            CheckCommands(viewModels.Concat(templated).GroupBy(v => v.FullName).Select(g => g.First()));
             return problems;
         }
 
@@ -173,6 +208,10 @@ namespace Zenrovio.Tests.Common
                 if (dataType != null)
                 {
                     data = ResolveXamlType(element, dataType.Value);
+                    if (data != null)
+                    {
+                        templated.Add(data);
+                    }
                 }
             }
 
@@ -192,6 +231,13 @@ namespace Zenrovio.Tests.Common
                 if (IsBinding(attribute.Value))
                 {
                     CheckBinding(view, ParseBinding(attribute.Value), data);
+                    if (attribute.Name.LocalName == "Command" && lastProperty != null && ReadsParameter(lastProperty)
+                        && element.Attribute("CommandParameter") == null
+                        && !element.Elements().Any(e => e.Name.LocalName.EndsWith(".CommandParameter")))
+                    {
+                        problems.Add(view + ": " + attribute.Value + ": " + lastProperty.DeclaringType.FullName + "." + lastProperty.Name
+                            + " needs a parameter that no CommandParameter gives");
+                    }
                 }
             }
 
@@ -245,6 +291,7 @@ namespace Zenrovio.Tests.Common
 
         private TypeReference CheckBinding(string view, Dictionary<string, string> binding, TypeReference data)
         {
+            lastProperty = null;
             if (binding != null && (binding.ContainsKey("ElementName") || binding.ContainsKey("RelativeSource"))
                 && binding.TryGetValue("Path", out string outer) && outer.StartsWith("DataContext."))
             {
@@ -256,7 +303,11 @@ namespace Zenrovio.Tests.Common
                 }
                 else
                 {
-                    boundThroughDataContext.Add(inner.Split('.')[0]);
+                    var property = FindProperty(rootViewModel, inner.Split('.')[0]);
+                    if (property.Key != null)
+                    {
+                        bound.Add(property.Value.DeclaringType.FullName + "." + property.Value.Name);
+                    }
                 }
             }
 
@@ -268,6 +319,7 @@ namespace Zenrovio.Tests.Common
 
             string path = binding.TryGetValue("Path", out string given) ? given : string.Empty;
             TypeReference current = data;
+            PropertyDefinition last = null;
             foreach (string step in Steps(path))
             {
                 if (step.StartsWith("(") || step.StartsWith("[") || IsLateBound(current))
@@ -292,6 +344,8 @@ namespace Zenrovio.Tests.Common
                 }
 
                 bound.Add(property.Value.DeclaringType.FullName + "." + name);
+                boundInView.Add(view + ":" + name);
+                last = property.Value;
                 current = Substitute(property.Value.PropertyType, property.Key);
                 if (indexed)
                 {
@@ -304,6 +358,7 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
+            lastProperty = last;
             return current;
         }
 
@@ -373,9 +428,128 @@ namespace Zenrovio.Tests.Common
                 }
             }
 
-            foreach (string key in unbound.Keys.Where(k => !found.Contains(k) && !boundThroughDataContext.Contains(nameOf(k))))
+            foreach (string key in unbound.Keys.Where(k => !found.Contains(k)))
             {
                 problems.Add(key.Replace('/', '+') + ": bound by no view, executed by no code");
+            }
+        }
+
+        /// <summary>
+        /// Whether the execute handler of the command that the property gives reads its parameter: the first method
+        /// handed to the command's constructor where the type stores the command in the field the getter reads (or
+        /// through the setter).
+        /// </summary>
+        private bool ReadsParameter(PropertyDefinition property)
+        {
+            if (property.GetMethod?.HasBody != true)
+            {
+                return false;
+            }
+
+            var fields = new HashSet<string>(property.GetMethod.Body.Instructions
+                .Where(i => i.OpCode.Code == Code.Ldfld).Select(i => ((FieldReference)i.Operand).Name));
+            foreach (MethodDefinition method in property.DeclaringType.Methods.Where(m => m.HasBody))
+            {
+                var code = method.Body.Instructions;
+                int start = 0;
+                for (int i = 0; i < code.Count; i++)
+                {
+                    bool store = (code[i].OpCode.Code == Code.Stfld && fields.Contains(((FieldReference)code[i].Operand).Name))
+                        || ((code[i].OpCode.Code == Code.Call || code[i].OpCode.Code == Code.Callvirt)
+                            && ((MethodReference)code[i].Operand).Name == "set_" + property.Name);
+                    if (!store)
+                    {
+                        if (code[i].OpCode.Code == Code.Stfld || code[i].OpCode.Code == Code.Pop
+                            || ((code[i].OpCode.Code == Code.Call || code[i].OpCode.Code == Code.Callvirt)
+                                && ((MethodReference)code[i].Operand).Name.StartsWith("set_")))
+                        {
+                            start = i + 1;
+                        }
+
+                        continue;
+                    }
+
+                    var made = code.Skip(start).Take(i - start).ToList();
+                    MethodDefinition handler = made.Any(c => c.OpCode.Code == Code.Newobj
+                            && IsCommand(((MethodReference)c.Operand).DeclaringType))
+                        ? made.Where(c => c.OpCode.Code == Code.Ldftn || c.OpCode.Code == Code.Ldvirtftn)
+                            .Select(c => Resolve((MethodReference)c.Operand)).FirstOrDefault()
+                        : null;
+                    if (handler != null && handler.Parameters.Count > 0)
+                    {
+                        return Reads(handler, handler.Parameters[0], 0);
+                    }
+
+                    start = i + 1;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Whether the method needs the parameter: unboxes it, or keeps it (cast or not) as state of its object, itself
+        /// or through a method of the program (not of the framework) that it hands the parameter on to.
+        /// </summary>
+        private bool Reads(MethodDefinition method, ParameterDefinition parameter, int depth)
+        {
+            if (!method.HasBody || depth > 4)
+            {
+                return false;
+            }
+
+            var code = method.Body.Instructions;
+            int slot = parameter.Index + (method.HasThis ? 1 : 0);
+            Code first = slot <= 3 ? Code.Ldarg_0 + slot : Code.Ldarg;
+            for (int i = 0; i < code.Count; i++)
+            {
+                bool load = (slot <= 3 && code[i].OpCode.Code == first) || (code[i].Operand == parameter && (code[i].OpCode.Code == Code.Ldarg_S
+                    || code[i].OpCode.Code == Code.Ldarg || code[i].OpCode.Code == Code.Ldarga_S || code[i].OpCode.Code == Code.Ldarga));
+                if (!load)
+                {
+                    continue;
+                }
+
+                int after = i + 1 < code.Count && (code[i + 1].OpCode.Code == Code.Castclass || code[i + 1].OpCode.Code == Code.Isinst) ? i + 2 : i + 1;
+                if (after < code.Count && (code[after].OpCode.Code == Code.Unbox || code[after].OpCode.Code == Code.Unbox_Any
+                    || (code[after].OpCode.Code == Code.Stfld && !((FieldReference)code[after].Operand).DeclaringType.Name.StartsWith("<"))
+                    || ((code[after].OpCode.Code == Code.Call || code[after].OpCode.Code == Code.Callvirt)
+                        && ((MethodReference)code[after].Operand).Name.StartsWith("set_"))))
+                {
+                    return true;
+                }
+
+                // The argument that the load gives: the constants pushed after it fill the later parameters.
+                int next = i + 1;
+                while (next < code.Count && (code[next].OpCode.Code == Code.Ldnull || code[next].OpCode.Code == Code.Ldstr
+                    || code[next].OpCode.Name.StartsWith("ldc.")))
+                {
+                    next++;
+                }
+
+                MethodDefinition callee = next < code.Count && (code[next].OpCode.Code == Code.Call || code[next].OpCode.Code == Code.Callvirt)
+                    ? Resolve((MethodReference)code[next].Operand)
+                    : null;
+                int position = callee == null ? -1 : callee.Parameters.Count - 1 - (next - i - 1);
+                if (callee != null && position >= 0 && !Path.GetFullPath(callee.Module.FileName).StartsWith(framework)
+                    && Reads(callee, callee.Parameters[position], depth + 1))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        private static MethodDefinition Resolve(MethodReference method)
+        {
+            try
+            {
+                return method.Resolve();
+            }
+            catch (AssemblyResolutionException)
+            {
+                return null;
             }
         }
 
