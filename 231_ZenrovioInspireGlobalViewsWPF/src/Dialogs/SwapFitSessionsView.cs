@@ -18,8 +18,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         /// </summary>
         public SwapFitSessionsView()
         {
-            // This view holds only an empty grid, so it carries no bindings or handlers of its
-            // own.
+            // The view lists the retrieved sessions and binds OK and Cancel to its view model; it
+            // carries no handlers of its own.
             InitializeComponent();
         }
     }
