@@ -51,6 +51,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
                 .Pair("src/UserControls/TinnitusSection/TinnitusRangeAndStepSizePanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.Tinnitus.LevelControl.TinnitusLevelViewModel")
                 .Pair("src/UserControls/VolumeControlSection/VCRangeAndStepSizePanel.xaml", "Zenrovio.Inspire.FittingViews.WPF.FineTuning.VolumeControlViewModel")
                 .Pair("src/Indicators/GlobalIndicatorView.xaml", "Zenrovio.Inspire.FittingViews.WPF.Indicators.GlobalIndicatorContainerViewModel")
+                // shows each composite indicator but the CROS and volume ones; the fall management one adds the phone choice
+                .Pair("src/Indicators/CompositeIndicatorView.xaml", "Zenrovio.Inspire.FittingViews.WPF.Indicators.FallManagementIndicatorViewModel")
                 .Pair("src/Memories/MemoriesAccordionHeader.xaml", "Zenrovio.Inspire.FittingViews.WPF.Memories.MemoriesAccordionSectionViewModel")
                 .Pair("src/Memories/MemoriesAccordionContent.xaml", "Zenrovio.Inspire.FittingViews.WPF.Memories.MemoriesAccordionSectionViewModel")
                 .Pair("src/Features/GainAdaptionPopup.xaml", "Zenrovio.Inspire.FittingViews.WPF.Features.FeaturesViewModel")
