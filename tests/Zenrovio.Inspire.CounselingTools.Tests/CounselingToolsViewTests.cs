@@ -16,6 +16,9 @@ namespace Zenrovio.Inspire.CounselingTools.Tests
                 .PairByName()
                 .Pair("src/HearingLossSimulatorReport/HearingLossSimulatorReportView.xaml",
                     "Zenrovio.Inspire.CounselingTools.HearingLossSimulator.HearingLossSimulatorViewModel")
+                // the simulator's graph with its sound icons, which takes the data context of the view that holds it
+                .Pair("src/HearingLossSimulator/HLSGraph.xaml",
+                    "Zenrovio.Inspire.CounselingTools.HearingLossSimulator.HearingLossSimulatorViewModel")
                 // the preset button's fill, which the view model takes from the dictionary by its key
                 .Lookup("src/HearingLossSimulator/Resources/Templates/ButtonResources.xaml", "hls_presetaudiogram")
                 .Problems();
