@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Resources;
+using System.Text.RegularExpressions;
 using Inspire.Setup.Translation;
 using InspireStringEnums;
 using Zenrovio.Translation;
@@ -46,6 +48,25 @@ namespace Inspire.Setup.Translation.Tests
             UITranslator.Context = new ResourceContext("Zenrovio Korea Quavilor", "en");
             Assert.Equal("Install", UITranslator.GetString(InspireInstallerStringKeys.TaskPageNItemInstall));
             Assert.Equal("Zenrovio Korea Quavilor", UITranslator.Context.targetAudience);
+        }
+
+        [Fact]
+        public void EveryKeySetupReadsHasAShippedEnglishText()
+        {
+            // The keys Setup's views (CatString) and code (UITranslator.GetString("...")) read.
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "Zenrovio.sln"))) root = root.Parent;
+            string src = Path.Combine(root.FullName, "054_InspireSetup", "src");
+            var keys = new SortedSet<string>();
+            foreach (string file in Directory.GetFiles(src, "*.xaml", SearchOption.AllDirectories))
+                foreach (Match m in Regex.Matches(File.ReadAllText(file), @"CatString\s+(\w+)")) keys.Add(m.Groups[1].Value);
+            foreach (string file in Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories))
+                foreach (Match m in Regex.Matches(File.ReadAllText(file), @"UITranslator\.GetString\(\s*""([^""]+)""")) keys.Add(m.Groups[1].Value);
+            Assert.Contains("FinishedSuccessHeader", keys);
+            Assert.Contains("CancelPrompt", keys);
+
+            // GetString shows the key itself when no data holds it; GetObject is null then.
+            Assert.Empty(keys.Where(key => !(UITranslator.GetObject(key) is string)));
         }
 
         [Fact]
