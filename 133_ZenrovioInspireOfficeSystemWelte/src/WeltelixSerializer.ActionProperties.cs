@@ -1,5 +1,6 @@
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
+using Gaes.GaesHub.IGaesService;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix
 {
@@ -8,7 +9,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// <summary>
         /// Stores a serialized item in its action: the private data is the BinaryFormatter image of
         /// the info and compressed item bytes (what Deserialize reads back), in the format of this
-        /// serializer.
+        /// serializer, under the first data type code that SerializationWrapper reads back.
         /// </summary>
         private static void PopulateActionProperties(IActionWrapper action, OfficeSystemInfo info, BinaryData bData, OfficeSystemItem item)
         {
@@ -19,6 +20,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             }
 
             action.DataTypeFormat = WELTELIX_FORMAT;
+            action.DataTypeCode = (ActionCode)129;
         }
     }
 }

@@ -134,8 +134,13 @@ namespace Zenrovio.Inspire.Host.Common
             _title = title;
             if (_primaryDispatcher != null)
             {
-                InspireController.Instance.View.TopLevelWindow.Window.Title = title;
+                SetWindowTitle(title);
             }
+        }
+
+        private static void SetWindowTitle(string title)
+        {
+            InspireController.Instance.View.TopLevelWindow.Window.Title = title;
         }
 
         /// <summary>

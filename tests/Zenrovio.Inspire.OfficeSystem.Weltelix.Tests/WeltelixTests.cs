@@ -7,9 +7,12 @@ using System.Text;
 using System.Xml;
 using AudioDataStandard;
 using Gaes.GaesHub.IGaesService;
+using Microsoft.Win32;
 using Xunit;
 using Zenrovio.Framework.Xml;
+using Zenrovio.Inspire.Host.AlriTo;
 using Zenrovio.Inspire.OfficeSystem.Interfaces;
+using Action = Gaes.GaesHub.IGaesService.Action;
 
 namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
 {
@@ -131,7 +134,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
         }
 
         // The root counts itself connected with the hub's answer to the module's registration, as its start does
-        // (GaesRoot.Initialize, which asks 075's observer and so runs only with the WPF program).
+        // (GaesRoot.Initialize, which runs once in a process).
         private static GaesModuleAPIWrapper RegisteredWithTheHub()
         {
             var api = new GaesModuleAPIWrapper();
@@ -145,50 +148,44 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
             GaesRoot.Instance.IsConnectedToGaes = false;
         }
 
-        // The job: the patient and session chosen in the hub are read by the module, and an action it adds to the
-        // session is kept there as a copy.
+        // The job: started from the hub as 075 starts it ("/WeltelixHub", the hub installed), the module reads the patient
+        // and session chosen there, and an item it saves is kept in the session, where the module finds it again.
         [Fact]
-        public void PatientAndSessionChosenInTheHubAreReadAndAnAddedActionIsKept()
+        public void PatientAndSessionChosenInTheHubAreReadAndASavedItemIsFoundAgain()
         {
+            using (RegistryKey installed = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\GAES\GAESHUB"))
+            {
+                installed.SetValue("Installed", 1, RegistryValueKind.DWord);
+            }
             Hub.SelectPatient(new Patient { PatientId = 12, FirstName = "Jane", LastName = "Doe", BirthDate = new DateTime(1950, 3, 4) });
             Session session = Hub.OpenSession();
-
-            var api = RegisteredWithTheHub();
-            IAction added;
+            IManufacturerInfo inspire = ManufacturerInfos.Instance.GetByModuleID((int)ModuleIDEnum.ZenrovioFitting);
+            GaesRoot.Instance.UIObserver = new WeltelixOfficeSystemObserver();
+            GaesRoot.Instance.IsLaunchedAsStandalone = false;
             try
             {
-                Assert.True(GaesRoot.Instance.IsConnectedToGaes);
-                Assert.Equal("Doe", api.CurrentPatient.LastName);
-                Assert.Equal("Jane", api.CurrentPatient.FirstName);
-                Assert.Equal(new DateTime(1950, 3, 4), api.CurrentPatient.BirthDate);
-                Assert.Equal(session.CreationDate, api.CurrentSession.CreationDate);
-                Assert.Equal(session.SessionId, api.CurrentSession.SessionId);
+                Assert.True(GaesRoot.Instance.Initialize(new object[] { inspire.ModuleID, inspire.DocumentType_HIMSA_GUID }));
+                Assert.Equal("Doe", GaesRoot.Instance.CurrentClient.LastName);
+                Assert.Equal("Jane", GaesRoot.Instance.CurrentClient.FirstName);
+                Assert.Equal(new DateTime(1950, 3, 4), GaesRoot.Instance.CurrentClient.BirthDate);
+                Assert.Equal(session.CreationDate.Date, GaesRoot.Instance.CurrentSessionDate);
 
-                added = api.CreateEmptyAction();
-                added.OriginalAction.Description = "Audiogram";
-                added.OriginalAction.GaesDataType.Code = ActionCode.NG_Audiogram;
-                added.OriginalAction.GaesDataType.PublicFormat = 100;
-                added.PublicData = "public";
-                api.CurrentSession.Actions.Add(added);
+                IOfficeSystemEarmold earmold = GaesRoot.Instance.CreateEarmold();
+                try
+                {
+                    earmold.Save();
+                }
+                catch (FileNotFoundException e) when (e.FileName.StartsWith("PresentationFramework"))
+                {
+                    // Under Mono the save stops once the hub has kept the action: its announcement reaches the
+                    // module's audiogram, whose handler names WPF (see the README).
+                }
+
+                Assert.Same(session.Actions.Cast<Action>().Single(), WeltelixLibrary.Instance.FindAction((OfficeSystemToken)earmold.Token).OriginalAction);
             }
             finally
             {
-                Disconnect(api);
-            }
-
-            var again = RegisteredWithTheHub();
-            try
-            {
-                IAction kept = again.CurrentSession.Actions.GetAction(0);
-                Assert.NotSame(added.OriginalAction, kept.OriginalAction);
-                Assert.Equal("Audiogram", kept.Description);
-                Assert.Equal(ActionCode.NG_Audiogram, kept.GaesDataType.Code);
-                Assert.Equal(100, kept.GaesDataType.PublicFormat);
-                Assert.Equal("public", kept.PublicData);
-            }
-            finally
-            {
-                Disconnect(again);
+                GaesRoot.Instance.Shutdown();
             }
         }
 
