@@ -1,6 +1,6 @@
 // Stand-in for the ProHear.NET host program's practice database as its proxy hands it to a module, which no registry
 // serves: it answers from the user, client and session its user chose and keeps the sessions, actions and user setups
-// a module adds.
+// a module adds. Its objects stay with the host; a plug-in in another process calls them over the host's IPC channel.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +11,7 @@ namespace Zenrovio.ModuleInterfaces
     /// The host's proxy to its practice database. The host's user logs in, chooses a client and may open one of
     /// the client's sessions; a module reads these anew at each call.
     /// </summary>
-    public class OfficeSystemProxy : IOfficeSystemProxy
+    public class OfficeSystemProxy : MarshalByRefObject, IOfficeSystemProxy
     {
         private readonly Dictionary<Tuple<int, int>, byte[]> _userSetups = new Dictionary<Tuple<int, int>, byte[]>();
 
@@ -70,7 +70,7 @@ namespace Zenrovio.ModuleInterfaces
         }
     }
 
-    public class User : IUser
+    public class User : MarshalByRefObject, IUser
     {
         public User(int id, string name, string initials)
         {
@@ -90,7 +90,7 @@ namespace Zenrovio.ModuleInterfaces
     /// A client of the practice database with the client's sessions. Rolling back a transaction drops the
     /// sessions and actions added since it began.
     /// </summary>
-    public class Client : IClient
+    public class Client : MarshalByRefObject, IClient
     {
         private List<Session> _sessionsAtBegin;
         private Dictionary<Session, List<Action>> _actionsAtBegin;
@@ -148,7 +148,7 @@ namespace Zenrovio.ModuleInterfaces
     /// <summary>
     /// A client's sessions in the order they were created.
     /// </summary>
-    public class Sessions : ISessions
+    public class Sessions : MarshalByRefObject, ISessions
     {
         private int _lastSessionID;
 
@@ -194,7 +194,7 @@ namespace Zenrovio.ModuleInterfaces
         }
     }
 
-    public class Session : ISession
+    public class Session : MarshalByRefObject, ISession
     {
         public Session(int id, DateTime createDate)
         {
@@ -218,7 +218,7 @@ namespace Zenrovio.ModuleInterfaces
     /// <summary>
     /// A session's actions in the order they were created.
     /// </summary>
-    public class Actions : IActions
+    public class Actions : MarshalByRefObject, IActions
     {
         private readonly Session _session;
         private int _lastActionID;
@@ -264,7 +264,7 @@ namespace Zenrovio.ModuleInterfaces
     /// An action of a session. Its data is handed over and stored as copies, as it crosses the host's IPC
     /// channel.
     /// </summary>
-    public class Action : IAction
+    public class Action : MarshalByRefObject, IAction
     {
         private byte[] _publicData;
         private byte[] _privateData;
