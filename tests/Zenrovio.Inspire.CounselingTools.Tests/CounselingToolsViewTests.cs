@@ -9,6 +9,13 @@ namespace Zenrovio.Inspire.CounselingTools.Tests
     /// </summary>
     public class CounselingToolsViewTests
     {
+        private static readonly string[] Graph =
+        {
+            "RightAudiogramPoints", "LeftAudiogramPoints", "RightBCPoints", "LeftBCPoints", "RightAudiogramPointsNoResponse",
+            "LeftAudiogramPointsNoResponse", "RightBCPointsNoResponse", "LeftBCPointsNoResponse", "RegionAboveRightAudiogram",
+            "RegionAboveLeftAudiogram", "SpeechSpectrumPolygonPoints", "ShowRightAudiogram", "ShowLeftAudiogram"
+        };
+
         [Fact]
         public void EachViewBindsItsViewModelAndHoldsWhatTheCodeLooksUp()
         {
@@ -19,6 +26,10 @@ namespace Zenrovio.Inspire.CounselingTools.Tests
                 // the simulator's graph with its sound icons, which takes the data context of the view that holds it
                 .Pair("src/HearingLossSimulator/HLSGraph.xaml",
                     "Zenrovio.Inspire.CounselingTools.HearingLossSimulator.HearingLossSimulatorViewModel")
+                // both graphs draw the ears' audiograms, no-response points and regions and the speech spectrum
+                .Binds("src/HearingLossSimulator/HearingLossSimulatorView.xaml", Graph)
+                .Binds("src/HearingLossSimulator/HLSGraph.xaml", Graph)
+                .Binds("src/HearingLossSimulatorReport/HearingLossSimulatorReportView.xaml", Graph)
                 // the preset button's fill, which the view model takes from the dictionary by its key
                 .Lookup("src/HearingLossSimulator/Resources/Templates/ButtonResources.xaml", "hls_presetaudiogram")
                 .Problems();

@@ -106,6 +106,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
                 .Lookup("src/FittingGraphs/RealTimeElements.xaml", "visibleIfTrueConverter")
                 .Lookup("src/CustomPrintDialog/PrintView.xaml", "checkboxReportOptionTemplate", "checkboxReportOptionPlusSeparatorTemplate",
                     "comboboxReportOptionTemplate", "comboboxReportOptionPlusSeparatorTemplate")
+                // the feedback canceller's graph, and the indicators that IndicatorsView shows beside the composite one
+                .Binds("src/FittingGraphs/MaxStableGainGraph.xaml", "PeakAddedStableGain", "MaxStableGainBars", "Watermarks")
+                .Binds("src/Indicators/QuebecCROSIndicatorView.xaml", "ResetCommand", "ResetToneCommand", "ResetSpeechCommand", "InformationCommand")
+                .Binds("src/Indicators/EnablePlusVolumeIndicatorView.xaml", "ResetCommand", "ResetToneCommand", "ResetSpeechCommand")
+                .Binds("src/FittingScreenView.xaml", "ReturnToSelectProductsCommand")
                 .Problems();
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }

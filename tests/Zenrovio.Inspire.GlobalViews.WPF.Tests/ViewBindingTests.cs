@@ -54,6 +54,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Tests
                 .Pair("src/ProgrammerSelection/RemoteProgrammerLocationControl.xaml", Views + "ProgrammerSelection.RemoteProgrammerLocationViewModel")
                 // 063's CommunicationsFittingProxy.ShowLoadSettingsDialog closes its dialog from this button.
                 .Lookup("src/Toast/WPFToast.xaml", "SessionConnectButton")
+                // each channel's curve in the link-quality graph
+                .Binds("src/WirelessCommunicationDiagnostics/LQAView.xaml", "Data")
                 .Problems();
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
