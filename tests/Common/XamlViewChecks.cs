@@ -14,8 +14,8 @@ namespace Zenrovio.Tests.Common
     /// Reads a part's views as data (WPF does not run under Mono) and finds what keeps a view from working with the
     /// view model that the code pairs it with:
     /// - a {Binding} path that names no public property of the object it is evaluated on;
-    /// - a command of a paired view model, or of a type that a template of a paired view shows, that no checked view
-    ///   binds and no C# executes (or asks CanExecute of), hands to a control or passes on as an argument;
+    /// - a command of a paired view model, or of a type that a template or data context of a paired view shows, that
+    ///   no checked view binds and no C# executes (or asks CanExecute of), hands to a control or passes on as an argument;
     /// - an element that the code looks up by name or Uid and the view does not hold;
     /// - a member that the test names (.Binds) and the view does not bind;
     /// - a command bound with no CommandParameter whose execute handler unboxes its parameter or keeps it as state;
@@ -224,6 +224,10 @@ namespace Zenrovio.Tests.Common
             if (dataContext != null && IsBinding(dataContext.Value))
             {
                 data = CheckBinding(view, ParseBinding(dataContext.Value), data);
+                if (data != null)
+                {
+                    templated.Add(data);
+                }
             }
 
             foreach (XAttribute attribute in element.Attributes().Where(a => a.Name.LocalName != "DataContext"))
