@@ -15,7 +15,8 @@ namespace Zenrovio.Tests.Common
     /// view model that the code pairs it with:
     /// - a {Binding} path that names no public property of the object it is evaluated on;
     /// - a command of a paired view model, or of a type that a template or data context of a paired view shows, that
-    ///   no checked view binds and no C# executes (or asks CanExecute of), hands to a control or passes on as an argument;
+    ///   no checked view binds and no C# executes (or asks CanExecute of), hands to a control, passes on as an argument
+    ///   or keeps in a local to execute;
     /// - an element that the code looks up by name or Uid and the view does not hold;
     /// - a member that the test names (.Binds) and the view does not bind;
     /// - a command bound with no CommandParameter whose execute handler unboxes its parameter or keeps it as state;
@@ -411,7 +412,7 @@ namespace Zenrovio.Tests.Common
             Func<string, string> nameOf = key => key.Substring(key.LastIndexOf('.') + 1);
             string names = string.Join("|", unbound.Keys.Select(nameOf).Distinct().Select(Regex.Escape));
             var used = new Regex(@"\b(" + names + @")\s*\??\s*\.\s*(?:Can)?Execute\s*\(|\bCommand\s*=\s*[\w.()]*?\b(" + names + @")\b"
-                + @"|[(,]\s*(?:this\.)?(" + names + @")\s*[,)]");
+                + @"|[(,]\s*(?:this\.)?(" + names + @")\s*[,)]|\b(?:var|ICommand)\s+\w+\s*=\s*[\w.()]*?\b(" + names + @")\s*;");
             var found = new HashSet<string>();
             foreach (string folder in Directory.GetDirectories(root).Where(d => Regex.IsMatch(Path.GetFileName(d), @"^\d{3}_")))
             {
