@@ -207,11 +207,10 @@ namespace Zenrovio.Hia.Audiology.Instrument.Topaz.Adjustments
                                 // sets 202 and 203 when the locale is zh-TW.
                                 if (AudiologyTranslator.Locale() == "zh-TW") 
                                 {
-                                    ChineseTraditionalTextVoicePhraseMasterMappings.TryGetValue((int)row["VOICEPHRASEMASTER"], out phraseText);
-                                    // If the lookup fails this gives a string of just two quote
-                                    // marks, which is not empty, so the table text below is not
-                                    // used.
-                                    phraseText = @"""" + phraseText + @"""";
+                                    // If the lookup fails phraseText stays null, so the table text
+                                    // below is used.
+                                    if (ChineseTraditionalTextVoicePhraseMasterMappings.TryGetValue((int)row["VOICEPHRASEMASTER"], out phraseText))
+                                        phraseText = @"""" + phraseText + @"""";
                                 }
                             }
 
