@@ -562,7 +562,7 @@ namespace Zenrovio.Hia.Audiology
 				audiogram.Columns.Add("Value", typeof(Double));
 				audiogram.Columns.Add("AudiogramPointType", typeof(String));
 				// DeserializeData reads this property back and rejects tables whose version is
-				// below SERIALIZATION_VERSION.
+				// above SERIALIZATION_VERSION.
 				audiogram.ExtendedProperties.Add("SerializationVersion", SERIALIZATION_VERSION);
 				serializableData.Tables.Add(audiogram);
 			}
@@ -715,9 +715,9 @@ namespace Zenrovio.Hia.Audiology
 			AudiogramCurve rightBoneThresholdCurve = new AudiogramCurve();
 			AudiogramCurve rightInSituCurve = new AudiogramCurve();
 
-			// check for older versions.
+			// check for newer versions.
 			if (Convert.ToInt32(dtAudiogramData.ExtendedProperties["SerializationVersion"],
-				CultureInfo.InvariantCulture) < SERIALIZATION_VERSION)
+				CultureInfo.InvariantCulture) > SERIALIZATION_VERSION)
 				throw new AudiologyException("This session was saved using a newer version of code than what you have installed.  You must upgrade your software to load this session. " + SERIALIZATION_VERSION);
 
 			// check for required columns
