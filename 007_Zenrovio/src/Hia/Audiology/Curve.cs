@@ -108,8 +108,8 @@ namespace Zenrovio.Hia.Audiology
         }
         /// <summary>
         /// Fills a single missing point from its nearest valid neighbours. The frequency must be an
-        /// existing key or the indexer throws. If the point is the first or last key, the neighbour
-        /// lookup at end-1 or end+1 goes out of range and throws.
+        /// existing key or the indexer throws. If the point is the first or last key, the missing
+        /// side is taken from the point itself, so the fill comes from the one existing side.
         /// </summary>
         public void InterpolateAt(int frequency)
         {
@@ -117,13 +117,13 @@ namespace Zenrovio.Hia.Audiology
             if (this[frequency] == Constants.NO_DATA)
             {
                 int end = IndexOfKey(frequency);
-                int lowFreq = GetKey(end - 1);
+                int lowFreq = GetKey(Math.Max(end - 1, 0));
                 // Walks downward until a valid level is found or index 0 is reached. If nothing
                 // valid lies below, lowFreq may still hold NO_DATA, and the interpolation then
                 // falls back to the high side.
                 for (; this[lowFreq] == Constants.NO_DATA && end > 0; end--, lowFreq = GetKey(end)) ;
                 end = IndexOfKey(frequency);
-                int highFreq = GetKey(end + 1);
+                int highFreq = GetKey(Math.Min(end + 1, Count - 1));
                 for (; this[highFreq] == Constants.NO_DATA && end < Count - 1; end++, highFreq = GetKey(end)) ;
                 int outFrequency = frequency;
                 double lowFreqLevel = this[lowFreq];
