@@ -649,7 +649,7 @@ namespace Zenrovio.Hia.Audiology
                 //use AutoREM curve
                 if (outputCurveKeys == null)
                 {
-                    return filter.REUG;
+                    return filter.REUGCurveFromAutoREM;
                 }
                 return Curve.SpectralConvert(filter.REUGCurveFromAutoREM, outputCurveKeys);
             }
