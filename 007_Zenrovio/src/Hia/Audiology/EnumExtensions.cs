@@ -706,6 +706,7 @@ namespace Zenrovio.Hia.Audiology
                 case BestFitExperienceLevel.Transition:
                 case BestFitExperienceLevel.Inexperienced:
                 case BestFitExperienceLevel.Invalid:
+                case BestFitExperienceLevel.HighGain:
                     return false;
 
                 default:
