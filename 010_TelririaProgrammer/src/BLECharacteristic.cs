@@ -159,7 +159,7 @@ namespace Telriria.Programmer
             $"[Characteristic ID {ID}; " +
             "Properties: " + string.Join(", ", Properties) + "; " +
             $"Is notifying: {IsNotifying}; " +
-            $"Descriptors count: {Descriptors.Count}; " +
+            $"Descriptors count: {Descriptors?.Count ?? 0}; " +
             "Value: " + Value.ToHexString() + "]";
         internal void MergeWithCharateristic(BLECharacteristic sourceCharateristic)
         {
