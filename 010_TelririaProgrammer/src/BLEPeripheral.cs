@@ -219,7 +219,7 @@ namespace Telriria.Programmer
         /// <remarks>For the iOS platform, devices are abstracted by UUID.</remarks>
         public override string ToString() =>
             $"[Peripheral UUID: {UUID}; " +
-            $"Name: {(Name.Length > 0 ? Name : "NoName")}; " +
+            $"Name: {(!string.IsNullOrEmpty(Name) ? Name : "NoName")}; " +
             $"State: {(IsConnected ? "connected" : "not connected")}; " +
             $"Services count: {Services.Count}]";
 
