@@ -186,7 +186,9 @@ internal sealed class DiscoveredPeripheralMessage : pb::IMessage<DiscoveredPerip
       DiscoveredPeripheral.MergeFrom(other.DiscoveredPeripheral);
     }
     // Entries from other overwrite entries with the same key. Keys that exist only here are kept.
-    advertisementData_.Add(other.advertisementData_);
+    foreach (var entry in other.advertisementData_) {
+      advertisementData_[entry.Key] = entry.Value;
+    }
     // A false flag in other cannot clear a true flag here, because false is indistinguishable from
     // "not set".
     if (other.IsConnectable != false) {
