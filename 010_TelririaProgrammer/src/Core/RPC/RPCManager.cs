@@ -140,15 +140,15 @@ namespace Telriria.Programmer.Core.RPC
         {
             LogManager.InternalLogger.DebugFormat("RPCManager: CallRpcAsync calling RPC with name {0} and message valid? {1}", name, message != null);
             // The callback can complete this source on another thread before CallRpc returns, so
-            // only the callback uses TrySetResult.
+            // every completion uses TrySetResult.
             var tSource = new TaskCompletionSource<RpcResponseStatus>();
             RpcStatus result = await CallRpc(name, message, (RpcResponseStatus r) => { tSource.TrySetResult(r); }).ConfigureAwait(false);
             LogManager.InternalLogger.DebugFormat("RPCManager: CallRpcAsync RPC with name {0} result? {1}", name, result.IsOk);
             if (!result.IsOk)
             {
-                // When sending failed, no entry was kept, so the callback never runs and SetResult
-                // cannot collide with it.
-                tSource.SetResult(RpcResponseStatus.Fail(result.StatusCode));
+                // Cancellation may already have completed the source through the callback, in
+                // which case its result is kept.
+                tSource.TrySetResult(RpcResponseStatus.Fail(result.StatusCode));
             }
             return await tSource.Task.ConfigureAwait(false);
         }
@@ -172,7 +172,7 @@ namespace Telriria.Programmer.Core.RPC
                     cancellationToken.ThrowIfCancellationRequested();
                     if (!result.IsOk)
                     {
-                        tcs.SetResult(RpcResponseStatus.Fail(result.StatusCode));
+                        tcs.TrySetResult(RpcResponseStatus.Fail(result.StatusCode));
                     }
                     cancellationToken.ThrowIfCancellationRequested();
                     await tcs.Task.ConfigureAwait(false);
