@@ -438,6 +438,7 @@ namespace Telriria.Programmer.Core.Signaling
 
 
                     await client.EmitAsync("otohubrtcCmd", ct.Token, outcome, messageToSend).ConfigureAwait(false);
+                    await Task.WhenAny(tcs.Task).ConfigureAwait(false);
                 }
                 catch (Exception ex)
                 {
@@ -486,6 +487,7 @@ namespace Telriria.Programmer.Core.Signaling
                         tcs.SetResult(false);
                     }
                 }, messageToSend).ConfigureAwait(false);
+                await Task.WhenAny(tcs.Task).ConfigureAwait(false);
             }
             catch (Exception ex)
             {
@@ -538,6 +540,7 @@ namespace Telriria.Programmer.Core.Signaling
                 };
 
                 using var ct = new CancellationTokenSource(Constants.SocketMaximumEmitDuration);
+                ct.Token.Register(() => tcs.TrySetResult(false));
                 // Wait for ack
                 await client.EmitAsync("otohubrtcMsg", ct.Token, (response) =>
                 {
@@ -545,18 +548,19 @@ namespace Telriria.Programmer.Core.Signaling
                     {
                         // Ack doesn't contain data
                         LogManager.InternalLogger.Debug("Message correctly sent to remote peer.");
-                        tcs.SetResult(true);
+                        tcs.TrySetResult(true);
                     }
                     catch (Exception e)
                     {
                         LogManager.InternalLogger.Error("Exception sending custom message: ", e);
-                        tcs.SetResult(false);
+                        tcs.TrySetResult(false);
                     }
                 }, messageToSend).ConfigureAwait(false);
+                await tcs.Task.ConfigureAwait(false);
             }
             catch (Exception ex)
             {
-                tcs.SetResult(false);
+                tcs.TrySetResult(false);
                 LogManager.InternalLogger.Error("Unexpected exception while sending generic message: ", ex);
             }
 
