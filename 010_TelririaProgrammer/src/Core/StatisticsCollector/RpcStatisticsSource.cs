@@ -84,7 +84,7 @@ namespace Telriria.Programmer.Core.StatisticsCollector
         {
             try
             {
-                SentRPCStatistics.Add(request.Id, new RpcStatistic {
+                lock (SentRPCStatistics) SentRPCStatistics.Add(request.Id, new RpcStatistic {
                     Name = request.Name,
                     RequestBytes = dataLen,
                     RequestSentTimestamp = request.Created.ToDateTime()
@@ -130,7 +130,7 @@ namespace Telriria.Programmer.Core.StatisticsCollector
         {
             try
             {
-                ReceivedRPCStatistics.Add(request.Id, new RpcStatistic
+                lock (ReceivedRPCStatistics) ReceivedRPCStatistics.Add(request.Id, new RpcStatistic
                 {
                     Name = request.Name,
                     RequestBytes = dataLen,
