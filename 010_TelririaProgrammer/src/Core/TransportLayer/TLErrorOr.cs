@@ -20,9 +20,9 @@ namespace Telriria.Programmer.Core.TransportLayer
 		}
 
 		/// <summary>
-		/// Returns true when an error is present, the opposite of what the name suggests.
+		/// Returns true when no error is present.
 		/// </summary>
-		public bool Ok() { return _error != null; }
+		public bool Ok() { return _error == null; }
 		public TransportLayerError Error() { return _error.Value; }
 		/// <summary>
 		/// Yields default(T) when constructed with an error.
