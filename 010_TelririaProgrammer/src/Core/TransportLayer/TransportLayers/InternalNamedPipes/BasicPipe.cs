@@ -165,6 +165,7 @@ namespace Telriria.Programmer.Core.TransportLayer.TransportLayers.InternalNamedP
             catch (Exception e)
             {
                 LogManager.InternalLogger.Error(e);
+                if (IsStopping) return;
                 throw;
             }
 
