@@ -15,6 +15,8 @@ namespace Telriria.Programmer.Core.TransportLayer.TransportLayers.InternalNamedP
 
         public ServerPipe(string pipeName)
         {
+            PipeName = pipeName;
+
             // MaxAllowedServerInstances lets further ServerPipe objects share the same pipe name,
             // each serving one client.
             NamedServerPipe = new NamedPipeServerStream(
