@@ -730,8 +730,16 @@ namespace Telriria.Programmer.Core.TransportLayer.TransportLayers
 
 			LogManager.InternalLogger.Debug("WTL: Closing Programmer Core's Peer Connection.");
 			// Wait the shutdown within a thread to prevent lock-ups
+			var core = ProgrammerCore;
 			new Thread(() => {
-				ProgrammerCore.Shutdown();
+				try
+				{
+					core.Shutdown();
+				}
+				catch (Exception ex)
+				{
+					LogManager.InternalLogger.Error("WTL: Exception while shutting down Programmer Core's Peer Connection.", ex);
+				}
 			}).Start();
 			LogManager.InternalLogger.Debug("WTL: Programmer Core's PC correctly closed.");
 		}
