@@ -10,9 +10,9 @@ namespace Telriria.Programmer.Core.WebRTC
     {
         private List<IceServer> IceServers { get; set; }
 		/// <summary>
-		/// True when IceServers is null, because null != 0.
+		/// False when IceServers is null.
 		/// </summary>
-		internal bool HasReceivedICEServers() => IceServers?.Count != 0;
+		internal bool HasReceivedICEServers() => (IceServers?.Count ?? 0) != 0;
 
 		public void AddICEServers(List<IceServer> servers) {
 
