@@ -724,11 +724,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             {
                 if (Handle != null)
                 {
-                    if (m_ProgrammerHandle is NoahLinkProgrammerHandle)
+                    if (m_ProgrammerHandle is NoahLinkProgrammerHandle && m_rightNLchannel != null)
                     {
                         // The kernel version is read from the right controller. While the
-                        // programmer is closed this field is null and the resulting
-                        // NullReferenceException is not caught.
+                        // programmer is closed this field is null and an empty string is
+                        // returned.
                         m_Firmware = m_rightNLchannel.KernelVersion;
                     }
                 }
