@@ -46,15 +46,22 @@ public static class AsyncHelper
         // A nested frame keeps pumping dispatcher messages until Continue is cleared, so the UI
         // stays responsive while the caller waits.
         DispatcherFrame frame = new DispatcherFrame();
-        Task.Run(
+        Task task = Task.Run(
             async () =>
             {
                 // ConfigureAwait(false) keeps the continuation off the dispatcher, which is busy
                 // running the nested frame.
-                await func.Invoke().ConfigureAwait(false);
-                frame.Continue = false;
+                try
+                {
+                    await func.Invoke().ConfigureAwait(false);
+                }
+                finally
+                {
+                    frame.Continue = false;
+                }
             });
-        // Returns only after Continue is set false; if func throws, that line is never reached.
+        // Returns only after Continue is set false; any exception from func is then rethrown here.
         Dispatcher.PushFrame(frame);
+        task.GetAwaiter().GetResult();
     }
 }
