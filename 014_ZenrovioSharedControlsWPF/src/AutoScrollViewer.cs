@@ -394,13 +394,13 @@ public class AutoScrollViewer : ScrollViewer
                 ? double.PositiveInfinity
                 : ActualWidth < EffectiveMinContentWidth
                     ? content.MinWidth
-                    : ActualWidth - conHorzMargins;
+                    : Math.Max(0, ActualWidth - conHorzMargins);
             content.MinHeight = Math.Max(0, EffectiveMinContentHeight - conVertMargins);
             content.MaxHeight = IsVerticalScrollingAllowed
                 ? double.PositiveInfinity
                 : ActualHeight < EffectiveMinContentHeight
                     ? content.MinHeight
-                    : ActualHeight - conVertMargins;
+                    : Math.Max(0, ActualHeight - conVertMargins);
         }
 
         SizeChanged += AutoScrollViewer_SizeChanged;
