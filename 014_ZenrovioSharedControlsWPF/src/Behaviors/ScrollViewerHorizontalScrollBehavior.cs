@@ -22,6 +22,27 @@ namespace Zenrovio.Shared.Controls.WPF.Behaviors
         public static bool GetIsEnabled(DependencyObject obj) => (bool)obj.GetValue(IsEnabledProperty);
         public static void SetIsEnabled(DependencyObject obj, bool value) => obj.SetValue(IsEnabledProperty, value);
 
+        private static readonly DependencyProperty HookProperty =
+            DependencyProperty.RegisterAttached(
+                "Hook",
+                typeof(Tuple<HwndSource, HwndSourceHook>),
+                typeof(ScrollViewerHorizontalScrollBehavior),
+                new PropertyMetadata(null));
+
+        private static void RemoveHook(ScrollViewer scrollViewer)
+        {
+            if (scrollViewer.GetValue(HookProperty) is Tuple<HwndSource, HwndSourceHook> hook)
+            {
+                hook.Item1.RemoveHook(hook.Item2);
+                scrollViewer.ClearValue(HookProperty);
+            }
+        }
+
+        private static void ScrollViewer_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (sender is ScrollViewer scrollViewer) RemoveHook(scrollViewer);
+        }
+
         private static void OnIsEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is not ScrollViewer scrollViewer) return;
@@ -29,12 +50,15 @@ namespace Zenrovio.Shared.Controls.WPF.Behaviors
             if ((bool)e.NewValue)
             {
                 scrollViewer.Loaded += ScrollViewer_Loaded;
+                scrollViewer.Unloaded += ScrollViewer_Unloaded;
                 scrollViewer.PreviewMouseWheel += ScrollViewer_PreviewMouseWheel;
             }
             else
             {
                 scrollViewer.Loaded -= ScrollViewer_Loaded;
+                scrollViewer.Unloaded -= ScrollViewer_Unloaded;
                 scrollViewer.PreviewMouseWheel -= ScrollViewer_PreviewMouseWheel;
+                RemoveHook(scrollViewer);
             }
         }
 
@@ -45,8 +69,9 @@ namespace Zenrovio.Shared.Controls.WPF.Behaviors
             // Use HwndSource to process the raw WM_MOUSEHWHEEL message (if supported)
             var source = (HwndSource)PresentationSource.FromVisual(scrollViewer);
             // The hook sees messages for the whole window, so the mouse-over check picks the
-            // ScrollViewer under the cursor. A hook is added on every Loaded and never removed.
-            source?.AddHook(new HwndSourceHook((IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled) =>
+            // ScrollViewer under the cursor. The hook is added on Loaded and removed on Unloaded or when disabled.
+            RemoveHook(scrollViewer);
+            HwndSourceHook hook = new HwndSourceHook((IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled) =>
             {
                 const int WM_MOUSEHWHEEL = 0x20E; // Horizontal scroll message (TabletPC/TouchPad)
 
@@ -76,7 +101,10 @@ namespace Zenrovio.Shared.Controls.WPF.Behaviors
 
                 // Returning zero with handled set marks the message as consumed.
                 return IntPtr.Zero;
-            }));
+            });
+            if (source == null) return;
+            source.AddHook(hook);
+            scrollViewer.SetValue(HookProperty, Tuple.Create(source, hook));
         }
 
         private static void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
