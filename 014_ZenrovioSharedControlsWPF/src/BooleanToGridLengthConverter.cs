@@ -29,12 +29,12 @@ namespace Zenrovio.Shared.Controls.WPF
             bool booleanValue = false;
             if (value is bool)
                 booleanValue = (bool)value;
-            else if (value is bool?)
+            else if (value == null || value is bool?)
             {
                 bool? nullableBoolValue = (bool?)value;
 
-                // Only a boxed null reaches this branch, but null fails the "is bool?" test. In
-                // practice a null input gives OnFalse, not OnNull.
+                // A bound null nullable boolean reaches the converter as a plain null and gives
+                // OnNull.
                 if (!nullableBoolValue.HasValue)
                     return OnNull;
 
@@ -69,12 +69,12 @@ namespace Zenrovio.Shared.Controls.WPF
                     else
                         finalValue |= (bool)val;
                 }
-                else if (val is bool?)
+                else if (val == null || val is bool?)
                 {
                     bool? nullValue = (bool?)val;
-                    // A boxed null never matches "is bool?", so nulls and other types are all
-                    // skipped without counting. count therefore stays 0, and only an empty array
-                    // returns OnNull.
+                    // Nulls are counted as "don't care", while other types are skipped without
+                    // counting. count equals the array length only when every value is null (or
+                    // the array is empty), and then OnNull is returned.
                     if (!nullValue.HasValue)
                     {
                         count++;
