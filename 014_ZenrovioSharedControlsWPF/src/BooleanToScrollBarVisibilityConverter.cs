@@ -28,7 +28,7 @@ namespace Zenrovio.Shared.Controls.WPF
             {
                 result = (bool)value;
             }
-            else if (value is bool?)
+            else if (value == null || value is bool?)
             {
                 var tmp = (bool?)value;
 
@@ -73,7 +73,7 @@ namespace Zenrovio.Shared.Controls.WPF
                         returnValue |= (bool)value;
                     }
                 }
-                else if (value is bool?)
+                else if (value == null || value is bool?)
                 {
                     var tmp = (bool?)value;
 
