@@ -28,7 +28,7 @@ namespace Zenrovio.Shared.Controls.WPF
             {
                 result = (bool)value;
             }
-            else if (value is bool?)
+            else if (value == null || value is bool?)
             {
                 var tmp = (bool?)value;
 
@@ -72,7 +72,7 @@ namespace Zenrovio.Shared.Controls.WPF
                         returnValue |= (bool)value;
                     }
                 }
-                else if (value is bool?)
+                else if (value == null || value is bool?)
                 {
                     var tmp = (bool?)value;
 
