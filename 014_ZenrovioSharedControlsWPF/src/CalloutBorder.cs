@@ -411,9 +411,9 @@ namespace Zenrovio.Shared.Controls.WPF
 
             public void ResizeTotalRect(ref Rect totalRect, Size calloutSizeWithBorder)
             {
-                // The right side is left unclamped, unlike the left side, so a rect narrower than
-                // the pointer gets a negative width.
-                totalRect.Width -= calloutSizeWithBorder.Width;
+                // Clamped at zero, like the left side, so a rect narrower than the pointer does
+                // not get a negative width.
+                totalRect.Width = Math.Max(0.0, totalRect.Width - calloutSizeWithBorder.Width);
             }
 
             public void GenerateCalloutGeometry(StreamGeometryContext ctx, Rect totalRect,
@@ -427,11 +427,11 @@ namespace Zenrovio.Shared.Controls.WPF
                 Point calloutVertexTip = new Point(totalRect.Right + calloutSize.Width, baseOffset + calloutSize.Height * 0.5);
                 Point calloutVertexBase2 = new Point(totalRect.Right, baseOffset + calloutSize.Height);
 
-                // These vertices run bottom to top because the right edge is traced downward in
+                // These vertices run top to bottom because the right edge is traced downward in
                 // the clockwise outline.
-                ctx.LineTo(calloutVertexBase2, true /* is stroked */, false /* is smooth join */);
-                ctx.LineTo(calloutVertexTip, true /* is stroked */, false /* is smooth join */);
                 ctx.LineTo(calloutVertexBase, true /* is stroked */, false /* is smooth join */);
+                ctx.LineTo(calloutVertexTip, true /* is stroked */, false /* is smooth join */);
+                ctx.LineTo(calloutVertexBase2, true /* is stroked */, false /* is smooth join */);
 
             }
         }
@@ -499,9 +499,9 @@ namespace Zenrovio.Shared.Controls.WPF
             public void ResizeTotalRect(ref Rect totalRect, Size calloutSizeWithBorder)
             {
                 totalRect.Y += calloutSizeWithBorder.Height;
-                // The top side is left unclamped, so a border shorter than the pointer gets a
-                // negative height.
-                totalRect.Height -= calloutSizeWithBorder.Height;
+                // Clamped at zero so a border shorter than the pointer does not get a negative
+                // height.
+                totalRect.Height = Math.Max(0.0, totalRect.Height - calloutSizeWithBorder.Height);
             }
 
             public void GenerateCalloutGeometry(StreamGeometryContext ctx, Rect totalRect,
@@ -542,7 +542,7 @@ namespace Zenrovio.Shared.Controls.WPF
 
             public void ResizeTotalRect(ref Rect totalRect, Size calloutSizeWithBorder)
             {
-                totalRect.Height -= calloutSizeWithBorder.Height;
+                totalRect.Height = Math.Max(0.0, totalRect.Height - calloutSizeWithBorder.Height);
             }
 
             public void GenerateCalloutGeometry(StreamGeometryContext ctx, Rect totalRect,
@@ -557,9 +557,9 @@ namespace Zenrovio.Shared.Controls.WPF
                 Point calloutVertexTip = new Point(baseOffset + calloutSize.Width * 0.5, totalRect.Bottom + calloutSize.Height);
                 Point calloutVertexBase2 = new Point(baseOffset + calloutSize.Width, totalRect.Bottom);
 
-                ctx.LineTo(calloutVertexBase, true /* is stroked */, false /* is smooth join */);
-                ctx.LineTo(calloutVertexTip, true /* is stroked */, false /* is smooth join */);
                 ctx.LineTo(calloutVertexBase2, true /* is stroked */, false /* is smooth join */);
+                ctx.LineTo(calloutVertexTip, true /* is stroked */, false /* is smooth join */);
+                ctx.LineTo(calloutVertexBase, true /* is stroked */, false /* is smooth join */);
             }
         }
 
