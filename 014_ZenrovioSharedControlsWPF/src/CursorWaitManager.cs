@@ -15,6 +15,8 @@ namespace Zenrovio.Shared.Controls.WPF
         #region Static Members
         //Keep track of what elements should have the waitcursor changes
         private static List<FrameworkElement> _managedElements = new List<FrameworkElement>();
+        //Class handlers run before instance handlers, so the wait cursor shows before the app's click work
+        private static bool _clickClassHandlerRegistered;
 
 
         /// <summary>
@@ -204,7 +206,11 @@ namespace Zenrovio.Shared.Controls.WPF
             // Any name other than these four, including the empty default, attaches nothing.
             if (element is Button && eventName == "OnClick")
             {
-                ((Button)element).Click += CursorWaitManager_Click;
+                if (!_clickClassHandlerRegistered)
+                {
+                    _clickClassHandlerRegistered = true;
+                    EventManager.RegisterClassHandler(typeof(Button), Button.ClickEvent, new RoutedEventHandler(CursorWaitManager_Click));
+                }
             }
             else if (eventName == "MouseUp")
             {
@@ -232,7 +238,11 @@ namespace Zenrovio.Shared.Controls.WPF
 
         private static void CursorWaitManager_Click(object sender, RoutedEventArgs e)
         {
-            HandleMouseEvent(sender);
+            FrameworkElement element = sender as FrameworkElement;
+            if (element != null && _managedElements.Contains(element) && GetChangeCursorOnEventName(element) == "OnClick")
+            {
+                HandleMouseEvent(sender);
+            }
         }
         private static void element_MouseUp(object sender, MouseButtonEventArgs e)
         {
