@@ -319,9 +319,9 @@ namespace Zenrovio.Shared.Controls.WPF
             // edge.
             Rect rect = DeflateRect(new Rect(finalSize),
                                     new Thickness(UniformBorderThickness.Top / 2));
-            // The child area is inset by the full thickness again from the half-inset path
-            // rectangle, so the child sits one and a half thicknesses in, before padding.
-            Rect rectangleWithPadding = DeflateRect(rect, UniformBorderThickness);
+            // The child area is inset by the full thickness from the outer bounds, so the child
+            // sits one thickness in, before padding, matching what measure reserved.
+            Rect rectangleWithPadding = DeflateRect(new Rect(finalSize), UniformBorderThickness);
 
             UIElement childUI = Child;
             if (childUI != null)
