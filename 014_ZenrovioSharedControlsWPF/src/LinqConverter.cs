@@ -127,6 +127,15 @@ namespace Zenrovio.Shared.Controls.WPF
         {
             var valuesType = originalValue.GetType();
 
+            // An array is rebuilt as an array of the same element type.
+            if (valuesType.IsArray)
+            {
+                var items = targetValues.ToArray();
+                var array = Array.CreateInstance(valuesType.GetElementType(), items.Length);
+                Array.Copy(items, array, items.Length);
+                return array;
+            }
+
             // A non-generic subclass of a generic list uses its generic base, only one level up.
             // Anything deeper gives UnsetValue.
             if (!valuesType.IsGenericType)
@@ -143,11 +152,19 @@ namespace Zenrovio.Shared.Controls.WPF
 
             var typeArgs = valuesType.GetGenericArguments();
 
-            // Needs a generic type with a parameterless constructor that implements IList.
+            // Needs a generic type with a parameterless constructor that implements IList;
+            // anything else gives UnsetValue.
             // Example: List<Foo> becomes a new List<Foo> holding the filtered items.
+            var listType = valuesType.GetGenericTypeDefinition().MakeGenericType(typeArgs);
+            if (!typeof(System.Collections.IList).IsAssignableFrom(listType) ||
+                listType.IsAbstract ||
+                listType.GetConstructor(Type.EmptyTypes) == null)
+            {
+                return DependencyProperty.UnsetValue;
+            }
+
             System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(
-                valuesType.GetGenericTypeDefinition().
-                    MakeGenericType(typeArgs));
+                listType);
 
             foreach (var t in targetValues)
                 list.Add(t);
