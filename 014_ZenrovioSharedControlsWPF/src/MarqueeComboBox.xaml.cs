@@ -47,7 +47,7 @@ namespace Zenrovio.Shared.Controls.WPF
                 }
                 // DisplayMemberPath is read as a single property name by reflection, not as a
                 // binding path, so "A.B" yields null; a non-string property throws on the cast.
-                return (string)SelectedValue?.GetType()?.GetProperty(DisplayMemberPath)?.GetValue(SelectedValue, null);
+                return (string)SelectedItem?.GetType()?.GetProperty(DisplayMemberPath)?.GetValue(SelectedItem, null);
             }
         }
 
