@@ -69,16 +69,16 @@ namespace Zenrovio.Shared.Controls.WPF
             bool val = (bool)value;
 
             // Only the unambiguous cases can be reversed. AND being true means all inputs were
-            // true, and OR being false means all were false.
+            // true after inversion, and OR being false means all were false after inversion.
             if (val && this.Operation == Operations.AND)
             {
-                // The inversion mask is not applied here, so inverted inputs get the raw value
+                // The inversion mask is applied here, so inverted inputs get the negated value
                 // back.
-                return targetTypes.Select(t => (object)true).ToArray();
+                return targetTypes.Select((t, i) => (object)((this.InvertParameters & (uint)Math.Pow(2, i)) == 0)).ToArray();
             }
             if (!val && this.Operation == Operations.OR)
             {
-                return targetTypes.Select(t => (object)false).ToArray();
+                return targetTypes.Select((t, i) => (object)((this.InvertParameters & (uint)Math.Pow(2, i)) != 0)).ToArray();
             }
             // Other outcomes could come from many input sets, so they throw.
             throw new System.InvalidOperationException("MultiBoolToBoolConverter cannot convert back this scenario");
