@@ -38,6 +38,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             }
             else
             {
+                ParameterType = ParameterType.GlobalHIAParameter;
                 ParamIdentifier = ParamIdentifier.GlobalDynamicDirectionalityEnabled;
                 m_ToolTipTextBase = AudiologyTranslator.GetString(AudiologyStringKeys.GlobalDynamicDirectionalityEnabledToolTip);
             }
