@@ -83,30 +83,27 @@ namespace BLEInterfaces
             return bleTransceiverFactories;
         }
         /// <summary>
-        /// This shares the cache with AvailableFactories. Whichever method runs first decides what
-        /// the other one returns.
+        /// This scans the assemblies on each call and neither reads nor fills the cache used by
+        /// AvailableFactories.
         /// </summary>
         public BLETransceiverFactory CreateFactory(string prefix)
         {
-            if (bleTransceiverFactories == null)
+            var matchingFactories = new List<BLETransceiverFactory>();
+
+            foreach (var f in this.bleTransceiverAssemblies)
             {
-                bleTransceiverFactories = new List<BLETransceiverFactory>();
+                var types = f.GetTypes();
 
-                foreach (var f in this.bleTransceiverAssemblies)
-                {
-                    var types = f.GetTypes();
+                matchingFactories.AddRange(from t in types where t.IsSubclassOf(typeof(BLETransceiverFactory)) && t.Name == prefix + "BLETransceiverFactory" select Activator.CreateInstance(t) as BLETransceiverFactory);
 
-                    bleTransceiverFactories.AddRange(from t in types where t.IsSubclassOf(typeof(BLETransceiverFactory)) && t.Name == prefix + "BLETransceiverFactory" select Activator.CreateInstance(t) as BLETransceiverFactory);
-
-                    // The scan stops at the first assembly that holds a matching factory.
-                    if (bleTransceiverFactories.Count > 0)
-                        break;
-                }
+                // The scan stops at the first assembly that holds a matching factory.
+                if (matchingFactories.Count > 0)
+                    break;
             }
 
             // If nothing matched, the list is empty and indexing it throws
             // ArgumentOutOfRangeException.
-            return bleTransceiverFactories[0];
+            return matchingFactories[0];
         }
     }
 }
