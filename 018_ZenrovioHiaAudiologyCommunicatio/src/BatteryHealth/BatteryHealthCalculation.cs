@@ -334,7 +334,7 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
                 temp[i] = log[logBase + i];
             }
         }
-        else if (n != 0)
+        else
         {
             //else, log is partially filled so rotate the array so there are no more zeros
             j = 0;
