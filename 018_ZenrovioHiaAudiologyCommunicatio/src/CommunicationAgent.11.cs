@@ -64,7 +64,12 @@ namespace Zenrovio.Hia.Audiology.Communications
                 }
 
                 // The download runs for every instrument, whether or not voice state was captured.
-                programmingService.DownloadSpeechIndicators( Side, instrumentHandle, instrument2, _VoiceSetID, false );
+                try
+                {
+                    programmingService.DownloadSpeechIndicators( Side, instrumentHandle, instrument2, _VoiceSetID, false );
+                }
+                finally
+                {
 
                 // The same two conditions as before the download, so a restore only happens when a
                 // state was actually cleared.
@@ -88,6 +93,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                     // Writes the restored values to both volatile and non-volatile memory so the
                     // aid keeps them after power cycling.
                     programmingService.WriteTransaction( instrumentHandle, pendingValuesTransaction );
+                }
                 }
             }
 
