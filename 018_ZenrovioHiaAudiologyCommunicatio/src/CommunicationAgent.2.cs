@@ -691,9 +691,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             TestPreconditions();
 
-            // This reuses the aid-levels callback, which casts to TaskGetWirelessAidLevels. For
-            // this task type the cast yields null and the callback throws ArgumentException.
-            Task task = new TaskGetHearingAidResponseWaitTime(GetWirelessAidLevelsAsyncCallback, null, this);
+            // The internal callback logs task faults, so a failure is recorded even if the caller
+            // never calls End.
+            Task task = new TaskGetHearingAidResponseWaitTime(GetHearingAidResponseWaitTimeAsyncCallback, null, this);
             TaskExecutive.Instance.AddTask(task);
 
             return task;
@@ -733,6 +733,22 @@ namespace Zenrovio.Hia.Audiology.Communications
             }
 
             return task.GetHearingAidResponseWaitTime();
+        }
+
+        ///<summary>Report the exception in GetHearingAidResponseWaitTime async callback</summary>
+        ///<param name="iar">Async Result Interface</param>
+        private void GetHearingAidResponseWaitTimeAsyncCallback(IAsyncResult iar)
+        {
+            TaskGetHearingAidResponseWaitTime task = iar as TaskGetHearingAidResponseWaitTime;
+            if (task == null)
+            {
+                throw new ArgumentException("Invalid IAsyncResult argument for GetHearingAidResponseWaitTimeAsyncCallback");
+            }
+
+            if (task.Exception != null)
+            {
+                LogErrorEntry("GetHearingAidResponseWaitTimeAsyncCallback Error", task.Exception);
+            }
         }
 
         /// <summary>Get Hearing Aid Response Wait Time</summary>
