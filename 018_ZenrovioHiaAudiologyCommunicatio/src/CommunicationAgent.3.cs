@@ -775,7 +775,14 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             TestPreconditions();
             task.PreProcessOnMainThread();
-            TaskExecutive.Instance.AddTask(task);
+            if (IsMultiThreaded)
+            {
+                TaskExecutive.Instance.AddTask(task);
+            }
+            else
+            {
+                task.Execute();
+            }
             return task;
         }
 
