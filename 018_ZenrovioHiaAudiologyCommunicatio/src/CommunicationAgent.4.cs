@@ -529,6 +529,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             // Identity and instrument are stored before the checks, so a failed attach still
             // leaves them assigned to the side.
+            IAudiologyIdentityMda wireIdentity = this._instruments[side].AudiologyIdentity;
             this._instruments[side].AudiologyIdentity = instrument.IdentityMDA;
             this._instruments[side].AudiologyInstrument = instrument;
 
@@ -542,7 +543,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
             // Compares the supplied model against the handle and identity of the instrument
             // actually on the wire.
-            bool retVal = this.IsInstrumentCompatible(side, instrument, this._instruments[side].HiaAudiologyInstrumentHandle, this._instruments[side].AudiologyIdentity);
+            bool retVal = this.IsInstrumentCompatible(side, instrument, this._instruments[side].HiaAudiologyInstrumentHandle, wireIdentity ?? this._instruments[side].AudiologyIdentity);
             
             if (retVal == false)
             {
