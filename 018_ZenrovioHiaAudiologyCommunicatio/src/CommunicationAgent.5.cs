@@ -282,7 +282,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             TestPreconditions();
 
-            TaskConfigureFBCInitialization task = result as TaskConfigureFBCInitialization;
+            TaskSetCalFBCFilterDelay task = result as TaskSetCalFBCFilterDelay;
 
             if (task == null)
             {
