@@ -51,12 +51,12 @@ namespace Zenrovio.Hia.Audiology.Communications
                     left = _commAgent._instruments[Side.Left];
                 }
 
-                PostProcessOnMainThread(left, right);
+                PostProcessOnMainThread(right, left);
             }
 
             /// <summary>
-            /// The parameter order here is right, then left, but the public overload passes left
-            /// first. An override therefore receives the left instrument as rightInstrument.
+            /// The parameter order here is right, then left, and the public overload passes them
+            /// in that order.
             /// </summary>
             internal virtual void PostProcessOnMainThread(Instrument rightInstrument, Instrument leftInstrument) { }
 
