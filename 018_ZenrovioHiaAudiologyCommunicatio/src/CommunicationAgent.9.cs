@@ -153,18 +153,24 @@ namespace Zenrovio.Hia.Audiology.Communications
                         // audiology instrument.
                         if (oppositeInstrument != null)
                             original.ExternalServices.RegisterService<IOtherInstrumentProvider>(otherInstrument);
-                        // The static flag is saved and restored around the build, but there is no
-                        // finally block, so an exception in CreateInstrumentFromRead leaves it set
-                        // to true for later builds.
+                        // The static flag is saved and restored around the build in a finally
+                        // block, so it is restored even when CreateInstrumentFromRead throws.
                         bool holdFitInsteadOfSwapFit = HIAInstrumentBuilder.SkipLoadingCreationParametersDuringInstrumentCreation;
                         HIAInstrumentBuilder.SkipLoadingCreationParametersDuringInstrumentCreation = true;
                         // The destination is built from the post-upgrade config while reading from
                         // the current instrument, so it takes the new tier's definition.
-                        IAudiologyInstrument destination =
-                            AudiologyInstrumentBuilder.CreateInstrumentFromRead(_postFirmwareUpgradeAidInfo.AudiologyInstrument.Definition.AudiologyInstrumentConfig,
-                                (EngineeringInstrument)(HIAInstrument)audiologyInstrument,
-                                true);
-                        HIAInstrumentBuilder.SkipLoadingCreationParametersDuringInstrumentCreation = holdFitInsteadOfSwapFit;
+                        IAudiologyInstrument destination;
+                        try
+                        {
+                            destination =
+                                AudiologyInstrumentBuilder.CreateInstrumentFromRead(_postFirmwareUpgradeAidInfo.AudiologyInstrument.Definition.AudiologyInstrumentConfig,
+                                    (EngineeringInstrument)(HIAInstrument)audiologyInstrument,
+                                    true);
+                        }
+                        finally
+                        {
+                            HIAInstrumentBuilder.SkipLoadingCreationParametersDuringInstrumentCreation = holdFitInsteadOfSwapFit;
+                        }
 
 
                         // Need to fix memory environment variable..
