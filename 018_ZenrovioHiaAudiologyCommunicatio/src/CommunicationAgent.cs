@@ -798,6 +798,7 @@ namespace Zenrovio.Hia.Audiology.Communications
             // then finds _isDisposed true and skips its own DisposeImpl(false), which would
             // otherwise close the service that is being handed back.
             var programmingService = DisposeImpl(true);
+            this._isDisposed = true;
             Dispose();
 
             return programmingService;
