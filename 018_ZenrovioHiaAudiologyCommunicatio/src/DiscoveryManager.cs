@@ -166,10 +166,9 @@ namespace Zenrovio.Hia.Audiology.Communications
                 LogDebugEntry(string.Format(CultureInfo.InvariantCulture, "DiscoveryMode set to {0}", value.ToString()));
                 // The callback is bound to the state current now; if the state changes before the
                 // agent answers, the old state handles the reply.
-                CommunicationAgent.BeginSetWirelessDiscoveryMode(((DiscoveryState)State).SetWirelessDiscoveryModeCallback, null, value);
-                // The field is set after the begin call, but the callback reads this property; so
-                // the field must be set before the agent answers.
+                // The field is set before the begin call, because the callback reads this property.
                 _discoveryMode = value;
+                CommunicationAgent.BeginSetWirelessDiscoveryMode(((DiscoveryState)State).SetWirelessDiscoveryModeCallback, null, value);
             }
         }
 
@@ -185,8 +184,8 @@ namespace Zenrovio.Hia.Audiology.Communications
             set
             {
                 LogDebugEntry(string.Format(CultureInfo.InvariantCulture, "EnableDiscoveryAgeOut set to {0}", value.ToString()));
-                CommunicationAgent.BeginEnableDiscoveryAgeOut(((DiscoveryState)State).EnableDiscoveryAgeOutCallback, null, false, value);
                 _enableAgeOut = value;
+                CommunicationAgent.BeginEnableDiscoveryAgeOut(((DiscoveryState)State).EnableDiscoveryAgeOutCallback, null, false, value);
             }
         } bool _enableAgeOut = true;
 
@@ -440,9 +439,9 @@ namespace Zenrovio.Hia.Audiology.Communications
             LogDebugEntry("Entering DiscoveryManager.HandleWirelessAidsDiscoveredStatusChanged().");
             try
             {
-                // This locks the instance, not _stateLock, so it does not block against
-                // ChangeState or the public methods.
-                lock (this)
+                // This takes _stateLock, so the state cannot change between the running check
+                // and the dispatch.
+                lock (_stateLock)
                 {
                     // A fresh list, so removing nulls never changes the agent's array.
                     List<WirelessAidDiscoveryInfo> nodesToReport = new List<WirelessAidDiscoveryInfo>(e.Nodes);
@@ -452,7 +451,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 
                     // Results that come while nothing is running are dropped without notice, so
                     // the idle and startup handlers that throw are not reached from here.
-                    if (State.IsRunning)
+                    if (State != null && State.IsRunning)
                     {
                         (State as DiscoveryState).HandleWirelessAidsDiscoveredStatusChanged(sender, filteredArgs);
 
@@ -486,6 +485,11 @@ namespace Zenrovio.Hia.Audiology.Communications
         internal abstract class DiscoveryState : IDiscoveryState
         {
             bool _isRunning;
+
+            /// <summary>
+            /// The agent held when the state was made, so pending callbacks can still end their calls.
+            /// </summary>
+            protected readonly CommunicationAgent _communicationAgent;
 
             static readonly log4net.ILog m_log =
                 log4net.LogManager.GetLogger(typeof(DiscoveryState));
@@ -561,6 +565,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 }
 
                 DiscoveryManager = discoveryManager;
+                _communicationAgent = discoveryManager.CommunicationAgent;
                 
                 IsRunning = false;
                 AsyncResult = null;
@@ -612,13 +617,13 @@ namespace Zenrovio.Hia.Audiology.Communications
             /// </summary>
             internal void SetWirelessDiscoveryModeCallback(IAsyncResult iar)
             {
-                DiscoveryManager.CommunicationAgent.EndSetWirelessDiscoveryMode(iar);
+                _communicationAgent.EndSetWirelessDiscoveryMode(iar);
                 HandleDiscoveryModeChangeComplete();
             }
 
             internal void EnableDiscoveryAgeOutCallback(IAsyncResult iar)
             {
-                DiscoveryManager.CommunicationAgent.EndEnableDiscoveryAgeOut(iar);
+                _communicationAgent.EndEnableDiscoveryAgeOut(iar);
                 HandleEnableDiscoveryAgeOutComplete();
             }
 
@@ -897,7 +902,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 {
                     if (AsyncResult != null)
                     {
-                        DiscoveryManager.CommunicationAgent.EndCollectDiscoveryResults(AsyncResult);
+                        _communicationAgent.EndCollectDiscoveryResults(AsyncResult);
                         AsyncResult = null;
                     }
                 }
@@ -1108,7 +1113,10 @@ namespace Zenrovio.Hia.Audiology.Communications
                 // before the agent is dropped.
                 ChangeState(new IdleState(this));
 
-                State = null;
+                lock (_stateLock)
+                {
+                    State = null;
+                }
 
                 // Unhooking lets the agent drop its reference to this manager.
                 CommunicationAgent.WirelessAidsDiscoveredStatusChanged -= HandleWirelessAidsDiscoveredStatusChanged;
