@@ -2786,6 +2786,11 @@ namespace Zenrovio.Hia.Audiology.Communications
 
             // Get the FW upgrade info
             HAFirmwareFieldUpgradeInfo fieldUpgradeInfo = GetHAFirmwareFieldUpgradeInfo();
+            if (fieldUpgradeInfo == null)
+            {
+                throw new System.InvalidOperationException(
+                    "Firmware upgrade information is not available: the instrument has not been read or no programming service is initialized.");
+            }
             // The tier request is written into the upgrade info object, not passed to the task
             // separately. A tier of 0 is the default for calls that do not ask for one.
             fieldUpgradeInfo.TierUpdateSelected = tierUpdateRequest;
