@@ -385,9 +385,8 @@ namespace Zenrovio.Hia.Audiology.Communications
                 if ((_commAgent != null) && (_commAgent.IsMultiThreaded == false))
                 {
                     HiPerfTimer timer = new HiPerfTimer();
-                    // Type.GetType of ToString works only while ToString returns the type name,
-                    // and it can fail for nested types without the assembly name.
-                    Type type = Type.GetType(this.ToString());
+                    // The runtime type of the task names the logger.
+                    Type type = this.GetType();
                     IBasicLog log = BasicLogManager.GetLogger(type);
                     log.Info("Non-Threaded Start task: " + type.Name + " Side(s): " + Side.ToString());
                     timer.Start();
@@ -433,9 +432,8 @@ namespace Zenrovio.Hia.Audiology.Communications
                     leftInstrument = CommunicationAgent._instruments[Side.Left];
                 }
 
-                // The arguments go left first, but the overload declares right first, so overrides
-                // receive them swapped.
-                PreProcessOnMainThread(leftInstrument, rightInstrument);
+                // The arguments go right first, matching the overload.
+                PreProcessOnMainThread(rightInstrument, leftInstrument);
 
                 if (this.ShouldGatherWirelessStatistics)
                 {
@@ -555,9 +553,8 @@ namespace Zenrovio.Hia.Audiology.Communications
                     leftHandle = leftInstrument.HiaAudiologyInstrumentHandle;
                 }
 
-                // Like the preprocessing step, left is passed where the overload declares right,
-                // so overrides see the handles swapped.
-                ExecuteBodyOnCommThread(CommunicationAgent.GetInitializedProgrammingService(), leftHandle, rightHandle);
+                // Like the preprocessing step, the handles go right first, matching the overload.
+                ExecuteBodyOnCommThread(CommunicationAgent.GetInitializedProgrammingService(), rightHandle, leftHandle);
             }
 
             protected virtual void ExecuteBodyOnCommThread(IProgrammingService programmingService, IAudiologyInstrumentHandle rightInstrumentHandle, IAudiologyInstrumentHandle leftInstrumentHandle)
