@@ -75,9 +75,13 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             IAudiologyInstrumentHandle rightInstrumentHandle, 
             IAudiologyInstrumentHandle leftInstrumentHandle)
         {
-            // The left handle wins when both are set, so only one aid is muted per task.
+            // The left handle is used first; when both are set, the right aid is handled as well.
             IAudiologyInstrumentHandle handle = leftInstrumentHandle ?? rightInstrumentHandle;
             programmingService.MuteOutput(handle, _muteOn);
+            if (leftInstrumentHandle != null && rightInstrumentHandle != null)
+            {
+                programmingService.MuteOutput(rightInstrumentHandle, _muteOn);
+            }
         }
     }
 }
