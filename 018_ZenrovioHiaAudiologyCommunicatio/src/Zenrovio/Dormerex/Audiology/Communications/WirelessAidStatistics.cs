@@ -74,8 +74,8 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// <returns>A new instance of the WirelessAidStatistics class, which contains the same data as this object.</returns>
         public WirelessAidStatistics Clone()
         {
-            // Copies only the original counters; the packet counts, intermixed ack, implied stop,
-            // antenna trim, switch counts and Address are left at 0 in the copy.
+            // Copies all counters, including the packet counts, intermixed ack, implied stop,
+            // antenna trim, switch counts and Address.
             WirelessAidStatistics wasClone = new WirelessAidStatistics();
             wasClone.AckDuplicate = this.AckDuplicate;
             wasClone.AckRxTimeout = this.AckRxTimeout;
@@ -92,6 +92,15 @@ namespace Zenrovio.Hia.Audiology.Communications
             wasClone.SnapShotTime = this.SnapShotTime;
             wasClone.TxAborted = this.TxAborted;
             wasClone.UnsupportedMsg = this.UnsupportedMsg;
+            wasClone.PacketsTxed = this.PacketsTxed;
+            wasClone.PacketsRxed = this.PacketsRxed;
+            wasClone.PacketsRetried = this.PacketsRetried;
+            wasClone.IntermixedAckTxed = this.IntermixedAckTxed;
+            wasClone.ImpliedStop = this.ImpliedStop;
+            wasClone.CurrentAntennaTrim = this.CurrentAntennaTrim;
+            wasClone.SwitchToAlternate = this.SwitchToAlternate;
+            wasClone.SwitchToDiscovery = this.SwitchToDiscovery;
+            wasClone.Address = this.Address;
             return wasClone;
         }
 
