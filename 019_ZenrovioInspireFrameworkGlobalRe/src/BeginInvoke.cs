@@ -84,7 +84,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 
         public DispatcherOperation BeginInvokeWithPriority(DispatcherPriority priority, Action action)
         {
-            return Dispatcher.CurrentDispatcher.BeginInvoke(priority, action);
+            return (_dispatcher ?? Dispatcher.CurrentDispatcher).BeginInvoke(priority, action);
         }
 
         public void PumpMessages()
