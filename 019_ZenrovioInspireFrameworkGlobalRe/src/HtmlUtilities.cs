@@ -209,10 +209,9 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 					child.Add(s);
 					items.Add(child);
 					// itemsIndex counts every input string, children included, while items only
-					// grows for parents. So parentIndex matches the parent's position in items
-					// only while no children have been seen yet, and later children fail the Count
-					// check and are dropped.
-					parentIndex = itemsIndex;
+					// grows for parents. So parentIndex is taken from items itself, which keeps it
+					// at the parent's position in items.
+					parentIndex = items.Count - 1;
 				}
 				itemsIndex++;
 			}
