@@ -71,9 +71,9 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
                                             BitmapCacheOption.Default
                                     );
 
-            // SingleOrDefault throws if the file has more than one 16-pixel-wide frame, such as
+            // FirstOrDefault takes the first 16-pixel-wide frame if the file has more than one, such as
             // the same size at two colour depths.
-            var matchingFrame = decoder.Frames.SingleOrDefault(f => f.Width == 16);
+            var matchingFrame = decoder.Frames.FirstOrDefault(f => f.Width == 16);
 
             if (matchingFrame == null)
             {
