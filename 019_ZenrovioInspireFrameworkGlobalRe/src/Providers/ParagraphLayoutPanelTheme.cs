@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources.Providers
 				properties.Remove("BulletImage");
 			}
 
-			if (this.ParagraphStringKeys != null)
+			if (ShouldSerializeParagraphStringKeys())
 			{
 				properties.Remove("Paragraphs");
 			}
