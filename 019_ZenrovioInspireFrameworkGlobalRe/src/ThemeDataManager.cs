@@ -132,7 +132,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 
             // Cleared before ReadXml so rows from a previous audience or locale are not merged
             // with the newly read data.
-            m_buttonThemeData.Clear();
+            m_buttonThemeData.Reset();
 
             m_buttonThemeData.ReadXml(Instance.GetType().Assembly.GetManifestResourceStream("Zenrovio.Inspire.Framework.GlobalResources.ThemeData.xml"), XmlReadMode.ReadSchema);
 
@@ -448,20 +448,21 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// </summary>
         public void CreateAndSaveStubDataSet()
         {
+            DataSet stubDataSet = new DataSet();
             DataTable themeDataTable = new DataTable("ButtonTheme");
             themeDataTable.Columns.Add("ButtonTheme", typeof(string));
             themeDataTable.Columns.Add("Prefix", typeof(string));
-            m_buttonThemeData.Tables.Add(themeDataTable);
+            stubDataSet.Tables.Add(themeDataTable);
 
             DataTable imageTypeDataTable = new DataTable("ButtonImageType");
             imageTypeDataTable.Columns.Add("ButtonImageType", typeof(string));
             imageTypeDataTable.Columns.Add("Postfix", typeof(string));
-            m_buttonThemeData.Tables.Add(imageTypeDataTable);
+            stubDataSet.Tables.Add(imageTypeDataTable);
 
             DataTable themeImageDataTable = new DataTable("ThemeImage");
             themeImageDataTable.Columns.Add("ThemeImage", typeof(string));
             themeImageDataTable.Columns.Add("FileName", typeof(string));
-            m_buttonThemeData.Tables.Add(themeImageDataTable);
+            stubDataSet.Tables.Add(themeImageDataTable);
 
             foreach (ThemeImage themeImage in Enum.GetValues(typeof(ThemeImage)))
             {
@@ -529,7 +530,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
                 imageTypeDataTable.Rows.Add(new object[] { Enum.GetName(typeof(ButtonImageType), buttonImageType), postfix });
             }
 
-            m_buttonThemeData.WriteXml(@"c:\ThemeData.xml", XmlWriteMode.WriteSchema);
+            stubDataSet.WriteXml(@"c:\ThemeData.xml", XmlWriteMode.WriteSchema);
         }
     }
 }
