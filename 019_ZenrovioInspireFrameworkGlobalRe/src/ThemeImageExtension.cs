@@ -17,6 +17,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         private object _FormatParameter1;
         private DependencyObject _TargetObject;
         private DependencyProperty _TargetProperty;
+        private bool _ShowTranslationStrings;
 
         public ThemeImageExtension()
         {
@@ -25,6 +26,17 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         void TranslationManager_ContextChanged(object sender, EventArgs e)
         {
             UpdateTargetProperty();
+        }
+
+        void Target_Loaded(object sender, RoutedEventArgs e)
+        {
+            TranslationManager.ContextChanged -= TranslationManager_ContextChanged;
+            TranslationManager.ContextChanged += TranslationManager_ContextChanged;
+        }
+
+        void Target_Unloaded(object sender, RoutedEventArgs e)
+        {
+            TranslationManager.ContextChanged -= TranslationManager_ContextChanged;
         }
 
         /// <summary>
@@ -39,9 +51,9 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
             string setting = ConfigurationManager.AppSettings["ShowTranslationStrings"];
             if (setting != null && setting == "True")
             {
-                // TranslationManager.ContextChanged is a static event and nothing here
-                // unsubscribes, so the event keeps every subscribed extension alive.
-                TranslationManager.ContextChanged += new EventHandler(TranslationManager_ContextChanged);
+                // TranslationManager.ContextChanged is a static event; for element targets the
+                // subscription is held only while the target is loaded.
+                _ShowTranslationStrings = true;
             }
         }
 
@@ -87,6 +99,24 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
                 {
                     _TargetObject = provideValueTarget.TargetObject as DependencyObject;
                     _TargetProperty = provideValueTarget.TargetProperty as DependencyProperty;
+                }
+            }
+
+            if (_ShowTranslationStrings && _TargetObject != null)
+            {
+                FrameworkElement element = _TargetObject as FrameworkElement;
+                if (element != null)
+                {
+                    element.Loaded += Target_Loaded;
+                    element.Unloaded += Target_Unloaded;
+                    if (element.IsLoaded)
+                    {
+                        Target_Loaded(element, null);
+                    }
+                }
+                else
+                {
+                    TranslationManager.ContextChanged += new EventHandler(TranslationManager_ContextChanged);
                 }
             }
 
