@@ -41,7 +41,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         {
             // Each orientation receives its own set of four thumb images: normal, over, focused
             // and disabled.
-            if (trackbar.Orientation == System.Windows.Forms.Orientation.Vertical)
+            if (trackbar.Orientation == System.Windows.Forms.Orientation.Horizontal)
             {
                 trackbar.ThumbNormalImage = ThemeImageLoader.LoadThemeImage(ThemeImage.SliderHorizNormal);
                 trackbar.ThumbOverImage = ThemeImageLoader.LoadThemeImage(ThemeImage.SliderHorizOver);
