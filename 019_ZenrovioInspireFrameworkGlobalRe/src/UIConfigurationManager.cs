@@ -79,13 +79,13 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 		/// Returns user-friendly e-mail address to get assistance while running Inspire.
 		/// Uses "SupportEmail" setting in App.config
 		/// </summary>
-		public static string SupportEmail { get; } = GetSupportEmail();
+		public static string SupportEmail => GetSupportEmail();
 
 		/// <summary>
 		/// Returns user-friendly e-mail address to get assistance from audiology or use of features while running Inspire.
 		/// Uses "SupportAudiologyEmail" setting in App.config
 		/// </summary>
-		public static string SupportAudiologyEmail { get; } = GetSupportAudiologyEmail();
+		public static string SupportAudiologyEmail => GetSupportAudiologyEmail();
 
 		/// <summary>
 		/// Every UIConfigurationFeature value must have a case here; a value added to the enum
