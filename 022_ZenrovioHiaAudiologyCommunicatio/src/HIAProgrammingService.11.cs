@@ -437,8 +437,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
         /// <summary>
         /// Copies a version 7 BLE record. It adds IsBrandedBySuite and IsDemoUnit and sets
-        /// NodeAddress from DeviceID. It picks no firmware configuration, so the existing
-        /// FirmwareConfig is kept even when its PlatformID is 0.
+        /// NodeAddress from DeviceID. It picks a firmware configuration when the current
+        /// PlatformID is 0.
         /// </summary>
         private void Version7BLEBindFields(IByteBuffer ByteBuffer, WirelessAidDiscoveryInfo aidInfo, IWirelessDiscoveryMda wirelessDiscoveryMda)
         {
@@ -478,9 +478,22 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             aidInfo.FittingBreakingVersion = wirelessDiscoveryMda.FittingBreakingVersion;
             aidInfo.FittingCompatibleVersion = wirelessDiscoveryMda.FittingCompatibleVersion;
 
-            // The cast still throws InvalidCastException if FirmwareConfig is not a
-            // HiaFirmwareConfiguration, even though no configuration is chosen here.
+            // The cast throws InvalidCastException if FirmwareConfig is not a
+            // HiaFirmwareConfiguration.
             var firmwareConfiguration = (HiaFirmwareConfiguration)aidInfo.FirmwareConfig;
+            // A configuration is chosen only when the current PlatformID is 0.
+            if (firmwareConfiguration.FirmwareConfig.PlatformID == 0)
+            {
+                // A minor version above 1 selects Evanston; 0 or 1 selects pre-Evanston.
+                if (aidInfo.FirmwareVersionMinor > 1)
+                {
+                    SetEvanstonFirmwareConfig(aidInfo);
+                }
+                else
+                {
+                    SetPreEvanstonFirmwareConfig(aidInfo);
+                }
+            }
             aidInfo.AppId = wirelessDiscoveryMda.AppId;
         }
     }
