@@ -336,6 +336,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             aidInfo.FittingCompatibleVersion = wirelessDiscoveryMda.FittingCompatibleVersion;
             HiaFirmwareConfiguration hia = (HiaFirmwareConfiguration)aidInfo.FirmwareConfig;
             aidInfo.AppId = wirelessDiscoveryMda.AppId;
+            aidInfo.HybridCircuitCode = wirelessDiscoveryMda.HybridCircuitCode;
         }
 
         /// <summary>
