@@ -289,13 +289,17 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     this.MuteOutput(audiologyHandle, true);
                 }
 
-                _instrumentProgrammer.Write(instrumentHandle, trans.MemoryWriteTransaction, verify, defaultMemory);
-
-                // Unmuting happens only when this method did the muting, so an output that was
-                // muted beforehand is left muted. If Write throws, this line is skipped and the
-                // output stays muted.
-                if (muted)
-                    this.MuteOutput(audiologyHandle, false);
+                try
+                {
+                    _instrumentProgrammer.Write(instrumentHandle, trans.MemoryWriteTransaction, verify, defaultMemory);
+                }
+                finally
+                {
+                    // Unmuting happens only when this method did the muting, so an output that was
+                    // muted beforehand is left muted. The unmute also runs when Write throws.
+                    if (muted)
+                        this.MuteOutput(audiologyHandle, false);
+                }
 
                 // DontRefreshActive is the only flag that skips the refresh; by default the active
                 // state is refreshed after every write.
