@@ -30,7 +30,10 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
         {
             var readTransactionInstuctions = new ReadTransactionInstructions(side, _instrumentProgrammer.Programmer.Handle.ToString(), content, updateEEPromState);
             var transaction = ReadAndCreateTransaction(audiologyHandle, readTransactionInstuctions);
-            ((HIAInstrument)ai).SyncAdjustmentsWithUntrustedParameters();
+            if (syncAdjustments)
+            {
+                ((HIAInstrument)ai).SyncAdjustmentsWithUntrustedParameters();
+            }
         }
         
         /// <summary>
