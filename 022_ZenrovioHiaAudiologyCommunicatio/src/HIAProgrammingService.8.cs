@@ -804,9 +804,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // Channel 0 is read for each flag.
                 double successfulBaseline = engInstrument.GetInstrumentParameter(memBlockId, paramIdInitable, 0);
                 double badNoise = engInstrument.GetInstrumentParameter(memBlockId, paramIdFwcNoiseBalance, 0);
-                // The method throws only when initialization reads 1 and the noise balance reads
-                // 0. Any other combination returns normally.
-                if ((successfulBaseline == completeBaseline) && (badNoise == passedBaseline))
+                // The method returns normally only when initialization reads 1 and the noise
+                // balance reads 0. Any other combination throws.
+                if (!((successfulBaseline == completeBaseline) && (badNoise == passedBaseline)))
                 {
                     double isBadRatio = engInstrument.GetInstrumentParameter(memBlockId, paramIdFwcSignalBalance, 0);
                     // A signal-balance value of 1 in this case is reported as too much noise. Any
