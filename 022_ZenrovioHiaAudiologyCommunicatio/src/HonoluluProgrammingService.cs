@@ -201,10 +201,10 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 // active coefficients, static system, LOUTD coefficients. Indexing assumes all
                 // three survive the intersection with BankList.
                 mapMemoryBlocks.Add(aidOnWireState.FirmwareData, ActiveBank[0]);
-                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, ActiveBank[1]);
+                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, ActiveBank[2]);
                 // From the static system block only channels 0 to 5 of this one user option are
                 // restored, not the whole block.
-                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, ActiveBank[2],
+                mapMemoryBlocks.Add(aidOnWireState.FirmwareData, ActiveBank[1],
                                     true,
                                     new KeyValuePair<ParamIdentifier, int>(ParamIdentifier.User_Option_RIC_WIRELESS_and_TELECOIL_or_FW7_0_STABLE_MIC_MM_MODE_CTRL, 0),
                                     new KeyValuePair<ParamIdentifier, int>(ParamIdentifier.User_Option_RIC_WIRELESS_and_TELECOIL_or_FW7_0_STABLE_MIC_MM_MODE_CTRL, 1),
