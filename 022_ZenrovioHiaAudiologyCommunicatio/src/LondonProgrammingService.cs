@@ -719,7 +719,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
             firmwareProtocol.Read(engineeringHandle, firmwareData, bcmNumberOfPairsRange, false);
 
-            int retval = (int)bcmMemory.Data(2820u);
+            int retval = (int)bcmMemory.Data(bcmMemory.MemoryBlockSpecification.BaseInstrumentAddress + 2820u);
 
             return retval;
         }
