@@ -36,9 +36,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
         protected override void CheckSupportedBrandVersions(FirmwareConfig fwConfig, Version fwVersion)
         {
-            // The check fails only when the major version is below 2 and the minor version is
-            // below zero, so it needs both conditions at once.
-            if ((fwVersion.Major < 2) && (fwVersion.Minor < (int)0))
+            // The check fails when the version is below 2.0: a major version below 2, or a major
+            // version of 2 with a minor version below zero.
+            if ((fwVersion.Major < 2) || ((fwVersion.Major == 2) && (fwVersion.Minor < (int)0)))
             {
                 string errorMsg = string.Format(CultureInfo.InvariantCulture, "Firmware version must be at least {0}.{1} to brand the instrument!", (int)2, (int)0);
                 throw new AudiologyException(errorMsg);
