@@ -164,8 +164,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                         }
                     }
                 }
-                // SelfDiagnosisData is always added to the memory flags.
-                contentTypes |= InstrumentContentTypes.SelfDiagnosisData;
+                // SelfDiagnosisData and GlobalParameters are always added to the memory flags.
+                contentTypes |= InstrumentContentTypes.SelfDiagnosisData | InstrumentContentTypes.GlobalParameters;
 
                 // Clear self learning values in the model (it will flag the items as modified). Then write only the flagged memories of and the GlobalParams.
                 tatraInstrument.ClearSelfLearningParams();
