@@ -909,7 +909,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 
                 // Convert 2cc RTD data to match real-ear SPL 
                 // by removing the 3.0 dB correction PSO_DB_RECEIVER_CORRECTION_2CC (per System Desgin)
-                for (int iBand = 16; iBand < correctedBSPLAve.Length; iBand++)
+                for (int iBand = 0; iBand < correctedBSPLAve.Length; iBand++)
                 {
                     correctedBSPLAve[iBand] = correctedBSPLAve[iBand] - 3.0;
                     correctedOutputAve[iBand] = correctedOutputAve[iBand] - 3.0;
