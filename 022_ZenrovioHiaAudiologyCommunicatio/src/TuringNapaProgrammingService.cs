@@ -368,7 +368,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             }
             var hiaHandle = (HiaAudiologyInstrumentHandle) audiologyHandle;
 
-            var fwDefinitionSupport = (TuringNapaFirmwareDefinitionSupport) hiaHandle.FirmwareDefinitionSupport;
+            var fwDefinitionSupport = hiaHandle.FirmwareDefinitionSupport as TuringNapaFirmwareDefinitionSupport;
             if (fwDefinitionSupport == null)
             {
                 return;
