@@ -131,12 +131,14 @@ namespace Zenrovio.Sharc2SDK
         {
             USBProgrammer tmpProgrammer = null;
             Boolean wasAlreadyOpened = false;
+            Boolean stillRegistered = false;
             Logger.Instance.Log(ClassName, "IProgrammer.Reset", "ENTER");
             try
             {
                 LockMutex();
                 Logger.Instance.Log(ClassName, "IProgrammer.Reset", "Look up programmer");
                 tmpProgrammer = Programmers.Find(DevicePath);
+                stillRegistered = tmpProgrammer != null;
                 Logger.Instance.Log(ClassName, "IProgrammer.Reset", "Find programmer with this device path");
                 // This branch runs only when no registered programmer matches the path. Despite
                 // its name, wasAlreadyOpened becomes true only for the programmer created here.
@@ -157,6 +159,7 @@ namespace Zenrovio.Sharc2SDK
                 {
                     UInt32 loginHandle = tmpProgrammer.GetLoginHandle();
                     Programmers.Delete(loginHandle);
+                    stillRegistered = false;
                     tmpProgrammer.CloseProgrammer();
                 }
                 Logger.Instance.Log(ClassName, "IProgrammer.Reset", "Performed reset command on the programmer.");
@@ -169,9 +172,9 @@ namespace Zenrovio.Sharc2SDK
             }
             finally
             {
-                // The programmer is disposed in every case, whether it was found in the registry
-                // or created here, and even when the reset threw.
-                if (tmpProgrammer != null)
+                // A programmer created here is disposed in every case, even when the reset threw.
+                // A programmer found in the registry is disposed only once it has been removed.
+                if (tmpProgrammer != null && !stillRegistered)
                 {
                     tmpProgrammer.Dispose();
                 }
@@ -187,29 +190,34 @@ namespace Zenrovio.Sharc2SDK
         void ISharc2Programmer.SetLogging(LOGGING_STATE State)
         {
             Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State)", "ENTER");
-            // The lock is taken outside a try block here. An exception from the programmer call
-            // would leave the method before UnlockMutex is reached.
+            // The lock is released in the finally block, even when the programmer call throws.
             LockMutex();
-            // On enable, the logger levels are raised first, so the message below and any output
-            // from the programmer call are captured.
-            if (State == LOGGING_STATE.ENABLE)
+            try
             {
-                Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Verbose);
-                Logger.Instance.SetMessageEventLevel(true);
-                Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State)", "Logging Enabled");
-                SetLoggingStateOnTheProgrammer(State);
+                // On enable, the logger levels are raised first, so the message below and any output
+                // from the programmer call are captured.
+                if (State == LOGGING_STATE.ENABLE)
+                {
+                    Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Verbose);
+                    Logger.Instance.SetMessageEventLevel(true);
+                    Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State)", "Logging Enabled");
+                    SetLoggingStateOnTheProgrammer(State);
+                }
+                else
+                {
+                    // On disable, the programmer is told first and the message is logged, and only
+                    // then are the logger levels dropped to Off.
+                    SetLoggingStateOnTheProgrammer(State);
+                    Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State)", "Logging Disabled");
+                    Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Off);
+                    Logger.Instance.SetMessageEventLevel(false);
+                }
+                Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State)", "EXIT");
             }
-            else
+            finally
             {
-                // On disable, the programmer is told first and the message is logged, and only
-                // then are the logger levels dropped to Off.
-                SetLoggingStateOnTheProgrammer(State);
-                Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State)", "Logging Disabled");
-                Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Off);
-                Logger.Instance.SetMessageEventLevel(false);
+                UnlockMutex();
             }
-            Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State)", "EXIT");
-            UnlockMutex();
         }
 
         /// <summary>
@@ -221,23 +229,29 @@ namespace Zenrovio.Sharc2SDK
         {
             Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State, Level)", "ENTER");
             LockMutex();
-            if (State == LOGGING_STATE.ENABLE)
+            try
             {
-                Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Verbose);
-                Logger.Instance.SetMessageEventLevel(true);
-                Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State, Level)", "Logging Enabled");
-                SetLoggingStateOnTheProgrammer(State, FirmwareLoggingLevel);
+                if (State == LOGGING_STATE.ENABLE)
+                {
+                    Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Verbose);
+                    Logger.Instance.SetMessageEventLevel(true);
+                    Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State, Level)", "Logging Enabled");
+                    SetLoggingStateOnTheProgrammer(State, FirmwareLoggingLevel);
+                }
+                else
+                {
+                    // FirmwareLoggingLevel is not used when logging is being turned off.
+                    SetLoggingStateOnTheProgrammer(State);
+                    Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State, Level)", "Logging Disabled");
+                    Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Off);
+                    Logger.Instance.SetMessageEventLevel(false);
+                }
+                Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State, Level)", "EXIT");
             }
-            else
+            finally
             {
-                // FirmwareLoggingLevel is not used when logging is being turned off.
-                SetLoggingStateOnTheProgrammer(State);
-                Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State, Level)", "Logging Disabled");
-                Logger.Instance.SetExceptionLoggingLevel(TraceLevel.Off);
-                Logger.Instance.SetMessageEventLevel(false);
+                UnlockMutex();
             }
-            Logger.Instance.Log(ClassName, "IProgrammer.SetLogging(State, Level)", "EXIT");
-            UnlockMutex();
         }
 
         /// <summary>
