@@ -45,9 +45,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         reserveGainBandSynchronizer.SetReserveGain((int)base.Taper[e.NewPosition]);
                         if (this._iterateOnRGReduction)
                         {
-                            // Each flatten request lowers the position by one and retries; nothing
-                            // here stops the index from falling below the first taper entry.
-                            e.NewPosition--;
+                            // Each flatten request lowers the position by one and retries; at the
+                            // first taper entry the loop stops instead.
+                            if (e.NewPosition > 0)
+                            {
+                                e.NewPosition--;
+                            }
+                            else
+                            {
+                                this._iterateOnRGReduction = false;
+                            }
                         }
                     }
                     while (this._iterateOnRGReduction);
@@ -87,10 +94,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         }
         protected override void OnSyncPositionWithParameters(bool trusted)
         {
-            // The nearest taper position may sit above the instrument value; step down one so the
-            // shown position never exceeds the actual reserve gain.
+            // The nearest taper position may sit above the instrument value; step down one, when a
+            // lower position exists, so the shown position does not exceed the actual reserve gain.
             int num = base.Taper.FindNearestPositionForValue(base.ParentInstrument.InstrumentReserveGain);
-            if (base.Taper[num] > base.ParentInstrument.InstrumentReserveGain)
+            if (num > 0 && base.Taper[num] > base.ParentInstrument.InstrumentReserveGain)
             {
                 num--;
             }
