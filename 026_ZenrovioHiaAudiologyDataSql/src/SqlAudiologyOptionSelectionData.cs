@@ -687,8 +687,8 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
                 // ExecuteScalar reads the first column of the first row, so if several part
                 // numbers match, only one is returned.
                 object obj = this.CreateCommand(cmd, cnn).ExecuteScalar();
-                // DBNull is checked because the column itself may be NULL.
-                if (obj != System.DBNull.Value)
+                // Null is checked because no row may match, and DBNull because the column itself may be NULL.
+                if (obj != null && obj != System.DBNull.Value)
                 {
                     partNumber = obj.ToString();
                 }
