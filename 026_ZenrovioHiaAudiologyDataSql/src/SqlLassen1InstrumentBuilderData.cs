@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
             @"SELECT AUDIOLOGYINSTRUMENT.DESIGN, HEARINGINSTRUMENT.PRODUCTFAMILY, HEARINGINSTRUMENT.STYLE, HEARINGINSTRUMENT.PEAKOUTPUT, HEARINGINSTRUMENT.GAIN, HEARINGINSTRUMENT.SLOPE, AUDIOLOGYINSTRUMENT.CIRCUITFEATUREPACKAGE FROM HEARINGINSTRUMENT INNER JOIN (DESIGN INNER JOIN AUDIOLOGYINSTRUMENT ON DESIGN.ID = AUDIOLOGYINSTRUMENT.DESIGN) ON HEARINGINSTRUMENT.ID = DESIGN.HEARINGINSTRUMENT WHERE (((DESIGN.DESIGNGROUP)={0}) AND ((HEARINGINSTRUMENT.PRODUCTFAMILY)={1}) AND ((HEARINGINSTRUMENT.STYLE)={2}) AND ((HEARINGINSTRUMENT.PEAKOUTPUT)={3}) AND ((HEARINGINSTRUMENT.GAIN)={4}) AND ((HEARINGINSTRUMENT.SLOPE)=""{5}"") AND ((AUDIOLOGYINSTRUMENT.CIRCUITFEATUREPACKAGE)={6}))";
 
         private const string CircuitFeatureByProduct =
-            @"SELECT AUDIOLOGYINSTRUMENT.CIRCUITFEATUREPACKAGE FROM DESIGN INNER JOIN AUDIOLOGYINSTRUMENT ON DESIGN.ID = AUDIOLOGYINSTRUMENT.DESIGN WHERE (((AUDIOLOGYINSTRUMENT.CIRCUITFEATUREPACKAGE)={0}))";
+            @"SELECT AUDIOLOGYINSTRUMENT.CIRCUITFEATUREPACKAGE FROM DESIGN INNER JOIN AUDIOLOGYINSTRUMENT ON DESIGN.ID = AUDIOLOGYINSTRUMENT.DESIGN WHERE (((AUDIOLOGYINSTRUMENT.CIRCUITFEATUREPACKAGE)={0}) AND ((DESIGN.DESIGNGROUP)=@DesignGroup))";
         #endregion
 
         /// <summary>
@@ -108,10 +108,16 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
                     return "The DesignGroupID was not found: " + audiologyInstrumentConfig.DesignGroupID;
                 }
 
-                // This check matches the package only, not the design group.
+                // This check matches the package within the given design group.
                 query = string.Format(CultureInfo.InvariantCulture, CircuitFeatureByProduct, audiologyInstrumentConfig.CircuitFeaturePackageID);
 
-                circuitIDTableReader = CreateDataReader(query, CommandBehavior.SingleResult);
+                // The design group goes in as a parameter; the reader closes the connection it opens.
+                IDbCommand command = CreateCommand(query, EstablishConnection());
+                IDbDataParameter designGroup = command.CreateParameter();
+                designGroup.ParameterName = "@DesignGroup";
+                designGroup.Value = audiologyInstrumentConfig.DesignGroupID;
+                command.Parameters.Add(designGroup);
+                circuitIDTableReader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
 
                 if (circuitIDTableReader.Read() == false)
                 {
