@@ -97,10 +97,13 @@ namespace Zenrovio.Sharc2SDK.Interop
                 this.FileHandle = ptr;
             }
 
-            // Runs even when usbHandle is null; a zero return from WinUsb_Free makes CheckResult
+            // Skipped when usbHandle is null; a zero return from WinUsb_Free makes CheckResult
             // throw after the file handle has been closed.
-            CheckResult("WinUsb_Free ->", NativeMethods.WinUsb_Free(this.usbHandle));
-            this.usbHandle = null;
+            if (this.usbHandle != null)
+            {
+                CheckResult("WinUsb_Free ->", NativeMethods.WinUsb_Free(this.usbHandle));
+                this.usbHandle = null;
+            }
         }
         #endregion methods
 
