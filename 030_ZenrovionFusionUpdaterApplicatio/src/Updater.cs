@@ -11,6 +11,7 @@ namespace Zenrovio.nFusionUpdater.ApplicationHelper {
     /// </summary>
     public static class Updater {
         private static IApplicationHelper updaterService;
+        private static readonly object updaterServiceLock = new object();
 
         /// <summary>
         /// ApplicationHelper.Updater.GetApplicationName
@@ -186,20 +187,21 @@ namespace Zenrovio.nFusionUpdater.ApplicationHelper {
                     // The proxy is created lazily on first use and then cached for the lifetime of
                     // the process, so the IPC channel is registered at most once per successful
                     // creation.
+                    lock (updaterServiceLock) {
                     if (updaterService == null) {
                     // only do this once, to increase the performance
                     RemotingHelper.CreateAndRegisterIpcChannel("nFusionUpdaterApplicationHelper2" + "+" + Environment.UserDomainName + "\\" + Environment.UserName);
 
                     // The well-known client type is registered only when no entry for this URL
-                    // exists yet; if one already exists, updaterService is not assigned here and
-                    // the getter returns null.
+                    // exists yet; the proxy is fetched either way.
                     if (RemotingConfiguration.GetRegisteredWellKnownClientTypes().All(x => x.ObjectUrl != "ipc://nFusionUpdater2/nFusionUpdaterServer2")) {
                         // Only register this once
-                        RemotingConfiguration.RegisterWellKnownClientType(typeof(IDisposable), "ipc://nFusionUpdater2/nFusionUpdaterServer2");
-                        updaterService = (IApplicationHelper)RemotingHelper.GetObject(typeof(IDisposable));
+                        RemotingConfiguration.RegisterWellKnownClientType(typeof(IApplicationHelper), "ipc://nFusionUpdater2/nFusionUpdaterServer2");
                     }
+                    updaterService = (IApplicationHelper)RemotingHelper.GetObject(typeof(IApplicationHelper));
                 }
                 return updaterService;
+                    }
             }
         }
     }
