@@ -31,9 +31,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // Change firmware param value for additional firmware parameters
             ParentHIAInstrument.SetParamValue(MemoryTypeID.DTMF_UNLOCK_ALERT_LOW_TONE, m_enabledFirmwareParameter, 0, e.NewPosition, false);
-            // The high tone gets the taper value at the new position, while low and medium get the
-            // raw position.
-            ParentHIAInstrument.SetParamValue(MemoryTypeID.DTMF_UNLOCK_ALERT_HIGH_TONE, m_enabledFirmwareParameter, 0, ((List<double>)m_taper)[e.NewPosition], false);
+            // The high tone gets the raw position, the same as low and medium.
+            ParentHIAInstrument.SetParamValue(MemoryTypeID.DTMF_UNLOCK_ALERT_HIGH_TONE, m_enabledFirmwareParameter, 0, e.NewPosition, false);
             ParentHIAInstrument.SetParamValue(MemoryTypeID.DTMF_UNLOCK_ALERT_MEDIUM_TONE, m_enabledFirmwareParameter, 0, e.NewPosition, false);
         }
     }
