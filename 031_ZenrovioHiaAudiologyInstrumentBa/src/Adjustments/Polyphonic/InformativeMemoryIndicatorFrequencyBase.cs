@@ -532,7 +532,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 var standardIndicators = indicators.Where(i => !((InformativeMemoryIndicatorFrequencyBase)(i.Frequency)).IsTelephone);
                 var standardIndicatorAlerts = standardIndicators.Where(i => (i.Alert != null)).Select(i => i.Alert);
                 var telephoneIndicators = indicators.Where(i => ((InformativeMemoryIndicatorFrequencyBase)(i.Frequency)).IsTelephone);
-                var telephoneIndicatorAlerts = telephoneIndicators.Select(i => i.Alert);
+                var telephoneIndicatorAlerts = telephoneIndicators.Where(i => (i.Alert != null)).Select(i => i.Alert);
 
                 // An alert counts as On if any other status indicator of the same kind has its
                 // alert On. Telephone and standard indicators are pooled separately.
@@ -627,9 +627,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 }
                 else
                 {
-                    // If there is no phrase data, or the environment is DTC, the position falls
+                    // If there is no phrase data, or the environment is DTC or Standard, the position falls
                     // back to the tone default.
-                    if (m_voiceSetPhraseData.Count > 0 && environment != MemoryEnvironment.DTC)
+                    if (m_voiceSetPhraseData.Count > 0 && environment != MemoryEnvironment.DTC && environment != MemoryEnvironment.Normal)
                     {
                         defaultvoicephrase = GetVoicePhraseDefault(environment, m_voiceSetPhraseData, UseSpecialVARules(environment)).VoicePhraseID;
                         var lastindex = Taper.Count - 1;
