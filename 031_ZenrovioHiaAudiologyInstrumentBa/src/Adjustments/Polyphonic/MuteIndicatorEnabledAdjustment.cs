@@ -41,7 +41,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
             // The final false argument is passed through to SetParamValue, whose meaning is
             // defined there.
-            ParentHIAInstrument.SetParamValue(parameterDestination, ParamIdentifier.ENUM_TinMaskLevelRestart,
+            ParentHIAInstrument.SetParamValue(parameterDestination, m_enabledFirmwareParameter,
                 0, Taper[e.NewPosition], false);
 
             // Only NFMI receivers carry the mirror area, so other instruments skip this copy.
