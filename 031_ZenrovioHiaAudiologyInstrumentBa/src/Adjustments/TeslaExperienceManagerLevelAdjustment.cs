@@ -231,10 +231,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                         int nextMecoSoftAdjustmentPosition = softFineTuningAdjustment.Position + (int)firstValidIndex;
                         int nextMecoLoudAdjustmentPosition = looudFineTuningAdjustment.Position + (int)firstValidIndex;
 
-                        // Writes through Channels[index], which assumes channel and band indexes
-                        // line up with the channel found above.
-                        memory.Channels[index].SoftFineTuningAdjustment.Position = nextMecoSoftAdjustmentPosition;
-                        memory.Channels[index].LoudFineTuningAdjustment.Position = nextMecoLoudAdjustmentPosition;
+                        // Writes through the channel found above.
+                        softFineTuningAdjustment.Position = nextMecoSoftAdjustmentPosition;
+                        looudFineTuningAdjustment.Position = nextMecoLoudAdjustmentPosition;
                     }
                     else
                     {
