@@ -134,6 +134,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
                     int max_range_up = 2;
                     //Set the max downward range and check the min of Delta E2 - E1 which is 2dB
 
+                    max_range_down = channel.DSPChannels.Select(cf => cf.ChannelIndex).Aggregate(max_range_down, (m, idx) => Math.Min(m, (int)Math.Ceiling(Math.Abs(_widebandOCLPlusPeakModeledValues[idx] - m_defaultOCLValuesFromProductCatalog[idx]) / 2.0)));
+
                     foreach (int fwChannelIndex in channel.DSPChannels.Select(cf => cf.ChannelIndex)) {
                         //To find the delta we have to get the absolute difference and then find the largest divide by two and round up and convert to an int.
                         int leftDelta = (int)Math.Ceiling(Math.Abs(_widebandOCLPlusPeakModeledValues[fwChannelIndex] - m_defaultOCLValuesFromProductCatalog[fwChannelIndex]) / 2.0);
@@ -316,9 +318,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
         }
 
         public override void RefreshForOCLPlusChange() {
-            // This calls the base sync directly and skips the taper rebuild and enabled-state
-            // checks done by the override.
-            base.OnSyncPositionWithParameters(false);
+            // This runs the override so the taper and enabled states are refreshed before the
+            // base sync.
+            this.OnSyncPositionWithParameters(false);
         }
 
         protected override void SetEnabledStates() {
