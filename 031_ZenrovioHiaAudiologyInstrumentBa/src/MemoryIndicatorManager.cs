@@ -107,7 +107,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100
         /// <param name="memoryIndicatorType">Type of the memory indicator.</param>
         public List<HIABeepTonesAlertAdjustmentBase> GetMemoryIndicatorCueAdjustments(MemoryIndicatorType memoryIndicatorType)
         {
-            return (from i in GetIndicatorsByType(memoryIndicatorType) select i.Level as HIABeepTonesAlertAdjustmentBase).ToList();
+            return (from i in GetIndicatorsByType(memoryIndicatorType) select i.Alert as HIABeepTonesAlertAdjustmentBase).ToList();
         }
 
         /// <summary>
