@@ -52,7 +52,7 @@ namespace Zenrovio.Hia
             _intToStringMap = new EnumIntDictionary(_enumType, Enum.GetValues(_enumType).Length);
             _stringToIntMap = new Dictionary<string, int>(Enum.GetValues(_enumType).Length);
 
-            // A failure partway through, such as duplicate names from aliased enum values, is only
+            // Aliased enum values share one entry. Any other failure partway through is only
             // written to the console, leaving the maps partly filled.
             try
             {
@@ -63,8 +63,8 @@ namespace Zenrovio.Hia
                     // invariant culture.
                     int i = ((IConvertible)enumVal).ToInt32(CultureInfo.InvariantCulture);
 
-                    _intToStringMap.Add(enumVal, s);
-                    _stringToIntMap.Add(s, i);
+                    _intToStringMap[enumVal] = s;
+                    _stringToIntMap[s] = i;
                 }
             }
             catch (Exception exc)
