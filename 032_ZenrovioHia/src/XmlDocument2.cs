@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 
@@ -11,6 +12,8 @@ namespace Zenrovio.Hia
     /// </summary>
     public class XmlDocument2 : XmlDocument
     {
+        private readonly HashSet<string> loadingFiles = new HashSet<string>();
+
         public XmlDocument2()
             : base()
         {
@@ -50,7 +53,7 @@ namespace Zenrovio.Hia
             }
             else
             {
-                DirectoryInfo dInfo = new DirectoryInfo(importDirectory);
+                DirectoryInfo dInfo = new DirectoryInfo(importDirectory.Length > 0 ? importDirectory : ".");
                 fileInfos = dInfo.GetFiles(importFileWithoutPreDirectory, SearchOption.TopDirectoryOnly);
             }
 
@@ -73,11 +76,12 @@ namespace Zenrovio.Hia
 
             foreach (FileInfo fi in fileInfos)
             {
-                if (fi.Exists)
+                if (fi.Exists && !loadingFiles.Contains(fi.FullName))
                 {
                     XmlDocument2 dynDoc = new XmlDocument2();
                     // Loading through this class expands imports inside the imported file too;
-                    // files importing each other recurse without end.
+                    // a file already being loaded further up the chain is skipped.
+                    dynDoc.loadingFiles.UnionWith(loadingFiles);
                     dynDoc.Load(fi.FullName);
                     if (dynDoc.DocumentElement.ChildNodes.Count > 0)
                     {
@@ -111,6 +115,7 @@ namespace Zenrovio.Hia
             if (importNodes.Count > 0)
             {
                 string targetPath = Path.GetDirectoryName(filename);
+                loadingFiles.Add(Path.GetFullPath(filename));
 
                 foreach (XmlNode node in importNodes)
                 {
