@@ -259,8 +259,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 				&& _AudiologyInstrument.Model.AllAvailableAcousticOptionsWithVent != null)
 			{
 				// With an empty list the selection keeps its previous value and no model events
-				// are bound, yet InitializeLists below still reads _SelectedAcousticOption, which
-				// throws if it was never set.
+				// are bound; the lists are rebuilt only when a selection exists.
 				if (_AudiologyInstrument.Model.AllAvailableAcousticOptionsWithVent.Count > 0)
 				{
 					if (_AudiologyInstrument.Model.AcousticOptionWithVent != null)
@@ -277,7 +276,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 					BindAudiologyEvents();
 				}
 
-				InitializeLists( _AudiologyInstrument.Model.AllAvailableAcousticOptionsWithVent );
+				if (_SelectedAcousticOption != null)
+				{
+					InitializeLists( _AudiologyInstrument.Model.AllAvailableAcousticOptionsWithVent );
+				}
 
 				if (_FittingInstrument.ReceiverChangeSideManager.IsARic)
 				{
