@@ -382,7 +382,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 				else
 				{
 					// closest matrix to current matrix gain 
-					matrixToSet = _AvailableMatrices.OrderBy(matrix => Math.Abs(matrix.Gain - DisplayMatrix.Gain)).First();
+					matrixToSet = _AvailableMatrices.OrderBy(matrix => Math.Abs(matrix.Gain - DisplayMatrix.Gain)).FirstOrDefault();
 				}
 			}
 			else
