@@ -47,6 +47,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         IOfficeSystemAudiogram _previousOfficeSystemAudiogram;
 
         /// <summary>
+        /// The office system root this instance subscribed to at construction
+        /// </summary>
+        IOfficeSystemRoot _systemRoot;
+
+        /// <summary>
         /// Audiogram values from office system.
         /// </summary>
         private Audiogram _CurrentAudiogram = new Audiogram();
@@ -184,6 +189,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             InitializeAudiogram();
 
             IOfficeSystemRoot systemRoot = OfficeSystemManager.CurrentRoot;
+            _systemRoot = systemRoot;
             if (systemRoot != null)
             {
                 systemRoot.CurrentClientAdded += new EventHandler(officeSystemRoot_CurrentClientAdded);
@@ -301,6 +307,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 }
                 else if ((systemRoot == null) || (systemRoot.CurrentClient != _audiogramClient))
                 {
+                    _Instance.DetachFromOfficeSystem();
                     _Instance = new AudiogramManager();
                 }
 
@@ -308,6 +315,31 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             }
         }
 
+
+        /// <summary>
+        /// Removes this instance's handlers from the office system objects it subscribed to.
+        /// </summary>
+        private void DetachFromOfficeSystem()
+        {
+            if (_systemRoot != null)
+            {
+                _systemRoot.CurrentClientAdded -= new EventHandler(officeSystemRoot_CurrentClientAdded);
+                _systemRoot.CurrentClientRemoved -= new EventHandler(officeSystemRoot_CurrentClientRemoved);
+                if (_systemRoot.ClientlessAudiogramProvider != null)
+                {
+                    _systemRoot.ClientlessAudiogramProvider.ClientlessAudiogramChanged -= new EventHandler(clientlessAudiogramProvider_ClientlessAudiogramChanged);
+                }
+            }
+            if (_audiogramClient != null)
+            {
+                _audiogramClient.ClientAudiogramChanged -= new EventHandler(CurrentClient_ClientAudiogramChanged);
+            }
+            if (_previousOfficeSystemAudiogram != null)
+            {
+                _previousOfficeSystemAudiogram.AudiogramChangedEvent -= new AudiogramChangedEventHandler(OSAudiogram_AudiogramChangedEvent);
+                _previousOfficeSystemAudiogram = null;
+            }
+        }
 
         #region "Methods"
 
@@ -711,10 +743,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         void OSAudiogram_AudiogramChangedEvent(object sender, AudiogramChangedEventArgs args)
         {
 
-            // Reloads first, then the handlers below load again, so the office system is read
-            // twice per change.
-            SetCurrentAudiogram(GetAndPopulateAudiogramFromOfficeSystem());
-
+            // Each handler below loads and stores the audiogram once per change.
             switch (args.Type)
             {
                 // Change types other than Added, Removed or Updated only reload, without raising
@@ -727,6 +756,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     break;
                 case ActionChangedType.Updated:
                     OnAudiogramUpdated();
+                    break;
+                default:
+                    SetCurrentAudiogram(GetAndPopulateAudiogramFromOfficeSystem());
                     break;
             }
 
