@@ -25,11 +25,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 maximumTarget500Test1000Test = System.Math.Max(maximumTarget500Test1000Test, System.Convert.ToInt32(displayCurve.GetByIndex(i)));
                 int localKey = System.Convert.ToInt32(displayCurve.GetKey(i));
                 // The minimum is taken only from the 125 and 6000 keys. If neither key is present,
-                // the minimum stays at int.MaxValue and the sum below overflows.
+                // the minimum falls back to the maximum after the loop.
                 if (localKey == 125 || localKey == 6000)
                 {
                     minimumTarget500Test1000Test = System.Math.Min(minimumTarget500Test1000Test, System.Convert.ToInt32(displayCurve.GetByIndex(i)));
                 }
+            }
+            if (minimumTarget500Test1000Test == int.MaxValue)
+            {
+                minimumTarget500Test1000Test = maximumTarget500Test1000Test;
             }
             // Example: max 80 and min 40 give a span of 40, so pad = 30, mid = 60, and the total
             // is 90. Max is 90 and min is -10.
