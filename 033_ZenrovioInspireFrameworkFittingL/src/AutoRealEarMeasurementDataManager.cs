@@ -50,7 +50,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             get
             {
-                return AudiologyInstrument?.Model.UseAutoREMModelError == true;
+                return AudiologyInstrument != null && FittingMDA?.MeasuredREUG?.Any(v => v != 0) == true;
             }
         }
 
