@@ -89,6 +89,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // reported as having the bit unset.
             if (!AutofitCanBeRun(side))
                 return false;
+            if (side == Side.Binaural)
+                return DeviceBitUnset(Side.Left) || DeviceBitUnset(Side.Right);
             IFittingMdaV1 mda = GetMDA(side);
             return !(mda.AutoFitHasRun);
         }
