@@ -201,11 +201,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             bool dummy_isBinauralOperation, AudiogramCurve otherSideACAudiogram)
         {
             var currMemory = _FittingInstrument.CurrentMemory;
-            _BestFitService.BestFitMemory(ai, target, currMemory.MemoryIndex, bestFitPrefs, otherSideACAudiogram, false);
-
-            // Clears the flag set by TargetMatchTinnitus. If the fit throws, the flag is not
-            // cleared and remains set for later operations.
-            bestFitPrefs.TinnitusTargetFitOnly = false;
+            try
+            {
+                _BestFitService.BestFitMemory(ai, target, currMemory.MemoryIndex, bestFitPrefs, otherSideACAudiogram, false);
+            }
+            finally
+            {
+                // Clears the flag set by TargetMatchTinnitus, also when the fit throws.
+                bestFitPrefs.TinnitusTargetFitOnly = false;
+            }
         }
 
         public void ExitTestModeDuringRead()
@@ -322,25 +326,30 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             var initFitDelegate = WrapWithPediatricGroupSetter((ai, target, bestFitPrefs, dummy_isBinauralOperation, otherSideACAudiogramCurve) =>
             {
-                _BestFitService.BestFitStarNormalAndApplyEnvironments(ai, target, bestFitPrefs, otherSideACAudiogramCurve);
-                //voice langauge pos is switch when init fitting from simulation
-                if (ai.Adjustments.ContainsKey("VoiceLanguage") &&
-                    ai.Adjustments["VoiceLanguage"].Value == 0 &&
-                    _FittingInstrument.Source == FittingInstrumentSource.ChosenFromSimulation)
+                try
                 {
-                    ((IPositionAdjustment)ai.Adjustments["VoiceLanguage"]).Position = ai.DefaultVoiceLanguagePosition;
-                }
+                    _BestFitService.BestFitStarNormalAndApplyEnvironments(ai, target, bestFitPrefs, otherSideACAudiogramCurve);
+                    //voice langauge pos is switch when init fitting from simulation
+                    if (ai.Adjustments.ContainsKey("VoiceLanguage") &&
+                        ai.Adjustments["VoiceLanguage"].Value == 0 &&
+                        _FittingInstrument.Source == FittingInstrumentSource.ChosenFromSimulation)
+                    {
+                        ((IPositionAdjustment)ai.Adjustments["VoiceLanguage"]).Position = ai.DefaultVoiceLanguagePosition;
+                    }
 
-                // enable wideband OCL+ based on manual setting
-                if (enableWidebandOCLPlus)
+                    // enable wideband OCL+ based on manual setting
+                    if (enableWidebandOCLPlus)
+                    {
+                        var wfrFlexAdj = ai.Adjustments["WidebandOCLPlusEnabled"];
+                        // Devices without this adjustment ignore the manual request.
+                        if (wfrFlexAdj != null)
+                            ((IPositionAdjustment)wfrFlexAdj).Position = 1;
+                    }
+                }
+                finally
                 {
-                    var wfrFlexAdj = ai.Adjustments["WidebandOCLPlusEnabled"];
-                    // Devices without this adjustment ignore the manual request.
-                    if (wfrFlexAdj != null)
-                        ((IPositionAdjustment)wfrFlexAdj).Position = 1;
+                    _initialFitExperienceLevel = oldInitialFitExperienceLevel;
                 }
-
-                _initialFitExperienceLevel = oldInitialFitExperienceLevel;
             }, pediatricGroup);
 
             RunBestFit(BestFitMode.BestFitInitialize, false, false, true, false, initFitDelegate);
@@ -355,16 +364,25 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         public void InitialFitAll(PediatricGroup pediatricGroup, InitialFitExperienceLevel initialFitExperienceLevel, bool isBinauralOperation)
         {
-            var oldInitialFitExperienceLevel = _initialFitExperienceLevel;
-            _initialFitExperienceLevel = initialFitExperienceLevel;
-
             var bestFitDelegate = WrapWithPediatricGroupSetter((ai, target, bestFitPrefs, dummy_isBinauralOperation, otherSideACAudiogramIndex) =>
             {
                 _BestFitService.BestFitStarNormalAndApplyEnvironments(ai, target, bestFitPrefs, otherSideACAudiogramIndex);
-                _initialFitExperienceLevel = oldInitialFitExperienceLevel;
             }, pediatricGroup, isBinauralOperation);
 
-            RunBestFit(BestFitMode.BestFitAll, false, true, false, false, bestFitDelegate);
+            RunBestFit(BestFitMode.BestFitAll, false, true, false, false, (ai, target, bestFitPrefs, dummy_isBinauralOperation, otherSideACAudiogramIndex) =>
+            {
+                var oldInitialFitExperienceLevel = _initialFitExperienceLevel;
+                _initialFitExperienceLevel = initialFitExperienceLevel;
+                try
+                {
+                    RefreshBestFitPreferences();
+                    bestFitDelegate(ai, target, bestFitPrefs, dummy_isBinauralOperation, otherSideACAudiogramIndex);
+                }
+                finally
+                {
+                    _initialFitExperienceLevel = oldInitialFitExperienceLevel;
+                }
+            });
         }
 
         public void TargetMatchAll(PediatricGroup pediatricGroup)
@@ -521,7 +539,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // Operations that need a target are dropped silently when the fitting instrument
                 // has none; no events are raised and nothing is muted.
                 if (requiresValidTarget && fi.Target == null)
+                {
+                    if (bestFitMode == BestFitMode.TargetFitTinnitus)
+                        bestFitter._BestFitPreferences.TinnitusTargetFitOnly = false;
                     return;
+                }
 
                 // Initial fits subscribe a handler that always allows reserve gain changes. The
                 // reserve gain handler consults this event before the permission prompt, so the
@@ -591,9 +613,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             (fi.Instrument.FittingMDA as IFittingMdaV1).ChangedByBestFitPro = false;
                         }
                         
-                        // The handler is removed only on the success path. If the fit throws, it
-                        // stays subscribed and later operations keep answering yes without
-                        // prompting.
+                        // The handler is removed before the completion steps; the finally block
+                        // also removes it when an earlier step throws.
                         bestFitter.OperationOverrideUseOfReserveGain -= bestFitter_OperationOverrideUseOfReserveGain;
 
                         TrackFrequencyTranslationValue(fi, dtFrequencyTrackingState);
@@ -604,6 +625,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     }
                     finally
                     {
+                        bestFitter.OperationOverrideUseOfReserveGain -= bestFitter_OperationOverrideUseOfReserveGain;
                         if (isPariesOrNewer)
                             fi.MuteSideManager.SetMuteState(currentMuteSide);
                     }
