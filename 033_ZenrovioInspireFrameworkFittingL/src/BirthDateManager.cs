@@ -82,8 +82,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 // ReSharper disable UnusedParameter
         public static DateTime GetBirthDate(bool ignored)
         {
-            // Every call re-reads the office system; without one, it falls back to the default
-            // date and raises the event if the date changed.
+            // Every call re-reads the office system; without one, it keeps a date set here or
+            // falls back to the default date and raises the event if the date changed.
             lock (lockObj)
             {
                 if (TryGetBirthDateFromOfficeSystem())
@@ -93,8 +93,16 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 }
                 else
                 {
+                    bool hadOfficeSystemDate = _BirthDateCameFromOfficeSystem;
                     _BirthDateCameFromOfficeSystem = false;
-                    UseDefaultBirthdate();
+                    if (hadOfficeSystemDate || _BirthDate == DateTime.MinValue)
+                    {
+                        UseDefaultBirthdate();
+                    }
+                    else
+                    {
+                        _BirthdateIsDefault = _BirthDate == DefaultBirthday;
+                    }
                 }
                 // A future birth date is clamped to now, so the age is never negative.
                 VerifyBirthDate();
