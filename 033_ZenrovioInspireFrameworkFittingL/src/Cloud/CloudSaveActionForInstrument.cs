@@ -122,9 +122,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud
 					if (changedMusicAdaptationPosition != null)
 					{
 						string mdaVolumeControlFieldName = MUSIC_ADAPTATION_MDA_FIELD_NAME_ROOT + customMemory.MemoryIdentifier;
-						// This replaces the whole MDA list, so only the last memory with a music
+						// The MDA list is kept across memories, so every memory with a music
 						// adaptation change keeps its entry.
-						FittingMdaFootprints = new List<Tuple<string, string>>();
+						FittingMdaFootprints = FittingMdaFootprints ?? new List<Tuple<string, string>>();
 						// The position is stored one lower in the MDA field, with 0 as the floor.
 						// For example, position 3 is stored as "2", and positions 1 and 0 are both
 						// stored as "0".
@@ -142,7 +142,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud
 		private void AddProfessionalMemoryChangesToSaveActionSummaryForFittingInstrument()
 		{
 			// Professional memories are added before the fitting MDA fields. The MDA step appends
-			// to FittingMdaFootprints, which custom memory processing may already have replaced.
+			// to FittingMdaFootprints, which custom memory processing may already have filled.
 			ProcessProfessionalMemoryUpdatesForCloudFitting();
 			ProcessFittingMdaUpdatesForCloudFitting();
 		}
