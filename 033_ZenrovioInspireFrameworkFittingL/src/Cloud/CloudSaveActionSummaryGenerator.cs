@@ -22,17 +22,17 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud {
                     retVal.ProfessionalMemoryFootprints.Add(kvp.Key, kvp.Value);
                 }
                 foreach(var kvp in op.CustomMemoryFootprints) {
-                    retVal.CustomMemoryFootprints.Add(kvp.Key, kvp.Value);
+                    retVal.CustomMemoryFootprints[kvp.Key] = kvp.Value;
                 }
                 foreach(var customMemory in op.CustomMemoriesNeedingPendingFootprintsCleared) {
                     retVal.CustomMemoriesNeedingPendingFootprintsCleared.Add(customMemory);
                 }
 
                 string encSerialNumber = op.EncodedSerialNumber;
-                // These are overwritten on each pass, so the right instrument's values win, even
-                // when they are null.
-                retVal.RemoteProgrammingRequest = op.RemoteProgrammingRequest;
-                retVal.SynchronousRemoteProgrammingSessionContext = op.SynchronousRemoteProgrammingSessionContext;
+                // These are overwritten on each pass when the new value is not null, so the right
+                // instrument's values win unless they are null.
+                retVal.RemoteProgrammingRequest = op.RemoteProgrammingRequest ?? retVal.RemoteProgrammingRequest;
+                retVal.SynchronousRemoteProgrammingSessionContext = op.SynchronousRemoteProgrammingSessionContext ?? retVal.SynchronousRemoteProgrammingSessionContext;
 
                 // Instruments without global changes get no key, which keeps
                 // AnyInstrumentActionsExist accurate.
