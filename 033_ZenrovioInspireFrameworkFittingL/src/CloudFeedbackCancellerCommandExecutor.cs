@@ -223,10 +223,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     MaxStableGainDataProvider maxStableGainDataProvider = instrument.MaxStableGainDataProvider;
                     int currentMemoryIndex = maxStableGainDataProvider.CurrentMemoryIndex;
-                    // The count is compared with the index as the upper end. The current index
-                    // steps up by one when below it and down by one otherwise, apparently to make
-                    // the provider recompute.
-                    int lastMemoryIndex = instrument.Instrument.GetAllMemories().Count();
+                    // The last memory index is the upper end. The current index steps up by one
+                    // when below it and down by one otherwise, apparently to make the provider
+                    // recompute.
+                    int lastMemoryIndex = instrument.Instrument.GetAllMemories().Count() - 1;
                     maxStableGainDataProvider.CurrentMemoryIndex += currentMemoryIndex < lastMemoryIndex
                                                          ? 1
                                                          : -1;
@@ -279,12 +279,20 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         private void OnUnhandledException(Exception ex)
         {
             // Raised asynchronously through BeginInvoke so reporting does not block processing of
-            // the next side. BeginInvoke on a multicast delegate throws if more than one handler
-            // is attached.
-            UnexpectedExceptionEaten?.BeginInvoke(null,
-                                                  new UnexpectedExceptionEatenEventArgs(ex, "Exception in remote Feedback Cancellation process."),
-                                                  null,
-                                                  null);
+            // the next side. Each attached handler is started on its own.
+            UnexpectedExceptionEatenEventHandler handlers = UnexpectedExceptionEaten;
+            if (handlers == null)
+            {
+                return;
+            }
+            var args = new UnexpectedExceptionEatenEventArgs(ex, "Exception in remote Feedback Cancellation process.");
+            foreach (UnexpectedExceptionEatenEventHandler handler in handlers.GetInvocationList())
+            {
+                handler.BeginInvoke(null,
+                                    args,
+                                    null,
+                                    null);
+            }
         }
 
         #endregion
