@@ -59,14 +59,20 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     // is made later.
                     _pullDataForHearingAidTask = Task.Factory.StartNew(() =>
                     {
-                        CloudServiceCallResult status = PullDataForHearingAids(instrumentsToPull);
-                        // The pull-attempted notification is raised whatever status the pull
-                        // returned, including failures and the not-logged-in case.
-                        Inspire.Framework.Remoting.InspireCloudServer.OnCloudDataPullAttemptedForCurrentSession();
-                        // The task clears its own handle under the same lock so that the next call
-                        // can start a new pull. Without this, every later call would find a
-                        // non-null task and do nothing.
-                        lock (_pullDataForHearingAidLock) { _pullDataForHearingAidTask = null; }
+                        try
+                        {
+                            CloudServiceCallResult status = PullDataForHearingAids(instrumentsToPull);
+                            // The pull-attempted notification is raised whatever status the pull
+                            // returned, including failures and the not-logged-in case.
+                            Inspire.Framework.Remoting.InspireCloudServer.OnCloudDataPullAttemptedForCurrentSession();
+                        }
+                        finally
+                        {
+                            // The task clears its own handle under the same lock so that the next call
+                            // can start a new pull. Without this, every later call would find a
+                            // non-null task and do nothing.
+                            lock (_pullDataForHearingAidLock) { _pullDataForHearingAidTask = null; }
+                        }
                     });
                 }
             }
