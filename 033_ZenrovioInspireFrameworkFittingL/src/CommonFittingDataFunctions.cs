@@ -890,10 +890,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 stringBuilder.Append(font.Name);
                 stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "' size='{0}'><table>", font.SizeInPoints.ToString(CultureInfo.InvariantCulture));
 
-                // The style arguments here are StyleID, FitDepthID and ProductLineIncludeID, which
-                // differ from the ones GetStyleName passes, so the tooltip style text can differ
-                // from the config text.
-                string styleText = Naming.GetStyleNameForProductLineAndCircuitFeaturePackage(config.StyleID, config.FitDepthID, config.ProductLineIncludeID);
+                // The style arguments here are StyleID, ProductLineIncludeID and
+                // CircuitFeaturePackageID, the same ones GetStyleName passes.
+                string styleText = Naming.GetStyleNameForProductLineAndCircuitFeaturePackage(config.StyleID, config.ProductLineIncludeID, config.CircuitFeaturePackageID);
                 if (styleText == null)
                 {
                     styleText = string.Empty;
