@@ -686,9 +686,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                                 performSetCurrentMemoryEnvironment = false;
 
                                 // Runs after the cap-switch mode change inside the same
-                                // transaction. Its errors are not reported because
-                                // environmentChangeWasSuccessful stays true on this path.
-                                SetCurrentMemoryEnvironment(sideHelper.Side, memoryIndex, environmentListItem.EnvironmentItem.MemoryEnvironment, out sideErrors);
+                                // transaction. Its result is kept so that errors on this path
+                                // are reported like those of the normal path.
+                                environmentChangeWasSuccessful = SetCurrentMemoryEnvironment(sideHelper.Side, memoryIndex, environmentListItem.EnvironmentItem.MemoryEnvironment, out sideErrors);
 
                                 //if environment change failed, notify and rollback
                                 if (_EnvironmentChangeObserver != null && !_EnvironmentChangeObserver.CanEnvironmentChangeBeCompleted())
