@@ -187,8 +187,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             bool isTemporarliyDisconnected = GetFittingInstrument(side).SideCommServices.GetInterface<ISideConnectionStatusServices>().IsInLiveDisconnectedMode;
             bool readsAreCompleted = !IsWaitingOnReads(side);
 
-            // A side must be connected, not in live-disconnected mode, and have no reads pending.
-            return (isConnected && !isTemporarliyDisconnected) && readsAreCompleted;
+            // A side must be connected and not in live-disconnected mode (unless that mode is allowed), and have no reads pending.
+            return ((isConnected && !isTemporarliyDisconnected) || (isTemporarliyDisconnected && _AllowFeatureOnTemporarilyDisconnected)) && readsAreCompleted;
         }
 
         /// <summary>
