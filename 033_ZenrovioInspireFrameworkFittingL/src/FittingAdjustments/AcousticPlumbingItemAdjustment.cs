@@ -56,6 +56,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
 
             Category = category;
 
+            Initialize(name, new string[0]);
+
             GetItems();
 
             RefreshPositionFromSideManager();
@@ -72,7 +74,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                 Names.Add(item.Name);
             }
 
-            // This reuses the existing Name. In the constructor Name is not set from the name
+            // This reuses the existing Name. In the constructor Name is set from the name
             // parameter before this call.
             Initialize(Name, Names.ToArray());
         }
