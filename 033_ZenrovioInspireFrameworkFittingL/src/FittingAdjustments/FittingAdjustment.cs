@@ -212,9 +212,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         /// EnabledPositions runs in ascending order, so LastOrDefault gives the highest enabled
         /// index and FirstOrDefault the lowest. When nothing is enabled, both return 0.
         /// </summary>
-        public int MinEnabledPosition => EnabledPositions.LastOrDefault();
+        public int MinEnabledPosition => EnabledPositions.FirstOrDefault();
 
-        public int MaxEnabledPosition => EnabledPositions.FirstOrDefault();
+        public int MaxEnabledPosition => EnabledPositions.LastOrDefault();
 
         public void IncrementToNextEnabled()
         {
