@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             }
         }
 
-        public virtual AdjustmentType AdjustmentType => _RealAdjustment.AdjustmentType;
+        public virtual AdjustmentType AdjustmentType => _RealAdjustment == null ? default(AdjustmentType) : _RealAdjustment.AdjustmentType;
 
         public void ClearPerformanceStringList()
         {
@@ -217,7 +217,23 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         }
 
         public event AdjustmentPositionChangeAttemptedEventHandler PositionChangeAttempted;
-        public event AdjustmentPositionChangeAttemptingEventHandler PositionChangeAttempting;
+        public event AdjustmentPositionChangeAttemptingEventHandler PositionChangeAttempting
+        {
+            add
+            {
+                if (_RealAdjustment != null)
+                {
+                    ((IPositionAdjustment)_RealAdjustment).PositionChangeAttempting += value;
+                }
+            }
+            remove
+            {
+                if (_RealAdjustment != null)
+                {
+                    ((IPositionAdjustment)_RealAdjustment).PositionChangeAttempting -= value;
+                }
+            }
+        }
 
         protected virtual void OnPositionChangeAttempted(AdjustmentPositionChangeAttemptedEventArgs positionChangeAttemptedArgs)
         {
