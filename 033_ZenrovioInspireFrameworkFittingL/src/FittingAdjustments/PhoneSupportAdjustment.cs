@@ -123,9 +123,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
 
         public bool GetIsStreaming(object id) //determines Streaming vs Audio
         {
-            // Unlike GetApplicableSide, there is no null check here; an unknown ID throws
-            // NullReferenceException.
-            return _performanceStringMap.Values.FirstOrDefault(o => Equals(o.ID, id)).Streaming;
+            // Like GetApplicableSide, an ID that is not in the map is handled; it returns false.
+            SideIdPair pair = _performanceStringMap.Values.FirstOrDefault(o => Equals(o.ID, id));
+            return pair != null && pair.Streaming;
         }
 
         public object GetOtherSideAssociatedParentIdFromChild(object childId, IAdjustment otherSideParent, bool isStreaming)
