@@ -45,6 +45,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             AudiogramProcessor.UnprocessAudiogram(audiogram, Side.Binaural);
             _audiogram = audiogram;
+            foreach (FittingCurve oldCurve in _fittingATLCurveDictionary.Values)
+                oldCurve.PointChanged -= fittingATLCurve_PointChanged;
+            foreach (FittingCurve oldCurve in _fittingUCLCurveDictionary.Values)
+                oldCurve.PointChanged -= fittingUCLCurve_PointChanged;
+            foreach (FittingCurve oldCurve in _fittingBCLCurveDictionary.Values)
+                oldCurve.PointChanged -= fittingBCLCurve_PointChanged;
             _fittingATLCurveDictionary.Clear();
             _fittingUCLCurveDictionary.Clear();
             _fittingBCLCurveDictionary.Clear();
