@@ -1048,6 +1048,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     this._PreviousMemoryIndex = _CurrentMemoryIndex;
                     this._CurrentMemoryIndex = value;
+                    _CachedTarget = null;
 
                     if (IsRenoSSI)
                         //Avoid sending the request to live device
@@ -1136,6 +1137,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 this._MuteSideManager.CurrentMemoryIndex = this.CurrentMemoryIndex;
                 ActivateMemoryIfLive(null);
+
+                InspireCloudServer.OnCurrentMemoryIndexChanged(this.CurrentMemoryIndex);
             }
             else
             {
@@ -1372,7 +1375,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             get
             {
                 // Cached for the current memory. FirePendingEvents clears it when targets change,
-                // but a memory switch alone does not.
+                // and a memory switch clears it as well.
                 return (_CachedTarget ?? (_CachedTarget = GetTarget(CurrentMemoryIndex)));
             }
         }
