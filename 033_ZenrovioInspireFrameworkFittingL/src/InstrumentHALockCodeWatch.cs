@@ -38,11 +38,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         /// <summary>
         /// A reconnect or completed bind can bring a new Instrument, so the lock service
-        /// subscription is redone; the locked status is not recomputed here.
+        /// subscription is redone and the locked status is recomputed.
         /// </summary>
         private void OnInstrumentConnectionChanged(object sender, EventArgs e)
         {
             BindToLockCodeEvents();
+            UpdateLockedStatus();
         }
 
         private void BindToLockCodeEvents()
