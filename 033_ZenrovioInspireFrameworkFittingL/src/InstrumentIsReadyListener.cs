@@ -165,8 +165,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         private bool AreCommonInstrumentReadFlagsSet( IEnumerable<int> memoryIndexes ) {
             var flags = InstrumentContentTypes.FittingMda | InstrumentContentTypes.GlobalParameters;
 
-            // This dereferences the instrument without a null check.
-            if( _instrument.Has( Hia.Audiology.Definition.AudiologyFeature.VoiceNotificationVolume ) ) {
+            // With no instrument, voice notification data is not required.
+            if( _instrument != null && _instrument.Has( Hia.Audiology.Definition.AudiologyFeature.VoiceNotificationVolume ) ) {
                 flags |= InstrumentContentTypes.VoiceNotificationWaveData;
             }
 
