@@ -64,6 +64,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
         private void CommunicationsMgr_InitialReadCompleteChanged(Side side)
         {
+            if (!_ListenToCommEventsSide.Side.HasFlag(side))
+            {
+                return;
+            }
+
             InitialReadCompleteChanged(side);
         }
 
