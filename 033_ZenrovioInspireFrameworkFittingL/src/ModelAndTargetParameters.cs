@@ -862,6 +862,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 else
                 {
                     _TargetManager.SetUsingCustomReugData(Side, false);
+                    _TargetManager.SetUsingCustomReugForAutoREMData(Side, false);
                 }
 
                 _FittingInstrument.ForceModelAndTargetsChangedEvent();
@@ -1061,6 +1062,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                             // SetRECDData; if no custom RECD was ever set, that field still holds
                             // its default of zero.
                             Model.CurrentRECDType = Corrections.GetRecdType(_LastCustomRECD_ATP);
+                            Model.UseMeasuredRECD = false;
                             Model.UseAdvancedRealEarModelError = false;
                             Model.UseAutoREMModelError = false;
                             _TargetManager.SetUsingCustomRecdData(Side, true);
