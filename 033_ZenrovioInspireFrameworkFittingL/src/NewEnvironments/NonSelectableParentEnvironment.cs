@@ -15,14 +15,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
         public NonSelectableParentEnvironment(IMemoryEnvironmentControl provider, EnvironmentItem item, SelectableEnvironmentMediator mediator, List<ISelectableEnvironment> subEnvironments = null)
             : base(provider, item, mediator)
         {
-            // A null argument is kept as null, and GetIsSelected would then throw before
-            // SubSelectableEnvironments replaces it with an empty list.
+            // A null argument is kept as null, and SubSelectableEnvironments
+            // replaces it with an empty list on first use.
             _subSelectableEnvironments = subEnvironments;
         }
 
         public override bool GetIsSelected()
         {
-            return _subSelectableEnvironments.Any(env => _service.IsCurrenctlySelected(env.BaseEnvironment));
+            return SubSelectableEnvironments.Any(env => _service.IsCurrenctlySelected(env.BaseEnvironment));
         }
 
         public override Action Select
