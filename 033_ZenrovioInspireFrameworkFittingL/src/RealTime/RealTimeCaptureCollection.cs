@@ -67,6 +67,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime {
                 throw new SerializationException( "This object cannot be deserialized from the XML provided." );
             }
 
+            if( reader.IsEmptyElement ) {
+                reader.Read();
+                return;
+            }
+
             // Reads until the matching end element, moving past it so the caller continues after
             // the collection; elements other than Item are skipped.
             while( !reader.EOF ) {
