@@ -365,7 +365,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
             WriteElement(writer, TAGNAME_CAPTURETYPE, _CaptureType.ToString());
             WriteElement(writer, TAGNAME_AVERAGEINPUTLEVELINDBSPL, _AverageInputLevelInDbSpl.ToString(CultureInfo.InvariantCulture));
 
-            WritePointsAsElement_4_0(writer, TAGNAME_XPOINTS_4_0, _XDataPoints);
+            if (_XDataPoints != null)
+            {
+                WritePointsAsElement_4_0(writer, TAGNAME_XPOINTS_4_0, _XDataPoints);
+            }
 
             writer.WriteStartElement(TAGNAME_YPOINTLIST);
             foreach (RealTimeCaptureYDataPoints points in _YDataPointsList)
