@@ -146,7 +146,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime {
                     if (CanCaptureAdditional(1)) {
                         _CaptureOverTimeDriver = GetNewCaptureDriver(captureConditions);
                         _CaptureOverTimeDriver.StartCaptureOverTime();
-                    }
+                    } else { return; }
                 } else { 
                     if (_CaptureOverTimeDriver != null) {
                         _CaptureOverTimeDriver.EndCaptureOverTime();
@@ -193,6 +193,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime {
                     _CaptureOverTimeDriver.CancelSpeechMappingCapture();
                     _CaptureOverTimeDriver = null;
                 }
+                _IsSpeechMappingCaptureActive = false;
             }
         }
 
