@@ -166,8 +166,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
             double[] dataPoints = null;
             double[] inputDataPoints = null;
 
-            // A null data object or null BandLevels still adds a null entry to the output list, so
-            // output captures can contain nulls. Input levels are added only for IRealTimeData_v2,
+            // A null data object or null BandLevels adds no entry to either list, so
+            // output captures contain no nulls. Input levels are added only for IRealTimeData_v2,
             // so the input list can end up shorter than the output list.
             if (data != null && data.BandLevels != null)
             {
@@ -186,7 +186,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
             {
                 _YInputDataPointsList.Add(inputDataPoints);
             }
-            _YOutputDataPointsList.Add(dataPoints);
+            if (dataPoints != null)
+            {
+                _YOutputDataPointsList.Add(dataPoints);
+            }
         }
 
         /// <summary>
@@ -244,8 +247,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
             // Setup arrays that we're going to need before we put them anywhere else. We expect this object API to only have this run once before destroying it, so we can clearout the point lists before we start again.
             int m = pointsList.Count;
             // Every capture is assumed to have the column count of the first one. A shorter row
-            // throws IndexOutOfRangeException, and a null row (an output capture logged from null
-            // data) throws NullReferenceException.
+            // throws IndexOutOfRangeException, and a null row throws NullReferenceException.
             int n = pointsList[0].Length;
             double[] mu = new double[n];
             double[] sigma = new double[n];
