@@ -90,7 +90,16 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// </summary>
         void fittingDataManager_InstrumentChanged(object sender, EventArgs e)
         {
+            var previousAdjustments = new Dictionary<Side, IAdjustment>(boundVoiceLanguageAdjustments);
             RebindToAdjustmentPositionChangedAttempted();
+            foreach (Side side in boundVoiceLanguageAdjustments.Keys)
+            {
+                IAdjustment previousAdjust;
+                if (!previousAdjustments.TryGetValue(side, out previousAdjust) || previousAdjust != boundVoiceLanguageAdjustments[side])
+                {
+                    lastVoiceLanguageAdjustmentPosition[side] = ((IPositionAdjustment)boundVoiceLanguageAdjustments[side]).Position;
+                }
+            }
             CheckVoiceLanguagesSynced();
         }
 
@@ -281,9 +290,15 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // Both ears are reset inside one undo transaction so a single undo restores both.
                 IUpDownAdjustment selectedDownload = GetVoiceLanguageAdjustment(Side.Right) as IUpDownAdjustment;
                 GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin(selectedDownload.UndoText, Side.Binaural);
-                ResetVoiceLanguageAdjustment(Side.Right);
-                ResetVoiceLanguageAdjustment(Side.Left);
-                GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd();
+                try
+                {
+                    ResetVoiceLanguageAdjustment(Side.Right);
+                    ResetVoiceLanguageAdjustment(Side.Left);
+                }
+                finally
+                {
+                    GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd();
+                }
             }
             else
             {
