@@ -37,8 +37,8 @@ namespace Zenrovio.nFusionUpdater.Common
       /// </remarks>
       public string VersionAsString
       {
-         get { return Version.ToString(); }
-         set { Version = new Version(value); }
+         get { return Version == null ? null : Version.ToString(); }
+         set { Version = value == null ? null : new Version(value); }
       }
 
       [JsonConverter(typeof(VersionConverter))]
@@ -59,8 +59,8 @@ namespace Zenrovio.nFusionUpdater.Common
       /// </remarks>
       public string FromVersionAsString
       {
-         get { return FromVersion.ToString(); }
-         set { FromVersion = new Version(value); }
+         get { return FromVersion == null ? null : FromVersion.ToString(); }
+         set { FromVersion = value == null ? null : new Version(value); }
       }
 
       [JsonProperty("title")]
