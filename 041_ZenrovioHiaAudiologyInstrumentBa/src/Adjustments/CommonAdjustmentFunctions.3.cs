@@ -156,6 +156,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             }
 
 
+            if (dtmfVCAdjustment == null)
+            {
+                return;
+            }
+
             //Enable DTMF beep tones as needed based on volume control limit settings
             int maxAllowedGearIndex = dtmfVCAdjustment.Taper.FindNearestPositionForValue(firmwareVolControlTaper[(int)maxGearPosition]);
             int minAllowedGearIndex = dtmfVCAdjustment.Taper.FindNearestPositionForValue(firmwareVolControlTaper[(int)minGearPosition]);
@@ -249,6 +254,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // whatever the other checks give.
             if (hia.Adjustments["CapSwitchVolumeControl"] == null && !hia.Definition.SupportsAudiologyFeature(AudiologyFeature.DigitalVC2GearShift)
                 || isDigitalRotaryVC)
+            {
+                return;
+            }
+
+            if (hia.Adjustments["CapSwitchVolumeControl"] == null && hia.Adjustments["DTMFVolumeControl"] == null)
             {
                 return;
             }
