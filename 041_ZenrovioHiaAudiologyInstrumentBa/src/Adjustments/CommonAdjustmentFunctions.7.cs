@@ -78,7 +78,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 {
                     //recalculate the associated BeepTone adjustments
                     (ai.Adjustments[AdjustmentID.TinnitusMinIndicatorTonesEnabled.ToString()] as HIABeepTonesEnabledAdjustmentBase).RefreshFirmwareParameterBasedOnVCIndex();
-                    (ai.Adjustments[AdjustmentID.TinnitusMaxIndicatorTonesLevel.ToString()] as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
+                    (ai.Adjustments["TinnitusMinIndicatorTonesLevel"] as HIABeepTonesLevelAdjustmentBase).ReCalculateFirmware();
 
                     if (!previousSuppressIndicatorChanges)
                     {
@@ -562,6 +562,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                                 if (mem.Adjustments["AudioStreamingOverrideEnabled"] != null)
                                 {
                                     ((IPositionAdjustment)mem.Adjustments["AudioStreamingOverrideEnabled"]).Position = 1;
+                                    (mem.Adjustments["AudioStreamingOverrideEnabled"] as HIAAdjustmentBase).SetEnabledInternal(false);
                                 }
 
                                 if (!IsAMicrophoneStreamerEnabled(ai))
