@@ -465,7 +465,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             UpdateParameter(hiaInstrument, MemoryTypeID.RuntimeMemoryTwo, ParamIdentifier.EnvironmentalDetectionLoudSpeechMaxModExpThreshold_BlockParam, 16, tatraTransformations.GetEnvironmentalDetectionDefaultNoiseSpectrum(27).AddCurve(consolidatedMLE));
 
             // Z-Series EnvironmentalBlockLoudSpeechMaxModSIIDetectThreshold = -29 dB SPL /Hz + MLE 
-            UpdateParameter(hiaInstrument, MemoryTypeID.RuntimeMemoryTwo, ParamIdentifier.EnvironmentalDetectionLoudSpeechMaxModSIIDetectThreshold_BlockParam, 16, tatraTransformations.GetEnvironmentalDetectionDefaultNoiseSpectrum(-3).AddCurve(consolidatedMLE));
+            UpdateParameter(hiaInstrument, MemoryTypeID.RuntimeMemoryTwo, ParamIdentifier.EnvironmentalDetectionLoudSpeechMaxModSIIDetectThreshold_BlockParam, 16, tatraTransformations.GetEnvironmentalDetectionDefaultNoiseSpectrum(1).AddCurve(consolidatedMLE));
 
             // The noise-spectrum parameters below take 4 channels each. The two loud-speech
             // thresholds above take the full 16.
