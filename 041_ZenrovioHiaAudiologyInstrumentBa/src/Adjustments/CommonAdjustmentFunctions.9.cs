@@ -679,11 +679,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // wrong one directly does nothing.
             if (parentMemory.ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsParisOrNewer() == true)
             {
-                SetFeedbackCancellationSensitivityAdjustmentForParisAndForwardProducts(parentMemory, parentMemory.MemoryEnvironment);
+                SetFeedbackCancellationSensitivityAdjustmentForParisAndForwardProducts(parentMemory, memoryEnvironment);
             }
             else
             {
-                SetFeedbackCancellationSensitivityAdjustmentForPreParisProducts(parentMemory, parentMemory.MemoryEnvironment);
+                SetFeedbackCancellationSensitivityAdjustmentForPreParisProducts(parentMemory, memoryEnvironment);
             }
         }
 
