@@ -293,11 +293,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // All three simulated adjustments must exist before reserve gain is synced with the
             // step size. Either of the other two conditions can still enter the block below
-            // without them.
+            // without the step size or attenuation limit adjustment.
             bool needToSyncUpReserveGainWithVolumeStep = volumeStepAdj != null && reserveAdj != null && volumeAttnLimitAdj != null;
 
-            if (instrument.Definition.SupportsAudiologyFeature(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.DynamicVolumeControl)
-                    || isFirmwareOrHigher || needToSyncUpReserveGainWithVolumeStep)
+            if ((instrument.Definition.SupportsAudiologyFeature(Zenrovio.Hia.Audiology.Definition.AudiologyFeature.DynamicVolumeControl)
+                    || isFirmwareOrHigher || needToSyncUpReserveGainWithVolumeStep) && reserveAdj != null)
             {
                 int oldVolumeStepPosition = 0;
                 int newVolumeStepPosition = 0;
