@@ -198,13 +198,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
         private void ChangeThingsThatAffectOtherAdjustments_EnabledPropertyOnly(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            // With the mode On, every override is disabled; here the override adjustment must
-            // exist in every memory.
+            // With the mode On, every override is disabled; memories without an override
+            // adjustment are skipped.
             if (e.NewPosition == (int)OnOff.On)
             {
                 foreach (IMemory memory in ParentInstrument.GetAllMemories())
                 {
-                    ((HIAAdjustmentBase)memory.Adjustments["AudioStreamingOverrideEnabled"]).SetEnabledInternal(false);
+                    if (memory.Adjustments["AudioStreamingOverrideEnabled"] != null)
+                        ((HIAAdjustmentBase)memory.Adjustments["AudioStreamingOverrideEnabled"]).SetEnabledInternal(false);
                 }
             }
             else  // OnOff.Off
