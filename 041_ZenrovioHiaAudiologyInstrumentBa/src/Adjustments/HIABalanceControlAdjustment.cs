@@ -87,11 +87,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // Only the current memory is read. ChangeThingsThatAffectMyself writes the same gain
             // to every memory, so any memory is expected to hold the same value.
             double val = MyParentInstrument.GetParamValue(MemoryTypeID.ShwMemcurrent, ParamIdentifier.As_bc_gain, 0);
-            // The raw parameter is used as an index into the taper, and the nearest position is
-            // then found for that taper value. For example, a raw value of 2 gives Taper[2], which
-            // maps back to the position holding that value. A raw value outside the taper's index
-            // range throws.
-            double ParameterValue = Taper[(int)val];
+            // The raw parameter holds the taper value that was written, and the nearest position
+            // is then found for that taper value.
+            double ParameterValue = val;
             int newPosition = Taper.FindNearestPositionForValue((int)ParameterValue);
 
             // If the position is unchanged but the value differs, the change is still announced
