@@ -349,9 +349,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         /// </summary>
         protected override void OnRecalculateIsMin()
         {
-            // Without AudioPlus the base minimum rule applies. The dynamic minimum only matters
+            // Without dynamic tapers or AudioPlus the base minimum rule applies. The dynamic minimum only matters
             // with the input-referred taper.
-            if (ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AudioPlus) == false)
+            if (areDynamicTapersSupported() == false || ParentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.AudioPlus) == false)
             {
                 base.OnRecalculateIsMin();
                 return;
