@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             m_name = "CrosStreamStartBeepTonesEnabled";
             m_enabledFirmwareParameter = ParamIdentifier.CrosStreamStartBeepTonesEnabled;
             m_frequencyAdjustmentName = "CrosStreamStartBeepTonesFrequency";
-            m_levelAdjustmentName = "CrosStreamStartBeepTonesFrequency";
+            m_levelAdjustmentName = "CrosStreamStartBeepTonesLevel";
             AudiologyStringKeys key = AudiologyStringKeys.CrosStreamStartBeepTonesEnabledTooltip_base;
             m_ToolTipTextBase = AudiologyTranslator.GetString(key);
             // The start beep settings live in the global block, so they are the same for all
