@@ -21,7 +21,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             m_name = "CrosStreamStopBeepTonesEnabled";
             m_enabledFirmwareParameter = ParamIdentifier.CrosStreamStopBeepTonesEnabled;
             m_frequencyAdjustmentName = "CrosStreamStopBeepTonesFrequency";
-            m_levelAdjustmentName = "CrosStreamStopBeepTonesFrequency";
+            m_levelAdjustmentName = "CrosStreamStopBeepTonesLevel";
             AudiologyStringKeys key = AudiologyStringKeys.CrosStreamStopBeepTonesEnabledTooltip_base;
             m_ToolTipTextBase = AudiologyTranslator.GetString(key);
             // The stop beep settings are global and not stored per memory.
