@@ -99,7 +99,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     {
       //Misc. Initializations
       double newValue = 0;
-      double currentRawParameterValue = Value;
+      double currentRawParameterValue = ((HIAInstrument)this.m_parentInstrument).GetParamValue(
+        CommonAdjustmentFunctions.GetFirmwareMemory(this.ParentMemory.MemoryIndex), this.ParamID(), 0);
       int newPosition = 0;
       int currentPosition = this.Position;
       HIAInstrument hiaInstrument = (HIAInstrument)this.m_parentInstrument;
@@ -129,7 +130,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         Enable(false);
       }
 
-      // The expected raw value for the chosen position is compared with the current Value. A
+      // The expected raw value for the chosen position is compared with the value read from firmware. A
       // mismatch forces a rewrite even when the position is unchanged.
       newValue = Taper[newPosition];
 
