@@ -218,7 +218,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 }
             }
 
-            RangeParamSet = _rangeParamSets[newPosition];
+            // Untrusted parameters leave no set in use, so the change path writes the chosen set.
+            RangeParamSet = trusted ? _rangeParamSets[newPosition] : null;
 
             int oldPosition = Position;
             if (oldPosition != newPosition)
