@@ -16,8 +16,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             m_name = "GenericFailBeepToneEnabled";
             m_enabledFirmwareParameter = ParamIdentifier.FwGenericBeepOn;
-            m_frequencyAdjustmentName = "GenericFailBeepTonesFrequency";
-            m_levelAdjustmentName = "GenericFailBeepTonesLevel";
+            m_frequencyAdjustmentName = "GenericFailBeepToneFrequency";
+            m_levelAdjustmentName = "GenericFailBeepToneLevel";
 
             m_ToolTipTextBase = "zzzGenericFailBeepToneEnabled";
         }
