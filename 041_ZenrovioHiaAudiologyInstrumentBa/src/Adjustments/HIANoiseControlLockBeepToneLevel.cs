@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 e.NewPosition = e.OldPosition;
                 return;
             }
-            hiaInstrument.SetParamValue(MemoryTypeID.Inst_Header, ParamIdentifierAcoustic.AuditorySignalGlobalAttenuation, 0, Taper[e.NewPosition]);
+            hiaInstrument.SetParamValue(MemoryTypeID.Inst_Header, ParamIdentifierAcoustic.LifeSoundBeepToneLevel, 0, Taper[e.NewPosition]);
             ProductType pType = ParentInstrument.Definition.AudiologyInstrumentConfig.ShellCode.ConvertToProductType();
             double maxSpeechLevel = hiaInstrument.MaxIndicatorSpeechLevelIn_dB(pType);
             // Speech tone follows the beep level but never above the product's maximum; for
