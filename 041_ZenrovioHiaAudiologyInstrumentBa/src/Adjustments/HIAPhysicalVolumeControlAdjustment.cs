@@ -87,8 +87,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double taperValue = instrument.GetParamValue(MemoryTypeID.MTYPE_PROG, ParamIdentifier.MEM_VOLUME_CONTROL, 0);
             
             // taperValue is the actual firmware value in dB, we need to convert this to nearest taper index
-            taperValue = FirmwareVolumeControlTaper[(int)taperValue];
-            int newPosition = this.Taper.FindNearestPositionForValue((int)taperValue);
+            int newPosition = ConvertFirmwareTaperPositionToVolumeControlPosition((int)taperValue);
+            taperValue = FirmwareVolumeControlTaper[Math.Min(Math.Max((int)taperValue, 0), FirmwareVolumeControlTaper.Count - 1)];
 
             if (currentPosition == newPosition)
             {
