@@ -192,8 +192,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 logProcessor.Warn(string.Format(CultureInfo.InvariantCulture, "VC FirmwarePosition UnderRange ({0}), setting to Min", firmwarePosition));
             }
 
-            // The clamped value is used as a taper index directly, without mirroring.
-            double translatedDbValue = (double)m_taper[firmwarePosition];
+            // The clamped value is mirrored before it is used as a taper index.
+            double translatedDbValue = (double)m_taper[ConvertTaperIndexToFirmwareValue(firmwarePosition)];
 
             return m_taper.FindNearestPositionForValue(translatedDbValue);
         }
