@@ -99,17 +99,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
                         try {
                             rgBS.FlattenResponseCurveEvent += InternalReserveGainBandSynchronizer_FlattenResponseCurveEvent;
                             // Each pass tries the taper value at the current position; the flatten
-                            // handler cancels the change and drops one position. The loop assumes
-                            // the event stops firing at some position at or above zero, otherwise
-                            // the taper index goes negative.
+                            // handler cancels the change and drops one position. At the first taper
+                            // entry the loop stops.
                             do {
                                 _iterateOnRGReduction = false;
 
                                 rgBS.SetReserveGain((int) m_taper[e.NewPosition]);
 
-                                if (_iterateOnRGReduction)
+                                if (_iterateOnRGReduction && e.NewPosition > 0)
                                     //reduce RG until it passes the RG/Shape test
                                     e.NewPosition -= 1;
+                                else
+                                    _iterateOnRGReduction = false;
 
                             } while (_iterateOnRGReduction);
                         } finally {
@@ -165,6 +166,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
                 bool rcIsClean = rgBS.SetReserveGain((int) m_taper[e.NewPosition]);
 
                 if (rcIsClean) {
+                    m_position = e.NewPosition;
                     CalculateAndSetPerformanceString(e.NewPosition);
                     UpdateEnabledState();
                     SetVolumeControlRange();
@@ -194,7 +196,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
             // position 2 (value 2).
             int newPosition = m_taper.FindNearestPositionForValue(ParentInstrument.InstrumentReserveGain);
 
-            if (m_taper[newPosition] > ParentInstrument.InstrumentReserveGain)
+            if (newPosition > 0 && m_taper[newPosition] > ParentInstrument.InstrumentReserveGain)
                 newPosition -= 1;
 
             // If in identify mode, don't synchronize aid to parameter setting, 
