@@ -82,9 +82,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             double instrumentValue = hiaInst.GetParamValue(memoryTypeID, ParamIdentifier.Hz_CrosMode);
             int newPosition = Taper.FindNearestPositionForValue(instrumentValue);
 
-            // The parameters are always rewritten from the nearest taper position first, so the
-            // branches below only adjust the stored position.
-            OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(oldPosition, newPosition, newPosition));
+            // For an untrusted sync the parameters are rewritten from the nearest taper position
+            // first; a trusted sync leaves them untouched.
+            if (!trusted)
+            {
+                OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(oldPosition, newPosition, newPosition));
+            }
 
             if (oldPosition == newPosition)
             {
