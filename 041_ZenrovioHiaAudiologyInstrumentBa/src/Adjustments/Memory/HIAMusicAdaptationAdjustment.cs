@@ -196,10 +196,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
         {
             // really all I do is take care of the memory inside me.  I then let the parent memory take care of 
             // its memory fixups.
-            ChangeThingsThatAffectMyself(e);
-
-            // m_position is assigned only after this memory's settings have been rewritten.
+            // m_position is assigned before this memory's settings are rewritten.
             m_position = e.NewPosition;
+
+            ChangeThingsThatAffectMyself(e);
 
             ChangeThingsThatAffectOtherAdjustments(e);
         }
@@ -316,9 +316,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
                 return;
             }
 
-            // The gain limit is always read from the memory's first channel, whichever DSP channel
-            // is being set.
+            // The gain limit is read from the memory channel that holds the DSP channel being set.
             HIAChannel channel = (HIAChannel)hiaInstrument.GetMemory(memoryIndex).Channels[0];
+            foreach (HIAChannel memoryChannel in hiaInstrument.GetMemory(memoryIndex).Channels)
+            {
+                foreach (HIAChannelFrequency dspChannel in memoryChannel.DSPChannels)
+                {
+                    if (dspChannel.ChannelIndex == channelIndex)
+                    {
+                        channel = memoryChannel;
+                    }
+                }
+            }
             double maxChannelGain = channel.MaxChannelGain;
 
             Curve aMusicOffset50 = AMusicOffsets(50, hiaInstrument.Model.FrequencySetProvider);
