@@ -101,7 +101,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                                                      ai.Model.AcousticOptionWithVent);
             
             target.IsWidebandOCL = ai.Has(AudiologyFeature.WidebandOCL) || ai.Has(AudiologyFeature.WidebandOCLvLL);
-            target.IsWidebandOCL = ai.Has(AudiologyFeature.WidebandOCL);
+            target.IsWidebandOCL |= ai.Has(AudiologyFeature.WidebandOCL);
 
             return target;
         }
