@@ -12,6 +12,7 @@ namespace Zenrovio.nFusionUpdater.ApplicationHelper
     public static class Updater
     {
         private static IApplicationHelper updaterService;
+        private static readonly object updaterServiceLock = new object();
 
         public static string GetApplicationName()
         { return "Inspire Updater"; }
@@ -120,25 +121,26 @@ namespace Zenrovio.nFusionUpdater.ApplicationHelper
         {
             get
             {
-                if (updaterService == null)
+                lock (updaterServiceLock)
                 {
-                    const string serverURI = @"ipc://nFusionUpdater2/nFusionUpdaterServer2";
-                    const string wellKnownTypeName = "nFusionUpdaterApplicationHelper2+" + @"{0}\{1}";
-                    // The local channel name includes domain and user, so each signed-in user gets
-                    // a distinct channel.
-                    RemotingHelper.CreateAndRegisterIpcChannel(string.Format(wellKnownTypeName, Environment.UserDomainName, Environment.UserName));
-
-                    // Only try to get object if the client wasn't already registered with CreateAndRegisterIpcChannel
-                    if (RemotingConfiguration.GetRegisteredWellKnownClientTypes().All(x => x.ObjectUrl != serverURI))
+                    if (updaterService == null)
                     {
-                        // If the server URI was already registered as a client type, this block is
-                        // skipped and the property can stay null, making every wrapper call throw.
-                        RemotingConfiguration.RegisterWellKnownClientType(typeof(IDisposable), serverURI);
-                        updaterService = (IApplicationHelper)RemotingHelper.GetObject(typeof(IDisposable));
-                    }
-                }
+                        const string serverURI = @"ipc://nFusionUpdater2/nFusionUpdaterServer2";
+                        const string wellKnownTypeName = "nFusionUpdaterApplicationHelper2+" + @"{0}\{1}";
+                        // The local channel name includes domain and user, so each signed-in user gets
+                        // a distinct channel.
+                        RemotingHelper.CreateAndRegisterIpcChannel(string.Format(wellKnownTypeName, Environment.UserDomainName, Environment.UserName));
 
-                return updaterService;
+                        // The client type is registered once; the proxy is fetched either way.
+                        if (RemotingConfiguration.GetRegisteredWellKnownClientTypes().All(x => x.ObjectUrl != serverURI))
+                        {
+                            RemotingConfiguration.RegisterWellKnownClientType(typeof(IApplicationHelper), serverURI);
+                        }
+                        updaterService = (IApplicationHelper)RemotingHelper.GetObject(typeof(IApplicationHelper));
+                    }
+
+                    return updaterService;
+                }
             }
         }
 
