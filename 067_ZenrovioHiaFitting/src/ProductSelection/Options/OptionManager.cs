@@ -5049,8 +5049,8 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 
 			if (dsSerializedData.Tables.Contains("SideOptionParameters"))
 			{
-				// Tables whose stored version is below SERIALIZATION_VERSION are rejected.
-				if (Convert.ToInt32(dsSerializedData.Tables["SideOptionParameters"].ExtendedProperties["SerializationVersion"], System.Globalization.CultureInfo.InvariantCulture) < SERIALIZATION_VERSION)
+				// Tables whose stored version is above SERIALIZATION_VERSION are rejected.
+				if (Convert.ToInt32(dsSerializedData.Tables["SideOptionParameters"].ExtendedProperties["SerializationVersion"], System.Globalization.CultureInfo.InvariantCulture) > SERIALIZATION_VERSION)
 				{
 					throw new Exception("This session of Option Selection was saved using a newer version of code than what you have installed.  You must upgrade your software to load this session. " + SERIALIZATION_VERSION);
 				}
@@ -5114,7 +5114,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 						SelectedOptions selectedOptions = null;
 						if (dsSerializedData.Tables.Contains("SelectedOptions"))
 						{
-							if (Convert.ToInt32(dsSerializedData.Tables["SelectedOptions"].ExtendedProperties["SerializationVersion"], System.Globalization.CultureInfo.InvariantCulture) < SERIALIZATION_VERSION)
+							if (Convert.ToInt32(dsSerializedData.Tables["SelectedOptions"].ExtendedProperties["SerializationVersion"], System.Globalization.CultureInfo.InvariantCulture) > SERIALIZATION_VERSION)
 							{
 								throw new Exception("This session of Option Selection was saved using a newer version of code than what you have installed.  You must upgrade your software to load this session. " + SERIALIZATION_VERSION);
 							}
