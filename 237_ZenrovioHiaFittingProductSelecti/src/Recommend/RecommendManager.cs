@@ -1438,8 +1438,8 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Recommend
             if (dsSerializedData.Tables.Contains("Recommend"))
             {
                 // The stored version is compared with SERIALIZATION_VERSION. This throws when the
-                // saved value is lower than the current one.
-                if (Convert.ToInt32(dsSerializedData.Tables["Recommend"].ExtendedProperties["SerializationVersion"], CultureInfo.InvariantCulture) < SERIALIZATION_VERSION)
+                // saved value is higher than the current one.
+                if (Convert.ToInt32(dsSerializedData.Tables["Recommend"].ExtendedProperties["SerializationVersion"], CultureInfo.InvariantCulture) > SERIALIZATION_VERSION)
                 {
                     throw new Exception("This session of Counseling Recommendations was saved using a newer version of code than what you have installed.  You must upgrade your software to load this session. " + SERIALIZATION_VERSION);
                 }
