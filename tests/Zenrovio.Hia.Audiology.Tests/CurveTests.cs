@@ -59,5 +59,14 @@ namespace Zenrovio.Hia.Audiology.Tests
             Assert.Equal(40.0, full[100]);
             Assert.Equal(50.0, full[8000]);
         }
+
+        [Fact]
+        public void InterpolateAtFillsAMissingEndPointFromItsOneNeighbour()
+        {
+            var curve = new Curve(new[] { 250, 500, 1000, 2000 }, new double[] { Constants.NO_DATA, 10, 20, Constants.NO_DATA });
+            curve.InterpolateAt(250);
+            curve.InterpolateAt(2000);
+            Assert.Equal(new[] { 10.0, 10, 20, 20 }, curve.Values);
+        }
     }
 }
