@@ -31,5 +31,14 @@ namespace BLEInterfaces.Tests
             Assert.Single(new BLETransceiverDiscovery(_dir).AvailableFactories(null));
             Assert.Throws<ArgumentOutOfRangeException>(() => new BLETransceiverDiscovery(_dir).CreateFactory("Missing"));
         }
+
+        [Fact]
+        public void CreateFactoryAfterAvailableFactoriesMatchesOnlyItsPrefix()
+        {
+            var discovery = new BLETransceiverDiscovery(_dir);
+            Assert.Single(discovery.AvailableFactories(null));
+            Assert.Throws<ArgumentOutOfRangeException>(() => discovery.CreateFactory("Missing"));
+            Assert.IsType<ZenvaTecBLETransceiverFactory>(discovery.CreateFactory("ZenvaTec"));
+        }
     }
 }
