@@ -54,8 +54,8 @@ namespace Zenrovio.Shared.Controls.WPF
             // DelayCreation keeps frame pixels undecoded until used; only sizes are read here.
             var decoder = BitmapDecoder.Create(new Uri(this.Source), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
 
-            // SingleOrDefault throws if two frames share the requested width.
-            var result = decoder.Frames.SingleOrDefault(f => f.Width == this.Size);
+            // FirstOrDefault takes the first frame of the requested width if two share it.
+            var result = decoder.Frames.FirstOrDefault(f => f.Width == this.Size);
             if (result == null)
             {
                 // Without an exact match the narrowest frame is used, not the nearest size; First
