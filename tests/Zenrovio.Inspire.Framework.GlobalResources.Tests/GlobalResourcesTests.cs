@@ -69,5 +69,22 @@ namespace Zenrovio.Inspire.Framework.GlobalResources.Tests
             SetContext("VA", "en");
             Assert.Equal("N/A", UIConfigurationManager.GetLastNewsEntry());
         }
+
+        [Fact]
+        public void SupportEmailFollowsTheAudienceOfTheContext()
+        {
+            SetContext("Pelvitix Germany", "de");
+            Assert.Equal("support@partner-a.example", UIConfigurationManager.SupportEmail);
+            SetContext("Default", "en");
+            Assert.Equal("softwaresupport@vendor.example", UIConfigurationManager.SupportEmail);
+        }
+
+        [Fact]
+        public void BulletedListKeepsTheChildrenOfEveryParent()
+        {
+            var items = HtmlUtilities.CreateItems(new[] { "A", "{0} a1", "B", "{0} b1", "{0} b2" });
+            Assert.Equal(new[] { "A", "a1" }, items[0]);
+            Assert.Equal(new[] { "B", "b1", "b2" }, items[1]);
+        }
     }
 }
