@@ -256,8 +256,8 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         public WirelessProgrammerStatistics Clone()
         {
-            // Address and Antennas are not copied: the clone keeps Address at zero and an empty
-            // antenna array, and ReceiveSnapShotTime is copied over the clone's own "now" default.
+            // Every counter, the Address and the Antennas are copied; ReceiveSnapShotTime is
+            // copied over the clone's own "now" default.
             WirelessProgrammerStatistics cloned = new WirelessProgrammerStatistics();
             cloned.ReceiveErrors = ReceiveErrors;
             cloned.ReceiveIncorrectAddress = ReceiveIncorrectAddress;
@@ -267,6 +267,8 @@ namespace Zenrovio.Hia.Audiology.Communications
             cloned.TransmitActual = TransmitActual;
             cloned.TransmitFailed = TransmitFailed;
             cloned.TransmitRetried = TransmitRetried;
+            cloned.Address = Address;
+            cloned.Antennas = Antennas;
             return cloned;
         }
 
