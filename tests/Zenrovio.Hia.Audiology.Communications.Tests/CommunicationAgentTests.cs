@@ -4,6 +4,7 @@ using Xunit;
 using Zenrovio.Hia;
 using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Communications;
+using Zenrovio.Hia.Audiology.Communications.Tasks;
 using Zenrovio.Hia.Audiology.CommunicationsBase.Hia;
 using Zenrovio.Hia.HardwareProgrammer;
 
@@ -41,6 +42,29 @@ namespace Zenrovio.Hia.Audiology.Communications.Tests
             // Only the left and right slots exist.
             Assert.Throws<ArgumentException>(() => agent.CaptureInstrumentWriteTransaction(
                 new WriteTransactionInstructions(Side.Binaural, InstrumentContentTypes.FittingMda, InstrumentWriteOptions.VolatileAndNonVolatile)));
+        }
+
+        [Fact]
+        public void ASingleThreadedAgentRunsABegunTaskBeforeItsEnd()
+        {
+            var agent = new CommunicationAgent(CommunicationsLibrary.Hia, BleHandle, CommunicationAgentThreadedState.SingleThreaded, true);
+
+            IAsyncResult begun = agent.BeginExecuteTask(new TaskMute(null, null, agent, Side.Left, true));
+
+            // The task has already met the detached programmer, and End reports that failure.
+            Assert.True(begun.IsCompleted);
+            var e = Assert.Throws<InvalidOperationException>(() => agent.EndExecuteTask<TaskMute>(begun));
+            Assert.Contains("Unable to open BLE Programmer", e.Message);
+        }
+
+        [Fact]
+        public void ClonedWirelessStatisticsKeepEveryCounter()
+        {
+            var aid = new WirelessAidStatistics { MessageCount = 3, PacketsTxed = 5, SwitchToDiscovery = 7, Address = 9 }.Clone();
+            Assert.Equal(new[] { 3, 5, 7, 9 }, new[] { aid.MessageCount, aid.PacketsTxed, aid.SwitchToDiscovery, aid.Address });
+
+            var programmer = new WirelessProgrammerStatistics { ReceivePackets = 4, Address = 6 }.Clone();
+            Assert.Equal(new[] { 4, 6 }, new[] { programmer.ReceivePackets, programmer.Address });
         }
     }
 }
