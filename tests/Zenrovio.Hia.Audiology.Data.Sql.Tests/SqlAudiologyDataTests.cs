@@ -10,6 +10,7 @@ using Zenrovio.Hia.Audiology;
 using Zenrovio.Hia.Audiology.Data;
 using Zenrovio.Hia.Audiology.Data.Sql;
 using Zenrovio.Hia.Audiology.Data.SQLite;
+using Zenrovio.Hia.Audiology.Definition;
 
 // The SQL classes read a product catalog the test builds in a SQLite file, through the program's
 // SQLite data classes, which hand them their SQLite factory.
@@ -35,7 +36,8 @@ CREATE TABLE PRODUCTLINEINCLUDE (ID INT, CATALOGEDITION INT);
 CREATE TABLE LIFECYCLE (ID INT);
 CREATE TABLE LIFECYCLESTART (LIFECYCLE INT, LIFECYCLECATEGORY INT, STARTDATE TEXT);
 CREATE TABLE LIFECYCLECATEGORYORDERTYPEMAP (LIFECYCLECATEGORY INT, ORDERTYPE INT);
-CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
+CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);
+CREATE TABLE PARTNUMBERMAP (CATALOGITEM INT, PRODUCTOPTION INT, DESIGNGROUP INT, PARTNUMBER TEXT);");
         // Three instruments of one family, style and matrix that differ only in their slope.
         Insert("HEARINGINSTRUMENT", 1, 40, 3, 110, 50, DBNull.Value);
         Insert("HEARINGINSTRUMENT", 2, 40, 3, 110, 50, "H");
@@ -57,6 +59,9 @@ CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
         for (int i = 101; i <= 105; i++) Insert("PRODUCTLINEINCLUDE", i, 3);
         Insert("DBVERSION", 1, 1, 0);
         Insert("DBVERSION", 2, 2, 4);
+        // Design group 6 holds a design but no instrument of package 9; case color 70 of item 42 has a part number.
+        Insert("DESIGN", 14, 6, 1);
+        Insert("PARTNUMBERMAP", 42, 70, 5, "PN-42");
     }
 
     static void Exec(string sql, params object[] values)
@@ -153,5 +158,26 @@ CREATE TABLE DBVERSION (ID INT, MAJORVERSION INT, MINORVERSION INT);");
         var data = new SQLiteAudiologyGeneralData();
         data.Initialize("Data Source=" + empty + ";Version=3");
         Assert.Throws<DataReaderException>(() => data.GetDatabaseVersion());
+    }
+
+    [Fact]
+    public void PartNumberIsEmptyWhenNoRowMatchesTheCaseColor()
+    {
+        var data = Open<SQLiteAudiologyOptionSelectionData>();
+        var config = new AudiologyInstrumentConfig((ProductFamily)40, (Style)3, new Matrix(110, 50, "H"), 5, 9, FitDepth.Aperture, 8);
+
+        Assert.Equal("PN-42", data.GetPartNumber(config, 70));
+        Assert.Equal(string.Empty, data.GetPartNumber(config, 71));
+    }
+
+    [Fact]
+    public void PackageMustBelongToTheDesignGroupItIsBuiltIn()
+    {
+        var data = Open<SQLiteLassen1InstrumentBuilderData>();
+
+        Assert.Equal(string.Empty, data.GetInstrumentConfigError(new AudiologyInstrumentConfig { DesignGroupID = 5, CircuitFeaturePackageID = 9 }));
+        // Package 9 exists only in design group 5.
+        Assert.Equal("The CircuitFeatureID was not part of this design group: 9",
+            data.GetInstrumentConfigError(new AudiologyInstrumentConfig { DesignGroupID = 6, CircuitFeaturePackageID = 9 }));
     }
 }
