@@ -301,8 +301,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 int oldVolumeStepPosition = 0;
                 int newVolumeStepPosition = 0;
-                // This line dereferences reserveAdj with no null check. Every path into this block
-                // therefore expects a ReserveGain adjustment of this type to exist.
+                // The block is entered only with a ReserveGain adjustment of this type, so reserveAdj
+                // is read without a null check.
                 int oldReservePosition = reserveAdj.Position;
                 int oldVolumeAttenuationLimitPosition = 0;
                 if (volumeStepAdj != null)
