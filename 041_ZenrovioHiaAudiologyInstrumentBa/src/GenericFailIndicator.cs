@@ -25,8 +25,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         /// </summary>
         public override void CalculateAvailableStateAndEnabledPosition(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
         {
-            // Only dependent indicators are synced here. Availability and position are not
-            // recalculated.
+            // Availability and position are recalculated here, then dependent indicators
+            // are synced.
+            CalculateIndicatorGenericFail(setEnabledPositionAlso);
             SyncDependentIndicators(setEnabledPositionAlso);
         }
 
