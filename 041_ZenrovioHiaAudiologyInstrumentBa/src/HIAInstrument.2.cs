@@ -52,7 +52,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             // Example: rows {10,2}, {-1,0}, {20,3}, {0,0} with idx 0 give startIdx 12 and endIdx
             // 20, so 8 characters are returned.
-            subStr = SerialData.Substring(startIdx, endIdx - startIdx);
+            subStr = SerialData.Substring(startIdx, (endIdx > 0 ? endIdx : SerialData.Length) - startIdx);
 
             // An empty segment comes back as null, the same as an absent one, so callers cannot
             // tell the two apart.
