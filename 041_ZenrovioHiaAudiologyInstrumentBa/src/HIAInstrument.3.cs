@@ -114,9 +114,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 					//write
 					double topGainAdjusted = top + dBRelativeToFOG;
 					SetParamValue( destMemoryTypeEnum, ParamIdentifier.kParamChannel_Output_OUT_Expander_Kth, band, topGainAdjusted, false );
-					// Both parameters get the same adjusted value. The source is read before
+					// Each parameter gets its own value plus the same offset. The source is read before
 					// either write, so source and destination may be the same memory.
-					SetParamValue( destMemoryTypeEnum, ParamIdentifier.kParamChannel_OUT_Axial_Compressor_E, band, topGainAdjusted, false );
+					SetParamValue( destMemoryTypeEnum, ParamIdentifier.kParamChannel_Gain_USERGAIN_Static, band, firstStageConstant + dBRelativeToFOG, false );
 				}
 			}
 		}
