@@ -626,7 +626,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                             }
                             else
                             {
-                                SetParamValue(memoryType, ParamIdentifier.TC_MODE_THRSH_P, memory.MemoryIndex);
+                                SetParamValue(memoryType, ParamIdentifier.TC_MODE_THRSH_P, 0);
                             }
                         }
 
