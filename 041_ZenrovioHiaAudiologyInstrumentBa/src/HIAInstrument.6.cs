@@ -913,6 +913,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			foreach (MemoryTypeID memTypeID in GetDataLogDataBlocks())
 			{
 				IParameterCollection mC = engInstrument.FirmwareData.GetParameterCollection(memTypeID);
+				if (mC == null)
+				{
+					continue;
+				}
+
 				foreach (IParamDefinition setting in mC.ParameterDefinitionList)
 				{
 					// An identity parameter is yielded for every channel it has, so all of its
