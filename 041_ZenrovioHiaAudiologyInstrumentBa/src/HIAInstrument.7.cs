@@ -50,13 +50,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // SLPobsStateProg
                 MemoryTypeID memoryID = this.GetMemoryType(MemoryTypeID.M2_PATCHX, ParamIdentifier.SLPOBSSTATE_PROG);
                 double value = eInstr.FirmwareData.GetParamDefinition(memoryID, ParamIdentifier.SLPOBSSTATE_PROG, bMemory.MemoryIndex).Default;
-                eInstr.SetParamValue(memoryID, ParamIdentifier.SLPOBSSTATE_PROG, value);
+                eInstr.SetParamValue(memoryID, ParamIdentifier.SLPOBSSTATE_PROG, bMemory.MemoryIndex, value);
 
                 // SLPObsStateQuiet
                 memoryID = this.GetMemoryType(MemoryTypeID.M2_PATCHX, ParamIdentifier.SLPOBSSTATE_QUIET);
 
                 value = eInstr.FirmwareData.GetParamDefinition(memoryID, ParamIdentifier.SLPOBSSTATE_QUIET, bMemory.MemoryIndex).Default;
-                eInstr.SetParamValue(memoryID, ParamIdentifier.SLPOBSSTATE_QUIET, value);
+                eInstr.SetParamValue(memoryID, ParamIdentifier.SLPOBSSTATE_QUIET, bMemory.MemoryIndex, value);
             }
         }
 
