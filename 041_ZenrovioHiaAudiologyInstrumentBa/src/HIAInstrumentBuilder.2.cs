@@ -28,8 +28,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 AdjustmentSyncWithParameters("MusicMECOEnabled", trusted, memoryAdjustments);
                 AdjustmentSyncWithParameters("MusicAdaptation", trusted, memoryAdjustments);
                 hiaMemory.TargetMemoryEnvironment = fittingMda.GetMemoryEnvironment(memory.MemoryIndex);
+                var hiaInstrument = memory.ParentInstrument as HIAInstrument;
+                var engInstrument = hiaInstrument?.EngineeringInstrument;
                 IGainControlConstraintSuppressor gainControlConstraintSuppressor = memory.GetGainControlConstraintSuppressor();
                 bool disableGainLimitsImmediately = false;
+                try
+                {
                 // Outside test mode, suppression starts early so the music gain limits and
                 // thresholds below can be updated without gain limits being enforced against them.
                 if (!isTestMode)
@@ -47,8 +51,6 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     if (identityMda != null && identityMda.IsMinimumVersion(1, 3) && identityMda.AidState != AidStateEnum.Ready)
                         hiaMemory.SetEnabledProperty(true);
                 }
-                var hiaInstrument = memory.ParentInstrument as HIAInstrument;
-                var engInstrument = hiaInstrument?.EngineeringInstrument;
 
                 AdjustmentSyncWithParameters("FeedbackCancellation", trusted, memoryAdjustments);
                 AdjustmentSyncWithParameters("FeedbackCancellationSensitivity", trusted, memoryAdjustments);
@@ -136,14 +138,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         // Applied in finally so the constraint runs once even if a channel or band
                         // sync throws, instead of staying suppressed with partly synced values.
                         memory.ApplyAdjacentChannelConstraint();
-
-                        // Only ends a scope this method began. When the product family is
-                        // Axceleratd this block is skipped, so a scope begun above is not ended
-                        // here.
-                        if (disableGainLimitsImmediately)
-                        {
-                            memory.GetGainControlConstraintSuppressor().EndSuppressionScope();
-                        }
+                    }
+                }
+                }
+                finally
+                {
+                    // Only ends a scope this method began, whether or not channel and band
+                    // reflection ran.
+                    if (disableGainLimitsImmediately)
+                    {
+                        memory.GetGainControlConstraintSuppressor().EndSuppressionScope();
                     }
                 }
 
