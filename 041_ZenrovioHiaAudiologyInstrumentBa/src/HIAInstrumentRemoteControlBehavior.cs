@@ -47,10 +47,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             get => RemoteControlAddress != DisabledAddress;
             set
             {
-                // Setting true on a paired aid writes the broadcast address, which replaces the
-                // paired address.
+                // Setting true on a paired aid keeps the paired address.
                 var desiredAddress = value ? BroadcastAddress : DisabledAddress;
-                if (desiredAddress != RemoteControlAddress)
+                if (value != IsEnabled)
                 {
                     addressSetter.Invoke(new HIAWirelessAddress(desiredAddress));
                 }
