@@ -734,7 +734,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
           // memory's max output adjustment.
           foreach (HIAChannel  currentChannel in base.Channels.OfType<HIAChannel>())
             {
-              HIAMaxOutputAdjustment  sourceMaxOutputAdjustment = base.ParentInstrument.GetMemory(sourceMemoryIndex).Channels[currentChannel.ChannelIndex].Adjustments["HIAMaxOuputAdjustment"] as HIAMaxOutputAdjustment;
+              HIAMaxOutputAdjustment  sourceMaxOutputAdjustment = base.ParentInstrument.GetMemory(sourceMemoryIndex).Channels[currentChannel.ChannelIndex].Adjustments["MaxOutput"] as HIAMaxOutputAdjustment;
               ((HIAMaxOutputAdjustment)currentChannel.Adjustments["MaxOutput"]).CopyOCLOffSetsFromExternalMemory(sourceMaxOutputAdjustment);
             }
         }
