@@ -198,13 +198,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     }
                 }
 
-                // These four levels are added without a duplicate check, so if a beep-tone
-                // adjustment already captured one of them, Add throws ArgumentException.
+                // These four levels are added only if a beep-tone adjustment has not already
+                // captured them; the first value read is kept.
                 foreach (ParamIdentifierAcoustic acParameter in ids)
                 {
                     //This function can be called on fitting load sometimes resulting in the param def being null and exceptions
                     //being thrown, so we will check if param def exists before handling.
-                    if (m_hiaInstrument.GetParamDefinition(MemoryTypeID.mAcousticOut, acParameter, GroupIndex.None) != null)
+                    if (m_hiaInstrument.GetParamDefinition(MemoryTypeID.mAcousticOut, acParameter, GroupIndex.None) != null
+                        && !tupleDictionary.ContainsKey(new Tuple<MemoryTypeID, ParamIdentifierAcoustic>(MemoryTypeID.mAcousticOut, acParameter)))
                     {
                         //Value may be null here, but we check the param def before we set the DicVal
                         tupleDictionary.Add(new Tuple<MemoryTypeID, ParamIdentifierAcoustic>(MemoryTypeID.mAcousticOut, acParameter), (acParameter != ParamIdentifierAcoustic.HearingInstrumentHealthDiagnosticDontCheckWithinNMinutesOfLastCheckUs ? m_hiaInstrument.GetParamValue(MemoryTypeID.mAcousticOut, acParameter, GroupIndex.None) : Math.Round(m_hiaInstrument.GetParamValue(MemoryTypeID.mAcousticOut, acParameter, GroupIndex.None), 0, MidpointRounding.AwayFromZero)));
