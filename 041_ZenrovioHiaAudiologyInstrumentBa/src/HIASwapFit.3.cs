@@ -667,8 +667,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         }
 
         /// <summary>
-        /// Power Off is set on the destination extended press only when the source extended press
-        /// cannot take Power Off, or is absent. The destination taper must also allow it.
+        /// Power Off is set on the destination slow hold (long press) only when the source extended press is set
+        /// to Power Off and the destination extended press cannot take it. The slow hold taper must allow it.
         /// </summary>
         private void SetDestinationPowerOffUserControl(IAudiologyInstrument aiSource, IAudiologyInstrument aiDestination)
         {
@@ -678,13 +678,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             // In that case set the Slow hold to power off since Extended press is no longer supported by the destination instument.
             IGestureAdjustment powerOffGesture = aiSource.Adjustments["GestureExtendedPress"] as IGestureAdjustment;
             IGestureAdjustment destinationGesture = aiDestination.Adjustments["GestureExtendedPress"] as IGestureAdjustment;
+            IGestureAdjustment destinationSlowHold = aiDestination.Adjustments["GestureLongPress"] as IGestureAdjustment;
             // The taper's enabled states are indexed by the user control function value, so
             // UserControlFunction values must stay in range of EnabledStates.
-            if (powerOffGesture == null || !powerOffGesture.Taper.EnabledStates[(int)UserControlFunction.PowerOff])
+            if (powerOffGesture != null && powerOffGesture.PositionAsUserControlFunction == UserControlFunction.PowerOff
+                && (destinationGesture == null || !destinationGesture.Taper.EnabledStates[(int)UserControlFunction.PowerOff]))
             {
-                if (destinationGesture != null && destinationGesture.Taper.EnabledStates[(int)UserControlFunction.PowerOff])
+                if (destinationSlowHold != null && destinationSlowHold.Taper.EnabledStates[(int)UserControlFunction.PowerOff])
                 {
-                    destinationGesture.PositionAsUserControlFunction = UserControlFunction.PowerOff;
+                    destinationSlowHold.PositionAsUserControlFunction = UserControlFunction.PowerOff;
                 }
             }
         }
