@@ -242,9 +242,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                                 ((IPositionAdjustment)aiDestination.IndicatorMgr.Indicators[ai.Key].Level).Position = aiDestination.IndicatorMgr.Indicators[ai.Key].IsVoice ? ((IPositionAdjustment)aiDefaults.IndicatorMgr.Indicators[ai.Key].Level).Position : ((IPositionAdjustment)ai.Value.Level).Position;
                             }
 						
-                            // Only destinations with an Alert get it copied; the source Alert is
-                            // read without a null check.
-                            if (aiDestination.IndicatorMgr.Indicators[ai.Key].Alert != null)
+                            // Only destinations with an Alert get it copied, and only when the
+                            // source has an Alert too.
+                            if (aiDestination.IndicatorMgr.Indicators[ai.Key].Alert != null && ai.Value.Alert != null)
                             {
                                 ((IPositionAdjustment)aiDestination.IndicatorMgr.Indicators[ai.Key].Alert).Position = ((IPositionAdjustment)ai.Value.Alert).Position;
                             }
