@@ -598,11 +598,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                             MemoryTypeID.ConnexxParameter,
                             ParamIdentifier.TinnitusSystemPlayerVolumeMaxValue, 0); //9243
 
-                    // Only a factor below 1.0 is scaled. At 1.0 or above, or when the factor is
-                    // NaN, newDefaultVol keeps its starting value of 0, so a bound sitting at the
-                    // source maximum is written to the destination as 0, not as the destination
-                    // maximum.
-                    if (scaleFactor < 1.0)
+                    // Only a factor up to 1.0 is scaled. Above 1.0, or when the factor is NaN,
+                    // newDefaultVol keeps its starting value of 0. A bound sitting at the source
+                    // maximum is written to the destination as the destination maximum.
+                    if (scaleFactor <= 1.0)
                     {
                         //We have to round it.  e.g. 40 * .25 = 10.0
                         //We can't set it to 10, silly!  The destination 
