@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 // Brainstrain uses different memory address as well as V5 labs.
                 var paramMemoryAddressSource = aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.E2EControlWithDynamicDirectionality) ||
-                                               aiDestination.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryInputSupport)
+                                               aiSource.Definition.SupportsAudiologyFeature(AudiologyFeature.AccessoryInputSupport)
                     ? ParamIdentifier._ATR_Enable_E2E
                     : ParamIdentifier._ATR_Enable;
                 // The source and destination can use different ATR parameter identifiers. The
@@ -52,10 +52,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 // check if night memory is defined in instrument definition
                 var source_ei = (HIAInstrument)aiSource;
                 // Both instruments have to define the night-memory parameter before anything is
-                // copied. This check looks up the source identifier on the destination as well,
-                // not the destination identifier.
+                // copied. Each instrument is checked under its own identifier.
                 if (source_ei.GetParamDefinition(MemoryTypeID.memory_night, paramMemoryAddressSource, 0) != null
-                    && id.GetParamDefinition(MemoryTypeID.memory_night, paramMemoryAddressSource, 0) != null)
+                    && id.GetParamDefinition(MemoryTypeID.memory_night, paramMemoryAddressDestination, 0) != null)
                 {
                     foreach (var memory in aiDestination.GetAllMemories())
                     {
@@ -284,9 +283,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         DirectCopyGestureAdjustments(aiSource, aiDestination, gda, matchedGesture);
                         break;
                     case UserControlTransferType.DestinationDefaultFunction:
-                        // matchedGesture is always non-null on this path. Note that it is the
-                        // source gesture, not the destination gesture, that receives the default
-                        // function.
+                        // matchedGesture is always non-null on this path. The destination
+                        // gesture receives the default function.
                         SetFunctionToDefaultDestinationFunction(aiDefaults, gda, matchedGesture);
                         break;
                     case UserControlTransferType.DoNotCopy:
@@ -316,7 +314,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 aiDefaults.UserControlManager.GestureAdjustments.FirstOrDefault(g => g.Name == destinationGesture.Name);
             if (defaultInstrumentMatchingDestinationGesture != null)
             {
-                sourceGesture.TrySetGestureToUserControlFunctionGroup(defaultInstrumentMatchingDestinationGesture
+                destinationGesture.TrySetGestureToUserControlFunctionGroup(defaultInstrumentMatchingDestinationGesture
                     .PositionAsUserControlFunction);
             }
         }
