@@ -98,7 +98,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             else if (_firmwareConfig.PlatformID == 5)
             {
                 // The other config can have a lower FirmwareID if this instance is a Tatra 1.2 instrument.
-                if (otherConfiguration.FirmwareConfig.FirmwareID <= _firmwareConfig.FirmwareID &&
+                if (otherConfiguration.FirmwareConfig.PlatformID == _firmwareConfig.PlatformID &&
+                    otherConfiguration.FirmwareConfig.FirmwareID <= _firmwareConfig.FirmwareID &&
                     _firmwareConfig.FirmwareID >= 3)
                 {
                     // This branch runs only when the IDs differ; the other device may have a lower
@@ -111,7 +112,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             {
                 // The firmware is tatra2 past firmware 4 or less.  Check to make sure the other
                 // configuration is 6 or less.  No Hematite.
-                if (otherConfiguration.FirmwareConfig.FirmwareID != 7 &&
+                if (otherConfiguration.FirmwareConfig.PlatformID == _firmwareConfig.PlatformID &&
+                    otherConfiguration.FirmwareConfig.PlatformVersion == _firmwareConfig.PlatformVersion &&
+                    otherConfiguration.FirmwareConfig.FirmwareID != 7 &&
                     _firmwareConfig.FirmwareID != 7 &&
                     otherConfiguration.FirmwareConfig.FirmwareID <= _firmwareConfig.FirmwareID &&
                     _firmwareConfig.FirmwareID <= 6)
