@@ -81,7 +81,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         bool toggleButtonOnRemoteControlEnabled = (m_parentInstrument.IsAnyRemoteControlAccessoryEnabled() ||
                             (m_parentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Programs2And3ToggleButtonEnabled)) ||
                             (m_parentInstrument.Has(AudiologyFeature.RemoteControl)
-                             && m_parentInstrument.Has(AudiologyFeature.CellPhoneEntertainmentDevice)));
+                             && m_parentInstrument.Has(AudiologyFeature.CellPhoneEntertainmentDevice)
+                             && remoteControlEnabled != null && ((IPositionAdjustment)remoteControlEnabled).Position == 1
+                             && cellPhoneEntertainmentDeviceEnabled != null && ((IPositionAdjustment)cellPhoneEntertainmentDeviceEnabled).Position == 1));
 
                         // A toggle button changes memories when a remote control path is enabled,
                         // or in program switch mode when an accessory supports the favorite
