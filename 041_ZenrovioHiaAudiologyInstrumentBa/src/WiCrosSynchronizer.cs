@@ -182,8 +182,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
             IList<IAdjustment> adjList = GetAdjustmentsInSynchronizationOrder(aiDestination);
             // VoiceLanguage was already handled by index lookup above and must not be copied again
-            // by raw position. First throws if the destination has no VoiceLanguage adjustment.
-            adjList.Remove(adjList.First(adj => adj.Name.Equals("VoiceLanguage")));
+            // by raw position. Nothing is removed if the destination has no VoiceLanguage adjustment.
+            adjList.Remove(adjList.FirstOrDefault(adj => adj.Name.Equals("VoiceLanguage")));
             foreach (var destinationAdjustment in adjList)
             {
                 // The source adjustment is looked up by the destination's name, so adjustments
@@ -260,7 +260,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     // because the two instruments may list languages in a different order. If the
                     // destination has no matching string IndexOf gives -1.
                     var voiceLanguagePositionIndex = Array.IndexOf(destinationInstrument.Adjustments[VoiceLanguageAdjName].PerformanceStringList, sourceVoiceLanguageAdj.PerformanceString);
-                    destinationInstrument.Adjustments[VoiceLanguageAdjName].Position = voiceLanguagePositionIndex;
+                    if (voiceLanguagePositionIndex >= 0)
+                        destinationInstrument.Adjustments[VoiceLanguageAdjName].Position = voiceLanguagePositionIndex;
                 }
             }
 
@@ -698,7 +699,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
                 HIAInstrument hiaInstrumentSource = (HIAInstrument)aiSource;
                 //copy dynamic directionality dampening from source to destinaton
-                if ((hiaInstrumentSource.GetParamDefinition(MemoryTypeID.Settings, sourceParamAddress, 0) != null) && (hiaInstrumentDestination.GetParamDefinition(MemoryTypeID.Settings, sourceParamAddress, 0) != null))
+                if ((hiaInstrumentSource.GetParamDefinition(MemoryTypeID.Settings, sourceParamAddress, 0) != null) && (hiaInstrumentDestination.GetParamDefinition(MemoryTypeID.Settings, destParamAddress, 0) != null))
                 {
                     foreach (IMemory memory in aiDestination.GetAllMemories())
                     {
