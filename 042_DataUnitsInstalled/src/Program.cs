@@ -114,6 +114,12 @@ namespace DataUnitsInstalled
                             if (i == 20)
                             {
                                 UpdateLog("Unable to renaming Pending to Current after multiple attempts.");
+                                if (Directory.Exists(String.Format(@"{0}\Old", dataUnitfolder)) &&
+                                    !Directory.Exists(String.Format(@"{0}\Current", dataUnitfolder)))
+                                {
+                                    Directory.Move(String.Format(@"{0}\Old", dataUnitfolder),
+                                                   String.Format(@"{0}\Current", dataUnitfolder));
+                                }
                                 return 1;
                             }
                         }
