@@ -628,8 +628,12 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
         /// </summary>
         private void SelectCurrentItem()
         {
-            // This throws when nothing is selected, for example after hovering off the items and
-            // then clicking.
+            // Nothing is selected, for example after hovering off the items and then clicking, so
+            // there is nothing to hand on.
+            if (keyboardAwareListBox.SelectedItem == null)
+            {
+                return;
+            }
             InstrumentListItem listItem = ((SideImageListBoxItem)keyboardAwareListBox.SelectedItem).InstrumentListItem;
             // An item already selected on every side it supports is not sent to the proxy again.
             // ItemSelected still fires.
