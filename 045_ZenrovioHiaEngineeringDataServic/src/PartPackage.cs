@@ -111,7 +111,11 @@ namespace Zenrovio.Hia.Engineering.Data.Services
     public ModelRevision ModelRevision
     {
       get { return m_revision; }
-      set { m_revision = value; }
+      set
+      {
+        if (m_revision == null || value == null || m_revision.ID != value.ID) { m_measurementSets = null; }
+        m_revision = value;
+      }
     }
 
     public DSPart MainPart { get { return m_mainPart; } }
