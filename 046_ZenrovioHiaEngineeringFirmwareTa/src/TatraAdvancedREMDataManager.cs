@@ -348,10 +348,11 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
         {
             int length = this.RealEarResponse.Length;
             this.AdvancedREMResponseQuality = 3;
-            // Starts at 1 and compares each response value with the tolerance entry one position
-            // later. The first response point is never compared with the tolerance entry at index
-            // 0. Each tolerance array must be at least as long as RealEarResponse.
-            for (int index = 1; index < length; index++)
+            // Tolerance entry i is i * 100 Hz (entry 0 is 0 Hz) while response point i is
+            // (i + 1) * 100 Hz, so each response value is compared with the tolerance entry one
+            // position later, up to the last point. Each tolerance array must be one longer than
+            // RealEarResponse.
+            for (int index = 1; index <= length; index++)
             {
                 if (this.RealEarResponse[index - 1] < this.AdvancedREMTolerance.HighLimitInvalidResponse[index])
                 {
@@ -630,7 +631,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
                 this.m_MeasuredResponse_SoftLevel = value;
                 // Slot 0 is taken from the previous device array so it survives a display-grid
                 // update. The conversion runs first, and the 6 dB offset is taken off after it.
-                this.m_MeasuredResponse_SoftLevel_Aid = this.CovertDisplayFormattedDataToAidFormattedData(this.m_MeasuredResponse_SoftLevel, this.m_MeasuredResponse_SoftLevel_Aid[0]);
+                this.m_MeasuredResponse_SoftLevel_Aid = this.CovertDisplayFormattedDataToAidFormattedData(this.m_MeasuredResponse_SoftLevel, this.m_MeasuredResponse_SoftLevel_Aid[0] + FFTtodBFSConversionValue);
                 this.m_MeasuredResponse_SoftLevel_Aid = SubtractFFTtodBFSConversionValue(this.m_MeasuredResponse_SoftLevel_Aid);
             }
         }
@@ -660,7 +661,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
             set
             {
                 this.m_MeasuredResponse_MediumLevel = value;
-                this.m_MeasuredResponse_MediumLevel_Aid = this.CovertDisplayFormattedDataToAidFormattedData(this.m_MeasuredResponse_MediumLevel, this.m_MeasuredResponse_MediumLevel_Aid[0]);
+                this.m_MeasuredResponse_MediumLevel_Aid = this.CovertDisplayFormattedDataToAidFormattedData(this.m_MeasuredResponse_MediumLevel, this.m_MeasuredResponse_MediumLevel_Aid[0] + FFTtodBFSConversionValue);
                 this.m_MeasuredResponse_MediumLevel_Aid = SubtractFFTtodBFSConversionValue(this.m_MeasuredResponse_MediumLevel_Aid);
             }
         }
@@ -688,7 +689,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra1
             set
             {
                 this.m_MeasuredResponse_LoudLevel = value;
-                this.m_MeasuredResponse_LoudLevel_Aid = this.CovertDisplayFormattedDataToAidFormattedData(this.m_MeasuredResponse_LoudLevel, this.m_MeasuredResponse_LoudLevel_Aid[0]);
+                this.m_MeasuredResponse_LoudLevel_Aid = this.CovertDisplayFormattedDataToAidFormattedData(this.m_MeasuredResponse_LoudLevel, this.m_MeasuredResponse_LoudLevel_Aid[0] + FFTtodBFSConversionValue);
                 this.m_MeasuredResponse_LoudLevel_Aid = SubtractFFTtodBFSConversionValue(this.m_MeasuredResponse_LoudLevel_Aid);
             }
         }
