@@ -440,7 +440,7 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
             catRow["DisplayName"] = cat.DisplayName;
             _UserData.Tables["Category"].Rows.Add(catRow);
 
-            foreach (AudioFile file in cat.AudioFiles)
+            foreach (AudioFile file in cat.AudioFiles.ToList())
             {
                 // The category is already in _Categories, so each file is also added to it in
                 // memory through AddAudioFileToCategory. A category that already holds files may
@@ -456,7 +456,7 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
 
             foreach (DataRow rw in _UserData.Tables["Category"].Rows)
             {
-                if (rw["ID"].ToString() == cat.ID)
+                if (rw.RowState != DataRowState.Deleted && rw["ID"].ToString() == cat.ID)
                 {
                     index = i;
                     break;
@@ -486,7 +486,7 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
 
                 foreach (DataRow rw in _UserData.Tables["AudioFile"].Rows)
                 {
-                    if (rw["ID"].ToString() == audioFile.ID)
+                    if (rw.RowState != DataRowState.Deleted && rw["ID"].ToString() == audioFile.ID)
                     {
                         isExist = true;
                         break;
@@ -511,7 +511,7 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
 
             foreach (DataRow rw in _UserData.Tables["Category"].Rows)
             {
-                if (rw["ID"].ToString() == category.ID)
+                if (rw.RowState != DataRowState.Deleted && rw["ID"].ToString() == category.ID)
                 {
                     catRow = rw;
                     break;
@@ -543,7 +543,7 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
 
             foreach (DataRow rw in _UserData.Tables["AudioFile"].Rows)
             {
-                if (rw["ID"].ToString() == audio.ID)
+                if (rw.RowState != DataRowState.Deleted && rw["ID"].ToString() == audio.ID)
                 {
                     index = i;
                     break;
@@ -566,7 +566,7 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
 
             foreach (DataRow rw in _UserData.Tables["MappedFile"].Rows)
             {
-                if (rw["ID"].ToString() == file.ID &&
+                if (rw.RowState != DataRowState.Deleted && rw["ID"].ToString() == file.ID &&
                     rw.GetParentRow("Category_MappedFile")["ID"].ToString() == category.ID)
                 {
                     index = i;
@@ -589,7 +589,7 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
 
             foreach (DataRow rw in _UserData.Tables["AudioFile"].Rows)
             {
-                if (rw["ID"].ToString() == audioFile.ID)
+                if (rw.RowState != DataRowState.Deleted && rw["ID"].ToString() == audioFile.ID)
                 {
                     fileRow = rw;
                     break;
