@@ -312,7 +312,11 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
             // name, ignoring case.
             if (this.ID == AudioFilesManagementManager.AUDIO_FILES_MGMT_LIST_ALL)
             {
-                return -1;
+                return other.ID == AudioFilesManagementManager.AUDIO_FILES_MGMT_LIST_ALL ? 0 : -1;
+            }
+            else if (other.ID == AudioFilesManagementManager.AUDIO_FILES_MGMT_LIST_ALL)
+            {
+                return 1;
             }
             else
             {
