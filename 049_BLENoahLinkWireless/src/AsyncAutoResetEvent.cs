@@ -15,18 +15,20 @@ namespace BLE.NoahLinkWireless
         public void Set()
         {
             TaskCompletionSource<bool> awaitingTask = null;
-            lock (_eventLock)
+            do
             {
-                // A Set releases at most one waiter; with none queued it latches so the next
-                // WaitAsync returns at once.
-                if (!_eventQueue.TryDequeue(out awaitingTask))
+                lock (_eventLock)
                 {
-                    _signalled = true;
+                    // A Set releases at most one waiter; with none queued it latches so the next
+                    // WaitAsync returns at once.
+                    if (!_eventQueue.TryDequeue(out awaitingTask))
+                    {
+                        _signalled = true;
+                    }
                 }
-            }
-            // Completed outside the lock, so the woken continuation cannot run while the lock is
-            // held.
-            awaitingTask?.TrySetResult(true);
+                // Completed outside the lock, so the woken continuation cannot run while the lock is
+                // held.
+            } while (awaitingTask != null && !awaitingTask.TrySetResult(true));
         }
 
         public void Reset()
@@ -58,10 +60,11 @@ namespace BLE.NoahLinkWireless
                         if (cancellationToken.CanBeCanceled)
                         {
                             Task cancellationDelayTask = Task.Delay(Timeout.InfiniteTimeSpan, cts.Token);
-                            // On cancellation the delay finishes first and WhenAny returns
-                            // normally, with no exception, and the queued source stays behind to
-                            // absorb a later Set.
-                            waitTask = Task.WhenAny(cancellationDelayTask, taskSource.Task);
+                            // On cancellation the delay finishes first and the queued source is
+                            // cancelled, so the wait throws and a later Set skips that source.
+                            waitTask = Task.WhenAny(cancellationDelayTask, taskSource.Task)
+                                .ContinueWith(t => { taskSource.TrySetCanceled(); return taskSource.Task; }, TaskScheduler.Default)
+                                .Unwrap();
                         }
                         else
                         {
