@@ -151,26 +151,36 @@ namespace BLE.NoahLinkWireless
                             _ledModificationInProgressEvent.Reset();
                             try
                             {
-                                Task pauseResumeWaitTask = Task.CompletedTask;
-
-                                lock (_ledControlStateLock)
+                                bool waitedForResume;
+                                do
                                 {
-                                    // Checked under the same lock Pause uses, so a pause either
-                                    // lands before this check and holds the write back, or after
-                                    // it and waits for the write to finish.
-                                    if (_ledRequestsPaused)
-                                    {
-                                        pauseResumeWaitTask = _ledPauseStateBeingAlteredEvent.WaitAsync(_ledControlRoutineCancellationTokenSource.Token);
-                                        // Signals the pausing caller right away because this
-                                        // iteration will now block until resume instead of
-                                        // writing.
-                                        _ledModificationInProgressEvent.Set();
-                                    }
-                                }
+                                    Task pauseResumeWaitTask = Task.CompletedTask;
+                                    waitedForResume = false;
 
-                                // Awaited outside the lock so Resume can take the lock and set the
-                                // event; awaiting inside would deadlock.
-                                await pauseResumeWaitTask.ConfigureAwait(false);
+                                    lock (_ledControlStateLock)
+                                    {
+                                        // Checked under the same lock Pause uses, so a pause either
+                                        // lands before this check and holds the write back, or after
+                                        // it and waits for the write to finish.
+                                        if (_ledRequestsPaused)
+                                        {
+                                            pauseResumeWaitTask = _ledPauseStateBeingAlteredEvent.WaitAsync(_ledControlRoutineCancellationTokenSource.Token);
+                                            waitedForResume = true;
+                                            // Signals the pausing caller right away because this
+                                            // iteration will now block until resume instead of
+                                            // writing.
+                                            _ledModificationInProgressEvent.Set();
+                                        }
+                                        else
+                                        {
+                                            _ledModificationInProgressEvent.Reset();
+                                        }
+                                    }
+
+                                    // Awaited outside the lock so Resume can take the lock and set the
+                                    // event; awaiting inside would deadlock.
+                                    await pauseResumeWaitTask.ConfigureAwait(false);
+                                } while (waitedForResume);
 
                                 if(ledsModified)
                                 {
