@@ -78,7 +78,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                     // Reflection on the immediate base type reaches its non-public Animate and
                     // CreateStringFormat, keeping the base label's image animation and text
                     // formatting.
-                    Type baseType = GetType().BaseType;
+                    Type baseType = typeof(AntiAliasLabel).BaseType;
 
                     var animateMethod = baseType.GetMethod("Animate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[0], null);
                     animateMethod.Invoke(this, null);
