@@ -82,7 +82,17 @@ namespace Zenrovio.Shared.Controls.Widgets
 						CursorDescriptor descriptorAlt = (CursorDescriptor)_cursors.GetByIndex(_cursors.Count - 1);
 						// If restoreTo outranks every remaining cursor it wins; otherwise the
 						// strongest remaining cursor stays shown.
-						if (descriptorAlt.CompareTo(restoreTo) < 0)
+						bool restoreToWins;
+						try
+						{
+							restoreToWins = descriptorAlt.CompareTo(restoreTo) < 0;
+						}
+						catch (ArgumentException)
+						{
+							// A cursor outside the precedence list ranks below every managed cursor.
+							restoreToWins = false;
+						}
+						if (restoreToWins)
 						{
 							_control.Cursor = restoreTo;
 						}
