@@ -226,9 +226,12 @@ namespace Zenrovio.Shared.Controls.Widgets
                         // gradient brush is built from it so the gradient spans that half.
                         r.Y = r.Height;
 
-                        using(Brush DarkBrush = new LinearGradientBrush(r, m_barColorDark, m_barColorDarkDark, LinearGradientMode.Vertical))
+                        if (r.Width > 0 && r.Height > 0)
                         {
-                            e.Graphics.FillRectangle(DarkBrush, r);
+                            using(Brush DarkBrush = new LinearGradientBrush(r, m_barColorDark, m_barColorDarkDark, LinearGradientMode.Vertical))
+                            {
+                                e.Graphics.FillRectangle(DarkBrush, r);
+                            }
                         }
 
                         using(Pen linePen = new Pen(ControlPaint.Dark(m_barColorLight)))
