@@ -738,7 +738,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                 DoubleComboBoxItem item = (DoubleComboBoxItem)SafeGetSelectedItem();
                 if (item.ImageIndex > -1)
                 {
-                    if (m_imageList != null)
+                    if (m_imageList != null && item.ImageIndex < m_imageList.Images.Count)
                     {
                         Image itemImage = m_imageList.Images[item.ImageIndex];
                         if (itemImage != null)
@@ -757,7 +757,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                 DoubleComboBoxItem item2 = (DoubleComboBoxItem)SelectedItem2;
                 if (item2.ImageIndex > -1)
                 {
-                    if (m_imageList != null)
+                    if (m_imageList != null && item2.ImageIndex < m_imageList.Images.Count)
                     {
                         Image itemImage2 = m_imageList.Images[item2.ImageIndex];
                         if (itemImage2 != null)
@@ -813,7 +813,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                     if (item.ImageIndex > -1)
                     {
                         // The index is checked against the list's count before the image is drawn.
-                        // The width pass above uses the same index without this check.
+                        // The width pass above uses the same check.
                         if (m_imageList != null && item.ImageIndex < m_imageList.Images.Count)
                         {
                             Image itemImage = m_imageList.Images[item.ImageIndex];
