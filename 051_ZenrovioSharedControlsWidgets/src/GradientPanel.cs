@@ -123,7 +123,7 @@ namespace Zenrovio.Shared.Controls.Widgets {
             // A gradient is drawn only when the two colours differ; equal colours fall back to the
             // normal solid background. The brush spans ClientRectangle and runs from GradientColor
             // to BackColor.
-            if (gradientColor != this.BackColor) {
+            if (gradientColor != this.BackColor && this.ClientRectangle.Width > 0 && this.ClientRectangle.Height > 0) {
                 Brush myBrush = new LinearGradientBrush(this.ClientRectangle, gradientColor, this.BackColor, gradientMode);
 
                 pevent.Graphics.FillRectangle(myBrush, this.ClientRectangle);
