@@ -171,31 +171,31 @@ namespace Zenrovio.Shared.Controls.Widgets
 					components.Dispose();
 				}
 
-				// The button disposes every state image it holds, so an image assigned here must
-				// not be shared with another control or used after the button is disposed.
+				// The caller owns every state image, so the button only drops its references and
+				// an image assigned here may be shared with other controls.
 				if (m_normalImage != null)
 				{
-					m_normalImage.Dispose();
+					m_normalImage = null;
 				}
 
 				if (m_disabledImage != null)
 				{
-					m_disabledImage.Dispose();
+					m_disabledImage = null;
 				}
 
 				if (m_downImage != null)
 				{
-					m_downImage.Dispose();
+					m_downImage = null;
 				}
 
 				if (m_mouseOverImage != null)
 				{
-					m_mouseOverImage.Dispose();
+					m_mouseOverImage = null;
 				}
 
 				if (m_hasFocusImage != null)
 				{
-					m_hasFocusImage.Dispose();
+					m_hasFocusImage = null;
 				}
 			}
 			base.Dispose(disposing);
