@@ -546,9 +546,9 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
                 int columns = CheckBoxColumns.Count;
                 // The array is indexed [row, column], the same as the setter.
                 bool[,] checkedCheckBoxes = new bool[ rows, columns ];
-                for( int j = 0; j < columns; j++ ) {
+                for( int j = 0; rows > 0 && j < columns; j++ ) {
                     // Column j's panel is child j + 1, because the caption Label holds index 0.
-                    // With no columns the result is an empty array.
+                    // With no rows or no columns the result is an empty array.
                     Panel panel = Controls[ j + 1 ] as Panel;
                     for( int i = 0; i < rows; i++ ) {
                         CheckBox checkBox = panel.Controls[ i ] as CheckBox;
@@ -577,7 +577,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
                 int rows = CheckBoxRows.Count;
                 int columns = CheckBoxColumns.Count;
                 bool[,] enabledCheckBoxes = new bool[ rows, columns ];
-                for( int j = 0; j < columns; j++ ) {
+                for( int j = 0; rows > 0 && j < columns; j++ ) {
                     Panel panel = Controls[ j + 1 ] as Panel;
                     for( int i = 0; i < rows; i++ ) {
                         CheckBox checkBox = panel.Controls[ i ] as CheckBox;
@@ -948,9 +948,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
         /// NOTE: this event is raised when a CheckBoxRow changes, CheckBoxGroups are added or removed from a CheckBoxRows collection
         /// </summary>
         private void OnCheckBoxRowsChanged( object sender, EventArgs e ) {
-            if( CheckBoxTextAutoSize ) {
-                RecalculateCheckBoxTextSize();
-            }
+            RecalculateCheckBoxTextSize();
             // Inserting, setting, removing or clearing rows changes the grid size, so every box is
             // rebuilt from defaults and its state is lost.
             RefreshCheckBoxes( true );
