@@ -54,7 +54,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
             if( AntiAlias ) {
                 e.Graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
             }
-            if( Image != null ) {
+            if( Image != null && DisabledTextColor != Color.Empty ) {
                 e.Graphics.DrawImage(Image,this.ClientRectangle);
             }
             // When Color.Empty, the base class paints, so disabled text keeps the standard look.
