@@ -53,7 +53,7 @@ namespace Zenrovio.Shared.Controls.Widgets
         /// Vertical = Columns are created as columns first and rows are columns of radio buttons/controls,
         /// Horizontal = Columns are created and rows are created, but labels are only created under vertical type of the Orientation property selection
         /// </summary>
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         [Description("Gets and sets orienation of elements in the option grid")]
         [Category("Option Grid")]
         public OptionOrientation Orientation
@@ -208,8 +208,16 @@ namespace Zenrovio.Shared.Controls.Widgets
 
             // Labels are created only in Vertical mode. They stack down the left edge, one per
             // RowLabel, each ControlHeight tall, and start below the top border of group 0.
-            if (Orientation == OptionOrientation.Vertical)
+            if (Orientation == OptionOrientation.Vertical && RowLabelList.Count > 0)
             {
+                // The labels sit in a column added after the panels, so it docks outside them at
+                // the left edge and no panel covers a label. It is not a Panel, so it is never
+                // counted as a group.
+                Control labelColumn = new Control();
+                labelColumn.Dock = DockStyle.Left;
+                labelColumn.Width = 200;
+                this.Controls.Add(labelColumn);
+
                 int yPositionLastHeight = 0;
                 for (int colPositionRef = 0; colPositionRef < RowLabelList.Count; colPositionRef++)
                 {
@@ -226,17 +234,15 @@ namespace Zenrovio.Shared.Controls.Widgets
                         }
                     }
 
-                    // The labels are added after the docked panels and are not docked, so they
-                    // overlay the panels at absolute positions. leftBorderIncrement is never
-                    // changed and stays 0.
+                    // The labels are not docked; they sit at absolute positions in the label
+                    // column. leftBorderIncrement is never changed and stays 0.
                     Label lbl = new AntiAliasLabel();
                     lbl.Top = yPositionLastHeight;
                     lbl.Left = leftBorderIncrement;
 
                     lbl.Text = RowLabelList[colPositionRef].RowLabelText;
                     lbl.Font = RowLabelList[colPositionRef].RowLabelFont;
-                    // The fixed width of 200 lets the labels extend across the panels to their
-                    // right.
+                    // The fixed width of 200 fills the label column.
                     lbl.Width = 200;
                     lbl.Height = ControlHeight;
 
@@ -244,7 +250,7 @@ namespace Zenrovio.Shared.Controls.Widgets
 
                     yPositionLastHeight += lbl.Height;
 
-                    this.Controls.Add(lbl);
+                    labelColumn.Controls.Add(lbl);
                 }
             }
 
@@ -352,7 +358,7 @@ namespace Zenrovio.Shared.Controls.Widgets
         /// </summary>
         [Description("Gets and sets the types of controls in the option grid")]
         [Category("Option Grid")]
-        [DefaultValue(3)]
+        [DefaultValue(GridControlType.Radio)]
         public GridControlType ControlType
         {
             get { return _CurrentControlType; }
@@ -539,7 +545,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                 if (ctrl is Panel)
                 {
                     count++;
-                    if (count == groupIndex)
+                    if (count == m_groupPanels.Length - 1 - groupIndex)
                     {
                         bFound = true;
                         return (Panel)ctrl;
