@@ -30,6 +30,7 @@ namespace Zenrovio.Shared.Controls.Widgets
 
         private void OutlineLabel_TextChanged(object sender, EventArgs e)
         {
+            this.PerformLayout();
             this.Invalidate();
         }
 
