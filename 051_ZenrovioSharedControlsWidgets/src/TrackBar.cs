@@ -540,17 +540,17 @@ namespace Zenrovio.Shared.Controls.Widgets
 
         /// <summary>
         /// Layout may follow a resize, and the thumb positions depend on Width or Height. The table
-        /// is only rebuilt here when a thumb image is set, so without images it is not rebuilt on
-        /// resize.
+        /// is rebuilt here on every layout; an explicit repaint is requested when a thumb image is
+        /// set.
         /// </summary>
         protected override void OnLayout(LayoutEventArgs levent)
         {
+            RecalculateThumbPosition();
             if ((ThumbNormalImage   != null) ||
                 (ThumbOverImage     != null) ||
                 (ThumbFocusedImage  != null) ||
                 (ThumbDisabledImage != null))
             {
-                RecalculateThumbPosition();
                 Invalidate();
             }
 
@@ -615,9 +615,8 @@ namespace Zenrovio.Shared.Controls.Widgets
             {
                 // The thumb is tested first because it overlaps the bar. A press on the thumb only
                 // starts a drag; a press elsewhere on the bar jumps straight to the nearest value.
-                // If there is no thumb image for the current state, GetThumbImageRectangle
-                // receives null.
-                if (GetThumbImageRectangle(ThumbImage).Contains(mousePosition))
+                // If there is no thumb image for the current state, there is no thumb to hit.
+                if ((ThumbImage != null) && GetThumbImageRectangle(ThumbImage).Contains(mousePosition))
                 {
                     // Records how far inside the thumb the press landed. Later moves subtract this
                     // offset so the thumb keeps the same grip point instead of jumping its centre
@@ -1263,7 +1262,7 @@ namespace Zenrovio.Shared.Controls.Widgets
             int valueMax       = Maximum;
             // This is the whole value span, not the length of one step. With Minimum 0 and Maximum
             // 100 it is 100, so value index 25 maps to 25/100 of the pixel range. When Minimum
-            // equals Maximum it is 0, and index 0 then gives 0/0, which is NaN.
+            // equals Maximum it is 0, and the single index 0 then maps to the Minimum end.
             double lengthOfOneValue = valueMax - valueMin;
 
             // One slot per value, both ends included. With Minimum 0 and Maximum 100 that is 101
@@ -1280,7 +1279,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                     // Vertical bars put Minimum at the bottom, so the fraction is inverted. With a
                     // control 200 high and no thumb images the range is 0..199, so index 0 maps to
                     // 199 and index 100 maps to 0.
-                    double percentOfFullValueRange = 1.00f - ((double) value / lengthOfOneValue);
+                    double percentOfFullValueRange = 1.00f - (lengthOfOneValue == 0 ? 0 : ((double) value / lengthOfOneValue));
                     try
                     {
                         // Convert.ToInt32 rounds half to even and throws OverflowException when
@@ -1306,7 +1305,7 @@ namespace Zenrovio.Shared.Controls.Widgets
                     // Horizontal bars put Minimum at the left, so the fraction grows with the
                     // index. With a control 200 wide and no thumb images, index 50 of 0..100 maps
                     // to 0 + round(199 * 0.5) = 100 (99.5 rounds to even).
-                    double percentOfFullValueRange = (double) value / lengthOfOneValue;
+                    double percentOfFullValueRange = lengthOfOneValue == 0 ? 0 : (double) value / lengthOfOneValue;
                     try
                     {
                         m_valueToThumbPosition[value] = positionMin + Convert.ToInt32(lengthRange * percentOfFullValueRange);
