@@ -71,7 +71,7 @@ public class DataConfigLoader : LateBoundConfigLoader
         // on every call.
         XmlElement element = base.SelectConfigEntry(baseGroup, baseItem, Keys);
 
-        if (element.Attributes[CONFIG_DATA] != null)
+        if (element != null && element.Attributes[CONFIG_DATA] != null)
         {
             m_sAdditionalData = element.Attributes[CONFIG_DATA].Value;
         }
