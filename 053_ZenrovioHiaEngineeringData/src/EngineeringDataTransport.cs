@@ -124,7 +124,7 @@ namespace Zenrovio.Hia.Engineering.Data
         /// <summary>
         /// Stays null if a build attempt throws, so the next access tries again.
         /// </summary>
-        private static ProductCatalogDatabaseAccessEngineering _instance = null;
+        private static volatile ProductCatalogDatabaseAccessEngineering _instance = null;
         private static object _lockObject = new object();
 
         #endregion
@@ -135,14 +135,19 @@ namespace Zenrovio.Hia.Engineering.Data
         {
             get
             {
-                // The check is repeated neither inside nor after the lock, so two threads that
-                // both saw null may each build an instance, and the last one written wins.
+                // The check is repeated inside the lock, so only one thread builds the instance,
+                // and it is published only once every field is set.
                 if (_instance == null)
                 {
                     lock (_lockObject)
                     {
                         try
                         {
+                            if (_instance != null)
+                            {
+                                return _instance;
+                            }
+
                             string connectionString;
                             System.Reflection.Assembly daAssembly = null;
                             IClassNameResolver classNameResolver = null;
@@ -185,14 +190,15 @@ namespace Zenrovio.Hia.Engineering.Data
                                 }
                             }
 
-                            // Every field is set before the instance is returned, but _instance is
-                            // visible to other threads from this line on.
-                            _instance = new ProductCatalogDatabaseAccessEngineering();
+                            // Every field is set before _instance becomes visible to other threads.
+                            var instance = new ProductCatalogDatabaseAccessEngineering();
 
-                            _instance.ConfigValue = connectionString;
-                            _instance.DataAccessAssembly = daAssembly;
-                            _instance.ClassNameResolver = classNameResolver;
-                            _instance.AdditionalData = configData.AdditionalData;
+                            instance.ConfigValue = connectionString;
+                            instance.DataAccessAssembly = daAssembly;
+                            instance.ClassNameResolver = classNameResolver;
+                            instance.AdditionalData = configData.AdditionalData;
+
+                            _instance = instance;
                         }
                         catch (Exception ex)
                         {
