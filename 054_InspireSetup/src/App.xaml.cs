@@ -43,15 +43,20 @@ namespace Inspire.Setup
                     LogInitialMessage();
                 }
 
-                // Try to give all-users modify permissions to files in the log directory
+                // Try to give all-users modify permissions to the log files
                 // Needed for silent uninstall when logging is on
                 try
                 {
-                    DirectoryInfo dirInfo = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Zenrovio Laboratories"));
-                    System.Security.AccessControl.DirectorySecurity dirSec = dirInfo.GetAccessControl();
-                    System.Security.AccessControl.FileSystemAccessRule allAuthRule = new System.Security.AccessControl.FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.AuthenticatedUserSid, null), System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow);
-                    dirSec.AddAccessRule(allAuthRule);
-                    dirInfo.SetAccessControl(dirSec);
+                    foreach (log4net.Appender.IAppender appender in LogManager.GetRepository().GetAppenders())
+                    {
+                        log4net.Appender.FileAppender fileAppender = appender as log4net.Appender.FileAppender;
+                        if (fileAppender == null || string.IsNullOrEmpty(fileAppender.File)) continue;
+                        FileInfo fileInfo = new FileInfo(fileAppender.File);
+                        System.Security.AccessControl.FileSecurity fileSec = fileInfo.GetAccessControl();
+                        System.Security.AccessControl.FileSystemAccessRule allAuthRule = new System.Security.AccessControl.FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.AuthenticatedUserSid, null), System.Security.AccessControl.FileSystemRights.Modify, System.Security.AccessControl.AccessControlType.Allow);
+                        fileSec.AddAccessRule(allAuthRule);
+                        fileInfo.SetAccessControl(fileSec);
+                    }
                 }
                 catch (Exception ex)
                 {
