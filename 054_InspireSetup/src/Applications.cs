@@ -280,10 +280,10 @@ namespace Inspire.Setup
 					PutAttribute(installFeature, "InstallCandidate", installCandidate.ToString());
 
 					bool installed = InstallCheck.Installed(installFeature);
-					bool required = GetBoolAttribute(node, "Required");
+					bool required = GetBoolAttribute(installFeature, "Required");
 					if (installed && !required)
 					{
-						string uninstallCmd = GetStringAttribute(node, "UninstallCmd");
+						string uninstallCmd = GetStringAttribute(installFeature, "UninstallCmd");
 						if (!string.IsNullOrEmpty(uninstallCmd))
 						{
 							PutAttribute(installFeature, "Exec", uninstallCmd);
@@ -623,8 +623,8 @@ namespace Inspire.Setup
 		{
 			BackgroundWorker bgw = (BackgroundWorker)sender;
 			// Copy items are held back until the core-files item completes, which clears
-			// _LockedZips, or until the install is cancelled.
-			while (_LockedZips && !Cancelled)
+			// _LockedZips, or fails, or until the install is cancelled.
+			while (_LockedZips && !Cancelled && !_abortZips)
 			{
 				Thread.Sleep(500);
 			}
