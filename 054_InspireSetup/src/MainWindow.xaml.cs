@@ -32,6 +32,10 @@ namespace Inspire.Setup
         /// the cancel prompt.
         /// </summary>
         private bool iodRunning = false;
+        /// <summary>
+        /// True while OnClosing runs, so CancelAccepted does not request Close a second time.
+        /// </summary>
+        private bool closing = false;
 
         readonly log4net.ILog _log = log4net.LogManager.GetLogger(typeof(MainWindow));
 
@@ -132,11 +136,12 @@ namespace Inspire.Setup
             }
             catch { }
 
-            // Close only requests closing; the rest of this handler still runs after it.
+            // Close only requests closing, so the handler returns right after it.
             if ( IsRunning( "InstallOnDemand" ) || lastIODTimeDifferenceMinutes < 1.5 )
             {
                 this.iodRunning = true;
                 this.Close();
+                return;
             }
 
             // HW Acceleration.
@@ -155,7 +160,11 @@ namespace Inspire.Setup
 
             // These prompts block in loops until the listed programs exit or the user cancels.
             this.NoahRunningPrompt();
+            if ( this.WindowClosed() )
+                return;
             this.InspireRunningPrompt();
+            if ( this.WindowClosed() )
+                return;
             this._setupViewModel.OldPatientBaseWarningPrompt();
 
             if ( Inspire.InstallProcess.ProgramArgumentMode.Instance.MediaPlayerNeeded && Inspire.InstallProcess.ProgramArgumentMode.Instance.IsServer )
@@ -222,6 +231,11 @@ namespace Inspire.Setup
             }
         }
 
+        private bool WindowClosed()
+        {
+            return new WindowInteropHelper( this ).Handle == IntPtr.Zero;
+        }
+
         private static bool IsRunning( string process )
         {
             bool found = false;
@@ -261,7 +275,7 @@ namespace Inspire.Setup
             }
 
             // The check is made only when the major version is above 5. If the user cancels, Close
-            // is requested, but the loop keeps asking while Noah is still running.
+            // is requested, and the loop ends once the window has closed.
             while ( IsRunning( "Noah" ) && this.majorVersion > 5 )
             {
                 PromptWindow prompt = new PromptWindow( string.Format( CultureInfo.CurrentCulture, Translation.UITranslator.GetString( "CloseNoah" ), Translation.CATSupport.NewLine ) );
@@ -272,6 +286,8 @@ namespace Inspire.Setup
                 if ( !prompt.getAnswer() )
                 {
                     this.Close();
+                    if ( this.WindowClosed() )
+                        return;
                 }
             }
         }
@@ -318,6 +334,8 @@ namespace Inspire.Setup
                 if ( !prompt.getAnswer() )
                 {
                     this.Close();
+                    if ( this.WindowClosed() )
+                        return;
                 }
                 else
                 {
@@ -331,6 +349,7 @@ namespace Inspire.Setup
 
         protected override void OnClosing( CancelEventArgs e )
         {
+            this.closing = true;
             try
             {
                 // Only exit code -10 takes this path; for any other code, closing goes ahead here
@@ -369,6 +388,10 @@ namespace Inspire.Setup
             {
                 // Any failure while closing is rethrown wrapped in a SilentException.
                 throw new SilentException( "Silent Exception", err );
+            }
+            finally
+            {
+                this.closing = false;
             }
         }
 
@@ -435,7 +458,8 @@ namespace Inspire.Setup
                     // The cancel exit code is set only when CancelInstall reports success; the
                     // return value is the user's answer either way.
                     Inspire.InstallProcess.ProgramArgumentMode.Instance.ExitCode = 1602;
-                    this.Close();
+                    if ( !this.closing )
+                        this.Close();
                 }
             }
             return response;
