@@ -93,7 +93,7 @@ namespace Inspire.Setup.Setup_Log_Files
                     else
                         outputValue |= (bool)value;
                 }
-                else if (value is bool?)
+                else if (value == null || value is bool?)
                 {
                     bool? nullableBool = (bool?)value;
                     if (!nullableBool.HasValue)
