@@ -324,6 +324,11 @@ namespace Inspire.Setup.ViewModel
 				}
 			}
 			this.SetIsCheck = flag;
+			this._app.CheckInstallLocation();
+			if (this._parent != null && flag)
+			{
+				this._parent.CheckCheck();
+			}
 			this.NotifyPropertyChanged("IsChecked");
 		}
 
