@@ -36,10 +36,11 @@ namespace Inspire.Setup.ViewModel
             bool checkOfficeSystem = this.ValidNoah();
 
             // check existance of the office client folder
+            bool exists = false;
             try
             {
                 DirectoryInfo directoryInfo = new DirectoryInfo(checkOfficeFiles);
-                bool exists = directoryInfo.Exists;
+                exists = directoryInfo.Exists;
             }
             catch 
             { }
@@ -48,8 +49,8 @@ namespace Inspire.Setup.ViewModel
             bool versionIsGood = true;
 
             string installerName = ProgramArgumentMode.Instance.Name;
-            // Only AudioSync needs Noah 3.6.1 or later. If Noah is not found, the method still
-            // returns true.
+            // Only AudioSync needs Noah 3.6.1 or later. If Noah is not found, the version check
+            // still passes.
             if (checkOfficeSystem && installerName.Contains("AudioSync"))
             {
                 if (ProgramArgumentMode.Instance.GetNoahVersion().CompareTo(new Version("3.6.1")) < 0)
@@ -58,7 +59,16 @@ namespace Inspire.Setup.ViewModel
                 }
             }
 
-            return versionIsGood;
+            // Noah, the office client folder or any of the office registry values counts as an
+            // office system.
+            bool officeFound = checkOfficeSystem
+                || exists
+                || !string.IsNullOrEmpty(rawOfficeInstalled)
+                || !string.IsNullOrEmpty(rawOfficeLang)
+                || !string.IsNullOrEmpty(rawOfficeVersion)
+                || !string.IsNullOrEmpty(rawStandalone);
+
+            return officeFound && versionIsGood;
         }
 
         /// <summary>
