@@ -21,6 +21,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud
         private string _connectionString = string.Empty;
         private DateTime _recentSync = DateTime.MinValue;
         private System.Threading.Timer _timer;
+        private int _syncCompleted;
 
         // Events
         public event EventHandler<SyncProgressEventArgs> SyncProgressEvent;
@@ -48,6 +49,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud
             // Capturing the previous group timestamp first lets the poll tell a new completion
             // apart from the one already stored.
             GetMostRecentSync();
+            Interlocked.Exchange(ref _syncCompleted, 0);
             SyncServiceHelper.SyncNow();
             StartProgressMonitor();
         }
@@ -83,7 +85,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud
                            // Change(-1, -1) pauses the timer without disposing it. A callback
                            // already running may still fire once more.
                            _timer.Change(-1, -1);
-                           OnSyncComplete();
+                           if (Interlocked.Exchange(ref _syncCompleted, 1) == 0)
+                           {
+                               OnSyncComplete();
+                           }
                        }
 
                        if (prog.Progress == SyncProgress.SyncFailed)
@@ -101,9 +106,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.ConnectToCloud
             catch (Exception ex)
             {
                 BasicLogManager.GetLogger(typeof(SyncManager)).Error(string.Format("PB SyncManager.GetProgress(): Error: {0}",ex.Message),ex);
-                // Rethrowing from a timer callback is unhandled on the pool thread and ends the
-                // process.
-                throw;
+                // The error is logged and the next poll tries again.
             }
         }
 
