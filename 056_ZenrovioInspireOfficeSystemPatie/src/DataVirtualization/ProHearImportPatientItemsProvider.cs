@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.DataVirtualization
             // A start past the end is moved to the last item.
             if (startIndex > _patientList.Count - NumericConstants.ONE)
             {
-                startIndex = _patientList.Count - NumericConstants.ONE;
+                startIndex = System.Math.Max(_patientList.Count - NumericConstants.ONE, NumericConstants.ZERO);
             }
             // Trims count so the range stops at the end of the list. With 10 patients,
             // FetchRange(8, 5) returns items 8 and 9, and FetchRange(12, 5) moves start to 9 and
