@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            var enumValues = Enum.GetValues(EnumType)
+            var enumValues = Enum.GetValues(Nullable.GetUnderlyingType(EnumType) ?? EnumType)
                 .Cast<object>();
 
             return enumValues.Select(enumValue => new EnumerationMember
@@ -66,7 +66,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 
         private string GetDescription(object enumValue)
         {
-            var descriptionAttribute = (System.ComponentModel.DescriptionAttribute)EnumType
+            var descriptionAttribute = (System.ComponentModel.DescriptionAttribute)(Nullable.GetUnderlyingType(EnumType) ?? EnumType)
                 .GetField(enumValue.ToString())
                 .GetCustomAttributes(typeof(System.ComponentModel.DescriptionAttribute), false)
                 .FirstOrDefault();
