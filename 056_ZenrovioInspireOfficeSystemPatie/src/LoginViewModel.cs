@@ -385,10 +385,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
             {
                 BasicLogManager.GetLogger(GetType()).Warn(string.Format(CultureInfo.InvariantCulture, "PatientBase -  exception occurred checking user credentials in cloud database, exception={0}", ex));
             }
-            // Succeeds only when the database is cloud-enabled, the network is up, the cloud
-            // accepts the credentials and AreCredentialsValid is still false; otherwise the
+            // Succeeds only when the database is cloud-enabled, the network is up and the cloud
+            // accepts the credentials; otherwise the
             // credentials are marked invalid.
-            if (_isConnectedToCloud == true && NetworkInterface.GetIsNetworkAvailable() == true && AreCredentialsValid == false && validCredentials == true)
+            if (_isConnectedToCloud == true && NetworkInterface.GetIsNetworkAvailable() == true && validCredentials == true)
             {
                 AreCredentialsValid = true;
                 ShowModalDialog(new SyncingDataView(), new SyncingDataViewModel(), PatientBaseTranslator.GetString(InspireStringEnums.InspirePatientBaseStringKeys.connectingToCloud), false, false); 
