@@ -81,9 +81,9 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Options
 
             LocalSqlServersMetadata.Instance.RefreshAllServers();
             var database = LocalSqlServersMetadata.Instance.DefaultServer.GetActiveDatabase();
-            // Reads .Value with no HasValue check, so a database whose IsCloudEnabled is null
-            // throws here; ExitConnectToCloudtWorkflow checks it.
-            if (database.IsCloudEnabled.Value)
+            // A missing database or an unset IsCloudEnabled counts as not connected, as in
+            // ExitConnectToCloudtWorkflow.
+            if (database != null && database.IsCloudEnabled.HasValue && database.IsCloudEnabled.Value)
             {
                 _isConnectedToCloud = database.IsCloudEnabled.Value;
                 _computerName = database.WebAdminComputerFriendlyName;
