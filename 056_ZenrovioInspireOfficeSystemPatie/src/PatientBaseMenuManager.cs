@@ -31,7 +31,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
 			parentItem.SubmenuOpened += pbHostItem_SubmenuOpened;
 
 			if (PatientBaseRoot.Instance != null
-				&& PatientBaseRoot.Instance.CurrentUserRole == PatientBaseRole.Technician)
+				&& PatientBaseRoot.Instance.CurrentUserRole == PatientBaseRole.Admin)
 			{
 				MenuItem userOptionsItem = CreateMenuItem(PatientBaseTranslator.GetString(InspireStringEnums.InspirePatientBaseStringKeys.sPatientBaseUserMaintenanceTitle));
 				userOptionsItem.Click += userOptions_Click;
