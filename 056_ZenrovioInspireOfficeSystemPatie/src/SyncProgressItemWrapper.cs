@@ -196,6 +196,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI
             LocalBatchAppliedCount = syncProgressItem.LocalBatchAppliedCount;
             RemoteBatchSpooledCount = syncProgressItem.RemoteBatchSpooledCount;
             RemoteBatchAppliedCount = syncProgressItem.RemoteBatchAppliedCount;
+            RemoteChangesAppliedCount = syncProgressItem.RemoteChangesAppliedCount;
             LastModifiedDate = syncProgressItem.LastModifiedDate;
         }
     }
