@@ -89,7 +89,7 @@ namespace Zenrovio.Inspire.Host.Noah4Host
                     // so other strings containing "Fitting" leave HIMSA in place.
                     if (moduleId.ToString().Equals(args[1], StringComparison.InvariantCultureIgnoreCase))
                     {
-                        manufacturerToLaunchAs = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1]);
+                        manufacturerToLaunchAs = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1], true);
                         break;
                     }
                 }
