@@ -54,7 +54,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 {
                     // Durations become half-cycle counts, as 2x - 1. For example, 10 ms gives 19.
                     // Zero is raised to 1 so the generator never gets a zero interval.
-                    m_DigitalInterStimulusInterval = Convert.ToUInt32((InterStimulusInterval * 2.0) - 1);
+                    m_DigitalInterStimulusInterval = Convert.ToUInt32(Math.Max((InterStimulusInterval * 2.0) - 1, 0));
 
                     if (m_DigitalInterStimulusInterval == 0) m_DigitalInterStimulusInterval = 1;
                 }
