@@ -118,8 +118,12 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHearNet
 		public void Delete()
 		{
 			// GetParent returns null when no session in the current client matches the action's
-			// session ID, and actions.Count would then throw NullReferenceException.
+			// session ID, and then there is nothing to remove.
 			IActions actions = ProHearNetLibrary.Instance.GetParent(this);
+			if (actions == null)
+			{
+				return;
+			}
 			// Removes only the first entry whose ID matches and stops there. If nothing matches,
 			// nothing is removed.
 			for (int i = 0; i<actions.Count; i++)
