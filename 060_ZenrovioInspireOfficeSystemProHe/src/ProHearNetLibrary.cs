@@ -92,8 +92,14 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHearNet
 			ActionWrapper actionWrapper = ActionWrapper.Wrap(action);
 			// Shifts the bytes in place in the action's PublicData array. The format and dates
 			// come from the same wrapper afterwards. A null action gives a null wrapper, and
-			// actionWrapper.DataTypeFormat then throws.
+			// the audiogram is then left empty.
 			Byte[] audiogramData = GetRawAudiogramData(ref actionWrapper);
+
+			if (actionWrapper == null)
+			{
+				audiogram.SetNeedsFetch(false);
+				return;
+			}
 			
 			// Base class can take care of the rest
 			base.GetLatestAudiogram((int)actionWrapper.DataTypeFormat,
