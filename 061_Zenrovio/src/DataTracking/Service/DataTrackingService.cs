@@ -79,8 +79,7 @@ public class DataTrackingService : System.ServiceProcess.ServiceBase
         {
             //Log the error returning the message
             Logger.Instance.LogException(exception, $"Sending files.");
-            // Rethrown after logging; the caller is the timer handler, which then does not
-            // reschedule.
+            // Rethrown after logging; the caller is the timer handler, which still reschedules.
             throw;
         }
     }
@@ -122,7 +121,7 @@ public class DataTrackingService : System.ServiceProcess.ServiceBase
 
                 Logger.Instance.LogInformation($"Deleting file {compressed.FullName}");
 
-                // Deletes only the uploaded archive. The original was already deleted during
+                // Deletes only the uploaded file. A compressed original was already deleted during
                 // compression.
                 compressed.Delete();
             }
@@ -138,8 +137,8 @@ public class DataTrackingService : System.ServiceProcess.ServiceBase
     }
 
     /// <summary>
-    /// Writes name + ".gz" beside the source file and always deletes the source afterwards, even
-    /// when it is hidden and not compressed.
+    /// Writes name + ".gz" beside the source file and deletes the source afterwards, unless it is
+    /// hidden and not compressed.
     /// </summary>
     private static FileInfo Compress(FileInfo fileToCompress)
     {
@@ -147,8 +146,8 @@ public class DataTrackingService : System.ServiceProcess.ServiceBase
 
         using (var originalFileStream = fileToCompress.OpenRead())
         {
-            // Hidden files are not compressed. The original FileInfo is returned, pointing at a
-            // file deleted below.
+            // Hidden files are not compressed. The original FileInfo is returned and the file is
+            // kept so it is sent as it is.
             if (!((File.GetAttributes(fileToCompress.FullName) & FileAttributes.Hidden) ==
                   FileAttributes.Hidden) & fileToCompress.Extension != ".gz")
             {
@@ -170,7 +169,10 @@ public class DataTrackingService : System.ServiceProcess.ServiceBase
 
         // The read stream is closed by this point, so the delete is not blocked by this process's
         // own handle.
-        fileToCompress.Delete();
+        if (returnFile != fileToCompress)
+        {
+            fileToCompress.Delete();
+        }
 
         return returnFile;
     }
@@ -258,10 +260,15 @@ public class DataTrackingService : System.ServiceProcess.ServiceBase
     {
         Logger.Instance.LogInformation("Timer elapsed at " + System.DateTime.Now.ToShortDateString() + " " +
                                        System.DateTime.Now.ToShortTimeString());
-        await SendFilesAsync();
-
-        // If SendFilesAsync throws, this line is skipped and no further runs are scheduled.
-        ScheduleTimer(false);
+        try
+        {
+            await SendFilesAsync();
+        }
+        finally
+        {
+            // Runs even if SendFilesAsync throws, so further runs are always scheduled.
+            ScheduleTimer(false);
+        }
     }
 
     /// <summary>
