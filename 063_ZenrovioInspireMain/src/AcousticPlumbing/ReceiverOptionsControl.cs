@@ -95,6 +95,7 @@ namespace Zenrovio.Inspire.Main.AcousticPlumbing
             // The map is cleared before the null check, so a null argument leaves no stale rows to
             // look up.
             _RowMatrixMap.Clear();
+            receiverRadioButtonGroup.RadioButtonRows.Clear();
             if(_ReceiverOptions == null)
             {
                 // A null dictionary means the product has no receiver options. The control hides
