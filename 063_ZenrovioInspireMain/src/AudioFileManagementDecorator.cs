@@ -803,6 +803,7 @@ namespace Zenrovio.Inspire.Main
                 lvCategories.Items.Add(item);
             }
 
+            if (_audioFilesManagementManager.SelectedCategory != null)
             foreach (AudioFile iAudioFile in _audioFilesManagementManager.SelectedCategory.AudioFiles)
             {
                 // Unlike the SelectedCategoryChanged handler, the first column here always shows
@@ -816,8 +817,9 @@ namespace Zenrovio.Inspire.Main
             int selectedItemIndex = 0;
             if (_audioFilesManagementManager.SelectedCategory != null)
             {
-                // With no selected category, the first category item is selected.
-                selectedItemIndex = _audioFilesManagementManager.AllCategories.IndexOf(_audioFilesManagementManager.SelectedCategory);
+                // With no selected category, or one that is not listed, the first category item is
+                // selected.
+                selectedItemIndex = Math.Max(0, lvCategories.Items.Cast<ListViewItem>().ToList().FindIndex(i => object.Equals(i.Tag, _audioFilesManagementManager.SelectedCategory)));
             }
             lvCategories.Items[selectedItemIndex].Selected = true;
 
