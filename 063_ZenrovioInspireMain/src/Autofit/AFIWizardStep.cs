@@ -121,6 +121,8 @@ namespace Zenrovio.Inspire.Main.Autofit
             foreach (Side side in completedSide.GetSingleSideIterator())
             {
                 var instrument = fitting.GetFittingInstrument(side).Instrument;
+                if (instrument == null)
+                    continue;
                 // Memory 0 decides the shown ON/OFF, while tracking's "after" value uses
                 // CurrentMemory; the two can differ.
                 if (instrument.GetMemory(0).FeedbackCancellationState == FeedbackCancellationState.On)
