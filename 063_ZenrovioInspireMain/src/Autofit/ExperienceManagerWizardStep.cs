@@ -95,6 +95,7 @@ namespace Zenrovio.Inspire.Main.Autofit
             }
             else
             {
+                stepRun = false;
                 StepViewModel.ParentViewModel.ShowPanelType(AutoPathWizardViewModel.PanelType.Main);
                 OnCompleted(EventArgs.Empty);
             }
