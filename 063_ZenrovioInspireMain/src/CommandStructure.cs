@@ -361,10 +361,11 @@ namespace Zenrovio.Inspire.Main
     /// <param name="CommandID"></param>
     public static void ExecuteCommand(string CommandID)
     {
-      // Keyed by the string itself, so an ID loaded as an int is not found here.
-      if (m_Commands.Count > 0 && m_Commands.Contains(CommandID))
+      // The string is parsed to the int ID that LoadCommand stores.
+      int id;
+      if (m_Commands.Count > 0 && int.TryParse(CommandID, out id) && m_Commands.Contains(id))
       {
-        Command command = (Command)m_Commands[CommandID];
+        Command command = (Command)m_Commands[id];
         // A disabled command is silently ignored rather than executed.
         if (command.IsEnabled == true)
         {
@@ -409,11 +410,12 @@ namespace Zenrovio.Inspire.Main
       // Returns false for unknown IDs as well as for disabled commands.
       bool bEnabled = false; ;
 
-      if (m_Commands.Count > 0)
+      int id;
+      if (m_Commands.Count > 0 && int.TryParse(CommandID, out id))
       {
-      	if ( m_Commands.Contains(CommandID) == true)
+      	if ( m_Commands.Contains(id) == true)
         {
-          Command command = (Command)m_Commands[CommandID];
+          Command command = (Command)m_Commands[id];
           bEnabled = command.IsEnabled;
         }
       }
