@@ -56,19 +56,18 @@ namespace Zenrovio.Inspire.Main
                     // edges meet at a square corner.
                     path.AddArc(rect.Left, rect.Top, leftCapsuleWidth * 2, rect.Height, 90, 180);
                 }
-                // These line and arc positions use rect.Width and the raw capsule widths rather
-                // than rect.Left, so they match the offset rectangle only when the left margin is
-                // zero.
-                path.AddLine(leftCapsuleWidth, rect.Top, rect.Width - rightCapsuleWidth, rect.Top);
+                // These line and arc positions are measured from rect.Left and rect.Right, so they
+                // follow the offset rectangle.
+                path.AddLine(rect.Left + leftCapsuleWidth, rect.Top, rect.Right - rightCapsuleWidth, rect.Top);
                 if (rightCapsuleWidth > 0)
                 {
                     // The right end is a half ellipse from 270 to 450 degrees, so it joins the top
                     // edge and comes back along the bottom edge.
-                    path.AddArc(rect.Width - (rightCapsuleWidth * 2), rect.Top, rightCapsuleWidth * 2, rect.Height, 270, 180);
+                    path.AddArc(rect.Right - (rightCapsuleWidth * 2), rect.Top, rightCapsuleWidth * 2, rect.Height, 270, 180);
                 }
                 // The bottom edge runs right to left so the path stays a single closed loop for
                 // FillPath.
-                path.AddLine((rect.Width - rightCapsuleWidth), rect.Bottom, leftCapsuleWidth, rect.Bottom);
+                path.AddLine((rect.Right - rightCapsuleWidth), rect.Bottom, rect.Left + leftCapsuleWidth, rect.Bottom);
 
                 graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                 graphics.FillPath(backgroundBrush, path);
