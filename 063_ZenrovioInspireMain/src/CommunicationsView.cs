@@ -888,8 +888,7 @@ namespace Zenrovio.Inspire.Main
 
         /// <summary>
         /// This maps fitting views to workflow navigation types. Views with no counterpart map to
-        /// None. Mapping FrequencyLowering or VerifyRealEar back from a fitting view yields None,
-        /// so those views do not survive a round trip through both converters.
+        /// None.
         /// </summary>
         private static NavigateViewType ConvertNavigateViewType(FittingViewType fittingViewType)
         {
@@ -915,6 +914,8 @@ namespace Zenrovio.Inspire.Main
                     return NavigateViewType.AdvancedMPO;
                 case FittingViewType.OutputLimit:
                     return NavigateViewType.AdvancedOutputLimit;
+                case FittingViewType.FrequencyLowering:
+                    return NavigateViewType.AdvancedFrequencyLowering;
                 case FittingViewType.Velocity:
                     return NavigateViewType.AdvancedVelocity;
                 case FittingViewType.GainKneepoints:
@@ -925,6 +926,8 @@ namespace Zenrovio.Inspire.Main
                     return NavigateViewType.Verify;
                 case FittingViewType.VerifyMeasureAid:
                     return NavigateViewType.VerifyMeasureAid;
+                case FittingViewType.VerifyRealEar:
+                    return NavigateViewType.VerifyRealEar;
                 case FittingViewType.WidexHandsFreeAdivisoryIntegration:
                     return NavigateViewType.WidexHandsFreeAdivisoryIntegration;
                 case FittingViewType.RemoteProfiling:
