@@ -74,7 +74,7 @@ namespace Zenrovio.Inspire.Main
                 // Toasts are allowed in the simulator or selection screens, or in a fitting screen
                 // when no live fitting is running.
                 return IsInHearingLossSimulator || IsInSelection ||
-                    (IsInFitting && !BoundFittingState.IsThereALiveFitting);
+                    (IsInFitting && BoundFittingState != null && !BoundFittingState.IsThereALiveFitting);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.Main
         public FittingModel BoundFittingState
         {
             // Null when the top-most view's model is not a FittingModel, and CanToastAlert then
-            // throws.
+            // disallows toasts for the fitting screen.
             get { return InspireController.Instance.TopMostView.GetModel() as FittingModel; }
         }
 
