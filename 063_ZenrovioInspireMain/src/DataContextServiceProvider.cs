@@ -2124,8 +2124,7 @@ namespace Zenrovio.Inspire.Main
     
     #region Warnings
 
-    // Add checks only for the manager and the watch. Remove also requires IsActive, so a handler
-    // that is removed while the provider is inactive stays attached to the watch.
+    // Add and remove check only for the manager and the watch.
     public event EventHandler WarningsChanged
     {
       add { if (_FittingModel.FittingDataManager != null && _FittingModel.FittingDataManager.InstrumentAlertWatch != null)
@@ -2134,7 +2133,7 @@ namespace Zenrovio.Inspire.Main
         }
       }
       remove
-      { if (IsActive && _FittingModel.FittingDataManager != null && _FittingModel.FittingDataManager.InstrumentAlertWatch != null)
+      { if (_FittingModel.FittingDataManager != null && _FittingModel.FittingDataManager.InstrumentAlertWatch != null)
         {
           _FittingModel.FittingDataManager.InstrumentAlertWatch.AlertChanged -= value;
         }
