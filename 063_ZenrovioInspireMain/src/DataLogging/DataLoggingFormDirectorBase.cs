@@ -548,6 +548,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 // the instrument handlers.
                 this.Hide();
                 this.Show();
+                this.InspireView.AddContent(m_layout, true, 0);
             }
         }
 
@@ -577,6 +578,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
             {
                 this.Hide();
                 this.Show();
+                this.InspireView.AddContent(m_layout, true, 0);
             }
         }
 
@@ -1250,6 +1252,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 if (controlToBeRemoved != null)
                 {
                     recommendationsListPanel.Controls.Remove(controlToBeRemoved);
+                    controlToBeRemoved.Dispose();
                 }
             }
 
