@@ -50,6 +50,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
             this.VCProgrammedSettingValue = -1;
             this.VCAvgSettingValue = -1;
             this.UpdateVolumeControlScale();
+            this.UpdateVolumeControlValues();
             this.ResumeLayout(false);
             // Pie mouse handlers are not hooked here. They are added on the first call of
             // UpdatePieGraphData that passes data.
@@ -125,7 +126,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 // When the container is no taller than it is wide, the designer sizes are
                 // restored. Bulb sizes must also be reset here, because the branch below reads
                 // them as the base for the width.
-                if (gaugeContainer.Size.Width <= gaugeContainer.Size.Height)
+                if (gaugeContainer.Size.Height <= gaugeContainer.Size.Width)
                 {
                     gaugeContainer.LinearGauges[0].Pointers["thermometer"].ThermometerBulbSize = 8;
                     gaugeContainer.LinearGauges[0].Pointers["thermometer"].Width = 8;
