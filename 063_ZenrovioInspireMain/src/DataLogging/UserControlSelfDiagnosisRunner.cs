@@ -28,7 +28,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
         /// <param name="side">ear to target</param>
         public UserControlSelfDiagnosisRunner(Side side) : this()
         {
-            m_side = side;
+            CurrentSide = side;
         }
 
         #region Properties
