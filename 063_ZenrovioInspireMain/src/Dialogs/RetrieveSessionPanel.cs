@@ -444,13 +444,16 @@ namespace Zenrovio.Inspire.Main.Dialogs
                             OfficeSystemLibrary.Instance.BeginTransaction();
                             try
                             {
-                                IOfficeSystemItem hearingAidItem = (IOfficeSystemItem)selectedNode.Tag;
+                                IOfficeSystemItem hearingAidItem = selectedNode.Tag as IOfficeSystemItem;
 
-                                // Delete item, then save to persist delete.
-                                hearingAidItem.Delete();
-                                // Delete only marks the item; Save writes the deletion inside the
-                                // transaction.
-                                hearingAidItem.Save();
+                                if (hearingAidItem != null)
+                                {
+                                    // Delete item, then save to persist delete.
+                                    hearingAidItem.Delete();
+                                    // Delete only marks the item; Save writes the deletion inside the
+                                    // transaction.
+                                    hearingAidItem.Save();
+                                }
 
                                 OfficeSystemLibrary.Instance.CommitTransaction();
                             }
@@ -465,14 +468,19 @@ namespace Zenrovio.Inspire.Main.Dialogs
                             // More than one item: it's probably the sessions of a date with the ones for each side                        
                             foreach (TreeNode item in selectedNode.Nodes)
                             {
+                                if (!(item.Tag is IOfficeSystemItem))
+                                {
+                                    continue;
+                                }
+
                                 // Each child has its own transaction. If one fails, only that
                                 // child is rolled back, the children already deleted stay deleted,
                                 // and the exception ends the loop before the list is refilled.
                                 OfficeSystemLibrary.Instance.BeginTransaction();
                                 try
                                 {
-                                    // This cast throws for OfficeSystemThreeShape children; the
-                                    // rollback then runs and the exception is rethrown.
+                                    // Only IOfficeSystemItem children reach this cast; other
+                                    // children are skipped above.
                                     IOfficeSystemItem hearingAidItem = (IOfficeSystemItem)item.Tag;
 
                                     // Delete item, then save to persist delete.
