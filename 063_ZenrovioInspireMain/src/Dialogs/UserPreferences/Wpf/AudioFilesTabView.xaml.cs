@@ -42,9 +42,9 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             {
                 _selectionIsChanging = true;
 
-                // A change that only removes items would leave nothing selected, so the first
-                // removed item is put back; at least one file stays selected.
-                if ( e.AddedItems.Count == 0 && e.RemovedItems.Count > 0 )
+                // A change that only removes items keeps the files still selected; if none is left,
+                // the first removed item is put back, so at least one file stays selected.
+                if ( e.AddedItems.Count == 0 && e.RemovedItems.Count > 0 && ( (ListView)sender ).SelectedItems.Count == 0 )
                 {
                     // Cannot remove last item, so we put it back (as seen on the File Explorer list view)
                     ( (ListView)sender ).SelectedItems.Add( e.RemovedItems[ 0 ] );
@@ -56,13 +56,13 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                 // Shift selects the whole range between the last added file and the new one; Ctrl
                 // together with Shift adds the range to the existing selection. With no anchor the
                 // range starts at index 0.
-                if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
+                if (e.AddedItems.Count > 0 && (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift)))
                 {
                     int rangeStart = 0;
                     var rangeEnd = 0;
                     if (_previousAudioFile != null)
                     {
-                        rangeStart = ((ListView)sender).Items.IndexOf(_previousAudioFile);
+                        rangeStart = Math.Max(0, ((ListView)sender).Items.IndexOf(_previousAudioFile));
                     }
                     if (e.AddedItems.Count > 0)
                     {
@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 
                     
                 }
-                else if (!Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))
+                else if (e.AddedItems.Count > 0 && !Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.RightCtrl))
                 {
                     ( (ListView)sender ).SelectedItems.Clear( );
 
