@@ -118,23 +118,22 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             // cleared when there are no options, otherwise set to the first column of the selected
             // row. An index of -1 leaves the stored value unchanged.
             if (_shippingTabUserPreferencesFacade.BillToAccountNumberOptions == null && _shippingTabUserPreferencesFacade.BillToAccountNumber != string.Empty ||
-                _shippingTabUserPreferencesFacade.BillToAccountNumberOptions != null && BillToAccountNumberIndex >= 0 && _shippingTabUserPreferencesFacade.BillToAccountNumber
-                != _shippingTabUserPreferencesFacade.BillToAccountNumberOptions.Rows[BillToAccountNumberIndex].ItemArray[0].ToString())
+                _shippingTabUserPreferencesFacade.BillToAccountNumberOptions != null && billCacheIndex >= 0 && _shippingTabUserPreferencesFacade.BillToAccountNumber
+                != BillToAccountNumberOptions.Rows[billCacheIndex].ItemArray[0].ToString())
             {
-                // When options are null and the index is -1, this takes the second branch and
-                // indexes a null table; the outer condition only reaches here with null options if
-                // the stored value is non-empty.
-                _shippingTabUserPreferencesFacade.BillToAccountNumber = BillToAccountNumberIndex >= 0 && _shippingTabUserPreferencesFacade.BillToAccountNumberOptions == null
-                    ? string.Empty : _shippingTabUserPreferencesFacade.BillToAccountNumberOptions.Rows[BillToAccountNumberIndex].ItemArray[0].ToString();
+                // When options are null this clears the stored value; the outer condition only
+                // reaches here with null options if the stored value is non-empty.
+                _shippingTabUserPreferencesFacade.BillToAccountNumber = _shippingTabUserPreferencesFacade.BillToAccountNumberOptions == null
+                    ? string.Empty : BillToAccountNumberOptions.Rows[billCacheIndex].ItemArray[0].ToString();
             }
 
             // Same rule as the bill-to number, applied to the ship-to number.
             if (_shippingTabUserPreferencesFacade.ShipToAccountNumberOptions == null && _shippingTabUserPreferencesFacade.ShipToAccountNumber != string.Empty ||
                 _shippingTabUserPreferencesFacade.ShipToAccountNumberOptions != null && ShipToAccountNumberIndex >= 0 && _shippingTabUserPreferencesFacade.ShipToAccountNumber
-                != _shippingTabUserPreferencesFacade.ShipToAccountNumberOptions.Rows[ShipToAccountNumberIndex].ItemArray[0].ToString())
+                != ShipToAccountNumberOptions.Rows[ShipToAccountNumberIndex].ItemArray[0].ToString())
             {
-                _shippingTabUserPreferencesFacade.ShipToAccountNumber = ShipToAccountNumberIndex >= 0 && _shippingTabUserPreferencesFacade.ShipToAccountNumberOptions == null
-                    ? string.Empty : _shippingTabUserPreferencesFacade.ShipToAccountNumberOptions.Rows[ShipToAccountNumberIndex].ItemArray[0].ToString();
+                _shippingTabUserPreferencesFacade.ShipToAccountNumber = _shippingTabUserPreferencesFacade.ShipToAccountNumberOptions == null
+                    ? string.Empty : ShipToAccountNumberOptions.Rows[ShipToAccountNumberIndex].ItemArray[0].ToString();
             }
             // Only a change to usage tracking sets dataChanged; the account, link and updater
             // changes do not trigger the property store update.
@@ -211,7 +210,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             {
                 for (int i = 0; i < _shippingTabUserPreferencesFacade.BillToAccountNumberOptions.Rows.Count; i++)
                 {
-                    DataRow row = _shippingTabUserPreferencesFacade.BillToAccountNumberOptions.Rows[i];
+                    DataRow row = BillToAccountNumberOptions.Rows[i];
                     if (((string)row.ItemArray[0]).Equals(_shippingTabUserPreferencesFacade.BillToAccountNumber))
                         BillToAccountNumberIndex = i;
                 }
@@ -223,7 +222,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             {
                 for (int i = 0; i < _shippingTabUserPreferencesFacade.ShipToAccountNumberOptions.Rows.Count; i++)
                 {
-                    DataRow row = _shippingTabUserPreferencesFacade.ShipToAccountNumberOptions.Rows[i];
+                    DataRow row = ShipToAccountNumberOptions.Rows[i];
                     if (((string)row.ItemArray[0]).Equals(_shippingTabUserPreferencesFacade.ShipToAccountNumber))
                         ShipToAccountNumberIndex = i;
                 }
@@ -310,8 +309,8 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
 
                 DataView dv = _shippingTabUserPreferencesFacade.BillToAccountNumberOptions.DefaultView;
                 // The sort is set on the shared DefaultView and then copied, so indexes used by
-                // this view model refer to rows in name order. Initialize and ApplyChanges,
-                // however, index the unsorted facade table.
+                // this view model refer to rows in name order. Initialize and ApplyChanges
+                // index this sorted copy as well.
                 dv.Sort = "name ASC";
                 return dv.ToTable();
             }
