@@ -575,7 +575,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                     using (var ms2 = new MemoryStream(data))
                     {
                         var decoder = BitmapDecoder.Create(
-                            ms,
+                            ms2,
                             BitmapCreateOptions.PreservePixelFormat,
                             BitmapCacheOption.OnLoad);
                         return decoder.Frames[0];
