@@ -172,6 +172,11 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                 this._targetTabFacade.FittingFormulaDSLIO5 = this.DSLv5Selected;
             }
 
+            if (this._targetTabFacade.FittingFormulaPelvitix != this.MedtronicSelected)
+            {
+                this._targetTabFacade.FittingFormulaPelvitix = this.MedtronicSelected;
+            }
+
             if (this._targetTabFacade.FittingFormulaNALR != this.NALRSelected)
             {
                 this._targetTabFacade.FittingFormulaNALR = this.NALRSelected;
@@ -373,6 +378,10 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                 return true;
             }
 
+            // The default is remembered by key so its position can be found again after the list
+            // changes.
+            object defaultFormulaKey = this.DefaultFormulaSelectedIndex >= 0 ? this._sortedSelectedFittingFormulas.GetKey(this.DefaultFormulaSelectedIndex) : null;
+
             // Only formulas known to the list manager can enter the sorted list. For any other
             // formula the list is left as is, but the requested check state is still returned.
             if (FittingFormulaListManager.Instance.AllFittingFormulas.Contains(fittingFormula))
@@ -400,6 +409,10 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             // Raised even when the list did not change, so the default-formula combo always
             // re-reads it after a checkbox toggle.
             this.RaisePropertyChanged(() => this.SortedSelectedFittingFormulas);
+            if (defaultFormulaKey != null)
+            {
+                this.DefaultFormulaSelectedIndex = this._sortedSelectedFittingFormulas.IndexOfKey(defaultFormulaKey);
+            }
             return isChecked;
         }
 
