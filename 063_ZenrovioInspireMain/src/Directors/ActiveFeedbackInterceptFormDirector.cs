@@ -562,6 +562,8 @@ namespace Zenrovio.Inspire.Main.Directors
             ViewRadiosTableLayoutPanel.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             ViewRadiosTableLayoutPanel.ColumnCount = 1;
             ViewRadiosTableLayoutPanel.ColumnStyles.Add(new ColumnStyle());
+            ViewRadiosTableLayoutPanel.Controls.Add(radioInitializationView, 0, 0);
+            ViewRadiosTableLayoutPanel.Controls.Add(radioAvailableGainView, 0, 1);
             ViewRadiosTableLayoutPanel.Location = new Point(62, 29);
             ViewRadiosTableLayoutPanel.Margin = new Padding(0);
             ViewRadiosTableLayoutPanel.Name = "ViewRadiosTableLayoutPanel";
