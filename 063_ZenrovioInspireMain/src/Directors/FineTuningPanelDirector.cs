@@ -67,12 +67,13 @@ namespace Zenrovio.Inspire.Main.Directors
         }
 
         /// <summary>
-        /// Only the music cues mediator is reset here; base.Dispose is not called, so the container
-        /// kept in the base class is not disposed by this override.
+        /// The music cues mediator is reset here; base.Dispose then disposes the container
+        /// kept in the base class.
         /// </summary>
         public override void Dispose()
         {
             MusicCuesMediator.Instance.Reset();
+            base.Dispose();
         }
 
     }
