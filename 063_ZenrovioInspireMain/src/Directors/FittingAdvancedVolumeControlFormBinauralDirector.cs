@@ -249,7 +249,7 @@ namespace Zenrovio.Inspire.Main.Directors
 				AFIInitializeButton.Top       = 5;
 				// The button is placed against the right edge of the panel, 25 px in, and anchored
 				// there so it follows resizes.
-				AFIInitializeButton.Left      = parentControl.Right - AFIInitializeButton.Width - 25;
+				AFIInitializeButton.Left      = parentControl.ClientSize.Width - AFIInitializeButton.Width - 25;
 				AFIInitializeButton.Margin    = new Padding(0);
 				AFIInitializeButton.Anchor    = AnchorStyles.Top | AnchorStyles.Right;
 				AFIInitializeButton.Click    += AFIInitializeButton_Click;
@@ -267,7 +267,7 @@ namespace Zenrovio.Inspire.Main.Directors
 				AFIInitializedIndicator.Anchor                          = AnchorStyles.Top | AnchorStyles.Right;
 				// The indicator sits directly below the button, with the same right inset.
 				AFIInitializedIndicator.Top                             = AFIInitializeButton.Bottom;
-				AFIInitializedIndicator.Left                            = parentControl.Right - AFIInitializedIndicator.Width - 25;
+				AFIInitializedIndicator.Left                            = parentControl.ClientSize.Width - AFIInitializedIndicator.Width - 25;
 				
 				parentControl.Controls.Add( AFIInitializedIndicator );
 				// This keeps the indicator in front of the filled layout, like the button.
