@@ -48,7 +48,7 @@ namespace Zenrovio.Inspire.Main.Directors {
 			return UITranslator.GetString(InspireStringEnums.InspireStringKeys.VolumeControl_VolumeRangeTitle);
 		}
 
-		InspireStringEnums.InspireStringKeys[] _CustomVolumeControlLabelKeys = new[] {InspireStringEnums.InspireStringKeys.VolumePanel_LowVolume, InspireStringEnums.InspireStringKeys.VolumePanel_MediumVolume, InspireStringEnums.InspireStringKeys.VolumePanel_HighVolume};
+		InspireStringEnums.InspireStringKeys[] _CustomVolumeControlLabelKeys = new[] {InspireStringEnums.InspireStringKeys.VolumePanel_HighVolume, InspireStringEnums.InspireStringKeys.VolumePanel_MediumVolume, InspireStringEnums.InspireStringKeys.VolumePanel_LowVolume};
 		string[] _CustomVolumeControlLabels;
 		string[] CustomVolumeControlLabels {
 			get {
