@@ -171,7 +171,7 @@ namespace Zenrovio.Inspire.Main.Directors
                     RightMuteSideManager.SetExternalMuteEnabledOverride(false, true);
                     break;
                 case Side.Binaural:
-                    _leftSideMutedUponEnteringAudiometer = LeftMuteSideManager.InstrumentMuted;
+                    _leftSideMutedUponEnteringAudiometer = LeftMuteSideManager.MuteActive;
                     LeftMuteSideManager.SetMuteState(true);
                     LeftMuteSideManager.SetExternalMuteEnabledOverride(false, true);
                     _rightSideMutedUponEnteringAudiometer = RightMuteSideManager.MuteActive;
