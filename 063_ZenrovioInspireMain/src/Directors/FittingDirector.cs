@@ -312,6 +312,7 @@ namespace Zenrovio.Inspire.Main.Directors
 					// Removing the control from its parent prevents two copies of a view for the
 					// same side overlapping.
 					control.Parent.Controls.Remove(control);
+					control.Dispose();
 				}
 			}
 
@@ -639,10 +640,12 @@ namespace Zenrovio.Inspire.Main.Directors
         /// </summary>
         public virtual void Dispose()
         {
-            // Only the Changed events are removed here; the Changing handlers added by
-            // SafeSubscribeToInstrumentChangeEvents stay subscribed after Dispose.
+            // Both the Changed and Changing handlers added by
+            // SafeSubscribeToInstrumentChangeEvents are removed here.
             this._State.FittingDataManager.LeftInstrumentChanged -= InstrumentChanged;
             this._State.FittingDataManager.RightInstrumentChanged -= InstrumentChanged;
+            this._State.FittingDataManager.LeftInstrumentChanging -= InstrumentChanging;
+            this._State.FittingDataManager.RightInstrumentChanging -= InstrumentChanging;
 			if (this._PFSToolTip != null)
 			{
 				this._PFSToolTip.Dispose();
