@@ -240,9 +240,12 @@ namespace Zenrovio.Inspire.Main.Directors
 
         public override void Dispose()
         {
-            // The decorator is disposed first. This assumes the director was initialized,
-            // otherwise m_decorator is null.
-            m_decorator.Dispose();
+            // The decorator is disposed first. It is null when the director was never
+            // initialized.
+            if (m_decorator != null)
+            {
+                m_decorator.Dispose();
+            }
             base.Dispose();
         }
         #endregion Methods
