@@ -88,9 +88,9 @@ namespace Zenrovio.Inspire.Main.Directors
 				MainPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50));
 
 				// Each pair of memories adds three AutoSize columns for button, combo and checkbox
-				// plus a 50 percent spacer. An odd memory count gets no columns for its last
-				// memory, whose controls are still placed at the column computed below.
-				for (int i = 0; i < totalMemories / 2; ++i)
+				// plus a 50 percent spacer. An odd memory count gets a group of columns for its
+				// last memory, whose controls are placed at the column computed below.
+				for (int i = 0; i < (totalMemories + 1) / 2; ++i)
 				{
 					// Column 0 is the leading spacer, so ColumnCount grows by 4 per pair: 4
 					// memories give 1 + 2 * 4 = 9 columns.
@@ -289,9 +289,11 @@ namespace Zenrovio.Inspire.Main.Directors
 
 					boxItem.Tag = item;
 
-					// Only an exact side match counts here, so with one side shown an item
-					// selected for Both is not picked as that side's selection.
-					if (item.SelectedSide == State.CurrentSide)
+					// An exact side match counts here, and with one side shown an item
+					// selected for Both is also picked as that side's selection.
+					if (item.SelectedSide == State.CurrentSide
+						|| (item.SelectedSide == Side.Both
+							&& (State.CurrentSide == Side.Right || State.CurrentSide == Side.Left)))
 					{
 						indexSideOrBoth = i;
 					}
