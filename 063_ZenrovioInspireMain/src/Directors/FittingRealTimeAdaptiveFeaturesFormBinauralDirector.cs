@@ -53,15 +53,12 @@ namespace Zenrovio.Inspire.Main.Directors
         {
             m_decorator.UnDecorate();
 
-            bool canActivateRealTime = this.State.FittingDataManager.RealTimeManager.IsInstrumentSourceValidForRealTime(Side.Right) || this.State.FittingDataManager.RealTimeManager.IsInstrumentSourceValidForRealTime(Side.Left);
-            // The same conditions as in Show decide here, and IsShowing is also required, so the
-            // unbind only happens after a matching bind.
-            if (IsShowing && !this.State.BinauralCircuitsIncompatible && 
-                !this.State.BinauralCircuitsFirmwareIncompatible && canActivateRealTime)
+            // The unbind happens whenever the events are currently bound, so it always matches an
+            // earlier bind.
+            if (_IsBoundToEvents)
             {
                 SetRealTimeActivationAndEventBinding(false);
             }
-            // base.Hide runs last because IsShowing is read above.
             base.Hide();
         }
 
@@ -105,7 +102,10 @@ namespace Zenrovio.Inspire.Main.Directors
                     else
                     {
                         //Activate the real time manager to start listening to the channel(s) if any are detected as availabe.
-                        SetRealTimeActivationAndEventBinding(true);
+                        if(!this.State.BinauralCircuitsIncompatible)
+                        {
+                            SetRealTimeActivationAndEventBinding(true);
+                        }
                         //this recalculates the active indicators
                         m_decorator.UnDecorate();
                         m_decorator.Decorate();
