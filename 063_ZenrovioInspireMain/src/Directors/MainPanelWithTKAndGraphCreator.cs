@@ -28,8 +28,8 @@ namespace Zenrovio.Inspire.Main.Directors
           DoubleBufferedTableLayoutPanel mainLayoutPanel = new DoubleBufferedTableLayoutPanel();
           mainLayoutPanel.BackColor = Color.Transparent;
           mainLayoutPanel.RowCount = 1;
-          // The single row is fixed at 100 pixels high.
-          mainLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 100f));
+          // The single row takes the full height of the panel.
+          mainLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
           mainLayoutPanel.ColumnCount = 3;
           mainLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
           mainLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
