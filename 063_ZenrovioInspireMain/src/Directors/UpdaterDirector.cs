@@ -265,19 +265,22 @@ namespace Zenrovio.Inspire.Main.Directors
         public static bool IsUpdaterRunning()
         {
             bool isUpdaterRunning=false;
+            Exception threadException = null;
 
             // The remoting call runs on a new thread and is joined, so the caller still blocks
             // until it returns.
             ThreadStart threadStart = new ThreadStart( delegate()
             {
-                // An exception thrown in this delegate is not caught here and occurs on the new
-                // thread, not in the caller.
-                isUpdaterRunning = Updater.IsUpdaterRunning();
+                // An exception thrown in this delegate is caught here and rethrown in the caller
+                // after the join.
+                try { isUpdaterRunning = Updater.IsUpdaterRunning(); }
+                catch (Exception e) { threadException = e; }
             });
 
             Thread t1 = new Thread(threadStart);
             t1.Start();
             t1.Join();
+            if (threadException != null) throw threadException;
 
             m_log.Info("isUpdaterRunning = " + isUpdaterRunning);
             return isUpdaterRunning;
@@ -289,15 +292,18 @@ namespace Zenrovio.Inspire.Main.Directors
         public static bool IsUpdaterInvisibleRunning()
         {
             bool isUpdaterRunning = false;
+            Exception threadException = null;
 
             ThreadStart threadStart = new ThreadStart(delegate()
             {
-                isUpdaterRunning = Updater.IsUpdaterInvisibleRunning();
+                try { isUpdaterRunning = Updater.IsUpdaterInvisibleRunning(); }
+                catch (Exception e) { threadException = e; }
             });
 
             Thread t1 = new Thread(threadStart);
             t1.Start();
             t1.Join();
+            if (threadException != null) throw threadException;
 
             m_log.Info("isUpdaterInvisibleRunning = " + isUpdaterRunning);
             return isUpdaterRunning;
