@@ -220,7 +220,10 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 
         public override void Dispose()
         {
-            container.Dispose();
+            if (container != null)
+            {
+                container.Dispose();
+            }
             base.Dispose();
         }
     }
