@@ -126,9 +126,8 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                         == RemSideManager.SupportedStatuses.Smartfit)
                         {
                         var muteManager = instrument.MuteSideManager;
-                        // Add throws if a side is already present. Nothing in Hide empties this
-                        // dictionary, so a second Show after Hide would throw for an already-muted
-                        // side.
+                        // Add throws if a side is already present. Hide empties this dictionary
+                        // after restoring, so each Show starts with no side listed.
                         this._MuteStateToRestore.Add(side, muteManager.InstrumentMuted);
                         muteManager.SetMuteState(true);
                         }
@@ -150,6 +149,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // Each instrument gets back the mute state it had before Show, not simply unmuted.
                 this.State.FittingDataManager.GetInstrument(keyValue.Key).MuteSideManager.SetMuteState(keyValue.Value);
                 }
+            this._MuteStateToRestore.Clear();
             
             this._GraphDirector.Hide();
             // The side reverter is used after the graph director's Hide, which has already
