@@ -71,7 +71,10 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         public override void Dispose()
         {
             // container is null if Show was never called.
-            container.Dispose();
+            if (container != null)
+            {
+                container.Dispose();
+            }
             base.Dispose();
         }
     }
