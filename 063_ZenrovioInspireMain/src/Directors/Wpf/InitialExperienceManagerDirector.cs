@@ -49,8 +49,11 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         //********************************************************************/
         private void ActivateViewModel()
         {
-            // Each activation replaces _Container without disposing the old one. Dispose only
-            // reaches the latest.
+            // Each activation disposes the previous _Container before creating a new one.
+            if (_Container != null)
+            {
+                _Container.Dispose();
+            }
             _Container = _Controller.CreateFittingChildContainer();
             _serviceProvider = _Container.GetExportedValue<DataContextServiceProvider>();
             _viewModel = _Container.GetExportedValue<InitialExperienceManagerViewModel>();
