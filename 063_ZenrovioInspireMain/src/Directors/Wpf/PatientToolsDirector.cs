@@ -161,8 +161,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             }
 
             // A shared binaural switch happens only when both sides return to the same index.
-            // Otherwise only the right side is set when it is valid, and the left keeps the star
-            // normal memory.
+            // Otherwise each valid side is set to its own memory.
             if (State.RightContext.IsValidContext && State.LeftContext.IsValidContext &&_rightSideMemoryThatWasActiveUponEntering == _leftSideMemoryThatWasActiveUponEntering)
             {
                 State.RightContext.SetCurrentMemoryWithoutEvents(_rightSideMemoryThatWasActiveUponEntering);
@@ -172,6 +171,10 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             else if (State.RightContext.IsValidContext)
             {
                 State.RightContext.SetCurrentMemory(_rightSideMemoryThatWasActiveUponEntering);
+                if (State.LeftContext.IsValidContext)
+                {
+                    State.LeftContext.SetCurrentMemory(_leftSideMemoryThatWasActiveUponEntering);
+                }
             }
             else if (State.LeftContext.IsValidContext)
             {
