@@ -110,8 +110,9 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         /// </summary>
         public override void Dispose()
         {
-            // Needs a prior Show; without one _Container is null and this throws.
-            _Container.Dispose();
+            // Without a prior Show, _Container is null and there is nothing to dispose.
+            if (_Container != null)
+                _Container.Dispose();
             base.Dispose();
         }
     }
