@@ -1073,9 +1073,8 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         {
             get
             {
-                // This is true only when neither side has an instrument whose source is Simulated.
-                // The name reads the other way; the code gives this result.
-                return !(((Controller.FittingModel.FittingDataManager.GetInstrument(Side.Left).Instrument != null) &&
+                // This is true when either side has an instrument whose source is Simulated.
+                return (((Controller.FittingModel.FittingDataManager.GetInstrument(Side.Left).Instrument != null) &&
                         (Controller.FittingModel.FittingDataManager.GetInstrument(Side.Left).Source ==
                          FittingInstrumentSource.ChosenFromSimulation)) ||
                         ((Controller.FittingModel.FittingDataManager.GetInstrument(Side.Right).Instrument != null) &&
@@ -1094,7 +1093,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 
         /// <summary>
         /// Fast time constants are set on every supported side except in calibration mode.
-        /// Real-time calibration sampling starts only for simulated instruments.
+        /// Real-time calibration sampling starts only for instruments that are not simulated.
         /// </summary>
         public void StartRealTime(Inspire.FittingViews.WPF.SubjectiveSpaceRealTimeMode realTimeMode)
         {
@@ -1107,7 +1106,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                     Controller.CommServices.GetInterface<ITimeConstantsServices>().SetAidToFastTimeConstants(side);
                 }
 
-                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.ChosenFromSimulation)
+                if (Controller.Model.FittingDataManager.GetInstrument(side).Source != FittingInstrumentSource.ChosenFromSimulation)
                 {
                     Controller.Model.FittingDataManager.RealTimeManager.StartRealTimeForSoundCalibration(side);
                 }
@@ -1124,7 +1123,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // never changed them.
                 Controller.CommServices.GetInterface<ITimeConstantsServices>().RestoreAidToOriginalTimeConstants(side);
 
-                if (Controller.Model.FittingDataManager.GetInstrument(side).Source == FittingInstrumentSource.ChosenFromSimulation)
+                if (Controller.Model.FittingDataManager.GetInstrument(side).Source != FittingInstrumentSource.ChosenFromSimulation)
                 {
                     Controller.Model.FittingDataManager.RealTimeManager.StopRealTimeForSoundCalibration(side);
                 }
