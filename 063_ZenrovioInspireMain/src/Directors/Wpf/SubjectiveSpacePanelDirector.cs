@@ -357,6 +357,8 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                 // This is used to simulate current side changes on the graphs, so it is really a singleton for this dialog.
 
                 _viewModel.CurrentSideProvider = rightFittingChildContainer.GetExportedValue<ICurrentSideProvider>();
+                // The data context reads the cloud fitting service when it is constructed below.
+                _viewModel.CloudFitting = rightFittingChildContainer.GetExportedValue<DataContextServiceProvider>();
 
                 viewModel = new SubjectiveSpaceDataContext(
                         Convert.ToDouble(MachineConfigurationData.Instance.SubjectiveSpaceVolumeLevel, CultureInfo.InvariantCulture),

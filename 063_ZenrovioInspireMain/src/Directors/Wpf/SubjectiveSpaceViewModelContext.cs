@@ -49,6 +49,6 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         /// <summary>
         /// Gets the cloud fitting service.
         /// </summary>
-        public ICloudFitting CloudFitting { get; }
+        public ICloudFitting CloudFitting { get; set; }
     }
 }
