@@ -194,6 +194,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
             {
                 var fi = State.GetFittingInstrument(side);
                 var tf = fi.Instrument.GetFeature<Hia.Audiology.Feature.Tinnitus.Interfaces.ITinnitusFeature>();
+                if (tf == null) continue;
                 _initialTinnitusEnabledState.SetValue(side, tf.GetMemoryController(fi.CurrentMemoryIndex).StimulusEnabled);
             }
         }
@@ -283,6 +284,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         private void ClearAllMeasuredLevels(Hia.Audiology.Instrument.IAudiologyInstrument ai)
         {
             var tinnitusFeature = ai.GetFeature<Hia.Audiology.Feature.Tinnitus.Interfaces.ITinnitusFeature>();
+            if (tinnitusFeature == null) return;
 
             // Reset MDLs and MMLs to defaults
             foreach (var i in Enumerable.Range(0, tinnitusFeature.BandCount))
