@@ -64,10 +64,13 @@ namespace Zenrovio.Inspire.Main
             // control; a missing side is skipped.
             _Controller.NavigateToView(FittingViewType.CapSwitchConflictDialog);
          }
+         else
+         {
+            this.WasLastCapSwitchConflictAccepted = true;
+         }
 
          this.IsCheckEnvironmentChangeInProgress = false;
-         // With no active control instrument no dialog is shown, and the last stored answer is
-         // returned unchanged.
+         // With no active control instrument no dialog is shown, and the change is accepted.
          return this.WasLastCapSwitchConflictAccepted;
       }
 
