@@ -571,7 +571,7 @@ namespace Zenrovio.Inspire.Main
                 // accepting the same position numbering as the compression captions.
                 this.SetAdjustmentPosition("CompressionAttackRelease", position);
                 this.SetAdjustmentPosition("OtherSpeechAttackRelease", position);
-                this.SetAdjustmentPosition("NoiseOnlyGainReduction", position);
+                this.SetAdjustmentPosition("NoiseOnlyAttackRelease", position);
                 this.SetAdjustmentPosition("MachineNoiseAttackRelease", position);
                 this.SetAdjustmentPosition("CompressionExpansionTransition", position);
                 this.SetAdjustmentPosition("WindNoiseAttackRelease", position);
