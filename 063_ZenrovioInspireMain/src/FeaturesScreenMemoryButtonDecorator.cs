@@ -373,7 +373,7 @@ namespace Zenrovio.Inspire.Main
                 // All links are added inside one undo transaction so a single undo reverts linking
                 // on every side. The transaction always ends in the finally block, even when
                 // adding a link throws.
-                GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin(UITranslator.GetString(InspireStringEnums.InspireStringKeys.menu_editLinkAllMemories), Side.Right);
+                GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin(UITranslator.GetString(InspireStringEnums.InspireStringKeys.menu_editLinkAllMemories), State.CurrentSide);
                 foreach (Side currentSide in new SideHelper(State.CurrentSide).SingleSideIterator)
                 {
                     Memories memories = State.GetHostInstrument(currentSide).Memories;
