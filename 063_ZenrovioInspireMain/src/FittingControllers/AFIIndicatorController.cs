@@ -38,6 +38,10 @@ namespace Zenrovio.Inspire.Main.FittingControllers
             // Create an AFIInitializedIndicatorControlManager if this AFIIndicatorController is NOT binaural
             // or
             // create an AFIInitializedIndicatorControlManager that is bound to the side passed in from the view if it is binaural
+            if (m_initializedControlManager != null)
+            {
+                m_initializedControlManager.Dispose();
+            }
             m_initializedControlManager = (completedSide == default(Side)) ? new AFIInitializedIndicatorControlManager(state, InitializedIndicatorControl) :
                 new AFIInitializedIndicatorControlManager(state, InitializedIndicatorControl, completedSide);
             RebindToMemories(state);
