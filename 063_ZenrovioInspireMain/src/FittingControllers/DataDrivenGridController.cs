@@ -232,6 +232,10 @@ namespace Zenrovio.Inspire.Main.FittingControllers
 				TableLayoutPanel.RowCount = 1;
 				// One buffer column on each side of the controls: 3 controls need 5 columns.
 				TableLayoutPanel.ColumnCount = ControlCount + 2;
+				while (TableLayoutPanel.ColumnStyles.Count < TableLayoutPanel.ColumnCount)
+				{
+					TableLayoutPanel.ColumnStyles.Add(new ColumnStyle());
+				}
 
 				TableLayoutPanel.ColumnStyles[0] = BufferColumnStyle();
 				for (int column = 1; column <= ControlCount; column++)
