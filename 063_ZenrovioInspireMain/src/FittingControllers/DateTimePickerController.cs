@@ -70,8 +70,9 @@ namespace Zenrovio.Inspire.Main.FittingControllers
             }
             else
             {
-                // The handler is added on each Update with no removal, so after several Updates
-                // one change runs it several times.
+                // The handler is removed before it is added, so it stays attached only once
+                // across Updates.
+                DateTimePicker.ValueChanged -= DateTimePicker_ValueChanged;
                 DateTimePicker.ValueChanged += DateTimePicker_ValueChanged;
             }
 
