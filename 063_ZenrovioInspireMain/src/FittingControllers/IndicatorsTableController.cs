@@ -145,8 +145,8 @@ namespace Zenrovio.Inspire.Main.FittingControllers {
 
         /// <summary>
         /// Calling this again drops the old rows and the control info and disposes every control in
-        /// the panel. _PushToTestTonePlayers is not cleared here, so a second call would add a
-        /// second set of buttons to it.
+        /// the panel. _PushToTestTonePlayers is cleared as well, so only the new buttons are kept
+        /// in it.
         /// </summary>
         public void PopulateWithControls(FittingModel state) {
             Debug.Assert(Panel != null);
@@ -154,6 +154,7 @@ namespace Zenrovio.Inspire.Main.FittingControllers {
             if (_PopulatedWithControls) {
                 _AdjustmentControlsInfo.Clear();
                 _ControlRows.Clear();
+                _PushToTestTonePlayers.Clear();
                 RemoveAndDisposeControls();
             }
             _PopulatedWithControls = true;
