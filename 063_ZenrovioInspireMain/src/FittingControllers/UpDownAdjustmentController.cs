@@ -141,9 +141,13 @@ namespace Zenrovio.Inspire.Main.FittingControllers
             {
                 if (m_adjustmentActions.ContainsKey(button))
                 {
-                    // FindAdjustment returns null when the current side is None, and the tooltip
-                    // line after it would then throw.
+                    // FindAdjustment returns null when the current side is None, and the button
+                    // is then left unwired.
                     IUpDownAdjustment adjustment = FindAdjustment(state, button);
+                    if (adjustment == null)
+                    {
+                        continue;
+                    }
                     m_adjustments[button] = adjustment;
                     ToolTip.SetToolTip(button, adjustment.ToolTipTextWithSide);
                     button.Click += new EventHandler(button_Click);
