@@ -79,7 +79,7 @@ namespace Zenrovio.Inspire.Main.FittingDecorators
             }
 
             foreach (VisualCuesMediator visualCuesMediator in GetVisualCuesMediators())
-                visualCuesMediator.AllowInactiveAdjustments = true;
+                visualCuesMediator.AllowInactiveAdjustments = false;
         } 
 
         #endregion
