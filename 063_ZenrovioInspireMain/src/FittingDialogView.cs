@@ -141,7 +141,7 @@ namespace Zenrovio.Inspire.Main
         /// </summary>
         public void ForceClose()
         {
-            _Dialog.ForceClose();
+            _Dialog?.ForceClose();
         }
 
         #endregion
