@@ -732,6 +732,8 @@ namespace Zenrovio.Inspire.Main.FittingPanels
         {
             // Supported counts are 1, 2 and 4 or more. A count of 0 or 3 throws before
             // _numberOfMemories is updated.
+            this.radioMemory3.Visible = true;
+            this.radioMemory4.Visible = true;
             if(mems.Count >= 4)
             {
                 this.memoriesGroup.Size = new Size(FOUR_MEMORIES__PANEL_WIDTH, 68);
