@@ -534,13 +534,14 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 				return;
 			}
 			foreach (Side iSide in _CustomUsedSideHelper.SingleSideIterator) {
-				// Add throws on a duplicate key. This relies on DetermineCustomDataMode running
-				// only once per panel, since calling Update again would hit the same side.
-				_CustomCurveName.Add(iSide, RealEarMeasurementManager.GetCustomCurveName(iSide));
+				// The indexer replaces any name stored by an earlier call to Update.
+				_CustomCurveName[iSide] = RealEarMeasurementManager.GetCustomCurveName(iSide);
 			}
 			// A third row is added for the custom curve. Its text is filled in from the curve
 			// names below.
-			radioGroupRealEarFittingOptions.RadioButtonRows.Add(new RadioButtonRow(string.Empty, string.Empty, 0));
+			if (radioGroupRealEarFittingOptions.RadioButtonRows.Count <= GetRowOfRealEarMode(RealEarMode.Custom)) {
+				radioGroupRealEarFittingOptions.RadioButtonRows.Add(new RadioButtonRow(string.Empty, string.Empty, 0));
+			}
 			UpdateCustomRadioText();
 		}
 
