@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
         }
 
         /// <summary>
-        /// Reading this property has a side effect: on the dispensing and manual fitting screens it
+        /// Reading this property has a side effect: on the dispensing fitting screens it
         /// shows a blocking message box before returning false.
         /// </summary>
         public bool ScreenSupportsAcousticOptions
@@ -63,9 +63,10 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
             {
                 switch (_fittingController.CurrentView.ViewType)
                 {
+                    case FittingViewType.ManualFittingView:
+                        return true;
                     case FittingViewType.TeenFittingScreenDispenser:
                     case FittingViewType.AdultFittingScreenDispenser:
-                    case FittingViewType.ManualFittingView:
                         // The dialog is modal, so the getter does not return until the user
                         // presses OK.
                         SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringEnums.InspireStringKeys.SharedMessageAcousticPlumbingRequiresFineTuneOrManual),
