@@ -355,8 +355,8 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
                 return;
             }
 
-			// The transaction is opened even when this is not the current side, and then no
-			// tracker is created; the matching end on drag end only runs when a tracker exists.
+			// The transaction is opened even when this is not the current side; when no tracker
+			// is created it is closed here, since drag end only closes it when a tracker exists.
 			GlobalFittingData.Instance.UndoMgr.UndoTransactionBegin(CustomMultiAdjustmentTracker.GenericUndoText, this.GraphingData.CurrentSide);
             try
             {
@@ -381,6 +381,10 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             {
 				GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd();
                 throw;
+            }
+            if (CurrentDraggingAdjustmentTracker == null)
+            {
+				GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd();
             }
         }
         
@@ -455,6 +459,10 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             {
 				GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd();
                 throw;
+            }
+            if (CurrentDraggingAdjustmentTracker == null)
+            {
+				GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd();
             }
         }
 
