@@ -152,7 +152,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             TranslateAudiologyCurveIntoGraphCurve(GraphingData.RealEarMeasurementManager.GetRealEarAverageCurve(Side), _AverageRealEarCurve);
 
             // Custom data takes precedence over measured data. If neither is present, only the
-            // average curve is drawn and the region keeps its previous points.
+            // average curve is drawn and the region is hidden.
             if (GraphingData.RealEarMeasurementManager.GetIsRealEarCustomDataBeingUsed(Side))
             {
                 _CustomRealEarCurve.LegendText = GraphingData.RealEarMeasurementManager.GetCustomCurveName(Side);
@@ -162,6 +162,10 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
             else if (GraphingData.RealEarMeasurementManager.GetIsRealEarMeasurementDataAvailable(Side))
             {
                 TranslateAudiologyCurveIntoGraphCurve(GraphingData.RealEarMeasurementManager.GetRealEarMeasuredCurve(Side), _MeasuredRealEarCurve);
+                RegenerateFittingAccuracyRegion(_AverageRealEarCurve, _MeasuredRealEarCurve);
+            }
+            else
+            {
                 RegenerateFittingAccuracyRegion(_AverageRealEarCurve, _MeasuredRealEarCurve);
             }
         }
