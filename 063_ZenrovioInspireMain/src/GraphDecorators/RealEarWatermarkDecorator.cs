@@ -121,8 +121,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
 			GraphControl.YAxis.MaxChanged -= YAxis_MaxChanged;
 
-			// Only the disconnected label is searched for and removed here, and the loop stops at
-			// the first match.
+			// Each label is searched for and removed here, and each loop stops at the first match.
 			for (int i = 0; i < GraphControl.Labels.Count; i++)
 			{
 				if (_DisconnectedLabel.Equals(GraphControl.Labels[i]))
@@ -133,6 +132,17 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 			}
 
 			_DisconnectedLabel = null;
+
+			for (int i = 0; i < GraphControl.Labels.Count; i++)
+			{
+				if (_ThinTubeLabel.Equals(GraphControl.Labels[i]))
+				{
+					GraphControl.Labels.RemoveAt(i);
+					break;
+				}
+			}
+
+			_ThinTubeLabel = null;
 		}
 
 		#endregion
