@@ -128,6 +128,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
                 _ResponseCurveDecorator.UnDecorate(true);
                 _TargetCurveDecorator.UnDecorate(true);
                 _ContextMenuDecorator.UnDecorate(true);
+                _InputStimulusCurvesDecorator.UnDecorate(true);
 
                 if (GraphingData.IsSideSupported)
                 {
@@ -145,8 +146,8 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
                     _TargetCurveDecorator.Decorate(true);
                     _ResponseCurveDecorator.Decorate(true);
                     _ContextMenuDecorator.Decorate(true);
-                    // The input stimulus curves are not removed in multi-curve mode, so they stay
-                    // applied after switching.
+                    // The input stimulus curves are removed in multi-curve mode and applied again
+                    // here.
                     _InputStimulusCurvesDecorator.Decorate(true);
                     
                     // With highlight control turned off, every response curve is shown
