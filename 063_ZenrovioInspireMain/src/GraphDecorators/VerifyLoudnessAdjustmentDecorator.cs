@@ -277,7 +277,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
         void VerifyLoudnessAdjustmentDecorator_SymbolDoubleClick(object sender, AdjustmentCompositeDecorator.SymbolDoubleClickEventArgs e)
         {
             // Only the current side plays tones; a second double-click during play is dropped.
-            if (Side != GraphingData.CurrentSide) { return; }
+            if (Side != GraphingData.CurrentSide || _AudiometerManager == null) { return; }
             if (!this.bSinglePointPlayRequest)
             {
                 this.bSinglePointPlayRequest = true;
