@@ -274,8 +274,12 @@ namespace Zenrovio.Inspire.Main
       public void SyncViewModelsForReporting(HearingLossSimulatorViewModel printViewModel)
       {
          // While showing, the live content's model is current; otherwise the model kept at Hide is
-         // used. Before the first Hide that model is null and this would throw.
+         // used. Before the first Hide that model is null and the print model keeps its defaults.
          HearingLossSimulatorViewModel hlsViewModel = _isShowing ? (HearingLossSimulatorViewModel)this._hearingLossSimulatorView.DataContext : this._hearingLossSimulatorViewModel;
+         if (hlsViewModel == null)
+         {
+            return;
+         }
 
          // Sync the data
          printViewModel.DisplayCommonSounds = hlsViewModel.DisplayCommonSounds;
