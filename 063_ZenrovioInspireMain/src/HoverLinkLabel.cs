@@ -113,7 +113,7 @@ namespace Zenrovio.Inspire.Main
         #region Instance Variables
 
         private HTMLToolTipProxy htmlToolTip;
-        private string htmlToolTipText = string.Empty;
+        private string htmlToolTipText;
         private Cursor mouseEnterCursor = Cursors.Hand;
 
         #endregion
