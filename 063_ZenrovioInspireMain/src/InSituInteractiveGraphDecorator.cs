@@ -444,9 +444,13 @@ namespace Zenrovio.Inspire.Main
 			if (startBorderHighLight)
 			{
 				// The current border is saved before it is thickened, so the else branch and the
-				// blink timer can restore it.
-				_oldGraphBorderColor = GraphControl.GraphBorder.LineStyle.Color;
-				_oldGraphBorderWidth = GraphControl.GraphBorder.LineStyle.Width;
+				// blink timer can restore it. While an earlier blink timer runs, the border may be
+				// in its highlighted phase, so the values saved before remain in use.
+				if (_pulsedBorderHighLightTimer == null)
+				{
+					_oldGraphBorderColor = GraphControl.GraphBorder.LineStyle.Color;
+					_oldGraphBorderWidth = GraphControl.GraphBorder.LineStyle.Width;
+				}
 				
 				if (Side == Side.Left)
 				{
@@ -1062,8 +1066,14 @@ namespace Zenrovio.Inspire.Main
 
 		private Symbol GetHighlightSymbol(GraphControl graphControl)
 		{
-			// Assumes the highlight curve holds exactly one symbol. It is empty after
-			// ReplaceHighLightSymbol runs in BCL mode.
+			// The highlight curve holds one symbol, but it is empty after ReplaceHighLightSymbol
+			// runs in BCL mode. Then a symbol at the manager's highlight position is returned,
+			// which is not added to the curve.
+			if (_highlightSymbolCurve.Symbols.Count == 0)
+			{
+				Tuple<int, double> symbolPosition = _inSituAudiometerManager.GetHighLightSymbolPosition();
+				return new Symbol(symbolPosition.Item1, (float)symbolPosition.Item2, false, defaultSymbolStyle, false);
+			}
 			return _highlightSymbolCurve.Symbols[0];
 		}
 
