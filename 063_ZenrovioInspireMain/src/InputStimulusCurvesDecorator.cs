@@ -108,15 +108,16 @@ namespace Zenrovio.Inspire.Main
             _targetUserPrefs.MulticurveLevelChanged -= _targetUserPrefs_MulticurveLevelChanged;
             #endregion
 
-            // Only three curves are removed and cleared here; MulticurveInputStimulusCurve stays
-            // on the graph and keeps its reference.
+            // All four curves are removed from the graph and their references cleared here.
             RemoveCurveFromGraphControl(LoudInputStimulusCurve);
             RemoveCurveFromGraphControl(AverageInputStimulusCurve);
             RemoveCurveFromGraphControl(SoftInputStimulusCurve);
+            RemoveCurveFromGraphControl(MulticurveInputStimulusCurve);
 
             LoudInputStimulusCurve = null;
             AverageInputStimulusCurve = null;
             SoftInputStimulusCurve = null;
+            MulticurveInputStimulusCurve = null;
 
             base.UnDecorate();
         }
