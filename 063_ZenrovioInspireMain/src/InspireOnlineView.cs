@@ -34,7 +34,7 @@ namespace Zenrovio.Inspire.Main
 			: base(controller, InspireOnlineViewType.Standard)
 		{
 		    // This can be null if the communications controller's current view is not a
-		    // CommunicationsView; Show and Hide use it without a null check.
+		    // CommunicationsView; Show and Hide check it for null.
 		    _commViewModel = GetCommunicationsViewModel();
 		}
 
@@ -75,7 +75,8 @@ namespace Zenrovio.Inspire.Main
             InspireView.AddContent(_inspireOnlineView);
 			// This is subscribed only while showing and removed in Hide, so the handler does not
 			// keep running for a hidden view.
-			_commViewModel.UpdateGetStartedViewState += commViewModel_UpdateGetStartedViewState;
+			if (_commViewModel != null)
+				_commViewModel.UpdateGetStartedViewState += commViewModel_UpdateGetStartedViewState;
 
 			_isShowing = true;
 		}
@@ -96,7 +97,8 @@ namespace Zenrovio.Inspire.Main
             var viewModel = _inspireOnlineView.DataContext as InspireOnlineViewModel;
             viewModel?.Dispose();
 
-			_commViewModel.UpdateGetStartedViewState -= commViewModel_UpdateGetStartedViewState;
+			if (_commViewModel != null)
+				_commViewModel.UpdateGetStartedViewState -= commViewModel_UpdateGetStartedViewState;
 			InspireView.RemoveContent(_inspireOnlineView);
             _inspireOnlineView = null;
 
