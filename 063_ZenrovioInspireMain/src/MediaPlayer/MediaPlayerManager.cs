@@ -410,9 +410,9 @@ namespace Zenrovio.Inspire.Main.MediaPlayer
                     WaveFormGenerator.CreateCheckSumFile(eventNameOrAudioFilePath, this.GetMD5Path(eventNameOrAudioFilePath));
                 }
 
-                // Add throws ArgumentException when this name is already cached. This can happen
+                // The indexer replaces any entry already cached under this name. This can happen
                 // when fresh data is supplied for a file whose waveform was cached earlier.
-                _wfmDataCache.Add(audioFileNameOrEventName, wfm);
+                _wfmDataCache[audioFileNameOrEventName] = wfm;
             }
 
             _audioFileName = audioFileNameOrEventName;
