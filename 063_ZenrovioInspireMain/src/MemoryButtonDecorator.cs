@@ -177,7 +177,7 @@ namespace Zenrovio.Inspire.Main
 					
 					kvp.Value.Enabled = finalEnableState;
 				}
-				_LinkButton.Enabled = enable;
+				_LinkButton.Enabled = false;
     
 		        if (enable && this.State != null)
 		        {
@@ -840,7 +840,7 @@ namespace Zenrovio.Inspire.Main
 		{
 			if (_FittingContext.IsValidContext)
 			{
-				if( _FittingContext.MemoryCount > 1 )
+				if( _FittingContext.MemoryCount > 1 && _GraphicButtons != null )
 				{
 					// The buttons were bound to memory read completion in DoConstruction, and each
 					// binding is released here by the same side and memory index.
