@@ -74,9 +74,9 @@ namespace Zenrovio.Inspire.Main.Menu_Items
 		/// <returns></returns>
 		public int RemovedState()
 		{
-			// The item is kept only when remote cloud programming is not supported and enabled;
-			// when it is, the item is hidden.
-			if (!CloudFittingFunctions.IsRemoteCloudProgrammingSupportedAndEnabled)
+			// The item is kept only when remote cloud programming is supported and enabled;
+			// when it is not, the item is hidden.
+			if (CloudFittingFunctions.IsRemoteCloudProgrammingSupportedAndEnabled)
 			{
 				return (int)CommandState.Enabled;
 			}
