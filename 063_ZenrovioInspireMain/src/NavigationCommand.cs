@@ -137,14 +137,15 @@ namespace Zenrovio.Inspire.Main
 
       public override void Execute(object parameter)
       {
-         // From these views the automated view is opened first, then the base navigation below
-         // still runs to the stored view type.
+         // From these views the automated view is opened instead of the base navigation to the
+         // stored view type.
          if (_Controller.CurrentView.IsViewType(FittingViewType.FeedbackCancellationView) ||
              _Controller.CurrentView.IsViewType(FittingViewType.AssistedFittingInitializationViewModified))
          {
             // If you get here and you're in Advanced mode, you have an Automated supporting product
             // but the source is the hamburger. Revert back to the Automated View
             AppController.Instance.NavigateToFitting(FittingViewType.AutomatedFittingInitializationView);
+            return;
          }
 
          base.Execute(parameter);
