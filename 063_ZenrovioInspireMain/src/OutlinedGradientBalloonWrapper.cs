@@ -129,6 +129,9 @@ namespace Zenrovio.Inspire.Main
 
         public void ShowBalloon(Control anchorToControl)
         {
+            // A balloon closed from outside is cleaned up first so a new one is created below.
+            if (_Balloon != null && _Balloon.IsDisposed) { CloseBalloon(); }
+
             // Creation and wiring run once per balloon; later calls only show it again if hidden.
             if (_Balloon == null)
             {
@@ -272,7 +275,7 @@ namespace Zenrovio.Inspire.Main
         {
             // Makes repeated closes harmless, for example the close button followed by a view
             // change.
-            if (_Balloon == null || _Balloon.IsDisposed) { return; }
+            if (_Balloon == null) { return; }
 
             // Everything wired in ShowBalloon is unhooked before closing, so no handler fires on a
             // closed balloon.
@@ -290,7 +293,7 @@ namespace Zenrovio.Inspire.Main
             Application.RemoveMessageFilter(_LeftMouseButtonDownMessageFilter);
 
             // Close the form
-            _Balloon.Close();
+            if (!_Balloon.IsDisposed) { _Balloon.Close(); }
 
             // Virtual method for our derived classes the after the base form has been closede
             OnBalloonClosed();
