@@ -118,7 +118,7 @@ namespace Zenrovio.Inspire.Main.ProductServices
 
 
 			var commsViewModel = GetCommunicationsViewModel();
-			_audiogramGraphsViewModel = commsViewModel.AudiogramGraphsViewModel;
+			_audiogramGraphsViewModel = commsViewModel?.AudiogramGraphsViewModel;
 			
 			HearingAidOrderCommand = new DelegateCommand(ExecuteHearingAidOrderCommand);
 			EarmoldOrderCommand = new DelegateCommand(ExecuteEarmoldOrderCommand);
