@@ -428,7 +428,7 @@ namespace FittingDecorators
                 //record last state of button
                 m_buttonToStateMap[animatedPictureBoxControl] = isActive;
 
-                if (isActive)
+                if (!isActive)
                 {
                     // A hover in progress keeps its mouse-over variant. Only the idle or active
                     // half of the sequence state is swapped.
