@@ -263,9 +263,9 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
 					{
 						if (updateVisibility)
 						{
-							// Unlike the constructor, this ignores stored captures, so a side that
-							// has captures but no live support is hidden after a reconnect.
-							inputGauge.Visible = supportedSide.IsSideIncluded(side) && _Model.FittingDataManager.RealTimeManager.IsRealTimeSupported(side, RealTimeSupport.TransmitOnly, false);
+							// As in the constructor, a gauge also shows when the side has stored
+							// real-time captures, even if live real-time is not supported there.
+							inputGauge.Visible = supportedSide.IsSideIncluded(side) && (_Model.FittingDataManager.RealTimeManager.IsRealTimeSupported(side, RealTimeSupport.TransmitOnly, false) || _Model.FittingDataManager.RealTimeCaptureManager.DoRealTimeCapturesExist(side));
 						}
 						// With a binaural current side both gauges are enabled; with a single side
 						// only that gauge is enabled.
