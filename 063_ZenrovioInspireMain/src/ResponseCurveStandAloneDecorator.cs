@@ -76,7 +76,7 @@ namespace Zenrovio.Inspire.Main
 
                     // Before Decorate, or after UnDecorate, the value is only stored and is
                     // applied once the curves are next created.
-                    if (_GraphingCurves != null)
+                    if (_IsDecorated && _GraphingCurves != null)
                         _GraphingCurves[MaxOutputCurveIndex].Visible = value && _generalPrefsFacade.DisplayMaxOutputCurve;
                 }
             }
