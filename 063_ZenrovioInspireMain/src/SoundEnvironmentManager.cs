@@ -112,11 +112,12 @@ namespace Zenrovio.Inspire.Main
                     return;
                 }
 
-                // SpeechMapping is restored only when Verify is active at that moment, which
+                // SpeechMapping is restored only when no environment is active at that moment, as
+                // after switching from SpeechMapping to Verify (or then to the media player), which
                 // matches the LastSoundEnvironment value stored when switching from SpeechMapping
                 // to Verify.
                 if (SoundEnvironmentManagerBase.Instance.LastSoundEnvironment == SoundEnvironment.SpeechMapping &&
-                    SoundEnvironmentManagerBase.Instance.ActiveSoundEnvironment.SoundEnvironment == SoundEnvironment.Verify)
+                    SoundEnvironmentManagerBase.Instance.ActiveSoundEnvironment == null)
                 { SetActiveSoundEnvironment(SoundEnvironmentManagerBase.Instance.LastSoundEnvironment); }
             }
         }
