@@ -170,7 +170,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping.CalibrationProcess
                     InvalidCalibration = false;
                     EndProcess = true;
                 }
-                else if (_binarySearchCount == MAX_BINARY_SEARCH_ITERATIONS)
+                else if (_binarySearchCount >= MAX_BINARY_SEARCH_ITERATIONS)
                 {
                     _numberOfBadSampleVolumes = 0;
                     WriteLogFile(_sideToCalibrate, _gatheredInputLevelData);
@@ -250,10 +250,10 @@ namespace Zenrovio.Inspire.Main.SpeechMapping.CalibrationProcess
             }
 
             //Keep track of all for the side we are testing right now
-            if (side == SideToCalibrate)
+            if (side == SideToCalibrate && !DoVolumeLevelWait)
             {
-                // Samples go to whatever position is current, including during the settle wait
-                // after a move, so averages can include readings from before the sound had
+                // Samples go to whatever position is current, except during the settle wait
+                // after a move, so averages only include readings taken after the sound has
                 // settled.
                 if (!_gatheredInputLevelData[side].ContainsKey(_currentSoundFieldPosition))
                 {
