@@ -116,10 +116,17 @@ namespace Zenrovio.Inspire.Main.SpeechMapping.CalibrationProcess
             _sidesToCalibrate = new SideHelper(sidesToCalibrate.Side);
             _forceEndProcess = false;
             InitializeProcessSideIterator();
-            // The first side's result from StartBinarySearchCalibrationProcess is ignored. If that
-            // instrument is offline, no timer starts and no completion event fires.
-            _processSideIterator.MoveNext();
-            StartBinarySearchCalibrationProcess((Side)_processSideIterator.Current);
+            // Sides whose instrument cannot communicate are skipped. If no side can start, the
+            // process is reported as terminated.
+            bool started = false;
+            while (!started && _processSideIterator.MoveNext())
+            {
+                started = StartBinarySearchCalibrationProcess((Side)_processSideIterator.Current);
+            }
+            if (!started)
+            {
+                OnCalibrationTerminated(_sidesToCalibrate.Side);
+            }
         }
 
         /// <summary>
