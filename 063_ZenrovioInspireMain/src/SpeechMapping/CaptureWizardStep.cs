@@ -356,8 +356,9 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
             object sender,
             CaptureCompositeTransactionEventArgs e)
         {
-            // Decoration is run only for right-side capture events.
-            if (e.RealTimeCaptureCompositeData.CaptureSide == Side.Right)
+            // Decoration is run for left-side and right-side capture events.
+            if (e.RealTimeCaptureCompositeData.CaptureSide == Side.Right
+                || e.RealTimeCaptureCompositeData.CaptureSide == Side.Left)
             {
                 this._WizardDirector.DecorateRealTimeCapture(e.RealTimeCaptureCompositeData.CaptureSide);
             }
