@@ -103,9 +103,9 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                         averageInputLabel.ForeColor = ColorTheme.GetColor(ThemeColor.GrayColor);
 
                         //Scoot over into different columns
-                        //Since we iterated backwards, left should be 0
-                        //Once we get to 1 (right), left will be 1 also
-                        resultPanel.Controls.Add(averageInputLabel, singleSide == Side.Left ? 0 : 1, 0);
+                        //Right goes in column 0
+                        //Left goes in column 1, on the right side
+                        resultPanel.Controls.Add(averageInputLabel, singleSide == Side.Left ? 1 : 0, 0);
                     }
                 }
 
