@@ -217,6 +217,8 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
         {
             if (this._positionIndex < this._positions.Count)
                 return this._coordinators[side].GatherCalibrationData(inputLevelDBSPL, targetInputLevel, this._positions[this._positionIndex], this._positionIndex == 0 && this._sampleIndex == this._samplesPerScale);
+            else if (this._positions.Count > 0)
+                return this._coordinators[side].GatherCalibrationData(inputLevelDBSPL, targetInputLevel, this._positions[this._positions.Count - 1], false);
             else
                 throw new Exception(string.Format(System.Globalization.CultureInfo.InvariantCulture, "Looking for position index {0}. End of positions array is at {1}", this._positionIndex, this._positions[this._positions.Count - 1]));
         }
