@@ -13,6 +13,9 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
     {
         private SideHelper _InputSupportedSideHelper = new SideHelper();
         private bool _BinauralEnabledStateBeforeLock = true;
+        private bool _RightEnabledStateBeforeLock = true;
+        private bool _LeftEnabledStateBeforeLock = true;
+        private bool _IsLocked = false;
 
         internal SpeechMappingSideButtonDecorator(SpeechMappingWizardDirector director, GraphicToggleButton buttonRight, GraphicToggleButton buttonBinaural, GraphicToggleButton buttonLeft)
             : base(director, buttonRight, buttonBinaural, buttonLeft)
@@ -62,6 +65,9 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                 // The binaural enabled state is saved so unlocking can restore it, not force it
                 // on. This matters when binaural was already unavailable.
                 _BinauralEnabledStateBeforeLock = _ButtonBinaural.Enabled;
+                _RightEnabledStateBeforeLock = _ButtonRight.Enabled;
+                _LeftEnabledStateBeforeLock = _ButtonLeft.Enabled;
+                _IsLocked = true;
 
                 switch (State.CurrentSide)
                 {
@@ -87,12 +93,13 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
         public void UnlockCurrentSide()
         {
             // Unlock the current side
-            if (_InputSupportedSideHelper.Side == State.SupportedSide)
+            if (_IsLocked && _InputSupportedSideHelper.Side == State.SupportedSide)
             {
                 _ButtonBinaural.Enabled = _BinauralEnabledStateBeforeLock;
-                // Right and Left are always re-enabled, because their enabled state is not saved
-                // before locking.
-                _ButtonRight.Enabled = _ButtonLeft.Enabled = true;
+                // Right and Left are restored to the enabled state saved before locking.
+                _ButtonRight.Enabled = _RightEnabledStateBeforeLock;
+                _ButtonLeft.Enabled = _LeftEnabledStateBeforeLock;
+                _IsLocked = false;
             }
         }
     }
