@@ -56,6 +56,9 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
             // animations would stack in Controls.
             if (animatedPictureBoxControl != null)
             {
+                animatedPictureBoxControl.Controls.Remove(binauralButton);
+                animatedPictureBoxControl.Controls.Remove(rightButton);
+                animatedPictureBoxControl.Controls.Remove(leftButton);
                 Dispose(animatedPictureBoxControl);
             }
             _Speaker = speaker;
@@ -84,8 +87,8 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
 
             // move the buttons into the newly added picturebox control.
             animatedPictureBoxControl.Controls.Add(binauralButton);
-            // The buttons are moved into the new picture box. Adding a control to another parent
-            // removes it from the old one, so they survive when the old box is disposed.
+            // The buttons are moved into the new picture box. They were taken out of the old one
+            // before it was disposed, so they survive.
             animatedPictureBoxControl.Controls.Add(rightButton);
             animatedPictureBoxControl.Controls.Add(leftButton);
             this.Controls.Add(animatedPictureBoxControl);
