@@ -550,7 +550,7 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
 			// memory would throw.
 			State.MemoryChanged -= new Zenrovio.Inspire.Framework.MVC.FittingModel.MemoryChangedEventHandler(State_MemoryChanged);
 
-			foreach (Side side in InputSupportedSideHelper.SingleSideIterator.Reverse())
+			foreach (Side side in _SavedTimeConstants.Keys)
 			{
 				IAudiologyInstrument instrument = GetInstrument(side);
 				if (instrument != null && instrument.Memories.ContainsVisibleMemoryIndex(State.CurrentMemoryIndex))
@@ -578,10 +578,13 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
 				}
 			}
 
+			_SavedTimeConstants.Clear();
+
 			if (State.CurrentMemoryIndex != _SavedCurrentMemoryIndex)
 			{
 				State.SetCurrentMemory(_SavedCurrentMemoryIndex);
 			}
+			_SavedCurrentMemoryIndex = -1;
 
 			RealTimeCaptureManager.DataCaptureMode = _SavedDataCaptureMode;
 			RealTimePresentationMediator.RealTimeViewPaused = _SavedRealTimePaused;
