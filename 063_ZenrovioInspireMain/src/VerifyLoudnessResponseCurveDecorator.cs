@@ -220,6 +220,7 @@ namespace Zenrovio.Inspire.Main
             if (e.PropertyName == "ModelCurves")
             {
                 UpdateModelCurves();
+                AutoCenterGraph();
             }
         }
 
