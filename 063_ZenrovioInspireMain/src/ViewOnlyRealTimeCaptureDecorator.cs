@@ -124,7 +124,7 @@ namespace Zenrovio.Inspire.Main
             var gImage = new Bitmap(dotsPerLine.Width, dotsPerLine.Height);
             // Resizes the live control permanently; its size is not restored afterward.
             GraphControl.Size = dotsPerLine;
-            GraphControl.DrawToBitmap(gImage, GraphControl.Bounds);
+            GraphControl.DrawToBitmap(gImage, new Rectangle(Point.Empty, GraphControl.Size));
             return gImage;
         }
     }
