@@ -61,14 +61,22 @@ namespace Zenrovio.Inspire.Main
             // The WPF view and its model are created once and reused on later Show calls.
             if (_GetStartedView == null)
             {
+                // The view model is built from the communications view model, so nothing is shown
+                // until one is found.
+                if (communicationsVwMdl == null)
+                {
+                    return;
+                }
                 _GetStartedView = new GetStartedView();
                 _GetStartedViewModel = new GetStartedViewModel(communicationsVwMdl);
                 _GetStartedView.DataContext = _GetStartedViewModel;               
             }
-            // Throws when no communications view model is found, because the result is not checked
-            // for null.
-            ConnectionTaskViewModel ctVwModel = communicationsVwMdl.ConnectionTaskViewModel;    
-            ctVwModel.QuickConnectSelectCommand.Execute(null);
+            // Quick connect is selected only when a communications view model is found.
+            if (communicationsVwMdl != null)
+            {
+                ConnectionTaskViewModel ctVwModel = communicationsVwMdl.ConnectionTaskViewModel;    
+                ctVwModel.QuickConnectSelectCommand.Execute(null);
+            }
             _GetStartedViewModel.IsActive = true;
             InspireView.AddContent(_GetStartedView);
           
@@ -76,7 +84,12 @@ namespace Zenrovio.Inspire.Main
 
         public void Hide(IView newView)
         {           
-            // Assumes Show already ran, since the view model is created only there.
+            // Nothing was shown if Show found no communications view model before the view was
+            // created.
+            if (_GetStartedView == null)
+            {
+                return;
+            }
             InspireView.RemoveContent(_GetStartedView);
             _GetStartedViewModel.IsActive = false;
         }
