@@ -425,6 +425,7 @@ namespace Zenrovio.Inspire.Main
     {
         private FittingGraphViewModel _leftVM;
         private FittingGraphViewModel _rightVM;
+        private Dictionary<CurveViewModel, SWM.Color> _savedHighlightColors = new Dictionary<CurveViewModel, SWM.Color>();
 
         public VisualCuesMediatorManager MultiCurveVisualCuesMediatorManager { get; set; }
         
@@ -468,6 +469,10 @@ namespace Zenrovio.Inspire.Main
                 // Stops side changes from re-raising selection changes while the tables own the
                 // adjustments; UnDecorate turns this back on.
                 vcm.DoesFireSelectedAdjustmentsChangedEventOnSideChanged = false;
+                if (!_savedHighlightColors.ContainsKey(curveVM))
+                {
+                    _savedHighlightColors[curveVM] = curveVM.HighlightColor;
+                }
                 curveVM.HighlightColor = SWM.Colors.Transparent;
 			});
 
@@ -481,7 +486,12 @@ namespace Zenrovio.Inspire.Main
             // Re-allow multi-curve adjustments to be highlighted, when these decorators are no longer highlighted.
             ForAllResponseCurvesOnAllSides((curveVM) =>
 			{
-				curveVM.HighlightColor = SWM.Colors.Transparent;
+				SWM.Color savedColor;
+				if (_savedHighlightColors.TryGetValue(curveVM, out savedColor))
+				{
+					curveVM.HighlightColor = savedColor;
+					_savedHighlightColors.Remove(curveVM);
+				}
 				VisualCuesMediator vcm = GetMediatorFromCurveInputLevel(curveVM.CurveInputLevel);
                 vcm.DoesFireSelectedAdjustmentsChangedEventOnSideChanged = true;
             });
