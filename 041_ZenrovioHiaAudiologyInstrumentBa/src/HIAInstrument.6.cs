@@ -825,6 +825,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 				foreach (MemoryTypeID memTypeID in blocksToProcess)
 				{
 					IParameterCollection mC = eng.FirmwareData.GetParameterCollection(memTypeID);
+					if (mC == null)
+					{
+						continue;
+					}
+
 					foreach (IParamDefinition setting in mC.ParameterDefinitionList)
 					{
 						eng.ParamValues.SetParamValue(memTypeID, setting.ParameterIdentifier, (int)setting.Channel, setting.Default);
