@@ -211,7 +211,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                                         {
                                             ((IPositionAdjustment) tempIndicator.Frequency).Position = ((IPositionAdjustment) ai.Value.Frequency).Position;
                                             ((IPositionAdjustment) tempIndicator.Level).Position = ai.Value.IsVoice ? ai.Value.Level.Taper.FindPositionForValue(70) : ((IPositionAdjustment) ai.Value.Level).Position;
-                                            ((IPositionAdjustment) tempIndicator.Alert).Position = ((IPositionAdjustment) ai.Value.Alert).Position;
+                                            if (ai.Value.Alert != null)
+                                            {
+                                                ((IPositionAdjustment) tempIndicator.Alert).Position = ((IPositionAdjustment) ai.Value.Alert).Position;
+                                            }
                                         }
                                     }
                                 }
@@ -349,7 +352,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                         ((IPositionAdjustment)ai.Value.Enable).Position = ((IPositionAdjustment)aiSource.IndicatorMgr.Indicators[ai.Key].Enable).Position;
                         ((IPositionAdjustment)ai.Value.Frequency).Position = ((IPositionAdjustment)aiSource.IndicatorMgr.Indicators[ai.Key].Frequency).Position;
                         ((IPositionAdjustment)ai.Value.Level).Position = ai.Value.IsVoice ? ((IPositionAdjustment)aiDefaults.IndicatorMgr.Indicators[ai.Key].Level).Position : ((IPositionAdjustment)aiSource.IndicatorMgr.Indicators[ai.Key].Level).Position;
-                        if (ai.Value.Alert != null)
+                        if (ai.Value.Alert != null && aiSource.IndicatorMgr.Indicators[ai.Key].Alert != null)
                         {
                             ((IPositionAdjustment)ai.Value.Alert).Position = ((IPositionAdjustment)aiSource.IndicatorMgr.Indicators[ai.Key].Alert).Position;
                         }
