@@ -42,9 +42,9 @@ namespace Zenrovio.Hia.Audiology.Data
         
 		public override XmlElement SelectConfigEntry(string baseGroup, string baseItem, NameValueCollection Keys)
 		{
-			// The base result is used without a null check, so a missing entry throws here.
+			// A missing entry gives null, which is returned as it is.
 			XmlElement returnEntry = base.SelectConfigEntry(baseGroup, baseItem, Keys);
-			if ( returnEntry.Attributes[CONFIG_DATA] != null )
+			if ( returnEntry != null && returnEntry.Attributes[CONFIG_DATA] != null )
 			{
 				m_sAdditionalData = returnEntry.Attributes[CONFIG_DATA].Value;
 			} 
