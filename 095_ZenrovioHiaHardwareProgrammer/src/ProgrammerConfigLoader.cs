@@ -130,7 +130,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
             // next one.
             oEntry = base.SelectConfigEntry(baseGroup, baseItem, Keys);
 
-            if (oEntry.Attributes[CONFIG_DETECTOR] != null)
+            if (oEntry != null && oEntry.Attributes[CONFIG_DETECTOR] != null)
             {
                 m_DetectorName = oEntry.Attributes[CONFIG_DETECTOR].Value;
             }
@@ -139,7 +139,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
                 m_DetectorName = string.Empty;
             }
 
-            if (oEntry.Attributes[CONFIG_HANDLE] != null)
+            if (oEntry != null && oEntry.Attributes[CONFIG_HANDLE] != null)
             {
                 m_HandleName = oEntry.Attributes[CONFIG_HANDLE].Value;
             }
