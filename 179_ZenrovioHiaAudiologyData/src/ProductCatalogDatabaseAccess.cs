@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.Data
             }
         }
 
-        private static ProductCatalogDatabaseAccess _instance = null;
+        private static volatile ProductCatalogDatabaseAccess _instance = null;
         private static object _lockObject = new object();
 
         private Assembly _dataAccessAssembly;
@@ -68,14 +68,19 @@ namespace Zenrovio.Hia.Audiology.Data
         {
             get
             {
-                // Double-checked locking without a second check inside the lock; concurrent first
-                // calls can each build an instance.
+                // The check is repeated inside the lock, so only one thread builds the instance,
+                // and it is published only once every field is set.
                 if (_instance == null)
                 {
                     lock (_lockObject)
                     {
                         try
                         {
+                            if (_instance != null)
+                            {
+                                return _instance;
+                            }
+
                             string configValue;
                             Assembly dataAccess = null;
                             IClassNameResolver resolver = null;
@@ -113,11 +118,12 @@ namespace Zenrovio.Hia.Audiology.Data
                             #endregion
 
                             // Use whatever configuration we have now...
-                            _instance = new ProductCatalogDatabaseAccess();
-                            _instance.ConfigValue = configValue;
-                            _instance.DataAccessAssembly = dataAccess;
-                            _instance.ClassNameResolver = resolver;
-                            _instance.AdditionalData = configData.AdditionalData;
+                            ProductCatalogDatabaseAccess instance = new ProductCatalogDatabaseAccess();
+                            instance.ConfigValue = configValue;
+                            instance.DataAccessAssembly = dataAccess;
+                            instance.ClassNameResolver = resolver;
+                            instance.AdditionalData = configData.AdditionalData;
+                            _instance = instance;
                             
                         }
                         catch (Exception e)
