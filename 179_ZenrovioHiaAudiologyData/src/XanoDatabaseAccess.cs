@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.Data
             }
         }
 
-        private static XanoDatabaseAccess _instance = null;
+        private static volatile XanoDatabaseAccess _instance = null;
         private static object _lockObject = new object();
 
         private Assembly _dataAccessAssembly;
@@ -81,14 +81,19 @@ namespace Zenrovio.Hia.Audiology.Data
         {
             get
             {
-                // Double-checked locking; the later null check inside the lock is absent, so two
-                // threads can each build an instance and the last one wins.
+                // The check is repeated inside the lock, so only one thread builds the instance,
+                // and it is published only once every field is set.
                 if (_instance == null)
                 {
                     lock (_lockObject)
                     {
                         try
                         {
+                            if (_instance != null)
+                            {
+                                return _instance;
+                            }
+
                             string configValue;
                             Assembly dataAccess = null;
                             IClassNameResolver resolver = null;
@@ -127,11 +132,12 @@ namespace Zenrovio.Hia.Audiology.Data
                             #endregion
 
                             // Use whatever configuration we have now...
-                            _instance = new XanoDatabaseAccess();
-                            _instance.ConfigValue = configValue;
-                            _instance.DataAccessAssembly = dataAccess;
-                            _instance.ClassNameResolver = resolver;
-                            _instance.AdditionalData = configData.AdditionalData;
+                            XanoDatabaseAccess instance = new XanoDatabaseAccess();
+                            instance.ConfigValue = configValue;
+                            instance.DataAccessAssembly = dataAccess;
+                            instance.ClassNameResolver = resolver;
+                            instance.AdditionalData = configData.AdditionalData;
+                            _instance = instance;
                             
                         }
                         catch (Exception e)
