@@ -58,19 +58,21 @@ namespace BLE.NoahLinkWireless2
             // The waiter is completed outside the lock so its continuation never runs while the
             // lock is held.
             TaskCompletionSource<bool> taskCompletionSource = null;
-            lock (_eventLock)
+            do
             {
-                // One Set wakes at most one queued waiter, oldest first; with no waiter the signal
-                // is held for the next WaitAsync, and repeated Sets still hold only one.
-                if (!_eventQueue.TryDequeue(out taskCompletionSource))
+                lock (_eventLock)
                 {
-                    _signalled = true;
+                    // One Set wakes at most one queued waiter, oldest first; with no waiter the signal
+                    // is held for the next WaitAsync, and repeated Sets still hold only one.
+                    if (!_eventQueue.TryDequeue(out taskCompletionSource))
+                    {
+                        _signalled = true;
+                    }
                 }
-            }
 
-            // TrySetResult is used because a cancelled waiter's source is still queued and may be
-            // dequeued here, in which case that Set wakes no one.
-            taskCompletionSource?.TrySetResult(result: true);
+                // A cancelled waiter's source is still queued but already cancelled, so
+                // TrySetResult fails for it and the next waiter is taken instead.
+            } while (taskCompletionSource != null && !taskCompletionSource.TrySetResult(result: true));
         }
 
         /// <summary>
@@ -125,8 +127,10 @@ namespace BLE.NoahLinkWireless2
                         {
                             Task task = Task.Delay(Timeout.InfiniteTimeSpan, cts.Token);
                             // On cancellation the WhenAny completes normally, so the wait returns
-                            // without throwing and without having consumed a signal.
-                            awaitableTask = Task.WhenAny(task, tcs.Task);
+                            // without throwing and without having consumed a signal; the queued
+                            // source is cancelled so that a later Set skips it.
+                            awaitableTask = Task.WhenAny(task, tcs.Task)
+                                .ContinueWith(_ => tcs.TrySetCanceled(), TaskScheduler.Default);
                         }
                         else
                         {
