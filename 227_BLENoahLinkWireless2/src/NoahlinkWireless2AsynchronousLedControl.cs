@@ -267,25 +267,37 @@ namespace BLE.NoahLinkWireless2
                             _ledModificationInProgressEvent.Reset();
                             try
                             {
-                                Task ledPauseStateAlteredWaitTask = Task.CompletedTask;
-                                lock (_ledControlStateLock)
+                                bool waitedForResume;
+                                do
                                 {
-                                    // The paused check and the wait setup are under the same lock
-                                    // that pause and resume use, so a resume cannot slip between
-                                    // them.
-                                    if (_ledRequestsPaused)
+                                    Task ledPauseStateAlteredWaitTask = Task.CompletedTask;
+                                    waitedForResume = false;
+                                    lock (_ledControlStateLock)
                                     {
-                                        ledPauseStateAlteredWaitTask = _ledPauseStateBeingAlteredEvent.WaitAsync(
-                                            _ledControlRoutineCancellationTokenSource.Token);
-                                        // While parked waiting for resume no write is in progress,
-                                        // so a pauser may proceed.
-                                        _ledModificationInProgressEvent.Set();
+                                        // The paused check and the wait setup are under the same lock
+                                        // that pause and resume use, so a resume cannot slip between
+                                        // them.
+                                        if (_ledRequestsPaused)
+                                        {
+                                            ledPauseStateAlteredWaitTask = _ledPauseStateBeingAlteredEvent.WaitAsync(
+                                                _ledControlRoutineCancellationTokenSource.Token);
+                                            waitedForResume = true;
+                                            // While parked waiting for resume no write is in progress,
+                                            // so a pauser may proceed.
+                                            _ledModificationInProgressEvent.Set();
+                                        }
+                                        else
+                                        {
+                                            // Reset again after a resume, so a pause that arrives
+                                            // from here on waits for the write.
+                                            _ledModificationInProgressEvent.Reset();
+                                        }
                                     }
-                                }
 
-                                // The wait for resume happens outside the lock; Dispose cancels
-                                // it.
-                                await ledPauseStateAlteredWaitTask.ConfigureAwait(continueOnCapturedContext: false);
+                                    // The wait for resume happens outside the lock; Dispose cancels
+                                    // it.
+                                    await ledPauseStateAlteredWaitTask.ConfigureAwait(continueOnCapturedContext: false);
+                                } while (waitedForResume);
 
                                 if (ledsModified)
                                 {
