@@ -86,6 +86,25 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHearNet.Tests
             }
         }
 
+        // A client with no audiogram yet is read with an empty audiogram.
+        [Fact]
+        public void AClientWithoutAnAudiogramIsReadWithAnEmptyAudiogram()
+        {
+            Host.CurrentClient = new Client("Roe", "John", new DateTime(1960, 1, 2));
+            try
+            {
+                IOfficeSystemClient client = ProHearNetRoot.Instance.CurrentClient;
+                client.Fetch();
+                Assert.Equal("Roe", client.LastName);
+                Assert.Null(client.Audiogram.AudiogramXml);
+            }
+            finally
+            {
+                Host.CurrentClient = Doe;
+                ProHearNetRoot.Instance.CurrentClient.Fetch();
+            }
+        }
+
         // The user's preferences are stored zipped in the host's user setup for this module and read back.
         [Fact]
         public void UserPreferencesAreKeptInTheHostsUserSetup()
