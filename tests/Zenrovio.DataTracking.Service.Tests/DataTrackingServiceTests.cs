@@ -202,6 +202,29 @@ public class DataTrackingServiceTests : IDisposable
         }
     }
 
+    // A hidden support file is not compressed: it is sent as it is and removed once the server has it.
+    [Fact]
+    public void AHiddenSupportFileIsSentAsItIsAndThenRemoved()
+    {
+        string hidden = Write(".hidden.log", "hidden line", DateTime.Today.AddDays(-1));
+        HttpListener listener;
+        List<Upload> uploads = Serve(new Queue<Tuple<int, string>>(new[] { Tuple.Create(200, "true") }), out listener, out _);
+        try
+        {
+            RunOnce(() => uploads.Count == 1);
+
+            Upload upload = uploads.Single();
+            Assert.Equal(".hidden.log@/supportfiles/uploadsupportfile", upload.FileName);
+            Assert.Equal("hidden line", upload.Fields["supportFile"]);
+            Assert.False(File.Exists(hidden));
+        }
+        finally
+        {
+            listener.Stop();
+            File.Delete(hidden);
+        }
+    }
+
     [Fact]
     public async Task AnswerOtherThanTrueIsNotAcceptedAndAMissingFileIsAnError()
     {
