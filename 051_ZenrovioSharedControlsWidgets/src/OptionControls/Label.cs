@@ -63,7 +63,7 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
                 // Reflection fetches the base label's non-public string format so that this text
                 // wraps and aligns like the base label; if the method is not found, the Invoke
                 // call throws.
-                MethodInfo CreateStringFormat = this.GetType().BaseType.GetMethod("CreateStringFormat",BindingFlags.NonPublic | BindingFlags.Instance);
+                MethodInfo CreateStringFormat = typeof(Label).BaseType.GetMethod("CreateStringFormat",BindingFlags.NonPublic | BindingFlags.Instance);
                 using( StringFormat StringFormat = (StringFormat)CreateStringFormat.Invoke(this,null) ) {
                     using( Brush brush = new SolidBrush(TextColor) ) {
                         e.Graphics.DrawString(this.Text,this.Font,brush,this.ClientRectangle,StringFormat);
