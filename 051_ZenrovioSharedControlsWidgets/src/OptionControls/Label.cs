@@ -61,10 +61,10 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
             if( DisabledTextColor != Color.Empty ) {
                 Color TextColor = this.Enabled ? this.ForeColor : DisabledTextColor;
                 // Reflection fetches the base label's non-public string format so that this text
-                // wraps and aligns like the base label; if the method is not found, the Invoke
-                // call throws.
+                // wraps and aligns like the base label; a base label without that method, as on
+                // Mono, gives a default string format.
                 MethodInfo CreateStringFormat = typeof(Label).BaseType.GetMethod("CreateStringFormat",BindingFlags.NonPublic | BindingFlags.Instance);
-                using( StringFormat StringFormat = (StringFormat)CreateStringFormat.Invoke(this,null) ) {
+                using( StringFormat StringFormat = CreateStringFormat != null ? (StringFormat)CreateStringFormat.Invoke(this,null) : new StringFormat() ) {
                     using( Brush brush = new SolidBrush(TextColor) ) {
                         e.Graphics.DrawString(this.Text,this.Font,brush,this.ClientRectangle,StringFormat);
                     }
