@@ -79,10 +79,9 @@ namespace Zenrovio.Inspire.Host.Standalone
                     // action.
                     if (args != null && args.Length > 0 && moduleID.ToString().Equals(args[1], StringComparison.InvariantCultureIgnoreCase))
                     {
-                        // Parsing args[1] rather than reusing moduleID keeps the enum member
-                        // matched case-insensitively above; Enum.Parse here is case-sensitive, so
-                        // a differently cased argument throws and is swallowed, leaving ZENROVIO.
-                        manufacturerToLaunchAs = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1]);
+                        // Enum.Parse ignores case here as the match above does, so a differently
+                        // cased argument picks the same member.
+                        manufacturerToLaunchAs = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1], true);
                         break;
                     }
                 }
