@@ -149,12 +149,11 @@ namespace Zenrovio.Inspire.Host.PatientBase
                 // module id is designated in second arg..
                 foreach (ModuleIDEnum id in Enum.GetValues(typeof(ModuleIDEnum)))
                 {
-                    // The match ignores case, but Enum.Parse below is case-sensitive. A second
-                    // argument that differs only in case makes the parse throw, and nothing here
-                    // catches it.
+                    // The match and Enum.Parse below both ignore case, so a second argument that
+                    // differs only in case picks the same member.
                     if (id.ToString().Equals(args[1], StringComparison.InvariantCultureIgnoreCase))
                     {
-                        moduleID = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1]);
+                        moduleID = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1], true);
                     }
                 }
             }
