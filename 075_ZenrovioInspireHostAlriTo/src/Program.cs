@@ -25,15 +25,14 @@ namespace Zenrovio.Inspire.Host.AlriTo
             ModuleIDEnum moduleID = ModuleIDEnum.ZenrovioFitting;
 
             // If the second argument names a fitting module, it is matched case-insensitively
-            // against the enum names. Enum.Parse here is case-sensitive, so a name that differs
-            // only in case throws.
+            // against the enum names, and Enum.Parse ignores case as well.
             if(args.Length > 1 && args[1].Contains("Fitting"))
             {
                 foreach (ModuleIDEnum modEnum in Enum.GetValues(typeof(ModuleIDEnum)))
                 {
                     if(modEnum.ToString().Equals(args[1],StringComparison.InvariantCultureIgnoreCase))
                     {
-                        moduleID = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1]);
+                        moduleID = (ModuleIDEnum)Enum.Parse(typeof(ModuleIDEnum), args[1], true);
                         break;
                     }
                 }
