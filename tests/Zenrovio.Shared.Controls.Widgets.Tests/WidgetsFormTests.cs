@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Zenrovio.Shared.Controls.Widgets;
 using Zenrovio.Shared.Controls.Widgets.OptionControls;
@@ -43,6 +44,95 @@ namespace Zenrovio.Shared.Controls.Widgets.Tests
                 Assert.NotNull(outline.Region);
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void CheckBoxGroupSizesItsRowLabelsAndReadsAGridWithoutRows()
+        {
+            using (Form form = new Form())
+            {
+                CheckBoxGroup group = new CheckBoxGroup { LabelText = "Options" };
+                group.CheckBoxColumns.AddRange(new[] { new CheckBoxColumn(), new CheckBoxColumn() });
+
+                // Columns without rows: both grids are read as empty.
+                Assert.Equal(0, group.CheckedCheckBoxes.Length);
+                Assert.Equal(0, group.EnabledCheckBoxes.Length);
+
+                group.CheckBoxRows.AddRange(new[] { new CheckBoxRow("Left", "left tip", 2) });
+                form.Controls.Add(group);
+                form.Show();
+                Application.DoEvents();
+
+                // With the default text settings the row label still gets a measured size.
+                Control rowLabel = group.Controls["labelForRow0"];
+                Assert.True(rowLabel.Width > 0 && rowLabel.Height > 0);
+                Assert.Equal(2, group.CheckedCheckBoxes.Length);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void TrackBarWithoutThumbImagesFollowsItsSizeAndTakesAnEmptyRange()
+        {
+            using (Form form = new Form())
+            {
+                Widgets.TrackBar bar = new Widgets.TrackBar();
+                form.Controls.Add(bar);
+                form.Show();
+                Application.DoEvents();
+
+                // 400 high: the positions run from 399 (Minimum 0) to 0 (Maximum 100), so a left
+                // press at y 100 on the bar picks 75.
+                bar.Height = 400;
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(bar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 20, 100, 0) });
+                Assert.Equal(75, bar.Value);
+
+                bar.Maximum = bar.Minimum;
+                Assert.Equal(0, bar.Value);
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void OptionGridShowsItsRowLabelsBesideTheGroupsAndReadsTheChangedGroup()
+        {
+            using (Form form = new Form())
+            {
+                OptionGrid grid = new OptionGrid { Size = new Size(300, 60) };
+                grid.RowLabelList.Add(new RowLabel("Quiet", SystemFonts.DefaultFont));
+                form.Controls.Add(grid);
+                form.Show();
+                Application.DoEvents();
+
+                // The row label shows at the left edge, and each group's buttons show uncovered.
+                Assert.Equal("Quiet", ShownAt(grid.PointToScreen(new Point(5, 5)), grid).Text);
+                Panel group0 = (Panel)grid.GetGroupControl(0);
+                // The panel holds its buttons bottom first, so the last one is in the label's row.
+                RadioButton button = (RadioButton)group0.Controls[2];
+                Assert.Same(button, ShownAt(button.PointToScreen(new Point(button.Width / 2, button.Height / 2)), grid));
+
+                // The index GroupValueChanged reports reads back the group that changed.
+                int changedGroup = -1;
+                grid.GroupValueChanged += index => changedGroup = index;
+                button.Checked = true;
+                Assert.Equal(0, changedGroup);
+                ItemValue[] values = grid.GetItemValues(changedGroup);
+                Assert.True(values[2].Value);
+                Assert.False(values[0].Value || values[1].Value);
+                form.Close();
+            }
+        }
+
+        private static Control ShownAt(Point screenPoint, Control parent)
+        {
+            Control shown = parent;
+            Control child;
+            while ((child = shown.GetChildAtPoint(shown.PointToClient(screenPoint))) != null)
+            {
+                shown = child;
+            }
+            return shown;
         }
 
         [Fact]
