@@ -51,9 +51,9 @@ namespace Zenrovio.Inspire.Controls.TabControl
 
 		protected override void OnPaintBackground(PaintEventArgs e)
 		{
-			// Equal start and end colours, design mode or no parent fall back to the plain
-			// BackColor fill.
-			if (Parent != null && !base.DesignMode && BackColorGradientStart != BackColorGradientEnd)
+			// Equal start and end colours, design mode, no parent or an empty client area fall
+			// back to the plain BackColor fill.
+			if (Parent != null && !base.DesignMode && BackColorGradientStart != BackColorGradientEnd && ClientRectangle.Width > 0 && ClientRectangle.Height > 0)
 			{
 				// Disabled pages drop saturation to zero, so both gradient ends paint as grey.
 				using (LinearGradientBrush linearGradientBrush = new LinearGradientBrush(ClientRectangle, Enabled ? BackColorGradientStart : RGBHSL.ModifySaturation(BackColorGradientStart, 0.0), Enabled ? BackColorGradientEnd : RGBHSL.ModifySaturation(BackColorGradientEnd, 0.0), BackColorGradientMode))
