@@ -37,5 +37,14 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
             Assert.Equal(new[] { "Patient9" }, provider.FetchRange(12, 5).Select(p => p.LastName));
             Assert.Equal(new[] { "Patient0", "Patient1" }, provider.FetchRange(-3, 2).Select(p => p.LastName));
         }
+
+        [Fact]
+        public void AnEmptyListGivesAnEmptyPage()
+        {
+            var provider = new ProHearImportPatientItemsProvider(new List<IPatientBasePatient>());
+
+            Assert.Equal(0, provider.FetchCount());
+            Assert.Empty(provider.FetchRange(0, 20));
+        }
     }
 }
