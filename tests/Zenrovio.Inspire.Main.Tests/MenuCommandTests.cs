@@ -51,6 +51,16 @@ namespace Zenrovio.Inspire.Main.Tests
             Assert.False(CommandManager.CommandExists(id));
         }
 
+        // The string overloads take the command's menu ID as text and find the command loaded under that number.
+        [Fact]
+        public void ALoadedCommandIsFoundByItsIdAsText()
+        {
+            Status(Close);
+
+            Assert.True(CommandManager.IsCommandEnabled(Close.ToString()));
+            Assert.False(CommandManager.IsCommandEnabled(Unknown.ToString()));
+        }
+
         // A click on an item whose command no status query has loaded runs nothing and loads nothing: the about box's handler
         // would reach the main controller, which is not there (Mono cannot load it), and throw.
         [Fact]
