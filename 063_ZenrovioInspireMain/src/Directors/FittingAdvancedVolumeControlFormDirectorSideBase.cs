@@ -158,7 +158,7 @@ namespace Zenrovio.Inspire.Main.Directors
                 this.AFIInitializeButton.Top = 5;
                 // The button is pinned 25 px from the panel's right edge. The right anchor keeps
                 // that gap when the panel resizes.
-                this.AFIInitializeButton.Left = parentControl.Right - this.AFIInitializeButton.Width - 25;
+                this.AFIInitializeButton.Left = parentControl.ClientSize.Width - this.AFIInitializeButton.Width - 25;
                 this.AFIInitializeButton.Margin = new Padding(0);
                 this.AFIInitializeButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
                 this.AFIInitializeButton.Click += this.AFIInitializeButton_Click;
@@ -174,7 +174,7 @@ namespace Zenrovio.Inspire.Main.Directors
                 // The indicator sits directly under the button and uses the same 25 px right
                 // margin.
                 indicatorControl.Top = this.AFIInitializeButton.Bottom;
-                indicatorControl.Left = parentControl.Right - indicatorControl.Width - 25;
+                indicatorControl.Left = parentControl.ClientSize.Width - indicatorControl.Width - 25;
                 parentControl.Controls.Add(indicatorControl);
                 // This brings the indicator to the front as well. It is done after the button, so
                 // the indicator ends up at index 0 and the button moves to index 1.
