@@ -188,9 +188,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
                     this.RightMuteSideManager.SetExternalMuteEnabledOverride(false, true);
                     break;
                 case Side.Both:
-                    // The left side saves InstrumentMuted here, while the right side and the
-                    // single-side cases save MuteActive.
-                    this._leftSideMutedUponEnteringAudiometer = this.LeftMuteSideManager.InstrumentMuted;
+                    this._leftSideMutedUponEnteringAudiometer = this.LeftMuteSideManager.MuteActive;
                     this.LeftMuteSideManager.SetMuteState(true);
                     this.LeftMuteSideManager.SetExternalMuteEnabledOverride(false, true);
 
