@@ -304,7 +304,7 @@ namespace Zenrovio.Inspire.Main.Directors
 		{
 			m_decorator.UnDecorate();
 			//I am using here IsShowing so that we dont shutdown this stuff when leaving fitting....Since this is a panel.
-			if (this.IsShowing && State.FittingDataManager.RealTimeManager.IsInstrumentSourceValidForRealTime(Side))
+			if (this.IsShowing && _IsBoundToEvents)
 				SetRealTimeActivationAndEventBinding(false);
 			base.Hide();
 		}
