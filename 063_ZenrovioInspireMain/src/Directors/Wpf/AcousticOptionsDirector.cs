@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         private void ActivateViewModel()
         {
             // Each activation builds a new child container and view model; Dispose releases only
-            // the last container, and disposing before any Show would hit a null container.
+            // the last container, and none if Show never ran.
             _Container = _Controller.CreateFittingChildContainer();
             _serviceProvider = _Container.GetExportedValue<DataContextServiceProvider>();
             // IsInitial must be set on the service provider before the view model is resolved from
@@ -122,7 +122,10 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 
         public override void Dispose()
         {
-            _Container.Dispose();
+            if (_Container != null)
+            {
+                _Container.Dispose();
+            }
             base.Dispose();
         }
         #endregion FittingDirector Methods
