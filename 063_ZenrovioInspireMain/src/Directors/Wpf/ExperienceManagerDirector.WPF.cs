@@ -80,7 +80,11 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 
         public override void Dispose()
         {
-            _Container.Dispose();
+            // _Container is created on activation, so it is null if the director was never shown.
+            if (_Container != null)
+            {
+                _Container.Dispose();
+            }
             base.Dispose();
         }
 
