@@ -84,9 +84,12 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         //********************************************************************/
         public override void Dispose()
         {
-            // This throws if the dialog was never shown, because _Container is only created on
-            // activation.
-            _Container.Dispose();
+            // _Container is only created on activation, so it is null if the dialog was never
+            // shown.
+            if (_Container != null)
+            {
+                _Container.Dispose();
+            }
             base.Dispose();
         }
 
