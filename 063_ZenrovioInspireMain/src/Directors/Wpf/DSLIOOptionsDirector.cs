@@ -78,8 +78,10 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf {
         }
 
         public override void Dispose() {
-            // Dispose expects Show to have created the container.
-            this._container.Dispose();
+            // The container is created by Show, so it is null if the dialog was never shown.
+            if (this._container != null) {
+                this._container.Dispose();
+            }
             base.Dispose();
         }
 
