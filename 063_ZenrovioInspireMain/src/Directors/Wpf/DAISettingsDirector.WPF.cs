@@ -83,8 +83,11 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
 
         public override void Dispose()
         {
-            // Disposes only the most recent container created by Show.
-            _container.Dispose();
+            // Disposes only the most recent container created by Show, if Show ran.
+            if (_container != null)
+            {
+                _container.Dispose();
+            }
 
             base.Dispose();
         }
