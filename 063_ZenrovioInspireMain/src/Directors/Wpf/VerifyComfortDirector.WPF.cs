@@ -392,8 +392,11 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
         /// </summary>
         public override void Dispose()
         {
-            // _container is assigned only in CreateViewModel; Dispose assumes that ran.
-            _container.Dispose();
+            // _container is assigned only in CreateViewModel, so it is null if that never ran.
+            if (_container != null)
+            {
+                _container.Dispose();
+            }
 
             base.Dispose();
         }
