@@ -16,8 +16,7 @@ namespace Zenrovio.Inspire.Main.Directors
 		public FittingBinauralDirector(FittingDirector parent)
 			: base(parent)
 		{
-			// This handler is never removed in the shown code, so the data manager keeps the
-			// director alive and keeps rebuilding it.
+			// Dispose removes this handler again.
 			State.FittingDataManager.BinauralInstrumentChanged += this.BinauralInstrumentChanged;
 		}
 
@@ -101,6 +100,12 @@ namespace Zenrovio.Inspire.Main.Directors
 			base.Show();
 		}
 		#endregion
+
+		public override void Dispose()
+		{
+			State.FittingDataManager.BinauralInstrumentChanged -= this.BinauralInstrumentChanged;
+			base.Dispose();
+		}
 		#endregion
     }
 	#endregion
