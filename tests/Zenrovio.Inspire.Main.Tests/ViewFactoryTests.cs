@@ -16,5 +16,14 @@ namespace Zenrovio.Inspire.Main.Tests
             Assert.IsType<FittingDialogView>(view);
             Assert.True(view.IsViewType(FittingViewType.SelfDiagnosis));
         }
+
+        // A forced end of the fitting closes the open dialog view; one whose dialog was never built has nothing to close.
+        [Fact]
+        public void ADialogNeverShownClosesQuietly()
+        {
+            IDialogView view = (IDialogView)new InspireViewFactory().CreateFittingView(null, FittingViewType.SelfDiagnosis);
+
+            view.ForceClose();
+        }
     }
 }
