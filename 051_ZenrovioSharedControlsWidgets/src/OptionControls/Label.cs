@@ -54,17 +54,17 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls {
             if( AntiAlias ) {
                 e.Graphics.TextRenderingHint = TextRenderingHint.AntiAlias;
             }
-            if( Image != null ) {
+            if( Image != null && DisabledTextColor != Color.Empty ) {
                 e.Graphics.DrawImage(Image,this.ClientRectangle);
             }
             // When Color.Empty, the base class paints, so disabled text keeps the standard look.
             if( DisabledTextColor != Color.Empty ) {
                 Color TextColor = this.Enabled ? this.ForeColor : DisabledTextColor;
                 // Reflection fetches the base label's non-public string format so that this text
-                // wraps and aligns like the base label; if the method is not found, the Invoke
-                // call throws.
-                MethodInfo CreateStringFormat = this.GetType().BaseType.GetMethod("CreateStringFormat",BindingFlags.NonPublic | BindingFlags.Instance);
-                using( StringFormat StringFormat = (StringFormat)CreateStringFormat.Invoke(this,null) ) {
+                // wraps and aligns like the base label; a base label without that method, as on
+                // Mono, gives a default string format.
+                MethodInfo CreateStringFormat = typeof(Label).BaseType.GetMethod("CreateStringFormat",BindingFlags.NonPublic | BindingFlags.Instance);
+                using( StringFormat StringFormat = CreateStringFormat != null ? (StringFormat)CreateStringFormat.Invoke(this,null) : new StringFormat() ) {
                     using( Brush brush = new SolidBrush(TextColor) ) {
                         e.Graphics.DrawString(this.Text,this.Font,brush,this.ClientRectangle,StringFormat);
                     }
