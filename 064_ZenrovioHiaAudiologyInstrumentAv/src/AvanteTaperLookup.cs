@@ -46,7 +46,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Avante
                 // Both names share one table and one label list.
                 case "WindNoiseGainReduction_ProAkustik":
                 case "WindNoiseGainReduction":
-                    tapers = new double[] { 0.16667, 0.16667 };
+                    tapers = new double[] { 0, 0.16667 };
                     return new Taper(tapers);
 
                 default:
