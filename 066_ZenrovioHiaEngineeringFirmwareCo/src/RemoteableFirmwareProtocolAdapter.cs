@@ -352,8 +352,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
         }
 
         /// <summary>
-        /// The optimized path always sends forceWrite as false, whatever the caller passed; the
-        /// local fallback also passes false.
+        /// The optimized path sends forceWrite as the caller passed it; the local fallback also
+        /// passes it through.
         /// </summary>
         public void Write(InstrumentHandle instrumentHandle, IFirmwareData firmwareData, MemoryTypeID memtype, bool commit, bool verify, bool forceWrite = false)
         {
@@ -364,7 +364,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
 
                 // Argument order sent to the host is handle, memory type, block, commit, verify,
                 // forceWrite, window; the host side must decode in this same order.
-                var buffer = this.ClientChannel.Serialize(instrumentHandle, (int)memtype, memoryBlockData, commit, verify, false, liveMemoryBlocks.SerializePhysicalMemoryWindow(memtype));
+                var buffer = this.ClientChannel.Serialize(instrumentHandle, (int)memtype, memoryBlockData, commit, verify, forceWrite, liveMemoryBlocks.SerializePhysicalMemoryWindow(memtype));
 
                 const int MaxPacketSize = 5000;
                 CodedInputStream result = CodedInputStream.CreateInstance(this.ClientChannel.SendToHost("Write_Protocol", buffer, MaxPacketSize));
@@ -375,7 +375,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 return;
             }
 
-            ((IRemoteableFirmwareProtocol)_firmwareProtocol).Write(instrumentHandle, firmwareData, memtype, commit, verify, false);
+            ((IRemoteableFirmwareProtocol)_firmwareProtocol).Write(instrumentHandle, firmwareData, memtype, commit, verify, forceWrite);
         }
 
         public void Write(InstrumentHandle instrumentHandle, IFirmwareData firmwareDef, MemoryRange memRange, bool verify)
