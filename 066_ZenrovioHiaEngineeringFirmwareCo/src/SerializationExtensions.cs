@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
                 { typeof(int), obj => BitConverter.GetBytes((int)obj) },
                 { typeof(bool), obj => BitConverter.GetBytes((bool)obj) },
                 { typeof(string), obj => Encoding.UTF8.GetBytes((string)obj) },
-                { typeof(Array), obj => Serialize(obj) }
+                { typeof(Array), obj => Serialize(((Array)obj).Cast<object>().ToArray()) }
             };
         private static readonly byte[] _emptyArray = new byte[] {};
 
@@ -103,7 +103,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
 
                 if (objects[i] is Array)
                 {
-                    Deserialize( inStream.ReadBytes(), objects[i] as Array );
+                    object[] elements = ((Array)objects[i]).Cast<object>().ToArray();
+                    Deserialize( inStream.ReadBytes(), elements );
+                    Array.Copy( elements, (Array)objects[i], elements.Length );
                 }
             }
         }
