@@ -257,7 +257,22 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 				if (abbreviation.Contains("-")
 				 && ov.Abbreviation.Equals(abbreviation.Substring(1), StringComparison.OrdinalIgnoreCase))
 				{
-					optionValue = ov;
+					optionValue = new OptionValue();
+					optionValue.ID = ov.ID;
+					optionValue.Abbreviation = ov.Abbreviation;
+					optionValue.Description = ov.Description;
+					optionValue.DescriptionWithoutAbbreviation = ov.DescriptionWithoutAbbreviation;
+					optionValue.ToolTipText = ov.ToolTipText;
+					optionValue.GroupName = ov.GroupName;
+					optionValue.UpgradeAllowed = ov.UpgradeAllowed;
+					optionValue.ReportGroupingBitmask = ov.ReportGroupingBitmask;
+					optionValue.SortOrder = ov.SortOrder;
+					optionValue.OptionImage = ov.OptionImage;
+					optionValue.OptionColor = ov.OptionColor;
+					optionValue.GrayedOut = ov.GrayedOut;
+					optionValue.ValueOverRide = ov.Value;
+					optionValue.DefaultValueOverRide = ov.DefaultValue;
+					optionValue.ParentOptionProperty = ov.ParentOptionProperty;
 					// Instead of blindly prefixing the "-", we should be making sure it is
 					// represented/displayed properly in the Summaries.
 					optionValue.Abbreviation = "-" + optionValue.Abbreviation.TrimStart('-');
@@ -326,7 +341,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 
 					foreach (OptionValue v in p.PropertyValues.Values)
 					{
-						if (v.Value == true)
+						if (v.Value == true && !(p.PropertyType == PropertyType.SingleSelect && v.ID < 0))
 						{
 							SelectedOption entry = GenerateSelectedOptionObject(v);
 							s.Add(entry);
@@ -1164,6 +1179,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
         private string RepresentAudiogramAsXml(Audiogram audiogram)
         {
             var auddoc = new StringBuilder();
+
+            if (audiogram == null)
+            {
+                return auddoc.ToString();
+            }
 
             // Add Right aud values to doc
             AudiogramCurve rightAud = audiogram.GetATLCurve(Side.Right);
