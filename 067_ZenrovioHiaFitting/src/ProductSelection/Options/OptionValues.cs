@@ -56,9 +56,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             {
                 throw new ArgumentNullException("key", "The key parameter cannot be null or empty string.");
             }
-            // BaseAdd appends even when the key already exists, so the indexer keeps returning the
-            // first entry for that key.
-            BaseAdd(key, item);
+            // BaseSet replaces the value of an existing entry with the same key, or appends a new
+            // entry when the key is not present.
+            BaseSet(key, item);
         }
 
         /// <summary>
