@@ -109,9 +109,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
         /// </summary>
         public override string ToString()
         {
-            // This throws NullReferenceException when Value is null, which is always the case
-            // after the parameterless constructor.
-            return this.m_Value.ToString();
+            // Value is null after the parameterless constructor; an empty string is returned
+            // in that case.
+            return this.m_Value == null ? string.Empty : this.m_Value.ToString();
         }
     }
 }
