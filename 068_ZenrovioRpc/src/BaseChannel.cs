@@ -447,6 +447,10 @@ namespace Zenrovio.Rpc
 				}
 				catch (Exception ex)
 				{
+					WebException webException = ex as WebException;
+					if (webException != null && webException.Response != null)
+						webException.Response.Close();
+
 					if (this.IsDisposing)
 					{
 						resultState.ProcessResult.SetCompleted(null, null);
@@ -495,9 +499,29 @@ namespace Zenrovio.Rpc
 				string data = null;
 
 				//Read the response
-				using (StreamReader reader = new StreamReader(webResponse.GetResponseStream(), Encoding.UTF8))
+				try
 				{
-					data = reader.ReadToEnd();
+					using (StreamReader reader = new StreamReader(webResponse.GetResponseStream(), Encoding.UTF8))
+					{
+						data = reader.ReadToEnd();
+					}
+				}
+				catch (Exception ex)
+				{
+					if (this.IsErrorEnabled)
+					{
+						LogError(
+							string.Format(
+								CultureInfo.InvariantCulture,
+								"Error processing {0} {1} {2}: {3}",
+								this.ChannelType,
+								this.ReceiveType,
+								resultState.ProcessResult.RequestHeader.RequestId,
+								ex.Message));
+					}
+
+					resultState.ProcessResult.SetCompleted(null, ex);
+					return;
 				}
 
 				//Check for empty response
@@ -595,11 +619,16 @@ namespace Zenrovio.Rpc
 		/// </summary>
 		protected void AbortRequests()
 		{
+			HttpWebRequest[] requests = null;
+
 			lock (_requests)
 			{
-				while (_requests.Count > 0)
-					_requests[0].Abort();
+				requests = _requests.ToArray();
+				_requests.Clear();
 			}
+
+			for (int i = 0; i < requests.Length; i++)
+				requests[i].Abort();
 		}
 
 		/// <summary>
@@ -710,10 +739,13 @@ namespace Zenrovio.Rpc
 			{
 				get
 				{
-					if (_waitHandle == null)
-						_waitHandle = new ManualResetEvent(false);
+					lock (this)
+					{
+						if (_waitHandle == null)
+							_waitHandle = new ManualResetEvent(_isCompleted);
 
-					return _waitHandle;
+						return _waitHandle;
+					}
 				}
 			}
 
@@ -735,18 +767,17 @@ namespace Zenrovio.Rpc
 
 			public void SetCompleted(RpcHeader responseHeader, Exception ex)
 			{
-				if (_isCompleted)
-					throw new InvalidOperationException("The Result has already been completed.");
-
-				_isCompleted = true;
-				_responseHeader = responseHeader;
-				_error = ex;
-
-				if (_waitHandle != null)
+				lock (this)
 				{
-					_waitHandle.Set();
-					_waitHandle.Close();
-					_waitHandle = null;
+					if (_isCompleted)
+						throw new InvalidOperationException("The Result has already been completed.");
+
+					_responseHeader = responseHeader;
+					_error = ex;
+					_isCompleted = true;
+
+					if (_waitHandle != null)
+						_waitHandle.Set();
 				}
 
 				if (_callback != null)
@@ -757,6 +788,13 @@ namespace Zenrovio.Rpc
 			{
 				if (!this.IsCompleted)
 					this.AsyncWaitHandle.WaitOne();
+
+				//The handle is closed once the response has been collected
+				lock (this)
+				{
+					if (_waitHandle != null)
+						_waitHandle.Close();
+				}
 
 				if (_error != null)
 					throw _error;
