@@ -298,7 +298,8 @@ namespace Zenrovio.Rpc
         {
             private object _state;
             private System.Threading.ManualResetEvent _waitHandle;
-            private bool _isCompleted;
+            private volatile bool _isCompleted;
+            private readonly object _lock = new object();
             private byte[] _response;
             private Exception _error;
             private AsyncCallback _callback;
@@ -318,11 +319,14 @@ namespace Zenrovio.Rpc
             {
                 get
                 {
-                    if (_waitHandle == null)
+                    lock (_lock)
                     {
-                        _waitHandle = new ManualResetEvent(false);
+                        if (_waitHandle == null)
+                        {
+                            _waitHandle = new ManualResetEvent(_isCompleted);
+                        }
+                        return _waitHandle;
                     }
-                    return _waitHandle;
                 }
             }
 
@@ -340,16 +344,16 @@ namespace Zenrovio.Rpc
             {
                 // The flag is set before the handle is signalled so waiters that wake see the
                 // stored result.
-                _isCompleted = true;
                 _response = response;
                 _error = ex;
 
-                if (_waitHandle != null)
+                lock (_lock)
                 {
-                    _waitHandle.Set();
-                    // The handle is closed right after Set; a waiter that reads AsyncWaitHandle
-                    // afterwards gets a disposed handle.
-                    _waitHandle.Close();
+                    _isCompleted = true;
+                    if (_waitHandle != null)
+                    {
+                        _waitHandle.Set();
+                    }
                 }
 
                 if (_callback != null)
@@ -363,6 +367,15 @@ namespace Zenrovio.Rpc
                 if (!this.IsCompleted)
                 {
                     this.AsyncWaitHandle.WaitOne();
+                }
+
+                // The handle is closed once the result has been collected.
+                lock (_lock)
+                {
+                    if (_waitHandle != null)
+                    {
+                        _waitHandle.Close();
+                    }
                 }
 
                 if (_error != null)
