@@ -134,6 +134,7 @@ namespace Zenrovio.Rpc
 			LogInfo(String.Format(CultureInfo.InvariantCulture, "Stopping '{0}' host message pump...", HostName));
             this.AbortRequests();
             this.DisconnectHost();
+            this.OnStateChanged(new HostStateChangedEventArgs(this, this.State));
         }
 
         private void BeginListening()
