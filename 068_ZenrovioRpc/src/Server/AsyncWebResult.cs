@@ -40,6 +40,10 @@ namespace Zenrovio.Rpc.Server
                 if (_event == null)
                 {
                     _event = new ManualResetEvent(false);
+                    if (this.IsCompleted)
+                    {
+                        _event.Set();
+                    }
                 }
                 return _event;
             }
@@ -72,7 +76,6 @@ namespace Zenrovio.Rpc.Server
             if (_event != null)
             {
                 _event.Set();
-                _event.Close();
             }
             // The callback runs on the completing thread after waiters have been released.
             this.Callback(this);
