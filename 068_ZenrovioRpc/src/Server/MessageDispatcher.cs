@@ -949,6 +949,11 @@ namespace Zenrovio.Rpc.Server
         {
             lock (_lock)
             {
+                ConnectedHost host;
+                if (_connectedHosts.TryGetValue(hostName, out host))
+                {
+                    host.Stop();
+                }
                 _connectedHosts.Remove(hostName);
             }
         }
@@ -999,6 +1004,12 @@ namespace Zenrovio.Rpc.Server
 
                 RemoveConnectedHost(hostName);
             }
+
+            if (timeout)
+            {
+                OnHostTimeout(new HostEventArgs(hostName));
+            }
+            OnHostDisconnected(new HostEventArgs(hostName));
         }
 
 
