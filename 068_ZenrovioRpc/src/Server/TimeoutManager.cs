@@ -71,6 +71,7 @@ namespace Zenrovio.Rpc.Server
                         lock (_timeouts) {
                             _processing = _timeouts[0];
                         }
+                        DateTime due = _processing.When;
                         // A timeout stopped after it became due but before it was picked up is
                         // still removed below, only without a callback.
                         if (_processing.IsRunning) {
@@ -86,8 +87,10 @@ namespace Zenrovio.Rpc.Server
                         lock (_timeouts) {
                             // Clearing IsRunning before removal means a later Stop on this
                             // instance returns early and does not touch the list.
-                            _processing.IsRunning = false;
-                            _timeouts.Remove(_processing);
+                            if (!_processing.IsRunning || _processing.When == due) {
+                                _processing.IsRunning = false;
+                                _timeouts.Remove(_processing);
+                            }
                             _processing = null;
                         }
                     }
