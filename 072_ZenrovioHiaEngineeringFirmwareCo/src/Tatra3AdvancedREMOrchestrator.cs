@@ -165,16 +165,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
                         double averageLevel,
                         double loudLevel)
         {
+            m_CancelEvent.Reset();
             SoftLevelEnable = softLevelEnable;
             MediumLevelEnable = averageLevelEnable;
             LoudLevelEnable = loudLevelEnable;
 
             // The caller passes levels in an absolute scale and the module expects them 80 below
             // it; for example, a soft level of 50 becomes -30, which equals the field's default.
-            // The loud level is not offset and is not set here, so it keeps whatever the LoudLevel
-            // setter last stored.
+            // The loud level is offset the same way.
             SoftLevel = softLevel - 80.0;
             MediumLevel = averageLevel - 80.0;
+            LoudLevel = loudLevel - 80.0;
   
             // The order of steps matters: the list must exist before validation, counters are
             // bumped before any device work so every run is counted, and results are read only
@@ -242,9 +243,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
 
         private void CheckForCancel()
         {
-            // Zero timeout polls the event without blocking. The event is never reset after the
-            // constructor, so once cancelled, every later run on this object cancels at its first
-            // check.
+            // Zero timeout polls the event without blocking. The event is reset at the start of
+            // each run, so a cancel applies only to the run in progress.
             if (m_CancelEvent.WaitOne(TimeSpan.Zero, false))
             {
                 LogInfoEntry("IREMOrchestrator::CheckForCancel - Detected a cancel indication.");
