@@ -98,9 +98,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
             {
                 if (ToneDuration >= 0.001) // Range checking
                 {
-                    // Durations between 0.001 and 0.5 ms produce a negative value, and
-                    // Convert.ToUInt32 throws OverflowException for that.
-                    m_DigitalToneDuration = Convert.ToUInt32((ToneDuration * 2.0) - 1.0);
+                    // Durations between 0.001 and 0.5 ms produce a negative value, which is
+                    // clamped to 0 before Convert.ToUInt32.
+                    m_DigitalToneDuration = Convert.ToUInt32(Math.Max((ToneDuration * 2.0) - 1.0, 0.0));
 
                     if (m_DigitalToneDuration > 0x01FFF)
                     {
