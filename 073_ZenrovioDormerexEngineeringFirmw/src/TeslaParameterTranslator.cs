@@ -222,14 +222,14 @@ namespace Zenrovio.Dormerex.Engineering.Firmware.Tesla
 					if (IsNegative(param))
 					{
 						int wordSize = memBlock.BitsPerWord;		// use the memory block word size
-						// With a 32-bit word the shift below moves by 32, which C# reduces to 0,
-						// so the OR sets every bit. That sign extension is only correct for words
-						// narrower than 32 bits.
+						// A 32-bit word already holds its sign bit at the top, so the upper bits
+						// are filled only for words narrower than 32 bits.
 						uint signBit = ((uint) 1) << (wordSize - 1);
                         if ((temp & signBit) != 0 || ImpliedNagative(param))
 						{
 							// need extended sign bit ones
-							temp |= (~(uint)0) << wordSize;
+							if (wordSize < 32)
+								temp |= (~(uint)0) << wordSize;
 						}
 					}
 					value = (int)temp;
@@ -277,7 +277,8 @@ namespace Zenrovio.Dormerex.Engineering.Firmware.Tesla
                     if ((dspValue & signBit) != 0 || ImpliedNagative(param))
 					{
 						// need extended sign bit ones
-						dspValue |= (~(uint)0) << wordSize;
+						if (wordSize < 32)
+							dspValue |= (~(uint)0) << wordSize;
 					}
 				}
 				value = (int)dspValue;
