@@ -73,13 +73,13 @@ namespace Zenrovio.Updater2.Common {
             lock (syncLock) {
                 FileSecurity fileSecurity = new FileSecurity();
                 fileSecurity.SetAccessRule(new FileSystemAccessRule(SidTranslator.EveryoneGroupName,
-                                                                    FileSystemRights.FullControl,
+                                                                    FileSystemRights.Read,
                                                                     AccessControlType.Allow));
 
                 string dir = System.IO.Path.GetDirectoryName(settings.FileName);
                 DirectorySecurity dirSecurity = new DirectorySecurity();
                 dirSecurity.SetAccessRule(new FileSystemAccessRule(SidTranslator.EveryoneGroupName,
-                                                                    FileSystemRights.FullControl,
+                                                                    FileSystemRights.ReadAndExecute,
                                                                     AccessControlType.Allow));
                 Directory.CreateDirectory(dir, dirSecurity);
 
