@@ -21,7 +21,6 @@ namespace Zenrovio.Updater2.Common {
                 } catch (System.Exception ex) {
                     // Catch our exceptions here
                     ErrorLog.LogException(ex, "Running method on new thread.\r\n\r\n" + fullStackTrace);
-                    throw;
                 }
             }));
             thread.Start();
