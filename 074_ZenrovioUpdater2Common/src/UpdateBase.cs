@@ -55,18 +55,18 @@ namespace Zenrovio.Updater2.Common
 		public Version FromVersion { get; set; }
 
 		/// <summary>
-		/// Same rule as VersionAsString: reading it with a null FromVersion throws.
+		/// Unlike VersionAsString: reading it with a null FromVersion gives null.
 		/// </summary>
 		public string FromVersionAsString
 		{
 			get
 			{
-				return FromVersion.ToString();
+				return FromVersion == null ? null : FromVersion.ToString();
 			}
 
 			set
 			{
-				FromVersion = new Version(value);
+				FromVersion = value == null ? null : new Version(value);
 			}
 		}
 
