@@ -54,23 +54,23 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
 
             #region MachineNoise on Lion
 
-            // If My instrument doesn't support E2E MachineNoise setting, exit early.
-            if (!audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.TurboWindNoiseManagement))
-                return;
-
-            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(
-                CreateE2EMachineNoiseEnabledAdjustment(audInst), 
-                audInst);
+            // Add the E2E MachineNoise setting only if My instrument supports it.
+            bool supportsTurboWindNoise = audInst.Definition.SupportsAudiologyFeature(AudiologyFeature.TurboWindNoiseManagement);
+            if (supportsTurboWindNoise)
+                HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(
+                    CreateE2EMachineNoiseEnabledAdjustment(audInst), 
+                    audInst);
 
             #endregion
 
             #region WindNoiseManagement on Lion
 
-            // Wind noise management has no check of its own. It is added only because the
+            // Wind noise management has no check of its own. It is added only when the
             // machine-noise check above passed.
-            HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(
-                CreateE2EWindNoiseManagementEnabledAdjustment(audInst), 
-                audInst);
+            if (supportsTurboWindNoise)
+                HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument(
+                    CreateE2EWindNoiseManagementEnabledAdjustment(audInst), 
+                    audInst);
 
             #endregion
 
