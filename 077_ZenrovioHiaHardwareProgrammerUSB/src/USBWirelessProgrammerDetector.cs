@@ -165,10 +165,9 @@ namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
                 Zenrovio.WirelessProgrammerSDK.IProgrammer programmer                  = hiselectProgrammer;
 
                 //If no programmers are logged in that means programmer is available for use
-                available = programmer.AnyLoggedIn(programmerHandle.Properties["DevicePath"]);
-                // Both outcomes end with available set to true, so the method returns true
-                // whenever AnyLoggedIn does not throw.
-                if (available == false)
+                available = !programmer.AnyLoggedIn(programmerHandle.Properties["DevicePath"]);
+                // available is true only when no session is logged in to this programmer.
+                if (available == true)
                 {
                     LogDebugEntry("USBWirelessProgrammerDetector::Detect(Handle) - USB wireless programmer available.");
                     available = true;
