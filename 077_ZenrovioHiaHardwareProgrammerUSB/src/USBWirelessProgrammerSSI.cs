@@ -421,12 +421,12 @@ namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
             LogDebugEntry("USBWirelessProgrammerSSI::SendCommand - Command -> " + toSend[0].ToString(CultureInfo.InvariantCulture));
 
             // Only a positive count reads a reply; zero or a negative count writes only and
-            // returns null. Only the first byte of toSend is written, so for case 7 the two count
-            // bytes that follow the opcode are never sent.
+            // returns null. With a reply the whole of toSend is written; without one only its
+            // first byte is written.
             if (expectedBytes > 0)
             {
                 rCode = new byte[expectedBytes];
-                success = ((USBWirelessProgrammer)Programmer).SetAndGetData(0, 1, toSend, expectedBytes, rCode);
+                success = ((USBWirelessProgrammer)Programmer).SetAndGetData(0, toSend.Length, toSend, expectedBytes, rCode);
             }
             else
             {
