@@ -228,6 +228,7 @@ namespace Zenrovio.Inspire.Controls.TabControl
             set
             {
                 this.horizontalPadding = value;
+                this.Text = this.Text;
 
                 this.Invalidate();
             }
@@ -245,6 +246,7 @@ namespace Zenrovio.Inspire.Controls.TabControl
             set
             {
                 this.verticalPadding = value;
+                this.Text = this.Text;
 
                 this.Invalidate();
             }
@@ -313,6 +315,7 @@ namespace Zenrovio.Inspire.Controls.TabControl
             set
             {
                 this.arcStyle = value;
+                this.ResetRegion();
                 this.Invalidate();
             }
         }
