@@ -1313,7 +1313,7 @@ namespace Zenrovio.Inspire.Controls.TabControl
                 // The selection moves before anything is removed, while both indexes are still
                 // valid. When the removed page is the only one, the selection is cleared; when it
                 // is the first, page 1 is selected; otherwise the page before it is selected.
-                if ((index == this.owner.SelectedIndex) || (this.owner.SelectedIndex > index))
+                if (index == this.owner.SelectedIndex)
                 {
                     if (this.owner.tabPages.Count == 1)
                         this.owner.SelectedIndex = -1;
@@ -1557,9 +1557,9 @@ namespace Zenrovio.Inspire.Controls.TabControl
 
             public void RemoveAt(int index)
             {
-                // The index is into owner.Controls, which also holds the Tab controls, so it does
-                // not match a TabPageCollection index.
-                this.owner.Controls.RemoveAt(index);
+                // The index is into this collection, so the page is looked up here and removed
+                // through owner.Controls along with its Tab.
+                this.Remove(this[index]);
             }
 
             #endregion
