@@ -163,7 +163,9 @@ namespace Zenrovio.Inspire.Controls.TabControl
         /// </summary>
         protected override bool GetHitTest(Point point)
         {
-            if (this.TabPageClientRectangle.Contains(point))
+            Point clientPoint = this.tabControl.PointToClient(point);
+
+            if (this.TabPageClientRectangle.Contains(clientPoint))
             {
                 return (false);
             }
