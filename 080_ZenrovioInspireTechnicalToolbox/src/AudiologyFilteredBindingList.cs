@@ -26,7 +26,10 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             // if the DataSource is a List, sort it
             if (itemsAsList != null)
+            {
                 itemsAsList.Sort(new AudiologyDisplayParameterComparer<T>(direction));
+                this.OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+            }
         }
     }
 }
