@@ -293,7 +293,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                         , adj.Taper != null ? adj.Taper.Count : 0
                         , adj.Enabled
                         , adj.Taper != null ? adj.Taper.ToArray() : null
-                        , adj.Taper.EnabledStates);
+                        , adj.Taper?.EnabledStates);
 
                     DataBoundAdjustmentWrapper wrapper = new DataBoundAdjustmentWrapper(adj, param);
                     // Keys run 1..n in build order: instrument adjustments, then per memory its
@@ -330,7 +330,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                             , adj.Taper != null ? adj.Taper.Count : 0
                             , adj.Enabled
                             , adj.Taper != null ? adj.Taper.ToArray() : null
-                            , adj.Taper.EnabledStates);
+                            , adj.Taper?.EnabledStates);
 
                         DataBoundAdjustmentWrapper wrapper = new DataBoundAdjustmentWrapper(adj, param, memory.MemoryIndex);
                         hash.Add(++adjCount, wrapper);
@@ -379,7 +379,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                                 , adj.Taper != null ? adj.Taper.Count : 0
                                 , adj.Enabled
                                 , adj.Taper != null ? adj.Taper.ToArray() : null
-                                , adj.Taper.EnabledStates);
+                                , adj.Taper?.EnabledStates);
                             DataBoundAdjustmentWrapper wrapper = new DataBoundAdjustmentWrapper(adj, param, memory.MemoryIndex, channel.ChannelIndex);
                             hash.Add(++adjCount, wrapper);
                             if (side == Side.Right)
@@ -647,7 +647,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                     list = (AudiologyFilteredBindingList<AudiologyDisplayParameter>)dict[tableName];
                 }
 
-                AudiologyFilteredBindingList<AudiologyDisplayParameter> filteredList = null;
+                AudiologyFilteredBindingList<AudiologyDisplayParameter> filteredList = new AudiologyFilteredBindingList<AudiologyDisplayParameter>();
                 foreach (AudiologyDisplayParameter parm in list)
                 {
                     if (filteredList == null)
