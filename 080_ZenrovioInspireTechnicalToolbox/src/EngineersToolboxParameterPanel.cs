@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             if (_Fitting.LeftContext.IsValidContext)
             {
                 // Subscribed only for valid contexts, so a missing side never raises a refresh.
-                // Nothing here unsubscribes.
+                // The handlers are removed in Dispose.
                 _Fitting.LeftContext.Instrument.AdjustmentPositionChangeSequenceFinished +=
                     LeftInstrument_AdjustmentPositionChangeSequenceFinished;
             }
@@ -234,7 +234,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             }
 
             // If the RAM_SystemPublic memory type was not found, default to the first memory type
-            if (comboBox.SelectedIndex == -1)
+            if (comboBox.SelectedIndex == -1 && comboBox.Items.Count > 0)
             {
                 comboBox.SelectedIndex = 0;
             }
@@ -820,6 +820,20 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         #region Cleanup
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                if (_Fitting.LeftContext.IsValidContext)
+                {
+                    _Fitting.LeftContext.Instrument.AdjustmentPositionChangeSequenceFinished -=
+                        LeftInstrument_AdjustmentPositionChangeSequenceFinished;
+                }
+
+                if (_Fitting.RightContext.IsValidContext)
+                {
+                    _Fitting.RightContext.Instrument.AdjustmentPositionChangeSequenceFinished -=
+                        RightInstrument_AdjustmentPositionChangeSequenceFinished;
+                }
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
