@@ -104,9 +104,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 foreach (double number in row.Value)
                 {
                     csv.Append(",");
-                    // Numbers are appended with the current culture, so a locale using a comma as
-                    // decimal separator would split one value across two columns.
-                    csv.Append(number);
+                    // Numbers are appended with the invariant culture, so a locale using a comma as
+                    // decimal separator does not split one value across two columns.
+                    csv.Append(number.ToString(CultureInfo.InvariantCulture));
                 }
                 csv.AppendLine();
             }
