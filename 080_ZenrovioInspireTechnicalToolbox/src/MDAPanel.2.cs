@@ -350,9 +350,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void leftFWUpgradeStatus_SelectedValueChanged(object sender, EventArgs e)
         {
-            // On the left side, the status is written only for V6 records. Selections on older
-            // records are ignored.
-            if (LeftMDA is IFittingMdaV6)
+            // The status field exists on every record version, so it is written for any loaded
+            // left record.
+            if (LeftMDA != null)
             {
                 LeftMDA.HAFirmwareUpgradeStatus = (HAFirmwareUpgradeState)Enum.Parse(typeof(HAFirmwareUpgradeState), leftFWUpgradeStatusCombo.SelectedItem.ToString());
             }
