@@ -147,9 +147,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             int value;
             // Each key press is tested alone: only a character that parses as a whole Int32 on its
             // own is let through, so digits pass and letters are swallowed. Control keys such as
-            // Backspace are also parsed and rejected, so they are blocked too. NumberStyles.Any
+            // Backspace are always let through so typed digits can be edited. NumberStyles.Any
             // still governs what a single character may be.
-            e.Handled = !Int32.TryParse(e.KeyChar.ToString(CultureInfo.CurrentCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out value);
+            e.Handled = !Char.IsControl(e.KeyChar) && !Int32.TryParse(e.KeyChar.ToString(CultureInfo.CurrentCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out value);
         }
 
         /// <summary>
