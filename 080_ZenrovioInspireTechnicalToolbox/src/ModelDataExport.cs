@@ -180,7 +180,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 {
                     // When there is no target list for this index, null is passed, and AddCurves
                     // then writes no target headers or columns.
-                    List<CurveCalculation> curveCalculations = curMemory < leftTargetCurves.Count ? leftTargetCurves[curMemory] : null;
+                    List<CurveCalculation> curveCalculations = leftTargetCurves.ContainsKey(curMemory) ? leftTargetCurves[curMemory] : null;
                     // Curves start three rows below the deeper of the two info blocks, so both
                     // sides share the same header row. For example, if left ends at row 14 and
                     // right at row 15, the header goes in row 18.
@@ -189,7 +189,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
                 if (rightFI != null)
                 {
-                    List<CurveCalculation> curveCalculations = curMemory < rightTargetCurves.Count ? rightTargetCurves[curMemory] : null;
+                    List<CurveCalculation> curveCalculations = rightTargetCurves.ContainsKey(curMemory) ? rightTargetCurves[curMemory] : null;
                     AddCurves(rightFI, sheetData, shareStringPart, rightResponseCurves[curMemory], curveCalculations, isBinaural, (dataStartRowIndex >= maxInstrumentInfoRowIndex ? dataStartRowIndex : maxInstrumentInfoRowIndex) + 3);
                 }
 
