@@ -197,6 +197,12 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             BindToFitting();
 
+            CurveCalculations = new List<CurveCalculationViewModel>();
+            OnPropertyChanged("CurveCalculations");
+            RefreshCurves();
+            _LeftGraph.Update();
+            _RightGraph.Update();
+
             try
             {
                 if (File.Exists(SettingsFile))
@@ -275,6 +281,8 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // curve creation does not re-enter RefreshCurves. Every return path below must
             // reattach it, or refreshes stop for good.
             _Fitting.FittingDataManager.BinauralFittingDataChanged -= FittingDataManager_BinauralFittingDataChanged;
+            try
+            {
             // The state is captured before the old view models are replaced, so expansion and
             // visibility choices carry over to the rebuilt tree through the path names.
             string state = CaptureViewState();
@@ -387,6 +395,12 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             RestoreViewState(state);
 
             _Fitting.FittingDataManager.BinauralFittingDataChanged += FittingDataManager_BinauralFittingDataChanged;
+            }
+            catch
+            {
+                _Fitting.FittingDataManager.BinauralFittingDataChanged += FittingDataManager_BinauralFittingDataChanged;
+                throw;
+            }
         }
 
         private Dictionary<string, CurveCalculationViewModel> GetNamedViewModels()
@@ -435,7 +449,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             }
 
             // Add tinnitus calculations
-            ITinnitusDiagnostics tinnitusDiagnostics = fi.Instrument.GetDiagnostics<ITinnitusDiagnostics>();
+            ITinnitusDiagnostics tinnitusDiagnostics = fi.Instrument?.GetDiagnostics<ITinnitusDiagnostics>();
             if (tinnitusDiagnostics != null)
             {
                 CurveCalculation tinnitusStimulus = tinnitusDiagnostics.GetStimulusResponse(fi.CurrentMemory.MemoryIndex);
