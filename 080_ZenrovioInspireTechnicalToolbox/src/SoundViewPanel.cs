@@ -252,18 +252,17 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             foreach (Control tlpControl in tableLayoutSoundView.Controls)
             {
-                // This matches only the exact DataGrid type, so the DataGridView tables on this
-                // panel are not picked up here.
-                if (tlpControl.GetType() == typeof(DataGrid))
+                // Only the DataGridView tables on this panel are exported.
+                if (tlpControl.GetType() == typeof(DataGridView))
                 {
-                    DataGrid curveGrid = (DataGrid)tlpControl;
+                    DataGridView curveGrid = (DataGridView)tlpControl;
 
                     if (curveGrid.DataSource != null)
                     {
                         builder.AppendLine();
                         builder.AppendLine(curveGrid.Tag.ToString());
 
-                        System.Collections.ArrayList displayableGridDataList = (System.Collections.ArrayList)curveGrid.DataSource;
+                        System.Collections.IList displayableGridDataList = (System.Collections.IList)curveGrid.DataSource;
 
                         for (int i = 0; i <= displayableGridDataList.Count - 1; i++)
                         {
@@ -400,10 +399,13 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         void MenuItemCopy_Click(object sender, System.EventArgs e)
         {
             // The Tag records which grid opened the menu, because both grids share one menu.
+            DataObject content;
             if (CopyContextMenu.Tag.ToString() == RIGHT)
-                Clipboard.SetDataObject(m_dgRightSoundView.GetClipboardContent());
+                content = m_dgRightSoundView.GetClipboardContent();
             else
-                Clipboard.SetDataObject(m_dgLeftSoundView.GetClipboardContent());
+                content = m_dgLeftSoundView.GetClipboardContent();
+            if (content != null)
+                Clipboard.SetDataObject(content);
         }
 
         protected override void Dispose(bool disposing)
