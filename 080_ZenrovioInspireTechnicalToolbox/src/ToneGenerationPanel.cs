@@ -267,9 +267,16 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             {
                 if (m_toneFrequencyTextBox.Text != string.Empty)
                 {
-                    // The KeyPress filter only lets digits through, so this parse expects digits
-                    // only.
-                    int entry = int.Parse(m_toneFrequencyTextBox.Text, CultureInfo.CurrentCulture);
+                    // The KeyPress filter only lets digits through, but pasted text can still hold
+                    // other characters, so the parse may fail.
+                    int entry;
+                    if (!int.TryParse(m_toneFrequencyTextBox.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out entry))
+                    {
+                        SimpleCustomWpfMessageBox.Show("The Tone frequency must be a whole number", "Value Out Of Bounds", MessageBoxButtons.OK, CustomMessageBoxIcon.Warning);
+                        m_toneFrequencyTextBox.Text = "1000";
+                        m_toneFrequencyTextBox.Focus();
+                        return false;
+                    }
                     int[] testFrequencies = instrument.Model.FrequencySetProvider.CurveFrequencies;
                     var toneFreqMinimum = testFrequencies.First();
                     // The top of the range is trimmed by 500 Hz; for example, if the curve ends at
@@ -331,8 +338,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             try
             {
                 var fittingInstrument = GetSelectedFittingInstrument();
-                // When the frequency is invalid the level list is left as it was.
-                if (IsToneFrequencyValid(fittingInstrument.Instrument))
+                // When the frequency is invalid the text is reset, and the reset value is checked
+                // so the level list matches the frequency shown.
+                if (IsToneFrequencyValid(fittingInstrument.Instrument) || ((fittingInstrument.Instrument != null) && IsToneFrequencyValid(fittingInstrument.Instrument)))
                 {
                     int toneFrequency = int.Parse(m_toneFrequencyTextBox.Text, CultureInfo.CurrentCulture);
                     int toneMaxOutput = GetMaxOutput(toneFrequency); // get the max output from the Zenrovio output limitation algorithm.
