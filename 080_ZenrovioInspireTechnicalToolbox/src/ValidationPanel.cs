@@ -273,7 +273,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
         /// <summary>
         /// Returns the right value when a right instrument exists, otherwise the left, and -1 when
-        /// neither exists.
+        /// neither exists or when both sides define the parameter with different values.
         /// </summary>
         private double GetParameterValue(int memoryIndex, ParamIdentifier parameter, HIAInstrument rightInstrument, HIAInstrument leftInstrument)
         {
@@ -284,13 +284,13 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 rightValue = rightInstrument.GetParamValue(memoryType, parameter);
             if (leftInstrument != null)
                 leftValue = leftInstrument.GetParamValue(memoryType, parameter);
-            if (leftInstrument != null && rightInstrument != null)
+            if (leftInstrument != null && rightInstrument != null
+                    && leftInstrument.GetParamDefinition(memoryType, parameter) != null
+                    && rightInstrument.GetParamDefinition(memoryType, parameter) != null
+                    && leftValue != rightValue)
             {
-                // sync ...
-                leftInstrument.SetParamValue(memoryType, parameter, rightValue);
-                rightInstrument.SetParamValue(memoryType, parameter, rightValue);
-                leftInstrument.FireParameterDataChanged();
-                rightInstrument.FireParameterDataChanged();
+                // the sides differ, so no single option matches both
+                return -1;
             }
             return rightInstrument != null ? rightValue : leftValue;
         }
