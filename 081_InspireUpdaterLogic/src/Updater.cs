@@ -300,7 +300,7 @@ namespace InspireUpdaterLogic
                         //setting permissions on the folder
                         DirectorySecurity directorySecurity = new DirectorySecurity();
                         directorySecurity.SetAccessRule(new FileSystemAccessRule(SidTranslator.EveryoneGroupName,
-                            FileSystemRights.FullControl, AccessControlType.Allow));
+                            FileSystemRights.ReadAndExecute, AccessControlType.Allow));
                         Directory.CreateDirectory(downloadFolder, directorySecurity);
                     }
                     catch (Exception ex)
@@ -310,6 +310,7 @@ namespace InspireUpdaterLogic
                     }
 
 
+                    bool allFilesDownloaded = true;
                     foreach (UpdateFile file in fileList)
                     {
 
@@ -333,12 +334,14 @@ namespace InspireUpdaterLogic
                             UpdateProcessLog(ex.StackTrace);
                             if (client != null)
                                 client.Dispose();
+                            allFilesDownloaded = false;
                             continue;
                         }
 
                         if (downloadTask.Status == TaskStatus.RanToCompletion)
                         {
-                            UpdateListLog(name, new Guid(node.Attributes["UpdateID"].Value), node.Attributes["OldVersion"].Value, listCurrentVersions, MyEnums.UpdateState.Downloaded.ToString(), node.Attributes["UpdateFileList"].Value); 
+                            if (allFilesDownloaded && file == fileList[fileList.Length - 1])
+                                UpdateListLog(name, new Guid(node.Attributes["UpdateID"].Value), node.Attributes["OldVersion"].Value, listCurrentVersions, MyEnums.UpdateState.Downloaded.ToString(), node.Attributes["UpdateFileList"].Value);
                             UpdateProcessLog(string.Format(CultureInfo.InvariantCulture, "Download completed for {0} {1}", name, listCurrentVersions));
                             //after log file is updated
                             try
@@ -354,6 +357,7 @@ namespace InspireUpdaterLogic
                         else
                         {
                             UpdateProcessLog(string.Format(CultureInfo.InvariantCulture, "Download took too long for {0} {1}, therefore download was canceled, task status = {2}", node.Attributes["Name"].Value, node.Attributes["NewVersion"].Value, downloadTask.Status));
+                            allFilesDownloaded = false;
                             client.CancelAsync();
                         }
                         client.Dispose();
@@ -369,7 +373,7 @@ namespace InspireUpdaterLogic
 
             //setting permissions on the file
             fSecurity.SetAccessRule(new FileSystemAccessRule(SidTranslator.EveryoneGroupName,
-                FileSystemRights.FullControl, AccessControlType.Allow));
+                FileSystemRights.ReadAndExecute, AccessControlType.Allow));
             try
             {
                 using (File.Create(fileDestination, 1024,
