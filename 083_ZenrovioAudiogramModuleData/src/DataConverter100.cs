@@ -685,8 +685,14 @@ namespace Zenrovio.AudiogramModule.Data
 		private short SetPercentValue(short val)
 		{
 		
-			// just convert it.
-			return (short)(val * 100);
+			// the undefined value passes through as is
+			if(val != -32767)
+			{	// just convert it.
+				return (short)(val * 100);
+			}
+
+			// skipped this one.
+			return -32767;
 
 		}
 		/// <summary>
