@@ -669,12 +669,15 @@ namespace Zenrovio.AudiogramModule.Data
         }
 
         /// <summary>
-        /// Unlike the other converters UndefInt is not preserved here; it is multiplied like any
-        /// value and wraps.
+        /// Like the other converters UndefInt is preserved; any other value is multiplied to
+        /// hundredths of a percent.
         /// </summary>
         public short SetPercentValue(short val)
         {
-            return (short)(val * 100);
+            if (val != AudiogramDataConstants.UndefInt)
+                return (short)(val * 100);
+            else
+                return AudiogramDataConstants.UndefInt;
         }
 
         /// <summary>
