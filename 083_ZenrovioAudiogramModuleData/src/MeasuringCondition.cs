@@ -561,8 +561,10 @@ namespace Zenrovio.AudiogramModule.Data
 
 		public bool IsEmpty
 		{
-			get {short maxAtt = Int16.MinValue + 1; return ((short)this.SignalOutput1 != maxAtt && (short)this.SignalOutput2 != maxAtt && 
-				(short)this.Condition1 != maxAtt && (short)this.Condition2 != maxAtt);}
+			get {short maxAtt = Int16.MinValue + 1; return (((short)this.SignalOutput1 == maxAtt || this.SignalOutput1 == SignalOutput.NoSignalOutput) && 
+				((short)this.SignalOutput2 == maxAtt || this.SignalOutput2 == SignalOutput.NoSignalOutput) && 
+				((short)this.Condition1 == maxAtt || this.Condition1 == Condition.NoCondition) && 
+				((short)this.Condition2 == maxAtt || this.Condition2 == Condition.NoCondition));}
 		}
 
 
