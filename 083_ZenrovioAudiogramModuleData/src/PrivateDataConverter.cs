@@ -142,7 +142,7 @@ namespace Zenrovio.AudiogramModule.Data
             }
             catch (Exception)
             {
-                newPrivedData = new PrivateData();
+                throw;
             }
             finally
             {
@@ -174,7 +174,7 @@ namespace Zenrovio.AudiogramModule.Data
             }
             catch (Exception)
             {
-                oldPrivedData = new PrivateDataOld();
+                throw;
             }
             finally
             {
