@@ -55,7 +55,14 @@ namespace Zenrovio.AudiogramModule.Data
 		protected SpeechPoint Point
 		{
 			get { return m_point; }
-			set { m_point = value; }
+			set
+			{
+				if (m_point != null)
+					m_point.SpeechPointChanged -= new EventHandler(m_point_SpeechPointChanged);
+				m_point = value;
+				if (m_point != null)
+					m_point.SpeechPointChanged += new EventHandler(m_point_SpeechPointChanged);
+			}
 		}
 
         #endregion Protected properties
