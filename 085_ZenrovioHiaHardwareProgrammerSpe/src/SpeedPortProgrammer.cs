@@ -531,7 +531,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
             }
 
             // ProgrammerOpen is set before the I2C configuration runs, so if ConfigureI2CSettings
-            // throws an SDK exception the catch logs out but leaves the object marked open.
+            // throws an SDK exception the catch logs out and marks the object closed again.
             ProgrammerOpen = true;
 
             ProgrammerOpen = true;
@@ -552,9 +552,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
       {
         // A login that failed or was cleared after a reset leaves LoginHandle at zero, and zero
         // means there is no session to log out of.
+        ProgrammerOpen = false;
         if (LoginHandle != 0)
         {
           ProgrammerInterface.Logout(LoginHandle);
+          LoginHandle = 0;
         }
 
         LogErrorEntry("Login Error: ", ex);
