@@ -145,12 +145,16 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
                 // Throws KeyNotFoundException if the handle has no "DevicePath" entry; only
                 // handles built by Detect() always set one.
                 bFound = speedPortProgrammerSDK.AnyLoggedIn(programmerHandle.Properties["DevicePath"]);
-                // Whatever AnyLoggedIn returns, bFound ends up true, so this overload returns true
-                // unless an exception is thrown.
+                // bFound ends up true only when AnyLoggedIn reports that no one is logged in to the
+                // device; otherwise this overload returns false.
                 if (!bFound)
                 {
                     LogDebugEntry("SpeedPortProgrammerDetector::Detect(Handle) - Speed Port programmer available.");
                     bFound = true;
+                }
+                else
+                {
+                    bFound = false;
                 }
 
                 LogDebugEntry("SpeedPortProgrammerDetector::Detect(Handle) - EXIT");
