@@ -240,6 +240,10 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
         {
             XmlNodeList featureTypeNodes = ((XMLDataSource)DataSource).NodeList;
             int nodesCount = featureTypeNodes.Count;
+            if (nodesCount == 0)
+            {
+                return;
+            }
 
             float rectHeight = height/nodesCount*0.01f;
 
