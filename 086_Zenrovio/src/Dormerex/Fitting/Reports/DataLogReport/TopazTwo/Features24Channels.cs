@@ -217,9 +217,14 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             var xmlDS = (XMLDataSource)this.DataSource;
             XmlNodeList nodeList = xmlDS.NodeList;
             int nodeCount = nodeList.Count;
+            // With no nodes there are no rows to size, so the default heights are kept.
+            if (nodeCount == 0)
+            {
+                return;
+            }
             // Integer division runs before scaling, so the row height moves in steps of 0.01. For
             // example, 4 nodes gives 85 / 4 = 21, which becomes 0.21. Above 85 nodes the quotient
-            // is 0, and with no nodes the division throws DivideByZeroException.
+            // is 0.
             float channelHeight = (height / nodeCount) * .01F;
 
             var list = new List<ARControl>();
