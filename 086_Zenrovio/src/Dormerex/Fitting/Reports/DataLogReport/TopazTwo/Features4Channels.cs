@@ -92,8 +92,8 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
 			int numFeatures = features.Count;
 
 			// Integer division runs before scaling: 3 features give 68 / 3 = 22, so 0.22 per row.
-			// With no features this throws DivideByZeroException.
-			float bandHeight = height / numFeatures * 0.01f;
+			// With no features the whole height is used as for a single row.
+			float bandHeight = height / Math.Max(numFeatures, 1) * 0.01f;
 
 			// Every detail control gets the same height so row cells and dividers stay aligned.
 			lblSoundClassValue.Height = lblActiveValue.Height = lblSettingValue.Height = lblVCChangeValue.Height = lblSpeechPurifiedValue.Height = bandHeight;
