@@ -185,7 +185,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
 
             for (int i = 0; i < _numberOfMemories; i++)
             {
-                // When the feature has no name or no memory list, the memory cells are not written
+                // When the feature has no name or no memory list, the memory cells are left blank
                 // for this row.
                 if (featureElement.featureName != null && featureElement.featureMemoryInfo != null)
                 {
@@ -208,6 +208,12 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
                         (this.detail.Controls[string.Format(CultureInfo.InvariantCulture, "txtDetailChannel{0}", i)] as DataDynamics.ActiveReports.TextBox).Text = "-";
                         (this.detail.Controls[string.Format(CultureInfo.InvariantCulture, "picDetailChannel{0}", i)] as DataDynamics.ActiveReports.Picture).Visible = false;
                     }
+                }
+                else
+                {
+                    (this.detail.Controls[string.Format(CultureInfo.InvariantCulture, "txtDetailChannel{0}", i)] as DataDynamics.ActiveReports.TextBox).Text = string.Empty;
+                    (this.detail.Controls[string.Format(CultureInfo.InvariantCulture, "txtDetailChannel{0}", i)] as DataDynamics.ActiveReports.TextBox).Visible = true;
+                    (this.detail.Controls[string.Format(CultureInfo.InvariantCulture, "picDetailChannel{0}", i)] as DataDynamics.ActiveReports.Picture).Visible = false;
                 }
             } 
         }
