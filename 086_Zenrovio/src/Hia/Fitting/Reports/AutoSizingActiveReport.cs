@@ -101,11 +101,11 @@ namespace Zenrovio.Hia.Fitting.Reports
                     }
                 }
 
-                // Nested Detail sections get this handler as well. The handler adds it again on
-                // every format pass and never removes it, so the same text can be trimmed more
-                // than once.
+                // Nested Detail sections get this handler as well. It is removed before being
+                // added again, so each section holds it only once.
                 if (tempDetail != null)
                 {
+                    tempDetail.Format -= detail_Format;
                     tempDetail.Format += detail_Format;
                 }
             }
