@@ -1550,7 +1550,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
                 // adjustments exist.
                 if (instrument.Adjustments[HardCodedStrings.MediumPushAndHoldEnabled] != null)
                 {
-                    string configToUse = (instrument.IsOpal() && instrument.Adjustments[HardCodedStrings.MediumPushAndHoldEnabled] != null) ? instrument.Adjustments[HardCodedStrings.MediumDurationPushAndHoldAdjustment].PerformanceString : AudiologyTranslator.GetString(AudiologyStringKeys.PushAndHold_Off);
+                    string configToUse = (instrument.IsOpal() && instrument.Adjustments[HardCodedStrings.MediumDurationPushAndHoldAdjustment] != null) ? instrument.Adjustments[HardCodedStrings.MediumDurationPushAndHoldAdjustment].PerformanceString : AudiologyTranslator.GetString(AudiologyStringKeys.PushAndHold_Off);
                     infoCell = new MediumInfoCell();
                     infoCell.type = GetConfigurationName(FittingReportConfiguration.PushAndHold);
                     infoCell.value = (instrument.Adjustments[HardCodedStrings.MediumPushAndHoldEnabled].Position == 0) ? AudiologyTranslator.GetString(AudiologyStringKeys.DisplayValue_Off) : configToUse;
