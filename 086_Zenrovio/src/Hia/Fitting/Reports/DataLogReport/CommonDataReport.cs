@@ -138,10 +138,9 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 
             memoryCommonDataSource = new XMLDataSource();
             memoryCommonDataSource.RecordsetPattern = "//ns:haInstrumentCommonData//ns:timeInMemoriesData";
-            // Unlike the other queries, this one loads the whole source document, so with several
-            // instruments in one source it takes the first timeInMemoriesData found anywhere, not
-            // necessarily this record's.
-            memoryCommonDataSource.LoadXML(((DataDynamics.ActiveReports.DataSources.XMLDataSource)this.DataSource).Document.InnerXml);
+            // Like the other queries, this one loads only the current record's fragment, so it
+            // takes this record's timeInMemoriesData.
+            memoryCommonDataSource.LoadXML(this.m_outerXml);
 
             // Time-in-memory has no else branch: with no data its Report stays null and the frame
             // stays visible.
