@@ -46,7 +46,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 
         private float _baseLabelHeight = 0.12f;
         private float _baseHeight = 0.16f;
-        private float _baseWidth = 1.8f;
+        private float _baseWidth = 3.2f;
         private float _labelOffset = 0.02f;
  
         /// <summary>
@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
             float detailHeight = (float)(_maxMemoriesCount * _baseHeight / _memoriesCount);
             detail.Height = detailHeight;
 
-            // Narrows the report to the three data columns' printed width, overriding the designer
+            // Sets the report to the printed width of all four columns, matching the designer
             // value of 3.2.
             PrintWidth = _baseWidth;
 
