@@ -20,6 +20,11 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
     /// </summary>
     private float[] _heights;
 
+    /// <summary>
+    /// Designed top of the item label, in inches.
+    /// </summary>
+    private float _itemTop;
+
     #endregion // Fields
 
     #region Constructors
@@ -45,6 +50,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
     private MemoryRecommendationsReport()
     {
       InitializeComponent();
+      _itemTop = lblMemoryRecommendationItem.Location.Y;
     }
 
     #endregion // Constructors
@@ -67,7 +73,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
       // Only the height changes. The width stays at the designed 3.28 in, which lies close to the
       // 3.2 in line width used when the heights were measured.
       lblMemoryRecommendationItem.Size = new SizeF(lblMemoryRecommendationItem.Size.Width, _heights[memoryRecommendationItemIndex]);
-      lblMemoryRecommendationItem.Location = new PointF(lblMemoryRecommendationItem.Location.X, lblMemoryRecommendationItem.Location.Y + 0.03f);
+      lblMemoryRecommendationItem.Location = new PointF(lblMemoryRecommendationItem.Location.X, _itemTop + 0.03f);
     }
 
     /// <summary>
