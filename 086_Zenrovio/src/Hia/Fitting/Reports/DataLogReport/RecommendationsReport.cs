@@ -89,6 +89,8 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
 			// Reloads only the current record, so "//ns:haiRecommendations" matches just this
 			// record's instruments and not every record in the document.
 			cardData.LoadXML(((XMLDataSource)this.DataSource).NodeList[((XMLDataSource)this.DataSource).CurrentPosition].OuterXml);
+			subReportLeftInstrumentRecommendations.Report = null;
+			subReportRightInstrumentRecommendations.Report = null;
 			for (int i = 0; i < cardData.NodeList.Count; i++)
 			{
 				XMLDataSource recommendationDatasource = new XMLDataSource();
