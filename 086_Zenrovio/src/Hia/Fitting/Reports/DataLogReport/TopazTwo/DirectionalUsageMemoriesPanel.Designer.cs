@@ -30,7 +30,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
         private int _maxMemoriesCount = 4;
         private float _baseLabelHeight = 0.12f;
         private float _baseHeight = 0.16f;
-        private float _baseWidth = 1.8f;
+        private float _baseWidth = 2.8f;
         private float _labelOffset = 0.02f;
 
         private void SetElementsPositions()
