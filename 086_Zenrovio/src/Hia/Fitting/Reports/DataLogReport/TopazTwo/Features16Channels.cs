@@ -72,9 +72,13 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             //labelHeight is the height of each row (and label).
             XmlNodeList modePrograms = ((XMLDataSource) this.DataSource).NodeList;
             int len = modePrograms.Count;
+            if (len == 0)
+            {
+                return;
+            }
             // height / len is integer division, and the result is truncated before scaling. For
-            // example, 4 rows give 85 / 4 = 21, so each row is 0.21. Zero rows throw
-            // DivideByZeroException. More than 85 rows give a height of 0.
+            // example, 4 rows give 85 / 4 = 21, so each row is 0.21. Zero rows keep the designer
+            // heights. More than 85 rows give a height of 0.
             float labelHeight = height / len * .01f; //proportional row height
             // The section is kept the same height as its controls, so each row takes exactly one
             // label height.
@@ -191,8 +195,8 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             if (channelNode != null)
             {
                 // We have a child node, convert the value to a string
-                Double v = Convert.ToDouble(channelNode.InnerText, CultureInfo.InvariantCulture);
-                if (!Double.IsNaN(v))
+                Double v;
+                if (Double.TryParse(channelNode.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out v) && !Double.IsNaN(v))
                 {
                     // Halves round away from zero, so 2.5 gives "3" and -2.5 gives "-3", where the
                     // default rounding would give 2 and -2. Values outside the Int32 range throw
