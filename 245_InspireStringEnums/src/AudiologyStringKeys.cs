@@ -699,6 +699,7 @@ namespace InspireStringEnums
         FiveThousandHertz,
         FnFaNoAdaptiveFA,
         FoodBanE,
+        Four,
         FourHundredSeventeen,
         FourHundredSixtyThree,
         FourMonths,

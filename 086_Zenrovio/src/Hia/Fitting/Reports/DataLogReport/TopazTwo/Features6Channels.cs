@@ -782,7 +782,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             this.lblHeader4.Left = 4.9F;
             this.lblHeader4.Name = "lblHeader4";
             this.lblHeader4.Style = "ddo-char-set: 1; font-weight: bold; font-size: 6.5pt; ";
-            this.lblHeader4.Text = ((string)(AudiologyTranslator.GetString(AudiologyStringKeys.Five))); 
+            this.lblHeader4.Text = ((string)(AudiologyTranslator.GetString(AudiologyStringKeys.Four))); 
             this.lblHeader4.Top = 0.01F;
             this.lblHeader4.Width = 0.3F;
             // 
@@ -801,7 +801,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             this.lblHeader5.Left = 5.4F;
             this.lblHeader5.Name = "lblHeader5";
             this.lblHeader5.Style = "ddo-char-set: 1; font-weight: bold; font-size: 6.5pt; ";
-            this.lblHeader5.Text = ((string)(AudiologyTranslator.GetString(AudiologyStringKeys.Six))); 
+            this.lblHeader5.Text = ((string)(AudiologyTranslator.GetString(AudiologyStringKeys.Five))); 
             this.lblHeader5.Top = 0.01F;
             this.lblHeader5.Width = 0.3F;
             // 
@@ -820,7 +820,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             this.lblHeader6.Left = 5.9F;
             this.lblHeader6.Name = "lblHeader6";
             this.lblHeader6.Style = "ddo-char-set: 1; font-weight: bold; font-size: 6.5pt; ";
-            this.lblHeader6.Text = ((string)(AudiologyTranslator.GetString(AudiologyStringKeys.Seven))); 
+            this.lblHeader6.Text = ((string)(AudiologyTranslator.GetString(AudiologyStringKeys.Six))); 
             this.lblHeader6.Top = 0.01F;
             this.lblHeader6.Width = 0.3F;
             // 
