@@ -117,9 +117,13 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             XmlNodeList featuresNode = ((XMLDataSource)DataSource).NodeList;
             // Integer division runs first and then the result is scaled, so rows snap to whole
             // hundredths of an inch. For 5 nodes, 68 / 5 = 13, giving 0.13. For 3 nodes it gives
-            // 0.22, which is taller than the 0.15 designer height. With no nodes the division
-            // throws, and with more than 68 nodes every row gets height 0.
+            // 0.22, which is taller than the 0.15 designer height. With no nodes the designer
+            // heights are kept, and with more than 68 nodes every row gets height 0.
             int eventFeaturesCount = featuresNode.Count;
+            if (eventFeaturesCount == 0)
+            {
+                return;
+            }
 
             // set the factor of height for each available object of the featureSection
             // set the height of the section as a sum of heights of all available objects into it
