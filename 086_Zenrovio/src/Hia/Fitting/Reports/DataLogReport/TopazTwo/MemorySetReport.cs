@@ -80,6 +80,7 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
                 lblTinnitusStimulusChange.Visible = false;
                 lblTinnitusStimulusChangeValue.Visible = false;
             }
+            subFeatures.Visible = false;
             // A memory with no child nodes still gets its title and value labels, but no feature
             // table.
             if ((currentNode != null) && (currentNode.ChildNodes.Count > 0))
