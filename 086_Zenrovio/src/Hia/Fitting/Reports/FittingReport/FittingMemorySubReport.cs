@@ -255,6 +255,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport {
                 this.subReportEnvironments.Report.DataSource = xmlDataSource;
 
                 // show Channel information?
+                this.ChannelsSubReport.Visible = false;
                 if((_channelsCount == FittingMemorySubReport.TWO_CHANNELS || _channelsCount == FittingMemorySubReport.FOUR_CHANNELS || _channelsCount == FittingMemorySubReport.EIGHT_CHANNELS) && Enum.IsDefined(typeof(ProductFamily), _familyID) == true) {
                     this.ChannelsSubReport.Visible = true;
                     switch(_channelsCount) {
