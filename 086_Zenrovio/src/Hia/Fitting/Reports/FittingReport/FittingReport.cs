@@ -414,6 +414,8 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
             if ((this._currentSide == Side.Right && (this._isRightOpal || this._isRightTopazTwo))
                 || (this._currentSide == Side.Left && (this._isLeftOpal || this._isLeftTopazTwo)))
             {
+                this.FeaturesSubReport.Visible = true;
+                this.groupHeaderSpace1.Visible = true;
                 FeaturesShape receiver = new FeaturesShape(this._currentSide, _checkmark);
                 receiver.MemoryDataSource = xmlDataSource;
                 this.FeaturesSubReport.Report = receiver;
@@ -549,6 +551,8 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
         /// </summary>
         private void FittingReport_ReportStart(object sender, EventArgs e)
         {
+            this._instrumentsCount = 0;
+            this._currentElement = 1;
             // check if there is right and/or left instruments
             XMLDataSource xmlDataSource = new XMLDataSource();
             xmlDataSource.LoadXML(this._xmlSourceString);
