@@ -36,9 +36,9 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
 
       // fitting indicators and audiogram
       {
-        // Pattern "//" hands the whole fragment to the nested report, which picks its own
+        // Pattern "/*" hands the whole fragment to the nested report, which picks its own
         // audiogram and indicator nodes.
-        newDataSource.RecordsetPattern = "//";
+        newDataSource.RecordsetPattern = "/*";
         newDataSource.LoadXML(xmlForAudiogramAndIndicator);
 
         subReportIndicatorTonesAudiogram.Report = new FittingIndicatorsAudiogramSubReport(_currentSide);
