@@ -176,6 +176,8 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport.TopazTwo
                         memoryInfoSetXmlDataSource.LoadXML(_outerXmlString);
                         this.subReportFeatures1.Report = new Features(_enableMemoryNumber);
                         this.subReportFeatures1.Report.DataSource = memoryInfoSetXmlDataSource;
+                        this.subReportFeatures2.Report = null;
+                        this.subReportFeatures3.Report = null;
                     }
                     else
                     {
