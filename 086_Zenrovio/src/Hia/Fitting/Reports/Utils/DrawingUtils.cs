@@ -268,9 +268,9 @@ namespace Zenrovio.Hia.Fitting.Reports.Utils
                             // Add top right corner as an arc gradient curve
                             path.AddArc(width - arcSize - halfBorderSize, halfBorderSize, arcSize, arcSize, 270, 90);
 
-                            // The right segment is added only when the top band is shorter than
-                            // the corner size, while the left segment needs it to be taller.
-                            if (heightTop - arcSize < 0)
+                            // The right and left segments are added only when the top band is
+                            // taller than the corner size.
+                            if (heightTop - arcSize > 0)
                             {
                                 // Add right segment.
                                 path.AddLine(width - halfBorderSize, arcSize, width - halfBorderSize, heightTop - halfBorderSize);
@@ -349,9 +349,9 @@ namespace Zenrovio.Hia.Fitting.Reports.Utils
                             // Add top right corner as an arc gradient curve
                             path.AddArc(width - arcSize - halfBorderSize, halfBorderSize, arcSize, arcSize, 270, 90);
 
-                            // Here too the right segment is added only when height is below
-                            // arcSize, unlike the left segment below.
-                            if (height - arcSize < 0)
+                            // Here too the right segment is added only when height exceeds
+                            // arcSize, like the left segment below.
+                            if (height - arcSize > 0)
                             {
                                 // Add right segment.
                                 path.AddLine(width - halfBorderSize, arcSize, width - halfBorderSize, height - halfBorderSize);
