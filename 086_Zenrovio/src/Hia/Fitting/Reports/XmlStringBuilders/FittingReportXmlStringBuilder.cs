@@ -44,9 +44,9 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces(new XmlQualifiedName[] { new XmlQualifiedName(SerializationStrings.NS, SerializationStrings.NAMESPACE) });
 
                 memoryStream = new MemoryStream();
-                // The writer encodes UTF-7 with optional direct characters allowed, so the bytes
-                // must be decoded with UTF-7 below to get the same text back.
-                xmlTextWriter = new XmlTextWriter(memoryStream, new UTF7Encoding(true));
+                // The writer encodes UTF-8 without a byte order mark, so the bytes
+                // must be decoded with UTF-8 below to get the same text back.
+                xmlTextWriter = new XmlTextWriter(memoryStream, new UTF8Encoding(false));
 
                 // The serializer is built from the runtime type, so a derived FittingInfoElement
                 // is written with its own members.
@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                 // The stream is read while the writer is still open; the finally block closes the
                 // writer before the stream.
-                retVal = Encoding.UTF7.GetString(memoryStream.ToArray());
+                retVal = new UTF8Encoding(false).GetString(memoryStream.ToArray());
             }
             finally
             {
