@@ -83,11 +83,11 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             if (other.GetType() != GetType()) return false;
 
             bool equal = Count == other.Count;
-            foreach (object obj in this)
+            for (int i = 0; i < Count; i++)
             {
                 // Compares position by position; the running "and" skips further Equals calls once
                 // a mismatch is found.
-                equal = equal && obj.Equals(other[IndexOf(obj as Complaint)]);
+                equal = equal && InnerList[i].Equals(other[i]);
             }
 
             return equal;
