@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Runtime.Serialization;
 
 namespace Zenrovio.Framework.Collections
 {
@@ -398,8 +399,18 @@ namespace Zenrovio.Framework.Collections
     /// An object of this type is used when a null reference needs to be explicitly stored as a value
     /// in an array dictionary.
     /// </summary>
-    internal class NoValueObject
+    [Serializable]
+    internal class NoValueObject : IObjectReference
     {
+        /// <summary>
+        /// Resolves a deserialized instance to the single sentinel so reference comparisons hold.
+        /// </summary>
+        /// <param name="context"></param>
+        /// <returns></returns>
+        public object GetRealObject(StreamingContext context)
+        {
+            return Value;
+        }
         /// <summary>
         /// The private constructor keeps Value as the single sentinel, which the dictionary
         /// compares by reference.
