@@ -256,7 +256,7 @@ namespace Zenrovio.Framework.Data.OleDb
             if (connectionString.Length == 0)
             {
                 connectionString = string.Format(CultureInfo.InvariantCulture,
-                    "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Mode=Read|Share Deny Read|Share Deny Write;Persist Security Info=False;OLE DB Services=-1;",
+                    "Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Mode=ReadWrite|Share Deny Read|Share Deny Write;Persist Security Info=False;OLE DB Services=-1;",
                     fullPathToDb);
             }
 
