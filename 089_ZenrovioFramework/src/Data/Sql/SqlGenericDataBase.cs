@@ -2,6 +2,7 @@ namespace Zenrovio.Framework.Data.Sql
 {
     using System;
     using System.Data;
+    using System.Data.Common;
     using System.Globalization;
 
     /// <summary>
@@ -53,13 +54,15 @@ namespace Zenrovio.Framework.Data.Sql
         public IDbConnection EstablishConnection(string databaseFileName, string password = "")
         {
             // The database path and the file name are joined directly, so the path has to end with
-            // a separator. The password is placed into the string without escaping.
-            string connectionStringFormat = "Data Source={0}{1};Version=3;password={2}";
+            // a separator. Each value is quoted as needed by the connection string builder.
+            DbConnectionStringBuilder connectionStringBuilder = new DbConnectionStringBuilder();
+            connectionStringBuilder.Add("Data Source", String.Concat(_databaseFactory.DatabasePath, databaseFileName));
+            connectionStringBuilder.Add("Version", "3");
+            connectionStringBuilder.Add("password", password);
 
-            // Use the connectionStringFormat to build a connection string to be used
+            // Use the connectionStringBuilder to build a connection string to be used
             // in the connection to the otherdatabase instance.
-            string connectionString = String.Format(CultureInfo.InvariantCulture,
-                    connectionStringFormat, _databaseFactory.DatabasePath, databaseFileName, password);
+            string connectionString = connectionStringBuilder.ConnectionString;
 
             // Fails with a null reference if Initialize has not set the factory first.
             IDbConnection connection = _databaseFactory.GetConnection(connectionString);
