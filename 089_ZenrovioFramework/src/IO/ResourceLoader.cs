@@ -47,11 +47,12 @@ namespace Zenrovio.Framework.IO
             {
                 // CodeBase is a file URI, possibly escaped, so it is decoded to a local path
                 // before use.
-                Uri uri = new Uri(pathName);
-                string uriPath = HttpUtility.UrlDecode(uri.AbsolutePath);
+                Uri uri;
+                bool isUri = Uri.TryCreate(pathName, UriKind.Absolute, out uri);
+                string uriPath = isUri ? HttpUtility.UrlDecode(uri.AbsolutePath) : pathName;
 
                 // Only file URIs are trimmed to their directory; other paths are used as given.
-                if (uri.IsFile == true)
+                if (isUri && uri.IsFile == true)
                 {
                     //Remove out the file name so the combine below doesn't effect the file name.
                     pathName = Path.GetDirectoryName(uriPath);
