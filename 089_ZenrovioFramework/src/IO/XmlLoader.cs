@@ -176,6 +176,8 @@ namespace Zenrovio.Framework.IO
 
                                     schemaSet.Add(XmlSchema.Read(importedStream, null));
                                 }
+
+                                importObject.SchemaLocation = string.Empty;
                             }
                             else if (includedObject is XmlSchemaInclude)
                             {
@@ -189,6 +191,8 @@ namespace Zenrovio.Framework.IO
 
                                     schemaSet.Add(XmlSchema.Read(includedStream, null));
                                 }
+
+                                includeObject.SchemaLocation = string.Empty;
                             }
                         }
 
