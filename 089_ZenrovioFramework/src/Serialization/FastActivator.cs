@@ -142,7 +142,11 @@ namespace Zenrovio.Framework.Serialization {
 			}
 		}
 		private static void CurrentDomain_AssemblyLoad( object sender, AssemblyLoadEventArgs args ) {
-			AutoRegisterAssembly( args.LoadedAssembly );
+			try {
+				AutoRegisterAssembly( args.LoadedAssembly );
+			} catch( Exception ) {
+				new TraceSource( "Zenrovio.Framework" ).TraceEvent( TraceEventType.Error, 0, "An error has occurred registering the activator factories of assembly {0}.", args.LoadedAssembly.FullName );
+			}
 		}
 		/// <summary>
 		/// Assemblies already loaded are scanned now, and later ones are scanned from the
@@ -163,8 +167,14 @@ namespace Zenrovio.Framework.Serialization {
 			// application assemblies named that way.
 			if( name == "mscorlib" || name.StartsWith( "System" ) || name.StartsWith( "Microsoft" ) ) return;//skip the system assemblies
 			//there can be multiple activators per assembly
-			Type[] assemblyTypes = assembly.GetTypes();
+			Type[] assemblyTypes;
+			try {
+				assemblyTypes = assembly.GetTypes();
+			} catch( System.Reflection.ReflectionTypeLoadException ex ) {
+				assemblyTypes = ex.Types;//use the types that could be loaded
+			}
 			foreach( Type type in assemblyTypes ) {
+				if( type == null ) continue;
 				object[] should = type.GetCustomAttributes( typeof( ActivatorFactoryAttribute ), false );
 				if( should == null || should.Length == 0 ) continue;
 				ActivatorFactoryAttribute instance = should[0] as ActivatorFactoryAttribute;
