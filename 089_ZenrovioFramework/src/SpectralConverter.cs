@@ -123,6 +123,13 @@ namespace Zenrovio.Framework
                     LinearlyInterpolateAllValues(destinationFrequencies, lowEndExtension, highEndExtension, sourceFrequenciesFilteredArray, sourceValuesFilteredArray, destinationValues);
                   break;
                 case InterpolationMethod.AkimaSpline:
+                    // The Akima spline needs at least five points; fewer fall back to piecewise linear.
+                    if (sourceFrequenciesFilteredArray.Length < 5)
+                    {
+                        LinearlyInterpolateAllValues(destinationFrequencies, lowEndExtension, highEndExtension, sourceFrequenciesFilteredArray, sourceValuesFilteredArray, destinationValues);
+                        break;
+                    }
+
                     SplineInterpolateAllValues(interpolationMethod, destinationFrequencies, sourceFrequenciesFilteredArray, sourceValuesFilteredArray, destinationValues);
                     break;
                 // Any other method leaves every output at 0.
