@@ -272,15 +272,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
                         var newHiddenMemoryArray =
                             new MemoryTypeInstrumentDataLogMemoryCollection();
 
-                        // This expects one entry per hidden index in order; a file written with
-                        // skipped null memories has fewer entries than this loop reads.
+                        // This expects one entry per existing hidden memory in order; hidden
+                        // indexes without a memory were skipped when written and are skipped here.
                         foreach (int memoryTypeIndex in _hiddenMemoryIndexes)
                         {
+                            var currentMemory =
+                                (TatraDataLogMemoryV5)m_hiddenDataLogMemoryArray[(MemoryType)memoryTypeIndex];
+                            if (currentMemory == null)
+                            {
+                                continue;
+                            }
+
                             var memory =
                                 new FaradayParisDataLogMemory(this);
 
-                            memory.CopyTatraDataLogMemoryV5(
-                                (TatraDataLogMemoryV5)m_hiddenDataLogMemoryArray[(MemoryType)memoryTypeIndex]);
+                            memory.CopyTatraDataLogMemoryV5(currentMemory);
 
                             memory.DeserializeMemoryData(reader, this);
 
