@@ -84,9 +84,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
             {
                 if (!hiaInstrument.FirmwareData.ParamExists(MemoryTypeID.eFCRem1, FCCoreParameterInfo.FCC_REMOTE_ACCESSORY_TYPE, i))
                 {
-                    // If any channel is missing, the whole read yields null rather than a partial
-                    // array. The cached getter and the comparers below then dereference that null.
-                    return null;
+                    // A missing channel is read as an empty slot, so the array is always complete.
+                    remoteData[i] = BluetoothRemoteAccessory.None;
+                    continue;
                 }
 
                 var parameterValue = _hiaInstrument.GetParamValue(MemoryTypeID.eFCRem1, FCCoreParameterInfo.FCC_REMOTE_ACCESSORY_TYPE, i);
