@@ -269,7 +269,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                             using (var pFirmwareInputFFRS = Cl.Pin(input.FirmwareInputPower.Data))
                                 using (var pFirmwareOutput = Cl.Pin(dest.Data))
                                     CalculateFirmwareOutputBroadband((IntPtr)pSsgPower, (IntPtr)pFirmwareInputFFRS, (IntPtr)pFirmwareOutput,
-                                        startOutputFreqIndex, endOutputFreqIndex);
+                                        startOutputFreqIndex, endOutputFreqIndex - startOutputFreqIndex + 1);
                     }
                     else 
                     {
