@@ -1269,10 +1269,10 @@ namespace Zenrovio.Hia.Engineering.Instrument
                     // Serialize all the channel indices except the excluded channel index (if one exists)
                     if (excludedChannelIndex != defaultParameterChannelIndex)
                     {
-                        // Values are always read as digital, even when the wrapper is labelled
-                        // Acoustic.
+                        // Values are read in the format named by the wrapper.
                         sb.Append(SerializeSingleParameter(param.ParameterIdentifier, param.Channel,
-                            this.GetParamValue(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel)));
+                            isAcousticFormat ? this.GetInstrumentParameter(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel)
+                                             : this.GetParamValue(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel)));
                     }
                     param = memParams.FindParameter(parameterId, ++defaultParameterChannelIndex);
                 }
@@ -2190,9 +2190,15 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
             }
 
-            // Re-subscribes to the model captured before the swap, not to the new implementation.
+            // Re-subscribes to the model now in use. The helper's own forwarding handler is
+            // already attached to it by the SubModel setter.
+            model = blModelHelper ? helper.SubModel : this.m_Model;
             foreach (Delegate del in dels)
             {
+                if (blModelHelper && ReferenceEquals(del.Target, helper))
+                {
+                    continue;
+                }
                 model.ModelChanged += (ModelChangedEventHandler)del;
             }
         }
