@@ -111,7 +111,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return m_modelRevisionId.GetHashCode();
 		}
 		#endregion
 
