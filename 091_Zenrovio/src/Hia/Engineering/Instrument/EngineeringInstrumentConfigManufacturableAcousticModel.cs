@@ -82,7 +82,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (m_EngineeringInstrumentId * 397) ^ m_ShellCode.GetHashCode();
 		}
 
 		public ISerializer Serializer
