@@ -32,12 +32,12 @@ namespace Zenrovio.Hia.Engineering.Instrument
             Random randomSource;
             Random randomSource1;
 
-            // A seed of 0 means time-based seeding. The two generators are seeded differently
-            // because the second uses only the low 16 bits of the ticks.
+            // A seed of 0 means each generator gets its own fresh seed, so IDs created in
+            // quick succession still differ.
             if (randomSeed == 0)
             {
-                randomSource = new Random((int)DateTime.Now.Ticks);
-                randomSource1 = new Random((int)((short)DateTime.Now.Ticks));
+                randomSource = new Random(Guid.NewGuid().GetHashCode());
+                randomSource1 = new Random(Guid.NewGuid().GetHashCode());
             }
             else
             {
