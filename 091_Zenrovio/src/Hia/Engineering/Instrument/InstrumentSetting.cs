@@ -59,13 +59,17 @@ namespace Zenrovio.Hia.Engineering.Instrument
 		public InstrumentSetting(EngineeringInstrument instrument, IParameterSetting setting)
 		{
 			m_Instrument = instrument;
-			// A setting that is not a FirmwareSetting gives null here, and the IsAcoustic call
-			// below would then fail.
+			// An InstrumentSetting is unwrapped to its FirmwareSetting; any other type gives null
+			// here, and the setting is then left unbound.
 			m_FirmwareSetting = setting as FirmwareSetting;
+			if ((m_FirmwareSetting == null) && (setting is InstrumentSetting))
+			{
+				m_FirmwareSetting = ((InstrumentSetting)setting).FirmwareSetting;
+			}
 			if ((this.m_Instrument != null) && (this.m_Instrument.Firmware != null))
 			{
 				this._acousticParameterTranslator = this.m_Instrument.AcousticParameterTranslator;
-				this._isAcoustic = this._acousticParameterTranslator.IsAcoustic(this.m_FirmwareSetting.ParamIdentifier);
+				this._isAcoustic = (this.m_FirmwareSetting != null) && this._acousticParameterTranslator.IsAcoustic(this.m_FirmwareSetting.ParamIdentifier);
 			}
 		}
 
@@ -388,9 +392,8 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
 			if (this.SettingChangingEvent != null)
 			{
-				// m_ParamIdentifier is passed, and it is set only by the MemoryTypeID constructor;
-				// the other constructors leave it at its default value.
-				SettingChanging_EventArgs e = new SettingChanging_EventArgs(this.m_ParamIdentifier, this.Channel, this.MemoryType, NewValue);
+				// The param identifier of the underlying setting is passed.
+				SettingChanging_EventArgs e = new SettingChanging_EventArgs(this.ParamIdentifier, this.Channel, this.MemoryType, NewValue);
 				this.SettingChangingEvent(this, e);
 				AbortAssignment = e.AbortAssignment;
 			}
