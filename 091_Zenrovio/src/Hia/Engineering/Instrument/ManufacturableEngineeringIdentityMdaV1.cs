@@ -66,7 +66,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
 			// Fields must be bound after the buffer is attached, because each BitMaskField is
 			// created over the current ByteBuffer.
-			BindFields(_currentDevelopmentVersion);
+			BindFields(byteBuffer == null ? _currentDevelopmentVersion : GetDevelopmentVersionFieldInstance(ByteBuffer).ValueAsUInt);
 
 			// Full access is set before defaults load, so the property setters below accept the
 			// default values instead of raising an access violation.
