@@ -47,10 +47,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <param name="indices">The set of frequencies to include.</param>
         public Broadband16Stimulus(IEnumerable<Broadband16> indices = null)
         {
-            // A null set falls back to all defined bands. The array length is the count of
-            // supplied indices, so each supplied index cast to int must be below that count.
+            // A null set falls back to all defined bands. The array always has one slot per
+            // defined band, so any supplied index cast to int is a valid position.
             Indices = indices ?? Enumerator<Broadband16>.Values;
-            Data = new float[Indices.Count()];
+            Data = new float[Enumerator<Broadband16>.Length];
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         }
 
         /// <summary>
-        /// Number of stored values. This equals the size of the index set given at construction.
+        /// Number of stored values. This equals the number of defined bands.
         /// </summary>
         public int Length
         {
