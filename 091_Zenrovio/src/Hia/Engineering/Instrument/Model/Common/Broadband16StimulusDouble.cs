@@ -45,10 +45,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <param name="indices">The set of frequencies to include.</param>
         public Broadband16StimulusDouble(IEnumerable<Broadband16> indices = null)
         {
-            // A null set falls back to all defined bands. Each supplied index cast to int must be
-            // below the number of supplied indices.
+            // A null set falls back to all defined bands. The array always has one slot per
+            // defined band, so any supplied index cast to int is a valid position.
             Indices = indices ?? Enumerator<Broadband16>.Values;
-            Data = new double[Indices.Count()];
+            Data = new double[Enumerator<Broadband16>.Length];
         }
 
         /// <summary>
