@@ -46,11 +46,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <param name="indices">The set of frequencies to include.</param>
         public Broadband16To10KHzStimulusDouble(IEnumerable<Broadband16To10KHz> indices = null)
         {
-            // A null set falls back to all defined frequencies. The array length is the count of
-            // supplied indices, so each supplied index cast to int must be below that count or the
-            // initialising constructors throw IndexOutOfRangeException.
+            // A null set falls back to all defined frequencies. The array always has one slot per
+            // defined frequency, so any supplied index cast to int addresses a valid slot.
             this.Indices = indices ?? Enumerator<Broadband16To10KHz>.Values;
-            Data = new double[(this.Indices).Count()];
+            Data = new double[Enumerator<Broadband16To10KHz>.Length];
         }
 
         /// <summary>
