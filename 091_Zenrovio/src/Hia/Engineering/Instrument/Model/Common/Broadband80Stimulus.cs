@@ -46,9 +46,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         /// <param name="indices">Optional indices into the data.</param>
         public Broadband80Stimulus(Func<Broadband80, float> data, IEnumerable<Broadband80> indices = null)
             : this(indices ?? Enumerator<Broadband80>.Values) {
-            // Data is sized by the count of indices, but each write uses the enum value as
-            // position, so a subset whose values exceed that count throws
-            // IndexOutOfRangeException.
+            // Data is sized to the full enum length, since each write uses the enum value as
+            // position.
+            Data = new float[Enumerator<Broadband80>.Length];
             foreach (var i in indices ?? Enumerator<Broadband80>.Values) {
                 // Positions not listed in indices keep their zero from the array allocation.
                 Data[(int)i] = data(i);
