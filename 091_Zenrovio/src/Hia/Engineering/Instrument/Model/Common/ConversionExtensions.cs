@@ -185,7 +185,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
             var broadband100 = new Broadband100Stimulus();
             var data = broadband100.Data;
             for (var i = 0; i < input.Length; i++)
-                data[(int)input[i].Key.Broadband()] = (float) input[i].Value;
+                data[(int)input[i].Key.Broadband100()] = (float) input[i].Value;
             return broadband100;
         }
 
@@ -198,7 +198,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
             var broadband100 = new Broadband100Stimulus();
             var data = broadband100.Data;
             foreach (var kvp in input)
-                data[(int)kvp.Key.Broadband()] = (float) kvp.Value;
+                data[(int)kvp.Key.Broadband100()] = (float) kvp.Value;
             return broadband100;
         }
 
@@ -588,9 +588,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
 
             foreach (var value in Enumerator<Broadband24>.Values)
             {
-                // Same placement step as for the 16-band conversion but with Broadband() on the
+                // Same placement step as for the 16-band conversion but with Broadband100() on the
                 // frequency, indexing a Broadband100 array.
-                dataOut[(int)value.Frequency().Broadband()] = data24[(int)value];
+                dataOut[(int)value.Frequency().Broadband100()] = data24[(int)value];
             }
 
             foreach (var value in Enumerator<Broadband100>.Values) {
@@ -615,7 +615,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
 
                     var fraction = ((float)(value.Frequency() - lower)) / ((float)(upper - lower));
 
-                    dataOut[(int)value] = (1 - fraction) * dataOut[(int)(lower.Broadband())] + fraction * dataOut[(int)(upper.Broadband())];
+                    dataOut[(int)value] = (1 - fraction) * dataOut[(int)(lower.Broadband100())] + fraction * dataOut[(int)(upper.Broadband100())];
                 }
             }
 
