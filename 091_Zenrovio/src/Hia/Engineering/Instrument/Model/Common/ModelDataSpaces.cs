@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
 				newV = _paramTransforms[e.ParamIdentifier][e.MemoryTypeID](newV);
 	        }
 			// The stored value is the transformed one, so the dictionaries always hold values
-			// after any transform, as the initial load does not.
+			// after any transform, as the initial load does too.
 			_paramValues[e.ParamIdentifier][e.MemoryTypeID][e.ChannelIndex] = newV;
         }
 
@@ -289,14 +289,15 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
                     for (int i = 0; i < ab.Length; i++)
                     {
 		                // Defaults win over firmware values; without defaults a missing firmware
-		                // parameter reads as 0. The transform is not applied to these initial
-		                // values, only to later updates, and defaultValues must hold at least
+		                // parameter reads as 0. The transform is applied to these initial
+		                // values as to later updates, and defaultValues must hold at least
 		                // Length entries.
-		                _paramValues[paramIdentifier][memory][i] = defaultValues == null
+		                var value = defaultValues == null
 							? paramValues.FirmwareData.ParamExists(memory, paramIdentifier, i) 
 								? (float)paramValues.GetParamValue(memory, paramIdentifier, i)
 								: 0.0f
 							: defaultValues[i];
+		                _paramValues[paramIdentifier][memory][i] = transform != null ? transform(value) : value;
                     }
                 }
             }
@@ -353,11 +354,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
                         {
                             throw new EngineeringException(string.Format(CultureInfo.InvariantCulture, "Parameter {0}:{1} not found in memory block {2}", paramIdentifier.ToString(), i, memory));
                         }
-                        _paramValues[paramIdentifier][memory][i] = defaultValues == null
+                        var value = defaultValues == null
                             ? paramValues.FirmwareData.ParamExists(memory, paramIdentifier, i)
                                 ? (float)paramValues.GetParamValue(memory, paramIdentifier, i)
                                 : 0.0f
                             : defaultValues[i];
+                        _paramValues[paramIdentifier][memory][i] = transform != null ? transform(value) : value;
 
                         // Elements absent from firmware keep their default or 0 and never receive
                         // updates.
