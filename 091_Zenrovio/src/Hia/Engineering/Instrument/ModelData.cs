@@ -278,8 +278,6 @@ namespace Zenrovio.Hia.Engineering.Instrument
                         Convert.ToDouble(dataReader["Value"], CultureInfo.InvariantCulture));
                 }
 
-                // The item ID is stored only after all filter data has been read.
-                m_iAcousticPlumbingItemID = acousticPlumbingItemId;
             }
             catch
             {
@@ -287,13 +285,12 @@ namespace Zenrovio.Hia.Engineering.Instrument
             }
             finally
             {
-                // If the filter data query itself throws, dataReader is still null here, and Close
-                // raises NullReferenceException, hiding the first error.
-                dataReader.Close();
+                // If the filter data query itself throws, dataReader is still null here.
+                if (dataReader != null)
+                {
+                    dataReader.Close();
+                }
             }
-
-            // This will cause a ModelChanged event for DigitalDamperFilterData if DigitalDamper data exists.
-            SetValueSet(ModelDataComponent.DigitalDamperFilterData, apiFilterData);
 
             // Note that if the initial AcousticPlumbingItem code does not have ADRS support,
             // we can't switch to an API that does have ADRS support.
@@ -303,6 +300,12 @@ namespace Zenrovio.Hia.Engineering.Instrument
                     apiFilterData.Count.ToString(CultureInfo.InvariantCulture) +
                     " points, not the expected 80, 83, or 100.");
             }
+
+            // The item ID is stored only after all filter data has been read.
+            m_iAcousticPlumbingItemID = acousticPlumbingItemId;
+
+            // This will cause a ModelChanged event for DigitalDamperFilterData if DigitalDamper data exists.
+            SetValueSet(ModelDataComponent.DigitalDamperFilterData, apiFilterData);
 
             var aPInfo = modelFactoryData.GetAcousticPlumbingItem(acousticPlumbingItemId, m_fwconfigString);
 
@@ -342,8 +345,11 @@ namespace Zenrovio.Hia.Engineering.Instrument
                         }
                     }
 
-                    // If no item is flagged as manufacturing default, this is called with -1.
-                    SetAcousticPlumbingItem(defaultId, bLoadApiParameters);
+                    // If no item is flagged as manufacturing default, the current item is kept.
+                    if (defaultId != -1)
+                    {
+                        SetAcousticPlumbingItem(defaultId, bLoadApiParameters);
+                    }
                 }
             }
         }
