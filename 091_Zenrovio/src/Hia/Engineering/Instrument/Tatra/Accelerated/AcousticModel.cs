@@ -81,6 +81,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 _electricalFirmwareModel.Parameters = _parameters;
                 Calibrate();
                 _parameters.UpdateFFRS();
+                _inputToLevelDetectCacheValid = false;
+                _hiOutputLevelMinOclThreshold_dbSPL = null;
             }
         }
 
@@ -634,7 +636,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 // Always turn off directionality for this calculation regardless of the Instrument config.
                 if (_instrument.FirmwareData.ParamExists(MemoryTypeID.M4000Active, ParamIdentifier.DirectionalMicMode, 0))
                 {
-                    staticDirectionalityEnableTemp = _parameters.StaticDirectionalityEnable;
+                    staticDirectionalityEnableTemp = staticDirectionalityEnableTemp || _parameters.StaticDirectionalityEnable;
                     _parameters.StaticDirectionalityEnable = false;
                 }
                 dlfroEnableTemp = _parameters.DirectionalLowFrequencyRollOffEnable;
