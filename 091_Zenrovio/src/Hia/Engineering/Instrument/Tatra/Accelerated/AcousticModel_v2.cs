@@ -338,6 +338,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 }
 
                 _instrument = value;
+                _inputToLevelDetectCacheValid = false;
+                _hiOutputLevelMinOclThreshold_dbSPL = null;
 
                 //Pass in 6 for the Compression Groups, instead of read.
                 //Tatra supports multimemory now and can call this method multiple times (list mode).
