@@ -148,6 +148,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 // leaves the previous parameters in place.
                 if (value == null) throw new ArgumentNullException(nameof(value));
                 _instrument = value;
+                // Cached results belong to the previous instrument and are recomputed on next use.
+                _hiOutputLevelMinOclThreshold_dbSPL = null;
+                _inputToLevelDetectCacheValid = false;
                 // The parameters are rebuilt from the current flag fields, so a LimitToSaturation
                 // or ModelExpansion set before the instrument is assigned still takes effect. The
                 // firmware model must receive the new parameters before Calibrate, because the
