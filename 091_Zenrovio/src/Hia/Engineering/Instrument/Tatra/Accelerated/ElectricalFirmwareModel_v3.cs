@@ -244,7 +244,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                             continue;
                         }
 
-                        mecGaindB[i] = parameters.GainAtCompression[i] + _parameters.SlopeOfCompression[i] * delta;
+                        mecGaindB[i] = parameters.GainAtCompression[i] + parameters.SlopeOfCompression[i] * delta;
                     }
 
                     mecGaindB = mecGaindB + parameters.VolumeControlGain;
