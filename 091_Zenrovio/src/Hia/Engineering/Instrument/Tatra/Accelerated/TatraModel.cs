@@ -308,6 +308,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
       {
          public Broadband80Stimulus Input;
          public object ModelOperand;
+         public int MemoryIndex;
       }
       /// <summary>
       /// Ignores the format string and the provider passed in, and always writes two decimals in
@@ -334,6 +335,24 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
          LogStaticModelCurves();
 
          return CalculateResponse(calculationType, stimulusMode, memoryIndex, inputCurve.ToModelElementArray(), overallInputLevel, cacheResult).ToSortedList();
+      }
+
+      /// <summary>
+      /// Runs the front part of the model, from the CalculateMicOutput stage through
+      /// CalcFastLogMeanBroadband. ICloneable operands are returned as a clone; any other operand
+      /// is returned as computed.
+      /// </summary>
+      static object ExecuteFrontStages(IModelCalculationInternal internalInterface, Broadband80Stimulus broadband80Stimulus, int memoryIndex)
+      {
+         object mo = internalInterface.ExecutePartBroadband<Broadband80Stimulus, IModelOperand>(broadband80Stimulus, 
+             @"CalculateMicOutput", @"CalcFastLogMeanBroadband", memoryIndex);
+
+         if (mo is ICloneable)
+         {
+            mo = (mo as ICloneable).Clone();
+         }
+
+         return mo;
       }
 
       public ModelElement[] CalculateResponse(ModelCalculationType calculationType, StimulisMode stimulusMode, int memoryIndex, ModelElement[] inputs, int overallInputLevel, bool cacheResult = true)
@@ -423,29 +442,30 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 
                         // re-use broadband80stimulus serialized from the cache
                         broadband80Stimulus = cache.Input;
+
+                        // The kept operand belongs to the memory and the parameters it was
+                        // computed with. For another memory, or after a model parameter change,
+                        // the front part runs again on the cached 80-point input.
+                        if (cache.ModelOperand == null || cache.MemoryIndex != memoryIndex)
+                        {
+                           cache.ModelOperand = ExecuteFrontStages(internalInterface, broadband80Stimulus, memoryIndex);
+                           cache.MemoryIndex = memoryIndex;
+                        }
                      }
                      else
                      {
                         // otherwise, convert input into broadband80
                         broadband80Stimulus = inputs.ToBroadband80Stimulus();
 
-                        // Runs only the front part of the model, from the CalculateMicOutput stage
-                        // through CalcFastLogMeanBroadband. Its operand is kept so that later
+                        // Runs only the front part of the model. Its operand is kept so that later
                         // calls with fewer points can start from it.
-                        object mo = internalInterface.ExecutePartBroadband<Broadband80Stimulus, IModelOperand>(broadband80Stimulus, 
-                            @"CalculateMicOutput", @"CalcFastLogMeanBroadband", memoryIndex);
-
-                        // ICloneable operands are stored as a clone; any other operand is stored
-                        // as returned.
-                        if (mo is ICloneable)
-                        {
-                           mo = (mo as ICloneable).Clone();
-                        }
+                        object mo = ExecuteFrontStages(internalInterface, broadband80Stimulus, memoryIndex);
 
                         cache = new InputCurveCacheValue
                         {
                            Input = broadband80Stimulus,
                            ModelOperand = mo,
+                           MemoryIndex = memoryIndex,
                         };
 
                         // With cacheResult false, the entry is still used once below for this
@@ -676,6 +696,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
       {
          if (ModelChangedEventIsNeeded(paramId))
          {
+            InvalidateInputCurveCache();
             RaiseModelChangedEvent(memoryTypeID);
          }
       }
@@ -688,9 +709,22 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
          {
             if (ModelChangedEventIsNeeded(ps.ParamIdentifier))
             {
+               InvalidateInputCurveCache();
                RaiseModelChangedEvent(memoryTypeID);
                break;
             }
+         }
+      }
+
+      /// <summary>
+      /// Keeps the cached 80-point inputs but drops their operands, so the next shorter curve
+      /// runs the front part again with the changed parameters.
+      /// </summary>
+      void InvalidateInputCurveCache()
+      {
+         foreach (InputCurveCacheValue cache in _inputCurveCache.Values)
+         {
+            cache.ModelOperand = null;
          }
       }
 
