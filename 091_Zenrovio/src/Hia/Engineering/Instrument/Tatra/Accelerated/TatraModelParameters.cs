@@ -428,7 +428,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
             {
                 // Only this shell code takes the handler's result. For any other shell the flag is
                 // still cleared, but the stored curve is left unchanged.
-                if (((EngineeringInstrumentConfigManufacturableAcousticModel) _instrument.EngineeringInstrumentConfig).ShellCode == ShellCode.Astro_1001)
+                if (_instrument != null && ((EngineeringInstrumentConfigManufacturableAcousticModel) _instrument.EngineeringInstrumentConfig).ShellCode == ShellCode.Astro_1001)
                 {
                     var npsaffrs = UpdateFinerFrequencyResponseShaping.Invoke(this);
                     var npsaAsArray = npsaffrs.Data;
@@ -513,6 +513,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                     }
                 }
             }
+
+            _ffrsDirty = true;
         }
 
         #region Properties
