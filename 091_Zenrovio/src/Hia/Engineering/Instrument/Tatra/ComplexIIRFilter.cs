@@ -310,17 +310,17 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             }
 
             // Same history update for the outputs, so feedback continues across blocks.
-            if (sum.GetComplexLength >= _aBuffer.GetComplexLength)
-                _aBuffer.ComplexCopy(_aBuffer.GetComplexLength, sum.GetComplexLength - _aBuffer.GetComplexLength, 0, sum);
+            if (inputSignal.GetComplexLength >= _aBuffer.GetComplexLength)
+                _aBuffer.ComplexCopy(_aBuffer.GetComplexLength, inputSignal.GetComplexLength - _aBuffer.GetComplexLength, 0, sum);
             else
             {
                 uint bufferIndex;
 
                 // Number of older outputs to keep when the block is shorter than the history.
-                bufferIndex = _aBuffer.GetComplexLength - sum.GetComplexLength;
+                bufferIndex = _aBuffer.GetComplexLength - inputSignal.GetComplexLength;
                 _aBuffer.ComplexCopy(bufferIndex, _aBuffer.GetComplexLength - bufferIndex, 0, _aBuffer);
 
-                _aBuffer.ComplexCopy(sum.GetComplexLength, 0, (_aBuffer.GetComplexLength - sum.GetComplexLength), sum);
+                _aBuffer.ComplexCopy(inputSignal.GetComplexLength, 0, (_aBuffer.GetComplexLength - inputSignal.GetComplexLength), sum);
             }
             // Copies out the full output length, so any slots past the input length hold zeros.
             outputSignal.ComplexCopy(outputSignal.GetComplexLength, 0, 0, sum);
