@@ -66,7 +66,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             uint index = 0;
             // One entry is made per stage, holding 1/stride. For N = 8 the values are 1/2, 1/4 and
             // 1/8.
-            for (currentStride = 2; currentStride <= fftLength; currentStride <<= 1)
+            for (currentStride = 2; currentStride <= fftLength && index < numBitsNeeded; currentStride <<= 1)
             {
                 inverseBlockSize[index] = 1.0 / currentStride;
                 index++;
@@ -430,8 +430,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             else
             {
                 uint halfLength = inputF.GetLength / 2;
-                // Only the DC bin omits eps, so a zero normalization[0] divides by zero.
-                outputF.array[0] = (float)(inputF.array[0] / normalization.array[0]);
+                // The DC bin adds eps to its divisor like every other bin.
+                outputF.array[0] = (float)(inputF.array[0] / (normalization.array[0] + eps));
                 outputF.array[halfLength] = (float)(inputF.array[halfLength] / (normalization.array[halfLength] + eps));
                 for (uint i = 1; i < halfLength; i++)
                 {
