@@ -547,8 +547,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 
         /// <summary>
         /// Mirror of ConvertAcousticToDigital, with the same field side effects. It handles
-        /// MaxGain, which the acoustic-to-digital direction does not, and converts
-        /// CueIndicatorToneLevel as a single tone instead of a sequence.
+        /// MaxGain, which the acoustic-to-digital direction does not.
         /// </summary>
         public override double ConvertDigitalToAcoustic(MemoryTypeID memoryTypeId, ParamIdentifierAcoustic acousticParameterId, double digitalValue, int channelIndex)
         {
@@ -712,11 +711,11 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                         ParamIdentifier.Power_On_ToneType);
                     break;
                 case ParamIdentifierAcoustic.CueIndicatorToneLevel:
-                    result = this.ConvertToneLevelFromDigitalToAcoustic(
+                    result = this.ConvertToneSequenceLevelFromDigitalToAcoustic(
                         memoryTypeId,
                         digitalValue,
                         ParamIdentifier.Locate_ToneLevel,
-                        true);
+                        ParamIdentifier.Locate_ToneSeq);
                     break;
                 case ParamIdentifierAcoustic.VCMinIndicatorToneLevel:
                     result = this.ConvertToneSequenceLevelFromDigitalToAcoustic(
@@ -1269,13 +1268,13 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             {
                 HiOutputLevelMinOclThreshold_dB = 31;
             }
-            // The value saved for restoring comes from Hi_Out_Lvl_Min_Oclthld1 when that parameter
-            // exists, otherwise from Out_Lvl_Max_Ax. In the first case that single saved value is
-            // written back to both parameters in the finally block.
+            // The current values of Out_Lvl_Max_Ax and, when it exists, Hi_Out_Lvl_Min_Oclthld1
+            // are saved so the finally block can write each one back.
             var tempMaxLevel = m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.VALUE_14, ParamIdentifier.Out_Lvl_Max_Ax, 0);
+            var tempOclLevel = tempMaxLevel;
             if (m_FirmwareDefinition.ParamExists(MemoryTypeID.VALUE_551, ParamIdentifier.Hi_Out_Lvl_Min_Oclthld1, 0))
             {
-                tempMaxLevel = m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.VALUE_551, ParamIdentifier.Hi_Out_Lvl_Min_Oclthld1, 0);
+                tempOclLevel = m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.VALUE_551, ParamIdentifier.Hi_Out_Lvl_Min_Oclthld1, 0);
             }
 
             try
@@ -1293,7 +1292,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                 m_FirmwareDefinition.ParameterValues.SetParamValue(Firmware.Memory.MemoryTypeID.VALUE_14, ParamIdentifier.Out_Lvl_Max_Ax, 0, tempMaxLevel);
                 if (m_FirmwareDefinition.ParamExists(MemoryTypeID.VALUE_551, ParamIdentifier.Hi_Out_Lvl_Min_Oclthld1, 0))
                 {
-                    m_FirmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.VALUE_551, ParamIdentifier.Hi_Out_Lvl_Min_Oclthld1, 0, tempMaxLevel);
+                    m_FirmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.VALUE_551, ParamIdentifier.Hi_Out_Lvl_Min_Oclthld1, 0, tempOclLevel);
                 }
             }
         }
@@ -1322,10 +1321,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             double digitalCompressionThreshold,
             int channelIndex)
         {
-            // Uses memory index 0 and ignores memoryTypeId, while the forward conversion uses the
-            // memory's index. For other memories a round trip may therefore not return the
-            // starting value. The forward conversion also clamps to firmware limits.
-            ModelElement el = m_Model.CalculateResponsePoint(ModelCalculationType.SATSetCompression, 0, channelIndex);
+            // Uses the memory's index, as the forward conversion does. The forward conversion
+            // also clamps to firmware limits.
+            int memoryIndex = ConvertMemoryTypeIDToMemoryIndex(memoryTypeId);
+            ModelElement el = m_Model.CalculateResponsePoint(ModelCalculationType.SATSetCompression, memoryIndex, channelIndex);
             double conversionFactor = el.Value;
             double acousticCompressionThreshold = digitalCompressionThreshold + conversionFactor;
             return acousticCompressionThreshold;
