@@ -832,21 +832,21 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                     {
                         int[] paramElementValue = elecParam[0].IntValue;
 
-                        while (index < elecParam[0].GetParameterSize && !parameterValueHasChanged)
+                        while (index < elecParam[0].GetParameterSize)
                         {
                             // The firmware value is truncated toward zero before it is compared,
                             // so 2.9 compares equal to a cached 2.
-                            parameterValueHasChanged = ((int)paramScalar[index] != paramElementValue[index]) ? true : false;
+                            parameterValueHasChanged = parameterValueHasChanged || ((int)paramScalar[index] != paramElementValue[index]);
                             // This writes into the array returned by IntValue while the loop runs.
-                            // Elements after the first difference are never copied here. The loop
-                            // exits once a change is found.
+                            // Every element is copied here, and the loop runs over the whole
+                            // array.
                             paramElementValue[index] = (int)paramScalar[index];
                             index++;
                         }
 
                         if (parameterValueHasChanged)
                         {
-                            // When a change is found, the partly overwritten array is assigned
+                            // When a change is found, the overwritten array is assigned
                             // back as the new integer value.
                             elecParam[0].IntValue = paramElementValue;                            
                         }
