@@ -27,6 +27,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 
         private double _previousVolumeControlTableMaximumIndex = -1;
         private double _previousVolumeControlPosition = -1;
+        private double _previousTuningVolumeControlPosition = -1;
         private SortedList<int, double> _averageSpeechdBFS;
         private bool _validSpeechSetData;
         private double _memorySpeechLevel_dB;
@@ -243,7 +244,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             
             if (_firmwareDefinition.ParamExists(MemoryTypeID.TuningInfo, ParamIdentifier.TuningVolCtrlPos, 0))
             {
-                _firmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.TuningInfo, ParamIdentifier.TuningVolCtrlPos, 0, _previousVolumeControlPosition);
+                _firmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.TuningInfo, ParamIdentifier.TuningVolCtrlPos, 0, _previousTuningVolumeControlPosition);
             }
 
             // This id must match the compression ratio id in SetCompressionRatios and
@@ -264,7 +265,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 
             if (_firmwareDefinition.ParamExists(MemoryTypeID.TuningInfo, ParamIdentifier.TuningVolCtrlPos, 0))
             {
-                _previousVolumeControlPosition = _firmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.TuningInfo, ParamIdentifier.TuningVolCtrlPos, 0);
+                _previousTuningVolumeControlPosition = _firmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.TuningInfo, ParamIdentifier.TuningVolCtrlPos, 0);
             }
 
             ParamIdentifier paramIdentifier = (ParamIdentifier)(_channelCount == 16 ? 109 : 9311);
@@ -506,7 +507,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             {
                 // A slope s gives a ratio of 1/(1+s). For example, s = -0.25 gives 1/0.75 = 1.33
                 // and s = -0.5 gives 2.0, which is then clamped to CompressionRatioUpperLimit.
-                compressionRatios[i] = 1.0 / (levelSlopeBasedOnNodeA[i] + 1.0);
+                compressionRatios[i] = levelSlopeBasedOnNodeA[i] > -1.0 ? 1.0 / (levelSlopeBasedOnNodeA[i] + 1.0) : double.PositiveInfinity;
             }
 
             // Limit the compression ratios as indicated above.
