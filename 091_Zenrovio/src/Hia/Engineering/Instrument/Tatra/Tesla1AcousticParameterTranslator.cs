@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                         // For a single tone, only the frequency at the offset index is needed.
                         // Tst1 is always read, whichever table was selected above.
                         var frequency = (int)m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.Tst1, ParamIdentifier.Pmem10710_TstToneFreq, (int)toneSequenceCount);
-                        ret = ConvertToneLevelFromDigitalToAcoustic(memoryTypeId, digitalValue, frequency, true);
+                        ret = ConvertToneLevelFromDigitalToAcoustic(memoryTypeId, digitalValue, frequency, calibratedTones == MemoryTypeID.Tst0Calibrated);
                     }
                     else
                     {
@@ -126,9 +126,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                     if (1 == toneSequenceType)
                     {
                         var frequency = (int)m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.Tst1, ParamIdentifier.Pmem10710_TstToneFreq, (int)toneSequenceCount);
-                        // limits and calibrated are both true here. The reverse path passes only
+                        // limits is true here, and calibrated follows the flag. The reverse path passes only
                         // calibrated, so limits apply only in this direction.
-                        ret = ConvertToneLevelFromAcousticToDigital(memoryTypeId, acousticValue, frequency, true, true);
+                        ret = ConvertToneLevelFromAcousticToDigital(memoryTypeId, acousticValue, frequency, true, calibratedTones == MemoryTypeID.Tst0Calibrated);
                     }
                     else
                     {
