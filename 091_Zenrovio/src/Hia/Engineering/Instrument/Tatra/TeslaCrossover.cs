@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
         Crossover2 = 625,
         Crossover3 = 938,
         Crossover4 = 1250,
-        Crossover5 = 1527,
+        Crossover5 = 1563,
         Crossover6 = 1875,
         Crossover7 = 2188,
         Crossover8 = 2500,
