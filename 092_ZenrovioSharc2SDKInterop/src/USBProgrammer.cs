@@ -325,9 +325,8 @@ namespace Zenrovio.Sharc2SDK.Interop
             m_InputFile = string.Empty;
             m_DebugInputFile = string.Empty;
 
-            // The thread is not signalled here, so disposing without calling CloseProgrammer or
-            // StopDebugThread first leaves it running.
-            m_DebugThreadHandle = null;
+            // The debug thread is signalled and joined here before the proxies are released.
+            StopDebugThread();
             ReleaseNative();
         }
 
