@@ -44,9 +44,9 @@ namespace Zenrovio.Hia.HardwareProgrammer
             // open each port as a file to figure out which ones are phantom ports
             foreach (int number in portuartlist)
             {
-                // The "COM" + number form is used. Ports numbered 10 and above may need the \\.\
-                // prefix to open.
-                int handle = CreateFile("COM" + number.ToString(CultureInfo.InvariantCulture),
+                // The \\.\ prefix is used so that ports numbered 10 and above can also be
+                // opened.
+                int handle = CreateFile(@"\\.\COM" + number.ToString(CultureInfo.InvariantCulture),
                      GENERIC_READ | GENERIC_WRITE, 0, 0, OPEN_EXISTING, 0, 0);
 
                 if (handle != INVALID_HANDLE_VALUE)
