@@ -223,6 +223,10 @@ namespace Zenrovio.Hia.HardwareProgrammer
                         pid.programmerTypeID = "Comport";
                         break;
 
+                    case ProgrammerType.BLEDualProgrammer:
+                        pid.programmerTypeID = "ComPortLeft";
+                        break;
+
                     case ProgrammerType.Noahlink:
                     case ProgrammerType.USBWirelessProgrammer:
                     case ProgrammerType.Sharc2Programmer:
