@@ -6,23 +6,22 @@ namespace Zenrovio.Hia.HardwareProgrammer
     public class RandomData : Random
     {
         /// <summary>
-        /// The field is static, so every new RandomData replaces the generator that all existing
-        /// instances share.
+        /// The field is per instance, so each RandomData keeps its own generator.
         /// </summary>
-        private static Random r;
+        private Random r;
 
         public RandomData() : base()
         {
             r = new Random(this.GenerateSeed());
         }
 
-        public RandomData(int Seed) : base()
+        public RandomData(int Seed) : base(Seed)
         {
             r = new Random(Seed);
         }
 
         /// <summary>
-        /// Only NextBytes is forwarded to the shared generator; Next and NextDouble still use the
+        /// Only NextBytes is forwarded to the instance's own generator; Next and NextDouble use the
         /// base Random instance.
         /// </summary>
         public override void NextBytes(byte[] buffer)
