@@ -48,7 +48,10 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// <param name="message">message reporting the exception</param>
         public TimeoutException(UInt64 activeChannel, String message)
             : base(activeChannel, message)
-        { }
+        {
+            // The numeric value is defined by a enum in ClsProtocol::ProtocolError
+            this.ProtocolError = 2;
+        }
 
         /// <summary>
         /// Constructor of the Timeout Exception that sets the inner exception.
@@ -58,7 +61,10 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// <param name="inner">inner exception</param>
         public TimeoutException(UInt64 activeChannel, String message, Exception inner)
             : base(activeChannel, message, inner)
-        { }
+        {
+            // The numeric value is defined by a enum in ClsProtocol::ProtocolError
+            this.ProtocolError = 2;
+        }
 
         /// <summary>
         /// Constructor of the Timeout Exception that sets the serialization.
