@@ -257,7 +257,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
         {
           // Bytes still to fetch per byte already fetched: 3000 left after 1000 done gives 3, so
           // 10 s spent predicts 30 s more.
-          double ratePerByte = (sessionBytesTotal - sessionBytesDownloaded) / (double)sessionBytesDownloaded;
+          double ratePerByte = ((double)sessionBytesTotal - sessionBytesDownloaded) / sessionBytesDownloaded;
           // Below 0.005 the download is almost done, so zero is shown instead of a tiny estimate.
           if (ratePerByte >= .005)
           {
