@@ -1339,7 +1339,7 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
             // when user is at login screen, just silently fail and cancel
             if (error == CheckForUpdatesError.CancelledAtLoginScreen)
             {
-                this._updaterWindow.Hide();
+                this.Invoke((MethodInvoker)(() => this._updaterWindow.Hide()));
 
                 const bool deleteFiles = false;
                 UpdaterService.CancelUpdates(deleteFiles);
