@@ -117,13 +117,13 @@ namespace Zenrovio.nFusionUpdater.ServiceManager
                         UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadErrorIllegalCharactersInPath),
                         selectedUpdate.DownloadErrorData);
 
-                // This case formats with the same string key as IllegalCharactersInPath.
+                // This case formats with its own inaccessible backup directory string key.
                 case DownloadError.InaccessibleBackupDirectory:
                     return UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadError)
                         + ": "
                         + string.Format(
                         CultureInfo.CurrentCulture,
-                        UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadErrorIllegalCharactersInPath),
+                        UpdaterTranslator.GetString(InspireStringEnums.UpdaterStringKeys.DownloadErrorInaccessibleBackupDirectory),
                         selectedUpdate.DownloadErrorData);
 
                 case DownloadError.UnauthorizedAccessError:

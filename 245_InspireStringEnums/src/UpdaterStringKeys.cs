@@ -18,6 +18,7 @@ namespace InspireStringEnums
         DownloadError,
         DownloadErrorFileSizeMismatch,
         DownloadErrorIllegalCharactersInPath,
+        DownloadErrorInaccessibleBackupDirectory,
         DownloadErrorInaccessibleTargetDirectory,
         DownloadErrorInvalidDownloadUriString,
         DownloadErrorRetry,
