@@ -551,6 +551,8 @@ namespace Zenrovio.Hia.Fitting.Undo
                         m_undoStack.Peek().UndoRedoText ) );
                     UndoBlobData list = DeSerializeBlobsFromFile( item.BlobFileName );
                     SetBlobStateIntoUndoItem( list );
+                    // Keep the redone state as the reference for the next transaction's comparison.
+                    m_undoItemsToTrack.LastBlobState = FormatBlobData( list );
                     break;
                 }
             }
@@ -590,6 +592,11 @@ namespace Zenrovio.Hia.Fitting.Undo
 
             // Make a new one for the original state as well
             m_FileNameOfStartingStateBeforeFirstUndo = ReserializeIntoCopyOfOldBlob( undoItemToReserialize, m_FileNameOfStartingStateBeforeFirstUndo );
+            // The current state is the snapshot on top of the undo stack, when there is one.
+            if ( m_undoStack.Any() )
+            {
+                m_undoItemsToTrack.LastBlobState = FormatBlobData( DeSerializeBlobsFromFile( m_undoStack.Peek().BlobFileName ) );
+            }
         }
 
         /// <summary>
@@ -860,21 +867,21 @@ namespace Zenrovio.Hia.Fitting.Undo
             // times.
             DateTime writeTime = sourceFileInfo.LastWriteTime;
             DateTime creationTime = sourceFileInfo.CreationTime;
-            foreach ( UndoBlobDataItem blob in blobs )
+            // The file is created once and every item's data is written into one deflate stream.
+            using ( FileStream compressToFileStream = new FileStream( FilePath, FileMode.Create ) )
             {
-                // FileMode.Create truncates on each pass, so the file ends up holding only the
-                // last item's data.
-                using ( FileStream compressToFileStream = new FileStream( FilePath, FileMode.Create ) )
+                using ( DeflateStream compressionStream = new DeflateStream( compressToFileStream, CompressionMode.Compress ) )
                 {
-                    using ( DeflateStream compressionStream = new DeflateStream( compressToFileStream, CompressionMode.Compress ) )
+                    foreach ( UndoBlobDataItem blob in blobs )
                     {
-                        compressionStream.Write( blob.Data, 0, blob.Data.Length );
+                        if ( blob.Data != null )
+                            compressionStream.Write( blob.Data, 0, blob.Data.Length );
                     }
-                    //Fix write times so security catches that there all the same undo file
-                    FileInfo destinationFileInfo = new FileInfo( FilePath );
-                    destinationFileInfo.CreationTime = creationTime;
-                    destinationFileInfo.LastWriteTime = writeTime;
                 }
+                //Fix write times so security catches that there all the same undo file
+                FileInfo destinationFileInfo = new FileInfo( FilePath );
+                destinationFileInfo.CreationTime = creationTime;
+                destinationFileInfo.LastWriteTime = writeTime;
             }
             return FilePath;
         }
