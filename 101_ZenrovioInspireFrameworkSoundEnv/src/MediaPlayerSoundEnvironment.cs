@@ -182,11 +182,16 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
         /// <param name="isFMODEvent">Whether or not the name references an FMOD event.</param>
         public void SetCurrentMedia(string name, bool isFMODEvent)
         {
-            // An empty name unloads the current media, and the playing and paused flags are left
-            // as they were.
+            // An empty name unloads the current media and clears the playing and paused flags.
             if (name == string.Empty)
             {
+                if (m_playable != null)
+                {
+                    m_playable.Stop();
+                }
                 m_playable = null;
+                m_isPlaying = false;
+                m_isPaused = false;
                 return;
             }
             if (isFMODEvent)
@@ -212,6 +217,10 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
             else
             {
                 // A file is loaded as a playable sound but is not started until IsPlaying is set.
+                if (m_playable != null)
+                {
+                    m_playable.Stop();
+                }
                 m_playable = SoundEnvironmentManagerBase.Instance.FMODEventSystem.CreateSoundFromFile(name);
             }
             m_playable.Set3DAttributes(0, 0, 0);
