@@ -11,7 +11,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
     /// </summary>
     internal class SceneDataManager
     {
-        Dictionary<string, SceneListenerData> m_listeners;
+        Dictionary<string, SceneListenerData> m_listeners = new Dictionary<string, SceneListenerData>();
         
         private String m_dataFile = String.Empty; 
 
@@ -62,8 +62,8 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
                     XmlNodeList listenerNodes = listenersNode.SelectNodes("Listener");
                     foreach (XmlNode node in listenerNodes)
                     {
-                        // The dictionary is created only when at least one Listener node exists,
-                        // so SceneListeners stays null otherwise.
+                        // The dictionary is created with the manager,
+                        // so SceneListeners is not null even without Listener nodes.
                         if (m_listeners == null)
                         {
                             m_listeners = new Dictionary<string, SceneListenerData>();
