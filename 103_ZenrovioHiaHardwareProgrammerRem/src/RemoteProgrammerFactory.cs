@@ -40,9 +40,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
 
       string bestSessionType = null;
       Version bestVersion = new Version( 0, 0, 0, 0 );
-      // Only the children of the first root node are scanned; an XML declaration placed first
-      // would hide the real root.
-      foreach ( XmlNode protocoLine in document.ChildNodes[ 0 ].ChildNodes )
+      // Only the children of the root element are scanned.
+      foreach ( XmlNode protocoLine in document.DocumentElement.ChildNodes )
       { 
         if ( protocoLine.NodeType == XmlNodeType.Element && protocoLine.Name == "ProtocolVersion" )
         {
