@@ -212,8 +212,8 @@ namespace Zenrovio.Hia.Fitting.Communications
         }
 
         /// <summary>
-        /// Returns as soon as the sweep thread is signalled; the arrays are kept by reference, so
-        /// the caller must not change them until TonesFinished.
+        /// Returns as soon as the sweep thread is signalled; the arrays, or copies of them when HL
+        /// levels are converted, are kept by reference, so the caller must not change them until TonesFinished.
         /// </summary>
         public void StartPlayingTones(Side side, Int32[] frequencies, Double[] levels, SweepSpeed sweepSpeed, LevelUnit levelUnit, Model model)
         {
@@ -224,6 +224,8 @@ namespace Zenrovio.Hia.Fitting.Communications
                 if (levelUnit == LevelUnit.HL)
                 {
                     //convert from HL to 2cc SPL.
+                    frequencies = (Int32[])frequencies.Clone();
+                    levels = (Double[])levels.Clone();
                     Boolean descending = frequencies[0] > frequencies[frequencies.Length - 1];
 
                     Curve hlCurve = new Curve(frequencies, levels);
@@ -232,8 +234,8 @@ namespace Zenrovio.Hia.Fitting.Communications
                     {
                         splCurve.Add(frequency, model.ConvertHearingLossToTwoCCSPL(frequency, hlCurve[frequency]));
                     }
-                    // Writes the converted values back into the caller's arrays, so the caller's
-                    // levels are overwritten with SPL.
+                    // Writes the converted values into the copies, so the caller's levels stay in
+                    // HL.
                     splCurve.TransferValuesOut(frequencies, levels);
                     if (descending)
                     {
@@ -621,6 +623,7 @@ namespace Zenrovio.Hia.Fitting.Communications
 
             Int32 interType = 0;
             Double[] localLevels;
+            Int32 localCount;
             Side localSide;
             CustomToneSequence customToneSequence;
             LevelUnit localLevelUnit;
@@ -635,6 +638,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                 };
                 localLevels = new Double[_levels.Length];
                 _levels.CopyTo(localLevels, 0);
+                localCount = _frequencies.Length;
                 localSide = this._side;
                 localLevelUnit = this._levelUnit;
             }
@@ -658,9 +662,9 @@ namespace Zenrovio.Hia.Fitting.Communications
             Int32 handle;
             TonePresentationEventArgs eventArgs = new TonePresentationEventArgs(localSide);
             this.OnTonesStarting(eventArgs);
-            // Loops over the shared _frequencies and not a copy, so the array must not be replaced
-            // while the sweep runs.
-            for (int i = 0; i < _frequencies.Length; i++)
+            // Loops over the length taken with the copies, so a new array supplied while the sweep
+            // runs does not change this sweep.
+            for (int i = 0; i < localCount; i++)
             {
                 presentToneMutex.WaitOne();
                 customToneSequence.AcousticLevel = localLevels[i];
@@ -704,6 +708,10 @@ namespace Zenrovio.Hia.Fitting.Communications
                     // Stop is a manual-reset event and has to be cleared by hand or the next sweep
                     // would stop at once.
                     this._sequenceControlStop.Reset();
+                    if (handle == 1)
+                    {
+                        this._sequenceControlThreadQuit.Set();
+                    }
                     this.StopCustomToneInFirmware(customToneSequence.SetupToneFrequencies[i], localLevels[i], localSide, localLevelUnit, true);
                     this.presentToneMutex.ReleaseMutex();
                     break;
@@ -768,7 +776,7 @@ namespace Zenrovio.Hia.Fitting.Communications
             //wait 50msec for instrument to get ready
             delay = 50;
 
-            for (Int32 i = 0; i < this._frequencies.Length; i++)
+            for (Int32 i = 0; i < localFrequencies.Length; i++)
             {
                 this.presentToneMutex.WaitOne();
                 this.StartCustomToneInFirmware(localFrequencies[i], localLevels[i], interType, 0, 
@@ -777,6 +785,10 @@ namespace Zenrovio.Hia.Fitting.Communications
                 if (handle != 258)
                 {//258 is time out
                     this._sequenceControlStop.Reset();
+                    if (handle == 1)
+                    {
+                        this._sequenceControlThreadQuit.Set();
+                    }
                     // After a communication failure the stop command is skipped; the mutex is
                     // still released before leaving.
                     if (!this._abort)
@@ -877,7 +889,7 @@ namespace Zenrovio.Hia.Fitting.Communications
                 // arrive as soon as the last tone stops.
                 if (i >= localFrequencies.Length)
                 {
-                    WaitHandle.WaitAny(handles, 192, false);
+                    handle = WaitHandle.WaitAny(handles, 192, false);
                     break;
                 }
 
@@ -886,6 +898,10 @@ namespace Zenrovio.Hia.Fitting.Communications
                 sleepTime = Math.Max(interType - execTime, 0);
                 handle = WaitHandle.WaitAny(handles, (Int32)sleepTime, false);
             } while (handle == 258);
+            if (handle == 1)
+            {
+                this._sequenceControlThreadQuit.Set();
+            }
 
             this._sequenceControlStop.Reset();
             this.OnTonesFinished(eventArgs);
@@ -957,9 +973,9 @@ namespace Zenrovio.Hia.Fitting.Communications
                     levelUnit = this._levelUnit;
                 }
 
-                // Runs for every request with no null checks, so a missing agent or instrument
-                // throws and ends this thread.
-                var hasCTS = _communicationAgent.GetInstrument(side).AudiologyInstrument.Has(AudiologyFeature.PolyphonicToneGeneration);
+                // Runs for every request; a missing agent or instrument reports no polyphonic
+                // support.
+                var hasCTS = _communicationAgent?.GetInstrument(side)?.AudiologyInstrument?.Has(AudiologyFeature.PolyphonicToneGeneration) == true;
                 System.IAsyncResult asyncCTSresult=null;
                 Boolean isCTSTimingOut = false;
                 // The loop repeats only when a wait timed out; the untimed waits never give 258,
