@@ -318,10 +318,12 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
                             }
                             catch ( UnauthorizedAccessException e )
                             {
+                                ReleaseFailedTransceiver ();
                                 throw new ProgrammerNotRespondingException ( "Unable to open transceiver.", e );
                             }
                             catch ( Exception e )
                             {
+                                ReleaseFailedTransceiver ();
                                 // These specific transport failures are detected by matching the
                                 // message text and surfaced as ProgrammerNotRespondingException.
                                 // Any other failure is rethrown; throw e resets its stack trace.
@@ -340,20 +342,40 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 
                             // If the transceiver opens but does not report itself open, the loop
                             // keeps looking through the remaining factories. If none succeeds, the
-                            // throw below runs. The failed instance stays in _transceiverSingle,
-                            // so a later Open call skips discovery.
+                            // throw below runs. The failed instance is closed and released, so a
+                            // later Open call runs discovery again.
                             _isOpen = _transceiverSingle.IsOpen ();
                             LogInfoEntry ( "BLE Programmer Firmware Version: " + _transceiverSingle.GetFirmwareVersion ()?.ToString () );
                             if ( _isOpen )
                             {
                                 return;
                             }
+
+                            ReleaseFailedTransceiver ();
                         }
                     }
                 }
             }
 
             throw new ProgrammerNotRespondingException ( "Unable to open BLE Programmer", null );
+        }
+
+        /// <summary>
+        /// Closes a transceiver that failed to open, so it holds no port, and releases it. An
+        /// exception from the close is logged, so the open failure is what the caller sees.
+        /// </summary>
+        private void ReleaseFailedTransceiver ()
+        {
+            try
+            {
+                _transceiverSingle.Close ();
+            }
+            catch ( Exception e )
+            {
+                LogDebugEntry ( getPreamble () + "Error while closing a transceiver that failed to open.", e );
+            }
+
+            _transceiverSingle = null;
         }
 
         #endregion IProgrammer Methods
