@@ -87,6 +87,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 				foreach (BLETransceiverInfo transceiver in factory.GetConnectedTransceivers())
 				{
 					BLETransceiver transceiverInstance = factory.Create(transceiver);
+					bool openedElsewhere = false;
 					try
 					{
 						if (transceiver.NeedsToBeOpenedToGetFirmwareVer)
@@ -101,9 +102,9 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 								{
 									_comPortsInUse.Add(comPort);
 								}
-								// The continue still runs the finally block, but there IsOpen() is
-								// true, so the close there would shut a connection this method did
-								// not open.
+								// The continue still runs the finally block, so it is told not to
+								// close a connection this method did not open.
+								openedElsewhere = true;
 								continue;
 							}
 
@@ -137,7 +138,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 						{
 							// Only transceivers that this method may have opened are closed. Any
 							// that never need opening are left as the factory returned them.
-							if (transceiver.NeedsToBeOpenedToGetFirmwareVer && transceiverInstance != null && transceiverInstance.IsOpen())
+							if (!openedElsewhere && transceiver.NeedsToBeOpenedToGetFirmwareVer && transceiverInstance != null && transceiverInstance.IsOpen())
 							{
 								transceiverInstance.Close();
 							}
@@ -175,8 +176,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 		public bool Detect(ProgrammerHandle programmerHandle)
 		{
 			// This runs a full detection scan, which opens and closes transceivers, only to test
-			// membership. The comparison is by reference equality, not by the Equals override.
-			return Detect().Any(handle => handle == programmerHandle);
+			// membership. The comparison uses the Equals override, not reference equality.
+			return Detect().Any(handle => Equals(handle, programmerHandle));
 		}
 
 		/// <summary>
