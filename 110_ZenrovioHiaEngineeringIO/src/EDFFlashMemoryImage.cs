@@ -200,7 +200,8 @@ namespace Zenrovio.Hia.Engineering.IO
                                         // "0x0100" becomes "100", and "0x0" becomes empty, which
                                         // is treated as address 0. A line with only the key gives
                                         // an empty token and leaves the address at its default.
-                                        string strAddress = tokens[1].TrimStart(new char[] { '0', 'x', 'X' });
+                                        string addressToken = String.Join(" ", tokens, 1, tokens.Length - 1).Trim().Split(new char[] { ' ' })[0];
+                                        string strAddress = addressToken.TrimStart(new char[] { '0', 'x', 'X' });
                                         MemoryBlockDefinition memoryBlock = new MemoryBlockDefinition();
                                         // The word size comes from the first line of the data
                                         // file. For example, "12AB" gives 16 bits.
@@ -211,7 +212,7 @@ namespace Zenrovio.Hia.Engineering.IO
                                         }
                                         memoryBlock.IsBigEndian = true;
 
-                                        if (tokens[1].Length > 0 && strAddress.Length == 0)
+                                        if (addressToken.Length > 0 && strAddress.Length == 0)
                                         {
                                             memoryBlock.BaseInstrumentAddress = 0;
                                         }
@@ -316,9 +317,13 @@ namespace Zenrovio.Hia.Engineering.IO
 
                 foreach (MemoryBlockDefinition memoryBlock in MemoryBlocks)
                 {
-                    // The counter advances only for blocks that are written. A skipped block
-                    // therefore does not use up a name, and names are paired with the written
-                    // blocks in order.
+                    // The counter advances only for blocks that are written and past names that
+                    // are not ".de" files. A skipped block therefore does not use up a name, and
+                    // names are paired with the written blocks in order.
+                    while (memoryBlockCounter < FileNames.Count && !String.IsNullOrEmpty(FileNames[memoryBlockCounter]) && String.Compare(Path.GetExtension(FileNames[memoryBlockCounter]), ".de", true, CultureInfo.InvariantCulture) != 0)
+                    {
+                        memoryBlockCounter++;
+                    }
                     if ((memoryBlockCounter < FileNames.Count) && FileNames[memoryBlockCounter] != null && FileNames[memoryBlockCounter].Length > 0)
                     {
                         switch (memoryBlock.MemoryGroup)
