@@ -48,10 +48,9 @@ namespace Zenrovio.Inspire.Cloud
             }
 
             CloudLogger.Info($"Successful auto-login for {attemptResult.User.UserID}");
-            // The result of LoginWithUser is discarded, so this method reports success once the
-            // token is accepted even if the later login steps fail.
-            _ = LoginWithUser(serviceProvider, attemptResult.User);
-            return CloudUserLogInAttemptResult.CloudUserLogInAttemptSuccessful;
+            // The result of LoginWithUser is returned, so a failure in the later login steps is
+            // reported to the caller.
+            return LoginWithUser(serviceProvider, attemptResult.User);
         }
 
         /// <summary>
