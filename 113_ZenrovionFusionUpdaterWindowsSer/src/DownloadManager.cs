@@ -28,6 +28,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 		DateTime sessionStartTime;
 		TimeSpan sessionTimeElapsed;
 		ulong fileSize = 0;
+		ulong currentFileBytes = 0;
 
 		WebClient client;
 		System.Timers.Timer timer;
@@ -218,6 +219,8 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 			fileSize = currentUpdate.Files[0].Size;
 			string fullClientPath = Path.Combine(currentUpdate.DownloadDirectory, Path.GetFileName(url.ToString()));
 			sessionStartTime = DateTime.Now;
+			currentFileBytes = 0;
+			isDownloadCanceled = false;
 
 			SetTimer();
 			client = new WebClient();
@@ -229,6 +232,8 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 		private void DownloadFileCompleted(Object sender, System.ComponentModel.AsyncCompletedEventArgs e)
 		{
 			timer.Stop();
+			if (null != restartUpdateTimer)
+				restartUpdateTimer.Stop();
 			if (e.Cancelled)
 			{
 				autoEvent.Set();
@@ -240,6 +245,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 				DateTime sessionEndTime = DateTime.Now;
 				sessionTimeElapsed += sessionEndTime - sessionStartTime;
 				sessionBytesDownloaded += fileSize;
+				currentFileBytes = 0;
 				OnDownloadCompleted(CurrentUpdateID);
 				DownloadNextUpdate();
 			}
@@ -321,9 +327,10 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 				{
 					timer.Stop();
 					timer.Start();
+					if (null != restartUpdateTimer)
+						restartUpdateTimer.Stop();
 
-					sessionBytesDownloaded = (ulong)e.BytesReceived;
-					sessionBytesTotal = (ulong)e.TotalBytesToReceive;
+					currentFileBytes = (ulong)e.BytesReceived;
 					isInternetAvailable = true;
 					OnDownloadProgress();
 				}
@@ -377,7 +384,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 		{
 			if (null != downloadProgress)
 			{
-				DownloadProgressEventArgs downloadProgressEventArgs = new DownloadProgressEventArgs(sessionBytesDownloaded, sessionBytesTotal, DateTime.Now - sessionStartTime + sessionTimeElapsed, isInternetAvailable, currentUpdate?.Title ?? "");
+				DownloadProgressEventArgs downloadProgressEventArgs = new DownloadProgressEventArgs(sessionBytesDownloaded + currentFileBytes, sessionBytesTotal, DateTime.Now - sessionStartTime + sessionTimeElapsed, isInternetAvailable, currentUpdate?.Title ?? "");
 				downloadProgress(this, downloadProgressEventArgs);
 			}
 		}
@@ -438,6 +445,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 		private void ResetSessionStatistics()
 		{
 			sessionBytesDownloaded = 0;
+			currentFileBytes = 0;
 			sessionBytesTotal = 0;
 			sessionTimeElapsed = TimeSpan.Zero;
 		}
@@ -470,6 +478,9 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 			{
 				lock (jobQueueLock)
 				{
+					if (null != restartUpdateTimer)
+						restartUpdateTimer.Stop();
+
 					if (null != client && client.IsBusy && !isDownloadCanceled)
 					{
 						client.CancelAsync();
@@ -557,6 +568,13 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
 				timer.Dispose();
 				timer = null;
+			}
+			if (null != restartUpdateTimer)
+			{
+				restartUpdateTimer.Elapsed -= new ElapsedEventHandler(RestartUpdate);
+
+				restartUpdateTimer.Dispose();
+				restartUpdateTimer = null;
 			}
 		}
 
