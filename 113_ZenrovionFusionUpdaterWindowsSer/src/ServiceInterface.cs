@@ -629,7 +629,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
             {
                 try
                 {
-                    var process = System.Diagnostics.Process.GetProcessesByName("Inspire.Setup.exe");
+                    var process = System.Diagnostics.Process.GetProcessesByName("Inspire.Setup");
 
                     if (process.Length == 0)
                     {
@@ -1681,7 +1681,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         private void LogDownloadEvent(Guid updateId, UpdateEvent eventType)
         {
-            LoggingServer.LogEvent2(Configuration.ClientId2, updateId, ClientData.MachineName, GetCountry(), eventType.ToString(), inspireApplicationName, GetInspireVersion(), GetManufacturer(), GetTargetAudience(), GetLocale(), GetShipToAccountNumber(), GetBillToAccountNumber(), ClientData.OSVersionString, (byte)ClientData.OSBitWidth);
+            LoggingServer.LogEvent2(Configuration.ClientId2, updateId, ClientData.MachineName, GetCountry(), eventType.ToString(), inspireApplicationName, GetInspireVersion(), GetManufacturer(), GetTargetAudience(), GetLocale(), GetBillToAccountNumber(), GetShipToAccountNumber(), ClientData.OSVersionString, (byte)ClientData.OSBitWidth);
         }
         #endregion
 
@@ -2092,7 +2092,7 @@ namespace Zenrovio.nFusionUpdater.WindowsService
 
         private bool IsApplicationRegistered(string applicationName)
         {
-            return ApplicationRegistry.IsRegistered(inspireApplicationName);
+            return ApplicationRegistry.IsRegistered(applicationName);
         }
 
         private void SetApplicationProperty(string applicationName, ApplicationProperty property)
