@@ -199,7 +199,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
 					catch (SqlException ex)
 					{
 						//If Database has already been attached and cannot be attached again, then no error should be reported
-						if (ex.ErrorCode != -2146232060)
+						if (!IsFileAttached(conn, mdfFile))
 						{
 							BasicLogManager.GetLogger(typeof(SqlDatabaseManager)).Info($"PB SqlDatabaseManager - Error when trying to attach '{mdfFile}'.  Try providing the LDF file and start PatientBase again.  Exception = " + ex.ToString());
 							return false;
@@ -233,7 +233,19 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
 		 
             // Reached when the file was already attached, so no permissions or user relinking are
             // applied.
-            return false;
+            return true;
+        }
+
+        private static bool IsFileAttached(SqlConnection conn, string mdfFile)
+        {
+            SqlCommand command = new SqlCommand(
+                String.Format("use master; select name from sysdatabases where filename = '{0}'", mdfFile),
+                conn);
+
+            using (SqlDataReader reader = command.ExecuteReader())
+            {
+                return reader.Read();
+            }
         }
 
 		/// <summary>
