@@ -74,7 +74,7 @@ using Microsoft.Win32;
                         return FirstNextAvailableEarlierVersionSqlInstance;
                     }
                 }
-                else if (SecondNextAvailableEarlierVersionSqlInstance != null)
+                if (SecondNextAvailableEarlierVersionSqlInstance != null)
                 {
                     var secondNextAvailableEarlierVersionSqlInstanceDatabases = SecondNextAvailableEarlierVersionSqlInstance.LocalSqlServerDatabases;
                     var secondNextAvailableEarlierVersionSqlInstanceDbCount = secondNextAvailableEarlierVersionSqlInstanceDatabases.Count();
@@ -274,7 +274,12 @@ using Microsoft.Win32;
 
 
             // Keys.Max() throws InvalidOperationException when no matching instance was found, so
-            // an empty registry fails here before any caller sees an empty dictionary.
+            // an empty dictionary is returned before it is called.
+            if (localSqlServerInstanceDictionary.Count == 0)
+            {
+                return localSqlServerInstanceDictionary;
+            }
+
             BasicLogManager.GetLogger(typeof(LocalSqlServersMetadata)).Info($"PB LocalSqlServersMetadata sqlInstanceDictionary[sqlInstanceDictionary.Keys.Max()].LocalSqlServerName: {localSqlServerInstanceDictionary[localSqlServerInstanceDictionary.Keys.Max()].LocalSqlServerName}.");
             BasicLogManager.GetLogger(typeof(LocalSqlServersMetadata)).Info($"PB LocalSqlServersMetadata sqlInstanceDictionary[sqlInstanceDictionary.Keys.Max()].IsDefaultSqlServerInstance: {localSqlServerInstanceDictionary[localSqlServerInstanceDictionary.Keys.Max()].IsDefaultSqlServerInstance}.");
 
