@@ -227,7 +227,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.ProHearImport
         {
            var activeDB= LocalSqlServersMetadata.Instance.DefaultServer.GetActiveDatabase();
             // A null IsCloudEnabled counts as not cloud connected.
-            return activeDB.IsCloudEnabled.HasValue ? (bool)activeDB.IsCloudEnabled : false;
+            return activeDB != null && activeDB.IsCloudEnabled.HasValue ? (bool)activeDB.IsCloudEnabled : false;
         }
         #endregion
     }
