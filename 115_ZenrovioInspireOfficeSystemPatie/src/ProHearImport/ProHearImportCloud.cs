@@ -36,6 +36,9 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.ProHearImport
             // With no active database nothing happens: no backup, no target string and no import.
             if (ActiveDatabase != null)
             {
+                _backupFileName = null;
+                try
+                {
                 // Sync is halted before the backup so the snapshot and import are not raced by
                 // sync changes.
                 SuspendSyncService();
@@ -47,6 +50,19 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.ProHearImport
                 TargetDbConnectionString = LocalSyncUserConnectionString;
 
                 RunImport();
+                }
+                catch
+                {
+                    if (_backupFileName != null)
+                    {
+                        CancelImport();
+                    }
+                    else
+                    {
+                        RestoreSyncService();
+                    }
+                    throw;
+                }
             }
         }
 
