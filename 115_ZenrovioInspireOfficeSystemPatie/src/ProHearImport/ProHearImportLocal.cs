@@ -56,15 +56,20 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.ProHearImport
             _pbProvider.ImportProgress += (sender, args) => OnImportProgress(args);
             // First pass copies the current active database into the temp one; an empty user id is
             // passed for this copy.
+            try
+            {
             IImportEngine _phImport = ImportEngine.Create(_pbProvider, TargetDbConnectionString);
             _phImport.ImportProgress += (sender, args) => OnImportProgress(args);
             _phImport.RunImport(Guid.Empty);
 
             // Import ProHear database into temp database
             RunImport();
-
-            // Not reached if either pass throws, leaving a later cancel waiting indefinitely.
+            }
+            finally
+            {
+            // Signalled even if either pass throws, so a later cancel does not wait indefinitely.
             _cancelImportResetEvent.Set();
+            }
 
         }
 
