@@ -106,6 +106,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                         // Polling starts at once, before DoInitialSync, because that call blocks
                         // until the sync ends and progress must be reported while it runs.
                         _timer = new Timer(GetProgress, null, 0, 2000);
+                        // Stop may proceed once the timer exists, so it can cancel the running sync.
+                        _startResetEvent.Set();
                         client.DoInitialSync(_connectionString, _createData.CompanyId, _createData.MachineId);
                     }
                 }
@@ -130,8 +132,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                     // The flag is raised before waiting, so any stage of Start not yet begun is
                     // skipped and Start can finish and set the start event.
                     _cancelFlag = true;
-                    // Stop waits for Start to return before stopping the timer, so the timer
-                    // cannot be created after it has been stopped.
+                    // Stop waits for Start to create the timer or return before stopping the
+                    // timer, so the timer cannot be created after it has been stopped.
                     _startResetEvent.WaitOne();
                     if (_timer != null)
                     {
@@ -186,9 +188,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                     catch (Exception ex)
                     {
                         BasicLogManager.GetLogger(typeof(SqlDatabaseManager)).Error(String.Format("PB InitialSyncProgressMonitor.GetProgress(): Error: {0}", ex.Message), ex);
-                        // This runs on a timer thread, so the rethrown exception does not reach
-                        // Start or the waiting creation thread.
-                        throw;
+                        // This runs on a timer thread, so the exception is only logged and the
+                        // next poll tries again.
                     }
                 }
             }
