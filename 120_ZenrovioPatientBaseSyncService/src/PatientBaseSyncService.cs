@@ -441,7 +441,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                 throw new Exception("PatientBaseSyncService not initialized.");
             }
 
-            if (_initializationTask.IsCompleted)
+            if (_initializationTask.Status == TaskStatus.RanToCompletion)
             {
                 return;
             }
