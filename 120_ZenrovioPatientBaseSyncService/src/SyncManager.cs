@@ -327,6 +327,7 @@ namespace Zenrovio.PatientBase.Sync.Service
                 _cloudConnectionString = string.Empty;
                 _machineId = Guid.Empty;
                 _companyId = Guid.Empty;
+                _localDatabaseVersion = string.Empty;
             }
 
             StartSyncScheduler();
