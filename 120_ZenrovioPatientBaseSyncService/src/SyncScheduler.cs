@@ -41,7 +41,8 @@ namespace Zenrovio.PatientBase.Sync.Service
         public void Dispose()
         {
             SyncServiceTrace.Instance.TraceEvent(TraceEventType.Verbose, 1, "SyncScheduler.Dispose().");
-            _syncScheduleTimer.Dispose();
+            if (_syncScheduleTimer != null)
+                _syncScheduleTimer.Dispose();
         }
 
         #endregion
@@ -96,9 +97,8 @@ namespace Zenrovio.PatientBase.Sync.Service
             if (freq == 0)
             {
                 SyncServiceTrace.Instance.TraceEvent(TraceEventType.Verbose, 1, "Database sync timer restarted. The timer has been disabled.", freq);
-                // A due time of 0 still fires one sync immediately; only the periodic repeats are
-                // turned off.
-                _syncScheduleTimer.Change(0, Timeout.Infinite);
+                // An infinite due time and period means no sync runs until the timer is changed.
+                _syncScheduleTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
             else
             {
