@@ -617,7 +617,6 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                         // The channel map is created only here, after the programmer is ready.
                         // Methods that use LogicalChannelMap before Open, or after Close,
                         // dereference null.
-                        ProgrammerOpen = true;
                         LogicalChannelMap = new Sharc2ChannelMap();
 
                         bool bEnableLogging = false;
@@ -640,6 +639,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                         // Configure the wireless programmer
                         LogDebugEntry("Sharc2Programmer::Open - Configure wireless programmer");
                         ConfigureWirelessProgrammer();
+
+                        ProgrammerOpen = true;
                     }
                     else
                     {
@@ -2180,8 +2181,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 {
                     uint discAgeOutTime = ProgrammerInterface.GetNodeDiscoveryParameter(LoginHandle, NODE_DISCOVERY_PARAM_IDS.DiscoveredNodeAgeOutTime);
 
-                    // Any nonzero age-out time counts as enabled.
-                    if (discAgeOutTime != 0)
+                    // Any nonzero age-out time other than the no-age-out interval counts as enabled.
+                    if (discAgeOutTime != 0 && discAgeOutTime != (uint)DISCOVERED_NODE_AGE_OUT_TIME.NoAgeOut)
                     {
                         ageOutEnabled = true;
                     }
