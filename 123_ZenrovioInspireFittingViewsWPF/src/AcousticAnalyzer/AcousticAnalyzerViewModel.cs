@@ -28,6 +28,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
         private ComfortClassViewModel _musicClass;
         private DirectionalityComfortClassViewModel _directionalityClass;
         private SpatialHearingComfortClassViewModel _spatialHearingClass;
+        private Side? _subscribedSide;
 
         protected readonly IWinningTranslatedSynonymProvider _wtsp;
 
@@ -247,8 +248,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             RaisePropertyChanged("IsSpatialHearingSupportedForCurrentSide");
 
             // Subscribes to memory, spatial hearing and custom-program events for the sides
-            // included right now; SetInactive removes the same set, so the side must match between
-            // the two calls.
+            // included right now; SetInactive removes the set for the side used at subscribe time.
             RefreshMemoryEventSubscriptions(true);
 
             base.SetActive();
@@ -278,8 +278,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                 SpatialHearingClass.IsActive = false;
             }
 
-            // With a different CurrentSide than at subscribe time, handlers on the other side stay
-            // attached.
+            // Removes handlers for the side that was used at subscribe time.
             RefreshMemoryEventSubscriptions(false);
         }
 
@@ -660,8 +659,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 
         private void RefreshMemoryEventSubscriptions(bool subscribe)
         {
-            bool isLeftIncluded = CurrentSide.IsSideIncluded(Side.Left);
-            bool isRightIncluded = CurrentSide.IsSideIncluded(Side.Right);
+            Side side = subscribe || _subscribedSide == null ? CurrentSide : _subscribedSide.Value;
+            _subscribedSide = subscribe ? CurrentSide : (Side?)null;
+            bool isLeftIncluded = side.IsSideIncluded(Side.Left);
+            bool isRightIncluded = side.IsSideIncluded(Side.Right);
 
             // Always uses all editable indices, a superset of the visible ones used by the list,
             // so unsubscribing reaches every memory that may have been subscribed.
