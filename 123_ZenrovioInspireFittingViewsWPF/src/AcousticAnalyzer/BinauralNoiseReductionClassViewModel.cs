@@ -361,7 +361,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
         private void DisposeProxies()
         {
             Dictionary<int, BinauralNoiseReductionEnabledProxyAdjustment> proxies
-                = _bnrEnabledAdjustmentProxies.GetValue(Side.Both);
+                = _bnrEnabledAdjustmentProxies.GetValue(Side.Right);
 
             foreach (BinauralNoiseReductionEnabledProxyAdjustment proxy in proxies.Values)
             {
