@@ -153,7 +153,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             
             // The left instrument is preferred when it is present, so "LeftATL" is the curve for
             // whichever side was picked. That may be the right ear.
-            FittingInstrument fittingInstrument = this._LeftInstrument.Instrument != null ? this._LeftInstrument : this._RightInstrument;
+            FittingInstrument fittingInstrument = (this._LeftInstrument != null && this._LeftInstrument.Instrument != null) ? this._LeftInstrument : this._RightInstrument;
 
             var side = fittingInstrument.Side;
             var Instr = fittingInstrument.Instrument;
@@ -161,7 +161,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             var LeftATL = Audiogram.GetATLCurve(side);
             // The opposite side's curve is passed only when both instruments are present.
             // Otherwise null stands for a single-ear fitting.
-            var RightATL = (this._LeftInstrument.Instrument != null && this._RightInstrument.Instrument != null) ? Audiogram.GetATLCurve(side.GetOppositeSide())
+            var RightATL = (this._LeftInstrument != null && this._LeftInstrument.Instrument != null && this._RightInstrument != null && this._RightInstrument.Instrument != null) ? Audiogram.GetATLCurve(side.GetOppositeSide())
                                                                                                                 : null;
 
             // Candidacy uses the chosen instrument's pediatric group and fitting formula, plus the
