@@ -69,6 +69,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
                 }
                 else
                 {
+                    this.IncompleteChange = false;
                     this.CurrentMatrix = _SideManager.CurrentMatrix == null ? NO_MATRIX : _SideManager.CurrentMatrix.ToString();
                     // An empty event pulls the current pending matrix straight away, without
                     // waiting for the first real change.
