@@ -36,7 +36,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
         private SideHelper _DevicesToUnMute = new SideHelper();
         private FeatureCommandExecutor _featureCommandExecutor;
 
-        public SideHelper SuccessfullyUpdatedSide { get; } = new SideHelper();
+        public SideHelper SuccessfullyUpdatedSide { get; private set; } = new SideHelper();
 
         private SideHelper _FailedSide = new SideHelper();
         private readonly Side _recvrChgInProgressSide;
@@ -67,6 +67,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
             // Reset per run so sides from an earlier call are neither updated nor unmuted again.
             this._DevicesToUnMute = new SideHelper();
             this.sideToUpdate = new SideHelper();
+            this.SuccessfullyUpdatedSide = new SideHelper();
+            this._FailedSide = new SideHelper();
             SideHelper notInLiveFitsMap = new SideHelper();
             foreach (KeyValuePair<Side, ReceiverChangeData> kvp in receiverChangeMap)
             {
@@ -220,11 +222,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
             // no further events to this manager.
             this.DisposeCommandExecutor();
 
-            bool sideLostConnection = false;
-            // The flag is never reset inside the loop, so once one side has lost its connection,
-            // every side after it is also rebound as disconnected.
+            // The flag is reset for each side, so each side is rebound by its own connection
+            // state.
             foreach (Side commSide in this.sideToUpdate.SingleSideIterator)
             {
+                bool sideLostConnection = false;
                 FittingInstrument device = this._FittingDataManager.GetInstrument(commSide);
                 if (!device.CanCommunicateWithLiveInstrument)
                 {
