@@ -217,11 +217,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             _RightChoices = _RightContext.AvailableChoices.Cast<OptionAdjustmentChoice>().ToList();
 
             // While the mediator reports the count mismatch as temporary, the previous merged list
-            // is kept and no change is raised, so the other side can catch up.
+            // (empty when there is none yet) is kept and no change is raised, so the other side can catch up.
             if (_RightChoices.Count != _LeftChoices.Count)
             {
                 if (_Mediator.IgnoreTemporaryNonMatchingChoiceCount())
                 {
+                    if (_AvailableChoices == null)
+                    {
+                        _AvailableChoices = new List<BinauralOptionAdjustmentChoice>();
+                    }
                     return;
                 }
             }
