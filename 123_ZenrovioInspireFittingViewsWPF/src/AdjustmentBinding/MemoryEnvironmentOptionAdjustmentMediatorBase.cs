@@ -156,7 +156,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 					// Names can differ while IDs match. In that case both names are shown, for
 					// example "Quiet/Calm". When the IDs differ, only the requested side's name is
 					// shown.
-					if (left.SelectedChoice.ID == right.SelectedChoice.ID)
+					if (object.Equals(left.SelectedChoice.ID, right.SelectedChoice.ID))
 					{
 						rightEnvString = right.SelectedChoice.Name;
 						leftEnvString = left.SelectedChoice.Name;
