@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace Zenrovio.Rpc.Tests
@@ -72,6 +75,42 @@ namespace Zenrovio.Rpc.Tests
                 Assert.Contains("'Unknown'", unknown.Message);
                 Assert.Throws<HostNotConnectedException>(() => client.SendToHost("Echo", "x"));
                 Assert.False(client.WaitForHost(300, false));
+            }
+        }
+
+        [Fact]
+        public void AWaitHandleTakenBeforeTheReplyStaysUsableAfterIt()
+        {
+            using (var client = new ClientChannel(_address, "Client1"))
+            {
+                IAsyncResult result = client.BeginSendToServer("Sum", Encoding.UTF8.GetBytes("40+2"), null, null);
+                WaitHandle handle = result.AsyncWaitHandle;
+                Assert.True(SpinWait.SpinUntil(() => result.IsCompleted, 10000));
+
+                Assert.True(handle.WaitOne(5000));
+                Assert.Equal("42", Encoding.UTF8.GetString(client.EndSendToServer(result)));
+            }
+        }
+
+        [Fact]
+        public void StoppingAListeningHostReturnsAndTellsSubscribers()
+        {
+            var host = new HostChannel(_address, "StoppingHost");
+            using (var client = new ClientChannel(_address, "StoppingHost"))
+            {
+                var states = new List<OperationState>();
+                host.StateChanged += (s, e) => states.Add(e.State);
+                host.MessageReceived += (s, e) => e.Respond(e.StringData);
+                host.Start();
+                client.WaitForHost(3000, true);
+
+                // Stop runs on its own thread so that a hang fails the test instead of the run.
+                var stopper = new Thread(host.Stop) { IsBackground = true };
+                stopper.Start();
+                Assert.True(stopper.Join(20000), "Stop did not return.");
+
+                Assert.Equal(new[] { OperationState.Started, OperationState.Stopped }, states.ToArray());
+                host.Dispose();
             }
         }
 
