@@ -42,6 +42,12 @@ public class RoxoFamilyBuilderTests
     }
 
     [Fact]
+    public void WindNoiseGainReductionOffAppliesNoReduction()
+    {
+        Assert.Equal(new[] { 0.0, 0.16667 }, Taper(ProductFamily.AvanteInstrument, "WindNoiseGainReduction"));
+    }
+
+    [Fact]
     public void AliasAddsTapersForTheFirstThreeCrossoversOnly()
     {
         Assert.Equal(new[] { 1750.0, 1250, 750 }, Taper(ProductFamily.AliasInstrument, "CrossoverFrequency0"));
