@@ -94,7 +94,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 /* Value is half cycle time, 4096 samples/128 ms = 32 samples/ms). */
                 if (ToneDuration >= 0.001)
                 {
-                    m_DigitalToneDuration = Convert.ToUInt32((ToneDuration * 2.0) - 1);
+                    m_DigitalToneDuration = Convert.ToUInt32(Math.Max((ToneDuration * 2.0) - 1, 0));
                     // The value is capped at 8191, so tones longer than about 4096 ms are clamped.
                     if (m_DigitalToneDuration > 8191) m_DigitalToneDuration = 8191;
                 }
