@@ -89,7 +89,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         // 0x1FFF (8191), about 3277 ms.
         if ( ToneDuration >= 1e-3 )
         {
-          m_DigitalToneDuration = Convert.ToUInt32 ( ToneDuration * 2.5 - 1 );
+          m_DigitalToneDuration = Convert.ToUInt32 ( Math.Max ( ToneDuration * 2.5 - 1, 0 ) );
           if ( m_DigitalToneDuration > 0x1FFF )
           { m_DigitalToneDuration = 0x1FFF; }
         }
