@@ -31,4 +31,28 @@ public class TeslaParameterTranslatorTests
 
         Assert.Throws<NullReferenceException>(() => translator.ParamToDSP(gain, null, 1.0));
     }
+
+    [Fact]
+    public void SignedWholeWordOfA32BitBlockReadsBackItsNegativeValue()
+    {
+        var block = new MemoryBlockDefinition(8, 32, false);
+        var translator = new TeslaParameterTranslator();
+        var gain = new ParamDefinition
+        {
+            TranslatorIdentifier = TranslatorTypeID.Linear,
+            TranslatorType = "Double",
+            TranslatorProperties = new Dictionary<string, object>
+            {
+                { "Implementation", "Linear" }, { "Scale", 2.0 }, { "Intercept", 0.0 }, { "SignBitAssumed", false }
+            },
+            BlockAddress = 1, BitMask = 0, LeftBitShiftCount = 0, ScaleFactor = 1.0, SignedValue = true
+        };
+
+        Assert.True(translator.ParamToDSP(gain, block, -3.0));
+        double value;
+        Assert.True(translator.DSPToParam(gain, block, out value));            // just written
+        Assert.Equal(-3.0, value);
+        Assert.True(new TeslaParameterTranslator().DSPToParam(gain, block, out value));   // read from the block
+        Assert.Equal(-3.0, value);
+    }
 }
