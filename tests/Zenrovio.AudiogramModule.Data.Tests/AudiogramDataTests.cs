@@ -66,6 +66,21 @@ public class AudiogramDataTests
     }
 
     [Fact]
+    public void SpeechResultWithoutAScoreComesBackWithoutAScoreFromBothRecordFormats()
+    {
+        SessionData session = SessionWithAirLeft(1000, 35);
+        SpeechAudiometryAudiogram srt = new SpeechAudiometryAudiogram(SpeechAudiogramType.SRT, new MeasuringCondition { SignalOutput1 = SignalOutput.ACR });
+        srt.AddPoint(new SpeechPoint(40, 25));
+        session.AddSpeechAudiometryAudiogram(srt);
+
+        SessionData read100 = new DataConverter100().SetAudiogramData(new DataConverter100().GetAudiogramData(session));
+        SessionData read200 = new DataConverter200().SetAudiogramData(new DataConverter200().GetAudiogramData(session));
+
+        Assert.Equal(AudiogramDataConstants.UndefInt, read100.GetSpeechAudiometryAudiogram(SpeechAudiogramType.SRT, 0).GetPoint().ScorePct);
+        Assert.Equal(AudiogramDataConstants.UndefInt, read200.GetSpeechAudiometryAudiogram(SpeechAudiogramType.SRT, 0).GetPoint().ScorePct);
+    }
+
+    [Fact]
     public void ShortRecordsAreRejected()
     {
         Assert.Throws<ArgumentException>(() => new DataConverter100().SetAudiogramData(new byte[100]));
