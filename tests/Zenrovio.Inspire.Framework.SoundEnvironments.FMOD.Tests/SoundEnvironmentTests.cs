@@ -62,6 +62,26 @@ public class SoundEnvironmentTests
     }
 
     [Fact]
+    public void UnloadingOrReplacingPlayingMediaStopsIt()
+    {
+        var player = Manager.MediaPlayerSoundEnvironment;
+        FMODEvent classical = FMODEventSystem.Instance.GetEventGroup("InspireDesigner/AudioPlayerFiles").GetEvent("Classical");
+
+        // The media player manager unloads with an empty name when no file is selected.
+        player.SetCurrentMedia("Classical", true);
+        player.IsPlaying = true;
+        player.SetCurrentMedia(string.Empty, false);
+        Assert.False(classical.IsPlaying);
+        Assert.False(player.IsPlayingOrPaused);
+
+        player.SetCurrentMedia("Classical", true);
+        player.IsPlaying = true;
+        player.SetCurrentMedia(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InspireDesigner", "AudioPlayerFiles", "Long.wav"), false);
+        Assert.False(classical.IsPlaying);
+        Assert.False(player.IsPlayingOrPaused);
+    }
+
+    [Fact]
     public void LocaleIsTakenWhenThePlayerIsCreatedAndLocalizedEventsWin()
     {
         Manager.SetDefaultAudioLocale(new AudioLocale("fr", "fr", "fr"));
