@@ -47,6 +47,20 @@ namespace Zenrovio.Inspire.TechnicalToolbox.Tests
         }
 
         [Fact]
+        public void SortingTellsTheBoundGridToRedraw()
+        {
+            var list = List(("Volume", 0), ("Agc", 0));
+            // A bound grid's binding source redraws its rows on a Reset change notification.
+            var resets = 0;
+            list.ListChanged += (s, e) => { if (e.ListChangedType == ListChangedType.Reset) resets++; };
+
+            ((IBindingList)list).ApplySort(TypeDescriptor.GetProperties(typeof(AudiologyDisplayParameter))["Name"], ListSortDirection.Ascending);
+
+            Assert.Equal(new[] { "Agc", "Volume" }, Names(list));
+            Assert.Equal(1, resets);
+        }
+
+        [Fact]
         public void AllOfMemoryInAListIsRejected()
         {
             var ex = Assert.Throws<Exception>(() => EngineeringSupportMethods.GetEngineeringParameterData(null, new[] { MemoryTypeID.AllOfMemory }, false));
