@@ -219,18 +219,22 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                                 MemoryTypeInstrumentDataLogMemoryCollection memoryCollection2 =
                                     new MemoryTypeInstrumentDataLogMemoryCollection();
 
-                                // Expects one entry per hidden index, although serialization skips
-                                // missing memories; fewer entries leave the reader out of step.
+                                // Expects one entry per existing hidden memory; hidden indexes
+                                // without a memory were skipped when written and are skipped here.
                                 foreach (int index in _hiddenMemoryIndexes)
                                 {
+                                    TatraDataLogMemoryV2 hiddenMemoryV2 =
+                                        (TatraDataLogMemoryV2)this.m_hiddenDataLogMemoryArray[(MemoryType)index];
+                                    if (hiddenMemoryV2 == null)
+                                    {
+                                        continue;
+                                    }
+
                                     // <TatraDataLogMemoryV3>
                                     TatraDataLogMemoryV3 hiddenMemoryV3 =
                                         new TatraDataLogMemoryV3(this);
 
-                                    // A hidden memory absent from the current array gives null
-                                    // here, which CopyTatraDataLogMemoryV2 would call on.
-                                    hiddenMemoryV3.CopyTatraDataLogMemoryV2(
-                                        (TatraDataLogMemoryV2)this.m_hiddenDataLogMemoryArray[(MemoryType)index]);
+                                    hiddenMemoryV3.CopyTatraDataLogMemoryV2(hiddenMemoryV2);
 
                                     hiddenMemoryV3.DeserializeMemoryDataV3(reader, this);
 
