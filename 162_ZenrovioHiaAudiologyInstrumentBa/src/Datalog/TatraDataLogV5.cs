@@ -492,16 +492,22 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                                 MemoryTypeInstrumentDataLogMemoryCollection memoryCollection2 =
                                     new MemoryTypeInstrumentDataLogMemoryCollection();
 
-                                // Expects one entry per hidden index, while serialization may have
-                                // written fewer.
+                                // Expects one entry per existing hidden memory; hidden indexes
+                                // without a memory were skipped when written and are skipped here.
                                 foreach (int index in _hiddenMemoryIndexes)
                                 {
+                                    TatraDataLogMemoryV3 hiddenMemoryV3 =
+                                        (TatraDataLogMemoryV3)this.m_hiddenDataLogMemoryArray[(MemoryType)index];
+                                    if (hiddenMemoryV3 == null)
+                                    {
+                                        continue;
+                                    }
+
                                     // <TatraDataLogMemoryV5>
                                     TatraDataLogMemoryV5 hiddenMemoryV5 =
                                         new TatraDataLogMemoryV5(this);
 
-                                    hiddenMemoryV5.CopyTatraDataLogMemoryV3(
-                                        (TatraDataLogMemoryV3)this.m_hiddenDataLogMemoryArray[(MemoryType)index]);
+                                    hiddenMemoryV5.CopyTatraDataLogMemoryV3(hiddenMemoryV3);
 
                                     hiddenMemoryV5.DeserializeMemoryDataV5(reader, this);
 
