@@ -225,13 +225,20 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday.Datalog
                         var newHiddenMemoryArray =
                             new MemoryTypeInstrumentDataLogMemoryCollection();
 
+                        // Hidden indexes without a memory were skipped when written and are skipped here.
                         foreach (var memoryTypeIndex in _hiddenMemoryIndexes)
                         {
+                            var currentMemory = (TatraDataLogMemoryV5) m_hiddenDataLogMemoryArray[
+                                (MemoryType) memoryTypeIndex];
+                            if (currentMemory == null)
+                            {
+                                continue;
+                            }
+
                             var memory =
                                 new FaradayParisDataLogMemory(this);
 
-                            memory.CopyTatraDataLogMemoryV5((TatraDataLogMemoryV5) m_hiddenDataLogMemoryArray[
-                                (MemoryType) memoryTypeIndex]);
+                            memory.CopyTatraDataLogMemoryV5(currentMemory);
 
                             memory.DeserializeMemoryData(reader, this);
 
