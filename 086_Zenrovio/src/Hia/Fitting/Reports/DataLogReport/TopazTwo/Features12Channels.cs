@@ -150,10 +150,14 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
         {
             var nodeList = ((XMLDataSource)DataSource).NodeList;
             int itemCount = nodeList.Count;
+            if (itemCount == 0)
+            {
+                return;
+            }
 
             // Integer division happens before the scale. With 5 rows, 68 / 5 = 13, which gives
             // 0.13 inch per row. With 3 rows, 68 / 3 = 22, which gives 0.22 inch. An empty node
-            // list throws DivideByZeroException, and more than 68 rows gives a height of zero.
+            // list keeps the designer heights, and more than 68 rows gives a height of zero.
             float sectionHeight = height / itemCount * 0.01f;
             shapeActiveValue.Height = shapeSettingValue.Height = shapeSoundClassValue.Height =
             shapeSpeechPurifiedValue.Height = shapeVCChangeValue.Height = sectionHeight;
