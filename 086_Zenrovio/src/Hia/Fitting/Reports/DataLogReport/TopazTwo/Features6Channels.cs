@@ -104,9 +104,13 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
         {
             var nodeList = ((XMLDataSource) DataSource).NodeList;
             var nodeListCount = nodeList.Count;
+            if (nodeListCount == 0)
+            {
+                return;
+            }
             // Integer division happens before the scaling. For example, 5 nodes give 68 / 5 = 13,
             // which is 0.13 inch, and 3 nodes give 22, which is 0.22 inch. An empty node list
-            // throws DivideByZeroException.
+            // keeps the designer heights.
             var detailHeight = height / nodeListCount * 0.01f;
 
             shapeSpeechPurifiedValue.Height = 
