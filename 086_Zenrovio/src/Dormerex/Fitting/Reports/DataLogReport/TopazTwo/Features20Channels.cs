@@ -270,9 +270,12 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             // This assumes the data source is an XMLDataSource. Any other source type makes the
             // cast throw.
             var node = ((DataDynamics.ActiveReports.DataSources.XMLDataSource)(this.DataSource)).NodeList;
-            // The node count must be at least one. With zero nodes, the integer division below
-            // throws DivideByZeroException.
+            // With zero nodes there are no rows to size, so the designer heights are kept.
             var count = node.Count;
+            if (count == 0)
+            {
+                return;
+            }
             
             // Maintain a constant height for the details to fit all features on the page.
             float del = (height / count) * .01f;
