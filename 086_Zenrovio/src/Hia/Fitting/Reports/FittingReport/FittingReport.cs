@@ -381,7 +381,7 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
         private void detail_Format(object sender, EventArgs e)
         {
             XMLDataSource xmlDataSource = new XMLDataSource();
-            xmlDataSource.RecordsetPattern = "//";
+            xmlDataSource.RecordsetPattern = "/*";
             xmlDataSource.LoadXML(this._outerXmlString);
 
             // Opal is tested before TopazTwo, so an instrument flagged as both takes the Opal
