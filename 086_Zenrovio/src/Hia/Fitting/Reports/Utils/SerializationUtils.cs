@@ -34,13 +34,13 @@ namespace Zenrovio.Hia.Fitting.Reports.Utils
                 XmlSerializer Serializer = new XmlSerializer(headerDataElement.GetType(), xmlRootAttribute);
 
                 memoryStream = new MemoryStream();
-                // The same UTF-7 writer and decoding pairing as the fitting report is used, so
+                // The same UTF-8 writer and decoding pairing as the fitting report is used, so
                 // both outputs share one encoding.
-                xmlTextWriter = new XmlTextWriter(memoryStream, new UTF7Encoding(true));
+                xmlTextWriter = new XmlTextWriter(memoryStream, new UTF8Encoding(false));
 
                 Serializer.Serialize(xmlTextWriter, headerDataElement, ns);
 
-                retVal = Encoding.UTF7.GetString(memoryStream.ToArray());
+                retVal = new UTF8Encoding(false).GetString(memoryStream.ToArray());
             }
             finally
             {
@@ -92,11 +92,11 @@ namespace Zenrovio.Hia.Fitting.Reports.Utils
                 XmlSerializer Serializer = new XmlSerializer(dataLogReport.GetType());
 
                 memoryStream = new MemoryStream();
-                xmlTextWriter = new XmlTextWriter(memoryStream, new UTF7Encoding(true));
+                xmlTextWriter = new XmlTextWriter(memoryStream, new UTF8Encoding(false));
 
                 Serializer.Serialize(xmlTextWriter, dataLogReport, ns);
 
-                retVal = Encoding.UTF7.GetString(memoryStream.ToArray());
+                retVal = new UTF8Encoding(false).GetString(memoryStream.ToArray());
             }
             finally
             {
