@@ -116,6 +116,30 @@ namespace Zenrovio.Hia.Engineering.IO.Tests
             Assert.Equal(0x20000u, blocks[1].BaseInstrumentAddress);
         }
 
+        // An address spaced off its key, and a non-.de file listed before the data file: the block keeps its
+        // address, and Save writes it back into its own data file, leaving the other file alone.
+        [Fact]
+        public void EdfImageReadsSpacedAddressAndSavesBlockToItsOwnFile()
+        {
+            string other = Write("notes.txt", "keep me");
+            string data = Write("low.de", "12AB", "0003");
+            string edf = Write("spaced.edf", "#", "filename:\tnotes.txt", "filename:\tlow.de", "eeprom_address:  0x100");
+
+            EDFFlashMemoryImage image = new EDFFlashMemoryImage(edf);
+            image.Load();
+            Assert.Equal(0x100u, Assert.Single(image.MemoryBlocks).BaseInstrumentAddress);
+
+            image.Save();
+            Assert.Equal(new[] { "keep me" }, File.ReadAllLines(other));
+
+            EDFFlashMemoryImage reloaded = new EDFFlashMemoryImage(edf);
+            reloaded.Load();
+            Assert.Equal(new List<string> { data }, reloaded.FileNames);
+            MemoryBlockDefinition block = Assert.Single(reloaded.MemoryBlocks);
+            Assert.Equal(0x100u, block.BaseInstrumentAddress);
+            Assert.Equal(0x3ul, block.Data(1));
+        }
+
         [Fact]
         public void EdfImageNamingAMissingDataFileFails()
         {
