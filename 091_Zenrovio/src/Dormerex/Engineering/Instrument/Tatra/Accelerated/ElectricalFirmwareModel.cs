@@ -325,7 +325,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                         using (Cl.PinnedObject pinnedFirmwareOutputArray = Cl.Pin(firmwareOutput.Data))
                         {
                             CalculateFirmwareOutputBroadband(pinnedSsgInput, pinnedFfrsInput,
-                                pinnedFirmwareOutputArray, startFrequencyOffset, numOutputFrequencies);
+                                pinnedFirmwareOutputArray, startFrequencyOffset, numOutputFrequencies - startFrequencyOffset + 1);
                         }
                     }
                     else
