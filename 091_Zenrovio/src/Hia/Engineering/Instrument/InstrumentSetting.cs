@@ -409,7 +409,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
 			if (this.SettingChangedEvent != null)
 			{
 
-				SettingChanged_EventArgs e = new SettingChanged_EventArgs(this.m_ParamIdentifier, this.Channel, this.MemoryType, NewValue);
+				SettingChanged_EventArgs e = new SettingChanged_EventArgs(this.ParamIdentifier, this.Channel, this.MemoryType, NewValue);
 
 				this.SettingChangedEvent(this, e);
 
