@@ -47,12 +47,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         /// <param name="indices">The set of frequencies to include.</param>
         public Broadband24Stimulus(IEnumerable<Broadband24> indices = null)
         {
-            // A null set falls back to all defined frequencies. The array length is the number of
-            // supplied indices, so each supplied index cast to int must be below that count. For
-            // example, a set holding only the value 5 gives a one-element array, and writing slot
-            // 5 then throws IndexOutOfRangeException.
+            // A null set falls back to all defined frequencies. The array always has one slot per
+            // defined frequency, so any supplied index cast to int addresses a valid slot. For
+            // example, a set holding only the value 5 still gives a full-length array, and slot 5
+            // can be written.
             Indices = indices ?? Enumerator<Broadband24>.Values;
-            Data = new float[Indices.Count()];
+            Data = new float[Enumerator<Broadband24>.Length];
         }
 
         /// <summary>
@@ -263,8 +263,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
         }
 
         /// <summary>
-        /// Number of stored values. This equals the size of the index set given at construction,
-        /// not necessarily the number of defined frequencies.
+        /// Number of stored values. This equals the number of defined frequencies, whatever index
+        /// set was given at construction.
         /// </summary>
         public int Length
         {
