@@ -28,6 +28,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
                     throw new ArgumentNullException("value");
                 }
                 _instrument = value;
+                // Cached results belong to the previous instrument and are recomputed on next use.
+                _hiOutputLevelMinOclThreshold_dbSPL = null;
                 // Assigning an instrument rebuilds the parameter set and shares it with the
                 // electrical model, so any earlier parameter overrides are lost.
                 _parameters = new TeslaModelParameters(_instrument, true, false, 6);
