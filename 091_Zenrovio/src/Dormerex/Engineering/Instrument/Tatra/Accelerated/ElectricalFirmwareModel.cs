@@ -213,7 +213,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                             mecGaindB[i] = G_C[i] + delta * x;
                         }
                         else
-                            mecGaindB[i] = parameters.GainAtCompression[i] + _parameters.SlopeOfCompression[i] * x;
+                            mecGaindB[i] = parameters.GainAtCompression[i] + parameters.SlopeOfCompression[i] * x;
                     }
 
                     // The taper table holds 42 entries per volume control table type, so
