@@ -64,7 +64,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             inverseBlockSize = new double[(int)powerOfTwo];
             uint powerOfTwoOffset = 0;
             uint newblocksize;
-            for (newblocksize = 2; newblocksize <= fftLength; newblocksize <<= 1)
+            for (newblocksize = 2; newblocksize <= fftLength && powerOfTwoOffset < powerOfTwo; newblocksize <<= 1)
             {
                 inverseBlockSize[(int)powerOfTwoOffset] = 1.0 / newblocksize;
                 powerOfTwoOffset++;
@@ -389,8 +389,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             else
             {
                 uint halfBufferLength = inputF.GetLength / 2;
-                // DC is divided without eps, so a zero DC power gives infinity or NaN.
-                outputF.array[0] = (float)((double)inputF.array[0] / (double)normalization.array[0]);
+                // DC adds eps to its divisor like every other bin.
+                outputF.array[0] = (float)((double)inputF.array[0] / (double)(normalization.array[0] + eps));
                 outputF.array[halfBufferLength] = (float)((double)inputF.array[halfBufferLength] / (double)(normalization.array[halfBufferLength] + eps));
                 for (uint i = 1; i < halfBufferLength; i++) //start at index of 1
                 {                   //normal points divide, negative frequencies, divide with positive ones (normalization buffer only has positive frequencies)
