@@ -88,7 +88,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             inverseBlockSize = new Double[numberOfBits];
             // One entry per stage holds 1/2, 1/4, ... 1/fftLength, so a length of 16 fills four
             // entries.
-            for (index = 0, block = 2; block <= fftLength; block <<= 1)
+            for (index = 0, block = 2; block <= fftLength && index < numberOfBits; block <<= 1)
             {
                 inverseBlockSize[index] = 1.0 / block;
                 index++;
@@ -464,8 +464,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             else
             {
                 uint N = inputF.GetLength / 2;	// FFT length = 2 * (LPC order + 1), since inputF has even symmetry, it is sufficient to calculate only half of each input
-                // The DC bin is divided without eps, unlike the other bins.
-                outputF.array[0] = (float)((double)inputF.array[0] / (double)normalization.array[0]);                           // DC
+                // The DC bin adds eps to its divisor, like the other bins.
+                outputF.array[0] = (float)((double)inputF.array[0] / (double)(normalization.array[0] + eps));                   // DC
                 outputF.array[N] = (float)((double)inputF.array[N] / (double)(normalization.array[N] + eps));           // Nyquist
 
                 for (uint cf = 1; cf < N; cf++)
