@@ -66,9 +66,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
 
         public bool Detect(ProgrammerHandle programmerHandle)
         {
-            // Comparison uses the == operator on the base type, so this override of Equals is used
-            // only if that operator calls it.
-            return this.Detect().Any(handle => handle == programmerHandle);
+            // The comparison uses the Equals override, not reference equality.
+            return this.Detect().Any(handle => Equals(handle, programmerHandle));
         }
 
     }
