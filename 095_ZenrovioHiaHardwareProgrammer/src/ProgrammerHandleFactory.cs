@@ -39,6 +39,9 @@ namespace Zenrovio.Hia.HardwareProgrammer
                 case "BLEProgrammer":
                     progType = ProgrammerType.BLEProgrammer;
                     break;
+                case "BLEDualProgrammer":
+                    progType = ProgrammerType.BLEDualProgrammer;
+                    break;
                 default:
                     EngineeringException ex = new EngineeringException("Unknown programmer type found");
                     ex.AdditionalInformation.Add("Programmer type: ", data.programmerType);
