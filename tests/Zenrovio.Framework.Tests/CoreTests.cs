@@ -61,6 +61,23 @@ namespace Zenrovio.Framework.Tests
             Assert.Throws<ArgumentException>(() => dictionary.Add(Side.Left, "again"));
             Assert.Throws<ArgumentException>(() => new ArrayDictionary(typeof(int)));
         }
+
+        [Fact]
+        public void DictionaryWithEmptySlotsSurvivesSerialization()
+        {
+            var dictionary = new ArrayDictionary(typeof(Side));
+            dictionary.Add(Side.Left, "L");
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            using (var stream = new System.IO.MemoryStream())
+            {
+                formatter.Serialize(stream, dictionary);
+                stream.Position = 0;
+                var copy = (ArrayDictionary)formatter.Deserialize(stream);
+                Assert.Equal("L", copy[Side.Left]);
+                Assert.False(copy.Contains(Side.Binaural));
+                Assert.False(copy.Contains(Side.Right));
+            }
+        }
     }
 
     public class LoggingTests

@@ -53,6 +53,18 @@ namespace Zenrovio.Framework.Tests
         }
 
         [Fact]
+        public void AkimaSplineWithFewerThanFivePointsStillConverts()
+        {
+            int[] freqs = { 500, 1000, 2000 };
+            double[] values = { 0, 6, 12 };
+            double[] result = SpectralConverter.ConvertFrequencySet(freqs, values, new[] { 250, 1000, 1414 }, InterpolationMethod.AkimaSpline,
+                ExtensionMethod.HorizontalExtension, ExtensionMethod.HorizontalExtension);
+            Assert.Equal(0.0, result[0], 9);
+            Assert.Equal(6.0, result[1], 9);
+            Assert.InRange(result[2], 6.0, 12.0);
+        }
+
+        [Fact]
         public void BadInputIsRejected()
         {
             Assert.Throws<ArgumentException>(() => SpectralConverter.ConvertFrequencySet(Freqs, new[] { 1.0 }, Freqs, ExtensionMethod.HorizontalExtension, ExtensionMethod.HorizontalExtension));
