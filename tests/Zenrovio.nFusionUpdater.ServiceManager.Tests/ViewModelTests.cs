@@ -50,6 +50,18 @@ namespace Zenrovio.nFusionUpdater.ServiceManager.Tests
         }
 
         [Fact]
+        public void DetailsNameTheInaccessibleBackupDirectory()
+        {
+            Update failed = NewUpdate("Firmware");
+            failed.DownloadError = DownloadError.InaccessibleBackupDirectory;
+            failed.DownloadErrorData = "Backup";
+            var details = new UpdateDetailsViewModel(o => { }, new List<Update> { failed });
+
+            details.Updates[0].Selected = true;
+            Assert.Equal("DownloadError: DownloadErrorInaccessibleBackupDirectory", details.SelectedUpdateDescription);
+        }
+
+        [Fact]
         public void PreferencesAreDirtyWhileATabIsAndCancelOnlyCloses()
         {
             // The updater service's own controller, as its Windows service hands it to the manager. It is not
