@@ -88,6 +88,15 @@ namespace Zenrovio.PatientBase.Sync.Service.Tests
         }
 
         [Fact]
+        public void ASchedulerThatWasNeverStartedDisposesWithoutError()
+        {
+            // Cloud sync off: the scheduler is made but its timer never started.
+            var scheduler = new SyncScheduler(() => { });
+
+            Assert.Null(Record.Exception(() => scheduler.Dispose()));
+        }
+
+        [Fact]
         public void AFailedOperationReachesTheClientAsAFaultNamingIt()
         {
             var service = new PatientBaseSyncService();
