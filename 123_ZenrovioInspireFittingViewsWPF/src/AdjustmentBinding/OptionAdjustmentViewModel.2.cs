@@ -173,7 +173,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 
         /// <summary>
         /// A fresh candidate list is always built. It replaces the current list only when
-        /// recreation is forced or the visible count changed. Otherwise the candidates are
+        /// recreation is forced or the visible choices changed. Otherwise the candidates are
         /// discarded and the existing choices are updated in place, which keeps the collection
         /// reference stable for bindings.
         /// </summary>
@@ -203,9 +203,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                 }
             }
 
-            // Equal counts with different visible indices are treated as unchanged and keep the
-            // old choices.
-            if (forceChoiceRecreation || AvailableChoices.Count() != availableChoices.Count())
+            // The old choices are kept only when every candidate matches one of them by index,
+            // name and taper.
+            if (forceChoiceRecreation || AvailableChoices.Count() != availableChoices.Count()
+                || availableChoices.Cast<OptionAdjustmentChoice>().Any(n => !AvailableChoices.Cast<OptionAdjustmentChoice>()
+                    .Any(o => o.Index == n.Index && string.Equals(o.Name, n.Name) && Equals(o.Taper, n.Taper))))
             {
                 // Replaced choices are unwired and their child adjustments disposed, so stale
                 // choices stop reacting to mediator events.
