@@ -460,9 +460,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             foreach (Side singleSide in side.GetSingleSideIterator())
             {
                 IOptionAdjustmentChoice choice = GetChoiceFromId(singleSide, id);
-                // Assumes every side in the iterator has a choice with this ID; a missing one
-                // throws here.
-                if (choice.IsEnabled)
+                // A side with no choice for this ID is skipped.
+                if (choice != null && choice.IsEnabled)
                 {
                     OptionAdjustments.GetValue(singleSide).Position = choice.Index;
                 }
