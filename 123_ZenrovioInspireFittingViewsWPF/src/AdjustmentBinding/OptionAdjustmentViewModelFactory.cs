@@ -100,7 +100,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                     optionContexts.GetValue(Side.Right),
                     optionContexts.GetValue(Side.Left),
                     MergeChoices,
-                    SortChoices,
+                    Sorter,
                     (id) => GetMergedChildAdjustment(optionContexts, mediator, id));
             }
 
