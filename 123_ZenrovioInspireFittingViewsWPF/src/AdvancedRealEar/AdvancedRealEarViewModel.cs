@@ -46,8 +46,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
                 == Inspire.Framework.FittingLogicCore.RemSideManager.SupportedStatuses.Supported);
 
             _ResponseFittingAdjustments = new Dictionary<Side, FittingAdjustment>();
-            _ResponseFittingAdjustments.Add(Side.Left, new FittingAdjustment("LeftResponseFitting", new string[] { UITranslator.GetString(InspireStringKeys.ButtonMeasured), UITranslator.GetString(InspireStringKeys.ButtonPredicted) }));
-            _ResponseFittingAdjustments.Add(Side.Right, new FittingAdjustment("RightResponseFitting", new string[] { UITranslator.GetString(InspireStringKeys.ButtonMeasured), UITranslator.GetString(InspireStringKeys.ButtonPredicted) }));
+            _ResponseFittingAdjustments.Add(Side.Left, new FittingAdjustment("LeftResponseFitting", new string[] { UITranslator.GetString(InspireStringKeys.ButtonPredicted), UITranslator.GetString(InspireStringKeys.ButtonMeasured) }));
+            _ResponseFittingAdjustments.Add(Side.Right, new FittingAdjustment("RightResponseFitting", new string[] { UITranslator.GetString(InspireStringKeys.ButtonPredicted), UITranslator.GetString(InspireStringKeys.ButtonMeasured) }));
 
             // The factory builds the view model from GetResponseFittingAdjustment, so the
             // dictionary must be filled before this call.
@@ -562,9 +562,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
         
         private void MoveToNextStage()
         {
-            // Does nothing at the last stage or if the current stage is not in the list, which
-            // happens when ReturnToSetup selects InitialWithAnimation for a view created without
-            // it.
+            // Does nothing at the last stage or if the current stage is not in the list.
             int index = _Stages.IndexOf(CurrentStage);
             if (index >= 0 && index + 1 < _Stages.Count)
             {
@@ -1336,6 +1334,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdvancedRealEar
             }
             CurrentAdvancedRealEarMeasureType = AdvancedRealEarMeasureType.Match;
             // Returns to the graphs if measured data exists, otherwise to the insertion animation.
+            if (!DoesMeasuredResponseExist(CurrentSide) && !_Stages.Contains(AdvancedRealEarStage.InitialWithAnimation))
+            {
+                _Stages.Insert(0, AdvancedRealEarStage.InitialWithAnimation);
+            }
             CurrentStage = (DoesMeasuredResponseExist(CurrentSide)) ? AdvancedRealEarStage.InitialWithGraphs : AdvancedRealEarStage.InitialWithAnimation;
             // Lets listeners redraw curves after setup options may have changed.
             AdvancedRealEarManager.NotifyAdvancedRealEarCurveOptionsRefreshed();
