@@ -122,7 +122,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
         /// <param name="e"></param>
         private void DurationComboBox_OnSelectionChangedRight(object sender, SelectionChangedEventArgs e)
         {
-            DurationComboBoxChanged(sender, Side.Left);
+            DurationComboBoxChanged(sender, Side.Right);
         }
 
         private void DurationComboBox_OnSelectionChangedLeft(object sender, SelectionChangedEventArgs e)
