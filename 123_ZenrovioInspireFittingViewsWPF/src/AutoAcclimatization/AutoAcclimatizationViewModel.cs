@@ -211,7 +211,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
 
         private InitialFitExperienceLevel GetInitialFitExperienceLevelFromMDA(Side side)
         {
-            var inst = Instruments.GetValue(side).Instrument;
+            var inst = Instruments.GetValue(side)?.Instrument;
 
             if (inst == null || !inst.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceLevelAutoAcclimatizationAdvanced))
                 return InitialFitExperienceLevel.None;
