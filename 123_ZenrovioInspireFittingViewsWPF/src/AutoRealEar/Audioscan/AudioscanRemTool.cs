@@ -119,7 +119,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
         public IFittingSystem FittingSystem { get; private set; }
         public ISpeechmap Speechmap { get; private set; }
 
-        public object LockOperationStateChanges => new object();
+        public object LockOperationStateChanges { get; } = new object();
 
         public List<IMaxTMSPL> MaxSoundLevels { get; set; }
         private object _lockFittingSystem = new object();
@@ -336,11 +336,20 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
                                     }
                                 }
 
-                                // This waits about five seconds between pings, and the next ping
-                                // is sent from within the completion handler.
-                                Thread.Sleep(5000);
-                                AutoRealEarHelper.LogMessage("AudioscanRemTool: Pinging verifit at " + Equipment.ipaddress);
-                                _ping.SendAsync(Equipment.ipaddress, null);
+                                // This waits about five seconds between pings without holding the
+                                // lock, and the next ping is scheduled from within the completion
+                                // handler.
+                                System.Threading.Tasks.Task.Delay(5000).ContinueWith(t =>
+                                {
+                                    lock (_lockFittingSystem)
+                                    {
+                                        if (FittingSystem != null && ReferenceEquals(_ping, sender))
+                                        {
+                                            AutoRealEarHelper.LogMessage("AudioscanRemTool: Pinging verifit at " + Equipment.ipaddress);
+                                            _ping.SendAsync(Equipment.ipaddress, null);
+                                        }
+                                    }
+                                });
                             }
                         }
                     };
@@ -495,9 +504,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
             AutoRealEarHelper.LogMessage("AudioscanRemTool.GetAudiometry: " + side + " HL Threshold = " + JsonConvert.SerializeObject(audiometryValsHL, Formatting.None));
             // The bone and UCL audiograms are sent as null when the source curve has no points at
             // all.
-            var audiogramBCT = curveBCT.Any() ? new global::Audioscan.Audiometry.Audiogram(audiometryValsBCT) : null;
+            var audiogramBCT = curveBCT != null && curveBCT.Any() ? new global::Audioscan.Audiometry.Audiogram(audiometryValsBCT) : null;
             AutoRealEarHelper.LogMessage("AudioscanRemTool.GetAudiometry: " + side + " BCT = " + JsonConvert.SerializeObject(curveBCT, Formatting.None));
-            var audiogramUCL = curveUCL.Any() ? new global::Audioscan.Audiometry.Audiogram(audiometryValsUCL) : null;
+            var audiogramUCL = curveUCL != null && curveUCL.Any() ? new global::Audioscan.Audiometry.Audiogram(audiometryValsUCL) : null;
             AutoRealEarHelper.LogMessage("AudioscanRemTool.GetAudiometry: " + side + " UCL = " + JsonConvert.SerializeObject(curveUCL, Formatting.None));
 
             return Assessment.Audiometry(audiogramHL, audiogramBCT, audiogramUCL);
