@@ -58,10 +58,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
 					{
 						// get from and to
 						var preferences = new AutoRealEarAccessUserPreferencesFacade();
-						// Parse throws on an invalid address in the preferences, which would end
-						// the scan thread without ever calling onDone.
-						var fromIp = IPAddress.Parse(preferences.IPAddressFrom);
-						var toIp = IPAddress.Parse(preferences.IPAddressTo);
+						// An invalid address in the preferences completes the scan at once via onDone.
+						IPAddress fromIp, toIp;
+						if (!IPAddress.TryParse(preferences.IPAddressFrom, out fromIp) || !IPAddress.TryParse(preferences.IPAddressTo, out toIp))
+						{
+							NetworkScanner_onDone(null, null);
+							return;
+						}
 
 						// initialize scanner - keep scanning always in case stuff changes.
 						if (_networkScanner == null)
@@ -133,11 +136,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
 
 			lock (_lockScanThread)
 			{
-				// The query is lazy and is evaluated again at each later enumeration, creating new
-				// AudioscanRemTool instances each time.
-				tools = _networkScanner.getServerList()
+				// The list is built once under the lock, so later enumerations see the same
+				// AudioscanRemTool instances.
+				tools = _networkScanner == null ? new List<AudioscanRemTool>() : _networkScanner.getServerList()
 					.Where(eq => eq.service.enabled)
-					.Select(eq => new AudioscanRemTool(eq, GetDisplayName(eq)));
+					.Select(eq => new AudioscanRemTool(eq, GetDisplayName(eq)))
+					.ToList();
 
 				_isScanning = false;
 				_scanThread = null;
