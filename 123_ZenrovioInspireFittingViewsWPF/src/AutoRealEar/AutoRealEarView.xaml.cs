@@ -19,12 +19,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
             // main apps to remote programmer and back.
             DataContextChanged += (sender, e) =>
             {
-                // DataContext is cast without a check, so any data context other than an
-                // AutoRealEarViewModel throws here. The state name must match one of the
+                // DataContext is checked before use, so any data context other than an
+                // AutoRealEarViewModel is ignored here. The state name must match one of the
                 // ViewStates names in the XAML, such as "SetupStep". With useTransitions set to
                 // false, the new state is applied at once, without animation.
-                var viewModel = (AutoRealEarViewModel)DataContext;
-                VisualStateManager.GoToElementState(layoutRoot, viewModel.State, false);
+                var viewModel = DataContext as AutoRealEarViewModel;
+                if (viewModel != null)
+                    VisualStateManager.GoToElementState(layoutRoot, viewModel.State, false);
             };
         }
 
