@@ -2234,6 +2234,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			// A missing setting is treated as false.
 			var measurement_modules_allowed = out_allow_all_measurement_tools ?? false;
 
+			_toolProviders.Clear();
+
 			if (OfficeSystemManager.CurrentRoot.SupportsAutoRealEar)
 			{
 				_toolProviders.Add(new IMCRemToolProvider(measurement_modules_allowed));
@@ -2284,6 +2286,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 			base.SetInactive();
 
 			HavePreviouslyNavigatedToCalibrationStep = false;
+			HavePreviouslyNavigatedToUnaidedStep = false;
 
 			DetachToolEvents();
 
