@@ -208,7 +208,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
             ExtendIdleAndRecordActivity(error);
         }
 
-        public object LockOperationStateChanges { get { return new object(); } }
+        private readonly object _lockOperationStateChanges = new object();
+        public object LockOperationStateChanges { get { return _lockOperationStateChanges; } }
         #endregion
 
         private Dictionary<ThirdOctave, int> _thirdOctaveValues = new Dictionary<ThirdOctave, int>()
