@@ -180,8 +180,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
 
     /// <summary>
     /// Builds frequency to level pairs from one sweep: gain is output minus input, otherwise output
-    /// alone. Points with a bad status or invalid output are left out, and a repeated frequency
-    /// keeps the last value.
+    /// alone. Points with a bad status or invalid output, or with invalid input for gain, are left
+    /// out, and a repeated frequency keeps the last value.
     /// </summary>
     public SortedList<int, double> GetDataPoints(DataReady dataReady, bool gainData)
     {
@@ -204,7 +204,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
             info.Append(string.Format(CultureInfo.InvariantCulture, "O: {0,5:F1}; ", mpoint.Output));
             if (gainData)
             {
-              result[mpoint.Frequency] = (double)mpoint.Output - (double)mpoint.Input;
+              if (mpoint.Input != NotValidLevel)
+              {
+                result[mpoint.Frequency] = (double)mpoint.Output - (double)mpoint.Input;
+              }
             }
             else
             {
