@@ -15,8 +15,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
     public class MuteButtonsViewModel : ViewModelBase
     {
         /// <summary>
-        /// May be null; SetActive and SetInactive guard for that, but LeftMuteEnabled and
-        /// RightMuteEnabled dereference it directly.
+        /// May be null; SetActive, SetInactive, LeftMuteEnabled and RightMuteEnabled guard for that.
         /// </summary>
         ICurrentSideProvider _currentSideProvider;
         IFittingViewModelContext _context;
@@ -145,9 +144,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         /// </summary>
         public bool LeftMuteEnabled
         {
-            // The button is enabled only when the side is part of the current selection and its
-            // manager allows muting.
-            get { return _currentSideProvider.CurrentSide.IsSideIncluded(Side.Left) && LeftMuteSideManager.MuteEnabled; }
+            // The button is enabled only when the side is part of the current selection (or there
+            // is no selector) and its manager allows muting.
+            get { return (_currentSideProvider == null || _currentSideProvider.CurrentSide.IsSideIncluded(Side.Left)) && LeftMuteSideManager.MuteEnabled; }
         }
 
         /// <summary>
@@ -155,7 +154,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         /// </summary>
         public bool RightMuteEnabled
         {
-            get { return _currentSideProvider.CurrentSide.IsSideIncluded(Side.Right) && RightMuteSideManager.MuteEnabled; }
+            get { return (_currentSideProvider == null || _currentSideProvider.CurrentSide.IsSideIncluded(Side.Right)) && RightMuteSideManager.MuteEnabled; }
         }
 
         /// <summary>
