@@ -292,8 +292,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
 
         /// <summary>
         /// A side counts only if its instrument supports direct audio input and its input choice is
-        /// set and not Disabled. Both sides give Left_Right and neither gives None. The instruments
-        /// themselves are dereferenced without a null check.
+        /// set and not Disabled. Both sides give Left_Right and neither gives None. A missing
+        /// instrument counts as not supporting the feature.
         /// </summary>
         public Side CurrentSide
         {
@@ -301,7 +301,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
             {
                 bool Left = true;
                 bool Right = true;
-                if (_leftInstrument.Instrument == null ||            
+                if (_leftInstrument == null || _leftInstrument.Instrument == null ||            
                     !_leftInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment == null ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.LeftAdjustment.SelectedChoice == null ||
@@ -309,7 +309,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DAISettings
                 {
                     Left = false;
                 }
-                if (_rightInstrument.Instrument == null ||
+                if (_rightInstrument == null || _rightInstrument.Instrument == null ||
                     !_rightInstrument.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DAIAdvanced) ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment == null ||
                     _MemoryEnvironmentViewModel.ItemsViewModel.RightAdjustment.SelectedChoice == null ||
