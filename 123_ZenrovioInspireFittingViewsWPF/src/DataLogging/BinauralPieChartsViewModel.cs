@@ -268,11 +268,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             // handlers to the new mapping objects.
             UpdateLegendViewModels();
 
-            // Only the first call, or a call made while nothing is selected, picks the first
-            // mapping. An empty collection leaves the selection null.
+            // A call made while nothing is selected picks the first mapping; otherwise the new
+            // mapping with the same external index is selected, or the first one if none matches.
+            // An empty collection leaves the selection null.
             if (SelectedMapping == null)
             {
                 SelectedMapping = Mappings.FirstOrDefault();
+            }
+            else
+            {
+                SelectedMapping = Mappings.FirstOrDefault(m => m.ExternalIndex == SelectedMapping.ExternalIndex) ?? Mappings.FirstOrDefault();
             }
 
             // The selection is captured before Mappings is raised, because a bound list that
@@ -296,8 +301,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         /// </summary>
         private void UpdateLegendViewModels()
         {
-            // Mappings must already be set before this runs. Colors can be assigned before any
-            // UpdateMappings call, which would reach this with no mappings.
+            // Colors can be assigned before any UpdateMappings call, which reaches this with no
+            // mappings; the legend is then built by the first UpdateMappings call.
+            if (Mappings == null)
+            {
+                return;
+            }
+
             var temp = new List<LegendViewModelItem>(Mappings.Count());
             foreach (IndexedDataLoggingMeasuredValueMapping map in Mappings)
             {
