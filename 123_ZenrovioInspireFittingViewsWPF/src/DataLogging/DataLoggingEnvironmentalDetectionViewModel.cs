@@ -628,14 +628,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
         private DataLoggingFeature GetDataLoggingFeatureFromSelectedMapping(IndexedDataLoggingMeasuredValueMapping selectedMapping)
         {
-            if (DataLoggingFeatures == null)
+            if (DataLoggingFeatures == null || selectedMapping == null)
             {
                 return null;
             }
-            // InternalIndex is the index into the mapping list. It matches the position in
-            // DataLoggingFeatures only when no mapping before it was skipped, and
-            // ElementAtOrDefault gives null rather than throwing when the index is past the end.
-            return DataLoggingFeatures.ElementAtOrDefault(selectedMapping.InternalIndex);
+            // ExternalIndex is the index into the mapping list, which each feature also keeps as
+            // the external index of its percentage; null is returned when no feature has it.
+            return DataLoggingFeatures.FirstOrDefault(x => x.Percent.ExternalIndex == selectedMapping.ExternalIndex);
         }
 
         private IndexedDataLoggingMeasuredValueMapping GetMappingFromDataLoggingFeature(DataLoggingFeature feature)
@@ -644,10 +643,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             {
                 return null;
             }
-            int featureIndex = DataLoggingFeatures.IndexOf(feature);
-            // The position in DataLoggingFeatures is matched against InternalIndex, so the lookup
-            // depends on the same alignment of the two lists.
-            return FeaturesViewModel.Mappings.FirstOrDefault(x => x.InternalIndex == featureIndex);
+            int featureIndex = DataLoggingFeatures.Contains(feature) ? feature.Percent.ExternalIndex : -1;
+            // The mapping-list index of the feature is matched against ExternalIndex, so a feature
+            // that is not a pie piece gives null.
+            return FeaturesViewModel.Mappings.FirstOrDefault(x => x.ExternalIndex == featureIndex);
         }
 
         private string GetPiePieceNameFromIndex(int index, string sideName)
