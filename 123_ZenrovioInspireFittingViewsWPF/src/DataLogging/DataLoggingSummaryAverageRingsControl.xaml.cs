@@ -73,7 +73,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         /// </summary>
         public static readonly DependencyProperty RingFontSizeProperty =
             DependencyProperty.Register("RingFontSize", typeof(int), typeof(DataLoggingSummaryAverageRingsControl),
-                                new PropertyMetadata(null));
+                                new PropertyMetadata(default(int)));
 
         /// <summary>
         /// Gets or sets the sub text.
