@@ -23,8 +23,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         /// <value><c>true</c> if [measurement exists]; otherwise, <c>false</c>.</value>
         public bool MeasurementExists
         {
-            // The getter casts the stored value to bool, so a value must be set before this is
-            // read.
+            // The getter casts the stored value to bool; the default value is false.
             get { return (bool)GetValue(MeasurementExistsProperty); }
             set { SetValue(MeasurementExistsProperty, value); }
         }
@@ -33,7 +32,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
         /// </summary>
         public static readonly DependencyProperty MeasurementExistsProperty =
             DependencyProperty.Register("MeasurementExists", typeof(bool), typeof(DataLoggingSummaryMeasurementExistsControl),
-                                new PropertyMetadata(null));
+                                new PropertyMetadata(false));
 
 
         /// <summary>
