@@ -20,9 +20,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             Label = label;
             _leftData = leftData;
             _rightData = rightData;
-            // The left value wins whenever left data is present, even if it is false, and the
-            // right is read only when left data is null.
-            MeasurementExists = _leftData?.MeasurementExists ?? _rightData?.MeasurementExists ?? false;
+            // A measurement exists when either ear that has data reports one.
+            MeasurementExists = (_leftData?.MeasurementExists ?? false) || (_rightData?.MeasurementExists ?? false);
             ClearMeasurementCommand = new DelegateCommand(ExecuteClearCommand, CanExecuteClearCommand);
         }
 
