@@ -28,7 +28,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
             // The filter returns a side other than this one when automatic adaptation is on for
             // it. In that case every choice is locked except level three, which is enabled only if
             // the mediator allows it.
-            if (emMediator.GetAutoAccEnabledSideFilter(this.Side) != Side)
+            if (emMediator.GetAutoAccEnabledSideFilter != null && emMediator.GetAutoAccEnabledSideFilter(this.Side) != Side)
             {
                 foreach (OptionAdjustmentChoice choice in AvailableChoices)
                 {
