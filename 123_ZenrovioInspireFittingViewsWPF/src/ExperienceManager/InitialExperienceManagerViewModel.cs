@@ -37,10 +37,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
             // dialog, so ExecuteOk can put the caller's side back afterwards.
             _savedSide = CurrentSide;
             // The options must exist before DetermineSide runs; the manufacturer levels are
-            // computed here, so the severe-to-profound check sees the side current at
-            // construction, not the narrowed one.
+            // recomputed afterwards, so the severe-to-profound check sees the narrowed side.
             CreateInitialExperienceManagerOptions();
             DetermineSide();
+            foreach (OtherManufacturer otherManufacturer in _otherManufacturers)
+            {
+                otherManufacturer.ExperienceLevel = GetExperienceLevelForManufacturerOption(otherManufacturer.Manufacturer);
+            }
         }
 
         /// <summary>
