@@ -171,6 +171,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
                 }
                 else
                 {
+                    if (_RealAdjustment == null)
+                    {
+                        return 0;
+                    }
                     if (_RealAdjustment.Position == 0)
                     {
                         return 2;
@@ -229,6 +233,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
                 }
                 else
                 {
+                    if (_RealAdjustment == null)
+                    {
+                        return;
+                    }
                     var previousPosition = Position;
                     if (previousPosition != value)
                     {
