@@ -445,14 +445,20 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
                     {
                         // Keeps the largest value inside the band's inclusive range. The early
                         // break assumes the bars are sorted by rising frequency. A band with no
-                        // matching bar keeps double.MinValue.
-                        if (mskBar.Frequency >= channelLow && mskBar.Frequency <= channelHigh && mskBar.Frequency <= stopFilterAfter)
+                        // matching bar gets value 0 with HasData false.
+                        if (mskBar.Frequency >= channelLow && mskBar.Frequency <= channelHigh && mskBar.Frequency * 1000 <= stopFilterAfter)
                         {
                             maxValue = Math.Max(maxValue, mskBar.Value);
                         }
 
                         if (mskBar.Frequency > channelHigh)
                             break;
+                    }
+
+                    if (maxValue == double.MinValue)
+                    {
+                        maxValue = 0;
+                        hasData = false;
                     }
                 }
 
