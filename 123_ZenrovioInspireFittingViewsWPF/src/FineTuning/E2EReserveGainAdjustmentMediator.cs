@@ -55,7 +55,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 				}
 			}
 
-			if (sidesToModify.Side == Side.Left || 
+			if (sidesToModify.Side == Side.None || 
 				PromptToFlattenResponse.PromptUserToFlattenResponseForVolumeControl(sidesToModify.Side, sidesToMemNdxsOfWarningMemsAsList))
 			{
 				base.SetSelected(side, id);
