@@ -150,11 +150,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 if (gvm.GroupSelectionInfos.Count == GroupsPerGog[currentGOG])
                 {
                     AllGogSelectionInfos.Add(gvm);
-                    // The new set is built with the old currentGOG before it is incremented. With
-                    // {2,2}, the sets added carry indexes 0 and 1, and a leftover empty set is
-                    // built with index 1.
-                    gvm = new GogSelectionInfo(currentGOG);
+                    // currentGOG is incremented before the new set is built. With {2,2}, the sets
+                    // added carry indexes 0 and 1, and a leftover empty set is built with index 2.
                     currentGOG++;
+                    gvm = new GogSelectionInfo(currentGOG);
                 }
             }
             #endregion
@@ -381,7 +380,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             {
                 if (csi == cell1 || csi == cell2)
                 {
-                    if (!betweenCells)
+                    if (!betweenCells && cell1 != cell2)
                         betweenCells = true;
                     else
                         betweenCells = false; //will always turn off regardless of the last action
