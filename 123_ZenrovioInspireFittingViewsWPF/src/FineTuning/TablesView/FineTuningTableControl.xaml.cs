@@ -270,6 +270,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         /// </summary>
         private void ResetUI()
         {
+            if (_gogToGridMap != null)
+                foreach (IGog gog in _gogToGridMap.Keys)
+                    gog.PropertyChanged -= OnGogCollapsedChanged;
+            if (_groupToCollapsedMap != null)
+                foreach (IColumnGroup group in _groupToCollapsedMap.Keys)
+                    group.PropertyChanged -= OnColumnGroupCollapsedChanged;
+            if (_rowToHiddenMap != null)
+                foreach (IRow row in _rowToHiddenMap.Keys)
+                    row.PropertyChanged -= OnRowHiddenChanged;
+
             _colHeadersAndBodyGrid.Children.Clear();
             _colHeadersAndBodyGrid.ColumnDefinitions.Clear();
             _colHeadersAndBodyGrid.RowDefinitions.Clear();
@@ -296,9 +306,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         private void UpdateRowsAndColumns()
         {
             // Every change to Rows, Columns, Groups or Gogs rebuilds the whole table from nothing.
-            // The old gogs, groups and rows still have PropertyChanged handlers attached, so after
-            // a rebuild they can raise events against maps that have been recreated or set to
-            // null.
+            // The PropertyChanged handlers on the old gogs, groups and rows are detached first.
             this.ResetUI();
 
             // The table is built only when all four collections are set. Until then the body grid
