@@ -395,7 +395,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                 _RotaryVCEnabledAdjustment.PositionChangeAttempted += RotaryVCEnabledAdjustment_PositionChangeAttempted;
             }
 
-            if (_FI.Instrument.VolumeControlManager.RangeAdjustment != null)
+            if (_FI.Instrument != null && _FI.Instrument.VolumeControlManager.RangeAdjustment != null)
             {
                 _FI.Instrument.VolumeControlManager.RangeAdjustment.PositionChangeAttempted += DigitalVCRange_PositionChangeAttempted;
             }
@@ -436,7 +436,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
             // This feature flag only ever hides the step size option. Nothing here sets it back to
             // true.
-            if (_FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStepSizeInVCControls))
+            if (_FI.Instrument != null && _FI.Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStepSizeInVCControls))
             {
                 VCStepSizeAvailable = false;
             }
@@ -462,7 +462,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                 _RotaryVCEnabledAdjustment.PositionChangeAttempted -= RotaryVCEnabledAdjustment_PositionChangeAttempted;
             }
 
-            if (_FI.Instrument.VolumeControlManager.RangeAdjustment != null)
+            if (_FI.Instrument != null && _FI.Instrument.VolumeControlManager.RangeAdjustment != null)
             {
                 _FI.Instrument.VolumeControlManager.RangeAdjustment.PositionChangeAttempted -= DigitalVCRange_PositionChangeAttempted;
             }
@@ -658,7 +658,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
             get
             {
                 //  This is not an always available state. As the function doesn't always cycle to the next state
-                if (!Active)
+                if (!Active || _FI.Instrument == null)
                 {
                     return AvailableVolumeControlAdjustmentTypes.None;
                 }
@@ -1309,7 +1309,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
             public void Refresh()
             {
-                if (this.fittingInstrument != null)
+                if (this.fittingInstrument != null && this.fittingInstrument.Instrument != null)
                 {
                     // There is one segment per usable step, which is the number of levels minus 1.
                     // One level or fewer gives an empty list. For example, 5 levels give 4
