@@ -317,6 +317,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
             // Attenuation Limit
             AttenuationLimitAdjustment = RefreshAdjustmentViewModel(AttenuationLimitAdjustment, GetAttenuationLimitOptionAdjustmentViewModelFactory(), GetAttenuationLimitAdjustment);
+            OnPropertyChanged("AttenuationLimitAdjustment");
 
             // VC Step Size
             try
