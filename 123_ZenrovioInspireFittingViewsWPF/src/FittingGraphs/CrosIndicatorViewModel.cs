@@ -14,6 +14,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
     {
         public FittingGraphViewModel FittingGraphViewModel { get; internal set; }
 
+        private IPositionAdjustment subscribedCrosAdjustment;
+
         [ImportingConstructor]
         public CrosIndicatorViewModel(IFittingViewModelContext vmContext) : base(vmContext)
         {
@@ -53,8 +55,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 
         /// <summary>
         /// Swapping handlers here relies on CurrentMemoryIndex already holding the new index, so
-        /// the unsubscribe acts on the new memory and the old memory's adjustment keeps its
-        /// handler.
+        /// the unsubscribe releases the adjustment subscribed earlier and the subscribe acts on the
+        /// new memory.
         /// </summary>
         private void CurrentMemoryIndexProvider_CurrentMemoryIndexChanged(object sender, System.EventArgs e)
         {
@@ -66,7 +68,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 
         private void SubscribeToCrosAdjustmentChanged()
         {
-            if(this.FittingInstrument != null)
+            if(this.FittingInstrument != null && this.FittingInstrument.Instrument != null)
             {
                 IMemory mem = this.FittingInstrument.Instrument.GetMemory(this.CurrentMemoryIndexProvider.CurrentMemoryIndex);
                 if(mem != null)
@@ -77,6 +79,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     if(adj != null)
                     {
                         ((IPositionAdjustment)adj).PositionChangeAttempted += this.adj_PositionChangeAttempted;
+                        this.subscribedCrosAdjustment = (IPositionAdjustment)adj;
                     }
                 }
             }
@@ -84,7 +87,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 
         private void UnsubscribeToCrosAdjustmentChanged()
         {
-            if(this.FittingInstrument != null)
+            if(this.subscribedCrosAdjustment != null)
+            {
+                this.subscribedCrosAdjustment.PositionChangeAttempted -= this.adj_PositionChangeAttempted;
+                this.subscribedCrosAdjustment = null;
+            }
+            if(this.FittingInstrument != null && this.FittingInstrument.Instrument != null)
             {
                 IMemory mem = this.FittingInstrument.Instrument.GetMemory(this.CurrentMemoryIndexProvider.CurrentMemoryIndex);
                 if(mem != null)
@@ -118,7 +126,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             get
             {
-                if(FittingInstrument == null || FittingInstrument.Instrument.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex) == null)
+                if(FittingInstrument == null || FittingInstrument.Instrument == null || FittingInstrument.Instrument.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex) == null)
                 {
                     return string.Empty;
                 }
@@ -135,7 +143,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             get
             {
-                if(FittingInstrument == null || FittingInstrument.Instrument.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex) == null)
+                if(FittingInstrument == null || FittingInstrument.Instrument == null || FittingInstrument.Instrument.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex) == null)
                 {
                     return string.Empty;
                 }
