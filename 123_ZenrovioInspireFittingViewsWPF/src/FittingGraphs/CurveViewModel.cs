@@ -346,7 +346,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             // A tone plays only on the verify-comfort curve, when an audiometer is present and
             // adjustments are enabled, and when no curve is already playing. Setting
             // CurvePlayingTones to this curve blocks a second tone until it is cleared.
-            if (IsVerifyComfortCurve && this.AudiometerManager != null
+            if (IsVerifyComfortCurve && this.AudiometerManager != null && this.WpfGraphicalAdjustmentsService != null
                 && this.AdjustableFrequencies != null && this.FittingGraphViewModel.VerifyComfort.CurvePlayingTones == null)
             {
                 var newIdxs = new List<int>() { idx };
@@ -1030,7 +1030,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 return false; //avoid unnecessary comparison. this disables all left click curve behavior for the verify comfort loud curve.
             }
 
-            if (this.WpfGraphicalAdjustmentsService != null)
+            if (this.WpfGraphicalAdjustmentsService != null && this.AdjustableFrequencies != null)
             {
                 // When we click over the curve, we always take the action to adjust all handles instead of individual ones.
                 // Microsoft-only behavior is to take ctrl pressed into account. But nobody has requested that functionality
