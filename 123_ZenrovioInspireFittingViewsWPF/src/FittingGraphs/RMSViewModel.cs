@@ -50,6 +50,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             // this side.
             get { return GetInstrument(Side); }
         }
+
+        /// <summary>
+        /// The instrument whose FittingDataChanged event is subscribed while active.
+        /// </summary>
+        private FittingInstrument _subscribedInstrument;
         #endregion
 
         #region Active and Inactive
@@ -61,7 +66,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             base.SetActive();
 
             // Every fitting data change triggers a recalculation, whatever kind of change it was.
-            FittingInstrument.FittingDataChanged += FittingInstrument_FittingDataChanged;
+            _subscribedInstrument = FittingInstrument;
+            _subscribedInstrument.FittingDataChanged += FittingInstrument_FittingDataChanged;
             // Register for events on our Export objects.
             ShowingRMSValue.ShowingRMSValueChanged += ShowingRMSValue_ShowingRMSValueChanged;
             // Computes the value immediately, so the display is correct before any event arrives.
@@ -74,7 +80,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         protected override void SetInactive()
         {
             // Removes the same two subscriptions added in SetActive.
-            FittingInstrument.FittingDataChanged -= FittingInstrument_FittingDataChanged;
+            if (_subscribedInstrument != null)
+            {
+                _subscribedInstrument.FittingDataChanged -= FittingInstrument_FittingDataChanged;
+                _subscribedInstrument = null;
+            }
             // Un-Register for events on our Export objects.
             ShowingRMSValue.ShowingRMSValueChanged -= ShowingRMSValue_ShowingRMSValueChanged;
             // Base deactivation runs last, which mirrors the order used in SetActive.
