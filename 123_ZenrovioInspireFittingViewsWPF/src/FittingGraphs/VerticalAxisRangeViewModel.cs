@@ -241,6 +241,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 // is shown.
                 AutoCenterFrequencyTranslationGraphs();
             }
+            else
+            {
+                return;
+            }
 
             if (FittingGraphViewModel.CurrentGraphTypeProvider.GetCurrentlyDisplayedGraphType() ==
                 FittingGraphType.VerifyComfort)
