@@ -364,9 +364,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
 
         public bool CanPresentTone()
         {
-            // This dereferences the manager without a null check, so the command must not be
-            // evaluated before a manager is bound.
-            return !TalkToPatient && _inSituAudiometerManager.AllowedToPresentTone();
+            // With no manager bound, the command is disabled.
+            return !TalkToPatient && _inSituAudiometerManager != null && _inSituAudiometerManager.AllowedToPresentTone();
         }
 
         public void ExecutePresentTone()
