@@ -124,6 +124,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
 			SoftSoundsMusicBars = null;
 			LoudSoundsMusicBars = null;
 			LoudSoundsQuickFitMusicBar = null;
+			RaisePropertyChanged(() => SoftSoundsQuickFitMusicBars);
+			RaisePropertyChanged(() => SoftSoundsMusicBars);
+			RaisePropertyChanged(() => LoudSoundsMusicBars);
+			RaisePropertyChanged(() => LoudSoundsQuickFitMusicBar);
 		}
 
 		private void DisposeCollection(ObservableCollection<MusicBarViewModel> collection)
@@ -155,6 +159,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
 			var treble = memory.MultiAdjustments["TrebleMusicEq"];
 			var softGain = memory.MultiAdjustments["GainForSoftMusic"];
 			var loudGain = memory.MultiAdjustments["GainForLoudMusic"];
+
+			DisposeMusicBarCollections();
 
 			// Quick-fit soft bars are always bass, mid and treble in that order, each averaging
 			// several channels.
@@ -289,7 +295,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
 				return;
 			if (LoudSoundsMusicBars == null)
 				return;
-			for (int i = 0; i < SoftSoundsMusicBars.Count; i++)
+			for (int i = 0; i < LoudSoundsMusicBars.Count; i++)
 				LoudSoundsMusicBars[i].Selected = FittingGraphViewModel.MusicCuesMediator.SelectedLoudIndexes != null &&
 												  FittingGraphViewModel.MusicCuesMediator.SelectedLoudIndexes[i];
 		}
@@ -307,7 +313,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.ViewModels
 		{
 			if (LoudSoundsMusicBars == null)
 				return;
-			for (int i = 0; i < SoftSoundsMusicBars.Count; i++)
+			for (int i = 0; i < LoudSoundsMusicBars.Count; i++)
 				LoudSoundsMusicBars[i].Hovered = FittingGraphViewModel.MusicCuesMediator.HoveredLoudIndexes != null &&
 												 FittingGraphViewModel.MusicCuesMediator.HoveredLoudIndexes[i];
 		}
