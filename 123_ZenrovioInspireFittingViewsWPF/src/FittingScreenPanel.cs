@@ -194,6 +194,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF
                 // middle strip without a graph still gets 28 pixels in the arrange offsets.
                 topPanelHeight -= middlePanelHeight;
             }
+            //The top panel height cannot be less than zero when the window is shorter than the other panels.
+            topPanelHeight = Math.Max(0, topPanelHeight);
 
 
             //Fill the dictionary with the proper values.
