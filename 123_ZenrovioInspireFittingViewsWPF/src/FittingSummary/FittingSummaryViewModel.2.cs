@@ -965,7 +965,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 					if (this._supportsSoundManager && this.SoundManagerViewModel != null)
 					{
 						automationPrefix = "SoundEnhancement";
-						speechInQuietClass = this.SoundManagerViewModel.SoundEnhancementClasses.FirstOrDefault(x => string.Equals(x.SoundClassText,
+						speechInQuietClass = this.SoundManagerViewModel.SoundEnhancementClasses?.FirstOrDefault(x => string.Equals(x.SoundClassText,
 						this.GetFeatureHeader(feature), StringComparison.InvariantCulture));
 					}
 					else
