@@ -67,7 +67,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
             {
                 // Skipping an unchanged value avoids creating an empty undo step when the view
                 // writes back the current value.
-                if (_Adjustment.PerformanceString != value)
+                if (_Adjustment != null && _Adjustment.PerformanceString != value)
                 {
                     // Binaural only if the other side really has an adjustment; a paired view
                     // model without one is treated as monaural.
@@ -76,6 +76,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
                     // Position is the index into the performance strings, e.g. "Medium" in
                     // ["Low","Medium","High"] gives 1. A value not in the list gives -1.
                     int index = Array.IndexOf(_Adjustment.PerformanceStringList, value);
+                    if (index < 0)
+                        return;
                     // Both ears are written inside one transaction, so a single undo restores
                     // both.
                     using (var tx = new UndoTransaction(_Adjustment.UndoText, side))
@@ -119,16 +121,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
             properties.Add(IsEnabled);
             properties.Add(ToolTip);
 
-            // Throws if any of these values is null, because GetHashCode is called on each entry.
+            // A null entry contributes zero to the hash.
             properties.Add(SelectedValue);
             properties.Add(Items.Count());
-            // Items hashes by array reference, so two arrays with the same contents usually give
-            // different hashes.
-            properties.Add(Items);
+            // Items is hashed by its contents, so two arrays with the same contents give the
+            // same hash.
+            properties.AddRange(Items);
 
             foreach (object val in properties)
             {
-                hash = (hash * 31) + val.GetHashCode();
+                hash = (hash * 31) + (val == null ? 0 : val.GetHashCode());
             }
 
             return hash;
