@@ -130,9 +130,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
                 }
             }
             // A span still open after the last band is stretched to the product bandwidth instead
-            // of the last band's Max. A span starting at frequency 0 is not closed here because
-            // the test is greater than zero.
-            if (start > 0)
+            // of the last band's Max. A span starting at frequency 0 is closed here as well.
+            if (start >= 0)
             {
                 var maxPossibleFreq = GetInstrument(CurrentSideProvider.CurrentSide).ProductBandwidth;
                 frequenciesToHighlight.Add(new FrequencyHighlightRange(start, maxPossibleFreq));
@@ -196,15 +195,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
                 else
                 {
                     // Tells the next previewed or selected-ranges handler to skip the full
-                    // refresh, because the selection came from the curves. The flag stays set if
-                    // no range matches below, so the next range event from any source is swallowed
-                    // once.
-                    _ignoreFrequencyUpdatedEvent = true;
-
+                    // refresh, because the selection came from the curves. The flag is set only
+                    // when a range matches below.
                     var freqRanges = selectedIndices.Where(selectedIndex => selectedIndex < FrequencyRangeMapping.FrequencyRanges.Count()).Select(selectedIndex => FrequencyRangeMapping.FrequencyRanges.ElementAt(selectedIndex));
 
                     if (freqRanges.Count() > 0)
                     {
+                        _ignoreFrequencyUpdatedEvent = true;
                         FrequencyRangeMapping.SelectFrequencyRanges(freqRanges);
                     }
                 }
