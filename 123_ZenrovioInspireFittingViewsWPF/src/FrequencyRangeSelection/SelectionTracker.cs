@@ -420,6 +420,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
         {
           elementCheck = VisualTreeHelper.GetParent(elementCheck);
 
+          if (elementCheck == null)
+            return;
+
           tracker = GetSelectionTracker(elementCheck);
 
           if (GetIsSelectionGroupContainer(elementCheck))
