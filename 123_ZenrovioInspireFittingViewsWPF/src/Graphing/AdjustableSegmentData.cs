@@ -304,9 +304,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
         private void ClearIsPlayingAnimation()
         {
             var canvas = GetGrabHandleElementCanvas();
-            // The canvas is dereferenced without a null check, so this relies on the handle still
-            // being in the visual tree.
-            if (_soundWave != null && canvas.Children.Contains(_soundWave))
+            // This only has an effect while the handle is still in the visual tree.
+            if (_soundWave != null && canvas != null && canvas.Children.Contains(_soundWave))
             {
                 canvas.Children.Remove(_soundWave);
                 _soundWave = null;
