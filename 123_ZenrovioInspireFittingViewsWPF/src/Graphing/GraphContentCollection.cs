@@ -24,11 +24,29 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
         #region event handlers
 
         /// <summary>
-        /// Clear raises Reset with no OldItems, so clearing the collection leaves existing elements
-        /// in their panels.
+        /// Clear raises Reset with no OldItems, so on Reset any panel child no longer in the
+        /// collection is removed from its panel.
         /// </summary>
         void OnPanelUIElementCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            // A move only changes the position in the collection; the element stays in its panel
+            if (e.Action == NotifyCollectionChangedAction.Move)
+            {
+                return;
+            }
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (GraphPanel panel in _panels)
+                {
+                    for (int i = panel.Children.Count - 1; i >= 0; i--)
+                    {
+                        if (!Contains(panel.Children[i]))
+                        {
+                            panel.Children.RemoveAt(i);
+                        }
+                    }
+                }
+            }
             // Add the added items to panels
             if ((e.NewItems != null) && e.NewItems.Count > 0)
             {
