@@ -328,7 +328,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
 
     public IAxis YAxis
     {
-      get { return (LinearAxis)GetValue(YAxisProperty); }
+      get { return (IAxis)GetValue(YAxisProperty); }
       set { SetValue(YAxisProperty, value); }
     }
 
