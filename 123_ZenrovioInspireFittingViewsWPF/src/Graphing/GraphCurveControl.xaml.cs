@@ -1669,7 +1669,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 		/// </summary>
 		private void UpdateIsPlayingSegments()
 		{
-			// AdjustableSegments must be non-null when IsPlayingIndex changes, or this throws.
+			// Nothing is updated until AdjustableSegments exists.
+			if (AdjustableSegments == null)
+			{
+				return;
+			}
 			foreach (AdjustableSegmentData segment in AdjustableSegments)
 			{
 				int idx = segment.Index;
@@ -2024,9 +2028,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 			int minBound;
 			int maxBound;
 			minBound = -1;
-			maxBound = 0;
+			maxBound = int.MaxValue;
 			// minBound ends as the index of the last adjustable frequency below clickedFreq.
-			// maxBound is the next index, set only when a frequency at or above the click exists.
+			// maxBound is the next index when a frequency at or above the click exists, and
+			// otherwise is clamped to the last index below.
 			// AdjustableFrequencies must be non-null and ascending.
 			foreach (var frequency in AdjustableFrequencies)
 			{
@@ -2437,6 +2442,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 			// The tooltip's DataContext is inherited from the handle's template, so it is the
 			// handle's segment.
 			AdjustableSegmentData segment = (AdjustableSegmentData)((FrameworkElement)sender).DataContext;
+			if (CurveAdjustmentCallback == null)
+			{
+				return;
+			}
 			val.Content = CurveAdjustmentCallback.GetTooltipText(segment.Index);
 		}
 		#endregion // Tooltips
