@@ -119,10 +119,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
             {
                 double xConvertedToPix = _graphControl.XAxis.ToPix(xyOriginal.X);
                 double yConvertedToPix = _graphControl.YAxis.ToPix(xyOriginal.Y);
-                // A y value that maps to negative infinity is replaced with YAxis.Min, so the
-                // polygon keeps a finite vertex.
+                // A y value that maps to negative infinity is replaced with the pixel position of
+                // YAxis.Min, so the polygon keeps a finite vertex.
                 if (double.IsNegativeInfinity(yConvertedToPix))
-                    yConvertedToPix = _graphControl.YAxis.Min;
+                    yConvertedToPix = _graphControl.YAxis.ToPix(_graphControl.YAxis.Min);
                 _allPointsConverted.Add(new Point(xConvertedToPix, yConvertedToPix));
             }
             // A new collection is built and announced on each update, so the binding picks up the
