@@ -72,9 +72,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
             }
 
             // Returning the constraint makes the viewport take whatever space it is offered,
-            // independent of the panel's size. An infinite constraint would pass through
-            // unchanged.
-            return constraint;
+            // independent of the panel's size. An infinite constraint is replaced by the graph's
+            // pixel size in that dimension.
+            double width = double.IsInfinity(constraint.Width) ? targetSize.Width : constraint.Width;
+            double height = double.IsInfinity(constraint.Height) ? targetSize.Height : constraint.Height;
+            return new Size(width, height);
         }
 
         /// <summary>
