@@ -250,9 +250,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
         /// <param name="e">Event args.</param>
         private static void LegendTextPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            // Clearing the text to null never reaches UpdateLegendText, so a wrapper is removed
-            // only when the text is set to empty.
-            if (e.NewValue != null)
+            // Clearing the text to null or setting it to empty reaches UpdateLegendText, which
+            // removes the wrapper.
+            if (e.NewValue != null || e.OldValue != null)
             {
                 var str = e.NewValue as String;
 
