@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
     /// shades by the bound selection and side, while the single-value Convert shades only by
     /// UseRightStyle.
     /// </summary>
-    public class SideBackgroundConverter : IValueConverter
+    public class SideBackgroundConverter : IValueConverter, IMultiValueConverter
     {
         public bool UseLeftStyle { get; set; }
         public bool UseRightStyle { get; set; }
