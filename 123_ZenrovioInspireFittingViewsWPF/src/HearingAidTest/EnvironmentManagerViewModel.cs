@@ -309,7 +309,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
         {
             foreach (Side side in new SideHelper(CurrentSide).SingleSideIterator)
             {
-                if (GetInstrument(side).Instrument?.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex)?.Adjustments[adjustmentName] != null)
+                if (GetInstrument(side)?.Instrument?.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex)?.Adjustments[adjustmentName] != null)
                 {
                     return true;
                 }
