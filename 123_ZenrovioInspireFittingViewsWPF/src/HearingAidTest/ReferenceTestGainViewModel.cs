@@ -203,13 +203,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
         public ReferenceGainCompression LeftCompression
         {
             get { return _referenceGainCompressionMap[Side.Left]; }
-            // The comparison uses the left ear's value, but the write goes to CurrentSide, which
-            // may cover both ears or only the right one.
+            // The comparison and the write both use the left ear only.
             set
             {
                 if (_referenceGainCompressionMap[Side.Left]!=value)
                 {
-                    SetReferenceGainCompression(CurrentSide, value);
+                    SetReferenceGainCompression(Side.Left, value);
                     RefreshCompressionProperties();
                 }          
             }
@@ -223,7 +222,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
             {
                 if (_referenceGainCompressionMap[Side.Right] != value)
                 {
-                    SetReferenceGainCompression(CurrentSide, value);
+                    SetReferenceGainCompression(Side.Right, value);
                     RefreshCompressionProperties();
                 }
             }
@@ -439,8 +438,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
                     RaisePropertyChanged(() => IsDirectionalChecked);
 
                     // Directional, Telecoil and Telecoil mix all force both ears to 1:1 before
-                    // switching memory. The compression setters still write the value for
-                    // CurrentSide only.
+                    // switching memory. Each compression setter writes its own ear.
                     if (value)
                     {
                         RightCompression = ReferenceGainCompression.OneToOne;
