@@ -185,6 +185,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
             //This works even if a specific side is muted, in that case we want individual sides in their modes, but have the muted side's TestModeSide be Nothing.
             currentTestModeSideHelper.Add(enterSide.Side);
 
+            UpdateForTestModeChange(sidesToExitFirst);
             UpdateForTestModeChange(currentTestModeSideHelper);
             // FOG and FOGPlus force memory 0.
             CheckMemoryIndex(testMode);
