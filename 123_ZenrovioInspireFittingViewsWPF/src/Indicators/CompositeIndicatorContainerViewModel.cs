@@ -141,10 +141,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
             foreach (var eachSide in new SideHelper(SupportedSide).SingleSideIterator)
             {
-                // A new proxy is made per side on every activation. This indexer read assumes each
-                // instrument has the reminder interval adjustment, unlike GetReminderAdjustment,
-                // which checks for it first.
-                _SimulatedReminderAdjustmentProxies.SetValue(eachSide, new SimulatedReminderAdjustmentProxy(GetInstrument(eachSide).Instrument.Adjustments["ReminderDateInterval"]));
+                // A new proxy is made per side on every activation, where the instrument has the
+                // reminder interval adjustment, as GetReminderAdjustment also checks.
+                var sideInstrument = GetInstrument(eachSide).Instrument;
+                if (sideInstrument != null && sideInstrument.Adjustments.ContainsKey("ReminderDateInterval"))
+                {
+                    _SimulatedReminderAdjustmentProxies.SetValue(eachSide, new SimulatedReminderAdjustmentProxy(sideInstrument.Adjustments["ReminderDateInterval"]));
+                }
             }
 
             _FittingViewModelContext.CurrentSideProvider.CurrentSideChanged += CurrentSideProvider_CurrentSideChanged;
