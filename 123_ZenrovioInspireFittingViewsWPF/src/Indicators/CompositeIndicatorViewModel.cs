@@ -838,8 +838,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         protected override void SetActive()
         {
             _model.RefreshDictionaries();
-            RefreshIndividualIndicators();
             RefreshDemoPlayCommands();
+            RefreshIndividualIndicators();
 
             _generateToneSequences.ToneSequenceGenerator.FeatureCommandInitiated += ToneSequenceGenerator_FeatureCommandInitiated;
             _generateToneSequences.ToneSequenceGenerator.FeatureCommandCompleted += ToneSequenceGenerator_FeatureCommandCompleted;
@@ -1789,8 +1789,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
             foreach (Side side in AvailableSide.GetSingleSideIterator())
             {
-                IIndicator indicator = GetIndicator(side);
-                // GetIndicator(side) can return null, and it is dereferenced here without a check.
+                IIndicator? indicator = GetIndicator(side);
+                // GetIndicator(side) can return null when the group's first member is missing on this side.
+                if (indicator == null)
+                {
+                    continue;
+                }
                 if (indicator.IsVoice)
                 {
                     speechSides.Add(side);
@@ -2065,7 +2069,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
         /// <summary>
         /// True if the indicator is enabled on any single side of the argument that is also in
-        /// AvailableSide. A side's indicator is assumed present once the side is available.
+        /// AvailableSide. A missing indicator on an available side counts as not enabled.
         /// </summary>
         private bool IsIndicatorEnabled(Side side, IndicatorID indicatorID)
         {
@@ -2075,7 +2079,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             {
                 if (AvailableSide.IsSideIncluded(singleSide))
                 {
-                    enabled |= GetIndicator(indicatorID, singleSide).IsEnabled();
+                    enabled |= GetIndicator(indicatorID, singleSide)?.IsEnabled() == true;
                 }
             }
 
