@@ -41,9 +41,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         protected override object GetTagFromIndex(int index)
         {
             var multiIndicatorProxy = OptionAdjustment as MultiIndicatorStimulusAdjustmentProxy;
-            // A null proxy or memory adjustment gives null types, and Count then throws.
+            // A null proxy or memory adjustment gives null types, and then no header.
             var memoryPresentationTypes = multiIndicatorProxy?.InformativeMemoryAdjustment?.GetIndicatorPresentationType();
-            if (index >= memoryPresentationTypes.Count())
+            if (memoryPresentationTypes == null || index >= memoryPresentationTypes.Count())
             {
                 return null;
             }
