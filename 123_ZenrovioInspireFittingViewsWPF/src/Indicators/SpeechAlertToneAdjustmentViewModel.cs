@@ -29,13 +29,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         /// </summary>
         public bool IsAvailable => _adjustments.Any(a => a != null);
 
-        public bool IsEnabled => IsCategorySelected && _adjustments.Any( (a) => a.Enabled );
+        public bool IsEnabled => IsCategorySelected && _adjustments.Any( (a) => a != null && a.Enabled );
 
         public bool IsSelected
         {
             // Position is treated as 0 for off and any other value for on, so one device at 1 is
             // enough to report it as selected.
-            get => IsCategorySelected && _adjustments.Any(a => ((IPositionAdjustment)a).Position != 0);
+            get => IsCategorySelected && _adjustments.Any(a => a != null && ((IPositionAdjustment)a).Position != 0);
             set
             {
                 if ( IsSelected != value )
