@@ -298,15 +298,18 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                                          },
                                          CreateGetAdjustmentCallback(GetMemoryLinkAdjustment, i));
 
-                        linkContext.ShowImageWhenSingleSide = true;
-                        // With linking style None the link icons are hidden for every memory, even
-                        // when a single side is shown.
-                        if (GetACurrentFittingInstrument().Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.None)
+                        if (linkContext != null)
                         {
-                            linkContext.NeverShowImage = true;
-                        }
+                            linkContext.ShowImageWhenSingleSide = true;
+                            // With linking style None the link icons are hidden for every memory, even
+                            // when a single side is shown.
+                            if (GetACurrentFittingInstrument().Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyle == MemoryLinkingStyle.None)
+                            {
+                                linkContext.NeverShowImage = true;
+                            }
 
-                        MemoryLinkAdjustmentContexts.Add(linkContext);
+                            MemoryLinkAdjustmentContexts.Add(linkContext);
+                        }
 
                         RaisePropertyChanged(() => HideAlertIcon);
                     }
