@@ -48,7 +48,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                         displayServices, currentMemoryIndexProvider, context);
                 if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsAutoStreaming))
                 {
-                    memoryEnvironmentViewModel.IsAutoStreamingMemory =audiologyInstrument.GetMemory(visibleMemoryIndex).IsAutoStreamingMemory;
+                    var memory = audiologyInstrument.GetMemory(visibleMemoryIndex);
+                    memoryEnvironmentViewModel.IsAutoStreamingMemory = memory != null && memory.IsAutoStreamingMemory;
                     // Auto-switch is marked only on memory index 5, and only when that memory is
                     // already auto-streaming and the instrument supports auto-switch.
                     memoryEnvironmentViewModel.IsAutoSwitchMemory = memoryEnvironmentViewModel.IsAutoStreamingMemory && audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportAutoSwitch) && visibleMemoryIndex == 5;
