@@ -209,10 +209,28 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools.CloudProgramming
         protected override void SetActive()
         {
             base.SetActive();
+            SubscribeServiceEvents();
             foreach (Side side in _cloudProgrammingSupportedSide.SingleSideIterator)
             {
                 GetCloudProgrammingEnabledAdjustment(Instruments[side]).PositionChangeAttempted += CloudProgrammingViewModel_PositionChangeAttempted;
             }
+        }
+
+        /// <summary>
+        /// Re-adds the service and patient handlers that ExecuteOK removes, without stacking duplicates.
+        /// </summary>
+        private void SubscribeServiceEvents()
+        {
+            InspireCloudServer.CanLaunchLoginChanged -= InspireCloudServer_CanLaunchLoginChanged;
+            InspireCloudServer.CanLaunchLoginChanged += InspireCloudServer_CanLaunchLoginChanged;
+            InspireCloudServer.LoginStatusChanged -= InspireCloudServer_LoginStatusChanged;
+            InspireCloudServer.LoginStatusChanged += InspireCloudServer_LoginStatusChanged;
+            InspireCloudServer.IsLaunchingChanged -= InspireCloudServer_IsLaunchingChanged;
+            InspireCloudServer.IsLaunchingChanged += InspireCloudServer_IsLaunchingChanged;
+            InspireCloudServer.IsCloudServiceRunningChanged -= InspireCloudServer_IsCloudServiceRunningChanged;
+            InspireCloudServer.IsCloudServiceRunningChanged += InspireCloudServer_IsCloudServiceRunningChanged;
+            OfficeSystemManager.CurrentRoot.PatientChanged -= OfficeSystem_PatientChanged;
+            OfficeSystemManager.CurrentRoot.PatientChanged += OfficeSystem_PatientChanged;
         }
 
         /// <summary>
@@ -436,7 +454,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools.CloudProgramming
 
         private void CloudProgrammingViewModel_PositionChangeAttempted(object sender, AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            _generateTokenCommand.FireCanExecuteChanged();
+            _generateTokenCommand?.FireCanExecuteChanged();
             RaisePropertyChanged(() => IsCloudProgrammingEnabledForEitherSide);
         }
 
