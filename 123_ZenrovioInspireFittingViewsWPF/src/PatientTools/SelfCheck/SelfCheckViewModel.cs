@@ -84,8 +84,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PatientTools.SelfCheck
             // A side counts as supported only when a device is present there, so the instrument on
             // a missing side is never touched.
             bool leftSupported = HasLeftDevice, rightSupported = HasRightDevice;
-            IAudiologyInstrument leftInst = GetInstrument(Side.Left).Instrument;
-            IAudiologyInstrument rightInst = GetInstrument(Side.Right).Instrument;
+            IAudiologyInstrument leftInst = leftSupported ? GetInstrument(Side.Left).Instrument : null;
+            IAudiologyInstrument rightInst = rightSupported ? GetInstrument(Side.Right).Instrument : null;
             // Either the set-baseline feature or the load-status feature is enough to show the
             // self-check rows.
             bool leftReceiverSupported = leftSupported && leftInst.HasAny(AudiologyFeature.SetSelfDiagnosticsBaseline, AudiologyFeature.LoadSelfDiagnosticsCheckStatus);
