@@ -515,7 +515,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.PerformanceUpdate
         protected virtual void GenerateDataTracking()
         {
             // Uses the cached field directly and skips the work until UpgradeInfo has been loaded.
-            if (_UpgradeInfo != null && _UpgradeInfo.TargetVersionInfo != null)
+            if (_UpgradeInfo != null && _UpgradeInfo.TargetVersionInfo != null && _Instrument.Instrument != null)
             {
                 // Any side that includes the right ear is reported as "Right".
                 DataTrackingObject.Side = Side.IsSideIncluded(Side.Right) ? "Right" : "Left";
