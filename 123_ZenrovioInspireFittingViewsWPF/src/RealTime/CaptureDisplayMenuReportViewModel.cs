@@ -36,8 +36,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
         }
 
         /// <summary>
-        /// Unlike LastSixItemsView, this does not check RealTimeCaptureManager for null.
+        /// Like LastSixItemsView, this checks RealTimeCaptureManager for null.
         /// </summary>
-        public bool HasCaptures { get { return RealTimeCaptureManager.AreAnyCapturedCurvesVisible(Side); } } 
+        public bool HasCaptures { get { return RealTimeCaptureManager != null && RealTimeCaptureManager.AreAnyCapturedCurvesVisible(Side); } } 
     }
 }
