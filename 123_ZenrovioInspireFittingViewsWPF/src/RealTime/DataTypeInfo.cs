@@ -44,9 +44,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
                 // Builds a new command on every read.
                 return new DelegateCommand(param =>
                 {
-                    // Assumes a capture manager exists; here the result is used without a null
-                    // check.
-                    _viewmodel.RealTimeProvider.CaptureManager_GetCaptureManager().DataCaptureMode = DataType;
+                    // With no capture manager there is no mode to set.
+                    var captureModel = _viewmodel.RealTimeProvider.CaptureManager_GetCaptureManager();
+                    if (captureModel != null)
+                    {
+                        captureModel.DataCaptureMode = DataType;
+                    }
                 },
                    param => true);
             }
