@@ -124,7 +124,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
         /// <summary>
         /// Type of volume control used 
         /// </summary>
-        public DataLogVolumeControlType CurrentVolumeControlType => (UserVolume as UserVolumeData).CurrentVolumeControlType;
+        public DataLogVolumeControlType CurrentVolumeControlType => (UserVolume as UserVolumeData)?.CurrentVolumeControlType ?? default(DataLogVolumeControlType);
         /// <summary>
         /// Flag indicating battery life is supported in
         /// </summary>
