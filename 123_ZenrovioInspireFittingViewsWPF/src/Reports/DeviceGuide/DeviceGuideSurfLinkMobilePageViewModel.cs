@@ -16,10 +16,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
         public DeviceGuideSurfLinkMobilePageViewModel(IFittingViewModelContext context)
             : base(context)
         {
-            // The adjustment is read from the instrument on the side opposite CurrentSide.
+            // The adjustment is read from the instrument on CurrentSide.
             IAdjustment top1FavButtonAdjustment = context.CurrentSideProvider.CurrentSide == Side.Right
-                ? context.LeftInstrument.GetAdjustment("RemoteControlSpecialFeature")
-                : context.RightInstrument.GetAdjustment("RemoteControlSpecialFeature");
+                ? context.RightInstrument.GetAdjustment("RemoteControlSpecialFeature")
+                : context.LeftInstrument.GetAdjustment("RemoteControlSpecialFeature");
             // When there is no adjustment, _favoriteButtonSetting keeps its default enum value.
             if (top1FavButtonAdjustment != null)
             {
