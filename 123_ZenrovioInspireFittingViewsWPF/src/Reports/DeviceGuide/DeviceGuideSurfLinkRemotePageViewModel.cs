@@ -9,7 +9,7 @@ using Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide.AccessoryImageWithLe
 namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
 {
     [Export(typeof(DeviceGuideSurfLinkRemotePageViewModel))]
-    [PartCreationPolicy(CreationPolicy.Shared)]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
     public class DeviceGuideSurfLinkRemotePageViewModel : DeviceGuidePageViewModel
     {
         [ImportingConstructor]
@@ -30,8 +30,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
         }
 
         /// <summary>
-        /// Fixed at construction. With CreationPolicy.Shared the container keeps this one instance,
-        /// so a later change of instrument is not picked up here.
+        /// Fixed at construction. With CreationPolicy.NonShared the container creates a new instance
+        /// for each import, so the current instrument is read each time.
         /// </summary>
         private readonly Zenrovio.Hia.Audiology.WirelessRemoteType _remoteType;
         private readonly string _favoriteSectionText;
