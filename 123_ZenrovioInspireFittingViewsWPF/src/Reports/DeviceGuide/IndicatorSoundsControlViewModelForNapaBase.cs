@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
 		protected bool EitherSideSupportsNapaVCSwitching()
 		{
 			return _instruments.Either((instrument, Side) => instrument?.Instrument?.Definition
-				.SupportsAudiologyFeature(AudiologyFeature.VCSwitchingForNapa) ?? false);
+				?.SupportsAudiologyFeature(AudiologyFeature.VCSwitchingForNapa) ?? false);
 		}
 
 		public override bool HasDisclaimer => true;
