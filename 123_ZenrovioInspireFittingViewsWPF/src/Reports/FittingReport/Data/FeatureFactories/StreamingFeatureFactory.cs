@@ -160,7 +160,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport.Data.FeatureFa
             // selected choice settles the answer as true straight away.
             if (accessoriesViewModel.ShowMobileMicStreamingOptions && attenuationViewModels.Count() > memory.MemoryIndex)
             {
-                IOptionAdjustmentViewModel attenuation = attenuationViewModels.ElementAt(memory.MemoryIndex).AdjustmentForSide(instrument.Side);
+                IOptionAdjustmentViewModel attenuation = attenuationViewModels.ElementAt(memory.MemoryIndex)?.AdjustmentForSide(instrument.Side);
                 if (attenuation != null && attenuation.IsEnabled)
                 {
                     if (attenuation.SelectedChoice != null)
