@@ -392,9 +392,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             FittingModel fittingModel = controller.Model;
             bool isRightSideContextValid = fittingModel.RightContext != null && fittingModel.RightContext.IsValidContext && fittingModel.RightContext.Instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.TeslaBased;
             bool isLeftSideContextValid = fittingModel.LeftContext != null && fittingModel.LeftContext.IsValidContext && fittingModel.LeftContext.Instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.TeslaBased;
-            // Right instruments read the right context and left instruments the left. Tesla
+            // Right instruments read the left context and left instruments the right. Tesla
             // contexts never count as valid.
-            bool isTheOtherSideContextValid = instrument.Side == Side.Right ? isRightSideContextValid : isLeftSideContextValid;
+            bool isTheOtherSideContextValid = instrument.Side == Side.Right ? isLeftSideContextValid : isRightSideContextValid;
 
             // Falls back to Aided when this side's context is missing or invalid.
             var viewMode = ViewMode.Aided;
@@ -1620,8 +1620,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                     switch (diagnosticsCompletedState)
                     {
                         case DiagnosticsCompletedState.BothAutomaticAndManual:
+                            return SelfCheckStatus.AutomaticAndManualEnabled;
                         case DiagnosticsCompletedState.AutomaticOnly:
+                            return SelfCheckStatus.AutomaticOnly;
                         case DiagnosticsCompletedState.ManualOnly:
+                            return SelfCheckStatus.ManualOnly;
                         case DiagnosticsCompletedState.NeitherAutomaticNorManual:
                             return SelfCheckStatus.BaselineExistsButNoResults;
                     }
