@@ -567,6 +567,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ShippedSettings
                 e.FeatureCommandCompletedStatus == FeatureCommandCompletedStatus.Failed)
             {
                 Failed = true;
+                IsWorking = false;
+                DisplayFailedMessage();
+                EnableReset = !DoesTheCurrentSideContainADisconnectedAid();
+                EnableCancel = true;
+                EnableSides = true;
                 DataTracking.TrackData.ResetToFactoryResult("Fail");
             }
             else if (!Failed && IsWorking)
