@@ -188,7 +188,23 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
 
         public void Dispose()
         {
-            // stub for interface
+            // stop pinging and release the remote service
+            if (_pingTimer != null)
+            {
+                _pingTimer.Stop();
+                _pingTimer.Tick -= _pingTimer_Tick;
+                _pingTimer = null;
+            }
+
+            if (RemoteControl != null)
+            {
+                RemoteControl.ResponseReceived -= RemoteControl_ResponseReceived;
+                RemoteControl.BonjourInitializationError -= RemoteControl_BonjourInitializationError;
+                RemoteControl.PropertyChanged -= RemoteControl_PropertyChanged;
+                RemoteControl.Connected -= RemoteControl_Connected;
+                RemoteControl.Disconnected -= RemoteControl_Disconnected;
+                RemoteControl.StopRemote();
+            }
         }
 
         public void SetSelectedRemoteIndex(int index, Action action)
