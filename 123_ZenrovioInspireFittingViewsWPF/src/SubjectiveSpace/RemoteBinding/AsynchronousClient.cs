@@ -70,9 +70,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
 
                 // The connect is started asynchronously and then waited on, so StartClient blocks
                 // the caller until ConnectCallback has run.
+                connectDone.Reset();
                 client.BeginConnect(remoteEP, new System.AsyncCallback(ConnectCallback), client);
-                // connectDone is never reset, so on any later StartClient on this instance the
-                // wait returns at once, before the new connect has finished.
+                // connectDone is reset before each connect, so the wait returns only after the
+                // new connect has finished.
                 connectDone.WaitOne(); //return control of the locking mechanism to the connection, and return only after connection, thereby blocking.
                 // Connected is read only after the callback has signalled, so it reflects the
                 // result of EndConnect.
