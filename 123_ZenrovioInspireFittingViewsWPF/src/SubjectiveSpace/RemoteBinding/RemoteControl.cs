@@ -100,6 +100,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
         }
 
         /// <summary>
+        /// Unhooks and ends the current client, if any, and drops it.
+        /// </summary>
+        private void ReleaseClient()
+        {
+            if (_client != null)
+            {
+                IRemoteControlSocketClient oldClient = _client;
+                _client = null;
+                oldClient.ResponseReceived -= new EventHandler<StateObjectEventArgs>(_client_ResponseReceived);
+                oldClient.Disconnected -= new EventHandler(_client_Disconnected);
+                oldClient.EndClient();
+            }
+        }
+
+        /// <summary>
         /// Sends a code via a socket to the Arnold app.
         /// </summary>
         /// <param name="code">The code is part of communciation protocol</param>
@@ -395,8 +410,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
 
             try
             {
-                // A negative value passes this check, and the indexing below then throws and is
-                // caught as a connection failure.
+                // A negative value passes this check; the posted work then finds no remote to
+                // resolve.
                 if (DiscoveredRemotes.Count > 0 && value < DiscoveredRemotes.Count)
                 {
                     _waitingForConnection = true;
@@ -450,8 +465,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
                                         Logger.LogInfoEntry("RemoteControl - eventManager_AddressFound - Starting Socket Binding");
 
                                         Logger.LogInfoEntry("RemoteControl - eventManager_AddressFound - Creating AsynchronousClient");
-                                        // A new client replaces any earlier one without ending it
-                                        // first.
+                                        // Any earlier client is ended before a new one replaces
+                                        // it.
+                                        ReleaseClient();
                                         _client = new AsynchronousClient();
                                         _client.ResponseReceived += new EventHandler<StateObjectEventArgs>(_client_ResponseReceived);
                                         _client.Disconnected += new EventHandler(_client_Disconnected);
@@ -480,6 +496,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
                                     catch (Exception err)
                                     {
                                         Logger.LogInfoEntry(string.Format(CultureInfo.InvariantCulture, "RemoteControl - eventManager_AddressFound - Error during socket binding: {0} {1}", err.Message, err.StackTrace.ToString(CultureInfo.InvariantCulture)));
+                                        ReleaseClient();
 
                                         /* Clear all remotes */
                                         DiscoveredRemotes.Clear();
@@ -501,7 +518,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
 
                         try
                         {
-                            remoteResolveStarter(DiscoveredRemotes[_selectedRemoteIndex]);
+                            remoteResolveStarter(_selectedRemoteIndex >= 0 && _selectedRemoteIndex < DiscoveredRemotes.Count ? DiscoveredRemotes[_selectedRemoteIndex] : null);
                         }
                         catch (Exception e)
                         {
@@ -522,6 +539,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
             catch (Exception e)
             {
                 Logger.LogInfoEntry(string.Format(CultureInfo.InvariantCulture, "RemoteControl - Exception during SelectedRemoteIndex set to {0} -- Exception message: {1}", value, e.Message));
+                _waitingForConnection = false;
                 HandleConnectionException(e);
             }
         }
