@@ -81,9 +81,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.StartupWizard
                     {
                         // The selection callback may run off the UI thread, so the message box and
                         // the state transition are marshalled to the data context dispatcher.
-                        this._ssdc.Dispatcher.BeginInvoke(
+                        SubjectiveSpaceDataContext ssdc = this._ssdc;
+                        if (ssdc == null)
+                        {
+                            return;
+                        }
+
+                        ssdc.Dispatcher.BeginInvoke(
                         new Action(() =>
                         {
+                            ISubjectiveSpaceWizardManager stateMgr = this._stateMgr;
+                            if (stateMgr == null)
+                            {
+                                return;
+                            }
+
                             // A remote with an unsupported protocol version leaves the wizard on
                             // this panel and only shows a warning.
                             if (rs.SupportsProtocolVersion == false)
@@ -101,8 +113,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.StartupWizard
                             {
                                 // The connected name is stored before the transition so the next
                                 // state can read it.
-                                this._stateMgr.ConnectedRemoteName = rs.ServiceName;
-                                this._stateMgr.TransitionToState<SelectMemoryState>();
+                                stateMgr.ConnectedRemoteName = rs.ServiceName;
+                                stateMgr.TransitionToState<SelectMemoryState>();
                             }
                         }));
                     });
