@@ -48,7 +48,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.StartupWizard
             // not among MemoryInfos.
             if (idxJustSaved != -1)
             {
-                SelectMemoryPanelViewModel.MemoryInfos.FirstOrDefault(mi => mi.Index == idxJustSaved).WasJustSaved = true; 
+                var justSavedInfo = SelectMemoryPanelViewModel.MemoryInfos.FirstOrDefault(mi => mi.Index == idxJustSaved);
+                if (justSavedInfo != null)
+                {
+                    justSavedInfo.WasJustSaved = true;
+                }
                 SelectMemoryPanelViewModel.WasAnyMemoryJustSaved = true;
             }
             else
