@@ -108,7 +108,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.StartupWizard
         public void Deactivate()
         {
             // Kept in the static field so the next session starts at this level.
-            _soundLevelForSoundPointAmplification = _ssdc.SoundController.Level;
+            if (!_ssdc.IsTinnitusSoundPoint)
+            {
+                _soundLevelForSoundPointAmplification = _ssdc.SoundController.Level;
+            }
 
             if (RemoteMonitorPanelViewModel != null)
             {
