@@ -1175,7 +1175,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
                     }
                 }
 
-                TrackMouseMove(point256, UpdateModelBehavior.DoUpdate);
+                TrackMouseMove(GetRealCoordinateFromRatio(_canvasWidth, _canvasHeight, point256.X, point256.Y), UpdateModelBehavior.DoUpdate, true);
 
                 SetCurrentlyVisibleBookmark(selectedBookmark);
             }
