@@ -231,6 +231,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
             catch (Exception)
             {
                 // The exception is probably the side disconnected.
+                UnhookFeatureCommandExecutorEventHandlers();
                 SetDisconnectedState();
                 RaisePropertyChangeNotifications();
                 SetIgnoreFittingDataChangedEventFlagForSupportedSidesTo(false);
@@ -344,13 +345,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 
         private void PerformSmartCopyOnAnySideWithIdenticalLiveAndSessionAids()
         {
-            // At most one side is smart-copied: when the left devices are identical the right side
-            // is never checked.
+            // Each side whose live and session devices are identical is smart-copied.
             if (_SwapFitWizardData.AreLeftDevicesIdentical)
             {
                 // Session instrument will be newer if there are changes, so it becomes our source for the smart copy
                 _CopyHelper.DoSmartCopyFitting(_SwapFitWizardData.LeftSessionInstrument, _LeftFI.Instrument, Side.Left);
-                return;
             }
 
             if (_SwapFitWizardData.AreRightDevicesIdentical)
