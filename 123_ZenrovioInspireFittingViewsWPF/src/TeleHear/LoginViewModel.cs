@@ -222,6 +222,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
         /// </summary>
         private async Task ExecuteHimsaSsoLogin(object parameter)
         {
+            CancellationTokenSource cts = null;
             try
             {
                 CloudManager.Instance.ClearDataCache();
@@ -232,7 +233,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
                 IsHimsaSignInRunning = true;
                 IsHimsaAuthCompleted = false;
 
-                _himsaSsoCts = new CancellationTokenSource();
+                cts = _himsaSsoCts = new CancellationTokenSource();
                 // GetLoginResponseTemplate supplies the HTML shown on the local browser reply
                 // page.
                 HimsaLoginResponse loginResponse = await HimsaSsoServiceFunctions.AuthorizeHimsaSingleSignOnAsync(serviceProvider, _himsaSsoCts.Token, GetLoginResponseTemplate);
@@ -296,10 +297,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
             finally
             {
                 ApplicationCursorManager.RestoreFromCursor(CursorType.Wait);
-                _himsaSsoCts?.Dispose();
-                _himsaSsoCts = null;
-                IsHimsaSignInRunning = false;                
-                IsHimsaAuthCompleted = false;
+                cts?.Dispose();
+                if (_himsaSsoCts == cts)
+                {
+                    _himsaSsoCts = null;
+                    IsHimsaSignInRunning = false;                
+                    IsHimsaAuthCompleted = false;
+                }
                 LoginCommandExecuted?.Invoke(this, new EventArgs());
             }
         }
