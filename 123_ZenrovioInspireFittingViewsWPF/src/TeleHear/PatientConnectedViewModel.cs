@@ -182,7 +182,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
              string patientUrl;
 
              // Single sign-on users get a URL built by the provider; other users get the e-mail
-             // and auth token placed in the query string without encoding.
+             // and auth token escaped into the query string.
              if (cloudServiceProvider.CurrentUser.IsHimsaSsoUser)
              {
                  patientUrl = cloudServiceProvider.GetHimsaAuthenticatedTelehearPortalUrl(
@@ -193,8 +193,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
                  patientUrl = String.Format(CultureInfo.InvariantCulture,
                      "{0}/authenticate-user?email={1}&authToken={2}&redirectUrl=/portal/patients/{3}/thrive/device-info/{4}",
                      CloudManager.Instance.ServiceProvider.TeleHearPortalUrl,
-                     CloudManager.Instance.ServiceProvider.CurrentUser.EmailAddress,
-                     CloudManager.Instance.ServiceProvider.CurrentUser.AuthServiceToken,
+                     Uri.EscapeDataString(CloudManager.Instance.ServiceProvider.CurrentUser.EmailAddress ?? string.Empty),
+                     Uri.EscapeDataString(CloudManager.Instance.ServiceProvider.CurrentUser.AuthServiceToken ?? string.Empty),
                      this.ConnectedPatientInfo.PatientID,
                      CloudManager.Instance.ServiceProvider.CurrentUser.UserID);
              }
