@@ -21,8 +21,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
         public Boolean IsMaxOutputCell {get;set; }
 
         /// <summary>
-        /// A value that is an instance of the parameter type still comes back false when it is a
-        /// single or a group cell.
+        /// A single or group cell that is an instance of the parameter type matches only when
+        /// IsMaxOutputCell is false, because tinnitus cells have no maximum-output level.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -33,17 +33,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                 {
                     if (value is SingleCellViewModel)
                     {
-                        isMatch = false;
+                        isMatch = !IsMaxOutputCell;
                     }
                     else if (value is GroupCellViewModel)
                     {
-                        isMatch = false;
+                        isMatch = !IsMaxOutputCell;
                     }
                     else
                     {
-                        // Any other value that matches the parameter type throws here, because
-                        // this line is outside a try.
-                        throw new InvalidOperationException();
+                        // Any other value that matches the parameter type is also a match.
+                        isMatch = true;
                     }
                 }
 
