@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
 
         /// <summary>
         /// Setting any non-null value subscribes the press handler and null unsubscribes it;
-        /// replacing one non-null value with another adds a further subscription.
+        /// replacing one non-null value with another keeps a single subscription.
         /// </summary>
         public static void OnSelectableObjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -92,6 +92,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             }
             else
             {
+                uiElem.MouseLeftButtonDown -= OnSelectableObjectMouseDown;
                 uiElem.MouseLeftButtonDown += OnSelectableObjectMouseDown;
             }
         }
