@@ -239,6 +239,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
       foreach (var s in sides)
       {
         var il = s == Side.Left ? LeftInputLevels : RightInputLevels;
+        if (il == null) continue;
         var tinnitus = s == Side.Left ? _leftBandControllers[bandIndex] : _rightBandControllers[bandIndex];
 
         foreach (var inputLevel in il)
@@ -436,7 +437,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
               if (objSelCell is SingleCellViewModel)
               {
                 var selCell = (SingleCellViewModel)objSelCell;
-                if (selCell.Selected && !selCell.HoverSelectedOnly)
+                if (selCell.Selected && !selCell.HoverSelectedOnly && !leftGrpCells.Any(g => g.ChildCells.Contains(selCell)))
                 {
                   leftSelCells.Add(objSelCell);
                 }
