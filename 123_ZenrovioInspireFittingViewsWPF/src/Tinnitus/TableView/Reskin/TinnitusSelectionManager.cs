@@ -99,7 +99,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                 gogSelectionInfo.GroupSelectionInfos.Add(gsi);
                 // A Gog is closed once it holds the number of groups listed in GroupsPerGog.
                 // Groups left over after the last full Gog are not added to AllGogSelectionInfos.
-                if (gogSelectionInfo.GroupSelectionInfos.Count == GroupsPerGog[currentGogIdx])
+                if (currentGogIdx < GroupsPerGog.Count && gogSelectionInfo.GroupSelectionInfos.Count == GroupsPerGog[currentGogIdx])
                 {
                     AllGogSelectionInfos.Add(gogSelectionInfo);
                     // The new Gog is created with the old index, before the increment, so every
@@ -284,7 +284,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             {
                 if (csi == cell1 || csi == cell2)
                 {
-                    if (!betweenMatchingCells)
+                    if (!betweenMatchingCells && cell1 != cell2)
                     {
                         betweenMatchingCells = true;
                     }
@@ -311,7 +311,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             {
                 if (csi == chan1 || csi == chan2)
                 {
-                    if (!betweenMatchingChannels)
+                    if (!betweenMatchingChannels && chan1 != chan2)
                     {
                         betweenMatchingChannels = true;
                     }
