@@ -243,6 +243,28 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             _colHeadersAndBodyGrid.ColumnDefinitions.Clear();
             _colHeadersAndBodyGrid.RowDefinitions.Clear();
 
+            if (_gogToGridMap != null)
+            {
+                foreach (IGog gog in _gogToGridMap.Keys)
+                {
+                    gog.PropertyChanged -= OnGogCollapsedChanged;
+                }
+            }
+            if (_groupToGridMap != null)
+            {
+                foreach (IColumnGroup group in _groupToGridMap.Keys)
+                {
+                    group.PropertyChanged -= OnColumnGroupCollapsedChanged;
+                }
+            }
+            if (_rowToHiddenMap != null)
+            {
+                foreach (IRow row in _rowToHiddenMap.Keys)
+                {
+                    row.PropertyChanged -= OnRowHiddenChanged;
+                }
+            }
+
             _gogToGridMap = null;
             _gogToGroupMap = null;
             _gogToColumnDefinitionMap = null;
