@@ -68,10 +68,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             // processed.
             this.Dispatcher.BeginInvoke(new System.Action(() =>
             {
-                // Both fields are read without a null check, so this assumes both controls were
-                // found on Loaded.
-                var rightIsEnabled = _rightUpDownControl.IsEnabled;
-                var leftIsEnabled = _leftUpDownControl.IsEnabled;
+                // Either field may be null if its control was not found on Loaded; a missing
+                // control counts as not enabled.
+                var rightIsEnabled = _rightUpDownControl?.IsEnabled == true;
+                var leftIsEnabled = _leftUpDownControl?.IsEnabled == true;
                 if (rightIsEnabled)
                 {
                     _rightUpDownControl?.Focus();
