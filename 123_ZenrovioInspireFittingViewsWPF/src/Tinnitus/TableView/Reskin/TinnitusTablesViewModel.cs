@@ -586,8 +586,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             get
             {
                 bool isTelephone, isStreaming;
-                var instLeft = GetInstrument(Side.Right).Instrument;
-                var instRight = GetInstrument(Side.Left).Instrument;
+                var instLeft = GetInstrument(Side.Left).Instrument;
+                var instRight = GetInstrument(Side.Right).Instrument;
                 // This call writes _t2RemoteControlTinnitusMicOff and _t2OnDemandTinnitusMicOff
                 // through its out parameters. The properties that depend on those flags are raised
                 // right after, and they are current only once this getter has run.
@@ -962,7 +962,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                 {
                     // The increment and decrement buttons are disabled from outside when this
                     // condition holds. Both buttons of a side always get the same state.
-                    if (IsTinnitusSupportedInMemory(_RightFI.CurrentMemory.MemoryEnvironment) || !_rightMemoryController.StimulusAvailable || !_rightMemoryController.StimulusEnabled)
+                    if (!IsTinnitusSupportedInMemory(_RightFI.CurrentMemory.MemoryEnvironment) || !_rightMemoryController.StimulusAvailable || !_rightMemoryController.StimulusEnabled)
                     {
                         ((UpDownBinauralVM.RightAdjustment.DecrementCommand.BasicCommand as CompositeCommand)).DisabledExternally = true;
                         ((UpDownBinauralVM.RightAdjustment.IncrementCommand.BasicCommand as CompositeCommand)).DisabledExternally = true;
@@ -975,7 +975,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                 }
                 if (_LeftFI != null && _LeftFI.CurrentMemory != null && UpDownBinauralVM.LeftAdjustment != null)
                 {
-                    if (IsTinnitusSupportedInMemory(_LeftFI.CurrentMemory.MemoryEnvironment) || !_leftMemoryController.StimulusAvailable || !_leftMemoryController.StimulusEnabled)
+                    if (!IsTinnitusSupportedInMemory(_LeftFI.CurrentMemory.MemoryEnvironment) || !_leftMemoryController.StimulusAvailable || !_leftMemoryController.StimulusEnabled)
                     {
                         ((UpDownBinauralVM.LeftAdjustment.DecrementCommand.BasicCommand as CompositeCommand)).DisabledExternally = true;
                         ((UpDownBinauralVM.LeftAdjustment.IncrementCommand.BasicCommand as CompositeCommand)).DisabledExternally = true;
@@ -1320,10 +1320,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                 isPhysical = isPhysical || fi.Source == FittingInstrumentSource.Physical;
             }
             bool showTinnitusWizardInSimulate = SDKAppSettings.GetAppSettingBool("ShowTinnitusWizardInSimulate") ?? false;
-            // Simulated instruments always allow the wizard. Physical ones allow it only when the
+            // Physical instruments always allow the wizard. Simulated ones allow it only when the
             // ShowTinnitusWizardInSimulate app setting is true, and a missing setting counts as
             // false.
-            return isSimulated || (isPhysical && showTinnitusWizardInSimulate);
+            return isPhysical || (isSimulated && showTinnitusWizardInSimulate);
         }
 
         private void ExecuteStartTinnitusFittingWizard(object param)
