@@ -106,6 +106,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
 
         void memory_EnabledChanged( object sender, System.EventArgs e )
         {
+            UpdateAllButtonStates();
             RaisePropertyChanged( () => IsCurrentMemoryEnabled );
             RaisePropertyChanged( () => IsCurrentMemoryLoadedCustomMemory );
             RaisePropertyChanged( () => IsCurrentMemoryAvailableForBestFit );
