@@ -19,6 +19,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
         IEnumerable<EnvAdjustmentViewModel> _Children;
         bool _IsHighlightedArtificially;
         bool _IsHighlighted;
+        bool _IsNormalOffset;
 
         public EnvAdjustmentViewModel()
         {
@@ -87,8 +88,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
             // A Normal Offset entry takes the name of its selected child, so its name no longer
             // holds "Normal Offset" after the first pick; callers match it by the old name only
             // while it still does.
-            if (Name.Contains("Normal Offset") && Children != null)
+            if ((_IsNormalOffset || Name.Contains("Normal Offset")) && Children != null)
             {
+                _IsNormalOffset = true;
                 // Throws if the selection event fires with no checked child.
                 Name = Children.Where(o => o.IsChecked).First().Name;
             }
