@@ -35,17 +35,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
             // determine the width based on the view size visible (enumerable)
             if (count == 4)
             {
-                // These branches return a boxed int, while the default returns a double; a
+                // These branches return a boxed double, like the default, because a
                 // double-typed target may not accept an int.
-                return 850;
+                return 850.0;
             }
             else if (count == 2)
             {
-                return 443;
+                return 443.0;
             }
             else if (count == 1)
             {
-                return 240;
+                return 240.0;
             }
             else
             {
