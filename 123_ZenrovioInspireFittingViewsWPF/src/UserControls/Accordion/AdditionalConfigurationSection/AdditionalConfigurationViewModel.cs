@@ -245,9 +245,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.AdditionalCon
             {
                 // separates text for the overlapping autostreaming + windlock tooltip
                 var UIKey = InspireStringKeys.UICUVolumeResetPopupText;
-                // Unlike the other lookups this does not use ?. on GetInstrument, so a side with
-                // no fittable throws here.
-                var instruments = SupportedSide.GetSingleSideIterator().Select(side => GetInstrument(side).Instrument);
+                // Like the other lookups this uses ?. on GetInstrument, so a side with no
+                // fittable gives a null instrument.
+                var instruments = SupportedSide.GetSingleSideIterator().Select(side => GetInstrument(side)?.Instrument);
                 // If either side has auto-streaming, the wind variant of the text is used.
                 if (instruments.Any(instrument => instrument?.HasAny(AudiologyFeature.AutoStreaming, AudiologyFeature.AutoStreamingMemory2) == true))
                 {
