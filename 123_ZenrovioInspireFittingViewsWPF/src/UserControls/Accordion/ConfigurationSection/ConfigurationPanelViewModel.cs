@@ -177,7 +177,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             capSwitchAdjustmentVM = RefreshAdjustmentViewModel(capSwitchAdjustmentVM, capSwitchAdjustmentViewModelFactory, f => f.GetAdjustment("CapSwitchSleepModeEnabled"));
             AddAdditionalGesture(capSwitchAdjustmentVM, adtHighPriorityAdditionalGestures);
             // The E2E composite is built only when both sides are supported. With one side,
-            // _atrAdjustmentVM keeps whatever it held before, which may be null.
+            // _atrAdjustmentVM is cleared.
             if (SupportedSide == Side.Both)
             {
                 var eMicrophonesAdjustmentViewModelFactory = IsWireless
@@ -190,7 +190,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 AddAdditionalGesture(_atrAdjustmentVM, adtHighPriorityAdditionalGestures);
                 RefreshE2EAutophone();
             }
-            AddAdditionalGesture(_atrAdjustmentVM, adtHighPriorityAdditionalGestures);
+            else
+            {
+                DisposeAdjustmentViewModel(_atrAdjustmentVM);
+                _atrAdjustmentVM = null;
+                RefreshE2EAutophone();
+            }
 
             // Replaced with a new collection, not changed in place. A raised notification is
             // needed because the auto-property raises nothing itself.
