@@ -45,11 +45,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 };
 
                 // insert the magic character in, splitting the string
-                text = text.Replace(strtoBold1, "#" + strtoBold1 + "#");
+                if (strtoBold1.Length > 0) text = text.Replace(strtoBold1, "#" + strtoBold1 + "#");
                 // The replacements run in order, so a later bold string that sits inside an
                 // earlier one gets marked again, splitting it into smaller pieces.
-                text = text.Replace(strtoBold2, "#" + strtoBold2 + "#");
-                text = text.Replace(strtoBold3, "#" + strtoBold3 + "#");
+                if (strtoBold2.Length > 0) text = text.Replace(strtoBold2, "#" + strtoBold2 + "#");
+                if (strtoBold3.Length > 0) text = text.Replace(strtoBold3, "#" + strtoBold3 + "#");
                 
                 // put the bolded parts into the text block
                 foreach (string txt in text.Split('#'))
