@@ -79,12 +79,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 
 				return 0;
 			}
-			// Uses SingleOrDefault, so two gestures set to memory change throw here, while the
-			// getter takes the first.
+			// Takes the first gesture set to memory change, as the getter does.
 			set
 			{
-				var memoryFunction = _gestures.SingleOrDefault( gesture => gesture.PositionAsUserControlFunction.IsMemoryChange());
-				if (memoryFunction != null)
+				var memoryFunction = _gestures.FirstOrDefault( gesture => gesture.PositionAsUserControlFunction.IsMemoryChange());
+				if (memoryFunction != null && memoryFunction.E2EAdjustment != null)
 				{
                     memoryFunction.E2EAdjustment.Position = value;
 				}
@@ -131,8 +130,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 			// With no volume control gesture the write is dropped.
 			set
 			{
-				var memoryFunction = _gestures.SingleOrDefault( gesture => gesture.PositionAsUserControlFunction.IsVolumeControl());
-                if (memoryFunction != null)
+				var memoryFunction = _gestures.FirstOrDefault( gesture => gesture.PositionAsUserControlFunction.IsVolumeControl());
+                if (memoryFunction != null && memoryFunction.E2EAdjustment != null)
 				{
 					memoryFunction.E2EAdjustment.Position = value;
 				}
