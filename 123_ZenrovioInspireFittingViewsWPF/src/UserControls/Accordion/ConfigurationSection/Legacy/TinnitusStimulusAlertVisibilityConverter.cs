@@ -23,9 +23,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 
             if (forceShow == true)
             {
-                // The force-show flag hides the alert, and it takes priority over every other
+                // The force-show flag shows the alert, and it takes priority over every other
                 // input.
-                return Visibility.Hidden; //Super User or Service Level Access
+                return Visibility.Visible; //Super User or Service Level Access
             }
 
             // Parameter 1 alone is enough. Otherwise parameters 2 and 3 must both be set and the
