@@ -55,7 +55,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
         /// read, the setter first resets both sides, so a side missing from the input ends up as an
         /// empty model rather than keeping stale data. Null entries are skipped.
         /// </summary>
-        [XmlArray("GestureBasedUserControlModel.SideModels")]
+        [XmlIgnore]
         public List<GestureBasedUserControlSideModel> SideModels
         {
             get
@@ -82,6 +82,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
                     genericPairSideModels.SetValue(sideModel.Side, sideModel);
                 }
             }
+        }
+
+        /// <summary>
+        /// Serialized form of SideModels. An array is read whole and then passed to the setter.
+        /// </summary>
+        [XmlArray("GestureBasedUserControlModel.SideModels")]
+        public GestureBasedUserControlSideModel[] SerializedSideModels
+        {
+            get { return SideModels.ToArray(); }
+            set { SideModels = value == null ? null : value.ToList(); }
         }
 
         /// <summary>
