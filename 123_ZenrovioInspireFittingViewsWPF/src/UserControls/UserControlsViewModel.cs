@@ -219,8 +219,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
         /// </summary>
         private void SetupAccordion()
         {
-            // A new instance replaces the old one; bindings to AccordionViewModel get no change
-            // notification here.
+            // A new instance replaces the old one; bindings to AccordionViewModel are notified
+            // once all sections have been added.
             AccordionViewModel = new AccordionViewModel();
 
             if (DoesEitherSideSupportFeature(AudiologyFeature.FittingRtHL))
@@ -323,6 +323,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
                     salsSection.IsSelected = true;
                 }
             }
+
+            RaisePropertyChanged(() => AccordionViewModel);
         }
 
         /// <summary>
