@@ -422,13 +422,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
 
         /// <summary>
         /// Directionality counts as dynamic only at position 2, and only when the memory's
-        /// environment is not LT_SPEECH_IN_NOISE. The memory at this index is expected to exist,
-        /// because its result is dereferenced without a check.
+        /// environment is not LT_SPEECH_IN_NOISE. A missing memory at this index gives false.
         /// </summary>
         private bool IsDirectionalitySetToDynamic(FittingInstrument fi, int memoryIndex)
         {
             bool result = false;
-            if (fi != null && fi.Instrument != null)
+            if (fi != null && fi.Instrument != null && fi.Instrument.GetMemory(memoryIndex) != null)
             {
                 IAdjustment adjustment = fi.Instrument.GetMemory(memoryIndex).Adjustments["Directionality"];
                 if (adjustment != null)
@@ -443,7 +442,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         private bool IsWindNoiseManagementEnabled(FittingInstrument fi, int memoryIndex)
         {
             bool result = false;
-            if (fi != null && fi.Instrument != null)
+            if (fi != null && fi.Instrument != null && fi.Instrument.GetMemory(memoryIndex) != null)
             {
                 IAdjustment adjustment = fi.Instrument.GetMemory(memoryIndex).Adjustments["WindNoiseGainReduction"];
                 if (adjustment != null)
@@ -459,7 +458,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         private bool IsMachineNoiseManagementEnabled(FittingInstrument fi, int memoryIndex)
         {
             bool result = false;
-            if (fi != null && fi.Instrument != null)
+            if (fi != null && fi.Instrument != null && fi.Instrument.GetMemory(memoryIndex) != null)
             {
                 IAdjustment adjustment = fi.Instrument.GetMemory(memoryIndex).Adjustments["MachineNoiseGainReduction"];
                 if (adjustment != null)
@@ -480,12 +479,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
         private bool IsMemoryEnvironmentNotApplicable(FittingInstrument leftFI, FittingInstrument rightFI, int memoryIndex)
         {
             bool isMemorySetToNotApplicableOnLeft = false, isMemorySetToNotApplicableOnRight = false;
-            if (leftFI != null && leftFI.Instrument != null)
+            if (leftFI != null && leftFI.Instrument != null && leftFI.Instrument.GetMemory(memoryIndex) != null)
             {
                 isMemorySetToNotApplicableOnLeft = leftFI.Instrument.GetMemory(memoryIndex).MemoryEnvironment == MemoryEnvironment.NOT_APPLICABLE;
             }
 
-            if (rightFI != null && rightFI.Instrument != null)
+            if (rightFI != null && rightFI.Instrument != null && rightFI.Instrument.GetMemory(memoryIndex) != null)
             {
                 isMemorySetToNotApplicableOnRight = rightFI.Instrument.GetMemory(memoryIndex).MemoryEnvironment == MemoryEnvironment.NOT_APPLICABLE;
             }
