@@ -67,9 +67,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
             {
                 foreach (RemoteControlOption choice in Choices)
                 {
-                    // Options of the same type are left as they are; only options of the other
-                    // type are cleared, which keeps one mode active.
-                    if (choice.Type != selectedOption.Type)
+                    // Every option other than the selected one is cleared, which keeps one
+                    // choice active.
+                    if (choice != selectedOption)
                     {
                         choice.IsSelected = false;
                     }
