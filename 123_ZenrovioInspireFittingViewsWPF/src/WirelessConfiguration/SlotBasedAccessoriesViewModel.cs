@@ -586,8 +586,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                 // AggregateException, which goes to the catch below and shows a failure message
                 // for SupportedSide.
                 Task.WaitAll(_pollingThreads.Where(x => x != null).ToArray());
-                // The pair may still hold null entries for sides that were never started.
-                OnPollingCompleted(_pollingThreads);
+                // Null entries for sides that were never started are left out.
+                OnPollingCompleted(_pollingThreads.Where(x => x != null).ToList());
             }
             catch (Exception ex)
             {
