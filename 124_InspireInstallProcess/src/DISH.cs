@@ -53,6 +53,7 @@ namespace Inspire.InstallProcess
             /* Wait for the background worker instance to complete, we won't need to try to cancel this ever. It won't be running long enough.*/
             while (_backgroundWorker != null && _backgroundWorker.IsBusy)
             {
+                Application.DoEvents();
                 Thread.Sleep(1000);
             }
         }
@@ -266,8 +267,8 @@ namespace Inspire.InstallProcess
 
         /// <summary>
         /// With a Windows Forms synchronization context this runs on the thread that called
-        /// Execute. e.Error is not examined, so the timestamp and CompleteEvent also follow a run
-        /// whose DoWork threw.
+        /// Execute. A run whose DoWork threw is reported through Fire and writes no timestamp;
+        /// CompleteEvent still follows.
         /// </summary>
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -279,9 +280,14 @@ namespace Inspire.InstallProcess
             {
                 LOG("_backgroundWorker_RunWorkerCompleted");
             }
+            if (e.Error != null)
+            {
+                LOG(e.Error.ToString());
+                Fire();
+            }
             // Log the time this InstallOnDemand completed, to support interval checking.
 
-            if (InstallOnDemandMode)
+            if (InstallOnDemandMode && e.Error == null)
             {
                 // Local-time ticks in 100 ns units, written with invariant culture. A reader must
                 // parse it the same way and compare against DateTime.Now.Ticks.
