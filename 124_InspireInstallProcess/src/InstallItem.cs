@@ -199,6 +199,11 @@ namespace Inspire.InstallProcess
 			}
 			set
 			{
+				var altAttrib = _element.Attribute("AltExec");
+				if (altAttrib != null)
+				{
+					altAttrib.Value = value.ToString();
+				}
 				var attrib = _element.Attribute("Exec");
 				if (attrib == null)
 				{
