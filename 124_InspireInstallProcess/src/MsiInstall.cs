@@ -165,7 +165,8 @@ namespace Inspire.InstallProcess
 			}
 			// Cancel is read through the CancelEvent subscriber's InstallData; returning 2 tells
 			// Windows Installer to cancel, and -1 leaves the message unhandled.
-			if (((Inspire.InstallProcess.SoftwareInstall)CancelEvent.Target).InstallData.Canceled)
+			var installer = CancelEvent != null ? CancelEvent.Target as Inspire.InstallProcess.SoftwareInstall : null;
+			if (installer != null && installer.InstallData.Canceled)
 			{
 				status = 2;	// IDCANCEL
 			}
