@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Security.Principal;
 
 using Microsoft.Win32;
 
@@ -98,7 +99,7 @@ namespace Inspire.InstallProcess
                 try
                 {
                     localPackage = GetRegistryKey(String.Format(
-                        "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Installer\\UserData\\S-1-5-21-2431348056-1940463047-4232883084-22071\\Products\\{0}\\InstallProperties", mangledGuid))
+                        "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Installer\\UserData\\{1}\\Products\\{0}\\InstallProperties", mangledGuid, WindowsIdentity.GetCurrent().User.Value))
                         .GetValue("LocalPackage").ToString();
                 }
                 catch
