@@ -91,7 +91,7 @@ namespace Zenrovio.Inspire.Controls.General
 
         public void LoadAudiogram(Audiogram audiogram, Side side)
         {
-            // With a null audiogram, an empty one is used, so the cells are left as they are.
+            // With a null audiogram, an empty one is used, so the cells are cleared.
             if (audiogram == null)
                 audiogram = new Audiogram();
 
@@ -109,12 +109,15 @@ namespace Zenrovio.Inspire.Controls.General
                 for (int j = 0; j < frequencies.Length; j++)
                 {
                     int freq = frequencies[j];
-                    // Frequencies missing from a curve leave their cell unchanged rather than
-                    // cleared, so old values can remain.
+                    // Frequencies missing from a curve have their cell cleared.
                     if (curves[i].ContainsKey(freq))
                     {
                         // Row order must match curveNames: ACL, UCL, then BCL.
                         panel.GetControlFromPosition(j + 1, i + 1).Text = curves[i][freq].Value.ToString(CultureInfo.CurrentCulture);
+                    }
+                    else
+                    {
+                        panel.GetControlFromPosition(j + 1, i + 1).Text = string.Empty;
                     }
                 }
             }
