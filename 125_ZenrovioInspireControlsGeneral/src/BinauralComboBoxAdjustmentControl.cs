@@ -375,6 +375,7 @@ namespace Zenrovio.Inspire.Controls.General
 
             RefreshContentsAndSelection();
 
+            _doubleComboBox.SelectionChangeCommitted -= new EventHandler(_doubleComboBox_SelectionChangeCommitted);
             _doubleComboBox.SelectionChangeCommitted += new EventHandler(_doubleComboBox_SelectionChangeCommitted);
         }
 
@@ -428,6 +429,7 @@ namespace Zenrovio.Inspire.Controls.General
             // Reset before the refresh; the refresh sets the final selection and pictures again
             // anyway.
             RefreshContentsAndSelection();
+            _doubleComboBox.SelectionChangeCommitted -= new EventHandler(_doubleComboBox_SelectionChangeCommitted);
             _doubleComboBox.SelectionChangeCommitted += new EventHandler(_doubleComboBox_SelectionChangeCommitted);
         }
 
