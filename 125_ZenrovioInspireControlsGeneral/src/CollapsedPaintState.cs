@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Controls.General
 			// Right ear is the top half, left ear the bottom half.
 			Rectangle topRect = new Rectangle(rect.X, rect.Y, rect.Width, rect.Height / 2);
 			Rectangle bottomRect =
-				new Rectangle(rect.X, rect.Y + rect.Height / 2, rect.Width, rect.Height);
+				new Rectangle(rect.X, rect.Y + rect.Height / 2, rect.Width, rect.Height - rect.Height / 2);
 
 			using (Brush rightFillBrush = new SolidBrush(control.CurrentRightGaugeFillColor))
 			{
