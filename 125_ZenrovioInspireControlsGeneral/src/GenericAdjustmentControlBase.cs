@@ -167,9 +167,8 @@ namespace Zenrovio.Inspire.Controls.General
                     ToolTip.SetToolTip(control, toolTip);
                 }
 
-                // Recursion only goes into controls with more than one child, so the child of a
-                // container holding just one control gets no tooltip.
-                if (control.Controls.Count > 1)
+                // Recursion goes into every control that has at least one child.
+                if (control.Controls.Count > 0)
                 {
                     RecurrsivlyLoopAllControls(control, toolTip);
                 }
@@ -186,7 +185,7 @@ namespace Zenrovio.Inspire.Controls.General
                     ToolTip.SetToolTip(control, toolTip);
                 }
 
-                if (control.Controls.Count > 1)
+                if (control.Controls.Count > 0)
                 {
                     RecurrsivlyLoopAllControls(control, controlType, toolTip);
                 }
