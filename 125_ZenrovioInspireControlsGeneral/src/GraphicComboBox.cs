@@ -879,12 +879,12 @@ namespace Zenrovio.Inspire.Controls.General
 		}
 
 		/// <summary>
-		/// The attribute says Near but the field starts as Center, so the designer shows and
-		/// serializes the value as changed.
+		/// The attribute matches the field's starting value of Center, so only other values are
+		/// serialized.
 		/// </summary>
 		[Category("Graphic Combo Box")]
 		[Description("The Horizontal Alignment of the Combo Box Items in the Graphic Combo Box")]
-		[DefaultValue(StringAlignment.Near)]
+		[DefaultValue(StringAlignment.Center)]
 		public StringAlignment ItemAlignment
 		{
 			get { return itemAlignment; }
