@@ -204,8 +204,10 @@ namespace Zenrovio.Inspire.Controls.General
                 for (int i = 0; i < Adjustment.Taper.Count; i++)
                 {
                     // For example, with 4 labels, position 0 goes to label 3, the bottom one, and
-                    // position 3 goes to label 0, the top one. This relies on the label count
-                    // equalling the taper count.
+                    // position 3 goes to label 0, the top one. Positions without a label are
+                    // skipped.
+                    if (i >= panelAdjustmentLabels.Controls.Count)
+                        break;
                     panelAdjustmentLabels.Controls[CalcInversePosition(i)].Text = Adjustment.PerformanceStringList[i];
                 }
 
