@@ -34,7 +34,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         private Dictionary<BLEInterfaces.BLEAddress, WirelessAidDiscoveryInfo> _wirelessAidDiscoveryInfos = new Dictionary<BLEInterfaces.BLEAddress, WirelessAidDiscoveryInfo>();
         private GenericPair<string> _targetedAddrs;
         private object _targetedAddrsLock = new object();
-        private object _addrMapLock = new object();
+        private static object _addrMapLock = new object();
         private object _statusFlagLock = new object();
         private Action<List<WirelessAidDiscoveryInfo>> _onUpdateHandler;
         private Action<WirelessDiscoveryMethod, bool, bool, string, string> _onCompleteHandler;
@@ -242,7 +242,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 // An abort ends the chain even if the finished state returned a next state.
                 if (!IsAborted)
                 {
-                    var nextStateAfterTask = completedTask.Result;
+                    var nextStateAfterTask = completedTask.Status == TaskStatus.RanToCompletion ? completedTask.Result : null;
                     if (nextStateAfterTask != null)
                     {
                         ManageStateTransition(nextStateAfterTask);
