@@ -383,15 +383,17 @@ namespace Zenrovio.Inspire.Framework.Communications
             // remains as the gap.
             int interstimulusTime=0;
 
-            CustomToneSequence custTonSequence = new CustomToneSequence(_frequencies);
+            int[] frequencies = _frequencies;
+            double[] levels = _levels;
+            CustomToneSequence custTonSequence = new CustomToneSequence(frequencies);
             custTonSequence.TimesToPlayTone = 1;
             // The levels are copied so that a later StartPlayingTones call cannot change levels
-            // part way through this sequence; _frequencies is still read directly.
-            custTonSequence.RepeatDelay = 0.0; double[] levels1 = new double[_levels.Length];
+            // part way through this sequence; the frequency array is taken once at the start.
+            custTonSequence.RepeatDelay = 0.0; double[] levels1 = new double[levels.Length];
             custTonSequence.InfiniteRepeat = false;
             custTonSequence.WaitForAid = true;
 
-            _levels.CopyTo(levels1, 0);
+            levels.CopyTo(levels1, 0);
 
             Side side = _side;
             LevelUnit levelUnit = _levelUnit;
@@ -423,7 +425,7 @@ namespace Zenrovio.Inspire.Framework.Communications
             TonePresentationEventArgs tonePresentationEvent = new TonePresentationEventArgs(side);
             OnTonesStarting(this, tonePresentationEvent);
 
-            for (int i = 0; i < _frequencies.Length; ++i)
+            for (int i = 0; i < frequencies.Length; ++i)
             {
                 custTonSequence.AcousticLevel = levels1[i];
                 custTonSequence.ToneIndexToPlay = i;
@@ -434,7 +436,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                 stopwatch.Start();
                 // Blocks for up to 4 s waiting for the device acknowledgement; the time spent
                 // waiting is subtracted from the tone's period below.
-                WaitForToneOrTimeoutForSide(_side, _frequencies[i], custTonSequence.AcousticLevel);
+                WaitForToneOrTimeoutForSide(_side, frequencies[i], custTonSequence.AcousticLevel);
                 stopwatch.Stop();
                 _logger.Info(FormattableString.Invariant($"Time Elapsed while waiting for tone to play: {stopwatch.ElapsedMilliseconds} ms"));
                 int timePassedMs = (int)stopwatch.ElapsedMilliseconds;
@@ -467,6 +469,12 @@ namespace Zenrovio.Inspire.Framework.Communications
                     // Stop is a manual-reset event and has to be cleared here, or the next tone's
                     // wait and the next sequence would end at once.
                     _sequenceControlStop.Reset();
+
+                    if (whichEvent == 1)
+                    {
+                        // Quit is an auto-reset event consumed by this wait; set it again for the outer loop.
+                        _sequenceControlThreadQuit.Set();
+                    }
 
                     RaiseToneFinished(custTonSequence.SetupToneFrequencies[i], levels1[i], side, levelUnit);
 
