@@ -54,6 +54,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow
                 {
                     lock (_ProgrammerStatusWorkflowModel_Lock)
                     {
+                        ResetProgrammerStatusWorkflow();
                         _ProgrammerStatusWorkflowModel = new ProgrammerStatusWorkflowModel(this, _CommunicationActivityAdapter, _BeginInvoke, programmerStatusWorkflowData);
                         _ProgrammerStatusWorkflowModel.Begin();
                     }
