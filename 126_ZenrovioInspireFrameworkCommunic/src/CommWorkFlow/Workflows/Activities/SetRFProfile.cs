@@ -31,6 +31,11 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 		[DefaultValue(254)]
 		public InArgument<byte> RFProfile { get; set; }
 
+		public SetRFProfile()
+		{
+			this.RFProfile = new InArgument<byte>((byte)254);
+		}
+
 		protected override void Execute(NativeActivityContext context)
 		{
 			bool result = false;
