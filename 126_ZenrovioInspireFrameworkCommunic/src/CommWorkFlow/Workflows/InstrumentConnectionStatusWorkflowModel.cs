@@ -729,6 +729,10 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
             // The field is copied to a local because the completion callback sets it to null under
             // the lock. If a resume is queued after completion, wfApp is null here.
             WorkflowApplication wfApp = _InstrumentConnectionStatusWFApp;
+            if (wfApp == null)
+            {
+                return;
+            }
             // Resuming by name goes through the workflow application. The returned result (for
             // example, a bookmark that is not found) is not acted on.
             BookmarkResumptionResult resume = wfApp.ResumeBookmark(bookmarkName, result);
