@@ -153,7 +153,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
             // The workflow must declare an "ArgRecoverySucceeded" boolean output; a missing key or
             // a non-boolean value throws here, and the recovery flag has already been cleared by
             // then.
-            var recoverySucceeded = (Boolean)e.Outputs["ArgRecoverySucceeded"];
+            var recoverySucceeded = e.CompletionState == ActivityInstanceState.Closed && (Boolean)e.Outputs["ArgRecoverySucceeded"];
 
             // If the recovery was successful, then kick off the ProgrammerStatusWorkflow so that we can begin monitoring
             //  the state of the instrument - this kicks off any connection status or BLE/Capture downloading states
