@@ -34,6 +34,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         private ICommunicationAgentAdapter _AgentAdapter;
         private WorkflowApplication _ProgrammerStatusWFApp;
         private AutoResetEvent _ProgrammerStatusResetComplete;
+        private readonly Object _ResetLock = new Object();
         private static ProgrammerStatusWorkflow _CachedWorkflow;
         private static readonly Object _CachedWorkflow_Lock = new Object();
 
@@ -180,18 +181,27 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         {
             // Does nothing when the model is already cleaned up; otherwise the caller's thread
             // blocks until the Completed handler signals.
-            if (_ProgrammerStatusWFApp != null && _AgentAdapter != null)
+            AutoResetEvent resetComplete = null;
+            ICommunicationAgentAdapter agentAdapter = null;
+            lock (_ResetLock)
             {
-                // Create a new event that will allow the ProgrammerStatusWFApp's Completed event to unblock
-                _ProgrammerStatusResetComplete = new AutoResetEvent(false);
-
-                _AgentAdapter.IsWorkflowActive = false;
+                if (_ProgrammerStatusWFApp != null && _AgentAdapter != null)
+                {
+                    // Create a new event that will allow the ProgrammerStatusWFApp's Completed event to unblock
+                    _ProgrammerStatusResetComplete = new AutoResetEvent(false);
+                    resetComplete = _ProgrammerStatusResetComplete;
+                    agentAdapter = _AgentAdapter;
+                }
+            }
+            if (resetComplete != null)
+            {
+                agentAdapter.IsWorkflowActive = false;
 
                 // Wait for the ProgrammerStatusWFApp's Completed event to unblock our thread, since we are in
                 // the process of telling the ProgrammerStatusWFApp to Abort. If we didn't do this, we could end up
                 // reading from the serial port at the same time the ProgrammerStatusWFApp was, which is a big
                 // no no!
-                _ProgrammerStatusResetComplete.WaitOne();
+                resetComplete.WaitOne();
 
                 CleanUpProgrammerStatusWF();
             }
@@ -236,15 +246,18 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         /// </summary>
         private void ProgrammerStatusWorkflowCompletedAction(WorkflowApplicationCompletedEventArgs e)
         {
-            if (_ProgrammerStatusResetComplete != null)
+            lock (_ResetLock)
             {
-                _ProgrammerStatusResetComplete.Set();
-            }
-            else
-            {
-                // This shouldn't happen since the cached workflow used to create the
-                // WorkflowApplication is never completed.
-                CleanUpProgrammerStatusWF();
+                if (_ProgrammerStatusResetComplete != null)
+                {
+                    _ProgrammerStatusResetComplete.Set();
+                }
+                else
+                {
+                    // This shouldn't happen since the cached workflow used to create the
+                    // WorkflowApplication is never completed.
+                    CleanUpProgrammerStatusWF();
+                }
             }
             InvokeProgrammerStatusWorkflowCompletedEvent(EventArgs.Empty);
         }
