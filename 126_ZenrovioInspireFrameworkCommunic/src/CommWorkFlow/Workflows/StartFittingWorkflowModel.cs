@@ -410,6 +410,10 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         /// </summary>
         private void CleanUpStartFittingWF()
         {
+            if (_AgentAdapter != null)
+            {
+                _AgentAdapter.IsWorkflowActive = false;
+            }
             _AgentAdapter = null;
             _StartFittingWFApp = null;
             _StartFittingSide = Side.None;
@@ -484,6 +488,12 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
                     _StartFittingActivityAdapter.CloseAllOpenFittingDialogs();
                 }, checkWorkflowActive: false);
 
+
+            if (e.CompletionState == ActivityInstanceState.Faulted)
+            {
+                InvokeStartFittingWorkflowCompletedEvent(EventArgs.Empty);
+                return;
+            }
 
             // Start new fitting if indicated
             bool startNewWorkflow = (bool)e.Outputs["ArgStartNewWorkflow"];
@@ -953,16 +963,20 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
                 bool retryNeeded = false;
                 BeginInvoke(() =>
                 {
+                    if (_StartFittingWFApp == null)
+                    {
+                        _wscrEvent.Set();
+                        return;
+                    }
                     NavigateViewType viewToNavigate = _StartFittingActivityAdapter.CheckForWirelessSettingsConflict(e.FittingSide, e.ViewType, out retryNeeded);
                     _wscrEvent.Set();
                     if (!retryNeeded)
                     {
                         ResumeBookmark(e.BookmarkName, viewToNavigate);
                     }
-                });
-                // If BeginInvoke skips the action because the workflow has been cleaned up, or the
-                // adapter call throws before Set, this wait never returns and the thread stays
-                // blocked.
+                }, checkWorkflowActive: false);
+                // If the adapter call throws before Set, this wait never returns and the thread
+                // stays blocked.
                 _wscrEvent.WaitOne();
                 // The bookmark is resumed only on the attempt that needs no retry, so the workflow
                 // gets exactly one result however many attempts are made.
@@ -991,13 +1005,18 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
                 bool retryNeeded = false;
                 BeginInvoke(() =>
                 {
+                    if (_StartFittingWFApp == null)
+                    {
+                        _crosRestartEvent.Set();
+                        return;
+                    }
                     NavigateViewType viewToNavigate = _StartFittingActivityAdapter.CheckForCROSRestartFitting(e.FittingSide, e.ViewType, out retryNeeded);
                     _crosRestartEvent.Set();
                     if (!retryNeeded)
                     {
                         ResumeBookmark(e.BookmarkName, viewToNavigate);
                     }
-                });
+                }, checkWorkflowActive: false);
                 _crosRestartEvent.WaitOne();
                 if (!retryNeeded)
                 {
@@ -1021,13 +1040,18 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
                 bool retryNeeded = false;
                 BeginInvoke(() =>
                 {
+                    if (_StartFittingWFApp == null)
+                    {
+                        _crosSyncEvent.Set();
+                        return;
+                    }
                     NavigateViewType viewToNavigate = _StartFittingActivityAdapter.CheckForCROSSynchronization(e.FittingSide, e.ViewType, out retryNeeded);
                     _crosSyncEvent.Set();
                     if (!retryNeeded)
                     {
                         ResumeBookmark(e.BookmarkName, viewToNavigate);
                     }
-                });
+                }, checkWorkflowActive: false);
                 _crosSyncEvent.WaitOne();
                 if (!retryNeeded)
                 {
