@@ -461,7 +461,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                             {
                                 returnEntry = curEntry;
                             }
-                            else if (curEntry.FittingBreakingVersion == returnEntry.FittingBreakingVersion && curEntry.FittingCompatibleVersion > returnEntry.FittingCompatibleVersion)
+                            else if (curEntry.FirmwareID == returnEntry.FirmwareID && curEntry.FittingBreakingVersion == returnEntry.FittingBreakingVersion && curEntry.FittingCompatibleVersion > returnEntry.FittingCompatibleVersion)
                             {
                                 returnEntry = curEntry;
                             }
