@@ -44,9 +44,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 throw new ArgumentOutOfRangeException("platformVersion");
             if (firmwareId < 1 || firmwareId > 31)
                 throw new ArgumentOutOfRangeException("firmwareId");
-            if (FirmwareReleaseMajor < 0 || firmwareReleaseMajor > 4096)
+            if (firmwareReleaseMajor < 0 || firmwareReleaseMajor > 4096)
                 throw new ArgumentOutOfRangeException("firmwareReleaseMajor");
-            if (FirmwareReleaseMinor < 0 || firmwareReleaseMinor > 15)
+            if (firmwareReleaseMinor < 0 || firmwareReleaseMinor > 15)
                 throw new ArgumentOutOfRangeException("firmwareReleaseMinor");
 
             m_platformID = platformId;
