@@ -87,17 +87,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             catch(Exception ex)
             {
                 BasicLogManager.GetLogger(typeof(FirmwareDefinitionFactory)).Info("Unable to create XmlTextReader from fwdef: " + filePath, ex);
-                //Note this section is for debugging Ref# 141681 -> A encrypted fwff may cause an exception in stream reader. This prints the data into the trc file.
+                //Note this section is for debugging Ref# 141681 -> A encrypted fwff may cause an exception in stream reader. This prints the data size into the trc file.
                 try
                 {
-                    // If decryption produced a stream, the remaining decrypted text is written to
-                    // the log before the streams are closed. Any failure while doing that is
+                    // If decryption produced a stream, the length of the remaining decrypted text is
+                    // written to the log before the streams are closed. Any failure while doing that is
                     // ignored so that the original exception is the one rethrown.
                     if (cryptoStream != null)
                     {
                         using (StreamReader s = new StreamReader(cryptoStream))
                         {
-                            BasicLogManager.GetLogger(typeof(FirmwareDefinitionFactory)).Info(s.ReadToEnd());
+                            BasicLogManager.GetLogger(typeof(FirmwareDefinitionFactory)).Info("Remaining decrypted characters: " + s.ReadToEnd().Length.ToString(CultureInfo.InvariantCulture));
                         }
                     }
                 }
@@ -148,9 +148,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     while (!xmlTextReader.EOF)
                     {
                         xmlTextReader.Read();
-                        // Stops the loop if a read closed the reader, so the drain cannot spin on
-                        // a closed reader.
-                        if (xmlTextReader.ReadState == ReadState.Closed)
+                        // Stops the loop if a read closed the reader or left it in error, so the
+                        // drain cannot spin on a reader that no longer advances.
+                        if (xmlTextReader.ReadState == ReadState.Closed || xmlTextReader.ReadState == ReadState.Error)
                         {
                             break;
                         }
