@@ -113,6 +113,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <param name="settings">IParameterSettings collection to copy from.</param>
         public void AddRange(IParameterSettings settings)
         {
+            m_settingMapDupes.Clear();
             foreach (IParameterSetting setting in settings)
             {
                 CompositeKey key = new CompositeKey(setting);
@@ -126,9 +127,8 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     m_settingMap.TryGetValue(key, out dummy);
                     if (!SettingsMatch(setting, dummy))
                     {
-                        // The dupes map is never cleared, so after one clash every later AddRange
-                        // throws. A second clash on the same key throws from Dictionary.Add
-                        // instead.
+                        // The dupes map is cleared at the start of each AddRange. A second clash
+                        // on the same key throws from Dictionary.Add instead.
                         m_settingMapDupes.Add(new CompositeKey( setting), setting);
                     }
                 }
@@ -168,7 +168,8 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         public void Clear()
         {
-          // The dupes map is kept here.
+          // The dupes map is cleared too.
+          m_settingMapDupes.Clear();
           m_settingMap.Clear();
           m_settingCollection.Clear();
         }
