@@ -52,8 +52,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         public MaxStableGainInputs()
         {
-            // LF_Init leaves the tap array null, so reading nTapToUpdate throws until nTapToUpdate
-            // or nWhichTapToUpdate has been set.
+            // LF_Init sets the tap array to 16 entries that are all 1.
             LF_Init();
         }
 
@@ -453,6 +452,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 tapsToUpdate[i] = 1;
             }
+            _nTapToUpdate = tapsToUpdate;
 
             // Every constructor starts from these defaults: no bulk delay and 100 coefficients to
             // round.
