@@ -105,8 +105,14 @@ namespace Zenrovio.Hia.Engineering.Firmware
             // Each destination was sized from its own source, so none of these CopyTo calls can
             // run past the end of its array.
             _bulkDelay = bulkDelay;
-            timeDomainFilters.CopyTo(_timeDomainFilters,0);
-            subBandFilters.CopyTo(_subBandFilters, 0);
+            for (uint i = 0; i < numFilters; i++)
+            {
+                timeDomainFilters[i].CopyTo(_timeDomainFilters[i], 0);
+            }
+            for (uint i = 0; i < numBands; i++)
+            {
+                subBandFilters[i].CopyTo(_subBandFilters[i], 0);
+            }
             fbcOnOmniCurve.CopyTo(_fbcOnOmniCurve, 0);
             fbcOffOmniCurve.CopyTo(_fbcOffOmniCurve, 0);
             fbcOnDirectionalCurve.CopyTo(_fbcOnDirectionalCurve, 0);
