@@ -277,10 +277,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
         public ParamDefinition()
         {
             m_ParamIdentifier = ParamIdentifier.Unknown;
-            // A new definition holds the name "Side" while its identifier is Unknown and its id is
-            // 0, so the name and the id do not match until ParameterName or ParameterIdentifier is
-            // set.
-            m_ParameterName = "Side";
+            // A new definition has no name while its identifier is Unknown and its id is 0, until
+            // ParameterName or ParameterIdentifier is set.
+            m_ParameterName = null;
 
             m_Channel = 0;
             m_Description = null;
