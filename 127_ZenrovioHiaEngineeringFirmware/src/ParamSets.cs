@@ -244,6 +244,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         public new void Clear()
         {
+            foreach (ParameterCollection collection in this)
+            {
+                collection.ParamSetTypeChanging -= new ParamSetTypeChanging_EventHandler(value_ParamSetTypeChanging);
+            }
             this.m_Dictionary.Clear();
             this.m_stringDictionary.Clear();
             base.Clear();
