@@ -74,24 +74,29 @@ namespace Zenrovio.Hia.Engineering.Firmware
             m_SaveMemBlock = memBlock;
 
 
-            // Translate the parameter into DSP space...
-            ok = ParamToDSP(paramDef, memBlock, paramValue);
-            if (ok)
+            try
             {
-                // OK...it is already quantized; read the value saved for return
-                // and proceed to translate back into quantise data...
-                dspValue  = m_dspValue;
-                // The read-back runs the same translator in reverse on the captured raw value. The
-                // value returned is therefore what the hardware would actually hold after
-                // rounding, and memory is never touched.
-                ok        = DSPToParam(paramDef, memBlock, out quantizedValue);
+                // Translate the parameter into DSP space...
+                ok = ParamToDSP(paramDef, memBlock, paramValue);
+                if (ok)
+                {
+                    // OK...it is already quantized; read the value saved for return
+                    // and proceed to translate back into quantise data...
+                    dspValue  = m_dspValue;
+                    // The read-back runs the same translator in reverse on the captured raw value. The
+                    // value returned is therefore what the hardware would actually hold after
+                    // rounding, and memory is never touched.
+                    ok        = DSPToParam(paramDef, memBlock, out quantizedValue);
+                }
             }
-
-            // Capture state is cleared on every path, including failure, so later plain
-            // ParamToDSP/DSPToParam calls read and write memory again.
-            m_QuantizeFlag = false;
-            m_SaveParam    = null;
-            m_SaveMemBlock = null;
+            finally
+            {
+                // Capture state is cleared on every path, including failure, so later plain
+                // ParamToDSP/DSPToParam calls read and write memory again.
+                m_QuantizeFlag = false;
+                m_SaveParam    = null;
+                m_SaveMemBlock = null;
+            }
 
             return ok;
         }
@@ -459,7 +464,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     uint mskd = (uint)1 << (bitWidth - 1);
                     if ((data & mskd) != 0)
                     {
-                        uint signExtend = (UInt32)0xFFFFFFFF << bitWidth;
+                        uint signExtend = bitWidth < 32 ? (UInt32)0xFFFFFFFF << bitWidth : 0;
                         data |= signExtend;
                     }
 
@@ -475,7 +480,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                         UInt32 mask = (UInt32)1 << (numBits - 1);
                         if ((data & mask) != 0)
                         {
-                            UInt32 signExtend = (UInt32)0xFFFFFFFF << numBits;
+                            UInt32 signExtend = numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0;
                             data |= signExtend;
                         }
                     }
@@ -518,7 +523,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 uint mskd = (uint)1 << (bitWidth - 1);
                 if ((data & mskd) != 0)
                 {
-                    uint signExtend = (UInt32)0xFFFFFFFF << bitWidth;
+                    uint signExtend = bitWidth < 32 ? (UInt32)0xFFFFFFFF << bitWidth : 0;
                     data |= signExtend;
                 }
 
@@ -532,7 +537,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     UInt32 mask = (UInt32)1 << (numBits - 1);
                     if ((data & mask) != 0)
                     {
-                        UInt32 signExtend = (UInt32)0xFFFFFFFF << numBits;
+                        UInt32 signExtend = numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0;
                         data |= signExtend;
                     }
                 }
@@ -643,7 +648,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     numBits = memBlock.BitsPerWord; // sign extend to the width of the block
                 }
 
-                data = data | ((UInt32)0xFFFFFFFF << numBits);
+                data = data | (numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0);
 
                 value = (Int32)data;
 
@@ -679,7 +684,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 numBits = memBlock.BitsPerWord; // sign extend to the width of the block
             }
 
-            data = data | ((UInt32)0xFFFFFFFF << numBits);
+            data = data | (numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0);
 
             value = (Int32)data;
 
