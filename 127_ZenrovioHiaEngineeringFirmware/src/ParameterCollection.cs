@@ -183,9 +183,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         public new void Insert(int index, ParamDefinition value)
         {
-            // Contains compares definitions as objects, not by name and channel. A different
-            // object with the same spec passes this check and then throws in m_Dictionary.Add.
-            if (!this.Contains(value))
+            // Contains compares definitions as objects, not by name and channel, so the spec is
+            // checked as well; a different object with the same spec is not inserted.
+            if (!this.Contains(value) && !m_Dictionary.ContainsKey(new ParamSpecification(value.ParameterName, value.Channel)))
             {
                 base.Insert(index, value);
                 ParamSpecification spec;
@@ -455,8 +455,8 @@ namespace Zenrovio.Hia.Engineering.Firmware
         }
 
         /// <summary>
-        /// The replaced item is not re-indexed and no event subscription changes, so Find can still
-        /// return based on the old item's spec.
+        /// The replaced item is taken out of the lookup maps and unsubscribed, and the new item is
+        /// indexed and subscribed in its place.
         /// </summary>
         public new ParamDefinition this[int defindex]
         {
@@ -468,8 +468,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 if (base[defindex] != value)
                 {
+                    ParamDefinition oldDef = base[defindex];
+                    oldDef.ParamSpecChanged -= new ParamSpecChanged_EventHandler(ParamSpecChanged_Handler);
+                    ParamSpecification oldSpec = new ParamSpecification(oldDef.ParameterName, oldDef.Channel);
+                    m_Dictionary.Remove(oldSpec);
+                    m_ParamIdentifierMap.Remove(new CompositeKey(oldSpec.ParamIdentifier, (int)oldSpec.Channel));
                     this.DefinitionModified = true;
                     base[defindex] = value;
+                    ParamSpecification newSpec = new ParamSpecification(value.ParameterName, value.Channel);
+                    m_Dictionary.Add(newSpec, defindex);
+                    m_ParamIdentifierMap.Add(new CompositeKey(value.ParameterId, (int)value.Channel), defindex);
+                    value.ParamSpecChanged += new ParamSpecChanged_EventHandler(ParamSpecChanged_Handler);
                 }
             }
         }
@@ -564,6 +573,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         public new void Clear()
         {
+            foreach (ParamDefinition paramDef in this)
+            {
+                paramDef.ParamSpecChanged -= new ParamSpecChanged_EventHandler(ParamSpecChanged_Handler);
+            }
             base.Clear();
             m_Dictionary.Clear();
             m_ParamIdentifierMap.Clear();
