@@ -581,7 +581,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             allZeroImpulseResponseOmniYesNo = hOmni.FloatCheckAllZeroVector(hOmni.GetLength, LC_NONZERO_VALUE);
             allZeroImpulseResponseDirYesNo = hFrontDipole.FloatCheckAllZeroVector(hFrontDipole.GetLength,
                                                                                   LC_NONZERO_VALUE);
-            allZeroImpulseResponseDirYesNo = hRearDipole.FloatCheckAllZeroVector(hRearDipole.GetLength, LC_NONZERO_VALUE);
+            allZeroImpulseResponseDirYesNo &= hRearDipole.FloatCheckAllZeroVector(hRearDipole.GetLength, LC_NONZERO_VALUE);
 
 
             MsgPredDataOmni = new MsgPred(160, hOmni, nBulkdelay, LC_N_BLOCKSIZE, FSAMPLE_HZ);
