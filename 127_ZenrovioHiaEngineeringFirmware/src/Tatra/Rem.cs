@@ -173,7 +173,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         {
             // The AND keeps an earlier failure; a good length check cannot bring status back to
             // true.
-            status = status & LF_CheckToleranceInputs(realEarResponsedBIn, lowerToleranceValuedBIn, upperToleranceValuedBIn);
+            status = status && LF_CheckToleranceInputs(realEarResponsedBIn, lowerToleranceValuedBIn, upperToleranceValuedBIn);
             if (status)
             {
                 Vecfun vRealEarResponsedB = new Vecfun((uint) realEarResponsedBIn.Length, realEarResponsedBIn);
@@ -197,7 +197,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         {
             // The AND keeps an earlier failure, so a failed tolerance check also stops the RECD
             // from being produced.
-            status = status & LF_CheckCalculateRECDInputs(realEarResponsedBIn, twoCCcouplerResponsedBIn);
+            status = status && LF_CheckCalculateRECDInputs(realEarResponsedBIn, twoCCcouplerResponsedBIn);
 
             if (status)
             {
