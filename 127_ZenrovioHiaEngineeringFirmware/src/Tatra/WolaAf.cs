@@ -206,7 +206,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             LF_updatepower(numberOfFftElements, stacking, errorWola, powerOffset, powerSmoothingCoefficient, ref errorPower);
             // The input power rows are shifted before row 0 is refreshed. This keeps row n aligned
             // with the delayed input that tap n multiplies.
-            for (uint n = 0; n < (GetNumberOfTaps - 1); ++n)
+            for (int n = (int)GetNumberOfTaps - 2; n >= 0; --n)
             {
                 inputPower.realMatrix[n + 1].Copy(numberOfFftElements + 1, 0, 0, inputPower.realMatrix[n]); // input power has numberOfFftElements+1 values !
             }
