@@ -224,7 +224,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         /// <param name="numberOfElementsGet">Returns how many elements are actually written to the passed array.</param>
         public void DoubleGet(ref double[] arrayOut, uint numberOfElements, uint firstElement, ref uint numberOfElementsGet)
         {
-            if (numberOfElements <= Math.Min(this.GetLength + firstElement, (uint)arrayOut.Length))
+            if (firstElement <= this.GetLength && numberOfElements <= Math.Min(this.GetLength - firstElement, (uint)arrayOut.Length))
             {
                 for (uint element = 0; element < numberOfElements; element++)
                 {
@@ -258,7 +258,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             if ((numberOfElements + Math.Max(firstElementDestination, firstElementSource)) > this.GetLength)
             {
                 // Overlap
-                numberOfElements = numberOfElements - Math.Max(firstElementDestination, firstElementSource);
+                numberOfElements = this.GetLength - Math.Max(firstElementDestination, firstElementSource);
             }
 
             // When the source lies above the destination, copying upward reads each source element
@@ -1148,7 +1148,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
                 // New x values below the first old x hold the first old y value, so the output is
                 // flat to the left of the data.
-                while (xNew.array[newIndex] < xOld.array[oldIndex]) //Validated against old code
+                while (newIndex < nOutputElements && xNew.array[newIndex] < xOld.array[oldIndex]) //Validated against old code
                 {
                     this.array[newIndex++] = yOld.array[oldIndex];
                 }
