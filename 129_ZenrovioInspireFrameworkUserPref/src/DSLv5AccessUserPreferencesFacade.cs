@@ -407,7 +407,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             // An empty entry becomes the no-data marker. A null value throws before this check.
             if (value.Trim() == String.Empty)
             {
-                value = NO_DATA.ToString(CultureInfo.CurrentCulture);
+                value = NO_DATA.ToString(CultureInfo.InvariantCulture);
             }
 
             // The value is written as the raw text, without validation or parsing. Callers are
@@ -498,82 +498,81 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         }
 
         /// <summary>
-        /// Each original value is compared as invariant-culture text against the display string. A
-        /// stored no-data cell therefore always reads as dirty, for example "-32767" against "",
-        /// and a culture that formats negative numbers differently can also report a change.
+        /// Each original value is compared as a number against the value currently held in its
+        /// cell, so a stored no-data cell or the current culture does not by itself report a change.
         /// </summary>
         public bool IsDirty()
         {
-            if (this.m_originalRightCurve[KEY_250].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight250)
+            if (this.m_originalRightCurve[KEY_250] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_250))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_500].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight500)
+            else if (this.m_originalRightCurve[KEY_500] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_500))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_750].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight750)
+            else if (this.m_originalRightCurve[KEY_750] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_750))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_1K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight1K)
+            else if (this.m_originalRightCurve[KEY_1K] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_1K))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_1K5].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight1K5)
+            else if (this.m_originalRightCurve[KEY_1K5] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_1K5))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_2K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight2K)
+            else if (this.m_originalRightCurve[KEY_2K] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_2K))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_3K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight3K)
+            else if (this.m_originalRightCurve[KEY_3K] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_3K))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_4K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight4K)
+            else if (this.m_originalRightCurve[KEY_4K] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_4K))
             {
                 return true;
             }
-            else if (this.m_originalRightCurve[KEY_6K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionRight6K)
+            else if (this.m_originalRightCurve[KEY_6K] != this.GetnHLtoeHLIntValue(COLUMN_RIGHT_6K))
             {
                 return true;
             }
 
-            else if (this.m_originalLeftCurve[KEY_250].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft250)
+            else if (this.m_originalLeftCurve[KEY_250] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_250))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_500].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft500)
+            else if (this.m_originalLeftCurve[KEY_500] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_500))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_750].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft750)
+            else if (this.m_originalLeftCurve[KEY_750] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_750))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_1K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft1K)
+            else if (this.m_originalLeftCurve[KEY_1K] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_1K))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_1K5].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft1K5)
+            else if (this.m_originalLeftCurve[KEY_1K5] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_1K5))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_2K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft2K)
+            else if (this.m_originalLeftCurve[KEY_2K] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_2K))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_3K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft3K)
+            else if (this.m_originalLeftCurve[KEY_3K] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_3K))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_4K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft4K)
+            else if (this.m_originalLeftCurve[KEY_4K] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_4K))
             {
                 return true;
             }
-            else if (this.m_originalLeftCurve[KEY_6K].ToString(CultureInfo.InvariantCulture) != this.nHLeHLConversionLeft6K)
+            else if (this.m_originalLeftCurve[KEY_6K] != this.GetnHLtoeHLIntValue(COLUMN_LEFT_6K))
             {
                 return true;
             }
