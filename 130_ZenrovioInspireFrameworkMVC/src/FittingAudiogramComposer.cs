@@ -357,17 +357,19 @@ namespace Zenrovio.Inspire.Framework.MVC
                         }
                         else if (ffdata?.Count > 0)
                         {
-                            // Written into the device before processing. The device therefore
-                            // receives the comparison curves before DoAudiogramProcessing runs on
-                            // them.
-                            mdb.PutAudiogramIntoMDA(comparisonAudiogram, Side);
+                            // Processed before it is written into the device, so the device and
+                            // this side receive the same curves.
                             AudiogramProcessor.DoAudiogramProcessing(comparisonAudiogram, Side, ff);
+                            mdb.PutAudiogramIntoMDA(comparisonAudiogram, Side);
                             AudiogramForThisSide.ReplaceSide(Side, comparisonAudiogram, Side);
                         }
                         else
                         {
                             AudiogramProcessor.DoAudiogramProcessing(hearingAidAudiogram, Side, ff);
-                            AudiogramForThisSide.ReplaceSide(Side, hearingAidAudiogram, Side);
+                            AudiogramForThisSide.SetATLCurve(Side, PreprocessMDAAudiogramCurve(hearingAidAudiogram.GetATLCurve(Side)));
+                            AudiogramForThisSide.SetBoneThresholdCurve(Side, PreprocessMDAAudiogramCurve(hearingAidAudiogram.GetBoneThresholdCurve(Side)));
+                            AudiogramForThisSide.SetInSituUCLCurve(Side, PreprocessMDAAudiogramCurve(hearingAidAudiogram.GetInSituUCLCurve(Side)));
+                            AudiogramForThisSide.SetUCLCurve(Side, PreprocessMDAAudiogramCurve(hearingAidAudiogram.GetUCLCurve(Side)));
                         }
                     }
                 }
