@@ -66,6 +66,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             if (Model != null)
             {
                 Model.ExperienceLevelChangePrompt -= Model_ExperienceLevelChangePrompt;
+                AudiogramManager.Instance.ValidateAudiogramAfterUpdate -= Model_InvalidAudiogramDetected;
 
                 if (Model.LeftContext != null)
                 {
