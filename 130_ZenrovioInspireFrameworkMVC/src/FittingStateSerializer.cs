@@ -126,10 +126,9 @@ namespace Zenrovio.Inspire.Framework.MVC
             this._DeserializedInstrument = ctx.Instrument;
             this._InstrumentIsValid = true;
 
-            // Binaural is true only when both contexts are valid, and both contexts are assumed to
-            // be non-null here.
-            this._DeserializedBinauralFitting = fittingStateToSerialize.LeftContext.IsValidContext &&
-                                                 fittingStateToSerialize.RightContext.IsValidContext;
+            // Binaural is true only when both contexts exist and are valid.
+            this._DeserializedBinauralFitting = fittingStateToSerialize.LeftContext != null && fittingStateToSerialize.LeftContext.IsValidContext &&
+                                                 fittingStateToSerialize.RightContext != null && fittingStateToSerialize.RightContext.IsValidContext;
 
             this._DeserializedAudiogram = fittingStateToSerialize.FittingDataManager.Audiogram;
             this._DeserializedPrimaryInSituAudiogram =
@@ -280,11 +279,13 @@ namespace Zenrovio.Inspire.Framework.MVC
             writer.WriteElementString("value", fittingComments);
             writer.WriteEndElement();
 
-            // This is written without a null check, so a captured-data collection is required
-            // whenever an instrument is saved.
-            writer.WriteStartElement(TAGNAME_CAPTURED_REALTIME_DATA);
-            capturedRealTimeData.WriteXml(writer);
-            writer.WriteEndElement();
+            // The captured-data element is written only when a collection is held.
+            if (capturedRealTimeData != null)
+            {
+                writer.WriteStartElement(TAGNAME_CAPTURED_REALTIME_DATA);
+                capturedRealTimeData.WriteXml(writer);
+                writer.WriteEndElement();
+            }
         }
 
         /// <summary>
@@ -684,12 +685,15 @@ namespace Zenrovio.Inspire.Framework.MVC
             }
         }
         /// <summary>
-        /// The captured real-time data, the data log object and the comments are not cleared here,
-        /// so they can remain from an earlier read when the new file lacks those elements.
+        /// Clears every value held from an earlier read, so a file lacking an element leaves it
+        /// empty.
         /// </summary>
         private void ResetDeserializedData()
         {
             _DeserializedBinauralFitting = false;
+            _DeserializedDataLog = null;
+            _DeserializedFittingComments = null;
+            _DeserializedCapturedRealTimeData = null;
             _DeserializedAudiogram = null;
             _DeserializedPrimaryInSituAudiogram = null;
             _DeserializedAudiogramMode = AudiogramMode.RealEar;
