@@ -163,10 +163,9 @@ namespace Zenrovio.Inspire.Framework.MVC
             if (!fittingSerializer.InstrumentIsValid)
                 throw new AudiologyInstrumentConfigurationNotSupportedException();
 
-            // The || stops evaluation early: when SwapFitFix returns true, HearingAidFeatureFix is
-            // not called on this path. A true result marks the office-system fitting dirty so the
-            // change is saved back.
-            if (HIAFixes.SwapFitFix(ai) || HIAFixes.HearingAidFeatureFix(ai))
+            // The | evaluates both calls, so HearingAidFeatureFix runs even when SwapFitFix returns
+            // true. A true result marks the office-system fitting dirty so the change is saved back.
+            if (HIAFixes.SwapFitFix(ai) | HIAFixes.HearingAidFeatureFix(ai))
             {
                 fitting.SetDirty(true);
             }
