@@ -570,7 +570,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
 		{
 			// A null result means the worker produced none, for example because StartCloudFitting
 			// threw. That case is aborted like any reported error.
-			StartCloudFittingResult result = args.Result as StartCloudFittingResult;
+			StartCloudFittingResult result = args.Error == null ? args.Result as StartCloudFittingResult : null;
 			if (result == null || HandleErrorsIfNecessary(result))
 			{
 				AbortFitting();
