@@ -74,9 +74,8 @@ namespace Zenrovio.Inspire.Framework.MVC
             AudiogramManager.Instance.AudiogramUpdated -= AudiogramManager_AudiogramUpdated;
             AudiogramManager.Instance.UseEstimatedData -= AudiogramManager_UseEstimatedData;
 
-            // MyFittingCondition must not be null here. A context whose InitializeContext returned
-            // early has no condition and would throw on this line.
-            MyFittingCondition.Cleanup();
+            // A context whose InitializeContext returned early has no condition to clean up.
+            MyFittingCondition?.Cleanup();
 
 			if (_AI != null)
 			{
@@ -254,6 +253,20 @@ namespace Zenrovio.Inspire.Framework.MVC
             // It is fine, it was called from the previous cycle of binding a side.
             UnbindFromInstrumentEvents();
 
+            if (_AI != null)
+            {
+                foreach (var memory in _AI.Memories)
+                {
+                    memory.EnabledChanged -= AnyMemoryProxy_EnabledChanged;
+                    memory.MemoryEnvironmentChanged -= memory_MemoryEnvironmentChanged;
+                }
+            }
+            FittingDataManager.EnvironmentManager.ExternalMemoryEnvironmentChanged -= EnvironmentManager_ExternalMemoryEnvironmentChanged;
+            AudiogramManager.Instance.AudiogramAdded -= AudiogramManager_AudiogramAdded;
+            AudiogramManager.Instance.AudiogramRemoved -= AudiogramManager_AudiogramRemoved;
+            AudiogramManager.Instance.AudiogramUpdated -= AudiogramManager_AudiogramUpdated;
+            AudiogramManager.Instance.UseEstimatedData -= AudiogramManager_UseEstimatedData;
+
             // While this flag is true, subclasses can tell that changes come from loading and not
             // from the user.
             _Initializing = true;
@@ -287,6 +300,8 @@ namespace Zenrovio.Inspire.Framework.MVC
             // Memory 0 is made current without events during binding, so listeners are not
             // notified while state is half built.
             InitializeMemory(0, false);
+            CurrentMemory.EnabledChanged -= _Memory_EnabledChanged;
+            CurrentMemory.EnabledChanged += _Memory_EnabledChanged;
 
             _WasSideOriginallyLive = MyFittingCondition.WasSideOriginallyLive(Side);
 
