@@ -92,10 +92,9 @@ namespace Zenrovio.Inspire.Framework.MVC
 		public object GetSelectedSessionOfficeFitting(object selectedSession, Side side)
 		{
 			var osFitting = (Zenrovio.Inspire.OfficeSystem.IOfficeSystemFitting)selectedSession;
-			// A fitting that is already fetched is handed back as it is, regardless of the
-			// requested side; only unfetched fittings go through FetchFitting, which may switch to
-			// the sibling side.
-			if (!osFitting.NeedsFetch)
+			// A fitting that is already fetched for the requested side is handed back as it is;
+			// all others go through FetchFitting, which may switch to the sibling side.
+			if (!osFitting.NeedsFetch && side == osFitting.Side.GetAudiologySide())
             {
 				return selectedSession;
             }
