@@ -19,13 +19,13 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// <summary>
         /// Yes & No buttons.
         /// </summary>
-        YesNo = 2,
+        YesNo = MessageBoxButton.YesNo,
         /// <summary>
         /// No & Cancel buttons.
         /// </summary>
         NoCancel = MessageBoxButton.YesNoCancel,
         // Named by the AlriTo host (075).
-        YesOrCancel = 4,
+        YesOrCancel = 5,
     };
 
     /// <summary>
