@@ -139,7 +139,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
                 }
             }
-            else
+            else if (bitsCorrect)
             {//complex input
                 for (uint if1B = 0; if1B < fftLength; if1B++)
                 {
