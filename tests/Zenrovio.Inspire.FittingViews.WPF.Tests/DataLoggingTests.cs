@@ -34,5 +34,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
             Assert.True(row.RightMeasurementExists);
             Assert.Equal(new[] { nameof(row.LeftMeasurementExists), nameof(row.RightMeasurementExists) }, changed);
         }
+
+        [Fact]
+        public void AFallRowShowsAMeasurementThatOnlyTheRightEarLogged()
+        {
+            var row = new FallEmergencyDataViewModel("Falls",
+                new MeasurementExistsData(false, () => { }, () => false),
+                new MeasurementExistsData(true, () => { }, () => true));
+
+            Assert.True(row.MeasurementExists);
+        }
     }
 }
