@@ -412,7 +412,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             {
                 if (cvm == chan1 || cvm == chan2)
                 {
-                    if (!betweenChannels)
+                    if (!betweenChannels && chan1 != chan2)
                         betweenChannels = true;
                     else
                         betweenChannels = false; //will always turn off regardless of the last action
