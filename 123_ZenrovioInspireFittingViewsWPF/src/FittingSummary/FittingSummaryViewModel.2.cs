@@ -970,7 +970,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 					}
 					else
 					{
-						speechInQuietClass = this.acousticAnalyzerViewModel.ComfortClasses.FirstOrDefault(x => string.Equals(x.SoundClassText,
+						speechInQuietClass = this.acousticAnalyzerViewModel.ComfortClasses?.FirstOrDefault(x => string.Equals(x.SoundClassText,
 						this.GetFeatureHeader(feature), StringComparison.InvariantCulture));
 					}
 					if (speechInQuietClass == null)
