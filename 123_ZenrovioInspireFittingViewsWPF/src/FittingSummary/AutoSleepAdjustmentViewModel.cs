@@ -57,11 +57,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
                     bool isBinaural = OtherSideAdjustment != null && OtherSideAdjustment._Adjustment != null;
 
                     int index = Array.IndexOf(_Adjustment.PerformanceStringList, value);
+                    if (index < 0)
+                        return;
 
                     // default to true (i.e. if Tinnitus is not enabled, simply pass through)
                     bool enableAutoSleep = true;
-                    // Index 1 is the option that enables auto sleep. Other choices, and a value
-                    // not found (-1), skip the prompt.
+                    // Index 1 is the option that enables auto sleep. Other choices skip the
+                    // prompt.
                     if(index == 1 && _getPromptForAutoSleepTinnitusConflict().IsTinnitusEnabledInAnyMemory())
                     {
                         // If the user declines, nothing is written and the adjustment keeps its
