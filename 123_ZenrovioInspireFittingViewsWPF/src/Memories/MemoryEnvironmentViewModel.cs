@@ -95,7 +95,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 // only while AutoStreamingEnabled exists and is enabled.
                 if (audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.CPED) && !audiologyInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2Ear))
                 {
-                    if (audiologyInstrument.GetMemory(MemoryIndex).IsAutoStreamingMemory)
+                    if (audiologyInstrument.GetMemory(MemoryIndex)?.IsAutoStreamingMemory == true)
                     {
                         if (MemoryIndex == 4)
                         {
