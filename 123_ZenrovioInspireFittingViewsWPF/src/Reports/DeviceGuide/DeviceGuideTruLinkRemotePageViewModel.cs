@@ -4,7 +4,7 @@ using InspireStringEnums;
 namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
 {
     [Export(typeof(DeviceGuideTruLinkRemotePageViewModel))]
-    [PartCreationPolicy(CreationPolicy.Shared)]
+    [PartCreationPolicy(CreationPolicy.NonShared)]
     public class DeviceGuideTruLinkRemotePageViewModel : DeviceGuideSurfLinkRemotePageViewModel
     {
         /// <summary>
