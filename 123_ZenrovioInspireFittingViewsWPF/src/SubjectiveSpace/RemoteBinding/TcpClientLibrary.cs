@@ -17,8 +17,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
         public event EventHandler Disconnected;
 
         /// <summary>
-        /// This event is never reset, so a second StartClient on the same instance would not wait
-        /// for its connect.
+        /// This event is reset before each connect, so a second StartClient on the same instance
+        /// waits for its own connect.
         /// </summary>
         private ManualResetEvent _timeoutObject = new ManualResetEvent(false);
         private TcpClient _client;
@@ -27,6 +27,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
         public void StartClient(string address, int port)
         {
             TcpClient client = new TcpClient();
+            _timeoutObject.Reset();
             client.BeginConnect(address, port, ConnectCallback, client);
             
             // On timeout neither branch runs, so no Disconnected event fires and the caller cannot
