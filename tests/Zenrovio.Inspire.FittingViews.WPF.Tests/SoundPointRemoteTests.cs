@@ -106,5 +106,27 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
                 Assert.Equal(new byte[] { 0x85, (byte)'a', (byte)'b' }, received);
             }
         }
+
+        [Fact]
+        public void AChoiceThatCouldNotBePostedLeavesTheNextChoiceFreeToConnect()
+        {
+            SynchronizationContext.SetSynchronizationContext(uiThread);
+            bool connected = false;
+            remoteControl.Connected += (sender, e) => connected = true;
+            remoteControl.StartUpRemote("_inspire-space._tcp");
+            Assert.True(uiThread.RunUntil(() => IndexOfAnnounced() >= 0), "the announced remote was not listed");
+
+            // A thread without a synchronization context cannot post the resolve, so this choice fails and the list is cleared.
+            SynchronizationContext.SetSynchronizationContext(null);
+            remoteControl.SetSelectedRemoteIndex(IndexOfAnnounced(), null);
+            Assert.False(remoteControl.IsConnected);
+
+            SynchronizationContext.SetSynchronizationContext(uiThread);
+            remoteControl.StartUpRemote("_inspire-space._tcp");
+            Assert.True(uiThread.RunUntil(() => IndexOfAnnounced() >= 0), "the announced remote was not listed again");
+            remoteControl.SetSelectedRemoteIndex(IndexOfAnnounced(), null);
+
+            Assert.True(uiThread.RunUntil(() => connected), "the app did not connect to the remote");
+        }
     }
 }
