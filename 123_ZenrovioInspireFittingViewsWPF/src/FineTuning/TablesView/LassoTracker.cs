@@ -264,6 +264,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             }
             else
             {
+                elem.MouseLeftButtonDown -= OnSelectableObjectMouseDown;
                 elem.MouseLeftButtonDown += OnSelectableObjectMouseDown;
             }
 
