@@ -524,7 +524,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                             if (cell is SingleCellViewModel)
                             {
                                 var chantel = (SingleCellViewModel)cell;
-                                if (chantel.Selected && !chantel.HoverSelectedOnly)
+                                if (chantel.Selected && !chantel.HoverSelectedOnly && !grpCellsSel.Any(g => g.ChildCells.Contains(chantel)))
                                 {
                                     cellsSel.Add(cell);
                                 }
