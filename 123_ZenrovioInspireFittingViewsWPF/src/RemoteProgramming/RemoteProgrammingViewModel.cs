@@ -211,8 +211,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RemoteProgramming
                 bool maskedAtTinnitus_right, maskedAtTinnitus_left, remappedAtTinnitus_right, remappedAtTinnitus_left;
 
                 var warnings = InstrumentAlertWatch.GetMicrophoneOffT2Info(
-                    this.GetInstrument(Side.Right).Instrument,
                     this.GetInstrument(Side.Left).Instrument,
+                    this.GetInstrument(Side.Right).Instrument,
                     out maskedAtTinnitus_right, out maskedAtTinnitus_left,
                     out remappedAtTinnitus_right, out remappedAtTinnitus_left, false, true, true, true);
 
