@@ -682,7 +682,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
                 }
                 else
                 {
-                    telehearStringBuilder.Append($"/authenticate-user?authToken={serviceProvider.CurrentUser.AuthServiceToken}");
+                    telehearStringBuilder.Append($"/authenticate-user?authToken={Uri.EscapeDataString(serviceProvider.CurrentUser.AuthServiceToken ?? string.Empty)}");
                 }
             }
 
