@@ -232,9 +232,13 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
 
         private void ResumeBookmark(string bookmarkName, object result)
         {
-            // Unlike the recovery model there is no null check, so a prompt answered after
-            // clean-up throws a NullReferenceException on the UI thread.
-            BookmarkResumptionResult returnStatus = _ProgrammerStatusWFApp.ResumeBookmark(bookmarkName, result);
+            // Skipped once clean-up has run, so a prompt answered after completion or reset is
+            // dropped.
+            WorkflowApplication wfApp = _ProgrammerStatusWFApp;
+            if (wfApp != null)
+            {
+                BookmarkResumptionResult returnStatus = wfApp.ResumeBookmark(bookmarkName, result);
+            }
         }
 
         #endregion
