@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using Zenrovio.Hia.Audiology;
 using Zenrovio.Inspire.Controls.General;
 using Zenrovio.Inspire.Controls.General.Animation;
 
@@ -43,6 +44,25 @@ namespace Zenrovio.Inspire.Controls.General.Tests
                 Assert.False(table.Visible);
                 gauge.FillText = "";
                 Assert.True(table.Visible);
+            }
+        }
+
+        [Fact]
+        public void LoadingAnAudiogramWithoutAPointClearsTheCellTheLastOneFilled()
+        {
+            var first = new Audiogram();
+            var curve = new AudiogramCurve();
+            curve[1000] = new AudiogramPoint(40);
+            first.SetATLCurve(Side.Right, curve);
+
+            using (var table = new AudiogramEditTableLayoutPanel())
+            {
+                table.LoadAudiogram(first, Side.Right);
+                table.LoadAudiogram(new Audiogram(), Side.Right);
+                var saved = new Audiogram();
+                table.SaveAudiogram(saved, Side.Right);
+
+                Assert.False(saved.GetATLCurve(Side.Right).ContainsKey(1000));
             }
         }
 
