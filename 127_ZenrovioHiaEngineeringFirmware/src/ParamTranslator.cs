@@ -121,11 +121,16 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 m_dspValue = 0xFFFFFFFF;
             }
 
-            bool ok = DSPToParam(paramDef, memBlock, out quantizedValue);
-
-            m_QuantizeFlag = false;
-            m_SaveParam    = null;
-            m_SaveMemBlock = null;
+            try
+            {
+                bool ok = DSPToParam(paramDef, memBlock, out quantizedValue);
+            }
+            finally
+            {
+                m_QuantizeFlag = false;
+                m_SaveParam    = null;
+                m_SaveMemBlock = null;
+            }
 
             return quantizedValue;
         }
