@@ -196,7 +196,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
         {
             // This is ANDed, so a failure from an earlier step keeps the check from running and
             // stays false.
-            status &= LF_CheckToleranceInputs(realEarResponsedBIn,
+            status = status && LF_CheckToleranceInputs(realEarResponsedBIn,
                 lowerToleranceValuedBIn, upperToleranceValuedBIn);
 
             if (status)
@@ -237,7 +237,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
         {
             // Both inputs must hold exactly NUMBER_OF_BIN values, which is 81, and be the same
             // length.
-            status &= LF_CheckCalculateRECDInputs(
+            status = status && LF_CheckCalculateRECDInputs(
                 realEarResponsedBIn,
                 twoCCcouplerResponsedBIn);
 
