@@ -119,7 +119,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             LF_updatepower(numberOfWolaElements, stacking, errorWola, powerOffset, powerSmoothingCoefficient, ref errorPower);
             // The power history is shifted from the highest tap downward before the new power is
             // written into slot 0, so each tap keeps the power of the input it multiplies.
-            for (UInt32 vector = 0; vector < GetNumberOfTaps - 1; vector++)
+            for (Int32 vector = (int)GetNumberOfTaps - 2; vector >= 0; vector--)
             {
                 inputPower.realMatrix[vector + 1].Copy((numberOfWolaElements + 1), 0, 0, inputPower.realMatrix[vector]);
             }
