@@ -144,7 +144,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             // elements which would be over the end of the structure are truncated
             if ((numberOfElements + Math.Max(firstElementDestination, firstElementSource)) > GetLength)
             {
-                numberOfElements -= Math.Max(firstElementDestination, firstElementSource);
+                numberOfElements = GetLength - Math.Max(firstElementDestination, firstElementSource);
             }
             // A forward copy is used when the source lies after the destination, and a backward
             // copy otherwise, so overlapping ranges are never overwritten before they are read.
@@ -617,7 +617,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                 float dx = 1.0f;
                 float slope = 0.0f;
                 // New x values below the first old x are held at the first old y.
-                while (xNew.array[newCounter] < xOld.array[oldCounter])
+                while (newCounter < newElements && xNew.array[newCounter] < xOld.array[oldCounter])
                 {
                     array[newCounter++] = yOld.array[oldCounter];
                 }
