@@ -112,4 +112,22 @@ public class FirmwareDefinitionTests
         daiMode.TranslatorIdentifier = TranslatorTypeID.User;
         Assert.Throws<TranslationErrorException>(() => definition.ParamTranslator.ParamToDSP(daiMode, definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd), 1));
     }
-}
+
+    [Fact]
+    public void ATranslatorErrorWhileQuantizingLeavesLaterWritesGoingToMemory()
+    {
+        FirmwareDefinition definition = Load(Definition);
+        MemoryBlockDefinition block = definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd);
+        ParamDefinition daiMode = definition.GetParameterDefinition(MemoryTypeID.FrontEnd, ParamIdentifier.DAIMODE, 0);
+        daiMode.TranslatorIdentifier = TranslatorTypeID.User;
+        double quantized;
+        uint dsp;
+
+        Assert.Throws<TranslationErrorException>(() => definition.ParamTranslator.Quantize(daiMode, block, 1, out quantized, out dsp));
+        definition.SetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0, -2.5);
+        Assert.Equal(0x0E73UL, Word(definition, 2));
+
+        Assert.Throws<TranslationErrorException>(() => definition.GetParameterStepSize(MemoryTypeID.FrontEnd, ParamIdentifier.DAIMODE, 0));
+        definition.SetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0, 1.5);
+        Assert.Equal(0x00F3UL, Word(definition, 2));
+    }}
