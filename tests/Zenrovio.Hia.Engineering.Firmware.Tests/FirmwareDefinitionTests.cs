@@ -130,4 +130,17 @@ public class FirmwareDefinitionTests
         Assert.Throws<TranslationErrorException>(() => definition.GetParameterStepSize(MemoryTypeID.FrontEnd, ParamIdentifier.DAIMODE, 0));
         definition.SetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0, 1.5);
         Assert.Equal(0x00F3UL, Word(definition, 2));
-    }}
+    }
+
+    [Fact]
+    public void ASignedWordInA32BitBlockReadsBackItsNegativeValue()
+    {
+        FirmwareDefinition definition = Load(Definition
+            .Replace("<Length format='decimal'>16</Length>", "<Length format='decimal'>32</Length>")
+            .Replace("<BitsPerWord format='hexadecimal'>10</BitsPerWord>", "<BitsPerWord format='hexadecimal'>20</BitsPerWord>"));
+
+        // FWVersion has no mask, so the whole 32-bit word is its signed value.
+        definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd).Data(3, 0xFFFFFFFBu);
+        Assert.Equal(-5.0, definition.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.FWVersion, 0));
+    }
+}
