@@ -112,4 +112,35 @@ public class FirmwareDefinitionTests
         daiMode.TranslatorIdentifier = TranslatorTypeID.User;
         Assert.Throws<TranslationErrorException>(() => definition.ParamTranslator.ParamToDSP(daiMode, definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd), 1));
     }
+
+    [Fact]
+    public void ATranslatorErrorWhileQuantizingLeavesLaterWritesGoingToMemory()
+    {
+        FirmwareDefinition definition = Load(Definition);
+        MemoryBlockDefinition block = definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd);
+        ParamDefinition daiMode = definition.GetParameterDefinition(MemoryTypeID.FrontEnd, ParamIdentifier.DAIMODE, 0);
+        daiMode.TranslatorIdentifier = TranslatorTypeID.User;
+        double quantized;
+        uint dsp;
+
+        Assert.Throws<TranslationErrorException>(() => definition.ParamTranslator.Quantize(daiMode, block, 1, out quantized, out dsp));
+        definition.SetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0, -2.5);
+        Assert.Equal(0x0E73UL, Word(definition, 2));
+
+        Assert.Throws<TranslationErrorException>(() => definition.GetParameterStepSize(MemoryTypeID.FrontEnd, ParamIdentifier.DAIMODE, 0));
+        definition.SetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.Gain, 0, 1.5);
+        Assert.Equal(0x00F3UL, Word(definition, 2));
+    }
+
+    [Fact]
+    public void ASignedWordInA32BitBlockReadsBackItsNegativeValue()
+    {
+        FirmwareDefinition definition = Load(Definition
+            .Replace("<Length format='decimal'>16</Length>", "<Length format='decimal'>32</Length>")
+            .Replace("<BitsPerWord format='hexadecimal'>10</BitsPerWord>", "<BitsPerWord format='hexadecimal'>20</BitsPerWord>"));
+
+        // FWVersion has no mask, so the whole 32-bit word is its signed value.
+        definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd).Data(3, 0xFFFFFFFBu);
+        Assert.Equal(-5.0, definition.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.FWVersion, 0));
+    }
 }
