@@ -596,10 +596,12 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                     return true;
                 }
                 UIObserver.SetCursor(CursorType.Busy);
-                // The boolean result is ignored. Success here means only that no exception was
-                // thrown.
-                _gaes.RegisterApplicationIntoGaesHub();
-                IsConnectedToGaes = true;
+                // The boolean result decides the connection; a refused registration returns false.
+                IsConnectedToGaes = _gaes.RegisterApplicationIntoGaesHub();
+                if (!IsConnectedToGaes)
+                {
+                    return false;
+                }
                 ConnectionOccured = true;
             }
             catch (InvalidOperationException err)
