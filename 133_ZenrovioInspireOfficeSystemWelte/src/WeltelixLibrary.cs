@@ -1272,9 +1272,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                     return;
 
                 action = ActionWrapper.Wrap(FindAction((OfficeSystemToken)item.Token));
-                // The result is discarded, so the item passed in is not filled by this call. What
-                // matters is that the action can be found and deserialized.
-                OfficeSystemItem temp = DeserializeItem(action);
+                // The stored data is deserialized into the item passed in.
+                OfficeSystemItem temp = DeserializeItem(action, item);
             }
             catch (Exception)
             {
@@ -1435,11 +1434,11 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
                         return;
                     }
 
-                    // The result is not used. The call only deserializes the action before it is
-                    // overwritten.
+                    // An unfetched item is first filled from its stored action, so the write below
+                    // keeps the stored data.
                     if (item.NeedsFetch)
                     {
-                        DeserializeItem(action);
+                        DeserializeItem(action, item);
                     }
 
                 }
