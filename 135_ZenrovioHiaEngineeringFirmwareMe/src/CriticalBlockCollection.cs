@@ -107,13 +107,21 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         #region IEnumerable<MemoryTypeID> Members
 
         /// <summary>
-        /// The collection is its own enumerator, so starting a new enumeration restarts any
-        /// enumeration already running on it.
+        /// Each call returns its own enumerator, so enumerations running at the same time
+        /// do not disturb each other.
         /// </summary>
         public new IEnumerator<MemoryTypeID> GetEnumerator()
         {
             this.stringEnumerator = base.GetEnumerator();
-            return this;
+            return EnumerateIds();
+        }
+
+        private IEnumerator<MemoryTypeID> EnumerateIds()
+        {
+            foreach (string name in (List<string>)this)
+            {
+                yield return (MemoryTypeID)MemoryBlockDefinition.GetIdOfMemoryString(name);
+            }
         }
 
         #endregion // IEnumerable<MemoryTypeID> Members
