@@ -338,7 +338,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
                             dataLength = 0;
                         }
 
-                        currentDefinition.Data((uint)nextAddress, data);
+                        currentDefinition.Data(address, data);
                         dataLength++;
                         nextAddress = (int)address;
                     }
@@ -629,7 +629,15 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
                 // Only a different reference counts as a change and sets the modified flag.
                 if (base[index] != value)
                 {
+                    MemoryBlockDefinition oldBlock = base[index];
+                    oldBlock.MemoryBlockIdChanged -= new MemoryBlockIdChangedEventHandler(MemoryBlockIdChangedEventHandler);
+                    m_Dictionary.Remove(oldBlock.MemoryID);
+                    m_stringDictionary.Remove(oldBlock.MemoryName);
                     base[index] = value;
+                    value.MemoryBlockIdChanged += new MemoryBlockIdChangedEventHandler(MemoryBlockIdChangedEventHandler);
+                    value.ParentCollection = this;
+                    m_Dictionary[value.MemoryID] = index;
+                    m_stringDictionary[value.MemoryName] = index;
                     DefinitionModified = true;
                 }
             }
