@@ -74,8 +74,11 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         {
             String sKey = MemoryBlockDefinition.GetMemoryTypeName(key);
 
-            // The base lookup below throws for an absent key, and the key has already been removed
-            // from _keys by then.
+            // An absent key returns false before _keys or _values are touched.
+            if (!base.ContainsKey(sKey))
+            {
+                return false;
+            }
             this._keys.Remove(key);
             String valString = base[sKey];
             MemoryTypeID valType = (MemoryTypeID)MemoryBlockDefinition.GetIdOfMemoryString(valString);
