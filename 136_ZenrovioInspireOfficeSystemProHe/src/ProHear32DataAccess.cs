@@ -54,9 +54,9 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHear32
 			// holds the .DBC file. For example, C:\Data\Shop.dbc gives C:\Data.
 			string fullPathWithoutDbName = Path.GetDirectoryName( ProHearDbPath );
 
-			// DELETED=NO means rows marked deleted are still returned by queries.
+			// DELETED=YES hides rows marked deleted from queries; DELETED=NO still returns them.
 			_ConnectionStringDBC =
-                "Driver={Microsoft Visual FoxPro Driver};SourceType=DBC;SourceDB=" + ProHearDbPath + @";Exclusive=No;NULL=NO;Collate=Machine;BACKGROUNDFETCH=NO;DELETED=NO;";
+                "Driver={Microsoft Visual FoxPro Driver};SourceType=DBC;SourceDB=" + ProHearDbPath + @";Exclusive=No;NULL=NO;Collate=Machine;BACKGROUNDFETCH=NO;DELETED=YES;";
 
             _ConnectionStringFreeTable =
                 "Driver={Microsoft Visual FoxPro Driver};SourceType=DBF;SourceDB=" + fullPathWithoutDbName + @";Exclusive=No;NULL=NO;Collate=Machine;BACKGROUNDFETCH=NO;DELETED=NO;";
