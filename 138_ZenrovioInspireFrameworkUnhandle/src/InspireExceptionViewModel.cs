@@ -172,9 +172,9 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
             var skipTwoDown = Environment.NewLine + Environment.NewLine;
             var skipThreeDown = Environment.NewLine + Environment.NewLine + Environment.NewLine;
             var versionNumberProvider = new VersionNumberProvider();
-            // The built text is used as a format string, so braces coming from the translated text
-            // or from exception text can make string.Format throw.
-            var buildVersionString = string.Format(CultureInfo.CurrentCulture, 
+            // The built text is passed as an argument, not as the format string, so braces in the
+            // translated text or in exception text are copied as they are.
+            var buildVersionString = string.Format(CultureInfo.CurrentCulture, "{0}",
                 UITranslator.GetString(InspireStringEnums.InspireStringKeys.GENERAL_113) + skipTwoDown + 
                 versionNumberProvider.GenerateSmallVersionNumberReport() + skipTwoDown + RecursiveGetExceptionEmailText(_exception));
             var body = UITranslator.GetString(InspireStringEnums.InspireStringKeys.GENERAL_118) + skipTwoDown +
