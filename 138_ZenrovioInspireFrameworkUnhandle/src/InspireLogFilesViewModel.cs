@@ -356,12 +356,11 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
                 // 13 is the length of "<PatientName>", so fromIndex moves to the first character
                 // of the name.
                 fromIndex += 13;
-                // Stepping back one leaves the name's last character in place, e.g.
-                // "<PatientName>Ann</PatientName>" keeps "A"... removing only toIndex - fromIndex
-                // characters.
+                // Stepping back one makes toIndex the name's last character, so
+                // toIndex - fromIndex + 1 characters are removed; an empty name is left as is.
                 toIndex -= 1;
                 if (toIndex < fromIndex) return buffer;
-                s = s.Remove(fromIndex, toIndex - fromIndex);
+                s = s.Remove(fromIndex, toIndex - fromIndex + 1);
                 var encodedBuffer = new DataEncryptor().Encrypt(Encoding.ASCII.GetBytes(s), "ENCRYPTION_PASSWORD_PLACEHOLDER", encryptionType);
                 return encodedBuffer;
             }
