@@ -596,9 +596,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.TinnitusUserControl
                 return false;
             }
 
-            // Two dB per reserve position. For example, 4 gives position 2, and an odd level
-            // truncates, so 5 also gives position 2.
-            int position = reserveOutputLevel / 2;
+            // One reserve position per step size in dB. For example, with 2 dB steps 4 gives
+            // position 2, and an odd level truncates, so 5 also gives position 2.
+            int position = reserveOutputLevel / StepSizeIndB();
 
             TinnitusLevelControlReserveOutput.SetPositionWithLock(position);
 
