@@ -90,8 +90,7 @@ namespace Zenrovio.Inspire.CounselingTools
 
         /// <summary>
         /// Builds the ellipse from its bounding box: it walks x across the width, takes the upper y
-        /// from the ellipse equation, and adds the point-reflected lower point for each x right of
-        /// centre.
+        /// from the ellipse equation, and adds the mirrored lower point for each x, in reverse order.
         /// </summary>
         private Stroke CreateEllipseStroke(Point topLeftPoint, double width, double height)
         {
@@ -107,6 +106,7 @@ namespace Zenrovio.Inspire.CounselingTools
 
 
             List<StylusPoint> stylusPoints = new List<StylusPoint>();
+            List<StylusPoint> lowerPoints = new List<StylusPoint>();
             // The step is radius/20, clamped to 1..5 and truncated to an int. The smaller of the
             // two axes decides the step. Example: radii 100 and 30 give 5 and 1.5, truncated to 1,
             // so the step is 1.
@@ -130,27 +130,25 @@ namespace Zenrovio.Inspire.CounselingTools
                 {
                     stylusPoints.Add(new StylusPoint(x, y));
 
-                    //add opposite side at last opportunity (when we are going from right to left, because we want to use the same values of y as we had before)
-                    if (x > originX)
-                    {
-                        // Point reflection through the centre, (2cx - x, 2cy - y), gives a
-                        // lower-half point for each right-half sample. Points are added in sweep
-                        // order, not around the outline.
-                        stylusPoints.Add(new StylusPoint(((2 * originX) - x), ((2 * originY) - y)));
-                    }
+                    // Mirroring through the horizontal axis, (x, 2cy - y), gives the lower-half
+                    // point for each sample; the lower half is appended in reverse after the sweep
+                    // so the points run around the outline.
+                    lowerPoints.Add(new StylusPoint(x, ((2 * originY) - y)));
                 }
             }
 
             //when x is 0, fake some values by only using y value and 0 x
             double halfICalc = Math.Sqrt((1 - ((originY - originY) * (originY - originY) / yRSquared)) * xRSquared);
             // The y offset above is zero, so these are simply the left and right extremes of the
-            // horizontal axis, appended at the end of the list.
+            // horizontal axis, placed between the two halves and at the end of the list.
             double halfIX1 = originX - halfICalc;
             double halfIX2 = originX + halfICalc;
             double halfIY = originY;
 
-            stylusPoints.Add(new StylusPoint(halfIX1, halfIY));
             stylusPoints.Add(new StylusPoint(halfIX2, halfIY));
+            lowerPoints.Reverse();
+            stylusPoints.AddRange(lowerPoints);
+            stylusPoints.Add(new StylusPoint(halfIX1, halfIY));
 
             Stroke newStroke = new Stroke(new StylusPointCollection(stylusPoints));
             newStroke.DrawingAttributes = _inkCanvas.DefaultDrawingAttributes;
