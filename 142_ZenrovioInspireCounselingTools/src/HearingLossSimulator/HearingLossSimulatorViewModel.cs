@@ -698,9 +698,9 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
 
                 for (int i = 0; i < audiogramRight.Count; i++)
                 {
-                    // The higher dB value is the poorer threshold, so the combined region follows
-                    // the worse ear at each frequency.
-                    combinedAudiogramRegion.Add(audiogramRight[i].Y > audiogramLeft[i].Y ? audiogramRight[i] : audiogramLeft[i]);
+                    // The lower dB value is the better threshold, so the combined region follows
+                    // the better ear at each frequency.
+                    combinedAudiogramRegion.Add(audiogramRight[i].Y < audiogramLeft[i].Y ? audiogramRight[i] : audiogramLeft[i]);
                 }
 
                 if (combinedAudiogramRegion.Count > 0)
@@ -843,10 +843,13 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
             _presetFillBrush = null;
             _presetToolTip = String.Empty;
 
-            // This requires the view to have been initialized, since the descriptor and control
-            // are set only in HearingLossSimulatorViewInitialized.
-            _descriptor.RemoveValueChanged(_drawingUserControl, new EventHandler(canUndo_Changed));
-            _descriptor = null;
+            // The descriptor and control are set only in HearingLossSimulatorViewInitialized, so
+            // they are absent when the view was never loaded.
+            if (_descriptor != null)
+            {
+                _descriptor.RemoveValueChanged(_drawingUserControl, new EventHandler(canUndo_Changed));
+                _descriptor = null;
+            }
             StopSounds(typeof(HearingLossSimulatorSoundTypes));
             UnBindFromEvents();
         }
