@@ -120,6 +120,12 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
                 containerDirectory = "Resources";             
             }
 
+            // With no base path set yet, or BaseImagePath cleared, there is nothing to rewrite.
+            if (ImagePath == null)
+            {
+                return ImagePath;
+            }
+
             // Plain substring replacement: every occurrence of the segment is rewritten, and a
             // path without leading and trailing slashes around it is left unchanged.
             ImagePath = ImagePath.Replace("/Resources/", "/" + containerDirectory + "/");
