@@ -363,11 +363,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo
             // and find it's channel index:
             int maximumAutogainReceiverChannelIndex = _memoryModel.ChannelIndexForFrequency(maximumAutogainReceiverFrequency);
 
-            double outputCompressionLimitInMaximumAutogainReceiverChannel = GetOutputCompressionLimitValue();
+            double outputCompressionLimitInMaximumAutogainReceiverChannel = _memoryModel.ParamValues.GetParamValue(
+                _memoryModel.MemoryType, ParamIdentifier.ChannelOutputCompression, maximumAutogainReceiverChannelIndex);
 
             // Peak output is shifted by this channel's compression limit relative to the limit
-            // read at the next step, and by the flat response at the default channel's center
-            // relative to the maximum receiver sensitivity.
+            // of the maximum receiver sensitivity channel, and by the flat response at the
+            // default channel's center relative to the maximum receiver sensitivity.
             double maximumOutputField = peakOutput + (outputCompressionLimit - outputCompressionLimitInMaximumAutogainReceiverChannel)
                                 + (flatFrequencyResponse - maximumAutogainReceiverGain);
 
