@@ -308,9 +308,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             }
             else
             {
-                // FloatSetValue(0, fftLength) writes one element at index fftLength, so the
-                // earlier contents of msgFulldB are kept.
-                msgFulldB.FloatSetValue(0, fftLength);
+                // All fftLength elements of msgFulldB are cleared to zero.
+                msgFulldB.FloatZero(fftLength);
             }
 
             Vecfun msgShortdB = new Vecfun(WOLA_FDAF_NUMBER_OF_BINS);
@@ -337,7 +336,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             }
             else
             {
-                msgFulldB.FloatSetValue(0, fftLength);
+                msgFulldB.FloatZero(fftLength);
             }
 
             this.LF_GetMinimumMSG(fftLength, WOLA_FDAF_NUMBER_OF_BINS, msgFulldB, ref msgShortdB, ref frequencyRelMin);
