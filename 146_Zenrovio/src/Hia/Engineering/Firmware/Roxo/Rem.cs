@@ -677,7 +677,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             uint i;
 
             /* Pad out the low end of the response*/
-            for (i = freqHz.GetLength - 1; freqHz.array[i] >= LC_FREQ_MIN_HZ; i--);
+            for (i = freqHz.GetLength - 1; i < freqHz.GetLength && freqHz.array[i] >= LC_FREQ_MIN_HZ; i--);
 
             for (int j = (int)i; j >= 0; j--)
             {
@@ -687,7 +687,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             }
 
             /* Pad out the top end */
-            for (i = 0; freqHz.array[i] <= LC_FREQ_MAX_HZ; i++);
+            for (i = 0; i < freqHz.GetLength && freqHz.array[i] <= LC_FREQ_MAX_HZ; i++);
 
             for (uint j = i; j < freqHz.GetLength; j++)
             {
