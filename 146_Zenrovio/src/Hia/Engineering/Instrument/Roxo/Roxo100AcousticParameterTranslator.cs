@@ -366,7 +366,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo
                         , ParamIdentifier.FVTONESEQUENCEA_TONE_SEQUENCE, ParamIdentifier.FVTONESEQUENCEA_TONE_SEQUENCE_INDEX);
                     break;
                 case ParamIdentifierAcoustic.PTLmaxIter_TONE_SEQUENCE_LEVEL:
-                    acousticValue = ConvertBeepLevelFromDigitalToAcoustic(memoryTypeId, digitalValue, ParamIdentifier.PTL_TONE_FREQ, true);
+                    acousticValue = ConvertToneSequenceLevelFromDigitalToAcousticNoSaturation(memoryTypeId, digitalValue
+                        , ParamIdentifier.PTL_TONE_FREQ, ParamIdentifier.PTL_TONE_SEQUENCE);
                     break;
                 case ParamIdentifierAcoustic.OCC_LEVEL_SPEECHG_OCC_SPEECH_LEVEL:
                 case ParamIdentifierAcoustic.BeepLevelSequenceG_SPEECH_LEVEL:
@@ -728,9 +729,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo
             switch (param)
             {
                 case ParamIdentifierAcoustic.PTLmaxIter_SEQUENCE_LEVELPropGainPTLmax_SEQUENCE_LEVEL_IND0:
-                    // In this direction the PTL case uses identifier 0 instead of reading
+                    // In this direction the PTL case also reads its identifier from
                     // G_PTLMAXITER.
-                    dfSpeechIdentifier = 0;
+                    dfSpeechIdentifier = m_FirmwareDefinition.ParameterValues.GetParamValue(
+                        MemoryTypeID.CONVERTED, ParamIdentifier.G_PTLMAXITER, 0);
                     break;
                 case ParamIdentifierAcoustic.OCC_LEVEL_SPEECHG_OCC_SPEECH_LEVEL:
                     dfSpeechIdentifier = m_FirmwareDefinition.ParameterValues.GetParamValue(
