@@ -123,11 +123,11 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo {
 
             // Copy index (frequency) to internal variable and check it for equidistancy
             LF_CopyIndex( receiverSensitivitydB, ref _freqHz );
-            compareSucceededYesNo = LF_CheckEquidistant( _freqHz, ref _diffFreqHz );
+            compareSucceededYesNo = LF_CheckEquidistant( _freqHz.Take( (int) _nFrecrec ).ToArray(), ref _diffFreqHz );
 
             // Compare mandatory parameter array frequencies with receiverSensitivitydB and, internally,
             // with receiverSaturationdBSPL.
-            compareSucceededYesNo = LF_Compare(receiverSaturationdBSPL, _freqHz, true);
+            compareSucceededYesNo = LF_Compare(receiverSaturationdBSPL, _freqHz.Take((int) _nFrecrec).ToArray(), true) && compareSucceededYesNo;
             if (compareSucceededYesNo) {
 
                // Successful comparison allows computing.
