@@ -15,7 +15,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
 
             CmdResult_StartIndex = 2,  //Byte
 
-            OutputResponse_PayloadSize = 2,
+            OutputResponse_PayloadSize = (CmdResult_StartIndex + 1),
         }
 
         private const string m_myClassName = "InitializeEEPROMCommand";
@@ -56,8 +56,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
         private bool ProcessResponse(CommandResponseInfo response)
         {
             Byte resultCode;
-            // The size check is for 2 bytes, but the result is read from offset 2, which needs a
-            // third byte.
+            // The payload must be large enough to hold the result byte at its offset.
             if (response.PayloadSize >= (UInt32)Constants.OutputResponse_PayloadSize)
             {
 
