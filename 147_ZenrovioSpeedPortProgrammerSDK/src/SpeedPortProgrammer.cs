@@ -1229,6 +1229,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
                 }
                 else
                 {
+                    usbProgrammer = null; // leave the logged in programmer open for its login handle
                     ProgrammerException ex = new ProgrammerException ("Failed to get the any loop back status from the speed port programmer");
                     Logger.Instance.Log(ClassName, "IProgrammer.LoopBack", ex);
                     throw (ex);
@@ -1246,8 +1247,8 @@ namespace Zenrovio.SpeedPortProgrammerSDK
                 if(usbProgrammer != null)
                 {
                     // Only a connection this method created can reach the finally with a non-null
-                    // programmer, because the logged-in case throws before any assignment beyond
-                    // Find. Even so, a programmer returned by Find is also disposed here.
+                    // programmer, because the logged-in case clears the reference before it
+                    // throws. A programmer returned by Find is therefore never disposed here.
                     usbProgrammer.Dispose();
                 }
         
