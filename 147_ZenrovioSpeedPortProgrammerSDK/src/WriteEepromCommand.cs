@@ -6,7 +6,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
   internal class WriteEepromCommand
   {
     private const string m_myClassName = "WriteEEPROMCommand";
-    private enum Constants { CommandID = 0x0010, OutputResponse_PayloadSize = 8, OutputResponse_BytesWrittenStartIndex = 7 };
+    private enum Constants { CommandID = 0x0010, OutputResponse_PayloadSize = 9, OutputResponse_BytesWrittenStartIndex = 7 };
     private static string ClassName
     {
       get
@@ -33,7 +33,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     private static bool ProcessResponse(CommandResponseInfo response, ushort originalNumberOfBytesToWrite)
     {
       bool returnStatus = false;
-      // Requires an eight-byte payload because the written count is read at indexes 7 and 8.
+      // Requires a nine-byte payload because the written count is read at indexes 7 and 8.
       if (response.PayloadSize >= (byte)Constants.OutputResponse_PayloadSize)
       {
         ushort numberOfBytesWritten = CommandRequestInfo.GetUInt16FromByteBuffer(response.Payload, (byte)Constants.OutputResponse_BytesWrittenStartIndex);
