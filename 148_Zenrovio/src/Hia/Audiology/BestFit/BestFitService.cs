@@ -416,12 +416,12 @@ namespace Zenrovio.Hia.Audiology.BestFit
 				// DTC post settings run inside the transaction, after both paths.
 				SetAdditionalAdjustmentsForDtcAids_PostBestFit(instrument);
 			}
-			// Outside the transaction, a second pass runs only when a best-fit group differs from
-			// the *Normal memory's group. That pass best fits each group and sets its memories'
-			// environments.
+			// Outside the transaction, a second pass runs only when there is a target and a
+			// best-fit group differs from the *Normal memory's group. That pass best fits each
+			// group and sets its memories' environments.
 			IEnumerable<BestFitGroup> teamsToRun = instrument.GetBestFitGroups(bestFitPref.TargetFit);
 			BestFitGroup starNormalBestFitGroup = instrument.GetMemory(instrument.FindStarNormalMemoryIndex()).GetBestFitGroup(bestFitPref.TargetFit);
-			if (teamsToRun.Any((BestFitGroup g) => !g.Equals(starNormalBestFitGroup)))
+			if (target != null && teamsToRun.Any((BestFitGroup g) => !g.Equals(starNormalBestFitGroup)))
 			{
 				BestFitStarNormalAndApplyEnvironmentsInternal(instrument, target, bestFitPref, false, otherSideACAudiogram);
 			}
