@@ -173,12 +173,12 @@ namespace Zenrovio.Hia.Engineering.Data.Xml
             oSetTable = this.m_oDataSet.Tables["RESPONSEMODIFIERSET"];
             try
             {
-                // Find below needs a primary key on ID. If the table has no key, PrimaryKey is
-                // empty, indexing it throws, and the failure is rethrown as a DataException.
-                if(oSetTable.PrimaryKey[0].ColumnName.Equals("ID") == false)
+                // Find below needs a primary key on ID. If the table has no key or a different one,
+                // ID is made the key, and a failure to set it is rethrown as a DataException.
+                if(oSetTable.PrimaryKey.Length == 0 || oSetTable.PrimaryKey[0].ColumnName.Equals("ID") == false)
                 {
                     oCol = oSetTable.Columns["ID"];
-                    oSetTable.PrimaryKey[0] = oCol;
+                    oSetTable.PrimaryKey = new DataColumn[] { oCol };
                 }
             }
             catch(Exception e)
