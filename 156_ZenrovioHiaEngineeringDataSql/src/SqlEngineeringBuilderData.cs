@@ -47,10 +47,11 @@ namespace Zenrovio.Hia.Engineering.Data.Sql
 				DSPPLATFORM.VERSION AS PLATFORMID, 
 				FIRMWARECONFIGURATION.MODELREVISION AS MODELREVISIONID, 
 				INSTRUMENTCONFIGURATION.HARDWARECONFIGURATION AS HARDWARECONFIGURATIONID 
-				FROM DSPPLATFORM, INSTRUMENTCONFIGURATION
+				FROM INSTRUMENTCONFIGURATION
 				JOIN FIRMWARECONFIGURATION ON FIRMWARECONFIGURATION.ID = INSTRUMENTCONFIGURATION.FIRMWARECONFIGURATION
 				JOIN FIRMWAREREVISION ON FIRMWAREREVISION.ID = FIRMWARECONFIGURATION.FIRMWAREREVISION
-				JOIN FIRMWARE ON (FIRMWARE.ID = FIRMWAREREVISION.FIRMWARE) AND (FIRMWARE.PLATFORM = DSPPLATFORM.ID)
+				JOIN FIRMWARE ON (FIRMWARE.ID = FIRMWAREREVISION.FIRMWARE)
+				JOIN DSPPLATFORM ON (FIRMWARE.PLATFORM = DSPPLATFORM.ID)
 				JOIN ENGINEERINGINSTRUMENT ON INSTRUMENTCONFIGURATION.ID = ENGINEERINGINSTRUMENT.INSTRUMENTCONFIGURATION
 				WHERE ENGINEERINGINSTRUMENT.ID={0}";
 
@@ -409,10 +410,13 @@ ORDER BY MP.MODELPARTTYPE";
 			//Construct dynamic SQL
 			StringBuilder queryString = new StringBuilder();
 			queryString.Append("select distinct firmwarefeaturepackage from firmwarefeaturepackageitem where ");
+			if(HaveFeatures.Length == 0) {
+				queryString.Append("1=1");
+			}
 			
 			// Each wanted feature adds its own IN subquery joined with AND, so a package must
-			// contain every listed feature, not just one. With HaveFeatures empty, nothing follows
-			// "where" until a later clause, and that clause begins with AND.
+			// contain every listed feature, not just one. With HaveFeatures empty, "1=1" follows
+			// "where", so a later clause can begin with AND.
 			for(feature = 0; feature < HaveFeatures.Length; feature++) {
 				if(feature != 0) {
 					queryString.Append(" AND ");
