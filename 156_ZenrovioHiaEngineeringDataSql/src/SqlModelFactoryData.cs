@@ -204,7 +204,8 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
  AND MODELPARTPACKAGEMEASURESETMAP.MODELREVISION = ( 
   SELECT MAX(MODELREVISION.ID) 
   FROM MODELREVISION, MODELPARTPACKAGEMEASURESETMAP 
-  WHERE MODELPARTPACKAGEMEASURESETMAP.MODELPARTPACKAGE IN ({0}) )";
+  WHERE MODELREVISION.ID = MODELPARTPACKAGEMEASURESETMAP.MODELREVISION 
+  AND MODELPARTPACKAGEMEASURESETMAP.MODELPARTPACKAGE IN ({0}) )";
 
         private const string LOCATE_MEASUREMENTSETS_BY_HARDWARECONFIGURATIONID =
  @"SELECT DISTINCT MMS.ID,  MMS.NAME, MMS.MODELMEASUREMENTTYPE as MODELMEASUREMENTTYPE, 
@@ -525,15 +526,20 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
         {
             string commandString;
             // A model revision below 1 means "not specified". In that case the query picks the
-            // highest revision mapped to these packages. An empty PartPackageIds produces "IN ()"
-            // in both branches.
+            // highest revision mapped to these packages. An empty PartPackageIds is replaced
+            // with -1, which matches no package.
+            string partPackageString = IntArrayToString(PartPackageIds);
+            if (partPackageString == string.Empty)
+            {
+                partPackageString = "-1";
+            }
             if (ModelRevisionID < 1)
             {
-                commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_MODELMEASUREMENTSETS_FOR_PARTPACKAGES_ACOUSTIC_NOMODELREVISION, IntArrayToString(PartPackageIds));
+                commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_MODELMEASUREMENTSETS_FOR_PARTPACKAGES_ACOUSTIC_NOMODELREVISION, partPackageString);
             }
             else
             {
-                commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_MODELMEASUREMENTSETS_FOR_PARTPACKAGES_ACOUSTIC, IntArrayToString(PartPackageIds), ModelRevisionID);
+                commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_MODELMEASUREMENTSETS_FOR_PARTPACKAGES_ACOUSTIC, partPackageString, ModelRevisionID);
             }
             return CreateDataReader(commandString);
         }
