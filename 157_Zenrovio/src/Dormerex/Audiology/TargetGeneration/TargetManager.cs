@@ -34,6 +34,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         private void BuildTargetManager()
         {
             m_sidesChangedInTransaction = new Dictionary<Side, bool>(2);
+            m_softLevelsBeforeRaise = new Dictionary<Side, int>(2);
             // Only Right and Left are added, so every per-side getter and setter throws
             // KeyNotFoundException for any other Side value, including Side.Both.
             m_targetWrappers = new Dictionary<Side, TargetSideWrapper>(2) { { Side.Right, new TargetSideWrapper(Side.Right, _enableTargetGenerationLogging) }, { Side.Left, new TargetSideWrapper(Side.Left, _enableTargetGenerationLogging) } };
@@ -753,7 +754,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 m_targetWrappers[Side.Right].Audiogram = value;
 
                 // Raises the Side.Both notification. Inside a transaction both sides are marked,
-                // and the events are still raised straight away.
+                // and the events are raised when EndTransaction runs.
                 OnTargetChanged();
             }
         }
@@ -783,11 +784,16 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// <returns></returns>
         public Target GetMaxGainTarget(Side side, bool useBinauralCorrection, int channels, Style style, ProductFamily productFamily, ShellCode shellCode, IFrequencySetProvider frequencySetProvider)
         {
-            // tempData is the stored TargetInputs for this side, not a copy. The overrides below
-            // therefore stay in place after this call and affect later targets and getters for
-            // this ear; for example, ReserveGain stays at 14 or 10.
+            // tempData is the stored TargetInputs for this side, not a copy. The user-set values
+            // overridden below are saved here and put back in the finally block.
             TargetSideWrapper tsw = m_targetWrappers[side];
             TargetInputs tempData = m_targetInputs[side];
+            var savedAverageLevel = tempData.AverageLevel;
+            var savedSoftLevel = tempData.SoftLevel;
+            var savedReserveGain = tempData.ReserveGain;
+            var savedMode = tempData.Mode;
+            var savedInputStimulus = tempData.InputStimulus;
+            FittingFormula savedFittingFormula = tsw.FittingFormula;
             tempData.Style = style;
             tempData.OpenEar = false;
             tempData.AverageLevel = 70;
@@ -811,14 +817,12 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 tempData.ProductFamily = productFamily;
                 tempData.FrequencySetProvider = frequencySetProvider;
                 // This can throw NotImplementedException for a 501 style that is not BTE13 or
-                // BTE312. The finally block still runs, but the other overrides made above stay in
-                // place.
+                // BTE312. The finally block still runs and puts the saved values back.
                 InitializeBTEReceiverPartName(style, productFamily, tempData);
                 tsw.TargetInputs = tempData;
 
-                // DSLv5 Adult is changed to Pediatrics on the wrapper itself, and the finally
-                // block does not restore it. After the first max gain call, every later target for
-                // this side uses Pediatrics, and GetFittingFormula reports it.
+                // DSLv5 Adult is changed to Pediatrics on the wrapper itself for this max gain
+                // target only. The finally block puts the saved formula back.
                 if (tsw.FittingFormula == FittingFormula.DSLv5Adult)
                 {
                     tsw.FittingFormula = FittingFormula.DSLv5Pediatrics;
@@ -831,6 +835,12 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             finally
             {
                 tempData.ApplyOffsetsForMatrixRank = false;
+                tempData.AverageLevel = savedAverageLevel;
+                tempData.SoftLevel = savedSoftLevel;
+                tempData.ReserveGain = savedReserveGain;
+                tempData.Mode = savedMode;
+                tempData.InputStimulus = savedInputStimulus;
+                tsw.FittingFormula = savedFittingFormula;
                 // The inputs are assigned again so that the wrapper picks up the change to the
                 // offsets flag, not just the field change.
                 tsw.TargetInputs = tempData;
@@ -1010,10 +1020,20 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
             #endregion // Check for cros fit side audiogram;
 
-            // This is the stored per-side object, changed in place, so any overrides left by
-            // GetMaxGainTarget stay unless they are set here. Examples are InputStimulus,
-            // ReserveGain, AverageLevel and SoftLevel.
+            // This is the stored per-side object, changed in place. GetMaxGainTarget puts back the
+            // user-set values it overrides, such as InputStimulus, ReserveGain, AverageLevel and
+            // SoftLevel.
             TargetInputs tempData = m_targetInputs[targetCreationParameters.Side];
+
+            // A soft level that the previous call raised by 5 for this side is put back first,
+            // unless it has been set to another value since.
+            int softLevelBeforeRaise;
+            if (m_softLevelsBeforeRaise.TryGetValue(targetCreationParameters.Side, out softLevelBeforeRaise) &&
+                tempData.SoftLevel == softLevelBeforeRaise + 5)
+            {
+                tempData.SoftLevel = softLevelBeforeRaise;
+            }
+            m_softLevelsBeforeRaise.Remove(targetCreationParameters.Side);
 
             tempData.UsingBinCorretion = targetCreationParameters.UseBinauralCorrection;
             tempData.ProductFamily = targetCreationParameters.ProductFamily;
@@ -1079,9 +1099,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                     // Index 0 is taken to be the soft level, matching SOFT_LEVEL_INDEX above.
                     int[] inputLevels = tempData.InputLevels.Select(x => x).ToArray();
                     inputLevels[0] += 5;
-                    // The raised array stays on the stored inputs. Because it then becomes the new
-                    // soft level, a later GetTarget can raise it by another 5 as long as it stays
-                    // below the average level.
+                    // The raised array stays on the stored inputs, so the returned target keeps
+                    // it when it is refreshed. The level it was raised from is kept, and the next
+                    // call starts from that level again.
+                    m_softLevelsBeforeRaise[targetCreationParameters.Side] = softLevel;
                     tsw.TargetInputs.InputLevels = inputLevels;
                 }
             }
@@ -1130,8 +1151,8 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         {
             #region In Transaction
 
-            // Inside a transaction the side is only recorded. It does not hold back the events
-            // raised below, so listeners are told now and again when EndTransaction runs.
+            // Inside a transaction the side is only recorded, and the events are raised when
+            // EndTransaction runs.
             if (m_inTransaction)
             {
                 switch (targetSide)
@@ -1181,6 +1202,8 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
                         break;
                 }
+
+                return;
             }
 
             #endregion // In Transaction;
@@ -1300,6 +1323,11 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// A dictionary where keys represent sides, and value booleans represent if target parameters were changed in a transaction.
         /// </summary>
         private Dictionary<Side, bool> m_sidesChangedInTransaction;
+
+        /// <summary>
+        /// Per side, the soft level that GetTarget raised by 5 for its last target.
+        /// </summary>
+        private Dictionary<Side, int> m_softLevelsBeforeRaise;
 
         /// <summary>
         ///  The audiogram of a target.
