@@ -74,11 +74,12 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             // missing.
             realEarInsertionGain.SetAllTo(NullAudiogram);
 
-            // 1500 Hz is not checked above, so a sentinel there gives a value of one third of the
-            // sentinel.
+            // 1500 Hz is not checked above, so a sentinel there is left as the sentinel.
             int[] frequencies = { 250, 500, 1000, 1500, 2000, 3000, 4000, 6000 };
             foreach (int frequency in frequencies)
             {
+                if (audiogram[frequency] == NullAudiogram)
+                    continue;
                 if (frequency == 250)
                 {
                     // Gain is a third of the threshold, minus 10 dB at 250 Hz and 5 dB at 500 and
@@ -407,10 +408,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             double[] mf1 = new double[] { 0.0329639994290784, 0.019051394197368, -0.00520212253990006, 0.00720191600815172, 0.00821718154324692, 0.0663050556394979, -0.00478403731663694, 0.057210483134883, 0.0130366911195189, 0.00222348440918458 };
             double[] mf2 = new double[] { 0.0537209613411955, 0.0524904353590771, -0.00224616032253683, 0.155056177897276, 0.0285602279343773, 0.115698792708625, -0.00343974163235725, 0.0477027749088427, 0.0209898534875765, 0.00370716144584689 };
             // Calculate estimates of gFlat based on the above matrix factors
-            double gFlat1 = mf1.Select((t, index) => t * hearingLossAudiogram.Values[index]).Sum();
+            double gFlat1 = mf1.Select((t, index) => t * hearingLossAudiogram[_audiogramFrequencies[index]]).Sum();
             gFlat1 += -1.64063498610583;
 
-            double gFlat2 = mf2.Select((t, index) => t * hearingLossAudiogram.Values[index]).Sum();
+            double gFlat2 = mf2.Select((t, index) => t * hearingLossAudiogram[_audiogramFrequencies[index]]).Sum();
             gFlat2 += -16.3949331719273;
 
             // Use the greater of the two
