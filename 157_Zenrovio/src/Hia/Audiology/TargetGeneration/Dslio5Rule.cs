@@ -37,10 +37,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
         /// </summary>
         public static void CheckForInvalidDSL5Levels(Curve dslCurve)
         {
-            // Only the smallest value is replaced, and only when it is below -999. Every point
+            // Only the smallest value is replaced, and only when it is at or below -999. Every point
             // holding that same minimum becomes invalid.
             double min = dslCurve.GetMinValue();
-            if (min < -999)
+            if (min <= -999)
             {
                 dslCurve.Replace(min, Zenrovio.Hia.Audiology.Curve.InvalidPoint);
             }
