@@ -183,7 +183,9 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                         var levelDifference = dsl5Rule.TargetInputs.LoudLevel - dsl5Rule.TargetInputs.AverageLevel;
                         foreach (var frequency in compressionThresholds)
                         {
-                            extrapolatedCurve[frequency] = targetCurve[frequency] + levelDifference / compressionThresholds[frequency];
+                            extrapolatedCurve[frequency] = targetCurve[frequency] == Constants.BAD_RESPONSE
+                                ? Constants.BAD_RESPONSE
+                                : targetCurve[frequency] + levelDifference / compressionThresholds[frequency];
                         }
                         extrapolatedCurve.InteroplateMissing();
                         targetCurve = extrapolatedCurve;
@@ -408,7 +410,10 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 {
                     // NL2 gives insertion gain. Adding speech LTASS and REUG at each third-octave
                     // frequency turns it into a real-ear output level.
-                    speechGainArray[ThirdOctaveIndex] = speechGainArray[ThirdOctaveIndex] + inputLevelCurve[thirdOctaveFrequency] + reuCurve[thirdOctaveFrequency]; 
+                    if (speechGainArray[ThirdOctaveIndex] != 999)
+                    {
+                        speechGainArray[ThirdOctaveIndex] = speechGainArray[ThirdOctaveIndex] + inputLevelCurve[thirdOctaveFrequency] + reuCurve[thirdOctaveFrequency];
+                    }
                     ThirdOctaveIndex++;
                 }
 
@@ -1055,7 +1060,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             foreach (var inputLevel in targetInputs.InputLevels)
             {
                 OutputDebugData(inputLevel, "input level");
-                var targetCurve = targetData.GetTargetCurve(TargetData.InputLevelToTargetCurveIndex(inputLevel));
+                var targetCurve = targetData.GetTargetCurve(TargetData.InputLevelToTargetCurveIndex(inputLevel)).CloneCurve();
                 //Pepatch the inputs.
                 targetCurve.Inputs = Curve.SpectralConvert(rule.GetAppliedInputSignal(inputLevel, TatraCorrections), targetCurve.Keys.ToArray(), ExtensionMethod.Unknown);
 
