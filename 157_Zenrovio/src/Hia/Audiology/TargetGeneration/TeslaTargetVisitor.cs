@@ -130,7 +130,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 int inputLevel = curveByLevel.Key;
                 IList<double> calc = curveByLevel.Value.Values;
                 softCurve.Add(inputLevel, calc[2]);
-                averageCurve.Add(inputLevel, calc[2]);
+                averageCurve.Add(inputLevel, (calc[2] + calc[3])/2D);
                 loudCurve.Add(inputLevel, calc[3]);
                 softInputCurve.Add(inputLevel, curveByLevel.Value.Keys[2]);
                 loudInputCurve.Add(inputLevel, curveByLevel.Value.Keys[3]);
