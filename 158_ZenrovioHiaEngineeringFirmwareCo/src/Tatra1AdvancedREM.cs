@@ -464,7 +464,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
         private double[] ReadStimulus()
         {
             XmlDocument doc = new XmlDocument();
-            string stimulusFile = FirmwareConfigLoader.GetFWDefFile(m_FirmwareDefinition.FirmwareSpecification.FirmwareConfigFileEntry.AdvancedREMFirmware);
+            string stimulusFile = FirmwareConfigLoader.GetFWDefFile(m_FirmwareDefinition.FirmwareSpecification.FirmwareConfigFileEntry.AdvancedREMStimulus);
             doc.Load(stimulusFile);
 
             // Produces the node name "Version01". Only the stimulus element with that name
