@@ -111,8 +111,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
       /// </summary>
       public void Run(InstrumentCommDef leftInstrument, InstrumentCommDef rightInstrument)
       {
-         // Left comes first when both are given. Later steps, including the wait-time calculation,
-         // treat entry 0 as the reference.
+         // Left comes first when both are given. The wait-time calculation uses the first valid
+         // entry as the reference.
          m_InstrumentList = new List<InstrumentCommDef>(2);
 
          if (leftInstrument != null)
@@ -1101,18 +1101,29 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
       {
          LogInfoEntry("IREMOrchestrator::WaitForNotBusy - Waiting for REM measurement to complete.");
          // Inputs are always 120 Hz but we'll look it up to be safe
-         var remDataManager = m_InstrumentList[0].FirmwareData.REMDataManager;
+         IREMDataManager remDataManager = null;
+         foreach (InstrumentCommDef inst in m_InstrumentList)
+         {
+            if (inst.IsInstrumentValid() && inst.FirmwareData.REMDataManager != null)
+            {
+               remDataManager = inst.FirmwareData.REMDataManager;
+               break;
+            }
+         }
          // Wait length in ms is samples × iterations ÷ samples-per-ms; e.g. 4096 samples × 10
          // iterations at 24000 Hz gives 40960 ÷ 24 = 1706 ms, then scaled to ticks. This is
          // integer arithmetic, so a SampleFrequency below 1000 divides by zero and one not a
-         // multiple of 1000 is truncated first. Only the first instrument's settings set the wait
-         // for both devices.
-         long tickCountTotal = remDataManager.WaveformLength * remDataManager.Iterations /
-            (remDataManager.SampleFrequency / 1000) * TimeSpan.TicksPerMillisecond;
+         // multiple of 1000 is truncated first. Only the first valid instrument's settings set the
+         // wait for both devices.
+         if (remDataManager != null)
+         {
+            long tickCountTotal = remDataManager.WaveformLength * remDataManager.Iterations /
+               (remDataManager.SampleFrequency / 1000) * TimeSpan.TicksPerMillisecond;
 
-         TimeSpan totalWaitTime = new TimeSpan(tickCountTotal);
+            TimeSpan totalWaitTime = new TimeSpan(tickCountTotal);
 
-         this.WaitForADuration(totalWaitTime);
+            this.WaitForADuration(totalWaitTime);
+         }
 
          // After the wait is complete go verify everything was idle
          this.VerifyAidsAreIdle();
