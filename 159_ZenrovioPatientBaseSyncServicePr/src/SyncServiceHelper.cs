@@ -70,6 +70,11 @@ namespace Zenrovio.PatientBase.Sync.Service.Proxy
             {
                 // Polls every 2 seconds on the dispatcher thread until WaitToSync sees Running;
                 // the timer runs until that happens.
+                if (_dispatcherTimer != null)
+                {
+                    _dispatcherTimer.Stop();
+                    _dispatcherTimer.Tick -= WaitToSync;
+                }
                 _dispatcherTimer = new System.Windows.Threading.DispatcherTimer();
                 _dispatcherTimer.Tick += WaitToSync;
                 _dispatcherTimer.Interval = new TimeSpan(0, 0, 2);
