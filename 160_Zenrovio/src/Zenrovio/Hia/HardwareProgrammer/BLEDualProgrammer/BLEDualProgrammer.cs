@@ -45,8 +45,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
         }
 
         /// <summary>
-        /// The transceivers are nulled so a later Open recreates them. _isOpen is not cleared, so a
-        /// later Open returns without reopening.
+        /// The transceivers are nulled so a later Open recreates them. _isOpen is cleared, so a
+        /// later Open reopens them.
         /// </summary>
         public override void Close()
         {
@@ -61,6 +61,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
                 this._transceiverRight.Close();
                 this._transceiverRight = null;
             }
+
+            this._isOpen = false;
         }
 
         public override bool IsProgrammerConnected()
@@ -102,9 +104,10 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
                 return;
             }
 
-            // The flag is set before the transceivers open, so after a failed attempt further
-            // calls return without retrying.
-            this._isOpen = true;
+            // The flag is set only after both transceivers are open, so a failed attempt can be
+            // retried by a further call. Transceivers left from a failed attempt are closed and
+            // released first, so both are found and opened again.
+            this.Close();
 
             if (this._transceiverLeft == null && this.Handle != null)
             {
@@ -186,6 +189,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
             {
                 throw new ProgrammerException("Both transceivers should be open");
             }
+
+            this._isOpen = true;
         }
 
         public override void SetRSSIFilterValue(int rssiFilterValue)
