@@ -115,12 +115,12 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
             var value = programmerHandle as BLEDualProgrammerHandle;
             if (value != null)
             {
-                // This reads the fields directly, so it throws on a handle built without arguments
-                // whose info has not yet been accessed.
-                return this._transceiverInfoLeft.Port == value._transceiverInfoLeft.Port &&
-                       this._transceiverInfoLeft.Name == value._transceiverInfoLeft.Name &&
-                       this._transceiverInfoRight.Port == value._transceiverInfoRight.Port &&
-                       this._transceiverInfoRight.Name == value._transceiverInfoRight.Name;
+                // This reads the info through the properties, so a handle built without arguments
+                // builds its info from the stored properties first.
+                return this.TransceiverInfoLeft.Port == value.TransceiverInfoLeft.Port &&
+                       this.TransceiverInfoLeft.Name == value.TransceiverInfoLeft.Name &&
+                       this.TransceiverInfoRight.Port == value.TransceiverInfoRight.Port &&
+                       this.TransceiverInfoRight.Name == value.TransceiverInfoRight.Name;
             }
 
             return base.Equals(programmerHandle);
