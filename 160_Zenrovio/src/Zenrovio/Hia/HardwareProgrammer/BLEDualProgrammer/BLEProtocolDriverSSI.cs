@@ -174,6 +174,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
         public void WriteCharacteristic<T>(string uuid, T data)
         {
             BLECharacteristic<T> characteristic = new BLECharacteristic<T>(new BLEUUID(uuid));
+            characteristic.Data = data;
             try
             {
                 
