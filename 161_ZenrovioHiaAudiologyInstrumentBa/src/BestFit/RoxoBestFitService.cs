@@ -2974,7 +2974,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.BestFit
                     ApplyOpenEarGainLimitsUsingSoftCurve(instrument, memory);
                 }
             }
-            LowerBandGain(instrument, memoryToUse);
+            // FineTuneTargetMatch has already lowered the low band. It is lowered again only when
+            // the open ear limits or the band tuning above have moved the bands since.
+            if (openEar || (!target.IsLinear && instrument.Definition.AudiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.RIC))
+            {
+                LowerBandGain(instrument, memoryToUse);
+            }
 
             // Do bass tuning as the last step as clicking these bands up does not significantly impact the HF response.
             if (instrument.Definition.AudiologyInstrumentConfig.ShellCode == ShellCode.Shell105tw)
