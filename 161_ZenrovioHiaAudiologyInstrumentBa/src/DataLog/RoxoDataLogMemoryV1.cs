@@ -856,8 +856,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             }
             else
             {
-                m_directionalPercentage = targetOmniDirectionalGainReduction / sumOfGainReduction;
-                m_omniDirectionalPercentage = targetDirectionalGainReduction / sumOfGainReduction;
+                m_directionalPercentage = targetDirectionalGainReduction / sumOfGainReduction;
+                m_omniDirectionalPercentage = targetOmniDirectionalGainReduction / sumOfGainReduction;
             }
 
             double targetExpansionGainReduction = ei.GetParamValue(DataLogMemoryBlock, ParamIdentifier.ASC_GAINADJUST_DB10, memFlags);
