@@ -234,6 +234,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                         break;
                 }
             }
+            reader.ReadEndElement();
         }
 
         /// <summary>
