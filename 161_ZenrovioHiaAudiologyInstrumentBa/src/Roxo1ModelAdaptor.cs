@@ -77,6 +77,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
         /// <param name="curve">the values of this curve will be overwritten by this function</param>
         public override void GetMaxAcousticGain(int memoryIndex, Curve curve)
         {
+            StripThirdOctaveFrequencies(curve, null, null, null);
             ((Roxo1Memory)m_hiaInstrument.Memories[memoryIndex])
                 .GetExpansionThresholds(out int[] ETFs, out double[] ETLs);
             // One input level per curve point. Points that no threshold range reaches are left at
@@ -91,9 +92,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
                 if (i + 1 < ETFs.Length)
                 {
                     // j carries over between ranges, so a key equal to a boundary frequency goes
-                    // to the lower range. The loop reads curve.Keys[j] with no bound on j, so it
-                    // stops only when a key falls outside the range.
-                    for (; curve.Keys[j] >= ETFs[i] && curve.Keys[j] <= ETFs[i + 1]; j++)
+                    // to the lower range. The loop stops when a key falls outside the range or the
+                    // curve has no more keys.
+                    for (; j < curve.Count && curve.Keys[j] >= ETFs[i] && curve.Keys[j] <= ETFs[i + 1]; j++)
                     {
                         inputFromExpansionThresholds[j] = ETLs[i];
                     }
@@ -101,8 +102,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
                 else
                 {
                     // Only one point is filled for the last threshold, at the index where the
-                    // previous range stopped.
-                    inputFromExpansionThresholds[j] = ETLs[i];
+                    // previous range stopped, if the curve has a point there.
+                    if (j < inputFromExpansionThresholds.Length)
+                        inputFromExpansionThresholds[j] = ETLs[i];
                 }
             }
 
@@ -440,6 +442,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo
             }
 
             IREMDataManager remManager = engineeringInstrument.FirmwareData.REMDataManager;
+            if (remManager == null)
+                return measuredRECDCurve;
 
             // The manager is reloaded from the Rem calibration data before RECDAvailable is read,
             // so the result reflects the device data rather than stale state.
