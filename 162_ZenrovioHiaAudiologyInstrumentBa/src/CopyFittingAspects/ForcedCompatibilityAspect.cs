@@ -67,8 +67,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.CopyFittingAspects
                                 destInstr.FirmwareData.FirmwareConfig.FittingCompatibleVersion.ToString("D2", CultureInfo.InvariantCulture));
 
             // The cast throws InvalidCastException for a source that is not an
-            // EngineeringInstrument, and a null source passes through as null and fails on the
-            // next line.
+            // EngineeringInstrument; a null source has no rule set, so nothing is preserved.
+            if (sourceInstrument == null)
+            {
+                return new List<HIAParameterStateExtended>();
+            }
+
             EngineeringInstrument sourceProd = (EngineeringInstrument)sourceInstrument;
 
             string incomingFFUDataFile = string.Format(CultureInfo.InvariantCulture, "{0}.{1}.{2}.{3}.{4}",
@@ -220,7 +224,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.CopyFittingAspects
                 var paramIdentifier = param.Attribute("Name").Value;
                 // Chan is either one index or an inclusive range like "2-5"; Name, Chan and Block
                 // are required, and a missing one throws NullReferenceException.
-                var chanInfo = param.Attribute("Chan").Value.Split('-');
+                var chanInfo = param.Attribute("Chan").Value.StartsWith("-", StringComparison.Ordinal) ? new[] { param.Attribute("Chan").Value } : param.Attribute("Chan").Value.Split('-');
 
                 if (chanInfo.Length == 1)
                 {
