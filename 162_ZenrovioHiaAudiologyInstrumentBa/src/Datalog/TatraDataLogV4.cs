@@ -193,6 +193,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
     	{
         	base.DeserializeGlobalData(reader);
 
+        	bool isEmptyDataLogV4 = reader.IsEmptyElement;
         	reader.ReadStartElement("DataLogV4");
 
         	// Reads children until the closing DataLogV4 tag. Elements it does not know are
@@ -213,6 +214,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Datalog
                 	reader.ReadEndElement();
                 	break;
             	}
+        	}
+
+        	if (!isEmptyDataLogV4)
+        	{
+            	reader.ReadEndElement();
         	}
     	}
 
