@@ -1187,6 +1187,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
         protected override void SyncMemoriesPostProcessing(int destMemoryIndex)
         {
             var tatraInstrument = ParentInstrument as TatraInstrument;
+            if (tatraInstrument.FeatureBuilder == null)
+            {
+                return;
+            }
 
             // Ensure the emit sound message for the AutoStream extended memories to not conflict with AS-streaming memory playback.
             var syncMemoryNotificationCenter = tatraInstrument.FeatureBuilder.GetFeatureNotificationCenter<ISyncMemoriesNotification>();
