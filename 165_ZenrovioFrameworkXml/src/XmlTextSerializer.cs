@@ -544,9 +544,12 @@ namespace Zenrovio.Framework.Xml
 		[SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
 		public static Type ResolveType(string assemblyName, string typeName)
 		{
-			if (_resolutions.ContainsKey(assemblyName + typeName))
+			lock (_resolutions)
 			{
-				return _resolutions[assemblyName + typeName];
+				if (_resolutions.ContainsKey(assemblyName + typeName))
+				{
+					return _resolutions[assemblyName + typeName];
+				}
 			}
 
 			Type resolvedType = ResolveTypeViaAssemblySearch(assemblyName, typeName);
@@ -616,13 +619,16 @@ namespace Zenrovio.Framework.Xml
 		/// <param name="type">The type to resolve to.</param>
 		public static void AddTypeResolution(string assemblyName, string typeName, Type type)
 		{
-			if (_resolutions.ContainsKey(assemblyName + typeName))
+			lock (_resolutions)
 			{
-				_resolutions[assemblyName + typeName] = type;
-			}
-			else
-			{
-				_resolutions.Add(assemblyName + typeName, type);
+				if (_resolutions.ContainsKey(assemblyName + typeName))
+				{
+					_resolutions[assemblyName + typeName] = type;
+				}
+				else
+				{
+					_resolutions.Add(assemblyName + typeName, type);
+				}
 			}
 		}
 
