@@ -52,7 +52,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         // A negative interval selects the fixed value 0x66666 instead of a computed one.
         if ( InterStimulusInterval >= 0 )
         {
-          m_DigitalInterStimulusInterval = Convert.ToUInt32 ( InterStimulusInterval * 2.5 - 1 );
+          m_DigitalInterStimulusInterval = Convert.ToUInt32 ( Math.Max ( InterStimulusInterval * 2.5 - 1, 0 ) );
           // Zero is raised to 1, so 0 ms and 0.4 ms both give one tick.
           if ( m_DigitalInterStimulusInterval == 0 )
           { m_DigitalInterStimulusInterval = 1; }
