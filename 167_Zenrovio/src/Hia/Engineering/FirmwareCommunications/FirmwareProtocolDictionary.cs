@@ -22,8 +22,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         {
             /// <summary>
             /// Nulls sort first and two nulls are equal. Non-null handles return 0 only when every
-            /// listed field matches, otherwise -1, so the result is not antisymmetric and the
-            /// sorted order between unequal handles is not meaningful.
+            /// listed field matches, otherwise they are ordered by channel, then the firmware config
+            /// fields in the listed order, then the programmer.
             /// </summary>
             public int Compare(InstrumentHandle itemx, InstrumentHandle itemy)
             {
@@ -54,12 +54,32 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
                         }
                         else
                         {
-                            // Both unequal orders give -1, so binary-search lookups for a
-                            // non-matching key may land on either side.
-                            return -1;
+                            // Order field by field so that unequal handles compare consistently.
+                            int result = CompareField(itemx.ProgrammerChannel, itemy.ProgrammerChannel);
+                            if (result == 0)
+                                result = CompareField(itemx.FirmwareConfig.FirmwareID, itemy.FirmwareConfig.FirmwareID);
+                            if (result == 0)
+                                result = CompareField(itemx.FirmwareConfig.FittingBreakingVersion, itemy.FirmwareConfig.FittingBreakingVersion);
+                            if (result == 0)
+                                result = CompareField(itemx.FirmwareConfig.FittingCompatibleVersion, itemy.FirmwareConfig.FittingCompatibleVersion);
+                            if (result == 0)
+                                result = CompareField(itemx.FirmwareConfig.PlatformID, itemy.FirmwareConfig.PlatformID);
+                            if (result == 0)
+                                result = CompareField(itemx.FirmwareConfig.PlatformVersion, itemy.FirmwareConfig.PlatformVersion);
+                            // ProgrammerHandle is not IComparable, so programmers are ordered by their text.
+                            if (result == 0)
+                                result = string.CompareOrdinal(
+                                    itemx.Programmer == null ? null : itemx.Programmer.ToString(),
+                                    itemy.Programmer == null ? null : itemy.Programmer.ToString());
+                            return result;
                         }
                     }
                 }
+            }
+
+            private static int CompareField<T>(T x, T y)
+            {
+                return Comparer<T>.Default.Compare(x, y);
             }
         }
     }
