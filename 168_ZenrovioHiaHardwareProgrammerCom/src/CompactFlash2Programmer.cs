@@ -405,8 +405,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.CompactFlash2
 
         /// <summary>
         /// The hardware side is written only when the channel changes. The base channel is set
-        /// before the box is told, so if the interop call throws, ActiveChannel already shows the
-        /// new side.
+        /// before the box is told; if the interop call throws, ActiveChannel is reset so the next
+        /// call writes the side again.
         /// </summary>
         public override void SetActiveChannel(ulong channel)
         {
@@ -431,6 +431,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.CompactFlash2
                     }
                     catch (ProgrammerException ex)
                     {
+                        base.SetActiveChannel(uint.MaxValue);
                         LogErrorEntry("CompactFlash2Programmer::SetActiveChannel - Exception", ex);
                         if (ex is ProgrammerCommunicationException)
                         {
