@@ -1632,10 +1632,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
             results.InaGainAccumulated = GetData(readBack, 20, 4);
             results.NB_RSSI_MON_ACC_Integrated = GetData(readBack, 24, 4);
             results.NB_RSSI_MON_ACC_Count = GetData(readBack, 28, 4);
-            // PacketErrorRate is read as a 4-byte field but stored as a short, so only its low 16
-            // bits are kept. The field overlaps GainRefNB at offset 34, so the last byte of the
-            // 35-byte reply is read into both.
-            results.PacketErrorRate = (short)GetData(readBack, 32, 4);
+            // PacketErrorRate is a 2-byte field at offset 32, and GainRefNB is the last byte of
+            // the 35-byte reply at offset 34.
+            results.PacketErrorRate = (short)GetData(readBack, 32, 2);
             results.GainRefNB = (byte)GetData(readBack, 34, 1);
 
             return results;
