@@ -917,7 +917,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
                         // all the  processing of that so we never need to use that path.
 
                         // Read the first 5 bytes and parse out the data size to read.
-                        byte[] headerBytes = ReadFromReceiverDataArea(5, 5u);
+                        byte[] headerBytes = ReadFromReceiverDataArea(5, 0u);
+                        if (headerBytes == null)
+                        {
+                            return null;
+                        }
                         int dataLength = BitConverter.ToInt32(new byte[] { headerBytes[2], headerBytes[1], headerBytes[0], 0 }, 0);
                         UInt16 receiverIdFormat = BitConverter.ToUInt16(new byte[] { headerBytes[4], headerBytes[3] }, 0);
 
@@ -1322,8 +1326,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
             this.ValidateWirelessCommandSupported(NFMICommand.NFMI_GetBERResults);
             this.SendSlaveCommand(0x26, 0x06);
             // The 35-byte layout ends with the one-byte GainRefNB at offset 34. PacketErrorRate
-            // reads 4 bytes (32 to 35) and so overlaps that byte, and its value is narrowed to
-            // short.
+            // reads 2 bytes (32 and 33), just before that byte, and its value is a short.
             byte[] data = this.ReadData(35);
 
             return new BERResults()
@@ -1339,7 +1342,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
                 InaGainAccumulated = (uint)this.GetData(data, 20, 4),
                 NB_RSSI_MON_ACC_Integrated = (uint)this.GetData(data, 24, 4),
                 NB_RSSI_MON_ACC_Count = (uint)this.GetData(data, 28, 4),
-                PacketErrorRate = (short)this.GetData(data, 32, 4),
+                PacketErrorRate = (short)this.GetData(data, 32, 2),
                 GainRefNB = (byte)this.GetData(data, 34, 1)
             };
         }
