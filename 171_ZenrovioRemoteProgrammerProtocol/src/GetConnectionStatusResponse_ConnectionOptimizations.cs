@@ -37,6 +37,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages {
     {
       programmerConnected_ = global::Zenrovio.RemoteProgrammer.Protocol.Messages.BoolErrorResponse.Create(response);
       hasProgrammerConnected = true;
+      memoizedSerializedSize = -1;
     }
 
     /// <summary>
@@ -46,6 +47,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages {
     {
       programmerConnected_ = global::Zenrovio.RemoteProgrammer.Protocol.Messages.BoolErrorResponse.Create(error);
       hasProgrammerConnected = true;
+      memoizedSerializedSize = -1;
     }
 
     /// <summary>
@@ -73,6 +75,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages {
     /// </summary>
     public void SetInstrumentConnected(ulong channel, bool response)
     {
+      memoizedSerializedSize = -1;
       global::Zenrovio.RemoteProgrammer.Protocol.Messages.ConnectedInstrument instrument = null;
       for (int i = 0; i < connectedInstruments_.Count; i++)
       {
@@ -95,6 +98,7 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages {
     /// </summary>
     public void SetInstrumentConnected(ulong channel, System.Exception error)
     {
+      memoizedSerializedSize = -1;
       global::Zenrovio.RemoteProgrammer.Protocol.Messages.ConnectedInstrument instrument = null;
       for (int i = 0; i < connectedInstruments_.Count; i++)
       {
