@@ -70,7 +70,13 @@ namespace Zenrovio.PatientBase.Sync.ConflictResolution
                 var conflictTableName = this.ResolutionArgs.Conflict.RemoteChange.TableName;
                 // The renamed value is written into the context data set, the copy the retry will
                 // apply, e.g. "admin" plus the ID gives "admin" followed by 36 GUID characters.
-                this.ResolutionArgs.Context.DataSet.Tables[conflictTableName].Rows[0]["Username"] = string.Format(CultureInfo.InvariantCulture, "{0}{1}", currentUsername, this._usernameConflictId);
+                foreach (DataRow row in this.ResolutionArgs.Context.DataSet.Tables[conflictTableName].Rows)
+                {
+                    if (row.RowState != DataRowState.Deleted && object.Equals(row["ID"], this.ResolutionArgs.Conflict.RemoteChange.Rows[0]["ID"]))
+                    {
+                        row["Username"] = string.Format(CultureInfo.InvariantCulture, "{0}{1}", currentUsername, this._usernameConflictId);
+                    }
+                }
 
                 SyncServiceTrace.Instance.TraceEvent(System.Diagnostics.TraceEventType.Information, (int)EventLogEntryCode.ConflictResolution, "UsersConflictResolver.HandleErrorsOccurred(): Updating username to {0}{1}. Instructing the sync framework to try again", currentUsername, this._usernameConflictId);
                 
