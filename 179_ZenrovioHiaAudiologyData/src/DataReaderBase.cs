@@ -110,12 +110,17 @@ public class DataReaderBase : IDataReader
 		DataTable dtSchema = new DataTable();
 		
 		dtSchema.Locale = m_oDataTable.Locale;
+		dtSchema.Columns.Add("ColumnName", typeof(System.String));
+		dtSchema.Columns.Add("ColumnOrdinal", typeof(System.Int32));
+		dtSchema.Columns.Add("ColumnSize", typeof(System.Int32));
+		dtSchema.Columns.Add("DataType", typeof(System.Type));
+		dtSchema.Columns.Add("AllowDBNull", typeof(System.Boolean));
 
-		// note:  all into on string,
-		//        since the DataTable was already created, we know all are coming as string objects
+		// note:  one row per column of the source table,
+		//        carrying the column's own name, position and type
 		foreach (DataColumn drc in m_oDataTable.Columns)
 		{
-			dtSchema.Columns.Add(drc.ColumnName, typeof(System.String));
+			dtSchema.Rows.Add(drc.ColumnName, drc.Ordinal, drc.MaxLength, drc.DataType, drc.AllowDBNull);
 		}
 
 		return dtSchema;
