@@ -362,7 +362,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
                         // Once this flag is set, a retry or resume does not rewrite the parameter,
                         // UE and app images or the force bytes.
-                        UpdateFWUpgradeState(HAFirmwareUpgradeState.SsiDataImageConfirmed);
+                        if (verified)
+                        {
+                            UpdateFWUpgradeState(HAFirmwareUpgradeState.SsiDataImageConfirmed);
+                        }
                     }
                     DateTime firmwareLoadedTime = DateTime.Now;
                     LogInfoEntry(String.Format(CultureInfo.InvariantCulture, "Faraday1FFUOrchestrator::Firmware Download Duration = {0}", firmwareLoadedTime - endTimeTatraSsi));
@@ -371,7 +374,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
                     if (!_hiaInstrument.DoesCurrentFFUStateInclude(HAFirmwareUpgradeState.NFMIComplete))
                     {
-                        verified = UploadUnencryptedFirmwareImage(NFMIImageFileBlocks, MemoryTypeID.FlashSmallBlock);
+                        verified &= UploadUnencryptedFirmwareImage(NFMIImageFileBlocks, MemoryTypeID.FlashSmallBlock);
                         DateTime verifyTimeStopWatch = DateTime.Now;
 
                         Console.WriteLine(String.Format(CultureInfo.InvariantCulture, "Verify Time - Duration = {0}, Elapsed = {1}", verifyTimeStopWatch - firmwareLoadedTime, verifyTimeStopWatch - waitTimeComplete));
@@ -838,10 +841,12 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
             // The app file blocks get at most three attempts. Each failed attempt rewinds the
             // progress counter to its value on entry before the next one starts.
+            bool paramFileBlocksVerified = verified;
             for (int retryCount = maxSsiRetryCount;
                 retryCount >= 0;
                 retryCount--)
             {
+                verified = paramFileBlocksVerified;
                 foreach (FileBlock fileBlock in _ssiBlocks.AppFileBlocks)
                 {
                     UploadFileBlocks(fileBlock, MemoryTypeID.EEPROM);
@@ -1300,9 +1305,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 }
             }
 
-            // Parameter blocks are written only when defaults are requested and the list is
-            // non-empty.
-            if (loadDefaultParameters && (parameterBlocks.Count > 0))
+            // Parameter blocks are written only when the image verified, defaults are requested
+            // and the list is non-empty.
+            if (verified && loadDefaultParameters && (parameterBlocks.Count > 0))
             {
                 for (int retryCount = maxSsiRetryCount;
                     retryCount >= 0;
