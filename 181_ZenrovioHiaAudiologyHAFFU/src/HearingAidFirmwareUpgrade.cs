@@ -1191,6 +1191,8 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                 case HAFirmwareUpgradeProgressIDs.RecommendedStep2:
                 case HAFirmwareUpgradeProgressIDs.RecommendedStep3:
                 case HAFirmwareUpgradeProgressIDs.RecommendedStep4:
+                case HAFirmwareUpgradeProgressIDs.RecommendedStep4a:
+                case HAFirmwareUpgradeProgressIDs.RecommendedStep4b:
                     // Steps 2, 3 and 4 share one band and each starts again at 0.05. So moving
                     // from Step2 at 100% (0.50) to Step3 at 0% makes the reported total drop back
                     // to 0.05.
