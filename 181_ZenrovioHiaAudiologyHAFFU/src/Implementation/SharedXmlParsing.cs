@@ -258,9 +258,14 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
             {
                 XmlSerializer xs = new XmlSerializer(typeof(ParameterMigrationSet));
 
+                XmlWriterSettings writerSettings = new XmlWriterSettings() { OmitXmlDeclaration = true, Encoding = new UTF8Encoding(false), CloseOutput = false };
+
                 foreach (ParameterMigrationSet migrationSet in migrationSetsToSave)
                 {
-                    xs.Serialize(unencrypted, migrationSet);
+                    using (XmlWriter writer = XmlWriter.Create(unencrypted, writerSettings))
+                    {
+                        xs.Serialize(writer, migrationSet);
+                    }
                 }
                
 
@@ -300,7 +305,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
                     using (StreamReader sr = new StreamReader(decryptedStream, Encoding.UTF8))
                     {
                         XmlSerializer xs = new XmlSerializer(typeof(ParameterMigrationSet));
-                        using (XmlReader reader = XmlReader.Create(sr))
+                        using (XmlReader reader = XmlReader.Create(sr, new XmlReaderSettings() { ConformanceLevel = ConformanceLevel.Fragment }))
                         {
                             while (xs.CanDeserialize(reader))
                             {
