@@ -504,7 +504,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 {
                     using (StreamReader stream = new StreamReader(fps))
                     {
-                        FillDecryptBufferAndSend(stream, renoSSI);
+                        if (!FillDecryptBufferAndSend(stream, renoSSI))
+                        {
+                            throw new HAFFUFailedException("Unable to download RenoSSI");
+                        }
                     }
                 }
             }
@@ -561,7 +564,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                             // line order of the file.
                             foreach (FWBlock fwb in bootloaderImageBlocks)
                             {
-                                FillDecryptBufferAndSend(stream, fwb);
+                                if (!FillDecryptBufferAndSend(stream, fwb))
+                                {
+                                    throw new HAFFUFailedException("Unable to download Bootloader");
+                                }
                             }
                         }
                     }
@@ -605,6 +611,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                                 {
                                     FWBlock fwb = firmwareImageBlocks[index];
                                     FW_Download_is_OK = FillDecryptBufferAndSend(stream, fwb);
+                                    if (!FW_Download_is_OK) break;
                                 }
                             }
                             catch (ProtocolException)
