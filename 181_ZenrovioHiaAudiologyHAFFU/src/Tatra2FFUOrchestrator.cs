@@ -567,8 +567,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 }
             }
 
+            bool paramSuccess = success;
             for (int retry = iRETRIES; retry >= 0; retry--)
             {
+                success = true;
                 try
                 {
                     // Download the Files
@@ -599,6 +601,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 break;
             }
 
+            success &= paramSuccess;
             m_log.Info("FFUOrchestrator::DownloadSSI() - ###End - verified = " + success);
             return success;
         }
@@ -1007,7 +1010,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                                         throw new REMErrorException("More than 1 SDA block found");
                                     }
 
-                                    AppFileBlocks.RemoveAt(sdas[0]);
+                                    if (sdas.Count > 0)
+                                    {
+                                        AppFileBlocks.RemoveAt(sdas[0]);
+                                    }
                                 }
                             }
 
@@ -1254,7 +1260,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                                         throw new REMErrorException("More than 1 SDA block found");
                                     }
 
-                                    SSIBlocks.AppFileBlocks.RemoveAt(sdas[0]);
+                                    if (sdas.Count > 0)
+                                    {
+                                        SSIBlocks.AppFileBlocks.RemoveAt(sdas[0]);
+                                    }
                                 }
                             }
 
