@@ -1351,7 +1351,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                                     {
                                         if (
                                             ffuCommDef.FirmwareData.ParamExists(
-                                                (MemoryTypeID) Enum.Parse(typeof(MemoryTypeID), memoryID), identifier,
+                                                (MemoryTypeID) Enum.Parse(typeof(MemoryTypeID), "EEPROM_Memory" + i), identifier,
                                                 k))
                                         {
                                             parametersToSet.Add(new HIAParameterStateExtended(
@@ -1439,8 +1439,8 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                 foreach (var fileblock in _ssiBlocks.ParamFileBlocks)
                 {
                     UploadFileBlocks(fileblock, MemoryTypeID.cm3);
-                    // verified is shared with the app-image loop below. Once it is false it stays
-                    // false, because it is only ever combined with &=.
+                    // verified is shared with the app-image loop below. A failure here is carried
+                    // into every app-image pass.
                     verified &= VerifyWriteSuccess(fileblock, MemoryTypeID.cm3);
 
                     if (!verified) break;
@@ -1512,8 +1512,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
             // maxRetries 2 gives up to three passes over the app blocks. A failed pass rolls
             // progress back to the count captured when DownloadSSI started, which also drops the
             // progress made by the parameter file blocks.
+            var paramBlocksVerified = verified;
             for (int i = maxRetries; i >= 0; --i)
             {
+                verified = paramBlocksVerified;
                 foreach (var fileblock in _ssiBlocks.AppFileBlocks)
                 {
                     UploadFileBlocks(fileblock, MemoryTypeID.cm3);
