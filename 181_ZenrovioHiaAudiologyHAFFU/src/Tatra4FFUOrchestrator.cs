@@ -114,7 +114,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                 ++length;
             }
             // Lines past the data are read and discarded.
-            for (; adrStart < ourMemoryRangeCollection[0].StartAddress + fwb.total; ++adrStart)
+            for (; adrStart < ourMemoryRangeCollection[0].StartAddress + fwb.total - fwb.bytesToSkip; ++adrStart)
                 stream.ReadLine();
 
             memRange.Length = length;
