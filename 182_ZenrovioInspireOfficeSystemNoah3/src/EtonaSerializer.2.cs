@@ -66,11 +66,11 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
             // This reads the whole transaction and then takes its token. A parse failure gives
             // null.
             _token = null;
-            DeserializeItem(action);
+            OfficeSystemItem item = DeserializeItem(action);
 
-            if (_item != null)
+            if (item != null)
             {
-                _token = _item.Token;
+                _token = item.Token;
                 _token.SetUserInitials(action.UserInitials);
                 _token.SetCreateDate(action.CreateDate);
                 _token.SetLastModifiedDate(action.LastModifiedDate);
