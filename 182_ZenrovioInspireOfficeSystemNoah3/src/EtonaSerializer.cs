@@ -291,8 +291,9 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
                 //Get a list of the file attachments, which are stored in the order object
 
                 List<OfficeSystemFileAttachment> attachments = order.GetFileAttachments();
-                // With no attachments, RelatedFileInformation is not cleared. The header keeps
-                // whatever array it already held.
+                // With no attachments, RelatedFileInformation is cleared so no earlier
+                // file information is kept.
+                order.Header.RelatedFileInformation = null;
                 if( attachments != null && attachments.Count > 0)
                 {
                     order.Header.RelatedFileInformation = new OrderHeaderFileInformation[attachments.Count];
