@@ -105,7 +105,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
                     {
                         // Stored data is loaded first, so fields that were never fetched are not
                         // written back as empty.
-                        DeserializeItem(action);
+                        DeserializeItem(action, item);
                     }
                 }
 
@@ -209,7 +209,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
             {
                 action = this.FindAction((OfficeSystemToken)item.Token);
 
-                DeserializeItem(action);
+                DeserializeItem(action, item);
 
             }
             catch (Exception)
