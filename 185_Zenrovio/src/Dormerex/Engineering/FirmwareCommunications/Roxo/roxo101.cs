@@ -298,7 +298,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// enum names the sizes but does not order them.
         /// </summary>
         SSIRealTimeDataBufferLength = 20,
-        SSIControlLength = 8,
+        SSIControlLength = 10,
         MaxBufferLengthinWords = 128,
         MaxBufferLengthinBytes = 256,
         /// <summary>
