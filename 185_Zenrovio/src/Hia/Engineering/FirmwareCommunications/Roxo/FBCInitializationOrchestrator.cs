@@ -244,6 +244,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool bInitComplete = false;
             int iFBCInitRetries = 0;
             bCaptureInit = false;
+            m_CancelFlag = false;
+            m_CancelEvent.Reset();
+            m_InstrumentHandles = new FBCInitInstrumentHandles();
 
             try
             {
@@ -391,8 +394,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         public void CancelOperation()
         {
             // This only signals the event. The running Run call sees it at its next CheckForCancel
-            // or while waiting in WaitForADuration. The event is never reset, so later runs on
-            // this instance also cancel at once.
+            // or while waiting in WaitForADuration. The event is reset at the start of each Run.
             m_CancelEvent.Set();
             LogInfoEntry("FBCInit::CancelOperation - FBC Init operation is being cancelled");
         }
@@ -430,8 +432,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     leftFirmwareDefinition.FirmwareConfig.CompareFWDefVersion(MinimumFittingBreakingVersion) >= 0)
                 {
                     LogInfoEntry("FBCInit::ValidateInputParms - Add left aid to the collection");
-                    // The handle collection is never cleared. A second Run on the same instance
-                    // would add the aids again.
+                    // The handle collection is recreated at the start of each Run.
                     m_InstrumentHandles.Add(new FBCInitializationInstrumentData(leftInstrumentHandle, leftFirmwareDefinition, firmwareProtocol));
                 }
                 else if (leftFirmwareDefinition.FirmwareConfig.CompareFWDefVersion(MinimumFittingBreakingVersion) < 0)
