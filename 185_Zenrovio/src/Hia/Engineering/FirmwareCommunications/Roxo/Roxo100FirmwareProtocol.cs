@@ -497,6 +497,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 throw new MemoryTypeIDInvalidException("Roxo100FirmwareProtocol:Write() Target Memory Block not found - " + memRange.MemoryTypeName);
             }
 
+            // Cache state
+            InstrumentHandle = instrumentHandle;
+
             WriteRange(targetBlockData, memRange);
             // Instrument state is recorded as unforced after the range write. No verification is
             // done on this path.
@@ -2808,7 +2811,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                             }
                         }
                     }
-                    else if (DateTime.Now - t1 > new TimeSpan(Delay_ms))
+                    else if (DateTime.Now - t1 > TimeSpan.FromMilliseconds(Delay_ms))
                     {
                         throw new ProtocolException(Programmer.ActiveChannel, "Time out occurred during RebootInstrumentAndWaitForNotBusy", null);
                     }
