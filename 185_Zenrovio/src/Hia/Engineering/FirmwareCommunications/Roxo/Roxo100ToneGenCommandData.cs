@@ -106,12 +106,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             get
             {
-                // NOTE: a negative RampDuration maps to the maximum ramp.
-                if (base.RampDuration >= 0)
+                // NOTE: a zero or negative RampDuration maps to the maximum ramp.
+                if (base.RampDuration > 0)
                 {
                     // The value is the inverse of the ramp length: a ramp of 8 gives 2048 / 8 =
-                    // 256. A ramp of 0 gives infinity, which makes Convert.ToUInt16 throw, and a
-                    // ramp below about 0.031 overflows the same way.
+                    // 256. A ramp below about 0.031 makes Convert.ToUInt16 overflow and throw.
                     m_DigitalRampDuration = Convert.ToUInt16((2048.0 / base.RampDuration));
                     // A very long ramp rounds to 0, which is raised to 1 to keep the step above
                     // zero.
