@@ -130,7 +130,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
             // Alpha is the cosine of the phase step per sample at 16 kHz; 1 kHz gives cos(pi/8) ≈
             // 0.924, which becomes 30274.
-            m_Alpha = ConvertToDigital(Math.Cos(x * base.Frequency / sampleRate));
+            m_Alpha = ConvertToDigital(Math.Min(Math.Cos(x * base.Frequency / sampleRate), 32767.0 / 32768.0));
             m_State1 = ConvertToDigital(a1Digital * Math.Sin(x * base.Frequency / sampleRate));
             m_Amplitude = ConvertToDigital((Math.Pow(10.0, clipWarning / 20.0) / 2.0));
         }
