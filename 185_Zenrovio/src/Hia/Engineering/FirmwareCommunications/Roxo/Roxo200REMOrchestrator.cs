@@ -1312,11 +1312,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 }
             }
 
+            // If no instrument is valid, there is nothing to wait for. Each aid keeps its recorded
+            // exception, and UpdateInstruments restarts it.
+            if (remData == null)
+            {
+                LogErrorEntry("IREMOrchestrator::WaitForNotBusy - No valid instruments to wait for.");
+                return;
+            }
+
             // Waits for the play time of the stimulus, derived from the first valid instrument
             // only. With WaveformLength 4096, Iterations 100 and SampleFrequency 16000, this gives
             // 409600 / 16 = 25600 ms. Every term is integer arithmetic, so a SampleFrequency below
-            // 1000 divides by zero. If no instrument is valid, remData stays null and this line
-            // throws.
+            // 1000 divides by zero.
             Int64 calc = ((remData.WaveformLength * remData.Iterations) / (remData.SampleFrequency / 1000)) * TimeSpan.TicksPerMillisecond;
 
             TimeSpan timeInterval = new TimeSpan(calc);
