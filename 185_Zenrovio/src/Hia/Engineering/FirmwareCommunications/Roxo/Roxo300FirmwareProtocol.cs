@@ -2949,7 +2949,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // Custom command
             // Place 5 useful bytes after the control structure (0x0A = 10)
             SSIControlImage.SlaveCommand = (int)Roxo100SlaveCommands.SSI_ExecSetParameters;
-            // Five bytes per entry follow the control structure at offset 10.
+            // Four bytes per entry follow the control structure at offset 10.
             SSIControlImage.SSIBufferAddress = 5;
 
             if (remain > 0)
@@ -2959,7 +2959,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 while (remain > 0)
                 {
                     int block;
-                    // At most 127 entries per packet. 127 × 5 + 10 bytes fits in the 522-byte
+                    // At most 127 entries per packet. 127 × 4 + 10 bytes fits in the 522-byte
                     // control image.
                     if (remain > 127)
                     {
@@ -4231,7 +4231,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     ProtocolDriver.SendCommand(2); // Execute command from structure
                 }
 
-                // No busy wait comes before this read.
+                // The reply is read only after the command finishes.
+                WaitForNotBusy();
                 commandLength = GetCommandResultLength(CommandType);
                 result = new byte[commandLength];
                 ProtocolDriver.Read(10, commandLength, 10, SSIVerifyImage.Image);
