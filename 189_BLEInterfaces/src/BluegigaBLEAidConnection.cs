@@ -129,11 +129,11 @@ namespace BLEInterfaces
                         // Each allowed connection is given a 2.5 ms slot, and the total is stepped
                         // up in whole multiples of that slot until it reaches at least 7.5 ms. For
                         // example, with 2 connections the slot total is 5 ms, which becomes 10 ms,
-                        // and 10 / 1.25 gives 8 units. With 0 connections the slot is 0 and this
-                        // loop never ends.
+                        // and 10 / 1.25 gives 8 units. With 0 connections the slot is 0 and the
+                        // 7.5 ms floor is used directly.
                         float minTimeSlotRequired = 2.5f * _maxAllowedConnections;
 
-                        float min = minTimeSlotRequired;
+                        float min = minTimeSlotRequired > 0 ? minTimeSlotRequired : 7.5f;
                         while (min < 7.5)
                         {
                             min += minTimeSlotRequired;
@@ -1213,78 +1213,88 @@ namespace BLEInterfaces
                 ((BluegigaBLETransceiver)_bleTransceiver).AddWaitItem(waitItem);
             }
 
-            int loopCount = 0;
-
-            for (int i = 0; i < dataOut.Length; i += 20)
+            try
             {
-                loopCount++;
-                int remaining = dataOut.Length - i;
-                int tempLen = Math.Min(20, remaining);
-                byte[] temp = new byte[tempLen];
-                Array.Copy(dataOut, i, temp, 0, tempLen);
+                int loopCount = 0;
 
-                // Every chunk except the last goes to NEXT. The final chunk of 20 bytes or fewer
-                // goes to LAST, which marks the end of the message.
-                if (remaining > 20)
+                for (int i = 0; i < dataOut.Length; i += 20)
                 {
-                    characteristic = next;
-                }
-                else
-                {
-                    characteristic = last;
-                }
+                    loopCount++;
+                    int remaining = dataOut.Length - i;
+                    int tempLen = Math.Min(20, remaining);
+                    byte[] temp = new byte[tempLen];
+                    Array.Copy(dataOut, i, temp, 0, tempLen);
 
-                characteristic.Data = temp;
-
-                int retryCount = 0;
-                // Each chunk is written up to 3 times, with pauses of 5 ms and then 10 ms between
-                // attempts.
-                while (retryCount < 3)
-                {
-                    if (WriteCharacteristic(characteristic))
+                    // Every chunk except the last goes to NEXT. The final chunk of 20 bytes or fewer
+                    // goes to LAST, which marks the end of the message.
+                    if (remaining > 20)
                     {
-                        break;
+                        characteristic = next;
                     }
-                    retryCount++;
-                    System.Threading.Thread.Sleep(5 * retryCount);
+                    else
+                    {
+                        characteristic = last;
+                    }
+
+                    characteristic.Data = temp;
+
+                    int retryCount = 0;
+                    // Each chunk is written up to 3 times, with pauses of 5 ms and then 10 ms between
+                    // attempts.
+                    while (retryCount < 3)
+                    {
+                        if (WriteCharacteristic(characteristic))
+                        {
+                            break;
+                        }
+                        retryCount++;
+                        System.Threading.Thread.Sleep(5 * retryCount);
+                    }
+
+                    if (retryCount == 3)
+                    {
+                        throw new BLEDeviceCommunicationException(BLELogging.LogString(string.Format(CultureInfo.InvariantCulture, 
+                            "Timeout writing data. I tried {0} times and did not succeed.", 3)));
+                    }
                 }
 
-                if (retryCount == 3)
+                // The waiter is removed in the finally below, and without an expected response
+                // an empty array is returned.
+                if (expectResponse && waitItem != null)
                 {
-                    throw new BLEDeviceCommunicationException(BLELogging.LogString(string.Format(CultureInfo.InvariantCulture, 
-                        "Timeout writing data. I tried {0} times and did not succeed.", 3)));
+                    WaitHandle[] handles = new WaitHandle[2];
+                    handles[0] = waitItem.CompletionEvent;
+                    handles[1] = _waitForDisconnected.CompletionEvent;
+
+                    int index = WaitHandle.WaitAny(handles, BluegigaBLEAidConnection.TIME_TO_WAIT_FOR_EVENT);
+
+                    switch (index)
+                    {
+                        case 0:
+                            if (!waitItem.Complete)
+                            {
+                                throw new BLEDeviceCommunicationException(BLELogging.LogString(string.Format(CultureInfo.InvariantCulture, "Waited {0}mS for event data but did not get all events back. Only {1} bytes were received. ",
+                                    BluegigaBLEAidConnection.TIME_TO_WAIT_FOR_EVENT, waitItem.BytesReceived)));
+                            }
+
+                            return waitItem.Data;
+                        case 1:
+                            string reason = "Disconnection in ExchangeHearingAidData.  ";
+                            if (this._waitForDisconnected.EventPayload.Reason != BLEError.Success)
+                            {
+                                reason += "Reason:" + BluegigaHelper.GetErrorString(_waitForDisconnected.EventPayload.Reason);
+                            }
+                            throw new BLEDeviceCommunicationException(BLELogging.LogString(reason));
+                        case WaitHandle.WaitTimeout:
+                            throw new BLEDeviceTimeoutException(BLELogging.LogString("WaitAny TIMEOUT in ExchangeHearingAidData."));
+                    }
                 }
             }
-
-            // This waiter is never removed from the transceiver, and without an expected response
-            // an empty array is returned.
-            if (expectResponse && waitItem != null)
+            finally
             {
-                WaitHandle[] handles = new WaitHandle[2];
-                handles[0] = waitItem.CompletionEvent;
-                handles[1] = _waitForDisconnected.CompletionEvent;
-
-                int index = WaitHandle.WaitAny(handles, BluegigaBLEAidConnection.TIME_TO_WAIT_FOR_EVENT);
-
-                switch (index)
+                if (waitItem != null)
                 {
-                    case 0:
-                        if (!waitItem.Complete)
-                        {
-                            throw new BLEDeviceCommunicationException(BLELogging.LogString(string.Format(CultureInfo.InvariantCulture, "Waited {0}mS for event data but did not get all events back. Only {1} bytes were received. ",
-                                BluegigaBLEAidConnection.TIME_TO_WAIT_FOR_EVENT, waitItem.BytesReceived)));
-                        }
-
-                        return waitItem.Data;
-                    case 1:
-                        string reason = "Disconnection in ExchangeHearingAidData.  ";
-                        if (this._waitForDisconnected.EventPayload.Reason != BLEError.Success)
-                        {
-                            reason += "Reason:" + BluegigaHelper.GetErrorString(_waitForDisconnected.EventPayload.Reason);
-                        }
-                        throw new BLEDeviceCommunicationException(BLELogging.LogString(reason));
-                    case WaitHandle.WaitTimeout:
-                        throw new BLEDeviceTimeoutException(BLELogging.LogString("WaitAny TIMEOUT in ExchangeHearingAidData."));
+                    ((BluegigaBLETransceiver)_bleTransceiver).RemoveWaitItem(waitItem);
                 }
             }
 
@@ -1293,8 +1303,7 @@ namespace BLEInterfaces
 
         public override byte[] GetWirelessDiscoveryInfo(BLECharacteristic<byte[]> characteristic, byte[] dataOut)
         {
-            // Only the first chunk is copied into temp, while the whole dataOut buffer is written
-            // on every pass of the loop.
+            // Each pass copies its chunk of at most 20 bytes into temp and writes that chunk.
             byte[] temp = new byte[20];
             int loops = dataOut.Length / 20;
             if (loops * 20 < dataOut.Length)
@@ -1336,9 +1345,10 @@ namespace BLEInterfaces
                     loopCount++;
                     int remaining = dataOut.Length - i;
 
+                    temp = new byte[Math.Min(20, remaining)];
                     Array.Copy(dataOut, i, temp, 0, Math.Min(20, remaining));
 
-                    characteristic.Data = dataOut;                    
+                    characteristic.Data = temp;
 
                     int retryCount = 0;
                     while (retryCount < 3)
