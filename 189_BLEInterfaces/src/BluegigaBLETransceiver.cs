@@ -558,7 +558,7 @@ namespace BLEInterfaces
                 BlueGigaMessageInfo bleInfo = BluegigaHelper.GetBlueGigaMessageInfo(header.MessageType, header.MessageClass, header.MessageId);
 
                 BLEError error = BLEError.Success;
-                if (bleInfo.ErrorCodeOffset > 0)
+                if (bleInfo != null && bleInfo.ErrorCodeOffset > 0)
                 {
                     // The error code is a 16-bit value at a per-message offset; offset 0 means the
                     // message carries no error field and counts as success.
@@ -568,13 +568,13 @@ namespace BLEInterfaces
                 if (BLELogging.Enabled)
                 {
                     string errorSt = string.Empty;
-                    if (bleInfo.ErrorCodeOffset > 0)
+                    if (bleInfo != null && bleInfo.ErrorCodeOffset > 0)
                     {
                         errorSt = "0x" + ((int)error).ToString("x4", CultureInfo.InvariantCulture);
                     }
 
                     string connectionSt = string.Empty;
-                    if (bleInfo.RequiresConnection)
+                    if (bleInfo != null && bleInfo.RequiresConnection)
                     {
                         byte connHandle = Marshal.ReadByte(pMessage, bleInfo.ConnectionHandleOffset);
                         connectionSt = ":" + connHandle.ToString("x1", CultureInfo.InvariantCulture);
