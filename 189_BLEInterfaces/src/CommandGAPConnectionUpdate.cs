@@ -3,10 +3,9 @@ using System.Runtime.InteropServices;
 namespace BLEInterfaces
 {
     /// <summary>
-    /// Its response type is CommandGAPConnectDirect.Response, not its own nested Response, so
-    /// replies are parsed with that layout.
+    /// Its response type is its own nested Response, so replies are parsed with that layout.
     /// </summary>
-    public class CommandGAPConnectionUpdate : CommandWithResponse<CommandGAPConnectDirect.Response>
+    public class CommandGAPConnectionUpdate : CommandWithResponse<CommandGAPConnectionUpdate.Response>
     {
         #region NET
 
