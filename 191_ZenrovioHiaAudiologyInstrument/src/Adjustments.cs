@@ -132,6 +132,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			//fire the event here
 			if (AdjustmentAddedOrRemoved != null)
 				AdjustmentAddedOrRemoved(this, new AdjustmentAddedOrRemovedEventArgs<T>(true, adjustment));
+			if (CollectionChanged != null)
+				CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, adjustment));
 		}
 
 		/// <summary>
@@ -153,6 +155,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
 				//and fire the event
 				if (AdjustmentAddedOrRemoved != null)
 					AdjustmentAddedOrRemoved(this, new AdjustmentAddedOrRemovedEventArgs<T>(false, adjustment));
+				if (CollectionChanged != null)
+					CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, adjustment));
 			}
 		}
 
