@@ -257,10 +257,11 @@ namespace Zenrovio.Hia.Audiology.Instrument {
             }
 
             set {
-                // This does not clear the dirty flag. If the flag is still set, the next read
-                // replaces this value with one derived from ProductLineId.
+                // This clears the dirty flag, so the next read returns this value until
+                // ProductLineId changes.
                 if (this.Initializing || this.AccessMode == AudiologyIdentityMdaAccessMode.Meta) {
                     this._catalogId = value;
+                    this._isCatalogIdDirty = false;
                     OnChanged();
                 } else {
                     ThrowAccessViolation();
@@ -516,9 +517,11 @@ namespace Zenrovio.Hia.Audiology.Instrument {
 
                     // NOTE: some instruments return serial numbers made only of white spaces...
                     ulong numericValue;
-                    // An empty string is stored as 0.
-                    if (value == string.Empty) {
+                    // An empty or whitespace-only string is stored as 0 with length 0, so it reads
+                    // back as an empty string.
+                    if (value.Trim() == string.Empty) {
                         numericValue = 0;
+                        serialNumberStringLength = 0;
                     } else {
                         try {
                             numericValue = ulong.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
