@@ -37,8 +37,8 @@ namespace Zenrovio.Hia.Audiology.Instrument {
         //so the blob can resize cleanly.
         private const UInt32 CURRENTRELEASEVERSION = 2; // Sanibel-Titanium and Universal products both programming in this support level for AIS
         /// <summary>
-        /// Fields are bound with this development version when the constructor is given no buffer
-        /// or a buffer; it must stay nonzero because BindFields and GetMdaSize reject zero.
+        /// Fields are bound with this development version when the constructor is given no buffer;
+        /// it must stay nonzero because BindFields and GetMdaSize reject zero.
         /// </summary>
         private const UInt32 CURRENTDEVELOPMENTVERSION = 1;
 
@@ -47,9 +47,9 @@ namespace Zenrovio.Hia.Audiology.Instrument {
         }
 
         /// <summary>
-        /// A null buffer gets an internal buffer sized for the current development version; either
-        /// way fields are bound before defaults are loaded, because LoadDefaultValues writes
-        /// through those fields.
+        /// A null buffer gets an internal buffer sized for the current development version and
+        /// default values; fields are bound before defaults are loaded, because LoadDefaultValues
+        /// writes through those fields. A supplied buffer keeps its data and its own version.
         /// </summary>
         public AudiologyIdentityMdaV2(IByteBuffer byteBuffer)
            : base() {
@@ -59,11 +59,13 @@ namespace Zenrovio.Hia.Audiology.Instrument {
                 AttachToBuffer(byteBuffer);
             }
 
-            BindFields(CURRENTDEVELOPMENTVERSION);
+            BindFields(byteBuffer == null ? CURRENTDEVELOPMENTVERSION : GetDevelopmentVersionFieldInstance(byteBuffer).ValueAsUInt);
             // Access mode is set before defaults load so the guarded setters accept firmware-owned
             // fields.
             AccessMode = AudiologyIdentityMdaAccessMode.FirmwareWrite;
-            LoadDefaultValues();
+            if (byteBuffer == null) {
+                LoadDefaultValues();
+            }
         }
 
         protected override void ReadXml(XmlElement mdaElement) {
