@@ -62,11 +62,12 @@ namespace Zenrovio.Hia.Audiology.Instrument {
             // The event fires only on an actual change, so repeating the same value raises
             // nothing.
             if (fittingMda.SubscriptionEnabled != newSubscriptionEnabled) {
+                Int32 oldSubscriptionEnabled = Convert.ToInt32(fittingMda.SubscriptionEnabled);
                 fittingMda.SubscriptionEnabled = newSubscriptionEnabled;
                 if (SubscriptionEnabledChanged != null) {
-                    // The field is already updated here, so the first and second arguments both
+                    // The first argument carries the value read before the update, the others
                     // carry the new value.
-                    SubscriptionEnabledChanged(this, new AdjustmentPositionChangeAttemptedEventArgs(Convert.ToInt32(fittingMda.SubscriptionEnabled), Convert.ToInt32(newSubscriptionEnabled), Convert.ToInt32(newSubscriptionEnabled)));
+                    SubscriptionEnabledChanged(this, new AdjustmentPositionChangeAttemptedEventArgs(oldSubscriptionEnabled, Convert.ToInt32(newSubscriptionEnabled), Convert.ToInt32(newSubscriptionEnabled)));
                 }
             }
         }
