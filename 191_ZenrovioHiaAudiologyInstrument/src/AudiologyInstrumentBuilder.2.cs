@@ -324,9 +324,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 }
             }
 
-            // Reached only when neither device supports BluWave 3: the result is false and both
-            // upgrade flags stay false.
-            return false;
+            // Reached only when neither device supports BluWave 3: support is equal, the result is
+            // true and both upgrade flags stay false.
+            return true;
         }
         //-----------------------------------------------------------------------------
         public static bool InstrumentConfigSupportsBluWave3(AudiologyInstrumentConfig aic, Version FWversion)
