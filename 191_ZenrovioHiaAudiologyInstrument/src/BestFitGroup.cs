@@ -200,7 +200,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// </returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            int hash = 0;
+            foreach (KeyValuePair<string, int> entry in AdjustmentPositionsForBestFit)
+                hash = unchecked(hash + entry.Key.GetHashCode() * 31 + entry.Value);
+            return hash;
         }
     }
 }
