@@ -53,7 +53,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
            // When the valid data sits on a side other than the destination's side, the audiogram
            // is mirrored so it lands on the destination's ear.
-           if (sideToUse != side)
+           if (sideToUse != side && sideToUse != Side.Binaural)
            {
                audiogram.SwapSides();
            }
@@ -117,6 +117,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                        
                        audiogramCopy.SetATLCurve(side, validAtlCurveInSource);
                        fitting.PutAudiogramIntoMDA(audiogramCopy, side);
+                       audiogram.SetATLCurve(side, validAtlCurveInSource);
                    }
                }
            }
