@@ -15,12 +15,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
             int omniPercentageTimesOneHundred = Convert.ToInt32(omniPercentage * 100);
             int dirPercentageTimesOneHundred = Convert.ToInt32(dirPercentage * 100);
 
-            // Omni and Directional are set here, but the code that follows still runs and can
-            // overwrite them.
+            // Omni and Directional are set here, and the code that follows is skipped.
             if (omniPercentageTimesOneHundred == 0 && dirPercentageTimesOneHundred == 0)
             {
                 Omni = 0;
                 Directional = 0;
+                return;
             }
             // directional is supported, is circuit support, it is not fixed.
             bool showDirectionality = instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.Directional) && instrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional) && !instrument.IsFixedDirectional;
