@@ -254,13 +254,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			if (otherMDA != null)
 			{
 				FittingFormula ffb = otherMDA.FittingFormula;
-				// The other side's audiogram copy is used without a null check, unlike this
-				// side's.
-				AudiogramCurve oatlc = otherMDA.GetAudiogramCopy(true).GetATLOrBoneThresholdCurve(side.OtherSide(), otherMDA.FittingFormula);
+				// Like this side's, the other side's audiogram copy may be missing; then only this
+				// side's audiogram is used.
+				var otherAudiogramCopy = otherMDA.GetAudiogramCopy(true);
+				AudiogramCurve oatlc = otherAudiogramCopy?.GetATLOrBoneThresholdCurve(side.OtherSide(), otherMDA.FittingFormula);
 
 				// Both sides are combined only when their audiograms are similar, so a differing
 				// opposite ear does not change this side's level.
-				if (AudiogramProcessor.AreAudiogramsSimilar(audiogramCurve, oatlc, ffa, ffb))
+				if (otherAudiogramCopy != null && AudiogramProcessor.AreAudiogramsSimilar(audiogramCurve, oatlc, ffa, ffb))
 				{
 					audiogramCurve = AudiogramProcessor.CombinedAudiogram(audiogramCurve, oatlc, ffa).GetATLCurve(side);
 				}
