@@ -473,9 +473,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 AudiologyInstrumentBase owner = (AudiologyInstrumentBase)this.m_parentChannel.ParentMemory.ParentInstrument;
 
                 // When the adjustment suppresses position-change-attempted events, no undo
-                // transaction begins here. FireUndoTransactionEnd in the finally block is still
-                // called.
-                if(!(adjustment as AdjustmentBase).m_suppressPositionChangeAttemptedEvent)
+                // transaction begins here, and none is ended in the finally block.
+                bool undoTransactionBegun = !(adjustment as AdjustmentBase).m_suppressPositionChangeAttemptedEvent;
+                if(undoTransactionBegun)
                 {
                     string undoText = AdjustmentBase.FormatUndoText(this.UndoText, UndoTextType.IncreaseDecreaseWithColon, (oldPosition > newPosition));
                     owner.FireUndoTransactionBegin(undoText);
@@ -507,7 +507,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 }
                 finally
                 {
-                    owner.FireUndoTransactionEnd();
+                    if (undoTransactionBegun)
+                    {
+                        owner.FireUndoTransactionEnd();
+                    }
                 }
             }
         }
