@@ -131,7 +131,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
           // If Serialize for undo is true then don't zero out curve
           // (Undo needs prior stored settings)
           //  Disp Table clears curve on change - don't zero out curve on switch to fm ref.
-          CustomRECDCurve = (serializeForUndo || RECDType != (byte)Rfit_Type.Rfit_Hdset || RECDType != (byte)Rfit_Type.Rfit_FM_Ref)
+          CustomRECDCurve = (serializeForUndo || RECDType != (byte)Rfit_Type.Rfit_Hdset)
                                     ? model.CustomRECD.CustomDisplayCurve : new Curve();
         }
 
