@@ -1018,7 +1018,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             return string.Format(CultureInfo.CurrentCulture, AudiologyTranslator
                 .GetString(AudiologyStringKeys.Audiology_UpdatingProduct_1538),
                 GetMasterProductLineName(masterProductLineIncludeID, fwConfig, styleID),
-                GetStyleNameForProductLineAndCircuitFeaturePackage(styleID, 0, circuitFeaturePackageID),
+                GetStyleNameForMasterProductLineAndCircuitFeaturePackage(styleID, masterProductLineIncludeID, circuitFeaturePackageID),
                 GetCircuitFeaturePackageDescription(circuitFeaturePackageID)).TrimEnd();
         }
 
@@ -1069,7 +1069,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             string key = circuitFeaturePackageID.ToString(CultureInfo.InvariantCulture);
 
-            lock (m_memoryFullTextStrings_Lock)
+            lock (m_circuitFeaturePackageDescriptions_Lock)
             {
                 if (!m_memoryFullTextStrings.ContainsKey(key))
                 {
@@ -1087,7 +1087,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             string key = circuitFeaturePackageID.ToString(CultureInfo.InvariantCulture);
 
-            lock (m_directionalFullText)
+            lock (m_circuitFeaturePackageDescriptions_Lock)
             {
                 if (!m_directionalFullText.ContainsKey(key))
                 {
@@ -1105,7 +1105,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             string key = circuitFeaturePackageID.ToString(CultureInfo.InvariantCulture);
 
-            lock (m_coilFullText_Lock)
+            lock (m_circuitFeaturePackageDescriptions_Lock)
             {
                 if (!m_coilFullText.ContainsKey(key))
                 {
@@ -1123,7 +1123,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             string key = circuitFeaturePackageID.ToString(CultureInfo.InvariantCulture);
 
-            lock (m_VCFullText_Lock)
+            lock (m_circuitFeaturePackageDescriptions_Lock)
             {
                 if (!m_VCFullText.ContainsKey(key))
                 {
@@ -1436,7 +1436,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// </summary>
         public static string GetProductFamilyName(int productFamilyID)
         {
-            string key = productFamilyID.ToString(CultureInfo.InvariantCulture);
+            string key = "PF_" + productFamilyID.ToString(CultureInfo.InvariantCulture);
             lock (m_productLineIncludeName_Lock)
             {
                 if (!m_productLineIncludeName.ContainsKey(key))
