@@ -49,7 +49,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             try
             {
                 // The three IDs are passed as -1, so config alone drives the database lookup.
-                return GetInstrumentImage_Common(config, -1, -1, -1, sideOfImage, true, ref stream, ref writer);
+                return CopyImage(GetInstrumentImage_Common(config, -1, -1, -1, sideOfImage, true, ref stream, ref writer));
             }
             finally
             {
@@ -283,7 +283,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 }
                 else
                 {
-                    return CovertDataToImage((byte[])reader["Image"], ref stream, ref writer);
+                    return CopyImage(CovertDataToImage((byte[])reader["Image"], ref stream, ref writer));
                 }
             }
             catch
@@ -479,6 +479,22 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
 
         /// <summary>
+        /// Copies the image into a bitmap that does not depend on its source stream and disposes
+        /// the original.
+        /// </summary>
+        private static System.Drawing.Image CopyImage(System.Drawing.Image image)
+        {
+            if (image == null)
+            {
+                return null;
+            }
+            using (image)
+            {
+                return new Bitmap(image);
+            }
+        }
+
+        /// <summary>
         /// Converts from raw data to an image.
         /// </summary>
         public static System.Drawing.Image CovertDataToImage(byte[] imageData)
@@ -493,7 +509,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             BinaryWriter writer = null ;
             try
             {
-                return CovertDataToImage( imageData, ref stream, ref writer);
+                return CopyImage(CovertDataToImage( imageData, ref stream, ref writer));
             }
             finally
             {
