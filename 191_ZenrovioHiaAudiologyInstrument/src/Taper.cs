@@ -388,12 +388,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
             // find the direction in which the taper goes
             double one = this[0];
             // A single-value taper is compared against 0.0 to pick the search direction.
-            double two = Count > 1 ? this[1] : 0.0;
+            double two = Count > 1 ? this[Count - 1] : 0.0;
 
             // if the taper is increasing
             if (one < two)
             {
-                // An increasing taper uses the negative-taper search. Equal first values fall
+                // An increasing taper uses the negative-taper search. Equal end values fall
                 // through to the positive-taper search.
                 return FindPositionForNegativeTaper(value);
             }
