@@ -111,7 +111,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
             // This is the fixed size of the version 5 layout, and it is what MdaByteLength reports
             // for this class.
-            return 106;
+            return 115;
         }
 
         #endregion Construction/Initialization
