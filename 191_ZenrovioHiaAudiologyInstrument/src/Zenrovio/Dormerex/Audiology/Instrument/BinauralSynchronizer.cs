@@ -336,8 +336,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 if (masterVoiceLanguageAdjustment.Position != slaveVoiceLanguageAdjustment.Position)
                 {
                     // When the master's language value is in this list, it is replaced on the
-                    // master itself by its counterpart from GetReplacementTaperPosition before
-                    // being copied to the slave.
+                    // master itself by its counterpart from GetReplacementTaperPosition, when the
+                    // master's taper has it, before being copied to the slave.
                     var nonTlomIntEnums = new List<double>
                     {
                         (double)InspireStringEnums.INDICATOR_LOC.NONE,
@@ -356,13 +356,21 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
                         // IndexOf returns -1 when the replacement value is not in the master's
                         // taper.
-                        masterVoiceLanguageAdjustment.Position = masterVoiceLanguageAdjustment.Taper.IndexOf(replacement);
-                        masterValue = masterVoiceLanguageAdjustment.Taper[masterVoiceLanguageAdjustment.Position];
+                        var replacementIndex = masterVoiceLanguageAdjustment.Taper.IndexOf(replacement);
+                        if (replacementIndex >= 0)
+                        {
+                            masterVoiceLanguageAdjustment.Position = replacementIndex;
+                            masterValue = masterVoiceLanguageAdjustment.Taper[masterVoiceLanguageAdjustment.Position];
+                        }
                     }
 
                     // The value is matched against the slave's own taper rather than copying a
                     // position, because the two tapers may list values in a different order.
-                    slaveVoiceLanguageAdjustment.Position = slaveVoiceLanguageAdjustment.Taper.IndexOf(masterValue);
+                    var slaveIndex = slaveVoiceLanguageAdjustment.Taper.IndexOf(masterValue);
+                    if (slaveIndex >= 0)
+                    {
+                        slaveVoiceLanguageAdjustment.Position = slaveIndex;
+                    }
                 }
             }
 
@@ -426,7 +434,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         private static void ResolveManualAlertUserControl(IAudiologyInstrument master, IAudiologyInstrument slave)
         {
             // Only process Push to Alert changes when 'Off' is selected for Voice Language
-            if (master.Adjustments["VoiceLanguage"].Position != 0)
+            if (master.Adjustments["VoiceLanguage"]?.Position != 0)
                 return;
 
             // Attempt to determine Push to Alert settings and disable on both master and slave instruments
@@ -453,7 +461,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             // only deal with FDR changes when Voice Language is 'Off'
             // Alert selections are assumed always enabled for instruments with FDR
             // For voice language enabled, don't need to disable FDR.
-            if (master.Adjustments["VoiceLanguage"].Position != 0)
+            if (master.Adjustments["VoiceLanguage"]?.Position != 0)
                 return;
 
             // Attempt to determine fall detection enabled on both master and slave instruments
