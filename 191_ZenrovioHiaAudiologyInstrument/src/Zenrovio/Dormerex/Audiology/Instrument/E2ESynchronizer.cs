@@ -2894,7 +2894,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                         bool masterEnvIsStreaming = aiMemoryNonNullable.Adjustments["E2EPhoneStreamingMode"] != null && aiMemoryNonNullable.Adjustments["E2EPhoneStreamingMode"].Position == (int)StreamModePosition.Sender;
 
                         // Check for conflicts.
-                        if (masterEnvIsStreaming && !e2eMemoryEnvSyncService.DetermineIfMemoryConflictExists(memory, aiSecondMemory, adjNames))
+                        if (masterEnvIsStreaming && e2eMemoryEnvSyncService != null && !e2eMemoryEnvSyncService.DetermineIfMemoryConflictExists(memory, aiSecondMemory, adjNames))
                         {
                             // if no conflict exists, it is impossible to end up with a production streamer and telephone environment on the same memory. Always default to the
                             //production streamer situation as acoustic mode takes no effect on these hearing instruments
