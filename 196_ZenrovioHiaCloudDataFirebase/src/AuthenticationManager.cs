@@ -392,7 +392,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             var zenrovioAuthenticationResponse = JsonConvert.DeserializeObject<ZenrovioAuthSignInAuthenticatedUserResponse>(response.Data);
             // The region is stored before the response is checked. It is updated even when the
             // sign-in then fails, and GetNoahEsPortalUrl reads it.
-            NoahEsPortalRegion = zenrovioAuthenticationResponse.himsaRegion;
+            NoahEsPortalRegion = zenrovioAuthenticationResponse?.himsaRegion;
 
             return await ProcessZenrovioAuthenticationResponseAsync(zenrovioAuthenticationResponse, response.HttpStatusCode).ConfigureAwait(false);
         }
@@ -483,8 +483,9 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
 
             if (responseStatusCode != HttpStatusCode.OK)
             {
-                // Once the status is not OK, these checks call Equals on error. They assume the
-                // service always sends an error field with a failure.
+                // Once the status is not OK, these checks call Equals on error. A failure with no
+                // error field is treated as an empty error string.
+                zenrovioAuthenticationResponse.error = zenrovioAuthenticationResponse.error ?? string.Empty;
                 if (zenrovioAuthenticationResponse.error.Equals("invalid_credentials"))
                 {
                     return new AuthenticateUserResponse(null, AuthenticateUserError.InvalidCredentials);
