@@ -183,15 +183,13 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 if (SimulatedConnectionDelay > 0)
                     Thread.Sleep(SimulatedConnectionDelay);
 
-                // The bearer token is set on the shared client's default headers, so requests sent
-                // from other threads during this call also carry it.
-                httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authorizationToken);
+                // The bearer token is set on this request only, so requests sent from other
+                // threads during this call do not carry it.
+                var request = new HttpRequestMessage(HttpMethod.Post, uri) { Content = content };
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authorizationToken);
 
-                var response = httpClient.PostAsync(uri, content).Result;
+                var response = httpClient.SendAsync(request).Result;
                 statusCode = response.StatusCode;
-
-                // Clear the Header!
-                httpClient.DefaultRequestHeaders.Authorization = null;
 
                 if (response.IsSuccessStatusCode == true)
                 {
@@ -274,20 +272,17 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 if (SimulatedConnectionDelay > 0)
                     Thread.Sleep(SimulatedConnectionDelay);
 
-                // Using a per-request message keeps the request disposed, but the token still goes
-                // through the shared default headers.
+                // Using a per-request message keeps the request disposed, and the token is set on
+                // this request's own headers.
                 using (var request = new HttpRequestMessage(HttpMethod.Get, uri))
                 {
-                    httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", authorizationToken);
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authorizationToken);
 
                     var res = httpClient.SendAsync(request).Result;
                     String stringResponse = res.IsSuccessStatusCode == true
                         ? res.Content.ReadAsStringAsync().Result
                         : String.Empty;
 
-                    // Cleared only on the success path; an exception skips this and leaves the
-                    // token set.
-                    httpClient.DefaultRequestHeaders.Authorization = null;
                     return new StringHttpResponse(stringResponse, res.StatusCode);
                 }
             }
