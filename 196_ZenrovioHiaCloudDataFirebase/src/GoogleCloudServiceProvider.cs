@@ -707,7 +707,7 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
                 // If the storage proxy returns a different number of serializations than there are
                 // aids, the method returns early and still reports OK. No aid then gets a next-gen
                 // serialization, and the conversion call below is skipped too.
-                if (parsed.Count != aidsData.ToList().Count)
+                if (parsed == null || parsed.Count != aidsData.ToList().Count)
                 {
                     return;
                 }
