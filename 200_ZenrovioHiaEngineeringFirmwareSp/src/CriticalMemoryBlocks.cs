@@ -16,6 +16,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification
         private CriticalMemoryBlocks(XmlTextReader xmlReader)
         {
             FirmwareDefinitionFileFromXML.FindStartElement( xmlReader, "CriticalBlocks");
+            bool isEmptyElement = xmlReader.IsEmptyElement;
             xmlReader.Read(); // moveToNextElement
 
             // Stops at the first sibling that is not a CriticalBlock start element, including the
@@ -40,7 +41,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification
                 xmlReader.Skip();
             }
             // An empty CriticalBlocks element leaves no end tag to consume, so this is guarded.
-            if ( xmlReader.NodeType == XmlNodeType.EndElement)
+            if ( !isEmptyElement && xmlReader.NodeType == XmlNodeType.EndElement)
             {
                 xmlReader.ReadEndElement();
             }
