@@ -33,9 +33,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification
             }
             IFirmwareDefinitionFile fwdefFile;
             // if not null, the object has already been created
-            if (_firmwareDefinitionFiles.TryGetValue(fwDefFileNameToUseForKey, out fwdefFile))
+            lock (_lock)
             {
-                return fwdefFile;
+                if (_firmwareDefinitionFiles.TryGetValue(fwDefFileNameToUseForKey, out fwdefFile))
+                {
+                    return fwdefFile;
+                }
             }
             lock (_lock)
             {
