@@ -264,9 +264,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification
             // Files are keyed by bare file name. Two paths ending in the same file name count as
             // the same file, and only the first is loaded.
             string fileNameToUse = FileNameToUseForKey( fileName );
-            // Fast path: an already loaded file returns without taking the lock.
-            if (_firmwareDefinitionFiles.TryGetValue( fileNameToUse, out IFirmwareDefinitionFile firmwareDefinitionFile )) {
-                return true;
+            // Fast path: an already loaded file returns after a short locked lookup.
+            IFirmwareDefinitionFile firmwareDefinitionFile;
+            lock (_lock) {
+                if (_firmwareDefinitionFiles.TryGetValue( fileNameToUse, out firmwareDefinitionFile )) {
+                    return true;
+                }
             }
             lock (_lock) {
                 // Checked again under the lock because another thread may have loaded the same
