@@ -29,9 +29,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification
             // The cache key is the FirmwareConfig converted from the entry, so entries converting
             // to equal configs share one specification.
             FirmwareConfig firmwareConfig = configFileEntry;
-            // Fast path returns a cached specification without locking.
-            if (FirmwareSpecifications.TryGetValue( firmwareConfig, out IFirmwareSpecification firmwareSpecification )) {
-                return firmwareSpecification;
+            // Fast path returns a cached specification under the lock.
+            IFirmwareSpecification firmwareSpecification;
+            lock (_lock) {
+                if (FirmwareSpecifications.TryGetValue( firmwareConfig, out firmwareSpecification )) {
+                    return firmwareSpecification;
+                }
             }
             lock (_lock) {
                 // Checked again under the lock so concurrent callers create and cache at most one
