@@ -83,7 +83,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
 
                 var temp = (uint)(1 << bitCount - 1);
 
-                if ((dspValue & temp) != 0)
+                if ((dspValue & temp) != 0 && bitCount < 32)
                 {
                     dspValue |= uint.MaxValue << bitCount;
                 }
