@@ -78,7 +78,7 @@ namespace  Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo
             double temp;
             // The first two fractional digits, placed in the high byte. Example: 3.0712 gives 7,
             // which is 1792 after ×256.
-            temp = Math.Round((value % 1) * 100);
+            temp = Math.Floor(Math.Round(value * 10000) / 100) % 100;
 
             // The third and fourth fractional digits go in the low byte. Example: 3.0712 gives 12
             // + 1792 = 1804.
@@ -94,9 +94,9 @@ namespace  Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo
             temp = Math.Floor(temp / 256);
 
             
-            // Example: words 3 and 1804 give 3 + 0.07 + 0.00012 = 3.07012. The low byte is scaled
-            // by 0.00001 here, whereas the encoder took it from the 0.0001 place.
-            return (returnVal) + (temp * 0.01) + (minor * 0.00001);
+            // Example: words 3 and 1804 give 3 + 0.07 + 0.0012 = 3.0712. The low byte is scaled
+            // by 0.0001 here, the same place the encoder took it from.
+            return (returnVal) + (temp * 0.01) + (minor * 0.0001);
         }
 
         #endregion
