@@ -28,6 +28,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 				for (int colI = 0; colI < w.RowCount; colI++)
 				{
 					double d = w[colI, 0];
+					if (d == 0)
+					{
+						numerator = P[rowI, colI];
+						denom = 1;
+						break;
+					}
 
 					numerator += P[rowI,colI] / Math.Pow(d, 3);
 					denom += 1 / Math.Pow(d, 3);
