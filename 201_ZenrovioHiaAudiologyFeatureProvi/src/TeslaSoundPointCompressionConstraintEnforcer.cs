@@ -36,13 +36,13 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
                 // Ratio is 1 / (slope + 1); for example gains 10 and 20 over thresholds 50 and 65
                 // give slope 0.667 and ratio 0.6.
                 var lowCR = 1.0 / (lowSlope + 1.0);
-                if (lowCR < 1.0)
+                if (lowCR >= 0.0 && lowCR < 1.0)
                 {
                     // A ratio below 1 is removed by making soft gain equal average gain, giving
                     // ratio 1.
                     parameterValues[SoftGainParam.RegisterParameter][ch] = gainAverage;
                 }
-                else if (lowCR > 3.0)
+                else if (lowCR > 3.0 || lowCR < 0.0)
                 {
                     // A ratio above 3 sets soft gain so the slope is -2/3; for example thresholds
                     // 50 and 65 with average gain 20 give soft gain 30.
