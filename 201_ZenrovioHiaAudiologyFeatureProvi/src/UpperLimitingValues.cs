@@ -69,11 +69,11 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 				double[] outValue = new double[maxChannels];
 				foreach (String xmlParam in xmlParameters)
 				{
-					// Substring match only picks the candidate string. The first string that
-					// contains the ID wins, even if no element matches exactly, and then all
-					// channels are zero.
+					// Substring match only picks the candidate string. A string wins only if
+					// one of its elements matches the ID exactly; otherwise the search goes on.
 					if (xmlParam.Contains(pId.ToString()))
 					{
+						bool found = false;
 						XmlTextReader xmlReader = new XmlTextReader(new StringReader(xmlParam));
 						// A null resolver stops external entities from being fetched while
 						// parsing.
@@ -94,10 +94,14 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 								int ch = int.Parse(xmlReader.GetAttribute("Channel"), CultureInfo.InvariantCulture);
 								double val = double.Parse(xmlReader.GetAttribute("Value"), CultureInfo.InvariantCulture);
 								outValue[ch] = val;
+								found = true;
 							}
 						}
-						_upperLimits[pId] = outValue;
-						break;
+						if (found)
+						{
+							_upperLimits[pId] = outValue;
+							break;
+						}
 					}
 				}
 			}
