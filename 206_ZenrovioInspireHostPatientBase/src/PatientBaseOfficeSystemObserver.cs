@@ -167,7 +167,7 @@ namespace Zenrovio.Inspire.Host.PatientBase
 				PatientBaseTranslator.GetString(InspirePatientBaseStringKeys.WindowTitle_PatientBrowser), false, false);
 			if (audiogramPopupViewModelWasOpen)
 			{
-				PatientBaseAudiogramPopupViewModel.Instance.IsOpen = true;
+				PatientBaseClientPopupViewModel.Instance.IsOpen = true;
 			}
 			return patientBrowserViewModel.SelectedPatient;
 		}
