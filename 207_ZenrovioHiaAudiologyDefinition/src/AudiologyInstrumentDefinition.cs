@@ -140,8 +140,8 @@ namespace Zenrovio.Hia.Audiology.Definition
             // "Definition" of "AIC" ... "Definition".  Also allows for alternate implementation during migration.
             if (features == null)
             {
-                // Built once per instance from this definition at the first call. Later calls to
-                // SetAudiologyInstrumentConfig or SetFitDepth do not rebuild it.
+                // Built from this definition at the first call. Later calls to
+                // SetAudiologyInstrumentConfig or SetFitDepth clear it so it is rebuilt here.
                 features = new HashSet<AudiologyFeature>(ProductFeatures.ForDefinition(this));
             }
 
@@ -194,6 +194,7 @@ namespace Zenrovio.Hia.Audiology.Definition
             AudiologyInstrumentConfig tempAIC = AudiologyInstrumentConfig;
             tempAIC.FitDepthID = (int)depth;
             AudiologyInstrumentConfig = tempAIC;
+            features = null;
         }
 
         /// <summary>
@@ -206,6 +207,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         {
             // No style or fit-depth check runs here. The value is stored exactly as given.
             AudiologyInstrumentConfig = config;
+            features = null;
         }
     }
 }
