@@ -182,6 +182,11 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore
                     if (d?.Owner != null)
                     {
                         var topLeft = d.Owner.PointToScreen(new Point(0, 0));
+                        var ownerSource = PresentationSource.FromVisual(d.Owner);
+                        if (ownerSource?.CompositionTarget != null)
+                        {
+                            topLeft = ownerSource.CompositionTarget.TransformFromDevice.Transform(topLeft);
+                        }
 
                         d.Left = topLeft.X + (d.Owner.ActualWidth - d.ActualWidth) / 2;
                         d.Top = topLeft.Y + (d.Owner.ActualHeight - d.ActualHeight) / 2;
