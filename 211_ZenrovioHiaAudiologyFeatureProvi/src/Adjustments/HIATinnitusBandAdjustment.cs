@@ -122,7 +122,7 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Adjustments
             // The parent instrument is cast to HIAInstrument to read firmware parameters and to
             // reach the shared reserve-output adjustment.
             var memory = (HIAInstrument)this.ParentMemory.ParentInstrument;
-            var memoryIdx = CommonAdjustmentFunctions.GetFirmwareMemory(this.ParentMemory.MemoryIndex);
+            var memoryIdx = memory.GetMemoryType(CommonAdjustmentFunctions.GetFirmwareMemory(this.ParentMemory.MemoryIndex));
 
             double currentAdjustmentValue = this.Value;
 
