@@ -1138,12 +1138,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus
 		private void SaveUpdatedVentOffsets(IEnumerable<double> finalBandLevels, List<int> intendedOffset)
 		{
 			// A band whose level stays within its maximum keeps the intended offset. A band over
-			// its maximum records max - level - offset instead. Example: max 90, level 93, offset
-			// 5 gives 90 - 93 - 5 = -8.
+			// its maximum records level + offset - max instead. Example: max 90, level 93, offset
+			// 5 gives 93 + 5 - 90 = 8.
 			var actualOffset = finalBandLevels.Select((bandLevel, index) =>
 							bandLevel <= TinnitusBandMaxLevels[index]
 							? intendedOffset[index]
-							: TinnitusBandMaxLevels[index] - bandLevel - intendedOffset[index]);
+							: bandLevel + intendedOffset[index] - TinnitusBandMaxLevels[index]);
 
 			// This field is the "old offset" that the next vent compensation undoes, so it has to
 			// be rewritten every time levels are computed.
