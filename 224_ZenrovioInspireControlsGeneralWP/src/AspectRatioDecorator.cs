@@ -163,8 +163,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             {
                 if (maxAspectRatio == 0)
                 {
-                    // If neither is set, simply return the availablesize as default
-                    return availableSize;
+                    // If neither is set, return the availablesize as default, with an unconstrained dimension as 0
+                    return new Size(hasWidthConstraint ? availableSize.Width : 0, hasHeightConstraint ? availableSize.Height : 0);
                 }
                 // With MaxAspectRatio only width is ever reduced when both dimensions are known.
                 // With ratio 2, a 100 x 100 space stays 100 x 100, whereas a fixed ratio 2 gives
