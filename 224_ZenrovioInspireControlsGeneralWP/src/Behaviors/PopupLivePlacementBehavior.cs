@@ -115,11 +115,11 @@ namespace Zenrovio.Inspire.Controls.General.WPF.Behaviors
                 switch (popup.Placement)
                 {
                     case PlacementMode.Bottom:
-                        // For Bottom, a child top edge lower on screen than the anchor plus
+                        // For Bottom, a child top edge higher on screen than the anchor plus
                         // VerticalOffset is read as a flip, and Top is reported. For example, with
-                        // an anchor at Y 100, an offset of 0 and a child at Y 130, the result is
+                        // an anchor at Y 100, an offset of 0 and a child at Y 70, the result is
                         // Top.
-                        if (popup.Child.PointToScreen(new Point(0, 0)).Y > popup.PointToScreen(new Point(0, 0)).Y + popup.VerticalOffset)
+                        if (popup.Child.PointToScreen(new Point(0, 0)).Y < popup.PointToScreen(new Point(0, 0)).Y + popup.VerticalOffset)
                         {
                             livePlacement = PlacementMode.Top;
                         }
