@@ -95,9 +95,12 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
             if(CROS_TransmitterSide == Side.Left || CROS_TransmitterSide == Side.Right)
             {
+                this.PreviewMouseDown -= BinauralAdjustmentSlider_PreviewMouseDown;
                 this.PreviewMouseDown += BinauralAdjustmentSlider_PreviewMouseDown;
 
+                this.LeftSideSlider.ValueChanged -= LeftSideSlider_ValueChanged;
                 this.LeftSideSlider.ValueChanged += LeftSideSlider_ValueChanged;
+                this.RightSideSlider.ValueChanged -= RightSideSlider_ValueChanged;
                 this.RightSideSlider.ValueChanged += RightSideSlider_ValueChanged;                
             } 
         }
