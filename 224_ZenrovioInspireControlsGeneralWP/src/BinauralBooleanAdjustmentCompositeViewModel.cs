@@ -31,6 +31,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     // The image side depends on CurrentSide, so it is recomputed before listeners
                     // hear of the change.
                     RefreshShowImageSide();
+                    OnPropertyChanged("IsEnabled");
                     OnPropertyChanged("CurrentSide");
                 }
             }
