@@ -310,7 +310,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
             _startPointRelativeToScope = e.GetPosition(_currentScopeElement);
             _startPointRelativeToDraggedElement = e.GetPosition(_currentDragElement);
 
-            // The move handler is added on each press and removed only at drop time.
+            // The move handler is added on each press, replacing any earlier one, and removed at drop time.
+            _currentDragElement.PreviewMouseMove -= PreviewMouseMove;
             _currentDragElement.PreviewMouseMove += PreviewMouseMove;
         }
 
@@ -427,6 +428,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
                     
                     if (_currentDropTarget != null) {
                         _currentDropTarget.OnDragLeave(dragSourceData);
+                        _currentDropTarget = null;
                     }
 
                     if(!_scrollUpTimer.IsEnabled) {
@@ -439,6 +441,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
 
                     if (_currentDropTarget != null) {
                         _currentDropTarget.OnDragLeave(dragSourceData);
+                        _currentDropTarget = null;
                     }
 
                     if(!_scrollDownTimer.IsEnabled) {
@@ -582,7 +585,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
                 var leftAnimation = new DoubleAnimation
                 {
                     From = Canvas.GetLeft(_adorner),
-                    To = dropTarget.Item2.X,
+                    To = dropTarget != null ? dropTarget.Item2.X : _startPointRelativeToScope.Value.X,
                     Duration = _animationDuration,
                     EasingFunction = easingFunction
                 };
@@ -590,7 +593,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
                 var topAnimation = new DoubleAnimation
                 {
                     From = Canvas.GetTop(_adorner),
-                    To = dropTarget.Item2.Y,
+                    To = dropTarget != null ? dropTarget.Item2.Y : _startPointRelativeToScope.Value.Y,
                     Duration = _animationDuration,
                     EasingFunction = easingFunction
                 };
