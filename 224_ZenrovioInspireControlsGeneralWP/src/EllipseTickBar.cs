@@ -39,7 +39,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             var sliderRenderSize = new Size(ActualWidth, ActualHeight);
             // The dots need more room than the reserved thumb space. DoubleUtil is used here as an
             // existing helper.
-            if (DoubleUtil.GreaterThanOrClose(ReservedSpace, sliderRenderSize.Height))
+            if (DoubleUtil.GreaterThanOrClose(ReservedSpace, sliderRenderSize.Width))
             {
                 return;
             }
