@@ -123,6 +123,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             base.OnMaximumChanged(oldMaximum, newMaximum);
 
             CalculatePositions(this);
+            CalculateFillHeight(Value);
         }
 
         protected override void OnMinimumChanged(double oldMinimum, double newMinimum)
@@ -130,22 +131,29 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             base.OnMinimumChanged(oldMinimum, newMinimum);
 
             CalculatePositions(this);
+            CalculateFillHeight(Value);
         }
 
         /// <summary>
-        /// Steps and StepSize are exclusive: setting one zeroes the other, so CalculatePositions
-        /// sees only one spacing rule. Zeroing the other fires its callback, which recalculates
-        /// with the same result.
+        /// Steps and StepSize are exclusive: setting one to a nonzero value zeroes the other, so
+        /// CalculatePositions sees only one spacing rule. Zeroing the other fires its callback,
+        /// which leaves the value just set and recalculates with the same result.
         /// </summary>
         private static void OnStepsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((d as LevelMeter)).StepSize = 0;
+            if ((int)e.NewValue != 0)
+            {
+                ((d as LevelMeter)).StepSize = 0;
+            }
             CalculatePositions(d as LevelMeter);
         }
 
         private static void OnStepSizeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((d as LevelMeter)).Steps = 0;
+            if ((double)e.NewValue != 0)
+            {
+                ((d as LevelMeter)).Steps = 0;
+            }
             CalculatePositions(d as LevelMeter);
         }
 
@@ -194,6 +202,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             // The template part is only looked up on Loaded, so FillHeight stays at 0 until then,
             // and a meter without PART_Bar never fills.
             Bar = GetTemplateChild("PART_Bar") as FrameworkElement;
+            CalculateFillHeight(Value);
         }
 
         /// <summary>
