@@ -48,11 +48,11 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         }
 
         /// <summary>
-        /// The name is registered as "ShowImageLabelProperty", so XAML must use the CLR property
-        /// and not the registered name.
+        /// The name is registered as "ShowImageLabel", matching the CLR property, so bindings
+        /// and style setters in XAML find it.
         /// </summary>
         public static readonly DependencyProperty ShowImageLabelProperty = DependencyProperty.Register(
-        "ShowImageLabelProperty", typeof(bool), typeof(OptionRadioButtonUserControl),
+        "ShowImageLabel", typeof(bool), typeof(OptionRadioButtonUserControl),
             new UIPropertyMetadata(false, ShowImageLabelPropertyChanged));
 
         public bool ShowImageLabel
