@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         FormatString = DebugFormatString;
       }
       if (string.IsNullOrWhiteSpace(FormatString))
-        return values[0].ToString();
+        return values[0] == null ? string.Empty : values[0].ToString();
       else
         return string.Format(CultureInfo.CurrentCulture, FormatString, values);
     }
