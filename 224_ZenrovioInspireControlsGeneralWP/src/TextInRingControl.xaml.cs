@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             DependencyProperty.Register("TextFontSize", // name
                                         typeof(int),// property type
                                         typeof(TextInRingControl),// owner type
-                                        new PropertyMetadata(null));
+                                        new PropertyMetadata(default(int)));
         /// <summary>
         /// Initializes a new instance of the <see cref="TextInRingControl"/> class.
         /// </summary>
