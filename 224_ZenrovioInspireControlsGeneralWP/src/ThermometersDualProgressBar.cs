@@ -29,9 +29,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// </summary>
         public string Label
         {
-            // The property type is string, so ToString returns the stored text itself. The default
+            // The property type is string, so the cast returns the stored text itself. The default
             // is an empty string.
-            get { return GetValue(LabelProperty).ToString(); }
+            get { return (string)GetValue(LabelProperty); }
             // Bindings on Label are two-way unless the binding names another mode, so a value set
             // here flows back to the bound source.
             set { SetValue(LabelProperty, value); }
@@ -43,7 +43,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// <param name="e">property changed event args</param>
         private static void OnLabelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as ThermometersDualProgressBar).OnLabelChanged((e.OldValue).ToString(), (e.NewValue).ToString());
+            (d as ThermometersDualProgressBar).OnLabelChanged(e.OldValue as string, e.NewValue as string);
         }
         /// <summary>
         /// See dependency properties OnLabelChanged Part 3
