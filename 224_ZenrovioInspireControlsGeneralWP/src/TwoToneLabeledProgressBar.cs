@@ -69,7 +69,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// <param name="e">property changed event args</param>
         private static void OnLabelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as TwoToneLabeledProgressBar).OnLabelChanged((e.OldValue).ToString(), (e.NewValue).ToString());
+            (d as TwoToneLabeledProgressBar).OnLabelChanged((string)e.OldValue, (string)e.NewValue);
         }
         /// <summary>
         /// See dependency properties OnLabelChanged Part 3
