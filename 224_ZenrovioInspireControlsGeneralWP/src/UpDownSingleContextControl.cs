@@ -423,6 +423,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             // The sequence is looked up again for the current side. If CurrentSide changes while a
             // key is held, the token is ended on a different sequence object than the one that
             // began it, or it is left open when that side has no sequence.
+            bool ended = false;
             if(GetAdjustmentSequenceForCurrentSide() != null && _CurrentAdjustmentSequence != null)
             {
                 // The right change is passed before the left. For example, with CurrentSide Right
@@ -434,6 +435,11 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // The token is cleared before the deactivate events are raised, so a handler that
                 // starts a new press opens a fresh sequence.
                 _CurrentAdjustmentSequence = null;
+                ended = true;
+            }
+
+            if(_adjustmentInProgress != AdjustmentChange.NoChange)
+            {
                 switch(_adjustmentInProgress)
                 {
                     case AdjustmentChange.Increase:
@@ -452,7 +458,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 return true;
             }
 
-            return false;
+            return ended;
         }
 
         /// <summary>
@@ -512,11 +518,11 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 command = GetDecrementCommandForCurrentSide();
             }
 
-            if(command != null)
+            if(command != null && command.BasicCommand.CanExecute(null))
             {
                 // Each wheel notch is its own begin/execute/end sequence, kept apart from the
                 // keyboard token. When no sequence exists for the side, the command is not
-                // executed at all, unlike the keyboard path. CanExecute is not checked here.
+                // executed at all, unlike the keyboard path. CanExecute is checked as on the keyboard path.
                 var adjustmentSequence = GetAdjustmentSequenceForCurrentSide();
                 if(adjustmentSequence != null)
                 {
