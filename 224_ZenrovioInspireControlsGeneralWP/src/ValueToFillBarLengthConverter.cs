@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     {
 
                         // Convert the passed data into a usable dataType
-                        double value = IsLeftValue ? RightValue : LeftValue;
+                        double value = IsLeftValue ? LeftValue : RightValue;
                         return ParentControl.ConvertValueToLengthAlongAxis(value);
                     }
                 }
