@@ -429,8 +429,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 
         private Exception CreateException(string paramName, Exception innerException)
         {
-            // Formats with one argument although the template has two placeholders {0} and {1}.
-            var message = string.Format(CultureInfo.InvariantCulture, ActionWrapper.SETTER_ERROR_TEXT, paramName);
+            // Supplies both placeholders {0} and {1} of the template; {1} is left empty.
+            var message = string.Format(CultureInfo.InvariantCulture, ActionWrapper.SETTER_ERROR_TEXT, paramName, string.Empty);
 
             Exception newException = null;
 
