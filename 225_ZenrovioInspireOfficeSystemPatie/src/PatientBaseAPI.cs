@@ -775,7 +775,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 
         public IList<IPatientBaseAction> GetActions(DateTime actionGroup, Guid patientId)
         {
-            List<IActionData> actions = new List<IActionData>();
+            List<IActionData> actions = null;
 
             try
             {
