@@ -31,11 +31,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
         /// <returns></returns>
         public static IPatientBaseAction CreateActionStub(IPatientBaseAPI patientBaseApi, Guid patientId, string persistenceId)
         {
-            // The persistenceId argument is ignored and every stub gets the empty Guid as its
-            // PersistenceID.
+            // The stub carries the given persistenceId as its PersistenceID.
             return new PatientBaseAction(patientBaseApi, patientId)
             {
-                PersistenceID = Guid.Empty.ToString()
+                PersistenceID = persistenceId
             };
         }
 
