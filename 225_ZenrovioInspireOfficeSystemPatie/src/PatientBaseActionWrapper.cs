@@ -48,10 +48,9 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 {
                     if (_action.DataType == null)
                     {
-                        // When the action has no data type, a new action is created with the given
-                        // code and zeros for format and extension; the old action's other values
-                        // are not copied to it.
-                        _action = PatientBaseOfficeSystemWrapper.PatientBaseAPI.CreateAction(PatientBaseOfficeSystemWrapper.PatientBaseAPI.CreateDataType(value.Code, 0, 0));
+                        // When the action has no data type, it is given one with the given code
+                        // and zeros for format and extension; its other values stay.
+                        _action.DataType = PatientBaseOfficeSystemWrapper.PatientBaseAPI.CreateDataType(value.Code, 0, 0);
                     }
                     else
                     {
