@@ -341,10 +341,10 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                     counter++;
                 }
 
-                // Continues into the history at index numberOfCoefficients-2. This assumes
+                // Continues into the history from its last element. This assumes
                 // inputBuffer holds at least numberOfCoefficients-1 past samples, with the newest
                 // at the end.
-                first = (Int32)numberOfCoefficients - 2;
+                first = (Int32)inputBuffer.GetLength - 1;
                 while (counter < numberOfCoefficients)
                 {
                     filteredValue += coefficients.array[counter] * inputBuffer.array[first];
@@ -625,10 +625,11 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                 // above.
                 while (newCounter < xNew.GetLength && oldCounter < (xOld.GetLength - 1))
                 {
-                    while (xOld.array[oldCounter + 1] < xNew.array[newCounter] && oldCounter < (xOld.GetLength - 1))
+                    while (oldCounter < (xOld.GetLength - 1) && xOld.array[oldCounter + 1] < xNew.array[newCounter])
                     {
                         oldCounter++;
                     }
+                    if (oldCounter >= (xOld.GetLength - 1)) break;
                     dx = xOld.array[oldCounter + 1] - xOld.array[oldCounter];
                     slope = (yOld.array[oldCounter + 1] - yOld.array[oldCounter]) / dx;
                     array[newCounter] = yOld.array[oldCounter] + slope * (xNew.array[newCounter] - xOld.array[oldCounter]);
