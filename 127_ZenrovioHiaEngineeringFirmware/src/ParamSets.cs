@@ -226,15 +226,22 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 return base[index];
             }
-            // Replaces the entry at index without updating either dictionary, its event
-            // subscription or its ParentCollection, so the two indexes can point at the outgoing
-            // set.
+            // The replaced set is taken out of both dictionaries and unsubscribed, and the new set
+            // is indexed, subscribed and parented in its place.
             set
             {
                 if (base[index] != value)
                 {
+                    ParameterCollection oldSet = base[index];
+                    oldSet.ParamSetTypeChanging -= new ParamSetTypeChanging_EventHandler(value_ParamSetTypeChanging);
+                    this.m_Dictionary.Remove((int)oldSet.ParamSetType);
+                    this.m_stringDictionary.Remove(oldSet.ParamSetTypeName);
                     this.DefinitionModified = true;
                     base[index] = value;
+                    this.m_Dictionary.Add((int)value.ParamSetType, index);
+                    this.m_stringDictionary.Add(value.ParamSetTypeName, index);
+                    value.ParamSetTypeChanging += new ParamSetTypeChanging_EventHandler(value_ParamSetTypeChanging);
+                    value.ParentCollection = this;
                 }
             }
         }
