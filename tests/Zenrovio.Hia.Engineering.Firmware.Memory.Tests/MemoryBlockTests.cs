@@ -78,6 +78,17 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory.Tests
             Assert.Empty(map.Keys);
         }
 
+        [Fact]
+        public void RemovingAKeyTheMapDoesNotHoldReturnsFalseAndKeepsTheMap()
+        {
+            var map = new MemoryBlockMap();
+            map.Add(MemoryTypeID.RAM, MemoryTypeID.EEPROM);
+
+            Assert.False(map.Remove(MemoryTypeID.XRAM));
+            Assert.Equal(new[] { MemoryTypeID.RAM }, map.Keys);
+            Assert.Equal(MemoryTypeID.EEPROM, map[MemoryTypeID.RAM]);
+        }
+
         [Theory]
         [InlineData(true, new byte[] { 0x12, 0x34, 0x56 })]
         [InlineData(false, new byte[] { 0x56, 0x34, 0x12 })]
