@@ -168,6 +168,26 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory.Tests
         }
 
         [Fact]
+        public void LoadFirmwareImageWritesEachContiguousWordAtItsOwnAddress()
+        {
+            var blocks = new MemoryBlockCollection();
+            blocks.Add(new MemoryBlockDefinition(32, 16, true) { MemoryName = "XRAM" });
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "X0000 0011\nX0001 0022\nX0002 0033\nN\n");
+            try
+            {
+                blocks.LoadFirmwareImage(file);
+
+                MemoryBlockDefinition xram = blocks.Find("XRAM");
+                Assert.Equal(new[] { 0x11UL, 0x22UL, 0x33UL }, new[] { xram.Data(0), xram.Data(1), xram.Data(2) });
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void InvalidRequestsAreRejected()
         {
             var blocks = RamAndEeprom();
