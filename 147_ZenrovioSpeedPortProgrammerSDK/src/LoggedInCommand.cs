@@ -4,7 +4,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
   {
     private const string m_myClassName = "LoggedInCommand";
     private Status m_status;
-    private enum Constants { CommandID = 0x0003, CmdResult_StartIndex = 2, OutputResponse_PayloadSize = 2, LoginHandle_StartIndex = 0 };
+    private enum Constants { CommandID = 0x0003, CmdResult_StartIndex = 2, OutputResponse_PayloadSize = CmdResult_StartIndex + 1, LoginHandle_StartIndex = 0 };
     private static string ClassName
     {
       get
@@ -48,8 +48,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     private void ProcessResponse(CommandResponseInfo response)
     {
       MyStatus = new Status(0, 0, 0);
-      // The check allows a two-byte payload, yet the flag is read at index 2, so a payload of
-      // exactly two bytes depends on the buffer being longer than PayloadSize.
+      // The payload must reach the logged-in flag, which is read at index 2 after the handle.
       if (response.PayloadSize >= (byte)Constants.OutputResponse_PayloadSize)
       {
         MyStatus.LoginHandle = CommandRequestInfo.GetUInt16FromByteBuffer(response.Payload, (byte)Constants.LoginHandle_StartIndex);
