@@ -66,8 +66,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
         {
             byte cmdResult;
 
-            // The check only requires 2 bytes, but the read uses index 2, so a 2-byte payload
-            // fails with IndexOutOfRangeException.
+            // The payload must be large enough to hold the result byte at index 2.
             if (response.PayloadSize >= (int)Constants.OutputResponse_PayloadSize)
             {
                 // Byte 2 of the reply payload holds the command result.
@@ -102,7 +101,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
             /// </summary>
             CommandID = 28,
             CmdResult_StartIndex = 2,
-            OutputResponse_PayloadSize = 2
+            OutputResponse_PayloadSize = (CmdResult_StartIndex + 1)
         }
 
     }
