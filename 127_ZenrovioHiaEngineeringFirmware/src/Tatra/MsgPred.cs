@@ -691,7 +691,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             else
             {
                 // An invalid estimate reports 0 dB in every bin.
-                msgFulldB.FloatSetValue(0.0f, fftLength);
+                msgFulldB.FloatZero(fftLength);
             }
 
             msgShortdB = new Vecfun(WOLA_FDAF_NUMBER_OF_BINS);
@@ -720,7 +720,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             }
             else
             {
-                msgFulldB.FloatSetValue(0.0f, fftLength);
+                msgFulldB.FloatZero(fftLength);
             }
 
             LF_GetMinimumMSG(fftLength, WOLA_FDAF_NUMBER_OF_BINS, msgFulldB, ref msgShortdB, ref frequencyRelMin);
@@ -771,7 +771,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             }
             else
             {
-                msgFulldB.FloatSetValue(0.0f, fftLength);
+                msgFulldB.FloatZero(fftLength);
             }
 
             msgShortdB = new Vecfun(WOLA_FDAF_NUMBER_OF_BINS);
@@ -801,7 +801,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             }
             else
             {
-                msgFulldB.FloatSetValue(0.0f, fftLength);
+                msgFulldB.FloatZero(fftLength);
             }
 
             LF_GetMinimumMSG(fftLength, WOLA_FDAF_NUMBER_OF_BINS, msgFulldB, ref msgShortdB, ref frequencyRelMin);
