@@ -443,10 +443,10 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         {
             realResponsedB.FloatLinearInterpolate(freqOldHz, realEarResponseOlddB, realEarResponseOlddB.GetLength, freqHz, realResponsedB.GetLength);
 
-            // Walks down from the top to the last frequency below 200 Hz. At least one target
-            // frequency must be below 200 Hz, or the index wraps below zero.
+            // Walks down from the top to the last frequency below 200 Hz. With none below 200 Hz
+            // the index wraps past the end, the walk stops there and nothing is padded.
             uint vFreq200Hz = freqHz.GetLength - 1;
-            while (freqHz.array[vFreq200Hz] >= LC_FREQ_MIN_HZ) vFreq200Hz--;
+            while (vFreq200Hz < freqHz.GetLength && freqHz.array[vFreq200Hz] >= LC_FREQ_MIN_HZ) vFreq200Hz--;
             for (int vNum = (int)vFreq200Hz; vNum >= 0; vNum--)
             {
                 // Every bin from that index down to 0 takes the value of the first bin at or above
@@ -455,7 +455,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             }
 
             vFreq200Hz = 0;
-            while (freqHz.array[vFreq200Hz] <= LC_FREQ_MAX_HZ) vFreq200Hz++;
+            while (vFreq200Hz < freqHz.GetLength && freqHz.array[vFreq200Hz] <= LC_FREQ_MAX_HZ) vFreq200Hz++;
             for (uint vNum = vFreq200Hz; vNum < freqHz.GetLength; vNum++)
             {
                 // Every bin from that index to the end takes the value of the last bin at or below
