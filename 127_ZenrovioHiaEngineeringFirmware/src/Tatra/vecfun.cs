@@ -568,11 +568,11 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
                     accumulator += (double)coefficients.array[coefficientIndex] * input.array[inputCeofficientsIndex];
 
                 // Taps that reach past the start of the block are fed from inputBuffer, read
-                // downward from index numberOfCoefficients - 2. With 3 coefficients and n = 0, the
+                // downward from its last element. With 3 coefficients and n = 0, the
                 // sum is c0*input[0] + c1*inputBuffer[1] + c2*inputBuffer[0], so inputBuffer must
                 // hold at least numberOfCoefficients - 1 samples from the previous block, with the
                 // newest last.
-                inputCeofficientsIndex = (int)numberOfCoefficients - 2;
+                inputCeofficientsIndex = (int)inputBuffer.GetLength - 1;
                 while (coefficientIndex < numberOfCoefficients)
                 {
                     accumulator += (double)coefficients.array[coefficientIndex] * inputBuffer.array[inputCeofficientsIndex];
