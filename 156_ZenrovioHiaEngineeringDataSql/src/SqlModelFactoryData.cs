@@ -441,8 +441,14 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
         {
             int ret = -1;
             IDataReader oReader = null;
-            // An empty PartPackages produces "IN ()" here, which the database rejects.
-            string commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_RECEIVER_BY_MODELPARTPACKAGES, IntArrayToString(PartPackages));
+            // An empty PartPackages is replaced with -1, which matches no package, so -1 is
+            // returned.
+            string partPackageString = IntArrayToString(PartPackages);
+            if (partPackageString == string.Empty)
+            {
+                partPackageString = "-1";
+            }
+            string commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_RECEIVER_BY_MODELPARTPACKAGES, partPackageString);
             try
             {
                 oReader = CreateDataReader(commandString, CommandBehavior.SingleResult | CommandBehavior.SingleRow);
