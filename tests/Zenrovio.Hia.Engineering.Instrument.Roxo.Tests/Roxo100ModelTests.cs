@@ -22,6 +22,7 @@ public class Roxo100ModelTests
 
     // Eight channels at a flat 20 dB (linear below the 100 dB threshold, at most 60 dB), crossovers at the
     // default channel edges, volume control at 0 dB; microphone -40 dB, receiver 110 dB, saturating at 120 dB SPL.
+    // Channel n has an output compression limit of 10 n dB; peak output 130 dB SPL, flat response 5 dB at 4200 Hz.
     private static Roxo100Model Model()
     {
         var firmware = new RoxoFirmware()
@@ -29,6 +30,7 @@ public class Roxo100ModelTests
             .AddValues(Eeprom, ParamSetType.System, ParamIdentifier.VolumeControl, 21)
             .AddValues(Eeprom, ParamSetType.System, ParamIdentifier.IsDirectional, 0)
             .AddValues(Eeprom, ParamSetType.System, ParamIdentifier.ROXO_DirLowFreqRollOffIsOn, 0)
+            .AddValues(Eeprom, ParamSetType.System, ParamIdentifier.ChannelOutputCompression, 0, 10, 20, 30, 40, 50, 60, 70)
             .Add(Eeprom, ParamSetType.System, ParamIdentifier.EqualizationBandGain, 16);
         foreach (var p in new[] { Tuple.Create(ParamIdentifier.CompMaxGain, 60.0), Tuple.Create(ParamIdentifier.CompLowThreshold, 100.0),
             Tuple.Create(ParamIdentifier.CompIntvlThresh, 100.0), Tuple.Create(ParamIdentifier.CompUpperThreshold, 120.0),
@@ -54,6 +56,7 @@ public class Roxo100ModelTests
             { ModelDataComponent.MicrophoneSensitivity, Set(1000, -40, 2000, -40) }, { ModelDataComponent.FactoryEarhookOffset, 0.0 },
             { ModelDataComponent.OutputStageAnalogGain, 0.0 }, { ModelDataComponent.ReceiverSensitivity, Set(1000, 110, 2000, 110) },
             { ModelDataComponent.ReceiverSaturation, Set(1000, 120, 2000, 120) },
+            { ModelDataComponent.MaximumSpl, 130.0 }, { ModelDataComponent.OutputEqualizerLerp, Set(4200, 5) },
         };
         var model = new Roxo100Model();
         model.SetModelData(new ModelData(data));
@@ -88,6 +91,15 @@ public class Roxo100ModelTests
 
         Assert.Equal(60 - 110 + DigitalGain + 110, elements[0].Outputs[0], 6);
         Assert.Equal(120, elements[0].Outputs[1], 6);
+    }
+
+    [Fact]
+    public void MaximumOutput_IsShiftedByTheLimitOfTheChannelWhereTheReceiverIsMostSensitive()
+    {
+        IModel model = Model();
+        // The receiver is most sensitive at 1000 Hz, in channel 2 (limit 20 dB); channel 5 has 50 dB.
+        double maximumOutput = model.GetResultValue(ModelCalculationType.HiOutputLevelMinOclThreshold_dBSPL, Eeprom, 5, 0);
+        Assert.Equal(130 + (50 - 20) + (5 - 110), maximumOutput, 6);
     }
 
     [Fact]
