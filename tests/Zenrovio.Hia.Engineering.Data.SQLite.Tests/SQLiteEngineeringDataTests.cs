@@ -61,6 +61,8 @@ CREATE TABLE DBVERSION (ID INTEGER, MAJORVERSION INTEGER, MINORVERSION INTEGER);
             Insert(c, "MEASUREMENTUNIT", 3, "dB");
             Insert(c, "MODELMEASUREMENTSET", 400, "RIC M response", 2, 3, 1);
             Insert(c, "MODELPARTPACKAGEMEASURESETMAP", 1, 300, 400, 9);
+            // Package 301 is mapped to revision 8 only, below the newest revision of the table.
+            Insert(c, "MODELPARTPACKAGEMEASURESETMAP", 2, 301, 400, 8);
             Insert(c, "MODELMEASUREMENT", 1, 400, 2000.0, 12.5);
             Insert(c, "MODELMEASUREMENT", 2, 400, 500.0, 3.0);
             Insert(c, "DBVERSION", 1, 1, 0);
@@ -156,6 +158,13 @@ CREATE TABLE DBVERSION (ID INTEGER, MAJORVERSION INTEGER, MINORVERSION INTEGER);
 
         Assert.Equal(string.Empty, new SQLiteClassNameResolver().Resolve("IUnknownData"));
         Assert.Throws<EngineeringDataFactoryException>(() => new EngineeringDataFactory().Create("IUnknownData"));
+    }
+
+    [Fact]
+    public void AcousticSetsWithoutAModelRevisionComeFromTheNewestRevisionOfTheirPackages()
+    {
+        var model = (IModelFactoryData)new EngineeringDataFactory().Create("IModelFactoryData");
+        Assert.Equal(new[] { "400|8" }, Rows(model.GetModelMeasurementSets_AcousticUseCase(2, "7", 3, "2", 0, new[] { 301 }), 0, 4));
     }
 
     [Fact]
