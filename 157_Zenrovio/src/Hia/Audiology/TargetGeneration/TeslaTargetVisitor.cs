@@ -244,7 +244,9 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                             // the loud-average level difference divided by that frequency's value.
                             // Points that were not there before start invalid and are filled by
                             // interpolation.
-                            extrapolatedCurve[key] = originalDSLTargetCurve[key] + (delta / calculateSofterThanDSLMaxLevelCurve[key]);
+                            extrapolatedCurve[key] = originalDSLTargetCurve[key] == Curve.InvalidValue
+                                ? Curve.InvalidValue
+                                : originalDSLTargetCurve[key] + (delta / calculateSofterThanDSLMaxLevelCurve[key]);
                         }
                         extrapolatedCurve.InteroplateMissing();
                         originalDSLTargetCurve = extrapolatedCurve;
