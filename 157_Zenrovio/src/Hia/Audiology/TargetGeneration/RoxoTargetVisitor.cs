@@ -1497,7 +1497,9 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
 
                         foreach (int key in compressionThresholds)
                         {
-                            ReturnCurve[key] = tempToConvert[key] - (1 - 1 / compressionThresholds[key]) * (dsl5Rule.TargetInputs.LoudLevel - dsl5Rule.TargetInputs.AverageLevel);
+                            ReturnCurve[key] = tempToConvert[key] == Curve.MISSING_VALUE
+                                ? Curve.MISSING_VALUE
+                                : tempToConvert[key] - (1 - 1 / compressionThresholds[key]) * (dsl5Rule.TargetInputs.LoudLevel - dsl5Rule.TargetInputs.AverageLevel);
                         }
 
                         ReturnCurve.InteroplateMissing();
