@@ -505,9 +505,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             // Setting XmlResolver to null stops the loader from fetching external entities or DTDs
             // referenced by the file.
             doc.XmlResolver = null;
-            // The stimulus is read from the same file named by AdvancedREMFirmware, not from
-            // AdvancedREMStimulus. ValidateInput checks that both entries are non-null.
-            string filePath = FirmwareConfigLoader.GetFWDefFile(m_FirmwareDefinition.FirmwareSpecification.FirmwareConfigFileEntry.AdvancedREMFirmware);
+            // The stimulus is read from the file named by AdvancedREMStimulus. ValidateInput checks
+            // that both entries are non-null.
+            string filePath = FirmwareConfigLoader.GetFWDefFile(m_FirmwareDefinition.FirmwareSpecification.FirmwareConfigFileEntry.AdvancedREMStimulus);
             doc.Load(filePath);
             // Only the Stimulus element whose name attribute equals this value is used. Any other
             // stimuli in the file are ignored.
