@@ -174,11 +174,11 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 					(BLEProgrammerHandle)programmerHandle;
 
 				// This compares port, name and transceiver type only, so two handles with
-				// different serial numbers or firmware versions count as equal. It throws if
-				// either handle has a null _transceiverInfo.
-				return ((_transceiverInfo.Port == bleProgrammerHandle._transceiverInfo.Port) &&
-						(_transceiverInfo.Name == bleProgrammerHandle._transceiverInfo.Name) &&
-						(_transceiverInfo.BLETransceiverType == bleProgrammerHandle.BLETransceiverType));
+				// different serial numbers or firmware versions count as equal. The info is read
+				// through TransceiverInfo, which builds it from the stored properties when needed.
+				return ((TransceiverInfo.Port == bleProgrammerHandle.TransceiverInfo.Port) &&
+						(TransceiverInfo.Name == bleProgrammerHandle.TransceiverInfo.Name) &&
+						(TransceiverInfo.BLETransceiverType == bleProgrammerHandle.BLETransceiverType));
 			}
 
 			return base.Equals(programmerHandle);
