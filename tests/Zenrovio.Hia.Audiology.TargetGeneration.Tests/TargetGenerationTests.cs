@@ -124,5 +124,25 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration.Tests
             Assert.Throws<AudiologyException>(() => manager.GetTarget(parameters));
             manager.Dispose();
         }
+
+        [Fact]
+        public void MaxGainTargetLeavesTheSettingsOfTheEarAsTheyWere()
+        {
+            var manager = new TargetManager();
+            manager.SoftInputLevel = 55;
+            manager.AverageInputLevel = 65;
+            manager.Mode = TargetMode.Output;
+            manager.InputStimulus = InputStimulus.Speech;
+            manager.SetReserveGain(Side.Right, 4);
+
+            manager.GetMaxGainTarget(Side.Right, false, 8, Style.BTE13, ProductFamily.Opal16Instrument, ShellCode.BTE, new EightkHzBandwidthFrequencySetProvider());
+
+            Assert.Equal(55, manager.SoftInputLevel);
+            Assert.Equal(65, manager.AverageInputLevel);
+            Assert.Equal(TargetMode.Output, manager.Mode);
+            Assert.Equal(InputStimulus.Speech, manager.InputStimulus);
+            Assert.Equal(4, manager.GetReserveGain(Side.Right));
+            manager.Dispose();
+        }
     }
 }
