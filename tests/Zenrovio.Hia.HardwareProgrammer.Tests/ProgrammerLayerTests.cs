@@ -65,6 +65,16 @@ namespace Zenrovio.Hia.HardwareProgrammer.Tests
         }
 
         [Fact]
+        public void Handles_read_from_the_same_handle_string_are_equal()
+        {
+            const string handleString = "Type=bleprogrammer,Name=Noahlink Wireless,comport=COM7,firmwareversion=3";
+            ProgrammerHandle first = ProgrammerHandleFactory.Create(handleString);
+            ProgrammerHandle second = ProgrammerHandleFactory.Create(handleString);
+
+            Assert.True(first.Equals(second));
+        }
+
+        [Fact]
         public void Unknown_programmer_types_are_rejected_and_parse_as_undefined()
         {
             Assert.Throws<ArgumentException>(() => ProgrammerHandleFactory.Create("Type=NoSuchProgrammer"));
