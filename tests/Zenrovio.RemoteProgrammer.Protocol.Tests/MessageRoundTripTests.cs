@@ -100,5 +100,22 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Tests
             Assert.Throws<TimeoutException>(() => got.GetWirelessChannelLevel(2));
             Assert.Throws<KeyNotFoundException>(() => got.GetWirelessChannelLevel(9));
         }
+
+        [Fact]
+        public void StatusChangedAfterItsSizeWasTakenTravelsWhole()
+        {
+            var status = new GetConnectionStatusResponse_ConnectionOptimizations();
+            status.SetProgrammerConnected(true);
+            Assert.True(status.SerializedSize > 0);
+            status.SetInstrumentConnected(1, true);
+            var wireless = GetConnectionStatusResponse_WirelessOptimizations.CreateBuilder()
+                .SetGetConnectionStatusResponse(status)
+                .Build();
+
+            var got = GetConnectionStatusResponse_WirelessOptimizations.ParseFrom(wireless.ToByteArray());
+
+            Assert.True(got.GetConnectionStatusResponse.IsProgrammerConnected());
+            Assert.True(got.GetConnectionStatusResponse.IsInstrumentConnected(1));
+        }
     }
 }
