@@ -88,17 +88,22 @@ namespace Zenrovio.Hia.Engineering.Data
 	}
 
 	/// <summary>
-	/// Gives one string column for each data column, named after it, with no rows; the column names
-	/// are all it carries.
+	/// Gives one row for each data column, carrying the column's name, position, size, type and
+	/// whether it allows nulls.
 	/// </summary>
 	public DataTable GetSchemaTable() {
 		DataColumn col;
 		DataTable oSchemaTable = new DataTable();
 		oSchemaTable.Locale = CultureInfo.InvariantCulture;
+		oSchemaTable.Columns.Add("ColumnName", typeof(string));
+		oSchemaTable.Columns.Add("ColumnOrdinal", typeof(int));
+		oSchemaTable.Columns.Add("ColumnSize", typeof(int));
+		oSchemaTable.Columns.Add("DataType", typeof(Type));
+		oSchemaTable.Columns.Add("AllowDBNull", typeof(bool));
 		foreach(DataColumn col2 in m_oDataTable.Columns)
         {
             col = col2;
-			oSchemaTable.Columns.Add(col.ColumnName, typeof(string));
+			oSchemaTable.Rows.Add(col.ColumnName, col.Ordinal, col.MaxLength, col.DataType, col.AllowDBNull);
 		}
 		return oSchemaTable;
 	}
