@@ -1224,7 +1224,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
                     return data;
 
                 case 2:  // HIAA Receiver
-                    byte[] dataAreaInformation = ReadFromReceiverDataArea(5, 5);
+                    byte[] dataAreaInformation = ReadFromReceiverDataArea(5, 0);
+                    if (dataAreaInformation == null)
+                    {
+                        return null;
+                    }
 
                     // The three bytes at offsets 0 to 2 hold a big-endian 24-bit length. They are
                     // reversed into little-endian order with a zero top byte so BitConverter can
@@ -1232,7 +1236,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
                     int flagsAndIDsLength = BitConverter.ToInt32(new byte[] { dataAreaInformation[2], dataAreaInformation[1], dataAreaInformation[0], 0 }, 0);
 
                     // The second read starts at address 0 and uses the length that the device
-                    // reported. A null from the first read makes the indexing above throw.
+                    // reported.
                     return ReadFromReceiverDataArea(flagsAndIDsLength, 0);
             }
 
