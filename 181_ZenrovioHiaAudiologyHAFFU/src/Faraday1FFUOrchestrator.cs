@@ -584,7 +584,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                                 {
                                     for (int ch = 0; ch < _hiaInstrument.Memories[i - 1].Channels.Count; ch++)
                                     {
-                                        if (ffuCommDef.FirmwareData.ParamExists((MemoryTypeID)Enum.Parse(typeof(MemoryTypeID), blockAffected), paramIdentifier, ch))
+                                        if (ffuCommDef.FirmwareData.ParamExists((MemoryTypeID)Enum.Parse(typeof(MemoryTypeID), "EEPROM_Memory" + i), paramIdentifier, ch))
                                         {
                                             preDownloadWriteParameterList.Add(new HIAParameterStateExtended("EEPROM_Memory" + i, paramIdentifier, ch, value));
                                         }
