@@ -861,7 +861,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             }
 
             // Consume the remainder of the block from the stream
-            for (; addr < range[0].StartAddress + fwb.total; addr++)
+            for (; addr < range[0].StartAddress + fwb.total - fwb.bytesToSkip; addr++)
             {
                 stream.ReadLine();
             }
