@@ -125,6 +125,20 @@ public class FirmwareCommunicationsTests
     }
 
     [Fact]
+    public void EachOfSeveralInstrumentsIsFoundByAnEqualHandle()
+    {
+        var programmer = new FirmwareProgrammer(null);
+        programmer.FirmwareProtocols.Add(Handle(0), new NullFirmwareProtocol());
+        programmer.FirmwareProtocols.Add(Handle(1), new NullFirmwareProtocol());
+        programmer.FirmwareProtocols.Add(Handle(2), new NullFirmwareProtocol());
+
+        Assert.True(programmer.FirmwareProtocols.ContainsKey(Handle(0)));
+        Assert.True(programmer.FirmwareProtocols.ContainsKey(Handle(1)));
+        Assert.True(programmer.FirmwareProtocols.ContainsKey(Handle(2)));
+        Assert.False(programmer.FirmwareProtocols.ContainsKey(Handle(1, firmwareId: 6)));
+    }
+
+    [Fact]
     public void CapturingAMissingBlockOrAnInvalidInstrumentFails()
     {
         IPhysicalMemoryBlockCollection live = Handle(0).GetLiveInstrumentMemoryBlocks();
