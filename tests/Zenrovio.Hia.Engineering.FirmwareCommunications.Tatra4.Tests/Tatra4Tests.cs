@@ -61,6 +61,14 @@ public class Tatra4Tests
     }
 
     [Fact]
+    public void AZeroMillisecondIntervalIsOneTick()
+    {
+        var tones = new Tatra4ToneGenCommandData(0, 10, 200, 2);
+
+        Assert.Equal(1u, tones.DigitalInterStimulusInterval);
+    }
+
+    [Fact]
     public void RemRunNeedsAnInstrumentAndRecordsTheFailureOfAnAidWithoutRem()
     {
         var orchestrator = new Tatra4AdvancedREMOrchestrator();
