@@ -1149,6 +1149,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                 int resultLength = GetCommandResultLength(CommandType);
                 result = new byte[resultLength];
+                WaitForNotBusy();
                 ProtocolDriver.Read(10, resultLength, 10, SSIVerifyImage.Image);
                 Array.Copy(SSIVerifyImage.Image, 10, result, 0, resultLength);
             }
