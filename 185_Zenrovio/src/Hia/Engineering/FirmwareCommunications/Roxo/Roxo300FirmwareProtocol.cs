@@ -470,6 +470,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void Write(InstrumentHandle instrumentHandle, IFirmwareData firmwareDef, MemoryRange memRange, bool verify)
         {
+            InstrumentHandle = instrumentHandle;
             m_log.Info("Write - InstrumentHandle: " + instrumentHandle.ToString());
             m_log.Info("Write - MemoryRange to be written to: " + memRange.StartAddress.ToString(System.Globalization.CultureInfo.InvariantCulture));
             m_log.Info("Write - Length of MemoryRange: " + memRange.Length.ToString("X4", System.Globalization.CultureInfo.InvariantCulture));
