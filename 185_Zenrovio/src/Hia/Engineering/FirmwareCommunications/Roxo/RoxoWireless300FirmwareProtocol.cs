@@ -496,6 +496,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void Write(InstrumentHandle instrumentHandle, IFirmwareData firmwareDef, MemoryRange memRange, bool verify)
         {
+            InstrumentHandle = instrumentHandle;
             m_log.Info("Write - InstrumentHandle: " + instrumentHandle);
             m_log.Info("Write - MemoryRange to be written to: " + memRange.StartAddress.ToString(CultureInfo.InvariantCulture));
             m_log.Info("Write - Length of MemoryRange: " + memRange.Length.ToString("X4", CultureInfo.InvariantCulture));
