@@ -72,10 +72,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             get
             {
                 /* Convert ramp duration to samples.  Assumes the duration is in millisec.*/
-                if (RampDuration >= 0)
+                if (RampDuration > 0)
                 {
-                    // A ramp of 0 ms divides to infinity, and Convert.ToUInt32 then throws. Longer
-                    // ramps give smaller values; for example, 8 ms gives 65536.
+                    // Longer ramps give smaller values; for example, 8 ms gives 65536.
                     m_DigitalRampDuration = Convert.ToUInt32(524288 / RampDuration);
                     if (m_DigitalRampDuration == 0) m_DigitalRampDuration = 1;
                 }
