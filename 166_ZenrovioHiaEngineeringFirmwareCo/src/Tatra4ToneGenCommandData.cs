@@ -67,10 +67,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
     {
       get
       {
-        if ( RampDuration >= 0 )
+        if ( RampDuration > 0 )
         {
           // This is a rate, not a tick count: a longer ramp gives a smaller step, 10 ms giving
-          // 41943. A zero duration gives infinity and Convert throws.
+          // 41943.
           m_DigitalRampDuration = Convert.ToUInt32 ( 0x66666 / RampDuration );
           if ( m_DigitalRampDuration == 0 )
           { m_DigitalRampDuration = 1; }
