@@ -86,11 +86,11 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3Compatibility
         public OfficeSystemInfo DeserializeInfo(IActionWrapper action)
         {
             _info = null;
-            DeserializeItem(action);
+            OfficeSystemItem item = DeserializeItem(action);
 
-            if (_item != null)
+            if (item != null)
             {
-                _info = _item.Info;
+                _info = item.Info;
                 _info.SetUserInitials(action.UserInitials);
                 _info.SetCreateDate(action.CreateDate);
                 _info.SetLastModifiedDate(action.LastModifiedDate);
