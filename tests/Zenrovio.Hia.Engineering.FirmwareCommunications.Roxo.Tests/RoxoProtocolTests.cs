@@ -139,4 +139,15 @@ public class RoxoProtocolTests
         Assert.Contains("write 2: 12-08", programmer.Sent);   // pulsed tone command 18 with the Warning code 8
         Assert.Equal("command 67", programmer.Sent[programmer.Sent.Count - 1]);   // stop the custom tone sequence
     }
+
+    [Fact]
+    public void AToneWithoutRampGetsTheSteepestRampInItsDataStream()
+    {
+        var sequence = new Roxo100ToneGenCommandData(100, 0, 500, 1);
+        sequence.ToneGeneratorFreqLevelData.Add(sequence.ToneFactory(1000, -20, false));
+
+        byte[] stream = sequence.GetSSIDataStream();
+
+        Assert.Equal(new byte[] { 0x7F, 0xFF }, new[] { stream[2], stream[3] });   // ramp 32767
+    }
 }
