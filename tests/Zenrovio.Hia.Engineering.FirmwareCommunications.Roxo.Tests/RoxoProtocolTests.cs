@@ -150,4 +150,12 @@ public class RoxoProtocolTests
 
         Assert.Equal(new byte[] { 0x7F, 0xFF }, new[] { stream[2], stream[3] });   // ramp 32767
     }
+
+    [Fact]
+    public void AToneAtZeroHertzHasTheLargestAlpha()
+    {
+        var tone = new Roxo100ToneGenFreqLevelData();
+
+        Assert.Equal(short.MaxValue, tone.Alpha);   // cos(0) = 1.0, held just below Q15 full scale
+    }
 }
