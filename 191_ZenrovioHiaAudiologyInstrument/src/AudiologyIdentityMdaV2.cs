@@ -238,10 +238,11 @@ namespace Zenrovio.Hia.Audiology.Instrument {
                         throw new ArgumentException("serial number longer than " + 11.ToString(System.Globalization.CultureInfo.InvariantCulture) + " digits");
                     }
                     UInt64 serialValue;
-                    // An empty serial stores value 0 and length 0, which reads back as an empty
-                    // string.
-                    if (value == String.Empty) {
+                    // An empty or whitespace-only serial stores value 0 and length 0, which reads
+                    // back as an empty string.
+                    if (value.Trim() == String.Empty) {
                         serialValue = 0;
+                        valueLength = 0;
                     } else {
                         try {
                             serialValue = UInt64.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
