@@ -69,7 +69,7 @@ namespace Zenrovio.Hia.Audiology.Instrument {
         /// </summary>
         public AudiologyIdentityMdaV1(IByteBuffer byteBuffer) {
             // With no buffer, an internal buffer sized for the current development version is
-            // used.
+            // used and gets default values. A supplied buffer keeps its data and its own version.
             if (null == byteBuffer) {
                 AttachToInternalBuffer(CURRENTDEVELOPMENTVERSION);
             } else {
@@ -78,12 +78,14 @@ namespace Zenrovio.Hia.Audiology.Instrument {
 
             // Fields must be bound before LoadDefaultValues, which writes the version fields
             // through them.
-            BindFields(CURRENTDEVELOPMENTVERSION);
+            BindFields(null == byteBuffer ? CURRENTDEVELOPMENTVERSION : GetDevelopmentVersionFieldInstance(byteBuffer).ValueAsUInt);
 
             // Default access mode for this instrument is Meta...
             this.AccessMode = AudiologyIdentityMdaAccessMode.Meta;
 
-            LoadDefaultValues();
+            if (null == byteBuffer) {
+                LoadDefaultValues();
+            }
         }
 
         /// <summary>
