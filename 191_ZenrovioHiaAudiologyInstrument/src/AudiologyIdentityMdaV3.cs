@@ -45,11 +45,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 AttachToBuffer(byteBuffer);
             }
-            BindFields(CURRENTDEVELOPMENTVERSION);
+            BindFields(byteBuffer == null ? CURRENTDEVELOPMENTVERSION : GetDevelopmentVersionFieldInstance(byteBuffer).ValueAsUInt);
             AccessMode = AudiologyIdentityMdaAccessMode.Internal;
-            // The defaults are written through the bound fields, so they overwrite whatever a
-            // supplied buffer held.
-            LoadDefaultValues();
+            // The defaults are written through the bound fields into the internal buffer only; a
+            // supplied buffer keeps what it held.
+            if (byteBuffer == null)
+            {
+                LoadDefaultValues();
+            }
         }
         #endregion
         #region Public methods
