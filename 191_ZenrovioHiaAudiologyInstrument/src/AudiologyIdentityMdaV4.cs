@@ -30,7 +30,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
         /// <summary>
         /// A null buffer makes the object own an internal buffer laid out for the current
-        /// development version. Otherwise the fields are bound onto the caller's buffer.
+        /// development version. Otherwise the fields are bound onto the caller's buffer, with the
+        /// development version it holds.
         /// </summary>
         public AudiologyIdentityMdaV4(IByteBuffer byteBuffer)
         {
@@ -42,13 +43,16 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 AttachToBuffer(byteBuffer);
             }
-            BindFields(CURRENTDEVELOPMENTVERSION);
+            BindFields(byteBuffer == null ? CURRENTDEVELOPMENTVERSION : GetDevelopmentVersionFieldInstance(byteBuffer).ValueAsUInt);
             // The access mode is set to Internal before the defaults load, so that property
             // setters that check the access mode accept writes outside initialization.
             AccessMode = AudiologyIdentityMdaAccessMode.Internal;
-            // Loading defaults overwrites the buffer contents, so a buffer passed in loses the
+            // Defaults are loaded into the internal buffer only, so a buffer passed in keeps the
             // values it held.
-            LoadDefaultValues();
+            if (byteBuffer == null)
+            {
+                LoadDefaultValues();
+            }
         }
         #endregion
         #region Public methods
