@@ -169,9 +169,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
             AudiologyInstrumentBase parentInstrument = (AudiologyInstrumentBase)this.parentChannel.ParentMemory.ParentInstrument;
 
             // don't begin undo if either gloud or gsoft are suppressed completely
-            if (!((AdjustmentBase)this.gLoudAdjustment).m_suppressPositionChangeAttemptedEvent
+            bool undoTransactionBegun = !((AdjustmentBase)this.gLoudAdjustment).m_suppressPositionChangeAttemptedEvent
                 &&
-                !((AdjustmentBase)this.gSoftAdjustment).m_suppressPositionChangeAttemptedEvent)
+                !((AdjustmentBase)this.gSoftAdjustment).m_suppressPositionChangeAttemptedEvent;
+            if (undoTransactionBegun)
             {
                 // The final true selects the increase wording of the undo text; Decrement passes
                 // false for the decrease wording.
@@ -179,8 +180,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 parentInstrument.FireUndoTransactionBegin(undoText);
             }
 
-            // The try starts after the undo begin, so the end is still fired on a throw, and it is
-            // fired even when no begin was fired because a side had its events suppressed.
+            // The try starts after the undo begin, so the end is still fired on a throw; it is
+            // fired only when the begin was.
             try
             {
                 // The transaction is disposed before the finally block runs, so the adjustment
@@ -203,7 +204,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
             finally
             {
                 // signal undo transaction end
-                parentInstrument.FireUndoTransactionEnd();
+                if (undoTransactionBegun)
+                {
+                    parentInstrument.FireUndoTransactionEnd();
+                }
             }
         }
 
@@ -224,9 +228,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
             AudiologyInstrumentBase parentInstrument = (AudiologyInstrumentBase)this.parentChannel.ParentMemory.ParentInstrument;
 
             // don't begin undo if either gloud or gsoft are suppressed completely
-            if (!((AdjustmentBase)this.gLoudAdjustment).m_suppressPositionChangeAttemptedEvent
+            bool undoTransactionBegun = !((AdjustmentBase)this.gLoudAdjustment).m_suppressPositionChangeAttemptedEvent
                 &&
-                !((AdjustmentBase)this.gSoftAdjustment).m_suppressPositionChangeAttemptedEvent)
+                !((AdjustmentBase)this.gSoftAdjustment).m_suppressPositionChangeAttemptedEvent;
+            if (undoTransactionBegun)
             {
             // The same undo text key is used as in Increment, with false selecting the decrease
             // form.
@@ -247,7 +252,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
             finally
             {
                 // signal undo transaction end
-                parentInstrument.FireUndoTransactionEnd();
+                if (undoTransactionBegun)
+                {
+                    parentInstrument.FireUndoTransactionEnd();
+                }
             }
         }
 
