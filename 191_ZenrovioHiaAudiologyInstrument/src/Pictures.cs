@@ -88,7 +88,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             {
                 // Passing AudiologyInstrumentConfig.Empty makes the lookup use the three IDs
                 // instead of a configuration.
-                return GetInstrumentImage_Common(Zenrovio.Hia.Audiology.Definition.AudiologyInstrumentConfig.Empty, hearingInstrumentID, designGroupID, circuitFeaturePackageID, sideOfImage, true, ref stream, ref writer);
+                return CopyImage(GetInstrumentImage_Common(Zenrovio.Hia.Audiology.Definition.AudiologyInstrumentConfig.Empty, hearingInstrumentID, designGroupID, circuitFeaturePackageID, sideOfImage, true, ref stream, ref writer));
             }
             finally
             {
@@ -127,7 +127,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             BinaryWriter writer = null;
             try
             {
-                return GetInstrumentImage_Common(config, -1, -1, -1, sideOfImage, false, ref stream, ref writer);
+                return CopyImage(GetInstrumentImage_Common(config, -1, -1, -1, sideOfImage, false, ref stream, ref writer));
             }
             finally
             {
@@ -163,7 +163,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             BinaryWriter writer = null;
             try
             {
-                return GetInstrumentImage_Common(Zenrovio.Hia.Audiology.Definition.AudiologyInstrumentConfig.Empty, hearingInstrumentID, designGroupID, circuitFeaturePackageID, sideOfImage, false, ref stream, ref writer);
+                return CopyImage(GetInstrumentImage_Common(Zenrovio.Hia.Audiology.Definition.AudiologyInstrumentConfig.Empty, hearingInstrumentID, designGroupID, circuitFeaturePackageID, sideOfImage, false, ref stream, ref writer));
             }
             finally
             {
@@ -409,7 +409,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 }
                 else
                 {
-                    return CovertDataToImage((byte[])reader["Image"], ref stream, ref writer);
+                    return CopyImage(CovertDataToImage((byte[])reader["Image"], ref stream, ref writer));
                 }
             }
             catch
