@@ -1,4 +1,5 @@
 using Xunit;
+using Zenrovio.Framework.IO;
 using Zenrovio.Hia.Audiology.Definition;
 
 namespace Zenrovio.Hia.Audiology.Instrument.Tests
@@ -19,6 +20,19 @@ namespace Zenrovio.Hia.Audiology.Instrument.Tests
             Assert.Equal(118, identity.MatrixPeakOutput);
             Assert.Equal(52, identity.MatrixGain);
             Assert.Throws<MdaAccessViolationException>(() => identity.ProductLineId = 8);
+        }
+
+        [Fact]
+        public void AWhitespaceOnlySerialNumberIsStoredAsAnEmptyOne()
+        {
+            var identityV1 = new AudiologyIdentityMdaV1((IByteBuffer)null);
+            var identityV2 = new AudiologyIdentityMdaV2((IByteBuffer)null);
+
+            identityV1.SerialNumber = "     ";
+            identityV2.SerialNumber = "     ";
+
+            Assert.Equal(string.Empty, identityV1.SerialNumber);
+            Assert.Equal(string.Empty, identityV2.SerialNumber);
         }
     }
 }
