@@ -24,8 +24,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification.Translators
 
             // force any value to be negative
             int bitCount = BitCount(param, memBlock);
-            // Sets every bit above the field. Example: 8 bits, 0x10 gives -240.
-            dspValue |= uint.MaxValue << bitCount;
+            // Sets every bit above the field. Example: 8 bits, 0x10 gives -240. A 32-bit field has
+            // no bits above it and is left as it is.
+            if (bitCount < 32)
+            {
+                dspValue |= uint.MaxValue << bitCount;
+            }
 
             return (int)dspValue / (double)param.ScaleFactor;
         }
