@@ -55,12 +55,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
                 var highCR = 1.0 / (highSlope + 1.0);
                 // Loud gain is limited the same way, and the clamped ratio is stored as the
                 // compression ratio.
-                if (highCR < 1.0)
+                if (highCR >= 0.0 && highCR < 1.0)
                 {
                     parameterValues[LoudGainParam.RegisterParameter][ch] = gainAverage;
                     highCR = 1.0;
                 }
-                else if (highCR > 3.0)
+                else if (highCR > 3.0 || highCR < 0.0)
                 {
                     // For example thresholds 65 and 80 with average gain 20 give loud gain 10, a
                     // slope of -2/3 and ratio 3.
