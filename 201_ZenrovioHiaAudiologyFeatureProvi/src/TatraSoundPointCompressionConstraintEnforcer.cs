@@ -50,12 +50,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 				double actualTotalCompressionDivider = 1.0d / (1.0d + (actualTotalCompRatio));
 
 				// Enforce the compression ratio limitations.
-				if (actualTotalCompressionDivider < 1)
+				if (actualTotalCompressionDivider >= 0 && actualTotalCompressionDivider < 1)
 				{
 					// A divider below 1 sets loud gain equal to soft gain.
 					parameterValues[LoudGainParam.RegisterParameter][currentChannel] = softGain;
 				}
-				else if (actualTotalCompressionDivider > 3)
+				else if (actualTotalCompressionDivider > 3 || actualTotalCompressionDivider < 0)
 				{
 					// Puts loud gain two thirds of the span below soft gain, which gives a divider
 					// of exactly 3: a span of 30 puts it 20 dB lower.
