@@ -456,6 +456,11 @@ namespace Zenrovio.Inspire.Main
                 if (dialog != null)
                 {
                     System.Windows.Point myMain = _TopLevelView.PointToScreen(new System.Windows.Point(0, 0));
+                    PresentationSource source = PresentationSource.FromVisual(_TopLevelView);
+                    if (source?.CompositionTarget != null)
+                    {
+                        myMain = source.CompositionTarget.TransformFromDevice.Transform(myMain);
+                    }
 
                     // The dialog is centered over the top-level view in screen coordinates.
                     // Example: view origin at X 100 and width 1200, dialog width 520, gives Left =
