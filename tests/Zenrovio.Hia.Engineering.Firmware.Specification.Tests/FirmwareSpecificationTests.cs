@@ -124,4 +124,16 @@ public class FirmwareSpecificationTests
         Assert.Equal(0.25, turing.DspToParam(volume, FrontEnd, 0x3F000000));
         Assert.Equal(0x3F000000 / 2.0, tesla.DspToParam(volume, FrontEnd, 0x3F000000));
     }
+
+    [Fact]
+    public void SignedValuesInThirtyTwoBitWordsReadBackAsStored()
+    {
+        // Gain is signed, unmasked and at scale 16, so a 32-bit word of -16 reads -1 dB.
+        IParamDefinition gain = Param(ParamIdentifier.Gain);
+        var block = new MemoryBlockSpecification(0, MemoryTypeID.FrontEnd, MemoryGroupID.None, 12, MemoryTypeID.EEPROM, 32, 0, false, 0, 0);
+
+        Assert.Equal(-1.0, new ParamTranslatorDirect().DspToParam(gain, block, 0xFFFFFFF0));
+        Assert.Equal(-1.0, new ParamTranslatorDirectNegativeSign().DspToParam(gain, block, 0xFFFFFFF0));
+    }
+
 }
