@@ -136,4 +136,13 @@ public class FirmwareSpecificationTests
         Assert.Equal(-1.0, new ParamTranslatorDirectNegativeSign().DspToParam(gain, block, 0xFFFFFFF0));
     }
 
+    [Fact]
+    public void RoxoVersionEncodingKeepsAllFourFractionalDigits()
+    {
+        // 3.0712 is stored as words 3 and 7 * 256 + 12, and 3.076 as 3 and 7 * 256 + 60.
+        var translator = new Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo.ParamTranslatorVersionEncoding();
+
+        Assert.Equal(3.0712, translator.Quantize(null, null, 3.0712), 10);
+        Assert.Equal(3.076, translator.Quantize(null, null, 3.076), 10);
+    }
 }
