@@ -125,7 +125,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.Behaviors
                         }
                         break;
                     case PlacementMode.Top:
-                        if (popup.Child.PointToScreen(new Point(0, 0)).Y < popup.PointToScreen(new Point(0, 0)).Y + popup.VerticalOffset)
+                        if (popup.Child.PointToScreen(new Point(0, 0)).Y > popup.PointToScreen(new Point(0, 0)).Y + popup.VerticalOffset)
                         {
                             livePlacement = PlacementMode.Bottom;
                         }
