@@ -21,7 +21,10 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             get { return _currentSide; }
             set
             {
-                SetProperty(ref _currentSide, value, "CurrentSide");
+                if (SetProperty(ref _currentSide, value, "CurrentSide"))
+                {
+                    OnPropertyChanged("IsEnabled");
+                }
             }
         }
         
@@ -29,8 +32,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         {
             get
             {
-                // True if any ear covered by CurrentSide has an enabled adjustment. Unlike the
-                // boolean composite, changing CurrentSide does not announce IsEnabled.
+                // True if any ear covered by CurrentSide has an enabled adjustment. As in the
+                // boolean composite, changing CurrentSide announces IsEnabled.
                 foreach (Side side in new SideHelper(CurrentSide).SingleSideIterator)
                 {
                     INullableBooleanAdjustmentViewModel adjustment = GetAdjustment(side);
