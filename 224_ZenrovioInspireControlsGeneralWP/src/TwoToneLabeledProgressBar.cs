@@ -55,9 +55,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// </summary>
         public string Label
         {
-            // The property type is string, so ToString returns the stored text itself. The default
+            // The property type is string, so the cast returns the stored text itself. The default
             // is an empty string.
-            get { return GetValue(LabelProperty).ToString(); }
+            get { return (string)GetValue(LabelProperty); }
             // Two-way by default, so a binding without an explicit mode writes a new label back to
             // its source.
             set { SetValue(LabelProperty, value); }
