@@ -29,8 +29,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 RoutingStrategy.Bubble,
                 typeof(RoutedPropertyChangedEventHandler<double>), typeof(LabeledProgressBar));
 
-            // Defaults to string.Empty. Label must not be set to null, because the getter and the
-            // change callback call ToString on the stored value.
+            // Defaults to string.Empty. A null label is stored and read back as null.
             LabelProperty = DependencyProperty.Register("Label",
                 typeof(string), typeof(LabeledProgressBar), new FrameworkPropertyMetadata(string.Empty,
                     FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
@@ -84,14 +83,14 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         #region Public Properties/Events
         public string Label
         {
-            get { return GetValue(LabelProperty).ToString(); }
+            get { return (string)GetValue(LabelProperty); }
             set { SetValue(LabelProperty, value); }
         }
 
         private static void OnLabelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             LabeledProgressBar labeledProgressBar = (LabeledProgressBar)d;
-            labeledProgressBar.OnLabelChanged(e.OldValue.ToString(), e.NewValue.ToString());
+            labeledProgressBar.OnLabelChanged((string)e.OldValue, (string)e.NewValue);
         }
 
         protected virtual void OnLabelChanged(string oldValue, string newValue)
