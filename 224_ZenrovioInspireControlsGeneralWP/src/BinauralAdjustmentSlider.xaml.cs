@@ -681,9 +681,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             if (this.IsFocused)
             {
                 ICommand command = e.Delta > 0 ? this.IncrementCommand : this.DecrementCommand;
-                // CanExecute is not checked here, unlike the key path. The event is still marked
+                // CanExecute is checked here, as on the key path. The event is still marked
                 // handled when no command is bound, so the wheel does not reach parents.
-                if (command != null)
+                if (command != null && command.CanExecute(null))
                 {
                     this.BeginAdjustmentSequence();
                     command.Execute(null);
