@@ -144,8 +144,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
         protected override void OnKeyUp(KeyEventArgs e)
         {
-            // When no sequence is open, the deactivate events are not raised. So with a null
-            // AdjustmentSequence, an activate event raised on key down has no matching deactivate.
+            // The deactivate events are raised even when no sequence is open, so with a null
+            // AdjustmentSequence an activate event raised on key down still gets its deactivate.
             if (EndAdjustmentSequence())
             {
                 e.Handled = true;
@@ -190,6 +190,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // The token is cleared before the deactivate events are raised, so handlers can
                 // start a new sequence.
                 _CurrentAdjustmentSequence = null;
+            }
+            if (_adjustmentInProgress != AdjustmentChange.NoChange)
+            {
                 switch (_adjustmentInProgress)
                 {
                     case AdjustmentChange.Increase:
