@@ -800,16 +800,19 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         /// </summary>        
         private void EndAdjustmentSequence()
         {
-            // Nothing happens without an open sequence, including the deactivate events. In that
-            // case _adjustmentInProgress is not cleared here; OnKeyUp clears it itself.
-            if ( AdjustmentSequence != null && _CurrentAdjustmentSequence != null )
+            // Without an open sequence only the deactivate events are raised, so an activate
+            // raised at begin still gets its deactivate.
+            if ( _adjustmentInProgress != AdjustmentChange.NoChange )
             {
                 // Each ear gets its own change, filtered by AdjustmentSide. For example,
                 // Side.Right with Increase passes NoChange for left and Increase for right.
-                AdjustmentSequence.EndAdjustmentSequence(
-                    _CurrentAdjustmentSequence,
-                    DetermineAdjustmentChange( Side.Left, _adjustmentInProgress ),
-                    DetermineAdjustmentChange( Side.Right, _adjustmentInProgress ) );
+                if ( AdjustmentSequence != null && _CurrentAdjustmentSequence != null )
+                {
+                    AdjustmentSequence.EndAdjustmentSequence(
+                        _CurrentAdjustmentSequence,
+                        DetermineAdjustmentChange( Side.Left, _adjustmentInProgress ),
+                        DetermineAdjustmentChange( Side.Right, _adjustmentInProgress ) );
+                }
 
                 // Deactivate is chosen from the direction stored at begin, not from the key being
                 // released.
