@@ -62,6 +62,27 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Tests
         }
 
         [Fact]
+        public void GivingAWrappedActionItsDataTypeKeepsThatActionAndItsValues()
+        {
+            var api = Api();
+            api.SetCurrentPatient(Patient(api));
+            new PatientBaseOfficeSystemWrapper(api);
+
+            IPatientBaseAction action = api.CreateAction();
+            action.Description = "Audiogram";
+            byte[] curves = { 10, 20, 35, 50, 65, 70 };
+            action.SetPublicData(curves);
+
+            // A module names the data type after it has filled in the action's other values.
+            var wrapper = new PatientBaseActionWrapper(action);
+            wrapper.DataType = new PatientBaseDataTypeWrapper(api.CreateDataType((short)ActionType.Audiogram, 1, 0));
+
+            Assert.Equal((short)ActionType.Audiogram, action.DataType.Code);
+            Assert.Equal("Audiogram", wrapper.Description);
+            Assert.Equal(curves, wrapper.GetPublicData());
+        }
+
+        [Fact]
         public void ARefusedServerReachesTheCallerInsteadOfLookingLikeNoData()
         {
             var api = Api();
