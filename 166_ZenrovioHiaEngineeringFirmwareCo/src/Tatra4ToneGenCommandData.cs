@@ -52,7 +52,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
         // A negative interval selects the fixed value 0x66666 instead of a computed one.
         if ( InterStimulusInterval >= 0 )
         {
-          m_DigitalInterStimulusInterval = Convert.ToUInt32 ( InterStimulusInterval * 2.5 - 1 );
+          m_DigitalInterStimulusInterval = Convert.ToUInt32 ( Math.Max ( InterStimulusInterval * 2.5 - 1, 0 ) );
           // Zero is raised to 1, so 0 ms and 0.4 ms both give one tick.
           if ( m_DigitalInterStimulusInterval == 0 )
           { m_DigitalInterStimulusInterval = 1; }
@@ -67,10 +67,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4
     {
       get
       {
-        if ( RampDuration >= 0 )
+        if ( RampDuration > 0 )
         {
           // This is a rate, not a tick count: a longer ramp gives a smaller step, 10 ms giving
-          // 41943. A zero duration gives infinity and Convert throws.
+          // 41943.
           m_DigitalRampDuration = Convert.ToUInt32 ( 0x66666 / RampDuration );
           if ( m_DigitalRampDuration == 0 )
           { m_DigitalRampDuration = 1; }

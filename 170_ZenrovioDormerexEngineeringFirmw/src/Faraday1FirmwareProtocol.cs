@@ -1224,7 +1224,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
                     return data;
 
                 case 2:  // HIAA Receiver
-                    byte[] dataAreaInformation = ReadFromReceiverDataArea(5, 5);
+                    byte[] dataAreaInformation = ReadFromReceiverDataArea(5, 0);
+                    if (dataAreaInformation == null)
+                    {
+                        return null;
+                    }
 
                     // The three bytes at offsets 0 to 2 hold a big-endian 24-bit length. They are
                     // reversed into little-endian order with a zero top byte so BitConverter can
@@ -1232,7 +1236,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
                     int flagsAndIDsLength = BitConverter.ToInt32(new byte[] { dataAreaInformation[2], dataAreaInformation[1], dataAreaInformation[0], 0 }, 0);
 
                     // The second read starts at address 0 and uses the length that the device
-                    // reported. A null from the first read makes the indexing above throw.
+                    // reported.
                     return ReadFromReceiverDataArea(flagsAndIDsLength, 0);
             }
 
@@ -1632,10 +1636,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
             results.InaGainAccumulated = GetData(readBack, 20, 4);
             results.NB_RSSI_MON_ACC_Integrated = GetData(readBack, 24, 4);
             results.NB_RSSI_MON_ACC_Count = GetData(readBack, 28, 4);
-            // PacketErrorRate is read as a 4-byte field but stored as a short, so only its low 16
-            // bits are kept. The field overlaps GainRefNB at offset 34, so the last byte of the
-            // 35-byte reply is read into both.
-            results.PacketErrorRate = (short)GetData(readBack, 32, 4);
+            // PacketErrorRate is a 2-byte field at offset 32, and GainRefNB is the last byte of
+            // the 35-byte reply at offset 34.
+            results.PacketErrorRate = (short)GetData(readBack, 32, 2);
             results.GainRefNB = (byte)GetData(readBack, 34, 1);
 
             return results;

@@ -69,7 +69,7 @@ namespace Zenrovio.Hia.Audiology.Instrument {
         /// </summary>
         public AudiologyIdentityMdaV1(IByteBuffer byteBuffer) {
             // With no buffer, an internal buffer sized for the current development version is
-            // used.
+            // used and gets default values. A supplied buffer keeps its data and its own version.
             if (null == byteBuffer) {
                 AttachToInternalBuffer(CURRENTDEVELOPMENTVERSION);
             } else {
@@ -78,12 +78,14 @@ namespace Zenrovio.Hia.Audiology.Instrument {
 
             // Fields must be bound before LoadDefaultValues, which writes the version fields
             // through them.
-            BindFields(CURRENTDEVELOPMENTVERSION);
+            BindFields(null == byteBuffer ? CURRENTDEVELOPMENTVERSION : GetDevelopmentVersionFieldInstance(byteBuffer).ValueAsUInt);
 
             // Default access mode for this instrument is Meta...
             this.AccessMode = AudiologyIdentityMdaAccessMode.Meta;
 
-            LoadDefaultValues();
+            if (null == byteBuffer) {
+                LoadDefaultValues();
+            }
         }
 
         /// <summary>
@@ -257,10 +259,11 @@ namespace Zenrovio.Hia.Audiology.Instrument {
             }
 
             set {
-                // This does not clear the dirty flag. If the flag is still set, the next read
-                // replaces this value with one derived from ProductLineId.
+                // This clears the dirty flag, so the next read returns this value until
+                // ProductLineId changes.
                 if (this.Initializing || this.AccessMode == AudiologyIdentityMdaAccessMode.Meta) {
                     this._catalogId = value;
+                    this._isCatalogIdDirty = false;
                     OnChanged();
                 } else {
                     ThrowAccessViolation();
@@ -516,9 +519,11 @@ namespace Zenrovio.Hia.Audiology.Instrument {
 
                     // NOTE: some instruments return serial numbers made only of white spaces...
                     ulong numericValue;
-                    // An empty string is stored as 0.
-                    if (value == string.Empty) {
+                    // An empty or whitespace-only string is stored as 0 with length 0, so it reads
+                    // back as an empty string.
+                    if (value.Trim() == string.Empty) {
                         numericValue = 0;
+                        serialNumberStringLength = 0;
                     } else {
                         try {
                             numericValue = ulong.Parse(value, System.Globalization.CultureInfo.InvariantCulture);

@@ -36,13 +36,13 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
                 // Ratio is 1 / (slope + 1); for example gains 10 and 20 over thresholds 50 and 65
                 // give slope 0.667 and ratio 0.6.
                 var lowCR = 1.0 / (lowSlope + 1.0);
-                if (lowCR < 1.0)
+                if (lowCR >= 0.0 && lowCR < 1.0)
                 {
                     // A ratio below 1 is removed by making soft gain equal average gain, giving
                     // ratio 1.
                     parameterValues[SoftGainParam.RegisterParameter][ch] = gainAverage;
                 }
-                else if (lowCR > 3.0)
+                else if (lowCR > 3.0 || lowCR < 0.0)
                 {
                     // A ratio above 3 sets soft gain so the slope is -2/3; for example thresholds
                     // 50 and 65 with average gain 20 give soft gain 30.
@@ -55,12 +55,12 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
                 var highCR = 1.0 / (highSlope + 1.0);
                 // Loud gain is limited the same way, and the clamped ratio is stored as the
                 // compression ratio.
-                if (highCR < 1.0)
+                if (highCR >= 0.0 && highCR < 1.0)
                 {
                     parameterValues[LoudGainParam.RegisterParameter][ch] = gainAverage;
                     highCR = 1.0;
                 }
-                else if (highCR > 3.0)
+                else if (highCR > 3.0 || highCR < 0.0)
                 {
                     // For example thresholds 65 and 80 with average gain 20 give loud gain 10, a
                     // slope of -2/3 and ratio 3.

@@ -95,9 +95,12 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
             if(CROS_TransmitterSide == Side.Left || CROS_TransmitterSide == Side.Right)
             {
+                this.PreviewMouseDown -= BinauralAdjustmentSlider_PreviewMouseDown;
                 this.PreviewMouseDown += BinauralAdjustmentSlider_PreviewMouseDown;
 
+                this.LeftSideSlider.ValueChanged -= LeftSideSlider_ValueChanged;
                 this.LeftSideSlider.ValueChanged += LeftSideSlider_ValueChanged;
+                this.RightSideSlider.ValueChanged -= RightSideSlider_ValueChanged;
                 this.RightSideSlider.ValueChanged += RightSideSlider_ValueChanged;                
             } 
         }
@@ -678,9 +681,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             if (this.IsFocused)
             {
                 ICommand command = e.Delta > 0 ? this.IncrementCommand : this.DecrementCommand;
-                // CanExecute is not checked here, unlike the key path. The event is still marked
+                // CanExecute is checked here, as on the key path. The event is still marked
                 // handled when no command is bound, so the wheel does not reach parents.
-                if (command != null)
+                if (command != null && command.CanExecute(null))
                 {
                     this.BeginAdjustmentSequence();
                     command.Execute(null);

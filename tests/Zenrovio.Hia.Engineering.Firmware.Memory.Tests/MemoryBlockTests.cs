@@ -78,6 +78,17 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory.Tests
             Assert.Empty(map.Keys);
         }
 
+        [Fact]
+        public void RemovingAKeyTheMapDoesNotHoldReturnsFalseAndKeepsTheMap()
+        {
+            var map = new MemoryBlockMap();
+            map.Add(MemoryTypeID.RAM, MemoryTypeID.EEPROM);
+
+            Assert.False(map.Remove(MemoryTypeID.XRAM));
+            Assert.Equal(new[] { MemoryTypeID.RAM }, map.Keys);
+            Assert.Equal(MemoryTypeID.EEPROM, map[MemoryTypeID.RAM]);
+        }
+
         [Theory]
         [InlineData(true, new byte[] { 0x12, 0x34, 0x56 })]
         [InlineData(false, new byte[] { 0x56, 0x34, 0x12 })]
@@ -149,6 +160,26 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory.Tests
 
                 Assert.Equal(new[] { "XRAM:0000+0002", "XRAM:0004+0001" }, Array.ConvertAll(ranges, r => r.ToString()));
                 Assert.Equal(0x44UL, blocks.Find("XRAM").Data(4));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void LoadFirmwareImageWritesEachContiguousWordAtItsOwnAddress()
+        {
+            var blocks = new MemoryBlockCollection();
+            blocks.Add(new MemoryBlockDefinition(32, 16, true) { MemoryName = "XRAM" });
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "X0000 0011\nX0001 0022\nX0002 0033\nN\n");
+            try
+            {
+                blocks.LoadFirmwareImage(file);
+
+                MemoryBlockDefinition xram = blocks.Find("XRAM");
+                Assert.Equal(new[] { 0x11UL, 0x22UL, 0x33UL }, new[] { xram.Data(0), xram.Data(1), xram.Data(2) });
             }
             finally
             {

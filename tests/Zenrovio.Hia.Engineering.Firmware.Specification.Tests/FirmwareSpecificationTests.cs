@@ -124,4 +124,25 @@ public class FirmwareSpecificationTests
         Assert.Equal(0.25, turing.DspToParam(volume, FrontEnd, 0x3F000000));
         Assert.Equal(0x3F000000 / 2.0, tesla.DspToParam(volume, FrontEnd, 0x3F000000));
     }
+
+    [Fact]
+    public void SignedValuesInThirtyTwoBitWordsReadBackAsStored()
+    {
+        // Gain is signed, unmasked and at scale 16, so a 32-bit word of -16 reads -1 dB.
+        IParamDefinition gain = Param(ParamIdentifier.Gain);
+        var block = new MemoryBlockSpecification(0, MemoryTypeID.FrontEnd, MemoryGroupID.None, 12, MemoryTypeID.EEPROM, 32, 0, false, 0, 0);
+
+        Assert.Equal(-1.0, new ParamTranslatorDirect().DspToParam(gain, block, 0xFFFFFFF0));
+        Assert.Equal(-1.0, new ParamTranslatorDirectNegativeSign().DspToParam(gain, block, 0xFFFFFFF0));
+    }
+
+    [Fact]
+    public void RoxoVersionEncodingKeepsAllFourFractionalDigits()
+    {
+        // 3.0712 is stored as words 3 and 7 * 256 + 12, and 3.076 as 3 and 7 * 256 + 60.
+        var translator = new Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo.ParamTranslatorVersionEncoding();
+
+        Assert.Equal(3.0712, translator.Quantize(null, null, 3.0712), 10);
+        Assert.Equal(3.076, translator.Quantize(null, null, 3.076), 10);
+    }
 }

@@ -130,7 +130,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                 int inputLevel = curveByLevel.Key;
                 IList<double> calc = curveByLevel.Value.Values;
                 softCurve.Add(inputLevel, calc[2]);
-                averageCurve.Add(inputLevel, calc[2]);
+                averageCurve.Add(inputLevel, (calc[2] + calc[3])/2D);
                 loudCurve.Add(inputLevel, calc[3]);
                 softInputCurve.Add(inputLevel, curveByLevel.Value.Keys[2]);
                 loudInputCurve.Add(inputLevel, curveByLevel.Value.Keys[3]);
@@ -244,7 +244,9 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
                             // the loud-average level difference divided by that frequency's value.
                             // Points that were not there before start invalid and are filled by
                             // interpolation.
-                            extrapolatedCurve[key] = originalDSLTargetCurve[key] + (delta / calculateSofterThanDSLMaxLevelCurve[key]);
+                            extrapolatedCurve[key] = originalDSLTargetCurve[key] == Curve.InvalidValue
+                                ? Curve.InvalidValue
+                                : originalDSLTargetCurve[key] + (delta / calculateSofterThanDSLMaxLevelCurve[key]);
                         }
                         extrapolatedCurve.InteroplateMissing();
                         originalDSLTargetCurve = extrapolatedCurve;

@@ -497,6 +497,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 throw new MemoryTypeIDInvalidException("Roxo100FirmwareProtocol:Write() Target Memory Block not found - " + memRange.MemoryTypeName);
             }
 
+            // Cache state
+            InstrumentHandle = instrumentHandle;
+
             WriteRange(targetBlockData, memRange);
             // Instrument state is recorded as unforced after the range write. No verification is
             // done on this path.
@@ -1146,6 +1149,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
                 int resultLength = GetCommandResultLength(CommandType);
                 result = new byte[resultLength];
+                WaitForNotBusy();
                 ProtocolDriver.Read(10, resultLength, 10, SSIVerifyImage.Image);
                 Array.Copy(SSIVerifyImage.Image, 10, result, 0, resultLength);
             }
@@ -2808,7 +2812,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                             }
                         }
                     }
-                    else if (DateTime.Now - t1 > new TimeSpan(Delay_ms))
+                    else if (DateTime.Now - t1 > TimeSpan.FromMilliseconds(Delay_ms))
                     {
                         throw new ProtocolException(Programmer.ActiveChannel, "Time out occurred during RebootInstrumentAndWaitForNotBusy", null);
                     }
