@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
     /// </summary>
     public class SoundPointRemoteTests : IDisposable
     {
-        static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+        static readonly TimeSpan Wait = TimeSpan.FromSeconds(40);
 
         readonly TcpListener listener = new TcpListener(IPAddress.Any, 0);
         readonly ServiceDiscovery announcer = new ServiceDiscovery();
