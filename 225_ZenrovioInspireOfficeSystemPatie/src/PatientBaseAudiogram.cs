@@ -15,8 +15,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 
         private PatientBaseAudiogram()
         {
-            // Initialize subscribes to ActionUpdated on every construction; Reset does not
-            // unsubscribe, so old instances keep receiving events.
+            // Initialize subscribes to ActionUpdated on every construction; Reset
+            // unsubscribes the previous instance.
             Initialize();
             try
             {
@@ -40,6 +40,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
 
         public static void Reset()
         {
+            if (_instance != null)
+                PatientBaseRoot.Instance.ActionUpdated -= _instance.OnAudiogramChanged;
             _instance = null;
         }
 
@@ -72,7 +74,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
             {
                 // Changes of 250 ms or less are treated as the same version, e.g. a 200 ms shift
                 // does not count.
-                var timeDiff = new TimeSpan(LastModifiedDate.Ticks - lastModified.Ticks);
+                var timeDiff = new TimeSpan(LastModifiedDate.Ticks - lastModified.Ticks).Duration();
                 if (timeDiff.TotalMilliseconds > 250)
                 {
                     _updateOccurred = true;
