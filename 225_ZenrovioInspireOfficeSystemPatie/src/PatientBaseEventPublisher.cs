@@ -31,10 +31,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
         /// <param name="e">Event arguments that pertain to hte message</param>
         private void patientBaseAPIEventPublisher_Notify(object sender, EventArgs e)
         {
-            // The original sender is passed on unchanged, so handlers see the API object rather
-            // than this wrapper; with no subscribers the event is dropped.
+            // This wrapper is passed on as the sender, so handlers can query back through it
+            // rather than the API object; with no subscribers the event is dropped.
             if (Notify != null)
-                Notify(sender, e);
+                Notify(this, e);
         }
 
         /// <summary>
