@@ -87,7 +87,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
         public override void SetUserInfo(XmlDocument preferencesXml)
         {
             // Store setup prefs as an action in the online version
-            if (!PatientBaseRoot.Instance.IsConnectedToPatientBaseOfficeSystem)
+            if (!PatientBaseRoot.Instance.IsConnectedToPatientBaseOfficeSystem && preferencesXml != null)
             {
                 // Preferences.xml sits directly in the local fallback folder, and GetUserInfo
                 // reads the same path back.
