@@ -1125,6 +1125,11 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 {
                     string message = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.Login_ContinuePatientWorkflow), patientInPB.LastName, patientInPB.FirstName);
                     var result = UIObserver.ShowUIMessageBox(message, UITranslator.GetString(InspireStringKeys.Redirect), ButtonTypes.YesNoCancel, IconTypes.Question);
+                    if (!result)
+                    {
+                        SetCurrentClient(officeSystemClient);
+                        return;
+                    }
                 }
             }
 
