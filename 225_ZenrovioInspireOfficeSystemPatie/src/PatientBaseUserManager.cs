@@ -82,9 +82,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
                 // These guards only apply when an active user is being deactivated.
                 if (userData.Active && !active)
                 {
-                    // userList.Count counts all users rather than active ones; a list with one
-                    // entry blocks deactivation.
-                    if (userList.Count <= 1)
+                    // Only active users are counted; a single active user blocks deactivation.
+                    if (userList.Count(u => u.Active) <= 1)
                     {
                         return UserManagerResult.UserUpdateFailedMustHaveOneActiveUser;
                     }
