@@ -76,8 +76,13 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
             if (GetPrivateProfileString("Settings", "COMPort", "COM1", sb, 32, "HiPro.ini") > 3)
             {
                 // The first three characters are skipped whatever they are. The parsed number then
-                // becomes the default port.
-                Int32.TryParse(sb.ToString().Substring(3), NumberStyles.Number, CultureInfo.InvariantCulture, out port);
+                // becomes the default port when it is a port that ComPortNumber accepts.
+                int parsed;
+                if (Int32.TryParse(sb.ToString().Substring(3), NumberStyles.Number, CultureInfo.InvariantCulture, out parsed)
+                    && (parsed >= 1 && parsed <= 4 || parsed == 255))
+                {
+                    port = parsed;
+                }
             }
             return port;
         }
