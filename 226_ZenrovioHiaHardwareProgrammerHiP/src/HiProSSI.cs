@@ -119,14 +119,14 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
 
         #region constructors
         /// <summary>
-        /// DeviceId is set last, so its setter runs Initialize with Programmer still null and
-        /// Initialized false; the HiProProgrammer access inside Initialize then throws.
+        /// The device id is stored without running Initialize, because no programmer is attached
+        /// yet; Initialize must be called once Programmer has been set.
         /// </summary>
         public HiProSSI()
         {
             Initialized = false;
             Programmer = null;
-            DeviceId = 0x40; // set memory address
+            m_DeviceId = 0x40; // set memory address
         }
 
         /// <summary>
