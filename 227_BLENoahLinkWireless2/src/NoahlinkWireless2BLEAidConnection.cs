@@ -190,6 +190,7 @@ namespace BLE.NoahLinkWireless2
                 // start auto-recovery or report leaving the fitting. Only
                 // ResetConnectionOnDisconnect runs.
                 _bleDevice.ClearAllPublicHandlers();
+                _disconnectSignal.Reset();
                 _bleDevice.OnDisconnect += ResetConnectionOnDisconnect;
 
                 _bleDevice.DisconnectAsync().AwaitSynchronously();
@@ -232,6 +233,7 @@ namespace BLE.NoahLinkWireless2
             _services.Clear();
             _shipServiceCharacteristics.Clear();
             _deviceInfoCharacteristics.Clear();
+            _haInfoSubscribedToNotify = false;
             _disconnectSignal.Set();
             return Task.CompletedTask;
         }
@@ -325,6 +327,10 @@ namespace BLE.NoahLinkWireless2
 
                     LogString("Aid {0} start SSI send message of {1} bytes", Address, dataOut.Length);
 
+                    lock (_lockObject)
+                    {
+                        _responseBuffer.Clear();
+                    }
                     // Start listening for notifications from the device
                     _bleDevice.OnNotification += BleDevice_OnNotificationForSSIResponse;
                     // Resetting here means the Wait below only returns for a reply completed after
@@ -1118,6 +1124,7 @@ namespace BLE.NoahLinkWireless2
                 {
                     if ((_bleDevice != null) && (_bleDevice.IsConnected))
                     {
+                        _disconnectSignal.Reset();
                         // If we are on a BLE host whose platform supports system bonding (which is required for mobile device support without enabling privacy in the first place)
                         // and if we performed a bond, we need to turn the feature back on so that the end user can revert back to non fitting mode with the aid.
                         if (NeedsSecurity && _scatternetCharacteristics.Count > 0)
@@ -1197,6 +1204,7 @@ namespace BLE.NoahLinkWireless2
                 Address, GetBLELogConnectionTypeString(),
                 args.Reason, args.ReasonText);
             _deviceSupportsLongWrite = false;
+            _haInfoSubscribedToNotify = false;
             // The service and characteristic caches are cleared here so that the next connect
             // discovers them again. The Scatternet and Device Info dictionaries are not cleared on
             // this path.
@@ -1245,7 +1253,8 @@ namespace BLE.NoahLinkWireless2
                 // A notification on either Last characteristic closes the message. Everything
                 // buffered so far, including earlier Next packets, becomes one response.
                 if ((args.Characteristic.Equals(_shipServiceCharacteristics[NoahlinkWireless2Uuids.SsiLastCharacteristicUuid])) ||
-                    (args.Characteristic.Equals(_shipServiceCharacteristics[NoahlinkWireless2Uuids.SsiLongLastCharacteristicUuid])))
+                    (_shipServiceCharacteristics.TryGetValue(NoahlinkWireless2Uuids.SsiLongLastCharacteristicUuid, out var longLastCharacteristic) &&
+                     args.Characteristic.Equals(longLastCharacteristic)))
                 {
                     LogString("Aid {0} SSI Response complete.", Address);
                     _responseData = _responseBuffer.ToArray();
@@ -1448,9 +1457,20 @@ namespace BLE.NoahLinkWireless2
                 // ConnectInternal is called only while the state is still Reconnecting. Another
                 // path that sets the state to Connected or Disconnected makes the loop idle until
                 // it times out.
-                if (ConnectionState == ConnectionState.Reconnecting && ConnectInternal())
+                if (ConnectionState == ConnectionState.Reconnecting)
                 {
-                    return;
+                    if (ConnectInternal())
+                    {
+                        return;
+                    }
+
+                    // A failure after the link came up leaves the state at Connecting, so the
+                    // link is dropped and the state returned to Reconnecting for the next attempt.
+                    if (ConnectionState == ConnectionState.Connecting)
+                    {
+                        DisconnectDueToErrorDuringConnect();
+                        _connectionState = ConnectionState.Reconnecting;
+                    }
                 }
 
                 await Task.Delay(TimeSpan.FromMilliseconds(250), token).ConfigureAwait(false);
