@@ -36,7 +36,7 @@ namespace BLE.NoahLinkWireless2
         private readonly object _connectionLock = new object();
         private readonly object _lockObject = new object();
         private CancellationTokenSource _transceiverCancellationTokenSource = new CancellationTokenSource();
-        private readonly MicrosoftLoggerFactory _noahlinkWireless2LoggerFactory = new MicrosoftLoggerFactory(new NoahlinkWireless2LoggerFactory());
+        private MicrosoftLoggerFactory _noahlinkWireless2LoggerFactory = new MicrosoftLoggerFactory(new NoahlinkWireless2LoggerFactory());
 
         private FittingState _leftSideFittingState;
         private FittingState _rightSideFittingState;
@@ -267,6 +267,7 @@ namespace BLE.NoahLinkWireless2
                 if (_deviceInitialized)
                 {
                     // start up the led control
+                    _ledControlWorker?.Dispose();
                     _ledControlWorker = new NoahlinkWireless2AsynchronousLedControl(_cpDevice.GetLEDAsync().AwaitSynchronously());
                     _ledControlWorker.StartWorkerAndWaitForWorkerToSpinUp();
                 }
@@ -336,6 +337,7 @@ namespace BLE.NoahLinkWireless2
                     _transceiverCancellationTokenSource?.Dispose();
                     _transceiverCancellationTokenSource = null;
                     _noahlinkWireless2LoggerFactory?.Dispose();
+                    _noahlinkWireless2LoggerFactory = new MicrosoftLoggerFactory(new NoahlinkWireless2LoggerFactory());
                 }
             }
             // This runs outside the lock, after the loop above has already emptied the list.
