@@ -313,8 +313,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Cloud
         {
             OnPropertyChanged("IsClientSelected");
             OnPropertyChanged("AssociateCodeWithClientText");
-            // Raised so bindings re-read the flag after the patient changes; the setter is not
-            // run, so Token is not refreshed here.
+            // Raised so bindings re-read the flag after the patient changes; while associating,
+            // the setter is run so Token shows the new patient's code.
+            if (_shouldAssociateCodeWithClient)
+            {
+                _code = null;
+                ShouldAssociateCodeWithClient = true;
+            }
+
             OnPropertyChanged("ShouldAssociateCodeWithClient");
         }
 
