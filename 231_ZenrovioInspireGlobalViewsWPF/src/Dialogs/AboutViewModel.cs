@@ -170,9 +170,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
             get
             {
                 string targAud = this.VersionNumberProvider.TargetAudience;
-                // FirstOrDefault returns null when no entry matches, and reading Description then
-                // throws.
-                return UserPreferencesManagerProxy.TargetAudienceLocalePrefs.GetTargetAudienceList().FirstOrDefault(ta => ta.Name == targAud).Description;
+                // Yields null when no entry matches.
+                return UserPreferencesManagerProxy.TargetAudienceLocalePrefs.GetTargetAudienceList().Where(ta => ta.Name == targAud).Select(ta => ta.Description).FirstOrDefault();
             }
         }
 
@@ -180,9 +179,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
         {
             get
             {
-                // Same lookup pattern as TargetAudience: a locale missing from the list throws on
-                // Description.
-                return UserPreferencesManagerProxy.TargetAudienceLocalePrefs.GetLocaleList(VersionNumberProvider.TargetAudience).FirstOrDefault(ta => ta.Name == VersionNumberProvider.Locale).Description;
+                // Same lookup pattern as TargetAudience: a locale missing from the list yields
+                // null.
+                return UserPreferencesManagerProxy.TargetAudienceLocalePrefs.GetLocaleList(VersionNumberProvider.TargetAudience).Where(ta => ta.Name == VersionNumberProvider.Locale).Select(ta => ta.Description).FirstOrDefault();
             }
         }
         /// <summary>
