@@ -18,9 +18,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
             InitializeComponent();
             DataContextChanged += (sender, e) =>
             {
-                // The cast throws if DataContext is cleared or set to any other type, so this view
-                // only works with this view model.
+                // The cast throws if DataContext is set to any other type, so this view
+                // only works with this view model. A cleared DataContext is skipped.
                 TargetAudienceAndLocaleViewModel viewModel = (TargetAudienceAndLocaleViewModel)DataContext;
+                if (viewModel == null)
+                {
+                    return;
+                }
                 // The visual state is applied only when the DataContext changes; later State
                 // changes are not pushed to the element state from here.
                 VisualStateManager.GoToElementState(layoutRoot, viewModel.State, false);
