@@ -217,9 +217,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
 
         private void RefreshLocales(TargetAudienceOrLocale targetAudience)
         {
-            // The locale list is emptied, but SelectedLocale keeps its old value unless exactly
-            // one new locale is found.
+            // The locale list is emptied and SelectedLocale is cleared; it is set again only when
+            // exactly one new locale is found.
             Locales.Clear();
+            SelectedLocale = null;
             if (targetAudience == null)
                 return;
             foreach (TargetAudienceOrLocale locale in UserPreferencesManagerProxy.TargetAudienceLocalePrefs.GetLocaleList(targetAudience.Name))
