@@ -149,7 +149,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
 
                 // Failures while opening the office audiogram module are shown to the user and
                 // logged, so the dialog stays open.
-                BasicLogManager.GetLogger(this.GetType()).Info(string.Format(CultureInfo.InvariantCulture, "Error showing Noah Audiogram Module: " + ex.ToString()));
+                BasicLogManager.GetLogger(this.GetType()).Info(string.Format(CultureInfo.InvariantCulture, "Error showing Noah Audiogram Module: {0}", ex.ToString()));
             }
         }
 
@@ -821,7 +821,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
 
             if (!primary)
             {
-                for (int i = lowerLine.Count - 1; i >= 0; i--)
+                for (int i = 0; i < lowerLine.Count; i++)
                 {
                     // For the secondary range the lower curve is walked a second time at
                     // int.MinValue, which drops the shape to the bottom edge of the graph, so the
