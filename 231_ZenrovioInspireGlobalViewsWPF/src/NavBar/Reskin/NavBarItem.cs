@@ -178,7 +178,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
       {
         if (!canBeHidden && value == true)
         {
-          value = true;
+          value = false;
         }
         if (SetProperty(ref isHidden, value, () => IsHidden))
         {
