@@ -1065,13 +1065,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
         }
 
         /// <summary>
-        /// This starts at index 2 on the assumption that the first two sections are the pre-fitting
-        /// ones. In lite mode there is no pre-fitting section, so index 2 is the advanced slot or
-        /// past the end.
+        /// This starts at the fitting section and clears every section from there to the end, so
+        /// it works whether or not a pre-fitting section comes first.
         /// </summary>
         private void ClearFittingSelections()
         {
-            for (var i = 2; i < ViewModel.Items.Count; i++)
+            for (var i = ViewModel.Items.IndexOf(GetFittingSectionViewModel()); i < ViewModel.Items.Count; i++)
             {
                 foreach (var item in ((NavBarSectionViewModel)ViewModel.Items[i]).Items)
                 {
