@@ -95,6 +95,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
                         _warningProvider.WarningsChanged -= _warningProvider_WarningsChanged;
                     }
                     _warningProvider = value;
+                    if (_warningProvider == null && _warningTimer != null)
+                    {
+                        _warningTimer.Stop();
+                    }
                     if (_warningProvider != null)
                     {
                         _warningProvider.WarningsChanged += _warningProvider_WarningsChanged;
