@@ -20,12 +20,12 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
         #region IValueConverter
 
         /// <summary>
-        /// Compares against the string "255", so an integer 255 passes through unchanged. Any other
+        /// Maps the integer 255 or the string "255" to the unknown-port text. Any other
         /// value is returned as it is.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (Equals(value, "255"))
+            if (Equals(value, 255) || Equals(value, "255"))
             {
                 return UITranslator.GetString(InspireStringEnums.InspireStringKeys.DetectedProgrammersPanel_UnknownComPort);
             }
