@@ -320,8 +320,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
                     GetAvailableProgrammers(RefreshAvailableProgrammersCallback, savedCanRefreshManually);
 
                     // From here the callback owns the cursor and the searching flag; if
-                    // GetAvailableProgrammers throws, the callback's own cleanup is what has to
-                    // run, and this block no longer does.
+                    // GetAvailableProgrammers throws, the finally block below restores them.
                     restoreCursor = false; // RefreshAvailableProgrammersCallback restores the cursor instead
                 }
                 else
@@ -335,6 +334,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.ProgrammerSelection
                 {
                     ApplicationCursorManager.RestoreFromCursor(CursorType.Wait);
                     IsSearchingProgrammers = false;
+                    UpdateCanRefreshManually(savedCanRefreshManually);
                 }
             }
         }
