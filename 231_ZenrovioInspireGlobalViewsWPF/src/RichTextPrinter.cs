@@ -15,9 +15,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
         {
             // Load the header text
             FlowDocument document = new FlowDocument();
-            // Encoding.Default is the system ANSI code page, so characters outside it are lost
-            // from the header.
-            using (MemoryStream stream = new MemoryStream(Encoding.Default.GetBytes(plaintextHeader)))
+            // The header is encoded as UTF-8, the encoding the text loader reads it back with.
+            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(plaintextHeader)))
             {
                 TextRange range = new TextRange(document.ContentEnd, document.ContentEnd);
                 range.Load(stream, DataFormats.Text);
