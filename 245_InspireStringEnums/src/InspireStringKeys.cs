@@ -4275,6 +4275,7 @@ namespace InspireStringEnums
         UI_TestNotTested,
         UI_SubtestNoResponse,
         UI_SubtestTestHardware,
+        SDK_RIGHTSIDEONLYFORMAT,
         // Named by the main application (063) under the key classes (ButtonKey, StringKeys, InspireStrings.Main.Toolbar).
         Audiogram,
         AudiogramFromFile,

@@ -408,7 +408,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 		{
 			get
 			{
-				return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.SDK_LEFTSIDEONLYFORMAT), RightProductSelectionSide.SelectedInstrumentProductName);
+				return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringKeys.SDK_RIGHTSIDEONLYFORMAT), RightProductSelectionSide.SelectedInstrumentProductName);
 			}
 		}
 
