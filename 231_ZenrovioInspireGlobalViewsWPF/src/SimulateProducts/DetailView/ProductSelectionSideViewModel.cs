@@ -904,7 +904,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
         protected void Dispose(bool disposing)
         {
             //Ignore multiple calls.
-            if (_isDisposed)
+            if (_isDisposed || !disposing)
                 return;
 
             //NOTE: When the code was outside of "if (disposing)", the following error occurred: "System.InvalidOperationException: A call is made on a garbage collected delegate of type 'ProductSelectionSideViewModel::_productSelectionSide_CircuitOptionsListChanged'."
