@@ -215,9 +215,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
         /// <summary>
         /// Builds a closed polygon from the range curves. Null or incomplete input gives an empty
         /// collection. Primary mode traces the upper curve forward, then the lower curve backward.
-        /// Secondary mode traces the lower curve backward, then back again at int.MinValue, filling
+        /// Secondary mode traces the lower curve backward, then forward at int.MinValue, filling
         /// everything below the lower curve. For a lower curve of 250→40 and 500→50, secondary
-        /// gives (500,50), (250,40), (500,MinValue), (250,MinValue), then (500,50) again to close
+        /// gives (500,50), (250,40), (250,MinValue), (500,MinValue), then (500,50) again to close
         /// the shape.
         /// </summary>
         internal static PointCollection GetPrimaryFittingRange(FittingRange fittingRange, bool primary)
@@ -249,7 +249,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 
             if (!primary)
             {
-                for (int i = lowerCurve.Count - 1; i >= 0; i--)
+                for (int i = 0; i < lowerCurve.Count; i++)
                 {
                     range.Add(new Point(lowerCurve.Keys[i], int.MinValue));
                 }
