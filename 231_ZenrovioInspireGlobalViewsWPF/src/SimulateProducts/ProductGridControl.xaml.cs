@@ -70,7 +70,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts
             this._containingGrid.Width = this._outerGrid.ActualWidth;
             // The pager border spans the width minus the margin on both sides, e.g. 1000 - 2*30 =
             // 940.
-            this._border.Width = this._containingGrid.Width - (2 * ProductGridControlViewModel.ProductGridMarginValue);
+            this._border.Width = Math.Max(0.0, this._containingGrid.Width - (2 * ProductGridControlViewModel.ProductGridMarginValue));
             this._containingGrid.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
         }
 
