@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts
             this._firstPageIndex = pageNumber;
             var itemsSource = new ObservableCollection<ObservableCollection<ProductControlViewModel>>();
             // Example: 45 products at 12 per page gives 4 pages, capped at 5.
-            var avaliablePages = Math.Min(MaxNumberOfPagesAllowed, (int)Math.Ceiling((double)this.InitialSelectionManager.VisibleProducts.Count() / this.ProductsPerPage));
+            var avaliablePages = Math.Min(MaxNumberOfPagesAllowed, (int)Math.Ceiling((double)this.InitialSelectionManager.VisibleProducts.Count() / this.ProductsPerPage) - this._firstPageIndex);
             for (var pageIndex = 0; pageIndex < avaliablePages; ++pageIndex)
             {
                 var page = new ObservableCollection<ProductControlViewModel>();
