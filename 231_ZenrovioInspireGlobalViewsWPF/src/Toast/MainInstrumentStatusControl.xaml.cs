@@ -38,13 +38,19 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
             _ReadOnly = readOnly;
             this.InitializeComponent();
 
-            // Subscriptions are made on each DataContext change, but handlers added to a previous
-            // view model are never removed.
+            // Subscriptions are made on each DataContext change; the PropertyChanged handler on a
+            // previous view model is removed, but its Shutdown handler is not.
             this.DataContextChanged += new DependencyPropertyChangedEventHandler(MainInstrumentStatusControl_DataContextChanged);
         }
 
         private void MainInstrumentStatusControl_DataContextChanged(Object sender, DependencyPropertyChangedEventArgs e)
         {
+            CommunicationsStatusViewModel oldViewModel = e.OldValue as CommunicationsStatusViewModel;
+            if (oldViewModel != null)
+            {
+                oldViewModel.PropertyChanged -= MainInstrumentStatusControl_PropertyChanged;
+            }
+
             // Any other DataContext type is ignored, so popups only react to
             // CommunicationsStatusViewModel changes.
             if (DataContext is CommunicationsStatusViewModel)
