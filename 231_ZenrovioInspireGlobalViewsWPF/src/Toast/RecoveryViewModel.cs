@@ -207,12 +207,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
         public void DisplayRecoverySucceeded(Side side)
         {
-            CanInitiateRecovery = false;
-            OnPropertyChanged("CanInitiateRecovery");
-
             LogDebugInfo("Recovery for side " + side + "was successful");
 
             RemoveFailedRecoverySide(side);
+            CanInitiateRecovery = _FailedRecoverySides.Count > 0;
+            OnPropertyChanged("CanInitiateRecovery");
             AddSuccessfulRecoverySide(side);
             UpdateRecoveryText(false);
             SetShowWirelessRecoveryPopup(true);
