@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
     public partial class RetrievedSessionsPanel : UserControl
     {
         public static readonly DependencyProperty ShowSessionTypeSelectionProperty =
-        DependencyProperty.Register("ShowSessionTypeSelectionProperty", typeof(bool), typeof(RetrievedSessionsPanel), new UIPropertyMetadata(false));
+        DependencyProperty.Register("ShowSessionTypeSelection", typeof(bool), typeof(RetrievedSessionsPanel), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty OkButtonTextProperty =
             DependencyProperty.Register("OkButtonText", typeof(string), typeof(RetrievedSessionsPanel), new UIPropertyMetadata(UITranslator.GetString(InspireStringEnums.InspireStringKeys.str_btn_txt_Retrieve)));
