@@ -242,7 +242,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast.ViewModels
                 string linkedProductsType = string.Format(System.Globalization.CultureInfo.CurrentCulture, ", {0}: ",
                   UITranslator.GetString(StringKeys.Fitting_ProductSelection_ProductSelectionSide_Right));
                 // needs process on how to handle product names that are different
-                if (siblingActionViewModel.Side == Side.Right)
+                if (siblingActionViewModel.Side == Side.Left)
                 {
                   siblingActionViewModel.ProductName = linkedProducts + siblingActionViewModel.ProductName
                                                                       + linkedProductsType +
