@@ -241,7 +241,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
             // The address check comes after matching so an invalid BLE address neither updates a
             // known aid nor adds a new one.
-            if (ProgrammerType.IsBLEProgrammer() && !BleAddressHelper.IsBleAddressValid(discovery.NodeAddress)) // BLE always needs a valid connection address
+            if (ProgrammerType.IsBLEProgrammer() && !BleAddressHelper.IsBleAddressValid(discovery.ConnectionAddress)) // BLE always needs a valid connection address
             {
                 return;
             }
@@ -784,7 +784,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                             {
                                 DeselectAidAndPairedAid(aid);
                             }
-                            else if (aid.IsWired && newSelected.IsWired && !CommonFittingDataFunctions.CheckBinauralFittingCompatibility(
+                            else if (!CommonFittingDataFunctions.CheckBinauralFittingCompatibility(
                                 aid.InstrumentConfig, newSelected.InstrumentConfig, out CompatibilityFailureReason failureReason, aid.CrosType, newSelected.CrosType, false, aid.IsDemoUnit, newSelected.IsDemoUnit))
                             {
                                 DeselectAidAndPairedAid(aid);
@@ -793,7 +793,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                                     ShowCompatibilityFailureDialog(failureReason);
                                 }
                             }
-                            else if (((WirelessDetectedAid)aid).WirelessAidDiscoveryInfo.RequiredFrequencyBand
+                            else if (!aid.IsWired && ((WirelessDetectedAid)aid).WirelessAidDiscoveryInfo.RequiredFrequencyBand
                                 != ((WirelessDetectedAid)newSelected).WirelessAidDiscoveryInfo.RequiredFrequencyBand)
                             {
                                 DeselectAidAndPairedAid(aid);
