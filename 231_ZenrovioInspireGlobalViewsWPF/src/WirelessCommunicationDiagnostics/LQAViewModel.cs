@@ -312,9 +312,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
 				if (int.TryParse(score, NumberStyles.Integer, CultureInfo.InvariantCulture, out uscore))
 				{
 					string channelId = GetMaskedChannelName(c.Attributes[0].Value);
-					// The match is by substring, so masked id 5 also matches a name that contains
-					// 15.
-					var channel = _channelSource.Where(i => i.Name.Contains(channelId)).FirstOrDefault();
+					// The match is on the whole legend name built the same way as in setup.
+					string channelName = UITranslator.GetString(StandardLQAApp.AppName) + " " + channelId;
+					var channel = _channelSource.Where(i => i.Name == channelName).FirstOrDefault();
 					if (channel == null)
 					{
 						// A channel missing from the legend means the channel set has changed. The
