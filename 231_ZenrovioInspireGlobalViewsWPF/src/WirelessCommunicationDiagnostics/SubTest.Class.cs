@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
         private Test _parentTest;
         private readonly IWirelessCommDiagnosticsService _service;
         private DateTime _startTime;
-        private const bool _cancel = false;
+        private bool _cancel;
         private string _name = string.Empty;
         private TaskProgress _progress;
         private string _failureMessage = string.Empty;
@@ -199,7 +199,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
             get { return _cancel; }
             internal set
             {
-                if (!value) return;
+                if (_cancel == value) return;
+                _cancel = value;
                 OnPropertyChanged("IsCancelled");
             }
         }
