@@ -158,9 +158,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
                 subTest.Reset();
             }
             this.Failed = false;
-            // IsRunning is cleared before HasRun. Clearing IsRunning completes the test and sets
-            // HasRun to true, and the next line then clears it again.
-            this.IsRunning = false;
+            // IsRunning is cleared through its field, so a reset does not complete the test.
+            _isRunning = false;
+            OnPropertyChanged("IsRunning");
             this.HasRun = false;
             this.IsCancelled = false;
             this.Progress = TaskProgress.NotRunning;
