@@ -16,6 +16,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         #region Fields
         private readonly ICommuncationsFittingProxy _CommunicationsFittingProxy;
         private readonly CommunicationsViewModel _CommunicationViewModel;
+        private readonly object _CompletionLock = new object();
+        private bool _Completed;
         #endregion Fields
 
         #region Constructors
@@ -45,6 +47,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         /// </summary>
         protected override void BeginExecuteSubTest()
         {
+            _Completed = false;
             if (Service.Agent != null)
             {
                 // A failure raised by the agent while the toast or the connect is in progress ends
@@ -116,18 +119,34 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         /// </summary>
         protected override void OnSubTestCompleted(SubTest subTest)
         {
-            if (Service.Agent != null)
+            lock (_CompletionLock)
             {
-                Service.Agent.ProgrammerFailureEvent -= Agent_ProgrammerFailureEvent;
-            }
+                if (_Completed)
+                {
+                    return;
+                }
+                _Completed = true;
 
-            base.OnSubTestCompleted(subTest);
+                if (Service.Agent != null)
+                {
+                    Service.Agent.ProgrammerFailureEvent -= Agent_ProgrammerFailureEvent;
+                }
+
+                base.OnSubTestCompleted(subTest);
+            }
         }
 
         private void Agent_ProgrammerFailureEvent(object sender, ProgrammerFailureEventArgs e)
         {
-            HandleProgrammerExceptionFailure(e.Ex);
-            OnSubTestCompleted(this);
+            lock (_CompletionLock)
+            {
+                if (_Completed)
+                {
+                    return;
+                }
+                HandleProgrammerExceptionFailure(e.Ex);
+                OnSubTestCompleted(this);
+            }
         }
 
         /// <summary>
@@ -136,8 +155,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         /// </summary>
         private void ConnectAndCreateInstrumentFromDiscoveryCallback(IAsyncResult ar)
         {
+            lock (_CompletionLock)
             try
             {
+                if (_Completed)
+                {
+                    return;
+                }
                 Service.EndConnectAndCreateInstrumentFromDiscovery(ar);
 
                 IAudiologyInstrument instrument = Service.Instrument;
