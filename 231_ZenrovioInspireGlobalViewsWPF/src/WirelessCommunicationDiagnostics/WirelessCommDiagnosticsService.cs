@@ -241,7 +241,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
 
             var logger = (log4net.Repository.Hierarchy.Logger)m_log.Logger;
             // The appender is removed by name, which matches APPENDER_NAME set at creation.
-            logger.Hierarchy.Root.RemoveAppender(APPENDER_NAME);
+            IAppender removedAppender = logger.Hierarchy.Root.RemoveAppender(APPENDER_NAME);
+            if (removedAppender != null)
+            {
+                removedAppender.Close();
+            }
             logger.Hierarchy.Root.Level = _originalLogLevel;
 
             _appenderCreated = false;
