@@ -55,11 +55,13 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 
 		#region Operators
 		/// <summary>
-		/// val1 is dereferenced without a check, so a null left operand throws
-		/// NullReferenceException.
+		/// Two null operands are equal; a null operand never equals an instance.
 		/// </summary>
 		public static bool operator ==(ActionChangedEventArgs val1, ActionChangedEventArgs val2)
 		{
+			// a null val1 equals only a null val2
+			if ((object)val1 == null) return (object)val2 == null;
+
 			// return false if val2 is null
 			//since we are here val1 cannot be null
 			if ((object)val2 == null)return false;
