@@ -329,6 +329,10 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
             }
 
             var fileInfo = GetSAOSFiles().FirstOrDefault( f => f.Name.Contains(token.ToString()));
+            if (fileInfo == null)
+            {
+                return null;
+            }
             return ActionWrapper.ReadFromFile(fileInfo.FullName);
         }
 
