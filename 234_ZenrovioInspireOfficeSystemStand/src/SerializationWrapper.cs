@@ -123,7 +123,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Standalone
             }
             try
             {
-                fs = new FileStream( filename, FileMode.Open);
+                fs = new FileStream( filename, FileMode.Open, FileAccess.Read);
                 length = (int)fs.Length;
                 return _item;
             }
