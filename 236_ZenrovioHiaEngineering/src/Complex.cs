@@ -115,13 +115,12 @@ namespace Zenrovio.Hia.Engineering
         /// </summary>
         public double Arg()
         {
-            // Atan covers only -90 to 90 degrees, so the quadrant is lost: -1 - i gives 45, the
-            // same as 1 + i. When the real part is zero the result is 0, even for a purely
-            // imaginary number.
+            // Atan2 keeps the quadrant: -1 - i gives -135, not 45 as for 1 + i. A purely
+            // imaginary number gives 90 or -90, and zero gives 0.
             double ang = 0;
-            if (re != 0.0)
+            if (re != 0.0 || im != 0.0)
             {
-                ang = 180 / Math.PI * Math.Atan(im / re);
+                ang = 180 / Math.PI * Math.Atan2(im, re);
 
             }
             return ang;
