@@ -8,15 +8,15 @@ namespace Zenrovio.Hia.Engineering
     /// 
     /// Engineering SDK
     /// </summary>
-    public class CurveEnumerator : IDictionaryEnumerator
+    public class CurveEnumerator : IDictionaryEnumerator, IDisposable
     {
         private bool m_atStart = false;
         private bool m_atEnd = false;
         private int m_position = 0;
         private bool m_changed = false;
         /// <summary>
-        /// The enumerator subscribes to this collection's change event and never unsubscribes, so
-        /// the collection keeps a reference to every enumerator made from it.
+        /// The enumerator subscribes to this collection's change event until it is disposed, so
+        /// the collection keeps a reference to every enumerator made from it until then.
         /// </summary>
         private Points m_points;  //Points - this can be any type derived from Points, eg. Response
         private Point[] m_pointArray;
@@ -57,6 +57,7 @@ namespace Zenrovio.Hia.Engineering
                 throw new ArgumentNullException("CurveEnumerator.Errors.Initialize.ArgumentNull.Points");
             }
 
+            if (m_points != null) { m_points.OnCollectionChanged -= CollectionChanged; }
             m_points = points;
             // Any Add, Remove or Clear after this point makes the next MoveNext throw, even if
             // Reset has cleared the flag once before.
@@ -68,6 +69,14 @@ namespace Zenrovio.Hia.Engineering
         public void CollectionChanged(object Collection, object Key, ChangeType ChangeType)
         {
             m_changed = true;
+        }
+
+        /// <summary>
+        /// Stops listening to the collection's change event.
+        /// </summary>
+        public void Dispose()
+        {
+            m_points.OnCollectionChanged -= CollectionChanged;
         }
 
         public void Reset()
