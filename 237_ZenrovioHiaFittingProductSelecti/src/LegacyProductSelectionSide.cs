@@ -365,11 +365,14 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             // Locate the ProductItem so we can ask it whether a product line style has been chosen.
             ProductGroup chosenProductGroup = null;
             IGroupItem chosenProductItem = null;
+            // A negative ID names an ALL-button item; with no ALL group (ID -1) it names the item
+            // of its positive ID.
+            int lookupID = productItemID < 0 && !m_parent.ProductGroups.Any(g => g.Id == -1) ? -productItemID : productItemID;
             foreach (ProductGroup pg in m_parent.ProductGroups)
             {
                 foreach (IGroupItem pi in pg.ProductItems)
                 {
-                    if (pi.ID == productItemID)
+                    if (pi.ID == lookupID)
                     {
                         chosenProductGroup = pg;
                         chosenProductItem = pi;
@@ -379,7 +382,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     {
                         foreach (IGroupItem si in pi.SubItems)
                         {
-                            if (si.ID == productItemID)
+                            if (si.ID == lookupID)
                             {
                                 chosenProductGroup = pg;
                                 chosenProductItem = si;
@@ -887,7 +890,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 this.RaisePropertyChanged(() => Memories);
 
                 // Offer the receiver type choice for RIC styles and filter the rows by it.
-                List<DataRow> possibleInstrumentsPicked1 = ListOfSelectedMatrices;
+                List<DataRow> possibleInstrumentsPicked1 = listAfterMemoryOptions ?? ListOfSelectedMatrices;
                 m_ricRcvrType.Clear();
                 if (possibleInstrumentsPicked1.Count > 0)
                 {
@@ -2536,8 +2539,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             {
                 throw new SerializationException(@"This object cannot be deserialized from the XML provided.");
             }
+            endElementTag = reader.Name;
 
-            // Reads forward until the end element whose name is this type's full name, then steps
+            // Reads forward until the end element whose name matches the start element, then steps
             // past it so the caller resumes on the next sibling. Elements with unknown names are
             // passed to ReadXmlElement, which ignores them.
             while (reader.Read())
