@@ -1126,11 +1126,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                         DetermineDefaultRICReceiverType(lastFilteredRowsWhereTheyStillMatter);
                     }
 
-                    if (m_ricRcvrType["Stock"].Checked)
+                    if (m_ricRcvrType["Stock"] != null && m_ricRcvrType["Stock"].Checked)
                     {
                         rows3 = FilterOutRowsForRICReceiverTypeSelectionInput(lastFilteredRowsWhereTheyStillMatter, 1);
                     }
-                    else if (m_ricRcvrType["Custom"].Checked || m_ricRcvrType["CustomHR"].Checked)
+                    else if ((m_ricRcvrType["Custom"] != null && m_ricRcvrType["Custom"].Checked) || (m_ricRcvrType["CustomHR"] != null && m_ricRcvrType["CustomHR"].Checked))
                     {
                         rows3 = FilterOutRowsForRICReceiverTypeSelectionInput(lastFilteredRowsWhereTheyStillMatter, 2);
                     }
@@ -2068,14 +2068,12 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
 
             SelectionMatrix2 recommendedMatrix = matrices.Where(x => x.MatrixFull == possibleMatrixStrings[index]).First();
 
-            // Needs at least one stock or untyped row. First() throws InvalidOperationException
-            // when there is none.
-            int highestStdGain = matrices.Where(m => m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") || (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] == 1).OrderByDescending(m => m.Gain).First().Gain;
+            // With no stock or untyped row, int.MinValue is used.
+            int highestStdGain = matrices.Where(m => m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") || (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] == 1).OrderByDescending(m => m.Gain).Select(m => (int)m.Gain).DefaultIfEmpty(int.MinValue).First();
             //Available  matrices, within the 25dB ranking threshold
             var matricesWithinTolerance = possibleMatrixStrings.Where(matrixstring => ((possibleMatrixStrings.OrderBy(m => Convert.ToDouble(m.Split(',')[0])).First().Split(',')[0]) == matrixstring.Split(',')[0])).ToArray();
-            // Needs at least one typed, non-stock row among those strings. First() throws
-            // otherwise.
-            var highestAdaptiveGain = matrices.Where(m => matricesWithinTolerance.Contains(m.MatrixFull) && (!m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") && (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] != 1)).OrderByDescending(m => m.Gain).First().Gain;
+            // With no typed, non-stock row among those strings, int.MinValue is used.
+            var highestAdaptiveGain = matrices.Where(m => matricesWithinTolerance.Contains(m.MatrixFull) && (!m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") && (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] != 1)).OrderByDescending(m => m.Gain).Select(m => (int)m.Gain).DefaultIfEmpty(int.MinValue).First();
 
             // Custom is chosen only if all three hold: the recommended matrix is a non-stock type,
             // it is within the kept set, and the highest custom gain there beats the highest stock
