@@ -309,7 +309,8 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
       // non-null, so the initial (0, 0, null) entry can never match. For example, two calls in a
       // row for a Cat5 style with gain 52 both use taper 50, and the second call skips the
       // database.
-      if ((int)startingPoint == _LastStandardFittingRangeRetrieved.Item1 &&
+      if (!config.ProductFamily.IsPelvitixMedBoneProductFamily() &&
+        (int)startingPoint == _LastStandardFittingRangeRetrieved.Item1 &&
         taperValue == _LastStandardFittingRangeRetrieved.Item2 &&
         _LastStandardFittingRangeRetrieved.Item3.UpperCurve != null &&
         _LastStandardFittingRangeRetrieved.Item3.LowerCurve != null)
@@ -320,8 +321,8 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
       var fittingRangeDataReader = ProductSelectionManager.m_staticDataObject.GetStandardFittingRange(startingPoint, taperValue);
       var retVal = ReadDataReaderIntoFittingRange(fittingRangeDataReader);
 
-      // The bone override runs after the lookup and before caching, so a cached range already
-      // carries the changed upper curve.
+      // The bone override runs after the lookup, and a bone range is returned without being
+      // cached, so the cache only ever holds unmodified curves.
       var isMedBone = config.ProductFamily.IsPelvitixMedBoneProductFamily();
 
       if (isMedBone)
@@ -334,6 +335,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
           retVal.UpperCurve.SetAllTo(45);
         else
           throw new Exception("Undefined matrix option for Pelvitix product");
+        return retVal;
       }
 
       // The cache is a static field replaced with a fresh tuple and no lock. The returned
