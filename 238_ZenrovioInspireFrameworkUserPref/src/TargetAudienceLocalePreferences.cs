@@ -199,7 +199,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
 
                                 // The result is null when the manufacturer has no Region elements,
                                 // and it also stays null when no manufacturer matches, so callers
-                                // such as GetRegionList fail on it.
+                                // must allow for a null table.
                                 _regionOptions = ds.Tables["Region"];
 
                             return _regionOptions;
@@ -266,7 +266,13 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         {
             List<string> regions = new List<string>();
 
-            foreach (DataRow row in this.RegionOptions.Rows)
+            DataTable regionOptions = this.RegionOptions;
+            if (regionOptions == null)
+            {
+                return regions;
+            }
+
+            foreach (DataRow row in regionOptions.Rows)
             {
                 regions.Add(row["Name"].ToString());
             }
