@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
+using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.XPath;
 
@@ -14,11 +15,37 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
     public class UserPreferencesData
     {
         // private member data
+        [NonSerialized]
         private XmlDocument m_userPreferencesXmlDoc;
+
+        // text form of the document, filled only while the object is serialized.
+        private string m_userPreferencesXml;
 
         // the deep clone copy ctor doesn't clone the XPathNavigator,
         // but will generate a new one upon access.
+        [NonSerialized]
         private XPathNavigator m_xpNav;
+
+        [OnSerializing]
+        private void OnSerializing(StreamingContext context)
+        {
+            m_userPreferencesXml = m_userPreferencesXmlDoc.OuterXml;
+        }
+
+        [OnSerialized]
+        private void OnSerialized(StreamingContext context)
+        {
+            m_userPreferencesXml = null;
+        }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            m_userPreferencesXmlDoc = new XmlDocument();
+            m_userPreferencesXmlDoc.PreserveWhitespace = true;
+            m_userPreferencesXmlDoc.LoadXml(m_userPreferencesXml);
+            m_userPreferencesXml = null;
+        }
 
         // private zero-argument ctor, this form not allowed.
         private UserPreferencesData()
