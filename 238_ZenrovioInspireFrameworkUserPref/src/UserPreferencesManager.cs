@@ -168,10 +168,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
                 // This is reached when no handler answered, or when the office document was absent
                 // or empty. The defaults for the currently selected target audience then stand in.
                 // If the office document held content but failed a check, it is kept as loaded
-                // instead.
-                if (officeDoc == null || officeDoc.InnerXml == string.Empty)
+                // instead, unless a clear was requested or the office file could not be read.
+                if (officeDoc == null || officeDoc.InnerXml == string.Empty || (doDelete && _UserPreferencesData == null))
                 {
                     officeDoc = LoadUserPreferenceDefaults(TALPrefs.SelectedTargetAudience);
+                    doSave = doSave || doDelete;
                 }
 
                 // The clear request file is deleted only at the end of this branch. If loading the
