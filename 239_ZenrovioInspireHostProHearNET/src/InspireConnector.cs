@@ -268,6 +268,7 @@ namespace Zenrovio.Inspire.Host.ProHearNET
             if (_inspireBootstrapper != null)
             {
                 _inspireBootstrapper.ShutDown();
+                _inspireBootstrapper = null;
             }
 
             this._proxy = null;
