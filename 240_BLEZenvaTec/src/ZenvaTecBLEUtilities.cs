@@ -169,7 +169,7 @@ namespace BLE.ZenvaTec
                 if (e.Error != null)
                 {
                     Console.WriteLine($"Error: {e.Error}, {e.InternalErrorCode}, {e.InternalErrorMessage}");
-                    tcs.SetException(new ApplicationException($"Generated an error while reading value of Characteristic {chr.ID}: {e.Error}"));
+                    tcs.TrySetException(new ApplicationException($"Generated an error while reading value of Characteristic {chr.ID}: {e.Error}"));
                     return;
                 }
 
