@@ -45,12 +45,11 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                 // When the wrapped action is null, setting a data type is silently ignored.
                 if (null != _action)
                 {
-                    // An action without a data type is replaced by a fresh Action holding only the
-                    // code, with format and extension both zero; values set earlier on the old
-                    // action are lost.
+                    // An action without a data type is given a fresh DataType holding only the
+                    // code, with format and extension both zero; the action itself is kept.
                     if (null == _action.DataType)
                     {
-                        _action = new Action { DataType = new DataType { Code = value.Code, Format = (short)0, FormatExt = (short)0 } };
+                        _action.DataType = new DataType { Code = value.Code, Format = (short)0, FormatExt = (short)0 };
                     }
                     else
                     {
