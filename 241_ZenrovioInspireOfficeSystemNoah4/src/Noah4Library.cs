@@ -129,7 +129,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
          // and dates copied below then come from the converted action.
          var audiogramData = FetchRawAudiogramData(ref action, cacheContext);
 
-         if (action == null)
+         if (action == null || audiogramData == null)
          {
             BasicLogManager.GetLogger(GetType()).Info("FetchRawAudiogramData returned a null Action from Noah4.");
             // Returning false makes the iteration move on to the next older action instead of
@@ -745,6 +745,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
          IAction dummyAction = null;
 
          iActions = session.Actions;
+
+         if (iActions == null || !iActions.IsSet()) return false;
 
          // Iterate the actions backwards in hopes of finding the actions we want faster
          for (int actionIndex = iActions.Count - 1; actionIndex >= 0; actionIndex--)
