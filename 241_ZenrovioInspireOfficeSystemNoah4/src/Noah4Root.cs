@@ -1355,10 +1355,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 
                         PatientHasChanged = true;
 
-                        // PatientHasChanged must be set before this call, because
-                        // HandleModuleDisconnect only creates a new module API wrapper and
-                        // reconnects when the flag is true.
-                        HandleModuleDisconnect();
+                        // HandleModuleDisconnect creates a new module API wrapper and reconnects
+                        // when the ModuleDisconnect notification arrives and the flag is true.
 					}
 
 					break;
@@ -1440,6 +1438,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                 // actually set so we get the old patient.  Moved to here to fix the problem.
                 if (PatientHasChanged)
                 {
+                    PatientHasChanged = false;
+
                     // A new wrapper is created here rather than in the PatientChanged branch,
                     // since that branch can run before the new patient is set and would fetch the
                     // old one.
