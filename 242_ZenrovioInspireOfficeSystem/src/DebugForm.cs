@@ -296,9 +296,9 @@ namespace Zenrovio.Inspire.OfficeSystem
         return;
       }
 
-      // The value is read from the grid's top object, so a nested grid item resolves against the
-      // top item, not its parent.
-      object obj = e.NewSelection.PropertyDescriptor.GetValue(propertyGrid1.SelectedObject);
+      // The value is read from the grid item itself, so a nested grid item resolves against its
+      // own parent.
+      object obj = e.NewSelection.Value;
 
       if (obj == null) 
       {
