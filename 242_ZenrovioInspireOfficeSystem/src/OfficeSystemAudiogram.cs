@@ -71,14 +71,13 @@ namespace Zenrovio.Inspire.OfficeSystem
             if (obj == null)
                 return false;
 
-            // Hash codes depend only on the runtime type, so any two audiograms of the same
-            // concrete type compare equal.
-            return this.GetHashCode() == obj.GetHashCode();
+            // Each audiogram instance is equal only to itself.
+            return ReferenceEquals(this, obj);
         }
 
         public override int GetHashCode()
         {
-            return GetType().GetHashCode();
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
         void CheckForOverriddenAudiogram()
