@@ -97,16 +97,31 @@ namespace Zenrovio.Inspire.OfficeSystem
 
         protected override void SetSibling(IOfficeSystemSidedSelection value)
         {
-            // Read but not used afterwards.
+            // Previous sibling, unlinked below.
             var temp = (OfficeSystemEarmold)Info.Sibling;
 
             bool dirty = OfficeSystemItem.DirtyCheck(Info.Sibling, value);
             if (!dirty)
                 return;
 
-            // Only this side is changed; unlike the fitting selection, the sibling is not linked
-            // back and the old sibling keeps its link, and the dirty flag is not set.
+            // Both sides are linked, the old sibling is unlinked when it still points here, and the
+            // items are marked dirty.
             Info.Sibling = value as OfficeSystemItem;
+
+            if (temp != null && temp != value && temp.Info.Sibling == this)
+            {
+                temp.Info.Sibling = null;
+                temp.SetDirty(true);
+            }
+
+            var sibling = value as OfficeSystemEarmold;
+            if (sibling != null)
+            {
+                sibling.Info.Sibling = this;
+                sibling.SetDirty(true);
+            }
+
+            SetDirty(true);
         }
 
         public override void WriteXml(XmlWriter writer)
