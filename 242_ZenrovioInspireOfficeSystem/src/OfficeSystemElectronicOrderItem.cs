@@ -320,12 +320,13 @@ namespace Zenrovio.Inspire.OfficeSystem
 
 		public override bool ReadXmlElement(XmlReader reader)
 		{
-			// The paper token is read here, but the element is still passed on to the base reader,
+			// The paper token is read here; other elements are passed on to the base reader,
 			// whose return value is what gets reported.
 			if(reader.Name == PAPER_TOKEN)
 			{
 				reader.Read();
 				_paperToken = (OfficeSystemToken) XmlTextSerializer.Deserialize(reader);
+				return(true);
 			}
 
 			return(base.ReadXmlElement(reader));
