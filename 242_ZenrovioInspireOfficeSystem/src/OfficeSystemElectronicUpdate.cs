@@ -163,12 +163,14 @@ namespace Zenrovio.Inspire.OfficeSystem
 
 		public override bool Equals(object obj)
 		{
-			if(obj == null)
+			OfficeSystemElectronicUpdate other = obj as OfficeSystemElectronicUpdate;
+			if(other == null)
 				return(false);
 
-			// Two updates are equal when their hash codes match, so any object with the same hash
-			// counts as equal.
-			return(GetHashCode() == obj.GetHashCode());
+			// Two updates are equal when their transaction, transaction item and status update IDs match.
+			return(TransactionID == other.TransactionID
+				&& TransactionItemID == other.TransactionItemID
+				&& StatusUpdateID == other.StatusUpdateID);
 		}
 
 		public override int GetHashCode()
