@@ -159,6 +159,9 @@ namespace Zenrovio.Inspire.OfficeSystem
 					// this fitting.
 					if(sibling != null && sibling.Fitting == this)
 						sibling.Fitting = null;
+					// Drops the link to the old pair when the new parent's sibling did not re-pair it.
+					else if(sibling != null && sibling.Fitting != null && sibling.Fitting == Sibling && (newVal == null || newVal.Sibling != old.Sibling))
+						Sibling = null;
 				}
 
 				//mark as dirty
