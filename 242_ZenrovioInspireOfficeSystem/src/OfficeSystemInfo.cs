@@ -49,10 +49,10 @@ namespace Zenrovio.Inspire.OfficeSystem
 
 
 		/// <summary>
-		/// This constructor is for deserialization only. Token and other fields stay unset until
-		/// ReadXml fills them.
+		/// This constructor is for deserialization only. Token stays unset until ReadXml fills it;
+		/// other fields take their Initialize defaults.
 		/// </summary>
-		private OfficeSystemInfo() { }
+		private OfficeSystemInfo() { Initialize(); }
 
 		/// <summary>
 		/// Simple constructor
@@ -618,9 +618,8 @@ namespace Zenrovio.Inspire.OfficeSystem
 			if( reader.Name == QUANTITY )
 			{
 				reader.MoveToAttribute( VALUE );
-				// This is read as a byte, so a stored quantity outside 0..255 throws on read, even
-				// though any int can be written.
-				this.Quantity = XmlConvert.ToByte( reader.Value );
+				// This is read as an int, matching the int that is written.
+				this.Quantity = XmlConvert.ToInt32( reader.Value );
 				return true;
 			}
 
