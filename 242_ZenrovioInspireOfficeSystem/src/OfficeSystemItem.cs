@@ -759,6 +759,13 @@ namespace Zenrovio.Inspire.OfficeSystem
             if (this.GetType() != XmlTextSerializer.ResolveType(assemblyName, readerName))
                 throw new SerializationException(XML_ERROR);
 
+            reader.MoveToElement();
+            if (reader.IsEmptyElement)
+            {
+                reader.Read();
+                return;
+            }
+
             // Reads forward to this element's own end tag and steps past it; child elements are
             // passed to ReadXmlElement one at a time.
             while (!reader.EOF)
