@@ -222,6 +222,10 @@ namespace Zenrovio.Inspire.OfficeSystem
 			this.BeginEventTransaction();
 			try
 			{
+				foreach( object o in InnerList )
+				{
+					this.UnregisterItem( o as IOfficeSystemBaseItem );
+				}
 				List.Clear();
 			}
 			finally
@@ -515,9 +519,8 @@ namespace Zenrovio.Inspire.OfficeSystem
 						return 0;
 					}
 					// If the sides differ, Left sorts first. With Right versus Unknown, the Right
-					// item sorts after. The result is therefore ordered only when one of the two
-					// items is Left.
-					return xSide == OfficeSystemSide.Left ? -1 : 1;
+					// item sorts after.
+					return xSide == OfficeSystemSide.Left || ySide == OfficeSystemSide.Right ? -1 : 1;
 				}
 
 				return 0;
