@@ -332,9 +332,10 @@ namespace Zenrovio.Inspire.OfficeSystem
             else if (reader.Name == ELECTRONIC_TOKEN)
             {
                 reader.Read();
-                // This branch does not return true, so it falls through and the base class is also
-                // offered the same element.
+                // This branch returns true, so the base class is not offered the same element.
                 _electronicToken = (OfficeSystemToken) XmlTextSerializer.Deserialize(reader);
+
+                return true;
             }
 
             return base.ReadXmlElement( reader );
