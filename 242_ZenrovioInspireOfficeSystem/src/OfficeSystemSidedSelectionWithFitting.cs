@@ -190,7 +190,7 @@ namespace Zenrovio.Inspire.OfficeSystem
             }
 
             // The previous partner and its fitting are detached so no stale back-links remain.
-            if (oldSibling != null)
+            if (oldSibling != null && oldSibling.Sibling == this)
             {
                 oldSibling.Sibling = null;
                 if(oldSibling.Fitting != null)
