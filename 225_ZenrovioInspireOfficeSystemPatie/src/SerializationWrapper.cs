@@ -156,7 +156,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
             {
                 // The file is opened a third time only to get its byte length. The cast to int
                 // would overflow for files over 2 GB.
-                stream = new FileStream(filename, FileMode.Open);
+                stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 length = (int)stream.Length;
                 return _item;
             }
