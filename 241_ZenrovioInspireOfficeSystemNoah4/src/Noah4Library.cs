@@ -350,6 +350,9 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
          }
          else
          {
+            // A null document leaves Preferences.xml untouched in standalone mode.
+            if (preferencesXml == null) return;
+
             string directoryName = _directoryInfo.FullName + "\\" + "Preferences.xml";
             FileStream outputStream = null;
 
