@@ -71,6 +71,15 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3.Tests
         }
 
         [Fact]
+        public void AMissingActionChangeComparesAsNullInsteadOfThrowing()
+        {
+            ActionChangedEventArgs none = null;
+
+            Assert.True(none == null);
+            Assert.True(none != new ActionChangedEventArgs(1, 2, ActionChangedType.Added));
+        }
+
+        [Fact]
         public void WithoutANoah3HostTheRootStaysUninitializedAndNamesTheCause()
         {
             Directory.SetCurrentDirectory("/");
