@@ -89,10 +89,10 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void TokensKnownToBeMissingGiveNoActionWhileOtherUnknownTokensFail()
+    public void TokensKnownToBeMissingAndOtherTokensWithoutAFileGiveNoAction()
     {
         Assert.Null(SALibrary.Instance.FindAction(new OfficeSystemToken(new Guid("87f245c2-bc46-4b57-8b4a-1d5b9f8108ba"))));
-        Assert.Throws<NullReferenceException>(() => SALibrary.Instance.FindAction(new OfficeSystemToken(Guid.NewGuid())));
+        Assert.Null(SALibrary.Instance.FindAction(new OfficeSystemToken(Guid.NewGuid())));
     }
 
     [Fact]
