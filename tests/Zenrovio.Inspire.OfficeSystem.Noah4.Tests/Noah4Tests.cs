@@ -129,8 +129,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4.Tests
             untyped.DataType = new HimsaDataTypeWrapper(new DataType { Code = 0x83, Format = 100 });
             Assert.Equal(0x83, untyped.DataType.Code);
             Assert.Equal(0, untyped.DataType.Format);
-            // The action is replaced by a new one that holds only the data type.
-            Assert.Null(untyped.Description);
+            // The action itself is kept, with what was set on it before.
+            Assert.Equal("fitting", untyped.Description);
         }
     }
 }
