@@ -224,8 +224,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
         }
 
         /// <summary>
-        /// Only the newest audiogram action is used. FetchAudiogram always returns true, so the
-        /// walk stops at the first audiogram it finds.
+        /// Only the newest audiogram action is used. FetchAudiogram returns true for an action with
+        /// audiogram data, so the walk stops at the first audiogram it finds.
         /// </summary>
         [DebuggerNonUserCode]
         public override void GetLatestAudiogram(OfficeSystemAudiogram audiogram)
@@ -260,6 +260,12 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase
             // The action is passed by ref because conversion can swap it for a converted action.
             // The later reads of format and dates then use that converted action.
             object audiogramData = FetchRawAudiogramData(ref action);
+
+            // An action without audiogram data returns false, so the walk moves on to older actions.
+            if (audiogramData == null)
+            {
+                return false;
+            }
 
             base.GetLatestAudiogram(action.DataTypeFormat, (byte[])audiogramData, this._audiogram);
 
