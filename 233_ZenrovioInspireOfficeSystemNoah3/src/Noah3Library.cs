@@ -1332,11 +1332,17 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah3
 
         /// <summary>
         /// Returns true so iteration stops at the first and newest audiogram. The Plugin_Inspire
-        /// filter can also pass non-audiogram actions, and for those the raw data is null.
+        /// filter can also pass non-audiogram actions; for those the raw data is null and false
+        /// lets iteration go on.
         /// </summary>
         public Boolean FetchAudiogram(IActionWrapper action, SerializationCacheContext cacheContext)
         {
             object publicAudiogramData = FetchRawAudiogramData(ref action);
+
+            if (publicAudiogramData == null)
+            {
+                return false;
+            }
 
             base.GetLatestAudiogram(Convert.ToInt32(action.DataTypeFormat), (byte[])publicAudiogramData, this._audiogram);
             this._audiogram.Description = action.Description;
