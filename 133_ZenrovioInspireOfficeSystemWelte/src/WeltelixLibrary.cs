@@ -983,9 +983,13 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
             IActions actions = null;
             IAction action = null;
 
-            // Unlike the type-based overload, this one does not check whether the session or its
-            // actions are set or null before reading them.
+            // Unlike the type-based overload, this one does not check the session itself before
+            // reading its actions.
             actions = session.Actions;
+            if (actions == null || actions.IsSet() == false)
+            {
+                return false;
+            }
 
             //Reverse order search is a lot faster because typically the action we are searching is most recent.
             for (int iActionIndex = (actions.Count - 1); iActionIndex >= 0; iActionIndex--)
