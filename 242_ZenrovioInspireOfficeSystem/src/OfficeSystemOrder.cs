@@ -705,6 +705,8 @@ namespace Zenrovio.Inspire.OfficeSystem
             {
                 reader.Read();
                 _electronicToken = (OfficeSystemToken)XmlTextSerializer.Deserialize(reader);
+
+                return true;
             }
 
             return base.ReadXmlElement(reader);
