@@ -101,8 +101,24 @@ namespace Zenrovio.Inspire.OfficeSystem
         return;
       }
 
-      // A value that is not an OfficeSystemItem stores null as the sibling.
+      // A value that is not an OfficeSystemItem stores null as the sibling. Both sides are linked,
+      // the old sibling is unlinked when it still points here, and the items are marked dirty.
       Info.Sibling = value as OfficeSystemItem;
+
+      if (current != null && current != value && current.Info.Sibling == this)
+      {
+        current.Info.Sibling = null;
+        current.SetDirty(true);
+      }
+
+      OfficeSystemRepair sibling = value as OfficeSystemRepair;
+      if (sibling != null)
+      {
+        sibling.Info.Sibling = this;
+        sibling.SetDirty(true);
+      }
+
+      SetDirty(true);
     }
 
     #endregion
