@@ -73,6 +73,16 @@ namespace Zenrovio.Inspire.OfficeSystem.Tests
         }
 
         [Fact]
+        public void ItemInfoWithAQuantityAbove255AndNoNamesReadsBack()
+        {
+            OfficeSystemInfo read = RoundTrip<OfficeSystemInfo>(new OfficeSystemInfo(OfficeSystemType.Earmold) { Quantity = 300 });
+
+            Assert.Equal(300, read.Quantity);
+            Assert.Equal(string.Empty, read.ProductName);
+            Assert.Equal(string.Empty, read.Description);
+        }
+
+        [Fact]
         public void TokenXmlCannotBeReadAsAnInfo()
         {
             XmlDocument doc = XmlTextSerializer.Serialize(OfficeSystemToken.NewToken, Encoding.UTF8);
