@@ -96,6 +96,20 @@ public class StandaloneTests
     }
 
     [Fact]
+    public void SortingPutsAnUnknownSideBeforeARightSide()
+    {
+        var date = new DateTime(2020, 1, 2);
+        var unknown = OfficeSystemFitting.Create(new OfficeSystemInfo(OfficeSystemType.Fitting) { CreateDate = date });
+        var right = OfficeSystemFitting.Create(new OfficeSystemInfo(OfficeSystemType.Fitting) { CreateDate = date, Side = OfficeSystemSide.Right });
+        var items = new OfficeSystemItems();
+        items.AddRange(new IOfficeSystemBaseItem[] { unknown, right });
+
+        items.Sort();
+
+        Assert.Same(unknown, items[0]);
+    }
+
+    [Fact]
     public void DefaultAudiogramComesFromItsCsvRowAndStopsAtTheFirstBlankLine()
     {
         File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "152Audiograms.csv"), new[]
