@@ -110,6 +110,21 @@ public class StandaloneTests
     }
 
     [Fact]
+    public void AHearingAidGivenAnotherSiblingIsPairedWithItAndFreesTheOldOne()
+    {
+        IOfficeSystemHearingAid left = SARoot.Instance.CreateHearingAid(), right = SARoot.Instance.CreateHearingAid(), other = SARoot.Instance.CreateHearingAid();
+        left.Side = OfficeSystemSide.Left;
+        right.Side = other.Side = OfficeSystemSide.Right;
+        left.Sibling = right;
+
+        left.Sibling = other;
+
+        Assert.Same(other, left.Sibling);
+        Assert.Same(left, other.Sibling);
+        Assert.Null(right.Sibling);
+    }
+
+    [Fact]
     public void DefaultAudiogramComesFromItsCsvRowAndStopsAtTheFirstBlankLine()
     {
         File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "152Audiograms.csv"), new[]
