@@ -422,6 +422,10 @@ namespace BLE.NoahLinkWireless2
                     // cached throws KeyNotFoundException before the handler is attached.
                     var serviceCharacteristic = _shipServiceCharacteristics[characteristic.GUID.ToUuid()];
 
+                    lock (_lockObject)
+                    {
+                        _responseBuffer.Clear();
+                    }
                     _bleDevice.OnNotification += BleDevice_OnNotificationForHaInfo;
 
                     if (serviceCharacteristic != null)
