@@ -261,6 +261,7 @@ namespace BLE.NoahLinkWireless
                 // Clearing the handlers stops DeviceOnDisconnect from running, so this planned
                 // disconnect does not start auto recovery.
                 _bleDevice.ClearAllPublicHandlers();
+                _disconnectSignal.Reset();
                 _bleDevice.OnDisconnect += ResetConnectionOnDisconnect;
                 _bleDevice.Disconnect();
 
@@ -1188,6 +1189,7 @@ namespace BLE.NoahLinkWireless
                 {
                     if (_bleDevice != null && _bleDevice.IsConnected)
                     {
+                        _disconnectSignal.Reset();
                         if (NeedsSecurity && _scatternetCharacteristics.Count > 0)
                         {
                             LogString("Attempting to enable scatternet for a disconnect on a secure conenction");
