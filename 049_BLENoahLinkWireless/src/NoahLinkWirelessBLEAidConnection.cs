@@ -393,6 +393,10 @@ namespace BLE.NoahLinkWireless
                 LogString("Aid {0} start SSI send message of {1} bytes", Address, dataOut.Length);
 
                 //Since this is the request that all response notifications will be for, prepare now.
+                lock (_lockObject)
+                {
+                    _responseBuffer.Clear();
+                }
                 _commsSignal.Reset();
 
                 //Loop through sending full packets.
@@ -478,6 +482,10 @@ namespace BLE.NoahLinkWireless
                 if (characteristic != null)
                 {
                     //Since this is the request that all response notifications will be for, prepare now.
+                    lock (_lockObject)
+                    {
+                        _responseBuffer.Clear();
+                    }
                     _commsSignal.Reset();
 
                     //No long write stuff (see ExchangeHearingAidData() above) for this, only one characteristic needed.
