@@ -1257,6 +1257,7 @@ namespace BLE.NoahLinkWireless
 
             LogString("Ble device disconnect detected on {0} which was connected for {1}. HCI error code: {2} - {3}", Address, GetBLELogConnectionTypeString(), e.Reason, e.ReasonText);
             _deviceSupportsLongWrite = false;
+            _haInfoSubscribedToNotify = false;
             _services.Clear();
             _shipServiceCharacteristics.Clear();
             _connectionState = ConnectionState.Disconnected;
@@ -1290,6 +1291,7 @@ namespace BLE.NoahLinkWireless
             _services.Clear();
             _shipServiceCharacteristics.Clear();
             _deviceInfoCharacteristics.Clear();
+            _haInfoSubscribedToNotify = false;
             _disconnectSignal.Set();
         }
 
