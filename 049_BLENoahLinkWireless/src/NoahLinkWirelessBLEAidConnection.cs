@@ -1486,9 +1486,20 @@ namespace BLE.NoahLinkWireless
             while ((DateTimeOffset.UtcNow - startTime) < duration && AutoRecoveryEnabled)
             {
                 token.ThrowIfCancellationRequested();
-                if (ConnectionState == ConnectionState.Reconnecting && ConnectInternal())
+                if (ConnectionState == ConnectionState.Reconnecting)
                 {
-                    return;
+                    if (ConnectInternal())
+                    {
+                        return;
+                    }
+
+                    // A failure after the link came up leaves the state at Connecting, so the
+                    // link is dropped and the state returned to Reconnecting for the next attempt.
+                    if (ConnectionState == ConnectionState.Connecting)
+                    {
+                        DisconnectDueToErrorDurringConnect();
+                        _connectionState = ConnectionState.Reconnecting;
+                    }
                 }
                 await Task.Delay(TimeSpan.FromMilliseconds(250), token).ConfigureAwait(false);
             }
