@@ -1049,9 +1049,20 @@ namespace BLE.ZenvaTec
             {
                 token.ThrowIfCancellationRequested();
 
-                if (ConnectionState == BLEInterfaces.ConnectionState.Reconnecting && ConnectInternal())
+                if (ConnectionState == BLEInterfaces.ConnectionState.Reconnecting)
                 {
-                    return;
+                    if (ConnectInternal())
+                    {
+                        return;
+                    }
+
+                    // A failure after the link came up leaves the state at CONNECTING, so the
+                    // link is dropped and the state returned to RECOVERING for the next attempt.
+                    if (ConnectionState == BLEInterfaces.ConnectionState.Connecting)
+                    {
+                        await DisconnectPeripheralAsync().ConfigureAwait(false);
+                        _connectionState = BLEInterfaces.ConnectionState.Reconnecting;
+                    }
                 }
 
                 await Task.Delay(TimeSpan.FromMilliseconds(250), token).ConfigureAwait(false);
