@@ -317,6 +317,7 @@ namespace BLE.NoahLinkWireless
 				// initializes the device creates a new worker.
 				if (_deviceInitialized)
 				{
+					_ledControlWorker?.Dispose();
 					_ledControlWorker = new NoahlinkWirelessAsyncronousLedControl(_cpDevice.LED);
 					_ledControlWorker.StartWorkerAndWaitForWorkerToSpinUp();
 				}
