@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using Xunit;
 using Zenrovio.Hia.Engineering;
 
@@ -66,5 +67,23 @@ public class EngineeringCoreTests
         Assert.Equal(0.0, z.re);
         Assert.Equal(0.0, z.im);
         Assert.Equal(20.0, AudiologicalNumber.ConvertLinearToLogarithmic(10), 10);
+    }
+
+    [Fact]
+    public void ComplexArgKeepsTheQuadrant()
+    {
+        Assert.Equal(-135.0, new Complex(-1, -1).Arg(), 10);
+        Assert.Equal(90.0, new Complex(0, 2).Arg(), 10);
+    }
+
+    [Fact]
+    public void EnumeratingACurveLeavesNoChangeHandlerBehind()
+    {
+        var curve = new Curve();
+        curve.Add(100f, 1f);
+        foreach (Point p in curve) { }
+        // The collection's change event holds every enumerator that is still listening.
+        var handlers = typeof(Points).GetField("OnCollectionChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(curve);
+        Assert.Null(handlers);
     }
 }
