@@ -613,6 +613,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             ProductGroup productGroupFound = null;
             IGroupItem productFound = null;
             bool specialFunctionIncludeEverything = false;
+            // A negative ID names an ALL-button item; with no ALL group (ID -1) it names the item
+            // of its positive ID.
+            int lookupID = productItemID < 0 && !m_parent.ProductGroups.Any(g => g.Id == -1) ? -productItemID : productItemID;
 
             // This foreach looks through the two-level product groupings that the
             // manager class has for the one passed to this method, so that we can
@@ -624,7 +627,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 // break.
                 foreach (IGroupItem product in productGroup.ProductItems)
                 {
-                    if (product.ID == productItemID)
+                    if (product.ID == lookupID)
                     {
                         productGroupFound = productGroup;
                         productFound = product;
@@ -634,7 +637,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     {
                         foreach (IGroupItem product2 in product.SubItems)
                         {
-                            if (product2.ID == productItemID)
+                            if (product2.ID == lookupID)
                             {
                                 productGroupFound = productGroup;
                                 productFound = product2;
@@ -647,8 +650,6 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     break;
             }
 
-            // The search uses the ID as passed, so a negative ID must itself exist among the group
-            // items.
             if (productFound == null)
                 throw new ProductSelectionDeserializedProductNotFoundException(string.Format(
                     "You cannot choose the ProductItem with ID of {0} because it does not exist.", productItemID));
