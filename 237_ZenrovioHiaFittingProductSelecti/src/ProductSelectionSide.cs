@@ -1094,7 +1094,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             OnMemoryOptionsListChanged();
             RaisePropertyChanged(() => Memories);
 
-            List<DataRow> lastFilteredRowsWhereTheyStillMatter = filteredRows;
+            List<DataRow> lastFilteredRowsWhereTheyStillMatter = rows3 ?? filteredRows;
             // The receiver list is rebuilt on each pass from the types that actually have rows.
             m_ricRcvrType.Clear();
             if (lastFilteredRowsWhereTheyStillMatter.Count > 0)
