@@ -1085,7 +1085,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             }
             catch(Exception ex)
             {
-                BasicLogManager.GetLogger(GetType()).Info(string.Format("Error exiting session before navigating to telehear view: " + ex.Message));                
+                BasicLogManager.GetLogger(GetType()).Info(string.Format("Error exiting session before navigating to telehear view: {0}", ex.Message));                
             }
             
             return NavigateToView(TeleHearController.CurrentView);
