@@ -32,13 +32,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
         /// Dependency property for <see cref="ExpandedViewToolTip"/>
         /// </summary>
         public static readonly DependencyProperty ExpandedViewToolTipProperty =
-            DependencyProperty.Register("ExpandedViewToolTipProperty", typeof(object), typeof(FrequencyRangeSelectionGrid), new UIPropertyMetadata(null));
+            DependencyProperty.Register("ExpandedViewToolTip", typeof(object), typeof(FrequencyRangeSelectionGrid), new UIPropertyMetadata(null));
 
         /// <summary>
         /// Dependency property for <see cref="CondensedViewToolTip"/>
         /// </summary>
         public static readonly DependencyProperty CondensedViewToolTipProperty =
-            DependencyProperty.Register("CondensedViewToolTipProperty", typeof(object), typeof(FrequencyRangeSelectionGrid), new UIPropertyMetadata(null));
+            DependencyProperty.Register("CondensedViewToolTip", typeof(object), typeof(FrequencyRangeSelectionGrid), new UIPropertyMetadata(null));
 
         /// <summary>
         /// Dependency property for <see cref="BasicAdvancedVisibility"/>
@@ -101,8 +101,6 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
         /// </summary>
         public object ExpandedViewToolTip
         {
-            // The registered name is "ExpandedViewToolTipProperty", not "ExpandedViewToolTip";
-            // XAML bindings have to use the registered name.
             get { return GetValue(ExpandedViewToolTipProperty); }
             set { SetValue(ExpandedViewToolTipProperty, value); }
         }
@@ -112,7 +110,6 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
         /// </summary>
         public object CondensedViewToolTip
         {
-            // Registered as "CondensedViewToolTipProperty"; bindings by name must use that string.
             get { return GetValue(CondensedViewToolTipProperty); }
             set { SetValue(CondensedViewToolTipProperty, value); }
         }
