@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
     /// </summary>
     public abstract class Test : INotifyPropertyChanged
     {
-        private const bool _cancel = false;
+        private bool _cancel;
         private bool _failed;
         private bool _isRunning;
         private string _name = string.Empty;
@@ -136,7 +136,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
             get { return _cancel; }
             internal set
             {
-                if (!value) return;
+                if (_cancel == value) return;
+                _cancel = value;
                 OnPropertyChanged("IsCancelled");
                 UpdateProgress();
             }
