@@ -54,6 +54,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
             }
         }
         private int _distance;
+        private readonly object _completionLock = new object();
+        private bool _completed;
 
         #endregion
 
@@ -64,6 +66,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         /// </summary>
         protected override void BeginExecuteSubTest()
         {
+            _completed = false;
             // First store a message.
             string notifyString = UITranslator.GetString(InspireStringEnums.InspireStringKeys.WIRELESS_COMMUNICATION_CHECK_WIRELESS_COMMUNICATION_DISTANCE_NOTIFY_MESSAGE);
             // Formats the distance into the prompt, for example 3 gives the three-meter
@@ -99,10 +102,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         /// <param name="e"></param>
         private void Agent_ProgrammerFailureEvent(object sender, ProgrammerFailureEventArgs e)
         {
-            // A programmer failure can complete the sub-test apart from the normal callback, so
-            // completion may be reported twice.
-            HandleProgrammerExceptionFailure(e.Ex);
-            OnSubTestCompleted(this);
+            // A programmer failure completes the sub-test apart from the normal callback, unless
+            // the callback has already completed it.
+            lock (_completionLock)
+            {
+                if (_completed) return;
+                HandleProgrammerExceptionFailure(e.Ex);
+                OnSubTestCompleted(this);
+            }
         }
 
         /// <summary>
@@ -112,6 +119,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         /// <param name="subTest"></param>
         protected override void OnSubTestCompleted(SubTest subTest)
         {
+            // Completion is reported once, whichever of the callback and a programmer failure
+            // comes first.
+            lock (_completionLock)
+            {
+                if (_completed) return;
+                _completed = true;
+            }
+
             // Remove the assigned event handler from the call back.
             if (Service.Agent != null)
             {
@@ -130,8 +145,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics.Test
         /// <param name="ar"></param>
         private void CheckWirelessCommunicationsCallback(IAsyncResult ar)
         {
+            lock (_completionLock)
             try
             {
+                if (_completed) return;
                 // Zero attempts means the first try worked; any positive count is a retry and
                 // fails the test. For example 2 reports two attempts.
                 byte attempts = Service.EndCheckWirelessCommunications(ar);
