@@ -261,6 +261,7 @@ namespace BLE.NoahLinkWireless
                 // Clearing the handlers stops DeviceOnDisconnect from running, so this planned
                 // disconnect does not start auto recovery.
                 _bleDevice.ClearAllPublicHandlers();
+                _disconnectSignal.Reset();
                 _bleDevice.OnDisconnect += ResetConnectionOnDisconnect;
                 _bleDevice.Disconnect();
 
@@ -392,6 +393,10 @@ namespace BLE.NoahLinkWireless
                 LogString("Aid {0} start SSI send message of {1} bytes", Address, dataOut.Length);
 
                 //Since this is the request that all response notifications will be for, prepare now.
+                lock (_lockObject)
+                {
+                    _responseBuffer.Clear();
+                }
                 _commsSignal.Reset();
 
                 //Loop through sending full packets.
@@ -477,6 +482,10 @@ namespace BLE.NoahLinkWireless
                 if (characteristic != null)
                 {
                     //Since this is the request that all response notifications will be for, prepare now.
+                    lock (_lockObject)
+                    {
+                        _responseBuffer.Clear();
+                    }
                     _commsSignal.Reset();
 
                     //No long write stuff (see ExchangeHearingAidData() above) for this, only one characteristic needed.
@@ -1188,6 +1197,7 @@ namespace BLE.NoahLinkWireless
                 {
                     if (_bleDevice != null && _bleDevice.IsConnected)
                     {
+                        _disconnectSignal.Reset();
                         if (NeedsSecurity && _scatternetCharacteristics.Count > 0)
                         {
                             LogString("Attempting to enable scatternet for a disconnect on a secure conenction");
@@ -1247,6 +1257,7 @@ namespace BLE.NoahLinkWireless
 
             LogString("Ble device disconnect detected on {0} which was connected for {1}. HCI error code: {2} - {3}", Address, GetBLELogConnectionTypeString(), e.Reason, e.ReasonText);
             _deviceSupportsLongWrite = false;
+            _haInfoSubscribedToNotify = false;
             _services.Clear();
             _shipServiceCharacteristics.Clear();
             _connectionState = ConnectionState.Disconnected;
@@ -1280,6 +1291,7 @@ namespace BLE.NoahLinkWireless
             _services.Clear();
             _shipServiceCharacteristics.Clear();
             _deviceInfoCharacteristics.Clear();
+            _haInfoSubscribedToNotify = false;
             _disconnectSignal.Set();
         }
 
@@ -1474,9 +1486,20 @@ namespace BLE.NoahLinkWireless
             while ((DateTimeOffset.UtcNow - startTime) < duration && AutoRecoveryEnabled)
             {
                 token.ThrowIfCancellationRequested();
-                if (ConnectionState == ConnectionState.Reconnecting && ConnectInternal())
+                if (ConnectionState == ConnectionState.Reconnecting)
                 {
-                    return;
+                    if (ConnectInternal())
+                    {
+                        return;
+                    }
+
+                    // A failure after the link came up leaves the state at Connecting, so the
+                    // link is dropped and the state returned to Reconnecting for the next attempt.
+                    if (ConnectionState == ConnectionState.Connecting)
+                    {
+                        DisconnectDueToErrorDurringConnect();
+                        _connectionState = ConnectionState.Reconnecting;
+                    }
                 }
                 await Task.Delay(TimeSpan.FromMilliseconds(250), token).ConfigureAwait(false);
             }

@@ -613,6 +613,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             ProductGroup productGroupFound = null;
             IGroupItem productFound = null;
             bool specialFunctionIncludeEverything = false;
+            // A negative ID names an ALL-button item; with no ALL group (ID -1) it names the item
+            // of its positive ID.
+            int lookupID = productItemID < 0 && !m_parent.ProductGroups.Any(g => g.Id == -1) ? -productItemID : productItemID;
 
             // This foreach looks through the two-level product groupings that the
             // manager class has for the one passed to this method, so that we can
@@ -624,7 +627,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                 // break.
                 foreach (IGroupItem product in productGroup.ProductItems)
                 {
-                    if (product.ID == productItemID)
+                    if (product.ID == lookupID)
                     {
                         productGroupFound = productGroup;
                         productFound = product;
@@ -634,7 +637,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     {
                         foreach (IGroupItem product2 in product.SubItems)
                         {
-                            if (product2.ID == productItemID)
+                            if (product2.ID == lookupID)
                             {
                                 productGroupFound = productGroup;
                                 productFound = product2;
@@ -647,8 +650,6 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     break;
             }
 
-            // The search uses the ID as passed, so a negative ID must itself exist among the group
-            // items.
             if (productFound == null)
                 throw new ProductSelectionDeserializedProductNotFoundException(string.Format(
                     "You cannot choose the ProductItem with ID of {0} because it does not exist.", productItemID));
@@ -1093,7 +1094,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
             OnMemoryOptionsListChanged();
             RaisePropertyChanged(() => Memories);
 
-            List<DataRow> lastFilteredRowsWhereTheyStillMatter = filteredRows;
+            List<DataRow> lastFilteredRowsWhereTheyStillMatter = rows3 ?? filteredRows;
             // The receiver list is rebuilt on each pass from the types that actually have rows.
             m_ricRcvrType.Clear();
             if (lastFilteredRowsWhereTheyStillMatter.Count > 0)
@@ -1126,11 +1127,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                         DetermineDefaultRICReceiverType(lastFilteredRowsWhereTheyStillMatter);
                     }
 
-                    if (m_ricRcvrType["Stock"].Checked)
+                    if (m_ricRcvrType["Stock"] != null && m_ricRcvrType["Stock"].Checked)
                     {
                         rows3 = FilterOutRowsForRICReceiverTypeSelectionInput(lastFilteredRowsWhereTheyStillMatter, 1);
                     }
-                    else if (m_ricRcvrType["Custom"].Checked || m_ricRcvrType["CustomHR"].Checked)
+                    else if ((m_ricRcvrType["Custom"] != null && m_ricRcvrType["Custom"].Checked) || (m_ricRcvrType["CustomHR"] != null && m_ricRcvrType["CustomHR"].Checked))
                     {
                         rows3 = FilterOutRowsForRICReceiverTypeSelectionInput(lastFilteredRowsWhereTheyStillMatter, 2);
                     }
@@ -2068,14 +2069,12 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
 
             SelectionMatrix2 recommendedMatrix = matrices.Where(x => x.MatrixFull == possibleMatrixStrings[index]).First();
 
-            // Needs at least one stock or untyped row. First() throws InvalidOperationException
-            // when there is none.
-            int highestStdGain = matrices.Where(m => m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") || (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] == 1).OrderByDescending(m => m.Gain).First().Gain;
+            // With no stock or untyped row, int.MinValue is used.
+            int highestStdGain = matrices.Where(m => m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") || (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] == 1).OrderByDescending(m => m.Gain).Select(m => (int)m.Gain).DefaultIfEmpty(int.MinValue).First();
             //Available  matrices, within the 25dB ranking threshold
             var matricesWithinTolerance = possibleMatrixStrings.Where(matrixstring => ((possibleMatrixStrings.OrderBy(m => Convert.ToDouble(m.Split(',')[0])).First().Split(',')[0]) == matrixstring.Split(',')[0])).ToArray();
-            // Needs at least one typed, non-stock row among those strings. First() throws
-            // otherwise.
-            var highestAdaptiveGain = matrices.Where(m => matricesWithinTolerance.Contains(m.MatrixFull) && (!m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") && (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] != 1)).OrderByDescending(m => m.Gain).First().Gain;
+            // With no typed, non-stock row among those strings, int.MinValue is used.
+            var highestAdaptiveGain = matrices.Where(m => matricesWithinTolerance.Contains(m.MatrixFull) && (!m.InstrumentDataThisMatrixRepresents.IsNull("RECEIVERTYPE") && (int)m.InstrumentDataThisMatrixRepresents["RECEIVERTYPE"] != 1)).OrderByDescending(m => m.Gain).Select(m => (int)m.Gain).DefaultIfEmpty(int.MinValue).First();
 
             // Custom is chosen only if all three hold: the recommended matrix is a non-stock type,
             // it is within the kept set, and the highest custom gain there beats the highest stock

@@ -89,10 +89,39 @@ public class StandaloneTests
     }
 
     [Fact]
-    public void TokensKnownToBeMissingGiveNoActionWhileOtherUnknownTokensFail()
+    public void TokensKnownToBeMissingAndOtherTokensWithoutAFileGiveNoAction()
     {
         Assert.Null(SALibrary.Instance.FindAction(new OfficeSystemToken(new Guid("87f245c2-bc46-4b57-8b4a-1d5b9f8108ba"))));
-        Assert.Throws<NullReferenceException>(() => SALibrary.Instance.FindAction(new OfficeSystemToken(Guid.NewGuid())));
+        Assert.Null(SALibrary.Instance.FindAction(new OfficeSystemToken(Guid.NewGuid())));
+    }
+
+    [Fact]
+    public void SortingPutsAnUnknownSideBeforeARightSide()
+    {
+        var date = new DateTime(2020, 1, 2);
+        var unknown = OfficeSystemFitting.Create(new OfficeSystemInfo(OfficeSystemType.Fitting) { CreateDate = date });
+        var right = OfficeSystemFitting.Create(new OfficeSystemInfo(OfficeSystemType.Fitting) { CreateDate = date, Side = OfficeSystemSide.Right });
+        var items = new OfficeSystemItems();
+        items.AddRange(new IOfficeSystemBaseItem[] { unknown, right });
+
+        items.Sort();
+
+        Assert.Same(unknown, items[0]);
+    }
+
+    [Fact]
+    public void AHearingAidGivenAnotherSiblingIsPairedWithItAndFreesTheOldOne()
+    {
+        IOfficeSystemHearingAid left = SARoot.Instance.CreateHearingAid(), right = SARoot.Instance.CreateHearingAid(), other = SARoot.Instance.CreateHearingAid();
+        left.Side = OfficeSystemSide.Left;
+        right.Side = other.Side = OfficeSystemSide.Right;
+        left.Sibling = right;
+
+        left.Sibling = other;
+
+        Assert.Same(other, left.Sibling);
+        Assert.Same(left, other.Sibling);
+        Assert.Null(right.Sibling);
     }
 
     [Fact]

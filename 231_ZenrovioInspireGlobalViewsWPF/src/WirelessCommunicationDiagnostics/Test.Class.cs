@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
     /// </summary>
     public abstract class Test : INotifyPropertyChanged
     {
-        private const bool _cancel = false;
+        private bool _cancel;
         private bool _failed;
         private bool _isRunning;
         private string _name = string.Empty;
@@ -136,7 +136,8 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
             get { return _cancel; }
             internal set
             {
-                if (!value) return;
+                if (_cancel == value) return;
+                _cancel = value;
                 OnPropertyChanged("IsCancelled");
                 UpdateProgress();
             }
@@ -158,9 +159,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
                 subTest.Reset();
             }
             this.Failed = false;
-            // IsRunning is cleared before HasRun. Clearing IsRunning completes the test and sets
-            // HasRun to true, and the next line then clears it again.
-            this.IsRunning = false;
+            // IsRunning is cleared through its field, so a reset does not complete the test.
+            _isRunning = false;
+            OnPropertyChanged("IsRunning");
             this.HasRun = false;
             this.IsCancelled = false;
             this.Progress = TaskProgress.NotRunning;
