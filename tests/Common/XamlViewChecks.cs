@@ -25,7 +25,7 @@ namespace Zenrovio.Tests.Common
     /// Use (a test project imports ../Common/XamlViewChecks.props, which links this file and gives it the .NET
     /// Framework reference assemblies and Mono.Cecil, which reads the view models' metadata without loading them):
     ///
-    ///     var problems = new XamlViewChecks("231_ZenrovioInspireGlobalViewsWPF", "Zenrovio.Inspire.GlobalViews.WPF")
+    ///     var problems = new XamlViewChecks("Zenrovio.Inspire.GlobalViews.WPF", "Zenrovio.Inspire.GlobalViews.WPF")
     ///         .PairByName()                                  // X.xaml or XView.xaml with XViewModel, XVM, X + "ViewModel"
     ///         .Pair("src/Toast/WPFToast.xaml", "Zenrovio.Inspire.GlobalViews.WPF.Toast.SessionConnectViewModel")
     ///         .Lookup("src/Toast/WPFToast.xaml", "SessionConnectButton")   // looked up by other code
@@ -414,7 +414,7 @@ namespace Zenrovio.Tests.Common
             var used = new Regex(@"\b(" + names + @")\s*\??\s*\.\s*(?:Can)?Execute\s*\(|\bCommand\s*=\s*[\w.()]*?\b(" + names + @")\b"
                 + @"|[(,]\s*(?:this\.)?(" + names + @")\s*[,)]|\b(?:var|ICommand)\s+\w+\s*=\s*[\w.()]*?\b(" + names + @")\s*;");
             var found = new HashSet<string>();
-            foreach (string folder in Directory.GetDirectories(root).Where(d => Regex.IsMatch(Path.GetFileName(d), @"^\d{3}_")))
+            foreach (string folder in Directory.GetDirectories(root).Where(d => Directory.Exists(Path.Combine(d, "src"))))
             {
                 foreach (string file in Directory.EnumerateFiles(Path.Combine(folder, "src"), "*.cs", SearchOption.AllDirectories))
                 {

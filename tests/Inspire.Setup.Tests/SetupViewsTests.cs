@@ -10,7 +10,7 @@ namespace Inspire.Setup.Tests
         {
             // OptionsPage is not paired: its install button and error text take SetupViewModel from the code, the rest
             // of the page FeatureViewModel.
-            var problems = new XamlViewChecks("054_InspireSetup", "Inspire.Setup")
+            var problems = new XamlViewChecks("Inspire.Setup", "Inspire.Setup")
                 .PairByName()
                 .Pair("src/MainWindow.xaml", "Inspire.Setup.SetupViewModel")
                 .Pair("src/LicensePage.xaml", "Inspire.Setup.SetupViewModel")

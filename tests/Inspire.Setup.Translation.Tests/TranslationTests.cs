@@ -56,7 +56,7 @@ namespace Inspire.Setup.Translation.Tests
             // The keys Setup's views (CatString) and code (UITranslator.GetString("...")) read.
             var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(root.FullName, "Zenrovio.sln"))) root = root.Parent;
-            string src = Path.Combine(root.FullName, "054_InspireSetup", "src");
+            string src = Path.Combine(root.FullName, "Inspire.Setup", "src");
             var keys = new SortedSet<string>();
             foreach (string file in Directory.GetFiles(src, "*.xaml", SearchOption.AllDirectories))
                 foreach (Match m in Regex.Matches(File.ReadAllText(file), @"CatString\s+(\w+)")) keys.Add(m.Groups[1].Value);

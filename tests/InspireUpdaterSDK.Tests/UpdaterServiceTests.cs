@@ -21,7 +21,7 @@ namespace InspireUpdaterSDK.Tests
         static readonly string UpdaterFolder = Path.Combine(CommonData, "Inspire Updater");
         static readonly string DataUnits = Path.Combine(CommonData, "Zenrovio Laboratories", "DataUnits");
         static readonly string UpdatesLog = Path.Combine(DataUnits, "Updates.log");
-        readonly FileStream dataUnitsLock = Group01.Tests.DataUnitsLock.Take();
+        readonly FileStream dataUnitsLock = global::DataUnits.Logging.Xml.Tests.DataUnitsLock.Take();
 
         public void Dispose()
         {

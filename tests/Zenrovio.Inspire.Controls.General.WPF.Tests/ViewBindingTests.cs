@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.Tests
         [Fact]
         public void ViewsBindTheirViewModels()
         {
-            var problems = new XamlViewChecks("224_ZenrovioInspireControlsGeneralWP", "Zenrovio.Inspire.Controls.General.WPF")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.Controls.General.WPF", "Zenrovio.Inspire.Controls.General.WPF")
                 .PairByName()
                 .Pair("src/AccordionControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.AccordionViewModel")
                 .Pair("src/BinauralCheckBoxControl.xaml", "Zenrovio.Inspire.Controls.General.WPF.BinauralBooleanAdjustmentCompositeViewModel")

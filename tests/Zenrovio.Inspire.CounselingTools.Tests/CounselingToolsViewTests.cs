@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.CounselingTools.Tests
         [Fact]
         public void EachViewBindsItsViewModelAndHoldsWhatTheCodeLooksUp()
         {
-            var problems = new XamlViewChecks("142_ZenrovioInspireCounselingTools", "Zenrovio.Inspire.CounselingTools")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.CounselingTools", "Zenrovio.Inspire.CounselingTools")
                 .PairByName()
                 .Pair("src/HearingLossSimulatorReport/HearingLossSimulatorReportView.xaml",
                     "Zenrovio.Inspire.CounselingTools.HearingLossSimulator.HearingLossSimulatorViewModel")

@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
         [Fact]
         public void FittingViewsBindWhatTheirViewModelsOffer()
         {
-            var problems = new XamlViewChecks("123_ZenrovioInspireFittingViewsWPF", "Zenrovio.Inspire.FittingViews.WPF")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.FittingViews.WPF", "Zenrovio.Inspire.FittingViews.WPF")
                 .PairByName()
                 // FittingGraphs, Reports, UserControls, Graphing, UpperGraphs, FineTuning, Indicators, Common, CustomPrintDialog, Memories, FittingSummary, Features
                 .Pair("src/FittingGraphs/AudiometerFittingGraph.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingGraphs.FittingGraphViewModel")

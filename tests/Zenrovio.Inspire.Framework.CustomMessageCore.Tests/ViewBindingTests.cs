@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore.Tests
         [Fact]
         public void ViewsBindTheirViewModels()
         {
-            var problems = new XamlViewChecks("209_ZenrovioInspireFrameworkCustomMe", "Zenrovio.Inspire.Framework.CustomMessageCore")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.Framework.CustomMessageCore", "Zenrovio.Inspire.Framework.CustomMessageCore")
                 .PairByName()
                 .Problems();
             Assert.True(problems.Count == 0, string.Join("\n", problems));

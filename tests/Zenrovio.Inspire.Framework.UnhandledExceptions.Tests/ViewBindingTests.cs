@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions.Tests
         [Fact]
         public void ViewsBindTheirViewModels()
         {
-            var problems = new XamlViewChecks("138_ZenrovioInspireFrameworkUnhandle", "Zenrovio.Inspire.Framework.UnhandledExceptions")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.Framework.UnhandledExceptions", "Zenrovio.Inspire.Framework.UnhandledExceptions")
                 .PairByName()
                 .Problems();
             Assert.True(problems.Count == 0, string.Join("\n", problems));

@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Tests
         [Fact]
         public void ViewsBindTheirViewModelsAndHoldWhatTheCodeLooksUp()
         {
-            var problems = new XamlViewChecks("231_ZenrovioInspireGlobalViewsWPF", "Zenrovio.Inspire.GlobalViews.WPF")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.GlobalViews.WPF", "Zenrovio.Inspire.GlobalViews.WPF")
                 .PairByName()
                 // 063's load-settings dialog and the toast popup hand the views the communications view models.
                 .Pair("src/Toast/WPFToast.xaml", Views + "Toast.CommunicationsViewModel")

@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Host.Standalone.Tests
         [Fact]
         public void EachViewBindsItsViewModelAndHoldsWhatTheCodeLooksUp()
         {
-            var problems = new XamlViewChecks("087_ZenrovioInspireHostStandalone", "Zenrovio.Inspire.Host.Standalone")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.Host.Standalone", "Zenrovio.Inspire.Host.Standalone")
                 .PairByName()
                 .Problems();
 

@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Main.Tests
         [Fact]
         public void ViewsBindTheirViewModels()
         {
-            var problems = new XamlViewChecks("063_ZenrovioInspireMain", "Zenrovio.Inspire.Main")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.Main", "Zenrovio.Inspire.Main")
                 .PairByName()
                 .Pair("src/Toolbars/UndoRedoHistoryPopupView.xaml", "Zenrovio.Inspire.Main.Toolbars.UndoRedoHistoryViewModel")
                 .Pair("src/CommonControls/BasicSideButtons.xaml", "Zenrovio.Inspire.FittingViews.WPF.FittingViewModel")

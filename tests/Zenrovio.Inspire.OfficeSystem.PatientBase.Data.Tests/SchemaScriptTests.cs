@@ -39,7 +39,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Tests
         private static string RepositoryRoot()
         {
             var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(folder.FullName, "115_ZenrovioInspireOfficeSystemPatie")))
+            while (!Directory.Exists(Path.Combine(folder.FullName, "Zenrovio.Inspire.OfficeSystem.PatientBase.Data")))
             {
                 folder = folder.Parent;
             }
@@ -53,10 +53,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Tests
         private static List<CallSite> CallSites()
         {
             string root = RepositoryRoot();
-            var files = Directory.GetFiles(Path.Combine(root, "115_ZenrovioInspireOfficeSystemPatie", "src"), "*.cs", SearchOption.AllDirectories)
-                .Concat(Directory.GetFiles(Path.Combine(root, "029_ZenrovioInspireOfficeSystemPatie", "src"), "*.cs"))
-                .Concat(Directory.GetFiles(Path.Combine(root, "175_ZenrovioPatientBaseSyncConflictR", "src"), "*.cs"))
-                .Concat(new[] { Path.Combine(root, "190_ZenrovioPatientBaseSyncData", "src", "SqlLocalSyncDataProvider.cs") });
+            var files = Directory.GetFiles(Path.Combine(root, "Zenrovio.Inspire.OfficeSystem.PatientBase.Data", "src"), "*.cs", SearchOption.AllDirectories)
+                .Concat(Directory.GetFiles(Path.Combine(root, "Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import", "src"), "*.cs"))
+                .Concat(Directory.GetFiles(Path.Combine(root, "Zenrovio.PatientBase.Sync.ConflictResolution", "src"), "*.cs"))
+                .Concat(new[] { Path.Combine(root, "Zenrovio.PatientBase.Sync.Data", "src", "SqlLocalSyncDataProvider.cs") });
 
             var sites = new List<CallSite>();
             foreach (string file in files)

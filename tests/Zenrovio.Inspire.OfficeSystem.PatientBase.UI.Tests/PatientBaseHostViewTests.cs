@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
         [Fact]
         public void EachViewTheHostShowsBindsTheViewModelItShowsItWith()
         {
-            var problems = new XamlViewChecks("056_ZenrovioInspireOfficeSystemPatie", "Zenrovio.Inspire.OfficeSystem.PatientBase.UI")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.OfficeSystem.PatientBase.UI", "Zenrovio.Inspire.OfficeSystem.PatientBase.UI")
                 .Pair("src/LoginView.xaml", Namespace + "LoginViewModel")
                 .Pair("src/UserManagementView.xaml", Namespace + "AdminLoginViewModel")
                 .Pair("src/PatientBrowser/PatientBrowserView.xaml", Namespace + "PatientBrowser.PatientBrowserViewModel")

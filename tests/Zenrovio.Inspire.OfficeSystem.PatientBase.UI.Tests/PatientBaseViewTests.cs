@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
     /// </summary>
     public class PatientBaseViewTests
     {
-        private const string Part = "056_ZenrovioInspireOfficeSystemPatie";
+        private const string Part = "Zenrovio.Inspire.OfficeSystem.PatientBase.UI";
         private const string Assembly = "Zenrovio.Inspire.OfficeSystem.PatientBase.UI";
         private const string Namespace = "Zenrovio.Inspire.OfficeSystem.PatientBase.UI.";
 

@@ -11,7 +11,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox.Tests
         [Fact]
         public void EachViewBindsItsDataContextAndHoldsWhatTheCodeLooksUp()
         {
-            var problems = new XamlViewChecks("080_ZenrovioInspireTechnicalToolbox", "Zenrovio.Inspire.TechnicalToolbox")
+            var problems = new XamlViewChecks("Zenrovio.Inspire.TechnicalToolbox", "Zenrovio.Inspire.TechnicalToolbox")
                 .Pair("src/ARETechToolboxView.xaml", "Zenrovio.Inspire.TechnicalToolbox.ARETechToolBoxDataContext")
                 .Pair("src/AutoRemTechToolBoxView.xaml", "Zenrovio.Inspire.TechnicalToolbox.AutoRemTechToolBoxDataContext")
                 .Pair("src/ModelingDataView.xaml", "Zenrovio.Inspire.TechnicalToolbox.ModelingDataViewModel")
