@@ -1,4 +1,4 @@
-// The invoker factory WeakDelegate<T> and WeakMulticastDelegate<T> use: the same class of 212 (Zenrovio.DataTracking.WPFHelper), here in this namespace.
+// The invoker factory WeakDelegate<T> and WeakMulticastDelegate<T> use: the same class as Zenrovio.DataTracking's (Zenrovio.DataTracking.WPFHelper), here in this namespace.
 using System;
 using System.Text;
 using System.Reflection;

@@ -71,9 +71,9 @@ namespace Zenrovio.Framework
         Model = 17,
         BoundaryExtendFromClosestPointOfSourceCurve = 18,
         Linear = LINEAR_EXTEND,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Default = 19,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         MirrorScale = 20,
         PreseverEnergySum = 21
     }

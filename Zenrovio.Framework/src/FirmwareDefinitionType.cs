@@ -15,11 +15,11 @@ namespace Zenrovio.Framework
 		/// </summary>
 		FirmwareData = 1,
 		Streaming = 2,
-		// Members that the HIA instrument base (041) names.
+		// Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		Default = 3,
 		FromInstrumentFirmwareData = 4,
 		Reduced = 5,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         FromSerializationHeader = 9
     }
 }

@@ -286,7 +286,7 @@ namespace Zenrovio.Framework
 		All						= (BandLevels | InputLevelInDbSpl | ExpansionPerChannel |
 									EnvironmentDetection | AdaptationGainPerChannel | 
 									GainPerChannel | DirectionalityWeighting),
-		// Named by the fitting logic (033).
+		// Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
 		None					= 0x0000,
 		AudioLevels = 0x0080,
 		DriverMic = 0x0100,

@@ -1,4 +1,4 @@
-// Non-generic base of WeakDelegate<T>: the same class of 212 (Zenrovio.DataTracking.WPFHelper), here in the namespace its users name.
+// Non-generic base of WeakDelegate<T>: the same class as Zenrovio.DataTracking's (Zenrovio.DataTracking.WPFHelper), here in the namespace its users name.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Engineering
         MultiMemory = MultipleMemories,
         MemoryCountSingleAndDual = 50,
         MultiplememoryAndDual = 51,
-        // Roxo 100 microphone manager (146)
+        // Roxo 100 microphone manager (Zenrovio.Hia.Engineering.Instrument.Roxo)
         MicManager = 52,
     }
 }

@@ -137,12 +137,12 @@ namespace Zenrovio.Hia.Engineering
         // Output level of the output curve in a closed coupler (with an external receiver 00 for digital dampers).
         OutputCurveClosedCouplerLevel = 1000,
         OutputCurveClosedCouplerLevelExternal00 = 1001,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Acoustic = 1002,
         MaximalElectricCouplerOutput = 1003,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Max2ccGain = 1004,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         BgspToOutputToReceiver = 1005,
         BsplSilenceToBgspToRaw = 1006,
         CalculateDBSPL_TotalEarSignal = 1007,

@@ -131,7 +131,7 @@ namespace Zenrovio.Hia.Engineering
         SystemSaturation = 0x62,
         SystemSaturationOCLPlus = 0x63,
         Transducer_Receiver1_FlatPlateHighFreqOctaveThirdConversionLoss = 0x64,
-        // Roxo 100 model data (146)
+        // Roxo 100 model data (Zenrovio.Hia.Engineering.Instrument.Roxo)
         CircuitChannelGain = 101,
         CompCFilterCharacteristics = 102,
         DigitalOutputOffset = 103,
@@ -144,18 +144,18 @@ namespace Zenrovio.Hia.Engineering
         PreAmpSwitchInsertionLossPerFrequency = 110,
         WindCompensationHigh = 111,
         WindCompensationLow = 112,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         HEARCLEARCOMPENSATION = 113,
         HearingFreqThresholds = 114,
         InterpretedFreqThresholds = 115,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         MaximumWidthOCL = 116,
         MaximumWidthOCLPlus = 117,
-        // Members that the Roxo base (161) names.
+        // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
         AudioSPL2CouplerOR1k = 118,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         KElasticUncConstraintGroup2 = 119,
-        // Members that the HIA communications base (022) names.
+        // Members that the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) names.
         FMOCLInstance = 120,
         FOGOCLInstance = 121,
         GainInstance = 122,
@@ -163,7 +163,7 @@ namespace Zenrovio.Hia.Engineering
         HybridGainCorrection = 124,
         OCLInstance = 125,
         ReceiverResponseCorrection = 126,
-        // Members that the Tatra tinnitus provider (211) names.
+        // Members that the Tatra tinnitus provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus) names.
         NOISE_WIZARD_TARGET = 127,
         ONE_VOLT_AT_D = 128,
     }

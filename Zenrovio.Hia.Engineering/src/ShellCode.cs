@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Engineering
         Speech_Genie = 0x6A,
         Astro_1001 = 0x6B,
         Pulse = 0x6C,
-        // A member that the HIA instrument base (041) names.
+        // A member that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         CUI = 0x6D,
     };
 }

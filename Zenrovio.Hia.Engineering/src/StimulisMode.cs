@@ -12,10 +12,10 @@ namespace Zenrovio.Hia.Engineering
         InternalOSPL90,
         ToneTrain,
         DTF,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AllToneInputForCalculatingMecoSpop = 7,
         Floating = 8,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         BsplSilence = 9,
     }
 }

@@ -7,7 +7,7 @@ namespace Zenrovio.Hia.Fitting.Communications
     {
         SPL,
         HL,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Device,
     }
 }

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
         ExperiencingAnIssue,
         LogFilesSent,
         PreviousSubmissions,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         SubmitReport1,
         ViewSavedSubmissionsSplashPage,
     }

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
         TwoCCGain,
         RealEarResponse,
         SimulatedInsertionGain,
-        // 033's names for the stored choices: REAR is the real-ear coupler, RETSPL the 2cc one; LOF is the
+        // Zenrovio.Inspire.Framework.FittingLogicCore's names for the stored choices: REAR is the real-ear coupler, RETSPL the 2cc one; LOF is the
         // output view (as its real-ear response), LTASS the gain view.
         REAR_LOF = RealEarResponse,
         REAR_LTASS = SimulatedInsertionGain,

@@ -1,4 +1,4 @@
-// The double gradient background of 063's WinForms panels (CommonDrawingFunctions, the receiver update dialog and info
+// The double gradient background of Zenrovio.Inspire.Main's WinForms panels (CommonDrawingFunctions, the receiver update dialog and info
 // panel).
 using System.Drawing;
 using System.Drawing.Drawing2D;

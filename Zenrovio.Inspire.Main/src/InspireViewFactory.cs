@@ -85,8 +85,8 @@ namespace Zenrovio.Inspire.Main
          return new FittingReportGraphView((InspireFittingController)fittingController);
       }
 
-      // The view types that FittingDialogView builds a dialog for (130's own after DialogPlaceHolder and the names appended
-      // past them); any other type, a 130 dialog that 063 has no dialog for included, is FittingDirectorView's (its screen, else quick fit).
+      // The view types that FittingDialogView builds a dialog for (Zenrovio.Inspire.Framework.MVC's own after DialogPlaceHolder and the names appended
+      // past them); any other type, a Zenrovio.Inspire.Framework.MVC dialog that Zenrovio.Inspire.Main has no dialog for included, is FittingDirectorView's (its screen, else quick fit).
       private static readonly FittingViewType[] DialogViewTypes =
       {
          FittingViewType.AFI_Corruption, FittingViewType.FeatureSensitivity, FittingViewType.FeedbackCancellation,

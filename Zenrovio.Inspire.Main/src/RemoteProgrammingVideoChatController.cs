@@ -1,4 +1,4 @@
-// The program's video chat host for remote programming sessions (130's cloud fitting asks AppController.VideoChatController
+// The program's video chat host for remote programming sessions (Zenrovio.Inspire.Framework.MVC's cloud fitting asks AppController.VideoChatController
 // to open the window; InspireController creates this one).
 using System;
 using System.ComponentModel;
@@ -13,7 +13,7 @@ using Zenrovio.Inspire.Main.Dialogs;
 namespace Zenrovio.Inspire.Main
 {
 	/// <summary>
-	/// Opens one non-modal video chat window (231's VideoChatView) per remote session. Closing the window asks the
+	/// Opens one non-modal video chat window (Zenrovio.Inspire.GlobalViews.WPF's VideoChatView) per remote session. Closing the window asks the
 	/// view model first; the window closes when the remote session's call is ended.
 	/// </summary>
 	public class RemoteProgrammingVideoChatController : VideoChatController

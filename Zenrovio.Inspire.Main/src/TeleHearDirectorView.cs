@@ -6,7 +6,7 @@ using Zenrovio.Inspire.Framework.MVC;
 namespace Zenrovio.Inspire.Main
 {
 	/// <summary>
-	/// Shows 123's TeleHear control in the program's window while the remote-care screen is the active view; its view
+	/// Shows Zenrovio.Inspire.FittingViews.WPF's TeleHear control in the program's window while the remote-care screen is the active view; its view
 	/// model is active only while shown.
 	/// </summary>
 	public class TeleHearDirectorView : AbstractView<TeleHearModel, TeleHearController, TeleHearViewType>, ITeleHearView, Directors.IDirector

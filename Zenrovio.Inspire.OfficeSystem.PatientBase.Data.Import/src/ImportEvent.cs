@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import
         /// </summary>
         OptimizingDatabase,
 
-        // Stages that 056's progress view names; this importer reports none of them.
+        // Stages that Zenrovio.Inspire.OfficeSystem.PatientBase.UI's progress view names; this importer reports none of them.
         AdoptingEventClientAppPairs,
         MatchingPairs,
         CleaningUpData,

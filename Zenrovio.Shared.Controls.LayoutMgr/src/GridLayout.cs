@@ -1,4 +1,4 @@
-// The program's grid layout manager for Windows Forms panels (used by 063).
+// The program's grid layout manager for Windows Forms panels (used by Zenrovio.Inspire.Main).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -17,7 +17,7 @@ using DockStyle = System.Windows.Forms.DockStyle;
 namespace Zenrovio.Inspire.Main.Directors
 {
 	/// <summary>
-	/// Base of the fitting screens shown in the fitting canvas (123's FittingScreenView): it sets the
+	/// Base of the fitting screens shown in the fitting canvas (Zenrovio.Inspire.FittingViews.WPF's FittingScreenView): it sets the
 	/// screen's title, lower content (a WPF element, or the WinForms ControlPanel holding the
 	/// FittingPanel in a host), one view model per ear (each with its own DataContextServiceProvider),
 	/// the child director of the current side and the circuits-incompatible message of a binaural view.

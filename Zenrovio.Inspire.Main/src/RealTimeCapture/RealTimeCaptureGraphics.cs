@@ -1,5 +1,5 @@
 // The WinForms graph curves of one side of a real-time capture (for the real-time capture decorators, sound-view panels
-// and fitting controller), and the manager that keeps them in step with 033's captures.
+// and fitting controller), and the manager that keeps them in step with Zenrovio.Inspire.Framework.FittingLogicCore's captures.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -13,7 +13,7 @@ using Curve = Zenrovio.Graphing.GraphControl.Curve;
 namespace Zenrovio.Inspire.Main.RealTimeCapture
 {
     /// <summary>
-    /// One curve per captured Y series of a side (the average points over the capture's X points, as 123's capture
+    /// One curve per captured Y series of a side (the average points over the capture's X points, as Zenrovio.Inspire.FittingViews.WPF's capture
     /// converter draws them), in the capture's colour; mouse events on the curves are raised with this object as sender.
     /// </summary>
     public class RealTimeCaptureGraphics
@@ -194,7 +194,7 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
 
     /// <summary>
     /// Holds the graphics of every capture of the given types that has data for the side, by capture ID, and raises
-    /// Added/Deleted as 033's capture manager adds and deletes captures.
+    /// Added/Deleted as Zenrovio.Inspire.Framework.FittingLogicCore's capture manager adds and deletes captures.
     /// </summary>
     public class RealTimeCaptureGraphicsManager
     {
