@@ -1,4 +1,4 @@
-// Messages of ProgrammingMessagesOptimized.proto, from the schema embedded in ProgrammingMessagesOptimized.2.cs, in the
+// Messages of ProgrammingMessagesOptimized.proto, from the schema embedded in ProgrammingMessagesOptimized.Descriptor.cs, in the
 // shape of the generated classes beside them.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;

@@ -1,4 +1,4 @@
-// Messages of RegistrationMessages.proto, from the schema embedded in RegistrationMessages.2.cs, in the shape of the
+// Messages of RegistrationMessages.proto, from the schema embedded in RegistrationMessages.DescriptorAndResponseType.cs, in the shape of the
 // generated classes beside them.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;
