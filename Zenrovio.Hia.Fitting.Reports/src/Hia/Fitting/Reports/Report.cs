@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Fitting.Reports
         LifestyleReport,
         PatientAdjustmentReport,
         AudiogramReport,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         DeviceGuide,
         HearingLossSummary,
         InSituVerification,

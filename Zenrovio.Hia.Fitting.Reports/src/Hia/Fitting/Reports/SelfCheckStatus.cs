@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Fitting.Reports
         Pass,
         Fail,
         Active,
-        // Named by the fitting report of the fitting views (123).
+        // Named by the fitting report of the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AutomaticAndManualEnabled,
         AutomaticOnly,
         ManualOnly
