@@ -9,13 +9,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
         InternalApplication,
         None,
         Professional = 3,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         HI = 4,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         CustomerCare = 5,
         Legacy = 6,
         Recovery = 7,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         InspirePal = 8
     }
 }

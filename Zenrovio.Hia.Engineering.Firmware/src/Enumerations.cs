@@ -59,10 +59,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
         None = 0,
         EarHook = 1,
         RIC50dBReceiver = 2,
-        // Roxo REM: the 2cc reference less or plus the correction (146)
+        // Roxo REM: the 2cc reference less or plus the correction (Zenrovio.Hia.Engineering.Instrument.Roxo)
         DirectUsing_2cc_minus_Correction = 3,
         DirectUsing_2cc_plus_Correction = 4,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         GainCorrection = 5,
     }
 

@@ -113,13 +113,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
       FWDefVersionMarconiGenevaFamilyMax    = 6129999,  // Family firmware def version, does not match any firmware number.
 
       v12_10_0_5                    = 12100005,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       BUILD_12_01_05_00 = 12100006,
       Orela_1_02_05 = 12100007,
       V_5_3 = 12100008,
       Version12010600 = 12100009,
       v12_01_06_00 = 12100010, // Roxo FW 12.10.0.5: first to carry the receiver calibration (linearity) parameters.
-      // Named by the HIA communications base (022).
+      // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
       FW_1_2_1_5 = 12100011,
       FW_1_2_1_6 = 12100012,
       FW_1_2_2_1 = 12100013,

@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
       Code     = 1,
       Bootloader  ,
       Params,
-      // Image type named by the HIA communications base (022).
+      // Image type named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
       ApolloBootloader = 4,
    }
 }

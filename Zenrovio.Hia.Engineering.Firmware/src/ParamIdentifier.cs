@@ -2174,7 +2174,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         VBMir_RemLoudResponse_Data = 9102,
         VBMir_RemForwardRealEarResponse_Data = 9103,
         RemResponse_Ready = 9104,
-        // Roxo 100 model and REM volume-control calibration data (146)
+        // Roxo 100 model and REM volume-control calibration data (Zenrovio.Hia.Engineering.Instrument.Roxo)
         VOLUME_CONTROL_2CC_REFERENCE = 9105,
         VOLUME_CONTROL_RECD = 9106,
         VOLUME_CONTROL_2CC_REFERENCE_AVAILABLE = 9107,
@@ -2199,7 +2199,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         IsDirectional = 9126,
         ROXO_DirLowFreqRollOffIsOn = 9127,
         VBDirWindActive = 9128,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AutomaticBeepTonesLevelChangeEnabled = 9129,
         CapSwitchSleepModeEnabled = 9130,
         DTMFRemoteProgrammingStartSessionFirstKey = 9131,
@@ -2244,7 +2244,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         VC_TRANS_TO_COMPRESSION_TIME_CONSTANT = 9170,
         VolumeResetOnMemoryChangeEnabled = 9171,
         _PWMVCNFTELIV1ENACH = 9172,
-        // FBC sensitivity and phone-streaming mic gain parameters named by 041
+        // FBC sensitivity and phone-streaming mic gain parameters named by Zenrovio.Hia.Audiology.InstrumentBase.Hia
         ADA_AdaptiveFBCLimit = 9173,
         ALL_LSD2 = 9174,
         ALL_MSD2 = 9175,
@@ -2253,21 +2253,21 @@ namespace Zenrovio.Hia.Engineering.Firmware
         FBC2AND3_SufficiencyCheckDec = 9178,
         FBC2AND3_SufficiencyCheckInc = 9179,
         FBC2_IIRAdaptRateCtrl = 9180,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         NRMode = 9181,
         OtherSpeechGainReduction = 9182,
         OtherSpeechGainReductionEnable = 9183,
         BBEXPratio = 9184,
-        // Members that the Roxo base (161) names.
+        // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
         DSP_ParameterBlockInSync = 9185,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         ADRSpeechThresholdInHarshNoise = 9186,
         DevADRSpeechThresholdInHarshNoise = 9187,
         InternalSpeechFreq = 9188,
         DevInternalSpeechFreq = 9189,
         InternalNoiseFreq = 9190,
         DevInternalNoiseFreq = 9191,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         MusicAdaptationGain = 9192,
         MusicAllowedMPOAidedGain = 9193,
         MusicAllowedMPOUnaidedGain = 9194,
@@ -2281,12 +2281,12 @@ namespace Zenrovio.Hia.Engineering.Firmware
         MaskngMcInsrtnSlwcEnblRt = 9202,
         MicDetEnbl = 9203,
         ReceiveStreamMicsStnr = 9204,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         RECEIVER_GAIN_ADJUST = 9205,
-        // Named by the Faraday instrument base (090).
+        // Named by the Faraday instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Faraday).
         FCC_ACCESSORY_TYPE = 9206,
         FCC_REMOTE_ACCESSORY_TYPE = 9207,
-        // named by the ready-to-assist indicators (090)
+        // named by the ready-to-assist indicators (Zenrovio.Hia.Audiology.InstrumentBase.Faraday)
         P_FMW_ENABLE_PA_RTA_BINAURAL = 9208,
         P_FMW_PA_RTA_OTYP4 = 9209,
         P_FMW_PA_RTA_SPEECHINDEX = 9210,
