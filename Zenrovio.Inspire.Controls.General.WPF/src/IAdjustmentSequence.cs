@@ -5,7 +5,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         Increase,
         Decrease,
         NoChange,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Remote
     }
 

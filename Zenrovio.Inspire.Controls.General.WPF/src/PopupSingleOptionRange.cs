@@ -1,4 +1,4 @@
-// The fitting screens' single-option popup (123's time-constant, feedback-canceller, noise-control and comfort popups).
+// The fitting screens' single-option popup (Zenrovio.Inspire.FittingViews.WPF's time-constant, feedback-canceller, noise-control and comfort popups).
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

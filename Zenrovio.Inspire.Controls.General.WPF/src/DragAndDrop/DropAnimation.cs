@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.DragAndDrop
         SlideToStartPoint,
         SlideToDestinationPoint,
         Shrink,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         CollapseToSource,
         ContractToTarget,
         Decelerate,

@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF.FeatureAnimations
         Omni,
         Directional,
         Disabled,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         OmniDirectional,
         StrongDirectionality,
     }
