@@ -4,7 +4,7 @@ using Zenrovio.Hia.Engineering.InstrumentCommunications;
 namespace Zenrovio.Hia.Audiology.HAFFU
 {
     /// <summary>
-    /// The factory 022's programming service asks for by "Tatra1" (and when no platform is known).
+    /// The factory Zenrovio.Hia.Audiology.CommunicationsBase.Hia's programming service asks for by "Tatra1" (and when no platform is known).
     /// </summary>
     public class Tatra1HearingAidFirmwareUpgradeFactory : HearingAidFirmwareUpgradeFactory
     {
