@@ -1,6 +1,6 @@
 namespace Zenrovio.Hia.Audiology.TargetGeneration
 {
-    // The DSL i/o v4 settings that the user preferences (129) store as plain int codes and hand back
+    // The DSL i/o v4 settings that the user preferences (Zenrovio.Inspire.Framework.UserPreferencesLogicCore) store as plain int codes and hand back
     // cast to these types. No caller names a member, so none is declared: a value is the code itself.
 
     /// <summary>DSL i/o transducer type code.</summary>
