@@ -28,9 +28,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         ReceiverIDResultsReady = 16,
         NFMI_Enabled        = 17,
         EEPROMBootable      = 18,
-        // Status flag of the Tatra4 protocols (166) with no member of the same meaning above.
+        // Status flag of the Tatra4 protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4) with no member of the same meaning above.
         StatusMuted = 19,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         ProgrammerInvalidPowerStateFlag = 20,
         STATUS_FLAG_PROGRAMMER_ENABLE = 21,
     }
@@ -82,20 +82,20 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         ReceiverCommand         = 38,
         LoadSpectraModule       = 39,
         BuzzerControl           = 40,
-        // Commands of the Tatra4 protocols (166) with no member of the same meaning above.
+        // Commands of the Tatra4 protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4) with no member of the same meaning above.
         GetNlpSpeed = 41,
         SetNlpLxLevel = 42,
-        // Commands of the Tatra5 wireless protocols (232) with no member of the same meaning above.
+        // Commands of the Tatra5 wireless protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5) with no member of the same meaning above.
         AutoDetect = 43,
         StreamingMusic = 44,
         HearingAid = 45,
         SetFirmwareAuth = 46,
         SetPresenceIndicator = 47,
-        // Commands of the Faraday1 wireless protocol (170) with no member of the same meaning above.
+        // Commands of the Faraday1 wireless protocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1) with no member of the same meaning above.
         SSI_CMD_NFMI = 48,
         SSI_CMD_REFRESH_BLE_CONFIGURATION = 49,
         SSI_CMD_START_NFMI = 50,
-        // Commands of the HIA communications base (022) with no member of the same meaning above.
+        // Commands of the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) with no member of the same meaning above.
         GoToNextMemory = 51,
     }
 

@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         REMCorrectionState          = 22,
         REMGainsImpliedREAR         = 23,
         REMRealEarFrequencyResponse = 24,
-        // Measurements of the HIA communications base (022) with no member of the same meaning above.
+        // Measurements of the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) with no member of the same meaning above.
         DigitalOptimizationsRealtimeData = 25,
         RealtimeReceiverLevelData = 26,
         RTDInputAndGain = 27,

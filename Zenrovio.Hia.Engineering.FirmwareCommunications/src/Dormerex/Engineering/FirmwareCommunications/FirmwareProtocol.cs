@@ -57,7 +57,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         /// </summary>
         DownloadingFirmwarePart3 = 4,
 
-        // Named by the field firmware update (181).
+        // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
         Decompress = 5,
         VerifyTargetVersion = 6,
         BackupPresentSetting = 7,

@@ -67,7 +67,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         ReInitializeDSP,
         ReceiverCommand,
         GetReceiverTypeID,
-        // Commands of the Roxo protocols (185) with no member of the same meaning above.
+        // Commands of the Roxo protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo) with no member of the same meaning above.
         AbortBurnInVerify = 18500,
         AllDLPLActive = 18501,
         BlockCopy = 18502,
@@ -92,7 +92,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         SAVE_BTS_BOOT_IMAGE = 18521,
         SaveToneVolume = 18522,
         ToggleSinePulsed = 18523,
-        // Commands of the Tatra4 protocols (166) whose code and DSP vector no member above has.
+        // Commands of the Tatra4 protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4) whose code and DSP vector no member above has.
         CmdUserButtonPress = 18524,
         CmdDisableUserButtonInterface = 18525,
         CmdUseCloud = 18526,
@@ -102,7 +102,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         ChangeEEPROMMemoryBank1 = 18530,
         ExitECC = 18531,
         WriteType2Memory = 18532,
-        // Commands of the Tatra5 protocols (232) with no member of the same code or meaning above.
+        // Commands of the Tatra5 protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5) with no member of the same code or meaning above.
         AutoDetectCalculation = 18533,
         ToggleBalance = 18534,
         FirmwareAuthentication = 18535,
@@ -110,7 +110,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         MeasureNoise1 = 18537,
         SetRemoteShadowRegister = 18538,
         StopTone = 18539,
-        // Commands of the Faraday1 protocols (170) with no member of the same code or meaning above.
+        // Commands of the Faraday1 protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1) with no member of the same code or meaning above.
         RFTrimsLoopback = 18540,
         SSI_CMD_ACTIVATE_ANALOG_ADAPTIVE_BENCHMARKING_MODE = 18541,
         SSI_CMD_ACTIVATE_AIR_CONDUCTION_RECEIVER_BENCHMARKING_MODE = 18542,

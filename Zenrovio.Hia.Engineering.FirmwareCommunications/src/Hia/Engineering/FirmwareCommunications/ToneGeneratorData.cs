@@ -252,7 +252,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         ToneCapture7 = 290,
         ToneCapture8 = 291,
         WirelessPairingWarning = 292,
-        // Tone sequence types that the HIA programming services (022) play.
+        // Tone sequence types that the HIA programming services (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) play.
         Alternate1 = 293,
         Alternate2 = 294,
         AudiogramPresentationAllMessageFemaleChannel1and2 = 295,

@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
         SpecificLocations,
         OverWrite,
         SparseWrite,
-        // The Tatra5 wireless protocol (232) returns this when no range is modified: nothing is written.
+        // The Tatra5 wireless protocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5) returns this when no range is modified: nothing is written.
         NoChanges = 5,
     }
 

@@ -162,7 +162,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday
         Reinitialize			= 0x2000000000,
         SendFirmwareVersion     = 0x4000000000,
         RFCommands              = 0x8000000000,
-        // Capabilities of the Faraday1 wireless protocol (170) with no bit of the same meaning above; they take the next bits in sequence.
+        // Capabilities of the Faraday1 wireless protocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1) with no bit of the same meaning above; they take the next bits in sequence.
         VERSION_INFO_SUPPORTED = 0x10000000000,
         WIRELESS_REMOTE_CONTROL_CMD_SUPPORTED = 0x20000000000,
     };

@@ -57,8 +57,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         /// </summary>
         SSI_ExecReceiverCommand = 42,
         SSI_ExecReceiverCommand_GetReceiverType = 43,
-        // Opcode of the Tatra4 protocol (166) that no member above has: 26 is the code that
-        // Tatra5FirmwareProtocol (232) sends in the same place (its command with a 38-byte result).
+        // Opcode of the Tatra4 protocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4) that no member above has: 26 is the code that
+        // Tatra5FirmwareProtocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5) sends in the same place (its command with a 38-byte result).
         SSI_EXEC_READ_USER_INPUTS = 26,
     }
 
@@ -123,7 +123,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         Reinitialize = 0x2000000000,
         TeslaRFCommands = 0x8000000000,
         PowerOff = 0x100000,
-        // Capabilities of the Tatra5 wireless protocols (232) with no bit of the same meaning above; they take the next bits in sequence.
+        // Capabilities of the Tatra5 wireless protocols (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5) with no bit of the same meaning above; they take the next bits in sequence.
         FLAG_AUTO_DETECT = 0x10000000000,
         FLAG_STREAMING_MUSIC = 0x20000000000,
         Hd312Ota = 0x40000000000,
@@ -190,7 +190,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         BCM_EEPROM_MemoryType = 6, //Reuses filterID 6 for NVM
         BCM_RAM_MemoryType = 7, //Reuses filterID 7 for RAM
         NFMI_EEPROM_MemoryType = 8, //Reuses filterID 8 for NFMI 
-        // Memory type codes of the Tatra4 protocol (166) for the FIG and REM command groups; they run on in sequence.
+        // Memory type codes of the Tatra4 protocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra4) for the FIG and REM command groups; they run on in sequence.
         FIG = 9,
         REM = 10,
     }
