@@ -14,7 +14,7 @@ namespace Zenrovio.AudiogramModule.Data
         NoSide,
         Left,
         Right,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         Binaural
     }
 
@@ -49,7 +49,7 @@ namespace Zenrovio.AudiogramModule.Data
         NoSignal = 1,
         Tone,
         AUX,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         Continuous,
         Pulsed,
         Speech
@@ -68,7 +68,7 @@ namespace Zenrovio.AudiogramModule.Data
         BCR,
         FFL,
         FFR,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         Binaural,
         HeadphoneBinaural,
         BoneConductorBinaural,
@@ -80,7 +80,7 @@ namespace Zenrovio.AudiogramModule.Data
     {
         NoAUXParm = 1,
         DichoticWords,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         SpeechAudiogram
     }
 
@@ -104,7 +104,7 @@ namespace Zenrovio.AudiogramModule.Data
     {
         NodBWeighting = 1,
         HTL,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         Speech
     }
 
@@ -113,7 +113,7 @@ namespace Zenrovio.AudiogramModule.Data
         NoCondition = 1,
         UnAided,
         Aided,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         Masked,
         Unmasked,
         SpeechMasker,
@@ -123,7 +123,7 @@ namespace Zenrovio.AudiogramModule.Data
     public enum PointStatus : short
     {
         NoStatus = 1,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         NoResponse
     }
 }

@@ -35,7 +35,7 @@ namespace Zenrovio.AudiogramModule.Data
 		}
 
 		/// <summary>
-		/// A point at the given frequency with its level (Intensity1) set, as the audiogram editor (231) builds it.
+		/// A point at the given frequency with its level (Intensity1) set, as the audiogram editor (Zenrovio.Inspire.GlobalViews.WPF) builds it.
 		/// </summary>
 		public TonePoint(short freq1, short intensity1)
 			: this(freq1)
