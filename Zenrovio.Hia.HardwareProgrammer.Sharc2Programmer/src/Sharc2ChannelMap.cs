@@ -1,4 +1,4 @@
-// The Sharc2 programmer driver's channel map, the same class as 077's ChannelMap.cs of the USB wireless programmer driver.
+// The Sharc2 programmer driver's channel map, the same class as Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer's ChannelMap.cs of the USB wireless programmer driver.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// The Sharc2 programmer driver's programmer handle, the same class as 077's USBWirelessProgrammerHandle.cs of the USB
+// The Sharc2 programmer driver's programmer handle, the same class as Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer's USBWirelessProgrammerHandle.cs of the USB
 // wireless programmer driver.
 using System.Reflection;
 

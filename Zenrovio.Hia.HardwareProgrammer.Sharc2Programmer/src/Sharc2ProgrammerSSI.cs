@@ -1,4 +1,4 @@
-// The Sharc2 programmer driver's programmer SSI, the same class as 077's USBWirelessProgrammerSSI.cs of the USB
+// The Sharc2 programmer driver's programmer SSI, the same class as Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer's USBWirelessProgrammerSSI.cs of the USB
 // wireless programmer driver.
 using Zenrovio.Hia.Engineering;
 using System;

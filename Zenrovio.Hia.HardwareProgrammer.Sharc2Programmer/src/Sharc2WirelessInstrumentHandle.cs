@@ -1,4 +1,4 @@
-// The Sharc2 programmer driver's wireless instrument handle, the same class as 077's WirelessInstrumentHandle
+// The Sharc2 programmer driver's wireless instrument handle, the same class as Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer's WirelessInstrumentHandle
 // (WirelessInstrumentHandles.cs) of the USB wireless programmer driver.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The Sharc2 programmer driver's wireless parameters, the same class as 077's WirelessParameters.cs of the USB wireless programmer driver.
+// The Sharc2 programmer driver's wireless parameters, the same class as Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer's WirelessParameters.cs of the USB wireless programmer driver.
 using System;
 using System.Xml;
 using System.IO;
