@@ -1,7 +1,7 @@
 namespace InspireStringEnums
 {
     /// <summary>
-    /// Keys of the fitting logic's strings that are looked up by name (the fitting logic, 033, names them).
+    /// Keys of the fitting logic's strings that are looked up by name (the fitting logic, Zenrovio.Inspire.Framework.FittingLogicCore, names them).
     /// Each value is the member's own name, which is the key looked up in the translation data.
     /// </summary>
     public static class FittingStrings

@@ -4244,7 +4244,7 @@ namespace InspireStringEnums
         wholeDevice,
         wizcap_Error_InstrumentNotSupported_Message,
         wizcap_Maximum_Captures_Message,
-        // Named by the fitting views (123) under the key classes (InspireStringFittingsKeys, InspireStringOtherKeys, GlobalResourceKeys).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF) under the key classes (InspireStringFittingsKeys, InspireStringOtherKeys, GlobalResourceKeys).
         SoundSpace_HelpExplore1,
         SoundSpace_HelpExplore2,
         SoundSpace_HelpExplore3,
@@ -4260,23 +4260,23 @@ namespace InspireStringEnums
         SoundSpace_NoFavoriteChosenTitle,
         MixedGeneration_UnsupportedMsg,
         MixedTiers_UnsupportedMsg,
-        // Named by the fitting views (123) under the key classes (AcousticAnalyzerApplication, AcousticAnalyzer2Keys).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF) under the key classes (AcousticAnalyzerApplication, AcousticAnalyzer2Keys).
         AcousticAnalyzerTitle,
         AdjustYourSoundQualityTitle,
         TuneYourBackgroundNoiseTitle,
         AAOptions,
-        // The push button memory and volume mode proxies' names (123), named as their tinnitus siblings' keys.
+        // The push button memory and volume mode proxies' names (Zenrovio.Inspire.FittingViews.WPF), named as their tinnitus siblings' keys.
         ConfigurationSectionView_PushButtonModeMemory_Name,
         ConfigurationSectionView_PushButtonModeVolumeControl_Name,
-        // Named by the tinnitus tables (123) under the key class TinnitusPanel.ResourceKeys.
+        // Named by the tinnitus tables (Zenrovio.Inspire.FittingViews.WPF) under the key class TinnitusPanel.ResourceKeys.
         InputLevelsCellTooltipFormat,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         UI_TestCancelled,
         UI_TestNotTested,
         UI_SubtestNoResponse,
         UI_SubtestTestHardware,
         SDK_RIGHTSIDEONLYFORMAT,
-        // Named by the main application (063) under the key classes (ButtonKey, StringKeys, InspireStrings.Main.Toolbar).
+        // Named by the main application (Zenrovio.Inspire.Main) under the key classes (ButtonKey, StringKeys, InspireStrings.Main.Toolbar).
         Audiogram,
         AudiogramFromFile,
         FormTitle_Audiogram,
