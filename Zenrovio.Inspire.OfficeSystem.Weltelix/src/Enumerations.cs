@@ -24,7 +24,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// No & Cancel buttons.
         /// </summary>
         NoCancel = MessageBoxButton.YesNoCancel,
-        // Named by the AlriTo host (075).
+        // Named by the AlriTo host (Zenrovio.Inspire.Host.AlriTo).
         YesOrCancel = 5,
     };
 
@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix
         /// Exclamation icon
         /// </summary>
         Exclamation,
-        // Named by the AlriTo host (075).
+        // Named by the AlriTo host (Zenrovio.Inspire.Host.AlriTo).
         Information,
 
     };
