@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 
         NoCancel,
 
-        // Named by the NOAH 4 host (057).
+        // Named by the NOAH 4 host (Zenrovio.Inspire.Host.Noah4Host).
         Custom
     }
 
@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
 
         Exclamation,
 
-        // Named by the NOAH 4 host (057).
+        // Named by the NOAH 4 host (Zenrovio.Inspire.Host.Noah4Host).
         Information,
     }
 
