@@ -2013,16 +2013,16 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         WorkableAreaParamStartRangeMemoryTypeID,
         RAM_RemResultsData = 13000,
         RAM_RemImages = 13100,
-        // Memory blocks that the Tesla 100 indicator adjustments (031) name.
+        // Memory blocks that the Tesla 100 indicator adjustments (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) name.
         Bilateral = 13200,
         NFMIMonaural = 13201,
         NFMILowBatteryIndicator = 13202,
         DefaultTinnitusControlMaximumIndicator = 13203,
         DefaultVolumeControlMaximumIndicator = 13204,
         TinnitusControlIndicator = 13205,
-        // Memory block that the communications part (018) names for the battery log.
+        // Memory block that the communications part (Zenrovio.Hia.Audiology.Communications) names for the battery log.
         BATTERYLOG = 13206,
-        // Memory blocks that the HIA communications base (022) names as Impala/Honolulu/Tatra memory types.
+        // Memory blocks that the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) names as Impala/Honolulu/Tatra memory types.
         ActiveCoefMemoryBlockBankA = 13207,
         ActiveCoefMemoryBlockBankB = 13208,
         ActiveCoefficientBankStatus = 13209,
@@ -2044,7 +2044,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         WirelessConfigStatusMemoryBlock = 13225,
         WirelessPowerMemoryBlock = 13226,
         WirelessStatusMemoryBlock = 13227,
-        // Memory blocks of the Turing Napa family that the HIA communications base (022) names.
+        // Memory blocks of the Turing Napa family that the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) names.
         AM00ParameterRam = 13228,
         AM10ParameterRam = 13229,
         TGenOutputBlock = 13230,
@@ -2082,7 +2082,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         HardwareIndicatorParameterCodeB = 13262,
         HardwareIndicatorParameterCodeC = 13263,
         VolumeControlPatchParameters = 13264,
-        // The accessory stream indicator block beside GLOBAL_AV_MAX/MIN/STEP that the Pig families (009) write.
+        // The accessory stream indicator block beside GLOBAL_AV_MAX/MIN/STEP that the Pig families (Zenrovio.Hia.Audiology.Instrument.Pig) write.
         GLOBAL_AV_STREAM = 13265,
     }
 }
