@@ -578,7 +578,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         /// </summary>
         EnableHardwareAcceleration = 245,
 
-        // Members that the user preference facades (129) name.
+        // Members that the user preference facades (Zenrovio.Inspire.Framework.UserPreferencesLogicCore) name.
         FittingFormula_Pelvitix = 246,
         FittingFormula_Mild = 247,
         FittingFormula_ModBTE = 248,
@@ -594,23 +594,23 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         FittingFormula_Adult = 258,
         HiddenFittingFormulas = 259,
         IsExperienceManagerEnabled = 260,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         TargetsDSLv5_ABR_nHL_eHL = 261,
         TargetsDSLv5_TransducerType = 262,
         TargetsDSLv5_nHL_To_eHL = 263,
         TargetsDefaultGain = 264,
         TargetsDefaultLimits = 265,
         TargetsDesiredTargetFormat = 266,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         ProductCatalog = 267,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         REALEAR_INPUT_OPTION_SOFT = 268,
         TeslaMaxSoundLevel = 269,
         TeslaMeasureLoud = 270,
         TeslaMeasureSoft = 271,
         TeslaSelectedStimulus = 272,
         TeslaSelectedTool = 273,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AppTargetsDefaultFormula = 274,
         Ear = 275,
         FormulaRegularized = 276,
@@ -623,7 +623,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         eUserPreference_AutoPathWizard_LanguageSection = 283,
         eUserPreference_AutoPathWizard_REM = 284,
         eUserPreference_AutoPathWizard_ResetDataLog = 285,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         DisableMixedIncompatibleConnections = 286,
         Wireless320KHzNBDeploymentEnabled = 287
     }

@@ -1359,7 +1359,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
         {
             Active = 0,
             Pending = 1,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             AppDefaults = 2,
             Local = 3,
         }
