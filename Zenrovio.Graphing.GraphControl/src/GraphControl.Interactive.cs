@@ -1,4 +1,4 @@
-// The members of the graph control that 063 sets and reads beyond 080's (axis scaling and change events, regions,
+// The members of the graph control that Zenrovio.Inspire.Main sets and reads beyond Zenrovio.Inspire.TechnicalToolbox's (axis scaling and change events, regions,
 // placed labels, legend, painting suspension, mouse interaction).
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// The program's graph library, as 080 (Zenrovio.Inspire.TechnicalToolbox) uses it.
+// The program's graph library, as Zenrovio.Inspire.TechnicalToolbox uses it.
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;

@@ -1,4 +1,4 @@
-// The program's graph library, as 080 (Zenrovio.Inspire.TechnicalToolbox) uses it.
+// The program's graph library, as Zenrovio.Inspire.TechnicalToolbox uses it.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -57,16 +57,16 @@ namespace Zenrovio.Graphing.GraphControl
     }
 
     /// <summary>
-    /// The only way 080 draws a curve: straight lines from point to point.
+    /// The only way Zenrovio.Inspire.TechnicalToolbox draws a curve: straight lines from point to point.
     /// </summary>
     public enum CurveType
     {
         Linear,
-        // Named by 063 (Zenrovio.Inspire.Main); drawn as straight segments.
+        // Named by Zenrovio.Inspire.Main; drawn as straight segments.
         PolynomialHermite,
         Marker,
         Markers,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Dashed,
         Line,
         NoCurve,
