@@ -15,7 +15,7 @@ namespace Zenrovio.WirelessProgrammerSDK
     {
         private const string m_myClassName = "WirelessProgrammer";
 
-        // The any-logged-in query of the Starcom command set (the same command in the Sharc2 SDK, 023).
+        // The any-logged-in query of the Starcom command set (the same command in the Sharc2 SDK, Zenrovio.Sharc2SDK).
         private const UInt16 AnyLoggedInCommandID = 0x0203;
 
         private static readonly object s_InstanceLock = new object();
