@@ -1,4 +1,4 @@
-// Showing a balloon at a control or a place, and following the control it points at (063's real-time, sound-view and
+// Showing a balloon at a control or a place, and following the control it points at (Zenrovio.Inspire.Main's real-time, sound-view and
 // legend balloons, the list-box balloon mediator and InspireView).
 using System;
 using System.Drawing;
