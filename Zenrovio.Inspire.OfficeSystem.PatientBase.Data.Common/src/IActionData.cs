@@ -62,10 +62,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common
         JournalEntry = 256,
         Order = 258,
         // The codes mirror NOAH's data type codes; Unknown takes
-        // NOAH's unknown code (182's Noah3DataTypeCode.Unknown) and Audiogram22 the number of its name.
+        // NOAH's unknown code (Zenrovio.Inspire.OfficeSystem.Noah3Compatibility's Noah3DataTypeCode.Unknown) and Audiogram22 the number of its name.
         Audiogram22 = 22,
         Unknown = 0x0201,
-        // The kinds of action that the session headers (225's PatientBaseAPI.GetActionHeaders) pick out;
+        // The kinds of action that the session headers (Zenrovio.Inspire.OfficeSystem.PatientBase's PatientBaseAPI.GetActionHeaders) pick out;
         // neither NOAH's codes nor any file give their numbers, so they take free codes above NOAH's.
         AudiometricConfig = 0x0401,
         Graph = 0x0402,
