@@ -1,4 +1,4 @@
-// Stores a waveform (.wfm) for 063's media player and audio-file management next to the media player's files and the
+// Stores a waveform (.wfm) for Zenrovio.Inspire.Main's media player and audio-file management next to the media player's files and the
 // MD5 checksum (.md5) that tells whether a custom audio file changed since.
 using System;
 using System.IO;
