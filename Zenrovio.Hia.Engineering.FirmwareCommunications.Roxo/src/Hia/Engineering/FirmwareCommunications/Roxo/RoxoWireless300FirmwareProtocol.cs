@@ -161,8 +161,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             // reports support for it. The status poll after it refreshes the cached status word
             // before capabilities are read. Both branches end by reading capabilities, which
             // replaces the command, status and measurement lists.
-            bool flag = activeDriver.IsModeSupported(SSI_Modes.SSI_AutoExecute);
-            if (flag)
+            bool autoExecuteSupported = activeDriver.IsModeSupported(SSI_Modes.SSI_AutoExecute);
+            if (autoExecuteSupported)
             {
                 m_ProtocolDriver.SendCommand(0x40);
                 TestStatus(InstrumentStatus.AutoExecuteEnabled);
@@ -181,13 +181,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override bool IsValidCommand(InstrumentCommand commandType)
         {
-            bool flag = false;
+            bool isValid = false;
             if (Enum.IsDefined(typeof(PecsFirmwareCommand), (int) commandType))
             {
                 PecsFirmwareCommand item = (PecsFirmwareCommand) commandType;
-                flag = ValidPECSCommands.Contains(item);
+                isValid = ValidPECSCommands.Contains(item);
             }
-            return flag;
+            return isValid;
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                uint num7;
+                uint instrumentAddress;
                 if (targetBlock.MemoryBlockSpecification.DeviceAddress == 0x40)
                 {
                     m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetBlock length (memblock def of SSI Ctrl Structure): " + targetBlock.Length.ToString("X4", CultureInfo.InvariantCulture));
@@ -260,10 +260,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         length = targetBlock.Length / 2;
                     }
-                    num7 = targetBlock.MemoryBlockSpecification.BaseInstrumentAddress;
-                    m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetAddress (start address of memblock on the instr): " + num7.ToString("X4", CultureInfo.InvariantCulture));
+                    instrumentAddress = targetBlock.MemoryBlockSpecification.BaseInstrumentAddress;
+                    m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetAddress (start address of memblock on the instr): " + instrumentAddress.ToString("X4", CultureInfo.InvariantCulture));
                     // Block offset 0 means the read fills the local image from its first byte.
-                    ReadMemoryRange(targetBlock, num7, 0, length, SSIControl, WithVerify);
+                    ReadMemoryRange(targetBlock, instrumentAddress, 0, length, SSIControl, WithVerify);
                 }
             }
         }
@@ -297,7 +297,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                uint num7;
+                uint instrumentAddress;
                 if (targetBlock.DeviceAddress == 0x40)
                 {
                     m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetBlock length (memblock def of SSI Ctrl Structure): " + targetBlock.Length.ToString("X4", CultureInfo.InvariantCulture));
@@ -306,9 +306,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         length = (int)(targetBlock.Length / 2);
                     }
-                    num7 = targetBlock.BaseInstrumentAddress;
-                    m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetAddress (start address of memblock on the instr): " + num7.ToString("X4", CultureInfo.InvariantCulture));
-                    ReadMemoryRange(targetBlock, num7, 0, length, SSIControl, WithVerify);
+                    instrumentAddress = targetBlock.BaseInstrumentAddress;
+                    m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetAddress (start address of memblock on the instr): " + instrumentAddress.ToString("X4", CultureInfo.InvariantCulture));
+                    ReadMemoryRange(targetBlock, instrumentAddress, 0, length, SSIControl, WithVerify);
                 }
             }
         }
@@ -347,7 +347,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             else
             {
-                uint num7;
+                uint instrumentAddress;
                 if (targetBlock.MemoryBlockSpecification.DeviceAddress == 0x40)
                 {
                     m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetBlock length (memblock def of SSI Ctrl Structure) : " + targetBlock.Length.ToString("X4", CultureInfo.InvariantCulture));
@@ -355,15 +355,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     // The instrument address is in words (base plus word start). The local buffer
                     // offset must be in bytes. For example, start word 0x10 in a 16-bit block is
                     // byte offset 0x20, while the instrument address is base + 0x10.
-                    num7 = targetBlock.MemoryBlockSpecification.BaseInstrumentAddress + targetBlock.GetRangeEffectiveStart(memRange);
-                    m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetAddress (start address of memblock on the instr)  : " + num7.ToString("X4", CultureInfo.InvariantCulture));
+                    instrumentAddress = targetBlock.MemoryBlockSpecification.BaseInstrumentAddress + targetBlock.GetRangeEffectiveStart(memRange);
+                    m_log.Info("RoxoWireless300FirmwareProtocol.Read - TargetAddress (start address of memblock on the instr)  : " + instrumentAddress.ToString("X4", CultureInfo.InvariantCulture));
                     int blockOffset = (int)targetBlock.GetRangeEffectiveStart(memRange);
                     if (targetBlock.MemoryBlockSpecification.BitsPerWord > 8)
                     {
                         blockOffset *= targetBlock.MemoryBlockSpecification.BitsPerWord / 8;
                     }
                     m_log.Info("RoxoWireless300FirmwareProtocol.Read - block address (byte address within the memblock)        : " + blockOffset.ToString("X4", CultureInfo.InvariantCulture));
-                    ReadMemoryRange(targetBlock, num7, blockOffset, length, SSIControl, WithVerify);
+                    ReadMemoryRange(targetBlock, instrumentAddress, blockOffset, length, SSIControl, WithVerify);
                 }
             }
         }
@@ -377,14 +377,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             bool result = false;
             InstrumentHandle = instrumentHandle;
-            IMemoryBlockData val = memCollection.CreateOrFind(memtype);
-            if (val != null)
+            IMemoryBlockData memoryBlock = memCollection.CreateOrFind(memtype);
+            if (memoryBlock != null)
             {
                 MemoryRange rangeDescriptor = new MemoryRange();
-                rangeDescriptor.MemoryTypeName = val.MemoryBlockSpecification.MemoryName;
+                rangeDescriptor.MemoryTypeName = memoryBlock.MemoryBlockSpecification.MemoryName;
                 rangeDescriptor.StartAddress = 0u;
-                rangeDescriptor.Length = (uint)val.MemoryBlockSpecification.BufferLengthInWords;
-                result = VerifyMemoryRangeChecksum(val, rangeDescriptor, throwOnChecksumFailure);
+                rangeDescriptor.Length = (uint)memoryBlock.MemoryBlockSpecification.BufferLengthInWords;
+                result = VerifyMemoryRangeChecksum(memoryBlock, rangeDescriptor, throwOnChecksumFailure);
             }
 
             return result;
@@ -398,10 +398,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             bool result = false;
             InstrumentHandle = instrumentHandle;
-            IMemoryBlockData val = memCollection.CreateOrFind(range.MemoryTypeID);
-            if(val != null)
+            IMemoryBlockData memoryBlock = memCollection.CreateOrFind(range.MemoryTypeID);
+            if(memoryBlock != null)
             {
-                result = VerifyMemoryRangeChecksum(val, range, throwOnChecksumFailure);
+                result = VerifyMemoryRangeChecksum(memoryBlock, range, throwOnChecksumFailure);
             }
 
             return result;
@@ -420,20 +420,20 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 m_log.Debug("RoxoWireless300FirmwareProtocol.VerifyMemoryRangeChecksum - Target Memory Block not found. " + range.MemoryTypeName);
                 throw new MemoryTypeIDInvalidException("Roxo100Firmware Protocol:VerifyMemoryBlockChecksum() Target Memory Block not found - " + range.MemoryTypeName);
             }
-            int num = CalcMemoryBlockChecksum(targetBlock, range);
+            int calculatedChecksum = CalcMemoryBlockChecksum(targetBlock, range);
 
-            int num2 = ReadMemoryRangeChecksum(targetBlock, range);
-            m_log.Info("RoxoWireless300FirmwareProtocol.VerifyMemoryBlockChecksum - calculated checksum   : " + num.ToString("X4", CultureInfo.InvariantCulture));
-            m_log.Info("RoxoWireless300FirmwareProtocol.VerifyMemoryBlockChecksum - instrument's checksum : " + num2.ToString("X4", CultureInfo.InvariantCulture));
+            int instrumentChecksum = ReadMemoryRangeChecksum(targetBlock, range);
+            m_log.Info("RoxoWireless300FirmwareProtocol.VerifyMemoryBlockChecksum - calculated checksum   : " + calculatedChecksum.ToString("X4", CultureInfo.InvariantCulture));
+            m_log.Info("RoxoWireless300FirmwareProtocol.VerifyMemoryBlockChecksum - instrument's checksum : " + instrumentChecksum.ToString("X4", CultureInfo.InvariantCulture));
 
             bool match = true;
-            if (num2 != num)
+            if (instrumentChecksum != calculatedChecksum)
             {
                 match = false;
                 m_log.Debug("RoxoWireless300FirmwareProtocol.VerifyMemoryBlockChecksum - Memory block checksum verification failed for " + range.MemoryTypeName);
                 if (throwOnChecksumFailure)
                 {
-                    throw new IOIntegrityException("RoxoWireless300FirmwareProtocol.VerifyMemoryBlockChecksum - Memory block checksum verification failed for " + range.MemoryTypeName + " PC = " + num.ToString("X4", CultureInfo.InvariantCulture) + " Instrument = " + num2.ToString("X4", CultureInfo.InvariantCulture), null);
+                    throw new IOIntegrityException("RoxoWireless300FirmwareProtocol.VerifyMemoryBlockChecksum - Memory block checksum verification failed for " + range.MemoryTypeName + " PC = " + calculatedChecksum.ToString("X4", CultureInfo.InvariantCulture) + " Instrument = " + instrumentChecksum.ToString("X4", CultureInfo.InvariantCulture), null);
                 }
             }
 
@@ -453,7 +453,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 MemoryBlockDefinition definition = firmwareDef.MemoryBlocks.Find(memtype);
                 bool forceWrite = false;
-                bool flag3 = false;
+                bool twinModified = false;
                 if ((definition != null) && definition.IsDataModified)
                 {
                     forceWrite = true;
@@ -466,18 +466,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     MemoryTypeID memoryType = firmwareDef.FirmwareSpecification.RamEepromSpecification[memtype];
                     firmwareDef.MemoryBlockCollection.Copy(memtype, memoryType);
-                    MemoryBlockDefinition definition2 = firmwareDef.MemoryBlocks.Find(memoryType);
-                    // The definition2 lookup has no null check. The EEPROM twin named by the
+                    MemoryBlockDefinition twinDefinition = firmwareDef.MemoryBlocks.Find(memoryType);
+                    // The twinDefinition lookup has no null check. The EEPROM twin named by the
                     // specification must exist in MemoryBlocks, or this line throws
                     // NullReferenceException.
-                    flag3 = definition2.IsDataModified;
+                    twinModified = twinDefinition.IsDataModified;
                 }
-                if (forceWrite || flag3)
+                if (forceWrite || twinModified)
                 {
-                    // flag3 is passed as the commit argument, so only blocks whose twin actually
+                    // twinModified is passed as the commit argument, so only blocks whose twin actually
                     // changed get committed. Blocks that were only modified are written without
                     // commit.
-                    Write(instrumentHandle, firmwareDef, memtype, flag3, verify, false);
+                    Write(instrumentHandle, firmwareDef, memtype, twinModified, verify, false);
                 }
             }
         }
@@ -574,9 +574,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 Write(instrumentHandle, memCollection, liveMemoryBanks, memtype, verify, forceWrite);
                 if (commit && ramEepromMap.ContainsKey(memtype))
                 {
-                    MemoryTypeID id2 = ramEepromMap[memtype];
-                    memCollection.Copy(memtype, id2);
-                    Write(instrumentHandle, memCollection, liveMemoryBanks, id2, verify, forceWrite);
+                    MemoryTypeID id = ramEepromMap[memtype];
+                    memCollection.Copy(memtype, id);
+                    Write(instrumentHandle, memCollection, liveMemoryBanks, id, verify, forceWrite);
                 }
             }
         }
@@ -588,8 +588,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void Write(InstrumentHandle instrumentHandle, MemoryBlockCollection memCollection, MemoryTypeID memtype, Dictionary<string, string> ramEepromMap, bool commit, bool verify, bool forceWrite)
         {
-            string str = (string) MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
-            Write(instrumentHandle, memCollection, str, ramEepromMap, commit, verify, forceWrite);
+            string memoryTypeName = (string) MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
+            Write(instrumentHandle, memCollection, memoryTypeName, ramEepromMap, commit, verify, forceWrite);
         }
 
         /// <summary>
@@ -604,32 +604,32 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 Write(instrumentHandle, memCollection, memtype, verify, false);
                 if (commit && ramEepromMap.ContainsKey(memtype))
                 {
-                    string str = ramEepromMap[memtype];
-                    memCollection.Copy(memtype, str);
+                    string twinMemoryType = ramEepromMap[memtype];
+                    memCollection.Copy(memtype, twinMemoryType);
                     if ((CapabilityFlags & 0x8000) == 0)
                     {
-                        Write(instrumentHandle, memCollection, str, verify, false);
+                        Write(instrumentHandle, memCollection, twinMemoryType, verify, false);
                     }
-                    else if (IsEEPROMReadWriteSupported(str))
+                    else if (IsEEPROMReadWriteSupported(twinMemoryType))
                     {
-                        SendEEPROMWriteCommand(str);
+                        SendEEPROMWriteCommand(twinMemoryType);
                     }
                     else if ((CapabilityFlags & 0x4000) != 0)
                     {
                         try
                         {
-                            InstrumentMemoryBlockCopy(memCollection, memtype, str);
+                            InstrumentMemoryBlockCopy(memCollection, memtype, twinMemoryType);
                         }
                         catch (CommunicationsException)
                         {
-                            Write(instrumentHandle, memCollection, str, verify, false);
+                            Write(instrumentHandle, memCollection, twinMemoryType, verify, false);
                         }
                     }
                     else
                     {
-                        Write(instrumentHandle, memCollection, str, verify, false);
+                        Write(instrumentHandle, memCollection, twinMemoryType, verify, false);
                     }
-                    MemoryBlockDefinition definition = memCollection.Find(str);
+                    MemoryBlockDefinition definition = memCollection.Find(twinMemoryType);
                     if (definition != null)
                     {
                         definition.UpdateInstrumentState(0, (int) definition.Length, true);
@@ -641,9 +641,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 Write(instrumentHandle, memCollection, memtype, verify, forceWrite);
                 if (commit && ramEepromMap.ContainsKey(memtype))
                 {
-                    string str2 = ramEepromMap[memtype];
-                    memCollection.Copy(memtype, str2);
-                    Write(instrumentHandle, memCollection, str2, verify, forceWrite);
+                    string twinMemoryType = ramEepromMap[memtype];
+                    memCollection.Copy(memtype, twinMemoryType);
+                    Write(instrumentHandle, memCollection, twinMemoryType, verify, forceWrite);
                 }
             }
         }
@@ -668,8 +668,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     WriteRange(targetBlock, range);
                     if (verify)
                     {
-                        bool flag = VerifyMemoryRangeChecksum(targetBlock, range);
-                        if (!flag)
+                        bool rangeVerified = VerifyMemoryRangeChecksum(targetBlock, range);
+                        if (!rangeVerified)
                         {
                             throw new IOIntegrityException("Failed to verify the checksum of the range: " + range);
                         }
@@ -801,8 +801,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             for (int i = 0; i < file.RangeCollection.Count; i++)
             {
                 RCoreObjectRange range = file.RangeCollection[i];
-                MemoryBlockDefinition definition2 = definition.MemoryBlocks.Find(range.MemoryTypeID);
-                uint num3 = range.StartAddress;
+                MemoryBlockDefinition blockDefinition = definition.MemoryBlocks.Find(range.MemoryTypeID);
+                uint wordAddress = range.StartAddress;
                 if (m_log.IsInfoEnabled)
                 {
                     m_log.Info("DownloadVerifyModule - Download Address -> " + range.StartAddress + " Length -> " + range.LengthInWords);
@@ -811,8 +811,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 {
                     // Words are placed at consecutive addresses starting at the range's
                     // StartAddress, one word from range.Data per address.
-                    definition2.Data(num3, (ulong)range.Data[j]);
-                    num3++;
+                    blockDefinition.Data(wordAddress, (ulong)range.Data[j]);
+                    wordAddress++;
                 }
                 Write(m_instrumentHandle, definition, range.Range, true);
             }
@@ -828,14 +828,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             WaitForNotBusy();
 
             // Read back the result
-            MemoryRange range2 = new MemoryRange();
-            range2.StartAddress = 0x15;
-            range2.Length = 1;
-            range2.MemoryTypeName = "XRAM";
+            MemoryRange resultRange = new MemoryRange();
+            resultRange.StartAddress = 0x15;
+            resultRange.Length = 1;
+            resultRange.MemoryTypeName = "XRAM";
             // The result is read without checksum verification. Only the single word at 0x15 is
             // fetched.
-            Read(m_instrumentHandle, definition, range2, false);
-            VMResultCodes codes = (VMResultCodes) definition.MemoryBlocks.Find(MemoryTypeID.XRAM).Data(range2.StartAddress);
+            Read(m_instrumentHandle, definition, resultRange, false);
+            VMResultCodes codes = (VMResultCodes) definition.MemoryBlocks.Find(MemoryTypeID.XRAM).Data(resultRange.StartAddress);
             return codes;
         }
 
@@ -857,11 +857,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 WaitForNotBusy();
                 SSIControlImage.SlaveCommand = 8;
                 SSIControlImage.DSPVector = 0;
-                byte[] array = new byte[2];
-                array[0] = Convert.ToByte((subProgramEntryPoint >> 8) & 0xff);
-                array[1] = Convert.ToByte((subProgramEntryPoint) & 0xff);
-                Array.Copy(array, 0, SSIControlImage.Image, 10, array.Length);
-                WriteControlStructure(SSIControlImage.Image, 8 + array.Length);
+                byte[] entryPointBytes = new byte[2];
+                entryPointBytes[0] = Convert.ToByte((subProgramEntryPoint >> 8) & 0xff);
+                entryPointBytes[1] = Convert.ToByte((subProgramEntryPoint) & 0xff);
+                Array.Copy(entryPointBytes, 0, SSIControlImage.Image, 10, entryPointBytes.Length);
+                WriteControlStructure(SSIControlImage.Image, 8 + entryPointBytes.Length);
                 if (!m_AutoExecuteEnabled)
                 {
                     m_ProtocolDriver.SendCommand(2);
@@ -1167,15 +1167,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     IMemoryBlockData parentBlockData = memDefinition.ParentBlockData;
                     if ((parentBlockData != null) && (parentBlockData.MemoryBlockSpecification.BitsPerWord == 0x10))
                     {
-                        int num2 = (int) (memDefinition.MemoryBlockSpecification.BaseInstrumentAddress - parentBlockData.MemoryBlockSpecification.BaseInstrumentAddress);
-                        int num3 = (memDefinition.MemoryBlockSpecification.BufferLengthInWords * memDefinition.MemoryBlockSpecification.BitsPerWord) / parentBlockData.MemoryBlockSpecification.BitsPerWord;
-                        for (int index = num2; index < (num2 + num3); index++)
+                        int parentStartIndex = (int) (memDefinition.MemoryBlockSpecification.BaseInstrumentAddress - parentBlockData.MemoryBlockSpecification.BaseInstrumentAddress);
+                        int parentWordCount = (memDefinition.MemoryBlockSpecification.BufferLengthInWords * memDefinition.MemoryBlockSpecification.BitsPerWord) / parentBlockData.MemoryBlockSpecification.BitsPerWord;
+                        for (int index = parentStartIndex; index < (parentStartIndex + parentWordCount); index++)
                         {
                             if (liveMemoryBanks.IsLocationStateKnown(parentBlockData, (uint) index) && liveMemoryBanks.IsLocationDirty(parentBlockData, (uint) index))
                             {
-                                ulong num5 = GetTypeCodeForMemoryGroup(memDefinition.MemoryBlockSpecification.MemoryGroup);
-                                AddressValuePair pair2 = new AddressValuePair(num5, (uint) (parentBlockData.MemoryBlockSpecification.BaseInstrumentAddress + index), parentBlockData.Data((uint) index));
-                                list.Add(pair2);
+                                ulong typeCode = GetTypeCodeForMemoryGroup(memDefinition.MemoryBlockSpecification.MemoryGroup);
+                                AddressValuePair pair = new AddressValuePair(typeCode, (uint) (parentBlockData.MemoryBlockSpecification.BaseInstrumentAddress + index), parentBlockData.Data((uint) index));
+                                list.Add(pair);
                             }
                         }
                     }
@@ -1192,12 +1192,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             int rangeEffectiveStart = (int)memBlock.GetRangeEffectiveStart(memRange) * 2;
             int rangeLength = (int)memBlock.GetRangeLengthInWords(memRange) * 2;
-            byte[] array = new byte[rangeLength];
-            memBlock.GetDataRange(rangeEffectiveStart, ref array, 0, rangeLength);
+            byte[] rangeBytes = new byte[rangeLength];
+            memBlock.GetDataRange(rangeEffectiveStart, ref rangeBytes, 0, rangeLength);
             int result = 0;
             for (int i = 0; i < rangeLength; i++)
             {
-                result += array[i];
+                result += rangeBytes[i];
             }
             result &= 0xffff;
 
@@ -1211,43 +1211,43 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected virtual bool CheckLastStatus(InstrumentStatus statusType)
         {
-            bool flag = false;
+            bool isSet = false;
             switch (statusType)
             {
                 case InstrumentStatus.DSPEnabled:
-                    flag = (LatestStatus & 1) != 0;
+                    isSet = (LatestStatus & 1) != 0;
                     break;
                 case InstrumentStatus.BusyStatus:
-                    flag = (LatestStatus & 2) != 0;
+                    isSet = (LatestStatus & 2) != 0;
                     break;
                 case InstrumentStatus.AutoExecuteEnabled:
-                    flag = (LatestStatus & 4) != 0;
+                    isSet = (LatestStatus & 4) != 0;
                     break;
                 case InstrumentStatus.MuteStatus:
-                    flag = (LatestStatus & 8) != 0;
+                    isSet = (LatestStatus & 8) != 0;
                     break;
                 case InstrumentStatus.UIEnableStatus:
-                    flag = (LatestStatus & 0x10) != 0;
+                    isSet = (LatestStatus & 0x10) != 0;
                     break;
                 case InstrumentStatus.SineGeneratorStatus:
-                    flag = (LatestStatus & 0x20) != 0;
+                    isSet = (LatestStatus & 0x20) != 0;
                     break;
                 case InstrumentStatus.NoiseGeneratorStatus:
-                    flag = (LatestStatus & 0x40) != 0;
+                    isSet = (LatestStatus & 0x40) != 0;
                     break;
                 case InstrumentStatus.TestModeStatus:
-                    flag = (LatestStatus & 0x80) != 0;
+                    isSet = (LatestStatus & 0x80) != 0;
                     break;
                 case InstrumentStatus.RealTimeDataActive:
-                    flag = (LatestStatus & 0x100) != 0;
+                    isSet = (LatestStatus & 0x100) != 0;
                     break;
                 case InstrumentStatus.EEPROMBootable:
-                    flag = (LatestStatus & 0x8000) != 0;
+                    isSet = (LatestStatus & 0x8000) != 0;
                     break;
                 default:
                     throw new StatusBitInvalidException("RoxoWireless300FirmwareProtocol.GetStatus(), Status Type is undefined - " + statusType.ToString());
             }
-            return flag;
+            return isSet;
         }
 
         /// <summary>
@@ -1283,8 +1283,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 }
                 index++;
             }
-            int num4 = ssiBufferAddress - 2;
-            return num4;
+            return ssiBufferAddress - 2;
         }
 
         /// <summary>
@@ -1293,26 +1292,26 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected ulong GetTypeCodeForMemoryGroup(MemoryGroupID group)
         {
-            ulong num = 0xffff;
+            ulong typeCode = 0xffff;
             switch (group)
             {
                 case MemoryGroupID.NVMData:
-                    num = 3;
+                    typeCode = 3;
                     break;
                 case MemoryGroupID.PGMRAM:
-                    num = 0;
+                    typeCode = 0;
                     break;
                 case MemoryGroupID.XRAM:
-                    num = 1;
+                    typeCode = 1;
                     break;
                 case MemoryGroupID.YRAM:
-                    num = 2;
+                    typeCode = 2;
                     break;
                 case MemoryGroupID.SRAM_Temp:
-                    num = 4;
+                    typeCode = 4;
                     break;
             }
-            return num;
+            return typeCode;
         }
 
         /// <summary>
@@ -1468,19 +1467,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected virtual int GetCommandCode(PecsFirmwareCommand CommandType)
         {
-            int num = 0;
+            int commandCode = 0;
             switch (CommandType)
             {
                 case PecsFirmwareCommand.ResetDSP:
-                    num = 3;
+                    commandCode = 3;
                     break;
 
                 case PecsFirmwareCommand.VerifyEEPROM:
-                    num = 4;
+                    commandCode = 4;
                     break;
 
                 case PecsFirmwareCommand.CallSubProgram:
-                    num = 8;
+                    commandCode = 8;
                     break;
 
                 case PecsFirmwareCommand.RestorePrograms:
@@ -1488,106 +1487,106 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 case PecsFirmwareCommand.ActivatePreset2:
                 case PecsFirmwareCommand.ActivatePreset3:
                 case PecsFirmwareCommand.ActivatePreset4:
-                    num = 15;
+                    commandCode = 15;
                     break;
 
                 case PecsFirmwareCommand.GetFLMInputs:
-                    num = 11;
+                    commandCode = 11;
                     break;
 
                 case PecsFirmwareCommand.GetInputSpectrum:
-                    num = 19;
+                    commandCode = 19;
                     break;
 
                 case PecsFirmwareCommand.GetGainVector:
-                    num = 0;
+                    commandCode = 0;
                     break;
 
                 case PecsFirmwareCommand.ToggleUIEnable:
-                    num = 14;
+                    commandCode = 14;
                     break;
 
                 case PecsFirmwareCommand.ToggleSineGen:
-                    num = 0x10;
+                    commandCode = 0x10;
                     break;
 
                 case PecsFirmwareCommand.PulsedSineGen:
-                    num = 0x12;
+                    commandCode = 0x12;
                     break;
 
                 case PecsFirmwareCommand.ToggleNoiseGen:
-                    num = 0x11;
+                    commandCode = 0x11;
                     break;
 
                 case PecsFirmwareCommand.RestoreToneVolume:
-                    num = 12;
+                    commandCode = 12;
                     break;
 
                 case PecsFirmwareCommand.SaveToneVolume:
-                    num = 13;
+                    commandCode = 13;
                     break;
 
                 case PecsFirmwareCommand.ReadBurnedPrograms:
-                    num = 0;
+                    commandCode = 0;
                     break;
 
                 case PecsFirmwareCommand.StartRealTimeDataStreaming:
-                    num = 0x16;
+                    commandCode = 0x16;
                     break;
 
                 case PecsFirmwareCommand.StopRealTimeDataStreaming:
-                    num = 0x17;
+                    commandCode = 0x17;
                     break;
 
                 case PecsFirmwareCommand.MuteOutput:
-                    num = 9;
+                    commandCode = 9;
                     break;
 
                 case PecsFirmwareCommand.EnableOutput:
-                    num = 9;
+                    commandCode = 9;
                     break;
 
                 case PecsFirmwareCommand.StopDSP:
-                    num = 7;
+                    commandCode = 7;
                     break;
 
                 case PecsFirmwareCommand.StartDSP:
-                    num = 7;
+                    commandCode = 7;
                     break;
 
                 case PecsFirmwareCommand.InitializeFeedbackFilter:
-                    num = 0x21;
+                    commandCode = 0x21;
                     break;
 
                 case PecsFirmwareCommand.ReadWriteEEPROMBlock:
-                    num = 0x15;
+                    commandCode = 0x15;
                     break;
 
                 case PecsFirmwareCommand.EnableDataLog:
-                    num = 0x19;
+                    commandCode = 0x19;
                     break;
 
                 case PecsFirmwareCommand.DisableDataLog:
-                    num = 0x19;
+                    commandCode = 0x19;
                     break;
 
                 case PecsFirmwareCommand.ResetDataLog:
-                    num = 0x1a;
+                    commandCode = 0x1a;
                     break;
 
                 case PecsFirmwareCommand.ResetFBCInitialization:
-                    num = 0x22;
+                    commandCode = 0x22;
                     break;
 
                 case PecsFirmwareCommand.SelfDiagnosticsInit:
-                    num = 0x1c;
+                    commandCode = 0x1c;
                     break;
 
                 case PecsFirmwareCommand.SelfDiagnosticsTest:
-                    num = 0x1d;
+                    commandCode = 0x1d;
                     break;
             }
-            return num;
+            return commandCode;
         }
 
         /// <summary>
@@ -1595,26 +1594,26 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected int GetCommandResultLength(PecsFirmwareCommand CommandType)
         {
-            int num = 0;
+            int resultLength = 0;
             switch (CommandType)
             {
                 case PecsFirmwareCommand.GetInputSpectrum:
-                    num = 0x20;
+                    resultLength = 0x20;
                     break;
 
                 case PecsFirmwareCommand.GetGainVector:
-                    num = 0x20;
+                    resultLength = 0x20;
                     break;
 
                 case PecsFirmwareCommand.RestoreToneVolume:
-                    num = 2;
+                    resultLength = 2;
                     break;
 
                 case PecsFirmwareCommand.GetFLMInputs:
-                    num = 0x10;
+                    resultLength = 0x10;
                     break;
             }
-            return num;
+            return resultLength;
         }
 
         /// <summary>
@@ -1623,54 +1622,54 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected virtual int GetDSPVector(PecsFirmwareCommand CommandType)
         {
-            int num = 0;
+            int dspVector = 0;
             switch (CommandType)
             {
                 case PecsFirmwareCommand.RestorePrograms:
-                    num = 0xff;
+                    dspVector = 0xff;
                     break;
 
                 case PecsFirmwareCommand.ActivatePreset1:
-                    num = 0;
+                    dspVector = 0;
                     break;
 
                 case PecsFirmwareCommand.ActivatePreset2:
-                    num = 1;
+                    dspVector = 1;
                     break;
 
                 case PecsFirmwareCommand.ActivatePreset3:
-                    num = 2;
+                    dspVector = 2;
                     break;
 
                 case PecsFirmwareCommand.ActivatePreset4:
-                    num = 3;
+                    dspVector = 3;
                     break;
 
                 case PecsFirmwareCommand.MuteOutput:
-                    num = 0;
+                    dspVector = 0;
                     break;
 
                 case PecsFirmwareCommand.EnableOutput:
-                    num = 1;
+                    dspVector = 1;
                     break;
 
                 case PecsFirmwareCommand.StopDSP:
-                    num = 0;
+                    dspVector = 0;
                     break;
 
                 case PecsFirmwareCommand.StartDSP:
-                    num = 1;
+                    dspVector = 1;
                     break;
 
                 case PecsFirmwareCommand.EnableDataLog:
-                    num = 1;
+                    dspVector = 1;
                     break;
 
                 case PecsFirmwareCommand.ResetFBCInitialization:
-                    num = 0;
+                    dspVector = 0;
                     break;
             }
-            return num;
+            return dspVector;
         }
 
         /// <summary>
@@ -1692,30 +1691,30 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected virtual int GetRoxoToneType(ToneSequenceType type)
         {
-            int num = (int) type;
+            int toneType = (int) type;
             if ((m_CapabilityFlags & 0x8000000) != 0)
             {
                 switch (type)
                 {
                     case ToneSequenceType.PendingFittingCommsComplete:
                     case ToneSequenceType.TonePagingSingle:
-                        num = 12;
+                        toneType = 12;
                         break;
 
                     case ToneSequenceType.TonePurgePos:
-                        num = 8;
+                        toneType = 8;
                         break;
 
                     case ToneSequenceType.TonePurgeNeg:
-                        num = 9;
+                        toneType = 9;
                         break;
 
                     case ToneSequenceType.TonePurgeAlt:
-                        num = 10;
+                        toneType = 10;
                         break;
 
                     case ToneSequenceType.TonePurgeRepeat:
-                        num = 11;
+                        toneType = 11;
                         break;
 
                     case ToneSequenceType.BatterySingle:
@@ -1723,7 +1722,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 0;
+                        toneType = 0;
                         break;
 
                     case ToneSequenceType.BatteryLow:
@@ -1731,7 +1730,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 1;
+                        toneType = 1;
                         break;
 
                     case ToneSequenceType.BatteryHigh:
@@ -1739,7 +1738,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 2;
+                        toneType = 2;
                         break;
 
                     case ToneSequenceType.BatteryLowHigh:
@@ -1747,7 +1746,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 3;
+                        toneType = 3;
                         break;
 
                     case ToneSequenceType.BatteryHighLow:
@@ -1755,7 +1754,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 4;
+                        toneType = 4;
                         break;
 
                     case ToneSequenceType.TonePagingMulti:
@@ -1763,7 +1762,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 6;
+                        toneType = 6;
                         break;
 
                     case ToneSequenceType.TonePagingTrigger:
@@ -1771,7 +1770,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 7;
+                        toneType = 7;
                         break;
 
                     case ToneSequenceType.ToneRearmWarning:
@@ -1779,7 +1778,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 8;
+                        toneType = 8;
                         break;
 
                     case ToneSequenceType.ToneDefaultRestored:
@@ -1787,7 +1786,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 9;
+                        toneType = 9;
                         break;
 
                     case ToneSequenceType.ToneMicShutoff:
@@ -1795,7 +1794,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 10;
+                        toneType = 10;
                         break;
 
                     case ToneSequenceType.BatteryChanged:
@@ -1803,55 +1802,55 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         {
                             break;
                         }
-                        num = 11;
+                        toneType = 11;
                         break;
 
                     case ToneSequenceType.EventIndicatorWarning:
-                        num = 0x8b;
+                        toneType = 0x8b;
                         break;
 
                     case ToneSequenceType.ToneCapture0:
-                        num = 0x80;
+                        toneType = 0x80;
                         break;
 
                     case ToneSequenceType.ToneCapture1:
-                        num = 0x81;
+                        toneType = 0x81;
                         break;
 
                     case ToneSequenceType.ToneCapture2:
-                        num = 0x82;
+                        toneType = 0x82;
                         break;
 
                     case ToneSequenceType.ToneCapture3:
-                        num = 0x83;
+                        toneType = 0x83;
                         break;
 
                     case ToneSequenceType.ToneCapture4:
-                        num = 0x84;
+                        toneType = 0x84;
                         break;
 
                     case ToneSequenceType.ToneCapture5:
-                        num = 0x85;
+                        toneType = 0x85;
                         break;
 
                     case ToneSequenceType.ToneCapture6:
-                        num = 0x86;
+                        toneType = 0x86;
                         break;
 
                     case ToneSequenceType.ToneCapture7:
-                        num = 0x87;
+                        toneType = 0x87;
                         break;
 
                     case ToneSequenceType.ToneCapture8:
-                        num = 0x88;
+                        toneType = 0x88;
                         break;
 
                     case ToneSequenceType.WirelessPairingWarning:
-                        num = 0x89;
+                        toneType = 0x89;
                         break;
                 }
             }
-            return num;
+            return toneType;
         }
 
         /// <summary>
@@ -1861,18 +1860,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected void InstrumentMemoryBlockCopy(MemoryBlockCollection memoryCollection, string sourceId, string destinationId)
         {
-            MemoryBlockDefinition definition = memoryCollection.Find(MemoryTypeID.MemoryCopyControl);
-            if (definition == null)
+            MemoryBlockDefinition copyControlBlock = memoryCollection.Find(MemoryTypeID.MemoryCopyControl);
+            if (copyControlBlock == null)
             {
-                definition = memoryCollection.Find(MemoryTypeID.MemoryCopyControl_);
+                copyControlBlock = memoryCollection.Find(MemoryTypeID.MemoryCopyControl_);
             }
-            if (definition == null)
+            if (copyControlBlock == null)
             {
                 throw new MemoryCopyRequestInvalidException("The FirmwareDefinition does not support Block copies.");
             }
-            MemoryBlockDefinition definition2 = memoryCollection.Find(sourceId);
+            MemoryBlockDefinition sourceBlock = memoryCollection.Find(sourceId);
             MemoryBlockDefinition destBlock = memoryCollection.Find(destinationId);
-            if (definition2 == null)
+            if (sourceBlock == null)
             {
                 throw new MemoryTypeIDInvalidException("No block definition found for Memory Copy from " + sourceId);
             }
@@ -1880,23 +1879,23 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 throw new MemoryTypeIDInvalidException("No block definition found for Memory Copy to " + destinationId);
             }
-            InstrumentMemoryBlockCopy(definition2, destBlock, definition);
+            InstrumentMemoryBlockCopy(sourceBlock, destBlock, copyControlBlock);
         }
 
         protected void InstrumentMemoryBlockCopy(IMemoryBlockDataCollection memoryCollection, MemoryTypeID sourceId, MemoryTypeID destinationId)
         {
-            IMemoryBlockData data = memoryCollection.CreateOrFind(MemoryTypeID.MemoryCopyControl);
-            if (data == null)
+            IMemoryBlockData copyControlBlock = memoryCollection.CreateOrFind(MemoryTypeID.MemoryCopyControl);
+            if (copyControlBlock == null)
             {
-                data = memoryCollection.CreateOrFind(MemoryTypeID.MemoryCopyControl_);
+                copyControlBlock = memoryCollection.CreateOrFind(MemoryTypeID.MemoryCopyControl_);
             }
-            if (data == null)
+            if (copyControlBlock == null)
             {
                 throw new MemoryCopyRequestInvalidException("The FirmwareDefinition does not support Block copies.");
             }
-            IMemoryBlockData data2 = memoryCollection.CreateOrFind(sourceId);
+            IMemoryBlockData sourceBlock = memoryCollection.CreateOrFind(sourceId);
             IMemoryBlockData destBlock = memoryCollection.CreateOrFind(destinationId);
-            if (data2 == null)
+            if (sourceBlock == null)
             {
                 throw new MemoryTypeIDInvalidException("No block definition found for Memory Copy from " + sourceId);
             }
@@ -1904,7 +1903,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 throw new MemoryTypeIDInvalidException("No block definition found for Memory Copy to " + destinationId);
             }
-            InstrumentMemoryBlockCopy(data2, destBlock, data);
+            InstrumentMemoryBlockCopy(sourceBlock, destBlock, copyControlBlock);
         }
 
         /// <summary>
@@ -1916,12 +1915,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         private void InstrumentMemoryBlockCopy(IMemoryBlockData sourceBlock, IMemoryBlockData destBlock, IMemoryBlockData controlblock)
         {
             ulong typeCodeForMemoryGroup = GetTypeCodeForMemoryGroup(sourceBlock.MemoryBlockSpecification.MemoryGroup);
-            ulong num2 = GetTypeCodeForMemoryGroup(destBlock.MemoryBlockSpecification.MemoryGroup);
-            if ((typeCodeForMemoryGroup == 3L) && (num2 == 3L))
+            ulong destinationTypeCode = GetTypeCodeForMemoryGroup(destBlock.MemoryBlockSpecification.MemoryGroup);
+            if ((typeCodeForMemoryGroup == 3L) && (destinationTypeCode == 3L))
             {
                 throw new MemoryCopyRequestInvalidException("Invalid Memory Copy request. EEPROM -> EEPROM");
             }
-            if ((typeCodeForMemoryGroup == 2L) && (num2 == 2L))
+            if ((typeCodeForMemoryGroup == 2L) && (destinationTypeCode == 2L))
             {
                 throw new MemoryCopyRequestInvalidException("Invalid Memory Copy request. P RAM -> P RAM");
             }
@@ -1931,7 +1930,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             }
             uint startAddress = 3;
             controlblock.Data(startAddress, (ulong) destBlock.MemoryBlockSpecification.BaseInstrumentAddress);
-            controlblock.Data(startAddress + 1, num2);
+            controlblock.Data(startAddress + 1, destinationTypeCode);
             controlblock.Data(startAddress + 2, (ulong) sourceBlock.MemoryBlockSpecification.BaseInstrumentAddress);
             controlblock.Data(startAddress + 3, typeCodeForMemoryGroup);
             controlblock.Data(startAddress + 4, (ulong) sourceBlock.MemoryBlockSpecification.BufferLengthInWords);
@@ -1999,7 +1998,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected virtual void ReadMemoryRange(IMemoryBlockData targetBlock, uint targetAddress, int blockOffset, int length, IMemoryBlockData SSIControl, bool WithVerify)
         {
-            int num = 0;
+            int instrumentChecksum = 0;
             MemoryRange rangeDescriptor = new MemoryRange();
             rangeDescriptor.MemoryTypeName = targetBlock.MemoryBlockSpecification.MemoryName;
             rangeDescriptor.StartAddress = (uint)(blockOffset / 2);
@@ -2015,7 +2014,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             bool verifyPackets = WithVerify && !m_PacketVerify;
             if (verifyPackets)
             {
-                num = ReadMemoryRangeChecksum(targetBlock, rangeDescriptor);
+                instrumentChecksum = ReadMemoryRangeChecksum(targetBlock, rangeDescriptor);
             }
             int messageLengthinBytes = 8;
             uint maximumMessageLengthThatCanBeSentToTarget = m_ProtocolDriver.MaximumMessageLength;
@@ -2028,57 +2027,57 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 maximumMessageLengthThatCanBeSentToTarget /= 2;
             }
             var parentBlockData = targetBlock.ParentBlockData;
-            int num5 = (int)targetBlock.GetRangeLengthInWords(rangeDescriptor);
-            uint num6 = targetAddress;
+            int wordsRemaining = (int)targetBlock.GetRangeLengthInWords(rangeDescriptor);
+            uint chunkAddress = targetAddress;
             int ssiBufferAddress = blockOffset;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             WaitForNotBusy();
-            while (num5 > 0)
+            while (wordsRemaining > 0)
             {
-                int num8 = num5;
-                if (num8 > maximumMessageLengthThatCanBeSentToTarget)
+                int chunkWords = wordsRemaining;
+                if (chunkWords > maximumMessageLengthThatCanBeSentToTarget)
                 {
-                    num8 = (int)maximumMessageLengthThatCanBeSentToTarget;
+                    chunkWords = (int)maximumMessageLengthThatCanBeSentToTarget;
                 }
-                num5 -= num8;
-                int num9 = num8;
+                wordsRemaining -= chunkWords;
+                int transferLength = chunkWords;
                 // The chunk is measured in parent words, and the transfer length is doubled to
                 // bytes when the parent is 16-bit. ParentBlockData must not be null.
                 if (parentBlockData.MemoryBlockSpecification.BitsPerWord == 0x10)
                 {
-                    num9 = num8 * 2;
+                    transferLength = chunkWords * 2;
                 }
-                SSIControlImage.InitBlockTransfer(targetBlock, Roxo100SlaveCommands.SSI_ExecReadTargetToBuffer, ssiBufferAddress, num9);
+                SSIControlImage.InitBlockTransfer(targetBlock, Roxo100SlaveCommands.SSI_ExecReadTargetToBuffer, ssiBufferAddress, transferLength);
                 if (SSIControl != null)
                 {
                     // When SSIControl is given, its local image mirrors the sent header (bytes 2
                     // to 9) and the returned data at offset 10.
                     SSIControl.SetDataRange(2, SSIControlImage.Image, 2, 8);
                 }
-                m_ProtocolDriver.WriteWithRead(2, messageLengthinBytes, 2, SSIControlImage.Image, 10, num9, 0, SSIVerifyImage.Image);
+                m_ProtocolDriver.WriteWithRead(2, messageLengthinBytes, 2, SSIControlImage.Image, 10, transferLength, 0, SSIVerifyImage.Image);
                 if (SSIControl != null)
                 {
-                    SSIControl.SetDataRange(10, SSIVerifyImage.Image, 0, num8 * 2);
+                    SSIControl.SetDataRange(10, SSIVerifyImage.Image, 0, chunkWords * 2);
                 }
                 // Data lands in the live image at the running byte offset, so successive chunks
                 // fill the block contiguously.
-                this.InstrumentHandle.GetLiveInstrumentMemoryBlocks(targetBlock).SetDataRange(targetBlock, ssiBufferAddress, SSIVerifyImage.Image, 0, num9);
-                num6 += (uint)num8;
-                ssiBufferAddress += num9;
+                this.InstrumentHandle.GetLiveInstrumentMemoryBlocks(targetBlock).SetDataRange(targetBlock, ssiBufferAddress, SSIVerifyImage.Image, 0, transferLength);
+                chunkAddress += (uint)chunkWords;
+                ssiBufferAddress += transferLength;
             }
             if (verifyPackets)
             {
-                int num10 = CalcMemoryBlockChecksum(targetBlock, rangeDescriptor);
+                int localChecksum = CalcMemoryBlockChecksum(targetBlock, rangeDescriptor);
 
                 m_log.Info("RoxoWireless300FirmwareProtocol.ReadMemoryRange - Verifying " + targetBlock.MemoryBlockSpecification.MemoryType);
-                m_log.Info("RoxoWireless300FirmwareProtocol.ReadMemoryRange - Instrument Checksum : " + num.ToString("X4", CultureInfo.InvariantCulture));
-                m_log.Info("RoxoWireless300FirmwareProtocol.ReadMemoryRange - Local Checksum      : " + num10.ToString("X4", CultureInfo.InvariantCulture));
-                if (num10 != num)
+                m_log.Info("RoxoWireless300FirmwareProtocol.ReadMemoryRange - Instrument Checksum : " + instrumentChecksum.ToString("X4", CultureInfo.InvariantCulture));
+                m_log.Info("RoxoWireless300FirmwareProtocol.ReadMemoryRange - Local Checksum      : " + localChecksum.ToString("X4", CultureInfo.InvariantCulture));
+                if (localChecksum != instrumentChecksum)
                 {
-                    string str = "Checksum mismatch reading " + targetBlock.MemoryBlockSpecification.MemoryType + " Local = " + num10.ToString("X4", CultureInfo.InvariantCulture) + " Instrument = " + num.ToString("X4", CultureInfo.InvariantCulture);
-                    m_log.Debug(str);
-                    throw new IOIntegrityException(str);
+                    string message = "Checksum mismatch reading " + targetBlock.MemoryBlockSpecification.MemoryType + " Local = " + localChecksum.ToString("X4", CultureInfo.InvariantCulture) + " Instrument = " + instrumentChecksum.ToString("X4", CultureInfo.InvariantCulture);
+                    m_log.Debug(message);
+                    throw new IOIntegrityException(message);
                 }
             }
         }
@@ -2115,19 +2114,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected virtual void ReadRealTimeData(ref double[] result)
         {
-            int num = 0x22;
+            int readLength = 0x22;
             if ((CapabilityFlags & 0x800000) != 0)
             {
-                num += 12;
+                readLength += 12;
             }
-            byte[] buffer = new byte[num];
+            byte[] buffer = new byte[readLength];
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-            m_ProtocolDriver.Read(0x18a, num, 0x18a, SSIVerifyImage.Image);
-            Array.Copy(SSIVerifyImage.Image, 0x18a, buffer, 0, num);
-            double[] numArray = new double[8];
-            double[] numArray2 = new double[12];
-            double num2 = 0.0;
+            m_ProtocolDriver.Read(0x18a, readLength, 0x18a, SSIVerifyImage.Image);
+            Array.Copy(SSIVerifyImage.Image, 0x18a, buffer, 0, readLength);
+            double[] channelGains = new double[8];
+            double[] inputAmplitudes = new double[12];
+            double broadbandLevel = 0.0;
             if (result.Length > 11)
             {
                 for (int i = 0; i < 12; i++)
@@ -2135,30 +2134,30 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     // Each input byte is read as a negative level: (byte - 256) * 0.3762875. For
                     // example, 0xC0 gives -64 * 0.376 = -24.08.
                     result[i] = (((buffer[i] - 0x100) * 0.37628750000000002));
-                    numArray2[i] = Math.Pow(10.0, result[i] / 20.0);
+                    inputAmplitudes[i] = Math.Pow(10.0, result[i] / 20.0);
                 }
-                int num4 = SSIVerifyImage.Image[0x1a0] - 0x100;
-                num2 = num4 * 0.37628750000000002;
+                int rawBroadbandLevel = SSIVerifyImage.Image[0x1a0] - 0x100;
+                broadbandLevel = rawBroadbandLevel * 0.37628750000000002;
                 for (int j = 0; j < 8; j++)
                 {
                     // Gains are byte * 0.3762875 - 24, so 0x40 gives 0.08.
-                    numArray[j] = (((buffer[j + 12] * 0.37628750000000002) - 24.0));
+                    channelGains[j] = (((buffer[j + 12] * 0.37628750000000002) - 24.0));
                 }
                 // Twelve channels share eight gains pairwise. Channel 0 takes gain 1, channels 1
                 // and 2 take gain 2, and so on, with channel 11 taking gain 7. Gain 0 is never
                 // added.
-                result[0] += numArray[1];
-                result[1] += numArray[2];
-                result[2] += numArray[2];
-                result[3] += numArray[3];
-                result[4] += numArray[3];
-                result[5] += numArray[4];
-                result[6] += numArray[4];
-                result[7] += numArray[5];
-                result[8] += numArray[5];
-                result[9] += numArray[6];
-                result[10] += numArray[6];
-                result[11] += numArray[7];
+                result[0] += channelGains[1];
+                result[1] += channelGains[2];
+                result[2] += channelGains[2];
+                result[3] += channelGains[3];
+                result[4] += channelGains[3];
+                result[5] += channelGains[4];
+                result[6] += channelGains[4];
+                result[7] += channelGains[5];
+                result[8] += channelGains[5];
+                result[9] += channelGains[6];
+                result[10] += channelGains[6];
+                result[11] += channelGains[7];
             }
             else
             {
@@ -2168,20 +2167,20 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 for (int k = 0; k < 8; k++)
                 {
-                    result[0x21 + k] = numArray[k];
+                    result[0x21 + k] = channelGains[k];
                 }
             }
             if (result.Length > 12)
             {
-                result[12] = num2;
+                result[12] = broadbandLevel;
             }
             if (result.Length > 20)
             {
                 // In the expansion bits, a set bit means inactive, so it is stored as 0.0.
-                int num6 = buffer[0x15];
+                int expansionBits = buffer[0x15];
                 for (int m = 0; m < 8; m++)
                 {
-                    if ((num6 & 1) == 1)
+                    if ((expansionBits & 1) == 1)
                     {
                         result[13 + m] = 0.0;
                     }
@@ -2189,20 +2188,20 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         result[13 + m] = 1.0;
                     }
-                    num6 = num6 >> 1;
+                    expansionBits = expansionBits >> 1;
                 }
             }
             if (result.Length > 0x15)
             {
-                int num8 = buffer[0x17];
-                result[0x15] = num8 / 127.0;
+                int directionalMode = buffer[0x17];
+                result[0x15] = directionalMode / 127.0;
             }
             if (result.Length > 0x18)
             {
-                int num9 = buffer[0x19];
+                int detectFlags = buffer[0x19];
                 for (int n = 0; n < 3; n++)
                 {
-                    if ((num9 & 1) == 1)
+                    if ((detectFlags & 1) == 1)
                     {
                         result[0x16 + n] = 1.0;
                     }
@@ -2210,38 +2209,38 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         result[0x16 + n] = 0.0;
                     }
-                    num9 = num9 >> 1;
+                    detectFlags = detectFlags >> 1;
                 }
             }
             if (result.Length > 0x20)
             {
-                for (int num11 = 0; num11 < 8; num11++)
+                for (int gainIndex = 0; gainIndex < 8; gainIndex++)
                 {
-                    result[0x19 + num11] = (((buffer[num11 + 0x1a] - 0xff) * 0.375));
+                    result[0x19 + gainIndex] = (((buffer[gainIndex + 0x1a] - 0xff) * 0.375));
                 }
             }
             if (result.Length > 0x34)
             {
-                for (int num12 = 0; num12 < 12; num12++)
+                for (int levelIndex = 0; levelIndex < 12; levelIndex++)
                 {
-                    double num13 = ((buffer[num12 + 0x22] - 0xff) * 0.375);
-                    result[0x29 + num12] = num13;
+                    double scaledLevel = ((buffer[levelIndex + 0x22] - 0xff) * 0.375);
+                    result[0x29 + levelIndex] = scaledLevel;
                 }
             }
             // Bits 3 and 4 of the same flag byte used at 0x19 go to result[53] and result[54].
             if (result.Length > 0x36)
             {
-                int num14 = buffer[0x19];
-                for (int num15 = 3; num15 < 5; num15++)
+                int flagBits = buffer[0x19];
+                for (int bitIndex = 3; bitIndex < 5; bitIndex++)
                 {
-                    int num16 = 1 << (num15 & 0x1f);
-                    if ((num14 & num16) != 0)
+                    int mask = 1 << (bitIndex & 0x1f);
+                    if ((flagBits & mask) != 0)
                     {
-                        result[0x32 + num15] = 1.0;
+                        result[0x32 + bitIndex] = 1.0;
                     }
                     else
                     {
-                        result[0x32 + num15] = 0.0;
+                        result[0x32 + bitIndex] = 0.0;
                     }
                 }
             }
@@ -2255,12 +2254,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (result.Length > 11)
             {
-                int num = 0x22;
-                byte[] buffer = new byte[num];
+                int readLength = 0x22;
+                byte[] buffer = new byte[readLength];
                 Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-                m_ProtocolDriver.Read(0x8a, num, 0x8a, SSIVerifyImage.Image);
-                Array.Copy(SSIVerifyImage.Image, 0x8a, buffer, 0, num);
+                m_ProtocolDriver.Read(0x8a, readLength, 0x8a, SSIVerifyImage.Image);
+                Array.Copy(SSIVerifyImage.Image, 0x8a, buffer, 0, readLength);
                 double[] numArray = new double[8];
                 for (int i = 0; i < 12; i++)
                 {
@@ -2282,33 +2281,33 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             int length = 0x14;
             int offset = 0x18a;
-            int num3 = 0x196;
+            int gainOffset = 0x196;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             m_ProtocolDriver.Read(offset, length, offset, SSIVerifyImage.Image);
             if (result.Length > 11)
             {
-                double[] numArray = new double[8];
+                double[] channelGains = new double[8];
                 for (int i = 0; i < 12; i++)
                 {
                     result[i] = ((SSIVerifyImage.Image[offset + i] - 0x100) * 0.375);
                 }
                 for (int j = 0; j < 8; j++)
                 {
-                    numArray[j] = ((SSIVerifyImage.Image[num3 + j] * 0.375) - 24.0);
+                    channelGains[j] = ((SSIVerifyImage.Image[gainOffset + j] * 0.375) - 24.0);
                 }
-                result[0] += numArray[1];
-                result[1] += numArray[2];
-                result[2] += numArray[2];
-                result[3] += numArray[3];
-                result[4] += numArray[3];
-                result[5] += numArray[4];
-                result[6] += numArray[4];
-                result[7] += numArray[5];
-                result[8] += numArray[5];
-                result[9] += numArray[6];
-                result[10] += numArray[6];
-                result[11] += numArray[7];
+                result[0] += channelGains[1];
+                result[1] += channelGains[2];
+                result[2] += channelGains[2];
+                result[3] += channelGains[3];
+                result[4] += channelGains[3];
+                result[5] += channelGains[4];
+                result[6] += channelGains[4];
+                result[7] += channelGains[5];
+                result[8] += channelGains[5];
+                result[9] += channelGains[6];
+                result[10] += channelGains[6];
+                result[11] += channelGains[7];
             }
         }
 
@@ -2319,16 +2318,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         protected virtual void ReadRealTimeExpansionActive(ref double[] result)
         {
             int length = 2;
-            int num2 = 0x19e;
+            int offset = 0x19e;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-            m_ProtocolDriver.Read(num2, length, num2, SSIVerifyImage.Image);
+            m_ProtocolDriver.Read(offset, length, offset, SSIVerifyImage.Image);
             if (result.Length > 7)
             {
-                int num3 = SSIVerifyImage.Image[num2 + 1];
+                int expansionBits = SSIVerifyImage.Image[offset + 1];
                 for (int i = 0; i < 8; i++)
                 {
-                    if ((num3 & 1) == 1)
+                    if ((expansionBits & 1) == 1)
                     {
                         result[i] = 0.0;
                     }
@@ -2336,7 +2335,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         result[i] = 1.0;
                     }
-                    num3 = num3 >> 1;
+                    expansionBits = expansionBits >> 1;
                 }
             }
         }
@@ -2344,15 +2343,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         protected virtual void ReadRealTimeEnvironmentalAdaptGains(ref double[] result)
         {
             int length = 8;
-            int num2 = 0x1a4;
+            int offset = 0x1a4;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-            m_ProtocolDriver.Read(num2, length, num2, SSIVerifyImage.Image);
+            m_ProtocolDriver.Read(offset, length, offset, SSIVerifyImage.Image);
             if (result.Length > 7)
             {
                 for (int i = 0; i < 8; i++)
                 {
-                    result[i] = ((SSIVerifyImage.Image[num2 + i] - 0xff) * 0.37628750000000002);
+                    result[i] = ((SSIVerifyImage.Image[offset + i] - 0xff) * 0.37628750000000002);
                 }
             }
         }
@@ -2360,16 +2359,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         protected virtual void ReadRealTimeEnvironmentalDetectFlags(ref double[] result)
         {
             int length = 2;
-            int num2 = 0x1a2;
+            int offset = 0x1a2;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-            m_ProtocolDriver.Read(num2, length, num2, SSIVerifyImage.Image);
+            m_ProtocolDriver.Read(offset, length, offset, SSIVerifyImage.Image);
             if (result.Length > 2)
             {
-                int num3 = SSIVerifyImage.Image[num2 + 1];
+                int detectFlags = SSIVerifyImage.Image[offset + 1];
                 for (int i = 0; i < 3; i++)
                 {
-                    if ((num3 & 1) == 1)
+                    if ((detectFlags & 1) == 1)
                     {
                         result[i] = 1.0;
                     }
@@ -2377,7 +2376,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     {
                         result[i] = 0.0;
                     }
-                    num3 = num3 >> 1;
+                    detectFlags = detectFlags >> 1;
                 }
             }
         }
@@ -2393,8 +2392,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             m_ProtocolDriver.Read(0x1a0, length, 0x1a0, SSIVerifyImage.Image);
             if (result.Length != 0)
             {
-                int num2 = SSIVerifyImage.Image[0x1a1];
-                result[0] = num2 / 127.0;
+                int directionalMode = SSIVerifyImage.Image[0x1a1];
+                result[0] = directionalMode / 127.0;
             }
         }
 
@@ -2409,23 +2408,23 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             m_ProtocolDriver.Read(0x1a0, length, 0x1a0, SSIVerifyImage.Image);
             if (result.Length != 0)
             {
-                int num2 = SSIVerifyImage.Image[0x1a0] - 0x100;
-                result[0] = num2 * 0.37628750000000002;
+                int rawLevel = SSIVerifyImage.Image[0x1a0] - 0x100;
+                result[0] = rawLevel * 0.37628750000000002;
             }
         }
 
         protected virtual void ReadRealTimeChannelGain(ref double[] result)
         {
             int length = 8;
-            int num2 = 0x196;
+            int offset = 0x196;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
-            m_ProtocolDriver.Read(num2, length, num2, SSIVerifyImage.Image);
+            m_ProtocolDriver.Read(offset, length, offset, SSIVerifyImage.Image);
             if (result.Length > 7)
             {
                 for (int i = 0; i < 8; i++)
                 {
-                    result[i] = ((SSIVerifyImage.Image[num2 + i] * 0.37628750000000002) - 24.0);
+                    result[i] = ((SSIVerifyImage.Image[offset + i] * 0.37628750000000002) - 24.0);
                 }
             }
         }
@@ -2455,96 +2454,96 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (m_CapabilityFlags != 0)
             {
                 m_log.Info("RoxoWireless300FirmwareProtocol.ReadSSICapabilites " + programmerChannel.ToString(CultureInfo.InvariantCulture));
-                List<PecsFirmwareCommand> list = new List<PecsFirmwareCommand>();
-                List<FirmwareCommand> list2 = new List<FirmwareCommand>();
-                List<FirmwareStatusFlag> list3 = new List<FirmwareStatusFlag>();
-                List<FirmwareMeasurement> list4 = new List<FirmwareMeasurement>();
-                list2.Add(FirmwareCommand.RebootInstrument);
-                list2.Add(FirmwareCommand.InitializeFeedbackCanceller);
-                list.Add(PecsFirmwareCommand.ResetDSP);
-                list3.Add(FirmwareStatusFlag.BusyStatus);
+                List<PecsFirmwareCommand> pecsCommands = new List<PecsFirmwareCommand>();
+                List<FirmwareCommand> commands = new List<FirmwareCommand>();
+                List<FirmwareStatusFlag> statusFlags = new List<FirmwareStatusFlag>();
+                List<FirmwareMeasurement> measurements = new List<FirmwareMeasurement>();
+                commands.Add(FirmwareCommand.RebootInstrument);
+                commands.Add(FirmwareCommand.InitializeFeedbackCanceller);
+                pecsCommands.Add(PecsFirmwareCommand.ResetDSP);
+                statusFlags.Add(FirmwareStatusFlag.BusyStatus);
                 if ((m_CapabilityFlags & 0x200) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.RefreshMemory + " detected.");
-                    list2.Add(FirmwareCommand.RefreshActive);
-                    list2.Add(FirmwareCommand.ActivatePreset);
-                    list.Add(PecsFirmwareCommand.RestorePrograms);
-                    list.Add(PecsFirmwareCommand.ActivatePreset1);
-                    list.Add(PecsFirmwareCommand.ActivatePreset2);
-                    list.Add(PecsFirmwareCommand.ActivatePreset3);
+                    commands.Add(FirmwareCommand.RefreshActive);
+                    commands.Add(FirmwareCommand.ActivatePreset);
+                    pecsCommands.Add(PecsFirmwareCommand.RestorePrograms);
+                    pecsCommands.Add(PecsFirmwareCommand.ActivatePreset1);
+                    pecsCommands.Add(PecsFirmwareCommand.ActivatePreset2);
+                    pecsCommands.Add(PecsFirmwareCommand.ActivatePreset3);
                 }
                 if ((m_CapabilityFlags & 0x400) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleSine + " detected.");
-                    list2.Add(FirmwareCommand.EnableSineGenerator);
-                    list2.Add(FirmwareCommand.IsSineGeneratorEnabled);
-                    list3.Add(FirmwareStatusFlag.SineGeneratorStatus);
-                    list.Add(PecsFirmwareCommand.ToggleSineGen);
+                    commands.Add(FirmwareCommand.EnableSineGenerator);
+                    commands.Add(FirmwareCommand.IsSineGeneratorEnabled);
+                    statusFlags.Add(FirmwareStatusFlag.SineGeneratorStatus);
+                    pecsCommands.Add(PecsFirmwareCommand.ToggleSineGen);
                 }
                 if ((m_CapabilityFlags & 0x800) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleNoise + " detected.");
-                    list2.Add(FirmwareCommand.EnableNoiseGen);
-                    list3.Add(FirmwareStatusFlag.NoiseGeneratorStatus);
-                    list.Add(PecsFirmwareCommand.ToggleNoiseGen);
+                    commands.Add(FirmwareCommand.EnableNoiseGen);
+                    statusFlags.Add(FirmwareStatusFlag.NoiseGeneratorStatus);
+                    pecsCommands.Add(PecsFirmwareCommand.ToggleNoiseGen);
                 }
                 if ((m_CapabilityFlags & 0x80) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.SetVolume + " detected.");
-                    list2.Add(FirmwareCommand.SetVolumeControlGain);
-                    list.Add(PecsFirmwareCommand.SaveToneVolume);
+                    commands.Add(FirmwareCommand.SetVolumeControlGain);
+                    pecsCommands.Add(PecsFirmwareCommand.SaveToneVolume);
                 }
                 if ((m_CapabilityFlags & 0x40) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.GetVolume + " detected.");
-                    list.Add(PecsFirmwareCommand.RestoreToneVolume);
+                    pecsCommands.Add(PecsFirmwareCommand.RestoreToneVolume);
                 }
                 if ((m_CapabilityFlags & 8) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.EnableOutput + " detected.");
-                    list2.Add(FirmwareCommand.MuteOutput);
-                    list3.Add(FirmwareStatusFlag.MuteStatus);
-                    list.Add(PecsFirmwareCommand.MuteOutput);
-                    list.Add(PecsFirmwareCommand.EnableOutput);
+                    commands.Add(FirmwareCommand.MuteOutput);
+                    statusFlags.Add(FirmwareStatusFlag.MuteStatus);
+                    pecsCommands.Add(PecsFirmwareCommand.MuteOutput);
+                    pecsCommands.Add(PecsFirmwareCommand.EnableOutput);
                 }
                 if ((m_CapabilityFlags & 0x10000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.RealTimeStreaming + " detected.");
 
-                    list4.Add(FirmwareMeasurement.RealTimeData);
-                    list3.Add(FirmwareStatusFlag.RealTimeDataActive);
-                    list.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
-                    list.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
-                    list.Add(PecsFirmwareCommand.GetRealTimeData);
-                    list4.Add(FirmwareMeasurement.GetChannelLevels);
-                    list4.Add(FirmwareMeasurement.ChannelNoiseManagementGains);
-                    list4.Add(FirmwareMeasurement.ChannelOutputLevels);
-                    list4.Add(FirmwareMeasurement.ExpansionActiveFlags);
-                    list4.Add(FirmwareMeasurement.EnvironmentDetectFlags);
-                    list4.Add(FirmwareMeasurement.GetGainVector);
-                    list4.Add(FirmwareMeasurement.BroadbandPower);
-                    list4.Add(FirmwareMeasurement.GetVCGain);
-                    list.Add(PecsFirmwareCommand.GetFLMInputs);
-                    list.Add(PecsFirmwareCommand.GetBroadbandInputLevel);
-                    list.Add(PecsFirmwareCommand.GetOutputLevels);
-                    list.Add(PecsFirmwareCommand.GetEnvironmentalAdaptGains);
-                    list.Add(PecsFirmwareCommand.GetExpansionFlags);
-                    list.Add(PecsFirmwareCommand.GetEnvironmentalDetectFlags);
-                    list.Add(PecsFirmwareCommand.GetDynamicDirectionalMode);
+                    measurements.Add(FirmwareMeasurement.RealTimeData);
+                    statusFlags.Add(FirmwareStatusFlag.RealTimeDataActive);
+                    pecsCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+                    pecsCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+                    pecsCommands.Add(PecsFirmwareCommand.GetRealTimeData);
+                    measurements.Add(FirmwareMeasurement.GetChannelLevels);
+                    measurements.Add(FirmwareMeasurement.ChannelNoiseManagementGains);
+                    measurements.Add(FirmwareMeasurement.ChannelOutputLevels);
+                    measurements.Add(FirmwareMeasurement.ExpansionActiveFlags);
+                    measurements.Add(FirmwareMeasurement.EnvironmentDetectFlags);
+                    measurements.Add(FirmwareMeasurement.GetGainVector);
+                    measurements.Add(FirmwareMeasurement.BroadbandPower);
+                    measurements.Add(FirmwareMeasurement.GetVCGain);
+                    pecsCommands.Add(PecsFirmwareCommand.GetFLMInputs);
+                    pecsCommands.Add(PecsFirmwareCommand.GetBroadbandInputLevel);
+                    pecsCommands.Add(PecsFirmwareCommand.GetOutputLevels);
+                    pecsCommands.Add(PecsFirmwareCommand.GetEnvironmentalAdaptGains);
+                    pecsCommands.Add(PecsFirmwareCommand.GetExpansionFlags);
+                    pecsCommands.Add(PecsFirmwareCommand.GetEnvironmentalDetectFlags);
+                    pecsCommands.Add(PecsFirmwareCommand.GetDynamicDirectionalMode);
                 }
                 if ((m_CapabilityFlags & 0x1000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.PulseTones + " detected.");
-                    list2.Add(FirmwareCommand.PulsedSineGen);
-                    list2.Add(FirmwareCommand.ToneBurstSequence);
-                    list.Add(PecsFirmwareCommand.PulsedSineGen);
+                    commands.Add(FirmwareCommand.PulsedSineGen);
+                    commands.Add(FirmwareCommand.ToneBurstSequence);
+                    pecsCommands.Add(PecsFirmwareCommand.PulsedSineGen);
                 }
                 if ((m_CapabilityFlags & 0x30) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ReadAllFLM + " detected.");
-                    list4.Add(FirmwareMeasurement.GetChannelLevels);
-                    list2.Add(FirmwareCommand.PulsedSineGen);
-                    list.Add(PecsFirmwareCommand.GetFLMInputs);
+                    measurements.Add(FirmwareMeasurement.GetChannelLevels);
+                    commands.Add(FirmwareCommand.PulsedSineGen);
+                    pecsCommands.Add(PecsFirmwareCommand.GetFLMInputs);
                 }
                 // Capability bit 2 means the instrument can compute block checksums, so per-packet
                 // echo verification is turned off and checksums are used instead.
@@ -2556,88 +2555,88 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 if ((m_CapabilityFlags & 0x40000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.DSPEnable + " detected.");
-                    list.Add(PecsFirmwareCommand.StopDSP);
-                    list.Add(PecsFirmwareCommand.StartDSP);
-                    list3.Add(FirmwareStatusFlag.DSPEnabled);
+                    pecsCommands.Add(PecsFirmwareCommand.StopDSP);
+                    pecsCommands.Add(PecsFirmwareCommand.StartDSP);
+                    statusFlags.Add(FirmwareStatusFlag.DSPEnabled);
                 }
                 if ((m_CapabilityFlags & 4) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.CallSubProgram + " detected.");
-                    list2.Add(FirmwareCommand.CallSubProgram);
-                    list.Add(PecsFirmwareCommand.CallSubProgram);
+                    commands.Add(FirmwareCommand.CallSubProgram);
+                    pecsCommands.Add(PecsFirmwareCommand.CallSubProgram);
                 }
                 if ((m_CapabilityFlags & 1) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.VerifyEEPROM + " detected.");
-                    list.Add(PecsFirmwareCommand.VerifyEEPROM);
-                    list3.Add(FirmwareStatusFlag.EEPROMBootable);
+                    pecsCommands.Add(PecsFirmwareCommand.VerifyEEPROM);
+                    statusFlags.Add(FirmwareStatusFlag.EEPROMBootable);
                 }
                 if ((m_CapabilityFlags & 0x100) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ToggleUI + " detected.");
-                    list2.Add(FirmwareCommand.EnableUserInterface);
-                    list.Add(PecsFirmwareCommand.ToggleUIEnable);
+                    commands.Add(FirmwareCommand.EnableUserInterface);
+                    pecsCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
                 }
                 if ((m_CapabilityFlags & 0x8000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.ReadWriteMemory + " detected.");
-                    list.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
-                    list2.Add(FirmwareCommand.RestoreSettings);
-                    list2.Add(FirmwareCommand.SaveSettings);
+                    pecsCommands.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+                    commands.Add(FirmwareCommand.RestoreSettings);
+                    commands.Add(FirmwareCommand.SaveSettings);
                 }
                 if ((m_CapabilityFlags & 0x2000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.CaptureSpectrum + " detected.");
-                    list.Add(PecsFirmwareCommand.GetInputSpectrum);
+                    pecsCommands.Add(PecsFirmwareCommand.GetInputSpectrum);
                 }
                 if ((m_CapabilityFlags & 0x80000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.DataLogSupport + " detected.");
-                    list.Add(PecsFirmwareCommand.EnableDataLog);
-                    list.Add(PecsFirmwareCommand.DisableDataLog);
-                    list.Add(PecsFirmwareCommand.ResetDataLog);
-                    list2.Add(FirmwareCommand.EnableDataLog);
-                    list2.Add(FirmwareCommand.ResetDataLog);
+                    pecsCommands.Add(PecsFirmwareCommand.EnableDataLog);
+                    pecsCommands.Add(PecsFirmwareCommand.DisableDataLog);
+                    pecsCommands.Add(PecsFirmwareCommand.ResetDataLog);
+                    commands.Add(FirmwareCommand.EnableDataLog);
+                    commands.Add(FirmwareCommand.ResetDataLog);
                 }
                 if ((m_CapabilityFlags & 0x100000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.FBCAbortSupport + " detected.");
-                    list2.Add(FirmwareCommand.AbortFBCInitialization);
+                    commands.Add(FirmwareCommand.AbortFBCInitialization);
                 }
                 if ((m_CapabilityFlags & 0x200000) != 0)
                 {
                     m_log.Info(Roxo100Capabilities.FBCResetSupport + " detected.");
-                    list2.Add(FirmwareCommand.ResetFBCInitialization);
+                    commands.Add(FirmwareCommand.ResetFBCInitialization);
                 }
                 if ((m_CapabilityFlags & 0x400000) != 0)
                 {
-                    list2.Add(FirmwareCommand.StartCustomToneSequence);
-                    list2.Add(FirmwareCommand.StopCustomToneSequence);
+                    commands.Add(FirmwareCommand.StartCustomToneSequence);
+                    commands.Add(FirmwareCommand.StopCustomToneSequence);
                 }
                 if ((m_CapabilityFlags & 0x800000) != 0)
                 {
-                    list4.Add(FirmwareMeasurement.BroadbandOutputPower);
+                    measurements.Add(FirmwareMeasurement.BroadbandOutputPower);
                 }
                 if ((m_CapabilityFlags & 0x1000000) != 0)
                 {
-                    list4.Add(FirmwareMeasurement.RealEarMeasurement);
+                    measurements.Add(FirmwareMeasurement.RealEarMeasurement);
                 }
                 if ((m_CapabilityFlags & 0x2000000) != 0)
                 {
-                    list2.Add(FirmwareCommand.SelfDiagnosticsInit);
-                    list2.Add(FirmwareCommand.SelfDiagnosticsTest);
-                    list.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
-                    list.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
+                    commands.Add(FirmwareCommand.SelfDiagnosticsInit);
+                    commands.Add(FirmwareCommand.SelfDiagnosticsTest);
+                    pecsCommands.Add(PecsFirmwareCommand.SelfDiagnosticsInit);
+                    pecsCommands.Add(PecsFirmwareCommand.SelfDiagnosticsTest);
                 }
                 if ((m_CapabilityFlags & 0x10000000) != 0)
                 {
-                    list2.Add(FirmwareCommand.RFEnable);
-                    list.Add(PecsFirmwareCommand.RFEnable);
+                    commands.Add(FirmwareCommand.RFEnable);
+                    pecsCommands.Add(PecsFirmwareCommand.RFEnable);
                 }
-                ValidPECSCommands = list;
-                ValidCommands = list2;
-                ValidStatusFlags = list3;
-                ValidMeasurements = list4;
+                ValidPECSCommands = pecsCommands;
+                ValidCommands = commands;
+                ValidStatusFlags = statusFlags;
+                ValidMeasurements = measurements;
             }
             else
             {
@@ -2673,9 +2672,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             int deviceAddress = Convert.ToInt32(targetBlock.MemoryBlockSpecification.DeviceAddress);
             m_ProtocolDriver.SetDeviceAddress(deviceAddress);
-            int num3 = Convert.ToInt32(targetBlock.MemoryBlockSpecification.BaseInstrumentAddress) + start;
+            int registerAddress = Convert.ToInt32(targetBlock.MemoryBlockSpecification.BaseInstrumentAddress) + start;
             byte[] dataBuffer = new byte[targetBlock.Length];
-            m_ProtocolDriver.Read(num3, length, start, dataBuffer);
+            m_ProtocolDriver.Read(registerAddress, length, start, dataBuffer);
             InstrumentHandle.GetLiveInstrumentMemoryBlocks(targetBlock).SetDataRange(targetBlock, start, dataBuffer, start, length);
         }
 
@@ -2746,64 +2745,64 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             m_PacketVerify = false;
             m_CapabilityFlags = 0xFF7FF;
-            List<PecsFirmwareCommand> list = new List<PecsFirmwareCommand>();
-            list.Add(PecsFirmwareCommand.ResetDSP);
-            list.Add(PecsFirmwareCommand.RestorePrograms);
-            list.Add(PecsFirmwareCommand.ActivatePreset1);
-            list.Add(PecsFirmwareCommand.ActivatePreset2);
-            list.Add(PecsFirmwareCommand.ActivatePreset3);
-            list.Add(PecsFirmwareCommand.ToggleSineGen);
-            list.Add(PecsFirmwareCommand.SaveToneVolume);
-            list.Add(PecsFirmwareCommand.RestoreToneVolume);
-            list.Add(PecsFirmwareCommand.MuteOutput);
-            list.Add(PecsFirmwareCommand.EnableOutput);
-            list.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
-            list.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
-            list.Add(PecsFirmwareCommand.GetRealTimeData);
-            list.Add(PecsFirmwareCommand.PulsedSineGen);
-            list.Add(PecsFirmwareCommand.GetFLMInputs);
-            list.Add(PecsFirmwareCommand.StopDSP);
-            list.Add(PecsFirmwareCommand.StartDSP);
-            list.Add(PecsFirmwareCommand.CallSubProgram);
-            list.Add(PecsFirmwareCommand.VerifyEEPROM);
-            list.Add(PecsFirmwareCommand.ToggleUIEnable);
-            list.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
-            list.Add(PecsFirmwareCommand.EnableDataLog);
-            list.Add(PecsFirmwareCommand.DisableDataLog);
-            list.Add(PecsFirmwareCommand.ResetDataLog);
-            List<FirmwareCommand> list2 = new List<FirmwareCommand>();
-            list2.Add(FirmwareCommand.RebootInstrument);
-            list2.Add(FirmwareCommand.InitializeFeedbackCanceller);
-            list2.Add(FirmwareCommand.AbortFBCInitialization);
-            list2.Add(FirmwareCommand.RefreshActive);
-            list2.Add(FirmwareCommand.ActivatePreset);
-            list2.Add(FirmwareCommand.EnableSineGenerator);
-            list2.Add(FirmwareCommand.IsSineGeneratorEnabled);
-            list2.Add(FirmwareCommand.SetVolumeControlGain);
-            list2.Add(FirmwareCommand.MuteOutput);
-            list2.Add(FirmwareCommand.PulsedSineGen);
-            list2.Add(FirmwareCommand.ToneBurstSequence);
-            list2.Add(FirmwareCommand.PulsedSineGen);
-            list2.Add(FirmwareCommand.CallSubProgram);
-            list2.Add(FirmwareCommand.EnableUserInterface);
-            list2.Add(FirmwareCommand.RestoreSettings);
-            list2.Add(FirmwareCommand.SaveSettings);
-            list2.Add(FirmwareCommand.EnableDataLog);
-            list2.Add(FirmwareCommand.ResetDataLog);
-            List<FirmwareStatusFlag> list3 = new List<FirmwareStatusFlag>();
-            list3.Add(FirmwareStatusFlag.BusyStatus);
-            list3.Add(FirmwareStatusFlag.SineGeneratorStatus);
-            list3.Add(FirmwareStatusFlag.MuteStatus);
-            list3.Add(FirmwareStatusFlag.RealTimeDataActive);
-            list3.Add(FirmwareStatusFlag.DSPEnabled);
-            list3.Add(FirmwareStatusFlag.EEPROMBootable);
-            List<FirmwareMeasurement> list4 = new List<FirmwareMeasurement>();
-            list4.Add(FirmwareMeasurement.RealTimeData);
-            list4.Add(FirmwareMeasurement.GetChannelLevels);
-            ValidPECSCommands = list;
-            ValidCommands = list2;
-            ValidStatusFlags = list3;
-            ValidMeasurements = list4;
+            List<PecsFirmwareCommand> pecsCommands = new List<PecsFirmwareCommand>();
+            pecsCommands.Add(PecsFirmwareCommand.ResetDSP);
+            pecsCommands.Add(PecsFirmwareCommand.RestorePrograms);
+            pecsCommands.Add(PecsFirmwareCommand.ActivatePreset1);
+            pecsCommands.Add(PecsFirmwareCommand.ActivatePreset2);
+            pecsCommands.Add(PecsFirmwareCommand.ActivatePreset3);
+            pecsCommands.Add(PecsFirmwareCommand.ToggleSineGen);
+            pecsCommands.Add(PecsFirmwareCommand.SaveToneVolume);
+            pecsCommands.Add(PecsFirmwareCommand.RestoreToneVolume);
+            pecsCommands.Add(PecsFirmwareCommand.MuteOutput);
+            pecsCommands.Add(PecsFirmwareCommand.EnableOutput);
+            pecsCommands.Add(PecsFirmwareCommand.StartRealTimeDataStreaming);
+            pecsCommands.Add(PecsFirmwareCommand.StopRealTimeDataStreaming);
+            pecsCommands.Add(PecsFirmwareCommand.GetRealTimeData);
+            pecsCommands.Add(PecsFirmwareCommand.PulsedSineGen);
+            pecsCommands.Add(PecsFirmwareCommand.GetFLMInputs);
+            pecsCommands.Add(PecsFirmwareCommand.StopDSP);
+            pecsCommands.Add(PecsFirmwareCommand.StartDSP);
+            pecsCommands.Add(PecsFirmwareCommand.CallSubProgram);
+            pecsCommands.Add(PecsFirmwareCommand.VerifyEEPROM);
+            pecsCommands.Add(PecsFirmwareCommand.ToggleUIEnable);
+            pecsCommands.Add(PecsFirmwareCommand.ReadWriteEEPROMBlock);
+            pecsCommands.Add(PecsFirmwareCommand.EnableDataLog);
+            pecsCommands.Add(PecsFirmwareCommand.DisableDataLog);
+            pecsCommands.Add(PecsFirmwareCommand.ResetDataLog);
+            List<FirmwareCommand> commands = new List<FirmwareCommand>();
+            commands.Add(FirmwareCommand.RebootInstrument);
+            commands.Add(FirmwareCommand.InitializeFeedbackCanceller);
+            commands.Add(FirmwareCommand.AbortFBCInitialization);
+            commands.Add(FirmwareCommand.RefreshActive);
+            commands.Add(FirmwareCommand.ActivatePreset);
+            commands.Add(FirmwareCommand.EnableSineGenerator);
+            commands.Add(FirmwareCommand.IsSineGeneratorEnabled);
+            commands.Add(FirmwareCommand.SetVolumeControlGain);
+            commands.Add(FirmwareCommand.MuteOutput);
+            commands.Add(FirmwareCommand.PulsedSineGen);
+            commands.Add(FirmwareCommand.ToneBurstSequence);
+            commands.Add(FirmwareCommand.PulsedSineGen);
+            commands.Add(FirmwareCommand.CallSubProgram);
+            commands.Add(FirmwareCommand.EnableUserInterface);
+            commands.Add(FirmwareCommand.RestoreSettings);
+            commands.Add(FirmwareCommand.SaveSettings);
+            commands.Add(FirmwareCommand.EnableDataLog);
+            commands.Add(FirmwareCommand.ResetDataLog);
+            List<FirmwareStatusFlag> statusFlags = new List<FirmwareStatusFlag>();
+            statusFlags.Add(FirmwareStatusFlag.BusyStatus);
+            statusFlags.Add(FirmwareStatusFlag.SineGeneratorStatus);
+            statusFlags.Add(FirmwareStatusFlag.MuteStatus);
+            statusFlags.Add(FirmwareStatusFlag.RealTimeDataActive);
+            statusFlags.Add(FirmwareStatusFlag.DSPEnabled);
+            statusFlags.Add(FirmwareStatusFlag.EEPROMBootable);
+            List<FirmwareMeasurement> measurements = new List<FirmwareMeasurement>();
+            measurements.Add(FirmwareMeasurement.RealTimeData);
+            measurements.Add(FirmwareMeasurement.GetChannelLevels);
+            ValidPECSCommands = pecsCommands;
+            ValidCommands = commands;
+            ValidStatusFlags = statusFlags;
+            ValidMeasurements = measurements;
         }
 
         protected virtual void SendSlaveCommand(int commandCode, int dspVector)
