@@ -941,8 +941,8 @@ namespace BLEInterfaces
                 switch (ioThreadData.RxState)
                 {
                     case RxStateEnum.WaitHeader:
-                        byte hi = Marshal.ReadByte(ioThreadData.RxBuffer, (int)0);
-                        int lo = Marshal.ReadByte(ioThreadData.RxBuffer, (int)1);
+                        byte hi = Marshal.ReadByte(ioThreadData.RxBuffer, 0);
+                        int lo = Marshal.ReadByte(ioThreadData.RxBuffer, 1);
                         // The low 7 bits of byte 0 and all of byte 1 form an 11-bit payload
                         // length; the top bit of byte 0 is masked off. Example: bytes 0x81, 0x10
                         // give ((0x01 << 8) | 0x10) = 272 payload bytes.
