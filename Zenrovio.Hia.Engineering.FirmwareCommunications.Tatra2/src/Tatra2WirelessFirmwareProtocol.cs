@@ -56,7 +56,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
         public override void RebootInstrumentAndWaitForNotBusy(string newDeviceAddressAfterReboot = null,
                                                                 bool needsSecurity = true)
         {
-            RebootInstrumentAndWaitForNotBusy((int)8000, (int)2, newDeviceAddressAfterReboot, needsSecurity);
+            RebootInstrumentAndWaitForNotBusy(8000, 2, newDeviceAddressAfterReboot, needsSecurity);
         }
 
         public override void RebootInstrumentAndWaitForNotBusy(int waitTimeMSAfterReboot,
@@ -143,7 +143,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 result = new byte[size];
                 // Reads back the result starting at SSI buffer offset 12. The result length comes
                 // from the command table.
-                ProtocolDriver.WriteWithRead((int)2, (int)2, (int)2, SSIControlImage.Image, (int)12, (int)size, (int)12, SSIVerifyImage.Image);
+                ProtocolDriver.WriteWithRead(2, 2, 2, SSIControlImage.Image, 12, size, 12, SSIVerifyImage.Image);
                 Array.Copy(SSIVerifyImage.Image, 12, result, 0, size);
             }
             else
@@ -181,7 +181,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 }
                 int size = GetCommandResultLength(commandType);
                 result = new byte[size];
-                ProtocolDriver.WriteWithRead((int)2, (int)comsize, (int)2, SSIControlImage.Image, (int)12, (int)size, (int)12, SSIVerifyImage.Image);
+                ProtocolDriver.WriteWithRead(2, comsize, 2, SSIControlImage.Image, 12, size, 12, SSIVerifyImage.Image);
                 Array.Copy(SSIVerifyImage.Image, 12, result, 0, size);
             }
             else
@@ -328,7 +328,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             byte[] result = new Byte[5];
             // Sends command, header, and 5 zeroed payload bytes (15 in total), then reads 5
             // little-endian capability bytes.
-            ProtocolDriver.WriteWithRead((int)2, (int)(2 + 5 + 8), (int)2, SSIControlImage.Image, (int)12, (int)5, (int)0, result);
+            ProtocolDriver.WriteWithRead(2, 2 + 5 + 8, 2, SSIControlImage.Image, 12, 5, 0, result);
             CapabilityFlags = Convert.ToInt64(result[0]) + (Convert.ToInt64(result[1]) << 8) + (Convert.ToInt64(result[2]) << 16) +
                               (Convert.ToInt64(result[3]) << 24) + (Convert.ToInt64(result[4]) << 32);
             // All-zero capabilities fall back to 512, the default setting.
@@ -426,7 +426,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 bool retry = true;
                 while (retry)
                 {
-                    ProtocolDriver.WriteWithStatus((int)0, messageLength, (int)0, preCommand, (int)0, buffer);
+                    ProtocolDriver.WriteWithStatus(0, messageLength, 0, preCommand, 0, buffer);
                     LatestStatus = (buffer[0] << 8) | buffer[1];
                     AutoExecuteEnabled = ((buffer[1] & 0x04) != 0) ? true : false;
 
@@ -447,7 +447,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             {
                 var status = new byte[2];
                 // The plain write starts at image index 2, to communication buffer address 2.
-                ProtocolDriver.WriteWithStatus((int)2, messageLength, (int)2, ssiControlStruct, 0, status);
+                ProtocolDriver.WriteWithStatus(2, messageLength, 2, ssiControlStruct, 0, status);
                 LatestStatus = (status[0] << 8) | status[1];
                 AutoExecuteEnabled = ((status[1] & 0x04) != 0) ? true : false;
             }
@@ -455,13 +455,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 
         protected override void WriteReadControlWithSSIBufferReadback(int blockLength, int headerLength)
         {
-            ProtocolDriver.WriteWithRead((int)2, headerLength, (int)2, SSIControlImage.Image, (int)12, (int)blockLength, (int)12, SSIVerifyImage.Image);
+            ProtocolDriver.WriteWithRead(2, headerLength, 2, SSIControlImage.Image, 12, blockLength, 12, SSIVerifyImage.Image);
         }
 
         protected override void WriteReadControlWithSSIBufferReadbackForChecksum(int messageLength, byte[] instrumentChecksumBuffer)
         {
             // Reads only a 2-byte checksum from SSI buffer offset 12 into the caller's buffer.
-            ProtocolDriver.WriteWithRead((int)2, messageLength, (int)2, SSIControlImage.Image, (int)12, (int)2, (int)0, instrumentChecksumBuffer);
+            ProtocolDriver.WriteWithRead(2, messageLength, 2, SSIControlImage.Image, 12, 2, 0, instrumentChecksumBuffer);
         }
 
         protected override void WriteControlWithExecute(byte[] ssiControlStruct, int messageLength)

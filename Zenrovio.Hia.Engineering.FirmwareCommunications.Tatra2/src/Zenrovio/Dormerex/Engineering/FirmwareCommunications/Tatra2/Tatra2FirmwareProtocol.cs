@@ -278,9 +278,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
 			// This selects the transfer-length register so the result read below comes from it.
 			// The result is one byte, and -1 is returned if the programmer refuses.
 			byte[] input = new byte[3];
-			input[0] = (byte)1;
-			input[1] = (byte)0;
-			input[2] = (byte)12;
+			input[0] = 1;
+			input[1] = 0;
+			input[2] = 12;
 
 			if (((ProgrammerBase)Programmer).SetOutputData(0, 3, input))
 			{
