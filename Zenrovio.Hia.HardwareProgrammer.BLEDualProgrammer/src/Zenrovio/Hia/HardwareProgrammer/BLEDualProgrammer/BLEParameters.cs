@@ -220,7 +220,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEDualProgrammer
                 this.minConnectionInterval,
                 this.maxConnectionInterval,
                 this.supervisionTimeout,
-                (ushort)0,
+                0,
                 this.timeToWaitForConnection);
         }
     }
