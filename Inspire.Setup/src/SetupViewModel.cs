@@ -120,16 +120,16 @@ namespace Inspire.Setup
 
 		public void AddManufacturerLogoToApplicationResources()
 		{
-			string text = "toolbarLogo";
+			string logoResourceKey = "toolbarLogo";
 			// The resource key becomes "toolbarLogoPrinovanGroup" for that slide set and
 			// "toolbarLogo" otherwise.
 			if (this.Manufacturer.Slides == "Prinovan Group")
 			{
-				text += "PrinovanGroup";
+				logoResourceKey += "PrinovanGroup";
 			}
 			// Add throws if "manufacturerLogoBrush" already exists, so this can succeed only once
 			// per application.
-			Brush brush = ((Brush)Application.Current.Resources[text]).Clone();
+			Brush brush = ((Brush)Application.Current.Resources[logoResourceKey]).Clone();
 			Application.Current.Resources.Add("manufacturerLogoBrush", brush);
 		}
 
@@ -252,15 +252,15 @@ namespace Inspire.Setup
 					{
 						registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Zenrovio\\PatientBase");
 					}
-					string[] array = registryKey?.GetValueNames();
-					if (array != null && array.Contains("VersionDB"))
+					string[] valueNames = registryKey?.GetValueNames();
+					if (valueNames != null && valueNames.Contains("VersionDB"))
 					{
 						// The cast throws if the value is not a string, and the catch below treats
 						// that as no prompt.
-						string text = (string)registryKey.GetValue("VersionDB");
-						this._log.Info("We found the VersionDB registy value under the PatientBase registry key. VersionDB: " + text);
+						string versionDB = (string)registryKey.GetValue("VersionDB");
+						this._log.Info("We found the VersionDB registy value under the PatientBase registry key. VersionDB: " + versionDB);
 						Version version;
-						if (Version.TryParse(text, out version) && version < new Version(27, 0))
+						if (Version.TryParse(versionDB, out version) && version < new Version(27, 0))
 						{
 							this._log.Info("The version of PatientBase is less than 27.0. We have an old version of PatientBase.");
 							this._promptToInstallLatestVersionOfPatientBase = true;
@@ -456,15 +456,15 @@ namespace Inspire.Setup
 			// The duration is a time-of-day difference from StartTime.
 			TimeSpan timeSpan = now.Subtract(ProgramArgumentMode.Instance.StartTime);
 			this._log.Info("Install took: " + timeSpan.ToString());
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("Install Successful", (!this.SetupModel.Failed).ToString());
+			Dictionary<string, string> installProperties = new Dictionary<string, string>();
+			installProperties.Add("Install Successful", (!this.SetupModel.Failed).ToString());
 			if (this.SetupModel.Failed)
 			{
-				dictionary.Add("Install Failed Reason", ProgramArgumentMode.Instance.FailedInstaller);
+				installProperties.Add("Install Failed Reason", ProgramArgumentMode.Instance.FailedInstaller);
 			}
-			dictionary.Add("Install Duration", timeSpan.ToString());
-			dictionary.Add("Install Cached", ProgramArgumentMode.Instance.NeedsCaching.ToString());
-			ProgramArgumentMode.Instance.Track(dictionary);
+			installProperties.Add("Install Duration", timeSpan.ToString());
+			installProperties.Add("Install Cached", ProgramArgumentMode.Instance.NeedsCaching.ToString());
+			ProgramArgumentMode.Instance.Track(installProperties);
 			new RegistryEntries().WriteKey("InstallTime", timeSpan.ToString());
 			// A silent run presses Finish through UI Automation, so the usual close path runs with
 			// no user. The buttons page must contain an element named "Finish".
@@ -485,7 +485,7 @@ namespace Inspire.Setup
 		{
 			try
 			{
-				string text = Path.Combine(new string[]
+				string trustFilePath = Path.Combine(new string[]
 				{
 					Environment.GetFolderPath(Environment.SpecialFolder.System),
 					"Macromed",
@@ -493,8 +493,8 @@ namespace Inspire.Setup
 					"FlashPlayerTrust",
 					"inspirehelp.cfg"
 				});
-				this._log.Debug("Working with file: " + text);
-				FileInfo fileInfo = new FileInfo(text);
+				this._log.Debug("Working with file: " + trustFilePath);
+				FileInfo fileInfo = new FileInfo(trustFilePath);
 				if (fileInfo.Exists)
 				{
 					this._log.Debug("File exists - Not changing.");

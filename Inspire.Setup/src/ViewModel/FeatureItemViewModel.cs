@@ -50,37 +50,37 @@ namespace Inspire.Setup.ViewModel
 		/// </summary>
 		private void Init()
 		{
-			bool flag = this.GetBoolAttribute("Required");
-			bool flag2 = this.IsInspireInstalled();
-			bool boolAttribute = this.GetBoolAttribute("Installed");
-			bool flag3 = this.GetBoolAttribute("Default");
-			bool boolAttribute2 = this.GetBoolAttribute("PreviouslyInstalled");
-			string stringAttribute = this.GetStringAttribute("Local");
+			bool required = this.GetBoolAttribute("Required");
+			bool inspireInstalled = this.IsInspireInstalled();
+			bool installed = this.GetBoolAttribute("Installed");
+			bool isDefault = this.GetBoolAttribute("Default");
+			bool previouslyInstalled = this.GetBoolAttribute("PreviouslyInstalled");
+			string localTag = this.GetStringAttribute("Local");
 			this.GetStringAttribute("Name");
-			if (!boolAttribute2)
+			if (!previouslyInstalled)
 			{
-				if (!flag)
+				if (!required)
 				{
-					if (!string.IsNullOrEmpty(stringAttribute))
+					if (!string.IsNullOrEmpty(localTag))
 					{
-						if (flag3)
+						if (isDefault)
 						{
-							if (flag2)
+							if (inspireInstalled)
 							{
-								this.IsChecked = boolAttribute;
+								this.IsChecked = installed;
 							}
 							else
 							{
 								// This is a substring test, so "de" matches "de-DE".
-								this.IsChecked = CultureInfo.CurrentCulture.IetfLanguageTag.Contains(stringAttribute);
+								this.IsChecked = CultureInfo.CurrentCulture.IetfLanguageTag.Contains(localTag);
 							}
 						}
 					}
-					else if (flag3)
+					else if (isDefault)
 					{
-						if (flag2)
+						if (inspireInstalled)
 						{
-							this.IsChecked = boolAttribute;
+							this.IsChecked = installed;
 						}
 						else
 						{
@@ -93,7 +93,7 @@ namespace Inspire.Setup.ViewModel
 					}
 					else
 					{
-						this.IsChecked = boolAttribute;
+						this.IsChecked = installed;
 					}
 				}
 			}
@@ -103,7 +103,7 @@ namespace Inspire.Setup.ViewModel
 			}
 			else
 			{
-				this.IsChecked = boolAttribute;
+				this.IsChecked = installed;
 			}
 		}
 
@@ -245,15 +245,15 @@ namespace Inspire.Setup.ViewModel
 		{
 			get
 			{
-				string text = (this._element.Attribute("CATID") == null) ? string.Empty : this._element.Attribute("CATID").Value;
-				if (!string.IsNullOrEmpty(text))
+				string catalogId = (this._element.Attribute("CATID") == null) ? string.Empty : this._element.Attribute("CATID").Value;
+				if (!string.IsNullOrEmpty(catalogId))
 				{
-					string @string = UITranslator.GetString(text);
-					if (string.IsNullOrEmpty(@string))
+					string translatedName = UITranslator.GetString(catalogId);
+					if (string.IsNullOrEmpty(translatedName))
 					{
-						@string = "z_" + this._element.Attribute("Name").Value;
+						translatedName = "z_" + this._element.Attribute("Name").Value;
 					}
-					return @string;
+					return translatedName;
 				}
 				if (this._element.Attribute("Name") != null)
 				{
@@ -270,14 +270,14 @@ namespace Inspire.Setup.ViewModel
 		{
 			get
 			{
-				string text = (string)this._element.Attribute("Size");
-				string text2 = string.Empty;
-				if (!string.IsNullOrEmpty(text))
+				string sizeText = (string)this._element.Attribute("Size");
+				string totalRequiredText = string.Empty;
+				if (!string.IsNullOrEmpty(sizeText))
 				{
-					text = string.Format(CultureInfo.InvariantCulture, UITranslator.GetString("RequiresMB"), (string)this._element.Attribute("Size"));
-					text2 = "\n" + string.Format(CultureInfo.InvariantCulture, UITranslator.GetString("TotalRequired"), this._app.TotalInstallSize);
+					sizeText = string.Format(CultureInfo.InvariantCulture, UITranslator.GetString("RequiresMB"), (string)this._element.Attribute("Size"));
+					totalRequiredText = "\n" + string.Format(CultureInfo.InvariantCulture, UITranslator.GetString("TotalRequired"), this._app.TotalInstallSize);
 				}
-				return text + text2;
+				return sizeText + totalRequiredText;
 			}
 			set
 			{
@@ -314,18 +314,18 @@ namespace Inspire.Setup.ViewModel
 		/// </summary>
 		private void CheckCheck()
 		{
-			bool flag = this.IsChecked;
+			bool staysChecked = this.IsChecked;
 			foreach (FeatureItemViewModel featureItemViewModel in this._childFeatureList)
 			{
 				if (featureItemViewModel.IsChecked)
 				{
-					flag = true;
+					staysChecked = true;
 					break;
 				}
 			}
-			this.SetIsCheck = flag;
+			this.SetIsCheck = staysChecked;
 			this._app.CheckInstallLocation();
-			if (this._parent != null && flag)
+			if (this._parent != null && staysChecked)
 			{
 				this._parent.CheckCheck();
 			}
