@@ -92,12 +92,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             if (newAI.Definition.AudiologyInstrumentConfig.Firmware == Definition.Firmware.Version36Point0)
             {
                 // HA
-                ((HIAInstrument)newAI).SetParamValue((MemoryTypeID)11, (ParamIdentifier)551, 0, (double)1);
-                ((HIAInstrument)newAI).SetParamValue((MemoryTypeID)11, (ParamIdentifier)551, 1, (double)1);
+                ((HIAInstrument)newAI).SetParamValue((MemoryTypeID)11, (ParamIdentifier)551, 0, 1);
+                ((HIAInstrument)newAI).SetParamValue((MemoryTypeID)11, (ParamIdentifier)551, 1, 1);
             }
             else // OMW
             {
-                ((HIAInstrument)newAI).SetParamValue((MemoryTypeID)551, (ParamIdentifier)551, 0, (double)1);
+                ((HIAInstrument)newAI).SetParamValue((MemoryTypeID)551, (ParamIdentifier)551, 0, 1);
             }
 
             // Both fitting MDAs must implement IFittingMdaV1; the casts throw otherwise.

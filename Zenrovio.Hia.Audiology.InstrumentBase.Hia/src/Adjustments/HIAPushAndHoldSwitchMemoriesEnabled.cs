@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double memoriesEnabled = hia.GetParamValue(MemoryTypeID.Type1, ParamIdentifier.PUSH_N_HOLD_MEM_CHNG_EN);
 
             // Check for NFMI and disable accordingly
-            if ((memoriesEnabled == (double)1) && (this.ParentInstrument.Memories.Count == 4))
+            if ((memoriesEnabled == 1) && (this.ParentInstrument.Memories.Count == 4))
             {
                 IFittingMdaV1 fitMda = (IFittingMdaV1)this.ParentInstrument.FittingMDA;
                 // Memory index 3 is the fourth memory. When it is an NFMI receiver, the parameter
