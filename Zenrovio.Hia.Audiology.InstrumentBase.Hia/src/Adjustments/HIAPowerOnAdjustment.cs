@@ -98,7 +98,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 FirmwareConfig config = ((HiaFirmwareConfiguration)m_parentInstrument.FirmwareConfig).FirmwareConfig;
                 // With no version reported, the firmware definition version decides instead. All
                 // positions are allowed when the definition is at or above this value.
-                return config.CompareFWDefVersion((FWDefVersion)12010600) >= 0;
+                return config.CompareFWDefVersion(FWDefVersion.FWDefVersionOrela_1_6_0) >= 0;
             }
             else if (hia.Definition.AudiologyInstrumentConfig.ProductFamilyGroup == ProductFamilyGroup.Cricket)
             {
