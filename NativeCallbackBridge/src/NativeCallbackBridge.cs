@@ -32,16 +32,16 @@ internal static unsafe partial class NativeCallbackBridge
     // Reads a native std::string, which keeps short text inline and longer text on the heap.
     internal static string ReadNativeString(void* nativeString)
     {
-        sbyte* text = (sbyte*)nativeString;
+        sbyte* characters = (sbyte*)nativeString;
         // The capacity field at offset 20 decides the storage mode; reading the pointer for an
         // inline string would dereference text bytes as an address.
         if (*(uint*)((byte*)nativeString + StringCapacityOffset) >= ShortStringCapacity)
         {
-            text = *(sbyte**)nativeString;
+            characters = *(sbyte**)nativeString;
         }
 
         // The native text must be null-terminated; embedded nulls cut the managed string short.
-        return new string(text);
+        return new string(characters);
     }
 
     internal static T GetTarget<T>(void* handleSlot) where T : class
@@ -68,14 +68,14 @@ internal static unsafe partial class NativeCallbackBridge
 
     internal static void OnLogMessage(void* closure, void* message)
     {
-        string text = ReadNativeString(message);
-        GetTarget<OnSetLoggingCallbackDelegate>(closure).Invoke(text);
+        string logMessage = ReadNativeString(message);
+        GetTarget<OnSetLoggingCallbackDelegate>(closure).Invoke(logMessage);
     }
 
     internal static void OnLocalOfferReady(void* closure, void* sdp)
     {
-        string text = ReadNativeString(sdp);
-        GetTarget<OnLocalOfferReadyDelegate>(closure).Invoke(text);
+        string sdpText = ReadNativeString(sdp);
+        GetTarget<OnLocalOfferReadyDelegate>(closure).Invoke(sdpText);
     }
 
     internal static void OnLocalCandidateGenerated(void* closure, ICECandidate* candidate)
@@ -104,8 +104,8 @@ internal static unsafe partial class NativeCallbackBridge
 
     internal static void OnStatisticsAvailable(void* closure, void* statistics)
     {
-        string text = ReadNativeString(statistics);
-        GetTarget<OnStatisticsAvailableDelegate>(closure).Invoke(text);
+        string statisticsText = ReadNativeString(statistics);
+        GetTarget<OnStatisticsAvailableDelegate>(closure).Invoke(statisticsText);
     }
 
     internal static void OnDataChannelStateChange(void* closure, bool* isOpened)
