@@ -55,30 +55,30 @@ namespace InspireOfficeSystemRawDataProvider
         {
             // A fresh curve is built on every call; a negative status from the filling overload
             // yields null rather than a partial curve.
-            Dictionary<int, FrequencyEntry> dictionary = this.InitializeScoreCurve();
-            if (this.GetTHRCurve(eSide, eConductionType, dictionary) >= 0)
+            Dictionary<int, FrequencyEntry> curve = this.InitializeScoreCurve();
+            if (this.GetTHRCurve(eSide, eConductionType, curve) >= 0)
             {
-                return dictionary;
+                return curve;
             }
             return null;
         }
 
         public Dictionary<int, FrequencyEntry> GetMCLCurve(audiogramSide eSide)
         {
-            Dictionary<int, FrequencyEntry> dictionary = this.InitializeScoreCurve();
-            if (this.GetMCLCurve(eSide, dictionary) >= 0)
+            Dictionary<int, FrequencyEntry> curve = this.InitializeScoreCurve();
+            if (this.GetMCLCurve(eSide, curve) >= 0)
             {
-                return dictionary;
+                return curve;
             }
             return null;
         }
 
         public Dictionary<int, FrequencyEntry> GetUCLCurve(audiogramSide eSide)
         {
-            Dictionary<int, FrequencyEntry> dictionary = this.InitializeScoreCurve();
-            if (this.GetUCLCurve(eSide, dictionary) >= 0)
+            Dictionary<int, FrequencyEntry> curve = this.InitializeScoreCurve();
+            if (this.GetUCLCurve(eSide, curve) >= 0)
             {
-                return dictionary;
+                return curve;
             }
             return null;
         }
