@@ -10,12 +10,12 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 	{
 		protected override MemoryTypeID[][] CreateContentTypeMapping()
 		{
-			MemoryTypeID[][] array = base.CreateContentTypeMapping();
-			array[60] = new MemoryTypeID[]
+			MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
+			mapping[60] = new MemoryTypeID[]
 			{
 				MemoryTypeID.MEM_FIRMWARE_TATRA2_STATIC_MANIFEST
 			};
-			return array;
+			return mapping;
 		}
 	}
 }

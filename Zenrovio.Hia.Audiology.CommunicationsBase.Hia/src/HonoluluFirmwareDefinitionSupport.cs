@@ -239,11 +239,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                     // Both values are read from the firmware memory block that matches this memory
                     // index.
                     savedLevel = iInstrument.GetParamValue(firmwareMemory, ParamIdentifier.BF_VCSAVELEVEL, 0);
-                    double val = (iInstrument as HIAInstrument).GetParamValue(firmwareMemory, ParamIdentifier.BF_VCITERCOUNT, 0);
+                    double iterationCount = (iInstrument as HIAInstrument).GetParamValue(firmwareMemory, ParamIdentifier.BF_VCITERCOUNT, 0);
 
                     // A nonzero iteration count is taken to mean learning has run; a count of 0
                     // leaves SelfLearningApplied false even when a saved level is present.
-                    slApplied = val == 0 ? false : true;
+                    slApplied = iterationCount == 0 ? false : true;
 
                     // The saved level is copied as read, so with a level of 3 and an iteration
                     // count of 0 the memory shows SelfLearnedVC 3 but SelfLearningApplied false.

@@ -22,26 +22,26 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     {
       // The base mapping is filled first, so entries set below add to it or overwrite it for this
       // generation.
-      MemoryTypeID[][] array = base.CreateContentTypeMapping();
-      array[103] = new MemoryTypeID[1]
+      MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
+      mapping[103] = new MemoryTypeID[1]
       {
         MemoryTypeID.AudioInputSkew
       };
-      array[104] = new MemoryTypeID[1]
+      mapping[104] = new MemoryTypeID[1]
       {
         MemoryTypeID.RemService
       };
-      array[105] = new MemoryTypeID[1]
+      mapping[105] = new MemoryTypeID[1]
       {
         MemoryTypeID.AudioOutputSkew
       };
-      array[106] = new MemoryTypeID[1]
+      mapping[106] = new MemoryTypeID[1]
       {
         MemoryTypeID.AudioOutputSkewRun
       };
       // Content 107 spans all four programs for each indicator kind plus the ability level memory,
       // seventeen blocks in all.
-      array[107] = new MemoryTypeID[17]
+      mapping[107] = new MemoryTypeID[17]
       {
         MemoryTypeID.IndicatorActivationFilterProgram1,
         MemoryTypeID.IndicatorActivationFilterProgram2,
@@ -61,26 +61,26 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         MemoryTypeID.IndicatorAudioProgram4,
         MemoryTypeID.IndicatorAbilityLevelMemory
       };
-      array[108] = new MemoryTypeID[2]
+      mapping[108] = new MemoryTypeID[2]
       {
         MemoryTypeID.CompressionLimiterSkew,
         MemoryTypeID.CompressionLimiterSkewRun
       };
-      array[109] = new MemoryTypeID[1]
+      mapping[109] = new MemoryTypeID[1]
       {
         MemoryTypeID.ReceiverClamp
       };
-      array[110] = new MemoryTypeID[2]
+      mapping[110] = new MemoryTypeID[2]
       {
         MemoryTypeID.ReceiverClampConfigurationNoise,
         MemoryTypeID.ReceiverClampConfigurationParameters
       };
-      array[111] = new MemoryTypeID[1]
+      mapping[111] = new MemoryTypeID[1]
       {
         MemoryTypeID.ReceiverClampConfigurationMics
       };
 
-      return array;
+      return mapping;
     }
 
     protected override IEnumerable<MemoryTypeID> IndicatorMemoryBlocks

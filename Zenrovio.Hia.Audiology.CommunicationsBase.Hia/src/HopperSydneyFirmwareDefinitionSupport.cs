@@ -16,10 +16,10 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
   {
     protected override MemoryTypeID[][] CreateContentTypeMapping()
     {
-      MemoryTypeID[][] array = base.CreateContentTypeMapping();
+      MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
       // Content 112 groups nine indicator blocks, including stack info, into a single content
       // type.
-      array[112] = new MemoryTypeID[9]
+      mapping[112] = new MemoryTypeID[9]
       {
         MemoryTypeID.IndicatorStandard,
         MemoryTypeID.IndicatorStreamPhone,
@@ -31,46 +31,46 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         MemoryTypeID.IndicatorMisc,
         MemoryTypeID.IndicatorStackInfo
       };
-      array[113] = new MemoryTypeID[1]
+      mapping[113] = new MemoryTypeID[1]
       {
         MemoryTypeID.ProcessingOverlayAudiograms
       };
-      array[114] = new MemoryTypeID[1]
+      mapping[114] = new MemoryTypeID[1]
       {
         MemoryTypeID.ParameterNoiseReductionStandard
       };
-      array[115] = new MemoryTypeID[1]
+      mapping[115] = new MemoryTypeID[1]
       {
         MemoryTypeID.CoreAudiologicParametersStandard
       };
-      array[116] = new MemoryTypeID[1]
+      mapping[116] = new MemoryTypeID[1]
       {
         MemoryTypeID.ParameterEmptyMemoryPreset
       };
-      array[117] = new MemoryTypeID[1]
+      mapping[117] = new MemoryTypeID[1]
       {
         MemoryTypeID.SideToneOptions
       };
-      array[118] = new MemoryTypeID[1]
+      mapping[118] = new MemoryTypeID[1]
       {
         MemoryTypeID.Location
       };
-      array[119] = new MemoryTypeID[2]
+      mapping[119] = new MemoryTypeID[2]
       {
         MemoryTypeID.IndicatorBinauralContourReOptimizationStandard,
         MemoryTypeID.IndicatorBinauralContourReOptimizationStreamPhoneProgram
       };
 
-      return array;
+      return mapping;
     }
 
     protected override IEnumerable<MemoryTypeID> IndicatorMemoryBlocks
     {
       get
       {
-        foreach (MemoryTypeID current in base.IndicatorMemoryBlocks)
+        foreach (MemoryTypeID memoryBlock in base.IndicatorMemoryBlocks)
         {
-          yield return current;
+          yield return memoryBlock;
         }
         // Appended after everything the Rome generation yields, so it follows
         // GlobalConfigurationHA.

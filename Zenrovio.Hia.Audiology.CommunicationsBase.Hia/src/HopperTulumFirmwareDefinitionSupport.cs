@@ -10,21 +10,21 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
   {
     protected override MemoryTypeID[][] CreateContentTypeMapping()
     {
-      MemoryTypeID[][] array = base.CreateContentTypeMapping();
-      array[120] = new MemoryTypeID[1]
+      MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
+      mapping[120] = new MemoryTypeID[1]
       {
         MemoryTypeID.ConversationEnhancement
       };
-      array[121] = new MemoryTypeID[1]
+      mapping[121] = new MemoryTypeID[1]
       {
         MemoryTypeID.TransientReductionLevel
       };
-      array[122] = new MemoryTypeID[1]
+      mapping[122] = new MemoryTypeID[1]
       {
         MemoryTypeID.HighFrequencyReductionLimitAndSlope
       };
 
-      return array;
+      return mapping;
     }
 
     /// <summary>
@@ -34,9 +34,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     {
       get
       {
-        foreach (MemoryTypeID current in base.IndicatorMemoryBlocks)
+        foreach (MemoryTypeID memoryBlock in base.IndicatorMemoryBlocks)
         {
-          yield return current;
+          yield return memoryBlock;
         }
       }
     }

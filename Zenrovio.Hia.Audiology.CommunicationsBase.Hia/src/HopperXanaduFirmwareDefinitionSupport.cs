@@ -14,8 +14,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
     /// </summary>
     protected override MemoryTypeID[][] CreateContentTypeMapping()
     {
-      MemoryTypeID[][] array = base.CreateContentTypeMapping();
-      array[123] = new MemoryTypeID[8]
+      MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
+      mapping[123] = new MemoryTypeID[8]
       {
         MemoryTypeID.IndicatorStackInfoFitting,
         MemoryTypeID.IndicatorStackInfoProduct,
@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         MemoryTypeID.IndicatorFlags,
         MemoryTypeID.IndicatorDecoderRatioTable
       };
-      return array;
+      return mapping;
     }
   }
 }

@@ -20,30 +20,30 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 		/// </summary>
 		protected override MemoryTypeID[][] CreateContentTypeMapping()
 		{
-			MemoryTypeID[][] array = base.CreateContentTypeMapping();
-			array[41] = new MemoryTypeID[]
+			MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
+			mapping[41] = new MemoryTypeID[]
 			{
 				MemoryTypeID.MEM_CAL2_REMOTE
 			};
-			array[39] = new MemoryTypeID[]
+			mapping[39] = new MemoryTypeID[]
 			{
 				MemoryTypeID.MEM_VIRTUAL03_SEG
 			};
-			array[76] = new MemoryTypeID[]
+			mapping[76] = new MemoryTypeID[]
 			{
 				MemoryTypeID.MEM_VIRTUAL03_SEG
 			};
-			array[67] = new MemoryTypeID[]
+			mapping[67] = new MemoryTypeID[]
 			{
 				MemoryTypeID.IDENTIFICATION_BLOCK
 			};
-			array[61] = new MemoryTypeID[]
+			mapping[61] = new MemoryTypeID[]
 			{
 				MemoryTypeID.MEM_VIRTUAL_SyncNot
 			};
 			// A null slot leaves this content type with no memory blocks in this family.
-			array[29] = null;
-			return array;
+			mapping[29] = null;
+			return mapping;
 		}
 
 		/// <summary>
@@ -222,15 +222,15 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 				if (!selfLearningBase.DataWasReadFromAid)
 				{
 					bool dataWasReadFromAid = false;
-					double num = 0.0;
+					double selfLearnedVolumeControl = 0.0;
 					MemoryTypeID firmwareMemory = CommonAdjustmentFunctions.GetFirmwareMemory(memoryIndex);
 					HIAInstrument hiaInstrument = (HIAInstrument)ai;
-					num = hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifier.SL_PARAM_VOLUMECONTROL, 0);
+					selfLearnedVolumeControl = hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifier.SL_PARAM_VOLUMECONTROL, 0);
 					double paramValue = hiaInstrument.GetParamValue(firmwareMemory, ParamIdentifier.SL_PARAM_ENABLE, 0);
 					// Any nonzero enable parameter counts as applied; for example 1.0 and 0.5 both
 					// give true.
 					dataWasReadFromAid = (paramValue != 0.0);
-					selfLearningBase.SelfLearnedVC = num;
+					selfLearningBase.SelfLearnedVC = selfLearnedVolumeControl;
 					selfLearningBase.SelfLearningApplied = dataWasReadFromAid;
 					// Set even when the enable parameter is zero, so the read is not repeated.
 					selfLearningBase.DataWasReadFromAid = true;

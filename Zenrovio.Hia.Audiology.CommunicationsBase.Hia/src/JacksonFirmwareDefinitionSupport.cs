@@ -15,21 +15,21 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
   {
     protected override MemoryTypeID[][] CreateContentTypeMapping()
     {
-      MemoryTypeID[][] array = base.CreateContentTypeMapping();
-      array[67] = new MemoryTypeID[1]
+      MemoryTypeID[][] mapping = base.CreateContentTypeMapping();
+      mapping[67] = new MemoryTypeID[1]
       {
         MemoryTypeID.ParameterVirtualMemoryRange02Skew
       };
       // Slots 75 and 76 both map to the same auto streaming memory bank block.
-      array[75] = new MemoryTypeID[1]
+      mapping[75] = new MemoryTypeID[1]
       {
         MemoryTypeID.ParameterAutoStreamingMemoryBankSkew
       };
-      array[76] = new MemoryTypeID[1]
+      mapping[76] = new MemoryTypeID[1]
       {
         MemoryTypeID.ParameterAutoStreamingMemoryBankSkew
       };
-      array[77] = new MemoryTypeID[6]
+      mapping[77] = new MemoryTypeID[6]
       {
         MemoryTypeID.ConfigurationAutoAdaptiveDirectionality1,
         MemoryTypeID.ConfigurationAutoAdaptiveDirectionality2,
@@ -39,8 +39,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         MemoryTypeID.ConfigurationAutoAdaptiveDirectionality6
       };
       // Content 29 is left with no memory blocks for this generation.
-      array[29] = null;
-      return array;
+      mapping[29] = null;
+      return mapping;
     }
 
     protected override void OnSyncAdjustmentsSeparateFromApplyReadTransaction(IAudiologyInstrument instrument, InstrumentContentTypes contentTypes)

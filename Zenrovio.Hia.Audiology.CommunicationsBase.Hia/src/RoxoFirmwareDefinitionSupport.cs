@@ -18,172 +18,172 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 			// Indexed by content-area number, with 125 slots. Indexes with no assignment below
 			// stay null, so a lookup for those areas finds no memory type. Each assigned slot
 			// holds exactly one memory type.
-			MemoryTypeID[][] array = new MemoryTypeID[125][];
-			array[1] = new MemoryTypeID[1]
+			MemoryTypeID[][] mapping = new MemoryTypeID[125][];
+			mapping[1] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)524
 			};
-			array[50] = new MemoryTypeID[1]
+			mapping[50] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)25
 			};
-			array[2] = new MemoryTypeID[1]
+			mapping[2] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)523
 			};
-			array[51] = new MemoryTypeID[1]
+			mapping[51] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)24
 			};
-			array[3] = new MemoryTypeID[1]
+			mapping[3] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)522
 			};
-			array[4] = new MemoryTypeID[1]
+			mapping[4] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)503
 			};
-			array[5] = new MemoryTypeID[1]
+			mapping[5] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)505
 			};
-			array[6] = new MemoryTypeID[1]
+			mapping[6] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)506
 			};
-			array[7] = new MemoryTypeID[1]
+			mapping[7] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)507
 			};
-			array[8] = new MemoryTypeID[1]
+			mapping[8] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)508
 			};
-			array[9] = new MemoryTypeID[1]
+			mapping[9] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)532
 			};
-			array[11] = new MemoryTypeID[1]
+			mapping[11] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)11
 			};
-			array[10] = new MemoryTypeID[1]
+			mapping[10] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)501
 			};
-			array[12] = new MemoryTypeID[1]
+			mapping[12] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)44
 			};
-			array[13] = new MemoryTypeID[1]
+			mapping[13] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)560
 			};
-			array[14] = new MemoryTypeID[1]
+			mapping[14] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)550
 			};
-			array[15] = new MemoryTypeID[1]
+			mapping[15] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)570
 			};
-			array[16] = new MemoryTypeID[1]
+			mapping[16] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)537
 			};
-			array[17] = new MemoryTypeID[1]
+			mapping[17] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)526
 			};
-			array[18] = new MemoryTypeID[1]
+			mapping[18] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)584
 			};
-			array[19] = new MemoryTypeID[1]
+			mapping[19] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)585
 			};
-			array[20] = new MemoryTypeID[1]
+			mapping[20] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)539
 			};
-			array[22] = new MemoryTypeID[1]
+			mapping[22] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)574
 			};
-			array[21] = new MemoryTypeID[1]
+			mapping[21] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)535
 			};
-			array[23] = new MemoryTypeID[1]
+			mapping[23] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)534
 			};
-			array[24] = new MemoryTypeID[1]
+			mapping[24] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)513
 			};
-			array[25] = new MemoryTypeID[1]
+			mapping[25] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)47
 			};
-			array[26] = new MemoryTypeID[1]
+			mapping[26] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)583
 			};
-			array[28] = new MemoryTypeID[1]
+			mapping[28] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)40
 			};
-			array[27] = new MemoryTypeID[1]
+			mapping[27] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)53
 			};
-			array[29] = new MemoryTypeID[1]
+			mapping[29] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)55
 			};
-			array[30] = new MemoryTypeID[1]
+			mapping[30] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)590
 			};
-			array[31] = new MemoryTypeID[1]
+			mapping[31] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)594
 			};
-			array[32] = new MemoryTypeID[1]
+			mapping[32] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)62
 			};
-			array[33] = new MemoryTypeID[1]
+			mapping[33] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)63
 			};
-			array[34] = new MemoryTypeID[1]
+			mapping[34] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)610
 			};
-			array[35] = new MemoryTypeID[1]
+			mapping[35] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)559
 			};
-			array[36] = new MemoryTypeID[1]
+			mapping[36] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)76
 			};
-			array[37] = new MemoryTypeID[1]
+			mapping[37] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)78
 			};
-			array[38] = new MemoryTypeID[1]
+			mapping[38] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)77
 			};
-			array[52] = new MemoryTypeID[1]
+			mapping[52] = new MemoryTypeID[1]
 			{
 				(MemoryTypeID)83
 			};
-			return array;
+			return mapping;
 		}
 
 		/// <summary>

@@ -809,15 +809,15 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // four version parts at indexes 0 to 3 of parameter 2.
             MemoryTypeID memType = ( firmwareDef.GetMemoryTypes().Contains( MemoryTypeID.Framework_MemoryID ) ) ? MemoryTypeID.Framework_MemoryID : MemoryTypeID.Shared_MemoryID;
 
-            double result0 = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 0 );
-            double result1 = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 1 );
-            double result2 = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 2 );
-            double result3 = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 3 );
+            double major = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 0 );
+            double minor = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 1 );
+            double build = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 2 );
+            double revision = firmwareDef.ParameterValues.GetParamValue( memType, ( ParamIdentifier ) 2, 3 );
 
-            return new Version( Convert.ToInt32( result0, CultureInfo.InvariantCulture ),
-                                Convert.ToInt32( result1, CultureInfo.InvariantCulture ),
-                                Convert.ToInt32( result2, CultureInfo.InvariantCulture ),
-                                Convert.ToInt32( result3, CultureInfo.InvariantCulture ) );
+            return new Version( Convert.ToInt32( major, CultureInfo.InvariantCulture ),
+                                Convert.ToInt32( minor, CultureInfo.InvariantCulture ),
+                                Convert.ToInt32( build, CultureInfo.InvariantCulture ),
+                                Convert.ToInt32( revision, CultureInfo.InvariantCulture ) );
         }
 
         public Version ParseDevelopmentVersionInfoParameter( IFirmwareData firmwareDef )
@@ -825,15 +825,15 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             Version vReturn = new Version();
             // Always reads the shared block, even where Framework memory exists. The result can
             // therefore differ from ParseVersionInfoParameter.
-            double result0 = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 0 );
-            double result1 = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 1 );
-            double result2 = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 2 );
-            double result3 = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 3 );
+            double major = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 0 );
+            double minor = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 1 );
+            double build = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 2 );
+            double revision = firmwareDef.ParameterValues.GetParamValue( MemoryTypeID.Shared_MemoryID, ( ParamIdentifier ) 2, 3 );
 
-            vReturn = new Version( Convert.ToInt32( result0, CultureInfo.InvariantCulture ),
-                                   Convert.ToInt32( result1, CultureInfo.InvariantCulture ),
-                                   Convert.ToInt32( result2, CultureInfo.InvariantCulture ),
-                                   Convert.ToInt32( result3, CultureInfo.InvariantCulture ) );
+            vReturn = new Version( Convert.ToInt32( major, CultureInfo.InvariantCulture ),
+                                   Convert.ToInt32( minor, CultureInfo.InvariantCulture ),
+                                   Convert.ToInt32( build, CultureInfo.InvariantCulture ),
+                                   Convert.ToInt32( revision, CultureInfo.InvariantCulture ) );
             return vReturn;
         }
 
