@@ -51,18 +51,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             if (m_log.IsDebugEnabled)
             {
-                string str = "";
+                string hexText = "";
                 // dataLength must not exceed theArray.Length, or the indexer throws before
                 // anything is logged.
                 for (int i = 0; i < dataLength; i++)
                 {
-                    str = str + theArray[i].ToString("X2", CultureInfo.InvariantCulture);
+                    hexText = hexText + theArray[i].ToString("X2", CultureInfo.InvariantCulture);
                     if (i != (dataLength - 1))
                     {
-                        str = str + ",";
+                        hexText = hexText + ",";
                     }
                 }
-                m_log.Debug(sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + "\n\tData -> 0x" + str);
+                m_log.Debug(sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + "\n\tData -> 0x" + hexText);
             }
         }
 
@@ -1954,14 +1954,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         protected bool IsEEPROMReadWriteSupported(string id)
         {
-            bool flag = ValidReadWriteBlockNames.Contains(id);
-            return flag;
+            return ValidReadWriteBlockNames.Contains(id);
         }
 
         protected bool IsEEPROMReadWriteSupported(MemoryTypeID id)
         {
-            bool flag = ValidReadWriteBlockIDs.Contains(id);
-            return flag;
+            return ValidReadWriteBlockIDs.Contains(id);
         }
 
         protected virtual void MarkAddressesClean(MemoryBlockDefinition memDefinition, List<AddressValuePair> list)
@@ -2102,8 +2100,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             m_ProtocolDriver.WriteWithRead(2, messageLengthinBytes, 2, SSIControlImage.Image, 10, 2, 0, dataStream);
             m_log.Debug("GetMemoryRangeChecksum - InstrumentChecksumBuffer[0]: " + dataStream[0].ToString("X2", CultureInfo.InvariantCulture));
             m_log.Debug("GetMemoryRangeChecksum - InstrumentChecksumBuffer[1]: " + dataStream[1].ToString("X2", CultureInfo.InvariantCulture));
-            int num2 = dataStream[1] + (dataStream[0] * 0x100);
-            return num2;
+            return dataStream[1] + (dataStream[0] * 0x100);
         }
 
         /// <summary>
@@ -2872,29 +2869,29 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected bool VerifySSIControlData(int messageLengthinBytes)
         {
-            bool flag = true;
+            bool matches = true;
             int index = 2;
-            int num2 = 2 + messageLengthinBytes;
+            int endIndex = 2 + messageLengthinBytes;
             if (m_AutoExecuteEnabled)
             {
                 index++;
             }
-            while (index < num2)
+            while (index < endIndex)
             {
                 if (SSIControlImage.Image[index] != SSIVerifyImage.Image[index])
                 {
-                    flag = false;
+                    matches = false;
                     break;
                 }
                 index++;
             }
-            if (!flag)
+            if (!matches)
             {
                 string message = string.Format(CultureInfo.InvariantCulture, "Write - Packet Verification Failed at offset {0}. ", new object[] { index });
                 m_log.Error(message);
                 throw new IOIntegrityException(message);
             }
-            return flag;
+            return matches;
         }
 
         /// <summary>
@@ -2903,19 +2900,19 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         protected override bool WaitForNotBusy()
         {
-            int num = 200;
-            bool flag = true;
-            while ((flag = TestStatus(InstrumentStatus.BusyStatus)) != false)
+            int pollsLeft = 200;
+            bool busy = true;
+            while ((busy = TestStatus(InstrumentStatus.BusyStatus)) != false)
             {
-                num--;
-                if (num <= 0)
+                pollsLeft--;
+                if (pollsLeft <= 0)
                 {
                     InstrumentBusyException exception = new InstrumentBusyException("RoxoWireless300FirmwareProtocol: Timeout waiting for command completion.");
                     throw exception;
                 }
                 System.Threading.Thread.Sleep(20);
             }
-            return flag;
+            return busy;
         }
         
         protected void Write(InstrumentHandle instrumentHandle, IMemoryBlockDataCollection memCollection, IPhysicalMemoryBlockCollection liveMemoryBanks, MemoryTypeID memtype, bool verify, bool forceWrite)
@@ -3023,12 +3020,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         protected void WriteAllModifiedRanges(bool verify, IMemoryBlockData targetBlock, IPhysicalMemoryBlockCollection liveMemoryBanks)
         {
-            List<MemoryRange> list = liveMemoryBanks.FindModifiedRanges(targetBlock);
-            bool flag = verify && !m_PacketVerify && ((targetBlock.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.NVMData) || ((CapabilityFlags & 0x4000000) != 0));
-            foreach (MemoryRange range in list)
+            List<MemoryRange> modifiedRanges = liveMemoryBanks.FindModifiedRanges(targetBlock);
+            bool verifyChecksum = verify && !m_PacketVerify && ((targetBlock.MemoryBlockSpecification.MemoryGroup != MemoryGroupID.NVMData) || ((CapabilityFlags & 0x4000000) != 0));
+            foreach (MemoryRange range in modifiedRanges)
             {
                 WriteRange(targetBlock, range);
-                if (flag && !VerifyMemoryRangeChecksum(targetBlock, range))
+                if (verifyChecksum && !VerifyMemoryRangeChecksum(targetBlock, range))
                 {
                     throw new IOIntegrityException("RoxoWireless300FirmwareProtocol.Write: Block Checksum verification failed.");
                 }
@@ -3065,7 +3062,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
             // Channel 0 is labelled left and every other channel right, for logging only.
-            string str = (InstrumentHandle.ProgrammerChannel == 0L) ? "(Left)" : "(Right)";
+            string sideLabel = (InstrumentHandle.ProgrammerChannel == 0L) ? "(Left)" : "(Right)";
             uint maximumMessageLengthThatCanBeSentToTarget = m_ProtocolDriver.MaximumMessageLength;
             if (maximumMessageLengthThatCanBeSentToTarget > 0x100)
             {
@@ -3076,52 +3073,52 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 maximumMessageLengthThatCanBeSentToTarget /= 2;
             }
             var parentBlockData = targetBlock.ParentBlockData;
-            int num2 = (int)targetBlock.GetRangeLengthInWords(memRange);
-            uint num3 = targetBlock.MemoryBlockSpecification.BaseInstrumentAddress + targetBlock.GetRangeEffectiveStart(memRange);
-            m_log.Info("WriteRange" + str + " - TargetAddress (start address of memblock on the instr): " + num3.ToString("X4", CultureInfo.InvariantCulture));
+            int wordsRemaining = (int)targetBlock.GetRangeLengthInWords(memRange);
+            uint instrumentAddress = targetBlock.MemoryBlockSpecification.BaseInstrumentAddress + targetBlock.GetRangeEffectiveStart(memRange);
+            m_log.Info("WriteRange" + sideLabel + " - TargetAddress (start address of memblock on the instr): " + instrumentAddress.ToString("X4", CultureInfo.InvariantCulture));
             int ssiBufferAddress = (int)targetBlock.GetRangeEffectiveStart(memRange);
             if (targetBlock.MemoryBlockSpecification.BitsPerWord == 0x10)
             {
                 ssiBufferAddress *= 2;
             }
-            m_log.Info("WriteRange" + str + " - MemoryBlock: " + targetBlock);
-            m_log.Info("WriteRange" + str + " - block address (byte address of the block within the memblock): " + ssiBufferAddress.ToString("X4", CultureInfo.InvariantCulture));
+            m_log.Info("WriteRange" + sideLabel + " - MemoryBlock: " + targetBlock);
+            m_log.Info("WriteRange" + sideLabel + " - block address (byte address of the block within the memblock): " + ssiBufferAddress.ToString("X4", CultureInfo.InvariantCulture));
             int messageLengthinBytes = 0x10a;
-            m_log.Info("WriteRange" + str + " - Max length of the SSI message: " + messageLengthinBytes.ToString("X4", CultureInfo.InvariantCulture));
-            while (num2 > 0)
+            m_log.Info("WriteRange" + sideLabel + " - Max length of the SSI message: " + messageLengthinBytes.ToString("X4", CultureInfo.InvariantCulture));
+            while (wordsRemaining > 0)
             {
-                int num5 = num2;
-                if (num5 > maximumMessageLengthThatCanBeSentToTarget)
+                int chunkWords = wordsRemaining;
+                if (chunkWords > maximumMessageLengthThatCanBeSentToTarget)
                 {
-                    num5 = (int)maximumMessageLengthThatCanBeSentToTarget;
+                    chunkWords = (int)maximumMessageLengthThatCanBeSentToTarget;
                 }
-                int num6 = num5;
+                int transferLength = chunkWords;
                 if (parentBlockData.MemoryBlockSpecification.BitsPerWord == 0x10)
                 {
-                    num6 *= 2;
+                    transferLength *= 2;
                 }
-                SSIControlImage.InitBlockTransfer(targetBlock, Roxo100SlaveCommands.SSI_ExecWriteBufferToTarget, ssiBufferAddress, num6);
-                messageLengthinBytes = num6 + 8;
+                SSIControlImage.InitBlockTransfer(targetBlock, Roxo100SlaveCommands.SSI_ExecWriteBufferToTarget, ssiBufferAddress, transferLength);
+                messageLengthinBytes = transferLength + 8;
                 WaitForNotBusy();
                 WriteControlStructure(SSIControlImage.Image, messageLengthinBytes);
-                bool flag = true;
+                bool packetVerified = true;
                 if (m_PacketVerify)
                 {
                     m_ProtocolDriver.Read(2, messageLengthinBytes, 2, SSIVerifyImage.Image);
                     try
                     {
-                        flag = VerifySSIControlData(messageLengthinBytes);
+                        packetVerified = VerifySSIControlData(messageLengthinBytes);
                     }
                     catch (IOIntegrityException exception)
                     {
                         throw exception;
                     }
                 }
-                if (flag)
+                if (packetVerified)
                 {
-                    num2 -= num5;
-                    num3 += (uint)num5;
-                    ssiBufferAddress += num6;
+                    wordsRemaining -= chunkWords;
+                    instrumentAddress += (uint)chunkWords;
+                    ssiBufferAddress += transferLength;
                     if (!m_AutoExecuteEnabled)
                     {
                         m_ProtocolDriver.SendCommand(2);
@@ -3138,47 +3135,47 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         protected MemoryRange WriteSmallestRange(IMemoryBlockData targetBlock, IPhysicalMemoryBlockCollection liveMemoryBanks)
         {
             MemoryRange range = null;
-            IMemoryBlockData targetBlock2 = null;
+            IMemoryBlockData wordBlock = null;
             if (targetBlock.MemoryBlockSpecification.BitsPerWord == 16)
             {
                 range = liveMemoryBanks.FindSmallestModifiedRange(targetBlock);
-                targetBlock2 = targetBlock;
+                wordBlock = targetBlock;
             }
             else
             {
                 int quantity = (targetBlock.MemoryBlockSpecification.BufferLengthInWords * targetBlock.MemoryBlockSpecification.BitsPerWord) / 0x10;
                 if (targetBlock is MemoryBlockDefinition)
                 {
-                    MemoryBlockDefinition definition = targetBlock as MemoryBlockDefinition;
-                    targetBlock2 = new MemoryBlockDefinition();
-                    MemoryBlockDefinition definition2 = targetBlock2 as MemoryBlockDefinition;
-                    definition2.BitsPerWord = 0x10;
-                    definition2.IsBigEndian = definition.IsBigEndian;
-                    definition2.MemoryGroup = definition.MemoryGroup;
-                    definition2.VirtualAddress = definition.BaseInstrumentAddress;
-                    definition2.BaseInstrumentAddress = definition.BaseInstrumentAddress;
-                    definition2.Length = (uint)(quantity * 2);
-                    definition2.ParentCollection = definition.ParentCollection;
-                    definition2.ParentMemoryType = definition.ParentMemoryType;
-                    definition2.MemoryType = definition.MemoryType;
-                    range = liveMemoryBanks.FindSmallestModifiedRange(targetBlock2);
+                    MemoryBlockDefinition sourceDefinition = targetBlock as MemoryBlockDefinition;
+                    wordBlock = new MemoryBlockDefinition();
+                    MemoryBlockDefinition wordDefinition = wordBlock as MemoryBlockDefinition;
+                    wordDefinition.BitsPerWord = 0x10;
+                    wordDefinition.IsBigEndian = sourceDefinition.IsBigEndian;
+                    wordDefinition.MemoryGroup = sourceDefinition.MemoryGroup;
+                    wordDefinition.VirtualAddress = sourceDefinition.BaseInstrumentAddress;
+                    wordDefinition.BaseInstrumentAddress = sourceDefinition.BaseInstrumentAddress;
+                    wordDefinition.Length = (uint)(quantity * 2);
+                    wordDefinition.ParentCollection = sourceDefinition.ParentCollection;
+                    wordDefinition.ParentMemoryType = sourceDefinition.ParentMemoryType;
+                    wordDefinition.MemoryType = sourceDefinition.MemoryType;
+                    range = liveMemoryBanks.FindSmallestModifiedRange(wordBlock);
                 }
                 else
                 {
                     IMemoryBlockSpecification memoryBlockSpecification = targetBlock.MemoryBlockSpecification;
-                    IMemoryBlockSpecification specification3 = new MemoryBlockSpecification(memoryBlockSpecification.BaseInstrumentAddress, memoryBlockSpecification.MemoryType, memoryBlockSpecification.MemoryGroup, (uint)(quantity * 2), memoryBlockSpecification.ParentMemoryType, 0x10, memoryBlockSpecification.BufferLengthInWords, memoryBlockSpecification.IsBigEndian, memoryBlockSpecification.BaseInstrumentAddress, memoryBlockSpecification.DeviceAddress);
-                    targetBlock2 = MemoryBlockBase.CreateTemporaryBlock(specification3, targetBlock.ParentBlockData);
-                    range = liveMemoryBanks.FindSmallestModifiedRange(targetBlock2);
+                    IMemoryBlockSpecification wordSpecification = new MemoryBlockSpecification(memoryBlockSpecification.BaseInstrumentAddress, memoryBlockSpecification.MemoryType, memoryBlockSpecification.MemoryGroup, (uint)(quantity * 2), memoryBlockSpecification.ParentMemoryType, 0x10, memoryBlockSpecification.BufferLengthInWords, memoryBlockSpecification.IsBigEndian, memoryBlockSpecification.BaseInstrumentAddress, memoryBlockSpecification.DeviceAddress);
+                    wordBlock = MemoryBlockBase.CreateTemporaryBlock(wordSpecification, targetBlock.ParentBlockData);
+                    range = liveMemoryBanks.FindSmallestModifiedRange(wordBlock);
                 }
             }
             // A null result from FindSmallestModifiedRange would throw here.
-            if ((range.Length > 0) && (targetBlock2 != null))
+            if ((range.Length > 0) && (wordBlock != null))
             {
-                WriteRange(targetBlock2, range);
-                if (targetBlock2.MemoryBlockSpecification.BitsPerWord != targetBlock.MemoryBlockSpecification.BitsPerWord)
+                WriteRange(wordBlock, range);
+                if (wordBlock.MemoryBlockSpecification.BitsPerWord != targetBlock.MemoryBlockSpecification.BitsPerWord)
                 {
-                    range.StartAddress = (uint)((range.StartAddress * targetBlock2.MemoryBlockSpecification.BitsPerWord) / targetBlock.MemoryBlockSpecification.BitsPerWord);
-                    range.Length = (uint)((range.Length * targetBlock2.MemoryBlockSpecification.BitsPerWord) / targetBlock.MemoryBlockSpecification.BitsPerWord);
+                    range.StartAddress = (uint)((range.StartAddress * wordBlock.MemoryBlockSpecification.BitsPerWord) / targetBlock.MemoryBlockSpecification.BitsPerWord);
+                    range.Length = (uint)((range.Length * wordBlock.MemoryBlockSpecification.BitsPerWord) / targetBlock.MemoryBlockSpecification.BitsPerWord);
                     range.MemoryTypeName = targetBlock.MemoryBlockSpecification.MemoryName;
                 }
             }
@@ -3194,35 +3191,35 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             List<AddressValuePair> locationList = new List<AddressValuePair>();
             BuildAddressValueList(targetBlock, liveMemoryBanks, locationList);
-            int num2 = locationList.Count;
+            int pairsRemaining = locationList.Count;
             int index = 0;
             SSIControlImage.SlaveCommand = 0x18;
             SSIControlImage.SSIBufferAddress = 5;
-            if (num2 > 0)
+            if (pairsRemaining > 0)
             {
                 Programmer.SetActiveChannel(base.InstrumentHandle.ProgrammerChannel);
-                while (num2 > 0)
+                while (pairsRemaining > 0)
                 {
                     int blocklength = 0;
-                    if (num2 > 0x7f)
+                    if (pairsRemaining > 0x7f)
                     {
                         blocklength = 0x7f;
                     }
                     else
                     {
-                        blocklength = num2;
+                        blocklength = pairsRemaining;
                     }
                     int messageLengthinBytes = this.FillSSIControlForSpecificAddresses(locationList, ref index, blocklength);
-                    num2 -= blocklength;
+                    pairsRemaining -= blocklength;
                     WaitForNotBusy();
                     WriteControlStructure(SSIControlImage.Image, messageLengthinBytes);
-                    bool flag = true;
+                    bool packetVerified = true;
                     if (verify && m_PacketVerify)
                     {
                         m_ProtocolDriver.Read(2, messageLengthinBytes, 2, SSIVerifyImage.Image);
-                        flag = this.VerifySSIControlData(messageLengthinBytes);
+                        packetVerified = this.VerifySSIControlData(messageLengthinBytes);
                     }
-                    if (flag && !m_AutoExecuteEnabled)
+                    if (packetVerified && !m_AutoExecuteEnabled)
                     {
                         m_ProtocolDriver.SendCommand(2);
                     }
@@ -3245,10 +3242,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
             m_ProtocolDriver.SetDeviceAddress(_SURFAddress);
-            int num = Convert.ToInt32(targetBlock.MemoryBlockSpecification.BaseInstrumentAddress) + start;
+            int registerAddress = Convert.ToInt32(targetBlock.MemoryBlockSpecification.BaseInstrumentAddress) + start;
             byte[] dataBuffer = new byte[targetBlock.Length];
             targetBlock.GetDataRange(start, ref dataBuffer, start, length);
-            m_ProtocolDriver.Write(num, length, start, dataBuffer);
+            m_ProtocolDriver.Write(registerAddress, length, start, dataBuffer);
         }
 
         public override void RefreshActive()
@@ -3315,18 +3312,18 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void TriggerBurstToneSequence(ToneSequenceType type, int? sequenceArgument = null)
         {
-            bool flag = (m_CapabilityFlags & 0x8000000) != 0;
-            if (!flag && (type >= ToneSequenceType.TonePurgePos))
+            bool extendedTonesSupported = (m_CapabilityFlags & 0x8000000) != 0;
+            if (!extendedTonesSupported && (type >= ToneSequenceType.TonePurgePos))
             {
                 return;
             }
             int commandCode = GetCommandCode(PecsFirmwareCommand.PulsedSineGen);
-            int num2 = (int) type;
-            if (flag)
+            int toneType = (int) type;
+            if (extendedTonesSupported)
             {
-                num2 = GetRoxoToneType(type);
+                toneType = GetRoxoToneType(type);
             }
-            SendSlaveCommand(commandCode, num2);
+            SendSlaveCommand(commandCode, toneType);
         }
 
         public override void PlayEventIndicatorDemo(ToneSequenceType type)
@@ -3462,15 +3459,15 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             else if (IsValidCommand(InstrumentCommand.ResetDSP))
             {
                 RebootInstrument();
-                int num3 = 0x4e20;
+                int connectPollsLeft = 0x4e20;
                 System.Threading.Thread.Sleep(0x4b0);
-                int num4 = 2;
-                bool flag = true;
-                while (flag)
+                int retriesLeft = 2;
+                bool waiting = true;
+                while (waiting)
                 {
                     while (!Programmer.IsInstrumentConnected(Programmer.ActiveChannel))
                     {
-                        if (num3-- <= 0)
+                        if (connectPollsLeft-- <= 0)
                         {
                             throw new InstrumentNotRespondingException("Time out occurred durring " + FirmwareCommand.RestoreSettings, null);
                         }
@@ -3478,14 +3475,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     try
                     {
                         WaitForNotBusy(new TimeSpan(0, 0, 0, 3), new TimeSpan(5000L));
-                        flag = false;
+                        waiting = false;
                     }
                     catch (ProtocolException)
                     {
-                        num4--;
-                        if (num4 <= 0)
+                        retriesLeft--;
+                        if (retriesLeft <= 0)
                         {
-                            flag = false;
+                            waiting = false;
                         }
                     }
                 }
@@ -3653,13 +3650,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override void WaitForNotBusy(TimeSpan waitTime, TimeSpan pollingInterval)
         {
-            bool flag = true;
+            bool busy = true;
             Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
-            while (flag)
+            while (busy)
             {
                 try
                 {
-                    flag = TestStatus(InstrumentStatus.BusyStatus);
+                    busy = TestStatus(InstrumentStatus.BusyStatus);
                 }
                 catch (System.Exception)
                 {
@@ -3780,8 +3777,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override bool IsMeasurementSupported(FirmwareMeasurement measurement)
         {
-            bool flag = ValidMeasurements.Contains(measurement);
-            return flag;
+            return ValidMeasurements.Contains(measurement);
         }
 
         public override IMeasurementData GetBroadbandInputPower()
@@ -3893,16 +3889,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// </summary>
         public override double[] GetDigitalRealTimeData()
         {
-            int num = 0x29;
+            int resultLength = 0x29;
             if ((CapabilityFlags & 536870912) != 0)
             {
-                num = 0x37;
+                resultLength = 0x37;
             }
             else if ((CapabilityFlags & 0x800000) != 0)
             {
-                num = 0x35;
+                resultLength = 0x35;
             }
-            double[] result = new double[num];
+            double[] result = new double[resultLength];
             try
             {
                 SendCommand(PecsFirmwareCommand.GetRealTimeData, ref result);
@@ -3926,12 +3922,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         int IRadioCommands.ChannelTrimAndTune(int Channel)
         {
-            int num;
-            int num2;
-            int num3;
-            GetDivisorsForChannel(Channel, out num, out num2, out num3);
+            int aDivider;
+            int mDivider;
+            int trim;
+            GetDivisorsForChannel(Channel, out aDivider, out mDivider, out trim);
             IRadioCommands commands = this;
-            return commands.ChannelTrimAndTune(num, num2, num3);
+            return commands.ChannelTrimAndTune(aDivider, mDivider, trim);
         }
 
         /// <summary>
@@ -3955,15 +3951,14 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 m_ProtocolDriver.SendCommand(2);
             }
-            int num2 = 750;
-            System.Threading.Thread.Sleep(num2);
+            int settleMilliseconds = 750;
+            System.Threading.Thread.Sleep(settleMilliseconds);
             WaitForNotBusy(new TimeSpan(0x5f5e100L), new TimeSpan(0x4c4b40L));
             messageLengthinBytes = 2;
             byte[] buffer = new byte[messageLengthinBytes];
             m_ProtocolDriver.Read(10, messageLengthinBytes, 10, SSIVerifyImage.Image);
             Array.Copy(SSIVerifyImage.Image, 10, buffer, 0, messageLengthinBytes);
-            int num3 = (Convert.ToInt32(buffer[0]) << 8) + Convert.ToInt32(buffer[1]);
-            return num3;
+            return (Convert.ToInt32(buffer[0]) << 8) + Convert.ToInt32(buffer[1]);
         }
 
         uint IRadioCommands.RF_RSSI_Test()
@@ -3978,70 +3973,70 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         bool IRadioCommands.IsRadioCommandSupported(RadioCommand command)
         {
             ReadRFCapabilities();
-            bool flag = false;
+            bool supported = false;
             switch (command)
             {
                 case RadioCommand.RF_TimedConstantWave:
                     if ((_RadioCommandCapabilities & 4) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_ADV_BER_Echo:
                     if ((_RadioCommandCapabilities & 8) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_ADV_BER_Receive:
                     if ((_RadioCommandCapabilities & 0x10) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_ADV_BER_Transmit:
                     if ((_RadioCommandCapabilities & 0x20) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_ADV_BER_Stop:
                     if ((_RadioCommandCapabilities & 0x40) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_ConstantWaveStop:
                     if ((_RadioCommandCapabilities & 0x80) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_EnableWireless:
                     if ((_RadioCommandCapabilities & 0x100) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_IsWirelessActive:
                     if ((_RadioCommandCapabilities & 0x200) != 0)
                     {
-                        flag = true;
+                        supported = true;
                     }
                     break;
 
                 case RadioCommand.RF_TrimAndTune:
-                    flag = true;
+                    supported = true;
                     break;
             }
-            return flag;
+            return supported;
         }
 
         /// <summary>
