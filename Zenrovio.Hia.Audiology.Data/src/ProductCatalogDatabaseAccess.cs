@@ -106,10 +106,10 @@ namespace Zenrovio.Hia.Audiology.Data
                                 throw new AudiologyDataAccessException(@"Could not load the Product Catalog data access assembly.");
                             }
 
-                            Object obj = dataAccess.CreateInstance(parms[0]);
-                            if (obj is IClassNameResolver)
+                            Object resolverObject = dataAccess.CreateInstance(parms[0]);
+                            if (resolverObject is IClassNameResolver)
                             {
-                                resolver = obj as IClassNameResolver;
+                                resolver = resolverObject as IClassNameResolver;
                             }
                             else
                             {
@@ -176,17 +176,17 @@ namespace Zenrovio.Hia.Audiology.Data
         /// </summary>
         public object CreateClass(string interfaceName)
         {
-            object obj = null;
+            object dataObject = null;
             IGenericData igenData = null;
 
             try
             {
                 string someClassName = ClassNameResolver.Resolve(interfaceName);
-                obj = DataAccessAssembly.CreateInstance(someClassName);
+                dataObject = DataAccessAssembly.CreateInstance(someClassName);
 
-                if (obj is IGenericData)
+                if (dataObject is IGenericData)
                 {
-                    igenData = obj as IGenericData;
+                    igenData = dataObject as IGenericData;
                 }
                 else
                 {
@@ -209,7 +209,7 @@ namespace Zenrovio.Hia.Audiology.Data
                 throw new AudiologyDataFactoryException(String.Format(CultureInfo.CurrentCulture, @"Audiology DataFactory error creating Data Object:  {0}", e.Message), e);
             }
 
-            return obj;
+            return dataObject;
         }
 
         /// <summary>

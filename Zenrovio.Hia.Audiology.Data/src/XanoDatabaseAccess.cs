@@ -120,10 +120,10 @@ namespace Zenrovio.Hia.Audiology.Data
                                 throw new AudiologyDataAccessException(@"Could not load the Product Catalog data access assembly.");
                             }
 
-                            Object obj = dataAccess.CreateInstance(parms[0]);
-                            if (obj is IClassNameResolver)
+                            Object resolverObject = dataAccess.CreateInstance(parms[0]);
+                            if (resolverObject is IClassNameResolver)
                             {
-                                resolver = obj as IClassNameResolver;
+                                resolver = resolverObject as IClassNameResolver;
                             }
                             else
                             {
@@ -196,7 +196,7 @@ namespace Zenrovio.Hia.Audiology.Data
         /// </summary>
         public object CreateClass(string interfaceName)
         {
-            object obj = null;
+            object dataObject = null;
             IGenericData igenData = null;
 
             try
@@ -204,11 +204,11 @@ namespace Zenrovio.Hia.Audiology.Data
                 string someClassName = ClassNameResolver.Resolve(interfaceName);
                 // CreateInstance returns null for an unknown type name, which then fails the
                 // IGenericData check below.
-                obj = DataAccessAssembly.CreateInstance(someClassName);
+                dataObject = DataAccessAssembly.CreateInstance(someClassName);
 
-                if (obj is IGenericData)
+                if (dataObject is IGenericData)
                 {
-                    igenData = obj as IGenericData;
+                    igenData = dataObject as IGenericData;
                 }
                 else
                 {
@@ -232,7 +232,7 @@ namespace Zenrovio.Hia.Audiology.Data
                 throw new AudiologyDataFactoryException(String.Format(CultureInfo.CurrentCulture, @"Audiology DataFactory error creating Data Object:  {0}", e.Message), e);
             }
 
-            return obj;
+            return dataObject;
         }
 
         /// <summary>
