@@ -1,4 +1,4 @@
-// Stand-in declaration of Apple's Bonjour SDK interop types (enums and event delegates), which no registry serves: as part 123 embedded them, plus the names 123 and 134 call.
+// Stand-in declaration of Apple's Bonjour SDK interop types (enums and event delegates), which no registry serves: as Zenrovio.Inspire.FittingViews.WPF embedded them, plus the names it and Zenrovio.Inspire.Utility.BonjourBrowser call.
 namespace Bonjour
 {
 	using System.Runtime.InteropServices;

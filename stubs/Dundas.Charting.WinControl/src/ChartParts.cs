@@ -1,4 +1,4 @@
-// Stand-in for the Dundas chart library for Windows Forms, which no registry serves: the chart areas, legends, series and data points that 063's data-logging charts set up; they hold what they are given.
+// Stand-in for the Dundas chart library for Windows Forms, which no registry serves: the chart areas, legends, series and data points that Zenrovio.Inspire.Main's data-logging charts set up; they hold what they are given.
 using System.Collections.ObjectModel;
 using System.Drawing;
 

@@ -1,4 +1,4 @@
-// Stand-in for the native half of InspireOfficeSystemRawDataProvider's AudiogramParser (C++/CLI over the NOAH host's audiological data SDK): it reads the public NOAH audiogram record with the program's own record converters (083) instead.
+// Stand-in for the native half of InspireOfficeSystemRawDataProvider's AudiogramParser (C++/CLI over the NOAH host's audiological data SDK): it reads the public NOAH audiogram record with the program's own record converters (Zenrovio.AudiogramModule.Data) instead.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,7 +35,7 @@ namespace InspireOfficeSystemRawDataProvider
     /// Reads the curves and speech results of a NOAH audiogram record (format 200, else 100). A curve maps
     /// each measured frequency to its entry; a speech value that was not measured is -32767, NOAH's unset
     /// value. A masked point carries an Intensity2 of 0 and a no-response point its NoResponse status, as
-    /// 231's audiogram editor writes them; a binaural speech result holds the left ear in Intensity1 and
+    /// Zenrovio.Inspire.GlobalViews.WPF's audiogram editor writes them; a binaural speech result holds the left ear in Intensity1 and
     /// the right in Intensity2.
     /// </summary>
     public class AudiogramParser : IDisposable

@@ -1,4 +1,4 @@
-// Stand-in for the ProHear.NET host program's start of its fitting plug-in (239), which no registry serves: it starts
+// Stand-in for the ProHear.NET host program's start of its fitting plug-in (Zenrovio.Inspire.Host.ProHearNET), which no registry serves: it starts
 // the plug-in with a port name, reaches the plug-in's connector over that IPC channel and has it execute with the
 // host's proxy, a user logged in and a client chosen.
 using System;

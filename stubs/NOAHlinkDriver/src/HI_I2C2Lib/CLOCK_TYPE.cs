@@ -1,4 +1,4 @@
-// Stand-in declaration of the NOAHlink driver type library HI_I2C2Lib, which no registry serves: as part 011 embedded it.
+// Stand-in declaration of the NOAHlink driver type library HI_I2C2Lib, which no registry serves: as Zenrovio.Hia.HardwareProgrammer.NoahLink embedded it.
 using System.Runtime.InteropServices;
 
 namespace HI_I2C2Lib
