@@ -78,37 +78,37 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
 		private void CreateMemoryObjects(AudiologyInstrumentConfig audiologyInstrumentConfig, HIAInstrument hiaInstrument)
 		{
-			int num = hiaInstrument.NumberOfMemories(false);
-			for (int i = 0; i < num; i++)
+			int memoryCount = hiaInstrument.NumberOfMemories(false);
+			for (int i = 0; i < memoryCount; i++)
 			{
-				IMemory item = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, i, isCustom: false, isAutoStreaming: false, visibility: true);
-				hiaInstrument.Memories.Add(item);
+				IMemory memory = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, i, isCustom: false, isAutoStreaming: false, visibility: true);
+				hiaInstrument.Memories.Add(memory);
 			}
 			// Only a four-memory instrument gets extra memories appended after the normal ones;
-			// their indices start at num (4), so they never overlap the visible memories 0..3.
-			if (num == 4)
+			// their indices start at memoryCount (4), so they never overlap the visible memories 0..3.
+			if (memoryCount == 4)
 			{
 				// Auto-streaming memory is added as a visible fifth memory only when there is no
-				// custom memory; with a custom memory the streaming memory shifts to index num +
+				// custom memory; with a custom memory the streaming memory shifts to index memoryCount +
 				// 1.
 				if (!hiaInstrument.Has(AudiologyFeature.SupportsCustomMemory) && hiaInstrument.Has(AudiologyFeature.SupportsAutoStreamingMemory))
 				{
-					IMemory item2 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num, isCustom: false, isAutoStreaming: true, visibility: true);
-					hiaInstrument.Memories.Add(item2);
+					IMemory autoStreamingMemory = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, memoryCount, isCustom: false, isAutoStreaming: true, visibility: true);
+					hiaInstrument.Memories.Add(autoStreamingMemory);
 				}
 				else if (hiaInstrument.Has(AudiologyFeature.SupportsCustomMemory))
 				{
-					// The custom memory takes index num and is kept out of Memories, so it is
+					// The custom memory takes index memoryCount and is kept out of Memories, so it is
 					// built but not shown as a selectable memory.
-					IMemory item3 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num, isCustom: true, isAutoStreaming: false, visibility: false);
-					hiaInstrument.NonVisibleMemories.Add(item3);
+					IMemory extraMemory = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, memoryCount, isCustom: true, isAutoStreaming: false, visibility: false);
+					hiaInstrument.NonVisibleMemories.Add(extraMemory);
 					if (hiaInstrument.Has(AudiologyFeature.SupportsAutoStreamingMemory) || hiaInstrument.Has(AudiologyFeature.SupportsMusicMemory))
 					{
-						item3 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num + 1, isCustom: false, isAutoStreaming: true, visibility: true);
-						// The memory at num + 1 is marked as a Music environment in the fitting
+						extraMemory = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, memoryCount + 1, isCustom: false, isAutoStreaming: true, visibility: true);
+						// The memory at memoryCount + 1 is marked as a Music environment in the fitting
 						// MDA, also when it was created because of SupportsMusicMemory alone.
-						((IFittingMdaV1)hiaInstrument.FittingMDA).SetMemoryEnvironment(num + 1, MemoryEnvironment.Music);
-						hiaInstrument.Memories.Add(item3);
+						((IFittingMdaV1)hiaInstrument.FittingMDA).SetMemoryEnvironment(memoryCount + 1, MemoryEnvironment.Music);
+						hiaInstrument.Memories.Add(extraMemory);
 					}
 				}
 				else if (hiaInstrument.Has(AudiologyFeature.SupportsMusicMemory))
@@ -116,8 +116,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 					// For the Livio Lite family the hidden music memory sits one slot later (index
 					// 5 instead of 4); otherwise it uses index 4.
 					var offset = hiaInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsLivioLiteProductFamily() ? 1 : 0;
-					var item4 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, num + offset, isCustom: false, isAutoStreaming: true, visibility: false);
-					hiaInstrument.NonVisibleMemories.Add(item4);
+					var musicMemory = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, memoryCount + offset, isCustom: false, isAutoStreaming: true, visibility: false);
+					hiaInstrument.NonVisibleMemories.Add(musicMemory);
 				}
 				// Runs after all four-memory branches, so an instrument with SupportsStreaming but
 				// without SupportsAutoStreamingMemory fails here even though its memories are
@@ -127,12 +127,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 					throw new AudiologyException("We don't support products that have AutoStreaming but do not expose it.");
 				}
 			}
-			else if (num == 2 && hiaInstrument.Has(AudiologyFeature.SupportsMusicMemory))
+			else if (memoryCount == 2 && hiaInstrument.Has(AudiologyFeature.SupportsMusicMemory))
 			{
 				// A two-memory instrument with music support places its hidden music memory at
-				// fixed index 4, not at num, leaving indices 2 and 3 unused.
-				IMemory item5 = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, 4, isCustom: false, isAutoStreaming: true, visibility: false);
-				hiaInstrument.NonVisibleMemories.Add(item5);
+				// fixed index 4, not at memoryCount, leaving indices 2 and 3 unused.
+				IMemory musicMemory = CreateMemoryAndFill(audiologyInstrumentConfig, hiaInstrument, 4, isCustom: false, isAutoStreaming: true, visibility: false);
+				hiaInstrument.NonVisibleMemories.Add(musicMemory);
 			}
 			// Manufacturing memories are created only when the identity MDA is the V1 type, at
 			// least version 1.3, and the aid is in the Assembled state; any other case returns
@@ -210,25 +210,25 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			AddMemoryAdjustment(CreateDirectAudioInputAdvancedAdjustment(parentInstrument.Definition), memory);
 			AddMemoryAdjustment(CreateDynamicAdvantageForDAIAdvAdjustment(parentInstrument.Definition), memory);
 			AddMemoryAdjustment(CreateTelephoneEnabledAdjustment(parentInstrument), memory);
-			bool flag = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Telecoil);
-			bool flag2 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.AutomaticTelecoil);
-			bool flag3 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesATR);
-			bool flag4 = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.OpenMi);
+			bool supportsTelecoil = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Telecoil);
+			bool supportsAutocoil = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.AutomaticTelecoil);
+			bool usesAtr = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.UsesATR);
+			bool supportsOpenMi = parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.OpenMi);
 			// OpenMi turns on every coil-related adjustment; Autocoil also turns on ATR, and any
 			// coil feature adds the MT and telecoil mic attenuation adjustments.
-			if (flag || flag4)
+			if (supportsTelecoil || supportsOpenMi)
 			{
 				AddMemoryAdjustment(CreateTelecoilEnabledAdjustment(), memory);
 			}
-			if (flag2 || flag4)
+			if (supportsAutocoil || supportsOpenMi)
 			{
 				AddMemoryAdjustment(CreateAutocoilEnabledAdjustment(), memory);
 			}
-			if (flag3 || flag4 || flag2)
+			if (usesAtr || supportsOpenMi || supportsAutocoil)
 			{
 				AddMemoryAdjustment(CreateATREnabledAdjustment(), memory);
 			}
-			if (flag || flag2 || flag4)
+			if (supportsTelecoil || supportsAutocoil || supportsOpenMi)
 			{
 				AddMemoryAdjustment(CreateEnableMTAdjustment(), memory);
 				AddMemoryAdjustment(CreateTelecoilMicAttenuationAdjustment(), memory);
