@@ -19,7 +19,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
 		protected virtual void CalculateIndicatorVCIncrease(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
 		{
-			bool flag = true;
+			bool enableVCBasedOnPosition = true;
 
 			// Reset on every pass so a stale extra-tone request never survives a level change.
 			m_tonesWithExtraToneAtEnd[IndicatorID.VCUpIndicatorAvailable] = false;
@@ -41,11 +41,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     // Anything above 38 counts as beyond the last position, so the increase tone
                     // is turned off.
                     if (m_parentInstrument.VolumeControlManager.DistanceFromBottom > (20 - 1) *2)
-						flag = false; //The vc is at the end, you can't increase anymore.
+						enableVCBasedOnPosition = false; //The vc is at the end, you can't increase anymore.
 				}
 			}
 
-			this.UpdateVCIndicator(setEnabledPositionAlso, pediatricGroup, flag);
+			this.UpdateVCIndicator(setEnabledPositionAlso, pediatricGroup, enableVCBasedOnPosition);
 		}
 	}
 }

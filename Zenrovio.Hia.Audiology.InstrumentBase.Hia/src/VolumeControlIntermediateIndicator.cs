@@ -17,11 +17,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
 		private void CalculateIndicatorVCIntermediate(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
 		{
-			bool flag = true;
+			bool enableVCBasedOnPosition = true;
 			
 			// Requested every time, so the extra closing tone does not depend on VC position.
 			m_tonesWithExtraToneAtEnd[IndicatorID.VCInterMusicVsSpeechOnlyAvailable] = true; //Just leave it on , no matter what.
-			this.UpdateVCIndicator(setEnabledPositionAlso, pediatricGroup, flag);
+			this.UpdateVCIndicator(setEnabledPositionAlso, pediatricGroup, enableVCBasedOnPosition);
 		}
 	}
 }

@@ -19,24 +19,24 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
 		protected virtual void CalculateIndicatorVCMax(bool setEnabledPositionAlso, PediatricGroup pediatricGroup)
 		{
-			bool flag = true;
+			bool enableVCBasedOnPosition = true;
 			
 			// Cleared here and never set in this class, so the max tone never gets the extra tone
 			// at the end.
 			m_tonesWithExtraToneAtEnd[IndicatorID.VCMaxIndicatorAvailable] = false;
 			if (IsVCCapSwitchOrAllow7PositionIn2dBSteps()) {
-				flag = this.EnableBasedOnCapSwitchT2OrRemoteControl();
+				enableVCBasedOnPosition = this.EnableBasedOnCapSwitchT2OrRemoteControl();
 			} else if (m_parentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.DigitalVolumeControl) ||
 				m_parentInstrument.FunctionsLikeDRVC) {
-                flag = this.EnableBasedOnDigitalVCorDRVC();
+                enableVCBasedOnPosition = this.EnableBasedOnDigitalVCorDRVC();
 			} else if (m_parentInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.VolumeControlOnOffRelay)) {
-                flag = this.EnableBasedOnPhysicalVC();
+                enableVCBasedOnPosition = this.EnableBasedOnPhysicalVC();
 			} else if (m_parentInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.VolumeControlAdjustment) ||
 				((AudiologyInstrumentBase)m_parentInstrument).Definition.SupportsAudiologyFeature(AudiologyFeature.BoundedUserGainSetting) ||
 				((AudiologyInstrumentBase)m_parentInstrument).Definition.SupportsAudiologyFeature(AudiologyFeature.VisibilityOfReach)) {
-                flag = this.EnableBasedOnUserControlsRemotesOrAccessories();
+                enableVCBasedOnPosition = this.EnableBasedOnUserControlsRemotesOrAccessories();
 			}
-			this.UpdateVCIndicator(setEnabledPositionAlso, pediatricGroup, flag);
+			this.UpdateVCIndicator(setEnabledPositionAlso, pediatricGroup, enableVCBasedOnPosition);
 		}
 
 		/// <summary>
