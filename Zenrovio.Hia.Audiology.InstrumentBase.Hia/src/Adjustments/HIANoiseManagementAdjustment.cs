@@ -157,8 +157,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             MemoryTypeID memoryID = CommonAdjustmentFunctions.GetFirmwareMemory(ParentMemory.MemoryIndex);
 
             // Position 0 turns the feature off. Any other position turns it on.
-            Double flag = (e.NewPosition == 0) ? 0 : 1;
-            parent.SetParamValue(memoryID, ParamIdentifier.NoiseManagement_flag, flag);
+            Double noiseManagementFlag = (e.NewPosition == 0) ? 0 : 1;
+            parent.SetParamValue(memoryID, ParamIdentifier.NoiseManagement_flag, noiseManagementFlag);
 
             Double noiseManagement = Taper[e.NewPosition];
             foreach (HIAChannel viewChannel in ParentMemory.Channels)

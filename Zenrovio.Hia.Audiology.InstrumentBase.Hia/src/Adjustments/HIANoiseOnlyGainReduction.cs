@@ -166,8 +166,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             Double noiseManagement = Taper[e.NewPosition];
 
-            Double flag = (e.NewPosition == 0) ? 0 : 1;
-            parent.SetParamValue(memoryID, ParamIdentifier.NoiseManagement_flag, flag);
+            Double noiseManagementFlag = (e.NewPosition == 0) ? 0 : 1;
+            parent.SetParamValue(memoryID, ParamIdentifier.NoiseManagement_flag, noiseManagementFlag);
 
             foreach (HIAChannel viewChannel in ParentMemory.Channels)
             {

@@ -193,8 +193,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
             // The flag is set from the position before the per-channel values are written, so
             // position 0 disables the feature.
-            Double flag = (e.NewPosition == 0) ? 0 : 1;
-            parent.SetParamValue(memoryID, ParamIdentifier.NoiseManagement_flag, flag);
+            Double noiseManagementFlag = (e.NewPosition == 0) ? 0 : 1;
+            parent.SetParamValue(memoryID, ParamIdentifier.NoiseManagement_flag, noiseManagementFlag);
 
             foreach (HIAChannel viewChannel in ParentMemory.Channels)
             {

@@ -52,18 +52,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.DataLog
                     // The cast throws if the instrument is not an HIAInstrument.
                     HIAInstrument hiaInstrument = (HIAInstrument)this.AudiologyInstrument;
                     bool vCEnableSetting = this.GetVCEnableSetting();
-                    double num = 0.0;
+                    double globalVolumeControl = 0.0;
                     bool t2KeyMappingsState = false;
                     // The global volume control parameter is read only when the firmware defines
-                    // it; otherwise num stays 0.0 and only the VC enable setting counts.
+                    // it; otherwise globalVolumeControl stays 0.0 and only the VC enable setting counts.
                     if (hiaInstrument.GetParamDefinition(MemoryTypeID.MemGlobalAdmin, ParamIdentifier.VolumeControl, 0) != null)
                     {
-                        num = hiaInstrument.GetParamValue(MemoryTypeID.MemGlobalAdmin, ParamIdentifier.VolumeControl, 0);
+                        globalVolumeControl = hiaInstrument.GetParamValue(MemoryTypeID.MemGlobalAdmin, ParamIdentifier.VolumeControl, 0);
                         t2KeyMappingsState = Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.CommonAdjustmentFunctions.GetT2KeyMappingsState(hiaInstrument);
                     }
                     // Active if either the VC enable setting is on, or the global volume control
                     // value is exactly 1.0 and the T2 key mappings state is true.
-                    result = (vCEnableSetting || (1.0 == num && t2KeyMappingsState));
+                    result = (vCEnableSetting || (1.0 == globalVolumeControl && t2KeyMappingsState));
                 }
                 return result;
             }
