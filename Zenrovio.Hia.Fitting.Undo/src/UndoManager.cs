@@ -120,17 +120,17 @@ namespace Zenrovio.Hia.Fitting.Undo
         /// </summary>
         private byte[] CheckForBlobDifference()
         {
-            UndoBlobData list = new UndoBlobData();
+            UndoBlobData blobData = new UndoBlobData();
 
             // Serialize the current Undo objects
             foreach ( UndoItemToTrack item in m_undoItemsToTrack )
             {
-                list.Add( new UndoBlobDataItem( item.UndoItem.UniqueObjectInstanceID,
+                blobData.Add( new UndoBlobDataItem( item.UndoItem.UniqueObjectInstanceID,
                     item.UndoItem.SerializeForUndo() ) );
             }
             // The blob is compared byte for byte with LastBlobState, and only blobs of equal
             // length are compared at all.
-            byte[] newBlob = FormatBlobData( list );
+            byte[] newBlob = FormatBlobData( blobData );
             // check the last blob state against the new one
             if ( m_undoItemsToTrack.LastBlobState != null )
             {
@@ -187,7 +187,7 @@ namespace Zenrovio.Hia.Fitting.Undo
 
         private static UndoBlobData ReadBlobData( Stream stream )
         {
-            UndoBlobData list = new UndoBlobData();
+            UndoBlobData blobData = new UndoBlobData();
             try
             {
                 // leaveOpen is true, so the caller's using block closes the deflate stream.
@@ -213,7 +213,7 @@ namespace Zenrovio.Hia.Fitting.Undo
                             if ( data.Length != length )
                                 throw new System.Runtime.Serialization.SerializationException( "Invalid undo blob" );
                         }
-                        list.Add( new UndoBlobDataItem( new Guid( idBytes ), data ) );
+                        blobData.Add( new UndoBlobDataItem( new Guid( idBytes ), data ) );
                     }
                 }
             }
@@ -223,7 +223,7 @@ namespace Zenrovio.Hia.Fitting.Undo
                 // to handle one failure type.
                 throw new System.Runtime.Serialization.SerializationException( "Invalid undo blob", e );
             }
-            return list;
+            return blobData;
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace Zenrovio.Hia.Fitting.Undo
         /// </summary>
         private UndoBlobData DeSerializeBlobsFromFile( string fileName )
         {
-            UndoBlobData list = null;
+            UndoBlobData blobData = null;
             try
             {
                 string filePath = Path.Combine(m_usersTemporaryDirectoryPath, fileName + UNDO_FILE_EXTENSION);
@@ -283,7 +283,7 @@ namespace Zenrovio.Hia.Fitting.Undo
                 {
                     using ( DeflateStream compressedStream = new DeflateStream( fileStream, CompressionMode.Decompress ) )
                     {
-                        list = ReadBlobData( compressedStream );
+                        blobData = ReadBlobData( compressedStream );
                     }
                 }
             }
@@ -307,7 +307,7 @@ namespace Zenrovio.Hia.Fitting.Undo
             {
                 throw new UndoException( "Failed to Serialize the Undo Blob: " + e.Message, e );
             }
-            return list;
+            return blobData;
         }
 
         /// <summary>
@@ -376,9 +376,9 @@ namespace Zenrovio.Hia.Fitting.Undo
                 // clear the last blob state
                 m_undoItemsToTrack.LastBlobState = null;
             }
-            foreach ( UndoRedoStackItem item2 in m_redoStack )
+            foreach ( UndoRedoStackItem redoItem in m_redoStack )
             {
-                DeleteUndoRedoFile( item2.BlobFileName );
+                DeleteUndoRedoFile( redoItem.BlobFileName );
             }
         }
 
@@ -473,19 +473,19 @@ namespace Zenrovio.Hia.Fitting.Undo
                         m_redoStack.Peek().Side.ToString(),
                         m_redoStack.Peek().UndoRedoText,
                         m_redoStack.Peek().BlobFileName ) );
-                    UndoBlobData list;
+                    UndoBlobData blobData;
                     // With nothing left on the undo stack the state to restore is the one before
                     // the first change.
                     if ( !m_undoStack.Any() )
                     {
                         //dont backup so far that we are looking at our Undo Files for the current state
-                        list = DeSerializeBlobsFromFile( m_FileNameOfStartingStateBeforeFirstUndo );
+                        blobData = DeSerializeBlobsFromFile( m_FileNameOfStartingStateBeforeFirstUndo );
                     }
                     else
                     {
-                        list = DeSerializeBlobsFromFile( m_undoStack.Peek().BlobFileName );
+                        blobData = DeSerializeBlobsFromFile( m_undoStack.Peek().BlobFileName );
                     }
-                    SetBlobStateIntoUndoItem( list );
+                    SetBlobStateIntoUndoItem( blobData );
 
                     // The snapshot is read a second time to set LastBlobState, so the next
                     // transaction is compared with the restored state and not the undone one.
@@ -549,10 +549,10 @@ namespace Zenrovio.Hia.Fitting.Undo
                         "UndoRedo - Redid (moved to Undo): {0} {1}",
                         m_undoStack.Peek().Side.ToString(),
                         m_undoStack.Peek().UndoRedoText ) );
-                    UndoBlobData list = DeSerializeBlobsFromFile( item.BlobFileName );
-                    SetBlobStateIntoUndoItem( list );
+                    UndoBlobData blobData = DeSerializeBlobsFromFile( item.BlobFileName );
+                    SetBlobStateIntoUndoItem( blobData );
                     // Keep the redone state as the reference for the next transaction's comparison.
-                    m_undoItemsToTrack.LastBlobState = FormatBlobData( list );
+                    m_undoItemsToTrack.LastBlobState = FormatBlobData( blobData );
                     break;
                 }
             }
@@ -659,17 +659,17 @@ namespace Zenrovio.Hia.Fitting.Undo
                 if ( i == stackIndex )
                 {
                     m_undoStack.Pop();
-                    UndoBlobData list;
+                    UndoBlobData blobData;
                     if ( !m_undoStack.Any() )
                     {
                         //dont backup so far that we are looking at our Undo Files for the current state
-                        list = DeSerializeBlobsFromFile( m_FileNameOfStartingStateBeforeFirstUndo );
+                        blobData = DeSerializeBlobsFromFile( m_FileNameOfStartingStateBeforeFirstUndo );
                     }
                     else
                     {
-                        list = DeSerializeBlobsFromFile( m_undoStack.Peek().BlobFileName );
+                        blobData = DeSerializeBlobsFromFile( m_undoStack.Peek().BlobFileName );
                     }
-                    SetBlobStateIntoUndoItem( list );
+                    SetBlobStateIntoUndoItem( blobData );
 
                     UndoBlobData listsaveState;
                     if ( !m_undoStack.Any() )
@@ -796,14 +796,14 @@ namespace Zenrovio.Hia.Fitting.Undo
         /// </summary>
         public void PushCurrentStateOntoUndoStack( bool fireEvents, string undoText, Side side )
         {
-            UndoBlobData list = new UndoBlobData();
+            UndoBlobData blobData = new UndoBlobData();
             foreach ( UndoItemToTrack item in m_undoItemsToTrack )
             {
-                list.Add( new UndoBlobDataItem( item.UndoItem.UniqueObjectInstanceID, item.UndoItem.SerializeForUndo() ) );
+                blobData.Add( new UndoBlobDataItem( item.UndoItem.UniqueObjectInstanceID, item.UndoItem.SerializeForUndo() ) );
             }
-            byte[] blob = FormatBlobData( list );
-            UndoRedoStackItem item2 = new UndoRedoStackItem( undoText, WriteSerializedData( blob ), side );
-            UndoStack.Push( item2 );
+            byte[] blob = FormatBlobData( blobData );
+            UndoRedoStackItem stackItem = new UndoRedoStackItem( undoText, WriteSerializedData( blob ), side );
+            UndoStack.Push( stackItem );
             if ( fireEvents )
             {
                 FireRedoStackChangedEvent();
