@@ -519,34 +519,34 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
                 return ExperienceManagerLevel.Experienced;
             }
 
-            var dictionary = new Dictionary<int, ExperienceManagerLevel>();
+            var levelByStep = new Dictionary<int, ExperienceManagerLevel>();
 
             if (this.SelectedStartLevel == AutoAcclimatizationStartLevel.One)
             {
-                dictionary.Add(0, ExperienceManagerLevel.Inexperienced);
-                dictionary.Add(1, ExperienceManagerLevel.Inexperienced);
-                dictionary.Add(2, ExperienceManagerLevel.Familiar);
-                dictionary.Add(3, ExperienceManagerLevel.Familiar);
-                dictionary.Add(4, ExperienceManagerLevel.Familiar);
-                dictionary.Add(5, ExperienceManagerLevel.Experienced);
-                dictionary.Add(6, ExperienceManagerLevel.Experienced);
+                levelByStep.Add(0, ExperienceManagerLevel.Inexperienced);
+                levelByStep.Add(1, ExperienceManagerLevel.Inexperienced);
+                levelByStep.Add(2, ExperienceManagerLevel.Familiar);
+                levelByStep.Add(3, ExperienceManagerLevel.Familiar);
+                levelByStep.Add(4, ExperienceManagerLevel.Familiar);
+                levelByStep.Add(5, ExperienceManagerLevel.Experienced);
+                levelByStep.Add(6, ExperienceManagerLevel.Experienced);
             }
             else
             {
-                dictionary.Add(0, ExperienceManagerLevel.Familiar);
-                dictionary.Add(1, ExperienceManagerLevel.Familiar);
-                dictionary.Add(2, ExperienceManagerLevel.Familiar);
-                dictionary.Add(3, ExperienceManagerLevel.Familiar);
-                dictionary.Add(4, ExperienceManagerLevel.Experienced);
-                dictionary.Add(5, ExperienceManagerLevel.Experienced);
-                dictionary.Add(6, ExperienceManagerLevel.Experienced);
+                levelByStep.Add(0, ExperienceManagerLevel.Familiar);
+                levelByStep.Add(1, ExperienceManagerLevel.Familiar);
+                levelByStep.Add(2, ExperienceManagerLevel.Familiar);
+                levelByStep.Add(3, ExperienceManagerLevel.Familiar);
+                levelByStep.Add(4, ExperienceManagerLevel.Experienced);
+                levelByStep.Add(5, ExperienceManagerLevel.Experienced);
+                levelByStep.Add(6, ExperienceManagerLevel.Experienced);
             }
 
             // The key is the firmware step counter, which covers 0 through 6. Any other counter
             // value makes the indexer throw KeyNotFoundException. LevelOne passes through Quiet
             // and Mild before Normal. The other level starts at Mild and reaches Normal two steps
             // sooner.
-            return dictionary[this.GetStepCounter()];
+            return levelByStep[this.GetStepCounter()];
         }
 
         private ExperienceLevelGeneration2 GetClosestExperienceLevelGeneration2()
@@ -563,32 +563,32 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization
                 return ExperienceLevelGeneration2.HighExperience;
             }
 
-            var dictionary = new Dictionary<int, ExperienceLevelGeneration2>();
+            var levelByStep = new Dictionary<int, ExperienceLevelGeneration2>();
 
             if (this.SelectedStartLevel == AutoAcclimatizationStartLevel.One)
             {
-                dictionary.Add(0, ExperienceLevelGeneration2.MildExperience);
-                dictionary.Add(1, ExperienceLevelGeneration2.MildExperience);
-                dictionary.Add(2, ExperienceLevelGeneration2.ModerateExperience);
-                dictionary.Add(3, ExperienceLevelGeneration2.ModerateExperience);
-                dictionary.Add(4, ExperienceLevelGeneration2.ModerateExperience);
-                dictionary.Add(5, ExperienceLevelGeneration2.HighExperience);
-                dictionary.Add(6, ExperienceLevelGeneration2.HighExperience);
+                levelByStep.Add(0, ExperienceLevelGeneration2.MildExperience);
+                levelByStep.Add(1, ExperienceLevelGeneration2.MildExperience);
+                levelByStep.Add(2, ExperienceLevelGeneration2.ModerateExperience);
+                levelByStep.Add(3, ExperienceLevelGeneration2.ModerateExperience);
+                levelByStep.Add(4, ExperienceLevelGeneration2.ModerateExperience);
+                levelByStep.Add(5, ExperienceLevelGeneration2.HighExperience);
+                levelByStep.Add(6, ExperienceLevelGeneration2.HighExperience);
             }
             else
             {
-                dictionary.Add(0, ExperienceLevelGeneration2.ModerateExperience);
-                dictionary.Add(1, ExperienceLevelGeneration2.ModerateExperience);
-                dictionary.Add(2, ExperienceLevelGeneration2.ModerateExperience);
-                dictionary.Add(3, ExperienceLevelGeneration2.ModerateExperience);
-                dictionary.Add(4, ExperienceLevelGeneration2.HighExperience);
-                dictionary.Add(5, ExperienceLevelGeneration2.HighExperience);
-                dictionary.Add(6, ExperienceLevelGeneration2.HighExperience);
+                levelByStep.Add(0, ExperienceLevelGeneration2.ModerateExperience);
+                levelByStep.Add(1, ExperienceLevelGeneration2.ModerateExperience);
+                levelByStep.Add(2, ExperienceLevelGeneration2.ModerateExperience);
+                levelByStep.Add(3, ExperienceLevelGeneration2.ModerateExperience);
+                levelByStep.Add(4, ExperienceLevelGeneration2.HighExperience);
+                levelByStep.Add(5, ExperienceLevelGeneration2.HighExperience);
+                levelByStep.Add(6, ExperienceLevelGeneration2.HighExperience);
             }
 
             // The step counter indexes a 0–6 table in the same way as the Generation 1 version.
             // LevelOne goes Comfort, Mild, Loud, and the other level goes Mild, Loud.
-            return dictionary[this.GetStepCounter()];
+            return levelByStep[this.GetStepCounter()];
         }
 
         private void SnapToClosestExperienceMgrLevelCurve()
