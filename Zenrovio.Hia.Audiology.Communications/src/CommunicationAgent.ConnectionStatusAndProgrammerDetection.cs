@@ -101,8 +101,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         {
             TestPreconditions();
             IAsyncResult result = BeginPerformWirelessEnvironmentDiagnostics(userCallback, stateObject, calledExternally);
-            int[] result1 = EndPerformWirelessEnvironmentDiagnostics(result);
-            return result1;
+            return EndPerformWirelessEnvironmentDiagnostics(result);
         }
 
         public IAsyncResult BeginPerformWirelessEnvironmentDiagnostics(AsyncCallback userCallback, object stateObject,

@@ -510,11 +510,11 @@ namespace Zenrovio.Hia.Audiology.Communications
                                     applicationUserEvent.StartTime);
                                 // The dictionary must contain "Application" and "Hardware" keys,
                                 // or the indexer throws.
-                                Dictionary<string, Version> dictionary = CommunicationAgent.ReadProgrammerVersionInfo(true);
+                                Dictionary<string, Version> programmerVersionInfo = CommunicationAgent.ReadProgrammerVersionInfo(true);
                                 applicationUserEvent.HardwareProgrammerID = CommunicationAgent._communicationsStatistics.CreateHardwareProgrammer(applicationUserEvent.ID,
                                     programmerType,
-                                    dictionary["Application"].ToString(),
-                                    dictionary["Hardware"].ToString(),
+                                    programmerVersionInfo["Application"].ToString(),
+                                    programmerVersionInfo["Hardware"].ToString(),
                                     CommunicationAgent.ReadProgrammerSerialNumber(true));
                             }
                             else

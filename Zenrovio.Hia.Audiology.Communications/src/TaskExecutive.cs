@@ -1393,16 +1393,16 @@ namespace Zenrovio.Hia.Audiology.Communications
 					if (!String.IsNullOrEmpty(SerialNumber) || (!_inProgrammerFailureMode) || (_inProgrammerFailureMode && __isProgRecoveryTask))
 					{
 						// Get task list
-						SortedList list = GetTaskList(task.Priority);
+						SortedList taskList = GetTaskList(task.Priority);
 
 						// Find unique start slot
-						while (list.ContainsKey(startTime))
+						while (taskList.ContainsKey(startTime))
 							startTime += timeIncrement;
 
 						try
 						{
 							// Add task to list
-							list.Add(startTime, task);
+							taskList.Add(startTime, task);
 							result = true;
 						}
 						catch (SystemException e)
@@ -1544,9 +1544,9 @@ namespace Zenrovio.Hia.Audiology.Communications
 				// Any side whose last successful contact is at least span old makes the ping
 				// worthwhile. For Both, one stale side is enough.
 				TimeDiff duration = TimeDiff.FromMilliseconds(span.TotalMilliseconds);
-				TimeStamp current = TimeStamp.Now;
+				TimeStamp now = TimeStamp.Now;
 
-				return GetTimeStamps(side).Any(timestamp => current - timestamp >= duration);
+				return GetTimeStamps(side).Any(timestamp => now - timestamp >= duration);
 			}
 
 			public void ResetCommunicationTimeStamps()

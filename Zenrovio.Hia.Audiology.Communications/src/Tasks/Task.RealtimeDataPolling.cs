@@ -65,11 +65,11 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 			}
 			// The RTDSleepTime app setting is in milliseconds, because it is passed straight to
 			// Thread.Sleep.
-			var item = ConfigurationManager.AppSettings["RTDSleepTime"];
+			var sleepTimeSetting = ConfigurationManager.AppSettings["RTDSleepTime"];
 			// A missing or unparsable setting leaves zero, which turns the sleep off.
 			// NumberStyles.Any with the invariant culture accepts forms like " 250 " or "1,000",
 			// so "1,000" becomes 1000 ms.
-			if (!int.TryParse(item, NumberStyles.Any, CultureInfo.InvariantCulture, out _RTDSleepTime))
+			if (!int.TryParse(sleepTimeSetting, NumberStyles.Any, CultureInfo.InvariantCulture, out _RTDSleepTime))
 			{
 				_RTDSleepTime = 0;
 			}

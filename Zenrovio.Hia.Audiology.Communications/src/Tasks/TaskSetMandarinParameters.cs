@@ -261,7 +261,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)756, 
                                                0
@@ -269,7 +269,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)756, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)756, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -281,7 +281,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)785,
                                                0
@@ -289,7 +289,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)785, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)785, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -301,7 +301,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)780,
                                                0
@@ -309,7 +309,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)780, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)780, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -321,7 +321,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)759,
                                                0
@@ -329,7 +329,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)759, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)759, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -341,7 +341,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)760,
                                                0
@@ -349,7 +349,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)760, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)760, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -361,7 +361,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)767,
                                                0
@@ -369,7 +369,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)767, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)767, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -381,12 +381,12 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue((Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505,
+                double sourceValue = hia.GetParamValue((Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505,
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)1616, 0
                                               );
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue((Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504,
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)1616, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)1616, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -398,14 +398,14 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)210, 0
                                               );
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)210, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)210, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -417,7 +417,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                                       ) != null
                )
             {
-                double val = hia.GetParamValue(
+                double sourceValue = hia.GetParamValue(
                                                (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)505, 
                                                (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)9327,
                                                0
@@ -425,7 +425,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 #pragma warning disable CS0618 // Type or member is obsolete
                 hia.SetParamValue(
                                   (Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeID)504, 
-                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)9327, 0, val,
+                                  (Zenrovio.Hia.Engineering.Firmware.ParamIdentifier)9327, 0, sourceValue,
                                   false
                                  );
 #pragma warning restore CS0618 // Type or member is obsolete
