@@ -163,14 +163,14 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
         private void PrecalculateCircuitFeaturePackagesForSelectionInput(string key, string selectClauseFilter)
         {
             DataRow[] rows = m_parent.m_circuitFeatureToCircuitFeaturePackageMap.Select(selectClauseFilter);
-            Hashtable list = new Hashtable();
+            Hashtable packages = new Hashtable();
             foreach (DataRow row in rows)
             {
                 int cfPackage = Convert.ToInt32(row[@"CIRCUITFEATUREPACKAGE"], CultureInfo.InvariantCulture);
-                if (!list.Contains(cfPackage))
-                    list.Add(cfPackage, null);
+                if (!packages.Contains(cfPackage))
+                    packages.Add(cfPackage, null);
             }
-            m_circuitFeaturePackagesPerSelectionInput.Add(key, list);
+            m_circuitFeaturePackagesPerSelectionInput.Add(key, packages);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
         private void PrecalculateCircuitFeaturePackagesForSelectionInputNotIn(string key, string selectClauseFilter)
         {
             DataRow[] rows = m_parent.m_circuitFeatureToCircuitFeaturePackageMap.Select(selectClauseFilter);
-            Hashtable list = new Hashtable();
+            Hashtable packages = new Hashtable();
             foreach (DataRow ciRow in m_parent.m_circuitFeatureToCircuitFeaturePackageMap.Rows)
             {
                 int cfPackage1 = Convert.ToInt32(ciRow[@"CIRCUITFEATUREPACKAGE"], CultureInfo.InvariantCulture);
@@ -190,17 +190,17 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     if (cfPackage1 == cfPackage2)
                         found = true;
                 }
-                if (!found && !list.Contains(cfPackage1))
-                    list.Add(cfPackage1, null);
+                if (!found && !packages.Contains(cfPackage1))
+                    packages.Add(cfPackage1, null);
             }
-            m_circuitFeaturePackagesPerSelectionInput.Add(key, list);
+            m_circuitFeaturePackagesPerSelectionInput.Add(key, packages);
         }
 
         private void PrecalculateCircuitFeaturePackagesFor4M(string selectString)
         {
             DataRow[] newZPInStudiosciFeaturePackages = m_parent.m_circuitFeatureToCircuitFeaturePackageMap.Select(@"CIRCUITFEATURE = 11");
             DataRow[] setOfCFPackages2 = m_parent.m_circuitFeatureToCircuitFeaturePackageMap.Select(selectString);
-            Hashtable list = new Hashtable();
+            Hashtable packages = new Hashtable();
 
             foreach (DataRow row1 in newZPInStudiosciFeaturePackages)
             {
@@ -210,20 +210,20 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     int cfPackage2 = Convert.ToInt32(row2[@"CIRCUITFEATUREPACKAGE"], CultureInfo.InvariantCulture);
                     if (cfPackage1 == cfPackage2)
                     {
-                        if (!list.Contains(cfPackage1))
-                            list.Add(cfPackage1, null);
+                        if (!packages.Contains(cfPackage1))
+                            packages.Add(cfPackage1, null);
                     }
                 }
             }
 
-            m_circuitFeaturePackagesPerSelectionInput.Add(@"4M", list);
+            m_circuitFeaturePackagesPerSelectionInput.Add(@"4M", packages);
         }
 
         private void PrecalculateCircuitFeaturePackagesFor4T2(string selectString)
         {
             DataRow[] newZPInStudiosciFeaturePackages = m_parent.m_circuitFeatureToCircuitFeaturePackageMap.Select(@"CIRCUITFEATURE = 11");
             DataRow[] setOfCFPackages2 = m_parent.m_circuitFeatureToCircuitFeaturePackageMap.Select(selectString);
-            Hashtable list = new Hashtable();
+            Hashtable packages = new Hashtable();
 
             foreach (DataRow row1 in newZPInStudiosciFeaturePackages)
             {
@@ -240,11 +240,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
                     }
                 }
 
-                if (!found && !list.Contains(cfPackage1))
-                    list.Add(cfPackage1, null);
+                if (!found && !packages.Contains(cfPackage1))
+                    packages.Add(cfPackage1, null);
             }
 
-            m_circuitFeaturePackagesPerSelectionInput.Add(@"4T2", list);
+            m_circuitFeaturePackagesPerSelectionInput.Add(@"4T2", packages);
         }
         #endregion
 

@@ -618,10 +618,10 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
       else
       {
         // the header key only applies to non-ALL buttons.
-        var obj = reader["HeaderStringKey"];
-        if (!(obj is DBNull))
+        var headerKeyValue = reader["HeaderStringKey"];
+        if (!(headerKeyValue is DBNull))
         {
-          headerKey = obj.ToString();
+          headerKey = headerKeyValue.ToString();
         }
       }
 
@@ -675,14 +675,14 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
         }
 
         resourceKey = RemapFeatureStringIfNeeded(resourceKey, itemID);
-        string text = PCTranslator.GetString(resourceKey);
+        string featureText = PCTranslator.GetString(resourceKey);
         // Reading stops at the first key that has no translation, so any features listed after it
         // are dropped as well.
-        if (string.IsNullOrEmpty(text))
+        if (string.IsNullOrEmpty(featureText))
         {
           break;
         }
-        results.Add(text);
+        results.Add(featureText);
       }
       return results;
     }
