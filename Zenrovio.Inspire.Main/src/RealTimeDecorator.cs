@@ -1057,7 +1057,7 @@ namespace Zenrovio.Inspire.Main
                     {
                         _peakLevelSymbol[TOP_LEFT].Y -= _acclerationCounter;
                         _peakLevelSymbol[TOP_RIGHT].Y -= _acclerationCounter;
-                        _acclerationCounter += ((float)0.25);
+                        _acclerationCounter += 0.25f;
                     }
 
                     // visible if we are in bar mode

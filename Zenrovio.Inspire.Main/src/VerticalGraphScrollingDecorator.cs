@@ -43,7 +43,7 @@ namespace Zenrovio.Inspire.Main
 		/// </summary>
 		bool mouseIsDownOnAGridLine = false;
 		Color interactedWithGridLinePreviousColor = Color.Black;
-		float interactedWithGridLinePreviousWidth = (float)1;
+		float interactedWithGridLinePreviousWidth = 1f;
 		GridLine interactedWithGridLineOnOtherSide;
 		Color interactedWithGridLineLabelPreviousColor = Color.Black;
 		Font interactedWithGridLineLabelPreviousFont = null;
@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.Main
 					if (graphControl.YAxis.Min > yAxisFloor)
 					{
 						double differenceBetweenGridLineAndMouse = gridLineValueUnderMouse - gridLineValue;
-						if (differenceBetweenGridLineAndMouse > (double)1)
+						if (differenceBetweenGridLineAndMouse > 1)
 						{
 							double newYAxisMin;
 							double newYAxisMax;
@@ -114,7 +114,7 @@ namespace Zenrovio.Inspire.Main
 					if (graphControl.YAxis.Max < yAxisCeiling)
 					{
 						double differenceBetweenGridLineAndMouse = gridLineValue - gridLineValueUnderMouse;
-						if (differenceBetweenGridLineAndMouse > (double)1)
+						if (differenceBetweenGridLineAndMouse > 1)
 						{
 							double newYAxisMin;
 							double newYAxisMax;
@@ -169,7 +169,7 @@ namespace Zenrovio.Inspire.Main
 				interactedWithGridLinePreviousColor = interactedWithGridLine.LineStyle.Color;
 				interactedWithGridLineOnOtherSide.LineStyle.Color = interactedWithGridLine.LineStyle.Color = Color.FromArgb(49, 106, 197);
 				interactedWithGridLinePreviousWidth = interactedWithGridLine.LineStyle.Width;
-				interactedWithGridLineOnOtherSide.LineStyle.Width = interactedWithGridLine.LineStyle.Width = (float)2;
+				interactedWithGridLineOnOtherSide.LineStyle.Width = interactedWithGridLine.LineStyle.Width = 2f;
 
 				interactedWithGridLineLabelPreviousColor = interactedWithGridLine.Label.Color;
 				interactedWithGridLineOnOtherSide.Label.Color = interactedWithGridLine.Label.Color = Color.FromArgb(49, 106, 197);

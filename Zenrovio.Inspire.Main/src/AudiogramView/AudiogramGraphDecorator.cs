@@ -116,7 +116,7 @@ namespace Zenrovio.Inspire.Main.AudiogramView
             m_xAxis.GridLines.Add(new GridLine(6000, new LineStyle(SystemColors.WindowFrame, 1f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), new GridLineLabel("6K", new System.Drawing.Font("Microsoft Sans Serif", 8.25f), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, false, System.Drawing.StringAlignment.Center), true));
             m_xAxis.GridLines.Add(new GridLine(8000, new LineStyle(SystemColors.WindowFrame, 1f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), new GridLineLabel("8K", new System.Drawing.Font("Microsoft Sans Serif", 8.25f), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, true, System.Drawing.StringAlignment.Center), true));
             m_xAxis.GridLines.Visible = true;
-            m_xAxis.Label = new AxisLabel("X Axis", new Font("Microsoft Sans Serif", 10f, FontStyle.Bold, GraphicsUnit.Point, (byte)0), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, false, System.Drawing.StringAlignment.Center);
+            m_xAxis.Label = new AxisLabel("X Axis", new Font("Microsoft Sans Serif", 10f, FontStyle.Bold, GraphicsUnit.Point, 0), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, false, System.Drawing.StringAlignment.Center);
             // The x range of 107 to 9500 leaves a margin on the log scale beyond the outer grid
             // lines at 125 and 8000, so edge symbols are not clipped at the border.
             m_xAxis.Logarithmic = true;
@@ -158,7 +158,7 @@ namespace Zenrovio.Inspire.Main.AudiogramView
             m_yAxis.GridLines.Add(new GridLine(115, new LineStyle(Color.FromArgb(128, 96, 96, 96), 1f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), new GridLineLabel("115", new System.Drawing.Font("Microsoft Sans Serif", 8.25f), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, true, System.Drawing.StringAlignment.Center), false));
             m_yAxis.GridLines.Add(new GridLine(120, new LineStyle(Color.FromArgb(128, 96, 96, 96), 1f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), new GridLineLabel("120", new System.Drawing.Font("Microsoft Sans Serif", 8.25f), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, true, System.Drawing.StringAlignment.Center), true));
             m_yAxis.GridLines.Visible = true;
-            m_yAxis.Label = new AxisLabel("Y Axis", new Font("Microsoft Sans Serif", 10f, FontStyle.Bold, GraphicsUnit.Point, (byte)0), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, false, System.Drawing.StringAlignment.Center);
+            m_yAxis.Label = new AxisLabel("Y Axis", new Font("Microsoft Sans Serif", 10f, FontStyle.Bold, GraphicsUnit.Point, 0), SystemColors.ControlText, 0.0f, new Border(new LineStyle(SystemColors.WindowFrame, 2f, System.Drawing.Drawing2D.DashStyle.Solid, "10,1,1,1", System.Drawing.Drawing2D.DashCap.Flat, false), false), SystemColors.ControlLightLight, false, false, false, System.Drawing.StringAlignment.Center);
             m_yAxis.Logarithmic = false;
             // The range of -14 to 124 pads 4 dB past the -10 and 120 grid lines. Reversed puts -10
             // at the top, so greater loss plots lower on the chart.
@@ -178,7 +178,7 @@ namespace Zenrovio.Inspire.Main.AudiogramView
             AxisLabel xAxisLabel = new AxisLabel();
             xAxisLabel.Value = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AudiogramFrequencyLabelKey);
 
-            xAxisLabel.Font = new Font("Segoe UI", 10f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+            xAxisLabel.Font = new Font("Segoe UI", 10f, FontStyle.Bold, GraphicsUnit.Point, 0);
             xAxisLabel.Color = SystemColors.ControlText;
             xAxisLabel.Angle = 0;
             xAxisLabel.AntiAliased = true;
@@ -189,7 +189,7 @@ namespace Zenrovio.Inspire.Main.AudiogramView
             AxisLabel yAxisLabel = new AxisLabel();
             yAxisLabel.Value = UITranslator.GetString(InspireStringEnums.InspireStringKeys.AudiogramdBHLLabelKey);
 
-            yAxisLabel.Font = new Font("Segoe UI", 10f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+            yAxisLabel.Font = new Font("Segoe UI", 10f, FontStyle.Bold, GraphicsUnit.Point, 0);
             yAxisLabel.Color = SystemColors.ControlText;
             yAxisLabel.Angle = 0f;
             yAxisLabel.AntiAliased = true;

@@ -80,20 +80,20 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 {
                     // Restores the designer layout of four equal 25% rows, undoing the zeroed last
                     // row left by a previous unsupported state.
-                    style.Height = (float)25.0;
+                    style.Height = 25f;
                 }
             }
             else
             {
                 // This hack is required since the TableLayoutPanel control resizes itself automatically when the visiblity of its child controls change
-                doubleBufferedTableLayoutPanelRunners.RowStyles[doubleBufferedTableLayoutPanelRunners.RowStyles.Count - 1].Height = (float)0.0;
+                doubleBufferedTableLayoutPanelRunners.RowStyles[doubleBufferedTableLayoutPanelRunners.RowStyles.Count - 1].Height = 0f;
 
                 // Make the rows take up equidistant space from each other
                 for (int index = 0; index < doubleBufferedTableLayoutPanelRunners.RowStyles.Count - 1; index++)
                 {
                     // 33% per row spreads the three visible rows evenly; the Percent row styles
                     // are sized relative to their total, so 33+33+33+0 behaves like thirds.
-                    doubleBufferedTableLayoutPanelRunners.RowStyles[index].Height = (float)33.0;
+                    doubleBufferedTableLayoutPanelRunners.RowStyles[index].Height = 33f;
                 }
             }
 

@@ -1140,17 +1140,17 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 			else
 			{
 				pTenString = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Graph_DisplayFrequencyTooltipKhz);
-				if ((decimal)frequency % (decimal)1000 == (decimal)0)
+				if ((decimal)frequency % 1000 == 0)
 				{
 					hundredsFormattedFrequency = string.Format(System.Globalization.CultureInfo.CurrentCulture, 
 					                                           "{0}", 
-					                                           (decimal)frequency / (decimal)1000);
+					                                           (decimal)frequency / 1000);
 				}
 				else
 				{
 					hundredsFormattedFrequency = string.Format(System.Globalization.CultureInfo.CurrentCulture, 
 					                                           "{0:N1}", 
-					                                           (decimal)frequency / (decimal)1000);
+					                                           (decimal)frequency / 1000);
 				}
 			}
 
