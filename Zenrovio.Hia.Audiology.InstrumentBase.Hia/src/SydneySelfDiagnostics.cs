@@ -174,12 +174,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 
       // Its a CSV list of data
       string serialData = null;
-      foreach (var val in ALLDATA)
+      foreach (var value in ALLDATA)
       {
         // Each value is followed by a comma, so the text ends with a trailing comma. For example,
         // "1,True,100,87,100,100,3,True,True," splits into ten parts, and DeserializeInto ignores
         // the empty tenth one.
-        serialData += (val + ",");
+        serialData += (value + ",");
       }
 
       return serialData;

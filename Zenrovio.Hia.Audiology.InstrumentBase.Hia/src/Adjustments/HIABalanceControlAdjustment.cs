@@ -86,10 +86,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double oldValue = Value;
             // Only the current memory is read. ChangeThingsThatAffectMyself writes the same gain
             // to every memory, so any memory is expected to hold the same value.
-            double val = MyParentInstrument.GetParamValue(MemoryTypeID.ShwMemcurrent, ParamIdentifier.As_bc_gain, 0);
+            double balanceGain = MyParentInstrument.GetParamValue(MemoryTypeID.ShwMemcurrent, ParamIdentifier.As_bc_gain, 0);
             // The raw parameter holds the taper value that was written, and the nearest position
             // is then found for that taper value.
-            double ParameterValue = val;
+            double ParameterValue = balanceGain;
             int newPosition = Taper.FindNearestPositionForValue((int)ParameterValue);
 
             // If the position is unchanged but the value differs, the change is still announced

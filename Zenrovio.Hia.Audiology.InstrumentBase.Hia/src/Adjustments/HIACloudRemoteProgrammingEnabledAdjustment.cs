@@ -52,23 +52,23 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // writes are ignored.
             IFittingMdaV6 fittingMda = MyParentInstrument.FittingMDA as IFittingMdaV6;
 
-            double val = 0;
+            double enabledValue = 0;
             if (fittingMda != null)
             {
                 // The boolean flag maps to 1 or 0, and that number is then matched to the nearest
                 // taper position.
-                val = fittingMda.CloudRemoteProgrammingEnabled ? 1 : 0;
+                enabledValue = fittingMda.CloudRemoteProgrammingEnabled ? 1 : 0;
             }
 
             double oldValue = this.Value;
             int oldPosition = this.Position;
-            int newPosition = this.Taper.FindNearestPositionForValue(val);
+            int newPosition = this.Taper.FindNearestPositionForValue(enabledValue);
 
             if (oldPosition == newPosition)
             {
                 // If the position is the same but the stored value differs, the change is still
                 // announced on an untrusted sync.
-                if (!trusted && oldValue != val)
+                if (!trusted && oldValue != enabledValue)
                 {
                     // all they did is change to a value that is actually different, so inform the world
                     this.OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(oldPosition, newPosition, newPosition));

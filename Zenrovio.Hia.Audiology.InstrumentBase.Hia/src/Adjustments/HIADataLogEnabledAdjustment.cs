@@ -45,15 +45,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double oldValue = Value;
             int oldPosition = Position;
             // Data logging is a single flag in the extended global block, not a per-memory value.
-            double val = ParentHIAInstrument.GetParamValue(MemoryTypeID.ShwMemglobalext, ParamIdentifier.Gb_global_datalog_enable);
+            double dataLogEnable = ParentHIAInstrument.GetParamValue(MemoryTypeID.ShwMemglobalext, ParamIdentifier.Gb_global_datalog_enable);
             // The raw value snaps to the nearest taper position, so a value between entries shows
             // as the closest setting.
-            int newPosition = Taper.FindNearestPositionForValue(val);
+            int newPosition = Taper.FindNearestPositionForValue(dataLogEnable);
             if (oldPosition == newPosition)
             {
                 // If the position is unchanged but the value differs, the change is still
                 // announced on an untrusted sync.
-                if (!trusted && oldValue != val)
+                if (!trusted && oldValue != dataLogEnable)
                 {
                     // all they did is change to a value that is actually different, so inform the world
                     OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(oldPosition, newPosition, newPosition));

@@ -50,16 +50,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             double oldValue = this.Value;
 
             // Get system value and determine adjustment position
-            IList<double> list = new List<double>();
+            IList<double> enabledValues = new List<double>();
             foreach (IMemory memory in hiaInstr.GetAllMemories())
             {
-                list.Add(hiaInstr.GetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory( memory.MemoryIndex), _oroclPlusEnabledParam));
+                enabledValues.Add(hiaInstr.GetParamValue(CommonAdjustmentFunctions.GetFirmwareMemory( memory.MemoryIndex), _oroclPlusEnabledParam));
             }
 
             // The values from all memories are averaged, so memories that disagree snap to the
             // nearest taper position. For example, 0, 1 and 1 average to about 0.67, which goes to
             // position 1 on a 0/1 taper. Average throws if there are no memories.
-            double sysVal = list.Average();
+            double sysVal = enabledValues.Average();
 
             int oldAdjustmentPosition = this.Position;
             int newAdjustmentPosition = this.Taper.FindNearestPositionForValue(sysVal);

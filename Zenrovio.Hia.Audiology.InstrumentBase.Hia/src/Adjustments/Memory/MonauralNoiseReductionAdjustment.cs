@@ -206,7 +206,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             double oldValue = Value;
             int oldPosition = Position;
             int position = 0;
-            double val = _hiaInstrument.GetParamValue(_memoryTypeID, ParamIdentifier.MonauralNoiseReduction__MonauralNoiseReduction_AHL_MaxAttnAboveTk);
+            double maxAttenuationAboveTk = _hiaInstrument.GetParamValue(_memoryTypeID, ParamIdentifier.MonauralNoiseReduction__MonauralNoiseReduction_AHL_MaxAttnAboveTk);
             var noiseReductionSetting = (int)_hiaInstrument.GetParamValue(_memoryTypeID, _nrMode, 0);
             SetEnabledStateForMemoryEnvironment(m_parentMemory.TargetMemoryEnvironment);
 
@@ -216,7 +216,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             }
             else
             {
-                position = Taper.FindNearestPositionForValue(val);
+                position = Taper.FindNearestPositionForValue(maxAttenuationAboveTk);
             }
 
             // Same position but a different raw value on an untrusted sync rewrites all parameters
@@ -224,7 +224,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             if (oldPosition == position)
             {
                 // Value Changed only
-                if (!trusted && oldValue != val)
+                if (!trusted && oldValue != maxAttenuationAboveTk)
                 {
                     OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(oldPosition, position, position));
                 }
