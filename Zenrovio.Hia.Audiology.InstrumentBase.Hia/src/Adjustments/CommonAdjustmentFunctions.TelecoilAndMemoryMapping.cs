@@ -202,9 +202,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Covers memories 0 to 2 only. Each call throws if its memory index is not valid or
             // not present on the instrument.
-            string str = GetGainValues(ai, 0) + GetGainValues(ai, 1) + GetGainValues(ai, 2);
-
-            return str;
+            return GetGainValues(ai, 0) + GetGainValues(ai, 1) + GetGainValues(ai, 2);
         }
 
         /// <summary>
@@ -217,9 +215,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // Always asks for four channels, so a memory with fewer channels fails on the first
             // missing channel index.
-            string str = GetGainValues(ai, memoryIndex, 0) + GetGainValues(ai, memoryIndex, 1) + GetGainValues(ai, memoryIndex, 2) + GetGainValues(ai, memoryIndex, 3);
-
-            return str;
+            return GetGainValues(ai, memoryIndex, 0) + GetGainValues(ai, memoryIndex, 1) + GetGainValues(ai, memoryIndex, 2) + GetGainValues(ai, memoryIndex, 3);
         }
 
         /// <summary>
