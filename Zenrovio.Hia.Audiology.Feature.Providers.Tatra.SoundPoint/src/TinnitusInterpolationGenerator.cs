@@ -51,13 +51,14 @@ public abstract class TinnitusInterpolationGenerator : InterpolationGenerator, I
 	}
 
 	/// <summary>
-	/// Row num of P holds the parameters captured at target num, and weight (num, num2) is the
-	/// distance from target num2 to target num. With three targets this fills three P rows and a
+	/// Row targetIndex of P holds the parameters captured at that target, and weight
+	/// (targetIndex, otherTargetIndex) is the distance from target otherTargetIndex to target
+	/// targetIndex. With three targets this fills three P rows and a
 	/// 3x3 weight table before Train runs once.
 	/// </summary>
 	private void TrainPresets(IParameterValueMatrixSerializer matrix, IParameterSnapshotGenerator generator, HIAInstrument clonedInstrument)
 	{
-		int num = 0;
+		int targetIndex = 0;
 		// GainTargets is enumerated again in the inner loop, so both passes must see the same
 		// order and count or rows and weights go out of step.
 		foreach (SoundPointGainTargetData gainTarget in GainTargetProvider.GainTargets)
@@ -65,14 +66,14 @@ public abstract class TinnitusInterpolationGenerator : InterpolationGenerator, I
 			generator.GenerateResponseInClonedInstrument(clonedInstrument, gainTarget);
 			gainTarget.CaptureInstrumentStates_Debug(clonedInstrument, FittingVariableProvider.CurrentMemoryIndex);
 			matrix.AddToParameterValueInterpolationTable(clonedInstrument, GetFirmwareMemory(FittingVariableProvider.CurrentMemoryIndex), HardCodedParameterIdentifiers, SoundPointProvider.MaxChannels);
-			matrix.StoreParametersIntoP(num);
-			int num2 = 0;
-			foreach (SoundPointGainTargetData gainTarget2 in GainTargetProvider.GainTargets)
+			matrix.StoreParametersIntoP(targetIndex);
+			int otherTargetIndex = 0;
+			foreach (SoundPointGainTargetData otherGainTarget in GainTargetProvider.GainTargets)
 			{
-				matrix.StoreWeights(num, num2, gainTarget2.DistanceFrom(gainTarget.RelativePoint));
-				num2++;
+				matrix.StoreWeights(targetIndex, otherTargetIndex, otherGainTarget.DistanceFrom(gainTarget.RelativePoint));
+				otherTargetIndex++;
 			}
-			num++;
+			targetIndex++;
 			// Clears this target's offsets so the next target starts from the snapshot rather than
 			// stacking offsets.
 			generator.Reset(clonedInstrument);
