@@ -96,10 +96,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         {
             // The nearest taper position may sit above the instrument value; step down one, when a
             // lower position exists, so the shown position does not exceed the actual reserve gain.
-            int num = base.Taper.FindNearestPositionForValue(base.ParentInstrument.InstrumentReserveGain);
-            if (num > 0 && base.Taper[num] > base.ParentInstrument.InstrumentReserveGain)
+            int position = base.Taper.FindNearestPositionForValue(base.ParentInstrument.InstrumentReserveGain);
+            if (position > 0 && base.Taper[position] > base.ParentInstrument.InstrumentReserveGain)
             {
-                num--;
+                position--;
             }
             IAudiologyIdentityMdaV1 audiologyIdentityMdaV = (IAudiologyIdentityMdaV1)base.ParentInstrument.IdentityMDA;
             IFittingMdaV1 fittingMdaV = (IFittingMdaV1)base.ParentInstrument.FittingMDA;
@@ -107,10 +107,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             // instrument.
             if (audiologyIdentityMdaV.AidState == AidStateEnum.Test || fittingMdaV.AidInTestMode)
             {
-                this.m_position = num;
+                this.m_position = position;
                 return;
             }
-            this.SetPositionInternally(num);
+            this.SetPositionInternally(position);
         }
         protected override void OnParentSet()
         {
