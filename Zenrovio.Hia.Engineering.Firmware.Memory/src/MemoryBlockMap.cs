@@ -200,13 +200,13 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
         /// </summary>
         public new IEnumerator<KeyValuePair<MemoryTypeID, MemoryTypeID>> GetEnumerator()
         {
-            List<KeyValuePair<MemoryTypeID, MemoryTypeID>> enumerator = this.BuildEnumerator();
-            return enumerator.GetEnumerator();
+            List<KeyValuePair<MemoryTypeID, MemoryTypeID>> pairs = this.BuildEnumerator();
+            return pairs.GetEnumerator();
         }
 
         private List<KeyValuePair<MemoryTypeID, MemoryTypeID>> BuildEnumerator()
         {
-            List<KeyValuePair<MemoryTypeID, MemoryTypeID>> enumerator = new List<KeyValuePair<MemoryTypeID, MemoryTypeID>>(this.Count);
+            List<KeyValuePair<MemoryTypeID, MemoryTypeID>> pairs = new List<KeyValuePair<MemoryTypeID, MemoryTypeID>>(this.Count);
             string[] sourceArray = new string[Count];
             base.Keys.CopyTo(sourceArray, 0);
             for (int index = 0; index < this.Count; ++index)
@@ -214,9 +214,9 @@ namespace Zenrovio.Hia.Engineering.Firmware.Memory
                 MemoryTypeID memKeyType = (MemoryTypeID)MemoryBlockDefinition.GetIdOfMemoryString(sourceArray[index]);
                 MemoryTypeID memValueType = (MemoryTypeID)MemoryBlockDefinition.GetIdOfMemoryString(this[sourceArray[index]]);
                 KeyValuePair<MemoryTypeID, MemoryTypeID> kvp = new KeyValuePair<MemoryTypeID, MemoryTypeID>(memKeyType, memValueType);
-                enumerator.Add(kvp);
+                pairs.Add(kvp);
             }
-            return enumerator;
+            return pairs;
         }
 
         #endregion
