@@ -49,8 +49,8 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 {
                     string name = reader.GetAttribute(NameAttribute);
                     Type type = Type.GetType(reader.GetAttribute(TypeAttribute), true);
-                    string text = reader.ReadElementContentAsString();
-                    this[name] = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+                    string valueText = reader.ReadElementContentAsString();
+                    this[name] = Convert.ChangeType(valueText, type, CultureInfo.InvariantCulture);
                 }
                 else
                 {

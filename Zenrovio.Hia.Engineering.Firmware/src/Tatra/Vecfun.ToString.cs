@@ -20,12 +20,12 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         /// </summary>
         public string ToString(IFormatProvider formatProvider)
         {
-            var text = new StringBuilder();
+            var builder = new StringBuilder();
             for (int i = 0; i < array.Length; i++)
             {
-                text.AppendFormat(formatProvider, i == 0 ? "{0}" : ", {0}", array[i]);
+                builder.AppendFormat(formatProvider, i == 0 ? "{0}" : ", {0}", array[i]);
             }
-            return text.ToString();
+            return builder.ToString();
         }
     }
 }
