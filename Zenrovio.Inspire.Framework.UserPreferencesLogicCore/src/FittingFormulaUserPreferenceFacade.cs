@@ -34,7 +34,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)16);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaWFA);
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)89);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaDSLIO5);
 			}
 		}
 
@@ -50,7 +50,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)19);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaNALNL1);
 			}
 		}
 
@@ -58,7 +58,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)102);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaGreener);
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)20);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaNALR);
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)22);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.FittingFormulaBERGER);
 			}
 		}
 
@@ -82,24 +82,24 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetIntPreference((UserPreference)24);
+				return base.UserPrefManager.GetIntPreference(UserPreference.DefaultFittingFormula);
 			}
 		}
 
 		/// <summary>
-		/// Preference 171 is monitored here but has no getter in this class; a change to it still
+		/// FittingFormulaNALNL2 is monitored here but has no getter in this class; a change to it still
 		/// raises FittingFormulaChanged.
 		/// </summary>
 		public FittingFormulaUserPreferenceFacade()
 		{
-			this.UserPreferencesToMonitor.Add((UserPreference)16);
-			this.UserPreferencesToMonitor.Add((UserPreference)89);
-			this.UserPreferencesToMonitor.Add((UserPreference)19);
-			this.UserPreferencesToMonitor.Add((UserPreference)171);
-			this.UserPreferencesToMonitor.Add((UserPreference)102);
-			this.UserPreferencesToMonitor.Add((UserPreference)20);
-			this.UserPreferencesToMonitor.Add((UserPreference)22);
-			this.UserPreferencesToMonitor.Add((UserPreference)24);
+			this.UserPreferencesToMonitor.Add(UserPreference.FittingFormulaWFA);
+			this.UserPreferencesToMonitor.Add(UserPreference.FittingFormulaDSLIO5);
+			this.UserPreferencesToMonitor.Add(UserPreference.FittingFormulaNALNL1);
+			this.UserPreferencesToMonitor.Add(UserPreference.FittingFormulaNALNL2);
+			this.UserPreferencesToMonitor.Add(UserPreference.FittingFormulaGreener);
+			this.UserPreferencesToMonitor.Add(UserPreference.FittingFormulaNALR);
+			this.UserPreferencesToMonitor.Add(UserPreference.FittingFormulaBERGER);
+			this.UserPreferencesToMonitor.Add(UserPreference.DefaultFittingFormula);
 		}
 
 		/// <summary>

@@ -76,37 +76,38 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		}
 
 		/// <summary>
-		/// The monitored set includes the formula preferences 16, 89, 19, 20, 22 and 24, so a
-		/// formula change also raises FittingTargetsChanged; 171 and 102 are not in this set.
+		/// The monitored set includes the formula preferences FittingFormulaWFA, FittingFormulaDSLIO5, FittingFormulaNALNL1,
+		/// FittingFormulaNALR, FittingFormulaBERGER and DefaultFittingFormula, so a formula change also
+		/// raises FittingTargetsChanged; FittingFormulaNALNL2 and FittingFormulaGreener are not in this set.
 		/// </summary>
 		public FittingTargetUserPreferencesFacade()
 		{
-			UserPreferencesToMonitor.Add((UserPreference)13);
-			UserPreferencesToMonitor.Add((UserPreference)14);
-			UserPreferencesToMonitor.Add((UserPreference)15);
-			UserPreferencesToMonitor.Add((UserPreference)16);
-			UserPreferencesToMonitor.Add((UserPreference)89);
-			UserPreferencesToMonitor.Add((UserPreference)19);
-			UserPreferencesToMonitor.Add((UserPreference)20);
-			UserPreferencesToMonitor.Add((UserPreference)22);
-			UserPreferencesToMonitor.Add((UserPreference)24);
-			UserPreferencesToMonitor.Add((UserPreference)25);
-			UserPreferencesToMonitor.Add((UserPreference)26);
-			UserPreferencesToMonitor.Add((UserPreference)27);
-			UserPreferencesToMonitor.Add((UserPreference)28);
-			UserPreferencesToMonitor.Add((UserPreference)29);
-			UserPreferencesToMonitor.Add((UserPreference)47);
-			UserPreferencesToMonitor.Add((UserPreference)48);
-			UserPreferencesToMonitor.Add((UserPreference)49);
-			UserPreferencesToMonitor.Add((UserPreference)50);
-			UserPreferencesToMonitor.Add((UserPreference)51);
-			UserPreferencesToMonitor.Add((UserPreference)52);
-			UserPreferencesToMonitor.Add((UserPreference)53);
-			UserPreferencesToMonitor.Add((UserPreference)98);
-			UserPreferencesToMonitor.Add((UserPreference)99);
-			UserPreferencesToMonitor.Add((UserPreference)100);
-			UserPreferencesToMonitor.Add((UserPreference)128);
-			UserPreferencesToMonitor.Add((UserPreference)189);
+			UserPreferencesToMonitor.Add(UserPreference.TargetLevelSoft);
+			UserPreferencesToMonitor.Add(UserPreference.TargetLevelMedium);
+			UserPreferencesToMonitor.Add(UserPreference.TargetLevelLoud);
+			UserPreferencesToMonitor.Add(UserPreference.FittingFormulaWFA);
+			UserPreferencesToMonitor.Add(UserPreference.FittingFormulaDSLIO5);
+			UserPreferencesToMonitor.Add(UserPreference.FittingFormulaNALNL1);
+			UserPreferencesToMonitor.Add(UserPreference.FittingFormulaNALR);
+			UserPreferencesToMonitor.Add(UserPreference.FittingFormulaBERGER);
+			UserPreferencesToMonitor.Add(UserPreference.DefaultFittingFormula);
+			UserPreferencesToMonitor.Add(UserPreference.MulticurveLevelOption);
+			UserPreferencesToMonitor.Add(UserPreference.TargetInputStimulus);
+			UserPreferencesToMonitor.Add(UserPreference.BinauralCorrection);
+			UserPreferencesToMonitor.Add(UserPreference.AirboneGapCorrection);
+			UserPreferencesToMonitor.Add(UserPreference.BestFitPerformedOnFittingFormulaChange);
+			UserPreferencesToMonitor.Add(UserPreference.BirthDate);
+			UserPreferencesToMonitor.Add(UserPreference.TransducerType);
+			UserPreferencesToMonitor.Add(UserPreference.HLtoSPLConversion);
+			UserPreferencesToMonitor.Add(UserPreference.RearEarTo2ccCouplerConversion);
+			UserPreferencesToMonitor.Add(UserPreference.MaximumOutput);
+			UserPreferencesToMonitor.Add(UserPreference.SpeechSpectrum);
+			UserPreferencesToMonitor.Add(UserPreference.HearingAidCircuit);
+			UserPreferencesToMonitor.Add(UserPreference.DSLv5Audiometry);
+			UserPreferencesToMonitor.Add(UserPreference.DSLv5UsenHL);
+			UserPreferencesToMonitor.Add(UserPreference.DSLv5nHLeHLConversion);
+			UserPreferencesToMonitor.Add(UserPreference.ExperienceManagerDefaultLevel);
+			UserPreferencesToMonitor.Add(UserPreference.ApplyDefaultExperienceLevelAtBestFit);
 		}
 
 		private void FireFittingTargetsChanged()

@@ -26,11 +26,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)4);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.DisplayThresholdsOnSplGraph);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)4, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.DisplayThresholdsOnSplGraph, value);
 			}
 		}
 
@@ -38,11 +38,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)5);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.DisplayShadingOnSplGraph);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)5, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.DisplayShadingOnSplGraph, value);
 			}
 		}
 
@@ -64,11 +64,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetIntPreference((UserPreference)9);
+				return base.UserPrefManager.GetIntPreference(UserPreference.DefaultGraphicalView);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingIntPreference((UserPreference)9, value);
+				base.UserPrefManager.SetPendingIntPreference(UserPreference.DefaultGraphicalView, value);
 			}
 		}
 
@@ -104,7 +104,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			// Rows are removed from the table returned by the manager, so the removal is visible
 			// to anyone else holding that same table.
-			DataTable table = base.UserPrefManager.GetDatasetPreference((UserPreference)9).Tables["GraphicalView"];
+			DataTable table = base.UserPrefManager.GetDatasetPreference(UserPreference.DefaultGraphicalView).Tables["GraphicalView"];
 			if (UITranslator.Context.targetAudience == "Medtronic")
 			{
 				// Invariant formatting keeps the filter text "Value = 2" the same under any
@@ -127,7 +127,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetDatasetPreference((UserPreference)197).Tables["InspireModeType"];
+				return base.UserPrefManager.GetDatasetPreference(UserPreference.InspireMode).Tables["InspireModeType"];
 			}
 		}
 
@@ -135,11 +135,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetIntPreference((UserPreference)197);
+				return base.UserPrefManager.GetIntPreference(UserPreference.InspireMode);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingIntPreference((UserPreference)197, value);
+				base.UserPrefManager.SetPendingIntPreference(UserPreference.InspireMode, value);
 			}
 		}
 
@@ -147,11 +147,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)10);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.InSituAudiometryTone);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)10, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.InSituAudiometryTone, value);
 			}
 		}
 
@@ -159,11 +159,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetStringPreference((UserPreference)226);
+				return base.UserPrefManager.GetStringPreference(UserPreference.Region);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingStringPreference((UserPreference)226, value);
+				base.UserPrefManager.SetPendingStringPreference(UserPreference.Region, value);
 			}
 		}
 
@@ -171,11 +171,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetStringPreference((UserPreference)227);
+				return base.UserPrefManager.GetStringPreference(UserPreference.Country);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingStringPreference((UserPreference)227, value);
+				base.UserPrefManager.SetPendingStringPreference(UserPreference.Country, value);
 			}
 		}
 
@@ -183,11 +183,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetStringPreference((UserPreference)54);
+				return base.UserPrefManager.GetStringPreference(UserPreference.TargetAudience);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingStringPreference((UserPreference)54, value);
+				base.UserPrefManager.SetPendingStringPreference(UserPreference.TargetAudience, value);
 			}
 		}
 
@@ -210,11 +210,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetStringPreference((UserPreference)55);
+				return base.UserPrefManager.GetStringPreference(UserPreference.Locale);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingStringPreference((UserPreference)55, value);
+				base.UserPrefManager.SetPendingStringPreference(UserPreference.Locale, value);
 			}
 		}
 
@@ -222,11 +222,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetStringPreference((UserPreference)188);
+				return base.UserPrefManager.GetStringPreference(UserPreference.VoiceLanguageGeneral);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingStringPreference((UserPreference)188, value);
+				base.UserPrefManager.SetPendingStringPreference(UserPreference.VoiceLanguageGeneral, value);
 			}
 		}
 
@@ -234,11 +234,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)232);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.RemoteCloudProgramming);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)232, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.RemoteCloudProgramming, value);
 			}
 		}
 
@@ -246,11 +246,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetIntPreference((UserPreference)56);
+				return base.UserPrefManager.GetIntPreference(UserPreference.DefaultFittingScreenView);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingIntPreference((UserPreference)56, value);
+				base.UserPrefManager.SetPendingIntPreference(UserPreference.DefaultFittingScreenView, value);
 			}
 		}
 
@@ -258,11 +258,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)201);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.SupportLeftRaiseRightLowerUserControl);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)201, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.SupportLeftRaiseRightLowerUserControl, value);
 			}
 		}
 
@@ -270,11 +270,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)200);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.SupportDownUpUserControl);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)200, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.SupportDownUpUserControl, value);
 			}
 		}
 
@@ -282,11 +282,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)202);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.SupportSprinklerIncreaseUserControl);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)202, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.SupportSprinklerIncreaseUserControl, value);
 			}
 		}
 
@@ -294,11 +294,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)206);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.ShowUserControlsPopup);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)206, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.ShowUserControlsPopup, value);
 			}
 		}
 
@@ -306,11 +306,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)238);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.ShowTinnitusWizardPopup);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)238, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.ShowTinnitusWizardPopup, value);
 			}
 		}
 
@@ -342,7 +342,7 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetDatasetPreference((UserPreference)56).Tables["FittingScreenView"];
+				return base.UserPrefManager.GetDatasetPreference(UserPreference.DefaultFittingScreenView).Tables["FittingScreenView"];
 			}
 		}
 
@@ -364,11 +364,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)58);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.DisplayMaxOutputCurve);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)58, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.DisplayMaxOutputCurve, value);
 			}
 		}
 
@@ -376,11 +376,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)60);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.LaunchMediaPlayerAutomatically);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)60, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.LaunchMediaPlayerAutomatically, value);
 			}
 		}
 
@@ -388,11 +388,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)65);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.ShowMatricesInSelectProducts);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)65, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.ShowMatricesInSelectProducts, value);
 			}
 		}
 
@@ -400,11 +400,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)76);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.AutomaticFirstFit);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)76, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.AutomaticFirstFit, value);
 			}
 		}
 
@@ -426,11 +426,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)91);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.ShowOrderIncentive);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)91, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.ShowOrderIncentive, value);
 			}
 		}
 
@@ -438,11 +438,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)134);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.MuteDeviceAutomatically);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)134, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.MuteDeviceAutomatically, value);
 			}
 		}
 
@@ -450,11 +450,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)193);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.ShowPatientNamesInToast);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)193, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.ShowPatientNamesInToast, value);
 			}
 		}
 
@@ -462,11 +462,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetStringPreference((UserPreference)186);
+				return base.UserPrefManager.GetStringPreference(UserPreference.HearingAidLockCode);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingStringPreference((UserPreference)186, value);
+				base.UserPrefManager.SetPendingStringPreference(UserPreference.HearingAidLockCode, value);
 			}
 		}
 
@@ -474,11 +474,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)229);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.OneWayMemoryLinking);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)229, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.OneWayMemoryLinking, value);
 			}
 		}
 
@@ -492,13 +492,13 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 			{
 				if (OfficeSystemManager.CurrentRoot.SupportsFastData)
 				{
-					return base.UserPrefManager.GetBoolPreference((UserPreference)230);
+					return base.UserPrefManager.GetBoolPreference(UserPreference.SaveFastData);
 				}
 				return false;
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)230, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.SaveFastData, value);
 			}
 		}
 
@@ -506,11 +506,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)233);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.ApplyAutoGainAdjust);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)233, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.ApplyAutoGainAdjust, value);
 			}
 		}
 
@@ -518,11 +518,11 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		{
 			get
 			{
-				return base.UserPrefManager.GetBoolPreference((UserPreference)245);
+				return base.UserPrefManager.GetBoolPreference(UserPreference.EnableHardwareAcceleration);
 			}
 			set
 			{
-				base.UserPrefManager.SetPendingBoolPreference((UserPreference)245, value);
+				base.UserPrefManager.SetPendingBoolPreference(UserPreference.EnableHardwareAcceleration, value);
 			}
 		}
 
