@@ -626,7 +626,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia {
 							IChannelAdjustment gLoud = channel.Adjustments["GLoud"];
 							IChannelAdjustment gSoft = channel.Adjustments["GSoft"];
 							IChannelAdjustment mpo = channel.Adjustments["MaxOutput"];
-							IAdjustment gainAdj = memory.Bands[(int)channel.ChannelIndex].Adjustment;
+							IAdjustment gainAdj = memory.Bands[channel.ChannelIndex].Adjustment;
 
 							// The original positions are recorded per channel before any change;
 							// the finally block restores them by channel index, so these lists
@@ -692,7 +692,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia {
 						} finally {
 							_fog50CalcInProgress = false;
 							foreach (IChannel channel in memory.Channels) {
-								IAdjustment gainAdj = memory.Bands[(int)channel.ChannelIndex].Adjustment;
+								IAdjustment gainAdj = memory.Bands[channel.ChannelIndex].Adjustment;
 								((IPositionAdjustment)gainAdj).Position = gainAdjustments[channel.ChannelIndex];
 
 								IChannelAdjustment gLoud = channel.Adjustments["GLoud"];

@@ -59,7 +59,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             //find the position corresponding to the current hearing aid setting
             int newPosition = Taper.FindNearestPositionForValue(mainSwitchValue);
 
-            if ((int)mainSwitchPosition == (int)newPosition)
+            if (mainSwitchPosition == newPosition)
             {
                 if (!trusted)
                 {
@@ -67,7 +67,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     // parameters are rewritten to the taper values for this position.
                     if (origValue != mainSwitchValue)
                     {
-                        OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs((int)mainSwitchPosition, newPosition, newPosition));
+                        OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(mainSwitchPosition, newPosition, newPosition));
                     }
                 }
             }

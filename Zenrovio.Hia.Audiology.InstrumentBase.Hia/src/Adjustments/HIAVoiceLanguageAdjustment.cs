@@ -318,7 +318,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 // A special voice stays enabled only while it is the selected position, so once
                 // the user moves off it, it can no longer be chosen. The array is copied and
                 // assigned back because the taper only takes a whole new EnabledStates array.
-                enabledStates[index] = ((double)newPosition == (double)index);
+                enabledStates[index] = (newPosition == index);
                 taper.EnabledStates = enabledStates;
             }
 
@@ -327,7 +327,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 var enabledStates = new bool[taper.EnabledStates.Length];
                 taper.EnabledStates.CopyTo(enabledStates, 0);
-                enabledStates[index] = ((double)newPosition == (double)index);
+                enabledStates[index] = (newPosition == index);
                 taper.EnabledStates = enabledStates;
             }
 
@@ -336,7 +336,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 var enabledStates = new bool[taper.EnabledStates.Length];
                 taper.EnabledStates.CopyTo(enabledStates, 0);
-                enabledStates[index] = ((double)newPosition == (double)index);
+                enabledStates[index] = (newPosition == index);
                 taper.EnabledStates = enabledStates;
             }
         }
