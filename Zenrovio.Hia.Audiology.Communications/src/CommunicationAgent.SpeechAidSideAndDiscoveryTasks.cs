@@ -25,16 +25,16 @@ namespace Zenrovio.Hia.Audiology.Communications
                 var programmingService = CommunicationAgent.GetInitializedProgrammingService();
 
                 var instrument = CommunicationAgent._instruments[ Side ];
-                var instrument2 = instrument.AudiologyInstrument;
+                var audiologyInstrument = instrument.AudiologyInstrument;
                 var instrumentHandle = instrument.HiaAudiologyInstrumentHandle;
 
                 VoiceStateToken voiceStateToken = null;
 
                 // Only instruments with the VoiceDownloador feature carry voice state; without it
                 // the token stays null and both write steps are skipped.
-                if (instrument2.Has(AudiologyFeature.VoicePhrases))
+                if (audiologyInstrument.Has(AudiologyFeature.VoicePhrases))
                 {
-                    var voiceLanguage = instrument2.Adjustments[ "VoiceLanguage" ];
+                    var voiceLanguage = audiologyInstrument.Adjustments[ "VoiceLanguage" ];
 
                     // The token snapshots the current voice parameter values, including child
                     // tokens, so they can be reapplied after the download.
@@ -66,18 +66,18 @@ namespace Zenrovio.Hia.Audiology.Communications
                 // The download runs for every instrument, whether or not voice state was captured.
                 try
                 {
-                    programmingService.DownloadSpeechIndicators( Side, instrumentHandle, instrument2, _VoiceSetID, false );
+                    programmingService.DownloadSpeechIndicators( Side, instrumentHandle, audiologyInstrument, _VoiceSetID, false );
                 }
                 finally
                 {
 
                 // The same two conditions as before the download, so a restore only happens when a
                 // state was actually cleared.
-                if ((instrument2.Has(AudiologyFeature.VoicePhrases)) && (voiceStateToken as VoiceStateToken) != null)
+                if ((audiologyInstrument.Has(AudiologyFeature.VoicePhrases)) && (voiceStateToken as VoiceStateToken) != null)
                 {
                     // The cast throws if the instrument is not an HIAInstrument, so
                     // VoiceDownloador instruments are expected to be HIAInstrument.
-                    RestoreStateFromToken( (HIAInstrument)(instrument2 as HIAInstrument), voiceStateToken );
+                    RestoreStateFromToken( audiologyInstrument as HIAInstrument, voiceStateToken );
 
                     InstrumentContentTypes instructionsForOPOnly =
                         InstrumentContentTypes.GlobalParameters |

@@ -31,7 +31,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             // The list starts from the hybrid download save/restore set, which is then extended
             // here.
-            FirmwareRestoreParameters params1 = base.HybridDlMemBlocksToSaveRestore(aidOnWireState, dlFwConfig);
+            FirmwareRestoreParameters restoreParameters = base.HybridDlMemBlocksToSaveRestore(aidOnWireState, dlFwConfig);
 
             // Audio apply sync
             List<MemoryTypeID> patientServices = DetermineTheActiveMemory(aidOnWireState, new List<MemoryTypeID> { MemoryTypeID.Spro_PatientServiceLeftBao, MemoryTypeID.Spro_PatientServiceRightBao  });
@@ -40,10 +40,10 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             // list came back and the left block is present in the firmware data.
             if (patientServices != null && aidOnWireState.FirmwareData.FindMemoryBlock(MemoryTypeID.Spro_PatientServiceLeftBao) != null)
             {
-                params1.Add(aidOnWireState.FirmwareData, patientServices[0]);
+                restoreParameters.Add(aidOnWireState.FirmwareData, patientServices[0]);
             }
 
-            return params1;
+            return restoreParameters;
         }
     }
 }

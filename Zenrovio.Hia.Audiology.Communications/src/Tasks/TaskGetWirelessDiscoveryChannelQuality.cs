@@ -82,17 +82,17 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                        "Failed to calculate signed channel quality", ex);
                     signedWirelessChannel = 0;
                 }
-                byte wirelessChannel2;
+                byte adjustedScore;
                 if (signedWirelessChannel < 0) 
                 {
-                    wirelessChannel2 = 0;
+                    adjustedScore = 0;
                 }
                 else 
                 {
-                    wirelessChannel2 = (byte)signedWirelessChannel;
+                    adjustedScore = (byte)signedWirelessChannel;
                 }
 
-                adjustedScores.Add(wirelessChannel2);
+                adjustedScores.Add(adjustedScore);
             }
 
             adjustedScores.Sort();
