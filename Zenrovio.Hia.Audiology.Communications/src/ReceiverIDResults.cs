@@ -395,7 +395,7 @@ namespace Zenrovio.Hia.Audiology.Communications
                 case 3: //This just requires adding a padding byte to the end of the byte[].
                     // After the reversal the low byte comes first, so a zero high byte is
                     // appended; big-endian {0x01, 0x02, 0x03} gives 0x010203.
-                    byte[] progIdArray = new byte[] { input[0], input[1], input[2], (byte)0 }; //Sensor type string is big endian so pad the end of the array.
+                    byte[] progIdArray = new byte[] { input[0], input[1], input[2], 0 }; //Sensor type string is big endian so pad the end of the array.
                     return BitConverter.ToInt32(progIdArray, 0);
 
                 case 4:

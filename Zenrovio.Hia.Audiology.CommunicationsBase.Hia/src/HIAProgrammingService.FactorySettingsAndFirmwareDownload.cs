@@ -91,7 +91,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia {
         { 
             // Only the platform with ID 12 and version 2 gets follow-up time data; every other
             // platform returns None.
-            if (ei.FirmwareData.FirmwareConfig.PlatformID == (byte)12 && ei.FirmwareData.FirmwareConfig.PlatformVersion == (byte)2)
+            if (ei.FirmwareData.FirmwareConfig.PlatformID == 12 && ei.FirmwareData.FirmwareConfig.PlatformVersion == 2)
             {
                 return InstrumentContentTypes.FollowUpTimeData;
             }

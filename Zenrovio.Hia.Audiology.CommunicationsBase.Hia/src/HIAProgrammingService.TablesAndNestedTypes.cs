@@ -33,9 +33,9 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         // note, it is a "readonly" list, since it is shared
         internal static readonly List<HybridID> LAB_HYBRID_IDS = new List<HybridID>
             {
-                new HybridID( (uint)0x00000000, (uint)0x00000000, 0 ),
-                new HybridID( (uint)0x41878AF2, (uint)0x3965C572, 0xED09 ),
-                new HybridID( (uint)0x160BB255, (uint)0x3B2305CF, 0xB73A ),
+                new HybridID( 0x00000000, 0x00000000, 0 ),
+                new HybridID( 0x41878AF2, 0x3965C572, 0xED09 ),
+                new HybridID( 0x160BB255, 0x3B2305CF, 0xB73A ),
         };
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             // The check fails when the version is below 2.0: a major version below 2, or a major
             // version of 2 with a minor version below zero.
-            if ((fwVersion.Major < 2) || ((fwVersion.Major == 2) && (fwVersion.Minor < (int)0)))
+            if ((fwVersion.Major < 2) || ((fwVersion.Major == 2) && (fwVersion.Minor < 0)))
             {
                 string errorMsg = string.Format(CultureInfo.InvariantCulture, "Firmware version must be at least {0}.{1} to brand the instrument!", (int)2, (int)0);
                 throw new AudiologyException(errorMsg);
