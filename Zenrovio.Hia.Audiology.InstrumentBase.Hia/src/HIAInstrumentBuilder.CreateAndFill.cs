@@ -300,18 +300,18 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			}
 			HIAOverallMaxOutputMultiAdjustment overallMaxOutputMultiAdjustment = CreateOverallMaxOutputMultiAdjustment(memory);
 			AddMultiMemoryAdjustment(overallMaxOutputMultiAdjustment, memory);
-			MultiAdjustmentBase multiAdjustment = AddMultiMemoryAdjustment(CreateOverallGainMultiAdjustment(memory), memory);
-			MultiAdjustmentBase multiAdjustment2 = AddMultiMemoryAdjustment(CreateLowFreqGainMultiAdjustment(memory), memory);
-			MultiAdjustmentBase multiAdjustment3 = AddMultiMemoryAdjustment(CreateHighFreqGainMultiAdjustment(memory), memory);
-			MultiAdjustmentBase multiAdjustment4 = AddMultiMemoryAdjustment(CreateUltraLowFreqGainMultiAdjustment(memory), memory);
-			MultiAdjustmentBase multiAdjustment5 = AddMultiMemoryAdjustment(CreateGainForLoudMusicMultiAdjustment(memory), memory);
-			MultiAdjustmentBase multiAdjustment6 = AddMultiMemoryAdjustment(CreateGainForSoftMusicMultiAdjustment(memory), memory);
-			MusicQuickFitAdjustmentBase multiAdjustment7 = CreateBassMusicEqMultiAdjustment(memory);
-			AddMultiMemoryAdjustment(multiAdjustment7, memory);
-			MusicQuickFitAdjustmentBase multiAdjustment8 = CreateMidMusicEqMultiAdjustment(memory);
-			AddMultiMemoryAdjustment(multiAdjustment8, memory);
-			MusicQuickFitAdjustmentBase multiAdjustment9 = CreateTrebleMusicEqMultiAdjustment(memory);
-			AddMultiMemoryAdjustment(multiAdjustment9, memory);
+			MultiAdjustmentBase overallGainMultiAdjustment = AddMultiMemoryAdjustment(CreateOverallGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase lowFreqGainMultiAdjustment = AddMultiMemoryAdjustment(CreateLowFreqGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase highFreqGainMultiAdjustment = AddMultiMemoryAdjustment(CreateHighFreqGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase ultraLowFreqGainMultiAdjustment = AddMultiMemoryAdjustment(CreateUltraLowFreqGainMultiAdjustment(memory), memory);
+			MultiAdjustmentBase loudMusicGainMultiAdjustment = AddMultiMemoryAdjustment(CreateGainForLoudMusicMultiAdjustment(memory), memory);
+			MultiAdjustmentBase softMusicGainMultiAdjustment = AddMultiMemoryAdjustment(CreateGainForSoftMusicMultiAdjustment(memory), memory);
+			MusicQuickFitAdjustmentBase bassMusicEqAdjustment = CreateBassMusicEqMultiAdjustment(memory);
+			AddMultiMemoryAdjustment(bassMusicEqAdjustment, memory);
+			MusicQuickFitAdjustmentBase midMusicEqAdjustment = CreateMidMusicEqMultiAdjustment(memory);
+			AddMultiMemoryAdjustment(midMusicEqAdjustment, memory);
+			MusicQuickFitAdjustmentBase trebleMusicEqAdjustment = CreateTrebleMusicEqMultiAdjustment(memory);
+			AddMultiMemoryAdjustment(trebleMusicEqAdjustment, memory);
 			// The max-output hook runs only when that multi-adjustment was created.
 			if (overallMaxOutputMultiAdjustment != null)
 			{
@@ -320,12 +320,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			int bandCount = parentInstrument.Definition.BandCount;
 			for (int i = 0; i < bandCount; i++)
 			{
-				HIABandAdjustment hIABandAdjustment = CreateBandAdjustment(i, parentInstrument.Definition);
-				if (hIABandAdjustment != null)
+				HIABandAdjustment bandAdjustment = CreateBandAdjustment(i, parentInstrument.Definition);
+				if (bandAdjustment != null)
 				{
-					Band band = CreateBand(i, hIABandAdjustment, memory);
+					Band band = CreateBand(i, bandAdjustment, memory);
 					memory.Bands.Add(band);
-					hIABandAdjustment.SetFrequency(band.DisplayFrequency);
+					bandAdjustment.SetFrequency(band.DisplayFrequency);
 					// Grouping prefers the band's quick-fit adjustment and falls back to the raw
 					// band adjustment; the ultra-low group always uses the raw one.
 					IPositionAdjustment positionAdjustment = band.QuickFitAdjustment ?? (IPositionAdjustment)band.Adjustment;
@@ -333,31 +333,31 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 					// its lower edge; a band starting at the separation frequency counts as high.
 					if (band.LowFrequency < QuickFitLowHighSeparationFrequency)
 					{
-						multiAdjustment2?.Adjustments.Add(hIABandAdjustment.Name, positionAdjustment);
+						lowFreqGainMultiAdjustment?.Adjustments.Add(bandAdjustment.Name, positionAdjustment);
 					}
 					else
 					{
-						multiAdjustment3?.Adjustments.Add(hIABandAdjustment.Name, positionAdjustment);
+						highFreqGainMultiAdjustment?.Adjustments.Add(bandAdjustment.Name, positionAdjustment);
 					}
 					// Bands up to and including UltraLowFeqLastBandIndex also join the ultra-low
 					// group, so they sit in two groups at once.
 					if (band.BandIndex <= UltraLowFeqLastBandIndex)
 					{
-						multiAdjustment4?.Adjustments.Add(hIABandAdjustment.Name, band.Adjustment);
+						ultraLowFreqGainMultiAdjustment?.Adjustments.Add(bandAdjustment.Name, band.Adjustment);
 					}
 					// Every created band joins the overall gain group; a band whose factory
 					// returns null is skipped and leaves a gap in the band indices.
-					multiAdjustment?.Adjustments.Add(hIABandAdjustment.Name, positionAdjustment);
-					hIABandAdjustment.SetParentMemory(memory);
-					adjustments.Add(hIABandAdjustment.Name, hIABandAdjustment);
+					overallGainMultiAdjustment?.Adjustments.Add(bandAdjustment.Name, positionAdjustment);
+					bandAdjustment.SetParentMemory(memory);
+					adjustments.Add(bandAdjustment.Name, bandAdjustment);
 				}
 			}
 			// Music EQ settings are loaded only after all bands exist, since the bass, mid and
 			// treble groups refer to the memory's bands.
 			var musicEqData = new MusicQuickFitData();
-			musicEqData.LoadQuickFitControlsSettings(memory, multiAdjustment7, "Bass");
-			musicEqData.LoadQuickFitControlsSettings(memory, multiAdjustment8, "Mid");
-			musicEqData.LoadQuickFitControlsSettings(memory, multiAdjustment9, "Treble");
+			musicEqData.LoadQuickFitControlsSettings(memory, bassMusicEqAdjustment, "Bass");
+			musicEqData.LoadQuickFitControlsSettings(memory, midMusicEqAdjustment, "Mid");
+			musicEqData.LoadQuickFitControlsSettings(memory, trebleMusicEqAdjustment, "Treble");
 			var channelIndex = 0;
 			foreach (var hiaChannel in memory.Channels)
 			{
@@ -366,13 +366,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 				// keys.
 				var gsoftAdjustment = hiaChannel.Adjustments["GSoft"];
 				var gloudAdjustment = hiaChannel.Adjustments["GLoud"];
-				if (multiAdjustment6 != null && gsoftAdjustment != null)
+				if (softMusicGainMultiAdjustment != null && gsoftAdjustment != null)
 				{
-					multiAdjustment6.Adjustments.Add(gsoftAdjustment.Name + "#" + channelIndex.ToString(CultureInfo.InvariantCulture), gsoftAdjustment);
+					softMusicGainMultiAdjustment.Adjustments.Add(gsoftAdjustment.Name + "#" + channelIndex.ToString(CultureInfo.InvariantCulture), gsoftAdjustment);
 				}
-				if (multiAdjustment5 != null && gloudAdjustment != null)
+				if (loudMusicGainMultiAdjustment != null && gloudAdjustment != null)
 				{
-					multiAdjustment5.Adjustments.Add(gloudAdjustment.Name + "#" + channelIndex.ToString(CultureInfo.InvariantCulture), gloudAdjustment);
+					loudMusicGainMultiAdjustment.Adjustments.Add(gloudAdjustment.Name + "#" + channelIndex.ToString(CultureInfo.InvariantCulture), gloudAdjustment);
 				}
 				channelIndex++;
 			}
