@@ -221,7 +221,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneFrequency CreateDTMFUnlockBeepToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
             // No DTMF on HB or HC; Only monaural; HC not supported on Turing
-            if (ai.Definition.Catalog == (Catalog)712) return null;
+            if (ai.Definition.Catalog == Catalog.KIND) return null;
             else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return new InstrumentBase.Turing100.Adjustments.HIATuringDTMFUnlockBeepToneFrequency();
@@ -232,7 +232,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneLevel CreateDTMFUnlockBeepToneLevelAdjustment(IAudiologyInstrument ai)
         {
             // No DTMF on HB or HC; Only monaural; HC not supported on Turing
-            if (ai.Definition.Catalog == (Catalog)712) return null;
+            if (ai.Definition.Catalog == Catalog.KIND) return null;
             else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return new InstrumentBase.Turing100.Adjustments.HIATuringDTMFUnlockBeepToneLevel();
@@ -243,7 +243,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Lion
         protected override HIADTMFUnlockBeepToneEnabled CreateDTMFUnlockBeepToneEnabledAdjustment(IAudiologyInstrument ai)
         {
             // The same catalog and monaural rule as the frequency and level settings.
-            if (ai.Definition.Catalog == (Catalog)712) return null;
+            if (ai.Definition.Catalog == Catalog.KIND) return null;
             else if (ai.CrosBiCrosDeviceType == CrosBiCrosDeviceType.HearingAidOnly)
             {
                 return new InstrumentBase.Turing100.Adjustments.HIATuringDTMFUnlockBeepToneEnabled();
