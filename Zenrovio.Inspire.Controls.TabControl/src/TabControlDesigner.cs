@@ -50,7 +50,7 @@ namespace Zenrovio.Inspire.Controls.TabControl
             // pages.
             if (this.inTabDesigner && (this.tabControl.TabPages.Count == 0))
             {
-                string text = SR.NoTabPages;
+                string placeholderText = SR.NoTabPages;
                 Brush brush = Brushes.Black;
                 Font defaultFont = Control.DefaultFont;
                 Rectangle rc = this.TabPageClientRectangle;
@@ -58,13 +58,13 @@ namespace Zenrovio.Inspire.Controls.TabControl
                 pe.Graphics.FillRectangle(SystemBrushes.ButtonFace, rc.X, rc.Y, rc.Width, rc.Height);
                 Point pt = new Point();
 
-                SizeF sizef = pe.Graphics.MeasureString(text, defaultFont);
+                SizeF sizef = pe.Graphics.MeasureString(placeholderText, defaultFont);
 
                 pt.X = rc.Left + (int)((rc.Width / 2) - (sizef.Width / 2));
                 // The text is placed 7 pixels above the exact center.
                 pt.Y = rc.Top + (int)((rc.Height / 2) - (sizef.Height / 2) - 7);
 
-                pe.Graphics.DrawString(text, defaultFont, brush, (float)pt.X, (float)pt.Y);
+                pe.Graphics.DrawString(placeholderText, defaultFont, brush, (float)pt.X, (float)pt.Y);
             }
         }
 
