@@ -157,11 +157,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Remote
             var stream = new BinaryReader(new MemoryStream(ClientChannel.SendToHost("GetRealtimeData", ClientChannel.Serialize(channel))));
 
             int length = stream.ReadInt32();
-            var array = new double[length];
+            var realTimeData = new double[length];
             for (int i = 0; i < length; i++)
-                array[i] = stream.ReadDouble();
+                realTimeData[i] = stream.ReadDouble();
 
-            return array;
+            return realTimeData;
         }
 
         /// <summary>
