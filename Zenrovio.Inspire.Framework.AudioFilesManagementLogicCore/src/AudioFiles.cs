@@ -48,14 +48,14 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
 
         public AudioFile[] ToArray()
         {
-            AudioFile[] array = new AudioFile[this.Items.Count];
+            AudioFile[] audioFiles = new AudioFile[this.Items.Count];
 
-            for(int i = 0; i < array.Length; ++i)
+            for(int i = 0; i < audioFiles.Length; ++i)
             {
-                array[i] = this.Items[i];
+                audioFiles[i] = this.Items[i];
             }
 
-            return array;
+            return audioFiles;
         }
 
         public void ForEach(System.Action<AudioFile> action)
