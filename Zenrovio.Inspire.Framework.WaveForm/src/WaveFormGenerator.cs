@@ -69,12 +69,12 @@ namespace Zenrovio.Inspire.Framework.WaveForm
             using (MD5 md5 = MD5.Create())
             using (FileStream stream = File.OpenRead(filePath))
             {
-                StringBuilder text = new StringBuilder();
-                foreach (byte b in md5.ComputeHash(stream))
+                StringBuilder checkSum = new StringBuilder();
+                foreach (byte hashByte in md5.ComputeHash(stream))
                 {
-                    text.Append(b.ToString("x2", System.Globalization.CultureInfo.InvariantCulture));
+                    checkSum.Append(hashByte.ToString("x2", System.Globalization.CultureInfo.InvariantCulture));
                 }
-                return text.ToString();
+                return checkSum.ToString();
             }
         }
 
