@@ -229,8 +229,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                     // A null resolver keeps external entities in the XML from being loaded.
                     using (XmlReader xmlReader = XmlReader.Create(stringReader, new XmlReaderSettings() { XmlResolver = null }))
                     {
-                        var obj = (Noah4PatientInfo)new XmlSerializer(typeof(Noah4PatientInfo)).Deserialize(xmlReader);
-                        return obj.PatientIdentifier;
+                        var patientInfo = (Noah4PatientInfo)new XmlSerializer(typeof(Noah4PatientInfo)).Deserialize(xmlReader);
+                        return patientInfo.PatientIdentifier;
                     }
                 }
             }
