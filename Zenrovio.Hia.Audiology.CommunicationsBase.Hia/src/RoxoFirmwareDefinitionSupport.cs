@@ -244,7 +244,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 					{
 						// The self-diagnostic refresh happens only when the definition supports
 						// feature 8. Otherwise, reading these areas changes nothing here.
-						if (instrument.Definition.SupportsAudiologyFeature((AudiologyFeature)8))
+						if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
 						{
 							// These flags are set before the refresh, so the adjustments are
 							// rebuilt from the device's data and not from session data.

@@ -1087,7 +1087,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                         {
                             telberlev = instrument.GetParamValue( MemoryTypeID.TatraZwickyBoxAlgo_AB_MemoryID, ( ParamIdentifier ) 234, 0 );
                             double TelephoneBeepTonesLevelCalRaw = ai.Adjustments["TelephoneBeepTonesLevel"].Value;
-                            instrument.SetParamValue( MemoryTypeID.TatraZwickyBoxAlgo_AB_MemoryID, ( ParamIdentifierAcoustic ) 234, 0, TelephoneBeepTonesLevelCalRaw );
+                            instrument.SetParamValue( MemoryTypeID.TatraZwickyBoxAlgo_AB_MemoryID, ParamIdentifierAcoustic.MemChangeBeepLevel, 0, TelephoneBeepTonesLevelCalRaw );
                             wasteVar = instrument.GetParamValue( MemoryTypeID.TatraZwickyBoxAlgo_AB_MemoryID, ( ParamIdentifier ) 234, 0 );
                             //Important to not want to remember this parameter because this parameter is a fitting setting, 
                             // and fitting settings are remembered soley based upon the internal implementation of SetParamValue.  Refactoring 
