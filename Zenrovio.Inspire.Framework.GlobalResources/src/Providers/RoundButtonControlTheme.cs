@@ -1,93 +1,72 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
 using Zenrovio.Shared.Controls.Widgets;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
 namespace Zenrovio.Inspire.Framework.GlobalResources.Providers
 {
     /// <summary>
-    /// Theme for a RoundButton. The optional ButtonTheme is handed to ThemeManager, which styles
-    /// the button.
+    /// Delegates styling to a named RoundButtonTheme instead of separate properties.
     /// </summary>
+    [TypeConverter(typeof(ExpandableObjectConverter))]
     public class RoundButtonControlTheme : ControlTheme
     {
-        private System.Nullable<ButtonTheme> _buttonTheme;
+        #region IThemableControl Members
 
-        public System.Nullable<ButtonTheme> ButtonTheme
+        private RoundButtonTheme? _roundButtonTheme;
+
+        public RoundButtonTheme? RoundButtonTheme
         {
-            get { return _buttonTheme; }
-            set { _buttonTheme = value; }
+            get { return _roundButtonTheme; }
+            set { _roundButtonTheme = value; }
+        }
+        private bool ShouldSerializeRoundButtonTheme()
+        {
+            return this.RoundButtonTheme.HasValue;
+        }
+        private void ResetRoundButtonTheme()
+        {
+            this.RoundButtonTheme = null;
         }
 
-        private bool ShouldSerializeButtonTheme()
-        {
-            return _buttonTheme.HasValue;
-        }
-
-        private void ResetButtonTheme()
-        {
-            _buttonTheme = null;
-        }
-
-        /// <summary>
-        /// The base settings are applied first, and the ButtonTheme only when it is set.
-        /// </summary>
-        public override void ApplyTo(System.Windows.Forms.Control control)
+        public override void ApplyTo(Control control)
         {
             base.ApplyTo(control);
-            RoundButton roundButton = control as RoundButton;
 
-            try
-            {
-                if (roundButton != null)
-                {
-                    if (_buttonTheme.HasValue)
-                    {
-                        ThemeManager.Instance.ApplyTheme(roundButton, _buttonTheme.Value);
-                    }
-                }
-            }
-            catch (System.Exception ex)
-            {
-            }
-        }
-
-        /// <summary>
-        /// Hides every Image-typed property of a RoundButton, whether or not a ButtonTheme is set.
-        /// </summary>
-        public override void Filter(System.Windows.Forms.Control control, IDictionary properties)
-        {
-            base.Filter(control, properties);
             if (control is RoundButton)
             {
-                // Names are gathered first and removed in a second pass, because removing keys
-                // while enumerating the dictionary would throw.
-                List<string> imageProperties = new List<string>();
-
-                foreach (String propertyName in properties.Keys)
-                {
-                    System.ComponentModel.PropertyDescriptor descriptor = (System.ComponentModel.PropertyDescriptor)properties[propertyName];
-                    if (descriptor.PropertyType == typeof(System.Drawing.Image))
-                    {
-                        imageProperties.Add(propertyName);
-                    }
-                }
-
-                foreach (String propertyName in imageProperties)
-                {
-                    properties.Remove(propertyName);
-                }
+                // ThemeManager applies the whole named button theme to the RoundButton after the
+                // base properties.
+                if (this.RoundButtonTheme.HasValue) ThemeManager.Instance.ApplyTheme((RoundButton)control, this.RoundButtonTheme.Value);
             }
-
         }
 
         /// <summary>
-        /// True when a ButtonTheme or any base theme value is set.
+        /// Font and ForeColor are removed whenever a RoundButtonTheme is set, for any control type,
+        /// because that theme sets them.
         /// </summary>
+        public override void Filter(Control control, System.Collections.IDictionary properties)
+        {
+            if (this.RoundButtonTheme.HasValue)
+            {
+                properties.Remove("Font");
+                properties.Remove("ForeColor");
+            }
+            
+            base.Filter(control, properties);
+        }
+
+        #endregion
+        
         public override bool ShouldSerializeTheme()
         {
-            return ShouldSerializeButtonTheme() ||
-                   base.ShouldSerializeTheme();
+            if (ShouldSerializeRoundButtonTheme() ||
+                base.ShouldSerializeTheme())
+            {
+                return true;
+            }
+            return false;
         }
-    }
+   }
 }
