@@ -16,7 +16,7 @@ namespace DSLIOWrapper
         /// retyped literal.
         /// </summary>
         public static double BLANK = -999.9f;
-        public static int ZENROVIO_BLANK = (int)-32767;
+        public static int ZENROVIO_BLANK = -32767;
         public static int VENT = 0;
 
         unsafe DSL.DataContainer* m_ltass = null;
@@ -162,7 +162,7 @@ namespace DSLIOWrapper
             // Adding 0.5 and then truncating in the cast rounds non-negative ages to the nearest
             // month. For example, 23.6 becomes 24.1 and then 24, while 23.4 becomes 23.9 and then
             // 23.
-            months = months + (double)0.5; //adding 0.5 to be safe from rounding errors.
+            months = months + 0.5; //adding 0.5 to be safe from rounding errors.
             // The age is stored as UInt16 whole months, so any fraction is lost here.
             m_age = (UInt16)months;
 
