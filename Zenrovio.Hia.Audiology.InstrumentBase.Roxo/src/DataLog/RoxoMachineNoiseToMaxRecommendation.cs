@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             // -8.0 qualifies.
             for (int i = 0; i < numberOfChanels && !retValue; i++)
             {
-                retValue = this._dataLogMemory.MachineNoiseGainReductionPerChannel[i] <= (double)-8;
+                retValue = this._dataLogMemory.MachineNoiseGainReductionPerChannel[i] <= -8;
             }
 
             return retValue;

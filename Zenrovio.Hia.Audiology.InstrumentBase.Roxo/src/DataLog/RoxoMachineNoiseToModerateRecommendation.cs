@@ -40,8 +40,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 double gain = this._dataLogMemory.MachineNoiseGainReductionPerChannel[i];
                 // Reductions in the range (-8, -5] count as moderate; -5 is included and -8 is
                 // not.
-                retValue |= gain <= (double)-5 && gain > (double)-8;
-                isLessThan8 |= this._dataLogMemory.MachineNoiseGainReductionPerChannel[i] <= (double)-8;
+                retValue |= gain <= -5 && gain > -8;
+                isLessThan8 |= this._dataLogMemory.MachineNoiseGainReductionPerChannel[i] <= -8;
             }
 
             // A non-short-circuit & is used here, with the same result as &&.

@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
             for (int i = 0; i < numberOfChanels && !retValue; i++) 
             {
                 // Any single channel with a reduction of 8 or more is enough; the loop then stops.
-                retValue = this._dataLogMemory.NoiseManagementGainReductionPerChannel[i] <= (double)-8;
+                retValue = this._dataLogMemory.NoiseManagementGainReductionPerChannel[i] <= -8;
             }
 
             return retValue;

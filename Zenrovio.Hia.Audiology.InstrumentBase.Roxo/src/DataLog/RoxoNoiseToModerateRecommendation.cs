@@ -39,8 +39,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Roxo.DataLog
                 var gain = this._dataLogMemory.NoiseManagementGainReductionPerChannel[i];
                 // Moderate means a reduction in the range (-8, -5]; for example -5 qualifies and
                 // -8 does not.
-                retValue |= gain <= (double)-5 && gain > (double)-8;
-                isLessThan8 |= this._dataLogMemory.NoiseManagementGainReductionPerChannel[i] <= (double)-8;
+                retValue |= gain <= -5 && gain > -8;
+                isLessThan8 |= this._dataLogMemory.NoiseManagementGainReductionPerChannel[i] <= -8;
             }
 
             // True only when some channel is moderate and none is at -8 or below.
