@@ -210,7 +210,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     rewindFlag = (Byte)(rewindFlag | 0x02);      // Flags the last tone channel.
                 }
 
-                returnData[index++] = (byte)0;                                                  // LSB Pad byte
+                returnData[index++] = 0;                                                  // LSB Pad byte
                 returnData[index++] = rewindFlag;                                               // MSB RewindRpt & EndToneCnt
             }
 
