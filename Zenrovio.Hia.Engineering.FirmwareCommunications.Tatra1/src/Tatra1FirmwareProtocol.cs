@@ -110,7 +110,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra1
                     byte bitTest = (byte)(workByte & 0x01);
                     // dcOffset only serves as a scratch value here; line 111 overwrites it with
                     // the real offset.
-                    dcOffset = (bitTest == (byte)0) ? (double)(0.0) : (double)(1.0);
+                    dcOffset = (bitTest == 0) ? 0.0 : 1.0;
                     workByte = (byte)(workByte >> 1);
                     ptuber[k] = dcOffset;
                     k++;
