@@ -169,7 +169,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
                 // 0x01 taken from the tone.
                 if (myFrequency == ToneGeneratorFreqLevelData.Count - 1)  // set rewind not flag to end of sequence
                 {
-                    ctrlWord = (byte)(ctrlWord | (byte)0x02);
+                    ctrlWord = (byte)(ctrlWord | 0x02);
                 }
 
                 myBytes[myIndex++] = 0;                     // Minimum sequence iteration count for this frequency (low bits)
