@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.HiPro4Transactional
         /// and handed to InitializeProtocol as the command stream, so the order of entries must
         /// match those indexes.
         /// </summary>
-        private byte[] m_SsiCmdStream = { (byte)0x05, (byte)0x07, (byte)0x03, (byte)0x08, (byte)0x01, (byte)0x10 };
+        private byte[] m_SsiCmdStream = { 0x05, 0x07, 0x03, 0x08, 0x01, 0x10 };
 
         /// <summary>
         /// Codes compared against Programmer.ErrorCode after GetError to choose which typed
