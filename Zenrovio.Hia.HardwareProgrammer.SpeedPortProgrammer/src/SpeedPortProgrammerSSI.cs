@@ -465,7 +465,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
                         }
 						case (int)SSI_Command.SSI_Capabilities_Tesla:
 						{
-							cmd[0] = (byte)0x11;
+							cmd[0] = 0x11;
 							break;
 						}
 						case (int)SSI_Command.SSI_StopSineGen:
