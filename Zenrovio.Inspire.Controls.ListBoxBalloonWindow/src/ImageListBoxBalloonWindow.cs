@@ -302,7 +302,7 @@ namespace Zenrovio.Inspire.Controls.ListBoxBalloonWindow
             // The window is the anchor margin plus the list width plus padding on both sides, in
             // each direction. Example: AnchorMargin 14, list 80x40, margins 3 gives 14+80+6 = 100
             // wide and 40+6 = 46 high.
-            this.Size = new Size(this.AnchorMargin + keyboardAwareListBox.Width + (int)2 * (int)verticalMargin, keyboardAwareListBox.Height + (int)(2 * horizontalMargin));
+            this.Size = new Size(this.AnchorMargin + keyboardAwareListBox.Width + 2 * (int)verticalMargin, keyboardAwareListBox.Height + (int)(2 * horizontalMargin));
             
             // Now we are ready here (and only here) to also set the Path off the ImageList
             GetPath(true);
