@@ -31,45 +31,45 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			// DSP channels are refreshed only after the index, bounds and crossover set are in
 			// place, because all three feed that refresh.
 			hiaChannel.RefreshDSPChannels();
-			HIAMaxOutputAdjustment hIAMaxOutputAdjustment = CreateMaxOutputAdjustment();
-			if (hIAMaxOutputAdjustment != null)
+			HIAMaxOutputAdjustment maxOutputAdjustment = CreateMaxOutputAdjustment();
+			if (maxOutputAdjustment != null)
 			{
-				hIAMaxOutputAdjustment.SetParentChannel(hiaChannel);
-				hiaChannel.Adjustments.Add((hIAMaxOutputAdjustment).Name, hIAMaxOutputAdjustment);
+				maxOutputAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add((maxOutputAdjustment).Name, maxOutputAdjustment);
 			}
-			HIALowThresholdAdjustment hIALowThresholdAdjustment = CreateLowThreshholdAdjustment(parentMemory.ParentInstrument);
-			if (hIALowThresholdAdjustment != null)
+			HIALowThresholdAdjustment lowThresholdAdjustment = CreateLowThreshholdAdjustment(parentMemory.ParentInstrument);
+			if (lowThresholdAdjustment != null)
 			{
-				hIALowThresholdAdjustment.SetParentChannel(hiaChannel);
-				hiaChannel.Adjustments.Add(hIALowThresholdAdjustment.Name, hIALowThresholdAdjustment);
+				lowThresholdAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(lowThresholdAdjustment.Name, lowThresholdAdjustment);
 			}
-			HIAGSoftAdjustment hIAGSoftAdjustment = CreateGSoftAdjustment(parentMemory.ParentInstrument.Definition);
-			if (hIAGSoftAdjustment != null)
+			HIAGSoftAdjustment gSoftAdjustment = CreateGSoftAdjustment(parentMemory.ParentInstrument.Definition);
+			if (gSoftAdjustment != null)
 			{
-				hIAGSoftAdjustment.SetParentChannel(hiaChannel);
-				hiaChannel.Adjustments.Add(hIAGSoftAdjustment.Name, hIAGSoftAdjustment);
+				gSoftAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(gSoftAdjustment.Name, gSoftAdjustment);
 			}
-			HIAGAverageAdjustment hIAGAverageAdjustment = CreateGAverageAdjustment(parentMemory.ParentInstrument.Definition);
-			if (hIAGAverageAdjustment != null)
+			HIAGAverageAdjustment gAverageAdjustment = CreateGAverageAdjustment(parentMemory.ParentInstrument.Definition);
+			if (gAverageAdjustment != null)
 			{
-				hIAGAverageAdjustment.SetParentChannel(hiaChannel);
-				hiaChannel.Adjustments.Add(hIAGAverageAdjustment.Name, hIAGAverageAdjustment);
+				gAverageAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(gAverageAdjustment.Name, gAverageAdjustment);
 			}
-			HIAGLoudAdjustment hIAGLoudAdjustment = CreateGLoudAdjustment(parentMemory.ParentInstrument.Definition);
-			if (hIAGLoudAdjustment != null)
+			HIAGLoudAdjustment gLoudAdjustment = CreateGLoudAdjustment(parentMemory.ParentInstrument.Definition);
+			if (gLoudAdjustment != null)
 			{
-				hIAGLoudAdjustment.SetParentChannel(hiaChannel);
-				hiaChannel.Adjustments.Add(hIAGLoudAdjustment.Name, hIAGLoudAdjustment);
+				gLoudAdjustment.SetParentChannel(hiaChannel);
+				hiaChannel.Adjustments.Add(gLoudAdjustment.Name, gLoudAdjustment);
 			}
 			// The combined loud/soft adjustment needs both GSoft and GLoud; the max-output variant
 			// additionally needs MaxOutput, so it exists only when all three were created.
-			if (hIAGSoftAdjustment != null && hIAGLoudAdjustment != null)
+			if (gSoftAdjustment != null && gLoudAdjustment != null)
 			{
-				LoudSoftPushableCombinedAdjustment loudSoftPushableCombinedAdjustment = new LoudSoftPushableCombinedAdjustment(hIAGLoudAdjustment, hIAGSoftAdjustment, hiaChannel);
+				LoudSoftPushableCombinedAdjustment loudSoftPushableCombinedAdjustment = new LoudSoftPushableCombinedAdjustment(gLoudAdjustment, gSoftAdjustment, hiaChannel);
 				hiaChannel.MultiAdjustments.Add(loudSoftPushableCombinedAdjustment.Name, loudSoftPushableCombinedAdjustment);
-				if (hIAMaxOutputAdjustment != null)
+				if (maxOutputAdjustment != null)
 				{
-					MaxOutputLoudSoftPushableCombinedAdjustment maxOutputLoudSoftPushableCombinedAdjustment = new MaxOutputLoudSoftPushableCombinedAdjustment(hIAMaxOutputAdjustment, hIAGLoudAdjustment, hIAGSoftAdjustment, hiaChannel);
+					MaxOutputLoudSoftPushableCombinedAdjustment maxOutputLoudSoftPushableCombinedAdjustment = new MaxOutputLoudSoftPushableCombinedAdjustment(maxOutputAdjustment, gLoudAdjustment, gSoftAdjustment, hiaChannel);
 					hiaChannel.MultiAdjustments.Add(((MultiAdjustmentBase)maxOutputLoudSoftPushableCombinedAdjustment).Name, maxOutputLoudSoftPushableCombinedAdjustment);
 				}
 			}
@@ -175,11 +175,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			// without directionality, but never for the ReICBTE or NickelLite groups.
 			if (((audiologyInstrumentConfig.ShellCode == Zenrovio.Hia.Audiology.Definition.ShellCode.RIC && audiologyInstrumentConfig.StyleID != 14) || (audiologyInstrumentConfig.ShellCode != Zenrovio.Hia.Audiology.Definition.ShellCode.RIC && !parentHiaInstrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))) && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.ReICBTE && audiologyInstrumentConfig.ProductFamilyGroup != ProductFamilyGroup.NickelLite)
 			{
-				HIADirectAudioInputAdjustment hIADirectAudioInputAdjustment = CreateDirectAudioInputAdjustment(parentInstrument);
-				if (hIADirectAudioInputAdjustment != null)
+				HIADirectAudioInputAdjustment directAudioInputAdjustment = CreateDirectAudioInputAdjustment(parentInstrument);
+				if (directAudioInputAdjustment != null)
 				{
-					hIADirectAudioInputAdjustment.SetParentMemory(memory);
-					adjustments.Add(hIADirectAudioInputAdjustment.Name, hIADirectAudioInputAdjustment);
+					directAudioInputAdjustment.SetParentMemory(memory);
+					adjustments.Add(directAudioInputAdjustment.Name, directAudioInputAdjustment);
 					EngineeringInstrument engineeringInstrument = parentHiaInstrument.EngineeringInstrument;
 					// The DAI mode is read only if the firmware defines that parameter for this
 					// memory; otherwise the adjustment keeps its default enabled state.
@@ -190,16 +190,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 							// None and Auto leave the adjustment enabled; On and Off disable it.
 							// Unknown values change nothing.
 							case DAIType.None:
-								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: true);
+								directAudioInputAdjustment.SetEnabledInternal(enabled: true);
 								break;
 							case DAIType.Auto:
-								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: true);
+								directAudioInputAdjustment.SetEnabledInternal(enabled: true);
 								break;
 							case DAIType.On:
-								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: false);
+								directAudioInputAdjustment.SetEnabledInternal(enabled: false);
 								break;
 							case DAIType.Off:
-								hIADirectAudioInputAdjustment.SetEnabledInternal(enabled: false);
+								directAudioInputAdjustment.SetEnabledInternal(enabled: false);
 								break;
 							default:
 								break;
@@ -244,21 +244,21 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 				}
 			}
 			AddMemoryAdjustment(CreateEarToEarOverrideAdjustment(parentInstrument), memory);
-			HIAExpansionAdjustment hIAExpansionAdjustment = CreateExpansionAdjustment();
-			if (hIAExpansionAdjustment != null)
+			HIAExpansionAdjustment expansionAdjustment = CreateExpansionAdjustment();
+			if (expansionAdjustment != null)
 			{
-				hIAExpansionAdjustment.SetParentMemory(memory);
-				adjustments.Add(hIAExpansionAdjustment.Name, hIAExpansionAdjustment);
+				expansionAdjustment.SetParentMemory(memory);
+				adjustments.Add(expansionAdjustment.Name, expansionAdjustment);
 			}
-			HIAExpansionAdjustment hIAQuietGainReduction = CreateQuietGainReduction();
-			if (hIAQuietGainReduction != null)
+			HIAExpansionAdjustment quietGainReduction = CreateQuietGainReduction();
+			if (quietGainReduction != null)
 			{
-				hIAQuietGainReduction.SetParentMemory(memory);
-				adjustments.Add(hIAQuietGainReduction.Name, hIAQuietGainReduction);
+				quietGainReduction.SetParentMemory(memory);
+				adjustments.Add(quietGainReduction.Name, quietGainReduction);
 			}
 			// Both are added before this check, so a product that creates both fails only after
 			// the memory already holds both adjustments.
-			if (hIAExpansionAdjustment != null && hIAQuietGainReduction != null)
+			if (expansionAdjustment != null && quietGainReduction != null)
 			{
 				throw new AudiologyException("This product is trying to create both the Expansion adjustment and the QuietGainReduction adjustment.  Only one is allowed.");
 			}
@@ -394,25 +394,25 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			var catalogEdition = (Catalog)(catalog?.GetCatalogEditionFromProductLineInclude(audiologyInstrumentConfig.ProductLineIncludeID) ?? 0);
 
 			AudiologyInstrumentDefinition definition = new AudiologyInstrumentDefinition(audiologyInstrumentConfig, new HiaFirmwareConfiguration(engineeringInstrument.FirmwareData.FirmwareConfig), new CircuitDefinition(ValidCircuitFeatures(audiologyInstrumentConfig.CircuitFeaturePackageID)), catalogEdition);
-			HIAInstrument hIAInstrument = CreateInstrumentObject(definition);
-			hIAInstrument.TaperLookup = GetTaperLookup();
-			hIAInstrument.Model.FrequencySetProvider = CreateFrequencySetProvider();
-			hIAInstrument.InstrumentBuilder = this;
-			modelAdaptor.SetEngineeringInstrument(hIAInstrument, engineeringInstrument, GetModelAdaptor(hIAInstrument));
-			SetConfigAndMDA(hIAInstrument, identity, audiologyInstrumentConfig, engineeringInstrument);
-			IFittingMdaV1 fittingMda = (IFittingMdaV1)hIAInstrument.FittingMDA;
+			HIAInstrument hiaInstrument = CreateInstrumentObject(definition);
+			hiaInstrument.TaperLookup = GetTaperLookup();
+			hiaInstrument.Model.FrequencySetProvider = CreateFrequencySetProvider();
+			hiaInstrument.InstrumentBuilder = this;
+			modelAdaptor.SetEngineeringInstrument(hiaInstrument, engineeringInstrument, GetModelAdaptor(hiaInstrument));
+			SetConfigAndMDA(hiaInstrument, identity, audiologyInstrumentConfig, engineeringInstrument);
+			IFittingMdaV1 fittingMda = (IFittingMdaV1)hiaInstrument.FittingMDA;
 			// While a firmware upgrade is in any state other than NotApplicable, Renegade or
 			// Failed, only a single bare memory is built and no parameters are loaded.
 			if (fittingMda != null && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.NotApplicable && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.Renegade && fittingMda.HAFirmwareUpgradeStatus != HAFirmwareUpgradeState.Failed)
 			{
-				HIAMemory memory = CreateMemory(hIAInstrument);
-				memory.SetParentInstrument(hIAInstrument);
-				hIAInstrument.Memories.Add(memory);
-				return hIAInstrument;
+				HIAMemory memory = CreateMemory(hiaInstrument);
+				memory.SetParentInstrument(hiaInstrument);
+				hiaInstrument.Memories.Add(memory);
+				return hiaInstrument;
 			}
 			// The vent and plumbing item is set before the parameters load and again after, so the
 			// model matches the MDA on both sides of the load.
-			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
+			hiaInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
 			// Memory block change events stay suspended during parameter loading so each written
 			// value does not raise its own event; the resume below must follow every load.
 			engineeringInstrument.SuspendMemoryBlockDataChangedEvent();
@@ -426,9 +426,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 				LoadDFOGParameters(engineeringInstrument, audiologyInstrumentConfig);
 			}
 			engineeringInstrument.ResumeMemoryBlockDataChangedEvent();
-			hIAInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
-			ReflectInnerInstrument(audiologyInstrumentConfig, hIAInstrument, false, true);
-			return hIAInstrument;
+			hiaInstrument.Model.SetModelingVentAndAcousticPlumbingItemFromMDAWithoutLevelUpdates(false);
+			ReflectInnerInstrument(audiologyInstrumentConfig, hiaInstrument, false, true);
+			return hiaInstrument;
 		}
 	}
 }

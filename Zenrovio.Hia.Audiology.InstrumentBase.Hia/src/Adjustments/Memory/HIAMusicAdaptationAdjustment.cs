@@ -242,9 +242,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             HIAInstrument instrumentImpl = Instrument;
             int memoryIndex = MemoryIndex;
             HIAChannel channelLocal = (HIAChannel)channel;
-            foreach (HIAChannelFrequency hIAChannelFrequency in channelLocal.DSPChannels)
+            foreach (HIAChannelFrequency dspChannel in channelLocal.DSPChannels)
             {
-                ApplyMusicThresholdAdaptation(instrumentImpl, memoryIndex, hIAChannelFrequency.ChannelIndex);
+                ApplyMusicThresholdAdaptation(instrumentImpl, memoryIndex, dspChannel.ChannelIndex);
             }
         }
 
@@ -253,9 +253,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             HIAInstrument instrumentImpl = Instrument;
             int memoryIndex = MemoryIndex;
             HIAChannel channelLocal = (HIAChannel)channel;
-            foreach (HIAChannelFrequency hIAChannelFrequency in channelLocal.DSPChannels)
+            foreach (HIAChannelFrequency dspChannel in channelLocal.DSPChannels)
             {
-                ApplyMusicExpansionAdaptation(instrumentImpl, memoryIndex, hIAChannelFrequency.ChannelIndex);
+                ApplyMusicExpansionAdaptation(instrumentImpl, memoryIndex, dspChannel.ChannelIndex);
             }
         }
 
@@ -283,9 +283,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
             HIAInstrument instrumentImpl = Instrument;
             int memoryIndex = MemoryIndex;
 
-            foreach (HIAChannelFrequency hIAChannelFrequency in channel.DSPChannels)
+            foreach (HIAChannelFrequency dspChannel in channel.DSPChannels)
             {
-                ApplyMusicGainAdaptation(adaptationStrength, instrumentImpl, memoryIndex, hIAChannelFrequency.ChannelIndex, musicSoftGainGoal, musicAverageGainGoal, musicLoudGainGoal);
+                ApplyMusicGainAdaptation(adaptationStrength, instrumentImpl, memoryIndex, dspChannel.ChannelIndex, musicSoftGainGoal, musicAverageGainGoal, musicLoudGainGoal);
             }
         }
 
