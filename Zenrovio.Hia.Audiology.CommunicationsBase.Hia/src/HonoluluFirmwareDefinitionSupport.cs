@@ -102,7 +102,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                         // The VCL enable value is written from the side, left or right, after the
                         // untrusted-parameter sync so that the sync cannot overwrite it.
                         Side side = instrument.Side;
-                        (instrument as HIAInstrument).SetParamValue(MemoryTypeID.AR_TRAN1, ParamIdentifier.BF_VCLENABLE, side == Side.Left ? (double)(int)VCLEnableState.VCLENABLE_ENABLE_LEFT : (double)(int)VCLEnableState.VCLENABLE_ENABLE_RIGHT);
+                        (instrument as HIAInstrument).SetParamValue(MemoryTypeID.AR_TRAN1, ParamIdentifier.BF_VCLENABLE, side == Side.Left ? (double)VCLEnableState.VCLENABLE_ENABLE_LEFT : (double)VCLEnableState.VCLENABLE_ENABLE_RIGHT);
 						UpdateAcousticPlumbingItemOnRead(instrument);
                         ((AudiologyInstrumentBase)(instrument as HIAInstrument)).UpdateTwoStateOutputMode();
                     }

@@ -772,7 +772,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             double major = firmwareDefinition.ParameterValues.GetParamValue( memoryTypeID, ( ParamIdentifier ) 39, 0 );
             double minor = firmwareDefinition.ParameterValues.GetParamValue( memoryTypeID, ( ParamIdentifier ) 39, 1 );
             double build = firmwareDefinition.ParameterValues.GetParamValue( memoryTypeID, ( ParamIdentifier ) 39, 2 );
-            storeObj = new Version( ( Int32 ) ( Convert.ToInt32( major, CultureInfo.InvariantCulture ) ),
+            storeObj = new Version( Convert.ToInt32( major, CultureInfo.InvariantCulture ),
                                     Convert.ToInt32( minor, CultureInfo.InvariantCulture ),
                                     Convert.ToInt32( build, CultureInfo.InvariantCulture ) );
             return storeObj;
@@ -797,7 +797,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
             double major = firmwareDefinition.ParameterValues.GetParamValue( memoryTypeID, ( ParamIdentifier ) 39, 0 );
             double minor = firmwareDefinition.ParameterValues.GetParamValue( memoryTypeID, ( ParamIdentifier ) 39, 1 );
             double build = firmwareDefinition.ParameterValues.GetParamValue( memoryTypeID, ( ParamIdentifier ) 39, 2 );
-            storeObj = new Version( ( Int32 ) ( Convert.ToInt32( major, CultureInfo.InvariantCulture ) ),
+            storeObj = new Version( Convert.ToInt32( major, CultureInfo.InvariantCulture ),
                                     Convert.ToInt32( minor, CultureInfo.InvariantCulture ),
                                     Convert.ToInt32( build, CultureInfo.InvariantCulture ) );
             return storeObj;
