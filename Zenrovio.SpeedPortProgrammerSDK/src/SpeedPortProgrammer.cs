@@ -2105,11 +2105,11 @@ namespace Zenrovio.SpeedPortProgrammerSDK
             }   
             byte[] buffer = new byte[defaultCopyBufferSize];   
             int read = 0;
-            int b;   
+            int chunkLength;   
             
-            while ((b = firmwareFile.Read(buffer, read, buffer.Length - read)) > 0)
+            while ((chunkLength = firmwareFile.Read(buffer, read, buffer.Length - read)) > 0)
             {
-                read += b;
+                read += chunkLength;
 
                 // A full buffer does not mean the end of the file, so one more byte is read to
                 // check. That byte goes into the doubled buffer at index read.
