@@ -23,16 +23,16 @@ namespace Zenrovio.Inspire.Controls.General.WPF
       if (values == null || values.Count() != 2)
         return DependencyProperty.UnsetValue;
 
-      var val1 = values[0];
-      var val2 = values[1];
+      var firstValue = values[0];
+      var secondValue = values[1];
 
       // Handle the case where values[0] is an IEnumerable of x and values[1] is an x
-      if (val1 is IEnumerable<object> enumerable && val2 != null && IsEnumerableOfSameType(enumerable, val2))
-        return IndexOf(enumerable, val2);
+      if (firstValue is IEnumerable<object> enumerable && secondValue != null && IsEnumerableOfSameType(enumerable, secondValue))
+        return IndexOf(enumerable, secondValue);
 
       // Handle the case where values[1] is an IEnumerable of x and values[0] is an x
-      if (val2 is IEnumerable<object> enumerable2 && val1 != null && IsEnumerableOfSameType(enumerable2, val1))
-        return IndexOf(enumerable2, val1);
+      if (secondValue is IEnumerable<object> enumerable2 && firstValue != null && IsEnumerableOfSameType(enumerable2, firstValue))
+        return IndexOf(enumerable2, firstValue);
 
       return DependencyProperty.UnsetValue;
     }
