@@ -32,20 +32,20 @@ namespace Zenrovio.Shared.Controls.WPF
         */
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool flag;
+            bool matchesNull;
 
             if (this.Operation == Operations.And)
-                flag = values.All((object value) => { return value == null; });
+                matchesNull = values.All((object value) => { return value == null; });
 
 
             else
             {
                 // Only a real null counts. DependencyProperty.UnsetValue is not null and counts as
                 // present.
-                flag = values.Any((object value) => { return value == null; });
+                matchesNull = values.Any((object value) => { return value == null; });
             }
 
-            return flag ? this.OnNull : this.OnNotNull;
+            return matchesNull ? this.OnNull : this.OnNotNull;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

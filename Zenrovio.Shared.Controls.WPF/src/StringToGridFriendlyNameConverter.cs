@@ -14,12 +14,12 @@ namespace Zenrovio.Shared.Controls.WPF
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string text = value as string;
-            if (text == null)
+            string name = value as string;
+            if (name == null)
             {
                 return value;
             }
-            return new string(text.Where(char.IsLetterOrDigit).ToArray());
+            return new string(name.Where(char.IsLetterOrDigit).ToArray());
         }
 
         /// <summary>
