@@ -95,12 +95,12 @@ namespace Zenrovio.Translation
 
         public string GetString(string key)
         {
-            string text = Find(_Software, _TargetAudience, _Locale, key) as string ?? key;
+            string translation = Find(_Software, _TargetAudience, _Locale, key) as string ?? key;
             if (_PullStringsFromCATEnabled)
             {
-                NewStringRequested?.Invoke(this, new NewStringRequestedEventArgs(text));
+                NewStringRequested?.Invoke(this, new NewStringRequestedEventArgs(translation));
             }
-            return text;
+            return translation;
         }
 
         /// <summary>
