@@ -243,10 +243,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             AddInstrumentAdjustmentToInstrument(CreateMediumPushAndHoldEnabled(), hiaInstrument);
 
-            var dCC = hiaInstrument.Definition;
-            var productFamily = dCC.AudiologyInstrumentConfig.ProductFamily;
+            var definition = hiaInstrument.Definition;
+            var productFamily = definition.AudiologyInstrumentConfig.ProductFamily;
 
-            if (dCC.SupportsCircuitFeature(CircuitFeatures.VuePushDriven2VCPlusStandby))
+            if (definition.SupportsCircuitFeature(CircuitFeatures.VuePushDriven2VCPlusStandby))
             {
                 AddVCBeepToneAdjustments(hiaInstrument);
                 AddVCIncreaseDecreaseIndicatorAdjustments(hiaInstrument);
@@ -258,8 +258,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                     AddStandbyAdjustments(hiaInstrument, true);
                 }
             }
-            else if (dCC.SupportsCircuitFeature(CircuitFeatures.DualCap2SLongStandby) ||
-                     dCC.SupportsCircuitFeature(CircuitFeatures.WiredDualCap2SLongStandby))
+            else if (definition.SupportsCircuitFeature(CircuitFeatures.DualCap2SLongStandby) ||
+                     definition.SupportsCircuitFeature(CircuitFeatures.WiredDualCap2SLongStandby))
             {
                 // On dual-cap long-standby circuits, sleep mode and standby are added before the
                 // beep tone and indicator adjustments.
@@ -272,14 +272,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                      productFamily.IsTopazFourOrHawkProductFamily() ||
                      productFamily.IsTeslaBasedWiredProductFamily())
             {
-                if (dCC.SupportsCircuitFeature(CircuitFeatures.VuePushDrivenVCPlusStandby))
+                if (definition.SupportsCircuitFeature(CircuitFeatures.VuePushDrivenVCPlusStandby))
                 {
                     AddVCBeepToneAdjustments(hiaInstrument);
                     AddVCIncreaseDecreaseIndicatorAdjustments(hiaInstrument);
                 }
                 AddStandbyAdjustments(hiaInstrument, true);
             }
-            else if (dCC.SupportsCircuitFeature(CircuitFeatures.VuePushDrivenVCPlusStandby))
+            else if (definition.SupportsCircuitFeature(CircuitFeatures.VuePushDrivenVCPlusStandby))
             {
                 AddVCBeepToneAdjustments(hiaInstrument);
                 AddVCIncreaseDecreaseIndicatorAdjustments(hiaInstrument);

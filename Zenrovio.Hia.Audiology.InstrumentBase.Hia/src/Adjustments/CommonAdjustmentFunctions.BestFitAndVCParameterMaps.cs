@@ -212,7 +212,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 audiologyInstrumentConfig.StyleID, audiologyInstrumentConfig.Matrix.Output, audiologyInstrumentConfig.Matrix.Gain, audiologyInstrumentConfig.Matrix.Slope,
                 audiologyInstrumentConfig.DesignGroupID, audiologyInstrumentConfig.CircuitFeaturePackageID, firmwareConfigString);
 
-            XmlDocument xMLDoc = new XmlDocument();
+            XmlDocument xmlDoc = new XmlDocument();
 
             // The firmware memory for the index is resolved once and compared by its enum name
             // with the Memory Type attribute.
@@ -222,8 +222,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 // Each set is loaded into XmlDocument first, so malformed XML throws here before
                 // the LINQ query runs.
-                xMLDoc.LoadXml(parameterSet.ToString());
-                XDocument xDoc = XDocument.Parse(xMLDoc.OuterXml);
+                xmlDoc.LoadXml(parameterSet.ToString());
+                XDocument xDoc = XDocument.Parse(xmlDoc.OuterXml);
 
                 foreach (ParameterState paramToLookFor in paramsToLookFor)
                 {
@@ -272,14 +272,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 instrumentConfig.StyleID, instrumentConfig.Matrix.Output, instrumentConfig.Matrix.Gain, instrumentConfig.Matrix.Slope,
                 instrumentConfig.DesignGroupID, instrumentConfig.CircuitFeaturePackageID, firmwareConfigString).ToArray();
 
-            XmlDocument xMLDoc = new XmlDocument();
+            XmlDocument xmlDoc = new XmlDocument();
 
             MemoryTypeID memory = hiaInstrument.GetMemoryType(MemoryTypeID.IAADynamic);
 
             foreach (var paramset in creationParamsets)
             {
-                xMLDoc.LoadXml(paramset.ToString());
-                XDocument xDoc = XDocument.Parse(xMLDoc.OuterXml);
+                xmlDoc.LoadXml(paramset.ToString());
+                XDocument xDoc = XDocument.Parse(xmlDoc.OuterXml);
 
                 foreach (ParameterState paramToLookFor in paramsToLookFor)
                 {
