@@ -26,11 +26,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
             m_name = "TruLinkStreamBoostMemoryChangeBeepToneFrequency";
             m_indicatorLevelAdjustmentName = "TruLinkStreamBoostMemoryChangeBeepToneLevel";
             m_frequencyFirmwareParameter = (SystemParamIdentifier100)10402;
-            m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)10404;
+            m_acousticLevelFirmwareParameter = ParamIdentifierAcoustic.MemoryChangeIndicatorToneLevel;
 
             m_asToneParameter = (SystemParamIdentifier100)10395;
             m_speechIndexParameter = (SystemParamIdentifier100)10399;
-            m_speechLevelParameter = (ParamIdentifierAcoustic)10400;
+            m_speechLevelParameter = ParamIdentifierAcoustic.MemoryChangeIndicatorSpeechLevel;
 
             // Frequencies are off, so syncing goes through the tone/voice selector and speech
             // index rather than the frequency parameter.
