@@ -2662,7 +2662,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.BestFit
                 IAudiologyInstrument otherSide = instrument.GetOtherSideInstrument();
                 FittingFormula FF_This = ((IFittingMdaV1)instrument.FittingMDA).FittingFormula;
                 // -1 marks "no other side" for the spatial hearing check.
-                FittingFormula FF_Other = otherSide != null ? ((IFittingMdaV1)otherSide.FittingMDA).FittingFormula : (FittingFormula)(-1);
+                FittingFormula FF_Other = otherSide != null ? ((IFittingMdaV1)otherSide.FittingMDA).FittingFormula : FittingFormula.Undefined;
 
                 if (CommonAdjustmentFunctions.Tesla.DoesCurrentInstrumentStateSupportSpatialHearing(instrument, memoryIndex) &&
                     CommonFunctions.IsSpatialHearingBestFitCandidate(audiogram, pediatricGroup, otherSideACAudiogramCurve, FF_This, FF_Other))
