@@ -454,15 +454,15 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             if (index < 0 || index > 9)
                 throw new AudiologyException(string.Format((IFormatProvider) CultureInfo.CurrentCulture,
                     "Band index {0} is not supported for the Koala High End product", (object) index));
-            int num1;
-            int num2;
-            GetChannelFrequencies(index, out num1, out num2);
+            int lowFrequency;
+            int highFrequency;
+            GetChannelFrequencies(index, out lowFrequency, out highFrequency);
             // Each channel's location (centre) frequency in Hz, one per index. For example, index
             // 4 spans 1250–1875 and is located at 1700.
             var soundLevelsList = new List<int>() {150, 500, 750, 1100, 1700, 2000, 2700, 3900, 4800, 6300};
             int locationFrequency = soundLevelsList[index];
-            // Band takes the high edge before the low edge, so num2 comes before num1.
-            return new Band(index, num2, num1, locationFrequency, (IAdjustment) innerBandAdjustment, parentMemory);
+            // Band takes the high edge before the low edge, so highFrequency comes before lowFrequency.
+            return new Band(index, highFrequency, lowFrequency, locationFrequency, (IAdjustment) innerBandAdjustment, parentMemory);
         }
         #endregion
 
