@@ -63,12 +63,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             for (int i = 0x0; i < 0x10; i++)
             {
                 // Each band takes three consecutive bytes, so 16 bands cover bytes 0..47.
-                int num2 = i * 3;
-                this.m_EnvironmentAdaptationGain[i] = UnpackEDAGain(buffer[num2]);
+                int bandOffset = i * 3;
+                this.m_EnvironmentAdaptationGain[i] = UnpackEDAGain(buffer[bandOffset]);
                 // Subtracting 24.0824 (four times 6.0206) shifts the gain down by 24 dB. For
                 // example, byte 64 gives 64*6.0206/16 - 24.0824 = 0.0.
-                this.m_MecoFinalGain[i] = UnpackPositiveTuber(buffer[num2 + 1], 16.0) - 24.0824;
-                this.m_FastLogMean[i] = UnpackNegativeTuber(buffer[num2 + 2]);
+                this.m_MecoFinalGain[i] = UnpackPositiveTuber(buffer[bandOffset + 1], 16.0) - 24.0824;
+                this.m_FastLogMean[i] = UnpackNegativeTuber(buffer[bandOffset + 2]);
                 // Output level is derived, not read: input mean plus gain, both in dB.
                 this.m_OutputLevel[i] = this.m_FastLogMean[i] + this.m_MecoFinalGain[i];
             }
@@ -171,8 +171,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
             double d = Convert.ToDouble(data);
             // A zero byte gives Log10(0), so the result is negative infinity, not a number.
             // Nonzero bytes are scaled against 127, and 127 maps to 0 dB.
-            double num2 = (d <= 0.0) ? 128.0 : 127.0;
-            return (Math.Log10(d / num2) * 20.0);
+            double fullScale = (d <= 0.0) ? 128.0 : 127.0;
+            return (Math.Log10(d / fullScale) * 20.0);
         }
 
         private static double UnpackNegativeTuber(byte data)

@@ -85,11 +85,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 memoryDimension.MemoryTypeID = range.Range.MemoryTypeID;
                 memoryDimension.Length = range.Range.Length;
                 memoryDimension.StartAddress = address;
-                foreach (ulong num2 in range.Data)
+                foreach (ulong value in range.Data)
                 {
                     // The data array may be longer or shorter than Length, since only the array is
                     // walked when writing locally.
-                    data.Data(address++, num2);
+                    data.Data(address++, value);
                 }
                 ((IRemoteableFirmwareProtocol) this.m_FirmwareProtocol).Write(this.m_InstrumentHandle, this.m_FirmwareDefinition, memoryDimension, true);
             }
