@@ -137,8 +137,8 @@ namespace Zenrovio.Updater2.Common
 
 			if (!string.IsNullOrEmpty(listAsString))
 			{
-				string[] list2 = listAsString.Split(',');
-				foreach (string value in list2)
+				string[] entries = listAsString.Split(',');
+				foreach (string value in entries)
 				{
 					if (value.Contains(":"))
 					{
