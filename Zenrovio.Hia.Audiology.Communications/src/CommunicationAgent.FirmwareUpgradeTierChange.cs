@@ -152,10 +152,10 @@ namespace Zenrovio.Hia.Audiology.Communications
                             contentTypesToWrite |= InstrumentContentTypes.SystemPrivateParameters;
                             contentTypesToWrite |= InstrumentContentTypes.EmergencyManagement;
                             var destInstrument = (HIAInstrument)aiDest;
-                            var p = this.CommunicationAgent.GetInitializedProgrammingService();
+                            var programmingService = this.CommunicationAgent.GetInitializedProgrammingService();
                             FirmwareDataBuilder.EnablePrivateParameters(((EngineeringInstrument)destInstrument).FirmwareData);
                             ReadTransactionInstructions readTransactionInstructions = new ReadTransactionInstructions(Side, InstrumentContentTypes.SystemPrivateParameters | InstrumentContentTypes.EmergencyManagement, true);
-                            IInstrumentReadTransaction readTransaction = p.ReadAndCreateTransaction(instrument.HiaAudiologyInstrumentHandle, readTransactionInstructions);
+                            IInstrumentReadTransaction readTransaction = programmingService.ReadAndCreateTransaction(instrument.HiaAudiologyInstrumentHandle, readTransactionInstructions);
                             instrument.FirmwareDefinitionSupport.ApplyReadTransaction(instrument.HiaAudiologyInstrumentHandle, instrument.AudiologyInstrument, readTransaction, false);
                             // Recording the blocks as read keeps this instrument state in step
                             // with the data just applied.
@@ -177,9 +177,9 @@ namespace Zenrovio.Hia.Audiology.Communications
                 }
                 else if (aiDest.Has(AudiologyFeature.FallManagement))
                 {
-                    var p = this.CommunicationAgent.GetInitializedProgrammingService();
+                    var programmingService = this.CommunicationAgent.GetInitializedProgrammingService();
                     ReadTransactionInstructions readTransactionInstructions = new ReadTransactionInstructions(Side, InstrumentContentTypes.EmergencyManagement, true);
-                    IInstrumentReadTransaction readTransaction = p.ReadAndCreateTransaction(instrument.HiaAudiologyInstrumentHandle, readTransactionInstructions);
+                    IInstrumentReadTransaction readTransaction = programmingService.ReadAndCreateTransaction(instrument.HiaAudiologyInstrumentHandle, readTransactionInstructions);
                     instrument.FirmwareDefinitionSupport.ApplyReadTransaction(instrument.HiaAudiologyInstrumentHandle, instrument.AudiologyInstrument, readTransaction, false);
                     instrument.BlocksRead |= InstrumentContentTypes.EmergencyManagement;
                     contentTypesToWrite |= InstrumentContentTypes.EmergencyManagement;

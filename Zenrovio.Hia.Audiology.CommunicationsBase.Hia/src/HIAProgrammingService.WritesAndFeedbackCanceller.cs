@@ -141,8 +141,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {                    
             try
             {
-                HiaAudiologyInstrumentHandle h = (HiaAudiologyInstrumentHandle)audiologyHandle;
-                InstrumentHandle instrumentHandle = h.EngineeringHandle;
+                HiaAudiologyInstrumentHandle hiaHandle = (HiaAudiologyInstrumentHandle)audiologyHandle;
+                InstrumentHandle instrumentHandle = hiaHandle.EngineeringHandle;
 
 
                 // A direct cast throws InvalidCastException for any other implementation of the
@@ -206,8 +206,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             try
             {
-                HiaAudiologyInstrumentHandle h = (HiaAudiologyInstrumentHandle)audiologyHandle;
-                InstrumentHandle instrumentHandle = h.EngineeringHandle;
+                HiaAudiologyInstrumentHandle hiaHandle = (HiaAudiologyInstrumentHandle)audiologyHandle;
+                InstrumentHandle instrumentHandle = hiaHandle.EngineeringHandle;
 
                 InstrumentWriteTransaction trans = (InstrumentWriteTransaction)writeTransaction;
                 if (trans == null)
@@ -266,8 +266,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
         {
             try
             {
-                HiaAudiologyInstrumentHandle h = (HiaAudiologyInstrumentHandle)audiologyHandle;
-                InstrumentHandle instrumentHandle = h.EngineeringHandle;
+                HiaAudiologyInstrumentHandle hiaHandle = (HiaAudiologyInstrumentHandle)audiologyHandle;
+                InstrumentHandle instrumentHandle = hiaHandle.EngineeringHandle;
 
                 InstrumentWriteTransaction trans = (InstrumentWriteTransaction)writeTransaction;
                 if (trans == null)

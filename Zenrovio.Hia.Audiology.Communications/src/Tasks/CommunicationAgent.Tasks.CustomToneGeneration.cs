@@ -49,8 +49,8 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
         protected override void ExecuteBodyOnCommThread(IProgrammingService programmingService,
             IAudiologyInstrumentHandle rightInstrumentHandle, IAudiologyInstrumentHandle leftInstrumentHandle) {
             // The tone is played on one instrument only: the left when present, else the right.
-            IAudiologyInstrumentHandle h = leftInstrumentHandle ?? rightInstrumentHandle;
-            programmingService.GenerateCustomToneSequence(h, _customTones);
+            IAudiologyInstrumentHandle instrumentHandle = leftInstrumentHandle ?? rightInstrumentHandle;
+            programmingService.GenerateCustomToneSequence(instrumentHandle, _customTones);
         }
     }
 
@@ -149,12 +149,12 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks {
         protected override void ExecuteBodyOnCommThread(IProgrammingService programmingService,
             IAudiologyInstrumentHandle rightInstrumentHandle, IAudiologyInstrumentHandle leftInstrumentHandle) {
             // Either handle may be null; with both null a null handle is passed on.
-            IAudiologyInstrumentHandle h = leftInstrumentHandle ?? rightInstrumentHandle;
+            IAudiologyInstrumentHandle instrumentHandle = leftInstrumentHandle ?? rightInstrumentHandle;
             if (useDurations) {
-                programmingService.GenerateCustomTone(h, _toneDuration, _rampDuration, _frequency, _level,
+                programmingService.GenerateCustomTone(instrumentHandle, _toneDuration, _rampDuration, _frequency, _level,
                     _interStimulusTime, _minSeqCount, _pulsed);
             } else {
-                programmingService.GenerateCustomTone(h, _frequency, _level,
+                programmingService.GenerateCustomTone(instrumentHandle, _frequency, _level,
                     _interStimulusTime, _minSeqCount, _pulsed);
             }
         }
