@@ -178,9 +178,9 @@ namespace Zenrovio.Inspire.Main.Directors
             thresholdSpectrumTypeBinauralComboBox.Name = "thresholdSpectrumTypeBinauralComboBox";
             thresholdSpectrumTypeBinauralComboBox.Height = 38;
             thresholdSpectrumTypeBinauralComboBox.Width = 150;
-            thresholdSpectrumTypeBinauralComboBox.BinauralImage = ThemeManager.Instance.GetThemeImage((ThemeImage)63); 
-            thresholdSpectrumTypeBinauralComboBox.RightImage = ThemeManager.Instance.GetThemeImage((ThemeImage)61);
-            thresholdSpectrumTypeBinauralComboBox.LeftImage = ThemeManager.Instance.GetThemeImage((ThemeImage)62);
+            thresholdSpectrumTypeBinauralComboBox.BinauralImage = ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallBinaural); 
+            thresholdSpectrumTypeBinauralComboBox.RightImage = ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallRight);
+            thresholdSpectrumTypeBinauralComboBox.LeftImage = ThemeManager.Instance.GetThemeImage(ThemeImage.SideSmallLeft);
 
             // The binaural adjustment key must match the "ThresholdSpectrumType" name read back in
             // ShowOrHideThresholdFrequencyFlatAdjustments, since both refer to the same setting.
