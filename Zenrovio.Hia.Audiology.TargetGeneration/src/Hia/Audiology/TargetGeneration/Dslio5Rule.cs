@@ -313,7 +313,7 @@ namespace Zenrovio.Hia.Audiology.TargetGeneration
             dslioWrapper.SetAgeInMonths(Math.Max(age, 1));
 
             // The library always runs in monaural mode, one ear per call.
-            dslioWrapper.SetBinaural((bool)false);
+            dslioWrapper.SetBinaural(false);
             dslioWrapper.SetCircuitType((int)TargetInputs.CircuitType);
             dslioWrapper.SetnHL(TargetInputs.Use_nHL);
             // The audiogram is cloned before interpolation so the caller's audiogram keeps its
