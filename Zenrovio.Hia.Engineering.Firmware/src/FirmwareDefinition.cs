@@ -151,7 +151,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetDefaultValue( string paramSetType, string paramId, Int32 channel )
         {
-            double retVal = (double) 0;
+            double retVal = 0;
 
             // Throws NullReferenceException when any core collection or the translator is
             // unassigned, so every lookup below may assume they exist.
@@ -198,7 +198,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetParameterMinValue( string paramSetType, string paramId, Int32 channel )
         {
-            double retVal = (double) 0;
+            double retVal = 0;
 
             ValidateMembers();
 
@@ -249,7 +249,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         {
             // Unlike GetParameterMinValue, a missing parameter or channel here returns 0 instead
             // of throwing. Only a missing map throws.
-            double retVal = (double) 0;
+            double retVal = 0;
 
             ValidateMembers();
 
@@ -298,7 +298,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetParameterMaxValue( string paramSetType, string paramId, Int32 channel )
         {
-            double retVal = (double) 0;
+            double retVal = 0;
 
             ValidateMembers();
 
@@ -345,7 +345,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetMaxValue( string memType, string paramId, Int32 channel )
         {
-            double retVal = (double) 0;
+            double retVal = 0;
 
             ValidateMembers();
 
@@ -672,7 +672,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetParameterStepSize( MemoryTypeID memType, ParamIdentifier paramId, Int32 channel )
         {
-            double retVal = (double) 0;
+            double retVal = 0;
 
             // The step size depends on the memory block as well as the parameter, because
             // quantization is done by the translator against the block's layout.

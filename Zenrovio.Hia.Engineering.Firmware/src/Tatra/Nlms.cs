@@ -107,7 +107,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             set
             {
                 uint lengthToCopy = Math.Min(coefficient.GetLength, value.GetLength);
-                coefficient.FloatCopy(lengthToCopy, (uint)0, (uint)0, value);
+                coefficient.FloatCopy(lengthToCopy, 0, 0, value);
                 if (coefficient.GetLength > value.GetLength)
                 {
                     // Taps beyond the supplied vector are cleared, not left stale.
