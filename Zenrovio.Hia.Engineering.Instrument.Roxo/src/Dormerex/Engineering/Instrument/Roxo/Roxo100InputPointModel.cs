@@ -653,7 +653,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo
             {
                 // For other supported frequencies, the offset grows by 4 taps for every 100 Hz
                 // above 100 Hz. For example, 1000 Hz in band 2 gives 48+4-40+36=48.
-                nZeroLocation = (nTaps - 1) / 2 + 4 - 20 * dspBandIndex + ((int)frequencyStep / (int)100 - 1) * 4;
+                nZeroLocation = (nTaps - 1) / 2 + 4 - 20 * dspBandIndex + ((int)frequencyStep / 100 - 1) * 4;
             }
 
             // Clamping keeps the index inside the 97-tap tables, so bands far from the tone read

@@ -625,8 +625,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             uint N = complexIn.GetLength >> 1;
             realOut.FloatCopy(N + 1, 0, 0, complexIn);
             // DC and Nyquist are purely real, so their imaginary parts are set to zero.
-            imagOut.FloatSetValue((float)0, 0);
-            imagOut.FloatSetValue((float)0, N);
+            imagOut.FloatSetValue(0, 0);
+            imagOut.FloatSetValue(0, N);
             imagOut.FloatCopy(N - 1, 1, N + 1, complexIn);
             // The mirror bins N/2+1..N-1 are filled from bins N/2-1..1; the imaginary half is then
             // negated, which gives the conjugate-symmetric spectrum of a real signal.

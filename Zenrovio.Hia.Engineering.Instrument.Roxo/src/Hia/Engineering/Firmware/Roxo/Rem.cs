@@ -253,7 +253,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                     (uint)twoCCcouplerResponsedBIn.Length,
                     twoCCcouplerResponsedBIn);
 
-                uint lckltoIterator = ((uint)0);
+                uint lckltoIterator = 0;
 
                 LF_CalculateRECD(
                     realEarResponsedB, 
