@@ -84,7 +84,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.CompactFlash2
             try
             {
                 aComPort = CFII_Interop.CFII_Detect(); // 0 means not found, otherwise it is the CommPort number (EG 2 = COM2).
-                if (aComPort != (int) 0)
+                if (aComPort != 0)
                 {
                     CompactFlash2ProgrammerHandle handle = new CompactFlash2ProgrammerHandle();
                     // The port is stored as a decimal string, for example "2", which
