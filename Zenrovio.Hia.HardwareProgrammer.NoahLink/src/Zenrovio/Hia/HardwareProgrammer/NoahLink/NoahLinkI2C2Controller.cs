@@ -301,7 +301,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
 
           //Enable I2C Hardware
           I2C2Handle.EnableIO( LoginHandle, (byte)NOAHlinkBoolean.TRUE );
-          I2C2Handle.EndMultiCmd( LoginHandle, (byte)1, out outArray );
+          I2C2Handle.EndMultiCmd( LoginHandle, 1, out outArray );
           WriteToLog( "  ZENROVIO: I2C Configuration Successful." );
           return( true );
         }
@@ -579,7 +579,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
           I2C2Handle.SetOutputDataLines( LoginHandle, PIN.PIN4, LEVEL.LOW_LEVEL );
           I2C2Handle.SetIOSpecification( LoginHandle, IOState.Pin4DataInput, LevelSelect.PullUpDownResistor, Pull.PullDownGND20 );
           I2C2Handle.SetOutputVoltage( LoginHandle, (byte)OutputVoltage.ElectricalDetect );
-          I2C2Handle.EndMultiCmd( LoginHandle, (byte)1, out outArray );
+          I2C2Handle.EndMultiCmd( LoginHandle, 1, out outArray );
 
           I2C2Handle.GetInputDataLines( LoginHandle, out input1, out input2 );
           // The input lines are read twice and only the second reading is kept in input1 and
@@ -593,7 +593,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
           I2C2Handle.SetIOSpecification( LoginHandle, IOState.Pin4HighLevel, LevelSelect.PullUpDownResistor, Pull.PullUpVo500 );
           I2C2Handle.SetOutputDataLines( LoginHandle, PIN.PIN4, LEVEL.HIGH_LEVEL );
           I2C2Handle.SetIOSpecification( LoginHandle, IOState.Pin4DataInput, LevelSelect.PullUpDownResistor, Pull.HighImpedance );
-          I2C2Handle.EndMultiCmd( LoginHandle, (byte)1, out outArray );
+          I2C2Handle.EndMultiCmd( LoginHandle, 1, out outArray );
           // input2 is tested only after the line has been restored to I2C communication settings,
           // so the bus is left configured for I2C whether or not an aid was found.
           if( input2 == 1 ) 
