@@ -34,9 +34,9 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         public Sharc2WirelessInstrumentHandle(uint Address)
         {
             this.Address = Address;
-            this.WirelessChannel = new ChannelID((ushort)0);
-            this.AlternateWirelessChannel = new ChannelID((ushort)0);
-            this.BestDiscoveryWirelessChannel = new ChannelID((ushort)0);
+            this.WirelessChannel = new ChannelID(0);
+            this.AlternateWirelessChannel = new ChannelID(0);
+            this.BestDiscoveryWirelessChannel = new ChannelID(0);
             SignalLevel = 0;
             NoiseLevel = 0;
             BatteryLevel = 0;
