@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                     // code, with format and extension both zero; the action itself is kept.
                     if (null == _action.DataType)
                     {
-                        _action.DataType = new DataType { Code = value.Code, Format = (short)0, FormatExt = (short)0 };
+                        _action.DataType = new DataType { Code = value.Code, Format = 0, FormatExt = 0 };
                     }
                     else
                     {

@@ -131,23 +131,23 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                     new Himsa.Noah.Modules.Registration.DataType 
                     {
                         // Codes and formats are passed to Noah as they stand.
-                        DataTypeCode = (short)131, 
-                        DataFmtStd = (short)100
+                        DataTypeCode = 131, 
+                        DataFmtStd = 100
                     }
                 },
                 ActionShow = new List<Himsa.Noah.Modules.Registration.DataType>
                 {
                     new Himsa.Noah.Modules.Registration.DataType 
                     { 
-                        DataTypeCode = (short)132,
-                        DataFmtStd = (short)100
+                        DataTypeCode = 132,
+                        DataFmtStd = 100
                     },
                 },
                 Protocols = null,
                 ModuleAlias = new List<Himsa.Noah.Modules.Registration.ModuleAlias>{new Himsa.Noah.Modules.Registration.ModuleAlias()
                 {
-                    ManufacturerId = (short)1,
-                    ModuleId = (short)8
+                    ManufacturerId = 1,
+                    ModuleId = 8
                 }}, // NOAH4 itself
                 IMCServer = "",
                 UninstallCmd = "",      // UninstallString as in AddRemoveProgram information from registry if empty NOAH4 will show you a questionmark in Noah Explorer
