@@ -47,7 +47,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     private void ProcessResponse(CommandResponseInfo response)
     {
       // Reset to zero so a failed parse does not return the previous handle.
-      MyLoginHandle = (uint)0;
+      MyLoginHandle = 0;
       if (response.PayloadSize >= (byte)Constants.OutputResponse_PayloadSize)
       {
         MyLoginHandle = (uint)CommandRequestInfo.GetUInt16FromByteBuffer(response.Payload, (byte)Constants.LoginHandle_StartIndex);
