@@ -45,13 +45,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
         return performanceStringTable[adjustmentName];
       // The array is sized from the taper, and the three fixed indexes below rely on that taper
       // having at least three points.
-      string[] strArray = new string[taperForThisAdjustment.Count];
+      string[] performanceStringList = new string[taperForThisAdjustment.Count];
       if (adjustmentName == "NuanceTableMicStreamingMicrophoneAttenuation")
       {
-        strArray[0] = GetString(NuanceTableMicStreamingMicrophoneAttenContinuous);
-        strArray[1] = GetString(NuanceTableMicStreamingMicrophoneAttenStrong);
-        strArray[2] = GetString(NuanceTableMicStreamingMicrophoneAttenMaximum);
-        return strArray;
+        performanceStringList[0] = GetString(NuanceTableMicStreamingMicrophoneAttenContinuous);
+        performanceStringList[1] = GetString(NuanceTableMicStreamingMicrophoneAttenStrong);
+        performanceStringList[2] = GetString(NuanceTableMicStreamingMicrophoneAttenMaximum);
+        return performanceStringList;
       }
       return base.FillPerformanceStringList(adjustmentName, taperForThisAdjustment);
     }

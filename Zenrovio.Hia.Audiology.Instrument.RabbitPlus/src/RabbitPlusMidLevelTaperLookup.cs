@@ -39,13 +39,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.RabbitPlus
       if (performanceStringTable.ContainsKey(adjustmentName))
         return performanceStringTable[adjustmentName];
       // The fixed indexes 0 to 2 assume the taper for this name has at least three points.
-      string[] strArray = new string[taperForThisAdjustment.Count];
+      string[] performanceStringList = new string[taperForThisAdjustment.Count];
       if (adjustmentName == "NuanceTableMicStreamingMicrophoneAttenuation")
       {
-        strArray[0] = GetString(NuanceTableMicStreamingMicrophoneAttenContinuous);
-        strArray[1] = GetString(NuanceTableMicStreamingMicrophoneAttenStrong);
-        strArray[2] = GetString(NuanceTableMicStreamingMicrophoneAttenMaximum);
-        return strArray;
+        performanceStringList[0] = GetString(NuanceTableMicStreamingMicrophoneAttenContinuous);
+        performanceStringList[1] = GetString(NuanceTableMicStreamingMicrophoneAttenStrong);
+        performanceStringList[2] = GetString(NuanceTableMicStreamingMicrophoneAttenMaximum);
+        return performanceStringList;
       }
       return base.FillPerformanceStringList(adjustmentName, taperForThisAdjustment);
     }
