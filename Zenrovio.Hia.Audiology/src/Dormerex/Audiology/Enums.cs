@@ -80,9 +80,9 @@ namespace Zenrovio.Hia.Audiology
         MedToneSoft = 38,
         Proprietary = 39,
         RIE_2cc = 40,
-        // A member that the fitting's option manager (067) names.
+        // A member that the fitting's option manager (Zenrovio.Hia.Fitting) names.
         BinetonsTablesHatPlus = 41,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         BiLogic3 = 42,
         DAL_30X = 43,
         DFSHO = 44,
@@ -95,7 +95,7 @@ namespace Zenrovio.Hia.Audiology
         MusicMECOModeTarget = 51,
         MusicMECOTarget = 52,
         PrefPrescriptionFormulas = 53,
-        // Members that the fitting formula list of the user preferences (129) names.
+        // Members that the fitting formula list of the user preferences (Zenrovio.Inspire.Framework.UserPreferencesLogicCore) names.
         Pelvitix = 54,
         Mild = 55,
         ModBTE = 56,
@@ -109,15 +109,15 @@ namespace Zenrovio.Hia.Audiology
         NALV1 = 64,
         NALV2 = 65,
         Adult = 66,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         Gentle = 67,
         Linear = 68,
         MECO2 = 69,
         SpecialRationales = 70,
         PedsAAA = 71,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         NAL_NL_2_MEDBONE = 72,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         CAM2 = 73,
         CAM_CHILD_OR_CAMEQ5_IE = 74,
         CAM_UNKNOWN = 75,
@@ -129,16 +129,16 @@ namespace Zenrovio.Hia.Audiology
         PHIMAX_KIDS = 81,
         PHIMAX_POWER = 82,
         SKYLINE = 83,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Lybarger = 84,
         NALNL1_HI = 85,
         NALNL1_LO = 86,
         NALNL2_HI = 87,
         RenorirStandard_Ric = 88,
         SpatialHearingBestFit = 89,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         Derived_Audioscan = 90,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         CAZFULL = 91,
         CAZSEMI = 92,
         DSLMCHILD = 93,
@@ -162,7 +162,7 @@ namespace Zenrovio.Hia.Audiology
         IWFA = 110,
         RachelleS = 111,
         Regularized = 112,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         NalNlPedBand1Filter = 113,
     }
 
@@ -188,7 +188,7 @@ namespace Zenrovio.Hia.Audiology
         FirmwareFeaturePackage = 8,
         Generic = 9,
         IsSameCROSside = 10,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         BinauralCrosTransmitterRestriction = 11,
         Iteration2DifferentTier = 12,
         Iteration2TransmitterDifferentTier = 13,
@@ -266,11 +266,11 @@ namespace Zenrovio.Hia.Audiology
         REAG = 23,
         RealEarToHa1 = 24,
         SimulatedRealEarEar = 25,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         AdvancedREM = 26,
         AutoRealEarMeasurement = 27,
         MeasuredREM = 28,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AOARECDEstimation = 29,
         Coupler = 30,
         ManualOpen = 31,
@@ -293,7 +293,7 @@ namespace Zenrovio.Hia.Audiology
     {
         AudioStreamingEnabled = 0,
         AudioStreamingMode = 1,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Auto = 2,
         ChangeDoesntAffectATVS = 3,
         UserSettable = 4
@@ -303,7 +303,7 @@ namespace Zenrovio.Hia.Audiology
     {
         Absolute = 0,
         Relative = 1,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Adjustment = 2,
         Advanced = 3,
         Assistance = 4,
@@ -333,21 +333,21 @@ namespace Zenrovio.Hia.Audiology
         VirtualVolumeControl = 28,
         WholeNumber = 29,
         WideDynamicRangeCompression = 30,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         Semi = 31,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Level = 32,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Fitting = 33,
-        // Members that the Tatra tinnitus user control providers (141) name.
+        // Members that the Tatra tinnitus user control providers (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.TinnitusUserControl) name.
         Imprecise = 34,
-        // Members that the Tatra auto acclimatization providers (203) name.
+        // Members that the Tatra auto acclimatization providers (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization) name.
         Initial = 35,
-        // Members that the Tatra tinnitus provider (211) names.
+        // Members that the Tatra tinnitus provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus) names.
         External = 36,
         BuiltIn = 37,
         Hidden = 38,
-        // Named by the Hydra family (025).
+        // Named by the Hydra family (Zenrovio.Hia.Audiology.Instrument.Hydra).
         DynamicRangeReserveGain = 39
     }
 
@@ -357,9 +357,9 @@ namespace Zenrovio.Hia.Audiology
         BrandedForManufacturing = 1,
         FinalProgramShipSettings = 8,
         Programming = 9,
-        // Members that the best fit (148) names.
+        // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
         FittedInitial = 10,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AidStateBlank = 11,
         Assembled = 12,
         Charging = 13,
@@ -371,11 +371,11 @@ namespace Zenrovio.Hia.Audiology
         Ready = 19,
         STATE_IN = 20,
         production = 21,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         ChargerOn = 22,
         NotConnectedOrInProductID = 23,
         PRE = 24,
-        // Named by the Hydra family (025).
+        // Named by the Hydra family (Zenrovio.Hia.Audiology.Instrument.Hydra).
         Test = 25
     }
 
@@ -398,7 +398,7 @@ namespace Zenrovio.Hia.Audiology
     {
         Automatic = 0,
         Manual = 1,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         StreamAudio = 2,
         StreamAudioAndTouchTone = 3
     }
@@ -410,18 +410,18 @@ namespace Zenrovio.Hia.Audiology
         Estimated = 2,
         OutOfRangeHigher = 3,
         Value = 4,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         Clip = 5,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Invalid = 6,
         MaskedNoData = 7,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Bone_Masked = 8,
         Unmasked = 9,
         // Names that 063 uses.
         NR = 10,
         SoundFieldThresholds = 11,
-        // The measured point, as 063's in-situ graph reads it: the same as Normal, which is what measured points get.
+        // The measured point, as Zenrovio.Inspire.Main's in-situ graph reads it: the same as Normal, which is what measured points get.
         Standard = Normal,
     }
 
@@ -430,18 +430,18 @@ namespace Zenrovio.Hia.Audiology
         Fitting = 0,
         InSitu = 1,
         Manufacturing = 2,
-        // A fallback value that 191's fitting data area names.
+        // A fallback value that Zenrovio.Hia.Audiology.Instrument's fitting data area names.
         Smoked = 3,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         RecalculatedAudiogram = 4,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Standard = 5,
         Unknown = 6,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         Ucl = 7,
         Simulated = 8,
         Measured = 9,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Atlas = 10,
         PostAdaptation = 11,
         PreAdaptation = 12
@@ -465,7 +465,7 @@ namespace Zenrovio.Hia.Audiology
     {
         AudiologyIdentityMda = 0,
         FittingMda = 1,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         MFG_SETTINGS = 2,
         SHIP_SETTINGS = 3
     }
@@ -475,10 +475,10 @@ namespace Zenrovio.Hia.Audiology
         AcousticOutput = 0,
         AcousticGain = 1,
         Back_Coupler_Gain = 2,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Difference = 3,
         Full = 4,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         DEFAULT = 5,
         INPUT_RESPONSE = 6
     }
@@ -508,7 +508,7 @@ namespace Zenrovio.Hia.Audiology
         InProgress = 2,
         Paused = 3,
         Completed = 4,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Enabled = 5,
         StepLevelChange = 6
     }
@@ -536,13 +536,13 @@ namespace Zenrovio.Hia.Audiology
         Transition = 4,
         HighGain = 5,
         Disabled = -5,
-        // Members that the best fit (148) names.
+        // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
         Standard = 6,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Adult = 7,
         No_improvement = 8,
         User5 = 9,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         New = 10,
         MoreAggressive = 11,
         Custom = 12
@@ -552,9 +552,9 @@ namespace Zenrovio.Hia.Audiology
     {
         Monaural = 0,
         Binaural = 1,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         None = 2,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         ContraLateral = 3
     }
 
@@ -564,12 +564,12 @@ namespace Zenrovio.Hia.Audiology
         FineTuneing = 1,
         FineTuneingWithCompression = 2,
         FineTuneingWithCompressionBothWays = 3,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         SimpleOptimization = 4,
         Full = 5,
         Linear = 6,
         TwoState = 7,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         SNPro = 8
     }
 
@@ -578,9 +578,9 @@ namespace Zenrovio.Hia.Audiology
         None = 0,
         Unknown = 1,
         RemoteControl = 2,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Invalid = 3,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         RemoteMeter = 4
     }
 
@@ -601,12 +601,12 @@ namespace Zenrovio.Hia.Audiology
         None = -1,
         Pediatric = 0,
         Adult = 1,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         ADULT_EXPERIENCED = 2,
         ADULT_UNEXPERIENCED = 3,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         CLIENT_TYPE_CHILD_LT3 = 4,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Undefined = 5,
         Unknown = 6
     }
@@ -623,11 +623,11 @@ namespace Zenrovio.Hia.Audiology
         OneAndAHalfMms = 7,
         TwoAndAHalfMms = 8,
         ThreeMms = 9,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         CommonSoundCoupler_Tube = 10,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Unknown = 11,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         DemosTube = 12,
         ESlim = 13,
         RIC = 14,
@@ -650,23 +650,23 @@ namespace Zenrovio.Hia.Audiology
         BWC = 9,
         HA2 = 10,
         IEC = 11,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         CouplerGain = 12,
         RECD = 13,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         DMC = 14,
-        // Members that the Roxo base (161) names.
+        // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
         REAR = 15,
-        // The real-ear coupler, the same value as None (033 sets it where 063's mediator takes None).
+        // The real-ear coupler, the same value as None (Zenrovio.Inspire.Framework.FittingLogicCore sets it where Zenrovio.Inspire.Main's mediator takes None).
         RealEarCanal = None,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         ERECD = 17,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         HA1 = 18,
         ITE_REM = 19,
         Insertion = 20,
         ProvidedRECD = 21,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Acoustic_Manikin = 22,
         CC = 23,
         CPL = 24,
@@ -685,7 +685,7 @@ namespace Zenrovio.Hia.Audiology
         HearingAidOnly = 0,
         CROS = 1,
         BiCROS = 2,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Off = 3
     }
 
@@ -706,7 +706,7 @@ namespace Zenrovio.Hia.Audiology
         ELI = 1,
         CROS = 2,
         BiCROS = 3,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Auto = 4,
         None = 5,
         Off = 6,
@@ -737,7 +737,7 @@ namespace Zenrovio.Hia.Audiology
         AutomaticAdaptive = 3,
         Disabled = 4,
         HFDirectional = 5,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Locked = 6,
     }
 
@@ -756,7 +756,7 @@ namespace Zenrovio.Hia.Audiology
         Master = 1,
         SlaveMicOn = 2,
         SlaveMicOff = 3,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AlwaysMicMode = 4,
         Bilateral = 5,
         BinauralLeft = 6,
@@ -777,13 +777,13 @@ namespace Zenrovio.Hia.Audiology
         None = 5,
         OneMm = 6,
         ThreeMm = 7,
-        // Members that the best fit (148) names.
+        // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
         Ni = 8,
-        // A fallback value that 191's fitting data area names.
+        // A fallback value that Zenrovio.Hia.Audiology.Instrument's fitting data area names.
         TFC = 9,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         Solid = 10,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Medium = 11,
         NFMI = 12,
         Small = 13,
@@ -801,15 +801,15 @@ namespace Zenrovio.Hia.Audiology
         Open = 6,
         Closed = 7,
         Custom = 8,
-        // Members that the best fit (148) names.
+        // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
         Vented = 9,
-        // A fallback value that 191's fitting data area names.
+        // A fallback value that Zenrovio.Hia.Audiology.Instrument's fitting data area names.
         TFC = 10,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         Smooth = 11,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         FullShell = 12,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         CShell = 13,
         DomeClosed = 14,
         Foam = 15,
@@ -832,11 +832,11 @@ namespace Zenrovio.Hia.Audiology
         MildExperience = 6,
         ModerateExperience = 7,
         HighExperience = 8,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Modified = 9,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Off = 10,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Balanced = 11,
         Beginner = 12,
         Comfort = 13,
@@ -853,15 +853,15 @@ namespace Zenrovio.Hia.Audiology
         Overwrite = 0,
         MaintainExperienceLevel = 1,
         MaintainAll = 2,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         BestFitChanges = 3,
         NoChange = 4,
         Off = 5,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         Class1 = 6,
         Class2 = 7,
         TargetFormulaUpdateWithDirectionalityChange = 8,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         DisableChange = 9,
         UpAndDownwardSpeechSoundOmission = 10,
         VaryFrequencyResponse = 11
@@ -873,11 +873,11 @@ namespace Zenrovio.Hia.Audiology
         Familiar = 1,
         Experienced = 2,
         Migration_Option_Elroto = 3,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         High = 4,
         Low = 5,
         Medium = 6,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Balanced = 7,
         Level1 = 8,
         Level2 = 9,
@@ -953,7 +953,7 @@ namespace Zenrovio.Hia.Audiology
         Off = 0,
         Adaptive = 1,
         Static = 2,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Auto = 3,
         On = 4
     }
@@ -964,13 +964,13 @@ namespace Zenrovio.Hia.Audiology
         InitializationAttempted = 1,
         InitializationSucceeded = 2,
         Feedback = 3,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Detect = 4,
         Off = 5,
         Whoop = 6,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         CancellingInTransition = 7,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Active = 8,
         AlwaysFeedbackCancellation = 9,
         Inactive = 10,

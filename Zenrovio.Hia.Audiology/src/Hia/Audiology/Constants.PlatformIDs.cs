@@ -1,7 +1,7 @@
 namespace Zenrovio.Hia.Audiology
 {
     // Platform and firmware IDs of the firmware configuration (FirmwareConfig.PlatformID / FirmwareID) by which the
-    // HIA communications base (022) picks a firmware definition support. Platform IDs 5, 6, 8 and 12 are those of
+    // HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) picks a firmware definition support. Platform IDs 5, 6, 8 and 12 are those of
     // FirmwarePlatformID; 7 (Tatra3), 9 (Turing), 10 (Faraday) and 11 (Hopper) those of FirmwareConfig's family
     // checks, which also give Faraday Rome 7, Faraday Sydney 10, Hopper Rome 2 and Hopper Sydney 4. The Tatra and
     // Tatra2 names carry their numbers. The other firmware IDs and the Xanadu fitting breaking index are given by no

@@ -20,11 +20,11 @@ namespace Zenrovio.Hia.Audiology
       DisableMediumPushAndHold,
       DisableMediumPushAndHoldAndUpdateStreamingStopStartMechanism,
       None,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       FLEXNotChanged = 14,
       FLEXWhenInstrumentDowngraded = 15,
       FLEXWhenInstrumentUpgraded = 16,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       ForcedTinnitusChangeOnBringInFit = 17,
       // Names that 063 uses.
       AdjustmentTypeSetToXProConvDefault = 18,

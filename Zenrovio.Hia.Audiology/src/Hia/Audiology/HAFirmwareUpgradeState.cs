@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Audiology
       CFXComplete,
       NFMIComplete,
       RadioPart2Complete,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       Failed = 7,
       HaFirmwareUploadComplete = 8,
       HaFirmwareVerifyComplete = 9,
@@ -21,14 +21,14 @@ namespace Zenrovio.Hia.Audiology
       Renegade = 12,
       UploadFirmware = 13,
       UploadStarting = 14,
-      // Named by the Faraday instrument base (090).
+      // Named by the Faraday instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Faraday).
       Requested = 15,
       Downloading = 16,
       Verifying = 17,
       Installed = 18,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         UpgradeSuccessful = 19,
-        // Named by the field firmware update (181).
+        // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
         AppImageConfirmed = 20,
         SsiDataImageConfirmed = 21
     }

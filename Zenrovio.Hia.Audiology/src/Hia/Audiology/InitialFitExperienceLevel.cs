@@ -10,13 +10,13 @@ namespace Zenrovio.Hia.Audiology
       Experienced,
       HighGain,
       Off = 4,
-      // A fallback value that 191's fitting data area names.
+      // A fallback value that Zenrovio.Hia.Audiology.Instrument's fitting data area names.
       Default = 5,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Advanced = 6,
         FirstFewYears = 7,
         OneYearPlus = 8,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Exceptional = 9,
         Most = 10,
         Move = 11,

@@ -7,14 +7,14 @@ namespace Zenrovio.Hia.Audiology
       Average = 2,
       Loud = 3,
       HeadRoom = 4,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       I65 = 5,
       Level55 = 6,
       MPLFull = 7,
       MaximumOutput = 8,
-      // Members that the Roxo base (161) names.
+      // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
       Level200HG = 9,
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       dB90SPL = 10,
       // Names that 063 uses.
       Avg = 11,

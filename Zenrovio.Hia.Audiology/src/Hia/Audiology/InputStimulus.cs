@@ -12,22 +12,22 @@ namespace Zenrovio.Hia.Audiology
       UserDefined,
       Noise = 4,
       Steady = 5,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       DAL = 6,
       QuietRoom = 7,
       RealSpeech = 8,
       SPL_BTE_Equiv = 9,
       Soft = 10,
-      // Members that the Roxo base (161) names.
+      // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
       FlatSpeechTwoCC = 11,
       OpenEarFlatSpeech = 12,
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       ENVIRONMENTAL_MICS = 13,
       TELECOIL = 14,
       SOUNDFIELD_FIXED_GAIN_REFERENCE = 15,
-      // Named by the fitting logic (033).
+      // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
       Comfortable = 16,
-      // Named by the fitting views (123).
+      // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
       Clinical = 17,
       IEC711 = 18,
       ITE_50dB = 19,

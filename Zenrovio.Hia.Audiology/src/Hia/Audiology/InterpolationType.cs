@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology
       UseLinearInterpolation,
       UseLog10Interpolation,
       NoInterpolation,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       CompleteHearingLoss = 3,
       // Names that 063 uses.
       Spline = 4,

@@ -108,7 +108,7 @@ namespace Zenrovio.Hia.Audiology
       StreamingOverrideGeneral = 115,
       TelecoilPlusMic = 116,
       UserInteraction = 117,
-      // Members that the best fit (148) names.
+      // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
       AdvancedNoise = 118,
       MicMuteActive = 119,
       MicMuteActiveAndBoosted = 120,
@@ -120,7 +120,7 @@ namespace Zenrovio.Hia.Audiology
       PharWithTelecoils1 = 126,
       WithFMShort = 127,
       WithTelecoilsAndPhar = 128,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       ATREnabled = 129,
       AccessoryApplied = 130,
       AccessoryListen = 131,
@@ -271,15 +271,15 @@ namespace Zenrovio.Hia.Audiology
       WiFi = 276,
       WirelessOnly = 277,
       b1Mod = 278,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       TelephoneProgram = 279,
       TelephonePlus = 280,
       TelephoneSpeech = 281,
       TelephoneNoise = 282,
-      // Members that the Opal instruments (016) name.
+      // Members that the Opal instruments (Zenrovio.Hia.Audiology.Instrument.Opal) name.
       CommunicationDevices = 283,
       SpecialFeatures = 284,
-      // Members that the Tatra100 instrument base (162) names.
+      // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
       AdvancedTelecoil = 285,
       EXTENDED = 286,
       HdxNRStreamInput = 287,
@@ -292,13 +292,13 @@ namespace Zenrovio.Hia.Audiology
       RemoteMicBinaural = 294,
       UniversalhdxNRStreamInput = 295,
       XLOUD = 296,
-      // Members that the Roxo base (161) names.
+      // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
       Speech = 297,
       SpeechInNoise = 298,
       Blank = 299,
       Custom = 300,
       Invalid = 301,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       AutoStreamingProcess = 302,
       DTC = 303,
       E2EPhoneStreaming = 304,
@@ -313,25 +313,25 @@ namespace Zenrovio.Hia.Audiology
       PhoneStreaming = 313,
       StreamMusic = 314,
       StreamingE2E = 315,
-      // Named by the Faraday instrument base (090).
+      // Named by the Faraday instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Faraday).
       Test = 316,
       FaradayPrime = 317,
       EivasIdentify = 318,
       FaradayPrimeV1 = 319,
       Shower = 320,
       ClearinghouseStreaming = 321,
-      // Named by the Hydra family (025).
+      // Named by the Hydra family (Zenrovio.Hia.Audiology.Instrument.Hydra).
       RestaurantGroup = 322,
       RestaurantOrQuietDownin = 323,
       Car = 324,
       MusicOrConcerts = 325,
       HearingInMusic = 326,
       QuietCalm = 327,
-      // Named by the NightHawk family (172).
+      // Named by the NightHawk family (Zenrovio.Hia.Audiology.Instrument.NightHawk).
       Mobile = 328,
-      // Named by the SoundPoint provider (201).
+      // Named by the SoundPoint provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint).
       Locked = 329,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         A1 = 330,
         AutoAdapt = 331,
         ClearVoiceAcousticReceiveStreaming = 332,
@@ -389,9 +389,9 @@ namespace Zenrovio.Hia.Audiology
         WideAreaTelecoilAndMagneticReceiveStreaming = 384,
         WideMagneticStreaming = 385,
         WindNoise = 386,
-        // Named by the field firmware update (181).
+        // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
         Audiology_Program = 387,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AT2 = 388,
         AT3 = 389,
         ActiveEntertainment = 390,
@@ -420,7 +420,7 @@ namespace Zenrovio.Hia.Audiology
         // Names that 063 uses.
         PermanentMusic = 413,
         TelecoilFull = 414,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         CONFERENCE = 415
     }
 }

@@ -18,9 +18,9 @@ namespace Zenrovio.Hia.Audiology
       Stream = 10,
       StreamingEnv = 11,
       Telecoil = 12,
-      // Members that the best fit (148) names.
+      // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
       TopBottom = 13,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       Broken = 14,
       CommunicationList = 15,
       DynamicAmbient = 16,
@@ -33,21 +33,21 @@ namespace Zenrovio.Hia.Audiology
       T2S = 23,
       TelephoneList = 24,
       TelephonePosition = 25,
-      // Members that the Tatra100 instrument base (162) names.
+      // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
       DIR = 26,
       FIR = 27,
       TinnitusMasking = 28,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       DTCUser = 29,
       Program = 30,
-      // Named by the communications layer (126).
+      // Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
       FittingRange1 = 31,
       NoiseBlocker = 32,
-      // Named by the Hydra family (025).
+      // Named by the Hydra family (Zenrovio.Hia.Audiology.Instrument.Hydra).
       TwinMic = 33,
-      // Named by the NightHawk family (172).
+      // Named by the NightHawk family (Zenrovio.Hia.Audiology.Instrument.NightHawk).
       Custom = 34,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         EnvironmentReceive = 35,
         EnvironmentReceiver = 36,
         EnvironmentStreamBoost = 37,
@@ -56,7 +56,7 @@ namespace Zenrovio.Hia.Audiology
         MemoriesForE2E = 40,
         PhoneIndicatorInSettingsLibrary = 41,
         eController = 42,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Diagnostics = 43,
         Input = 44,
         Offset = 45,

@@ -42,7 +42,7 @@ namespace Zenrovio.Hia.Audiology
       Master = 56,
       Mobile = 58,
       Automatic = 59,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       Phone_loud = 60
 
    }

@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology
       TelecoilMicMuted,
       TinnitusMicMuted,
       ReceiveStreamSlaveMicOff,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       AmbOnly = 5,
       Loopback = 6,
       Omni = 7,
@@ -19,12 +19,12 @@ namespace Zenrovio.Hia.Audiology
       Tucoh = 10,
       VentCancellation = 11,
       Directional = 12,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       ExtendedHiriseHD = 13,
       HiriseHD = 14,
       MirageMode = 15,
       OtherMicsDisabled = 16,
-      // Named by the SoundPoint provider (201).
+      // Named by the SoundPoint provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint).
       Bypass = 17,
       AudioStreaming = 18
    }

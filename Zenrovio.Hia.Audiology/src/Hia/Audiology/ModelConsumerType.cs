@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology
       Display = 0x4,
       FullOnGain = 0x8,
       Other = 0x10,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       ADAPTIVE_FIT = 32,
       Adjustments = 64,
       BestFit = 128,
@@ -23,10 +23,10 @@ namespace Zenrovio.Hia.Audiology
       MainInputPath = 1024,
       None = 2048,
       SufficiencyOutputMap = 4096,
-      // Named by the fitting logic (033).
+      // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
       Manual = 8192,
       Sound = 16384,
-      // Named by the fitting views (123).
+      // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
       Fitting_Report = 0x8000
     }
 }

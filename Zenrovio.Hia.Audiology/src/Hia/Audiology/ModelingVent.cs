@@ -18,9 +18,9 @@ namespace Zenrovio.Hia.Audiology
       SuperTight = 10,
       Tight = 11,
       Leaky = 12,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Sleeve = 13,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         FullShell = 14,
         OPED = 15,
         Occlusion = 16

@@ -14,9 +14,9 @@ namespace Zenrovio.Hia.Audiology
       Infant = 6,
       ThreeToFive = 7,
       SchoolAged = 8,
-      // A fallback value that 191's fitting data area names.
+      // A fallback value that Zenrovio.Hia.Audiology.Instrument's fitting data area names.
       Neither = 9,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       Age_0_to_6 = 10,
       Age_12_to_18 = 11,
       Age_7_to_11 = 12,
@@ -28,11 +28,11 @@ namespace Zenrovio.Hia.Audiology
       Pediatric = 18,
       Teen = 19,
       TwelvePlus = 20,
-      // A pediatric group that the communications layer (018) names.
+      // A pediatric group that the communications layer (Zenrovio.Hia.Audiology.Communications) names.
       RTBC = 21,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       Both = 22,
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       StandardPediatric = 23,
       ToddlerPediatric = 24,
       // Names that 063 uses.

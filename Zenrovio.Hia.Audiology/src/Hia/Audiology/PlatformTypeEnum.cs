@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology
       Tatra1 = 5,
       Tatra2 = 6,
       Tatra3 = 7,
-      // The Tatra4 and Tatra5 platform numbers are 127's, above the other platforms.
+      // The Tatra4 and Tatra5 platform numbers are Zenrovio.Hia.Engineering.Firmware's, above the other platforms.
       Tatra4 = 13,
       Tatra5 = 14,
       Faraday = 10,

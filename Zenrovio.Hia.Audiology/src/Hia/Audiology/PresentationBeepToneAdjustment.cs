@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology
       LowBattery = 9,
       PowerOn = 10,
       FallManagement = 11,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       FallAlert = 12,
       HeadsetConnected = 13,
       Performed = 14,

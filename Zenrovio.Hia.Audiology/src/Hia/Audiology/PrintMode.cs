@@ -7,9 +7,9 @@ namespace Zenrovio.Hia.Audiology
    {
       OldStyle,
       Speech_2ccGain,
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       USE_MODEL_PRINT = 2,
-      // Named by the fitting views (123).
+      // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
       FiveCC = 3,
       Manikin = 4,
       // Names that 063 uses.

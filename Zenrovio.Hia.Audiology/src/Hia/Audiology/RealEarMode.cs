@@ -11,14 +11,14 @@ namespace Zenrovio.Hia.Audiology
       Custom,
       AdvancedMeasured,
       AutoREM, //Auto REM
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       EREAR = 6,
       REAR_TO_EREAR = 7,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Classic = 8,
         Quick = 9,
         RealEarModelV2 = 10,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AutoActive = 11,
         Coupler = 12,
         Ear = 13,

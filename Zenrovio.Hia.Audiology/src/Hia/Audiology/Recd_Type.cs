@@ -14,14 +14,14 @@ namespace Zenrovio.Hia.Audiology
       ARE,
       AutoREM,
       Computed,
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       RealEarWithProgrammingTestBox = 10,
       StandardTestFittingSystemBox = 11,
       Average8kHz = 12,
       Average70dBSPL = 13,
       DirectMeasurement = 14,
       ProgrammingTestBox = 15,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         AnotherDeviceDesiredResponse = 16,
         AutoAcc = 17,
         CurrentlyConnectedDevice = 18,

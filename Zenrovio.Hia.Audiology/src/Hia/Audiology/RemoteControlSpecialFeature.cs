@@ -12,12 +12,12 @@ namespace Zenrovio.Hia.Audiology
       JumpToMemory4 = 4,
       TinnitusTherapyToggle = 5,
       Home = 6,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       Favorite = 7,
-      // Members that the Opal instruments (016) name.
+      // Members that the Opal instruments (Zenrovio.Hia.Audiology.Instrument.Opal) name.
       WindStatus = 8,
       DirectClassic = 9,
-      // Named by the fitting views (123).
+      // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
       EnvironmentControl = 10,
       MemoryControl = 11,
       Mute = 12,

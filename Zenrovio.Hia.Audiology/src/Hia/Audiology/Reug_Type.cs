@@ -14,12 +14,12 @@ namespace Zenrovio.Hia.Audiology
       DSLv5BinauralReferenceCurve,
       DSLv5UniaurlCustomeMoldCurve,
       Nal_Nl2 = 8,
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       Average2cc = 9,
       Average3cc = 10,
       Average4cc = 11,
       DirectMeasurement = 12,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         AutoAcc = 13
     }
 }

@@ -8,17 +8,17 @@ namespace Zenrovio.Hia.Audiology
       Right,
       Left,
       Binaural,
-      // One ear only, as the directional feature animation (224) shows it; no part sets it.
+      // One ear only, as the directional feature animation (Zenrovio.Inspire.Controls.General.WPF) shows it; no assembly sets it.
       LeftOnly = 5,
       RightOnly = 6,
-      // Members that the reports (086) name beside Binaural.
+      // Members that the reports (Zenrovio.Hia.Fitting.Reports) name beside Binaural.
       Center = 7,
       // Another name for both ears: the same value as Binaural.
       Both = Binaural,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Local = 9,
         Simulator = 10,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Contralateral = 11,
         CrosTransmitter = 12,
         Ipsilateral = 13,

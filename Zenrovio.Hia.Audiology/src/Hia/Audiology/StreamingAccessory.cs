@@ -11,9 +11,9 @@ namespace Zenrovio.Hia.Audiology
         MiniRemoteMic,
         TVStreamer,
         NuanceTableMic,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Invalid = 6,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AudioHub = 7,
         MobileAudioLink = 8,
         MultiFunctionRemote = 9,

@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology
       Unknown,
       ReceiverChange,
       SwapFit,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       Invalid = 3,
       Pairing = 4
    };

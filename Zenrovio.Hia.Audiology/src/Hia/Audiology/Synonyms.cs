@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology
       SingleMicrophoneNoiseReduction = 32,
       ModelDimensionTFVTVSynonymClear = 33,
       ModelDimensionTFVTVSynonymNatural = 34,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       AudioMatrix = 35,
       AutoOmni = 36,
       BluetoothOff = 37,
@@ -52,7 +52,7 @@ namespace Zenrovio.Hia.Audiology
       DynamicLL = 45,
       EquaFitJrScreening = 46,
       EquaFitScreening = 47,
-      FBC = FeedbackCancel, // 041's feedback adjustment asks FBC; its synonym lookup answers FeedbackCancel
+      FBC = FeedbackCancel, // Zenrovio.Hia.Audiology.InstrumentBase.Hia's feedback adjustment asks FBC; its synonym lookup answers FeedbackCancel
       FeaturesMarketingImage = 49,
       FeedbackCancel = 50,
       Feedbackresponse = 51,
@@ -75,15 +75,15 @@ namespace Zenrovio.Hia.Audiology
       WindDetect = 68,
       WindNoiseReduction = 69,
       WindReduction = 70,
-      // Members that the Tatra100 instrument base (162) names.
+      // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
       kHfa = 71,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       VoiceOff = 72,
-      // Named by the fitting reports (086).
+      // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       SoundDirectionLearning = 73,
       MicrophoneLocation = 74,
       AutoStreamingOnlyMemory = 75,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         BinauralCorrectionName = 76,
         BinauralCorrectionToolTip = 77,
         DataLoggingOtherSoundsName = 78,
@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology
         RbsweLongName = 86,
         RbsweToolTip = 87,
         StandbyMode = 88,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         ACLFeature = 89,
         AFI = 90,
         AdaptiveDirectionality = 91,

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology
       ShortPressTinnitus,
       VCShortTinnitusLong,
       MemoryShortTinnitusLong,
-      // Named by the fitting views (123).
+      // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
       ExtendedPressControlsLevelImmediatelyOtherwiseTinnitusStimulus,
       PushToActivateStimulusAndLevelControl,
       PushToActivateStimulusAndMemoryModeControl,

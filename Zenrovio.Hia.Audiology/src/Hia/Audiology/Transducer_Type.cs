@@ -20,10 +20,10 @@ namespace Zenrovio.Hia.Audiology
       IIC_v54,
       UCL_Measurement,
       NORMAL = 14,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         ER3A_ABR = 15,
         ER3A_ABR_Reverse = 16,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Bone_Cond = 17,
         DT50002 = 18,
         DT50012 = 19,

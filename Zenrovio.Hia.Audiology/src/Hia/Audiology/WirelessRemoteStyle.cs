@@ -9,9 +9,9 @@ namespace Zenrovio.Hia.Audiology
       RemoteControl,
       CPED,
       LightningAdapter,
-      // Members that the HIA instrument base (041) names.
+      // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
       CellPhone = 4,
-      // Members that the Tesla100 instrument base (031) names.
+      // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       HighPerformingRemote = 5
    }
 }

@@ -8,9 +8,9 @@ namespace Zenrovio.Hia.Audiology
       Advanced,
       Intermediate,
       Basic,
-      // A member that the Opal instruments (016) name.
+      // A member that the Opal instruments (Zenrovio.Hia.Audiology.Instrument.Opal) name.
       Custom = 3,
-      // Named by the fitting views (123).
+      // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
       MiniQ = 4,
       None = 5
    }
