@@ -1329,9 +1329,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 // Cast through uint, so a negative enum value such as -1 is written as
                 // "4294967295".
-                map.SetAttribute("MemoryTypeID", ((uint)(int)paramMap.MemoryType).ToString(CultureInfo.InvariantCulture));
+                map.SetAttribute("MemoryTypeID", ((uint)paramMap.MemoryType).ToString(CultureInfo.InvariantCulture));
                 map.SetAttribute("MemoryTypeName", paramMap.MemoryName);
-                map.SetAttribute("ParamSetType", ((uint)(int)paramMap.ParamSetType).ToString(CultureInfo.InvariantCulture));
+                map.SetAttribute("ParamSetType", ((uint)paramMap.ParamSetType).ToString(CultureInfo.InvariantCulture));
                 map.SetAttribute("ParamSetTypeName", paramMap.ParamSetName);
                 parent.AppendChild(map);
                 success = true;
