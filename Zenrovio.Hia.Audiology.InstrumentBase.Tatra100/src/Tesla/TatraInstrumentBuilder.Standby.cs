@@ -4,7 +4,7 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 {
 	/// <summary>
-	/// The standby (mute) indicator factory that the Pig families (009) override; like the other
+	/// The standby (mute) indicator factory that the Pig families (Zenrovio.Hia.Audiology.Instrument.Pig) override; like the other
 	/// indicator factories it registers the indicator only when its enabled adjustment exists.
 	/// </summary>
 	public abstract partial class TatraInstrumentBuilder
