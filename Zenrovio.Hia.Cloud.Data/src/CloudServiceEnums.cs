@@ -40,7 +40,7 @@ namespace Zenrovio.Hia.Cloud.Data
         Worse = 1,
         Same = 2,
         Better = 3,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         Sound = 4,
         Hearing = 5,
         GeneralComfort = 6,
@@ -63,12 +63,12 @@ namespace Zenrovio.Hia.Cloud.Data
     /// Unlike the neighbouring enums, this one starts at zero, so a default value reads as NotSent.
     /// </summary>
     public enum RemoteProgrammingRequestGlobalUpdateStatus { NotSent, Sent, Accepted, Rejected,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Completed = 4
     };
 
     public enum RemoteProgrammingRequestMemoryUpdateStatus { Sent = 1, Accepted, Rejected,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Completed = 4
     };
 
@@ -90,7 +90,7 @@ namespace Zenrovio.Hia.Cloud.Data
         OK,
         EmailNotFound,
         OtherError,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         NotSentNotLoggedOut,
         NotSentOffline
     }

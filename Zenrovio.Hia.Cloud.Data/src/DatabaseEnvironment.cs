@@ -7,7 +7,7 @@ namespace Zenrovio.Hia.Cloud.Data
         QA,
         Stage,
         Production,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Nightly
     }
 
