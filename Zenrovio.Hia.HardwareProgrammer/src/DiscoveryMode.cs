@@ -29,7 +29,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// Aids are found by connecting to them (BLE programmers).
         /// </summary>
         Connection = 4,
-        // Aid selection modes named by the HIA communications base (022).
+        // Aid selection modes named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         First = 5,
         Last = 6,
         Loudest = 7,

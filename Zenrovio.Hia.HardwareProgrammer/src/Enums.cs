@@ -122,7 +122,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// Sharc 2 programmer (BLE)
         /// </summary>
         Sharc2Programmer,
-        // Programmers named by the HIA communications base (022).
+        // Programmers named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         Audio = 18,
         Cti39 = 19,
         FSE000106 = 20,
@@ -865,7 +865,7 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// dspGetReceiverTypeID
         /// </summary>
         GetReceiverTypeID = 61,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         GetDSPDataPackets = 62,
     }
 
@@ -988,14 +988,14 @@ namespace Zenrovio.Hia.HardwareProgrammer
         /// The EEPROM holds a bootable image (bit 15 of the Roxo status word).
         /// </summary>
         EEPROMBootable = 23,
-        // Status types that the Tatra5 wireless protocol (232) decodes itself and no member above has.
+        // Status types that the Tatra5 wireless protocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra5) decodes itself and no member above has.
         AutoDetect = 24,
         CheckPowerSettingWithDataRead = 25,
         DeviceResponding = 26,
         RecieverOutput = 27,
-        // Status type of the Faraday1 protocol (170), which reports it as never set.
+        // Status type of the Faraday1 protocol (Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1), which reports it as never set.
         TwoWayStatePresent = 28,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         LeadInOut = 29,
     }
 
