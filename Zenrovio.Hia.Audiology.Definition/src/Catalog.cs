@@ -154,25 +154,25 @@ namespace Zenrovio.Hia.Audiology.Definition
         AudioSyncProAkustik = 801,
         Lisound = 802,
         MiracleEar = 803,
-        // A fallback value that 191's fitting data area names.
+        // A fallback value that Zenrovio.Hia.Audiology.Instrument's fitting data area names.
         LooseTweaksV1 = 804,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         WT8_NoWireless = 805,
         MT8_NoWireless = 806,
-        // A member that the HIA instrument base (041) names.
+        // A member that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         ProAkustikDefeatured = 807,
-        // A member that the Opal instruments (016) name.
+        // A member that the Opal instruments (Zenrovio.Hia.Audiology.Instrument.Opal) name.
         ReceiverInTheEarB14 = 808,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         OurentaRic = 809,
-        // Members that the Koala instruments (217) name.
+        // Members that the Koala instruments (Zenrovio.Hia.Audiology.Instrument.Koala) name.
         NXITEWIRELESS = 810,
         NXSpecialEditionANSI = 811,
         Phosphorus = 812,
-        // Members that the Indri/Inchworm instruments (107) name.
+        // Members that the Indri/Inchworm instruments (Zenrovio.Hia.Audiology.Instrument.IndriInchworm) name.
         Bayonet = 813,
         BayonetMidLevel = 814,
-        // A member that the Urial instruments (164) name.
+        // A member that the Urial instruments (Zenrovio.Hia.Audiology.Instrument.Urial) name.
         SolanaOpn2302IX = 815
     }
 }

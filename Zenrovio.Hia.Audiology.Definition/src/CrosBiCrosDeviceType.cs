@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Slave = 4,
         LinkedMasterStandAlone = 5,
         LinkedSlaveMemoryIndex0 = 6,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Ad = 7,
         AdjSupportCompSupport = 8,
         BiCros = 9,
@@ -30,22 +30,22 @@ namespace Zenrovio.Hia.Audiology.Definition
         Standard = 20,
         StandardPlus = 21,
         Stream = 22,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         ExternalDevices = 23,
-        // A member that the Tatra tinnitus provider (211) names.
+        // A member that the Tatra tinnitus provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus) names.
         CrosBother = 24,
-        // A member that the Lion family (076) names.
+        // A member that the Lion family (Zenrovio.Hia.Audiology.Instrument.Lion) names.
         CrosBiCros = 25,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         HA = 26,
         PP = 27,
         RICCROS = 28,
         Tesla100 = 29,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         CrosMixedGain = 30,
         CrosExchangedGain = 31,
         BaseStation = 32,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         BiCrosT2 = 33,
         BiCrosTransmitter = 34,
         Both = 35,
@@ -55,7 +55,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Incompatible = 39,
         Normal = 40,
         Off = 41,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Base = 42,
         CrosOnly = 43,
         CrosReceiver = 44,

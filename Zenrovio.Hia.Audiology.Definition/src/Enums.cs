@@ -62,7 +62,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         MiniBTE1 = 56,
         RIC = 57,
         RigelMicO = 58,
-        // Members that product selection (237) names.
+        // Members that product selection (Zenrovio.Hia.Fitting.ProductSelection) names.
         ACIC = 59,
         ED = 60,
         BE = 61,
@@ -73,10 +73,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         RIS = 66,
         RITE = 67,
         RICPower = 68,
-        // Members that the fitting's option manager (067) names.
+        // Members that the fitting's option manager (Zenrovio.Hia.Fitting) names.
         Rice_Overation = 69,
         AdaptationHigherPower = 70,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         BTCell_RIC = 71,
         BTEPP = 72,
         BTERITE = 73,
@@ -110,7 +110,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         SmartBass_SlimLine_BTE = 101,
         THINRITE = 102,
         Typical = 103,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         B100 = 104,
         B200 = 105,
         BTE_OPUS = 106,
@@ -141,18 +141,18 @@ namespace Zenrovio.Hia.Audiology.Definition
         MicroCIC = 131,
         Skua1InlineRIE = 132,
         Speech = 133,
-		// Named by the HIA communications base (022).
+		// Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
 		CCCIC = 134,
 		CCITC = 135,
 		NFMI_MC = 136,
-		// A member that the Indri/Inchworm instruments (107) name.
+		// A member that the Indri/Inchworm instruments (Zenrovio.Hia.Audiology.Instrument.IndriInchworm) name.
 		MustDispense_Ric_Bayonet = 137,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         BTE2 = 138,
         ITS = 139,
         OTE = 140,
         RIC_MICRO = 141,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         BestCanalReceiver = 142,
         BestReceiverInTheEar = 143,
         BteReceiverInTheCanal = 144,
@@ -160,7 +160,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         MicroRitReceiverInTheCanal = 146,
         RitReceiverInTheCanal = 147,
         Isk = 148,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         BTE16 = 149,
         BTE3 = 150,
         BTEFull = 151,
@@ -208,7 +208,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 		C,
 		USBMini = 120,
 		C1p11_Z15P1_Terra = 121,
-		// Members that the HIA instrument base (041) names.
+		// Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		Custom_DME = 122,
 		Elroto_K = 123,
 		Elroto_L = 124,
@@ -221,7 +221,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 		ZERIC13RW = 131,
 		ZRIC13RW = 132,
 		eNSO = 133,
-		// Members that the Tatra100 instrument base (162) names.
+		// Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
 		TwilightAir = 134,
 		J13 = 135,
 		R_SPCTSeriesHighPower = 136,
@@ -229,17 +229,17 @@ namespace Zenrovio.Hia.Audiology.Definition
 		RoxoPolyTip = 138,
 		RoxoSlimTip = 139,
 		Shell105tw = 140,
-		// Named by the communications layer (126).
+		// Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
 		HAT100 = 141,
-		// Named by the Tatra tinnitus provider (211).
+		// Named by the Tatra tinnitus provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus).
 		HockeyPuck = 142,
-		// Named by the fitting reports (086).
+		// Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
 		IIC = 143,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         ISOF = 144,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         MinuetLShell = 145,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         BTE_130A = 146,
         CIC_160A = 147,
         IBE105 = 148,
@@ -249,10 +249,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         RIC_170A = 152,
         RITE = 153,
         Zephyr = 154,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         BTE_BEHIND_THE_EAR = 155,
         CIC_RECEIVER_IN_CANAL = 156,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         RIC_105dBPeSPL = 157
     }
 
@@ -480,7 +480,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Audier1P0_4mAMin = 360,
         Audier1P0_Corvid1P0_1P3mAMin = 361,
         Audier1P0_Corvid1P0_4mAMin = 362,
-        // Members that the fitting's option manager (067) names.
+        // Members that the fitting's option manager (Zenrovio.Hia.Fitting) names.
         UniqueCircumstance = 363,
         OneMemOmnidirectional = 364,
         OneMemDirMic1 = 365,
@@ -498,7 +498,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         FourMemDirMic1 = 377,
         FourMemSwitchless = 378,
         FourMemSwitchless_DirMic1 = 379,
-        // Named by the RenoRIC family (243) as HIACircuitFeaturePackageID.NC_FCC_STANDARD_2Ch, the two-channel standard package.
+        // Named by the RenoRIC family (Zenrovio.Hia.Audiology.Instrument.RenoRIC) as HIACircuitFeaturePackageID.NC_FCC_STANDARD_2Ch, the two-channel standard package.
         NC_FCC_STANDARD_2Ch = 380
 	}
 
@@ -536,12 +536,12 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Unknown = 23,
 		V2_BiLevel_Autodetect = 24,
 		V2_TriLevel_Autodetect = 25,
-		// Members that product selection (237) names.
+		// Members that product selection (Zenrovio.Hia.Fitting.ProductSelection) names.
 		ThreeLynx = 26,
 		Roger = 27,
-		// A member that the fitting's option manager (067) names.
+		// A member that the fitting's option manager (Zenrovio.Hia.Fitting) names.
 		ItePlus = 28,
-		// Members that the HIA instrument base (041) names.
+		// Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		CicManaged = 29,
 		Cricket = 30,
 		ITripleESeries = 31,
@@ -552,41 +552,41 @@ namespace Zenrovio.Hia.Audiology.Definition
 		SevenSeries = 36,
 		TopazThree = 37,
 		TopazTwo = 38,
-		// Members that the Roxo base (161) names.
+		// Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
 		Full = 39,
 		RIC = 40,
 		Rs2000 = 41,
-		// Named by the HIA communications base (022).
+		// Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
 		Cross = 42,
 		Premium = 43,
 		Pro = 44,
-		// Named by the fitting reports (086).
+		// Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
 		Dsl = 45,
 		DslStereo = 46,
 		OpalStellar = 47,
 		PFF = 48,
 		TatraMini = 49,
 		TopazOneStereo = 50,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         MiniFit = 51,
         Nido = 52,
         Renoir = 53,
         Sonar = 54,
         TrialInstrument = 55,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         V = 56,
-        // Named by the field firmware update (181).
+        // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
         Sirius = 57,
         Spirit = 58,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Faraday = 59,
         Hercules = 60,
         M2 = 61,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Dot = 62,
         Nucleus = 63,
         Reno = 64,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         CamUnknown = 65,
         CamStyloFamily = 66
     }
@@ -616,7 +616,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Premium = 14,
         Select = 15,
         Standard = 16,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         BTE = 17,
         Ota1 = 18,
         Ota2 = 19,
@@ -630,10 +630,10 @@ namespace Zenrovio.Hia.Audiology.Definition
         // Members that the Koala/Lion sound point providers (013, 122) name.
         Platinum = 27,
         Tierless = 28,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Gold = 29,
         Silver = 30,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         Solo = 31,
         King = 32,
         Asteria3 = 33
@@ -673,12 +673,12 @@ namespace Zenrovio.Hia.Audiology.Definition
 		MauiMoana = 21,
 		MelbaTerecelRT = 22,
 		V8C0 = 23,
-		// Members that the best fit (148) names.
+		// Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
 		Version3_0 = 24,
-		// Members that product selection (237) names.
+		// Members that product selection (Zenrovio.Hia.Fitting.ProductSelection) names.
 		Aurora = 25,
 		Dopple1 = 26,
-		// Members that the HIA instrument base (041) names.
+		// Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		Cube2 = 27,
 		December2018 = 28,
 		Evanston = 29,
@@ -704,7 +704,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Zero = 49,
 		v3_11 = 50,
 		v5_0 = 51,
-		// Members that the communications layer (018) names.
+		// Members that the communications layer (Zenrovio.Hia.Audiology.Communications) names.
 		S1 = 52,
 		S2 = 53,
 		S3 = 54,
@@ -714,33 +714,33 @@ namespace Zenrovio.Hia.Audiology.Definition
 		TwentyThree = 58,
 		FIRMWARE_1_0_2 = 59,
 		Apex2 = 60,
-		// Members that the Tatra100 instrument base (162) names.
+		// Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
 		F2 = 61,
 		F3 = 62,
 		Mojave = 63,
 		Napa = 64,
 
-		// Members that the Tesla100 instrument base (031) names.
+		// Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
 
 		FIT_Edinburgh = 65,
 
 		E2_v1_3 = 66,
-		// Named by the communications layer (126).
+		// Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
 		HAROW = 67,
 		Jefferson = 68,
 		SharedFirmware = 69,
 		Utica1_2 = 70,
 		Utica2_0 = 71,
-		// Named by the HIA communications base (022).
+		// Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
 		Charleston = 72,
 		JaguarLevel = 73,
 		Sirius = 74,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         BaseMahi_3050_4 = 75,
         HA1 = 76,
         Hiqa = 77,
         stflex1p1u4 = 78,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Firmware1200 = 79,
         Forward = 80,
         PreKiev = 81,
@@ -748,7 +748,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Staccato = 83,
         Trillian = 84,
         V3_7 = 85,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         R3_3 = 86,
         V4Standard = 87,
         Xprimax102Clf = 88,
@@ -812,7 +812,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         UserControl_CapSwitch_Volume = 119,
         UserControl_Rotary_Volume_Analog = 120,
         UserControl_Rotary_Volume_AnyDigital = 121,
-        // Members that the best fit (148) names.
+        // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
         CapacitiveGestureControl = 122,
         MCHearMemoryConfiguration = 124,
         MPowerMemoryConfiguration = 125,
@@ -822,7 +822,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         PharOnly = 129,
         PilotMemoryConfiguration = 130,
         RadiantMemoryConfiguration = 131,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AnalogVC = 132,
         AutoMemories4 = 133,
         AutomaticTracking = 134,
@@ -882,7 +882,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         VuePushDrivenVCPlusStandby = 188,
         WiredDualCap2SLongStandby = 189,
         firmware_support_for_push_and_hold_memory_and_on_off_cmd = 190,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         ChargeableInputs = 191,
         ChargeableInputsMasterSlave = 192,
         ChargeableInputs_Trinity = 193,
@@ -893,31 +893,31 @@ namespace Zenrovio.Hia.Audiology.Definition
         Gesture3 = 198,
         NormalModeAutoPhone = 199,
         TrueFit = 200,
-		// Members that the Tesla100 instrument base (031) names.
+		// Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
 		BifrostBypass = 201,
 		Circuit_M1 = 202,
 		RightHandWidget = 203,
 		SwitchOnOpposingVolumeControls = 204,
 		XCouplerTelecoilMode = 205,
-		// Named by the HIA communications base (022).
+		// Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
 		DefaultToneBurst = 206,
 		IntegrationDelayIsConfigurable = 207,
-		// Named by the fitting reports (086).
+		// Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
 		ASIC_ACOUSTIC_OPTIONS = 208,
 		PushButtonMute = 209,
 		Telephone_Audio_Input = 210,
 		VAF = 211,
-		// Named by the Lion family (076).
+		// Named by the Lion family (Zenrovio.Hia.Audiology.Instrument.Lion).
 		Mosaic = 212,
 		E2E = 213,
-		// Named by the Jaguar family (219).
+		// Named by the Jaguar family (Zenrovio.Hia.Audiology.Instrument.Jaguar).
 		LC = 230,
 		SoundRecognition = 231,
 		MorseCircuit = 232,
 		HapticAndDualSpeaker = 233,
 		FSMono = 234,
 		JaguarDigitalFeatures = 235,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         BTE = 236,
         BaseMemory = 237,
         DataLogTinnitus = 238,
@@ -928,9 +928,9 @@ namespace Zenrovio.Hia.Audiology.Definition
         SOSManual = 243,
         SOSManualDoubleTap = 244,
         StreamingUSoundProcessing = 245,
-        // Named by the Queen instruments (178).
+        // Named by the Queen instruments (Zenrovio.Hia.Audiology.Instrument.Queen).
         GestureMsg = 246,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AutophoneNextProgram = 247,
         AutophoneVolDown = 248,
         AutophoneVolUp = 249,
@@ -965,7 +965,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         TouchControl = 278,
         VoiceImmitanceMemories = 279,
         WirelessCrossSpatialization = 280,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ActiveControl = 281,
         Autocoil = 282,
         Directionality = 283,
@@ -986,9 +986,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Occluded = 4,
 		Prism = 5,
 		Unknown = 6,
-		// Members that the best fit (148) names.
+		// Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
 		Swift = 7,
-		// Members that the HIA instrument base (041) names.
+		// Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		Android = 8,
 		Bte = 9,
 		CIC = 10,
@@ -1002,18 +1002,18 @@ namespace Zenrovio.Hia.Audiology.Definition
 		RIC = 18,
 		RIC_98 = 19,
 		UNITY_BTE = 20,
-		// Members that the Tesla100 instrument base (031) names.
+		// Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
 		BiCros = 21,
-		// Members that the Tesla100 instrument base (031) names.
+		// Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
 		ITC = 22,
-		// Named by the HIA communications base (022).
+		// Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
 		Base = 23,
 		USBAccessory = 24,
-		// Named by the fitting views (123).
+		// Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
 		CustomDevice = 25,
 		KaleidoscopeSeries = 26,
 		TeslaSeries = 27,
-		// Names that 063 uses.
+		// Names that Zenrovio.Inspire.Main uses.
 		AIC = 28,
 		Hearing = 29,
 		NearZero = 30,
@@ -1023,7 +1023,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Snug = 34,
 		Solano = 35,
 		Tinnitus = 36,
-		// Named by the global views (231).
+		// Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
 		General = 37,
 		CAM = 38
 	}
@@ -1062,25 +1062,25 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Standard = 12,
 		Traditional = 13,
 		Wired = 14,
-		// A fallback value that 191's fitting data area names.
+		// A fallback value that Zenrovio.Hia.Audiology.Instrument's fitting data area names.
 		Primax = 15,
-		// Members that product selection (237) names.
+		// Members that product selection (Zenrovio.Hia.Fitting.ProductSelection) names.
 		MicroDome = 16,
-		// Members that the HIA instrument base (041) names.
+		// Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		RL4 = 17,
 		ZenrovioSt = 18,
-		// Members that the communications part (018) names.
+		// Members that the communications part (Zenrovio.Hia.Audiology.Communications) names.
 		WindScreened = 19,
 		WindScreenedGFR = 20,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         HearingReceiver = 21,
         OpenMed = 22,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         Occluded = 23,
         Open = 24,
         CHRO = 25,
         HidingAtProcessor = 26,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Custom = 27,
         CustomHR = 28,
         CustomUHR = 29,
@@ -1088,7 +1088,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         ResistiveStock = 31,
         Semi_Custom = 32,
         SoundPoint = 33,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AVW_Type_3 = 34,
         HighPowerReceiver = 35,
         Undefined = 36,
@@ -1633,7 +1633,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 		/// Zero is no family: an identity whose ProductFamilyID field was never filled in.
 		/// </summary>
 		Unknown = 0,
-		// Members that the paired-instrument builder (082) names.
+		// Members that the paired-instrument builder (Zenrovio.Hia.Audiology.Instrument.Binaural) names.
 		PX_LINEAR = 1908,
 		PDI_PX_LINEAR = 1909,
 		PX_TWO = 1910,
@@ -1724,7 +1724,7 @@ namespace Zenrovio.Hia.Audiology.Definition
 		PDI_QX_FOUR = 1995,
 		QX_SIX = 1996,
 		PDI_QX_SIX = 1997,
-		// Members that the HIA instrument base (041) names.
+		// Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		Axiom = 1998,
 		AxiomC = 1999,
 		AxiomP = 2000,
@@ -1772,9 +1772,9 @@ namespace Zenrovio.Hia.Audiology.Definition
 		Walnut = 2042,
 		Z_Lion = 2043,
 		Z_Tesla_MME = 2044,
-		// A member that the HIA instrument base (041) names.
+		// A member that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
 		Axceleratd = 2045,
-		// A member that the Opal instruments (016) name.
+		// A member that the Opal instruments (Zenrovio.Hia.Audiology.Instrument.Opal) name.
 		Agate = 2046,
 		Acadia = 2047,
 		Adirondack = 2048,
@@ -1805,16 +1805,16 @@ namespace Zenrovio.Hia.Audiology.Definition
 		BTE50FX = 2073,
 		BTE50HP = 2074,
 		BTE50L = 2075,
-		// Named by the communications layer (126).
+		// Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
 		Rome2400 = 2076,
 		Rosalie = 2077,
-		// A member that the Indri/Inchworm instruments (107) name.
+		// A member that the Indri/Inchworm instruments (Zenrovio.Hia.Audiology.Instrument.IndriInchworm) name.
 		Boldt_HcRie = 2078,
-		// Named by the fitting views (123).
+		// Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
 		Halo = 2079,
 		Halo2 = 2080,
 		Halo3 = 2081,
-		// Named by the global views (231).
+		// Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
 		Danforth = 2082,
 		Toucan5xx = 2083,
 		Toucan8xx = 2084,

@@ -278,7 +278,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         UnitronHotswap = 265,
         VolumeControlStepSize = 266,
         WindowsCEIndicators = 267,
-        // Members that the best fit (148) names.
+        // Members that the best fit (Zenrovio.Hia.Audiology.BestFit) names.
         AdvancedNoiseEnvironment = 268,
         DtcAdditionalAdjustments = 269,
         MpowerCenteredMusic = 270,
@@ -287,7 +287,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         ShouldNotSetDigitalVolumeControlRangeDefault = 273,
         StreamBoost = 274,
         VolumeControlIndicators = 275,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         ACS = 276,
         AHL_UI_control = 277,
         ATRandSideTone = 278,
@@ -501,11 +501,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         HasRemoteMicEnabledAdjustment = 486,
         StreamingMemoryType = 487,
         TouchVC = 488,
-        // Members that the Opal instruments (016) name.
+        // Members that the Opal instruments (Zenrovio.Hia.Audiology.Instrument.Opal) name.
         OpalCustomerE2EDynamicDirectionalityToggle = 489,
         OpalTwo8OverrideEarToEar = 490,
         Opal_WindNoiseManagement_Status = 491,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         ADAPTIVE_DIRECTIONAL = 492,
         ADAPTIVE_DIRECTIONAL_SUPPORTED = 493,
         AdaptiveAuditoryFeedback = 494,
@@ -561,7 +561,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         TELEPHONE_TONE = 544,
         TinnitusMasker_SL = 545,
         WildcardMemory = 546,
-        // Members that the communications part (018) names.
+        // Members that the communications part (Zenrovio.Hia.Audiology.Communications) names.
         AutoFit = 547,
         CBxCapability = 548,
         ClearSettingsAndResetDevice = 549,
@@ -577,14 +577,14 @@ namespace Zenrovio.Hia.Audiology.Definition
         SPEECH_ENHANCER = 559,
         STREAM_SETTINGS_PER_INPUT_TYPE = 560,
         UncoupledTinniTones = 561,
-        // Members that the Roxo base (161) names.
+        // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
         AutomaticTelephoneOverride = 562,
         Env1GenHearingDataUI = 563,
         ListeningCharacteristics = 564,
         NoiseManager2 = 565,
         SupportsEnvironmentDetectionMemories = 566,
         UniversalEnvironment1Gen = 567,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         ADMemories = 568,
         ALT_SERIAL_SELF_DIAG = 569,
         AccessoryStreaming = 570,
@@ -645,14 +645,14 @@ namespace Zenrovio.Hia.Audiology.Definition
         VolumeControl = 625,
         VolumeControlIndicatorStyle = 626,
         WirelessHearingAid = 627,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         LocationBasedClassifier = 628,
         VoiceLanguageRelease = 629,
-        // Named by the fitting audiometer (108) for instruments that play polyphonic custom tone sequences.
+        // Named by the fitting audiometer (Zenrovio.Hia.Fitting.Communications) for instruments that play polyphonic custom tone sequences.
         PolyphonicToneGeneration = 630,
-        // Named by the RenoRIC family (243), which offers the noise-only gain reduction when the definition lists it.
+        // Named by the RenoRIC family (Zenrovio.Hia.Audiology.Instrument.RenoRIC), which offers the noise-only gain reduction when the definition lists it.
         NoiseOnlyGainReduction = 631,
-        // Named by the communications layer (126).
+        // Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
         All_Cos_Device_HasInitialFittingParameters = 632,
         Owen_IMU_Sleep_Default_Value_Is_True = 633,
         PediatricFeatures = 634,
@@ -665,7 +665,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Supports_NVRAM_Parameters = 641,
         Wireless_Aid_Device_Specific_Stream_Audio_Profiles = 642,
         iOSAutoStream = 643,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         AT_3fxForAdvancedProductsVoahSupport = 644,
         ActivityTracking = 645,
         AdaptiveExpansion = 646,
@@ -699,13 +699,13 @@ namespace Zenrovio.Hia.Audiology.Definition
         WirelessFirmwareBuild = 674,
         WirelessInformation = 675,
         WirelessPath = 676,
-        // Named by the Impala (188), Gorilla (062) and Hydra (025) families.
+        // Named by the Impala (Zenrovio.Hia.Audiology.Instrument.Impala), Gorilla (Zenrovio.Hia.Audiology.Instrument.Gorilla) and Hydra (Zenrovio.Hia.Audiology.Instrument.Hydra) families.
         AppleSupported = 677,
         EnhancedAutomaticProgramSelection = 678,
         HIAFeatureForBFIC = 679,
         HIAFeatureForNextGenWireless = 680,
         TransparentData = 681,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         ChannelSwitchCount = 682,
         CrosStreamingEnabled = 683,
         MachineNoiseSensitivitySetting = 684,
@@ -713,30 +713,30 @@ namespace Zenrovio.Hia.Audiology.Definition
         ProgTestBoxRecd = 686,
         REUG = 687,
         UsesCareLinkGainAdjustment = 688,
-        // Named by the Faraday instrument base (090).
+        // Named by the Faraday instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Faraday).
         SupportsRemoteControlUl01 = 689,
         DataLogsSensorsAndRecommenderV1 = 690,
         FallDetectionOSv2_0 = 691,
         Le_Audio = 692,
         VolumeControlStepEnabled = 693,
         ON_EAR_SPEECH_ASSESSMENT = 694,
-        // Named by the Lion family (076).
+        // Named by the Lion family (Zenrovio.Hia.Audiology.Instrument.Lion).
         TurboWindNoiseManagement = 695,
         Control_Availability_Manual_Program_Change = 696,
         AS0097Turing = 697,
-        // Named by the NightHawk family (172), which picks its Gen2 quiet gain reduction by it.
+        // Named by the NightHawk family (Zenrovio.Hia.Audiology.Instrument.NightHawk), which picks its Gen2 quiet gain reduction by it.
         ConfigTwoStepQuietGainReductionRange = 698,
-        // Named by the RabbitPlus family (192), beside the ready-to-assist feature, for its personal-assistant communication-failure indicators.
+        // Named by the RabbitPlus family (Zenrovio.Hia.Audiology.Instrument.RabbitPlus), beside the ready-to-assist feature, for its personal-assistant communication-failure indicators.
         PersonalAssistantCommunicationFailureAlert = 705,
-        // Named by the Tatra SoundPoint provider (201).
+        // Named by the Tatra SoundPoint provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint).
         TinnitusStimulusNotchFilter = 706,
         ClassDAmp = 707,
-        // Named by the Jaguar family (219).
+        // Named by the Jaguar family (Zenrovio.Hia.Audiology.Instrument.Jaguar).
         TruLinkStreamBoostGainOffsetAdjustment = 730,
         JaguarWirelessCommon = 731,
         ControllerWireless = 732,
         AutosenseOSXFocused = 733,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         ADAPTIVE_LEVELS_FM_RATIO = 734,
         AdvancedRealEarModelError = 735,
         AutoStreamingMemory2 = 736,
@@ -774,7 +774,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         VoiceNotificationVolume = 768,
         WatchmanProcessor = 769,
         XbitCarbon = 770,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         AcousticPlumbing_Modeling_Vent = 771,
         AdvancedREM = 772,
         Audiometer = 773,
@@ -803,11 +803,11 @@ namespace Zenrovio.Hia.Audiology.Definition
         VoiceRelevantFocusingSettingPerFixedBands = 796,
         WirelessAdvanced = 797,
         WirelessMobileConfiguration = 798,
-        // Named by the field firmware update (181).
+        // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
         BaseBootByteCodeUpdateOnTwoWireProgramming = 799,
         BaseBootByteCodeUpdateAndAutoBypassUpgrade = 800,
         DisconnectNFMIMicrophone = 801,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AFL4200 = 802,
         ActiveEnvironment = 803,
         AdaptiveFeedbackCanceller = 804,
@@ -865,7 +865,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         VolumeControlEarToEarControl = 856,
         VolumeControlStepSizeSyncedEditing = 857,
         WirelessTelephoneControl = 858,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         ACC_PowerOff = 859,
         ACC_Split = 860,
         AbilityToReceiveShellKnowledgeManagerNoSuppressWrite = 861,
@@ -988,7 +988,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         WirelessPats = 1001,
         WirelessPrograms = 1002,
         Wireless_StreamSoundMemory = 1003,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AMEOutput = 1004,
         AREMeasurement = 1005,
         AccessorySlots = 1006,
@@ -1051,12 +1051,12 @@ namespace Zenrovio.Hia.Audiology.Definition
         TypeTranslatorList = 1060,
         UnilateralWireless = 1061,
         VerifyLoudnessMgmt = 1062,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Evie_Flow = 1063,
         Evie_HardwareFlow = 1064,
         LinkedMemory = 1065,
         LinkedMemoryNavigator = 1066,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         SplitExperience = 1067,
         MemoryControl = 1068,
         DirectionalityControl = 1069,
@@ -1115,7 +1115,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         ManualCalibration = 16,
         DualOmniMismatch = 32,
         RealEarMeasurmentCalibrated = 64,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         Extensions = 128,
         Linearity = 256,
         MAT = 512,
@@ -1123,7 +1123,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         MiniConfigurator = 2048,
         ReceiverCompensation = 4096,
         SETS = 8192,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         AccelerometerCalibration = 16384,
         AudioReception = 32768,
         DigitalCapture = 65536,

@@ -7,10 +7,10 @@ namespace Zenrovio.Hia.Audiology.Definition
     {
         FLearCBass = 5,
         FSphere = 6,
-        // A member that the HIA instrument base (041) names, above the other platform numbers (5-12) and 127's TATRA4
+        // A member that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names, above the other platform numbers (5-12) and Zenrovio.Hia.Engineering.Firmware's TATRA4
         // and TATRA5 (13, 14).
         Hi2 = 15,
-        // Named by the Tatra100 instrument base (162): the Tatra1 platform of 007's FirmwarePlatformID.
+        // Named by the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100): the Tatra1 platform of Zenrovio.Hia.Audiology's FirmwarePlatformID.
         Tatra1 = 5
     }
 
