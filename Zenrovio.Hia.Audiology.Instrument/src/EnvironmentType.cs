@@ -47,22 +47,22 @@ namespace Zenrovio.Hia.Audiology.Instrument
         /// In environments such as restaurant and office where the SNR is approximately 11 dB, the use of compression ratios alone to reduce loudness discomfort is found to keep the broadband energy within a functional range. Due to the depth of the suppression needed, some algorithm will also have to operate to achieve the appropriate level of noise reduction. With all of the compression ratios in all input environments being used, all WDRC can have their loudness discomfort customized, and all SNRs can have their noise reduction needs met independent of the individual manufacturer's algorithm decisions.
         /// </summary>
         BinauralNoiseReduction,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Noise = 10,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         ENVIRONMENT_GENERAL_ALL_STAR = 11,
-        // Members that the Roxo base (161) names.
+        // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
         NoisyStairs = 12,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         AudioStreaming = 13,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         Quietest = 14,
         Other = 15,
         NotSet = 16,
         SoundDirectionLearning = 17,
         MicrophoneLocation = 18,
         MusicAdaptation = 19,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         All = 20,
         BasicSpeechInNoise = 21,
         SpecialListeningEnvironment = 22,
@@ -72,7 +72,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         _4_Speech_Dominant = 26,
         _4_Speech_Dominant_SERIAL = 27,
         _6_OtherLoudSound = 28,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ActiveAmount = 29,
         Machine_MonauralProduct = 30,
         MusicAmount = 31,

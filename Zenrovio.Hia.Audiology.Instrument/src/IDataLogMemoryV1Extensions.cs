@@ -1,7 +1,7 @@
 namespace Zenrovio.Hia.Audiology.Instrument
 {
     /// <summary>
-    /// Directionality helpers on a logged memory, used by the data log report (086) and views (123).
+    /// Directionality helpers on a logged memory, used by the data log report (Zenrovio.Hia.Fitting.Reports) and views (Zenrovio.Inspire.FittingViews.WPF).
     /// </summary>
     public static class IDataLogMemoryV1Extensions
     {

@@ -11,9 +11,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Balance = 3,
         Memory = 4,
         Accessory = 5,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Default = 6,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Status = 7
     }
 }

@@ -65,7 +65,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         VoiceAssistantError = 54,
         VoiceAssistantReady = 55,
         VoiceAssistantRecieptAcknowledgement = 56,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AccessoryStreamerStart = 57,
         AddPhone = 58,
         AdjustableMemory1 = 59,
@@ -164,10 +164,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         VolumeControlProgrammedAvailable = 152,
         VolumeStepTone = 153,
         WearingTone = 154,
-        // Members that the Topaz instruments (001) name.
+        // Members that the Topaz instruments (Zenrovio.Hia.Audiology.Instrument.Topaz) name.
         Spare1 = 155,
         Spare2 = 156,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         ChangeControlMethod = 157,
         DTMFUnlock = 158,
         Indicator_TNRMax = 159,
@@ -177,7 +177,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         TelephoneLoudness = 163,
         TinnitusVolumeDown = 164,
         TrulinkStreamBoostLoudness = 165,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         VolumeControlAmerican = 166,
         VolumeControlAmericanV3_1 = 167,
         VolumeControlAmericanV3_5 = 168,
@@ -190,10 +190,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         BalanceV3_1 = 175,
         BalanceV3_5 = 176,
         BalanceV3_6 = 177,
-        // Named by the Hydra family (025).
+        // Named by the Hydra family (Zenrovio.Hia.Audiology.Instrument.Hydra).
         Left = 178,
         Right = 179,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         AutoAlertOff = 180,
         AutoHighSensitivity = 181,
         AutoMedSensitivity = 182,
@@ -204,7 +204,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         TuningAssistantBypassOn = 187,
         StreamingMute = 188,
         StreamingEnd = 189,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         BatteryReminder = 190,
         HubAssist1 = 191,
         HubAssist2 = 192,
@@ -265,7 +265,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         SmartFavorite6Indicator = 247,
         TelecoilEvent = 248,
         TextToSpeech = 249,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         SoundCardNoiseVolume = 250,
         SoundCardTelephonePhone = 251,
         SoundCardVoiceVolume = 252,

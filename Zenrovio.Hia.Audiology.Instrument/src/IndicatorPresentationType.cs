@@ -10,21 +10,21 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Voice = 2,
         VoiceNumbers = 3,
         PhraseVoice = 4,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Beep = 5,
         DigitalCodedTone = 6,
         Fixed = 7,
         OnOff = 8,
         Tone = 9,
         VoiceGlide = 10,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Audible = 11,
         SPEAKER = 12,
         SilenceOrUndefined = 13,
-        // Members that the NightHawk family (172) names.
+        // Members that the NightHawk family (Zenrovio.Hia.Audiology.Instrument.NightHawk) names.
         Acoustic = 14,
         AcousticAndTelecoil = 15,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Auto = 16,
         Both = 17,
         Click = 18,
@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Signal_R = 21,
         SpeechAndVoice = 22,
         VoiceBeepRepeat = 23,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Broaden_Down = 24,
         Broaden_Up = 25,
         Kind3 = 26,

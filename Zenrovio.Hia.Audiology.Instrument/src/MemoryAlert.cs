@@ -7,9 +7,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
     {
         MemoryIntent = 0,
         Ineffective = 1,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         TelephoneMemory = 2,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         UvcvDoesNotWork = 3
     }
 }

@@ -8,14 +8,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         TwoWay = 0,
         OneWay = 1,
         LinkAny = 2,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         FlexLinked = 3,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Binaural = 4,
         ChannelOrientedGroup = 5,
         None = 6,
         Unlinked = 7,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         OneWayLinked = 8,
     }
 }

@@ -15,22 +15,22 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory4 = 3,
         Memory5 = 4,
         Memory6 = 5,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         BaseMemoryCombinedIndex = 6,
         BaseMemoryIndex0 = 7,
         BaseMemoryIndex1 = 8,
         BaseMemoryIndex2 = 9,
         BaseMemoryIndex3 = 10,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         None = 11,
         INVALID = 12,
         Coil1 = 13,
         Coil2 = 14,
         Coil3 = 15,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Music = 21,
         Noise = 22,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Communication = 30,
         GeneralPurpose = 31,
         NotApplicable = 32,

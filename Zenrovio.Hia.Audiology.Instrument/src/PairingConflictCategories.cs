@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         RemoteMic = 8,
         MiniMobile = 9,
         Directionality = 10,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         MicrophoneSettingsPerMemory = 11,
         OptimizedStreaming = 12,
         UserControl = 13

@@ -13,18 +13,18 @@ namespace Zenrovio.Hia.Audiology.Instrument
         SingleCapSwitch = 5,
         RockerSwitch = 6,
         RemoteOnly = 7,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         LeftRocker = 8,
         Remote = 9,
         RightRocker = 10,
         UpDown = 11,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         Potentiometer = 12,
         DigitalVolumeControl = 13,
         DigitalCycleSwitch = 14,
         DigitalSwitch = 15,
         DaedalusArray = 16,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Dap = 17,
         DigitalS2s = 18,
         Live = 19,

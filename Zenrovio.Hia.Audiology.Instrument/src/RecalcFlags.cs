@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Adjacent = 4,
         SelfTandem = Self | Tandem,
         SelfTandemAdjacent = Self | Tandem | Adjacent,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         CalcMax = 8,
         CalcMin = 16
     }

@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 {
     [Obfuscation(Exclude = true)]
     [Flags]
-    // long: the categories that 041 names take the bits above UserVolume's, past 32 bits.
+    // long: the categories that Zenrovio.Hia.Audiology.InstrumentBase.Hia names take the bits above UserVolume's, past 32 bits.
     public enum RecommendationCategory : long
     {
         /// <summary>
@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         UserVolume = 131072,
         AllMemories = 31,
         AllScreens = 262112,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         Auto = 262144,
         Baseline = 524288,
         Clinical = 1048576,
@@ -48,18 +48,18 @@ namespace Zenrovio.Hia.Audiology.Instrument
         RemoteAudiologist = 1073741824,
         Review = 2147483648,
         Visit = 4294967296,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         kCommonApply = 8589934592,
         kMinorAdjustment = 17179869184,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         AUDIOLOGY_MUSIC = 34359738368,
-        // Named by the fitting reports (086): None is no flag at all (0), ApplicationDefault the next free flag.
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports): None is no flag at all (0), ApplicationDefault the next free flag.
         None = 0,
         ApplicationDefault = 68719476736,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AllGeneral = 0x2000000000L,
         DataLogReset = 0x4000000000L,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         FeatureUsage = 549755813888,
         ListeningRange = 1099511627776,
         SoundEnvironmentUsage = 2199023255552,

@@ -14,9 +14,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Memory4 = 4,
         Memory5 = 5,
         Memory6 = 6,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         Model = 7,
-        // Named by the field firmware update (181).
+        // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
         SparseParameterBlock = 8,
         FrequencyDependantParameterBlockA = 9,
         FrequencyDependantParameterBlockB = 10,

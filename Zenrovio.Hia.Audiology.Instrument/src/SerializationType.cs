@@ -10,14 +10,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
         DataTracking = 2,
         CloudAsynchronous = 3,
         CloudSynchronous = 4,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         SyncCoupler = 5,
         SyncCouplerDistance = 6,
         WithAllMemoryBlocks = 7,
-        // Members that the Roxo base (161) names.
+        // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
         FullSave = 8,
         TempSave = 9,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         DataLog = 10,
         Digital_HeavyWeight = 11,
         Digital_LightWeight = 12,

@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         ThirdOctaveMovingAverage = 1,
         Speech200HzSlope = 2,
         Replace500HzTo1000HzPoints = 3,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         Time = 4
     }
 }

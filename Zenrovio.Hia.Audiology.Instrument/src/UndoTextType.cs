@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         IncreaseDecreaseWithColon,
         EnableDisable,
         NoActionText,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         NoArticle = 4,
         ActionDone = 5,
         Adjustment = 6,
@@ -38,7 +38,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Toning = 29,
         TypeAndEarPlusParentheses = 30,
         UserControls = 31,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Multiple = 32
     }
 }

@@ -46,9 +46,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         ManualAlert,
         PersonalVoiceAssistant,
         TuningAssistant,
-        // Named by the best fit (148); it follows the others.
+        // Named by the best fit (Zenrovio.Hia.Audiology.BestFit); it follows the others.
         E2EPhoneStreamingState,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AccessoryAdvancedVolumeDecrease = 34,
         AccessoryAdvancedVolumeIncrease = 35,
         AccessoryAdvancedVolumeUp = 36,
@@ -89,7 +89,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         VolumeLeftUp = 71,
         VolumeRightUp = 72,
         VolumeUp = 73,
-        // Members that the Tesla instrument base (031) names and no member above means. Kept contiguous: UserControlTaper indexes by value.
+        // Members that the Tesla instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names and no member above means. Kept contiguous: UserControlTaper indexes by value.
         _MuteTx = 74,
         _MemoryDecrement = 75,
         _PushButtonExecute = 76,
@@ -131,10 +131,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
         Telecoil_Toggle = 112,
         Gesture = 113,
         EnableAdvancedComposites = 114,
-        // Named by the Faraday instrument base (090).
+        // Named by the Faraday instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Faraday).
         NFMITransceiverPickUp = 115,
         OLIVE = 116,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AccessoryVolumeDown = 117,
         AccessoryVolumeUp = 118,
         AwareLetMeHearBinaural = 119,

@@ -21,9 +21,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         DigitalRotate,
         Tap,
         TxTap,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         ExtendedPressE2E = 16,
-        // Named by the fitting reports (086).
+        // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
         UpSwitch = 17,
         DownSwitch = 18,
         LongPressBoth = 19,
@@ -32,7 +32,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         TransmitterUpSwitch = 22,
         TransmitterDownSwitch = 23,
         TransmitterModeToggle = 24,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AlwaysOn = 25,
         BothLong = 26,
         BothShort = 27,

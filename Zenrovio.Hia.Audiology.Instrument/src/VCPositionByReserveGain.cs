@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
     /// (ZeroReserveGain) in order of falling reserve gain.
     /// </summary>
     public enum VCPositionByReserveGain { Invalid = -1, MaxReserverGain, HighReserveGain, NormalReserverGain, LowReserveGain, ZeroReserveGain,
- // Members that the HIA instrument base (041) names.
+ // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
  FourDB = 5,
  SixDB = 6,
  ThreeDB = 7,

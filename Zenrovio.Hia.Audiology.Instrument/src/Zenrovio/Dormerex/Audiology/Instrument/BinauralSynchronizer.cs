@@ -568,7 +568,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
             LevelDependancy,
             Stimulus,
             SpeechAlertTone,
-            // Named by the fitting views (123).
+            // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
             Gen2_169,
             Gen2_170,
             Gen8_38,
