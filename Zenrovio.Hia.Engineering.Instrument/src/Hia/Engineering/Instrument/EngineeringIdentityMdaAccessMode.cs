@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// EngineeringIdentityMda can not change any values.
         /// </summary>
         ReadOnly,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         ReadWrite = 2
     }
 }

@@ -43,14 +43,14 @@ namespace Zenrovio.Hia.Engineering.Instrument
         {
             Acoustic,
             Digital,
-            // A member that the HIA instrument base (041) names.
+            // A member that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
             Enum = 2,
-            // Members that the Tatra100 instrument base (162) names.
+            // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
             Text = 3,
             CommaSeparatedValues = 4,
-            // Members that the Roxo base (161) names.
+            // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
             Wad = 5,
-            // Named by the field firmware update (181).
+            // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
             Hexidecimal = 6
         }
 

@@ -561,7 +561,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// SKML MP 1.1 self check stimuls level
         /// </summary>
         SelfCheckStimulusLevel = 11306,
-        // Members that the HIA instrument base (041) names.
+        // Members that the HIA instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Hia) names.
         AG = 20035,
         ActiveMicCalDeltaUs = 20036,
         AlertCueSpeechLevel = 20037,
@@ -618,19 +618,19 @@ namespace Zenrovio.Hia.Engineering.Instrument
         __WMVCNFTELIV2LVLCH0 = 20088,
         __WMVCNFTELIVOCLCH0 = 20089,
         __WMVCNFTONELVLCH0 = 20090,
-        // Members that the Tatra100 instrument base (162) names.
+        // Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
         AdjustedHearingThreshold = 20091,
         MemoryChangeBeepTonesFIR = 20092,
         TB_LIST_MAX_COMPRESSION = 20093,
         TelephoneBeepTonesLevel = 20094,
         TelephoneToneLevel = 20095,
         UnadjustedHearingThreshold = 20096,
-        // Members that the Roxo base (161) names.
+        // Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
         COMPTHRESH = 20097,
         ModeChangeIndicatorAmplitude = 20098,
         NOISEMGMTTHRESH = 20099,
         NOISETRACK = 20100,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         AcousticSwitchControlledBeepPowerLimit_The7350Hz3150HzAcousticSwitchControlledBeepPowerLimit_dBSpl = 20101,
         BLAST_SpreadMapMinimumAllowedFrequencyMultiplier = 20102,
         BLAST_SpreadMapPresetChannelToDSPMap = 20103,
@@ -711,25 +711,25 @@ namespace Zenrovio.Hia.Engineering.Instrument
         WhistleCancellerDefaultDetectorBandPresetTable = 20178,
         WhistleCancellerPresetTable = 20179,
         WindProcessorInformation_EnableWindNoiseReductionPreset = 20180,
-        // Members that the Tesla100 instrument base (031) names.
+        // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
         Dsp_DYNTH_GTK_OFFSET = 20181,
         Dsp_DYNTH_TK_OFFSET = 20182,
         Dsp_USER_KPEAK_GAIN = 20183,
         GAverageLCCgMluss = 20184,
         PCm = 20185,
         PcVm = 20186,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         INS_SIGNAL_GEN_GAIN = 20187,
         PTO = 20188,
         UpActMaxOutputWide_VoiceOutput = 20189,
         WN_SPL_dB = 20190,
-        // Named by the Turing100 instrument base (055).
+        // Named by the Turing100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Turing100).
         ANCSBeepToneLevelAcoustic = 20191,
         NoiseMonitorBlockingWarningLevelAcoustic = 20192,
         NoiseMonitorBlockingSpeechLevelAcoustic = 20193,
         StreamBoostBeepLevel = 20194,
         StreamBoostSpeechLevel = 20195,
-        // Named by the Faraday instrument base (090).
+        // Named by the Faraday instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Faraday).
         HEMILevel = 20196,
         HEMIToneLevel = 20197,
         FallAlertCanceledLevel = 20198,
@@ -737,13 +737,13 @@ namespace Zenrovio.Hia.Engineering.Instrument
         FallAlertSentLevel = 20200,
         P_FMW_CFI_OTGT4 = 20201,
         INDICATOR_LEVEL = 20202,
-        // Named by the SoundPoint provider (201).
+        // Named by the SoundPoint provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint).
         AgrpsInputKnee = 20203,
         AgrpsHighOutputMid = 20204,
         SUBJECTIVE_COMPRESSION_LOW_GAIN = 20205,
         SUBJECTIVE_COMPRESSION_AVERAGE_GAIN = 20206,
         SUBJECTIVE_COMPRESSION_HIGH_GAIN = 20207,
-        // named by the ready-to-assist indicators (090)
+        // named by the ready-to-assist indicators (Zenrovio.Hia.Audiology.InstrumentBase.Faraday)
         P_FMW_PA_RTA_OTGT4 = 20208,
         P_FMW_TA_RTA_OTGT4 = 20209
     }
