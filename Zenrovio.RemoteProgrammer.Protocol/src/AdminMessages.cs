@@ -1,5 +1,5 @@
 // File-level class of AdminMessages.proto: InitiateProgrammingSessionResponse reads its descriptor
-// and accessor table here, and so do the admin messages that part 103 sends and reads (AdminMessagesTypes.cs).
+// and accessor table here, and so do the admin messages that Zenrovio.Hia.HardwareProgrammer.Remote sends and reads (AdminMessagesTypes.cs).
 // The schema is ../proto/AdminMessages.proto; its serialized form is embedded below.
 using pb = global::Google.ProtocolBuffers;
 using pbd = global::Google.ProtocolBuffers.Descriptors;

@@ -1,4 +1,4 @@
-// Messages of AdminMessages.proto that the admin channel of part 103 sends and reads, from the schema embedded in
+// Messages of AdminMessages.proto that the admin channel of Zenrovio.Hia.HardwareProgrammer.Remote sends and reads, from the schema embedded in
 // AdminMessages.cs, in the shape of the generated classes beside them.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;

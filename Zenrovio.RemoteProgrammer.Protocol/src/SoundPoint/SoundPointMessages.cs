@@ -1,4 +1,4 @@
-// File-level class of SoundPointMessages.proto: the SoundPoint plugin messages of part 024 read
+// File-level class of SoundPointMessages.proto: the SoundPoint plugin messages of Zenrovio.Inspire.Framework.RemoteProgrammer.SoundPoint read
 // their descriptors and accessor tables here. The schema is ../../proto/SoundPointMessages.proto; its serialized form is embedded below.
 using pb = global::Google.ProtocolBuffers;
 using pbd = global::Google.ProtocolBuffers.Descriptors;

@@ -1,4 +1,4 @@
-// Messages of SoundPointMessages.proto that part 024 (AccessPoint) sends and reads, from the schema embedded in
+// Messages of SoundPointMessages.proto that Zenrovio.Inspire.Framework.RemoteProgrammer.SoundPoint (AccessPoint) sends and reads, from the schema embedded in
 // SoundPointMessages.cs, in the shape of the generated classes of this part.
 using pb = global::Google.ProtocolBuffers;
 using pbc = global::Google.ProtocolBuffers.Collections;
