@@ -13,7 +13,7 @@ namespace Zenrovio.nFusionUpdater.Common
         NoServerResponse,
         DirectoryNotFound,
         UnauthorizedAccess,
-        // Named by the service manager (097); no service reports them.
+        // Named by the service manager (Zenrovio.nFusionUpdater.ServiceManager); no service reports them.
         CancelledAtLoginScreen = 8,
         MissingTime = 9,
         NotPreapproved = 10,

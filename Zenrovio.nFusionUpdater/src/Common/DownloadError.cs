@@ -17,7 +17,7 @@ namespace Zenrovio.nFusionUpdater.Common
         FileInUse,
         BadUpdateFile,
         Generic,
-        // Named by the service manager (097); no service reports them.
+        // Named by the service manager (Zenrovio.nFusionUpdater.ServiceManager); no service reports them.
         InaccessibleBackupDirectory = 12,
         InvalidDownloadUriString = 13,
         RetryWithSpaceCheck = 14,

@@ -9,7 +9,7 @@ namespace Zenrovio.nFusionUpdater.Common
         Canceled,
         ExitCodeError,
         FileOpeningError,
-        // Named by the service manager (097); no service reports them.
+        // Named by the service manager (Zenrovio.nFusionUpdater.ServiceManager); no service reports them.
         InvalidManifest = 4,
         MissingManifest = 5
     }

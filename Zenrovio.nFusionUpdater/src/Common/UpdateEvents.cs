@@ -10,7 +10,7 @@ namespace Zenrovio.nFusionUpdater.Common
         DownloadingUpdates, UpdatesDownloaded, UpdatesDownloadedValidationError,
         InstallingUpdates, UpdatesInstalled,
         Extracted,
-        // Named by the service manager (097); no service sets them.
+        // Named by the service manager (Zenrovio.nFusionUpdater.ServiceManager); no service sets them.
         InstallingAtExit = 10
     }
     /// <summary>
