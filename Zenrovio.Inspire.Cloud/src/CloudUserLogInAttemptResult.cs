@@ -27,7 +27,7 @@ namespace Zenrovio.Inspire.Cloud
         HimsaSsoMissingTelehearPermissions,
         HimsaSsoAdminMissingTelehearPermissions,
         HimsaUserInAnotherOrg,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         BackofficeRequireHimsaConfig,
         EmailMissingOrInvalid,
         HimsaUsernameNotSet,
