@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Cloud.Remoting
         ActionNoLongerValid,
         Success,
         ResourceNotFound = 6,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         ClientCallGenericCloudFailure = 7,
         NotAttempted = 8
     }
