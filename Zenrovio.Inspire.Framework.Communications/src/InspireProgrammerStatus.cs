@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// The programmer is in an error state.
         /// </summary>
         Error,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         SearchForSharedSession
     }
 }

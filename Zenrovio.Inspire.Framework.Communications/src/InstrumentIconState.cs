@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// Wireless Recovery.
         /// </summary>
         WirelessRecovery,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         OtherDevice
     }
 }

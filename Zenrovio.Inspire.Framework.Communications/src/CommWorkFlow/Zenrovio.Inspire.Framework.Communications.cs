@@ -478,9 +478,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         SwapFitWithoutLiveFitting,
         SwapFitWithLiveFitting,
         UpgradeFirmware,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         SessionLiveTuning = 12,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         New = 13,
         Compatible = 14,
         Sync = 15,
@@ -488,7 +488,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         SwapFit = 17,
         // Names that 063 uses.
         ReadAndFit = 18,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         ResetToFactory = 19,
         SwapFitSuppressAudiogramConflict = 20
     }
