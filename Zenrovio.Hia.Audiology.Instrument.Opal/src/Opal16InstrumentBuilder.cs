@@ -43,14 +43,14 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         {
             // Devices with feature 101 or 116 get no streaming override. This is the same pair of
             // features that ends the fill steps early.
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)101) || ai.Definition.SupportsAudiologyFeature((AudiologyFeature)116) ? null : new HIAAudioStreamingOverrideEnabled();
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen) || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStreamingAccessories) ? null : new HIAAudioStreamingOverrideEnabled();
         }
 
         protected override HIAAudioStreamingMicrophoneEnabledPerMemory CreateAudioStreamingMicrophoneEnabledPerMemory(IAudiologyInstrument ai)
         {
             // This uses the same 101/116 rule as the streaming override, so the two adjustments
             // are always present or absent together.
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)101) || ai.Definition.SupportsAudiologyFeature((AudiologyFeature)116) ? null : new HIAAudioStreamingMicrophoneEnabledPerMemory();
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen) || ai.Definition.SupportsAudiologyFeature(AudiologyFeature.HideStreamingAccessories) ? null : new HIAAudioStreamingMicrophoneEnabledPerMemory();
         }
 
         protected override HIAReminderBeepToneEnabled CreateReminderBeepToneEnabledAdjustment()
@@ -80,30 +80,30 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
 
         protected override HIASelfLearningEnable CreateSelfLearningEnableAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)52) ? new HIASelfLearningEnable() : (HIASelfLearningEnable)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SelfLearning) ? new HIASelfLearningEnable() : (HIASelfLearningEnable)null;
         }
 
         protected override HIADirectionalityPlusAdjustment CreateDirectionalityPlusAdjustment(AudiologyInstrumentDefinition definition)
         {
             // Directionality-plus and the AAD-available flag share feature 64, so either both
             // exist or neither does.
-            return definition.SupportsAudiologyFeature((AudiologyFeature)64) ? new HIADirectionalityPlusAdjustment() : (HIADirectionalityPlusAdjustment)null;
+            return definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus) ? new HIADirectionalityPlusAdjustment() : (HIADirectionalityPlusAdjustment)null;
         }
 
         protected override HIAAADAvailable CreateHIAAADAvailableAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)64) ? new HIAAADAvailable() : (HIAAADAvailable)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.AutomaticAdaptiveDirectionalityPlus) ? new HIAAADAvailable() : (HIAAADAvailable)null;
         }
 
         protected override HIAEarToEarPhoneStreamingMode CreateE2EPhoneStreamingModeAdjustment(IAudiologyInstrument ai)
         {
             // Both ear-to-ear phone streaming adjustments are controlled by feature 66.
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)66) ? new HIAEarToEarPhoneStreamingMode() : (HIAEarToEarPhoneStreamingMode)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarPhoneStreaming) ? new HIAEarToEarPhoneStreamingMode() : (HIAEarToEarPhoneStreamingMode)null;
         }
 
         protected override HIAEarToEarPhoneStreamingMicGain CreateE2EPhoneStreamingMicGainAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)66) ? new HIAEarToEarPhoneStreamingMicGain() : (HIAEarToEarPhoneStreamingMicGain)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.Ear2EarPhoneStreaming) ? new HIAEarToEarPhoneStreamingMicGain() : (HIAEarToEarPhoneStreamingMicGain)null;
         }
 
         protected override HIAVolumeControlStepSizeForDRVCAdjustment CreateVolumeControlStepSizeAdjustment(IAudiologyInstrument ai)
@@ -125,22 +125,22 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
         {
             // Feature 165 controls this CPED adjustment and all three phone-alert tone
             // adjustments, so they appear as a group.
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)165) ? new OpalCellPhoneEntertainmentDeviceEnabledAdjustment() : (HIACellPhoneEntertainmentDeviceEnabledAdjustment)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile) ? new OpalCellPhoneEntertainmentDeviceEnabledAdjustment() : (HIACellPhoneEntertainmentDeviceEnabledAdjustment)null;
         }
 
         protected override HIAPhoneAlertIndicatorToneEnabled CreatePhoneAlertIndicatorToneEnabledAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)165) ? new HIAPhoneAlertIndicatorToneEnabled() : (HIAPhoneAlertIndicatorToneEnabled)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile) ? new HIAPhoneAlertIndicatorToneEnabled() : (HIAPhoneAlertIndicatorToneEnabled)null;
         }
 
         protected override HIAPhoneAlertIndicatorToneFrequency CreatePhoneAlertIndicatorToneFrequencyAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)165) ? new HIAPhoneAlertIndicatorToneFrequency() : (HIAPhoneAlertIndicatorToneFrequency)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile) ? new HIAPhoneAlertIndicatorToneFrequency() : (HIAPhoneAlertIndicatorToneFrequency)null;
         }
 
         protected override HIAPhoneAlertIndicatorToneLevel CreatePhoneAlertIndicatorToneLevelAdjustment(IAudiologyInstrument ai)
         {
-            return ai.Definition.SupportsAudiologyFeature((AudiologyFeature)165) ? new HIAPhoneAlertIndicatorToneLevel() : (HIAPhoneAlertIndicatorToneLevel)null;
+            return ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SurflinkMobile) ? new HIAPhoneAlertIndicatorToneLevel() : (HIAPhoneAlertIndicatorToneLevel)null;
         }
 
         protected override HIASpecialFeatureBeepToneEnabled CreateSpecialFeatureBeepToneEnabledAdjustment(IAudiologyInstrument ai)
@@ -168,7 +168,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
             base.FillInstrumentSpecificInstrumentsWithAdjustmentsObjects(audiologyInstrumentConfig, audInst);
             // Everything below applies only to devices whose definition reports audiology feature
             // 47. Without it, the instrument keeps just the adjustments the base builder added.
-            if (!((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature((AudiologyFeature)47))
+            if (!((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.WirelessConfiguration))
                 return;
             // The wireless common set comes from an overridable hook, so a derived builder can
             // swap the whole group without repeating the steps that follow.
@@ -177,18 +177,18 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
             // Dynamic directionality over ear-to-ear depends on a circuit feature rather than an
             // audiology feature. It is the only adjustment here that is built with the instrument
             // passed in.
-            if (((AudiologyInstrumentBase)audInst).Definition.SupportsCircuitFeature((CircuitFeatures)4))
+            if (((AudiologyInstrumentBase)audInst).Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)new OpalE2EDynamicDirectionalityEnabledAdjustment(audInst), (IAudiologyInstrument)audInst);
             // Machine noise and wind noise over ear-to-ear are added for every device with feature
             // 47, with no further check.
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)new OpalE2EMachineNoiseEnabledAdjustment(), (IAudiologyInstrument)audInst);
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)new OpalE2EWindNoiseManagementEnabledAdjustment(), (IAudiologyInstrument)audInst);
-            if (((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature((AudiologyFeature)8))
+            if (((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.SelfDiagnostics))
                 HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)new OpalE2ESelfCheckInitializationEnabledAdjustment(), (IAudiologyInstrument)audInst);
             // The early returns make the remaining steps nested. Beep tones need at least Evanston
             // firmware and no feature 101. The phone steps further down also need that same
             // condition to hold.
-            if (!HIAInstrumentBuilder.IsEvanstonFirmwareVersionOrHigher((IAudiologyInstrument)audInst) || ((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature((AudiologyFeature)101))
+            if (!HIAInstrumentBuilder.IsEvanstonFirmwareVersionOrHigher((IAudiologyInstrument)audInst) || ((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.HideAccessoriesScreen))
                 return;
             // These beep-tone factories never return null in this class, so all three adjustments
             // are added together or none are.
@@ -197,7 +197,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal
             HIAInstrumentBuilder.AddInstrumentAdjustmentToInstrument((HIAInstrumentAdjustmentBase)this.CreateSpecialFeatureUnlockBeepToneLevelAdjustment((IAudiologyInstrument)audInst), (IAudiologyInstrument)audInst);
             // The phone-alert group needs Evanston firmware with CPED support and no feature 116.
             // A device with feature 101 never gets this far, even when it supports CPED.
-            if (!HIAInstrumentBuilder.IsEvanstonFirmwareVersionOrHigherAndSupportsCPED((IAudiologyInstrument)audInst) || ((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature((AudiologyFeature)116))
+            if (!HIAInstrumentBuilder.IsEvanstonFirmwareVersionOrHigherAndSupportsCPED((IAudiologyInstrument)audInst) || ((AudiologyInstrumentBase)audInst).Definition.SupportsAudiologyFeature(AudiologyFeature.HideStreamingAccessories))
                 return;
             // Each factory below also returns null when feature 165 is absent. If it does, null is
             // what gets passed to AddInstrumentAdjustmentToInstrument.
