@@ -37,28 +37,28 @@ namespace Zenrovio.Hia.Engineering.Instrument
         public void CopyWaveData(ushort[] FATDataArray, uint offset, string data)
         {
             string s;
-            int startIndex = 2;
-            int num2 = 0;
-            while (num2 < data.Length)
+            int charsPerValue = 2;
+            int charIndex = 0;
+            while (charIndex < data.Length)
             {
-                s = data.Substring(num2, startIndex);
+                s = data.Substring(charIndex, charsPerValue);
                 FATDataArray[(int) offset] = ushort.Parse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                 offset++;
-                num2 += startIndex;
+                charIndex += charsPerValue;
             }
         }
 
         public void CopyWaveData(byte[] FATDataArray, uint offset, string data)
         {
             string s;
-            int startIndex = 2;
-            int num2 = 0;
-            while (num2 < data.Length)
+            int charsPerValue = 2;
+            int charIndex = 0;
+            while (charIndex < data.Length)
             {
-                s = data.Substring(num2, startIndex);
+                s = data.Substring(charIndex, charsPerValue);
                 FATDataArray[(int) offset] = byte.Parse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                 offset++;
-                num2 += startIndex;
+                charIndex += charsPerValue;
             }
         }
 
@@ -72,20 +72,20 @@ namespace Zenrovio.Hia.Engineering.Instrument
                 // elements, so for phrase data an element stands for a byte.
                 voiceNotificationData = new ushort[maxVoiceNotWaveDataSizeInBytes];
                 voiceNotificationDirectory = new Collection<VoiceNotificationDirectoryEntry>();
-                uint num = voiceNotWaveDataBaseAddress;
+                uint address = voiceNotWaveDataBaseAddress;
                 uint offset = 0;
                 foreach (VoicePhraseData data in voicePhraseData)
                 {
-                    VoiceNotificationDirectoryEntry item = new VoiceNotificationDirectoryEntry(num, (ushort) data.SizeInBytes, 0.0, (ushort) data.VoicePhraseID, (ushort) data.Index, (ushort) data.VoicePhraseMasterID);
+                    VoiceNotificationDirectoryEntry item = new VoiceNotificationDirectoryEntry(address, (ushort) data.SizeInBytes, 0.0, (ushort) data.VoicePhraseID, (ushort) data.Index, (ushort) data.VoicePhraseMasterID);
                     voiceNotificationDirectory.Add(item);
                     this.CopyWaveData(voiceNotificationData, offset, data.Data);
                     // Memory phrases move the address on by the full slot, and other phrases by
                     // their size. With four memory slots, the extra phrases start at 4 * 6250 =
                     // 25000.
-                    bool flag = (data.PhraseType == 2) || (data.PhraseType == 3);
-                    int num5 = flag ? 0x186a : data.SizeInBytes;
-                    num += (ushort) num5;
-                    offset += (uint) num5;
+                    bool isMemoryPhrase = (data.PhraseType == 2) || (data.PhraseType == 3);
+                    int blockSize = isMemoryPhrase ? MaxBlockSizeOfMemoryPhrase : data.SizeInBytes;
+                    address += (ushort) blockSize;
+                    offset += (uint) blockSize;
                 }
             }
         }
@@ -155,13 +155,13 @@ namespace Zenrovio.Hia.Engineering.Instrument
             {
                 return false;
             }
-            if (voicePhraseData.Any<VoicePhraseData>(vp => ((vp.PhraseType == 2) || (vp.PhraseType == 3)) && (vp.SizeInBytes > 0x186a)))
+            if (voicePhraseData.Any<VoicePhraseData>(vp => ((vp.PhraseType == 2) || (vp.PhraseType == 3)) && (vp.SizeInBytes > MaxBlockSizeOfMemoryPhrase)))
             {
                 return false;
             }
-            int num = voicePhraseData.Where<VoicePhraseData>(phrasedata => (phrasedata.PhraseType != 2) && (phrasedata.PhraseType != 3)).Sum<VoicePhraseData>(d => d.SizeInBytes);
-            uint num2 = maxVoiceNotWaveDataSizeInBytes - 0x61a8;
-            if (num > num2)
+            int otherPhrasesSize = voicePhraseData.Where<VoicePhraseData>(phrasedata => (phrasedata.PhraseType != 2) && (phrasedata.PhraseType != 3)).Sum<VoicePhraseData>(d => d.SizeInBytes);
+            uint spaceAfterMemorySlots = maxVoiceNotWaveDataSizeInBytes - 0x61a8;
+            if (otherPhrasesSize > spaceAfterMemorySlots)
             {
                 return false;
             }
@@ -177,10 +177,10 @@ namespace Zenrovio.Hia.Engineering.Instrument
             voiceNotificationData = null;
             voiceNotificationDirectory = null;
             VoicePhraseData phraseData = new VoicePhraseData {
-                SizeInBytes = 0x186a
+                SizeInBytes = MaxBlockSizeOfMemoryPhrase
             };
-            voiceNotificationData = new byte[0x186a];
-            uint imageBaseAddress = voiceNotWaveDataBaseAddress + (uint) (memoryIndex * 0x186a);
+            voiceNotificationData = new byte[MaxBlockSizeOfMemoryPhrase];
+            uint imageBaseAddress = voiceNotWaveDataBaseAddress + (uint) (memoryIndex * MaxBlockSizeOfMemoryPhrase);
             voiceNotificationDirectory = new VoiceNotificationDirectoryEntry(imageBaseAddress, (ushort) phraseData.SizeInBytes, 0.0, 0, (ushort) memoryIndex, 0);
         }
 
@@ -191,29 +191,29 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// </summary>
         public void GetVoiceNotificationData(uint voiceNotWaveDataBaseAddress, uint maxVoiceNotWaveDataSizeInBytes, out Collection<VoiceNotificationDirectoryEntry> voiceNotificationDirectory, out ushort[] voiceNotificationData, List<int> memoryEnvironments)
         {
-            List<VoicePhraseData> second = new List<VoicePhraseData>();
+            List<VoicePhraseData> phrases = new List<VoicePhraseData>();
             int index = 0;
             foreach (int mem in memoryEnvironments)
             {
                 VoicePhraseData data = VoicePhrasesDataList.Value.FirstOrDefault<VoicePhraseData>(a => a.DefaultEnvironmentID == new int?(mem));
-                VoicePhraseData data2 = (data != null) ? data.Clone() : new VoicePhraseData {
+                VoicePhraseData phrase = (data != null) ? data.Clone() : new VoicePhraseData {
                     Data = string.Empty,
                     PhraseType = 2
                 };
-                data2.Index = index++;
-                second.Add(data2);
+                phrase.Index = index++;
+                phrases.Add(phrase);
             }
-            while (second.Count < 4)
+            while (phrases.Count < MemoryIndicatorsCount)
             {
                 VoicePhraseData item = new VoicePhraseData {
                     Data = string.Empty,
                     Index = index++,
                     PhraseType = 2
                 };
-                second.Add(item);
+                phrases.Add(item);
             }
-            second.AddRange(this.GetAdditionalPhraseData());
-            this.CreateVoiceNotificationWaveDataAndDirectoryEntries(voiceNotWaveDataBaseAddress, maxVoiceNotWaveDataSizeInBytes, out voiceNotificationDirectory, out voiceNotificationData, second);
+            phrases.AddRange(this.GetAdditionalPhraseData());
+            this.CreateVoiceNotificationWaveDataAndDirectoryEntries(voiceNotWaveDataBaseAddress, maxVoiceNotWaveDataSizeInBytes, out voiceNotificationDirectory, out voiceNotificationData, phrases);
         }
 
         public void GetVoiceNotificationDataForPhrase(uint voiceNotWaveDataBaseAddress, uint maxBufferSizeInBytes, int phraseID, int memoryIndex, out VoiceNotificationDirectoryEntry voiceNotificationDirectory, out byte[] voiceNotificationData)
@@ -223,40 +223,40 @@ namespace Zenrovio.Hia.Engineering.Instrument
             VoicePhraseData phraseData = VoicePhrasesDataList.Value.FirstOrDefault<VoicePhraseData>(a => a.VoicePhraseID == phraseID);
             // Phrase data is produced only when the phrase exists and its size is between 1 and
             // 6250. Otherwise both outputs stay null.
-            if (((phraseData != null) && (phraseData.SizeInBytes > 0)) && (phraseData.SizeInBytes <= 0x186a))
+            if (((phraseData != null) && (phraseData.SizeInBytes > 0)) && (phraseData.SizeInBytes <= MaxBlockSizeOfMemoryPhrase))
             {
-                uint imageBaseAddress = voiceNotWaveDataBaseAddress + (uint) (memoryIndex * 0x186a);
+                uint imageBaseAddress = voiceNotWaveDataBaseAddress + (uint) (memoryIndex * MaxBlockSizeOfMemoryPhrase);
                 voiceNotificationDirectory = new VoiceNotificationDirectoryEntry(imageBaseAddress, (ushort) phraseData.SizeInBytes, 0.0, (ushort) phraseData.VoicePhraseID, (ushort) memoryIndex, (ushort) phraseData.VoicePhraseMasterID);
-                voiceNotificationData = new byte[0x186a];
+                voiceNotificationData = new byte[MaxBlockSizeOfMemoryPhrase];
                 this.CopyWaveData(voiceNotificationData, 0, phraseData.Data);
             }
         }
 
         public void GetVoiceNotificationDataForPhrases(uint voiceNotWaveDataBaseAddress, uint maxVoiceNotWaveDataSizeInBytes, out Collection<VoiceNotificationDirectoryEntry> voiceNotificationDirectory, out ushort[] voiceNotificationData, List<int> voicePhraseMasterIds)
         {
-            List<VoicePhraseData> second = new List<VoicePhraseData>();
+            List<VoicePhraseData> phrases = new List<VoicePhraseData>();
             int index = 0;
             foreach (int phraseMasterID in voicePhraseMasterIds)
             {
                 VoicePhraseData data = VoicePhrasesDataList.Value.FirstOrDefault<VoicePhraseData>(a => a.VoicePhraseMasterID == phraseMasterID);
-                VoicePhraseData data2 = (data != null) ? data.Clone() : new VoicePhraseData {
+                VoicePhraseData phrase = (data != null) ? data.Clone() : new VoicePhraseData {
                     Data = string.Empty,
                     PhraseType = 2
                 };
-                data2.Index = index++;
-                second.Add(data2);
+                phrase.Index = index++;
+                phrases.Add(phrase);
             }
-            while (second.Count < 4)
+            while (phrases.Count < MemoryIndicatorsCount)
             {
                 VoicePhraseData item = new VoicePhraseData {
                     Data = string.Empty,
                     Index = index++,
                     PhraseType = 2
                 };
-                second.Add(item);
+                phrases.Add(item);
             }
-            second.AddRange(this.GetAdditionalPhraseData());
-            this.CreateVoiceNotificationWaveDataAndDirectoryEntries(voiceNotWaveDataBaseAddress, maxVoiceNotWaveDataSizeInBytes, out voiceNotificationDirectory, out voiceNotificationData, second);
+            phrases.AddRange(this.GetAdditionalPhraseData());
+            this.CreateVoiceNotificationWaveDataAndDirectoryEntries(voiceNotWaveDataBaseAddress, maxVoiceNotWaveDataSizeInBytes, out voiceNotificationDirectory, out voiceNotificationData, phrases);
         }
 
         /// <summary>
@@ -265,22 +265,22 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// </summary>
         public ushort[] GetVoiceNotificationData(uint voiceNotWaveDataBaseAddress, uint maxVoiceNotWaveDataSizeInBytes, List<int> phraseIds)
         {
-            List<VoicePhraseData> second = new List<VoicePhraseData>();
+            List<VoicePhraseData> phrases = new List<VoicePhraseData>();
             int index = 0;
             foreach (int phraseId in phraseIds)
             {
                 VoicePhraseData data = VoicePhrasesDataList.Value.FirstOrDefault<VoicePhraseData>(a => a.VoicePhraseID == phraseId);
-                VoicePhraseData data2 = (data != null) ? data.Clone() : new VoicePhraseData {
+                VoicePhraseData phrase = (data != null) ? data.Clone() : new VoicePhraseData {
                     Data = string.Empty,
                     PhraseType = 2
                 };
-                data2.Index = index++;
-                second.Add(data2);
+                phrase.Index = index++;
+                phrases.Add(phrase);
             }
-            Collection<VoiceNotificationDirectoryEntry> collection;
-            ushort[] numArray;
-            this.CreateVoiceNotificationWaveDataAndDirectoryEntries(voiceNotWaveDataBaseAddress, maxVoiceNotWaveDataSizeInBytes, out collection, out numArray, second);
-            return numArray;
+            Collection<VoiceNotificationDirectoryEntry> directory;
+            ushort[] waveData;
+            this.CreateVoiceNotificationWaveDataAndDirectoryEntries(voiceNotWaveDataBaseAddress, maxVoiceNotWaveDataSizeInBytes, out directory, out waveData, phrases);
+            return waveData;
         }
 
         public static Lazy<List<VoicePhraseData>> VoicePhrasesDataList { get; private set; }
