@@ -68,7 +68,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             ProgrammerChannel channel = 0;
             // Returns the lowest free channel in 0..19. Channels assigned outside that range
             // neither block nor count here.
-            for (; channel < (ProgrammerChannel)20; channel++)
+            for (; channel < ProgrammerChannel.Maximum; channel++)
             {
                 if (!m_ChannelMap.ContainsKey(channel))
                 {
@@ -76,7 +76,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 }
             }
             // Did we find an available channel?
-            if (channel == (ProgrammerChannel)20)
+            if (channel == ProgrammerChannel.Maximum)
             {
                 ProgrammerException pe = new ProgrammerException("Unable to locate an available channel in the channel map");
                 throw pe;
@@ -148,7 +148,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         {
             // 20 is one past the searched range 0..19 and serves as the "not found" marker, so a
             // stored channel whose value is 20 cannot be told apart from a miss.
-            ProgrammerChannel retChannel = (ProgrammerChannel)20;
+            ProgrammerChannel retChannel = ProgrammerChannel.Maximum;
             foreach (KeyValuePair<ProgrammerChannel, Sharc2WirelessInstrumentHandle> channel in m_ChannelMap)
             {
                 // Equals is called on wiHandle, so the argument must not be null. If one handle
@@ -160,7 +160,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 }
             }
             // did we find a valid channel?
-            if (retChannel == (ProgrammerChannel)20)
+            if (retChannel == ProgrammerChannel.Maximum)
             {
                 ProgrammerException pe = new ProgrammerException("Unable to locate the wireless instrument in the channel map");
                 throw pe;
@@ -172,7 +172,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         /// </summary>
         public ProgrammerChannel GetChannel(uint Address)
         {
-            ProgrammerChannel retChannel = (ProgrammerChannel)20;
+            ProgrammerChannel retChannel = ProgrammerChannel.Maximum;
             foreach (KeyValuePair<ProgrammerChannel, Sharc2WirelessInstrumentHandle> channel in m_ChannelMap)
             {
                 // Every stored handle must be non-null because Address is read from each. When
@@ -185,7 +185,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 }
             }
             // did we find a valid channel?
-            if (retChannel == (ProgrammerChannel)20)
+            if (retChannel == ProgrammerChannel.Maximum)
             {
                 ProgrammerException pe = new ProgrammerException("Unable to locate the wireless instrument in the channel map");
                 throw pe;
