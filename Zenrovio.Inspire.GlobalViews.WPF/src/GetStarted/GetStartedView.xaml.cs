@@ -1,4 +1,4 @@
-// GetStartedView: a plain view of its view model, shown by 063's welcome view.
+// GetStartedView: a plain view of its view model, shown by Zenrovio.Inspire.Main's welcome view.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.GetStarted
