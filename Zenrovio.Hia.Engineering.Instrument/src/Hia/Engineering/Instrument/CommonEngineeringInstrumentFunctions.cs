@@ -134,14 +134,14 @@ namespace Zenrovio.Hia.Engineering.Instrument
             // A new data object is created on every call; none is cached between lookups.
             IEngineeringBuilderData configData = (IEngineeringBuilderData)new EngineeringDataFactory().Create(typeof(IEngineeringBuilderData).Name);
             int PlatformFirmwareRevisionId = -1;
-            object obj = configData.IdentityFieldsToPlatformFirmwareRevisionID(FirmwareID, FirmwareRevision, PlatformID, PlatformRevision);
+            object revisionId = configData.IdentityFieldsToPlatformFirmwareRevisionID(FirmwareID, FirmwareRevision, PlatformID, PlatformRevision);
             configData = null;
             // A null result means no match and leaves the -1 sentinel.
-            if (obj != null)
+            if (revisionId != null)
             {
                 // Invariant culture keeps the conversion independent of the current locale when
                 // the result is a string.
-                PlatformFirmwareRevisionId = Convert.ToInt32(obj, CultureInfo.InvariantCulture);
+                PlatformFirmwareRevisionId = Convert.ToInt32(revisionId, CultureInfo.InvariantCulture);
             }
             return PlatformFirmwareRevisionId;
         }

@@ -13,13 +13,13 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// </summary>
         public static bool SupportsEngineeringIdentityV16(this FirmwareConfig config)
         {
-            bool flag = false;
-            string s = ConfigurationManager.AppSettings["DisableMDAv16Support"];
-            if (!string.IsNullOrEmpty(s))
+            bool supportDisabled = false;
+            string disableSetting = ConfigurationManager.AppSettings["DisableMDAv16Support"];
+            if (!string.IsNullOrEmpty(disableSetting))
             {
-                flag = bool.Parse(s);
+                supportDisabled = bool.Parse(disableSetting);
             }
-            return (!flag && ((config.PlatformID >= 8) && (config.PlatformID != 12)));
+            return (!supportDisabled && ((config.PlatformID >= 8) && (config.PlatformID != 12)));
         }
     }
 }

@@ -50,17 +50,17 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// </summary>
         private double SetAcousticValue(double parameterValue)
         {
-            double num;
+            double digitalValue;
             if (this._acousticParameterTranslator.IsAcoustic(this.ParamId))
             {
-                num = this._acousticParameterTranslator.ConvertAcousticToDigital(this.MemType, (ParamIdentifierAcoustic) this.ParamId, parameterValue, this.Channel);
+                digitalValue = this._acousticParameterTranslator.ConvertAcousticToDigital(this.MemType, (ParamIdentifierAcoustic) this.ParamId, parameterValue, this.Channel);
             }
             else
             {
-                num = parameterValue;
+                digitalValue = parameterValue;
             }
-            this._digitalParamWrapper.Value = num;
-            return num;
+            this._digitalParamWrapper.Value = digitalValue;
+            return digitalValue;
         }
 
         public MemoryTypeID MemType
