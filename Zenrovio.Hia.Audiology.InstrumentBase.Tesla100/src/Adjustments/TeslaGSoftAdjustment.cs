@@ -164,8 +164,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
         {
             HIAChannel channel = (HIAChannel)this.ParentChannel;
             HIAInstrument currentInstrument = (HIAInstrument)ParentChannel.ParentMemory.ParentInstrument;
-            bool b = IsMusicMECOMemory();
-            int newPosition = HighestPositionAllChannelsAgreeOn(newPositionValue, b,
+            bool isMusicMemory = IsMusicMECOMemory();
+            int newPosition = HighestPositionAllChannelsAgreeOn(newPositionValue, isMusicMemory,
                     channel, currentInstrument);
             // The move counts as cancelled when the constraint pushes the position back to where
             // it already is.
