@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.OfficeSystem
     Torrefen,
     Dravenia,
     Elroto = 18,
-    // Named by the framework MVC (130).
+    // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
     Audiosonics = 19,
     Siemens = 20,
     Zounds = 21,

@@ -13,8 +13,8 @@ namespace Zenrovio.Inspire.OfficeSystem
         private const int NOAH_AUDIOGRAM_FORMAT_200 = 200;
 
         /// <summary>
-        /// Reads an audiogram record kept in NOAH's public audiogram format (200, else 100) with 083's converters, as
-        /// 231's audiogram editor does, into the audiogram state XML: air, bone and UCL curves of both sides.
+        /// Reads an audiogram record kept in NOAH's public audiogram format (200, else 100) with Zenrovio.AudiogramModule.Data's converters, as
+        /// Zenrovio.Inspire.GlobalViews.WPF's audiogram editor does, into the audiogram state XML: air, bone and UCL curves of both sides.
         /// </summary>
         protected void GetLatestAudiogram(int audiogramFormat, byte[] data, OfficeSystemAudiogram audiogram)
         {

@@ -472,7 +472,7 @@ namespace Zenrovio.Inspire.OfficeSystem
         {
             Welcome = 0,
             TeleHear = 1,
-            // Named by the fitting views (123).
+            // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
             CurrentWindow = 2,
             ReturnToPatientWorkArea = 3,
             // Names that 063 uses.
