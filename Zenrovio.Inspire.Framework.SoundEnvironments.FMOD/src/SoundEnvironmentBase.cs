@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
         /// <summary>
         /// -1 marks an unset environment until the constructor assigns one.
         /// </summary>
-        private SoundEnvironment m_soundEnvironment = (SoundEnvironment)(-1);
+        private SoundEnvironment m_soundEnvironment = SoundEnvironment.Undefined;
         private string m_eventGroupName = string.Empty;
         protected string m_eventGroupNameIntl = string.Empty;
 
