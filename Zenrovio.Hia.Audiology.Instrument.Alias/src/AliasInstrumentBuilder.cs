@@ -90,7 +90,7 @@ public class AliasInstrumentBuilder : Roxo1InstrumentBuilder
         if (sxoProdLvl >= 1.29 ||
             (sxoProdLvl == 0 &&
              instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(
-                 (Zenrovio.Hia.Engineering.Firmware.FWDefVersion)12010600) >= 0))
+                 Zenrovio.Hia.Engineering.Firmware.FWDefVersion.FWDefVersionOrela_1_6_0) >= 0))
         {
             return new HIAShutdownToneFrequency();
         }
