@@ -157,12 +157,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
         public double[] RetrieveResponse(MemoryTypeID memoryTypeID, ParamIdentifier paramIdentifier)
         {
             this.m_FirmwareDefinition.GetParameterCollection(memoryTypeID);
-            List<double> list = new List<double>();
+            List<double> response = new List<double>();
             for (int i = 0; i < 0x40; i++)
             {
-                list.Add(this.m_FirmwareDefinition.ParameterValues.GetParamValue(memoryTypeID, paramIdentifier, i));
+                response.Add(this.m_FirmwareDefinition.ParameterValues.GetParamValue(memoryTypeID, paramIdentifier, i));
             }
-            return list.ToArray();
+            return response.ToArray();
         }
 
         public virtual void RefreshInstrument()
