@@ -86,11 +86,11 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     GetType()
                 };
 
-                foreach (object obj in this)
+                foreach (object action in this)
                 {
                     // IndexOf returns the first equal item, so duplicate actions both give the
                     // same index.
-                    indexList.Add(IndexOf(obj as Action));
+                    indexList.Add(IndexOf(action as Action));
                 }
 
                 int hash = 17;
@@ -113,9 +113,9 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             bool equal = Count == other.Count;
             // Each item is compared with the other list's item at this item's own index, so order
             // matters; Count is checked first so the indexer stays in range.
-            foreach (object obj in this)
+            foreach (object action in this)
             {
-                equal = equal && obj.Equals(other[IndexOf(obj as Action)]);
+                equal = equal && action.Equals(other[IndexOf(action as Action)]);
             }
 
             return equal;

@@ -85,9 +85,9 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     GetType()
                 };
 
-                foreach (object obj in this)
+                foreach (object category in this)
                 {
-                    indexList.Add(IndexOf(obj as Category));
+                    indexList.Add(IndexOf(category as Category));
                 }
 
                 int hash = 17;
@@ -108,10 +108,10 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
             if (other.GetType() != GetType()) return false;
 
             bool equal = Count == other.Count;
-            foreach (object obj in this)
+            foreach (object category in this)
             {
                 // Positional comparison: the same categories in a different order are not equal.
-                equal = equal && obj.Equals(other[IndexOf(obj as Category)]);
+                equal = equal && category.Equals(other[IndexOf(category as Category)]);
             }
 
             return equal;

@@ -53,11 +53,11 @@ namespace Zenrovio.Hia.Fitting.ExpertAssistant
                     GetType()
                 };
 
-                foreach (object obj in this)
+                foreach (object complaint in this)
                 {
                     // IndexOf uses Complaint.Equals, so a duplicate complaint gives the index of
                     // its first occurrence.
-                    indexList.Add(IndexOf(obj as Complaint));
+                    indexList.Add(IndexOf(complaint as Complaint));
                 }
 
                 int hash = 17;
