@@ -9,16 +9,16 @@ namespace CrtImplementationDetails
         [System.Security.SecuritySafeCritical]
         internal void AddHandler(System.EventHandler handler)
         {
-            bool flag = false;
+            bool lockTaken = false;
             // Constrained regions prepare the lock and push ahead of time so the handler is
             // recorded even under resource pressure.
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
-                // The ref flag form means Exit in finally runs only if the lock was actually
+                // The ref lockTaken form means Exit in finally runs only if the lock was actually
                 // taken.
-                System.Threading.Monitor.Enter(@lock, ref flag);
+                System.Threading.Monitor.Enter(@lock, ref lockTaken);
                 // Prepares the handler now so it can run during unload without needing JIT
                 // compilation then.
                 System.Runtime.CompilerServices.RuntimeHelpers.PrepareDelegate(handler);
@@ -26,7 +26,7 @@ namespace CrtImplementationDetails
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     System.Threading.Monitor.Exit(@lock);
                 }
@@ -53,12 +53,12 @@ namespace CrtImplementationDetails
         [System.Runtime.ConstrainedExecution.PrePrepareMethod, System.Security.SecurityCritical]
         private void SingletonDomainUnload(object source, System.EventArgs arguments)
         {
-            bool flag = false;
+            bool lockTaken = false;
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
-                System.Threading.Monitor.Enter(@lock, ref flag);
+                System.Threading.Monitor.Enter(@lock, ref lockTaken);
                 // Handlers are called in stack order while the lock is held, so a handler must not
                 // call AddHandler.
                 System.Collections.IEnumerator enumerator = this.GetEnumerator();
@@ -80,7 +80,7 @@ namespace CrtImplementationDetails
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     System.Threading.Monitor.Exit(@lock);
                 }
