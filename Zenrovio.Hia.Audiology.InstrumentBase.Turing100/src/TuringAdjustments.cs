@@ -110,12 +110,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Turing100.Adjustments
                 (hiaInstrument.GetParamValue(MemoryTypeID.Stereo, m_asToneParameter, m_memoryIndexesToUse[0]) == 0) &&
                 (voiceOutputAdjustment != null))
             {
-                double val2 = voiceOutputAdjustment.Taper[((IPositionAdjustment)voiceOutputAdjustment).Position];
+                double languageValue = voiceOutputAdjustment.Taper[((IPositionAdjustment)voiceOutputAdjustment).Position];
                 // Check to see if language / locale is valid for voice tones
-                if ((val2 == 15) ||
-                    (val2 == 16) ||
-                    (val2 == 63) ||
-                    (val2 == 64))
+                if ((languageValue == 15) ||
+                    (languageValue == 16) ||
+                    (languageValue == 63) ||
+                    (languageValue == 64))
                 {
                     isValidVoiceTone = true;
                     int phraseSetIndex = (int)hiaInstrument.GetParamValue(MemoryTypeID.Stereo, m_speechIndexParameter, m_memoryIndexesToUse[0]);
