@@ -251,12 +251,12 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
         }
 
         /// <summary>
-        /// flag true subscribes and false unsubscribes. Both branches must list the same handlers,
+        /// attach true subscribes and false unsubscribes. Both branches must list the same handlers,
         /// or a second run of the report would fire a handler twice.
         /// </summary>
-        private void ManageHandlers(bool flag)
+        private void ManageHandlers(bool attach)
         {
-            if (flag)
+            if (attach)
             {
                 this.groupHeaderCounter.Format += new EventHandler(groupHeaderCounter_Format);
                 this.groupHeaderCommon.Format += new EventHandler(grpHeaderCommon_Format);
