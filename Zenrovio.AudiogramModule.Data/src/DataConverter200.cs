@@ -92,13 +92,13 @@ namespace Zenrovio.AudiogramModule.Data
 
             GetSpeechUCLAudiograms(audiogramSession);
 
-            IntPtr intPtr = Marshal.AllocHGlobal(byteArraySize);
+            IntPtr sessionBuffer = Marshal.AllocHGlobal(byteArraySize);
             // True releases any marshaled reference data in the freshly allocated block before
             // copying.
-            Marshal.StructureToPtr(m_audioSession, intPtr, true);
+            Marshal.StructureToPtr(m_audioSession, sessionBuffer, true);
             // The byte array is the exact struct size.
-            Marshal.Copy(intPtr, noahAudiogramData, 0, Marshal.SizeOf(typeof(TAudioSession)));
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.Copy(sessionBuffer, noahAudiogramData, 0, Marshal.SizeOf(typeof(TAudioSession)));
+            Marshal.FreeHGlobal(sessionBuffer);
 
             TraceSession("DataConverter::GetAudiogramData");
 
