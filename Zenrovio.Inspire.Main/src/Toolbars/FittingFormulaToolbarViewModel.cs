@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
       {
         if (this._director == null || !this.FittingFormulaComboIsAvailable)
           return false;
-        bool flag = false;
+        bool nalNl2OptionsAvailable = false;
         // The options page is offered only when best fit is possible and at least one ear of the
         // current side uses NAL-NL2 with a valid audiogram outside a music memory.
         if (this._director.IsFeatureAvailable(FittingFeatures.FittingFormula) && this._director.State.AreInstrumentsReadComplete((Func<ReadCompleteState, bool>) (rc => rc.CanBestFit)))
@@ -106,11 +106,11 @@ namespace Zenrovio.Inspire.Main.Toolbars
           foreach (Side side in sideHelper.SingleSideIterator)
           {
             FittingFormula currentFittingFormula = this._director.State.GetSideContext(side).CurrentFittingFormula;
-            if (!flag && currentFittingFormula == FittingFormula.NAL_NL2 && !this.IsCurrentMemoryMusic && CommonFittingDataFunctions.IsAudiogramValid(side, this._director.State.FittingDataManager.Audiogram, currentFittingFormula))
-              flag = true;
+            if (!nalNl2OptionsAvailable && currentFittingFormula == FittingFormula.NAL_NL2 && !this.IsCurrentMemoryMusic && CommonFittingDataFunctions.IsAudiogramValid(side, this._director.State.FittingDataManager.Audiogram, currentFittingFormula))
+              nalNl2OptionsAvailable = true;
           }
         }
-        return flag;
+        return nalNl2OptionsAvailable;
       }
     }
 
@@ -307,11 +307,11 @@ namespace Zenrovio.Inspire.Main.Toolbars
 
     private ObservableCollection<FittingFormula> GetAllFittingFormulas(Side side)
     {
-      ObservableCollection<FittingFormula> observableCollection = new ObservableCollection<FittingFormula>();
-      foreach (object obj in FittingFormulaListManager.Instance.AvailableFittingFormulas.Values)
+      ObservableCollection<FittingFormula> fittingFormulas = new ObservableCollection<FittingFormula>();
+      foreach (object entry in FittingFormulaListManager.Instance.AvailableFittingFormulas.Values)
       {
-        FittingFormulaItem fittingFormulaItem = obj as FittingFormulaItem;
-        observableCollection.Add(fittingFormulaItem.FittingFormula);
+        FittingFormulaItem fittingFormulaItem = entry as FittingFormulaItem;
+        fittingFormulas.Add(fittingFormulaItem.FittingFormula);
       }
       if (side.IsSingleSide())
       {
@@ -321,8 +321,8 @@ namespace Zenrovio.Inspire.Main.Toolbars
           // Keeps a formula that the list manager no longer offers selectable when an ear already
           // uses it, so the combo can still show the current value. Unknown is kept out for single
           // sides only.
-          if (currentFittingFormula != FittingFormula.Undefined && !observableCollection.Contains(currentFittingFormula) && currentFittingFormula != FittingFormula.Undefined)
-            observableCollection.Add(currentFittingFormula);
+          if (currentFittingFormula != FittingFormula.Undefined && !fittingFormulas.Contains(currentFittingFormula) && currentFittingFormula != FittingFormula.Undefined)
+            fittingFormulas.Add(currentFittingFormula);
         }
       }
       else if (side == Side.Binaural)
@@ -332,17 +332,17 @@ namespace Zenrovio.Inspire.Main.Toolbars
           FittingFormula currentFittingFormula = this._director.State.GetSideContext(Side.Left).CurrentFittingFormula;
           // The binaural branch does not filter Unknown; that path feeds
           // GetFittingFormulaFromName, which assumes every formula has a list item.
-          if (currentFittingFormula != FittingFormula.Undefined && !observableCollection.Contains(currentFittingFormula))
-            observableCollection.Add(currentFittingFormula);
+          if (currentFittingFormula != FittingFormula.Undefined && !fittingFormulas.Contains(currentFittingFormula))
+            fittingFormulas.Add(currentFittingFormula);
         }
         if (this._director.State.SupportedSide.IsSideIncluded(Side.Right))
         {
           FittingFormula currentFittingFormula = this._director.State.GetSideContext(Side.Right).CurrentFittingFormula;
-          if (currentFittingFormula != FittingFormula.Undefined && !observableCollection.Contains(currentFittingFormula))
-            observableCollection.Add(currentFittingFormula);
+          if (currentFittingFormula != FittingFormula.Undefined && !fittingFormulas.Contains(currentFittingFormula))
+            fittingFormulas.Add(currentFittingFormula);
         }
       }
-      return observableCollection;
+      return fittingFormulas;
     }
 
     private ObservableCollection<string> GetFittingFormulaChoicesForSide(Side side)
@@ -353,10 +353,10 @@ namespace Zenrovio.Inspire.Main.Toolbars
       ObservableCollection<string> formulaChoicesForSide = new ObservableCollection<string>();
       // Tracks whether the previous item added was linear; starting true means no "-" separator
       // goes before the first item.
-      bool flag1 = true;
+      bool previousWasLinear = true;
       // Set when the side's current formula is dropped because the instrument firmware does not
       // support it; triggers the restore to the default formula below.
-      bool flag2 = false;
+      bool currentFormulaUnsupported = false;
       foreach (FittingFormula fittingFormula in allFittingFormulas)
       {
         FittingFormulaItem fittingFormulaItem = FittingFormulaListManager.Instance.GetFittingFormulaItem(fittingFormula);
@@ -373,31 +373,31 @@ namespace Zenrovio.Inspire.Main.Toolbars
           }
           if (fittingFormulaItem.RequiresSpecificFirmware)
           {
-            bool flag3 = true;
-            // A null instrument leaves flag3 true, so firmware-specific formulas stay listed until
+            bool firmwareSupported = true;
+            // A null instrument leaves firmwareSupported true, so firmware-specific formulas stay listed until
             // an instrument is present.
             if (fittingInstrument != null && fittingInstrument.Instrument != null && !fittingFormulaItem.FirmwaresSupported.Contains(fittingInstrument.Instrument.Definition.AudiologyInstrumentConfig.Firmware))
             {
-              flag3 = false;
+              firmwareSupported = false;
               if (this._director.State.GetSideContext(side).CurrentFittingFormula == fittingFormulaItem.FittingFormula)
-                flag2 = true;
+                currentFormulaUnsupported = true;
             }
-            if (!flag3)
+            if (!firmwareSupported)
               continue;
           }
           // A "-" separator goes in only where a linear formula follows a non-linear one. Example:
           // order NL, NL, Linear, Linear gives NL, NL, "-", Linear, Linear. Callers must treat "-"
           // as a non-formula entry; GetFittingFormulaFromName returns null for it.
-          if (formulaChoicesForSide.Count > 0 && !flag1 && fittingFormulaItem.IsFormulaLinear)
+          if (formulaChoicesForSide.Count > 0 && !previousWasLinear && fittingFormulaItem.IsFormulaLinear)
             formulaChoicesForSide.Add("-");
           formulaChoicesForSide.Add(fittingFormulaItem.ToString());
-          flag1 = fittingFormulaItem.IsFormulaLinear;
+          previousWasLinear = fittingFormulaItem.IsFormulaLinear;
         }
       }
       // Writing the side context's formula can raise FittingFormulaChanged and re-enter the setter
       // path. _restoringToDefault makes CurrentFittingFormulaChanged return before applying, so
       // the restore happens without creating an undo transaction or a best fit.
-      if (flag2)
+      if (currentFormulaUnsupported)
       {
         try
         {
@@ -425,9 +425,9 @@ namespace Zenrovio.Inspire.Main.Toolbars
       if (this.GetFittingFormulaFromName(fittingFormulaName) != null)
       {
         SideHelper sideHelper = new SideHelper(this._director.State.SupportedSide);
-        foreach (Side side1 in sideHelper.SingleSideIterator)
+        foreach (Side supportedSide in sideHelper.SingleSideIterator)
         {
-          IAudiologyInstrument instrument = this._director.State.FittingDataManager.GetInstrument(side1).Instrument;
+          IAudiologyInstrument instrument = this._director.State.FittingDataManager.GetInstrument(supportedSide).Instrument;
           if (instrument != null && instrument.Model.AdvancedRealEarModelError != null)
             return true;
         }
@@ -475,22 +475,22 @@ namespace Zenrovio.Inspire.Main.Toolbars
         // progress never writes formulas or runs a best fit.
         if (this._restoringToDefault)
           return;
-        Side side1 = this._director.State.CurrentSide;
+        Side targetSide = this._director.State.CurrentSide;
         // In binaural mode a single-side pick is applied to one ear only when the other ear cannot
         // offer that formula or already uses it; otherwise both ears are set in one binaural
         // transaction.
-        if (side1 == Side.Binaural && side.IsSingleSide())
+        if (targetSide == Side.Binaural && side.IsSingleSide())
         {
-          ObservableCollection<string> observableCollection = side == Side.Left ? this.RightFittingFormulaChoices : this.LeftFittingFormulaChoices;
+          ObservableCollection<string> otherSideChoices = side == Side.Left ? this.RightFittingFormulaChoices : this.LeftFittingFormulaChoices;
           FittingFormula currentFittingFormula = this._director.State.FittingDataManager.GetInstrument(side.GetOppositeSide()).ModelAndTargetParameters.FittingFormula;
-          if (!observableCollection.Contains(fittingFormulaName) || currentFittingFormula == formulaFromName.FittingFormula)
-            side1 = side;
+          if (!otherSideChoices.Contains(fittingFormulaName) || currentFittingFormula == formulaFromName.FittingFormula)
+            targetSide = side;
         }
-        switch (side1)
+        switch (targetSide)
         {
           case Side.Right:
           case Side.Left:
-            FittingInstrument fittingInstrument = this._director.State.FittingDataManager.GetInstrument(side1);
+            FittingInstrument fittingInstrument = this._director.State.FittingDataManager.GetInstrument(targetSide);
             // The event transaction groups the formula change and the optional best fit into one
             // undo step labelled with undoCompleteText.
             using (fittingInstrument.CreateEventTransaction(undoCompleteText))
@@ -499,7 +499,7 @@ namespace Zenrovio.Inspire.Main.Toolbars
               // NAL-NL2 always triggers a best fit, even when the BestFitFormulaChange preference
               // is off.
               if (((TargetAccessUserPreferencesFacade) this._director.State.TargetUserPreferences).BestFitFormulaChange || formulaFromName.FittingFormula == FittingFormula.NAL_NL2)
-                this._director.State.DoBestFit(side1, BestFitMode.UserScenario);
+                this._director.State.DoBestFit(targetSide, BestFitMode.UserScenario);
               break;
             }
           case Side.Binaural:
