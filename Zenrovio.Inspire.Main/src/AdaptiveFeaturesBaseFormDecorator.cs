@@ -263,15 +263,15 @@ namespace Zenrovio.Inspire.Main
 		{
 			// Objects of other types in the list are ignored; coordinators get lockstep and option
 			// controls get combined mode.
-			foreach (object obj in this.BinauralAwareObjects)
+			foreach (object binauralAwareObject in this.BinauralAwareObjects)
 			{
-				if (obj is MonauralAdjustmentLockstepCoordinator)
+				if (binauralAwareObject is MonauralAdjustmentLockstepCoordinator)
 				{
-					((MonauralAdjustmentLockstepCoordinator)obj).LockStepEnabled = enableApplyBinaurally;
+					((MonauralAdjustmentLockstepCoordinator)binauralAwareObject).LockStepEnabled = enableApplyBinaurally;
 				}
-				else if (obj is BinauralOptionAdjustmentControl)
+				else if (binauralAwareObject is BinauralOptionAdjustmentControl)
 				{
-					((BinauralOptionAdjustmentControl)obj).CombinedMode = enableApplyBinaurally;
+					((BinauralOptionAdjustmentControl)binauralAwareObject).CombinedMode = enableApplyBinaurally;
 				}
 			}
 		}

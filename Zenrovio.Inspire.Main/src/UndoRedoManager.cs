@@ -94,11 +94,11 @@ namespace Zenrovio.Inspire.Main
 				{
 					// The stack texts are captured before the undo, since undoing moves items
 					// between the stacks.
-					IList<string> text = new  List<string>();
+					IList<string> undoTexts = new  List<string>();
 					foreach(UndoRedoStackItem item in UndoStack)
-						text.Add(item.UndoRedoText);
+						undoTexts.Add(item.UndoRedoText);
 
-					DataTracking.TrackData.UndoFittingAdjustment(IndexOfItemToUndo, text);
+					DataTracking.TrackData.UndoFittingAdjustment(IndexOfItemToUndo, undoTexts);
 					GlobalFittingData.Instance.UndoMgr.Undo(IndexOfItemToUndo);
 				}
 			}
@@ -137,12 +137,12 @@ namespace Zenrovio.Inspire.Main
 			{
 				using( CurrentViewManager.Instance.BoundFittingState.FittingDataManager.CreateBinauralEventTransaction( String.Empty))
 				{
-					IList<string> text = new  List<string>();
+					IList<string> redoTexts = new  List<string>();
 					// Redo texts are taken before the redo changes the stacks.
 					foreach(UndoRedoStackItem item in RedoStack)
-						text.Add(item.UndoRedoText);
+						redoTexts.Add(item.UndoRedoText);
 
-					DataTracking.TrackData.RedoFittingAdjustment(IndexOfItemToRedo, text);
+					DataTracking.TrackData.RedoFittingAdjustment(IndexOfItemToRedo, redoTexts);
 					GlobalFittingData.Instance.UndoMgr.Redo(IndexOfItemToRedo);
 				}
 			}

@@ -294,18 +294,18 @@ namespace Zenrovio.Inspire.Main
 				return;
 			}
 			GraphControl source = RightGraph;
-			int num = (int)source.YAxis.ScaleValue(source.GraphRectangle, (double)e.CurrentPosition.Y, ScaleDirection.FromPixels);
+			int dragValue = (int)source.YAxis.ScaleValue(source.GraphRectangle, (double)e.CurrentPosition.Y, ScaleDirection.FromPixels);
 			// Example: with floor 0, span 100, current Min 30 and the drag at 25, the new range is
 			// 25..125. Points at or beyond the floor or ceiling are ignored.
-			if ((this.YAxisFloor < num) && (((double)num) < source.YAxis.Min))
+			if ((this.YAxisFloor < dragValue) && (((double)dragValue) < source.YAxis.Min))
 			{
-				RightGraph.YAxis.Min = LeftGraph.YAxis.Min = num;
-				RightGraph.YAxis.Max = LeftGraph.YAxis.Max = num + (this.YGridSpan);
+				RightGraph.YAxis.Min = LeftGraph.YAxis.Min = dragValue;
+				RightGraph.YAxis.Max = LeftGraph.YAxis.Max = dragValue + (this.YGridSpan);
 			}
-			else if ((source.YAxis.Max < (double)num) && (num < this.YAxisCeiling))
+			else if ((source.YAxis.Max < (double)dragValue) && (dragValue < this.YAxisCeiling))
 			{
-				RightGraph.YAxis.Min = LeftGraph.YAxis.Min = num - (YGridSpan);
-				RightGraph.YAxis.Max = LeftGraph.YAxis.Max = num;
+				RightGraph.YAxis.Min = LeftGraph.YAxis.Min = dragValue - (YGridSpan);
+				RightGraph.YAxis.Max = LeftGraph.YAxis.Max = dragValue;
 			}
 		}
 

@@ -144,12 +144,12 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 // here, so the thermometer gets wider as the container gets taller. For example,
                 // 175x220 gives a ratio of about 1.26, and with a bulb size of 8 the width becomes
                 // about 10.1.
-                float num = (float)gaugeContainer.Size.Height / gaugeContainer.Size.Width;
+                float heightToWidthRatio = (float)gaugeContainer.Size.Height / gaugeContainer.Size.Width;
 
-                gaugeContainer.LinearGauges[0].Pointers["thermometer"].Width = num * gaugeContainer.LinearGauges[0].Pointers["thermometer"].ThermometerBulbSize;
-                gaugeContainer.LinearGauges[0].Pointers["thermometerCap"].Width = num * gaugeContainer.LinearGauges[0].Pointers["thermometerCap"].ThermometerBulbSize;
-                gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerProgrammedSetting"].Width = num * gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerProgrammedSetting"].ThermometerBulbSize;
-                gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerAvgSetting"].Width = num * gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerAvgSetting"].ThermometerBulbSize;
+                gaugeContainer.LinearGauges[0].Pointers["thermometer"].Width = heightToWidthRatio * gaugeContainer.LinearGauges[0].Pointers["thermometer"].ThermometerBulbSize;
+                gaugeContainer.LinearGauges[0].Pointers["thermometerCap"].Width = heightToWidthRatio * gaugeContainer.LinearGauges[0].Pointers["thermometerCap"].ThermometerBulbSize;
+                gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerProgrammedSetting"].Width = heightToWidthRatio * gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerProgrammedSetting"].ThermometerBulbSize;
+                gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerAvgSetting"].Width = heightToWidthRatio * gaugeContainer.LinearGauges[0].Pointers["thermometerFillPointerAvgSetting"].ThermometerBulbSize;
             }
         }
 

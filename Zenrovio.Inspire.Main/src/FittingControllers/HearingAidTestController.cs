@@ -653,7 +653,7 @@ namespace Zenrovio.Inspire.Main.FittingControllers
 				var font = FontTheme.GetFont( ThemeFont.Default );
 				var textWidth = (int)e.Graphics.MeasureString( headerLabel, font ).Width;
 				var background = new SolidBrush( ColorTheme.GetColor( ThemeColor.TableText ) );
-				var text = new SolidBrush( ColorTheme.GetColor( ThemeColor.BorderAccent1 ) );
+				var textBrush = new SolidBrush( ColorTheme.GetColor( ThemeColor.BorderAccent1 ) );
 
 				// The caption is centred between the ends. With x1 = 100, x2 = 300 and a 80 px
 				// text width it starts at 160. Filling the background first hides the line behind
@@ -662,7 +662,7 @@ namespace Zenrovio.Inspire.Main.FittingControllers
 				e.Graphics.FillRectangle( background, textRect );
 				var sf = new StringFormat { Alignment = StringAlignment.Center };
 
-				e.Graphics.DrawString( headerLabel, font, text, textRect, sf );
+				e.Graphics.DrawString( headerLabel, font, textBrush, textRect, sf );
 			}
 		}
 

@@ -317,15 +317,15 @@ namespace Zenrovio.Inspire.Main.FittingPanels
         {
             // When the manager refuses, the user gets the maximum-captures message before false is
             // returned; callers only need to abort.
-            bool b = _RealTimeCaptureManager.CanCaptureAdditional(numberOfAdditionalCaptures);
-            if (!b)
+            bool canCapture = _RealTimeCaptureManager.CanCaptureAdditional(numberOfAdditionalCaptures);
+            if (!canCapture)
             {
                 string message = string.Format(System.Globalization.CultureInfo.CurrentCulture,
                     UITranslator.GetString(InspireStringEnums.InspireStringKeys.wizcap_Maximum_Captures_Message),
                     20.ToString(System.Globalization.CultureInfo.CurrentCulture));
                 SimpleCustomWpfMessageBox.Show(message, string.Empty, MessageBoxButtons.OK, CustomMessageBoxIcon.Question);
             }
-            return b;
+            return canCapture;
         }
 
         private void btnCaptureOverTime_Toggled(object sender, EventArgs e)

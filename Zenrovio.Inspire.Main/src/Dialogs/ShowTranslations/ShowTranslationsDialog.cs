@@ -11,11 +11,11 @@ namespace Zenrovio.Inspire.Main.Dialogs.ShowTranslations
     {
         public ShowTranslationsDialog()
         {
-            var list = new ListBox();
-            list.DisplayMemberPath = "DisplayText";
-            list.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("TargetAudienceLocales"));
-            list.SetBinding(Selector.SelectedItemProperty, new Binding("SelectedItem") { Mode = BindingMode.TwoWay });
-            Content = list;
+            var listBox = new ListBox();
+            listBox.DisplayMemberPath = "DisplayText";
+            listBox.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("TargetAudienceLocales"));
+            listBox.SetBinding(Selector.SelectedItemProperty, new Binding("SelectedItem") { Mode = BindingMode.TwoWay });
+            Content = listBox;
             DataContext = new ShowTranslationsViewModel();
 
             // Literal title, as the menu item's text.

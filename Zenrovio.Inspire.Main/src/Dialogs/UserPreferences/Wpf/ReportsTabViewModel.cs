@@ -227,18 +227,18 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // This unboxing throws if the bound value is not a ReportHeaderOptions.
-            var val = (ReportHeaderOptions)value;
-            if (val == ReportHeaderOptions.UseManufacturerLogo)
+            var headerOption = (ReportHeaderOptions)value;
+            if (headerOption == ReportHeaderOptions.UseManufacturerLogo)
             {
                 return OnManufacturerLogo;
             }
 
-            if (val == ReportHeaderOptions.UsePersonalLogo)
+            if (headerOption == ReportHeaderOptions.UsePersonalLogo)
             {
                 return OnPersonalLogo;
             }
 
-            if (val == ReportHeaderOptions.UseText)
+            if (headerOption == ReportHeaderOptions.UseText)
             {
                 return OnTextLogo;
             }

@@ -107,14 +107,14 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         /// </summary>
         private void ExecuteAddSerialNumber(object parameter)
         {
-            ArrayList list = new ArrayList(IgnoreSerialNumberList);
-            if (list.Contains(SerialNumber))
+            ArrayList serialNumbers = new ArrayList(IgnoreSerialNumberList);
+            if (serialNumbers.Contains(SerialNumber))
             {
                 return;
             }
 
-            list.Add(SerialNumber);
-            IgnoreSerialNumberList = list.Cast<string>().ToArray();
+            serialNumbers.Add(SerialNumber);
+            IgnoreSerialNumberList = serialNumbers.Cast<string>().ToArray();
 
             //Clear the text box
             SerialNumber = string.Empty;
@@ -128,9 +128,9 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         /// </summary>
         private void ExecuteRemoveSerialNumber(object parameter)
         {
-            ArrayList list = new ArrayList(IgnoreSerialNumberList);
-            list.Remove(IgnoreSerialNumberSelected);
-            IgnoreSerialNumberList = list.Cast<string>().ToArray();
+            ArrayList serialNumbers = new ArrayList(IgnoreSerialNumberList);
+            serialNumbers.Remove(IgnoreSerialNumberSelected);
+            IgnoreSerialNumberList = serialNumbers.Cast<string>().ToArray();
 
             //Clear the Display listbox
             IgnoreSerialNumberSelected = string.Empty;
