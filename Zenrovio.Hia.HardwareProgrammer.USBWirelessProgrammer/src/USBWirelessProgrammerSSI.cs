@@ -45,17 +45,17 @@ namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
         {
             if (m_log.IsInfoEnabled)
             {
-                string str = "";
+                string hexBytes = "";
 
                 for (int i = 0; i < dataLength; i++)
                 {
-                    str += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
+                    hexBytes += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
                     if (i != dataLength - 1)
                     {
-                        str += ",";
+                        hexBytes += ",";
                     }
                 }
-                m_log.Info(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + str);
+                m_log.Info(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + hexBytes);
             }
         }
         private void LogDebugEntry(string message)
@@ -76,17 +76,17 @@ namespace Zenrovio.Hia.HardwareProgrammer.USBWirelessProgrammer
         {
             if (m_log.IsDebugEnabled)
             {
-                string str = "";
+                string hexBytes = "";
 
                 for (int i = 0; i < dataLength; i++)
                 {
-                    str += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
+                    hexBytes += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
                     if (i != dataLength - 1)
                     {
-                        str += ",";
+                        hexBytes += ",";
                     }
                 }
-                m_log.Debug(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + str);
+                m_log.Debug(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + hexBytes);
             }
         }
         private void LogErrorEntry(string message)
