@@ -33,16 +33,16 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Faraday
 
                     if (tInUse == null) return false;
 
-                    var val = tInUse.Value;
+                    var parameterId = tInUse.Value;
 
-                    return val.Equals(InUseParameter.ToString(), StringComparison.InvariantCulture);
+                    return parameterId.Equals(InUseParameter.ToString(), StringComparison.InvariantCulture);
                 });
 
-            var str = activeCM3MemoryIndexEl?.Attributes("Value")?.FirstOrDefault()?.Value;
+            var memoryIndexText = activeCM3MemoryIndexEl?.Attributes("Value")?.FirstOrDefault()?.Value;
 
-            str = str ?? "";
+            memoryIndexText = memoryIndexText ?? "";
 
-            double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture,
+            double.TryParse(memoryIndexText, NumberStyles.Float, CultureInfo.InvariantCulture,
                 out tActiveCM3MemoryIndex);
 
             return tActiveCM3MemoryIndex;
