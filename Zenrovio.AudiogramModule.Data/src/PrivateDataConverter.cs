@@ -17,10 +17,10 @@ namespace Zenrovio.AudiogramModule.Data
             {
                 if (m_NewPrivateDataLength < 0)
                 {
-                    byte[] b = PrivateDataConverter.GetPrivateDataBytes(new PrivateData());
-                    if (b != null)
+                    byte[] privateDataBytes = PrivateDataConverter.GetPrivateDataBytes(new PrivateData());
+                    if (privateDataBytes != null)
                     {
-                        m_NewPrivateDataLength = b.Length;
+                        m_NewPrivateDataLength = privateDataBytes.Length;
                     }
                 }
 
@@ -37,10 +37,10 @@ namespace Zenrovio.AudiogramModule.Data
             {
                 if (m_OldPrivateDataLength < 0)
                 {
-                    byte[] b = PrivateDataConverter.GetPrivateDataBytes(new PrivateDataOld());
-                    if (b != null)
+                    byte[] privateDataBytes = PrivateDataConverter.GetPrivateDataBytes(new PrivateDataOld());
+                    if (privateDataBytes != null)
                     {
-                        m_OldPrivateDataLength = b.Length;
+                        m_OldPrivateDataLength = privateDataBytes.Length;
                     }
                 }
 
