@@ -522,12 +522,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                // plain output-stage level.
                if (p != null)
                {
-                  int val = Convert.ToInt32(p.Value);
+                  int parameterValue = Convert.ToInt32(p.Value);
 								
                   // The correction applies only when the parameter reads exactly 10 and the
                   // overall input level is at least 110; at 109, or with any other value, the
                   // responses pass through unchanged.
-                  if ((val == 10) && (overallInputLevel >= 110))
+                  if ((parameterValue == 10) && (overallInputLevel >= 110))
                   {
                      for (int i = 0; i < puretones.Length; i++)
                      {

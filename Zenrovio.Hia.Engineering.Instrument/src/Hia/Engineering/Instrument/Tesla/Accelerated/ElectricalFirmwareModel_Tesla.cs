@@ -341,7 +341,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
 
                         for (int i = 0; i < puretoneFirmwareInput.Count(); i++)
                         {
-                            float val = puretoneFirmwareInput[i].Value;
+                            float toneLevel = puretoneFirmwareInput[i].Value;
 
                             // Only the first five tone positions get a fixed level correction
                             // before the total power is computed; all other positions pass
@@ -349,23 +349,23 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
                             switch(i)
                             {
                                 case 0:
-                                    val += 2.6151f;
+                                    toneLevel += 2.6151f;
                                     break;
                                 case 1:
-                                    val += 2.5266f;
+                                    toneLevel += 2.5266f;
                                     break;
                                 case 2:
-                                    val += 2.0837f;
+                                    toneLevel += 2.0837f;
                                     break;
                                 case 3:
-                                    val += +1.0986f;
+                                    toneLevel += +1.0986f;
                                     break;
                                 case 4:
-                                    val += +0.2982f;
+                                    toneLevel += +0.2982f;
                                     break;
                             }
 
-                            modifiedValues[i] = (float)Math.Pow(10, (val-6)*0.1);
+                            modifiedValues[i] = (float)Math.Pow(10, (toneLevel-6)*0.1);
                         }
 
                         var inputLevel = (VectorMath.DotProduct(_broadbandTotalMatrix, modifiedValues)) / 256.0f;

@@ -88,10 +88,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
         {
             if (!ModelCurveCache.LogEnabled)
                 return;
-            var val = ModelData.GetValue(modelDataComponent);
+            var componentValue = ModelData.GetValue(modelDataComponent);
             var curve = new SortedList<int, double>();
             foreach (var i in frequencies)
-                curve.Add(i, val);
+                curve.Add(i, componentValue);
             ModelCurveCache.AddCurve(
                 new CurveInformation()
                     {
@@ -233,42 +233,42 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
         }
         private void RaiseModelChangedEvent(MemoryTypeID memoryTypeID)
         {
-            int num = -1;
+            int modelType = -1;
 
             switch (memoryTypeID)
             {
                 case MemoryTypeID.TescoAcousticBothMems:
                 case MemoryTypeID.AcousticBothMems:
                     {
-                        num = (int)ModelTypes.BothMems;
+                        modelType = (int)ModelTypes.BothMems;
                         break;
                     }
                 case MemoryTypeID.TescoAcousticMem0:
                 case MemoryTypeID.AcousticMem0:
                     {
-                        num = (int)ModelTypes.Mem0;
+                        modelType = (int)ModelTypes.Mem0;
                         break;
                     }
                 case MemoryTypeID.TescoAcousticMem1:
                 case MemoryTypeID.AcousticMem1:
                     {
-                        num = (int)ModelTypes.Mem1;
+                        modelType = (int)ModelTypes.Mem1;
                         break;
                     }
                 case MemoryTypeID.TescoAcousticMem2:
                 case MemoryTypeID.AcousticMem2:
                     {
-                        num = (int)ModelTypes.Mem2;
+                        modelType = (int)ModelTypes.Mem2;
                         break;
                     }
                 case MemoryTypeID.AcousticMem3:
                     {
-                        num = (int)ModelTypes.Mem3;
+                        modelType = (int)ModelTypes.Mem3;
                         break;
                     }
                 case MemoryTypeID.CaddaMem0:
                     {
-                        num = (int)ModelTypes.Mem4;
+                        modelType = (int)ModelTypes.Mem4;
                         break;
                     }
                 case MemoryTypeID.GLOBAL:
@@ -276,16 +276,16 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
                 case MemoryTypeID.FittingRange:
                 case MemoryTypeID.TescoHardware:
                     {
-                        num = int.MaxValue;
+                        modelType = int.MaxValue;
                         break;
                     }
             }
-            // Memory types not listed leave num at -1 and raise no event.
-            if (num > -1)
+            // Memory types not listed leave modelType at -1 and raise no event.
+            if (modelType > -1)
             {
                 // int.MaxValue marks global or hardware memories, whose changes affect every
                 // memory model, so every model type is notified.
-                if (num == int.MaxValue)
+                if (modelType == int.MaxValue)
                 {
                     this.OnModelChanged((int)ModelTypes.BothMems);
                     this.OnModelChanged((int)ModelTypes.Mem0);
@@ -296,7 +296,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
                 }
                 else
                 {
-                    this.OnModelChanged(num);
+                    this.OnModelChanged(modelType);
                 }
             }
         }
