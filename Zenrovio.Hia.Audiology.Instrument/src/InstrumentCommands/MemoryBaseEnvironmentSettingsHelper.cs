@@ -171,13 +171,13 @@ namespace Zenrovio.Hia.Audiology.Instrument.InstrumentCommands
                         {
                             // For integer rows, POSITIONCHANGE is an absolute position, not an
                             // offset.
-                            var val = System.Convert.ToInt32(setting["POSITIONCHANGE"], CultureInfo.InvariantCulture);
-                            dest.Position = val;
+                            var targetPosition = System.Convert.ToInt32(setting["POSITIONCHANGE"], CultureInfo.InvariantCulture);
+                            dest.Position = targetPosition;
                             if (name == "FeedbackCancellation")
                             {
                                 // If the requested feedback-cancellation position is not accepted,
                                 // it falls back to position 0.
-                                if (dest.Position != val) // let just directly check that FC Off is available or not
+                                if (dest.Position != targetPosition) // let just directly check that FC Off is available or not
                                     dest.Position = 0;
                             }
                         }
@@ -200,15 +200,15 @@ namespace Zenrovio.Hia.Audiology.Instrument.InstrumentCommands
                             // For On/Off rows, the offset is added to the source position from the
                             // snapshot, not to the destination's current value. For example, a
                             // source at 1 with an offset of -1 gives a target of 0.
-                            int val = srcPos[count] + System.Convert.ToInt32(setting["POSITIONCHANGE"], CultureInfo.InvariantCulture);
-                            dest.Position = val;
+                            int targetPosition = srcPos[count] + System.Convert.ToInt32(setting["POSITIONCHANGE"], CultureInfo.InvariantCulture);
+                            dest.Position = targetPosition;
                             // A setter that does not accept the value leaves a different position.
                             // Such pairs are queued and retried after all other settings have been
                             // applied, since those settings may make the value reachable.
-                            if (dest.Position != val)
+                            if (dest.Position != targetPosition)
                             {
                                 failedAdjustmentsList.Add(dest);
-                                failedPositionsList.Add(val);
+                                failedPositionsList.Add(targetPosition);
                             }
                         }
 
