@@ -4847,17 +4847,17 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 				{
 					if (opt.ID.ToString(System.Globalization.CultureInfo.InvariantCulture) == optionID.ToString(System.Globalization.CultureInfo.InvariantCulture))
 					{
-						string text = "Alert: (";
-						text += opt.Value.ToString();
-						text += ") ";
+						string alertPrefix = "Alert: (";
+						alertPrefix += opt.Value.ToString();
+						alertPrefix += ") ";
 
 						StringCollection messages = (StringCollection)enumerator.Value;
 
 						foreach (string message in messages)
 						{
-							string text2 = text + message;
+							string alertText = alertPrefix + message;
 
-							aText.Add(text2);
+							aText.Add(alertText);
 						}
 					}
 				}
