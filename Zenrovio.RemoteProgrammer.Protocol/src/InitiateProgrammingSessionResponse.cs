@@ -70,23 +70,23 @@ namespace Zenrovio.RemoteProgrammer.Protocol.Messages
         {
             get
             {
-                int num = memoizedSerializedSize;
-                if (num != -1)
+                int size = memoizedSerializedSize;
+                if (size != -1)
                 {
-                    return num;
+                    return size;
                 }
-                num = 0;
+                size = 0;
                 if (HasResponse)
                 {
-                    num += pb::CodedOutputStream.ComputeEnumSize(1, (int)Response);
+                    size += pb::CodedOutputStream.ComputeEnumSize(1, (int)Response);
                 }
                 if (HasProgrammingSessionChannelName)
                 {
-                    num += pb::CodedOutputStream.ComputeStringSize(2, ProgrammingSessionChannelName);
+                    size += pb::CodedOutputStream.ComputeStringSize(2, ProgrammingSessionChannelName);
                 }
-                num += UnknownFields.SerializedSize;
-                memoizedSerializedSize = num;
-                return num;
+                size += UnknownFields.SerializedSize;
+                memoizedSerializedSize = size;
+                return size;
             }
         }
 
