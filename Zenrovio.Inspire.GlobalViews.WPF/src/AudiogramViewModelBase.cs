@@ -221,10 +221,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
             {
                 audiogram = _rightAudiogram;
             }
-            SortedList<int, double> dictionary = new SortedList<int, double>();
+            SortedList<int, double> points = new SortedList<int, double>();
             if (audiogram == null)
             {
-                return dictionary;
+                return points;
             }
             AudiogramCurve audiogramCurve;
             switch (curveType)
@@ -243,7 +243,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
             }
             if (audiogramCurve == null)
             {
-                return dictionary;
+                return points;
             }
             for (int x = 0; x < audiogramCurve.Count; x++)
             {
@@ -254,10 +254,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
                 {
                     // Keys come from a sorted curve and so are unique, so Add cannot hit a
                     // duplicate key.
-                    dictionary.Add(xVal, yVal);
+                    points.Add(xVal, yVal);
                 }
             }
-            return dictionary;
+            return points;
         }
 
         protected virtual void UpdateAudiograms()
@@ -286,27 +286,27 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
         protected bool GetIsAudiogramInvalid(Side sideToCheck)
         {
             UpdateFittingFormulas();
-            bool flag = false;
+            bool isInvalid = false;
             // In a session only sides with a CROS or BiCROS instrument are checked; a side with a
             // plain instrument or none counts as valid.
             if (AreWeInAFittingSession)
             {
-                IAudiologyInstrument instrumentForSideOrNull = sideToCheck.IsSideIncluded(Side.Left) ? GetInstrumentForSideOrNull(Side.Left) : null;
-                IAudiologyInstrument audiologyInstrument = sideToCheck.IsSideIncluded(Side.Right) ? GetInstrumentForSideOrNull(Side.Right) : null;
-                if (instrumentForSideOrNull != null && instrumentForSideOrNull.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosOrBiCros)
+                IAudiologyInstrument leftInstrument = sideToCheck.IsSideIncluded(Side.Left) ? GetInstrumentForSideOrNull(Side.Left) : null;
+                IAudiologyInstrument rightInstrument = sideToCheck.IsSideIncluded(Side.Right) ? GetInstrumentForSideOrNull(Side.Right) : null;
+                if (leftInstrument != null && leftInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosOrBiCros)
                 {
-                    flag |= IsRawAudiogramInvalid(Side.Left);
+                    isInvalid |= IsRawAudiogramInvalid(Side.Left);
                 }
-                if (audiologyInstrument != null && audiologyInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosOrBiCros)
+                if (rightInstrument != null && rightInstrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.NoCrosOrBiCros)
                 {
-                    flag |= IsRawAudiogramInvalid(Side.Right);
+                    isInvalid |= IsRawAudiogramInvalid(Side.Right);
                 }
             }
             else
             {
-                flag = (sideToCheck.IsSideIncluded(Side.Left) && IsRawAudiogramInvalid(Side.Left) || sideToCheck.IsSideIncluded(Side.Right) && IsRawAudiogramInvalid(Side.Right));
+                isInvalid = (sideToCheck.IsSideIncluded(Side.Left) && IsRawAudiogramInvalid(Side.Left) || sideToCheck.IsSideIncluded(Side.Right) && IsRawAudiogramInvalid(Side.Right));
             }
-            return flag;
+            return isInvalid;
         }
 
         private bool IsRawAudiogramInvalid(Side side)

@@ -202,15 +202,15 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
 		/// </summary>
 		private string GetMaskedChannelName(string unmasked)
 		{
-			int val;
-			if (!int.TryParse(unmasked, NumberStyles.Integer, CultureInfo.InvariantCulture, out val))
+			int channel;
+			if (!int.TryParse(unmasked, NumberStyles.Integer, CultureInfo.InvariantCulture, out channel))
 			{
 				return unmasked;
 			}
 
-			val = val & 0x3FF;
+			channel = channel & 0x3FF;
 
-			return val.ToString(CultureInfo.InvariantCulture);
+			return channel.ToString(CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>

@@ -195,25 +195,25 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
             // This hands back the shared static list itself, not a copy. The Remove and Insert
             // calls below therefore change DefaultNavBarOrder or DefaultNavBarInspireLiteOrder for
             // every later caller.
-            var list = AppController.Instance.InspireIsInFullMode
+            var navBarOrder = AppController.Instance.InspireIsInFullMode
                 ? DefaultNavBarOrder
                 : DefaultNavBarInspireLiteOrder;
             // The Remove then Insert pair moves Audiometer to index 1 and keeps it to a single
             // entry. In the full default, index 1 is the first slot after FittingSection.
             if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.AlwaysShowAudiometerInLeftNav))
             {
-                list.Remove(NavBarItemType.Audiometer);
-                list.Insert(1, NavBarItemType.Audiometer);
+                navBarOrder.Remove(NavBarItemType.Audiometer);
+                navBarOrder.Insert(1, NavBarItemType.Audiometer);
             }
             if (UIConfigurationManager.SupportsUIConfigurationFeature(UIConfigurationFeature.ShowExperienceManagerAsAdvancedFeature))
             {
-                list.Remove(NavBarItemType.Acclimatization);
+                navBarOrder.Remove(NavBarItemType.Acclimatization);
                 // If AdvancedSection is missing, as in the lite list, IndexOf gives -1 and
                 // Acclimatization is inserted at index 0, ahead of FittingSection.
-                var insertLocation = list.IndexOf(NavBarItemType.AdvancedSection);
-                list.Insert(insertLocation + 1, NavBarItemType.Acclimatization);
+                var insertLocation = navBarOrder.IndexOf(NavBarItemType.AdvancedSection);
+                navBarOrder.Insert(insertLocation + 1, NavBarItemType.Acclimatization);
             }
-            return list.AsReadOnly();
+            return navBarOrder.AsReadOnly();
         }
 
         /// <summary>

@@ -173,15 +173,15 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast.ViewModels
           // objects; anything else keeps empty defaults.
           if(actionViewModel.OfficeSystemObject is OfficeSystemItem)
           {
-            OfficeSystemItem obj = actionViewModel.OfficeSystemObject as OfficeSystemItem;
-            actionViewModel.UserInitials = obj.UserInitials;
-            actionViewModel.CustomDescription = obj.CustomDescription;
+            OfficeSystemItem officeSystemItem = actionViewModel.OfficeSystemObject as OfficeSystemItem;
+            actionViewModel.UserInitials = officeSystemItem.UserInitials;
+            actionViewModel.CustomDescription = officeSystemItem.CustomDescription;
             actionViewModel.HasCustomDescription = !string.IsNullOrEmpty(actionViewModel.CustomDescription);
             
-            if(obj is IOfficeSystemFitting)
+            if(officeSystemItem is IOfficeSystemFitting)
             {
               actionViewModel.IsFitting = true;
-              actionViewModel.ProductName = (obj as IOfficeSystemFitting).ProductName;
+              actionViewModel.ProductName = (officeSystemItem as IOfficeSystemFitting).ProductName;
               actionViewModel.OfficeSystemItemTypeLabel = UITranslator.GetString(StringKeys.Common_Control_Fitting);
             }
           }
