@@ -52,7 +52,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
         /// <param name="e">The event arguments for changing the position.</param>
         private void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
-            HIAInstrument list = (HIAInstrument)this.ParentInstrument;
+            HIAInstrument hiaInstrument = (HIAInstrument)this.ParentInstrument;
 
             // For primary memory, only this adjustment's memory type is written. Otherwise, every
             // memory of the instrument gets the same attack and release values.
@@ -64,11 +64,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
                     {
                         // Attack values come from the separate attack taper, and release values
                         // come from the main Taper. Both are indexed by the same position.
-                        list.SetParamValue(m_memoryType, param, this.m_AttackTaper[e.NewPosition]);
+                        hiaInstrument.SetParamValue(m_memoryType, param, this.m_AttackTaper[e.NewPosition]);
                     }
                     else
                     {
-                        list.SetParamValue(m_memoryType, param, channelIndex, this.m_AttackTaper[e.NewPosition], false);
+                        hiaInstrument.SetParamValue(m_memoryType, param, channelIndex, this.m_AttackTaper[e.NewPosition], false);
                     }
                 }
 
@@ -76,11 +76,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
                 {
                     if (channelIndex <= -1)
                     {
-                        list.SetParamValue(m_memoryType, param, Taper[e.NewPosition]);
+                        hiaInstrument.SetParamValue(m_memoryType, param, Taper[e.NewPosition]);
                     }
                     else
                     {
-                        list.SetParamValue(m_memoryType, param, channelIndex, Taper[e.NewPosition], false);
+                        hiaInstrument.SetParamValue(m_memoryType, param, channelIndex, Taper[e.NewPosition], false);
                     }
                 }
             }
@@ -95,11 +95,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
                     {
                         if (channelIndex <= -1)
                         {
-                            list.SetParamValue(memoryType, param, this.m_AttackTaper[e.NewPosition]);
+                            hiaInstrument.SetParamValue(memoryType, param, this.m_AttackTaper[e.NewPosition]);
                         }
                         else
                         {
-                            list.SetParamValue(memoryType, param, channelIndex, this.m_AttackTaper[e.NewPosition], false);
+                            hiaInstrument.SetParamValue(memoryType, param, channelIndex, this.m_AttackTaper[e.NewPosition], false);
                         }
                     }
 
@@ -107,11 +107,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
                     {
                         if (channelIndex <= -1)
                         {
-                            list.SetParamValue(memoryType, param, Taper[e.NewPosition]);
+                            hiaInstrument.SetParamValue(memoryType, param, Taper[e.NewPosition]);
                         }
                         else
                         {
-                            list.SetParamValue(memoryType, param, channelIndex, Taper[e.NewPosition], false);
+                            hiaInstrument.SetParamValue(memoryType, param, channelIndex, Taper[e.NewPosition], false);
                         }
                     }
                 }

@@ -108,8 +108,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Adjustments
                 {
                     for (int j = 0; j < chan.DSPChannels.Length; j++)
                     {
-                        double val = instrument.GetParamValue(fwMemoryType, (ParamIdentifier)HalParameterNames.OtherSpeechGainReduction, chan.DSPChannels[j].ChannelIndex);
-                        int value = taper2.FindNearestPositionForValue(val) + 1;
+                        double gainReduction = instrument.GetParamValue(fwMemoryType, (ParamIdentifier)HalParameterNames.OtherSpeechGainReduction, chan.DSPChannels[j].ChannelIndex);
+                        int value = taper2.FindNearestPositionForValue(gainReduction) + 1;
                         switch (value)
                         {
                             // Case 0 cannot occur after the +1 shift. A position above 4 throws.
