@@ -107,14 +107,14 @@ namespace Zenrovio.Hia.Engineering.Instrument
         private IEnumerable<VoicePhraseData> GetAdditionalPhraseData()
         {
             // First throws if the set has no phrase of type 9.
-            List<VoicePhraseData> list = new List<VoicePhraseData> {
+            List<VoicePhraseData> additionalPhrases = new List<VoicePhraseData> {
                 VoicePhrasesDataList.Value.First<VoicePhraseData>(a => a.PhraseType == 9).Clone()
             };
             foreach (VoicePhraseData data in VoicePhrasesDataList.Value.Where<VoicePhraseData>(a => a.PhraseType == 11))
             {
-                list.Add(data.Clone());
+                additionalPhrases.Add(data.Clone());
             }
-            return list;
+            return additionalPhrases;
         }
 
         private static List<VoicePhraseData> GetVoicePhraseDataTable()
@@ -122,7 +122,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
             // Reads the static _voiceSetID and types at the moment of first access, so it must not
             // run before GetInstance has set them.
             DataTable table = (new EngineeringDataFactory().Create("IVoiceData") as IVoiceData3).GetVoiceSetData(_voiceSetID.Value, _supportedVoicePhraseTypes.Select<PresentationBeepToneAdjustment, int>(phraseType => (int) phraseType));
-            List<VoicePhraseData> list = new List<VoicePhraseData>();
+            List<VoicePhraseData> phrases = new List<VoicePhraseData>();
             foreach (DataRow row in table.Rows)
             {
                 VoicePhraseData item = new VoicePhraseData {
@@ -134,9 +134,9 @@ namespace Zenrovio.Hia.Engineering.Instrument
                     DefaultEnvironmentID = (row["ENVIRONMENTID"] != DBNull.Value) ? ((int) row["ENVIRONMENTID"]) : ((int?) null),
                     VoicePhraseMasterID = (int) row["VOICEPHRASEMASTERID"]
                 };
-                list.Add(item);
+                phrases.Add(item);
             }
-            return list;
+            return phrases;
         }
 
         /// <summary>

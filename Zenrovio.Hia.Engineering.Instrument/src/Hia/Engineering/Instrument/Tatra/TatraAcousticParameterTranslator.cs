@@ -1169,26 +1169,26 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
         /// </summary>
         private void ReadToneSequenceMap(IDictionary<int, List<Tone>> hashTSM)
         {
-            string str = Path.Combine(SDKAppSettings.EngineeringSDKConfigPath(), "TatraToneSequenceMap.xml");
+            string mapPath = Path.Combine(SDKAppSettings.EngineeringSDKConfigPath(), "TatraToneSequenceMap.xml");
 
-            XmlTextReader xmlTextReader = new XmlTextReader(str);
+            XmlTextReader xmlTextReader = new XmlTextReader(mapPath);
             xmlTextReader.XmlResolver = null;
             xmlTextReader.ReadStartElement();
-            string str2 = xmlTextReader.ReadElementString();
+            string leadingElementText = xmlTextReader.ReadElementString();
             xmlTextReader.Read();
             while (xmlTextReader.IsStartElement("ToneIndex"))
             {
-                List<Tone> list = new List<Tone>();
-                string attribute = xmlTextReader.GetAttribute("ID");
+                List<Tone> tones = new List<Tone>();
+                string toneIndexId = xmlTextReader.GetAttribute("ID");
                 xmlTextReader.Read();
                 while (xmlTextReader.IsStartElement("Tone"))
                 {
-                    string attribute2 = xmlTextReader.GetAttribute("Freq");
-                    int frequency = XmlConvert.ToInt32(attribute2);
-                    string attribute3 = xmlTextReader.GetAttribute("Duration");
-                    double duration = XmlConvert.ToDouble(attribute3);
-                    string attribute4 = xmlTextReader.GetAttribute("RelativeLevel");
-                    double relativeLevel = XmlConvert.ToDouble(attribute4);
+                    string frequencyText = xmlTextReader.GetAttribute("Freq");
+                    int frequency = XmlConvert.ToInt32(frequencyText);
+                    string durationText = xmlTextReader.GetAttribute("Duration");
+                    double duration = XmlConvert.ToDouble(durationText);
+                    string relativeLevelText = xmlTextReader.GetAttribute("RelativeLevel");
+                    double relativeLevel = XmlConvert.ToDouble(relativeLevelText);
                     xmlTextReader.Read();
                     var tone = new Tone()
                     {
@@ -1196,9 +1196,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                         Duration = duration,
                         RelativeLevel = relativeLevel
                     };
-                    list.Add(tone);
+                    tones.Add(tone);
                 }
-                hashTSM.Add(Convert.ToInt32(attribute, CultureInfo.InvariantCulture), list);
+                hashTSM.Add(Convert.ToInt32(toneIndexId, CultureInfo.InvariantCulture), tones);
                 if (xmlTextReader.NodeType == XmlNodeType.EndElement)
                 {
                     xmlTextReader.ReadEndElement();

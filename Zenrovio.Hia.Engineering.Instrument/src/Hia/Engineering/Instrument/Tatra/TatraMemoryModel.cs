@@ -540,9 +540,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             set
             {
                 ElectricalFirmwareTatraParameter[] parameter = new ElectricalFirmwareTatraParameter[1];
-                int[] val = new int[1];
-                val[0] = value ? 1 : 0;
-                parameter[0] = new ElectricalFirmwareTatraParameter(ElectricalFirmwareTatraParameterLabel.ModelExpansionMode, val);
+                int[] parameterValues = new int[1];
+                parameterValues[0] = value ? 1 : 0;
+                parameter[0] = new ElectricalFirmwareTatraParameter(ElectricalFirmwareTatraParameterLabel.ModelExpansionMode, parameterValues);
                 _electricalFirmwareTatraData.SetParameter(parameter);
             }
         }
@@ -574,9 +574,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             set
             {
                 ElectricalFirmwareTatraParameter[] parameter = new ElectricalFirmwareTatraParameter[1];
-                int[] val = new int[1];
-                val[0] = value ? 1 : 0;
-                parameter[0] = new ElectricalFirmwareTatraParameter(ElectricalFirmwareTatraParameterLabel.UseActualMicrophoneCalibration, val);
+                int[] parameterValues = new int[1];
+                parameterValues[0] = value ? 1 : 0;
+                parameter[0] = new ElectricalFirmwareTatraParameter(ElectricalFirmwareTatraParameterLabel.UseActualMicrophoneCalibration, parameterValues);
                 _electricalFirmwareTatraData.SetParameter(parameter);
             }
         }
@@ -597,9 +597,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             set
             {
                 ElectricalFirmwareTatraParameter[] parameter = new ElectricalFirmwareTatraParameter[1];
-                int[] val = new int[1];
-                val[0] = value ? 1 : 0;
-                parameter[0] = new ElectricalFirmwareTatraParameter(ElectricalFirmwareTatraParameterLabel.UseActualOutputCalibration, val);
+                int[] parameterValues = new int[1];
+                parameterValues[0] = value ? 1 : 0;
+                parameter[0] = new ElectricalFirmwareTatraParameter(ElectricalFirmwareTatraParameterLabel.UseActualOutputCalibration, parameterValues);
                 _electricalFirmwareTatraData.SetParameter(parameter);
             }
         }

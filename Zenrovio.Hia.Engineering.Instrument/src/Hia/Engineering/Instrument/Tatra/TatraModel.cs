@@ -1318,15 +1318,15 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 		private int[] GetFrequenciesInChannel(int Channel)
 		{
 			int[] CrossoverArray = (int[]) Enum.GetValues(typeof(TatraCrossover));
-			List<int> list = new List<int>();
-			list.Add(0);
+			List<int> channelLimits = new List<int>();
+			channelLimits.Add(0);
 			foreach (int crossoverData in CrossoverArray)
 			{
-				list.Add(crossoverData);
+				channelLimits.Add(crossoverData);
 			}
-			list.Add(8000);
-			int lowFrequency = list[Channel];
-			int highFrequency = list[Channel+1];
+			channelLimits.Add(8000);
+			int lowFrequency = channelLimits[Channel];
+			int highFrequency = channelLimits[Channel+1];
 			// A crossover that is already a multiple of 100 belongs to the lower channel, because
 			// the start is always the next hundred above it.
 			int startFrequency = ((lowFrequency / 100) * 100) + 100; // Round down to nearest Hundred the LowFrequency + 100 
