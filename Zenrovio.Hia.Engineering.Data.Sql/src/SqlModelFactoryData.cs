@@ -689,7 +689,7 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
         public AcousticPlumbingItem GetAcousticPlumbingItem(int acousticPlumbingItemId, string fwconfigString)
         {
             List<AcousticPlumbingItem> items;
-            AcousticPlumbingItem[] array;
+            AcousticPlumbingItem[] plumbingItems;
             IDataReader oReader = null;
             string commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_ACOUSTIC_PLUMBING_ITEM_DATA, acousticPlumbingItemId, EscapeSqlLiteral(fwconfigString));
             try
@@ -701,7 +701,7 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
                     AcousticPlumbingItem item = PopulateOneAcousticPlumbingItem(oReader);
                     items.Add(item);
                 }
-                array = items.ToArray();
+                plumbingItems = items.ToArray();
             }
             catch
             {
@@ -717,11 +717,11 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
             // The LEFT JOINs give one row for each parameter set whose FWCONFIG range admits {1}.
             // Zero rows, or overlapping ranges giving two or more rows, both throw here. The
             // exception comes after the reader is closed.
-            if (array.Length != 1)
+            if (plumbingItems.Length != 1)
             {
                 throw new EngineeringException("Database inconsistency: only one record should be found!");
             }
-            return array[0];
+            return plumbingItems[0];
         }
 
         /// <summary>
@@ -836,7 +836,7 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
             }
 
             List<AcousticPlumbingItem> items;
-            AcousticPlumbingItem[] array;
+            AcousticPlumbingItem[] plumbingItems;
             IDataReader oReader = null;
             string commandString = string.Format(CultureInfo.InvariantCulture, LOCATE_AVAILABLE_ACOUSTIC_PLUMBING_ITEMS, engineeringInstrumentID, EscapeSqlLiteral(fwconfigString));
             try
@@ -849,7 +849,7 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
                     AcousticPlumbingItem item = PopulateOneAcousticPlumbingItem(oReader);
                     items.Add(item);
                 }
-                array = items.ToArray();
+                plumbingItems = items.ToArray();
             }
             catch
             {
@@ -864,8 +864,8 @@ AND FIRMWARECONFIGURATION.MODELREVISION = MODELREVISION.ID ";
             }
             // The result is cached even when no rows matched. An instrument that gets plumbing
             // items added later still gets the empty array until the process restarts.
-            FastAcousticOptionsGetter.AddAcousticReturnValue(engineeringInstrumentID, fwconfigString, array);
-            return array;
+            FastAcousticOptionsGetter.AddAcousticReturnValue(engineeringInstrumentID, fwconfigString, plumbingItems);
+            return plumbingItems;
         }
 
         private AcousticPlumbingItem PopulateOneAcousticPlumbingItem(IDataReader oReader)
