@@ -1,4 +1,4 @@
-// The colour of the audiogram that an icon of 142's SoundIconCheckBox goes with; Green switches the icon to the "Images2" artwork.
+// The colour of the audiogram that an icon of Zenrovio.Inspire.CounselingTools's SoundIconCheckBox goes with; Green switches the icon to the "Images2" artwork.
 namespace Zenrovio.Inspire.Controls.General
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// The tree view of 063's RetrieveSessionPanel, which tells a double-click on a leaf node apart.
+// The tree view of Zenrovio.Inspire.Main's RetrieveSessionPanel, which tells a double-click on a leaf node apart.
 using System;
 using System.Windows.Forms;
 

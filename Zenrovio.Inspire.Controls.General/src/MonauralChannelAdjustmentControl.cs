@@ -1,4 +1,4 @@
-// The one-ear counterpart of ExpandingBinauralChannelAdjustmentControl (063's channel adjustment controller): the loud
+// The one-ear counterpart of ExpandingBinauralChannelAdjustmentControl (Zenrovio.Inspire.Main's channel adjustment controller): the loud
 // and soft gain of one channel on a dual-thumb track bar.
 using System;
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Gives a UI element (142's SoundIconCheckBox) web permission to the asset that it shows.
+// Gives a UI element (Zenrovio.Inspire.CounselingTools's SoundIconCheckBox) web permission to the asset that it shows.
 using System.Windows;
 
 namespace Zenrovio.Inspire.Controls.General

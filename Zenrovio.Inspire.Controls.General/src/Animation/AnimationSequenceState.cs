@@ -17,7 +17,7 @@ namespace Zenrovio.Inspire.Controls.General.Animation
         /// Disable the animation. Thus, nothing will display in its place
         /// </summary>
         Disabled = 4,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Idle = 5,
         MouseOverWhileActive = 6,
         MouseOverWhileIdle = 7,
@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.Controls.General.Animation
         Wind = 7,
         Speech_Mapping_Center = 8,
         Speech_Mapping_Right = 9,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         DefaultAnimationStyle = 10,
         DialoguePriority = 11,
         DirectionalMicrophones = 12,
