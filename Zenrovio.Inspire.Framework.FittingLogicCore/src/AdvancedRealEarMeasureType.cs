@@ -7,7 +7,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         REM,
         Verification,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Match
     }
 }

@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         UseTypedAudiogram,
         UseInstrumentAudiogram,
         UseOriginalValues,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         UseSwappedAudiogram = 4
     }
 }

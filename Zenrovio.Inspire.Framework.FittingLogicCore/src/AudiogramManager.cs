@@ -827,7 +827,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             /// UCL values are converted for display from the coupler to BTE plus tube.
             /// </summary>
             UCL = 1,  // Ear Canal SPL coupler TO BTE+TUBE (Ac+Tm)
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             ATL = 2,
         }
     }

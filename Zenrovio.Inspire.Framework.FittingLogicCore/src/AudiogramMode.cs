@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         None,
         Regular,
         InSitu,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         Fit = 3,
         UCL = 4,
         RealEar = 5,
@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Patient = 9,
         Simulated = 10,
         SimulationFitting = 11,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Speech = 12,
     }
 }

@@ -13,14 +13,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         TargetFitSingle,
         TargetFitTinnitus,
         ExitTestModeDuringRead,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         TargetMatch = 8,
         Synchronize = 9,
         BestFitTinnitus = 10,
         SetLevels = 11,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Default = 12,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         DSLIO = 13,
         OneClick = 14,
         RealEar = 15,

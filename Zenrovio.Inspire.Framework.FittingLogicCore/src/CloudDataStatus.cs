@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         NotChecked,
         Ready,
         Unauthorized,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         FailedToPull
     }
 }

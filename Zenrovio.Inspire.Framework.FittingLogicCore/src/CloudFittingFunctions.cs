@@ -1009,7 +1009,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Valid,
         BinauralMemoryCountMismatch,
         BinauralMemoryIdentifierMismatch,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         NoLiveInstrument,
         ServerSideModelVersionMismatch
     }

@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         PerChannelThreshold,
         PerMemoryThresholdWithSpectrumType,
         PerMemoryThresholdWithoutSpectrumType,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Alias,
         Avante,
         Catena,

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Medium,
         Loud,
         MaxOutput,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Channel,
         Flat,
         ListeningProgram,
@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         SaturationSound,
         VC50dB,
         VC90dB,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         High,
         INPUT_50_Soft,
         INPUT_80_Loud,

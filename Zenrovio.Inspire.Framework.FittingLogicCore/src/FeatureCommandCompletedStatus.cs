@@ -12,12 +12,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Canceled,
         Failed,
         VariesBetweenSides,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         FailedSwapFit,
         Noop,
         Unflashed,
         UnknownError,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Cancelled,
         OperationComplete,
         PartialCancel,

@@ -10,13 +10,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Cloud,
         ChosenFromSimulation,
         LoadedFromOfficeSystem,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         NotConnected = 7,
         CreateNew = 10,
         NewInstrument = 12,
         ServicedInstrument = 13,
         PartiallyReadInstrument = 15,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Actual = 19,
         Audioscan = 20,
         ConnectedHearingInstrument = 21,
@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         SoundPoint = 40,
         StreamBoost = 41,
         ThirdParty = 42,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         CloudLocal = 43,
         CommunicationsHub = 44,
         Custom = 45,

@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
     {
         Side CurrentSide { get; set; }
 
-        // The members below are the ones the fitting views (123) and the main program (063) call; the
+        // The members below are the ones the fitting views (Zenrovio.Inspire.FittingViews.WPF) and the main program (Zenrovio.Inspire.Main) call; the
         // main program's data-context provider implements them over the fitting model.
         event EventHandler CurrentSideChanged;
 

@@ -17,9 +17,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         InstrumentContentTypes GetInitialReadComplete { get; }
         bool IsInstrumentCurrentlyLiveOnWire { get; }
         bool IsInLiveDisconnectedMode { get; }
-        // The fitting views (123) ask it, as SideCommunicationsAdapter implements it.
+        // The fitting views (Zenrovio.Inspire.FittingViews.WPF) ask it, as SideCommunicationsAdapter implements it.
         bool IsInLiveFitting { get; }
-        // The fitting views (123) ask it (false during a remote fitting), as SideCommunicationsAdapter implements it.
+        // The fitting views (Zenrovio.Inspire.FittingViews.WPF) ask it (false during a remote fitting), as SideCommunicationsAdapter implements it.
         bool IsLocalFitting { get; }
         event EventHandler LiveDisconnectedModeChanged;
         void DisconnectAid();

@@ -24,7 +24,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             BelowRange = 0x2,
             RightOfRange = 0x4,
             LeftOfRange = 0x8,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             OutsideMosle = 64,
             OutsidePeakClipping = 128,
             OutsideTone = 256,
@@ -39,7 +39,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             BottomBorder = 0x2,
             RightBorder = 0x4,
             LeftBorder = 0x8,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             AtBottom = 16,
             AtTop = 32,
         }
@@ -50,7 +50,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             None = 0x0,
             MostLeft = 0x1,
             MostRight = 0x2,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             AtLeft = 4,
             AtRight = 8,
         }
@@ -61,10 +61,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             ATLCurve,
             UCLCurve,
             BCLCurve,
-            // Named by the fitting views (123).
+            // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
             HearingLevel,
             Worksheet,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             ATL,
             BCL,
             Threshold,

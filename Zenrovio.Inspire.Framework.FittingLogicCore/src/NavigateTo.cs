@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Cancel, // The cancel says take me to where I should go if we cancel the original context.
         Current, // The current says stay in the current mode.
         SetToShipSettings,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Features,
         FitSettingsScreen,
         FittingPage,
@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         Review,
         SystemHardware,
         TunePatientTab,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         BinauralFitting,
         FittingSummary,
         ParisChangeDeviceWiredAccessoryReceivedData,

@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         CloudNotSupported,
         IncompatibleOfficeSystem,
         IncompatibleModuleRunning,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         PatientProfileConversionError = 7,
         IncorrectReferencesForCloudDevice = 8
     }

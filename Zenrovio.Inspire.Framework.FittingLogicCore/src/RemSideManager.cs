@@ -21,10 +21,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             NotSupportedByInstrument,
             NotSupportedByAcousticPlumbing,
             Supported,
-            // Named by the fitting views (123).
+            // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
             NotSupported,
             ReadWrite,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             Allowed,
             Available,
             CanLoadStandAlone,

@@ -291,7 +291,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             BaselineExistsButNoResults,
             Pass,
             Fail,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             ActiveButNotVerified,
         }
     }

@@ -11,9 +11,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         dbHL,
         dbSPL,
         None,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Full,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AddToTitleLine,
         Low,
         Outside,

@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         VersionIncompatibleInstrumentFound,
         PatientIsLocked,
         IncompatibleModuleRunning,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         CloudSessionCreationFailure = 9,
         InstrumentDeserializationError = 10,
         PatientProfileConverstionError = 11,

@@ -85,7 +85,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 			RealEar,
 			AutoRealEarMeasurement,
 			CustomTinnitusStimulus,
-			// Names that 063 uses, numbered after every other member.
+			// Names that Zenrovio.Inspire.Main uses, numbered after every other member.
 			Amplification = 6,
 			FineTuning = 7,
 			Noise = 8,

@@ -30,7 +30,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         /// Retrieve only adjustments that are receiver offsets, with no acoustic elements in the audio path.
         /// </summary>
         ReceiverOffsetsOnly_NonAcousticSource,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AudioStreamingMicAttenPerMemory,
         Cros
     }

@@ -7,9 +7,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
     {
         NormalCapture,
         SpeechMappingCapture,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         CaptureOverTime = 2,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Real = 3,
     }
 }

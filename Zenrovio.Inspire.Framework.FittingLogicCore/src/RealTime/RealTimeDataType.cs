@@ -8,7 +8,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
         Input,
         Output,
         InputAndGain,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AudiometricThreshold,
         Gain,
         InsertionGain,
@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
         ShapedAudible,
         SpeechMapping,
         WholeDevice,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AfterFeedback,
         CurveStack,
         MultipleCurves,

@@ -7,9 +7,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
     {
         BaseRealTime,
         InputAndGain,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         PcLPlay,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Both,
         Calibration,
         HardwareCalibration,

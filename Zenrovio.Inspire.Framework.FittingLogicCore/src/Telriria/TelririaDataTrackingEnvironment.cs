@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Telriria
         /// The production
         /// </summary>
         Production,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Live = 4
     }
 }
