@@ -18,7 +18,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         DownOver,
         OverFocused,
         Complete,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Active,
         MouseOver,
         NormalSize,
@@ -203,7 +203,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         GetStartedStop,
         GetStartedUndo,
 
-        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        // Named by Zenrovio.Inspire.Controls.General; looked up by name in the theme resources like the others.
         ArrowUp = 143,
         ArrowDown = 144,
         ArrowLeft = 145,
@@ -228,7 +228,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         VolumeControlLeftDecrement = 164,
         VolumeControlRightIncrement = 165,
         VolumeControlRightDecrement = 166,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AFIInitialize = 167,
         AFIInitializeTrigger = 168,
         AcousticOptionsEarhook = 169,

@@ -26,7 +26,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         
         /// <summary> Disabled Button Down </summary>
         DisabledDown,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Target,
         Target_Extended,
         Target_Narrow,

@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// Volume control theme.
         /// </summary>
         VolumeControl,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         IndicatorGraphBatteryLevelFailTheme,
         IndicatorGraphBatteryLevelPassTheme,
         IndicatorGraphLowBatteryTheme,

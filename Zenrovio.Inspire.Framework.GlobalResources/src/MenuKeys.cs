@@ -1,5 +1,5 @@
 // The menu-state values a command returns (enabled 1, unchecked 0), as
-// 063's ICommand documents them.
+// Zenrovio.Inspire.Main's ICommand documents them.
 namespace Zenrovio.Inspire.Framework.GlobalResources
 {
     public static class MenuKeys

@@ -21,7 +21,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// InnerButton look
         /// </summary>
         SecondaryButton,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Action,
         Blue,
         ButtonBlue,

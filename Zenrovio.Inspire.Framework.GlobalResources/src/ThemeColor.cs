@@ -453,7 +453,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// </summary>
         AutoPathTextPediatric,
 
-        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        // Named by Zenrovio.Inspire.Controls.General; looked up by name in the theme resources like the others.
         BannerLink = 96,
         ControlGradientPanelBackColor = 97,
         ControlGradientPanelGradientColor = 98,
@@ -468,12 +468,12 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         PrimaryBlue = 107,
         TrackBar_Colored_Gradient_Start = 108,
         TrackBar_Colored_Gradient_End = 109,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         LeftEarTreatmentColor = 110,
         RightEarTreatmentColor = 111,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         PresetOptionTextColor = 112,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ADD_TO_ORDER_PAGE_BOTTOM = 113,
         ADD_TO_ORDER_PAGE_TOP = 114,
         AFICanvasPanelForeColor = 115,

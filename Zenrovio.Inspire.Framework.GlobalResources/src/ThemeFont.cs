@@ -113,17 +113,17 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// </summary>
         ToolTipBalloonNormal,
 
-        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        // Named by Zenrovio.Inspire.Controls.General; looked up by name in the theme resources like the others.
         AlertCheckBox = 22,
         ComboBoxText = 23,
         ControlText = 24,
         ControlTextSmall = 25,
         FormComboBox = 26,
         FormControl = 27,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         InspireTooltipText = 28,
         InspireTooltipTitle = 29,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ActivityDescriptionText = 30,
         ActivityHeaderText = 31,
         AdjustmentRowTitle = 32,

@@ -707,7 +707,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// </summary>
         Checkmark,
 
-        // Named by Zenrovio.Inspire.Controls.General (125); looked up by name in the theme resources like the others.
+        // Named by Zenrovio.Inspire.Controls.General; looked up by name in the theme resources like the others.
         GeneralBinauralIcon = 238,
         GeneralLeftIcon = 239,
         GeneralRightIcon = 240,
@@ -734,12 +734,12 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         WirelessComnIndicationBinaural = 261,
         WirelessComnIndicationL = 262,
         WirelessComnIndicationR = 263,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         ReferencePoint = 264,
         ReferencePoint_Inactive = 265,
         TinnitusCueOffSmall = 266,
         TinnitusCueOnSmall = 267,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Applicator_Upgrade_Notification = 268,
         Both = 269,
         Both_Small = 270,

@@ -75,11 +75,11 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         SupportReceiverChange,
 
         #endregion  SupportedFeatures,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         RestrictRead,
         ShowCurrentSettings,
         ShowDebugInformation,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ApplicationTitle,
         ShowCouplerGainConfigurations,
         StartWithoutAutopath,

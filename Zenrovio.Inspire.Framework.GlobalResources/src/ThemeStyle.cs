@@ -16,7 +16,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         /// ThemeStyle User Interface 2009.
         /// </summary>
         UserInterface2009,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Blue,
     }
 }

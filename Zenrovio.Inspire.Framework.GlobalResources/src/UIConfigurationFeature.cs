@@ -38,14 +38,14 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         SimulateCros,
         RemoteCloudProgramming,
         RenewalCode,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         BoneConducationGainRatio = 27,
         ReceiverChange = 28,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         AdvancedProductServices = 29,
-        // Named by the patient database office system (225).
+        // Named by the patient database office system (Zenrovio.Inspire.OfficeSystem.PatientBase).
         SpeechMap = 31,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         CheckForUpdates = 32,
         DisableInspireLogFilesZipGenerator = 33,
         ExperienceOnly = 35,
@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         ShowTaldaVanCustomerCare = 51,
         ShowZenrovioCustomerCare = 52,
         SimpleUI = 54,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         EnforceDiagnosticsOnlySalesDemoRestrictions = 58
     }
 }
