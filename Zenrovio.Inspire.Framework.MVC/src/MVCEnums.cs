@@ -16,7 +16,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         New,
         Current,
         Previous,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Close,
         Discard,
         SaveAs,
@@ -83,7 +83,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// The single counseling screen type.
         /// </summary>
         HearingLossSimulator,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         CounselingToolsView
     }
 
@@ -100,7 +100,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         Close,
         /// <summary>Close. Dispose.</summary>
         CloseAndDispose,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         SessionEnd,
     }
 
@@ -367,9 +367,9 @@ namespace Zenrovio.Inspire.Framework.MVC
         FallManagement = 57,
 
         CloudProgramming = 58,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AdvancedHAT = 59,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ADRCToggle = 60,
         AcclimatizationMix = 61,
         AdvancedDFC = 62,
@@ -393,7 +393,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         CounselMeMode = 80,
         CustomListeningTest = 81,
         DataLogCompressed = 82,
-        // 063's and 231's names for features above: the data log, the gain and output views, the multicurve
+        // Zenrovio.Inspire.Main's and Zenrovio.Inspire.GlobalViews.WPF's names for features above: the data log, the gain and output views, the multicurve
         // view, the input-stimulus curves and loudness verification.
         DataLogging = DataLog,
         DataLogging_Print = 84,
@@ -510,9 +510,9 @@ namespace Zenrovio.Inspire.Framework.MVC
         Wireless = 199,
         WorkingMemories = 200,
         iCal2NoahLink = 202,
-        // Named by the standalone host (087).
+        // Named by the standalone host (Zenrovio.Inspire.Host.Standalone).
         ExtendedHaGainAndCirosound = 203,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         AudiologyNR = 204,
         ConversationControl = 205,
         ExpanderNoiseControlNav = 206,
@@ -866,7 +866,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         // Named by the fitting controller.
         EndUserStats = 109,
         UserControlSnapshotList = 110,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AdditionalStimulus = 111,
         AdjustDeviceGuideView = 112,
         AdjustVerificationView = 113,
@@ -885,7 +885,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         Tinnitus_UserControlsReskin = 126,
         WirelessConfigurationAccessoryMyHearingaid = 127,
         WirelessConfigurationAccessoryMyStarlink = 128,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AFI = 129,
         AFIBugDialog = 130,
         AFIInitializeDialog = 131,
@@ -1017,7 +1017,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         VoiceIndicatorsPar1 = 296,
         WidexHandsFreeAdivisoryIntegration = 297,
         XPhysiologicMeasures = 299,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         AdaptiveMusicManager = 301,
         ControlBars = 302,
         CustomHiLo = 303,
@@ -1616,7 +1616,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// memory picker dialog.
         /// </summary>
         Individual  = 1,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Counseling = 2,
         First = 3,
         Live = 4,
@@ -1642,7 +1642,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         OK,
         Cancel,
         CreateNewSelection,
-        // 063's names for the prompt's buttons, which the selection controller takes as the members above.
+        // Zenrovio.Inspire.Main's names for the prompt's buttons, which the selection controller takes as the members above.
         AddNewButton = CreateNewSelection,
         CancelButton = Cancel,
         OKButton = OK,
@@ -1657,7 +1657,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         Selection,
         Fitting,
         DataLogger,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Counseling,
     }
 
@@ -1668,7 +1668,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         /// </summary>
         HASelect,
         HADetails,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         SelectHearingAid,
         SimulateHearingAid,
         SimulateProductDetailsView,
