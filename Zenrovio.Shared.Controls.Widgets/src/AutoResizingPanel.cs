@@ -24,7 +24,7 @@ namespace Zenrovio.Shared.Controls.Widgets
 		{
 			FullRoundedEdges,
 			BottomCurveOfHighlightedControl,
-			// Names that 063 uses.
+			// Names that Zenrovio.Inspire.Main uses.
 			All,
 			Top,
 		}

@@ -6,7 +6,7 @@ namespace Zenrovio.Shared.Controls.Widgets {
 		TallNarrowArrowHead	= 0,
 		ShortWideArrowHead	= 1,
 		None	= 2,
-		// Names that 063 uses.
+		// Names that Zenrovio.Inspire.Main uses.
 		Diamond = 3,
 	}
 }

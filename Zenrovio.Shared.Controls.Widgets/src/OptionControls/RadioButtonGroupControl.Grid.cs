@@ -1,4 +1,4 @@
-// The radio-button grid of RadioButtonGroup (for 063's real-ear, hearing-aid test and receiver panels), laid out as its
+// The radio-button grid of RadioButtonGroup (for Zenrovio.Inspire.Main's real-ear, hearing-aid test and receiver panels), laid out as its
 // sibling CheckBoxGroup lays out its check boxes.
 using System;
 using System.Collections.Generic;
