@@ -1,4 +1,4 @@
-// SoundManagerComfortDetailsView: a plain view of its view model, shown by 063.
+// SoundManagerComfortDetailsView: a plain view of its view model, shown by Zenrovio.Inspire.Main.
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
 

@@ -130,7 +130,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
         IncreaseDecrease,
         EnableDisable,
         Adjust,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Blank
     }
 

@@ -49,7 +49,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
         General,
         MaxLevelExceeded,
         Critical,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         None
     }
 }

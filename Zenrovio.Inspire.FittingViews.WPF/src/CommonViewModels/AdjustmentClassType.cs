@@ -40,7 +40,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         MonauralNoiseReduction,
         BinauralNoiseReduction, 
         TransientNoiseReduction,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         SignalEnhancementV2,
         SignalEnhancementV4,
         SoundRelaxO,

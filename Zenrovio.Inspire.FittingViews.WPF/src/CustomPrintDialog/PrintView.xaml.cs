@@ -1,4 +1,4 @@
-// PrintView: a plain view of its view model, shown by 063's print menu item.
+// PrintView: a plain view of its view model, shown by Zenrovio.Inspire.Main's print menu item.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog

@@ -1,4 +1,4 @@
-// The code-behind of the DSL options view (063's DSL options director and AutoPath wizard).
+// The code-behind of the DSL options view (Zenrovio.Inspire.Main's DSL options director and AutoPath wizard).
 namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
 {
     using System.Windows.Controls;

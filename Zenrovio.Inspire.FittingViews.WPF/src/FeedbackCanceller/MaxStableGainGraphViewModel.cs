@@ -11,7 +11,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
 {
-    // Inside the namespace: the global namespace Audiology (031) would clash with the alias outside it.
+    // Inside the namespace: the global namespace Audiology (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) would clash with the alias outside it.
     using Audiology = Zenrovio.Hia.Audiology;
     /// <summary>
     /// Per-side view model for the added stable gain graph: picks the microphone mode, builds one

@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         Tinnitus,
         TinnitusWizard,
         VerificationReportPage1,
-        // The frequency-translation adjust graph and the comfort graph, as 123's curves read them; 063's main graph
+        // The frequency-translation adjust graph and the comfort graph, as Zenrovio.Inspire.FittingViews.WPF's curves read them; Zenrovio.Inspire.Main's main graph
         // shows them as FrequencyAlteration and VerifyComfort.
         AdjustGraph = FrequencyAlteration,
         Comfort = VerifyComfort

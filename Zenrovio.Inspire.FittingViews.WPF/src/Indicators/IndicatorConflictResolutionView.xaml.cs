@@ -1,4 +1,4 @@
-// IndicatorConflictResolutionView: a plain view of its view model, shown by 063.
+// IndicatorConflictResolutionView: a plain view of its view model, shown by Zenrovio.Inspire.Main.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.Indicators

@@ -1,4 +1,4 @@
-// The tinnitus fitting wizard's view model, for 123's information popup and 063's wizard director.
+// The tinnitus fitting wizard's view model, for Zenrovio.Inspire.FittingViews.WPF's information popup and Zenrovio.Inspire.Main's wizard director.
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;

@@ -1,7 +1,7 @@
 namespace Zenrovio.Inspire.FittingViews.WPF.WirelessCommunicationDiagnostics
 {
     /// <summary>
-    /// Keys of the wireless link quality assessment (LQA) strings that are looked up by name (231's LQA
+    /// Keys of the wireless link quality assessment (LQA) strings that are looked up by name (Zenrovio.Inspire.GlobalViews.WPF's LQA
     /// view names them). Each value is the member's own name, which is the key looked up in the
     /// translation data.
     /// </summary>

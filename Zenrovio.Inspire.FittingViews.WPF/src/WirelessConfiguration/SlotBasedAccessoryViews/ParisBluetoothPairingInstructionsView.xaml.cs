@@ -1,4 +1,4 @@
-// ParisBluetoothPairingInstructionsView: a plain view of its view model, shown by 063.
+// ParisBluetoothPairingInstructionsView: a plain view of its view model, shown by Zenrovio.Inspire.Main.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration.SlotBasedAccessoryViews

@@ -258,7 +258,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// Hearing Aid Tuning Assistant
         /// </summary>
         TuningAssistant,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         None
     }
 
@@ -299,7 +299,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
         /// Not applicable
         /// </summary>
         NA,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Others
     }
 }
