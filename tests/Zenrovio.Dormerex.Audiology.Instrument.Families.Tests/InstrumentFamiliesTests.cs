@@ -11,7 +11,7 @@ using Zenrovio.Hia.Audiology.Instrument.Opal;
 using Zenrovio.Hia.Audiology.InstrumentBase.Hia;
 
 // The group's families as the program reaches them: the instrument factory makes the builder that
-// AudiologyInstrument.Config names. Toucan (116) is tested with its own part; Hopper (005) is the
+// AudiologyInstrument.Config names. Toucan (Zenrovio.Hia.Audiology.Instrument.Toucan) is tested with its own part; Hopper (Zenrovio.Dormerex.Audiology.InstrumentBase.Hopper) is the
 // instrument the Quail builders make, which the factory builds only from the product catalog database
 // and the firmware definitions that the program does not ship.
 public class InstrumentFamiliesTests

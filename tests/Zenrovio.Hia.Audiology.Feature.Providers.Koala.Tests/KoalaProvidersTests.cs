@@ -10,9 +10,9 @@ using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Koala.Tests
 {
-    // A Koala instrument as the Koala family builders (217) make it: a Tesla instrument over the definition of its
+    // A Koala instrument as the Koala family builders (Zenrovio.Hia.Audiology.Instrument.Koala) make it: a Tesla instrument over the definition of its
     // config and firmware, whose features come from the product feature tables, with the feature builder that loads
-    // Koala's provider assembly (013) by name. The builders' frequency set is placed only when the factory builds a
+    // Koala's provider assembly (Zenrovio.Hia.Audiology.Feature.Providers.Koala) by name. The builders' frequency set is placed only when the factory builds a
     // whole instrument, which needs the product data and firmware definitions that the program does not ship.
     public class KoalaProvidersTests
     {

@@ -10,8 +10,8 @@ using Zenrovio.Hia.Engineering.Firmware;
 
 namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tests
 {
-    // 162's feature builder composes the Tatra provider assembly (114) that sits in the configuration folder, for
-    // every family's instrument (here a Koala instrument, as the Koala builders make it). The program reaches 114's
+    // Zenrovio.Hia.Audiology.InstrumentBase.Tatra100's feature builder composes the Tatra provider assembly (Zenrovio.Hia.Audiology.Feature.Providers.Tatra) that sits in the configuration folder, for
+    // every family's instrument (here a Koala instrument, as the Koala builders make it). The program reaches Zenrovio.Hia.Audiology.Feature.Providers.Tatra's
     // providers only through the features and providers that ask for them (tinnitus, SoundPoint), which read a built
     // instrument or the view's services; the instrument factory builds an instrument only from the product data that
     // the program does not ship. So only the notification centers, which the builder hands out itself, are tested here.

@@ -7,8 +7,8 @@ using Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Feature;
 using Zenrovio.Hia.Audiology.InstrumentBase.Tesla100;
 using Zenrovio.Hia.Engineering.Firmware;
 
-// The tinnitus feature is composed as the program composes it: 162's feature builder over a Koala instrument, as
-// the Koala family builders (217) create it, with the feature (174) and Koala's providers (013) in the configuration
+// The tinnitus feature is composed as the program composes it: Zenrovio.Hia.Audiology.InstrumentBase.Tatra100's feature builder over a Koala instrument, as
+// the Koala family builders (Zenrovio.Hia.Audiology.Instrument.Koala) create it, with the feature (Zenrovio.Hia.Audiology.Feature.Tinnitus.Implementation) and Koala's providers (Zenrovio.Hia.Audiology.Feature.Providers.Koala) in the configuration
 // folder; the builder's provider factory hands the feature discovery the family's tinnitus provider. The feature
 // itself works through that provider on the instrument's memories, tapers and adjustments, which only a built
 // instrument has, and the instrument factory builds one only from the product data that the program does not ship;

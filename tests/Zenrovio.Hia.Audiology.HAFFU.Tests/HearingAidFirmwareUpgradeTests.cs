@@ -67,7 +67,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Tests
             }
             Assert.True(service.ValidHAFirmwareUpgradeOrchestrator());
 
-            // The discovery itself, as 022 builds it, holds one factory per platform and refuses others.
+            // The discovery itself, as Zenrovio.Hia.Audiology.CommunicationsBase.Hia builds it, holds one factory per platform and refuses others.
             var discovery = new HearingAidFirmwareUpgradeDiscovery();
             foreach (var p in platforms)
             {

@@ -12,8 +12,8 @@ using Zenrovio.Hia.Engineering.Firmware;
 namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100.Tests
 {
     // The feature builder composes the provider assemblies that sit in the configuration folder: here the
-    // Tatra providers (114) and the Jaguar auto acclimatization provider (202, on 203's base), with the
-    // auto acclimatization feature (140). Composing that provider needs a built instrument (its model's
+    // Tatra providers (Zenrovio.Hia.Audiology.Feature.Providers.Tatra) and the Jaguar auto acclimatization provider (Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Jaguar, on Zenrovio.Hia.Audiology.Feature.Providers.Tatra.AutoAcclimatization's base), with the
+    // auto acclimatization feature (Zenrovio.Hia.Audiology.Feature.AutoAcclimatization.Implementation). Composing that provider needs a built instrument (its model's
     // frequency set and memories), which the instrument factory makes only from the product data, so only
     // the case where the builder withholds it is tested here: a Koala entry level instrument, which the
     // product feature tables give no auto acclimatization.

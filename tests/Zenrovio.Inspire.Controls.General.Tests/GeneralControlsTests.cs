@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Controls.General.Tests
     public class GeneralControlsTests
     {
         // The adjustment controls drive an instrument's adjustments, which only an instrument read through its firmware
-        // definitions gives; the animated button's frames come from files under 019's configuration folder, whose
+        // definitions gives; the animated button's frames come from files under Zenrovio.Inspire.Framework.GlobalResources's configuration folder, whose
         // AppSettings Mono cannot load. Only the builder's refusal of the states without frames runs here.
         [Fact]
         public void OnlyTheFourVisibleAnimationStatesHaveFilePatterns()

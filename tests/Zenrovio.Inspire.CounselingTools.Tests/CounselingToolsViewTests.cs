@@ -4,8 +4,8 @@ using Zenrovio.Tests.Common;
 namespace Zenrovio.Inspire.CounselingTools.Tests
 {
     /// <summary>
-    /// 142's views, read as data (WPF does not run under Mono), with the view model that the simulator's view and
-    /// 063's report page give them.
+    /// Zenrovio.Inspire.CounselingTools's views, read as data (WPF does not run under Mono), with the view model that the simulator's view and
+    /// Zenrovio.Inspire.Main's report page give them.
     /// </summary>
     public class CounselingToolsViewTests
     {

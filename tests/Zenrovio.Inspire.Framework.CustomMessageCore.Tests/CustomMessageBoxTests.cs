@@ -88,7 +88,7 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore.Tests
         [Fact]
         public void AHostsQuestionBoxShowsTheQuestionIcon()
         {
-            // The office-system hosts (057, 075, 206) ask with these icons; the box maps them by name.
+            // The office-system hosts (Zenrovio.Inspire.Host.Noah4Host, Zenrovio.Inspire.Host.AlriTo, Zenrovio.Inspire.Host.PatientBase) ask with these icons; the box maps them by name.
             var question = new CustomMessageBox("Save the session?", "Inspire", MessageBoxButtons.YesNo, CustomMessageBoxIcon.Question);
             bool iconShown = false;
             string result = ShowAndThen(question, form =>

@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Tests
 {
     /// <summary>
     /// The audiogram editor's curves: a patient's thresholds entered on the curves are written to the NOAH
-    /// audiogram record (format 200) through 083's audiogram data and read back by the editor and the
+    /// audiogram record (format 200) through Zenrovio.AudiogramModule.Data's audiogram data and read back by the editor and the
     /// audiogram report. (The editor's own view model holds a WPF overlay and cannot load under Mono.)
     /// </summary>
     public class AudiogramEditorTests

@@ -16,7 +16,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Tests
         {
             var problems = new XamlViewChecks("Zenrovio.Inspire.GlobalViews.WPF", "Zenrovio.Inspire.GlobalViews.WPF")
                 .PairByName()
-                // 063's load-settings dialog and the toast popup hand the views the communications view models.
+                // Zenrovio.Inspire.Main's load-settings dialog and the toast popup hand the views the communications view models.
                 .Pair("src/Toast/WPFToast.xaml", Views + "Toast.CommunicationsViewModel")
                 .Pair("src/Toast/WPFToastPopup.xaml", Views + "Toast.CommunicationsStatusViewModel")
                 .Pair("src/Toast/ToastWindow.xaml", Views + "Toast.CommunicationsStatusViewModel")
@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Tests
                 .Pair("src/Toast/DetectedAidControl.xaml", Views + "Toast.IDetectedAid")
                 .Pair("src/Toast/DetectedMotivateAidControl.xaml", Views + "Toast.IDetectedAid")
                 .Pair("src/Toast/RetrievedSessionsPanel.xaml", Views + "Toast.ViewModels.ShowSessionsViewModel")
-                // 063's InspireView sets the toolbar's view model.
+                // Zenrovio.Inspire.Main's InspireView sets the toolbar's view model.
                 .Pair("src/TopToolbar/TopToolbarView.xaml", "Zenrovio.Inspire.Main.Toolbars.TopToolbarViewModel")
                 .Pair("src/NavBar/Reskin/NavBarHeader.xaml", Views + "NavBar.Reskin.NavBarSectionViewModel")
                 .Pair("src/NavBar/Reskin/NavBarContent.xaml", Views + "NavBar.Reskin.NavBarSectionViewModel")
@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Tests
                 .Pair("src/ProgrammerSelection/DetectedProgrammersPanel.xaml", Views + "ProgrammerSelection.ProgrammerCollection")
                 .Pair("src/ProgrammerSelection/DetectedProgrammerControl.xaml", Views + "ProgrammerSelection.DetectedProgrammerViewModel")
                 .Pair("src/ProgrammerSelection/RemoteProgrammerLocationControl.xaml", Views + "ProgrammerSelection.RemoteProgrammerLocationViewModel")
-                // 063's CommunicationsFittingProxy.ShowLoadSettingsDialog closes its dialog from this button.
+                // Zenrovio.Inspire.Main's CommunicationsFittingProxy.ShowLoadSettingsDialog closes its dialog from this button.
                 .Lookup("src/Toast/WPFToast.xaml", "SessionConnectButton")
                 // each channel's curve in the link-quality graph
                 .Binds("src/WirelessCommunicationDiagnostics/LQAView.xaml", "Data")

@@ -33,7 +33,7 @@ namespace Zenrovio.Inspire.Host.Common.Tests
         }
     }
 
-    // The remote-fitting links that the host selector (036) hands on, as the hosts read them.
+    // The remote-fitting links that the host selector (Inspire.Host.Selector) hands on, as the hosts read them.
     public class RemoteFittingStartingHelperTests : IClassFixture<OwnInspireOSFolder>
     {
         private readonly string _folder;

@@ -20,7 +20,7 @@ namespace Zenrovio.Inspire.Host.Common.Tests
     {
         // The defaults that the manager loads for the manufacturer's selected audience when the office system holds
         // no preferences: Manufacturers/<Manufacturer>/Inspire_<TargetAudience>.xml in the configuration folder, the
-        // folder of 019's assembly (under Mono AppSettings stops at Windows' advapi32, and the manager's lookup joins
+        // folder of Zenrovio.Inspire.Framework.GlobalResources's assembly (under Mono AppSettings stops at Windows' advapi32, and the manager's lookup joins
         // the manufacturer's folder with a backslash).
         private static XmlDocument LoadDefaults()
         {
@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.Host.Common.Tests
             Assert.Equal(RFProfileLocales.Automatic, (RFProfileLocales)Enum.Parse(typeof(RFProfileLocales), defaults.GetStringPreference(UserPreference.RFProfileCountry)));
 
             // The facades that the start builds read these: the general facade's order incentive, the targets'
-            // levels (the fallbacks of 033's RefreshInputLevels) and default formula (GetDefaultFittingFormula's
+            // levels (the fallbacks of Zenrovio.Inspire.Framework.FittingLogicCore's RefreshInputLevels) and default formula (GetDefaultFittingFormula's
             // own), and the digital volume control range of the preferences' General tab.
             Assert.False(defaults.GetBoolPreference(UserPreference.ShowOrderIncentive));
             Assert.Equal(new[] { 50, 65, 80 }, new[] { UserPreference.TargetLevelSoft, UserPreference.TargetLevelMedium, UserPreference.TargetLevelLoud }.Select(defaults.GetIntPreference));
@@ -77,7 +77,7 @@ namespace Zenrovio.Inspire.Host.Common.Tests
         {
             var defaults = new UserPreferencesData(LoadDefaults());
 
-            // 033's GlobalFittingData: a ReserveGain row per formula key it names, each style column an integer; 063's
+            // Zenrovio.Inspire.Framework.FittingLogicCore's GlobalFittingData: a ReserveGain row per formula key it names, each style column an integer; Zenrovio.Inspire.Main's
             // reserve gain dialog heads the columns from the ReserveGainHeader row, index by index.
             DataSet reserveGain = ReadDataset(defaults, UserPreference.ReserveGainPreferences);
             DataTable gains = reserveGain.Tables["ReserveGain"];
@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.Host.Common.Tests
             }
             Assert.Equal(gains.Columns.Cast<DataColumn>().Select(c => c.ColumnName), reserveGain.Tables["ReserveGainHeader"].Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 
-            // 129's FittingFormulaListManager: the audience's formulas and the hidden ones, by number, each a formula
+            // Zenrovio.Inspire.Framework.UserPreferencesLogicCore's FittingFormulaListManager: the audience's formulas and the hidden ones, by number, each a formula
             // of its list (the comparer's order) whose own preference enables it.
             DataTable offered = ReadDataset(defaults, UserPreference.DefaultFittingFormula).Tables["FittingFormula"];
             DataTable hidden = ReadDataset(defaults, UserPreference.HiddenFittingFormulas).Tables["FittingFormula"];
@@ -104,12 +104,12 @@ namespace Zenrovio.Inspire.Host.Common.Tests
             Assert.True(defaults.GetBoolPreference(UserPreference.FittingFormula_Custom));
             Assert.Equal(FittingFormula.Custom, (FittingFormula)Convert.ToInt32(hidden.Rows[0]["value"], CultureInfo.InvariantCulture));
 
-            // 063's option converter shows column 1 of each row, "-1" as "none"; the preferences' General tab requires
+            // Zenrovio.Inspire.Main's option converter shows column 1 of each row, "-1" as "none"; the preferences' General tab requires
             // the stored range among its choices.
             Assert.Equal("-1", ReadDataset(defaults, UserPreference.TargetLevelSoft).Tables["TargetLevel"].Rows[0].ItemArray[1]);
             Assert.Contains("20", ReadDataset(defaults, UserPreference.DefaultDigitalVCRange).Tables["VCRange"].Rows.Cast<DataRow>().Select(row => row["value"]));
 
-            // 129's DSLv5 facade reads row 0 of the conversion table as integers (no data is -32767), the wireless
+            // Zenrovio.Inspire.Framework.UserPreferencesLogicCore's DSLv5 facade reads row 0 of the conversion table as integers (no data is -32767), the wireless
             // facade the serial numbers under IgnoreSerialNumbers.
             DataRow conversion = ReadDataset(defaults, UserPreference.DSLv5nHLeHLConversion).Tables["Conversion"].Rows[0];
             Assert.Equal(-32767, int.Parse(conversion["Right6K"].ToString(), CultureInfo.InvariantCulture));

@@ -17,7 +17,7 @@ using EngineeringSettings = Zenrovio.Hia.Engineering.SDKAppSettings;
 namespace Zenrovio.Inspire.Host.Common.Tests
 {
     // The start's steps that read the class maps, the product catalogue and the plug-ins that every host gets through
-    // 280, run on the files the build puts beside the host (this output folder gets the same ones).
+    // Zenrovio.Inspire.Host.Common, run on the files the build puts beside the host (this output folder gets the same ones).
     public partial class StartFilesTests
     {
         private static void ValidAgainst(string file, XmlSchema schema)

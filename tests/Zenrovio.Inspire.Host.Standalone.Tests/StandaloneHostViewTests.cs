@@ -4,7 +4,7 @@ using Zenrovio.Tests.Common;
 namespace Zenrovio.Inspire.Host.Standalone.Tests
 {
     /// <summary>
-    /// 087's views, read as data (WPF does not run under Mono): the developer-build dialog with the view model that
+    /// Zenrovio.Inspire.Host.Standalone's views, read as data (WPF does not run under Mono): the developer-build dialog with the view model that
     /// the host's menu gives it; the artificial data windows have no view model and hold what their code uses.
     /// </summary>
     public class StandaloneHostViewTests

@@ -7,10 +7,10 @@ using Zenrovio.Inspire.Main.DataLogging;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // The job of 063's data-logging charts (Windows Forms): the directionality data log shows the soft/average/loud
+    // The job of Zenrovio.Inspire.Main's data-logging charts (Windows Forms): the directionality data log shows the soft/average/loud
     // input mix as a pie and the share of time in each microphone setting as a second pie, as
     // DataLoggingDirectionalityFormDirector fills them; with nothing logged each is one grey slice. (The other data-log
-    // controls draw with 019's themes, whose manager holds a WPF control, so they do not run under Mono.)
+    // controls draw with Zenrovio.Inspire.Framework.GlobalResources's themes, whose manager holds a WPF control, so they do not run under Mono.)
     public class DataLogDirectionalityChartTests
     {
         private static IEnumerable<Control> All(Control parent)

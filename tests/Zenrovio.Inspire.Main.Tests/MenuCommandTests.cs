@@ -3,7 +3,7 @@ using Zenrovio.Inspire.Framework.GlobalResources;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // The jobs of 063's menu: each MenuItem_* command is reached through CommandManager by its menu ID, which loads
+    // The jobs of Zenrovio.Inspire.Main's menu: each MenuItem_* command is reached through CommandManager by its menu ID, which loads
     // the command on first use and asks it for its text and states; a click runs the command's handler only while it is
     // loaded and enabled. These commands need no open session.
     public class MenuCommandTests

@@ -4,9 +4,9 @@ using Xunit;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // The job of 063's shipping options (Windows Forms; the options editor of the preferences' information tab opens
+    // The job of Zenrovio.Inspire.Main's shipping options (Windows Forms; the options editor of the preferences' information tab opens
     // this dialog to add or rename an option): OK takes a new text only when the editor's duplicate check accepts it. The
-    // options editor itself draws with 019's themes, whose manager holds a WPF control, so it does not run under Mono.
+    // options editor itself draws with Zenrovio.Inspire.Framework.GlobalResources's themes, whose manager holds a WPF control, so it does not run under Mono.
     public class ShippingOptionsDialogTests
     {
         private static T Find<T>(Control parent, string name) where T : Control

@@ -4,7 +4,7 @@ using Zenrovio.Inspire.Main.SpeechMapping.CalibrationProcess;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // The job of 063's speech-mapping calibration search: BinarySearchCalibrationVisitor halves the sound distance
+    // The job of Zenrovio.Inspire.Main's speech-mapping calibration search: BinarySearchCalibrationVisitor halves the sound distance
     // (28 = silent .. 0 = loudest) until the averaged input level of the side meets the target, one position a round,
     // while CalibrationProcess's timer calls Update, the real-time feed hands it levels, and the timer ends the settle
     // wait that follows each move. The search gives up after 30 rounds.

@@ -3,7 +3,7 @@ using Zenrovio.Tests.Common;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // The views are read as data (WPF does not run under Mono) against the view models that 063's code pairs them with.
+    // The views are read as data (WPF does not run under Mono) against the view models that Zenrovio.Inspire.Main's code pairs them with.
     public class ViewBindingTests
     {
         [Fact]

@@ -3,7 +3,7 @@ using Zenrovio.Inspire.Framework.MVC;
 
 namespace Zenrovio.Inspire.Main.Tests
 {
-    // The job of 063's screens: InspireController asks InspireViewFactory for the view of a fitting view type. A type
+    // The job of Zenrovio.Inspire.Main's screens: InspireController asks InspireViewFactory for the view of a fitting view type. A type
     // that FittingDialogView builds opens as a dialog (built when shown); any other goes to FittingDirectorView, whose
     // directors hold WPF fields, so Mono cannot build a screen and only the dialog path is tested.
     public class ViewFactoryTests

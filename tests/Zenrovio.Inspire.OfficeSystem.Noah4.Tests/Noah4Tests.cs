@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Zenrovio.Inspire.OfficeSystem.Noah4.Tests
 {
-    // Noah 4's start (Noah4Root.Initialize) asks the host's observer, 057's Noah4OfficeSystemObserver, which shows WPF
+    // Noah 4's start (Noah4Root.Initialize) asks the host's observer, Zenrovio.Inspire.Host.Noah4Host's Noah4OfficeSystemObserver, which shows WPF
     // message boxes: it runs only with the WPF program. The module wrappers it connects through are tested beneath it,
     // over the NOAH 4 host (NoahHost) as its user leaves it.
     public class Noah4Tests

@@ -9,8 +9,8 @@ using Xunit;
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Tests
 {
     /// <summary>
-    /// SQL Server does not run here: the schema that 115 ships is parsed as T-SQL and held against the
-    /// stored procedure calls in the sources of 115, 029 (import), 175 (conflict resolvers) and 190's
+    /// SQL Server does not run here: the schema that Zenrovio.Inspire.OfficeSystem.PatientBase.Data ships is parsed as T-SQL and held against the
+    /// stored procedure calls in the sources of Zenrovio.Inspire.OfficeSystem.PatientBase.Data, Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import (import), Zenrovio.PatientBase.Sync.ConflictResolution (conflict resolvers) and Zenrovio.PatientBase.Sync.Data's
     /// local sync provider.
     /// </summary>
     public class SchemaScriptTests
@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Tests
         private static readonly Regex ProcedureLiteral = new Regex("\"(?:EXEC )?(usp_\\w+)\"");
         private static readonly Regex ParameterName = new Regex("ParameterName\\s*=\\s*\"(\\w+)\"|new SqlParameter\\(\\s*\"(\\w+)\"");
 
-        // The script as PatientBaseSqlServer finds it: the resource in the 115 assembly. SQL Server
+        // The script as PatientBaseSqlServer finds it: the resource in the Zenrovio.Inspire.OfficeSystem.PatientBase.Data assembly. SQL Server
         // 2012's grammar, the oldest that the script's THROW needs.
         private static TSqlScript Script(out IList<ParseError> errors)
         {

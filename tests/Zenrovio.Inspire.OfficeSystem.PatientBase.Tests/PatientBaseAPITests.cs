@@ -9,7 +9,7 @@ using Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Common;
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Tests
 {
     /// <summary>
-    /// The patient database as a fitting module sees it: PatientBaseAPI over 115's SQL provider.
+    /// The patient database as a fitting module sees it: PatientBaseAPI over Zenrovio.Inspire.OfficeSystem.PatientBase.Data's SQL provider.
     /// SQL Server does not run here, so what the store receives goes through the provider without a
     /// server, and a refused connection stands for the server.
     /// </summary>

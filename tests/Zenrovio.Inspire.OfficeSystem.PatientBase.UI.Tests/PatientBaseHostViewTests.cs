@@ -4,7 +4,7 @@ using Zenrovio.Tests.Common;
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
 {
     /// <summary>
-    /// The patient-database host (206) has no views of its own: its Main and its observer show 056's views with the
+    /// The patient-database host (Zenrovio.Inspire.Host.PatientBase) has no views of its own: its Main and its observer show Zenrovio.Inspire.OfficeSystem.PatientBase.UI's views with the
     /// view models they make (the log-in, the first user, the patient browser, the data options, the legacy
     /// databases and the manufacturer choice). Read as data, since WPF does not run under Mono.
     /// </summary>

@@ -5,7 +5,7 @@ using Zenrovio.Tests.Common;
 namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Tests
 {
     /// <summary>
-    /// 056's views, read as data (WPF does not run under Mono), with the view models that its code shows them with.
+    /// Zenrovio.Inspire.OfficeSystem.PatientBase.UI's views, read as data (WPF does not run under Mono), with the view models that its code shows them with.
     /// </summary>
     public class PatientBaseViewTests
     {

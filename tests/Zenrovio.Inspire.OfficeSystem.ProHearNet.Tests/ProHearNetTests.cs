@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.OfficeSystem.ProHearNet.Tests
         private static readonly byte[] AudiogramRecord;
         private static readonly int SessionsBeforeStart, SessionsAfterStart;
 
-        // The root starts once a run, as ProHear.NET starts the module (239's InspireConnector.Execute hands over its
+        // The root starts once a run, as ProHear.NET starts the module (Zenrovio.Inspire.Host.ProHearNET's InspireConnector.Execute hands over its
         // proxy): with the user logged in and Jane Doe chosen, whose earlier session holds an audiogram, and no
         // session open.
         static ProHearNetTests()

@@ -148,7 +148,7 @@ namespace Zenrovio.Inspire.OfficeSystem.Weltelix.Tests
             GaesRoot.Instance.IsConnectedToGaes = false;
         }
 
-        // The job: started from the hub as 075 starts it ("/WeltelixHub", the hub installed), the module reads the patient
+        // The job: started from the hub as Zenrovio.Inspire.Host.AlriTo starts it ("/WeltelixHub", the hub installed), the module reads the patient
         // and session chosen there, and an item it saves is kept in the session, where the module finds it again.
         [Fact]
         public void PatientAndSessionChosenInTheHubAreReadAndASavedItemIsFoundAgain()

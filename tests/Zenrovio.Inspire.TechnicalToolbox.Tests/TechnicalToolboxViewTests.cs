@@ -4,7 +4,7 @@ using Zenrovio.Tests.Common;
 namespace Zenrovio.Inspire.TechnicalToolbox.Tests
 {
     /// <summary>
-    /// 080's views, read as data (WPF does not run under Mono), with the data contexts that its panels give them.
+    /// Zenrovio.Inspire.TechnicalToolbox's views, read as data (WPF does not run under Mono), with the data contexts that its panels give them.
     /// </summary>
     public class TechnicalToolboxViewTests
     {

@@ -31,7 +31,7 @@ namespace Zenrovio.PatientBase.Sync.Service.Host.Tests
             }
         }
 
-        // One sync step: the local database's company data is read through 190's data provider, which tries three times and
+        // One sync step: the local database's company data is read through Zenrovio.PatientBase.Sync.Data's data provider, which tries three times and
         // reports the refused connection; no SQL Server runs here.
         [Fact]
         public void SyncReportsTheRefusedLocalDatabase()
