@@ -382,16 +382,16 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 
         private string GetnHLtoeHLDisplayString(String property)
         {
-            int val = this.GetnHLtoeHLIntValue(property);
+            int correction = this.GetnHLtoeHLIntValue(property);
             // The no-data marker is shown as an empty string so the UI shows a blank cell rather
             // than -32767.
-            if (val == NO_DATA)
+            if (correction == NO_DATA)
             {
                 return String.Empty;
             }
             else
             {
-                return val.ToString(CultureInfo.CurrentCulture);
+                return correction.ToString(CultureInfo.CurrentCulture);
             }
         }
 

@@ -109,15 +109,15 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 			{
 				// Invariant formatting keeps the filter text "Value = 2" the same under any
 				// culture.
-				DataRow dataRow = table.Select(FormattableString.Invariant(FormattableStringFactory.Create("Value = {0}", 2))).FirstOrDefault();
-				if (dataRow != null)
+				DataRow realEarResponseRow = table.Select(FormattableString.Invariant(FormattableStringFactory.Create("Value = {0}", 2))).FirstOrDefault();
+				if (realEarResponseRow != null)
 				{
-					table.Rows.Remove(dataRow);
+					table.Rows.Remove(realEarResponseRow);
 				}
-				DataRow dataRow2 = table.Select(FormattableString.Invariant(FormattableStringFactory.Create("Value = {0}", 3))).FirstOrDefault();
-				if (dataRow2 != null)
+				DataRow simulatedInsertionGainRow = table.Select(FormattableString.Invariant(FormattableStringFactory.Create("Value = {0}", 3))).FirstOrDefault();
+				if (simulatedInsertionGainRow != null)
 				{
-					table.Rows.Remove(dataRow2);
+					table.Rows.Remove(simulatedInsertionGainRow);
 				}
 			}
 			return table;
@@ -328,12 +328,12 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
 		/// </summary>
 		private string GetTranslatedScreenNameFromScreenId()
 		{
-			DataRow dataRow = (from row in DefaultFittingScreenViewOptions.AsEnumerable()
+			DataRow screenRow = (from row in DefaultFittingScreenViewOptions.AsEnumerable()
 			where Convert.ToInt32(row["value"], CultureInfo.InvariantCulture) == DefaultFittingScreenView
 			select row).FirstOrDefault();
-			if (dataRow != null && !string.IsNullOrEmpty(dataRow["name"].ToString()))
+			if (screenRow != null && !string.IsNullOrEmpty(screenRow["name"].ToString()))
 			{
-				return UITranslator.GetString(dataRow["name"].ToString());
+				return UITranslator.GetString(screenRow["name"].ToString());
 			}
 			return UITranslator.GetString((InspireStringKeys)1640259);
 		}

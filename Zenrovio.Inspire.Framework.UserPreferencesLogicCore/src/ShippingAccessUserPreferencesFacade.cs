@@ -38,17 +38,17 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             set
             {
                 Hashtable optionsList = new Hashtable();
-                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.BillToAccountNumber).Tables[
+                DataTable pendingTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.BillToAccountNumber).Tables[
                     DatasetTables.AccountNumber] ?? new DataTable();
 
                 // The indexer result is already coalesced to an empty table above, so this branch
                 // is not reached.
-                if (dataTable == null)
+                if (pendingTable == null)
                 {
-                    dataTable = this.BillToAccountNumberOptions ?? new DataTable();
+                    pendingTable = this.BillToAccountNumberOptions ?? new DataTable();
                 }
 
-                foreach (DataRow dr in dataTable.Rows)
+                foreach (DataRow dr in pendingTable.Rows)
                 {
                     // Hashtable.Add throws on a duplicate key, so the stored option list must not
                     // repeat a value.
@@ -97,15 +97,15 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             set
             {
                 Hashtable optionsList = new Hashtable();
-                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.ShipToAccountNumber).Tables[
+                DataTable pendingTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.ShipToAccountNumber).Tables[
                     DatasetTables.AccountNumber] ?? new DataTable();
 
-                if (dataTable == null)
+                if (pendingTable == null)
                 {
-                    dataTable = this.ShipToAccountNumberOptions ?? new DataTable();
+                    pendingTable = this.ShipToAccountNumberOptions ?? new DataTable();
                 }
 
-                foreach (DataRow dr in dataTable.Rows)
+                foreach (DataRow dr in pendingTable.Rows)
                 {
                     // Same remember-and-stage pattern as BillToAccountNumber, kept on the
                     // ShipToAccountNumber option list.
@@ -287,16 +287,16 @@ namespace Zenrovio.Inspire.Framework.UserPreferencesLogicCore
             set
             {
                 Hashtable optionsList = new Hashtable();
-                DataTable dataTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.Contact).Tables[DatasetTables.Contact] ?? new DataTable();
+                DataTable pendingTable = UserPrefManager.GetDatasetPreference(UserPreferencesManager.PreferenceSource.Pending, UserPreference.Contact).Tables[DatasetTables.Contact] ?? new DataTable();
 
-                if (dataTable == null)
+                if (pendingTable == null)
                 {
                     // Only reached if the coalesce above is removed; it would pull in account
                     // number options, not contact names.
-                    dataTable = this.ShipToAccountNumberOptions ?? new DataTable();
+                    pendingTable = this.ShipToAccountNumberOptions ?? new DataTable();
                 }
 
-                foreach (DataRow dr in dataTable.Rows)
+                foreach (DataRow dr in pendingTable.Rows)
                 {
                     optionsList.Add(dr["value"], dr["value"]);
                 }
