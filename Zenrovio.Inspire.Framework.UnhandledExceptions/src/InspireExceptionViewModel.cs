@@ -256,15 +256,15 @@ namespace Zenrovio.Inspire.Framework.UnhandledExceptions
 
                 if (null == prop)
                 {
-                    var val = pi.GetValue(ex, null);
+                    var propertyValue = pi.GetValue(ex, null);
 
-                    if (val == null)
+                    if (propertyValue == null)
                     {
                         hash.Add(pi.Name, "<null>");
                     }
                     else
                     {
-                        hash.Add(pi.Name, val);
+                        hash.Add(pi.Name, propertyValue);
                     }
                 }
             }
