@@ -361,8 +361,8 @@ namespace Zenrovio.Inspire.OfficeSystem.Noah4
                // File.Create truncates any existing Preferences.xml, so the file always holds only
                // the latest document.
                outputStream = File.Create(directoryName);
-               byte[] b = Encoding.UTF8.GetBytes(preferencesXml.OuterXml);
-               outputStream.Write(b, 0, b.Length);
+               byte[] preferencesBytes = Encoding.UTF8.GetBytes(preferencesXml.OuterXml);
+               outputStream.Write(preferencesBytes, 0, preferencesBytes.Length);
             }
             finally
             {
