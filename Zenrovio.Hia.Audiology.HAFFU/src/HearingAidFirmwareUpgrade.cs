@@ -881,12 +881,12 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
 
             sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "</Root>"));
 
-            string str = sb.ToString();
+            string eepromText = sb.ToString();
             // The orchestrator filters the whole assembled text last, after every exclusion above
             // and before encryption.
-            str = _HAFirmwareUpgradeOrchestrator.FilterSerializedMemoryBlocksAndAddSpecifiedParametersToPreserve(str);
+            eepromText = _HAFirmwareUpgradeOrchestrator.FilterSerializedMemoryBlocksAndAddSpecifiedParametersToPreserve(eepromText);
 
-            SaveDataFile(EEPROMfileName, str);
+            SaveDataFile(EEPROMfileName, eepromText);
         }
 
 

@@ -1296,10 +1296,10 @@ using Zenrovio.Hia.HardwareProgrammer;
             IMemoryBlockData memoryBlock = ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(mr.MemoryTypeID);
             for (; address < endAddress; address++)
             {
-                string str = stream.ReadLine();
-                if (str != null)
+                string line = stream.ReadLine();
+                if (line != null)
                 {
-                    memoryBlock.Data(address, (UInt32)(Convert.ToByte(str.Trim(), 16)));
+                    memoryBlock.Data(address, (UInt32)(Convert.ToByte(line.Trim(), 16)));
                     count++;
                 }
                 else
@@ -1860,14 +1860,14 @@ using Zenrovio.Hia.HardwareProgrammer;
                         {
                             FileBlock fb = new FileBlock();
                             FWBlock fwb = new FWBlock();
-                            string str;
-                            while ((str = sr.ReadLine()) != null)
+                            string line;
+                            while ((line = sr.ReadLine()) != null)
                             {
-                                if (str.Contains("filename:"))
+                                if (line.Contains("filename:"))
                                 {
                                     fb.FirmwareImageBlocks = new List<FWBlock>();
-                                    int pos = str.IndexOf(':') + 1;
-                                    fb.FilePath = Path.Combine(dirPath, str.Substring(pos).Trim());
+                                    int pos = line.IndexOf(':') + 1;
+                                    fb.FilePath = Path.Combine(dirPath, line.Substring(pos).Trim());
                                     string imgFileName = GetEncryptedUnencryptedFilename(fb.FilePath);
                                     if (File.Exists(imgFileName))
                                     {
@@ -1889,11 +1889,11 @@ using Zenrovio.Hia.HardwareProgrammer;
                                         fwb.length = (uint)entries;
                                         this.totalBytesToWrite += entries;
                                     }
-                                    str = sr.ReadLine();
-                                    if (str != null && str.Contains("eeprom_address:"))
+                                    line = sr.ReadLine();
+                                    if (line != null && line.Contains("eeprom_address:"))
                                     {
-                                        pos = str.IndexOf(':') + 1;
-                                        fwb.address = uint.Parse(str.Substring(pos).Trim().Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                                        pos = line.IndexOf(':') + 1;
+                                        fwb.address = uint.Parse(line.Substring(pos).Trim().Substring(2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                                         fwb.total = 0;
                                         fwb.CRC = 0;
                                         fwb.start = 0;
