@@ -47,17 +47,17 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         {
             if (m_log.IsInfoEnabled)
             {
-                string str = "";
+                string hexData = "";
 
                 for (int i = 0; i < dataLength; i++)
                 {
-                    str += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
+                    hexData += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
                     if (i != dataLength - 1)
                     {
-                        str += ",";
+                        hexData += ",";
                     }
                 }
-                m_log.Info(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + str);
+                m_log.Info(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + hexData);
             }
         }
         private void LogDebugEntry(string message)
@@ -78,17 +78,17 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         {
             if (m_log.IsDebugEnabled)
             {
-                string str = "";
+                string hexData = "";
 
                 for (int i = 0; i < dataLength; i++)
                 {
-                    str += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
+                    hexData += theArray[i].ToString("X2", CultureInfo.InvariantCulture);
                     if (i != dataLength - 1)
                     {
-                        str += ",";
+                        hexData += ",";
                     }
                 }
-                m_log.Debug(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + str);
+                m_log.Debug(getPreamble() + sText + " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) + " Data -> 0x" + hexData);
             }
         }
         private void LogErrorEntry(string message)
