@@ -635,14 +635,14 @@ namespace BLE.ZenvaTec
         {
             // Invariant culture keeps logged numbers and dates independent of the machine's
             // locale.
-            var str = string.Format(CultureInfo.InvariantCulture, format, parameters);
+            var message = string.Format(CultureInfo.InvariantCulture, format, parameters);
 
             if (BLELogging.Enabled)
             {
-                BLELogging.LogString(string.Format(CultureInfo.InvariantCulture, "{0}: {1}", nameof(ZenvaTecBLETransceiver), str), true);
+                BLELogging.LogString(string.Format(CultureInfo.InvariantCulture, "{0}: {1}", nameof(ZenvaTecBLETransceiver), message), true);
             }
 
-            return str;
+            return message;
         }
 
         private void InitializeTelririaLogger()
