@@ -325,7 +325,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
         /// </summary>
         private string CreateTimeString(int seconds)
         {
-            String str = String.Empty;
+            String timeText = String.Empty;
 
             Int32 hours = seconds / 3600;
             seconds -= (hours * 3600);
@@ -335,25 +335,25 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments.FMOD
 
             if (seconds < 10)
             {
-                str = String.Format(CultureInfo.InvariantCulture, ":0{0}", seconds.ToString(CultureInfo.InvariantCulture));
+                timeText = String.Format(CultureInfo.InvariantCulture, ":0{0}", seconds.ToString(CultureInfo.InvariantCulture));
             }
             else
             {
-                str = String.Format(CultureInfo.InvariantCulture, ":{0}", seconds.ToString(CultureInfo.InvariantCulture));
+                timeText = String.Format(CultureInfo.InvariantCulture, ":{0}", seconds.ToString(CultureInfo.InvariantCulture));
             }
             if (mins < 10)
             {
-                str = String.Format(CultureInfo.InvariantCulture, "0{0}{1}", mins.ToString(CultureInfo.InvariantCulture), str);
+                timeText = String.Format(CultureInfo.InvariantCulture, "0{0}{1}", mins.ToString(CultureInfo.InvariantCulture), timeText);
             }
             else
             {
-                str = String.Format(CultureInfo.InvariantCulture, "{0}{1}", mins.ToString(CultureInfo.InvariantCulture), str);
+                timeText = String.Format(CultureInfo.InvariantCulture, "{0}{1}", mins.ToString(CultureInfo.InvariantCulture), timeText);
             }
             if (hours > 0)
             {
-                str = String.Format(CultureInfo.InvariantCulture, "{0}:{1}", hours.ToString(CultureInfo.InvariantCulture), str);
+                timeText = String.Format(CultureInfo.InvariantCulture, "{0}:{1}", hours.ToString(CultureInfo.InvariantCulture), timeText);
             }
-            return str;
+            return timeText;
         }
 
         /// <summary>
