@@ -1859,7 +1859,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
         /// <returns>Unsigned 32b value.</returns>
         private uint GetData(byte[] data, int startIndex, int numberBytes)
         {
-            uint val = 0;
+            uint value = 0;
             int shift = 0;
 
             // The bytes are big-endian. The last byte in the span becomes the least significant.
@@ -1867,10 +1867,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Faraday1
             // would shift data out of the 32-bit result.
             for (int dataIndex = startIndex + numberBytes - 1; dataIndex >= startIndex; dataIndex--)
             {
-                val |= ((uint)(data[dataIndex]) << shift);
+                value |= ((uint)(data[dataIndex]) << shift);
                 shift += 8;
             }
-            return val;
+            return value;
         }
 
         /// <summary>
