@@ -150,10 +150,10 @@ namespace Zenrovio.RemoteProgrammerClient
                 ProgrammerHandle[] retrieved_handles = _manager.GetProgrammerHandles(locationCode);
                 if (retrieved_handles != null)
                 {
-                    List<ProgrammerHandle> list = new List<ProgrammerHandle>(retrieved_handles);
+                    List<ProgrammerHandle> handleList = new List<ProgrammerHandle>(retrieved_handles);
                     // Each handle is returned as its string form, e.g. two handles give a
                     // two-element string array.
-                    handles = list.ConvertAll(h => h.ToString()).ToArray();
+                    handles = handleList.ConvertAll(h => h.ToString()).ToArray();
                 }
             }
             catch (EngineeringException ex)
