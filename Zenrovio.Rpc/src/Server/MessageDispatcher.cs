@@ -796,18 +796,18 @@ namespace Zenrovio.Rpc.Server
 
         public string[] GetConnectedHosts()
         {
-            var list = new List<string>();
+            var hostNames = new List<string>();
 
             lock (_lock)
             {
                 var enumerator = _connectedHosts.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
-                    list.Add(enumerator.Current.Key);
+                    hostNames.Add(enumerator.Current.Key);
                 }
             }
 
-            return list.ToArray();
+            return hostNames.ToArray();
         }
 
         public bool IsHostConnected(string hostName)
