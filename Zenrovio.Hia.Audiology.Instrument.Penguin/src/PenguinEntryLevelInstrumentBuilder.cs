@@ -69,12 +69,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.Penguin
         {
             // Every base adjustment named "RemoteControlSpecialFeature" is removed before the
             // Penguin one is added, so the list ends up with one entry of that kind, not two.
-            var list = base
+            var adjustments = base
                 .GetWirelessCommonAdjustments(definition, ai)
                 .Where(adj => adj.Name != "RemoteControlSpecialFeature")
                 .ToList();
-            list.Add(new PenguinRemoteControlSpecialFeatureAdjustment());
-            return list;
+            adjustments.Add(new PenguinRemoteControlSpecialFeatureAdjustment());
+            return adjustments;
         }
     }
 }
