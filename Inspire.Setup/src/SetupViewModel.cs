@@ -454,18 +454,18 @@ namespace Inspire.Setup
 			TimeSpan now = DateTime.Now.TimeOfDay;
 			this._log.Info(now.ToString() + " Finishing Up install");
 			// The duration is a time-of-day difference from StartTime.
-			TimeSpan timeSpan = now.Subtract(ProgramArgumentMode.Instance.StartTime);
-			this._log.Info("Install took: " + timeSpan.ToString());
+			TimeSpan installDuration = now.Subtract(ProgramArgumentMode.Instance.StartTime);
+			this._log.Info("Install took: " + installDuration.ToString());
 			Dictionary<string, string> installProperties = new Dictionary<string, string>();
 			installProperties.Add("Install Successful", (!this.SetupModel.Failed).ToString());
 			if (this.SetupModel.Failed)
 			{
 				installProperties.Add("Install Failed Reason", ProgramArgumentMode.Instance.FailedInstaller);
 			}
-			installProperties.Add("Install Duration", timeSpan.ToString());
+			installProperties.Add("Install Duration", installDuration.ToString());
 			installProperties.Add("Install Cached", ProgramArgumentMode.Instance.NeedsCaching.ToString());
 			ProgramArgumentMode.Instance.Track(installProperties);
-			new RegistryEntries().WriteKey("InstallTime", timeSpan.ToString());
+			new RegistryEntries().WriteKey("InstallTime", installDuration.ToString());
 			// A silent run presses Finish through UI Automation, so the usual close path runs with
 			// no user. The buttons page must contain an element named "Finish".
 			if (ProgramArgumentMode.Instance.IsSilent)

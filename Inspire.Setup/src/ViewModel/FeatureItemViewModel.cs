@@ -113,12 +113,12 @@ namespace Inspire.Setup.ViewModel
 		/// </summary>
 		private bool CheckNewFeature()
 		{
-			string stringAttribute = this.GetStringAttribute("StartOptionalFeature");
+			string startOptionalFeature = this.GetStringAttribute("StartOptionalFeature");
 			bool result = false;
-			if (null != ProgramArgumentMode.Instance.PreviousVersion && !string.IsNullOrEmpty(stringAttribute))
+			if (null != ProgramArgumentMode.Instance.PreviousVersion && !string.IsNullOrEmpty(startOptionalFeature))
 			{
-				Version version = new Version(stringAttribute);
-				if (ProgramArgumentMode.Instance.PreviousVersion.CompareTo(version) < 0)
+				Version startVersion = new Version(startOptionalFeature);
+				if (ProgramArgumentMode.Instance.PreviousVersion.CompareTo(startVersion) < 0)
 				{
 					result = true;
 				}
@@ -299,13 +299,13 @@ namespace Inspire.Setup.ViewModel
 		{
 			set
 			{
-				XAttribute xattribute = this._element.Attribute("Required");
-				if (xattribute == null)
+				XAttribute requiredAttribute = this._element.Attribute("Required");
+				if (requiredAttribute == null)
 				{
 					this._element.Add(new XAttribute("Required", value.ToString()));
 					return;
 				}
-				xattribute.Value = value.ToString();
+				requiredAttribute.Value = value.ToString();
 			}
 		}
 
