@@ -1037,7 +1037,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 			
 			foreach (IParamDefinition Param in ParamCollection.ParameterDefinitionList)
 			{
-				double val = side.ParameterValues.GetParamValue(MemoryTypeID.RAM_Filters, Param.ParameterIdentifier, (int) Param.Channel);
+				double paramValue = side.ParameterValues.GetParamValue(MemoryTypeID.RAM_Filters, Param.ParameterIdentifier, (int) Param.Channel);
 
 				switch(Param.ParameterIdentifier)
 				{
@@ -1050,9 +1050,9 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 						// example, channel 5 lands at oDirDomain[1].
 						if (Param.Channel < FBCInitDataSetsPerVector)
 						{
-						    oOmniDomain[Param.Channel] = val;
+						    oOmniDomain[Param.Channel] = paramValue;
 						}else{
-						    oDirDomain[Param.Channel - FBCInitDataSetsPerVector] = val;
+						    oDirDomain[Param.Channel - FBCInitDataSetsPerVector] = paramValue;
 						}
 						break;
 
@@ -1060,13 +1060,13 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 						// The final IIR values follow the four data sets, so channel 0 lands at
 						// omni index 4. The vector must be long enough for the data sets plus
 						// every IIR channel.
-						oOmniDomain[Param.Channel + FBCInitDataSetsPerVector] = val;
+						oOmniDomain[Param.Channel + FBCInitDataSetsPerVector] = paramValue;
 						break;
 
 					case ParamIdentifier.G_PARAM_FBC_INIT_FINAL_IIR_AFT:
 						// The directional vector uses the same layout as the omni one: IIR channel
 						// 2 lands at index 6.
-						oDirDomain[Param.Channel + FBCInitDataSetsPerVector] = val;
+						oDirDomain[Param.Channel + FBCInitDataSetsPerVector] = paramValue;
 						break;
 				}
 			}

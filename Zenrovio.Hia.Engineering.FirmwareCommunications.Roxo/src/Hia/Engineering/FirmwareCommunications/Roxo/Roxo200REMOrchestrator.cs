@@ -1138,7 +1138,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
 
                 // Set the Wave Buffer
-                double val = 0;
+                double waveValue = 0;
 
                 // get an waveBuffer if it is there
                 if (paramCol != null &&
@@ -1149,11 +1149,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                         if (definition.ParameterIdentifier == ParamIdentifier.WaveBuffer)
                         {
                             // channel is not applicable. it is just the index that is part of the ID
-                            ParamDefinitionHelper.IsValidValue(definition, levels[definition.Channel], out val);
+                            ParamDefinitionHelper.IsValidValue(definition, levels[definition.Channel], out waveValue);
                             def.FirmwareData.ParameterValues.SetParamValue(MemoryTypeID.RAM_SpecialPurpose1,
                                                                             definition.ParameterIdentifier,
                                                                             (int)(definition.Channel),
-                                                                            val);
+                                                                            waveValue);
                         }
                         else if (definition.ParameterIdentifier == ParamIdentifier.RemSettings)
                         {

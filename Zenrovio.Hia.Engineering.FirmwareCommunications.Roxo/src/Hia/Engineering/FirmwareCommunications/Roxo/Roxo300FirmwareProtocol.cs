@@ -1785,8 +1785,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             {
                 for (int i = 0; i < 12; i++)
                 {
-                    double val = ((dataBuffer[i + 34] - 255) * 0.375);
-                    result[41 + i] = val;
+                    double level = ((dataBuffer[i + 34] - 255) * 0.375);
+                    result[41 + i] = level;
                 }
             }
 
