@@ -686,11 +686,11 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
             {
                 // ExecuteScalar reads the first column of the first row, so if several part
                 // numbers match, only one is returned.
-                object obj = this.CreateCommand(cmd, cnn).ExecuteScalar();
+                object scalar = this.CreateCommand(cmd, cnn).ExecuteScalar();
                 // Null is checked because no row may match, and DBNull because the column itself may be NULL.
-                if (obj != null && obj != System.DBNull.Value)
+                if (scalar != null && scalar != System.DBNull.Value)
                 {
-                    partNumber = obj.ToString();
+                    partNumber = scalar.ToString();
                 }
             }
             finally
