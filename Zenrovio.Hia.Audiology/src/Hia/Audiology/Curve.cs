@@ -385,19 +385,19 @@ namespace Zenrovio.Hia.Audiology
             {
                 if (outputNoDataValues || this[key] != Constants.NO_DATA)
                 {
-                    string str = string.Empty;
+                    string line = string.Empty;
                     if (decimalDigits == -1)
                     {
-                        str = string.Format(CultureInfo.InvariantCulture, "Key: [{0}] Value: {1}{2}", key, this[key], Environment.NewLine);
+                        line = string.Format(CultureInfo.InvariantCulture, "Key: [{0}] Value: {1}{2}", key, this[key], Environment.NewLine);
                     }
                     else
                     {
                         string format = string.Format(System.Globalization.CultureInfo.InvariantCulture, "F{0}", decimalDigits);
                         string value = this[key].ToString(format, CultureInfo.InvariantCulture);
 
-                        str = string.Format(CultureInfo.InvariantCulture, "Key: [{0}] Value: {1}{2}", key, value, Environment.NewLine);
+                        line = string.Format(CultureInfo.InvariantCulture, "Key: [{0}] Value: {1}{2}", key, value, Environment.NewLine);
                     }
-                    sb.Append(str);
+                    sb.Append(line);
                 }
             }
             return sb.ToString();
