@@ -1510,7 +1510,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
 
             if (bDigitalVCSelect == true)
             {
-                OptionValue digitalVC = (OptionValue)m_allOptionValues[(int)side][((int)1607).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue digitalVC = (OptionValue)m_allOptionValues[(int)side][1607.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (digitalVC != null)
                 {
                     digitalVC.Value = true;
@@ -1518,7 +1518,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             }
             else if (bCapSwitchVCSelect == true)
             {
-                OptionValue capSwitchVC = (OptionValue)m_allOptionValues[(int)side][((int)1608).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue capSwitchVC = (OptionValue)m_allOptionValues[(int)side][1608.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (capSwitchVC != null)
                 {
                     // The grayed-out state is refreshed first. If the cap switch option cannot be
@@ -1534,7 +1534,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             }
             else if (bTouchVCSelect == true)
             {
-                OptionValue touchVC = (OptionValue)m_allOptionValues[(int)side][((int)1609).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue touchVC = (OptionValue)m_allOptionValues[(int)side][1609.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (touchVC != null)
                 {
                     touchVC.Value = true;
@@ -1542,7 +1542,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                     // A touch vc doesn't do anything if switchless is also selected => switchless must be turned off.
                     if (bTouchVCSwitchless)
                     {
-                        OptionValue fourMemSwitchlessOption = (OptionValue)m_allOptionValues[(int)side][((int)3102).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                        OptionValue fourMemSwitchlessOption = (OptionValue)m_allOptionValues[(int)side][3102.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                         if (fourMemSwitchlessOption != null)
                         {
                             fourMemSwitchlessOption.ParentOptionProperty.UpdateValuesGrayedOutState();
@@ -1560,11 +1560,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                             var fourMemSwitched = (m_style[(int)side] == (int)Style.Rice_Overation);
                             if (fourMemSwitched)
                             {
-                                fourMemSwitchlessOption = (OptionValue)m_allOptionValues[(int)side][((int)1606).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                                fourMemSwitchlessOption = (OptionValue)m_allOptionValues[(int)side][1606.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                             }
                             else
                             {
-                                fourMemSwitchlessOption = (OptionValue)m_allOptionValues[(int)side][((int)2082).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                                fourMemSwitchlessOption = (OptionValue)m_allOptionValues[(int)side][2082.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                             }
 
                             if (fourMemSwitchlessOption != null)
@@ -1589,7 +1589,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             }
             else if (bTwoMemSwitched == true)
             {
-                OptionValue twoMemSwitch = (OptionValue)m_allOptionValues[(int)side][((int)356).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue twoMemSwitch = (OptionValue)m_allOptionValues[(int)side][356.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (twoMemSwitch != null)
                 {
                     twoMemSwitch.Value = true;
@@ -1597,7 +1597,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             }
             else if (bThreeMemSwitched == true)
             {
-                OptionValue threeMemSwitch = (OptionValue)m_allOptionValues[(int)side][((int)357).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue threeMemSwitch = (OptionValue)m_allOptionValues[(int)side][357.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (threeMemSwitch != null)
                 {
                     threeMemSwitch.Value = true;
@@ -1609,7 +1609,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             bool bSetManualDefaults = false;
             if (bSwitchless == true)
             {
-                OptionValue switchless = (OptionValue)m_allOptionValues[(int)side][((int)1832).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue switchless = (OptionValue)m_allOptionValues[(int)side][1832.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (switchless != null)
                 {
                     switchless.Value = true;
@@ -1619,7 +1619,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             else if (bRockerSwitch == true)
             {
                 // Option 286 is used, or 1832 when 286 is not offered on this side.
-                OptionValue rockerSwitch = ((OptionValue)m_allOptionValues[(int)side][((int)286).ToString(System.Globalization.CultureInfo.InvariantCulture)] ?? (OptionValue)m_allOptionValues[(int)side][((int)1832).ToString(System.Globalization.CultureInfo.InvariantCulture)]);
+                OptionValue rockerSwitch = ((OptionValue)m_allOptionValues[(int)side][286.ToString(System.Globalization.CultureInfo.InvariantCulture)] ?? (OptionValue)m_allOptionValues[(int)side][1832.ToString(System.Globalization.CultureInfo.InvariantCulture)]);
                 if (rockerSwitch != null)
                 {
                     rockerSwitch.Value = true;
@@ -1629,7 +1629,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             }
             else if (bMultiMemory == true)
             {
-                OptionValue switchless = (OptionValue)m_allOptionValues[(int)side][((int)1507).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue switchless = (OptionValue)m_allOptionValues[(int)side][1507.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (switchless != null)
                 {
                     switchless.Value = true;
@@ -1638,7 +1638,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
             }
             else if (bAutoPhone == true)
             {
-                OptionValue s = (OptionValue)m_allOptionValues[(int)side][((int)255).ToString(System.Globalization.CultureInfo.InvariantCulture)] ?? (OptionValue)m_allOptionValues[(int)side][((int)256).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                OptionValue s = (OptionValue)m_allOptionValues[(int)side][255.ToString(System.Globalization.CultureInfo.InvariantCulture)] ?? (OptionValue)m_allOptionValues[(int)side][256.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                 if (s != null)
                 {
                     s.Value = true;
@@ -1664,7 +1664,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                 {
                     if (bTwoMemSwitched == true || (bThreeMemSwitched == true && bAutoPhone == true) || bDigitalVCSelect == true || bCapSwitchVCSelect == true)
                     {
-                        OptionValue opselect = (OptionValue)m_allOptionValues[(int)side][((int)842).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                        OptionValue opselect = (OptionValue)m_allOptionValues[(int)side][842.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                         if (opselect != null)
                         {
                             opselect.Value = true;
@@ -1672,7 +1672,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                     }
                     else if ((bThreeMemSwitched == true && bRockerSwitch == true))
                     {
-                        OptionValue opselect = (OptionValue)m_allOptionValues[(int)side][((int)285).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                        OptionValue opselect = (OptionValue)m_allOptionValues[(int)side][285.ToString(System.Globalization.CultureInfo.InvariantCulture)];
 
                         if (opselect != null)
                         {
@@ -1681,7 +1681,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                     }
                     else
                     {
-                        OptionValue opselect = (OptionValue)m_allOptionValues[(int)side][((int)802).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                        OptionValue opselect = (OptionValue)m_allOptionValues[(int)side][802.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                         if (opselect != null)
                         {
                             opselect.Value = true;
@@ -1736,10 +1736,10 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                 {
 
                     // remove none type
-                    OptionValue noNeOption = (OptionValue)m_allOptionValues[(int)side][((int)191).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                    OptionValue noNeOption = (OptionValue)m_allOptionValues[(int)side][191.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                     // The "none" value is removed from the side list and from the property, so it
                     // cannot be chosen again until the side is reloaded.
-                    m_allOptionValues[(int)side].Remove(((int)191).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                    m_allOptionValues[(int)side].Remove(191.ToString(System.Globalization.CultureInfo.InvariantCulture));
                     if (noNeOption != null)
                     {
                         optVolumeControl.PropertyValues.Remove(noNeOption.Description);
@@ -1754,14 +1754,14 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                     {
                         if (bVolumeControl == true)
                         {
-                            OptionValue analogVCOption = (OptionValue)m_allOptionValues[(int)side][((int)89).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                            OptionValue analogVCOption = (OptionValue)m_allOptionValues[(int)side][89.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                             if (analogVCOption != null)
                             {
                                 analogVCOption.Value = true;
                             }
                             else
                             {
-                                OptionValue analogVCOption2 = (OptionValue)m_allOptionValues[(int)side][((int)3049).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                                OptionValue analogVCOption2 = (OptionValue)m_allOptionValues[(int)side][3049.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                                 // Option 3049 is used only for product family 729 with style 5.
                                 // Otherwise the first analog value in the group is chosen.
                                 if (analogVCOption2 != null && (m_productFamily[(int)side] == 729) && m_style[(int)side] == 5)
@@ -1786,7 +1786,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                         {
                             if (m_style[(int)side] == (int)Style.Bte)
                             {
-                                OptionValue digitalMicVCOption = (OptionValue)m_allOptionValues[(int)side][((int)3062).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                                OptionValue digitalMicVCOption = (OptionValue)m_allOptionValues[(int)side][3062.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                                 if (digitalMicVCOption != null)
                                 {
                                     digitalMicVCOption.Value = true;
@@ -1794,7 +1794,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                             }
                             else
                             {
-                                OptionValue digitalVCOption = (OptionValue)m_allOptionValues[(int)side][((int)3060).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                                OptionValue digitalVCOption = (OptionValue)m_allOptionValues[(int)side][3060.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                                 if (digitalVCOption != null)
                                 {
                                     digitalVCOption.Value = true;
@@ -1803,7 +1803,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                         }
                         else if (bTouchVolumeControl == true || bTouchVCviaDualCap || bTouchVCviaSingleCap)
                         {
-                            OptionValue optDefaultTouchVC = (OptionValue)m_allOptionValues[(int)side][((int)3136).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                            OptionValue optDefaultTouchVC = (OptionValue)m_allOptionValues[(int)side][3136.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                             if (optDefaultTouchVC != null)
                             {
                                 optDefaultTouchVC.Value = true;
@@ -1827,7 +1827,7 @@ namespace Zenrovio.Hia.Fitting.ProductSelection.Options
                 }
                 else
                 {
-                    OptionValue noNeOption = (OptionValue)m_allOptionValues[(int)side][((int)191).ToString(System.Globalization.CultureInfo.InvariantCulture)];
+                    OptionValue noNeOption = (OptionValue)m_allOptionValues[(int)side][191.ToString(System.Globalization.CultureInfo.InvariantCulture)];
                     if (noNeOption != null)
                     {
                         noNeOption.Value = true;
