@@ -237,7 +237,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                 efmParameter[0].GetParameterSize == paramValue.Length)
             {
                 efmParameter[0].DoubleValue = paramValue;
-                paramUpdated = _electricalFirmwareTatraData.SetParameter(efmParameter) == (uint)1;
+                paramUpdated = _electricalFirmwareTatraData.SetParameter(efmParameter) == 1;
             }
             return paramUpdated;
         }
@@ -943,7 +943,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                     if (paramValueUpdated)
                         paramStatus = _electricalFirmwareTatraData.SetParameter(efmParam);
 
-                    paramUpdated = (paramStatus == (uint)1) ? true : false;
+                    paramUpdated = (paramStatus == 1) ? true : false;
                 }
             }
             return paramUpdated;

@@ -373,7 +373,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
         index = (i) * omega;
         analysisWindow.SetValue((uint)(i + halfAnalysisLength), (double)Math.Sin(index) / index);
       }
-      analysisWindow.SetValue((uint)(0 + halfAnalysisLength), (double)1.0);
+      analysisWindow.SetValue((uint)(0 + halfAnalysisLength), 1.0);
       for (int i = 1; i < (int)halfAnalysisLength; i++)
       {
         index = (i) * omega;

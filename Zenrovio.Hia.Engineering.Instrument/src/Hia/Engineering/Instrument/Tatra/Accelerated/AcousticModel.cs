@@ -659,7 +659,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                     _parameters.Set(ParamIdentifier.TKLowPart, MemoryTypeID.M4000Active, channelID, (float)20, true);
                     
                     trk1Temp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.TcCompression1a, (int)channelID);
-                    _parameters.Set(ParamIdentifier.TcCompression1a, MemoryTypeID.M4000Active, channelID, (float)0.0f, true);
+                    _parameters.Set(ParamIdentifier.TcCompression1a, MemoryTypeID.M4000Active, channelID, 0.0f, true);
                 }
                 
                 // Calculate the acoustic output by giving a target compression thresold
