@@ -818,7 +818,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                     defaultPhrase = numberdata;
                 }
 
-                var oldphrasename = (int)-1;
+                var oldphrasename = -1;
                 if (rebuildTaper)
                 {
                     var runSpecialVARules = UseSpecialVARules(newEnvironment);
@@ -995,7 +995,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                 _taperPresentationType[taperPresentPosition] = IndicatorPresentationType.PureTone;
             }
 
-            var oldphrasename = (int)-1;
+            var oldphrasename = -1;
             if (telephonephrases.Any())
             {
                 // This assumes that some telephone phrase has an environment default whenever any
