@@ -973,10 +973,10 @@ namespace Zenrovio.Hia.Cloud.Data.Firebase
             foreach (KeyValuePair<string, string> errKVP in result.Errors)
             {
                 string err = errKVP.Key;
-                string val = errKVP.Value;
+                string errorValue = errKVP.Value;
 
                 CloudGetPatientDemographicErrorType cloudErrorValues;
-                switch (val)
+                switch (errorValue)
                 {
                     case "InternalError":
                         cloudErrorValues = CloudGetPatientDemographicErrorType.InternalError;
