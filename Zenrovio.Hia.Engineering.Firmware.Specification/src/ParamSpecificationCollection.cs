@@ -60,10 +60,10 @@ namespace Zenrovio.Hia.Engineering.Firmware.Specification
                 _name = name;
             }
 
-            var str = FirmwareDefinitionFileFromXML.FindElementString(xmlReader, ParameterCollection.Properties.ParamSetType.ToString());
+            var paramSetTypeText = FirmwareDefinitionFileFromXML.FindElementString(xmlReader, ParameterCollection.Properties.ParamSetType.ToString());
             // The ParamSetType element holds the numeric enum value, so a non-integer value makes
             // XmlConvert throw.
-            _paramSetType = (ParamSetType)XmlConvert.ToInt32(str);
+            _paramSetType = (ParamSetType)XmlConvert.ToInt32(paramSetTypeText);
 
             // Each ParamDefinition read must move the reader on, or this loop never ends.
             while (xmlReader.IsStartElement("ParamDefinition"))

@@ -46,15 +46,15 @@ namespace  Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo
                 // Turns the time constant into the coefficient 1 - e^(-1/(T·fs/dec)). Example:
                 // T·fs/dec = 1 gives about 0.632.
                 ExpTimeMilliseconds = 1 - Math.Exp(-1 / (ExpTimeMilliseconds * (sampleRateDefault / decimationDefault)));
-                double val = 1;
+                double log2Coefficient = 1;
                 if (ExpTimeMilliseconds > 0)
                 {
                     // log2 of the coefficient. Example: 0.5 gives -1. If the coefficient
                     // underflows to 0, the value 1 is stored instead.
-                    val = Math.Log10(ExpTimeMilliseconds) / Math.Log10(2);
+                    log2Coefficient = Math.Log10(ExpTimeMilliseconds) / Math.Log10(2);
                 }
 
-                return base.ParamToDsp(param, val);
+                return base.ParamToDsp(param, log2Coefficient);
                 
             }
 
@@ -77,9 +77,9 @@ namespace  Zenrovio.Hia.Engineering.Firmware.Specification.Translators.Roxo
             double sampleRateDefault = sampleRate.Default;
             double decimationDefault = decimation.Default;
 
-            double val = base.DspToParam(param, memBlock, dspValue);
+            double log2Coefficient = base.DspToParam(param, memBlock, dspValue);
             // 10^(v·log10 2) is 2^v, which undoes the log2 applied in ParamToDsp.
-            double maskedTemp = Math.Pow(10, val * Math.Log10(2));
+            double maskedTemp = Math.Pow(10, log2Coefficient * Math.Log10(2));
             maskedTemp = 1 - maskedTemp;
 
             if (maskedTemp != 0)       //protect against divide by 0
