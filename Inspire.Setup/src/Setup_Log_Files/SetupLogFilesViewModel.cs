@@ -200,10 +200,10 @@ namespace Inspire.Setup.Setup_Log_Files
             // Concatenation can collide, since 2 then 5.1 and 25 then .1 both give 251; keys must
             // be read as digit strings, not sums.
             int key = int.Parse(string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", (int)os.Platform, os.Version.Major, os.Version.Minor), CultureInfo.InvariantCulture);
-            string temp = string.Empty;
-            if (names.TryGetValue(key, out temp))
+            string name = string.Empty;
+            if (names.TryGetValue(key, out name))
             {
-                return string.Format(CultureInfo.InvariantCulture, "{0} {1}", temp, os.ServicePack);
+                return string.Format(CultureInfo.InvariantCulture, "{0} {1}", name, os.ServicePack);
             }
 
             return names[-1];

@@ -24,8 +24,8 @@ namespace Inspire.Setup.ViewModel
         /// </summary>
         internal static bool OSWarningNeeded()
         {
-            OperatingSystem o = new OperatingSystem();
-            return o.WarningValid();
+            OperatingSystem operatingSystem = new OperatingSystem();
+            return operatingSystem.WarningValid();
         }
     }
 

@@ -131,18 +131,18 @@ namespace Inspire.Setup.ViewModel
             {
                 // The percentage is clamped to 0..100 because CurrPos can be negative (-500) or
                 // run ahead of Weight after ResetFeatureWeights.
-                int temp = (int)((double)CurrPos / (double)Weight * 100);
+                int percent = (int)((double)CurrPos / (double)Weight * 100);
 
-                if (temp < 0)
+                if (percent < 0)
                 {
-                    temp = 0;
+                    percent = 0;
                 }
-                else if (temp > 100)
+                else if (percent > 100)
                 {
-                    temp = 100;
+                    percent = 100;
                 }
 
-                return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireInstallerStringKeys.ProgressPageNUpdatedText), temp);
+                return string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireInstallerStringKeys.ProgressPageNUpdatedText), percent);
             }
         }
 
