@@ -62,7 +62,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
             {
                 // Collects only the devices whose serial number and firmware version were both
                 // read without an exception.
-                List<ProgrammerHandle> list = new List<ProgrammerHandle>();
+                List<ProgrammerHandle> detectedHandles = new List<ProgrammerHandle>();
                 ArrayList programmerList = new ArrayList();
                 // All detection goes through the single shared SDK instance, called via its
                 // IProgrammer interface.
@@ -94,7 +94,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
                             spph.SerialNumber = programmerSDK.GetSerialNumber(programmerList[Index].ToString());
                             spph.FirmwareVersion = programmerSDK.GetEmbeddedSoftwareVersion(programmerList[Index].ToString());
 
-                            list.Add((ProgrammerHandle)spph);
+                            detectedHandles.Add((ProgrammerHandle)spph);
                             LogDebugEntry("SpeedPortProgrammerDetector::Detect - Found speed port programmer -> " + spph.DevicePath.ToString());
                         }
 						catch (Exception ex)
@@ -109,7 +109,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
                 }
 
                 // Copied to an array so the caller cannot change the detector's working list.
-                ProgrammerHandle[] handles = list.ToArray();
+                ProgrammerHandle[] handles = detectedHandles.ToArray();
 
                 LogDebugEntry("SpeedPortProgrammerDetector::Detect - EXIT");
                 return handles;
