@@ -151,17 +151,17 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra2
                 dataStream[i++] = Convert.ToByte((data.Amplitude & 0x00FF00) >> 8);
                 dataStream[i++] = Convert.ToByte(data.Amplitude & 0x0000FF);
 
-                Byte flag = data.RewindFlag;
+                Byte rowFlags = data.RewindFlag;
 
                 // Bit 0x02 marks the final row, and bit 0x01 carries that row's rewind.
                 if (t == ToneGeneratorFreqLevelData.Count - 1)
                 {
-                    flag |= 0x02;
+                    rowFlags |= 0x02;
                 }
 
                 dataStream[i++] = 0;
                 dataStream[i++] = 0;
-                dataStream[i++] = flag;
+                dataStream[i++] = rowFlags;
             }
 
             return dataStream;
