@@ -108,26 +108,26 @@ namespace Inspire.Setup.Translation
 		/// </summary>
 		private String GetValue()
 		{
-			String str = UITranslator.GetString(this.StringKey);
+			String translation = UITranslator.GetString(this.StringKey);
 			try
 			{
-				if (str == null)
-					str = "zzz" + this.StringKey;
+				if (translation == null)
+					translation = "zzz" + this.StringKey;
 
 				// Only one parameter source is used, in this order: the array, then
 				// FormatParameter1, then ValueAndNewline.
 				if (this.FormatParameters != null)
-					str = String.Format(System.Globalization.CultureInfo.CurrentCulture, str, this.FormatParameters);
+					translation = String.Format(System.Globalization.CultureInfo.CurrentCulture, translation, this.FormatParameters);
 				else if (this.FormatParameter1 != null)
-					str = String.Format(System.Globalization.CultureInfo.CurrentCulture, str, this.FormatParameter1);
+					translation = String.Format(System.Globalization.CultureInfo.CurrentCulture, translation, this.FormatParameter1);
 				else if (this.ValueAndNewline != null)
-					str = String.Format(System.Globalization.CultureInfo.CurrentCulture, str, this.ValueAndNewline, CATSupport.NewLine);
+					translation = String.Format(System.Globalization.CultureInfo.CurrentCulture, translation, this.ValueAndNewline, CATSupport.NewLine);
 			}
 			catch (Exception)
 			{
-				str = "Translation Error";
+				translation = "Translation Error";
 			}
-			return str;
+			return translation;
 		}
 
 		private void UpdateTargetProperty()
