@@ -257,9 +257,9 @@ namespace Zenrovio.Hia.HardwareProgrammer
                 // dictionary
                 case PropertiesField:
                     string key = stream.ReadString();
-                    string val = stream.ReadString();
+                    string value = stream.ReadString();
                     // A repeated key in the stream throws ArgumentException.
-                    m_Properties.Add(key, val);
+                    m_Properties.Add(key, value);
                     break;
 
             }
