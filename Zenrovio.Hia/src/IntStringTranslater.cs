@@ -177,15 +177,15 @@ namespace Zenrovio.Hia
             int lastValue = first;
             for (int i = values.GetLowerBound(0) + 1; i <= values.GetUpperBound(0); i++)
             {
-                int val = (int)values.GetValue(i);
-                while (val > lastValue + 1)
+                int enumValue = (int)values.GetValue(i);
+                while (enumValue > lastValue + 1)
                 {
                     lastValue++;
                 }
-                lastValue = val;
-                if (val > maxValue)
+                lastValue = enumValue;
+                if (enumValue > maxValue)
                 {
-                    maxValue = val;
+                    maxValue = enumValue;
                 }
             }
 
