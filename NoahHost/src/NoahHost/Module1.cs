@@ -102,13 +102,13 @@ namespace NoahHost
         {
             // Slots are 4 bytes wide, so index 3 lands at byte offset 12 in each array.
             int offset = nIndex * 4;
-            ATL.vj.vk* num = (ATL.vj.vk*)(offset + *(int*)h);
+            ATL.vj.vk* slot = (ATL.vj.vk*)(offset + *(int*)h);
             bool unwindHandler = false;
             try
             {
-                if (num != null)
+                if (slot != null)
                 {
-                    *(int*)num = *(int*)key;
+                    *(int*)slot = *(int*)key;
                 }
 
                 unwindHandler = true;
@@ -119,7 +119,7 @@ namespace NoahHost
                 // slot is left as it was.
                 if (!unwindHandler)
                 {
-                    mdb((void*)num, (sbyte**)(*(int*)h + nIndex * 4));
+                    mdb((void*)slot, (sbyte**)(*(int*)h + nIndex * 4));
                 }
             }
 
@@ -151,22 +151,22 @@ namespace NoahHost
         {
             // The new size is taken from the old count before it is bumped. With 4 entries stored,
             // both arrays are grown to 5 slots.
-            sbyte** ptr = (sbyte**)_recalloc((void*)(*(int*)h), (uint)(*(int*)((nint)h + 8) + 1), 4u);
-            if (ptr == null)
+            sbyte** keys = (sbyte**)_recalloc((void*)(*(int*)h), (uint)(*(int*)((nint)h + 8) + 1), 4u);
+            if (keys == null)
             {
                 return 0;
             }
 
-            *(int*)h = (int)ptr;
-            char** ptr2 = (char**)_recalloc((void*)(*(int*)((nint)h + 4)), (uint)(*(int*)((nint)h + 8) + 1), 4u);
+            *(int*)h = (int)keys;
+            char** values = (char**)_recalloc((void*)(*(int*)((nint)h + 4)), (uint)(*(int*)((nint)h + 8) + 1), 4u);
             // If this second growth fails, the key array has already been replaced with its larger
             // copy. The count stays unchanged, so the extra slot is never read.
-            if (ptr2 == null)
+            if (values == null)
             {
                 return 0;
             }
 
-            *(int*)((nint)h + 4) = (int)ptr2;
+            *(int*)((nint)h + 4) = (int)values;
             // The count is raised only after both arrays are grown and the pair is stored, so a
             // failure never counts a half-written entry.
             mdg(h, *(int*)((nint)h + 8), key, val);
@@ -280,10 +280,10 @@ namespace NoahHost
         /// </summary>
         internal static unsafe sbyte* mdu(ATL.vo* h, uint nElements)
         {
-            uint num = mfk(nElements, 1u);
-            if (num > 1024u)
+            uint byteCount = mfk(nElements, 1u);
+            if (byteCount > 1024u)
             {
-                mds(h, num);
+                mds(h, byteCount);
             }
             else
             {
@@ -300,11 +300,11 @@ namespace NoahHost
         /// </summary>
         internal static unsafe void* mdv(uint nCount, uint nSize)
         {
-            ulong num = (ulong)nCount * (ulong)nSize;
+            ulong totalSize = (ulong)nCount * (ulong)nSize;
             uint cb;
-            if (num <= uint.MaxValue)
+            if (totalSize <= uint.MaxValue)
             {
-                cb = (uint)num;
+                cb = (uint)totalSize;
             }
             else
             {
@@ -319,8 +319,8 @@ namespace NoahHost
         /// </summary>
         internal static unsafe ATL.CRegParser.CParseBuffer* mdw(ATL.CRegParser.CParseBuffer* h, int nInitial)
         {
-            int num = ((nInitial < 100) ? 1000 : nInitial);
-            nInitial = num;
+            int size = ((nInitial < 100) ? 1000 : nInitial);
+            nInitial = size;
             *(int*)h = 0;
             *(int*)((nint)h + 4) = nInitial;
             // If this allocation fails, the buffer pointer at offset 8 is null but the size at
@@ -420,18 +420,18 @@ namespace NoahHost
         /// </summary>
         internal static unsafe void* mej(void* pvMemory, uint nCount, uint nSize)
         {
-            ulong num = (ulong)nCount * (ulong)nSize;
-            uint num2;
-            if (num <= uint.MaxValue)
+            ulong totalSize = (ulong)nCount * (ulong)nSize;
+            uint cb;
+            if (totalSize <= uint.MaxValue)
             {
-                num2 = (uint)num;
+                cb = (uint)totalSize;
             }
             else
             {
                 return null;
             }
 
-            return CoTaskMemRealloc(pvMemory, num2);
+            return CoTaskMemRealloc(pvMemory, cb);
         }
 
         /// <summary>
@@ -440,8 +440,8 @@ namespace NoahHost
         /// </summary>
         internal static unsafe int mel(ATL.CRegParser.CParseBuffer* h, sbyte* pch)
         {
-            int num = (int)((nint)CharNextA(pch) - (nint)pch);
-            return mek(h, pch, num);
+            int charLength = (int)((nint)CharNextA(pch) - (nint)pch);
+            return mek(h, pch, charLength);
         }
 
         /// <summary>
@@ -567,10 +567,10 @@ namespace NoahHost
 
         internal static unsafe sbyte* mfa(ATL.vs* h, uint nElements)
         {
-            uint num = mfk(nElements, 1u);
-            if (num > 256u)
+            uint byteCount = mfk(nElements, 1u);
+            if (byteCount > 256u)
             {
-                mey(h, num);
+                mey(h, byteCount);
             }
             else
             {
@@ -591,21 +591,21 @@ namespace NoahHost
                 return 13;
             }
 
-            uint num = 0u;
+            uint totalLength = 0u;
             sbyte* ptr = pszValue;
-            uint num2;
+            uint stringLength;
             // The loop adds each string's length plus its terminator and stops after the empty
             // string, whose length is 1. For "ab\0c\0\0" this gives 3 + 2 + 1 = 6 bytes, including
             // the final terminator.
             do
             {
-                num2 = strlen(ptr) + 1u;
-                ptr = (sbyte*)((int)num2 + (nint)ptr);
-                num = num2 + num;
+                stringLength = strlen(ptr) + 1u;
+                ptr = (sbyte*)((int)stringLength + (nint)ptr);
+                totalLength = stringLength + totalLength;
             }
-            while (num2 != 1u);
+            while (stringLength != 1u);
 
-            return RegSetValueExA((HKEY__*)(*(int*)h), pszValueName, 0u, 7u, (byte*)pszValue, num);
+            return RegSetValueExA((HKEY__*)(*(int*)h), pszValueName, 0u, 7u, (byte*)pszValue, totalLength);
         }
 
         internal static unsafe sbyte* mfc(ATL.vs* h)
@@ -699,10 +699,10 @@ namespace NoahHost
 
         internal static unsafe byte* mfl(ATL.vu* h, uint nElements)
         {
-            uint num = mfk(nElements, 1u);
-            if (num > 256u)
+            uint byteCount = mfk(nElements, 1u);
+            if (byteCount > 256u)
             {
-                mfh(h, num);
+                mfh(h, byteCount);
             }
             else
             {
@@ -873,16 +873,16 @@ namespace NoahHost
                 return -2147467261;
             }
 
-            int num = VariantClear(pDest);
+            int hr = VariantClear(pDest);
             // If clearing pDest fails, the source keeps ownership and the error is returned.
-            if (num >= 0)
+            if (hr >= 0)
             {
                 mgw(mnq((void*)pDest, 16u, (void*)h, 16u));
                 *(short*)h = 0;
-                num = 0;
+                hr = 0;
             }
 
-            return num;
+            return hr;
         }
 
         /// <summary>
@@ -910,10 +910,10 @@ namespace NoahHost
 
         internal static unsafe void mgs(ATL.CComVariant* h)
         {
-            int num = VariantClear((tagVARIANT*)h);
-            if (num < 0)
+            int hr = VariantClear((tagVARIANT*)h);
+            if (hr < 0)
             {
-                mod(num);
+                mod(hr);
             }
         }
 
@@ -929,15 +929,15 @@ namespace NoahHost
         /// </summary>
         internal static unsafe char* mgu(ATL.CComBSTR* h)
         {
-            uint num = (uint)(*(int*)h);
-            if (num == 0u)
+            uint bstr = (uint)(*(int*)h);
+            if (bstr == 0u)
             {
                 return null;
             }
 
-            if (num != 0u)
+            if (bstr != 0u)
             {
-                return SysAllocStringByteLen((sbyte*)(*(int*)h), SysStringByteLen((char*)num));
+                return SysAllocStringByteLen((sbyte*)(*(int*)h), SysStringByteLen((char*)bstr));
             }
 
             return SysAllocStringByteLen(null, 0u);
@@ -949,10 +949,10 @@ namespace NoahHost
         /// </summary>
         internal static unsafe ATL.CComVariant* mgv(ATL.CComVariant* h, ATL.CComBSTR* bstrSrc)
         {
-            int num = VariantClear((tagVARIANT*)h);
-            if (num < 0)
+            int hr = VariantClear((tagVARIANT*)h);
+            if (hr < 0)
             {
-                mod(num);
+                mod(hr);
             }
 
             *(short*)h = 8;
@@ -1236,10 +1236,10 @@ namespace NoahHost
         /// </summary>
         internal static unsafe void miq(ATL.CComBSTR* h, char* src)
         {
-            uint num = (uint)(*(int*)h);
-            if (!((int)num == (nint)src))
+            uint oldBstr = (uint)(*(int*)h);
+            if (!((int)oldBstr == (nint)src))
             {
-                SysFreeString((char*)num);
+                SysFreeString((char*)oldBstr);
                 *(int*)h = (int)src;
             }
         }
@@ -1321,13 +1321,13 @@ namespace NoahHost
         /// </summary>
         internal static unsafe uint mjg(char* bstr)
         {
-            int num = 4;
+            int size = 4;
             if (bstr != null)
             {
-                num = (int)SysStringByteLen(bstr) + 6;
+                size = (int)SysStringByteLen(bstr) + 6;
             }
 
-            return (uint)num;
+            return (uint)size;
         }
 
         internal static unsafe ATL.wl* mjh(ATL.wl* h)
@@ -1511,14 +1511,14 @@ namespace NoahHost
         /// </summary>
         internal static unsafe int mli(ATL.CComControlBase* h, int dispid, tagVARIANT* @var)
         {
-            int num = -2147467259;
-            uint num2 = (uint)(*(int*)((nint)h + 24));
-            if (num2 != 0u)
+            int hr = -2147467259;
+            uint dispatch = (uint)(*(int*)((nint)h + 24));
+            if (dispatch != 0u)
             {
-                num = mlh((IDispatch*)num2, dispid, @var);
+                hr = mlh((IDispatch*)dispatch, dispid, @var);
             }
 
-            return num;
+            return hr;
         }
 
         internal static unsafe IDataAdviseHolder* mll(ATL.mq* h)
