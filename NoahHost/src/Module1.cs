@@ -104,13 +104,13 @@ internal partial class Module1
 		{
 			if (bFreeze != 0)
 			{
-				int* ptr2 = (int*)((nint)ptr + 68);
-				*ptr2 = unchecked(*ptr2 + 1);
+				int* freezeCount = (int*)((nint)ptr + 68);
+				*freezeCount = unchecked(*freezeCount + 1);
 			}
 			else
 			{
-				int* ptr3 = (int*)((nint)ptr + 68);
-				*ptr3 = unchecked(*ptr3 + -1);
+				int* freezeCount = (int*)((nint)ptr + 68);
+				*freezeCount = unchecked(*freezeCount + -1);
 			}
 			result = 0;
 			return result;
@@ -174,8 +174,8 @@ internal partial class Module1
 		{
 			ptr = null;
 		}
-		int* ptr2 = (int*)((nint)ptr + 72);
-		*ptr2 = (*ptr2 | 128);
+		int* controlFlags = (int*)((nint)ptr + 72);
+		*controlFlags = (*controlFlags | 128);
 		checked
 		{
 			return 0;
@@ -332,8 +332,8 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int hpg(jr* h, uint* pdwStatus)
 	{
-		uint num = 8u;
-		*(int*)pdwStatus = (int)num;
+		uint status = 8u;
+		*(int*)pdwStatus = (int)status;
 		checked
 		{
 			return 0;
@@ -510,11 +510,11 @@ internal partial class Module1
 			}
 			if (phwnd != null)
 			{
-				int num = *(int*)((nint)ptr + 80);
-				*(int*)phwnd = num;
+				int hwnd = *(int*)((nint)ptr + 80);
+				*(int*)phwnd = hwnd;
 				// A zero handle is still written out, but the call then reports E_UNEXPECTED, so
 				// callers must check the result rather than the handle.
-				result = ((num != 0) ? 0 : (-2147418113));
+				result = ((hwnd != 0) ? 0 : (-2147418113));
 			}
 			return result;
 		}
@@ -559,8 +559,8 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = 1u;
-			*(int*)pdwStatus = (int)num;
+			uint status = 1u;
+			*(int*)pdwStatus = (int)status;
 			result = 0;
 		}
 		return result;
@@ -673,9 +673,9 @@ internal partial class Module1
 			}
 			if (phwnd != null)
 			{
-				int num = *(int*)((nint)ptr + 80);
-				*(int*)phwnd = num;
-				result = ((num != 0) ? 0 : (-2147418113));
+				int hwnd = *(int*)((nint)ptr + 80);
+				*(int*)phwnd = hwnd;
+				result = ((hwnd != 0) ? 0 : (-2147418113));
 			}
 			return result;
 		}
@@ -802,10 +802,10 @@ internal partial class Module1
 				// is collapsed to S_OK (0). Failures pass through unchanged.
 				case 6:
 				{
-					int num = lyv((CComControlBase*)((nint)ptr + 4), -1, lprcPosRect);
-					int num2 = ((num >= 0) ? 0 : num);
-					num = num2;
-					result = num;
+					int hr = lyv((CComControlBase*)((nint)ptr + 4), -1, lprcPosRect);
+					int collapsedHr = ((hr >= 0) ? 0 : hr);
+					hr = collapsedHr;
+					result = hr;
 					break;
 				}
 				// OLEIVERB_PRIMARY (0) takes the same path as positive verbs but returns the
@@ -934,13 +934,13 @@ internal partial class Module1
 		{
 			if (bFreeze != 0)
 			{
-				int* ptr2 = (int*)((nint)ptr + 68);
-				*ptr2 = unchecked(*ptr2 + 1);
+				int* freezeCount = (int*)((nint)ptr + 68);
+				*freezeCount = unchecked(*freezeCount + 1);
 			}
 			else
 			{
-				int* ptr3 = (int*)((nint)ptr + 68);
-				*ptr3 = unchecked(*ptr3 + -1);
+				int* freezeCount = (int*)((nint)ptr + 68);
+				*freezeCount = unchecked(*freezeCount + -1);
 			}
 			result = 0;
 			return result;
@@ -1000,8 +1000,8 @@ internal partial class Module1
 		{
 			ptr = null;
 		}
-		int* ptr2 = (int*)((nint)ptr + 72);
-		*ptr2 = (*ptr2 | 128);
+		int* controlFlags = (int*)((nint)ptr + 72);
+		*controlFlags = (*controlFlags | 128);
 		checked
 		{
 			return 0;
@@ -1145,8 +1145,8 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int htj(ke* h, uint* pdwStatus)
 	{
-		uint num = 8u;
-		*(int*)pdwStatus = (int)num;
+		uint status = 8u;
+		*(int*)pdwStatus = (int)status;
 		checked
 		{
 			return 0;
@@ -1315,9 +1315,9 @@ internal partial class Module1
 			}
 			if (phwnd != null)
 			{
-				int num = *(int*)((nint)ptr + 80);
-				*(int*)phwnd = num;
-				result = ((num != 0) ? 0 : (-2147418113));
+				int hwnd = *(int*)((nint)ptr + 80);
+				*(int*)phwnd = hwnd;
+				result = ((hwnd != 0) ? 0 : (-2147418113));
 			}
 			return result;
 		}
@@ -1358,8 +1358,8 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = 1u;
-			*(int*)pdwStatus = (int)num;
+			uint status = 1u;
+			*(int*)pdwStatus = (int)status;
 			result = 0;
 		}
 		return result;
@@ -1467,9 +1467,9 @@ internal partial class Module1
 			}
 			if (phwnd != null)
 			{
-				int num = *(int*)((nint)ptr + 80);
-				*(int*)phwnd = num;
-				result = ((num != 0) ? 0 : (-2147418113));
+				int hwnd = *(int*)((nint)ptr + 80);
+				*(int*)phwnd = hwnd;
+				result = ((hwnd != 0) ? 0 : (-2147418113));
 			}
 			return result;
 		}
@@ -1593,10 +1593,10 @@ internal partial class Module1
 				// they are.
 				case 6:
 				{
-					int num = lyv((CComControlBase*)((nint)ptr + 4), -1, lprcPosRect);
-					int num2 = ((num >= 0) ? 0 : num);
-					num = num2;
-					result = num;
+					int hr = lyv((CComControlBase*)((nint)ptr + 4), -1, lprcPosRect);
+					int collapsedHr = ((hr >= 0) ? 0 : hr);
+					hr = collapsedHr;
+					result = hr;
 					break;
 				}
 				case 7:
@@ -1723,13 +1723,13 @@ internal partial class Module1
 		{
 			if (bFreeze != 0)
 			{
-				int* ptr2 = (int*)((nint)ptr + 68);
-				*ptr2 = unchecked(*ptr2 + 1);
+				int* freezeCount = (int*)((nint)ptr + 68);
+				*freezeCount = unchecked(*freezeCount + 1);
 			}
 			else
 			{
-				int* ptr3 = (int*)((nint)ptr + 68);
-				*ptr3 = unchecked(*ptr3 + -1);
+				int* freezeCount = (int*)((nint)ptr + 68);
+				*freezeCount = unchecked(*freezeCount + -1);
 			}
 			result = 0;
 			return result;
@@ -1789,8 +1789,8 @@ internal partial class Module1
 		{
 			ptr = null;
 		}
-		int* ptr2 = (int*)((nint)ptr + 72);
-		*ptr2 = (*ptr2 | 128);
+		int* controlFlags = (int*)((nint)ptr + 72);
+		*controlFlags = (*controlFlags | 128);
 		checked
 		{
 			return 0;
@@ -1895,8 +1895,8 @@ internal partial class Module1
 		}
 		else
 		{
-			uint num = 1u;
-			*(int*)pctinfo = (int)num;
+			uint typeInfoCount = 1u;
+			*(int*)pctinfo = (int)typeInfoCount;
 			result = 0;
 		}
 		return result;
