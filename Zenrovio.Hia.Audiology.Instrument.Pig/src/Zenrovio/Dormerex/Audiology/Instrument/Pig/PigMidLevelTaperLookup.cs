@@ -111,7 +111,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
             // The label array is sized from the taper, so each case below assumes the taper has at
             // least as many entries as it fills; a shorter taper throws IndexOutOfRange.
             int numProgs = taperForThisAdjustment.Count;
-            string[] list = new string[numProgs];
+            string[] performanceStringList = new string[numProgs];
 
             switch (adjustmentName)
             {
@@ -120,30 +120,30 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                 case "RemoteControlSpecialFeature_ForFirmware2_5_AndHigher_OmniFaraday":
 
                     // Label order must match the taper value order, since label i names value i.
-                    list[0] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_RC_TELECOIL_ASSIST); // Telecoil Assistant
-                    list[1] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_RC_T_MANAGER);        // t-Manager
-                    list[2] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_OFF);        // Blank (OFF)
-                    list[3] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_STUDY_HABITS);      // Study Habits
-                    list[4] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_VC_NUMBER);
-                    list[5] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_VC_NAME);
-                    list[6] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_RC_BT_PAIR);        // Bluetooth Pairing
+                    performanceStringList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_RC_TELECOIL_ASSIST); // Telecoil Assistant
+                    performanceStringList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_RC_T_MANAGER);        // t-Manager
+                    performanceStringList[2] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_OFF);        // Blank (OFF)
+                    performanceStringList[3] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_STUDY_HABITS);      // Study Habits
+                    performanceStringList[4] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_VC_NUMBER);
+                    performanceStringList[5] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_RC_VC_NAME);
+                    performanceStringList[6] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_RC_BT_PAIR);        // Bluetooth Pairing
 
-                    return list;
+                    return performanceStringList;
                 case "AccessoryStreamingMicrophoneAttenuation":
                     // Three labels pair with the three-value taper of this name (0, 50, 100).
-                    list[0] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_OFF);
-                    list[1] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_MAX);
-                    list[2] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_TEST_FIT_ACC_MIC_ATTEN);
-                    return list;
+                    performanceStringList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_OFF);
+                    performanceStringList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_MAX);
+                    performanceStringList[2] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_TEST_FIT_ACC_MIC_ATTEN);
+                    return performanceStringList;
 
                 case "MonauralNoiseReduction":
                 case "BinauralNoiseReductionEnabled":
                 case "TransientNoiseReduction":
-                    list[0] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_OFF); // Off
-                    list[1] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_ON); // On
+                    performanceStringList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_OFF); // Off
+                    performanceStringList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_ON); // On
                     // Add throws on a duplicate key; the ContainsKey check at the top keeps this
                     // from running twice for the same name.
-                    performanceStringTable.Add(adjustmentName, list);
+                    performanceStringTable.Add(adjustmentName, performanceStringList);
                     return performanceStringTable[adjustmentName];
                 default:
                     return base.FillPerformanceStringList(adjustmentName, taperForThisAdjustment);
