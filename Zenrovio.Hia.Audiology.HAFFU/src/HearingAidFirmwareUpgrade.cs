@@ -967,7 +967,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                     test = s.Any(matrix => (ai.Definition.AudiologyInstrumentConfig.Matrix).ToString() == matrix);
                 }
                 if (test) {
-                    HIAInstrument hi2 = (HIAInstrument)ai;
+                    HIAInstrument hiaInstrument = (HIAInstrument)ai;
 
                     foreach (XmlNode paramode in node.SelectNodes("Parameter")) {
                         string PName = paramode.Attributes["Name"].Value;
@@ -1016,10 +1016,10 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                         // and the name must exist in the ParamIdentifier string map or the lookup
                         // throws.
                         if (DorA == "A") {
-                            hi2.SetAcousticParamValue(mblk, PName, Chan, data);
+                            hiaInstrument.SetAcousticParamValue(mblk, PName, Chan, data);
                         } else {
                             ParamIdentifier PNameIdentifier = (ParamIdentifier)Engineering.Firmware.ParamIdentifierStrings.Instance.StringToEnumMap[PName];
-                            hi2.SetParamValue(mblkID, PNameIdentifier, Chan, data);
+                            hiaInstrument.SetParamValue(mblkID, PNameIdentifier, Chan, data);
                         }
 
                         sb.AppendFormat(CultureInfo.InvariantCulture, "{0},   {1},   {2},   {3}, [{4}]\n", PName.ToString(CultureInfo.InvariantCulture), Chan.ToString(CultureInfo.InvariantCulture), mblk.ToString(CultureInfo.InvariantCulture), data.ToString(CultureInfo.InvariantCulture), WhereItemWasSerialized);
