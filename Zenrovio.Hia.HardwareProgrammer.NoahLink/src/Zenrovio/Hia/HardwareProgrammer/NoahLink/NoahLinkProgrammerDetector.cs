@@ -19,8 +19,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
             {
                 // Each local is created only to prove that its COM class is registered, and is
                 // never used after that.
-                INOAHlink o1 = new NOAHlink();
-                var o2 = new HI_I2C2Lib.I2C2();
+                INOAHlink noahLink = new NOAHlink();
+                var i2c2 = new HI_I2C2Lib.I2C2();
                 return true;
             }
             catch (Exception)
