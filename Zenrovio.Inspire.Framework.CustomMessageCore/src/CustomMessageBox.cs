@@ -420,8 +420,8 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore {
       /// </summary>
       /// <param name="standardButtonType"></param>
       public void AddButton(CustomMessageBoxStandardButtonType standardButtonType) {
-         CustomMessageBoxStandardButton b = new CustomMessageBoxStandardButton(standardButtonType);
-         AddButton(b);
+         CustomMessageBoxStandardButton button = new CustomMessageBoxStandardButton(standardButtonType);
+         AddButton(button);
       }
 
       /// <summary>
