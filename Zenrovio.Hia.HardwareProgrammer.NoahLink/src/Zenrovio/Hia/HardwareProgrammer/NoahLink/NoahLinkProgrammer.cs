@@ -78,7 +78,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
         /// <returns>thread name.</returns>
         private string getThreadName()
         {
-            Thread thr = (Thread)Thread.CurrentThread;
+            Thread thr = Thread.CurrentThread;
             return thr.Name;
         }
 
