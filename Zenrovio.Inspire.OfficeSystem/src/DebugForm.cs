@@ -298,15 +298,15 @@ namespace Zenrovio.Inspire.OfficeSystem
 
       // The value is read from the grid item itself, so a nested grid item resolves against its
       // own parent.
-      object obj = e.NewSelection.Value;
+      object selectedValue = e.NewSelection.Value;
 
-      if (obj == null) 
+      if (selectedValue == null) 
       {
         btnViewObject.Enabled = false;
         return;
       }
 
-      btnViewObject.Enabled = obj is IOfficeSystemItem;
+      btnViewObject.Enabled = selectedValue is IOfficeSystemItem;
     }
 
     /// <summary>

@@ -642,16 +642,16 @@ namespace Zenrovio.Inspire.OfficeSystem
 				// Reading steps into the child element, so the nested token is deserialized from
 				// its own start tag.
 				reader.Read();
-				object obj = Zenrovio.Framework.Xml.XmlTextSerializer.Deserialize( reader );
-				this.ParentToken = (OfficeSystemToken)obj;
+				object token = Zenrovio.Framework.Xml.XmlTextSerializer.Deserialize( reader );
+				this.ParentToken = (OfficeSystemToken)token;
 				return true;
 			}
 
 			if( reader.Name == SIBLING )
 			{
 				reader.Read();
-				object obj = Zenrovio.Framework.Xml.XmlTextSerializer.Deserialize( reader );
-				this.SiblingToken = (OfficeSystemToken)obj;
+				object token = Zenrovio.Framework.Xml.XmlTextSerializer.Deserialize( reader );
+				this.SiblingToken = (OfficeSystemToken)token;
 				return true;
 			}
 
