@@ -93,13 +93,13 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
             // Data.
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
-            var b1 = b.Data;
+            var aData = a.Data;
+            var bData = b.Data;
 
             // Loop bound is the full enum length, not a.Data.Length, so a stimulus built over a
             // subset of indices with a shorter array throws IndexOutOfRangeException here.
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] + b1[i];
+                data[i] = aData[i] + bData[i];
 
             return c;
         }
@@ -115,9 +115,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
             // full-length stimulus and b is left unchanged.
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var b1 = b.Data;
+            var bData = b.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a + b1[i];
+                data[i] = a + bData[i];
             return c;
         }
 
@@ -130,9 +130,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         public static Broadband80Stimulus operator +(Broadband80Stimulus a, float b) {
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
+            var aData = a.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] + b;
+                data[i] = aData[i] + b;
             return c;
         }
 
@@ -145,10 +145,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         public static Broadband80Stimulus operator -(Broadband80Stimulus a, Broadband80Stimulus b) {
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
-            var b1 = b.Data;
+            var aData = a.Data;
+            var bData = b.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] - b1[i];
+                data[i] = aData[i] - bData[i];
             return c;
         }
 
@@ -162,9 +162,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
             // Order matters: each element becomes a minus b[i], not b[i] minus a.
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var b1 = b.Data;
+            var bData = b.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a - b1[i];
+                data[i] = a - bData[i];
             return c;
         }
 
@@ -177,9 +177,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         public static Broadband80Stimulus operator -(Broadband80Stimulus a, float b) {
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
+            var aData = a.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] - b;
+                data[i] = aData[i] - b;
             return c;
         }
 
@@ -192,10 +192,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         public static Broadband80Stimulus operator *(Broadband80Stimulus a, Broadband80Stimulus b) {
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
-            var b1 = b.Data;
+            var aData = a.Data;
+            var bData = b.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] * b1[i];
+                data[i] = aData[i] * bData[i];
             return c;
         }
 
@@ -208,9 +208,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         public static Broadband80Stimulus operator *(float a, Broadband80Stimulus b) {
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var b1 = b.Data;
+            var bData = b.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a * b1[i];
+                data[i] = a * bData[i];
             return c;
         }
 
@@ -223,9 +223,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         public static Broadband80Stimulus operator *(Broadband80Stimulus a, float b) {
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
+            var aData = a.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] * b;
+                data[i] = aData[i] * b;
             return c;
         }
 
@@ -239,10 +239,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
             // Float division by a zero element yields infinity or NaN, not an exception.
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
-            var b1 = b.Data;
+            var aData = a.Data;
+            var bData = b.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] / b1[i];
+                data[i] = aData[i] / bData[i];
             return c;
         }
 
@@ -257,9 +257,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
             // float rules rather than an exception.
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var b1 = b.Data;
+            var bData = b.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a / b1[i];
+                data[i] = a / bData[i];
             return c;
         }
 
@@ -272,9 +272,9 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common {
         public static Broadband80Stimulus operator /(Broadband80Stimulus a, float b) {
             var c = new Broadband80Stimulus();
             var data = c.Data;
-            var a1 = a.Data;
+            var aData = a.Data;
             for (var i = 0; i < Enumerator<Broadband80>.Length; i++)
-                data[i] = a1[i] / b;
+                data[i] = aData[i] / b;
             return c;
         }
 
