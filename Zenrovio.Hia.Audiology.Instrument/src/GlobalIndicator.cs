@@ -398,8 +398,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			}
 
 			AudiologyInstrumentBase ai = (AudiologyInstrumentBase) this.m_parentInstrument;
-			string text = AdjustmentBase.FormatUndoText(this.UndoText, UndoTextType.IncreaseDecreaseWithColon, true);
-			ai.FireUndoTransactionBegin(text);
+			string undoText = AdjustmentBase.FormatUndoText(this.UndoText, UndoTextType.IncreaseDecreaseWithColon, true);
+			ai.FireUndoTransactionBegin(undoText);
 			this.m_indicatorMgr.SuppressPositionChangeEvents = true;
 			try
 			{
@@ -434,8 +434,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			}
 
 			AudiologyInstrumentBase ai = (AudiologyInstrumentBase) this.m_parentInstrument;
-			string text = AdjustmentBase.FormatUndoText(this.UndoText, UndoTextType.IncreaseDecreaseWithColon, false);
-			ai.FireUndoTransactionBegin(text);
+			string undoText = AdjustmentBase.FormatUndoText(this.UndoText, UndoTextType.IncreaseDecreaseWithColon, false);
+			ai.FireUndoTransactionBegin(undoText);
 			this.m_indicatorMgr.SuppressPositionChangeEvents = true;
 			try
 			{
