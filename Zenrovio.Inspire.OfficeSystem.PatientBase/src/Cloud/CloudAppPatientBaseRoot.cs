@@ -38,8 +38,8 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Cloud
         /// </summary>
         private static bool IsPatientBaseInstalled()
         {
-            object val = Get32BitRegistryValue(RegistryHive.LocalMachine, @"SOFTWARE\Zenrovio Laboratories\PFS.NET", "UninstallKey.PB");
-            return val != null;
+            object uninstallKey = Get32BitRegistryValue(RegistryHive.LocalMachine, @"SOFTWARE\Zenrovio Laboratories\PFS.NET", "UninstallKey.PB");
+            return uninstallKey != null;
         }
 
         private static object Get32BitRegistryValue(RegistryHive rootKey, string keyName, string valueName)
