@@ -110,17 +110,17 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             yield return new OpalRemoteControlTypeAdjustment();
 
             // CreateAdjustmentIfSupportedByCrosDeviceType can return null, and a null result is
-            // skipped rather than yielded. The cast must match the type argument.
-            var adjustment = (TeslaAudioStreamingEnabled)CreateAdjustmentIfSupportedByCrosDeviceType<TeslaAudioStreamingEnabled>(ai);
+            // skipped rather than yielded.
+            var adjustment = CreateAdjustmentIfSupportedByCrosDeviceType<TeslaAudioStreamingEnabled>(ai);
             if (adjustment != null)
             {
                 yield return adjustment;
             }
 
-            var adjustment1 = (HIAAudioStreamingMode)CreateAdjustmentIfSupportedByCrosDeviceType<HIAAudioStreamingMode>(ai);
-            if (adjustment1 != null)
+            var streamingModeAdjustment = CreateAdjustmentIfSupportedByCrosDeviceType<HIAAudioStreamingMode>(ai);
+            if (streamingModeAdjustment != null)
             {
-                yield return adjustment1;
+                yield return streamingModeAdjustment;
             }
         }
 
@@ -195,7 +195,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
         {
             // This may return null, following the same CROS device-type rule that is used for the
             // streaming adjustments in GetWirelessCommonAdjustments.
-            return (HIAAudioStreamingOverrideEnabled)CreateAdjustmentIfSupportedByCrosDeviceType<HIAAudioStreamingOverrideEnabled>(ai);
+            return CreateAdjustmentIfSupportedByCrosDeviceType<HIAAudioStreamingOverrideEnabled>(ai);
         }
 
         /// <summary>
