@@ -563,8 +563,8 @@ namespace Zenrovio.PatientBase.Sync.Service
         {
             TimerCallback callback = LocationServiceMonitor;
             // Four hours, for both the first run and the repeat interval.
-            TimeSpan timeSpan = new TimeSpan(0, 4, 0, 0);
-            _locationServiceTimer = new Timer(callback, null, timeSpan, timeSpan);
+            TimeSpan monitorInterval = new TimeSpan(0, 4, 0, 0);
+            _locationServiceTimer = new Timer(callback, null, monitorInterval, monitorInterval);
         }
 
         /// <summary>
