@@ -9,9 +9,9 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
     public bool ContainsMatch(object item)
     {
       var retVal = false;
-      foreach (SelectionInput val in this)
+      foreach (SelectionInput input in this)
       {
-        if (val.Text == ((SelectionInput)item).Text)
+        if (input.Text == ((SelectionInput)item).Text)
         {
           retVal = true;
           break;
@@ -28,11 +28,11 @@ namespace Zenrovio.Hia.Fitting.ProductSelection
     {
       get
       {
-        foreach (SelectionInput val in this)
+        foreach (SelectionInput input in this)
         {
-          if (val.Key == key)
+          if (input.Key == key)
           {
-            return val;
+            return input;
           }
         }
         return null;
