@@ -94,8 +94,8 @@ namespace Zenrovio.Inspire.Controls.General
                 // and a track value of 40 give 80.
                 if (Reversed)
                 {
-                    int val = System.Math.Abs(this.Maximum - trackBar.Value);
-                    return (Minimum + val);
+                    int offsetFromMaximum = System.Math.Abs(this.Maximum - trackBar.Value);
+                    return (Minimum + offsetFromMaximum);
                 }
                 else
                 {
@@ -108,8 +108,8 @@ namespace Zenrovio.Inspire.Controls.General
                 {
                     // Inverse of the getter: with the same range, a Value of 80 puts the track at
                     // 40.
-                    var val = System.Math.Abs(value - Minimum);
-                    trackBar.Value = Maximum - val;
+                    var offsetFromMinimum = System.Math.Abs(value - Minimum);
+                    trackBar.Value = Maximum - offsetFromMinimum;
                 }
                 else
                 {
@@ -134,13 +134,13 @@ namespace Zenrovio.Inspire.Controls.General
                     // still reads 30.
                     if (_Reversed)
                     {
-                        var val = System.Math.Abs(trackBar.Value - Minimum);
-                        trackBar.Value = Maximum - val;
+                        var offsetFromMinimum = System.Math.Abs(trackBar.Value - Minimum);
+                        trackBar.Value = Maximum - offsetFromMinimum;
                     }
                     else
                     {
-                        var val = System.Math.Abs(Maximum - trackBar.Value);
-                        trackBar.Value = (Minimum + val);
+                        var offsetFromMaximum = System.Math.Abs(Maximum - trackBar.Value);
+                        trackBar.Value = (Minimum + offsetFromMaximum);
                     }
                 }
             }
