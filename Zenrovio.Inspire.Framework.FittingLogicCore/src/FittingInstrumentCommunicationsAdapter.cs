@@ -37,8 +37,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore {
         public T GetInterface<T>() where T : class {
             // The adapter's own interfaces take precedence; only types it does not implement are
             // delegated to the side adapter, which decides whether a missing interface throws.
-            var val = this as T;
-            return val ?? this._SideCommAdapter.GetInterface<T>();
+            var ownInterface = this as T;
+            return ownInterface ?? this._SideCommAdapter.GetInterface<T>();
         }
         /// <summary>
         /// Tries to get the interface.
@@ -48,8 +48,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore {
         public T TryGetInterface<T>() where T : class {
             // Same lookup order as GetInterface, but a type neither object provides comes back
             // from the side adapter's TryGetInterface instead of throwing.
-            var val = this as T;
-            return val ?? this._SideCommAdapter.TryGetInterface<T>();
+            var ownInterface = this as T;
+            return ownInterface ?? this._SideCommAdapter.TryGetInterface<T>();
         }
         #region IFittingInstrumentConnectionStatusServices Members
 
