@@ -831,7 +831,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 foreach (XmlNode point in ogPoints)
                 {
                     XmlNode key = point.SelectSingleNode(KEY);
-                    XmlNode val = point.SelectSingleNode(VALUE);
+                    XmlNode valueNode = point.SelectSingleNode(VALUE);
                     XmlNode audiogramPointType = point.SelectSingleNode(AUDIOGRAM_POINT_TYPE);
                     OrderHeaderAudiogramPureTone retPoint = new OrderHeaderAudiogramPureTone();
                     retPoint.Side = side;
@@ -841,7 +841,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                     retPoint.Frequency = key.InnerText;
                     // The value is parsed with the invariant culture, so "12.5" means twelve and a
                     // half on any system locale.
-                    retPoint.Value = float.Parse(val.InnerText, CultureInfo.InvariantCulture);
+                    retPoint.Value = float.Parse(valueNode.InnerText, CultureInfo.InvariantCulture);
                     // The point type is matched case-sensitively, and a name that is not defined
                     // throws ArgumentException.
                     retPoint.AudiogramPointType = (OrderHeaderAudiogramPureToneAudiogramPointType)Enum.Parse(typeof(OrderHeaderAudiogramPureToneAudiogramPointType), audiogramPointType.InnerText);
