@@ -101,14 +101,14 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // values are written by the adjustment handlers below and are ignored here.
             if (e.PropertyName.Equals("Position", StringComparison.InvariantCultureIgnoreCase))
             {
-                AudiologyDisplayParameter val = sender as AudiologyDisplayParameter;
+                AudiologyDisplayParameter changedParameter = sender as AudiologyDisplayParameter;
                 // Ignores notifications from any parameter other than the one this wrapper was
                 // built with.
-                if (val != null && val == _parameter)
+                if (changedParameter != null && changedParameter == _parameter)
                 {
                     try
                     {
-                        ((IPositionAdjustment)_adj).Position = val.Position;
+                        ((IPositionAdjustment)_adj).Position = changedParameter.Position;
                     }
                     catch (Exception) //thrown by ISetDimension if not in settable range
                     {
