@@ -72,14 +72,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
               (o, e) =>
               {
                 //global panel order has changed, reorder the stacking order of elements within the high level panel as well to match
-                GraphControl obj = FindOuterGraphControl(o);
+                GraphControl outerGraphControl = FindOuterGraphControl(o);
                 // Removing and re-adding a top-level panel makes the collection rebuild its
                 // container, so the new scroll, clip or z-order setting is applied. Elements
                 // nested deeper are left alone.
-                if (obj != null && o is FrameworkElement && obj.GraphContent.IsFirstLevelDescendentOfPanel((FrameworkElement)o))
+                if (outerGraphControl != null && o is FrameworkElement && outerGraphControl.GraphContent.IsFirstLevelDescendentOfPanel((FrameworkElement)o))
                 {
-                  obj.GraphContent.Remove(o);
-                  obj.GraphContent.Add(o);
+                  outerGraphControl.GraphContent.Remove(o);
+                  outerGraphControl.GraphContent.Add(o);
                 }
               })));
 
@@ -100,11 +100,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
               (o, e) =>
               {
                 //global panel order has changed, reorder the stacking order of elements within the high level panel as well to match
-                GraphControl obj = FindOuterGraphControl(o);
-                if (obj != null && o is FrameworkElement && obj.GraphContent.IsFirstLevelDescendentOfPanel((FrameworkElement)o))
+                GraphControl outerGraphControl = FindOuterGraphControl(o);
+                if (outerGraphControl != null && o is FrameworkElement && outerGraphControl.GraphContent.IsFirstLevelDescendentOfPanel((FrameworkElement)o))
                 {
-                  obj.GraphContent.Remove(o);
-                  obj.GraphContent.Add(o);
+                  outerGraphControl.GraphContent.Remove(o);
+                  outerGraphControl.GraphContent.Add(o);
                 }
               })));
 
@@ -126,11 +126,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
               (o, e) =>
               {
                 //global panel order has changed, reorder the stacking order of elements within the high level panel as well to match
-                GraphControl obj = FindOuterGraphControl(o);
-                if (obj != null && o is FrameworkElement && obj.GraphContent.IsFirstLevelDescendentOfPanel((FrameworkElement)o))
+                GraphControl outerGraphControl = FindOuterGraphControl(o);
+                if (outerGraphControl != null && o is FrameworkElement && outerGraphControl.GraphContent.IsFirstLevelDescendentOfPanel((FrameworkElement)o))
                 {
-                  obj.GraphContent.Remove(o);
-                  obj.GraphContent.Add(o);
+                  outerGraphControl.GraphContent.Remove(o);
+                  outerGraphControl.GraphContent.Add(o);
                 }
               })));
 

@@ -1598,10 +1598,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 				// inclusive limits. A false return only marks the click handled.
 				if (CurveAdjustmentCallback.OnMouseDownOverHandle(segment.Index, shiftKeyIsPressed, ctrlKeyIsDown, out curPos, out maxPos, out minPos))
 				{
-					double val = e.GetPosition(this).Y;
+					double beginPixelY = e.GetPosition(this).Y;
 					// The start Y is taken relative to this control, the same frame the move
 					// handlers use.
-					BeginDragOnAdjustment((FrameworkElement)sender, val, segment, curPos, maxPos, minPos);
+					BeginDragOnAdjustment((FrameworkElement)sender, beginPixelY, segment, curPos, maxPos, minPos);
                     _curveAttemptedToGainFocus = true;
                     this.Focus();// instead of ClickedChildElement.Focus();
                     _curveAttemptedToGainFocus = false;
@@ -2049,8 +2049,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 			// empty AdjustableFrequencies gives -1 for both.
 			if (CurveAdjustmentCallback.OnMouseDownOverCurve(Math.Min(idx, Math.Max(0, minBound)), Math.Min(idx, Math.Max(0, maxBound))))
 			{
-				double val = e.GetPosition(this).Y;
-				BeginDragOnCurve((FrameworkElement)sender, val);
+				double beginPixelY = e.GetPosition(this).Y;
+				BeginDragOnCurve((FrameworkElement)sender, beginPixelY);
                 _curveAttemptedToGainFocus = true;
 				this.Focus();// instead of ClickedChildElement.Focus();
                 _curveAttemptedToGainFocus = false;
@@ -2438,7 +2438,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 		// Refresh the tooltip text, whenever it opens.
 		private void OnToolTipOpened(object sender, RoutedEventArgs e)
 		{
-			ToolTip val = (ToolTip)sender;
+			ToolTip toolTip = (ToolTip)sender;
 			// The tooltip's DataContext is inherited from the handle's template, so it is the
 			// handle's segment.
 			AdjustableSegmentData segment = (AdjustableSegmentData)((FrameworkElement)sender).DataContext;
@@ -2446,7 +2446,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 			{
 				return;
 			}
-			val.Content = CurveAdjustmentCallback.GetTooltipText(segment.Index);
+			toolTip.Content = CurveAdjustmentCallback.GetTooltipText(segment.Index);
 		}
 		#endregion // Tooltips
 	}	// GraphCurveControl : UserControl

@@ -188,13 +188,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
         /// </summary>
         private static bool CurveHasTwoOrMoreValidPoints(AudiogramCurve curve)
         {
-            var num = 0;
+            var validPointCount = 0;
             foreach (var f in curve.Keys)
             {
                 if (curve[f].Value != INVALID_THRESHOLD_VALUE)
                 {
-                    num++;
-                    if (num >= 2)
+                    validPointCount++;
+                    if (validPointCount >= 2)
                     {
                         return true;
                     }

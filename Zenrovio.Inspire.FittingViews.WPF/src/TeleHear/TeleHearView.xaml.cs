@@ -34,10 +34,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
 
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool val = false;
+            bool isInFitting = false;
             if (value is bool)
             {
-                val = (bool)value;
+                isInFitting = (bool)value;
             }
             else if (value is bool?)
             {
@@ -46,10 +46,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.TeleHear
                 if (!nullableBool.HasValue)
                     return InFittingMargin;
 
-                val = nullableBool.Value;
+                isInFitting = nullableBool.Value;
             }
 
-            return val ? InFittingMargin : OutsideFittingMargin;
+            return isInFitting ? InFittingMargin : OutsideFittingMargin;
         }
 
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)

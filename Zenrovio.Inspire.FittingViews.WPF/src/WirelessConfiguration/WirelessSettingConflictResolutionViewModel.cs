@@ -55,30 +55,30 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
             // can line the two columns up row for row.
             Dictionary<PairingConflictCategories, List<string>> conflictsPairs =
                 E2ESynchronizer.GetPairingConflicts(_RightFI.Instrument, _LeftFI.Instrument);
-            List<Category> list = new List<Category>();
-            List<Category> list2 = new List<Category>();
+            List<Category> rightCategories = new List<Category>();
+            List<Category> leftCategories = new List<Category>();
             foreach (KeyValuePair<PairingConflictCategories, List<string>> pair in conflictsPairs)
             {
                 // The name and items are built per side, because label wording and values depend
                 // on that side's instrument features and settings.
-                Category item = new Category
+                Category rightCategory = new Category
                 {
                     CategoryEnumName = pair.Key.ToString(),
                     CategoryName = GetCategoryName(pair.Key, Side.Right),
                     ItemList = GetItemList(pair.Key, pair.Value, Side.Right)
                 };
-                list.Add(item);
-                Category item2 = new Category
+                rightCategories.Add(rightCategory);
+                Category leftCategory = new Category
                 {
                     CategoryEnumName = pair.Key.ToString(),
                     CategoryName = GetCategoryName(pair.Key, Side.Left),
                     ItemList = GetItemList(pair.Key, pair.Value, Side.Left)
                 };
-                list2.Add(item2);
+                leftCategories.Add(leftCategory);
             }
 
-            RightCategoryList = list;
-            LeftCategoryList = list2;
+            RightCategoryList = rightCategories;
+            LeftCategoryList = leftCategories;
         }
 
         public string GetCategoryName(PairingConflictCategories pairingConflictCategory, Side side)
@@ -730,13 +730,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
                 // entry, so this list can be shorter than the conflict list.
                 if(!string.IsNullOrEmpty(description))
                 {
-                    var item1 = new CategoryItem { ItemName = description };
+                    var descriptionItem = new CategoryItem { ItemName = description };
                     if(adaOn)
                     {
-                        item1.NoteText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.STR_SLAutoAcclimatizationRevertWarning);
+                        descriptionItem.NoteText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.STR_SLAutoAcclimatizationRevertWarning);
                     }
-                    item1.PreliminaryAction = executePreliminaryAction;
-                    descriptions.Add(item1);
+                    descriptionItem.PreliminaryAction = executePreliminaryAction;
+                    descriptions.Add(descriptionItem);
                 }
             }
 

@@ -148,13 +148,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             get
             {
                 var bands = new List<int>();
-                var b = 0;
+                var band = 0;
                 foreach (var cellSelectionInfo in _tinnitusSelectionManager.GetAllCellSelectionInfosForInputLevel())
                 {
                     if (cellSelectionInfo.IsHardSelected())
-                        bands.Add(b);
+                        bands.Add(band);
 
-                    b++;
+                    band++;
                 }
 
                 return bands;
