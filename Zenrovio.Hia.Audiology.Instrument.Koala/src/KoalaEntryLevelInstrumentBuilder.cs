@@ -452,7 +452,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Koala
             // The check keeps the index within the 10 entries of the frequency tables and of the
             // list below.
             if (index < 0 || index > 9)
-                throw new AudiologyException(string.Format((IFormatProvider) CultureInfo.CurrentCulture,
+                throw new AudiologyException(string.Format(CultureInfo.CurrentCulture,
                     "Band index {0} is not supported for the Koala High End product", (object) index));
             int lowFrequency;
             int highFrequency;
