@@ -294,7 +294,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 				this.LogDebugArray("BLEProtocolDriverSSI::TransmitBuffer buffer -> ", buffer.Length, buffer.ToArray());
 				// The frame is the header opcode followed by the payload. For example, opcode 0xC2
 				// with payload {0x01, 0x02} gives the frame {0xC2, 0x01, 0x02}.
-				var target2 = header.Concat(buffer).ToArray();
+				var frame = header.Concat(buffer).ToArray();
 
 				// The length of the caller's result buffer decides between a request with a reply
 				// and a send with no reply.
@@ -303,7 +303,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 				{
 					response = target.Send(this.hipSsiRspNextCharacteristic,
 											this.hipSsiRspLastCharacteristic,
-											target2);
+											frame);
 
 					// This copies at most the room left after the offset. A longer reply is
 					// truncated, and a shorter one leaves the tail of result unchanged. For
@@ -320,13 +320,13 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 				{
 					target.Transmit(this.hipSsiRspNextCharacteristic,
 									this.hipSsiRspLastCharacteristic,
-									target2);
+									frame);
 				}
 
 				((BLEProgrammer)this.programmerHandle)
 							.IncrementBytesTransmitted(header.Length + buffer.Length);
 
-				this.LogDebugArray("BLEProtocolDriverSSI::TransmitBuffer Data Sent -> ", header.Length + buffer.Length, target2);
+				this.LogDebugArray("BLEProtocolDriverSSI::TransmitBuffer Data Sent -> ", header.Length + buffer.Length, frame);
 				if (hasResult)
 				{
 					this.LogDebugArray("BLEProtocolDriverSSI::TransmitBuffer Data Received -> ", response.Length, response);
