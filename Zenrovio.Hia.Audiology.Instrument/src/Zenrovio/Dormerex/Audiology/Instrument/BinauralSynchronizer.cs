@@ -374,19 +374,19 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 }
             }
 
-            IEnumerable<IndicatorID> command1;
+            IEnumerable<IndicatorID> indicatorIds;
             if (!memoryIndicatorsOnly)
             {
-                var command2 = masterInstrumentIndicatorManager.Indicators.Keys;
-                command1 = command2;
+                var allIndicatorIds = masterInstrumentIndicatorManager.Indicators.Keys;
+                indicatorIds = allIndicatorIds;
             }
             else
             {
                 // memoryIndicatorsOnly restricts the loop to memory indicators and also skips the
                 // level dependency sync above.
-                command1 = masterInstrumentIndicatorManager.MemoryIndicators;
+                indicatorIds = masterInstrumentIndicatorManager.MemoryIndicators;
             }
-            var indic = command1;
+            var indic = indicatorIds;
 
             bool enableMemoryIndicators = master.Has(AudiologyFeature.TargetProcessing) && slave.Has(AudiologyFeature.TargetProcessing);
             foreach (IndicatorID indicatorID in indic)
