@@ -320,14 +320,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
 
             // data4 for VoiceLanguage not supported for certain crossovers,will mapped to Future
             var language = (IInstrumentAdjustment)ParentInstrument.Adjustments["VoiceLanguage"];
-            var data6 = language != null && language.Value == 0; //VoiceLanguage is off
+            var voiceLanguageOff = language != null && language.Value == 0; //VoiceLanguage is off
             // Future08 needs the VoiceLanguageRelease feature and is blocked while the
             // VoiceLanguage adjustment is off (value 0). If there is no VoiceLanguage adjustment,
-            // data6 is false and only the feature decides.
+            // voiceLanguageOff is false and only the feature decides.
             enabledStateArray[(int)UserControlFunction.Future08] =
                 ParentHIAInstrument.Has(Zenrovio.Hia.Audiology.Definition.AudiologyFeature
                     .VoiceLanguageRelease)
-                && !data6;
+                && !voiceLanguageOff;
 
             // set the array on the audiogram
             Taper.EnabledStates = enabledStateArray;
