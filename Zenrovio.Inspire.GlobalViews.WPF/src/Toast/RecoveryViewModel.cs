@@ -433,13 +433,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
         public Boolean IsCrosMode { get; private set; }
 
-        private void SetShowWirelessRecoveryPopup(Boolean val)
+        private void SetShowWirelessRecoveryPopup(Boolean isShowing)
         {
             // In CROS mode the shared popup flag is never touched, so show and hide calls become
             // no-ops.
             if (!IsCrosMode)
             {
-                _CommunicationsViewModel.CommunicationsStatusViewModel.IsShowingWirelessRecoveryPopup = val;
+                _CommunicationsViewModel.CommunicationsStatusViewModel.IsShowingWirelessRecoveryPopup = isShowing;
             }
         }
 

@@ -33,13 +33,13 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
             {
                 // With lightning adapter support a message variant keyed "WithQuotation" is
                 // chosen; both variants take one format argument.
-                InspireStringEnums.InspireStringKeys str = _isLightningAdapterSupported ? InspireStringEnums.InspireStringKeys.ManualStartWithIncorrectFavoriteButtonConfiguration_Message_WithQuotation : InspireStringEnums.InspireStringKeys.ManualStartWithIncorrectFavoriteButtonConfiguration_Message;
+                InspireStringEnums.InspireStringKeys messageKey = _isLightningAdapterSupported ? InspireStringEnums.InspireStringKeys.ManualStartWithIncorrectFavoriteButtonConfiguration_Message_WithQuotation : InspireStringEnums.InspireStringKeys.ManualStartWithIncorrectFavoriteButtonConfiguration_Message;
 
                 // The button name is wrapped in literal double quotes before it is inserted as
                 // argument {0}; invariant culture affects only argument formatting, not the
                 // translated text.
                 return string.Format(CultureInfo.InvariantCulture,
-                                     UITranslator.GetString(str),
+                                     UITranslator.GetString(messageKey),
                                      "\"" + UITranslator.GetString(InspireStringEnums.InspireStringKeys.FavoriteButtonText) + "\"");
             }
         }
