@@ -627,7 +627,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         Topaz1 = 24,
         Topaz2 = 25,
         Topaz3 = 26,
-        // Members that the Koala/Lion sound point providers (013, 122) name.
+        // Members that the Koala/Lion sound point providers (Zenrovio.Hia.Audiology.Feature.Providers.Koala, Zenrovio.Hia.Audiology.Feature.Providers.Lion) name.
         Platinum = 27,
         Tierless = 28,
         // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).

@@ -993,7 +993,7 @@ namespace Zenrovio.Hia.Audiology.Definition
         AREMeasurement = 1005,
         AccessorySlots = 1006,
         Acoustic = 1007,
-        // The product feature of acoustic options, as 033 asks for them.
+        // The product feature of acoustic options, as Zenrovio.Inspire.Framework.FittingLogicCore asks for them.
         AcousticOptions = DeviceHasAcousticOptionsWithVent,
         AcousticOptionsDeviceTipType = 1009,
         AcousticPlumbingPrepareForPendingChange = 1010,
