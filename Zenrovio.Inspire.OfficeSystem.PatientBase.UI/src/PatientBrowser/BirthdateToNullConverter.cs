@@ -13,10 +13,10 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.PatientBrowser
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // An unboxing cast, so a null or non-DateTime value throws.
-            var val = (DateTime) value;
-            if (val.Year < 1900) return null;
+            var birthdate = (DateTime) value;
+            if (birthdate.Year < 1900) return null;
 
-            return val;
+            return birthdate;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
