@@ -367,7 +367,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
 		public virtual void SetMemoryEnvironment(int memoryIndex, MemoryEnvironment value)
 		{
-			MemoryEnvironmentField(memoryIndex).ValueAsUInt = (uint)(int)value;
+			MemoryEnvironmentField(memoryIndex).ValueAsUInt = (uint)value;
 			OnChanged();
 		}
 
@@ -766,7 +766,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		public FittingFormula FittingFormula
 		{
 			get { return (FittingFormula)(int)_fittingFormula.ValueAsUInt; }
-			set { SetUInt(_fittingFormula, (uint)(int)value); }
+			set { SetUInt(_fittingFormula, (uint)value); }
 		}
 
 		/// <summary>
@@ -851,7 +851,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		public HAFirmwareUpgradeState HAFirmwareUpgradeStatus
 		{
 			get { return (HAFirmwareUpgradeState)(int)_HAFirmwareUpgradeStatus.ValueAsUInt; }
-			set { SetUInt(_HAFirmwareUpgradeStatus, (uint)(int)value); }
+			set { SetUInt(_HAFirmwareUpgradeStatus, (uint)value); }
 		}
 
 		public uint AcousticPlumbingItemId
@@ -1063,7 +1063,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		public PediatricGroup PediatricGroup
 		{
 			get { return (PediatricGroup)(int)_pediatricGroup.ValueAsUInt; }
-			set { SetUInt(_pediatricGroup, (uint)(int)value); }
+			set { SetUInt(_pediatricGroup, (uint)value); }
 		}
 
 		public bool SubscriptionEnabled
@@ -1093,7 +1093,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		public RICReceiverTypeEnum RICReceiverType
 		{
 			get { return (RICReceiverTypeEnum)(int)_ricReceiverType.ValueAsUInt; }
-			set { SetUInt(_ricReceiverType, (uint)(int)value); }
+			set { SetUInt(_ricReceiverType, (uint)value); }
 		}
 
 		public bool AllowedToBeReadByAnyZenrovioInspire

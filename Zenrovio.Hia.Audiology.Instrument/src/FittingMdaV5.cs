@@ -82,19 +82,19 @@ namespace Zenrovio.Hia.Audiology.Instrument
 		public WirelessRemoteType WirelessRemoteType
 		{
 			get { return (WirelessRemoteType)(int)_wirelessRemoteType.ValueAsUInt; }
-			set { SetUInt(_wirelessRemoteType, (uint)(int)value); }
+			set { SetUInt(_wirelessRemoteType, (uint)value); }
 		}
 
 		public WirelessRemoteStyle WirelessRemoteStyle
 		{
 			get { return (WirelessRemoteStyle)(int)_wirelessRemoteStyle.ValueAsUInt; }
-			set { SetUInt(_wirelessRemoteStyle, (uint)(int)value); }
+			set { SetUInt(_wirelessRemoteStyle, (uint)value); }
 		}
 
 		public AutoAcclimatizationStartLevel AutoAcclimatizationStartLevel
 		{
 			get { return (AutoAcclimatizationStartLevel)(int)_autoAcclimatizationStartLevel.ValueAsUInt; }
-			set { SetUInt(_autoAcclimatizationStartLevel, (uint)(int)value); }
+			set { SetUInt(_autoAcclimatizationStartLevel, (uint)value); }
 		}
 
 		public bool FirstTargetMatchAppliedToMem6

@@ -1173,28 +1173,28 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			switch (memoryIndex)
 			{
 				case 0:
-					_memoryEnvironment0.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment0.ValueAsUInt = (uint)value;
 					break;
 				case 1:
-					_memoryEnvironment1.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment1.ValueAsUInt = (uint)value;
 					break;
 				case 2:
-					_memoryEnvironment2.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment2.ValueAsUInt = (uint)value;
 					break;
 				case 3:
-					_memoryEnvironment3.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment3.ValueAsUInt = (uint)value;
 					break;
 				case 4:
-					_memoryEnvironment4.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment4.ValueAsUInt = (uint)value;
 					break;
 				case 5:
-					_memoryEnvironment5.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment5.ValueAsUInt = (uint)value;
 					break;
 				case 6:
-					_memoryEnvironment6.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment6.ValueAsUInt = (uint)value;
 					break;
 				case 7:
-					_memoryEnvironment7.ValueAsUInt = (uint) (int)value;
+					_memoryEnvironment7.ValueAsUInt = (uint)value;
 					break;
 				default:
 					throw new ArgumentException("Only support memory index up to 7 for Memory Environment. Sent in " + memoryIndex);
@@ -1337,7 +1337,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			// This setter also skips OnChanged.
 			set
 			{
-				_crosBiCrosDeviceType.ValueAsUInt = (uint)(int)value;
+				_crosBiCrosDeviceType.ValueAsUInt = (uint)value;
 			}
 		}
 		
@@ -1354,7 +1354,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			{
 				if (value != this.EarpieceType)
 				{
-					_earpieceID.ValueAsUInt = (uint)(int)value;
+					_earpieceID.ValueAsUInt = (uint)value;
 					OnChanged();
 				}
 			}
@@ -1373,7 +1373,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
 			{
 				if (value != this.EarbudType)
 				{
-					_earbudID.ValueAsUInt = (uint)(int)value;
+					_earbudID.ValueAsUInt = (uint)value;
 					OnChanged();
 				}
 			}
