@@ -325,15 +325,15 @@ namespace Zenrovio.Inspire.Main {
         /// </summary>
         private static void SetAllWidthsToMaxWidth(params Control[] controls) {
             int maxWidth = 0;
-            var list = new System.Collections.Generic.List<Control>();
+            var presentControls = new System.Collections.Generic.List<Control>();
             foreach (var c in controls) {
                 if (c != null) {
                     maxWidth = Math.Max(maxWidth, c.Width);
-                    list.Add(c);
+                    presentControls.Add(c);
                 }
             }
 
-            foreach (var c in list) {
+            foreach (var c in presentControls) {
                 c.Width = maxWidth;
             }
         }

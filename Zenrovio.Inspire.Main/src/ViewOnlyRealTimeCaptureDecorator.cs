@@ -42,10 +42,10 @@ namespace Zenrovio.Inspire.Main
                     // A stack reverses the collection's enumeration order, so captures are taken
                     // last-first.
                     Stack<RealTimeCaptureGraphics> allMeasurements = new Stack<RealTimeCaptureGraphics>();
-                    foreach (KeyValuePair<Guid, RealTimeCaptureGraphics> keyValuePair in _RealTimeCaptureGraphicsManager.GraphicsCollection)
+                    foreach (KeyValuePair<Guid, RealTimeCaptureGraphics> captureEntry in _RealTimeCaptureGraphicsManager.GraphicsCollection)
                     {
-                        if(keyValuePair.Value.Visible)
-                            allMeasurements.Push(keyValuePair.Value);
+                        if(captureEntry.Value.Visible)
+                            allMeasurements.Push(captureEntry.Value);
 
                     }
                     _RealTimeCaptureGraphicsList = new List<RealTimeCaptureGraphics>();
@@ -101,9 +101,9 @@ namespace Zenrovio.Inspire.Main
             }
 
             // Removes every capture in the manager, including ones that were never plotted.
-            foreach (KeyValuePair<Guid, RealTimeCaptureGraphics> keyValuePair in _RealTimeCaptureGraphicsManager.GraphicsCollection)
+            foreach (KeyValuePair<Guid, RealTimeCaptureGraphics> captureEntry in _RealTimeCaptureGraphicsManager.GraphicsCollection)
             {
-                keyValuePair.Value.RemovePlotOnGraph(GraphControl);
+                captureEntry.Value.RemovePlotOnGraph(GraphControl);
             }
 
             AppliedDecoration = false;

@@ -99,7 +99,7 @@ namespace Zenrovio.Inspire.Main.Dialogs
         /// <returns></returns>
         private static SortedList GetSortedListByDate(IEnumerable sessionObjects)
         {
-            SortedList list = new SortedList();
+            SortedList sessionsByDate = new SortedList();
             int count = 0;
 
             //  Avoid ArgumentException in sortedList.Add by adding an offset to have 
@@ -128,11 +128,11 @@ namespace Zenrovio.Inspire.Main.Dialogs
                 // input order. After 86400 items, a key would run into the next day.
                 keyDate = keyDate.AddSeconds(count);
 
-                list.Add(keyDate, item);
+                sessionsByDate.Add(keyDate, item);
                 count++;
             }
 
-            return list;
+            return sessionsByDate;
         }
 
 

@@ -421,7 +421,7 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
         {
             string title = UITranslator.GetString(preferenceKey);
 
-            ArrayList current = new ArrayList();
+            ArrayList optionValues = new ArrayList();
             // get the options
             System.Data.DataTable options = _shippingSubsetFacade.GetOptions(UserPreferencesManager.PreferenceSource.Local
                 , preference);
@@ -429,10 +429,10 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
             if (options != null)
             {
                 foreach (DataRow row in options.Rows)
-                    current.Add(row["value"].ToString());
+                    optionValues.Add(row["value"].ToString());
             }
 
-            ShippingPreferenceEditableOptionsDialog dlg = new ShippingPreferenceEditableOptionsDialog(title,current);
+            ShippingPreferenceEditableOptionsDialog dlg = new ShippingPreferenceEditableOptionsDialog(title,optionValues);
 
             System.Windows.Forms.DialogResult result = dlg.ShowDialog();
 
