@@ -716,8 +716,8 @@ namespace Zenrovio.Inspire.Framework.MVC
                             e.Side,
                             currentAudiogram,
                             currentAudiogram,
-                            e.Side == Side.Right ? e.NewFittingFormula : (FittingFormula)(-1),
-                            e.Side == Side.Left ? e.NewFittingFormula : (FittingFormula)(-1));
+                            e.Side == Side.Right ? e.NewFittingFormula : FittingFormula.Undefined,
+                            e.Side == Side.Left ? e.NewFittingFormula : FittingFormula.Undefined);
                     }
                 }
             }
