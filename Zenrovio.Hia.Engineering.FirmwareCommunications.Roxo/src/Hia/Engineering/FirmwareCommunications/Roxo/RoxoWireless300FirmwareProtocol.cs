@@ -2257,7 +2257,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
                 m_ProtocolDriver.Read(0x8a, readLength, 0x8a, SSIVerifyImage.Image);
                 Array.Copy(SSIVerifyImage.Image, 0x8a, buffer, 0, readLength);
-                double[] numArray = new double[8];
+                double[] channelGains = new double[8];
                 for (int i = 0; i < 12; i++)
                 {
                     result[i] = ((buffer[i] - 0x100) * 0.37628750000000002);
