@@ -908,8 +908,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (m_instrumentHandle != null)
             {
                 int commandCode = GetCommandCode(CommandType);
-                int dSPVector = GetDSPVector(CommandType);
-                SendSlaveCommand(commandCode, dSPVector);
+                int dspVector = GetDSPVector(CommandType);
+                SendSlaveCommand(commandCode, dspVector);
             }
             else
             {
@@ -954,7 +954,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (m_instrumentHandle != null)
             {
                 int commandCode = GetCommandCode(CommandType);
-                int dSPVector = GetDSPVector(CommandType);
+                int dspVector = GetDSPVector(CommandType);
                 Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
                 WaitForNotBusy();
@@ -1049,7 +1049,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             if (m_instrumentHandle != null)
             {
                 int commandCode = GetCommandCode(CommandType);
-                int dSPVector = GetDSPVector(CommandType);
+                int dspVector = GetDSPVector(CommandType);
                 Programmer.SetActiveChannel(m_instrumentHandle.ProgrammerChannel);
                 m_ProtocolDriver.SetDeviceAddress(_InstrumentAddress);
                 SSIControlImage.SlaveCommand = GetCommandCode(CommandType);
@@ -2724,10 +2724,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         private void SendEEPROMWriteCommand(int command)
         {
             int slaveCommand = 0x15;
-            int dSPVector = command;
+            int dspVector = command;
             Programmer.SetActiveChannel(InstrumentHandle.ProgrammerChannel);
             SSIControlImage.SlaveCommand = slaveCommand;
-            SSIControlImage.DSPVector = dSPVector;
+            SSIControlImage.DSPVector = dspVector;
             int messageLengthinBytes = 2;
             byte[] statusBits = new byte[2];
             m_ProtocolDriver.WriteWithStatus(2, messageLengthinBytes, 2, SSIControlImage.Image, 0, statusBits);
