@@ -2335,7 +2335,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
                 case MemoryTypeID.EEPROM_WirelessConfiguration2:
 					// This follows the same active-set rule as the wireless information blocks
 					// above.
-					MemoryTypeID rWVal = MemoryTypeID.NotSet;
+					MemoryTypeID activeConfigurationBlock = MemoryTypeID.NotSet;
 
                     if (m_engineeringInstrument.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.EEPROM_WirelessInformation) != null)
 					{
@@ -2343,13 +2343,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 						switch ((int)blockNumber)
 						{
 							case 0:
-								rWVal = memoryTypeID;
+								activeConfigurationBlock = memoryTypeID;
 								break;
 							case 1:
-								rWVal = MemoryTypeID.EEPROM_WirelessConfiguration1;
+								activeConfigurationBlock = MemoryTypeID.EEPROM_WirelessConfiguration1;
 								break;
 							case 2:
-								rWVal = MemoryTypeID.EEPROM_WirelessConfiguration2;
+								activeConfigurationBlock = MemoryTypeID.EEPROM_WirelessConfiguration2;
 								break;
 							default:
 								throw new AudiologyException("Unable to determine active EEPROM_WirelessConfiguation block for a Hydra device. Invalid value -> " + blockNumber.ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -2359,7 +2359,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 					{
 						throw new AudiologyException("Unable to determine active EEPROM_WirelessConfiguation block for a Hydra device. Unable to locate RAM_CM3EEPROMInformation block");
 					}
-					return rWVal;
+					return activeConfigurationBlock;
             case MemoryTypeID.EEPROM_WirelessAccessoryVolumeControl:
             case MemoryTypeID.RAM_WirelessAccessoryVolumeControl:
                     return memoryTypeID;
