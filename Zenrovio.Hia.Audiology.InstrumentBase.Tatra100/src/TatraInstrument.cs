@@ -2307,20 +2307,20 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 					// The active wireless set selects the real block. A value of 0 keeps the
 					// requested block, 1 or 2 redirect to set 1 or 2, and any other value throws.
 					// So asking for set 1 can return set 2 when set 2 is active.
-					MemoryTypeID rVal = MemoryTypeID.NotSet;
+					MemoryTypeID activeInformationBlock = MemoryTypeID.NotSet;
 					if (m_engineeringInstrument.FirmwareData.MemoryBlockCollection.CreateOrFind(MemoryTypeID.EEPROM_WirelessInformation) != null)
 					{
 						double blockNumber = m_engineeringInstrument.FirmwareData.GetParamValue(MemoryTypeID.EEPROM_WirelessInformation, ParamIdentifier.UnitWirelessConfigurationActiveWirelessConfigurationSet, 0);
 						switch ((int)blockNumber)
 						{
 							case 0:
-								rVal = memoryTypeID;
+								activeInformationBlock = memoryTypeID;
 								break;
 							case 1:
-								rVal = MemoryTypeID.EEPROM_WirelessInformation1;
+								activeInformationBlock = MemoryTypeID.EEPROM_WirelessInformation1;
 								break;
 							case 2:
-								rVal = MemoryTypeID.EEPROM_WirelessInformation2;
+								activeInformationBlock = MemoryTypeID.EEPROM_WirelessInformation2;
 								break;
 							default:
 								throw new AudiologyException("Unable to determine active EEPROM_WirelessInformation block for a Hydra device. Invalid value -> " + blockNumber.ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -2330,7 +2330,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tatra100
 					{
 						throw new AudiologyException("Unable to determine active EEPROM_WirelessInformation block for a Hydra device. Unable to locate RAM_CM3EEPROMInformation block");
 					}
-					return rVal;
+					return activeInformationBlock;
 				case MemoryTypeID.EEPROM_WirelessConfiguration1:
                 case MemoryTypeID.EEPROM_WirelessConfiguration2:
 					// This follows the same active-set rule as the wireless information blocks
