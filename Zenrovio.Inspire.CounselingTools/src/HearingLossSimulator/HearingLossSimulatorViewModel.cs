@@ -310,7 +310,7 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
         /// </summary>
         public string GetArticulationIndexText(Side side)
         {
-            string text = string.Empty;
+            string articulationIndexText = string.Empty;
 
             // A print copy cannot recompute scores from live state, so it reads the text cached in
             // AIDict. A side that was never cached yields an empty string.
@@ -318,18 +318,18 @@ namespace Zenrovio.Inspire.CounselingTools.HearingLossSimulator
             {
                 if (Model.AIDict.ContainsKey(side))
                 {
-                    text = Model.AIDict[side];
+                    articulationIndexText = Model.AIDict[side];
                 }
             }
             else
             {
-                text = String.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.ArticulationIndex1_space), CalculateArticulationIndex(side));
+                articulationIndexText = String.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.ArticulationIndex1_space), CalculateArticulationIndex(side));
                 // The cache holds null while the score is hidden, so a report made from it shows
                 // no score either.
-                Model.AIDict[side] = DisplayArticulationIndex ? text : null;
+                Model.AIDict[side] = DisplayArticulationIndex ? articulationIndexText : null;
             }
 
-            return text;
+            return articulationIndexText;
         }
 
         /// <summary>
