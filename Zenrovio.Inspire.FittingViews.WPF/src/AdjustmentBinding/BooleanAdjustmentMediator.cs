@@ -58,20 +58,20 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             if (_BinauralTxManager == null || side != Side.Binaural)
                 return null;
 
-            string text = null;
+            string undoText = null;
             try
             {
                 // The undo text comes from the first adjustment of the pair; its direction flag is
                 // true when the current position is above the target, for example 1 going to 0.
                 var adj = BooleanAdjustments.GetObjects().First();
-                text = AdjustmentBase.FormatUndoText(adj.UndoText, adj.UndoTextType, adj.Position > position, true);
+                undoText = AdjustmentBase.FormatUndoText(adj.UndoText, adj.UndoTextType, adj.Position > position, true);
             }
             catch (Exception)
             {
                 return null;
             }
 
-            return _BinauralTxManager.CreateBinauralFittingDataTransaction(text);
+            return _BinauralTxManager.CreateBinauralFittingDataTransaction(undoText);
         }
         #endregion
 

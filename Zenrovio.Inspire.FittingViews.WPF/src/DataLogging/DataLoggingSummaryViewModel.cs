@@ -93,15 +93,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             }
 
             int hours = Convert.ToInt32(Math.Round(timePerBattery.TotalHours, MidpointRounding.AwayFromZero));
-            string text = AudiologyTranslator.GetString(AudiologyStringKeys.dataLogNoneString);
+            string displayText = AudiologyTranslator.GetString(AudiologyStringKeys.dataLogNoneString);
             if (dataLog.BatteryCount >= MinimumBatteryCountForBatteryLife && hours > 0)
             {
-                text = showUnits
+                displayText = showUnits
                     ? string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(formatKey), hours)
                     : hours.ToString(CultureInfo.CurrentCulture);
             }
 
-            return new FormattedMeasurement(timePerBattery.TotalHours, text);
+            return new FormattedMeasurement(timePerBattery.TotalHours, displayText);
         }
 
         /// <summary>
@@ -134,24 +134,24 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             }
 
             double totalHours = streamingPerDay.TotalHours;
-            string text;
+            string displayText;
             if (totalHours < 0)
             {
-                text = AudiologyTranslator.GetString(AudiologyStringKeys.notAvailable);
+                displayText = AudiologyTranslator.GetString(AudiologyStringKeys.notAvailable);
             }
             else if (totalHours > 0 && totalHours < 0.5)
             {
-                text = AudiologyTranslator.GetString(AudiologyStringKeys.lessThanAnHourAvgDailyUsage);
+                displayText = AudiologyTranslator.GetString(AudiologyStringKeys.lessThanAnHourAvgDailyUsage);
             }
             else
             {
                 int hours = Convert.ToInt32(Math.Round(totalHours, MidpointRounding.AwayFromZero));
-                text = showUnits
+                displayText = showUnits
                     ? string.Format(CultureInfo.CurrentCulture, "{0} {1}", hours, AudiologyTranslator.GetString(AudiologyStringKeys.hoursPerDay))
                     : hours.ToString(CultureInfo.CurrentCulture);
             }
 
-            return new FormattedMeasurement(totalHours, text);
+            return new FormattedMeasurement(totalHours, displayText);
         }
 
         /// <summary>
