@@ -156,7 +156,7 @@ namespace Zenrovio.Hia.Audiology
         NAL_NR_50DB = 105,
         NAL_NR_65DB = 106,
         VAC = 107,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         CPNIX = 108,
         ESTAT = 109,
         IWFA = 110,
@@ -224,7 +224,7 @@ namespace Zenrovio.Hia.Audiology
         ClosedWhiteFilter = 3,
         OpenEar = 4,
         Occluded = 5,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Atmosphere = 6,
         Earhook = 7,
         Hearing = 8,
@@ -418,7 +418,7 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Bone_Masked = 8,
         Unmasked = 9,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         NR = 10,
         SoundFieldThresholds = 11,
         // The measured point, as Zenrovio.Inspire.Main's in-situ graph reads it: the same as Normal, which is what measured points get.
@@ -632,7 +632,7 @@ namespace Zenrovio.Hia.Audiology
         ESlim = 13,
         RIC = 14,
         Standard = 15,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ThinTubing = 16,
     }
 
@@ -672,7 +672,7 @@ namespace Zenrovio.Hia.Audiology
         CPL = 24,
         Hearing_Aid = 25,
         Simulator = 26,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Dsm = 27,
         Earmold = 28,
         HearingAidTest = 29,
@@ -975,7 +975,7 @@ namespace Zenrovio.Hia.Audiology
         AlwaysFeedbackCancellation = 9,
         Inactive = 10,
         On = 11,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Disabled = 12,
         Enabled = 13,
         NotConnected = 14,

@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology
       FLEXWhenInstrumentUpgraded = 16,
       // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       ForcedTinnitusChangeOnBringInFit = 17,
-      // Names that 063 uses.
+      // Names that Zenrovio.Inspire.Main uses.
       AdjustmentTypeSetToXProConvDefault = 18,
       // The instruments' "no forced change" result: None.
       NoChangeRequired = None,

@@ -16,7 +16,7 @@ namespace Zenrovio.Hia.Audiology
       Level200HG = 9,
       // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       dB90SPL = 10,
-      // Names that 063 uses.
+      // Names that Zenrovio.Inspire.Main uses.
       Avg = 11,
       LL = 12,
       MPO = 13,

@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology
       Off = 23,
       SPL = 24,
       Test = 25,
-      // Names that 063 uses.
+      // Names that Zenrovio.Inspire.Main uses.
       Ear = 26,
       FlatInspiro = 27,
       Live = 28,

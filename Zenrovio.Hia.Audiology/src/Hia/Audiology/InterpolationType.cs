@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology
       NoInterpolation,
       // Members that the Tesla100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tesla100) names.
       CompleteHearingLoss = 3,
-      // Names that 063 uses.
+      // Names that Zenrovio.Inspire.Main uses.
       Spline = 4,
    }
 }

@@ -417,7 +417,7 @@ namespace Zenrovio.Hia.Audiology
         WirelessRemote3 = 410,
         WirelessTelecoil = 411,
         ZenrovioMedia = 412,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         PermanentMusic = 413,
         TelecoilFull = 414,
         // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).

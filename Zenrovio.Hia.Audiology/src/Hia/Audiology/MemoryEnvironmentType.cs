@@ -65,7 +65,7 @@ namespace Zenrovio.Hia.Audiology
         StreamerToHAMixed = 48,
         TelecoilInputProgram = 49,
         TelephoneInputProgram = 50,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Communication = 51,
     }
 }

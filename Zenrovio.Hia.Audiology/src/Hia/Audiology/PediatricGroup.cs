@@ -35,7 +35,7 @@ namespace Zenrovio.Hia.Audiology
       // Named by the fitting reports (Zenrovio.Hia.Fitting.Reports).
       StandardPediatric = 23,
       ToddlerPediatric = 24,
-      // Names that 063 uses.
+      // Names that Zenrovio.Inspire.Main uses.
       Child = 25,
    }
 }

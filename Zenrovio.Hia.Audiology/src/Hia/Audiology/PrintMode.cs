@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Audiology
       // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
       FiveCC = 3,
       Manikin = 4,
-      // Names that 063 uses.
+      // Names that Zenrovio.Inspire.Main uses.
       PrintOrExport = 5,
    }
 }

@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.Audiology
         REAG = 14,
         RealEar = 15,
         UnaidedAOA = 16,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AdvancedRemCollect = 17,
         HybridBypassRealEarMeasurement = 18,
         Length = 19,

@@ -22,7 +22,7 @@ namespace Zenrovio.Hia.Audiology
         Contralateral = 11,
         CrosTransmitter = 12,
         Ipsilateral = 13,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         BothAidsWithInstrumentA = 14,
         InstrumentMissing = 15,
         Monaural = 16,

@@ -127,7 +127,7 @@ namespace Zenrovio.Hia.Audiology
         VoiceIQ = 115,
         VolumeControlTone = 116,
         _12_DIRECTIONALITY = 117,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AUTOPhone = 118,
         Audi_NoiseSensitivity = 119,
         AutoFeedbackInitialization = 120,

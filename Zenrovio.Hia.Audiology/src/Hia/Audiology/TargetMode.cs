@@ -25,7 +25,7 @@ namespace Zenrovio.Hia.Audiology
         // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         All = 12,
         FlexSPL = 13,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         GeneralGain = 14,
     }
 }

@@ -33,7 +33,7 @@ namespace Zenrovio.Hia.Audiology
         TDH39 = 23,
         TDH49 = 24,
         TDH50 = 25,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         // The DSL preferences' insert-earphone and ABR types (the preference table's numbers, ABR being 2 and 3)
         // and the sound-field angles are the members above.
         DIRECT_ABR_EARMOLD = ABR_EARMOLD,

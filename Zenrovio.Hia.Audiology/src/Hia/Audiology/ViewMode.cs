@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology
         Simulated = 21,
         SspGain = 22,
         Usable = 23,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         GainFullOnLinear = 24,
         // Zenrovio.Inspire.Main's names for the two views.
         GainMode = Gain,
