@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Cloud.Remoting
         LaunchDenied,
         RequestAlreadyOpen,
         NoInspireRunning,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         InspireIsBusy,
         RequestAlreadyModified,
     }
