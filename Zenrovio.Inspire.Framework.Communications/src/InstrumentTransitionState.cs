@@ -19,7 +19,7 @@ namespace Zenrovio.Inspire.Framework.Communications
         /// the aid that is expected is connected.
         /// </summary>
         SameAidConnected,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AboutToChange,
         FinishedChanging,
     }

@@ -486,7 +486,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         Sync = 15,
         LiveWithAlgorithmMode1 = 16,
         SwapFit = 17,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         ReadAndFit = 18,
         // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         ResetToFactory = 19,
@@ -508,7 +508,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         MonaurallyPairedBinauralSession,
         MonaurallyNotPaired,
         MonaurallyNotPairedBinauralSession,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         CrosslinkHearingAidMismatch,
         E2EPairingFailure,
         ExternalConflict,
@@ -552,7 +552,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows
         // Views that GetMustUpgradeSides returns to when an upgrade is declined.
         Selection,
         Fitting,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Advanced,
         AdvancedFrequencyLowering,
         AdvancedGainKneepoints,
