@@ -14,13 +14,13 @@ namespace Zenrovio.Inspire.Framework.CustomMessageCore
         Question,
         Stop,
         Warning,
-        // Names that 063 uses, numbered after every other member.
+        // Names that Zenrovio.Inspire.Main uses, numbered after every other member.
         Alert = 11,
         Attention = 12,
         Inform = 13,
         NotAllowed = 14,
         x32_Error = 15,
-        // Names that 056 uses; no member above has their meaning.
+        // Names that Zenrovio.Inspire.OfficeSystem.PatientBase.UI uses; no member above has their meaning.
         Success = 9,
         Domain = 10,
     }
