@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         SpeakerVolume,
         ChannelVolume,
         Cancel = 4,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Back = 5,
         Forward = 6,
         Help = 7,

@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         SeventyDBCalibration,
         ChannelCalibration,
         ReadyToSave,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Avoidance = 2,
         CalibratingChannels = 3,
         CalibratingVolume = 4,

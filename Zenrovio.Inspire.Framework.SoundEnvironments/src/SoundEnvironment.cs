@@ -14,7 +14,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         SoundCalibration = 5,
         HearingLossSimulator = 6,
         SpeechMapping = 7,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         CounselingMusicSettingOnly = 8,
         Demo = 9,
         MediaPlayer = 10,

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Playing,
         NotCalibrated,
         Calibrated,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         Muting = 0,
         Volume = 1,
     }

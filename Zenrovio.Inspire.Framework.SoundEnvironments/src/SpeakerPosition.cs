@@ -13,7 +13,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         FrontLeft,
         StereoRight,
         StereoLeft,
-        // Names that 063 uses. The calibration rings' speakers are the dialog's (stereo: the front
+        // Names that Zenrovio.Inspire.Main uses. The calibration rings' speakers are the dialog's (stereo: the front
         // pair; 5.1: center, front and rear pairs), and Front is the center speaker that speech mapping plays;
         // LeftCenter, Side and TrueRightCenter are numbered after every other member.
         Front = Center,

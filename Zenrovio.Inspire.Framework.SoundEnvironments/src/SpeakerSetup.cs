@@ -9,7 +9,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         NoSpeaker,
         DesktopStereoSpeakers = 2,
         FiveOneSurroundSpeakers = 6,
-        // Names that 063 uses for the speaker count that the sound card reports (FiveOne and
+        // Names that Zenrovio.Inspire.Main uses for the speaker count that the sound card reports (FiveOne and
         // SixSpeaker are 5.1, Stereo and TwoSpeaker the desktop pair).
         FiveOne = FiveOneSurroundSpeakers,
         NoSpeakers = NoSpeaker,

@@ -10,7 +10,7 @@ namespace Zenrovio.Inspire.Framework.SoundEnvironments
         Custom_Calibration = 2,
         Standard_Test = 3,
         Custom_Test = 4,
-        // Names that 063 uses.
+        // Names that Zenrovio.Inspire.Main uses.
         AIC = 5,
         Bone = 6,
         OL = 7,
