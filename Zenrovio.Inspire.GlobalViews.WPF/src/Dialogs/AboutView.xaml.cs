@@ -1,4 +1,4 @@
-// AboutView: a plain view of its view model, shown by 063.
+// AboutView: a plain view of its view model, shown by Zenrovio.Inspire.Main.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs

@@ -1,4 +1,4 @@
-// CriticalFFUDialog: a plain view of its view model, shown by 063.
+// CriticalFFUDialog: a plain view of its view model, shown by Zenrovio.Inspire.Main.
 using System.Windows.Controls;
 
 namespace Zenrovio.Inspire.GlobalViews.WPF.Dialogs
