@@ -35,11 +35,11 @@ namespace Zenrovio.Inspire.OfficeSystem
     Individual = 25,
     AllSet500C = 26,
     #endregion FIELDS
-    // Names that 063 uses.
+    // Names that Zenrovio.Inspire.Main uses.
     AnhuiHeAo = 26,
     Sonic = 27,
     ViennaSound = 28,
-    // Names that 206 uses (skins of their own).
+    // Names that Zenrovio.Inspire.Host.PatientBase uses (skins of their own).
     AudiofonBrazil = 29,
     Unitron = 30,
   }

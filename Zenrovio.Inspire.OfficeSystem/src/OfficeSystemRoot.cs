@@ -475,7 +475,7 @@ namespace Zenrovio.Inspire.OfficeSystem
             // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
             CurrentWindow = 2,
             ReturnToPatientWorkArea = 3,
-            // Names that 063 uses.
+            // Names that Zenrovio.Inspire.Main uses.
             Main = 4,
             MainWindowProductSelection = 5,
             TeleHearDirector = 6,

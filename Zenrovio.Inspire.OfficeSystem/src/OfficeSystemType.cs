@@ -25,7 +25,7 @@ namespace Zenrovio.Inspire.OfficeSystem
     ElectronicUpdate,
     DummySelection,
     #endregion FIELDS
-    // Names that 063 uses.
+    // Names that Zenrovio.Inspire.Main uses.
     AllShapeOrder,
     LowPower,
     PaperOrder,
