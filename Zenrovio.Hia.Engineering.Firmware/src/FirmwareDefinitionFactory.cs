@@ -1452,7 +1452,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             MemoryBlockCollection memBlocks = new MemoryBlockCollection();
 
             MemoryBlockDefinition memBlockDef = new MemoryBlockDefinition(
-                (UInt32)0x4000, 16, false);
+                0x4000, 16, false);
             memBlocks.Add(memBlockDef);
 
             memBlockDef.BaseInstrumentAddress = 0;

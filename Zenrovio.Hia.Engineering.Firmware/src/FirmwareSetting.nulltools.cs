@@ -212,7 +212,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         {
             dspValue &= param.BitMask;
 
-            uint currentBlockData = (uint)memBlock.Data((uint)(param.BlockAddress + param.BlockOffset), false);
+            uint currentBlockData = (uint)memBlock.Data(param.BlockAddress + param.BlockOffset, false);
 
             // mask off current data we want to keep.
             currentBlockData &= ~param.BitMask;
@@ -221,7 +221,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             dspValue |= currentBlockData;
         }
 
-        memBlock.Data((uint)(param.BlockAddress + param.BlockOffset), (ulong)dspValue);
+        memBlock.Data(param.BlockAddress + param.BlockOffset, (ulong)dspValue);
     }
 
 

@@ -469,7 +469,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     uint mskd = (uint)1 << (bitWidth - 1);
                     if ((data & mskd) != 0)
                     {
-                        uint signExtend = bitWidth < 32 ? (UInt32)0xFFFFFFFF << bitWidth : 0;
+                        uint signExtend = bitWidth < 32 ? 0xFFFFFFFF << bitWidth : 0;
                         data |= signExtend;
                     }
 
@@ -485,7 +485,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                         UInt32 mask = (UInt32)1 << (numBits - 1);
                         if ((data & mask) != 0)
                         {
-                            UInt32 signExtend = numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0;
+                            UInt32 signExtend = numBits < 32 ? 0xFFFFFFFF << numBits : 0;
                             data |= signExtend;
                         }
                     }
@@ -528,7 +528,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 uint mskd = (uint)1 << (bitWidth - 1);
                 if ((data & mskd) != 0)
                 {
-                    uint signExtend = bitWidth < 32 ? (UInt32)0xFFFFFFFF << bitWidth : 0;
+                    uint signExtend = bitWidth < 32 ? 0xFFFFFFFF << bitWidth : 0;
                     data |= signExtend;
                 }
 
@@ -542,7 +542,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     UInt32 mask = (UInt32)1 << (numBits - 1);
                     if ((data & mask) != 0)
                     {
-                        UInt32 signExtend = numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0;
+                        UInt32 signExtend = numBits < 32 ? 0xFFFFFFFF << numBits : 0;
                         data |= signExtend;
                     }
                 }
@@ -653,7 +653,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     numBits = memBlock.BitsPerWord; // sign extend to the width of the block
                 }
 
-                data = data | (numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0);
+                data = data | (numBits < 32 ? 0xFFFFFFFF << numBits : 0);
 
                 value = (Int32)data;
 
@@ -689,7 +689,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 numBits = memBlock.BitsPerWord; // sign extend to the width of the block
             }
 
-            data = data | (numBits < 32 ? (UInt32)0xFFFFFFFF << numBits : 0);
+            data = data | (numBits < 32 ? 0xFFFFFFFF << numBits : 0);
 
             value = (Int32)data;
 

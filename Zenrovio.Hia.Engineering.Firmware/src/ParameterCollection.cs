@@ -423,12 +423,12 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     if (ParamSetTypeStrings.Instance.StringToEnumMap.Contains(value))
                     {
                         this.m_ParamSetType = (int)ParamSetTypeStrings.Instance.StringToEnumMap[value];
-                        FireParamSetTypeChanging(this.m_ParamSetType, (int)oldSetType);
+                        FireParamSetTypeChanging(this.m_ParamSetType, oldSetType);
                     }
                     else
                     {
                         this.m_ParamSetType = FreeParamSetType.Instance.GetNextValue();
-                        ParamSetTypeStrings.Instance.StringToEnumMap.Add(m_ParamSetTypeName, (int)this.m_ParamSetType);
+                        ParamSetTypeStrings.Instance.StringToEnumMap.Add(m_ParamSetTypeName, this.m_ParamSetType);
 
                         try
                         {
@@ -438,7 +438,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                         {
                             //Do nothing as this is just a name update...not a value update.
                         }
-                        FireParamSetTypeChanging(this.m_ParamSetType, (int)oldSetType);
+                        FireParamSetTypeChanging(this.m_ParamSetType, oldSetType);
                     }
                 }
             }

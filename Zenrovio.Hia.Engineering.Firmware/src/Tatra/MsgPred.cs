@@ -146,7 +146,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             DelayWolaData = new Delay(bulkDelayIn);
             DelayNlmsData = new Delay(nlmsBulkDelay);
 
-            TdtFiltData[0] = new TdtFilt((uint)numberOfTimeDomainTaps, coef);
+            TdtFiltData[0] = new TdtFilt(numberOfTimeDomainTaps, coef);
 
             // A null slot 1 marks the single-path setup for ProcessBlock and GetMSG.
             TdtFiltData[1] = null;
@@ -158,7 +158,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
             // The NLMS filter is LC_WOLA_ANALYSIS_LENGTH taps longer than the model, for example
             // 160 + 64 = 224.
-            NlmsData = new Nlms((uint)numberOfTimeDomainTaps + LC_WOLA_ANALYSIS_LENGTH, fSampleHzIn, LC_NLMS_REL_ADAPTATION_SPEED, nlmsEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE * (Single)inputHandle.GetScaleFactor);
+            NlmsData = new Nlms(numberOfTimeDomainTaps + LC_WOLA_ANALYSIS_LENGTH, fSampleHzIn, LC_NLMS_REL_ADAPTATION_SPEED, nlmsEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE * (Single)inputHandle.GetScaleFactor);
          
             // The NLMS filter is seeded with the model coefficients only when the NLMS length
             // equals the model length. Otherwise it keeps its own initial state.
@@ -201,8 +201,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             DelayWolaData = new Delay(bulkDelayIn);
             DelayNlmsData = new Delay(nlmsBulkDelay);
 
-            TdtFiltData[0] = new TdtFilt((uint)numberOfTimeDomainTaps, coefOmni);
-            TdtFiltData[1] = new TdtFilt((uint)numberOfTimeDomainTaps, coefDir);
+            TdtFiltData[0] = new TdtFilt(numberOfTimeDomainTaps, coefOmni);
+            TdtFiltData[1] = new TdtFilt(numberOfTimeDomainTaps, coefDir);
 
             inputHandle = new WolaToolbox(LC_WOLA_ANALYSIS_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_BLOCK_LENGTH, LC_WOLA_SYNTHESIS_LENGTH);
             desiredOmniHandle = new WolaToolbox(LC_WOLA_ANALYSIS_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_BLOCK_LENGTH, LC_WOLA_SYNTHESIS_LENGTH);
@@ -212,7 +212,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
             WolaAfData = new WolaAf(LC_WOLA_ANALYSIS_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_BLOCK_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_STACKING, WOLA_FDAF_TAPS, blockSizeIn, fSampleHzIn, LC_WOLA_FDAF_ADAPTATION_SPEED, wolaFdafEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE);
 
-            NlmsData = new Nlms((uint)numberOfTimeDomainTaps + LC_WOLA_ANALYSIS_LENGTH, fSampleHzIn, LC_NLMS_REL_ADAPTATION_SPEED, nlmsEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE * (Single)inputHandle.GetScaleFactor);
+            NlmsData = new Nlms(numberOfTimeDomainTaps + LC_WOLA_ANALYSIS_LENGTH, fSampleHzIn, LC_NLMS_REL_ADAPTATION_SPEED, nlmsEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE * (Single)inputHandle.GetScaleFactor);
         
             if (NlmsData.Length == (float)numberOfTimeDomainTaps)
             {
@@ -253,9 +253,9 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             DelayWolaData = new Delay(bulkDelayIn);
             DelayNlmsData = new Delay(nlmsBulkDelay);
 
-            TdtFiltData[0] = new TdtFilt((uint)numberOfTimeDomainTaps, coefOmni);
-            TdtFiltData[1] = new TdtFilt((uint)numberOfTimeDomainTaps, coefFrontDipole);
-            TdtFiltData[2] = new TdtFilt((uint)numberOfTimeDomainTaps, coefRearDipole);
+            TdtFiltData[0] = new TdtFilt(numberOfTimeDomainTaps, coefOmni);
+            TdtFiltData[1] = new TdtFilt(numberOfTimeDomainTaps, coefFrontDipole);
+            TdtFiltData[2] = new TdtFilt(numberOfTimeDomainTaps, coefRearDipole);
 
             inputHandle = new WolaToolbox(LC_WOLA_ANALYSIS_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_BLOCK_LENGTH, LC_WOLA_SYNTHESIS_LENGTH);
             desiredOmniHandle = new WolaToolbox(LC_WOLA_ANALYSIS_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_BLOCK_LENGTH, LC_WOLA_SYNTHESIS_LENGTH);
@@ -267,7 +267,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
             WolaAfData = new WolaAf(LC_WOLA_ANALYSIS_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_BLOCK_LENGTH, LC_WOLA_SYNTHESIS_LENGTH, LC_WOLA_STACKING, WOLA_FDAF_TAPS, blockSizeIn, fSampleHzIn, LC_WOLA_FDAF_ADAPTATION_SPEED, wolaFdafEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE);
 
-            NlmsData = new Nlms((uint)numberOfTimeDomainTaps + LC_WOLA_ANALYSIS_LENGTH, fSampleHzIn, LC_NLMS_REL_ADAPTATION_SPEED, nlmsEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE * (Single)inputHandle.GetScaleFactor);
+            NlmsData = new Nlms(numberOfTimeDomainTaps + LC_WOLA_ANALYSIS_LENGTH, fSampleHzIn, LC_NLMS_REL_ADAPTATION_SPEED, nlmsEchoReturnLoss, LC_MAXIMUM_SAMPLE_VALUE * (Single)inputHandle.GetScaleFactor);
 
             if (NlmsData.Length == (float)numberOfTimeDomainTaps)
             {
@@ -536,7 +536,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         public void CopyImpulseResponse(Vecfun DirImpulseResponse)
         {
             // This replaces slot 1. With slot 2 still null, later calls take the dual-path branch.
-            TdtFiltData[1] = new TdtFilt((uint)DirImpulseResponse.GetLength, DirImpulseResponse);
+            TdtFiltData[1] = new TdtFilt(DirImpulseResponse.GetLength, DirImpulseResponse);
         }
 
 
@@ -703,7 +703,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             {
                 // The receiver linearity correction is subtracted per band. Its own length sets
                 // how many bands are touched.
-                msgShortdB.FloatSubtract((uint)ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
+                msgShortdB.FloatSubtract(ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
             }
 
             LF_Interpolate(msgShortdB, frequencyRelMin, WOLA_FDAF_NUMBER_OF_BINS, numberOfMSGbins, ref msgdBoff, frequencyRel);
@@ -727,7 +727,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
             if (validMSGon)
             {
-                msgShortdB.FloatSubtract((uint)ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
+                msgShortdB.FloatSubtract(ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
             }
 
             LF_Interpolate(msgShortdB, frequencyRelMin, WOLA_FDAF_NUMBER_OF_BINS, numberOfMSGbins, ref msgdBon, frequencyRel);
@@ -781,10 +781,10 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
             if (validMSGoff)
             {
-                msgShortdB.FloatSubtract((uint)ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
+                msgShortdB.FloatSubtract(ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
                 // The gain compensation is subtracted over the same count as the receiver
                 // linearity, so it must be at least that long.
-                msgShortdB.FloatSubtract((uint)ReceiverLinearitydB.GetLength, msgShortdB, GainCompVector);
+                msgShortdB.FloatSubtract(ReceiverLinearitydB.GetLength, msgShortdB, GainCompVector);
             }
 
             LF_Interpolate(msgShortdB, frequencyRelMin, WOLA_FDAF_NUMBER_OF_BINS, numberOfMSGbins, ref msgdBoff, frequencyRel);
@@ -808,8 +808,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
             if (validMSGon)
             {
-                msgShortdB.FloatSubtract((uint)ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
-                msgShortdB.FloatSubtract((uint)ReceiverLinearitydB.GetLength, msgShortdB, GainCompVector);
+                msgShortdB.FloatSubtract(ReceiverLinearitydB.GetLength, msgShortdB, ReceiverLinearitydB);
+                msgShortdB.FloatSubtract(ReceiverLinearitydB.GetLength, msgShortdB, GainCompVector);
             }
 
             LF_Interpolate(msgShortdB, frequencyRelMin, WOLA_FDAF_NUMBER_OF_BINS, numberOfMSGbins, ref msgdBon, frequencyRel);

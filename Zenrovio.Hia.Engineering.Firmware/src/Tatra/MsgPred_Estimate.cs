@@ -290,8 +290,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             {
                 // Path length = stimulus length / 1.68, clamped to 88..160 taps. For 320 samples:
                 // 320 / 1.68 = 190.5, clamped to 160.
-                UInt32 lengthOfFeedbackPath = (uint)Math.Min(160, (uint)((float)stimulus.GetLength / 1.68f));
-                lengthOfFeedbackPath = (uint)Math.Max(88, (uint)lengthOfFeedbackPath);
+                UInt32 lengthOfFeedbackPath = Math.Min(160, (uint)((float)stimulus.GetLength / 1.68f));
+                lengthOfFeedbackPath = Math.Max(88, lengthOfFeedbackPath);
                 _hOmniv = new Vecfun(lengthOfFeedbackPath);
                 _hDirv = new Vecfun(lengthOfFeedbackPath);
                 _hFrontDipolev = new Vecfun(lengthOfFeedbackPath);
@@ -716,7 +716,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
                 }
 
 
-                checkStimulusVecfun = stimulus.FloatCheckVector((UInt32)stimulus.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
+                checkStimulusVecfun = stimulus.FloatCheckVector(stimulus.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
             }
 
             // The level must not exceed 48 dBFS. Above that, the stimulus stays unscaled and the
@@ -744,16 +744,16 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             if ((stimulusAndMeasuredResponse.GetLength(0) > MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE) && (stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE].Length == N_MAX_MEASURED_RESPONSE))
             {
                 omniResponse.DoubleSet(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE], (UInt32)(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE].Length), 0, ref tempCounter);
-                checkOmniResponse = omniResponse.FloatCheckVector((UInt32)omniResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
-                omniVecIsNotAZeroVector = (bool)omniResponse.FloatCheckAllZeroVector((UInt32)omniResponse.GetLength, (float)(1.0 / 16384.0));
+                checkOmniResponse = omniResponse.FloatCheckVector(omniResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
+                omniVecIsNotAZeroVector = omniResponse.FloatCheckAllZeroVector(omniResponse.GetLength, (float)(1.0 / 16384.0));
             }
 
             if ((stimulusAndMeasuredResponse.GetLength(0) > MsgPred_Estimate.INDEX_OF_DIR_RESPONSE) && (stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_DIR_RESPONSE].Length == N_MAX_MEASURED_RESPONSE))
             {
                 //assert: stimulusAndMeasuredResponse[2][] has same size as stimulus, i.e. N_MAX_MEASURED_RESPONSE
                 dirResponse.DoubleSet(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_DIR_RESPONSE], (UInt32)(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_DIR_RESPONSE].Length), 0, ref tempCounter);
-                checkDirResponse = dirResponse.FloatCheckVector((UInt32)dirResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
-                checkScalingForInputSignalOneSided = dirResponse.FloatCheckAllZeroVector((UInt32)dirResponse.GetLength, (float)(1.0 / 16384.0));
+                checkDirResponse = dirResponse.FloatCheckVector(dirResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
+                checkScalingForInputSignalOneSided = dirResponse.FloatCheckAllZeroVector(dirResponse.GetLength, (float)(1.0 / 16384.0));
             }
 
             // Output calibration must have exactly 16 values, each within the +/-12 check. Mic
@@ -761,7 +761,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             // element to the output calibration.
             if ((0 < calibrationResponsedB.GetLength(0)) && ((N_CALIBRATION_DATA == calibrationResponsedB[MsgPred_Estimate.INDEX_OF_OUTPUTCALIBRATION].Length)))
             {
-                calibrationResponsedBv.DoubleSet(calibrationResponsedB[MsgPred_Estimate.INDEX_OF_OUTPUTCALIBRATION], (uint)N_CALIBRATION_DATA, 0, ref tempCounter);
+                calibrationResponsedBv.DoubleSet(calibrationResponsedB[MsgPred_Estimate.INDEX_OF_OUTPUTCALIBRATION], N_CALIBRATION_DATA, 0, ref tempCounter);
                 checkCalibrationResponsedB = calibrationResponsedBv.FloatCheckVector(N_CALIBRATION_DATA, LC_MAX_CALIBRATION_VALUE, 0);
                 if (checkCalibrationResponsedB && (calibrationResponsedB.GetLength(0) > MsgPred_Estimate.INDEX_OF_MICCALIBRATION) && (calibrationResponsedB[MsgPred_Estimate.INDEX_OF_MICCALIBRATION].Length == N_CALIBRATION_DATA))
                 {
@@ -830,7 +830,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
                 }
 
 
-                checkStimulusVecfun = stimulus.FloatCheckVector((UInt32)stimulus.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
+                checkStimulusVecfun = stimulus.FloatCheckVector(stimulus.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
             }
 
             if (stimulusLeveldBFS <= LC_MAX_STIMULUS_LEVEL_DBFS)
@@ -852,29 +852,29 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             if ((stimulusAndMeasuredResponse.GetLength(0) > MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE) && (stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE].Length == N_MAX_MEASURED_RESPONSE))
             {
                 omniResponse.DoubleSet(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE], (UInt32)(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_OMNI_RESPONSE].Length), 0, ref tempCounter);
-                checkOmniResponse = omniResponse.FloatCheckVector((UInt32)omniResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
-                omniVecIsNotAZeroVector = (bool)omniResponse.FloatCheckAllZeroVector((UInt32)omniResponse.GetLength, (float)(1.0 / 16384.0));
+                checkOmniResponse = omniResponse.FloatCheckVector(omniResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
+                omniVecIsNotAZeroVector = omniResponse.FloatCheckAllZeroVector(omniResponse.GetLength, (float)(1.0 / 16384.0));
             }
 
             if ((stimulusAndMeasuredResponse.GetLength(0) > MsgPred_Estimate.INDEX_OF_FRONT_DIPOLE_RESPONSE) && (stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_FRONT_DIPOLE_RESPONSE].Length == N_MAX_MEASURED_RESPONSE))
             {
                 //assert: stimulusAndMeasuredResponse[2][] has same size as stimulus, i.e. N_MAX_MEASURED_RESPONSE
                 frontDipoleResponse.DoubleSet(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_FRONT_DIPOLE_RESPONSE], (UInt32)(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_FRONT_DIPOLE_RESPONSE].Length), 0, ref tempCounter);
-                checkFrontDeviceResponse = frontDipoleResponse.FloatCheckVector((UInt32)frontDipoleResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
-                checkScalingForInputSignalOneSided = frontDipoleResponse.FloatCheckAllZeroVector((UInt32)frontDipoleResponse.GetLength, (float)(1.0 / 16384.0));
+                checkFrontDeviceResponse = frontDipoleResponse.FloatCheckVector(frontDipoleResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
+                checkScalingForInputSignalOneSided = frontDipoleResponse.FloatCheckAllZeroVector(frontDipoleResponse.GetLength, (float)(1.0 / 16384.0));
             }
 
             if ((stimulusAndMeasuredResponse.GetLength(0) > MsgPred_Estimate.INDEX_OF_REAR_DIPOLE_RESPONSE) && (stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_REAR_DIPOLE_RESPONSE].Length == N_MAX_MEASURED_RESPONSE))
             {
                 //assert: stimulusAndMeasuredResponse[3][] has same size as stimulus, i.e. N_MAX_MEASURED_RESPONSE
                 rearDipoleResponse.DoubleSet(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_REAR_DIPOLE_RESPONSE], (UInt32)(stimulusAndMeasuredResponse[MsgPred_Estimate.INDEX_OF_REAR_DIPOLE_RESPONSE].Length), 0, ref tempCounter);
-                checkRearDipoleResponse = rearDipoleResponse.FloatCheckVector((UInt32)rearDipoleResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
-                rearVecIsNotAZeroVector = (bool)rearDipoleResponse.FloatCheckAllZeroVector((UInt32)rearDipoleResponse.GetLength, (float)(1.0 / 16384.0));
+                checkRearDipoleResponse = rearDipoleResponse.FloatCheckVector(rearDipoleResponse.GetLength, LC_MAX_STIMULUS_VALUE, (float)(1.0 / 16384.0)); // 1.0/16384.0 dBFs floor
+                rearVecIsNotAZeroVector = rearDipoleResponse.FloatCheckAllZeroVector(rearDipoleResponse.GetLength, (float)(1.0 / 16384.0));
             }
 
             if ((0 < calibrationResponsedB.GetLength(0)) && ((N_CALIBRATION_DATA == calibrationResponsedB[MsgPred_Estimate.INDEX_OF_OUTPUTCALIBRATION].Length)))
             {
-                calibrationResponsedBv.DoubleSet(calibrationResponsedB[MsgPred_Estimate.INDEX_OF_OUTPUTCALIBRATION], (uint)N_CALIBRATION_DATA, 0, ref tempCounter);
+                calibrationResponsedBv.DoubleSet(calibrationResponsedB[MsgPred_Estimate.INDEX_OF_OUTPUTCALIBRATION], N_CALIBRATION_DATA, 0, ref tempCounter);
                 checkCalibrationMicResponse = calibrationResponsedBv.FloatCheckVector(N_CALIBRATION_DATA, LC_MAX_CALIBRATION_VALUE, 0);
                 if (checkCalibrationMicResponse && (calibrationResponsedB.GetLength(0) > MsgPred_Estimate.INDEX_OF_MICCALIBRATION) && (calibrationResponsedB[MsgPred_Estimate.INDEX_OF_MICCALIBRATION].Length == N_CALIBRATION_DATA))
                 {

@@ -405,10 +405,10 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
                 // This can be read only after a constructor has completed, since the MsgPred
                 // instances are created in LF_Init. For index meanings, see the *_ERLE_INDEX
                 // constants.
-                erleValue[OMNI_WOLA_ERLE_INDEX] = (float)MsgPredDataOmni.wolaFdafERLE;
-                erleValue[OMNI_NLMS_ERLE_INDEX] = (float)MsgPredDataOmni.nlmsERLE;
-                erleValue[DIR_WOLA_ERLE_INDEX] = (float)MsgPredDataDir.wolaFdafERLE;
-                erleValue[DIR_NLMS_ERLE_INDEX] = (float)MsgPredDataDir.nlmsERLE;
+                erleValue[OMNI_WOLA_ERLE_INDEX] = MsgPredDataOmni.wolaFdafERLE;
+                erleValue[OMNI_NLMS_ERLE_INDEX] = MsgPredDataOmni.nlmsERLE;
+                erleValue[DIR_WOLA_ERLE_INDEX] = MsgPredDataDir.wolaFdafERLE;
+                erleValue[DIR_NLMS_ERLE_INDEX] = MsgPredDataDir.nlmsERLE;
                 return erleValue;
             }
         }

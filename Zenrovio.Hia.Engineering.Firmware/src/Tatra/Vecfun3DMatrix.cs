@@ -60,7 +60,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
                 {
                     for (uint k = 0; k < n; k++)
                     {
-                        vecfunMatrix[j].vecfunArray[i].FloatSetValue((float)inputMatrix[j, i, k], k);
+                        vecfunMatrix[j].vecfunArray[i].FloatSetValue(inputMatrix[j, i, k], k);
                     }
                 }
             }

@@ -50,7 +50,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
                 vecfunArray[i] = new Vecfun(m);
                 for (uint j = 0; j < m; j++)
                 {
-                    vecfunArray[i].FloatSetValue((float)inputMatrix[i, j], j);
+                    vecfunArray[i].FloatSetValue(inputMatrix[i, j], j);
                 }
             }
         }

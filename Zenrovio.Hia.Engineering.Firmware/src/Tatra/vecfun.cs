@@ -777,7 +777,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
                 if (dataIn1.array[element] < maximumLevel.array[element])
                 {
                     numberOfElementsSetToMaximum = numberOfElementsSetToMaximum + 1;
-                    this.array[element] = (float)maximumLevel.array[element];
+                    this.array[element] = maximumLevel.array[element];
                 }
                 else
                 {
