@@ -23,7 +23,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
     }
 
     /// <summary>
-    /// Key modes of the decryption module (named by the field firmware update, 181): BasicKey sends the fixed key frame.
+    /// Key modes of the decryption module (named by the field firmware update, Zenrovio.Hia.Audiology.HAFFU): BasicKey sends the fixed key frame.
     /// </summary>
     public enum Roxo200DecryptKeyType
     {
