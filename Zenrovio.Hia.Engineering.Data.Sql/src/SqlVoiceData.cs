@@ -234,7 +234,7 @@ namespace Zenrovio.Hia.Engineering.Data.Sql
                     {
                         // A partial last word still takes a whole word, e.g. 10 bytes at 3 bytes
                         // per word gives 4 words.
-                        sizeInWords = (ushort)(((int)dataSize) / BytesPerWord + 1);
+                        sizeInWords = (ushort)(dataSize / BytesPerWord + 1);
                     }
 
                     double mu_law = 0.0;
