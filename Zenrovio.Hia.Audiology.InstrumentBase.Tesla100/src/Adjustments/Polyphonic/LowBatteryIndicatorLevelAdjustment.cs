@@ -24,7 +24,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // through different overloads.
             m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)(ParamIdentifier.BeepTonesAcousticLevel);
             m_acousticSpeechLevelFirmwareParameter = (ParamIdentifierAcoustic)(ParamIdentifier.BeepTonesSpeechLevel);
-            m_speechLevelFirmwareParameter = (ParamIdentifier)(ParamIdentifier.BeepTonesSpeechLevel);
+            m_speechLevelFirmwareParameter = ParamIdentifier.BeepTonesSpeechLevel;
             // This is the block whose values are treated as the source. Every mirror write below
             // reads from it, so it must hold the current level before any mirroring runs.
             m_memoryTypeID = MemoryTypeID.CM_Indicator_LowBattery;
@@ -90,8 +90,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
                 // for Tesla, The cue indicator volume should match the LBI volume.  Only if not suppressed. 
                 hiaInstrument.SetParamValue(MemoryTypeID.Bilateral,
-                    (ParamIdentifier)ParamIdentifier.CueLevel,
-                    hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)ParamIdentifier.CueLevel));
+                    ParamIdentifier.CueLevel,
+                    hiaInstrument.GetParamValue(m_memoryTypeID, ParamIdentifier.CueLevel));
 
                 // NFMIs
                 if (ParentInstrument.IsNFMIReceiver())
@@ -99,12 +99,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
                     // The cue level is written to the monaural and low-battery NFMI blocks one at
                     // a time, because the two cannot be assumed to always match.
                     hiaInstrument.SetParamValue(MemoryTypeID.NFMIMonaural,
-                        (ParamIdentifier)ParamIdentifier.CueLevel,
-                        hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)ParamIdentifier.CueLevel));
+                        ParamIdentifier.CueLevel,
+                        hiaInstrument.GetParamValue(m_memoryTypeID, ParamIdentifier.CueLevel));
 
                     hiaInstrument.SetParamValue(MemoryTypeID.NFMILowBatteryIndicator,
-                        (ParamIdentifier)ParamIdentifier.CueLevel,
-                        hiaInstrument.GetParamValue(m_memoryTypeID, (ParamIdentifier)ParamIdentifier.CueLevel));
+                        ParamIdentifier.CueLevel,
+                        hiaInstrument.GetParamValue(m_memoryTypeID, ParamIdentifier.CueLevel));
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public TinnitusMaxIndicatorEnabledAdjustment()
         {
-            m_enabledFirmwareParameter = (ParamIdentifier)ParamIdentifier.VCChimeMasterEnable;
+            m_enabledFirmwareParameter = ParamIdentifier.VCChimeMasterEnable;
             m_memoryTypeID = MemoryTypeID.DefaultTinnitusControlMaximumIndicator;
         }
     }

@@ -15,13 +15,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     {
         public TinnitusMaxIndicatorFrequencyAdjustment()
         {
-            m_asToneParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSoundSound;
-            m_speechIndexParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSpeechIndex;
-            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesToneSpecIndex;
+            m_asToneParameter = ParamIdentifier.BeepTonesSoundSound;
+            m_speechIndexParameter = ParamIdentifier.BeepTonesSpeechIndex;
+            m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.BeepTonesToneSpecIndex;
             m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)ParamIdentifier.BeepTonesAcousticLevel;
-            m_speechLevelParameter = (ParamIdentifierAcoustic)ParamIdentifierAcoustic.InvalidType;
-            m_frequencyFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesFrequency;
-            m_chanIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesChanIndex;
+            m_speechLevelParameter = ParamIdentifierAcoustic.InvalidType;
+            m_frequencyFirmwareParameter = ParamIdentifier.BeepTonesFrequency;
+            m_chanIndexFirmwareParameter = ParamIdentifier.BeepTonesChanIndex;
             m_indicatorAlertAdjustmentName = string.Empty;
             m_memoryTypeID = MemoryTypeID.DefaultTinnitusControlMaximumIndicator;
         }

@@ -20,7 +20,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         /// </summary>
         public VolumeHomeIndicatorEnabledAdjustment()
         {
-            m_enabledFirmwareParameter = (ParamIdentifier)ParamIdentifier.VCChimeMasterEnable;
+            m_enabledFirmwareParameter = ParamIdentifier.VCChimeMasterEnable;
             m_memoryTypeID = MemoryTypeID.VCGlobalGen3;
         }
 

@@ -15,14 +15,14 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
     {
         public VolumeHomeIndicatorFrequencyAdjustment()
         {
-            m_asToneParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSoundSound;
-            m_speechIndexParameter = (ParamIdentifier)ParamIdentifier.BeepTonesSpeechIndex;
-            m_toneSpecificationIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesToneSpecIndex;
+            m_asToneParameter = ParamIdentifier.BeepTonesSoundSound;
+            m_speechIndexParameter = ParamIdentifier.BeepTonesSpeechIndex;
+            m_toneSpecificationIndexFirmwareParameter = ParamIdentifier.BeepTonesToneSpecIndex;
             m_acousticLevelFirmwareParameter = (ParamIdentifierAcoustic)ParamIdentifier.BeepTonesAcousticLevel;
             // The speech level is set to Inactive, so this tone has no speech-level parameter.
-            m_speechLevelParameter = (ParamIdentifierAcoustic)ParamIdentifierAcoustic.InvalidType;
-            m_frequencyFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesFrequency;
-            m_chanIndexFirmwareParameter = (ParamIdentifier)ParamIdentifier.BeepTonesChanIndex;
+            m_speechLevelParameter = ParamIdentifierAcoustic.InvalidType;
+            m_frequencyFirmwareParameter = ParamIdentifier.BeepTonesFrequency;
+            m_chanIndexFirmwareParameter = ParamIdentifier.BeepTonesChanIndex;
             // The alert-adjustment name is empty, so this tone is not linked to any alert
             // adjustment.
             m_indicatorAlertAdjustmentName = string.Empty;

@@ -40,7 +40,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // Sets the on/off state of the volume-control maximum tone. The memory block set here
             // is only a starting value, because every sync or change looks up the block again.
-            m_enabledFirmwareParameter = (ParamIdentifier)ParamIdentifier.VCChimeMasterEnable;
+            m_enabledFirmwareParameter = ParamIdentifier.VCChimeMasterEnable;
             m_memoryTypeID = MemoryTypeID.DefaultVolumeControlMaximumIndicator;
         }
 
