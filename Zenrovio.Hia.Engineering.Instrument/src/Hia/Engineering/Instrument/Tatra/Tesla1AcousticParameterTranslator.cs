@@ -71,14 +71,14 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                     {
                         // For a single tone, only the frequency at the offset index is needed.
                         // Tst1 is always read, whichever table was selected above.
-                        var frequency = (int)m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.Tst1, ParamIdentifier.Pmem10710_TstToneFreq, (int)toneSequenceCount);
+                        var frequency = (int)m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.Tst1, ParamIdentifier.Pmem10710_TstToneFreq, toneSequenceCount);
                         ret = ConvertToneLevelFromDigitalToAcoustic(memoryTypeId, digitalValue, frequency, calibratedTones == MemoryTypeID.Tst0Calibrated);
                     }
                     else
                     {
                         // Covers sequences. A count of zero or less gives an empty tone list,
                         // which throws ToneSequenceMapDataNotFoundException.
-                        ret = ConvertToneSequenceLevelFromDigitalToAcoustic(memoryTypeId, digitalValue, (int)toneSequenceCount, (int)toneSequenceType);
+                        ret = ConvertToneSequenceLevelFromDigitalToAcoustic(memoryTypeId, digitalValue, toneSequenceCount, toneSequenceType);
                     }
                     break;
                 case ParamIdentifierAcoustic.ToneLevel:
@@ -125,7 +125,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                     var toneSequenceType = (int)m_FirmwareDefinition.ParameterValues.GetParamValue(calibratedTones, ParamIdentifier.Pmem10705_TstCount, 0);
                     if (1 == toneSequenceType)
                     {
-                        var frequency = (int)m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.Tst1, ParamIdentifier.Pmem10710_TstToneFreq, (int)toneSequenceCount);
+                        var frequency = (int)m_FirmwareDefinition.ParameterValues.GetParamValue(MemoryTypeID.Tst1, ParamIdentifier.Pmem10710_TstToneFreq, toneSequenceCount);
                         // limits is true here, and calibrated follows the flag. The reverse path passes only
                         // calibrated, so limits apply only in this direction.
                         ret = ConvertToneLevelFromAcousticToDigital(memoryTypeId, acousticValue, frequency, true, calibratedTones == MemoryTypeID.Tst0Calibrated);
@@ -134,7 +134,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                     {
                         // The offset and count from the chosen table are passed on. Zero tones
                         // throws.
-                        ret = ConvertToneSequenceLevelFromAcousticToDigital(memoryTypeId, acousticValue, (int)toneSequenceCount, (int)toneSequenceType);
+                        ret = ConvertToneSequenceLevelFromAcousticToDigital(memoryTypeId, acousticValue, toneSequenceCount, toneSequenceType);
                     }
                     break;
                 case ParamIdentifierAcoustic.ToneLevel:

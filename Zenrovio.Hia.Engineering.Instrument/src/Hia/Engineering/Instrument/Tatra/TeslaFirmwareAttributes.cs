@@ -204,7 +204,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                 double crossoverIndex =
                     m_FirmwareDefinition.ParameterValues.GetParamValue(
                        memoryType,
-                       ParamIdentifier.Par103_Tesla_Crossovers, (int)actualChannelNumber);
+                       ParamIdentifier.Par103_Tesla_Crossovers, actualChannelNumber);
 
                 // A crossover value outside 0 to 16 yields -1 here. That -1 then flows into the
                 // augmented, centre and bandwidth results.
@@ -240,7 +240,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             {
                 double crossoverIndex = m_FirmwareDefinition.ParameterValues.GetParamValue(
                     memoryType,
-                    ParamIdentifier.Par103_Tesla_Crossovers, (int)actualChannelNumber);
+                    ParamIdentifier.Par103_Tesla_Crossovers, actualChannelNumber);
                   
                 frequency = GetFrequencyFromCrossoverIndex(crossoverIndex);
             }

@@ -646,19 +646,19 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 // overwritten, and restored in finally.
                 for (int channelID = 0; channelID < Enumerator<Broadband16>.Length; ++channelID)
                 {
-                    nrcifacTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.RcSlopeNoiseReduction, (int)channelID);
+                    nrcifacTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.RcSlopeNoiseReduction, channelID);
                     _parameters.Set(ParamIdentifier.RcSlopeNoiseReduction, MemoryTypeID.M4000Active, channelID, 1, true);
 
-                    receiverVolumeTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.ReceiverVolume, (int)channelID);
+                    receiverVolumeTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.ReceiverVolume, channelID);
                     _parameters.Set(ParamIdentifier.ReceiverVolume, MemoryTypeID.M4000Active, channelID, (float)receiverVolume, true);
 
-                    gainTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.Gain, (int)channelID);
-                    _parameters.Set(ParamIdentifier.Gain, MemoryTypeID.M4000Active, channelID, (float)20, true);
+                    gainTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.Gain, channelID);
+                    _parameters.Set(ParamIdentifier.Gain, MemoryTypeID.M4000Active, channelID, 20, true);
                     
-                    tkHeadroomTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.TKLowPart, (int)channelID);
-                    _parameters.Set(ParamIdentifier.TKLowPart, MemoryTypeID.M4000Active, channelID, (float)20, true);
+                    tkHeadroomTemp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.TKLowPart, channelID);
+                    _parameters.Set(ParamIdentifier.TKLowPart, MemoryTypeID.M4000Active, channelID, 20, true);
                     
-                    trk1Temp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.TcCompression1a, (int)channelID);
+                    trk1Temp[channelID] = _instrument.GetParamValue(MemoryTypeID.M4000Active, ParamIdentifier.TcCompression1a, channelID);
                     _parameters.Set(ParamIdentifier.TcCompression1a, MemoryTypeID.M4000Active, channelID, 0.0f, true);
                 }
                 
