@@ -1919,8 +1919,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                 Buffer.BlockCopy(SSIVerifyImage.Image, 0, instrBuffer, bufferOffset, copyWords * 2);
 
                 targetAddressRead += (UInt32)copyWords;
-                blockOffsetRead += (int)(copyWords << 1);
-                bufferOffset += (int)copyWords << 1;
+                blockOffsetRead += copyWords << 1;
+                bufferOffset += copyWords << 1;
 
                 FireReadProgressEvent(new ReadProgressEventArgs(length, length - remainingWords));
             }
