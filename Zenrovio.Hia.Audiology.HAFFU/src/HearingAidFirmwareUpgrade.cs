@@ -1036,7 +1036,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
 
             foreach (var mblk in MemoryBlockList) {
                 //Serialize the param back into the instrument
-                ((InstrumentProgrammer)_instrumentProgrammer).Write(handle, fwdef, mblk, true);
+                _instrumentProgrammer.Write(handle, fwdef, mblk, true);
                 Console.WriteLine("Writing PostProcessing MemoryBlock " + mblk.ToString());
             }
             m_log.Info("HAFirmwareUpgradePostProcessing(): Complete");

@@ -986,10 +986,10 @@ using Zenrovio.Hia.HardwareProgrammer;
                 // lines.
                 for (int i = 0; i < espTotal; i += 4)
                 {
-                    buffer[x] = (UInt32)(Convert.ToUInt32(stream.ReadLine(), 16)) << 24;
-                    buffer[x] += (UInt32)(Convert.ToUInt32(stream.ReadLine(), 16)) << 16;
-                    buffer[x] += (UInt32)(Convert.ToUInt32(stream.ReadLine(), 16)) << 8;
-                    buffer[x++] += (UInt32)(Convert.ToUInt32(stream.ReadLine(), 16));
+                    buffer[x] = Convert.ToUInt32(stream.ReadLine(), 16) << 24;
+                    buffer[x] += Convert.ToUInt32(stream.ReadLine(), 16) << 16;
+                    buffer[x] += Convert.ToUInt32(stream.ReadLine(), 16) << 8;
+                    buffer[x++] += Convert.ToUInt32(stream.ReadLine(), 16);
                 }
 
                 // The count covers the data words plus one header word: 128 data words give 516,
@@ -1130,7 +1130,7 @@ using Zenrovio.Hia.HardwareProgrammer;
                 //Read after download... 
                 ffuCommDef.FirmwareProtocol.Read(ffuCommDef.InstrumentHandle, ffuCommDef.FirmwareData, MemoryTypeID.RAM_FFUResult, true);
                 // Read only after the sub-program is idle, so the value belongs to this verify.
-                VerifyResult = (ushort)Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.RAM_FFUResult, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.SpecifiedValue, 0));
+                VerifyResult = Convert.ToUInt16(ffuCommDef.FirmwareData.ParameterValues.GetParamValue(MemoryTypeID.RAM_FFUResult, Zenrovio.Hia.Engineering.Firmware.ParamIdentifier.SpecifiedValue, 0));
             }
             catch (ProtocolException e)
             {

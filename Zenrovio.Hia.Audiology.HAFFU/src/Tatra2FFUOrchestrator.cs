@@ -126,7 +126,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
             // Unsigned arithmetic, so at least one block must end at or above ParamAddress, or the
             // result wraps around.
-            return (uint)(lastAddress - startAddress + lastLength);
+            return lastAddress - startAddress + lastLength;
         }
 
         /// <summary>

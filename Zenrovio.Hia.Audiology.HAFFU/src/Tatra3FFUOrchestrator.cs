@@ -1656,7 +1656,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU {
                         return false;
                     }
 
-                    verifyLength = (uint)(verifyLength > 4096 ? verifyLength - 4096 : 0);
+                    verifyLength = verifyLength > 4096 ? verifyLength - 4096 : 0;
                     verifyAddress += 4096;
                 }
             }

@@ -62,7 +62,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             MemoryRange ourMemoryRange = new MemoryRange();
             for (int fbIndex = 0; fbIndex < fb.FirmwareImageBlocks.Count; ++fbIndex)
             {
-                FWBlock fwb = (FWBlock)fb.FirmwareImageBlocks[fbIndex];
+                FWBlock fwb = fb.FirmwareImageBlocks[fbIndex];
                 ourMemoryRange.Length = fwb.length - fwb.bytesToSkip;
                 // The same range object is reused and refilled on each pass.
                 ourMemoryRange.StartAddress = fwb.address + fwb.bytesToSkip;
@@ -84,9 +84,9 @@ namespace Zenrovio.Hia.Audiology.HAFFU
         protected override void WriteRawEEPROM(StreamReader stream, FWBlock fwb)
         {
             MemoryRange memRange = new MemoryRange();
-            memRange.StartAddress = (UInt32)(fwb.address + fwb.bytesToSkip);
+            memRange.StartAddress = fwb.address + fwb.bytesToSkip;
             memRange.MemoryTypeID = MemoryTypeID.EEPROM;
-            memRange.Length = (UInt32)(fwb.length);
+            memRange.Length = fwb.length;
 
             MemoryRange[] ourMemoryRangeCollection = {
                 memRange
@@ -129,7 +129,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             MemoryRange memRange = new MemoryRange();
             // Convert.ToUInt16 throws OverflowException for an address above 0xFFFF, so a segment
             // must start in the 16-bit range.
-            memRange.StartAddress = (UInt16)Convert.ToUInt16(address);
+            memRange.StartAddress = Convert.ToUInt16(address);
             memRange.Length = (UInt32)(data.Length);
             memRange.MemoryTypeID = MemoryTypeID.EEPROM;
 
@@ -141,7 +141,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
             // Copies every byte to consecutive addresses from the start. Empty data gives a
             // zero-length range.
             for (uint s = 0; s < ourMemoryRangeCollection[0].Length; ++s)
-                memoryBlockData.Data((uint)(ourMemoryRangeCollection[0].StartAddress + s), data[s]);
+                memoryBlockData.Data(ourMemoryRangeCollection[0].StartAddress + s, data[s]);
 
             m_log.Debug("Tatra4FFUOrchestrator::WriteRawEEPROMSegment - " + ourMemoryRangeCollection[0].StartAddress.ToString("X4", CultureInfo.InvariantCulture));
 

@@ -129,7 +129,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU
 
             var memoryBlockData = ffuCommDef.FirmwareData.MemoryBlockCollection.CreateOrFind(ourMemoryRange.MemoryTypeID);
             for (uint i = 0; i < data.Length; ++i)
-                memoryBlockData.Data((uint)(ourMemoryRange.StartAddress + i), data[i]);
+                memoryBlockData.Data(ourMemoryRange.StartAddress + i, data[i]);
 
             LogDebugEntry(string.Format(CultureInfo.InvariantCulture, "Tatra5FFUOrchestrator::WriteRawByte - {0}:{1}+{2}", ourMemoryRange.MemoryTypeID, ourMemoryRange.StartAddress.ToString("X4", CultureInfo.InvariantCulture), data.Length));
 
