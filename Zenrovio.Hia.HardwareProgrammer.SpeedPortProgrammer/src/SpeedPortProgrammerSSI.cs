@@ -293,7 +293,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.SpeedPortProgrammer
             }
             else
                 throw new ProgrammerException("Protocol is not initialized.");
-            return (int)extendedId;            
+            return extendedId;            
         }
 
         /// <summary>
