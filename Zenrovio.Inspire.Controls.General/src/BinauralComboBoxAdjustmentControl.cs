@@ -323,7 +323,7 @@ namespace Zenrovio.Inspire.Controls.General
         {
             int index = 0;
 
-            for (int i = 0; i < ((IPositionAdjustment)adjustment).Position; i++)
+            for (int i = 0; i < adjustment.Position; i++)
             {
                 if (!SkipAdjustmentPosition(i))
                 {
@@ -342,7 +342,7 @@ namespace Zenrovio.Inspire.Controls.General
         {
             int itemsSoFar = 0;
 
-            for (int i = 0; i <= ((IPositionAdjustment)LeftAdjustment).MaxPosition; i++)
+            for (int i = 0; i <= LeftAdjustment.MaxPosition; i++)
             {
                 if (!SkipAdjustmentPosition(i))
                 {

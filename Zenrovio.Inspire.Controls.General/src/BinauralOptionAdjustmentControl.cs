@@ -80,7 +80,7 @@ namespace Zenrovio.Inspire.Controls.General
             // so it is recorded under the binaural undo text. Any other event opens or closes an
             // undo group only in combined mode.
             if ((e.Side == Side.None) && e.Description == string.Empty)
-                OnUndoCompositeTransactionEnd(new CompositeUndoEventArgs(((IUpDownAdjustment)BinauralAdjustment).UndoText, Side.Binaural));
+                OnUndoCompositeTransactionEnd(new CompositeUndoEventArgs(BinauralAdjustment.UndoText, Side.Binaural));
             else
                 if (m_combinedMode)
                     OnUndoCompositeTransactionEnd(e);
@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.Controls.General
         void m_rightOptionAdjustmentControl_PostAdjust(object sender, CompositeUndoEventArgs e)
         {
             if ((e.Side == Side.None) && e.Description == string.Empty)
-                OnUndoCompositeTransactionEnd(new CompositeUndoEventArgs(((IUpDownAdjustment)BinauralAdjustment).UndoText, Side.Binaural));
+                OnUndoCompositeTransactionEnd(new CompositeUndoEventArgs(BinauralAdjustment.UndoText, Side.Binaural));
             else
                 if (m_combinedMode)
                     OnUndoCompositeTransactionEnd(e);
@@ -106,7 +106,7 @@ namespace Zenrovio.Inspire.Controls.General
         void m_leftOptionAdjustmentControl_PreAdjust(object sender, CompositeUndoEventArgs e)
         {
             if ((e.Side == Side.None) && e.Description == string.Empty)
-                OnUndoCompositeTransactionBegin(new CompositeUndoEventArgs(((IUpDownAdjustment)BinauralAdjustment).UndoText, Side.Binaural));
+                OnUndoCompositeTransactionBegin(new CompositeUndoEventArgs(BinauralAdjustment.UndoText, Side.Binaural));
             else
                 if (m_combinedMode)
                     OnUndoCompositeTransactionBegin(e);
@@ -118,7 +118,7 @@ namespace Zenrovio.Inspire.Controls.General
         void m_rightOptionAdjustmentControl_PreAdjust(object sender, CompositeUndoEventArgs e)
         {
             if ((e.Side == Side.None) && e.Description == string.Empty)
-                OnUndoCompositeTransactionBegin(new CompositeUndoEventArgs(((IUpDownAdjustment)BinauralAdjustment).UndoText, Side.Binaural));
+                OnUndoCompositeTransactionBegin(new CompositeUndoEventArgs(BinauralAdjustment.UndoText, Side.Binaural));
             else
                 if (m_combinedMode)
                     OnUndoCompositeTransactionBegin(e);
@@ -128,8 +128,8 @@ namespace Zenrovio.Inspire.Controls.General
         {
             base.BindToAdjustment();
 
-            ((IPositionAdjustment)RightAdjustment).PositionChangeAttempted += RightAdjustment_PositionChangeAttempted;
-            ((IPositionAdjustment)LeftAdjustment).PositionChangeAttempted += LeftAdjustment_PositionChangeAttempted;
+            RightAdjustment.PositionChangeAttempted += RightAdjustment_PositionChangeAttempted;
+            LeftAdjustment.PositionChangeAttempted += LeftAdjustment_PositionChangeAttempted;
             // These handlers are attached before the child controls receive their adjustments, so
             // a label refresh raised by that assignment is already handled.
             m_rightOptionAdjustmentControl.LabelsRefreshed += OptionAdjustmentControl_LabelsRefreshed;
@@ -143,8 +143,8 @@ namespace Zenrovio.Inspire.Controls.General
         {
             base.UnbindFromAdjustment();
 
-            ((IPositionAdjustment)RightAdjustment).PositionChangeAttempted -= RightAdjustment_PositionChangeAttempted;
-            ((IPositionAdjustment)LeftAdjustment).PositionChangeAttempted -= LeftAdjustment_PositionChangeAttempted;
+            RightAdjustment.PositionChangeAttempted -= RightAdjustment_PositionChangeAttempted;
+            LeftAdjustment.PositionChangeAttempted -= LeftAdjustment_PositionChangeAttempted;
             m_rightOptionAdjustmentControl.LabelsRefreshed -= OptionAdjustmentControl_LabelsRefreshed;
             m_leftOptionAdjustmentControl.LabelsRefreshed -= OptionAdjustmentControl_LabelsRefreshed;
         }
@@ -164,12 +164,12 @@ namespace Zenrovio.Inspire.Controls.General
             // written only when it differs, so an unchanged ear raises no change.
             if (Visible && e.Checked && IsPositionEnabled(LeftAdjustment, e.Index) &&
                 !m_leftOptionAdjustmentControl.ForceAdjustmentDisabled)
-                if (((IPositionAdjustment)LeftAdjustment).Position != e.Index)
-                    ((IPositionAdjustment)LeftAdjustment).Position = e.Index;
+                if (LeftAdjustment.Position != e.Index)
+                    LeftAdjustment.Position = e.Index;
             if (Visible && e.Checked && IsPositionEnabled(RightAdjustment, e.Index) &&
                 !m_rightOptionAdjustmentControl.ForceAdjustmentDisabled)
-                if (((IPositionAdjustment)RightAdjustment).Position != e.Index)
-                    ((IPositionAdjustment)RightAdjustment).Position = e.Index;
+                if (RightAdjustment.Position != e.Index)
+                    RightAdjustment.Position = e.Index;
         }
 
         private void OptionAdjustmentControl_LabelsRefreshed(object sender, LabelRefreshedEventArgs e)
@@ -192,7 +192,7 @@ namespace Zenrovio.Inspire.Controls.General
             // position is disabled for it.
             if (Visible && m_combinedMode && DoingUserAction && !m_leftOptionAdjustmentControl.ForceAdjustmentDisabled &&
                 IsPositionEnabled(LeftAdjustment, e.NewPosition))
-                ((IPositionAdjustment)LeftAdjustment).Position = e.NewPosition;
+                LeftAdjustment.Position = e.NewPosition;
         }
 
         private void LeftAdjustment_PositionChangeAttempted(object sender, AdjustmentPositionChangeAttemptedEventArgs e)
@@ -200,7 +200,7 @@ namespace Zenrovio.Inspire.Controls.General
             // This is the same rule in the opposite direction.
             if (Visible && m_combinedMode && DoingUserAction && !m_rightOptionAdjustmentControl.ForceAdjustmentDisabled &&
                 IsPositionEnabled(RightAdjustment, e.NewPosition))
-                ((IPositionAdjustment)RightAdjustment).Position = e.NewPosition;
+                RightAdjustment.Position = e.NewPosition;
         }
 
         public Boolean DoingUserAction
@@ -273,16 +273,16 @@ namespace Zenrovio.Inspire.Controls.General
         {
             if (CombinedMode)
             {
-                m_rightOptionAdjustmentControl.SetToolTipText(((IToolTipAdjustment)Adjustment).ToolTipTextBase, Side.Binaural);
-                m_leftOptionAdjustmentControl.SetToolTipText(((IToolTipAdjustment)Adjustment).ToolTipTextBase, Side.Binaural);
+                m_rightOptionAdjustmentControl.SetToolTipText(Adjustment.ToolTipTextBase, Side.Binaural);
+                m_leftOptionAdjustmentControl.SetToolTipText(Adjustment.ToolTipTextBase, Side.Binaural);
             }
             else
             {
-                m_rightOptionAdjustmentControl.SetToolTipText(((IToolTipAdjustment)Adjustment).ToolTipTextBase, Side.Right);
-                m_leftOptionAdjustmentControl.SetToolTipText(((IToolTipAdjustment)Adjustment).ToolTipTextBase, Side.Left);
+                m_rightOptionAdjustmentControl.SetToolTipText(Adjustment.ToolTipTextBase, Side.Right);
+                m_leftOptionAdjustmentControl.SetToolTipText(Adjustment.ToolTipTextBase, Side.Left);
                 // In separate mode, AntiAliasLabel children of the left column still get the
                 // binaural tooltip, unlike the rest of that column.
-                m_leftOptionAdjustmentControl.SetToolTipText(typeof(AntiAliasLabel), ((IToolTipAdjustment)Adjustment).ToolTipTextBase, Side.Binaural);
+                m_leftOptionAdjustmentControl.SetToolTipText(typeof(AntiAliasLabel), Adjustment.ToolTipTextBase, Side.Binaural);
             }
         }
     }

@@ -748,7 +748,7 @@ namespace Zenrovio.Inspire.Controls.General
 							// The top row is bottom-aligned on the tallest button's height. For
 							// example, heights 14, 16 and 12 put the row bottom at 16 and the
 							// 12-high button at top 4. The gauge starts at that line.
-							int rightVerticalIncrementButtonTop = (int) Math.Max(verticalIncrementButton.Height, Math.Max(rightVerticalIncrementButton.Height, leftVerticalIncrementButton.Height));
+							int rightVerticalIncrementButtonTop = Math.Max(verticalIncrementButton.Height, Math.Max(rightVerticalIncrementButton.Height, leftVerticalIncrementButton.Height));
 							rightVerticalIncrementButton.Top
 								= rightVerticalIncrementButtonTop - rightVerticalIncrementButton.Height;
 							verticalIncrementButton.Top
@@ -762,7 +762,7 @@ namespace Zenrovio.Inspire.Controls.General
 
 							panelGauge.Width = width;
 
-							int rightHorizontalDecrementButtonTop = (int) Math.Max(verticalDecrementButton.Height, Math.Max(rightVerticalDecrementButton.Height, leftVerticalDecrementButton.Height));
+							int rightHorizontalDecrementButtonTop = Math.Max(verticalDecrementButton.Height, Math.Max(rightVerticalDecrementButton.Height, leftVerticalDecrementButton.Height));
 							rightVerticalDecrementButton.Top
 								= panelMain.Height - rightHorizontalDecrementButtonTop;
 							verticalDecrementButton.Top
@@ -793,7 +793,7 @@ namespace Zenrovio.Inspire.Controls.General
 								, horizontalDecrementButton.Height + this.rightHorizontalDecrementButton.Height + leftHorizontalDecrementButton.Height);
 							int top = (this.panelMain.Height - height) / 2;
 
-							int leftHorizontalDecrementButtonLeft = (int) Math.Max(horizontalDecrementButton.Width, Math.Max(rightHorizontalDecrementButton.Width, leftHorizontalDecrementButton.Width));
+							int leftHorizontalDecrementButtonLeft = Math.Max(horizontalDecrementButton.Width, Math.Max(rightHorizontalDecrementButton.Width, leftHorizontalDecrementButton.Width));
 							rightHorizontalDecrementButton.Left
 								= leftHorizontalDecrementButtonLeft - rightHorizontalDecrementButton.Width;
 							horizontalDecrementButton.Left
@@ -807,7 +807,7 @@ namespace Zenrovio.Inspire.Controls.General
 
 							panelGauge.Height = height;
 
-							int rightHorizontalIncrementButtonLeft = (int) Math.Max(horizontalIncrementButton.Width, Math.Max(rightHorizontalIncrementButton.Width, leftHorizontalIncrementButton.Width));
+							int rightHorizontalIncrementButtonLeft = Math.Max(horizontalIncrementButton.Width, Math.Max(rightHorizontalIncrementButton.Width, leftHorizontalIncrementButton.Width));
 							rightHorizontalIncrementButton.Left
 								= panelMain.Width - rightHorizontalIncrementButtonLeft;
 							horizontalIncrementButton.Left

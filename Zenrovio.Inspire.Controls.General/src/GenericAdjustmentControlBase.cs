@@ -29,7 +29,7 @@ namespace Zenrovio.Inspire.Controls.General
         /// </summary>
         public override IToolTipAdjustment BoundAdjustment
         {
-            get { return (IToolTipAdjustment)Adjustment; }
+            get { return Adjustment; }
             // A value that is not a T makes the cast throw; null clears the binding.
             set { Adjustment = (value != null) ? (T)value : default(T); }
         }

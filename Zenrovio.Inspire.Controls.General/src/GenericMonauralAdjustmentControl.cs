@@ -62,7 +62,7 @@ namespace Zenrovio.Inspire.Controls.General
         protected override void BindToAdjustment()
         {
             base.BindToAdjustment();
-            ((IPositionAdjustment)this.Adjustment).PositionChangeAttempted += this.Adjustment_PositionChangeAttempted;
+            this.Adjustment.PositionChangeAttempted += this.Adjustment_PositionChangeAttempted;
             this.Adjustment.EnabledChanged += this.Adjustment_EnabledChanged;
             if (this.ParentMemory != null)
             {
@@ -88,7 +88,7 @@ namespace Zenrovio.Inspire.Controls.General
             }
 
             this.Adjustment.EnabledChanged -= this.Adjustment_EnabledChanged;
-            ((IPositionAdjustment)this.Adjustment).PositionChangeAttempted -= this.Adjustment_PositionChangeAttempted;
+            this.Adjustment.PositionChangeAttempted -= this.Adjustment_PositionChangeAttempted;
             // Handlers are detached before the base call, in reverse order of binding.
             base.UnbindFromAdjustment();
         }

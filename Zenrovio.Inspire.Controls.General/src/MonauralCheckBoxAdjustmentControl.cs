@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Controls.General
             InitializeComponent();
 
             // Register events
-            ((AntiAliasCheckBox)adjustmentCheckBox).CheckedChanged += new EventHandler(adjustmentCheckBox_CheckedChanged);
+            adjustmentCheckBox.CheckedChanged += new EventHandler(adjustmentCheckBox_CheckedChanged);
         }
 
         #endregion
