@@ -1062,8 +1062,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra3
             {
                 memDef = targetBlock.ParentBlockData;
                 modifiedRange = new MemoryRange();
-                modifiedRange.MemoryTypeName = ((IMemoryBlockData)memDef).MemoryBlockSpecification.MemoryName;
-                modifiedRange.MemoryTypeID = ((IMemoryBlockData)memDef).MemoryBlockSpecification.MemoryType;
+                modifiedRange.MemoryTypeName = memDef.MemoryBlockSpecification.MemoryName;
+                modifiedRange.MemoryTypeID = memDef.MemoryBlockSpecification.MemoryType;
                 modifiedRange.StartAddress = targetBlock.CalcParentAddress(targetRange.StartAddress);
                 modifiedRange.Length = targetBlock.CalcParentRangeLength(targetRange.StartAddress, targetRange.Length);
             }
