@@ -1099,10 +1099,10 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
          get
          {
             float[] erle = new float[NUMBER_OF_ERLES];
-            erle[OMNI_WOLA_ERLE_INDEX] = (float)MsgPredDataOmni.wolaFdafERLE;
-            erle[OMNI_NLMS_ERLE_INDEX] = (float)MsgPredDataOmni.nlmsERLE;
-            erle[DIR_WOLA_ERLE_INDEX] = (float)MsgPredDataDir.wolaFdafERLE;
-            erle[DIR_NLMS_ERLE_INDEX] = (float)MsgPredDataDir.nlmsERLE;
+            erle[OMNI_WOLA_ERLE_INDEX] = MsgPredDataOmni.wolaFdafERLE;
+            erle[OMNI_NLMS_ERLE_INDEX] = MsgPredDataOmni.nlmsERLE;
+            erle[DIR_WOLA_ERLE_INDEX] = MsgPredDataDir.wolaFdafERLE;
+            erle[DIR_NLMS_ERLE_INDEX] = MsgPredDataDir.nlmsERLE;
 
             return erle;
          }

@@ -783,7 +783,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo
             {
                 if (_memoryModel.ParamResponseShapingMemoryID != null)
                 {
-                    return (double)_memoryModel.ParamValues.GetParamValue((MemoryTypeID)_memoryModel.ParamResponseShapingMemoryID.Value,
+                    return (double)_memoryModel.ParamValues.GetParamValue(_memoryModel.ParamResponseShapingMemoryID.Value,
                         ParamIdentifier.IGS, dspBandIndex);
                 }
             }
@@ -804,7 +804,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo
             {
                 if (_memoryModel.ParamDirFullOnGainSettingsMemoryID != null)
                 {
-                    return (double)_memoryModel.ParamValues.GetParamValue((MemoryTypeID)_memoryModel.ParamDirFullOnGainSettingsMemoryID.Value,
+                    return (double)_memoryModel.ParamValues.GetParamValue(_memoryModel.ParamDirFullOnGainSettingsMemoryID.Value,
                         ParamIdentifier.DirectionalFullOnGain, dspBandIndex);
                 }
             }

@@ -421,7 +421,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                 uint m;
 
                 // determine middle index in complex double product vector
-                m = (uint)factor1.GetLength >> 1;
+                m = factor1.GetLength >> 1;
 
                 // DC and Nyquist frequency
                 product.array[0] = factor1.array[0] * factor2.array[0];   // DC component

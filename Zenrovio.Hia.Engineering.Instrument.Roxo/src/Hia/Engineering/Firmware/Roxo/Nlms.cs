@@ -45,7 +45,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             this.sampleFrequencyHz = sampleFrequencyHzIn;
             // μ = 2·speed/taps, e.g. 2·0.01/216 ≈ 9.3e-5.
             this.adaptationSpeed = 2.0f * relativeAdaptationSpeedIn / (float)(numberOfCoefficient);   // DC power is not taken into account and correct for power of step down factor of 1/2
-            this.echoReturnLoss = (float)(echoReturnLossIn);
+            this.echoReturnLoss = echoReturnLossIn;
 
             // This is a one-pole smoothing factor, 1 − exp(−1/(τ·fs)); with τ=0.000026 s and
             // fs=16000 it is about 0.91.
@@ -102,7 +102,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                 }
 
                 float errorValue = desired.array[count] - (float)yn;	// Subtract the calculated filter output from the desired output
-                error.FloatSetValue(errorValue, (uint)count);
+                error.FloatSetValue(errorValue, count);
 
                 float inputValue = input.array[count];	            // input
                 // input power

@@ -850,7 +850,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                 {
                     // The division is skipped when the band is empty. This avoids dividing by
                     // zero, and the bin keeps the 0 set above.
-                    realEarResponsedB.array[i] = (float)realEarResponsedB.array[i] / numberOfAverages;
+                    realEarResponsedB.array[i] = realEarResponsedB.array[i] / numberOfAverages;
                 }
             }
         }
@@ -907,7 +907,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
 
             // This keeps the upper index inside the array, so the averaging loop can read through
             // it inclusively.
-            freqHighIndex = (uint)Math.Min(freqHighIndex, freqHz.GetLength - 1);
+            freqHighIndex = Math.Min(freqHighIndex, freqHz.GetLength - 1);
         }
 
         #endregion

@@ -28,7 +28,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             // value of zero.
             for (UInt32 element = 0; element < Math.Min(numberOfElements, (UInt32)array1.Length); element++)
             {
-                array[(int)element] = (float)(array1[(int)element]);
+                array[(int)element] = array1[(int)element];
             }
         }
 
@@ -64,7 +64,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             {
                 for (Int32 element = 0; element < numberOfElements; element++)
                 {
-                    array[element] = (float)arrayIn[element];
+                    array[element] = arrayIn[element];
                 }
                 numberOfElementsSet = numberOfElements;
             }
@@ -234,8 +234,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             {
                 // The product is computed in 64 bits and then masked to 32 bits, which matches
                 // unsigned 32-bit wraparound.
-                tempseed = (UInt64)(tempseed * 1103515245 + 12345);
-                tempseed = (UInt64)(tempseed & 0xFFFFFFFF);
+                tempseed = tempseed * 1103515245 + 12345;
+                tempseed = tempseed & 0xFFFFFFFF;
                 tempseed = (UInt32)(tempseed);
                 // Takes bits 16 to 30 of the state, giving a value from 0 to 32767.
                 Int32 maskedseed = (Int32)((tempseed / 65536) % 32768);
