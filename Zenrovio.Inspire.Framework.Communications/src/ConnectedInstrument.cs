@@ -985,7 +985,7 @@ namespace Zenrovio.Inspire.Framework.Communications
 
             if (Instrument == null)
             {
-                this._commMgr.ForceLiveDisconnectedMode((Side) side);
+                this._commMgr.ForceLiveDisconnectedMode(side);
             }
             else
             {
