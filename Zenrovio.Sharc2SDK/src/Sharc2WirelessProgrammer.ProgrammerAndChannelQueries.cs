@@ -315,7 +315,7 @@ namespace Zenrovio.Sharc2SDK
                 Logger.Instance.Log(ClassName, "IProgrammer.GetProgrammers", "Iterating over the USB wireless programmers found");
                 foreach (USBProgrammer TmpUB in UBList)
                 {
-                    USBProgrammer TmpProgrammer = (USBProgrammer)TmpUB;
+                    USBProgrammer TmpProgrammer = TmpUB;
                     // These path strings are the values the Reset(String) overload accepts.
                     DevicePathList.Add(TmpProgrammer.GetDevicePath().ToString());
                     Logger.Instance.Log(ClassName, "IProgrammer.GetProgrammers", "Found USB wireless programmer -> " + TmpProgrammer.GetDevicePath().ToString());

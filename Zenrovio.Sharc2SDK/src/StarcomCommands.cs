@@ -345,7 +345,7 @@ namespace Zenrovio.Sharc2SDK
 			HelperMethods.CopyUInt32ToByteBuffer(payloadData, 2, nodeAddress);
 			// Payload layout is algorithm type at 0, algorithm select at 1, and the 32-bit node
 			// address at 2..5.
-			StarcomCommandRequestInfo.PerformCommand(Programmer, (ushort)SelectStarcomAlgorithmCommand_ID, Programmer.GetLoginHandle(), (ushort)payloadData.Length, payloadData);
+			StarcomCommandRequestInfo.PerformCommand(Programmer, SelectStarcomAlgorithmCommand_ID, Programmer.GetLoginHandle(), (ushort)payloadData.Length, payloadData);
 			Logger.Instance.Log(ClassName, "SelectStarcomAlgorithm", "EXIT");
 		}
 	} // end class
