@@ -66,7 +66,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.BLEProgrammer
 					};
 				}
 
-				return (BLETransceiverInfo)_transceiverInfo;
+				return _transceiverInfo;
 			}
 		}
 
