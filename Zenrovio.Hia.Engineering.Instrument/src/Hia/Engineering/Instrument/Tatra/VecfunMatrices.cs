@@ -59,7 +59,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
                 {
                     for (uint k = 0; k < numberOfVecfunObject; k++)
                     {
-                        vecfunMatrix[i].vecfunArray[j].FloatSetValue((float)inputMatrix[i, j, k], k);
+                        vecfunMatrix[i].vecfunArray[j].FloatSetValue(inputMatrix[i, j, k], k);
                     }
                 }
             }
@@ -116,7 +116,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 				vecfunArray[i] = new Vecfun( numberOfElements );
 				for( uint j = 0; j < numberOfElements; j++ )
 				{
-					vecfunArray[i].FloatSetValue( ( float ) inputMatrix[i, j], j );
+					vecfunArray[i].FloatSetValue( inputMatrix[i, j], j );
 				}
 			}
 		}

@@ -702,7 +702,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                 float maxDb_dBFS = float.MinValue; // start with true minimum and work up
                 // Taking the maximum over all 16 channels treats every tone the same way,
                 // whichever channel it falls in.
-                for (int j = 0; j < (int)Enumerator<Broadband16>.Length; j++)
+                for (int j = 0; j < Enumerator<Broadband16>.Length; j++)
                 {
                     maxDb_dBFS = Math.Max(maxDb_dBFS, dblMat[i, j]);
                 }
@@ -824,7 +824,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
         /// <inheritdoc />
         public float CalculateHiOutputLevelMinOclThreshold_dBSPL(Broadband16 channel)
         {
-            int broadbandLength = (int)Enumerator<Broadband16>.Length;
+            int broadbandLength = Enumerator<Broadband16>.Length;
             
 
             // check cache (not a full null pattern, because a failure to calculate will cause a retry.
@@ -936,7 +936,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
             //run at compression threshold (at high end of input level range), and set SqrHR off, 
             //calcuate sum all of the minus gain difference curves over the slider shaping parameter.
 
-            int broadbandLength = (int)Enumerator<Broadband16>.Length;
+            int broadbandLength = Enumerator<Broadband16>.Length;
             bool sqrhr_off_b = false;
             bool elrotoDirectionality = false;
             var compressionGainDifferenceChannel = new Broadband16StimulusDouble();
