@@ -78,7 +78,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             // The position must be within the performance string list, which has one entry per
             // taper position.
-            SetPerformanceString((string)m_performanceStringList[position]);
+            SetPerformanceString(m_performanceStringList[position]);
         }
         #endregion Overrides
 

@@ -66,7 +66,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
 
         protected override void CalculateAndSetPerformanceString(int position)
         {
-            SetPerformanceString((string)m_performanceStringList[position]);
+            SetPerformanceString(m_performanceStringList[position]);
         }
         #endregion Overrides
 
