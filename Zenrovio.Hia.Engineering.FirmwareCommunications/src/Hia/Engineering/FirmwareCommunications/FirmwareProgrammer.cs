@@ -258,16 +258,16 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications
 					}
 
 					// This is a new detection so set the firmware protocol for this instance and add it.
-					detectedInstrument.FirmwareProtocol = (IFirmwareProtocol)firmwareProtocol;
-					m_FirmwareProtocols.Add(detectedInstrument, (IFirmwareProtocol)firmwareProtocol);
+					detectedInstrument.FirmwareProtocol = firmwareProtocol;
+					m_FirmwareProtocols.Add(detectedInstrument, firmwareProtocol);
 				}
 				else
 				{
 					// This is an existing instrument, just update the firmware protocol.
-					detectedInstrument.FirmwareProtocol = (IFirmwareProtocol)firmwareProtocol;
+					detectedInstrument.FirmwareProtocol = firmwareProtocol;
 					// A handle that was seen before keeps its dictionary key but gets the freshly
 					// created protocol.
-					m_FirmwareProtocols[detectedInstrument] = (IFirmwareProtocol)firmwareProtocol;
+					m_FirmwareProtocols[detectedInstrument] = firmwareProtocol;
 				}
 			}
 

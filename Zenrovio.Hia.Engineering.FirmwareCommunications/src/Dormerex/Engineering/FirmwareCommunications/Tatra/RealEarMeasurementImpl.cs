@@ -229,7 +229,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
             }
             m_FirmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.REM, ParamIdentifier.REM_WAIT_TIME, 0, waitTime);
             // REM_COMMIT is set in the same write as the control values.
-            m_FirmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.REM, ParamIdentifier.REM_COMMIT, 0, (double)1);
+            m_FirmwareDefinition.ParameterValues.SetParamValue(MemoryTypeID.REM, ParamIdentifier.REM_COMMIT, 0, 1);
             m_FirmwareProtocol.Write(m_InstrumentHandle, m_FirmwareDefinition, MemoryTypeID.REM, false, true, false);
         }
 
