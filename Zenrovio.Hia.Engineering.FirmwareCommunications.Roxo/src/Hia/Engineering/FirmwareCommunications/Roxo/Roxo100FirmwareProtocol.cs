@@ -275,8 +275,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
             IMemoryBlockData targetBlockData = memoryBlocks.CreateOrFind(memRange.MemoryTypeID);
             if (targetBlockData == null)
             {
-                string s = "Roxo100FirmwareProtocol.Read -Target Memory Block not found. " + memRange.MemoryTypeName;
-                m_log.Debug(s);
+                string message = "Roxo100FirmwareProtocol.Read -Target Memory Block not found. " + memRange.MemoryTypeName;
+                m_log.Debug(message);
                 throw new MemoryTypeIDInvalidException("Roxo100FirmwareProtocol:Read() Target Memory Block not found. " + memRange.MemoryTypeName);
             }
 
@@ -508,8 +508,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         protected virtual void Write(InstrumentHandle instrumentHandle, MemoryBlockCollection memCollection, MemoryTypeID memtype, bool verify)
         {
-            string s = (string)Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
-            Write(instrumentHandle, memCollection, s, verify);
+            string memoryTypeName = (string)Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
+            Write(instrumentHandle, memCollection, memoryTypeName, verify);
         }
 
         protected virtual void Write(InstrumentHandle instrumentHandle, MemoryBlockCollection memCollection, string memtype, bool verify)
@@ -653,12 +653,12 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     // modified range is written as one block.
                     if ((CapabilityFlags & 0x00020000) != 0)
                     {
-                        List<AddressValuePair> list = new List<AddressValuePair>();
+                        List<AddressValuePair> dirtyLocations = new List<AddressValuePair>();
 
                         // Go through the given memory block and find the dirty addresses
-                        BuildAddressValueList(targetBlock, liveMemoryBanks, list);
+                        BuildAddressValueList(targetBlock, liveMemoryBanks, dirtyLocations);
 
-                        int count = list.Count;
+                        int count = dirtyLocations.Count;
                         int startIndex = 0;
 
                         SSIControlImage.SlaveCommand = 0x18;      // Write into Roxo general RAM area
@@ -694,7 +694,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                                 for (int i = 0; i < pairCount; i++)
                                 {
                                     // Fetch the address and data into the PES structure
-                                    AddressValuePair av = list[startIndex];
+                                    AddressValuePair av = dirtyLocations[startIndex];
                                     byte[] AddValBuf = av.DataStream;
                                     for (int j = 0; j < AddValBuf.Length; j++)
                                     {
@@ -791,8 +791,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
 
         public override void Write(InstrumentHandle instrumentHandle, MemoryBlockCollection memCollection, MemoryTypeID memtype, Dictionary<string, string> ramEepromMap, bool commit, bool verify, bool forceWrite)
         {
-            string s = (string)Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
-            Write(instrumentHandle, memCollection, s, ramEepromMap, commit, verify, forceWrite);
+            string memoryTypeName = (string)Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
+            Write(instrumentHandle, memCollection, memoryTypeName, ramEepromMap, commit, verify, forceWrite);
         }
 
         public override void Write(InstrumentHandle instrumentHandle, MemoryBlockCollection memCollection, string memtype, Dictionary<string, string> ramEepromMap, bool commit, bool verify, bool forceWrite)
@@ -2376,8 +2376,8 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         /// <param name="verify"></param>
         protected void Write(InstrumentHandle instrumentHandle, MemoryBlockCollection memCollection, MemoryTypeID memtype, bool verify, bool forceWrite)
         {
-            string s = (string)Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
-            Write(instrumentHandle, memCollection, s, verify, forceWrite);
+            string memoryTypeName = (string)Zenrovio.Hia.Engineering.Firmware.Memory.MemoryTypeIDStrings.Instance.EnumToStringMap[memtype];
+            Write(instrumentHandle, memCollection, memoryTypeName, verify, forceWrite);
         }
 
         protected void Write(InstrumentHandle instrumentHandle, MemoryBlockCollection memCollection, string memtype, bool verify, bool forceWrite)

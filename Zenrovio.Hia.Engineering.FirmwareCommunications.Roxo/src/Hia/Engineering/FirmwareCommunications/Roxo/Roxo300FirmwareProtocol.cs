@@ -2940,11 +2940,11 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
         {
             // Find the addresses which have been changed gather them up, and write them one by one.
             // commit the changes to the instrument.
-            List<AddressValuePair> list = new List<AddressValuePair>();
-            BuildAddressValueList(targetBlock, liveMemoryBanks, list);
+            List<AddressValuePair> dirtyLocations = new List<AddressValuePair>();
+            BuildAddressValueList(targetBlock, liveMemoryBanks, dirtyLocations);
             // Only locations that are both known and dirty in the live image are sent. With none,
             // nothing is written or verified.
-            int remain = list.Count;
+            int remain = dirtyLocations.Count;
             int listIndex = 0;
 
             // Custom command
@@ -2972,7 +2972,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Roxo
                     }
 
                     // Consume X more addresses
-                    int commandLength = FillSSIControlForSpecificAddresses(list, ref listIndex, block);
+                    int commandLength = FillSSIControlForSpecificAddresses(dirtyLocations, ref listIndex, block);
                     // The count is reduced before the packet is sent. A packet that fails readback
                     // throws, so a partly sent list is not retried.
                     remain -= block;
