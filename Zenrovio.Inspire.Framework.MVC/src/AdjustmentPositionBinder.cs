@@ -15,12 +15,12 @@ namespace Zenrovio.Inspire.Framework.MVC
         public AdjustmentPositionBinder(IAdjustment adjustment)
         {
             this._adjustment = adjustment;
-            this._position = ((IPositionAdjustment)adjustment).Position;
+            this._position = adjustment.Position;
         }
 
         public void RestorePosition()
         {
-            ((IPositionAdjustment)this._adjustment).Position = this._position;
+            this._adjustment.Position = this._position;
         }
     }
 }

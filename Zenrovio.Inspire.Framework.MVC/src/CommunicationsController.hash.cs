@@ -92,7 +92,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             // The adapter for the empty handle stands for "no programmer"; later passes skip it
             // when pruning, so it survives every collection update.
-            new CommunicationsAdapter(new CommunicationsMgr(string.Empty), this, (ICommunicationsUI)this.CurrentView);
+            new CommunicationsAdapter(new CommunicationsMgr(string.Empty), this, this.CurrentView);
             // Selects that empty-handle manager as current until a real programmer is chosen.
             CommunicationsMgr.SetCurrentProgrammer(string.Empty);
             // Runs before _initialized is set, so managers created here are not started inside
@@ -123,7 +123,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             // sees them on the UI thread.
             commService.GetInterface<IStartupShutdownServices>().Startup(
                 AppController.Instance.BeginInvoke,
-                (ICommunicationsUI)this.CurrentView,
+                this.CurrentView,
                 catalogId,
                 checksumOnRead,
                 this._allowSharc,
@@ -241,7 +241,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 // are not made.
                 if (CommunicationsMgr.FromProgrammerHandle(selectedProgrammer.Handle) == null)
                 {
-                    CommunicationsAdapter adapter = new CommunicationsAdapter(new CommunicationsMgr(selectedProgrammer.Handle), this, (ICommunicationsUI)this.CurrentView);
+                    CommunicationsAdapter adapter = new CommunicationsAdapter(new CommunicationsMgr(selectedProgrammer.Handle), this, this.CurrentView);
                     newAdapters.Add(adapter);
                     collectionChanged = true;
                 }
@@ -297,7 +297,7 @@ namespace Zenrovio.Inspire.Framework.MVC
                 CommunicationsMgr.SetCurrentProgrammer(string.Empty);
             }
 
-            CommunicationsAdapter adapter = new CommunicationsAdapter(new CommunicationsMgr(handle), this, (ICommunicationsUI)this.CurrentView);
+            CommunicationsAdapter adapter = new CommunicationsAdapter(new CommunicationsMgr(handle), this, this.CurrentView);
             ProgrammerCollectionChanged?.Invoke(this, handle);
 
             if (this._initialized)
@@ -317,7 +317,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             // collection-changed event is then not raised.
             try
             {
-                CommunicationsAdapter adapter = new CommunicationsAdapter(new CommunicationsMgr(handle), this, (ICommunicationsUI)this.CurrentView);
+                CommunicationsAdapter adapter = new CommunicationsAdapter(new CommunicationsMgr(handle), this, this.CurrentView);
                 this.StartupCommMgr(adapter);
                 adapter.GetCommMgr().InitializeAgent();
                 ProgrammerCollectionChanged?.Invoke(this, null);

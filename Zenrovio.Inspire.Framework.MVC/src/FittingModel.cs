@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         if (host != null && host.Definition.SupportsAudiologyFeature(AudiologyFeature.DTMFRemoteProgramming))
         {
           var dtmfEnableAdj = host.Adjustments["DTMFRemoteProgrammingEnable"];
-          if (dtmfEnableAdj != null && ((IPositionAdjustment)dtmfEnableAdj).Position == 1)
+          if (dtmfEnableAdj != null && dtmfEnableAdj.Position == 1)
             return true;
         }
       }
@@ -2378,7 +2378,7 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             foreach (IAdjustment adjustment in adaptiveFeatureAdjustments)
             {
-              ((IPositionAdjustment)adjustment).Position = 0;
+              adjustment.Position = 0;
             }
           }
         }

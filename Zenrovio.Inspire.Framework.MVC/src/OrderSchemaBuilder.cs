@@ -560,12 +560,12 @@ namespace Zenrovio.Inspire.Framework.MVC
 
             // Standard hearing aids get a part number looked up from the chosen options. Every
             // other product type is sent as CValue with an empty part number.
-            if (((AudiologyInstrumentConfig)selectionSideInformation.SelectedInstrumentConfig).ProductType == ProductType.Standard)
+            if (selectionSideInformation.SelectedInstrumentConfig.ProductType == ProductType.Standard)
             {
                 item.HASelection.HAType = HASelectionHAType.SValue;
                 OptionManager optionMgt = new OptionManager();
                 SelectedOptions options = selectedOptions.SelectedOptionsPerSide(itmSide);
-                item.HASelection.PartNumber = optionMgt.LookupPartNumberForStandardProduct(((AudiologyInstrumentConfig)selectionSideInformation.SelectedInstrumentConfig), options);
+                item.HASelection.PartNumber = optionMgt.LookupPartNumberForStandardProduct(selectionSideInformation.SelectedInstrumentConfig, options);
             }
             else
             {
@@ -591,7 +591,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             item.HASelection.Quantity = (ushort)aid.Quantity;
             // In GetMaxWorkingSides, Side.None means instruments are selected on both sides. The
             // default options are then loaded for both sides instead of this one.
-            item.HASelection.OptionSummary = this.GenerateOptionSummary(itmSide, selectedOptions, ((AudiologyInstrumentConfig)selectionSideInformation.SelectedInstrumentConfig), this.GetMaxWorkingSides(_ProductSelectionManager, itmSide));
+            item.HASelection.OptionSummary = this.GenerateOptionSummary(itmSide, selectedOptions, selectionSideInformation.SelectedInstrumentConfig, this.GetMaxWorkingSides(_ProductSelectionManager, itmSide));
 
             //based on IOfficeSystemHearingAid.SelectionWithFitting.FittingStateSerializer is serialized here  
             if ((aid.Fitting != null) && (aid.Fitting.Fitting != null))

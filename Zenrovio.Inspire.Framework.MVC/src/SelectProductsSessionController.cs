@@ -344,7 +344,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             List<IOfficeSystemSelection> result = new List<IOfficeSystemSelection>();
 
             IEnumerable<IOfficeSystemSelection> currentSelections
-                = (IEnumerable<IOfficeSystemSelection>)GetCurrentSelections();
+                = GetCurrentSelections();
 
             foreach (IOfficeSystemSelection selection in currentSelections)
             {

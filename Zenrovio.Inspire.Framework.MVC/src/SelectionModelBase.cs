@@ -84,7 +84,7 @@ namespace Zenrovio.Inspire.Framework.MVC
       {
         // Any selection already attached to a parent requires a prompt, whichever side was asked
         // about.
-        if (((IOfficeSystemBaseItem)selection).Parent != null)
+        if (selection.Parent != null)
           return true;
       }
       return false;

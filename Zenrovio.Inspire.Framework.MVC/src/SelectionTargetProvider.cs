@@ -81,7 +81,7 @@ namespace Zenrovio.Inspire.Framework.MVC
             // EndTransaction.
             TargetManager.StartTransaction();
 
-            TargetManager.AirBoneGapPercent = (double)_TargetUserPrefs.TargetPrefs.AirboneGapCorrection;
+            TargetManager.AirBoneGapPercent = _TargetUserPrefs.TargetPrefs.AirboneGapCorrection;
             TargetManager.Audiogram = SelectionAudiogram;
             // Any level failing IsValidInputLevel falls back to a fixed default: medium 70, loud
             // 90, soft 50.
