@@ -388,7 +388,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
         // The sinc is shaped by a raised-cosine taper 0.61 - 0.39*cos. This is 0.22 at the edges
         // and 1.0 at the middle.
         innerValue = (double)(baseValue - differece * Math.Cos(index));
-        innerValue *= (double)(analysisWindow.realArray[i]);
+        innerValue *= analysisWindow.realArray[i];
         analysisWindow.SetValue((uint)i, innerValue);
       }
 
@@ -397,7 +397,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
       // 64/32 the step is 2 and the offset is 1, so odd samples 1, 3, ... 63 are used.
       for (int i = 0; i < (int)analysisLength; i += (int)(analysisLength / synthesisLength))
       {
-        innerValue = (double)(analysisWindow.realArray[i + (int)(analysisLength / synthesisLength / 2)]);
+        innerValue = analysisWindow.realArray[i + (int)(analysisLength / synthesisLength / 2)];
         synthesisWindow.SetValue(j++, innerValue);
       }
     }
@@ -696,7 +696,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
       // sliding buffer. With fftLength 32 and blockLength 8 there are 4 phases; for block 0 the
       // shift is (0+2)%4*8 = 16, for block 1 it is 24, for block 2 it is 0, for block 3 it is 8.
       // The +2 offset sets where the 64-sample window centre lands in the 32-point frame.
-      uint cyclinSize = (uint)((blockNumber + 2) % (fftLength / blockLength) * blockLength);
+      uint cyclinSize = (blockNumber + 2) % (fftLength / blockLength) * blockLength;
       WolaFunReal buffer = new WolaFunReal(fftLength);
 
       // The input is copied to a private buffer before writing output, because callers pass the
@@ -713,7 +713,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
       // This is the inverse of the analysis rotation, but it has no +2 offset. For block 0 the
       // shift is 0, for block 1 it is 8, for block 2 it is 16, for block 3 it is 24 (fftLength 32,
       // blockLength 8). Changing either offset alone breaks reconstruction.
-      uint cycleSize = (uint)(blockNumber % (fftLength / blockLength) * blockLength);
+      uint cycleSize = blockNumber % (fftLength / blockLength) * blockLength;
 
       WolaFunReal buffer = new WolaFunReal(fftLength);
 
