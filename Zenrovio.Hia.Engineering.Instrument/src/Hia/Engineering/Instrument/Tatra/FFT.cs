@@ -431,13 +431,13 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             {
                 uint halfLength = inputF.GetLength / 2;
                 // The DC bin adds eps to its divisor like every other bin.
-                outputF.array[0] = (float)(inputF.array[0] / (normalization.array[0] + eps));
-                outputF.array[halfLength] = (float)(inputF.array[halfLength] / (normalization.array[halfLength] + eps));
+                outputF.array[0] = inputF.array[0] / (normalization.array[0] + eps);
+                outputF.array[halfLength] = inputF.array[halfLength] / (normalization.array[halfLength] + eps);
                 for (uint i = 1; i < halfLength; i++)
                 {
-                    outputF.array[i] = (float)(inputF.array[i] / (normalization.array[i] + eps));
+                    outputF.array[i] = inputF.array[i] / (normalization.array[i] + eps);
                     // The real and imaginary parts of a bin share the same magnitude divisor.
-                    outputF.array[i + halfLength] = (float)(inputF.array[i + halfLength] / (normalization.array[i] + eps));
+                    outputF.array[i + halfLength] = inputF.array[i + halfLength] / (normalization.array[i] + eps);
                 }
             }
             return returnValue;

@@ -512,7 +512,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                     {
                         for (Int32 band = 0; band < Enumerator<Broadband16>.Length; band++)
                         {
-                            input.PuretoneOCLChanneGain[tone, band] = (Single)Math.Min(OCLThreshold[band] + OCLThresholdOffset[band] - (input.PuretoneOCLEnvelopeLeveldB[tone, band] + input.PuretoneMECGain[tone, band]), 0.0f);
+                            input.PuretoneOCLChanneGain[tone, band] = Math.Min(OCLThreshold[band] + OCLThresholdOffset[band] - (input.PuretoneOCLEnvelopeLeveldB[tone, band] + input.PuretoneMECGain[tone, band]), 0.0f);
                         }
                     }
 
