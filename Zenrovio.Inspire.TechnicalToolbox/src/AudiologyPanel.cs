@@ -644,7 +644,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 {
                     // The table name comes from GetAdjustmentChoices and must be one of the keys
                     // added in GetDataSetForInstrumentAdjustments.
-                    list = (AudiologyFilteredBindingList<AudiologyDisplayParameter>)dict[tableName];
+                    list = dict[tableName];
                 }
 
                 AudiologyFilteredBindingList<AudiologyDisplayParameter> filteredList = new AudiologyFilteredBindingList<AudiologyDisplayParameter>();

@@ -131,7 +131,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                     Identifier = curve.LegendText;
                 }
 
-                ((LineStyle)curve.CurveStyle).Color = color;
+                curve.CurveStyle.Color = color;
                 // This keeps the check box in sync when a curve's visibility is changed from
                 // outside this view model.
                 curve.VisibleChanged += curve_VisibleChanged;

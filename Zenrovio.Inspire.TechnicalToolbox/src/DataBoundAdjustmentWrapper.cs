@@ -37,7 +37,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             _parameter.PropertyChanged += _parameter_PropertyChanged;
             _adj = adj;
             _adj.EnabledChanged += adj_EnabledChanged;
-            ((IPositionAdjustment)_adj).PositionChangeAttempted += adj_PositionChangeAttempted;
+            _adj.PositionChangeAttempted += adj_PositionChangeAttempted;
             _adj.PerformanceStringChanged += adj_PerformanceStringChanged;
             _adj.TaperChanged += adj_TaperChanged;
         }
@@ -108,7 +108,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                 {
                     try
                     {
-                        ((IPositionAdjustment)_adj).Position = changedParameter.Position;
+                        _adj.Position = changedParameter.Position;
                     }
                     catch (Exception) //thrown by ISetDimension if not in settable range
                     {
@@ -140,7 +140,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         void adj_PositionChangeAttempted(object sender, AdjustmentPositionChangeAttemptedEventArgs e)
         {
             // update our wrapped instance
-            _parameter.Position = ((IPositionAdjustment)(IAdjustment)sender).Position;
+            _parameter.Position = ((IAdjustment)sender).Position;
 
             // notify
             AdjustmentChanged(AdjustmentChangeType.Position, e);

@@ -228,7 +228,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
             // following entry down by one line relative to the other side.
             if (fi.Instrument.Definition.SupportsCircuitFeature(CircuitFeatures.Directional))
             {
-                GetList(headerInfo, listCounter++).Add("Directionality Mode: " + ((IAdjustment)fi.CurrentMemory.Adjustments["Directionality"]).PerformanceString);
+                GetList(headerInfo, listCounter++).Add("Directionality Mode: " + fi.CurrentMemory.Adjustments["Directionality"].PerformanceString);
             }
 
             GetList(headerInfo, listCounter++).Add("Fitting Formula Mode: "

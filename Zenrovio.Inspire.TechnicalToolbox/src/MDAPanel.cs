@@ -348,9 +348,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         internal void BindToFitting()
         {
             if (_Fitting.LeftContext.IsValidContext)
-                ((IManufacturerDataArea)_Fitting.LeftContext.Instrument.FittingMDA).Changed += new EventHandler(LeftFittingMDA_Changed);
+                _Fitting.LeftContext.Instrument.FittingMDA.Changed += new EventHandler(LeftFittingMDA_Changed);
             if (_Fitting.RightContext.IsValidContext)
-                ((IManufacturerDataArea)_Fitting.RightContext.Instrument.FittingMDA).Changed += new EventHandler(RightFittingMDA_Changed);
+                _Fitting.RightContext.Instrument.FittingMDA.Changed += new EventHandler(RightFittingMDA_Changed);
             // Both handlers are called once directly, valid side or not, so the controls show the
             // current data before any change arrives. They must therefore cope with a side whose
             // context is not valid.
@@ -366,9 +366,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         private void EngineersToolboxMdaPanel_Disposed(object sender, EventArgs e)
         {
             if (_Fitting.LeftContext.IsValidContext)
-                ((IManufacturerDataArea)_Fitting.LeftContext.Instrument.FittingMDA).Changed -= LeftFittingMDA_Changed;
+                _Fitting.LeftContext.Instrument.FittingMDA.Changed -= LeftFittingMDA_Changed;
             if (_Fitting.RightContext.IsValidContext)
-                ((IManufacturerDataArea)_Fitting.RightContext.Instrument.FittingMDA).Changed -= RightFittingMDA_Changed;
+                _Fitting.RightContext.Instrument.FittingMDA.Changed -= RightFittingMDA_Changed;
         }
     }
 }
