@@ -337,8 +337,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                         // Hz maps to index as Hz/100 - 1 with integer truncation, so 100 Hz gives
                         // 0 and 250 Hz gives 1. The second value is used as the last index
                         // included, not as a count.
-                        outputFrequencyOffset = ((int)parameters.RequestedFrequencies.Min() / 100) - 1;
-                        numOutputFrequencies = ((int)parameters.RequestedFrequencies.Max() / 100) - 1;
+                        outputFrequencyOffset = (parameters.RequestedFrequencies.Min() / 100) - 1;
+                        numOutputFrequencies = (parameters.RequestedFrequencies.Max() / 100) - 1;
                     }
 
                     if (_UseSSE)
