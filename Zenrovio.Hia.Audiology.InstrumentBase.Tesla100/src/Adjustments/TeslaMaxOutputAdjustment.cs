@@ -97,7 +97,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments {
                     }
 
                     // The normal section can never be longer than the requested taper length.
-                    double[] temp = new double[(int)Math.Min(maxFirstMin, baseTaperLength)];
+                    double[] temp = new double[Math.Min(maxFirstMin, baseTaperLength)];
 
                     for (int i = 0; i < temp.Length; i++) {
                         // The normal section runs 0, -2, -4, ... dB from the catalog value.
