@@ -18,7 +18,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             foreach (DisplayInputLevel item in Enum.GetValues(typeof(DisplayInputLevel)))
             {
-                this.Add(item, (float)0);
+                this.Add(item, 0);
             }
         }
 
