@@ -418,11 +418,11 @@ namespace Zenrovio.AudiogramModule.Data
 					// Each speech audiogram is written as one point in Curve[0]; the rest of the
 					// curve keeps its initialized values.
 					SpeechPoint sdlPoint = speechDLAudiogram.GetPoint();
-					m_audioSession.SpeechDLAudiogram[index].Curve[0].Intensity1 = (short)SetIntensityValue(sdlPoint.Intensity1);
-					m_audioSession.SpeechDLAudiogram[index].Curve[0].Intensity2 = (short)SetIntensityValue(sdlPoint.Intensity2);
+					m_audioSession.SpeechDLAudiogram[index].Curve[0].Intensity1 = SetIntensityValue(sdlPoint.Intensity1);
+					m_audioSession.SpeechDLAudiogram[index].Curve[0].Intensity2 = SetIntensityValue(sdlPoint.Intensity2);
 					// Scores are scaled up by 100, for example 85 becomes 8500; the result is cast
 					// to short.
-					m_audioSession.SpeechDLAudiogram[index].Curve[0].ScorePct   = (short)SetPercentValue(sdlPoint.ScorePct);
+					m_audioSession.SpeechDLAudiogram[index].Curve[0].ScorePct   = SetPercentValue(sdlPoint.ScorePct);
 					m_audioSession.SpeechDLAudiogram[index].Curve[0].Words      = sdlPoint.Words;
 					++index;
 				}
@@ -446,9 +446,9 @@ namespace Zenrovio.AudiogramModule.Data
 					// get the measurement conditions
 					GetMeasCond(speechSRTAudiogram.MeasCond, ref m_audioSession.SpeechSRTAudiogram[index].MeasCond);
 					SpeechPoint sdlPoint = speechSRTAudiogram.GetPoint();
-					m_audioSession.SpeechSRTAudiogram[index].Curve[0].Intensity1 = (short)SetIntensityValue(sdlPoint.Intensity1);
-					m_audioSession.SpeechSRTAudiogram[index].Curve[0].Intensity2 = (short)SetIntensityValue(sdlPoint.Intensity2);
-					m_audioSession.SpeechSRTAudiogram[index].Curve[0].ScorePct   = (short)SetPercentValue(sdlPoint.ScorePct);
+					m_audioSession.SpeechSRTAudiogram[index].Curve[0].Intensity1 = SetIntensityValue(sdlPoint.Intensity1);
+					m_audioSession.SpeechSRTAudiogram[index].Curve[0].Intensity2 = SetIntensityValue(sdlPoint.Intensity2);
+					m_audioSession.SpeechSRTAudiogram[index].Curve[0].ScorePct   = SetPercentValue(sdlPoint.ScorePct);
 					m_audioSession.SpeechSRTAudiogram[index].Curve[0].Words      = sdlPoint.Words;
 					++index;
 				}
@@ -472,9 +472,9 @@ namespace Zenrovio.AudiogramModule.Data
 					// get the measurement conditions
 					GetMeasCond(speechMCLAudiogram.MeasCond, ref m_audioSession.SpeechMCLAudiogram[index].MeasCond);
 					SpeechPoint sdlPoint = speechMCLAudiogram.GetPoint();
-					m_audioSession.SpeechMCLAudiogram[index].Curve[0].Intensity1 = (short)SetIntensityValue(sdlPoint.Intensity1);
-					m_audioSession.SpeechMCLAudiogram[index].Curve[0].Intensity2 = (short)SetIntensityValue(sdlPoint.Intensity2);
-					m_audioSession.SpeechMCLAudiogram[index].Curve[0].ScorePct   = (short)SetPercentValue(sdlPoint.ScorePct);
+					m_audioSession.SpeechMCLAudiogram[index].Curve[0].Intensity1 = SetIntensityValue(sdlPoint.Intensity1);
+					m_audioSession.SpeechMCLAudiogram[index].Curve[0].Intensity2 = SetIntensityValue(sdlPoint.Intensity2);
+					m_audioSession.SpeechMCLAudiogram[index].Curve[0].ScorePct   = SetPercentValue(sdlPoint.ScorePct);
 					m_audioSession.SpeechMCLAudiogram[index].Curve[0].Words      = sdlPoint.Words;
 					++index;
 				}
@@ -498,9 +498,9 @@ namespace Zenrovio.AudiogramModule.Data
 					// get the measurement conditions
 					GetMeasCond(speechUCLAudiogram.MeasCond, ref m_audioSession.SpeechUCLAudiogram[index].MeasCond);
 					SpeechPoint sdlPoint = speechUCLAudiogram.GetPoint();
-					m_audioSession.SpeechUCLAudiogram[index].Curve[0].Intensity1 = (short)SetIntensityValue(sdlPoint.Intensity1);
-					m_audioSession.SpeechUCLAudiogram[index].Curve[0].Intensity2 = (short)SetIntensityValue(sdlPoint.Intensity2);
-					m_audioSession.SpeechUCLAudiogram[index].Curve[0].ScorePct   = (short)SetPercentValue(sdlPoint.ScorePct);
+					m_audioSession.SpeechUCLAudiogram[index].Curve[0].Intensity1 = SetIntensityValue(sdlPoint.Intensity1);
+					m_audioSession.SpeechUCLAudiogram[index].Curve[0].Intensity2 = SetIntensityValue(sdlPoint.Intensity2);
+					m_audioSession.SpeechUCLAudiogram[index].Curve[0].ScorePct   = SetPercentValue(sdlPoint.ScorePct);
 					m_audioSession.SpeechUCLAudiogram[index].Curve[0].Words      = sdlPoint.Words;
 					++index;
 				}
@@ -527,8 +527,8 @@ namespace Zenrovio.AudiogramModule.Data
 				curve[pointIndex].Freq1		 = tonePoint.Freq1;
 				curve[pointIndex].Freq2		 = tonePoint.Freq2;
 				// Intensities are stored in tenths of a dB, so 45 dB is written as 450.
-				curve[pointIndex].Intensity1 = (short)SetIntensityValue(tonePoint.Intensity1);
-				curve[pointIndex].Intensity2 = (short)SetIntensityValue(tonePoint.Intensity2);
+				curve[pointIndex].Intensity1 = SetIntensityValue(tonePoint.Intensity1);
+				curve[pointIndex].Intensity2 = SetIntensityValue(tonePoint.Intensity2);
 				// The status is carried across by its numeric value, so the two enums must keep
 				// matching values.
 				curve[pointIndex].Status	 = (Zenrovio.AudiogramModule.Data.Audiological.TPointStatus)((ushort)tonePoint.Status);
@@ -580,8 +580,8 @@ namespace Zenrovio.AudiogramModule.Data
 					// move the data to our tone point
 					tonePoint.Freq2		  = curve[index].Freq2;
 					// The casts back to short assume the value still fits the field.
-					tonePoint.Intensity1  = (short)GetIntensityValue(curve[index].Intensity1);
-					tonePoint.Intensity2  = (short)GetIntensityValue(curve[index].Intensity2);
+					tonePoint.Intensity1  = GetIntensityValue(curve[index].Intensity1);
+					tonePoint.Intensity2  = GetIntensityValue(curve[index].Intensity2);
 					tonePoint.Status	  = (PointStatus)curve[index].Status;
 					audiogram.AddPoint(tonePoint);
 				}
