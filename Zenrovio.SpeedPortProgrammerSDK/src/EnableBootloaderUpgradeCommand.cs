@@ -70,7 +70,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
             if (response.PayloadSize >= (int)Constants.OutputResponse_PayloadSize)
             {
                 // Byte 2 of the reply payload holds the command result.
-                cmdResult = (byte)response.Payload[(int)Constants.CmdResult_StartIndex];
+                cmdResult = response.Payload[(int)Constants.CmdResult_StartIndex];
             }
             else
             {

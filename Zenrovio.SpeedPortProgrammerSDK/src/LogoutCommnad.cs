@@ -30,7 +30,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     private static bool ProcessResponse(CommandResponseInfo response)
     {
       bool bResult = false;
-      if ((uint)0 == response.Result)
+      if (0 == response.Result)
       {
         bResult = true;
       }

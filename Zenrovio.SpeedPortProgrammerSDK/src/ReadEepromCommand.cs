@@ -40,7 +40,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     public byte[] ReadEeprom(Zenrovio.SpeedPortProgrammerSDK.Interop.USBProgrammer programmer, ushort memoryBlock, ushort numberOfBytesToRead)
     {
       Logging.Logger.Instance.Log(ClassName, "ReadEEPROM", "ENTER");
-      CommandResponseInfo response = CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, (byte)0x00, numberOfBytesToRead);
+      CommandResponseInfo response = CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, 0x00, numberOfBytesToRead);
       Logging.Logger.Instance.Log(ClassName, "ReadEEPROM", "Performed a Read EEPROM command");
       ProcessResponse(response, numberOfBytesToRead);
       Logging.Logger.Instance.Log(ClassName, "ReadEEPROM", "EXIT");

@@ -39,7 +39,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     public byte[] ReadFirmware(Zenrovio.SpeedPortProgrammerSDK.Interop.USBProgrammer programmer, ushort memoryBlock, ushort numberOfBytesToRead)
     {
       Logging.Logger.Instance.Log(ClassName, "ReadFirmware", "ENTER");
-      CommandResponseInfo response = CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, (byte)0x00, numberOfBytesToRead);
+      CommandResponseInfo response = CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, 0x00, numberOfBytesToRead);
       Logging.Logger.Instance.Log(ClassName, "ReadFirmware", "Performed a Read Firmware command");
       ProcessResponse(response, numberOfBytesToRead);
       Logging.Logger.Instance.Log(ClassName, "ReadFirmware", "EXIT");

@@ -1173,7 +1173,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
                     // programmer objects.
                     foreach (USBProgrammer device in programmersFound)
                     {
-                        USBProgrammer programmer = (USBProgrammer)device;
+                        USBProgrammer programmer = device;
                         Logger.Instance.Log(ClassName, "IProgrammer.GetProgrammers", "Found speed port programmer -> " + programmer.GetDevicePath().ToString());
                         programmers.Add(programmer.GetDevicePath().ToString());
                     }

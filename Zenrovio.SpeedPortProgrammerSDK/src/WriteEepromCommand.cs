@@ -24,7 +24,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     public static bool WriteEEPROM(Zenrovio.SpeedPortProgrammerSDK.Interop.USBProgrammer programmer, ushort memoryBlock, byte[] data)
     {
       Logging.Logger.Instance.Log(ClassName, "WriteEEPROM", "ENTER");
-      CommandResponseInfo response = CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, (byte)0x00, (ushort)data.Length, data);
+      CommandResponseInfo response = CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, 0x00, (ushort)data.Length, data);
       Logging.Logger.Instance.Log(ClassName, "WriteEEPROM", "Performed a Write EEPROM command");
       bool bResult = ProcessResponse(response, (ushort)data.Length);
       Logging.Logger.Instance.Log(ClassName, "WriteEEPROM", "EXIT");

@@ -22,7 +22,7 @@ namespace Zenrovio.SpeedPortProgrammerSDK
     public static void WriteFirmware(Zenrovio.SpeedPortProgrammerSDK.Interop.USBProgrammer programmer, ushort memoryBlock, byte[] data)
     {
       Logging.Logger.Instance.Log(ClassName, "WriteFirmware", "ENTER");
-      CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, (byte)0x00, (ushort)data.Length, data);
+      CommandRequestInfo.PerformCommand(programmer, (ushort)Constants.CommandID, programmer.GetLoginHandle(), memoryBlock, 0x00, (ushort)data.Length, data);
       Logging.Logger.Instance.Log(ClassName, "WriteFirmware", "Performed a Write firmware command");
       Logging.Logger.Instance.Log(ClassName, "WriteFirmware", "EXIT");
     }
