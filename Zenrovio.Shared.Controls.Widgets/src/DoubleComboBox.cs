@@ -781,10 +781,10 @@ namespace Zenrovio.Shared.Controls.Widgets
             // height of 24, line one spans Top to Top + 12 and line two starts at Top + 12 + 1.
             if (twoItemsSelected)
             {
-                rect1 = new Rectangle(innerClientRectangle.Left + textOffset, innerClientRectangle.Top + lineOffset, figuredImageWidth, (int)(innerClientRectangle.Height / 2));
-                rect2 = new Rectangle(innerClientRectangle.Left + textOffset, ((innerClientRectangle.Top - lineOffset) + (int)(innerClientRectangle.Height / 2)) + 1, figuredImageWidth, (int)(innerClientRectangle.Height / 2));
-                theText = new RectangleF(innerClientRectangle.Left + textOffset + figuredImageWidth, innerClientRectangle.Top + lineOffset, innerClientRectangle.Width - figuredImageWidth, (int)(innerClientRectangle.Height / 2));
-                theText2 = new RectangleF(innerClientRectangle.Left + textOffset + figuredImageWidth, (innerClientRectangle.Top - lineOffset) + (int)(innerClientRectangle.Height / 2) + 1, innerClientRectangle.Width - figuredImageWidth, (int)(innerClientRectangle.Height / 2));
+                rect1 = new Rectangle(innerClientRectangle.Left + textOffset, innerClientRectangle.Top + lineOffset, figuredImageWidth, innerClientRectangle.Height / 2);
+                rect2 = new Rectangle(innerClientRectangle.Left + textOffset, ((innerClientRectangle.Top - lineOffset) + (innerClientRectangle.Height / 2)) + 1, figuredImageWidth, innerClientRectangle.Height / 2);
+                theText = new RectangleF(innerClientRectangle.Left + textOffset + figuredImageWidth, innerClientRectangle.Top + lineOffset, innerClientRectangle.Width - figuredImageWidth, innerClientRectangle.Height / 2);
+                theText2 = new RectangleF(innerClientRectangle.Left + textOffset + figuredImageWidth, (innerClientRectangle.Top - lineOffset) + (innerClientRectangle.Height / 2) + 1, innerClientRectangle.Width - figuredImageWidth, innerClientRectangle.Height / 2);
                 textFontToUse = m_fontWhenTwoItemsSelected;
                 // The skinned look keeps the normal font even when two items are shown.
                 if (UseGraphics)

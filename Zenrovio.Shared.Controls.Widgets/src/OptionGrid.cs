@@ -422,7 +422,7 @@ namespace Zenrovio.Shared.Controls.Widgets
             Rectangle arc_TopLeft = new Rectangle(borderRectangle.Left, borderRectangle.Top, arcSize * 2, arcSize * 2);
             Rectangle arc_TopRight = new Rectangle(borderRectangle.Right - (arcSize * 2), borderRectangle.Top, arcSize * 2, arcSize * 2);
             Rectangle arc_LowerLeft = new Rectangle(borderRectangle.Left, borderRectangle.Bottom - (arcSize * 2), arcSize * 2, arcSize * 2);
-            Rectangle arc_LowerRight = new Rectangle((int)borderRectangle.Right - (arcSize * 2), borderRectangle.Bottom - (arcSize * 2), arcSize * 2, arcSize * 2);
+            Rectangle arc_LowerRight = new Rectangle(borderRectangle.Right - (arcSize * 2), borderRectangle.Bottom - (arcSize * 2), arcSize * 2, arcSize * 2);
 
             Point Pt_ctrLeftTopLeft = new Point(borderRectangle.Left, borderRectangle.Top + arcSize);
             Point Pt_ctrTopLeft = new Point(borderRectangle.Left + arcSize, borderRectangle.Top);
