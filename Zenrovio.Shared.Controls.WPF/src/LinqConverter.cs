@@ -187,7 +187,7 @@ namespace Zenrovio.Shared.Controls.WPF
             if (!String.IsNullOrWhiteSpace(strParam) &&
                 int.TryParse(strParam, System.Globalization.NumberStyles.Any, culture, out val))
             {
-                return (int)val;
+                return val;
             }
 
             return null;
