@@ -210,7 +210,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         private Dictionary<ushort, uint> _starcomNodeDiscoveryParameters = new Dictionary<ushort, uint>();
         private Dictionary<ushort, string> _starcomNodeDiscoveryParametersDescription = new Dictionary<ushort, string>();
 
-        private ushort ReadCmd_WirelessExtension { get { return (ushort)0xC400; } }
+        private ushort ReadCmd_WirelessExtension { get { return 0xC400; } }
 
         #region Public Methods
         #region Constructor And Destructor
@@ -271,7 +271,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
                     // Get a handle to the wireless device.
                     LogDebugEntry("Sharc2Programmer::GetInputData - Get a handle to the wireless instrument");
-                    Sharc2WirelessInstrumentHandle wirelessHearingInstrument = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel((ProgrammerChannel)ActiveChannel);
+                    Sharc2WirelessInstrumentHandle wirelessHearingInstrument = LogicalChannelMap.GetChannel((ProgrammerChannel)ActiveChannel);
 
                     // The read request is four bytes, big-endian: command 0xC400, then the length
                     // in two bytes. For example, length 300 gives C4 00 01 2C. Only the low 16
@@ -391,7 +391,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
                     // Get a handle to the wireless device.
                     LogDebugEntry("Sharc2Programmer::SetOutputData - Get a handle to the wireless instrument");
-                    Sharc2WirelessInstrumentHandle wirelessDevice = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel((ProgrammerChannel)ActiveChannel);
+                    Sharc2WirelessInstrumentHandle wirelessDevice = LogicalChannelMap.GetChannel((ProgrammerChannel)ActiveChannel);
 
                     // Send data to aid device
                     LogDebugEntry("Sharc2Programmer::SetOutputData - Send data to the aid");
@@ -885,7 +885,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                             if (RetVal)
                             {
                                 LogInfoEntry("Sharc2Programmer::IsInstrumentConnected - The USB wireless programmer session status has communicated with an aid for programmer channel - " + channel.ToString(CultureInfo.InvariantCulture));
-                                Sharc2WirelessInstrumentHandle wirelessHearingInstrument = ((Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel((ProgrammerChannel)channel));
+                                Sharc2WirelessInstrumentHandle wirelessHearingInstrument = LogicalChannelMap.GetChannel((ProgrammerChannel)channel);
                                 LogInfoEntry("Sharc2Programmer::IsInstrumentConnected - The wireless channel for this aid - " + wirelessHearingInstrument.WirelessChannel.ChannelNumber.ToString(CultureInfo.InvariantCulture));
                             }
                         }
@@ -1589,7 +1589,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
                 // values are those cached by the last session-data read, not a fresh query.
                 if (!LogicalChannelMap.ChannelAvailable(Channel))
                 {
-                    wirelessInstr = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel(Channel);
+                    wirelessInstr = LogicalChannelMap.GetChannel(Channel);
 
                     SignalLevel = wirelessInstr.SignalLevel;
                     NoiseLevel = wirelessInstr.NoiseLevel;
@@ -1637,7 +1637,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             {
                 if (!LogicalChannelMap.ChannelAvailable(Channel))
                 {
-                    wirelessInstr = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel(Channel);
+                    wirelessInstr = LogicalChannelMap.GetChannel(Channel);
 
                     SignalLevel = wirelessInstr.SignalLevel;
                     NoiseLevel = wirelessInstr.NoiseLevel;
@@ -1688,7 +1688,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             {
                 if (!LogicalChannelMap.ChannelAvailable(Channel))
                 {
-                    wirelessInstr = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel(Channel);
+                    wirelessInstr = LogicalChannelMap.GetChannel(Channel);
 
                     SignalLevel = wirelessInstr.SignalLevel;
                     NoiseLevel = wirelessInstr.NoiseLevel;
@@ -1743,7 +1743,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             {
                 if (!LogicalChannelMap.ChannelAvailable(Channel))
                 {
-                    wirelessInstr = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel(Channel);
+                    wirelessInstr = LogicalChannelMap.GetChannel(Channel);
 
                     SignalLevel = wirelessInstr.SignalLevel;
                     NoiseLevel = wirelessInstr.NoiseLevel;
@@ -2040,7 +2040,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
         /// <returns>The protocol address in hex.</returns>
         public string GetWirelessProtocolAddressFromChannel(ulong channel)
         {
-            Sharc2WirelessInstrumentHandle wirelessInstr = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel((ProgrammerChannel)channel);
+            Sharc2WirelessInstrumentHandle wirelessInstr = LogicalChannelMap.GetChannel((ProgrammerChannel)channel);
 
             return wirelessInstr.Address.ToString("X", CultureInfo.InvariantCulture);
         }
@@ -2357,7 +2357,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
 
                     // Get a handle to the wireless device.
                     LogDebugEntry("Sharc2Programmer::SetAndGetData - Get a handle to the wireless instrument");
-                    Sharc2WirelessInstrumentHandle wirelessHearingInstrument = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel((ProgrammerChannel)ActiveChannel);
+                    Sharc2WirelessInstrumentHandle wirelessHearingInstrument = LogicalChannelMap.GetChannel((ProgrammerChannel)ActiveChannel);
 
                     // Send data to aid device
                     try
@@ -2875,7 +2875,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             {
                 // Can't cache this information. We need to check these values each time at the time of request because the
                 // aid will be actively sending us this data regularly. 
-                Sharc2WirelessInstrumentHandle wirelessInstr = (Sharc2WirelessInstrumentHandle)LogicalChannelMap.GetChannel((ProgrammerChannel)channel);
+                Sharc2WirelessInstrumentHandle wirelessInstr = LogicalChannelMap.GetChannel((ProgrammerChannel)channel);
                 connectionData = ProgrammerInterface.ConnectionStatus(LoginHandle, wirelessInstr.Address);
 
                 wirelessInstr.SignalLevel = connectionData.SignalLevel;
@@ -3498,7 +3498,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Sharc2Programmer
             foreach (KeyValuePair<uint, AidDiscoveryData> aidEntry in aidList)
             {
                 aidNodeData = aidEntry.Value;
-                LogDebugEntry("Sharc2Programmer::Sharc2Programmer - Aid Address -> " + ((uint)aidEntry.Key).ToString(CultureInfo.InvariantCulture));
+                LogDebugEntry("Sharc2Programmer::Sharc2Programmer - Aid Address -> " + aidEntry.Key.ToString(CultureInfo.InvariantCulture));
                 LogDebugEntry("Sharc2Programmer::Sharc2Programmer - Aid AvgSignalLevel -> " + aidNodeData.AvgSignalLevel.ToString(CultureInfo.InvariantCulture));
                 LogDebugEntry("Sharc2Programmer::Sharc2Programmer - Aid BatteryLevel -> " + aidNodeData.BatteryLevel.ToString(CultureInfo.InvariantCulture));
                 LogDebugEntry("Sharc2Programmer::Sharc2Programmer - Aid BatteryPercent -> " + aidNodeData.BatteryPercent.ToString(CultureInfo.InvariantCulture));
