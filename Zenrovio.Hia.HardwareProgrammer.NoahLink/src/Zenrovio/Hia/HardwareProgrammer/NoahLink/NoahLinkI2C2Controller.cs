@@ -762,7 +762,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
                                                                                    ref byte PpReceive, ref byte PtReceive )
     {
       //Set Virtual Prescalar and Virtual Timer to the HIMSA Default Values
-      switch ( (NoahLinkProgrammer.I2CInterfaceSpeed)I2CSpeed )
+      switch ( I2CSpeed )
       {
         case NoahLinkProgrammer.I2CInterfaceSpeed.Speed_100Kbps:
           PpTransmit = (byte)NOAHlinkInterfaceSpeed.SLOW_TRANSMIT_Pp;
@@ -875,7 +875,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
       // Waits up to five seconds for UserEvent to signal. Returns false only on WaitAny's timeout
       // value, which Read and Write report as a non-responding programmer.
       result = System.Threading.WaitHandle.WaitAny( m_ResponseSignal, (int)I2CResponseWaitTime.FiveSeconds, false );
-      if( result == (int)System.Threading.WaitHandle.WaitTimeout )
+      if( result == System.Threading.WaitHandle.WaitTimeout )
       {
         return ( false );
       }

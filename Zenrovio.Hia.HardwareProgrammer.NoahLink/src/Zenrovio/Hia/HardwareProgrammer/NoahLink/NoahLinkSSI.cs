@@ -196,7 +196,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
                         command[0] = (byte) StopSineCmd;
                         break;
                     case 10:
-                        command[0] = (byte) 0x0B;
+                        command[0] = 0x0B;
                         break;
                     default:
                         if (CommandType >= 0x40)
