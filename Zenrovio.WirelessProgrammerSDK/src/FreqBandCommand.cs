@@ -82,7 +82,7 @@ namespace Zenrovio.WirelessProgrammerSDK
             Logger.Instance.Log(ClassName, "GetFrequencyBand", "ENTER");
 
             // Form command request.
-            reqInputData[(int)Constants.FreqBandFlag_StartIndex] = (byte)0x00;
+            reqInputData[(int)Constants.FreqBandFlag_StartIndex] = 0x00;
 
             StarcomCommandResponseInfo Response = StarcomCommandRequestInfo.PerformCommand(Programmer,
                                                                           (UInt16)Constants.GetFreqBand_CommandID,
