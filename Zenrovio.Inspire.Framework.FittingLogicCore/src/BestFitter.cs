@@ -285,7 +285,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     ai.Adjustments["VoiceLanguage"].Value == 0 &&
                     _FittingInstrument.Source == FittingInstrumentSource.ChosenFromSimulation)
                 {
-                    ((IPositionAdjustment)ai.Adjustments["VoiceLanguage"]).Position = ai.DefaultVoiceLanguagePosition;
+                    ai.Adjustments["VoiceLanguage"].Position = ai.DefaultVoiceLanguagePosition;
                 }
 
                 SetMemoryEnvironmentDefaultIndicators(ai);
@@ -334,7 +334,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                         ai.Adjustments["VoiceLanguage"].Value == 0 &&
                         _FittingInstrument.Source == FittingInstrumentSource.ChosenFromSimulation)
                     {
-                        ((IPositionAdjustment)ai.Adjustments["VoiceLanguage"]).Position = ai.DefaultVoiceLanguagePosition;
+                        ai.Adjustments["VoiceLanguage"].Position = ai.DefaultVoiceLanguagePosition;
                     }
 
                     // enable wideband OCL+ based on manual setting
@@ -343,7 +343,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                         var wfrFlexAdj = ai.Adjustments["WidebandOCLPlusEnabled"];
                         // Devices without this adjustment ignore the manual request.
                         if (wfrFlexAdj != null)
-                            ((IPositionAdjustment)wfrFlexAdj).Position = 1;
+                            wfrFlexAdj.Position = 1;
                     }
                 }
                 finally
@@ -562,7 +562,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 if (autoPathBestFit)
                 {
                     var autoPathState = fi.Instrument.Adjustments["AutoAcclimatization"];
-                    if (autoPathState != null && ((IPositionAdjustment)autoPathState).Position != 0)
+                    if (autoPathState != null && autoPathState.Position != 0)
                     {
                         bestFitPrefs.ExperienceManagerLevelChangeType = ExperienceManagerChangeType.UpAndDownwardSpeechSoundOmission;
                     }
@@ -600,9 +600,9 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                         var dtFrequencyTrackingState = 0;
                         var dtSHATrackingState = 0;
                         if (fi.CurrentMemory.Adjustments["FrequencyTranslationEnabled"] != null)
-                            dtFrequencyTrackingState = ((IPositionAdjustment)fi.CurrentMemory.Adjustments["FrequencyTranslationEnabled"]).Position;
+                            dtFrequencyTrackingState = fi.CurrentMemory.Adjustments["FrequencyTranslationEnabled"].Position;
                         if (fi.CurrentMemory.Adjustments["SpatialHearingEnabled"] != null)
-                            dtSHATrackingState = ((IPositionAdjustment)fi.CurrentMemory.Adjustments["SpatialHearingEnabled"]).Position;
+                            dtSHATrackingState = fi.CurrentMemory.Adjustments["SpatialHearingEnabled"].Position;
                       
                         // The binaural flag passed here is always false. Wrapped delegates
                         // substitute their own captured value, so the real flag comes from the
@@ -636,7 +636,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 if (fi.CurrentMemory.Adjustments["FrequencyTranslationEnabled"] != null)
                 {
-                    var currentPosition = ((IPositionAdjustment)fi.CurrentMemory.Adjustments["FrequencyTranslationEnabled"]).Position;
+                    var currentPosition = fi.CurrentMemory.Adjustments["FrequencyTranslationEnabled"].Position;
                     if (dtFrequencyTrackingState != currentPosition)
                     {
                         bool isEnabled = (currentPosition == 1);
@@ -649,7 +649,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 if (fi.CurrentMemory.Adjustments["SpatialHearingEnabled"] != null)
                 {
-                    var currentPosition = ((IPositionAdjustment)fi.CurrentMemory.Adjustments["SpatialHearingEnabled"]).Position;
+                    var currentPosition = fi.CurrentMemory.Adjustments["SpatialHearingEnabled"].Position;
                     if (dtSHATrackingState != currentPosition)
                     {
                         bool isEnabled = (currentPosition == 1);

@@ -587,13 +587,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             IMemoryAdjustment memAdjMusicAdaptation = memoryToLoadInto.Adjustments["MusicAdaptation"];
             if (memAdjMusicAdaptation != null)
             {
-                ((IPositionAdjustment)memAdjMusicAdaptation).Position = snapshot.MusicAdaptationPosition;
+                memAdjMusicAdaptation.Position = snapshot.MusicAdaptationPosition;
             }
 
             IMemoryAdjustment memAdjTinnitusStimulusShape = memoryToLoadInto.Adjustments["TinnitusStimulusShape"];
             if (memAdjTinnitusStimulusShape != null)
             {
-                ((IPositionAdjustment)memAdjTinnitusStimulusShape).Position = snapshot.TinnitusStimulusShapePosition;
+                memAdjTinnitusStimulusShape.Position = snapshot.TinnitusStimulusShapePosition;
             }
 
             // Always load noise management from the starNormal.

@@ -232,11 +232,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             {
                 if (bind)
                 {
-                    ((IPositionAdjustment)instrument.Adjustments[adjustmentName]).PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted);
+                    instrument.Adjustments[adjustmentName].PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted);
                 }
                 else
                 {
-                    ((IPositionAdjustment)instrument.Adjustments[adjustmentName]).PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted);
+                    instrument.Adjustments[adjustmentName].PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted);
                 }
             }
         }
@@ -274,20 +274,20 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 IAudiologyInstrument instrument = GetInstrument(instrumentSide);
 
                 // The mode is forced only when DTMF volume control is missing or at position 0.
-                if (instrument.Adjustments["DTMFVolumeControlEnabled"] == null || ((IPositionAdjustment)instrument.Adjustments["DTMFVolumeControlEnabled"]).Position == 0)
+                if (instrument.Adjustments["DTMFVolumeControlEnabled"] == null || instrument.Adjustments["DTMFVolumeControlEnabled"].Position == 0)
                 {
-                    int position = ((IPositionAdjustment)instrument.Adjustments["CapSwitchMode"]).Position;
+                    int position = instrument.Adjustments["CapSwitchMode"].Position;
                     // Tap and sweep move to dual function and none moves to multi-memory;
                     // multi-memory and dual function are left as they are and report no change.
                     switch (position)
                     {
                         case VC_TAP_POSITION:
                         case VC_SWEEP_POSITION:
-                            ((IPositionAdjustment)instrument.Adjustments["CapSwitchMode"]).Position = VC_DUALFUNCTION_POSITION;
+                            instrument.Adjustments["CapSwitchMode"].Position = VC_DUALFUNCTION_POSITION;
                             capSwitchModeChanged = true;
                             break;
                         case VC_NONE_POSITION:
-                            ((IPositionAdjustment)instrument.Adjustments["CapSwitchMode"]).Position = VC_MULTIMEMORY_POSITION;
+                            instrument.Adjustments["CapSwitchMode"].Position = VC_MULTIMEMORY_POSITION;
                             capSwitchModeChanged = true;
                             break;
                     }

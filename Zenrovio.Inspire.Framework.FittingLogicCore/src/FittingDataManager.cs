@@ -2047,7 +2047,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       {
         if (!TelririaDataTracking.BlacklistedAdjustments.Any(s => adjustment.Name.Contains(s)))
         {
-          instrumentAdjustments.Add(adjustment.Name, ((IPositionAdjustment)adjustment).Position);
+          instrumentAdjustments.Add(adjustment.Name, adjustment.Position);
         }
       }
 
@@ -2062,7 +2062,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
           if (!TelririaDataTracking.BlacklistedAdjustments.Any(s => adjustment.Name.Contains(s)))
           {
-            adjustments.Add(adjustment.Name, ((IPositionAdjustment)adjustment).Position);
+            adjustments.Add(adjustment.Name, adjustment.Position);
           }
         }
         memoryAdjustments.Add(memoryConfigurationName, adjustments);
@@ -2213,7 +2213,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       _realTimeManager.Dispose();
       if (null != _reserveOutputStepSizeBinauralController)
       {
-        ((IDisposable)_reserveOutputStepSizeBinauralController).Dispose();
+        _reserveOutputStepSizeBinauralController.Dispose();
       }
       foreach (PhoneOffsetEnabledMediator m in _PhoneOffsetEnabledMediators)
       {

@@ -131,7 +131,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         private bool GetIsChecked(IAdjustment adjustment)
         {
             // A null adjustment counts as unchecked; only position 1 counts as checked.
-            return adjustment != null && ((IPositionAdjustment) adjustment).Position == 1;
+            return adjustment != null && adjustment.Position == 1;
         }
 
         public bool Visible
@@ -176,41 +176,41 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 if (GetIsEnabled(_LeftAdjustment))
                 {
                     //Here we have two options - both are Checked or both are Unchecked.  That's it based on our requirements
-                    if (((IPositionAdjustment) _RightAdjustment).Position == 1)
+                    if (_RightAdjustment.Position == 1)
                     {
-                        if (((IPositionAdjustment) _LeftAdjustment).Position == 1)
+                        if (_LeftAdjustment.Position == 1)
                         {
-                            ((IPositionAdjustment) _RightAdjustment).Position = 0;
-                            ((IPositionAdjustment) _LeftAdjustment).Position = 0;
+                            _RightAdjustment.Position = 0;
+                            _LeftAdjustment.Position = 0;
                         }
                         else
                         {
-                            ((IPositionAdjustment) _RightAdjustment).Position = 0;
+                            _RightAdjustment.Position = 0;
                         }
                     }
-                    else if (((IPositionAdjustment) _LeftAdjustment).Position == 1)
+                    else if (_LeftAdjustment.Position == 1)
                     {
-                        ((IPositionAdjustment) _LeftAdjustment).Position = 0;
+                        _LeftAdjustment.Position = 0;
                     }
                     else
                     {
-                        ((IPositionAdjustment) _RightAdjustment).Position = 1;
-                        ((IPositionAdjustment) _LeftAdjustment).Position = 1;
+                        _RightAdjustment.Position = 1;
+                        _LeftAdjustment.Position = 1;
                     }
                 }
                 else
                 {
                     //If it's enabled and the other isn't, it has to be the adjustment referenced here so we can just toggle it
-                    ((IPositionAdjustment) _RightAdjustment).Position =
-                        (((IPositionAdjustment) _RightAdjustment).Position == 1
+                    _RightAdjustment.Position =
+                        (_RightAdjustment.Position == 1
                             ? 0
                             : 1);
                 }
             }
             else if (GetIsEnabled(_LeftAdjustment))
             {
-                ((IPositionAdjustment) _LeftAdjustment).Position =
-                    (((IPositionAdjustment) _LeftAdjustment).Position == 1
+                _LeftAdjustment.Position =
+                    (_LeftAdjustment.Position == 1
                         ? 0
                         : 1);
             }

@@ -38,7 +38,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             foreach (Side side in boundVoiceLanguageAdjustments.Keys)
             {
                 var overAdjust = boundVoiceLanguageAdjustments[side];
-                lastVoiceLanguageAdjustmentPosition[side] = ((IPositionAdjustment)overAdjust).Position;
+                lastVoiceLanguageAdjustmentPosition[side] = overAdjust.Position;
             }
         }
 
@@ -97,7 +97,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 IAdjustment previousAdjust;
                 if (!previousAdjustments.TryGetValue(side, out previousAdjust) || previousAdjust != boundVoiceLanguageAdjustments[side])
                 {
-                    lastVoiceLanguageAdjustmentPosition[side] = ((IPositionAdjustment)boundVoiceLanguageAdjustments[side]).Position;
+                    lastVoiceLanguageAdjustmentPosition[side] = boundVoiceLanguageAdjustments[side].Position;
                 }
             }
             CheckVoiceLanguagesSynced();
@@ -127,11 +127,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                     boundVoiceLanguageAdjustments[side] = currentAdjust;
                     if (side == Side.Left)
                     {
-                        ((IPositionAdjustment)currentAdjust).PositionChangeAttempted += adjustment_PositionChangeAttemptedLeftSide;
+                        currentAdjust.PositionChangeAttempted += adjustment_PositionChangeAttemptedLeftSide;
                     }
                     else
                     {
-                        ((IPositionAdjustment)currentAdjust).PositionChangeAttempted += adjustment_PositionChangeAttemptedRightSide;
+                        currentAdjust.PositionChangeAttempted += adjustment_PositionChangeAttemptedRightSide;
                     }
                 }
             }
@@ -146,11 +146,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 var overAdjust = boundVoiceLanguageAdjustments[side];
                 if (side == Side.Left)
                 {
-                    ((IPositionAdjustment)overAdjust).PositionChangeAttempted -= adjustment_PositionChangeAttemptedLeftSide;
+                    overAdjust.PositionChangeAttempted -= adjustment_PositionChangeAttemptedLeftSide;
                 }
                 else
                 {
-                    ((IPositionAdjustment)overAdjust).PositionChangeAttempted -= adjustment_PositionChangeAttemptedRightSide;
+                    overAdjust.PositionChangeAttempted -= adjustment_PositionChangeAttemptedRightSide;
                 }
             }
             boundVoiceLanguageAdjustments.Clear();
@@ -203,7 +203,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             if (voiceLanguage == null) { return false; }
 
             // Position 0 is treated as no selection and never reported as out of sync.
-            if (((IPositionAdjustment)voiceLanguage).Position == 0)
+            if (voiceLanguage.Position == 0)
             {
                 return false;
             }
@@ -215,7 +215,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             // Out of sync means the selected position differs from the language index stored in
             // the aid's EEPROM.
-            return ((IPositionAdjustment)voiceLanguage).Position != fittingDataManager.GetInstrument(side).SideCommServices.GetInterface<ISideVoiceIndicatorsServices>().VoiceLanguageInEEPROM;
+            return voiceLanguage.Position != fittingDataManager.GetInstrument(side).SideCommServices.GetInterface<ISideVoiceIndicatorsServices>().VoiceLanguageInEEPROM;
         }
 
         private FittingInstrument GetFittingInstrument(Side side)
@@ -306,11 +306,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 // restores 0. Throws if the side was never bound.
                 if (lastVoiceLanguageAdjustmentPosition[side] != 0)
                 {
-                    ((IPositionAdjustment)boundVoiceLanguageAdjustments[side]).Position = fittingDataManager.GetInstrument(side).SideCommServices.GetInterface<ISideVoiceIndicatorsServices>().VoiceLanguageInEEPROM;
+                    boundVoiceLanguageAdjustments[side].Position = fittingDataManager.GetInstrument(side).SideCommServices.GetInterface<ISideVoiceIndicatorsServices>().VoiceLanguageInEEPROM;
                 }
                 else
                 {
-                    ((IPositionAdjustment)boundVoiceLanguageAdjustments[side]).Position = lastVoiceLanguageAdjustmentPosition[side];
+                    boundVoiceLanguageAdjustments[side].Position = lastVoiceLanguageAdjustmentPosition[side];
                 }
             }
         }

@@ -64,7 +64,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Cloud {
             // both maps have matching keys.
             var finalFittingMdaFieldMap =
                 XmlTatraInstrumentDeserializer.CreateDictionaryOfFittingMdaXML(
-                    ((IManufacturerDataArea)fi.Instrument.FittingMDA).GetXml());
+                    fi.Instrument.FittingMDA.GetXml());
 
             // The comparison indexes the current map by each baseline key. A field present in the
             // baseline but missing from the current map throws KeyNotFoundException.

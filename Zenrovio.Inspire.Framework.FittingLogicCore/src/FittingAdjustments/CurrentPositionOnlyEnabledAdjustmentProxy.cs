@@ -17,7 +17,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         private readonly Taper _taper;
         public CurrentPositionOnlyEnabledAdjustmentProxy(IAdjustment adjustment) : base(adjustment)
         {
-            _taper = new Taper(((List<double>)adjustment.Taper).ToArray());
+            _taper = new Taper(adjustment.Taper.ToArray());
             UpdateEnabledStates(adjustment);
         }
 

@@ -156,7 +156,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         {
             if (_RealAdjustment != null)
             {
-                ((IMinMaxMeasurableAdjustment)_RealAdjustment).BeginMinMaxMeasurement();
+                _RealAdjustment.BeginMinMaxMeasurement();
             }
         }
 
@@ -164,7 +164,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         {
             if (_RealAdjustment != null)
             {
-                ((IMinMaxMeasurableAdjustment)_RealAdjustment).EndMinMaxMeasurement();
+                _RealAdjustment.EndMinMaxMeasurement();
             }
         }
 
@@ -172,7 +172,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         {
             if (_RealAdjustment != null)
             {
-                ((IMinMaxMeasurableAdjustment)_RealAdjustment).SetToMax();
+                _RealAdjustment.SetToMax();
             }
         }
 
@@ -180,11 +180,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         {
             if (_RealAdjustment != null)
             {
-                ((IMinMaxMeasurableAdjustment)_RealAdjustment).SetToMin();
+                _RealAdjustment.SetToMin();
             }
         }
 
-        public virtual int MaxPosition => _RealAdjustment == null ? 0 : ((IPositionAdjustment)_RealAdjustment).MaxPosition;
+        public virtual int MaxPosition => _RealAdjustment == null ? 0 : _RealAdjustment.MaxPosition;
 
         public IEnumerable<int> Positions { get; private set; }
 
@@ -206,12 +206,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
 
         public virtual int Position
         {
-            get { return _RealAdjustment == null ? 0 : ((IPositionAdjustment)_RealAdjustment).Position; }
+            get { return _RealAdjustment == null ? 0 : _RealAdjustment.Position; }
             set
             {
                 if (_RealAdjustment != null)
                 {
-                    ((IPositionAdjustment)_RealAdjustment).Position = value;
+                    _RealAdjustment.Position = value;
                 }
             }
         }
@@ -223,14 +223,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             {
                 if (_RealAdjustment != null)
                 {
-                    ((IPositionAdjustment)_RealAdjustment).PositionChangeAttempting += value;
+                    _RealAdjustment.PositionChangeAttempting += value;
                 }
             }
             remove
             {
                 if (_RealAdjustment != null)
                 {
-                    ((IPositionAdjustment)_RealAdjustment).PositionChangeAttempting -= value;
+                    _RealAdjustment.PositionChangeAttempting -= value;
                 }
             }
         }
@@ -259,7 +259,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         /// IsMax and IsMin are both true when nothing is wrapped, so up/down controls treat the
         /// adjustment as pinned at both ends.
         /// </summary>
-        public bool IsMax => _RealAdjustment == null || ((IUpDownAdjustment)_RealAdjustment).IsMax;
+        public bool IsMax => _RealAdjustment == null || _RealAdjustment.IsMax;
 
         public event EventHandler IsMaxChanged
         {
@@ -267,19 +267,19 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             {
                 if (_RealAdjustment != null)
                 {
-                    ((IUpDownAdjustment)_RealAdjustment).IsMaxChanged += value;
+                    _RealAdjustment.IsMaxChanged += value;
                 }
             }
             remove
             {
                 if (_RealAdjustment != null)
                 {
-                    ((IUpDownAdjustment)_RealAdjustment).IsMaxChanged -= value;
+                    _RealAdjustment.IsMaxChanged -= value;
                 }
             }
         }
 
-        public bool IsMin => _RealAdjustment == null || ((IUpDownAdjustment)_RealAdjustment).IsMin;
+        public bool IsMin => _RealAdjustment == null || _RealAdjustment.IsMin;
 
         public event EventHandler IsMinChanged
         {
@@ -287,23 +287,23 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             {
                 if (_RealAdjustment != null)
                 {
-                    ((IUpDownAdjustment)_RealAdjustment).IsMinChanged += value;
+                    _RealAdjustment.IsMinChanged += value;
                 }
             }
             remove
             {
                 if (_RealAdjustment != null)
                 {
-                    ((IUpDownAdjustment)_RealAdjustment).IsMinChanged -= value;
+                    _RealAdjustment.IsMinChanged -= value;
                 }
             }
         }
 
-        public virtual string UndoText => _RealAdjustment == null ? "ZZZ" : ((IUpDownAdjustment)_RealAdjustment).UndoText;
+        public virtual string UndoText => _RealAdjustment == null ? "ZZZ" : _RealAdjustment.UndoText;
 
-        public virtual string ToolTipTextBase => _RealAdjustment == null ? "ZZZ" : ((IToolTipAdjustment)_RealAdjustment).ToolTipTextBase;
+        public virtual string ToolTipTextBase => _RealAdjustment == null ? "ZZZ" : _RealAdjustment.ToolTipTextBase;
 
-        public virtual string ToolTipTextWithSide => _RealAdjustment == null ? "ZZZ" : ((IToolTipAdjustment)_RealAdjustment).ToolTipTextWithSide;
+        public virtual string ToolTipTextWithSide => _RealAdjustment == null ? "ZZZ" : _RealAdjustment.ToolTipTextWithSide;
 
         public virtual int On => 1;
 
@@ -328,7 +328,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         {
             if (_RealAdjustment != null)
             {
-                ((IPositionAdjustment)_RealAdjustment).PositionChangeAttempted -= RealAdjustment_PositionChangeAttempted;
+                _RealAdjustment.PositionChangeAttempted -= RealAdjustment_PositionChangeAttempted;
             }
         }
     }

@@ -138,7 +138,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                 memory.MemoryEnvironmentChanged += Memory_MemoryEnvironmentChanged;
                 if (memory.Adjustments.ContainsKey("E2EPhoneStreamingMode"))
                 {
-                    ((IPositionAdjustment)memory.Adjustments["E2EPhoneStreamingMode"]).PositionChangeAttempted += e2eStreamingChanged;
+                    memory.Adjustments["E2EPhoneStreamingMode"].PositionChangeAttempted += e2eStreamingChanged;
                 }
             }
             // Linking changes affect whether a change is allowed and which child is offered, so
@@ -267,7 +267,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             {
                 if (FI.Instrument.Adjustments.ContainsKey(name))
                 {
-                    ((IPositionAdjustment)FI.Instrument.Adjustments[name]).PositionChangeAttempted += MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted;
+                    FI.Instrument.Adjustments[name].PositionChangeAttempted += MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted;
                 }
             }
             _IsBoundToEnvironementChangingAdjustments = true;
@@ -284,7 +284,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
             {
                 if (FI.Instrument.Adjustments.ContainsKey(name))
                 {
-                    ((IPositionAdjustment)FI.Instrument.Adjustments[name]).PositionChangeAttempted -= MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted;
+                    FI.Instrument.Adjustments[name].PositionChangeAttempted -= MemoryEnvironmentAffectingAdjustment_PositionChangeAttempted;
                 }
             }
             _IsBoundToEnvironementChangingAdjustments = false;
@@ -589,7 +589,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
                 memory.MemoryEnvironmentChanged -= Memory_MemoryEnvironmentChanged;
                 if (memory.Adjustments.ContainsKey("E2EPhoneStreamingMode"))
                 {
-                    ((IPositionAdjustment)memory.Adjustments["E2EPhoneStreamingMode"]).PositionChangeAttempted -= e2eStreamingChanged;
+                    memory.Adjustments["E2EPhoneStreamingMode"].PositionChangeAttempted -= e2eStreamingChanged;
                 }
             }
             FI.Instrument.Memories.LinkedMemories.LinkedMemoriesChanged -= Memory_LinkedMemoriesChanged;

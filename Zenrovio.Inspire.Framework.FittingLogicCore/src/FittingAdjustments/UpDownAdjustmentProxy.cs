@@ -65,12 +65,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.FittingAdjustments
         {
             // Throws InvalidCastException if the wrapped adjustment does not also implement
             // IToolTipAdjustment.
-            get { return ((IToolTipAdjustment)_RealAdjustment).ToolTipTextBase; }
+            get { return _RealAdjustment.ToolTipTextBase; }
         }
 
         public string ToolTipTextWithSide
         {
-            get { return ((IToolTipAdjustment)_RealAdjustment).ToolTipTextWithSide; }
+            get { return _RealAdjustment.ToolTipTextWithSide; }
         }
 
         #endregion

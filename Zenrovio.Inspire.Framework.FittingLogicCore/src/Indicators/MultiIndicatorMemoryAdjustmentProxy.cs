@@ -89,12 +89,12 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
             {
                 // An enabled position of 0 means the indicator is off, so the extra last step is
                 // reported whatever frequency is still stored.
-                if (((IPositionAdjustment)_enabledAdjustment).Position == 0)
+                if (_enabledAdjustment.Position == 0)
                 {
                     return Taper.Count - 1;
                 }
 
-                return ((IPositionAdjustment)_RealAdjustment).Position;
+                return _RealAdjustment.Position;
             }
 
             set
@@ -108,21 +108,21 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.Indicators
                 // so turning it back on brings back the earlier frequency.
                 if (value == Taper.Count() - 1)
                 {
-                    if (((IPositionAdjustment)_enabledAdjustment).Position != 0)
+                    if (_enabledAdjustment.Position != 0)
                     {
-                        ((IPositionAdjustment)_enabledAdjustment).Position = 0;    
+                        _enabledAdjustment.Position = 0;    
                     }                    
                 }
                 else
                 {
                     // Any real step turns the indicator back on before the frequency is written;
                     // writes are skipped when the enabled value already matches.
-                    if (((IPositionAdjustment)_enabledAdjustment).Position != 1)
+                    if (_enabledAdjustment.Position != 1)
                     {
-                        ((IPositionAdjustment)_enabledAdjustment).Position = 1;
+                        _enabledAdjustment.Position = 1;
                     }
 
-                    ((IPositionAdjustment)_RealAdjustment).Position = value;
+                    _RealAdjustment.Position = value;
                 }
 
                 // Raised on every set, including a repeat of the same value, with the requested

@@ -15,7 +15,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
             // handled below as promotable containers.
             IEnumerable<EnvironmentItem> selectableEnv = items
                 .Where(item => 
-                    !((MemoryEnvironmentType)item.MemoryEnvironmentType).IsOffsetEnvironment());
+                    !item.MemoryEnvironmentType.IsOffsetEnvironment());
             IEnumerable<EnvironmentItem> receiveEnv = items.Where(item => item.MemoryEnvironmentType == MemoryEnvironmentType.EnvironmentReceive);
             IEnumerable<EnvironmentItem> streamEnv = items.Where(item => item.MemoryEnvironmentType == MemoryEnvironmentType.EnvironmentStreamBoost);
 

@@ -342,7 +342,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
                 return false;
 
             // The adjustment is treated as a position adjustment, and position 1 means on.
-            return ((IPositionAdjustment)fterror).Position == 1;
+            return fterror.Position == 1;
         }
         private bool IsSpatialHearingEnabled(FittingInstrument fi)
         {
@@ -353,7 +353,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
             IMemoryAdjustment spatialHearingEnabled;
             spatialHearingEnabled = fi.CurrentMemory.Adjustments["SpatialHearingEnabled"];
 
-            return (spatialHearingEnabled != null) && (((IPositionAdjustment)spatialHearingEnabled).Position == 1);
+            return (spatialHearingEnabled != null) && (spatialHearingEnabled.Position == 1);
         }
 
 		public void CaptureSnapshot()
