@@ -139,7 +139,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         private void ChangeThingsThatAffectMyself(AdjustmentPositionChangeAttemptedEventArgs e)
         {
             HIAInstrument hiaInstrument = (HIAInstrument)base.ParentInstrument;
-            IFittingMdaV2 fittingMDA = (IFittingMdaV2)((HIAInstrument)hiaInstrument).FittingMDA;
+            IFittingMdaV2 fittingMDA = (IFittingMdaV2)hiaInstrument.FittingMDA;
             WirelessRemoteStyle oldRcsType = fittingMDA.WirelessRemoteStyle;
 
             // The device remote-style parameter is written only when it is defined and the family

@@ -200,8 +200,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
 
             UpdateState(newEnableStates, RemoteControlSpecialFeature.InitiateSelfCheck, selfCheckEnabled);
 
-            bool isHalData = ((HIAInstrument) ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.IsKoalaOrNewerProductFamily() &&
-                             ((HIAInstrument) ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Is900MhzWirelessProductFamily();
+            bool isHalData = ParentHIAInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsKoalaOrNewerProductFamily() &&
+                             ParentHIAInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Is900MhzWirelessProductFamily();
 
             bool voiceIQEnabled;
             if (!(ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.IsOpalLowEndOrEntryLevelProductFamily() || 
@@ -209,7 +209,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             {
                 // Within eligible families, VoiceIQ is removed only from 900 MHz Koala-or-newer
                 // products at tier 2 or below.
-                voiceIQEnabled = !isHalData || !((HIAInstrument) ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.Low);
+                voiceIQEnabled = !isHalData || !ParentHIAInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.Low);
             }
             else
             {
@@ -228,7 +228,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
             // Agate and tier 1 or lower 900 MHz Koala-or-newer products never offer jump to memory
             // 4, overriding the caller's value.
             if (ParentInstrument.Definition.AudiologyInstrumentConfig.ProductFamily == ProductFamily.Agate || 
-                (isHalData && ((HIAInstrument)ParentHIAInstrument).Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.EntryLevel)))
+                (isHalData && ParentHIAInstrument.Definition.AudiologyInstrumentConfig.ProductFamily.Tier().IsLessThanOrEqualTo(ProductTier.EntryLevel)))
             {
                 jumpToMemory4EnabledValue = false;
             }
