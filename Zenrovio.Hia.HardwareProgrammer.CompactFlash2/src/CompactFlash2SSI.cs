@@ -336,13 +336,13 @@ namespace Zenrovio.Hia.HardwareProgrammer.CompactFlash2
                         break;
                     case RestartSignal: //Restart
                         // Restart and reset use literal byte codes rather than named properties.
-                        commandData[0] = (byte)0x11;
+                        commandData[0] = 0x11;
                         break;
                     case StopSignal: //stop sine
                         commandData[0] = (byte)StopSineCmd;
                         break;
                     case ResetSignal: //Reset
-                        commandData[0] = (byte)0x0B;
+                        commandData[0] = 0x0B;
                         break;
                     default:
                         // Values of 0x40 and above are passed through as the command byte itself.
