@@ -184,7 +184,7 @@ namespace Zenrovio.Inspire.Host.Common
                 return true;
             }
 
-            return (bool)dispatcher.Invoke(new Func<bool>(CloseMainWindow));
+            return dispatcher.Invoke(new Func<bool>(CloseMainWindow));
         }
 
         private static bool CloseMainWindow()
