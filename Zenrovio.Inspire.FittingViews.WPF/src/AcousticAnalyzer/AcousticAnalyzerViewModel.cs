@@ -192,7 +192,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                     var memory = GetInstrument(side).CurrentMemory;
                     if (memory != null
                         && memory.Adjustments.ContainsKey("Directionality")
-                        && !((DirectionalityMode)((IPositionAdjustment)memory.Adjustments["Directionality"]).Position).IsFixed())
+                        && !((DirectionalityMode)memory.Adjustments["Directionality"].Position).IsFixed())
                     {
                         return false;
                     }

@@ -393,7 +393,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             }
             // The tooltip passed in is the one for the adjustment's current position at the time
             // of creation.
-            return new PositionAdjustmentViewModel(fi, adjustment, adjustment.ToolTipList[((IPositionAdjustment)adjustment).Position]);
+            return new PositionAdjustmentViewModel(fi, adjustment, adjustment.ToolTipList[adjustment.Position]);
         }
 
         public List<int> GetAllMemoryIndices()

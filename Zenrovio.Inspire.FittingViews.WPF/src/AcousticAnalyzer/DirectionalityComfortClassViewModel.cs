@@ -385,12 +385,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 				    return 0;
 			    }
 
-			    return ((IPositionAdjustment)_RealAdjustment).Position;
+			    return _RealAdjustment.Position;
 		    }
 
 		    set
 		    {
-			    ((IPositionAdjustment)_RealAdjustment).Position = value;
+			    _RealAdjustment.Position = value;
 		    }
 	    }
     }

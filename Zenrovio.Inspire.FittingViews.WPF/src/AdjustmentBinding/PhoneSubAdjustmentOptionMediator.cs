@@ -219,7 +219,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             // Selected means the parent option is on for every requested side and the adjustment
             // on the left, or the single requested side, sits at position id.
             return side.GetSingleSideIterator().All((singleSide) => _ParentMediator.IsSelected(singleSide, _ParentID))
-                &&  ((IPositionAdjustment)currentState).Position == ((int)id);
+                &&  currentState.Position == ((int)id);
         }
     }
 }

@@ -60,7 +60,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
 			{
 				// True when either memory has E2EPhoneStreamingMode at position 1. Null memories
 				// and memories without the adjustment count as false.
-				return _ParentMemories.Either((mem, side) => mem != null && mem.Adjustments.ContainsKey("E2EPhoneStreamingMode") && ((IPositionAdjustment)mem.Adjustments["E2EPhoneStreamingMode"]).Position == 1);
+				return _ParentMemories.Either((mem, side) => mem != null && mem.Adjustments.ContainsKey("E2EPhoneStreamingMode") && mem.Adjustments["E2EPhoneStreamingMode"].Position == 1);
 			}
 		}
 

@@ -47,7 +47,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
 
             foreach (var side in new SideHelper(SupportedSide).SingleSideIterator)
             {
-                _FittingAdjustmentProxy.SetValue(side, new FittingAdjustmentProxy((IAdjustment)GetInstrument(side).Instrument.Adjustments["ExperienceManagerLevel"])); // Hard coded as AA only works with ExperienceManagerLevel
+                _FittingAdjustmentProxy.SetValue(side, new FittingAdjustmentProxy(GetInstrument(side).Instrument.Adjustments["ExperienceManagerLevel"])); // Hard coded as AA only works with ExperienceManagerLevel
             }
 
             if (_RightFI != null)
@@ -930,7 +930,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoAcclimatization
             {
                 if (GetInstrument(side).Instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.DnnSelfLearning))
                 {
-                    var curValue = ((IPositionAdjustment)GetInstrument(side).Instrument.Adjustments["SelfLearningEnable"]).Position;
+                    var curValue = GetInstrument(side).Instrument.Adjustments["SelfLearningEnable"].Position;
 
                     if (curValue == 1)
                     {

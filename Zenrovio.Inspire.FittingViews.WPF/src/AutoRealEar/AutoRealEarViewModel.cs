@@ -565,14 +565,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 
 			// This records the instrument's position as the status is read, so OK can restore it.
 			// The recorded value stays -1 for a side whose status was never read.
-			_initialExperienceLevelPositions.SetValue(side, ((IPositionAdjustment)ema_adjustment).Position);
+			_initialExperienceLevelPositions.SetValue(side, ema_adjustment.Position);
 
 			// The highest position means Off. It is 5 when the instrument supports
 			// ExperienceManagerExpertPlus and 3 otherwise.
 			var max_level = ai.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceManagerExpertPlus) ? 5 : 3;
 
 			// If the experience manager level is set to UNC/Disabled, set the status appropriately.
-			if (((IPositionAdjustment)ema_adjustment).Position == max_level)
+			if (ema_adjustment.Position == max_level)
 				return UITranslator.GetString(InspireStringEnums.InspireStringKeys.SettingsPageOptions_Off);
 
 			return ema_adjustment.PerformanceString;
@@ -629,7 +629,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar
 				var position = _initialExperienceLevelPositions.GetValue(side);
 				if (position != -1)
 				{
-					((IPositionAdjustment)GetInstrument(side).Instrument.Adjustments["ExperienceManagerLevel"]).Position = position;
+					GetInstrument(side).Instrument.Adjustments["ExperienceManagerLevel"].Position = position;
 				}
 			}
 		}

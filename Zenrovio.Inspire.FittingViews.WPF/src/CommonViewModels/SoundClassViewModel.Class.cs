@@ -201,7 +201,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
             {
                 return null;
             }
-            return new PositionAdjustmentViewModel(fittingInstrument, adjustment, adjustment.ToolTipList[((IPositionAdjustment)adjustment).Position]);
+            return new PositionAdjustmentViewModel(fittingInstrument, adjustment, adjustment.ToolTipList[adjustment.Position]);
 
         }
 

@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Compression
         {
             _LowThresholdPresetsActiveAdjustment = lowThresholdPresetsActiveAdjustment;
 
-            ((Zenrovio.Hia.Audiology.Instrument.IPositionAdjustment)_LowThresholdPresetsActiveAdjustment).PositionChangeAttempted += LowThresholdPresetsActiveAdjustment_PositionChangeAttempted;
+            _LowThresholdPresetsActiveAdjustment.PositionChangeAttempted += LowThresholdPresetsActiveAdjustment_PositionChangeAttempted;
         }
 
         private void LowThresholdPresetsActiveAdjustment_PositionChangeAttempted(object sender, Hia.Audiology.Instrument.AdjustmentPositionChangeAttemptedEventArgs e)
@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Compression
             // slider shows no preset while inactive.
             get
             {
-                if (((Zenrovio.Hia.Audiology.Instrument.IPositionAdjustment)_LowThresholdPresetsActiveAdjustment).Position != 1)
+                if (_LowThresholdPresetsActiveAdjustment.Position != 1)
                 { return -1; }
                 return base.Position;
             }
@@ -61,8 +61,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Compression
                 // Picking the preset that is already stored while the active adjustment is at 0
                 // turns the active adjustment on first. Without this, choosing the same value
                 // would change nothing and the slider would stay at -1.
-                if (((Zenrovio.Hia.Audiology.Instrument.IPositionAdjustment)_LowThresholdPresetsActiveAdjustment).Position == 0 && value == base.Position)
-                { ((Zenrovio.Hia.Audiology.Instrument.IPositionAdjustment)_LowThresholdPresetsActiveAdjustment).Position = 1; }
+                if (_LowThresholdPresetsActiveAdjustment.Position == 0 && value == base.Position)
+                { _LowThresholdPresetsActiveAdjustment.Position = 1; }
                 base.Position = value;
             }
         }
@@ -73,7 +73,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Compression
         /// </summary>
         public override void Dispose()
         {
-            ((Zenrovio.Hia.Audiology.Instrument.IPositionAdjustment)_LowThresholdPresetsActiveAdjustment).PositionChangeAttempted -= LowThresholdPresetsActiveAdjustment_PositionChangeAttempted;
+            _LowThresholdPresetsActiveAdjustment.PositionChangeAttempted -= LowThresholdPresetsActiveAdjustment_PositionChangeAttempted;
             base.Dispose();
         }
     }

@@ -172,7 +172,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Cros
             {
                 // Position 2 of CrosBiCrosMode is the BiCROS choice; any other position disables
                 // the BiCROS tab. Throws if the current side has no instrument or memory.
-                return ((IPositionAdjustment)GetInstrument(CurrentSide).CurrentMemory.Adjustments["CrosBiCrosMode"]).Position == 2;
+                return GetInstrument(CurrentSide).CurrentMemory.Adjustments["CrosBiCrosMode"].Position == 2;
             }
 
         }

@@ -305,7 +305,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
                 // position 1 counts as enabled.
                 IInstrumentAdjustment datalogEnabled = fi.Instrument.Adjustments["DataLogEnabled"];
 
-                bool isDatalogEnabled = datalogEnabled == null || ((IPositionAdjustment)datalogEnabled).Position == 1;
+                bool isDatalogEnabled = datalogEnabled == null || datalogEnabled.Position == 1;
 
                 if (fi.DataLogSideManager.IsDataLogSupported && isDatalogEnabled && ((IDataLogV1)fi.DataLogSideManager.DataLog).SufficientDataLogged())
                 {

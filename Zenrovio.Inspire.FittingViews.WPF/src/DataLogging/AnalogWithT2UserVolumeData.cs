@@ -54,7 +54,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
             // Counted down from the top of the taper; for example, with a maximum of 7 and
             // position 2 the result is 5.
-            return this.GetMaximumSettingFromReserveGainSteps(reserveSteps) - ((IPositionAdjustment)analogAdj).Position;
+            return this.GetMaximumSettingFromReserveGainSteps(reserveSteps) - analogAdj.Position;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging {
 
             // Falls back to the not-available text when directional logging is unsupported or the
             // memory has no Directionality adjustment.
-            return fi.DataLogSideManager.IsDirectionalDataLogSupported && fi.Instrument.GetMemory(HostViewModel.CurrentMemoryIndex).Adjustments["Directionality"] != null ? ((IAdjustment)fi.Instrument.GetMemory(HostViewModel.CurrentMemoryIndex).Adjustments["Directionality"]).PerformanceString : AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys._1636399_NOT_AVAILABLE);
+            return fi.DataLogSideManager.IsDirectionalDataLogSupported && fi.Instrument.GetMemory(HostViewModel.CurrentMemoryIndex).Adjustments["Directionality"] != null ? fi.Instrument.GetMemory(HostViewModel.CurrentMemoryIndex).Adjustments["Directionality"].PerformanceString : AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys._1636399_NOT_AVAILABLE);
         }
         DirectionalitySettings GetDirectionalitySettings(Side side) {
             var fi = GetInstrument(side);

@@ -156,7 +156,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExperienceManager
 
             // The raw position is read as one of two enums depending on whether the instrument
             // supports the generation-2 levels; the same number can mean different levels in each.
-            var position = ((IPositionAdjustment)adjustment).Position;
+            var position = adjustment.Position;
             if (instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceLevelGeneration2))
             {
                 switch ((ExperienceLevelGeneration2)position)

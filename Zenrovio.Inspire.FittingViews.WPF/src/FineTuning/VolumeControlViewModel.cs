@@ -95,8 +95,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
             IAdjustment leftAdjust = _LeftFI.GetAdjustment(adjustmentName);
             IAdjustment rightAdjust = _RightFI != null ? _RightFI.GetAdjustment(adjustmentName) : null;
 
-            return (leftAdjust != null && (((IPositionAdjustment)leftAdjust).Position != 0)) ||
-                   (rightAdjust != null && (((IPositionAdjustment)rightAdjust).Position != 0));
+            return (leftAdjust != null && (leftAdjust.Position != 0)) ||
+                   (rightAdjust != null && (rightAdjust.Position != 0));
         }
 
         [Import]
@@ -148,7 +148,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                 // create AbbreviatedVCRange fitting adjustment
                 if (range != null && regex.Matches(range.PerformanceStringList[0]).Count == 3)
                 {
-                    ((IPositionAdjustment)range).PositionChangeAttempted += GetVCRangeAdjPositionChangeHandler(side);
+                    range.PositionChangeAttempted += GetVCRangeAdjPositionChangeHandler(side);
 
                     List<string> specialRangeLabels = new List<string>();
                     foreach (string performanceString in range.PerformanceStringList)
@@ -171,7 +171,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                     _AbbreviatedVCRangeFittingAdjustments.Add(side, (FittingAdjustmentProxy)abbreviatedVolumeControlRange);
                     // Starts the proxy at the real range position; after this the position-change
                     // handlers keep it in step.
-                    _AbbreviatedVCRangeFittingAdjustments[side].Position = ((IPositionAdjustment)range).Position;
+                    _AbbreviatedVCRangeFittingAdjustments[side].Position = range.Position;
                 }
             }
 
@@ -186,7 +186,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
                 if (_LeftFI.GetAdjustment("E2EVolumeControlEnabled") != null)
                 {
-                    ((IPositionAdjustment) _LeftFI.GetAdjustment("E2EVolumeControlEnabled")).
+                    _LeftFI.GetAdjustment("E2EVolumeControlEnabled").
                         PositionChangeAttempted += VolumeControl_E2EEnabledChanged;
                 }
             }
@@ -198,7 +198,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
                 if (_RightFI.GetAdjustment("E2EVolumeControlEnabled") != null)
                 {
-                    ((IPositionAdjustment)_RightFI.GetAdjustment("E2EVolumeControlEnabled")).
+                    _RightFI.GetAdjustment("E2EVolumeControlEnabled").
                         PositionChangeAttempted += VolumeControl_E2EEnabledChanged;
                 }
             }
@@ -221,7 +221,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                 IAdjustment range = GetInstrument(side).Instrument.Adjustments["DigitalVCRange"];
                 if (range != null)
                 {
-                    ((IPositionAdjustment)range).PositionChangeAttempted -= GetVCRangeAdjPositionChangeHandler(side);
+                    range.PositionChangeAttempted -= GetVCRangeAdjPositionChangeHandler(side);
                 }
                 if (_AbbreviatedVCRangeFittingAdjustments.ContainsKey(side))
                 {
@@ -235,7 +235,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
                 if (_LeftFI.GetAdjustment("E2EVolumeControlEnabled") != null)
                 {
-                    ((IPositionAdjustment)_LeftFI.GetAdjustment("E2EVolumeControlEnabled")).
+                    _LeftFI.GetAdjustment("E2EVolumeControlEnabled").
                         PositionChangeAttempted -= VolumeControl_E2EEnabledChanged;
                 }
             }
@@ -246,7 +246,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
 
                 if (_RightFI.GetAdjustment("E2EVolumeControlEnabled") != null)
                 {
-                    ((IPositionAdjustment)_RightFI.GetAdjustment("E2EVolumeControlEnabled")).
+                    _RightFI.GetAdjustment("E2EVolumeControlEnabled").
                         PositionChangeAttempted -= VolumeControl_E2EEnabledChanged;
                 }
             }
@@ -897,7 +897,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
                             ai.UserControlManager.IsAnyVolumeControlIntentEnabled)
                         {
                             var adj = (IInstrumentAdjustment)ai.Adjustments["VolumeControlIndicatorStyle"];
-                            return adj == null ? false : ((IAdjustment)adj).Value == 2;
+                            return adj == null ? false : adj.Value == 2;
                         }
 
                         return false;

@@ -78,7 +78,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     IMemoryAdjustment adj = mem.Adjustments["CrosBiCrosMode"];
                     if(adj != null)
                     {
-                        ((IPositionAdjustment)adj).PositionChangeAttempted += this.adj_PositionChangeAttempted;
+                        adj.PositionChangeAttempted += this.adj_PositionChangeAttempted;
                         this.subscribedCrosAdjustment = (IPositionAdjustment)adj;
                     }
                 }
@@ -100,7 +100,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     IMemoryAdjustment adj = mem.Adjustments["CrosBiCrosMode"];
                     if(adj != null)
                     {
-                        ((IPositionAdjustment)adj).PositionChangeAttempted -= this.adj_PositionChangeAttempted;
+                        adj.PositionChangeAttempted -= this.adj_PositionChangeAttempted;
                     }
                 }
             }
@@ -131,11 +131,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     return string.Empty;
                 }
                 IMemoryAdjustment crosAdj = FittingInstrument.Instrument.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex).Adjustments["CrosBiCrosMode"];
-                if(crosAdj == null || ((IPositionAdjustment)crosAdj).Position == 0)
+                if(crosAdj == null || crosAdj.Position == 0)
                 {
                     return string.Empty;
                 }
-                return ((IAdjustment)crosAdj).PerformanceString;
+                return crosAdj.PerformanceString;
             }
         }
 
@@ -148,13 +148,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     return string.Empty;
                 }
                 IMemoryAdjustment crosAdj = FittingInstrument.Instrument.GetMemory(CurrentMemoryIndexProvider.CurrentMemoryIndex).Adjustments["CrosBiCrosMode"];
-                if(crosAdj == null || ((IPositionAdjustment)crosAdj).Position == 0)
+                if(crosAdj == null || crosAdj.Position == 0)
                 {
                     return string.Empty;
                 }
                 // Position 1 maps to the BiCROS text; every other nonzero position falls through
                 // to the CROS text.
-                if(((IPositionAdjustment)crosAdj).Position == 1)
+                if(crosAdj.Position == 1)
                 {  // bicros
                     return UITranslator.GetString(InspireStringEnums.InspireStringKeys.BiCROSPerfDescExplanation);
                 }

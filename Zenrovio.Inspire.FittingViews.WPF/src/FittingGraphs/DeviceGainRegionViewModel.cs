@@ -166,11 +166,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 var isNaturalVentEnabled = memory.Adjustments[ "NaturalEarEnabled" ];
                 if( directionality != null )
                 {
-                    ((IPositionAdjustment)directionality).PositionChangeAttempted += Adjustment_PositionChangeAttempted;
+                    directionality.PositionChangeAttempted += Adjustment_PositionChangeAttempted;
                 }
                 if( feedbackCancellation != null )
                 {
-                    ((IPositionAdjustment)feedbackCancellation).PositionChangeAttempted += Adjustment_PositionChangeAttempted;
+                    feedbackCancellation.PositionChangeAttempted += Adjustment_PositionChangeAttempted;
                 }
                 if( feedbackCancellationMFM != null )
                 {
@@ -178,7 +178,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 }
                 if( isNaturalVentEnabled != null )
                 {
-                    ((IPositionAdjustment)isNaturalVentEnabled).PositionChangeAttempted += Adjustment_PositionChangeAttempted;
+                    isNaturalVentEnabled.PositionChangeAttempted += Adjustment_PositionChangeAttempted;
                 }
             }
 
@@ -211,12 +211,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 
                 if (directionality != null)
                 {
-                    ((IPositionAdjustment)directionality).PositionChangeAttempted -= Adjustment_PositionChangeAttempted;
+                    directionality.PositionChangeAttempted -= Adjustment_PositionChangeAttempted;
                 }
 
                 if (isNaturalVentEnabled != null)
                 {
-                    ((IPositionAdjustment)isNaturalVentEnabled).PositionChangeAttempted -= Adjustment_PositionChangeAttempted;
+                    isNaturalVentEnabled.PositionChangeAttempted -= Adjustment_PositionChangeAttempted;
                 }
 
                 if( feedbackCancellationMFM != null)
@@ -226,7 +226,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
 
                 if (feedbackCancellation != null)
                 {
-                    ((IPositionAdjustment)feedbackCancellation).PositionChangeAttempted -= Adjustment_PositionChangeAttempted;
+                    feedbackCancellation.PositionChangeAttempted -= Adjustment_PositionChangeAttempted;
                 }
             }
 

@@ -375,7 +375,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     // position 1 and the memory is not a Program type; anything else is recorded
                     // as false.
                     if (memory.Adjustments.ContainsKey("FrequencyTranslationEnabled") &&
-                        ((IPositionAdjustment)memory.Adjustments["FrequencyTranslationEnabled"]).Position == 1 &&
+                        memory.Adjustments["FrequencyTranslationEnabled"].Position == 1 &&
                         memory.MemoryEnvironmentType != MemoryEnvironmentType.Program)
                     {
                         // Add throws if two memories share a MemoryIndex.

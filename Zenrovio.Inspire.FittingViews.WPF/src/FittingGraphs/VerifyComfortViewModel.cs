@@ -276,7 +276,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 var spatialHearing = FittingInstrument.CurrentMemory.Adjustments["SpatialHearingEnabled"];
                 if (spatialHearing != null)
                 {
-                    ((IPositionAdjustment)spatialHearing).PositionChangeAttempted += OnSpatialHearingEnabledChanged;
+                    spatialHearing.PositionChangeAttempted += OnSpatialHearingEnabledChanged;
                 }
             }
         }
@@ -305,7 +305,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 var spatialHearing = FittingInstrument.CurrentMemory.Adjustments["SpatialHearingEnabled"];
                 if (spatialHearing != null)
                 {
-                    ((IPositionAdjustment)spatialHearing).PositionChangeAttempted -= OnSpatialHearingEnabledChanged;
+                    spatialHearing.PositionChangeAttempted -= OnSpatialHearingEnabledChanged;
                 }
             }
             base.SetInactive();

@@ -2282,13 +2282,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 						if (side == Side.Right)
 						{
 							leftModel.RightMode = GetEnabledDisabled(
-								((IPositionAdjustment)this._RightFI.Instrument.Adjustments["DTMFRemoteProgrammingEnable"]).Position);
+								this._RightFI.Instrument.Adjustments["DTMFRemoteProgrammingEnable"].Position);
 						}
 
 						if (side == Side.Left)
 						{
 							leftModel.LeftMode = GetEnabledDisabled(
-								((IPositionAdjustment)this._LeftFI.Instrument.Adjustments["DTMFRemoteProgrammingEnable"]).Position);
+								this._LeftFI.Instrument.Adjustments["DTMFRemoteProgrammingEnable"].Position);
 						}
 					}
 					else

@@ -175,7 +175,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
 				var adjustment = GetTranslatedRangeAdjustment(CurrentSide);
 				if (adjustment != null)
 				{
-					return ((IPositionAdjustment)adjustment).MaxPosition;
+					return adjustment.MaxPosition;
 				}
 				else
 				{

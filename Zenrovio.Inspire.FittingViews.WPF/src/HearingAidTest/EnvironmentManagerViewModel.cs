@@ -174,7 +174,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
                 if (this.RollOffFeatureAdjustment != null && GetRollOffFeatureAdjustment(i) != null)
                 {
                     GetRollOffFeatureAdjustment(i).EnabledChanged -= new EventHandler(EnvironmentManagerViewModel_EnabledChanged);
-                    ((IPositionAdjustment)GetRollOffFeatureAdjustment(i)).PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(EnvironmentManagerViewModel_EnabledChanged);
+                    GetRollOffFeatureAdjustment(i).PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(EnvironmentManagerViewModel_EnabledChanged);
                 }
             }
             this.RollOffFeatureAdjustment = RefreshAdjustmentViewModel(this.RollOffFeatureAdjustment, new OptionAdjustmentViewModelFactory { ChoiceToolTipSource = ToolTipSource.UseBaseTooltipForAllChoices }, GetRollOffFeatureAdjustment);
@@ -186,7 +186,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
                 if (this.RollOffFeatureAdjustment != null && GetRollOffFeatureAdjustment(i) != null)
                 {
                     GetRollOffFeatureAdjustment(i).EnabledChanged += new EventHandler(EnvironmentManagerViewModel_EnabledChanged);
-                    ((IPositionAdjustment)GetRollOffFeatureAdjustment(i)).PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(EnvironmentManagerViewModel_EnabledChanged);
+                    GetRollOffFeatureAdjustment(i).PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(EnvironmentManagerViewModel_EnabledChanged);
                 }
             }
             // Directionality and roll-off are grouped only when both exist and either side

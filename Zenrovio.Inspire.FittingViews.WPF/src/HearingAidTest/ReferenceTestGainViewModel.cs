@@ -58,12 +58,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
             var IAdjustmentLeft = GetGainAdjustment(Side.Left);
             if (IAdjustmentLeft != null)
             {
-                ((IPositionAdjustment)IAdjustmentLeft).PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(leftGainAdj_PositionChangeAttempted);
+                IAdjustmentLeft.PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(leftGainAdj_PositionChangeAttempted);
             }
             var IAdjustmentRight = GetGainAdjustment(Side.Right);
             if (IAdjustmentRight != null)
             {
-                ((IPositionAdjustment)IAdjustmentRight).PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(rightGainAdj_PositionChangeAttempted);
+                IAdjustmentRight.PositionChangeAttempted += new AdjustmentPositionChangeAttemptedEventHandler(rightGainAdj_PositionChangeAttempted);
             }
             // The gain view model is rebuilt before the base activation runs, so it matches the
             // memory that is current when the screen becomes active.
@@ -79,12 +79,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
             var IAdjustmentLeft = GetGainAdjustment(Side.Left);
             if (IAdjustmentLeft != null)
             {
-                ((IPositionAdjustment)IAdjustmentLeft).PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(leftGainAdj_PositionChangeAttempted);
+                IAdjustmentLeft.PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(leftGainAdj_PositionChangeAttempted);
             }
             var IAdjustmentRight = GetGainAdjustment(Side.Right);
             if (IAdjustmentRight != null)
             {
-                ((IPositionAdjustment)IAdjustmentRight).PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(rightGainAdj_PositionChangeAttempted);
+                IAdjustmentRight.PositionChangeAttempted -= new AdjustmentPositionChangeAttemptedEventHandler(rightGainAdj_PositionChangeAttempted);
             }
             base.SetInactive();
         }
@@ -741,7 +741,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidTest
 
                 if (adjustment != null)
                 {
-                    ((IPositionAdjustment)adjustment).Position = position;
+                    adjustment.Position = position;
                 }
             }
         }

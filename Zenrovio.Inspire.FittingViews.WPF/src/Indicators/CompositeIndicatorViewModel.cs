@@ -909,7 +909,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
                         "VolumeControlIndicatorStyle");
                     if (schemeAdjustment != null)
                     {
-                        ((IPositionAdjustment)schemeAdjustment).PositionChangeAttempted += CompositeIndicatorViewModel_PositionChangeAttempted;
+                        schemeAdjustment.PositionChangeAttempted += CompositeIndicatorViewModel_PositionChangeAttempted;
                     }
                 }
             }
@@ -1018,7 +1018,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
                         "VolumeControlIndicatorStyle");
                     if (schemeAdjustment != null)
                     {
-                        ((IPositionAdjustment)schemeAdjustment).PositionChangeAttempted -= CompositeIndicatorViewModel_PositionChangeAttempted;
+                        schemeAdjustment.PositionChangeAttempted -= CompositeIndicatorViewModel_PositionChangeAttempted;
                     }
                 }
             }
@@ -1717,7 +1717,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             }
 
             return individualIndicators.OrderBy(
-                x => GetVCIndicatorRank(x.ID, ((IPositionAdjustment)schemeAdj).Position == 1));
+                x => GetVCIndicatorRank(x.ID, schemeAdj.Position == 1));
         }
 
         private int GetVCIndicatorRank(IndicatorID indicatorID, bool isScheme2)
@@ -1996,7 +1996,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
         private string? GetAdjustmentToolTip(IAdjustment adjustment, Side side)
         {
-            return ((IToolTipAdjustment)adjustment).ToolTipTextWithSide;
+            return adjustment.ToolTipTextWithSide;
         }
 
         private IUpDownAdjustment? GetToneLevelUpDownAdjustment(IMemory memory)

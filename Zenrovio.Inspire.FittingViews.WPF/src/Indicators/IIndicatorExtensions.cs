@@ -12,7 +12,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         {
             return (thisIndicator != null &&
                 thisIndicator.Enable != null &&
-                ((IPositionAdjustment)thisIndicator.Enable).Position == 1);
+                thisIndicator.Enable.Position == 1);
         }
 
 

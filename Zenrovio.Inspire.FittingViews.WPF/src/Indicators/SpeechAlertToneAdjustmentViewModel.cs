@@ -35,7 +35,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         {
             // Position is treated as 0 for off and any other value for on, so one device at 1 is
             // enough to report it as selected.
-            get => IsCategorySelected && _adjustments.Any(a => a != null && ((IPositionAdjustment)a).Position != 0);
+            get => IsCategorySelected && _adjustments.Any(a => a != null && a.Position != 0);
             set
             {
                 if ( IsSelected != value )
@@ -50,7 +50,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
                             // others are set to 1 or 0.
                             if (adjustment != null && adjustment.Enabled)
                             {
-                                ((IPositionAdjustment)adjustment).Position = value ? 1 : 0;
+                                adjustment.Position = value ? 1 : 0;
                             }
                         }
                     }

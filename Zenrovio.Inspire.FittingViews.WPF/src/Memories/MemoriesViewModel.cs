@@ -141,13 +141,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
           IAdjustment telecoilMicGainAttenuationAdjustment = memory.Adjustments["TelecoilMicAttenuation"];
           if (telecoilMicGainAttenuationAdjustment != null)
           {
-            ((IPositionAdjustment)telecoilMicGainAttenuationAdjustment).PositionChangeAttempted += TelecoilMicAttenuationAdjustment_PositionChangeAttempted;
+            telecoilMicGainAttenuationAdjustment.PositionChangeAttempted += TelecoilMicAttenuationAdjustment_PositionChangeAttempted;
           }
 
           IAdjustment e2ePhoneStreamingMicGainAdjustment = memory.Adjustments["E2EPhoneStreamingMicGain"];
           if (e2ePhoneStreamingMicGainAdjustment != null)
           {
-            ((IPositionAdjustment)e2ePhoneStreamingMicGainAdjustment).PositionChangeAttempted += E2ePhoneStreamingMicGainAdjustment_PositionChangeAttempted;
+            e2ePhoneStreamingMicGainAdjustment.PositionChangeAttempted += E2ePhoneStreamingMicGainAdjustment_PositionChangeAttempted;
           }
         }
       }
@@ -247,14 +247,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
             memory.Adjustments["TelecoilMicAttenuation"];
           if (telecoilMicGainAttenuationAdjustment != null)
           {
-            ((IPositionAdjustment)telecoilMicGainAttenuationAdjustment).PositionChangeAttempted -= TelecoilMicAttenuationAdjustment_PositionChangeAttempted;
+            telecoilMicGainAttenuationAdjustment.PositionChangeAttempted -= TelecoilMicAttenuationAdjustment_PositionChangeAttempted;
           }
 
           IAdjustment e2ePhoneStreamingMicGainAdjustment =
             memory.Adjustments["E2EPhoneStreamingMicGain"];
           if (e2ePhoneStreamingMicGainAdjustment != null)
           {
-            ((IPositionAdjustment)e2ePhoneStreamingMicGainAdjustment).PositionChangeAttempted -=
+            e2ePhoneStreamingMicGainAdjustment.PositionChangeAttempted -=
               E2ePhoneStreamingMicGainAdjustment_PositionChangeAttempted;
           }
         }

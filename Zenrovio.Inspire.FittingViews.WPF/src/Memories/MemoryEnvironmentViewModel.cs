@@ -247,11 +247,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 if (adjustment != null)
                 {
                     adjustment.EnabledChanged += DirectAudioInputAdvanced_EnabledChanged;
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += DirectAudioInputAdvanced_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted += DirectAudioInputAdvanced_PositionChangeAttempted;
                 }
                 adjustment = this.GetEnvironmentAdjustment(side);
                 if (adjustment != null)
-                    ((IPositionAdjustment) adjustment).PositionChangeAttempted += MemoryEnvironmentViewModel_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted += MemoryEnvironmentViewModel_PositionChangeAttempted;
                 // Every memory of the instrument is subscribed, not just this one, so environment
                 // changes in other memories also refresh this view model, for example through
                 // linking.
@@ -263,22 +263,22 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 adjustment = fi.Instrument.Adjustments[GetIndicatorEnabledAdjustmentName()];
                 if (adjustment != null)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += this.MemoryIndicatorChanged;
+                    adjustment.PositionChangeAttempted += this.MemoryIndicatorChanged;
                 }
 
                 adjustment = fi.Instrument.Adjustments[GetIndicatorFrequencyAdjustmentName()];
                 if (adjustment != null)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += this.MemoryIndicatorChanged;
+                    adjustment.PositionChangeAttempted += this.MemoryIndicatorChanged;
                 }
 
                 adjustment = GetMemoryAdjustment(side, "TelecoilMicAttenuation");
                 if (adjustment != null)
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += TelecoilMicAttenuation_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted += TelecoilMicAttenuation_PositionChangeAttempted;
 
                 adjustment = GetMemoryAdjustment(side, "E2EPhoneStreamingMicGain");
                 if (adjustment != null)
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += ReceiveStreamMicGain_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted += ReceiveStreamMicGain_PositionChangeAttempted;
 
                 fi.Instrument.Memories.LinkedMemories.LinkedMemoriesChanged += LinkedMemories_LinkedMemoriesChanged;
                 fi.Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyleChanged += LinkedMemories_ActiveMemoryLinkingStyleChanged;
@@ -293,9 +293,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                     IAdjustment streamingAdjustment = fi.GetAdjustment("AudioStreamingEnabled");
                     IAdjustment cpedAdjustment = fi.GetAdjustment("CellPhoneEntertainmentDeviceEnabled");
                     if (streamingAdjustment != null)
-                        ((IPositionAdjustment)streamingAdjustment).PositionChangeAttempted += StreamAdjOnPositionChangeAttempted;
+                        streamingAdjustment.PositionChangeAttempted += StreamAdjOnPositionChangeAttempted;
                     if (cpedAdjustment != null)
-                        ((IPositionAdjustment)cpedAdjustment).PositionChangeAttempted += CpedAdjOnPositionChangeAttempted;
+                        cpedAdjustment.PositionChangeAttempted += CpedAdjOnPositionChangeAttempted;
                 }
             }
             // Undo and redo can change FM without raising the adjustment events above, so
@@ -331,11 +331,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 if (adjustment != null)
                 {
                     adjustment.EnabledChanged -= DirectAudioInputAdvanced_EnabledChanged;
-                    ((IPositionAdjustment) adjustment).PositionChangeAttempted -= DirectAudioInputAdvanced_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted -= DirectAudioInputAdvanced_PositionChangeAttempted;
                 }
                 adjustment = this.GetEnvironmentAdjustment(side);
                 if (adjustment != null)
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= MemoryEnvironmentViewModel_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted -= MemoryEnvironmentViewModel_PositionChangeAttempted;
                 foreach (IMemory memory in fi.Instrument.Memories)
                 {
                     memory.MemoryEnvironmentChanged -= MemoryEnvironmentChanged;
@@ -344,22 +344,22 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                 adjustment = fi.Instrument.Adjustments[GetIndicatorEnabledAdjustmentName()];
                 if (adjustment != null)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= this.MemoryIndicatorChanged;
+                    adjustment.PositionChangeAttempted -= this.MemoryIndicatorChanged;
                 }
 
                 adjustment = fi.Instrument.Adjustments[GetIndicatorFrequencyAdjustmentName()];
                 if (adjustment != null)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= this.MemoryIndicatorChanged;
+                    adjustment.PositionChangeAttempted -= this.MemoryIndicatorChanged;
                 }
 
                 adjustment = GetMemoryAdjustment(side, "TelecoilMicAttenuation");
                 if (adjustment != null)
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= TelecoilMicAttenuation_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted -= TelecoilMicAttenuation_PositionChangeAttempted;
 
                 adjustment = GetMemoryAdjustment(side, "E2EPhoneStreamingMicGain");
                 if (adjustment != null)
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= ReceiveStreamMicGain_PositionChangeAttempted;
+                    adjustment.PositionChangeAttempted -= ReceiveStreamMicGain_PositionChangeAttempted;
 
                 fi.Instrument.Memories.LinkedMemories.LinkedMemoriesChanged -= LinkedMemories_LinkedMemoriesChanged;
                 fi.Instrument.Memories.LinkedMemories.ActiveMemoryLinkingStyleChanged -= LinkedMemories_ActiveMemoryLinkingStyleChanged;
@@ -369,9 +369,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                     IAdjustment streamingAdjustment = fi.GetAdjustment("AudioStreamingEnabled");
                     IAdjustment cpedAdjustment = fi.GetAdjustment("CellPhoneEntertainmentDeviceEnabled");
                     if (streamingAdjustment != null)
-                        ((IPositionAdjustment)streamingAdjustment).PositionChangeAttempted -= StreamAdjOnPositionChangeAttempted;
+                        streamingAdjustment.PositionChangeAttempted -= StreamAdjOnPositionChangeAttempted;
                     if (cpedAdjustment != null)
-                        ((IPositionAdjustment)cpedAdjustment).PositionChangeAttempted -= CpedAdjOnPositionChangeAttempted;
+                        cpedAdjustment.PositionChangeAttempted -= CpedAdjOnPositionChangeAttempted;
                 }
 
                 // The current-position-only wrappers are disposed and removed from the cache here,

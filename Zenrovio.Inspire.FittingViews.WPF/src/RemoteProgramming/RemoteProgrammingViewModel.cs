@@ -143,7 +143,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RemoteProgramming
             // The keypad group is active exactly while this panel is active.
             KeypadKeyGroupViewModel.IsActive = true;
             foreach (var side in _remoteProgrammingSupportedSide.SingleSideIterator)
-                ((Hia.Audiology.Instrument.IPositionAdjustment)GetInstrument(side).Instrument.Adjustments["DTMFRemoteProgrammingEnable"]).PositionChangeAttempted += this.RemoteProgrammingEnabled_PositionChangeAttempted;
+                GetInstrument(side).Instrument.Adjustments["DTMFRemoteProgrammingEnable"].PositionChangeAttempted += this.RemoteProgrammingEnabled_PositionChangeAttempted;
         }
 
         protected override void SetInactive()
@@ -151,7 +151,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RemoteProgramming
             base.SetInactive();
             KeypadKeyGroupViewModel.IsActive = false;
             foreach (var side in _remoteProgrammingSupportedSide.SingleSideIterator)
-                ((Hia.Audiology.Instrument.IPositionAdjustment)GetInstrument(side).Instrument.Adjustments["DTMFRemoteProgrammingEnable"]).PositionChangeAttempted -= this.RemoteProgrammingEnabled_PositionChangeAttempted;
+                GetInstrument(side).Instrument.Adjustments["DTMFRemoteProgrammingEnable"].PositionChangeAttempted -= this.RemoteProgrammingEnabled_PositionChangeAttempted;
         }
 
         protected override void RefreshAdjustmentViewModels()

@@ -526,7 +526,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
                 {
                     RefreshDirectionalityPlus(
                         Side.Right,
-                        ((IPositionAdjustment)plusAdj).Position == 1);
+                        plusAdj.Position == 1);
                 }
             }
             else
@@ -545,7 +545,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
                 {
                     RefreshDirectionalityPlus(
                         Side.Left,
-                        ((IPositionAdjustment)plusAdj).Position == 1);
+                        plusAdj.Position == 1);
                 }
             }
             else
@@ -592,7 +592,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in leftOmniDirAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += LeftDirectionalityPositionChanged;
+                    adjustment.PositionChangeAttempted += LeftDirectionalityPositionChanged;
                 }
 
                 var leftOmniDirPlusAdjustments = _LeftFI.Instrument.Memories
@@ -601,7 +601,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in leftOmniDirPlusAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += LeftDirectionalityPlusPositionChanged;
+                    adjustment.PositionChangeAttempted += LeftDirectionalityPlusPositionChanged;
                 }
 
                 _LeftFI.FittingDataChanged += LeftFittingInstrumentFittingDataChanged;
@@ -615,7 +615,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in rightOmniDirAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += RightDirectionalityPositionChanged;
+                    adjustment.PositionChangeAttempted += RightDirectionalityPositionChanged;
                 }
 
                 var rightOmniDirPlusAdjustments = _RightFI.Instrument.Memories
@@ -624,7 +624,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in rightOmniDirPlusAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted += RightDirectionalityPlusPositionChanged;
+                    adjustment.PositionChangeAttempted += RightDirectionalityPlusPositionChanged;
                 }
 
                 _RightFI.FittingDataChanged += RightFittingInstrumentFittingDataChanged;
@@ -683,7 +683,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in leftOmniDirAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= LeftDirectionalityPositionChanged;
+                    adjustment.PositionChangeAttempted -= LeftDirectionalityPositionChanged;
                 }
 
                 var leftOmniDirPlusAdjustments = _LeftFI.Instrument.Memories
@@ -692,7 +692,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in leftOmniDirPlusAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= LeftDirectionalityPlusPositionChanged;
+                    adjustment.PositionChangeAttempted -= LeftDirectionalityPlusPositionChanged;
                 }
 
                 _LeftFI.FittingDataChanged -= LeftFittingInstrumentFittingDataChanged;
@@ -706,7 +706,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in rightOmniDirAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= RightDirectionalityPositionChanged;
+                    adjustment.PositionChangeAttempted -= RightDirectionalityPositionChanged;
                 }
 
                 var rightOmniDirPlusAdjustments = _RightFI.Instrument.Memories
@@ -715,7 +715,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
 
                 foreach (var adjustment in rightOmniDirPlusAdjustments)
                 {
-                    ((IPositionAdjustment)adjustment).PositionChangeAttempted -= RightDirectionalityPlusPositionChanged;
+                    adjustment.PositionChangeAttempted -= RightDirectionalityPlusPositionChanged;
                 }
 
                 _RightFI.FittingDataChanged -= RightFittingInstrumentFittingDataChanged;
@@ -1281,7 +1281,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl.ViewModel
             return new PositionAdjustmentViewModel(
                 fi,
                 adjustment,
-                adjustment.ToolTipList[((IPositionAdjustment)adjustment).Position]);
+                adjustment.ToolTipList[adjustment.Position]);
         }
 
         #endregion

@@ -548,7 +548,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
         private static bool IsT2Enabled(IAudiologyInstrument ai)
         {
             var t2Adjustment = ai?.Adjustments["DTMFVolumeControlEnabled"];
-            return t2Adjustment != null && ((IPositionAdjustment)t2Adjustment).Position == 1;
+            return t2Adjustment != null && t2Adjustment.Position == 1;
         }
 
         private DeviceGuideSubSectionViewModel BuildVolumeSection(string name)

@@ -24,7 +24,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             if (top1FavButtonAdjustment != null)
             {
                 _favoriteButtonSetting =
-                    (RemoteControlSpecialFeature) ((IPositionAdjustment) top1FavButtonAdjustment).Position;
+                    (RemoteControlSpecialFeature) top1FavButtonAdjustment.Position;
             }
 
             MainImageWithLegendViewModel = new AccessoryImageWithLegendControlViewModel

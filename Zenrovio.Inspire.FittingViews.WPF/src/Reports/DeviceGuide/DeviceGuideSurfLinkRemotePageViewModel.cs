@@ -57,7 +57,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
                 }
                 else
                 {
-                    switch ((RemoteControlSpecialFeature)((IPositionAdjustment)remoteControlSpecialFeatureAdjustment).Position)
+                    switch ((RemoteControlSpecialFeature)remoteControlSpecialFeatureAdjustment.Position)
                     {
                         case RemoteControlSpecialFeature.VolumeControl:
                             // Volume control has two wordings, chosen by whether the instrument

@@ -724,7 +724,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
                     // Topaz and Opal 1 print the raw low-threshold value. Others print the
                     // compression threshold performance number. Both are formatted "##0", so 45.6
                     // prints as 46.
-                    simpleInfoCell.Value = ((IAdjustment)channel.Adjustments["LowThreshold"]).Value.ToString("##0", CultureInfo.CurrentCulture);
+                    simpleInfoCell.Value = channel.Adjustments["LowThreshold"].Value.ToString("##0", CultureInfo.CurrentCulture);
                 }
                 else
                 {
@@ -1205,7 +1205,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
 
             var labelAndValue = new LabelAndValue {Label = type, TemplateName = TrueTemplateName};
             // Position 0 is off. Any other position keeps the true template.
-            if (((IPositionAdjustment)indicatorAdjustment).Position == 0)
+            if (indicatorAdjustment.Position == 0)
             {
                 labelAndValue.TemplateName = FalseTemplateName;
             }
@@ -1227,7 +1227,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             if (instrument.IsOpal() || instrument.IsTopazTwo())
             {
                 // Setting parent off and parent not set should default to OFF
-                if (adj == null || ((IPositionAdjustment)parentAdj).Position == 0)
+                if (adj == null || parentAdj.Position == 0)
                 {
                     return AudiologyTranslator.GetString(AudiologyStringKeys.AudiologyString_Disabled);
                 }
@@ -1465,7 +1465,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
 
             // Sensitivity is only shown when detection is on (position 1). Otherwise the row reads
             // disabled.
-            string fallManagementValue = ((IPositionAdjustment)instrument.Adjustments["FallDetectionEnabled"]).Position == 1
+            string fallManagementValue = instrument.Adjustments["FallDetectionEnabled"].Position == 1
                                               ? instrument.Adjustments["FallDetectionSensitivity"].PerformanceString
                                               : UITranslator.GetString(InspireStringKeys.InspireString_Disabled);
 
@@ -2007,7 +2007,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
 
             vcSelfLearning.Value = UITranslator.GetString(InspireStringKeys.InspireString_FittingReport_Disabled);
             // Position 1 means enabled. Every other position leaves the disabled text.
-            if (((IPositionAdjustment)adj).Position == 1)
+            if (adj.Position == 1)
             {
                 vcSelfLearning.Value = UITranslator.GetString(InspireStringKeys.InspireString_FittingReport_Enabled);
             }
@@ -2071,7 +2071,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.FittingReport
             t2OnDemand.TemplateName = FalseTemplateName;
             // The code is shown only when the adjustment is enabled and at position 1. Otherwise
             // the row keeps the false template.
-            if (adj.Enabled && ((IPositionAdjustment)adj).Position == 1)
+            if (adj.Enabled && adj.Position == 1)
             {
                 t2OnDemand.TemplateName = StringTemplateName;
                 t2OnDemand.Value = GetT2OnDemandDisplayString(instrument);

@@ -175,7 +175,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.VerificationReport
 					IMemory memory = FittingInstrument.Instrument.GetMemory(FittingInstrument.CurrentMemoryIndex);
 					if (memory != null && memory.Adjustments.ContainsKey("FrequencyTranslationEnabled"))
 					{
-						if (((IPositionAdjustment)memory.Adjustments["FrequencyTranslationEnabled"]).Position == 1 && memory.MemoryEnvironmentType != MemoryEnvironmentType.Input)
+						if (memory.Adjustments["FrequencyTranslationEnabled"].Position == 1 && memory.MemoryEnvironmentType != MemoryEnvironmentType.Input)
 						{
 							return true;
 						}

@@ -153,9 +153,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.AdditionalCon
                 var rcEnabledAdjustment = audiologyInstrument.Adjustments["RemoteControlEnabled"];
                 var rcTypeAdjustment = audiologyInstrument.Adjustments["RemoteControlType"];
 
-                if (rcEnabledAdjustment != null && rcTypeAdjustment != null && ((IPositionAdjustment)rcEnabledAdjustment).Position == 1)
+                if (rcEnabledAdjustment != null && rcTypeAdjustment != null && rcEnabledAdjustment.Position == 1)
                 {
-                    if (((IPositionAdjustment)rcTypeAdjustment).Position == 0 || ((IPositionAdjustment)rcTypeAdjustment).Position == 1)
+                    if (rcTypeAdjustment.Position == 0 || rcTypeAdjustment.Position == 1)
                     {
                         isRCEnabled = true;
                     }

@@ -56,7 +56,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             {
                 return (GetToolTip)((adjustment, side) =>
                 {
-                    return ((IToolTipAdjustment) adjustment).ToolTipTextBase;
+                    return adjustment.ToolTipTextBase;
                     
                 });
 
