@@ -42,12 +42,12 @@ public abstract class TinnitusInterpolationGenerator : InterpolationGenerator, I
 		Stopwatch stopwatch = Stopwatch.StartNew();
 		// Training mutates only this clone, so the live instrument keeps its settings while
 		// presets are captured.
-		HIAInstrument hIAInstrument = (HIAInstrument)_hiaInstrument.Clone();
+		HIAInstrument clonedInstrument = (HIAInstrument)_hiaInstrument.Clone();
 		stopwatch.Stop();
 		// The snapshot is taken from the live instrument, which still matches the fresh clone, so
 		// each Reset returns the clone to its untouched state.
 		ParameterSnapshotGenerator.Init(_hiaInstrument);
-		TrainPresets(matrix, ParameterSnapshotGenerator, hIAInstrument);
+		TrainPresets(matrix, ParameterSnapshotGenerator, clonedInstrument);
 	}
 
 	/// <summary>
