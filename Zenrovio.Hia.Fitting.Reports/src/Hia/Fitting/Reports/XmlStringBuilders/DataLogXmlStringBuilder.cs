@@ -232,8 +232,8 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 }
             }
 
-            HAInstrumentsSet hAInstrumentsSet = new HAInstrumentsSet();
-            hAInstrumentsSet.haInstrument = new HAInstrumentElement[instruments.Length];
+            HAInstrumentsSet instrumentsSet = new HAInstrumentsSet();
+            instrumentsSet.haInstrument = new HAInstrumentElement[instruments.Length];
             //create DataLog structure for standard memory for each of the instruments
             for (var hiaIndex = 0; hiaIndex < instruments.Length; hiaIndex++)
             {
@@ -258,9 +258,9 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         string[] instrumentConfiguration = GetInstrumentConfiguration(instruments[hiaIndex]);
 
                         //Create HAInstrument node
-                        HAInstrumentElement hAInstrumentElement = new HAInstrumentElement();
-                        hAInstrumentElement.haInstrumentModel = instrumentConfiguration[0];
-                        hAInstrumentElement.haInstrumentSerialNumber = instrumentConfiguration[1];
+                        HAInstrumentElement instrumentElement = new HAInstrumentElement();
+                        instrumentElement.haInstrumentModel = instrumentConfiguration[0];
+                        instrumentElement.haInstrumentSerialNumber = instrumentConfiguration[1];
 
                         Version firmwareVersion = instruments[hiaIndex].GetFirmwareVersion();
 
@@ -268,26 +268,26 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         {
                             // The firmware version is written only when it is not the default
                             // value.
-                            hAInstrumentElement.haInstrumentFirmwareVersion = firmwareVersion.FormattedForDisplayWOLabel(4);
+                            instrumentElement.haInstrumentFirmwareVersion = firmwareVersion.FormattedForDisplayWOLabel(4);
                         }
 
                         // Index 0 is the right side, and every other index is the left side.
-                        hAInstrumentElement.haInstrumentID = hiaIndex == 0 ? Side.Right.ToString() : Side.Left.ToString();
+                        instrumentElement.haInstrumentID = hiaIndex == 0 ? Side.Right.ToString() : Side.Left.ToString();
 
                         // Data log dates
-                        hAInstrumentElement.dataLogDates = new HAInstrumentElementDataLogDates();
-                        hAInstrumentElement.dataLogDates.dates = dataLogDates[hiaIndex];
+                        instrumentElement.dataLogDates = new HAInstrumentElementDataLogDates();
+                        instrumentElement.dataLogDates.dates = dataLogDates[hiaIndex];
 
                         //FeaturesSet
-                        hAInstrumentElement.featuresData = new FeaturesSet();
+                        instrumentElement.featuresData = new FeaturesSet();
 
                         // Load the calcAvg values in collection
                         _calcAvg = InitCalcAvg(memSet);
 
                         // inactiveFeaturesSet
-                        hAInstrumentElement.featuresData.inactiveFeaturesData = FillInactiveFeaturesData(memSet, hiaIndex);
+                        instrumentElement.featuresData.inactiveFeaturesData = FillInactiveFeaturesData(memSet, hiaIndex);
                         // adaptiveFeaturesSet
-                        hAInstrumentElement.featuresData.adaptiveFeaturesData = FillAdaptiveFeaturesData(memSet, instruments[hiaIndex].Memories, hiaIndex);
+                        instrumentElement.featuresData.adaptiveFeaturesData = FillAdaptiveFeaturesData(memSet, instruments[hiaIndex].Memories, hiaIndex);
 
                         //get sum of features data in order to reset one of the values if sum!=100
                         byte totFeaturesValue = 0;
@@ -296,7 +296,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                         InactiveFeatureElement maxInactiveFeature = null;
 
-                        foreach (InactiveFeatureElement arrIfd in hAInstrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData)
+                        foreach (InactiveFeatureElement arrIfd in instrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData)
                         {
                             // The comparison is strict, so the first element holding the maximum
                             // is kept. An element that is 0 is never picked, which leaves the
@@ -315,7 +315,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         // This loop and the inactive loop above both feed the same running total.
                         // The inactive set must therefore be filled before the adaptive one, and
                         // both must be non-null, or foreach throws.
-                        foreach (AdaptiveFeatureElement arrAfd in hAInstrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData)
+                        foreach (AdaptiveFeatureElement arrAfd in instrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData)
                         {
                             if (latestFeaturesValue < arrAfd.featureValue)
                             {
@@ -364,7 +364,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         }
 
                         // Create HAInstrumentCommonData
-                        hAInstrumentElement.haInstrumentCommonData = new HAInstrumentCommonDataSet();
+                        instrumentElement.haInstrumentCommonData = new HAInstrumentCommonDataSet();
 
                         //check if data is sufficient
                         var isSufficientDataLogged = dataLogs[hiaIndex].SufficientDataLogged();
@@ -464,8 +464,8 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         // These counts are also stored in fields and reset for each side. The
                         // common feature list places inactive features first and adaptive features
                         // after them.
-                        _inactiveFeaturesCount = hAInstrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData.Length;
-                        _adaptiveFeaturesCount = hAInstrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData.Length;
+                        _inactiveFeaturesCount = instrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData.Length;
+                        _adaptiveFeaturesCount = instrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData.Length;
                         commonData.featuresCommonData = new FeaturesCommonDataSet();
                         commonData.featuresCommonData.featureCommonData = new FeatureCommonDataElement[_adaptiveFeaturesCount + _inactiveFeaturesCount];
 
@@ -473,15 +473,15 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                         for (var i = 0; i < _inactiveFeaturesCount; i++)
                         {
                             commonData.featuresCommonData.featureCommonData[i] = new FeatureCommonDataElement();
-                            commonData.featuresCommonData.featureCommonData[i].featureName = hAInstrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData[i].featureType.ToString(CultureInfo.InvariantCulture);
-                            commonData.featuresCommonData.featureCommonData[i].featureValue = hAInstrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData[i].featureValue;
+                            commonData.featuresCommonData.featureCommonData[i].featureName = instrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData[i].featureType.ToString(CultureInfo.InvariantCulture);
+                            commonData.featuresCommonData.featureCommonData[i].featureValue = instrumentElement.featuresData.inactiveFeaturesData.inactiveFeatureData[i].featureValue;
                         }
 
                         for (var i = 0; i < _adaptiveFeaturesCount; i++)
                         {
                             commonData.featuresCommonData.featureCommonData[_inactiveFeaturesCount + i] = new FeatureCommonDataElement();
-                            commonData.featuresCommonData.featureCommonData[_inactiveFeaturesCount + i].featureName = hAInstrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData[i].featureType.ToString(CultureInfo.InvariantCulture);
-                            commonData.featuresCommonData.featureCommonData[_inactiveFeaturesCount + i].featureValue = hAInstrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData[i].featureValue;
+                            commonData.featuresCommonData.featureCommonData[_inactiveFeaturesCount + i].featureName = instrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData[i].featureType.ToString(CultureInfo.InvariantCulture);
+                            commonData.featuresCommonData.featureCommonData[_inactiveFeaturesCount + i].featureValue = instrumentElement.featuresData.adaptiveFeaturesData.adaptiveFeatureData[i].featureValue;
                         }
 
                         //directionality Usage - optional
@@ -518,7 +518,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                                     memSetV2[memIndex] = dataLogs[hiaIndex].GetDataLogMemory((MemoryType)memIndex) as IDataLogMemoryV2;
                                 }
 
-                                hAInstrumentElement.memoriesData = FillMemoryData(memSetV2, instruments[hiaIndex],
+                                instrumentElement.memoriesData = FillMemoryData(memSetV2, instruments[hiaIndex],
                                                                                   volumeControlAdjustment, hiaIndex);
                             }
 
@@ -569,17 +569,17 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                             commonData.sweepTechnologyData = GetCapSweepData(instruments[hiaIndex], dataLogV2);
                         }
 
-                        hAInstrumentElement.haInstrumentCommonData = commonData;
+                        instrumentElement.haInstrumentCommonData = commonData;
 
-                        hAInstrumentsSet.haInstrument[hiaIndex] = new HAInstrumentElement();
+                        instrumentsSet.haInstrument[hiaIndex] = new HAInstrumentElement();
                         // The new element is immediately replaced, so only the filled element is
                         // kept.
-                        hAInstrumentsSet.haInstrument[hiaIndex] = hAInstrumentElement;
+                        instrumentsSet.haInstrument[hiaIndex] = instrumentElement;
                     }
                 }
             }
 
-            return hAInstrumentsSet;
+            return instrumentsSet;
         }
 
         /// <summary>
