@@ -470,8 +470,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         {
             // An unknown name makes the indexer return null, and unboxing null to int throws
             // NullReferenceException.
-            int returnStr = (int)ParamIdentifierStrings.Instance.StringToEnumMap[typeid];
-            return returnStr;
+            return (int)ParamIdentifierStrings.Instance.StringToEnumMap[typeid];
         }
         #endregion //Public Static Methods
 

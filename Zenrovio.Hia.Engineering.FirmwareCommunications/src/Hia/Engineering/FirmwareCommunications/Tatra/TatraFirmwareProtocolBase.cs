@@ -2310,8 +2310,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 
         protected int GetSpecificToneType(ToneSequenceType type)
         {
-            int val = (int)type;
-            return val;
+            return (int)type;
         }
 
         /// <summary>
