@@ -568,8 +568,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
         {
             // These are fixed channel numbers and do not depend on open state. They are assumed to
             // be the LEFT and RIGHT values that SetActiveChannel accepts.
-            ulong[] array = new ulong[] { 0, 1 };
-            return array;
+            ulong[] activeChannels = new ulong[] { 0, 1 };
+            return activeChannels;
         }
 
         /// <summary>
