@@ -22,32 +22,32 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
 
 
             // Order here is only the build order; the Sort below fixes the final order.
-            MemoryEnvironmentList list = new MemoryEnvironmentList();
-            list.AddRangeSafe(BuildSelectableEnvironmentList(selectableEnv, service, mediator));
+            MemoryEnvironmentList environments = new MemoryEnvironmentList();
+            environments.AddRangeSafe(BuildSelectableEnvironmentList(selectableEnv, service, mediator));
             // BuildPromotionEnvironment returns null when no item matches the top environment, so
             // AddRangeSafe receives null in that case.
-            list.AddRangeSafe(BuildPromotionEnvironment(receiveEnv, service, mediator));
-            list.AddRangeSafe(BuildPromotionEnvironment(streamEnv, service, mediator));
+            environments.AddRangeSafe(BuildPromotionEnvironment(receiveEnv, service, mediator));
+            environments.AddRangeSafe(BuildPromotionEnvironment(streamEnv, service, mediator));
 
 
             // Removes any null entries before sorting so the comparer never sees one.
-            list.RemoveAll(item => item == null);
-            list.Sort(new EnvironmentComparer());
+            environments.RemoveAll(item => item == null);
+            environments.Sort(new EnvironmentComparer());
 
-            return list;
+            return environments;
         }
 
         private static MemoryEnvironmentList BuildSelectableEnvironmentList(IEnumerable<EnvironmentItem> items, IMemoryEnvironmentControl control, SelectableEnvironmentMediator mediator)
         {
-            MemoryEnvironmentList list = new MemoryEnvironmentList();
-            list.AddRange(items.Select(item => MakeSelectableEnvironment(item, control, mediator)));
-            return list;
+            MemoryEnvironmentList environments = new MemoryEnvironmentList();
+            environments.AddRange(items.Select(item => MakeSelectableEnvironment(item, control, mediator)));
+            return environments;
         }
 
 
         private static MemoryEnvironmentList BuildPromotionEnvironment(IEnumerable<EnvironmentItem> items, IMemoryEnvironmentControl service, SelectableEnvironmentMediator mediator)
         {
-            MemoryEnvironmentList list = new MemoryEnvironmentList();
+            MemoryEnvironmentList environments = new MemoryEnvironmentList();
 
 
             // If any receive item is present the fallback is the normal offset default, otherwise
@@ -68,14 +68,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.NewEnvironments
             {
                 // The container shows the top environment and holds every item of the group as its
                 // sub-list.
-                list.Add(MakePromotableSelectableEnvironment(items.Where(item => item.MemoryEnvironment == topEnviroment).Single(), service, mediator, defaultEnv, BuildSelectableEnvironmentList(items, service, mediator)));
+                environments.Add(MakePromotableSelectableEnvironment(items.Where(item => item.MemoryEnvironment == topEnviroment).Single(), service, mediator, defaultEnv, BuildSelectableEnvironmentList(items, service, mediator)));
             }
             else
             {
                 // Returning null rather than an empty list lets the caller drop the whole group.
                 return null;
             }
-            return list;
+            return environments;
         }
 
         private static ISelectableEnvironment MakeSelectableEnvironment(EnvironmentItem item, IMemoryEnvironmentControl service, SelectableEnvironmentMediator mediator)
