@@ -57,7 +57,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
         private List<IRecommendation> GetSideRecommendationList(Side side)
         {
-            var list = new List<IRecommendation>();
+            var noRecommendations = new List<IRecommendation>();
 
             if (Side.Both.GetSingleSideIterator().Any(singleSide =>
             {
@@ -65,7 +65,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 return fi?.Instrument != null && fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.HearingAidOnly;
             }))
             {
-                return list;
+                return noRecommendations;
             }
 
             Func<FittingInstrument, Side, List<IRecommendation>> GetRecommendationList = (fi, currentSide) =>
@@ -86,13 +86,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 case Side.Left:
                     return GetRecommendationList(_LeftFI, side);
                 default:
-                    return list;
+                    return noRecommendations;
             }
         }
 
         private List<SideAssignedRecommendation> CreateSideAssignedRecommendationList(List<IRecommendation> leftFullRecommendationList, List<IRecommendation> rightFullRecommendationList)
         {
-            var list = new List<SideAssignedRecommendation>();
+            var sideAssignedRecommendations = new List<SideAssignedRecommendation>();
 
             var comparer = new RecommendationComparer();
 
@@ -102,7 +102,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
             foreach (var recommendation in combined)
             {
-                list.Add(new SideAssignedRecommendation
+                sideAssignedRecommendations.Add(new SideAssignedRecommendation
                 {
                     LeftRecommendation = leftFullRecommendationList.Single(r => r.DisplayText == recommendation.DisplayText),
                     RightRecommendation = rightFullRecommendationList.Single(r => r.DisplayText == recommendation.DisplayText),
@@ -113,7 +113,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
             foreach (var recommendation in leftOnly)
             {
-                list.Add(new SideAssignedRecommendation
+                sideAssignedRecommendations.Add(new SideAssignedRecommendation
                 {
                     LeftRecommendation = recommendation,
                     RightRecommendation = null,
@@ -124,7 +124,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
 
             foreach (var recommendation in rightOnly)
             {
-                list.Add(new SideAssignedRecommendation
+                sideAssignedRecommendations.Add(new SideAssignedRecommendation
                 {
                     LeftRecommendation = null,
                     RightRecommendation = recommendation,
@@ -133,7 +133,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 });
             }
 
-            var finalList = list.OrderBy(s => s.ActiveRecommendation.Counseling).ThenBy(s => s.ActiveRecommendation.Category, comparer).ToList();
+            var finalList = sideAssignedRecommendations.OrderBy(s => s.ActiveRecommendation.Counseling).ThenBy(s => s.ActiveRecommendation.Category, comparer).ToList();
 
             foreach (var item in finalList)
             {

@@ -191,22 +191,22 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
         private List<CategoryItem> GetLevelDependancyStrings(IAudiologyInstrument ai)
         {
-            var list = new List<CategoryItem>();
+            var categoryItems = new List<CategoryItem>();
             // Position 0 is shown as normal; any other position is shown as reversed.
             if (((IPositionAdjustment)ai.IndicatorMgr.IndicatorLevelDependency).Position == 0)
             {
-                list.Add(new CategoryItem() { ItemName = UITranslator.GetString(InspireStringKeys.Indicator_Conflict_Normal) });
+                categoryItems.Add(new CategoryItem() { ItemName = UITranslator.GetString(InspireStringKeys.Indicator_Conflict_Normal) });
             }
             else
             {
-                list.Add(new CategoryItem() { ItemName = UITranslator.GetString(InspireStringKeys.Indicator_Conflict_Reversed) });
+                categoryItems.Add(new CategoryItem() { ItemName = UITranslator.GetString(InspireStringKeys.Indicator_Conflict_Reversed) });
             }
-            return list;
+            return categoryItems;
         }
 
         private List<CategoryItem> GetStimulusStrings(IAudiologyInstrument ai, IEnumerable<IndicatorID> conflictingItems)
         {
-            var list = new List<CategoryItem>();
+            var categoryItems = new List<CategoryItem>();
 
             // True only when the feature exists and the style adjustment is 1. The
             // null-conditional makes a missing style adjustment count as false.
@@ -258,10 +258,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
                     tempString = string.Format(CultureInfo.InvariantCulture, "{0}: {1}", UITranslator.GetString(_indicatorStringMappings[inspireStringId]), ai.IndicatorMgr.Indicators[id].Frequency.PerformanceString);
                 }
 
-                list.Add(new CategoryItem() { ItemName = tempString });
+                categoryItems.Add(new CategoryItem() { ItemName = tempString });
             }
 
-            return list;
+            return categoryItems;
         }
 
         /// <summary>
@@ -379,7 +379,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
         /// </summary>
         private List<CategoryItem> GetSpeechAlertStrings(IAudiologyInstrument ai, IEnumerable<IndicatorID> conflictingItems)
         {
-            var list = new List<CategoryItem>();
+            var categoryItems = new List<CategoryItem>();
             foreach (var id in conflictingItems)
             {
                 string tempString;
@@ -395,9 +395,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
                 tempString = string.Format(CultureInfo.InvariantCulture, "{0}: {1}", UITranslator.GetString(_indicatorStringMappings[id]), tempString);
 
-                list.Add(new CategoryItem() { ItemName = tempString });
+                categoryItems.Add(new CategoryItem() { ItemName = tempString });
             }
-            return list;
+            return categoryItems;
         }
 
 
