@@ -101,11 +101,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             {
                 position--;
             }
-            IAudiologyIdentityMdaV1 audiologyIdentityMdaV = (IAudiologyIdentityMdaV1)base.ParentInstrument.IdentityMDA;
-            IFittingMdaV1 fittingMdaV = (IFittingMdaV1)base.ParentInstrument.FittingMDA;
+            IAudiologyIdentityMdaV1 identityMda = (IAudiologyIdentityMdaV1)base.ParentInstrument.IdentityMDA;
+            IFittingMdaV1 fittingMda = (IFittingMdaV1)base.ParentInstrument.FittingMDA;
             // In test mode only the position field is updated, so nothing is written back to the
             // instrument.
-            if (audiologyIdentityMdaV.AidState == AidStateEnum.Test || fittingMdaV.AidInTestMode)
+            if (identityMda.AidState == AidStateEnum.Test || fittingMda.AidInTestMode)
             {
                 this.m_position = position;
                 return;
