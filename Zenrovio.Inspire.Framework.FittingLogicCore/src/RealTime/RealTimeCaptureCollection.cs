@@ -44,14 +44,14 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime {
         /// </summary>
         internal RealTimeCaptureCollection FindAll( Predicate<RealTimeCaptureCompositeData> pred ) {
 
-            RealTimeCaptureCollection list = new RealTimeCaptureCollection();
+            RealTimeCaptureCollection matches = new RealTimeCaptureCollection();
 
             foreach( RealTimeCaptureCompositeData item in this ) {
                 if( pred( item ) ) {
-                    list.Add( item );
+                    matches.Add( item );
                 }
             }
-            return list;
+            return matches;
 
         }
 
