@@ -610,7 +610,7 @@ namespace Zenrovio.Inspire.TechnicalToolbox
 
             if (cbo != null)
             {
-                AudiologyFilteredBindingList<AudiologyDisplayParameter> list = null;
+                AudiologyFilteredBindingList<AudiologyDisplayParameter> tableParameters = null;
                 // With no choices there is no selected table, so the grid keeps its current
                 // content.
                 if (cbo.Items == null || cbo.Items.Count == 0)
@@ -638,17 +638,17 @@ namespace Zenrovio.Inspire.TechnicalToolbox
                             }
                         }
                     }
-                    list = _allParamList;
+                    tableParameters = _allParamList;
                 }
                 else
                 {
                     // The table name comes from GetAdjustmentChoices and must be one of the keys
                     // added in GetDataSetForInstrumentAdjustments.
-                    list = dict[tableName];
+                    tableParameters = dict[tableName];
                 }
 
                 AudiologyFilteredBindingList<AudiologyDisplayParameter> filteredList = new AudiologyFilteredBindingList<AudiologyDisplayParameter>();
-                foreach (AudiologyDisplayParameter parm in list)
+                foreach (AudiologyDisplayParameter parm in tableParameters)
                 {
                     if (filteredList == null)
                     {
@@ -684,31 +684,31 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         /// matches the name anywhere. For example, "^E2E" becomes "Name ^ 'E2E'". Empty text
         /// removes the filter.
         /// </summary>
-        private void ApplyFilter(string filter, AudiologyFilteredBindingList<AudiologyDisplayParameter> list)
+        private void ApplyFilter(string filter, AudiologyFilteredBindingList<AudiologyDisplayParameter> parameters)
         {
             if (filter.Length > 0)
             {
                 if (filter[0] == '`')
                 {
                     // pure filter
-                    list.Filter = filter.Substring(1);
+                    parameters.Filter = filter.Substring(1);
                 }
                 else if (filter[0] == '=')
                 {
-                    list.Filter = string.Format(CultureInfo.InvariantCulture, "Name = '{0}'", filter.Substring(1));
+                    parameters.Filter = string.Format(CultureInfo.InvariantCulture, "Name = '{0}'", filter.Substring(1));
                 }
                 else if (filter[0] == '^')
                 {
-                    list.Filter = string.Format(CultureInfo.InvariantCulture, "Name ^ '{0}'", filter.Substring(1));
+                    parameters.Filter = string.Format(CultureInfo.InvariantCulture, "Name ^ '{0}'", filter.Substring(1));
                 }
                 else
                 {
-                    list.Filter = string.Format(CultureInfo.InvariantCulture, "Name % '{0}'", filter);
+                    parameters.Filter = string.Format(CultureInfo.InvariantCulture, "Name % '{0}'", filter);
                 }
             }
             else
             {
-                list.RemoveFilter();
+                parameters.RemoveFilter();
             }
         }
 
@@ -894,19 +894,19 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         private void txtRightFilter_TextChanged(object sender, EventArgs e)
         {
             // Before the first load the DataSource is not a filtered list, so the edit is ignored.
-            AudiologyFilteredBindingList<AudiologyDisplayParameter> list = _rightBindingSource.DataSource as AudiologyFilteredBindingList<AudiologyDisplayParameter>;
-            if (list != null)
+            AudiologyFilteredBindingList<AudiologyDisplayParameter> filteredParameters = _rightBindingSource.DataSource as AudiologyFilteredBindingList<AudiologyDisplayParameter>;
+            if (filteredParameters != null)
             {
-                ApplyFilter(txtRightFilter.Text, list);
+                ApplyFilter(txtRightFilter.Text, filteredParameters);
             }
         }
 
         private void txtLeftFilter_TextChanged(object sender, EventArgs e)
         {
-            AudiologyFilteredBindingList<AudiologyDisplayParameter> list = _leftBindingSource.DataSource as AudiologyFilteredBindingList<AudiologyDisplayParameter>;
-            if (list != null)
+            AudiologyFilteredBindingList<AudiologyDisplayParameter> filteredParameters = _leftBindingSource.DataSource as AudiologyFilteredBindingList<AudiologyDisplayParameter>;
+            if (filteredParameters != null)
             {
-                ApplyFilter(txtLeftFilter.Text, list);
+                ApplyFilter(txtLeftFilter.Text, filteredParameters);
             }
         }
 
