@@ -154,7 +154,7 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                 }
             }
 
-            private void GetProgress(Object obj)
+            private void GetProgress(Object state)
             {
                 BasicLogManager.GetLogger(typeof(SqlDatabaseManager)).Debug("PB InitialSyncProgressMonitor.GetProgress()");
 
@@ -441,9 +441,9 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.Data
                         sqlServer.DropDatabase(actualDatabaseNameThatWasIterated);
                     }
                 }
-                catch (Exception ex2)
+                catch (Exception dropException)
                 {
-                    BasicLogManager.GetLogger(typeof(SqlDatabaseManager)).Error(String.Format("PB SqlDatabaseManager.CreateDatabase(). Could not drop the server that was partially created: {0}", ex2.Message), ex2);
+                    BasicLogManager.GetLogger(typeof(SqlDatabaseManager)).Error(String.Format("PB SqlDatabaseManager.CreateDatabase(). Could not drop the server that was partially created: {0}", dropException.Message), dropException);
                 }
 
                 throw new Exception(String.Format("An error occurred creating the {0} server. See the inner exception for details.", actualDatabaseNameThatWasIterated), ex);
