@@ -174,8 +174,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.NoahLink
       catch (System.Runtime.InteropServices.ExternalException e)
       {
         HIMSAResult = e.ErrorCode;
-        ProgrammerNotInstalledException e1 = new ProgrammerNotInstalledException("The HIMSA NOAHLink driver is not installed.", e);
-        throw e1;
+        ProgrammerNotInstalledException notInstalledException = new ProgrammerNotInstalledException("The HIMSA NOAHLink driver is not installed.", e);
+        throw notInstalledException;
       }
     } // End of Function - NoahLinkI2C2Controller
 
