@@ -139,9 +139,9 @@ namespace Zenrovio.Inspire.Framework.UserPreferences
 
         public bool GetBoolPreference(UserPreference preference)
         {
-            string val = GetValueAttributeById((int)preference);
+            string storedValue = GetValueAttributeById((int)preference);
             // Only "1" and "true" count as true; "True" and any other text read as false.
-            return ("1" == val || "true" == val);
+            return ("1" == storedValue || "true" == storedValue);
         }
 
         public string GetStringPreference(UserPreference preference)
