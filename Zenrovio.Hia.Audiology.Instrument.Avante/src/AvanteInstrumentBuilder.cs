@@ -99,12 +99,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.Avante
         {
             // Reads the calibration output limit at index 0; a value of 0 is treated as not
             // calibrated.
-            double val = instrument.GetParamValue(MemoryTypeID.InstrumentCal, ParamIdentifier.CustomCalOutputLimit, 0);
+            double calOutputLimit = instrument.GetParamValue(MemoryTypeID.InstrumentCal, ParamIdentifier.CustomCalOutputLimit, 0);
             if (instrument.FirmwareData.FirmwareConfig.FirmwareID == 2)
             {
                 return new HIAShutdownToneFrequency();
             }
-            else if ((val >= 1.29 || (val == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.v12_01_06_00) >= 0)))
+            else if ((calOutputLimit >= 1.29 || (calOutputLimit == 0 && instrument.FirmwareData.FirmwareConfig.CompareFWDefVersion(FWDefVersion.v12_01_06_00) >= 0)))
             {
                 return new HIAShutdownToneFrequency();
             }
