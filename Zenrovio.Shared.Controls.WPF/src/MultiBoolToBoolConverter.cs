@@ -66,17 +66,17 @@ namespace Zenrovio.Shared.Controls.WPF
                 throw new System.InvalidOperationException("MultiBoolToBoolConverter can only ConvertBack to bools");
             }
 
-            bool val = (bool)value;
+            bool combinedValue = (bool)value;
 
             // Only the unambiguous cases can be reversed. AND being true means all inputs were
             // true after inversion, and OR being false means all were false after inversion.
-            if (val && this.Operation == Operations.AND)
+            if (combinedValue && this.Operation == Operations.AND)
             {
                 // The inversion mask is applied here, so inverted inputs get the negated value
                 // back.
                 return targetTypes.Select((t, i) => (object)((this.InvertParameters & (uint)Math.Pow(2, i)) == 0)).ToArray();
             }
-            if (!val && this.Operation == Operations.OR)
+            if (!combinedValue && this.Operation == Operations.OR)
             {
                 return targetTypes.Select((t, i) => (object)((this.InvertParameters & (uint)Math.Pow(2, i)) != 0)).ToArray();
             }
