@@ -38,10 +38,10 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo {
             }
             // The other frequencies are pretty predictable
             else {
-                double val = freq / 100;
+                double hundreds = freq / 100;
                 // AwayFromZero makes exact midpoints round up, for example 2450 gives 2500. The
                 // default banker's rounding would give 2400.
-                double ret = Math.Round(val, MidpointRounding.AwayFromZero);
+                double ret = Math.Round(hundreds, MidpointRounding.AwayFromZero);
                 closestFreq = ((int)ret) * 100;
             }
 
