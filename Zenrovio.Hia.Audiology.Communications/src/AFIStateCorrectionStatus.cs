@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         NoCorrectionsNeeded = 0,
         AFIReinitializationNeeded = 1,
-        // Named by the communications layer (126).
+        // Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
         Err = 2
     }
 }

@@ -12,7 +12,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         CallForAllAids = 1,
         CallForAllAidsPeriodic = 2,
         ListenForSelfAnnouncePeriodic = 3,
-        // Aid selection modes named by the HIA communications base (022).
+        // Aid selection modes named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         First = 4,
         Last = 5,
         Loudest = 6,

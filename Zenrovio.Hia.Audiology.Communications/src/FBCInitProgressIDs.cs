@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         ReadingFBCInitResults = 2,
         GeneratingFBCInitFilter = 3,
         SavingFBCInitFilter = 4,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         Restart = 5,
         Starting = 6,
         Testing = 7,

@@ -14,9 +14,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         FeedbackCanceller = 3,
         RealTimeData = 4,
         RTDInputAndGainMeasurement = 5,
-        // Named by the communications layer (126).
+        // Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
         PulsedTones = 6,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         RealtimeDataStartStop = 7,
         RealtimeDataStartStopEx = 8
     }

@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         Code = 1,
         Bootloader = 2,
         Params = 3,
-        // Image type named by the HIA communications base (022).
+        // Image type named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         ApolloBootloader = 4,
     }
 }

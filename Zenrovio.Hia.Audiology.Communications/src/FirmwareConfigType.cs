@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         Production = 0,
         Development = 1,
-        // Configuration named by the HIA communications base (022) for hybrid lab images.
+        // Configuration named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) for hybrid lab images.
         ConfigA = 2,
     }
 }

@@ -21,10 +21,10 @@ namespace Zenrovio.Hia.Audiology.Communications
         NVRAM_Parameters = 10,
         VirtualMemoryRangeIndicatorBlocks = 11,
         ContextualUI = 12,
-        // Named by the communications layer (126).
+        // Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
         CriticalBlocks = 13,
         SelfDiagnosisIndications = 14,
-        // Features named by the HIA communications base (022).
+        // Features named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         AdaptiveFeedbackManagement = 15,
         AdaptiveFeedbackManagement_v1_9 = 16,
         AirconductionVolumeControlSync = 17,

@@ -27,7 +27,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         Reboot3 = 16,
         After3rdReadEEPROM = 17,
         After4thReadEEPROM = 18,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         CompressingUpgradeData = 19,
         HAMemoriesSetupForModelUpgrade = 20,
         PersistingUpgradeData = 21,
@@ -36,7 +36,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         TransferingUpgradeData = 24,
         VerifyingUpgradeData = 25,
         WritingUninterruptablePortionOfUpgradeData = 26,
-        // Named by the field firmware update (181).
+        // Named by the field firmware update (Zenrovio.Hia.Audiology.HAFFU).
         NotStarted = 27,
         RecommendedStep1 = 28,
         RecommendedStep2 = 29,

@@ -9,9 +9,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         NotConnected,   // Instrument is not connected to the programmer wire. This is the DEFAULT value.
         Connected,      // State was detectable and communications are operating correctly.
         Error,          // Instrument could not be detected, but something may be in the wire
-        // Named by the communications layer (126).
+        // Named by the communications layer (Zenrovio.Inspire.Framework.Communications).
         Connecting = 3,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         IncompatibleInstrument = 4
     }
 }

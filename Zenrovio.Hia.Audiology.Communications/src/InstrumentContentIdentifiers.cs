@@ -5,7 +5,7 @@ namespace Zenrovio.Hia.Audiology.Communications
     /// member shifts every later value; add new members just before MaxIdentifiers. The first 59
     /// names match the bit order of InstrumentContentTypesOld.
     /// </summary>
-    // ushort: the identifiers the HIA communications base (022) names take the count past 255.
+    // ushort: the identifiers the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) names take the count past 255.
     public enum InstrumentContentIdentifiers : ushort
     {
         None = 0,
@@ -133,7 +133,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         TxStreamEchoSuppression,
         ContextualUI,
         SuperDebuggerLog,
-        // Content identifiers that the HIA firmware definition supports (022) map to memory blocks.
+        // Content identifiers that the HIA firmware definition supports (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) map to memory blocks.
         AccessoryEMC,
         AccessoryTypes,
         AcousticPlumbing,

@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         VolatileAndNonVolatile = Volatile | NonVolatile,
         ForceAll = 0x04,
         NoMemoryToEEPROMRefresh = 0x08,
-        // Options named by the HIA communications base (022), one flag bit each.
+        // Options named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia), one flag bit each.
         All = 0x10,
         AllCacheStatesAndActivateFittingMemory = 0x20,
         ApplyModifiedOnly = 0x40,
@@ -37,7 +37,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         WriteToActiveMemory = 0x800000,
         WriteToDefaultMemory = 0x1000000,
         WriteToProgramMemory = 0x2000000,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         CommitToInstrument = 0x4000000,
         UpdateCacheOnly = 0x8000000,
         // Names that 063 uses.

@@ -13,7 +13,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         FindIdNotSupported = 4,
         // A remote programmer's failure, which the communications agent reports as Remote.
         RemoteProgrammer = Remote,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         SocketFailureDetected = 6,
     }
 }

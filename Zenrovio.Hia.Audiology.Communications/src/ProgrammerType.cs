@@ -25,10 +25,10 @@ namespace Zenrovio.Hia.Audiology.Communications
         /// </summary>
         Sharc2Programmer, //Use NordicBLEDongle instead. This must be here for backwards compatibility with old fit2 versions
         ZenvaTec,
-        // Pairing devices named by the communications layer (126).
+        // Pairing devices named by the communications layer (Zenrovio.Inspire.Framework.Communications).
         GoHearAssistPairingDevice = 14,
         GoHearAssistPairingKeyDevice = 15,
-        // Programmers named by the HIA communications base (022).
+        // Programmers named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         Apex = 16,
         AuditionPro = 17,
         Aurigen = 18,
@@ -48,9 +48,9 @@ namespace Zenrovio.Hia.Audiology.Communications
         Ufs1 = 32,
         Ufs2 = 33,
         Ufs3 = 34,
-        // Named by the framework MVC (130).
+        // Named by the framework MVC (Zenrovio.Inspire.Framework.MVC).
         HandsFreeSession = 35,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         AX2_USB = 36,
         Artemis = 37,
         CleoMDTTelriria = 38,
@@ -62,7 +62,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         ReSound = 44,
         aPIRA = 45,
         iD500 = 46,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         BLEProgrammer2 = 47,
         BLEProgrammer2Classic = 48,
         BLEProgrammer2BAND = 49,
@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         OticonGlideIP = 54,
         OticonGlideBBLE = 55,
         OticonGlideIPBLE = 56,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         FutureBLE = 57,
         Hermes = 58,
         Muse = 59,

@@ -14,7 +14,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         TestingSpectrum, //6
         CalculatingRECD, //7
         UpdatingInstrument, //8
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         AnalyzingData = 9,
         ApplyHAER = 10,
         ApplySoundFadeIn = 11,

@@ -26,7 +26,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         PackageNotAvailable = 22,
         // The programmer's session is held by another user: the remote admin channel reports it as ProgrammerInUse.
         ProgrammerBeingUsed = ProgrammerInUse,
-        // Named by the global views (231).
+        // Named by the global views (Zenrovio.Inspire.GlobalViews.WPF).
         BlockedIP = 15,
         SchedulerNotSynchronised = 16,
         ConnectionFailed = 17,

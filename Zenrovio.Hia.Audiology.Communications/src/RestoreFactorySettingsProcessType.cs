@@ -9,7 +9,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         SetToShipSettings,
         // A swap fit that keeps the matrix but changes the acoustic option (TaskSwapFit).
         AcousticOptionChange,
-        // Restore kinds named by the HIA communications base (022).
+        // Restore kinds named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         Device = 3,
         ResetTherapySettings = 4,
     }

@@ -11,7 +11,7 @@ namespace Zenrovio.Hia.Audiology.Communications
 		
 		RestoreSavedSettings,
 		RestoreSavedSettingsComplete,
-        // Named by the fitting logic (033).
+        // Named by the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore).
         CheckingVersionNumbers = 5,
         Configuring = 6,
         Finalizing = 7,

@@ -171,7 +171,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         PersonalAssistantCommunicationFailureEvent,
 
         TuningAssistantReadyToAssistEvent,
-        // Tone sequences that the HIA programming services (022) play.
+        // Tone sequences that the HIA programming services (Zenrovio.Hia.Audiology.CommunicationsBase.Hia) play.
         ALDSCOPYTone = 185,
         ALDSDelayTone = 186,
         ALDSHybridBeep = 187,
@@ -328,7 +328,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         WOSignal = 338,
         WOTest = 339,
         WindDetectionSensorA = 340,
-        // Indicator tone sequences the fitting logic (033) names.
+        // Indicator tone sequences the fitting logic (Zenrovio.Inspire.Framework.FittingLogicCore) names.
         AccessoryStreamEnd = 341,
         AccessoryStreamMute = 342,
         AccessoryStreamStartEOT = 343,
@@ -351,7 +351,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         VolumeControlMaxMonoTone = 360,
         VolumeControlMinMonoTone = 361,
         VolumeControlProgramingMonoTone = 362,
-        // Named by the fitting views (123).
+        // Named by the fitting views (Zenrovio.Inspire.FittingViews.WPF).
         Off = 363,
         // Names that 063 uses.
         Indicator_0x01 = 364,

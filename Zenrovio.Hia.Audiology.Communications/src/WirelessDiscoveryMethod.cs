@@ -10,7 +10,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         ManualDiscovery,
         SelfAnnouncePeriodic,
         CallForAllAids,
-        // Methods named by the BLE and Sharc discovery state machines of the communications layer (126).
+        // Methods named by the BLE and Sharc discovery state machines of the communications layer (Zenrovio.Inspire.Framework.Communications).
         Prestart = 5,
         Passive = 6,
         PassiveNoFilter = 7,

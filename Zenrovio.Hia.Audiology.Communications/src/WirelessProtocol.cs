@@ -8,7 +8,7 @@ namespace Zenrovio.Hia.Audiology.Communications
         Procom = 1,
         Starcom,
         Bluetooth_Low_Energy,
-        // Named by the HIA communications base (022).
+        // Named by the HIA communications base (Zenrovio.Hia.Audiology.CommunicationsBase.Hia).
         Figaro450 = 4,
     }
 }

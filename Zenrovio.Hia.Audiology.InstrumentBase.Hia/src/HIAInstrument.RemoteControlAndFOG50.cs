@@ -47,7 +47,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia {
 			PDIMultiMemory2WithATR = 0x32,
 			MultiMemory2WithAUC = MultiMemory2 | AutomaticTelecoil,
 			PDIMultiMemory2WithAUC = 0x92,
-			// Members that the Tatra100 instrument base (162) names.
+			// Members that the Tatra100 instrument base (Zenrovio.Hia.Audiology.InstrumentBase.Tatra100) names.
 			TriMic1 = 512,
 			TriMic2 = 1024,
 			Omni = 2048,
@@ -59,7 +59,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia {
 			HearingAidFm = 131072,
 			HearingAidOmni = 262144,
 			HearingAidOmniFm = 524288,
-			// Members that the Roxo base (161) names.
+			// Members that the Roxo base (Zenrovio.Hia.Audiology.InstrumentBase.Roxo) names.
 			Front = 1048576,
 			FrontAD = 2097152,
 			Back = 4194304,
