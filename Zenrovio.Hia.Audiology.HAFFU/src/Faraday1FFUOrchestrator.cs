@@ -682,8 +682,8 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                         {
                             if (ffuCommDef.FirmwareData.ParamExists(copyFromBlock, paramDef.ParameterIdentifier, (int)paramDef.Channel))
                             {
-                                double val = ffuCommDef.FirmwareData.ParameterValues.GetParamValue(copyFromBlock, paramDef.ParameterIdentifier, (int)paramDef.Channel);
-                                ffuCommDef.FirmwareData.ParameterValues.SetParamValue(copyToBlock, paramDef.ParameterIdentifier, (int)paramDef.Channel, val);
+                                double copiedValue = ffuCommDef.FirmwareData.ParameterValues.GetParamValue(copyFromBlock, paramDef.ParameterIdentifier, (int)paramDef.Channel);
+                                ffuCommDef.FirmwareData.ParameterValues.SetParamValue(copyToBlock, paramDef.ParameterIdentifier, (int)paramDef.Channel, copiedValue);
                             }
                             else if (!memoryBlkToUpdate.Contains(copyToBlock))
                             {

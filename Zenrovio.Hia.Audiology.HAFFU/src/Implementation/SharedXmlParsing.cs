@@ -425,7 +425,7 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
 
                             string adjName = n.Attributes?.GetNamedItem("Name")?.Value;
                             string memoryTypeIDStr = n.Attributes?.GetNamedItem("Block")?.Value;
-                            XmlNode val = n.Attributes?.GetNamedItem("Position");
+                            XmlNode positionNode = n.Attributes?.GetNamedItem("Position");
                             string productUpgradeStr = n.Attributes?.GetNamedItem("ProductUpgrade")?.Value;
 
                             if (!string.IsNullOrEmpty(adjName))
@@ -451,11 +451,11 @@ namespace Zenrovio.Hia.Audiology.HAFFU.Implementation
                                             blocksToRead.Add(blockToRead);
                                         }
                                     }
-                                    else if (!string.IsNullOrEmpty(val?.Value))
+                                    else if (!string.IsNullOrEmpty(positionNode?.Value))
                                     {
                                         // An entry whose Position is not an invariant-culture
                                         // number is skipped.
-                                        try { dValue = Convert.ToDouble(val.Value, CultureInfo.InvariantCulture); }
+                                        try { dValue = Convert.ToDouble(positionNode.Value, CultureInfo.InvariantCulture); }
                                         catch { continue; }
 
                                         string memory = n?.Attributes?.GetNamedItem("Memory")?.Value;
