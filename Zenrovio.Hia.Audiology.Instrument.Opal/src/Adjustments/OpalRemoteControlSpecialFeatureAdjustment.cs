@@ -125,8 +125,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Opal.Adjustments
         {
             // The feature is stored once as a global value in memory 0, so it is read from there
             // regardless of the active memory.
-            double val = ((HIAInstrument)m_parentInstrument).GetParamValue(MemoryTypeID.Memory1, ParamIdentifier, ParameterIndex);
-            return Taper.FindPositionForValue(val, 0);           
+            double paramValue = ((HIAInstrument)m_parentInstrument).GetParamValue(MemoryTypeID.Memory1, ParamIdentifier, ParameterIndex);
+            return Taper.FindPositionForValue(paramValue, 0);           
         }
 
         protected override void CalculateAndSetPerformanceString(int position)
