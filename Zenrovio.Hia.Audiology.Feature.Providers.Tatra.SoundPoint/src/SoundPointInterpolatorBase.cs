@@ -108,10 +108,10 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
                         channelValueDict = new Dictionary<int, double>(SoundPointProvider.MaxChannels);
                         parameterP.Add(paramPair.MemoryParameter, channelValueDict);
                     }
-                    var val = hiaInstrument.GetParamValue(memoryTypeID, paramPair.MemoryParameter, channelIndex);
+                    var paramValue = hiaInstrument.GetParamValue(memoryTypeID, paramPair.MemoryParameter, channelIndex);
                     // Dictionary.Add throws if the same channel is added twice for a parameter.
                     // That happens when parameterMaps lists one MemoryParameter twice.
-                    channelValueDict.Add(channelIndex, val);
+                    channelValueDict.Add(channelIndex, paramValue);
                 }
             }
             // The list position becomes the preset index Q, so presets have to be added in the

@@ -92,8 +92,8 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.SoundPoint
 								// IndexOutOfRangeException. A missing attribute makes Parse throw
 								// ArgumentNullException.
 								int ch = int.Parse(xmlReader.GetAttribute("Channel"), CultureInfo.InvariantCulture);
-								double val = double.Parse(xmlReader.GetAttribute("Value"), CultureInfo.InvariantCulture);
-								outValue[ch] = val;
+								double limit = double.Parse(xmlReader.GetAttribute("Value"), CultureInfo.InvariantCulture);
+								outValue[ch] = limit;
 								found = true;
 							}
 						}
