@@ -417,9 +417,9 @@ namespace Zenrovio.Hia.Audiology.Feature.Providers.Tatra.Tinnitus.Model
         {
             foreach (int bandIndex in bandIndexes)
             {
-                var val = _ei.GetParamValue(MemoryTypeID.EEPROM_Memory5, ParamIdentifier.TINNITUS_CUSTOM_MML, bandIndex);
+                var maskingLevel = _ei.GetParamValue(MemoryTypeID.EEPROM_Memory5, ParamIdentifier.TINNITUS_CUSTOM_MML, bandIndex);
                 var def = _ei.FirmwareData.GetParamDefinition(MemoryTypeID.EEPROM_Memory5, ParamIdentifier.TINNITUS_CUSTOM_MML, bandIndex);
-                var couldNotTest = val == def.MinValue;
+                var couldNotTest = maskingLevel == def.MinValue;
                 yield return couldNotTest;
             }
         }
