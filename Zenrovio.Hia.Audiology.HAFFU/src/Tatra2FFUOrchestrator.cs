@@ -516,23 +516,23 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                         {
                             var param = p;
                             int chan = Convert.ToInt32(param.Chan, CultureInfo.InvariantCulture);
-                            double val = 0;
+                            double paramValue = 0;
 
                             if (param.Value.StartsWith("0x"))
                             {
                                 // Hex text is read as a 32-bit two's complement value, so "0x10"
                                 // gives 16 and "0xFFFFFFFF" gives -1.
-                                val = Convert.ToInt32(param.Value.Substring(2), 16);
+                                paramValue = Convert.ToInt32(param.Value.Substring(2), 16);
                             }
                             else
                             {
                                 // Other values use invariant culture, so "1.5" parses with a dot
                                 // whatever the local settings.
-                                val = Convert.ToDouble(param.Value, CultureInfo.InvariantCulture);
+                                paramValue = Convert.ToDouble(param.Value, CultureInfo.InvariantCulture);
                             }
 
                             var paramName = (ParamIdentifier)ParamIdentifierStrings.Instance.StringToEnumMap[param.Name];
-                            ffuCommDef.FirmwareData.ParameterValues.SetParamValue(toBlockType, paramName, chan, val);
+                            ffuCommDef.FirmwareData.ParameterValues.SetParamValue(toBlockType, paramName, chan, paramValue);
                         }
                     }
 
@@ -551,13 +551,13 @@ namespace Zenrovio.Hia.Audiology.HAFFU
                     // written several times.
                     foreach (XmlNode param in SSIBlocks.PostDownloadParameterXML.SelectNodes("ParameterCalculate"))
                     {
-                        double val = ParseXMLcalculateNode(param);
+                        double paramValue = ParseXMLcalculateNode(param);
                         // Name must be the ParamIdentifier member name itself, not an entry of
                         // ParamIdentifierStrings as used elsewhere. Chan must fit in a ushort.
                         var pName = (ParamIdentifier)Enum.Parse(typeof(ParamIdentifier), param.Attributes["Name"].Value);
                         var ch = ushort.Parse(param.Attributes["Chan"].Value, CultureInfo.InvariantCulture);
                         var pBlock = (MemoryTypeID)MemoryTypeIDStrings.Instance.StringToEnumMap[param.Attributes["Block"].Value];
-                        ffuCommDef.FirmwareData.ParameterValues.SetParamValue(pBlock, pName, ch, val);
+                        ffuCommDef.FirmwareData.ParameterValues.SetParamValue(pBlock, pName, ch, paramValue);
                         if (!memblocksupdated.Contains(pBlock))
                         {
                             memblocksupdated.Add(pBlock);
