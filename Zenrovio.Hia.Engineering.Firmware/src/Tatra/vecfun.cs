@@ -978,14 +978,14 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
 
             for (uint element = 0; element < numberOfElements; element++)
             {
-                float val = (float)Math.Abs(this.array[element]);
+                float magnitude = (float)Math.Abs(this.array[element]);
 
-                if (val >= nonZeroValue)
+                if (magnitude >= nonZeroValue)
                 {
                     validationResult = true;
                 }
 
-                if (val > absoluteMaximumValue)
+                if (magnitude > absoluteMaximumValue)
                 {
                     validationLimits = false;
                 }
@@ -1011,9 +1011,9 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             // nonZeroValue makes the result false.
             for (uint element = 0; element < Math.Min(numberOfElements, this.array.Length); element++)
             {
-                float val = (float)Math.Abs(this.array[element]);
+                float magnitude = (float)Math.Abs(this.array[element]);
 
-                if (val >= nonZeroValue)
+                if (magnitude >= nonZeroValue)
                 {
                     allZero = false;
                 }
