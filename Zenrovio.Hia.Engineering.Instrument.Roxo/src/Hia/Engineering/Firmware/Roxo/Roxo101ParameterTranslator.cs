@@ -188,16 +188,16 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
 		{
 			// this method performs identical logic to the ParamToDSPTranslator.DirectParamToDsp method, except
 			// for cctmp=0xFFF0000, which was already set prior to writing the data to the block definition
-			double val = value;
+			double scaledValue = value;
 			// The order is scale, round, shift, mask, matching the direct conversion, so stored
 			// words stay bit-compatible with it.
 			if(param.ScaleFactor != 1.0)
 			{
-				val = val * param.ScaleFactor;
+				scaledValue = scaledValue * param.ScaleFactor;
 			}
 			// Casting through int lets negative values wrap into their two's-complement bit
 			// pattern instead of failing the uint conversion.
-			uint cdata = (uint)(int)System.Math.Round(val, MidpointRounding.AwayFromZero);
+			uint cdata = (uint)(int)System.Math.Round(scaledValue, MidpointRounding.AwayFromZero);
 			
 			if(param.LeftBitShiftCount != 0)
 			{
