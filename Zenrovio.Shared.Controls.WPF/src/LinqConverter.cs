@@ -181,13 +181,13 @@ namespace Zenrovio.Shared.Controls.WPF
 
             var strParam = parameter as string;
 
-            int val;
+            int parsedParameter;
             // Parsing uses NumberStyles.Any with the binding culture, so "1,000" parses in an
             // en-US culture. An int parameter skips parsing.
             if (!String.IsNullOrWhiteSpace(strParam) &&
-                int.TryParse(strParam, System.Globalization.NumberStyles.Any, culture, out val))
+                int.TryParse(strParam, System.Globalization.NumberStyles.Any, culture, out parsedParameter))
             {
-                return val;
+                return parsedParameter;
             }
 
             return null;
