@@ -18,14 +18,14 @@ namespace Zenrovio.Hia.Fitting.Reports
         /// </summary>
         internal static List<MediumInfoCell> GetMemoryEnvironmentsList(IMemory memory)
         {
-            List<MediumInfoCell> list = null;
+            List<MediumInfoCell> environmentCells = null;
 
             if (memory == null || memory.MemoryEnvironment == MemoryEnvironment.None)
             {
-                return list;
+                return environmentCells;
             }
 
-            list = new List<MediumInfoCell>();
+            environmentCells = new List<MediumInfoCell>();
 
             foreach (IAdjustment adjustment in memory.GetSupportedAcousticSignatureAdjustments())
             {
@@ -56,10 +56,10 @@ namespace Zenrovio.Hia.Fitting.Reports
                 }
 
                 // Add Cell to List
-                list.Add(cell);
+                environmentCells.Add(cell);
             }
 
-            return list;
+            return environmentCells;
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Zenrovio.Hia.Fitting.Reports
                 return null;
             }
 
-            List<RECDInfoSet> list = new List<RECDInfoSet>();
+            List<RECDInfoSet> recdInfoSets = new List<RECDInfoSet>();
 
             // Iteration 1: Get RECD Info Set
             if (isVerificationReport ||
@@ -181,7 +181,7 @@ namespace Zenrovio.Hia.Fitting.Reports
                 // Only Add Info Set if we have values
                 if (set.frequency != null && set.frequency.Any())
                 {
-                    list.Add(set);
+                    recdInfoSets.Add(set);
                 }
             }
 
@@ -216,11 +216,11 @@ namespace Zenrovio.Hia.Fitting.Reports
                 // Only Add Info Set if we have values
                 if (set.frequency.Any())
                 {
-                    list.Add(set);
+                    recdInfoSets.Add(set);
                 }
             }
 
-            return list.Count > 0 ? list.ToArray() : null;
+            return recdInfoSets.Count > 0 ? recdInfoSets.ToArray() : null;
         }
 
         private static Curve GetCustomOrAverageRECD(Model model)
@@ -243,7 +243,7 @@ namespace Zenrovio.Hia.Fitting.Reports
             FrequencyElement element;
 
             List<int> frequencies = new List<int> { 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000 };
-            List<FrequencyElement> list = new List<FrequencyElement>();
+            List<FrequencyElement> frequencyElements = new List<FrequencyElement>();
 
             frequencies.ForEach(frequency =>
             {
@@ -259,10 +259,10 @@ namespace Zenrovio.Hia.Fitting.Reports
                     element.value = "-";
                 }
 
-                list.Add(element);
+                frequencyElements.Add(element);
             });
 
-            return list.Count > 0 ? list.ToArray() : null;
+            return frequencyElements.Count > 0 ? frequencyElements.ToArray() : null;
         }
 
         /// <summary>

@@ -1299,7 +1299,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                                                                     Memories memories, int instrumentID)
         {
             AdaptiveFeaturesSet adaptiveFeaturesSet = null;
-            var list = new System.Collections.Generic.List<AdaptiveFeatureElement>();
+            var adaptiveFeatures = new System.Collections.Generic.List<AdaptiveFeatureElement>();
 
             // A feature is listed only when its adjustment exists in memory 0, and every memory is
             // then read for it.
@@ -1309,7 +1309,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 AdaptiveFeatureElement expansion = FillAdaptiveFeatureData(dataLogMemories, memories,
                                                                                   EnvironmentType.Quiet, instrumentID);
 
-                list.Add(expansion);
+                adaptiveFeatures.Add(expansion);
             }
 
             if (instruments[instrumentID].Memories[0].Adjustments["WindNoiseGainReduction"] != null)
@@ -1318,7 +1318,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                                                                                                EnvironmentType.TotalWindNoise,
                                                                                                instrumentID);
 
-                list.Add(windNoiseGainReduction);
+                adaptiveFeatures.Add(windNoiseGainReduction);
             }
 
             if (instruments[instrumentID].Memories[0].Adjustments["MachineNoiseGainReduction"] != null)
@@ -1326,7 +1326,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 AdaptiveFeatureElement machineNoiseGainReduction =
                     FillAdaptiveFeatureData(dataLogMemories, memories, EnvironmentType.MachineNoise, instrumentID);
 
-                list.Add(machineNoiseGainReduction);
+                adaptiveFeatures.Add(machineNoiseGainReduction);
             }
 
             // The noise-management name is resolved for each call and can be the other-speech or
@@ -1336,7 +1336,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 AdaptiveFeatureElement noiseMgmtGainReduction =
                     FillAdaptiveFeatureData(dataLogMemories, memories, EnvironmentType.NoiseManagement, instrumentID);
 
-                list.Add(noiseMgmtGainReduction);
+                adaptiveFeatures.Add(noiseMgmtGainReduction);
             }
 
             if (instruments[instrumentID].Memories[0].Adjustments["NoiseOnlyGainReduction"] != null)
@@ -1344,7 +1344,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 AdaptiveFeatureElement noiseOnlyGainReduction =
                     FillAdaptiveFeatureData(dataLogMemories, memories, EnvironmentType.NoiseOnly, instrumentID);
 
-                list.Add(noiseOnlyGainReduction);
+                adaptiveFeatures.Add(noiseOnlyGainReduction);
             }
 
             if (instruments[instrumentID].Memories[0].Adjustments["MusicAdaptation"] != null)
@@ -1352,13 +1352,13 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
                 AdaptiveFeatureElement musicGainReduction =
                     FillAdaptiveFeatureData(dataLogMemories, memories, EnvironmentType.MusicAdaptation, instrumentID);
 
-                list.Add(musicGainReduction);
+                adaptiveFeatures.Add(musicGainReduction);
             }
 
-            if (list.Count > 0)
+            if (adaptiveFeatures.Count > 0)
             {
                 adaptiveFeaturesSet = new AdaptiveFeaturesSet();
-                adaptiveFeaturesSet.adaptiveFeatureData = list.ToArray();
+                adaptiveFeaturesSet.adaptiveFeatureData = adaptiveFeatures.ToArray();
             }
 
             return adaptiveFeaturesSet;

@@ -227,12 +227,12 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport.TopazTwo
             // is 0.
             float channelHeight = (height / nodeCount) * .01F;
 
-            var list = new List<ARControl>();
+            var bandValueControls = new List<ARControl>();
             // Only the band value controls are resized. Header labels and shapes keep their height
             // of 0.15.
-            list.AddRange(this.gainAdaptationLabels.Values);
-            list.AddRange(this.gainAdaptationShapes.Values);
-            foreach (ARControl control in list)
+            bandValueControls.AddRange(this.gainAdaptationLabels.Values);
+            bandValueControls.AddRange(this.gainAdaptationShapes.Values);
+            foreach (ARControl control in bandValueControls)
             {
                 control.Height = channelHeight;
             }
