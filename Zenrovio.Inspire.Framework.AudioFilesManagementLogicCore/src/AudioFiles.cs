@@ -35,12 +35,12 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
         {
             AudioFiles copy = null;
 
-            System.Collections.Generic.List<AudioFile> list = this.Items as System.Collections.Generic.List<AudioFile>;
+            System.Collections.Generic.List<AudioFile> backingList = this.Items as System.Collections.Generic.List<AudioFile>;
 
-            if (list != null)
+            if (backingList != null)
             {
                 copy = new AudioFiles();
-                list.ForEach(item => copy.Add(item.Copy()));
+                backingList.ForEach(item => copy.Add(item.Copy()));
             }
 
             return copy;

@@ -32,12 +32,12 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
         {
             // Collection<T> is backed by a List<T> by default. Sorting it in place reorders the
             // items without raising CollectionChanged.
-            List<Category> list = Items as List<Category>;
-            if (list != null)
+            List<Category> backingList = Items as List<Category>;
+            if (backingList != null)
             {
                 Category.CategoryComparer comp = new Category.CategoryComparer();
                 comp.ComparisonMethod = AudioFilesManagementLogicCore.Category.CategoryComparer.ComparisonType.Default;
-                list.Sort(comp);
+                backingList.Sort(comp);
             }
         }
         /// <summary>
@@ -47,10 +47,10 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
         /// <returns></returns>
         public Category[] ToArray()
         {
-            List<Category> list = Items as List<Category>;
-            if (list != null)
+            List<Category> backingList = Items as List<Category>;
+            if (backingList != null)
             {
-                return list.ToArray();
+                return backingList.ToArray();
             }
 
             // If the backing store is not a List, an empty array is returned.
@@ -114,11 +114,11 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
             // This stays null when the backing store is not a List. The copies share their
             // AudioFiles instances with the originals.
             Categories copy = null;
-            List<Category> list = Items as List<Category>;
-            if (list != null)
+            List<Category> backingList = Items as List<Category>;
+            if (backingList != null)
             {
                 copy = new Categories();
-                list.ForEach(delegate(Category item)
+                backingList.ForEach(delegate(Category item)
                 {
                     copy.Add(item.Copy());
                 });
@@ -134,12 +134,12 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
         /// <returns></returns>
         public Category[] GetSoundViewCategories()
         {
-            List<Category> list = Items as List<Category>;
+            List<Category> backingList = Items as List<Category>;
 
-            if (list != null)
+            if (backingList != null)
             {
                 // Only the "List All" and SoundView categories are kept.
-                List<Category> soundViewCategories = list.FindAll(delegate(Category category)
+                List<Category> soundViewCategories = backingList.FindAll(delegate(Category category)
                 {
                     return category.ID == AudioFilesManagementManager.AUDIO_FILES_MGMT_LIST_ALL || category.ID == AudioFilesManagementManager.AUDIO_FILES_MGMT_SOUNDVIEW;
                 });
