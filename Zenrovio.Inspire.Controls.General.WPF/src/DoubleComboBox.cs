@@ -858,7 +858,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     if (LeftItemsSource != null)
                     {
                         // swaps out the '-' with a separator control
-                        var list = new List<object>();
+                        var leftItems = new List<object>();
                         foreach (var i in LeftItemsSource)
                         {
                             if (i != null)
@@ -867,16 +867,16 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                                 // items are dropped.
                                 if (i.Equals("-"))
                                 {
-                                    list.Add(new Separator());
+                                    leftItems.Add(new Separator());
                                 }
                                 else
                                 {
-                                    list.Add(i);
+                                    leftItems.Add(i);
                                 }
                             }
                         }
 
-                        return list;
+                        return leftItems;
                     }
 
                     return new object[] { };
@@ -885,23 +885,23 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     if (RightItemsSource != null)
                     {
                         // swaps out the '-' with a separator control
-                        var list = new List<object>();
+                        var rightItems = new List<object>();
                         foreach (var i in RightItemsSource)
                         {
                             if (i != null)
                             {
                                 if (i.Equals("-"))
                                 {
-                                    list.Add(new Separator());
+                                    rightItems.Add(new Separator());
                                 }
                                 else
                                 {
-                                    list.Add(i);
+                                    rightItems.Add(i);
                                 }
                             }
                         }
 
-                        return list;
+                        return rightItems;
                     }
 
                     return new object[] { };
@@ -926,7 +926,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 return null;
             }
 
-            var list = new ArrayList();
+            var mergedItems = new ArrayList();
             // A copy is made so that removing right-list matches from it leaves the bound
             // LeftItemsSource untouched. Whatever remains after the loop exists only on the left.
             List<object> currentLeftList = new List<object>(LeftItemsSource.Cast<object>());
@@ -964,11 +964,11 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // swap out the '-' with a separator control
                 if (i != null && i.Equals("-"))
                 {
-                    list.Add(new Separator());
+                    mergedItems.Add(new Separator());
                 }
                 else
                 {
-                    list.Add(new BinauralSelectionWrapper(
+                    mergedItems.Add(new BinauralSelectionWrapper(
                                                           i,
                                                           supportedWrapperSide,
                                                           currentWrapperSide,
@@ -980,7 +980,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             // then C(Left).
             if (currentLeftList.Count > 0 && IsSeparatorAddedWhenSidesDiffer)
             {
-                list.Add(new Separator());
+                mergedItems.Add(new Separator());
             }
 
             foreach (var i in currentLeftList)
@@ -990,11 +990,11 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 // swap out the '-' with a separator control
                 if (i != null && i.Equals("-"))
                 {
-                    list.Add(new Separator());
+                    mergedItems.Add(new Separator());
                 }
                 else
                 {
-                    list.Add(new BinauralSelectionWrapper(
+                    mergedItems.Add(new BinauralSelectionWrapper(
                                                           i,
                                                           Side.Left,
                                                           currentWrapperSide,
@@ -1010,10 +1010,10 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             else if(!_SuppressMixedBinauralItem)
             {
                 _CurrentMixedBinauralSelectionWrapper = new MixedBinauralSelectionWrapper(RightSelectedItem, LeftSelectedItem, ShowSideIconForMixedBinaural);
-                list.Add(_CurrentMixedBinauralSelectionWrapper);
+                mergedItems.Add(_CurrentMixedBinauralSelectionWrapper);
             }
 
-            return list;
+            return mergedItems;
         }
 
         /// <summary>

@@ -96,15 +96,15 @@ namespace Zenrovio.Inspire.Controls.General.WPF {
 				{
 					// Returns a copy of the list, so callers that enumerate it do not see later
 					// changes made to the stored list.
-					var list = (List<DualSliderTickData>)GetValue( UpperTicksProperty );
+					var ticks = (List<DualSliderTickData>)GetValue( UpperTicksProperty );
 					try
 					{
 						// try to make a copy in case of Enumeration Modification Exceptions
-						return list?.ToList();
+						return ticks?.ToList();
 					}
 					catch
 					{
-						return list;
+						return ticks;
 					}
 				}
 			}
@@ -123,17 +123,17 @@ namespace Zenrovio.Inspire.Controls.General.WPF {
 			{
 				lock( _lowerTicksLock )
 				{
-					var list = (List<DualSliderTickData>)GetValue( LowerTicksProperty );
+					var ticks = (List<DualSliderTickData>)GetValue( LowerTicksProperty );
 					try
 					{
 						// Feels extremely hacky and dirty, but the best way to keep the UI doesn't crash if/when a background 
 						// thread adds/removes an element to the list.
 						// try to make a copy in case of Enumeration Modification Exceptions
-						return list?.ToList();
+						return ticks?.ToList();
 					}
 					catch
 					{
-						return list;
+						return ticks;
 					}
 				}
 			}
