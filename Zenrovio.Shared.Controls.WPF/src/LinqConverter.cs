@@ -131,9 +131,9 @@ namespace Zenrovio.Shared.Controls.WPF
             if (valuesType.IsArray)
             {
                 var items = targetValues.ToArray();
-                var array = Array.CreateInstance(valuesType.GetElementType(), items.Length);
-                Array.Copy(items, array, items.Length);
-                return array;
+                var rebuiltArray = Array.CreateInstance(valuesType.GetElementType(), items.Length);
+                Array.Copy(items, rebuiltArray, items.Length);
+                return rebuiltArray;
             }
 
             // A non-generic subclass of a generic list uses its generic base, only one level up.
@@ -163,13 +163,13 @@ namespace Zenrovio.Shared.Controls.WPF
                 return DependencyProperty.UnsetValue;
             }
 
-            System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(
+            System.Collections.IList rebuiltList = (System.Collections.IList)Activator.CreateInstance(
                 listType);
 
             foreach (var t in targetValues)
-                list.Add(t);
+                rebuiltList.Add(t);
 
-            return list;
+            return rebuiltList;
         }
 
         private static int? GetParameterAsInt(object parameter, System.Globalization.CultureInfo culture)
