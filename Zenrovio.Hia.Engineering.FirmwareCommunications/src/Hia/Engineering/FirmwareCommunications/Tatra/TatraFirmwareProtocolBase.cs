@@ -3602,10 +3602,10 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
         protected virtual void WriteSpecificLocations(IMemoryBlockData targetBlock, 
             IPhysicalMemoryBlockCollection liveMemoryBanks, bool verify)
         {
-            List<AddressValuePair> list = new List<AddressValuePair>();
+            List<AddressValuePair> addressValuePairs = new List<AddressValuePair>();
 
-            BuildAddressValueList(targetBlock, liveMemoryBanks, list);
-            int messageCount = list.Count;
+            BuildAddressValueList(targetBlock, liveMemoryBanks, addressValuePairs);
+            int messageCount = addressValuePairs.Count;
 
             int currentIndex = 0;
 
@@ -3628,7 +3628,7 @@ namespace Zenrovio.Hia.Engineering.FirmwareCommunications.Tatra
 
                     for (int loopCount = 0; loopCount < transfersThisRunCount; loopCount++)
                     {
-                        AddressValuePair pair = list[currentIndex];
+                        AddressValuePair pair = addressValuePairs[currentIndex];
 
                         byte[] dataStream = pair.DataStream;
                         for (int innerLoopCount = 0; innerLoopCount < dataStream.Length; innerLoopCount++)
