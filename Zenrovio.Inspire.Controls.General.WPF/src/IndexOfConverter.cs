@@ -27,12 +27,12 @@ namespace Zenrovio.Inspire.Controls.General.WPF
       var secondValue = values[1];
 
       // Handle the case where values[0] is an IEnumerable of x and values[1] is an x
-      if (firstValue is IEnumerable<object> enumerable && secondValue != null && IsEnumerableOfSameType(enumerable, secondValue))
-        return IndexOf(enumerable, secondValue);
+      if (firstValue is IEnumerable<object> firstItems && secondValue != null && IsEnumerableOfSameType(firstItems, secondValue))
+        return IndexOf(firstItems, secondValue);
 
       // Handle the case where values[1] is an IEnumerable of x and values[0] is an x
-      if (secondValue is IEnumerable<object> enumerable2 && firstValue != null && IsEnumerableOfSameType(enumerable2, firstValue))
-        return IndexOf(enumerable2, firstValue);
+      if (secondValue is IEnumerable<object> secondItems && firstValue != null && IsEnumerableOfSameType(secondItems, firstValue))
+        return IndexOf(secondItems, firstValue);
 
       return DependencyProperty.UnsetValue;
     }
