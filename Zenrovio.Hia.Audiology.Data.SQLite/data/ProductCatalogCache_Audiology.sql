@@ -1,4 +1,5 @@
--- Tables and columns of the audiology product catalogue that Zenrovio.Hia.Audiology.Data.Sql and Zenrovio.Hia.Audiology.Data.SQLite query (ProductCatalogDatabaseAccess, XanoDatabaseAccess, AudiologyDataFactory),
+-- Tables and columns of the audiology product catalogue that Zenrovio.Hia.Audiology.Data.Sql and
+-- Zenrovio.Hia.Audiology.Data.SQLite query (ProductCatalogDatabaseAccess, XanoDatabaseAccess, AudiologyDataFactory),
 -- as their queries name them; the catalogue rows are the maker's content and ship empty.
 PRAGMA page_size = 512;
 CREATE TABLE ADJUSTMENT ("ID", "NAME");

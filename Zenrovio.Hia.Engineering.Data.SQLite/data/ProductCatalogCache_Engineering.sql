@@ -1,5 +1,5 @@
--- Tables and columns of the engineering product catalogue that 156 and 028 query (EngineeringDataFactory),
--- as their queries name them; the catalogue rows are the maker's content and ship empty.
+-- Tables and columns of the engineering product catalogue that Zenrovio.Hia.Engineering.Data.Sql and
+-- Zenrovio.Hia.Engineering.Data.SQLite query (EngineeringDataFactory), as their queries name them; the catalogue rows are the maker's content and ship empty.
 PRAGMA page_size = 512;
 CREATE TABLE ACOUSTICPLUMBINGITEM ("ID", "ACOUSTICPLUMBINGITEMCATEGORY", "ADRSMODELMEASUREMENTSET", "DISPLAYORDER", "MODELMEASUREMENTSET");
 CREATE TABLE ACOUSTICPLUMBINGITEMCATEGORY ("ID", "STRINGKEY");

@@ -1,5 +1,7 @@
--- The patient base database: its tables and the stored procedures that the data provider (115),
--- the import engine (029), the sync conflict resolvers (175) and the local sync provider (190) call.
+-- The patient base database: its tables and the stored procedures that the data provider
+-- (Zenrovio.Inspire.OfficeSystem.PatientBase.Data), the import engine (Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import),
+-- the sync conflict resolvers (Zenrovio.PatientBase.Sync.ConflictResolution) and the local sync provider
+-- (Zenrovio.PatientBase.Sync.Data) call.
 -- PatientBaseSqlServer runs it batch by batch (batches end at a GO line) when it creates a database
 -- and when it brings one up to the latest version: tables are created only where missing, the
 -- procedures and functions are dropped and created again. Needs SQL Server 2012 or later (THROW).
@@ -890,7 +892,7 @@ BEGIN
 END
 GO
 
--- The local sync provider (190).
+-- The local sync provider (Zenrovio.PatientBase.Sync.Data).
 CREATE PROCEDURE dbo.usp_AddSyncResult
     @status TINYINT,
     @startTime DATETIME,
@@ -971,7 +973,7 @@ BEGIN
 END
 GO
 
--- The sync conflict resolvers (175): each clears the local row that blocks the remote one.
+-- The sync conflict resolvers (Zenrovio.PatientBase.Sync.ConflictResolution): each clears the local row that blocks the remote one.
 CREATE PROCEDURE dbo.usp_HandleClientsRecentSyncConflict
     @client UNIQUEIDENTIFIER,
     @userID UNIQUEIDENTIFIER
@@ -1023,7 +1025,7 @@ BEGIN
 END
 GO
 
--- The import engine (029): export from one patient base database, import into another.
+-- The import engine (Zenrovio.Inspire.OfficeSystem.PatientBase.Data.Import): export from one patient base database, import into another.
 CREATE PROCEDURE dbo.usp_OptimizeDatabase
 AS
 BEGIN
