@@ -58,7 +58,8 @@ namespace Zenrovio.Inspire.Utility.BonjourBrowser.Tests
 
             browser.ConnectedRemoteService = remote;
 
-            Assert.True(SpinWait.SpinUntil(() => remote.Address != "Retrieving...", Wait), "the chosen service got no address");
+            Assert.True(SpinWait.SpinUntil(() => remote.Address != "Retrieving..." && remote.HostName != "Retrieving...", Wait),
+                "the chosen service got no host and address");
             Assert.Equal(profile.HostName.ToString(), remote.HostName);
             Assert.Equal(5123, remote.Port);
             var ownIPv4 = MulticastService.GetIPAddresses().Where(a => a.AddressFamily == AddressFamily.InterNetwork).Select(a => a.ToString());
