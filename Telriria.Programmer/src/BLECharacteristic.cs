@@ -235,9 +235,9 @@ namespace Telriria.Programmer
         public override bool Equals(object obj)
         {
             if (obj == null) return false;
-            BLECharacteristic c = obj as BLECharacteristic;
-            if (c == null) return false;
-            return c.ID == ID;
+            BLECharacteristic other = obj as BLECharacteristic;
+            if (other == null) return false;
+            return other.ID == ID;
         }
         /// <summary>
         /// Both sides null compare equal; a null left side against a non-null right side is false,

@@ -102,8 +102,8 @@ namespace Telriria.Programmer
         {
             if (obj == null)
                 return false;
-            var characteristic = obj as BLEDescriptor;
-            return characteristic != null && characteristic.ID == ID;
+            var other = obj as BLEDescriptor;
+            return other != null && other.ID == ID;
         }
 
         public override int GetHashCode()

@@ -458,9 +458,9 @@ namespace Telriria.Programmer
         public override bool Equals(object obj)
         {
             if (obj == null) return false;
-            BLEPeripheral c = obj as BLEPeripheral;
-            if (c == null) return false;
-            return this.UUID == c.UUID;
+            BLEPeripheral other = obj as BLEPeripheral;
+            if (other == null) return false;
+            return this.UUID == other.UUID;
         }
 
         /// <summary>

@@ -178,11 +178,11 @@ namespace Telriria.Programmer
 			if (obj == null)
 				return false;
 
-			var bserv = obj as BLEService;
-			if (bserv == null)
+			var other = obj as BLEService;
+			if (other == null)
 				return false;
 
-			return bserv.ID == ID;
+			return other.ID == ID;
 		}
 
 		public static bool operator ==(BLEService lhs, BLEService rhs)
