@@ -830,9 +830,9 @@ namespace Telriria.Programmer
 
             // The descriptor is found under its characteristic. A miss at any of the four levels
             // drops the change.
-            var d = characteristic.Descriptors.FirstOrDefault(d => d.ID == desc.DescriptorUUID);
+            var descriptor = characteristic.Descriptors.FirstOrDefault(descriptor => descriptor.ID == desc.DescriptorUUID);
 
-            if (d == null)
+            if (descriptor == null)
             {
                 LogManager.PublicLogger.Error("BLEPeripheralManager: Cannot get descriptor with uuid " + desc.DescriptorUUID?.ToString() + " during descriptor change value handler");
                 return;
@@ -841,10 +841,10 @@ namespace Telriria.Programmer
             // Update value after change
             if (e.IsErrored == false)
             {
-                d.Value = desc.Value.ToByteArray();
+                descriptor.Value = desc.Value.ToByteArray();
             }
 
-            d.DispatchValueChangedEvent(e.ErrorMessage);
+            descriptor.DispatchValueChangedEvent(e.ErrorMessage);
         }
 
         /// <summary>

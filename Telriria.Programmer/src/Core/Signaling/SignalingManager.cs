@@ -336,12 +336,12 @@ namespace Telriria.Programmer.Core.Signaling
         /// Returns null on any malformed payload. Callers use ?. on the result so a bad payload
         /// leaves the peer IDs unchanged.
         /// </summary>
-        private IList<RoomPeer> ParseRoomJoin(JsonElement obj)
+        private IList<RoomPeer> ParseRoomJoin(JsonElement messageData)
         {
             try
             {
-                List<RoomPeer> out_list = new List<RoomPeer>();
-                JsonElement prop = obj.GetProperty("roomData");
+                List<RoomPeer> roomPeers = new List<RoomPeer>();
+                JsonElement prop = messageData.GetProperty("roomData");
                 // Fails with KeyNotFoundException if the server keys the room differently from the
                 // name that was sent.
                 prop = prop.GetProperty(_roomName);
@@ -352,11 +352,11 @@ namespace Telriria.Programmer.Core.Signaling
                 // Populate output list
                 foreach (var item in clientListItem.EnumerateObject())
                 {
-                    var rp = JsonSerializer.Deserialize<RoomPeer>(item.Value);
-                    out_list.Add(rp);
+                    var roomPeer = JsonSerializer.Deserialize<RoomPeer>(item.Value);
+                    roomPeers.Add(roomPeer);
                 }
 
-                return out_list;
+                return roomPeers;
             }
             catch (Exception ex)
             {

@@ -44,11 +44,11 @@ namespace Telriria.Programmer.Core.Signaling.Model
         /// </summary>
         internal IceCandidate ToWebRTCCandidate()
         {
-            var c = new IceCandidate();
-            c.candidate = candidate;
-            c.id = id;
-            c.label = label;
-            return c;
+            var iceCandidate = new IceCandidate();
+            iceCandidate.candidate = candidate;
+            iceCandidate.id = id;
+            iceCandidate.label = label;
+            return iceCandidate;
         }
     }
 }
