@@ -197,8 +197,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             // Formats with the invariant culture; the translated template must hold as many
             // placeholders as the supplied args, or string.Format throws.
-            string str1 = string.Format(CultureInfo.InvariantCulture, UITranslator.GetString(inspireStringKey), args);
-            return str1;
+            return string.Format(CultureInfo.InvariantCulture, UITranslator.GetString(inspireStringKey), args);
         }
 
         /// <summary>

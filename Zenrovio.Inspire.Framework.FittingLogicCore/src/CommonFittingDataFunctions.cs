@@ -624,13 +624,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// <returns></returns>
         public static string GetVolumeControlString(AudiologyInstrumentConfig config)
         {
-            string text = Naming.GetTextVolumeControl(config.CircuitFeaturePackageID);
-            if (string.IsNullOrEmpty(text))
+            string volumeControlText = Naming.GetTextVolumeControl(config.CircuitFeaturePackageID);
+            if (string.IsNullOrEmpty(volumeControlText))
             {
-                text = "N/A";
+                volumeControlText = "N/A";
             }
 
-            return text;
+            return volumeControlText;
         }
 
         /// <summary>
@@ -650,13 +650,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// <returns></returns>
         public static string GetTelephoneString(AudiologyInstrumentConfig config)
         {
-            string text = Naming.GetTextTelephoneOrCoil(config.CircuitFeaturePackageID);
-            if (string.IsNullOrEmpty(text))
+            string telephoneText = Naming.GetTextTelephoneOrCoil(config.CircuitFeaturePackageID);
+            if (string.IsNullOrEmpty(telephoneText))
             {
-                text = "N/A";
+                telephoneText = "N/A";
             }
 
-            return text;
+            return telephoneText;
         }
 
         /// <summary>
@@ -666,13 +666,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         /// <returns></returns>
         public static string GetDirectionalString(AudiologyInstrumentConfig config)
         {
-            string text = Naming.GetTextDirectional(config.CircuitFeaturePackageID);
-            if (string.IsNullOrEmpty(text))
+            string directionalText = Naming.GetTextDirectional(config.CircuitFeaturePackageID);
+            if (string.IsNullOrEmpty(directionalText))
             {
-                text = "N/A";
+                directionalText = "N/A";
             }
 
-            return text;
+            return directionalText;
         }
 
         /// <summary>
@@ -1837,17 +1837,17 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             double[] stimulusLevels
         )
         {
-            var dictionary = new Dictionary<string, string>();
+            var tinnitusLevels = new Dictionary<string, string>();
             foreach (int bandIndex in tinnitusBandIndexes)
             {
                 var key = "Band " + bandIndex.ToString(CultureInfo.InvariantCulture);
                 // Each band index is used both as the key suffix and as the array index, so
                 // stimulusLevels must have an entry for every index passed in. Example: index 2
                 // maps to "Band 2".
-                dictionary[key] = stimulusLevels[bandIndex].ToString(CultureInfo.InvariantCulture);
+                tinnitusLevels[key] = stimulusLevels[bandIndex].ToString(CultureInfo.InvariantCulture);
             }
 
-            return dictionary;
+            return tinnitusLevels;
         }
 
         /// <summary>

@@ -135,7 +135,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         {
             SelfDiagnosisManager.SelfDiagnosisStatus SelfDiagStatus = GetNonCachedSelfDiagnosisStatus(allowDefaultData);
 
-            string text = GetText(SelfDiagStatus, unavailableText);
+            string statusText = GetText(SelfDiagStatus, unavailableText);
 
             bool available = (SelfDiagStatus != SelfDiagnosisManager.SelfDiagnosisStatus.Unavailable);
             bool canShowDialog = available && (SelfDiagStatus != SelfDiagnosisManager.SelfDiagnosisStatus.NoBaselineExists);
@@ -147,7 +147,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             bool dialogShowable = canShowDialog || anyValidResultsWouldIndicateCanShowDialog || (FittingInstrument.Source == FittingInstrumentSource.Live);
 
 
-            return new SelfDiagnosisStatus(available, canShowDialog, anyValidResultsWouldIndicateCanShowDialog, text, dialogShowable);
+            return new SelfDiagnosisStatus(available, canShowDialog, anyValidResultsWouldIndicateCanShowDialog, statusText, dialogShowable);
         }
 
         private static bool ValidSelfDiagResultsExist(FittingInstrument fi)

@@ -438,25 +438,25 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
         {
             writer.WriteStartElement(name);
 
-            StringBuilder b = new StringBuilder();
+            StringBuilder pointsText = new StringBuilder();
             Boolean firstPoint = true;
             foreach (Double point in points)
             {
                 if (!firstPoint)
                 {
-                    b.Append(",");
+                    pointsText.Append(",");
                 }
 
                 // The "0.#" format keeps at most one decimal, so the stored values are rounded.
                 // For example, 3.14159 is written as "3.1" and 1000 as "1000". The invariant
                 // culture keeps the decimal point from clashing with the comma separator.
-                b.Append(point.ToString("0.#", CultureInfo.InvariantCulture));
+                pointsText.Append(point.ToString("0.#", CultureInfo.InvariantCulture));
                 firstPoint = false;
             }
 
             // The text holds only digits, signs, points and commas, so it is written raw without
             // XML escaping.
-            writer.WriteRaw(b.ToString());
+            writer.WriteRaw(pointsText.ToString());
             writer.WriteEndElement();
         }
 

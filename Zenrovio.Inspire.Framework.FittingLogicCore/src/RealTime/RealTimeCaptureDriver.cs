@@ -672,13 +672,13 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
             int noOfEntries = this._allInputLevelInDbSpl[side].Count;
             double sum = 0d;
 
-            foreach (double val in this._allInputLevelInDbSpl[side])
+            foreach (double levelInDbSpl in this._allInputLevelInDbSpl[side])
             {
                 // Each dB SPL sample is turned back into a linear amplitude ratio before
                 // averaging, so loud samples weigh more than in a plain dB mean. Example: 60 and
                 // 80 dB give 1000 and 10000, mean 5500, 20*log10(5500) ≈ 74.8 dB, against 70 dB
                 // from Accumulator.Average.
-                sum += (Math.Pow(10, val / 20));
+                sum += (Math.Pow(10, levelInDbSpl / 20));
             }
 
             // With no samples for the side, noOfEntries is 0 and mean is 0/0 = NaN, so NaN is
