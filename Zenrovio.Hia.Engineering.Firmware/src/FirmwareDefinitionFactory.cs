@@ -1705,13 +1705,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
         }
 
         /// <summary>
-        /// Find the beginning of the element <paramref name="str"/>.
-        /// (the end of the element <paramref name="str"/> will be skipped)
+        /// Find the beginning of the element <paramref name="elementName"/>.
+        /// (the end of the element <paramref name="elementName"/> will be skipped)
         /// </summary>
         /// <param name="reader"></param>
-        /// <param name="str"></param>
+        /// <param name="elementName"></param>
         /// <returns></returns>
-        private static string FindElementString(XmlReader reader, string str)
+        private static string FindElementString(XmlReader reader, string elementName)
         {
             do
             {
@@ -1719,7 +1719,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 if (currentnode == XmlNodeType.Element)
                 {
                     // check to see if this is what we are looking for
-                    if (reader.Name == str)
+                    if (reader.Name == elementName)
                     {
                         //We want to remove white space from XML files for readability, so grab the text nodes value
                         string retVal = reader.ReadString();
@@ -1732,7 +1732,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             throw new System.Xml.XmlException();
         }
 
-        private static string FindAttributeString(XmlReader reader, string str)
+        private static string FindAttributeString(XmlReader reader, string attributeName)
         {
             do
             {
@@ -1740,7 +1740,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 if (currentnode == XmlNodeType.Element
                     && reader.HasAttributes == true)
                 {
-                    reader.MoveToAttribute(str);
+                    reader.MoveToAttribute(attributeName);
                     string retVal = reader.ReadString();//contentString
                     reader.Read();//move to content node
                     return retVal;

@@ -394,13 +394,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns>True if the test value is within range.</returns>
         public bool IsValidValue(double testValue)
         {
-            bool ret = false;
+            bool isValid = false;
             // Both bounds are inclusive. NaN fails both comparisons and is always rejected.
             if ((testValue <= this.MaxValue) && (testValue >= this.MinValue))
             {
-                ret = true;
+                isValid = true;
             }
-            return ret;
+            return isValid;
         }
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns>True if a value equal/near the test value is within range.</returns>
         public bool IsValidValue(double testValue, out double outValue)
         {
-            bool ret = false;
+            bool isValid = false;
             // Values up to 0.0001 beyond either bound are accepted and clamped to that bound. For
             // example, with MaxValue 1.0, 1.00005 gives outValue 1.0 and returns true, while
             // 1.0002 returns false.
@@ -421,22 +421,22 @@ namespace Zenrovio.Hia.Engineering.Firmware
             outValue = testValue;
             if ((testValue <= this.MaxValue) && (testValue >= this.MinValue))
             {
-                ret = true;
+                isValid = true;
             }
             else
             {
                 if (testValue > this.MaxValue && testValue <= (this.MaxValue + delta))
                 {
                     outValue = this.MaxValue;
-                    ret = true;
+                    isValid = true;
                 }
                 if (testValue < this.MinValue && testValue >= (this.MinValue - delta))
                 {
                     outValue = this.MinValue;
-                    ret = true;
+                    isValid = true;
                 }
             }
-            return ret;
+            return isValid;
         }
         #endregion //Public Methods
 

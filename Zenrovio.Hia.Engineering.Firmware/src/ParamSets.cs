@@ -95,12 +95,12 @@ namespace Zenrovio.Hia.Engineering.Firmware
         {
             // The map is first probed with the enum key and then with its int value, so names
             // registered under a plain int id are still found.
-            string s = (string)ParamSetTypeStrings.Instance.EnumToStringMap[typeid];
-            if (s == null)      // Backwards compatibilty with user defined paramsets.
+            string typeName = (string)ParamSetTypeStrings.Instance.EnumToStringMap[typeid];
+            if (typeName == null)      // Backwards compatibilty with user defined paramsets.
             {
-                s = (string)ParamSetTypeStrings.Instance.EnumToStringMap[(int)typeid];
+                typeName = (string)ParamSetTypeStrings.Instance.EnumToStringMap[(int)typeid];
             }
-            return s;
+            return typeName;
         }
 
         /// <summary>
