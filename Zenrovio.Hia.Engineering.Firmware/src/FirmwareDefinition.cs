@@ -151,7 +151,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetDefaultValue( string paramSetType, string paramId, Int32 channel )
         {
-            double retVal = 0;
+            double defaultValue = 0;
 
             // Throws NullReferenceException when any core collection or the translator is
             // unassigned, so every lookup below may assume they exist.
@@ -167,9 +167,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
 
             // Any missing parameter or channel is left to ParameterCollection.GetDefault to
             // handle. Unlike the Min and Max lookups, there is no explicit null check here.
-            paramCollection.GetDefault( paramId, channel, out retVal );
+            paramCollection.GetDefault( paramId, channel, out defaultValue );
 
-            return retVal;
+            return defaultValue;
         }
 
         /// <summary>
@@ -198,7 +198,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetParameterMinValue( string paramSetType, string paramId, Int32 channel )
         {
-            double retVal = 0;
+            double minValue = 0;
 
             ValidateMembers();
 
@@ -216,9 +216,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 ThrowParamDefinitionNullException( "GetMinValue", paramId.ToString(), channel );
             }
 
-            retVal = paramDef.MinValue;
+            minValue = paramDef.MinValue;
 
-            return retVal;
+            return minValue;
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         {
             // Unlike GetParameterMinValue, a missing parameter or channel here returns 0 instead
             // of throwing. Only a missing map throws.
-            double retVal = 0;
+            double minValue = 0;
 
             ValidateMembers();
 
@@ -261,7 +261,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 ParamDefinition paramDef = paramMap.ParameterSet.Find( paramId, channel );
                 if ( paramDef != null )
                 {
-                    retVal = paramDef.MinValue;
+                    minValue = paramDef.MinValue;
                 }
             }
             else
@@ -269,7 +269,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 throw new EngineeringException( "FirmwareDefinition.GetMinValue: No Map associated with specified memory block." );
             }
 
-            return retVal;
+            return minValue;
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetParameterMaxValue( string paramSetType, string paramId, Int32 channel )
         {
-            double retVal = 0;
+            double maxValue = 0;
 
             ValidateMembers();
 
@@ -314,9 +314,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 ThrowParamDefinitionNullException( "GetMaxValue", paramId.ToString(), channel );
             }
 
-            retVal = paramDef.MaxValue;
+            maxValue = paramDef.MaxValue;
 
-            return retVal;
+            return maxValue;
         }
         
         /// <summary>
@@ -345,7 +345,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetMaxValue( string memType, string paramId, Int32 channel )
         {
-            double retVal = 0;
+            double maxValue = 0;
 
             ValidateMembers();
 
@@ -355,13 +355,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 // This delegates to the parameter-set lookup through the map's ParamSetName, so a
                 // missing parameter throws here. That differs from GetMinValue(string, string,
                 // int), which returns 0.
-                retVal = GetParameterMaxValue( paramMap.ParamSetName, paramId, channel );
+                maxValue = GetParameterMaxValue( paramMap.ParamSetName, paramId, channel );
             }
             else
             {
                 ThrowParamMapNullException( "GetMaxValue", memType );
             }
-            return retVal;
+            return maxValue;
         }
 
 
@@ -527,17 +527,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public virtual ParameterCollection GetParameterDefinitionCollection( string memoryName )
         {
-            ParameterCollection retVal = null;
+            ParameterCollection parameterCollection = null;
 
             // The route is memory name, then ParamMap, then the ParamSetType of that map, then the
             // ParameterCollection. A block without a map has no parameters.
             ParamMap paramMap = PlatformMap.Find( memoryName );
             if ( paramMap != null )
             {
-                retVal = ParamSets.Find( paramMap.ParamSetType );
+                parameterCollection = ParamSets.Find( paramMap.ParamSetType );
             }
 
-            return retVal;
+            return parameterCollection;
         }
 
 
@@ -672,7 +672,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public double GetParameterStepSize( MemoryTypeID memType, ParamIdentifier paramId, Int32 channel )
         {
-            double retVal = 0;
+            double stepSize = 0;
 
             // The step size depends on the memory block as well as the parameter, because
             // quantization is done by the translator against the block's layout.
@@ -688,9 +688,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 ThrowParamDefinitionNullException( "GetParameterStepSize: ParamDef not found.", paramId.ToString(), channel );
             }
 
-            retVal = ParamTranslator.QuantizeForStepSize( paramDef, memDef );
+            stepSize = ParamTranslator.QuantizeForStepSize( paramDef, memDef );
 
-            return retVal;
+            return stepSize;
         }
 
         /// <summary>

@@ -1105,16 +1105,16 @@ namespace Zenrovio.Hia.Engineering.Firmware
             // The whole part is read from the first word and the fraction from the low two bytes
             // of the next word. Mask and shift are not used, and there is no capture path.
             UInt64 versionWord = memBlock.Data(param.BlockAddressPlusOffset);
-            double ret         = versionWord;
+            double decodedVersion = versionWord;
 
             versionWord = memBlock.Data(param.BlockAddressPlusOffset + 1);
             // The low byte holds hundredths and the next byte ten-thousandths. For example, word1
             // = 14 | (15 << 8) decodes as 0.14 + 0.0015, so 3 and that word give 3.1415.
             double version = ((double)(versionWord & 0xFF) / 100.0);
             double revision = ((double)((versionWord & 0xFF00) >> 8) / 10000.0);
-            ret = ret + version + revision;
+            decodedVersion = decodedVersion + version + revision;
 
-            value = ret;
+            value = decodedVersion;
             return true;
         }
 
@@ -1800,14 +1800,14 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         protected virtual double ToBinaryShift(double value)
         {
-            double ret = 0.0;
+            double shift = 0.0;
 
             if (0 < value)
             {
-                ret = -1.0 * Math.Round(Math.Log10(value) / Math.Log10(2.0), MidpointRounding.AwayFromZero);
+                shift = -1.0 * Math.Round(Math.Log10(value) / Math.Log10(2.0), MidpointRounding.AwayFromZero);
             }
 
-            return (ret);
+            return (shift);
         }
 
         /// <summary>
@@ -1817,11 +1817,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// </summary>
         protected virtual double FromBinaryShift(double value)
         {
-            double ret = value;
+            double coefficient = value;
 
-            ret = Math.Pow(2, -1.0 * ret);
+            coefficient = Math.Pow(2, -1.0 * coefficient);
 
-            return (ret);
+            return (coefficient);
         }
         #endregion
 
