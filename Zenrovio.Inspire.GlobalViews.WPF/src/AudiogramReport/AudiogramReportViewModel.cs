@@ -189,19 +189,19 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramReport
             System.Collections.ObjectModel.ObservableCollection<AudiogramPoint> curvePoints = new System.Collections.ObjectModel.ObservableCollection<AudiogramPoint>();
             if (points != null)
             {
-                foreach (KeyValuePair<int, InspireOfficeSystemRawDataProvider.FrequencyEntry> keyValuePair in points)
+                foreach (KeyValuePair<int, InspireOfficeSystemRawDataProvider.FrequencyEntry> entry in points)
                 {
                     // Scores outside the open range -1000 to 1000 are dropped, so such values
                     // never reach the curve.
-                    double level = Convert.ToDouble(keyValuePair.Value.Score, CultureInfo.InvariantCulture);
+                    double level = Convert.ToDouble(entry.Value.Score, CultureInfo.InvariantCulture);
                     if (IsInRange(level))
                     {
                         AudiogramPoint point = new AudiogramPoint
                         {
-                            Frequency = keyValuePair.Key,
+                            Frequency = entry.Key,
                             Level = level,
-                            IsNoResponse = keyValuePair.Value.IsNoResponse,
-                            IsMasked = keyValuePair.Value.IsMasked
+                            IsNoResponse = entry.Value.IsNoResponse,
+                            IsMasked = entry.Value.IsMasked
                         };
 
                         curvePoints.Add(point);

@@ -352,16 +352,16 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.CloudSession
         {
             get
             {
-                var text = string.Empty;
+                var title = string.Empty;
                 if (Request != null)
                 {
                     // Follow-up requests get the translated prefix and a space in front of the
                     // title. If the prefix were "Follow-up", the title "Noise" would show as
                     // "Follow-up Noise".
-                    text = Request.IsFollowup ? UITranslator.GetString(InspireStringEnums.InspireStringKeys.MA_CLOUD_FOLLOWUP_REQUEST_PREFIX) + " " + Request.RequestTitle : Request.RequestTitle;
+                    title = Request.IsFollowup ? UITranslator.GetString(InspireStringEnums.InspireStringKeys.MA_CLOUD_FOLLOWUP_REQUEST_PREFIX) + " " + Request.RequestTitle : Request.RequestTitle;
                 }
 
-                return text;
+                return title;
             }
         }
 

@@ -31,42 +31,42 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SerialNumberOverride
         {
             TextBox textBox = sender as TextBox;
             int index = textBox.CaretIndex;
-            string text = textBox.Text.Replace("-", String.Empty);
+            string code = textBox.Text.Replace("-", String.Empty);
             SerialNumberOverrideViewModel viewModel = (SerialNumberOverrideViewModel)DataContext;
-            viewModel.IsValid = text.Length == 16;
+            viewModel.IsValid = code.Length == 16;
             ((DelegateCommand)viewModel.BeginCommand).FireCanExecuteChanged();
             viewModel.Failed = false;
             viewModel.Succeeded = false;
 
-            if (text.Length >= 4)
+            if (code.Length >= 4)
             {
                 // Each insert index counts the dashes already added. Positions 4, 9 and 14 sit
                 // after each group of four characters.
-                text = text.Insert(4, "-");
+                code = code.Insert(4, "-");
             }
-            if (text.Length >= 9)
+            if (code.Length >= 9)
             {
-                text = text.Insert(9, "-");
+                code = code.Insert(9, "-");
             }
-            if (text.Length >= 14)
+            if (code.Length >= 14)
             {
-                text = text.Insert(14, "-");
+                code = code.Insert(14, "-");
             }
 
             // If the caret lands on an inserted dash, it moves past it so typing continues in the
             // next group.
-            if (text.Length > index && text[index] == '-')
+            if (code.Length > index && code[index] == '-')
             {
                 index++;
             }
 
-            if (text.Length > 19)
+            if (code.Length > 19)
             {
                 // Anything beyond 19 characters, which is 16 characters plus 3 dashes, is cut off.
-                text = text.Remove(19);
+                code = code.Remove(19);
             }
 
-            textBox.Text = text;
+            textBox.Text = code;
             textBox.CaretIndex = index;
         }
 

@@ -429,16 +429,16 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
                 if (DDVMFromCommMgr(cm) == null)
                 {
                     // It would appear that a new programmer has been connected.  Bring it into view.
-                    ICommunicationsServiceProvider cp2 = CommunicationsAdapter.FromCommMgr(cm);
+                    ICommunicationsServiceProvider serviceProvider = CommunicationsAdapter.FromCommMgr(cm);
                     // Wireless programmers are added at the end and wired ones at the front, so
                     // wired programmers list first.
                     if (ProgrammerHandleParser.ParseHandle(cm.ProgrammerHandle, false).IsWireless)
                     {
-                        AllDetectedDevicesViewModels.Add(new WirelessDetectedDevicesViewModel(this, cp2, _fittingProxy));
+                        AllDetectedDevicesViewModels.Add(new WirelessDetectedDevicesViewModel(this, serviceProvider, _fittingProxy));
                     }
                     else
                     {
-                        AllDetectedDevicesViewModels.Insert(0, new WiredDetectedDevicesViewModel(this, cp2, _fittingProxy));
+                        AllDetectedDevicesViewModels.Insert(0, new WiredDetectedDevicesViewModel(this, serviceProvider, _fittingProxy));
                     }
                     // A new programmer starts as Disconnected until OnProgrammerStatusChanged
                     // reports otherwise. Dictionary.Add throws if the key already exists, and that

@@ -80,10 +80,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WPFMessageBox
             get { return _ButtonList; }
             set 
             {
-                foreach (WPFMessageBoxButton b in value)
+                foreach (WPFMessageBoxButton button in value)
                 {
-                    WPFMessageBoxButton temp = b;
-                    b.ButtonCommand = new DelegateCommand((sender) =>
+                    WPFMessageBoxButton temp = button;
+                    button.ButtonCommand = new DelegateCommand((sender) =>
                     {
                         ButtonClick_Command(temp.ButtonReturnValue);
                     });

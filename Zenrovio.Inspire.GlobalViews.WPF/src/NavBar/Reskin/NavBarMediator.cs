@@ -1674,15 +1674,15 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.NavBar.Reskin
             }
             else
             {
-                var text = UITranslator.GetString(InspireStringKeys._NavBar_EnterReorderingModeMessage) + Environment.NewLine + Environment.NewLine;
+                var message = UITranslator.GetString(InspireStringKeys._NavBar_EnterReorderingModeMessage) + Environment.NewLine + Environment.NewLine;
                 var bulletCount = 0;
-                text += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_QuickFit) + Environment.NewLine;
-                text += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_Simulate) + Environment.NewLine;
-                text += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_HASelection) + Environment.NewLine;
-                text += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_GlobalAdjustments) + Environment.NewLine;
-                text += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_FinalAdjustments) + Environment.NewLine;
+                message += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_QuickFit) + Environment.NewLine;
+                message += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_Simulate) + Environment.NewLine;
+                message += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_HASelection) + Environment.NewLine;
+                message += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_GlobalAdjustments) + Environment.NewLine;
+                message += ++bulletCount + ".  " + UITranslator.GetString(InspireStringKeys._NavBar_Msg_FinalAdjustments) + Environment.NewLine;
 
-                if (SimpleCustomWpfMessageBox.Show(text, UITranslator.GetString(InspireStringKeys._NavBar_EnterReorderingModeTitle), System.Windows.Forms.MessageBoxButtons.OKCancel, CustomMessageBoxIcon.None, automationID: "MessageBox_ReorderNavBar") == CustomMessageBoxResult.OK)
+                if (SimpleCustomWpfMessageBox.Show(message, UITranslator.GetString(InspireStringKeys._NavBar_EnterReorderingModeTitle), System.Windows.Forms.MessageBoxButtons.OKCancel, CustomMessageBoxIcon.None, automationID: "MessageBox_ReorderNavBar") == CustomMessageBoxResult.OK)
                 {
                     IsReorderingActive = true;
                 }

@@ -298,11 +298,11 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast.ViewModels
         // Only the first row of each session is marked, so the view can put a date header above
         // it.
         bool isFirstActionInSession = true;
-        foreach (object obj in session.Actions)
+        foreach (object action in session.Actions)
         {
-          if (obj is ActionViewModel)
+          if (action is ActionViewModel)
           {
-            ActionViewModel actionVM = (ActionViewModel)obj;
+            ActionViewModel actionVM = (ActionViewModel)action;
 
             // ui return items
             actions.Add(actionVM);
