@@ -142,12 +142,12 @@ namespace Zenrovio.Hia.Audiology
             foreach (int freq in m_result.Keys.ToArray())
             {
                 // Convert from dB to linear.
-                double a = DBtoLinear(m_result[freq], Factor);
-                double b = DBtoLinear(otherCurve[freq], Factor);
+                double currentLinear = DBtoLinear(m_result[freq], Factor);
+                double otherLinear = DBtoLinear(otherCurve[freq], Factor);
                 // Add linear values.
-                double c = a + b;
+                double sumLinear = currentLinear + otherLinear;
                 // Convert back to dB and reset values.
-                m_result[freq] = LinearToDB(c, Factor);
+                m_result[freq] = LinearToDB(sumLinear, Factor);
             }
         }
 

@@ -514,11 +514,11 @@ namespace Zenrovio.Hia.Audiology
 					string styleIDAttribute = xmlAttributeCollection.GetNamedItem("Style").Value;
 					string[] styleIDs = styleIDAttribute.Split(',');
 
-					foreach (string s in styleIDs)
+					foreach (string styleIdText in styleIDs)
 					{
 						// Every Style entry must parse as an integer, or a FormatException is
 						// thrown. Entries after the first match are not parsed.
-						if (styleId == Convert.ToInt32(s, CultureInfo.InvariantCulture))
+						if (styleId == Convert.ToInt32(styleIdText, CultureInfo.InvariantCulture))
 						{
 							applyPostProcessor = true;
 							break;
@@ -533,9 +533,9 @@ namespace Zenrovio.Hia.Audiology
 					string oldMatrixAttribute = xmlAttributeCollection.GetNamedItem("Matrix").Value;
 					string[] oldMatrixes = oldMatrixAttribute.Split(',');
 
-					foreach (string s in oldMatrixes)
+					foreach (string matrixName in oldMatrixes)
 					{
-						if (oldMatrix == s)
+						if (oldMatrix == matrixName)
 						{
 							applyPostProcessor = true;
 							break;
@@ -555,18 +555,18 @@ namespace Zenrovio.Hia.Audiology
 						string mem = parmChg.Attributes["Block"].Value;
 						string setMem = parmChg.Attributes["AD"].Value;
 
-						string[] sarr = null;
-						List<int> chanarr = new List<int>();
+						string[] channelTexts = null;
+						List<int> channels = new List<int>();
 						// Chan accepts three forms: a comma list such as "1,3,5", an inclusive
 						// range such as "2-4" (giving 2, 3, 4), or a single number. A range with
 						// start greater than end adds no channels, and a mixed form such as
 						// "1,2-4" throws.
 						if (chanlist.Contains(","))
 						{
-							sarr = chanlist.Split(',');
-							foreach (string s in sarr)
+							channelTexts = chanlist.Split(',');
+							foreach (string channelText in channelTexts)
 							{
-								chanarr.Add(Convert.ToInt32(s, CultureInfo.InvariantCulture));
+								channels.Add(Convert.ToInt32(channelText, CultureInfo.InvariantCulture));
 							}
 						}
 						else if (chanlist.Contains("-"))
@@ -576,12 +576,12 @@ namespace Zenrovio.Hia.Audiology
 							int end = Convert.ToInt32(startEnd[1], CultureInfo.InvariantCulture);
 							for (int i = start; i <= end; i++)
 							{
-								chanarr.Add(i);
+								channels.Add(i);
 							}
 						}
 						else
 						{
-							chanarr.Add(Convert.ToInt32(chanlist, CultureInfo.InvariantCulture));
+							channels.Add(Convert.ToInt32(chanlist, CultureInfo.InvariantCulture));
 						}
 
 						List<string> memList = new List<string>();
@@ -600,9 +600,9 @@ namespace Zenrovio.Hia.Audiology
 							memList.Add(mem);
 						}
 
-						foreach (string m in memList)
+						foreach (string memoryName in memList)
 						{
-							foreach (int c in chanarr)
+							foreach (int channel in channels)
 							{
 								bool useParamSetValue = false;
 								if (parmChg.Attributes["UseParamSetValue"] != null)
@@ -614,7 +614,7 @@ namespace Zenrovio.Hia.Audiology
 								// parameter, channel and memory to refresh. UseParamSetValue is
 								// parsed but does not change the entry. An unknown parameter name
 								// throws ArgumentException from Enum.Parse.
-								HIAParameterStateExtended parameter = new HIAParameterStateExtended(m, (ParamIdentifier)Enum.Parse(typeof(ParamIdentifier), parm.ToString()), c, Double.NaN);
+								HIAParameterStateExtended parameter = new HIAParameterStateExtended(memoryName, (ParamIdentifier)Enum.Parse(typeof(ParamIdentifier), parm.ToString()), channel, Double.NaN);
 								allParameters.Add(parameter);
 							}
 						}

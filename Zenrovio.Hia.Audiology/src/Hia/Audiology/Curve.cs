@@ -47,10 +47,10 @@ namespace Zenrovio.Hia.Audiology
             if (ContainsKey(0))
             {
                 var precalc = CloneCurve();
-                double temp = precalc[0];
+                double zeroHzLevel = precalc[0];
                 precalc.Remove(0);
                 SpectralConverter.ConvertFrequencySet(precalc, ExtensionMethod.NONE,ExtensionMethod.NONE);
-                precalc.Add(0, temp);
+                precalc.Add(0, zeroHzLevel);
                 // precalc is sorted again once 0 is re-added, so its values line up index for
                 // index with Keys.
                 TransferValuesIn(Keys.ToArray(), precalc.Values.ToArray());
@@ -347,8 +347,8 @@ namespace Zenrovio.Hia.Audiology
         /// </summary>
         public object Clone()
         {
-            Curve temp = new Curve(this);
-            return temp;
+            Curve clone = new Curve(this);
+            return clone;
         }
         /// <summary>
         /// Returns a clone of the curve as a Curve (Conveience method)
@@ -973,10 +973,10 @@ namespace Zenrovio.Hia.Audiology
                 int n = ordering[i];
                 if (n != Constants.NO_DATA)
                 {
-                    double tmp = (double)values[n];
-                    if (tmp != -999.0)
+                    double valueInTenths = (double)values[n];
+                    if (valueInTenths != -999.0)
                     {
-                        SetByIndex(i, (tmp / 10));
+                        SetByIndex(i, (valueInTenths / 10));
                     }
                 }
                 else
@@ -1106,24 +1106,24 @@ namespace Zenrovio.Hia.Audiology
         /// </summary>
         public double[] GetValuesForFrequencySetInterpolated(int[] frequencies)
         {
-            Curve temp = new Curve(frequencies);
+            Curve interpolatedCurve = new Curve(frequencies);
 
             foreach (int freqency in frequencies)
             {
                 double level;
                 if (this.TryGetValue(freqency, out level))
                 {
-                    temp[freqency] = level;
+                    interpolatedCurve[freqency] = level;
                 }
                 else
                 {
-                    temp[freqency] = Constants.NO_DATA;
+                    interpolatedCurve[freqency] = Constants.NO_DATA;
                 }
             }
 
-            temp.InterpolateMissingUsingLog10();
+            interpolatedCurve.InterpolateMissingUsingLog10();
 
-            return temp.Values.ToArray();
+            return interpolatedCurve.Values.ToArray();
         }
 
         /// <summary>
@@ -1132,18 +1132,18 @@ namespace Zenrovio.Hia.Audiology
         /// </summary>
         public double[] GetValuesInFrequencySet(int[] frequencies)
         {
-            Curve temp = new Curve(frequencies);
+            Curve frequencySetCurve = new Curve(frequencies);
 
             foreach (int freqency in frequencies)
             {
                 double level;
                 if (this.TryGetValue(freqency, out level))
                 {
-                    temp[freqency] = level;
+                    frequencySetCurve[freqency] = level;
                 }
             }
 
-            return temp.Values.ToArray();
+            return frequencySetCurve.Values.ToArray();
         }
 
         public double[] GetValuesInFrequencyRange(int lowFrequency, int highFrequency)
