@@ -214,17 +214,17 @@ namespace Zenrovio.Hia.Audiology
                     {
                         m_audiologyCommunicationsPollingIntervalInMs = 1000;
 
-                        var temp = System.Configuration.ConfigurationManager.AppSettings["AudiologyCommunicationsPollingIntervalInMs"];
-                        if (temp != null)
+                        var settingText = System.Configuration.ConfigurationManager.AppSettings["AudiologyCommunicationsPollingIntervalInMs"];
+                        if (settingText != null)
                         {
                             try
                             {
-                                var retVal = Int32.Parse(temp, CultureInfo.InvariantCulture);
+                                var configuredValue = Int32.Parse(settingText, CultureInfo.InvariantCulture);
                                 // Zero or negative configured values are ignored and the 1000 ms
                                 // default stays.
-                                if (retVal > 0)
+                                if (configuredValue > 0)
                                 {
-                                    m_audiologyCommunicationsPollingIntervalInMs = retVal;
+                                    m_audiologyCommunicationsPollingIntervalInMs = configuredValue;
                                 }
                             }
                             catch
@@ -255,15 +255,15 @@ namespace Zenrovio.Hia.Audiology
                         // settings keep it.
                         m_audiologyCommunicationsPollingInterval_AfterError_InMs = 2000;
 
-                        var temp = System.Configuration.ConfigurationManager.AppSettings["AudiologyCommunicationsPollingInterval_AfterError_InMs"];
-                        if (temp != null)
+                        var settingText = System.Configuration.ConfigurationManager.AppSettings["AudiologyCommunicationsPollingInterval_AfterError_InMs"];
+                        if (settingText != null)
                         {
                             try
                             {
-                                var retVal = Int32.Parse(temp, CultureInfo.InvariantCulture);
-                                if (retVal > 0)
+                                var configuredValue = Int32.Parse(settingText, CultureInfo.InvariantCulture);
+                                if (configuredValue > 0)
                                 {
-                                    m_audiologyCommunicationsPollingInterval_AfterError_InMs = retVal;
+                                    m_audiologyCommunicationsPollingInterval_AfterError_InMs = configuredValue;
                                 }
                             }
                             catch
@@ -308,15 +308,15 @@ namespace Zenrovio.Hia.Audiology
                         m_fittingCommunicationsAdjustmentSettlingPeriodInMs = 300;
 
                         // This key starts lowercase, unlike the others in this class.
-                        var temp = System.Configuration.ConfigurationManager.AppSettings["fittingCommunicationsAdjustmentSettlingPeriodInMs"];
-                        if (temp != null)
+                        var settingText = System.Configuration.ConfigurationManager.AppSettings["fittingCommunicationsAdjustmentSettlingPeriodInMs"];
+                        if (settingText != null)
                         {
                             try
                             {
-                                var retVal = Int32.Parse(temp, CultureInfo.InvariantCulture);
-                                if (retVal > 0)
+                                var configuredValue = Int32.Parse(settingText, CultureInfo.InvariantCulture);
+                                if (configuredValue > 0)
                                 {
-                                    m_fittingCommunicationsAdjustmentSettlingPeriodInMs = retVal;
+                                    m_fittingCommunicationsAdjustmentSettlingPeriodInMs = configuredValue;
                                 }
                             }
                             catch
@@ -345,13 +345,13 @@ namespace Zenrovio.Hia.Audiology
                 {
                     if (!m_audiologyApplyDefinedModelModificationsValueRead)
                     {
-                        var temp = System.Configuration.ConfigurationManager.AppSettings["ApplyDefinedModelModifications"];
-                        if (temp != null)
+                        var settingText = System.Configuration.ConfigurationManager.AppSettings["ApplyDefinedModelModifications"];
+                        if (settingText != null)
                         {
                             try
                             {
-                                var retVal = Boolean.Parse(temp);
-                                m_audiologyApplyDefinedModelModifications = retVal;
+                                var configuredValue = Boolean.Parse(settingText);
+                                m_audiologyApplyDefinedModelModifications = configuredValue;
                             }
                             catch
                             {
@@ -394,13 +394,13 @@ namespace Zenrovio.Hia.Audiology
                 {
                     if (!m_audiologyApplyModelDisplaySmoothingAlgorithmsValueRead)
                     {
-                        var temp = System.Configuration.ConfigurationManager.AppSettings["ApplyModelDisplaySmoothing"];
-                        if (temp != null)
+                        var settingText = System.Configuration.ConfigurationManager.AppSettings["ApplyModelDisplaySmoothing"];
+                        if (settingText != null)
                         {
                             try
                             {
-                                var retVal = Boolean.Parse(temp);
-                                m_audiologyApplyModelDisplaySmoothingAlgorithms = retVal;
+                                var configuredValue = Boolean.Parse(settingText);
+                                m_audiologyApplyModelDisplaySmoothingAlgorithms = configuredValue;
                             }
                             catch
                             {
@@ -472,15 +472,15 @@ namespace Zenrovio.Hia.Audiology
                 {
                     if (!m_FitDepthValueRead)
                     {
-                        var temp = System.Configuration.ConfigurationManager.AppSettings["IICFitDepth"];
-                        if (temp != null)
+                        var settingText = System.Configuration.ConfigurationManager.AppSettings["IICFitDepth"];
+                        if (settingText != null)
                         {
                             try
                             {
                                 var ignoreCase = true; // ignore case while parsing data        
                                 // Parsing ignores case; an unknown name is logged and the current
                                 // value kept, initially ITC.
-                                m_FitDepth = (FitDepth)(Enum.Parse(typeof(FitDepth), temp, ignoreCase));
+                                m_FitDepth = (FitDepth)(Enum.Parse(typeof(FitDepth), settingText, ignoreCase));
                             }
                             catch
                             {

@@ -222,13 +222,13 @@ namespace Zenrovio.Hia.Audiology {
 				};
 
 				// cut off the unusable 100hz frequencies (>3k in 44/48 hz) 
-				Curve retval = new Curve(_frequencySetProvider.FrequencyCount);
+				Curve averageSpeech = new Curve(_frequencySetProvider.FrequencyCount);
 				// Take trims the 100-value table to the provider's frequency count. A provider
 				// with more than 100 frequencies gets only 100 values.
-				retval.TransferValuesIn(_frequencySetProvider.CurveFrequencies,
+				averageSpeech.TransferValuesIn(_frequencySetProvider.CurveFrequencies,
 					average10KSpeechSpectrumValues.Take(_frequencySetProvider.FrequencyCount).ToArray());
 
-				return retval;
+				return averageSpeech;
 			}
 		}
 
@@ -240,14 +240,14 @@ namespace Zenrovio.Hia.Audiology {
 					1000, 1250, 1600, 2000, 2500, 3150,
 					4000, 5000, 6300, 8000
 				};
-				var retval = new Curve(keys);
+				var averageSpeech = new Curve(keys);
 				var values = new[] { 55.0, 60.0, 57.0, 61.0, 62.0, 59.0, 56.5, 55.0, 54.5, 52.0, 49.0, 48.0, 46.5, 46.0, 44.0, 45.5, 45.5 };
 				int i = 0;
 				foreach (var key in keys) {
-					retval[key] = values[i];
+					averageSpeech[key] = values[i];
 					i++;
 				}
-				return retval;
+				return averageSpeech;
 			}
 		}
 
