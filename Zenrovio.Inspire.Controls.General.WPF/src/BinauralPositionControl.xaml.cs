@@ -809,7 +809,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
             // This divides by zero when Maximum equals Minimum. For example, with Minimum 0,
             // Maximum 4, a value of 1 and a 200 pixel bar, the result is 50.
-            double retVal = (value - this.Minimum) / (this.Maximum - this.Minimum) * tickBarLength;
+            double offset = (value - this.Minimum) / (this.Maximum - this.Minimum) * tickBarLength;
 
             // Horizontal bars count from the left unless reversed. Vertical bars count from the
             // bottom unless reversed, so the offset is measured from the far end. For example,
@@ -817,10 +817,10 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             if (this.Orientation == System.Windows.Controls.Orientation.Horizontal && this.IsDirectionReversed ||
                 this.Orientation == System.Windows.Controls.Orientation.Vertical && !this.IsDirectionReversed)
             {
-                retVal = tickBarLength - retVal;
+                offset = tickBarLength - offset;
             }
 
-            return retVal;
+            return offset;
         }
 
         internal double ConvertValueToLengthAlongAxis(double value)
@@ -1024,7 +1024,7 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         #endregion
 
 
-        private bool GetSurroundingTickValues(double val, out double aboveVal, out double belowVal, out int idxDirectHit, out bool outOfRange)
+        private bool GetSurroundingTickValues(double position, out double aboveVal, out double belowVal, out int idxDirectHit, out bool outOfRange)
         {
             outOfRange = false;
             idxDirectHit = -1;
@@ -1034,19 +1034,19 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 belowVal = this.Ticks[0];
                 // Ticks are assumed to be in ascending order, as CreateTickCollections builds
                 // them, so the first and last entries are the range bounds.
-                if (val < belowVal || val > aboveVal)
+                if (position < belowVal || position > aboveVal)
                 {
                     outOfRange = true;
                     return false;
                 }
 
-                if (val == belowVal)
+                if (position == belowVal)
                 {
                     idxDirectHit = 0;
                     return false;
                 }
 
-                if (val == aboveVal)
+                if (position == aboveVal)
                 {
                     idxDirectHit = this.Ticks.Count - 1;
                     return false;
@@ -1058,12 +1058,12 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                 for (int i = 1; i < this.Ticks.Count; i++)
                 {
-                    if (this.Ticks[i] == val)
+                    if (this.Ticks[i] == position)
                     {
                         idxDirectHit = i;
                         return false;
                     }
-                    if (this.Ticks[i] > val)
+                    if (this.Ticks[i] > position)
                     {
                         aboveVal = this.Ticks[i];
                         return true;
@@ -1084,34 +1084,34 @@ namespace Zenrovio.Inspire.Controls.General.WPF
         }
 
 
-        private double GetClosestTick(double val)
+        private double GetClosestTick(double position)
         {
             if (this.Ticks == null)
                 return double.NaN;
 
             double minDist = double.MaxValue;
-            double retVal = double.NaN;
+            double closestTick = double.NaN;
             // On an equal distance, the earlier and lower tick wins because only a strictly
             // smaller distance replaces it. For example, 2.5 snaps to 2.
             foreach(var value in this.Ticks)
             {
-                var dist = Math.Abs(value - val);
+                var dist = Math.Abs(value - position);
                 if(dist < minDist)
                 {
                     minDist = dist;
-                    retVal = value;
+                    closestTick = value;
                 }
             }
 
-            return retVal;
+            return closestTick;
         }
         private void ProcessFinalPlacement()
         {
-            var closesVal = this.GetClosestTick(_slider.Value);
-            if (!double.IsNaN(closesVal))
+            var closestTick = this.GetClosestTick(_slider.Value);
+            if (!double.IsNaN(closestTick))
             {
-                this.SetValueIfSideIsCurrentAndEnabled(Side.Left, closesVal);
-                this.SetValueIfSideIsCurrentAndEnabled(Side.Right, closesVal);
+                this.SetValueIfSideIsCurrentAndEnabled(Side.Left, closestTick);
+                this.SetValueIfSideIsCurrentAndEnabled(Side.Right, closestTick);
             }
         }
         private void ProcessNewThumbPosition()
@@ -1246,10 +1246,10 @@ namespace Zenrovio.Inspire.Controls.General.WPF
             this.BeginAdjustmentSequenceIfNecessary();
             // Pressing on a tick area jumps the thumb straight to that tick. A buffer of 0 means
             // the whole reserved span after each tick counts as a hit.
-            double tmp = this.TickMarkValueDirectlyUnderMouse(0);
-            if (!double.IsNaN(tmp))
+            double tickUnderMouse = this.TickMarkValueDirectlyUnderMouse(0);
+            if (!double.IsNaN(tickUnderMouse))
             {
-                _slider.Value = tmp;
+                _slider.Value = tickUnderMouse;
             }
         }
 
