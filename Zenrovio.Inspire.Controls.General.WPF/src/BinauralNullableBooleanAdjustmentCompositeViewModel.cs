@@ -142,18 +142,18 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
         protected bool SetProperty<T>(ref T storage, T value, string propertyName)
         {
-            bool ret = false;
+            bool changed = false;
 
             // Uses object.Equals, so for reference types an equal but different instance counts as
             // unchanged and raises nothing.
             if (!Equals(storage, value))
             {
                 storage = value;
-                ret = true;
+                changed = true;
                 OnPropertyChanged(propertyName);
             }
 
-            return ret;
+            return changed;
         }
 
         protected virtual void OnPropertyChanged(string propertyName)

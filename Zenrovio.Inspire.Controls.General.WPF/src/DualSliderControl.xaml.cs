@@ -444,9 +444,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF {
 				CurrentTickUpper.Selected = false;
 				_upperValueChanged = true;
 
-				Slider s = sender as Slider;
+				Slider slider = sender as Slider;
 
-				CurrentTickUpper = UpperTicks[(int)s.Value];
+				CurrentTickUpper = UpperTicks[(int)slider.Value];
 				CurrentTickUpper.Selected = true;
 
 				// if the CurrentTick requires LMU to be written to the device, only execute the command if the 
@@ -524,9 +524,9 @@ namespace Zenrovio.Inspire.Controls.General.WPF {
 				CurrentTickLower.Selected = false;
 				_lowerValueChanged = true;
 
-				Slider s = sender as Slider;
+				Slider slider = sender as Slider;
 
-				CurrentTickLower = LowerTicks[(int)s.Value];
+				CurrentTickLower = LowerTicks[(int)slider.Value];
 				CurrentTickLower.Selected = true;
 
 				// if the CurrentTick requires LMU to be written to the device, only execute the command if the 

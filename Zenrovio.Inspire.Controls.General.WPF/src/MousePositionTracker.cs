@@ -62,10 +62,10 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                 if (element != null)
                 {
                     // Centre of the element, e.g. a 100 x 40 element gives (50, 20).
-                    Point o = new Point(element.ActualWidth / 2.0, element.ActualHeight / 2.0);
-                    Point r = element.TranslatePoint(o, null);
-                    double xDistance = r.X - mousePosition.X;
-                    double yDistance = r.Y - mousePosition.Y;
+                    Point elementCentre = new Point(element.ActualWidth / 2.0, element.ActualHeight / 2.0);
+                    Point centreInRoot = element.TranslatePoint(elementCentre, null);
+                    double xDistance = centreInRoot.X - mousePosition.X;
+                    double yDistance = centreInRoot.Y - mousePosition.Y;
                     // Straight-line distance, e.g. offsets of 3 and 4 give 5.
                     SetMouseDistance(element, System.Math.Sqrt((xDistance * xDistance) + (yDistance * yDistance)));
                 }
