@@ -15,9 +15,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             IEnumerable items = enumerable as IEnumerable;
             if (items != null)
             {
-                foreach (object obj in items)
+                foreach (object item in items)
                 {
-                    AttemptDispose(obj);
+                    AttemptDispose(item);
                 }
             }
         }

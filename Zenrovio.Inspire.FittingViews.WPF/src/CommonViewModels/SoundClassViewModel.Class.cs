@@ -549,7 +549,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         /// every other position its performance string. A disabled Music adjustment always shows
         /// the performance string.
         /// </summary>
-        private string PositionToLabelConverter(Side originatingSide, double val)
+        private string PositionToLabelConverter(Side originatingSide, double position)
         {
             var adjustment = originatingSide == Side.Right ? SoundClassAdjustment.RightAdjustment : SoundClassAdjustment.LeftAdjustment;
             if (adjustment == null)
@@ -560,21 +560,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
             // Fractional positions are truncated to whole positions by the int cast.
             if (ClassType == AdjustmentClassType.Music && !adjustment.IsEnabled)
             {
-                return adjustment.GetPerformanceStringForPosition((int)val);
+                return adjustment.GetPerformanceStringForPosition((int)position);
             }
 
-            return val == adjustment.Value ? adjustment.CurrentSelectionText : adjustment.GetPerformanceStringForPosition((int)val);
+            return position == adjustment.Value ? adjustment.CurrentSelectionText : adjustment.GetPerformanceStringForPosition((int)position);
         }
 
         public Func<double, string> PositionToTooltipTextConverterFunc { get { return PositionToTooltipTextConverter; } }
-        private string PositionToTooltipTextConverter(double val)
+        private string PositionToTooltipTextConverter(double position)
         {
             var adjustment = GetAdjustmentForCurrentSide();
             if (adjustment == null)
             {
                 return "";
             }
-            return adjustment.GetToolTipForPosition((int)val);
+            return adjustment.GetToolTipForPosition((int)position);
         }
 
         public int ColSpan { get; set; }

@@ -464,15 +464,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Cros
         {
             BalanceOptions = new List<SliderTickData>();
             int i = 0;
-            foreach (string str in adj.PerformanceStringList)
+            foreach (string performanceString in adj.PerformanceStringList)
             {
                 SliderTickData td = new SliderTickData();
                 // The "0" label marks the home tick of the slider.
-                if (str == "0")
+                if (performanceString == "0")
                 {
                     td.Home = true;
                 }
-                td.Label = str;
+                td.Label = performanceString;
                 // The index in PerformanceStringList is taken as the adjustment position.
                 td.Param = i++;
                 // The position is applied only when dragging is released, not on every tick

@@ -636,9 +636,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                     // Now convert our intermediate bool[] to a List<int>
                     var lstSelectIdxs = new List<int>();
                     int curIdx = 0;
-                    foreach (bool b in curIndicesBeforeChanges)
+                    foreach (bool isSelected in curIndicesBeforeChanges)
                     {
-                        if (b)
+                        if (isSelected)
                         {
                             lstSelectIdxs.Add(curIdx);
                         }
@@ -1242,19 +1242,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 bool[] reset = new bool[selectedAdj.Length];
 
                 // defaults for GLoud adjustments to true.
-                int i2 = 0;
-                // i2 is declared outside the loop so the second loop continues where this one
+                int adjIndex = 0;
+                // adjIndex is declared outside the loop so the second loop continues where this one
                 // stops. The first half (GLoud) gets true for both flags, and the second half
                 // (MaxOutput) gets false for originalIndicate and true for reset.
-                for (; i2 < channelIndices.Count; i2++)
+                for (; adjIndex < channelIndices.Count; adjIndex++)
                 {
-                    originalIndicate[i2] = reset[i2] = true;
+                    originalIndicate[adjIndex] = reset[adjIndex] = true;
                 }
                 // default for MaxOuput adjustments to true / false.
-                for (; i2 < selectedAdj.Length; i2++)
+                for (; adjIndex < selectedAdj.Length; adjIndex++)
                 {
-                    originalIndicate[i2] = false;
-                    reset[i2] = true;
+                    originalIndicate[adjIndex] = false;
+                    reset[adjIndex] = true;
                 }
 
                 instr.GetAdjustmentMinMaxRangeOutput(this.CurrentMemoryIndexProvider.CurrentMemoryIndex,

@@ -128,9 +128,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
             // same hash.
             properties.AddRange(Items);
 
-            foreach (object val in properties)
+            foreach (object property in properties)
             {
-                hash = (hash * 31) + (val == null ? 0 : val.GetHashCode());
+                hash = (hash * 31) + (property == null ? 0 : property.GetHashCode());
             }
 
             return hash;

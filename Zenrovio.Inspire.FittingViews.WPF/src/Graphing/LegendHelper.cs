@@ -254,9 +254,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
             // removes the wrapper.
             if (e.NewValue != null || e.OldValue != null)
             {
-                var str = e.NewValue as String;
+                var newText = e.NewValue as String;
 
-                UpdateLegendText(d, str);
+                UpdateLegendText(d, newText);
             }
         }
 

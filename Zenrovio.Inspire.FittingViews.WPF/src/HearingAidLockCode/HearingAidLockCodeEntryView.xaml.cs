@@ -42,29 +42,29 @@ namespace Zenrovio.Inspire.FittingViews.WPF.HearingAidLockCode
             // Panel visibility comes from the bound Show flags, so the OK button's state follows
             // whichever mode the view model chose, including panels it has hidden after a correct
             // entry.
-            bool r = OuterRightPanel.Visibility == Visibility.Visible;
-            bool l = OuterLeftPanel.Visibility == Visibility.Visible;
-            bool b = OuterBinauralPanel.Visibility == Visibility.Visible;
+            bool rightShown = OuterRightPanel.Visibility == Visibility.Visible;
+            bool leftShown = OuterLeftPanel.Visibility == Visibility.Visible;
+            bool binauralShown = OuterBinauralPanel.Visibility == Visibility.Visible;
 
-            if (r && l)
+            if (rightShown && leftShown)
             {
                 OkButton.IsEnabled = (IsRightValid() && IsLeftValid());
             }
             
 
-            if (r && !l)
+            if (rightShown && !leftShown)
             {
                 OkButton.IsEnabled = IsRightValid();
             }
 
-            if (l && !r)
+            if (leftShown && !rightShown)
             {
                 OkButton.IsEnabled = IsLeftValid();
             }
 
             // Checked last so that, when the binaural panel is visible, its result overrides any
             // left or right result set above.
-            if (b)
+            if (binauralShown)
             {
                 OkButton.IsEnabled = IsBinauralValid();
             }

@@ -39,12 +39,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.Audioscan
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             var ipe = (IPEndPoint) value;
-            var obj = new JObject();
+            var endpointJson = new JObject();
             // Goes through the serializer so that a registered IPAddressConverter writes the
             // address as a string, not as an object.
-            obj.Add("Address", JToken.FromObject(ipe.Address, serializer));
-            obj.Add("Port", ipe.Port);
-            obj.WriteTo(writer);
+            endpointJson.Add("Address", JToken.FromObject(ipe.Address, serializer));
+            endpointJson.Add("Port", ipe.Port);
+            endpointJson.WriteTo(writer);
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)

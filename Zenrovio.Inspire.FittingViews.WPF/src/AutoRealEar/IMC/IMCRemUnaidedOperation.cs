@@ -81,10 +81,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
 				IMCTool.InputLevels[Hia.Audiology.InputLevel.Average],
 				TSignalType.IM_SIGNAL_SIGNAL_2, 5);
 
-			object obj = null;
+			object commandData = null;
 			// Completion is not awaited here; OnData sets InSituSignal when the device reports the
 			// in-situ run complete.
-			IMCTool.ExecuteCommand(IMCCommandEnum.IM_START_IN_SITU, 0, ref obj);
+			IMCTool.ExecuteCommand(IMCCommandEnum.IM_START_IN_SITU, 0, ref commandData);
 		}
 
 		/// <summary>
@@ -92,8 +92,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
 		/// </summary>
 		protected override void OnStop()
 		{
-			object obj = null;
-			IMCTool.ExecuteCommand(IMCCommandEnum.IM_STOP_IN_SITU, 1, ref obj);
+			object commandData = null;
+			IMCTool.ExecuteCommand(IMCCommandEnum.IM_STOP_IN_SITU, 1, ref commandData);
 		}
 
 		/// <summary>

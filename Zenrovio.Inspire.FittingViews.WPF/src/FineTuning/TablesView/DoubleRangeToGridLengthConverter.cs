@@ -37,17 +37,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             try
             {
                 // Unboxing requires a boxed double; an int or null ends in the catch.
-                double val = (double)value;
+                double doubleValue = (double)value;
                 // NaN fails every comparison and falls through to DefaultResult.
-                if (val >= Low0 && val <= High0)
+                if (doubleValue >= Low0 && doubleValue <= High0)
                 {
                     return Result0;
                 }
-                if (val >= Low1 && val <= High1)
+                if (doubleValue >= Low1 && doubleValue <= High1)
                 {
                     return Result1;
                 }
-                if (val >= Low2 && val <= High2)
+                if (doubleValue >= Low2 && doubleValue <= High2)
                 {
                     return Result2;
                 }

@@ -39,11 +39,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         {
             if (_selectedAdjustments != null)
             {
-                foreach (object obj in _selectedAdjustments)
+                foreach (object adjustment in _selectedAdjustments)
                 {
-                    if (obj is IPositionAdjustment)
+                    if (adjustment is IPositionAdjustment)
                     {
-                        ((IPositionAdjustment)obj).PositionChangeAttempted -= OnPositionChangeAttempted;
+                        ((IPositionAdjustment)adjustment).PositionChangeAttempted -= OnPositionChangeAttempted;
                     }
                 }
             }

@@ -25,16 +25,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             Visibility result = Visibility.Collapsed;
             try
             {
-                double val = (double)values[0];
+                double doubleValue = (double)values[0];
                 if (LessThan)
                 {
                     // LessThan selects strict below-threshold visibility; otherwise it is visible
                     // at or above, e.g. 25 with the default Threshold of 25 is Visible.
-                    result = val < Threshold ? Visibility.Visible : Visibility.Collapsed;
+                    result = doubleValue < Threshold ? Visibility.Visible : Visibility.Collapsed;
                 }
                 else
                 {
-                    result = val >= Threshold ? Visibility.Visible : Visibility.Collapsed;
+                    result = doubleValue >= Threshold ? Visibility.Visible : Visibility.Collapsed;
                 }
                 try
                 {

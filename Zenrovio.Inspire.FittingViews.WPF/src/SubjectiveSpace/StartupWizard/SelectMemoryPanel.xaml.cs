@@ -23,13 +23,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.StartupWizard
         /// </summary>
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
-            Button b = sender as Button;
-            int idx = (int)b.CommandParameter;
-            var mi = b.DataContext as SelectMemoryPanelViewModel.MemoryInfo;
+            Button button = sender as Button;
+            int idx = (int)button.CommandParameter;
+            var mi = button.DataContext as SelectMemoryPanelViewModel.MemoryInfo;
             SelectMemoryPanelViewModel vm = mi.SelectMemoryPanelViewModel;
 
             // close tooltip immediately: corner case: 'Save for Memory X' removes the ToolTip after a second so we remove it here
-            (b.ToolTip as ToolTip).Visibility = Visibility.Hidden;
+            (button.ToolTip as ToolTip).Visibility = Visibility.Hidden;
 
             // Deferred by 100 ms at Loaded priority, so the tooltip hide and the click feedback
             // render before the copy and the state change run.

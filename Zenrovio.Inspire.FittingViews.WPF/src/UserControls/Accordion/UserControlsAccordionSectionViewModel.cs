@@ -122,17 +122,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion
                 // A '#' already in the text also splits it, and the pieces on either side are then
                 // matched as if they were separate words.
                 string[] names = overallString.Split('#');
-                foreach (var str in names)
+                foreach (var piece in names)
                 {
                     // Matching is by whole piece, so only text exactly equal to one of the three
                     // phrases is bolded. For example "Press A to go" with "A" gives "Press ", "A"
                     // (bold), " to go".
-                    if (str == firstBold || str == middleBold || str == lastBold)
+                    if (piece == firstBold || piece == middleBold || piece == lastBold)
                     {
                         // Bold text
                         textBlock.Inlines.Add(new Run
                         {
-                            Text = str,
+                            Text = piece,
                             FontWeight = FontWeights.Bold
                         });
                     }
@@ -141,7 +141,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion
                         // Normal text
                         textBlock.Inlines.Add(new Run
                         {
-                            Text = str,
+                            Text = piece,
                             FontWeight = FontWeights.Normal
                         });
 

@@ -38,19 +38,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
         {
             try
             {
-                double val = (double)value;
+                double doubleValue = (double)value;
 
                 // Ranges are tested in order 0, 1, 2 and the first match wins, so overlapping
                 // ranges resolve to the lower index; bounds are inclusive at both ends.
-                if(((val >= Low0)&& (val<=High0)))
+                if(((doubleValue >= Low0)&& (doubleValue<=High0)))
                 {
                     return this.Result0;
                 }
-                if(((val >= Low1) && (val <= High1)))
+                if(((doubleValue >= Low1) && (doubleValue <= High1)))
                 {
                     return this.Result1;
                 }
-                if(((val >= Low2) && (val <= High2)))
+                if(((doubleValue >= Low2) && (doubleValue <= High2)))
                 {
                     return this.Result2;
                 }

@@ -28,16 +28,16 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             try
             {
                 // If value is at or above threshold (below it when LessThan), Visible; else Collapsed
-                double val = (double)values[0];
+                double doubleValue = (double)values[0];
                 if(this.LessThan)
                 {
                     // NaN fails both comparisons, so it is Collapsed in either mode unless
                     // overridden.
-                    output = (val < Threshold) ? Visibility.Visible : Visibility.Collapsed;
+                    output = (doubleValue < Threshold) ? Visibility.Visible : Visibility.Collapsed;
                 }
                 else
                 {
-                    output = (val >= Threshold) ? Visibility.Visible : Visibility.Collapsed;
+                    output = (doubleValue >= Threshold) ? Visibility.Visible : Visibility.Collapsed;
                 }
 
                 // Check for override (2nd element in array of values coming in)
