@@ -104,23 +104,23 @@ namespace FWE.Translators
 		{
 			List<ITranslator> translators = new List<ITranslator>();
 
-			foreach (var dictionary in dictionaries)
+			foreach (var properties in dictionaries)
 			{
 				// Missing "TranslatorType" throws KeyNotFoundException from the indexer.
-				string type = (string)dictionary["TranslatorType"];
+				string type = (string)properties["TranslatorType"];
 				switch (type)
 				{
 					case "Boolean":
-						translators.Add(CreateTranslator<bool>(dictionary));
+						translators.Add(CreateTranslator<bool>(properties));
 						break;
 					case "Double":
-						translators.Add(CreateTranslator<double>(dictionary));
+						translators.Add(CreateTranslator<double>(properties));
 						break;
 					case "Int32":
-						translators.Add(CreateTranslator<int>(dictionary));
+						translators.Add(CreateTranslator<int>(properties));
 						break;
 					case "UInt32":
-						translators.Add(CreateTranslator<uint>(dictionary));
+						translators.Add(CreateTranslator<uint>(properties));
 						break;
 					default:
 						throw new Exception(String.Format("Error! {0} is not a valid translator type.", type));

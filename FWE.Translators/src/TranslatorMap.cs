@@ -97,10 +97,10 @@ namespace FWE.Translators
 			var nodes = s_TranslatorMap.SelectNodes(path).Cast<XmlElement>();
 			foreach (var node in nodes)
 			{
-				IDictionary<string, object> dictionary = BuildDictionary(node);
+				IDictionary<string, object> properties = BuildDictionary(node);
 				// The type is recorded so CreateTranslators can choose the generic argument.
-				dictionary.Add("TranslatorType", node.SelectSingleNode("ancestor::TranslatorType/attribute::Type").Value);
-				dictionaries.Add(dictionary);
+				properties.Add("TranslatorType", node.SelectSingleNode("ancestor::TranslatorType/attribute::Type").Value);
+				dictionaries.Add(properties);
 			}
 
 			return dictionaries;
@@ -116,12 +116,12 @@ namespace FWE.Translators
 				throw new ArgumentException(String.Format("Error! The legacy translator {0} of type {1} does not exist!", name, typeof(T).Name));
 			}
 
-			IDictionary<string, object> dictionary = BuildDictionary(translatorNode);
+			IDictionary<string, object> properties = BuildDictionary(translatorNode);
 			
 			// Add the implementation name, it needs to be added independently because it is defined in the Translator level (hence Translator.Name).
-			dictionary.Add("Implementation", translatorNode.SelectSingleNode("ancestor::Translator/attribute::Name").Value);
+			properties.Add("Implementation", translatorNode.SelectSingleNode("ancestor::Translator/attribute::Name").Value);
 		
-			return dictionary;
+			return properties;
 		}
 
 		public static IList<IDictionary<string, object>> GetAllLegacyTranslatorProperties()
@@ -133,10 +133,10 @@ namespace FWE.Translators
 			var nodes = s_TranslatorMap.SelectNodes(path).Cast<XmlElement>();
 			foreach (var node in nodes)
 			{
-				IDictionary<string, object> dictionary = BuildDictionary(node);
-				dictionary.Add("Implementation", node.SelectSingleNode("ancestor::Translator/attribute::Name").Value);
-				dictionary.Add("TranslatorType", node.SelectSingleNode("ancestor::TranslatorType/attribute::Type").Value);
-				dictionaries.Add(dictionary);
+				IDictionary<string, object> properties = BuildDictionary(node);
+				properties.Add("Implementation", node.SelectSingleNode("ancestor::Translator/attribute::Name").Value);
+				properties.Add("TranslatorType", node.SelectSingleNode("ancestor::TranslatorType/attribute::Type").Value);
+				dictionaries.Add(properties);
 			}
 
 			return dictionaries;
@@ -148,9 +148,9 @@ namespace FWE.Translators
 		/// </summary>
 		private static IDictionary<string, object> BuildDictionary(XmlElement translatorNode)
 		{
-			var dictionary = new Dictionary<string, object>();
-			dictionary.Add("Name", translatorNode.Attributes["Name"].Value);
-			dictionary.Add("Description", translatorNode.Attributes["Description"].Value);
+			var properties = new Dictionary<string, object>();
+			properties.Add("Name", translatorNode.Attributes["Name"].Value);
+			properties.Add("Description", translatorNode.Attributes["Description"].Value);
 			// Each Defaults/Input becomes a typed entry so translator constructors can unbox it
 			// directly. A duplicate input name throws from Add.
 			foreach (var defaultNode in translatorNode.SelectNodes("Defaults/Input").Cast<XmlElement>())
@@ -161,31 +161,31 @@ namespace FWE.Translators
 				switch (defaultNode.Attributes["Type"].Value)
 				{
 					case "Boolean":
-						dictionary.Add(name, Convert.ToBoolean(defaultNode.InnerText, CultureInfo.InvariantCulture));
+						properties.Add(name, Convert.ToBoolean(defaultNode.InnerText, CultureInfo.InvariantCulture));
 						break;
 					case "Byte":
-						dictionary.Add(name, Convert.ToByte(defaultNode.InnerText, CultureInfo.InvariantCulture));
+						properties.Add(name, Convert.ToByte(defaultNode.InnerText, CultureInfo.InvariantCulture));
 						break;
 					case "Double":
 						// Invariant culture keeps "0.5" parsing the same on every locale.
-						dictionary.Add(name, Convert.ToDouble(defaultNode.InnerText, CultureInfo.InvariantCulture));
+						properties.Add(name, Convert.ToDouble(defaultNode.InnerText, CultureInfo.InvariantCulture));
 						break;
 					case "Int16":
-						dictionary.Add(name, Convert.ToInt16(defaultNode.InnerText, CultureInfo.InvariantCulture));
+						properties.Add(name, Convert.ToInt16(defaultNode.InnerText, CultureInfo.InvariantCulture));
 						break;
 					case "UInt16":
-						dictionary.Add(name, Convert.ToUInt16(defaultNode.InnerText, CultureInfo.InvariantCulture));
+						properties.Add(name, Convert.ToUInt16(defaultNode.InnerText, CultureInfo.InvariantCulture));
 						break;
 					case "Int32":
-						dictionary.Add(name, Convert.ToInt32(defaultNode.InnerText, CultureInfo.InvariantCulture));
+						properties.Add(name, Convert.ToInt32(defaultNode.InnerText, CultureInfo.InvariantCulture));
 						break;
 					case "UInt32":
-						dictionary.Add(name, Convert.ToUInt32(defaultNode.InnerText, CultureInfo.InvariantCulture));
+						properties.Add(name, Convert.ToUInt32(defaultNode.InnerText, CultureInfo.InvariantCulture));
 						break;
 				}
 			}
 
-			return dictionary;
+			return properties;
 		}
 
 		private static XmlElement s_TranslatorMap = LoadTranslatorMapDocument();
