@@ -87,9 +87,9 @@ namespace Zenrovio.Inspire.Main
             if ((null != control) && (control.Width > 0) && (control.Height > 0))
             {
                 // create a gradient brush for rendering
-                using (LinearGradientBrush b = new LinearGradientBrush(control.ClientRectangle, ColorTheme.GetColor(ThemeColor.DialogTop), ColorTheme.GetColor(ThemeColor.DialogBottom), LinearGradientMode.Vertical))
+                using (LinearGradientBrush brush = new LinearGradientBrush(control.ClientRectangle, ColorTheme.GetColor(ThemeColor.DialogTop), ColorTheme.GetColor(ThemeColor.DialogBottom), LinearGradientMode.Vertical))
                 {
-                    e.Graphics.FillRectangle(b, this.ClientRectangle);
+                    e.Graphics.FillRectangle(brush, this.ClientRectangle);
                 }
             }
         }

@@ -163,18 +163,18 @@ namespace Zenrovio.Inspire.Main
 
         private void UpdateEarhookWatermark()
         {
-            var text = string.Empty;
+            var earhookText = string.Empty;
             var instrument = GraphingData.Instrument;
             // Instrument is checked for null first. The open-ear text is shown only when the
             // instrument definition supports earhook status.
             if (instrument != null && instrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ImmittanceEarhookStatus) && GraphingData.IsOpenEar)
             {
-                text = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Open);
+                earhookText = UITranslator.GetString(InspireStringEnums.InspireStringKeys.Open);
             }
 
-            _WatermarkLabels[WatermarkType.Earhook].Value = text;
+            _WatermarkLabels[WatermarkType.Earhook].Value = earhookText;
             // An empty string hides the label instead of drawing a blank watermark.
-            _WatermarkLabels[WatermarkType.Earhook].Visible = (text != string.Empty);
+            _WatermarkLabels[WatermarkType.Earhook].Visible = (earhookText != string.Empty);
         }
 
         private void UpdateInvalidAudiogramWatermark()
@@ -186,12 +186,12 @@ namespace Zenrovio.Inspire.Main
 
         private void UpdateConnectionWatermark()
         {
-            var text = GraphingData.ConnectionStatusWatermarkText;
+            var connectionText = GraphingData.ConnectionStatusWatermarkText;
 
-            _WatermarkLabels[WatermarkType.ConnectionStatus].Value = text;
+            _WatermarkLabels[WatermarkType.ConnectionStatus].Value = connectionText;
             // Visibility follows the text, so a status text that is not empty is enough to show
             // the watermark.
-            _WatermarkLabels[WatermarkType.ConnectionStatus].Visible = (text != string.Empty);
+            _WatermarkLabels[WatermarkType.ConnectionStatus].Visible = (connectionText != string.Empty);
         }
 
         protected override void GraphingData_PropertyChanged(object sender, PropertyChangedEventArgs e)

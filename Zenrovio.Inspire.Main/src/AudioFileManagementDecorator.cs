@@ -721,10 +721,10 @@ namespace Zenrovio.Inspire.Main
 
         private void _audioFilesManagementManager_SelectedCategoryChanged(object sender, EventArgs e)
         {
-            ListView lv1 = DirectedControls["lvCategories"] as ListView;
-            ListView lv2 = DirectedControls["lvAudioFiles"] as ListView;
+            ListView lvCategories = DirectedControls["lvCategories"] as ListView;
+            ListView lvAudioFiles = DirectedControls["lvAudioFiles"] as ListView;
 
-            lv2.Items.Clear();
+            lvAudioFiles.Items.Clear();
             foreach (AudioFile iAudioFile in _audioFilesManagementManager.SelectedCategory.AudioFiles)
             {
                 // The first column shows the file path for custom files and a translated
@@ -737,7 +737,7 @@ namespace Zenrovio.Inspire.Main
 
                 item.SubItems.Add(iAudioFile.DisplayName);
                 item.Tag = iAudioFile;
-                lv2.Items.Add(item);
+                lvAudioFiles.Items.Add(item);
             }
         }
 

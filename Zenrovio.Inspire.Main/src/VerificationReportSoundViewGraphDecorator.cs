@@ -530,8 +530,8 @@ namespace Zenrovio.Inspire.Main
             {
                 //draw rectangle
                 RectangleF rectangle = new RectangleF(x, y, size.Height, size.Height);
-                using (Brush b = new SolidBrush (curve.CurveStyle.Color)) {
-                    g.FillRectangle(b, rectangle);
+                using (Brush brush = new SolidBrush (curve.CurveStyle.Color)) {
+                    g.FillRectangle(brush, rectangle);
                 }
                 // The text starts after the swatch plus the horizontal padding.
                 DrawLegendText(g, curve.LegendText, x + size.Height + GraphControl.Legend.HorizontalPadding, ref y, size);

@@ -1427,7 +1427,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                     watermarkText = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.DataLoggingForm_DataRetrievedWatermarkText), Environment.NewLine);
                 }
 
-                using (Brush b = new SolidBrush(Color.LightGray))
+                using (Brush brush = new SolidBrush(Color.LightGray))
                 {
                     float finalFontSize = 40.0F;
                     Font f = new Font("Arial", finalFontSize, FontStyle.Bold);
@@ -1443,7 +1443,7 @@ namespace Zenrovio.Inspire.Main.DataLogging
                         size = g.MeasureString(watermarkText, f);
                     }
 
-                    g.DrawString(watermarkText, f, b, new RectangleF(new System.Drawing.PointF((float)((ctrl.ClientRectangle.Width - size.Width) / 2), (float)((ctrl.ClientRectangle.Height - size.Height) / 2)), size));
+                    g.DrawString(watermarkText, f, brush, new RectangleF(new System.Drawing.PointF((float)((ctrl.ClientRectangle.Width - size.Width) / 2), (float)((ctrl.ClientRectangle.Height - size.Height) / 2)), size));
                 }
             }
         }

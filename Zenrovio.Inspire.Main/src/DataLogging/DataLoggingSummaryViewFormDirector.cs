@@ -870,31 +870,31 @@ namespace Zenrovio.Inspire.Main.DataLogging
 
             // Each input-level share is a fraction of logged time, turned into a whole percent
             // with half away from zero rounding. For example, 0.296 gives 30.
-            int envPercentage1 = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Soft] * 100, MidpointRounding.AwayFromZero));
-            int envPercentage2 = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Average] * 100, MidpointRounding.AwayFromZero));
-            int envPercentage3 = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Loud] * 100, MidpointRounding.AwayFromZero));
+            int softPercentage = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Soft] * 100, MidpointRounding.AwayFromZero));
+            int averagePercentage = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Average] * 100, MidpointRounding.AwayFromZero));
+            int loudPercentage = Convert.ToInt32(Math.Round(dataLogMemory.InputLevelPercentage[DisplayInputLevel.Loud] * 100, MidpointRounding.AwayFromZero));
 
             // The pie chart is shown only when at least one of quiet, average and loud has observed time.
-            if ((((envPercentage1 != 0) || (envPercentage2 != 0)) || (envPercentage3 != 0)))
+            if ((((softPercentage != 0) || (averagePercentage != 0)) || (loudPercentage != 0)))
             {
                 pieData = new double[3];
                 // Unobserved time is added to loud, or to average when no loud time was observed.
-                int remainder = 100 - envPercentage1 - envPercentage2 - envPercentage3;
-                if (envPercentage3 > 0)
+                int remainder = 100 - softPercentage - averagePercentage - loudPercentage;
+                if (loudPercentage > 0)
                 {
                     // For example, 30/50/19 leaves a remainder of 1, so loud becomes 20. The
                     // remainder can also be negative when rounding overshoots, such as 34/34/33,
                     // which gives -1 and turns loud into 32.
-                    envPercentage3 += remainder;
+                    loudPercentage += remainder;
                 }
                 else
                 {
-                    envPercentage2 += remainder;
+                    averagePercentage += remainder;
                 }
 
-                pieData[0] = envPercentage1;
-                pieData[1] = envPercentage2;
-                pieData[2] = envPercentage3;
+                pieData[0] = softPercentage;
+                pieData[1] = averagePercentage;
+                pieData[2] = loudPercentage;
             }
 
             return pieData;

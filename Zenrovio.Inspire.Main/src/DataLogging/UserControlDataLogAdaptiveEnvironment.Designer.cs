@@ -181,9 +181,9 @@ namespace Zenrovio.Inspire.Main.DataLogging
             }
         }
 
-        private void ManageChartMouseEvents(bool flag)
+        private void ManageChartMouseEvents(bool hookHandlers)
         {
-            if (flag)
+            if (hookHandlers)
             {
                 if (!_pieChartMouseHandlersHooked)
                 {
@@ -212,20 +212,20 @@ namespace Zenrovio.Inspire.Main.DataLogging
             }
             if ((envType == Zenrovio.Hia.Audiology.Instrument.EnvironmentType.Speech) && !this._supportsEnvironmentalFeatures)
             {
-                bool flag = (this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.All) == CombinedEnvironmentsForOtherSounds.All;
-                if (flag || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.Wind) == CombinedEnvironmentsForOtherSounds.Wind))
+                bool allCombined = (this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.All) == CombinedEnvironmentsForOtherSounds.All;
+                if (allCombined || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.Wind) == CombinedEnvironmentsForOtherSounds.Wind))
                 {
                     this.chartEnvironments.Series[0].Points[6].BackGradientEndColor = _selectedEnvironmentColor;
                 }
-                if (flag || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.NoiseManagement) == CombinedEnvironmentsForOtherSounds.NoiseManagement))
+                if (allCombined || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.NoiseManagement) == CombinedEnvironmentsForOtherSounds.NoiseManagement))
                 {
                     this.chartEnvironments.Series[0].Points[2].BackGradientEndColor = _selectedEnvironmentColor;
                 }
-                if (flag || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.Machine) == CombinedEnvironmentsForOtherSounds.Machine))
+                if (allCombined || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.Machine) == CombinedEnvironmentsForOtherSounds.Machine))
                 {
                     this.chartEnvironments.Series[0].Points[1].BackGradientEndColor = _selectedEnvironmentColor;
                 }
-                if (flag || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.NoiseOnly) == CombinedEnvironmentsForOtherSounds.NoiseOnly))
+                if (allCombined || ((this._combinedEnvironmentsForOtherSounds & CombinedEnvironmentsForOtherSounds.NoiseOnly) == CombinedEnvironmentsForOtherSounds.NoiseOnly))
                 {
                     this.chartEnvironments.Series[0].Points[0].BackGradientEndColor = _selectedEnvironmentColor;
                 }
@@ -261,9 +261,9 @@ namespace Zenrovio.Inspire.Main.DataLogging
             if (sender != null && sender is UserControl)
             {
                 //control resized 
-                int diff = (int)((this.Size.Height - this.MinimumSize.Height) / 20);
-                int diff2 = (int)((this.Size.Width - this.MinimumSize.Width) / 40);
-                int change = (diff < diff2 ? diff : diff2);
+                int heightSteps = (int)((this.Size.Height - this.MinimumSize.Height) / 20);
+                int widthSteps = (int)((this.Size.Width - this.MinimumSize.Width) / 40);
+                int change = (heightSteps < widthSteps ? heightSteps : widthSteps);
 
                 labelEnvironmentPercentage.Font = new System.Drawing.Font(labelEnvironmentPercentage.Font.FontFamily, 11 + (float)change, labelEnvironmentPercentage.Font.Style);
             }

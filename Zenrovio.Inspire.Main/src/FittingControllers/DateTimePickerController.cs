@@ -100,9 +100,9 @@ namespace Zenrovio.Inspire.Main.FittingControllers
             // reactivate them.
             if (_ClientIsPediatric)
             {
-                foreach (GraphicToggleButton b in ButtonsToDeactivateForPediatric)
+                foreach (GraphicToggleButton button in ButtonsToDeactivateForPediatric)
                 {
-                    b.Active = false;
+                    button.Active = false;
                 }
             }
         }

@@ -52,7 +52,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
         {
             if (GraphingData.IsAudiogramInSitu)
             {
-                using (Brush b = new SolidBrush(Side == Side.Right
+                using (Brush brush = new SolidBrush(Side == Side.Right
                                                     ? ColorTheme.GetColor(ThemeColor.Trim_right)
                                                     : ColorTheme.GetColor(ThemeColor.Trim_left)))
                 {
@@ -68,7 +68,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
                         plotRegion.Width - stringSize.Width + plotRegion.Left,
                         plotRegion.Top - stringSize.Height);
 
-                    e.Graphics.DrawString(text, GraphControl.Title.Font, b, textTopLeft);
+                    e.Graphics.DrawString(text, GraphControl.Title.Font, brush, textTopLeft);
                 }
             }
         }

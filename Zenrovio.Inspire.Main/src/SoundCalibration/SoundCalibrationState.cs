@@ -371,12 +371,12 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         /// <param name="button">Button to get text for.</param>
         /// <returns>Return text of the given button.</returns>
         public string GetButtonText(CalibrationButton button) {
-            string text = string.Empty;
+            string buttonText = string.Empty;
             ButtonInformation information = GetButtonInformation(button);
             if (information != null) {
-                text = information.Text;
+                buttonText = information.Text;
             }
-            return text;
+            return buttonText;
         }
         /// <summary>
         /// Sets the speaker calibration state.
@@ -780,56 +780,56 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
         /// <param name="position">Speaker position.</param>
         /// <returns>Return help text.</returns>
         private static string GetHelpText(bool usingSlm, CalibrationStage stage, SpeakerSetup setup, SpeakerPosition position) {
-            string text = string.Empty;
+            string helpText = string.Empty;
             switch (stage) {
                 case CalibrationStage.Start:
                     // With no real time manager the caller passes true, which selects the SLM
                     // wording. Setups other than two- or six-speaker get empty text.
                     if (usingSlm) {
                         if (setup == SpeakerSetup.SixSpeaker) {
-                            text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_SlmSixSpeaker_UI_EXT);
+                            helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_SlmSixSpeaker_UI_EXT);
                         }
                         else if (setup == SpeakerSetup.TwoSpeaker) {
-                            text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_SlmTwoSpeaker_UI_EXT);
+                            helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_SlmTwoSpeaker_UI_EXT);
                         }
                     }
                     else {
                         if (setup == SpeakerSetup.SixSpeaker) {
-                            text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_SixSpeaker_UI_EXT);
+                            helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_SixSpeaker_UI_EXT);
                         }
                         else if (setup == SpeakerSetup.TwoSpeaker) {
-                            text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_TwoSpeaker_UI_EXT);
+                            helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Setup_TwoSpeaker_UI_EXT);
                         }
                     }
                     break;
 
                 case CalibrationStage.CalibratingVolume:
                     if (usingSlm) {
-                        text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Volume_Slm_UI_EXT);
+                        helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Volume_Slm_UI_EXT);
                     }
                     else {
-                        text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Volume_UI_EXT);
+                        helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Volume_UI_EXT);
                     }
                     break;
 
                 case CalibrationStage.CalibratingChannels:
                     if (usingSlm) {
-                        text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Start_Slm_UI_EXT);
+                        helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Start_Slm_UI_EXT);
                     }
                     else {
-                        text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Start_UI_EXT);
+                        helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Start_UI_EXT);
                     }
                     break;
 
                 case CalibrationStage.Complete:
-                text = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Pause_UI_EXT);
+                helpText = UITranslator.GetString(InspireStringEnum.InspireStringKeys.SoundCalibration_Pause_UI_EXT);
                 break;
             }
             // The chosen text is used as a format string, with the current speaker's position name
             // as argument {0}. For a stage with no text, the result is an empty string.
             return System.String.Format(
                 System.Globalization.CultureInfo.CurrentCulture,
-                text,
+                helpText,
                 GetPositionName(position)
             );
         }
