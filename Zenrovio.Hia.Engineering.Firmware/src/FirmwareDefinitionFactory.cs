@@ -320,27 +320,27 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 {
                     string translatorType = FindElementString(xmlReader, "TranslatorType");
 
-                    Assembly a = null;
+                    Assembly translatorAssembly = null;
                     try
                     {
                         string matlabAppPaths = SDKAppSettings.EngineeringSDKConfigPath();
                         // The engineering SDK config folder is tried first. The bare name is tried
                         // only when that file is not found. Other load errors are not caught here.
-                        a = Assembly.LoadFrom(matlabAppPaths + @"\" + assemblyName);
+                        translatorAssembly = Assembly.LoadFrom(matlabAppPaths + @"\" + assemblyName);
                     }
                     catch (FileNotFoundException)
                     {
                         try
                         {
-                            a = Assembly.LoadFrom(assemblyName);
+                            translatorAssembly = Assembly.LoadFrom(assemblyName);
                         }
                         catch (System.Exception )
                         {
-                            // If both loads fail, a is null and ParamTranslator is left as it was.
+                            // If both loads fail, translatorAssembly is null and ParamTranslator is left as it was.
                             BasicLogManager.GetLogger(typeof(FirmwareDefinitionFactory)).SwallowedExceptionDebug(1, "");
                         }
                     }
-                    if (a != null)
+                    if (translatorAssembly != null)
                     {
                         try
                         {
@@ -348,7 +348,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                             // not a ParamTranslator fails the cast, and the catch below then sets
                             // the translator to null.
                             firmwareDefinition.ParamTranslator = (ParamTranslator)
-                                                                 a.CreateInstance(translatorType);
+                                                                 translatorAssembly.CreateInstance(translatorType);
                         }
                         catch (System.Exception )
                         {
@@ -929,11 +929,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
             XmlElement translatorNode = doc.CreateElement("TranslatorType");
             if (platformDef.ParamTranslator != null)
             {
-                Type t = platformDef.ParamTranslator.GetType();
-                translatorNode.InnerText = t.ToString();
-                string aName = t.Assembly.FullName.ToString();
-                string mName = aName.Substring(0, aName.IndexOf(","));
-                translatorNode.SetAttribute("Assembly", mName + ".dll");
+                Type translatorClass = platformDef.ParamTranslator.GetType();
+                translatorNode.InnerText = translatorClass.ToString();
+                string assemblyFullName = translatorClass.Assembly.FullName.ToString();
+                string assemblySimpleName = assemblyFullName.Substring(0, assemblyFullName.IndexOf(","));
+                translatorNode.SetAttribute("Assembly", assemblySimpleName + ".dll");
                 firmwareElement.AppendChild(translatorNode);
             }
 
@@ -1722,10 +1722,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     if (reader.Name == elementName)
                     {
                         //We want to remove white space from XML files for readability, so grab the text nodes value
-                        string retVal = reader.ReadString();
+                        string elementText = reader.ReadString();
                         //Move to the end element
                         reader.Read();
-                        return retVal;
+                        return elementText;
                     }
                 }
             } while (reader.Read());
@@ -1741,9 +1741,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     && reader.HasAttributes == true)
                 {
                     reader.MoveToAttribute(attributeName);
-                    string retVal = reader.ReadString();//contentString
+                    string attributeValue = reader.ReadString();//contentString
                     reader.Read();//move to content node
-                    return retVal;
+                    return attributeValue;
                 }
             } while (reader.Read());
             throw new System.Xml.XmlException();
