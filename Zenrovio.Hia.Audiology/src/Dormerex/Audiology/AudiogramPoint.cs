@@ -43,9 +43,9 @@ namespace Zenrovio.Hia.Audiology
         {
             if (obj != null && obj is AudiogramPoint)
             {
-                AudiogramPoint a = (AudiogramPoint)obj;
+                AudiogramPoint other = (AudiogramPoint)obj;
                 // Value is compared exactly, so 20.0 and 20.0000001 are different points.
-                return Value == a.Value && AudiogramPointType == a.AudiogramPointType;
+                return Value == other.Value && AudiogramPointType == other.AudiogramPointType;
             }
 
             return false;
