@@ -406,40 +406,40 @@ namespace FWE.Translators.Double
 				throw new ArgumentOutOfRangeException("paramValue");
 			}
 
-			// temp1 is the pole coefficient 1 - e^(-1/(t * PC_Scale * rate)); it lies in (0,1) for
+			// poleCoefficient is the pole coefficient 1 - e^(-1/(t * PC_Scale * rate)); it lies in (0,1) for
 			// positive inputs, so its log2 is negative.
-			double temp1 = 1 - Math.Exp(-1 / (paramValue * PC_Scale * scalar));
+			double poleCoefficient = 1 - Math.Exp(-1 / (paramValue * PC_Scale * scalar));
 			
 			// log2(0) would be negative infinity.
-			if (Math.Abs(temp1) < double.Epsilon)
+			if (Math.Abs(poleCoefficient) < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("paramValue");
 			}
 
-			return Math.Log(temp1, 2) / Scale;
+			return Math.Log(poleCoefficient, 2) / Scale;
 		}
 
 		public override double DspToParam(double dspValue)
 		{
 			double scalar = ((double)SampleFrequency / (double)(BlockSize * DecimationFactor));
-			// Reverses the log2 step: temp1 recovers 1 - coefficient.
-			double temp1 = 1 - Math.Pow(2, Scale * dspValue);
+			// Reverses the log2 step: oneMinusCoefficient recovers 1 - coefficient.
+			double oneMinusCoefficient = 1 - Math.Pow(2, Scale * dspValue);
 
 			// Needs 2^(Scale*dsp) below 1 so the logarithm exists.
-			if (temp1 < double.Epsilon)
+			if (oneMinusCoefficient < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("dspValue");
 			}
 
-			double temp2 = Math.Log(temp1);
+			double logOfOneMinusCoefficient = Math.Log(oneMinusCoefficient);
 
 			// Needs a negative log so the time constant is positive.
-			if (temp2 > double.Epsilon)
+			if (logOfOneMinusCoefficient > double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("dspValue");
 			}
 
-			return (-1 / temp2 / scalar / PC_Scale);
+			return (-1 / logOfOneMinusCoefficient / scalar / PC_Scale);
 		}
 
 		#endregion
@@ -577,7 +577,7 @@ namespace FWE.Translators.Double
 		public override double DspToParam(double dspValue)
 		{
 			double scalar = ((double)SampleFrequency / (double)(BlockSize * DecimationFactor));
-			double temp1 = 1 - dspValue;
+			double oneMinusCoefficient = 1 - dspValue;
 		
 			// Log of 1 - dsp needs dsp below 1.
 			if ((1 - dspValue) <= 0)
@@ -585,15 +585,15 @@ namespace FWE.Translators.Double
 				throw new ArgumentOutOfRangeException("dspValue");
 			}
 
-			double temp2 = Math.Log(temp1);
+			double logOfOneMinusCoefficient = Math.Log(oneMinusCoefficient);
 			
 			// dsp of 0 or less gives log 0 or more, which is rejected.
-			if (temp2 >= 0)
+			if (logOfOneMinusCoefficient >= 0)
 			{
 				throw new ArgumentOutOfRangeException("dspValue");
 			}
 
-			return (-1 / temp2 / scalar / PC_Scale);
+			return (-1 / logOfOneMinusCoefficient / scalar / PC_Scale);
 		}
 		
 		#endregion
