@@ -226,14 +226,14 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         public bool RealInputFFT(Vecfun realIn, ref Vecfun complexOut)
         {
             bool success;
-            Vecfun out1 = new Vecfun(realIn.GetLength);
+            Vecfun imagOut = new Vecfun(realIn.GetLength);
             Vecfun imagInZero = new Vecfun(0);
             // The imaginary input is empty, so ProcessBlock takes its real-only path.
-            success = ProcessBlock(false, realIn, imagInZero, ref complexOut, ref out1);
+            success = ProcessBlock(false, realIn, imagInZero, ref complexOut, ref imagOut);
 
             // Packs the result as real parts in bins 0 to N/2, then imaginary parts of bins 1 to
             // N/2-1 in indices N/2+1 to N-1; for N=8 that is real 0-4 and imaginary 5-7.
-            LF_combinerealimag(complexOut, out1, ref complexOut);
+            LF_combinerealimag(complexOut, imagOut, ref complexOut);
             return success;
         }
         /// <summary>
@@ -244,14 +244,14 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
         public bool complex2realIFFT(Vecfun complexInput, ref Vecfun realOutput)
         {
             bool success;
-            Vecfun temps1 = new Vecfun(complexInput.GetLength);
-            Vecfun temps2 = new Vecfun(complexInput.GetLength);
+            Vecfun realIn = new Vecfun(complexInput.GetLength);
+            Vecfun imagIn = new Vecfun(complexInput.GetLength);
 
             Vecfun outimg = new Vecfun(complexInput.GetLength);
             // Rebuilds the full Hermitian spectrum from the packed form: the upper half holds the
             // mirrored real parts and the negated imaginary parts.
-            LF_extractrealimag(complexInput, ref temps1, ref temps2);
-            success = ProcessBlock(true, temps1, temps2, ref realOutput, ref outimg);
+            LF_extractrealimag(complexInput, ref realIn, ref imagIn);
+            success = ProcessBlock(true, realIn, imagIn, ref realOutput, ref outimg);
 
             return success;
         }
@@ -478,11 +478,11 @@ namespace Zenrovio.Hia.Engineering.Firmware.Tatra
             }
             return frequency;
         }
-        private void LF_combinerealimag(Vecfun realIn, Vecfun imagIn, ref Vecfun out1)
+        private void LF_combinerealimag(Vecfun realIn, Vecfun imagIn, ref Vecfun packedOut)
         {
             uint halfSize = realIn.GetLength >> 1;
-            out1.FloatCopy(halfSize + 1, 0, 0, realIn);
-            out1.FloatCopy(halfSize - 1, halfSize + 1, 1, imagIn);
+            packedOut.FloatCopy(halfSize + 1, 0, 0, realIn);
+            packedOut.FloatCopy(halfSize - 1, halfSize + 1, 1, imagIn);
         }
         private void LF_extractrealimag(Vecfun complexIn, ref Vecfun realOut, ref Vecfun imagOut)
         {
