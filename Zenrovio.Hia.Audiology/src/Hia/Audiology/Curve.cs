@@ -429,14 +429,14 @@ namespace Zenrovio.Hia.Audiology
                 }
                 return string.Format(CultureInfo.InvariantCulture,"{1}{0}null {0}{2}{0}null", Environment.NewLine, curve1Name, curve2Name);
             }
-            string v1 = DumpFormattedCurve(curve1);
-            string v2 = DumpFormattedCurve(curve2);
+            string curve1Dump = DumpFormattedCurve(curve1);
+            string curve2Dump = DumpFormattedCurve(curve2);
 
-            if (v1.Equals(v2))
+            if (curve1Dump.Equals(curve2Dump))
             {
-                return string.Format(CultureInfo.InvariantCulture,"{1}{0}{2}{0}{3} same as {1}", Environment.NewLine, curve1Name, v1, curve2Name);
+                return string.Format(CultureInfo.InvariantCulture,"{1}{0}{2}{0}{3} same as {1}", Environment.NewLine, curve1Name, curve1Dump, curve2Name);
             }
-            return string.Format(CultureInfo.InvariantCulture,"{1}{0}{2}{0}{3}{0}{4}", Environment.NewLine, curve1Name, v1, curve2Name, v2);
+            return string.Format(CultureInfo.InvariantCulture,"{1}{0}{2}{0}{3}{0}{4}", Environment.NewLine, curve1Name, curve1Dump, curve2Name, curve2Dump);
         }        
 
 
