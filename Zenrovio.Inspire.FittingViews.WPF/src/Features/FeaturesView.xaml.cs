@@ -644,11 +644,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Features
                     }
                     else if (element.GetType() == typeof(Grid))
                     {
-                        foreach (UIElement e2 in ((Grid)element).Children)
+                        foreach (UIElement childElement in ((Grid)element).Children)
                         {
-                            if (e2.GetType() == typeof(GraphicButton))
+                            if (childElement.GetType() == typeof(GraphicButton))
                             {
-                                graphicButton = (GraphicButton)e2;
+                                graphicButton = (GraphicButton)childElement;
                                 break;
                             }
                         }

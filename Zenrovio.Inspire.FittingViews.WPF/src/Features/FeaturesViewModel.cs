@@ -1208,7 +1208,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Features
 
             private IEnumerable<ChannelGainAdaptation> BuildEmptyAdaptation(Channels channels)
             {
-                List<ChannelGainAdaptation> list = new List<ChannelGainAdaptation>();
+                List<ChannelGainAdaptation> adaptations = new List<ChannelGainAdaptation>();
                 foreach (IChannel channel in channels)
                 {
                     ChannelGainAdaptation cga = new ChannelGainAdaptation();
@@ -1222,9 +1222,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Features
                     cga.MaxAdaptation = MaximumGainAdaptation;
 					cga.Frequency = channel.ModelCenterFrequency;
                     
-                    list.Add(cga);
+                    adaptations.Add(cga);
                 }
-                return list;
+                return adaptations;
             }
 
             public bool HasAdjustmentForSide(Side side)

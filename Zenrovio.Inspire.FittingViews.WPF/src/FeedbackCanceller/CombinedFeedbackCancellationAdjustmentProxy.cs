@@ -35,12 +35,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             if (_fbcSensitivityAdjustment!=null)
             {
                 var adaptiveSensitivityString = UITranslator.GetString(EnumsLegacy.InspireStringKeys.FBCAdaptiveSensitivityAdjustment);
-                List<string> list = new List<string>();
-                list.Add(fbcAdjustment.PerformanceStringList[1] + ", " + _fbcSensitivityAdjustment.PerformanceStringList[0] + " " + adaptiveSensitivityString);
-                list.Add(fbcAdjustment.PerformanceStringList[1] + ", " + _fbcSensitivityAdjustment.PerformanceStringList[1] + " " + adaptiveSensitivityString);
-                list.Add(fbcAdjustment.PerformanceStringList[2]);
-                list.Add(fbcAdjustment.PerformanceStringList[0]);
-                _performanceStringList = list.ToArray();
+                List<string> performanceStrings = new List<string>();
+                performanceStrings.Add(fbcAdjustment.PerformanceStringList[1] + ", " + _fbcSensitivityAdjustment.PerformanceStringList[0] + " " + adaptiveSensitivityString);
+                performanceStrings.Add(fbcAdjustment.PerformanceStringList[1] + ", " + _fbcSensitivityAdjustment.PerformanceStringList[1] + " " + adaptiveSensitivityString);
+                performanceStrings.Add(fbcAdjustment.PerformanceStringList[2]);
+                performanceStrings.Add(fbcAdjustment.PerformanceStringList[0]);
+                _performanceStringList = performanceStrings.ToArray();
 
                 // Only position 2 follows the real taper's enabled state; positions 0, 1 and 3
                 // keep the taper's default.
@@ -66,11 +66,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             }
             else
             {
-                List<string> list = new List<string>();
-                list.Add(fbcAdjustment.PerformanceStringList[1]);
-                list.Add(fbcAdjustment.PerformanceStringList[2]);
-                list.Add(fbcAdjustment.PerformanceStringList[0]);
-                _performanceStringList = list.ToArray();
+                List<string> performanceStrings = new List<string>();
+                performanceStrings.Add(fbcAdjustment.PerformanceStringList[1]);
+                performanceStrings.Add(fbcAdjustment.PerformanceStringList[2]);
+                performanceStrings.Add(fbcAdjustment.PerformanceStringList[0]);
+                _performanceStringList = performanceStrings.ToArray();
 
                 // Without sensitivity: 0 = real 1, 1 = real 2, 2 = real 0 (off). Only proxy
                 // position 1 follows the real taper's state 2.

@@ -308,11 +308,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
 
     private void PreserveSelectionsForCtrl_Click()
     {
-      foreach (KeyValuePair<FrameworkElement, SelectionData> keyValuePair in this._LoadedSelectableElements)
+      foreach (KeyValuePair<FrameworkElement, SelectionData> entry in this._LoadedSelectableElements)
       {
-        if (keyValuePair.Value.SelectableObject.IsSelected)
+        if (entry.Value.SelectableObject.IsSelected)
         {
-          this._SelectionsPreservedForCtrl_Click.Add(keyValuePair.Key);
+          this._SelectionsPreservedForCtrl_Click.Add(entry.Key);
         }
       }
     }

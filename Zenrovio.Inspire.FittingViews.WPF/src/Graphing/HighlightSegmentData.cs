@@ -204,8 +204,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
                 var regionElements = stackPanel.Children;
                 foreach (FrameworkElement region in regionElements)
                 {
-                    object o = region.DataContext;
-                    if (o == this)
+                    object dataContext = region.DataContext;
+                    if (dataContext == this)
                     {
                         Canvas canvas1 = (Canvas)VisualTreeHelper.GetChild(region, 0);
                         return canvas1.Children[1] as Polyline;

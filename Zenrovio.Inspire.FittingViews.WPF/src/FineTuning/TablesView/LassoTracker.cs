@@ -198,12 +198,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 _rectTopLevelElement = new Rect(new Point(0, 0), new Point(TopLevelElement.ActualWidth, TopLevelElement.ActualHeight));
             }
 
-            void AddSelectableChildrenToDictionary(DependencyObject obj)
+            void AddSelectableChildrenToDictionary(DependencyObject node)
             {
-                object selectableObject = LassoTracker.GetSelectableObject(obj);
+                object selectableObject = LassoTracker.GetSelectableObject(node);
                 if (selectableObject != null)
                 {
-                    FrameworkElement elem = (FrameworkElement)obj;
+                    FrameworkElement elem = (FrameworkElement)node;
 
                     // Hidden or collapsed elements are left out of the map and can never be
                     // lassoed.
@@ -218,11 +218,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                     }
                 }
 
-                int childCount = VisualTreeHelper.GetChildrenCount(obj);
+                int childCount = VisualTreeHelper.GetChildrenCount(node);
 
                 for (int i = 0; i < childCount; i++)
                 {
-                    DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                    DependencyObject child = VisualTreeHelper.GetChild(node, i);
                     // Recursion continues below a selectable element, so nested selectable
                     // elements are collected too.
                     AddSelectableChildrenToDictionary(child);

@@ -517,10 +517,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             // Both-sides descriptors use the binaural wording and the rest use the one-side
             // wording. Gestures that a delegate has no text for return empty and are filtered out,
             // so unsupported gestures leave no blank paragraph.
-            var list = descriptors.Select(d => d.Side == Side.Both ? binauralDelegate(d) : oneSideDelegate(d)).Where(d => !string.IsNullOrEmpty(d));
+            var paragraphs = descriptors.Select(d => d.Side == Side.Both ? binauralDelegate(d) : oneSideDelegate(d)).Where(d => !string.IsNullOrEmpty(d));
             // Entries are separated by a blank line. With one entry there is no separator, and
             // with none the result is an empty string.
-            return string.Join(Environment.NewLine + Environment.NewLine, list);
+            return string.Join(Environment.NewLine + Environment.NewLine, paragraphs);
         }
 
         /// <summary>

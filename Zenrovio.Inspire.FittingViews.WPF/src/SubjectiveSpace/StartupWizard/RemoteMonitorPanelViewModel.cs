@@ -63,14 +63,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.StartupWizard
         {
             get
             {
-                string s;
+                string runningText;
                 if ( ++_sprtCounter > 3 ) { _sprtCounter = 0; }
-                s = UITranslator.GetString( InspireStringKeys.RemoteMonitorRunning );
+                runningText = UITranslator.GetString( InspireStringKeys.RemoteMonitorRunning );
                 for (int i = 0; i < _sprtCounter; i++)
                 {
-                    s += ".";
+                    runningText += ".";
                 }
-                return s;
+                return runningText;
             }
         }
 

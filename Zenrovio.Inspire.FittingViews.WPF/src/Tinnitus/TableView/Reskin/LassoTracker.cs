@@ -248,11 +248,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             /// Walks the whole visual tree below the top-level element; only visible elements
             /// carrying a SelectableObject value get a rectangle.
             /// </summary>
-            void AddSelectableChildrenToDictionary(DependencyObject obj)
+            void AddSelectableChildrenToDictionary(DependencyObject node)
             {
-                if (LassoTracker.GetSelectableObject(obj) != null)
+                if (LassoTracker.GetSelectableObject(node) != null)
                 {
-                    var elem = (FrameworkElement)obj;
+                    var elem = (FrameworkElement)node;
                     if (elem.IsVisible)
                     {
                         // Both corners are translated into top-level coordinates, matching the
@@ -264,10 +264,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
                     }
                 }
 
-                var cnt = VisualTreeHelper.GetChildrenCount(obj);
+                var cnt = VisualTreeHelper.GetChildrenCount(node);
                 for (int i = 0; i < cnt; ++i)
                 {
-                    AddSelectableChildrenToDictionary(VisualTreeHelper.GetChild(obj, i));
+                    AddSelectableChildrenToDictionary(VisualTreeHelper.GetChild(node, i));
                 }
 
             }

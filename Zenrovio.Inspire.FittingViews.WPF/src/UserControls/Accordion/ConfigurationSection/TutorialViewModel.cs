@@ -229,11 +229,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
             FieldInfo fieldInfo = t.GetField("m_Flags", BindingFlags.NonPublic | BindingFlags.Instance);
             // The flag is ORed into the shared static parser, so repeated calls leave the same
             // state. It affects every file URI in the process.
-            int v = (int)fieldInfo.GetValue(uriParser);
+            int parserFlags = (int)fieldInfo.GetValue(uriParser);
 
             const int ParserFlag = 0x20;
-            v |= ParserFlag;
-            fieldInfo.SetValue(uriParser, v);
+            parserFlags |= ParserFlag;
+            fieldInfo.SetValue(uriParser, parserFlags);
         }
 
         private string RelativePath

@@ -52,12 +52,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 		/// </summary>
 		protected override Boolean ShouldApplyChangesBinaurally()
 		{
-			bool v = CurrentReserveGainAndStepSizeAvailableSide == Side.Both ||
+			bool applyBinaurally = CurrentReserveGainAndStepSizeAvailableSide == Side.Both ||
 			         base.ShouldApplyChangesBinaurally();
 
 			// We've yanked E2E off this monaural configuration for RC those sides can't be linked together
 			// do make sure the base class abides by the linked rule for RC
-			if (v && ViewModelContext.LeftInstrument.Instrument.Definition.SupportsAudiologyFeature(
+			if (applyBinaurally && ViewModelContext.LeftInstrument.Instrument.Definition.SupportsAudiologyFeature(
 						AudiologyFeature.RealCoreImplementation ) &&
 			    ViewModelContext.RightInstrument.Instrument.Definition.SupportsAudiologyFeature(
 						AudiologyFeature.RealCoreImplementation ) && IsKeepingE2EInSync == false )
@@ -65,7 +65,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 				return false;
 			}
 
-			return v;
+			return applyBinaurally;
 		}
         /// <summary>
         /// The factory reads CurrentSide through a lambda, so it uses the side current at each use
