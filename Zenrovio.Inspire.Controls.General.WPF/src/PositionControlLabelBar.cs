@@ -63,8 +63,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                     }
 
                     // Set up the possibility that we're trying to wrap text here.
-                    FormattedText label2 = null;
-                    Point renderOffset2 = new Point(0, 0);
+                    FormattedText secondLineLabel = null;
+                    Point secondLineOffset = new Point(0, 0);
 
                     // Only smart split if the user requested it, and the orientation is horizontal.
                     if (painter.AllowLabelTextWrapping && painter.Orientation == System.Windows.Controls.Orientation.Horizontal && this.GetTextWrapSplitIndex(tick.TickBarLabel) != -1)
@@ -72,13 +72,13 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                         // Draw both sides of the label.
                         var smartSplitIndex = this.GetTextWrapSplitIndex(tick.TickBarLabel);
 
-                        string part1 = tick.TickBarLabel.Substring(0, smartSplitIndex);
+                        string firstLineText = tick.TickBarLabel.Substring(0, smartSplitIndex);
                         // The space at the split index is dropped, so "Very High" gives "Very" and
                         // "High".
-                        string part2 = tick.TickBarLabel.Substring(smartSplitIndex + 1, tick.TickBarLabel.Length - (smartSplitIndex + 1));
+                        string secondLineText = tick.TickBarLabel.Substring(smartSplitIndex + 1, tick.TickBarLabel.Length - (smartSplitIndex + 1));
 
                         label = new FormattedText(
-                                            part1,
+                                            firstLineText,
                                             System.Threading.Thread.CurrentThread.CurrentCulture,
                                             FlowDirection.LeftToRight,
                                             new Typeface(painter.LabelFontFamily, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal),
@@ -88,8 +88,8 @@ namespace Zenrovio.Inspire.Controls.General.WPF
                                             (TextFormattingMode)painter.GetValue(TextOptions.TextFormattingModeProperty),
                                             VisualTreeHelper.GetDpi(this).PixelsPerDip);
 
-                        label2 = new FormattedText(
-                                            part2,
+                        secondLineLabel = new FormattedText(
+                                            secondLineText,
                                             System.Threading.Thread.CurrentThread.CurrentCulture,
                                             FlowDirection.LeftToRight,
                                             new Typeface(painter.LabelFontFamily, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal),
@@ -120,29 +120,29 @@ namespace Zenrovio.Inspire.Controls.General.WPF
 
                         // The second line sits one line height plus 2 pixels lower, and it is
                         // centred and clamped on its own.
-                        renderOffset2 = (painter.Orientation == System.Windows.Controls.Orientation.Horizontal) ?
-                                                                new Point(tick.TickPositionPix + (halfSubtractor - (label2.Width / 2.0)), label2.Height + 2) :
-                                                                new Point(0, tick.TickPositionPix + (halfSubtractor - (label2.Height / 2.0)));
+                        secondLineOffset = (painter.Orientation == System.Windows.Controls.Orientation.Horizontal) ?
+                                                                new Point(tick.TickPositionPix + (halfSubtractor - (secondLineLabel.Width / 2.0)), secondLineLabel.Height + 2) :
+                                                                new Point(0, tick.TickPositionPix + (halfSubtractor - (secondLineLabel.Height / 2.0)));
 
                         // Make sure we're not trying to draw something too far off the edges of the control.
                         if (painter.Orientation == System.Windows.Controls.Orientation.Horizontal)
                         {
-                            if (renderOffset2.X < xOffset)
+                            if (secondLineOffset.X < xOffset)
                             {
-                                renderOffset2.Offset(xOffset - renderOffset2.X, 0);
+                                secondLineOffset.Offset(xOffset - secondLineOffset.X, 0);
                             }
-                            else if (renderOffset2.X + label2.Width > maxRenderWidth)
+                            else if (secondLineOffset.X + secondLineLabel.Width > maxRenderWidth)
                             {
-                                renderOffset2.Offset(maxRenderWidth - (renderOffset2.X + label2.Width), 0);
+                                secondLineOffset.Offset(maxRenderWidth - (secondLineOffset.X + secondLineLabel.Width), 0);
                             }
                         }
                     }
 
                     // Draw the label.
                     dc.DrawText(label, renderOffset);
-                    if (label2 != null)
+                    if (secondLineLabel != null)
                     {
-                        dc.DrawText(label2, renderOffset2);
+                        dc.DrawText(secondLineLabel, secondLineOffset);
                     }
                 }
             }
