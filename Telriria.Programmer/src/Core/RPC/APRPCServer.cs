@@ -152,25 +152,25 @@ namespace Telriria.Programmer.Core.RPC
         {
             LogManager.InternalLogger.Debug("RPCServer: Calling SendCentralState RPC");
             UpdateCentralStateRequest updateObject = new UpdateCentralStateRequest { NewState = (Model.BLECentralState)newState };
-            RpcResponseStatus res = await RpcManager.CallRpcAsync(APRPCName.UpdateCentralState, updateObject).ConfigureAwait(false);
-            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendCentralState returned {0}. Status code: {1}", res.IsOk, res.StatusCode);
-            return res;
+            RpcResponseStatus responseStatus = await RpcManager.CallRpcAsync(APRPCName.UpdateCentralState, updateObject).ConfigureAwait(false);
+            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendCentralState returned {0}. Status code: {1}", responseStatus.IsOk, responseStatus.StatusCode);
+            return responseStatus;
         }
 
         public async Task<RpcResponseStatus> SendDiscoveredPeripheral(DiscoveredPeripheralMessage discoveredPeripheralMessage)
         {
             LogManager.InternalLogger.Debug("RPCServer: Calling SendDiscoveredPeripheral RPC");
-            RpcResponseStatus res = await RpcManager.CallRpcAsync(APRPCName.UpdateDiscoveredPeripherals, discoveredPeripheralMessage).ConfigureAwait(false);
-            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendDiscoveredPeripheral returned {0}. Status code: {1}", res.IsOk, res.StatusCode);
-            return res;
+            RpcResponseStatus responseStatus = await RpcManager.CallRpcAsync(APRPCName.UpdateDiscoveredPeripherals, discoveredPeripheralMessage).ConfigureAwait(false);
+            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendDiscoveredPeripheral returned {0}. Status code: {1}", responseStatus.IsOk, responseStatus.StatusCode);
+            return responseStatus;
         }
 
         public async Task<RpcResponseStatus> SendUpdatedPeripheral(UpdatePeripheralRequest updatePeripheralRequest)
         {
             LogManager.InternalLogger.Debug("RPCServer: Calling SendUpdatedPeripheral RPC");
-            RpcResponseStatus res = await RpcManager.CallRpcAsync(APRPCName.UpdatePeripheral, updatePeripheralRequest).ConfigureAwait(false);
-            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendUpdatedPeripheral returned {0}. Status code: {1}", res.IsOk, res.StatusCode);
-            return res;
+            RpcResponseStatus responseStatus = await RpcManager.CallRpcAsync(APRPCName.UpdatePeripheral, updatePeripheralRequest).ConfigureAwait(false);
+            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendUpdatedPeripheral returned {0}. Status code: {1}", responseStatus.IsOk, responseStatus.StatusCode);
+            return responseStatus;
         }
         
         /// <summary>
@@ -213,9 +213,9 @@ namespace Telriria.Programmer.Core.RPC
                 updateCharacteristicValueRequest.Request.Value = Google.Protobuf.ByteString.CopyFrom(value);
             }
 
-            RpcResponseStatus res = await RpcManager.CallRpcAsync(APRPCName.UpdateCharacteristicValue, updateCharacteristicValueRequest).ConfigureAwait(false);
-            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendCharacteristicValueUpdated returned {0}. Status code: {1}", res.IsOk, res.StatusCode);
-            return res;
+            RpcResponseStatus responseStatus = await RpcManager.CallRpcAsync(APRPCName.UpdateCharacteristicValue, updateCharacteristicValueRequest).ConfigureAwait(false);
+            LogManager.InternalLogger.DebugFormat("RPCServer: RPC SendCharacteristicValueUpdated returned {0}. Status code: {1}", responseStatus.IsOk, responseStatus.StatusCode);
+            return responseStatus;
         }
 
         /// <summary>
@@ -250,9 +250,9 @@ namespace Telriria.Programmer.Core.RPC
                 updateDescriptorRequest.Value = Google.Protobuf.ByteString.CopyFrom(value);
             }
 
-            RpcResponseStatus res = await RpcManager.CallRpcAsync(APRPCName.UpdateDescriptorValue, updateDescriptorRequest).ConfigureAwait(false);
-            LogManager.InternalLogger.DebugFormat("RPCServer: RPC UpdateDescriptorValue returned {0}. Status code: {1}", res.IsOk, res.StatusCode);
-            return res;
+            RpcResponseStatus responseStatus = await RpcManager.CallRpcAsync(APRPCName.UpdateDescriptorValue, updateDescriptorRequest).ConfigureAwait(false);
+            LogManager.InternalLogger.DebugFormat("RPCServer: RPC UpdateDescriptorValue returned {0}. Status code: {1}", responseStatus.IsOk, responseStatus.StatusCode);
+            return responseStatus;
         }
 
         #endregion
