@@ -533,10 +533,10 @@ namespace Zenrovio.Inspire.Main
 
         private void lvCategories_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ListView lv1 = sender as ListView;
-            if ((lv1).SelectedItems.Count > 0)
+            ListView lvCategories = sender as ListView;
+            if ((lvCategories).SelectedItems.Count > 0)
             {
-                ListViewItem selectedItem = lv1.SelectedItems[0];
+                ListViewItem selectedItem = lvCategories.SelectedItems[0];
                 // The selected category is driven from the list selection. With MultiSelect off,
                 // there is at most one selected item.
                 _audioFilesManagementManager.SelectedCategory = (Category)selectedItem.Tag;

@@ -199,21 +199,21 @@ namespace Zenrovio.Inspire.Main
             }
 
             //Initialize and stylize the XAxis
-            AxisLabel label = new AxisLabel();
-            label.Value = "";
-            label.Font = FontTheme.GetFont(ThemeFont.InspireBoldFont9);
-            label.Color = ColorTheme.GetColor(ThemeColor.graphingControlForeColor);
-            label.AntiAliased = true;
-            graphControl.XAxis.Label = label;
+            AxisLabel xAxisLabel = new AxisLabel();
+            xAxisLabel.Value = "";
+            xAxisLabel.Font = FontTheme.GetFont(ThemeFont.InspireBoldFont9);
+            xAxisLabel.Color = ColorTheme.GetColor(ThemeColor.graphingControlForeColor);
+            xAxisLabel.AntiAliased = true;
+            graphControl.XAxis.Label = xAxisLabel;
 
             //This is the initial y-axis that is displayed on the gain chart in the main fitting screen.
             InteractiveYAxis yAxis = new InteractiveYAxis();
-            AxisLabel label2 = new AxisLabel();
-            label2.Value = "";
-            label2.Font = FontTheme.GetFont(ThemeFont.InspireBoldFont9);
-            label2.Color = ColorTheme.GetColor(ThemeColor.graphingControlForeColor);
-            label2.AntiAliased = true;
-            yAxis.Label = label2;
+            AxisLabel yAxisLabel = new AxisLabel();
+            yAxisLabel.Value = "";
+            yAxisLabel.Font = FontTheme.GetFont(ThemeFont.InspireBoldFont9);
+            yAxisLabel.Color = ColorTheme.GetColor(ThemeColor.graphingControlForeColor);
+            yAxisLabel.AntiAliased = true;
+            yAxis.Label = yAxisLabel;
             //Create all the horizontal gridlines and labels
             for (int i = YAxisFloor; i <= YAxisCeiling; i += 10)
             {

@@ -452,9 +452,9 @@ namespace Zenrovio.Inspire.Main
 
 			int idx = 0;
 
-			foreach (KeyValuePair<int, GraphicButton> kvp2 in _GraphicButtons)
+			foreach (KeyValuePair<int, GraphicButton> buttonEntry in _GraphicButtons)
 			{
-				Control ctl = kvp2.Value;
+				Control ctl = buttonEntry.Value;
 
 				Point location = Point.Empty;
 

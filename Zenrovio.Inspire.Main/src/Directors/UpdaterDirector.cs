@@ -104,10 +104,10 @@ namespace Zenrovio.Inspire.Main.Directors
         /// <returns></returns>
         internal static bool UninstallUpdater()
         {
-            string msg1 = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.uninstallUpdaterAsk_qry), GetUpdaterApplicationName());
-            string msg1Title = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.uninstallUpdaterAskTitle), GetUpdaterApplicationName());
+            string message = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.uninstallUpdaterAsk_qry), GetUpdaterApplicationName());
+            string messageTitle = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.uninstallUpdaterAskTitle), GetUpdaterApplicationName());
 
-            string result = SimpleCustomWpfMessageBox.Show(msg1, msg1Title, MessageBoxButtons.YesNo, CustomMessageBoxIcon.Question);
+            string result = SimpleCustomWpfMessageBox.Show(message, messageTitle, MessageBoxButtons.YesNo, CustomMessageBoxIcon.Question);
 
             // Any answer other than Yes returns false with no other action.
             if (result == CustomMessageBoxResult.Yes)
@@ -149,9 +149,9 @@ namespace Zenrovio.Inspire.Main.Directors
                     //  A) Manual uninstall (search control panel -> software for nFusionUpdater)
                     //  B) Registry Wiper
 
-                    msg1 = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.uninstallUpdaterCouldNotLocateMSI), GetUpdaterApplicationName());
+                    message = string.Format(CultureInfo.CurrentCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.uninstallUpdaterCouldNotLocateMSI), GetUpdaterApplicationName());
 
-                    SimpleCustomWpfMessageBox.Show(msg1, msg1Title, MessageBoxButtons.OK, CustomMessageBoxIcon.Information);
+                    SimpleCustomWpfMessageBox.Show(message, messageTitle, MessageBoxButtons.OK, CustomMessageBoxIcon.Information);
                 }               
             }
 
@@ -277,9 +277,9 @@ namespace Zenrovio.Inspire.Main.Directors
                 catch (Exception e) { threadException = e; }
             });
 
-            Thread t1 = new Thread(threadStart);
-            t1.Start();
-            t1.Join();
+            Thread shimThread = new Thread(threadStart);
+            shimThread.Start();
+            shimThread.Join();
             if (threadException != null) throw threadException;
 
             m_log.Info("isUpdaterRunning = " + isUpdaterRunning);
@@ -300,9 +300,9 @@ namespace Zenrovio.Inspire.Main.Directors
                 catch (Exception e) { threadException = e; }
             });
 
-            Thread t1 = new Thread(threadStart);
-            t1.Start();
-            t1.Join();
+            Thread shimThread = new Thread(threadStart);
+            shimThread.Start();
+            shimThread.Join();
             if (threadException != null) throw threadException;
 
             m_log.Info("isUpdaterInvisibleRunning = " + isUpdaterRunning);

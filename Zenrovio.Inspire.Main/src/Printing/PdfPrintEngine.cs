@@ -87,12 +87,12 @@ namespace Zenrovio.Inspire.Main.Printing
             var msmemory = new MemoryStream();
             var fileStream = msmemory;
             var package = Package.Open(fileStream, FileMode.Create);
-            var doc2 = new XpsDocument(package);
-            var writer = XpsDocument.CreateXpsDocumentWriter(doc2);
+            var xpsCopy = new XpsDocument(package);
+            var writer = XpsDocument.CreateXpsDocumentWriter(xpsCopy);
             writer.Write(documentPaginator);
             // The document and package are closed before the stream is read, so the written XPS
             // content is complete.
-            doc2.Close();
+            xpsCopy.Close();
             package.Close();
 
             var docXps = PdfSharp.Xps.XpsModel.XpsDocument.Open(msmemory);

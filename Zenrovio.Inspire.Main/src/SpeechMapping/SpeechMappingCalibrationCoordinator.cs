@@ -400,13 +400,13 @@ namespace Zenrovio.Inspire.Main.SpeechMapping
                 this._speechMappingSoundEnvironment.Stop();
 
                 // track which sides did a good job of calibrating (first come first edit here) - probably redundant
-                foreach (var side2 in _sidesToCalibrate.SingleSideIterator.Reverse())
+                foreach (var sideToCheck in _sidesToCalibrate.SingleSideIterator.Reverse())
                 {
-                    SpeechMappingCalibrationResult resultLevel = GetLastCalibrationResult(side2);
+                    SpeechMappingCalibrationResult resultLevel = GetLastCalibrationResult(sideToCheck);
                     // Only sides whose data yields a position for the preferred average level
                     // count as calibrated.
                     if (resultLevel.GetDiscoveredInputLevels().Contains(_averageInputLevel))
-                        _calibratedSides.Add(side2);
+                        _calibratedSides.Add(sideToCheck);
                 }
 
                 // track which sides did a good job of calibrating (first come first edit here) - probably redundant

@@ -572,10 +572,10 @@ namespace Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf
                 {
                     image.Save(ms, ImageFormat.Png);
                     var data = ms.ToArray();
-                    using (var ms2 = new MemoryStream(data))
+                    using (var pngStream = new MemoryStream(data))
                     {
                         var decoder = BitmapDecoder.Create(
-                            ms2,
+                            pngStream,
                             BitmapCreateOptions.PreservePixelFormat,
                             BitmapCacheOption.OnLoad);
                         return decoder.Frames[0];
