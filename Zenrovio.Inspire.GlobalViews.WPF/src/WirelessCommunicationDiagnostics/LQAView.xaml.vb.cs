@@ -25,9 +25,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
 				var cGrid = child as Grid;
 				if (cGrid != null)
 				{
-					foreach (object child2 in cGrid.Children)
+					foreach (object gridChild in cGrid.Children)
 					{
-						var childTextBlock = child2 as TextBlock;
+						var childTextBlock = gridChild as TextBlock;
 						if (childTextBlock != null && childTextBlock.Visibility == Visibility.Visible)
 						{
 							((LQAViewModel)this.DataContext).ToggleCheckbox(childTextBlock.Text);

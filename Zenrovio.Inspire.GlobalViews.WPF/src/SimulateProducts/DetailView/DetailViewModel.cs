@@ -1536,20 +1536,20 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 				}
 			}
 
-			List<FeatureText> features1 = new List<FeatureText>();
+			List<FeatureText> featureTexts = new List<FeatureText>();
 			FeatureText parentFeature = null;
 			// Each feature's parent is simply the feature listed before it, so the first has a
 			// null parent.
 			foreach (var feature in features)
 			{
 				var featureText = new FeatureText(feature, parentFeature);
-				features1.Add(featureText);
+				featureTexts.Add(featureText);
 				parentFeature = featureText;
 			}
 
 			if (side == Side.Both)
 			{
-				return features1;
+				return featureTexts;
 			}
 			else
 			{
@@ -1558,7 +1558,7 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.SimulateProducts.DetailView
 				// A single side shows only features that are not binaural. Each one is preceded by
 				// its predecessor, added once, so the context line stays visible even when the
 				// predecessor is itself binaural.
-				foreach (var sideFeature in features1)
+				foreach (var sideFeature in featureTexts)
 				{
 					if (!BinauralFeatures.Any(b => b.Text == sideFeature.Text))
 					{
