@@ -192,9 +192,9 @@ namespace Zenrovio.Hia.Audiology
           // Trims the trailing ", ". An empty curve yields "".
           if (sb.Length >= 2)
               sb.Remove(sb.Length-2, 2);
-          string retVal = sb.ToString();
+          string pointsText = sb.ToString();
 
-          return retVal;
+          return pointsText;
       }
 
       #region ICloneable Members

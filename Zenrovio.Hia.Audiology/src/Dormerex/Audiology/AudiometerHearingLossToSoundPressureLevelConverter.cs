@@ -45,15 +45,15 @@ namespace Zenrovio.Hia.Audiology
         {
             // The offset is added: 40 dB HL at 1000 Hz gives 45.5 dB SPL, and 30 dB HL at 2000 Hz
             // gives 41.5.
-            var retVal = HearingLossToSoundPressureLevelForInsertEarphones.InterpolateToFrequency(frequency);
-            return hearingLossLevel + retVal;
+            var insertEarphoneOffset = HearingLossToSoundPressureLevelForInsertEarphones.InterpolateToFrequency(frequency);
+            return hearingLossLevel + insertEarphoneOffset;
         }
 
         public static double FromSoundPressureLevelForInsertEarphonesToHearingLoss(int frequency, double splLevel)
         {
-            var retVal = HearingLossToSoundPressureLevelForInsertEarphones.InterpolateToFrequency(frequency);
+            var insertEarphoneOffset = HearingLossToSoundPressureLevelForInsertEarphones.InterpolateToFrequency(frequency);
             // Inverse of the conversion above: 45.5 dB SPL at 1000 Hz gives 40 dB HL.
-            return splLevel - retVal;
+            return splLevel - insertEarphoneOffset;
         }
     }
 }

@@ -878,9 +878,9 @@ namespace Zenrovio.Hia.Audiology
 
         public int[] TransferKeysOut()
         {
-            int[] ret = new int[Count];
-            Keys.CopyTo(ret, 0);
-            return ret;
+            int[] keys = new int[Count];
+            Keys.CopyTo(keys, 0);
+            return keys;
         }
 
         /// <summary>
