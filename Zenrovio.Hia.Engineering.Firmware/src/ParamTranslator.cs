@@ -813,7 +813,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
 
             // The read result is ignored, so this translator always reports success. Raw 2 gives
             // 12.04.
-            bool retVal = DirectDspToParam(param, memBlock, out outputValue);
+            bool success = DirectDspToParam(param, memBlock, out outputValue);
 
             value = outputValue * 6.02;
             return true;
@@ -850,7 +850,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             // the minimum.
             value = param.MinValue;
 
-            bool retVal = DirectDspToParam(param, memBlock, out tuberValue);
+            bool success = DirectDspToParam(param, memBlock, out tuberValue);
 
             if (tuberValue != 0)
             {
@@ -903,7 +903,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             // A raw zero has no logarithm, so MinValue is reported instead.
             value = param.MinValue;
 
-            bool retVal = DirectDspToParam(param, memBlock, out linearValue);
+            bool success = DirectDspToParam(param, memBlock, out linearValue);
 
             if (linearValue != 0)
             {
@@ -954,7 +954,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns>True if the translation is successful.</returns>
         protected virtual bool ExpansionRatioDspToParam(ParamDefinition param, MemoryBlockDefinition memBlock, out double value)
         {
-            bool retVal = false;
+            bool success = false;
             double cr;
             value = param.MinValue;
 
@@ -963,10 +963,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 // The value is 1/(cr+1). For example, raw 1 gives 0.5, and raw 0 gives 1.
                 value = 1.0 / (cr + 1.0);
-                retVal = true;
+                success = true;
             }
 
-            return retVal;
+            return success;
         }
 
         /// <summary>
@@ -1165,20 +1165,20 @@ namespace Zenrovio.Hia.Engineering.Firmware
         protected virtual bool CompressionRatioDspToParam(ParamDefinition param, MemoryBlockDefinition memBlock,
                                                           out double value)
         {
-            bool retVal = false;
+            bool success = false;
             double cr;
             // A raw value of -1 would divide by zero, so it reports 100 and false. If the direct
             // read fails, false is returned and value stays 100.
             value = 100.0;
 
-            if ((retVal = DirectDspToParam(param, memBlock, out cr)) && cr != -1)
+            if ((success = DirectDspToParam(param, memBlock, out cr)) && cr != -1)
             {
                 // -1/(-1-cr) equals 1/(1+cr). For example, raw 1 gives 0.5, and raw -0.5 gives 2.
                 value = (-1.0 / (-1.0 - cr));
-                retVal = true;
+                success = true;
             }
 
-            return retVal;
+            return success;
         }
 
         /// <summary>
@@ -1200,69 +1200,69 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double thr   = 0.0;
             double cr    = 0.0;
 
-            bool retVal = false;
+            bool success = false;
 
             // End Point and Slope
             ParameterCollection pc = param.ParentCollection;
 
             // Each lookup runs only if the previous one was found and translated. A missing or
-            // failed parameter leaves retVal false and stops the chain.
+            // failed parameter leaves success false and stops the chain.
             ParamDefinition tmpParam = pc.Find(ParamIdentifier.IDGAIN, (int)param.Channel);
             if (tmpParam != null)
             {
                 // Each sibling is read with the full DSPToParam of its own translator, against the
                 // same memory block as this parameter.
-                retVal  = DSPToParam(tmpParam, memBlock, out iop);
+                success  = DSPToParam(tmpParam, memBlock, out iop);
                 tmpParam = null;
             }
-            if (true == retVal)
+            if (true == success)
             {
                 tmpParam = pc.Find(ParamIdentifier.IDHARDLIMIT, (int)param.Channel);
-                retVal  = false;
+                success  = false;
             }
 
             if (tmpParam != null)
             {
-                retVal  = DSPToParam(tmpParam, memBlock, out oop50);
+                success  = DSPToParam(tmpParam, memBlock, out oop50);
                 tmpParam = null;
             }
-            if (true == retVal)
+            if (true == success)
             {
                 tmpParam = pc.Find(ParamIdentifier.IDEXPANSION, (int)param.Channel);
-                retVal  = false;
+                success  = false;
             }
 
             if (tmpParam != null)
             {
-                retVal  = DSPToParam(tmpParam, memBlock, out gain);
+                success  = DSPToParam(tmpParam, memBlock, out gain);
                 tmpParam = null;
             }
 
             // Change Thr Point.
             if (param.ParameterIdentifier == ParamIdentifier.IDTCPCTHRESHOLD)
             {
-                if (true == retVal)
+                if (true == success)
                 {
                     tmpParam = pc.Find(ParamIdentifier.IDCOMPRESSION, (int)param.Channel);
-                    retVal  = false;
+                    success  = false;
                 }
             }
             else
             {
-                if (true == retVal)
+                if (true == success)
                 {
                     tmpParam = pc.Find(ParamIdentifier.IDEXPANSIONTHRESHOLD, (int)param.Channel);
-                    retVal  = false;
+                    success  = false;
                 }
             }
 
             if (tmpParam != null)
             {
-                retVal  = DSPToParam(tmpParam, memBlock, out thr);
+                success  = DSPToParam(tmpParam, memBlock, out thr);
                 tmpParam = null;
             }
 
-            if (true == retVal)
+            if (true == success)
             {
                 // Equal gain and hard-limit values would divide by zero, so nothing is written and
                 // false is returned.
@@ -1270,15 +1270,15 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 {
                     // For example, thr=10, gain=-20, oop50=100 and iop=40 give 30/60 = 0.5.
                     cr     = (thr - gain) / (oop50 - iop);
-                    retVal = DirectParamToDsp(param, memBlock, cr);
+                    success = DirectParamToDsp(param, memBlock, cr);
                 }
                 else
                 {
-                    retVal = false;
+                    success = false;
                 }
             }
 
-            return retVal;
+            return success;
         }
 
         /// <summary>
@@ -1555,7 +1555,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         protected virtual bool StatisticsShiftTimeConstantDspToParam(ParamDefinition param, MemoryBlockDefinition memBlock,
                                                                      out double value)
         {
-            bool retVal          = false;
+            bool success         = false;
             double dspSpaceValue = 0.0;
             double sampleInRate  = 1;
             double decimationFactor = 1;
@@ -1585,19 +1585,19 @@ namespace Zenrovio.Hia.Engineering.Firmware
                                 if (dspSpaceValue < 0)
                                 {
                                     value = (-1.0 / dspSpaceValue / (sampleInRate / decimationFactor));
-                                    retVal = true;
+                                    success = true;
                                 }
                             }
                             else // if dspSpaceValue == 0, div by zero, results in INF
                             {
                                 value = 0.0; // negative time (-INF) seems erroneous, so zero is reported
-                                retVal = true;
+                                success = true;
                             }
                         }
                     }
                 }
             }
-            return retVal;
+            return success;
         }
 
         /// <summary>
@@ -1611,7 +1611,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         protected virtual bool StatisticsShiftTimeConstantParamToDsp(ParamDefinition param, MemoryBlockDefinition memBlock,
                                                                      double paramValue)
         {
-            bool retVal = false;
+            bool success = false;
             double value            = paramValue;
             double sampleInRate     = 1;
             double decimationFactor = 1;
@@ -1634,11 +1634,11 @@ namespace Zenrovio.Hia.Engineering.Firmware
                         {
                             value = 1.0 - Math.Exp(-1 / (value * (sampleInRate / decimationFactor)));
                             value = ToBinaryShift(value);
-                            retVal = DirectParamToDsp(param, memBlock, value);
+                            success = DirectParamToDsp(param, memBlock, value);
                         }
                         else if (value == 0)
                         {
-                            retVal = DirectParamToDsp(param, memBlock, value);
+                            success = DirectParamToDsp(param, memBlock, value);
                         }
                         else
                         {
@@ -1649,7 +1649,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 }
             }
 
-            return (retVal);
+            return (success);
         }
 
         protected virtual bool Log2TCofDecimationFactor1ParamToDsp(ParamDefinition param, MemoryBlockDefinition memBlock, double value)
