@@ -596,7 +596,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
 		/// <returns></returns>
 		public int CompareFWDefVersion(FWDefVersion requestedVersion)
 		{
-			int? retVal = null;
+			int? comparison = null;
 			// Negative fields would borrow from the neighbouring digit pairs in the packed number
 			// below, so they are rejected before packing.
 			if (PlatformID < 0 || FirmwareID < 0 || FittingBreakingVersion < 0 || FittingCompatibleVersion < 0)
@@ -621,7 +621,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
 			int fwRequestVersion = (int)requestedVersion / 1000000;
 			// An exact packed match counts as equal regardless of platform.
 			if (p2fw == (int)requestedVersion)
-				retVal = 0;
+				comparison = 0;
 			else
 				switch (PlatformID)
 				{
@@ -638,13 +638,13 @@ namespace Zenrovio.Hia.Engineering.Firmware
 						{
 							case 5:
 								if (p2fw > (int)requestedVersion)
-									retVal = 1;
+									comparison = 1;
 								else
-									retVal = -1;
+									comparison = -1;
 								break;
 
 							case 12:
-								retVal = 1;
+								comparison = 1;
 								break;
 						}
 						break;
@@ -655,23 +655,23 @@ namespace Zenrovio.Hia.Engineering.Firmware
 						switch (fwRequestVersion)
 						{
 							case 5:
-								retVal = -1;
+								comparison = -1;
 								break;
 
 							case 12:
 								if (p2fw > (int)requestedVersion)
-									retVal = 1;
+									comparison = 1;
 								else
-									retVal = -1;
+									comparison = -1;
 								break;
 						}
 						break;
 				}
 
-			// Any platform or requested-platform combination not listed above leaves retVal null
+			// Any platform or requested-platform combination not listed above leaves comparison null
 			// and falls through to the exception.
-			if (retVal != null)
-				return (int)retVal;
+			if (comparison != null)
+				return (int)comparison;
 
 			throw new EngineeringException(
 				String.Format(CultureInfo.InvariantCulture,

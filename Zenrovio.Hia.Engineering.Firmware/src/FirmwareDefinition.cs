@@ -419,10 +419,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 }
             }
 
-            MemoryTypeID[] retVal = new MemoryTypeID[ blockTypes.Count ];
-            blockTypes.CopyTo( retVal, 0 );
+            MemoryTypeID[] memoryTypes = new MemoryTypeID[ blockTypes.Count ];
+            blockTypes.CopyTo( memoryTypes, 0 );
 
-            return retVal;
+            return memoryTypes;
         }
 
         /// <summary>
@@ -442,10 +442,10 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 }
             }
 
-            int[] retVal = new int[ blockIds.Count ];
-            blockIds.CopyTo( retVal, 0 );
+            int[] memoryBlockIds = new int[ blockIds.Count ];
+            blockIds.CopyTo( memoryBlockIds, 0 );
 
-            return retVal;
+            return memoryBlockIds;
         }
 
         /// <summary>
@@ -1231,9 +1231,9 @@ namespace Zenrovio.Hia.Engineering.Firmware
             if ( pd.ReadOnly)
             {
                 ((ParamDefinition)pd).ReadOnly = false; 
-                double retVal = SetParamValue( memType, paramId, channel, value );
+                double assignedValue = SetParamValue( memType, paramId, channel, value );
                 ((ParamDefinition)pd).ReadOnly = true; 
-                return retVal; 
+                return assignedValue; 
             }
             else
             {
@@ -1312,7 +1312,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         public bool SetToDefault( string memType )
         {
             // This always returns true. Every failure path throws instead.
-            bool retVal = true; 
+            bool success = true; 
 
             ValidateMembers();
 
@@ -1357,7 +1357,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 }
             }
 
-            return retVal; 
+            return success; 
         }
 
         /// <summary>
@@ -1367,7 +1367,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         internal bool SetToDefault( ParamMap paramMap )
         {
-            bool retVal = true; 
+            bool success = true; 
 
             // The internal overload trusts the ParamMap to carry its block and its parameter set.
             // Nothing is validated here.
@@ -1392,7 +1392,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 }
             }
 
-            return retVal; 
+            return success; 
         }
         
         /// <summary>
@@ -1908,7 +1908,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
         /// <returns></returns>
         public bool GetParamValue_OnlyIfPreviouslySet( MemoryTypeID memType, ParamIdentifier paramId, Int32 channel, out double value )
         {
-            bool retVal = false;
+            bool isSet = false;
 
             // A null setting gives false with value 0, but an unknown memory type makes
             // GetSettingCollection return null and the Get call throw.
@@ -1917,14 +1917,14 @@ namespace Zenrovio.Hia.Engineering.Firmware
             if ( setting != null )
             {
                 value = setting.Value;
-                retVal = true; 
+                isSet = true; 
             }
             else
             {
                 value = 0; 
             }
 
-            return retVal; 
+            return isSet; 
         }
 
         #endregion

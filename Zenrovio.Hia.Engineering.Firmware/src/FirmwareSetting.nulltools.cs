@@ -242,7 +242,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
 
     private double SetParamValue(MemoryBlockDefinition memDef, ParamDefinition paramDef, double newValue)
     {
-        double retVal = 0.0;
+        double assignedValue = 0.0;
         double closestValue = 0.0;
         uint newDsp = m_DspValue;
 
@@ -258,7 +258,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                     !WireLessParamsWithOverlappingMemory)
                 {
                     quantizeWritten = m_FirmwareDefinition.ParamTranslator.Quantize(
-                        paramDef, memDef, closestValue, out retVal, out newDsp);
+                        paramDef, memDef, closestValue, out assignedValue, out newDsp);
 
                     if (quantizeWritten)
                     {
@@ -266,7 +266,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                         // UpdateMyMemory. The changed event fires here, and the Value setter may
                         // fire it again after this path.
                         m_DspValue = newDsp;
-                        m_Value = retVal;
+                        m_Value = assignedValue;
                         // the cached value is newer than the memory block.
                         m_SourceFlag = FirmwareSettingSource.CachedValue;
                         FireSettingChangedEvent();
@@ -277,7 +277,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
                 {
                     // Otherwise the definition writes memory directly, using the nearest valid
                     // value from IsValidValue.
-                    retVal = m_FirmwareDefinition.AssignValue(paramDef, memDef, closestValue);
+                    assignedValue = m_FirmwareDefinition.AssignValue(paramDef, memDef, closestValue);
                     if (!WireLessParamsWithOverlappingMemory)
                     {
                         m_SourceFlag = FirmwareSettingSource.Both;
@@ -300,7 +300,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             throw new WriteToReadOnlyException("FirmwareSetting.SetParamValue: ", paramDef.ParameterIdentifier);
         }
 
-        return retVal;
+        return assignedValue;
     }
 
     /// <summary>
