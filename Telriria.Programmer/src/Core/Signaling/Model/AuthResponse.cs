@@ -41,12 +41,12 @@ namespace Telriria.Programmer.Core.Signaling.Model
             /// </summary>
             public override string ToString()
             {
-                string ret = "";
-                iceServers.ForEach((s) =>
+                string description = "";
+                iceServers.ForEach((server) =>
                 {
-                    ret += "ICE Server: " + s.urls + " " + s.username + " " + s.credential + "\n";
+                    description += "ICE Server: " + server.urls + " " + server.username + " " + server.credential + "\n";
                 });
-                return ret;
+                return description;
             }
         }
 
