@@ -390,7 +390,7 @@ namespace Zenrovio.Inspire.Main
 					}
 					catch
 					{
-						_WirelessRFProfile = (byte) 0; //turns off SHARC
+						_WirelessRFProfile = 0; //turns off SHARC
 					}
 					// Logs the raw setting text rather than the parsed byte, so a value that
 					// failed to parse still shows up in the log as written.

@@ -391,7 +391,7 @@ namespace Zenrovio.Inspire.Main.FittingControllers
 					int width = dblcmbBox.Width;
 					
 					// try to estimate how large cmB needs to be to display all options
-					if ((maxLength * (int)(6)) > width)
+					if ((maxLength * 6) > width)
 					{
 						width = maxLength * 6;
 					}
