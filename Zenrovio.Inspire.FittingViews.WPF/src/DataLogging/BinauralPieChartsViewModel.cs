@@ -308,7 +308,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 return;
             }
 
-            var temp = new List<LegendViewModelItem>(Mappings.Count());
+            var legendItems = new List<LegendViewModelItem>(Mappings.Count());
             foreach (IndexedDataLoggingMeasuredValueMapping map in Mappings)
             {
                 // Handlers are attached here rather than when the collection is built, so any call
@@ -324,12 +324,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                     BrushToUse = GetColor(map.InternalIndex)
                 };
 
-                temp.Add(item);
+                legendItems.Add(item);
             }
 
             // The list is swapped in as a whole and then announced, so bindings never see it
             // partly filled.
-            LegendViewModels = temp;
+            LegendViewModels = legendItems;
             RaisePropertyChanged(() => LegendViewModels);
         }
 

@@ -268,8 +268,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
         private void DeselectAllFrequencies()
         {
             // An empty array deselects every frequency range.
-            FrequencyRange[] f = new FrequencyRange[] { };
-            FrequencyRangeMapping.SelectFrequencyRanges(f);
+            FrequencyRange[] noRanges = new FrequencyRange[] { };
+            FrequencyRangeMapping.SelectFrequencyRanges(noRanges);
         }
 
         private void ClearRegionSelections()

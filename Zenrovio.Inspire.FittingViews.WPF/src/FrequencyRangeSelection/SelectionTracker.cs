@@ -177,12 +177,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyRangeSelection
       FrameworkElement clickedElement = (FrameworkElement)sender;
 
       //here is where we set the focus of the user control to get the border.
-      bool f = clickedElement.Focusable;
+      bool wasFocusable = clickedElement.Focusable;
       // Focus() only takes effect on focusable elements. Focusable is enabled just long enough to
       // focus, then restored.
       clickedElement.Focusable = true;
       clickedElement.Focus();
-      clickedElement.Focusable = f;
+      clickedElement.Focusable = wasFocusable;
 
       bool isControlBeingHeld = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
       bool isShiftBeingHeld = (Keyboard.Modifiers & ModifierKeys.Shift) != 0;

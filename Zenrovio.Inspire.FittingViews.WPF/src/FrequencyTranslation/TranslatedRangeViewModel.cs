@@ -302,14 +302,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
 					SideHelper sh = new SideHelper(CurrentSide);
 					// Starts empty and collects only the sides whose value really changed during
 					// this drag.
-					SideHelper temp = new SideHelper(Side.None);
+					SideHelper changedSides = new SideHelper(Side.None);
 
 					if ((LeftAdjustment != null) && LeftAdjustment.IsEnabled &&
 						sh.IsSideIncluded(Side.Left) &&
 						(!double.IsNaN(beginValueLeft)) &&
 						LeftAdjustment.Value != beginValueLeft)
 					{
-						temp.Add(Side.Left);
+						changedSides.Add(Side.Left);
 						changeLeft = LeftAdjustment.Value - beginValueLeft;
 					}
 
@@ -318,13 +318,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
 						(!double.IsNaN(beginValueRight)) &&
 						RightAdjustment.Value != beginValueRight)
 					{
-						temp.Add(Side.Right);
+						changedSides.Add(Side.Right);
 						changeRight = RightAdjustment.Value - beginValueRight;
 					}
 
 					// Aborts the transaction when nothing moved, so a click without a change
 					// leaves no empty undo entry.
-					if (temp.Side == Side.None)
+					if (changedSides.Side == Side.None)
 					{
 						GlobalFittingData.Instance.UndoMgr.UndoTransactionAbort();
 						return;
@@ -345,7 +345,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FrequencyTranslation
 					if (btnPressedPos && !btnPressedNeg)
 						undoDesc = UITranslator.GetString(InspireStringEnums.InspireStringKeys.TT_CANCELFWD);
 					var undoString = string.Format(CultureInfo.InvariantCulture, "{0} {1}", Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringEnums.InspireStringKeys.FrequencyTranslation_RangeSlider_PerformanceDescriptorToolTip), undoDesc);
-					GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd(temp.Side, undoString);   
+					GlobalFittingData.Instance.UndoMgr.UndoTransactionEnd(changedSides.Side, undoString);   
 				});
 			}
 		}

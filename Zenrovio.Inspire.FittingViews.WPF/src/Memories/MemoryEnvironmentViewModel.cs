@@ -935,23 +935,23 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Memories
                     Side side = TelecoilMicAttenuationsViewModel.CurrentSide.IsSideIncluded(Side.Right) ? Side.Right : Side.Left; 
                     IMemory memory = this.GetInstrument(side).Instrument.GetMemory(MemoryIndex);
                     MemoryEnvironment environment = memory.MemoryEnvironment;
-                    string temp = string.Empty;
+                    string toolTip = string.Empty;
                     // The tooltip depends on the memory environment: Telecoil, WirelessTelecoil,
                     // or any other environment that is a coil or loop environment.
                     switch (environment)
                     {
                         case MemoryEnvironment.Telecoil:
-                            temp = UITranslator.GetString(InspireStringKeys.LabelTelecoilMicAttenuationNoMgnSyncsFitting);
+                            toolTip = UITranslator.GetString(InspireStringKeys.LabelTelecoilMicAttenuationNoMgnSyncsFitting);
                             break;
                         case MemoryEnvironment.WirelessTelecoil:
-                            temp = UITranslator.GetString(InspireStringKeys.LabelTelecoilMicAttenuationNoWrlsFitting);
+                            toolTip = UITranslator.GetString(InspireStringKeys.LabelTelecoilMicAttenuationNoWrlsFitting);
                             break;
 
                         default:
-                            temp = UITranslator.GetString(InspireStringKeys.LabelTelecoilMicAttenuationNoMagnetosFitting);
+                            toolTip = UITranslator.GetString(InspireStringKeys.LabelTelecoilMicAttenuationNoMagnetosFitting);
                             break;
                     }
-                    return temp;
+                    return toolTip;
                 }
                 return string.Empty;
             }

@@ -29,36 +29,36 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl
         /// </summary>
         private void Label_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TextBlock t = (TextBlock)sender;
-            BinauralOptionAdjustmentCompositeViewModel adjustment = (BinauralOptionAdjustmentCompositeViewModel)t.Tag;
+            TextBlock label = (TextBlock)sender;
+            BinauralOptionAdjustmentCompositeViewModel adjustment = (BinauralOptionAdjustmentCompositeViewModel)label.Tag;
             //we have our adjustment... this event will create a new contextual widget
 
-            Popup p = new Popup();
+            Popup popup = new Popup();
             // The popup and its content share one fixed 272 x 148 size so the content fills the
             // popup exactly.
-            p.Width = 272;
-            p.Height = 148;
-            p.AllowsTransparency = true;
-            p.PlacementTarget = (UIElement)sender;
-            p.Placement = PlacementMode.Center;
-            p.VerticalOffset = 88;
+            popup.Width = 272;
+            popup.Height = 148;
+            popup.AllowsTransparency = true;
+            popup.PlacementTarget = (UIElement)sender;
+            popup.Placement = PlacementMode.Center;
+            popup.VerticalOffset = 88;
 
-            PopupSingleOptionRange c = new PopupSingleOptionRange();
-            c.Width = 272;
-            c.Height = 148;
+            PopupSingleOptionRange popupContent = new PopupSingleOptionRange();
+            popupContent.Width = 272;
+            popupContent.Height = 148;
             // The header text is the translated template filled with the clicked label's text.
-            c.HeaderText = String.Format(CultureInfo.CurrentCulture, Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Switching_Allow), t.Text);
-            c.LeftLabelText = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Switching_Omni);
-            c.RightLabelText = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Switching_Directional);
-            c.ShowFootnote = true;
-            c.Footnote = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Optional_Label);
-            c.Adjustment = adjustment;
+            popupContent.HeaderText = String.Format(CultureInfo.CurrentCulture, Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Switching_Allow), label.Text);
+            popupContent.LeftLabelText = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Switching_Omni);
+            popupContent.RightLabelText = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Switching_Directional);
+            popupContent.ShowFootnote = true;
+            popupContent.Footnote = Zenrovio.Inspire.Framework.GlobalResources.UITranslator.GetString(InspireStringKeys.Topaz_Fitting_Screen_Noisecontrol_Directionality_View_Popup_Popup_Optional_Label);
+            popupContent.Adjustment = adjustment;
 
-            p.Child = c;
+            popup.Child = popupContent;
             // StaysOpen false closes the popup when the user clicks outside it, so no close
             // handling is needed.
-            p.StaysOpen = false;
-            p.IsOpen = true;
+            popup.StaysOpen = false;
+            popup.IsOpen = true;
 
             TrackData.DialogVisited("FittingViewType.TopazFeatures.TimeConstants");
         }
@@ -69,7 +69,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl
         /// </summary>
         private void TextBlock_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            TextBlock t = (TextBlock)sender;
+            TextBlock label = (TextBlock)sender;
             NoiseControlViewModel vm = (NoiseControlViewModel)DataContext;
 
             int height = 0;
@@ -112,34 +112,34 @@ namespace Zenrovio.Inspire.FittingViews.WPF.NoiseControl
                 height += 23;
             }
 
-            Popup p = new Popup();
-            p.Width = 272;
-            p.Height = height;
-            p.AllowsTransparency = true;
-            p.PlacementTarget = (UIElement)sender;
-            p.Placement = PlacementMode.Center;
+            Popup popup = new Popup();
+            popup.Width = 272;
+            popup.Height = height;
+            popup.AllowsTransparency = true;
+            popup.PlacementTarget = (UIElement)sender;
+            popup.Placement = PlacementMode.Center;
             // Integer division. With all three sections the height is 353 and the offset is 176 +
             // 14 = 190.
-            p.VerticalOffset = height/2 + 14;
+            popup.VerticalOffset = height/2 + 14;
 
-            NoiseControlDirectionalityPopupView c = new NoiseControlDirectionalityPopupView();
-            c.Width = 272;
-            c.Height = height;
+            NoiseControlDirectionalityPopupView popupContent = new NoiseControlDirectionalityPopupView();
+            popupContent.Width = 272;
+            popupContent.Height = height;
 
             // Each adjustment is assigned before its Has... flag, and each flag change updates the
             // view's separator state.
-            c.TimeConstantAdjustment = vm.TimeConstantsAdjustment;
-            c.HasTimeConstantAdjustment = timeConstants;
+            popupContent.TimeConstantAdjustment = vm.TimeConstantsAdjustment;
+            popupContent.HasTimeConstantAdjustment = timeConstants;
 
-            c.SwitchingAdjustment = vm.SwitchingAdjustment;
-            c.HasSwitchingAdjustment = switching;
+            popupContent.SwitchingAdjustment = vm.SwitchingAdjustment;
+            popupContent.HasSwitchingAdjustment = switching;
 
-            c.LowFrequencyRolloffAdjustment = vm.RollOffAdjustment;
-            c.HasLowFrequencyRolloffAdjustment = lowFrequencyRolloff;
+            popupContent.LowFrequencyRolloffAdjustment = vm.RollOffAdjustment;
+            popupContent.HasLowFrequencyRolloffAdjustment = lowFrequencyRolloff;
 
-            p.Child = c;
-            p.StaysOpen = false;
-            p.IsOpen = true;
+            popup.Child = popupContent;
+            popup.StaysOpen = false;
+            popup.IsOpen = true;
 
             TrackData.DialogVisited("FittingViewType.TopazFeatures.TimeConstants");
         }

@@ -382,8 +382,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
             var sides = CurrentSide.GetSingleSideIterator();
             foreach (var tempSide in sides)
             {
-                var temp = GetInstrument(tempSide);
-                if (temp.Source == FittingInstrumentSource.SoundPoint)
+                var instrument = GetInstrument(tempSide);
+                if (instrument.Source == FittingInstrumentSource.SoundPoint)
                 {
                     side.Add(tempSide);
                 }

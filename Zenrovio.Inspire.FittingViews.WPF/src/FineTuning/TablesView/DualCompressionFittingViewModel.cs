@@ -1357,31 +1357,31 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             this._allGainCellsSelected = false;
             this._allGainCellsSelectedHoverOnly = false;
 
-            bool tmp;
-            if (this.IsWholeRowSelected(CurveInputLevel.Loud, out tmp))
+            bool hoverOnly;
+            if (this.IsWholeRowSelected(CurveInputLevel.Loud, out hoverOnly))
             {
                 this._allLoudCellsSelected = true;
-                this._allLoudCellsSelectedHoverOnly = tmp;
+                this._allLoudCellsSelectedHoverOnly = hoverOnly;
             }
             else
             {
                 this._allLoudCellsSelected = false;
                 this._allLoudCellsSelectedHoverOnly = false;
             }
-            if (this.IsWholeRowSelected(CurveInputLevel.Medium, out tmp))
+            if (this.IsWholeRowSelected(CurveInputLevel.Medium, out hoverOnly))
             {
                 this._allAverageCellsSelected = true;
-                this._allAverageCellsSelectedHoverOnly = tmp;
+                this._allAverageCellsSelectedHoverOnly = hoverOnly;
             }
             else
             {
                 this._allAverageCellsSelected = false;
                 this._allAverageCellsSelectedHoverOnly = false;
             }
-            if (this.IsWholeRowSelected(CurveInputLevel.Soft, out tmp))
+            if (this.IsWholeRowSelected(CurveInputLevel.Soft, out hoverOnly))
             {
                 this._allSoftCellsSelected = true;
-                this._allSoftCellsSelectedHoverOnly = tmp;
+                this._allSoftCellsSelectedHoverOnly = hoverOnly;
             }
             else
             {
@@ -1389,10 +1389,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 this._allSoftCellsSelectedHoverOnly = false;
             }
 
-            if (this.IsWholeRowSelected(CurveInputLevel.MaxOutput, out tmp))
+            if (this.IsWholeRowSelected(CurveInputLevel.MaxOutput, out hoverOnly))
             {
                 this._allMaxOutputCellsSelected = true;
-                this._allMaxOutputCellsSelectedHoverOnly = tmp;
+                this._allMaxOutputCellsSelectedHoverOnly = hoverOnly;
             }
             else
             {
