@@ -1014,17 +1014,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             // The sample rate and decimation factor come from the Default values of the ADVANCED
             // parameter set found through the grandparent collection, not from values currently in
             // memory.
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
-                    if (dcf != null)
+                    sampleInRate = sampleInRateParam.Default;
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         if (DirectDspToParam(param, memBlock, out dspSpaceValue))
                         {
                             // The stored coefficient is a = 1 - exp(-1/(tau*fs/d)), so tau =
@@ -1064,17 +1064,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double sampleInRate  = 1;
             double decimationFactor = 1;
 
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
-                    if (dcf != null)
+                    sampleInRate = sampleInRateParam.Default;
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         // A time constant of 0 would divide by zero in the exponent, so it returns
                         // false without writing.
                         if (value != 0)
@@ -1203,39 +1203,39 @@ namespace Zenrovio.Hia.Engineering.Firmware
             bool success = false;
 
             // End Point and Slope
-            ParameterCollection pc = param.ParentCollection;
+            ParameterCollection parameterSet = param.ParentCollection;
 
             // Each lookup runs only if the previous one was found and translated. A missing or
             // failed parameter leaves success false and stops the chain.
-            ParamDefinition tmpParam = pc.Find(ParamIdentifier.IDGAIN, (int)param.Channel);
-            if (tmpParam != null)
+            ParamDefinition siblingParam = parameterSet.Find(ParamIdentifier.IDGAIN, (int)param.Channel);
+            if (siblingParam != null)
             {
                 // Each sibling is read with the full DSPToParam of its own translator, against the
                 // same memory block as this parameter.
-                success  = DSPToParam(tmpParam, memBlock, out iop);
-                tmpParam = null;
+                success  = DSPToParam(siblingParam, memBlock, out iop);
+                siblingParam = null;
             }
             if (true == success)
             {
-                tmpParam = pc.Find(ParamIdentifier.IDHARDLIMIT, (int)param.Channel);
+                siblingParam = parameterSet.Find(ParamIdentifier.IDHARDLIMIT, (int)param.Channel);
                 success  = false;
             }
 
-            if (tmpParam != null)
+            if (siblingParam != null)
             {
-                success  = DSPToParam(tmpParam, memBlock, out oop50);
-                tmpParam = null;
+                success  = DSPToParam(siblingParam, memBlock, out oop50);
+                siblingParam = null;
             }
             if (true == success)
             {
-                tmpParam = pc.Find(ParamIdentifier.IDEXPANSION, (int)param.Channel);
+                siblingParam = parameterSet.Find(ParamIdentifier.IDEXPANSION, (int)param.Channel);
                 success  = false;
             }
 
-            if (tmpParam != null)
+            if (siblingParam != null)
             {
-                success  = DSPToParam(tmpParam, memBlock, out gain);
-                tmpParam = null;
+                success  = DSPToParam(siblingParam, memBlock, out gain);
+                siblingParam = null;
             }
 
             // Change Thr Point.
@@ -1243,7 +1243,7 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 if (true == success)
                 {
-                    tmpParam = pc.Find(ParamIdentifier.IDCOMPRESSION, (int)param.Channel);
+                    siblingParam = parameterSet.Find(ParamIdentifier.IDCOMPRESSION, (int)param.Channel);
                     success  = false;
                 }
             }
@@ -1251,15 +1251,15 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 if (true == success)
                 {
-                    tmpParam = pc.Find(ParamIdentifier.IDEXPANSIONTHRESHOLD, (int)param.Channel);
+                    siblingParam = parameterSet.Find(ParamIdentifier.IDEXPANSIONTHRESHOLD, (int)param.Channel);
                     success  = false;
                 }
             }
 
-            if (tmpParam != null)
+            if (siblingParam != null)
             {
-                success  = DSPToParam(tmpParam, memBlock, out thr);
-                tmpParam = null;
+                success  = DSPToParam(siblingParam, memBlock, out thr);
+                siblingParam = null;
             }
 
             if (true == success)
@@ -1296,19 +1296,19 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double decimationFactor = 1;
 
             value = param.MinValue;
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
+                    sampleInRate = sampleInRateParam.Default;
                     // The divisor here is the Default of IDExpansionRatio, not IDDecimationFactor.
                     // Otherwise the formula is the same as in ExponentialTimeConstantDspToParam.
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDExpansionRatio, 0);
-                    if (dcf != null)
+                    ParamDefinition expansionRatioParam = advancedParams.Find(ParamIdentifier.IDExpansionRatio, 0);
+                    if (expansionRatioParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = expansionRatioParam.Default;
                         if (DirectDspToParam(param, memBlock, out dspSpaceValue))
                         {
                             dspSpaceValue = 1.0 - dspSpaceValue;
@@ -1343,19 +1343,19 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double sampleInRate     = 1;
             double decimationFactor = 1;
 
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
+                    sampleInRate = sampleInRateParam.Default;
                     // This uses the same IDExpansionRatio divisor as the read side, so the value
                     // round-trips.
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDExpansionRatio, 0);
-                    if (dcf != null)
+                    ParamDefinition expansionRatioParam = advancedParams.Find(ParamIdentifier.IDExpansionRatio, 0);
+                    if (expansionRatioParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = expansionRatioParam.Default;
                         if (value != 0)
                         {
                             value = 1.0 - Math.Exp(-1 / (value * (sampleInRate / decimationFactor)));
@@ -1383,17 +1383,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double decimationFactor = 1;
 
             value = param.MinValue;
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
-                    if (dcf != null)
+                    sampleInRate = sampleInRateParam.Default;
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         if (DirectDspToParam(param, memBlock, out dspSpaceValue))
                         {
                             // The stored value is a power-of-two exponent: raw 7 gives a = 2^-7 =
@@ -1432,17 +1432,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double sampleInRate     = 1;
             double decimationFactor = 1;
 
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDDecimationFactor, 0);
-                    if (dcf != null)
+                    sampleInRate = sampleInRateParam.Default;
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         if (value != 0)
                         {
                             value = 1.0 - Math.Exp(-1 / (value * (sampleInRate / decimationFactor)));
@@ -1474,19 +1474,19 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double decimationFactor = 1;
 
             value = param.MinValue;
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
+                    sampleInRate = sampleInRateParam.Default;
                     // The statistics variants take their divisor from
                     // IDStatisticsDecimationFactor.
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
-                    if (dcf != null)
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         if (DirectDspToParam(param, memBlock, out dspSpaceValue))
                         {
                             dspSpaceValue = 1.0 - dspSpaceValue;
@@ -1521,17 +1521,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double sampleInRate     = 1;
             double decimationFactor = 1;
 
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
-                    if (dcf != null)
+                    sampleInRate = sampleInRateParam.Default;
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         if (value != 0)
                         {
                             value = 1.0 - Math.Exp(-1 / (value * (sampleInRate / decimationFactor)));
@@ -1561,17 +1561,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double decimationFactor = 1;
 
             value = param.MinValue;
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
-                    if (dcf != null)
+                    sampleInRate = sampleInRateParam.Default;
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         if (DirectDspToParam(param, memBlock, out dspSpaceValue))
                         {
                             // Raw 0 gives a = 1, so 1 - a is 0 and the else branch below reports
@@ -1616,17 +1616,17 @@ namespace Zenrovio.Hia.Engineering.Firmware
             double sampleInRate     = 1;
             double decimationFactor = 1;
 
-            ParameterCollection pc = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
-            if (pc != null)
+            ParameterCollection advancedParams = param.ParentCollection.ParentCollection.Find(ParamSetType.ADVANCED);
+            if (advancedParams != null)
             {
-                ParamDefinition sir = pc.Find(ParamIdentifier.IDSampleInRate, 0);
-                if (sir != null)
+                ParamDefinition sampleInRateParam = advancedParams.Find(ParamIdentifier.IDSampleInRate, 0);
+                if (sampleInRateParam != null)
                 {
-                    sampleInRate = sir.Default;
-                    ParamDefinition dcf = pc.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
-                    if (dcf != null)
+                    sampleInRate = sampleInRateParam.Default;
+                    ParamDefinition decimationFactorParam = advancedParams.Find(ParamIdentifier.IDStatisticsDecimationFactor, 0);
+                    if (decimationFactorParam != null)
                     {
-                        decimationFactor = dcf.Default;
+                        decimationFactor = decimationFactorParam.Default;
                         // Positive values are encoded as a shift. Zero is passed through as raw 0,
                         // which is not a shift: it decodes back to 0.0 through the a = 1 branch.
                         // Negative values throw.
