@@ -626,8 +626,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
 
             // The callers shown make no try/catch, so a parse failure propagates out of the
             // custom-memory load.
-            JObject o = JObject.Parse(nextGenParameterJson);
-            if (!(o.SelectToken("ParameterValues") is JArray parameterValues))
+            JObject nextGenParameters = JObject.Parse(nextGenParameterJson);
+            if (!(nextGenParameters.SelectToken("ParameterValues") is JArray parameterValues))
             {
                 return null;
             }

@@ -1650,7 +1650,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                                          m.Adjustments["FrequencyTranslationEnabled"].Position);
                     }
                 }
-                var o = _PendingBestFit;
+                var pendingBestFit = _PendingBestFit;
                 // Cleared before running, and the counter is raised around Run, so requests made
                 // during the best fit are queued instead of running again or firing events from
                 // inside.
@@ -1659,7 +1659,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 {
                     _TransactionCounter++;
 
-                    o.Run(this);
+                    pendingBestFit.Run(this);
                 }
                 finally
                 {

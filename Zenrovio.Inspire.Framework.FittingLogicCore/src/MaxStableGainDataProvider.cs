@@ -131,8 +131,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
                 if(BoundInstrument != null && BoundInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.FrequencyTranslation) && IsMemoryEnabled) {
                     // Only read when the feature is supported and the memory is enabled, so the
                     // adjustment is expected to exist.
-                    var a = BoundInstrument.GetMemory(CurrentMemoryIndex).Adjustments["FrequencyTranslationEnabled"];
-                    return a.Position == (int)OnOff.On;
+                    var frequencyTranslationAdjustment = BoundInstrument.GetMemory(CurrentMemoryIndex).Adjustments["FrequencyTranslationEnabled"];
+                    return frequencyTranslationAdjustment.Position == (int)OnOff.On;
                 }
                 return false;
             }
@@ -141,8 +141,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         public bool IsSpatialHearingOn {
             get {
                 if(BoundInstrument != null && BoundInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.SpatialHearing) && IsMemoryEnabled) {
-                    var a = BoundInstrument.GetMemory(CurrentMemoryIndex).Adjustments["SpatialHearingEnabled"];
-                    return a.Position == (int)OnOff.On;
+                    var spatialHearingAdjustment = BoundInstrument.GetMemory(CurrentMemoryIndex).Adjustments["SpatialHearingEnabled"];
+                    return spatialHearingAdjustment.Position == (int)OnOff.On;
                 }
                 return false;
             }

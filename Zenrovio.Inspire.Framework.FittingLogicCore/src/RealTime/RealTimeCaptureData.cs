@@ -427,10 +427,10 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.RealTime
 
         private Double[] ReadPoints(String pointsAsXml)
         {
-            XmlSerializer s = new XmlSerializer(typeof(Double[]));
-            StringReader r = new StringReader(pointsAsXml);
+            XmlSerializer serializer = new XmlSerializer(typeof(Double[]));
+            StringReader reader = new StringReader(pointsAsXml);
             
-            Double[] readPoints = s.Deserialize(r) as Double[];
+            Double[] readPoints = serializer.Deserialize(reader) as Double[];
             return readPoints;
         }
 
