@@ -1758,19 +1758,19 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       {
         if (MemoryEnvironment.None != mem.MemoryEnvironment)
         {
-          Target t = fi.GetTarget(mem.MemoryIndex);
-          if (null != t)
+          Target target = fi.GetTarget(mem.MemoryIndex);
+          if (null != target)
           {
-            t.Coupler = Coupler.TwoCC;
-            t.Mode = TargetMode.All;
-            t.InputStimulus = InputStimulus.Comfortable;
-            t.Refresh();
+            target.Coupler = Coupler.TwoCC;
+            target.Mode = TargetMode.All;
+            target.InputStimulus = InputStimulus.Comfortable;
+            target.Refresh();
             TargetsData dtTarget = new TargetsData();
             dtTarget.MemoryIndex = mem.MemoryIndex;
-            dtTarget.SoftCurve = t.SoftTargetCurve;
-            dtTarget.MidCurve = t.AverageTargetCurve;
-            dtTarget.LoudCurve = t.LoudTargetCurve;
-            dtTarget.MaxCurve = t.MaxTargetCurve;
+            dtTarget.SoftCurve = target.SoftTargetCurve;
+            dtTarget.MidCurve = target.AverageTargetCurve;
+            dtTarget.LoudCurve = target.LoudTargetCurve;
+            dtTarget.MaxCurve = target.MaxTargetCurve;
             dataTrackingTargetData.Add(dtTarget);
           }
         }
@@ -2301,8 +2301,8 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
       }
       if (fi != null)
       {
-        IMemory m = fi.Instrument.GetMemory(memoryIndex);
-        if (m != null)
+        IMemory memory = fi.Instrument.GetMemory(memoryIndex);
+        if (memory != null)
         {
           ISideConnectionStatusServices connectionStatusServices = fi.SideCommServices.GetInterface<ISideConnectionStatusServices>();
           ReadCompleteState readCompleteState = new ReadCompleteState(connectionStatusServices.GetInitialReadComplete, fi.Instrument);

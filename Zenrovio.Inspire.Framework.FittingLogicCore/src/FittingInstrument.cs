@@ -1437,8 +1437,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             try
             {
                 _TargetManager.SetFittingFormula(Side, ff);
-                var t = GetTarget(memoryIndex);
-                return t;
+                return GetTarget(memoryIndex);
             }
             catch
             {
