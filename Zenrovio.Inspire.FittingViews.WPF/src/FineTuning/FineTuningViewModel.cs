@@ -954,30 +954,30 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
         /// </summary>
         private List<CurveInputLevel> GetCurveTypeFromAdjustmentGetter(GetUpDownAdjustmentByIndex adjustmentGetter)
         {
-            List<CurveInputLevel> ret = new List<CurveInputLevel>();
+            List<CurveInputLevel> curveLevels = new List<CurveInputLevel>();
 
             if (adjustmentGetter == GetLoudSoundsUpDownAdjustment ||
                adjustmentGetter == GetOpal2AllSoundsUpDownAdjustment)
             {
-                ret.Add(CurveInputLevel.Loud);
+                curveLevels.Add(CurveInputLevel.Loud);
             }
             if(adjustmentGetter == GetSoftSoundsUpDownAdjustment ||
                adjustmentGetter == GetOpal2AllSoundsUpDownAdjustment)
             {
-                ret.Add(CurveInputLevel.Soft);
+                curveLevels.Add(CurveInputLevel.Soft);
             }
             if (adjustmentGetter == GetAllSoundsUpDownAdjustment ||
                 adjustmentGetter == GetAverageSoundsUpDownAdjustment ||
                 adjustmentGetter == GetOpal2AllSoundsUpDownAdjustment)
             {
-                ret.Add(CurveInputLevel.Medium);
+                curveLevels.Add(CurveInputLevel.Medium);
             }
             if (adjustmentGetter == GetMaxOutputUpDownAdjustment)
             {
-                ret.Add(CurveInputLevel.MaxOutput);
+                curveLevels.Add(CurveInputLevel.MaxOutput);
             }
 
-            return ret;
+            return curveLevels;
         }
 
         private GetUpDownAdjustmentByIndex GetAdjustmentGetterFromCurveInputLevel(CurveInputLevel cil)

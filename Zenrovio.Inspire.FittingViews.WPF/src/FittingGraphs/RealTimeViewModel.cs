@@ -566,13 +566,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             get
             {
-                Brush ret = _inputBrushCylinder;
+                Brush brush = _inputBrushCylinder;
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
                 if (RealTimeProvider.DisplayManager_DisplayStyle == 0)
                 {
-                    ret = _inputBrushBar;
+                    brush = _inputBrushBar;
                 }
-                return ret;
+                return brush;
             }
         }
 
@@ -605,13 +605,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             get
             {
-                Brush ret = _attenuationBrushCylinder;
+                Brush brush = _attenuationBrushCylinder;
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
                 if (RealTimeProvider.DisplayManager_DisplayStyle == 0)
                 {
-                    ret = _attenuationBrushBar;
+                    brush = _attenuationBrushBar;
                 }
-                return ret;
+                return brush;
             }
         }
 

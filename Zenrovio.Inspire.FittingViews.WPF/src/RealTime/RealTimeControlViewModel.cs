@@ -398,17 +398,17 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
 
         private void UpdateRealTimeViewPresentedState()
         {
-            IRealTimeProvider p = _RealTimeProvider;
+            IRealTimeProvider provider = _RealTimeProvider;
             // On the sound view with a non-Noahlink source and presentation available, the display
             // counts as presented whatever the mediator flag says; otherwise the mediator flag
             // decides.
-            if (p.IsCurrentViewSoundView() && GetInstrument(this.CurrentSide).Source != FittingInstrumentSource.Noahlink && p.Mediator_IsRealTimePresentationAvailable)
+            if (provider.IsCurrentViewSoundView() && GetInstrument(this.CurrentSide).Source != FittingInstrumentSource.Noahlink && provider.Mediator_IsRealTimePresentationAvailable)
             {
                 this.IsRealTimeViewPresented = true;
             }
             else
             {
-                this.IsRealTimeViewPresented = p.Mediator_IsRealTimeViewPresented;
+                this.IsRealTimeViewPresented = provider.Mediator_IsRealTimeViewPresented;
             }
         }
 
@@ -474,10 +474,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
                             }
                         }, param =>
                         {
-                            IRealTimeProvider p = _RealTimeProvider;
+                            IRealTimeProvider provider = _RealTimeProvider;
                             // Capturing needs live polling, an unpaused view and real time not
                             // ignored; any one of these failing disables the command.
-                            if (!p.CaptureManager_IsRealTimeCurrentlyPolling() || p.Mediator_RealTimeViewPaused || p.Mediator_IsRealTimeIgnored)
+                            if (!provider.CaptureManager_IsRealTimeCurrentlyPolling() || provider.Mediator_RealTimeViewPaused || provider.Mediator_IsRealTimeIgnored)
                             {
                                 return false;
                             }
@@ -512,8 +512,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
                     },
                     param =>
                         {
-                            IRealTimeProvider p = _RealTimeProvider;
-                            if (!p.CaptureManager_IsRealTimeCurrentlyPolling() || p.Mediator_RealTimeViewPaused || p.Mediator_IsRealTimeIgnored)
+                            IRealTimeProvider provider = _RealTimeProvider;
+                            if (!provider.CaptureManager_IsRealTimeCurrentlyPolling() || provider.Mediator_RealTimeViewPaused || provider.Mediator_IsRealTimeIgnored)
                             {
                                 return false;
                             }

@@ -1868,12 +1868,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
                     if (fi.Instrument != null)
                     {
                         SubjectiveSpaceVariableProvider variableProvider = new SubjectiveSpaceVariableProvider(fi, SupportedSide, _canvasWidth, _canvasHeight);
-                        IDisposable d = fi.Instrument.AddExternalProviderToFeatureComposition<ISoundPointReferenceVariableProvider>(variableProvider);
-                        _disposableExternalProviderTokens.Add(d);
-                        d = fi.Instrument.AddExternalProviderToFeatureComposition<ISoundPointTargetVariableProvider>(variableProvider);
-                        _disposableExternalProviderTokens.Add(d);
-                        d = fi.Instrument.AddExternalProviderToFeatureComposition<ISoundPointCurrentFittingVariableProvider>(variableProvider);
-                        _disposableExternalProviderTokens.Add(d);
+                        IDisposable providerToken = fi.Instrument.AddExternalProviderToFeatureComposition<ISoundPointReferenceVariableProvider>(variableProvider);
+                        _disposableExternalProviderTokens.Add(providerToken);
+                        providerToken = fi.Instrument.AddExternalProviderToFeatureComposition<ISoundPointTargetVariableProvider>(variableProvider);
+                        _disposableExternalProviderTokens.Add(providerToken);
+                        providerToken = fi.Instrument.AddExternalProviderToFeatureComposition<ISoundPointCurrentFittingVariableProvider>(variableProvider);
+                        _disposableExternalProviderTokens.Add(providerToken);
                     }
                 }
             }
@@ -2061,26 +2061,26 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
         {
             Zenrovio.Hia.Audiology.Communications.ProgrammerHandleInfo info = Zenrovio.Hia.Audiology.Communications.ProgrammerHandleParser.ParseHandle(programmerHandle, false);
             Zenrovio.Hia.Audiology.Communications.ProgrammerType programmerType = (info != null) ? info.ProgrammerType : Zenrovio.Hia.Audiology.Communications.ProgrammerType.Undefined;
-            int ret = 100;
+            int waitTime = 100;
 
             switch (programmerType)
             {
                 case ProgrammerType.DaVinci:
                 case ProgrammerType.MirElite:
-                    ret = 400;
+                    waitTime = 400;
                     break;
 
                 case ProgrammerType.AX2_USB:
                 case ProgrammerType.iD500:
-                    ret = 300;
+                    waitTime = 300;
                     break;
 
                 case ProgrammerType.Noah:
-                    ret = 600;
+                    waitTime = 600;
                     break;
 
                 case ProgrammerType.aPIRA:
-                    ret = 250;
+                    waitTime = 250;
                     break;
 
                 case ProgrammerType.Artemis:
@@ -2092,7 +2092,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace
                     break;
             }
 
-            return ret;
+            return waitTime;
         }
 
         private void timer_Tick(object sender, EventArgs e)

@@ -58,12 +58,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
         {
             get
             {
-                var res = base.PerformanceStringList;
+                var performanceStrings = base.PerformanceStringList;
                 // Only a four-position taper gets the two manual entries relabelled; other counts
                 // keep the base strings.
                 if (base.Taper.Count == 4)
                 {
-                    res = new string[]
+                    performanceStrings = new string[]
                     {
                         // MPM Manual RRLL sprinkler positions
                         base.PerformanceStringList[0],
@@ -76,7 +76,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls
                 // Filters by the same enabled states as Taper, so list index and visible Position
                 // stay aligned; the replacement list must keep one entry per real position before
                 // filtering.
-                return res.Where((s, i) => base.Taper.EnabledStates[i]).ToArray();
+                return performanceStrings.Where((s, i) => base.Taper.EnabledStates[i]).ToArray();
             }
         }
 

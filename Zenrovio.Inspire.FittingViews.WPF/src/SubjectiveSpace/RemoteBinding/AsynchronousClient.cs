@@ -268,9 +268,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
             try
             {
                 StateObject so = (StateObject)ar.AsyncState;
-                Socket c = so.workSocket;
+                Socket socket = so.workSocket;
 
-                int bytesRead = c.EndReceive(ar);
+                int bytesRead = socket.EndReceive(ar);
 
                 if (bytesRead > 0)
                 {
@@ -302,11 +302,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SubjectiveSpace.RemoteBinding
                 }
                 else
                 {
-                    if (c.Connected)
+                    if (socket.Connected)
                     {
                         // A partial message is kept in sb and reading continues with the same
                         // state object.
-                        c.BeginReceive(so.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReceiveCallback), so);
+                        socket.BeginReceive(so.buffer, 0, StateObject.BufferSize, 0, new AsyncCallback(ReceiveCallback), so);
                     }
                 }
             }

@@ -122,12 +122,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.ConfigurationSection
             }
 
             //Animate source button
-            var g = vm.Button as ButtonBase;
+            var sourceButton = vm.Button as ButtonBase;
             // The source button is animated last, after any mirrored or paired buttons have been
             // started.
             if (vm.Source != null)
             {
-                AnimateButton(g, vm.StartPoint, vm.EndPoint);
+                AnimateButton(sourceButton, vm.StartPoint, vm.EndPoint);
             }
         }
 

@@ -169,9 +169,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
                 // survive on the local page.
                 ApplyFixForMicrosoftBug594562();
 
-                Color a = (Color)SkinResources.CurrentSkinResources["brandAccentColor"];
+                Color accentColor = (Color)SkinResources.CurrentSkinResources["brandAccentColor"];
                 // Only RGB is sent, without alpha. For example, R=0, G=122, B=204 gives "007ACC".
-                var hexCode = a.R.ToString("X2", CultureInfo.InvariantCulture) + a.G.ToString("X2", CultureInfo.InvariantCulture) + a.B.ToString("X2", CultureInfo.InvariantCulture);
+                var hexCode = accentColor.R.ToString("X2", CultureInfo.InvariantCulture) + accentColor.G.ToString("X2", CultureInfo.InvariantCulture) + accentColor.B.ToString("X2", CultureInfo.InvariantCulture);
 
                 Dictionary<string, string> keyValueDictionary = new Dictionary<string, string>
                 {

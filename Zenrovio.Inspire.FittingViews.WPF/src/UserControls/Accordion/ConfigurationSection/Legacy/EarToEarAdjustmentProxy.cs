@@ -16,9 +16,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
 		{
 			get
 			{
-				Taper t = new Taper( new double[] { 0, 1 } );
-				t.EnabledStates = new bool[] { true, true };
-				return t;
+				Taper taper = new Taper( new double[] { 0, 1 } );
+				taper.EnabledStates = new bool[] { true, true };
+				return taper;
 			}
 		}
 
