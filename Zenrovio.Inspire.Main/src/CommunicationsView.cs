@@ -360,16 +360,16 @@ namespace Zenrovio.Inspire.Main
         /// </summary>
         public void UpdateTargetedDiscoveryComplete(string rightTargetedAddress, string leftTargetedAddress, ICommunicationsMgr commMgr)
         {
-            Side s = Side.None;
+            Side sides = Side.None;
             if (ValidAddress(rightTargetedAddress))
             {
-                s = s.AddSide(Side.Right);
+                sides = sides.AddSide(Side.Right);
             }
             if (ValidAddress(leftTargetedAddress))
             {
-                s = s.AddSide(Side.Left);
+                sides = sides.AddSide(Side.Left);
             }
-            CommunicationsViewModel.ConnectionTaskViewModel.RelaunchFitting(s, FittingType.ReadAndFit, rightTargetedAddress, leftTargetedAddress, (IAudiologyInstrument)null, (IAudiologyInstrument)null);
+            CommunicationsViewModel.ConnectionTaskViewModel.RelaunchFitting(sides, FittingType.ReadAndFit, rightTargetedAddress, leftTargetedAddress, (IAudiologyInstrument)null, (IAudiologyInstrument)null);
         }
 
         public void UpdateDiscoveryOff(bool discoveryWasInterrupted, ICommunicationsMgr commMgr)

@@ -2882,12 +2882,12 @@ namespace Zenrovio.Inspire.Main
 				return;
 			}
 
-			GlobalViews.WPF.Toast.CommunicationsViewModel s = (CommunicationsController.CurrentView as CommunicationsView).CommunicationsViewModel;
+			GlobalViews.WPF.Toast.CommunicationsViewModel communicationsViewModel = (CommunicationsController.CurrentView as CommunicationsView).CommunicationsViewModel;
 			ViewAudiogramView view = new ViewAudiogramView();
 
-			IWPFDialog dialog = s.FittingProxy.CreateWPFDialog(UITranslator.GetString(InspireStringKeys.FeatureFmView_FeatureMenuName), false, view, "ViewAudiogramDialog");
+			IWPFDialog dialog = communicationsViewModel.FittingProxy.CreateWPFDialog(UITranslator.GetString(InspireStringKeys.FeatureFmView_FeatureMenuName), false, view, "ViewAudiogramDialog");
 
-			ViewAudiogramViewModel vm = new ViewAudiogramViewModel(s, dialog);
+			ViewAudiogramViewModel vm = new ViewAudiogramViewModel(communicationsViewModel, dialog);
 			vm.RightGraph = view.RightGraphControl;
 			vm.LeftGraph = view.LeftGraphControl;
 			vm.UpdateDetectedInstrumentConfigurations();

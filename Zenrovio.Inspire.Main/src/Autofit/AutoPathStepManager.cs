@@ -73,15 +73,15 @@ namespace Zenrovio.Inspire.Main.Autofit
         {
             if (supportedByState)
             {
-                var s = _stepCreator(fittingController);
+                var step = _stepCreator(fittingController);
                 // Before GetStepViewModel is called the view model is null, and the step receives
                 // null.
                 if (_autoPathStepViewModel != null)
                 {
-                    _autoPathStepViewModel.SetWizardStep(s);
+                    _autoPathStepViewModel.SetWizardStep(step);
                 }
-                s.StepViewModel = _autoPathStepViewModel;
-                return s;
+                step.StepViewModel = _autoPathStepViewModel;
+                return step;
             }
             else
             {   // just plug in a stub that'll just skip itself when its turn comes up

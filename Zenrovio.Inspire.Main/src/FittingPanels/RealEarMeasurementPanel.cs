@@ -931,8 +931,8 @@ namespace Zenrovio.Inspire.Main.FittingPanels
 		private void ButtonRetry_Click(object sender, EventArgs e)
 		{
 			// The Tag holds the ear, set when the panel was created.
-			Side s = (Side) ((Button)(sender)).Tag;
-			RealEarMeasurementManager.RealEarMeasurementCommandManager.Begin(s);
+			Side side = (Side) ((Button)(sender)).Tag;
+			RealEarMeasurementManager.RealEarMeasurementCommandManager.Begin(side);
 		}
 
 		private Dictionary<Side, RetryPanel> _RetryPanelMap = new Dictionary<Side, RetryPanel>(2);

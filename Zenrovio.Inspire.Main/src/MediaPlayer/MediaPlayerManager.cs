@@ -1448,8 +1448,8 @@ namespace Zenrovio.Inspire.Main.MediaPlayer
                 }
 
                 // Look up the audio file in the AudioFilesManagementManager; if it is found, select it.
-                AudioFile temp = this._audioFilesManagement.AllAudioFiles[audioFileID];
-                if (temp == null)
+                AudioFile audioFile = this._audioFilesManagement.AllAudioFiles[audioFileID];
+                if (audioFile == null)
                 {
                     return;
                 }
@@ -1457,7 +1457,7 @@ namespace Zenrovio.Inspire.Main.MediaPlayer
                 // The "List All" category is selected first so that the file found is always in
                 // the selected category.
                 this.SelectedCategory = this.Categories["List All"];
-                this.SelectedAudioFile = temp; // will select it but not start playing it because the following call handles that for us.
+                this.SelectedAudioFile = audioFile; // will select it but not start playing it because the following call handles that for us.
             }
 
             // When already playing, CanPlay is false, so this does nothing.
@@ -1480,10 +1480,10 @@ namespace Zenrovio.Inspire.Main.MediaPlayer
             if (!this.IsPlayingOrPaused)
             {
                 // Look up the audio file in the AudioFilesManagementManager.
-                AudioFile temp = this._audioFilesManagement.AllAudioFiles[audioFileID];
+                AudioFile audioFile = this._audioFilesManagement.AllAudioFiles[audioFileID];
 
                 this.SelectedCategory = this.Categories["List All"];
-                this.SelectedAudioFile = temp; // will select it but not start playing it because the following call handles that for us.            
+                this.SelectedAudioFile = audioFile; // will select it but not start playing it because the following call handles that for us.            
             }
 
             if (showMediaPlayerDialog)

@@ -91,16 +91,16 @@ namespace Zenrovio.Inspire.Main.RealTimeCapture
                 SideContext sc = _State.GetSideContext(s);
                 if (sc != null && sc.FittingInstrument != null)
                 {
-                    var m = sc.FittingInstrument.CurrentMemory;
-                    if (m != null && m.Adjustments.ContainsKey("FrequencyTranslationEnabled"))
+                    var currentMemory = sc.FittingInstrument.CurrentMemory;
+                    if (currentMemory != null && currentMemory.Adjustments.ContainsKey("FrequencyTranslationEnabled"))
                     {
                         // Only position 1 counts as on, and the cast expects this adjustment to
                         // implement IPositionAdjustment.
-                        if (((IPositionAdjustment)m.Adjustments["FrequencyTranslationEnabled"]).Position == 1)
+                        if (((IPositionAdjustment)currentMemory.Adjustments["FrequencyTranslationEnabled"]).Position == 1)
                         {
                             // A Communication memory never switches the labels, even with the
                             // adjustment at position 1.
-                            if (m.MemoryEnvironmentType != MemoryEnvironmentType.Communication)
+                            if (currentMemory.MemoryEnvironmentType != MemoryEnvironmentType.Communication)
                             {
                                 return true;
                             }
