@@ -229,21 +229,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF
 
             //Call the Measure function on each of the children so they can through their use 
             //	of their measure functions figure out what sizes they want to take up.
-            foreach (UIElement e in Children)
+            foreach (UIElement child in Children)
             {
                 // Every child is measured, including collapsed ones, so an unset or unknown
                 // location throws here even for hidden children.
-                FittingScreenLocation location = GetFittingScreenLocation(e);
+                FittingScreenLocation location = GetFittingScreenLocation(child);
                 switch (location)
                 {
                     case FittingScreenLocation.Top:
-                        e.Measure(new Size(totalSize.Width, controlHeights[FittingScreenLocation.Top]));
+                        child.Measure(new Size(totalSize.Width, controlHeights[FittingScreenLocation.Top]));
                         break;
                     case FittingScreenLocation.Middle:
-                        e.Measure(new Size(totalSize.Width, controlHeights[FittingScreenLocation.Middle]));
+                        child.Measure(new Size(totalSize.Width, controlHeights[FittingScreenLocation.Middle]));
                         break;
                     case FittingScreenLocation.Bottom:
-                        e.Measure(new Size(totalSize.Width, controlHeights[FittingScreenLocation.Bottom]));
+                        child.Measure(new Size(totalSize.Width, controlHeights[FittingScreenLocation.Bottom]));
                         break;
                     default:
                         throw new InvalidOperationException(
@@ -277,25 +277,25 @@ namespace Zenrovio.Inspire.FittingViews.WPF
                                      controlHeights[FittingScreenLocation.Middle];
 
             //Arrange each of the children based on their FittingScreenLocation
-            foreach (UIElement e in Children)
+            foreach (UIElement child in Children)
             {
                 // Only visible children are arranged; Hidden ones are still counted as showing by
                 // CalculateHeights, so their space stays reserved.
-                if (e.Visibility == Visibility.Visible)
+                if (child.Visibility == Visibility.Visible)
                 {
-                    FittingScreenLocation location = GetFittingScreenLocation(e);
+                    FittingScreenLocation location = GetFittingScreenLocation(child);
                     switch (location)
                     {
                         case FittingScreenLocation.Top:
-                            e.Arrange(
+                            child.Arrange(
                                 new Rect(0, yLocation, finalSize.Width, controlHeights[FittingScreenLocation.Top]));
                             break;
                         case FittingScreenLocation.Middle:
-                            e.Arrange(new Rect(0, middleYLocation, finalSize.Width,
+                            child.Arrange(new Rect(0, middleYLocation, finalSize.Width,
                                                controlHeights[FittingScreenLocation.Middle]));
                             break;
                         case FittingScreenLocation.Bottom:
-                            e.Arrange(new Rect(0, bottomYLocation, finalSize.Width,
+                            child.Arrange(new Rect(0, bottomYLocation, finalSize.Width,
                                                controlHeights[FittingScreenLocation.Bottom]));
                             break;
                         default:

@@ -34,8 +34,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 // come from the same mappings in the same order.
                 LegendViewModelItem legend = model.LegendViewModels.ElementAt(index);
 
-                string s1 = legend.LeftValue;
-                string s2 = legend.RightValue;
+                string leftValue = legend.LeftValue;
+                string rightValue = legend.RightValue;
 
                 // The ID is built from the legend values, not the index, so it stays the same for
                 // the same data when the item moves. For example, left "40%" and right "35%" give
@@ -43,12 +43,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 StringBuilder builder = new StringBuilder("SoundClassItem");
                 // A null side is left out entirely, so a one-sided item gets a shorter ID rather
                 // than an empty segment.
-                if (s1 != null)
+                if (leftValue != null)
                 {
                     builder.Append($"_{s1}");
                 }
 
-                if (s2 != null)
+                if (rightValue != null)
                 {
                     builder.Append($"_{s2}");
                 }

@@ -1258,9 +1258,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             foreach (IndicatorAttributes indicatorAttribute in _model.IndicatorAttributes)
             {
                 GenericPair<IIndicator> indicatorPair = new GenericPair<IIndicator>(null, null);
-                foreach (Side current in CurrentSide.GetSingleSideIterator())
+                foreach (Side singleSide in CurrentSide.GetSingleSideIterator())
                 {
-                    indicatorPair.SetValue(current, GetIndicator(indicatorAttribute.IndicatorID, current));
+                    indicatorPair.SetValue(singleSide, GetIndicator(indicatorAttribute.IndicatorID, singleSide));
                 }
                 indicators.Add(indicatorPair);
             }
@@ -1468,9 +1468,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
             foreach (IndicatorAttributes indicatorAttribute in _model.IndicatorAttributes)
             {
                 GenericPair<IIndicator> indicatorPair = new GenericPair<IIndicator>(null, null);
-                foreach (Side current in CurrentSide.GetSingleSideIterator())
+                foreach (Side singleSide in CurrentSide.GetSingleSideIterator())
                 {
-                    indicatorPair.SetValue(current, GetIndicator(indicatorAttribute.IndicatorID, current));
+                    indicatorPair.SetValue(singleSide, GetIndicator(indicatorAttribute.IndicatorID, singleSide));
                 }
                 indicators.Add(indicatorPair);
             }

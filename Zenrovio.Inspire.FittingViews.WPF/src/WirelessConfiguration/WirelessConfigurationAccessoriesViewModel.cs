@@ -252,14 +252,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.WirelessConfiguration
             // hidden.
             if (!this.IsActive)
             {
-                foreach (var o in this.PerMemoryStreamingAttenuationViewModels)
+                foreach (var attenuationViewModel in this.PerMemoryStreamingAttenuationViewModels)
                 {
-                    this.DisposeAdjustmentViewModel(o);
+                    this.DisposeAdjustmentViewModel(attenuationViewModel);
                 }
 
-                foreach (var o in this.PerMemoryStreamingEnabledViewModels)
+                foreach (var enabledEntry in this.PerMemoryStreamingEnabledViewModels)
                 {
-                    this.DisposeAdjustmentViewModel(o.Key);
+                    this.DisposeAdjustmentViewModel(enabledEntry.Key);
                 }
 
                 this.DisposeAdjustmentViewModel(this.AudioStreamingEnabledViewModel);

@@ -102,13 +102,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
         {
           foreach (var row in inputLevels)
           {
-            foreach (var o in row.Cells)
+            foreach (var cell in row.Cells)
             {
-              if (o is IDisposable) ((IDisposable)o).Dispose();
+              if (cell is IDisposable) ((IDisposable)cell).Dispose();
             }
-            foreach (var o in row.GroupCells)
+            foreach (var groupCell in row.GroupCells)
             {
-              if (o is IDisposable) ((IDisposable)o).Dispose();
+              if (groupCell is IDisposable) ((IDisposable)groupCell).Dispose();
             }
           }
         }
