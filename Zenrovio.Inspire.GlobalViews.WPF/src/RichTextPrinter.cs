@@ -64,14 +64,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF
             
             // Change the PageSize and PagePadding for the document to match the CanvasSize for the printer device
             paginator.PageSize = new Size(imageArea.MediaSizeWidth, imageArea.MediaSizeHeight);
-            Thickness t = document.PagePadding;
+            Thickness documentPadding = document.PagePadding;
             // Padding grows to at least the printer's unprintable margins so no text is clipped,
             // but never shrinks below the document's own padding.
             document.PagePadding = new Thickness(
-                            Math.Max(imageArea.OriginWidth, t.Left),
-                            Math.Max(imageArea.OriginHeight, t.Top),
-                            Math.Max(imageArea.MediaSizeWidth - (imageArea.OriginWidth + imageArea.ExtentWidth), t.Right),
-                            Math.Max(imageArea.MediaSizeHeight - (imageArea.OriginHeight + imageArea.ExtentHeight), t.Bottom));
+                            Math.Max(imageArea.OriginWidth, documentPadding.Left),
+                            Math.Max(imageArea.OriginHeight, documentPadding.Top),
+                            Math.Max(imageArea.MediaSizeWidth - (imageArea.OriginWidth + imageArea.ExtentWidth), documentPadding.Right),
+                            Math.Max(imageArea.MediaSizeHeight - (imageArea.OriginHeight + imageArea.ExtentHeight), documentPadding.Bottom));
 
             // Infinite column width keeps the text in a single column across the page.
             document.ColumnWidth = double.PositiveInfinity;

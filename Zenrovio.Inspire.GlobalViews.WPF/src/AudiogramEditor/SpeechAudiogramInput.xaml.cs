@@ -47,14 +47,14 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.AudiogramEditor
         // Allow only numbers(short) and the hyphen character(-), and confirm that hyphen isn't repeated
         private void PreviewTextInputHandler(object sender, TextCompositionEventArgs e)
         {
-            short a;
+            short typedNumber;
             TextBox textBox = sender as TextBox;
             if(textBox != null)
             {
                 // The check sees only the newly typed characters, not the resulting text, so a
                 // pasted string or a digit typed into the middle of the text is not range checked
                 // here.
-                if (!short.TryParse(e.Text, out a))
+                if (!short.TryParse(e.Text, out typedNumber))
                 {
                     // A hyphen gets through only into an empty box, so a minus sign can lead a
                     // value but never follow other text.

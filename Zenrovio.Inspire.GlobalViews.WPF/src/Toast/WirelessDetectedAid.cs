@@ -706,10 +706,10 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.Toast
 
                 // No fitting instrument on this aid's side means it cannot be fitted with the
                 // current view.
-                var current = _FittingProxy.GetFittingInstrumentForSide(Side);
-                if (current == null) return false;
+                var currentInstrument = _FittingProxy.GetFittingInstrumentForSide(Side);
+                if (currentInstrument == null) return false;
 
-                return WirelessDiscovery.IsCompatibleWith(current.IdentityMDA, current.FirmwareConfig);
+                return WirelessDiscovery.IsCompatibleWith(currentInstrument.IdentityMDA, currentInstrument.FirmwareConfig);
             }
         }
 

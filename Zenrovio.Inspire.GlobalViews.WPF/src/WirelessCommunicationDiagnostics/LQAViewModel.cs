@@ -382,9 +382,9 @@ namespace Zenrovio.Inspire.GlobalViews.WPF.WirelessCommunicationDiagnostics
 				return;
 			}
 
-			LinearAxis temp = new LinearAxis();
-			temp.SetAxisData(span - _timeRange.TotalMilliseconds, span, _graphWidth);
-			XAxis = temp;
+			LinearAxis timeAxis = new LinearAxis();
+			timeAxis.SetAxisData(span - _timeRange.TotalMilliseconds, span, _graphWidth);
+			XAxis = timeAxis;
 		}
 		#endregion
 
