@@ -309,13 +309,13 @@ namespace Zenrovio.Inspire.Main
             Graphics g = selectedGraph.CreateGraphics();
             // Inches are converted to pixels with the graph's own DPI; for example 3.75 by 3.5 at
             // 120 DPI gives 450 by 420.
-            Size s = new Size((int)(g.DpiX * (size.Width)), (int)(g.DpiY * (size.Height)));
+            Size pixelSize = new Size((int)(g.DpiX * (size.Width)), (int)(g.DpiY * (size.Height)));
             g.Dispose();
 
-            Bitmap bitmap = new Bitmap(s.Width, s.Height);
+            Bitmap bitmap = new Bitmap(pixelSize.Width, pixelSize.Height);
             // The control is resized to the bitmap size before drawing, so the whole graph fills
             // the image; the caller owns the returned bitmap.
-            selectedGraph.Size = s;
+            selectedGraph.Size = pixelSize;
             selectedGraph.DrawToBitmap(bitmap, selectedGraph.Bounds);
             
             return bitmap;

@@ -2022,13 +2022,13 @@ namespace Zenrovio.Inspire.Main
 		private void AddTextToPanel(StackPanel panel, string text)
 		{
 			var uiCollection = panel.Children;
-			TextBlock title1 = new TextBlock();
-			title1.Text = text;
-			title1.TextWrapping = TextWrapping.Wrap;
-			title1.FontSize = 13;
-			title1.Margin = new Thickness(0, 17, 0, 21);
-			title1.Foreground = SkinResources.CurrentSkinResources["defaultFontBrush"] as System.Windows.Media.Brush;
-			uiCollection.Add(title1);
+			TextBlock textBlock = new TextBlock();
+			textBlock.Text = text;
+			textBlock.TextWrapping = TextWrapping.Wrap;
+			textBlock.FontSize = 13;
+			textBlock.Margin = new Thickness(0, 17, 0, 21);
+			textBlock.Foreground = SkinResources.CurrentSkinResources["defaultFontBrush"] as System.Windows.Media.Brush;
+			uiCollection.Add(textBlock);
 		}
 
 		private void AddBulletTextToPanel(StackPanel panel, string text)
@@ -2041,17 +2041,17 @@ namespace Zenrovio.Inspire.Main
 			};
 
 			var uiCollection = panel.Children;
-			var listItemsContent1 = new System.Windows.Controls.Primitives.BulletDecorator();
-			var listItemsText1 = new TextBlock();
-			listItemsContent1.Bullet = bullet;
-			listItemsText1.Text = text;
-			listItemsText1.TextWrapping = TextWrapping.Wrap;
-			listItemsText1.FontSize = 13;
-			listItemsText1.Margin = new Thickness(6, 0, 0, 0);
-			listItemsText1.Foreground = SkinResources.CurrentSkinResources["defaultFontBrush"] as System.Windows.Media.Brush;
-			listItemsContent1.Child = listItemsText1;
-			listItemsContent1.Margin = new Thickness(21, 0, 0, 4);
-			uiCollection.Add(listItemsContent1);
+			var bulletItem = new System.Windows.Controls.Primitives.BulletDecorator();
+			var bulletText = new TextBlock();
+			bulletItem.Bullet = bullet;
+			bulletText.Text = text;
+			bulletText.TextWrapping = TextWrapping.Wrap;
+			bulletText.FontSize = 13;
+			bulletText.Margin = new Thickness(6, 0, 0, 0);
+			bulletText.Foreground = SkinResources.CurrentSkinResources["defaultFontBrush"] as System.Windows.Media.Brush;
+			bulletItem.Child = bulletText;
+			bulletItem.Margin = new Thickness(21, 0, 0, 4);
+			uiCollection.Add(bulletItem);
 		}
 
 		public void CheckAndPromptForProgrammerOnFirstRun()

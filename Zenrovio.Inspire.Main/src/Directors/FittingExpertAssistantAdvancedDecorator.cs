@@ -571,10 +571,10 @@ namespace Zenrovio.Inspire.Main.Directors
                 // TVM_GETNEXTITEM with TVGN_FIRSTVISIBLE returns the node now shown at the top.
                 // The loop ends once that is the target node, or when the top node stops changing
                 // because the view cannot scroll any further.
-                var m = SendMessage(tvw.Handle, 0x110A, 0x5, node.Handle);
-                if (node.Handle == m) break;
-                if (lastReturn == m) break;
-                lastReturn = m;
+                var firstVisibleNode = SendMessage(tvw.Handle, 0x110A, 0x5, node.Handle);
+                if (node.Handle == firstVisibleNode) break;
+                if (lastReturn == firstVisibleNode) break;
+                lastReturn = firstVisibleNode;
                 // WM_VSCROLL with SB_LINEDOWN scrolls down one line per pass. A node near the end
                 // of the list therefore stays below the top, and the loop ends on the unchanged
                 // return instead.
