@@ -45,12 +45,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                 // than an empty segment.
                 if (leftValue != null)
                 {
-                    builder.Append($"_{s1}");
+                    builder.Append($"_{leftValue}");
                 }
 
                 if (rightValue != null)
                 {
-                    builder.Append($"_{s2}");
+                    builder.Append($"_{rightValue}");
                 }
 
                 return builder.ToString();
