@@ -432,7 +432,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExpertAssistant
         protected void Reset(ExpertAssistantMode mode)
         {
             // Starts as compatible; only the binaural path can turn it false.
-            bool area51 = true;
+            bool circuitsCompatible = true;
             switch (CurrentSide)
             {
                 case Side.Left:
@@ -458,14 +458,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.ExpertAssistant
                     {
                         // Aids that cannot share one binaural assistant are flagged as
                         // incompatible circuits rather than failing the page.
-                        area51 = false;
+                        circuitsCompatible = false;
                     }
                     break;
 
             }
 
             // Single-side resets always mark the circuits as compatible.
-            IsCircuitsCompatible = area51;
+            IsCircuitsCompatible = circuitsCompatible;
 
             RaisePropertyChanged(() => IsValidMemorySelected);
         }

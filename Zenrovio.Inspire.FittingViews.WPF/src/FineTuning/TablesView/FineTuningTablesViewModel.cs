@@ -356,9 +356,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             }
             SelectionInProgressRefCountMap[curveInputLevel]++;
             // With both sides shown, the right side's graph indices stand for both tables.
-            var side1 = CurrentSide == Side.Both ? Side.Right : CurrentSide;
+            var graphSide = CurrentSide == Side.Both ? Side.Right : CurrentSide;
             //'channelSelectIdxs' are the selected indexes in the Adj selected in aural
-            List<int> channelSelectIdxs = e.SelectedIndices[side1];
+            List<int> channelSelectIdxs = e.SelectedIndices[graphSide];
             // Every column the graph selects has its channel group expanded first so the selected
             // cells are visible; a collapsed group would hide them.
             foreach (int i in channelSelectIdxs)
@@ -946,7 +946,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 SelectionInProgressRefCountMap[CurveInputLevel.Loud]++;
                 PreviewableCommand previewedUpDownCommand = (PreviewableCommand)o;
                 Side sideToSetTable = Side.Left;
-                bool incParam1 = true;
+                bool isIncrement = true;
                 // The checks run in order right, left, binaural, and a later match overrides the
                 // side chosen earlier; a command that matches none keeps the left side and counts
                 // as an increment.
@@ -959,7 +959,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                     }
                     if (previewedUpDownCommand == UpDownBinauralVM.RightAdjustment.DecrementCommand)
                     {
-                        incParam1 = false;
+                        isIncrement = false;
                     }
                 }
                 if (UpDownBinauralVM.LeftAdjustment != null)
@@ -971,7 +971,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                     }
                     if (previewedUpDownCommand == UpDownBinauralVM.LeftAdjustment.DecrementCommand)
                     {
-                        incParam1 = false;
+                        isIncrement = false;
                     }
                 }
                 if (UpDownBinauralVM.BinauralAdjustment != null)
@@ -983,7 +983,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                     }
                     if (previewedUpDownCommand == UpDownBinauralVM.BinauralAdjustment.DecrementCommand)
                     {
-                        incParam1 = false;
+                        isIncrement = false;
                     }
                 }
 
@@ -997,23 +997,23 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
 
                // The increase and decrease arrows are shown on the graph only when no whole
                // channel column is selected.
-               bool weNeedToDoIt = FineTuningSelectionManager.AllChannelSelectionInfos.FirstOrDefault(chanSI => chanSI.Selected) == null;
+               bool showArrows = FineTuningSelectionManager.AllChannelSelectionInfos.FirstOrDefault(chanSI => chanSI.Selected) == null;
 
-               foreach (var thingy in selectedIndices)
+               foreach (var entry in selectedIndices)
                {
                    // When the preview ends, an empty list is sent for selections and hovers, which
                    // clears them from the graph; weak selections are always sent in full.
-                   _visualCuesMediatorService.SetSelectedAdjustmentIndices(thingy.Key, sideToSetTable, Side.None, previewedUpDownCommand.IsCommandPreviewed ? thingy.Value : nothingList, weNeedToDoIt ? incParam1 : false, weNeedToDoIt ? !incParam1 : false);
+                   _visualCuesMediatorService.SetSelectedAdjustmentIndices(entry.Key, sideToSetTable, Side.None, previewedUpDownCommand.IsCommandPreviewed ? entry.Value : nothingList, showArrows ? isIncrement : false, showArrows ? !isIncrement : false);
                }
 
-               foreach (var thingy in hoveredIndices)
+               foreach (var entry in hoveredIndices)
                {
-                   _visualCuesMediatorService.SetHoveredAdjustmentIndices(thingy.Key, sideToSetTable, Side.None, previewedUpDownCommand.IsCommandPreviewed ? thingy.Value : nothingList);
+                   _visualCuesMediatorService.SetHoveredAdjustmentIndices(entry.Key, sideToSetTable, Side.None, previewedUpDownCommand.IsCommandPreviewed ? entry.Value : nothingList);
                }
 
-               foreach (var thingy in weakSelectedIndices)
+               foreach (var entry in weakSelectedIndices)
                {
-                   _visualCuesMediatorService.SetWeakSelectedAdjustmentIndices(thingy.Key, sideToSetTable, Side.None, thingy.Value);
+                   _visualCuesMediatorService.SetWeakSelectedAdjustmentIndices(entry.Key, sideToSetTable, Side.None, entry.Value);
                }
 
                 SelectionInProgressRefCountMap[CurveInputLevel.Soft]--;
