@@ -39,14 +39,14 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
 		public override string ToString()
 		{
-			var str = new StringBuilder();
-			str.AppendLine( _name );
+			var builder = new StringBuilder();
+			builder.AppendLine( _name );
 			foreach( KeyValuePair<string, string> state in _values )
 			{
-				str.AppendFormat( CultureInfo.InvariantCulture, "{0}: {1}\n", state.Key, state.Value );
+				builder.AppendFormat( CultureInfo.InvariantCulture, "{0}: {1}\n", state.Key, state.Value );
 			}
 
-			return str.ToString();
+			return builder.ToString();
 		}
 	}
 }

@@ -537,8 +537,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             int index = _volumeControlPosition;
             if (_volumeControlTableMaxIndex > _volumeControlTableMinIndex)
                 index = Math.Min(Math.Max(index, _volumeControlTableMinIndex), _volumeControlTableMaxIndex);
-            int item = _indexForVolumeControlTable * Constants.VolumeControlTaperSize + index;
-            return item >= 0 && item < tapers.Length ? tapers[item] : 0.0f;
+            int taperIndex = _indexForVolumeControlTable * Constants.VolumeControlTaperSize + index;
+            return taperIndex >= 0 && taperIndex < tapers.Length ? tapers[taperIndex] : 0.0f;
         }
 
         /// <summary>

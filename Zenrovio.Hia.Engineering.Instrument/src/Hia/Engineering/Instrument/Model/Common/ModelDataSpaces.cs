@@ -84,15 +84,15 @@ namespace Zenrovio.Hia.Engineering.Instrument.Model.Common
 
         public override string ToString()
         {
-            var str = new System.Text.StringBuilder();
+            var builder = new System.Text.StringBuilder();
             // Produces, for example, "{3} [A -> B -> C]"; with no blocks only "{0} [" is written,
             // without a closing bracket.
-            str.Append(string.Format(CultureInfo.InvariantCulture, "{{{0}}} [", _modelBlocks.Count));
+            builder.Append(string.Format(CultureInfo.InvariantCulture, "{{{0}}} [", _modelBlocks.Count));
             for (int i = 0; i < _modelBlocks.Count; i++)
             {
-                str.Append(i < _modelBlocks.Count - 1 ? _modelBlocks[i] + " -> " : _modelBlocks[i] + "]");
+                builder.Append(i < _modelBlocks.Count - 1 ? _modelBlocks[i] + " -> " : _modelBlocks[i] + "]");
             }
-            return str.ToString();
+            return builder.ToString();
         }
 
     }

@@ -559,11 +559,11 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
             PuretoneTo10KHzStimulus[] result = new PuretoneTo10KHzStimulus[values.Length];
 
             int j = 0;
-            foreach (PuretoneTo10KHz val in values)
+            foreach (PuretoneTo10KHz tone in values)
             {
                 // Every tone other than the given one is set to -300 dB as silence.
-                float tone = (puretoneTo10KHzStimulus.Tone == val) ? puretoneTo10KHzStimulus.Value : -300;
-                result[j] = new PuretoneTo10KHzStimulus(val, tone);
+                float level = (puretoneTo10KHzStimulus.Tone == tone) ? puretoneTo10KHzStimulus.Value : -300;
+                result[j] = new PuretoneTo10KHzStimulus(tone, level);
                 ++j;
             }
 
