@@ -53,19 +53,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             var reserveSteps = GetReserveSteps().ToList();
             this.MinimumSetting = 0;
             var attenuationSteps = GetAttenuationSteps();
-            var attenuationSteps2 = attenuationSteps as IList<T> ?? attenuationSteps.ToList();
+            var attenuationStepList = attenuationSteps as IList<T> ?? attenuationSteps.ToList();
             // Attenuation steps go below the reserve steps, so the programmed point sits at their
             // count. Example: 3 attenuation and 5 reserve steps give ProgrammedSetting 3 and
             // MaximumSetting 7, with 8 entries in the merged list.
-            if (attenuationSteps2.Any())
+            if (attenuationStepList.Any())
             {
                 // if we're supposed to be showing attenuation steps, do it and always have the average adjustment be 0.
-                var attenuationCount = attenuationSteps2.Count();
+                var attenuationCount = attenuationStepList.Count();
                 this.ProgrammedSetting = attenuationCount;
                 this.MaximumSetting = reserveSteps.Count() - 1 + attenuationCount;
                 // The merged list is indexed from the lowest attenuation step up, so index i in it
                 // matches bar step i.
-                reserveSteps.InsertRange(0, attenuationSteps2);
+                reserveSteps.InsertRange(0, attenuationStepList);
             }
             else
             {

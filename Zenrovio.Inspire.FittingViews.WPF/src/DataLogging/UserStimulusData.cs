@@ -126,15 +126,15 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
             if (!this.IsCurrentMemorySetToTinnitus)
                 return;
 
-            var dataLogMemory3 = dataLogMemory as IDataLogMemoryV3;
+            var dataLogMemoryV3 = dataLogMemory as IDataLogMemoryV3;
 
             // be safe and only set things on non-null objects
-            if (dataLogMemory3 == null)
+            if (dataLogMemoryV3 == null)
                 return;
 
-            var averageStimulus = dataLogMemory3.AverageTinnitusStimulusLevel;
+            var averageStimulus = dataLogMemoryV3.AverageTinnitusStimulusLevel;
 
-            if (!dataLogMemory3.IsAverageTinnitusStimulusLevelValid)
+            if (!dataLogMemoryV3.IsAverageTinnitusStimulusLevelValid)
                 return;
 
             this.IsTooltipApplicable = true;

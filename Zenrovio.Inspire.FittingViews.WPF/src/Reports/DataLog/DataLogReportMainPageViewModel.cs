@@ -522,22 +522,22 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                     environmentVector.Values.Add(omniPercentageGridVectorItem);
                     environmentVector.Values.Add(directionalPercentageGridVectorItem);
 
-                    var gridVectorItem2 = new GridVectorItem();
+                    var pairedDirectionalityGridVectorItem = new GridVectorItem();
                     // The indexer is used on "Directionality" even though hasPairedDirectionality
                     // may have been set by "DirectionalityPlus" alone. Whether a missing key
                     // returns null or throws depends on the Adjustments type.
                     if (_fittingInstrument.DataLogSideManager.IsDirectionalDataLogSupported == true &&
                         _fittingInstrument.Instrument.GetMemory(memory.MemoryIndex).Adjustments["Directionality"] != null)
                     {
-                        gridVectorItem2.Value = _fittingInstrument.Instrument.GetMemory(memory.MemoryIndex).Adjustments["Directionality"].PerformanceString;
+                        pairedDirectionalityGridVectorItem.Value = _fittingInstrument.Instrument.GetMemory(memory.MemoryIndex).Adjustments["Directionality"].PerformanceString;
                     }
                     else
                     {
                         //display not applicable too
-                        gridVectorItem2.Value = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys._Shared_NotApplicable);
+                        pairedDirectionalityGridVectorItem.Value = AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys._Shared_NotApplicable);
                     }
 
-                    environmentVector.Values.Add(gridVectorItem2);
+                    environmentVector.Values.Add(pairedDirectionalityGridVectorItem);
                 }
 
                 PerMemoryUsage.Add(environmentVector);
@@ -714,8 +714,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
 
             AverageInputLevels.Add(gridVector);
 
-            GridVector gridVector2 = new GridVector();
-            gridVector2.Values.Add(new GridVectorItem {
+            GridVector allMemoriesVector = new GridVector();
+            allMemoriesVector.Values.Add(new GridVectorItem {
                 Value = UITranslator.GetString(InspireStringEnums.InspireStringKeys._fitting_DataLogReport_AllMemories),
                 IsHeader = true
             });
@@ -735,9 +735,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                     ? string.Format(CultureInfo.CurrentCulture, "{0}%", percentage)
                     : UITranslator.GetString(InspireStringEnums.InspireStringKeys._fitting_DataLogReport_NotApplicable);
 
-                gridVector2.Values.Add(new GridVectorItem { Value = displayValue });
+                allMemoriesVector.Values.Add(new GridVectorItem { Value = displayValue });
             }
-            AverageInputLevels.Add(gridVector2);
+            AverageInputLevels.Add(allMemoriesVector);
         }
 
         private int[] CalculateInputLevelPercentages(MemoryType memoryType)
