@@ -1362,13 +1362,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				return true;
 			}
 
-			IMemory? m = fi.Instrument.GetMemory(index);
-			if (m == null)
+			IMemory? memory = fi.Instrument.GetMemory(index);
+			if (memory == null)
 			{
 				return true;
 			}
 
-			return !m.Enabled;
+			return !memory.Enabled;
 		}
 
 		private string GetTinnitusSideStatus(IAudiologyInstrument? instrument, int memoryIndex)
@@ -1403,13 +1403,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingSummary
 				return DISABLED_DATA_TEXT;
 			}
 
-			IMemory? m = instrument.GetMemory(memoryIndex);
-			if (m == null)
+			IMemory? memory = instrument.GetMemory(memoryIndex);
+			if (memory == null)
 			{
 				return UITranslator.GetString(InspireStringEnums.InspireStringKeys.Indeterminate);
 			}
 
-			IMemoryAdjustment? crosMode = m.Adjustments["CrosBiCrosMode"];
+			IMemoryAdjustment? crosMode = memory.Adjustments["CrosBiCrosMode"];
 			if (crosMode == null)
 			{
 				return UITranslator.GetString(InspireStringEnums.InspireStringKeys.Indeterminate);

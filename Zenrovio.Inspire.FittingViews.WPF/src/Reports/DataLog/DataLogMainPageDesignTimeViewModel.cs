@@ -126,7 +126,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
             };
 
 
-            GridVector g = new GridVector()
+            GridVector headerVector = new GridVector()
             {
                 Values = new List<GridVectorItem>()
                 {
@@ -134,7 +134,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                 }
             };
 
-            TimeSpentPerSoundClass.Add(g);
+            TimeSpentPerSoundClass.Add(headerVector);
 
             // Memory 1
             GridVector memory1 = new GridVector
@@ -221,7 +221,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                 IsHeader = true
             };
 
-            GridVector g = new GridVector()
+            GridVector headerVector = new GridVector()
             {
                 Values = new List<GridVectorItem>()
                 {
@@ -229,7 +229,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                 }
             };
 
-            PerMemoryUsage.Add(g);
+            PerMemoryUsage.Add(headerVector);
 
             // Memory 1
             GridVector memory1 = new GridVector
@@ -320,7 +320,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                 IsHeader = true
             };
          
-            GridVector g = new GridVector()
+            GridVector headerVector = new GridVector()
             {
                 Values = new List<GridVectorItem>()
                 {
@@ -328,7 +328,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DataLog
                 }
             };
 
-            AverageInputLevels.Add(g);
+            AverageInputLevels.Add(headerVector);
 
             // Average Input Level
             GridVector avgInput = new GridVector
