@@ -373,13 +373,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             //Set Max to 100 units above min
             max = min + VpHeightInGraphUnits;
 
-            var s = FittingGraphViewModel.FrequencyTranslationCurves.ModeledSCurve;
-            if (s == null)
+            var modeledSCurve = FittingGraphViewModel.FrequencyTranslationCurves.ModeledSCurve;
+            if (modeledSCurve == null)
             {
                 return;
             }
 
-            var sCurvePoints = s;
+            var sCurvePoints = modeledSCurve;
             // The modeled S curve sets the base range. The visible max-output curve may replace
             // the top, and the visible input S curve may replace the bottom.
             min = sCurvePoints.Min(kvp => kvp.Value);

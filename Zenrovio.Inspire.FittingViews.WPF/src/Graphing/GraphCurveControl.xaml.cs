@@ -2239,21 +2239,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 			// neighbouring pieces share an end point, so no gap appears between them.
 			while (prevFreqEnd < _freqMax && idx < ranges.Count)
 			{
-				FrequencyHighlightRange r = ranges[idx];
-				if (r.MinFrequency > prevFreqEnd) // before the min frequency this range applies to
+				FrequencyHighlightRange range = ranges[idx];
+				if (range.MinFrequency > prevFreqEnd) // before the min frequency this range applies to
 				{
 					int freqEnd;
 					int actualFreqEnd;
 					// The gap crosses the dot start, so it is split there: solid before the
 					// boundary, dotted after.
-					if (useDotsAtStart && r.MinFrequency > DotsStartFrequency)
+					if (useDotsAtStart && range.MinFrequency > DotsStartFrequency)
 					{
 						freqEnd = DotsStartFrequency;
 						segments.Add(CreateHighlightSegmentData(prevFreqEnd, freqEnd, false, dashArray, true, out actualFreqEnd));
 						dashArray = _StrokeDashArray;
 						useDotsAtStart = false;
 						prevFreqEnd = actualFreqEnd;
-						if (prevFreqEnd < r.MinFrequency)
+						if (prevFreqEnd < range.MinFrequency)
 						{
 							// continue does not advance idx, so the same range is processed again
 							// from the dot boundary onward.
@@ -2262,7 +2262,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 					}
 					else
 					{
-						freqEnd = r.MinFrequency;
+						freqEnd = range.MinFrequency;
 						segments.Add(CreateHighlightSegmentData(prevFreqEnd, freqEnd, false, dashArray, true, out actualFreqEnd));
 						prevFreqEnd = actualFreqEnd;
 						if ((prevFreqEnd > DotsStartFrequency) && useDotsAtStart)
@@ -2274,7 +2274,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 				}
 				// The highlighted range crosses the dot start, so its solid part ends at
 				// DotsStartFrequency.
-				if (useDotsAtStart && r.MaxFrequency > DotsStartFrequency)
+				if (useDotsAtStart && range.MaxFrequency > DotsStartFrequency)
 				{
 					int freqEnd;
 					int actualFreqEnd;
@@ -2283,7 +2283,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 					dashArray = _StrokeDashArray;
 					useDotsAtStart = false;
 					prevFreqEnd = actualFreqEnd;
-					if (prevFreqEnd < r.MaxFrequency)
+					if (prevFreqEnd < range.MaxFrequency)
 					{
 						continue;
 					}
@@ -2292,7 +2292,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing {
 				{
 					int freqEnd;
 					int actualFreqEnd;
-					freqEnd = r.MaxFrequency;
+					freqEnd = range.MaxFrequency;
 					segments.Add(CreateHighlightSegmentData(prevFreqEnd, freqEnd, true, dashArray, true, out actualFreqEnd));
 					prevFreqEnd = actualFreqEnd;
 					if ((prevFreqEnd > DotsStartFrequency) && useDotsAtStart)

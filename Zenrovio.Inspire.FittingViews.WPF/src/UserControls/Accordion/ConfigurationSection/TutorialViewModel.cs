@@ -224,9 +224,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UserControls.Accordion.Configuration
          */
         private void ApplyFixForMicrosoftBug594562()
         {
-            Type t = typeof(System.UriParser);
-            UriParser uriParser = (UriParser)t.GetField("FileUri", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            FieldInfo fieldInfo = t.GetField("m_Flags", BindingFlags.NonPublic | BindingFlags.Instance);
+            Type uriParserType = typeof(System.UriParser);
+            UriParser uriParser = (UriParser)uriParserType.GetField("FileUri", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            FieldInfo fieldInfo = uriParserType.GetField("m_Flags", BindingFlags.NonPublic | BindingFlags.Instance);
             // The flag is ORed into the shared static parser, so repeated calls leave the same
             // state. It affects every file URI in the process.
             int parserFlags = (int)fieldInfo.GetValue(uriParser);
