@@ -60,18 +60,18 @@ namespace Zenrovio.Shared.Controls.WPF
             // OR, so an empty list gives that identity.
             bool finalValue = UseLogicalAndInMultiConverter;
             int count = 0;
-            foreach (var val in values)
+            foreach (var value in values)
             {
-                if (val is bool)
+                if (value is bool)
                 {
                     if (UseLogicalAndInMultiConverter)
-                        finalValue &= (bool)val;
+                        finalValue &= (bool)value;
                     else
-                        finalValue |= (bool)val;
+                        finalValue |= (bool)value;
                 }
-                else if (val == null || val is bool?)
+                else if (value == null || value is bool?)
                 {
-                    bool? nullValue = (bool?)val;
+                    bool? nullValue = (bool?)value;
                     // Nulls are counted as "don't care", while other types are skipped without
                     // counting. count equals the array length only when every value is null (or
                     // the array is empty), and then OnNull is returned.

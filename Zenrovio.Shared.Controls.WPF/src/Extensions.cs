@@ -57,14 +57,14 @@ namespace Zenrovio.Shared.Controls.WPF
         {
             // Linear scan, so adding n items costs O(n²); null matches only null, other items
             // compare with Equals.
-            foreach ( T obj in collection )
+            foreach ( T existing in collection )
             {
-                if (obj == null)
+                if (existing == null)
                 {
                     if (item == null)
                         return;
                 }
-                else if (item != null && obj.Equals((object) item))
+                else if (item != null && existing.Equals((object) item))
                     return;
             }
 
@@ -115,11 +115,11 @@ namespace Zenrovio.Shared.Controls.WPF
             // other nodes such as Visual fall back to the visual tree.
             if (parent is ContentElement || parent is FrameworkElement)
             {
-                foreach (object obj in LogicalTreeHelper.GetChildren(parent))
+                foreach (object child in LogicalTreeHelper.GetChildren(parent))
                 {
                     // Logical children can be plain objects such as strings; only dependency
                     // objects are yielded.
-                    if (obj is DependencyObject depObj)
+                    if (child is DependencyObject depObj)
                     {
                         yield return depObj;
                     }

@@ -42,7 +42,7 @@ namespace Zenrovio.Shared.Controls.WPF
                 int count = 0;
                 // Counts by enumerating, which works for any non-generic IEnumerable. A string
                 // counts as its characters.
-                foreach (var val in enumerable)
+                foreach (var item in enumerable)
                 {
                     count++;
                 }

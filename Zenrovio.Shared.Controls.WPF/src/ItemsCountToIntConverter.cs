@@ -40,7 +40,7 @@ namespace Zenrovio.Shared.Controls.WPF
             {
                 int count = 0;
                 // Every item is visited, so a lazy sequence is run once per conversion.
-                foreach (var val in enumerable)
+                foreach (var item in enumerable)
                 {
                     count++;
                 }

@@ -34,7 +34,7 @@ namespace Zenrovio.Shared.Controls.WPF
             if (enumerable != null)
             {
                 int count = 0;
-                foreach (var val in enumerable)
+                foreach (var item in enumerable)
                 {
                     count++;
                 }
