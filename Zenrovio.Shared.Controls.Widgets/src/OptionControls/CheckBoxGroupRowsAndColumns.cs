@@ -403,8 +403,8 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls
         }
         public override object GetValue(object component)
         {
-            CheckBoxRows list = component as CheckBoxRows;
-            return list[_index];
+            CheckBoxRows rows = component as CheckBoxRows;
+            return rows[_index];
         }
         /// <summary>
         /// A value that is not a CheckBoxRow becomes null, and CollectionBase rejects null elements
@@ -412,9 +412,9 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls
         /// </summary>
         public override void SetValue(object component, object value)
         {
-            CheckBoxRows list = component as CheckBoxRows;
-            CheckBoxRow item = value as CheckBoxRow;
-            list[_index] = item;
+            CheckBoxRows rows = component as CheckBoxRows;
+            CheckBoxRow row = value as CheckBoxRow;
+            rows[_index] = row;
         }
         public override bool CanResetValue(object component) 
         {
@@ -427,8 +427,8 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls
         /// </summary>
         public override void ResetValue(object component)
         {
-            CheckBoxRows list = component as CheckBoxRows;
-            list[_index] = new CheckBoxRow();
+            CheckBoxRows rows = component as CheckBoxRows;
+            rows[_index] = new CheckBoxRow();
         }
 
         /// <summary>
@@ -769,14 +769,14 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls
         }
         public override object GetValue(object component)
         {
-            CheckBoxColumns list = component as CheckBoxColumns;
-            return list[_index];
+            CheckBoxColumns columns = component as CheckBoxColumns;
+            return columns[_index];
         }
         public override void SetValue(object component, object value)
         {
-            CheckBoxColumns list = component as CheckBoxColumns;
-            CheckBoxColumn item = value as CheckBoxColumn;
-            list[_index] = item;
+            CheckBoxColumns columns = component as CheckBoxColumns;
+            CheckBoxColumn column = value as CheckBoxColumn;
+            columns[_index] = column;
         }
         public override bool CanResetValue(object component) 
         {
@@ -789,8 +789,8 @@ namespace Zenrovio.Shared.Controls.Widgets.OptionControls
         /// </summary>
         public override void ResetValue(object component)
         {
-            CheckBoxColumns list = component as CheckBoxColumns;
-            list[_index] = new CheckBoxColumn();
+            CheckBoxColumns columns = component as CheckBoxColumns;
+            columns[_index] = new CheckBoxColumn();
         }
 
         public override bool ShouldSerializeValue(object component)
