@@ -1121,11 +1121,11 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 				if(rk == null)	return string.Empty;
 
 				// get the version value
-				object val = rk.GetValue("Version");
+				object version = rk.GetValue("Version");
 
-				if(val == null)	return string.Empty;
+				if(version == null)	return string.Empty;
 
-				return (string)val;
+				return (string)version;
 			}
 		}
 
