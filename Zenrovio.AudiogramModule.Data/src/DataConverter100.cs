@@ -643,16 +643,16 @@ namespace Zenrovio.AudiogramModule.Data
 		/// Set an intensity value for variables that we care about.  The
 		/// undefined value passes through as is (so it is skipped here).
 		/// </summary>
-		/// <param name="val"></param>
+		/// <param name="intensity"></param>
 		/// <returns></returns>
-		private short SetIntensityValue(short val)
+		private short SetIntensityValue(short intensity)
 		{
 			// The result is cast to short, so values above 3276 or below -3276 do not survive the
 			// scaling by 10; for example 3277 times 10 is 32770.
-			if(val != -32767)
+			if(intensity != -32767)
 			{	// need to apply the conversion
 				// need to convert from db to deci-db
-				return (short)(val * 10);
+				return (short)(intensity * 10);
 			}
 
 			// skipped this one.
@@ -680,15 +680,15 @@ namespace Zenrovio.AudiogramModule.Data
 		/// <summary>
 		/// Set a percent value for speech.
 		/// </summary>
-		/// <param name="val"></param>
+		/// <param name="percent"></param>
 		/// <returns></returns>
-		private short SetPercentValue(short val)
+		private short SetPercentValue(short percent)
 		{
 		
 			// the undefined value passes through as is
-			if(val != -32767)
+			if(percent != -32767)
 			{	// just convert it.
-				return (short)(val * 100);
+				return (short)(percent * 100);
 			}
 
 			// skipped this one.
