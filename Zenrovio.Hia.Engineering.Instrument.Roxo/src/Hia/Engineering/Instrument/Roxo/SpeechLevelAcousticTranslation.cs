@@ -463,22 +463,22 @@ namespace Zenrovio.Hia.Engineering.Instrument.Roxo {
          return checkSucceededYesNo;
       }
 
-      // Compare the frequencies of list1 with the reference frequencies in list2
-      bool LF_Compare(SortedList<int, double> list1, 
-                          int[] list2, 
+      // Compare the frequencies of curve with the reference frequencies in referenceFrequencies
+      bool LF_Compare(SortedList<int, double> curve, 
+                          int[] referenceFrequencies, 
                           bool equal) {
          bool compareSucceededYesNo = true;
 
          uint n = 0;
-         // If equal is set, the counts must match. In every case list1 may not be longer than
-         // list2. The loop below still runs either way and can read past list2 when list1 is
-         // longer.
-         if ((equal) && (list2.Length != list1.Count) || (list1.Count>list2.Length)) {
+         // If equal is set, the counts must match. In every case curve may not be longer than
+         // referenceFrequencies. The loop below still runs either way and can read past
+         // referenceFrequencies when curve is longer.
+         if ((equal) && (referenceFrequencies.Length != curve.Count) || (curve.Count>referenceFrequencies.Length)) {
             compareSucceededYesNo = false;
          }
 
-         foreach ( KeyValuePair<int, double> entryData in list1 ) {
-            if (entryData.Key != list2[n++]) {
+         foreach ( KeyValuePair<int, double> entryData in curve ) {
+            if (entryData.Key != referenceFrequencies[n++]) {
                compareSucceededYesNo = false;
             }
          }
