@@ -33,8 +33,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
             if (!config1.ProductFamily.IsSameAnimalNameAs(config2.ProductFamily))
                 return CompatibilityFailureReason.Generic;
 
-            ProductTier a = config1.ProductFamily.Tier();
-            ProductTier b = config2.ProductFamily.Tier();
+            ProductTier tier1 = config1.ProductFamily.Tier();
+            ProductTier tier2 = config2.ProductFamily.Tier();
 
             // If one of the devices is a bic cros or cros, then:
             //    Make sure devices are in US or Canada target Aud
@@ -46,8 +46,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 if (CommonFunctions.IsUSOrCanadaTargetAudience())
                 {
                     // Neither device is in the budget tier, so its all good
-                    if ((!(a == ProductTier.Budget)) &&
-                        (!(b == ProductTier.Budget)))
+                    if ((!(tier1 == ProductTier.Budget)) &&
+                        (!(tier2 == ProductTier.Budget)))
                         return CompatibilityFailureReason.None;
 
                     // At least one device is in the Budget tier, only allowed when both devices are part of the cros system
@@ -62,12 +62,12 @@ namespace Zenrovio.Hia.Audiology.Instrument
             }
 
             //if both devices are in the same product tier, accept the fit/match
-            if (a == b)
+            if (tier1 == tier2)
                 return CompatibilityFailureReason.None;
 
-            else if ((a == ProductTier.Dependable) || (a == ProductTier.Standard) || (a == ProductTier.Premium))
+            else if ((tier1 == ProductTier.Dependable) || (tier1 == ProductTier.Standard) || (tier1 == ProductTier.Premium))
             {
-                if ((b == ProductTier.Dependable) || (b == ProductTier.Standard) || (b == ProductTier.Premium))
+                if ((tier2 == ProductTier.Dependable) || (tier2 == ProductTier.Standard) || (tier2 == ProductTier.Premium))
                     return CompatibilityFailureReason.None;
             }
 
@@ -76,8 +76,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
             return CompatibilityFailureReason.Generic;
         }
         //-------------------------------------------------------------------------------------
-        private static CompatibilityFailureReason CheckCROSCompatibility(AudiologyInstrumentConfig a1, 
-                                                                         AudiologyInstrumentConfig a2,
+        private static CompatibilityFailureReason CheckCROSCompatibility(AudiologyInstrumentConfig config1, 
+                                                                         AudiologyInstrumentConfig config2,
                                                                          CrosBiCrosDeviceType crosDeviceType1,
                                                                          CrosBiCrosDeviceType crosDeviceType2, 
                                                                          bool isSimulate, bool deviceOneIsDemoUnit, 
@@ -92,7 +92,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 return CompatibilityFailureReason.IsSameCROSside;
 
             // check if the con are incompatible from a product family stand point
-            switch (a1.ProductFamily)
+            switch (config1.ProductFamily)
             {
                 case ProductFamily.AlumaTriIIIx:
                 case ProductFamily.AlumaTriIII:
@@ -167,26 +167,26 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 case ProductFamily.CXD70S:
                 case ProductFamily.CXD63:
                     //Check whether styles are the same...do not accept
-                    if (a1.Style != a2.Style)
+                    if (config1.Style != config2.Style)
                         return CompatibilityFailureReason.CrosStyle; //4;
 
                     // The styles already match at this point, so in simulation both devices share
                     // a style; an Unknown product type for that style is still rejected.
                     if (isSimulate)
                     {
-                        if (a1.Style.ConvertToProductType() == ProductType.Unknown ||
-                            a2.Style.ConvertToProductType() == ProductType.Unknown)
+                        if (config1.Style.ConvertToProductType() == ProductType.Unknown ||
+                            config2.Style.ConvertToProductType() == ProductType.Unknown)
                         {
                             return CompatibilityFailureReason.CrosStyle; //4;
                         }
                     }
 
                     //Check whether both devices, if cros, have the same CP capabilities...do not accept
-                    if (CommonFunctions.CircuitFeaturePackageHasAV(a1.CircuitFeaturePackageID) != CommonFunctions.CircuitFeaturePackageHasAV(a2.CircuitFeaturePackageID))
+                    if (CommonFunctions.CircuitFeaturePackageHasAV(config1.CircuitFeaturePackageID) != CommonFunctions.CircuitFeaturePackageHasAV(config2.CircuitFeaturePackageID))
                         return CompatibilityFailureReason.CROSSCPMismatch;//5;
 
                     // Disallow the simulation of Kind devices
-                    if (a1.IsKINDDemoDevice() != a2.IsKINDDemoDevice())
+                    if (config1.IsKINDDemoDevice() != config2.IsKINDDemoDevice())
                         return CompatibilityFailureReason.Generic;
 
                     // Disallow a manga demo unit cros and a non manga demo unit unit cros
