@@ -105,7 +105,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         /// <summary>
         /// The button acts only when the current side overlaps the side this button was built for.
         /// </summary>
-        private bool CanExecuteLinkMemory(object obj)
+        private bool CanExecuteLinkMemory(object parameter)
         {
             return new SideHelper(this.CurrentSide).DoesSideIntersect(this._AssociatedSide);
         }
@@ -127,9 +127,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         /// CanExecute is checked again here, since Execute can be invoked without the UI consulting
         /// it first.
         /// </summary>
-        private void ExcuteLinkMemory(object obj)
+        private void ExcuteLinkMemory(object parameter)
         {
-            if (!CanExecuteLinkMemory(obj))
+            if (!CanExecuteLinkMemory(parameter))
             {
                 return;
             }

@@ -1628,7 +1628,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
         #region OKCommand
         public DelegateCommand OKCommand { get; private set; }
 
-        private void ExecuteOK(object obj)
+        private void ExecuteOK(object doBestFit)
         {
             if (_isDirty)
             {
@@ -1637,7 +1637,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
 
             // The command parameter is passed to the close args. Convert.ToBoolean throws if it is
             // not convertible.
-            CloseCommandExecuted?.Invoke(this, new DSLIOOptionsDialogCloseEventArgs(Convert.ToBoolean(obj, CultureInfo.InvariantCulture), false, false));
+            CloseCommandExecuted?.Invoke(this, new DSLIOOptionsDialogCloseEventArgs(Convert.ToBoolean(doBestFit, CultureInfo.InvariantCulture), false, false));
         }
 
         /// <summary>

@@ -365,7 +365,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
         /// sides, then room for one more capture. The first failure shows a message and stops;
         /// navigation happens only when all pass.
         /// </summary>
-        private void ExecuteLaunchIntegratedSpeechMapping(object obj)
+        private void ExecuteLaunchIntegratedSpeechMapping(object parameter)
         {
             if (IsSoundCardValid == false)
             {
@@ -408,7 +408,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
                 return;
             }
 
-            GetNavigationCommand(commands => commands.NavigateToIntegratedSpeechMapping).Execute(obj);
+            GetNavigationCommand(commands => commands.NavigateToIntegratedSpeechMapping).Execute(parameter);
         }
 
         #endregion public properties
