@@ -45,11 +45,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         {
             get
             {
-                return new DelegateCommand((obj) => 
+                return new DelegateCommand((parameter) => 
                 {
-                    if (obj is double)
+                    if (parameter is double)
                     {
-                        double dval = (double)obj;
+                        double newValue = (double)parameter;
 
                         // Changes are ignored while the parent is refreshing, and also when there
                         // is no parent, because a null parent makes the comparison false.
@@ -57,13 +57,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
                         {
                             if (this.LeftAdjustment != null)
                             {
-                                this.LeftAdjustment.Value = dval;
+                                this.LeftAdjustment.Value = newValue;
                             }
                             // In bilateral mode the left slider value is mirrored to the right
                             // ear, so both ears end up with the same value.
                             if (this.CurrentSide.IsSideIncluded(Side.Right))
                             {
-                                this.RightAdjustment.Value = dval;
+                                this.RightAdjustment.Value = newValue;
                             }
                         }
                     }
@@ -78,21 +78,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CommonViewModels
         {
             get
             {
-                return new DelegateCommand((obj) =>
+                return new DelegateCommand((parameter) =>
                 {
-                    if (obj is double)
+                    if (parameter is double)
                     {
-                        double dval = (double)obj;
+                        double newValue = (double)parameter;
 
                         if (this.ParentSoundClassViewModel?.IsRefreshing == false)
                         { 
                             if (this.RightAdjustment != null)
                             {
-                                this.RightAdjustment.Value = dval;
+                                this.RightAdjustment.Value = newValue;
                             }
                             if (this.CurrentSide.IsSideIncluded(Side.Left))
                             {
-                                this.LeftAdjustment.Value = dval;
+                                this.LeftAdjustment.Value = newValue;
                             }
                         }
                     }

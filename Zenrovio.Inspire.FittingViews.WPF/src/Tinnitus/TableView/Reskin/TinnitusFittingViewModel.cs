@@ -983,13 +983,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
     {
       get
       {
-        return new DelegateCommand(obj =>
+        return new DelegateCommand(gogIndex =>
         {
           // A non-integer parameter falls back to gog 0.
           int idxGog = 0;
-          if (obj is Int32)
+          if (gogIndex is Int32)
           {
-            idxGog = (Int32)obj;
+            idxGog = (Int32)gogIndex;
           }
           ParentViewModel.GogsCollapsed[idxGog] = !ParentViewModel.GogsCollapsed[idxGog];
 
