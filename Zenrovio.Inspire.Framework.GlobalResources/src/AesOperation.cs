@@ -22,7 +22,7 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
         public static string EncryptString(string key, string plainText) 
         {       
             byte[] iv = new byte[16];
-            byte[] array;
+            byte[] encrypted;
 
             using (Aes aes = Aes.Create())
             {
@@ -33,19 +33,19 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 
                 using (MemoryStream memoryStream = new MemoryStream())
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream((Stream)memoryStream, encryptor, CryptoStreamMode.Write))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                     {
-                        using (StreamWriter streamWriter = new StreamWriter((Stream)cryptoStream))
+                        using (StreamWriter streamWriter = new StreamWriter(cryptoStream))
                         {
                             streamWriter.Write(plainText);
                         }
 
-                        array = memoryStream.ToArray();
+                        encrypted = memoryStream.ToArray();
                     }
                 }
             }
 
-            return Convert.ToBase64String(array);
+            return Convert.ToBase64String(encrypted);
         }
 
         /// <summary>
@@ -67,9 +67,9 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 
                 using (MemoryStream memoryStream = new MemoryStream(buffer))
                 {
-                    using (CryptoStream cryptoStream = new CryptoStream((Stream)memoryStream, decryptor, CryptoStreamMode.Read))
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                     {
-                        using (StreamReader streamReader = new StreamReader((Stream)cryptoStream))
+                        using (StreamReader streamReader = new StreamReader(cryptoStream))
                         {
                             return streamReader.ReadToEnd();
                         }
