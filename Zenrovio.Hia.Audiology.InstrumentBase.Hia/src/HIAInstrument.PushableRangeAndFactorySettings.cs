@@ -491,17 +491,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                             in mem2.Elements("Parameter") on
                             new { id = id1, channel = channel1 } equals
                             new { id = param2.Attribute("ID").Value, channel = param2.Attribute("Channel").Value }
-                            let val1 = param1.Attribute("Value").Value
-                            let val2 = param2.Attribute("Value").Value
-                            where val1 != val2
+                            let oldValue = param1.Attribute("Value").Value
+                            let newValue = param2.Attribute("Value").Value
+                            where oldValue != newValue
                             // Remove the CueIndicatorSpeechLevel parameter from the comparison.
                             // This parameter will always be changed when the AidIdentityMDA is updated.
                             where param1.Attribute("ID").Value != "CueIndicatorSpeechLevel"
                             select new XElement("Parameter",
                                 new XAttribute("ID", param1.Attribute("ID").Value),
                                 new XAttribute("Channel", param2.Attribute("Channel").Value),
-                                new XAttribute("OldValue", val1),
-                                new XAttribute("NewValue", val2)));
+                                new XAttribute("OldValue", oldValue),
+                                new XAttribute("NewValue", newValue)));
 
             var xml = new XDocument();
             xml.Add(new XElement("EngineeringInstrumentDiff", diffs));

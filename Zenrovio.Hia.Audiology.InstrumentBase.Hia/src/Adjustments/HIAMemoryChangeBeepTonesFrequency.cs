@@ -224,7 +224,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                     m_positionsForVoice.Add(true);
                 }
 
-                string[] text = { string.Empty };
+                string[] joinedPhrases = { string.Empty };
                 string concat = string.Empty;
                 string delimiter = AudiologyTranslator.GetString(AudiologyStringKeys.ASCCFreqPerformanceStringSpeechDelimiter);
                 foreach (VoiceSetPhrase phrase in data)
@@ -233,9 +233,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 }
                 // Drops the trailing delimiter, e.g. "A;B;" becomes "A;B". The list is not empty
                 // here, so the text is longer than the delimiter.
-                text[0] = concat.Substring(0, concat.Length - delimiter.Length);
+                joinedPhrases[0] = concat.Substring(0, concat.Length - delimiter.Length);
 
-                m_performanceStringList = ((HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(m_name, text, Taper);
+                m_performanceStringList = ((HIAInstrument)m_parentInstrument).TaperLookup.FillPerformanceStringList(m_name, joinedPhrases, Taper);
                 m_ToolTipList = m_performanceStringList;
                 m_voiceSetPhraseData = data;
                 // After voice phrases are loaded, syncing reads the alert type instead of the
