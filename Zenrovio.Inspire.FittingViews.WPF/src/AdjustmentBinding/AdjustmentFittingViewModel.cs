@@ -217,9 +217,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
             // refreshes that use the same factory keep their own name.
             string originalName = viewModelFactory.Name;
             viewModelFactory.Name = nameOverride;
-            BinauralBooleanAdjustmentCompositeViewModel retVal = RefreshAdjustmentViewModel(viewModel, viewModelFactory, getAdjustment);
+            BinauralBooleanAdjustmentCompositeViewModel refreshedViewModel = RefreshAdjustmentViewModel(viewModel, viewModelFactory, getAdjustment);
             viewModelFactory.Name = originalName;
-            return retVal;
+            return refreshedViewModel;
         }
 
         protected internal BinauralBooleanAdjustmentCompositeViewModel RefreshAdjustmentViewModel(
@@ -332,9 +332,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
         {
             string originalName = viewModelFactory.Name;
             viewModelFactory.Name = nameOverride;
-            BinauralNullableBooleanAdjustmentCompositeViewModel retVal = RefreshAdjustmentViewModel(viewModel, viewModelFactory, getAdjustment);
+            BinauralNullableBooleanAdjustmentCompositeViewModel refreshedViewModel = RefreshAdjustmentViewModel(viewModel, viewModelFactory, getAdjustment);
             viewModelFactory.Name = originalName;
-            return retVal;
+            return refreshedViewModel;
         }
 
         protected internal BinauralNullableBooleanAdjustmentCompositeViewModel RefreshAdjustmentViewModel(

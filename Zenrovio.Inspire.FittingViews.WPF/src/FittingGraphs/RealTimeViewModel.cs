@@ -580,14 +580,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
         {
             get
             {
-                Brush retLeft = _gainBrushCylinderLeft;
-                Brush retRight = _gainBrushCylinderRight;
+                Brush leftBrush = _gainBrushCylinderLeft;
+                Brush rightBrush = _gainBrushCylinderRight;
 
                 var cm = RealTimeProvider.CaptureManager_GetCaptureManager();
                 if (RealTimeProvider.DisplayManager_DisplayStyle == 0)
                 {
-                    retLeft = _gainBrushBarLeft;
-                    retRight = _gainBrushBarRight;
+                    leftBrush = _gainBrushBarLeft;
+                    rightBrush = _gainBrushBarRight;
                 }
 
                 // Any side other than Left gets the right-ear colour. MaxMarkBrush and
@@ -595,9 +595,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 // that is neither Left nor Right gets different colours from these two tests.
                 if (Side != Side.Left)
                 {
-                    return retRight;
+                    return rightBrush;
                 }
-                return retLeft;
+                return leftBrush;
             }
         }
 

@@ -1050,7 +1050,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         /// </summary>
         private IUpDownAdjustment GetUpDownAdjustment(IMemory mem)
         {
-            var returnM = new TableMultiUpDownAdjustment(FineTuningSelectionManager, mem);
+            var upDownAdjustment = new TableMultiUpDownAdjustment(FineTuningSelectionManager, mem);
 
             // A memory can belong to the left side, the right side or both, and the previous
             // adjustment for each side it belongs to is disposed before being replaced.
@@ -1063,7 +1063,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                     _mostRecentUpDownAdjustment_Left.Dispose();
                 }
 
-                _mostRecentUpDownAdjustment_Left = returnM;
+                _mostRecentUpDownAdjustment_Left = upDownAdjustment;
                 _mostRecentUpDownAdjustment_Left.Incremented += _mostRecentUpDownAdjustment_Left_Incremented;
                 _mostRecentUpDownAdjustment_Left.Decremented += _mostRecentUpDownAdjustment_Left_Decremented;
             }
@@ -1077,12 +1077,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                     _mostRecentUpDownAdjustment_Right.Dispose();
                 }
 
-                _mostRecentUpDownAdjustment_Right = returnM;
+                _mostRecentUpDownAdjustment_Right = upDownAdjustment;
                 _mostRecentUpDownAdjustment_Right.Incremented += _mostRecentUpDownAdjustment_Right_Incremented;
                 _mostRecentUpDownAdjustment_Right.Decremented += _mostRecentUpDownAdjustment_Right_Decremented;
             }
 
-            return returnM;
+            return upDownAdjustment;
         }
 
         private TableMultiUpDownAdjustment _mostRecentUpDownAdjustment_Left = null;
