@@ -276,24 +276,24 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
 
             // Moving left and top by endSize while the width and height grow by twice endSize
             // keeps the ring centred on the handle. From a diameter of 13 the ring grows to 43.
-            DoubleAnimation animation1 = new DoubleAnimation(EllipseOffsetX, EllipseOffsetX - endSize, new Duration(TimeSpan.FromSeconds(duration)));
-            Storyboard.SetTargetProperty(animation1, new PropertyPath(Canvas.LeftProperty));
+            DoubleAnimation leftAnimation = new DoubleAnimation(EllipseOffsetX, EllipseOffsetX - endSize, new Duration(TimeSpan.FromSeconds(duration)));
+            Storyboard.SetTargetProperty(leftAnimation, new PropertyPath(Canvas.LeftProperty));
 
-            DoubleAnimation animation2 = new DoubleAnimation(EllipseOffsetY, EllipseOffsetY - endSize, new Duration(TimeSpan.FromSeconds(duration)));
-            Storyboard.SetTargetProperty(animation2, new PropertyPath(Canvas.TopProperty));
+            DoubleAnimation topAnimation = new DoubleAnimation(EllipseOffsetY, EllipseOffsetY - endSize, new Duration(TimeSpan.FromSeconds(duration)));
+            Storyboard.SetTargetProperty(topAnimation, new PropertyPath(Canvas.TopProperty));
 
-            DoubleAnimation animation3 = new DoubleAnimation(Diameter, Diameter + (endSize * 2), new Duration(TimeSpan.FromSeconds(duration)));
-            Storyboard.SetTargetProperty(animation3, new PropertyPath(FrameworkElement.WidthProperty));
+            DoubleAnimation widthAnimation = new DoubleAnimation(Diameter, Diameter + (endSize * 2), new Duration(TimeSpan.FromSeconds(duration)));
+            Storyboard.SetTargetProperty(widthAnimation, new PropertyPath(FrameworkElement.WidthProperty));
 
-            DoubleAnimation animation4 = new DoubleAnimation(Diameter, Diameter + (endSize * 2), new Duration(TimeSpan.FromSeconds(duration)));
-            Storyboard.SetTargetProperty(animation4, new PropertyPath(FrameworkElement.HeightProperty));
+            DoubleAnimation heightAnimation = new DoubleAnimation(Diameter, Diameter + (endSize * 2), new Duration(TimeSpan.FromSeconds(duration)));
+            Storyboard.SetTargetProperty(heightAnimation, new PropertyPath(FrameworkElement.HeightProperty));
 
-            DoubleAnimation animation5 = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(duration)));
-            Storyboard.SetTargetProperty(animation5, new PropertyPath(UIElement.OpacityProperty));
+            DoubleAnimation opacityAnimation = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(duration)));
+            Storyboard.SetTargetProperty(opacityAnimation, new PropertyPath(UIElement.OpacityProperty));
 
             Storyboard sb = new Storyboard()
             {
-                Children = { animation1, animation2, animation3, animation4, animation5 }
+                Children = { leftAnimation, topAnimation, widthAnimation, heightAnimation, opacityAnimation }
             };
 
             // The storyboard runs once with no repeat; the ring stays on the canvas at zero

@@ -197,18 +197,18 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Graphing
         {
             try
             {
-                var county = _parentCurve._highlightSegmentElements;
-                var countx = VisualTreeHelper.GetChildrenCount(county);
+                var segmentElements = _parentCurve._highlightSegmentElements;
+                var childCount = VisualTreeHelper.GetChildrenCount(segmentElements);
 
-                var stackPanel = (StackPanel)VisualTreeHelper.GetChild(VisualTreeHelper.GetChild(VisualTreeHelper.GetChild(county, 0), 0), 0);
+                var stackPanel = (StackPanel)VisualTreeHelper.GetChild(VisualTreeHelper.GetChild(VisualTreeHelper.GetChild(segmentElements, 0), 0), 0);
                 var regionElements = stackPanel.Children;
                 foreach (FrameworkElement region in regionElements)
                 {
                     object dataContext = region.DataContext;
                     if (dataContext == this)
                     {
-                        Canvas canvas1 = (Canvas)VisualTreeHelper.GetChild(region, 0);
-                        return canvas1.Children[1] as Polyline;
+                        Canvas canvas = (Canvas)VisualTreeHelper.GetChild(region, 0);
+                        return canvas.Children[1] as Polyline;
                     }
                 }
             }
