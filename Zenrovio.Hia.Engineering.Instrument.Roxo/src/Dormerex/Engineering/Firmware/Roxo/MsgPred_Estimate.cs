@@ -864,9 +864,9 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             // stay in place, and the pairs at 2 to 31 are reversed, so the pair at 2/3 takes the
             // source pair 30/31. The data is read from the copy tmp, which makes the in-place call
             // with h and hReshuffled as the same object give the same result as a separate output.
-            for (uint b = 0; b < 2; b++) // over two blocks
+            for (uint block = 0; block < 2; block++) // over two blocks
             {
-               uint offset = b * 32;
+               uint offset = block * 32;
 
                hReshuffled.FloatSetValue(tmp.array[offset], offset);
                hReshuffled.FloatSetValue(tmp.array[offset + 1], offset + 1);

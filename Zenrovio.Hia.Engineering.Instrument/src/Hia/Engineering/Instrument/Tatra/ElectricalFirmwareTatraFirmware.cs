@@ -648,12 +648,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
             var bandPower = new double[LC_N_BAND];
             uint settleBlocks = LC_WOLA_ANALYSIS_LENGTH / LC_WOLA_BLOCK_LENGTH;
             uint n = 0;
-            for (uint b = 0; b < settleBlocks + LC_TONE_AVERAGE_BLOCKS; b++)
+            for (uint blockIndex = 0; blockIndex < settleBlocks + LC_TONE_AVERAGE_BLOCKS; blockIndex++)
             {
                 for (uint i = 0; i < LC_WOLA_BLOCK_LENGTH; i++, n++)
                     block.SetValue(i, Math.Cos(2.0 * Math.PI * frequencyHz * n / LC_FSAMPLE_HZ));
                 wola.Analyze(block, ref analyzed);
-                if (b < settleBlocks)
+                if (blockIndex < settleBlocks)
                     continue;
                 analyzed.ComplexCalculatePower(ref power);
                 for (uint band = 0; band < LC_N_BAND; band++)
