@@ -278,17 +278,17 @@ namespace Zenrovio.Inspire.OfficeSystem
         {
             get
             {
-                string text = this.Info.Description;
+                string description = this.Info.Description;
 
                 OfficeSystemRoot instance = OfficeSystemRoot.Instance;
                 int maxLength = instance.ItemDescriptionMaxLength;
 
                 // Example: a 60-character info description with a maximum of 40 returns only the
                 // first 40 characters; the stored text is not shortened.
-                if (text.Length > maxLength)
-                    text = text.Substring(0, maxLength);
+                if (description.Length > maxLength)
+                    description = description.Substring(0, maxLength);
 
-                return text;
+                return description;
             }
             set
             {
