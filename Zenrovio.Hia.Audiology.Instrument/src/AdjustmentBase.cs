@@ -112,8 +112,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 {
                     return m_performanceString;
                 }
-                string[] list = PerformanceStringList;
-                return (list != null && m_position >= 0 && m_position < list.Length) ? list[m_position] : null;
+                string[] performanceStrings = PerformanceStringList;
+                return (performanceStrings != null && m_position >= 0 && m_position < performanceStrings.Length) ? performanceStrings[m_position] : null;
             }
         }
 
