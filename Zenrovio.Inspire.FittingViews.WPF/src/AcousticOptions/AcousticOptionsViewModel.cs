@@ -2262,29 +2262,29 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
         private Zenrovio.DataTracking.DataTrackingObjects.AcousticOptionsAndRecommendationsData BuildDataTrackingItem(AcousticOptionsSideViewModel vm, DeviceType type)
         {
-            var item = new Zenrovio.DataTracking.DataTrackingObjects.AcousticOptionsAndRecommendationsData();
+            var trackingData = new Zenrovio.DataTracking.DataTrackingObjects.AcousticOptionsAndRecommendationsData();
 
             if (type == DeviceType.BTE)
             {
-                item.Connector = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedConnector.Key.ToString(), IsRecommended = vm.SelectedConnector.IsRecommended };
-                item.TubeSize = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedTube.Key.ToString(), IsRecommended = vm.SelectedTube.IsRecommended };
+                trackingData.Connector = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedConnector.Key.ToString(), IsRecommended = vm.SelectedConnector.IsRecommended };
+                trackingData.TubeSize = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedTube.Key.ToString(), IsRecommended = vm.SelectedTube.IsRecommended };
             }
 
             if (type == DeviceType.RIC)
             {
-                item.ReceiverType = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedReceiverType.Key.ToString(), IsRecommended = vm.SelectedReceiverType.IsRecommended };
-                item.ReceiverMatrix = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedMatrix.Key.ToString(), IsRecommended = vm.SelectedMatrix.IsRecommended };
+                trackingData.ReceiverType = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedReceiverType.Key.ToString(), IsRecommended = vm.SelectedReceiverType.IsRecommended };
+                trackingData.ReceiverMatrix = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedMatrix.Key.ToString(), IsRecommended = vm.SelectedMatrix.IsRecommended };
             }
 
             if (vm.SelectedEarpiece != null)
-                item.EarpieceType = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedEarpiece.Key.ToString(), IsRecommended = vm.SelectedEarpiece.IsRecommended };
+                trackingData.EarpieceType = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedEarpiece.Key.ToString(), IsRecommended = vm.SelectedEarpiece.IsRecommended };
 
             if (vm.SelectedVent.Key is EarbudType)
-                item.Earbud = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedVent.Key.ToString(), IsRecommended = vm.SelectedVent.IsRecommended };
+                trackingData.Earbud = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedVent.Key.ToString(), IsRecommended = vm.SelectedVent.IsRecommended };
             else
-                item.Vent = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedVent.Key.ToString(), IsRecommended = vm.SelectedVent.IsRecommended };
+                trackingData.Vent = new Zenrovio.DataTracking.DataTrackingObjects.SingleAcousticOptionDataTrackingUnit { AcousticOption = vm.SelectedVent.Key.ToString(), IsRecommended = vm.SelectedVent.IsRecommended };
 
-            return item;
+            return trackingData;
         }
     }
 }

@@ -253,19 +253,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.SwapFit
 
         private void SameInstrumentConnectedChanged(object sender, EventArgs e)
         {
-            var item = sender as FittingInstrument;
-            if (item == null)
+            var instrument = sender as FittingInstrument;
+            if (instrument == null)
             {
                 return;
             }
 
             // Losing either side marks the transfer as disconnected; returning to normal needs
             // this side back and the other side absent or connected too.
-            if (!item.CanCommunicateWithLiveInstrument)
+            if (!instrument.CanCommunicateWithLiveInstrument)
             {
                 SetDisconnectedState();
             }
-            else if (GetInstrument(item.Side.OtherSide()).Instrument == null || GetInstrument(item.Side.OtherSide()).CanCommunicateWithLiveInstrument)
+            else if (GetInstrument(instrument.Side.OtherSide()).Instrument == null || GetInstrument(instrument.Side.OtherSide()).CanCommunicateWithLiveInstrument)
             {
                 // Reconnecting resets the page to its not-started state so the transfer can be run
                 // again from the beginning.
