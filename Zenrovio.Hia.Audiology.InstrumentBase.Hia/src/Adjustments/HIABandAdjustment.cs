@@ -242,7 +242,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
     internal string BuildToolTipBase()
     {
       string suffix;
-      string k = string.Empty;
+      string toolTip = string.Empty;
       string bandName = string.Empty;
       // Below 1000 Hz the label shows whole hertz. From 1000 up it shows kHz, with no decimals
       // when the value is exact and one decimal otherwise. For example, 2000 gives "2" and 1500
@@ -261,9 +261,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
         bandName = AudiologyTranslator.GetString(AudiologyStringKeys.KHzGain).Trim();
       }
 
-      k = suffix + " " + bandName;
+      toolTip = suffix + " " + bandName;
 
-      return k;
+      return toolTip;
     }
 
     /// <summary>
