@@ -213,7 +213,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
             }
         }
 
-        private void OnUpdateUIStateHandler(Object o, EventArgs e)
+        private void OnUpdateUIStateHandler(Object sender, EventArgs e)
         {
             OnUpdateUIState();
         }

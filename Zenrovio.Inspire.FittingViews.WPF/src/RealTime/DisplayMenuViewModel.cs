@@ -101,7 +101,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
         /// Selection state lives outside DisplayOptionInfo, so each option is told to re-read
         /// Selected.
         /// </summary>
-        private void OnSoundViewDisplayOptionsChanged(Object o, EventArgs e)
+        private void OnSoundViewDisplayOptionsChanged(Object sender, EventArgs e)
         {
             if (DisplayOptions != null)
             {

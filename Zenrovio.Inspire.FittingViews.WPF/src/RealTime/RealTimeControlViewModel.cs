@@ -229,7 +229,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
             }
         }
 
-        private void OnUpdateUIState(object o, EventArgs e)
+        private void OnUpdateUIState(object sender, EventArgs e)
         {
             UpdateRealTimeViewPresentedState();
             FireCanExecuteChangedOnAllMenuCommands();
@@ -249,22 +249,22 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
             DisplayMenuCommand.FireCanExecuteChanged();
         }
 
-        private void OnViewPauseChanged(object o, EventArgs e)
+        private void OnViewPauseChanged(object sender, EventArgs e)
         {
             RefreshPlayPauseIndicators();
         }
 
-        private void OnCaptureOverTimeActiveChanged(object o, EventArgs e)
+        private void OnCaptureOverTimeActiveChanged(object sender, EventArgs e)
         {
             OnPropertyChanged("IsCaptureOverTimeActive");
         }
 
-        private void OnRealTimeForFittingRequestChanged(object o, EventArgs e)
+        private void OnRealTimeForFittingRequestChanged(object sender, EventArgs e)
         {
             FireCanExecuteChangedOnAllMenuCommands();
         }
 
-        private void OnRealTimeCurrentPollingChanged(object o, EventArgs e)
+        private void OnRealTimeCurrentPollingChanged(object sender, EventArgs e)
         {
             FireCanExecuteChangedOnAllMenuCommands();
         }

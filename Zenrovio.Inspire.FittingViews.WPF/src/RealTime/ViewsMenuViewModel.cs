@@ -221,7 +221,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.RealTime
             DataTypes[1].Name = freqTranslate ? UITranslator.GetString(InspireStringEnums.InspireStringKeys.aggregatedInput2) : UITranslator.GetString(InspireStringEnums.InspireStringKeys.wholeDevice);
         }
 
-        private void OnDisplayStyleChanged(object o, EventArgs e)
+        private void OnDisplayStyleChanged(object sender, EventArgs e)
         {
             BarsStyle.UpdateCheckedState();
             LinesStyle.UpdateCheckedState();

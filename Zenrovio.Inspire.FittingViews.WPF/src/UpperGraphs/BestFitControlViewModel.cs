@@ -99,7 +99,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
             }
         }
 
-        void OnBestFitSingleAvailableChanged( object o, System.EventArgs e )
+        void OnBestFitSingleAvailableChanged( object sender, System.EventArgs e )
         {
             UpdateAllButtonStates();
         }
@@ -112,7 +112,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.UpperGraphs
             RaisePropertyChanged( () => IsCurrentMemoryAvailableForBestFit );
         }
 
-        void OnViewChanged( object o, System.EventArgs e )
+        void OnViewChanged( object sender, System.EventArgs e )
         {
             // Whether the popup can open depends on the active view, so only this command is
             // re-queried.

@@ -163,7 +163,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         /// Changes that came from the table itself are ignored. Without this check, every table
         /// selection would echo back through the mediator and clear itself.
         /// </summary>
-        void _musicCuesMediator_SelectedSoftIndexesChanged(object o, MusicSelectionChangedEventArgs e)
+        void _musicCuesMediator_SelectedSoftIndexesChanged(object sender, MusicSelectionChangedEventArgs e)
         {
             if (e.Source == MusicSelectionChangedSource.Table)
                 return;
@@ -171,7 +171,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
             DeselectAllCells();
         }
 
-        void _musicCuesMediator_SelectedLoudIndexesChanged(object o, MusicSelectionChangedEventArgs e)
+        void _musicCuesMediator_SelectedLoudIndexesChanged(object sender, MusicSelectionChangedEventArgs e)
         {
             if (e.Source == MusicSelectionChangedSource.Table)
                 return;

@@ -934,7 +934,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
         }
 
         //Gets sent up to a parent style model when the left and right tables are on the same screen and the up/down buttons are concerned
-        private void OnPreviewableCommandPropertyChanged(object o, PropertyChangedEventArgs e)
+        private void OnPreviewableCommandPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "IsCommandPreviewed")
             {
@@ -944,7 +944,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning.TablesView
                 SelectionInProgressRefCountMap[CurveInputLevel.Medium]++;
                 SelectionInProgressRefCountMap[CurveInputLevel.Medium]++;
                 SelectionInProgressRefCountMap[CurveInputLevel.Loud]++;
-                PreviewableCommand previewedUpDownCommand = (PreviewableCommand)o;
+                PreviewableCommand previewedUpDownCommand = (PreviewableCommand)sender;
                 Side sideToSetTable = Side.Left;
                 bool isIncrement = true;
                 // The checks run in order right, left, binaural, and a later match overrides the

@@ -1837,7 +1837,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.TableView.Reskin
             RefreshEverything();
         }
 
-        private void TinnitusCuesSelectedIndexesChanged(object o, TinnitusSelectionChangedEventArgs tinnitusSelectionChangedEventArgs)
+        private void TinnitusCuesSelectedIndexesChanged(object sender, TinnitusSelectionChangedEventArgs tinnitusSelectionChangedEventArgs)
         {
             // Events this view raised itself are skipped, because reacting to them would
             // recalculate again and could loop through the mediator.
