@@ -797,62 +797,62 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 		{
 			uint index = 0;
 			uint indexInternal = 0;
-			bool value = true;
+			bool found = true;
 			// must be from electricalFirmware, not overall getFrequencyHz
 
-			for ( ; index < frequencyHz.GetLength && value != false; index++ )
+			for ( ; index < frequencyHz.GetLength && found != false; index++ )
 			{
 				// Frequencies are looked up on the electrical input grid, so keys must match that
 				// grid.
-				value = _electricalFirmwareTatraInput.getFrequencyIndex( frequencyHz.array[index], ref indexInternal );
+				found = _electricalFirmwareTatraInput.getFrequencyIndex( frequencyHz.array[index], ref indexInternal );
 				toneIndex[index] = indexInternal;
 			}
-			return value;
+			return found;
 		}
 		private bool LF_FindFrequencyIndex( double[] frequencyHz, out uint[] toneIndex )
 		{
 			uint index = 0;
 			uint indexInternal = 0;
-			bool value = true;
+			bool found = true;
 			toneIndex = new uint[frequencyHz.Length];
 			// must be from electricalFirmware, not overall getFrequencyHz
 
-			for ( ; index < frequencyHz.Length && value != false; index++ )
+			for ( ; index < frequencyHz.Length && found != false; index++ )
 			{
-				value = _electricalFirmwareTatraInput.getFrequencyIndex( ( float )frequencyHz[index], ref indexInternal );
+				found = _electricalFirmwareTatraInput.getFrequencyIndex( ( float )frequencyHz[index], ref indexInternal );
 				toneIndex[index] = indexInternal;
 			}
-			return value;
+			return found;
 		}
 
 		private Vecfun LF_ConvertModelElementToVecfun( ModelElement[] input, out Vecfun keyHz )
 		{
 			keyHz = new Vecfun( ( uint )input.Length );
-			var value = new Vecfun( ( uint )input.Length );
+			var values = new Vecfun( ( uint )input.Length );
 			for ( uint i = 0; i < input.Length; i++ )
 			{
 				keyHz.FloatSetValue( input[i].Key, i );
-				value.FloatSetValue( ( float )input[i].Value, i );
+				values.FloatSetValue( ( float )input[i].Value, i );
 			}
-			return value;
+			return values;
 		}
 		private Vecfun LF_ConvertModelElementKeyToVecfun( ModelElement[] input )
 		{
-			var value = new Vecfun( ( uint )input.Length );
+			var keys = new Vecfun( ( uint )input.Length );
 			for ( uint i = 0; i < input.Length; i++ )
 			{
-				value.FloatSetValue( input[i].Key, i );
+				keys.FloatSetValue( input[i].Key, i );
 			}
-			return value;
+			return keys;
 		}
 		private Vecfun LF_ConvertModelElementValueToVecfun( ModelElement[] input )
 		{
-			var value = new Vecfun( ( uint )input.Length );
+			var values = new Vecfun( ( uint )input.Length );
 			for ( uint i = 0; i < input.Length; i++ )
 			{
-				value.FloatSetValue( ( float )input[i].Value, i );
+				values.FloatSetValue( ( float )input[i].Value, i );
 			}
-			return value;
+			return values;
 		}
 		private ModelElement[] LF_ConvertVecfunToModelElement( double[] freqHz, Vecfun valuedB )
 		{
