@@ -695,8 +695,7 @@ namespace Zenrovio.Hia.Engineering.Instrument
         /// <param name="EngineeringInstrumentID">The engineering instrument ID.</param>
         private static string GetBasicParameterSets(IEngineeringParameters oParms, int EngineeringInstrumentID)
         {
-            string s = oParms.GetBasicParameterSet(EngineeringInstrumentID);
-            return s;
+            return oParms.GetBasicParameterSet(EngineeringInstrumentID);
         }
         private static string GetFeatureParameterSets(IEngineeringParameters oParms, int EngineeringInstrumentID)
         {
