@@ -181,12 +181,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FittingGraphs
                 // may already have moved on before this runs.
                 for (int i = 0; i < tinnitusFeature.BandCount; i++)
                 {
-                    int localI = i;
-                    // The captured loop variable is copied to localI so the lambda reads this
+                    int bandIndex = i;
+                    // The captured loop variable is copied to bandIndex so the lambda reads this
                     // band's index rather than a shared one.
                     instrument.Memories.ForEach(mem =>
                     {
-                        ITinnitusBandController controller = tinnitusFeature.GetBandController(mem.MemoryIndex, localI);
+                        ITinnitusBandController controller = tinnitusFeature.GetBandController(mem.MemoryIndex, bandIndex);
                         if (controller != null)
                         {
                             controller.PropertyChanged -= this.TinnitusBandController_PropertyChanged;

@@ -314,14 +314,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.LevelControl
                     for (int i = 0; i < GetTinnitusFeature(singleSide).BandCount; i++)
                     {
                         // A per-iteration copy of the loop variable for the lambda to capture.
-                        int temp = i;
+                        int bandIndex = i;
                         if (singleSide.IsSideIncluded(Side.Left))
                         {
-                            ((List<IMemory>)fi.Instrument.Memories).ForEach( mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, temp)).PropertyChanged += BandControllerLeft_PropertyChanged);
+                            ((List<IMemory>)fi.Instrument.Memories).ForEach( mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, bandIndex)).PropertyChanged += BandControllerLeft_PropertyChanged);
                         }
                         if (singleSide.IsSideIncluded(Side.Right))
                         {
-                            ((List<IMemory>)fi.Instrument.Memories).ForEach( mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, temp)).PropertyChanged += BandControllerRight_PropertyChanged);
+                            ((List<IMemory>)fi.Instrument.Memories).ForEach( mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, bandIndex)).PropertyChanged += BandControllerRight_PropertyChanged);
                         }
                     }
                 }
@@ -371,14 +371,14 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tinnitus.LevelControl
                     {
                         // Uses the same per-iteration copy as SetActive, so that each handler
                         // removed here is the one that was added there.
-                        int temp = i;
+                        int bandIndex = i;
                         if (singleSide.IsSideIncluded(Side.Left))
                         {
-                            ((List<IMemory>)fi.Instrument.Memories).ForEach(mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, temp)).PropertyChanged -= BandControllerLeft_PropertyChanged);
+                            ((List<IMemory>)fi.Instrument.Memories).ForEach(mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, bandIndex)).PropertyChanged -= BandControllerLeft_PropertyChanged);
                         }
                         if (singleSide.IsSideIncluded(Side.Right))
                         {
-                            ((List<IMemory>)fi.Instrument.Memories).ForEach(mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, temp)).PropertyChanged -= BandControllerRight_PropertyChanged);
+                            ((List<IMemory>)fi.Instrument.Memories).ForEach(mem => ((INotifyPropertyChanged)GetTinnitusFeature(singleSide).GetBandController(mem.MemoryIndex, bandIndex)).PropertyChanged -= BandControllerRight_PropertyChanged);
                         }
                     }
                 }
