@@ -98,7 +98,7 @@ namespace Zenrovio.Inspire.OfficeSystem
         protected override void SetSibling(IOfficeSystemSidedSelection value)
         {
             // Previous sibling, unlinked below.
-            var temp = (OfficeSystemEarmold)Info.Sibling;
+            var previousSibling = (OfficeSystemEarmold)Info.Sibling;
 
             bool dirty = OfficeSystemItem.DirtyCheck(Info.Sibling, value);
             if (!dirty)
@@ -108,10 +108,10 @@ namespace Zenrovio.Inspire.OfficeSystem
             // items are marked dirty.
             Info.Sibling = value as OfficeSystemItem;
 
-            if (temp != null && temp != value && temp.Info.Sibling == this)
+            if (previousSibling != null && previousSibling != value && previousSibling.Info.Sibling == this)
             {
-                temp.Info.Sibling = null;
-                temp.SetDirty(true);
+                previousSibling.Info.Sibling = null;
+                previousSibling.SetDirty(true);
             }
 
             var sibling = value as OfficeSystemEarmold;
