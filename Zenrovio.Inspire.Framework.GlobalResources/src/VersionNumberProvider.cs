@@ -1098,15 +1098,15 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 					return string.Empty;
 				}
 
-				string temp = GetProductVersion(noahCompoent);
+				string version = GetProductVersion(noahCompoent);
 
-				if(string.Compare(temp, "3.0.0.0", StringComparison.InvariantCultureIgnoreCase) == 0)
+				if(string.Compare(version, "3.0.0.0", StringComparison.InvariantCultureIgnoreCase) == 0)
 				{ 
 					// Fetch File Version instead.
-					temp = GetFileVersion(noahCompoent);
+					version = GetFileVersion(noahCompoent);
 				}
 
-				return temp;
+				return version;
 				
 			}
 		}
