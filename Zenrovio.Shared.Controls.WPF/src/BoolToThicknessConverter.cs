@@ -24,11 +24,11 @@ namespace Zenrovio.Shared.Controls.WPF
             }
             else if (value is bool?)
             {
-                var tmp = (bool?)value;
+                var nullableValue = (bool?)value;
 
                 // A null nullable boolean is treated as false, so there is no separate null
                 // result.
-                result = tmp.HasValue ? tmp.Value : false;
+                result = nullableValue.HasValue ? nullableValue.Value : false;
             }
 
             return result ? OnTrue : OnFalse;

@@ -30,16 +30,16 @@ namespace Zenrovio.Shared.Controls.WPF
             }
             else if (value == null || value is bool?)
             {
-                var tmp = (bool?)value;
+                var nullableValue = (bool?)value;
 
-                if (!tmp.HasValue)
+                if (!nullableValue.HasValue)
                 {
                     // A null nullable boolean maps to OnNull rather than OnFalse, so it can differ
                     // from an explicit false.
                     return OnNull;
                 }
 
-                result = tmp.Value;
+                result = nullableValue.Value;
             }
 
             return result ? OnTrue : OnFalse;
@@ -75,9 +75,9 @@ namespace Zenrovio.Shared.Controls.WPF
                 }
                 else if (value == null || value is bool?)
                 {
-                    var tmp = (bool?)value;
+                    var nullableValue = (bool?)value;
 
-                    if (!tmp.HasValue)
+                    if (!nullableValue.HasValue)
                     {
                         // Null entries are ignored by the fold; they only matter when every entry
                         // is null.
@@ -85,11 +85,11 @@ namespace Zenrovio.Shared.Controls.WPF
                     }
                     else if (UseLogicalAndInMultiConverter)
                     {
-                        returnValue &= tmp.Value;
+                        returnValue &= nullableValue.Value;
                     }
                     else
                     {
-                        returnValue |= tmp.Value;
+                        returnValue |= nullableValue.Value;
                     }
                 }
             }
