@@ -339,22 +339,22 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
 	    /// </summary>
 	    private IAdjustment GetNaturalEarAdjustmentProxy(FittingInstrument fi)
 	    {
-		    var retValue = (AlwaysPositionZeroWhenDisabledAdjustmentProxy) null;
+		    var proxy = (AlwaysPositionZeroWhenDisabledAdjustmentProxy) null;
 		    var memory = fi.CurrentMemory;
 		    if (_naturalEarAdjustmentProxies.ContainsKey(memory))
 		    {
-			    retValue = _naturalEarAdjustmentProxies[memory];
+			    proxy = _naturalEarAdjustmentProxies[memory];
 			    _naturalEarAdjustmentProxies.Remove(memory);
-			    retValue.Dispose();
+			    proxy.Dispose();
 		    }
 
 		    var adjustment = GetNaturalEarAdjustment(fi);
 		    if (adjustment != null)
 		    {
-				retValue = new AlwaysPositionZeroWhenDisabledAdjustmentProxy(adjustment);
-			    _naturalEarAdjustmentProxies.Add(memory, retValue);
+				proxy = new AlwaysPositionZeroWhenDisabledAdjustmentProxy(adjustment);
+			    _naturalEarAdjustmentProxies.Add(memory, proxy);
 		    }
-			return retValue;
+			return proxy;
 		}
 
 		private static IAdjustment GetNaturalEarAdjustment(FittingInstrument fi)
