@@ -16,8 +16,8 @@ namespace Zenrovio.Inspire.Main.Tests
                 .Pair("src/CommonControls/WindowsFormsNonGraphFittingPanel.xaml", "Zenrovio.Inspire.Main.CommonControls.WinFormsNonGraphFittingPanelViewModel")
                 .Pair("src/Dialogs/AdvancedSelfCheckButtons.xaml", "Zenrovio.Inspire.Main.Dialogs.SelfCheck.SelfCheckButtonsViewModel")
                 .Pair("src/Dialogs/LiveStyleGuide/BrushEditorDialog.xaml", "Zenrovio.Inspire.Main.Dialogs.LiveStyleGuide.BrushEditorViewModel")
-                .Pair("src/Dialogs/UserPreferences/Wpf/userpreferencesview.xaml", "Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf.UserPreferencesViewModel")
-                .Pair("src/Dialogs/UserPreferences/Wpf/wirelesstabview.xaml", "Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf.WirelessTabViewModel")
+                .Pair("src/Dialogs/UserPreferences/Wpf/UserPreferencesView.xaml", "Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf.UserPreferencesViewModel")
+                .Pair("src/Dialogs/UserPreferences/Wpf/WirelessTabView.xaml", "Zenrovio.Inspire.Main.Dialogs.UserPreferences.Wpf.WirelessTabViewModel")
                 .Problems();
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
