@@ -563,7 +563,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 return;
             }
 
-            double temp = m_hiaInstrument.GetParamValue(MemoryTypeID.mAcousticOut, ParamIdentifier.RemToneStimuliLevel);
+            double toneLevel = m_hiaInstrument.GetParamValue(MemoryTypeID.mAcousticOut, ParamIdentifier.RemToneStimuliLevel);
             bool toneLevelChanged = false;
 
             // The tone level moves only when the pediatric state flips, so calling twice with the
@@ -572,13 +572,13 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             if (turn63dBSPLOn && !mdaV1.IsTestREMToneLevelSetToPediatric)
             {
                 // Lower REM tone levels for babies because their ears are much smaller.
-                temp -= 20;
+                toneLevel -= 20;
                 toneLevelChanged = true;
             }
             else if (!turn63dBSPLOn && mdaV1.IsTestREMToneLevelSetToPediatric)
             {
                 // Must be 4 at least or we might not be able to turn off 63dB SPL.
-                temp += 20;
+                toneLevel += 20;
                 toneLevelChanged = true;
             }
 
@@ -593,7 +593,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 {
                     // The new level is clipped to the parameter's range, so repeated switching can
                     // drift if a bound is hit.
-                    m_hiaInstrument.EngineeringInstrument.FirmwareData.ParameterValues.SetParamValueClipIfOutOfBounds(MemoryTypeID.mAcousticOut, ParamIdentifier.RemToneStimuliLevel, GroupIndex.None, temp);
+                    m_hiaInstrument.EngineeringInstrument.FirmwareData.ParameterValues.SetParamValueClipIfOutOfBounds(MemoryTypeID.mAcousticOut, ParamIdentifier.RemToneStimuliLevel, GroupIndex.None, toneLevel);
 
                     if (m_hiaInstrument.Model.AcousticPlumbingItem != null)
                     {

@@ -224,7 +224,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 if (!trusted && currentAdjustmentValue != adjustmentValue) //Toning_Level equals AdjustmentValue
                 {
                     // It was the exact same position, but the parameter values may have changed, make sure we are in sync
-                    bool temp = m_parentInstrument.IndicatorMgr.SuppressPositionChangeEvents;
+                    bool suppressedBefore = m_parentInstrument.IndicatorMgr.SuppressPositionChangeEvents;
                     m_parentInstrument.IndicatorMgr.SuppressPositionChangeEvents = true;
                     if (!setByRocker)
                     {
@@ -232,7 +232,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                         // overwritten by the taper value.
                         OnSetPositionInternally(new AdjustmentPositionChangeAttemptedEventArgs(base.Position, position, position));
                     }
-                    m_parentInstrument.IndicatorMgr.SuppressPositionChangeEvents = temp;
+                    m_parentInstrument.IndicatorMgr.SuppressPositionChangeEvents = suppressedBefore;
                 }
             }
         }

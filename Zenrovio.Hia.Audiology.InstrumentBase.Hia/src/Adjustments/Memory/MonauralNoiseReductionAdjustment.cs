@@ -40,10 +40,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments.Memory
         public MonauralNoiseReductionAdjustment(IAudiologyInstrument ai)
         {
             m_name = "MonauralNoiseReduction";
-            string tmp = AudiologyTranslator.GetString(AudiologyStringKeys.MonauralNoiseReductionAdjustment_DefaultToolTipText);
+            string defaultToolTipText = AudiologyTranslator.GetString(AudiologyStringKeys.MonauralNoiseReductionAdjustment_DefaultToolTipText);
 
-            m_undoText = tmp;
-            m_ToolTipTextBase = tmp;
+            m_undoText = defaultToolTipText;
+            m_ToolTipTextBase = defaultToolTipText;
             m_undoTextType = UndoTextType.GenericMemory;
         }
 
