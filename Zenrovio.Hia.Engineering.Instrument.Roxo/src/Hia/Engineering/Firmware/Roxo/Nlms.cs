@@ -157,8 +157,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             set
             {
                 // Extra taps in value are dropped, and missing ones are filled with zeros.
-                uint temp = Math.Min(this.coefficient.GetLength, value.GetLength);
-                this.coefficient.FloatCopy(temp, 0, 0, value);
+                uint tapsToCopy = Math.Min(this.coefficient.GetLength, value.GetLength);
+                this.coefficient.FloatCopy(tapsToCopy, 0, 0, value);
                 if (this.coefficient.GetLength > value.GetLength)
                 {
                     this.coefficient.FloatZero(this.coefficient.GetLength - value.GetLength, value.GetLength);
