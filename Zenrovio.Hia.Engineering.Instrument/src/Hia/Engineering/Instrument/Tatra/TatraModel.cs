@@ -659,8 +659,8 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 				double hundreds = dingo / 100;
 				// Math.Round uses banker's rounding, so a value exactly on a half rounds to the
 				// even hundred. For example, 350 gives 400 and 450 gives 400.
-				double temp = Math.Round(hundreds);
-				chosenFrequency = (int) temp * 100;
+				double roundedHundreds = Math.Round(hundreds);
+				chosenFrequency = (int) roundedHundreds * 100;
 			}
 			return chosenFrequency;
 		}
