@@ -1184,10 +1184,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
                     // The curve key is HeadRoomInputLevel only because that constant is 200; here
                     // it is used as the 200 Hz frequency point, not as an input level.
-                    var temp = new Curve(new[] { HeadRoomInputLevel });
+                    var gainCurve = new Curve(new[] { HeadRoomInputLevel });
 
                     //use average as the guide for what 21 max gain looks like, and then apply that to the 200 curve
-                    GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, temp);
+                    GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, gainCurve);
 
                     var bass = m_parentInstrument.Memories[0].Bands[0].Adjustment;
 
@@ -1196,46 +1196,46 @@ namespace Zenrovio.Hia.Audiology.Instrument
                     // Each step lowers the bass position and recomputes. Gain here rises as the
                     // position goes down, and the loop ends when gain passes 21 dB or when a step
                     // leaves the gain unchanged, which means the lowest position was reached.
-                    while (temp[HeadRoomInputLevel] <= 21)
+                    while (gainCurve[HeadRoomInputLevel] <= 21)
                     {
-                        var tempCurveValue = temp[HeadRoomInputLevel];
+                        var gainBefore = gainCurve[HeadRoomInputLevel];
                         --bass.Position;
                         lowPositionEnumAdjusted = true;
-                        m_parentInstrument.Model.GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, temp);
+                        m_parentInstrument.Model.GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, gainCurve);
 
-                        if (tempCurveValue == temp[HeadRoomInputLevel])
+                        if (gainBefore == gainCurve[HeadRoomInputLevel])
                         {
                             break; //lowest position must have been hit as the displayed curve did not change
                         }
                     }
 
                     //we will have judged too low a position, so move back to the last productive position
-                    if (lowPositionEnumAdjusted && temp[HeadRoomInputLevel] > 21)
+                    if (lowPositionEnumAdjusted && gainCurve[HeadRoomInputLevel] > 21)
                     {
                         ++bass.Position;
                     }
 
                     //use average as the guide for what 22 gain looks like at 500, and then apply that to the 500 curve
-                    temp = new Curve(new[] { 500 });
+                    gainCurve = new Curve(new[] { 500 });
 
                     bool highPositionEnumAdjusted = false;
 
-                    GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, temp);
+                    GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, gainCurve);
                     var mid = m_parentInstrument.Memories[0].Bands[1].Adjustment;
-                    while (temp[500] <= 22)
+                    while (gainCurve[500] <= 22)
                     {
-                        var tempCurveValue = temp[500];
+                        var gainBefore = gainCurve[500];
                         --mid.Position;
                         highPositionEnumAdjusted = true;
-                        m_parentInstrument.Model.GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, temp);
+                        m_parentInstrument.Model.GetAcousticGain(0, ModelConsumerType.Other, AverageInputLevel, gainCurve);
 
-                        if (tempCurveValue == temp[500])
+                        if (gainBefore == gainCurve[500])
                         {
                             break; //lowest position must have been hit as the displayed curve did not change
                         }
                     }
                     //we will have judged too low a position, so move back to the last productive position
-                    if (highPositionEnumAdjusted && temp[500] > 22)
+                    if (highPositionEnumAdjusted && gainCurve[500] > 22)
                     {
                         ++mid.Position;
                     }
