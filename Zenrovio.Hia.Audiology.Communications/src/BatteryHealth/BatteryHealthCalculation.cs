@@ -189,16 +189,16 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
     private static float Sum_Add(short[] Log, short Start_Ind, short End_Ind)
     {
 
-        short temp = 0;
+        short sum = 0;
         short value;
         // The range includes both ends. Values are in hundredths of an hour, so a sum of 350
         // returns 3.5.
         for (short i = Start_Ind; i <= End_Ind; i++)
         {
             value = Log[i];
-            temp += (short)(value);
+            sum += (short)(value);
         }
-        return (float)(temp / 100.0); //Convert to Hours
+        return (float)(sum / 100.0); //Convert to Hours
     }
     //-----------------------------------------------------------------
     //GET CORRESPONDING SOC VALUE (0 - 100) FROM MILLI-VOLTAGE LEVEL
