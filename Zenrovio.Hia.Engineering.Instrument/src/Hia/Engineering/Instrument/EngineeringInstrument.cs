@@ -1295,9 +1295,9 @@ namespace Zenrovio.Hia.Engineering.Instrument
                         // other value drops just that channel.
                         if ((exclusions == null) || !exclusions.ContainsKey(param.ParameterIdentifier) || (exclusions[param.ParameterIdentifier] != param.Channel && exclusions[param.ParameterIdentifier] != -1))
                         {
-                            IParamDefinition param2 = eiOther.FirmwareData.GetParamDefinition(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel);
+                            IParamDefinition otherParam = eiOther.FirmwareData.GetParamDefinition(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel);
 
-                            if ((param.ReadOnly == false) && (param2 != null))
+                            if ((param.ReadOnly == false) && (otherParam != null))
                                 sb.Append(SerializeSingleParameter(param.ParameterIdentifier, param.Channel, this.GetParamValue(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel)));
                         }
                     }
@@ -1311,11 +1311,11 @@ namespace Zenrovio.Hia.Engineering.Instrument
                     {
                         if ((exclusions == null) || !exclusions.ContainsKey(param.ParameterIdentifier) || (exclusions[param.ParameterIdentifier] != param.Channel && exclusions[param.ParameterIdentifier] != -1))
                         {
-                            IParamDefinition param2 = eiOther.FirmwareData.GetParamDefinition(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel);
+                            IParamDefinition otherParam = eiOther.FirmwareData.GetParamDefinition(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel);
 
                             // Acoustic output skips these three parameters, just as
                             // SerializeSpecificParametersByMemoryType does.
-                            if ((param.ReadOnly == false) && (param2 != null) && m_AcousticParameterTranslator.IsAcoustic(param.ParameterIdentifier) &&
+                            if ((param.ReadOnly == false) && (otherParam != null) && m_AcousticParameterTranslator.IsAcoustic(param.ParameterIdentifier) &&
                                 (param.ParameterIdentifier != ParamIdentifier.AUX_STREAM_SELECT && param.ParameterIdentifier != ParamIdentifier.OPMODE_REAR_MIC_GAIN
                                     && param.ParameterIdentifier != ParamIdentifier.INPUT_REAR_MIC_GAIN))
                                 sb.Append(SerializeSingleParameter(param.ParameterIdentifier, param.Channel, this.GetInstrumentParameter(memoryToSerialize, param.ParameterIdentifier, (int)param.Channel)));

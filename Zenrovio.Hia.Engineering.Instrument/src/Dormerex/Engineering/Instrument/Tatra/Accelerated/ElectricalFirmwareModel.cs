@@ -342,16 +342,16 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
                             var off = freq * Enumerator<Broadband80>.Length * Enumerator<Broadband16>.Length;
                             for (var band = 0; band < Enumerator<Broadband80>.Length; band++)
                             {
-                                var tmp = 0f;
+                                var matrixResponse = 0f;
                                 var off_0 = off + (band * Enumerator<Broadband16>.Length);
                                 for (var x = 0; x < Enumerator<Broadband16>.Length; x++)
                                 {
-                                    tmp += oldInput[x] * Constants.BroadbandOutputMatrix[off_0 + x];
+                                    matrixResponse += oldInput[x] * Constants.BroadbandOutputMatrix[off_0 + x];
                                 }
                                 // Each band's summed matrix response is squared into power, then
                                 // weighted by that band's finer-shaped input power before adding
                                 // into this output frequency.
-                                oldFirmwareOutput[freq] += tmp * tmp * oldDecimationCoeff[band];
+                                oldFirmwareOutput[freq] += matrixResponse * matrixResponse * oldDecimationCoeff[band];
                             }
                             // The 1e-16 floor keeps Log10 finite when a frequency's accumulated
                             // power is zero; Math.Abs guards against tiny negative sums from

@@ -451,12 +451,12 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
 
                             if (staticDirectionalityEnabled)
                             {
-                                var temp = Math.Min(directionalFullOnGain[b] - ssgLeveldB[f, b], 0);
+                                var directionalOffset = Math.Min(directionalFullOnGain[b] - ssgLeveldB[f, b], 0);
                                 // Only bands 0 to 3 get the roll-off limit, matching the four
                                 // indices set explicitly in the broadband path.
                                 if (directionalLowFrequencyRollOffEnabled)
-                                    temp = (b < 4) ? ((fullLowFrequencyRollOffEnable) ? Math.Min(temp, fullLowFrequencyRollOff[b]) : Math.Min(temp, partialLowFrequencyRollOff[b])) : temp;
-                                ssgLeveldB[f, b] += temp;
+                                    directionalOffset = (b < 4) ? ((fullLowFrequencyRollOffEnable) ? Math.Min(directionalOffset, fullLowFrequencyRollOff[b]) : Math.Min(directionalOffset, partialLowFrequencyRollOff[b])) : directionalOffset;
+                                ssgLeveldB[f, b] += directionalOffset;
                             }
 
                             ssgLeveldB[f, b] += microphoneResponseCalibration[b] + acousticDamperShaping[b];
