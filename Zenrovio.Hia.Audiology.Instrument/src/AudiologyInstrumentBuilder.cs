@@ -327,7 +327,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
         private static Dictionary<RICReceiverMatrix, bool> InsertMatrix(Dictionary<RICReceiverMatrix, bool> matrices, Matrix matrix, RICReceiverTypeEnum receiverType)
         {
             bool inserted = false;
-            var retval = new Dictionary<RICReceiverMatrix, bool>();
+            var ordered = new Dictionary<RICReceiverMatrix, bool>();
             var newValue = new RICReceiverMatrix(matrix, receiverType);
             foreach (var item in matrices.Keys)
             {
@@ -336,22 +336,22 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 // new 125 give 110, 120, 125, 130. An equal output goes after the existing key.
                 if (!inserted && matrix.Output < item.Output)
                 {
-                    retval.Add(newValue, true);
+                    ordered.Add(newValue, true);
                     inserted = true;
                 }
 
-                retval.Add(item, true);
+                ordered.Add(item, true);
             }
 
             // Equal counts mean nothing was inserted in the loop, so the new output is not below
             // any key and it is appended at the end. This also covers an empty input, which
             // returns a single entry.
-            if (matrices.Count == retval.Count)
+            if (matrices.Count == ordered.Count)
             {
-                retval.Add(newValue, true);
+                ordered.Add(newValue, true);
             }
 
-            return retval;
+            return ordered;
         }
 
         /// <summary>
