@@ -466,7 +466,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
          uint iMaxValue = 0;
 
          uint i, j;
-         Vecfun tmp;
+         Vecfun absCoefNorms;
          bool valid = false;
 
          valid = h.FloatCheckVector(128, MsgPred_EstimateMSG.LC_MAX_VALUE, MsgPred_EstimateMSG.LC_NONZERO_VALUE);
@@ -477,8 +477,8 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
          }
          else if (valid)
          {
-            tmp = new Vecfun(nTaps);
-            tmp.FloatZero(nTaps);
+            absCoefNorms = new Vecfun(nTaps);
+            absCoefNorms.FloatZero(nTaps);
 
             for (i = 0; i < nTaps - (nFBCTaps + LC_LEADING_OFFSET); i++)
             {
@@ -488,7 +488,7 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
                   absCoefNorm_i += Math.Abs(h.array[i + j + LC_LEADING_OFFSET]);
                }
 
-               tmp.FloatSetValue(absCoefNorm_i, i);
+               absCoefNorms.FloatSetValue(absCoefNorm_i, i);
                if (absCoefNorm_i > maxAbsCoefNorm)
                {
                   maxAbsCoefNorm = absCoefNorm_i;
@@ -858,23 +858,23 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
          // untouched and gives no signal that nothing happened.
          if (h.GetLength == 64 && hReshuffled.GetLength == 64)
          {
-            Vecfun tmp = new Vecfun(h);
+            Vecfun hCopy = new Vecfun(h);
 
             // Each 32-value block of the 64 coefficients is processed separately. Pairs 0 and 1
             // stay in place, and the pairs at 2 to 31 are reversed, so the pair at 2/3 takes the
-            // source pair 30/31. The data is read from the copy tmp, which makes the in-place call
+            // source pair 30/31. The data is read from the copy hCopy, which makes the in-place call
             // with h and hReshuffled as the same object give the same result as a separate output.
             for (uint block = 0; block < 2; block++) // over two blocks
             {
                uint offset = block * 32;
 
-               hReshuffled.FloatSetValue(tmp.array[offset], offset);
-               hReshuffled.FloatSetValue(tmp.array[offset + 1], offset + 1);
+               hReshuffled.FloatSetValue(hCopy.array[offset], offset);
+               hReshuffled.FloatSetValue(hCopy.array[offset + 1], offset + 1);
 
                for (uint i = 2; i < 32; i = i + 2)
                {
-                  hReshuffled.FloatSetValue(tmp.array[32 - i + offset], i + offset);
-                  hReshuffled.FloatSetValue(tmp.array[32 - i + 1 + offset], i + 1 + offset);
+                  hReshuffled.FloatSetValue(hCopy.array[32 - i + offset], i + offset);
+                  hReshuffled.FloatSetValue(hCopy.array[32 - i + 1 + offset], i + 1 + offset);
                }
             }
          }

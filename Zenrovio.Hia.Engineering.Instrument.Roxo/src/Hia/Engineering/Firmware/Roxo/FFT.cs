@@ -340,16 +340,16 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             uint vecLen = inF.GetLength >> 1;
 
             // allocate memory for local variable
-            Vecfun temp = new Vecfun(vecLen - 1);
+            Vecfun imaginaryPower = new Vecfun(vecLen - 1);
 
             // compute power spectrum from zero Hz up to Nyquist frequency (inF0^2, inF1^2 + inF2^2,
             // ... inF(N/2-1)^2 + inF(N/2+1)^2, inF(N/2)^2
             power.FloatPower(vecLen + 1, 0, inF);     // inF0^2 and inFNyquist^2 are stored now
             // The squared imaginary parts are added onto power bins 1..N/2-1, so DC and Nyquist
             // keep their real square only.
-            temp.FloatPower(vecLen - 1, vecLen + 1, inF);
+            imaginaryPower.FloatPower(vecLen - 1, vecLen + 1, inF);
 
-            power.FloatAccumulation(vecLen - 1, 1, 0, temp);
+            power.FloatAccumulation(vecLen - 1, 1, 0, imaginaryPower);
           }
           return result;
         }
