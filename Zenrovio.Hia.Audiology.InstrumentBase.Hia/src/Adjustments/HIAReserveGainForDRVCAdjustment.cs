@@ -36,8 +36,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
             get {
                 // A throwaway synchronizer for memory 0 is built just to read the limit, and the
                 // using block disposes it straight after.
-                using (ReserveGainBandSynchronizer temp = new ReserveGainBandSynchronizer(ParentInstrument, 0, false)) {
-                    return temp.MaxAvailableReserveGainWithoutAffectingResponseCurveShape;
+                using (ReserveGainBandSynchronizer synchronizer = new ReserveGainBandSynchronizer(ParentInstrument, 0, false)) {
+                    return synchronizer.MaxAvailableReserveGainWithoutAffectingResponseCurveShape;
                 }
             }
         }
@@ -49,8 +49,8 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
         public bool WillDesiredReserveAffectResponseCurveShape(double desiredReserve, out IEnumerable<IMemory> affectedMemories) {
             bool result = false;
             List<IMemory> tempList = new List<IMemory>();
-            using (ReserveGainBandSynchronizer temp = new ReserveGainBandSynchronizer(ParentInstrument, 0, false)) {
-                foreach (KeyValuePair<int, int> keyValuePair in temp.ReserveGainPerMemory) {
+            using (ReserveGainBandSynchronizer synchronizer = new ReserveGainBandSynchronizer(ParentInstrument, 0, false)) {
+                foreach (KeyValuePair<int, int> keyValuePair in synchronizer.ReserveGainPerMemory) {
                     if (desiredReserve > keyValuePair.Value) {
                         IMemory mem = ParentInstrument.GetMemory(keyValuePair.Key);
                         if (mem.Enabled) {
