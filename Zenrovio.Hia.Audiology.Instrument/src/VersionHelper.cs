@@ -231,8 +231,8 @@ namespace Zenrovio.Hia.Audiology.Instrument
         public override bool Equals(object obj)
         {
             // The cast throws for null or for any other type, instead of returning false.
-            DevelopmentVersionInfo tmp = (DevelopmentVersionInfo)obj;
-            return (this == tmp);
+            DevelopmentVersionInfo other = (DevelopmentVersionInfo)obj;
+            return (this == other);
         }
         public static bool operator ==(DevelopmentVersionInfo version1, DevelopmentVersionInfo version2)
         {
