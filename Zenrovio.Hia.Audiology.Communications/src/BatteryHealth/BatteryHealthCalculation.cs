@@ -237,7 +237,7 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
     {
 
         short i;
-        ushort temp1, temp2;
+        ushort lengthAtDaysFound, dayLength;
 
         short[] startup_times_all = new short[4096];
         short num_reboots;
@@ -256,16 +256,16 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
         {
             short daystart = startup_times_all[i - 1];
             short dayend = (short)(startup_times_all[i] - 1);
-            temp2 = (ushort)(dayend - daystart);
-            if (temp2 > MIN_DAY_HOURS && temp2 < MAX_DAY_HOURS && (Soc_Calc[daystart] > Soc_Calc[dayend]) && (Days_Found < MAX_DAYS))
+            dayLength = (ushort)(dayend - daystart);
+            if (dayLength > MIN_DAY_HOURS && dayLength < MAX_DAY_HOURS && (Soc_Calc[daystart] > Soc_Calc[dayend]) && (Days_Found < MAX_DAYS))
             {
                 Day_Start_End[0][Days_Found] = (ushort)(startup_times_all[i - 1]);
                 Day_Start_End[1][Days_Found] = (ushort)(startup_times_all[i] - 1);
                 Days_Found++;
             }
         }
-        temp1 = (ushort)(Day_Start_End[1][Days_Found] - Day_Start_End[0][Days_Found]);
-        if (temp1 < 0)
+        lengthAtDaysFound = (ushort)(Day_Start_End[1][Days_Found] - Day_Start_End[0][Days_Found]);
+        if (lengthAtDaysFound < 0)
         {
             Days_Found--;
         }
