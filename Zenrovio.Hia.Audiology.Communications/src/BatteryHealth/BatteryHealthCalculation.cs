@@ -293,11 +293,11 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
     private static void PreprocessBatteryLog(byte[] log, out ushort Num_Records)
     {
         short i, j;
-        byte[] temp = new byte[4096]; //temporary buffer to hold the partial log
+        byte[] rotatedLog = new byte[4096]; //temporary buffer to hold the partial log
 
         for (i = 0; i < 4096; i++)
         {
-            temp[i] = 0;
+            rotatedLog[i] = 0;
         }
 
         // The pointer is the big-endian record index of the oldest entry. Anything above 1023
@@ -313,25 +313,25 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
         //Determine if the log is partially filled,
         //by scanning for all_zero after the array position specified in pointer
        
-        int t = 0;
+        int sumAfterPointer = 0;
 
         //for index (n * 4) to 4096
         for (i = (short)(n * 4); i < 4096; i++)
         {
-            t += (int)(log[logBase + i]);
+            sumAfterPointer += (int)(log[logBase + i]);
         }
 
 
         // All-zero bytes after the pointer mean the log never wrapped, so the first n records are
         // in order. Otherwise the area is rotated to begin at the pointer, and all 1024 records
         // are counted.
-        if (t == 0)
+        if (sumAfterPointer == 0)
         {
             //if contents of time after the pointer are zero, then there are N records 
             Num_Records = (ushort)(n);
             for (i = 0; i < (short)(Num_Records * 4); i++)
             {
-                temp[i] = log[logBase + i];
+                rotatedLog[i] = log[logBase + i];
             }
         }
         else
@@ -340,13 +340,13 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
             j = 0;
             for (i = (short)(n * 4); i < 4096; i++)
             {
-                temp[j] = log[logBase + i];//copy buffer to away to be rotated
+                rotatedLog[j] = log[logBase + i];//copy buffer to away to be rotated
                 j++;
             }
 
             for (i = 0; i < (short)(n * 4); i++)
             {
-                temp[j] = log[logBase + i]; //copy rest of the buffer
+                rotatedLog[j] = log[logBase + i]; //copy rest of the buffer
                 j++;
             }
         }
@@ -355,7 +355,7 @@ namespace Zenrovio.Hia.Audiology.Communications.BatteryHealth
         // from offset 0, not from the header layout.
         for (i = 0; i < 4096; i++)
         {
-            log[i] = temp[i];
+            log[i] = rotatedLog[i];
         }
 
         for (i = 4096; i < LOG_FILE_SIZE; i++)
