@@ -562,13 +562,13 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tesla.Accelerated
           // unchanged.
           if (aaOffsets.Length < 24)
           {
-            float[] temp = new float[24];
-            for (int i = 0; i < temp.Length; i++)
+            float[] paddedOffsets = new float[24];
+            for (int i = 0; i < paddedOffsets.Length; i++)
             {
-              temp[i] = i < aaOffsets.Length ? aaOffsets[i] : 0;
+              paddedOffsets[i] = i < aaOffsets.Length ? aaOffsets[i] : 0;
             }
 
-            aaOffsets = temp;
+            aaOffsets = paddedOffsets;
           }
 
           return new Broadband24Stimulus(aaOffsets);
