@@ -242,7 +242,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
         private static ushort update_crc_ccitt(ushort crc, byte c)
         {
-            ushort tmp;
+            ushort tableIndex;
             ushort short_c;
 
             short_c = (ushort)((ushort)0x00ff & (ushort)c);
@@ -255,10 +255,10 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             }
             // crc >> 8 is at most 0xFF and short_c is masked to 0xFF, so the table index always
             // stays within 0 to 255.
-            tmp = (ushort)((crc >> 8) ^ short_c);
+            tableIndex = (ushort)((crc >> 8) ^ short_c);
             // The shift left drops the high byte, which has already been folded into the table
             // lookup, and the cast keeps the result at 16 bits.
-            return (ushort)((ushort)(crc << 8) ^ crc_tabccitt[tmp]);
+            return (ushort)((ushort)(crc << 8) ^ crc_tabccitt[tableIndex]);
         }
 
         private static void init_crcccitt_tab()
