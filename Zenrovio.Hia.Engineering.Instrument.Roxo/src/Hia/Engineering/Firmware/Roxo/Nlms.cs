@@ -183,13 +183,13 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
          */
         private void LF_UpdateCoefficient(uint inputIndex, Vecfun input, float updateScale, ref uint coefficientIndex, ref Vecfun coefficient)
         {
-            int count2 = (int)inputIndex;
+            int inputPosition = (int)inputIndex;
             // The update stops when either the input runs out or the coefficients end, and
             // coefficientIndex carries over between the two calls.
-            while ((count2 >= 0) && (coefficientIndex < coefficient.GetLength))
+            while ((inputPosition >= 0) && (coefficientIndex < coefficient.GetLength))
             {
-                coefficient.array[coefficientIndex] += (updateScale * input.array[count2]);
-                count2--;
+                coefficient.array[coefficientIndex] += (updateScale * input.array[inputPosition]);
+                inputPosition--;
                 coefficientIndex += 1;
             }
         }
