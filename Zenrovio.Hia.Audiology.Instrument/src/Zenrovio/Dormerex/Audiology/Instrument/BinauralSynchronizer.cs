@@ -197,9 +197,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
         {
             // The adjustment names are thrown away; callers of this method only need the
             // conflicting indicator IDs.
-            var dummy = new List<string>();
+            var unusedAdjustmentNames = new List<string>();
 
-            return GetIndicatorConflictsInternal(master, slave, out dummy);
+            return GetIndicatorConflictsInternal(master, slave, out unusedAdjustmentNames);
         }
 
         private static Dictionary<IndicatorConflicts, List<IndicatorID>> GetIndicatorConflictsInternal(IAudiologyInstrument master, IAudiologyInstrument slave, out List<string> adjNames)
