@@ -431,9 +431,9 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.PatientBrowser
 
         #region Link/Unlink/Merge
 
-        private void ExecuteUnlinkClient(object obj)
+        private void ExecuteUnlinkClient(object commandParameter)
         {
-            var client = obj as IPatientBasePatient;
+            var client = commandParameter as IPatientBasePatient;
 
             if (client != null)
             {
@@ -458,9 +458,9 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.PatientBrowser
                 GetPatientsForList(_viewMode == ViewMode.Search ? SearchText : string.Empty, client.ID);
         }
 
-        private void ExecuteMergeClient(object obj)
+        private void ExecuteMergeClient(object commandParameter)
         {
-            var client = obj as IPatientBasePatient;
+            var client = commandParameter as IPatientBasePatient;
 
             if (client != null)
             {

@@ -19,13 +19,13 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.SelectManufacturer
             this.MfgSelectCommand = new DelegateCommand(this.ExecuteMfgSelectCommand);
         }
 
-        private void ExecuteMfgSelectCommand(object obj)
+        private void ExecuteMfgSelectCommand(object commandParameter)
         {
             // Any parameter that is not a ModuleIDEnum, including null, selects NoVendor.
             var sMfg = ModuleIDEnum.Unknown;
-            if (obj is ModuleIDEnum)
+            if (commandParameter is ModuleIDEnum)
             {
-                var mfg = (ModuleIDEnum)obj;
+                var mfg = (ModuleIDEnum)commandParameter;
                 sMfg = mfg;
             }
 
