@@ -121,24 +121,24 @@ namespace Zenrovio.Hia.Engineering.Firmware.Roxo
             // nothing in normal runs.
             if (m_log.IsDebugEnabled)
             {
-                string strTemp = "";
+                string hexBytes = "";
                 // dataLength must not exceed theArray.Length, or indexing throws. With a
                 // dataLength of zero the output is "Data -> 0x" with nothing after it.
                 for (int i = 0; i < dataLength; i++)
                 {
-                    strTemp = strTemp +
+                    hexBytes = hexBytes +
                         theArray[i].ToString("X2", CultureInfo.InvariantCulture);
 
                     // The trailing comma is skipped on the last byte, so bytes 0x0A and 0xFF are
                     // written as "0x0A,FF".
                     if (i != dataLength - 1)
                     {
-                        strTemp = strTemp + ",";
+                        hexBytes = hexBytes + ",";
                     }
                 } //for
                 m_log.Debug(getPreamble() + sText +
                     " - Length -> " + dataLength.ToString(CultureInfo.InvariantCulture) +
-                    " Data -> 0x" + strTemp);
+                    " Data -> 0x" + hexBytes);
             }
         }
 
