@@ -241,24 +241,24 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 				dsDataTable.Tables[0].Rows.Add(dr);
 			}
 
-			string tempString;
+			string dllName;
 			string version1;
 			string version2;
 
 			// The version is taken from the file name itself, not from the file.
-			tempString = "HIP32225.DLL";
+			dllName = "HIP32225.DLL";
 			// "HIP32225.DLL" has 12 characters, so Substring(5, 3) gives "225" and Insert makes it
 			// "2.25". The name must be at least 7 characters long.
-			version1 =  tempString.Substring(tempString.Length - 7, 3);
+			version1 =  dllName.Substring(dllName.Length - 7, 3);
 			version1 = version1.Insert(1, ".");
-			dr = CreateDataRow(dt, tempString, version1, PFSNETInstallDirectory);
+			dr = CreateDataRow(dt, dllName, version1, PFSNETInstallDirectory);
 			dsDataTable.Tables[0].Rows.Add(dr);
 
 			// Same rule: "HIPRO225.DLL" gives "2.25".
-			tempString = "HIPRO225.DLL";
-			version2 =  tempString.Substring(tempString.Length - 7, 3);
+			dllName = "HIPRO225.DLL";
+			version2 =  dllName.Substring(dllName.Length - 7, 3);
 			version2 = version2.Insert(1, ".");
-			dr = CreateDataRow(dt, tempString, version2, PFSNETInstallDirectory);
+			dr = CreateDataRow(dt, dllName, version2, PFSNETInstallDirectory);
 			dsDataTable.Tables[0].Rows.Add(dr);
 
 			return dsDataTable;
@@ -892,8 +892,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 						// The catch logs it and the field stays null, so the lookup is retried on
 						// the next read.
 						RegistryKey rk = Registry.ClassesRoot.OpenSubKey("prohear.StarDataServer\\CLSID");
-						string tempString = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
-						string subKeyName = string.Format(CultureInfo.InvariantCulture, @"CLSID\{0}\LocalServer32", tempString);
+						string classId = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
+						string subKeyName = string.Format(CultureInfo.InvariantCulture, @"CLSID\{0}\LocalServer32", classId);
 						rk = Registry.ClassesRoot.OpenSubKey(subKeyName);
 						_ProHearComponent = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
 
@@ -967,8 +967,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 					try
 					{
 						RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\.NETFramework\AssemblyFolders\Current Managed DirectX 9.2");
-						string tempString = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
-						_ManagedDirectXComponent = Path.Combine(tempString, "Microsoft.DirectX.dll");
+						string directXFolder = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
+						_ManagedDirectXComponent = Path.Combine(directXFolder, "Microsoft.DirectX.dll");
 					}
 					catch
 					{
@@ -1070,8 +1070,8 @@ namespace Zenrovio.Inspire.Framework.GlobalResources
 						// The class ID is read from the ProgID, and the registered in-process DLL
 						// path is then read from that CLSID.
 						RegistryKey rk = Registry.ClassesRoot.OpenSubKey("NoahModuleServer.ModuleServerCtrl\\CLSID");
-						string tempString = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
-						string subKeyName = string.Format(CultureInfo.InvariantCulture, @"CLSID\{0}\InprocServer32", tempString);
+						string classId = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
+						string subKeyName = string.Format(CultureInfo.InvariantCulture, @"CLSID\{0}\InprocServer32", classId);
 						rk = Registry.ClassesRoot.OpenSubKey(subKeyName);
 						_Noah3Component = Convert.ToString(rk.GetValue(""), CultureInfo.InvariantCulture);
 					}
