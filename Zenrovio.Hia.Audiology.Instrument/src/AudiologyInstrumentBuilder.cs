@@ -415,7 +415,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 if (!inAidMatrixInList)
                 {
                     var inserted = false;
-                    var tempList = new Dictionary<Matrix, bool>();
+                    var ordered = new Dictionary<Matrix, bool>();
                     foreach (var item in retVal.Keys)
                     {
                         // Unlike the RIC list, this insertion is ordered by Gain, not Output. A
@@ -423,19 +423,19 @@ namespace Zenrovio.Hia.Audiology.Instrument
                         // the count check below appends it at the end.
                         if (!inserted && currentMatrixInAid.Gain < item.Gain)
                         {
-                            tempList.Add(currentMatrixInAid, true);
+                            ordered.Add(currentMatrixInAid, true);
                             inserted = true;
                         }
 
-                        tempList.Add(item, true);
+                        ordered.Add(item, true);
                     }
 
-                    if (retVal.Count == tempList.Count)
+                    if (retVal.Count == ordered.Count)
                     {
-                        tempList.Add(currentMatrixInAid, true);
+                        ordered.Add(currentMatrixInAid, true);
                     }
 
-                    retVal = tempList;
+                    retVal = ordered;
                 }
             }
 

@@ -350,15 +350,15 @@ namespace Zenrovio.Hia.Audiology.Instrument
         this.SuppressResponseModifiedEvent = true;
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(serializedState);
-        XmlNodeList tempNodeList = doc.GetElementsByTagName("SectionMemory" + (m_MemoryIndex + 1).ToString(CultureInfo.InvariantCulture) + "SelfLearning");
+        XmlNodeList sectionNodes = doc.GetElementsByTagName("SectionMemory" + (m_MemoryIndex + 1).ToString(CultureInfo.InvariantCulture) + "SelfLearning");
 
         // Unless exactly one matching element exists, nothing is restored, but the change event
         // still fires.
-        if (tempNodeList.Count == 1)
+        if (sectionNodes.Count == 1)
         {
-          XmlElement root = (XmlElement)tempNodeList[0];
-          string tempStr = root.InnerXml;
-          string[] parts = tempStr.Split('|');
+          XmlElement root = (XmlElement)sectionNodes[0];
+          string payload = root.InnerXml;
+          string[] parts = payload.Split('|');
           // Index is read back from the payload, overriding the one used to find the element.
           m_MemoryIndex = Convert.ToInt32(parts[0], CultureInfo.InvariantCulture);
           // Set through the property so the UI value is recomputed.
