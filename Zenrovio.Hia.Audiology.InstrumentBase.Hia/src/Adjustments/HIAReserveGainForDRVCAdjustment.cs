@@ -48,19 +48,19 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
         /// </summary>
         public bool WillDesiredReserveAffectResponseCurveShape(double desiredReserve, out IEnumerable<IMemory> affectedMemories) {
             bool result = false;
-            List<IMemory> tempList = new List<IMemory>();
+            List<IMemory> affected = new List<IMemory>();
             using (ReserveGainBandSynchronizer synchronizer = new ReserveGainBandSynchronizer(ParentInstrument, 0, false)) {
                 foreach (KeyValuePair<int, int> keyValuePair in synchronizer.ReserveGainPerMemory) {
                     if (desiredReserve > keyValuePair.Value) {
                         IMemory mem = ParentInstrument.GetMemory(keyValuePair.Key);
                         if (mem.Enabled) {
                             result = true;
-                            tempList.Add(mem);
+                            affected.Add(mem);
                         }
                     }
                 }
             }
-            affectedMemories = tempList;
+            affectedMemories = affected;
             return result;
         }
         public override AdjustmentType AdjustmentType {
