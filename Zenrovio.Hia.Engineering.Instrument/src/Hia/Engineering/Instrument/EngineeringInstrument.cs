@@ -2013,14 +2013,14 @@ namespace Zenrovio.Hia.Engineering.Instrument
 
         public List<string> RemoveNodesFromParameterString(List<string> parameterStringCollection, IDictionary<string, string> RemovalList)
         {
-            List<string> tempList = new List<string>();
+            List<string> cleanedStrings = new List<string>();
             foreach (string s in parameterStringCollection)
             {
                 string mangledString = RemoveNodesFromParameterString(s, RemovalList);
                 if (!string.IsNullOrEmpty(mangledString))
-                    tempList.Add(mangledString);
+                    cleanedStrings.Add(mangledString);
             }
-            return tempList;
+            return cleanedStrings;
         }
 
         /// <summary>
