@@ -3972,20 +3972,20 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
             if (serializedData != string.Empty)
             {
-                string[] tmpString = serializedData.Split(',');
+                string[] serializedFields = serializedData.Split(',');
 
                 //use the current model data version to drive the parse of the generic string
                 int modelSerializationVersion;
 
-                if (tmpString.Length > VERSION_INDEX)
+                if (serializedFields.Length > VERSION_INDEX)
                 {
-                    if (tmpString[VERSION_INDEX] == string.Empty)
+                    if (serializedFields[VERSION_INDEX] == string.Empty)
                     {
                         modelSerializationVersion = 1; // blissfully unaware of model serialization version markup
                     }
                     else
                     {
-                        modelSerializationVersion = Convert.ToInt32(tmpString[VERSION_INDEX], CultureInfo.InvariantCulture);
+                        modelSerializationVersion = Convert.ToInt32(serializedFields[VERSION_INDEX], CultureInfo.InvariantCulture);
                     }
                 }
                 else
@@ -3995,16 +3995,16 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
                 // Empty level slots, as written by undo serialization, keep the current input
                 // levels.
-                int softInputLevel = (tmpString[SOFT_INPUT_LEVEL_INDEX] != string.Empty
-                                          ? Convert.ToInt32(tmpString[SOFT_INPUT_LEVEL_INDEX], CultureInfo.InvariantCulture)
+                int softInputLevel = (serializedFields[SOFT_INPUT_LEVEL_INDEX] != string.Empty
+                                          ? Convert.ToInt32(serializedFields[SOFT_INPUT_LEVEL_INDEX], CultureInfo.InvariantCulture)
                                           : SoftInputLevel);
 
-                int averageInputLevel = (tmpString[AVERAGE_INPUT_LEVEL_INDEX] != string.Empty
-                                             ? Convert.ToInt32(tmpString[AVERAGE_INPUT_LEVEL_INDEX], CultureInfo.InvariantCulture)
+                int averageInputLevel = (serializedFields[AVERAGE_INPUT_LEVEL_INDEX] != string.Empty
+                                             ? Convert.ToInt32(serializedFields[AVERAGE_INPUT_LEVEL_INDEX], CultureInfo.InvariantCulture)
                                              : AverageInputLevel);
 
-                int loudInputLevel = (tmpString[LOUD_INPUT_LEVEL_INDEX] != string.Empty
-                                          ? Convert.ToInt32(tmpString[LOUD_INPUT_LEVEL_INDEX], CultureInfo.InvariantCulture)
+                int loudInputLevel = (serializedFields[LOUD_INPUT_LEVEL_INDEX] != string.Empty
+                                          ? Convert.ToInt32(serializedFields[LOUD_INPUT_LEVEL_INDEX], CultureInfo.InvariantCulture)
                                           : LoudInputLevel);
 
                 if (modelSerializationVersion >= 2)
@@ -4012,34 +4012,34 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
                     int nextReadIndex = 6;
 
-                    int iNumberOfBytesRead = DeserializeMSGCurves(tmpString, nextReadIndex);
+                    int iNumberOfBytesRead = DeserializeMSGCurves(serializedFields, nextReadIndex);
                     nextReadIndex += (iNumberOfBytesRead + 1);
 
                     if (modelSerializationVersion >= 4)
                     {
-                        iNumberOfBytesRead = DeserializeRECDMeasuredCurve(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializeRECDMeasuredCurve(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
                     }
 
                     if (modelSerializationVersion >= 5)
                     {
 
-                        iNumberOfBytesRead = DeserializeRECD_TYPE(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializeRECD_TYPE(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
 
-                        iNumberOfBytesRead = DeserializeREUG_TYPE(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializeREUG_TYPE(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
 
-                        iNumberOfBytesRead = DeserializenHLtoEhl_TYPE(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializenHLtoEhl_TYPE(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
 
-                        iNumberOfBytesRead = DeserializeTransducer_TYPE(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializeTransducer_TYPE(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
 
                         if (modelSerializationVersion <7)
                         {
                             //version 6 will do one curve only
-                            iNumberOfBytesRead = DeserializeCustomRECDCurve(tmpString, nextReadIndex);
+                            iNumberOfBytesRead = DeserializeCustomRECDCurve(serializedFields, nextReadIndex);
                             nextReadIndex += (iNumberOfBytesRead + 1);
                         }
                         else if (modelSerializationVersion <= 8)
@@ -4047,7 +4047,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                             //it comes in as a dictionary....
                             //its a good chance to keep the current type valid
                             Dictionary<Recd_Type, Curve> customRecd = new Dictionary<Recd_Type, Curve>();
-                            iNumberOfBytesRead = DeserializeADictionaryOfCurves(tmpString, nextReadIndex, customRecd);
+                            iNumberOfBytesRead = DeserializeADictionaryOfCurves(serializedFields, nextReadIndex, customRecd);
                             nextReadIndex += (iNumberOfBytesRead + 1);
                             if (Corrections.GetRealEarMode(CurrentRECDType) == RealEarMode.Custom)
                             {
@@ -4055,7 +4055,7 @@ namespace Zenrovio.Hia.Audiology.Instrument
                             }
 
                             Dictionary<Reug_Type, Curve> customREUG = new Dictionary<Reug_Type, Curve>();
-                            iNumberOfBytesRead = DeserializeADictionaryOfCurves(tmpString, nextReadIndex, customREUG);
+                            iNumberOfBytesRead = DeserializeADictionaryOfCurves(serializedFields, nextReadIndex, customREUG);
                             nextReadIndex += (iNumberOfBytesRead + 1);
 
                             if (CurrentREUGType != Reug_Type.Average)
@@ -4065,14 +4065,14 @@ namespace Zenrovio.Hia.Audiology.Instrument
                         }
                         else if (modelSerializationVersion >= 9)
                         {
-                            iNumberOfBytesRead = DeserializeCustomRECDCurve(tmpString, nextReadIndex);
+                            iNumberOfBytesRead = DeserializeCustomRECDCurve(serializedFields, nextReadIndex);
                             nextReadIndex += (iNumberOfBytesRead + 1);
 
-                            iNumberOfBytesRead = DeserializeCustomREUGCurve(tmpString, nextReadIndex);
+                            iNumberOfBytesRead = DeserializeCustomREUGCurve(serializedFields, nextReadIndex);
                             nextReadIndex += (iNumberOfBytesRead + 1);
                         }
 
-                        iNumberOfBytesRead = DeserializenHLThresholdCurve(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializenHLThresholdCurve(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
                     }
 
@@ -4085,20 +4085,20 @@ namespace Zenrovio.Hia.Audiology.Instrument
                             m_ARE_LeakCheckLowFrequency = modelSerializationVersion >= 10
                                                               ? HeadRoomInputLevel
                                                               : 500;
-                            iNumberOfBytesRead = DeserializeAdvancedRealEarResponseCurves(tmpString, nextReadIndex);
+                            iNumberOfBytesRead = DeserializeAdvancedRealEarResponseCurves(serializedFields, nextReadIndex);
                             nextReadIndex += (iNumberOfBytesRead + 1);
 
-                            iNumberOfBytesRead = DeserializeAdvancedRealEarModelErrorCurve(tmpString, nextReadIndex);
+                            iNumberOfBytesRead = DeserializeAdvancedRealEarModelErrorCurve(serializedFields, nextReadIndex);
                             nextReadIndex += (iNumberOfBytesRead + 1);
 
                             CommitAdvancedRealEarDataToInstrument();
                         }
                         else
                         {
-                            iNumberOfBytesRead = DeserializeAdvancedRealEarResponseCurves(tmpString, nextReadIndex);
+                            iNumberOfBytesRead = DeserializeAdvancedRealEarResponseCurves(serializedFields, nextReadIndex);
                             nextReadIndex += (iNumberOfBytesRead + 1);
 
-                            iNumberOfBytesRead = DeserializeAdvancedRealEarModelErrorCurve(tmpString, nextReadIndex);
+                            iNumberOfBytesRead = DeserializeAdvancedRealEarModelErrorCurve(serializedFields, nextReadIndex);
                             nextReadIndex += (iNumberOfBytesRead + 1);
 
                             CommitAdvancedRealEarDataToInstrument();
@@ -4107,16 +4107,16 @@ namespace Zenrovio.Hia.Audiology.Instrument
 
                     if (modelSerializationVersion >= 6)
                     {
-                        iNumberOfBytesRead = DeserializeClientType(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializeClientType(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
                     }
                     // Auto-REM sections are read only for version 11 exactly.
                     if (modelSerializationVersion == 11)
                     {
-                        iNumberOfBytesRead = DeserializeCustomREUGForAutoREMCurve(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializeCustomREUGForAutoREMCurve(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
 
-                        iNumberOfBytesRead = DeserializeAutoRealEarModelErrorCurve(tmpString, nextReadIndex);
+                        iNumberOfBytesRead = DeserializeAutoRealEarModelErrorCurve(serializedFields, nextReadIndex);
                         nextReadIndex += (iNumberOfBytesRead + 1);
                     }
                 }
