@@ -1565,15 +1565,15 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra
 			_50dBLTASS.Add(8000, 43.7);
 			_50dBLTASS.Add(10000, 43.4);
 
-			double[] tempArray = new double[_100HzBands_microsoftZeroBased100HzTo8000Hz.Length];
+			double[] bandFrequenciesHz = new double[_100HzBands_microsoftZeroBased100HzTo8000Hz.Length];
 			for (int i = 0; i < _100HzBands_microsoftZeroBased100HzTo8000Hz.Length; i++)
 			{
-				tempArray[i] = _100HzBands_microsoftZeroBased100HzTo8000Hz[i];
+				bandFrequenciesHz[i] = _100HzBands_microsoftZeroBased100HzTo8000Hz[i];
 			}
 
 			// The third-octave speech table is interpolated on a log frequency axis onto the 80
 			// bins. Every bin lies inside 63 to 10000 Hz, so an upper neighbour always exists.
-			double[] lookForGain = LinearlyInterpolateCurve(_50dBLTASS, tempArray, TatraModel.InterpolationMode.LogarithmicAbscissa);
+			double[] lookForGain = LinearlyInterpolateCurve(_50dBLTASS, bandFrequenciesHz, TatraModel.InterpolationMode.LogarithmicAbscissa);
 
 			double[] classificationWeight = new double[]  {  6.368,   3.368,   1.499,   0.368,  -0.632,  -1.401,  -2.044,  -2.632,  -3.132,  -3.632,  -4.032,  
                                                                 -4.432,  -4.775,  -5.060,  -5.346,  -5.632,  -5.882,  -6.132,  -6.382,  -6.632,  -6.832,  -7.032, 
