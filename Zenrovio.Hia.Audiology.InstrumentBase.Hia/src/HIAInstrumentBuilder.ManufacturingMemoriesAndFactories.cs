@@ -81,29 +81,29 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 			if (numberOfMemoriesMissing > 0)
 			{
 				HIAInstrumentBuilder builder = hiaInstrument.InstrumentBuilder;
-				double[] tempCompress = null;
+				double[] defaultCompressionThresholds = null;
 				// All catalogue defaults are read from memory 0, channel 0, so memory 0 and its
 				// first channel must exist. MaxOutput and GLoud below are cast without a null
 				// check, so they must be present there. LowThreshold is optional.
 				if (hiaInstrument.Memories[0].Channels[0].Adjustments["LowThreshold"] != null)
 				{
-					tempCompress = ((HIALowThresholdAdjustment)hiaInstrument.Memories[0].Channels[0].Adjustments["LowThreshold"]).DefaultCompressionThresholdsValuesFromProductCatalog;
+					defaultCompressionThresholds = ((HIALowThresholdAdjustment)hiaInstrument.Memories[0].Channels[0].Adjustments["LowThreshold"]).DefaultCompressionThresholdsValuesFromProductCatalog;
 				}
 				//check LowLevelProcessing's QuietGainReduction if set default values. Master switch is Quietgainreduction values so use that if possible.
-				if (tempCompress == null)
+				if (defaultCompressionThresholds == null)
 				{
 					var adjustment = hiaInstrument.Memories[0].Adjustments["QuietGainReduction"];
 					if (adjustment != null)
 					{
-						tempCompress = ((HIAQuietGainReductionAdjustment)adjustment).DefaultCompressionThresholdsValuesFromProductCatalog;
+						defaultCompressionThresholds = ((HIAQuietGainReductionAdjustment)adjustment).DefaultCompressionThresholdsValuesFromProductCatalog;
 					}
 				}
 
 				// If MaxOutput is missing from channel 0, the property access throws here. Unlike
 				// LowThreshold, it has no null guard.
-				double[] tempOCLs = ((HIAMaxOutputAdjustment)hiaInstrument.Memories[0].Channels[0].Adjustments["MaxOutput"]).DefaultOCLValuesFromProductCatalog;
-				double[] tempOCLsFOG = ((HIAMaxOutputAdjustment)hiaInstrument.Memories[0].Channels[0].Adjustments["MaxOutput"]).FOGOCLValuesFromProductCatalog;
-				double[] tempMaxGains = ((HIAChannelAdjustmentBase)hiaInstrument.Memories[0].Channels[0].Adjustments["GLoud"]).DefaultMaxGainValuesFromProductCatalog;
+				double[] defaultOCLs = ((HIAMaxOutputAdjustment)hiaInstrument.Memories[0].Channels[0].Adjustments["MaxOutput"]).DefaultOCLValuesFromProductCatalog;
+				double[] fogOCLs = ((HIAMaxOutputAdjustment)hiaInstrument.Memories[0].Channels[0].Adjustments["MaxOutput"]).FOGOCLValuesFromProductCatalog;
+				double[] defaultMaxGains = ((HIAChannelAdjustmentBase)hiaInstrument.Memories[0].Channels[0].Adjustments["GLoud"]).DefaultMaxGainValuesFromProductCatalog;
 
 				// Each pass fills the lowest free memory index. Because the new memory is added
 				// before the next search, the same slot is never picked twice.
@@ -120,17 +120,17 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
 					// Missing catalogue arrays leave the new memory with whatever
 					// CreateMemoryAndFill produced. The FOG array is passed even when it is null,
 					// as long as the OCL array is not.
-					if (tempOCLs != null)
+					if (defaultOCLs != null)
 					{
-						FillAllMaxOutputAdjustmentsWithValues(memToAdd, tempOCLs, tempOCLsFOG);
+						FillAllMaxOutputAdjustmentsWithValues(memToAdd, defaultOCLs, fogOCLs);
 					}
-					if (tempMaxGains != null)
+					if (defaultMaxGains != null)
 					{
-						builder.FillAllMaxGainAdjustmentsWithGainAtCompThresholdValues(memToAdd, tempMaxGains);
+						builder.FillAllMaxGainAdjustmentsWithGainAtCompThresholdValues(memToAdd, defaultMaxGains);
 					}
-					if (tempCompress != null)
+					if (defaultCompressionThresholds != null)
 					{
-						FillAllCompressionThresholdAdjustmentsWithValues(memToAdd, tempCompress); //default compression values from pc at this time, are the same for diriona, rad, and jag.
+						FillAllCompressionThresholdAdjustmentsWithValues(memToAdd, defaultCompressionThresholds); //default compression values from pc at this time, are the same for diriona, rad, and jag.
 					}
 				}
 			}
