@@ -233,11 +233,11 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
         {
             List<IAdjustment> adjList = new List<IAdjustment>();
             // These Adjustments are handled specially and need to be run before any of the Environments are synced in
-            string[] tempEnvAdjs =
+            string[] earlyAdjustmentNames =
             {
 				"CellPhoneEntertainmentDeviceEnabled"
 			};
-            adjList.AddRange(tempEnvAdjs.Select(name => audInst.Adjustments[name]).Where(adj => adj != null));//need both ears to check for null
+            adjList.AddRange(earlyAdjustmentNames.Select(name => audInst.Adjustments[name]).Where(adj => adj != null));//need both ears to check for null
 
             // Next lets add all the rest of the Adjustments
             HashSet<IAdjustment> usedAdjustments = new HashSet<IAdjustment>(adjList);
