@@ -1097,9 +1097,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 if (m_advancedRealEarResponses != null)
                 {
                     advancedRealEarResponses = new Dictionary<InputLevel, Curve>();
-                    foreach (var keyValuePair in m_advancedRealEarResponses)
+                    foreach (var response in m_advancedRealEarResponses)
                     {
-                        advancedRealEarResponses.Add(keyValuePair.Key, keyValuePair.Value.Clone() as Curve);
+                        advancedRealEarResponses.Add(response.Key, response.Value.Clone() as Curve);
                     }
                 }
 
@@ -1616,9 +1616,9 @@ namespace Zenrovio.Hia.Audiology.Instrument
             if (responses != null)
             {
                 m_advancedRealEarResponses = new Dictionary<InputLevel, Curve>();
-                foreach (var keyValuePair in responses)
+                foreach (var response in responses)
                 {
-                    m_advancedRealEarResponses.Add(keyValuePair.Key, keyValuePair.Value.Clone() as Curve);
+                    m_advancedRealEarResponses.Add(response.Key, response.Value.Clone() as Curve);
                 }
             }
             else
@@ -4680,11 +4680,11 @@ namespace Zenrovio.Hia.Audiology.Instrument
                 if (m_advancedRealEarResponses != null)
                 {
                     Dictionary<int, Curve> intBasedKeyCurves = new Dictionary<int, Curve>();
-                    foreach (var keyValuePair in m_advancedRealEarResponses)
+                    foreach (var response in m_advancedRealEarResponses)
                     {
                         // Keys are stored as input levels in dB and are mapped back to InputLevel
                         // on load, so the levels in effect at save time decide the mapping.
-                        intBasedKeyCurves[GetInputLevelFromEnum(keyValuePair.Key)] = keyValuePair.Value;
+                        intBasedKeyCurves[GetInputLevelFromEnum(response.Key)] = response.Value;
                     }
                     serializedCurve = new List<string>(SerializeADictionaryOfCurves(intBasedKeyCurves));
                 }
@@ -4721,10 +4721,10 @@ namespace Zenrovio.Hia.Audiology.Instrument
                     lengthOfData = DeserializeADictionaryOfCurves(serializedData, startingIndex, buildingDictionary);
 
                     Dictionary<InputLevel, Curve> areResponses = new Dictionary<InputLevel, Curve>();
-                    foreach (var keyValuePair in buildingDictionary)
+                    foreach (var response in buildingDictionary)
                     {
-                        InputLevel inputLevel = Corrections.DetermineInputLevel(keyValuePair.Key);
-                        areResponses[inputLevel] = keyValuePair.Value;
+                        InputLevel inputLevel = Corrections.DetermineInputLevel(response.Key);
+                        areResponses[inputLevel] = response.Value;
                     }
                     StoreAndReloadAREResponses(areResponses);
 
