@@ -50,9 +50,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments {
             bool result = false;
             List<IMemory> affected = new List<IMemory>();
             using (ReserveGainBandSynchronizer synchronizer = new ReserveGainBandSynchronizer(ParentInstrument, 0, false)) {
-                foreach (KeyValuePair<int, int> keyValuePair in synchronizer.ReserveGainPerMemory) {
-                    if (desiredReserve > keyValuePair.Value) {
-                        IMemory mem = ParentInstrument.GetMemory(keyValuePair.Key);
+                foreach (KeyValuePair<int, int> memoryReserve in synchronizer.ReserveGainPerMemory) {
+                    if (desiredReserve > memoryReserve.Value) {
+                        IMemory mem = ParentInstrument.GetMemory(memoryReserve.Key);
                         if (mem.Enabled) {
                             result = true;
                             affected.Add(mem);
