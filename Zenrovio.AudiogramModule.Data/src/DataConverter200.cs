@@ -344,14 +344,14 @@ namespace Zenrovio.AudiogramModule.Data
 
             if (audiograms != null)
             {
-                IEnumerator enumerator = audiograms.GetEnumerator();
+                IEnumerator audiogramEnumerator = audiograms.GetEnumerator();
 
                 int index = 0;
 
-                while (enumerator.MoveNext())
+                while (audiogramEnumerator.MoveNext())
                 {
                     // Cast throws InvalidCastException if the list holds another audiogram type.
-                    ToneTHRAudiogram audiogram = (ToneTHRAudiogram)enumerator.Current;
+                    ToneTHRAudiogram audiogram = (ToneTHRAudiogram)audiogramEnumerator.Current;
                     
                     GetMeasCond(audiogram.MeasCond, ref m_audioSession.ToneTHRAudiogram[index].MeasCond);
 
@@ -368,13 +368,13 @@ namespace Zenrovio.AudiogramModule.Data
 
             if (audiograms != null)
             {
-                IEnumerator enumerator = audiograms.GetEnumerator();
+                IEnumerator audiogramEnumerator = audiograms.GetEnumerator();
 
                 int index = 0;
 
-                while (enumerator.MoveNext())
+                while (audiogramEnumerator.MoveNext())
                 {
-                    ToneMCLAudiogram audiogram = (ToneMCLAudiogram) enumerator.Current;
+                    ToneMCLAudiogram audiogram = (ToneMCLAudiogram) audiogramEnumerator.Current;
 
                     GetMeasCond(audiogram.MeasCond, ref m_audioSession.ToneMCLAudiogram[index].MeasCond);
 
@@ -391,13 +391,13 @@ namespace Zenrovio.AudiogramModule.Data
 
             if (audiograms != null)
             {
-                IEnumerator enumerator = audiograms.GetEnumerator();
+                IEnumerator audiogramEnumerator = audiograms.GetEnumerator();
 
                 int index = 0;
 
-                while (enumerator.MoveNext())
+                while (audiogramEnumerator.MoveNext())
                 {
-                    ToneUCLAudiogram audiogram = (ToneUCLAudiogram) enumerator.Current;
+                    ToneUCLAudiogram audiogram = (ToneUCLAudiogram) audiogramEnumerator.Current;
 
                     GetMeasCond(audiogram.MeasCond, ref m_audioSession.ToneUCLAudiogram[index].MeasCond);
 
@@ -415,13 +415,13 @@ namespace Zenrovio.AudiogramModule.Data
 
            if (audiograms != null)
            {
-               IEnumerator enumerator = audiograms.GetEnumerator();
+               IEnumerator audiogramEnumerator = audiograms.GetEnumerator();
 
                int index = 0;
 
-               while (enumerator.MoveNext())
+               while (audiogramEnumerator.MoveNext())
                {
-                   SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)enumerator.Current;
+                   SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)audiogramEnumerator.Current;
 
                    GetMeasCond(audiogram.MeasCond, ref m_audioSession.SpeechDLAudiogram[index].MeasCond);
 
@@ -448,13 +448,13 @@ namespace Zenrovio.AudiogramModule.Data
             if (audiograms != null)
             {
 
-                IEnumerator enumerator = audiograms.GetEnumerator();
+                IEnumerator audiogramEnumerator = audiograms.GetEnumerator();
 
                 int index = 0;
 
-                while (enumerator.MoveNext())
+                while (audiogramEnumerator.MoveNext())
                 {
-                    SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)enumerator.Current;
+                    SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)audiogramEnumerator.Current;
 
                     GetMeasCond(audiogram.MeasCond, ref m_audioSession.SpeechSRTAudiogram[index].MeasCond);
 
@@ -478,13 +478,13 @@ namespace Zenrovio.AudiogramModule.Data
            ArrayList audiograms = audiogramSession.GetSpeechAudiometryAudiograms(SpeechAudiogramType.MCL);
            if (audiograms != null)
            {
-               IEnumerator enumerator = audiograms.GetEnumerator();
+               IEnumerator audiogramEnumerator = audiograms.GetEnumerator();
 
                int index = 0;
 
-               while (enumerator.MoveNext())
+               while (audiogramEnumerator.MoveNext())
                {
-                   SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)enumerator.Current;
+                   SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)audiogramEnumerator.Current;
 
                    GetMeasCond(audiogram.MeasCond, ref m_audioSession.SpeechMCLAudiogram[index].MeasCond);
 
@@ -509,13 +509,13 @@ namespace Zenrovio.AudiogramModule.Data
 
            if (audiograms != null)
            {
-               IEnumerator enumerator = audiograms.GetEnumerator();
+               IEnumerator audiogramEnumerator = audiograms.GetEnumerator();
 
                int index = 0;
 
-               while (enumerator.MoveNext())
+               while (audiogramEnumerator.MoveNext())
                {
-                   SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)enumerator.Current;
+                   SpeechAudiometryAudiogram audiogram = (SpeechAudiometryAudiogram)audiogramEnumerator.Current;
 
                    GetMeasCond(audiogram.MeasCond, ref m_audioSession.SpeechUCLAudiogram[index].MeasCond);
 
@@ -540,13 +540,13 @@ namespace Zenrovio.AudiogramModule.Data
         /// </summary>
         void GetCurvePoints(PureToneAudiogram audiogram, TTonePoint[] curve)
         {
-            IEnumerator enumerator = audiogram.GetPoints().GetEnumerator();
+            IEnumerator pointEnumerator = audiogram.GetPoints().GetEnumerator();
 
             int index = 0;
 
-            while (enumerator.MoveNext())
+            while (pointEnumerator.MoveNext())
             {
-                TonePoint p = (TonePoint) enumerator.Current;
+                TonePoint p = (TonePoint) pointEnumerator.Current;
 
                 curve[index].Freq1 = p.Freq1;
 
