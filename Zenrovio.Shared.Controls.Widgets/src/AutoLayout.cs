@@ -471,10 +471,10 @@ namespace Zenrovio.Shared.Controls.Widgets
                 this.inLayout = true;
                 try
                 {
-                    IEnumerator enumerator = this.ContainerControls.GetEnumerator();
-                    if (enumerator.MoveNext())
+                    IEnumerator containerEnumerator = this.ContainerControls.GetEnumerator();
+                    if (containerEnumerator.MoveNext())
                     {
-                        Control node = enumerator.Current as Control;
+                        Control node = containerEnumerator.Current as Control;
 
                         // Look for the topmost parent so we can start the layout from the top.  This will find the parent that
                         // is supposed to have the LayoutEngine on it, and any children will inherit it through CommonProperties.GetLayoutEngine.
@@ -995,10 +995,10 @@ namespace Zenrovio.Shared.Controls.Widgets
         {
             // Requests a deferred pass through the first registered container. If no container is
             // registered, this does nothing.
-            IEnumerator enumerator = this.ContainerControls.GetEnumerator();
-            if (enumerator.MoveNext())
+            IEnumerator containerEnumerator = this.ContainerControls.GetEnumerator();
+            if (containerEnumerator.MoveNext())
             {
-                Control container = enumerator.Current as Control;
+                Control container = containerEnumerator.Current as Control;
                 this.OnLayout(container, new LayoutEventArgs(null, null));
             }
         }
