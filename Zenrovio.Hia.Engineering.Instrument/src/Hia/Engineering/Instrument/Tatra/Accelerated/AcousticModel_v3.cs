@@ -1007,7 +1007,7 @@ namespace Zenrovio.Hia.Engineering.Instrument.Tatra.Accelerated
         {
             _parameters.CurrentMemory = memory;
             var electricalInputGain = _puretoneModel.ExecutePart<PuretoneStimulus[], ElectricalFirmwareModel_v3.ModelOperand>(input, _parameters, "CalcFirmwareInputPuretone", "CalcFirmwareInputPuretone").PuretoneFirmwareInput;
-            var withoutGain = input.Select((val, index) => new PuretoneStimulus(val.Tone, val.Value - electricalInputGain[index].Value)).ToArray();
+            var withoutGain = input.Select((stimulus, index) => new PuretoneStimulus(stimulus.Tone, stimulus.Value - electricalInputGain[index].Value)).ToArray();
             var output = _puretoneModel.ExecutePart<PuretoneStimulus[], PuretoneStimulus[]>(withoutGain, _parameters, "CalcFirmwareInputPuretone", "CalcReceiverInputPuretone");
             for (int index = 0; index < output.Length; ++index)
             {
