@@ -57,9 +57,9 @@ namespace Zenrovio.Shared.Controls.WPF
         /// </summary>
         public static bool TryType<T>(object value, out T result)
         {
-            if(value is T result2)
+            if(value is T typedValue)
             {
-                result = result2;
+                result = typedValue;
 
                 return true;
             }
