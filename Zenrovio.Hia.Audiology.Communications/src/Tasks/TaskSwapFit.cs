@@ -798,7 +798,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
 
             if (destInstrument.Definition.SupportsAudiologyFeature(AudiologyFeature.ExperienceLevelGeneration2))
             {
-                var experienceManagerDialogDestination = userAction == SwapFitUserAction.ReceiverChange ? ((IFittingMdaV6)_aiSource.FittingMDA).ShouldShowExperienceManagerDialog : false;
+                var experienceManagerDialogDestination = userAction == SwapFitUserAction.ReceiverChange ? ((IFittingMdaV1)_aiSource.FittingMDA).ShouldShowExperienceManagerDialog : false;
                 ((IFittingMdaV1)fmdaWr).FitTime = DateTime.Now;
                 ((IFittingMdaV6)fmdaWr).ShouldShowExperienceManagerDialog = experienceManagerDialogDestination;
                 if (!experienceManagerDialogDestination)
