@@ -35,17 +35,17 @@ namespace Zenrovio.Sharc2SDK
 		/// </summary>
 		internal StarcomCommandResponseInfo(Byte[] responseData)
 		{
-			if (responseData.Length >= 1)
+			if (responseData.Length >= 2)
 				m_CommandID = (UInt16)((responseData[0] << 8) + responseData[1]);
 			else
 				m_CommandID = UInt16.MaxValue;
 
-			if (responseData.Length >= 3)
+			if (responseData.Length >= 4)
 				m_PayloadSize = ((responseData[2] << 8) + responseData[3]);
 			else
 				m_PayloadSize = 0;
 
-			if (responseData.Length >= 4)
+			if (responseData.Length >= 5)
 				m_CommandResult = (CommandResult)responseData[4];
 			else
 				m_CommandResult = CommandResult.USB_CMD_FAILURE;
@@ -68,17 +68,17 @@ namespace Zenrovio.Sharc2SDK
 		/// </summary>
 		internal StarcomCommandResponseInfo(Byte[] responseData, UInt32 numberOfBytes)
 		{
-			if (numberOfBytes >= 1)
+			if (numberOfBytes >= 2)
 				m_CommandID = (UInt16)((responseData[0] << 8) + responseData[1]);
 			else
 				m_CommandID = UInt16.MaxValue;
 
-			if (numberOfBytes >= 3)
+			if (numberOfBytes >= 4)
 				m_PayloadSize = ((responseData[2] << 8) + responseData[3]);
 			else
 				m_PayloadSize = 0;
 
-			if (numberOfBytes >= 4)
+			if (numberOfBytes >= 5)
 				m_CommandResult = (CommandResult)responseData[4];
 			else
 				m_CommandResult = CommandResult.USB_CMD_FAILURE;

@@ -24,6 +24,14 @@ namespace Zenrovio.Sharc2SDK.Tests
         }
 
         [Fact]
+        public void AOneByteReplyFallsBackToTheDefaultCommandID()
+        {
+            var reply = new StarcomCommandResponseInfo(new byte[] { 0x10 });
+            Assert.Equal(UInt16.MaxValue, reply.CommandID);
+            Assert.Equal(CommandResult.USB_CMD_FAILURE, reply.Result);
+        }
+
+        [Fact]
         public void AddressedRequestsPlaceTimeoutAndProtocolByOverload()
         {
             byte[] payload = { 0xAB };
