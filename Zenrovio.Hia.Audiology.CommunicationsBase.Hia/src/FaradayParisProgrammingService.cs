@@ -306,14 +306,11 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                                                   new KeyValuePair<ParamIdentifier, int>(ParamIdentifier.SpdifConfiguration_ChannelDataExtended, 4),
                                                   new KeyValuePair<ParamIdentifier, int>(ParamIdentifier.SpdifConfiguration_ChannelDataExtended, 5));
                 }
-                else
-                {
-                    // Identity, Fitting and AudioTooth are kept only on the branch where no Spdif
-                    // block is found.
-                    datasetsToSaveRestore.Add(aidOnWireState.FirmwareData, workingMem[3]);
-                    datasetsToSaveRestore.Add(aidOnWireState.FirmwareData, workingMem[4]);
-                    datasetsToSaveRestore.Add(aidOnWireState.FirmwareData, workingMem[5]);
-                }
+
+                // Identity, Fitting and AudioTooth are kept whether or not a Spdif block is found.
+                datasetsToSaveRestore.Add(aidOnWireState.FirmwareData, workingMem[3]);
+                datasetsToSaveRestore.Add(aidOnWireState.FirmwareData, workingMem[4]);
+                datasetsToSaveRestore.Add(aidOnWireState.FirmwareData, workingMem[5]);
 
                 // The presence check is made on the primary AuxiliaryMda block even when the Alt
                 // set is active.
