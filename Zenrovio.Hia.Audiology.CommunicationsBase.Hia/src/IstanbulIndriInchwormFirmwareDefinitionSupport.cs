@@ -117,7 +117,7 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
 					{
 						((HIAInstrument)instrument).SyncInstrumentAdjustmentsWithUntrustedParameters();
 						Side side = instrument.Side;
-						((HIAInstrument)instrument).SetParamValue(MemoryTypeID.MEM_VIRTUAL_SIDE, ParamIdentifier.PARAM_SIDE, (double)((side == Side.Binaural) ? 1 : 2));
+						((HIAInstrument)instrument).SetParamValue(MemoryTypeID.MEM_VIRTUAL_SIDE, ParamIdentifier.PARAM_SIDE, (double)((side == Side.Left) ? 1 : 2));
 						base.UpdateAcousticPlumbingItemOnRead(instrument);
 						((AudiologyInstrumentBase)((HIAInstrument)instrument)).UpdateTwoStateOutputMode();
 					}
