@@ -998,9 +998,9 @@ namespace BLE.NoahLinkWireless
                 }
                 catch (Exception e)
                 {
-                    // An error is fatal only when it is not a BondingException and does not report
-                    // an existing bond. Either one of those conditions on its own is tolerated.
-                    if (!(e is BondingException) && !e.Message.Contains("Bond has already been established"))
+                    // An error is tolerated only when it is a BondingException reporting an
+                    // existing bond. Any other error is fatal.
+                    if (!(e is BondingException) || !e.Message.Contains("Bond has already been established"))
                     {
                         LogString("Exception on {0} during secure bonding: {1}", Address, e);
                         return false;
