@@ -38,8 +38,9 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
         /// <summary>
         /// Gets the style repair modifications.
         /// </summary>
+        /// <param name="catalogID">The catalog ID.</param>
         /// <returns>Data</returns>
-        public IDataReader GetStyleRepairModifications()
+        public IDataReader GetStyleRepairModifications( int catalogID )
         {
             // This follows the same family path as the recommend products query, but it has no
             // design or audiology instrument check and no product type filter. The highest VALUE
@@ -60,10 +61,16 @@ namespace Zenrovio.Hia.Audiology.Data.Sql
                                                      ON PRODUCTFAMILY.ID = HEARINGINSTRUMENT.PRODUCTFAMILY)
                             INNER JOIN RECOMMENDPRODUCTFAMILYMAP ON PRODUCTFAMILY.ID = RECOMMENDPRODUCTFAMILYMAP.PRODUCTFAMILY) 
                                                                  ON CATALOGEDITION.ID = PRODUCTLINEINCLUDE.CATALOGEDITION
-                            WHERE CATALOGEDITION.ID = {0}   )
+                            WHERE CATALOGEDITION.ID = @CatalogID   )
             ORDER BY p.VALUE DESC" );
 
-            return CreateDataReader( sql, CommandBehavior.SingleResult );
+            // The catalog ID goes in as a parameter; the reader closes the connection it opens.
+            IDbCommand command = CreateCommand( sql, EstablishConnection() );
+            IDbDataParameter catalog = command.CreateParameter();
+            catalog.ParameterName = "@CatalogID";
+            catalog.Value = catalogID;
+            command.Parameters.Add( catalog );
+            return command.ExecuteReader( CommandBehavior.SingleResult | CommandBehavior.CloseConnection );
         }
 
         /// <summary>

@@ -20,7 +20,8 @@ namespace Zenrovio.Hia.Audiology.Data
         /// <summary>
         /// Gets a list of style modifications in a loaded dataset
         /// </summary>
-        IDataReader GetStyleRepairModifications();
+        /// <param name="catalogID">The catalog ID from Apollo.</param>
+        IDataReader GetStyleRepairModifications(int catalogID);
 
         /// <summary>
         /// Gets a list of warranties in a loaded dataset

@@ -171,6 +171,26 @@ CREATE TABLE PARTNUMBERMAP (CATALOGITEM INT, PRODUCTOPTION INT, DESIGNGROUP INT,
     }
 
     [Fact]
+    public void StyleRepairModificationsAreTheProductsMappedToFamiliesOfTheCatalogEdition()
+    {
+        Exec(@"CREATE TABLE CATALOGEDITION (ID INT); CREATE TABLE PRODUCTFAMILY (ID INT);
+CREATE TABLE RECOMMENDPRODUCTFAMILYMAP (PRODUCTFAMILY INT, RECOMMENDPRODUCT INT); CREATE TABLE RECOMMENDPRODUCT (ID INT, NAME TEXT, VALUE INT);");
+        Insert("CATALOGEDITION", 2);
+        Insert("PRODUCTFAMILY", 40);
+        Insert("RECOMMENDPRODUCTFAMILYMAP", 40, 90);
+        Insert("RECOMMENDPRODUCT", 90, "Mapped", 1);
+        Insert("RECOMMENDPRODUCT", 91, "Unmapped", 2);
+        IRepairSelectionData data = Open<SQLiteRepairSelectionData>();
+
+        using (IDataReader reader = data.GetStyleRepairModifications(2))
+        {
+            Assert.True(reader.Read());
+            Assert.Equal(90, Convert.ToInt32(reader["ID"]));
+            Assert.False(reader.Read());
+        }
+    }
+
+    [Fact]
     public void PackageMustBelongToTheDesignGroupItIsBuiltIn()
     {
         var data = Open<SQLiteLassen1InstrumentBuilderData>();
