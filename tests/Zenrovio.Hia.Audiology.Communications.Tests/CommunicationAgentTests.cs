@@ -58,6 +58,23 @@ namespace Zenrovio.Hia.Audiology.Communications.Tests
         }
 
         [Fact]
+        public void AWirelessCheckKeepsRunningAfterItsFirstStatisticsQueryFails()
+        {
+            // The service is never opened, so its first statistics query throws.
+            var service = new HIAProgrammingService(BleHandle);
+            var agent = new CommunicationAgent(CommunicationsLibrary.Hia, null, BleHandle, CommunicationAgentThreadedState.SingleThreaded, true, service);
+            var ended = new System.Threading.ManualResetEvent(false);
+            var task = new TaskCheckWirelessCommunications(null, null, agent, null, TimeSpan.FromSeconds(1), TimeSpan.FromHours(1), ar => ended.Set());
+
+            typeof(TaskCheckWirelessCommunications).GetMethod("ExecuteBodyOnCommThread", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(task, new object[] { service, null, null });
+
+            // One failed attempt of an hour-long check does not end it.
+            Assert.Equal(100, task.FailedTransactionPercentage);
+            Assert.False(ended.WaitOne(1000));
+        }
+
+        [Fact]
         public void ClonedWirelessStatisticsKeepEveryCounter()
         {
             var aid = new WirelessAidStatistics { MessageCount = 3, PacketsTxed = 5, SwitchToDiscovery = 7, Address = 9 }.Clone();

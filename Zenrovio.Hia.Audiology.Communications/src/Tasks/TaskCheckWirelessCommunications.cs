@@ -59,6 +59,11 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             {
                 try
                 {
+                    if (this._startTime == DateTime.MinValue)
+                    {
+                        this._startTime = DateTime.Now;
+                    }
+
                     // according to QA - WCS screen should only report statistics and ones that occurred just for the WCS read
                     // session. When the WCS communications is started, those statistics should be read and saved as the
                     // starting statistics. When the WCS communications finish, the statistics should be read again and the delta
@@ -68,11 +73,6 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                     {
                         this._programmerStartingStats = programmingService.GetWirelessProgrammerStatistics();
                         this._aidStartingStats = programmingService.GetWirelessAidStatistics(CommunicationAgent.WirelessDiagnosticsInstrumentHandle, this._instrument, this._instrument.InstrumentAddress);
-                    }
-
-                    if (this._startTime == DateTime.MinValue)
-                    {
-                        this._startTime = DateTime.Now;
                     }
 
                     ReadTransactionInstructions readTransactionInstructions = new ReadTransactionInstructions(this._instrumentSide, _commAgent.ProgrammerHandle, InstrumentContentTypes.Memory1Parameters, false);
