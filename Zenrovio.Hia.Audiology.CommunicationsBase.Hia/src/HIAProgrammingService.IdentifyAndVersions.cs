@@ -51,8 +51,8 @@ namespace Zenrovio.Hia.Audiology.CommunicationsBase.Hia
                 ?? hiaAudiologyInstrumentHandle.FirmwareData.MemoryBlockCollection.CreateOrFind(
                 hiaAudiologyInstrumentHandle.HIAFirmwareDefinitionSupport.GetInstrumentsSingleMemoryTypeID(InstrumentContentIdentifiers.FittingMda_EEPROM));
 
-            // If both lookups returned null, this receives null. The cast to IFittingMdaV1 in the
-            // log call below then passes null through and dereferences it.
+            // If both lookups returned null, CreateFromBuffer throws ArgumentNullException here,
+            // so the cast to IFittingMdaV1 in the log call below always has a fitting MDA.
             fittingMda = FittingMdaBase.CreateFromBuffer(fittingData);
 
             // first try to find the audiology identity mda in the SDRAM.
