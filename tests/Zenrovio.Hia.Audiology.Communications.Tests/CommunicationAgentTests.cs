@@ -75,6 +75,18 @@ namespace Zenrovio.Hia.Audiology.Communications.Tests
         }
 
         [Fact]
+        public void AidsWithCompatibleFirmwareCanBeFitTogether()
+        {
+            // Platform 6 firmware 5 and 7 fit together; firmware 4 does not fit with 7.
+            var fw5 = new WirelessAidDiscoveryInfo { PlatformID = 6, FirmwareID = 5 };
+            var fw7 = new WirelessAidDiscoveryInfo { PlatformID = 6, FirmwareID = 7 };
+            var fw4 = new WirelessAidDiscoveryInfo { PlatformID = 6, FirmwareID = 4 };
+
+            Assert.True(fw5.CanBeFitTogether(fw7, out _, out _));
+            Assert.False(fw4.CanBeFitTogether(fw7, out _, out _));
+        }
+
+        [Fact]
         public void ClonedWirelessStatisticsKeepEveryCounter()
         {
             var aid = new WirelessAidStatistics { MessageCount = 3, PacketsTxed = 5, SwitchToDiscovery = 7, Address = 9 }.Clone();

@@ -584,9 +584,8 @@ namespace Zenrovio.Hia.Audiology.Communications
                 cantBeFitTogether = false;
             }
 
-            // The result is inverted relative to the method name: true means the aids cannot be
-            // fit together, false means they can.
-            return cantBeFitTogether;
+            // True means the aids can be fit together, false means they cannot.
+            return !cantBeFitTogether;
         }
         public static bool operator ==(WirelessAidDiscoveryInfo x, WirelessAidDiscoveryInfo y)
         {
