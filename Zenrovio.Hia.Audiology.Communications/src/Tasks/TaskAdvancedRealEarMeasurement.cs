@@ -163,8 +163,8 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
             }
 
             // Runs outside the lock so that a cancel can reach CancelREMOrchestrator while the
-            // measurement is in progress; the final 0.0 is passed for a level that has no setting
-            // in this task.
+            // measurement is in progress; the loud level has no setting in this task and is always
+            // the fixed input of 80.
             _exceptions = programmingService.RunAdvancedRealEarMeasurementOperation(
                 Side,
                 leftInstrumentHandle,
@@ -174,7 +174,7 @@ namespace Zenrovio.Hia.Audiology.Communications.Tasks
                 _loudLevelEnable,
                 _softLevel,
                 _averageLevel,
-                0.0
+                80.0
                 );
         }
 
