@@ -32,4 +32,14 @@ public class PigQuailInstrumentBuilderTests
         Assert.Equal(new[] { 0.0, -6, -8 }, lookup.GetAdjustmentTaper("MNR_AHL_MaxAttnAboveTk"));
         Assert.Equal(new[] { 0.0, 0, 64, 60, 61, 62, 5 }, lookup.GetAdjustmentTaper("RemoteControlSpecialFeature_ForFirmware2_5_AndHigherFaraday"));
     }
+
+    [Fact]
+    public void PigMidLevelStreamingMicAttenuationNamesItsFullStepMax()
+    {
+        var lookup = Assert.IsType<PigMidLevelInstrumentBuilder>(Builder(ProductFamily.PigMidLevel)).GetTaperLookup();
+        var taper = lookup.GetAdjustmentTaper("AccessoryStreamingMicrophoneAttenuation");
+
+        string[] labels = lookup.FillPerformanceStringList("AccessoryStreamingMicrophoneAttenuation", taper);
+        Assert.Equal(AudiologyTranslator.GetString(InspireStringEnums.AudiologyStringKeys.COMMON_MAX), labels[taper.IndexOf(100)]);
+    }
 }

@@ -132,8 +132,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Pig
                 case "AccessoryStreamingMicrophoneAttenuation":
                     // Three labels pair with the three-value taper of this name (0, 50, 100).
                     performanceStringList[0] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_OFF);
-                    performanceStringList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_MAX);
-                    performanceStringList[2] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_TEST_FIT_ACC_MIC_ATTEN);
+                    performanceStringList[1] = AudiologyTranslator.GetString(AudiologyStringKeys.PIG_TEST_FIT_ACC_MIC_ATTEN);
+                    performanceStringList[2] = AudiologyTranslator.GetString(AudiologyStringKeys.COMMON_MAX);
                     return performanceStringList;
 
                 case "MonauralNoiseReduction":
