@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using System.Globalization;
 using System.Linq;
 using System.Security.AccessControl;
-using System.Security.Cryptography;
 using System.Diagnostics.Eventing.Reader;
 using System.Diagnostics.Eventing;
 using Zenrovio.Updater2.Common;
@@ -401,7 +400,8 @@ namespace InspireUpdaterLogic
                     {
                         fileDestination = string.Format(CultureInfo.InvariantCulture, "{0}\\{1}", downloadFolder, Path.GetFileName(file.Url));
                         SetFilePermissions(fileDestination);
-                        if (IsDownloadIntact(fileDestination, file.HashValue) && UnPack(fileDestination))
+                        //the server gives the hash of each file; a file that does not match it is not run.
+                        if (global::Zenrovio.nFusionUpdater.Common.FileHash.ComputeFileHash(fileDestination).Equals((global::Zenrovio.nFusionUpdater.Common.FileHash)file.HashValue) && UnPack(fileDestination))
                         {
                             UpdateListLog(node.Attributes["Name"].Value, new Guid(node.Attributes["UpdateID"].Value), node.Attributes["OldVersion"].Value, node.Attributes["NewVersion"].Value, MyEnums.UpdateState.Unpacked.ToString(), node.Attributes["UpdateFileList"].Value);
                             UpdateProcessLog(string.Format(CultureInfo.InvariantCulture, "Unpacking complete for {0} {1}", node.Attributes["Name"].Value, node.Attributes["NewVersion"].Value));
@@ -811,16 +811,6 @@ namespace InspireUpdaterLogic
             }
 
             return true;
-        }
-
-        //the server gives the SHA-256 of each file; a file that does not match it is not run.
-        private static bool IsDownloadIntact(string fileName, byte[] expectedHash)
-        {
-            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
-            using (SHA256 sha = SHA256.Create())
-            {
-                return expectedHash != null && sha.ComputeHash(stream).SequenceEqual(expectedHash);
-            }
         }
 
         private void SetFilePermissions(string fileName)
