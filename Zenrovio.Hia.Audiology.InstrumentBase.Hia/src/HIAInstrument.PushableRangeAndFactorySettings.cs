@@ -380,9 +380,9 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
             HIAInstrumentBuilder.LoadBrandingParameters(this, false);
             SetManufacturingParameterSetVersion();
 
-            // The identity MDA is set to read-only while its version is read and AidState is set,
-            // and switched back to read-write afterwards.
-            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.ReadOnly;
+            // The identity MDA is set to read-write while its version is read and AidState is set,
+            // and switched back to read-only afterwards.
+            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.ReadWrite;
 
             var aidIdentity = (IAudiologyIdentityMdaV1)IdentityMDA;
 
@@ -392,7 +392,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia
                 aidIdentity.AidState = AidStateEnum.STATE_IN;
             }
 
-            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.ReadWrite;
+            IdentityMDA.AccessMode = AudiologyIdentityMdaAccessMode.ReadOnly;
 
             // The SyncAdjustmentsWithUntrustedParameters() method
             // makes changes to the parameters that may have a
