@@ -90,7 +90,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
                 var channel = (HIAChannel)ParentMemory.Channels[channelIndex];
                 for (int dsp = 0; dsp < channel.DSPChannels.Length; dsp++)
                 {
-                    instrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.ModeClassifierVoiceDirectionality,
+                    instrument.SetParamValue(firmwareMemory, ParamIdentifierAcoustic.CompressionThreshold,
                         channel.DSPChannels[dsp].ChannelIndex, OnGetCompressionThreshold(channelIndex, dsp, position), true);
                 }
             }

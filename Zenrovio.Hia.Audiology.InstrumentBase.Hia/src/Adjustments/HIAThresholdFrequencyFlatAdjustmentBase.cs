@@ -84,7 +84,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 
 			// get current threshold frequency from instument (hidden inside paramter state)
 			var attenuationLevel = parentInstrument.GetParamValue(firmwareMemory, 
-                Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.ModeClassifierVoiceDirectionality, this.ChannelRange[0]);
+                Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.CompressionThreshold, this.ChannelRange[0]);
 			var oldPosition = base.Position;
 
 			// Get audiology taperization for compression thresholds

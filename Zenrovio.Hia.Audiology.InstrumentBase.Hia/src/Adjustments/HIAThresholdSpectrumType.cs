@@ -193,7 +193,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
 				var instrument = (HIAInstrument)ParentMemory.ParentInstrument;
 				var firmwareMemory = CommonAdjustmentFunctions.GetFirmwareMemory(ParentMemory.MemoryIndex);
 				var attenuationLevel = instrument.GetParamValue(firmwareMemory, 
-                    Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.ModeClassifierVoiceDirectionality, ChannelRange[channel]);
+                    Zenrovio.Hia.Engineering.Instrument.ParamIdentifierAcoustic.CompressionThreshold, ChannelRange[channel]);
 
 				// Get audiology taperization for compression thresholds
 				int taperCount;
