@@ -349,14 +349,12 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments
                 }
             }
 
+            bins = new int[Taper.Count];
             for (var ch = 0; ch < numberOfHwChannels; ch++)
             {
                 var pcvm = instrument.GetParamValue(memoryID, ParamIdentifierAcoustic.PcVm, channel.DSPChannels[ch].ChannelIndex);
                 pcvm = Math.Max(pcvm, sg); //clip at sg
                 var normp = pcvm - channel.MaxChannelGain;
-                // bins still holds the GLoud votes from the loop above because it is not reset
-                // here, so the GSoft vote counts 2 × the hardware channel count and leans toward
-                // the GLoud result.
                 var index = adjGSoft.Taper.FindNearestPositionForValue(normp);
 
                 bins[index]++;
