@@ -34,8 +34,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
             // stay the same.
             foreach (MemoryTypeID memoryBlock in MemoryBlocksToWrite)
             {
-                // The tinnitus maximum corner tone ID is used for every block, including the
-                // mirror.
+                // The tinnitus step tone ID is used for every block, including the mirror.
                 CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument,
                                                                                                 IndicatorID.TinnitusStep,
                                                                                                 memoryBlock,

@@ -32,8 +32,7 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Tesla100.Adjustments.Polyphonic
         {
             foreach (MemoryTypeID memoryBlock in MemoryBlocksToWrite)
             {
-                // Uses the maximum corner tone indicator ID, not the volume control ID that the
-                // minimum tone uses.
+                // The volume control step tone ID is used for every block.
                 CommonAdjustmentFunctions.Tesla.SetFrequencyParametersForPolyphonicPureToneIndicators(ParentHIAInstrument,
                                                                                                 IndicatorID.VCIntermediate,
                                                                                                 memoryBlock,
