@@ -221,11 +221,15 @@ namespace Zenrovio.Hia.Audiology.InstrumentBase.Hia.Adjustments
             return null;
         }
 
-        public static int GetExpectedIndicatorChecksum(IFirmwareData firmwareData)
+        public static int? GetExpectedIndicatorChecksum(IFirmwareData firmwareData)
         {
             // Returns null when OutputIndicators is absent or when building the data threw, and
-            // the checksum below needs real data.
+            // then there is no checksum either.
             byte[] expectedDeviceDataValues = GetExpectedDeviceData(firmwareData, MemoryTypeID.OutputIndicators);
+            if (expectedDeviceDataValues == null)
+            {
+                return null;
+            }
 
             // calculate checksum on data chunk
             byte[] outputIndicatorLessChecksum = new byte[expectedDeviceDataValues.Length - 1];
