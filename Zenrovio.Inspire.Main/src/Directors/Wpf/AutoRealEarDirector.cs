@@ -88,8 +88,8 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                     Side = Side.Left
                 };
                 crosWatermarkGraph.DataContext = crosWatermarkGraphViewModel;
-                View.RightGraph = crosWatermarkGraph;
-                ViewModel.RightGraph = crosWatermarkGraph;
+                View.LeftGraph = crosWatermarkGraph;
+                ViewModel.LeftGraph = crosWatermarkGraph;
             }
 
             if (State.SupportedSide.IsSideIncluded(Side.Right))
@@ -131,8 +131,8 @@ namespace Zenrovio.Inspire.Main.Directors.Wpf
                     Side = Side.Right
                 };
                 crosWatermarkGraph.DataContext = crosWatermarkGraphViewModel;
-                View.LeftGraph = crosWatermarkGraph;
-                ViewModel.LeftGraph = crosWatermarkGraph;
+                View.RightGraph = crosWatermarkGraph;
+                ViewModel.RightGraph = crosWatermarkGraph;
             }
 
             if (State.SupportedSide.IsSideIncluded(Side.Left))
