@@ -37,14 +37,15 @@ namespace Zenrovio.Inspire.Main.FittingViewsServices
                                                                 CustomMessageBoxIcon.Question,
                                                                 "AutoSleepTinnitusConflictResponseDialog");
             // True means the user pressed No; every other answer, including pressing the Turn on
-            // Auto Sleep button, counts as a change.
+            // Auto Sleep button, counts as accepting the change.
             var dontChangeSelected = result == noButtonText;
-            // The event is raised when the user did not choose No, despite its name.
-            if (!dontChangeSelected)
+            // The event is raised when the user chose No, and true is returned when auto sleep
+            // may be turned on.
+            if (dontChangeSelected)
             {
                 AutoSleepPromptDeclined?.Invoke(this, new EventArgs());
             }
-            return dontChangeSelected;
+            return !dontChangeSelected;
         }
 
         /// <summary>
