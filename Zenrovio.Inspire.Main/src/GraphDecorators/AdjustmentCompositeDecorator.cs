@@ -1159,13 +1159,13 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 
 			// Retrieve the linearOutput value to display in Tooltip
 			Sinusoid2CCModelGainCurves _ComfortsCurves;
-			// The curves for the tooltip are built from the other side's instrument in the
-			// mediator state: the left instrument when this decorator is for the right side, and
-			// the right one otherwise.
+			// The curves for the tooltip are built from this side's instrument in the mediator
+			// state: the right instrument when this decorator is for the right side, and the left
+			// one otherwise.
 			if (this.Side == Side.Right)
 			{
 				_ComfortsCurves = new Sinusoid2CCModelGainCurves(
-					this._VisualCuesMediator.State.LeftFittingInstrument.Instrument,
+					this._VisualCuesMediator.State.RightFittingInstrument.Instrument,
 					this._VisualCuesMediator.State.CurrentMemoryIndex,
 					InputStimulus.Live,
 					Coupler.ZeroCC,
@@ -1175,7 +1175,7 @@ namespace Zenrovio.Inspire.Main.GraphDecorators
 			else
 			{
 				_ComfortsCurves = new Sinusoid2CCModelGainCurves(
-					this._VisualCuesMediator.State.RightFittingInstrument.Instrument,
+					this._VisualCuesMediator.State.LeftFittingInstrument.Instrument,
 					this._VisualCuesMediator.State.CurrentMemoryIndex,
 					InputStimulus.Live,
 					Coupler.ZeroCC,
