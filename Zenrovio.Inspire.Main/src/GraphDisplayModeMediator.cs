@@ -187,9 +187,9 @@ namespace Zenrovio.Inspire.Main
             switch (desiredInputStimulus)
             {
                 case InputStimulus.Sinusoid:
-                    return currentFittingView.SupportsFeature(FittingFeatures.InputStimulusSpeech) ? InputStimulus.Sinusoid : InputStimulus.Speech;
+                    return currentFittingView.SupportsFeature(FittingFeatures.InputStimulusSinusoid) ? InputStimulus.Sinusoid : InputStimulus.Speech;
                 case InputStimulus.Speech:
-                    return currentFittingView.SupportsFeature(FittingFeatures.InputStimulusSinusoid) ? InputStimulus.Speech : InputStimulus.Sinusoid;
+                    return currentFittingView.SupportsFeature(FittingFeatures.InputStimulusSpeech) ? InputStimulus.Speech : InputStimulus.Sinusoid;
                 default:
                     throw new ArgumentException("Invalid InputStimulus: " + desiredInputStimulus);
             }
