@@ -121,9 +121,6 @@ namespace Zenrovio.Inspire.Main.DataLogging
             // The constructor calls InitializeDirector directly. It also has to work again after
             // Dispose, and the _Initialized flag guards against running it twice.
             this.InitializeDirector();
-
-            State.MemoryChanged += State_MemoryChanged;
-            State.MemoryModeChanged += State_MemoryModeChanged;            
         }
 
         /// <summary>
@@ -142,6 +139,13 @@ namespace Zenrovio.Inspire.Main.DataLogging
                 this.InitializeEnvironmentNames(Side.Left);
 
                 CreateControls();
+
+                // The memory handlers are attached here, so a director initialized again after
+                // Dispose follows memory changes again; removing first keeps a single subscription.
+                State.MemoryChanged -= State_MemoryChanged;
+                State.MemoryChanged += State_MemoryChanged;
+                State.MemoryModeChanged -= State_MemoryModeChanged;
+                State.MemoryModeChanged += State_MemoryModeChanged;
 
                 // Update memory index values
                 if (m_rightDataLog != null)
