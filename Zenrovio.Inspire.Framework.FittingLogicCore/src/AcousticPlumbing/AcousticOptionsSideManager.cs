@@ -659,9 +659,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore.AcousticPlumbing
 				_BeforeClearingFeatureData.Invoke( this, args );
 				return args.Cancel;
 			}
-			// With no subscriber the clear counts as cancelled, so ClearFittingData with ask set
-			// clears nothing unless someone handles the event.
-			return true;
+			return false;
 		}
 
 		public void OnSelectedAcousticOptionChanged()
