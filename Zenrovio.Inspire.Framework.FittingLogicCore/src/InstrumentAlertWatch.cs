@@ -103,7 +103,7 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
             // one-based.
             foreach (var dIndicatorsAndMemoryIndex in duplicateIndicatorsAndMemoryIndex.OrderBy(w => w.Item2))
             {
-                var indicatorInUseMessage = String.Format(UITranslator.GetString(InspireStringKeys.AccordionWarnings_MicrophoneOffWhenRequired), (dIndicatorsAndMemoryIndex.Item2 + 1).ToString(CultureInfo.CurrentCulture));
+                var indicatorInUseMessage = String.Format(UITranslator.GetString(InspireStringKeys.Label_EnvironmentMemoryNumber), (dIndicatorsAndMemoryIndex.Item2 + 1).ToString(CultureInfo.CurrentCulture));
 
                 yield return new Tuple<Side, string>(dIndicatorsAndMemoryIndex.Item1, indicatorInUseMessage);
             }
