@@ -571,11 +571,11 @@ namespace Zenrovio.Inspire.Framework.FittingLogicCore
         public void BindToInstrument(IAudiologyInstrument instrument) {
             UnbindFromCurrentInstrument();
             BoundInstrument = instrument;
+            // The cached handler is dropped so the getter fetches the new instrument's handler
+            // the next time it is used, and returns none while no instrument is bound.
+            MaxStableGainCurveHandler = null;
 
             if(BoundInstrument != null) {
-                // The cached handler is dropped so the getter fetches the new instrument's handler
-                // the next time it is used. With a null instrument the old handler stays cached.
-                MaxStableGainCurveHandler = null;
                 // FittingInstrument is dereferenced without a check. A provider built with a null
                 // FittingInstrument throws here as soon as it binds a non-null instrument.
                 FittingInstrument.AcousticOptionSideManager.SelectedAcousticOptionChanged += AcousticOptionSideManager_SelectedAcousticOptionChanged;
