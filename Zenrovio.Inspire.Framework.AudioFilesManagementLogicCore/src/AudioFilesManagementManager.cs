@@ -264,15 +264,15 @@ namespace Zenrovio.Inspire.Framework.AudioFilesManagementLogicCore
                 throw new NullReferenceException("Selected category is null.");
             }
 
-            // This blocks the SelectedCategoryChanged event for the reassignment below. Listeners
-            // get only CategoryDataChanged.
-            _SuppressSelectedCategoryChanged = true;
-
             Int32 i = _Categories.IndexOf(SelectedCategory);
             if (i == -1)
             {
                 throw new IndexOutOfRangeException();
             }
+
+            // This blocks the SelectedCategoryChanged event for the reassignment below. Listeners
+            // get only CategoryDataChanged.
+            _SuppressSelectedCategoryChanged = true;
 
             _DataManager.RemoveCategory(SelectedCategory);
             // The category is replaced in place, so it keeps the old position without re-sorting.
