@@ -274,9 +274,9 @@ namespace Inspire.Setup
                 var p1 = new Point(totalRect.Right, top);
                 var p2 = new Point(totalRect.Right + calloutSize.Width, top + 0.5*calloutSize.Height);
                 var p3 = new Point(totalRect.Right, top + calloutSize.Height);
-                ctx.LineTo(p3, true, false);
-                ctx.LineTo(p2, true, false);
                 ctx.LineTo(p1, true, false);
+                ctx.LineTo(p2, true, false);
+                ctx.LineTo(p3, true, false);
             }
         }
 
@@ -378,9 +378,9 @@ namespace Inspire.Setup
                 var p1 = new Point(left, totalRect.Bottom);
                 var p2 = new Point(left + 0.5*calloutSize.Width, totalRect.Bottom + calloutSize.Height);
                 var p3 = new Point(left + calloutSize.Width, totalRect.Bottom);
-                ctx.LineTo(p1, true, false);
-                ctx.LineTo(p2, true, false);
                 ctx.LineTo(p3, true, false);
+                ctx.LineTo(p2, true, false);
+                ctx.LineTo(p1, true, false);
             }
         }
     }
