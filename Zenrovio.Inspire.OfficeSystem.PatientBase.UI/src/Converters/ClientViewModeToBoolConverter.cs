@@ -38,8 +38,13 @@ namespace Zenrovio.Inspire.OfficeSystem.PatientBase.UI.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Returns the mode of the first flag set, checked in the order Sessions, Comments,
-            // Profile; with none set the binding is left unchanged.
+            // A checked button returns the mode of the first flag set, checked in the order
+            // Sessions, Comments, Profile; an unchecked button, or none set, leaves the binding
+            // unchanged.
+            if (!true.Equals(value))
+            {
+                return Binding.DoNothing;
+            }
             if (OnSessions)
             {
                 return ClientViewMode.Sessions;
