@@ -89,9 +89,9 @@ namespace Zenrovio.Hia.Audiology.Instrument.Gorilla
                 yield return new OpalRemoteControlEnabledAdjustment();
                 yield return new OpalRemoteControlSpecialFeatureAdjustment();
                 yield return new OpalRemoteControlTypeAdjustment();
-                // The streaming adjustments are added only when the audio streaming feature is not
+                // The streaming adjustments are added only when the audio streaming feature is
                 // declared.
-                if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsStreaming))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsStreaming))
                 {
                     yield return new HIAAudioStreamingEnabled();
                     yield return new HIAAudioStreamingMode();
