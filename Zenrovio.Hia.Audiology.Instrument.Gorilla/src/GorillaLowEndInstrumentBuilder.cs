@@ -70,8 +70,8 @@ namespace Zenrovio.Hia.Audiology.Instrument.Gorilla
         }
 
         /// <summary>
-        /// Empty when next-generation wireless is declared; the streaming pair appears only without
-        /// the streaming feature.
+        /// Empty when next-generation wireless is declared; the streaming pair appears only with the
+        /// streaming feature.
         /// </summary>
         static IEnumerable<HIAInstrumentAdjustmentBase> GetWirelessAdjustments(IAudiologyInstrument ai)
         {
@@ -80,7 +80,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Gorilla
                 yield return new OpalRemoteControlEnabledAdjustment();
                 yield return new OpalRemoteControlSpecialFeatureAdjustment();
                 yield return new OpalRemoteControlTypeAdjustment();
-                if (!ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsStreaming))
+                if (ai.Definition.SupportsAudiologyFeature(AudiologyFeature.SupportsStreaming))
                 {
                     yield return new HIAAudioStreamingEnabled();
                     yield return new HIAAudioStreamingMode();
