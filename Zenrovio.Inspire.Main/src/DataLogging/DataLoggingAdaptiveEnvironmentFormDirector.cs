@@ -140,8 +140,8 @@ namespace Zenrovio.Inspire.Main.DataLogging
 
                 CreateControls();
 
-                // The memory handlers are attached here, so a director initialized again after
-                // Dispose follows memory changes again; removing first keeps a single subscription.
+                // The memory handlers are attached here, so a director initialized after Dispose
+                // follows memory changes; removing first keeps a single subscription.
                 State.MemoryChanged -= State_MemoryChanged;
                 State.MemoryChanged += State_MemoryChanged;
                 State.MemoryModeChanged -= State_MemoryModeChanged;
