@@ -83,12 +83,12 @@ namespace Zenrovio.Hia.Audiology.Instrument.Avante
 
                 // Labels run in the same order as the crossover taper values.
                 case "CrossoverFrequency0":
-                    s[0] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_750Hz_1_channel);
-                    s[1] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_1750Hz_2_channel);
-                    s[2] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_3750Hz_3_channel);
-                    s[3] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_5750Hz_4_channel);
-                    s[4] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_7750Hz_5_channel);
-                    s[5] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_8000Hz_6_channel);
+                    s[0] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_8000Hz_6_channel);
+                    s[1] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_7750Hz_5_channel);
+                    s[2] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_5750Hz_4_channel);
+                    s[3] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_3750Hz_3_channel);
+                    s[4] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_1750Hz_2_channel);
+                    s[5] = AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_750Hz_1_channel);
                     performanceStringTable.Add(adjustmentName, s);
                     return performanceStringTable[adjustmentName];
 

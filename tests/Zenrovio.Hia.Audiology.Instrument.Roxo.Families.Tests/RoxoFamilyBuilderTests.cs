@@ -37,7 +37,7 @@ public class RoxoFamilyBuilderTests
         Assert.IsType<AvanteTaperLookup>(lookup);
         Assert.Equal(new[] { 0.0, -10.0 }, lookup.GetAdjustmentTaper("NoiseManagement").ToArray());
         Assert.Equal(new[] { 5750.0, 3750, 2750, 1750, 750, 250 }, lookup.GetAdjustmentTaper("CrossoverFrequency0").ToArray());
-        Assert.Equal(AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_8000Hz_6_channel),
+        Assert.Equal(AudiologyTranslator.GetString(AudiologyStringKeys.PerformanceValue_100_Hz_750Hz_1_channel),
             lookup.FillPerformanceStringList("CrossoverFrequency0", lookup.GetAdjustmentTaper("CrossoverFrequency0"))[5]);
     }
 
