@@ -275,7 +275,7 @@ namespace Zenrovio.Hia.Audiology.Instrument.Catena
         /// <returns></returns>
         protected override HIALowThresholdAdjustment CreateLowThreshholdAdjustment(IAudiologyInstrument ai)
         {
-            return null;
+            return new CatenaLowThresholdAdjustment();
         }
 
 		/// <summary>
