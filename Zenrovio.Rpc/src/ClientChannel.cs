@@ -107,9 +107,9 @@ namespace Zenrovio.Rpc
 
         public bool WaitForHost(int seconds, bool throwException)
         {
-            // Despite the name, the argument counts in units of 100 ms: 3000 gives 30 attempts
-            // about 0.1 s apart plus ping time. Values under 100 give no attempts and return true.
-            int total = seconds / 100;
+            // Ten attempts per second, about 0.1 s apart plus ping time: 30 gives 300 attempts.
+            // Values under 1 give no attempts and return true.
+            int total = seconds * 10;
             for (int x = 1; x <= total; x++)
             {
                 try

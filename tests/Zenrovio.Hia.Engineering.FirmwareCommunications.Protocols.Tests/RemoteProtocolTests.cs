@@ -71,7 +71,7 @@ public class RemoteProtocolTests : IClassFixture<RelayServer>
         using (var client = new ClientChannel(_address, "RemoteProgrammerA"))
         {
             List<string> sent = RunMultipartHost(host, parts, SerializationExtensions.Serialize(1500, 1000, 2));
-            client.WaitForHost(3000, true);
+            client.WaitForHost(30, true);
 
             Assert.Empty(client.SendToHost("Small", new byte[] { 1, 2 }, 1000));   // fits: one ordinary call
             Assert.Equal(reply, client.SendToHost("Read_Protocol", request, 1000));
@@ -117,7 +117,7 @@ public class RemoteProtocolTests : IClassFixture<RelayServer>
                 e.Respond(SerializationExtensions.Serialize(GpbSerializer.Serialize((IGpbSerializable)aidBlock), window));
             };
             host.Start();
-            client.WaitForHost(3000, true);
+            client.WaitForHost(30, true);
             adapter.SetClientChannel(client);
 
             adapter.Read(handle, data, MemoryTypeID.RAM, true);
@@ -135,7 +135,7 @@ public class RemoteProtocolTests : IClassFixture<RelayServer>
         using (var client = new ClientChannel(_address, "RemoteProgrammerB"))
         {
             RunMultipartHost(host, parts, SerializationExtensions.Serialize(10, 10, 1));
-            client.WaitForHost(3000, true);
+            client.WaitForHost(30, true);
 
             var error = Assert.Throws<InvalidOperationException>(() => client.SendToHost("Write_Protocol", new byte[30], 10));
             Assert.Contains("exceeds its announced size", error.Message);

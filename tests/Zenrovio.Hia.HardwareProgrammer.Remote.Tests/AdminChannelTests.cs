@@ -54,7 +54,7 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote.Tests
             host.Start();
             using (var probe = new ClientChannel(_address, location))
             {
-                probe.WaitForHost(3000, true);
+                probe.WaitForHost(30, true);
             }
             return host;
         }

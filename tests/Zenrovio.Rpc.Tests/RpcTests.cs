@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -33,7 +34,7 @@ namespace Zenrovio.Rpc.Tests
             {
                 host.MessageReceived += (s, e) => e.Respond(e.StringData.ToUpperInvariant());
                 host.Start();
-                client.WaitForHost(3000, true);
+                client.WaitForHost(30, true);
 
                 Assert.True(client.IsHostConnected("EchoHost"));
                 Assert.Equal("HELLO", client.SendToHost("Echo", "hello"));
@@ -55,7 +56,7 @@ namespace Zenrovio.Rpc.Tests
                         e.Respond(new HiddenException("hidden type"), false);
                 };
                 host.Start();
-                client.WaitForHost(3000, true);
+                client.WaitForHost(30, true);
 
                 var known = Assert.Throws<InvalidOperationException>(() => client.SendToHost("Known", "x"));
                 Assert.Equal("no aid on the channel", known.Message);
@@ -74,7 +75,18 @@ namespace Zenrovio.Rpc.Tests
                 var unknown = Assert.Throws<OperationNotSupportedException>(() => client.SendToServer("Unknown", "x"));
                 Assert.Contains("'Unknown'", unknown.Message);
                 Assert.Throws<HostNotConnectedException>(() => client.SendToHost("Echo", "x"));
-                Assert.False(client.WaitForHost(300, false));
+                Assert.False(client.WaitForHost(1, false));
+            }
+        }
+
+        [Fact]
+        public void WaitingForAnAbsentHostPingsItForTheSecondsGiven()
+        {
+            using (var client = new ClientChannel(_address, "LateHost"))
+            {
+                var waited = Stopwatch.StartNew();
+                Assert.False(client.WaitForHost(2, false));
+                Assert.True(waited.Elapsed >= TimeSpan.FromSeconds(1.5), "Waited " + waited.Elapsed);
             }
         }
 
@@ -102,7 +114,7 @@ namespace Zenrovio.Rpc.Tests
                 host.StateChanged += (s, e) => states.Add(e.State);
                 host.MessageReceived += (s, e) => e.Respond(e.StringData);
                 host.Start();
-                client.WaitForHost(3000, true);
+                client.WaitForHost(30, true);
 
                 // Stop runs on its own thread so that a hang fails the test instead of the run.
                 var stopper = new Thread(host.Stop) { IsBackground = true };
