@@ -1,7 +1,9 @@
 using System;
+using System.Data.SqlClient;
 using log4net.Appender;
 using Xunit;
 using Zenrovio.Framework.Collections;
+using Zenrovio.Framework.Data;
 using Zenrovio.Framework.IO;
 using Zenrovio.Framework.Logging;
 
@@ -105,6 +107,18 @@ namespace Zenrovio.Framework.Tests
             Assert.False(log.IsTraceEnabled);
             Assert.False(log.IsInfoEnabled);
             Assert.True(log.IsWarnEnabled);
+        }
+    }
+
+    public class ConnectionPoolTests
+    {
+        [Fact]
+        public void AConnectionThatFailsToOpenLeavesThePoolUsable()
+        {
+            // Nothing listens on port 1, so every open fails with the provider's own error.
+            var pool = new ConnectionPool("Data Source=127.0.0.1,1;Connect Timeout=2", 1, typeof(SqlConnection));
+            Assert.Throws<SqlException>(() => pool.GetConnection());
+            Assert.Throws<SqlException>(() => pool.GetConnection());
         }
     }
 }

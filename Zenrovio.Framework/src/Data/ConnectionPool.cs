@@ -59,8 +59,8 @@ namespace Zenrovio.Framework.Data
             for (int i = 0; i < m_startNumConnectionsInPool; ++i)
             {
                connection = CreateConnection(this.IDBConnectionType, this.ConnectionString);
-               m_connections.Add(connection);
                connection.Open();
+               m_connections.Add(connection);
                m_connectionInUse.Add(false);
             }
          }
@@ -78,8 +78,8 @@ namespace Zenrovio.Framework.Data
 
          // No available connections found; create a new one..
          connection = CreateConnection(this.IDBConnectionType, this.ConnectionString);
-         m_connections.Add(connection);
          connection.Open();
+         m_connections.Add(connection);
          m_connectionInUse.Add(true);
          return connection;
       }
