@@ -251,7 +251,6 @@ namespace Zenrovio.Framework {
 			if( !base.AttemptDispose() ) return false;
 			//reset the strong references
 			_bypass = null;
-			_invoker = null;
 			//remove itself from the allocator
 			lock( _handlers ) {
 				_handlers.Remove( this );
@@ -266,6 +265,8 @@ namespace Zenrovio.Framework {
 			while( _eventSubscriptions != null ) {
 				DoSubscription( _eventSubscriptions[0].Target, _eventSubscriptions[0].Event, false );
 			}
+			// Cleared only now, as unsubscribing has to pass the invoker that was subscribed.
+			_invoker = null;
 			return true;
 		}
 		#endregion

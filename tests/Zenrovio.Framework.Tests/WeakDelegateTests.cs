@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 namespace Zenrovio.Framework.Tests
@@ -9,6 +10,7 @@ namespace Zenrovio.Framework.Tests
         {
             public event EventHandler Changed;
             public void Raise() { Changed?.Invoke(this, EventArgs.Empty); }
+            public bool HasHandlers { get { return Changed != null; } }
         }
 
         private int _calls;
@@ -24,6 +26,28 @@ namespace Zenrovio.Framework.Tests
             source.Raise();
             Assert.Equal(1, _calls);
             Assert.Throws<ArgumentException>(() => WeakDelegate<EventHandler>.Add(source, "Missing", OnChanged));
+        }
+
+        private class Listener
+        {
+            public void OnChanged(object sender, EventArgs e) { }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void SubscribeListener(Source source)
+        {
+            WeakDelegate<EventHandler>.Add(source, "Changed", new Listener().OnChanged);
+        }
+
+        [Fact]
+        public void ACollectedListenerIsUnsubscribedOnTheNextRaise()
+        {
+            var source = new Source();
+            SubscribeListener(source);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            source.Raise();
+            Assert.False(source.HasHandlers);
         }
     }
 }
