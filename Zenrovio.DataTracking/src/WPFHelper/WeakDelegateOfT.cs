@@ -312,9 +312,6 @@ namespace Zenrovio.DataTracking.WPFHelper
 			
 			_bypass = null;
 			
-			//cleanup local references.
-			_invoker = null;
-			
 			//remove from the handlers hashtable.
 			lock(_handlers)
 				_handlers.Remove (this);
@@ -329,6 +326,9 @@ namespace Zenrovio.DataTracking.WPFHelper
 					_eventSubscriptions[0].Target,
 					_eventSubscriptions[0].Event,
 					false);
+			
+			//cleanup local references; unsubscribing above needs the invoker that was subscribed.
+			_invoker = null;
 			
 			//return the results.
 			return true;
