@@ -12,9 +12,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
     {
         private WeakMulticastDelegate<EventHandler> _ValueChanged;
 
-        public double this[int Index]
+        public AdjustmentChoice this[int Index]
         {
-            get { return ((double)List[Index]); }
+            get { return ((AdjustmentChoice)List[Index]); }
         }
 
         /// <summary>

@@ -21,11 +21,9 @@ namespace Zenrovio.Inspire.TechnicalToolbox
         /// <summary>
         /// Indexer for the collection since this is not a strongly typed collection!
         /// </summary>
-        public double this[int Index]
+        public TargetChoice this[int Index]
         {
-            // The items stored are TargetChoice objects, so the cast to double throws
-            // InvalidCastException for any of them.
-            get { return (double)List[Index]; }
+            get { return (TargetChoice)List[Index]; }
         }
         #endregion Properties
 
