@@ -109,7 +109,7 @@ namespace Zenrovio.AudiogramModule.Data
 
                 oMemoryStream.Position = 0;
 
-                buffer = oMemoryStream.GetBuffer();
+                buffer = oMemoryStream.ToArray();
             }
             catch
             {

@@ -162,4 +162,18 @@ public class AudiogramDataTests
         Assert.Equal("30", thr.SelectSingleNode("TonePoint[@Freq1='1000']/@Intensity1").Value);
         Assert.NotNull(doc.SelectSingleNode("/Audiogram/ToneUCLAudiogram/TonePoint[@Intensity1='100']"));
     }
+
+    [Fact]
+    public void PrivateDataConvertsToOldAndBackToTheSameBytes()
+    {
+        PrivateData data = new PrivateData { Comments = "Retest in six months", EvaluationDate = new DateTime(2020, 3, 4) };
+        byte[] stored;
+        using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+        {
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, data);
+            stored = stream.ToArray();
+        }
+
+        Assert.Equal(stored, PrivateDataConverter.ConvertOldToNew(PrivateDataConverter.ConvertNewToOld(stored)));
+    }
 }
