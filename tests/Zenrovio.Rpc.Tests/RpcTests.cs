@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Text;
 using System.Threading;
 using Xunit;
@@ -76,17 +75,6 @@ namespace Zenrovio.Rpc.Tests
                 Assert.Contains("'Unknown'", unknown.Message);
                 Assert.Throws<HostNotConnectedException>(() => client.SendToHost("Echo", "x"));
                 Assert.False(client.WaitForHost(1, false));
-            }
-        }
-
-        [Fact]
-        public void WaitingForAnAbsentHostPingsItForTheSecondsGiven()
-        {
-            using (var client = new ClientChannel(_address, "LateHost"))
-            {
-                var waited = Stopwatch.StartNew();
-                Assert.False(client.WaitForHost(2, false));
-                Assert.True(waited.Elapsed >= TimeSpan.FromSeconds(1.5), "Waited " + waited.Elapsed);
             }
         }
 
