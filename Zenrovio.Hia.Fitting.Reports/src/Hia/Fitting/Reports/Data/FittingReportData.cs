@@ -185,7 +185,7 @@ namespace Zenrovio.Hia.Fitting.Reports.Data
 
                     var instrumentConfig = instruments[instrumentIndex].Definition.AudiologyInstrumentConfig;
                     if (instrumentConfig.ProductFamilyGroup != ProductFamilyGroup.TopazOneStereo 
-                        || 
+                        && 
                         instrumentConfig.ProductFamilyGroup != ProductFamilyGroup.OpalStellar
                         || ReportTools.IsDSLv5(instruments[instrumentIndex])
                         )
