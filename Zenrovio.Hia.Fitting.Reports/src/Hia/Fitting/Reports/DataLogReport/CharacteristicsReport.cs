@@ -171,9 +171,9 @@ namespace Zenrovio.Hia.Fitting.Reports.DataLogReport
             ds.RecordsetPattern = "//ns:memoriesData";
             ds.LoadXML(m_outerXml);
 
-            // The support check is made with Side.Undefined instead of the group side, so the
-            // memory sub-report is built or skipped in the same way for every group.
-            bool isNoiseReductionSupported = _data.CommonReportData.IsSingleMicNoiseReductionSupported(Side.Undefined);
+            // The support check is made for the group side, so the memory sub-report is built
+            // only when that side's instrument supports single-mic noise reduction.
+            bool isNoiseReductionSupported = _data.CommonReportData.IsSingleMicNoiseReductionSupported(_instrumentID);
 
             if (isNoiseReductionSupported)
             {
