@@ -55,12 +55,12 @@ namespace Zenrovio.Hia.Fitting.Reports.FittingReport
         {
             switch (_side)
             {
-                case Audiology.Side.Left:
+                case Audiology.Side.Right:
                     lblLeftEar.Visible = false;
                     lblRightEar.Visible = true;
                     break;
 
-                case Audiology.Side.Right:
+                case Audiology.Side.Left:
                     lblLeftEar.Visible = true;
                     lblRightEar.Visible = false;
                     break;
