@@ -314,7 +314,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             // are ignored. A missing gesture leaves the text empty.
             IGestureAdjustment gestureAdjustment =
                 instrument.UserControlManager.GestureAdjustments.FirstOrDefault(
-                    adj => adj.GestureType == UserControlGesture.LongPressBoth);
+                    adj => adj.GestureType == UserControlGesture.LongPressFront);
             if (gestureAdjustment != null)
             {
                 frontAreaSettings = GetPushButtonStringFromGesture(gestureAdjustment);
@@ -326,7 +326,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             // still held when the format is chosen below.
             gestureAdjustment =
                 instrument.UserControlManager.GestureAdjustments.FirstOrDefault(
-                    adj => adj.GestureType == UserControlGesture.LongPressFront);
+                    adj => adj.GestureType == UserControlGesture.LongPressBoth);
             if (gestureAdjustment != null)
             {
                 bothAreaSettings = GetPushButtonStringFromGesture(gestureAdjustment);
