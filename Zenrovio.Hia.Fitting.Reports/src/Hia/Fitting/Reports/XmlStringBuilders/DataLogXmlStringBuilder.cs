@@ -2237,7 +2237,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
             {
                 selfDiagSet = new SelfDiagSet();
                 // The directional row exists only when directionality is supported. Its value is
-                // taken from the circuit result.
+                // taken from the directional microphone result.
                 selfDiagSet.selfDiagDataElement = new SelfDiagElement[directionalitySupported ? 4 : 3];
 
                 selfDiagSet.selfDiagDataElement[0] = new SelfDiagElement();
@@ -2267,7 +2267,7 @@ namespace Zenrovio.Hia.Fitting.Reports.XmlStringBuilders
 
                     if (directionalitySupported)
                     {
-                        selfDiagSet.selfDiagDataElement[3].value = selfDiagnostics.CircuitPercentGood;
+                        selfDiagSet.selfDiagDataElement[3].value = selfDiagnostics.DirMicPercentGood;
                     }
                 }
                 else
