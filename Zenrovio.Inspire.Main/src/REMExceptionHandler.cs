@@ -26,28 +26,28 @@ namespace Zenrovio.Inspire.Main
             {
                 Side side = (ex as CommunicationsException).Side;
 
-                // Reference-data exceptions use the exceed-max-SPL texts; other communications
-                // exceptions use the reference-data-invalid texts.
+                // Reference-data exceptions use the reference-data-invalid texts; other
+                // communications exceptions use the exceed-max-SPL texts.
                 if (ex is REM2ccReferenceDataInvalidException)
                 {
                     // A side that is neither binaural nor right, such as left, keeps the default
                     // message in both branches.
                     if (Side.Binaural == side)
                     {
-                        message = UITranslator.GetString(InspireStringKeys.REM_ERROR_RecordingExceedsMaxSplLevelBinaural);
+                        message = UITranslator.GetString(InspireStringKeys.REM_ERROR_ReferenceDataInvalidBinaural);
                     }
                     else if (Side.Right == side)
                     {
-                        message = UITranslator.GetString(InspireStringKeys.REM_ERROR_RecordingExceedsMaxSplLevelRight);
+                        message = UITranslator.GetString(InspireStringKeys.REM_ERROR_ReferenceDataInvalidRight);
                     }
                 }
                 else if (Side.Binaural == side)
                 {
-                    message = UITranslator.GetString(InspireStringKeys.REM_ERROR_ReferenceDataInvalidBinaural);
+                    message = UITranslator.GetString(InspireStringKeys.REM_ERROR_RecordingExceedsMaxSplLevelBinaural);
                 }
                 else if (Side.Right == side)
                 {
-                    message = UITranslator.GetString(InspireStringKeys.REM_ERROR_ReferenceDataInvalidRight);
+                    message = UITranslator.GetString(InspireStringKeys.REM_ERROR_RecordingExceedsMaxSplLevelRight);
                 }
             }
             return message;
