@@ -853,9 +853,9 @@ namespace Zenrovio.Inspire.Main
                 if (viewType == FittingViewType.RealTimeTestboxGraphController  ||
                      viewType == FittingViewType.RealTimeTestboxComponentController )
                 {
-                    // The testbox controllers are remapped to the navigation controller only in
-                    // full mode. Outside full mode the requested view is used unchanged.
-                    if (AppController.Instance.InspireIsInFullMode)
+                    // The testbox controllers are remapped to the navigation controller outside
+                    // full mode. In full mode the requested view is used unchanged.
+                    if (!AppController.Instance.InspireIsInFullMode)
                     {
                         viewType = FittingViewType.RealTimeTestBoxNavigationController;
                     }
