@@ -45,9 +45,6 @@ namespace Zenrovio.Inspire.Main.SoundCalibration
 
 		public SoundCalibrationDialog(RealTimeManager realTimeManager, FittingModel fittingState, Side activeSide)
 		{
-			// The static flag is set before the checks that may throw, so it stays true if
-			// construction is cancelled.
-			_isActive = true;
 			BackColor = ColorTheme.GetColor(ThemeColor.FormBackground);
 
 
@@ -72,6 +69,9 @@ namespace Zenrovio.Inspire.Main.SoundCalibration
 				SimpleCustomWpfMessageBox.Show(UITranslator.GetString(InspireStringKeys.SoundCalibraration_Invalid_configuration_error), UITranslator.GetString(InspireStringKeys.SoundCalibration_ErrorTitle), MessageBoxButtons.OK, CustomMessageBoxIcon.Error);
 				throw new CancelException();
 			}
+			// The static flag is set after the checks that may throw, so it stays false if
+			// construction is cancelled.
+			_isActive = true;
 			//
 			// Required for Windows Form Designer support
 			//
