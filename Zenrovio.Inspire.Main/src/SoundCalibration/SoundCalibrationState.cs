@@ -681,8 +681,8 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
                 }
                 break;
 
-                case SpeakerPosition.TrueLeftFront:
-                case SpeakerPosition.LeftCenter:
+                case SpeakerPosition.TrueRightRear:
+                case SpeakerPosition.TrueLeftRear:
                 switch (calibrationState) {
                     case SpeakerCalibrationState.NotCalibrated:
                     case SpeakerCalibrationState.Muting:
@@ -697,7 +697,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
                 break;
 
                 case SpeakerPosition.TrueRightFront:
-                case SpeakerPosition.TrueRightCenter:
+                case SpeakerPosition.TrueLeftFront:
                 switch (calibrationState) {
                     case SpeakerCalibrationState.NotCalibrated:
                     case SpeakerCalibrationState.Muting:
@@ -711,7 +711,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
                 }
                 break;
 
-                case SpeakerPosition.TrueRightRear:
+                case SpeakerPosition.LeftCenter:
                 switch (calibrationState) {
                     case SpeakerCalibrationState.NotCalibrated:
                     case SpeakerCalibrationState.Muting:
@@ -725,7 +725,7 @@ namespace Zenrovio.Inspire.Main.SoundCalibration {
                 }
                 break;
 
-                case SpeakerPosition.TrueLeftRear:
+                case SpeakerPosition.TrueRightCenter:
                 switch (calibrationState) {
                     case SpeakerCalibrationState.NotCalibrated:
                     case SpeakerCalibrationState.Muting:
