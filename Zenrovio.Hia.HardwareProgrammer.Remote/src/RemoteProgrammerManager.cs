@@ -300,7 +300,8 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
 
         /// <summary>
         /// Does nothing when no initiation is running. Otherwise it marks the state cancelled,
-        /// wakes the waiting initiator, and sends the state back to the server.
+        /// wakes the waiting initiator, and sends the state back to the server when the admin
+        /// channel is open.
         /// </summary>
         public void CancelProgrammingSession()
         {
@@ -315,7 +316,12 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote
 
                 // Setting the state to the Exception will cause the InitiateProgrammingSession method to be be Canceled and removes the request from the channel queue.
                 _state.Set(new RemoteProgrammerException("The remote programming session was Canceled.",RemoteProgrammerServerType.RegistrationServer, RemoteProgrammerError.InitiateProgrammingSessionCancelled));
-                _state.Channel.InitiateProgrammingSession(_state);
+                // An initiator still resolving the server has no admin channel yet; it sends the
+                // cancelled state itself once the channel is open.
+                if (_state.Channel != null)
+                {
+                    _state.Channel.InitiateProgrammingSession(_state);
+                }
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Reflection;
 using Google.ProtocolBuffers;
 using Xunit;
 using Zenrovio.RemoteProgrammer.Protocol.Messages;
@@ -114,6 +115,27 @@ namespace Zenrovio.Hia.HardwareProgrammer.Remote.Tests
             Assert.Equal(RemoteProgrammerServerType.ProgrammingServer, get.ServerType);
             Assert.Equal(RemoteProgrammerError.RpcError, get.RemoteProgrammerError);
             Assert.Equal(RemoteProgrammerError.RpcError, set.RemoteProgrammerError);
+        }
+
+        [Fact]
+        public void CancelBeforeTheAdminChannelIsOpenWakesTheInitiatorWithTheCancellation()
+        {
+            // An initiation still resolving its server: the state is taken, no admin channel yet.
+            var manager = RemoteProgrammerManager.Instance;
+            var state = new InitiateProgrammingSessionState();
+            FieldInfo field = typeof(RemoteProgrammerManager).GetField("_state", BindingFlags.NonPublic | BindingFlags.Instance);
+            field.SetValue(manager, state);
+            try
+            {
+                manager.CancelProgrammingSession();
+                state.Wait();
+                Assert.True(state.Cancel);
+                Assert.Equal(RemoteProgrammerError.InitiateProgrammingSessionCancelled, Assert.IsType<RemoteProgrammerException>(state.Error).RemoteProgrammerError);
+            }
+            finally
+            {
+                field.SetValue(manager, null);
+            }
         }
 
         [Fact]
