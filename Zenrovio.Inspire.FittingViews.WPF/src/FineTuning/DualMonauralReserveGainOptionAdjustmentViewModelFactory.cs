@@ -22,9 +22,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FineTuning
             IBinauralTransactionManager binauralTxManager,
             IE2EBehavior e2eBehavior)
         {
-            // The check here uses only IsKeepingE2EInSync. If reserve gain is not kept in sync,
-            // the base still returns a regular, not dual-monaural, mediator.
-            return e2eBehavior.IsKeepingE2EInSync
+            // The E2E mediator comes from the base only while E2E and reserve gain are both kept
+            // in sync; any other state gets the dual-monaural mediator.
+            return e2eBehavior.IsKeepingE2EInSync && e2eBehavior.IsKeepingReserveGainInSync
                 ? base.CreateOptionAdjustmentMediator(
                     applyChangesBinaurally,
                     mediatedAdjustments,
