@@ -133,9 +133,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Indicators
 
             }
 
-            // The lists are replaced whole rather than edited in place.
+            // The lists are replaced whole rather than edited in place, and each replacement is
+            // announced so an open dialog shows the new rows.
             RightCategoryList = tempCategoryListRight;
             LeftCategoryList = tempCategoryListLeft;
+            RaisePropertyChanged(() => RightCategoryList);
+            RaisePropertyChanged(() => LeftCategoryList);
         }
 
         /// <summary>
