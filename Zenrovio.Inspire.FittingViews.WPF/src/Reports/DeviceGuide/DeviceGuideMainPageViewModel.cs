@@ -119,12 +119,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
             // unequal to 1, so that side counts as having no sleep mode.
             HasSleepMode = Instruments.Either((fi, side) => ((IPositionAdjustment)fi.GetAdjustment("CapSwitchSleepModeEnabled"))?.Position == 1);
 
+            // BuildLevelsSectionText and BuildIndicatorsControlViewModels call SupportsBalance,
+            // which returns false unless IsCrosFitting is true, so this assignment has to come first.
+            IsCrosFitting = Instruments.Either((fi, side) => fi.Instrument != null && fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Off);
             BuildLevelsSectionText();
             BuildMemorySection();
 
-            // BuildIndicatorsControlViewModels calls SupportsBalance, which returns false unless
-            // IsCrosFitting is true, so this assignment has to come first.
-            IsCrosFitting = Instruments.Either((fi, side) => fi.Instrument != null && fi.Instrument.CrosBiCrosDeviceType != CrosBiCrosDeviceType.Off);
             BuildIndicatorsControlViewModels();
 
             // Every instrument seen from SupportedSide must have position 1. A null instrument or
