@@ -46,12 +46,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Reports.DeviceGuide
                 new DeviceGuideEnvironmentColumnFactory(),
                 new DeviceGuideMediaStreamColumnFactory(_wirelessConfigurationAccessoriesViewModel)
             };
-            // When both sides are fitted the left instrument is read, otherwise the right one. The
-            // streaming mode is read only once, here, so later changes do not show until a new
-            // instance is created.
-            var instrument = context.CurrentSideProvider.CurrentSide == Side.Both
-                ? context.LeftInstrument
-                : context.RightInstrument;
+            // The right instrument is read when only the right side is current, otherwise the left
+            // one. The streaming mode is read only once, here, so later changes do not show until a
+            // new instance is created.
+            var instrument = context.CurrentSideProvider.CurrentSide == Side.Right
+                ? context.RightInstrument
+                : context.LeftInstrument;
             IAdjustment audioStreamingAdjustment = instrument.GetAdjustment("AudioStreamingMode");
             // If the adjustment is missing, the mode keeps its default value and
             // MediaStreamingText falls to the empty case unless that default is one of the handled
