@@ -175,9 +175,9 @@ namespace Zenrovio.Inspire.Framework.Communications
                     {
                         return str != "0" && !string.IsNullOrEmpty(str);
                     });
-                    // This nulls the pair when the check returns Side.Binaural, which turns targeting
-                    // off through IsTargeted.
-                    if (truthPair == Side.Binaural)
+                    // This nulls the pair when no side is usable, which turns targeting off through
+                    // IsTargeted.
+                    if (truthPair == Side.None)
                     {
                         targetedInstrumentAddresses = null;
                     }
