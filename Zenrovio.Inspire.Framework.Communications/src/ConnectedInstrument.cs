@@ -1589,7 +1589,7 @@ namespace Zenrovio.Inspire.Framework.Communications
                     return false;
                 }
 
-                return FittingFormula.NAL_NL2 == ((IFittingMdaV1)this.Instrument.FittingMDA).FittingFormula;
+                return FittingFormula.DSL5 == ((IFittingMdaV1)this.Instrument.FittingMDA).FittingFormula;
             }
         }
 
