@@ -17,7 +17,7 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
         /// <summary>
         /// Get or sets the fitting side
         /// </summary>
-        public InArgument<Side> FittingSide { get; set; }
+        public InOutArgument<Side> FittingSide { get; set; }
         
         /// <summary>
         /// Get or sets the fitting aids
@@ -35,8 +35,8 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
             Side addTryonSide = default(Side);
             var side = ActivityAdapter.Get(context).GetCompatibleSide(FittingSide.Get(context), StartFittingAids.Get(context), out addTryonSide);
 
-            // The default Side means no try-on side was reported, so FittingSide stays unchanged.
-            if (addTryonSide != default(Side))
+            // Side.None means no try-on side was reported, so FittingSide stays unchanged.
+            if (addTryonSide != Side.None)
                 FittingSide.Set(context, addTryonSide);
 
             // Return back teh side

@@ -25,9 +25,9 @@ namespace Zenrovio.Inspire.Framework.Communications.CommWorkFlow.Workflows.Activ
 		{
 			var sideToSwap = new Side();
 			var result = this.ActivityAdapter.Get((ActivityContext)context).ShouldSwapFit(this.SelectedSession.Get((ActivityContext)context), this.StartFittingAids.Get((ActivityContext)context), out sideToSwap);
-			// FittingSide is overwritten only when the adapter gave a non-default side, so the
-			// incoming value survives otherwise.
-			if (sideToSwap != default(Side))
+			// FittingSide is overwritten only when the adapter gave a side other than Side.None, so
+			// the incoming value survives otherwise.
+			if (sideToSwap != Side.None)
 			{
 				this.FittingSide.Set((ActivityContext)context, sideToSwap);
 			}
