@@ -57,129 +57,138 @@ namespace Zenrovio.PatientBase.Sync.Service
 
         public void Synchronize()
         {
-            SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, (int)TraceEvents.StartSyncAction,
-                "SyncAction.Synchronize() - Sync action started.");
-
-            SyncStatus connectionSyncStatus = ValidateServer();
-
-            // Only a reachable server with a matching major version gets this far. A minor version
-            // mismatch is allowed to sync. ConnectionError, Error and
-            // MajorDBVersionNumberIncompatibility end the action without syncing.
-            if (connectionSyncStatus == default(SyncStatus) || connectionSyncStatus == SyncStatus.VersionIncompatibilityMinor)
+            try
             {
-                // Prevent sync if the machine is not authorized, unless it is the initial sync
-                if (!IsInitialSync && !IsAuthorized())
+                SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, (int)TraceEvents.StartSyncAction,
+                    "SyncAction.Synchronize() - Sync action started.");
+
+                SyncStatus connectionSyncStatus = ValidateServer();
+
+                // Only a reachable server with a matching major version gets this far. A minor version
+                // mismatch is allowed to sync. ConnectionError, Error and
+                // MajorDBVersionNumberIncompatibility end the action without syncing.
+                if (connectionSyncStatus == default(SyncStatus) || connectionSyncStatus == SyncStatus.VersionIncompatibilityMinor)
                 {
-                    DeactivateMachine();
-                    // SyncStatus values are combined as flags. For example,
-                    // MinorDBVersionNumberIncompatibility | Error keeps the version warning and
-                    // also marks the failure.
-                    LogResults(connectionSyncStatus | SyncStatus.Error, null, "Machine not authorized.", DateTime.UtcNow, DateTime.UtcNow);
-                    AddProgressMessage(SyncProgress.SyncFailed, true);
-                    return;
+                    // Prevent sync if the machine is not authorized, unless it is the initial sync
+                    if (!IsInitialSync && !IsAuthorized())
+                    {
+                        DeactivateMachine();
+                        // SyncStatus values are combined as flags. For example,
+                        // MinorDBVersionNumberIncompatibility | Error keeps the version warning and
+                        // also marks the failure.
+                        LogResults(connectionSyncStatus | SyncStatus.Error, null, "Machine not authorized.", DateTime.UtcNow, DateTime.UtcNow);
+                        AddProgressMessage(SyncProgress.SyncFailed, true);
+                        return;
 
+                    }
+
+                    using (SqlConnection localDbConnection = new SqlConnection(LocalConnectionString))
+                    using (SqlConnection cloudDbConnection = new SqlConnection(CloudConnectionString))
+                    {
+                        try
+                        {
+                            // Instantiate the orchestrator for a sync pass
+                            DateTime syncStartTime = DateTime.UtcNow;
+
+                            AddProgressMessage(SyncProgress.Initializing, false);
+
+                            _syncOrchestrator = new SyncOrchestrator
+                            {
+                                LocalProvider = new SqlSyncProvider(this.SyncScope.Name, localDbConnection),
+                                RemoteProvider = new SqlSyncProvider(this.SyncScope.Name, cloudDbConnection),
+                                Direction = this.SyncDirection
+                            };
+
+                            // Progress callbacks:
+                            _syncOrchestrator.SessionProgress += SyncOrchestratorOnSessionProgress;
+                            _syncOrchestrator.StateChanged += SyncOrchestratorOnStateChanged;
+
+                            // The providers are cast back from the orchestrator so that the
+                            // SqlSyncProvider-specific batching, conflict and progress events can be
+                            // attached before Synchronize runs.
+                            SqlSyncProvider localProvider = (SqlSyncProvider)_syncOrchestrator.LocalProvider;
+                            SqlSyncProvider cloudProvider = (SqlSyncProvider)_syncOrchestrator.RemoteProvider;
+
+                            // Set up batch caching
+                            InitializeSyncBatchCaching(localProvider, cloudProvider);
+
+                            // Batch progress callbacks
+                            localProvider.BatchSpooled += LocalProviderOnBatchSpooled;
+                            localProvider.BatchApplied += LocalProviderOnBatchApplied;
+                            cloudProvider.BatchSpooled += RemoteProviderOnBatchSpooled;
+                            cloudProvider.BatchApplied += RemoteProviderOnBatchApplied;
+
+                            localProvider.ApplyChangeFailed += LocalProviderOnApplyChangeFailed;
+                            cloudProvider.ApplyChangeFailed += RemoteProviderOnApplyChangeFailed;
+
+                            localProvider.ChangesApplied += LocalProviderOnChangesApplied;
+                            cloudProvider.ChangesApplied += RemoteProviderOnChangesApplied;
+
+                            // A fresh list is created for each pass, so ChangesApplied only notifies
+                            // resolvers that were created during this pass.
+                            _conflictResolvers = new List<IConflictResolution>();
+
+                            // Execute the sync operation
+                            var syncOperationStatistics = _syncOrchestrator.Synchronize();
+
+                            // A pass whose Synchronize call returns normally is still logged as Error
+                            // when any single change failed in either direction.
+                            if (syncOperationStatistics.DownloadChangesFailed > 0 ||
+                                syncOperationStatistics.UploadChangesFailed > 0)
+                            {
+                                LogResults(connectionSyncStatus | SyncStatus.Error, syncOperationStatistics, null,
+                                    syncStartTime, DateTime.UtcNow);
+                            }
+                            else
+                            {
+                                LogResults(connectionSyncStatus | SyncStatus.Success, syncOperationStatistics, null,
+                                    syncStartTime, DateTime.UtcNow);
+                            }
+
+                            AddProgressMessage(SyncProgress.Complete, true);
+                        }
+                        catch (Exception syncError)
+                        {
+                            SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, (int)TraceEvents.SyncError,
+                                "Exception in SyncAction.Synchronize() - {0}", syncError.ToString());
+                            // An exception raised while the orchestrator is Canceling is treated as
+                            // the result of a requested cancel. It is traced and swallowed here. Any
+                            // other exception is reported as a sync error and rethrown.
+                            if (_syncOrchestrator == null || _syncOrchestrator.State != SyncOrchestratorState.Canceling)
+                            {
+                                AddProgressMessage(SyncProgress.SyncFailed, true, syncError.ToString());
+                                throw;
+                            }
+                        }
+                        finally
+                        {
+                            // Both events are set however the pass ends, so a thread blocked in Cancel
+                            // is always released once a sync pass has started.
+                            _syncStartResetEvent.Set();
+                            if (_syncCanceledResetEvent != null)
+                            {
+                                _syncCanceledResetEvent.Set();
+                            }
+                            if (localDbConnection.State == ConnectionState.Open)
+                            {
+                                localDbConnection.Close();
+                            }
+                            if (cloudDbConnection.State == ConnectionState.Open)
+                            {
+                                cloudDbConnection.Close();
+                            }
+                        }
+                    }
+
+                    SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, (int)TraceEvents.StopSyncAction,
+                        "Sync action completed.");
                 }
-
-                using (SqlConnection localDbConnection = new SqlConnection(LocalConnectionString))
-                using (SqlConnection cloudDbConnection = new SqlConnection(CloudConnectionString))
-                {
-                    try
-                    {
-                        // Instantiate the orchestrator for a sync pass
-                        DateTime syncStartTime = DateTime.UtcNow;
-
-                        AddProgressMessage(SyncProgress.Initializing, false);
-
-                        _syncOrchestrator = new SyncOrchestrator
-                        {
-                            LocalProvider = new SqlSyncProvider(this.SyncScope.Name, localDbConnection),
-                            RemoteProvider = new SqlSyncProvider(this.SyncScope.Name, cloudDbConnection),
-                            Direction = this.SyncDirection
-                        };
-
-                        // Progress callbacks:
-                        _syncOrchestrator.SessionProgress += SyncOrchestratorOnSessionProgress;
-                        _syncOrchestrator.StateChanged += SyncOrchestratorOnStateChanged;
-
-                        // The providers are cast back from the orchestrator so that the
-                        // SqlSyncProvider-specific batching, conflict and progress events can be
-                        // attached before Synchronize runs.
-                        SqlSyncProvider localProvider = (SqlSyncProvider)_syncOrchestrator.LocalProvider;
-                        SqlSyncProvider cloudProvider = (SqlSyncProvider)_syncOrchestrator.RemoteProvider;
-
-                        // Set up batch caching
-                        InitializeSyncBatchCaching(localProvider, cloudProvider);
-
-                        // Batch progress callbacks
-                        localProvider.BatchSpooled += LocalProviderOnBatchSpooled;
-                        localProvider.BatchApplied += LocalProviderOnBatchApplied;
-                        cloudProvider.BatchSpooled += RemoteProviderOnBatchSpooled;
-                        cloudProvider.BatchApplied += RemoteProviderOnBatchApplied;
-
-                        localProvider.ApplyChangeFailed += LocalProviderOnApplyChangeFailed;
-                        cloudProvider.ApplyChangeFailed += RemoteProviderOnApplyChangeFailed;
-
-                        localProvider.ChangesApplied += LocalProviderOnChangesApplied;
-                        cloudProvider.ChangesApplied += RemoteProviderOnChangesApplied;
-
-                        // A fresh list is created for each pass, so ChangesApplied only notifies
-                        // resolvers that were created during this pass.
-                        _conflictResolvers = new List<IConflictResolution>();
-
-                        // Execute the sync operation
-                        var syncOperationStatistics = _syncOrchestrator.Synchronize();
-
-                        // A pass whose Synchronize call returns normally is still logged as Error
-                        // when any single change failed in either direction.
-                        if (syncOperationStatistics.DownloadChangesFailed > 0 ||
-                            syncOperationStatistics.UploadChangesFailed > 0)
-                        {
-                            LogResults(connectionSyncStatus | SyncStatus.Error, syncOperationStatistics, null,
-                                syncStartTime, DateTime.UtcNow);
-                        }
-                        else
-                        {
-                            LogResults(connectionSyncStatus | SyncStatus.Success, syncOperationStatistics, null,
-                                syncStartTime, DateTime.UtcNow);
-                        }
-
-                        AddProgressMessage(SyncProgress.Complete, true);
-                    }
-                    catch (Exception syncError)
-                    {
-                        SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, (int)TraceEvents.SyncError,
-                            "Exception in SyncAction.Synchronize() - {0}", syncError.ToString());
-                        // An exception raised while the orchestrator is Canceling is treated as
-                        // the result of a requested cancel. It is traced and swallowed here. Any
-                        // other exception is reported as a sync error and rethrown.
-                        if (_syncOrchestrator == null || _syncOrchestrator.State != SyncOrchestratorState.Canceling)
-                        {
-                            AddProgressMessage(SyncProgress.SyncFailed, true, syncError.ToString());
-                            throw;
-                        }
-                    }
-                    finally
-                    {
-                        // Both events are set however the pass ends, so a thread blocked in Cancel
-                        // is always released once a sync pass has started.
-                        _syncStartResetEvent.Set();
-                        if (_syncCanceledResetEvent != null)
-                        {
-                            _syncCanceledResetEvent.Set();
-                        }
-                        if (localDbConnection.State == ConnectionState.Open)
-                        {
-                            localDbConnection.Close();
-                        }
-                        if (cloudDbConnection.State == ConnectionState.Open)
-                        {
-                            cloudDbConnection.Close();
-                        }
-                    }
-                }
-
-                SyncServiceTrace.Instance.TraceEvent(TraceEventType.Information, (int)TraceEvents.StopSyncAction,
-                    "Sync action completed.");
+            }
+            finally
+            {
+                // However the pass ends, also before any sync (server unreachable, version
+                // mismatch, machine not authorized), a waiting Cancel is released.
+                _syncStartResetEvent.Set();
             }
         }
 
@@ -197,12 +206,17 @@ namespace Zenrovio.PatientBase.Sync.Service
             // not started transferring changes.
             _syncStartResetEvent.WaitOne();
 
-            // Cancel is only forwarded while changes are actually moving. In any other state the
-            // caller's event is still set by the finally block in Synchronize.
-            if (_syncOrchestrator.State == SyncOrchestratorState.Downloading ||
-                _syncOrchestrator.State == SyncOrchestratorState.Uploading)
+            // Cancel is only forwarded while changes are actually moving. Otherwise the pass has
+            // ended, or ended before any orchestrator was made, and the caller's event is set here.
+            if (_syncOrchestrator != null &&
+                (_syncOrchestrator.State == SyncOrchestratorState.Downloading ||
+                _syncOrchestrator.State == SyncOrchestratorState.Uploading))
             {
                 _syncOrchestrator.Cancel();
+            }
+            else
+            {
+                syncOpCancelResetEvent.Set();
             }
         }
 

@@ -2,8 +2,11 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.ServiceModel;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Synchronization;
 using Zenrovio.Inspire.OfficeSystem.PatientBase.Tests;
 using Zenrovio.PatientBase.Sync.Contract;
@@ -62,6 +65,29 @@ namespace Zenrovio.PatientBase.Sync.Service.Tests
             {
                 agent.Cancel();
                 agent.Dispose();
+            }
+        }
+
+        [Fact]
+        public void CancelWhileThePassChecksAnUnansweringServerReturnsOnceThePassEnds()
+        {
+            // A cloud server that takes the connection and never answers: the check waits out its timeout.
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            string cloud = "Server=127.0.0.1," + ((IPEndPoint)silent.LocalEndpoint).Port + ";Database=Cloud;User ID=sync;Password=cloudsecret;Connect Timeout=3";
+            var agent = new SyncAgent();
+            try
+            {
+                int started = Trace.Events.Count(e => e.Item1 == (int)TraceEvents.StartSyncAction);
+                agent.Synchronize(Local, cloud, "2.1", new SyncScope(Guid.NewGuid()), false);
+                Assert.True(Trace.WaitFor(e => e.Item1 == (int)TraceEvents.StartSyncAction, started + 1));
+
+                Assert.True(Task.Run(() => agent.Cancel()).Wait(30000));
+            }
+            finally
+            {
+                agent.Dispose();
+                silent.Stop();
             }
         }
 
