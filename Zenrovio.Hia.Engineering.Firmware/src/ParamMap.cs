@@ -50,8 +50,8 @@ namespace Zenrovio.Hia.Engineering.Firmware
         }
 
         /// <summary>
-        /// These setters copy id and name from the given objects, but only MemoryBlock does so, and
-        /// neither marks the map as modified.
+        /// These setters copy id and name from the given objects, and neither marks the map as
+        /// modified.
         /// </summary>
         public ParamMap (MemoryBlockDefinition memoryBlock, ParameterCollection parameterSet)
         {
@@ -196,11 +196,16 @@ namespace Zenrovio.Hia.Engineering.Firmware
             {
                 return m_ParameterSet;
             }
-            // The parameter set is stored without syncing ParamSetType or ParamSetName and without
-            // setting DefinitionModified.
+            // The set is stored as given. When it is null, the previous id and name are kept
+            // rather than cleared.
             set
             {
                 m_ParameterSet = value;
+                if (value != null)
+                {
+                    m_ParamSetType = (int)value.ParamSetType;
+                    m_ParamSetName = value.ParamSetTypeName;
+                }
             }
         }
 

@@ -143,4 +143,14 @@ public class FirmwareDefinitionTests
         definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd).Data(3, 0xFFFFFFFBu);
         Assert.Equal(-5.0, definition.GetParamValue(MemoryTypeID.FrontEnd, ParamIdentifier.FWVersion, 0));
     }
+
+    [Fact]
+    public void AMapBuiltFromABlockAndASetTakesTheSetsTypeAndName()
+    {
+        FirmwareDefinition definition = Load(Definition);
+
+        var map = new ParamMap(definition.MemoryBlocks.Find(MemoryTypeID.FrontEnd), definition.ParamSets.Find("System"));
+        Assert.Equal(ParamSetType.System, map.ParamSetType);
+        Assert.Equal("System", map.ParamSetName);
+    }
 }
