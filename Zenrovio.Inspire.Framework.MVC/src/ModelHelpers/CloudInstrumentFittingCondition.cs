@@ -56,9 +56,9 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
 
         public override FittingFormula GetFittingFormula(Side side)
         {
-            // Assumes the instrument for the side implements IFittingMdaV1. Otherwise the cast
-            // throws InvalidCastException.
-            return ((IFittingMdaV1)GetAudiologyInstrument(side)).FittingFormula;
+            // Assumes the fitting MDA of the instrument for the side implements IFittingMdaV1.
+            // Otherwise the cast throws InvalidCastException.
+            return ((IFittingMdaV1)GetAudiologyInstrument(side).FittingMDA).FittingFormula;
         }
 
         public override bool WasSideOriginallyLive(Side side)

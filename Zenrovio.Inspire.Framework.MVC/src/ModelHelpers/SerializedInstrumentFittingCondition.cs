@@ -42,7 +42,7 @@ namespace Zenrovio.Inspire.Framework.MVC.ModelHelpers
         /// </summary>
         public override FittingFormula GetFittingFormula(Side side)
         {
-            return ((IFittingMdaV1)GetAudiologyInstrument(side)).FittingFormula;
+            return ((IFittingMdaV1)GetAudiologyInstrument(side).FittingMDA).FittingFormula;
         }
     }
 }
