@@ -292,7 +292,7 @@ namespace Zenrovio.Inspire.Framework.MVC
         {
             bool navigationSuccess = false;
             // CheckForOrphanSelections always returns true, so this branch always runs; the prompt
-            // answer only drives logging.
+            // answer decides whether the orphans join the order or are cleared below.
             if (CheckForOrphanSelections())
             {
                 navigationSuccess = ProductServices.NavigateToView(ProductServices.CurrentView);
@@ -324,6 +324,10 @@ namespace Zenrovio.Inspire.Framework.MVC
                 if (shouldAdd == true)
                 {
                     BasicLogManager.GetLogger(GetType()).Info("Adding orphan selections to the order.");
+                    foreach (IOfficeSystemSelection selection in GetOrphanSelections())
+                    {
+                        OfficeSystemRoot.Instance.CurrentOrder.AddOrderItem(selection);
+                    }
                 }
             }
 
