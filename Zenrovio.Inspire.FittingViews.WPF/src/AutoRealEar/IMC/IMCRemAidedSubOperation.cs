@@ -110,10 +110,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
     {
       if (data.Status == DataReadyType.DatatypeBMLDVentingResults)
       {
-        string toolStatus = data.StatusText;
-        // InSituSignal is set both here and by the end-of-sweeps notification; End waits at most
-        // 20 ms for it.
-        End(toolStatus, new WaitHandle[] { InSituSignal });
+        // Ends the open-venting wait loop in OnIMCStart.
+        InSituSignal.Set();
       }
       else if (data.Status == DataReadyType.DatatypeSweepEnded && data.Data != null)
       {
@@ -123,8 +121,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AutoRealEar.IMC
       }
       else if (data.Status == DataReadyType.DataTypeEndOfMeasurementForSweeps)
       {
-        // Ends the open-venting wait loop in OnIMCStart.
-        InSituSignal.Set();
+        string toolStatus = data.StatusText;
+        // With open venting InSituSignal is already set by the venting result; End waits at
+        // most 20 ms for it.
+        End(toolStatus, new WaitHandle[] { InSituSignal });
       }
     }
   }
