@@ -70,10 +70,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticOptions
 
                     if (!value)
                     {
-                        ReceiverMatricies.Remove(emptyPair);
-                        ReceiverTypes.Remove(emptyPair);
-                        Vents.Remove(emptyPair);
-                        Earpieces.Remove(emptyPair);
+                        ReceiverMatricies?.Remove(emptyPair);
+                        ReceiverTypes?.Remove(emptyPair);
+                        Vents?.Remove(emptyPair);
+                        Earpieces?.Remove(emptyPair);
                     }
                     else
                     {
