@@ -68,16 +68,13 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
             bool isLeftTPMemoryInState = leftMemoryInstrument != null ? CommonAdjustmentFunctions.Tesla.DoesCurrentInstrumentStateSupportSpatialHearing(leftMemoryInstrument, memoryIndex) : false;
             bool isRightTPMemoryInState = rightMemoryInstrument != null ? CommonAdjustmentFunctions.Tesla.DoesCurrentInstrumentStateSupportSpatialHearing(rightMemoryInstrument, memoryIndex) : false;
 
-            // Crossed on purpose in the code: the left flag reads the right instrument's formula
-            // and the right flag reads the left's. The flag is true only when that other
+            // Each ear's flag reads that ear's own formula. The flag is true only when the
             // instrument exists and is not on ExpertSoundV1. The cast assumes every FittingMDA
             // here implements IFittingMdaV1; otherwise it throws InvalidCastException.
-            bool leftForExpertSoundIsEnabled = (rightMemoryInstrument != null) ? ((InstrumentInterfaces.IFittingMdaV1)rightMemoryInstrument.FittingMDA).FittingFormula != FittingFormula.ExpertSoundV1 : false;
-            bool rightForExpertSoundIsEnabled = (leftMemoryInstrument != null) ? ((InstrumentInterfaces.IFittingMdaV1)leftMemoryInstrument.FittingMDA).FittingFormula != FittingFormula.ExpertSoundV1 : false;
+            bool leftForExpertSoundIsEnabled = (leftMemoryInstrument != null) ? ((InstrumentInterfaces.IFittingMdaV1)leftMemoryInstrument.FittingMDA).FittingFormula != FittingFormula.ExpertSoundV1 : false;
+            bool rightForExpertSoundIsEnabled = (rightMemoryInstrument != null) ? ((InstrumentInterfaces.IFittingMdaV1)rightMemoryInstrument.FittingMDA).FittingFormula != FittingFormula.ExpertSoundV1 : false;
 
-            // Argument order matters: the right-side state flag and the right instrument are
-            // passed ahead of the left ones here, the reverse of the view model arguments above,
-            // so the constructor's parameter order must match.
+            // Every per-ear pair is passed left first, in the constructor's parameter order.
             return new SpatialHearingAdjustmentViewModel(leftVM,
                                                           rightVM,
                                                           upDownBinauralVM,
@@ -88,12 +85,12 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AcousticAnalyzer
                                                           isRightMemoryAvailable,
                                                           isLeftMemoryEnabled,
                                                           isRightMemoryEnabled,
-                                                          isRightTPMemoryInState,
                                                           isLeftTPMemoryInState,
+                                                          isRightTPMemoryInState,
                                                           leftForExpertSoundIsEnabled,
                                                           rightForExpertSoundIsEnabled,
-                                                          GetInstrument(Side.Right),
                                                           GetInstrument(Side.Left),
+                                                          GetInstrument(Side.Right),
                                                           isCustomMemory);
         }
 
