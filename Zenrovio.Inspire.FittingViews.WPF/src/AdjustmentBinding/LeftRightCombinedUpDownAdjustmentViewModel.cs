@@ -159,8 +159,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                 if (rightChange != AdjustmentChange.Remote)
                 {
                     // A non-remote right change with a remote left change is recorded under
-                    // Side.Left, the opposite of the ear that changed.
-                    undoSide = Side.Left;
+                    // Side.Right, the ear that changed.
+                    undoSide = Side.Right;
                     switch (rightChange)
                     {
                         case AdjustmentChange.Increase:
@@ -176,7 +176,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.AdjustmentBinding
                 }
                 else if (leftChange != AdjustmentChange.Remote)
                 {
-                    undoSide = Side.Right;
+                    undoSide = Side.Left;
                     switch (leftChange)
                     {
                         case AdjustmentChange.Increase:
