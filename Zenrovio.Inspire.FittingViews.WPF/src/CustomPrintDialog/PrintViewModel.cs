@@ -318,9 +318,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.CustomPrintDialog
 
         private bool IsDeviceGuideEnabled(bool isInFittingView)
         {
-            // The device guide also requires the data logging feature, the same gate as the data
-            // log report.
-            if (!isInFittingView || !_controller.Model.SupportsFeature(FittingFeatures.DataLog))
+            if (!isInFittingView)
             {
                 return false;
             }
