@@ -1816,10 +1816,9 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                         }
                     }
 
-                    // This indexer throws KeyNotFoundException if RecdCurves has no entry for
-                    // selectedRECDMode. That entry exists only because the constructor or
-                    // DetermineDefaultRECDComboSelectedItem added it.
-                    mntData.SetRECDData(_dsl5Properties[side].RecdCurves[selectedRECDMode],  _dsl5Properties[side].RecdAcousticTrnsFrmProc);
+                    // A mode without a curve slot writes an empty curve with the procedure chosen
+                    // above.
+                    mntData.SetRECDData(_dsl5Properties[side].RecdCurves.ContainsKey(selectedRECDMode) ? _dsl5Properties[side].RecdCurves[selectedRECDMode] : new Curve(),  _dsl5Properties[side].RecdAcousticTrnsFrmProc);
 
                     if (_dsl5Properties[side].ReugCurves.ContainsKey(selectedREUGMode))
                     {
@@ -1833,9 +1832,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DSLIOOptions
                     {
                         _dsl5Properties[side].ReugAcousticTrnsFrmProc = Acoustic_Transform_Procedures.NotSpecified;
                     }
-                    // Like the RECD write, this needs ReugCurves to contain selectedREUGMode. The
-                    // other case throws.
-                    mntData.SetREUGData(_dsl5Properties[side].ReugCurves[selectedREUGMode],  _dsl5Properties[side].ReugAcousticTrnsFrmProc);
+                    // Like the RECD write, a mode without a curve slot writes an empty curve.
+                    mntData.SetREUGData(_dsl5Properties[side].ReugCurves.ContainsKey(selectedREUGMode) ? _dsl5Properties[side].ReugCurves[selectedREUGMode] : new Curve(),  _dsl5Properties[side].ReugAcousticTrnsFrmProc);
                 }
             }
         }
