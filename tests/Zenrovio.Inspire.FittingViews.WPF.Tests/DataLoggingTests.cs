@@ -44,5 +44,19 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
 
             Assert.True(row.MeasurementExists);
         }
+
+        [Fact]
+        public void AnEarHiddenByASideChangeAnnouncesItsValueAndText()
+        {
+            var row = new DataLoggingMeasuredObjectMapping<string>("Setting", "Omni", "Directional") { CurrentSide = Side.Binaural };
+            var changed = new List<string>();
+            row.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            row.CurrentSide = Side.Right;
+
+            Assert.Null(row.LeftMeasurement);
+            Assert.Contains(nameof(row.LeftMeasurement), changed);
+            Assert.Contains(nameof(row.LeftFormattedMeasurement), changed);
+        }
     }
 }

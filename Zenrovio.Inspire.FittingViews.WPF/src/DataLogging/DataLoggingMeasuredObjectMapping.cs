@@ -133,13 +133,10 @@ namespace Zenrovio.Inspire.FittingViews.WPF.DataLogging
                         {
                             OnPropertyChanged(MeasurementExistsPropertyNames[side]);
 
-                            // Value and text are re-announced only for an ear becoming visible;
-                            // for an ear being hidden, the Exists notification alone is raised.
-                            if (_CurrentSide.IsSideIncluded(side))
-                            {
-                                OnPropertyChanged(MeasurementPropertyNames[side]);
-                                OnPropertyChanged(MeasurementDisplayPropertyNames[side]);
-                            }
+                            // Value and text are re-announced for an ear becoming visible and for
+                            // an ear being hidden, which then reads null.
+                            OnPropertyChanged(MeasurementPropertyNames[side]);
+                            OnPropertyChanged(MeasurementDisplayPropertyNames[side]);
                         }
                     }
 
