@@ -523,9 +523,8 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             LeftMaxStableGainGraph.IsActive = true;
 
             RefreshMaxStableGainGraphs(true);
-            ReduceFeedbackCommand.FireCanExecuteChanged();
-
             _dataTrackingData = new FBCScreenData();
+            ReduceFeedbackCommand.FireCanExecuteChanged();
 
             this.FeedbackCancellerMainLabelViewModel.AddDescriptionText(
                 string.Format(CultureInfo.InvariantCulture, UITranslator.GetString(InspireStringEnums.InspireStringKeys.IDS_FEATURE_SUBVIEW_INFOTEXT_NORMAL), this.FeatureName));
