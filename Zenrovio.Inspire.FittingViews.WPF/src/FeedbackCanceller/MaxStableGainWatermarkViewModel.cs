@@ -84,11 +84,11 @@ namespace Zenrovio.Inspire.FittingViews.WPF.FeedbackCanceller
             }
             else if (WasSideOriginallyLiveProvider.WasSideOriginallyLive(Side) == true)
             {
-                strings.Add(UITranslator.GetString(InspireStringEnums.InspireStringKeys.General_DataOriginatedFromReferenceInstrument));
+                strings.Add(UITranslator.GetString(InspireStringEnums.InspireStringKeys.General_DataOriginatedOnDevice));
             }            
             else
             {
-                strings.Add(UITranslator.GetString(InspireStringEnums.InspireStringKeys.General_DataOriginatedOnDevice));
+                strings.Add(UITranslator.GetString(InspireStringEnums.InspireStringKeys.General_DataOriginatedFromReferenceInstrument));
             }
         }
 
