@@ -75,6 +75,21 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
         int IndexOfAnnounced() =>
             remoteControl.DiscoveredRemotes.ToList().FindIndex(remote => remote.ServiceName == profile.InstanceName.ToString());
 
+        // The user's choice is a message of the UI thread, as a click is: the Bonjour results queued before it (another
+        // remote on this network leaving, say) run first, so none of them moves the index between reading and selecting.
+        RemoteService ChooseAnnounced()
+        {
+            RemoteService chosen = null;
+            uiThread.Post(state =>
+            {
+                int index = IndexOfAnnounced();
+                chosen = remoteControl.DiscoveredRemotes[index];
+                remoteControl.SetSelectedRemoteIndex(index, null);
+            }, null);
+            Assert.True(uiThread.RunUntil(() => chosen != null), "the remote was not chosen");
+            return chosen;
+        }
+
         [Fact]
         public void ChoosingTheAnnouncedRemoteConnectsToItsPortAndSendsTheCodesFlagged()
         {
@@ -83,10 +98,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
             remoteControl.Connected += (sender, e) => connected = true;
             remoteControl.StartUpRemote("_inspire-space._tcp");
             Assert.True(uiThread.RunUntil(() => IndexOfAnnounced() >= 0), "the announced remote was not listed");
-            int index = IndexOfAnnounced();
-            RemoteService chosen = remoteControl.DiscoveredRemotes[index];
-
-            remoteControl.SetSelectedRemoteIndex(index, null);
+            RemoteService chosen = ChooseAnnounced();
 
             Assert.True(uiThread.RunUntil(() => connected), "the app did not connect to the remote");
             Assert.True(remoteControl.IsConnected);
@@ -124,7 +136,7 @@ namespace Zenrovio.Inspire.FittingViews.WPF.Tests
             SynchronizationContext.SetSynchronizationContext(uiThread);
             remoteControl.StartUpRemote("_inspire-space._tcp");
             Assert.True(uiThread.RunUntil(() => IndexOfAnnounced() >= 0), "the announced remote was not listed again");
-            remoteControl.SetSelectedRemoteIndex(IndexOfAnnounced(), null);
+            ChooseAnnounced();
 
             Assert.True(uiThread.RunUntil(() => connected), "the app did not connect to the remote");
         }
